@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         // Any function whose qualifier sets fz counts as special. The scan stops
                         // at the first one found.
-                        if (spa.Qualifier != null && spa.Qualifier.fz)
+                        if (spa.Qualifier != null && spa.Qualifier.IsVolatile2)
                         {
                             _hasSpecialFunctions = true;
                             break;
@@ -142,7 +142,7 @@ namespace GrapeCity.Documents.Excel
                         FunctionToken function = spa as FunctionToken;
                         // Counts as a match when the function name is in the rwk set or when the
                         // node is the range operator.
-                        if (function != null && (GrapeCity.Documents.Excel.Functions.fyy.rwk.Contains(function.FunctionName) || function.Operator == BinaryOperatorKind.Range))
+                        if (function != null && (GrapeCity.Documents.Excel.Functions.FunctionTable.RangeFunctions.Contains(function.FunctionName) || function.Operator == BinaryOperatorKind.Range))
                         {
                             _usingRangeFunction = true;
                             break;
@@ -487,11 +487,11 @@ namespace GrapeCity.Documents.Excel
 
             // Both ends are looked up by name. If either one is not found, a single null is
             // yielded instead of a partial span.
-            var worksheetBeg = _engine.Workbook3.cr[begInclusiveName];
-            var worksheetEnd = _engine.Workbook3.cr[endInclusiveName];
+            var worksheetBeg = _engine.Workbook3.Sheets[begInclusiveName];
+            var worksheetEnd = _engine.Workbook3.Sheets[endInclusiveName];
 
-            var indexBeg = _engine.Workbook3.cr.IndexOf(worksheetBeg);
-            var indexEnd = _engine.Workbook3.cr.IndexOf(worksheetEnd);
+            var indexBeg = _engine.Workbook3.Sheets.IndexOf(worksheetBeg);
+            var indexEnd = _engine.Workbook3.Sheets.IndexOf(worksheetEnd);
             if (indexBeg == -1 || indexEnd == -1)
             {
                 yield return null;
@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.Excel
             // before the start sheet, nothing is yielded.
             for (var i = indexBeg; i <= indexEnd; i++)
             {
-                yield return _engine.Workbook3.cr[i].Name;
+                yield return _engine.Workbook3.Sheets[i].Name;
             }
         }
 
@@ -578,7 +578,7 @@ namespace GrapeCity.Documents.Excel
                             group = new SheetRanges();
                             if (!string.IsNullOrEmpty(s))
                             {
-                                group.sheetScope = _engine.Workbook3.dh(s, true);
+                                group.sheetScope = _engine.Workbook3.GetSheet(s, true);
                             }
 
                             rangeCache.Add(s, group);
@@ -625,7 +625,7 @@ namespace GrapeCity.Documents.Excel
                 var remapper = new SheetRemapper { Tag = dependency.LocalName };
                 if (!string.IsNullOrEmpty(dependency.SheetName))
                 {
-                    remapper.Sheet = _engine.Workbook3.dh(dependency.SheetName, true);
+                    remapper.Sheet = _engine.Workbook3.GetSheet(dependency.SheetName, true);
                 }
 
                 _extraRefs.Add(remapper);
@@ -638,7 +638,7 @@ namespace GrapeCity.Documents.Excel
             // formula. The other styles reuse a cached fragment builder.
             if (formulaStyle == default(FormulaFormat))
             {
-                var formula = sheet.gk(row, column);
+                var formula = sheet.GetFormula(row, column);
 
                 return _engine.SerializeFormula(Parsed, new FormulaCell(_engine.Workbook3, row, column, fixRefRange, formulaStyle, formula, useR1C1Format, hideDummyFunction, isFormatAsJson, null));
             }
@@ -879,7 +879,7 @@ namespace GrapeCity.Documents.Excel
             // The offsets from dk are not used here.
             if (node.Arguments.Count <= 0 && table != null && table.TableName.Equals(tableName))
             {
-                CellReference resolved = _engine.Workbook3.dk(tableName, table.Area, table.ColumnStart, table.ColumnEnd, out rowOffset, out columnOffset);
+                CellReference resolved = _engine.Workbook3.ResolveRange(tableName, table.Area, table.ColumnStart, table.ColumnEnd, out rowOffset, out columnOffset);
                 return new CellRangeToken(resolved, node.StartIndex, node.EndIndex);
             }
 
@@ -920,7 +920,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     int rowOffset;
                     int columnOffset;
-                    CellReference resolved = _engine.Workbook3.dk(tableName, table.Area, table.ColumnStart, table.ColumnEnd, out rowOffset, out columnOffset);
+                    CellReference resolved = _engine.Workbook3.ResolveRange(tableName, table.Area, table.ColumnStart, table.ColumnEnd, out rowOffset, out columnOffset);
                     // Only an error with no sheet name is converted. A reference that still
                     // resolves is kept and is then searched for nested nodes.
                     if (resolved.Flags == ReferenceFlags.Error && resolved.SheetName == null)
@@ -1148,7 +1148,7 @@ namespace GrapeCity.Documents.Excel
         public FormulaBody CloneForWorkbook(IWorksheet3 source, IWorksheet3 target)
         {
             FormulaBody copy = (FormulaBody)MemberwiseClone();
-            copy._engine = (FormulaEngine)target.Workbook.cs;
+            copy._engine = (FormulaEngine)target.Workbook.CalcEngine;
             if (_fragments != null)
             {
                 copy._fragments = _fragments.Clone();

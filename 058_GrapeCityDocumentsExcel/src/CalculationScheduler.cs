@@ -157,13 +157,13 @@ namespace GrapeCity.Documents.Excel
 
 									// A null sheet means the target cell no longer holds a
 									// formula, so the slot is released without writing anything.
-									if (range.a == null)
+									if (range.Sheet == null)
 									{
 										ReleaseSlot(i);
 										continue;
 									}
 
-									CellValue4 cell = range.a.GetFormulaAt(range.c, range.d);
+									CellValue4 cell = range.Sheet.GetFormulaAt(range.Column, range.FormulaIndex);
 									// The cell was recalculated or overwritten by other means
 									// since the task was queued. Writing the async result now
 									// would clobber the newer value.
@@ -195,9 +195,9 @@ namespace GrapeCity.Documents.Excel
 
 									if (output is CalcValue)
 									{
-										((CalcValue)output).WriteToCellWithContext(ref cell, range.a.Workbook.cq, range.a.Workbook.ct);
+										((CalcValue)output).WriteToCellWithContext(ref cell, range.Sheet.Workbook.cq, range.Sheet.Workbook.ct);
 										cell.State = CalcState.Valid;
-										range.a.SetFormulaAt(range.c, range.d, cell);
+										range.Sheet.SetFormulaAt(range.Column, range.FormulaIndex, cell);
 									}
 									else
 									{
@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Excel
 										if (matrix != null)
 										{
 											cell.State = CalcState.Valid;
-											range.a.SetDynamicFormula(range.b, range.c, range.d, cell, matrix);
+											range.Sheet.SetDynamicFormula(range.Row, range.Column, range.FormulaIndex, cell, matrix);
 										}
 									}
 
@@ -215,8 +215,8 @@ namespace GrapeCity.Documents.Excel
 									// dependents are recalculated.
 									var changed = new Dictionary<IWorksheet3, IntervalList>();
 									var region = new IntervalList();
-									region.AddRegion(new CellRange4(range.b, range.c, 1, 1));
-									changed.Add(range.a, region);
+									region.AddRegion(new CellRange4(range.Row, range.Column, 1, 1));
+									changed.Add(range.Sheet, region);
 									engine.ApplyCalcResults(changed, null, true);
 								}
 							}
@@ -275,7 +275,7 @@ namespace GrapeCity.Documents.Excel
 		public bool EnqueueDirtyCells()
 		{
 			bool enqueued = false;
-			foreach (IWorksheet3 sheet in engine.Workbook3.cr)
+			foreach (IWorksheet3 sheet in engine.Workbook3.Sheets)
 			{
 				IntervalList awaiting = sheet.GetAwaitingCells();
 				if (awaiting == null || awaiting.IsEmpty)
@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel
 									lock (engine.CalcAffected)
 									{
 										enqueued = true;
-										engine.hq(sheet.GetCellReference(k, i));
+										engine.CalculateCell(sheet.GetCellReference(k, i));
 									}
 								}
 							}
@@ -313,15 +313,15 @@ namespace GrapeCity.Documents.Excel
 		{
 			SheetRange jdData = tasks[index].Result;
 			RunList<int> notifyQueue;
-			if (notifyMap.TryGetValue(jdData.a, out notifyQueue))
+			if (notifyMap.TryGetValue(jdData.Sheet, out notifyQueue))
 			{
 				// Resets the cell back to -1. The sheet's grid is dropped once every cell has
 				// returned to -1.
-				notifyQueue.ClearRegion(new CellRange4(jdData.b, jdData.c, 1, 1));
+				notifyQueue.ClearRegion(new CellRange4(jdData.Row, jdData.Column, 1, 1));
 				if (notifyQueue.IsEmpty)
 				{
 					//当侦听信息队列中所有的条目数都置为-1时，从列表中删除。
-					notifyMap.Remove(jdData.a);
+					notifyMap.Remove(jdData.Sheet);
 				}
 			}
 
@@ -341,9 +341,9 @@ namespace GrapeCity.Documents.Excel
 			int i = -1; // 写到 notifyQueue 的索引。若小于 0 则以后需要重新设置或创建新的。
 
 			RunList<int> notifyQueue;
-			if (notifyMap.TryGetValue(calculation.Result.a, out notifyQueue))
+			if (notifyMap.TryGetValue(calculation.Result.Sheet, out notifyQueue))
 			{
-				i = notifyQueue.GetValue(calculation.Result.b, calculation.Result.c);
+				i = notifyQueue.GetValue(calculation.Result.Row, calculation.Result.Column);
 				if (i >= 0)
 				{
 					tasks[i].Completed = null;
@@ -371,13 +371,13 @@ namespace GrapeCity.Documents.Excel
 				i = tasks.Count - 1;
 			}
 
-			if (!notifyMap.TryGetValue(calculation.Result.a, out notifyQueue))
+			if (!notifyMap.TryGetValue(calculation.Result.Sheet, out notifyQueue))
 			{
 				notifyQueue = new RunList<int>(-1, true);
-				notifyMap.Add(calculation.Result.a, notifyQueue);
+				notifyMap.Add(calculation.Result.Sheet, notifyQueue);
 			}
 
-			notifyQueue.SetCell(calculation.Result.b, calculation.Result.c, i);
+			notifyQueue.SetCell(calculation.Result.Row, calculation.Result.Column, i);
 
 			this.ScheduleRun();
 		}

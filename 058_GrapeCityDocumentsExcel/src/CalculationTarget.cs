@@ -154,13 +154,13 @@ namespace GrapeCity.Documents.Excel
 			bool flag;
 			if (this.isArray)
 			{
-				var matrix = this.Key.CalculateAt(this.Target.Sheet, this.Target.Row, this.Target.Column, this.Target.Range, out flag, false, this.Target).oq(0, AllocationKind.None);
+				var matrix = this.Key.CalculateAt(this.Target.Sheet, this.Target.Row, this.Target.Column, this.Target.Range, out flag, false, this.Target).GetRange(0, AllocationKind.None);
 				for (int row = 0; row < matrix.GetDimension(0); row++)
 				{
 					for (int column = 0; column < matrix.GetDimension(1); column++)
 					{
 						var value = matrix[row, column];
-						if (value.Type == ir.Empty)
+						if (value.Type == ValueKind2.Empty)
 						{
 							value.NumberValue = 0;
 							matrix[row, column] = value; // user defined class is a structure.

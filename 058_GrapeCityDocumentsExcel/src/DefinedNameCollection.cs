@@ -292,9 +292,9 @@ namespace GrapeCity.Documents.Excel
 				FormulaEngine namespace0 = (FormulaEngine)this.owner;
 				// A workbook name must not collide with any sheet-scope name, so every sheet is
 				// checked before anything is changed.
-				foreach (IWorksheet3 worksheet in namespace0.Workbook3.cr)
+				foreach (IWorksheet3 worksheet in namespace0.Workbook3.Sheets)
 				{
-					if (worksheet.dd.Workbook.Contains(newName))
+					if (worksheet.Calculator.Workbook.Contains(newName))
 					{
 						throw new ArgumentException("newName");
 					}
@@ -314,11 +314,11 @@ namespace GrapeCity.Documents.Excel
 			if (owner is FormulaEngine)
 			{
 				FormulaEngine namespace1 = (FormulaEngine)this.owner;
-				foreach (IWorksheet3 worksheet in namespace1.Workbook3.cr)
+				foreach (IWorksheet3 worksheet in namespace1.Workbook3.Sheets)
 				{
 					// Propagated with temp set, because the sheet collections may not contain
 					// preName at all.
-					worksheet.dd.Workbook.Rename(preName, newName,true);
+					worksheet.Calculator.Workbook.Rename(preName, newName,true);
 				}
 			}
 			else
@@ -344,18 +344,18 @@ namespace GrapeCity.Documents.Excel
 			if (owner is FormulaEngine)
 			{
 				FormulaEngine workbook = (FormulaEngine)owner;
-				foreach(IWorksheet3 sheet in workbook.Workbook3.cr)
+				foreach(IWorksheet3 sheet in workbook.Workbook3.Sheets)
 				{
 					// Names a sheet redefines locally shadow the workbook name there, so they are
 					// removed before passing the set down to that sheet.
 					var newSet = new HashSet<string>(nameset);
-					foreach (ViewState2 jbData in sheet.dd.Workbook)
+					foreach (ViewState2 jbData in sheet.Calculator.Workbook)
 					{
 						newSet.Remove(jbData.Caption);
 					}
 					if (newSet.Count != 0)
 					{
-						((DefinedNameCollection)(object)sheet.dd.Workbook).InvalidateSet(newSet);
+						((DefinedNameCollection)(object)sheet.Calculator.Workbook).InvalidateSet(newSet);
 					}
 				}
 			}
@@ -416,16 +416,16 @@ namespace GrapeCity.Documents.Excel
 			if (owner is FormulaEngine)
 			{
 				FormulaEngine workbook = (FormulaEngine)owner;
-				foreach (IWorksheet3 sheet in workbook.Workbook3.cr)
+				foreach (IWorksheet3 sheet in workbook.Workbook3.Sheets)
 				{
 					var newSet = new HashSet<string>(nameset);
-					foreach (ViewState2 jbData in sheet.dd.Workbook)
+					foreach (ViewState2 jbData in sheet.Calculator.Workbook)
 					{
 						newSet.Remove(jbData.Caption);
 					}
 					if (newSet.Count != 0)
 					{
-						((DefinedNameCollection)(object)sheet.dd.Workbook).Refresh(newSet);
+						((DefinedNameCollection)(object)sheet.Calculator.Workbook).Refresh(newSet);
 					}
 				}
 			}
@@ -512,7 +512,7 @@ namespace GrapeCity.Documents.Excel
 			if (this.owner is FormulaEngine)
 			{
 				workbook = this.owner as FormulaEngine;
-				worksheet = workbook.Workbook3.cp; // 获取名称定义编辑环境中选定的工作表。
+				worksheet = workbook.Workbook3.ActiveSheet; // 获取名称定义编辑环境中选定的工作表。
 			}
 			else
 			{
@@ -554,7 +554,7 @@ namespace GrapeCity.Documents.Excel
 						// A name without a sheet is qualified to the local sheet only when it
 						// exists locally and neither a workbook name nor a required prefix
 						// applies.
-						if (!(workbookNames.Contains(cellRef.Name) || cellRef.NeedsPrefix) && worksheet.dd.Workbook.Contains(cellRef.Name))
+						if (!(workbookNames.Contains(cellRef.Name) || cellRef.NeedsPrefix) && worksheet.Calculator.Workbook.Contains(cellRef.Name))
 						{
 							cellRef.SheetName = worksheet.Name;
 						}
@@ -619,7 +619,7 @@ namespace GrapeCity.Documents.Excel
 			if (this.owner is FormulaEngine)
 			{
 				workbook = this.owner as FormulaEngine;
-				worksheet = workbook.Workbook3.cp; // 获取名称定义编辑环境中选定的工作表。
+				worksheet = workbook.Workbook3.ActiveSheet; // 获取名称定义编辑环境中选定的工作表。
 			}
 			else
 			{
@@ -650,7 +650,7 @@ namespace GrapeCity.Documents.Excel
 			if (tokenOptions == FormulaFormat.General)
 			{
 				// General format renders relative references against the active cell of the sheet.
-				printOptions = new FormulaCell(this.Engine.Workbook3, worksheet.ActiveCell.a, worksheet.ActiveCell.b, xlive, FormulaFormat.General, null, false, false, false, null);
+				printOptions = new FormulaCell(this.Engine.Workbook3, worksheet.ActiveCell.First, worksheet.ActiveCell.Second, xlive, FormulaFormat.General, null, false, false, false, null);
 			}
 			else
 			{
@@ -878,7 +878,7 @@ namespace GrapeCity.Documents.Excel
 			// area, keeping its position in the text.
 			if (node.Arguments.Count <= 0 && node is TableReferenceToken && ((TableReferenceToken)node).TableName.Equals(sheetName))
 			{
-				return new CellRangeToken(Engine.Workbook3.dk(sheetName, ((TableReferenceToken)node).Area, ((TableReferenceToken)node).ColumnStart, ((TableReferenceToken)node).ColumnEnd,out first,out second), node.StartIndex, node.EndIndex);
+				return new CellRangeToken(Engine.Workbook3.ResolveRange(sheetName, ((TableReferenceToken)node).Area, ((TableReferenceToken)node).ColumnStart, ((TableReferenceToken)node).ColumnEnd,out first,out second), node.StartIndex, node.EndIndex);
 			}
 
 			for (int i = 0; i < node.Arguments.Count; i++)

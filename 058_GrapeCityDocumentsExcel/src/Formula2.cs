@@ -566,7 +566,7 @@ namespace GrapeCity.Documents.Excel
 					CalcReferenceBase result = this.Root.Evaluate(state);
 					if (target != null)
 					{
-						if (!target.Result.ac)
+						if (!target.Result.IsValid)
 						{
 							pending = true;
 							if (flag)
@@ -648,7 +648,7 @@ namespace GrapeCity.Documents.Excel
 				CalcReferenceBase reference = this.Root.Evaluate(state2);
 				if (target != null)
 				{
-					if (!target.Result.ac)
+					if (!target.Result.IsValid)
 					{
 						pending = true;
 						if (flag2)
@@ -736,7 +736,7 @@ namespace GrapeCity.Documents.Excel
 					CalcValue result = this.Root.Evaluate(state).Evaluate(state);
 					if (target != null)
 					{
-						if (!target.Result.ac)
+						if (!target.Result.IsValid)
 						{
 							pending = true;
 							if (flag)
@@ -799,7 +799,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					// Volatile formulas, or those that depend on volatile names, are always
 					// reported as pending so they get recalculated.
-					if (!target.Result.ac || this.HasVolatile())
+					if (!target.Result.IsValid || this.HasVolatile())
 					{
 						pending = true;
 						if (flag2)
@@ -812,7 +812,7 @@ namespace GrapeCity.Documents.Excel
 						Monitor.Exit(target);
 					}
 				}
-				if (state2.Error != CalcError.Normal)
+				if (state2.Error != CalcError.None)
 				{
 					result2 = new CalcValue
 					{
@@ -1001,9 +1001,9 @@ namespace GrapeCity.Documents.Excel
 						for (int j = segment.Start; j < segment.End; j++)
 						{
 							SheetRange cell = sheet.GetCellReference(j, i);
-							if (sheet.GetFormulaAt(cell.c, cell.d).g == iu.b)
+							if (sheet.GetFormulaAt(cell.Column, cell.FormulaIndex).g == iu.b)
 							{
-								sheet.Workbook.CalcEngine.hq(cell);
+								sheet.Workbook.CalcEngine.CalculateCell(cell);
 							}
 						}
 					}
@@ -1032,15 +1032,15 @@ namespace GrapeCity.Documents.Excel
 						// of it can be detected.
 						cells[num].State = CalcState.Calculating;
 						FormulaEngine engine = this.context.Locale.CalcEngine as FormulaEngine;
-						engine.h();
+						engine.BeginNest();
 						CalcState2 state = new CalcState2(this.Sheet);
 						double number = this.Root.EvaluateNumber(state);
 						this.MarkIfInterrupted(cells, num, engine);
-						engine.i();
+						engine.EndNest();
 						// A cell flagged during evaluation keeps its state and is not overwritten.
 						if (cells[num].State != CalcState.Interative)
 						{
-							if (state.Error != CalcError.Normal)
+							if (state.Error != CalcError.None)
 							{
 								cells[num].SetError(state.Error);
 							}
@@ -1068,12 +1068,12 @@ namespace GrapeCity.Documents.Excel
 				{
 					cells[num].State = CalcState.Calculating;
 					FormulaEngine engine2 = this.context.Locale.CalcEngine as FormulaEngine;
-					engine2.h();
+					engine2.BeginNest();
 					CalcState2 state2 = new CalcState2(this.Sheet);
 					CalcReferenceBase reference = this.Root.Evaluate(state2);
 					reference.Evaluate(state2);
 					this.MarkIfInterrupted(cells, num, engine2);
-					engine2.i();
+					engine2.EndNest();
 					if (cells[num].State != CalcState.Interative)
 					{
 						// Dynamic-array results are spilled through the sheet. An error becomes a
@@ -1082,7 +1082,7 @@ namespace GrapeCity.Documents.Excel
 						if (flag)
 						{
 							CellMatrix matrix = null;
-							if (state2.Error != CalcError.Normal)
+							if (state2.Error != CalcError.None)
 							{
 								int cols = 1;
 								int rows = 1;
@@ -1099,7 +1099,7 @@ namespace GrapeCity.Documents.Excel
 							CellValue4 cell = cells[num];
 							state2.Sheet.SetDynamicFormula(state2.RowOffset + state2.ExtraRowOffset, state2.ColumnOffset, num, cell, matrix);
 						}
-						else if (state2.Error != CalcError.Normal)
+						else if (state2.Error != CalcError.None)
 						{
 							cells[num].SetError(state2.Error);
 						}
@@ -1284,11 +1284,11 @@ namespace GrapeCity.Documents.Excel
 				// workbook scope.
 				if (!string.IsNullOrEmpty(formulaRef.SheetName))
 				{
-					IWorksheet3 worksheet = this.context.Locale.cr[formulaRef.SheetName];
+					IWorksheet3 worksheet = this.context.Locale.Sheets[formulaRef.SheetName];
 					if (worksheet != null)
 					{
-						definedName = worksheet.dd.FindSheet(formulaRef.LocalName);
-						engine = worksheet.dd;
+						definedName = worksheet.Calculator.FindSheet(formulaRef.LocalName);
+						engine = worksheet.Calculator;
 					}
 				}
 				else if (formulaRef.SheetIndex == 0)
@@ -1306,8 +1306,8 @@ namespace GrapeCity.Documents.Excel
 						}
 						else
 						{
-							definedName = this.context.Sheet.dd.FindSheet(formulaRef.LocalName);
-							engine = this.context.Sheet.dd;
+							definedName = this.context.Sheet.Calculator.FindSheet(formulaRef.LocalName);
+							engine = this.context.Sheet.Calculator;
 						}
 						if (definedName == null)
 						{
@@ -1322,8 +1322,8 @@ namespace GrapeCity.Documents.Excel
 				}
 				else
 				{
-					definedName = this.context.Sheet.dd.FindSheet(formulaRef.LocalName);
-					engine = this.context.Sheet.dd;
+					definedName = this.context.Sheet.Calculator.FindSheet(formulaRef.LocalName);
+					engine = this.context.Sheet.Calculator;
 					if (definedName == null)
 					{
 						definedName = this.context.Locale.CalcEngine.FindSheet(formulaRef.LocalName);
@@ -1337,7 +1337,7 @@ namespace GrapeCity.Documents.Excel
 					// runs once and sets it to true or false.
 					if (definedName.Enabled == null)
 					{
-						this.ResolveRecursion(engine, definedName, sheetCalc ?? this.context.Sheet.dd, this.context.Locale, null);
+						this.ResolveRecursion(engine, definedName, sheetCalc ?? this.context.Sheet.Calculator, this.context.Locale, null);
 					}
 					flag = (definedName.Enabled == true);
 				}
@@ -1384,15 +1384,15 @@ namespace GrapeCity.Documents.Excel
 			ViewState2 result = null;
 			if (!string.IsNullOrEmpty(sheetName))
 			{
-				IWorksheet3 worksheet = workbook.cr[sheetName];
+				IWorksheet3 worksheet = workbook.Sheets[sheetName];
 				if (worksheet == null)
 				{
 					return null;
 				}
-				result = worksheet.dd.FindSheet(name);
+				result = worksheet.Calculator.FindSheet(name);
 				if (result != null)
 				{
-					scope = worksheet.dd;
+					scope = worksheet.Calculator;
 				}
 			}
 			else if (sheetIndex == 0)

@@ -193,9 +193,9 @@ namespace GrapeCity.Documents.Excel {
             this.EndNest();
         }
         private void ResetSheetCaches() {
-            foreach (IWorksheet3 sheetAgent in this.Workbook3.cr) {
-                sheetAgent.hk();
-                ((WorksheetCalc)sheetAgent.dd).ClearResultCache();
+            foreach (IWorksheet3 sheetAgent in this.Workbook3.Sheets) {
+                sheetAgent.Refresh();
+                ((WorksheetCalc)sheetAgent.Calculator).ClearResultCache();
             }
         }
         public bool IsInBatch {
@@ -320,9 +320,9 @@ namespace GrapeCity.Documents.Excel {
                 {
                     IsFirstCalc = false;
                     hasListeners = false;
-                    foreach (IWorksheet3 sheet in Workbook3.cr)
+                    foreach (IWorksheet3 sheet in Workbook3.Sheets)
                     {
-                        var v = (WorksheetCalc)sheet.dd;
+                        var v = (WorksheetCalc)sheet.Calculator;
                         if (
                             v.CellIndex != null &&
                             !v.CellIndex.IsEmpty ||
@@ -387,7 +387,7 @@ namespace GrapeCity.Documents.Excel {
             this.iterationDelta = 0.001;
             this.manualCalcDepth = 0;
             this.IsFirstCalc = true;
-            GrapeCity.Documents.Excel.Functions.fyy.a();
+            GrapeCity.Documents.Excel.Functions.FunctionTable.EnsureLoaded();
         }
         public void SetCalcOptions(bool a, bool b) {
             if (this.autoCalc != a) {
@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel {
             }
             lastVolatileRefresh = now;
             bool[] visibleModels = new bool[DependencyGraph.m];
-            foreach (IWorksheet3 sheet in Workbook3.di(true)) {
+            foreach (IWorksheet3 sheet in Workbook3.GetSheets(true)) {
                 sheet.MarkUsedFormulas(visibleModels);
             }
             DependencyGraph.d(visibleModels);
@@ -959,24 +959,24 @@ namespace GrapeCity.Documents.Excel {
                         // ADDPLUS during buildupPass and ADD1 otherwise.
                         if (em.Arguments.Count == 2 && em.Arguments[0] == null)
                         {
-                            func = fyy.rwj["ADD2"][0];
+                            func = FunctionTable.ByName["ADD2"][0];
                         }
                         else if (buildupPass)
                         {
-                            func = fyy.rwj["ADDPLUS"][0];
+                            func = FunctionTable.ByName["ADDPLUS"][0];
                         }
                         else {
-                            func = fyy.rwj["ADD1"][0];
+                            func = FunctionTable.ByName["ADD1"][0];
                         }
                     }
                     else if (em.Operator == BinaryOperatorKind.Sub && buildupPass)
                     {
-                        func = fyy.rwj["SUBPLUS"][0];
+                        func = FunctionTable.ByName["SUBPLUS"][0];
                     }
                     else
                     {
                         string opName = OperatorNames.ToName(em.Operator).ToUpperInvariant();
-                        func = SelectKernel(model, fyy.rwj[opName], false);
+                        func = SelectKernel(model, FunctionTable.ByName[opName], false);
                     }
                     if (buildupPass && (em.Operator == BinaryOperatorKind.Add || em.Operator == BinaryOperatorKind.Sub)) {
                         hasNewFunc = true;
@@ -988,9 +988,9 @@ namespace GrapeCity.Documents.Excel {
                     bool isLambda = IsLambdaName(funName);
                     // Built-in kernels are used only for names without a sheet qualifier. A name
                     // that matches no kernel keeps a null Qualifier.
-                    if (em.SheetIndex == 0 && fyy.rwi.ContainsKey(funName))
+                    if (em.SheetIndex == 0 && FunctionTable.ByName.ContainsKey(funName))
                     {
-                        func = SelectKernel(model, fyy.rwi[funName],isLambda);
+                        func = SelectKernel(model, FunctionTable.ByName[funName],isLambda);
                     }
                 }
                 if (func != null)
@@ -1096,9 +1096,9 @@ namespace GrapeCity.Documents.Excel {
         /// </summary>
         private bool IsLambdaName(string funName) {
             ViewState2 fun = null;
-            foreach (IWorksheet3 sheet in Workbook3.cr) {
-                if (sheet.dd.Workbook.Contains(funName)) {
-                    fun = sheet.dd.Workbook[funName];
+            foreach (IWorksheet3 sheet in Workbook3.Sheets) {
+                if (sheet.Calculator.Workbook.Contains(funName)) {
+                    fun = sheet.Calculator.Workbook[funName];
                     break;
                 }
             }
@@ -1376,8 +1376,8 @@ namespace GrapeCity.Documents.Excel {
             this.DependencyGraph.n(a, b, c);
             try {
                 this.Workbook.UpdateSheetIndexes(a, c);
-                foreach (IWorksheet3 sheet in Workbook3.cr) {
-                    sheet.dd.Workbook.UpdateSheetIndexes(a, c);
+                foreach (IWorksheet3 sheet in Workbook3.Sheets) {
+                    sheet.Calculator.Workbook.UpdateSheetIndexes(a, c);
                 }
             }
             catch (InvalidFormulaException ex) {
@@ -1388,8 +1388,8 @@ namespace GrapeCity.Documents.Excel {
             this.DependencyGraph.o(a, b, c, d);
             try {
                 this.Workbook.UpdateReferences(a, b, c, d);
-                foreach (IWorksheet3 sheet in Workbook3.cr) {
-                    sheet.dd.Workbook.UpdateReferences(a, b, c, d);
+                foreach (IWorksheet3 sheet in Workbook3.Sheets) {
+                    sheet.Calculator.Workbook.UpdateReferences(a, b, c, d);
                 }
             }
             catch (InvalidFormulaException ex) {
@@ -1412,14 +1412,14 @@ namespace GrapeCity.Documents.Excel {
                 catch (InvalidFormulaException ex) {
                     throw new InvalidFormulaException("The formula in defined names is invalid! [" + ex.Message + "]");
                 }
-                foreach (IWorksheet3 sheet in Workbook3.cr) {
+                foreach (IWorksheet3 sheet in Workbook3.Sheets) {
                     try {
-                        sheet.dd.Workbook.RenameReferences(a, b);
+                        sheet.Calculator.Workbook.RenameReferences(a, b);
                     }
                     catch (InvalidFormulaException ex) {
                         throw new InvalidFormulaException("The formula in defined names is invalid! [" + ex.Message + "]");
                     }
-                    foreach (var wb in ((WorksheetCalc)sheet.dd).Watches) {
+                    foreach (var wb in ((WorksheetCalc)sheet.Calculator).Watches) {
                         wb.a();
                     }
                 }
@@ -1436,8 +1436,8 @@ namespace GrapeCity.Documents.Excel {
                 this.DependencyGraph.s(a, b);
                 try {
                     this.Workbook.ReplaceSheetName(a, b);
-                    foreach (IWorksheet3 sheet in Workbook3.cr) {
-                        sheet.dd.Workbook.ReplaceSheetName(a, b);
+                    foreach (IWorksheet3 sheet in Workbook3.Sheets) {
+                        sheet.Calculator.Workbook.ReplaceSheetName(a, b);
                     }
                 }
                 catch (InvalidFormulaException ex) {
@@ -1456,8 +1456,8 @@ namespace GrapeCity.Documents.Excel {
                 this.DependencyGraph.t(a, b, c);
                 try {
                     this.Workbook.ReplaceReference(a, b, c);
-                    foreach (IWorksheet3 sheet in Workbook3.cr) {
-                        sheet.dd.Workbook.ReplaceReference(a, b, c);
+                    foreach (IWorksheet3 sheet in Workbook3.Sheets) {
+                        sheet.Calculator.Workbook.ReplaceReference(a, b, c);
                     }
                 }
                 catch (InvalidFormulaException ex) {
@@ -1540,16 +1540,16 @@ namespace GrapeCity.Documents.Excel {
             }
             this.HasPendingChanges = false;
             var newResults = new Dictionary<IWorksheet3, IntervalList>();
-            foreach (IWorksheet3 sheet in this.Workbook3.cr) {
-                WorksheetCalc sheetAgent = (WorksheetCalc)sheet.dd;
+            foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
+                WorksheetCalc sheetAgent = (WorksheetCalc)sheet.Calculator;
                 if (sheetAgent.changedRanges != null) {
                     newResults.Add(sheet, sheetAgent.changedRanges);
                     sheetAgent.changedRanges = null;
                 }
             }
             var subTotalResults = new Dictionary<IWorksheet3, IntervalList>();
-            foreach (IWorksheet3 sheet in this.Workbook3.cr) {
-                WorksheetCalc sheetAgent = (WorksheetCalc)sheet.dd;
+            foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
+                WorksheetCalc sheetAgent = (WorksheetCalc)sheet.Calculator;
                 if (sheetAgent.dirtyRanges != null) {
                     subTotalResults.Add(sheet, sheetAgent.dirtyRanges);
                     sheetAgent.dirtyRanges = null;
@@ -1564,8 +1564,8 @@ namespace GrapeCity.Documents.Excel {
         /// cached dependents, and flushes even under manual nesting or suspension.
         /// </summary>
         public void RecalcSheets(IEnumerable<int> sheetIndexs) {
-            foreach (IWorksheet3 sheet in this.Workbook3.cr) {
-                WorksheetCalc sheetAgent = (WorksheetCalc)sheet.dd;
+            foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
+                WorksheetCalc sheetAgent = (WorksheetCalc)sheet.Calculator;
                 foreach (int index in sheetIndexs)
                 {
                     if (sheetAgent.FormulaEntries.Keys.Contains(index))
@@ -1574,8 +1574,8 @@ namespace GrapeCity.Documents.Excel {
                     }
                 }
             }
-            foreach (IWorksheet3 sheet in this.Workbook3.cr) {
-                ((WorksheetCalc)sheet.dd).ClearDependents();
+            foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
+                ((WorksheetCalc)sheet.Calculator).ClearDependents();
             }
             this.CalculateDirty(false);
         }
@@ -1597,8 +1597,8 @@ namespace GrapeCity.Documents.Excel {
                 {
                     var currentRange = dictEntry.Value.Clone();
                     var parentSheet = dictEntry.Key;
-                    var parentSheetAgent = parentSheet.dd as WorksheetCalc;
-                    foreach (var kv in parentSheet.df)
+                    var parentSheetAgent = parentSheet.Calculator as WorksheetCalc;
+                    foreach (var kv in parentSheet.ArrayFormulaMap)
                     {
                         foreach (var relate in kv.Value)
                         {
@@ -1687,9 +1687,9 @@ namespace GrapeCity.Documents.Excel {
                     }
                     IWorksheet3 sheet = a;
                     if (!string.IsNullOrEmpty(eym.SheetName)) {
-                        sheet = a.Workbook.cr[eym.SheetName];
+                        sheet = a.Workbook.Sheets[eym.SheetName];
                     }
-                    ViewState2 referencedDefinedName = sheet.dd.FindSheet(eym.Name);
+                    ViewState2 referencedDefinedName = sheet.Calculator.FindSheet(eym.Name);
                     if (referencedDefinedName == null) {
                         referencedDefinedName = a.Workbook.CalcEngine.FindSheet(eym.Name);
                     }
@@ -1770,12 +1770,12 @@ namespace GrapeCity.Documents.Excel {
                                 ViewState2 fun = null;
                                 IWorksheet3 cSheet = sheet;
                                 if (!string.IsNullOrEmpty(nameRef.SheetName) && workbook!= null) {
-                                    cSheet = workbook.cr[nameRef.SheetName];
-                                    fun = cSheet.dd.FindSheet(nameRef.LocalName);
+                                    cSheet = workbook.Sheets[nameRef.SheetName];
+                                    fun = cSheet.Calculator.FindSheet(nameRef.LocalName);
                                 }
                                 else {
                                     if (cSheet != null) {
-                                        fun = cSheet.dd.FindSheet(nameRef.LocalName);
+                                        fun = cSheet.Calculator.FindSheet(nameRef.LocalName);
                                     }
                                     if (fun == null) {
                                         fun = workbook.CalcEngine.FindSheet(nameRef.LocalName);
@@ -1846,8 +1846,8 @@ namespace GrapeCity.Documents.Excel {
                     }
                 }
             }
-            foreach (IWorksheet3 sheet in this.Workbook3.cr) {
-                foreach (var curVV in ((WorksheetCalc)sheet.dd).Watches) {
+            foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
+                foreach (var curVV in ((WorksheetCalc)sheet.Calculator).Watches) {
                     if (curVV != null) {
                         curVV.a();
                     }
@@ -1914,9 +1914,9 @@ namespace GrapeCity.Documents.Excel {
                     results[value] = new List<FormulaCell2>();
                 }
             }
-            foreach (IWorksheet3 sheet in Workbook3.cr)
+            foreach (IWorksheet3 sheet in Workbook3.Sheets)
             {
-                foreach (var r in ((WorksheetCalc)sheet.dd).FormulaEntries.Values)
+                foreach (var r in ((WorksheetCalc)sheet.Calculator).FormulaEntries.Values)
                 {
                     foreach (var eachReferenceInfo in GetCellRefs(sheet, r.ivo))
                     {
@@ -1959,7 +1959,7 @@ namespace GrapeCity.Documents.Excel {
                     }
 
                 }
-                foreach (var dfa in ((WorksheetCalc)sheet.dd).Watches) {
+                foreach (var dfa in ((WorksheetCalc)sheet.Calculator).Watches) {
                     foreach (var eachReferenceInfo in GetCellRefs(sheet, dfa.i))
                     {
                         if (!eachReferenceInfo.IsError)
@@ -2033,8 +2033,8 @@ namespace GrapeCity.Documents.Excel {
         }
         private IList<int> GetWatchSheetIndexes() {
             var result = new HashSet<int>();
-            foreach (IWorksheet3 sheet in this.Workbook3.cr) {
-                foreach (var dfa in ((WorksheetCalc)sheet.dd).Watches) {
+            foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
+                foreach (var dfa in ((WorksheetCalc)sheet.Calculator).Watches) {
                     if (dfa.i != null && dfa.i.Parsed != null) {
                         foreach (var currentModel in dfa.i.Parsed.GetNodes<FormulaToken2>())
                         {
@@ -2131,9 +2131,9 @@ namespace GrapeCity.Documents.Excel {
             foreach (var shallowDefinedName in this.Workbook) {
                 yield return this.FindSheet(shallowDefinedName.Caption);
             }
-            foreach (IWorksheet3 sheet in this.Workbook3.cr) {
-                foreach (var definedNameInSheet in sheet.dd.Workbook) {
-                    yield return sheet.dd.FindSheet(definedNameInSheet.Caption);
+            foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
+                foreach (var definedNameInSheet in sheet.Calculator.Workbook) {
+                    yield return sheet.Calculator.FindSheet(definedNameInSheet.Caption);
                 }
             }
         }
@@ -2181,7 +2181,7 @@ namespace GrapeCity.Documents.Excel {
                 Dictionary<IWorksheet3, IntervalList> dependentDict1Temp = new Dictionary<IWorksheet3, IntervalList>();
                 foreach (var dictEntry in dependentDict0)
                 {
-                    IDictionary<IWorksheet3, IList<FormulaEntry>> terceroDescription = ((WorksheetCalc)dictEntry.Key.dd).Dependents;
+                    IDictionary<IWorksheet3, IList<FormulaEntry>> terceroDescription = ((WorksheetCalc)dictEntry.Key.Calculator).Dependents;
                     if (terceroDescription == null)
                     {
                         continue;
@@ -2219,7 +2219,7 @@ namespace GrapeCity.Documents.Excel {
                     }
                     // gv adds the sheet's own dependent cells, and its result is merged in with
                     // the formula dependents.
-                    var fooR = dictEntry.Key.gv(dictEntry.Value.Clone(), false);
+                    var fooR = dictEntry.Key.ExpandCells(dictEntry.Value.Clone(), false);
                     if (fooR != null && !fooR.IsEmpty) {
                         IntervalList originalDependent = null;
                         if (dependentDict1Temp.TryGetValue(dictEntry.Key, out originalDependent))
@@ -2278,7 +2278,7 @@ namespace GrapeCity.Documents.Excel {
             var newDependents = CollectDependents(newResults, shouldAddSelfIfNoDependents);
             if (subTotalResults != null) {
                 foreach (var kv in subTotalResults) {
-                    var terceroDescription = ((WorksheetCalc)kv.Key.dd).Dependents;
+                    var terceroDescription = ((WorksheetCalc)kv.Key.Calculator).Dependents;
                     if (terceroDescription != null) {
                         foreach (var omegaidDictEntry in terceroDescription)
                         {
@@ -2321,8 +2321,8 @@ namespace GrapeCity.Documents.Excel {
 
             // Formula entries whose ivp flag is set are always added as dependents, whatever
             // changed.
-            foreach (IWorksheet3 kv in Workbook3.cr) {
-                foreach (var kva in ((WorksheetCalc)kv.dd).FormulaEntries.Values) {
+            foreach (IWorksheet3 kv in Workbook3.Sheets) {
+                foreach (var kva in ((WorksheetCalc)kv.Calculator).FormulaEntries.Values) {
                     if (kva.ivo != null && kva.ivp) {
                         IntervalList originalDependent = null;
                         if (newDependents.TryGetValue(kv, out originalDependent))
@@ -2396,7 +2396,7 @@ namespace GrapeCity.Documents.Excel {
             // not themselves marked dirty, but they are still used for the watch notification.
             foreach (var kv in finallyResults) {
                 kv.Key.MarkSpillDirty(kv.Value);
-                kv.Key.de.n(kv.Value);
+                kv.Key.Calculator.NotifyDirty(kv.Value);
             }
             if (subTotalResults != null) {
                 foreach (var kv in subTotalResults) {
@@ -2414,8 +2414,8 @@ namespace GrapeCity.Documents.Excel {
             // A watch is notified at most once. The search stops at the first binding that
             // overlaps any changed range on the same sheet, and the watch is flagged through
             // cb.c(). When cb.fl is set, the watch's own cell is passed as the region.
-            foreach (IWorksheet3 kv in Workbook3.cr) {
-                foreach (var cb in ((WorksheetCalc)kv.dd).Watches) {
+            foreach (IWorksheet3 kv in Workbook3.Sheets) {
+                foreach (var cb in ((WorksheetCalc)kv.Calculator).Watches) {
                     if (cb.i != null) {
                         IntervalList enu = new IntervalList();
                         if (cb.fl) {
@@ -2458,7 +2458,7 @@ namespace GrapeCity.Documents.Excel {
         private IDictionary<IWorksheet3, IntervalList> CollectDependents(IDictionary<IWorksheet3, IntervalList> result, bool shouldAddSelfIfNoDependents) {
             Dictionary<IWorksheet3, IntervalList> allAffactedRanges = new Dictionary<IWorksheet3, IntervalList>();
             foreach (var dictEntry in result) {
-                IDictionary<IWorksheet3, IList<FormulaEntry>> terceroDescription = ((WorksheetCalc)dictEntry.Key.dd).Dependents;
+                IDictionary<IWorksheet3, IList<FormulaEntry>> terceroDescription = ((WorksheetCalc)dictEntry.Key.Calculator).Dependents;
                 if (terceroDescription != null) {
                     foreach (var omegaidDictEntry in terceroDescription)
                     {
@@ -2490,7 +2490,7 @@ namespace GrapeCity.Documents.Excel {
                         }
                     }
                 }
-                var foo = dictEntry.Key.gv(dictEntry.Value.Clone(), shouldAddSelfIfNoDependents);
+                var foo = dictEntry.Key.ExpandCells(dictEntry.Value.Clone(), shouldAddSelfIfNoDependents);
                 if (foo != null && !foo.IsEmpty) {
                     IntervalList originalDependent = null;
                     if (allAffactedRanges.TryGetValue(dictEntry.Key, out originalDependent))
@@ -2653,7 +2653,7 @@ namespace GrapeCity.Documents.Excel {
             // A hit on any cell of an array formula covers that whole array block, because the
             // array is evaluated as one unit.
             if (e.IsArrayFormula) {
-                var rangeFromFiml = c.gq(f);
+                var rangeFromFiml = c.GetArea(f);
                 if (rangeFromFiml != null) {
                     foreach (var cc in rangeFromFiml) {
                         if (an.Intersects(cc)) {
@@ -2777,7 +2777,7 @@ namespace GrapeCity.Documents.Excel {
                 {
                     // A name is looked up on the sheet given by the reference, or on a if none is
                     // given, and then at workbook level.
-                    ViewState2 nameOfTheDependentModule = (referencedInfo.Sheet ?? a).dd.FindSheet(referencedInfo.Tag);
+                    ViewState2 nameOfTheDependentModule = (referencedInfo.Sheet ?? a).Calculator.FindSheet(referencedInfo.Tag);
                     if (nameOfTheDependentModule == null)
                     {
                         nameOfTheDependentModule = a.Workbook.CalcEngine.FindSheet(referencedInfo.Tag);
@@ -2790,7 +2790,7 @@ namespace GrapeCity.Documents.Excel {
                         if (rangeItem.SheetIndex <= 0)
                         {
                             string sheetName = rangeItem.SheetName;
-                            IWorksheet3 eh = a.Workbook.cr[sheetName];
+                            IWorksheet3 eh = a.Workbook.Sheets[sheetName];
                             if (eh != null)
                             {
                                 SheetRanges vb;
@@ -2868,7 +2868,7 @@ namespace GrapeCity.Documents.Excel {
                 {
                     foreach (SheetRemapper referencedInfo in b.ExtraRefs)
                     {
-                        ViewState2 eh = (referencedInfo.Sheet ?? a).dd.FindSheet(referencedInfo.Tag);
+                        ViewState2 eh = (referencedInfo.Sheet ?? a).Calculator.FindSheet(referencedInfo.Tag);
                         if (eh == null)
                         {
                             eh = a.Workbook.CalcEngine.FindSheet(referencedInfo.Tag);
@@ -2958,10 +2958,10 @@ namespace GrapeCity.Documents.Excel {
                         continue;
                     }
                     if (!string.IsNullOrEmpty(refInfo.SheetName)) {
-                        currentSheet = currentSheet.Workbook.cr[refInfo.SheetName];
-                        jb4 = currentSheet.dd.FindSheet(refInfo.LocalName);
+                        currentSheet = currentSheet.Workbook.Sheets[refInfo.SheetName];
+                        jb4 = currentSheet.Calculator.FindSheet(refInfo.LocalName);
                     } else {
-                        jb4 = currentSheet.dd.FindSheet(refInfo.LocalName);
+                        jb4 = currentSheet.Calculator.FindSheet(refInfo.LocalName);
                         if (jb4 == null) {
                             jb4 = currentSheet.Workbook.CalcEngine.FindSheet(refInfo.LocalName);
                         }
@@ -3000,11 +3000,11 @@ namespace GrapeCity.Documents.Excel {
                     {
                         foreach (var value in this.calcStack)
                         {
-                            CellValue4 calcInfo2 = value.a.GetFormulaAt(value.c, value.d);
+                            CellValue4 calcInfo2 = value.Sheet.GetFormulaAt(value.Column, value.FormulaIndex);
                             if (calcInfo2.State == CalcState.Calculating)
                             {
                                 calcInfo2.State = CalcState.Dirty;
-                                value.a.SetFormulaAt(value.c, value.d, calcInfo2);
+                                value.Sheet.SetFormulaAt(value.Column, value.FormulaIndex, calcInfo2);
                             }
                         }
                         this.calcStack.Clear();
@@ -3075,14 +3075,14 @@ namespace GrapeCity.Documents.Excel {
             this.calcDepth++;
             BeginNest();
             try {
-                CellValue4 calcInfo = ri.a.GetFormulaAt(ri.c, ri.d);
+                CellValue4 calcInfo = ri.Sheet.GetFormulaAt(ri.Column, ri.FormulaIndex);
                 // Calculating, Interative and AsyncWait are left unchanged. Only other states are
                 // switched to Calculating. This keeps an iteration or async-wait marker on the
                 // cell through a nested re-entry.
                 if (calcInfo.State != CalcState.Calculating && calcInfo.State != CalcState.Interative && calcInfo.State != CalcState.AsyncWait)
                 {
                     calcInfo.State = CalcState.Calculating;
-                    ri.a.SetFormulaAt(ri.c, ri.d, calcInfo);
+                    ri.Sheet.SetFormulaAt(ri.Column, ri.FormulaIndex, calcInfo);
                 }
                 FormulaBody murphyOperatorWizardModel = DependencyGraph.b(calcInfo.Index);
 
@@ -3095,13 +3095,13 @@ namespace GrapeCity.Documents.Excel {
                 {
                     if (this.IsInBatch)
                     {
-                        incepPage = ri.a.gq(ri.b, ri.c);
+                        incepPage = ri.Sheet.gq(ri.Row, ri.Column);
                     }
                     else
                     {
-                        foreach (CellRange4 incheckoutpage in ri.a.gq(calcInfo.Index))
+                        foreach (CellRange4 incheckoutpage in ri.Sheet.gq(calcInfo.Index))
                         {
-                            if (incheckoutpage.ContainsCell(ri.c, ri.b))
+                            if (incheckoutpage.ContainsCell(ri.Column, ri.Row))
                             {
                                 incepPage = incheckoutpage;
                                 break;
@@ -3119,7 +3119,7 @@ namespace GrapeCity.Documents.Excel {
                     // through stringNoncell and the cell is not written.
                     if (cModel2.FunctionName == "HYPERLINK")
                     {
-                        flag = ri.e;
+                        flag = ri.IsArray;
                     }
                 }
 
@@ -3130,7 +3130,7 @@ namespace GrapeCity.Documents.Excel {
                 // nodes, only element [0,0] is kept and it is written as an ordinary single value.
                 if (murphyOperatorWizardModel.IsDynamicArray)
                 {
-                    defferedCall = ri.a.dd.ji(calcInfo.Index, ri.b, ri.c, out isAsyncWait, flag, null);
+                    defferedCall = ri.Sheet.dd.ji(calcInfo.Index, ri.Row, ri.Column, out isAsyncWait, flag, null);
                     if (!murphyOperatorWizardModel.HasMarkedNodes)
                     {
                         hyperlinkCall = defferedCall[0, 0];
@@ -3138,7 +3138,7 @@ namespace GrapeCity.Documents.Excel {
                     }
                 }
                 else {
-                    hyperlinkCall = ri.a.dd.jh(calcInfo.Index, ri.b, ri.c, incepPage, out isAsyncWait, flag, null);
+                    hyperlinkCall = ri.Sheet.dd.jh(calcInfo.Index, ri.Row, ri.Column, incepPage, out isAsyncWait, flag, null);
                 }
                 if (!this.calcOverflow)
                 {
@@ -3164,7 +3164,7 @@ namespace GrapeCity.Documents.Excel {
                                 calcInfo.State = CalcState.AsyncWait;
                                 calcInfo.HasChanged = true;
                             }
-                            ri.a.SetDynamicFormula(ri.b, ri.c, ri.d, calcInfo, defferedCall);
+                            ri.Sheet.SetDynamicFormula(ri.Row, ri.Column, ri.FormulaIndex, calcInfo, defferedCall);
                         } else if (flag) {
                             if (hyperlinkCall.Type == ValueKind2.Text) {
                                 if (hyperlinkCall.TextIndex >= 0)
@@ -3182,7 +3182,7 @@ namespace GrapeCity.Documents.Excel {
                                 calcInfo.State = CalcState.AsyncWait;
                                 calcInfo.HasChanged = true;
                             }
-                            ri.a.SetFormulaAt(ri.c, ri.d, calcInfo);
+                            ri.Sheet.SetFormulaAt(ri.Column, ri.FormulaIndex, calcInfo);
                         }
                     }
                     this.calcStack.Pop();
@@ -3220,8 +3220,8 @@ namespace GrapeCity.Documents.Excel {
         /// Returns true as soon as any sheet's IsNotDirty check returns true.
         /// </summary>
         public bool HasDirtySheets() {
-            foreach (IWorksheet3 sheet in this.Workbook3.cr) {
-                if (((WorksheetCalc)sheet.dd).IsNotDirty())
+            foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
+                if (((WorksheetCalc)sheet.Calculator).IsNotDirty())
                 {
                     return true;
                 }
@@ -3242,10 +3242,10 @@ namespace GrapeCity.Documents.Excel {
                 this.IsRecalculating = true;
                 try
                 {
-                    this.Workbook3.Cache.gp = true;
-                    foreach (IWorksheet3 sheet in this.Workbook3.di(true))
+                    this.Workbook3.Cache.IsEnabled = true;
+                    foreach (IWorksheet3 sheet in this.Workbook3.GetSheets(true))
                     {
-                        sheet.dd.Recalculate(bUseThread);
+                        sheet.Calculator.Recalculate(bUseThread);
                     }
                     if (this.DefaultManualCalc)
                     {
@@ -3254,7 +3254,7 @@ namespace GrapeCity.Documents.Excel {
                     return;
                 }
                 finally {
-                    this.Workbook3.Cache.gp = false;
+                    this.Workbook3.Cache.IsEnabled = false;
                     this.IsRecalculating = false;
                 }
             }
@@ -3265,13 +3265,13 @@ namespace GrapeCity.Documents.Excel {
         /// </summary>
         public Dictionary<StringPairKey, bool> GetUsedNames() {
             Dictionary<StringPairKey, bool> dictionary = CreateNameUsage();
-            foreach (IWorksheet3 sheet in this.Workbook3.cr) {
+            foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
                 string name = sheet.Name;
-                foreach (var v in ((WorksheetCalc)sheet.dd).FormulaEntries.Values )
+                foreach (var v in ((WorksheetCalc)sheet.Calculator).FormulaEntries.Values )
                 {
                     MarkUsedNames(v.ivo.Parsed, dictionary, name);
                 }
-                foreach (var v in ((WorksheetCalc)sheet.dd).Watches)
+                foreach (var v in ((WorksheetCalc)sheet.Calculator).Watches)
                 {
                     MarkUsedNames(v.i.Parsed, dictionary, name);
                 }
@@ -3303,8 +3303,8 @@ namespace GrapeCity.Documents.Excel {
                 StringPairKey jl = new StringPairKey(jb3.Caption, null);
                 dictionary.Add(jl, false);
             }
-            foreach (IWorksheet3 sheet in Workbook3.cr){
-                foreach (var jb2 in sheet.dd.Workbook){
+            foreach (IWorksheet3 sheet in Workbook3.Sheets){
+                foreach (var jb2 in sheet.Calculator.Workbook){
                     StringPairKey jl2 = new StringPairKey(jb2.Caption, sheet.Name);
                     dictionary.Add(jl2, false);
                 }
@@ -3317,7 +3317,7 @@ namespace GrapeCity.Documents.Excel {
                 jb = Workbook[jl.First];
             }
             else {
-                jb = Workbook3.cr[jl.Second].dd.Workbook[jl.First];
+                jb = Workbook3.Sheets[jl.Second].dd.Workbook[jl.First];
             }
             ArrayFormulaAnalyzer jc;
             if (jb.Value != null) {
@@ -3386,8 +3386,8 @@ namespace GrapeCity.Documents.Excel {
                 return;
             }
 
-            foreach (IWorksheet3 sheet in this.Workbook3.di(true)) {
-                sheet.dd.BeginInteractive();
+            foreach (IWorksheet3 sheet in this.Workbook3.GetSheets(true)) {
+                sheet.Calculator.BeginInteractive();
             }
             this.IsImporting = true;
 
@@ -3395,8 +3395,8 @@ namespace GrapeCity.Documents.Excel {
                 for (int index = 0; index < this.IterationLimit; index++)
                 {
                     this.iterationChanged = false;
-                    foreach (IWorksheet3 sheet in this.Workbook3.di(true)) {
-                        sheet.dd.RefreshInteractiveCells();
+                    foreach (IWorksheet3 sheet in this.Workbook3.GetSheets(true)) {
+                        sheet.Calculator.RefreshInteractiveCells();
                     }
                     if (!this.iterationChanged) {
                         break;
@@ -3406,8 +3406,8 @@ namespace GrapeCity.Documents.Excel {
                 this.IsImporting = false;
             }
 
-            foreach (IWorksheet3 sheet in this.Workbook3.di(true)) {
-                sheet.dd.EndInteractive();
+            foreach (IWorksheet3 sheet in this.Workbook3.GetSheets(true)) {
+                sheet.Calculator.EndInteractive();
             }
         }
         public void ResetCache() {
@@ -3428,10 +3428,10 @@ namespace GrapeCity.Documents.Excel {
             if (this.calcStack.Count > 0) {
                 this.interruptRequested = true;
                 foreach (var value in this.calcStack) {
-                    CellValue4 calcInfo2 = value.a.GetFormulaAt(value.c, value.d);
+                    CellValue4 calcInfo2 = value.Sheet.GetFormulaAt(value.Column, value.FormulaIndex);
                     if (calcInfo2.State != CalcState.Interative) {
                         calcInfo2.State = CalcState.Interative;
-                        value.a.SetFormulaAt(value.c, value.d, calcInfo2);
+                        value.Sheet.SetFormulaAt(value.Column, value.FormulaIndex, calcInfo2);
                     }
                 }
             }

@@ -12,6 +12,8 @@ namespace GrapeCity.Documents.Excel
         int RowCount { get; }
         int ColumnCount { get; }
         CellRange4 UsedRange { get; }
+        ICalcEngine Calculator { get; }
+        IDictionary<int, List<CellRange4>> ArrayFormulaMap { get; }
         IWorksheet3 GetSheetFor(CellKind kind);
         void ReplaceFormulaIds(IList<TextSpan> spans, int oldId, int newId);
         void MarkSpillDirty(IntervalList cells);

@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace GrapeCity.Documents.Excel.Functions
+{
+    /// <summary>
+    /// The built-in function kernels, found once per process: every concrete FunctionCallInfo of
+    /// this assembly with a parameterless constructor, listed under each of its names in upper
+    /// case. A name can carry several kernels (overloads); the formula engine picks one by its
+    /// arguments. Operators are kernels too (Add1, Sub, EqualTo ...), looked up by the same table.
+    /// </summary>
+    internal static class FunctionTable
+    {
+        private static readonly object sync = new object();
+        private static Dictionary<string, List<FunctionCallInfo>> byName;
+        private static HashSet<string> rangeFunctions;
+
+        /// <summary>Kernels by upper-case name.</summary>
+        public static Dictionary<string, List<FunctionCallInfo>> ByName
+        {
+            get { EnsureLoaded(); return byName; }
+        }
+
+        /// <summary>Names of the functions whose result is a range reference (OFFSET, INDEX ...).</summary>
+        public static HashSet<string> RangeFunctions
+        {
+            get { EnsureLoaded(); return rangeFunctions; }
+        }
+
+        public static void EnsureLoaded()
+        {
+            lock (sync)
+            {
+                if (byName != null)
+                    return;
+                var names = new Dictionary<string, List<FunctionCallInfo>>(StringComparer.Ordinal);
+                var ranges = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                foreach (Type type in KernelTypes())
+                {
+                    var kernel = (FunctionCallInfo)Activator.CreateInstance(type);
+                    if (kernel.ParameterNames == null)
+                        continue;
+                    foreach (string name in kernel.ParameterNames)
+                    {
+                        string key = name.ToUpperInvariant();
+                        if (!names.TryGetValue(key, out var list))
+                            names.Add(key, list = new List<FunctionCallInfo>());
+                        list.Add(kernel);
+                        if (kernel.IsRangeResult)
+                            ranges.Add(key);
+                    }
+                }
+                rangeFunctions = ranges;
+                byName = names;
+            }
+        }
+
+        private static IEnumerable<Type> KernelTypes()
+        {
+            Type[] types;
+            try
+            {
+                types = typeof(FunctionCallInfo).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            return types.Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters
+                && typeof(FunctionCallInfo).IsAssignableFrom(t)
+                && t.GetConstructor(Type.EmptyTypes) != null)
+                .OrderBy(t => t.FullName, StringComparer.Ordinal);
+        }
+    }
+}
