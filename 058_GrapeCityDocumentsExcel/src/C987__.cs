@@ -948,7 +948,7 @@ namespace GrapeCity.Documents.Excel
             // with other arguments get the same cached list until ResetCaches.
             if (_bindings == null)
             {
-                _bindings = FormulaEngine.DependencyGraph(sheet, ranges, this);
+                _bindings = FormulaEngine.GetReferenceBindings(sheet, ranges, this);
             }
 
             return _bindings;

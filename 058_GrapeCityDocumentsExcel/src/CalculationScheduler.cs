@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Excel
 
 					while (batchDepth <= 0 && !done)
 					{
-						lock (engine.CalcAffected)
+						lock (engine.SyncRoot)
 						{
 							dirty = false;
 
@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.Excel
 
 									if (output is CalcValue)
 									{
-										((CalcValue)output).WriteToCellWithContext(ref cell, range.Sheet.Workbook.cq, range.Sheet.Workbook.ct);
+										((CalcValue)output).WriteToCellWithContext(ref cell, range.Sheet.Workbook.StringTable, range.Sheet.Workbook.ObjectTable);
 										cell.State = CalcState.Valid;
 										range.Sheet.SetFormulaAt(range.Column, range.FormulaIndex, cell);
 									}
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Excel
 								// listens at this cell.
 								if (!notifyMap.TryGetValue(sheet, out slots) || slots.GetValue(k, i) < 0)
 								{
-									lock (engine.CalcAffected)
+									lock (engine.SyncRoot)
 									{
 										enqueued = true;
 										engine.CalculateCell(sheet.GetCellReference(k, i));

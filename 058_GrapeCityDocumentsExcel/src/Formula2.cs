@@ -1001,7 +1001,7 @@ namespace GrapeCity.Documents.Excel
 						for (int j = segment.Start; j < segment.End; j++)
 						{
 							SheetRange cell = sheet.GetCellReference(j, i);
-							if (sheet.GetFormulaAt(cell.Column, cell.FormulaIndex).g == iu.b)
+							if (sheet.GetFormulaAt(cell.Column, cell.FormulaIndex).State == CalcState.Dirty)
 							{
 								sheet.Workbook.CalcEngine.CalculateCell(cell);
 							}

@@ -200,17 +200,17 @@ namespace GrapeCity.Documents.Excel
 
 		public override double EvaluateNumber(EvalContext context)
 		{
-			return this.Evaluate(context).pr(context);
+			return this.Evaluate(context).EvaluateNumber(context);
 		}
 
 		public override string EvaluateText(EvalContext context)
 		{
-			return this.Evaluate(context).ps(context);
+			return this.Evaluate(context).EvaluateText(context);
 		}
 
 		public override bool EvaluateLogical(EvalContext context)
 		{
-			return this.Evaluate(context).pt(context);
+			return this.Evaluate(context).EvaluateBool(context);
 		}
 
 		private readonly string formula;

@@ -119,13 +119,13 @@ namespace GrapeCity.Documents.Excel {
                 if (this.cellStore == null) {
                     return false;
                 }
-                return this.cellStore.k;
+                return this.cellStore.IsDirty;
             }
             set {
                 if (this.cellStore == null) {
                     return;
                 }
-                this.cellStore.k = value;
+                this.cellStore.IsDirty = value;
             }
         }
         public bool IsVolatile {
@@ -133,7 +133,7 @@ namespace GrapeCity.Documents.Excel {
                 if (this.cellStore == null) {
                     return false;
                 }
-                return this.cellStore.l;
+                return this.cellStore.IsVolatile;
             }
         }
         /// <summary>
@@ -424,11 +424,11 @@ namespace GrapeCity.Documents.Excel {
                 return;
             }
             lastVolatileRefresh = now;
-            bool[] visibleModels = new bool[DependencyGraph.m];
+            bool[] visibleModels = new bool[DependencyGraph.Count];
             foreach (IWorksheet3 sheet in Workbook3.GetSheets(true)) {
                 sheet.MarkUsedFormulas(visibleModels);
             }
-            DependencyGraph.d(visibleModels);
+            DependencyGraph.MarkVolatileDirty(visibleModels);
         }
         /// <summary>
         /// Normalizes formula text, unescaping XML when c is set, and runs the parser's strip step.
@@ -482,7 +482,7 @@ namespace GrapeCity.Documents.Excel {
         public int CalculateFormula(string a, IntPair b, bool c, bool d, bool e = false, bool f = false, FormulaContext3 g = FormulaContext3.General) {
             try {
                 var formulaAst = this.ParseFormula(a, b, c, d, e, f);
-                return this.DependencyGraph.c(formulaAst, g);
+                return this.DependencyGraph.GetId(formulaAst, g);
             }
             catch (InvalidFormulaException) {
                 throw new InvalidFormulaException($"The formula in {new CellRange4(b.First, b.Second, 1, 1)} is Invalid! [{a}]");
@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Excel {
                 this.ResolveScopes(varModel, stack, ast, env);
                 // Scope keys are upper-cased with the formula's locale, so x and X clash as the
                 // same name.
-                string key = varNameString.ToUpper(env.Locale);
+                string key = varNameString.ToUpper(env.Locale.cc);
                 if (scopeDic.ContainsKey(key)) {
                     throw new InvalidFormulaException("You can't define the same name " + '"' + varNameString + '"' + " twice in formula " + '"' + new string(ast.Text) + '"');
                 }
@@ -768,7 +768,7 @@ namespace GrapeCity.Documents.Excel {
                 }
                 // For the last parameter this reads the body token as the parameter's scope value.
                 FormulaToken2 varModel = lambdaPList[i + 1];
-                var key = varNameString.ToUpper(env.Locale);
+                var key = varNameString.ToUpper(env.Locale.cc);
                 if (scopeDic.ContainsKey(key)) {
                     throw new InvalidFormulaException("You can't define the same name " + '"' + varNameString + '"' + " twice in formula " + '"' + new string(ast.Text) + '"');
                 }
@@ -829,7 +829,7 @@ namespace GrapeCity.Documents.Excel {
             }
             var scopeDic = stack.Pop();
             FormulaToken2 res;
-            var key = name.ToUpper(env.Locale);
+            var key = name.ToUpper(env.Locale.cc);
             if (scopeDic.ContainsKey(key)) {
                 var v = scopeDic[key] as NameToken;
                 if (v != null && v.NeedsPrefix) {
@@ -1373,7 +1373,7 @@ namespace GrapeCity.Documents.Excel {
         /// names. Parse errors are rethrown as defined-name errors.
         /// </summary>
         void ISheetViewState.UpdateSheetIndexes(int a, string b, IDictionary<string, int> c) {
-            this.DependencyGraph.n(a, b, c);
+            this.DependencyGraph.UpdateSheetIndexes(a, b, c);
             try {
                 this.Workbook.UpdateSheetIndexes(a, c);
                 foreach (IWorksheet3 sheet in Workbook3.Sheets) {
@@ -1385,7 +1385,7 @@ namespace GrapeCity.Documents.Excel {
             }
         }
         void ISheetViewState.UpdateReferences(string a, string b, string c, IDictionary<string, int> d) {
-            this.DependencyGraph.o(a, b, c, d);
+            this.DependencyGraph.UpdateReferences(a, b, c, d);
             try {
                 this.Workbook.UpdateReferences(a, b, c, d);
                 foreach (IWorksheet3 sheet in Workbook3.Sheets) {
@@ -1405,7 +1405,7 @@ namespace GrapeCity.Documents.Excel {
                 return;
             }
             if (a != null) {
-                this.DependencyGraph.p(a, b);
+                this.DependencyGraph.RenameReferences(a, b);
                 try {
                     this.Workbook.RenameReferences(a, b);
                 }
@@ -1426,14 +1426,14 @@ namespace GrapeCity.Documents.Excel {
             }
         }
         void ISheetViewState.CopyDefinedName(string a, string b, IWorksheet3 c, IWorksheet3 d) {
-            this.DependencyGraph.q(a, b, c, d);
+            this.DependencyGraph.CopyDefinedName(a, b, c, d);
         }
         void ISheetViewState.ReplaceSheetName(string a, string b) {
             if (a == b) {
                 return;
             }
             if (a != null)  {
-                this.DependencyGraph.s(a, b);
+                this.DependencyGraph.ReplaceSheetName(a, b);
                 try {
                     this.Workbook.ReplaceSheetName(a, b);
                     foreach (IWorksheet3 sheet in Workbook3.Sheets) {
@@ -1453,7 +1453,7 @@ namespace GrapeCity.Documents.Excel {
                 return;
             }
             if (a != null && b != null) {
-                this.DependencyGraph.t(a, b, c);
+                this.DependencyGraph.ReplaceReference(a, b, c);
                 try {
                     this.Workbook.ReplaceReference(a, b, c);
                     foreach (IWorksheet3 sheet in Workbook3.Sheets) {
@@ -1467,12 +1467,12 @@ namespace GrapeCity.Documents.Excel {
         }
         void ISheetViewState.RemoveSheetReferences(string a) {
             if (a != null) {
-                this.DependencyGraph.u(a);
+                this.DependencyGraph.RemoveSheetReferences(a);
             }
         }
         public void RemoveFormulaName(string a) {
             if (a != null) {
-                this.DependencyGraph.v(a);
+                this.DependencyGraph.RemoveFormulaName(a);
             }
         }
         bool ISheetViewState.IsRegistered(object a) {
@@ -1494,7 +1494,7 @@ namespace GrapeCity.Documents.Excel {
         /// returns n. Any other formula returns -1.
         /// </summary>
         int ISheetViewState.ResolveSheetIndex(int a, string b, string c) {
-            FunctionToken mc = this.DependencyGraph.b(a).Parsed.Root as FunctionToken;
+            FunctionToken mc = this.DependencyGraph.GetBody(a).Parsed.Root as FunctionToken;
             if (mc != null) {
                 if (string.Equals(mc.FunctionName, "SUBTOTAL", StringComparison.OrdinalIgnoreCase) && mc.Arguments.Count == 2) {
                     var c2 = mc.Arguments[0] as NumberToken;
@@ -1668,7 +1668,7 @@ namespace GrapeCity.Documents.Excel {
         /// sheet-qualified function, or through a defined name that leads there.
         /// </summary>
         public bool HasExternalRefs(IWorksheet3 a, int b) {
-            FormulaBody fim2 = this.DependencyGraph.b(b);
+            FormulaBody fim2 = this.DependencyGraph.GetBody(b);
             if (fim2 == null) {
                 return false;
             }
@@ -1798,7 +1798,7 @@ namespace GrapeCity.Documents.Excel {
         /// an error reference. Changed names are re-serialized, and all watches are refreshed.
         /// </summary>
         public void ShiftReferences(int[] indexMap) {
-            this.DependencyGraph.m(indexMap);
+            this.DependencyGraph.Remap(indexMap);
             foreach (var definedName in this.EnumerateDefinedNames()) {
                 if (definedName.Value != null) {
                     ArrayFormulaAnalyzer ast = definedName.Value as ArrayFormulaAnalyzer;
@@ -1860,7 +1860,7 @@ namespace GrapeCity.Documents.Excel {
         /// ("" when none), then names.
         /// </summary>
         public Dictionary<int, Dictionary<string, HashSet<string>>> GetReferencedNames() {
-            Dictionary<int, Dictionary<string, HashSet<string>>> result = this.DependencyGraph.k();
+            Dictionary<int, Dictionary<string, HashSet<string>>> result = this.DependencyGraph.GetReferencedNames();
             foreach (var definedName in this.EnumerateDefinedNames()) {
                 if (definedName.Value != null) {
                     ArrayFormulaAnalyzer ast = definedName.Value as ArrayFormulaAnalyzer;
@@ -1899,7 +1899,7 @@ namespace GrapeCity.Documents.Excel {
         {
             var results = new List<List<FormulaCell2>>();
             var indexList = new List<int>();
-            indexList.AddRange(this.DependencyGraph.l().ToList());
+            indexList.AddRange(this.DependencyGraph.GetReferencedSheets().ToList());
             indexList.AddRange(GetNameSheetIndexes().ToList());
             indexList.AddRange(this.GetWatchSheetIndexes().ToList());
             foreach (int eachIndex in indexList)
@@ -2075,8 +2075,8 @@ namespace GrapeCity.Documents.Excel {
             return resultOrdered;
         }
         public void ResolveDeferredRefs() {
-            for (int bug = 0; bug < this.DependencyGraph.m; bug++) {
-                FormulaBody j = this.DependencyGraph.b(bug);
+            for (int bug = 0; bug < this.DependencyGraph.Count; bug++) {
+                FormulaBody j = this.DependencyGraph.GetBody(bug);
                 if (j != null) {
                     ResolveSheetIndexes(j.Parsed);
                 }
@@ -2192,7 +2192,7 @@ namespace GrapeCity.Documents.Excel {
                         foreach (var v in idLsitDictEntry.Value)
                         {
                             IntervalList shareParentRange = dictEntry.Value.Clone();
-                            IntervalList childRangeIDDictEntryValue = v.a(idLsitDictEntry.Key, dictEntry.Key);
+                            IntervalList childRangeIDDictEntryValue = v.GetScope(idLsitDictEntry.Key, dictEntry.Key);
                             if (childRangeIDDictEntryValue != null)
                             {
                                 shareParentRange.IntersectWith(childRangeIDDictEntryValue);
@@ -2200,7 +2200,7 @@ namespace GrapeCity.Documents.Excel {
                                 {
                                     // Passing g = true keeps CalcAffected from treating small
                                     // relative offsets as "whole entry affected".
-                                    dependentsDictIDListVal.UnionWith(CalcAffected(dictEntry.Key, shareParentRange, idLsitDictEntry.Key, v.ivq.Clone(), v.ivo, v.ivn, true));
+                                    dependentsDictIDListVal.UnionWith(CalcAffected(dictEntry.Key, shareParentRange, idLsitDictEntry.Key, v.Cells.Clone(), v.Body, v.Id, true));
                                 }
                             }
                         }
@@ -2288,16 +2288,16 @@ namespace GrapeCity.Documents.Excel {
                                 // subTotalResults only reach formulas flagged
                                 // HasSubtotalOrAggregate. Other dependents of those ranges are not
                                 // invalidated by this path.
-                                if (v.ivo.HasSubtotalOrAggregate)
+                                if (v.Body.HasSubtotalOrAggregate)
                                 {
-                                    IntervalList result = v.a(omegaidDictEntry.Key, kv.Key);
+                                    IntervalList result = v.GetScope(omegaidDictEntry.Key, kv.Key);
                                     if (result != null)
                                     {
                                         IntervalList dependentsDictIDListValTemp = kv.Value.Clone();
                                         dependentsDictIDListValTemp.IntersectWith(result);
                                         if (!dependentsDictIDListValTemp.IsEmpty)
                                         {
-                                            dependentsDictIDListVal.UnionWith(CalcAffected(kv.Key, dependentsDictIDListValTemp, omegaidDictEntry.Key, v.ivq.Clone(), v.ivo, v.ivn));
+                                            dependentsDictIDListVal.UnionWith(CalcAffected(kv.Key, dependentsDictIDListValTemp, omegaidDictEntry.Key, v.Cells.Clone(), v.Body, v.Id));
                                         }
                                     }
                                 }
@@ -2466,13 +2466,13 @@ namespace GrapeCity.Documents.Excel {
                         foreach (var v in omegaidDictEntry.Value)
                         {
                             IntervalList changed = dictEntry.Value.Clone();
-                            IntervalList child = v.a(omegaidDictEntry.Key, dictEntry.Key);
+                            IntervalList child = v.GetScope(omegaidDictEntry.Key, dictEntry.Key);
                             if (child != null)
                             {
                                 changed.IntersectWith(child);
                                 if (!changed.IsEmpty)
                                 {
-                                    dependentsDictIDListVal.UnionWith(CalcAffected(dictEntry.Key, changed, omegaidDictEntry.Key, v.ivq.Clone(), v.ivo, v.ivn));
+                                    dependentsDictIDListVal.UnionWith(CalcAffected(dictEntry.Key, changed, omegaidDictEntry.Key, v.Cells.Clone(), v.Body, v.Id));
                                 }
                             }
                         }
@@ -2977,10 +2977,10 @@ namespace GrapeCity.Documents.Excel {
         }
 
         public ITableSpec GetCellRecord(int a) {
-            return this.DependencyGraph.b(a);
+            return this.DependencyGraph.GetBody(a);
         }
         public int GetNameId(string a, FormulaContext3 b) {
-            return this.DependencyGraph.c(a, b);
+            return this.DependencyGraph.GetId(a, b);
         }
         public void CalculateCell(SheetRange a) {
             string result = null;
@@ -3084,7 +3084,7 @@ namespace GrapeCity.Documents.Excel {
                     calcInfo.State = CalcState.Calculating;
                     ri.Sheet.SetFormulaAt(ri.Column, ri.FormulaIndex, calcInfo);
                 }
-                FormulaBody murphyOperatorWizardModel = DependencyGraph.b(calcInfo.Index);
+                FormulaBody murphyOperatorWizardModel = DependencyGraph.GetBody(calcInfo.Index);
 
                 CellRange4 incepPage = CellRange4.Empty;
                 // For an array formula the result must be placed inside the array block that holds
@@ -3095,11 +3095,11 @@ namespace GrapeCity.Documents.Excel {
                 {
                     if (this.IsInBatch)
                     {
-                        incepPage = ri.Sheet.gq(ri.Row, ri.Column);
+                        incepPage = ri.Sheet.GetArea(ri.Row, ri.Column);
                     }
                     else
                     {
-                        foreach (CellRange4 incheckoutpage in ri.Sheet.gq(calcInfo.Index))
+                        foreach (CellRange4 incheckoutpage in ri.Sheet.GetArea(calcInfo.Index))
                         {
                             if (incheckoutpage.ContainsCell(ri.Column, ri.Row))
                             {
@@ -3130,7 +3130,7 @@ namespace GrapeCity.Documents.Excel {
                 // nodes, only element [0,0] is kept and it is written as an ordinary single value.
                 if (murphyOperatorWizardModel.IsDynamicArray)
                 {
-                    defferedCall = ri.Sheet.dd.ji(calcInfo.Index, ri.Row, ri.Column, out isAsyncWait, flag, null);
+                    defferedCall = ri.Sheet.Calculator.GetCellMatrix(calcInfo.Index, ri.Row, ri.Column, out isAsyncWait, flag, null);
                     if (!murphyOperatorWizardModel.HasMarkedNodes)
                     {
                         hyperlinkCall = defferedCall[0, 0];
@@ -3138,7 +3138,7 @@ namespace GrapeCity.Documents.Excel {
                     }
                 }
                 else {
-                    hyperlinkCall = ri.Sheet.dd.jh(calcInfo.Index, ri.Row, ri.Column, incepPage, out isAsyncWait, flag, null);
+                    hyperlinkCall = ri.Sheet.Calculator.GetCellCalcValue(calcInfo.Index, ri.Row, ri.Column, incepPage, out isAsyncWait, flag, null);
                 }
                 if (!this.calcOverflow)
                 {
@@ -3317,7 +3317,7 @@ namespace GrapeCity.Documents.Excel {
                 jb = Workbook[jl.First];
             }
             else {
-                jb = Workbook3.Sheets[jl.Second].dd.Workbook[jl.First];
+                jb = Workbook3.Sheets[jl.Second].Calculator.Workbook[jl.First];
             }
             ArrayFormulaAnalyzer jc;
             if (jb.Value != null) {
@@ -3411,7 +3411,7 @@ namespace GrapeCity.Documents.Excel {
             }
         }
         public void ResetCache() {
-            this.DependencyGraph.j();
+            this.DependencyGraph.ClearCaches();
         }
         /// <summary>
         /// Called when input changes mid-calculation. Cells still on calcStack are switched to

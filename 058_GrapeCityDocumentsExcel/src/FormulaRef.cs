@@ -128,11 +128,11 @@ namespace GrapeCity.Documents.Excel
 			if (formula == null)
 			{
 				// The name is upper-cased with the workbook culture for a case-insensitive lookup.
-				found = state.FindName(localName.ToUpper(state.Sheet.Workbook.Culture));
+				found = state.FindName(localName.ToUpper(state.Sheet.Workbook.Culture.cc));
 			}
 			else if (formula.Root.Results.Count == 0)
 			{
-				found = state.FindName(localName.ToUpper(state.Sheet.Workbook.Culture));
+				found = state.FindName(localName.ToUpper(state.Sheet.Workbook.Culture.cc));
 			}
 			if (found != null)
 			{

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				// Monitor.Enter with a ref flag sets lockTaken only when the lock is actually
 				// acquired, so Dispose releases only a lock this scope holds.
-				System.Threading.Monitor.Enter(engine.CalcAffected, ref this.lockTaken);
+				System.Threading.Monitor.Enter(engine.SyncRoot, ref this.lockTaken);
 			}
 		}
 
@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel
 			// The disposed flag makes repeated Dispose calls do nothing, so the lock and thread
 			// reset happen once.
 			if (this.disposed) return;
-			if (this.lockTaken) System.Threading.Monitor.Exit(engine.CalcAffected);
+			if (this.lockTaken) System.Threading.Monitor.Exit(engine.SyncRoot);
 			engine.ResetThread();
 			this.disposed = true;
 		}

@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (this.formulaRef.Formula == null)
                 {
-                    var fn = context.FindName(this.Name.ToUpper(context.Sheet.Workbook.cn));
+                    var fn = context.FindName(this.Name.ToUpper(context.Sheet.Workbook.Culture.cc));
                     if (fn != null)
                     {
                         // A name bound to a lambda forwards the pending argument lists to that
@@ -169,15 +169,15 @@ namespace GrapeCity.Documents.Excel
         }
         public override double EvaluateNumber(EvalContext context)
         {
-            return this.Evaluate(context).pr(context);
+            return this.Evaluate(context).EvaluateNumber(context);
         }
         public override string EvaluateText(EvalContext context)
         {
-            return this.Evaluate(context).ps(context);
+            return this.Evaluate(context).EvaluateText(context);
         }
         public override bool EvaluateLogical(EvalContext context)
         {
-            return this.Evaluate(context).pt(context);
+            return this.Evaluate(context).EvaluateBool(context);
         }
     }
 
@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
         bool isValueOnly = false;
-        ArrayKind cache = ArrayKind.None;
+        ArrayKind cache = ArrayKind.Single;
         public ArrayKind Cache
         {
             get { return this.cache; }
@@ -780,7 +780,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             CalcReferenceBase rrx1;
-            if (this.Cache != ArrayKind.None)
+            if (this.Cache != ArrayKind.Single)
             {
                 rrx1 = this.EvaluateArrayFormula(context);
             }
@@ -888,7 +888,7 @@ namespace GrapeCity.Documents.Excel
                 // current scope. Any other argument gives FALSE.
                 if (this.Arguments.Items is List<Argument> kts && kts[0] is NamedReference named)
                 {
-                    rr.OnLogical(context.IsBlankName(named.Name.ToUpper(context.Sheet.Workbook.cn)));
+                    rr.OnLogical(context.IsBlankName(named.Name.ToUpper(context.Sheet.Workbook.Culture.cc)));
                 }
             }
             return rr;
@@ -974,12 +974,12 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    rr = rvH.pr(context);
+                    rr = rvH.EvaluateNumber(context);
                 }
             }
             else if (this.Function is Functions.fzk)
             {
-                rr = this.EvaluateIsOmitted(context).pr(context);
+                rr = this.EvaluateIsOmitted(context).EvaluateNumber(context);
             }
             else
             {
@@ -1135,17 +1135,17 @@ namespace GrapeCity.Documents.Excel
             }
             else if (typeof(T) == typeof(double))
             {
-                var tPos = (T)(object)rx.pr(context);
+                var tPos = (T)(object)rx.EvaluateNumber(context);
                 return tPos;
             }
             else if (typeof(T) == typeof(string))
             {
-                var tPos = (T)(object)rx.ps(context);
+                var tPos = (T)(object)rx.EvaluateText(context);
                 return tPos;
             }
             else if (typeof(T) == typeof(bool))
             {
-                var tPos = (T)(object)rx.pt(context);
+                var tPos = (T)(object)rx.EvaluateBool(context);
                 return tPos;
             }
             else if (typeof(T) == typeof(CalcValue))
@@ -1185,12 +1185,12 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    rr = rvH.ps(context);
+                    rr = rvH.EvaluateText(context);
                 }
             }
             else if (this.Function is Functions.fzk)
             {
-                rr = this.EvaluateIsOmitted(context).ps(context);
+                rr = this.EvaluateIsOmitted(context).EvaluateText(context);
             }
             else
             {
@@ -1237,12 +1237,12 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    rr = rvH.pt(context);
+                    rr = rvH.EvaluateBool(context);
                 }
             }
             else if (this.Function is Functions.fzk)
             {
-                rr = this.EvaluateIsOmitted(context).pt(context);
+                rr = this.EvaluateIsOmitted(context).EvaluateBool(context);
             }
             else
             {
@@ -1353,11 +1353,11 @@ namespace GrapeCity.Documents.Excel
         }
         public override bool EvaluateLogical(EvalContext context, ArgumentReader reader)
         {
-            return this.Invoke(context, reader).pt(context);
+            return this.Invoke(context, reader).EvaluateBool(context);
         }
         public override string EvaluateText(EvalContext context, ArgumentReader reader)
         {
-            return this.Invoke(context, reader).ps(context);
+            return this.Invoke(context, reader).EvaluateText(context);
         }
         public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader reader)
         {
@@ -1369,7 +1369,7 @@ namespace GrapeCity.Documents.Excel
         }
         protected override double EvaluateNumber(EvalContext context, ArgumentReader reader)
         {
-            return this.Invoke(context, reader).pr(context);
+            return this.Invoke(context, reader).EvaluateNumber(context);
         }
 
         private CalcReferenceBase Invoke(EvalContext context, ArgumentReader reader)
@@ -1390,7 +1390,7 @@ namespace GrapeCity.Documents.Excel
             {
                 var vn = this.ParameterNames2[i];
                 var rvc = reader.EvaluateAt(context, i);
-                rv.Add(vn.ToUpper(context.Sheet.Workbook.cn), rvc);
+                rv.Add(vn.ToUpper(context.Sheet.Workbook.Culture.cc), rvc);
             }
             context.PushScope(rv);
             // If the body is itself a lambda, its scope stays pushed and the inner lambda is
@@ -1489,7 +1489,7 @@ namespace GrapeCity.Documents.Excel
                 // A missing value binds the name to a reset range.
                 if (l1[i + 1] == null) { rr = new CalcRange(context.Context, true); rr.OnReset(); }
                 else rr = l1[i + 1].Evaluate(context);
-                this.Variables.Add(nm.ToUpper(context.Sheet.Workbook.cn), rr);
+                this.Variables.Add(nm.ToUpper(context.Sheet.Workbook.Culture.cc), rr);
             }
         }
     }

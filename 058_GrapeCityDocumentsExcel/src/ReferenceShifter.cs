@@ -177,13 +177,13 @@ namespace GrapeCity.Documents.Excel
                 {
                     var body = new FormulaBody(calcSheet.Workbook.CalcEngine as FormulaEngine, formula.ToString(), FormulaContext3.DynamicArray, false);
                     entry = new FormulaEntry(0, body);
-                    entry.b(new List<ReferenceBinding>());
+                    entry.SetBindings(new List<ReferenceBinding>());
                 }
 
                 // Clone the range so the per-operation steps can cut and translate it without
                 // changing the provider's own range. The provider also serves as the Anchor of the
                 // result.
-                entry.ivq = provider.Range.Clone();
+                entry.Cells = provider.Range.Clone();
 
                 var sheetEntries = new Dictionary<IWorksheet3, List<FormulaEntry>>();
                 switch (operation)
@@ -357,8 +357,8 @@ namespace GrapeCity.Documents.Excel
             {
                 // The cut-off uses the furthest column of the formula's range or of its scope,
                 // whichever is larger. An edit to the right of both cannot affect this formula.
-                var lastColumn = localFormula.ivq.Bounds.EndColumn;
-                var scope = localFormula.a(calcSheet, sourceSheet);
+                var lastColumn = localFormula.Cells.Bounds.EndColumn;
+                var scope = localFormula.GetScope(calcSheet, sourceSheet);
                 noScope = scope == null;
                 if (!noScope)
                     lastColumn = Math.Max(lastColumn, scope.Bounds.EndColumn);
@@ -375,10 +375,10 @@ namespace GrapeCity.Documents.Excel
                 foreach (var group in groups)
                     merged.UnionWith(group);
 
-                localFormula.ivq = merged;
+                localFormula.Cells = merged;
                 // An entry with a null list tells GetSelectionUpdates to drop the formula from
                 // this sheet.
-                if (localFormula.ivq.IsEmpty) //update this local formula's target range, if it's empty, the local formula will depose
+                if (localFormula.Cells.IsEmpty) //update this local formula's target range, if it's empty, the local formula will depose
                 {
                     entries = null;
                     result.Add(calcSheet, entries);
@@ -395,7 +395,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // On another sheet, a formula with no scope on the edited sheet is unaffected and
                 // produces nothing.
-                var scope = localFormula.a(calcSheet, sourceSheet);
+                var scope = localFormula.GetScope(calcSheet, sourceSheet);
                 if (scope == null)
                     return result;
 
@@ -429,8 +429,8 @@ namespace GrapeCity.Documents.Excel
 
             if (sourceSheet == calcSheet)
             {
-                var lastRow = localFormula.ivq.Bounds.EndRow;
-                var scope = localFormula.a(calcSheet, sourceSheet);
+                var lastRow = localFormula.Cells.Bounds.EndRow;
+                var scope = localFormula.GetScope(calcSheet, sourceSheet);
                 noScope = scope == null;
                 if (!noScope)
                     lastRow = Math.Max(lastRow, scope.Bounds.EndRow);
@@ -445,8 +445,8 @@ namespace GrapeCity.Documents.Excel
                 foreach (var group in groups)
                     merged.UnionWith(group);
 
-                localFormula.ivq = merged;
-                if (localFormula.ivq.IsEmpty) //update this local formula's target range, if it's empty, the local formula will depose
+                localFormula.Cells = merged;
+                if (localFormula.Cells.IsEmpty) //update this local formula's target range, if it's empty, the local formula will depose
                 {
                     entries = null;
                     result.Add(calcSheet, entries);
@@ -461,7 +461,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                var scope = localFormula.a(calcSheet, sourceSheet);
+                var scope = localFormula.GetScope(calcSheet, sourceSheet);
                 if (scope == null)
                     return result;
 
@@ -509,9 +509,9 @@ namespace GrapeCity.Documents.Excel
 
             if (sourceSheet == calcSheet)
             {
-                var calcRange = localFormula.ivq;
+                var calcRange = localFormula.Cells;
 
-                var scope = localFormula.a(calcSheet, sourceSheet);
+                var scope = localFormula.GetScope(calcSheet, sourceSheet);
                 noScope = scope == null;
 
                 // When the formula's own range misses the area, the formula can still be affected
@@ -531,11 +531,11 @@ namespace GrapeCity.Documents.Excel
                 foreach (var group in groups)
                     merged.UnionWith(group);
 
-                localFormula.ivq = merged;
+                localFormula.Cells = merged;
 
                 // An empty range after shifting means the formula covered only deleted cells, and
                 // it is dropped.
-                if (localFormula.ivq.IsEmpty) //update this local formula's target range, if it's empty, the local formula will depose
+                if (localFormula.Cells.IsEmpty) //update this local formula's target range, if it's empty, the local formula will depose
                 {
                     entries = null;
                     result.Add(calcSheet, entries);
@@ -550,7 +550,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                var scope = localFormula.a(calcSheet, sourceSheet);
+                var scope = localFormula.GetScope(calcSheet, sourceSheet);
                 if (scope == null)
                     return result;
 
@@ -587,9 +587,9 @@ namespace GrapeCity.Documents.Excel
             int rowOffset = targetRange.Row - sourceRange.Row;
             int columnOffset = targetRange.Column - sourceRange.Column;
 
-            var calcRange = localFormula.ivq;
-            var sourceScope = localFormula.a(calcSheet, sourceSheet);
-            var targetScope = localFormula.a(calcSheet, targetSheet);
+            var calcRange = localFormula.Cells;
+            var sourceScope = localFormula.GetScope(calcSheet, sourceSheet);
+            var targetScope = localFormula.GetScope(calcSheet, targetSheet);
             // A formula is covered when its scope on a sheet touches the cut source or target
             // there. Only covered formulas need their references rewritten. Uncovered ones only
             // move their range.
@@ -653,7 +653,7 @@ namespace GrapeCity.Documents.Excel
                     // Each anchor is a reference region of the formula, relative to the formula
                     // cell. All anchors have to agree on how a cell is classified. That is why the
                     // groups of all anchors are intersected later.
-                    var anchors = localFormula.ivo.GetPrimaryRanges(calcSheet, sourceSheet);
+                    var anchors = localFormula.Body.GetPrimaryRanges(calcSheet, sourceSheet);
                     if (anchors.Any())
                     {
                         // index gives each region a distinct run value, so regions are only merged
@@ -1378,9 +1378,9 @@ namespace GrapeCity.Documents.Excel
 
                     // calcRange is the same object as localFormula.ivq, so the cached bounds have
                     // to be refreshed after the in-place edits above.
-                    localFormula.ivq.InvalidateBounds();
+                    localFormula.Cells.InvalidateBounds();
 
-                    localFormula.f();
+                    localFormula.Reset();
 
                     AddEntry(result, calcSheet, localFormula);
                 }
@@ -1388,7 +1388,7 @@ namespace GrapeCity.Documents.Excel
             else if (sourceCovered | targetCovered)
             {
                 var originalRange = calcRange.Clone();
-                var anchors = localFormula.ivo.GetPrimaryRanges(calcSheet, sourceSheet);
+                var anchors = localFormula.Body.GetPrimaryRanges(calcSheet, sourceSheet);
                 if (anchors.Any())
                 {
                     var index = 1;
@@ -1935,7 +1935,7 @@ namespace GrapeCity.Documents.Excel
                 for (var i = pair.Value.Count - 1; i >= 1; i--)
                 {
                     var entry = pair.Value[i];
-                    if (entry.ivq.IsEmpty)
+                    if (entry.Cells.IsEmpty)
                     {
                         pair.Value.RemoveAt(i);
                         continue;
@@ -1944,9 +1944,9 @@ namespace GrapeCity.Documents.Excel
                     for (var j = i - 1; j >= 0; j--)
                     {
                         var other = pair.Value[j];
-                        if (entry.ivo == other.ivo || entry.ivo.FormulaTextValue == other.ivo.FormulaTextValue)
+                        if (entry.Body == other.Body || entry.Body.FormulaTextValue == other.Body.FormulaTextValue)
                         {
-                            entry.ivq.UnionWith(other.ivq);
+                            entry.Cells.UnionWith(other.Cells);
                             pair.Value.RemoveAt(j);
                             i--;
                         }
@@ -1992,8 +1992,8 @@ namespace GrapeCity.Documents.Excel
         Dictionary<IWorksheet3, List<FormulaEntry>> UpdateCopy(IWorksheet3 sourceSheet, IWorksheet3 targetSheet, IWorksheet3 calcSheet, CellRange4 sourceRange, CellRange4 targetRange, FormulaEntry localFormula)
         {
             var result = new Dictionary<IWorksheet3, List<FormulaEntry>>();
-            bool sourceInRange = sourceSheet == calcSheet && localFormula.ivq.Intersects(sourceRange);
-            bool targetInRange = targetSheet == calcSheet && localFormula.ivq.Intersects(targetRange);
+            bool sourceInRange = sourceSheet == calcSheet && localFormula.Cells.Intersects(sourceRange);
+            bool targetInRange = targetSheet == calcSheet && localFormula.Cells.Intersects(targetRange);
             if (sourceInRange || targetInRange)
             {
                 var rowOffset = targetRange.Row - sourceRange.Row;
@@ -2003,7 +2003,7 @@ namespace GrapeCity.Documents.Excel
                 if (sourceSheet == targetSheet)
                 {
                     bool separate = true;
-                    var copied = localFormula.ivq.Clone();
+                    var copied = localFormula.Cells.Clone();
                     copied.KeepOnly(sourceRange);
 
                     // Source and target both touch the formula. If the shifted copy overlaps the
@@ -2016,13 +2016,13 @@ namespace GrapeCity.Documents.Excel
                         {
                             var shifted = copied.Clone();
                             shifted.Translate(rowOffset, columnOffset, 0, 0);
-                            shifted.IntersectWith(localFormula.ivq);
+                            shifted.IntersectWith(localFormula.Cells);
                             if (shifted.IsEmpty)
                                 separate = true;
                             else
                             {
                                 copied.Translate(rowOffset, columnOffset, 0, 0);
-                                localFormula.ivq.UnionWith(copied);
+                                localFormula.Cells.UnionWith(copied);
 
                                 // For a copy without overlap, target cells that the shifted copy
                                 // does not fill are overwritten by the paste, so they are removed
@@ -2033,7 +2033,7 @@ namespace GrapeCity.Documents.Excel
                                     uncovered.AddRegion(sourceRange);
                                     uncovered.Translate(rowOffset, columnOffset, 0, 0);
                                     uncovered.ExceptWith(copied);
-                                    localFormula.ivq.ExceptWith(uncovered);
+                                    localFormula.Cells.ExceptWith(uncovered);
                                 }
                             }
                         }
@@ -2047,21 +2047,21 @@ namespace GrapeCity.Documents.Excel
                             {
                                 var shifted = copied.Clone();
                                 shifted.Translate(rowOffset, columnOffset, 0, 0);
-                                shifted.IntersectWith(localFormula.ivq);
+                                shifted.IntersectWith(localFormula.Cells);
 
                                 if (shifted.IsEmpty)
                                 {
                                     // A separate entry reuses the same formula body. ApplyPattern
                                     // places the copied cells into the target, which also lets the
                                     // paste repeat when the target is larger than the source.
-                                    var entry = new FormulaEntry(localFormula.ivn, localFormula.ivo);
-                                    copied.ApplyPattern(sourceRange, targetRange, entry.ivq);
+                                    var entry = new FormulaEntry(localFormula.Id, localFormula.Body);
+                                    copied.ApplyPattern(sourceRange, targetRange, entry.Cells);
                                     entries.Add(entry);
                                 }
                                 else
                                 {
                                     copied.Translate(rowOffset, columnOffset, 0, 0);
-                                    localFormula.ivq.UnionWith(copied);
+                                    localFormula.Cells.UnionWith(copied);
                                 }
                             }
                         }
@@ -2069,14 +2069,14 @@ namespace GrapeCity.Documents.Excel
                         {
                             // The paste overwrites the target cells. If the formula covered
                             // nothing else, it is removed from this sheet.
-                            localFormula.ivq.TryClearRegion(targetRange);
-                            if (localFormula.ivq.IsEmpty)
+                            localFormula.Cells.TryClearRegion(targetRange);
+                            if (localFormula.Cells.IsEmpty)
                                 entries.Clear();
 
                             if (!copied.IsEmpty)
                             {
-                                var entry = new FormulaEntry(localFormula.ivn, localFormula.ivo);
-                                copied.ApplyPattern(sourceRange, targetRange, entry.ivq);
+                                var entry = new FormulaEntry(localFormula.Id, localFormula.Body);
+                                copied.ApplyPattern(sourceRange, targetRange, entry.Cells);
                                 entries.Add(entry);
                             }
                         }
@@ -2086,21 +2086,21 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Cross-sheet copy from this sheet: the copied cells get a new entry on the
                     // target sheet, and the original is not changed.
-                    var copied = localFormula.ivq.Clone();
+                    var copied = localFormula.Cells.Clone();
                     copied.KeepOnly(sourceRange);
 
                     if (!copied.IsEmpty)
                     {
-                        var entry = new FormulaEntry(localFormula.ivn, localFormula.ivo);
+                        var entry = new FormulaEntry(localFormula.Id, localFormula.Body);
 
-                        copied.ApplyPattern(sourceRange, targetRange, entry.ivq);
+                        copied.ApplyPattern(sourceRange, targetRange, entry.Cells);
                         result.Add(targetSheet, new List<FormulaEntry> { entry });
                     }
                 }
                 else
                 {
-                    localFormula.ivq.TryClearRegion(targetRange);
-                    if (localFormula.ivq.IsEmpty)
+                    localFormula.Cells.TryClearRegion(targetRange);
+                    if (localFormula.Cells.IsEmpty)
                         entries.Clear();
                 }
 
@@ -2123,7 +2123,7 @@ namespace GrapeCity.Documents.Excel
             var firstColumn = ranges[0].Start;
 
             var engine = calcSheet.Workbook.CalcEngine as FormulaEngine;
-            var formula = new FormulaBody(engine, localFormula.ivo.FormulaTextValue, localFormula.ivo.Kind, true);
+            var formula = new FormulaBody(engine, localFormula.Body.FormulaTextValue, localFormula.Body.Kind, true);
 
             switch (operation)
             {
@@ -2154,11 +2154,11 @@ namespace GrapeCity.Documents.Excel
             if (!invalid)
             {
                 var id = engine.CalculateFormula(formula.FormulaTextValue, new IntPair { First = firstRow, Second = firstColumn }, false, true, false, false, FormulaContext3.General);
-                var body = engine.DependencyGraph.b(id);
+                var body = engine.DependencyGraph.GetBody(id);
                 entry = new FormulaEntry(id, body);
             }
 
-            entry.ivq = ranges;
+            entry.Cells = ranges;
             return entry;
         }
 
@@ -2312,10 +2312,10 @@ namespace GrapeCity.Documents.Excel
             var end = start + count;
 
             var bounds = new HashSet<int>();
-            var scope = localFormula.a(calcSheet, sourceSheet);
+            var scope = localFormula.GetScope(calcSheet, sourceSheet);
             if (scope != null && !scope.IsEmpty)
             {
-                var anchors = localFormula.ivo.GetPrimaryRanges(calcSheet, sourceSheet);
+                var anchors = localFormula.Body.GetPrimaryRanges(calcSheet, sourceSheet);
                 if (anchors != null)
                 {
                     foreach (var anchor in anchors)
@@ -2344,7 +2344,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
 
-                var offsets = localFormula.ivo.GetOffsetRanges(calcSheet, sourceSheet);
+                var offsets = localFormula.Body.GetOffsetRanges(calcSheet, sourceSheet);
                 if (offsets != null)
                 {
                     foreach (var offset in offsets)
@@ -2399,16 +2399,16 @@ namespace GrapeCity.Documents.Excel
                     }, true);
             }
 
-            var calcRange = localFormula.ivq;
+            var calcRange = localFormula.Cells;
 
             // An edit at column 0 leaves the fixed-span part of the range unchanged, so that part
             // is kept whole as its own group.
             if (start == 0)
             {
-                var fixedPart = localFormula.ivq.ToFixedSpan();
+                var fixedPart = localFormula.Cells.ToFixedSpan();
                 if (!fixedPart.IsEmpty)
                 {
-                    var rest = localFormula.ivq.Clone();
+                    var rest = localFormula.Cells.Clone();
                     rest.ExceptWith(fixedPart);
                     calcRange = rest;
                     result.Add(fixedPart);
@@ -2427,7 +2427,7 @@ namespace GrapeCity.Documents.Excel
                 if (start > 0)
                 {
                     extra = runs.Clone();
-                    extra.IntersectWithRanges(localFormula.ivq.ToFixedSpan());
+                    extra.IntersectWithRanges(localFormula.Cells.ToFixedSpan());
                     var tail = new CellRange4 { Row = 0, Column = int.MaxValue - count, RowCount = int.MaxValue, ColumnCount = count };
                     extra.RemoveRegion(tail);
                 }
@@ -2470,10 +2470,10 @@ namespace GrapeCity.Documents.Excel
             var end = start + count;
 
             var bounds = new HashSet<int>();
-            var scope = localFormula.a(calcSheet, sourceSheet);
+            var scope = localFormula.GetScope(calcSheet, sourceSheet);
             if (scope != null && !scope.IsEmpty)
             {
-                foreach (var anchor in localFormula.ivo.GetPrimaryRanges(calcSheet, sourceSheet))
+                foreach (var anchor in localFormula.Body.GetPrimaryRanges(calcSheet, sourceSheet))
                 {
                     if (anchor.Column >= 0)
                     {
@@ -2496,7 +2496,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
 
-                foreach (var offset in localFormula.ivo.GetOffsetRanges(calcSheet, sourceSheet))
+                foreach (var offset in localFormula.Body.GetOffsetRanges(calcSheet, sourceSheet))
                 {
                     if (offset.FirstRow >= 0)
                     {
@@ -2547,14 +2547,14 @@ namespace GrapeCity.Documents.Excel
             var runs = new RunList<int>(0, false);
             runs.Add(run, true);
 
-            var calcRange = localFormula.ivq;
+            var calcRange = localFormula.Cells;
 
             if (start == 0)
             {
-                var unbounded = localFormula.ivq.FilterUnbounded();
+                var unbounded = localFormula.Cells.FilterUnbounded();
                 if (!unbounded.IsEmpty)
                 {
-                    var rest = localFormula.ivq.Clone();
+                    var rest = localFormula.Cells.Clone();
                     rest.ExceptWith(unbounded);
                     calcRange = rest;
                     result.Add(unbounded);
@@ -2570,7 +2570,7 @@ namespace GrapeCity.Documents.Excel
                 if (start > 0)
                 {
                     extra = runs.Clone();
-                    extra.IntersectWithRanges(localFormula.ivq.FilterUnbounded());
+                    extra.IntersectWithRanges(localFormula.Cells.FilterUnbounded());
                     var tail = new CellRange4 { Row = int.MaxValue - count, Column = 0, RowCount = count, ColumnCount = int.MaxValue };
                     extra.RemoveRegion(tail);
                 }
@@ -2616,10 +2616,10 @@ namespace GrapeCity.Documents.Excel
             var runs = new RunList<int>();
             var hasReferences = false;
 
-            var scope = localFormula.a(calcSheet, sourceSheet);
+            var scope = localFormula.GetScope(calcSheet, sourceSheet);
             if (scope != null && !scope.IsEmpty)
             {
-                var anchors = localFormula.ivo.GetPrimaryRanges(calcSheet, sourceSheet);
+                var anchors = localFormula.Body.GetPrimaryRanges(calcSheet, sourceSheet);
                 if (anchors.Count > 0)
                 {
                     hasReferences = true;
@@ -2800,18 +2800,18 @@ namespace GrapeCity.Documents.Excel
 
                 // Offset references add no regions of their own, but they stop ShiftDeletedCells
                 // from dropping partly deleted columns.
-                if (localFormula.ivo.GetOffsetRanges(calcSheet, sourceSheet).Count > 0)
+                if (localFormula.Body.GetOffsetRanges(calcSheet, sourceSheet).Count > 0)
                 {
                     hasReferences = true;
                 }
             }
 
-            var remaining = localFormula.ivq.Clone();
+            var remaining = localFormula.Cells.Clone();
             remaining.KeepOnly(area);
 
             if (deleting)
             {
-                var removed = localFormula.ivq.Clone();
+                var removed = localFormula.Cells.Clone();
                 removed.KeepOnly(new CellRange4 { Row = row, Column = column, RowCount = rowCount, ColumnCount = columnCount });
 
                 // Deleted cells get their own region so their formula can be removed separately.
@@ -2833,7 +2833,7 @@ namespace GrapeCity.Documents.Excel
 
             all.Overlay(runs);
 
-            var calcRange = localFormula.ivq;
+            var calcRange = localFormula.Cells;
 
             // An edit at the first column or row leaves the fixed or open-ended part of the range
             // unchanged, so it is split off whole.
@@ -2841,12 +2841,12 @@ namespace GrapeCity.Documents.Excel
             {
                 if (column == 0)
                 {
-                    var fixedPart = localFormula.ivq.ToFixedSpan();
+                    var fixedPart = localFormula.Cells.ToFixedSpan();
                     fixedPart.KeepOnly(area);
 
                     if (!fixedPart.IsEmpty)
                     {
-                        var rest = localFormula.ivq.Clone();
+                        var rest = localFormula.Cells.Clone();
                         rest.ExceptWith(fixedPart);
                         calcRange = rest;
                         result.Add(fixedPart);
@@ -2855,12 +2855,12 @@ namespace GrapeCity.Documents.Excel
             }
             else if (row == 0)
             {
-                var unbounded = localFormula.ivq.FilterUnbounded();
+                var unbounded = localFormula.Cells.FilterUnbounded();
                 unbounded.KeepOnly(area);
 
                 if (!unbounded.IsEmpty)
                 {
-                    var rest = localFormula.ivq.Clone();
+                    var rest = localFormula.Cells.Clone();
                     rest.ExceptWith(unbounded);
                     calcRange = rest;
                     result.Add(unbounded);
@@ -2981,7 +2981,7 @@ namespace GrapeCity.Documents.Excel
                         for (var i = ranges.Count - 1; i >= 0; i--)
                         {
                             var span = ranges[i];
-                            for (var k = span.Formats.f - 1; k >= 0; k--)
+                            for (var k = span.Formats.Count - 1; k >= 0; k--)
                             {
                                 var rowSpan = span.Formats[k];
                                 if (rowSpan.Start == 0 && rowSpan.End == int.MaxValue)
@@ -2989,10 +2989,10 @@ namespace GrapeCity.Documents.Excel
                                 if (!((rowSpan.Start >= row && rowSpan.Start < row + rowCount) || (rowSpan.End > row && rowSpan.End <= row + rowCount)))
                                     continue;
 
-                                span.Formats.k(k);
+                                span.Formats.RemoveAt(k);
                             }
 
-                            if (span.Formats.f == 0)
+                            if (span.Formats.Count == 0)
                                 ranges.RemoveRange(i, 1);
                         }
 
@@ -3073,7 +3073,7 @@ namespace GrapeCity.Documents.Excel
 
                 var engine = calcSheet.Workbook.CalcEngine as FormulaEngine;
 
-                var formula = new FormulaBody(engine, localFormula.ivo.FormulaTextValue, localFormula.ivo.Kind, true);
+                var formula = new FormulaBody(engine, localFormula.Body.FormulaTextValue, localFormula.Body.Kind, true);
 
                 switch (operation)
                 {
@@ -3092,14 +3092,14 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 var id = engine.CalculateFormula(formula.FormulaTextValue, new IntPair { First = row, Second = column }, false, true, false, false, FormulaContext3.General);
-                var body = engine.DependencyGraph.b(id);
+                var body = engine.DependencyGraph.GetBody(id);
 
                 // Groups whose rewritten formula does not parse are dropped, so their cells lose
                 // the formula.
                 if (body.Parsed != null)
                 {
                     var entry = new FormulaEntry(id, body);
-                    entry.ivq = group;
+                    entry.Cells = group;
                     entries.Add(entry);
                 }
             }
@@ -3112,9 +3112,9 @@ namespace GrapeCity.Documents.Excel
                 var merged = false;
                 foreach (var existing in distinct)
                 {
-                    if (entry.ivo == existing.ivo)
+                    if (entry.Body == existing.Body)
                     {
-                        existing.ivq.UnionWith(entry.ivq);
+                        existing.Cells.UnionWith(entry.Cells);
                         merged = true;
                         break;
                     }
@@ -3139,7 +3139,7 @@ namespace GrapeCity.Documents.Excel
                 var firstRow = group[0].Formats[0].Start;
                 var firstColumn = group[0].Start;
                 var engine = calcSheet.Workbook.CalcEngine as FormulaEngine;
-                var formula = new FormulaBody(engine, localFormula.ivo.FormulaTextValue, localFormula.ivo.Kind, true);
+                var formula = new FormulaBody(engine, localFormula.Body.FormulaTextValue, localFormula.Body.Kind, true);
                 var shiftedRow = firstRow;
                 var shiftedColumn = firstColumn;
                 if (!deleting)
@@ -3169,11 +3169,11 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 var id = engine.CalculateFormula(formula.FormulaTextValue, new IntPair { First = firstRow, Second = firstColumn }, false, true, false, false, FormulaContext3.General);
-                var body = engine.DependencyGraph.b(id);
+                var body = engine.DependencyGraph.GetBody(id);
                 if (body.Parsed != null)
                 {
                     var entry = new FormulaEntry(id, body);
-                    entry.ivq = group;
+                    entry.Cells = group;
                     entries.Add(entry);
                 }
             }
@@ -3184,9 +3184,9 @@ namespace GrapeCity.Documents.Excel
                 var merged = false;
                 foreach (var existing in distinct)
                 {
-                    if (entry.ivo == existing.ivo)
+                    if (entry.Body == existing.Body)
                     {
-                        existing.ivq.UnionWith(entry.ivq);
+                        existing.Cells.UnionWith(entry.Cells);
                         merged = true;
                         break;
                     }
@@ -3213,8 +3213,8 @@ namespace GrapeCity.Documents.Excel
                 foreach (var entry in entryLists[0])
                 {
                     var path = new FormulaPath();
-                    path.Range = entry.ivq.Clone();
-                    path.c.Add(entry.ivo);
+                    path.Range = entry.Cells.Clone();
+                    path.c.Add(entry.Body);
                     result.Add(path);
                 }
 
@@ -3225,7 +3225,7 @@ namespace GrapeCity.Documents.Excel
                     foreach (var existing in result)
                     {
                         var range = existing.Range.Clone();
-                        var other = entry.ivq.Clone();
+                        var other = entry.Cells.Clone();
                         range.IntersectWith(other);
 
                         if (!range.IsEmpty)
@@ -3235,7 +3235,7 @@ namespace GrapeCity.Documents.Excel
                             var formulas = existing.GetFormulas(sheet);
                             if (formulas != null)
                                 path.c.AddRange(formulas);
-                            path.c.Add(entry.ivo);
+                            path.c.Add(entry.Body);
                             next.Add(path);
                         }
                     }
@@ -3257,13 +3257,13 @@ namespace GrapeCity.Documents.Excel
                 target = source;
 
             var result = new Dictionary<Worksheet4, IList<IRangeValueProvider>>();
-            var sourceProviders = sourceProvider.cw(source).ToList();
+            var sourceProviders = sourceProvider.GetProviders(source).ToList();
             if (sourceProviders.Count > 0)
                 result.Add(source, sourceProviders);
 
             if (target != source)
             {
-                var targetProviders = sourceProvider.cw(target).ToList();
+                var targetProviders = sourceProvider.GetProviders(target).ToList();
                 if (targetProviders.Count > 0)
                     result.Add(target, targetProviders);
             }
@@ -3279,7 +3279,7 @@ namespace GrapeCity.Documents.Excel
                 var providers = new List<IRangeValueProvider>();
                 // Checking stops at the first formula that reaches the edited sheet, so a provider
                 // is added at most once.
-                foreach (var provider in sourceProvider.cw(sheet))
+                foreach (var provider in sourceProvider.GetProviders(sheet))
                 {
                     var found = false;
                     var formulas = provider.GetFormulas(sheetModel);
@@ -3324,7 +3324,7 @@ namespace GrapeCity.Documents.Excel
 
                     var sheetModel = sheet.CellData as IWorksheet3;
                     var providers = new List<IRangeValueProvider>();
-                    foreach (var provider in sourceProvider.cw(sheet))
+                    foreach (var provider in sourceProvider.GetProviders(sheet))
                     {
                         var found = false;
                         var formulas = provider.GetFormulas(sheetModel);
