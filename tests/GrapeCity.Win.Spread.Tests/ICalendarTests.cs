@@ -1,12 +1,13 @@
 using System;
 using System.IO;
 using GrapeCity.iCalendar;
+using GrapeCity.Win.Spread.InputMan.CellType;
 using Xunit;
 
 namespace GrapeCity.Win.Spread.Tests
 {
-    // 157's iCalendar reader: the calendar's holidays are imported from .ics files (its converter onto the calendar
-    // waits for the calendar model it was written for).
+    // 157's iCalendar reader: the calendar's holidays are imported from .ics files (its converter maps them onto
+    // the calendar's holiday rules).
     public class ICalendarTests
     {
         private static string WriteIcs(string eventLines)
@@ -30,6 +31,14 @@ namespace GrapeCity.Win.Spread.Tests
                 Assert.True(holiday.RecurrenceRule.IsValidDate(new DateTime(2024, 1, 8)));
                 Assert.False(holiday.RecurrenceRule.IsValidDate(new DateTime(2024, 1, 15)));
                 Assert.False(holiday.RecurrenceRule.IsValidDate(new DateTime(2024, 2, 12)));
+
+                // imported as a calendar holiday rule: the second Monday of January of every year
+                var holidays = new HolidayCollection(new Weekdays());
+                holidays.Add(iCalendarConverter.ConvertEventToHolidayBase(holiday));
+                object rule;
+                Assert.Equal(DayType.Holiday, holidays.GetTypeOfDay(new DateTime(2025, 1, 13), out rule));
+                Assert.Equal("Coming of Age Day", ((HolidayBase)rule).Name);
+                Assert.Equal(DayType.Normal, holidays.GetTypeOfDay(new DateTime(2025, 1, 6), out rule));
             }
             finally
             {

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using GrapeCity.Win;
-using GrapeCity.Win.Calendar;
+using GrapeCity.Win.Spread.InputMan.CellType;
+using DayOfWeek = System.DayOfWeek;
 
 namespace GrapeCity.iCalendar
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.Win.Calendar;
-using GrapeCity.Win.Calendar.Formatter.iCalendar;
+using GrapeCity.Win.Spread.InputMan.CellType;
+using DayOfWeek = System.DayOfWeek;
 
 namespace GrapeCity.iCalendar
 {

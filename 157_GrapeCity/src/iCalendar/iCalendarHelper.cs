@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using GrapeCity.Win.Calendar;
+using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.iCalendar
 {

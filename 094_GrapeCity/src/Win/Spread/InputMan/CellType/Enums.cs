@@ -144,6 +144,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         Thursday = 1 << 4,
         Friday = 1 << 5,
         Saturday = 1 << 6,
+        All = Sunday | Monday | Tuesday | Wednesday | Thursday | Friday | Saturday,
     }
 
     [Flags]
@@ -315,6 +316,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         October = 1 << 9,
         November = 1 << 10,
         December = 1 << 11,
+        All = (1 << 12) - 1,
     }
 
     [Serializable]
