@@ -36,8 +36,9 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel
 	/// <summary>The icon sets of SpreadsheetML (ST_IconSetType and the x14 additions).</summary>
 	public enum ST_IconSetType
 	{
-		_3Arrows, _3ArrowsGray, _3Flags, _3TrafficLights1, _3TrafficLights2, _3Signs, _3Symbols, _3Symbols2, _4Arrows, _4ArrowsGray, _4RedToBlack, _4Rating, _4TrafficLights, _5Arrows, _5ArrowsGray, _5Rating, _5Quarters, _3Stars, _3Triangles, _5Boxes, NoIcons
+		_3Arrows, _3ArrowsGray, _3Flags, _3TrafficLights1, _3TrafficLights2, _3Signs, _3Symbols, _3Symbols2, _4Arrows, _4ArrowsGray, _4RedToBlack, _4Rating, _4TrafficLights, _5Arrows, _5ArrowsGray, _5Rating, _5Quarters, _3Stars, _3Triangles, _5Boxes, NoIcons,
+		ThreeArrows = _3Arrows, TrafficLights = _3TrafficLights1,
 	}
 	/// <summary>The cell value types of SpreadsheetML (ST_CellType).</summary>
-	public enum ST_CellType { b, d, n, e, s, str, inlineStr }
+	public enum ST_CellType { b, d, n, e, s, str, inlineStr, SharedString = s, InlineString = inlineStr }
 }

@@ -29,8 +29,19 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 		/// </summary>
 		internal static T ParseAttributeEnumValue<T>(string value, T defaultValue) where T : struct
 		{
+			if (value == null)
+				return defaultValue;
+
+			// A member whose schema name differs from its own carries it as XmlEnum ("none" for Any).
+			foreach (System.Reflection.FieldInfo field in typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+			{
+				System.Xml.Serialization.XmlEnumAttribute xmlEnum = (System.Xml.Serialization.XmlEnumAttribute)Attribute.GetCustomAttribute(field, typeof(System.Xml.Serialization.XmlEnumAttribute));
+				if (xmlEnum != null && xmlEnum.Name == value)
+					return (T)field.GetValue(null);
+			}
+
 			T result;
-			if (value != null && Enum.TryParse<T>(value, true, out result) && Enum.IsDefined(typeof(T), result))
+			if (Enum.TryParse<T>(value, true, out result) && Enum.IsDefined(typeof(T), result))
 				return result;
 
 			return defaultValue;
@@ -42,7 +53,20 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 		/// </summary>
 		internal static string GetEnumAttributeString<T>(T value) where T : struct
 		{
+			// The first member of the value names it (later ones are other names of the same value);
+			// its XmlEnum name where it has one.
 			string name = value.ToString();
+			foreach (System.Reflection.FieldInfo field in typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+			{
+				if (object.Equals(field.GetValue(null), value) == false)
+					continue;
+
+				System.Xml.Serialization.XmlEnumAttribute xmlEnum = (System.Xml.Serialization.XmlEnumAttribute)Attribute.GetCustomAttribute(field, typeof(System.Xml.Serialization.XmlEnumAttribute));
+				if (xmlEnum != null)
+					return xmlEnum.Name;
+				name = field.Name;
+				break;
+			}
 			return name.Length == 0 ? name : char.ToLowerInvariant(name[0]) + name.Substring(1);
 		}
 	}

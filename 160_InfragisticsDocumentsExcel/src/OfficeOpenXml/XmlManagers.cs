@@ -9,6 +9,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 	{
 		Strict,
 		Transitional,
+		strict = Strict,
 	}
 
 	/// <summary>
