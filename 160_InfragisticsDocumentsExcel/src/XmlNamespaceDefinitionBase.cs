@@ -6,6 +6,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 	/// <summary>What the namespace definitions of the Office Open XML parts share: the parsing of attribute values.</summary>
 	internal abstract class XmlNamespaceDefinitionBase
 	{
+		/// <summary>The prefix the namespace is declared with where a part uses it beside its own.</summary>
+		internal virtual string Prefix { get { return null; } }
+
+		/// <summary>The namespace's name under the strict conformance class (or its only name).</summary>
+		internal virtual string StrictNamespaceName { get { return null; } }
+
 		/// <summary>
 		/// Parses a space separated list (an XML schema list type) item by item; null where there is
 		/// no value.

@@ -149,7 +149,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 	/// part. A read method gives the element's attributes, with the schema's defaults for those
 	/// it lacks; a write method starts the element with its attributes, and the caller ends it.
 	/// </summary>
-	internal sealed class SpreadsheetMLMain : XmlNamespaceDefinitionBase
+	internal sealed partial class SpreadsheetMLMain : XmlNamespaceDefinitionBase
 	{
 		internal static readonly SpreadsheetMLMain Instance = new SpreadsheetMLMain();
 

@@ -313,6 +313,22 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			this.writer.WriteEndElement();
 		}
 
+		/// <summary>Declares a namespace on the open element: with its prefix, or as the default namespace.</summary>
+		internal void WriteNamespaceDeclaration(NamespaceDefinitions.XmlNamespaceDefinitionBase definition, bool isDefaultNamespace = false)
+		{
+			string namespaceUri = this.documentManager.GetNamespaceUri(definition.StrictNamespaceName);
+			if (isDefaultNamespace || definition.Prefix == null)
+				this.writer.WriteAttributeString("xmlns", namespaceUri);
+			else
+				this.writer.WriteAttributeString("xmlns", definition.Prefix, null, namespaceUri);
+		}
+
+		/// <summary>Declares the prefix of a namespace (given by its strict name) on the open element.</summary>
+		internal void WriteNamespaceDeclaration(string prefix, string strictNamespaceUri)
+		{
+			this.writer.WriteAttributeString("xmlns", prefix, null, this.documentManager.GetNamespaceUri(strictNamespaceUri));
+		}
+
 		/// <summary>Writes an element read whole as it was read.</summary>
 		internal void WriteUnknownStructure(UnknownStructure structure)
 		{

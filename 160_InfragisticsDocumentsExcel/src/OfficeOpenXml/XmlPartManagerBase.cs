@@ -71,6 +71,18 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			Register(this.elementLoadedCallbacks, elementName, callback, replace);
 		}
 
+		/// <summary>Calls the callback when an element of the strict namespace and local name starts.</summary>
+		internal void RegisterOnElementLoadedCallback(string strictNamespace, string localName, Action<XmlPartManagerBase> callback, bool replace)
+		{
+			this.RegisterOnElementLoadedCallback(strictNamespace + "/" + localName, callback, replace);
+		}
+
+		/// <summary>Calls the callback when an element of the strict namespace and local name has been read with its children.</summary>
+		internal void RegisterOnChildrenLoadedCallback(string strictNamespace, string localName, Action<XmlPartManagerBase> callback, bool replace)
+		{
+			this.RegisterOnChildrenLoadedCallback(strictNamespace + "/" + localName, callback, replace);
+		}
+
 		/// <summary>Calls the callback when an element of that strict name has been read with its children.</summary>
 		internal void RegisterOnChildrenLoadedCallback(string elementName, Action<XmlPartManagerBase> callback, bool replace)
 		{

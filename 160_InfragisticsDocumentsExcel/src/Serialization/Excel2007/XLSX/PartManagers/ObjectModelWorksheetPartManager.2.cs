@@ -225,11 +225,11 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 		/// </summary>
 		private static ColorInfo LoadConditionalFormattingColorElementHelper(XmlPartManagerBase partManager, string elementName)
 		{
-			bool? auto;
-			uint? indexed;
-			ST_UnsignedIntHex? rgb;
-			uint? theme;
-			double tint;
+			bool? auto = null;
+			uint? indexed = null;
+			ST_UnsignedIntHex? rgb = null;
+			uint? theme = null;
+			double tint = 0;
 
 			bool isCorrectElement = false;
 			switch (elementName)
@@ -248,7 +248,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 			if (!isCorrectElement)
 				return null;
 
-			SpreadsheetMLMain.ReadCT_ColorElement(partManager, elementName, out auto, out indexed, out rgb, out theme, out tint);
+			SpreadsheetMLMain.ReadCT_ColorElement(partManager, elementName, ref auto, ref indexed, ref rgb, ref theme, ref tint);
 			var color = new ColorInfo()
 			{
 				Auto = auto,
