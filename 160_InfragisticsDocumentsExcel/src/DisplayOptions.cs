@@ -21,7 +21,7 @@ namespace Infragistics.Documents.Excel
 	/// (<see cref="WorksheetDisplayOptions"/>) and the options a custom view keeps for it
 	/// (<see cref="CustomViewDisplayOptions"/>).
 	/// </summary>
-	public abstract class DisplayOptions : DisplayOptionsBase
+	public abstract partial class DisplayOptions : DisplayOptionsBase
 	{
 		#region Constants
 
@@ -128,6 +128,7 @@ namespace Infragistics.Documents.Excel
 			{
 				this.showFormulasInCells = displayOptions.showFormulasInCells;
 				this.view = displayOptions.view;
+				this.InitializeSettingsFrom(displayOptions);
 				this.activePane = displayOptions.activePane;
 
 				if (displayOptions.HasSelection)
@@ -148,6 +149,7 @@ namespace Infragistics.Documents.Excel
 		{
 			this.showFormulasInCells = false;
 			this.view = WorksheetView.Normal;
+			this.ResetSettings();
 			this.activePane = PaneLocation.TopLeft;
 			this.selection = null;
 
@@ -180,7 +182,7 @@ namespace Infragistics.Documents.Excel
 	/// The display settings of a <see cref="Worksheet"/>, with the magnification kept for each of
 	/// the views.
 	/// </summary>
-	public class WorksheetDisplayOptions : DisplayOptions
+	public partial class WorksheetDisplayOptions : DisplayOptions
 	{
 		#region Constants
 
