@@ -9,7 +9,7 @@ namespace Infragistics.Documents.Excel
 	/// The page setup of a <see cref="Worksheet"/>: the settings every sheet has
 	/// (<see cref="PrintOptionsBase"/>) and the manual page breaks.
 	/// </summary>
-	public class PrintOptions : PrintOptionsBase
+	public partial class PrintOptions : PrintOptionsBase
 	{
 		private HorizontalPageBreakCollection horizontalPageBreaks;
 		private VerticalPageBreakCollection verticalPageBreaks;

@@ -125,11 +125,6 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX
 			return (PaneLocation)(int)value;
 		}
 
-		internal static ST_Pane ToST_Pane(PaneLocation value)
-		{
-			return (ST_Pane)(int)value;
-		}
-
 		internal static WorksheetView ToWorksheetView(ST_SheetViewType value)
 		{
 			return value == ST_SheetViewType.pageBreakPreview ? WorksheetView.PageBreakPreview : value == ST_SheetViewType.pageLayout ? WorksheetView.PageLayout : WorksheetView.Normal;
@@ -163,6 +158,21 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX
 		{
 			int index = System.Array.IndexOf(CalendarTypes, value);
 			return index < 0 ? ST_CalendarType.none : (ST_CalendarType)index;
+		}
+
+		internal static PageOrder ToPageOrder(ST_PageOrder value)
+		{
+			return value == ST_PageOrder.overThenDown ? PageOrder.OverThenDown : PageOrder.DownThenOver;
+		}
+
+		internal static ST_PageOrder ToST_PageOrder(this PageOrder value)
+		{
+			return value == PageOrder.OverThenDown ? ST_PageOrder.overThenDown : ST_PageOrder.downThenOver;
+		}
+
+		internal static ST_Pane ToST_Pane(this PaneLocation value)
+		{
+			return (ST_Pane)(int)value;
 		}
 	}
 }
