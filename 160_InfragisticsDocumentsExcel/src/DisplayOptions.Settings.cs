@@ -117,6 +117,9 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The number of columns frozen at the left.</summary>
 		public int FrozenColumns { get; set; }
 
+		/// <summary>True where the panes were split before they were frozen, so unfreezing keeps the split.</summary>
+		internal bool KeepSplitIfRemoveFreeze { get; set; }
+
 		internal override PaneSettingsBase CreateInstance()
 		{
 			return new FrozenPaneSettings(this.DisplayOptions);

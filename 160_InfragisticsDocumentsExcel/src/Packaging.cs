@@ -57,6 +57,16 @@ namespace Infragistics.Documents.Core.Packaging
 		Uri SourceUri { get; }
 
 		Uri TargetUri { get; }
+
+		/// <summary>Whether the target is a part of the package or outside it (such as a hyperlink's web address).</summary>
+		RelationshipTargetMode TargetMode { get; }
+	}
+
+	/// <summary>Where a relationship's target is: in the package or outside it.</summary>
+	public enum RelationshipTargetMode
+	{
+		Internal,
+		External,
 	}
 
 	/// <summary>The default factory: packages of System.IO.Packaging.</summary>
@@ -172,6 +182,11 @@ namespace Infragistics.Documents.Core.Packaging
 			public Uri SourceUri { get { return _relationship.SourceUri; } }
 
 			public Uri TargetUri { get { return _relationship.TargetUri; } }
+
+			public RelationshipTargetMode TargetMode
+			{
+				get { return _relationship.TargetMode == System.IO.Packaging.TargetMode.External ? RelationshipTargetMode.External : RelationshipTargetMode.Internal; }
+			}
 		}
 	}
 

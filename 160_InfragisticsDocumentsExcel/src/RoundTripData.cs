@@ -36,6 +36,12 @@ namespace Infragistics.Documents.Excel
 
 		/// <summary>The bytes of the part, written back as they were read.</summary>
 		internal byte[] Data { get; private set; }
+
+		/// <summary>True once a part written from the data was created, so it is written once.</summary>
+		internal bool HasBeenConsumed { get; set; }
+
+		/// <summary>The name of the part the data was read from.</summary>
+		internal string PartPath { get; set; }
 	}
 
 	/// <summary>The legacy (VML) drawing data of a shape, kept from a loaded file.</summary>

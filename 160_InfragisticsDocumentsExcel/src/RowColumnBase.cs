@@ -27,6 +27,20 @@ namespace Infragistics.Documents.Excel
 		/// <summary>Whether the item is hidden.</summary>
 		public abstract bool Hidden { get; set; }
 
+		/// <summary>The level of the outline (grouping) the row or column is in; 0 for none, at most 7.</summary>
+		public int OutlineLevel
+		{
+			get { return this.outlineLevel; }
+			set
+			{
+				if (value < 0 || value > 7)
+					throw Utilities.CreateArgumentOutOfRangeException("value", value, Utilities.GetString("LE_ArgumentOutOfRangeException_OutlineLevel"));
+				this.outlineLevel = value;
+			}
+		}
+
+		private int outlineLevel;
+
 		internal bool WasRemoved { get { return _wasRemoved; } }
 
 		/// <summary>Moves the item to the index it now has after an insert or removal.</summary>

@@ -238,6 +238,15 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The external data connections part as loaded, written back on save.</summary>
 		internal RoundTripControlData ExternalConnectionsCache { get; set; }
 
+		/// <summary>True where the workbook has custom views to save.</summary>
+		internal bool HasCustomViews { get { return this.CustomViews.Count > 0; } }
+
+		/// <summary>Whether Excel calculates the workbook's formulas before it saves it.</summary>
+		public bool RecalculateBeforeSave { get; set; } = true;
+
+		/// <summary>The culture the file formats write numbers and formulas in.</summary>
+		internal static System.Globalization.CultureInfo InvariantCultureForSerialization { get { return System.Globalization.CultureInfo.InvariantCulture; } }
+
 		private readonly Infragistics.Documents.OfficeOpenXml.Core.OfficeExtensibilityCache office2007ExtensibilityCache = new Infragistics.Documents.OfficeOpenXml.Core.OfficeExtensibilityCache();
 		private readonly Infragistics.Documents.OfficeOpenXml.Core.OfficeExtensibilityCache office2010ExtensibilityCache = new Infragistics.Documents.OfficeOpenXml.Core.OfficeExtensibilityCache();
 		private ChartDeserializationCache chartDeserializationCache;

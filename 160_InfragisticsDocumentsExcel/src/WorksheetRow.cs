@@ -848,6 +848,9 @@ namespace Infragistics.Documents.Excel
 			_row = row;
 		}
 
+		/// <summary>The column of the cell read last while a row is loaded; a cell without a reference follows it.</summary>
+		internal short LastLoadedIndex { get; set; } = -1;
+
 		/// <summary>The cell of the column. A cell holds nothing itself: two cells of one address see the same contents.</summary>
 		public WorksheetCell this[int index]
 		{

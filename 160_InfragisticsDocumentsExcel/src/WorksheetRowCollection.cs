@@ -25,6 +25,9 @@ namespace Infragistics.Documents.Excel
 
         private RowsLoadOnDemandTree tree;
 
+        /// <summary>The index of the row read last while a sheet is loaded; a row without a number follows it.</summary>
+        internal int LastLoadedIndex { get; set; } = -1;
+
         static WorksheetRowCollection()
         {
             _ChangeInfos = CreateChangeInfos();
