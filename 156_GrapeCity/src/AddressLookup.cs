@@ -6,6 +6,10 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using GrapeCity.Win.JPAddress;
+using AddressInfo = GrapeCity.Win.Spread.InputMan.CellType.AddressInfo;
+using CompanyAddressInfo = GrapeCity.Win.Spread.InputMan.CellType.CompanyAddressInfo;
+using GcJPAddress = GrapeCity.Win.Spread.InputMan.CellType.GcAddress;
+using RegionInfo = GrapeCity.Win.JPAddress.RegionInfo;
 
 internal class AddressLookup
 {

@@ -1,4 +1,9 @@
 using GrapeCity.Win.JPAddress;
+using AddressInfo = GrapeCity.Win.Spread.InputMan.CellType.AddressInfo;
+using CompanyAddressInfo = GrapeCity.Win.Spread.InputMan.CellType.CompanyAddressInfo;
+using GcJPAddress = GrapeCity.Win.Spread.InputMan.CellType.GcAddress;
+using RegionInfo = GrapeCity.Win.JPAddress.RegionInfo;
+using ZipCodeType = GrapeCity.Win.Spread.InputMan.CellType.ZipCodeType;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

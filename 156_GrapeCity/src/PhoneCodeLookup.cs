@@ -241,7 +241,7 @@ internal class PhoneCodeLookup
     /// <summary>
     /// Only a null owner is rejected. The owner is not stored.
     /// </summary>
-    internal PhoneCodeLookup(GrapeCity.Win.JPAddress.GcJPAddress owner)
+    internal PhoneCodeLookup(GrapeCity.Win.Spread.InputMan.CellType.GcAddress owner)
     {
         if (owner == null)
         {

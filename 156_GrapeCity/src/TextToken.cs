@@ -58,8 +58,8 @@ internal class TextToken {
             arrayList = new List<char[]>();
             // Tokens are at most two chars, as TokenEnumerator produces them.
             var enumerator = textElementCount == 1
-                ? ConvertedChar.FromChar(this.str[0]).CreateEnumerator()
-                : ConvertedChar.FromChars(this.str[0], this.str[1]).CreateEnumerator();
+                ? GrapeCity.Win.Text.ConvertedCharSet.CreateConvertedCharSet(this.str[0]).GetEnumerator()
+                : GrapeCity.Win.Text.ConvertedCharSet.CreateConvertedCharSet(this.str[0], this.str[1]).GetEnumerator();
             while (enumerator.MoveNext()) arrayList.Add(enumerator.Current);
             compares[hashCode] = arrayList;
         }

@@ -72,9 +72,9 @@ namespace GrapeCity.Win.JPAddress
         /// <returns>このインスタンスを表す文字列。</returns>
         public override string ToString()
         {
-            // The four fields are joined with commas before encoding, so a comma inside any field
+            // The four fields are joined with commas before empty ones are trimmed, so a comma inside any field
             // would add a column to the joined text.
-            return AddressInfo.EncryptString(
+            return GrapeCity.Win.Spread.InputMan.CellType.AddressInfo.TrimCommas(
                 string.Format(
                     "{0},{1},{2},{3}",
                     _phoneCode,

@@ -63,8 +63,8 @@ namespace GrapeCity.Win.JPAddress
         public override string ToString()
         {
             // Fields are joined as code,name,kana and then passed through
-            // AddressInfo.EncryptString.
-            return AddressInfo.EncryptString(
+            // AddressInfo.TrimCommas.
+            return GrapeCity.Win.Spread.InputMan.CellType.AddressInfo.TrimCommas(
                 string.Format(
                     "{0},{1},{2}", 
                     regionCode, 
