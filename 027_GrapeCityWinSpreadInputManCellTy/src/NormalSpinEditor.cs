@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using GrapeCity.Win.Spread.Design;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {

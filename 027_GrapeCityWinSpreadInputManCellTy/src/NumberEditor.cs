@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Win.Spread.Design;
 using System.ComponentModel;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
