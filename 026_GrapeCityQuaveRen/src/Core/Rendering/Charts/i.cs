@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.QuaveRen.BarCodes;
-using GrapeCity.QuaveRen.BarCodes.BarEngine;
+using static GrapeCity.QuaveRen.BarCodes.BarEngine;
 using GrapeCity.QuaveRen.Document.Section;
 using GrapeCity.QuaveRen.Expressions.ExpressionObjectModel;
 using GrapeCity.QuaveRen.Extensibility;
@@ -25,17 +25,6 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 "0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
   }
 
-  /// <summary>
-  /// Validate is the only member here that takes input. IsValid, ValidationState and ErrorMessage
-  /// take none and report what the implementation holds.
-  /// </summary>
-  internal interface IParameterValidator
-  {
-    void Validate(ParameterValidationContext ctx);
-    bool IsValid { get; }
-    ParameterValidationError ValidationState { get; }
-    string ErrorMessage { get; }
-  }
   internal interface RenderContent
   {
     BoxLayoutNode CurrentBoxStatus { get; set; }
@@ -143,16 +132,6 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
     ICssRule this[ulong Item] { get; }
     ulong Length {get;}
   }
-  /// <summary>
-  /// In the CSS cascade, conflicting declarations are ranked by origin and priority, then by
-  /// specificity, then by order of appearance. The collector receives the first three for each
-  /// property.
-  /// </summary>
-  internal interface ICssPropertyCollector
-  {
-    void CollectProperty(string name,
-      int specificity, CssRegexPatterns cssValue, CssStyleSheetType origin, PropertyPriority priority);
-  }
   internal interface CssStyle
   {
     // method names on-par with implementing class
@@ -212,81 +191,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
     CssStyle Style { get; }
   }
 
-  // extends the element w/ style info
-  internal interface IRectSides
-  {
-    /// <summary>
-    /// Sides are declared Left, Bottom, Right, Top, not in CSS shorthand order, so read them by
-    /// name rather than by position.
-    /// </summary>
-    IEdgeValue Left {get;}
-    IEdgeValue Bottom {get;}
-    IEdgeValue Right {get;}
-    IEdgeValue Top {get;}
-  }
-  internal interface RgbColorValue
-  {
-    IEdgeValue Red {get;}
-    IEdgeValue Green {get;}
-    IEdgeValue Blue {get;}
-    System.Drawing.Color Color { get; }
-  }
   internal interface IComputedStyleProvider
   {
     CssStyle GetComputedStyle(XmlElement elt, PseudoSelectors pseudoElt);
   }
 
-  internal interface BlockBox : ContainerBox, BoxContainer
-  {
-    void Reset();
-
-    LineBox RequestLineBox(LayoutBox box);
-    /// <summary>
-    /// ResizeLineBox returns a LineBox; pass the returned one to CommitLineBox, since it need not
-    /// be the instance passed in.
-    /// </summary>
-    LineBox ResizeLineBox(LineBox linebox, LayoutBox box, SizeF size);
-    void CommitLineBox(LineBox lineBox, bool isFullLine);
-    IList<LineBox> Lines { get; }
-
-    bool RequestFloatClearance(GrapeCity.QuaveRen.FormattedText.Layout.Clearance clearance);
-    void EstablishFloatBox(LayoutBox box);
-    IList<LayoutBox> Floats { get; }
-
-    void EstablishPositionedBox(LayoutBox box);
-    IList<LayoutBox> PositionedBoxes { get; }
-
-    SizeF TopLeftOffset { get; }
-    SizeF BottomRightOffset { get; }
-  }
-  internal interface BoxContainer
-  {
-    /// <summary>
-    /// As with CSS orphans and widows: the fewest lines of a block left at the bottom of a page
-    /// before a break, and carried to the top of the next page after it.
-    /// </summary>
-    int OrphanMinimum { get; }
-    int WidowMinimum { get; }
-
-    PageBreak PageBreakBefore { get; }
-    PageBreak PageBreakAfter { get; }
-    PageBreak PageBreakInside { get; }
-
-    List<LayoutBox> SortedChildren { get; }
-    bool ContentCanOverflow { get; }
-  }
-  internal interface ContainerBox
-  {
-    SizeF ChildSize { get; }
-    SizeF MaxSize { get; }
-    /// <summary>
-    /// Parent is itself a ContainerBox, so following Parent walks up the chain of containers.
-    /// </summary>
-    ContainerBox Parent { get; }
-    IList<LayoutBox> Children { get; }
-
-    PointF CurrentOffset { get; }
-  }
 
   // this gives a common interface to all the classes we have in the input pipeline, and allows us to call 
   // intermediate steps
