@@ -13,6 +13,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using Textbox = GrapeCity.QuaveRen.Rendering.Components.TextBox;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
