@@ -11,6 +11,7 @@ using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Aggregates;
 using GrapeCity.Enterprise.Data.Expressions;
 using PageReportTextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

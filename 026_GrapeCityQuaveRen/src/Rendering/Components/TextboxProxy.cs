@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Style = GrapeCity.QuaveRen.PageReportModel.Style;
 using Trace = System.Diagnostics.Trace;
+using GrapeCity.QuaveRen.Extensibility.Rendering;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

@@ -1368,17 +1368,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
   }
 
   /// <summary>
-  /// Defines methods to check whether an instance is static.
-  /// </summary>
-  public interface IStaticable
-  {
-    /// <summary>
-    /// Gets a value indicating whether a text item value is static.
-    /// </summary>
-    bool IsStatic { get; }
-  }
-
-  /// <summary>
   /// Flags for a shape style.
   /// </summary>
   public enum ShapeStyle

@@ -36,13 +36,6 @@ namespace GrapeCity.QuaveRen.Rendering
 		RepeatY
 	}
 }
-namespace GrapeCity.QuaveRen.Rendering.Components
-{
-	public interface ITocAnchoredItem
-	{
-		string Anchor { get; }
-	}
-}
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {
 	[DoNotObfuscateType]
@@ -53,22 +46,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 		PosSum,
 		Min,
 		Max
-	}
-
-	[DoNotObfuscateType]
-	internal enum ChartParts
-	{
-		ChartArea,
-		ChartTitle,
-		ChartLegend,
-		AxisXLine,
-		AxisXLabel,
-		AxisXTitle,
-		AxisYLine,
-		AxisYLabel,
-		AxisYTitle,
-		ReferenceLine,
-		PlotArea
 	}
 }
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw

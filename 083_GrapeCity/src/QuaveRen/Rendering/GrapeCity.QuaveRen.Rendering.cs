@@ -69,6 +69,10 @@ namespace GrapeCity.QuaveRen.Rendering
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
 	#region Rendering Interface Definitions
+	public interface ITocAnchoredItem
+	{
+		string Anchor { get; }
+	}
 	#region Optional overridable properties support
 
 	/// <summary>
@@ -298,6 +302,22 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 }
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {
+	[DoNotObfuscateType]
+	internal enum ChartParts
+	{
+		ChartArea,
+		ChartTitle,
+		ChartLegend,
+		AxisXLine,
+		AxisXLabel,
+		AxisXTitle,
+		AxisYLine,
+		AxisYLabel,
+		AxisYTitle,
+		ReferenceLine,
+		PlotArea
+	}
+
 	internal interface ISeriesDataProvider
 	{
 		/// <summary>

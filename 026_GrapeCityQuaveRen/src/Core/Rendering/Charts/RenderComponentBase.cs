@@ -15,6 +15,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// <summary>
 		/// Leaf components by default; containers override this to expose their children.
 		/// </summary>
+		IRenderComponent IRenderComponent.Parent { get; set; }
+
 		public virtual IEnumerable<IRenderComponent> RenderComponents => Enumerable.Empty<IRenderComponent>();
 
 		/// <summary>

@@ -20,6 +20,7 @@ using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 using RdlDataElementOutput = GrapeCity.QuaveRen.PageReportModel.DataElementOutput;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts;
