@@ -33,14 +33,14 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
                 /// Top and Left are lengths, so a renderer has to convert them to its own device
                 /// units before drawing.
                 /// </summary>
-                Definition.Components.Length Top { get; }
-                Definition.Components.Length Left { get; }
+                PageReportModel.Length Top { get; }
+                PageReportModel.Length Left { get; }
                 /// <summary>
                 /// Width and Height are the laid-out size of the item, kept separate from the
                 /// padding and borders that IStyle gives.
                 /// </summary>
-                Definition.Components.Length Width { get; }
-                Definition.Components.Length Height { get; }
+                PageReportModel.Length Width { get; }
+                PageReportModel.Length Height { get; }
                 /// <summary>
                 /// Bookmark and ToolTip are strings that go to interactive and export output.
                 /// </summary>
@@ -166,7 +166,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// <summary>
         /// Const Target Device Kind.
         /// </summary>
-        TargetDeviceKind TargetDevice { get; }
+        PageReportModel.TargetDeviceKind TargetDevice { get; }
         /// <summary>
         /// Controls the page-breaking behavior.
         /// </summary>
