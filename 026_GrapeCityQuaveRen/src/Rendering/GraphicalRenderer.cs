@@ -21,6 +21,7 @@ using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Text;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using DVChart = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV.IChart;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Rendering
 {

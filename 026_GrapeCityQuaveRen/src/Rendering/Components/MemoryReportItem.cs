@@ -4,6 +4,7 @@ using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.PageReportModel;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

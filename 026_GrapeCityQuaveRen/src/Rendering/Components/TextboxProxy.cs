@@ -9,6 +9,9 @@ using Style = GrapeCity.QuaveRen.PageReportModel.Style;
 using Trace = System.Diagnostics.Trace;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+using DataElementStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementStyle;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

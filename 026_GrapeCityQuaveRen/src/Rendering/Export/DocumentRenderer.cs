@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Rendering.Components.ToC;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Rendering.Components.Interactivity;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 
 namespace GrapeCity.QuaveRen.Rendering.Export
 {

@@ -6,6 +6,8 @@ using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

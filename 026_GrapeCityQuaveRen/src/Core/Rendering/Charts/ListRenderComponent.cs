@@ -10,6 +10,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	using GrapeCity.QuaveRen.PageReportModel;
 	using GrapeCity.QuaveRen.Rendering;
 	using GrapeCity.QuaveRen.Rendering.Components;
+	using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+	using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 	internal sealed partial class ListRenderComponent : ITocList, IList, IDataRegion, IOverflowItem, IReportItem, IRenderComponent, System.IServiceProvider, IDocumentMapItem, ISectionRegion, IPageRegion, IFixedSizeItem
 	{
 		private readonly ITocList item;

@@ -21,6 +21,7 @@ using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 using RdlDataElementOutput = GrapeCity.QuaveRen.PageReportModel.DataElementOutput;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts;

@@ -7,6 +7,8 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
 	/// <summary>

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using DataElementStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementStyle;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
 {

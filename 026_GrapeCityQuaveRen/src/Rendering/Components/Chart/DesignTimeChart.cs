@@ -15,6 +15,8 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Text;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {
