@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Rendering.Layout;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.ReportsCore.Rendering;
 using GrapeCity.QuaveRen.Expressions;
+using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Layout
 {

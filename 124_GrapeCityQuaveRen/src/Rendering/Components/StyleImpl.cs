@@ -13,6 +13,7 @@ using GrapeCity.QuaveRen.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.Rdl;
 using static GrapeCity.QuaveRen.Rdl.Tools.ExpressionInfoExtensions;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
 
 namespace GrapeCity.QuaveRen.Rendering.Components {
 	/// <summary>
@@ -116,7 +117,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components {
 		/// Read from the static style definition, not evaluated per scope, so it is the same for
 		/// every scope.
 		/// </summary>
-		public ImageSource BackgroundImageSource => _program.Style.BackgroundImage.Source;
+		public ImageSource BackgroundImageSource => (ImageSource)_program.Style.BackgroundImage.Source;
 
 		public string BackgroundImageMimeType => _program.BackgroundImageMimeType.Invoke(_scope);
 

@@ -5,6 +5,7 @@ using Length = GrapeCity.QuaveRen.PageReportModel.Length;
 using System.IO;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Rdl.Tools;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
 
 namespace GrapeCity.QuaveRen.Rendering.Components {
 	/// <summary>
@@ -136,7 +137,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components {
 		/// </summary>
 		public object BackgroundImageValue => _disableBackgroundImage ? string.Empty : _innerStyle.BackgroundImageValue;
 
-		public ImageSource BackgroundImageSource => _disableBackgroundImage ? ImageSource.URI : _innerStyle.BackgroundImageSource;
+		public ImageSource BackgroundImageSource => _disableBackgroundImage ? ImageSource.External : _innerStyle.BackgroundImageSource;
 
 		public string BackgroundImageMimeType => _disableBackgroundImage ? string.Empty : _innerStyle.BackgroundImageMimeType;
 

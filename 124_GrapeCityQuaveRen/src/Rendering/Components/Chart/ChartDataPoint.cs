@@ -12,6 +12,9 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+using MarkerType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.MarkerType;
+using ImageMapArea = GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity.ImageMapArea;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Data;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

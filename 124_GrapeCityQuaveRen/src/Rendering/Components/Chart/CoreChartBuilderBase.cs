@@ -13,6 +13,12 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using Legend = GrapeCity.QuaveRen.Rendering.Components.Chart.Items.Legend;
+using PlotArea = GrapeCity.QuaveRen.Rendering.Components.Chart.Items.PlotArea;
+using ReferenceLine = GrapeCity.QuaveRen.Rendering.Components.Chart.Items.ReferenceLine;
+using Title = GrapeCity.QuaveRen.Rendering.Components.Chart.Items.Title;
+using ChartType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartType;
+using ChartSubtype = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartSubtype;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

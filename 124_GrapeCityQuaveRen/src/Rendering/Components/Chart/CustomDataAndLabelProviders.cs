@@ -5,7 +5,6 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Rendering.Text;
 using PageReportModel = GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Core.Document;
 
 // Connects the model classes used in rendering charts with the standard drawing engine
 

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Expressions;
+using Position = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Position;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

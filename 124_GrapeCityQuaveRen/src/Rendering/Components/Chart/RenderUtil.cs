@@ -10,6 +10,11 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
+using LegendPosition = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.LegendPosition;
+using MarkerType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.MarkerType;
+using Position = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Position;
+using TickMark = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.TickMark;
+using TitlePosition = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.TitlePosition;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

@@ -12,6 +12,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
     using Extensibility.Rendering.Components;
     using PageReportModel;
     using Backdrop = Graphics.Backdrop;
+    using ChartType = Extensibility.Rendering.Components.Chart.ChartType;
+    using ChartSubtype = Extensibility.Rendering.Components.Chart.ChartSubtype;
+    using Line = Graphics.Line;
+    using Marker = Items.Marker;
 
     internal abstract class SeriesPointStyleProviderBase : IPerPointStyleOverrides
     {

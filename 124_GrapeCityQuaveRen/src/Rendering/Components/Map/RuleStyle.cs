@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using System.IO;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

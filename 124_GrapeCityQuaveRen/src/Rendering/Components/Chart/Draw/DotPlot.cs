@@ -1,4 +1,5 @@
 using System.Drawing;
+using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 

@@ -180,7 +180,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			return coll;
 		}
 
-		public override int SeriesIndex(Renderer.SeriesIndexes idx)
+		public override int SeriesIndex(SeriesIndexes idx)
 		{
 			// One data series with the value at index 0; other indexes return -1.
 			int count = -1;

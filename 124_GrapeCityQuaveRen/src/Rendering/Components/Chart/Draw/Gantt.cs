@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 		{
 		}
 
-		public override int SeriesIndex(Renderer.SeriesIndexes idx)
+		public override int SeriesIndex(SeriesIndexes idx)
 		{
 			int count = -1;
 			switch (idx)

@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			markerPoint = new PointF(x, high);
 		}
 
-		public override int SeriesIndex(Renderer.SeriesIndexes idx)
+		public override int SeriesIndex(SeriesIndexes idx)
 		{
 			int count = -1;
 			switch (idx)

@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 			markerPoint = new PointF(x, (float) high);
 		}
 
-		public override int SeriesIndex(Renderer.SeriesIndexes idx)
+		public override int SeriesIndex(SeriesIndexes idx)
 		{
 			// Only the count differs here; the other indexes come from FinancialBase.
 			if (idx != SeriesIndexes.Count)

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
+using HatchStyle = System.Drawing.Drawing2D.HatchStyle;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {

@@ -4,10 +4,11 @@ using System.Drawing;
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
 using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.Chart.Graphics;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
+	using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
 	/// <summary>
 	/// Keeps all projection and lighting settings in one struct so they can be saved and restored
 	/// as a unit. Any change marks the struct invalid until the next renvozoation.

@@ -7,9 +7,11 @@ using System.Runtime;
 using GrapeCity.QuaveRen.Drawing;
 using System.Linq;
 using System.Numerics;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
+	using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
 	/// <summary>
 	/// This device does not actually write out to disk or draw anything.
 	/// It is used to measure text to avoid overlap.

@@ -1,6 +1,5 @@
 using System;
 using System.CodeDom.Compiler;
-using GrapeCity.QuaveRen.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {

@@ -11,9 +11,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
+using Line = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Line;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 {
+    using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
     internal abstract class Axis : ChartObject, IDrawCoordReverser
     {
         private const int MAX_NTICKS = 100;

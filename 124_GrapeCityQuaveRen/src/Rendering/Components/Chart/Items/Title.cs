@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 {
+	using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
 	/// <summary>
 	/// Chart title region; the text is measured in calcInternalSize and positioned inside the bound
 	/// rectangle by Alignment when drawn.

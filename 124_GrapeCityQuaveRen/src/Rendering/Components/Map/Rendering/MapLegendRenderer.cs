@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map.Rendering
 {

@@ -8,10 +8,10 @@ using Sector3d = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.S
 using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
 using System;
 using System.Linq;
-using GrapeCity.QuaveRen.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 {
+    using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
     internal sealed class Device2d : DrawingDevice
     {
         #region Constants
