@@ -19,6 +19,7 @@ using ReferenceLine = GrapeCity.QuaveRen.Rendering.Components.Chart.Items.Refere
 using Title = GrapeCity.QuaveRen.Rendering.Components.Chart.Items.Title;
 using ChartType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartType;
 using ChartSubtype = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartSubtype;
+using LegendPosition = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.LegendPosition;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

@@ -15,6 +15,7 @@ using MarkerType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.M
 using Position = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Position;
 using TickMark = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.TickMark;
 using TitlePosition = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.TitlePosition;
+using Backdrop = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Backdrop;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {

@@ -16,6 +16,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
     using ChartSubtype = Extensibility.Rendering.Components.Chart.ChartSubtype;
     using Line = Graphics.Line;
     using Marker = Items.Marker;
+    using Position = Extensibility.Rendering.Components.Position;
 
     internal abstract class SeriesPointStyleProviderBase : IPerPointStyleOverrides
     {

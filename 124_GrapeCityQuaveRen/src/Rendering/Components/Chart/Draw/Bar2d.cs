@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 using Rectangle = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Rectangle;
+using Backdrop = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Backdrop;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 {

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 {
+	using Pyramid3D = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Pyramid3D;
 	internal class StackedBar3D : StackedBar
 	{
 		public StackedBar3D() : this(100f, false)

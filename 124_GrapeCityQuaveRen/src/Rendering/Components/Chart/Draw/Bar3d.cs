@@ -6,6 +6,7 @@ using Backdrop = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Backdrop
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 {
+    using Pyramid3D = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Pyramid3D;
     /// <summary>
     /// 3D bar chart: a plain box, or a pyramid, prism or cone shape chosen by BarType.
     /// </summary>

@@ -9,6 +9,7 @@ using Backdrop = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Backdrop
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 {
+	using Pyramid3D = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Pyramid3D;
 	internal class Funnel : FunnelPyramidBase
 	{
 		private const float GAP_TICKLEN = 3f;

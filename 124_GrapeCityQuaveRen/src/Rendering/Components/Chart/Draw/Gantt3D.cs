@@ -7,6 +7,7 @@ using Backdrop = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Backdrop
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 {
+	using Pyramid3D = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Pyramid3D;
 	internal sealed class Gantt3D:Gantt
 	{
 		public Gantt3D() : this(100.0f)

@@ -9,6 +9,7 @@ using Backdrop = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Backdrop
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 {
+    using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
     /// <summary>
     /// Summary description for Pyramid.
     /// </summary>

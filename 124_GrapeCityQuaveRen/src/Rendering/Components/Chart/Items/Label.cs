@@ -10,6 +10,7 @@ using SizeF = System.Drawing.SizeF;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 {
+	using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
 	/// <summary>
 	/// Represents a label item.
 	/// </summary>

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Draw;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
-using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
 

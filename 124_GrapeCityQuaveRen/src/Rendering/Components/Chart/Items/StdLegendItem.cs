@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 {
+	using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
 	/// <summary>
 	/// Represents Standard Legend item.
 	/// </summary>

@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.DataVisualization.Chart;
 using FontStyle = GrapeCity.QuaveRen.Drawing.FontStyle;
 using Matrix3x2 = System.Numerics.Matrix3x2;
+using Vector2d = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Vector2d;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 {

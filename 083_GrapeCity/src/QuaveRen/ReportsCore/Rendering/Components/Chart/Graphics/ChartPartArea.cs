@@ -5,7 +5,7 @@ using GrapeCity.QuaveRen.Diagnostics;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity;
 using GrapeCity.QuaveRen.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
-using ChartParts = GrapeCity.QuaveRen.Rendering.Components.Chart.ChartParts;
+using ChartParts = GrapeCity.QuaveRen.Rendering.Components.Chart.Items.ChartParts;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics
 {
