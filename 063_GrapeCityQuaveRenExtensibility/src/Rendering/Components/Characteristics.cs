@@ -26,6 +26,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 		/// <summary>
 		/// The visibility is delayed.
 		/// </summary>
-		HasDelayedVisibility = 4
+		HasDelayedVisibility = 4,
+
+		/// <summary>
+		/// The item has a document map path (set with AlwaysEvaluate, as 068's copy of this enum holds it).
+		/// </summary>
+		HasDocumentMapPath = 8
 	}
 }
