@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
+using BackgroundRepeatOption = GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BackgroundRepeatOption;
 
 namespace GrapeCity.QuaveRen.ReportsCore.CustomFunctions
 {

@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Rendering.Components;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using System;

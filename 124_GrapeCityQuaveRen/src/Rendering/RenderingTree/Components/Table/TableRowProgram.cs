@@ -2,6 +2,7 @@ using System;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering.Components;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Eval;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Tools;
 
