@@ -18,6 +18,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// <summary>
         /// Size of marker.
         /// </summary>
-        GrapeCity.QuaveRen.Extensibility.Definition.Components.Length Size { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Size { get; }
     }
 }

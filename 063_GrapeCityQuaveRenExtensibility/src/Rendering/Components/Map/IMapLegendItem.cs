@@ -7,7 +7,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
     {
         // The style of a legend item depends on whether or not it is linkted to a layer,
         // the layer type and the legend's MapLegendMarkerStyle property value.
-        GrapeCity.QuaveRen.Extensibility.Definition.Components.Length Size { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Size { get; }
         // The MapLegendMarkerStyle of a legend item depends on whether or not it is linkted to a layer,
         // and the layer type. This property value takes precedence over the MapLegend's MarkerStyle property
         // when both are defined.

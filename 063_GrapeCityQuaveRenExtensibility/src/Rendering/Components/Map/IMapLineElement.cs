@@ -14,7 +14,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
         /// Style, width and tooltip of the line.
         /// </summary>
         IStyle Style { get; }
-        GrapeCity.QuaveRen.Extensibility.Definition.Components.Length Width { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Width { get; }
         string Tooltip { get; }
     }
 }

@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
         /// <summary>
         /// Size and style of the marker.
         /// </summary>
-        GrapeCity.QuaveRen.Extensibility.Definition.Components.Length Size { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Size { get; }
         IStyle Style { get; }
         /// <summary>
         /// Tooltip, action and hidden flag of the marker.

@@ -10,6 +10,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix
         /// <summary>
         /// Gets the column width.
         /// </summary>
-        Length Width { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Width { get; }
     }
 }

@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix
         /// <summary>
         /// Gets the header size.
         /// </summary>
-        Length Size { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Size { get; }
 
         /// <summary>
         /// Gets the span count.
