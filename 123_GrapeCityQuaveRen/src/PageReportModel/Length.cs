@@ -58,7 +58,19 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			/// <summary>
 			/// The unit specified in a length is unknown.
 			/// </summary>
-			Unknown
+			Unknown,
+			/// <summary>
+			/// Inches under the singular name the later layout and map code (124, 083) reads.
+			/// </summary>
+			Inch = Inches,
+			/// <summary>
+			/// Points under the singular name the later code reads.
+			/// </summary>
+			Point = Points,
+			/// <summary>
+			/// Picas under the singular name the later code reads.
+			/// </summary>
+			Pica = Picas
 		}
 
 		/// <summary>
