@@ -3,9 +3,11 @@ using System.Drawing;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
+using Backdrop = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Backdrop;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 {
+	using Pyramid3D = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Pyramid3D;
 	internal sealed class Gantt3D:Gantt
 	{
 		public Gantt3D() : this(100.0f)

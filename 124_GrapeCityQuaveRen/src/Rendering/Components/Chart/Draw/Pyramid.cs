@@ -5,10 +5,11 @@ using System.Drawing;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
-using GrapeCity.QuaveRen.Chart.Graphics;
+using Backdrop = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Backdrop;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 {
+    using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
     /// <summary>
     /// Summary description for Pyramid.
     /// </summary>
