@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.Extensibility.Data;
 using GrapeCity.Enterprise.Data.DataEngine;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.BI.Data
 {

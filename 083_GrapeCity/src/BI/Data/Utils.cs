@@ -1,5 +1,6 @@
 using GrapeCity.QuaveRen.Extensibility.Data;
 using GrapeCity.Enterprise.Data.DataEngine;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using System.Text.RegularExpressions;
 
 namespace GrapeCity.BI.Data

@@ -1,5 +1,6 @@
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using Newtonsoft.Json;
 
 namespace GrapeCity.QuaveRen.Persistence

@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using Newtonsoft.Json;
 
 namespace GrapeCity.QuaveRen.Persistence

@@ -4,6 +4,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.AR;
+using GrapeCity.QuaveRen.Design.Resources;
 
 namespace GrapeCity.QuaveRen.Internal
 {

@@ -101,7 +101,7 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing
 				throw new Exception("Unknown type of the database command: " + command.GetType().Name);
 			}
 
-			adapter.SetMultiValueParameter(command, parameterName, value);
+			((IDbCommandParametersAdapter)adapter).SetMultiValueParameter(command, parameterName, value);
 		}
 
 		/// <summary>

@@ -72,5 +72,38 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
             }
             return reader.GetString();
         }
+
+        /// <summary>
+        /// Writes a value in the form ReadObject reads back: decimal and float values are wrapped
+        /// as {"type":...,"value":...}, arrays are written element by element.
+        /// </summary>
+        public static void WriteObject(Utf8JsonWriter writer, object value, JsonSerializerOptions options)
+        {
+            switch (value)
+            {
+                case null:
+                    writer.WriteNullValue();
+                    return;
+                case decimal d:
+                    writer.WriteStartObject();
+                    writer.WriteString("type", "decimal");
+                    writer.WriteNumber("value", d);
+                    writer.WriteEndObject();
+                    return;
+                case float f:
+                    writer.WriteStartObject();
+                    writer.WriteString("type", "float");
+                    writer.WriteNumber("value", f);
+                    writer.WriteEndObject();
+                    return;
+                case object[] array:
+                    writer.WriteStartArray();
+                    foreach (var item in array)
+                        WriteObject(writer, item, options);
+                    writer.WriteEndArray();
+                    return;
+            }
+            JsonSerializer.Serialize(writer, value, value.GetType(), options);
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
 				var aggregate = exp.GetAggregateFunction();
 				// Aggregates have no field name of their own, so the label comes from the first
 				// child's field.
-				if (aggregate != AggregateFunction.None)
+				if (aggregate != AggregateFunction.Empty)
 				{
 					string field = exp.Children().FirstOrDefault()?.GetFieldName();
 					if (!string.IsNullOrEmpty(field))
