@@ -4,6 +4,8 @@ using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.QuaveRen.Rdl.Tools;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Tools
 {

@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.BI.Data.Implementation.ExpressionsIntegration
 {
@@ -31,17 +32,17 @@ namespace GrapeCity.BI.Data.Implementation.ExpressionsIntegration
 
 		public static string[] GetReferencedFields(ExpressionInfo expression)
 		{
-			return ExpressionHelperReports.GetExpressionReferences(expression, ExpressionReferenceType.Fields);
+			return GrapeCity.QuaveRen.Rdl.Tools.ExpressionInfoExtensions.GetReferencedFields(expression);
 		}
 
 		public static string[] GetReferencedParameters(ExpressionInfo expression)
 		{
-			return ExpressionHelperReports.GetExpressionReferences(expression, ExpressionReferenceType.Parameters);
+			return GrapeCity.QuaveRen.Rdl.Tools.ExpressionInfoExtensions.GetReferencedParameters(expression);
 		}
 
 		public static string[] GetReferencedReportItems(ExpressionInfo expression)
 		{
-			return ExpressionHelperReports.GetExpressionReferences(expression, ExpressionReferenceType.ReportItems);
+			return GrapeCity.QuaveRen.Rdl.Tools.ExpressionInfoExtensions.GetReferencedReportItems(expression);
 		}
 	}
 }
