@@ -7,14 +7,7 @@ namespace GrapeCity.BI
 	using System.Text;
 
 	using GrapeCity.BI.Data;
-	using GrapeCity.BI.Utility;
-	using GrapeCity.BI.Data.Query;
 	using GrapeCity.Enterprise.Data.DataEngine.Extensions;
-	using GrapeCity.BI.Data.Query.DataSource.SqlEngine;
-	using GrapeCity.BI.Data.Relational;
-	using GrapeCity.BI.Data.Serialization;
-	using GrapeCity.BI.Data.Query.DataSource.Parameters;
-	using GrapeCity.BI.Data.Common;
 	using GrapeCity.QuaveRen.ReportsCore.AssemblyResources;
 
 	/// <summary>

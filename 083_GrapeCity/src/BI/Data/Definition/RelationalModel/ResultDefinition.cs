@@ -5,6 +5,7 @@ using System.Linq;
 namespace GrapeCity.BI.Data.Definition.RelationalModel
 {
     using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+    using GrapeCity.Enterprise.Data.Expressions;
 
     internal class ResultDefinition
 	{
