@@ -14,6 +14,7 @@ using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Csv;
 using GrapeCity.BI.Data.DataProviders.Json;
 using GrapeCity.BI.Data.DataProviders.Testing;
+using MssqlSchemaProvider = GrapeCity.BI.Data.DataProviders.MssqlSchemaProvider;
 
 
 namespace GrapeCity.QuaveRen.Configuration
@@ -216,6 +217,22 @@ namespace GrapeCity.QuaveRen.Configuration
 				new DataProviderInfo(CsvProviderName, typeof (CsvDataProviderFactory).AssemblyQualifiedName,
 					CommonResources.CsvDataProviderCaption, false, null, null));
             return defaultProviders;
+		}
+
+		/// <summary>
+		/// Runs the action and drops an exception of one of the given types (a provider whose
+		/// assembly can't be loaded), tracing it; other exceptions pass on.
+		/// </summary>
+		private static void Suppress<T1, T2, T3>(Action action) where T1 : Exception where T2 : Exception where T3 : Exception
+		{
+			try
+			{
+				action();
+			}
+			catch (Exception e) when (e is T1 || e is T2 || e is T3)
+			{
+				System.Diagnostics.Trace.TraceError("Could not load a default data provider: {0}", e.Message);
+			}
 		}
 	}
 }
