@@ -61,7 +61,7 @@ namespace GrapeCity.QuaveRen.Design.ReportExplorer.Wrapper
         /// runtime type. An absent name yields default(TProperty). A value of another type makes
         /// the cast throw.
         /// </summary>
-        public static TProperty GetPropertyValue<TSource, TProperty>(object component, Expression<Func<TSource, TProperty>> propertyLambda)
+        public static TProperty GetPropertyValue<TSource, TProperty>(this object component, Expression<Func<TSource, TProperty>> propertyLambda)
         {
             if (component == null)
                 return default(TProperty);
