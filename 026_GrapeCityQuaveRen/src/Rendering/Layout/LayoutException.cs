@@ -5,6 +5,8 @@ using GrapeCity.QuaveRen.Rendering.Properties;
 
 namespace GrapeCity.QuaveRen.Rendering.Layout
 {
+	using Resources = GrapeCity.QuaveRen.Rendering.Properties.Resources;
+
 	/// <summary>
 	/// Gets or sets the <see cref="Exception"/> when the <see cref="ILayoutEngine.Layout"/> method has failed.
 	/// </summary>
