@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.Document.Drawing.Internal;
 using GrapeCity.QuaveRen.Document.Drawing;
+using FontConverter = System.Drawing.FontConverter;
 
 namespace GrapeCity.QuaveRen.Internal
 {
