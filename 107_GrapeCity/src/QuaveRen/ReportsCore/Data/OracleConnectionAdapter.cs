@@ -3,7 +3,6 @@ using GrapeCity.BI.Data.DataProviders;
 using System;
 using System.Data.Common;
 using GrapeCity.BI.Data;
-using GrapeCity.Enterprise.Data.DataEngine.Services;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Data
 {
