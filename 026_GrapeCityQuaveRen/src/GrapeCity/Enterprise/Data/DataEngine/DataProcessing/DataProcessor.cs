@@ -8,6 +8,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 	using Extensions;
 	using Preprocessing;
 	using ExpressionEvaluation;
+	using Definitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
+	using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 	public class DataProcessor
 	{
@@ -51,7 +53,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 			var processor = new DataProcessor(null, () => 1);
 			var fn = processor.MakeSimpleRegionFn(null, pair.Aggregate);
 
-			Dictionary<RecordSetProvider.RecordSetKey, RecordSet> data = dataset.ToDictionary(t => new RecordSetProvider.RecordSetKey(t.Key), t => new RecordSet(t.Value));
+			Dictionary<RecordSetProvider.RecordSetKey, RecordSet> data = dataset.ToDictionary(t => new RecordSetProvider.RecordSetKey(t.Key, Array.Empty<DataParameter>()), t => new RecordSet(t.Value));
 			var dataSetProvider = new RecordSetProvider(
 				name =>
 				{
@@ -91,7 +93,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 			var processor = new DataProcessor(null, () => 1);
 			var fn = processor.MakeSimpleRegionFn(null, pair.Aggregate);
 
-			Dictionary<RecordSetProvider.RecordSetKey, RecordSet> data = dataSets.ToDictionary(t => new RecordSetProvider.RecordSetKey(t.Key), t => new RecordSet(t.Value));
+			Dictionary<RecordSetProvider.RecordSetKey, RecordSet> data = dataSets.ToDictionary(t => new RecordSetProvider.RecordSetKey(t.Key, Array.Empty<DataParameter>()), t => new RecordSet(t.Value));
 			var dataSetProvider = new RecordSetProvider(
 				name =>
 				{
@@ -452,12 +454,12 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 				
 				// The leaf getters close over columnMembers and rowMembers, which are still null
 				// here; they are read only after those are assigned below, so these assignments
-				// must come before any leaf or id is asked for. Row leaves are walked in reverse
-				// order and column leaves in forward order.
+				// must come before any leaf or id is asked for. Row leaves are collected leaves
+				// first and column leaves in tree order.
 				Func<IEnumerable<TxMember>> getColumnLeafs = TablixImpl.GetLeafsFn(() => columnMembers,
-					m => m.IsLeaf, m => m.Members, reverse: false);
+					m => m.IsLeaf, m => m.Members, leavesFirst: false);
 				Func<IEnumerable<TxMember>> getRowLeafs = TablixImpl.GetLeafsFn(() => rowMembers,
-					m => m.IsLeaf, m => m.Members, reverse: true);
+					m => m.IsLeaf, m => m.Members, leavesFirst: true);
 
 				// ids for leaf members
 				var colId = TablixImpl.MakeIdFn(getColumnLeafs);
@@ -471,9 +473,9 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 
 
 				var colScopes = TablixImpl.GetLeafsFn(() => columnsData, m => m.Id >= 0, m => m.Members,
-					reverse: false)().Select(m => m.Header.Id);
+					leavesFirst: false)().Select(m => m.Header.Id);
 				var rowScopes = TablixImpl.GetLeafsFn(() => rowsData, m => m.Id >= 0, m => m.Members,
-					reverse: true)().Select(m => m.Header.Id);
+					leavesFirst: true)().Select(m => m.Header.Id);
 
 				var rootScopeId = cornerScope.Id;
 				// A cell reuses a header scope id only when the other axis is at the corner scope,

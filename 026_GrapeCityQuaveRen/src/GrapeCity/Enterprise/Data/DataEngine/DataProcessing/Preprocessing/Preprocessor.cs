@@ -4,7 +4,7 @@ using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
-using Def = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using Def = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
 {
@@ -323,7 +323,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
         else
         {
           aggregateFilters.Add(new Def.Filter(
-            ExpressionProcessor.RequestExpression(scope, filter.Expression), filter.Operator,
+            ExpressionProcessor.RequestExpression(scope, filter.Expression), filter.Op,
             filter.Values.Select(v => ExpressionProcessor.RequestExpression(scope, v)).ToArray()));
         }
       }
@@ -335,7 +335,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
 
     static bool IsSimpleFilter(Def.Filter filter)
     {
-      return !filter.Expression.ContainsAggregates(true) && filter.Values.All(e=>!e.ContainsAggregates(true));
+      return !ExpressionProcessor.ContainsAggregates(filter.Expression, true) && filter.Values.All(e=>!ExpressionProcessor.ContainsAggregates(e, true));
     }
 
     static Pair<Def.Sort[]> ProcessSort(AggregateScope scope, IEnumerable<Def.Sort> sort)
@@ -349,7 +349,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing
       {
         // This follows the same split as the group filters. Sorts without aggregates stay in the
         // aggregate pass, and aggregate sorts move to the result pass.
-        if (sortInfo.Expression.ContainsAggregates(true))
+        if (ExpressionProcessor.ContainsAggregates(sortInfo.Expression, true))
           agg.Add(new Def.Sort(
             ExpressionProcessor.RequestExpression(scope, sortInfo.Expression),sortInfo.Direction));
         else
