@@ -4,13 +4,16 @@ using System.IO;
 using System.Threading;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Csv;
+using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Core.DataProviders.Support;
 using GrapeCity.QuaveRen.Rendering.DataProcessing;
 using Xunit;
 using Eval = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 using Field = GrapeCity.QuaveRen.PageReportModel.Field;
+using Record = GrapeCity.Enterprise.Data.DataEngine.Record;
 
 namespace GrapeCity.QuaveRen.Tests
 {
@@ -67,6 +70,32 @@ namespace GrapeCity.QuaveRen.Tests
 				new Field { Name = "B", Value = ExpressionInfo.Parse("=Fields!A.Value + 1") });
 
 			Assert.Throws<InvalidOperationException>(() => System.Linq.Enumerable.ToList(data));
+		}
+
+		[Fact]
+		public void TheDataProcessorGroupsTheRowsAndAggregatesEachGroup()
+		{
+			var customer = ExpressionInfo.Parse("=Fields!Customer.Value");
+			var list = new DataDefinitions.List("Customers", DataDefinitions.Content.Empty, null,
+				new DataDefinitions.Group("ByCustomer", new[] { customer }, null),
+				new[] { new DataDefinitions.Sort(customer, DataDefinitions.SortDirection.Ascending) },
+				new DataDefinitions.Content(new[] { customer, ExpressionInfo.Parse("=Sum(Fields!Amount.Value)"), ExpressionInfo.Parse("=Count(Fields!Amount.Value)") }));
+			var report = new DataDefinitions.Report("Orders", new DataDefinitions.Content(null, new DataDefinitions.Region[] { list }));
+			var names = new System.Collections.Generic.Dictionary<string, int> { { "Customer", 0 }, { "Amount", 1 } };
+			var rows = new[] { ("Bob", 25), ("Alice", 10), ("Bob", 5) };
+			var records = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(rows, (r, i) =>
+				new Record(i, names, new[] { Variant.FromObject(r.Item1), Variant.FromObject(r.Item2) })));
+
+			var tree = DataProcessor.Run(report, new System.Collections.Generic.Dictionary<string, System.Collections.Generic.IEnumerable<Record>> { { "dataset", records } });
+
+			var groups = ((DataTree<object>.List)tree.Scope.Regions[0]).Groups;
+			Assert.Equal(2, groups.Count);
+			Assert.Equal("Alice", groups[0].Values[0]);
+			Assert.Equal(10.0, Convert.ToDouble(groups[0].Values[1]));
+			Assert.Equal(1L, Convert.ToInt64(groups[0].Values[2]));
+			Assert.Equal("Bob", groups[1].Values[0]);
+			Assert.Equal(30.0, Convert.ToDouble(groups[1].Values[1]));
+			Assert.Equal(2L, Convert.ToInt64(groups[1].Values[2]));
 		}
 	}
 }
