@@ -8,6 +8,7 @@ using System.Text;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering
 {
@@ -415,7 +416,7 @@ namespace GrapeCity.QuaveRen.Rendering
 							styleStream = embeddedSS != null ? new MemoryStream(Encoding.Unicode.GetBytes(embeddedSS.Data)) : null;
 							break;
 						case StyleSheetSource.External:
-							var ri = new ResourceInfo(value);
+							var ri = new ResourceInfo(value, ResourceType.Other);
 							var resource = _resourceLocator.GetResource(ri, _serviceProvider);
 							styleStream = resource.Value;
 							break;
