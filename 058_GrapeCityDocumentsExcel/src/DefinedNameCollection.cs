@@ -807,7 +807,7 @@ namespace GrapeCity.Documents.Excel
 					// When the copy goes to another workbook, sheet indexes are remapped through
 					// the workbook's cached map, or a new map when that is null. Each index is
 					// computed once per call.
-					var dictionary = oriSheet.CalcEngine.Workbook3.cw;
+					var dictionary = oriSheet.CalcEngine.Workbook3.IndexRemap;
 					if (dictionary == null)
 					{
 						dictionary = new Dictionary<int, int>();
@@ -818,7 +818,7 @@ namespace GrapeCity.Documents.Excel
 						{
 							if (!dictionary.TryGetValue(cellRef.Reference.SheetIndex, out var value2))
 							{
-								value2 = oriSheet.CalcEngine.Workbook3.dx(cellRef.Reference.SheetIndex, newSheet.CalcEngine.Workbook3);
+								value2 = oriSheet.CalcEngine.Workbook3.CompareBookOrder(cellRef.Reference.SheetIndex, newSheet.CalcEngine.Workbook3);
 								dictionary.Add(cellRef.Reference.SheetIndex, value2);
 							}
 							if (cellRef.Reference.SheetIndex != value2)

@@ -401,6 +401,28 @@ namespace GrapeCity.Documents.Excel {
             iterating = true;
         }
         /// <summary>
+        /// Iterative calculation of circular references is allowed (the workbook's iterate flag):
+        /// a cell met again while it is calculating is then iterated instead of being an error.
+        /// </summary>
+        public bool dp { get; set; }
+        /// <summary>A cell in iterative state was read: the engine is iterating.</summary>
+        void ISheetViewState.ia() {
+            BeginIteration();
+        }
+        void ISheetViewState.eb() {
+            EndIteration();
+        }
+        /// <summary>Back to the state of a new engine: automatic calculation, default iteration limits.</summary>
+        public void Initialize() {
+            this.autoCalc = true;
+            this.iterationLimit = 100;
+            this.iterationDelta = 0.001;
+            this.manualCalcDepth = 0;
+            this.nowTimestamp = null;
+            this.IsFirstCalc = true;
+            GrapeCity.Documents.Excel.Functions.FunctionTable.EnsureLoaded();
+        }
+        /// <summary>
         /// Interrupts are kept while cells are still being evaluated, and cleared only once the
         /// stack is empty.
         /// </summary>
@@ -443,7 +465,7 @@ namespace GrapeCity.Documents.Excel {
                     a = UnescapeXmlEntities(a);
                     // Named entities are unescaped first, and then five-digit numeric entities,
                     // through EntityPattern.
-                    a = StringCleaner.b(EntityPattern.Replace(a, new MatchEvaluator(FormulaEngine.DecodeCharEntity)));
+                    a = NewlineEscaper.UnescapeNewlines(EntityPattern.Replace(a, new MatchEvaluator(FormulaEngine.DecodeCharEntity)));
                 }
                 string str2;
                 FormulaOptions2 dkVar = new FormulaOptions2(this.Workbook3, b.First, b.Second, FormulaContext3.General, true, f, false, false, null);
@@ -1420,7 +1442,7 @@ namespace GrapeCity.Documents.Excel {
                         throw new InvalidFormulaException("The formula in defined names is invalid! [" + ex.Message + "]");
                     }
                     foreach (var wb in ((WorksheetCalc)sheet.Calculator).Watches) {
-                        wb.a();
+                        wb.Refresh();
                     }
                 }
             }
@@ -1570,7 +1592,7 @@ namespace GrapeCity.Documents.Excel {
                 {
                     if (sheetAgent.FormulaEntries.Keys.Contains(index))
                     {
-                        sheetAgent.NotifyRangesChanged(sheetAgent.FormulaEntries[index].ivq, false);
+                        sheetAgent.NotifyRangesChanged(sheetAgent.FormulaEntries[index].Cells, false);
                     }
                 }
             }
@@ -1611,13 +1633,13 @@ namespace GrapeCity.Documents.Excel {
                     }
 
                     foreach (var v in parentSheetAgent.FormulaEntries.Values) {
-                        if (v.ivo != null)
+                        if (v.Body != null)
                         {
-                            var subRange = v.ivq.Clone();
+                            var subRange = v.Cells.Clone();
                             subRange.IntersectWith(currentRange);
                             if (!subRange.IsEmpty)
                             {
-                                foreach (var item in GetReferenceBindings(parentSheet, subRange, v.ivo))
+                                foreach (var item in GetReferenceBindings(parentSheet, subRange, v.Body))
                                 {
                                     IntervalList rs = null;
                                     if (!dependentDict1.TryGetValue(item.boundSheet as IWorksheet3, out rs))
@@ -1849,7 +1871,7 @@ namespace GrapeCity.Documents.Excel {
             foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
                 foreach (var curVV in ((WorksheetCalc)sheet.Calculator).Watches) {
                     if (curVV != null) {
-                        curVV.a();
+                        curVV.Refresh();
                     }
                 }
             }
@@ -1918,7 +1940,7 @@ namespace GrapeCity.Documents.Excel {
             {
                 foreach (var r in ((WorksheetCalc)sheet.Calculator).FormulaEntries.Values)
                 {
-                    foreach (var eachReferenceInfo in GetCellRefs(sheet, r.ivo))
+                    foreach (var eachReferenceInfo in GetCellRefs(sheet, r.Body))
                     {
                         if (!eachReferenceInfo.IsError)
                         {
@@ -1952,7 +1974,7 @@ namespace GrapeCity.Documents.Excel {
                                 var val = new FormulaCell2();
                                 val.name = eachReferenceInfo.SheetName;
                                 val.text = eachReferenceInfo.EndSheetName;
-                                val.tokens = this.ExpandReference(eachReferenceInfo, r.ivq);
+                                val.tokens = this.ExpandReference(eachReferenceInfo, r.Cells);
                                 resultcc.Add(val);
                             }
                         }
@@ -1960,7 +1982,7 @@ namespace GrapeCity.Documents.Excel {
 
                 }
                 foreach (var dfa in ((WorksheetCalc)sheet.Calculator).Watches) {
-                    foreach (var eachReferenceInfo in GetCellRefs(sheet, dfa.i))
+                    foreach (var eachReferenceInfo in GetCellRefs(sheet, dfa.Body))
                     {
                         if (!eachReferenceInfo.IsError)
                         {
@@ -2035,8 +2057,8 @@ namespace GrapeCity.Documents.Excel {
             var result = new HashSet<int>();
             foreach (IWorksheet3 sheet in this.Workbook3.Sheets) {
                 foreach (var dfa in ((WorksheetCalc)sheet.Calculator).Watches) {
-                    if (dfa.i != null && dfa.i.Parsed != null) {
-                        foreach (var currentModel in dfa.i.Parsed.GetNodes<FormulaToken2>())
+                    if (dfa.Body != null && dfa.Body.Parsed != null) {
+                        foreach (var currentModel in dfa.Body.Parsed.GetNodes<FormulaToken2>())
                         {
                             var erefm = currentModel as CellRangeToken;
                             if (erefm != null) {
@@ -2323,15 +2345,15 @@ namespace GrapeCity.Documents.Excel {
             // changed.
             foreach (IWorksheet3 kv in Workbook3.Sheets) {
                 foreach (var kva in ((WorksheetCalc)kv.Calculator).FormulaEntries.Values) {
-                    if (kva.ivo != null && kva.ivp) {
+                    if (kva.Body != null && kva.IsVolatile) {
                         IntervalList originalDependent = null;
                         if (newDependents.TryGetValue(kv, out originalDependent))
                         {
-                            originalDependent.UnionWith(kva.ivq.Clone());
+                            originalDependent.UnionWith(kva.Cells.Clone());
                         }
                         else
                         {
-                            newDependents.Add(kv, kva.ivq.Clone());
+                            newDependents.Add(kv, kva.Cells.Clone());
                         }
                     }
                 }
@@ -2416,13 +2438,13 @@ namespace GrapeCity.Documents.Excel {
             // cb.c(). When cb.fl is set, the watch's own cell is passed as the region.
             foreach (IWorksheet3 kv in Workbook3.Sheets) {
                 foreach (var cb in ((WorksheetCalc)kv.Calculator).Watches) {
-                    if (cb.i != null) {
+                    if (cb.Body != null) {
                         IntervalList enu = new IntervalList();
-                        if (cb.fl) {
-                            enu.AddRegion(new CellRange4 { Row = cb.fj, Column = cb.fk, RowCount = 1, ColumnCount = 1 });
+                        if (cb.HasValue) {
+                            enu.AddRegion(new CellRange4 { Row = cb.FirstIndex, Column = cb.LastIndex, RowCount = 1, ColumnCount = 1 });
                         }
                         bool newd = false;
-                        foreach (var item in cb.i.GetBindings(enu, kv))
+                        foreach (var item in cb.Body.GetBindings(enu, kv))
                         {
                             foreach (var kv2 in finallyResults)
                             {
@@ -2432,7 +2454,7 @@ namespace GrapeCity.Documents.Excel {
                                     bean.IntersectWith(item.binding);
                                     if (!bean.IsEmpty)
                                     {
-                                        cb.c();
+                                        cb.NotifyChanged();
                                         newd = true;
                                         break;
                                     }
@@ -3269,11 +3291,11 @@ namespace GrapeCity.Documents.Excel {
                 string name = sheet.Name;
                 foreach (var v in ((WorksheetCalc)sheet.Calculator).FormulaEntries.Values )
                 {
-                    MarkUsedNames(v.ivo.Parsed, dictionary, name);
+                    MarkUsedNames(v.Body.Parsed, dictionary, name);
                 }
                 foreach (var v in ((WorksheetCalc)sheet.Calculator).Watches)
                 {
-                    MarkUsedNames(v.i.Parsed, dictionary, name);
+                    MarkUsedNames(v.Body.Parsed, dictionary, name);
                 }
             }
             if (dictionary != null)

@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel
 		private object StartEvaluation(EvalContext context, ArgumentReader reader, CalcCallback callback)
 		{
 			// Without the callback's hu flag no evaluation starts, and the result holds null.
-			if (!callback.hu)
+			if (!callback.IsEnabled)
 			{
 				return null;
 			}
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
 			if (task.IsCompleted)
 			{
 				CalcReferenceBase result = ToResult(task.Result, context.Context);
-				callback.pi(result);
+				callback.OnCalculated(result);
 				return task.Result;
 			}
 			CalcContext2 calcContext = context.Context;
@@ -95,12 +95,12 @@ namespace GrapeCity.Documents.Excel
 			{
 				if (completed.Status == TaskStatus.RanToCompletion)
 				{
-					callback.pi(ToResult(completed.Result, calcContext));
+					callback.OnCalculated(ToResult(completed.Result, calcContext));
 					return;
 				}
-				callback.pi(ToResult(CalcError.Calc, calcContext));
+				callback.OnCalculated(ToResult(CalcError.Calc, calcContext));
 			});
-			callback.pj();
+			callback.OnCompleted();
 			// While pending, the cell shows #BUSY! and the result is null.
 			context.Error = CalcError.Busy;
 			return null;

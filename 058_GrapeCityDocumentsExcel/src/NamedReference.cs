@@ -290,7 +290,7 @@ namespace GrapeCity.Documents.Excel
                 this.Arguments.IsDirty = true;
                 CalcReferenceBase rr;
                 if (this.Function is LambdaFunction) rr = this.EvaluateLambda(context);
-                else if (this.Function is Functions.fzk) rr = this.EvaluateIsOmitted(context);
+                else if (this.Function is Functions.IsOmittedFunction) rr = this.EvaluateIsOmitted(context);
                 else rr = this.Function.EvaluateResult(context, this.Arguments);
                 this.Arguments.IsDirty = false;
                 if (context.Error != CalcError.None)
@@ -391,7 +391,7 @@ namespace GrapeCity.Documents.Excel
                 CalcValue u = default(CalcValue);
                 // Uses a sequential chunk cursor when the matrix provides one. Otherwise it falls
                 // back to indexed writes.
-                sx = xp.GetRows(0, xp.GetDimension(0)).nz();
+                sx = xp.GetRows(0, xp.GetDimension(0)).TryGetCursor();
                 if (sx != null)
                 {
                     for (int i = 0; i < ida; i++)
@@ -788,7 +788,7 @@ namespace GrapeCity.Documents.Excel
             {
                 rrx1 = this.EvaluateLambda(context);
             }
-            else if (this.Function is Functions.fzk)
+            else if (this.Function is Functions.IsOmittedFunction)
             {
                 rrx1 = this.EvaluateIsOmitted(context);
             }
@@ -925,7 +925,7 @@ namespace GrapeCity.Documents.Excel
                     rr = rvH.Evaluate(context);
                 }
             }
-            else if (this.Function is Functions.fzk)
+            else if (this.Function is Functions.IsOmittedFunction)
             {
                 rr = this.EvaluateIsOmitted(context).Evaluate(context);
             }
@@ -977,7 +977,7 @@ namespace GrapeCity.Documents.Excel
                     rr = rvH.EvaluateNumber(context);
                 }
             }
-            else if (this.Function is Functions.fzk)
+            else if (this.Function is Functions.IsOmittedFunction)
             {
                 rr = this.EvaluateIsOmitted(context).EvaluateNumber(context);
             }
@@ -1188,7 +1188,7 @@ namespace GrapeCity.Documents.Excel
                     rr = rvH.EvaluateText(context);
                 }
             }
-            else if (this.Function is Functions.fzk)
+            else if (this.Function is Functions.IsOmittedFunction)
             {
                 rr = this.EvaluateIsOmitted(context).EvaluateText(context);
             }
@@ -1240,7 +1240,7 @@ namespace GrapeCity.Documents.Excel
                     rr = rvH.EvaluateBool(context);
                 }
             }
-            else if (this.Function is Functions.fzk)
+            else if (this.Function is Functions.IsOmittedFunction)
             {
                 rr = this.EvaluateIsOmitted(context).EvaluateBool(context);
             }
@@ -1273,14 +1273,14 @@ namespace GrapeCity.Documents.Excel
         {
             private readonly CalcNode2 node;
 
-            public bool hu { get { return node.IsDirty; } }
+            public bool IsEnabled { get { return node.IsDirty; } }
 
             public CompletionCallback(CalcNode2 node)
             {
                 this.node = node;
             }
 
-            public void pi(CalcReferenceBase result)
+            public void OnCalculated(CalcReferenceBase result)
             {
                 lock (node.Engine)
                 {
@@ -1296,7 +1296,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            public void pj()
+            public void OnCompleted()
             {
                 lock (node.Engine)
                 {

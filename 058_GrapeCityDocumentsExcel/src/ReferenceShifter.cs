@@ -3214,7 +3214,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     var path = new FormulaPath();
                     path.Range = entry.Cells.Clone();
-                    path.c.Add(entry.Body);
+                    path.Formulas.Add(entry.Body);
                     result.Add(path);
                 }
 
@@ -3234,8 +3234,8 @@ namespace GrapeCity.Documents.Excel
                             path.Range = range;
                             var formulas = existing.GetFormulas(sheet);
                             if (formulas != null)
-                                path.c.AddRange(formulas);
-                            path.c.Add(entry.Body);
+                                path.Formulas.AddRange(formulas);
+                            path.Formulas.Add(entry.Body);
                             next.Add(path);
                         }
                     }

@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 dummy.SetReference(sourceRange);
                 CalcError error = CalcError.None;
                 CellReference r = dummy.GetRanges(context.Sheet.Name, ref error).First();
-                CellRange4 r2 = context.Sheet.gw(r.Row, r.Column);
+                CellRange4 r2 = context.Sheet.GetSpillRange(r.Row, r.Column);
                 // An empty spill area sets #REF!, but the anchor cell is still yielded.
                 if (r2.IsEmpty)
                 {

@@ -528,7 +528,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             // Without a reference argument, an array formula gets a one-column list of consecutive
             // row numbers, one per row of the array, starting from the formula's own row.
-            if (sheet.Host.HostingType == FormulaContext3.ArrayFormula)
+            if (sheet.Host.Options == FormulaContext3.ArrayFormula)
             {
                 // return one-col array
                 result = new CalcRange(sheet.Host, true);
@@ -691,7 +691,7 @@ namespace GrapeCity.Documents.Excel.Functions
         {
             CalcReferenceBase result;
 
-            if (sheet.Host.HostingType == FormulaContext3.ArrayFormula)
+            if (sheet.Host.Options == FormulaContext3.ArrayFormula)
             {
                 // return one-row array
                 result = new CalcRange(sheet.Host, true);
@@ -986,7 +986,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 IWorksheet3 newsheet = lll.Sheet;
                 // A result vector on another sheet is read from that sheet, found by name.
                 if (!string.IsNullOrEmpty(kei.SheetName))
-                    newsheet = newsheet.Workbook.SheetsByName[kei.SheetName];
+                    newsheet = newsheet.Workbook.Sheets[kei.SheetName];
 
                 return newsheet.GetCellValueData(kei.Row + pl, kei.Column);
             }
@@ -1011,7 +1011,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
                 IWorksheet3 newsheet = lll.Sheet;
                 if (!string.IsNullOrEmpty(kei.SheetName))
-                     newsheet = newsheet.Workbook.SheetsByName[kei.SheetName];
+                     newsheet = newsheet.Workbook.Sheets[kei.SheetName];
 
                 return newsheet.GetCellValueData(kei.Row, kei.Column + pl);
             }
