@@ -409,8 +409,9 @@ namespace GrapeCity.Documents.Excel {
         void ISheetViewState.ia() {
             BeginIteration();
         }
+        /// <summary>A full pass starts (CommitAll): NOW and TODAY take the time anew.</summary>
         void ISheetViewState.eb() {
-            EndIteration();
+            ResetNowTimestamp();
         }
         /// <summary>Back to the state of a new engine: automatic calculation, default iteration limits.</summary>
         public void Initialize() {

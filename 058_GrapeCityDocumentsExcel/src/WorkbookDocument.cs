@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel
     private IdentifiedCollection<StyleOverride> columnValues;
     private IdentifiedCollection<int> intValues;
     private IdentifiedCollection<ElementStyle> validationValues;
-    private IdentifiedCollection<cbj> valueCache;
+    private IdentifiedCollection<IPointProperty> valueCache;
     private IdentifiedCollection<string> stringValues;
     private IdentifiedCollection<TextStyleSettings> byteValues;
     private IdentifiedCollection<bool> boolValues;
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel
     private Worksheet3 activeSheet;
     private IPivotLayout objectHelper;
     private ShapeHostBase drawingObjects;
-    private mm dataSources;
+    private IDataSourceManager dataSources;
     private WorkbookTaskBase templateProcessor;
     private readonly IViewProvider hostInfo;
     private EntryOwner cache;
@@ -710,9 +710,9 @@ namespace GrapeCity.Documents.Excel
       set => this.validationValues = value;
     }
 
-    public IdentifiedCollection<cbj> ValueCache
+    public IdentifiedCollection<IPointProperty> ValueCache
     {
-      get => this.valueCache ?? (this.valueCache = new IdentifiedCollection<cbj>(this));
+      get => this.valueCache ?? (this.valueCache = new IdentifiedCollection<IPointProperty>(this));
       set => this.valueCache = value;
     }
 
@@ -722,7 +722,7 @@ namespace GrapeCity.Documents.Excel
 
     public PhoneticStore DataTable => this.SheetModel.ArrayFormulas;
 
-    public mm DataSources => this.dataSources = this.dataSources ?? (mm) new DataSourceManager();
+    public IDataSourceManager DataSources => this.dataSources = this.dataSources ?? (IDataSourceManager) new DataSourceManager();
 
     public SheetCollection Sheets => this.sheets = this.sheets ?? new SheetCollection(this);
 
@@ -1391,7 +1391,7 @@ namespace GrapeCity.Documents.Excel
 
     public void ClearCalcState() => this.CalculationEngine.ResetCache();
 
-    public void ClearSheets() => this.Sheets.a();
+    public void ClearSheets() => this.Sheets.Clear();
 
     public FormatRecord GetStyle(string a) => this.RenderContext.GetStyleByName(a);
 

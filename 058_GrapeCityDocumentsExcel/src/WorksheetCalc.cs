@@ -198,8 +198,10 @@ namespace GrapeCity.Documents.Excel
             get { return interactiveDepth > 0; }
         }
 
+        /// <summary>After CommitAll marked every cell dirty: the sheet's formulas are calculated.</summary>
         void ICalcEngine.jm()
         {
+            RecalcCells(FormulaEntries.Values.SelectMany(e => e.Cells.EnumerateRegions()).ToList(), false);
             ResetDirtyState();
         }
 
