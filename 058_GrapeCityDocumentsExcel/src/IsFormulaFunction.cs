@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Excel
 
             // The sheet is looked up by the name carried in the resolved address, so a reference
             // to another sheet checks that sheet.
-            var sheet = context.Sheet.Workbook.sheets[address.SheetName];
+            var sheet = context.Sheet.Workbook.Sheets[address.SheetName];
             return sheet.GetValueType(address.Row, address.Column) == ValueTypeFlags.Formula;
         }
     }

@@ -954,7 +954,7 @@ namespace GrapeCity.Documents.Excel
     static WorkbookDocument()
     {
       WorkbookDocument.logger = LogHelper.GetLogger<WorkbookDocument>();
-      fyy.b(new FormulaFunction[11]
+      GrapeCity.Documents.Excel.Functions.FunctionTable.Register(new FormulaFunction[11]
       {
         (FormulaFunction) new BarcodeQrCodeFunction(),
         (FormulaFunction) new BarcodeDataMatrixFunction(),
@@ -968,16 +968,16 @@ namespace GrapeCity.Documents.Excel
         (FormulaFunction) new glu(),
         (FormulaFunction) new Gs1128BarcodeBuilder()
       });
-      fyy.b(new FormulaFunction[4]
+      GrapeCity.Documents.Excel.Functions.FunctionTable.Register(new FormulaFunction[4]
       {
         (FormulaFunction) new glf(),
         (FormulaFunction) new LineSparklineFunction(),
         (FormulaFunction) new ColumnSparklineFunction(),
         (FormulaFunction) new WinLossSparklineFunction()
       });
-      fyy.b(new FormulaFunction[1]
+      GrapeCity.Documents.Excel.Functions.FunctionTable.Register(new FormulaFunction[1]
       {
-        (FormulaFunction) new TextFunction()
+        (FormulaFunction) new GrapeCity.Documents.Excel.Functions.TextFormatFunction()
       });
     }
 

@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     // A volatile value is read as one number through pr and not iterated.
                     if (value.IsVolatile)
                     {
-                        var add = Math.Abs(value.pr(context) - mean);
+                        var add = Math.Abs(value.EvaluateNumber(context) - mean);
                         deviation += add;
                     }
                     else

@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
 				// A literal counts every type; a reference counts every kind of content except
 				// truly empty cells.
-				nResult += operands[i].CountCells((operands[i].RefKind == ReferenceKind2.None)
+				nResult += operands[i].CountCells((operands[i].RefKind == ReferenceKind2.Const)
 					? CriteriaTypeFlags.All : requiredTypes);
 			}
 

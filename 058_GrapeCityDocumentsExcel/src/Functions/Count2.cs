@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						break;
 					case ValueKind2.Text:
 						var vCalc = context.Sheet;
-						var sCalc = arg.ToText(context);
+						var sCalc = arg.EvaluateText(context);
 						string sOut;
 						var vaueObject = vCalc.ParseText(sCalc, out sOut);
 						if (vaueObject is double)

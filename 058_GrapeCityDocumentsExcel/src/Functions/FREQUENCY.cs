@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			}
 
 			// An inline array must hold only numbers; bins must always be numbers.
-			if (dataArray.RefKind == ReferenceKind2.None && !dataArray.HasSingleArea
+			if (dataArray.RefKind == ReferenceKind2.Const && !dataArray.HasSingleArea
 				&& !FunctionHelpers.AllMatchCriterion(0, CriteriaTypeFlags.Number, CompareOp.GreaterThan, new CalcReferenceBase[] { dataArray }))
 			{
 				context.Error = CalcError.Value;

@@ -57,6 +57,31 @@ namespace GrapeCity.Documents.Excel.Functions
             }
         }
 
+        /// <summary>
+        /// Adds kernels under their names (the workbook registers its barcode, sparkline and TEXT
+        /// functions so); a kernel of a type the name already has is not added twice.
+        /// </summary>
+        public static void Register(params FunctionCallInfo[] kernels)
+        {
+            EnsureLoaded();
+            lock (sync)
+            {
+                foreach (FunctionCallInfo kernel in kernels)
+                {
+                    foreach (string name in kernel.ParameterNames)
+                    {
+                        string key = name.ToUpperInvariant();
+                        if (!byName.TryGetValue(key, out var list))
+                            byName.Add(key, list = new List<FunctionCallInfo>());
+                        if (!list.Any(k => k.GetType() == kernel.GetType()))
+                            list.Add(kernel);
+                        if (kernel.IsRangeResult)
+                            rangeFunctions.Add(key);
+                    }
+                }
+            }
+        }
+
         private static IEnumerable<Type> KernelTypes()
         {
             Type[] types;

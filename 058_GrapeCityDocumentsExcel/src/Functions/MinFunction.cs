@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel.Functions
         ArgumentValueFlags.Value
       );
     }
-    protected override double Evaluate(
+    protected override double EvaluateNumber(
       EvalContext context,
       ArgumentReader args)
     {

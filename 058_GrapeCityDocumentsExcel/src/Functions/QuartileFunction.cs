@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel.Functions
       );
     }
 
-    protected override double Evaluate(
+    protected override double EvaluateNumber(
       EvalContext context,
       ArgumentReader args)
     {

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.Functions
         new Operand(ArgumentValueFlags.Number, 0d, false, false)
       );
     }
-    protected override double Evaluate(
+    protected override double EvaluateNumber(
       EvalContext context,
       ArgumentReader args)
     {

@@ -365,7 +365,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// TEXT(value, format): formats a scalar with a spreadsheet number format.
     /// </summary>
-    internal class TextFunction : GrapeCity.Documents.Excel.TextFunction
+    internal class TextFormatFunction : GrapeCity.Documents.Excel.TextFunction
     {
       /// <summary>
       /// One formatter per thread, created lazily, so concurrent evaluations on different threads
@@ -378,15 +378,15 @@ namespace GrapeCity.Documents.Excel.Functions
         get
         {
           NumberFormatProvider provider;
-          if ((provider = TextFunction.sharedFormatter) == null)
+          if ((provider = TextFormatFunction.sharedFormatter) == null)
           {
-            provider = (TextFunction.sharedFormatter = new NumberFormatProvider());
+            provider = (TextFormatFunction.sharedFormatter = new NumberFormatProvider());
           }
           return provider;
         }
       }
 
-            public TextFunction() : base(new string[] { "TEXT" })
+            public TextFormatFunction() : base(new string[] { "TEXT" })
             {
                 this.FixedArguments = new OperandList(new Operand[]
                 {
@@ -408,7 +408,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 try
                 {
                     object obj;
-                    IFormatter formatter = TextFunction.SharedFormatter.GetFormatter(format, reader.Host.Culture);
+                    IFormatter formatter = TextFormatFunction.SharedFormatter.GetFormatter(format, reader.Host.Culture);
                     ValueKind2 kind = value.RawType;
                     // An empty cell is formatted as the number 0.
                     if (kind == ValueKind2.Empty)

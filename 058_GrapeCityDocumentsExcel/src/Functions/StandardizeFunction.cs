@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel.Functions
         new Operand(ArgumentValueFlags.Number)
       );
     }
-    protected override double Evaluate(
+    protected override double EvaluateNumber(
       EvalContext context,
       ArgumentReader args)
     {

@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     {
                         address.LastColumn = 16383;
                     }
-                    var resized = context.Sheet.Workbook.CreateReference(address, false);
+                    var resized = context.Sheet.Workbook.CreateFormula(address, false);
                     resized.Owner = sum_range.Owner;
                     resized.Transpose(true);
                     sum_range = resized;
@@ -1111,7 +1111,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 return 0;
             }
 
-            var val = v1.ToNumber(context);
+            var val = v1.EvaluateNumber(context);
             if (context.Error != CalcError.None)
             {
                 return 0;
