@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel.Functions
             // The result grid starts at the broadcast size of the ignore and scan_by_column
             // arguments, at least 1x1; each cell is evaluated with that cell's pair of argument
             // values.
-            CalcGrid grid = new CalcGrid(rows, cols, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+            CalcGrid grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             // With no source array or an empty cell, every result cell becomes #VALUE!, whatever
             // the other arguments hold.
             if (array == null || array.IsEmptyCell)
@@ -51,11 +51,11 @@ namespace GrapeCity.Documents.Excel.Functions
                         int ignore = ArrayHelpers.GetInteger(context, ignoreArg, ref error, row, col, ArrayHelpers.MatchMode.LogicalIsInvalid);
                         if (error != CalcError.None)
                         {
-                            grid[row, col] = new CellValue2() { ErrorValue = error };
+                            grid[row, col] = new CalcValue() { ErrorValue = error };
                         }
                         else if (ignore < 0 || ignore > 3)
                         {
-                            grid[row, col] = new CellValue2() { ErrorValue = CalcError.Value };
+                            grid[row, col] = new CalcValue() { ErrorValue = CalcError.Value };
                         }
                         else
                         {
@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             bool scanByColumn = ArrayHelpers.GetBoolean(context, scanByColumnArg, ref error, row, col);
                             if (error != CalcError.None)
                             {
-                                grid[row, col] = new CellValue2() { ErrorValue = error };
+                                grid[row, col] = new CalcValue() { ErrorValue = error };
                             }
                             else if (rows == 1 && cols == 1)
                             {
@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                 // reported as #CALC!.
                                 if (flattened == null)
                                 {
-                                    grid[row, col] = new CellValue2() { ErrorValue = CalcError.Calc };
+                                    grid[row, col] = new CalcValue() { ErrorValue = CalcError.Calc };
                                 }
                                 else
                                 {
@@ -100,7 +100,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// </summary>
         private CalcGrid Flatten(CalcArray source, int ignore, bool byColumn)
         {
-            System.Collections.Generic.List<CellValue2> list = new System.Collections.Generic.List<CellValue2>();
+            System.Collections.Generic.List<CalcValue> list = new System.Collections.Generic.List<CalcValue>();
             if (!byColumn)
             {
                 for (int i = 0; i < source.AreaCount; i++)
@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel.Functions
             // Returns null instead of a 0-row grid, so the caller can raise #CALC!.
             if (!list.Any())
                 return null;
-            var result = new CalcGrid(list.Count, 1, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+            var result = new CalcGrid(list.Count, 1, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             for (int i = 0; i < list.Count; i++)
                 result[i, 0] = list[i];
             return result;
@@ -166,9 +166,9 @@ namespace GrapeCity.Documents.Excel.Functions
         /// Uses the same scan order and filter as Flatten but stops at the first match; if nothing
         /// matches the result is #CALC!.
         /// </summary>
-        private CellValue2 FirstIncluded(CalcArray source, int ignore, bool byColumn)
+        private CalcValue FirstIncluded(CalcArray source, int ignore, bool byColumn)
         {
-            CellValue2 result = new CellValue2();
+            CalcValue result = new CalcValue();
             for (int i = 0; i < source.AreaCount; i++)
             {
                 CalcArray arraySrc = source.GetArea(i);
@@ -283,7 +283,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // returns 3 rows.
                 int colCount = System.Math.Min(System.Math.Abs(colValue), array.ColumnCount);
                 int rowCount = System.Math.Min(System.Math.Abs(rowValue), array.RowCount);
-                grid = new CalcGrid(rowCount, colCount, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+                grid = new CalcGrid(rowCount, colCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
 
                 // A negative count takes from the end. For 5 rows and rows = -2 the start row is
                 // 3, so rows 3 and 4 are copied. A positive count always starts at 0, and the Max
@@ -304,7 +304,7 @@ namespace GrapeCity.Documents.Excel.Functions
             }
             else
             {
-                grid = new CalcGrid(rows, cols, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+                grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                 for (int i = 0; i < rows; i++)
                 {
                     for (int j = 0; j < cols; j++)
@@ -313,11 +313,11 @@ namespace GrapeCity.Documents.Excel.Functions
                         int rowValue = ArrayHelpers.GetInteger(context, rowsArg, ref error, i, j, ArrayHelpers.MatchMode.None);
                         if (error != CalcError.None)
                         {
-                            grid[i, j] = new CellValue2() { ErrorValue = error };
+                            grid[i, j] = new CalcValue() { ErrorValue = error };
                         }
                         else if (rowValue == 0)
                         {
-                            grid[i, j] = new CellValue2() { ErrorValue = CalcError.Calc };
+                            grid[i, j] = new CalcValue() { ErrorValue = CalcError.Calc };
                         }
                         else
                         {
@@ -325,15 +325,15 @@ namespace GrapeCity.Documents.Excel.Functions
                             int colValue = ArrayHelpers.GetInteger(context, colsArg, ref error, i, j, ArrayHelpers.MatchMode.LogicalIsInvalid);
                             if (error != CalcError.None)
                             {
-                                grid[i, j] = new CellValue2() { ErrorValue = error };
+                                grid[i, j] = new CalcValue() { ErrorValue = error };
                             }
                             else if (colValue == 0)
                             {
-                                grid[i, j] = new CellValue2() { ErrorValue = CalcError.Calc };
+                                grid[i, j] = new CalcValue() { ErrorValue = CalcError.Calc };
                             }
                             else
                             {
-                                grid[i, j] = new CellValue2() { ErrorValue = CalcError.Value };
+                                grid[i, j] = new CalcValue() { ErrorValue = CalcError.Value };
                             }
                         }
                     }
@@ -416,7 +416,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // rows with drop -2 leaves 3 rows.
                 int rowCount = array.RowCount - System.Math.Abs(dropRows);
                 int colCount = array.ColumnCount - System.Math.Abs(dropCols);
-                grid = new CalcGrid(rowCount, colCount, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+                grid = new CalcGrid(rowCount, colCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                 int endRow = array.RowCount;
                 int endCol = array.ColumnCount;
 
@@ -450,7 +450,7 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 // With array drop arguments, a cell gets only its validation error, or #VALUE!
                 // when its pair of values is valid; no data is copied.
-                grid = new CalcGrid(rows, cols, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+                grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                 for (int i = 0; i < rows; i++)
                 {
                     for (int j = 0; j < cols; j++)
@@ -459,11 +459,11 @@ namespace GrapeCity.Documents.Excel.Functions
                         int dropRows = ArrayHelpers.GetInteger(context, rowsArg, ref error, i, j, ArrayHelpers.MatchMode.None);
                         if (error != CalcError.None)
                         {
-                            grid[i, j] = new CellValue2() { ErrorValue = error };
+                            grid[i, j] = new CalcValue() { ErrorValue = error };
                         }
                         else if (System.Math.Abs(dropRows) >= array.RowCount)
                         {
-                            grid[i, j] = new CellValue2() { ErrorValue = CalcError.Calc };
+                            grid[i, j] = new CalcValue() { ErrorValue = CalcError.Calc };
                         }
                         else
                         {
@@ -471,15 +471,15 @@ namespace GrapeCity.Documents.Excel.Functions
                             int dropCols = ArrayHelpers.GetInteger(context, colsArg, ref error, i, j, ArrayHelpers.MatchMode.None);
                             if (error != CalcError.None)
                             {
-                                grid[i, j] = new CellValue2() { ErrorValue = error };
+                                grid[i, j] = new CalcValue() { ErrorValue = error };
                             }
                             else if (System.Math.Abs(dropCols) >= array.ColumnCount)
                             {
-                                grid[i, j] = new CellValue2() { ErrorValue = CalcError.Calc };
+                                grid[i, j] = new CalcValue() { ErrorValue = CalcError.Calc };
                             }
                             else
                             {
-                                grid[i, j] = new CellValue2() { ErrorValue = CalcError.Value };
+                                grid[i, j] = new CalcValue() { ErrorValue = CalcError.Value };
                             }
                         }
                     }
@@ -562,7 +562,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 context.Error = CalcError.Value;
                 return null;
             }
-            var result = new CalcGrid(rows.Count, array.ColumnCount, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+            var result = new CalcGrid(rows.Count, array.ColumnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             for (int i = 0; i < rows.Count; i++)
             {
                 for (int j = 0; j < array.ColumnCount; j++)
@@ -646,7 +646,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 context.Error = CalcError.Value;
                 return null;
             }
-            var result = new CalcGrid(array.RowCount, cols.Count, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+            var result = new CalcGrid(array.RowCount, cols.Count, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             for (int i = 0; i < cols.Count; i++)
             {
                 for (int j = 0; j < array.RowCount; j++)
@@ -692,7 +692,7 @@ namespace GrapeCity.Documents.Excel.Functions
             cols = System.Math.Max(cols, rowsArg == null ? 0 : rowsArg.ColumnCount);
             cols = System.Math.Max(cols, colsArg == null ? 0 : colsArg.ColumnCount);
             CalcError error;
-            CalcGrid grid = new CalcGrid(rows, cols, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+            CalcGrid grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             if (array == null || array.AreaCount > 1)
             {
                 ArrayHelpers.FillWithError(ref grid, CalcError.Value);
@@ -711,7 +711,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         int targetRows = ArrayHelpers.GetInteger(context, rowsArg, ref error, i, j, ArrayHelpers.MatchMode.LogicalIsInvalid);
                         if (error != CalcError.None)
                         {
-                            grid[i, j] = new CellValue2() { ErrorValue = error };
+                            grid[i, j] = new CalcValue() { ErrorValue = error };
                         }
                         else
                         {
@@ -723,7 +723,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             int targetCols = ArrayHelpers.GetInteger(context, colsArg, ref error, i, j, ArrayHelpers.MatchMode.LogicalIsInvalid);
                             if (error != CalcError.None)
                             {
-                                grid[i, j] = new CellValue2() { ErrorValue = error };
+                                grid[i, j] = new CalcValue() { ErrorValue = error };
                             }
                             else
                             {
@@ -733,12 +733,12 @@ namespace GrapeCity.Documents.Excel.Functions
                                 // either dimension gives #VALUE!.
                                 if (array.RowCount > targetRows || array.ColumnCount > targetCols)
                                 {
-                                    grid[i, j] = new CellValue2() { ErrorValue = CalcError.Value };
+                                    grid[i, j] = new CalcValue() { ErrorValue = CalcError.Value };
                                 }
                                 else if (rows == 1 && cols == 1)
                                 {
                                     // With no pad argument the new cells are filled with #N/A.
-                                    CellValue2 padValue = new CellValue2();
+                                    CalcValue padValue = new CalcValue();
                                     if (padArg != null)
                                         padValue = padArg.Evaluate(context);
                                     else
@@ -746,7 +746,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                     // The source is copied into the top-left corner and padding
                                     // fills the rest. For a 2x2 source expanded to 3x3, the five
                                     // cells at row 2 or column 2 get the pad value.
-                                    grid = new CalcGrid(targetRows, targetCols, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+                                    grid = new CalcGrid(targetRows, targetCols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                                     for (int ui = 0; ui < targetRows; ui++)
                                     {
                                         for (int uj = 0; uj < targetCols; uj++)
@@ -781,7 +781,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// Per-cell result when the size arguments are arrays. It returns only the source's
         /// top-left value, or #VALUE! if the target is too small.
         /// </summary>
-        private CellValue2 ExpandScalar(CalcArray source, int targetRows, int targetCols)
+        private CalcValue ExpandScalar(CalcArray source, int targetRows, int targetCols)
         {
             if (targetRows >= source.RowCount && targetCols >= source.ColumnCount)
             {
@@ -789,7 +789,7 @@ namespace GrapeCity.Documents.Excel.Functions
             }
             else
             {
-                return new CellValue2() { ErrorValue = CalcError.Value };
+                return new CalcValue() { ErrorValue = CalcError.Value };
             }
         }
     }
@@ -827,7 +827,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 cols = System.Math.Max(cols, padArg.ColumnCount);
             }
             CalcError error;
-            CalcGrid grid = new CalcGrid(rows, cols, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+            CalcGrid grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             if (array == null)
             {
                 ArrayHelpers.FillWithError(ref grid, CalcError.Value);
@@ -843,18 +843,18 @@ namespace GrapeCity.Documents.Excel.Functions
                             wrapCount = ArrayHelpers.GetInteger(context, wrapCountArg, ref error, row, col, ArrayHelpers.MatchMode.LogicalIsInvalid);
                         if (error != CalcError.None)
                         {
-                            grid[row, col] = new CellValue2() { ErrorValue = error };
+                            grid[row, col] = new CalcValue() { ErrorValue = error };
                         }
                         else if (array.RowCount != 1 && array.ColumnCount != 1)
                         {
-                            grid[row, col] = new CellValue2() { ErrorValue = CalcError.Value };
+                            grid[row, col] = new CalcValue() { ErrorValue = CalcError.Value };
                         }
                         else
                         {
                             // An omitted or non-positive wrap count gives #NUM!.
                             if (wrapCountArg == null || wrapCount < 1)
                             {
-                                grid[row, col] = new CellValue2() { ErrorValue = CalcError.Num };
+                                grid[row, col] = new CalcValue() { ErrorValue = CalcError.Num };
                             }
                             else
                             {
@@ -869,7 +869,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                     // The width is capped at the item count, so wrapping 3 items
                                     // by 10 yields a single 1x3 row with no padding.
                                     wrapCount = System.Math.Min(wrapCount, mxCount);
-                                    grid = new CalcGrid(colsResult, wrapCount, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+                                    grid = new CalcGrid(colsResult, wrapCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                                     int outRow = 0;
                                     int outCol = 0;
                                     for (int srcRow = 0; srcRow < array.RowCount; srcRow++)
@@ -942,7 +942,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 cols = System.Math.Max(cols, padArg.ColumnCount);
             }
             CalcError error;
-            CalcGrid grid = new CalcGrid(rows, cols, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+            CalcGrid grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             if (array == null)
             {
                 ArrayHelpers.FillWithError(ref grid, CalcError.Value);
@@ -958,17 +958,17 @@ namespace GrapeCity.Documents.Excel.Functions
                             wrapCount = ArrayHelpers.GetInteger(context, wrapCountArg, ref error, row, col, ArrayHelpers.MatchMode.LogicalIsInvalid);
                         if (error != CalcError.None)
                         {
-                            grid[row, col] = new CellValue2() { ErrorValue = error };
+                            grid[row, col] = new CalcValue() { ErrorValue = error };
                         }
                         else if (array.RowCount != 1 && array.ColumnCount != 1)
                         {
-                            grid[row, col] = new CellValue2() { ErrorValue = CalcError.Value };
+                            grid[row, col] = new CalcValue() { ErrorValue = CalcError.Value };
                         }
                         else
                         {
                             if (wrapCountArg == null || wrapCount < 1)
                             {
-                                grid[row, col] = new CellValue2() { ErrorValue = CalcError.Num };
+                                grid[row, col] = new CalcValue() { ErrorValue = CalcError.Num };
                             }
                             else
                             {
@@ -981,7 +981,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                     var rowsResult = mxCount / wrapCount + (mxCount % wrapCount != 0 ? 1 : 0);
                                     var padWith = ArrayHelpers.GetCellValue(padArg, 0, 0);
                                     wrapCount = System.Math.Min(wrapCount, mxCount);
-                                    grid = new CalcGrid(wrapCount, rowsResult, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+                                    grid = new CalcGrid(wrapCount, rowsResult, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                                     int outRow = 0;
                                     int outCol = 0;
                                     for (int srcRow = 0; srcRow < array.RowCount; srcRow++)
@@ -1072,7 +1072,7 @@ namespace GrapeCity.Documents.Excel.Functions
         protected override double Compute(CalcContext2 context, ArgumentReader args)
         {
             CalcArray database = args.EvaluateAt(context, 0);
-            CellValue2 field = args.GetScalarAt(context, 1);
+            CalcValue field = args.GetScalarAt(context, 1);
             CalcArray criteria = args.EvaluateAt(context, 2);
             if (database == null || criteria == null)
             {
@@ -1094,7 +1094,7 @@ namespace GrapeCity.Documents.Excel.Functions
             // first error value aborts the whole computation and is propagated.
             while (iterator.MoveNext())
             {
-                CellValue2 current = iterator.Current;
+                CalcValue current = iterator.Current;
                 if (current.RawType == ValueKind.Number)
                 {
                     sum += current.NumberValue;
@@ -1131,7 +1131,7 @@ namespace GrapeCity.Documents.Excel.Functions
         protected override double Compute(CalcContext2 context, ArgumentReader args)
         {
             CalcArray database = args.EvaluateAt(context, 0);
-            CellValue2? field = null;
+            CalcValue? field = null;
             // The field is optional. When it is omitted, null is passed to the iterator, and the
             // counting rules change.
             if (args.IsPending(1))
@@ -1145,10 +1145,10 @@ namespace GrapeCity.Documents.Excel.Functions
             }
             if (field != null)
             {
-                CellValue2 value = field.Value;
+                CalcValue value = field.Value;
                 if (value.RawType != ValueKind.Text)
                 {
-                    CellValue2 value2 = field.Value;
+                    CalcValue value2 = field.Value;
                     if (value2.RawType != ValueKind.Number)
                     {
                         context.Error = CalcError.Value;
@@ -1160,7 +1160,7 @@ namespace GrapeCity.Documents.Excel.Functions
             DatabaseIterator iterator = new DatabaseIterator(database, field, criteria);
             while (iterator.MoveNext())
             {
-                CellValue2 current = iterator.Current;
+                CalcValue current = iterator.Current;
                 // With a field, only numbers are counted. Without one, every matched non-error
                 // value is counted. An error stops the computation in both cases, although with a
                 // field a number that was just counted still falls through to the error test
@@ -1192,7 +1192,7 @@ namespace GrapeCity.Documents.Excel.Functions
         protected override double Compute(CalcContext2 context, ArgumentReader args)
         {
             CalcArray database = args.EvaluateAt(context, 0);
-            CellValue2? field = null;
+            CalcValue? field = null;
             if (args.IsPending(1))
             {
                 field = args.GetScalarAt(context, 1);
@@ -1204,10 +1204,10 @@ namespace GrapeCity.Documents.Excel.Functions
             }
             if (field != null)
             {
-                CellValue2 value = field.Value;
+                CalcValue value = field.Value;
                 if (value.RawType != ValueKind.Text)
                 {
-                    CellValue2 value2 = field.Value;
+                    CalcValue value2 = field.Value;
                     if (value2.RawType != ValueKind.Number)
                     {
                         context.Error = CalcError.Value;
@@ -1219,7 +1219,7 @@ namespace GrapeCity.Documents.Excel.Functions
             DatabaseIterator iterator = new DatabaseIterator(database, field, criteria);
             while (iterator.MoveNext())
             {
-                CellValue2 current = iterator.Current;
+                CalcValue current = iterator.Current;
                 // Errors are checked before counting, so a single error in a matched record fails
                 // the whole result.
                 if (current.RawType == ValueKind.Error)
@@ -1253,12 +1253,12 @@ namespace GrapeCity.Documents.Excel.Functions
             this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Element), new ArgumentSpec(ArgumentKind.Value));
         }
 
-        protected override CellValue2 ComputeValue(CalcContext2 context, ArgumentReader args)
+        protected override CalcValue ComputeValue(CalcContext2 context, ArgumentReader args)
         {
             CalcArray database = args.EvaluateAt(context, 0);
-            CellValue2 field = args.GetScalarAt(context, 1);
+            CalcValue field = args.GetScalarAt(context, 1);
             CalcArray criteria = args.EvaluateAt(context, 2);
-            CellValue2 result = new CellValue2();
+            CalcValue result = new CalcValue();
             if (database == null || criteria == null)
             {
                 throw new System.ArgumentNullException("arguments");
@@ -1305,7 +1305,7 @@ namespace GrapeCity.Documents.Excel.Functions
         protected override double Compute(CalcContext2 context, ArgumentReader args)
         {
             CalcArray database = args.EvaluateAt(context, 0);
-            CellValue2 field = args.GetScalarAt(context, 1);
+            CalcValue field = args.GetScalarAt(context, 1);
             CalcArray criteria = args.EvaluateAt(context, 2);
             if (database == null || criteria == null)
             {
@@ -1323,7 +1323,7 @@ namespace GrapeCity.Documents.Excel.Functions
             double max = double.MinValue;
             while (iterator.MoveNext())
             {
-                CellValue2 current = iterator.Current;
+                CalcValue current = iterator.Current;
                 if (current.RawType == ValueKind.Number)
                 {
                     if (!found || current.NumberValue > max)

@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel.Functions
 					columnCount += area.hm;
 				}
 			}
-			CalcGrid grid = new CalcGrid(rowCount, columnCount, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+			CalcGrid grid = new CalcGrid(rowCount, columnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
 			foreach (CalcArray array in arrays)
 			{
 				for (int j = 0; j < array.hh; j++)
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel.Functions
 							else
 							{
 								// Cells below a shorter area's height are filled with #N/A.
-								grid[row, columnIndex] = new CellValue2
+								grid[row, columnIndex] = new CalcValue
 								{
 									m = CalcError.NA
 								};

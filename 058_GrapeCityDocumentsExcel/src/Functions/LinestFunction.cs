@@ -92,8 +92,8 @@ namespace GrapeCity.Documents.Excel.Functions
                     // gives #VALUE.
                     while (array2.IsNumericValue() && array.IsNumericValue())
                     {
-                        CellValue2 cell = array2.GetValue();
-                        CellValue2 num12 = array.GetValue();
+                        CalcValue cell = array2.GetValue();
+                        CalcValue num12 = array.GetValue();
                         if (cell.RawType == ValueKind.Error)
                         {
                             op.Error = cell.ErrorValue;
@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         {
                             num15 = 0.0;
                             array.Reset();
-                            CellValue2 num18 = array.GetValue();
+                            CalcValue num18 = array.GetValue();
                             num16 = num18.NumberValue;
                         }
                         else
@@ -155,18 +155,18 @@ namespace GrapeCity.Documents.Excel.Functions
                     // regression and residual sums of squares.
                     int num20 = includeStatistics ? 5 : 1;
                     int num21 = 2;
-                    CellValue2 cell2 = new CellValue2();
+                    CalcValue cell2 = new CalcValue();
                     CalcGrid resArray = new CalcGrid(num20, num21, cell2, ArrayOptions.Default, AllocationKind.None);
                     CalcGrid lj3 = resArray;
                     int num23 = 0;
                     int num24 = 0;
-                    cell2 = new CellValue2();
+                    cell2 = new CalcValue();
                     cell2.NumberValue = num15;
                     lj3[num23, num24] = cell2;
                     CalcGrid lj6 = resArray;
                     int num26 = 0;
                     int num27 = 1;
-                    cell2 = new CellValue2();
+                    cell2 = new CalcValue();
                     cell2.NumberValue = num16;
                     lj6[num26, num27] = cell2;
                     if (includeStatistics)
@@ -187,25 +187,25 @@ namespace GrapeCity.Documents.Excel.Functions
                             CalcGrid j4 = resArray;
                             int num33 = 1;
                             int num34 = 0;
-                            cell2 = new CellValue2();
+                            cell2 = new CalcValue();
                             cell2.ErrorValue = CalcError.Num;
                             j4[num33, num34] = cell2;
                             CalcGrid j5 = resArray;
                             int num35 = 1;
                             int num36 = 1;
-                            cell2 = new CellValue2();
+                            cell2 = new CalcValue();
                             cell2.ErrorValue = CalcError.Num;
                             j5[num35, num36] = cell2;
                             CalcGrid j6 = resArray;
                             int num37 = 2;
                             int num38 = 1;
-                            cell2 = new CellValue2();
+                            cell2 = new CalcValue();
                             cell2.ErrorValue = CalcError.Num;
                             j6[num37, num38] = cell2;
                             CalcGrid j7 = resArray;
                             int num39 = 3;
                             int num40 = 0;
-                            cell2 = new CellValue2();
+                            cell2 = new CalcValue();
                             cell2.ErrorValue = CalcError.Num;
                             j7[num39, num40] = cell2;
                         }
@@ -214,21 +214,21 @@ namespace GrapeCity.Documents.Excel.Functions
                             CalcGrid j8 = resArray;
                             int num41 = 1;
                             int num42 = 0;
-                            cell2 = new CellValue2();
+                            cell2 = new CalcValue();
                             // Standard error of the slope: √(SSresid·n / (num28·(n − 2))).
                             cell2.NumberValue = Math.Sqrt(num31 * d / (num28 * (d - 2.0)));
                             j8[num41, num42] = cell2;
                             CalcGrid j9 = resArray;
                             int num43 = 1;
                             int num44 = 1;
-                            cell2 = new CellValue2();
+                            cell2 = new CalcValue();
                             // Standard error of the intercept: √(SSresid·Σx² / (num28·(n − 2))).
                             cell2.NumberValue = Math.Sqrt(num31 * num7 / (num28 * (d - 2.0)));
                             j9[num43, num44] = cell2;
                             CalcGrid k10 = resArray;
                             int num45 = 2;
                             int num46 = 1;
-                            cell2 = new CellValue2();
+                            cell2 = new CalcValue();
                             // Standard error of the y estimate: √((num29 − num30²/num28) / (n·(n −
                             // 2))).
                             cell2.NumberValue = Math.Sqrt((num29 - ((num30 * num30) / num28)) / (d * (d - 2.0)));
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                 CalcGrid k11 = resArray;
                                 int num47 = 3;
                                 int num48 = 0;
-                                cell2 = new CellValue2();
+                                cell2 = new CalcValue();
                                 cell2.ErrorValue = CalcError.Num;
                                 k11[num47, num48] = cell2;
                             }
@@ -249,7 +249,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                 CalcGrid k12 = resArray;
                                 int num49 = 3;
                                 int num50 = 0;
-                                cell2 = new CellValue2();
+                                cell2 = new CalcValue();
                                 // F = r²·(n − 2) / (1 − r²).
                                 cell2.NumberValue = (num32 * (d - 2.0)) / (1.0 - num32);
                                 k12[num49, num50] = cell2;
@@ -258,13 +258,13 @@ namespace GrapeCity.Documents.Excel.Functions
                         CalcGrid k13 = resArray;
                         int num51 = 2;
                         int num52 = 0;
-                        cell2 = new CellValue2();
+                        cell2 = new CalcValue();
                         cell2.NumberValue = num32;
                         k13[num51, num52] = cell2;
                         CalcGrid k14 = resArray;
                         int num53 = 3;
                         int num54 = 1;
-                        cell2 = new CellValue2();
+                        cell2 = new CalcValue();
                         // The degrees of freedom are written as n − 2 even in the n < 3 branch, so
                         // the value here can be 0 or negative.
                         cell2.NumberValue = d - 2.0;
@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         CalcGrid k15 = resArray;
                         int num55 = 4;
                         int num56 = 0;
-                        cell2 = new CellValue2();
+                        cell2 = new CalcValue();
                         // num29 / n equals Σy² − (Σy)²/n, the total sum of squares. Subtracting
                         // the residual sum gives the regression sum of squares.
                         cell2.NumberValue = (num29 / d) - num31;
@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         CalcGrid k16 = resArray;
                         int num57 = 4;
                         int num58 = 1;
-                        cell2 = new CellValue2();
+                        cell2 = new CalcValue();
                         cell2.NumberValue = num31;
                         k16[num57, num58] = cell2;
                     }
@@ -556,14 +556,14 @@ namespace GrapeCity.Documents.Excel.Functions
                 }
                 int num93 = includeStatistics ? 5 : 1;
                 int num94 = num64 + 1;
-                CellValue2 cell3 = new CellValue2();
+                CalcValue cell3 = new CalcValue();
                 CalcGrid j = new CalcGrid(num93, num94, cell3, ArrayOptions.Default, AllocationKind.None);
                 for (int num95 = 0; num95 < (num64 + 1); num95++)
                 {
                     CalcGrid j10 = j;
                     int num96 = 0;
                     int num97 = num95;
-                    cell3 = new CellValue2();
+                    cell3 = new CalcValue();
                     // Coefficients are written in reverse order: the last x variable goes in the
                     // first column, and the intercept goes in the last column.
                     cell3.NumberValue = numArray3[num64 - num95, num64 + 1];
@@ -589,7 +589,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         CalcGrid j11 = j;
                         int num103 = 2;
                         int num104 = 0;
-                        cell3 = new CellValue2();
+                        cell3 = new CalcValue();
                         cell3.ErrorValue = CalcError.Num;
                         j11[num103, num104] = cell3;
                     }
@@ -598,20 +598,20 @@ namespace GrapeCity.Documents.Excel.Functions
                         CalcGrid j13 = j;
                         int num105 = 2;
                         int num106 = 0;
-                        cell3 = new CellValue2();
+                        cell3 = new CalcValue();
                         cell3.NumberValue = num102 / num99;
                         j13[num105, num106] = cell3;
                     }
                     CalcGrid j14 = j;
                     int num107 = 4;
                     int num108 = 0;
-                    cell3 = new CellValue2();
+                    cell3 = new CalcValue();
                     cell3.NumberValue = num102;
                     j14[num107, num108] = cell3;
                     CalcGrid j15 = j;
                     int num109 = 4;
                     int num110 = 1;
-                    cell3 = new CellValue2();
+                    cell3 = new CalcValue();
                     cell3.NumberValue = num98;
                     j15[num109, num110] = cell3;
                     if (flag)
@@ -624,7 +624,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             CalcGrid j16 = j;
                             int num111 = 2;
                             int num112 = 1;
-                            cell3 = new CellValue2();
+                            cell3 = new CalcValue();
                             cell3.ErrorValue = CalcError.Num;
                             j16[num111, num112] = cell3;
                             for (int num113 = 0; num113 < (num64 + 1); num113++)
@@ -632,7 +632,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                 CalcGrid j17 = j;
                                 int num114 = 1;
                                 int num115 = num113;
-                                cell3 = new CellValue2();
+                                cell3 = new CalcValue();
                                 cell3.ErrorValue = CalcError.Num;
                                 j17[num114, num115] = cell3;
                             }
@@ -648,14 +648,14 @@ namespace GrapeCity.Documents.Excel.Functions
                                 CalcGrid j18 = j;
                                 int num118 = 1;
                                 int num119 = num64 - num117;
-                                cell3 = new CellValue2();
+                                cell3 = new CalcValue();
                                 cell3.NumberValue = Math.Sqrt(num116 * numArray5[num117, num117]);
                                 j18[num118, num119] = cell3;
                             }
                             CalcGrid j19 = j;
                             int num120 = 2;
                             int num121 = 1;
-                            cell3 = new CellValue2();
+                            cell3 = new CalcValue();
                             cell3.NumberValue = Math.Sqrt(num116);
                             j19[num120, num121] = cell3;
                         }
@@ -664,7 +664,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             CalcGrid j20 = j;
                             int num122 = 3;
                             int num123 = 0;
-                            cell3 = new CellValue2();
+                            cell3 = new CalcValue();
                             cell3.ErrorValue = CalcError.Num;
                             j20[num122, num123] = cell3;
                         }
@@ -673,7 +673,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             CalcGrid j21 = j;
                             int num124 = 3;
                             int num125 = 0;
-                            cell3 = new CellValue2();
+                            cell3 = new CalcValue();
                             // F = df·SSreg / (SSresid·k). It is #NUM when the residual sum is
                             // exactly zero.
                             cell3.NumberValue = ((((double) num60) - num64) - 1.0) * num102 / (num98 * num64);
@@ -682,7 +682,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         CalcGrid j22 = j;
                         int num126 = 3;
                         int num127 = 1;
-                        cell3 = new CellValue2();
+                        cell3 = new CalcValue();
                         cell3.NumberValue = (((double) num60) - num64) - 1.0;
                         j22[num126, num127] = cell3;
                     }
@@ -698,14 +698,14 @@ namespace GrapeCity.Documents.Excel.Functions
                                 CalcGrid j23 = j;
                                 int num129 = 1;
                                 int num130 = num128;
-                                cell3 = new CellValue2();
+                                cell3 = new CalcValue();
                                 cell3.ErrorValue = CalcError.Num;
                                 j23[num129, num130] = cell3;
                             }
                             CalcGrid j24 = j;
                             int num131 = 2;
                             int num132 = 1;
-                            cell3 = new CellValue2();
+                            cell3 = new CalcValue();
                             cell3.ErrorValue = CalcError.Num;
                             j24[num131, num132] = cell3;
                         }
@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             CalcGrid j25 = j;
                             int num134 = 1;
                             int num135 = num64;
-                            cell3 = new CellValue2();
+                            cell3 = new CalcValue();
                             cell3.ErrorValue = CalcError.NA;
                             j25[num134, num135] = cell3;
                             for (int num136 = 1; num136 < (num64 + 1); num136++)
@@ -723,14 +723,14 @@ namespace GrapeCity.Documents.Excel.Functions
                                 CalcGrid j26 = j;
                                 int num137 = 1;
                                 int num138 = num64 - num136;
-                                cell3 = new CellValue2();
+                                cell3 = new CalcValue();
                                 cell3.NumberValue = Math.Sqrt(num133 * numArray5[num136, num136]);
                                 j26[num137, num138] = cell3;
                             }
                             CalcGrid j27 = j;
                             int num139 = 2;
                             int num140 = 1;
-                            cell3 = new CellValue2();
+                            cell3 = new CalcValue();
                             cell3.NumberValue = Math.Sqrt(num133);
                             j27[num139, num140] = cell3;
                         }
@@ -739,7 +739,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             CalcGrid j28 = j;
                             int num141 = 3;
                             int num142 = 0;
-                            cell3 = new CellValue2();
+                            cell3 = new CalcValue();
                             cell3.ErrorValue = CalcError.Num;
                             j28[num141, num142] = cell3;
                         }
@@ -748,14 +748,14 @@ namespace GrapeCity.Documents.Excel.Functions
                             CalcGrid j29 = j;
                             int num143 = 3;
                             int num144 = 0;
-                            cell3 = new CellValue2();
+                            cell3 = new CalcValue();
                             cell3.NumberValue = (((double) num60) - num64) * num102 / (num98 * num64);
                             j29[num143, num144] = cell3;
                         }
                         CalcGrid j30 = j;
                         int num145 = 3;
                         int num146 = 1;
-                        cell3 = new CellValue2();
+                        cell3 = new CalcValue();
                         cell3.NumberValue = ((double) num60) - num64;
                         j30[num145, num146] = cell3;
                     }
@@ -768,7 +768,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             CalcGrid j31 = j;
                             int num149 = num147;
                             int num150 = num148;
-                            cell3 = new CellValue2();
+                            cell3 = new CalcValue();
                             cell3.ErrorValue = CalcError.NA;
                             j31[num149, num150] = cell3;
                         }

@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			rows = Math.Max(rows, (scanArg == null) ? 0 : scanArg.hl);
 			columns = Math.Max(columns, (ignoreArg == null) ? 0 : ignoreArg.hm);
 			columns = Math.Max(columns, (scanArg == null) ? 0 : scanArg.hm);
-			CalcGrid grid = new CalcGrid(rows, columns, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+			CalcGrid grid = new CalcGrid(rows, columns, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
 			if (source == null || source.d)
 			{
 				ArrayHelpers.s(ref grid, CalcError.Value);
@@ -47,14 +47,14 @@ namespace GrapeCity.Documents.Excel.Functions
 						int ignore = ArrayHelpers.r(context, ignoreArg, ref error, i, j, ArrayHelpers.MatchMode.LogicalIsInvalid);
 						if (error != CalcError.None)
 						{
-							grid[i, j] = new CellValue2
+							grid[i, j] = new CalcValue
 							{
 								m = error
 							};
 						}
 						else if (ignore < 0 || ignore > 3)
 						{
-							grid[i, j] = new CellValue2
+							grid[i, j] = new CalcValue
 							{
 								m = CalcError.Value
 							};
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Excel.Functions
 							bool byColumn = ArrayHelpers.q(context, scanArg, ref error, i, j);
 							if (error != CalcError.None)
 							{
-								grid[i, j] = new CellValue2
+								grid[i, j] = new CalcValue
 								{
 									m = error
 								};
@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel.Functions
 								if (collected == null)
 								{
 									// If every value was filtered out, the result is #CALC!.
-									grid[i, j] = new CellValue2
+									grid[i, j] = new CalcValue
 									{
 										m = CalcError.Calc
 									};
@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
 		private bool ShouldKeep(CalcArray area, int row, int column, int ignore)
 		{
-			CellValue2 value = area.om(row, column);
+			CalcValue value = area.om(row, column);
 			switch (ignore)
 			{
 			case 0:
@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Excel.Functions
 		/// </summary>
 		private CalcGrid CollectValues(CalcArray source, int ignore, bool byColumn)
 		{
-			List<CellValue2> values = new List<CellValue2>();
+			List<CalcValue> values = new List<CalcValue>();
 			for (int i = 0; i < source.hh; i++)
 			{
 				CalcArray area = source.ol(i);
@@ -158,7 +158,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			{
 				return null;
 			}
-			CalcGrid grid = new CalcGrid(1, values.Count, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+			CalcGrid grid = new CalcGrid(1, values.Count, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
 			for (int n = 0; n < values.Count; n++)
 			{
 				grid[0, n] = values[n];
@@ -166,9 +166,9 @@ namespace GrapeCity.Documents.Excel.Functions
 			return grid;
 		}
 
-		private CellValue2 FirstValue(CalcArray source, int ignore, bool byColumn)
+		private CalcValue FirstValue(CalcArray source, int ignore, bool byColumn)
 		{
-			CellValue2 result = default(CellValue2);
+			CalcValue result = default(CalcValue);
 			for (int i = 0; i < source.hh; i++)
 			{
 				CalcArray area = source.ol(i);

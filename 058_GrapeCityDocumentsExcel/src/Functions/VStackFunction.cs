@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel.Functions
 					rowCount += area.hl;
 				}
 			}
-			CalcGrid grid = new CalcGrid(rowCount, columnCount, default(CellValue2), ArrayOptions.Default, AllocationKind.None);
+			CalcGrid grid = new CalcGrid(rowCount, columnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
 			foreach (CalcArray array in arrays)
 			{
 				for (int j = 0; j < array.hh; j++)
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel.Functions
 							else
 							{
 								// Cells past a narrower area's width are filled with #N/A.
-								grid[rowIndex, column] = new CellValue2
+								grid[rowIndex, column] = new CalcValue
 								{
 									m = CalcError.NA
 								};
