@@ -8,15 +8,15 @@ namespace GrapeCity.Documents.Excel.Functions
         public ToColFunction()
             : base("TOCOL")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray array = args.EvaluateAt(context, 0);
-            CalcArray ignoreArg = args.EvaluateAt(context, 1);
-            CalcArray scanByColumnArg = args.EvaluateAt(context, 2);
+            CalcReferenceBase array = args.EvaluateAt(context, 0);
+            CalcReferenceBase ignoreArg = args.EvaluateAt(context, 1);
+            CalcReferenceBase scanByColumnArg = args.EvaluateAt(context, 2);
             if (context.Error != CalcError.None)
             {
                 return null;
@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel.Functions
             // The result grid starts at the broadcast size of the ignore and scan_by_column
             // arguments, at least 1x1; each cell is evaluated with that cell's pair of argument
             // values.
-            CalcGrid grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+            CellMatrix grid = new CellMatrix(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             // With no source array or an empty cell, every result cell becomes #VALUE!, whatever
             // the other arguments hold.
             if (array == null || array.IsEmptyCell)
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             }
                             else if (rows == 1 && cols == 1)
                             {
-                                CalcGrid flattened = this.Flatten(array, ignore, scanByColumn);
+                                CellMatrix flattened = this.Flatten(array, ignore, scanByColumn);
                                 // A null return means every cell was filtered out, which is
                                 // reported as #CALC!.
                                 if (flattened == null)
@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 }
             }
 
-            CalcResult result = new CalcResult(context.Context, true);
+            CalcRange result = new CalcRange(context.Context, true);
             result.OnArea(grid);
             return result;
         }
@@ -98,14 +98,14 @@ namespace GrapeCity.Documents.Excel.Functions
         /// column when byColumn is set. For a 2x2 source [a b; c d], row order gives a,b,c,d and
         /// column order gives a,c,b,d.
         /// </summary>
-        private CalcGrid Flatten(CalcArray source, int ignore, bool byColumn)
+        private CellMatrix Flatten(CalcReferenceBase source, int ignore, bool byColumn)
         {
             System.Collections.Generic.List<CalcValue> list = new System.Collections.Generic.List<CalcValue>();
             if (!byColumn)
             {
                 for (int i = 0; i < source.AreaCount; i++)
                 {
-                    CalcArray arraySrc = source.GetArea(i);
+                    CalcReferenceBase arraySrc = source.GetArea(i);
                     for (int j = 0; j < arraySrc.RowCount; j++)
                     {
                         for (int k = 0; k < arraySrc.ColumnCount; k++)
@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 for (int i = 0; i < source.AreaCount; i++)
                 {
-                    CalcArray arraySrc = source.GetArea(i);
+                    CalcReferenceBase arraySrc = source.GetArea(i);
                     for (int j = 0; j < arraySrc.ColumnCount; j++)
                     {
                         for (int k = 0; k < arraySrc.RowCount; k++)
@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel.Functions
             // Returns null instead of a 0-row grid, so the caller can raise #CALC!.
             if (!list.Any())
                 return null;
-            var result = new CalcGrid(list.Count, 1, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+            var result = new CellMatrix(list.Count, 1, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             for (int i = 0; i < list.Count; i++)
                 result[i, 0] = list[i];
             return result;
@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// ignore codes: 0 keeps everything, 1 drops blanks, 2 drops errors, 3 drops both. Codes
         /// outside 0..3 keep nothing, although Evaluate rejects them before this point.
         /// </summary>
-        private bool ShouldInclude(CalcArray arraySrc, int row, int col, int ignore)
+        private bool ShouldInclude(CalcReferenceBase arraySrc, int row, int col, int ignore)
         {
             var cell = arraySrc.GetCell(row, col);
             switch (ignore)
@@ -166,12 +166,12 @@ namespace GrapeCity.Documents.Excel.Functions
         /// Uses the same scan order and filter as Flatten but stops at the first match; if nothing
         /// matches the result is #CALC!.
         /// </summary>
-        private CalcValue FirstIncluded(CalcArray source, int ignore, bool byColumn)
+        private CalcValue FirstIncluded(CalcReferenceBase source, int ignore, bool byColumn)
         {
             CalcValue result = new CalcValue();
             for (int i = 0; i < source.AreaCount; i++)
             {
-                CalcArray arraySrc = source.GetArea(i);
+                CalcReferenceBase arraySrc = source.GetArea(i);
                 if (!byColumn)
                 {
                     for (int j = 0; j < arraySrc.RowCount; j++)
@@ -207,15 +207,15 @@ namespace GrapeCity.Documents.Excel.Functions
         public TakeFunction()
             : base("TAKE")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray array = args.EvaluateAt(context, 0);
-            CalcArray rowsArg = args.EvaluateAt(context, 1);
-            CalcArray colsArg = args.EvaluateAt(context, 2);
+            CalcReferenceBase array = args.EvaluateAt(context, 0);
+            CalcReferenceBase rowsArg = args.EvaluateAt(context, 1);
+            CalcReferenceBase colsArg = args.EvaluateAt(context, 2);
             if (context.Error != CalcError.None)
             {
                 return null;
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Excel.Functions
             cols = System.Math.Max(cols, rowsArg == null ? 0 : rowsArg.ColumnCount);
             cols = System.Math.Max(cols, colsArg == null ? 0 : colsArg.ColumnCount);
             CalcError error;
-            CalcGrid grid;
+            CellMatrix grid;
             // An actual slice is produced only when both count arguments are scalars. With array
             // arguments, each cell reports at most a per-cell error, and valid cells get #VALUE!
             // rather than data.
@@ -283,7 +283,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // returns 3 rows.
                 int colCount = System.Math.Min(System.Math.Abs(colValue), array.ColumnCount);
                 int rowCount = System.Math.Min(System.Math.Abs(rowValue), array.RowCount);
-                grid = new CalcGrid(rowCount, colCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+                grid = new CellMatrix(rowCount, colCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
 
                 // A negative count takes from the end. For 5 rows and rows = -2 the start row is
                 // 3, so rows 3 and 4 are copied. A positive count always starts at 0, and the Max
@@ -304,7 +304,7 @@ namespace GrapeCity.Documents.Excel.Functions
             }
             else
             {
-                grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+                grid = new CellMatrix(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                 for (int i = 0; i < rows; i++)
                 {
                     for (int j = 0; j < cols; j++)
@@ -339,7 +339,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     }
                 }
             }
-            CalcResult result = new CalcResult(context.Context, true);
+            CalcRange result = new CalcRange(context.Context, true);
             result.OnArea(grid);
             return result;
         }
@@ -352,15 +352,15 @@ namespace GrapeCity.Documents.Excel.Functions
         public DropFunction()
             : base("DROP")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray array = args.EvaluateAt(context, 0);
-            CalcArray rowsArg = args.EvaluateAt(context, 1);
-            CalcArray colsArg = args.EvaluateAt(context, 2);
+            CalcReferenceBase array = args.EvaluateAt(context, 0);
+            CalcReferenceBase rowsArg = args.EvaluateAt(context, 1);
+            CalcReferenceBase colsArg = args.EvaluateAt(context, 2);
             if (context.Error != CalcError.None)
             {
                 return null;
@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Excel.Functions
             cols = System.Math.Max(cols, rowsArg == null ? 0 : rowsArg.ColumnCount);
             cols = System.Math.Max(cols, colsArg == null ? 0 : colsArg.ColumnCount);
             CalcError error;
-            CalcGrid grid;
+            CellMatrix grid;
             if (cols == 1 && rows == 1)
             {
                 if (array == null || array.AreaCount > 1)
@@ -416,7 +416,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // rows with drop -2 leaves 3 rows.
                 int rowCount = array.RowCount - System.Math.Abs(dropRows);
                 int colCount = array.ColumnCount - System.Math.Abs(dropCols);
-                grid = new CalcGrid(rowCount, colCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+                grid = new CellMatrix(rowCount, colCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                 int endRow = array.RowCount;
                 int endCol = array.ColumnCount;
 
@@ -450,7 +450,7 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 // With array drop arguments, a cell gets only its validation error, or #VALUE!
                 // when its pair of values is valid; no data is copied.
-                grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+                grid = new CellMatrix(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                 for (int i = 0; i < rows; i++)
                 {
                     for (int j = 0; j < cols; j++)
@@ -485,7 +485,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     }
                 }
             }
-            CalcResult result = new CalcResult(context.Context, true);
+            CalcRange result = new CalcRange(context.Context, true);
             result.OnArea(grid);
             return result;
         }
@@ -498,14 +498,14 @@ namespace GrapeCity.Documents.Excel.Functions
         public ChooseRowsFunction()
             : base("CHOOSEROWS")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value));
             this.VariableArguments = new ArgumentList(new ArgumentKind[] { ArgumentKind.Value });
             this.IsRangeResult = true;
         }
 
-        public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray array = args.EvaluateAt(context, 0);
+            CalcReferenceBase array = args.EvaluateAt(context, 0);
             if (array == null)
             {
                 context.Error = CalcError.Value;
@@ -517,7 +517,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 context.Error = CalcError.Ref;
                 return null;
             }
-            CalcArray[] arrayrows = args.EvaluateFrom(context, 1);
+            CalcReferenceBase[] arrayrows = args.EvaluateFrom(context, 1);
             if (arrayrows == null)
             {
                 context.Error = CalcError.Value;
@@ -562,7 +562,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 context.Error = CalcError.Value;
                 return null;
             }
-            var result = new CalcGrid(rows.Count, array.ColumnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+            var result = new CellMatrix(rows.Count, array.ColumnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             for (int i = 0; i < rows.Count; i++)
             {
                 for (int j = 0; j < array.ColumnCount; j++)
@@ -574,7 +574,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     result[i, j] = array.GetCell(index, j);
                 }
             }
-            CalcResult calcResult = new CalcResult(context.Context, true);
+            CalcRange calcResult = new CalcRange(context.Context, true);
             calcResult.OnArea(result);
             return calcResult;
         }
@@ -587,14 +587,14 @@ namespace GrapeCity.Documents.Excel.Functions
         public ChooseColsFunction()
             : base("CHOOSECOLS")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value));
             this.VariableArguments = new ArgumentList(new ArgumentKind[] { ArgumentKind.Value });
             this.IsRangeResult = true;
         }
 
-        public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray array = args.EvaluateAt(context, 0);
+            CalcReferenceBase array = args.EvaluateAt(context, 0);
             if (array == null)
             {
                 context.Error = CalcError.Value;
@@ -607,7 +607,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 context.Error = CalcError.Ref;
                 return null;
             }
-            CalcArray[] arrayrows = args.EvaluateFrom(context, 1);
+            CalcReferenceBase[] arrayrows = args.EvaluateFrom(context, 1);
             if (arrayrows == null)
             {
                 context.Error = CalcError.Value;
@@ -646,7 +646,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 context.Error = CalcError.Value;
                 return null;
             }
-            var result = new CalcGrid(array.RowCount, cols.Count, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+            var result = new CellMatrix(array.RowCount, cols.Count, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             for (int i = 0; i < cols.Count; i++)
             {
                 for (int j = 0; j < array.RowCount; j++)
@@ -657,7 +657,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     result[j, i] = array.GetCell(j, index);
                 }
             }
-            CalcResult calcResult = new CalcResult(context.Context, true);
+            CalcRange calcResult = new CalcRange(context.Context, true);
             calcResult.OnArea(result);
             return calcResult;
         }
@@ -670,16 +670,16 @@ namespace GrapeCity.Documents.Excel.Functions
         public ExpandFunction()
             : base("EXPAND")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray array = args.EvaluateAt(context, 0);
-            CalcArray rowsArg = args.EvaluateAt(context, 1);
-            CalcArray colsArg = args.EvaluateAt(context, 2);
-            CalcArray padArg = args.EvaluateAt(context, 3);
+            CalcReferenceBase array = args.EvaluateAt(context, 0);
+            CalcReferenceBase rowsArg = args.EvaluateAt(context, 1);
+            CalcReferenceBase colsArg = args.EvaluateAt(context, 2);
+            CalcReferenceBase padArg = args.EvaluateAt(context, 3);
             if (context.Error != CalcError.None)
             {
                 return null;
@@ -692,7 +692,7 @@ namespace GrapeCity.Documents.Excel.Functions
             cols = System.Math.Max(cols, rowsArg == null ? 0 : rowsArg.ColumnCount);
             cols = System.Math.Max(cols, colsArg == null ? 0 : colsArg.ColumnCount);
             CalcError error;
-            CalcGrid grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+            CellMatrix grid = new CellMatrix(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             if (array == null || array.AreaCount > 1)
             {
                 ArrayHelpers.FillWithError(ref grid, CalcError.Value);
@@ -746,7 +746,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                     // The source is copied into the top-left corner and padding
                                     // fills the rest. For a 2x2 source expanded to 3x3, the five
                                     // cells at row 2 or column 2 get the pad value.
-                                    grid = new CalcGrid(targetRows, targetCols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+                                    grid = new CellMatrix(targetRows, targetCols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                                     for (int ui = 0; ui < targetRows; ui++)
                                     {
                                         for (int uj = 0; uj < targetCols; uj++)
@@ -772,7 +772,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 }
             }
 
-            CalcResult result = new CalcResult(context.Context, true);
+            CalcRange result = new CalcRange(context.Context, true);
             result.OnArea(grid);
             return result;
         }
@@ -781,7 +781,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// Per-cell result when the size arguments are arrays. It returns only the source's
         /// top-left value, or #VALUE! if the target is too small.
         /// </summary>
-        private CalcValue ExpandScalar(CalcArray source, int targetRows, int targetCols)
+        private CalcValue ExpandScalar(CalcReferenceBase source, int targetRows, int targetCols)
         {
             if (targetRows >= source.RowCount && targetCols >= source.ColumnCount)
             {
@@ -801,15 +801,15 @@ namespace GrapeCity.Documents.Excel.Functions
         public WrapRowsFunction()
             : base("WRAPROWS")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray array = args.EvaluateAt(context, 0);
-            CalcArray wrapCountArg = args.EvaluateAt(context, 1);
-            CalcArray padArg = args.EvaluateAt(context, 2);
+            CalcReferenceBase array = args.EvaluateAt(context, 0);
+            CalcReferenceBase wrapCountArg = args.EvaluateAt(context, 1);
+            CalcReferenceBase padArg = args.EvaluateAt(context, 2);
             if (context.Error != CalcError.None)
             {
                 return null;
@@ -827,7 +827,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 cols = System.Math.Max(cols, padArg.ColumnCount);
             }
             CalcError error;
-            CalcGrid grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+            CellMatrix grid = new CellMatrix(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             if (array == null)
             {
                 ArrayHelpers.FillWithError(ref grid, CalcError.Value);
@@ -869,7 +869,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                     // The width is capped at the item count, so wrapping 3 items
                                     // by 10 yields a single 1x3 row with no padding.
                                     wrapCount = System.Math.Min(wrapCount, mxCount);
-                                    grid = new CalcGrid(colsResult, wrapCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+                                    grid = new CellMatrix(colsResult, wrapCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                                     int outRow = 0;
                                     int outCol = 0;
                                     for (int srcRow = 0; srcRow < array.RowCount; srcRow++)
@@ -905,7 +905,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     }
             }
 
-            CalcResult result = new CalcResult(context.Context, true);
+            CalcRange result = new CalcRange(context.Context, true);
             result.OnArea(grid);
             return result;
         }
@@ -918,15 +918,15 @@ namespace GrapeCity.Documents.Excel.Functions
         public WrapColsFunction()
             : base("WRAPCOLS")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray array = args.EvaluateAt(context, 0);
-            CalcArray wrapCountArg = args.EvaluateAt(context, 1);
-            CalcArray padArg = args.EvaluateAt(context, 2);
+            CalcReferenceBase array = args.EvaluateAt(context, 0);
+            CalcReferenceBase wrapCountArg = args.EvaluateAt(context, 1);
+            CalcReferenceBase padArg = args.EvaluateAt(context, 2);
             if (context.Error != CalcError.None)
             {
                 return null;
@@ -942,7 +942,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 cols = System.Math.Max(cols, padArg.ColumnCount);
             }
             CalcError error;
-            CalcGrid grid = new CalcGrid(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+            CellMatrix grid = new CellMatrix(rows, cols, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
             if (array == null)
             {
                 ArrayHelpers.FillWithError(ref grid, CalcError.Value);
@@ -981,7 +981,7 @@ namespace GrapeCity.Documents.Excel.Functions
                                     var rowsResult = mxCount / wrapCount + (mxCount % wrapCount != 0 ? 1 : 0);
                                     var padWith = ArrayHelpers.GetCellValue(padArg, 0, 0);
                                     wrapCount = System.Math.Min(wrapCount, mxCount);
-                                    grid = new CalcGrid(wrapCount, rowsResult, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+                                    grid = new CellMatrix(wrapCount, rowsResult, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
                                     int outRow = 0;
                                     int outCol = 0;
                                     for (int srcRow = 0; srcRow < array.RowCount; srcRow++)
@@ -1015,7 +1015,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     }
             }
 
-            CalcResult result = new CalcResult(context.Context, true);
+            CalcRange result = new CalcRange(context.Context, true);
             result.OnArea(grid);
             return result;
         }
@@ -1030,10 +1030,10 @@ namespace GrapeCity.Documents.Excel.Functions
         /// trailing odd argument is ignored. arguments[0] must be non-null because its settings and
         /// context are used for every pair.
         /// </summary>
-        public static void ParseCriteria(CalcArray[] arguments, out int count, out CalcArray[] fields, out CompareOp[] operators, out object[] values)
+        public static void ParseCriteria(CalcReferenceBase[] arguments, out int count, out CalcReferenceBase[] fields, out CompareOp[] operators, out object[] values)
         {
             count = arguments.Length / 2;
-            fields = new CalcArray[count];
+            fields = new CalcReferenceBase[count];
             operators = new CompareOp[count];
             values = new object[count];
             var array = arguments[0];
@@ -1066,14 +1066,14 @@ namespace GrapeCity.Documents.Excel.Functions
         public DAverageFunction()
             : base("DAVERAGE")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Element), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
         }
 
         protected override double Compute(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray database = args.EvaluateAt(context, 0);
+            CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
-            CalcArray criteria = args.EvaluateAt(context, 2);
+            CalcReferenceBase criteria = args.EvaluateAt(context, 2);
             if (database == null || criteria == null)
             {
                 throw new System.ArgumentNullException("arguments");
@@ -1125,12 +1125,12 @@ namespace GrapeCity.Documents.Excel.Functions
         public DCountFunction()
             : base("DCOUNT")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Element), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
         }
 
         protected override double Compute(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray database = args.EvaluateAt(context, 0);
+            CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue? field = null;
             // The field is optional. When it is omitted, null is passed to the iterator, and the
             // counting rules change.
@@ -1138,7 +1138,7 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 field = args.GetScalarAt(context, 1);
             }
-            CalcArray criteria = args.EvaluateAt(context, 2);
+            CalcReferenceBase criteria = args.EvaluateAt(context, 2);
             if (database == null || criteria == null)
             {
                 throw new System.ArgumentNullException("arguments");
@@ -1186,18 +1186,18 @@ namespace GrapeCity.Documents.Excel.Functions
         public DCountAFunction()
             : base("DCOUNTA")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Element), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
         }
 
         protected override double Compute(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray database = args.EvaluateAt(context, 0);
+            CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue? field = null;
             if (args.IsPending(1))
             {
                 field = args.GetScalarAt(context, 1);
             }
-            CalcArray criteria = args.EvaluateAt(context, 2);
+            CalcReferenceBase criteria = args.EvaluateAt(context, 2);
             if (database == null || criteria == null)
             {
                 throw new System.ArgumentNullException("arguments");
@@ -1250,14 +1250,14 @@ namespace GrapeCity.Documents.Excel.Functions
         public DGetFunction()
             : base("DGET")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Element), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
         }
 
         protected override CalcValue ComputeValue(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray database = args.EvaluateAt(context, 0);
+            CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
-            CalcArray criteria = args.EvaluateAt(context, 2);
+            CalcReferenceBase criteria = args.EvaluateAt(context, 2);
             CalcValue result = new CalcValue();
             if (database == null || criteria == null)
             {
@@ -1299,14 +1299,14 @@ namespace GrapeCity.Documents.Excel.Functions
         public DMaxFunction()
             : base("DMAX")
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Element), new ArgumentSpec(ArgumentKind.Value));
+            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
         }
 
         protected override double Compute(CalcContext2 context, ArgumentReader args)
         {
-            CalcArray database = args.EvaluateAt(context, 0);
+            CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
-            CalcArray criteria = args.EvaluateAt(context, 2);
+            CalcReferenceBase criteria = args.EvaluateAt(context, 2);
             if (database == null || criteria == null)
             {
                 throw new System.ArgumentNullException("arguments");

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.Functions
         public FTestFunction()
             : base(new string[] { "FTEST", "F.TEST" })
         {
-            FixedArguments = new ArgumentList(new ArgumentSpec[] { new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value) });
+            FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value) });
             // Set so the two arguments arrive as whole ranges or arrays rather than being reduced
             // to single cells.
             IsRangeResult = true;
@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel.Functions
         {
             var array1 = b.EvaluateAt(a, 0);
             var array2 = b.EvaluateAt(a, 1);
-            ArgPreparer.PrepareOperands(new CalcArray[] { array1, array2 });
+            ArgPreparer.PrepareOperands(new CalcReferenceBase[] { array1, array2 });
 
             if (array1 == null || array2 == null)
             {
@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             // A computed result that spans more than one range cannot be paired cell by cell, so
             // it is rejected as a value error.
-            if ((array1 is CalcResult && array1.Ranges.Count() > 1) || (array2 is CalcResult && array2.Ranges.Count() > 1))
+            if ((array1 is CalcRange && array1.Ranges.Count() > 1) || (array2 is CalcRange && array2.Ranges.Count() > 1))
             {
                 a.Error = CalcError.Value;
                 return 0;

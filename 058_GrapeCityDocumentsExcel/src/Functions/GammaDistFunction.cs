@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.Functions
         public GammaDistFunction()
             : base(new string[] { "GAMMADIST", "GAMMA.DIST" })
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec[] { new ArgumentSpec(ArgumentKind.Number), new ArgumentSpec(ArgumentKind.Number), new ArgumentSpec(ArgumentKind.Number), new ArgumentSpec(ArgumentKind.Logical) });
+            this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Logical) });
         }
 
         /// <summary>

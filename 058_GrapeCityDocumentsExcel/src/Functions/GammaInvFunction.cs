@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel.Functions
         public GammaInvFunction()
             : base(new string[] { "GAMMAINV", "GAMMA.INV" })
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec[] { new ArgumentSpec(ArgumentKind.Number), new ArgumentSpec(ArgumentKind.Number), new ArgumentSpec(ArgumentKind.Number) });
+            this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number) });
         }
 
         protected override double Evaluate(CalcContext2 a, ArgumentReader b)

@@ -11,11 +11,11 @@ namespace GrapeCity.Documents.Excel.Functions
             : base(new string[] { "GROWTH" })
         {
             // known_x and new_x are optional; the constant flag defaults to true.
-            this.FixedArguments = new ArgumentList(new ArgumentSpec[] { new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value, null, false, false), new ArgumentSpec(ArgumentKind.Value, null, false, false), new ArgumentSpec(ArgumentKind.Logical, true, false, false) });
+            this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value, null, false, false), new Operand(ArgumentValueFlags.Value, null, false, false), new Operand(ArgumentValueFlags.Logical, true, false, false) });
             this.IsRangeResult = true;
         }
 
-        public override CalcArray EvaluateArray(CalcContext2 a, ArgumentReader b)
+        public override CalcReferenceBase EvaluateArray(CalcContext2 a, ArgumentReader b)
         {
             var knownY = b.EvaluateAt(a, 0);
 
@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     }
                 }
 
-                var ret = new CalcResult(knownY.Owner, true);
+                var ret = new CalcRange(knownY.Owner, true);
                 ret.SetNumbers(arr);
                 return ret;
             }
@@ -343,7 +343,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         arr[i, 0] = Math.Exp(val);
                     }
 
-                    var ret = new CalcResult(knownY.Owner, true);
+                    var ret = new CalcRange(knownY.Owner, true);
                     ret.SetNumbers(arr);
                     return ret;
                 }
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         arr[0, j] = Math.Exp(val);
                     }
 
-                    var ret = new CalcResult(knownY.Owner, true);
+                    var ret = new CalcRange(knownY.Owner, true);
                     ret.SetNumbers(arr);
                     return ret;
                 }
@@ -375,10 +375,10 @@ namespace GrapeCity.Documents.Excel.Functions
         /// <summary>
         /// A missing operand is valid here, because null means the argument was omitted.
         /// </summary>
-        public static bool IsValidMatrixOperand(CalcArray a)
+        public static bool IsValidMatrixOperand(CalcReferenceBase a)
         {
             if (a == null) return true;
-            if (!FunctionHelpers.AllNonBlank(new CalcArray[] { a }) && a.ValueType != ValueKind.Number)
+            if (!FunctionHelpers.AllNonBlank(new CalcReferenceBase[] { a }) && a.ValueType != ValueKind.Number)
                 return false;
             return true;
         }

@@ -6,9 +6,9 @@ namespace GrapeCity.Documents.Excel.Functions
 	{
 		public HStackFunction() : base(new string[]{"HSTACK"})
 		{
-			this.fu = new ArgumentList(new ArgumentSpec[]
+			this.fu = new OperandList(new Operand[]
 			{
-				new ArgumentSpec(ArgumentKind.Value)
+				new Operand(ArgumentValueFlags.Value)
 			});
 			this.l = new ArgumentList(new ArgumentKind[]
 			{
@@ -20,19 +20,19 @@ namespace GrapeCity.Documents.Excel.Functions
 		/// <summary>
 		/// Stacks all arguments side by side; each area of a multi-area argument is placed in turn.
 		/// </summary>
-		public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+		public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
 		{
-			CalcArray first = args.mz(context, 0);
+			CalcReferenceBase first = args.mz(context, 0);
 			if (context.ie != CalcError.None)
 			{
 				return null;
 			}
-			CalcArray[] rest = args.my(context, 1);
+			CalcReferenceBase[] rest = args.my(context, 1);
 			if (context.ie != CalcError.None)
 			{
 				return null;
 			}
-			List<CalcArray> arrays = new List<CalcArray>();
+			List<CalcReferenceBase> arrays = new List<CalcReferenceBase>();
 			arrays.Add(first);
 			if (rest != null)
 			{
@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			int rowCount = 0;
 			int columnCount = 0;
 			int columnIndex = 0;
-			foreach (CalcArray array in arrays)
+			foreach (CalcReferenceBase array in arrays)
 			{
 				if (array == null)
 				{
@@ -50,19 +50,19 @@ namespace GrapeCity.Documents.Excel.Functions
 				}
 				for (int i = 0; i < array.hh; i++)
 				{
-					CalcArray area = array.ol(i);
+					CalcReferenceBase area = array.ol(i);
 					// Height is the tallest area, width the sum of widths, e.g. 3x2 and 1x4 give a
 					// 3x6 result.
 					rowCount = Math.Max(rowCount, area.hl);
 					columnCount += area.hm;
 				}
 			}
-			CalcGrid grid = new CalcGrid(rowCount, columnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
-			foreach (CalcArray array in arrays)
+			CellMatrix grid = new CellMatrix(rowCount, columnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+			foreach (CalcReferenceBase array in arrays)
 			{
 				for (int j = 0; j < array.hh; j++)
 				{
-					CalcArray area = array.ol(j);
+					CalcReferenceBase area = array.ol(j);
 					for (int column = 0; column < area.hm; column++)
 					{
 						for (int row = 0; row < rowCount; row++)
@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Functions
 					}
 				}
 			}
-			CalcResult result = new CalcResult(context.hw, true);
+			CalcRange result = new CalcRange(context.hw, true);
 			result.pd(grid);
 			return result;
 		}

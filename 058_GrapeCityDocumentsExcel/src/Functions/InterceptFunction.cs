@@ -11,14 +11,14 @@ namespace GrapeCity.Documents.Excel.Functions
         public InterceptFunction()
             : base(new string[] { "INTERCEPT" })
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec[] { new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Value) });
+            this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value) });
             this.IsRangeResult = true;
         }
 
         protected override double Evaluate(CalcContext2 a, ArgumentReader b)
         {
-            CalcArray knownY = b.EvaluateAt(a, 0);
-            CalcArray knownX = b.EvaluateAt(a, 1);
+            CalcReferenceBase knownY = b.EvaluateAt(a, 0);
+            CalcReferenceBase knownX = b.EvaluateAt(a, 1);
 
             CalcError ie = CalcError.None;
             CheckPairOperands(knownY, knownX, ref ie);
@@ -77,9 +77,9 @@ namespace GrapeCity.Documents.Excel.Functions
             return num / num5 - num6 * (num2 / num5);
         }
 
-        public static void CheckPairOperands(CalcArray a, CalcArray b, ref CalcError c)
+        public static void CheckPairOperands(CalcReferenceBase a, CalcReferenceBase b, ref CalcError c)
         {
-            if (FunctionHelpers.AnyNull(new CalcArray[] { a, b }))
+            if (FunctionHelpers.AnyNull(new CalcReferenceBase[] { a, b }))
             {
                 c = CalcError.Value;
                 return;
@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel.Functions
             // error otherwise.
             if (!b.HasSingleArea || !a.HasSingleArea)
             {
-                if (FunctionHelpers.AllMatchCriterion(1, CriteriaTypeFlags.Number, CompareOp.EqualsTo, new CalcArray[] { b, a }))
+                if (FunctionHelpers.AllMatchCriterion(1, CriteriaTypeFlags.Number, CompareOp.EqualsTo, new CalcReferenceBase[] { b, a }))
                 {
                     c = CalcError.Div0;
                     return;

@@ -16,12 +16,12 @@ namespace GrapeCity.Documents.Excel.Functions
         public LargeFunction()
             : base(new string[] { "LARGE" })
         {
-            this.FixedArguments = new ArgumentList(new ArgumentSpec[] { new ArgumentSpec(ArgumentKind.Value), new ArgumentSpec(ArgumentKind.Number) });
+            this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Number) });
         }
 
         protected override double Evaluate(CalcContext2 a, ArgumentReader b)
         {
-            CalcArray[] array = new CalcArray[]
+            CalcReferenceBase[] array = new CalcReferenceBase[]
             {
                 b.EvaluateAt(a, 0)
             };
@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// d set to true gathers numbers from every array; otherwise only the first is read. c is
         /// checked against the total cell count first, then against the numbers actually found.
         /// </summary>
-        public static double KthLargest(CalcContext2 a, CalcArray[] b, double c, bool d = false)
+        public static double KthLargest(CalcContext2 a, CalcReferenceBase[] b, double c, bool d = false)
         {
             int num = 0;
             double result;

@@ -10,11 +10,11 @@ namespace GrapeCity.Documents.Excel.Functions
         public LinestFunction()
             : base(new[] { "LINEST" })
         {
-            FixedArguments = new ArgumentList(new ArgumentSpec[] {
-                new ArgumentSpec(ArgumentKind.Value),
-                new ArgumentSpec(ArgumentKind.Value),
-                new ArgumentSpec(ArgumentKind.Logical, true,false,false),
-                new ArgumentSpec(ArgumentKind.Logical, false,false,false)
+            FixedArguments = new OperandList(new Operand[] {
+                new Operand(ArgumentValueFlags.Value),
+                new Operand(ArgumentValueFlags.Value),
+                new Operand(ArgumentValueFlags.Logical, true,false,false),
+                new Operand(ArgumentValueFlags.Logical, false,false,false)
             });
             IsRangeResult = true;
             ResultType = ArgumentKind.Array;
@@ -25,14 +25,14 @@ namespace GrapeCity.Documents.Excel.Functions
         /// <param name="op">The evaluation context.</param>
         /// <param name="be">The reader of the function's arguments.</param>
         /// <returns>The result array, or null when an error has been set.</returns>
-        public override CalcArray Evaluate(CalcContext2 op, ArgumentReader be)
+        public override CalcReferenceBase Evaluate(CalcContext2 op, ArgumentReader be)
         {
-            CalcArray array = be.EvaluateAt(op, 0);
-            CalcArray array2 = be.EvaluateAt(op, 1);
+            CalcReferenceBase array = be.EvaluateAt(op, 0);
+            CalcReferenceBase array2 = be.EvaluateAt(op, 1);
             bool flag = be.GetLogicalAt(op, 2);
             bool includeStatistics = be.GetLogicalAt(op, 3);
             // known_y values are required, and a missing range gives #VALUE.
-            if (FunctionHelpers.AnyNull(new CalcArray[] { array }))
+            if (FunctionHelpers.AnyNull(new CalcReferenceBase[] { array }))
             {
                 op.Error = CalcError.Value;
                 return null;
@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 // When x is omitted, it defaults to 1, 2, 3, … in row-major order over y's shape.
                 // For example, a 2×3 y gets x values 1 to 6.
-                array2 = new CalcResult(array.Owner, true);
+                array2 = new CalcRange(array.Owner, true);
                 double[,] tmp = new double[m_rows, m_columns];
                 for (int i = 0; i < m_rows; i++)
                 {
@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         tmp[i, j] = (i * m_columns) + j + 1;
                     }
                 }
-                ((CalcResult)array2).SetNumbers(tmp);
+                ((CalcRange)array2).SetNumbers(tmp);
             }
             num3 = array2.RowCount;
             num4 = array2.ColumnCount;
@@ -156,14 +156,14 @@ namespace GrapeCity.Documents.Excel.Functions
                     int num20 = includeStatistics ? 5 : 1;
                     int num21 = 2;
                     CalcValue cell2 = new CalcValue();
-                    CalcGrid resArray = new CalcGrid(num20, num21, cell2, ArrayOptions.Default, AllocationKind.None);
-                    CalcGrid lj3 = resArray;
+                    CellMatrix resArray = new CellMatrix(num20, num21, cell2, ArrayOptions.Default, AllocationKind.None);
+                    CellMatrix lj3 = resArray;
                     int num23 = 0;
                     int num24 = 0;
                     cell2 = new CalcValue();
                     cell2.NumberValue = num15;
                     lj3[num23, num24] = cell2;
-                    CalcGrid lj6 = resArray;
+                    CellMatrix lj6 = resArray;
                     int num26 = 0;
                     int num27 = 1;
                     cell2 = new CalcValue();
@@ -184,25 +184,25 @@ namespace GrapeCity.Documents.Excel.Functions
                         // reported as #NUM instead of dividing by them.
                         if (d < 3.0)
                         {
-                            CalcGrid j4 = resArray;
+                            CellMatrix j4 = resArray;
                             int num33 = 1;
                             int num34 = 0;
                             cell2 = new CalcValue();
                             cell2.ErrorValue = CalcError.Num;
                             j4[num33, num34] = cell2;
-                            CalcGrid j5 = resArray;
+                            CellMatrix j5 = resArray;
                             int num35 = 1;
                             int num36 = 1;
                             cell2 = new CalcValue();
                             cell2.ErrorValue = CalcError.Num;
                             j5[num35, num36] = cell2;
-                            CalcGrid j6 = resArray;
+                            CellMatrix j6 = resArray;
                             int num37 = 2;
                             int num38 = 1;
                             cell2 = new CalcValue();
                             cell2.ErrorValue = CalcError.Num;
                             j6[num37, num38] = cell2;
-                            CalcGrid j7 = resArray;
+                            CellMatrix j7 = resArray;
                             int num39 = 3;
                             int num40 = 0;
                             cell2 = new CalcValue();
@@ -211,21 +211,21 @@ namespace GrapeCity.Documents.Excel.Functions
                         }
                         else
                         {
-                            CalcGrid j8 = resArray;
+                            CellMatrix j8 = resArray;
                             int num41 = 1;
                             int num42 = 0;
                             cell2 = new CalcValue();
                             // Standard error of the slope: √(SSresid·n / (num28·(n − 2))).
                             cell2.NumberValue = Math.Sqrt(num31 * d / (num28 * (d - 2.0)));
                             j8[num41, num42] = cell2;
-                            CalcGrid j9 = resArray;
+                            CellMatrix j9 = resArray;
                             int num43 = 1;
                             int num44 = 1;
                             cell2 = new CalcValue();
                             // Standard error of the intercept: √(SSresid·Σx² / (num28·(n − 2))).
                             cell2.NumberValue = Math.Sqrt(num31 * num7 / (num28 * (d - 2.0)));
                             j9[num43, num44] = cell2;
-                            CalcGrid k10 = resArray;
+                            CellMatrix k10 = resArray;
                             int num45 = 2;
                             int num46 = 1;
                             cell2 = new CalcValue();
@@ -237,7 +237,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             // F becomes #NUM.
                             if (num32 == 1.0)
                             {
-                                CalcGrid k11 = resArray;
+                                CellMatrix k11 = resArray;
                                 int num47 = 3;
                                 int num48 = 0;
                                 cell2 = new CalcValue();
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             }
                             else
                             {
-                                CalcGrid k12 = resArray;
+                                CellMatrix k12 = resArray;
                                 int num49 = 3;
                                 int num50 = 0;
                                 cell2 = new CalcValue();
@@ -255,13 +255,13 @@ namespace GrapeCity.Documents.Excel.Functions
                                 k12[num49, num50] = cell2;
                             }
                         }
-                        CalcGrid k13 = resArray;
+                        CellMatrix k13 = resArray;
                         int num51 = 2;
                         int num52 = 0;
                         cell2 = new CalcValue();
                         cell2.NumberValue = num32;
                         k13[num51, num52] = cell2;
-                        CalcGrid k14 = resArray;
+                        CellMatrix k14 = resArray;
                         int num53 = 3;
                         int num54 = 1;
                         cell2 = new CalcValue();
@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         // the value here can be 0 or negative.
                         cell2.NumberValue = d - 2.0;
                         k14[num53, num54] = cell2;
-                        CalcGrid k15 = resArray;
+                        CellMatrix k15 = resArray;
                         int num55 = 4;
                         int num56 = 0;
                         cell2 = new CalcValue();
@@ -277,14 +277,14 @@ namespace GrapeCity.Documents.Excel.Functions
                         // the residual sum gives the regression sum of squares.
                         cell2.NumberValue = (num29 / d) - num31;
                         k15[num55, num56] = cell2;
-                        CalcGrid k16 = resArray;
+                        CellMatrix k16 = resArray;
                         int num57 = 4;
                         int num58 = 1;
                         cell2 = new CalcValue();
                         cell2.NumberValue = num31;
                         k16[num57, num58] = cell2;
                     }
-                    CalcResult result = new CalcResult(be.Host, true);
+                    CalcRange result = new CalcRange(be.Host, true);
                     result.OnArea(resArray);
                     return result;
                 }
@@ -557,10 +557,10 @@ namespace GrapeCity.Documents.Excel.Functions
                 int num93 = includeStatistics ? 5 : 1;
                 int num94 = num64 + 1;
                 CalcValue cell3 = new CalcValue();
-                CalcGrid j = new CalcGrid(num93, num94, cell3, ArrayOptions.Default, AllocationKind.None);
+                CellMatrix j = new CellMatrix(num93, num94, cell3, ArrayOptions.Default, AllocationKind.None);
                 for (int num95 = 0; num95 < (num64 + 1); num95++)
                 {
-                    CalcGrid j10 = j;
+                    CellMatrix j10 = j;
                     int num96 = 0;
                     int num97 = num95;
                     cell3 = new CalcValue();
@@ -586,7 +586,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     // be formed, so it becomes #NUM.
                     if (num99 == 0.0)
                     {
-                        CalcGrid j11 = j;
+                        CellMatrix j11 = j;
                         int num103 = 2;
                         int num104 = 0;
                         cell3 = new CalcValue();
@@ -595,20 +595,20 @@ namespace GrapeCity.Documents.Excel.Functions
                     }
                     else
                     {
-                        CalcGrid j13 = j;
+                        CellMatrix j13 = j;
                         int num105 = 2;
                         int num106 = 0;
                         cell3 = new CalcValue();
                         cell3.NumberValue = num102 / num99;
                         j13[num105, num106] = cell3;
                     }
-                    CalcGrid j14 = j;
+                    CellMatrix j14 = j;
                     int num107 = 4;
                     int num108 = 0;
                     cell3 = new CalcValue();
                     cell3.NumberValue = num102;
                     j14[num107, num108] = cell3;
-                    CalcGrid j15 = j;
+                    CellMatrix j15 = j;
                     int num109 = 4;
                     int num110 = 1;
                     cell3 = new CalcValue();
@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         // standard errors and the standard error of y are #NUM.
                         if ((((double) num60) - num64) - 1.0 == 0.0)
                         {
-                            CalcGrid j16 = j;
+                            CellMatrix j16 = j;
                             int num111 = 2;
                             int num112 = 1;
                             cell3 = new CalcValue();
@@ -629,7 +629,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             j16[num111, num112] = cell3;
                             for (int num113 = 0; num113 < (num64 + 1); num113++)
                             {
-                                CalcGrid j17 = j;
+                                CellMatrix j17 = j;
                                 int num114 = 1;
                                 int num115 = num113;
                                 cell3 = new CalcValue();
@@ -645,14 +645,14 @@ namespace GrapeCity.Documents.Excel.Functions
                             double num116 = num98 / ((((double) num60) - num64) - 1.0);
                             for (int num117 = 0; num117 < (num64 + 1); num117++)
                             {
-                                CalcGrid j18 = j;
+                                CellMatrix j18 = j;
                                 int num118 = 1;
                                 int num119 = num64 - num117;
                                 cell3 = new CalcValue();
                                 cell3.NumberValue = Math.Sqrt(num116 * numArray5[num117, num117]);
                                 j18[num118, num119] = cell3;
                             }
-                            CalcGrid j19 = j;
+                            CellMatrix j19 = j;
                             int num120 = 2;
                             int num121 = 1;
                             cell3 = new CalcValue();
@@ -661,7 +661,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         }
                         if (num98 == 0.0)
                         {
-                            CalcGrid j20 = j;
+                            CellMatrix j20 = j;
                             int num122 = 3;
                             int num123 = 0;
                             cell3 = new CalcValue();
@@ -670,7 +670,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         }
                         else
                         {
-                            CalcGrid j21 = j;
+                            CellMatrix j21 = j;
                             int num124 = 3;
                             int num125 = 0;
                             cell3 = new CalcValue();
@@ -679,7 +679,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             cell3.NumberValue = ((((double) num60) - num64) - 1.0) * num102 / (num98 * num64);
                             j21[num124, num125] = cell3;
                         }
-                        CalcGrid j22 = j;
+                        CellMatrix j22 = j;
                         int num126 = 3;
                         int num127 = 1;
                         cell3 = new CalcValue();
@@ -695,14 +695,14 @@ namespace GrapeCity.Documents.Excel.Functions
                         {
                             for (int num128 = 0; num128 < (num64 + 1); num128++)
                             {
-                                CalcGrid j23 = j;
+                                CellMatrix j23 = j;
                                 int num129 = 1;
                                 int num130 = num128;
                                 cell3 = new CalcValue();
                                 cell3.ErrorValue = CalcError.Num;
                                 j23[num129, num130] = cell3;
                             }
-                            CalcGrid j24 = j;
+                            CellMatrix j24 = j;
                             int num131 = 2;
                             int num132 = 1;
                             cell3 = new CalcValue();
@@ -712,7 +712,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         else
                         {
                             double num133 = num98 / (((double) num60) - num64);
-                            CalcGrid j25 = j;
+                            CellMatrix j25 = j;
                             int num134 = 1;
                             int num135 = num64;
                             cell3 = new CalcValue();
@@ -720,14 +720,14 @@ namespace GrapeCity.Documents.Excel.Functions
                             j25[num134, num135] = cell3;
                             for (int num136 = 1; num136 < (num64 + 1); num136++)
                             {
-                                CalcGrid j26 = j;
+                                CellMatrix j26 = j;
                                 int num137 = 1;
                                 int num138 = num64 - num136;
                                 cell3 = new CalcValue();
                                 cell3.NumberValue = Math.Sqrt(num133 * numArray5[num136, num136]);
                                 j26[num137, num138] = cell3;
                             }
-                            CalcGrid j27 = j;
+                            CellMatrix j27 = j;
                             int num139 = 2;
                             int num140 = 1;
                             cell3 = new CalcValue();
@@ -736,7 +736,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         }
                         if (num98 == 0.0)
                         {
-                            CalcGrid j28 = j;
+                            CellMatrix j28 = j;
                             int num141 = 3;
                             int num142 = 0;
                             cell3 = new CalcValue();
@@ -745,14 +745,14 @@ namespace GrapeCity.Documents.Excel.Functions
                         }
                         else
                         {
-                            CalcGrid j29 = j;
+                            CellMatrix j29 = j;
                             int num143 = 3;
                             int num144 = 0;
                             cell3 = new CalcValue();
                             cell3.NumberValue = (((double) num60) - num64) * num102 / (num98 * num64);
                             j29[num143, num144] = cell3;
                         }
-                        CalcGrid j30 = j;
+                        CellMatrix j30 = j;
                         int num145 = 3;
                         int num146 = 1;
                         cell3 = new CalcValue();
@@ -765,7 +765,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     {
                         for (int num148 = 2; num148 < (num64 + 1); num148++)
                         {
-                            CalcGrid j31 = j;
+                            CellMatrix j31 = j;
                             int num149 = num147;
                             int num150 = num148;
                             cell3 = new CalcValue();
@@ -774,7 +774,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         }
                     }
                 }
-                CalcResult result = new CalcResult(be.Host, true);
+                CalcRange result = new CalcRange(be.Host, true);
                 result.OnArea(j);
                 return result;
             }

@@ -6,20 +6,20 @@ namespace GrapeCity.Documents.Excel.Functions
 	{
 		public ToRowFunction() : base(new string[]{"TOROW"})
 		{
-			this.fu = new ArgumentList(new ArgumentSpec[]
+			this.fu = new OperandList(new Operand[]
 			{
-				new ArgumentSpec(ArgumentKind.Value),
-				new ArgumentSpec(ArgumentKind.Value),
-				new ArgumentSpec(ArgumentKind.Value)
+				new Operand(ArgumentValueFlags.Value),
+				new Operand(ArgumentValueFlags.Value),
+				new Operand(ArgumentValueFlags.Value)
 			});
 			this.fp = true;
 		}
 
-		public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+		public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
 		{
-			CalcArray source = args.mz(context, 0);
-			CalcArray ignoreArg = args.mz(context, 1);
-			CalcArray scanArg = args.mz(context, 2);
+			CalcReferenceBase source = args.mz(context, 0);
+			CalcReferenceBase ignoreArg = args.mz(context, 1);
+			CalcReferenceBase scanArg = args.mz(context, 2);
 			if (context.ie != CalcError.None)
 			{
 				return null;
@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			rows = Math.Max(rows, (scanArg == null) ? 0 : scanArg.hl);
 			columns = Math.Max(columns, (ignoreArg == null) ? 0 : ignoreArg.hm);
 			columns = Math.Max(columns, (scanArg == null) ? 0 : scanArg.hm);
-			CalcGrid grid = new CalcGrid(rows, columns, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+			CellMatrix grid = new CellMatrix(rows, columns, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
 			if (source == null || source.d)
 			{
 				ArrayHelpers.s(ref grid, CalcError.Value);
@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Excel.Functions
 							}
 							else if (rows == 1 && columns == 1)
 							{
-								CalcGrid collected = this.CollectValues(source, ignore, byColumn);
+								CellMatrix collected = this.CollectValues(source, ignore, byColumn);
 								if (collected == null)
 								{
 									// If every value was filtered out, the result is #CALC!.
@@ -94,12 +94,12 @@ namespace GrapeCity.Documents.Excel.Functions
 					}
 				}
 			}
-			CalcResult result = new CalcResult(context.hw, true);
+			CalcRange result = new CalcRange(context.hw, true);
 			result.pd(grid);
 			return result;
 		}
 
-		private bool ShouldKeep(CalcArray area, int row, int column, int ignore)
+		private bool ShouldKeep(CalcReferenceBase area, int row, int column, int ignore)
 		{
 			CalcValue value = area.om(row, column);
 			switch (ignore)
@@ -121,12 +121,12 @@ namespace GrapeCity.Documents.Excel.Functions
 		/// Reads row by row, or column by column when byColumn is true, and returns one row, or
 		/// null when nothing is kept.
 		/// </summary>
-		private CalcGrid CollectValues(CalcArray source, int ignore, bool byColumn)
+		private CellMatrix CollectValues(CalcReferenceBase source, int ignore, bool byColumn)
 		{
 			List<CalcValue> values = new List<CalcValue>();
 			for (int i = 0; i < source.hh; i++)
 			{
-				CalcArray area = source.ol(i);
+				CalcReferenceBase area = source.ol(i);
 				if (!byColumn)
 				{
 					for (int row = 0; row < area.hl; row++)
@@ -158,7 +158,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			{
 				return null;
 			}
-			CalcGrid grid = new CalcGrid(1, values.Count, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+			CellMatrix grid = new CellMatrix(1, values.Count, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
 			for (int n = 0; n < values.Count; n++)
 			{
 				grid[0, n] = values[n];
@@ -166,12 +166,12 @@ namespace GrapeCity.Documents.Excel.Functions
 			return grid;
 		}
 
-		private CalcValue FirstValue(CalcArray source, int ignore, bool byColumn)
+		private CalcValue FirstValue(CalcReferenceBase source, int ignore, bool byColumn)
 		{
 			CalcValue result = default(CalcValue);
 			for (int i = 0; i < source.hh; i++)
 			{
-				CalcArray area = source.ol(i);
+				CalcReferenceBase area = source.ol(i);
 				if (!byColumn)
 				{
 					for (int row = 0; row < area.hl; row++)

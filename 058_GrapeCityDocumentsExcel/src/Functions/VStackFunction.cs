@@ -6,9 +6,9 @@ namespace GrapeCity.Documents.Excel.Functions
 	{
 		public VStackFunction() : base(new string[]{"VSTACK"})
 		{
-			this.fu = new ArgumentList(new ArgumentSpec[]
+			this.fu = new OperandList(new Operand[]
 			{
-				new ArgumentSpec(ArgumentKind.Value)
+				new Operand(ArgumentValueFlags.Value)
 			});
 			this.l = new ArgumentList(new ArgumentKind[]
 			{
@@ -20,19 +20,19 @@ namespace GrapeCity.Documents.Excel.Functions
 		/// <summary>
 		/// Stacks all arguments vertically; each area of a multi-area argument is stacked in turn.
 		/// </summary>
-		public override CalcArray Evaluate(CalcContext2 context, ArgumentReader args)
+		public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
 		{
-			CalcArray first = args.mz(context, 0);
+			CalcReferenceBase first = args.mz(context, 0);
 			if (context.ie != CalcError.None)
 			{
 				return null;
 			}
-			CalcArray[] rest = args.my(context, 1);
+			CalcReferenceBase[] rest = args.my(context, 1);
 			if (context.ie != CalcError.None)
 			{
 				return null;
 			}
-			List<CalcArray> arrays = new List<CalcArray>();
+			List<CalcReferenceBase> arrays = new List<CalcReferenceBase>();
 			arrays.Add(first);
 			if (rest != null)
 			{
@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			int columnCount = 0;
 			int rowCount = 0;
 			int rowIndex = 0;
-			foreach (CalcArray array in arrays)
+			foreach (CalcReferenceBase array in arrays)
 			{
 				if (array == null)
 				{
@@ -50,19 +50,19 @@ namespace GrapeCity.Documents.Excel.Functions
 				}
 				for (int i = 0; i < array.hh; i++)
 				{
-					CalcArray area = array.ol(i);
+					CalcReferenceBase area = array.ol(i);
 					// Width is the widest area, height the sum of heights, e.g. 2x3 and 4x1 give a
 					// 6x3 result.
 					columnCount = Math.Max(columnCount, area.hm);
 					rowCount += area.hl;
 				}
 			}
-			CalcGrid grid = new CalcGrid(rowCount, columnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
-			foreach (CalcArray array in arrays)
+			CellMatrix grid = new CellMatrix(rowCount, columnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
+			foreach (CalcReferenceBase array in arrays)
 			{
 				for (int j = 0; j < array.hh; j++)
 				{
-					CalcArray area = array.ol(j);
+					CalcReferenceBase area = array.ol(j);
 					for (int row = 0; row < area.hl; row++)
 					{
 						for (int column = 0; column < columnCount; column++)
@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Functions
 					}
 				}
 			}
-			CalcResult result = new CalcResult(context.hw, true);
+			CalcRange result = new CalcRange(context.hw, true);
 			result.pd(grid);
 			return result;
 		}
