@@ -88,16 +88,16 @@ namespace GrapeCity.Documents.Excel
                                         switch (reader.LocalName)
                                         {
                                             case "lastEdited":
-                                                workbook.Children.b = reader.ReadContentAsInt();
+                                                workbook.Children.LastEdited = reader.ReadContentAsInt();
                                                 break;
                                             case "lowestEdited":
-                                                workbook.Children.c = reader.ReadContentAsInt();
+                                                workbook.Children.LowestEdited = reader.ReadContentAsInt();
                                                 break;
                                             case "rupBuild":
-                                                workbook.Children.d = reader.ReadContentAsInt();
+                                                workbook.Children.RupBuild = reader.ReadContentAsInt();
                                                 break;
                                             case "codeName":
-                                                workbook.Children.e = reader.ReadContentAsString();
+                                                workbook.Children.CodeName = reader.ReadContentAsString();
                                                 break;
                                             case "appName":
                                                 // appName is recognised and deliberately ignored.
