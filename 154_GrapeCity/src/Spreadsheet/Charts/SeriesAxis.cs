@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Charts
             }
         }
 
-        internal override Drawing.Point3D[] GetAxes3DAnchorPoints(ChartPaintingContext context, Rectangle plotAreaRect)
+        internal override Spreadsheet.Drawing.Point3D[] GetAxes3DAnchorPoints(ChartPaintingContext context, Rectangle plotAreaRect)
         {
             var axLayout = context.GetAxisLayout(Id);
             var crossPos = axLayout.CrossPosition;
@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.Charts
             var depth = co.GetDepthValue(context, plotAreaRect);
             // Both anchors share the same x and y and differ only in z, so the axis runs straight
             // along the depth from 0 to the chart depth.
-            return new[] { new Drawing.Point3D(width, height, 0), new Drawing.Point3D(width, height, depth), };
+            return new[] { new Spreadsheet.Drawing.Point3D(width, height, 0), new Spreadsheet.Drawing.Point3D(width, height, depth), };
         }
 
         internal override Position GetDisplayPosition(Axis crossAxis, Position axisPosition)
