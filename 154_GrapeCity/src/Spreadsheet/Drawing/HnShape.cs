@@ -14,14 +14,14 @@ namespace GrapeCity.Spreadsheet.Drawing
 			ref DynamicArray<ushort> adjustValues = ref properties._adjustValues;
 			// Each ShapeGuide is stored before anything refers to it, because later guides,
 			// handles and the path name it by the index Add returns.
-			ushort adj = guideStorage.Add(new ShapeGuide("adj", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort adj = guideStorage.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
 			// The order of adjustValues is the order of the adjustments: the first entry is the
 			// first adjustment, and so on.
 			adjustValues.Add(adj);
 			ref DynamicArray<ushort> guides = ref properties._shapeGuides;
 			// The raw adjustment is clamped into [0, SHAPE_GUIDE_ADJUSTMENT] before use, so an
 			// out-of-range stored value cannot move the apex outside the shape's width.
-			ushort a0 = guideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0.0, adj, SHAPE_GUIDE_ADJUSTMENT));
+			ushort a0 = guideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0.0, adj, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(a0);
 			// x1 = w * a / 200000, which is half of x2. It is the midpoint between the left edge
 			// and the apex on the left side.
@@ -65,31 +65,31 @@ namespace GrapeCity.Spreadsheet.Drawing
 		{
 			ref ShapeGuideStorage guideStorage = ref properties._shapeGuideStorage;
 			ref DynamicArray<ushort> adjustValues = ref properties._adjustValues;
-			ushort adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, 25000.0));
+			ushort adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 25000.0));
 			adjustValues.Add(adj1);
-			ushort adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, 25000.0));
+			ushort adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 25000.0));
 			adjustValues.Add(adj2);
-			ushort adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Value, 25000.0));
+			ushort adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 25000.0));
 			adjustValues.Add(adj3);
-			ushort adj4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Value, 64977.0));
+			ushort adj4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, 64977.0));
 			adjustValues.Add(adj4);
 			ref DynamicArray<ushort> guides = ref properties._shapeGuides;
 			// maxAdj2 scales the limit by w/ss, so a wide shape allows a wider head than a square
 			// one. The head width is measured against the short side.
 			ushort maxAdj2 = guideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Width, BuiltInGuide.ShortSide));
 			guides.Add(maxAdj2);
-			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0.0, adj2, maxAdj2));
+			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0.0, adj2, maxAdj2));
 			guides.Add(a2);
 			// maxAdj1 = a2 * 2 / 1. For example, a2 = 25000 gives 50000. The shaft (a1) can never
 			// be wider than the head (a2), because a1 is pinned to this value. For that reason a2
 			// must be computed before a1.
 			ushort maxAdj1 = guideStorage.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.MultiplyDivide, a2, 2.0, 1.0));
 			guides.Add(maxAdj1);
-			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0.0, adj1, maxAdj1));
+			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, maxAdj1));
 			guides.Add(a1);
 			ushort maxAdj3 = guideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, BuiltInGuide.Height, BuiltInGuide.ShortSide));
 			guides.Add(maxAdj3);
-			ushort a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.Pin, 0.0, adj3, maxAdj3));
+			ushort a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0.0, adj3, maxAdj3));
 			guides.Add(a3);
 			// q2 converts the head length from short-side units into height units, so that maxAdj4
 			// can leave room for it.
@@ -99,7 +99,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// never exceed the full height.
 			ushort maxAdj4 = guideStorage.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0.0, q2));
 			guides.Add(maxAdj4);
-			ushort a4 = guideStorage.Add(new ShapeGuide("a4", ShapeGuide.Formula.Pin, 0.0, adj4, maxAdj4));
+			ushort a4 = guideStorage.Add(new ShapeGuide("a4", ShapeGuide.Formula.pin, 0.0, adj4, maxAdj4));
 			guides.Add(a4);
 			ushort dx1 = guideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a2, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(dx1);
@@ -165,17 +165,17 @@ namespace GrapeCity.Spreadsheet.Drawing
 		{
 			ref ShapeGuideStorage guideStorage = ref properties._shapeGuideStorage;
 			ref DynamicArray<ushort> adjustValues = ref properties._adjustValues;
-			ushort adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
 			adjustValues.Add(adj1);
-			ushort adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
 			adjustValues.Add(adj2);
 			ref DynamicArray<ushort> guides = ref properties._shapeGuides;
 			// The head length (adj2) is limited by h/ss, because the two heads share the height.
 			ushort maxAdj2 = guideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Height, BuiltInGuide.ShortSide));
 			guides.Add(maxAdj2);
-			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0.0, adj1, SHAPE_GUIDE_ADJUSTMENT));
+			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(a1);
-			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0.0, adj2, maxAdj2));
+			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0.0, adj2, maxAdj2));
 			guides.Add(a2);
 			// y2 is the length of each head from its end, measured in short-side units.
 			ushort y2 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a2, SHAPE_GUIDE_ADJUSTMENT));
@@ -239,28 +239,28 @@ namespace GrapeCity.Spreadsheet.Drawing
 		{
 			ref ShapeGuideStorage guideStorage = ref properties._shapeGuideStorage;
 			ref DynamicArray<ushort> adjustValues = ref properties._adjustValues;
-			ushort adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, 25000.0));
+			ushort adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 25000.0));
 			adjustValues.Add(adj1);
-			ushort adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, 25000.0));
+			ushort adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 25000.0));
 			adjustValues.Add(adj2);
-			ushort adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Value, 25000.0));
+			ushort adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 25000.0));
 			adjustValues.Add(adj3);
-			ushort adj4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Value, 48123.0));
+			ushort adj4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, 48123.0));
 			adjustValues.Add(adj4);
 			ref DynamicArray<ushort> guides = ref properties._shapeGuides;
 			ushort maxAdj2 = guideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Width, BuiltInGuide.ShortSide));
 			guides.Add(maxAdj2);
-			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0.0, adj2, maxAdj2));
+			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0.0, adj2, maxAdj2));
 			guides.Add(a2);
 			// maxAdj1 = 2 * a2. For example, a2 = 25000 gives 50000. The shaft is limited to the
 			// head width, as in the up arrow callout.
 			ushort maxAdj1 = guideStorage.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.MultiplyDivide, a2, 2.0, 1.0));
 			guides.Add(maxAdj1);
-			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0.0, adj1, maxAdj1));
+			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, maxAdj1));
 			guides.Add(a1);
 			ushort maxAdj3 = guideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Height, BuiltInGuide.ShortSide));
 			guides.Add(maxAdj3);
-			ushort a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.Pin, 0.0, adj3, maxAdj3));
+			ushort a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0.0, adj3, maxAdj3));
 			guides.Add(a3);
 			// q2 divides by h/2 rather than h, because two heads share the height. With a4 limited
 			// to SHAPE_GUIDE_ADJUSTMENT - q2, the box plus both heads fit.
@@ -268,7 +268,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			guides.Add(q2);
 			ushort maxAdj4 = guideStorage.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0.0, q2));
 			guides.Add(maxAdj4);
-			ushort a4 = guideStorage.Add(new ShapeGuide("a4", ShapeGuide.Formula.Pin, 0.0, adj4, maxAdj4));
+			ushort a4 = guideStorage.Add(new ShapeGuide("a4", ShapeGuide.Formula.pin, 0.0, adj4, maxAdj4));
 			guides.Add(a4);
 			ushort dx1 = guideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a2, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(dx1);
@@ -340,26 +340,26 @@ namespace GrapeCity.Spreadsheet.Drawing
 		{
 			ref ShapeGuideStorage guideStorage = ref properties._shapeGuideStorage;
 			ref DynamicArray<ushort> adjustValues = ref properties._adjustValues;
-			ushort adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, 25000.0));
+			ushort adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 25000.0));
 			adjustValues.Add(adj1);
-			ushort adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, 25000.0));
+			ushort adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 25000.0));
 			adjustValues.Add(adj2);
-			ushort adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Value, 25000.0));
+			ushort adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 25000.0));
 			adjustValues.Add(adj3);
-			ushort adj4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Value, 43750.0));
+			ushort adj4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, 43750.0));
 			adjustValues.Add(adj4);
-			ushort adj5 = guideStorage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.Value, 75000.0));
+			ushort adj5 = guideStorage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.val, 75000.0));
 			adjustValues.Add(adj5);
 			ref DynamicArray<ushort> guides = ref properties._shapeGuides;
 			// The head width is pinned to the fixed limit 25000, not to a size-dependent guide.
 			// The handle at line 370 uses the same limit.
-			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0.0, adj2, 25000.0));
+			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0.0, adj2, 25000.0));
 			guides.Add(a2);
 			// maxAdj1 = 2 * a2. For example, a2 = 25000 gives 50000. The shaft thickness never
 			// exceeds the head width.
 			ushort maxAdj1 = guideStorage.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.MultiplyDivide, a2, 2.0, 1.0));
 			guides.Add(maxAdj1);
-			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0.0, adj1, maxAdj1));
+			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, maxAdj1));
 			guides.Add(a1);
 			// q2 and q3 turn the shaft thickness into height units. maxAdj3 then turns the
 			// remainder back into short-side units, so the head length plus the thickness fit in
@@ -370,7 +370,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			guides.Add(q3);
 			ushort maxAdj3 = guideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, q3, BuiltInGuide.Height, BuiltInGuide.ShortSide));
 			guides.Add(maxAdj3);
-			ushort a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.Pin, 0.0, adj3, maxAdj3));
+			ushort a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0.0, adj3, maxAdj3));
 			guides.Add(a3);
 			// q1 = a3 + a1, the head length plus the thickness. minAdj5 turns this into height
 			// units, so the head tip (a5) can never rise above the bend.
@@ -380,7 +380,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			guides.Add(minAdj5);
 			// a5 is the only guide here with a non-zero lower limit. Its handle at line 373 takes
 			// minAdj5 as its minimum.
-			ushort a5 = guideStorage.Add(new ShapeGuide("a5", ShapeGuide.Formula.Pin, minAdj5, adj5, SHAPE_GUIDE_ADJUSTMENT));
+			ushort a5 = guideStorage.Add(new ShapeGuide("a5", ShapeGuide.Formula.pin, minAdj5, adj5, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(a5);
 			ushort th = guideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a1, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(th);
@@ -406,11 +406,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 			guides.Add(bw);
 			// The bend limit bs takes the larger of half the span and the height down to the head.
 			// maxAdj4 then scales this into short-side units.
-			ushort bs = guideStorage.Add(new ShapeGuide("bs", ShapeGuide.Formula.Max, bw, y4));
+			ushort bs = guideStorage.Add(new ShapeGuide("bs", ShapeGuide.Formula.max, bw, y4));
 			guides.Add(bs);
 			ushort maxAdj4 = guideStorage.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.MultiplyDivide, bs, SHAPE_GUIDE_ADJUSTMENT, BuiltInGuide.ShortSide));
 			guides.Add(maxAdj4);
-			ushort a4 = guideStorage.Add(new ShapeGuide("a4", ShapeGuide.Formula.Pin, 0.0, adj4, maxAdj4));
+			ushort a4 = guideStorage.Add(new ShapeGuide("a4", ShapeGuide.Formula.pin, 0.0, adj4, maxAdj4));
 			guides.Add(a4);
 			ushort bd = guideStorage.Add(new ShapeGuide("bd", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a4, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(bd);

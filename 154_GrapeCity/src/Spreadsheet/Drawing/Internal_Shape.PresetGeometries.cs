@@ -18,7 +18,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // Guides must go into storage before anything references them. The returned offset is
             // also appended to the shape's guide list, so lookups by position follow this order.
             // The factors 5 and 6 match the lower corner at (6, 5) on the 6-unit grid.
-            ushort guide0 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.Times, 65533, 5.0, 6.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, 65533, 5.0, 6.0));
             guideOffsets.Add(guide0);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref ShapeGuideStorage guideStorage = ref shapeProperties._shapeGuideStorage;
             ref DynamicArray<ushort> guideOffsets = ref shapeProperties._shapeGuides;
 
-            ushort guide0 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.Times, 65534, 2.0, 3.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, 2.0, 3.0));
             guideOffsets.Add(guide0);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -163,24 +163,24 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             // idx and idy are a cosine and a sine at the same angle argument. The inset guides
             // after them depend on both, so the order of storage must stay as it is.
-            ushort guide0 = guideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.Cos, 65510, 2700000));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.cos, 65510, 2700000));
             guideOffsets.Add(guide0);
 
-            ushort guide1 = guideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.Sin, 65501, 2700000));
+            ushort guide1 = guideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, 65501, 2700000));
             guideOffsets.Add(guide1);
 
             // The left, right, top and bottom inset guides divide by idx or idy. They define the
             // text area below, keeping text inside the curved border.
-            ushort guide2 = guideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.PositiveDivide, 65527, 0.0, guide0));
+            ushort guide2 = guideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, 65527, 0.0, guide0));
             guideOffsets.Add(guide2);
 
-            ushort guide3 = guideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.PositiveDivide, 65527, guide0, 0.0));
+            ushort guide3 = guideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, 65527, guide0, 0.0));
             guideOffsets.Add(guide3);
 
-            ushort guide4 = guideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.PositiveDivide, 65528, 0.0, guide1));
+            ushort guide4 = guideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.AddSubtract, 65528, 0.0, guide1));
             guideOffsets.Add(guide4);
 
-            ushort guide5 = guideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.PositiveDivide, 65528, guide1, 0.0));
+            ushort guide5 = guideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, 65528, guide1, 0.0));
             guideOffsets.Add(guide5);
 
             // This middle value feeds the end angle of the last arc, so the final arc stops part
@@ -257,11 +257,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             // x3 uses factors 4 and 5, which matches the bottom-right corner at x=4 of 5. The text
             // area's right edge therefore lines up with the slanted side's lower end.
-            ushort guide0 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.Times, 65534, 4.0, 5.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, 65534, 4.0, 5.0));
             guideOffsets.Add(guide0);
 
             // x4 uses factors 9 and 10 and serves only as the position of one connection site.
-            ushort guide1 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.Times, 65534, 9.0, 10.0));
+            ushort guide1 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.MultiplyDivide, 65534, 9.0, 10.0));
             guideOffsets.Add(guide1);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             // x2 uses factors 3 and 4. On the 2-unit grid that is x=1.5, the right bound of the
             // text area.
-            ushort guide0 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.Times, 65534, 3.0, 4.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, 3.0, 4.0));
             guideOffsets.Add(guide0);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -335,19 +335,19 @@ namespace GrapeCity.Spreadsheet.Drawing
             // front sheet, 20782 is the start of its wavy bottom, and 18595 is its right edge. So
             // 3675/21600 is about 0.17 of the height. If a path coordinate changes, the matching
             // guide must change with it.
-            ushort guide0 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.Times, 65533, 3675.0, 21600.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, 65533, 3675.0, 21600.0));
             guideOffsets.Add(guide0);
 
-            ushort guide1 = guideStorage.Add(new ShapeGuide("y8", ShapeGuide.Formula.Times, 65533, 20782.0, 21600.0));
+            ushort guide1 = guideStorage.Add(new ShapeGuide("y8", ShapeGuide.Formula.MultiplyDivide, 65533, 20782.0, 21600.0));
             guideOffsets.Add(guide1);
 
-            ushort guide2 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.Times, 65534, 9298.0, 21600.0));
+            ushort guide2 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, 65534, 9298.0, 21600.0));
             guideOffsets.Add(guide2);
 
-            ushort guide3 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.Times, 65534, 12286.0, 21600.0));
+            ushort guide3 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.MultiplyDivide, 65534, 12286.0, 21600.0));
             guideOffsets.Add(guide3);
 
-            ushort guide4 = guideStorage.Add(new ShapeGuide("x5", ShapeGuide.Formula.Times, 65534, 18595.0, 21600.0));
+            ushort guide4 = guideStorage.Add(new ShapeGuide("x5", ShapeGuide.Formula.MultiplyDivide, 65534, 18595.0, 21600.0));
             guideOffsets.Add(guide4);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -458,7 +458,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref ShapeGuideStorage guideStorage = ref shapeProperties._shapeGuideStorage;
             ref DynamicArray<ushort> guideOffsets = ref shapeProperties._shapeGuides;
 
-            ushort guide0 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.Times, 65534, 3.0, 4.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.MultiplyDivide, 65534, 3.0, 4.0));
             guideOffsets.Add(guide0);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -525,7 +525,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             // y1 uses factors 4 and 5, which matches y=8 on the 10-unit grid. Text stays above the
             // point where the sides turn inward.
-            ushort guide0 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.Times, 65533, 4.0, 5.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, 65533, 4.0, 5.0));
             guideOffsets.Add(guide0);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -561,7 +561,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref ShapeGuideStorage guideStorage = ref shapeProperties._shapeGuideStorage;
             ref DynamicArray<ushort> guideOffsets = ref shapeProperties._shapeGuides;
 
-            ushort guide0 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.Times, 65534, 5.0, 6.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, 5.0, 6.0));
             guideOffsets.Add(guide0);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -597,22 +597,22 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref ShapeGuideStorage guideStorage = ref shapeProperties._shapeGuideStorage;
             ref DynamicArray<ushort> guideOffsets = ref shapeProperties._shapeGuides;
 
-            ushort guide0 = guideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.Cos, 65510, 2700000));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.cos, 65510, 2700000));
             guideOffsets.Add(guide0);
 
-            ushort guide1 = guideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.Sin, 65501, 2700000));
+            ushort guide1 = guideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, 65501, 2700000));
             guideOffsets.Add(guide1);
 
-            ushort guide2 = guideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.PositiveDivide, 65527, 0.0, guide0));
+            ushort guide2 = guideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, 65527, 0.0, guide0));
             guideOffsets.Add(guide2);
 
-            ushort guide3 = guideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.PositiveDivide, 65527, guide0, 0.0));
+            ushort guide3 = guideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, 65527, guide0, 0.0));
             guideOffsets.Add(guide3);
 
-            ushort guide4 = guideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.PositiveDivide, 65528, 0.0, guide1));
+            ushort guide4 = guideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.AddSubtract, 65528, 0.0, guide1));
             guideOffsets.Add(guide4);
 
-            ushort guide5 = guideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.PositiveDivide, 65528, guide1, 0.0));
+            ushort guide5 = guideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, 65528, guide1, 0.0));
             guideOffsets.Add(guide5);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -691,7 +691,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             // x2 uses factors 7 and 8, which matches the right inner line at x=7 of 8. The text
             // area ends at that line.
-            ushort guide0 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.Times, 65534, 7.0, 8.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, 7.0, 8.0));
             guideOffsets.Add(guide0);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -756,7 +756,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref DynamicArray<ushort> guideOffsets = ref shapeProperties._shapeGuides;
 
             // x2 uses factors 4 and 5, which matches the right upper vertex at x=8 of 10.
-            ushort guide0 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.Times, 65534, 4.0, 5.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, 4.0, 5.0));
             guideOffsets.Add(guide0);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;
@@ -857,11 +857,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             // y2 uses factors 9 and 10, which matches y=18 of 20 where the right edge meets the
             // bottom wave. It positions one connection site.
-            ushort guide0 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.Times, 65533, 9.0, 10.0));
+            ushort guide0 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, 65533, 9.0, 10.0));
             guideOffsets.Add(guide0);
 
             // ib uses factors 4 and 5 and limits the text area to the upper 4/5 of the height.
-            ushort guide1 = guideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.Times, 65533, 4.0, 5.0));
+            ushort guide1 = guideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.MultiplyDivide, 65533, 4.0, 5.0));
             guideOffsets.Add(guide1);
 
             ref DynamicArray<ConnectionSite> connectionSites = ref shapeProperties._connectionSites;

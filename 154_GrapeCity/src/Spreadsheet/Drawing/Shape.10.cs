@@ -41,56 +41,56 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             // Every inset is a fraction of the short side, so the figure scales evenly on wide or
             // tall boxes. For example, a short side of 800 gives dx2 = 800 * 3 / 8 = 300.
-            ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.prod, PresetGuide.ShortSide, 3d, 8d));
+            ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, PresetGuide.ShortSide, 3d, 8d));
             guides.Add(dx2);
 
             // g9 and g10 sit dx2 above and below the vertical center, and g11 and g12 sit dx2 left
             // and right of the horizontal center. Together they bound the inner figure that all
             // later points use.
-            ushort g9 = guideStorage.Add(new ShapeGuide("g9", ShapeGuide.Formula.sumangle, PresetGuide.VerticalCenter, 0d, dx2));
+            ushort g9 = guideStorage.Add(new ShapeGuide("g9", ShapeGuide.Formula.AddSubtract, PresetGuide.VerticalCenter, 0d, dx2));
             guides.Add(g9);
-            ushort g10 = guideStorage.Add(new ShapeGuide("g10", ShapeGuide.Formula.sumangle, PresetGuide.VerticalCenter, dx2, 0d));
+            ushort g10 = guideStorage.Add(new ShapeGuide("g10", ShapeGuide.Formula.AddSubtract, PresetGuide.VerticalCenter, dx2, 0d));
             guides.Add(g10);
-            ushort g11 = guideStorage.Add(new ShapeGuide("g11", ShapeGuide.Formula.sumangle, PresetGuide.HorizontalCenter, 0d, dx2));
+            ushort g11 = guideStorage.Add(new ShapeGuide("g11", ShapeGuide.Formula.AddSubtract, PresetGuide.HorizontalCenter, 0d, dx2));
             guides.Add(g11);
-            ushort g12 = guideStorage.Add(new ShapeGuide("g12", ShapeGuide.Formula.sumangle, PresetGuide.HorizontalCenter, dx2, 0d));
+            ushort g12 = guideStorage.Add(new ShapeGuide("g12", ShapeGuide.Formula.AddSubtract, PresetGuide.HorizontalCenter, dx2, 0d));
             guides.Add(g12);
 
             // g13 is the scale for the detail guides that follow. With a short side of 800 it is
             // 600, so g14 = 525, g15 = 450, g16 = 375, g17 = 225 and g18 = 150.
-            ushort g13 = guideStorage.Add(new ShapeGuide("g13", ShapeGuide.Formula.prod, PresetGuide.ShortSide, 3d, 4d));
+            ushort g13 = guideStorage.Add(new ShapeGuide("g13", ShapeGuide.Formula.MultiplyDivide, PresetGuide.ShortSide, 3d, 4d));
             guides.Add(g13);
 
-            ushort g14 = guideStorage.Add(new ShapeGuide("g14", ShapeGuide.Formula.prod, g13, 7d, 8d));
+            ushort g14 = guideStorage.Add(new ShapeGuide("g14", ShapeGuide.Formula.MultiplyDivide, g13, 7d, 8d));
             guides.Add(g14);
-            ushort g15 = guideStorage.Add(new ShapeGuide("g15", ShapeGuide.Formula.prod, g13, 3d, 4d));
+            ushort g15 = guideStorage.Add(new ShapeGuide("g15", ShapeGuide.Formula.MultiplyDivide, g13, 3d, 4d));
             guides.Add(g15);
-            ushort g16 = guideStorage.Add(new ShapeGuide("g16", ShapeGuide.Formula.prod, g13, 5d, 8d));
+            ushort g16 = guideStorage.Add(new ShapeGuide("g16", ShapeGuide.Formula.MultiplyDivide, g13, 5d, 8d));
             guides.Add(g16);
-            ushort g17 = guideStorage.Add(new ShapeGuide("g17", ShapeGuide.Formula.prod, g13, 3d, 8d));
+            ushort g17 = guideStorage.Add(new ShapeGuide("g17", ShapeGuide.Formula.MultiplyDivide, g13, 3d, 8d));
             guides.Add(g17);
-            ushort g18 = guideStorage.Add(new ShapeGuide("g18", ShapeGuide.Formula.prod, g13, 1d, 4d));
+            ushort g18 = guideStorage.Add(new ShapeGuide("g18", ShapeGuide.Formula.MultiplyDivide, g13, 1d, 4d));
             guides.Add(g18);
-            ushort g19 = guideStorage.Add(new ShapeGuide("g19", ShapeGuide.Formula.sumangle, g9, g15, 0d));
+            ushort g19 = guideStorage.Add(new ShapeGuide("g19", ShapeGuide.Formula.AddSubtract, g9, g15, 0d));
             guides.Add(g19);
-            ushort g20 = guideStorage.Add(new ShapeGuide("g20", ShapeGuide.Formula.sumangle, g9, g16, 0d));
+            ushort g20 = guideStorage.Add(new ShapeGuide("g20", ShapeGuide.Formula.AddSubtract, g9, g16, 0d));
             guides.Add(g20);
-            ushort g21 = guideStorage.Add(new ShapeGuide("g21", ShapeGuide.Formula.sumangle, g9, g18, 0d));
+            ushort g21 = guideStorage.Add(new ShapeGuide("g21", ShapeGuide.Formula.AddSubtract, g9, g18, 0d));
             guides.Add(g21);
-            ushort g22 = guideStorage.Add(new ShapeGuide("g22", ShapeGuide.Formula.sumangle, g11, g14, 0d));
+            ushort g22 = guideStorage.Add(new ShapeGuide("g22", ShapeGuide.Formula.AddSubtract, g11, g14, 0d));
             guides.Add(g22);
-            ushort g23 = guideStorage.Add(new ShapeGuide("g23", ShapeGuide.Formula.sumangle, g11, g15, 0d));
+            ushort g23 = guideStorage.Add(new ShapeGuide("g23", ShapeGuide.Formula.AddSubtract, g11, g15, 0d));
             guides.Add(g23);
-            ushort g24 = guideStorage.Add(new ShapeGuide("g24", ShapeGuide.Formula.sumangle, g11, g16, 0d));
+            ushort g24 = guideStorage.Add(new ShapeGuide("g24", ShapeGuide.Formula.AddSubtract, g11, g16, 0d));
             guides.Add(g24);
-            ushort g25 = guideStorage.Add(new ShapeGuide("g25", ShapeGuide.Formula.sumangle, g11, g17, 0d));
+            ushort g25 = guideStorage.Add(new ShapeGuide("g25", ShapeGuide.Formula.AddSubtract, g11, g17, 0d));
             guides.Add(g25);
-            ushort g26 = guideStorage.Add(new ShapeGuide("g26", ShapeGuide.Formula.sumangle, g11, g18, 0d));
+            ushort g26 = guideStorage.Add(new ShapeGuide("g26", ShapeGuide.Formula.AddSubtract, g11, g18, 0d));
             guides.Add(g26);
 
             // g27 is the small corner radius, one eighth of g13 (75 with a short side of 800). g17
             // is the large radius.
-            ushort g27 = guideStorage.Add(new ShapeGuide("g27", ShapeGuide.Formula.prod, g13, 1d, 8d));
+            ushort g27 = guideStorage.Add(new ShapeGuide("g27", ShapeGuide.Formula.MultiplyDivide, g13, 1d, 8d));
             guides.Add(g27);
 
             ref var connectionSites = ref prop._connectionSites;
@@ -208,48 +208,48 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var guideStorage = ref prop._shapeGuideStorage;
             ref var guides = ref prop._shapeGuides;
 
-            ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.prod, PresetGuide.ShortSide, 3d, 8d));
+            ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, PresetGuide.ShortSide, 3d, 8d));
             guides.Add(dx2);
 
-            ushort g9 = guideStorage.Add(new ShapeGuide("g9", ShapeGuide.Formula.sumangle, PresetGuide.VerticalCenter, 0d, dx2));
+            ushort g9 = guideStorage.Add(new ShapeGuide("g9", ShapeGuide.Formula.AddSubtract, PresetGuide.VerticalCenter, 0d, dx2));
             guides.Add(g9);
-            ushort g10 = guideStorage.Add(new ShapeGuide("g10", ShapeGuide.Formula.sumangle, PresetGuide.VerticalCenter, dx2, 0d));
+            ushort g10 = guideStorage.Add(new ShapeGuide("g10", ShapeGuide.Formula.AddSubtract, PresetGuide.VerticalCenter, dx2, 0d));
             guides.Add(g10);
-            ushort g11 = guideStorage.Add(new ShapeGuide("g11", ShapeGuide.Formula.sumangle, PresetGuide.HorizontalCenter, 0d, dx2));
+            ushort g11 = guideStorage.Add(new ShapeGuide("g11", ShapeGuide.Formula.AddSubtract, PresetGuide.HorizontalCenter, 0d, dx2));
             guides.Add(g11);
-            ushort g12 = guideStorage.Add(new ShapeGuide("g12", ShapeGuide.Formula.sumangle, PresetGuide.HorizontalCenter, dx2, 0d));
+            ushort g12 = guideStorage.Add(new ShapeGuide("g12", ShapeGuide.Formula.AddSubtract, PresetGuide.HorizontalCenter, dx2, 0d));
             guides.Add(g12);
 
             // With a short side of 800, g13 = 600, which gives g14 = 75, g15 = 187.5, g16 = 375,
             // g17 = 412.5, g18 = 450 and g19 = 525. These are offset from g9 or g11 below.
-            ushort g13 = guideStorage.Add(new ShapeGuide("g13", ShapeGuide.Formula.prod, PresetGuide.ShortSide, 3d, 4d));
+            ushort g13 = guideStorage.Add(new ShapeGuide("g13", ShapeGuide.Formula.MultiplyDivide, PresetGuide.ShortSide, 3d, 4d));
             guides.Add(g13);
 
-            ushort g14 = guideStorage.Add(new ShapeGuide("g14", ShapeGuide.Formula.prod, g13, 1d, 8d));
+            ushort g14 = guideStorage.Add(new ShapeGuide("g14", ShapeGuide.Formula.MultiplyDivide, g13, 1d, 8d));
             guides.Add(g14);
-            ushort g15 = guideStorage.Add(new ShapeGuide("g15", ShapeGuide.Formula.prod, g13, 5d, 16d));
+            ushort g15 = guideStorage.Add(new ShapeGuide("g15", ShapeGuide.Formula.MultiplyDivide, g13, 5d, 16d));
             guides.Add(g15);
-            ushort g16 = guideStorage.Add(new ShapeGuide("g16", ShapeGuide.Formula.prod, g13, 5d, 8d));
+            ushort g16 = guideStorage.Add(new ShapeGuide("g16", ShapeGuide.Formula.MultiplyDivide, g13, 5d, 8d));
             guides.Add(g16);
-            ushort g17 = guideStorage.Add(new ShapeGuide("g17", ShapeGuide.Formula.prod, g13, 11d, 16d));
+            ushort g17 = guideStorage.Add(new ShapeGuide("g17", ShapeGuide.Formula.MultiplyDivide, g13, 11d, 16d));
             guides.Add(g17);
-            ushort g18 = guideStorage.Add(new ShapeGuide("g18", ShapeGuide.Formula.prod, g13, 3d, 4d));
+            ushort g18 = guideStorage.Add(new ShapeGuide("g18", ShapeGuide.Formula.MultiplyDivide, g13, 3d, 4d));
             guides.Add(g18);
-            ushort g19 = guideStorage.Add(new ShapeGuide("g19", ShapeGuide.Formula.prod, g13, 7d, 8d));
+            ushort g19 = guideStorage.Add(new ShapeGuide("g19", ShapeGuide.Formula.MultiplyDivide, g13, 7d, 8d));
             guides.Add(g19);
-            ushort g20 = guideStorage.Add(new ShapeGuide("g20", ShapeGuide.Formula.sumangle, g9, g14, 0d));
+            ushort g20 = guideStorage.Add(new ShapeGuide("g20", ShapeGuide.Formula.AddSubtract, g9, g14, 0d));
             guides.Add(g20);
-            ushort g21 = guideStorage.Add(new ShapeGuide("g21", ShapeGuide.Formula.sumangle, g9, g15, 0d));
+            ushort g21 = guideStorage.Add(new ShapeGuide("g21", ShapeGuide.Formula.AddSubtract, g9, g15, 0d));
             guides.Add(g21);
-            ushort g22 = guideStorage.Add(new ShapeGuide("g22", ShapeGuide.Formula.sumangle, g9, g17, 0d));
+            ushort g22 = guideStorage.Add(new ShapeGuide("g22", ShapeGuide.Formula.AddSubtract, g9, g17, 0d));
             guides.Add(g22);
-            ushort g23 = guideStorage.Add(new ShapeGuide("g23", ShapeGuide.Formula.sumangle, g9, g19, 0d));
+            ushort g23 = guideStorage.Add(new ShapeGuide("g23", ShapeGuide.Formula.AddSubtract, g9, g19, 0d));
             guides.Add(g23);
-            ushort g24 = guideStorage.Add(new ShapeGuide("g24", ShapeGuide.Formula.sumangle, g11, g15, 0d));
+            ushort g24 = guideStorage.Add(new ShapeGuide("g24", ShapeGuide.Formula.AddSubtract, g11, g15, 0d));
             guides.Add(g24);
-            ushort g25 = guideStorage.Add(new ShapeGuide("g25", ShapeGuide.Formula.sumangle, g11, g16, 0d));
+            ushort g25 = guideStorage.Add(new ShapeGuide("g25", ShapeGuide.Formula.AddSubtract, g11, g16, 0d));
             guides.Add(g25);
-            ushort g26 = guideStorage.Add(new ShapeGuide("g26", ShapeGuide.Formula.sumangle, g11, g18, 0d));
+            ushort g26 = guideStorage.Add(new ShapeGuide("g26", ShapeGuide.Formula.AddSubtract, g11, g18, 0d));
             guides.Add(g26);
 
             ref var connectionSites = ref prop._connectionSites;
@@ -361,11 +361,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             // swAng adds a full turn (21600000), so the sweep always goes forward. With the
             // defaults, 0 - 270 degrees gives -270 degrees, and the sweep becomes 90 degrees. When
             // the two angles are equal, the sweep becomes a full circle, not an empty one.
-            ushort sw11 = guideStorage.Add(new ShapeGuide("sw11", ShapeGuide.Formula.sumangle, enAng, 0d, stAng));
+            ushort sw11 = guideStorage.Add(new ShapeGuide("sw11", ShapeGuide.Formula.AddSubtract, enAng, 0d, stAng));
             guides.Add(sw11);
-            ushort sw12 = guideStorage.Add(new ShapeGuide("sw12", ShapeGuide.Formula.sumangle, sw11, 21600000d, 0d));
+            ushort sw12 = guideStorage.Add(new ShapeGuide("sw12", ShapeGuide.Formula.AddSubtract, sw11, 21600000d, 0d));
             guides.Add(sw12);
-            ushort swAng = guideStorage.Add(new ShapeGuide("swAng", ShapeGuide.Formula.ifelse, sw11, sw11, sw12));
+            ushort swAng = guideStorage.Add(new ShapeGuide("swAng", ShapeGuide.Formula.IfElse, sw11, sw11, sw12));
             guides.Add(swAng);
             // wt and ht scale the angle by each half axis. cat2 and sat2 then turn them into the x
             // and y offsets of the point on the ellipse that lies at that angle, which is not the
@@ -374,84 +374,84 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(wt1);
             ushort ht1 = guideStorage.Add(new ShapeGuide("ht1", ShapeGuide.Formula.cos, PresetGuide.HalfHeight, stAng));
             guides.Add(ht1);
-            ushort dx1 = guideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.cat2, PresetGuide.HalfWidth, ht1, wt1));
+            ushort dx1 = guideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.CosAtan2, PresetGuide.HalfWidth, ht1, wt1));
             guides.Add(dx1);
-            ushort dy1 = guideStorage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.sat2, PresetGuide.HalfHeight, ht1, wt1));
+            ushort dy1 = guideStorage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.SinAtan2, PresetGuide.HalfHeight, ht1, wt1));
             guides.Add(dy1);
             ushort wt2 = guideStorage.Add(new ShapeGuide("wt2", ShapeGuide.Formula.sin, PresetGuide.HalfWidth, enAng));
             guides.Add(wt2);
             ushort ht2 = guideStorage.Add(new ShapeGuide("ht2", ShapeGuide.Formula.cos, PresetGuide.HalfHeight, enAng));
             guides.Add(ht2);
-            ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.cat2, PresetGuide.HalfWidth, ht2, wt2));
+            ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.CosAtan2, PresetGuide.HalfWidth, ht2, wt2));
             guides.Add(dx2);
-            ushort dy2 = guideStorage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.sat2, PresetGuide.HalfHeight, ht2, wt2));
+            ushort dy2 = guideStorage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.SinAtan2, PresetGuide.HalfHeight, ht2, wt2));
             guides.Add(dy2);
-            ushort x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.sumangle, PresetGuide.HorizontalCenter, dx1, 0d));
+            ushort x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, PresetGuide.HorizontalCenter, dx1, 0d));
             guides.Add(x1);
-            ushort y1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.sumangle, PresetGuide.VerticalCenter, dy1, 0d));
+            ushort y1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, PresetGuide.VerticalCenter, dy1, 0d));
             guides.Add(y1);
-            ushort x2 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.sumangle, PresetGuide.HorizontalCenter, dx2, 0d));
+            ushort x2 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, PresetGuide.HorizontalCenter, dx2, 0d));
             guides.Add(x2);
-            ushort y2 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.sumangle, PresetGuide.VerticalCenter, dy2, 0d));
+            ushort y2 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, PresetGuide.VerticalCenter, dy2, 0d));
             guides.Add(y2);
             // da1 through da4 test whether the sweep crosses 0, 90, 180 and 270 degrees. If it
             // does, the text rectangle reaches the matching box edge. If it does not, the edge
             // comes from the arc end points, through max or min of x1/x2 or y1/y2.
-            ushort sw0 = guideStorage.Add(new ShapeGuide("sw0", ShapeGuide.Formula.sumangle, 21600000d, 0d, stAng));
+            ushort sw0 = guideStorage.Add(new ShapeGuide("sw0", ShapeGuide.Formula.AddSubtract, 21600000d, 0d, stAng));
             guides.Add(sw0);
-            ushort da1 = guideStorage.Add(new ShapeGuide("da1", ShapeGuide.Formula.sumangle, swAng, 0d, sw0));
+            ushort da1 = guideStorage.Add(new ShapeGuide("da1", ShapeGuide.Formula.AddSubtract, swAng, 0d, sw0));
             guides.Add(da1);
             ushort g1 = guideStorage.Add(new ShapeGuide("g1", ShapeGuide.Formula.max, x1, x2));
             guides.Add(g1);
-            ushort ir = guideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.ifelse, da1, PresetGuide.Right, g1));
+            ushort ir = guideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.IfElse, da1, PresetGuide.Right, g1));
             guides.Add(ir);
-            ushort sw1 = guideStorage.Add(new ShapeGuide("sw1", ShapeGuide.Formula.sumangle, PresetGuide.QuarterCircle, 0d, stAng));
+            ushort sw1 = guideStorage.Add(new ShapeGuide("sw1", ShapeGuide.Formula.AddSubtract, PresetGuide.QuarterCircle, 0d, stAng));
             guides.Add(sw1);
             // Adding a full turn when the gap is not positive keeps each test correct when the
             // start angle is already past that axis. For example, 27000000 is 90 degrees plus a
             // full turn.
-            ushort sw2 = guideStorage.Add(new ShapeGuide("sw2", ShapeGuide.Formula.sumangle, 27000000d, 0d, stAng));
+            ushort sw2 = guideStorage.Add(new ShapeGuide("sw2", ShapeGuide.Formula.AddSubtract, 27000000d, 0d, stAng));
             guides.Add(sw2);
-            ushort sw3 = guideStorage.Add(new ShapeGuide("sw3", ShapeGuide.Formula.ifelse, sw1, sw1, sw2));
+            ushort sw3 = guideStorage.Add(new ShapeGuide("sw3", ShapeGuide.Formula.IfElse, sw1, sw1, sw2));
             guides.Add(sw3);
-            ushort da2 = guideStorage.Add(new ShapeGuide("da2", ShapeGuide.Formula.sumangle, swAng, 0d, sw3));
+            ushort da2 = guideStorage.Add(new ShapeGuide("da2", ShapeGuide.Formula.AddSubtract, swAng, 0d, sw3));
             guides.Add(da2);
             ushort g5 = guideStorage.Add(new ShapeGuide("g5", ShapeGuide.Formula.max, y1, y2));
             guides.Add(g5);
-            ushort ib = guideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.ifelse, da2, PresetGuide.Bottom, g5));
+            ushort ib = guideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.IfElse, da2, PresetGuide.Bottom, g5));
             guides.Add(ib);
-            ushort sw4 = guideStorage.Add(new ShapeGuide("sw4", ShapeGuide.Formula.sumangle, PresetGuide.HalfCircle, 0d, stAng));
+            ushort sw4 = guideStorage.Add(new ShapeGuide("sw4", ShapeGuide.Formula.AddSubtract, PresetGuide.HalfCircle, 0d, stAng));
             guides.Add(sw4);
-            ushort sw5 = guideStorage.Add(new ShapeGuide("sw5", ShapeGuide.Formula.sumangle, 32400000d, 0d, stAng));
+            ushort sw5 = guideStorage.Add(new ShapeGuide("sw5", ShapeGuide.Formula.AddSubtract, 32400000d, 0d, stAng));
             guides.Add(sw5);
-            ushort sw6 = guideStorage.Add(new ShapeGuide("sw6", ShapeGuide.Formula.ifelse, sw4, sw4, sw5));
+            ushort sw6 = guideStorage.Add(new ShapeGuide("sw6", ShapeGuide.Formula.IfElse, sw4, sw4, sw5));
             guides.Add(sw6);
-            ushort da3 = guideStorage.Add(new ShapeGuide("da3", ShapeGuide.Formula.sumangle, swAng, 0d, sw6));
+            ushort da3 = guideStorage.Add(new ShapeGuide("da3", ShapeGuide.Formula.AddSubtract, swAng, 0d, sw6));
             guides.Add(da3);
             ushort g9 = guideStorage.Add(new ShapeGuide("g9", ShapeGuide.Formula.min, x1, x2));
             guides.Add(g9);
-            ushort il = guideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.ifelse, da3, PresetGuide.Left, g9));
+            ushort il = guideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.IfElse, da3, PresetGuide.Left, g9));
             guides.Add(il);
-            ushort sw7 = guideStorage.Add(new ShapeGuide("sw7", ShapeGuide.Formula.sumangle, PresetGuide.ThreeQuarterCircle, 0d, stAng));
+            ushort sw7 = guideStorage.Add(new ShapeGuide("sw7", ShapeGuide.Formula.AddSubtract, PresetGuide.ThreeQuarterCircle, 0d, stAng));
             guides.Add(sw7);
-            ushort sw8 = guideStorage.Add(new ShapeGuide("sw8", ShapeGuide.Formula.sumangle, 37800000d, 0d, stAng));
+            ushort sw8 = guideStorage.Add(new ShapeGuide("sw8", ShapeGuide.Formula.AddSubtract, 37800000d, 0d, stAng));
             guides.Add(sw8);
-            ushort sw9 = guideStorage.Add(new ShapeGuide("sw9", ShapeGuide.Formula.ifelse, sw7, sw7, sw8));
+            ushort sw9 = guideStorage.Add(new ShapeGuide("sw9", ShapeGuide.Formula.IfElse, sw7, sw7, sw8));
             guides.Add(sw9);
-            ushort da4 = guideStorage.Add(new ShapeGuide("da4", ShapeGuide.Formula.sumangle, swAng, 0d, sw9));
+            ushort da4 = guideStorage.Add(new ShapeGuide("da4", ShapeGuide.Formula.AddSubtract, swAng, 0d, sw9));
             guides.Add(da4);
             ushort g13 = guideStorage.Add(new ShapeGuide("g13", ShapeGuide.Formula.min, y1, y2));
             guides.Add(g13);
-            ushort it = guideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.ifelse, da4, PresetGuide.Top, g13));
+            ushort it = guideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.IfElse, da4, PresetGuide.Top, g13));
             guides.Add(it);
             // The connection angles point away from the arc ends, a quarter turn before the start
             // and a quarter turn after the end. cang3 is their average, used for the site at the
             // center.
-            ushort cang1 = guideStorage.Add(new ShapeGuide("cang1", ShapeGuide.Formula.sumangle, stAng, 0d, PresetGuide.QuarterCircle));
+            ushort cang1 = guideStorage.Add(new ShapeGuide("cang1", ShapeGuide.Formula.AddSubtract, stAng, 0d, PresetGuide.QuarterCircle));
             guides.Add(cang1);
-            ushort cang2 = guideStorage.Add(new ShapeGuide("cang2", ShapeGuide.Formula.sumangle, enAng, PresetGuide.QuarterCircle, 0d));
+            ushort cang2 = guideStorage.Add(new ShapeGuide("cang2", ShapeGuide.Formula.AddSubtract, enAng, PresetGuide.QuarterCircle, 0d));
             guides.Add(cang2);
-            ushort cang3 = guideStorage.Add(new ShapeGuide("cang3", ShapeGuide.Formula.ud2, cang1, cang2, 2d));
+            ushort cang3 = guideStorage.Add(new ShapeGuide("cang3", ShapeGuide.Formula.AddDivide, cang1, cang2, 2d));
             guides.Add(cang3);
 
             ref var adjustHandles = ref prop._adjustHandles;
@@ -512,7 +512,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // shaft can never be wider than the arrow head.
             ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
             guides.Add(a2);
-            ushort maxAdj1 = guideStorage.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.prod, a2, 2d, 1d));
+            ushort maxAdj1 = guideStorage.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.MultiplyDivide, a2, 2d, 1d));
             guides.Add(maxAdj1);
             ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, maxAdj1));
             guides.Add(a1);
@@ -520,51 +520,51 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(a3);
             // Adjust values are read as fractions of SHAPE_GUIDE_ADJUSTMENT, scaled by the short
             // side.
-            ushort th = guideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.prod, PresetGuide.ShortSide, a1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort th = guideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.MultiplyDivide, PresetGuide.ShortSide, a1, SHAPE_GUIDE_ADJUSTMENT));
             guides.Add(th);
-            ushort aw2 = guideStorage.Add(new ShapeGuide("aw2", ShapeGuide.Formula.prod, PresetGuide.ShortSide, a2, SHAPE_GUIDE_ADJUSTMENT));
+            ushort aw2 = guideStorage.Add(new ShapeGuide("aw2", ShapeGuide.Formula.MultiplyDivide, PresetGuide.ShortSide, a2, SHAPE_GUIDE_ADJUSTMENT));
             guides.Add(aw2);
-            ushort th2 = guideStorage.Add(new ShapeGuide("th2", ShapeGuide.Formula.prod, th, 1d, 2d));
+            ushort th2 = guideStorage.Add(new ShapeGuide("th2", ShapeGuide.Formula.MultiplyDivide, th, 1d, 2d));
             guides.Add(th2);
-            ushort dh2 = guideStorage.Add(new ShapeGuide("dh2", ShapeGuide.Formula.sumangle, aw2, 0d, th2));
+            ushort dh2 = guideStorage.Add(new ShapeGuide("dh2", ShapeGuide.Formula.AddSubtract, aw2, 0d, th2));
             guides.Add(dh2);
-            ushort ah = guideStorage.Add(new ShapeGuide("ah", ShapeGuide.Formula.prod, PresetGuide.ShortSide, a3, SHAPE_GUIDE_ADJUSTMENT));
+            ushort ah = guideStorage.Add(new ShapeGuide("ah", ShapeGuide.Formula.MultiplyDivide, PresetGuide.ShortSide, a3, SHAPE_GUIDE_ADJUSTMENT));
             guides.Add(ah);
 
             // bs is the room left for the bend: the width without the head length, or the height
             // without the head half-width. maxAdj4 turns bs back into an adjust value, which keeps
             // the bend radius bd inside the box.
-            ushort bw = guideStorage.Add(new ShapeGuide("bw", ShapeGuide.Formula.sumangle, PresetGuide.Right, 0d, ah));
+            ushort bw = guideStorage.Add(new ShapeGuide("bw", ShapeGuide.Formula.AddSubtract, PresetGuide.Right, 0d, ah));
             guides.Add(bw);
-            ushort bh = guideStorage.Add(new ShapeGuide("bh", ShapeGuide.Formula.sumangle, PresetGuide.Bottom, 0d, dh2));
+            ushort bh = guideStorage.Add(new ShapeGuide("bh", ShapeGuide.Formula.AddSubtract, PresetGuide.Bottom, 0d, dh2));
             guides.Add(bh);
             ushort bs = guideStorage.Add(new ShapeGuide("bs", ShapeGuide.Formula.min, bw, bh));
             guides.Add(bs);
-            ushort maxAdj4 = guideStorage.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.prod, SHAPE_GUIDE_ADJUSTMENT, bs, PresetGuide.ShortSide));
+            ushort maxAdj4 = guideStorage.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, bs, PresetGuide.ShortSide));
             guides.Add(maxAdj4);
             ushort a4 = guideStorage.Add(new ShapeGuide("a4", ShapeGuide.Formula.pin, 0d, adj4, maxAdj4));
             guides.Add(a4);
-            ushort bd = guideStorage.Add(new ShapeGuide("bd", ShapeGuide.Formula.prod, PresetGuide.ShortSide, a4, SHAPE_GUIDE_ADJUSTMENT));
+            ushort bd = guideStorage.Add(new ShapeGuide("bd", ShapeGuide.Formula.MultiplyDivide, PresetGuide.ShortSide, a4, SHAPE_GUIDE_ADJUSTMENT));
             guides.Add(bd);
 
-            ushort bd3 = guideStorage.Add(new ShapeGuide("bd3", ShapeGuide.Formula.sumangle, bd, 0d, th));
+            ushort bd3 = guideStorage.Add(new ShapeGuide("bd3", ShapeGuide.Formula.AddSubtract, bd, 0d, th));
             guides.Add(bd3);
             // bd2, the inner radius, is the bend radius minus the thickness, clamped at 0. A
             // thickness larger than bd gives a sharp inner corner rather than a negative radius.
             ushort bd2 = guideStorage.Add(new ShapeGuide("bd2", ShapeGuide.Formula.max, bd3, 0d));
             guides.Add(bd2);
-            ushort x3 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.sumangle, th, bd2, 0d));
+            ushort x3 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, th, bd2, 0d));
             guides.Add(x3);
-            ushort x4 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.sumangle, PresetGuide.Right, 0d, ah));
+            ushort x4 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, PresetGuide.Right, 0d, ah));
             guides.Add(x4);
 
-            ushort y3 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.sumangle, dh2, th, 0d));
+            ushort y3 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, dh2, th, 0d));
             guides.Add(y3);
-            ushort y4 = guideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.sumangle, y3, dh2, 0d));
+            ushort y4 = guideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, y3, dh2, 0d));
             guides.Add(y4);
-            ushort y5 = guideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula.sumangle, dh2, bd, 0d));
+            ushort y5 = guideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula.AddSubtract, dh2, bd, 0d));
             guides.Add(y5);
-            ushort y6 = guideStorage.Add(new ShapeGuide("y6", ShapeGuide.Formula.sumangle, y3, bd2, 0d));
+            ushort y6 = guideStorage.Add(new ShapeGuide("y6", ShapeGuide.Formula.AddSubtract, y3, bd2, 0d));
             guides.Add(y6);
 
             ref var adjustHandles = ref prop._adjustHandles;
@@ -632,7 +632,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             adjustValues.Add(adj1);
 
             ref var guides = ref prop._shapeGuides;
-            ushort x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.prod, PresetGuide.Width, adj1, SHAPE_GUIDE_ADJUSTMENT)); guides.Add(x1);
+            ushort x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, PresetGuide.Width, adj1, SHAPE_GUIDE_ADJUSTMENT)); guides.Add(x1);
             ref var adjustHandles = ref prop._adjustHandles;
             adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XPosition, adj1, 0 - CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, x1, PresetGuide.VerticalCenter, true));
             prop._textRect = new AdjRect(PresetGuide.Left, PresetGuide.Top, PresetGuide.Right, PresetGuide.Bottom);

@@ -9,9 +9,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             // Both adjust values take the same default and are not pinned. The handles below allow
             // negative values and values beyond the shape, so the corners can fall outside the
             // bounds.
-            var adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             adjustValues.Add(adj1);
-            var adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             adjustValues.Add(adj2);
             ref var shapeGuides = ref propertySet._shapeGuides;
             var x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, 65534, adj1, SHAPE_GUIDE_ADJUSTMENT));
@@ -45,11 +45,11 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref var guideStorage = ref propertySet._shapeGuideStorage;
             ref var adjustValues = ref propertySet._adjustValues;
-            var adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             adjustValues.Add(adj1);
-            var adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             adjustValues.Add(adj2);
-            var adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             adjustValues.Add(adj3);
             ref var shapeGuides = ref propertySet._shapeGuides;
             var x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, 65534, adj1, SHAPE_GUIDE_ADJUSTMENT));
@@ -88,20 +88,20 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref var guideStorage = ref propertySet._shapeGuideStorage;
             ref var adjustValues = ref propertySet._adjustValues;
-            var adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, 25000d));
+            var adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 25000d));
             adjustValues.Add(adj1);
-            var adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, 25000d));
+            var adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 25000d));
             adjustValues.Add(adj2);
-            var adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Value, 25000d));
+            var adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 25000d));
             adjustValues.Add(adj3);
             ref var shapeGuides = ref propertySet._shapeGuides;
             // Each adjust value is pinned before use, so a stored value outside the range cannot
             // push the shaft or head outside the shape.
-            var a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0d, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
             shapeGuides.Add(a1);
-            var a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0d, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
             shapeGuides.Add(a2);
-            var a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.Pin, 0d, adj3, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0d, adj3, BLOCK_ARC_SIZE_ADJUSTMENT));
             shapeGuides.Add(a3);
             var y1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, 65517, a3, SHAPE_GUIDE_ADJUSTMENT));
             shapeGuides.Add(y1);
@@ -169,12 +169,12 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref var guideStorage = ref propertySet._shapeGuideStorage;
             ref var adjustValues = ref propertySet._adjustValues;
-            var adj = guideStorage.Add(new ShapeGuide("adj", ShapeGuide.Formula.Value, 12500d));
+            var adj = guideStorage.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 12500d));
             adjustValues.Add(adj);
             ref var shapeGuides = ref propertySet._shapeGuides;
             // adj is pinned, so x1 stays in range when adj is out of range. x2 and y2 inset the
             // far sides by the same amount x1, which keeps the bevel the same width on every side.
-            var a = guideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var a = guideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
             shapeGuides.Add(a);
             var x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, 65517, a, SHAPE_GUIDE_ADJUSTMENT));
             shapeGuides.Add(x1);
@@ -282,20 +282,20 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var adjustValues = ref propertySet._adjustValues;
             // The default adj1 is 10800000, half of the 21600000 full turn used below. With adj2
             // at 0 and adj3 at 25000, the default arc covers half a turn.
-            var adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, 10800000d));
+            var adj1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 10800000d));
             adjustValues.Add(adj1);
-            var adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, 0d));
+            var adj2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 0d));
             adjustValues.Add(adj2);
-            var adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Value, 25000d));
+            var adj3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 25000d));
             adjustValues.Add(adj3);
             ref var shapeGuides = ref propertySet._shapeGuides;
             // The angles are pinned to the handle range before any use, so every later guide works
             // with angles in range whatever values are stored.
-            var stAng = guideStorage.Add(new ShapeGuide("stAng", ShapeGuide.Formula.Pin, 0d, adj1, PIE_360_DEGREE_ADJUSTMENT));
+            var stAng = guideStorage.Add(new ShapeGuide("stAng", ShapeGuide.Formula.pin, 0d, adj1, PIE_360_DEGREE_ADJUSTMENT));
             shapeGuides.Add(stAng);
-            var iStAng = guideStorage.Add(new ShapeGuide("istAng", ShapeGuide.Formula.Pin, 0d, adj2, PIE_360_DEGREE_ADJUSTMENT));
+            var iStAng = guideStorage.Add(new ShapeGuide("istAng", ShapeGuide.Formula.pin, 0d, adj2, PIE_360_DEGREE_ADJUSTMENT));
             shapeGuides.Add(iStAng);
-            var a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.Pin, 0d, adj3, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0d, adj3, BLOCK_ARC_SIZE_ADJUSTMENT));
             shapeGuides.Add(a3);
             var sw11 = guideStorage.Add(new ShapeGuide("sw11", ShapeGuide.Formula.AddSubtract, iStAng, 0d, stAng));
             shapeGuides.Add(sw11);
@@ -315,21 +315,21 @@ namespace GrapeCity.Spreadsheet.Drawing
             // These Sin and Cos terms feed CosArcTan and SinArcTan, which give the point on the
             // ellipse at the parametric angle rather than on a circle. This keeps x1,y1 on the
             // outer ellipse even when the width and height differ.
-            var wt1 = guideStorage.Add(new ShapeGuide("wt1", ShapeGuide.Formula.Sin, 65510, stAng));
+            var wt1 = guideStorage.Add(new ShapeGuide("wt1", ShapeGuide.Formula.sin, 65510, stAng));
             shapeGuides.Add(wt1);
-            var ht1 = guideStorage.Add(new ShapeGuide("ht1", ShapeGuide.Formula.Cos, 65501, stAng));
+            var ht1 = guideStorage.Add(new ShapeGuide("ht1", ShapeGuide.Formula.cos, 65501, stAng));
             shapeGuides.Add(ht1);
-            var wt3 = guideStorage.Add(new ShapeGuide("wt3", ShapeGuide.Formula.Sin, 65510, iStAng));
+            var wt3 = guideStorage.Add(new ShapeGuide("wt3", ShapeGuide.Formula.sin, 65510, iStAng));
             shapeGuides.Add(wt3);
-            var ht3 = guideStorage.Add(new ShapeGuide("ht3", ShapeGuide.Formula.Cos, 65501, iStAng));
+            var ht3 = guideStorage.Add(new ShapeGuide("ht3", ShapeGuide.Formula.cos, 65501, iStAng));
             shapeGuides.Add(ht3);
-            var dx1 = guideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.CosArcTan, 65510, ht1, wt1));
+            var dx1 = guideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.CosAtan2, 65510, ht1, wt1));
             shapeGuides.Add(dx1);
-            var dy1 = guideStorage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.SinArcTan, 65501, ht1, wt1));
+            var dy1 = guideStorage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.SinAtan2, 65501, ht1, wt1));
             shapeGuides.Add(dy1);
-            var dx3 = guideStorage.Add(new ShapeGuide("dx3", ShapeGuide.Formula.CosArcTan, 65510, ht3, wt3));
+            var dx3 = guideStorage.Add(new ShapeGuide("dx3", ShapeGuide.Formula.CosAtan2, 65510, ht3, wt3));
             shapeGuides.Add(dx3);
-            var dy3 = guideStorage.Add(new ShapeGuide("dy3", ShapeGuide.Formula.SinArcTan, 65501, ht3, wt3));
+            var dy3 = guideStorage.Add(new ShapeGuide("dy3", ShapeGuide.Formula.SinAtan2, 65501, ht3, wt3));
             shapeGuides.Add(dy3);
             var x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, 65527, dx1, 0d));
             shapeGuides.Add(x1);
@@ -348,21 +348,21 @@ namespace GrapeCity.Spreadsheet.Drawing
             shapeGuides.Add(iwd2);
             var ihd2 = guideStorage.Add(new ShapeGuide("ihd2", ShapeGuide.Formula.AddSubtract, 65501, 0d, dr));
             shapeGuides.Add(ihd2);
-            var wt2 = guideStorage.Add(new ShapeGuide("wt2", ShapeGuide.Formula.Sin, iwd2, iStAng));
+            var wt2 = guideStorage.Add(new ShapeGuide("wt2", ShapeGuide.Formula.sin, iwd2, iStAng));
             shapeGuides.Add(wt2);
-            var ht2 = guideStorage.Add(new ShapeGuide("ht2", ShapeGuide.Formula.Cos, ihd2, iStAng));
+            var ht2 = guideStorage.Add(new ShapeGuide("ht2", ShapeGuide.Formula.cos, ihd2, iStAng));
             shapeGuides.Add(ht2);
-            var wt4 = guideStorage.Add(new ShapeGuide("wt4", ShapeGuide.Formula.Sin, iwd2, stAng));
+            var wt4 = guideStorage.Add(new ShapeGuide("wt4", ShapeGuide.Formula.sin, iwd2, stAng));
             shapeGuides.Add(wt4);
-            var ht4 = guideStorage.Add(new ShapeGuide("ht4", ShapeGuide.Formula.Cos, ihd2, stAng));
+            var ht4 = guideStorage.Add(new ShapeGuide("ht4", ShapeGuide.Formula.cos, ihd2, stAng));
             shapeGuides.Add(ht4);
-            var dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.CosArcTan, iwd2, ht2, wt2));
+            var dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.CosAtan2, iwd2, ht2, wt2));
             shapeGuides.Add(dx2);
-            var dy2 = guideStorage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.SinArcTan, ihd2, ht2, wt2));
+            var dy2 = guideStorage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.SinAtan2, ihd2, ht2, wt2));
             shapeGuides.Add(dy2);
-            var dx4 = guideStorage.Add(new ShapeGuide("dx4", ShapeGuide.Formula.CosArcTan, iwd2, ht4, wt4));
+            var dx4 = guideStorage.Add(new ShapeGuide("dx4", ShapeGuide.Formula.CosAtan2, iwd2, ht4, wt4));
             shapeGuides.Add(dx4);
-            var dy4 = guideStorage.Add(new ShapeGuide("dy4", ShapeGuide.Formula.SinArcTan, ihd2, ht4, wt4));
+            var dy4 = guideStorage.Add(new ShapeGuide("dy4", ShapeGuide.Formula.SinAtan2, ihd2, ht4, wt4));
             shapeGuides.Add(dy4);
             var x2 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, 65527, dx2, 0d));
             shapeGuides.Add(x2);
@@ -379,11 +379,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             shapeGuides.Add(sw0);
             var da1 = guideStorage.Add(new ShapeGuide("da1", ShapeGuide.Formula.AddSubtract, swAng, 0d, sw0));
             shapeGuides.Add(da1);
-            var g1 = guideStorage.Add(new ShapeGuide("g1", ShapeGuide.Formula.Min, x1, x2));
+            var g1 = guideStorage.Add(new ShapeGuide("g1", ShapeGuide.Formula.min, x1, x2));
             shapeGuides.Add(g1);
-            var g2 = guideStorage.Add(new ShapeGuide("g2", ShapeGuide.Formula.Min, x3, x4));
+            var g2 = guideStorage.Add(new ShapeGuide("g2", ShapeGuide.Formula.min, x3, x4));
             shapeGuides.Add(g2);
-            var g3 = guideStorage.Add(new ShapeGuide("g3", ShapeGuide.Formula.Min, g1, g2));
+            var g3 = guideStorage.Add(new ShapeGuide("g3", ShapeGuide.Formula.min, g1, g2));
             shapeGuides.Add(g3);
             // IfElse returns its second argument when the first is positive and its third
             // otherwise. ir, ib, il and it each depend on this.
@@ -401,11 +401,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             shapeGuides.Add(sw3);
             var da2 = guideStorage.Add(new ShapeGuide("da2", ShapeGuide.Formula.AddSubtract, swAng, 0d, sw3));
             shapeGuides.Add(da2);
-            var g5 = guideStorage.Add(new ShapeGuide("g5", ShapeGuide.Formula.Min, y1, y2));
+            var g5 = guideStorage.Add(new ShapeGuide("g5", ShapeGuide.Formula.min, y1, y2));
             shapeGuides.Add(g5);
-            var g6 = guideStorage.Add(new ShapeGuide("g6", ShapeGuide.Formula.Min, y3, y4));
+            var g6 = guideStorage.Add(new ShapeGuide("g6", ShapeGuide.Formula.min, y3, y4));
             shapeGuides.Add(g6);
-            var g7 = guideStorage.Add(new ShapeGuide("g7", ShapeGuide.Formula.Min, g5, g6));
+            var g7 = guideStorage.Add(new ShapeGuide("g7", ShapeGuide.Formula.min, g5, g6));
             shapeGuides.Add(g7);
             // The bottom, left and top edges of the text box use the same rule as ir. Each one
             // checks whether the arc passes the matching side and, if not, falls back to the
@@ -420,11 +420,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             shapeGuides.Add(sw6);
             var da3 = guideStorage.Add(new ShapeGuide("da3", ShapeGuide.Formula.AddSubtract, swAng, 0d, sw6));
             shapeGuides.Add(da3);
-            var g9 = guideStorage.Add(new ShapeGuide("g9", ShapeGuide.Formula.Max, x1, x2));
+            var g9 = guideStorage.Add(new ShapeGuide("g9", ShapeGuide.Formula.max, x1, x2));
             shapeGuides.Add(g9);
-            var g10 = guideStorage.Add(new ShapeGuide("g10", ShapeGuide.Formula.Max, x3, x4));
+            var g10 = guideStorage.Add(new ShapeGuide("g10", ShapeGuide.Formula.max, x3, x4));
             shapeGuides.Add(g10);
-            var g11 = guideStorage.Add(new ShapeGuide("g11", ShapeGuide.Formula.Max, g9, g10));
+            var g11 = guideStorage.Add(new ShapeGuide("g11", ShapeGuide.Formula.max, g9, g10));
             shapeGuides.Add(g11);
             var il = guideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.IfElse, da3, 65532, g11));
             shapeGuides.Add(il);
@@ -436,11 +436,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             shapeGuides.Add(sw9);
             var da4 = guideStorage.Add(new ShapeGuide("da4", ShapeGuide.Formula.AddSubtract, swAng, 0d, sw9));
             shapeGuides.Add(da4);
-            var g13 = guideStorage.Add(new ShapeGuide("g13", ShapeGuide.Formula.Max, y1, y2));
+            var g13 = guideStorage.Add(new ShapeGuide("g13", ShapeGuide.Formula.max, y1, y2));
             shapeGuides.Add(g13);
-            var g14 = guideStorage.Add(new ShapeGuide("g14", ShapeGuide.Formula.Max, y3, y4));
+            var g14 = guideStorage.Add(new ShapeGuide("g14", ShapeGuide.Formula.max, y3, y4));
             shapeGuides.Add(g14);
-            var g15 = guideStorage.Add(new ShapeGuide("g15", ShapeGuide.Formula.Max, g13, g14));
+            var g15 = guideStorage.Add(new ShapeGuide("g15", ShapeGuide.Formula.max, g13, g14));
             shapeGuides.Add(g15);
             var it = guideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.IfElse, da4, 65531, g15));
             shapeGuides.Add(it);

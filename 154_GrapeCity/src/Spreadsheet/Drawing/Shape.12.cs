@@ -33,16 +33,16 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         // SHAPE_GUIDE_ADJUSTMENT.
         ref var _shapeGuides2 = ref _shape._shapeGuides;
         ushort _y1 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y1", ShapeGuide.Formula.mult_div, (ushort)65533, _adj1, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj1, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y1);
         ushort _x1 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x1", ShapeGuide.Formula.mult_div, (ushort)65534, _adj2, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj2, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x1);
         ushort _y2 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y2", ShapeGuide.Formula.mult_div, (ushort)65533, _adj3, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj3, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y2);
         ushort _x2 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x2", ShapeGuide.Formula.mult_div, (ushort)65534, _adj4, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj4, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x2);
 
         // The handle takes its x adjust first (adj2) and its y adjust second (adj1), the reverse
@@ -119,22 +119,22 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         _adjustValues.Add(_adj6);
         ref var _shapeGuides2 = ref _shape._shapeGuides;
         ushort _y1 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y1", ShapeGuide.Formula.mult_div, (ushort)65533, _adj1, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj1, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y1);
         ushort _x1 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x1", ShapeGuide.Formula.mult_div, (ushort)65534, _adj2, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj2, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x1);
         ushort _y2 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y2", ShapeGuide.Formula.mult_div, (ushort)65533, _adj3, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj3, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y2);
         ushort _x2 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x2", ShapeGuide.Formula.mult_div, (ushort)65534, _adj4, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj4, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x2);
         ushort _y3 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y3", ShapeGuide.Formula.mult_div, (ushort)65533, _adj5, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj5, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y3);
         ushort _x3 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x3", ShapeGuide.Formula.mult_div, (ushort)65534, _adj6, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj6, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x3);
 
         ref var _adjustHandles = ref _shape._adjustHandles;
@@ -210,28 +210,28 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         _adjustValues.Add(_adj8);
         ref var _shapeGuides2 = ref _shape._shapeGuides;
         ushort _y1 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y1", ShapeGuide.Formula.mult_div, (ushort)65533, _adj1, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj1, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y1);
         ushort _x1 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x1", ShapeGuide.Formula.mult_div, (ushort)65534, _adj2, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj2, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x1);
         ushort _y2 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y2", ShapeGuide.Formula.mult_div, (ushort)65533, _adj3, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj3, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y2);
         ushort _x2 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x2", ShapeGuide.Formula.mult_div, (ushort)65534, _adj4, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj4, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x2);
         ushort _y3 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y3", ShapeGuide.Formula.mult_div, (ushort)65533, _adj5, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj5, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y3);
         ushort _x3 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x3", ShapeGuide.Formula.mult_div, (ushort)65534, _adj6, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj6, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x3);
         ushort _y4 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y4", ShapeGuide.Formula.mult_div, (ushort)65533, _adj7, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y4", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj7, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y4);
         ushort _x4 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x4", ShapeGuide.Formula.mult_div, (ushort)65534, _adj8, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x4", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj8, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x4);
 
         // Handles follow the pattern of the other callouts: even adjust for x, odd adjust for y,
@@ -295,39 +295,39 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         // The guides depend on one another in sequence (a -> x1 -> x2, x3, x4, y2..y4 -> it -> il,
         // ir, ib). Each one must be added after the guides it refers to.
         ushort _x1 = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("x1", ShapeGuide.Formula.mult_div, (ushort)65517, _a, SHAPE_GUIDE_ADJUSTMENT));
+            new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, _a, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x1);
         ushort _x2 = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("x2", ShapeGuide.Formula.mult_div, (ushort)65517, _a, BLOCK_ARC_SIZE_ADJUSTMENT));
+            new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, _a, BLOCK_ARC_SIZE_ADJUSTMENT));
         _shapeGuides2.Add(_x2);
         ushort _x3 = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("x3", ShapeGuide.Formula.sub, (ushort)65530, 0d, _x2));
+            new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, _x2));
         _shapeGuides2.Add(_x3);
         ushort _x4 = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("x4", ShapeGuide.Formula.sub, (ushort)65530, 0d, _x1));
+            new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, _x1));
         _shapeGuides2.Add(_x4);
         ushort _y2 = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("y2", ShapeGuide.Formula.sub, (ushort)65528, 0d, _x1));
+            new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, (ushort)65528, 0d, _x1));
         _shapeGuides2.Add(_y2);
         ushort _y3 = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("y3", ShapeGuide.Formula.sub, (ushort)65528, _x1, 0d));
+            new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, (ushort)65528, _x1, 0d));
         _shapeGuides2.Add(_y3);
         ushort _y4 = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("y4", ShapeGuide.Formula.sub, (ushort)65529, 0d, _x1));
+            new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, _x1));
         _shapeGuides2.Add(_y4);
         // it insets the text area from the corner guide x1. il, ir and ib are derived from it, so
         // the four text edges stay symmetric about the frame.
         ushort _it = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("it", ShapeGuide.Formula.mult_div, _x1, 29289d, SHAPE_GUIDE_ADJUSTMENT));
+            new ShapeGuide("it", ShapeGuide.Formula.MultiplyDivide, _x1, 29289d, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_it);
         ushort _il = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("il", ShapeGuide.Formula.sub, _x1, _it, 0d));
+            new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, _x1, _it, 0d));
         _shapeGuides2.Add(_il);
         ushort _ir = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("ir", ShapeGuide.Formula.sub, (ushort)65530, 0d, _il));
+            new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, _il));
         _shapeGuides2.Add(_ir);
         ushort _ib = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("ib", ShapeGuide.Formula.sub, (ushort)65529, 0d, _it));
+            new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, _it));
         _shapeGuides2.Add(_ib);
 
         ref var _adjustHandles = ref _shape._adjustHandles;
@@ -414,24 +414,24 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         ushort _a = _shape._shapeGuideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, _adj, BLOCK_ARC_SIZE_ADJUSTMENT));
         _shapeGuides2.Add(_a);
         ushort _x1 = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("x1", ShapeGuide.Formula.mult_div, (ushort)65517, _a, SHAPE_GUIDE_ADJUSTMENT));
+            new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, _a, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x1);
         ushort _x2 = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("x2", ShapeGuide.Formula.sub, (ushort)65530, 0d, _x1));
+            new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, _x1));
         _shapeGuides2.Add(_x2);
         ushort _y2 = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("y2", ShapeGuide.Formula.sub, (ushort)65529, 0d, _x1));
+            new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, _x1));
         _shapeGuides2.Add(_y2);
         // il is used for both the left and top text insets. ir and ib mirror it from the far
         // edges, giving an even margin on all sides.
         ushort _il = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("il", ShapeGuide.Formula.mult_div, _x1, 29289d, SHAPE_GUIDE_ADJUSTMENT));
+            new ShapeGuide("il", ShapeGuide.Formula.MultiplyDivide, _x1, 29289d, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_il);
         ushort _ir = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("ir", ShapeGuide.Formula.sub, (ushort)65530, 0d, _il));
+            new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, _il));
         _shapeGuides2.Add(_ir);
         ushort _ib = _shape._shapeGuideStorage.Add(
-            new ShapeGuide("ib", ShapeGuide.Formula.sub, (ushort)65529, 0d, _il));
+            new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, _il));
         _shapeGuides2.Add(_ib);
 
         ref var _adjustHandles = ref _shape._adjustHandles;
@@ -502,16 +502,16 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         _adjustValues.Add(_adj4);
         ref var _shapeGuides2 = ref _shape._shapeGuides;
         ushort _y1 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y1", ShapeGuide.Formula.mult_div, (ushort)65533, _adj1, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj1, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y1);
         ushort _x1 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x1", ShapeGuide.Formula.mult_div, (ushort)65534, _adj2, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj2, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x1);
         ushort _y2 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y2", ShapeGuide.Formula.mult_div, (ushort)65533, _adj3, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj3, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y2);
         ushort _x2 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x2", ShapeGuide.Formula.mult_div, (ushort)65534, _adj4, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj4, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x2);
 
         ref var _adjustHandles = ref _shape._adjustHandles;
@@ -576,22 +576,22 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         _adjustValues.Add(_adj6);
         ref var _shapeGuides2 = ref _shape._shapeGuides;
         ushort _y1 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y1", ShapeGuide.Formula.mult_div, (ushort)65533, _adj1, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj1, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y1);
         ushort _x1 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x1", ShapeGuide.Formula.mult_div, (ushort)65534, _adj2, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj2, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x1);
         ushort _y2 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y2", ShapeGuide.Formula.mult_div, (ushort)65533, _adj3, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj3, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y2);
         ushort _x2 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x2", ShapeGuide.Formula.mult_div, (ushort)65534, _adj4, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj4, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x2);
         ushort _y3 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("y3", ShapeGuide.Formula.mult_div, (ushort)65533, _adj5, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, _adj5, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_y3);
         ushort _x3 = _shape._shapeGuideStorage.Add(
-                            new ShapeGuide("x3", ShapeGuide.Formula.mult_div, (ushort)65534, _adj6, SHAPE_GUIDE_ADJUSTMENT));
+                            new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, _adj6, SHAPE_GUIDE_ADJUSTMENT));
         _shapeGuides2.Add(_x3);
 
         ref var _adjustHandles = ref _shape._adjustHandles;

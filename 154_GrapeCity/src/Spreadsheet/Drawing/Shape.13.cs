@@ -19,109 +19,109 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             // The three adjust values are registered first. Their storage indices are what the
             // pins and the drag handles below refer to.
-            ushort adj1 = a._shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.VAL, 25000d));
+            ushort adj1 = a._shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 25000d));
             a._adjustValues.Add(adj1);
-            ushort adj2 = a._shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.VAL, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort adj2 = a._shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             a._adjustValues.Add(adj2);
-            ushort adj3 = a._shapeGuideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.VAL, 25000d));
+            ushort adj3 = a._shapeGuideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 25000d));
             a._adjustValues.Add(adj3);
 
             // maxAdj2 is the upper bound for adj2. It is built from BLOCK_ARC_SIZE_ADJUSTMENT and
             // the storage entries 65533 and 65517.
-            ushort maxAdj2 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.SUM, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)65533, (ushort)65517));
+            ushort maxAdj2 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)65533, (ushort)65517));
             a._shapeGuides.Add(maxAdj2);
             // a2 pins adj2 into the range 0..maxAdj2, so an out-of-range stored value is clamped
             // rather than rejected.
-            ushort a2 = a._shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.PIN, 0d, adj2, maxAdj2));
+            ushort a2 = a._shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, maxAdj2));
             a._shapeGuides.Add(a2);
             // a1 is pinned to 0..a2, not to a fixed bound. The arc thickness therefore never
             // exceeds the arrow-head width, and dragging the width handle inward also limits the
             // thickness.
-            ushort a1 = a._shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.PIN, 0d, adj1, a2));
+            ushort a1 = a._shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, a2));
             a._shapeGuides.Add(a1);
-            ushort th = a._shapeGuideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.SUM, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort th = a._shapeGuideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
             a._shapeGuides.Add(th);
-            ushort aw = a._shapeGuideStorage.Add(new ShapeGuide("aw", ShapeGuide.Formula.SUM, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
+            ushort aw = a._shapeGuideStorage.Add(new ShapeGuide("aw", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
             a._shapeGuides.Add(aw);
             // q1 is the product of th and aw divided by 4. For example, th = 10 and aw = 20 give
             // q1 = 50.
-            ushort q1 = a._shapeGuideStorage.Add(new ShapeGuide("q1", ShapeGuide.Formula._x002A_, th, aw, 4d));
+            ushort q1 = a._shapeGuideStorage.Add(new ShapeGuide("q1", ShapeGuide.Formula.MultiplyDivide, th, aw, 4d));
             a._shapeGuides.Add(q1);
-            ushort hR = a._shapeGuideStorage.Add(new ShapeGuide("hR", ShapeGuide.Formula._2ND, (ushort)65501, 0d, q1));
+            ushort hR = a._shapeGuideStorage.Add(new ShapeGuide("hR", ShapeGuide.Formula.AddSubtract, (ushort)65501, 0d, q1));
             a._shapeGuides.Add(hR);
-            ushort q7 = a._shapeGuideStorage.Add(new ShapeGuide("q7", ShapeGuide.Formula.SUM, hR, 2d, 1d));
+            ushort q7 = a._shapeGuideStorage.Add(new ShapeGuide("q7", ShapeGuide.Formula.MultiplyDivide, hR, 2d, 1d));
             a._shapeGuides.Add(q7);
-            ushort q8 = a._shapeGuideStorage.Add(new ShapeGuide("q8", ShapeGuide.Formula.SUM, q7, q7, 1d));
+            ushort q8 = a._shapeGuideStorage.Add(new ShapeGuide("q8", ShapeGuide.Formula.MultiplyDivide, q7, q7, 1d));
             a._shapeGuides.Add(q8);
-            ushort q9 = a._shapeGuideStorage.Add(new ShapeGuide("q9", ShapeGuide.Formula.SUM, th, th, 1d));
+            ushort q9 = a._shapeGuideStorage.Add(new ShapeGuide("q9", ShapeGuide.Formula.MultiplyDivide, th, th, 1d));
             a._shapeGuides.Add(q9);
-            ushort q10 = a._shapeGuideStorage.Add(new ShapeGuide("q10", ShapeGuide.Formula._2ND, q8, 0d, q9));
+            ushort q10 = a._shapeGuideStorage.Add(new ShapeGuide("q10", ShapeGuide.Formula.AddSubtract, q8, 0d, q9));
             a._shapeGuides.Add(q10);
             // Taking the absolute value keeps the later sum from depending on the sign of q10.
-            ushort q11 = a._shapeGuideStorage.Add(new ShapeGuide("q11", ShapeGuide.Formula.ABS, q10));
+            ushort q11 = a._shapeGuideStorage.Add(new ShapeGuide("q11", ShapeGuide.Formula.abs, q10));
             a._shapeGuides.Add(q11);
-            ushort idx = a._shapeGuideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.SUM, q11, (ushort)65534, q7));
+            ushort idx = a._shapeGuideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.MultiplyDivide, q11, (ushort)65534, q7));
             a._shapeGuides.Add(idx);
             // maxAdj3 depends on idx, which is derived from a1 and a2. The head-length limit
             // therefore changes whenever thickness or width changes.
-            ushort maxAdj3 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.SUM, SHAPE_GUIDE_ADJUSTMENT, idx, (ushort)65517));
+            ushort maxAdj3 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, idx, (ushort)65517));
             a._shapeGuides.Add(maxAdj3);
             // a3 clamps adj3 to 0..maxAdj3 in the same way a2 clamps adj2.
-            ushort a3 = a._shapeGuideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.PIN, 0d, adj3, maxAdj3));
+            ushort a3 = a._shapeGuideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0d, adj3, maxAdj3));
             a._shapeGuides.Add(a3);
-            ushort ah = a._shapeGuideStorage.Add(new ShapeGuide("ah", ShapeGuide.Formula.SUM, (ushort)65517, a3, SHAPE_GUIDE_ADJUSTMENT));
+            ushort ah = a._shapeGuideStorage.Add(new ShapeGuide("ah", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a3, SHAPE_GUIDE_ADJUSTMENT));
             a._shapeGuides.Add(ah);
-            ushort y3 = a._shapeGuideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula._2ND, hR, th, 0d));
+            ushort y3 = a._shapeGuideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, hR, th, 0d));
             a._shapeGuides.Add(y3);
-            ushort q2 = a._shapeGuideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.SUM, (ushort)65534, (ushort)65534, 1d));
+            ushort q2 = a._shapeGuideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, (ushort)65534, 1d));
             a._shapeGuides.Add(q2);
-            ushort q3 = a._shapeGuideStorage.Add(new ShapeGuide("q3", ShapeGuide.Formula.SUM, ah, ah, 1d));
+            ushort q3 = a._shapeGuideStorage.Add(new ShapeGuide("q3", ShapeGuide.Formula.MultiplyDivide, ah, ah, 1d));
             a._shapeGuides.Add(q3);
-            ushort q4 = a._shapeGuideStorage.Add(new ShapeGuide("q4", ShapeGuide.Formula._2ND, q2, 0d, q3));
+            ushort q4 = a._shapeGuideStorage.Add(new ShapeGuide("q4", ShapeGuide.Formula.AddSubtract, q2, 0d, q3));
             a._shapeGuides.Add(q4);
-            ushort q5 = a._shapeGuideStorage.Add(new ShapeGuide("q5", ShapeGuide.Formula.ABS, q4));
+            ushort q5 = a._shapeGuideStorage.Add(new ShapeGuide("q5", ShapeGuide.Formula.abs, q4));
             a._shapeGuides.Add(q5);
-            ushort dy = a._shapeGuideStorage.Add(new ShapeGuide("dy", ShapeGuide.Formula.SUM, q5, hR, (ushort)65534));
+            ushort dy = a._shapeGuideStorage.Add(new ShapeGuide("dy", ShapeGuide.Formula.MultiplyDivide, q5, hR, (ushort)65534));
             a._shapeGuides.Add(dy);
-            ushort y5 = a._shapeGuideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula._2ND, hR, dy, 0d));
+            ushort y5 = a._shapeGuideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula.AddSubtract, hR, dy, 0d));
             a._shapeGuides.Add(y5);
-            ushort y7 = a._shapeGuideStorage.Add(new ShapeGuide("y7", ShapeGuide.Formula._2ND, y3, dy, 0d));
+            ushort y7 = a._shapeGuideStorage.Add(new ShapeGuide("y7", ShapeGuide.Formula.AddSubtract, y3, dy, 0d));
             a._shapeGuides.Add(y7);
-            ushort q6 = a._shapeGuideStorage.Add(new ShapeGuide("q6", ShapeGuide.Formula._2ND, aw, 0d, th));
+            ushort q6 = a._shapeGuideStorage.Add(new ShapeGuide("q6", ShapeGuide.Formula.AddSubtract, aw, 0d, th));
             a._shapeGuides.Add(q6);
-            ushort dh = a._shapeGuideStorage.Add(new ShapeGuide("dh", ShapeGuide.Formula.SUM, q6, 1d, 2d));
+            ushort dh = a._shapeGuideStorage.Add(new ShapeGuide("dh", ShapeGuide.Formula.MultiplyDivide, q6, 1d, 2d));
             a._shapeGuides.Add(dh);
-            ushort y4 = a._shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula._2ND, y5, 0d, dh));
+            ushort y4 = a._shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, y5, 0d, dh));
             a._shapeGuides.Add(y4);
-            ushort y8 = a._shapeGuideStorage.Add(new ShapeGuide("y8", ShapeGuide.Formula._2ND, y7, dh, 0d));
+            ushort y8 = a._shapeGuideStorage.Add(new ShapeGuide("y8", ShapeGuide.Formula.AddSubtract, y7, dh, 0d));
             a._shapeGuides.Add(y8);
-            ushort aw2 = a._shapeGuideStorage.Add(new ShapeGuide("aw2", ShapeGuide.Formula.SUM, aw, 1d, 2d));
+            ushort aw2 = a._shapeGuideStorage.Add(new ShapeGuide("aw2", ShapeGuide.Formula.MultiplyDivide, aw, 1d, 2d));
             a._shapeGuides.Add(aw2);
-            ushort y6 = a._shapeGuideStorage.Add(new ShapeGuide("y6", ShapeGuide.Formula._2ND, (ushort)65529, 0d, aw2));
+            ushort y6 = a._shapeGuideStorage.Add(new ShapeGuide("y6", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, aw2));
             a._shapeGuides.Add(y6);
-            ushort x1 = a._shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula._2ND, (ushort)65532, ah, 0d));
+            ushort x1 = a._shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, (ushort)65532, ah, 0d));
             a._shapeGuides.Add(x1);
             // The sweep angle comes from ah and dy. The arc paths below reuse it, so the arrow
             // head and the band meet at the same angle.
-            ushort swAng = a._shapeGuideStorage.Add(new ShapeGuide("swAng", ShapeGuide.Formula.ANGLE, ah, dy));
+            ushort swAng = a._shapeGuideStorage.Add(new ShapeGuide("swAng", ShapeGuide.Formula.ArcTangent2, ah, dy));
             a._shapeGuides.Add(swAng);
-            ushort mswAng = a._shapeGuideStorage.Add(new ShapeGuide("mswAng", ShapeGuide.Formula._2ND, 0d, 0d, swAng));
+            ushort mswAng = a._shapeGuideStorage.Add(new ShapeGuide("mswAng", ShapeGuide.Formula.AddSubtract, 0d, 0d, swAng));
             a._shapeGuides.Add(mswAng);
-            ushort ix = a._shapeGuideStorage.Add(new ShapeGuide("ix", ShapeGuide.Formula._2ND, (ushort)65532, idx, 0d));
+            ushort ix = a._shapeGuideStorage.Add(new ShapeGuide("ix", ShapeGuide.Formula.AddSubtract, (ushort)65532, idx, 0d));
             a._shapeGuides.Add(ix);
-            ushort iy = a._shapeGuideStorage.Add(new ShapeGuide("iy", ShapeGuide.Formula._x002A_, hR, y3, 2d));
+            ushort iy = a._shapeGuideStorage.Add(new ShapeGuide("iy", ShapeGuide.Formula.MultiplyDivide, hR, y3, 2d));
             a._shapeGuides.Add(iy);
-            ushort q12 = a._shapeGuideStorage.Add(new ShapeGuide("q12", ShapeGuide.Formula.SUM, th, 1d, 2d));
+            ushort q12 = a._shapeGuideStorage.Add(new ShapeGuide("q12", ShapeGuide.Formula.MultiplyDivide, th, 1d, 2d));
             a._shapeGuides.Add(q12);
             // dang2 is the angle for the inner edge. swAng2, swAng3 and stAng3 are all derived
             // from it, so changing it moves both inner arcs together.
-            ushort dang2 = a._shapeGuideStorage.Add(new ShapeGuide("dang2", ShapeGuide.Formula.ANGLE, idx, q12));
+            ushort dang2 = a._shapeGuideStorage.Add(new ShapeGuide("dang2", ShapeGuide.Formula.ArcTangent2, idx, q12));
             a._shapeGuides.Add(dang2);
-            ushort swAng2 = a._shapeGuideStorage.Add(new ShapeGuide("swAng2", ShapeGuide.Formula._2ND, dang2, 0d, swAng));
+            ushort swAng2 = a._shapeGuideStorage.Add(new ShapeGuide("swAng2", ShapeGuide.Formula.AddSubtract, dang2, 0d, swAng));
             a._shapeGuides.Add(swAng2);
-            ushort swAng3 = a._shapeGuideStorage.Add(new ShapeGuide("swAng3", ShapeGuide.Formula._2ND, swAng, dang2, 0d));
+            ushort swAng3 = a._shapeGuideStorage.Add(new ShapeGuide("swAng3", ShapeGuide.Formula.AddSubtract, swAng, dang2, 0d));
             a._shapeGuides.Add(swAng3);
-            ushort stAng3 = a._shapeGuideStorage.Add(new ShapeGuide("stAng3", ShapeGuide.Formula._2ND, 0d, 0d, dang2));
+            ushort stAng3 = a._shapeGuideStorage.Add(new ShapeGuide("stAng3", ShapeGuide.Formula.AddSubtract, 0d, 0d, dang2));
             a._shapeGuides.Add(stAng3);
 
             // Handle limits reuse the clamped guides. The adj1 range ends at a2, matching the pin
@@ -199,100 +199,100 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// </summary>
         private static void InitBlockArcSwingGuides(ShapeProperties a)
         {
-            ushort adj1 = a._shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.VAL, 25000d));
+            ushort adj1 = a._shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 25000d));
             a._adjustValues.Add(adj1);
-            ushort adj2 = a._shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.VAL, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort adj2 = a._shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             a._adjustValues.Add(adj2);
-            ushort adj3 = a._shapeGuideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.VAL, 25000d));
+            ushort adj3 = a._shapeGuideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 25000d));
             a._adjustValues.Add(adj3);
 
-            ushort maxAdj2 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.SUM, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)65533, (ushort)65517));
+            ushort maxAdj2 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)65533, (ushort)65517));
             a._shapeGuides.Add(maxAdj2);
-            ushort a2 = a._shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.PIN, 0d, adj2, maxAdj2));
+            ushort a2 = a._shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, maxAdj2));
             a._shapeGuides.Add(a2);
-            ushort a1 = a._shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.PIN, 0d, adj1, a2));
+            ushort a1 = a._shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, a2));
             a._shapeGuides.Add(a1);
-            ushort th = a._shapeGuideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.SUM, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort th = a._shapeGuideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
             a._shapeGuides.Add(th);
-            ushort aw = a._shapeGuideStorage.Add(new ShapeGuide("aw", ShapeGuide.Formula.SUM, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
+            ushort aw = a._shapeGuideStorage.Add(new ShapeGuide("aw", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
             a._shapeGuides.Add(aw);
-            ushort q1 = a._shapeGuideStorage.Add(new ShapeGuide("q1", ShapeGuide.Formula._x002A_, th, aw, 4d));
+            ushort q1 = a._shapeGuideStorage.Add(new ShapeGuide("q1", ShapeGuide.Formula.MultiplyDivide, th, aw, 4d));
             a._shapeGuides.Add(q1);
-            ushort hR = a._shapeGuideStorage.Add(new ShapeGuide("hR", ShapeGuide.Formula._2ND, (ushort)65501, 0d, q1));
+            ushort hR = a._shapeGuideStorage.Add(new ShapeGuide("hR", ShapeGuide.Formula.AddSubtract, (ushort)65501, 0d, q1));
             a._shapeGuides.Add(hR);
-            ushort q7 = a._shapeGuideStorage.Add(new ShapeGuide("q7", ShapeGuide.Formula.SUM, hR, 2d, 1d));
+            ushort q7 = a._shapeGuideStorage.Add(new ShapeGuide("q7", ShapeGuide.Formula.MultiplyDivide, hR, 2d, 1d));
             a._shapeGuides.Add(q7);
-            ushort q8 = a._shapeGuideStorage.Add(new ShapeGuide("q8", ShapeGuide.Formula.SUM, q7, q7, 1d));
+            ushort q8 = a._shapeGuideStorage.Add(new ShapeGuide("q8", ShapeGuide.Formula.MultiplyDivide, q7, q7, 1d));
             a._shapeGuides.Add(q8);
-            ushort q9 = a._shapeGuideStorage.Add(new ShapeGuide("q9", ShapeGuide.Formula.SUM, th, th, 1d));
+            ushort q9 = a._shapeGuideStorage.Add(new ShapeGuide("q9", ShapeGuide.Formula.MultiplyDivide, th, th, 1d));
             a._shapeGuides.Add(q9);
-            ushort q10 = a._shapeGuideStorage.Add(new ShapeGuide("q10", ShapeGuide.Formula._2ND, q8, 0d, q9));
+            ushort q10 = a._shapeGuideStorage.Add(new ShapeGuide("q10", ShapeGuide.Formula.AddSubtract, q8, 0d, q9));
             a._shapeGuides.Add(q10);
-            ushort q11 = a._shapeGuideStorage.Add(new ShapeGuide("q11", ShapeGuide.Formula.ABS, q10));
+            ushort q11 = a._shapeGuideStorage.Add(new ShapeGuide("q11", ShapeGuide.Formula.abs, q10));
             a._shapeGuides.Add(q11);
-            ushort idx = a._shapeGuideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.SUM, q11, (ushort)65534, q7));
+            ushort idx = a._shapeGuideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.MultiplyDivide, q11, (ushort)65534, q7));
             a._shapeGuides.Add(idx);
-            ushort maxAdj3 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.SUM, SHAPE_GUIDE_ADJUSTMENT, idx, (ushort)65517));
+            ushort maxAdj3 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, idx, (ushort)65517));
             a._shapeGuides.Add(maxAdj3);
-            ushort a3 = a._shapeGuideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.PIN, 0d, adj3, maxAdj3));
+            ushort a3 = a._shapeGuideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0d, adj3, maxAdj3));
             a._shapeGuides.Add(a3);
-            ushort ah = a._shapeGuideStorage.Add(new ShapeGuide("ah", ShapeGuide.Formula.SUM, (ushort)65517, a3, SHAPE_GUIDE_ADJUSTMENT));
+            ushort ah = a._shapeGuideStorage.Add(new ShapeGuide("ah", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a3, SHAPE_GUIDE_ADJUSTMENT));
             a._shapeGuides.Add(ah);
-            ushort y3 = a._shapeGuideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula._2ND, hR, th, 0d));
+            ushort y3 = a._shapeGuideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, hR, th, 0d));
             a._shapeGuides.Add(y3);
-            ushort q2 = a._shapeGuideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.SUM, (ushort)65534, (ushort)65534, 1d));
+            ushort q2 = a._shapeGuideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, (ushort)65534, 1d));
             a._shapeGuides.Add(q2);
-            ushort q3 = a._shapeGuideStorage.Add(new ShapeGuide("q3", ShapeGuide.Formula.SUM, ah, ah, 1d));
+            ushort q3 = a._shapeGuideStorage.Add(new ShapeGuide("q3", ShapeGuide.Formula.MultiplyDivide, ah, ah, 1d));
             a._shapeGuides.Add(q3);
-            ushort q4 = a._shapeGuideStorage.Add(new ShapeGuide("q4", ShapeGuide.Formula._2ND, q2, 0d, q3));
+            ushort q4 = a._shapeGuideStorage.Add(new ShapeGuide("q4", ShapeGuide.Formula.AddSubtract, q2, 0d, q3));
             a._shapeGuides.Add(q4);
-            ushort q5 = a._shapeGuideStorage.Add(new ShapeGuide("q5", ShapeGuide.Formula.ABS, q4));
+            ushort q5 = a._shapeGuideStorage.Add(new ShapeGuide("q5", ShapeGuide.Formula.abs, q4));
             a._shapeGuides.Add(q5);
-            ushort dy = a._shapeGuideStorage.Add(new ShapeGuide("dy", ShapeGuide.Formula.SUM, q5, hR, (ushort)65534));
+            ushort dy = a._shapeGuideStorage.Add(new ShapeGuide("dy", ShapeGuide.Formula.MultiplyDivide, q5, hR, (ushort)65534));
             a._shapeGuides.Add(dy);
-            ushort y5 = a._shapeGuideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula._2ND, hR, dy, 0d));
+            ushort y5 = a._shapeGuideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula.AddSubtract, hR, dy, 0d));
             a._shapeGuides.Add(y5);
-            ushort y7 = a._shapeGuideStorage.Add(new ShapeGuide("y7", ShapeGuide.Formula._2ND, y3, dy, 0d));
+            ushort y7 = a._shapeGuideStorage.Add(new ShapeGuide("y7", ShapeGuide.Formula.AddSubtract, y3, dy, 0d));
             a._shapeGuides.Add(y7);
-            ushort q6 = a._shapeGuideStorage.Add(new ShapeGuide("q6", ShapeGuide.Formula._2ND, aw, 0d, th));
+            ushort q6 = a._shapeGuideStorage.Add(new ShapeGuide("q6", ShapeGuide.Formula.AddSubtract, aw, 0d, th));
             a._shapeGuides.Add(q6);
-            ushort dh = a._shapeGuideStorage.Add(new ShapeGuide("dh", ShapeGuide.Formula.SUM, q6, 1d, 2d));
+            ushort dh = a._shapeGuideStorage.Add(new ShapeGuide("dh", ShapeGuide.Formula.MultiplyDivide, q6, 1d, 2d));
             a._shapeGuides.Add(dh);
-            ushort y4 = a._shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula._2ND, y5, 0d, dh));
+            ushort y4 = a._shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, y5, 0d, dh));
             a._shapeGuides.Add(y4);
-            ushort y8 = a._shapeGuideStorage.Add(new ShapeGuide("y8", ShapeGuide.Formula._2ND, y7, dh, 0d));
+            ushort y8 = a._shapeGuideStorage.Add(new ShapeGuide("y8", ShapeGuide.Formula.AddSubtract, y7, dh, 0d));
             a._shapeGuides.Add(y8);
-            ushort aw2 = a._shapeGuideStorage.Add(new ShapeGuide("aw2", ShapeGuide.Formula.SUM, aw, 1d, 2d));
+            ushort aw2 = a._shapeGuideStorage.Add(new ShapeGuide("aw2", ShapeGuide.Formula.MultiplyDivide, aw, 1d, 2d));
             a._shapeGuides.Add(aw2);
-            ushort y6 = a._shapeGuideStorage.Add(new ShapeGuide("y6", ShapeGuide.Formula._2ND, (ushort)65529, 0d, aw2));
+            ushort y6 = a._shapeGuideStorage.Add(new ShapeGuide("y6", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, aw2));
             a._shapeGuides.Add(y6);
             // Here x1 is measured from storage entry 65530 using ah, whereas the plain block arc
             // measures x1 from 65532.
-            ushort x1 = a._shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula._2ND, (ushort)65530, 0d, ah));
+            ushort x1 = a._shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, ah));
             a._shapeGuides.Add(x1);
-            ushort swAng = a._shapeGuideStorage.Add(new ShapeGuide("swAng", ShapeGuide.Formula.ANGLE, ah, dy));
+            ushort swAng = a._shapeGuideStorage.Add(new ShapeGuide("swAng", ShapeGuide.Formula.ArcTangent2, ah, dy));
             a._shapeGuides.Add(swAng);
             // stAng is derived from storage entry 65522 and swAng. The fill path below uses it as
             // the start of its closing arc.
-            ushort stAng = a._shapeGuideStorage.Add(new ShapeGuide("stAng", ShapeGuide.Formula._2ND, (ushort)65522, 0d, swAng));
+            ushort stAng = a._shapeGuideStorage.Add(new ShapeGuide("stAng", ShapeGuide.Formula.AddSubtract, (ushort)65522, 0d, swAng));
             a._shapeGuides.Add(stAng);
-            ushort mswAng = a._shapeGuideStorage.Add(new ShapeGuide("mswAng", ShapeGuide.Formula._2ND, 0d, 0d, swAng));
+            ushort mswAng = a._shapeGuideStorage.Add(new ShapeGuide("mswAng", ShapeGuide.Formula.AddSubtract, 0d, 0d, swAng));
             a._shapeGuides.Add(mswAng);
-            ushort ix = a._shapeGuideStorage.Add(new ShapeGuide("ix", ShapeGuide.Formula._2ND, (ushort)65530, 0d, idx));
+            ushort ix = a._shapeGuideStorage.Add(new ShapeGuide("ix", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, idx));
             a._shapeGuides.Add(ix);
-            ushort iy = a._shapeGuideStorage.Add(new ShapeGuide("iy", ShapeGuide.Formula._x002A_, hR, y3, 2d));
+            ushort iy = a._shapeGuideStorage.Add(new ShapeGuide("iy", ShapeGuide.Formula.MultiplyDivide, hR, y3, 2d));
             a._shapeGuides.Add(iy);
-            ushort q12 = a._shapeGuideStorage.Add(new ShapeGuide("q12", ShapeGuide.Formula.SUM, th, 1d, 2d));
+            ushort q12 = a._shapeGuideStorage.Add(new ShapeGuide("q12", ShapeGuide.Formula.MultiplyDivide, th, 1d, 2d));
             a._shapeGuides.Add(q12);
-            ushort dang2 = a._shapeGuideStorage.Add(new ShapeGuide("dang2", ShapeGuide.Formula.ANGLE, idx, q12));
+            ushort dang2 = a._shapeGuideStorage.Add(new ShapeGuide("dang2", ShapeGuide.Formula.ArcTangent2, idx, q12));
             a._shapeGuides.Add(dang2);
             // swAng2 and swAng3 take a fixed storage entry in place of swAng. This shape's shading
             // therefore does not follow the head's sweep.
-            ushort swAng2 = a._shapeGuideStorage.Add(new ShapeGuide("swAng2", ShapeGuide.Formula._2ND, dang2, 0d, (ushort)65520));
+            ushort swAng2 = a._shapeGuideStorage.Add(new ShapeGuide("swAng2", ShapeGuide.Formula.AddSubtract, dang2, 0d, (ushort)65520));
             a._shapeGuides.Add(swAng2);
-            ushort swAng3 = a._shapeGuideStorage.Add(new ShapeGuide("swAng3", ShapeGuide.Formula._2ND, (ushort)65520, dang2, 0d));
+            ushort swAng3 = a._shapeGuideStorage.Add(new ShapeGuide("swAng3", ShapeGuide.Formula.AddSubtract, (ushort)65520, dang2, 0d));
             a._shapeGuides.Add(swAng3);
-            ushort stAng3 = a._shapeGuideStorage.Add(new ShapeGuide("stAng3", ShapeGuide.Formula._2ND, (ushort)65522, 0d, dang2));
+            ushort stAng3 = a._shapeGuideStorage.Add(new ShapeGuide("stAng3", ShapeGuide.Formula.AddSubtract, (ushort)65522, 0d, dang2));
             a._shapeGuides.Add(stAng3);
 
             a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj1, 0d, a2, x1, y5, false));
@@ -362,103 +362,103 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// </summary>
         private static void InitBlockArcOffsetGuides(ShapeProperties a)
         {
-            ushort adj1 = a._shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.VAL, 25000d));
+            ushort adj1 = a._shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 25000d));
             a._adjustValues.Add(adj1);
-            ushort adj2 = a._shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.VAL, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort adj2 = a._shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             a._adjustValues.Add(adj2);
-            ushort adj3 = a._shapeGuideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.VAL, 25000d));
+            ushort adj3 = a._shapeGuideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 25000d));
             a._adjustValues.Add(adj3);
 
             // Here maxAdj2 is built from storage entry 65534 instead of 65533, the other axis of
             // the swap.
-            ushort maxAdj2 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.SUM, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)65534, (ushort)65517));
+            ushort maxAdj2 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)65534, (ushort)65517));
             a._shapeGuides.Add(maxAdj2);
-            ushort a2 = a._shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.PIN, 0d, adj2, maxAdj2));
+            ushort a2 = a._shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, maxAdj2));
             a._shapeGuides.Add(a2);
             // Unlike the other two shapes, a1 is pinned to the fixed bound SHAPE_GUIDE_ADJUSTMENT
             // rather than to a2, so thickness is not limited by the arrow-head width here.
-            ushort a1 = a._shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.PIN, 0d, adj1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort a1 = a._shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, SHAPE_GUIDE_ADJUSTMENT));
             a._shapeGuides.Add(a1);
-            ushort th = a._shapeGuideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.SUM, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort th = a._shapeGuideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
             a._shapeGuides.Add(th);
-            ushort aw = a._shapeGuideStorage.Add(new ShapeGuide("aw", ShapeGuide.Formula.SUM, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
+            ushort aw = a._shapeGuideStorage.Add(new ShapeGuide("aw", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
             a._shapeGuides.Add(aw);
-            ushort q1 = a._shapeGuideStorage.Add(new ShapeGuide("q1", ShapeGuide.Formula._x002A_, th, aw, 4d));
+            ushort q1 = a._shapeGuideStorage.Add(new ShapeGuide("q1", ShapeGuide.Formula.MultiplyDivide, th, aw, 4d));
             a._shapeGuides.Add(q1);
-            ushort wR = a._shapeGuideStorage.Add(new ShapeGuide("wR", ShapeGuide.Formula._2ND, (ushort)65510, 0d, q1));
+            ushort wR = a._shapeGuideStorage.Add(new ShapeGuide("wR", ShapeGuide.Formula.AddSubtract, (ushort)65510, 0d, q1));
             a._shapeGuides.Add(wR);
-            ushort q7 = a._shapeGuideStorage.Add(new ShapeGuide("q7", ShapeGuide.Formula.SUM, wR, 2d, 1d));
+            ushort q7 = a._shapeGuideStorage.Add(new ShapeGuide("q7", ShapeGuide.Formula.MultiplyDivide, wR, 2d, 1d));
             a._shapeGuides.Add(q7);
-            ushort q8 = a._shapeGuideStorage.Add(new ShapeGuide("q8", ShapeGuide.Formula.SUM, q7, q7, 1d));
+            ushort q8 = a._shapeGuideStorage.Add(new ShapeGuide("q8", ShapeGuide.Formula.MultiplyDivide, q7, q7, 1d));
             a._shapeGuides.Add(q8);
-            ushort q9 = a._shapeGuideStorage.Add(new ShapeGuide("q9", ShapeGuide.Formula.SUM, th, th, 1d));
+            ushort q9 = a._shapeGuideStorage.Add(new ShapeGuide("q9", ShapeGuide.Formula.MultiplyDivide, th, th, 1d));
             a._shapeGuides.Add(q9);
-            ushort q10 = a._shapeGuideStorage.Add(new ShapeGuide("q10", ShapeGuide.Formula._2ND, q8, 0d, q9));
+            ushort q10 = a._shapeGuideStorage.Add(new ShapeGuide("q10", ShapeGuide.Formula.AddSubtract, q8, 0d, q9));
             a._shapeGuides.Add(q10);
-            ushort q11 = a._shapeGuideStorage.Add(new ShapeGuide("q11", ShapeGuide.Formula.ABS, q10));
+            ushort q11 = a._shapeGuideStorage.Add(new ShapeGuide("q11", ShapeGuide.Formula.abs, q10));
             a._shapeGuides.Add(q11);
-            ushort idy = a._shapeGuideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.SUM, q11, (ushort)65533, q7));
+            ushort idy = a._shapeGuideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.MultiplyDivide, q11, (ushort)65533, q7));
             a._shapeGuides.Add(idy);
-            ushort maxAdj3 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.SUM, SHAPE_GUIDE_ADJUSTMENT, idy, (ushort)65517));
+            ushort maxAdj3 = a._shapeGuideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, idy, (ushort)65517));
             a._shapeGuides.Add(maxAdj3);
-            ushort a3 = a._shapeGuideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.PIN, 0d, adj3, maxAdj3));
+            ushort a3 = a._shapeGuideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0d, adj3, maxAdj3));
             a._shapeGuides.Add(a3);
             // ah is computed from adj3 directly, not from the pinned a3.
-            ushort ah = a._shapeGuideStorage.Add(new ShapeGuide("ah", ShapeGuide.Formula.SUM, (ushort)65517, adj3, SHAPE_GUIDE_ADJUSTMENT));
+            ushort ah = a._shapeGuideStorage.Add(new ShapeGuide("ah", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, adj3, SHAPE_GUIDE_ADJUSTMENT));
             a._shapeGuides.Add(ah);
-            ushort x3 = a._shapeGuideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula._2ND, wR, th, 0d));
+            ushort x3 = a._shapeGuideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, wR, th, 0d));
             a._shapeGuides.Add(x3);
-            ushort q2 = a._shapeGuideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.SUM, (ushort)65533, (ushort)65533, 1d));
+            ushort q2 = a._shapeGuideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, (ushort)65533, 1d));
             a._shapeGuides.Add(q2);
-            ushort q3 = a._shapeGuideStorage.Add(new ShapeGuide("q3", ShapeGuide.Formula.SUM, ah, ah, 1d));
+            ushort q3 = a._shapeGuideStorage.Add(new ShapeGuide("q3", ShapeGuide.Formula.MultiplyDivide, ah, ah, 1d));
             a._shapeGuides.Add(q3);
-            ushort q4 = a._shapeGuideStorage.Add(new ShapeGuide("q4", ShapeGuide.Formula._2ND, q2, 0d, q3));
+            ushort q4 = a._shapeGuideStorage.Add(new ShapeGuide("q4", ShapeGuide.Formula.AddSubtract, q2, 0d, q3));
             a._shapeGuides.Add(q4);
-            ushort q5 = a._shapeGuideStorage.Add(new ShapeGuide("q5", ShapeGuide.Formula.ABS, q4));
+            ushort q5 = a._shapeGuideStorage.Add(new ShapeGuide("q5", ShapeGuide.Formula.abs, q4));
             a._shapeGuides.Add(q5);
-            ushort dx = a._shapeGuideStorage.Add(new ShapeGuide("dx", ShapeGuide.Formula.SUM, q5, wR, (ushort)65533));
+            ushort dx = a._shapeGuideStorage.Add(new ShapeGuide("dx", ShapeGuide.Formula.MultiplyDivide, q5, wR, (ushort)65533));
             a._shapeGuides.Add(dx);
-            ushort x5 = a._shapeGuideStorage.Add(new ShapeGuide("x5", ShapeGuide.Formula._2ND, wR, dx, 0d));
+            ushort x5 = a._shapeGuideStorage.Add(new ShapeGuide("x5", ShapeGuide.Formula.AddSubtract, wR, dx, 0d));
             a._shapeGuides.Add(x5);
-            ushort x7 = a._shapeGuideStorage.Add(new ShapeGuide("x7", ShapeGuide.Formula._2ND, x3, dx, 0d));
+            ushort x7 = a._shapeGuideStorage.Add(new ShapeGuide("x7", ShapeGuide.Formula.AddSubtract, x3, dx, 0d));
             a._shapeGuides.Add(x7);
-            ushort q6 = a._shapeGuideStorage.Add(new ShapeGuide("q6", ShapeGuide.Formula._2ND, aw, 0d, th));
+            ushort q6 = a._shapeGuideStorage.Add(new ShapeGuide("q6", ShapeGuide.Formula.AddSubtract, aw, 0d, th));
             a._shapeGuides.Add(q6);
-            ushort dh = a._shapeGuideStorage.Add(new ShapeGuide("dh", ShapeGuide.Formula.SUM, q6, 1d, 2d));
+            ushort dh = a._shapeGuideStorage.Add(new ShapeGuide("dh", ShapeGuide.Formula.MultiplyDivide, q6, 1d, 2d));
             a._shapeGuides.Add(dh);
-            ushort x4 = a._shapeGuideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula._2ND, x5, 0d, dh));
+            ushort x4 = a._shapeGuideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, x5, 0d, dh));
             a._shapeGuides.Add(x4);
-            ushort x8 = a._shapeGuideStorage.Add(new ShapeGuide("x8", ShapeGuide.Formula._2ND, x7, dh, 0d));
+            ushort x8 = a._shapeGuideStorage.Add(new ShapeGuide("x8", ShapeGuide.Formula.AddSubtract, x7, dh, 0d));
             a._shapeGuides.Add(x8);
-            ushort aw2 = a._shapeGuideStorage.Add(new ShapeGuide("aw2", ShapeGuide.Formula.SUM, aw, 1d, 2d));
+            ushort aw2 = a._shapeGuideStorage.Add(new ShapeGuide("aw2", ShapeGuide.Formula.MultiplyDivide, aw, 1d, 2d));
             a._shapeGuides.Add(aw2);
-            ushort x6 = a._shapeGuideStorage.Add(new ShapeGuide("x6", ShapeGuide.Formula._2ND, (ushort)65530, 0d, aw2));
+            ushort x6 = a._shapeGuideStorage.Add(new ShapeGuide("x6", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, aw2));
             a._shapeGuides.Add(x6);
-            ushort y1 = a._shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula._2ND, (ushort)65531, ah, 0d));
+            ushort y1 = a._shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, (ushort)65531, ah, 0d));
             a._shapeGuides.Add(y1);
-            ushort swAng = a._shapeGuideStorage.Add(new ShapeGuide("swAng", ShapeGuide.Formula.ANGLE, ah, dx));
+            ushort swAng = a._shapeGuideStorage.Add(new ShapeGuide("swAng", ShapeGuide.Formula.ArcTangent2, ah, dx));
             a._shapeGuides.Add(swAng);
-            ushort mswAng = a._shapeGuideStorage.Add(new ShapeGuide("mswAng", ShapeGuide.Formula._2ND, 0d, 0d, swAng));
+            ushort mswAng = a._shapeGuideStorage.Add(new ShapeGuide("mswAng", ShapeGuide.Formula.AddSubtract, 0d, 0d, swAng));
             a._shapeGuides.Add(mswAng);
             // iy and ix are calculated with the other axis's formulas, so the outline can start at
             // the inner-edge point (ix, iy).
-            ushort iy = a._shapeGuideStorage.Add(new ShapeGuide("iy", ShapeGuide.Formula._2ND, (ushort)65531, idy, 0d));
+            ushort iy = a._shapeGuideStorage.Add(new ShapeGuide("iy", ShapeGuide.Formula.AddSubtract, (ushort)65531, idy, 0d));
             a._shapeGuides.Add(iy);
-            ushort ix = a._shapeGuideStorage.Add(new ShapeGuide("ix", ShapeGuide.Formula._x002A_, wR, x3, 2d));
+            ushort ix = a._shapeGuideStorage.Add(new ShapeGuide("ix", ShapeGuide.Formula.MultiplyDivide, wR, x3, 2d));
             a._shapeGuides.Add(ix);
-            ushort q12 = a._shapeGuideStorage.Add(new ShapeGuide("q12", ShapeGuide.Formula.SUM, th, 1d, 2d));
+            ushort q12 = a._shapeGuideStorage.Add(new ShapeGuide("q12", ShapeGuide.Formula.MultiplyDivide, th, 1d, 2d));
             a._shapeGuides.Add(q12);
-            ushort dang2 = a._shapeGuideStorage.Add(new ShapeGuide("dang2", ShapeGuide.Formula.ANGLE, idy, q12));
+            ushort dang2 = a._shapeGuideStorage.Add(new ShapeGuide("dang2", ShapeGuide.Formula.ArcTangent2, idy, q12));
             a._shapeGuides.Add(dang2);
-            ushort swAng2 = a._shapeGuideStorage.Add(new ShapeGuide("swAng2", ShapeGuide.Formula._2ND, dang2, 0d, swAng));
+            ushort swAng2 = a._shapeGuideStorage.Add(new ShapeGuide("swAng2", ShapeGuide.Formula.AddSubtract, dang2, 0d, swAng));
             a._shapeGuides.Add(swAng2);
-            ushort mswAng2 = a._shapeGuideStorage.Add(new ShapeGuide("mswAng2", ShapeGuide.Formula._2ND, 0d, 0d, swAng2));
+            ushort mswAng2 = a._shapeGuideStorage.Add(new ShapeGuide("mswAng2", ShapeGuide.Formula.AddSubtract, 0d, 0d, swAng2));
             a._shapeGuides.Add(mswAng2);
-            ushort stAng3 = a._shapeGuideStorage.Add(new ShapeGuide("stAng3", ShapeGuide.Formula._2ND, (ushort)65520, 0d, swAng));
+            ushort stAng3 = a._shapeGuideStorage.Add(new ShapeGuide("stAng3", ShapeGuide.Formula.AddSubtract, (ushort)65520, 0d, swAng));
             a._shapeGuides.Add(stAng3);
-            ushort swAng3 = a._shapeGuideStorage.Add(new ShapeGuide("swAng3", ShapeGuide.Formula._2ND, swAng, dang2, 0d));
+            ushort swAng3 = a._shapeGuideStorage.Add(new ShapeGuide("swAng3", ShapeGuide.Formula.AddSubtract, swAng, dang2, 0d));
             a._shapeGuides.Add(swAng3);
-            ushort stAng2 = a._shapeGuideStorage.Add(new ShapeGuide("stAng2", ShapeGuide.Formula._2ND, (ushort)65520, 0d, dang2));
+            ushort stAng2 = a._shapeGuideStorage.Add(new ShapeGuide("stAng2", ShapeGuide.Formula.AddSubtract, (ushort)65520, 0d, dang2));
             a._shapeGuides.Add(stAng2);
 
             // Here the adj1 and adj2 handles are created with the final flag set to true and the

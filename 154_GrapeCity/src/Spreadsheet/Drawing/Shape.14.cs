@@ -12,16 +12,16 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// Starting adjust value that scales the vertical radius only: shd2 below is HalfHeight
 			// * vf / SHAPE_GUIDE_ADJUSTMENT, so the horizontal corners follow HalfWidth exactly
 			// while the vertical ones can be stretched or squeezed.
-			ushort vf = storage.Add(new ShapeGuide("vf", ShapeGuide.Formula.Value, 105146d));
+			ushort vf = storage.Add(new ShapeGuide("vf", ShapeGuide.Formula.val, 105146d));
 			properties._adjustValues.Add(vf);
 			ushort shd2 = storage.Add(new ShapeGuide("shd2", ShapeGuide.Formula.MultiplyDivide, ShapePresetGuide.HalfHeight, vf, SHAPE_GUIDE_ADJUSTMENT));
 			properties._shapeGuides.Add(shd2);
 			// Angles here are in 60000ths of a degree, the same unit QuarterTurn and the -5400e3
 			// sweeps use, so 2.16e6 is 36 degrees and 2 * 2.16e6 is 72 degrees. For HalfWidth =
 			// 100, dx1 = cos 36 * 100 ≈ 80.9 and dx2 = cos 72 * 100 ≈ 30.9.
-			ushort dx1 = storage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.Cosine, ShapePresetGuide.HalfWidth, 2.16e6));
+			ushort dx1 = storage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.cos, ShapePresetGuide.HalfWidth, 2.16e6));
 			properties._shapeGuides.Add(dx1);
-			ushort dx2 = storage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.Cosine, ShapePresetGuide.HalfWidth, 2 * 2.16e6));
+			ushort dx2 = storage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.cos, ShapePresetGuide.HalfWidth, 2 * 2.16e6));
 			properties._shapeGuides.Add(dx2);
 			// AddSubtract is a + b - c. With HorizontalCenter 100 and dx1 80.9, x1 ≈ 19.1 and x4 ≈
 			// 180.9, so x1 < x2 < x3 < x4 holds for any positive width.
@@ -36,9 +36,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// dy1 pairs the 72 degree angle with dy2's 36 degree angle, the reverse of dx1/dx2, so
 			// each vertex lies on the ellipse: the outermost x (x1, x4) meets the inner y (y2, y3)
 			// and the inner x (x2, x3) meets the outer y (y1, y4).
-			ushort dy1 = storage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.Sine, shd2, 2 * 2.16e6));
+			ushort dy1 = storage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.sin, shd2, 2 * 2.16e6));
 			properties._shapeGuides.Add(dy1);
-			ushort dy2 = storage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.Sine, shd2, 2.16e6));
+			ushort dy2 = storage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.sin, shd2, 2.16e6));
 			properties._shapeGuides.Add(dy2);
 			ushort y1 = storage.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, ShapePresetGuide.VerticalCenter, 0d, dy1));
 			properties._shapeGuides.Add(y1);
@@ -83,11 +83,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 		private static void ConfigureBlockArcGeometry(ShapeProperties properties)
 		{
 			ref var storage = ref properties._shapeGuideStorage;
-			ushort adj = storage.Add(new ShapeGuide("adj", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort adj = storage.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
 			properties._adjustValues.Add(adj);
 			// Pin clamps adj to [0, SHAPE_GUIDE_ADJUSTMENT], so x2 and y2 never leave the bounding
 			// box even if a stored value is out of range.
-			ushort a = storage.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0d, adj, SHAPE_GUIDE_ADJUSTMENT));
+			ushort a = storage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, SHAPE_GUIDE_ADJUSTMENT));
 			properties._shapeGuides.Add(a);
 			ushort x2 = storage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, ShapePresetGuide.Width, a, SHAPE_GUIDE_ADJUSTMENT));
 			properties._shapeGuides.Add(x2);
@@ -205,12 +205,12 @@ namespace GrapeCity.Spreadsheet.Drawing
 		private static void ConfigureDonutArcGeometry(ShapeProperties properties)
 		{
 			ref var storage = ref properties._shapeGuideStorage;
-			ushort adj = storage.Add(new ShapeGuide("adj", ShapeGuide.Formula.Value, 25000d));
+			ushort adj = storage.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 25000d));
 			properties._adjustValues.Add(adj);
 			// Pin limits the ring thickness to [0, BLOCK_ARC_SIZE_ADJUSTMENT], and dr is ShortSide
 			// * a / SHAPE_GUIDE_ADJUSTMENT. This keeps iwd2 and ihd2 from going negative, which an
 			// unclamped value could do.
-			ushort a = storage.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort a = storage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
 			properties._shapeGuides.Add(a);
 			ushort dr = storage.Add(new ShapeGuide("dr", ShapeGuide.Formula.MultiplyDivide, ShapePresetGuide.ShortSide, a, SHAPE_GUIDE_ADJUSTMENT));
 			properties._shapeGuides.Add(dr);
@@ -221,9 +221,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// 2.7e6 is 45 degrees in the same angle unit. The il/ir/it/ib points therefore lie on
 			// the outer ellipse at the diagonals, and they serve as both diagonal connection sites
 			// and text box corners.
-			ushort idx = storage.Add(new ShapeGuide("idx", ShapeGuide.Formula.Cosine, ShapePresetGuide.HalfWidth, 2.7e6));
+			ushort idx = storage.Add(new ShapeGuide("idx", ShapeGuide.Formula.cos, ShapePresetGuide.HalfWidth, 2.7e6));
 			properties._shapeGuides.Add(idx);
-			ushort idy = storage.Add(new ShapeGuide("idy", ShapeGuide.Formula.Sine, ShapePresetGuide.HalfHeight, 2.7e6));
+			ushort idy = storage.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, ShapePresetGuide.HalfHeight, 2.7e6));
 			properties._shapeGuides.Add(idy);
 			ushort il = storage.Add(new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, ShapePresetGuide.HorizontalCenter, 0d, idx));
 			properties._shapeGuides.Add(il);
@@ -269,15 +269,15 @@ namespace GrapeCity.Spreadsheet.Drawing
 		private static void ConfigureCubicBezierGeometry(ShapeProperties properties)
 		{
 			ref var storage = ref properties._shapeGuideStorage;
-			ushort adj1 = storage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, 6250d));
+			ushort adj1 = storage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 6250d));
 			properties._adjustValues.Add(adj1);
-			ushort adj2 = storage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, 0d));
+			ushort adj2 = storage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 0d));
 			properties._adjustValues.Add(adj2);
 			// adj1 is the wave height, pinned to [0, 12500]. adj2 is the horizontal skew, pinned
 			// to [-1e4, 1e4]. The adjust handles below use the same bounds.
-			ushort a1 = storage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0d, adj1, 12500d));
+			ushort a1 = storage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, 12500d));
 			properties._shapeGuides.Add(a1);
-			ushort a2 = storage.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, -1e4, adj2, 1e4));
+			ushort a2 = storage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, -1e4, adj2, 1e4));
 			properties._shapeGuides.Add(a2);
 			ushort y1 = storage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, ShapePresetGuide.Height, a1, SHAPE_GUIDE_ADJUSTMENT));
 			properties._shapeGuides.Add(y1);
@@ -302,17 +302,17 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// of SHAPE_GUIDE_ADJUSTMENT. Its sign decides which edge gets shortened.
 			ushort of2 = storage.Add(new ShapeGuide("of2", ShapeGuide.Formula.MultiplyDivide, ShapePresetGuide.Width, a2, BLOCK_ARC_SIZE_ADJUSTMENT));
 			properties._shapeGuides.Add(of2);
-			ushort x1 = storage.Add(new ShapeGuide("x1", ShapeGuide.Formula.Absolute, dx1));
+			ushort x1 = storage.Add(new ShapeGuide("x1", ShapeGuide.Formula.abs, dx1));
 			properties._shapeGuides.Add(x1);
 			// IfElseOperator is a > 0 ? b : c. A negative skew gives dx2 = of2 < 0, so x2 moves
 			// right of Left and x15 moves left of Right. A positive skew gives dx8 = of2, so x8
 			// moves left of Right and x9 moves right of Left. Only one of dx2 and dx8 is ever
 			// nonzero.
-			ushort dx2 = storage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.IfElseOperator, of2, 0d, of2));
+			ushort dx2 = storage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.IfElse, of2, 0d, of2));
 			properties._shapeGuides.Add(dx2);
 			ushort x2 = storage.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, ShapePresetGuide.Left, 0d, dx2));
 			properties._shapeGuides.Add(x2);
-			ushort dx8 = storage.Add(new ShapeGuide("dx8", ShapeGuide.Formula.IfElseOperator, of2, of2, 0d));
+			ushort dx8 = storage.Add(new ShapeGuide("dx8", ShapeGuide.Formula.IfElse, of2, of2, 0d));
 			properties._shapeGuides.Add(dx8);
 			ushort x8 = storage.Add(new ShapeGuide("x8", ShapeGuide.Formula.AddSubtract, ShapePresetGuide.Right, 0d, dx8));
 			properties._shapeGuides.Add(x8);
@@ -355,9 +355,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// The text box spans only the horizontal range shared by the top and bottom edges: the
 			// greater of the two left ends and the lesser of the two right ends. It is inset
 			// vertically by it, which is twice y1 on the BLOCK_ARC_SIZE_ADJUSTMENT scale.
-			ushort il = storage.Add(new ShapeGuide("il", ShapeGuide.Formula.MAX, x2, x9));
+			ushort il = storage.Add(new ShapeGuide("il", ShapeGuide.Formula.max, x2, x9));
 			properties._shapeGuides.Add(il);
-			ushort ir = storage.Add(new ShapeGuide("ir", ShapeGuide.Formula.MIN, x8, x15));
+			ushort ir = storage.Add(new ShapeGuide("ir", ShapeGuide.Formula.min, x8, x15));
 			properties._shapeGuides.Add(ir);
 			ushort it = storage.Add(new ShapeGuide("it", ShapeGuide.Formula.MultiplyDivide, ShapePresetGuide.Height, a1, BLOCK_ARC_SIZE_ADJUSTMENT));
 			properties._shapeGuides.Add(it);
@@ -386,18 +386,18 @@ namespace GrapeCity.Spreadsheet.Drawing
 		private static void ConfigureTwoHandleStepGeometry(ShapeProperties properties)
 		{
 			ref var storage = ref properties._shapeGuideStorage;
-			ushort adj1 = storage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort adj1 = storage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
 			properties._adjustValues.Add(adj1);
-			ushort adj2 = storage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort adj2 = storage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
 			properties._adjustValues.Add(adj2);
 			// maxAdj2 = SHAPE_GUIDE_ADJUSTMENT * Height / ShortSide. This caps dy1 = ShortSide *
 			// a2 / SHAPE_GUIDE_ADJUSTMENT at the full height, so the head never reaches above the
 			// top. If ShortSide is zero the division has no finite result.
 			ushort maxAdj2 = storage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, ShapePresetGuide.Height, ShapePresetGuide.ShortSide));
 			properties._shapeGuides.Add(maxAdj2);
-			ushort a1 = storage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0d, adj1, SHAPE_GUIDE_ADJUSTMENT));
+			ushort a1 = storage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, SHAPE_GUIDE_ADJUSTMENT));
 			properties._shapeGuides.Add(a1);
-			ushort a2 = storage.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0d, adj2, maxAdj2));
+			ushort a2 = storage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, maxAdj2));
 			properties._shapeGuides.Add(a2);
 			ushort dy1 = storage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.MultiplyDivide, ShapePresetGuide.ShortSide, a2, SHAPE_GUIDE_ADJUSTMENT));
 			properties._shapeGuides.Add(dy1);

@@ -40,21 +40,21 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var adjVals = ref shape._adjustValues;
             // Each adjust value is stored as a guide and also listed in _adjustValues, so the drag
             // handles below can address it by the index Add returns.
-            ushort adj1 = guides.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 25000.0));
+            ushort adj1 = guides.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 25000.0));
             adjVals.Add(adj1);
-            ushort adj2 = guides.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort adj2 = guides.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             adjVals.Add(adj2);
-            ushort adj3 = guides.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Val, 12500.0));
+            ushort adj3 = guides.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 12500.0));
             adjVals.Add(adj3);
 
             ref var shapeGuides = ref shape._shapeGuides;
             // Pin clamps its middle argument into the range given by the outer two, so a1 stays
             // between 0 and SHAPE_GUIDE_ADJUSTMENT whatever value is stored.
-            ushort a1 = guides.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0.0, adj1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort a1 = guides.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, SHAPE_GUIDE_ADJUSTMENT));
             shapeGuides.Add(a1);
             // The band width is clamped to 25000..75000, which matches the lower bound of the
             // second drag handle.
-            ushort a2 = guides.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 25000.0, adj2, 75000.0));
+            ushort a2 = guides.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 25000.0, adj2, 75000.0));
             shapeGuides.Add(a2);
             ushort q10 = guides.Add(new ShapeGuide("q10", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0.0, a1));
             shapeGuides.Add(q10);
@@ -65,9 +65,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             // minAdj3 = max(0, a1 - (SHAPE_GUIDE_ADJUSTMENT - a1) / 2) is the lower bound for a3,
             // and a1 is its upper bound. The third handle uses the same two guides as its range,
             // so a drag can never move a3 outside the range this pin allows.
-            ushort minAdj3 = guides.Add(new ShapeGuide("minAdj3", ShapeGuide.Formula.Max, 0.0, q12));
+            ushort minAdj3 = guides.Add(new ShapeGuide("minAdj3", ShapeGuide.Formula.max, 0.0, q12));
             shapeGuides.Add(minAdj3);
-            ushort a3 = guides.Add(new ShapeGuide("a3", ShapeGuide.Formula.Pin, minAdj3, adj3, a1));
+            ushort a3 = guides.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, minAdj3, adj3, a1));
             shapeGuides.Add(a3);
             // MultiplyDivide gives a*b/c. For example, with width 800 and a2 = 50000, dx2 =
             // 800*50000/200000 = 200, so x2 = 400 - 200 = 200.
@@ -361,9 +361,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             // Cos and Sin take angles in 60000ths of a degree, so 2.7e6 is 45 degrees. idx and idy
             // are the offsets of the diagonal points on the ellipse from the center.
-            ushort idx = guides.Add(new ShapeGuide("idx", ShapeGuide.Formula.Cos, BuiltInGuide.HalfWidth, 2.7e6));
+            ushort idx = guides.Add(new ShapeGuide("idx", ShapeGuide.Formula.cos, BuiltInGuide.HalfWidth, 2.7e6));
             shapeGuides.Add(idx);
-            ushort idy = guides.Add(new ShapeGuide("idy", ShapeGuide.Formula.Sin, BuiltInGuide.HalfHeight, 2.7e6));
+            ushort idy = guides.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, BuiltInGuide.HalfHeight, 2.7e6));
             shapeGuides.Add(idy);
             ushort il = guides.Add(new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, BuiltInGuide.HorizontalCenter, 0.0, idx));
             shapeGuides.Add(il);
@@ -434,9 +434,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var guides = ref shape._shapeGuideStorage;
             ref var shapeGuides = ref shape._shapeGuides;
 
-            ushort idx = guides.Add(new ShapeGuide("idx", ShapeGuide.Formula.Cos, BuiltInGuide.HalfWidth, 2.7e6));
+            ushort idx = guides.Add(new ShapeGuide("idx", ShapeGuide.Formula.cos, BuiltInGuide.HalfWidth, 2.7e6));
             shapeGuides.Add(idx);
-            ushort idy = guides.Add(new ShapeGuide("idy", ShapeGuide.Formula.Sin, BuiltInGuide.HalfHeight, 2.7e6));
+            ushort idy = guides.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, BuiltInGuide.HalfHeight, 2.7e6));
             shapeGuides.Add(idy);
             ushort ir = guides.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, BuiltInGuide.HorizontalCenter, idx, 0.0));
             shapeGuides.Add(ir);

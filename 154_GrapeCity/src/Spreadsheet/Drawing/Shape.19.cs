@@ -40,20 +40,20 @@ namespace GrapeCity.Spreadsheet.Drawing
 			shapeGuide.Add(SHAPE_A);
 			// The corner size scales with the short side, not width or height, so the four corners
 			// stay equal on a non-square shape.
-			ushort SHAPE_X1 = shapeGuides.Add(new ShapeGuide("x1", ShapeGuide.Formula.mult, AdjCoord.SHORT_SIDE, SHAPE_A, SHAPE_GUIDE_ADJUSTMENT));
+			ushort SHAPE_X1 = shapeGuides.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, SHAPE_A, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(SHAPE_X1);
-			ushort SHAPE_X2 = shapeGuides.Add(new ShapeGuide("x2", ShapeGuide.Formula.sub, AdjCoord.RIGHT, 0d, SHAPE_X1));
+			ushort SHAPE_X2 = shapeGuides.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, AdjCoord.RIGHT, 0d, SHAPE_X1));
 			shapeGuide.Add(SHAPE_X2);
-			ushort SHAPE_Y2 = shapeGuides.Add(new ShapeGuide("y2", ShapeGuide.Formula.sub, AdjCoord.BOTTOM, 0d, SHAPE_X1));
+			ushort SHAPE_Y2 = shapeGuides.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, AdjCoord.BOTTOM, 0d, SHAPE_X1));
 			shapeGuide.Add(SHAPE_Y2);
 			// The text inset is x1 scaled by 70711 over SHAPE_GUIDE_ADJUSTMENT, a factor near the
 			// square root of one half. This keeps text clear of the inward corner curves while
 			// using more room than a full x1 inset.
-			ushort SHAPE_IL = shapeGuides.Add(new ShapeGuide("il", ShapeGuide.Formula.mult, SHAPE_X1, 70711d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort SHAPE_IL = shapeGuides.Add(new ShapeGuide("il", ShapeGuide.Formula.MultiplyDivide, SHAPE_X1, 70711d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(SHAPE_IL);
-			ushort SHAPE_IR = shapeGuides.Add(new ShapeGuide("ir", ShapeGuide.Formula.sub, AdjCoord.RIGHT, 0d, SHAPE_IL));
+			ushort SHAPE_IR = shapeGuides.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, AdjCoord.RIGHT, 0d, SHAPE_IL));
 			shapeGuide.Add(SHAPE_IR);
-			ushort SHAPE_IB = shapeGuides.Add(new ShapeGuide("ib", ShapeGuide.Formula.sub, AdjCoord.BOTTOM, 0d, SHAPE_IL));
+			ushort SHAPE_IB = shapeGuides.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, AdjCoord.BOTTOM, 0d, SHAPE_IL));
 			shapeGuide.Add(SHAPE_IB);
 
 			//adjust handles
@@ -109,11 +109,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 			ushort SHAPE_MD = shapeGuides.Add(new ShapeGuide("md", ShapeGuide.Formula.mod, AdjCoord.WIDTH, AdjCoord.HEIGHT, 0d));
 			shapeGuide.Add(SHAPE_MD);
 			// dx is md divided by 20, giving the size of the corner pieces.
-			ushort SHAPE_DX = shapeGuides.Add(new ShapeGuide("dx", ShapeGuide.Formula.mult, 1d, SHAPE_MD, 20d));
+			ushort SHAPE_DX = shapeGuides.Add(new ShapeGuide("dx", ShapeGuide.Formula.MultiplyDivide, 1d, SHAPE_MD, 20d));
 			shapeGuide.Add(SHAPE_DX);
-			ushort SHAPE_Y1 = shapeGuides.Add(new ShapeGuide("y1", ShapeGuide.Formula.sub, 0d, AdjCoord.BOTTOM, SHAPE_DX));
+			ushort SHAPE_Y1 = shapeGuides.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, 0d, AdjCoord.BOTTOM, SHAPE_DX));
 			shapeGuide.Add(SHAPE_Y1);
-			ushort SHAPE_X1 = shapeGuides.Add(new ShapeGuide("x1", ShapeGuide.Formula.sub, 0d, AdjCoord.RIGHT, SHAPE_DX));
+			ushort SHAPE_X1 = shapeGuides.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, 0d, AdjCoord.RIGHT, SHAPE_DX));
 			shapeGuide.Add(SHAPE_X1);
 
 			//connection sites
@@ -175,25 +175,25 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// through BLOCK_ARC_SIZE_ADJUSTMENT.
 			ushort SHAPE_A = shapeGuides.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, VT_Adjust, BLOCK_ARC_SIZE_ADJUSTMENT));
 			shapeGuide.Add(SHAPE_A);
-			ushort SHAPE_X1 = shapeGuides.Add(new ShapeGuide("x1", ShapeGuide.Formula.mult, AdjCoord.SHORT_SIDE, SHAPE_A, SHAPE_GUIDE_ADJUSTMENT));
+			ushort SHAPE_X1 = shapeGuides.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, SHAPE_A, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(SHAPE_X1);
-			ushort SHAPE_X2 = shapeGuides.Add(new ShapeGuide("x2", ShapeGuide.Formula.sub, AdjCoord.RIGHT, 0d, SHAPE_X1));
+			ushort SHAPE_X2 = shapeGuides.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, AdjCoord.RIGHT, 0d, SHAPE_X1));
 			shapeGuide.Add(SHAPE_X2);
-			ushort SHAPE_Y2 = shapeGuides.Add(new ShapeGuide("y2", ShapeGuide.Formula.sub, AdjCoord.BOTTOM, 0d, SHAPE_X1));
+			ushort SHAPE_Y2 = shapeGuides.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, AdjCoord.BOTTOM, 0d, SHAPE_X1));
 			shapeGuide.Add(SHAPE_Y2);
 			// The sign of d, width minus height, tells which way the shape is wider. The four
 			// ifElse guides below use it to choose the text box.
-			ushort SHAPE_D = shapeGuides.Add(new ShapeGuide("d", ShapeGuide.Formula.sub, AdjCoord.WIDTH, 0d, AdjCoord.HEIGHT));
+			ushort SHAPE_D = shapeGuides.Add(new ShapeGuide("d", ShapeGuide.Formula.AddSubtract, AdjCoord.WIDTH, 0d, AdjCoord.HEIGHT));
 			shapeGuide.Add(SHAPE_D);
 			// When the shape is wider, the text spans the full horizontal bar from left to right.
 			// Otherwise it spans the full vertical bar from top to bottom.
-			ushort SHAPE_IL = shapeGuides.Add(new ShapeGuide("il", ShapeGuide.Formula.ifElse, SHAPE_D, AdjCoord.LEFT, SHAPE_X1));
+			ushort SHAPE_IL = shapeGuides.Add(new ShapeGuide("il", ShapeGuide.Formula.IfElse, SHAPE_D, AdjCoord.LEFT, SHAPE_X1));
 			shapeGuide.Add(SHAPE_IL);
-			ushort SHAPE_IR = shapeGuides.Add(new ShapeGuide("ir", ShapeGuide.Formula.ifElse, SHAPE_D, AdjCoord.RIGHT, SHAPE_X2));
+			ushort SHAPE_IR = shapeGuides.Add(new ShapeGuide("ir", ShapeGuide.Formula.IfElse, SHAPE_D, AdjCoord.RIGHT, SHAPE_X2));
 			shapeGuide.Add(SHAPE_IR);
-			ushort SHAPE_IT = shapeGuides.Add(new ShapeGuide("it", ShapeGuide.Formula.ifElse, SHAPE_D, SHAPE_X1, AdjCoord.TOP));
+			ushort SHAPE_IT = shapeGuides.Add(new ShapeGuide("it", ShapeGuide.Formula.IfElse, SHAPE_D, SHAPE_X1, AdjCoord.TOP));
 			shapeGuide.Add(SHAPE_IT);
-			ushort SHAPE_IB = shapeGuides.Add(new ShapeGuide("ib", ShapeGuide.Formula.ifElse, SHAPE_D, SHAPE_Y2, AdjCoord.BOTTOM));
+			ushort SHAPE_IB = shapeGuides.Add(new ShapeGuide("ib", ShapeGuide.Formula.IfElse, SHAPE_D, SHAPE_Y2, AdjCoord.BOTTOM));
 			shapeGuide.Add(SHAPE_IB);
 
 			//adjust handles
@@ -258,51 +258,51 @@ namespace GrapeCity.Spreadsheet.Drawing
 			shapeGuide.Add(SHAPE_A2);
 			// Doubling a2 makes the shaft width, a1, never exceed the arrowhead width. For
 			// example, a2 = 22500 allows a1 up to 45000.
-			ushort SHAPE_maxAdj1 = shapeGuides.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.mult, SHAPE_A2, 2d, 1d));
+			ushort SHAPE_maxAdj1 = shapeGuides.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.MultiplyDivide, SHAPE_A2, 2d, 1d));
 			shapeGuide.Add(SHAPE_maxAdj1);
 			ushort SHAPE_A1 = shapeGuides.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, VT_Adjust1, SHAPE_maxAdj1));
 			shapeGuide.Add(SHAPE_A1);
 			// q1 is the room left once the head width is taken out. Half of it caps the head
 			// length, a3, so the arrowheads from opposite sides cannot overlap.
-			ushort SHAPE_q1 = shapeGuides.Add(new ShapeGuide("q1", ShapeGuide.Formula.sub, SHAPE_GUIDE_ADJUSTMENT, 0d, SHAPE_maxAdj1));
+			ushort SHAPE_q1 = shapeGuides.Add(new ShapeGuide("q1", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0d, SHAPE_maxAdj1));
 			shapeGuide.Add(SHAPE_q1);
-			ushort SHAPE_maxAdj3 = shapeGuides.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.mult, SHAPE_q1, 1d, 2d));
+			ushort SHAPE_maxAdj3 = shapeGuides.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, SHAPE_q1, 1d, 2d));
 			shapeGuide.Add(SHAPE_maxAdj3);
 			ushort SHAPE_A3 = shapeGuides.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0d, VT_Adjust3, SHAPE_maxAdj3));
 			shapeGuide.Add(SHAPE_A3);
-			ushort SHAPE_X1 = shapeGuides.Add(new ShapeGuide("x1", ShapeGuide.Formula.mult, AdjCoord.SHORT_SIDE, SHAPE_A3, SHAPE_GUIDE_ADJUSTMENT));
+			ushort SHAPE_X1 = shapeGuides.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, SHAPE_A3, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(SHAPE_X1);
-			ushort SHAPE_dx2 = shapeGuides.Add(new ShapeGuide("dx2", ShapeGuide.Formula.mult, AdjCoord.SHORT_SIDE, SHAPE_A2, SHAPE_GUIDE_ADJUSTMENT));
+			ushort SHAPE_dx2 = shapeGuides.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, SHAPE_A2, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(SHAPE_dx2);
-			ushort SHAPE_X2 = shapeGuides.Add(new ShapeGuide("x2", ShapeGuide.Formula.sub, AdjCoord.HCENTER, 0d, SHAPE_dx2));
+			ushort SHAPE_X2 = shapeGuides.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, AdjCoord.HCENTER, 0d, SHAPE_dx2));
 			shapeGuide.Add(SHAPE_X2);
-			ushort SHAPE_X5 = shapeGuides.Add(new ShapeGuide("x5", ShapeGuide.Formula.sub, AdjCoord.HCENTER, SHAPE_dx2, 0d));
+			ushort SHAPE_X5 = shapeGuides.Add(new ShapeGuide("x5", ShapeGuide.Formula.AddSubtract, AdjCoord.HCENTER, SHAPE_dx2, 0d));
 			shapeGuide.Add(SHAPE_X5);
 			// dx3 divides by 200000, twice the usual divisor, because a1 is the full shaft width
 			// and dx3 is half of it, measured out from the centre line.
-			ushort SHAPE_dx3 = shapeGuides.Add(new ShapeGuide("dx3", ShapeGuide.Formula.mult, AdjCoord.SHORT_SIDE, SHAPE_A1, 200000d));
+			ushort SHAPE_dx3 = shapeGuides.Add(new ShapeGuide("dx3", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, SHAPE_A1, 200000d));
 			shapeGuide.Add(SHAPE_dx3);
-			ushort SHAPE_X3 = shapeGuides.Add(new ShapeGuide("x3", ShapeGuide.Formula.sub, AdjCoord.HCENTER, 0d, SHAPE_dx3));
+			ushort SHAPE_X3 = shapeGuides.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, AdjCoord.HCENTER, 0d, SHAPE_dx3));
 			shapeGuide.Add(SHAPE_X3);
-			ushort SHAPE_X4 = shapeGuides.Add(new ShapeGuide("x4", ShapeGuide.Formula.sub, AdjCoord.HCENTER, SHAPE_dx3, 0d));
+			ushort SHAPE_X4 = shapeGuides.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, AdjCoord.HCENTER, SHAPE_dx3, 0d));
 			shapeGuide.Add(SHAPE_X4);
-			ushort SHAPE_X6 = shapeGuides.Add(new ShapeGuide("x6", ShapeGuide.Formula.sub, AdjCoord.RIGHT, 0d, SHAPE_X1));
+			ushort SHAPE_X6 = shapeGuides.Add(new ShapeGuide("x6", ShapeGuide.Formula.AddSubtract, AdjCoord.RIGHT, 0d, SHAPE_X1));
 			shapeGuide.Add(SHAPE_X6);
-			ushort SHAPE_y2 = shapeGuides.Add(new ShapeGuide("y2", ShapeGuide.Formula.sub, AdjCoord.VCENTER, 0d, SHAPE_dx2));
+			ushort SHAPE_y2 = shapeGuides.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, AdjCoord.VCENTER, 0d, SHAPE_dx2));
 			shapeGuide.Add(SHAPE_y2);
-			ushort SHAPE_y5 = shapeGuides.Add(new ShapeGuide("y5", ShapeGuide.Formula.sub, AdjCoord.VCENTER, SHAPE_dx2, 0d));
+			ushort SHAPE_y5 = shapeGuides.Add(new ShapeGuide("y5", ShapeGuide.Formula.AddSubtract, AdjCoord.VCENTER, SHAPE_dx2, 0d));
 			shapeGuide.Add(SHAPE_y5);
-			ushort SHAPE_y3 = shapeGuides.Add(new ShapeGuide("y3", ShapeGuide.Formula.sub, AdjCoord.VCENTER, 0d, SHAPE_dx3));
+			ushort SHAPE_y3 = shapeGuides.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, AdjCoord.VCENTER, 0d, SHAPE_dx3));
 			shapeGuide.Add(SHAPE_y3);
-			ushort SHAPE_y4 = shapeGuides.Add(new ShapeGuide("y4", ShapeGuide.Formula.sub, AdjCoord.VCENTER, SHAPE_dx3, 0d));
+			ushort SHAPE_y4 = shapeGuides.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, AdjCoord.VCENTER, SHAPE_dx3, 0d));
 			shapeGuide.Add(SHAPE_y4);
-			ushort SHAPE_y6 = shapeGuides.Add(new ShapeGuide("y6", ShapeGuide.Formula.sub, AdjCoord.BOTTOM, 0d, SHAPE_X1));
+			ushort SHAPE_y6 = shapeGuides.Add(new ShapeGuide("y6", ShapeGuide.Formula.AddSubtract, AdjCoord.BOTTOM, 0d, SHAPE_X1));
 			shapeGuide.Add(SHAPE_y6);
 			// il is dx3 times x1 divided by dx2. This places the text edge where the arrowhead's
 			// slanted side crosses the shaft line.
-			ushort SHAPE_IL = shapeGuides.Add(new ShapeGuide("il", ShapeGuide.Formula.mult, SHAPE_dx3, SHAPE_X1, SHAPE_dx2));
+			ushort SHAPE_IL = shapeGuides.Add(new ShapeGuide("il", ShapeGuide.Formula.MultiplyDivide, SHAPE_dx3, SHAPE_X1, SHAPE_dx2));
 			shapeGuide.Add(SHAPE_IL);
-			ushort SHAPE_IR = shapeGuides.Add(new ShapeGuide("ir", ShapeGuide.Formula.sub, AdjCoord.RIGHT, 0d, SHAPE_IL));
+			ushort SHAPE_IR = shapeGuides.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, AdjCoord.RIGHT, 0d, SHAPE_IL));
 			shapeGuide.Add(SHAPE_IR);
 
 			//adjust handles
@@ -406,65 +406,65 @@ namespace GrapeCity.Spreadsheet.Drawing
 			shapeGuide.Add(SHAPE_A2);
 			// Each cap is built from guides that are already clamped, so every pin below receives
 			// a valid range: a2, then a1, then a3, then a4.
-			ushort SHAPE_maxAdj1 = shapeGuides.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.mult, SHAPE_A2, 2d, 1d));
+			ushort SHAPE_maxAdj1 = shapeGuides.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.MultiplyDivide, SHAPE_A2, 2d, 1d));
 			shapeGuide.Add(SHAPE_maxAdj1);
 			ushort SHAPE_A1 = shapeGuides.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, VT_Adjust1, SHAPE_maxAdj1));
 			shapeGuide.Add(SHAPE_A1);
 			// The head length may only use what the head width leaves, BLOCK_ARC_SIZE_ADJUSTMENT
 			// minus a2.
-			ushort SHAPE_maxAdj3 = shapeGuides.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.sub, BLOCK_ARC_SIZE_ADJUSTMENT, 0d, SHAPE_A2));
+			ushort SHAPE_maxAdj3 = shapeGuides.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.AddSubtract, BLOCK_ARC_SIZE_ADJUSTMENT, 0d, SHAPE_A2));
 			shapeGuide.Add(SHAPE_maxAdj3);
 			ushort SHAPE_A3 = shapeGuides.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0d, VT_Adjust3, SHAPE_maxAdj3));
 			shapeGuide.Add(SHAPE_A3);
-			ushort SHAPE_Q2 = shapeGuides.Add(new ShapeGuide("q2", ShapeGuide.Formula.mult, SHAPE_A3, 2d, 1d));
+			ushort SHAPE_Q2 = shapeGuides.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, SHAPE_A3, 2d, 1d));
 			shapeGuide.Add(SHAPE_Q2);
 			// maxAdj4 is the room left after two head lengths, q2. It bounds the central box so it
 			// cannot reach into the arrowheads.
-			ushort SHAPE_maxAdj4 = shapeGuides.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.sub, SHAPE_GUIDE_ADJUSTMENT, 0d, SHAPE_Q2));
+			ushort SHAPE_maxAdj4 = shapeGuides.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0d, SHAPE_Q2));
 			shapeGuide.Add(SHAPE_maxAdj4);
 			// a4 has a lower bound of a1, so the central box is never narrower than the shaft that
 			// enters it.
 			ushort SHAPE_A4 = shapeGuides.Add(new ShapeGuide("a4", ShapeGuide.Formula.pin, SHAPE_A1, VT_Adjust4, SHAPE_maxAdj4));
 			shapeGuide.Add(SHAPE_A4);
-			ushort SHAPE_dx2 = shapeGuides.Add(new ShapeGuide("dx2", ShapeGuide.Formula.mult, AdjCoord.SHORT_SIDE, SHAPE_A2, SHAPE_GUIDE_ADJUSTMENT));
+			ushort SHAPE_dx2 = shapeGuides.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, SHAPE_A2, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(SHAPE_dx2);
-			ushort SHAPE_dx3 = shapeGuides.Add(new ShapeGuide("dx3", ShapeGuide.Formula.mult, AdjCoord.SHORT_SIDE, SHAPE_A1, 200000d));
+			ushort SHAPE_dx3 = shapeGuides.Add(new ShapeGuide("dx3", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, SHAPE_A1, 200000d));
 			shapeGuide.Add(SHAPE_dx3);
-			ushort SHAPE_ah = shapeGuides.Add(new ShapeGuide("ah", ShapeGuide.Formula.mult, AdjCoord.SHORT_SIDE, SHAPE_A3, SHAPE_GUIDE_ADJUSTMENT));
+			ushort SHAPE_ah = shapeGuides.Add(new ShapeGuide("ah", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, SHAPE_A3, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(SHAPE_ah);
 			// The box half-size uses width and height separately, not the short side, so the
 			// central box stretches with the shape. The arrows keep short-side proportions.
-			ushort SHAPE_dx1 = shapeGuides.Add(new ShapeGuide("dx1", ShapeGuide.Formula.mult, AdjCoord.WIDTH, SHAPE_A4, 200000d));
+			ushort SHAPE_dx1 = shapeGuides.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.WIDTH, SHAPE_A4, 200000d));
 			shapeGuide.Add(SHAPE_dx1);
-			ushort SHAPE_dy1 = shapeGuides.Add(new ShapeGuide("dy1", ShapeGuide.Formula.mult, AdjCoord.HEIGHT, SHAPE_A4, 200000d));
+			ushort SHAPE_dy1 = shapeGuides.Add(new ShapeGuide("dy1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.HEIGHT, SHAPE_A4, 200000d));
 			shapeGuide.Add(SHAPE_dy1);
-			ushort SHAPE_x8 = shapeGuides.Add(new ShapeGuide("x8", ShapeGuide.Formula.sub, AdjCoord.RIGHT, 0d, SHAPE_ah));
+			ushort SHAPE_x8 = shapeGuides.Add(new ShapeGuide("x8", ShapeGuide.Formula.AddSubtract, AdjCoord.RIGHT, 0d, SHAPE_ah));
 			shapeGuide.Add(SHAPE_x8);
-			ushort SHAPE_x2 = shapeGuides.Add(new ShapeGuide("x2", ShapeGuide.Formula.sub, AdjCoord.HCENTER, 0d, SHAPE_dx1));
+			ushort SHAPE_x2 = shapeGuides.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, AdjCoord.HCENTER, 0d, SHAPE_dx1));
 			shapeGuide.Add(SHAPE_x2);
-			ushort SHAPE_x7 = shapeGuides.Add(new ShapeGuide("x7", ShapeGuide.Formula.sub, AdjCoord.HCENTER, SHAPE_dx1, 0d));
+			ushort SHAPE_x7 = shapeGuides.Add(new ShapeGuide("x7", ShapeGuide.Formula.AddSubtract, AdjCoord.HCENTER, SHAPE_dx1, 0d));
 			shapeGuide.Add(SHAPE_x7);
-			ushort SHAPE_x3 = shapeGuides.Add(new ShapeGuide("x3", ShapeGuide.Formula.sub, AdjCoord.HCENTER, 0d, SHAPE_dx2));
+			ushort SHAPE_x3 = shapeGuides.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, AdjCoord.HCENTER, 0d, SHAPE_dx2));
 			shapeGuide.Add(SHAPE_x3);
-			ushort SHAPE_x6 = shapeGuides.Add(new ShapeGuide("x6", ShapeGuide.Formula.sub, AdjCoord.HCENTER, SHAPE_dx2, 0d));
+			ushort SHAPE_x6 = shapeGuides.Add(new ShapeGuide("x6", ShapeGuide.Formula.AddSubtract, AdjCoord.HCENTER, SHAPE_dx2, 0d));
 			shapeGuide.Add(SHAPE_x6);
-			ushort SHAPE_x4 = shapeGuides.Add(new ShapeGuide("x4", ShapeGuide.Formula.sub, AdjCoord.HCENTER, 0d, SHAPE_dx3));
+			ushort SHAPE_x4 = shapeGuides.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, AdjCoord.HCENTER, 0d, SHAPE_dx3));
 			shapeGuide.Add(SHAPE_x4);
-			ushort SHAPE_x5 = shapeGuides.Add(new ShapeGuide("x5", ShapeGuide.Formula.sub, AdjCoord.HCENTER, SHAPE_dx3, 0d));
+			ushort SHAPE_x5 = shapeGuides.Add(new ShapeGuide("x5", ShapeGuide.Formula.AddSubtract, AdjCoord.HCENTER, SHAPE_dx3, 0d));
 			shapeGuide.Add(SHAPE_x5);
-			ushort SHAPE_y8 = shapeGuides.Add(new ShapeGuide("y8", ShapeGuide.Formula.sub, AdjCoord.BOTTOM, 0d, SHAPE_ah));
+			ushort SHAPE_y8 = shapeGuides.Add(new ShapeGuide("y8", ShapeGuide.Formula.AddSubtract, AdjCoord.BOTTOM, 0d, SHAPE_ah));
 			shapeGuide.Add(SHAPE_y8);
-			ushort SHAPE_y2 = shapeGuides.Add(new ShapeGuide("y2", ShapeGuide.Formula.sub, AdjCoord.VCENTER, 0d, SHAPE_dy1));
+			ushort SHAPE_y2 = shapeGuides.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, AdjCoord.VCENTER, 0d, SHAPE_dy1));
 			shapeGuide.Add(SHAPE_y2);
-			ushort SHAPE_y7 = shapeGuides.Add(new ShapeGuide("y7", ShapeGuide.Formula.sub, AdjCoord.VCENTER, SHAPE_dy1, 0d));
+			ushort SHAPE_y7 = shapeGuides.Add(new ShapeGuide("y7", ShapeGuide.Formula.AddSubtract, AdjCoord.VCENTER, SHAPE_dy1, 0d));
 			shapeGuide.Add(SHAPE_y7);
-			ushort SHAPE_y3 = shapeGuides.Add(new ShapeGuide("y3", ShapeGuide.Formula.sub, AdjCoord.VCENTER, 0d, SHAPE_dx2));
+			ushort SHAPE_y3 = shapeGuides.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, AdjCoord.VCENTER, 0d, SHAPE_dx2));
 			shapeGuide.Add(SHAPE_y3);
-			ushort SHAPE_y6 = shapeGuides.Add(new ShapeGuide("y6", ShapeGuide.Formula.sub, AdjCoord.VCENTER, SHAPE_dx2, 0d));
+			ushort SHAPE_y6 = shapeGuides.Add(new ShapeGuide("y6", ShapeGuide.Formula.AddSubtract, AdjCoord.VCENTER, SHAPE_dx2, 0d));
 			shapeGuide.Add(SHAPE_y6);
-			ushort SHAPE_y4 = shapeGuides.Add(new ShapeGuide("y4", ShapeGuide.Formula.sub, AdjCoord.VCENTER, 0d, SHAPE_dx3));
+			ushort SHAPE_y4 = shapeGuides.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, AdjCoord.VCENTER, 0d, SHAPE_dx3));
 			shapeGuide.Add(SHAPE_y4);
-			ushort SHAPE_y5 = shapeGuides.Add(new ShapeGuide("y5", ShapeGuide.Formula.sub, AdjCoord.VCENTER, SHAPE_dx3, 0d));
+			ushort SHAPE_y5 = shapeGuides.Add(new ShapeGuide("y5", ShapeGuide.Formula.AddSubtract, AdjCoord.VCENTER, SHAPE_dx3, 0d));
 			shapeGuide.Add(SHAPE_y5);
 
 			//adjust handles

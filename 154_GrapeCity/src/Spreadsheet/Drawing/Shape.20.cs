@@ -18,18 +18,18 @@ namespace GrapeCity.Spreadsheet.Drawing {
             var adjvs = shape._adjustValues;
             // Default for adj1. It sits inside the 0 to 33333 range that a1 pins it to, so the
             // default shape never gets clamped.
-            var adj = guides.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 16667d));
+            var adj = guides.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 16667d));
             adjvs.Add(adj);
-            var adj2 = guides.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var adj2 = guides.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             adjvs.Add(adj2);
             var sg = shape._shapeGuides;
             // Pin keeps a1 within 0 to 33333 whatever value is stored in adj1. The first drag
             // handle uses the same limits, so dragging can never push it past the clamp.
-            var a1 = guides.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0d, adj, 33333d));
+            var a1 = guides.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj, 33333d));
             sg.Add(a1);
             // a2 is held between 25000 and 75000. The lower bound keeps the centre band from
             // collapsing to nothing.
-            var a2 = guides.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 25000d, adj2, 75000d));
+            var a2 = guides.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 25000d, adj2, 75000d));
             sg.Add(a2);
             var x10 = guides.Add(new ShapeGuide("x10", ShapeGuide.Formula.AddSubtract, (ushort)0xfffa, 0d, (ushort)0xffe1));
             sg.Add(x10);
@@ -191,14 +191,14 @@ namespace GrapeCity.Spreadsheet.Drawing {
         static void ApplyTwoArcMirroredGeometry(ShapeProperties shape) {
             var guides = shape._shapeGuideStorage;
             var adjvs = shape._adjustValues;
-            var adj = guides.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 16667d));
+            var adj = guides.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 16667d));
             adjvs.Add(adj);
-            var adj2 = guides.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var adj2 = guides.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             adjvs.Add(adj2);
             var sg = shape._shapeGuides;
-            var a1 = guides.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0d, adj, 33333d));
+            var a1 = guides.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj, 33333d));
             sg.Add(a1);
-            var a2 = guides.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 25000d, adj2, 75000d));
+            var a2 = guides.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 25000d, adj2, 75000d));
             sg.Add(a2);
             var x10 = guides.Add(new ShapeGuide("x10", ShapeGuide.Formula.AddSubtract, (ushort)0xfffa, 0d, (ushort)0xffe1));
             sg.Add(x10);
@@ -347,9 +347,9 @@ namespace GrapeCity.Spreadsheet.Drawing {
         static void ApplySingleArcGeometry(ShapeProperties shape) {
             var guides = shape._shapeGuideStorage;
             var adjvs = shape._adjustValues;
-            var adj = guides.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var adj = guides.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             adjvs.Add(adj);
-            var adj2 = guides.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var adj2 = guides.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             adjvs.Add(adj2);
             var sg = shape._shapeGuides;
             // maxAdj2 scales SHAPE_GUIDE_ADJUSTMENT by the ratio of two base values. This lets the
@@ -357,11 +357,11 @@ namespace GrapeCity.Spreadsheet.Drawing {
             // past the opposite edge.
             var maxAdj2 = guides.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, (ushort)0xfffe, (ushort)0xffed));
             sg.Add(maxAdj2);
-            var a1 = guides.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0d, adj, SHAPE_GUIDE_ADJUSTMENT));
+            var a1 = guides.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj, SHAPE_GUIDE_ADJUSTMENT));
             sg.Add(a1);
             // a2 is pinned against the computed maxAdj2, not a constant, so the limit changes
             // whenever the shape is resized.
-            var a2 = guides.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0d, adj2, maxAdj2));
+            var a2 = guides.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, maxAdj2));
             sg.Add(a2);
             var dx1 = guides.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, (ushort)0xffed, a2, SHAPE_GUIDE_ADJUSTMENT));
             sg.Add(dx1);
@@ -416,28 +416,28 @@ namespace GrapeCity.Spreadsheet.Drawing {
         static void ApplyFourHandleGeometry(ShapeProperties shape) {
             var guides = shape._shapeGuideStorage;
             var adjvs = shape._adjustValues;
-            var adj1 = guides.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 25000d));
+            var adj1 = guides.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 25000d));
             adjvs.Add(adj1);
-            var adj2 = guides.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, 25000d));
+            var adj2 = guides.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 25000d));
             adjvs.Add(adj2);
-            var adj3 = guides.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Val, 25000d));
+            var adj3 = guides.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 25000d));
             adjvs.Add(adj3);
-            var adj4 = guides.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Val, 64977d));
+            var adj4 = guides.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, 64977d));
             adjvs.Add(adj4);
             var sg = shape._shapeGuides;
             var maxAdj2 = guides.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)0xfffd, (ushort)0xffed));
             sg.Add(maxAdj2);
-            var a2 = guides.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0d, adj2, maxAdj2));
+            var a2 = guides.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, maxAdj2));
             sg.Add(a2);
             // maxAdj1 is twice a2. The shaft can therefore never be taller than the head. For
             // example, with a2 at 25000, a1 may reach 50000.
             var maxAdj1 = guides.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.MultiplyDivide, a2, 2d, 1d));
             sg.Add(maxAdj1);
-            var a1 = guides.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0d, adj1, maxAdj1));
+            var a1 = guides.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, maxAdj1));
             sg.Add(a1);
             var maxAdj3 = guides.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, (ushort)0xfffe, (ushort)0xffed));
             sg.Add(maxAdj3);
-            var a3 = guides.Add(new ShapeGuide("a3", ShapeGuide.Formula.Pin, 0d, adj3, maxAdj3));
+            var a3 = guides.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0d, adj3, maxAdj3));
             sg.Add(a3);
             // q2 converts a3 back into the units of adj4 by reversing the ratio used for maxAdj3.
             var q2 = guides.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, a3, (ushort)0xffed, (ushort)0xfffe));
@@ -447,7 +447,7 @@ namespace GrapeCity.Spreadsheet.Drawing {
             // overlap.
             var maxAdj4 = guides.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0d, q2));
             sg.Add(maxAdj4);
-            var a4 = guides.Add(new ShapeGuide("a4", ShapeGuide.Formula.Pin, 0d, adj4, maxAdj4));
+            var a4 = guides.Add(new ShapeGuide("a4", ShapeGuide.Formula.pin, 0d, adj4, maxAdj4));
             sg.Add(a4);
             // dy1 sets the head half-height, scaled like a2 over SHAPE_GUIDE_ADJUSTMENT. dy2 sets
             // the shaft half-height, using a1 over 200000. Both are measured from the same centre

@@ -18,49 +18,49 @@ namespace GrapeCity.Spreadsheet.Drawing
             // Each adjust value gets its guide handle in _adjustValues in this order. The first
             // handle below drives sg1 and the second drives sg2, so swapping them would move the
             // handles onto the wrong values.
-            ushort sg1 = _sg.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 8333.0));
+            ushort sg1 = _sg.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 8333.0));
             _ad.Add(sg1);
-            ushort sg2 = _sg.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort sg2 = _sg.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT));
             _ad.Add(sg2);
 
             ref DynamicArray<UInt16> _sgs = ref a._shapeGuides;
             // sg2 is pinned first because maxAdj1 is derived from it. The first adjust value's
             // upper limit therefore shrinks or grows with the second.
-            ushort a2 = _sg.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0.0, sg2, SHAPE_GUIDE_ADJUSTMENT));
+            ushort a2 = _sg.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0.0, sg2, SHAPE_GUIDE_ADJUSTMENT));
             _sgs.Add(a2);
-            ushort q1 = _sg.Add(new ShapeGuide("q1", ShapeGuide.Formula.Sub, SHAPE_GUIDE_ADJUSTMENT, 0.0, a2));
+            ushort q1 = _sg.Add(new ShapeGuide("q1", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0.0, a2));
             _sgs.Add(q1);
-            ushort q2 = _sg.Add(new ShapeGuide("q2", ShapeGuide.Formula.Min, q1, a2));
+            ushort q2 = _sg.Add(new ShapeGuide("q2", ShapeGuide.Formula.min, q1, a2));
             _sgs.Add(q2);
-            ushort q3 = _sg.Add(new ShapeGuide("q3", ShapeGuide.Formula.Prod, q2, 1.0, 2.0));
+            ushort q3 = _sg.Add(new ShapeGuide("q3", ShapeGuide.Formula.MultiplyDivide, q2, 1.0, 2.0));
             _sgs.Add(q3);
             // a1 is pinned against maxAdj1, which is computed just above, so maxAdj1 must exist
             // before a1 is added.
-            ushort maxAdj1 = _sg.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.Prod, q3, (UInt16.MaxValue - 2), (UInt16.MaxValue - 18)));
+            ushort maxAdj1 = _sg.Add(new ShapeGuide("maxAdj1", ShapeGuide.Formula.MultiplyDivide, q3, (UInt16.MaxValue - 2), (UInt16.MaxValue - 18)));
             _sgs.Add(maxAdj1);
-            ushort a1 = _sg.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0.0, sg1, maxAdj1));
+            ushort a1 = _sg.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, sg1, maxAdj1));
             _sgs.Add(a1);
-            ushort y1 = _sg.Add(new ShapeGuide("y1", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 18), a1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y1 = _sg.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 18), a1, SHAPE_GUIDE_ADJUSTMENT));
             _sgs.Add(y1);
-            ushort y3 = _sg.Add(new ShapeGuide("y3", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 2), a2, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y3 = _sg.Add(new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 2), a2, SHAPE_GUIDE_ADJUSTMENT));
             _sgs.Add(y3);
             // y2 depends on y3 and y1, so both must already be in the storage when this guide is
             // added.
-            ushort y2 = _sg.Add(new ShapeGuide("y2", ShapeGuide.Formula.Sub, y3, 0.0, y1));
+            ushort y2 = _sg.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, y3, 0.0, y1));
             _sgs.Add(y2);
-            ushort y4 = _sg.Add(new ShapeGuide("y4", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), 0.0, y1));
+            ushort y4 = _sg.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), 0.0, y1));
             _sgs.Add(y4);
-            ushort dx1 = _sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.Cos, (UInt16.MaxValue - 25), 2700000));
+            ushort dx1 = _sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.cos, (UInt16.MaxValue - 25), 2700000));
             _sgs.Add(dx1);
-            ushort dy1 = _sg.Add(new ShapeGuide("dy1", ShapeGuide.Formula.Sin, y1, 2700000));
+            ushort dy1 = _sg.Add(new ShapeGuide("dy1", ShapeGuide.Formula.sin, y1, 2700000));
             _sgs.Add(dy1);
             // ir, it and ib feed the text rectangle below. Moving them after _textRect is set
             // would leave it pointing at handles that do not exist yet.
-            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 3), dx1, 0.0));
+            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 3), dx1, 0.0));
             _sgs.Add(ir);
-            ushort it = _sg.Add(new ShapeGuide("it", ShapeGuide.Formula.Sub, y1, 0.0, dy1));
+            ushort it = _sg.Add(new ShapeGuide("it", ShapeGuide.Formula.AddSubtract, y1, 0.0, dy1));
             _sgs.Add(it);
-            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), dy1, y1));
+            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), dy1, y1));
             _sgs.Add(ib);
 
             ref DynamicArray<AdjustHandle> _ah = ref a._adjustHandles;
@@ -115,29 +115,29 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref ShapeGuideStorage _sg = ref a._shapeGuideStorage;
             ref DynamicArray<UInt16> _ad = ref a._adjustValues;
-            ushort sg1 = _sg.Add(new ShapeGuide("adj", ShapeGuide.Formula.Val, 8333.0));
+            ushort sg1 = _sg.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 8333.0));
             _ad.Add(sg1);
 
             ref DynamicArray<UInt16> _sgs = ref a._shapeGuides;
             // The upper limit for the adjust value is derived here and has to be added before the
             // pin that uses it.
-            ushort maxAdj = _sg.Add(new ShapeGuide("maxAdj", ShapeGuide.Formula.Prod, BLOCK_ARC_SIZE_ADJUSTMENT, (UInt16.MaxValue - 2), (UInt16.MaxValue - 18)));
+            ushort maxAdj = _sg.Add(new ShapeGuide("maxAdj", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, (UInt16.MaxValue - 2), (UInt16.MaxValue - 18)));
             _sgs.Add(maxAdj);
-            ushort a1 = _sg.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0.0, sg1, maxAdj));
+            ushort a1 = _sg.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0.0, sg1, maxAdj));
             _sgs.Add(a1);
-            ushort y1 = _sg.Add(new ShapeGuide("y1", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 18), a1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y1 = _sg.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 18), a1, SHAPE_GUIDE_ADJUSTMENT));
             _sgs.Add(y1);
-            ushort y2 = _sg.Add(new ShapeGuide("y2", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), 0.0, y1));
+            ushort y2 = _sg.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), 0.0, y1));
             _sgs.Add(y2);
-            ushort dx1 = _sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.Cos, (UInt16.MaxValue - 1), 2700000));
+            ushort dx1 = _sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.cos, (UInt16.MaxValue - 1), 2700000));
             _sgs.Add(dx1);
-            ushort dy1 = _sg.Add(new ShapeGuide("dy1", ShapeGuide.Formula.Sin, y1, 2700000));
+            ushort dy1 = _sg.Add(new ShapeGuide("dy1", ShapeGuide.Formula.sin, y1, 2700000));
             _sgs.Add(dy1);
-            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 3), dx1, 0.0));
+            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 3), dx1, 0.0));
             _sgs.Add(ir);
-            ushort it = _sg.Add(new ShapeGuide("it", ShapeGuide.Formula.Sub, y1, 0.0, dy1));
+            ushort it = _sg.Add(new ShapeGuide("it", ShapeGuide.Formula.AddSubtract, y1, 0.0, dy1));
             _sgs.Add(it);
-            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), dy1, y1));
+            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), dy1, y1));
             _sgs.Add(ib);
 
             ref DynamicArray<AdjustHandle> _ah = ref a._adjustHandles;
@@ -180,22 +180,22 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref ShapeGuideStorage _sg = ref a._shapeGuideStorage;
             ref DynamicArray<UInt16> _ad = ref a._adjustValues;
-            ushort sg1 = _sg.Add(new ShapeGuide("adj", ShapeGuide.Formula.Val, 16667.0));
+            ushort sg1 = _sg.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 16667.0));
             _ad.Add(sg1);
 
             ref DynamicArray<UInt16> _sgs = ref a._shapeGuides;
-            ushort hc = _sg.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0.0, sg1, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort hc = _sg.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0.0, sg1, BLOCK_ARC_SIZE_ADJUSTMENT));
             _sgs.Add(hc);
-            ushort dx1 = _sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 18), hc, SHAPE_GUIDE_ADJUSTMENT));
+            ushort dx1 = _sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 18), hc, SHAPE_GUIDE_ADJUSTMENT));
             _sgs.Add(dx1);
-            ushort x1 = _sg.Add(new ShapeGuide("x1", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 5), 0.0, dx1));
+            ushort x1 = _sg.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 5), 0.0, dx1));
             _sgs.Add(x1);
             // idx scales dx1 by 29289 over SHAPE_GUIDE_ADJUSTMENT, and the right text edge is
             // pulled in by that amount. Set idx to 0 and the text rectangle runs up to the outer
             // edge.
-            ushort idx = _sg.Add(new ShapeGuide("idx", ShapeGuide.Formula.Prod, dx1, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
+            ushort idx = _sg.Add(new ShapeGuide("idx", ShapeGuide.Formula.MultiplyDivide, dx1, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
             _sgs.Add(idx);
-            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 5), 0.0, idx));
+            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 5), 0.0, idx));
             _sgs.Add(ir);
 
             ref DynamicArray<AdjustHandle> _ah = ref a._adjustHandles;
@@ -230,39 +230,39 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref ShapeGuideStorage _sg = ref a._shapeGuideStorage;
             ref DynamicArray<UInt16> _ad = ref a._adjustValues;
-            ushort adj1 = _sg.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 16667.0));
+            ushort adj1 = _sg.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 16667.0));
             _ad.Add(adj1);
-            ushort adj2 = _sg.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, 0.0));
+            ushort adj2 = _sg.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 0.0));
             _ad.Add(adj2);
 
             ref DynamicArray<UInt16> _g = ref a._shapeGuides;
-            ushort a1 = _sg.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0.0, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort a1 = _sg.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
             _g.Add(a1);
-            ushort a2 = _sg.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0.0, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort a2 = _sg.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0.0, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
             _g.Add(a2);
-            ushort x1 = _sg.Add(new ShapeGuide("x1", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 18), a1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x1 = _sg.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 18), a1, SHAPE_GUIDE_ADJUSTMENT));
             _g.Add(x1);
-            ushort y1 = _sg.Add(new ShapeGuide("y1", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), 0.0, x1));
+            ushort y1 = _sg.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), 0.0, x1));
             _g.Add(y1);
-            ushort ra = _sg.Add(new ShapeGuide("a", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 18), a2, SHAPE_GUIDE_ADJUSTMENT));
+            ushort ra = _sg.Add(new ShapeGuide("a", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 18), a2, SHAPE_GUIDE_ADJUSTMENT));
             _g.Add(ra);
-            ushort x2 = _sg.Add(new ShapeGuide("x2", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 5), 0.0, ra));
+            ushort x2 = _sg.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 5), 0.0, ra));
             _g.Add(x2);
-            ushort y2 = _sg.Add(new ShapeGuide("y2", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), 0.0, ra));
+            ushort y2 = _sg.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), 0.0, ra));
             _g.Add(y2);
-            ushort dx1 = _sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.Prod, x1, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
+            ushort dx1 = _sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, x1, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
             _g.Add(dx1);
-            ushort dx2 = _sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.Prod, ra, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
+            ushort dx2 = _sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, ra, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
             _g.Add(dx2);
             // d is the difference between the two insets. dx picks one of dx1 or dx2 depending on
             // d, so the text inset follows whichever arc is chosen.
-            ushort d = _sg.Add(new ShapeGuide("d", ShapeGuide.Formula.Sub, dx1, 0.0, dx2));
+            ushort d = _sg.Add(new ShapeGuide("d", ShapeGuide.Formula.AddSubtract, dx1, 0.0, dx2));
             _g.Add(d);
             ushort dx = _sg.Add(new ShapeGuide("dx", ShapeGuide.Formula.IfElse, d, dx1, dx2));
             _g.Add(dx);
-            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 5), 0.0, dx));
+            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 5), 0.0, dx));
             _g.Add(ir);
-            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), 0.0, dx));
+            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), 0.0, dx));
             _g.Add(ib);
 
             ref DynamicArray<AdjustHandle> _ah = ref a._adjustHandles;
@@ -303,39 +303,39 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref ShapeGuideStorage _sg = ref a._shapeGuideStorage;
             ref DynamicArray<UInt16> _ad = ref a._adjustValues;
-            ushort adj1 = _sg.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 16667.0));
+            ushort adj1 = _sg.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 16667.0));
             _ad.Add(adj1);
-            ushort adj2 = _sg.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, 0.0));
+            ushort adj2 = _sg.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 0.0));
             _ad.Add(adj2);
 
             ref DynamicArray<UInt16> _g = ref a._shapeGuides;
-            ushort a1 = _sg.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0.0, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort a1 = _sg.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
             _g.Add(a1);
-            ushort a2 = _sg.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0.0, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort a2 = _sg.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0.0, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
             _g.Add(a2);
-            ushort tx1 = _sg.Add(new ShapeGuide("tx1", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 18), a1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort tx1 = _sg.Add(new ShapeGuide("tx1", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 18), a1, SHAPE_GUIDE_ADJUSTMENT));
             _g.Add(tx1);
-            ushort tx2 = _sg.Add(new ShapeGuide("tx2", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 5), 0.0, tx1));
+            ushort tx2 = _sg.Add(new ShapeGuide("tx2", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 5), 0.0, tx1));
             _g.Add(tx2);
-            ushort bx1 = _sg.Add(new ShapeGuide("bx1", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 18), a2, SHAPE_GUIDE_ADJUSTMENT));
+            ushort bx1 = _sg.Add(new ShapeGuide("bx1", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 18), a2, SHAPE_GUIDE_ADJUSTMENT));
             _g.Add(bx1);
-            ushort bx2 = _sg.Add(new ShapeGuide("bx2", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 5), 0.0, bx1));
+            ushort bx2 = _sg.Add(new ShapeGuide("bx2", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 5), 0.0, bx1));
             _g.Add(bx2);
-            ushort by1 = _sg.Add(new ShapeGuide("by1", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), 0.0, bx1));
+            ushort by1 = _sg.Add(new ShapeGuide("by1", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), 0.0, bx1));
             _g.Add(by1);
             // d compares tx1 with bx1. il then selects tdx or bdx from it, and ir mirrors il from
             // the right edge.
-            ushort d = _sg.Add(new ShapeGuide("d", ShapeGuide.Formula.Sub, tx1, 0.0, bx1));
+            ushort d = _sg.Add(new ShapeGuide("d", ShapeGuide.Formula.AddSubtract, tx1, 0.0, bx1));
             _g.Add(d);
-            ushort tdx = _sg.Add(new ShapeGuide("tdx", ShapeGuide.Formula.Prod, tx1, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
+            ushort tdx = _sg.Add(new ShapeGuide("tdx", ShapeGuide.Formula.MultiplyDivide, tx1, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
             _g.Add(tdx);
-            ushort bdx = _sg.Add(new ShapeGuide("bdx", ShapeGuide.Formula.Prod, bx1, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
+            ushort bdx = _sg.Add(new ShapeGuide("bdx", ShapeGuide.Formula.MultiplyDivide, bx1, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
             _g.Add(bdx);
             ushort il = _sg.Add(new ShapeGuide("il", ShapeGuide.Formula.IfElse, d, tdx, bdx));
             _g.Add(il);
-            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 5), 0.0, il));
+            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 5), 0.0, il));
             _g.Add(ir);
-            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), 0.0, bdx));
+            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), 0.0, bdx));
             _g.Add(ib);
 
             ref DynamicArray<AdjustHandle> _ah = ref a._adjustHandles;
@@ -376,25 +376,25 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref ShapeGuideStorage _sg = ref a._shapeGuideStorage;
             ref DynamicArray<UInt16> _ad = ref a._adjustValues;
-            ushort adj1 = _sg.Add(new ShapeGuide("adj", ShapeGuide.Formula.Val, 16667.0));
+            ushort adj1 = _sg.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 16667.0));
             _ad.Add(adj1);
 
             ref DynamicArray<UInt16> _sgs = ref a._shapeGuides;
-            ushort a1 = _sg.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0.0, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
+            ushort a1 = _sg.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0.0, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
             _sgs.Add(a1);
-            ushort x1 = _sg.Add(new ShapeGuide("x1", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 18), a1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x1 = _sg.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 18), a1, SHAPE_GUIDE_ADJUSTMENT));
             _sgs.Add(x1);
-            ushort x2 = _sg.Add(new ShapeGuide("x2", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 5), 0.0, x1));
+            ushort x2 = _sg.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 5), 0.0, x1));
             _sgs.Add(x2);
-            ushort y2 = _sg.Add(new ShapeGuide("y2", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), 0.0, x1));
+            ushort y2 = _sg.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), 0.0, x1));
             _sgs.Add(y2);
             // il insets the text by x1 times 29289 over SHAPE_GUIDE_ADJUSTMENT on every side, as
             // used below for left, top, right and bottom.
-            ushort il = _sg.Add(new ShapeGuide("il", ShapeGuide.Formula.Prod, x1, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
+            ushort il = _sg.Add(new ShapeGuide("il", ShapeGuide.Formula.MultiplyDivide, x1, 29289.0, SHAPE_GUIDE_ADJUSTMENT));
             _sgs.Add(il);
-            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 5), 0.0, il));
+            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 5), 0.0, il));
             _sgs.Add(ir);
-            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.Sub, (UInt16.MaxValue - 6), 0.0, il));
+            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, (UInt16.MaxValue - 6), 0.0, il));
             _sgs.Add(ib);
 
             ref DynamicArray<AdjustHandle> _ah = ref a._adjustHandles;
@@ -434,11 +434,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref DynamicArray<UInt16> _sgs = ref a._shapeGuides;
             // Each inset is a fixed fraction of its base value. For example, a base of 1200 gives
             // it = 1200 * 7 / 12 = 700 and ib = 1200 * 11 / 12 = 1100.
-            ushort it = _sg.Add(new ShapeGuide("it", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 2), 7.0, 12.0));
+            ushort it = _sg.Add(new ShapeGuide("it", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 2), 7.0, 12.0));
             _sgs.Add(it);
-            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 1), 7.0, 12.0));
+            ushort ir = _sg.Add(new ShapeGuide("ir", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 1), 7.0, 12.0));
             _sgs.Add(ir);
-            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.Prod, (UInt16.MaxValue - 2), 11.0, 12.0));
+            ushort ib = _sg.Add(new ShapeGuide("ib", ShapeGuide.Formula.MultiplyDivide, (UInt16.MaxValue - 2), 11.0, 12.0));
             _sgs.Add(ib);
 
             ref DynamicArray<ConnectionSite> _cs = ref a._connectionSites;

@@ -15,61 +15,61 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
 		ref DynamicArray<ushort> adjustValues = ref properties._adjustValues;
 		// The default adjust value is also the upper bound of the Pin below, so the shape starts
 		// at one end of its range.
-		ushort adj = shapeGuideStorage.Add(new ShapeGuide("adj", ShapeGuide.Formula.Val, 4653d));
+		ushort adj = shapeGuideStorage.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 4653d));
 		adjustValues.Add(adj);
 		ref DynamicArray<ushort> shapeGuides = ref properties._shapeGuides;
 		// The guide clamps adj into the range from -4653 to 4653, so a stored value of 6000
 		// evaluates as 4653. The drag handle below uses the same bounds, and the two must stay
 		// equal.
-		ushort a = shapeGuideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, -4653d, adj, 4653d));
+		ushort a = shapeGuideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, -4653d, adj, 4653d));
 		shapeGuides.Add(a);
 		// The divisor here is 21699 while its neighbours use 21600. It is kept as it stands,
 		// because changing it moves this point.
-		ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MulDiv, (ushort)65534, 4969d, 21699d));
+		ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 4969d, 21699d));
 		shapeGuides.Add(x1);
-		ushort x2 = shapeGuideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MulDiv, (ushort)65534, 6215d, 21600d));
+		ushort x2 = shapeGuideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 6215d, 21600d));
 		shapeGuides.Add(x2);
-		ushort x3 = shapeGuideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MulDiv, (ushort)65534, 13135d, 21600d));
+		ushort x3 = shapeGuideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 13135d, 21600d));
 		shapeGuides.Add(x3);
-		ushort x4 = shapeGuideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.MulDiv, (ushort)65534, 16640d, 21600d));
+		ushort x4 = shapeGuideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 16640d, 21600d));
 		shapeGuides.Add(x4);
-		ushort y1 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MulDiv, (ushort)65533, 7570d, 21600d));
+		ushort y1 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 7570d, 21600d));
 		shapeGuides.Add(y1);
-		ushort y3 = shapeGuideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.MulDiv, (ushort)65533, 16515d, 21600d));
+		ushort y3 = shapeGuideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 16515d, 21600d));
 		shapeGuides.Add(y3);
 		// dy2 scales with the clamped value a, not with raw adj, so an out-of-range adjust value
 		// cannot push y2 or y4 past the pinned extent.
-		ushort dy2 = shapeGuideStorage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.MulDiv, (ushort)65533, a, SHAPE_GUIDE_ADJUSTMENT));
+		ushort dy2 = shapeGuideStorage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, a, SHAPE_GUIDE_ADJUSTMENT));
 		shapeGuides.Add(dy2);
 		// y2 and y4 take dy2 in opposite slots, so they sit at equal offsets on either side of y3.
 		// When a is 0, both equal y3.
-		ushort y2 = shapeGuideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.Sub, y3, 0d, dy2));
+		ushort y2 = shapeGuideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, y3, 0d, dy2));
 		shapeGuides.Add(y2);
-		ushort y4 = shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.Sub, y3, dy2, 0d));
+		ushort y4 = shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, y3, dy2, 0d));
 		shapeGuides.Add(y4);
 		// dy3 also comes from the signed value a. It flips direction along with dy2 when a changes
 		// sign.
-		ushort dy3 = shapeGuideStorage.Add(new ShapeGuide("dy3", ShapeGuide.Formula.MulDiv, (ushort)65533, a, BLOCK_ARC_SIZE_ADJUSTMENT));
+		ushort dy3 = shapeGuideStorage.Add(new ShapeGuide("dy3", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, a, BLOCK_ARC_SIZE_ADJUSTMENT));
 		shapeGuides.Add(dy3);
-		ushort y5 = shapeGuideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula.Sub, y4, dy3, 0d));
+		ushort y5 = shapeGuideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula.AddSubtract, y4, dy3, 0d));
 		shapeGuides.Add(y5);
-		ushort idx = shapeGuideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.Cos, (ushort)65510, 2700000d));
+		ushort idx = shapeGuideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.cos, (ushort)65510, 2700000d));
 		shapeGuides.Add(idx);
-		ushort idy = shapeGuideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.Sin, (ushort)65501, 2700000d));
+		ushort idy = shapeGuideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, (ushort)65501, 2700000d));
 		shapeGuides.Add(idy);
-		ushort il = shapeGuideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.Sub, (ushort)65527, 0d, idx));
+		ushort il = shapeGuideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, (ushort)65527, 0d, idx));
 		shapeGuides.Add(il);
-		ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.Sub, (ushort)65527, idx, 0d));
+		ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (ushort)65527, idx, 0d));
 		shapeGuides.Add(ir);
-		ushort it = shapeGuideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.Sub, (ushort)65528, 0d, idy));
+		ushort it = shapeGuideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.AddSubtract, (ushort)65528, 0d, idy));
 		shapeGuides.Add(it);
-		ushort ib = shapeGuideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.Sub, (ushort)65528, idy, 0d));
+		ushort ib = shapeGuideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, (ushort)65528, idy, 0d));
 		shapeGuides.Add(ib);
 		// wR and hR share the ratio 1125/21600, so both radii scale together with their own base
 		// values.
-		ushort wR = shapeGuideStorage.Add(new ShapeGuide("wR", ShapeGuide.Formula.MulDiv, (ushort)65534, 1125d, 21600d));
+		ushort wR = shapeGuideStorage.Add(new ShapeGuide("wR", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 1125d, 21600d));
 		shapeGuides.Add(wR);
-		ushort hR = shapeGuideStorage.Add(new ShapeGuide("hR", ShapeGuide.Formula.MulDiv, (ushort)65533, 1125d, 21600d));
+		ushort hR = shapeGuideStorage.Add(new ShapeGuide("hR", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 1125d, 21600d));
 		shapeGuides.Add(hR);
 		ref DynamicArray<AdjustHandle> adjustHandles = ref properties._adjustHandles;
 		// The handle moves only adj and reports its position at y4, which depends on adj through
@@ -127,22 +127,22 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
 	{
 		ref ShapeGuideStorage shapeGuideStorage = ref properties._shapeGuideStorage;
 		ref DynamicArray<ushort> adjustValues = ref properties._adjustValues;
-		ushort adj = shapeGuideStorage.Add(new ShapeGuide("adj", ShapeGuide.Formula.Val, 16667d));
+		ushort adj = shapeGuideStorage.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 16667d));
 		adjustValues.Add(adj);
 		ref DynamicArray<ushort> shapeGuides = ref properties._shapeGuides;
 		// The guide clamps adj from 0 to BLOCK_ARC_SIZE_ADJUSTMENT. The handle below uses the same
 		// constant as its limit.
-		ushort a = shapeGuideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
+		ushort a = shapeGuideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
 		shapeGuides.Add(a);
-		ushort dx1 = shapeGuideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MulDiv, (ushort)65517, a, SHAPE_GUIDE_ADJUSTMENT));
+		ushort dx1 = shapeGuideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a, SHAPE_GUIDE_ADJUSTMENT));
 		shapeGuides.Add(dx1);
-		ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.Sub, (ushort)65530, 0d, dx1));
+		ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, dx1));
 		shapeGuides.Add(x1);
 		// it is half of dx1. For example, when dx1 is 400, the text top sits at 200.
-		ushort it = shapeGuideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.MulDiv, dx1, 1d, 2d));
+		ushort it = shapeGuideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.MultiplyDivide, dx1, 1d, 2d));
 		shapeGuides.Add(it);
 		// AddDiv places ir halfway between x1 and the edge guide it is paired with.
-		ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddDiv, x1, (ushort)65530, 2d));
+		ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddDivide, x1, (ushort)65530, 2d));
 		shapeGuides.Add(ir);
 		ref DynamicArray<AdjustHandle> adjustHandles = ref properties._adjustHandles;
 		adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, x1, (ushort)65531, true));
@@ -169,43 +169,43 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
 	{
 		ref ShapeGuideStorage shapeGuideStorage = ref properties._shapeGuideStorage;
 		ref DynamicArray<ushort> adjustValues = ref properties._adjustValues;
-		ushort adj1 = shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 0d));
+		ushort adj1 = shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 0d));
 		adjustValues.Add(adj1);
-		ushort adj2 = shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, 16667d));
+		ushort adj2 = shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 16667d));
 		adjustValues.Add(adj2);
 		ref DynamicArray<ushort> shapeGuides = ref properties._shapeGuides;
 		// The two adjust values are pinned independently, so either one can reach its maximum
 		// regardless of the other.
-		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0d, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
+		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
 		shapeGuides.Add(a1);
-		ushort a2 = shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0d, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
+		ushort a2 = shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
 		shapeGuides.Add(a2);
-		ushort lx1 = shapeGuideStorage.Add(new ShapeGuide("lx1", ShapeGuide.Formula.MulDiv, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
+		ushort lx1 = shapeGuideStorage.Add(new ShapeGuide("lx1", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
 		shapeGuides.Add(lx1);
-		ushort lx2 = shapeGuideStorage.Add(new ShapeGuide("lx2", ShapeGuide.Formula.Sub, (ushort)65530, 0d, lx1));
+		ushort lx2 = shapeGuideStorage.Add(new ShapeGuide("lx2", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, lx1));
 		shapeGuides.Add(lx2);
-		ushort ly1 = shapeGuideStorage.Add(new ShapeGuide("ly1", ShapeGuide.Formula.Sub, (ushort)65529, 0d, lx1));
+		ushort ly1 = shapeGuideStorage.Add(new ShapeGuide("ly1", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, lx1));
 		shapeGuides.Add(ly1);
-		ushort rx1 = shapeGuideStorage.Add(new ShapeGuide("rx1", ShapeGuide.Formula.MulDiv, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
+		ushort rx1 = shapeGuideStorage.Add(new ShapeGuide("rx1", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
 		shapeGuides.Add(rx1);
-		ushort rx2 = shapeGuideStorage.Add(new ShapeGuide("rx2", ShapeGuide.Formula.Sub, (ushort)65530, 0d, rx1));
+		ushort rx2 = shapeGuideStorage.Add(new ShapeGuide("rx2", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, rx1));
 		shapeGuides.Add(rx2);
-		ushort ry1 = shapeGuideStorage.Add(new ShapeGuide("ry1", ShapeGuide.Formula.Sub, (ushort)65529, 0d, rx1));
+		ushort ry1 = shapeGuideStorage.Add(new ShapeGuide("ry1", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, rx1));
 		shapeGuides.Add(ry1);
 		// d compares lx1 with rx1, and IfElse then picks one of the two. The text inset therefore
 		// follows whichever choice d selects, so moving either handle can shift the text
 		// rectangle.
-		ushort d = shapeGuideStorage.Add(new ShapeGuide("d", ShapeGuide.Formula.Sub, lx1, 0d, rx1));
+		ushort d = shapeGuideStorage.Add(new ShapeGuide("d", ShapeGuide.Formula.AddSubtract, lx1, 0d, rx1));
 		shapeGuides.Add(d);
 		ushort dx = shapeGuideStorage.Add(new ShapeGuide("dx", ShapeGuide.Formula.IfElse, d, lx1, rx1));
 		shapeGuides.Add(dx);
 		// The inset is half of the chosen value dx. The same il is used for both the left and top
 		// of the text rectangle.
-		ushort il = shapeGuideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.MulDiv, dx, 1d, 2d));
+		ushort il = shapeGuideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.MultiplyDivide, dx, 1d, 2d));
 		shapeGuides.Add(il);
-		ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.Sub, (ushort)65530, 0d, il));
+		ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, il));
 		shapeGuides.Add(ir);
-		ushort ib = shapeGuideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.Sub, (ushort)65529, 0d, il));
+		ushort ib = shapeGuideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, il));
 		shapeGuides.Add(ib);
 		ref DynamicArray<AdjustHandle> adjustHandles = ref properties._adjustHandles;
 		adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, lx1, (ushort)65531, true));
@@ -238,39 +238,39 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
 	{
 		ref ShapeGuideStorage shapeGuideStorage = ref properties._shapeGuideStorage;
 		ref DynamicArray<ushort> adjustValues = ref properties._adjustValues;
-		ushort adj1 = shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 16667d));
+		ushort adj1 = shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 16667d));
 		adjustValues.Add(adj1);
-		ushort adj2 = shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, 0d));
+		ushort adj2 = shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 0d));
 		adjustValues.Add(adj2);
 		ref DynamicArray<ushort> shapeGuides = ref properties._shapeGuides;
-		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0d, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
+		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
 		shapeGuides.Add(a1);
-		ushort a2 = shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0d, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
+		ushort a2 = shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
 		shapeGuides.Add(a2);
-		ushort tx1 = shapeGuideStorage.Add(new ShapeGuide("tx1", ShapeGuide.Formula.MulDiv, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
+		ushort tx1 = shapeGuideStorage.Add(new ShapeGuide("tx1", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
 		shapeGuides.Add(tx1);
-		ushort tx2 = shapeGuideStorage.Add(new ShapeGuide("tx2", ShapeGuide.Formula.Sub, (ushort)65530, 0d, tx1));
+		ushort tx2 = shapeGuideStorage.Add(new ShapeGuide("tx2", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, tx1));
 		shapeGuides.Add(tx2);
-		ushort bx1 = shapeGuideStorage.Add(new ShapeGuide("bx1", ShapeGuide.Formula.MulDiv, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
+		ushort bx1 = shapeGuideStorage.Add(new ShapeGuide("bx1", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
 		shapeGuides.Add(bx1);
-		ushort bx2 = shapeGuideStorage.Add(new ShapeGuide("bx2", ShapeGuide.Formula.Sub, (ushort)65530, 0d, bx1));
+		ushort bx2 = shapeGuideStorage.Add(new ShapeGuide("bx2", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, bx1));
 		shapeGuides.Add(bx2);
-		ushort by1 = shapeGuideStorage.Add(new ShapeGuide("by1", ShapeGuide.Formula.Sub, (ushort)65529, 0d, bx1));
+		ushort by1 = shapeGuideStorage.Add(new ShapeGuide("by1", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, bx1));
 		shapeGuides.Add(by1);
 		// As in the method above, d and IfElse choose between tx1 and bx1 for the side insets. The
 		// top inset, however, always follows tx1 alone.
-		ushort d = shapeGuideStorage.Add(new ShapeGuide("d", ShapeGuide.Formula.Sub, tx1, 0d, bx1));
+		ushort d = shapeGuideStorage.Add(new ShapeGuide("d", ShapeGuide.Formula.AddSubtract, tx1, 0d, bx1));
 		shapeGuides.Add(d);
 		ushort dx = shapeGuideStorage.Add(new ShapeGuide("dx", ShapeGuide.Formula.IfElse, d, tx1, bx1));
 		shapeGuides.Add(dx);
-		ushort il = shapeGuideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.MulDiv, dx, 1d, 2d));
+		ushort il = shapeGuideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.MultiplyDivide, dx, 1d, 2d));
 		shapeGuides.Add(il);
-		ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.Sub, (ushort)65530, 0d, il));
+		ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, il));
 		shapeGuides.Add(ir);
-		ushort it = shapeGuideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.MulDiv, tx1, 1d, 2d));
+		ushort it = shapeGuideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.MultiplyDivide, tx1, 1d, 2d));
 		shapeGuides.Add(it);
 		// ib lies halfway between by1 and the bottom edge.
-		ushort ib = shapeGuideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddDiv, by1, (ushort)65529, 2d));
+		ushort ib = shapeGuideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddDivide, by1, (ushort)65529, 2d));
 		shapeGuides.Add(ib);
 		ref DynamicArray<AdjustHandle> adjustHandles = ref properties._adjustHandles;
 		adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, tx2, (ushort)65531, true));
@@ -301,26 +301,26 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
 	{
 		ref ShapeGuideStorage shapeGuideStorage = ref properties._shapeGuideStorage;
 		ref DynamicArray<ushort> adjustValues = ref properties._adjustValues;
-		ushort adj1 = shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 16667d));
+		ushort adj1 = shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 16667d));
 		adjustValues.Add(adj1);
-		ushort adj2 = shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, 16667d));
+		ushort adj2 = shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 16667d));
 		adjustValues.Add(adj2);
 		ref DynamicArray<ushort> shapeGuides = ref properties._shapeGuides;
-		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0d, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
+		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1, BLOCK_ARC_SIZE_ADJUSTMENT));
 		shapeGuides.Add(a1);
-		ushort a2 = shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.Pin, 0d, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
+		ushort a2 = shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, BLOCK_ARC_SIZE_ADJUSTMENT));
 		shapeGuides.Add(a2);
-		ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MulDiv, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
+		ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a1, SHAPE_GUIDE_ADJUSTMENT));
 		shapeGuides.Add(x1);
-		ushort dx2 = shapeGuideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MulDiv, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
+		ushort dx2 = shapeGuideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
 		shapeGuides.Add(dx2);
-		ushort x2 = shapeGuideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.Sub, (ushort)65530, 0d, dx2));
+		ushort x2 = shapeGuideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, dx2));
 		shapeGuides.Add(x2);
 		// il scales x1 by 29289 over SHAPE_GUIDE_ADJUSTMENT, which pulls the text inset in from
 		// the arc's extent.
-		ushort il = shapeGuideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.MulDiv, x1, 29289d, SHAPE_GUIDE_ADJUSTMENT));
+		ushort il = shapeGuideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.MultiplyDivide, x1, 29289d, SHAPE_GUIDE_ADJUSTMENT));
 		shapeGuides.Add(il);
-		ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddDiv, x2, (ushort)65530, 2d));
+		ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddDivide, x2, (ushort)65530, 2d));
 		shapeGuides.Add(ir);
 		ref DynamicArray<AdjustHandle> adjustHandles = ref properties._adjustHandles;
 		adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, x1, (ushort)65531, true));
@@ -353,14 +353,14 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
 		ref DynamicArray<ushort> shapeGuides = ref properties._shapeGuides;
 		// md combines the two base values through Mod, and dx is one twentieth of md. For example,
 		// an md of 2000 gives a dx of 100.
-		ushort md = shapeGuideStorage.Add(new ShapeGuide("md", ShapeGuide.Formula.Mod, (ushort)65534, (ushort)65533, 0d));
+		ushort md = shapeGuideStorage.Add(new ShapeGuide("md", ShapeGuide.Formula.mod, (ushort)65534, (ushort)65533, 0d));
 		shapeGuides.Add(md);
-		ushort dx = shapeGuideStorage.Add(new ShapeGuide("dx", ShapeGuide.Formula.MulDiv, 1d, md, 20d));
+		ushort dx = shapeGuideStorage.Add(new ShapeGuide("dx", ShapeGuide.Formula.MultiplyDivide, 1d, md, 20d));
 		shapeGuides.Add(dx);
 		// y1 and x1 sit dx in from the far edges, so the four squares below are all dx by dx.
-		ushort y1 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.Sub, 0d, (ushort)65529, dx));
+		ushort y1 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, 0d, (ushort)65529, dx));
 		shapeGuides.Add(y1);
-		ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.Sub, 0d, (ushort)65530, dx));
+		ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, 0d, (ushort)65530, dx));
 		shapeGuides.Add(x1);
 		ref DynamicArray<ConnectionSite> connectionSites = ref properties._connectionSites;
 		connectionSites.Add(new ConnectionSite((ushort)65522, (ushort)65532, (ushort)65531));

@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			ref var av = ref sp._adjustValues;
 			// The single adjust value, defaulting to 37500. It is stored as a guide so later
 			// formulas can refer to it by id like any other guide.
-			ushort adj = sg.Add(new ShapeGuide("adj", ShapeGuide.Formula.Value, 37500d));
+			ushort adj = sg.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 37500d));
 			av.Add(adj);
 
 			const double A = BLOCK_ARC_SIZE_ADJUSTMENT;
@@ -47,17 +47,17 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// Clamps adj into the range 0 to A. Every inner size is scaled by a, not by adj, so an
 			// out-of-range stored value cannot push the inner points past the outer ones or
 			// through the centre.
-			ushort a   = sg.Add(new ShapeGuide("a",   ShapeGuide.Formula.Pin, 0d, adj, A));
-			ushort dx1 = sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.Cosine, halfWidth, 900000d));
-			ushort dx2 = sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.Cosine, halfWidth, 1800000d));
-			ushort dx3 = sg.Add(new ShapeGuide("dx3", ShapeGuide.Formula.Cosine, halfWidth, 2700000d));
-			ushort dx4 = sg.Add(new ShapeGuide("dx4", ShapeGuide.Formula.Value, quarterWidth));
-			ushort dx5 = sg.Add(new ShapeGuide("dx5", ShapeGuide.Formula.Cosine, halfWidth, 4500000d));
-			ushort dy1 = sg.Add(new ShapeGuide("dy1", ShapeGuide.Formula.Sine, halfHeight, 4500000d));
-			ushort dy2 = sg.Add(new ShapeGuide("dy2", ShapeGuide.Formula.Sine, halfHeight, 3600000d));
-			ushort dy3 = sg.Add(new ShapeGuide("dy3", ShapeGuide.Formula.Sine, halfHeight, 2700000d));
-			ushort dy4 = sg.Add(new ShapeGuide("dy4", ShapeGuide.Formula.Value, quarterHeight));
-			ushort dy5 = sg.Add(new ShapeGuide("dy5", ShapeGuide.Formula.Sine, halfHeight, 900000d));
+			ushort a   = sg.Add(new ShapeGuide("a",   ShapeGuide.Formula.pin, 0d, adj, A));
+			ushort dx1 = sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.cos, halfWidth, 900000d));
+			ushort dx2 = sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.cos, halfWidth, 1800000d));
+			ushort dx3 = sg.Add(new ShapeGuide("dx3", ShapeGuide.Formula.cos, halfWidth, 2700000d));
+			ushort dx4 = sg.Add(new ShapeGuide("dx4", ShapeGuide.Formula.val, quarterWidth));
+			ushort dx5 = sg.Add(new ShapeGuide("dx5", ShapeGuide.Formula.cos, halfWidth, 4500000d));
+			ushort dy1 = sg.Add(new ShapeGuide("dy1", ShapeGuide.Formula.sin, halfHeight, 4500000d));
+			ushort dy2 = sg.Add(new ShapeGuide("dy2", ShapeGuide.Formula.sin, halfHeight, 3600000d));
+			ushort dy3 = sg.Add(new ShapeGuide("dy3", ShapeGuide.Formula.sin, halfHeight, 2700000d));
+			ushort dy4 = sg.Add(new ShapeGuide("dy4", ShapeGuide.Formula.val, quarterHeight));
+			ushort dy5 = sg.Add(new ShapeGuide("dy5", ShapeGuide.Formula.sin, halfHeight, 900000d));
 			// Outer points. x1 to x5 lie left of hCenter and x6 to x10 mirror them on the right.
 			// The y guides split the same way about vCenter, so each side of the outline is
 			// symmetric.
@@ -130,8 +130,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 			ushort sy12  = sg.Add(new ShapeGuide("sy12", ShapeGuide.Formula.AddSubtract, vCenter, sdy1, 0d));
 			// The text box corners come from the inner size, so the text area shrinks and grows
 			// with the adjust value.
-			ushort idx   = sg.Add(new ShapeGuide("idx",  ShapeGuide.Formula.Cosine, iwd2, 2700000d));
-			ushort idy   = sg.Add(new ShapeGuide("idy",  ShapeGuide.Formula.Sine, ihd2, 2700000d));
+			ushort idx   = sg.Add(new ShapeGuide("idx",  ShapeGuide.Formula.cos, iwd2, 2700000d));
+			ushort idy   = sg.Add(new ShapeGuide("idy",  ShapeGuide.Formula.sin, ihd2, 2700000d));
 			ushort il    = sg.Add(new ShapeGuide("il",   ShapeGuide.Formula.AddSubtract, hCenter, 0d, idx));
 			ushort it    = sg.Add(new ShapeGuide("it",   ShapeGuide.Formula.AddSubtract, vCenter, 0d, idy));
 			ushort ir    = sg.Add(new ShapeGuide("ir",   ShapeGuide.Formula.AddSubtract, hCenter, idx, 0d));

@@ -13,13 +13,13 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var adjustValues = ref properties._adjustValues;
             // Only the raw adjust value goes into adjustValues, not into guides, so a handle or
             // stored value can replace it. Every formula reads the pinned copy below instead.
-            var adj = storage.Add(new ShapeGuide("adj", ShapeGuide.Formula.Val, 37500));
+            var adj = storage.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 37500));
             adjustValues.Add(adj);
             ref var guides = ref properties._shapeGuides;
             // Pins adj to the range 0 to BLOCK_ARC_SIZE_ADJUSTMENT. An out-of-range stored or
             // dragged value therefore cannot push the inner points outside the outline or through
             // the centre.
-            var limitedAdj = storage.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var limitedAdj = storage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
             guides.Add(limitedAdj);
             // dx1 to dx7 are outer offsets along x that do not depend on the adjust value, so the
             // outer tips stay put while the handle moves. dx4 alone uses Cos, with the same angle
@@ -30,7 +30,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(dx2);
             var dx3 = storage.Add(new ShapeGuide("dx3", ShapeGuide.Formula.MultiplyDivide, 65510, 83147, SHAPE_GUIDE_ADJUSTMENT));
             guides.Add(dx3);
-            var dx4 = storage.Add(new ShapeGuide("dx4", ShapeGuide.Formula.Cos, 65510, 2700000));
+            var dx4 = storage.Add(new ShapeGuide("dx4", ShapeGuide.Formula.cos, 65510, 2700000));
             guides.Add(dx4);
             var dx5 = storage.Add(new ShapeGuide("dx5", ShapeGuide.Formula.MultiplyDivide, 65510, 55557, SHAPE_GUIDE_ADJUSTMENT));
             guides.Add(dx5);
@@ -46,7 +46,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(dy2);
             var dy3 = storage.Add(new ShapeGuide("dy3", ShapeGuide.Formula.MultiplyDivide, 65501, 83147, SHAPE_GUIDE_ADJUSTMENT));
             guides.Add(dy3);
-            var dy4 = storage.Add(new ShapeGuide("dy4", ShapeGuide.Formula.Sin, 65501, 2700000));
+            var dy4 = storage.Add(new ShapeGuide("dy4", ShapeGuide.Formula.sin, 65501, 2700000));
             guides.Add(dy4);
             var dy5 = storage.Add(new ShapeGuide("dy5", ShapeGuide.Formula.MultiplyDivide, 65501, 55557, SHAPE_GUIDE_ADJUSTMENT));
             guides.Add(dy5);
@@ -56,63 +56,63 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(dy7);
             // x1 to x7 subtract the offsets from the 65527 guide and x8 to x14 add them back in
             // reverse order. This makes x1 and x14, x2 and x13, and so on mirror images.
-            var x1 = storage.Add(new ShapeGuide("x1", ShapeGuide.Formula.Sum, 65527, 0d, dx1));
+            var x1 = storage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, 65527, 0d, dx1));
             guides.Add(x1);
-            var x2 = storage.Add(new ShapeGuide("x2", ShapeGuide.Formula.Sum, 65527, 0d, dx2));
+            var x2 = storage.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, 65527, 0d, dx2));
             guides.Add(x2);
-            var x3 = storage.Add(new ShapeGuide("x3", ShapeGuide.Formula.Sum, 65527, 0d, dx3));
+            var x3 = storage.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, 65527, 0d, dx3));
             guides.Add(x3);
-            var x4 = storage.Add(new ShapeGuide("x4", ShapeGuide.Formula.Sum, 65527, 0d, dx4));
+            var x4 = storage.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, 65527, 0d, dx4));
             guides.Add(x4);
-            var x5 = storage.Add(new ShapeGuide("x5", ShapeGuide.Formula.Sum, 65527, 0d, dx5));
+            var x5 = storage.Add(new ShapeGuide("x5", ShapeGuide.Formula.AddSubtract, 65527, 0d, dx5));
             guides.Add(x5);
-            var x6 = storage.Add(new ShapeGuide("x6", ShapeGuide.Formula.Sum, 65527, 0d, dx6));
+            var x6 = storage.Add(new ShapeGuide("x6", ShapeGuide.Formula.AddSubtract, 65527, 0d, dx6));
             guides.Add(x6);
-            var x7 = storage.Add(new ShapeGuide("x7", ShapeGuide.Formula.Sum, 65527, 0d, dx7));
+            var x7 = storage.Add(new ShapeGuide("x7", ShapeGuide.Formula.AddSubtract, 65527, 0d, dx7));
             guides.Add(x7);
-            var x8 = storage.Add(new ShapeGuide("x8", ShapeGuide.Formula.Sum, 65527, dx7, 0d));
+            var x8 = storage.Add(new ShapeGuide("x8", ShapeGuide.Formula.AddSubtract, 65527, dx7, 0d));
             guides.Add(x8);
-            var x9 = storage.Add(new ShapeGuide("x9", ShapeGuide.Formula.Sum, 65527, dx6, 0d));
+            var x9 = storage.Add(new ShapeGuide("x9", ShapeGuide.Formula.AddSubtract, 65527, dx6, 0d));
             guides.Add(x9);
-            var x10 = storage.Add(new ShapeGuide("x10", ShapeGuide.Formula.Sum, 65527, dx5, 0d));
+            var x10 = storage.Add(new ShapeGuide("x10", ShapeGuide.Formula.AddSubtract, 65527, dx5, 0d));
             guides.Add(x10);
-            var x11 = storage.Add(new ShapeGuide("x11", ShapeGuide.Formula.Sum, 65527, dx4, 0d));
+            var x11 = storage.Add(new ShapeGuide("x11", ShapeGuide.Formula.AddSubtract, 65527, dx4, 0d));
             guides.Add(x11);
-            var x12 = storage.Add(new ShapeGuide("x12", ShapeGuide.Formula.Sum, 65527, dx3, 0d));
+            var x12 = storage.Add(new ShapeGuide("x12", ShapeGuide.Formula.AddSubtract, 65527, dx3, 0d));
             guides.Add(x12);
-            var x13 = storage.Add(new ShapeGuide("x13", ShapeGuide.Formula.Sum, 65527, dx2, 0d));
+            var x13 = storage.Add(new ShapeGuide("x13", ShapeGuide.Formula.AddSubtract, 65527, dx2, 0d));
             guides.Add(x13);
-            var x14 = storage.Add(new ShapeGuide("x14", ShapeGuide.Formula.Sum, 65527, dx1, 0d));
+            var x14 = storage.Add(new ShapeGuide("x14", ShapeGuide.Formula.AddSubtract, 65527, dx1, 0d));
             guides.Add(x14);
             // y1 to y7 and y8 to y14 follow the same mirrored pattern about the 65528 guide. The
             // path pairs xN with y(8-N) and y(7+N), so reordering these breaks the symmetry.
-            var y1 = storage.Add(new ShapeGuide("y1", ShapeGuide.Formula.Sum, 65528, 0d, dy1));
+            var y1 = storage.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, 65528, 0d, dy1));
             guides.Add(y1);
-            var y2 = storage.Add(new ShapeGuide("y2", ShapeGuide.Formula.Sum, 65528, 0d, dy2));
+            var y2 = storage.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, 65528, 0d, dy2));
             guides.Add(y2);
-            var y3 = storage.Add(new ShapeGuide("y3", ShapeGuide.Formula.Sum, 65528, 0d, dy3));
+            var y3 = storage.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, 65528, 0d, dy3));
             guides.Add(y3);
-            var y4 = storage.Add(new ShapeGuide("y4", ShapeGuide.Formula.Sum, 65528, 0d, dy4));
+            var y4 = storage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, 65528, 0d, dy4));
             guides.Add(y4);
-            var y5 = storage.Add(new ShapeGuide("y5", ShapeGuide.Formula.Sum, 65528, 0d, dy5));
+            var y5 = storage.Add(new ShapeGuide("y5", ShapeGuide.Formula.AddSubtract, 65528, 0d, dy5));
             guides.Add(y5);
-            var y6 = storage.Add(new ShapeGuide("y6", ShapeGuide.Formula.Sum, 65528, 0d, dy6));
+            var y6 = storage.Add(new ShapeGuide("y6", ShapeGuide.Formula.AddSubtract, 65528, 0d, dy6));
             guides.Add(y6);
-            var y7 = storage.Add(new ShapeGuide("y7", ShapeGuide.Formula.Sum, 65528, 0d, dy7));
+            var y7 = storage.Add(new ShapeGuide("y7", ShapeGuide.Formula.AddSubtract, 65528, 0d, dy7));
             guides.Add(y7);
-            var y8 = storage.Add(new ShapeGuide("y8", ShapeGuide.Formula.Sum, 65528, dy7, 0d));
+            var y8 = storage.Add(new ShapeGuide("y8", ShapeGuide.Formula.AddSubtract, 65528, dy7, 0d));
             guides.Add(y8);
-            var y9 = storage.Add(new ShapeGuide("y9", ShapeGuide.Formula.Sum, 65528, dy6, 0d));
+            var y9 = storage.Add(new ShapeGuide("y9", ShapeGuide.Formula.AddSubtract, 65528, dy6, 0d));
             guides.Add(y9);
-            var y10 = storage.Add(new ShapeGuide("y10", ShapeGuide.Formula.Sum, 65528, dy5, 0d));
+            var y10 = storage.Add(new ShapeGuide("y10", ShapeGuide.Formula.AddSubtract, 65528, dy5, 0d));
             guides.Add(y10);
-            var y11 = storage.Add(new ShapeGuide("y11", ShapeGuide.Formula.Sum, 65528, dy4, 0d));
+            var y11 = storage.Add(new ShapeGuide("y11", ShapeGuide.Formula.AddSubtract, 65528, dy4, 0d));
             guides.Add(y11);
-            var y12 = storage.Add(new ShapeGuide("y12", ShapeGuide.Formula.Sum, 65528, dy3, 0d));
+            var y12 = storage.Add(new ShapeGuide("y12", ShapeGuide.Formula.AddSubtract, 65528, dy3, 0d));
             guides.Add(y12);
-            var y13 = storage.Add(new ShapeGuide("y13", ShapeGuide.Formula.Sum, 65528, dy2, 0d));
+            var y13 = storage.Add(new ShapeGuide("y13", ShapeGuide.Formula.AddSubtract, 65528, dy2, 0d));
             guides.Add(y13);
-            var y14 = storage.Add(new ShapeGuide("y14", ShapeGuide.Formula.Sum, 65528, dy1, 0d));
+            var y14 = storage.Add(new ShapeGuide("y14", ShapeGuide.Formula.AddSubtract, 65528, dy1, 0d));
             guides.Add(y14);
             // Worked example: iwd2 = 65510 * a / BLOCK_ARC_SIZE_ADJUSTMENT. With a pinned at 0 it
             // is 0, and every inner point collapses onto the centre. With a at the maximum it
@@ -159,87 +159,87 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(sdy8);
             // sx1 to sx8 lie left of the 65527 guide and sx9 to sx16 right of it, in mirrored
             // order. The sy guides do the same about 65528.
-            var sx1 = storage.Add(new ShapeGuide("sx1", ShapeGuide.Formula.Sum, 65527, 0d, sdx1));
+            var sx1 = storage.Add(new ShapeGuide("sx1", ShapeGuide.Formula.AddSubtract, 65527, 0d, sdx1));
             guides.Add(sx1);
-            var sx2 = storage.Add(new ShapeGuide("sx2", ShapeGuide.Formula.Sum, 65527, 0d, sdx2));
+            var sx2 = storage.Add(new ShapeGuide("sx2", ShapeGuide.Formula.AddSubtract, 65527, 0d, sdx2));
             guides.Add(sx2);
-            var sx3 = storage.Add(new ShapeGuide("sx3", ShapeGuide.Formula.Sum, 65527, 0d, sdx3));
+            var sx3 = storage.Add(new ShapeGuide("sx3", ShapeGuide.Formula.AddSubtract, 65527, 0d, sdx3));
             guides.Add(sx3);
-            var sx4 = storage.Add(new ShapeGuide("sx4", ShapeGuide.Formula.Sum, 65527, 0d, sdx4));
+            var sx4 = storage.Add(new ShapeGuide("sx4", ShapeGuide.Formula.AddSubtract, 65527, 0d, sdx4));
             guides.Add(sx4);
-            var sx5 = storage.Add(new ShapeGuide("sx5", ShapeGuide.Formula.Sum, 65527, 0d, sdx5));
+            var sx5 = storage.Add(new ShapeGuide("sx5", ShapeGuide.Formula.AddSubtract, 65527, 0d, sdx5));
             guides.Add(sx5);
-            var sx6 = storage.Add(new ShapeGuide("sx6", ShapeGuide.Formula.Sum, 65527, 0d, sdx6));
+            var sx6 = storage.Add(new ShapeGuide("sx6", ShapeGuide.Formula.AddSubtract, 65527, 0d, sdx6));
             guides.Add(sx6);
-            var sx7 = storage.Add(new ShapeGuide("sx7", ShapeGuide.Formula.Sum, 65527, 0d, sdx7));
+            var sx7 = storage.Add(new ShapeGuide("sx7", ShapeGuide.Formula.AddSubtract, 65527, 0d, sdx7));
             guides.Add(sx7);
-            var sx8 = storage.Add(new ShapeGuide("sx8", ShapeGuide.Formula.Sum, 65527, 0d, sdx8));
+            var sx8 = storage.Add(new ShapeGuide("sx8", ShapeGuide.Formula.AddSubtract, 65527, 0d, sdx8));
             guides.Add(sx8);
-            var sx9 = storage.Add(new ShapeGuide("sx9", ShapeGuide.Formula.Sum, 65527, sdx8, 0d));
+            var sx9 = storage.Add(new ShapeGuide("sx9", ShapeGuide.Formula.AddSubtract, 65527, sdx8, 0d));
             guides.Add(sx9);
-            var sx10 = storage.Add(new ShapeGuide("sx10", ShapeGuide.Formula.Sum, 65527, sdx7, 0d));
+            var sx10 = storage.Add(new ShapeGuide("sx10", ShapeGuide.Formula.AddSubtract, 65527, sdx7, 0d));
             guides.Add(sx10);
-            var sx11 = storage.Add(new ShapeGuide("sx11", ShapeGuide.Formula.Sum, 65527, sdx6, 0d));
+            var sx11 = storage.Add(new ShapeGuide("sx11", ShapeGuide.Formula.AddSubtract, 65527, sdx6, 0d));
             guides.Add(sx11);
-            var sx12 = storage.Add(new ShapeGuide("sx12", ShapeGuide.Formula.Sum, 65527, sdx5, 0d));
+            var sx12 = storage.Add(new ShapeGuide("sx12", ShapeGuide.Formula.AddSubtract, 65527, sdx5, 0d));
             guides.Add(sx12);
-            var sx13 = storage.Add(new ShapeGuide("sx13", ShapeGuide.Formula.Sum, 65527, sdx4, 0d));
+            var sx13 = storage.Add(new ShapeGuide("sx13", ShapeGuide.Formula.AddSubtract, 65527, sdx4, 0d));
             guides.Add(sx13);
-            var sx14 = storage.Add(new ShapeGuide("sx14", ShapeGuide.Formula.Sum, 65527, sdx3, 0d));
+            var sx14 = storage.Add(new ShapeGuide("sx14", ShapeGuide.Formula.AddSubtract, 65527, sdx3, 0d));
             guides.Add(sx14);
-            var sx15 = storage.Add(new ShapeGuide("sx15", ShapeGuide.Formula.Sum, 65527, sdx2, 0d));
+            var sx15 = storage.Add(new ShapeGuide("sx15", ShapeGuide.Formula.AddSubtract, 65527, sdx2, 0d));
             guides.Add(sx15);
-            var sx16 = storage.Add(new ShapeGuide("sx16", ShapeGuide.Formula.Sum, 65527, sdx1, 0d));
+            var sx16 = storage.Add(new ShapeGuide("sx16", ShapeGuide.Formula.AddSubtract, 65527, sdx1, 0d));
             guides.Add(sx16);
-            var sy1 = storage.Add(new ShapeGuide("sy1", ShapeGuide.Formula.Sum, 65528, 0d, sdy1));
+            var sy1 = storage.Add(new ShapeGuide("sy1", ShapeGuide.Formula.AddSubtract, 65528, 0d, sdy1));
             guides.Add(sy1);
-            var sy2 = storage.Add(new ShapeGuide("sy2", ShapeGuide.Formula.Sum, 65528, 0d, sdy2));
+            var sy2 = storage.Add(new ShapeGuide("sy2", ShapeGuide.Formula.AddSubtract, 65528, 0d, sdy2));
             guides.Add(sy2);
-            var sy3 = storage.Add(new ShapeGuide("sy3", ShapeGuide.Formula.Sum, 65528, 0d, sdy3));
+            var sy3 = storage.Add(new ShapeGuide("sy3", ShapeGuide.Formula.AddSubtract, 65528, 0d, sdy3));
             guides.Add(sy3);
-            var sy4 = storage.Add(new ShapeGuide("sy4", ShapeGuide.Formula.Sum, 65528, 0d, sdy4));
+            var sy4 = storage.Add(new ShapeGuide("sy4", ShapeGuide.Formula.AddSubtract, 65528, 0d, sdy4));
             guides.Add(sy4);
-            var sy5 = storage.Add(new ShapeGuide("sy5", ShapeGuide.Formula.Sum, 65528, 0d, sdy5));
+            var sy5 = storage.Add(new ShapeGuide("sy5", ShapeGuide.Formula.AddSubtract, 65528, 0d, sdy5));
             guides.Add(sy5);
-            var sy6 = storage.Add(new ShapeGuide("sy6", ShapeGuide.Formula.Sum, 65528, 0d, sdy6));
+            var sy6 = storage.Add(new ShapeGuide("sy6", ShapeGuide.Formula.AddSubtract, 65528, 0d, sdy6));
             guides.Add(sy6);
-            var sy7 = storage.Add(new ShapeGuide("sy7", ShapeGuide.Formula.Sum, 65528, 0d, sdy7));
+            var sy7 = storage.Add(new ShapeGuide("sy7", ShapeGuide.Formula.AddSubtract, 65528, 0d, sdy7));
             guides.Add(sy7);
-            var sy8 = storage.Add(new ShapeGuide("sy8", ShapeGuide.Formula.Sum, 65528, 0d, sdy8));
+            var sy8 = storage.Add(new ShapeGuide("sy8", ShapeGuide.Formula.AddSubtract, 65528, 0d, sdy8));
             guides.Add(sy8);
-            var sy9 = storage.Add(new ShapeGuide("sy9", ShapeGuide.Formula.Sum, 65528, sdy8, 0d));
+            var sy9 = storage.Add(new ShapeGuide("sy9", ShapeGuide.Formula.AddSubtract, 65528, sdy8, 0d));
             guides.Add(sy9);
-            var sy10 = storage.Add(new ShapeGuide("sy10", ShapeGuide.Formula.Sum, 65528, sdy7, 0d));
+            var sy10 = storage.Add(new ShapeGuide("sy10", ShapeGuide.Formula.AddSubtract, 65528, sdy7, 0d));
             guides.Add(sy10);
-            var sy11 = storage.Add(new ShapeGuide("sy11", ShapeGuide.Formula.Sum, 65528, sdy6, 0d));
+            var sy11 = storage.Add(new ShapeGuide("sy11", ShapeGuide.Formula.AddSubtract, 65528, sdy6, 0d));
             guides.Add(sy11);
-            var sy12 = storage.Add(new ShapeGuide("sy12", ShapeGuide.Formula.Sum, 65528, sdy5, 0d));
+            var sy12 = storage.Add(new ShapeGuide("sy12", ShapeGuide.Formula.AddSubtract, 65528, sdy5, 0d));
             guides.Add(sy12);
-            var sy13 = storage.Add(new ShapeGuide("sy13", ShapeGuide.Formula.Sum, 65528, sdy4, 0d));
+            var sy13 = storage.Add(new ShapeGuide("sy13", ShapeGuide.Formula.AddSubtract, 65528, sdy4, 0d));
             guides.Add(sy13);
-            var sy14 = storage.Add(new ShapeGuide("sy14", ShapeGuide.Formula.Sum, 65528, sdy3, 0d));
+            var sy14 = storage.Add(new ShapeGuide("sy14", ShapeGuide.Formula.AddSubtract, 65528, sdy3, 0d));
             guides.Add(sy14);
-            var sy15 = storage.Add(new ShapeGuide("sy15", ShapeGuide.Formula.Sum, 65528, sdy2, 0d));
+            var sy15 = storage.Add(new ShapeGuide("sy15", ShapeGuide.Formula.AddSubtract, 65528, sdy2, 0d));
             guides.Add(sy15);
-            var sy16 = storage.Add(new ShapeGuide("sy16", ShapeGuide.Formula.Sum, 65528, sdy1, 0d));
+            var sy16 = storage.Add(new ShapeGuide("sy16", ShapeGuide.Formula.AddSubtract, 65528, sdy1, 0d));
             guides.Add(sy16);
             // The text box corners use the same angle operand as dx4 on the inner radius. This
             // keeps the text inside the inner ring whatever the adjust value.
-            var idx = storage.Add(new ShapeGuide("idx", ShapeGuide.Formula.Cos, iwd2, 2700000));
+            var idx = storage.Add(new ShapeGuide("idx", ShapeGuide.Formula.cos, iwd2, 2700000));
             guides.Add(idx);
-            var idy = storage.Add(new ShapeGuide("idy", ShapeGuide.Formula.Sin, ihd2, 2700000));
+            var idy = storage.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, ihd2, 2700000));
             guides.Add(idy);
-            var il = storage.Add(new ShapeGuide("il", ShapeGuide.Formula.Sum, 65527, 0d, idx));
+            var il = storage.Add(new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, 65527, 0d, idx));
             guides.Add(il);
-            var it = storage.Add(new ShapeGuide("it", ShapeGuide.Formula.Sum, 65528, 0d, idy));
+            var it = storage.Add(new ShapeGuide("it", ShapeGuide.Formula.AddSubtract, 65528, 0d, idy));
             guides.Add(it);
-            var ir = storage.Add(new ShapeGuide("ir", ShapeGuide.Formula.Sum, 65527, idx, 0d));
+            var ir = storage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, 65527, idx, 0d));
             guides.Add(ir);
-            var ib = storage.Add(new ShapeGuide("ib", ShapeGuide.Formula.Sum, 65528, idy, 0d));
+            var ib = storage.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, 65528, idy, 0d));
             guides.Add(ib);
             // yAdj is the handle's position: the 65528 guide minus the inner vertical radius.
             // Dragging the handle up therefore enlarges the inner ring.
-            var yAdj = storage.Add(new ShapeGuide("yAdj", ShapeGuide.Formula.Sum, 65528, 0d, ihd2));
+            var yAdj = storage.Add(new ShapeGuide("yAdj", ShapeGuide.Formula.AddSubtract, 65528, 0d, ihd2));
             guides.Add(yAdj);
             ref var adjustHandles = ref properties._adjustHandles;
             // The handle edits adj, not the pinned guide, and clamps it to 0 to
@@ -346,10 +346,10 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var adjustValues = ref properties._adjustValues;
             // The default adjust value is smaller than the star's, giving a shallower inner ring.
             // It is pinned below like the star's.
-            var adj = storage.Add(new ShapeGuide("adj", ShapeGuide.Formula.Val, 12500));
+            var adj = storage.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 12500));
             adjustValues.Add(adj);
             ref var guides = ref properties._shapeGuides;
-            var limitedAdj = storage.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
+            var limitedAdj = storage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, BLOCK_ARC_SIZE_ADJUSTMENT));
             guides.Add(limitedAdj);
             var iwd2 = storage.Add(new ShapeGuide("iwd2", ShapeGuide.Formula.MultiplyDivide, 65510, limitedAdj, BLOCK_ARC_SIZE_ADJUSTMENT));
             guides.Add(iwd2);
@@ -357,19 +357,19 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(ihd2);
             // sdx and sdy place the single inner point in each quadrant on the scaled radius. When
             // a is 0, all four inner points meet at the centre.
-            var sdx = storage.Add(new ShapeGuide("sdx", ShapeGuide.Formula.Cos, iwd2, 2700000));
+            var sdx = storage.Add(new ShapeGuide("sdx", ShapeGuide.Formula.cos, iwd2, 2700000));
             guides.Add(sdx);
-            var sdy = storage.Add(new ShapeGuide("sdy", ShapeGuide.Formula.Sin, ihd2, 2700000));
+            var sdy = storage.Add(new ShapeGuide("sdy", ShapeGuide.Formula.sin, ihd2, 2700000));
             guides.Add(sdy);
-            var sx1 = storage.Add(new ShapeGuide("sx1", ShapeGuide.Formula.Sum, 65527, 0d, sdx));
+            var sx1 = storage.Add(new ShapeGuide("sx1", ShapeGuide.Formula.AddSubtract, 65527, 0d, sdx));
             guides.Add(sx1);
-            var sx2 = storage.Add(new ShapeGuide("sx2", ShapeGuide.Formula.Sum, 65527, sdx, 0d));
+            var sx2 = storage.Add(new ShapeGuide("sx2", ShapeGuide.Formula.AddSubtract, 65527, sdx, 0d));
             guides.Add(sx2);
-            var sy1 = storage.Add(new ShapeGuide("sy1", ShapeGuide.Formula.Sum, 65528, 0d, sdy));
+            var sy1 = storage.Add(new ShapeGuide("sy1", ShapeGuide.Formula.AddSubtract, 65528, 0d, sdy));
             guides.Add(sy1);
-            var sy2 = storage.Add(new ShapeGuide("sy2", ShapeGuide.Formula.Sum, 65528, sdy, 0d));
+            var sy2 = storage.Add(new ShapeGuide("sy2", ShapeGuide.Formula.AddSubtract, 65528, sdy, 0d));
             guides.Add(sy2);
-            var yAdj = storage.Add(new ShapeGuide("yAdj", ShapeGuide.Formula.Sum, 65528, 0d, ihd2));
+            var yAdj = storage.Add(new ShapeGuide("yAdj", ShapeGuide.Formula.AddSubtract, 65528, 0d, ihd2));
             guides.Add(yAdj);
             ref var adjustHandles = ref properties._adjustHandles;
             adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, 65527, yAdj, false));

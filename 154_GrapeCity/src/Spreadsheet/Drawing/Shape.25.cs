@@ -20,7 +20,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             props._adjustValues.Add(adj2);
 
             // shapeGuide
-            ushort maxAdj2 = values.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.prod, 84375d, (ushort)65534, (ushort)65517));
+            ushort maxAdj2 = values.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, 84375d, (ushort)65534, (ushort)65517));
             props._shapeGuides.Add(maxAdj2);
             // The pin formula clamps adj1 into the range 0 to SHAPE_GUIDE_ADJUSTMENT, so
             // out-of-range stored values never reach the path. Handles and paths use a1, not the
@@ -32,21 +32,21 @@ namespace GrapeCity.Spreadsheet.Drawing
             // wrong index.
             ushort a2 = values.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, maxAdj2));
             props._shapeGuides.Add(a2);
-            ushort x4 = values.Add(new ShapeGuide("x4", ShapeGuide.Formula.prod, (ushort)65517, 5d, 32d));
+            ushort x4 = values.Add(new ShapeGuide("x4", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, 5d, 32d));
             props._shapeGuides.Add(x4);
-            ushort dx5 = values.Add(new ShapeGuide("dx5", ShapeGuide.Formula.prod, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
+            ushort dx5 = values.Add(new ShapeGuide("dx5", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(dx5);
-            ushort x5 = values.Add(new ShapeGuide("x5", ShapeGuide.Formula.sum, (ushort)65530, 0d, dx5));
+            ushort x5 = values.Add(new ShapeGuide("x5", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, dx5));
             props._shapeGuides.Add(x5);
-            ushort dy1 = values.Add(new ShapeGuide("dy1", ShapeGuide.Formula.prod, (ushort)65533, a1, 200000d));
+            ushort dy1 = values.Add(new ShapeGuide("dy1", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, a1, 200000d));
             props._shapeGuides.Add(dy1);
-            ushort y1 = values.Add(new ShapeGuide("y1", ShapeGuide.Formula.sum, (ushort)65528, 0d, dy1));
+            ushort y1 = values.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, (ushort)65528, 0d, dy1));
             props._shapeGuides.Add(y1);
-            ushort y2 = values.Add(new ShapeGuide("y2", ShapeGuide.Formula.sum, (ushort)65528, dy1, 0d));
+            ushort y2 = values.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, (ushort)65528, dy1, 0d));
             props._shapeGuides.Add(y2);
-            ushort dx6 = values.Add(new ShapeGuide("dx6", ShapeGuide.Formula.prod, dy1, dx5, (ushort)65501));
+            ushort dx6 = values.Add(new ShapeGuide("dx6", ShapeGuide.Formula.MultiplyDivide, dy1, dx5, (ushort)65501));
             props._shapeGuides.Add(dx6);
-            ushort x6 = values.Add(new ShapeGuide("x6", ShapeGuide.Formula.sum, (ushort)65530, 0d, dx6));
+            ushort x6 = values.Add(new ShapeGuide("x6", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, dx6));
             props._shapeGuides.Add(x6);
 
             // adj
@@ -110,102 +110,102 @@ namespace GrapeCity.Spreadsheet.Drawing
             // The g-guides depend only on a and on constants. The x- and y-guides further down
             // scale them by the two shape dimensions, so every point of the rays follows the
             // single adjustment.
-            ushort g0 = values.Add(new ShapeGuide("g0", ShapeGuide.Formula.sum, BLOCK_ARC_SIZE_ADJUSTMENT, 0d, a));
+            ushort g0 = values.Add(new ShapeGuide("g0", ShapeGuide.Formula.AddSubtract, BLOCK_ARC_SIZE_ADJUSTMENT, 0d, a));
             props._shapeGuides.Add(g0);
-            ushort g1 = values.Add(new ShapeGuide("g1", ShapeGuide.Formula.prod, g0, 30274d, 32768d));
+            ushort g1 = values.Add(new ShapeGuide("g1", ShapeGuide.Formula.MultiplyDivide, g0, 30274d, 32768d));
             props._shapeGuides.Add(g1);
-            ushort g2 = values.Add(new ShapeGuide("g2", ShapeGuide.Formula.prod, g0, 12540d, 32768d));
+            ushort g2 = values.Add(new ShapeGuide("g2", ShapeGuide.Formula.MultiplyDivide, g0, 12540d, 32768d));
             props._shapeGuides.Add(g2);
-            ushort g3 = values.Add(new ShapeGuide("g3", ShapeGuide.Formula.sum, g1, BLOCK_ARC_SIZE_ADJUSTMENT, 0d));
+            ushort g3 = values.Add(new ShapeGuide("g3", ShapeGuide.Formula.AddSubtract, g1, BLOCK_ARC_SIZE_ADJUSTMENT, 0d));
             props._shapeGuides.Add(g3);
-            ushort g4 = values.Add(new ShapeGuide("g4", ShapeGuide.Formula.sum, g2, BLOCK_ARC_SIZE_ADJUSTMENT, 0d));
+            ushort g4 = values.Add(new ShapeGuide("g4", ShapeGuide.Formula.AddSubtract, g2, BLOCK_ARC_SIZE_ADJUSTMENT, 0d));
             props._shapeGuides.Add(g4);
-            ushort g5 = values.Add(new ShapeGuide("g5", ShapeGuide.Formula.sum, BLOCK_ARC_SIZE_ADJUSTMENT, 0d, g1));
+            ushort g5 = values.Add(new ShapeGuide("g5", ShapeGuide.Formula.AddSubtract, BLOCK_ARC_SIZE_ADJUSTMENT, 0d, g1));
             props._shapeGuides.Add(g5);
-            ushort g6 = values.Add(new ShapeGuide("g6", ShapeGuide.Formula.sum, BLOCK_ARC_SIZE_ADJUSTMENT, 0d, g2));
+            ushort g6 = values.Add(new ShapeGuide("g6", ShapeGuide.Formula.AddSubtract, BLOCK_ARC_SIZE_ADJUSTMENT, 0d, g2));
             props._shapeGuides.Add(g6);
-            ushort g7 = values.Add(new ShapeGuide("g7", ShapeGuide.Formula.prod, g0, 23170d, 32768d));
+            ushort g7 = values.Add(new ShapeGuide("g7", ShapeGuide.Formula.MultiplyDivide, g0, 23170d, 32768d));
             props._shapeGuides.Add(g7);
-            ushort g8 = values.Add(new ShapeGuide("g8", ShapeGuide.Formula.sum, BLOCK_ARC_SIZE_ADJUSTMENT, g7, 0d));
+            ushort g8 = values.Add(new ShapeGuide("g8", ShapeGuide.Formula.AddSubtract, BLOCK_ARC_SIZE_ADJUSTMENT, g7, 0d));
             props._shapeGuides.Add(g8);
-            ushort g9 = values.Add(new ShapeGuide("g9", ShapeGuide.Formula.sum, BLOCK_ARC_SIZE_ADJUSTMENT, 0d, g7));
+            ushort g9 = values.Add(new ShapeGuide("g9", ShapeGuide.Formula.AddSubtract, BLOCK_ARC_SIZE_ADJUSTMENT, 0d, g7));
             props._shapeGuides.Add(g9);
             // g10 and g11 take three quarters of g5 and g6. g12 to g14 then add fixed offsets, and
             // g15 to g18 mirror them about SHAPE_GUIDE_ADJUSTMENT, so each ray has a matching
             // partner on the opposite side.
-            ushort g10 = values.Add(new ShapeGuide("g10", ShapeGuide.Formula.prod, g5, 3d, 4d));
+            ushort g10 = values.Add(new ShapeGuide("g10", ShapeGuide.Formula.MultiplyDivide, g5, 3d, 4d));
             props._shapeGuides.Add(g10);
-            ushort g11 = values.Add(new ShapeGuide("g11", ShapeGuide.Formula.prod, g6, 3d, 4d));
+            ushort g11 = values.Add(new ShapeGuide("g11", ShapeGuide.Formula.MultiplyDivide, g6, 3d, 4d));
             props._shapeGuides.Add(g11);
-            ushort g12 = values.Add(new ShapeGuide("g12", ShapeGuide.Formula.sum, g10, 3662d, 0d));
+            ushort g12 = values.Add(new ShapeGuide("g12", ShapeGuide.Formula.AddSubtract, g10, 3662d, 0d));
             props._shapeGuides.Add(g12);
-            ushort g13 = values.Add(new ShapeGuide("g13", ShapeGuide.Formula.sum, g11, 3662d, 0d));
+            ushort g13 = values.Add(new ShapeGuide("g13", ShapeGuide.Formula.AddSubtract, g11, 3662d, 0d));
             props._shapeGuides.Add(g13);
-            ushort g14 = values.Add(new ShapeGuide("g14", ShapeGuide.Formula.sum, g11, 12500d, 0d));
+            ushort g14 = values.Add(new ShapeGuide("g14", ShapeGuide.Formula.AddSubtract, g11, 12500d, 0d));
             props._shapeGuides.Add(g14);
-            ushort g15 = values.Add(new ShapeGuide("g15", ShapeGuide.Formula.sum, SHAPE_GUIDE_ADJUSTMENT, 0d, g10));
+            ushort g15 = values.Add(new ShapeGuide("g15", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0d, g10));
             props._shapeGuides.Add(g15);
-            ushort g16 = values.Add(new ShapeGuide("g16", ShapeGuide.Formula.sum, SHAPE_GUIDE_ADJUSTMENT, 0d, g12));
+            ushort g16 = values.Add(new ShapeGuide("g16", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0d, g12));
             props._shapeGuides.Add(g16);
-            ushort g17 = values.Add(new ShapeGuide("g17", ShapeGuide.Formula.sum, SHAPE_GUIDE_ADJUSTMENT, 0d, g13));
+            ushort g17 = values.Add(new ShapeGuide("g17", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0d, g13));
             props._shapeGuides.Add(g17);
-            ushort g18 = values.Add(new ShapeGuide("g18", ShapeGuide.Formula.sum, SHAPE_GUIDE_ADJUSTMENT, 0d, g14));
+            ushort g18 = values.Add(new ShapeGuide("g18", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0d, g14));
             props._shapeGuides.Add(g18);
             // The four ox/oy guides use fixed ratios over 21600 and do not depend on the
             // adjustment, so the diagonal ray tips stay put while their bases move.
-            ushort ox1 = values.Add(new ShapeGuide("ox1", ShapeGuide.Formula.prod, (ushort)65534, 18436d, 21600d));
+            ushort ox1 = values.Add(new ShapeGuide("ox1", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 18436d, 21600d));
             props._shapeGuides.Add(ox1);
-            ushort oy1 = values.Add(new ShapeGuide("oy1", ShapeGuide.Formula.prod, (ushort)65533, 3163d, 21600d));
+            ushort oy1 = values.Add(new ShapeGuide("oy1", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 3163d, 21600d));
             props._shapeGuides.Add(oy1);
-            ushort ox2 = values.Add(new ShapeGuide("ox2", ShapeGuide.Formula.prod, (ushort)65534, 3163d, 21600d));
+            ushort ox2 = values.Add(new ShapeGuide("ox2", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 3163d, 21600d));
             props._shapeGuides.Add(ox2);
-            ushort oy2 = values.Add(new ShapeGuide("oy2", ShapeGuide.Formula.prod, (ushort)65533, 18436d, 21600d));
+            ushort oy2 = values.Add(new ShapeGuide("oy2", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 18436d, 21600d));
             props._shapeGuides.Add(oy2);
-            ushort x8 = values.Add(new ShapeGuide("x8", ShapeGuide.Formula.prod, (ushort)65534, g8, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x8 = values.Add(new ShapeGuide("x8", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g8, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x8);
-            ushort x9 = values.Add(new ShapeGuide("x9", ShapeGuide.Formula.prod, (ushort)65534, g9, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x9 = values.Add(new ShapeGuide("x9", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g9, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x9);
-            ushort x10 = values.Add(new ShapeGuide("x10", ShapeGuide.Formula.prod, (ushort)65534, g10, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x10 = values.Add(new ShapeGuide("x10", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g10, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x10);
-            ushort x12 = values.Add(new ShapeGuide("x12", ShapeGuide.Formula.prod, (ushort)65534, g12, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x12 = values.Add(new ShapeGuide("x12", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g12, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x12);
-            ushort x13 = values.Add(new ShapeGuide("x13", ShapeGuide.Formula.prod, (ushort)65534, g13, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x13 = values.Add(new ShapeGuide("x13", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g13, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x13);
-            ushort x14 = values.Add(new ShapeGuide("x14", ShapeGuide.Formula.prod, (ushort)65534, g14, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x14 = values.Add(new ShapeGuide("x14", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g14, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x14);
-            ushort x15 = values.Add(new ShapeGuide("x15", ShapeGuide.Formula.prod, (ushort)65534, g15, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x15 = values.Add(new ShapeGuide("x15", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g15, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x15);
-            ushort x16 = values.Add(new ShapeGuide("x16", ShapeGuide.Formula.prod, (ushort)65534, g16, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x16 = values.Add(new ShapeGuide("x16", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g16, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x16);
-            ushort x17 = values.Add(new ShapeGuide("x17", ShapeGuide.Formula.prod, (ushort)65534, g17, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x17 = values.Add(new ShapeGuide("x17", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g17, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x17);
-            ushort x18 = values.Add(new ShapeGuide("x18", ShapeGuide.Formula.prod, (ushort)65534, g18, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x18 = values.Add(new ShapeGuide("x18", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g18, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x18);
-            ushort x19 = values.Add(new ShapeGuide("x19", ShapeGuide.Formula.prod, (ushort)65534, a, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x19 = values.Add(new ShapeGuide("x19", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, a, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x19);
-            ushort wR = values.Add(new ShapeGuide("wR", ShapeGuide.Formula.prod, (ushort)65534, g0, SHAPE_GUIDE_ADJUSTMENT));
+            ushort wR = values.Add(new ShapeGuide("wR", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, g0, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(wR);
-            ushort hR = values.Add(new ShapeGuide("hR", ShapeGuide.Formula.prod, (ushort)65533, g0, SHAPE_GUIDE_ADJUSTMENT));
+            ushort hR = values.Add(new ShapeGuide("hR", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g0, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(hR);
-            ushort y8 = values.Add(new ShapeGuide("y8", ShapeGuide.Formula.prod, (ushort)65533, g8, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y8 = values.Add(new ShapeGuide("y8", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g8, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(y8);
-            ushort y9 = values.Add(new ShapeGuide("y9", ShapeGuide.Formula.prod, (ushort)65533, g9, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y9 = values.Add(new ShapeGuide("y9", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g9, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(y9);
-            ushort y10 = values.Add(new ShapeGuide("y10", ShapeGuide.Formula.prod, (ushort)65533, g10, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y10 = values.Add(new ShapeGuide("y10", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g10, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(y10);
-            ushort y12 = values.Add(new ShapeGuide("y12", ShapeGuide.Formula.prod, (ushort)65533, g12, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y12 = values.Add(new ShapeGuide("y12", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g12, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(y12);
-            ushort y13 = values.Add(new ShapeGuide("y13", ShapeGuide.Formula.prod, (ushort)65533, g13, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y13 = values.Add(new ShapeGuide("y13", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g13, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(y13);
-            ushort y14 = values.Add(new ShapeGuide("y14", ShapeGuide.Formula.prod, (ushort)65533, g14, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y14 = values.Add(new ShapeGuide("y14", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g14, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(y14);
-            ushort y15 = values.Add(new ShapeGuide("y15", ShapeGuide.Formula.prod, (ushort)65533, g15, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y15 = values.Add(new ShapeGuide("y15", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g15, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(y15);
-            ushort y16 = values.Add(new ShapeGuide("y16", ShapeGuide.Formula.prod, (ushort)65533, g16, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y16 = values.Add(new ShapeGuide("y16", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g16, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(y16);
-            ushort y17 = values.Add(new ShapeGuide("y17", ShapeGuide.Formula.prod, (ushort)65533, g17, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y17 = values.Add(new ShapeGuide("y17", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g17, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(y17);
-            ushort y18 = values.Add(new ShapeGuide("y18", ShapeGuide.Formula.prod, (ushort)65533, g18, SHAPE_GUIDE_ADJUSTMENT));
+            ushort y18 = values.Add(new ShapeGuide("y18", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, g18, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(y18);
 
             // adj
@@ -290,57 +290,57 @@ namespace GrapeCity.Spreadsheet.Drawing
             // shapeGuide
             ushort a1 = values.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 1d, adj1, 75000d));
             props._shapeGuides.Add(a1);
-            ushort maxAdj2 = values.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.prod, 70000d, (ushort)65534, (ushort)65517));
+            ushort maxAdj2 = values.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, 70000d, (ushort)65534, (ushort)65517));
             props._shapeGuides.Add(maxAdj2);
             ushort a2 = values.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2, maxAdj2));
             props._shapeGuides.Add(a2);
-            ushort ad1 = values.Add(new ShapeGuide("ad1", ShapeGuide.Formula.prod, (ushort)65533, a1, SHAPE_GUIDE_ADJUSTMENT));
+            ushort ad1 = values.Add(new ShapeGuide("ad1", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, a1, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(ad1);
-            ushort ad2 = values.Add(new ShapeGuide("ad2", ShapeGuide.Formula.prod, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
+            ushort ad2 = values.Add(new ShapeGuide("ad2", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a2, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(ad2);
-            ushort xB = values.Add(new ShapeGuide("xB", ShapeGuide.Formula.sum, (ushort)65530, 0d, ad2));
+            ushort xB = values.Add(new ShapeGuide("xB", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, ad2));
             props._shapeGuides.Add(xB);
-            ushort yB = values.Add(new ShapeGuide("yB", ShapeGuide.Formula.sum, (ushort)65531, (ushort)65513, 0d));
+            ushort yB = values.Add(new ShapeGuide("yB", ShapeGuide.Formula.AddSubtract, (ushort)65531, (ushort)65513, 0d));
             props._shapeGuides.Add(yB);
             // alfa is one fourteenth of the referenced value, and it is used as the angle in both
             // tan guides below. dx0 and dx1 therefore share one slant.
-            ushort alfa = values.Add(new ShapeGuide("alfa", ShapeGuide.Formula.prod, (ushort)65520, 1d, 14d));
+            ushort alfa = values.Add(new ShapeGuide("alfa", ShapeGuide.Formula.MultiplyDivide, (ushort)65520, 1d, 14d));
             props._shapeGuides.Add(alfa);
             ushort dx0 = values.Add(new ShapeGuide("dx0", ShapeGuide.Formula.tan, (ushort)65513, alfa));
             props._shapeGuides.Add(dx0);
-            ushort xC = values.Add(new ShapeGuide("xC", ShapeGuide.Formula.sum, xB, 0d, dx0));
+            ushort xC = values.Add(new ShapeGuide("xC", ShapeGuide.Formula.AddSubtract, xB, 0d, dx0));
             props._shapeGuides.Add(xC);
             ushort dx1 = values.Add(new ShapeGuide("dx1", ShapeGuide.Formula.tan, ad1, alfa));
             props._shapeGuides.Add(dx1);
             // yF is offset from yB by ad1, and xF is offset from xB by dx1, so the arrow shaft
             // widens and tilts together as a1 changes.
-            ushort yF = values.Add(new ShapeGuide("yF", ShapeGuide.Formula.sum, yB, ad1, 0d));
+            ushort yF = values.Add(new ShapeGuide("yF", ShapeGuide.Formula.AddSubtract, yB, ad1, 0d));
             props._shapeGuides.Add(yF);
-            ushort xF = values.Add(new ShapeGuide("xF", ShapeGuide.Formula.sum, xB, dx1, 0d));
+            ushort xF = values.Add(new ShapeGuide("xF", ShapeGuide.Formula.AddSubtract, xB, dx1, 0d));
             props._shapeGuides.Add(xF);
-            ushort xE = values.Add(new ShapeGuide("xE", ShapeGuide.Formula.sum, xF, dx0, 0d));
+            ushort xE = values.Add(new ShapeGuide("xE", ShapeGuide.Formula.AddSubtract, xF, dx0, 0d));
             props._shapeGuides.Add(xE);
-            ushort yE = values.Add(new ShapeGuide("yE", ShapeGuide.Formula.sum, yF, (ushort)65513, 0d));
+            ushort yE = values.Add(new ShapeGuide("yE", ShapeGuide.Formula.AddSubtract, yF, (ushort)65513, 0d));
             props._shapeGuides.Add(yE);
-            ushort dy2 = values.Add(new ShapeGuide("dy2", ShapeGuide.Formula.sum, yE, 0d, (ushort)65531));
+            ushort dy2 = values.Add(new ShapeGuide("dy2", ShapeGuide.Formula.AddSubtract, yE, 0d, (ushort)65531));
             props._shapeGuides.Add(dy2);
-            ushort dy22 = values.Add(new ShapeGuide("dy22", ShapeGuide.Formula.prod, dy2, 1d, 2d));  // 1/2
+            ushort dy22 = values.Add(new ShapeGuide("dy22", ShapeGuide.Formula.MultiplyDivide, dy2, 1d, 2d));  // 1/2
             props._shapeGuides.Add(dy22);
-            ushort dy3 = values.Add(new ShapeGuide("dy3", ShapeGuide.Formula.prod, (ushort)65533, 1d, 20d));  // 1/20
+            ushort dy3 = values.Add(new ShapeGuide("dy3", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 1d, 20d));  // 1/20
             props._shapeGuides.Add(dy3);
             // yD is the midpoint of the head edge plus one twentieth, because sum adds dy22 and
             // subtracts dy3. The tip connection site uses yD, so it follows the same value.
-            ushort yD = values.Add(new ShapeGuide("yD", ShapeGuide.Formula.sum, (ushort)65531, dy22, dy3));
+            ushort yD = values.Add(new ShapeGuide("yD", ShapeGuide.Formula.AddSubtract, (ushort)65531, dy22, dy3));
             props._shapeGuides.Add(yD);
-            ushort dy4 = values.Add(new ShapeGuide("dy4", ShapeGuide.Formula.prod, (ushort)65497, 1d, 1d)); // 1/1
+            ushort dy4 = values.Add(new ShapeGuide("dy4", ShapeGuide.Formula.MultiplyDivide, (ushort)65497, 1d, 1d)); // 1/1
             props._shapeGuides.Add(dy4);
-            ushort yP1 = values.Add(new ShapeGuide("yP1", ShapeGuide.Formula.sum, (ushort)65497, dy4, 0d));
+            ushort yP1 = values.Add(new ShapeGuide("yP1", ShapeGuide.Formula.AddSubtract, (ushort)65497, dy4, 0d));
             props._shapeGuides.Add(yP1);
             ushort xP1 = values.Add(new ShapeGuide("xP1", ShapeGuide.Formula.val, (ushort)65506));
             props._shapeGuides.Add(xP1);
-            ushort dy5 = values.Add(new ShapeGuide("dy5", ShapeGuide.Formula.prod, (ushort)65497, 1d, 2d)); // 1/2
+            ushort dy5 = values.Add(new ShapeGuide("dy5", ShapeGuide.Formula.MultiplyDivide, (ushort)65497, 1d, 2d)); // 1/2
             props._shapeGuides.Add(dy5);
-            ushort yP2 = values.Add(new ShapeGuide("yP2", ShapeGuide.Formula.sum, yF, dy5, 0d));
+            ushort yP2 = values.Add(new ShapeGuide("yP2", ShapeGuide.Formula.AddSubtract, yF, dy5, 0d));
             props._shapeGuides.Add(yP2);
             ushort xP2 = values.Add(new ShapeGuide("xP2", ShapeGuide.Formula.val, (ushort)65508));
             props._shapeGuides.Add(xP2);
@@ -387,28 +387,28 @@ namespace GrapeCity.Spreadsheet.Drawing
             props._adjustValues.Add(adj);
 
             // shapeGuide
-            ushort maxAdj = values.Add(new ShapeGuide("maxAdj", ShapeGuide.Formula.prod, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)65534, (ushort)65517));
+            ushort maxAdj = values.Add(new ShapeGuide("maxAdj", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)65534, (ushort)65517));
             props._shapeGuides.Add(maxAdj);
             ushort a = values.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, maxAdj));
             props._shapeGuides.Add(a);
             // x1 uses a over 200000 while x2 uses a over SHAPE_GUIDE_ADJUSTMENT, so x1 is a fixed
             // fraction of the inset x2 whenever the two differ by that ratio. The midpoints of the
             // slanted sides are at x1 and x4 and serve as the side connection sites.
-            ushort x1 = values.Add(new ShapeGuide("x1", ShapeGuide.Formula.prod, (ushort)65517, a, 200000d));
+            ushort x1 = values.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a, 200000d));
             props._shapeGuides.Add(x1);
-            ushort x2 = values.Add(new ShapeGuide("x2", ShapeGuide.Formula.prod, (ushort)65517, a, SHAPE_GUIDE_ADJUSTMENT));
+            ushort x2 = values.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, a, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(x2);
-            ushort x3 = values.Add(new ShapeGuide("x3", ShapeGuide.Formula.sum, (ushort)65530, 0d, x2));
+            ushort x3 = values.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, x2));
             props._shapeGuides.Add(x3);
-            ushort x4 = values.Add(new ShapeGuide("x4", ShapeGuide.Formula.sum, (ushort)65530, 0d, x1));
+            ushort x4 = values.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, x1));
             props._shapeGuides.Add(x4);
             // The text insets il and it scale by a/maxAdj. At a = 0 there is no inset, and at a =
             // maxAdj the inset equals the full referenced value.
-            ushort il = values.Add(new ShapeGuide("il", ShapeGuide.Formula.prod, (ushort)65509, a, maxAdj));
+            ushort il = values.Add(new ShapeGuide("il", ShapeGuide.Formula.MultiplyDivide, (ushort)65509, a, maxAdj));
             props._shapeGuides.Add(il);
-            ushort it = values.Add(new ShapeGuide("it", ShapeGuide.Formula.prod, (ushort)65500, a, maxAdj));
+            ushort it = values.Add(new ShapeGuide("it", ShapeGuide.Formula.MultiplyDivide, (ushort)65500, a, maxAdj));
             props._shapeGuides.Add(it);
-            ushort ir = values.Add(new ShapeGuide("ir", ShapeGuide.Formula.sum, (ushort)65530, 0d, il));
+            ushort ir = values.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (ushort)65530, 0d, il));
             props._shapeGuides.Add(ir);
 
             // adj
@@ -449,15 +449,15 @@ namespace GrapeCity.Spreadsheet.Drawing
             props._shapeGuides.Add(a);
             // r2 is the square root of 2. tw and th scale by it, so at the default of a the tip
             // lies on a square circumscribing the ellipse.
-            ushort r2 = values.Add(new ShapeGuide("r2", ShapeGuide.Formula.sqrt, 2d));
+            ushort r2 = values.Add(new ShapeGuide("r2", ShapeGuide.Formula.SquareRoot, 2d));
             props._shapeGuides.Add(r2);
-            ushort tw = values.Add(new ShapeGuide("tw", ShapeGuide.Formula.prod, (ushort)65510, r2, 1d));
+            ushort tw = values.Add(new ShapeGuide("tw", ShapeGuide.Formula.MultiplyDivide, (ushort)65510, r2, 1d));
             props._shapeGuides.Add(tw);
-            ushort th = values.Add(new ShapeGuide("th", ShapeGuide.Formula.prod, (ushort)65501, r2, 1d));
+            ushort th = values.Add(new ShapeGuide("th", ShapeGuide.Formula.MultiplyDivide, (ushort)65501, r2, 1d));
             props._shapeGuides.Add(th);
-            ushort sw = values.Add(new ShapeGuide("sw", ShapeGuide.Formula.prod, tw, a, SHAPE_GUIDE_ADJUSTMENT));
+            ushort sw = values.Add(new ShapeGuide("sw", ShapeGuide.Formula.MultiplyDivide, tw, a, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(sw);
-            ushort sh = values.Add(new ShapeGuide("sh", ShapeGuide.Formula.prod, th, a, SHAPE_GUIDE_ADJUSTMENT));
+            ushort sh = values.Add(new ShapeGuide("sh", ShapeGuide.Formula.MultiplyDivide, th, a, SHAPE_GUIDE_ADJUSTMENT));
             props._shapeGuides.Add(sh);
             // 2700000 is 45 degrees in DrawingML angle units. dx1 and dy1 place the tip along the
             // diagonal toward the top-right.
@@ -465,15 +465,15 @@ namespace GrapeCity.Spreadsheet.Drawing
             props._shapeGuides.Add(dx1);
             ushort dy1 = values.Add(new ShapeGuide("dy1", ShapeGuide.Formula.sin, sh, 2700000d));
             props._shapeGuides.Add(dy1);
-            ushort x1 = values.Add(new ShapeGuide("x1", ShapeGuide.Formula.sum, (ushort)65527, dx1, 0d));
+            ushort x1 = values.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, (ushort)65527, dx1, 0d));
             props._shapeGuides.Add(x1);
-            ushort y1 = values.Add(new ShapeGuide("y1", ShapeGuide.Formula.sum, (ushort)65528, 0d, dy1));
+            ushort y1 = values.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, (ushort)65528, 0d, dy1));
             props._shapeGuides.Add(y1);
             // x2 and y2 are midpoints, because sumDiv computes (a + b) / c with c = 2. They are
             // used as control points so that both curves to and from the tip stay symmetric.
-            ushort x2 = values.Add(new ShapeGuide("x2", ShapeGuide.Formula.sumDiv, (ushort)65527, x1, 2d));
+            ushort x2 = values.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddDivide, (ushort)65527, x1, 2d));
             props._shapeGuides.Add(x2);
-            ushort y2 = values.Add(new ShapeGuide("y2", ShapeGuide.Formula.sumDiv, (ushort)65528, y1, 2d));
+            ushort y2 = values.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddDivide, (ushort)65528, y1, 2d));
             props._shapeGuides.Add(y2);
             // idx and idy use the same 45 degree angle on the plain radii, so il, ir, it and ib
             // mark the inscribed square. These points serve as both the text box and the diagonal
@@ -482,13 +482,13 @@ namespace GrapeCity.Spreadsheet.Drawing
             props._shapeGuides.Add(idx);
             ushort idy = values.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, (ushort)65501, 2700000d));
             props._shapeGuides.Add(idy);
-            ushort il = values.Add(new ShapeGuide("il", ShapeGuide.Formula.sum, (ushort)65527, 0d, idx));
+            ushort il = values.Add(new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, (ushort)65527, 0d, idx));
             props._shapeGuides.Add(il);
-            ushort ir = values.Add(new ShapeGuide("ir", ShapeGuide.Formula.sum, (ushort)65527, idx, 0d));
+            ushort ir = values.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, (ushort)65527, idx, 0d));
             props._shapeGuides.Add(ir);
-            ushort it = values.Add(new ShapeGuide("it", ShapeGuide.Formula.sum, (ushort)65528, 0d, idy));
+            ushort it = values.Add(new ShapeGuide("it", ShapeGuide.Formula.AddSubtract, (ushort)65528, 0d, idy));
             props._shapeGuides.Add(it);
-            ushort ib = values.Add(new ShapeGuide("ib", ShapeGuide.Formula.sum, (ushort)65528, idy, 0d));
+            ushort ib = values.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, (ushort)65528, idy, 0d));
             props._shapeGuides.Add(ib);
 
             // adj

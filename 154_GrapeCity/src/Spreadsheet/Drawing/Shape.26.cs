@@ -21,27 +21,27 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// including negative ones, never reach the curl size.
 			ushort _a = shapeGuideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, adj, 25000d));
 			shapeGuides.Add(_a);
-			ushort ch = shapeGuideStorage.Add(new ShapeGuide("ch", ShapeGuide.Formula.mulDiv, AdjCoord.ss, _a, SHAPE_GUIDE_ADJUSTMENT));
+			ushort ch = shapeGuideStorage.Add(new ShapeGuide("ch", ShapeGuide.Formula.MultiplyDivide, AdjCoord.ss, _a, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuides.Add(ch);
 			// ch2 and ch4 are half and quarter of the curl size. With ch = 100, ch2 = 50, ch4 =
 			// 25, x3 = 150 and x4 = 200.
-			ushort ch2 = shapeGuideStorage.Add(new ShapeGuide("ch2", ShapeGuide.Formula.mulDiv, ch, 1d, 2d));
+			ushort ch2 = shapeGuideStorage.Add(new ShapeGuide("ch2", ShapeGuide.Formula.MultiplyDivide, ch, 1d, 2d));
 			shapeGuides.Add(ch2);
-			ushort ch4 = shapeGuideStorage.Add(new ShapeGuide("ch4", ShapeGuide.Formula.mulDiv, ch, 1d, 4d));
+			ushort ch4 = shapeGuideStorage.Add(new ShapeGuide("ch4", ShapeGuide.Formula.MultiplyDivide, ch, 1d, 4d));
 			shapeGuides.Add(ch4);
-			ushort x3 = shapeGuideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.addSub, ch, ch2, 0d));
+			ushort x3 = shapeGuideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, ch, ch2, 0d));
 			shapeGuides.Add(x3);
-			ushort x4 = shapeGuideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.addSub, ch, ch, 0d));
+			ushort x4 = shapeGuideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, ch, ch, 0d));
 			shapeGuides.Add(x4);
-			ushort x6 = shapeGuideStorage.Add(new ShapeGuide("x6", ShapeGuide.Formula.addSub, AdjCoord.right, 0d, ch));
+			ushort x6 = shapeGuideStorage.Add(new ShapeGuide("x6", ShapeGuide.Formula.AddSubtract, AdjCoord.right, 0d, ch));
 			shapeGuides.Add(x6);
-			ushort x7 = shapeGuideStorage.Add(new ShapeGuide("x7", ShapeGuide.Formula.addSub, AdjCoord.right, 0d, ch2));
+			ushort x7 = shapeGuideStorage.Add(new ShapeGuide("x7", ShapeGuide.Formula.AddSubtract, AdjCoord.right, 0d, ch2));
 			shapeGuides.Add(x7);
-			ushort x5 = shapeGuideStorage.Add(new ShapeGuide("x5", ShapeGuide.Formula.addSub, x6, 0d, ch2));
+			ushort x5 = shapeGuideStorage.Add(new ShapeGuide("x5", ShapeGuide.Formula.AddSubtract, x6, 0d, ch2));
 			shapeGuides.Add(x5);
-			ushort y3 = shapeGuideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.addSub, AdjCoord.bottom, 0d, ch));
+			ushort y3 = shapeGuideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, AdjCoord.bottom, 0d, ch));
 			shapeGuides.Add(y3);
-			ushort y4 = shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.addSub, AdjCoord.bottom, 0d, ch2));
+			ushort y4 = shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, AdjCoord.bottom, 0d, ch2));
 			shapeGuides.Add(y4);
 
 			ref var adjustHandles = ref shapeProperties._adjustHandles;
@@ -160,25 +160,25 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// the side the shift comes from by using its sign.
 			ushort a2 = shapeGuideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, -10000d, adj2, 10000d));
 			shapeGuides.Add(a2);
-			ushort y1 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.mulDiv, AdjCoord.height, a1, SHAPE_GUIDE_ADJUSTMENT));
+			ushort y1 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.height, a1, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuides.Add(y1);
 			// dy2 is y1 * 10 / 3. The control points are pushed this far above and below y1. With
 			// y1 = 30, dy2 = 100, y2 = -70 and y3 = 130.
-			ushort dy2 = shapeGuideStorage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.mulDiv, y1, 10d, 3d));
+			ushort dy2 = shapeGuideStorage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.MultiplyDivide, y1, 10d, 3d));
 			shapeGuides.Add(dy2);
-			ushort y2 = shapeGuideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.addSub, y1, 0d, dy2));
+			ushort y2 = shapeGuideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, y1, 0d, dy2));
 			shapeGuides.Add(y2);
-			ushort y3 = shapeGuideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.addSub, y1, dy2, 0d));
+			ushort y3 = shapeGuideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, y1, dy2, 0d));
 			shapeGuides.Add(y3);
-			ushort y4 = shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.addSub, AdjCoord.bottom, 0d, y1));
+			ushort y4 = shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, AdjCoord.bottom, 0d, y1));
 			shapeGuides.Add(y4);
-			ushort y5 = shapeGuideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula.addSub, y4, 0d, dy2));
+			ushort y5 = shapeGuideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula.AddSubtract, y4, 0d, dy2));
 			shapeGuides.Add(y5);
-			ushort y6 = shapeGuideStorage.Add(new ShapeGuide("y6", ShapeGuide.Formula.addSub, y4, dy2, 0d));
+			ushort y6 = shapeGuideStorage.Add(new ShapeGuide("y6", ShapeGuide.Formula.AddSubtract, y4, dy2, 0d));
 			shapeGuides.Add(y6);
-			ushort dx1 = shapeGuideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.mulDiv, AdjCoord.width, a2, SHAPE_GUIDE_ADJUSTMENT));
+			ushort dx1 = shapeGuideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.width, a2, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuides.Add(dx1);
-			ushort of2 = shapeGuideStorage.Add(new ShapeGuide("of2", ShapeGuide.Formula.mulDiv, AdjCoord.width, a2, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort of2 = shapeGuideStorage.Add(new ShapeGuide("of2", ShapeGuide.Formula.MultiplyDivide, AdjCoord.width, a2, BLOCK_ARC_SIZE_ADJUSTMENT));
 			shapeGuides.Add(of2);
 			// x1 is the absolute shift, so x9 and the left connection site stay inside the shape
 			// for either sign of adj2.
@@ -187,35 +187,35 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// ifElse takes its second argument when the first is greater than zero and its third
 			// argument otherwise. dx2 is therefore of2 only when of2 is not positive, and dx5 is
 			// of2 only when it is positive. Only one side of the ribbon is ever moved inward.
-			ushort dx2 = shapeGuideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.ifElse, of2, 0d, of2));
+			ushort dx2 = shapeGuideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.IfElse, of2, 0d, of2));
 			shapeGuides.Add(dx2);
-			ushort x2 = shapeGuideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.addSub, AdjCoord.left, 0d, dx2));
+			ushort x2 = shapeGuideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, AdjCoord.left, 0d, dx2));
 			shapeGuides.Add(x2);
-			ushort dx5 = shapeGuideStorage.Add(new ShapeGuide("dx5", ShapeGuide.Formula.ifElse, of2, of2, 0d));
+			ushort dx5 = shapeGuideStorage.Add(new ShapeGuide("dx5", ShapeGuide.Formula.IfElse, of2, of2, 0d));
 			shapeGuides.Add(dx5);
-			ushort x5 = shapeGuideStorage.Add(new ShapeGuide("x5", ShapeGuide.Formula.addSub, AdjCoord.right, 0d, dx5));
+			ushort x5 = shapeGuideStorage.Add(new ShapeGuide("x5", ShapeGuide.Formula.AddSubtract, AdjCoord.right, 0d, dx5));
 			shapeGuides.Add(x5);
 			// dx3 is (dx2 + x5) / 3. It places the first control point one third of the way across
 			// the span.
-			ushort dx3 = shapeGuideStorage.Add(new ShapeGuide("dx3", ShapeGuide.Formula.addDiv, dx2, x5, 3d));
+			ushort dx3 = shapeGuideStorage.Add(new ShapeGuide("dx3", ShapeGuide.Formula.AddDivide, dx2, x5, 3d));
 			shapeGuides.Add(dx3);
-			ushort x3 = shapeGuideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.addSub, x2, dx3, 0d));
+			ushort x3 = shapeGuideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, x2, dx3, 0d));
 			shapeGuides.Add(x3);
-			ushort x4 = shapeGuideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.addDiv, x3, x5, 2d));
+			ushort x4 = shapeGuideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddDivide, x3, x5, 2d));
 			shapeGuides.Add(x4);
-			ushort x6 = shapeGuideStorage.Add(new ShapeGuide("x6", ShapeGuide.Formula.addSub, AdjCoord.left, dx5, 0d));
+			ushort x6 = shapeGuideStorage.Add(new ShapeGuide("x6", ShapeGuide.Formula.AddSubtract, AdjCoord.left, dx5, 0d));
 			shapeGuides.Add(x6);
-			ushort x10 = shapeGuideStorage.Add(new ShapeGuide("x10", ShapeGuide.Formula.addSub, AdjCoord.right, dx2, 0d));
+			ushort x10 = shapeGuideStorage.Add(new ShapeGuide("x10", ShapeGuide.Formula.AddSubtract, AdjCoord.right, dx2, 0d));
 			shapeGuides.Add(x10);
-			ushort x7 = shapeGuideStorage.Add(new ShapeGuide("x7", ShapeGuide.Formula.addSub, x6, dx3, 0d));
+			ushort x7 = shapeGuideStorage.Add(new ShapeGuide("x7", ShapeGuide.Formula.AddSubtract, x6, dx3, 0d));
 			shapeGuides.Add(x7);
-			ushort x8 = shapeGuideStorage.Add(new ShapeGuide("x8", ShapeGuide.Formula.addDiv, x7, x10, 2d));
+			ushort x8 = shapeGuideStorage.Add(new ShapeGuide("x8", ShapeGuide.Formula.AddDivide, x7, x10, 2d));
 			shapeGuides.Add(x8);
-			ushort x9 = shapeGuideStorage.Add(new ShapeGuide("x9", ShapeGuide.Formula.addSub, AdjCoord.right, 0d, x1));
+			ushort x9 = shapeGuideStorage.Add(new ShapeGuide("x9", ShapeGuide.Formula.AddSubtract, AdjCoord.right, 0d, x1));
 			shapeGuides.Add(x9);
-			ushort xAdj = shapeGuideStorage.Add(new ShapeGuide("xAdj", ShapeGuide.Formula.addSub, AdjCoord.center, dx1, 0d));
+			ushort xAdj = shapeGuideStorage.Add(new ShapeGuide("xAdj", ShapeGuide.Formula.AddSubtract, AdjCoord.center, dx1, 0d));
 			shapeGuides.Add(xAdj);
-			ushort xAdj2 = shapeGuideStorage.Add(new ShapeGuide("xAdj2", ShapeGuide.Formula.addSub, AdjCoord.center, 0d, dx1));
+			ushort xAdj2 = shapeGuideStorage.Add(new ShapeGuide("xAdj2", ShapeGuide.Formula.AddSubtract, AdjCoord.center, 0d, dx1));
 			shapeGuides.Add(xAdj2);
 			// The text sides use the inner edge of the two shifted sides: max on the left and min
 			// on the right. This keeps text off the part that is pulled in.
@@ -223,9 +223,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 			shapeGuides.Add(il);
 			ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.min, x5, x10));
 			shapeGuides.Add(ir);
-			ushort it = shapeGuideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.mulDiv, AdjCoord.height, a1, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort it = shapeGuideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.MultiplyDivide, AdjCoord.height, a1, BLOCK_ARC_SIZE_ADJUSTMENT));
 			shapeGuides.Add(it);
-			ushort ib = shapeGuideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.addSub, AdjCoord.bottom, 0d, it));
+			ushort ib = shapeGuideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, AdjCoord.bottom, 0d, it));
 			shapeGuides.Add(ib);
 
 			ref var adjustHandles = ref shapeProperties._adjustHandles;
@@ -264,59 +264,59 @@ namespace GrapeCity.Spreadsheet.Drawing
 			ushort adj2 = shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 62500d));
 			adjustValues.Add(adj2);
 			ref var shapeGuides = ref shapeProperties._shapeGuides;
-			ushort dxPos = shapeGuideStorage.Add(new ShapeGuide("dxPos", ShapeGuide.Formula.mulDiv, AdjCoord.width, adj1, SHAPE_GUIDE_ADJUSTMENT));
+			ushort dxPos = shapeGuideStorage.Add(new ShapeGuide("dxPos", ShapeGuide.Formula.MultiplyDivide, AdjCoord.width, adj1, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuides.Add(dxPos);
-			ushort dyPos = shapeGuideStorage.Add(new ShapeGuide("dyPos", ShapeGuide.Formula.mulDiv, AdjCoord.height, adj2, SHAPE_GUIDE_ADJUSTMENT));
+			ushort dyPos = shapeGuideStorage.Add(new ShapeGuide("dyPos", ShapeGuide.Formula.MultiplyDivide, AdjCoord.height, adj2, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuides.Add(dyPos);
-			ushort xPos = shapeGuideStorage.Add(new ShapeGuide("xPos", ShapeGuide.Formula.addSub, AdjCoord.center, dxPos, 0d));
+			ushort xPos = shapeGuideStorage.Add(new ShapeGuide("xPos", ShapeGuide.Formula.AddSubtract, AdjCoord.center, dxPos, 0d));
 			shapeGuides.Add(xPos);
-			ushort yPos = shapeGuideStorage.Add(new ShapeGuide("yPos", ShapeGuide.Formula.addSub, AdjCoord.middle, dyPos, 0d));
+			ushort yPos = shapeGuideStorage.Add(new ShapeGuide("yPos", ShapeGuide.Formula.AddSubtract, AdjCoord.middle, dyPos, 0d));
 			shapeGuides.Add(yPos);
 			// dxPos and dyPos are scaled by the other dimension. This lets at2 measure the tip
 			// angle on a circle of equal scale, so the angle stays correct when the shape is not
 			// square.
-			ushort sdx = shapeGuideStorage.Add(new ShapeGuide("sdx", ShapeGuide.Formula.mulDiv, dxPos, AdjCoord.height, 1d));
+			ushort sdx = shapeGuideStorage.Add(new ShapeGuide("sdx", ShapeGuide.Formula.MultiplyDivide, dxPos, AdjCoord.height, 1d));
 			shapeGuides.Add(sdx);
-			ushort sdy = shapeGuideStorage.Add(new ShapeGuide("sdy", ShapeGuide.Formula.mulDiv, dyPos, AdjCoord.width, 1d));
+			ushort sdy = shapeGuideStorage.Add(new ShapeGuide("sdy", ShapeGuide.Formula.MultiplyDivide, dyPos, AdjCoord.width, 1d));
 			shapeGuides.Add(sdy);
-			ushort pang = shapeGuideStorage.Add(new ShapeGuide("pang", ShapeGuide.Formula.at2, sdx, sdy));
+			ushort pang = shapeGuideStorage.Add(new ShapeGuide("pang", ShapeGuide.Formula.ArcTangent2, sdx, sdy));
 			shapeGuides.Add(pang);
 			// The tail base is set by two points on the ellipse, one each side of the tip angle
 			// pang, at the same angular distance.
-			ushort stAng = shapeGuideStorage.Add(new ShapeGuide("stAng", ShapeGuide.Formula.addSub, pang, 660000d, 0d));
+			ushort stAng = shapeGuideStorage.Add(new ShapeGuide("stAng", ShapeGuide.Formula.AddSubtract, pang, 660000d, 0d));
 			shapeGuides.Add(stAng);
-			ushort enAng = shapeGuideStorage.Add(new ShapeGuide("enAng", ShapeGuide.Formula.addSub, pang, 0d, 660000d));
+			ushort enAng = shapeGuideStorage.Add(new ShapeGuide("enAng", ShapeGuide.Formula.AddSubtract, pang, 0d, 660000d));
 			shapeGuides.Add(enAng);
 			ushort dx1 = shapeGuideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.cos, AdjCoord.wd2, stAng));
 			shapeGuides.Add(dx1);
 			ushort dy1 = shapeGuideStorage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.sin, AdjCoord.hd2, stAng));
 			shapeGuides.Add(dy1);
-			ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.addSub, AdjCoord.center, dx1, 0d));
+			ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, AdjCoord.center, dx1, 0d));
 			shapeGuides.Add(x1);
-			ushort y1 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.addSub, AdjCoord.middle, dy1, 0d));
+			ushort y1 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, AdjCoord.middle, dy1, 0d));
 			shapeGuides.Add(y1);
 			ushort dx2 = shapeGuideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.cos, AdjCoord.wd2, enAng));
 			shapeGuides.Add(dx2);
 			ushort dy2 = shapeGuideStorage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.sin, AdjCoord.hd2, enAng));
 			shapeGuides.Add(dy2);
-			ushort x2 = shapeGuideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.addSub, AdjCoord.center, dx2, 0d));
+			ushort x2 = shapeGuideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, AdjCoord.center, dx2, 0d));
 			shapeGuides.Add(x2);
-			ushort y2 = shapeGuideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.addSub, AdjCoord.middle, dy2, 0d));
+			ushort y2 = shapeGuideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, AdjCoord.middle, dy2, 0d));
 			shapeGuides.Add(y2);
 			// The angles are found again from the actual ellipse offsets so that ArcTo starts
 			// exactly at (x1, y1).
-			ushort stAng1 = shapeGuideStorage.Add(new ShapeGuide("stAng1", ShapeGuide.Formula.at2, dx1, dy1));
+			ushort stAng1 = shapeGuideStorage.Add(new ShapeGuide("stAng1", ShapeGuide.Formula.ArcTangent2, dx1, dy1));
 			shapeGuides.Add(stAng1);
-			ushort enAng1 = shapeGuideStorage.Add(new ShapeGuide("enAng1", ShapeGuide.Formula.at2, dx2, dy2));
+			ushort enAng1 = shapeGuideStorage.Add(new ShapeGuide("enAng1", ShapeGuide.Formula.ArcTangent2, dx2, dy2));
 			shapeGuides.Add(enAng1);
-			ushort swAng1 = shapeGuideStorage.Add(new ShapeGuide("swAng1", ShapeGuide.Formula.addSub, enAng1, 0d, stAng1));
+			ushort swAng1 = shapeGuideStorage.Add(new ShapeGuide("swAng1", ShapeGuide.Formula.AddSubtract, enAng1, 0d, stAng1));
 			shapeGuides.Add(swAng1);
 			// When swAng1 is not positive, ifElse uses swAng2 in its place, which adds a full
 			// turn. This keeps the sweep positive, so the arc always goes the long way round the
 			// ellipse and never crosses the tail.
-			ushort swAng2 = shapeGuideStorage.Add(new ShapeGuide("swAng2", ShapeGuide.Formula.addSub, swAng1, 21600000d, 0d));
+			ushort swAng2 = shapeGuideStorage.Add(new ShapeGuide("swAng2", ShapeGuide.Formula.AddSubtract, swAng1, 21600000d, 0d));
 			shapeGuides.Add(swAng2);
-			ushort swAng = shapeGuideStorage.Add(new ShapeGuide("swAng", ShapeGuide.Formula.ifElse, swAng1, swAng1, swAng2));
+			ushort swAng = shapeGuideStorage.Add(new ShapeGuide("swAng", ShapeGuide.Formula.IfElse, swAng1, swAng1, swAng2));
 			shapeGuides.Add(swAng);
 			// idx and idy are offsets at a fixed angle on the ellipse. They bound the text
 			// rectangle and the diagonal connection sites so that both stay inside the curve.
@@ -324,13 +324,13 @@ namespace GrapeCity.Spreadsheet.Drawing
 			shapeGuides.Add(idx);
 			ushort idy = shapeGuideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, AdjCoord.hd2, 2700000d));
 			shapeGuides.Add(idy);
-			ushort il = shapeGuideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.addSub, AdjCoord.center, 0d, idx));
+			ushort il = shapeGuideStorage.Add(new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, AdjCoord.center, 0d, idx));
 			shapeGuides.Add(il);
-			ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.addSub, AdjCoord.center, idx, 0d));
+			ushort ir = shapeGuideStorage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, AdjCoord.center, idx, 0d));
 			shapeGuides.Add(ir);
-			ushort it = shapeGuideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.addSub, AdjCoord.middle, 0d, idy));
+			ushort it = shapeGuideStorage.Add(new ShapeGuide("it", ShapeGuide.Formula.AddSubtract, AdjCoord.middle, 0d, idy));
 			shapeGuides.Add(it);
-			ushort ib = shapeGuideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.addSub, AdjCoord.middle, idy, 0d));
+			ushort ib = shapeGuideStorage.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, AdjCoord.middle, idy, 0d));
 			shapeGuides.Add(ib);
 
 			ref var adjustHandles = ref shapeProperties._adjustHandles;
@@ -374,82 +374,82 @@ namespace GrapeCity.Spreadsheet.Drawing
 			ushort adj2 = shapeGuideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 62500d));
 			adjustValues.Add(adj2);
 			ref var shapeGuides = ref shapeProperties._shapeGuides;
-			ushort dxPos = shapeGuideStorage.Add(new ShapeGuide("dxPos", ShapeGuide.Formula.mulDiv, AdjCoord.width, adj1, SHAPE_GUIDE_ADJUSTMENT));
+			ushort dxPos = shapeGuideStorage.Add(new ShapeGuide("dxPos", ShapeGuide.Formula.MultiplyDivide, AdjCoord.width, adj1, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuides.Add(dxPos);
-			ushort dyPos = shapeGuideStorage.Add(new ShapeGuide("dyPos", ShapeGuide.Formula.mulDiv, AdjCoord.height, adj2, SHAPE_GUIDE_ADJUSTMENT));
+			ushort dyPos = shapeGuideStorage.Add(new ShapeGuide("dyPos", ShapeGuide.Formula.MultiplyDivide, AdjCoord.height, adj2, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuides.Add(dyPos);
-			ushort xPos = shapeGuideStorage.Add(new ShapeGuide("xPos", ShapeGuide.Formula.addSub, AdjCoord.center, dxPos, 0d));
+			ushort xPos = shapeGuideStorage.Add(new ShapeGuide("xPos", ShapeGuide.Formula.AddSubtract, AdjCoord.center, dxPos, 0d));
 			shapeGuides.Add(xPos);
-			ushort yPos = shapeGuideStorage.Add(new ShapeGuide("yPos", ShapeGuide.Formula.addSub, AdjCoord.middle, dyPos, 0d));
+			ushort yPos = shapeGuideStorage.Add(new ShapeGuide("yPos", ShapeGuide.Formula.AddSubtract, AdjCoord.middle, dyPos, 0d));
 			shapeGuides.Add(yPos);
-			ushort dx = shapeGuideStorage.Add(new ShapeGuide("dx", ShapeGuide.Formula.addSub, xPos, 0d, AdjCoord.center));
+			ushort dx = shapeGuideStorage.Add(new ShapeGuide("dx", ShapeGuide.Formula.AddSubtract, xPos, 0d, AdjCoord.center));
 			shapeGuides.Add(dx);
-			ushort dy = shapeGuideStorage.Add(new ShapeGuide("dy", ShapeGuide.Formula.addSub, yPos, 0d, AdjCoord.middle));
+			ushort dy = shapeGuideStorage.Add(new ShapeGuide("dy", ShapeGuide.Formula.AddSubtract, yPos, 0d, AdjCoord.middle));
 			shapeGuides.Add(dy);
 			// dq scales dxPos to the height so that dz = |dyPos| - |dq| compares the vertical and
 			// horizontal offsets on equal terms. When dz is positive the tip counts as above or
 			// below, and otherwise as left or right.
-			ushort dq = shapeGuideStorage.Add(new ShapeGuide("dq", ShapeGuide.Formula.mulDiv, dxPos, AdjCoord.height, AdjCoord.width));
+			ushort dq = shapeGuideStorage.Add(new ShapeGuide("dq", ShapeGuide.Formula.MultiplyDivide, dxPos, AdjCoord.height, AdjCoord.width));
 			shapeGuides.Add(dq);
 			ushort ady = shapeGuideStorage.Add(new ShapeGuide("ady", ShapeGuide.Formula.abs, dyPos));
 			shapeGuides.Add(ady);
 			ushort adq = shapeGuideStorage.Add(new ShapeGuide("adq", ShapeGuide.Formula.abs, dq));
 			shapeGuides.Add(adq);
-			ushort dz = shapeGuideStorage.Add(new ShapeGuide("dz", ShapeGuide.Formula.addSub, ady, 0d, adq));
+			ushort dz = shapeGuideStorage.Add(new ShapeGuide("dz", ShapeGuide.Formula.AddSubtract, ady, 0d, adq));
 			shapeGuides.Add(dz);
 			// The tail base moves to the side of the tip. With width 1200, x1 is 700 and x2 is
 			// 1000 when dxPos is greater than 0. Otherwise x1 is 200 and x2 is 500.
-			ushort xg1 = shapeGuideStorage.Add(new ShapeGuide("xg1", ShapeGuide.Formula.ifElse, dxPos, 7d, 2d));
+			ushort xg1 = shapeGuideStorage.Add(new ShapeGuide("xg1", ShapeGuide.Formula.IfElse, dxPos, 7d, 2d));
 			shapeGuides.Add(xg1);
-			ushort xg2 = shapeGuideStorage.Add(new ShapeGuide("xg2", ShapeGuide.Formula.ifElse, dxPos, 10d, 5d));
+			ushort xg2 = shapeGuideStorage.Add(new ShapeGuide("xg2", ShapeGuide.Formula.IfElse, dxPos, 10d, 5d));
 			shapeGuides.Add(xg2);
-			ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.mulDiv, AdjCoord.width, xg1, 12d));
+			ushort x1 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.width, xg1, 12d));
 			shapeGuides.Add(x1);
-			ushort x2 = shapeGuideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.mulDiv, AdjCoord.width, xg2, 12d));
+			ushort x2 = shapeGuideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, AdjCoord.width, xg2, 12d));
 			shapeGuides.Add(x2);
-			ushort yg1 = shapeGuideStorage.Add(new ShapeGuide("yg1", ShapeGuide.Formula.ifElse, dyPos, 7d, 2d));
+			ushort yg1 = shapeGuideStorage.Add(new ShapeGuide("yg1", ShapeGuide.Formula.IfElse, dyPos, 7d, 2d));
 			shapeGuides.Add(yg1);
-			ushort yg2 = shapeGuideStorage.Add(new ShapeGuide("yg2", ShapeGuide.Formula.ifElse, dyPos, 10d, 5d));
+			ushort yg2 = shapeGuideStorage.Add(new ShapeGuide("yg2", ShapeGuide.Formula.IfElse, dyPos, 10d, 5d));
 			shapeGuides.Add(yg2);
-			ushort y1 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.mulDiv, AdjCoord.height, yg1, 12d));
+			ushort y1 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.height, yg1, 12d));
 			shapeGuides.Add(y1);
-			ushort y2 = shapeGuideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.mulDiv, AdjCoord.height, yg2, 12d));
+			ushort y2 = shapeGuideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, AdjCoord.height, yg2, 12d));
 			shapeGuides.Add(y2);
 
 			// Each side of the outline has a midpoint guide (xl/yl, xt/yt, xr/yr, xb/yb). This
 			// guide is the tip only when the tip is on that side. Otherwise it is an ordinary
 			// point on the edge, and that side stays straight.
-			ushort t1 = shapeGuideStorage.Add(new ShapeGuide("t1", ShapeGuide.Formula.ifElse, dxPos, AdjCoord.left, xPos));
+			ushort t1 = shapeGuideStorage.Add(new ShapeGuide("t1", ShapeGuide.Formula.IfElse, dxPos, AdjCoord.left, xPos));
 			shapeGuides.Add(t1);
-			ushort xl = shapeGuideStorage.Add(new ShapeGuide("xl", ShapeGuide.Formula.ifElse, dz, AdjCoord.left, t1));
+			ushort xl = shapeGuideStorage.Add(new ShapeGuide("xl", ShapeGuide.Formula.IfElse, dz, AdjCoord.left, t1));
 			shapeGuides.Add(xl);
-			ushort t2 = shapeGuideStorage.Add(new ShapeGuide("t2", ShapeGuide.Formula.ifElse, dyPos, x1, xPos));
+			ushort t2 = shapeGuideStorage.Add(new ShapeGuide("t2", ShapeGuide.Formula.IfElse, dyPos, x1, xPos));
 			shapeGuides.Add(t2);
-			ushort xt = shapeGuideStorage.Add(new ShapeGuide("xt", ShapeGuide.Formula.ifElse, dz, t2, x1));
+			ushort xt = shapeGuideStorage.Add(new ShapeGuide("xt", ShapeGuide.Formula.IfElse, dz, t2, x1));
 			shapeGuides.Add(xt);
-			ushort t3 = shapeGuideStorage.Add(new ShapeGuide("t3", ShapeGuide.Formula.ifElse, dxPos, xPos, AdjCoord.right));
+			ushort t3 = shapeGuideStorage.Add(new ShapeGuide("t3", ShapeGuide.Formula.IfElse, dxPos, xPos, AdjCoord.right));
 			shapeGuides.Add(t3);
-			ushort xr = shapeGuideStorage.Add(new ShapeGuide("xr", ShapeGuide.Formula.ifElse, dz, AdjCoord.right, t3));
+			ushort xr = shapeGuideStorage.Add(new ShapeGuide("xr", ShapeGuide.Formula.IfElse, dz, AdjCoord.right, t3));
 			shapeGuides.Add(xr);
-			ushort t4 = shapeGuideStorage.Add(new ShapeGuide("t4", ShapeGuide.Formula.ifElse, dyPos, xPos, x1));
+			ushort t4 = shapeGuideStorage.Add(new ShapeGuide("t4", ShapeGuide.Formula.IfElse, dyPos, xPos, x1));
 			shapeGuides.Add(t4);
-			ushort xb = shapeGuideStorage.Add(new ShapeGuide("xb", ShapeGuide.Formula.ifElse, dz, t4, x1));
+			ushort xb = shapeGuideStorage.Add(new ShapeGuide("xb", ShapeGuide.Formula.IfElse, dz, t4, x1));
 			shapeGuides.Add(xb);
-			ushort t5 = shapeGuideStorage.Add(new ShapeGuide("t5", ShapeGuide.Formula.ifElse, dxPos, y1, yPos));
+			ushort t5 = shapeGuideStorage.Add(new ShapeGuide("t5", ShapeGuide.Formula.IfElse, dxPos, y1, yPos));
 			shapeGuides.Add(t5);
-			ushort yl = shapeGuideStorage.Add(new ShapeGuide("yl", ShapeGuide.Formula.ifElse, dz, y1, t5));
+			ushort yl = shapeGuideStorage.Add(new ShapeGuide("yl", ShapeGuide.Formula.IfElse, dz, y1, t5));
 			shapeGuides.Add(yl);
-			ushort t6 = shapeGuideStorage.Add(new ShapeGuide("t6", ShapeGuide.Formula.ifElse, dyPos, AdjCoord.top, yPos));
+			ushort t6 = shapeGuideStorage.Add(new ShapeGuide("t6", ShapeGuide.Formula.IfElse, dyPos, AdjCoord.top, yPos));
 			shapeGuides.Add(t6);
-			ushort yt = shapeGuideStorage.Add(new ShapeGuide("yt", ShapeGuide.Formula.ifElse, dz, t6, AdjCoord.top));
+			ushort yt = shapeGuideStorage.Add(new ShapeGuide("yt", ShapeGuide.Formula.IfElse, dz, t6, AdjCoord.top));
 			shapeGuides.Add(yt);
-			ushort t7 = shapeGuideStorage.Add(new ShapeGuide("t7", ShapeGuide.Formula.ifElse, dxPos, yPos, y1));
+			ushort t7 = shapeGuideStorage.Add(new ShapeGuide("t7", ShapeGuide.Formula.IfElse, dxPos, yPos, y1));
 			shapeGuides.Add(t7);
-			ushort yr = shapeGuideStorage.Add(new ShapeGuide("yr", ShapeGuide.Formula.ifElse, dz, y1, t7));
+			ushort yr = shapeGuideStorage.Add(new ShapeGuide("yr", ShapeGuide.Formula.IfElse, dz, y1, t7));
 			shapeGuides.Add(yr);
-			ushort t8 = shapeGuideStorage.Add(new ShapeGuide("t8", ShapeGuide.Formula.ifElse, dyPos, yPos, AdjCoord.bottom));
+			ushort t8 = shapeGuideStorage.Add(new ShapeGuide("t8", ShapeGuide.Formula.IfElse, dyPos, yPos, AdjCoord.bottom));
 			shapeGuides.Add(t8);
-			ushort yb = shapeGuideStorage.Add(new ShapeGuide("yb", ShapeGuide.Formula.ifElse, dz, t8, AdjCoord.bottom));
+			ushort yb = shapeGuideStorage.Add(new ShapeGuide("yb", ShapeGuide.Formula.IfElse, dz, t8, AdjCoord.bottom));
 			shapeGuides.Add(yb);
 
 			ref var adjustHandles = ref shapeProperties._adjustHandles;

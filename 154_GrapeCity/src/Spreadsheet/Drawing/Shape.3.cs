@@ -23,13 +23,13 @@ namespace GrapeCity.Spreadsheet.Drawing
             adj.Add(adj2);
 
             ref var gd = ref props._shapeGuides;
-            var dxPos = (ushort)storage.Add(new ShapeGuide("dxPos", ShapeGuide.Formula.prod, (ushort)65534, adj1, SHAPE_GUIDE_ADJUSTMENT));
+            var dxPos = (ushort)storage.Add(new ShapeGuide("dxPos", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, adj1, SHAPE_GUIDE_ADJUSTMENT));
             gd.Add(dxPos);
-            var dyPos = (ushort)storage.Add(new ShapeGuide("dyPos", ShapeGuide.Formula.prod, (ushort)65533, adj2, SHAPE_GUIDE_ADJUSTMENT));
+            var dyPos = (ushort)storage.Add(new ShapeGuide("dyPos", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, adj2, SHAPE_GUIDE_ADJUSTMENT));
             gd.Add(dyPos);
-            var xPos = (ushort)storage.Add(new ShapeGuide("xPos", ShapeGuide.Formula.sum, (ushort)65527, dxPos, 0d));
+            var xPos = (ushort)storage.Add(new ShapeGuide("xPos", ShapeGuide.Formula.AddSubtract, (ushort)65527, dxPos, 0d));
             gd.Add(xPos);
-            var yPos = (ushort)storage.Add(new ShapeGuide("yPos", ShapeGuide.Formula.sum, (ushort)65528, dyPos, 0d));
+            var yPos = (ushort)storage.Add(new ShapeGuide("yPos", ShapeGuide.Formula.AddSubtract, (ushort)65528, dyPos, 0d));
             gd.Add(yPos);
             var ht = (ushort)storage.Add(new ShapeGuide("ht", ShapeGuide.Formula.abs, (ushort)65501, dxPos, dyPos));
             gd.Add(ht);
@@ -39,89 +39,89 @@ namespace GrapeCity.Spreadsheet.Drawing
             gd.Add(g2);
             var g3 = (ushort)storage.Add(new ShapeGuide("g3", ShapeGuide.Formula.pin, (ushort)65501, ht, wt));
             gd.Add(g3);
-            var g4 = (ushort)storage.Add(new ShapeGuide("g4", ShapeGuide.Formula.sum, (ushort)65527, g2, 0d));
+            var g4 = (ushort)storage.Add(new ShapeGuide("g4", ShapeGuide.Formula.AddSubtract, (ushort)65527, g2, 0d));
             gd.Add(g4);
-            var g5 = (ushort)storage.Add(new ShapeGuide("g5", ShapeGuide.Formula.sum, (ushort)65528, g3, 0d));
+            var g5 = (ushort)storage.Add(new ShapeGuide("g5", ShapeGuide.Formula.AddSubtract, (ushort)65528, g3, 0d));
             gd.Add(g5);
             // With a + b − c, the 0 in the middle slot means g6 = g4 − xPos. The operand slot
             // chooses between adding and subtracting, so swapping slots flips the sign.
-            var g6 = (ushort)storage.Add(new ShapeGuide("g6", ShapeGuide.Formula.sum, g4, 0d, xPos));
+            var g6 = (ushort)storage.Add(new ShapeGuide("g6", ShapeGuide.Formula.AddSubtract, g4, 0d, xPos));
             gd.Add(g6);
-            var g7 = (ushort)storage.Add(new ShapeGuide("g7", ShapeGuide.Formula.sum, g5, 0d, yPos));
+            var g7 = (ushort)storage.Add(new ShapeGuide("g7", ShapeGuide.Formula.AddSubtract, g5, 0d, yPos));
             gd.Add(g7);
             var g8 = (ushort)storage.Add(new ShapeGuide("g8", ShapeGuide.Formula.mid, g6, g7, 0d));
             gd.Add(g8);
             // Fixed guides like this turn a size in the 21600 unit grid into shape units. For
             // example, 6600 out of 21600 is about 30.6 % of the fixed guide.
-            var g9 = (ushort)storage.Add(new ShapeGuide("g9", ShapeGuide.Formula.prod, (ushort)65517, 6600d, 21600d));
+            var g9 = (ushort)storage.Add(new ShapeGuide("g9", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, 6600d, 21600d));
             gd.Add(g9);
-            var g10 = (ushort)storage.Add(new ShapeGuide("g10", ShapeGuide.Formula.sum, g8, 0d, g9));
+            var g10 = (ushort)storage.Add(new ShapeGuide("g10", ShapeGuide.Formula.AddSubtract, g8, 0d, g9));
             gd.Add(g10);
-            var g11 = (ushort)storage.Add(new ShapeGuide("g11", ShapeGuide.Formula.prod, g10, 1d, 3d));
+            var g11 = (ushort)storage.Add(new ShapeGuide("g11", ShapeGuide.Formula.MultiplyDivide, g10, 1d, 3d));
             gd.Add(g11);
-            var g12 = (ushort)storage.Add(new ShapeGuide("g12", ShapeGuide.Formula.prod, (ushort)65517, 1800d, 21600d));
+            var g12 = (ushort)storage.Add(new ShapeGuide("g12", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, 1800d, 21600d));
             gd.Add(g12);
-            var g13 = (ushort)storage.Add(new ShapeGuide("g13", ShapeGuide.Formula.sum, g11, g12, 0d));
+            var g13 = (ushort)storage.Add(new ShapeGuide("g13", ShapeGuide.Formula.AddSubtract, g11, g12, 0d));
             gd.Add(g13);
-            var g14 = (ushort)storage.Add(new ShapeGuide("g14", ShapeGuide.Formula.prod, g13, g6, g8));
+            var g14 = (ushort)storage.Add(new ShapeGuide("g14", ShapeGuide.Formula.MultiplyDivide, g13, g6, g8));
             gd.Add(g14);
-            var g15 = (ushort)storage.Add(new ShapeGuide("g15", ShapeGuide.Formula.prod, g13, g7, g8));
+            var g15 = (ushort)storage.Add(new ShapeGuide("g15", ShapeGuide.Formula.MultiplyDivide, g13, g7, g8));
             gd.Add(g15);
-            var g16 = (ushort)storage.Add(new ShapeGuide("g16", ShapeGuide.Formula.sum, g14, xPos, 0d));
+            var g16 = (ushort)storage.Add(new ShapeGuide("g16", ShapeGuide.Formula.AddSubtract, g14, xPos, 0d));
             gd.Add(g16);
-            var g17 = (ushort)storage.Add(new ShapeGuide("g17", ShapeGuide.Formula.sum, g15, yPos, 0d));
+            var g17 = (ushort)storage.Add(new ShapeGuide("g17", ShapeGuide.Formula.AddSubtract, g15, yPos, 0d));
             gd.Add(g17);
-            var g18 = (ushort)storage.Add(new ShapeGuide("g18", ShapeGuide.Formula.prod, (ushort)65517, 4800d, 21600d));
+            var g18 = (ushort)storage.Add(new ShapeGuide("g18", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, 4800d, 21600d));
             gd.Add(g18);
-            var g19 = (ushort)storage.Add(new ShapeGuide("g19", ShapeGuide.Formula.prod, g11, 2d, 1d));
+            var g19 = (ushort)storage.Add(new ShapeGuide("g19", ShapeGuide.Formula.MultiplyDivide, g11, 2d, 1d));
             gd.Add(g19);
-            var g20 = (ushort)storage.Add(new ShapeGuide("g20", ShapeGuide.Formula.sum, g18, g19, 0d));
+            var g20 = (ushort)storage.Add(new ShapeGuide("g20", ShapeGuide.Formula.AddSubtract, g18, g19, 0d));
             gd.Add(g20);
-            var g21 = (ushort)storage.Add(new ShapeGuide("g21", ShapeGuide.Formula.prod, g20, g6, g8));
+            var g21 = (ushort)storage.Add(new ShapeGuide("g21", ShapeGuide.Formula.MultiplyDivide, g20, g6, g8));
             gd.Add(g21);
-            var g22 = (ushort)storage.Add(new ShapeGuide("g22", ShapeGuide.Formula.prod, g20, g7, g8));
+            var g22 = (ushort)storage.Add(new ShapeGuide("g22", ShapeGuide.Formula.MultiplyDivide, g20, g7, g8));
             gd.Add(g22);
-            var g23 = (ushort)storage.Add(new ShapeGuide("g23", ShapeGuide.Formula.sum, g21, xPos, 0d));
+            var g23 = (ushort)storage.Add(new ShapeGuide("g23", ShapeGuide.Formula.AddSubtract, g21, xPos, 0d));
             gd.Add(g23);
-            var g24 = (ushort)storage.Add(new ShapeGuide("g24", ShapeGuide.Formula.sum, g22, yPos, 0d));
+            var g24 = (ushort)storage.Add(new ShapeGuide("g24", ShapeGuide.Formula.AddSubtract, g22, yPos, 0d));
             gd.Add(g24);
-            var g25 = (ushort)storage.Add(new ShapeGuide("g25", ShapeGuide.Formula.prod, (ushort)65517, 1200d, 21600d));
+            var g25 = (ushort)storage.Add(new ShapeGuide("g25", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, 1200d, 21600d));
             gd.Add(g25);
-            var g26 = (ushort)storage.Add(new ShapeGuide("g26", ShapeGuide.Formula.prod, (ushort)65517, 600d, 21600d));
+            var g26 = (ushort)storage.Add(new ShapeGuide("g26", ShapeGuide.Formula.MultiplyDivide, (ushort)65517, 600d, 21600d));
             gd.Add(g26);
-            var x23 = (ushort)storage.Add(new ShapeGuide("x23", ShapeGuide.Formula.sum, xPos, g26, 0d));
+            var x23 = (ushort)storage.Add(new ShapeGuide("x23", ShapeGuide.Formula.AddSubtract, xPos, g26, 0d));
             gd.Add(x23);
-            var x24 = (ushort)storage.Add(new ShapeGuide("x24", ShapeGuide.Formula.sum, g16, g25, 0d));
+            var x24 = (ushort)storage.Add(new ShapeGuide("x24", ShapeGuide.Formula.AddSubtract, g16, g25, 0d));
             gd.Add(x24);
-            var x25 = (ushort)storage.Add(new ShapeGuide("x25", ShapeGuide.Formula.sum, g23, g12, 0d));
+            var x25 = (ushort)storage.Add(new ShapeGuide("x25", ShapeGuide.Formula.AddSubtract, g23, g12, 0d));
             gd.Add(x25);
-            var il = (ushort)storage.Add(new ShapeGuide("il", ShapeGuide.Formula.prod, (ushort)65534, 2977d, 21600d));
+            var il = (ushort)storage.Add(new ShapeGuide("il", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 2977d, 21600d));
             gd.Add(il);
-            var it = (ushort)storage.Add(new ShapeGuide("it", ShapeGuide.Formula.prod, (ushort)65533, 3262d, 21600d));
+            var it = (ushort)storage.Add(new ShapeGuide("it", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 3262d, 21600d));
             gd.Add(it);
-            var ir = (ushort)storage.Add(new ShapeGuide("ir", ShapeGuide.Formula.prod, (ushort)65534, 17087d, 21600d));
+            var ir = (ushort)storage.Add(new ShapeGuide("ir", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 17087d, 21600d));
             gd.Add(ir);
-            var ib = (ushort)storage.Add(new ShapeGuide("ib", ShapeGuide.Formula.prod, (ushort)65533, 17337d, 21600d));
+            var ib = (ushort)storage.Add(new ShapeGuide("ib", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 17337d, 21600d));
             gd.Add(ib);
 
-            var g27 = (ushort)storage.Add(new ShapeGuide("g27", ShapeGuide.Formula.prod, (ushort)65534, 67d, 21600d));
+            var g27 = (ushort)storage.Add(new ShapeGuide("g27", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 67d, 21600d));
             gd.Add(g27);
-            var g28 = (ushort)storage.Add(new ShapeGuide("g28", ShapeGuide.Formula.prod, (ushort)65533, 21577d, 21600d));
+            var g28 = (ushort)storage.Add(new ShapeGuide("g28", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 21577d, 21600d));
             gd.Add(g28);
-            var g29 = (ushort)storage.Add(new ShapeGuide("g29", ShapeGuide.Formula.prod, (ushort)65534, 21582d, 21600d));
+            var g29 = (ushort)storage.Add(new ShapeGuide("g29", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 21582d, 21600d));
             gd.Add(g29);
-            var g30 = (ushort)storage.Add(new ShapeGuide("g30", ShapeGuide.Formula.prod, (ushort)65533, 1235d, 21600d));
+            var g30 = (ushort)storage.Add(new ShapeGuide("g30", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 1235d, 21600d));
             gd.Add(g30);
             // This angle from the tip offsets is the direction of the pointer connection site. It
             // makes a connector attached there leave along the pointer direction.
-            var pang = (ushort)storage.Add(new ShapeGuide("pang", ShapeGuide.Formula.atan2, dxPos, dyPos));
+            var pang = (ushort)storage.Add(new ShapeGuide("pang", ShapeGuide.Formula.ArcTangent2, dxPos, dyPos));
             gd.Add(pang);
             // The outline and inner arcs are written in a 43200 by 43200 path space. These two
             // ratios map their sizes onto the actual shape. Every arc helper below takes them, and
             // both must exist before the first helper call.
-            var scaleX = (ushort)storage.Add(new ShapeGuide("scaleX", ShapeGuide.Formula.prod, (ushort)65534, 1d, 43200d));
+            var scaleX = (ushort)storage.Add(new ShapeGuide("scaleX", ShapeGuide.Formula.MultiplyDivide, (ushort)65534, 1d, 43200d));
             gd.Add(scaleX);
-            var scaleY = (ushort)storage.Add(new ShapeGuide("scaleY", ShapeGuide.Formula.prod, (ushort)65533, 1d, 43200d));
+            var scaleY = (ushort)storage.Add(new ShapeGuide("scaleY", ShapeGuide.Formula.MultiplyDivide, (ushort)65533, 1d, 43200d));
             gd.Add(scaleY);
 
             ref var ah = ref props._adjustHandles;
@@ -202,9 +202,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             g._height = 43200d;
             // The first inner arc starts at the outline start point shifted by the first outline
             // arc's end offset.
-            var startX1 = (ushort)storage.Add(new ShapeGuide("startX1", ShapeGuide.Formula.sum, moveX1, 3900d, 0d));
+            var startX1 = (ushort)storage.Add(new ShapeGuide("startX1", ShapeGuide.Formula.AddSubtract, moveX1, 3900d, 0d));
             gd.Add(startX1);
-            var startY1 = (ushort)storage.Add(new ShapeGuide("startY1", ShapeGuide.Formula.sum, moveY1, 14370d, 0d));
+            var startY1 = (ushort)storage.Add(new ShapeGuide("startY1", ShapeGuide.Formula.AddSubtract, moveY1, 14370d, 0d));
             gd.Add(startY1);
             g.MoveTo(startX1, startY1);
             AddArcPath(6753d, 9190d, -13015019d, 1585770d, ref gd, ref storage, ref g, scaleX, scaleY);
@@ -212,94 +212,94 @@ namespace GrapeCity.Spreadsheet.Drawing
             // each outline arc's distance to the previous moveE. Whether the distance goes in the
             // added or the subtracted slot sets the direction and must match how that outline arc
             // runs.
-            var moveEX1 = (ushort)storage.Add(new ShapeGuide("moveEX1", ShapeGuide.Formula.sum, 3900d, distanceX1, 0d));
+            var moveEX1 = (ushort)storage.Add(new ShapeGuide("moveEX1", ShapeGuide.Formula.AddSubtract, 3900d, distanceX1, 0d));
             gd.Add(moveEX1);
-            var moveEY1 = (ushort)storage.Add(new ShapeGuide("moveEY1", ShapeGuide.Formula.sum, 14370d, 0d, distanceY1));
+            var moveEY1 = (ushort)storage.Add(new ShapeGuide("moveEY1", ShapeGuide.Formula.AddSubtract, 14370d, 0d, distanceY1));
             gd.Add(moveEY1);
             g.MoveTo(moveEX1, moveEY1);
             AddArcPath(6753d, 9190d, -4002417d, 686848d, ref gd, ref storage, ref g, scaleX, scaleY);
-            var moveEX2 = (ushort)storage.Add(new ShapeGuide("moveEX2", ShapeGuide.Formula.sum, moveEX1, distanceX2, 0d));
+            var moveEX2 = (ushort)storage.Add(new ShapeGuide("moveEX2", ShapeGuide.Formula.AddSubtract, moveEX1, distanceX2, 0d));
             gd.Add(moveEX2);
-            var moveEY2 = (ushort)storage.Add(new ShapeGuide("moveEY2", ShapeGuide.Formula.sum, moveEY1, 0d, distanceY2));
+            var moveEY2 = (ushort)storage.Add(new ShapeGuide("moveEY2", ShapeGuide.Formula.AddSubtract, moveEY1, 0d, distanceY2));
             gd.Add(moveEY2);
-            var startX3 = (ushort)storage.Add(new ShapeGuide("startX3", ShapeGuide.Formula.sum, moveEX2, 0d, moveX3));
+            var startX3 = (ushort)storage.Add(new ShapeGuide("startX3", ShapeGuide.Formula.AddSubtract, moveEX2, 0d, moveX3));
             gd.Add(startX3);
-            var startY3 = (ushort)storage.Add(new ShapeGuide("startY3", ShapeGuide.Formula.sum, moveEY2, moveY3, 0d));
+            var startY3 = (ushort)storage.Add(new ShapeGuide("startY3", ShapeGuide.Formula.AddSubtract, moveEY2, moveY3, 0d));
             gd.Add(startY3);
             g.MoveTo(startX3, startY3);
             AddArcPath(4365d, 5945d, -9593341d, 844866d, ref gd, ref storage, ref g, scaleX, scaleY);
-            var moveEX3 = (ushort)storage.Add(new ShapeGuide("moveEX3", ShapeGuide.Formula.sum, moveEX2, distanceX3, 0d));
+            var moveEX3 = (ushort)storage.Add(new ShapeGuide("moveEX3", ShapeGuide.Formula.AddSubtract, moveEX2, distanceX3, 0d));
             gd.Add(moveEX3);
-            var moveEY3 = (ushort)storage.Add(new ShapeGuide("moveEY3", ShapeGuide.Formula.sum, moveEY2, 0d, distanceY3));
+            var moveEY3 = (ushort)storage.Add(new ShapeGuide("moveEY3", ShapeGuide.Formula.AddSubtract, moveEY2, 0d, distanceY3));
             gd.Add(moveEY3);
-            var startX4 = (ushort)storage.Add(new ShapeGuide("startX4", ShapeGuide.Formula.sum, moveEX3, 0d, moveX4));
+            var startX4 = (ushort)storage.Add(new ShapeGuide("startX4", ShapeGuide.Formula.AddSubtract, moveEX3, 0d, moveX4));
             gd.Add(startX4);
-            var startY4 = (ushort)storage.Add(new ShapeGuide("startY4", ShapeGuide.Formula.sum, moveEY3, moveY4, 0d));
+            var startY4 = (ushort)storage.Add(new ShapeGuide("startY4", ShapeGuide.Formula.AddSubtract, moveEY3, moveY4, 0d));
             gd.Add(startY4);
             g.MoveTo(startX4, startY4);
             AddArcPath(4857d, 6595d, -9704030d, 1844866d, ref gd, ref storage, ref g, scaleX, scaleY);
-            var moveEX4 = (ushort)storage.Add(new ShapeGuide("moveEX4", ShapeGuide.Formula.sum, moveEX3, distanceX4, 0d));
+            var moveEX4 = (ushort)storage.Add(new ShapeGuide("moveEX4", ShapeGuide.Formula.AddSubtract, moveEX3, distanceX4, 0d));
             gd.Add(moveEX4);
-            var moveEY4 = (ushort)storage.Add(new ShapeGuide("moveEY4", ShapeGuide.Formula.sum, moveEY3, distanceY4, 0d));
+            var moveEY4 = (ushort)storage.Add(new ShapeGuide("moveEY4", ShapeGuide.Formula.AddSubtract, moveEY3, distanceY4, 0d));
             gd.Add(moveEY4);
             g.MoveTo(moveEX4, moveEY4);
             AddArcPath(4857d, 6595d, -824660d, 1091722d, ref gd, ref storage, ref g, scaleX, scaleY);
-            var moveEX5 = (ushort)storage.Add(new ShapeGuide("moveEX5", ShapeGuide.Formula.sum, moveEX4, distanceX5, 0d));
+            var moveEX5 = (ushort)storage.Add(new ShapeGuide("moveEX5", ShapeGuide.Formula.AddSubtract, moveEX4, distanceX5, 0d));
             gd.Add(moveEX5);
-            var moveEY5 = (ushort)storage.Add(new ShapeGuide("moveEY5", ShapeGuide.Formula.sum, moveEY4, distanceY5, 0d));
+            var moveEY5 = (ushort)storage.Add(new ShapeGuide("moveEY5", ShapeGuide.Formula.AddSubtract, moveEY4, distanceY5, 0d));
             gd.Add(moveEY5);
             g.MoveTo(moveEX5, moveEY5);
             AddArcPath(5333d, 7273d, 1819082d, 1665090d, ref gd, ref storage, ref g, scaleX, scaleY);
-            var moveEX6 = (ushort)storage.Add(new ShapeGuide("moveEX6", ShapeGuide.Formula.sum, moveEX5, 0d, distanceX6));
+            var moveEX6 = (ushort)storage.Add(new ShapeGuide("moveEX6", ShapeGuide.Formula.AddSubtract, moveEX5, 0d, distanceX6));
             gd.Add(moveEX6);
-            var moveEY6 = (ushort)storage.Add(new ShapeGuide("moveEY6", ShapeGuide.Formula.sum, moveEY5, distanceY6, 0d));
+            var moveEY6 = (ushort)storage.Add(new ShapeGuide("moveEY6", ShapeGuide.Formula.AddSubtract, moveEY5, distanceY6, 0d));
             gd.Add(moveEY6);
             g.MoveTo(moveEX6, moveEY6);
 
-            var startX7 = (ushort)storage.Add(new ShapeGuide("startX7", ShapeGuide.Formula.sum, moveEX6, 0d, moveX7));
+            var startX7 = (ushort)storage.Add(new ShapeGuide("startX7", ShapeGuide.Formula.AddSubtract, moveEX6, 0d, moveX7));
             gd.Add(startX7);
-            var startY7 = (ushort)storage.Add(new ShapeGuide("startY7", ShapeGuide.Formula.sum, moveEY6, 0d, moveY7));
+            var startY7 = (ushort)storage.Add(new ShapeGuide("startY7", ShapeGuide.Formula.AddSubtract, moveEY6, 0d, moveY7));
             gd.Add(startY7);
             g.MoveTo(startX7, startY7);
             AddArcPath(5785d, 7867d, -4217541d, 4255042d, ref gd, ref storage, ref g, scaleX, scaleY);
-            var moveEX7 = (ushort)storage.Add(new ShapeGuide("moveEX7", ShapeGuide.Formula.sum, moveEX6, 0d, distanceX7));
+            var moveEX7 = (ushort)storage.Add(new ShapeGuide("moveEX7", ShapeGuide.Formula.AddSubtract, moveEX6, 0d, distanceX7));
             gd.Add(moveEX7);
-            var moveEY7 = (ushort)storage.Add(new ShapeGuide("moveEY7", ShapeGuide.Formula.sum, moveEY6, distanceY7, 0d));
+            var moveEY7 = (ushort)storage.Add(new ShapeGuide("moveEY7", ShapeGuide.Formula.AddSubtract, moveEY6, distanceY7, 0d));
             gd.Add(moveEY7);
             g.MoveTo(moveEX7, moveEY7);
 
-            var startX8 = (ushort)storage.Add(new ShapeGuide("startX8", ShapeGuide.Formula.sum, moveEX7, moveX8, 0d));
+            var startX8 = (ushort)storage.Add(new ShapeGuide("startX8", ShapeGuide.Formula.AddSubtract, moveEX7, moveX8, 0d));
             gd.Add(startX8);
-            var startY8 = (ushort)storage.Add(new ShapeGuide("startY8", ShapeGuide.Formula.sum, moveEY7, 0d, moveY8));
+            var startY8 = (ushort)storage.Add(new ShapeGuide("startY8", ShapeGuide.Formula.AddSubtract, moveEY7, 0d, moveY8));
             gd.Add(startY8);
             g.MoveTo(startX8, startY8);
             AddArcPath(6752d, 9215d, 502230d, 844866d, ref gd, ref storage, ref g, scaleX, scaleY);
-            var moveEX8 = (ushort)storage.Add(new ShapeGuide("moveEX8", ShapeGuide.Formula.sum, moveEX7, 0d, distanceX8));
+            var moveEX8 = (ushort)storage.Add(new ShapeGuide("moveEX8", ShapeGuide.Formula.AddSubtract, moveEX7, 0d, distanceX8));
             gd.Add(moveEX8);
-            var moveEY8 = (ushort)storage.Add(new ShapeGuide("moveEY8", ShapeGuide.Formula.sum, moveEY7, distanceY8, 0d));
+            var moveEY8 = (ushort)storage.Add(new ShapeGuide("moveEY8", ShapeGuide.Formula.AddSubtract, moveEY7, distanceY8, 0d));
             gd.Add(moveEY8);
             g.MoveTo(moveEX8, moveEY8);
             AddArcPath(6752d, 9215d, 8257449d, 959901d, ref gd, ref storage, ref g, scaleX, scaleY);
-            var moveEX9 = (ushort)storage.Add(new ShapeGuide("moveEX9", ShapeGuide.Formula.sum, moveEX8, 0d, distanceX9));
+            var moveEX9 = (ushort)storage.Add(new ShapeGuide("moveEX9", ShapeGuide.Formula.AddSubtract, moveEX8, 0d, distanceX9));
             gd.Add(moveEX9);
-            var moveEY9 = (ushort)storage.Add(new ShapeGuide("moveEY9", ShapeGuide.Formula.sum, moveEY8, 0d, distanceY9));
+            var moveEY9 = (ushort)storage.Add(new ShapeGuide("moveEY9", ShapeGuide.Formula.AddSubtract, moveEY8, 0d, distanceY9));
             gd.Add(moveEY9);
             g.MoveTo(moveEX9, moveEY9);
 
-            var startX10 = (ushort)storage.Add(new ShapeGuide("startX10", ShapeGuide.Formula.sum, moveEX9, moveX10, 0d));
+            var startX10 = (ushort)storage.Add(new ShapeGuide("startX10", ShapeGuide.Formula.AddSubtract, moveEX9, moveX10, 0d));
             gd.Add(startX10);
-            var startY10 = (ushort)storage.Add(new ShapeGuide("startY10", ShapeGuide.Formula.sum, moveEY9, 0d, moveY10));
+            var startY10 = (ushort)storage.Add(new ShapeGuide("startY10", ShapeGuide.Formula.AddSubtract, moveEY9, 0d, moveY10));
             gd.Add(startY10);
             g.MoveTo(startX10, startY10);
             AddArcPath(4360d, 5918d, -17183373d, 686848d, ref gd, ref storage, ref g, scaleX, scaleY);
-            var moveEX10 = (ushort)storage.Add(new ShapeGuide("moveEX10", ShapeGuide.Formula.sum, moveEX9, 0d, distanceX10));
+            var moveEX10 = (ushort)storage.Add(new ShapeGuide("moveEX10", ShapeGuide.Formula.AddSubtract, moveEX9, 0d, distanceX10));
             gd.Add(moveEX10);
-            var moveEY10 = (ushort)storage.Add(new ShapeGuide("moveEY10", ShapeGuide.Formula.sum, moveEY9, 0d, distanceY10));
+            var moveEY10 = (ushort)storage.Add(new ShapeGuide("moveEY10", ShapeGuide.Formula.AddSubtract, moveEY9, 0d, distanceY10));
             gd.Add(moveEY10);
             g.MoveTo(moveEX10, moveEY10);
-            var startX11 = (ushort)storage.Add(new ShapeGuide("startX11", ShapeGuide.Formula.sum, moveEX10, moveX11, 0d));
+            var startX11 = (ushort)storage.Add(new ShapeGuide("startX11", ShapeGuide.Formula.AddSubtract, moveEX10, moveX11, 0d));
             gd.Add(startX11);
-            var startY11 = (ushort)storage.Add(new ShapeGuide("startY11", ShapeGuide.Formula.sum, moveEY10, moveY11, 0d));
+            var startY11 = (ushort)storage.Add(new ShapeGuide("startY11", ShapeGuide.Formula.AddSubtract, moveEY10, moveY11, 0d));
             gd.Add(startY11);
             g.MoveTo(startX11, startY11);
             AddArcPath(4345d, 5945d, -16395480d, 1585770d, ref gd, ref storage, ref g, scaleX, scaleY);
@@ -331,28 +331,28 @@ namespace GrapeCity.Spreadsheet.Drawing
             // guide count as its suffix. For example, 40 existing guides give names like "x.40"
             // and "cala.40". Adding guides between calls changes these names but not the geometry.
             var mid = "." + gd.Length.ToString();
-            var x = (ushort)storage.Add(new ShapeGuide("x" + mid, ShapeGuide.Formula.prod, scaleX, startX1, 1d));
+            var x = (ushort)storage.Add(new ShapeGuide("x" + mid, ShapeGuide.Formula.MultiplyDivide, scaleX, startX1, 1d));
             gd.Add(x);
-            var y = (ushort)storage.Add(new ShapeGuide("y" + mid, ShapeGuide.Formula.prod, scaleY, startY1, 1d));
+            var y = (ushort)storage.Add(new ShapeGuide("y" + mid, ShapeGuide.Formula.MultiplyDivide, scaleY, startY1, 1d));
             gd.Add(y);
 
             CalcAngle(width * 0.5, height * 0.5, moveX - endOffset, out double endX, out double endY, 0d);
             // The doubled gap between the start angle and the angle endOffset earlier gives the
             // pen shift that later arcs use to begin where an earlier outline arc left off. With
             // endOffset 0 it is always 0.
-            moveEX = (ushort)storage.Add(new ShapeGuide("moveX" + mid, ShapeGuide.Formula.prod, Math.Abs(startX1 - endX), 2d, 1d));
+            moveEX = (ushort)storage.Add(new ShapeGuide("moveX" + mid, ShapeGuide.Formula.MultiplyDivide, Math.Abs(startX1 - endX), 2d, 1d));
             gd.Add(moveEX);
-            moveEY = (ushort)storage.Add(new ShapeGuide("moveY" + mid, ShapeGuide.Formula.prod, Math.Abs(startY1 - endY), 2d, 1d));
+            moveEY = (ushort)storage.Add(new ShapeGuide("moveY" + mid, ShapeGuide.Formula.MultiplyDivide, Math.Abs(startY1 - endY), 2d, 1d));
             gd.Add(moveEY);
 
             // atan2 of the scaled start point gives the start angle in shape space. It is needed
             // because scaleX and scaleY can differ, so the angle in path space no longer matches
             // once the shape is stretched.
-            var cala = (ushort)storage.Add(new ShapeGuide("cala" + mid, ShapeGuide.Formula.atan2, x, y));
+            var cala = (ushort)storage.Add(new ShapeGuide("cala" + mid, ShapeGuide.Formula.ArcTangent2, x, y));
             gd.Add(cala);
             // The sum formula takes a + b − c in DrawingML. Here it yields the start angle plus a
             // full turn, which the next guide uses to keep the angle in range.
-            var cala2 = (ushort)storage.Add(new ShapeGuide("cala2" + mid, ShapeGuide.Formula.sum, cala, 21600000d, 0d));
+            var cala2 = (ushort)storage.Add(new ShapeGuide("cala2" + mid, ShapeGuide.Formula.AddSubtract, cala, 21600000d, 0d));
             gd.Add(cala2);
             var add1 = (ushort)storage.Add(new ShapeGuide("ang1" + mid, ShapeGuide.Formula.mod, cala, cala, cala2));
             gd.Add(add1);
@@ -360,17 +360,17 @@ namespace GrapeCity.Spreadsheet.Drawing
             // The end point of the arc is computed from the start angle plus the swing. It is
             // measured in shape space the same way, so the swing stays correct after scaling.
             CalcAngle(width * 0.5, height * 0.5, moveX, out double xEnd, out double yEnd, moveY);
-            var xE = (ushort)storage.Add(new ShapeGuide("xE" + mid, ShapeGuide.Formula.prod, scaleX, xEnd, 1d));
+            var xE = (ushort)storage.Add(new ShapeGuide("xE" + mid, ShapeGuide.Formula.MultiplyDivide, scaleX, xEnd, 1d));
             gd.Add(xE);
-            var yE = (ushort)storage.Add(new ShapeGuide("yE" + mid, ShapeGuide.Formula.prod, scaleY, yEnd, 1d));
+            var yE = (ushort)storage.Add(new ShapeGuide("yE" + mid, ShapeGuide.Formula.MultiplyDivide, scaleY, yEnd, 1d));
             gd.Add(yE);
-            var angE = (ushort)storage.Add(new ShapeGuide("angE" + mid, ShapeGuide.Formula.atan2, xE, yE));
+            var angE = (ushort)storage.Add(new ShapeGuide("angE" + mid, ShapeGuide.Formula.ArcTangent2, xE, yE));
             gd.Add(angE);
             // The swing is the end angle minus the start angle, so the arc spans the same points
             // when the shape is not square.
-            var calsw = (ushort)storage.Add(new ShapeGuide("calsw" + mid, ShapeGuide.Formula.sum, angE, 0d, add1));
+            var calsw = (ushort)storage.Add(new ShapeGuide("calsw" + mid, ShapeGuide.Formula.AddSubtract, angE, 0d, add1));
             gd.Add(calsw);
-            var calsw2 = (ushort)storage.Add(new ShapeGuide("calsw2" + mid, ShapeGuide.Formula.sum, calsw, 21600000d, 0d));
+            var calsw2 = (ushort)storage.Add(new ShapeGuide("calsw2" + mid, ShapeGuide.Formula.AddSubtract, calsw, 21600000d, 0d));
             gd.Add(calsw2);
             var swing = (ushort)storage.Add(new ShapeGuide("swing" + mid, ShapeGuide.Formula.mod, calsw, calsw, calsw2));
             gd.Add(swing);

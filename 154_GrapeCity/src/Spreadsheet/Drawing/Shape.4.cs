@@ -17,20 +17,20 @@ namespace GrapeCity.Spreadsheet.Drawing
             // The five adjust values are appended in order, so adj1 through adj5 keep index
             // positions zero to four in the adjust list; handles and saved adjustments refer to
             // them in that order.
-            ushort adj1 = storage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, 12500d));
+            ushort adj1 = storage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 12500d));
             adjustValues.Add(adj1);
-            ushort adj2 = storage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Value, 1.142319e+06));
+            ushort adj2 = storage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, 1.142319e+06));
             adjustValues.Add(adj2);
-            ushort adj3 = storage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Value, 2.0457681e+07));
+            ushort adj3 = storage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 2.0457681e+07));
             adjustValues.Add(adj3);
-            ushort adj4 = storage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Value, 1.1942319e+07));
+            ushort adj4 = storage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, 1.1942319e+07));
             adjustValues.Add(adj4);
-            ushort adj5 = storage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.Value, 12500d));
+            ushort adj5 = storage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.val, 12500d));
             adjustValues.Add(adj5);
             ref GrapeCity.CalcEngine.DynamicArray<ushort> guides = ref properties._shapeGuides;
             // a5 is pinned into the range 2 to 25000, so a stored adj5 outside that range is
             // clamped before it is used.
-            ushort a5 = storage.Add(new ShapeGuide("a5", ShapeGuide.Formula.Pin, 2d, adj5, 25000d));
+            ushort a5 = storage.Add(new ShapeGuide("a5", ShapeGuide.Formula.pin, 2d, adj5, 25000d));
             guides.Add(a5);
             // maxAdj1 is twice the clamped a5. With the default a5 of 12500 it is 25000, which
             // lets a1 reach 25000 as well.
@@ -38,13 +38,13 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(maxAdj1);
             // a1 is pinned between 2 and maxAdj1, so adj1 can never exceed twice a5. With the
             // defaults it stays at 12500.
-            ushort a1 = storage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 2d, adj1, maxAdj1));
+            ushort a1 = storage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 2d, adj1, maxAdj1));
             guides.Add(a1);
             // Both end and start angles are pinned from 1 up to PIE_360_DEGREE_ADJUSTMENT, so a
             // zero or out-of-range angle adjustment is clamped before any trigonometry.
-            ushort enAng = storage.Add(new ShapeGuide("enAng", ShapeGuide.Formula.Pin, 1d, adj3, PIE_360_DEGREE_ADJUSTMENT));
+            ushort enAng = storage.Add(new ShapeGuide("enAng", ShapeGuide.Formula.pin, 1d, adj3, PIE_360_DEGREE_ADJUSTMENT));
             guides.Add(enAng);
-            ushort stAng = storage.Add(new ShapeGuide("stAng", ShapeGuide.Formula.Pin, 1d, adj4, PIE_360_DEGREE_ADJUSTMENT));
+            ushort stAng = storage.Add(new ShapeGuide("stAng", ShapeGuide.Formula.pin, 1d, adj4, PIE_360_DEGREE_ADJUSTMENT));
             guides.Add(stAng);
             // th and thh scale a1 and a5 by the first operand over SHAPE_GUIDE_ADJUSTMENT. thh is
             // derived from a5, so th sets the band thickness and thh sets the head's half-width.
@@ -74,13 +74,13 @@ namespace GrapeCity.Spreadsheet.Drawing
             // ellipse. It converts an angle into an offset on an ellipse with radii rw and rh, and
             // adding it to the centre operands gives the absolute point. Here it places H on the
             // centre line at the end angle.
-            ushort wtH = storage.Add(new ShapeGuide("wtH", ShapeGuide.Formula.Sin, rw3, enAng));
+            ushort wtH = storage.Add(new ShapeGuide("wtH", ShapeGuide.Formula.sin, rw3, enAng));
             guides.Add(wtH);
-            ushort htH = storage.Add(new ShapeGuide("htH", ShapeGuide.Formula.Cos, rh3, enAng));
+            ushort htH = storage.Add(new ShapeGuide("htH", ShapeGuide.Formula.cos, rh3, enAng));
             guides.Add(htH);
-            ushort dxH = storage.Add(new ShapeGuide("dxH", ShapeGuide.Formula.CosArcTan, rw3, htH, wtH));
+            ushort dxH = storage.Add(new ShapeGuide("dxH", ShapeGuide.Formula.CosAtan2, rw3, htH, wtH));
             guides.Add(dxH);
-            ushort dyH = storage.Add(new ShapeGuide("dyH", ShapeGuide.Formula.SinArcTan, rh3, htH, wtH));
+            ushort dyH = storage.Add(new ShapeGuide("dyH", ShapeGuide.Formula.SinAtan2, rh3, htH, wtH));
             guides.Add(dyH);
             ushort xH = storage.Add(new ShapeGuide("xH", ShapeGuide.Formula.AddSubtract, (ushort)65527, dxH, 0d));
             guides.Add(xH);
@@ -88,7 +88,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(yH);
             // rI is the smaller inner radius. It stands in for a circle so the next guides can
             // find where the arrowhead base meets the inner ellipse.
-            ushort rI = storage.Add(new ShapeGuide("rI", ShapeGuide.Formula.Min, rw2, rh2));
+            ushort rI = storage.Add(new ShapeGuide("rI", ShapeGuide.Formula.min, rw2, rh2));
             guides.Add(rI);
             // u1 to u13 work out the largest angle the head can sweep back from the end angle
             // before leaving the centre line ellipse. u9 takes the square root of 1 minus u7, and
@@ -109,7 +109,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(u7);
             ushort u8 = storage.Add(new ShapeGuide("u8", ShapeGuide.Formula.AddSubtract, 1d, 0d, u7));
             guides.Add(u8);
-            ushort u9 = storage.Add(new ShapeGuide("u9", ShapeGuide.Formula.Sqrt, u8));
+            ushort u9 = storage.Add(new ShapeGuide("u9", ShapeGuide.Formula.SquareRoot, u8));
             guides.Add(u9);
             ushort u10 = storage.Add(new ShapeGuide("u10", ShapeGuide.Formula.MultiplyDivide, u4, 1d, dxH));
             guides.Add(u10);
@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(u11);
             ushort u12 = storage.Add(new ShapeGuide("u12", ShapeGuide.Formula.AddDivide, 1d, u9, u11));
             guides.Add(u12);
-            ushort u13 = storage.Add(new ShapeGuide("u13", ShapeGuide.Formula.ArcTan, 1d, u12));
+            ushort u13 = storage.Add(new ShapeGuide("u13", ShapeGuide.Formula.ArcTangent2, 1d, u12));
             guides.Add(u13);
             ushort u14 = storage.Add(new ShapeGuide("u14", ShapeGuide.Formula.AddSubtract, u13, 2.16e+07, 0d));
             guides.Add(u14);
@@ -140,23 +140,23 @@ namespace GrapeCity.Spreadsheet.Drawing
             // maxAng, is therefore the most head sweep that can be used in either direction.
             ushort u21 = storage.Add(new ShapeGuide("u21", ShapeGuide.Formula.IfElse, u19, u20, u18));
             guides.Add(u21);
-            ushort maxAng = storage.Add(new ShapeGuide("maxAng", ShapeGuide.Formula.Absolute, u21));
+            ushort maxAng = storage.Add(new ShapeGuide("maxAng", ShapeGuide.Formula.abs, u21));
             guides.Add(maxAng);
             // aAng clamps adj2 to the range from 0 to maxAng. The first handle uses the same
             // bounds, so dragging it can't pull the tip past the computed limit.
-            ushort aAng = storage.Add(new ShapeGuide("aAng", ShapeGuide.Formula.Pin, 0d, adj2, maxAng));
+            ushort aAng = storage.Add(new ShapeGuide("aAng", ShapeGuide.Formula.pin, 0d, adj2, maxAng));
             guides.Add(aAng);
             // ptAng is where the arrow tip sits, which is the end angle plus the head sweep. A is
             // the tip on the centre line ellipse.
             ushort ptAng = storage.Add(new ShapeGuide("ptAng", ShapeGuide.Formula.AddSubtract, enAng, aAng, 0d));
             guides.Add(ptAng);
-            ushort wtA = storage.Add(new ShapeGuide("wtA", ShapeGuide.Formula.Sin, rw3, ptAng));
+            ushort wtA = storage.Add(new ShapeGuide("wtA", ShapeGuide.Formula.sin, rw3, ptAng));
             guides.Add(wtA);
-            ushort htA = storage.Add(new ShapeGuide("htA", ShapeGuide.Formula.Cos, rh3, ptAng));
+            ushort htA = storage.Add(new ShapeGuide("htA", ShapeGuide.Formula.cos, rh3, ptAng));
             guides.Add(htA);
-            ushort dxA = storage.Add(new ShapeGuide("dxA", ShapeGuide.Formula.CosArcTan, rw3, htA, wtA));
+            ushort dxA = storage.Add(new ShapeGuide("dxA", ShapeGuide.Formula.CosAtan2, rw3, htA, wtA));
             guides.Add(dxA);
-            ushort dyA = storage.Add(new ShapeGuide("dyA", ShapeGuide.Formula.SinArcTan, rh3, htA, wtA));
+            ushort dyA = storage.Add(new ShapeGuide("dyA", ShapeGuide.Formula.SinAtan2, rh3, htA, wtA));
             guides.Add(dyA);
             ushort xA = storage.Add(new ShapeGuide("xA", ShapeGuide.Formula.AddSubtract, (ushort)65527, dxA, 0d));
             guides.Add(xA);
@@ -164,9 +164,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(yA);
             // G and B sit on either side of H, thh along ptAng. They are the two outer corners of
             // the arrowhead base before that base is clipped to the band ellipses.
-            ushort dxG = storage.Add(new ShapeGuide("dxG", ShapeGuide.Formula.Cos, thh, ptAng));
+            ushort dxG = storage.Add(new ShapeGuide("dxG", ShapeGuide.Formula.cos, thh, ptAng));
             guides.Add(dxG);
-            ushort dyG = storage.Add(new ShapeGuide("dyG", ShapeGuide.Formula.Sin, thh, ptAng));
+            ushort dyG = storage.Add(new ShapeGuide("dyG", ShapeGuide.Formula.sin, thh, ptAng));
             guides.Add(dyG);
             ushort xG = storage.Add(new ShapeGuide("xG", ShapeGuide.Formula.AddSubtract, xH, dxG, 0d));
             guides.Add(xG);
@@ -174,9 +174,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(yG);
             // These repeat dxG and dyG exactly. The separate names keep the guide list in line
             // with the name lookup, so removing them would move every later index.
-            ushort dxB = storage.Add(new ShapeGuide("dxB", ShapeGuide.Formula.Cos, thh, ptAng));
+            ushort dxB = storage.Add(new ShapeGuide("dxB", ShapeGuide.Formula.cos, thh, ptAng));
             guides.Add(dxB);
-            ushort dyB = storage.Add(new ShapeGuide("dyB", ShapeGuide.Formula.Sin, thh, ptAng));
+            ushort dyB = storage.Add(new ShapeGuide("dyB", ShapeGuide.Formula.sin, thh, ptAng));
             guides.Add(dyB);
             ushort xB = storage.Add(new ShapeGuide("xB", ShapeGuide.Formula.AddSubtract, xH, 0d, dxB));
             guides.Add(xB);
@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // Each point is scaled by rO over the radius on its axis, which makes the outer
             // ellipse a circle of radius rO. The intersection is solved there and scaled back
             // later with sdxF and sdyF.
-            ushort rO = storage.Add(new ShapeGuide("rO", ShapeGuide.Formula.Min, rw1, rh1));
+            ushort rO = storage.Add(new ShapeGuide("rO", ShapeGuide.Formula.min, rw1, rh1));
             guides.Add(rO);
             ushort x1O = storage.Add(new ShapeGuide("x1O", ShapeGuide.Formula.MultiplyDivide, sx1, rO, rw1));
             guides.Add(x1O);
@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // cross product, and sdelO is the square root of the discriminant. q8 clamps the
             // discriminant at zero, so a line that misses the circle yields the nearest point
             // instead of a square root of a negative number.
-            ushort dO = storage.Add(new ShapeGuide("dO", ShapeGuide.Formula.Mod, dxO, dyO, 0d));
+            ushort dO = storage.Add(new ShapeGuide("dO", ShapeGuide.Formula.mod, dxO, dyO, 0d));
             guides.Add(dO);
             ushort q1 = storage.Add(new ShapeGuide("q1", ShapeGuide.Formula.MultiplyDivide, x1O, y2O, 1d));
             guides.Add(q1);
@@ -231,9 +231,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(q6);
             ushort q7 = storage.Add(new ShapeGuide("q7", ShapeGuide.Formula.AddSubtract, q5, 0d, q6));
             guides.Add(q7);
-            ushort q8 = storage.Add(new ShapeGuide("q8", ShapeGuide.Formula.Max, q7, 0d));
+            ushort q8 = storage.Add(new ShapeGuide("q8", ShapeGuide.Formula.max, q7, 0d));
             guides.Add(q8);
-            ushort sdelO = storage.Add(new ShapeGuide("sdelO", ShapeGuide.Formula.Sqrt, q8));
+            ushort sdelO = storage.Add(new ShapeGuide("sdelO", ShapeGuide.Formula.SquareRoot, q8));
             guides.Add(sdelO);
             ushort ndyO = storage.Add(new ShapeGuide("ndyO", ShapeGuide.Formula.MultiplyDivide, dyO, -1d, 1d));
             guides.Add(ndyO);
@@ -256,7 +256,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(q12);
             ushort dxF2 = storage.Add(new ShapeGuide("dxF2", ShapeGuide.Formula.MultiplyDivide, q12, 1d, q4));
             guides.Add(dxF2);
-            ushort adyO = storage.Add(new ShapeGuide("adyO", ShapeGuide.Formula.Absolute, dyO));
+            ushort adyO = storage.Add(new ShapeGuide("adyO", ShapeGuide.Formula.abs, dyO));
             guides.Add(adyO);
             ushort q13 = storage.Add(new ShapeGuide("q13", ShapeGuide.Formula.MultiplyDivide, adyO, sdelO, 1d));
             guides.Add(q13);
@@ -276,9 +276,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(q18);
             ushort q19 = storage.Add(new ShapeGuide("q19", ShapeGuide.Formula.AddSubtract, y2O, 0d, dyF2));
             guides.Add(q19);
-            ushort q20 = storage.Add(new ShapeGuide("q20", ShapeGuide.Formula.Mod, q16, q18, 0d));
+            ushort q20 = storage.Add(new ShapeGuide("q20", ShapeGuide.Formula.mod, q16, q18, 0d));
             guides.Add(q20);
-            ushort q21 = storage.Add(new ShapeGuide("q21", ShapeGuide.Formula.Mod, q17, q19, 0d));
+            ushort q21 = storage.Add(new ShapeGuide("q21", ShapeGuide.Formula.mod, q17, q19, 0d));
             guides.Add(q21);
             ushort q22 = storage.Add(new ShapeGuide("q22", ShapeGuide.Formula.AddSubtract, q21, 0d, q20));
             guides.Add(q22);
@@ -311,7 +311,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(dxI);
             ushort dyI = storage.Add(new ShapeGuide("dyI", ShapeGuide.Formula.AddSubtract, y2I, 0d, y1I));
             guides.Add(dyI);
-            ushort dI = storage.Add(new ShapeGuide("dI", ShapeGuide.Formula.Mod, dxI, dyI, 0d));
+            ushort dI = storage.Add(new ShapeGuide("dI", ShapeGuide.Formula.mod, dxI, dyI, 0d));
             guides.Add(dI);
             ushort v1 = storage.Add(new ShapeGuide("v1", ShapeGuide.Formula.MultiplyDivide, x1I, y2I, 1d));
             guides.Add(v1);
@@ -329,9 +329,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(v6);
             ushort v7 = storage.Add(new ShapeGuide("v7", ShapeGuide.Formula.AddSubtract, v5, 0d, v6));
             guides.Add(v7);
-            ushort v8 = storage.Add(new ShapeGuide("v8", ShapeGuide.Formula.Max, v7, 0d));
+            ushort v8 = storage.Add(new ShapeGuide("v8", ShapeGuide.Formula.max, v7, 0d));
             guides.Add(v8);
-            ushort sdelI = storage.Add(new ShapeGuide("sdelI", ShapeGuide.Formula.Sqrt, v8));
+            ushort sdelI = storage.Add(new ShapeGuide("sdelI", ShapeGuide.Formula.SquareRoot, v8));
             guides.Add(sdelI);
             ushort v9 = storage.Add(new ShapeGuide("v9", ShapeGuide.Formula.MultiplyDivide, sdyO, dxI, 1d));
             guides.Add(v9);
@@ -345,7 +345,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(v12);
             ushort dxC2 = storage.Add(new ShapeGuide("dxC2", ShapeGuide.Formula.MultiplyDivide, v12, 1d, v4));
             guides.Add(dxC2);
-            ushort adyI = storage.Add(new ShapeGuide("adyI", ShapeGuide.Formula.Absolute, dyI));
+            ushort adyI = storage.Add(new ShapeGuide("adyI", ShapeGuide.Formula.abs, dyI));
             guides.Add(adyI);
             ushort v13 = storage.Add(new ShapeGuide("v13", ShapeGuide.Formula.MultiplyDivide, adyI, sdelI, 1d));
             guides.Add(v13);
@@ -365,9 +365,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(v18);
             ushort v19 = storage.Add(new ShapeGuide("v19", ShapeGuide.Formula.AddSubtract, y1I, 0d, dyC2));
             guides.Add(v19);
-            ushort v20 = storage.Add(new ShapeGuide("v20", ShapeGuide.Formula.Mod, v16, v18, 0d));
+            ushort v20 = storage.Add(new ShapeGuide("v20", ShapeGuide.Formula.mod, v16, v18, 0d));
             guides.Add(v20);
-            ushort v21 = storage.Add(new ShapeGuide("v21", ShapeGuide.Formula.Mod, v17, v19, 0d));
+            ushort v21 = storage.Add(new ShapeGuide("v21", ShapeGuide.Formula.mod, v17, v19, 0d));
             guides.Add(v21);
             ushort v22 = storage.Add(new ShapeGuide("v22", ShapeGuide.Formula.AddSubtract, v21, 0d, v20));
             guides.Add(v22);
@@ -383,13 +383,13 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(xC);
             ushort yC = storage.Add(new ShapeGuide("yC", ShapeGuide.Formula.AddSubtract, (ushort)65528, sdyC, 0d));
             guides.Add(yC);
-            ushort wtI = storage.Add(new ShapeGuide("wtI", ShapeGuide.Formula.Sin, rw3, stAng));
+            ushort wtI = storage.Add(new ShapeGuide("wtI", ShapeGuide.Formula.sin, rw3, stAng));
             guides.Add(wtI);
-            ushort htI = storage.Add(new ShapeGuide("htI", ShapeGuide.Formula.Cos, rh3, stAng));
+            ushort htI = storage.Add(new ShapeGuide("htI", ShapeGuide.Formula.cos, rh3, stAng));
             guides.Add(htI);
-            ushort _dxI = storage.Add(new ShapeGuide("_dxI", ShapeGuide.Formula.CosArcTan, rw3, htI, wtI));
+            ushort _dxI = storage.Add(new ShapeGuide("_dxI", ShapeGuide.Formula.CosAtan2, rw3, htI, wtI));
             guides.Add(_dxI);
-            ushort _dyI = storage.Add(new ShapeGuide("_dyI", ShapeGuide.Formula.SinArcTan, rh3, htI, wtI));
+            ushort _dyI = storage.Add(new ShapeGuide("_dyI", ShapeGuide.Formula.SinAtan2, rh3, htI, wtI));
             guides.Add(_dyI);
             ushort xI = storage.Add(new ShapeGuide("xI", ShapeGuide.Formula.AddSubtract, (ushort)65527, _dxI, 0d));
             guides.Add(xI);
@@ -397,29 +397,29 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(yI);
             ushort lptAng = storage.Add(new ShapeGuide("lptAng", ShapeGuide.Formula.AddSubtract, stAng, 0d, aAng));
             guides.Add(lptAng);
-            ushort wtL = storage.Add(new ShapeGuide("wtL", ShapeGuide.Formula.Sin, rw3, lptAng));
+            ushort wtL = storage.Add(new ShapeGuide("wtL", ShapeGuide.Formula.sin, rw3, lptAng));
             guides.Add(wtL);
-            ushort htL = storage.Add(new ShapeGuide("htL", ShapeGuide.Formula.Cos, rh3, lptAng));
+            ushort htL = storage.Add(new ShapeGuide("htL", ShapeGuide.Formula.cos, rh3, lptAng));
             guides.Add(htL);
-            ushort dxL = storage.Add(new ShapeGuide("dxL", ShapeGuide.Formula.CosArcTan, rw3, htL, wtL));
+            ushort dxL = storage.Add(new ShapeGuide("dxL", ShapeGuide.Formula.CosAtan2, rw3, htL, wtL));
             guides.Add(dxL);
-            ushort dyL = storage.Add(new ShapeGuide("dyL", ShapeGuide.Formula.SinArcTan, rh3, htL, wtL));
+            ushort dyL = storage.Add(new ShapeGuide("dyL", ShapeGuide.Formula.SinAtan2, rh3, htL, wtL));
             guides.Add(dyL);
             ushort xL = storage.Add(new ShapeGuide("xL", ShapeGuide.Formula.AddSubtract, (ushort)65527, dxL, 0d));
             guides.Add(xL);
             ushort yL = storage.Add(new ShapeGuide("yL", ShapeGuide.Formula.AddSubtract, (ushort)65528, dyL, 0d));
             guides.Add(yL);
-            ushort dxK = storage.Add(new ShapeGuide("dxK", ShapeGuide.Formula.Cos, thh, lptAng));
+            ushort dxK = storage.Add(new ShapeGuide("dxK", ShapeGuide.Formula.cos, thh, lptAng));
             guides.Add(dxK);
-            ushort dyK = storage.Add(new ShapeGuide("dyK", ShapeGuide.Formula.Sin, thh, lptAng));
+            ushort dyK = storage.Add(new ShapeGuide("dyK", ShapeGuide.Formula.sin, thh, lptAng));
             guides.Add(dyK);
             ushort xK = storage.Add(new ShapeGuide("xK", ShapeGuide.Formula.AddSubtract, xI, dxK, 0d));
             guides.Add(xK);
             ushort yK = storage.Add(new ShapeGuide("yK", ShapeGuide.Formula.AddSubtract, yI, dyK, 0d));
             guides.Add(yK);
-            ushort dxJ = storage.Add(new ShapeGuide("dxJ", ShapeGuide.Formula.Cos, thh, lptAng));
+            ushort dxJ = storage.Add(new ShapeGuide("dxJ", ShapeGuide.Formula.cos, thh, lptAng));
             guides.Add(dxJ);
-            ushort dyJ = storage.Add(new ShapeGuide("dyJ", ShapeGuide.Formula.Sin, thh, lptAng));
+            ushort dyJ = storage.Add(new ShapeGuide("dyJ", ShapeGuide.Formula.sin, thh, lptAng));
             guides.Add(dyJ);
             ushort xJ = storage.Add(new ShapeGuide("xJ", ShapeGuide.Formula.AddSubtract, xI, 0d, dxJ));
             guides.Add(xJ);
@@ -432,7 +432,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(p1);
             ushort p2 = storage.Add(new ShapeGuide("p2", ShapeGuide.Formula.AddSubtract, yF, 0d, yC));
             guides.Add(p2);
-            ushort p3 = storage.Add(new ShapeGuide("p3", ShapeGuide.Formula.Mod, p1, p2, 0d));
+            ushort p3 = storage.Add(new ShapeGuide("p3", ShapeGuide.Formula.mod, p1, p2, 0d));
             guides.Add(p3);
             ushort p4 = storage.Add(new ShapeGuide("p4", ShapeGuide.Formula.MultiplyDivide, p3, 1d, 2d));
             guides.Add(p4);
@@ -448,7 +448,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(yBp);
             // en2 is F's angle, wrapped into a single turn. od2 is how far it lies past enAng, and
             // st2 applies that same offset to the start angle, so the outer arc runs from E to F.
-            ushort en0 = storage.Add(new ShapeGuide("en0", ShapeGuide.Formula.ArcTan, sdxF, sdyF));
+            ushort en0 = storage.Add(new ShapeGuide("en0", ShapeGuide.Formula.ArcTangent2, sdxF, sdyF));
             guides.Add(en0);
             ushort en1 = storage.Add(new ShapeGuide("en1", ShapeGuide.Formula.AddSubtract, en0, 2.16e+07, 0d));
             guides.Add(en1);
@@ -476,7 +476,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(swAng);
             // The inner arc starts at C's angle. id2 and ien2 wrap the other way so that iswAng
             // comes out negative or zero, which traces the inner edge back toward the tail.
-            ushort ist0 = storage.Add(new ShapeGuide("ist0", ShapeGuide.Formula.ArcTan, sdxC, sdyC));
+            ushort ist0 = storage.Add(new ShapeGuide("ist0", ShapeGuide.Formula.ArcTangent2, sdxC, sdyC));
             guides.Add(ist0);
             ushort ist1 = storage.Add(new ShapeGuide("ist1", ShapeGuide.Formula.AddSubtract, ist0, 2.16e+07, 0d));
             guides.Add(ist1);
@@ -502,25 +502,25 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(iswAng);
             // E lies on the outer ellipse at st2, and D lies on the inner ellipse at ien2. These
             // are where the tail edges meet the arcs.
-            ushort wtE = storage.Add(new ShapeGuide("wtE", ShapeGuide.Formula.Sin, rw1, st2));
+            ushort wtE = storage.Add(new ShapeGuide("wtE", ShapeGuide.Formula.sin, rw1, st2));
             guides.Add(wtE);
-            ushort htE = storage.Add(new ShapeGuide("htE", ShapeGuide.Formula.Cos, rh1, st2));
+            ushort htE = storage.Add(new ShapeGuide("htE", ShapeGuide.Formula.cos, rh1, st2));
             guides.Add(htE);
-            ushort dxE = storage.Add(new ShapeGuide("dxE", ShapeGuide.Formula.CosArcTan, rw1, htE, wtE));
+            ushort dxE = storage.Add(new ShapeGuide("dxE", ShapeGuide.Formula.CosAtan2, rw1, htE, wtE));
             guides.Add(dxE);
-            ushort dyE = storage.Add(new ShapeGuide("dyE", ShapeGuide.Formula.SinArcTan, rh1, htE, wtE));
+            ushort dyE = storage.Add(new ShapeGuide("dyE", ShapeGuide.Formula.SinAtan2, rh1, htE, wtE));
             guides.Add(dyE);
             ushort xE = storage.Add(new ShapeGuide("xE", ShapeGuide.Formula.AddSubtract, (ushort)65527, dxE, 0d));
             guides.Add(xE);
             ushort yE = storage.Add(new ShapeGuide("yE", ShapeGuide.Formula.AddSubtract, (ushort)65528, dyE, 0d));
             guides.Add(yE);
-            ushort wtD = storage.Add(new ShapeGuide("wtD", ShapeGuide.Formula.Sin, rw2, ien2));
+            ushort wtD = storage.Add(new ShapeGuide("wtD", ShapeGuide.Formula.sin, rw2, ien2));
             guides.Add(wtD);
-            ushort htD = storage.Add(new ShapeGuide("htD", ShapeGuide.Formula.Cos, rh2, ien2));
+            ushort htD = storage.Add(new ShapeGuide("htD", ShapeGuide.Formula.cos, rh2, ien2));
             guides.Add(htD);
-            ushort dxD = storage.Add(new ShapeGuide("dxD", ShapeGuide.Formula.CosArcTan, rw2, htD, wtD));
+            ushort dxD = storage.Add(new ShapeGuide("dxD", ShapeGuide.Formula.CosAtan2, rw2, htD, wtD));
             guides.Add(dxD);
-            ushort dyD = storage.Add(new ShapeGuide("dyD", ShapeGuide.Formula.SinArcTan, rh2, htD, wtD));
+            ushort dyD = storage.Add(new ShapeGuide("dyD", ShapeGuide.Formula.SinAtan2, rh2, htD, wtD));
             guides.Add(dyD);
             ushort xD = storage.Add(new ShapeGuide("xD", ShapeGuide.Formula.AddSubtract, (ushort)65527, dxD, 0d));
             guides.Add(xD);
@@ -546,9 +546,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(aJ);
             // The text box corners sit on the outer ellipse at 2700000. That is 45 degrees, since
             // 21600000 is a full turn. The box is therefore inscribed in the outer ellipse.
-            ushort idx = storage.Add(new ShapeGuide("idx", ShapeGuide.Formula.Cos, rw1, 2.7e+06));
+            ushort idx = storage.Add(new ShapeGuide("idx", ShapeGuide.Formula.cos, rw1, 2.7e+06));
             guides.Add(idx);
-            ushort idy = storage.Add(new ShapeGuide("idy", ShapeGuide.Formula.Sin, rh1, 2.7e+06));
+            ushort idy = storage.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, rh1, 2.7e+06));
             guides.Add(idy);
             ushort il = storage.Add(new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, (ushort)65527, 0d, idx));
             guides.Add(il);

@@ -19,26 +19,26 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         ref var handles = ref shapeProperties._adjustHandles;
         ref var sites = ref shapeProperties._connectionSites;
         //adjust values
-        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 18750.0));
+        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 18750.0));
         adj.Add(a1);
         // A negative default puts the point on the opposite side of the reference edge from a
         // positive one.
-        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, -8333.0));
+        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, -8333.0));
         adj.Add(a2);
-        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Val, 112500.0));
+        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 112500.0));
         adj.Add(a3);
-        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Val, -38333.0));
+        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, -38333.0));
         adj.Add(a4);
         //guides
-        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.prod, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
+        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g1);
         // g2 is used later both as the pointer's first point and as the x of the accent line, so
         // moving handle one moves both.
-        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.prod, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
+        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g2);
-        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.prod, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
+        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g3);
-        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.prod, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
+        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g4);
         //handles
         handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
@@ -95,33 +95,33 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         ref var handles = ref shapeProperties._adjustHandles;
         ref var sites = ref shapeProperties._connectionSites;
         //adjust values
-        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 18750.0));
+        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 18750.0));
         adj.Add(a1);
-        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, -8333.0));
+        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, -8333.0));
         adj.Add(a2);
-        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Val, 18750.0));
+        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 18750.0));
         adj.Add(a3);
         // The defaults for the second point differ from the two-handle shape, because that point
         // is now a bend rather than the tip.
-        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Val, -16667.0));
+        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, -16667.0));
         adj.Add(a4);
-        var a5 = guideStorage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.Val, 112500.0));
+        var a5 = guideStorage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.val, 112500.0));
         adj.Add(a5);
         // The default tip is set by adj5 and adj6.
-        var a6 = guideStorage.Add(new ShapeGuide("adj6", ShapeGuide.Formula.Val, -46667.0));
+        var a6 = guideStorage.Add(new ShapeGuide("adj6", ShapeGuide.Formula.val, -46667.0));
         adj.Add(a6);
         //guides
-        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.prod, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
+        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g1);
-        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.prod, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
+        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g2);
-        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.prod, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
+        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g3);
-        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.prod, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
+        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g4);
-        var g5 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.prod, 65533, a5, SHAPE_GUIDE_ADJUSTMENT));
+        var g5 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, 65533, a5, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g5);
-        var g6 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.prod, 65534, a6, SHAPE_GUIDE_ADJUSTMENT));
+        var g6 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, 65534, a6, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g6);
         //handles
         handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
@@ -173,41 +173,41 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         ref var handles = ref shapeProperties._adjustHandles;
         ref var sites = ref shapeProperties._connectionSites;
         //adjust values
-        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 18750.0));
+        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 18750.0));
         adj.Add(a1);
-        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, -8333.0));
+        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, -8333.0));
         adj.Add(a2);
-        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Val, 18750.0));
+        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 18750.0));
         adj.Add(a3);
-        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Val, -16667.0));
+        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, -16667.0));
         adj.Add(a4);
         // adj5 defaults to SHAPE_GUIDE_ADJUSTMENT itself, so y3 starts out equal to the full value
         // of 65533 (ratio 1).
-        var a5 = guideStorage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.Val, SHAPE_GUIDE_ADJUSTMENT));
+        var a5 = guideStorage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.val, SHAPE_GUIDE_ADJUSTMENT));
         adj.Add(a5);
-        var a6 = guideStorage.Add(new ShapeGuide("adj6", ShapeGuide.Formula.Val, -16667.0));
+        var a6 = guideStorage.Add(new ShapeGuide("adj6", ShapeGuide.Formula.val, -16667.0));
         adj.Add(a6);
         // adj7 and adj8 set the default tip of the four-point pointer.
-        var a7 = guideStorage.Add(new ShapeGuide("adj7", ShapeGuide.Formula.Val, 112963.0));
+        var a7 = guideStorage.Add(new ShapeGuide("adj7", ShapeGuide.Formula.val, 112963.0));
         adj.Add(a7);
-        var a8 = guideStorage.Add(new ShapeGuide("adj8", ShapeGuide.Formula.Val, -8333.0));
+        var a8 = guideStorage.Add(new ShapeGuide("adj8", ShapeGuide.Formula.val, -8333.0));
         adj.Add(a8);
         //guides
-        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.prod, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
+        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g1);
-        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.prod, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
+        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g2);
-        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.prod, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
+        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g3);
-        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.prod, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
+        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g4);
-        var g5 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.prod, 65533, a5, SHAPE_GUIDE_ADJUSTMENT));
+        var g5 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, 65533, a5, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g5);
-        var g6 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.prod, 65534, a6, SHAPE_GUIDE_ADJUSTMENT));
+        var g6 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, 65534, a6, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g6);
-        var g7 = guideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.prod, 65533, a7, SHAPE_GUIDE_ADJUSTMENT));
+        var g7 = guideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.MultiplyDivide, 65533, a7, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g7);
-        var g8 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.prod, 65534, a8, SHAPE_GUIDE_ADJUSTMENT));
+        var g8 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.MultiplyDivide, 65534, a8, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g8);
         //handles
         handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
@@ -260,22 +260,22 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         ref var handles = ref shapeProperties._adjustHandles;
         ref var sites = ref shapeProperties._connectionSites;
         //adjust values
-        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 18750.0));
+        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 18750.0));
         adj.Add(a1);
-        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, -8333.0));
+        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, -8333.0));
         adj.Add(a2);
-        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Val, 112500.0));
+        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 112500.0));
         adj.Add(a3);
-        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Val, -38333.0));
+        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, -38333.0));
         adj.Add(a4);
         //guides
-        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.prod, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
+        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g1);
-        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.prod, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
+        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g2);
-        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.prod, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
+        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g3);
-        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.prod, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
+        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g4);
         //handles
         handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
@@ -325,30 +325,30 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         ref var handles = ref shapeProperties._adjustHandles;
         ref var sites = ref shapeProperties._connectionSites;
         //adjust values
-        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 18750.0));
+        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 18750.0));
         adj.Add(a1);
-        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, -8333.0));
+        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, -8333.0));
         adj.Add(a2);
-        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Val, 18750.0));
+        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 18750.0));
         adj.Add(a3);
-        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Val, -16667.0));
+        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, -16667.0));
         adj.Add(a4);
-        var a5 = guideStorage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.Val, 112500.0));
+        var a5 = guideStorage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.val, 112500.0));
         adj.Add(a5);
-        var a6 = guideStorage.Add(new ShapeGuide("adj6", ShapeGuide.Formula.Val, -46667.0));
+        var a6 = guideStorage.Add(new ShapeGuide("adj6", ShapeGuide.Formula.val, -46667.0));
         adj.Add(a6);
         //guides
-        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.prod, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
+        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g1);
-        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.prod, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
+        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g2);
-        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.prod, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
+        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g3);
-        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.prod, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
+        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g4);
-        var g5 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.prod, 65533, a5, SHAPE_GUIDE_ADJUSTMENT));
+        var g5 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, 65533, a5, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g5);
-        var g6 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.prod, 65534, a6, SHAPE_GUIDE_ADJUSTMENT));
+        var g6 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, 65534, a6, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g6);
         //handles
         handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
@@ -399,38 +399,38 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         ref var handles = ref shapeProperties._adjustHandles;
         ref var sites = ref shapeProperties._connectionSites;
         //adjust values
-        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, 18750.0));
+        var a1 = guideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 18750.0));
         adj.Add(a1);
-        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, -8333.0));
+        var a2 = guideStorage.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, -8333.0));
         adj.Add(a2);
-        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.Val, 18750.0));
+        var a3 = guideStorage.Add(new ShapeGuide("adj3", ShapeGuide.Formula.val, 18750.0));
         adj.Add(a3);
-        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.Val, -16667.0));
+        var a4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, -16667.0));
         adj.Add(a4);
-        var a5 = guideStorage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.Val, SHAPE_GUIDE_ADJUSTMENT));
+        var a5 = guideStorage.Add(new ShapeGuide("adj5", ShapeGuide.Formula.val, SHAPE_GUIDE_ADJUSTMENT));
         adj.Add(a5);
-        var a6 = guideStorage.Add(new ShapeGuide("adj6", ShapeGuide.Formula.Val, -16667.0));
+        var a6 = guideStorage.Add(new ShapeGuide("adj6", ShapeGuide.Formula.val, -16667.0));
         adj.Add(a6);
-        var a7 = guideStorage.Add(new ShapeGuide("adj7", ShapeGuide.Formula.Val, 112963.0));
+        var a7 = guideStorage.Add(new ShapeGuide("adj7", ShapeGuide.Formula.val, 112963.0));
         adj.Add(a7);
-        var a8 = guideStorage.Add(new ShapeGuide("adj8", ShapeGuide.Formula.Val, -8333.0));
+        var a8 = guideStorage.Add(new ShapeGuide("adj8", ShapeGuide.Formula.val, -8333.0));
         adj.Add(a8);
         //guides
-        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.prod, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
+        var g1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, 65533, a1, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g1);
-        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.prod, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
+        var g2 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, 65534, a2, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g2);
-        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.prod, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
+        var g3 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, 65533, a3, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g3);
-        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.prod, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
+        var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g4);
-        var g5 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.prod, 65533, a5, SHAPE_GUIDE_ADJUSTMENT));
+        var g5 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, 65533, a5, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g5);
-        var g6 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.prod, 65534, a6, SHAPE_GUIDE_ADJUSTMENT));
+        var g6 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, 65534, a6, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g6);
-        var g7 = guideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.prod, 65533, a7, SHAPE_GUIDE_ADJUSTMENT));
+        var g7 = guideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.MultiplyDivide, 65533, a7, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g7);
-        var g8 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.prod, 65534, a8, SHAPE_GUIDE_ADJUSTMENT));
+        var g8 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.MultiplyDivide, 65534, a8, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g8);
         //handles
         handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
@@ -481,19 +481,19 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         ref ShapeGuideStorage guideStorage = ref shapeProperties._shapeGuideStorage;
         ref var guides = ref shapeProperties._shapeGuides;
         //guides
-        ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.prod, 65517, 3.0, 8.0));
+        ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, 65517, 3.0, 8.0));
         guides.Add(dx2); // guide index 0
         // g9 and g10 are offsets of dx2 on either side of the 65528 reference: g9 = v - dx2 and
         // g10 = v + dx2. If v is 1000 and dx2 is 300, they are 700 and 1300.
-        ushort gg9 = guideStorage.Add(new ShapeGuide("g9", ShapeGuide.Formula.sum, 65528, 0.0, dx2));
+        ushort gg9 = guideStorage.Add(new ShapeGuide("g9", ShapeGuide.Formula.AddSubtract, 65528, 0.0, dx2));
         guides.Add(gg9);
-        ushort gg10 = guideStorage.Add(new ShapeGuide("g10", ShapeGuide.Formula.sum, 65528, dx2, 0.0));
+        ushort gg10 = guideStorage.Add(new ShapeGuide("g10", ShapeGuide.Formula.AddSubtract, 65528, dx2, 0.0));
         guides.Add(gg10);
         // g11 and g12 are offsets of dx2 on either side of 65527, the same way. The triangle's
         // apex uses g11 and its base uses g12.
-        ushort gg11 = guideStorage.Add(new ShapeGuide("g11", ShapeGuide.Formula.sum, 65527, 0.0, dx2));
+        ushort gg11 = guideStorage.Add(new ShapeGuide("g11", ShapeGuide.Formula.AddSubtract, 65527, 0.0, dx2));
         guides.Add(gg11);
-        ushort gg12 = guideStorage.Add(new ShapeGuide("g12", ShapeGuide.Formula.sum, 65527, dx2, 0.0));
+        ushort gg12 = guideStorage.Add(new ShapeGuide("g12", ShapeGuide.Formula.AddSubtract, 65527, dx2, 0.0));
         guides.Add(gg12);
 
         //connection sites

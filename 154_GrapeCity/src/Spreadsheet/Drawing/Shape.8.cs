@@ -30,27 +30,27 @@ namespace GrapeCity.Spreadsheet.Drawing
             // Every guide is stored first and its returned index is then appended to _shapeGuides.
             // Later guides and path points refer to these indices, so a guide must be added before
             // anything that names it.
-            ushort __idx_dx2_a = __ref_sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.VALUE, 0xFFED, 3d, 8d));
+            ushort __idx_dx2_a = __ref_sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, 0xFFED, 3d, 8d));
             __ref_gl.Add(__idx_dx2_a);
-            ushort __idx_g9_b = __ref_sg.Add(new ShapeGuide("g9", ShapeGuide.Formula.PROD, 0xFFF8, 0d, __idx_dx2_a));
+            ushort __idx_g9_b = __ref_sg.Add(new ShapeGuide("g9", ShapeGuide.Formula.MultiplyDivide, 0xFFF8, 0d, __idx_dx2_a));
             __ref_gl.Add(__idx_g9_b);
-            ushort __idx_g10_c = __ref_sg.Add(new ShapeGuide("g10", ShapeGuide.Formula.PROD, 0xFFF8, __idx_dx2_a, 0d));
+            ushort __idx_g10_c = __ref_sg.Add(new ShapeGuide("g10", ShapeGuide.Formula.MultiplyDivide, 0xFFF8, __idx_dx2_a, 0d));
             __ref_gl.Add(__idx_g10_c);
-            ushort __idx_g11_d = __ref_sg.Add(new ShapeGuide("g11", ShapeGuide.Formula.PROD, 0xFFF7, 0d, __idx_dx2_a));
+            ushort __idx_g11_d = __ref_sg.Add(new ShapeGuide("g11", ShapeGuide.Formula.MultiplyDivide, 0xFFF7, 0d, __idx_dx2_a));
             __ref_gl.Add(__idx_g11_d);
-            ushort __idx_g12_e = __ref_sg.Add(new ShapeGuide("g12", ShapeGuide.Formula.PROD, 0xFFF7, __idx_dx2_a, 0d));
+            ushort __idx_g12_e = __ref_sg.Add(new ShapeGuide("g12", ShapeGuide.Formula.MultiplyDivide, 0xFFF7, __idx_dx2_a, 0d));
             __ref_gl.Add(__idx_g12_e);
-            ushort __idx_g13_f = __ref_sg.Add(new ShapeGuide("g13", ShapeGuide.Formula.VALUE, 0xFFED, 3d, 4d));
+            ushort __idx_g13_f = __ref_sg.Add(new ShapeGuide("g13", ShapeGuide.Formula.MultiplyDivide, 0xFFED, 3d, 4d));
             __ref_gl.Add(__idx_g13_f);
-            ushort __idx_g14_g = __ref_sg.Add(new ShapeGuide("g14", ShapeGuide.Formula.VALUE, __idx_g13_f, 1d, 8d));
+            ushort __idx_g14_g = __ref_sg.Add(new ShapeGuide("g14", ShapeGuide.Formula.MultiplyDivide, __idx_g13_f, 1d, 8d));
             __ref_gl.Add(__idx_g14_g);
-            ushort __idx_g15_h = __ref_sg.Add(new ShapeGuide("g15", ShapeGuide.Formula.VALUE, __idx_g13_f, 1d, 4d));
+            ushort __idx_g15_h = __ref_sg.Add(new ShapeGuide("g15", ShapeGuide.Formula.MultiplyDivide, __idx_g13_f, 1d, 4d));
             __ref_gl.Add(__idx_g15_h);
             // g16 and g17 take g11 as their first operand, so g11, g14 and g15 must already exist
             // at this point.
-            ushort __idx_g16_i = __ref_sg.Add(new ShapeGuide("g16", ShapeGuide.Formula.PROD, __idx_g11_d, __idx_g14_g, 0d));
+            ushort __idx_g16_i = __ref_sg.Add(new ShapeGuide("g16", ShapeGuide.Formula.MultiplyDivide, __idx_g11_d, __idx_g14_g, 0d));
             __ref_gl.Add(__idx_g16_i);
-            ushort __idx_g17_j = __ref_sg.Add(new ShapeGuide("g17", ShapeGuide.Formula.PROD, __idx_g11_d, __idx_g15_h, 0d));
+            ushort __idx_g17_j = __ref_sg.Add(new ShapeGuide("g17", ShapeGuide.Formula.MultiplyDivide, __idx_g11_d, __idx_g15_h, 0d));
             __ref_gl.Add(__idx_g17_j);
             // The same four connection sites and text rectangle appear in every shape in this
             // region, so connectors and text place the same way on each of them.
@@ -161,27 +161,27 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref ShapeGuideStorage __ref_sg = ref properties._shapeGuideStorage;
             ref GrapeCity.CalcEngine.DynamicArray<ushort> __ref_gl = ref properties._shapeGuides;
-            ushort __idx_dx2_a = __ref_sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.VALUE, 0xFFED, 3d, 8d));
+            ushort __idx_dx2_a = __ref_sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, 0xFFED, 3d, 8d));
             __ref_gl.Add(__idx_dx2_a);
-            ushort __idx_g9_b = __ref_sg.Add(new ShapeGuide("g9", ShapeGuide.Formula.PROD, 0xFFF8, 0d, __idx_dx2_a));
+            ushort __idx_g9_b = __ref_sg.Add(new ShapeGuide("g9", ShapeGuide.Formula.MultiplyDivide, 0xFFF8, 0d, __idx_dx2_a));
             __ref_gl.Add(__idx_g9_b);
-            ushort __idx_g10_c = __ref_sg.Add(new ShapeGuide("g10", ShapeGuide.Formula.PROD, 0xFFF8, __idx_dx2_a, 0d));
+            ushort __idx_g10_c = __ref_sg.Add(new ShapeGuide("g10", ShapeGuide.Formula.MultiplyDivide, 0xFFF8, __idx_dx2_a, 0d));
             __ref_gl.Add(__idx_g10_c);
             // dx1 uses a different ratio from dx2, so the horizontal guides g11 and g12 are spaced
             // differently from the vertical guides g9 and g10.
-            ushort __idx_dx1_d = __ref_sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.VALUE, 0xFFED, 9d, 32d));
+            ushort __idx_dx1_d = __ref_sg.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, 0xFFED, 9d, 32d));
             __ref_gl.Add(__idx_dx1_d);
-            ushort __idx_g11_e = __ref_sg.Add(new ShapeGuide("g11", ShapeGuide.Formula.PROD, 0xFFF7, 0d, __idx_dx1_d));
+            ushort __idx_g11_e = __ref_sg.Add(new ShapeGuide("g11", ShapeGuide.Formula.MultiplyDivide, 0xFFF7, 0d, __idx_dx1_d));
             __ref_gl.Add(__idx_g11_e);
-            ushort __idx_g12_f = __ref_sg.Add(new ShapeGuide("g12", ShapeGuide.Formula.PROD, 0xFFF7, __idx_dx1_d, 0d));
+            ushort __idx_g12_f = __ref_sg.Add(new ShapeGuide("g12", ShapeGuide.Formula.MultiplyDivide, 0xFFF7, __idx_dx1_d, 0d));
             __ref_gl.Add(__idx_g12_f);
-            ushort __idx_g13_g = __ref_sg.Add(new ShapeGuide("g13", ShapeGuide.Formula.VALUE, 0xFFED, 3d, 16d));
+            ushort __idx_g13_g = __ref_sg.Add(new ShapeGuide("g13", ShapeGuide.Formula.MultiplyDivide, 0xFFED, 3d, 16d));
             __ref_gl.Add(__idx_g13_g);
             // g14 depends on g12 and g13, and g15 depends on g9 and g13, so these must stay after
             // all four of those guides.
-            ushort __idx_g14_h = __ref_sg.Add(new ShapeGuide("g14", ShapeGuide.Formula.PROD, __idx_g12_f, 0d, __idx_g13_g));
+            ushort __idx_g14_h = __ref_sg.Add(new ShapeGuide("g14", ShapeGuide.Formula.MultiplyDivide, __idx_g12_f, 0d, __idx_g13_g));
             __ref_gl.Add(__idx_g14_h);
-            ushort __idx_g15_i = __ref_sg.Add(new ShapeGuide("g15", ShapeGuide.Formula.PROD, __idx_g9_b, __idx_g13_g, 0d));
+            ushort __idx_g15_i = __ref_sg.Add(new ShapeGuide("g15", ShapeGuide.Formula.MultiplyDivide, __idx_g9_b, __idx_g13_g, 0d));
             __ref_gl.Add(__idx_g15_i);
             ref GrapeCity.CalcEngine.DynamicArray<ConnectionSite> __ref_cnSites_j = ref properties._connectionSites;
             __ref_cnSites_j.Add(new ConnectionSite(0d, 0xFFFA, 0xFFF8));
@@ -262,27 +262,27 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref ShapeGuideStorage __ref_sg = ref properties._shapeGuideStorage;
             ref GrapeCity.CalcEngine.DynamicArray<ushort> __ref_gl = ref properties._shapeGuides;
-            ushort __idx_dx2_a = __ref_sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.VALUE, 0xFFED, 3d, 8d));
+            ushort __idx_dx2_a = __ref_sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, 0xFFED, 3d, 8d));
             __ref_gl.Add(__idx_dx2_a);
-            ushort __idx_g9_b = __ref_sg.Add(new ShapeGuide("g9", ShapeGuide.Formula.PROD, 0xFFF8, 0d, __idx_dx2_a));
+            ushort __idx_g9_b = __ref_sg.Add(new ShapeGuide("g9", ShapeGuide.Formula.MultiplyDivide, 0xFFF8, 0d, __idx_dx2_a));
             __ref_gl.Add(__idx_g9_b);
-            ushort __idx_g10_c = __ref_sg.Add(new ShapeGuide("g10", ShapeGuide.Formula.PROD, 0xFFF8, __idx_dx2_a, 0d));
+            ushort __idx_g10_c = __ref_sg.Add(new ShapeGuide("g10", ShapeGuide.Formula.MultiplyDivide, 0xFFF8, __idx_dx2_a, 0d));
             __ref_gl.Add(__idx_g10_c);
-            ushort __idx_g11_d = __ref_sg.Add(new ShapeGuide("g11", ShapeGuide.Formula.PROD, 0xFFF7, 0d, __idx_dx2_a));
+            ushort __idx_g11_d = __ref_sg.Add(new ShapeGuide("g11", ShapeGuide.Formula.MultiplyDivide, 0xFFF7, 0d, __idx_dx2_a));
             __ref_gl.Add(__idx_g11_d);
-            ushort __idx_g12_e = __ref_sg.Add(new ShapeGuide("g12", ShapeGuide.Formula.PROD, 0xFFF7, __idx_dx2_a, 0d));
+            ushort __idx_g12_e = __ref_sg.Add(new ShapeGuide("g12", ShapeGuide.Formula.MultiplyDivide, 0xFFF7, __idx_dx2_a, 0d));
             __ref_gl.Add(__idx_g12_e);
-            ushort __idx_g13_f = __ref_sg.Add(new ShapeGuide("g13", ShapeGuide.Formula.VALUE, 0xFFED, 3d, 4d));
+            ushort __idx_g13_f = __ref_sg.Add(new ShapeGuide("g13", ShapeGuide.Formula.MultiplyDivide, 0xFFED, 3d, 4d));
             __ref_gl.Add(__idx_g13_f);
             // g14 and g15 scale g13 rather than the base value, so changing g13 moves both of them
             // together.
-            ushort __idx_g14_g = __ref_sg.Add(new ShapeGuide("g14", ShapeGuide.Formula.VALUE, __idx_g13_f, 3d, 4d));
+            ushort __idx_g14_g = __ref_sg.Add(new ShapeGuide("g14", ShapeGuide.Formula.MultiplyDivide, __idx_g13_f, 3d, 4d));
             __ref_gl.Add(__idx_g14_g);
-            ushort __idx_g15_h = __ref_sg.Add(new ShapeGuide("g15", ShapeGuide.Formula.VALUE, __idx_g13_f, 7d, 8d));
+            ushort __idx_g15_h = __ref_sg.Add(new ShapeGuide("g15", ShapeGuide.Formula.MultiplyDivide, __idx_g13_f, 7d, 8d));
             __ref_gl.Add(__idx_g15_h);
-            ushort __idx_g16_i = __ref_sg.Add(new ShapeGuide("g16", ShapeGuide.Formula.PROD, __idx_g11_d, __idx_g14_g, 0d));
+            ushort __idx_g16_i = __ref_sg.Add(new ShapeGuide("g16", ShapeGuide.Formula.MultiplyDivide, __idx_g11_d, __idx_g14_g, 0d));
             __ref_gl.Add(__idx_g16_i);
-            ushort __idx_g17_j = __ref_sg.Add(new ShapeGuide("g17", ShapeGuide.Formula.PROD, __idx_g11_d, __idx_g15_h, 0d));
+            ushort __idx_g17_j = __ref_sg.Add(new ShapeGuide("g17", ShapeGuide.Formula.MultiplyDivide, __idx_g11_d, __idx_g15_h, 0d));
             __ref_gl.Add(__idx_g17_j);
             ref GrapeCity.CalcEngine.DynamicArray<ConnectionSite> __ref_cnSites_k = ref properties._connectionSites;
             __ref_cnSites_k.Add(new ConnectionSite(0d, 0xFFFA, 0xFFF8));
@@ -355,15 +355,15 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref ShapeGuideStorage __ref_sg = ref properties._shapeGuideStorage;
             ref GrapeCity.CalcEngine.DynamicArray<ushort> __ref_gl = ref properties._shapeGuides;
-            ushort __idx_dx2_a = __ref_sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.VALUE, 0xFFED, 3d, 8d));
+            ushort __idx_dx2_a = __ref_sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, 0xFFED, 3d, 8d));
             __ref_gl.Add(__idx_dx2_a);
-            ushort __idx_g9_b = __ref_sg.Add(new ShapeGuide("g9", ShapeGuide.Formula.PROD, 0xFFF8, 0d, __idx_dx2_a));
+            ushort __idx_g9_b = __ref_sg.Add(new ShapeGuide("g9", ShapeGuide.Formula.MultiplyDivide, 0xFFF8, 0d, __idx_dx2_a));
             __ref_gl.Add(__idx_g9_b);
-            ushort __idx_g10_c = __ref_sg.Add(new ShapeGuide("g10", ShapeGuide.Formula.PROD, 0xFFF8, __idx_dx2_a, 0d));
+            ushort __idx_g10_c = __ref_sg.Add(new ShapeGuide("g10", ShapeGuide.Formula.MultiplyDivide, 0xFFF8, __idx_dx2_a, 0d));
             __ref_gl.Add(__idx_g10_c);
-            ushort __idx_g11_d = __ref_sg.Add(new ShapeGuide("g11", ShapeGuide.Formula.PROD, 0xFFF7, 0d, __idx_dx2_a));
+            ushort __idx_g11_d = __ref_sg.Add(new ShapeGuide("g11", ShapeGuide.Formula.MultiplyDivide, 0xFFF7, 0d, __idx_dx2_a));
             __ref_gl.Add(__idx_g11_d);
-            ushort __idx_g12_e = __ref_sg.Add(new ShapeGuide("g12", ShapeGuide.Formula.PROD, 0xFFF7, __idx_dx2_a, 0d));
+            ushort __idx_g12_e = __ref_sg.Add(new ShapeGuide("g12", ShapeGuide.Formula.MultiplyDivide, 0xFFF7, __idx_dx2_a, 0d));
             __ref_gl.Add(__idx_g12_e);
             ref GrapeCity.CalcEngine.DynamicArray<ConnectionSite> __ref_cnSites_f = ref properties._connectionSites;
             __ref_cnSites_f.Add(new ConnectionSite(0d, 0xFFFA, 0xFFF8));
@@ -422,53 +422,53 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             ref ShapeGuideStorage __ref_sg = ref properties._shapeGuideStorage;
             ref GrapeCity.CalcEngine.DynamicArray<ushort> __ref_gl = ref properties._shapeGuides;
-            ushort __idx_dx2_a = __ref_sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.VALUE, 0xFFED, 3d, 8d));
+            ushort __idx_dx2_a = __ref_sg.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, 0xFFED, 3d, 8d));
             __ref_gl.Add(__idx_dx2_a);
-            ushort __idx_g9_b = __ref_sg.Add(new ShapeGuide("g9", ShapeGuide.Formula.PROD, 0xFFF8, 0d, __idx_dx2_a));
+            ushort __idx_g9_b = __ref_sg.Add(new ShapeGuide("g9", ShapeGuide.Formula.MultiplyDivide, 0xFFF8, 0d, __idx_dx2_a));
             __ref_gl.Add(__idx_g9_b);
-            ushort __idx_g11_c = __ref_sg.Add(new ShapeGuide("g11", ShapeGuide.Formula.PROD, 0xFFF7, 0d, __idx_dx2_a));
+            ushort __idx_g11_c = __ref_sg.Add(new ShapeGuide("g11", ShapeGuide.Formula.MultiplyDivide, 0xFFF7, 0d, __idx_dx2_a));
             __ref_gl.Add(__idx_g11_c);
             // Most guides below are fractions of g13. Because they share that one base, the arc
             // radii and line positions scale together.
-            ushort __idx_g13_d = __ref_sg.Add(new ShapeGuide("g13", ShapeGuide.Formula.VALUE, 0xFFED, 3d, 4d));
+            ushort __idx_g13_d = __ref_sg.Add(new ShapeGuide("g13", ShapeGuide.Formula.MultiplyDivide, 0xFFED, 3d, 4d));
             __ref_gl.Add(__idx_g13_d);
-            ushort __idx_g14_e = __ref_sg.Add(new ShapeGuide("g14", ShapeGuide.Formula.VALUE, __idx_g13_d, 1d, 7d));
+            ushort __idx_g14_e = __ref_sg.Add(new ShapeGuide("g14", ShapeGuide.Formula.MultiplyDivide, __idx_g13_d, 1d, 7d));
             __ref_gl.Add(__idx_g14_e);
-            ushort __idx_g15_f = __ref_sg.Add(new ShapeGuide("g15", ShapeGuide.Formula.VALUE, __idx_g13_d, 3d, 14d));
+            ushort __idx_g15_f = __ref_sg.Add(new ShapeGuide("g15", ShapeGuide.Formula.MultiplyDivide, __idx_g13_d, 3d, 14d));
             __ref_gl.Add(__idx_g15_f);
-            ushort __idx_g16_g = __ref_sg.Add(new ShapeGuide("g16", ShapeGuide.Formula.VALUE, __idx_g13_d, 2d, 7d));
+            ushort __idx_g16_g = __ref_sg.Add(new ShapeGuide("g16", ShapeGuide.Formula.MultiplyDivide, __idx_g13_d, 2d, 7d));
             __ref_gl.Add(__idx_g16_g);
-            ushort __idx_g19_h = __ref_sg.Add(new ShapeGuide("g19", ShapeGuide.Formula.VALUE, __idx_g13_d, 3d, 7d));
+            ushort __idx_g19_h = __ref_sg.Add(new ShapeGuide("g19", ShapeGuide.Formula.MultiplyDivide, __idx_g13_d, 3d, 7d));
             __ref_gl.Add(__idx_g19_h);
-            ushort __idx_g20_i = __ref_sg.Add(new ShapeGuide("g20", ShapeGuide.Formula.VALUE, __idx_g13_d, 4d, 7d));
+            ushort __idx_g20_i = __ref_sg.Add(new ShapeGuide("g20", ShapeGuide.Formula.MultiplyDivide, __idx_g13_d, 4d, 7d));
             __ref_gl.Add(__idx_g20_i);
-            ushort __idx_g21_j = __ref_sg.Add(new ShapeGuide("g21", ShapeGuide.Formula.VALUE, __idx_g13_d, 17d, 28d));
+            ushort __idx_g21_j = __ref_sg.Add(new ShapeGuide("g21", ShapeGuide.Formula.MultiplyDivide, __idx_g13_d, 17d, 28d));
             __ref_gl.Add(__idx_g21_j);
-            ushort __idx_g23_k = __ref_sg.Add(new ShapeGuide("g23", ShapeGuide.Formula.VALUE, __idx_g13_d, 21d, 28d));
+            ushort __idx_g23_k = __ref_sg.Add(new ShapeGuide("g23", ShapeGuide.Formula.MultiplyDivide, __idx_g13_d, 21d, 28d));
             __ref_gl.Add(__idx_g23_k);
-            ushort __idx_g24_l = __ref_sg.Add(new ShapeGuide("g24", ShapeGuide.Formula.VALUE, __idx_g13_d, 11d, 14d));
+            ushort __idx_g24_l = __ref_sg.Add(new ShapeGuide("g24", ShapeGuide.Formula.MultiplyDivide, __idx_g13_d, 11d, 14d));
             __ref_gl.Add(__idx_g24_l);
             // g27 and g29–g31 are built from g9 and g33, and g36 and g37 are built from g11. Their
             // order must stay after their operands.
-            ushort __idx_g27_m = __ref_sg.Add(new ShapeGuide("g27", ShapeGuide.Formula.PROD, __idx_g9_b, __idx_g16_g, 0d));
+            ushort __idx_g27_m = __ref_sg.Add(new ShapeGuide("g27", ShapeGuide.Formula.MultiplyDivide, __idx_g9_b, __idx_g16_g, 0d));
             __ref_gl.Add(__idx_g27_m);
-            ushort __idx_g29_n = __ref_sg.Add(new ShapeGuide("g29", ShapeGuide.Formula.PROD, __idx_g9_b, __idx_g21_j, 0d));
+            ushort __idx_g29_n = __ref_sg.Add(new ShapeGuide("g29", ShapeGuide.Formula.MultiplyDivide, __idx_g9_b, __idx_g21_j, 0d));
             __ref_gl.Add(__idx_g29_n);
-            ushort __idx_g30_o = __ref_sg.Add(new ShapeGuide("g30", ShapeGuide.Formula.PROD, __idx_g9_b, __idx_g23_k, 0d));
+            ushort __idx_g30_o = __ref_sg.Add(new ShapeGuide("g30", ShapeGuide.Formula.MultiplyDivide, __idx_g9_b, __idx_g23_k, 0d));
             __ref_gl.Add(__idx_g30_o);
-            ushort __idx_g31_p = __ref_sg.Add(new ShapeGuide("g31", ShapeGuide.Formula.PROD, __idx_g9_b, __idx_g24_l, 0d));
+            ushort __idx_g31_p = __ref_sg.Add(new ShapeGuide("g31", ShapeGuide.Formula.MultiplyDivide, __idx_g9_b, __idx_g24_l, 0d));
             __ref_gl.Add(__idx_g31_p);
-            ushort __idx_g33_q = __ref_sg.Add(new ShapeGuide("g33", ShapeGuide.Formula.PROD, __idx_g11_c, __idx_g15_f, 0d));
+            ushort __idx_g33_q = __ref_sg.Add(new ShapeGuide("g33", ShapeGuide.Formula.MultiplyDivide, __idx_g11_c, __idx_g15_f, 0d));
             __ref_gl.Add(__idx_g33_q);
-            ushort __idx_g36_r = __ref_sg.Add(new ShapeGuide("g36", ShapeGuide.Formula.PROD, __idx_g11_c, __idx_g19_h, 0d));
+            ushort __idx_g36_r = __ref_sg.Add(new ShapeGuide("g36", ShapeGuide.Formula.MultiplyDivide, __idx_g11_c, __idx_g19_h, 0d));
             __ref_gl.Add(__idx_g36_r);
-            ushort __idx_g37_s = __ref_sg.Add(new ShapeGuide("g37", ShapeGuide.Formula.PROD, __idx_g11_c, __idx_g20_i, 0d));
+            ushort __idx_g37_s = __ref_sg.Add(new ShapeGuide("g37", ShapeGuide.Formula.MultiplyDivide, __idx_g11_c, __idx_g20_i, 0d));
             __ref_gl.Add(__idx_g37_s);
             // g41 and g42 are used only as arc radii. They come after the PROD guides, but they
             // depend only on g13.
-            ushort __idx_g41_t = __ref_sg.Add(new ShapeGuide("g41", ShapeGuide.Formula.VALUE, __idx_g13_d, 1d, 14d));
+            ushort __idx_g41_t = __ref_sg.Add(new ShapeGuide("g41", ShapeGuide.Formula.MultiplyDivide, __idx_g13_d, 1d, 14d));
             __ref_gl.Add(__idx_g41_t);
-            ushort __idx_g42_u = __ref_sg.Add(new ShapeGuide("g42", ShapeGuide.Formula.VALUE, __idx_g13_d, 3d, 28d));
+            ushort __idx_g42_u = __ref_sg.Add(new ShapeGuide("g42", ShapeGuide.Formula.MultiplyDivide, __idx_g13_d, 3d, 28d));
             __ref_gl.Add(__idx_g42_u);
             ref GrapeCity.CalcEngine.DynamicArray<ConnectionSite> __ref_cnSites_v = ref properties._connectionSites;
             __ref_cnSites_v.Add(new ConnectionSite(0d, 0xFFFA, 0xFFF8));

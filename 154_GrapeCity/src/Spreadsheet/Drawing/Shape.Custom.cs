@@ -28,85 +28,85 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// inner points past the limit.
 			ushort gd_a = storage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0d, gd_adj, BLOCK_ARC_SIZE_ADJUSTMENT));
 			shapeGuide.Add(gd_a);
-			ushort gd_swd2 = storage.Add(new ShapeGuide("swd2", ShapeGuide.Formula.mulDiv, 65510, gd_hf, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_swd2 = storage.Add(new ShapeGuide("swd2", ShapeGuide.Formula.MultiplyDivide, 65510, gd_hf, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_swd2);
 
 			// mulDiv scales the first argument by the second over the third. For example, with
 			// swd2 = 1000 the result is 1000 * 95106 / SHAPE_GUIDE_ADJUSTMENT.
-			ushort gd_dx1 = storage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.mulDiv, gd_swd2, 95106d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_dx1 = storage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, gd_swd2, 95106d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_dx1);
-			ushort gd_dx2 = storage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.mulDiv, gd_swd2, 58779d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_dx2 = storage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, gd_swd2, 58779d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_dx2);
 
 			// x1 and x4 use the same offset dx1 in opposite argument slots, and so do x2 and x3.
 			// This gives mirrored pairs, and the outline depends on that symmetry.
-			ushort gd_x1 = storage.Add(new ShapeGuide("x1", ShapeGuide.Formula.sum, 65527, 0d, gd_dx1));
+			ushort gd_x1 = storage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_dx1));
 			shapeGuide.Add(gd_x1);
-			ushort gd_x2 = storage.Add(new ShapeGuide("x2", ShapeGuide.Formula.sum, 65527, 0d, gd_dx2));
+			ushort gd_x2 = storage.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_dx2));
 			shapeGuide.Add(gd_x2);
-			ushort gd_x3 = storage.Add(new ShapeGuide("x3", ShapeGuide.Formula.sum, 65527, gd_dx2, 0d));
+			ushort gd_x3 = storage.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, 65527, gd_dx2, 0d));
 			shapeGuide.Add(gd_x3);
-			ushort gd_x4 = storage.Add(new ShapeGuide("x4", ShapeGuide.Formula.sum, 65527, gd_dx1, 0d));
+			ushort gd_x4 = storage.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, 65527, gd_dx1, 0d));
 			shapeGuide.Add(gd_x4);
 
-			ushort gd_dy1 = storage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.mulDiv, 65501, 80902d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_dy1 = storage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.MultiplyDivide, 65501, 80902d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_dy1);
-			ushort gd_dy2 = storage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.mulDiv, 65501, 30902d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_dy2 = storage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.MultiplyDivide, 65501, 30902d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_dy2);
 
-			ushort gd_y1 = storage.Add(new ShapeGuide("y1", ShapeGuide.Formula.sum, 65528, 0d, gd_dy1));
+			ushort gd_y1 = storage.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_dy1));
 			shapeGuide.Add(gd_y1);
-			ushort gd_y2 = storage.Add(new ShapeGuide("y2", ShapeGuide.Formula.sum, 65528, 0d, gd_dy2));
+			ushort gd_y2 = storage.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_dy2));
 			shapeGuide.Add(gd_y2);
-			ushort gd_y3 = storage.Add(new ShapeGuide("y3", ShapeGuide.Formula.sum, 65528, gd_dy2, 0d));
+			ushort gd_y3 = storage.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, 65528, gd_dy2, 0d));
 			shapeGuide.Add(gd_y3);
-			ushort gd_y4 = storage.Add(new ShapeGuide("y4", ShapeGuide.Formula.sum, 65528, gd_dy1, 0d));
+			ushort gd_y4 = storage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, 65528, gd_dy1, 0d));
 			shapeGuide.Add(gd_y4);
 
 			// The inner radii scale the outer radii by the pinned "a". When a is 0, iwd2 and ihd2
 			// collapse to 0 and every inner point meets the base guide.
-			ushort gd_iwd2 = storage.Add(new ShapeGuide("iwd2", ShapeGuide.Formula.mulDiv, gd_swd2, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort gd_iwd2 = storage.Add(new ShapeGuide("iwd2", ShapeGuide.Formula.MultiplyDivide, gd_swd2, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
 			shapeGuide.Add(gd_iwd2);
-			ushort gd_ihd2 = storage.Add(new ShapeGuide("ihd2", ShapeGuide.Formula.mulDiv, 65501, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort gd_ihd2 = storage.Add(new ShapeGuide("ihd2", ShapeGuide.Formula.MultiplyDivide, 65501, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
 			shapeGuide.Add(gd_ihd2);
 
 			// In the inner ring the scale factors are swapped: x offsets use 80902 and 30902,
 			// while y offsets use 95106 and 58779. This is the reverse of the outer points above,
 			// so the inner points fall between the outer ones.
-			ushort gd_sdx1 = storage.Add(new ShapeGuide("sdx1", ShapeGuide.Formula.mulDiv, gd_iwd2, 80902d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdx1 = storage.Add(new ShapeGuide("sdx1", ShapeGuide.Formula.MultiplyDivide, gd_iwd2, 80902d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdx1);
-			ushort gd_sdx2 = storage.Add(new ShapeGuide("sdx2", ShapeGuide.Formula.mulDiv, gd_iwd2, 30902d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdx2 = storage.Add(new ShapeGuide("sdx2", ShapeGuide.Formula.MultiplyDivide, gd_iwd2, 30902d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdx2);
-			ushort gd_sdy1 = storage.Add(new ShapeGuide("sdy1", ShapeGuide.Formula.mulDiv, gd_ihd2, 95106d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdy1 = storage.Add(new ShapeGuide("sdy1", ShapeGuide.Formula.MultiplyDivide, gd_ihd2, 95106d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdy1);
-			ushort gd_sdy2 = storage.Add(new ShapeGuide("sdy2", ShapeGuide.Formula.mulDiv, gd_ihd2, 58779d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdy2 = storage.Add(new ShapeGuide("sdy2", ShapeGuide.Formula.MultiplyDivide, gd_ihd2, 58779d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdy2);
 
-			ushort gd_sx1 = storage.Add(new ShapeGuide("sx1", ShapeGuide.Formula.sum, 65527, 0d, gd_iwd2));
+			ushort gd_sx1 = storage.Add(new ShapeGuide("sx1", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_iwd2));
 			shapeGuide.Add(gd_sx1);
-			ushort gd_sx2 = storage.Add(new ShapeGuide("sx2", ShapeGuide.Formula.sum, 65527, 0d, gd_sdx1));
+			ushort gd_sx2 = storage.Add(new ShapeGuide("sx2", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_sdx1));
 			shapeGuide.Add(gd_sx2);
-			ushort gd_sx3 = storage.Add(new ShapeGuide("sx3", ShapeGuide.Formula.sum, 65527, 0d, gd_sdx2));
+			ushort gd_sx3 = storage.Add(new ShapeGuide("sx3", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_sdx2));
 			shapeGuide.Add(gd_sx3);
-			ushort gd_sx4 = storage.Add(new ShapeGuide("sx4", ShapeGuide.Formula.sum, 65527, gd_sdx2, 0d));
+			ushort gd_sx4 = storage.Add(new ShapeGuide("sx4", ShapeGuide.Formula.AddSubtract, 65527, gd_sdx2, 0d));
 			shapeGuide.Add(gd_sx4);
-			ushort gd_sx5 = storage.Add(new ShapeGuide("sx5", ShapeGuide.Formula.sum, 65527, gd_sdx1, 0d));
+			ushort gd_sx5 = storage.Add(new ShapeGuide("sx5", ShapeGuide.Formula.AddSubtract, 65527, gd_sdx1, 0d));
 			shapeGuide.Add(gd_sx5);
-			ushort gd_sx6 = storage.Add(new ShapeGuide("sx6", ShapeGuide.Formula.sum, 65527, gd_iwd2, 0d));
+			ushort gd_sx6 = storage.Add(new ShapeGuide("sx6", ShapeGuide.Formula.AddSubtract, 65527, gd_iwd2, 0d));
 			shapeGuide.Add(gd_sx6);
 
-			ushort gd_sy1 = storage.Add(new ShapeGuide("sy1", ShapeGuide.Formula.sum, 65528, 0d, gd_sdy1));
+			ushort gd_sy1 = storage.Add(new ShapeGuide("sy1", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_sdy1));
 			shapeGuide.Add(gd_sy1);
-			ushort gd_sy2 = storage.Add(new ShapeGuide("sy2", ShapeGuide.Formula.sum, 65528, 0d, gd_sdy2));
+			ushort gd_sy2 = storage.Add(new ShapeGuide("sy2", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_sdy2));
 			shapeGuide.Add(gd_sy2);
-			ushort gd_sy3 = storage.Add(new ShapeGuide("sy3", ShapeGuide.Formula.sum, 65528, gd_sdy2, 0d));
+			ushort gd_sy3 = storage.Add(new ShapeGuide("sy3", ShapeGuide.Formula.AddSubtract, 65528, gd_sdy2, 0d));
 			shapeGuide.Add(gd_sy3);
-			ushort gd_sy4 = storage.Add(new ShapeGuide("sy4", ShapeGuide.Formula.sum, 65528, gd_sdy1, 0d));
+			ushort gd_sy4 = storage.Add(new ShapeGuide("sy4", ShapeGuide.Formula.AddSubtract, 65528, gd_sdy1, 0d));
 			shapeGuide.Add(gd_sy4);
 
 			// yAdj is where the handle is drawn. It moves with ihd2, so dragging the handle tracks
 			// the current inner radius.
-			ushort gd_yAdj = storage.Add(new ShapeGuide("yAdj", ShapeGuide.Formula.sum, 65528, 0d, gd_ihd2));
+			ushort gd_yAdj = storage.Add(new ShapeGuide("yAdj", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_ihd2));
 			shapeGuide.Add(gd_yAdj);
 
 			ref DynamicArray<AdjustHandle> handles = ref p._adjustHandles;
@@ -184,25 +184,25 @@ namespace GrapeCity.Spreadsheet.Drawing
 			shapeGuide.Add(gd_dx1);
 			ushort gd_dy1 = storage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.sin, 65501, 3600000d));
 			shapeGuide.Add(gd_dy1);
-			ushort gd_x1 = storage.Add(new ShapeGuide("x1", ShapeGuide.Formula.sum, 65527, 0d, gd_dx1));
+			ushort gd_x1 = storage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_dx1));
 			shapeGuide.Add(gd_x1);
 			// x3 and y3 are three quarters of their source guides, computed as value * 3 / 4. For
 			// example, a source of 800 gives 600.
-			ushort gd_x3 = storage.Add(new ShapeGuide("x3", ShapeGuide.Formula.mulDiv, 65534, 3d, 4d));
+			ushort gd_x3 = storage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, 65534, 3d, 4d));
 			shapeGuide.Add(gd_x3);
-			ushort gd_x4 = storage.Add(new ShapeGuide("x4", ShapeGuide.Formula.sum, 65527, gd_dx1, 0d));
+			ushort gd_x4 = storage.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, 65527, gd_dx1, 0d));
 			shapeGuide.Add(gd_x4);
-			ushort gd_y1 = storage.Add(new ShapeGuide("y1", ShapeGuide.Formula.sum, 65528, 0d, gd_dy1));
+			ushort gd_y1 = storage.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_dy1));
 			shapeGuide.Add(gd_y1);
-			ushort gd_y3 = storage.Add(new ShapeGuide("y3", ShapeGuide.Formula.mulDiv, 65533, 3d, 4d));
+			ushort gd_y3 = storage.Add(new ShapeGuide("y3", ShapeGuide.Formula.MultiplyDivide, 65533, 3d, 4d));
 			shapeGuide.Add(gd_y3);
-			ushort gd_y4 = storage.Add(new ShapeGuide("y4", ShapeGuide.Formula.sum, 65528, gd_dy1, 0d));
+			ushort gd_y4 = storage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, 65528, gd_dy1, 0d));
 			shapeGuide.Add(gd_y4);
 			// Both inner radii scale with "a". For example, with a = 37500 the result is the outer
 			// value * 37500 / BLOCK_ARC_SIZE_ADJUSTMENT.
-			ushort gd_iwd2 = storage.Add(new ShapeGuide("iwd2", ShapeGuide.Formula.mulDiv, 65510, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort gd_iwd2 = storage.Add(new ShapeGuide("iwd2", ShapeGuide.Formula.MultiplyDivide, 65510, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
 			shapeGuide.Add(gd_iwd2);
-			ushort gd_ihd2 = storage.Add(new ShapeGuide("ihd2", ShapeGuide.Formula.mulDiv, 65501, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort gd_ihd2 = storage.Add(new ShapeGuide("ihd2", ShapeGuide.Formula.MultiplyDivide, 65501, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
 			shapeGuide.Add(gd_ihd2);
 			// The sdx and sdy guides are paired in reverse angle order: sdx1 uses the same angle
 			// as sdy3, and sdx3 uses the same angle as sdy1. The sx and sy indices used by the
@@ -219,32 +219,32 @@ namespace GrapeCity.Spreadsheet.Drawing
 			shapeGuide.Add(gd_sdy2);
 			ushort gd_sdy3 = storage.Add(new ShapeGuide("sdy3", ShapeGuide.Formula.sin, gd_ihd2, 900000d));
 			shapeGuide.Add(gd_sdy3);
-			ushort gd_sx1 = storage.Add(new ShapeGuide("sx1", ShapeGuide.Formula.sum, 65527, 0d, gd_sdx1));
+			ushort gd_sx1 = storage.Add(new ShapeGuide("sx1", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_sdx1));
 			shapeGuide.Add(gd_sx1);
-			ushort gd_sx2 = storage.Add(new ShapeGuide("sx2", ShapeGuide.Formula.sum, 65527, 0d, gd_sdx2));
+			ushort gd_sx2 = storage.Add(new ShapeGuide("sx2", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_sdx2));
 			shapeGuide.Add(gd_sx2);
-			ushort gd_sx3 = storage.Add(new ShapeGuide("sx3", ShapeGuide.Formula.sum, 65527, 0d, gd_sdx3));
+			ushort gd_sx3 = storage.Add(new ShapeGuide("sx3", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_sdx3));
 			shapeGuide.Add(gd_sx3);
-			ushort gd_sx4 = storage.Add(new ShapeGuide("sx4", ShapeGuide.Formula.sum, 65527, gd_sdx3, 0d));
+			ushort gd_sx4 = storage.Add(new ShapeGuide("sx4", ShapeGuide.Formula.AddSubtract, 65527, gd_sdx3, 0d));
 			shapeGuide.Add(gd_sx4);
-			ushort gd_sx5 = storage.Add(new ShapeGuide("sx5", ShapeGuide.Formula.sum, 65527, gd_sdx2, 0d));
+			ushort gd_sx5 = storage.Add(new ShapeGuide("sx5", ShapeGuide.Formula.AddSubtract, 65527, gd_sdx2, 0d));
 			shapeGuide.Add(gd_sx5);
-			ushort gd_sx6 = storage.Add(new ShapeGuide("sx6", ShapeGuide.Formula.sum, 65527, gd_sdx1, 0d));
+			ushort gd_sx6 = storage.Add(new ShapeGuide("sx6", ShapeGuide.Formula.AddSubtract, 65527, gd_sdx1, 0d));
 			shapeGuide.Add(gd_sx6);
-			ushort gd_sy1 = storage.Add(new ShapeGuide("sy1", ShapeGuide.Formula.sum, 65528, 0d, gd_sdy1));
+			ushort gd_sy1 = storage.Add(new ShapeGuide("sy1", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_sdy1));
 			shapeGuide.Add(gd_sy1);
-			ushort gd_sy2 = storage.Add(new ShapeGuide("sy2", ShapeGuide.Formula.sum, 65528, 0d, gd_sdy2));
+			ushort gd_sy2 = storage.Add(new ShapeGuide("sy2", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_sdy2));
 			shapeGuide.Add(gd_sy2);
-			ushort gd_sy3 = storage.Add(new ShapeGuide("sy3", ShapeGuide.Formula.sum, 65528, 0d, gd_sdy3));
+			ushort gd_sy3 = storage.Add(new ShapeGuide("sy3", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_sdy3));
 			shapeGuide.Add(gd_sy3);
-			ushort gd_sy4 = storage.Add(new ShapeGuide("sy4", ShapeGuide.Formula.sum, 65528, gd_sdy3, 0d));
+			ushort gd_sy4 = storage.Add(new ShapeGuide("sy4", ShapeGuide.Formula.AddSubtract, 65528, gd_sdy3, 0d));
 			shapeGuide.Add(gd_sy4);
-			ushort gd_sy5 = storage.Add(new ShapeGuide("sy5", ShapeGuide.Formula.sum, 65528, gd_sdy2, 0d));
+			ushort gd_sy5 = storage.Add(new ShapeGuide("sy5", ShapeGuide.Formula.AddSubtract, 65528, gd_sdy2, 0d));
 			shapeGuide.Add(gd_sy5);
-			ushort gd_sy6 = storage.Add(new ShapeGuide("sy6", ShapeGuide.Formula.sum, 65528, gd_sdy1, 0d));
+			ushort gd_sy6 = storage.Add(new ShapeGuide("sy6", ShapeGuide.Formula.AddSubtract, 65528, gd_sdy1, 0d));
 			shapeGuide.Add(gd_sy6);
 			// yAdj follows ihd2, which keeps the handle on the inner ring as "a" changes.
-			ushort gd_yAdj = storage.Add(new ShapeGuide("yAdj", ShapeGuide.Formula.sum, 65528, 0d, gd_ihd2));
+			ushort gd_yAdj = storage.Add(new ShapeGuide("yAdj", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_ihd2));
 			shapeGuide.Add(gd_yAdj);
 
 			ref DynamicArray<AdjustHandle> handles = ref p._adjustHandles;
@@ -321,101 +321,101 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// Each outer offset is the first argument scaled by the constant over
 			// SHAPE_GUIDE_ADJUSTMENT. The same three constants are applied to both axes, which
 			// keeps the outer points symmetric.
-			ushort gd_dx1 = storage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.mulDiv, 65510, 92388d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_dx1 = storage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, 65510, 92388d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_dx1);
-			ushort gd_dx2 = storage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.mulDiv, 65510, 70711d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_dx2 = storage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, 65510, 70711d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_dx2);
 
-			ushort gd_dx3 = storage.Add(new ShapeGuide("dx3", ShapeGuide.Formula.mulDiv, 65510, 38268d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_dx3 = storage.Add(new ShapeGuide("dx3", ShapeGuide.Formula.MultiplyDivide, 65510, 38268d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_dx3);
-			ushort gd_dy1 = storage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.mulDiv, 65501, 92388d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_dy1 = storage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.MultiplyDivide, 65501, 92388d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_dy1);
-			ushort gd_dy2 = storage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.mulDiv, 65501, 70711d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_dy2 = storage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.MultiplyDivide, 65501, 70711d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_dy2);
-			ushort gd_dy3 = storage.Add(new ShapeGuide("dy3", ShapeGuide.Formula.mulDiv, 65501, 38268d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_dy3 = storage.Add(new ShapeGuide("dy3", ShapeGuide.Formula.MultiplyDivide, 65501, 38268d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_dy3);
 			// x1 to x3 and x6 to x4 reuse dx1 to dx3 in opposite slots, and the y guides do the
 			// same. This gives mirrored pairs across the shape.
-			ushort gd_x1 = storage.Add(new ShapeGuide("x1", ShapeGuide.Formula.sum, 65527, 0d, gd_dx1));
+			ushort gd_x1 = storage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_dx1));
 			shapeGuide.Add(gd_x1);
-			ushort gd_x2 = storage.Add(new ShapeGuide("x2", ShapeGuide.Formula.sum, 65527, 0d, gd_dx2));
+			ushort gd_x2 = storage.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_dx2));
 			shapeGuide.Add(gd_x2);
-			ushort gd_x3 = storage.Add(new ShapeGuide("x3", ShapeGuide.Formula.sum, 65527, 0d, gd_dx3));
+			ushort gd_x3 = storage.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_dx3));
 			shapeGuide.Add(gd_x3);
-			ushort gd_x4 = storage.Add(new ShapeGuide("x4", ShapeGuide.Formula.sum, 65527, gd_dx3, 0d));
+			ushort gd_x4 = storage.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, 65527, gd_dx3, 0d));
 			shapeGuide.Add(gd_x4);
-			ushort gd_x5 = storage.Add(new ShapeGuide("x5", ShapeGuide.Formula.sum, 65527, gd_dx2, 0d));
+			ushort gd_x5 = storage.Add(new ShapeGuide("x5", ShapeGuide.Formula.AddSubtract, 65527, gd_dx2, 0d));
 			shapeGuide.Add(gd_x5);
-			ushort gd_x6 = storage.Add(new ShapeGuide("x6", ShapeGuide.Formula.sum, 65527, gd_dx1, 0d));
+			ushort gd_x6 = storage.Add(new ShapeGuide("x6", ShapeGuide.Formula.AddSubtract, 65527, gd_dx1, 0d));
 			shapeGuide.Add(gd_x6);
-			ushort gd_y1 = storage.Add(new ShapeGuide("y1", ShapeGuide.Formula.sum, 65528, 0d, gd_dy1));
+			ushort gd_y1 = storage.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_dy1));
 			shapeGuide.Add(gd_y1);
-			ushort gd_y2 = storage.Add(new ShapeGuide("y2", ShapeGuide.Formula.sum, 65528, 0d, gd_dy2));
+			ushort gd_y2 = storage.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_dy2));
 			shapeGuide.Add(gd_y2);
-			ushort gd_y3 = storage.Add(new ShapeGuide("y3", ShapeGuide.Formula.sum, 65528, 0d, gd_dy3));
+			ushort gd_y3 = storage.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_dy3));
 			shapeGuide.Add(gd_y3);
-			ushort gd_y4 = storage.Add(new ShapeGuide("y4", ShapeGuide.Formula.sum, 65528, gd_dy3, 0d));
+			ushort gd_y4 = storage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, 65528, gd_dy3, 0d));
 			shapeGuide.Add(gd_y4);
-			ushort gd_y5 = storage.Add(new ShapeGuide("y5", ShapeGuide.Formula.sum, 65528, gd_dy2, 0d));
+			ushort gd_y5 = storage.Add(new ShapeGuide("y5", ShapeGuide.Formula.AddSubtract, 65528, gd_dy2, 0d));
 			shapeGuide.Add(gd_y5);
-			ushort gd_y6 = storage.Add(new ShapeGuide("y6", ShapeGuide.Formula.sum, 65528, gd_dy1, 0d));
+			ushort gd_y6 = storage.Add(new ShapeGuide("y6", ShapeGuide.Formula.AddSubtract, 65528, gd_dy1, 0d));
 			shapeGuide.Add(gd_y6);
-			ushort gd_iwd2 = storage.Add(new ShapeGuide("iwd2", ShapeGuide.Formula.mulDiv, 65510, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort gd_iwd2 = storage.Add(new ShapeGuide("iwd2", ShapeGuide.Formula.MultiplyDivide, 65510, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
 			shapeGuide.Add(gd_iwd2);
-			ushort gd_ihd2 = storage.Add(new ShapeGuide("ihd2", ShapeGuide.Formula.mulDiv, 65501, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
+			ushort gd_ihd2 = storage.Add(new ShapeGuide("ihd2", ShapeGuide.Formula.MultiplyDivide, 65501, gd_a, BLOCK_ARC_SIZE_ADJUSTMENT));
 			shapeGuide.Add(gd_ihd2);
 
 			// The inner ring uses four offsets per axis, one more than the outer ring's three.
 			// This gives eight inner x guides and eight inner y guides to sit between the sixteen
 			// outer points.
-			ushort gd_sdx1 = storage.Add(new ShapeGuide("sdx1", ShapeGuide.Formula.mulDiv, gd_iwd2, 98079d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdx1 = storage.Add(new ShapeGuide("sdx1", ShapeGuide.Formula.MultiplyDivide, gd_iwd2, 98079d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdx1);
-			ushort gd_sdx2 = storage.Add(new ShapeGuide("sdx2", ShapeGuide.Formula.mulDiv, gd_iwd2, 83147d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdx2 = storage.Add(new ShapeGuide("sdx2", ShapeGuide.Formula.MultiplyDivide, gd_iwd2, 83147d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdx2);
-			ushort gd_sdx3 = storage.Add(new ShapeGuide("sdx3", ShapeGuide.Formula.mulDiv, gd_iwd2, 55557d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdx3 = storage.Add(new ShapeGuide("sdx3", ShapeGuide.Formula.MultiplyDivide, gd_iwd2, 55557d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdx3);
-			ushort gd_sdx4 = storage.Add(new ShapeGuide("sdx4", ShapeGuide.Formula.mulDiv, gd_iwd2, 19509d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdx4 = storage.Add(new ShapeGuide("sdx4", ShapeGuide.Formula.MultiplyDivide, gd_iwd2, 19509d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdx4);
-			ushort gd_sdy1 = storage.Add(new ShapeGuide("sdy1", ShapeGuide.Formula.mulDiv, gd_ihd2, 98079d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdy1 = storage.Add(new ShapeGuide("sdy1", ShapeGuide.Formula.MultiplyDivide, gd_ihd2, 98079d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdy1);
-			ushort gd_sdy2 = storage.Add(new ShapeGuide("sdy2", ShapeGuide.Formula.mulDiv, gd_ihd2, 83147d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdy2 = storage.Add(new ShapeGuide("sdy2", ShapeGuide.Formula.MultiplyDivide, gd_ihd2, 83147d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdy2);
-			ushort gd_sdy3 = storage.Add(new ShapeGuide("sdy3", ShapeGuide.Formula.mulDiv, gd_ihd2, 55557d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdy3 = storage.Add(new ShapeGuide("sdy3", ShapeGuide.Formula.MultiplyDivide, gd_ihd2, 55557d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdy3);
-			ushort gd_sdy4 = storage.Add(new ShapeGuide("sdy4", ShapeGuide.Formula.mulDiv, gd_ihd2, 19509d, SHAPE_GUIDE_ADJUSTMENT));
+			ushort gd_sdy4 = storage.Add(new ShapeGuide("sdy4", ShapeGuide.Formula.MultiplyDivide, gd_ihd2, 19509d, SHAPE_GUIDE_ADJUSTMENT));
 			shapeGuide.Add(gd_sdy4);
 
-			ushort gd_sx1 = storage.Add(new ShapeGuide("sx1", ShapeGuide.Formula.sum, 65527, 0d, gd_sdx1));
+			ushort gd_sx1 = storage.Add(new ShapeGuide("sx1", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_sdx1));
 			shapeGuide.Add(gd_sx1);
-			ushort gd_sx2 = storage.Add(new ShapeGuide("sx2", ShapeGuide.Formula.sum, 65527, 0d, gd_sdx2));
+			ushort gd_sx2 = storage.Add(new ShapeGuide("sx2", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_sdx2));
 			shapeGuide.Add(gd_sx2);
-			ushort gd_sx3 = storage.Add(new ShapeGuide("sx3", ShapeGuide.Formula.sum, 65527, 0d, gd_sdx3));
+			ushort gd_sx3 = storage.Add(new ShapeGuide("sx3", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_sdx3));
 			shapeGuide.Add(gd_sx3);
-			ushort gd_sx4 = storage.Add(new ShapeGuide("sx4", ShapeGuide.Formula.sum, 65527, 0d, gd_sdx4));
+			ushort gd_sx4 = storage.Add(new ShapeGuide("sx4", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_sdx4));
 			shapeGuide.Add(gd_sx4);
-			ushort gd_sx5 = storage.Add(new ShapeGuide("sx5", ShapeGuide.Formula.sum, 65527, gd_sdx4, 0d));
+			ushort gd_sx5 = storage.Add(new ShapeGuide("sx5", ShapeGuide.Formula.AddSubtract, 65527, gd_sdx4, 0d));
 			shapeGuide.Add(gd_sx5);
-			ushort gd_sx6 = storage.Add(new ShapeGuide("sx6", ShapeGuide.Formula.sum, 65527, gd_sdx3, 0d));
+			ushort gd_sx6 = storage.Add(new ShapeGuide("sx6", ShapeGuide.Formula.AddSubtract, 65527, gd_sdx3, 0d));
 			shapeGuide.Add(gd_sx6);
-			ushort gd_sx7 = storage.Add(new ShapeGuide("sx7", ShapeGuide.Formula.sum, 65527, gd_sdx2, 0d));
+			ushort gd_sx7 = storage.Add(new ShapeGuide("sx7", ShapeGuide.Formula.AddSubtract, 65527, gd_sdx2, 0d));
 			shapeGuide.Add(gd_sx7);
-			ushort gd_sx8 = storage.Add(new ShapeGuide("sx8", ShapeGuide.Formula.sum, 65527, gd_sdx1, 0d));
+			ushort gd_sx8 = storage.Add(new ShapeGuide("sx8", ShapeGuide.Formula.AddSubtract, 65527, gd_sdx1, 0d));
 			shapeGuide.Add(gd_sx8);
-			ushort gd_sy1 = storage.Add(new ShapeGuide("sy1", ShapeGuide.Formula.sum, 65528, 0d, gd_sdy1));
+			ushort gd_sy1 = storage.Add(new ShapeGuide("sy1", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_sdy1));
 			shapeGuide.Add(gd_sy1);
-			ushort gd_sy2 = storage.Add(new ShapeGuide("sy2", ShapeGuide.Formula.sum, 65528, 0d, gd_sdy2));
+			ushort gd_sy2 = storage.Add(new ShapeGuide("sy2", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_sdy2));
 			shapeGuide.Add(gd_sy2);
-			ushort gd_sy3 = storage.Add(new ShapeGuide("sy3", ShapeGuide.Formula.sum, 65528, 0d, gd_sdy3));
+			ushort gd_sy3 = storage.Add(new ShapeGuide("sy3", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_sdy3));
 			shapeGuide.Add(gd_sy3);
-			ushort gd_sy4 = storage.Add(new ShapeGuide("sy4", ShapeGuide.Formula.sum, 65528, 0d, gd_sdy4));
+			ushort gd_sy4 = storage.Add(new ShapeGuide("sy4", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_sdy4));
 			shapeGuide.Add(gd_sy4);
-			ushort gd_sy5 = storage.Add(new ShapeGuide("sy5", ShapeGuide.Formula.sum, 65528, gd_sdy4, 0d));
+			ushort gd_sy5 = storage.Add(new ShapeGuide("sy5", ShapeGuide.Formula.AddSubtract, 65528, gd_sdy4, 0d));
 			shapeGuide.Add(gd_sy5);
-			ushort gd_sy6 = storage.Add(new ShapeGuide("sy6", ShapeGuide.Formula.sum, 65528, gd_sdy3, 0d));
+			ushort gd_sy6 = storage.Add(new ShapeGuide("sy6", ShapeGuide.Formula.AddSubtract, 65528, gd_sdy3, 0d));
 			shapeGuide.Add(gd_sy6);
-			ushort gd_sy7 = storage.Add(new ShapeGuide("sy7", ShapeGuide.Formula.sum, 65528, gd_sdy2, 0d));
+			ushort gd_sy7 = storage.Add(new ShapeGuide("sy7", ShapeGuide.Formula.AddSubtract, 65528, gd_sdy2, 0d));
 			shapeGuide.Add(gd_sy7);
-			ushort gd_sy8 = storage.Add(new ShapeGuide("sy8", ShapeGuide.Formula.sum, 65528, gd_sdy1, 0d));
+			ushort gd_sy8 = storage.Add(new ShapeGuide("sy8", ShapeGuide.Formula.AddSubtract, 65528, gd_sdy1, 0d));
 			shapeGuide.Add(gd_sy8);
 			// The text box uses its own cos and sin guides at a single angle, rather than the sx
 			// and sy points. il/ir and it/ib are therefore mirrored about the same base guides.
@@ -423,16 +423,16 @@ namespace GrapeCity.Spreadsheet.Drawing
 			shapeGuide.Add(gd_idx);
 			ushort gd_idy = storage.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, gd_ihd2, 2700000d));
 			shapeGuide.Add(gd_idy);
-			ushort gd_il = storage.Add(new ShapeGuide("il", ShapeGuide.Formula.sum, 65527, 0d, gd_idx));
+			ushort gd_il = storage.Add(new ShapeGuide("il", ShapeGuide.Formula.AddSubtract, 65527, 0d, gd_idx));
 			shapeGuide.Add(gd_il);
-			ushort gd_it = storage.Add(new ShapeGuide("it", ShapeGuide.Formula.sum, 65528, 0d, gd_idy));
+			ushort gd_it = storage.Add(new ShapeGuide("it", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_idy));
 			shapeGuide.Add(gd_it);
-			ushort gd_ir = storage.Add(new ShapeGuide("ir", ShapeGuide.Formula.sum, 65527, gd_idx, 0d));
+			ushort gd_ir = storage.Add(new ShapeGuide("ir", ShapeGuide.Formula.AddSubtract, 65527, gd_idx, 0d));
 			shapeGuide.Add(gd_ir);
-			ushort gd_ib = storage.Add(new ShapeGuide("ib", ShapeGuide.Formula.sum, 65528, gd_idy, 0d));
+			ushort gd_ib = storage.Add(new ShapeGuide("ib", ShapeGuide.Formula.AddSubtract, 65528, gd_idy, 0d));
 			shapeGuide.Add(gd_ib);
 			// yAdj is placed on the inner radius, so the handle moves with "a".
-			ushort gd_yAdj = storage.Add(new ShapeGuide("yAdj", ShapeGuide.Formula.sum, 65528, 0d, gd_ihd2));
+			ushort gd_yAdj = storage.Add(new ShapeGuide("yAdj", ShapeGuide.Formula.AddSubtract, 65528, 0d, gd_ihd2));
 			shapeGuide.Add(gd_yAdj);
 
 			ref DynamicArray<AdjustHandle> handles = ref p._adjustHandles;

@@ -275,47 +275,47 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var _adjustValues = ref preset._adjustValues;
             // adj1 and adj2 both start at the same default, and they are the only entries the
             // shape may override.
-            var adj1Idx = (_.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Val, BLOCK_ARC_SIZE_ADJUSTMENT)));
+            var adj1Idx = (_.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT)));
             _adjustValues.Add(adj1Idx);
-            var adj2Idx = (_.Add(new ShapeGuide("adj2", ShapeGuide.Formula.Val, BLOCK_ARC_SIZE_ADJUSTMENT)));
+            var adj2Idx = (_.Add(new ShapeGuide("adj2", ShapeGuide.Formula.val, BLOCK_ARC_SIZE_ADJUSTMENT)));
             _adjustValues.Add(adj2Idx);
 
             ref var _shapeGuides = ref preset._shapeGuides;
             // maxAdj2 bounds adj2. It is computed from fixed references, so it does not depend on
             // either adjustment.
-            var maxAdj2Idx = _.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.Prod, SHAPE_GUIDE_ADJUSTMENT, (ushort)(ushort.MaxValue - 2), (ushort)(ushort.MaxValue - 18)));
+            var maxAdj2Idx = _.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, (ushort)(ushort.MaxValue - 2), (ushort)(ushort.MaxValue - 18)));
             _shapeGuides.Add(maxAdj2Idx);
             // a1 is adj1 capped at the full adjustment scale, with 0 as the floor.
-            var a1Idx = _.Add(new ShapeGuide("a1", ShapeGuide.Formula.Min, 0d, adj1Idx, SHAPE_GUIDE_ADJUSTMENT));
+            var a1Idx = _.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0d, adj1Idx, SHAPE_GUIDE_ADJUSTMENT));
             _shapeGuides.Add(a1Idx);
             // a2 is adj2 capped at maxAdj2. Both this cap and handle two use maxAdj2 as their
             // upper limit, so the two stay in step.
-            var a2Idx = _.Add(new ShapeGuide("a2", ShapeGuide.Formula.Min, 0d, adj2Idx, maxAdj2Idx));
+            var a2Idx = _.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0d, adj2Idx, maxAdj2Idx));
             _shapeGuides.Add(a2Idx);
             // dy1 scales a fixed reference by a2 as a fraction of the adjustment scale. For
             // example, with a2 at half the scale, dy1 is half of that reference.
-            var dy1Idx = _.Add(new ShapeGuide("dy1", ShapeGuide.Formula.Prod, (ushort)(ushort.MaxValue - 18), a2Idx, SHAPE_GUIDE_ADJUSTMENT));
+            var dy1Idx = _.Add(new ShapeGuide("dy1", ShapeGuide.Formula.MultiplyDivide, (ushort)(ushort.MaxValue - 18), a2Idx, SHAPE_GUIDE_ADJUSTMENT));
             _shapeGuides.Add(dy1Idx);
             // y1 is the line where the head meets the shaft. It lies dy1 below the first fixed
             // reference.
-            var y1Idx = _.Add(new ShapeGuide("y1", ShapeGuide.Formula.Sum, (ushort)(ushort.MaxValue - 4), dy1Idx, 0d));
+            var y1Idx = _.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, (ushort)(ushort.MaxValue - 4), dy1Idx, 0d));
             _shapeGuides.Add(y1Idx);
             // The divisor is twice the scale, so dx1 is half the shaft width. With a1 at the full
             // scale, dx1 is half of that reference.
-            var dx1Idx = _.Add(new ShapeGuide("dx1", ShapeGuide.Formula.Prod, (ushort)(ushort.MaxValue - 1), a1Idx, SHAPE_GUIDE_ADJUSTMENT * 2d));
+            var dx1Idx = _.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, (ushort)(ushort.MaxValue - 1), a1Idx, SHAPE_GUIDE_ADJUSTMENT * 2d));
             _shapeGuides.Add(dx1Idx);
             // x1 and x2 are the two shaft edges, placed symmetrically at dx1 on either side of the
             // same centre reference.
-            var x1Idx = _.Add(new ShapeGuide("x1", ShapeGuide.Formula.Sum, (ushort)(ushort.MaxValue - 8), 0d, dx1Idx));
+            var x1Idx = _.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, (ushort)(ushort.MaxValue - 8), 0d, dx1Idx));
             _shapeGuides.Add(x1Idx);
-            var x2Idx = _.Add(new ShapeGuide("x2", ShapeGuide.Formula.Sum, (ushort)(ushort.MaxValue - 8), dx1Idx, 0d));
+            var x2Idx = _.Add(new ShapeGuide("x2", ShapeGuide.Formula.AddSubtract, (ushort)(ushort.MaxValue - 8), dx1Idx, 0d));
             _shapeGuides.Add(x2Idx);
             // dy2 is dy1 scaled by x1 relative to a fixed reference.
-            var dy2Idx = _.Add(new ShapeGuide("dy2", ShapeGuide.Formula.Prod, x1Idx, dy1Idx, (ushort)(ushort.MaxValue - 25)));
+            var dy2Idx = _.Add(new ShapeGuide("dy2", ShapeGuide.Formula.MultiplyDivide, x1Idx, dy1Idx, (ushort)(ushort.MaxValue - 25)));
             _shapeGuides.Add(dy2Idx);
             // y2 is used only as the top of the text area, so it is not registered as a shape
             // guide.
-            var y2Idx = (_.Add(new ShapeGuide("y2", ShapeGuide.Formula.Sum, y1Idx, 0d, dy2Idx)));
+            var y2Idx = (_.Add(new ShapeGuide("y2", ShapeGuide.Formula.AddSubtract, y1Idx, 0d, dy2Idx)));
 
             ref var _adjustHandles = ref preset._adjustHandles;
             // Handle one moves adj1 between 0 and the full scale and sits at the x1 edge. Handle

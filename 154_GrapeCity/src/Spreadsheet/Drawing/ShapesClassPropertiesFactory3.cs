@@ -68,9 +68,9 @@ public partial class Shape
 	{
 		ref ShapeGuideStorage shapeGuideStorage = ref shp._shapeGuideStorage;
 		ref DynamicArray<ushort> shapeGuides = ref shp._shapeGuides;
-		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.Cos, 65510, 2.7E+06));
+		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("idx", ShapeGuide.Formula.cos, 65510, 2.7E+06));
 		shapeGuides.Add(a1);
-		ushort a2 = shapeGuideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.Sin, 65501, 2.7E+06));
+		ushort a2 = shapeGuideStorage.Add(new ShapeGuide("idy", ShapeGuide.Formula.sin, 65501, 2.7E+06));
 		shapeGuides.Add(a2);
 		// The four inner bounds are built from the two guides above. The text rectangle and the
 		// diagonal connection sites both depend on them, so they must come after those guides.
@@ -169,10 +169,10 @@ public partial class Shape
 	{
 		ref ShapeGuideStorage shapeGuideStorage = ref shp._shapeGuideStorage;
 		ref DynamicArray<ushort> adjustValues = ref shp._adjustValues;
-		ushort adj = shapeGuideStorage.Add(new ShapeGuide("adj", ShapeGuide.Formula.Value, 16667.0));
+		ushort adj = shapeGuideStorage.Add(new ShapeGuide("adj", ShapeGuide.Formula.val, 16667.0));
 		adjustValues.Add(adj);
 		ref DynamicArray<ushort> shapeGuides = ref shp._shapeGuides;
-		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.Pin, 0.0, adj, 50000.0));
+		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("a", ShapeGuide.Formula.pin, 0.0, adj, 50000.0));
 		shapeGuides.Add(a1);
 		// Worked example with the default adj 16667 and an operand of 100000: dy2 = 100000 * 16667
 		// / 100000 = 16667, and dy1 = dy2 / 5 = 3333.4.
@@ -244,12 +244,12 @@ public partial class Shape
 	{
 		ref ShapeGuideStorage shapeGuideStorage = ref shp._shapeGuideStorage;
 		ref DynamicArray<ushort> adjustValues = ref shp._adjustValues;
-		ushort adj1 = shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.Value, 12500.0));
+		ushort adj1 = shapeGuideStorage.Add(new ShapeGuide("adj1", ShapeGuide.Formula.val, 12500.0));
 		adjustValues.Add(adj1);
 		ref DynamicArray<ushort> shapeGuides = ref shp._shapeGuides;
 		// The default 12500 pinned to 0..50000 gives x1 = 12.5% of the operand used in the next
 		// guide. For an operand of 80000 that is 10000.
-		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.Pin, 0.0, adj1, 50000.0));
+		ushort a1 = shapeGuideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, 50000.0));
 		shapeGuides.Add(a1);
 		ushort a2 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, 65517, a1, 100000.0));
 		shapeGuides.Add(a2);
@@ -297,11 +297,11 @@ public partial class Shape
 		shapeGuides.Add(a2);
 		ushort a3 = shapeGuideStorage.Add(new ShapeGuide("rh2", ShapeGuide.Formula.AddSubtract, 65499, 0.0, a1));
 		shapeGuides.Add(a3);
-		ushort a4 = shapeGuideStorage.Add(new ShapeGuide("t1", ShapeGuide.Formula.Cos, 65510, 480000.0));
+		ushort a4 = shapeGuideStorage.Add(new ShapeGuide("t1", ShapeGuide.Formula.cos, 65510, 480000.0));
 		shapeGuides.Add(a4);
-		ushort a5 = shapeGuideStorage.Add(new ShapeGuide("t2", ShapeGuide.Formula.Sin, 65499, 480000.0));
+		ushort a5 = shapeGuideStorage.Add(new ShapeGuide("t2", ShapeGuide.Formula.sin, 65499, 480000.0));
 		shapeGuides.Add(a5);
-		ushort a6 = shapeGuideStorage.Add(new ShapeGuide("da", ShapeGuide.Formula.ATan2, a4, a5));
+		ushort a6 = shapeGuideStorage.Add(new ShapeGuide("da", ShapeGuide.Formula.ArcTangent2, a4, a5));
 		shapeGuides.Add(a6);
 		// The doubled angle is used both as the outer sweep and, negated, as the inner sweep. This
 		// keeps the two arcs of the band equal in span.
@@ -317,35 +317,35 @@ public partial class Shape
 		shapeGuides.Add(a11);
 		ushort a12 = shapeGuideStorage.Add(new ShapeGuide("rh3", ShapeGuide.Formula.MultiplyDivide, 65499, 1.0, 4.0));
 		shapeGuides.Add(a12);
-		ushort a13 = shapeGuideStorage.Add(new ShapeGuide("ct1", ShapeGuide.Formula.Cos, 65499, a8));
+		ushort a13 = shapeGuideStorage.Add(new ShapeGuide("ct1", ShapeGuide.Formula.cos, 65499, a8));
 		shapeGuides.Add(a13);
-		ushort a14 = shapeGuideStorage.Add(new ShapeGuide("st1", ShapeGuide.Formula.Sin, 65510, a8));
+		ushort a14 = shapeGuideStorage.Add(new ShapeGuide("st1", ShapeGuide.Formula.sin, 65510, a8));
 		shapeGuides.Add(a14);
-		ushort a15 = shapeGuideStorage.Add(new ShapeGuide("m1", ShapeGuide.Formula.Mod, a13, a14, 0.0));
+		ushort a15 = shapeGuideStorage.Add(new ShapeGuide("m1", ShapeGuide.Formula.mod, a13, a14, 0.0));
 		shapeGuides.Add(a15);
 		// The radius at the start angle divides by m1. If m1 is zero, this division has no finite
 		// result.
 		ushort a16 = shapeGuideStorage.Add(new ShapeGuide("n1", ShapeGuide.Formula.MultiplyDivide, 65510, 65499, a15));
 		shapeGuides.Add(a16);
-		ushort a17 = shapeGuideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.Cos, a16, a8));
+		ushort a17 = shapeGuideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.cos, a16, a8));
 		shapeGuides.Add(a17);
-		ushort a18 = shapeGuideStorage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.Sin, a16, a8));
+		ushort a18 = shapeGuideStorage.Add(new ShapeGuide("dy1", ShapeGuide.Formula.sin, a16, a8));
 		shapeGuides.Add(a18);
 		ushort a19 = shapeGuideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, 65527, a17, 0.0));
 		shapeGuides.Add(a19);
 		ushort a20 = shapeGuideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.AddSubtract, 65499, a18, 0.0));
 		shapeGuides.Add(a20);
-		ushort a21 = shapeGuideStorage.Add(new ShapeGuide("ct3", ShapeGuide.Formula.Cos, a12, a6));
+		ushort a21 = shapeGuideStorage.Add(new ShapeGuide("ct3", ShapeGuide.Formula.cos, a12, a6));
 		shapeGuides.Add(a21);
-		ushort a22 = shapeGuideStorage.Add(new ShapeGuide("st3", ShapeGuide.Formula.Sin, a11, a6));
+		ushort a22 = shapeGuideStorage.Add(new ShapeGuide("st3", ShapeGuide.Formula.sin, a11, a6));
 		shapeGuides.Add(a22);
-		ushort a23 = shapeGuideStorage.Add(new ShapeGuide("m3", ShapeGuide.Formula.Mod, a21, a22, 0.0));
+		ushort a23 = shapeGuideStorage.Add(new ShapeGuide("m3", ShapeGuide.Formula.mod, a21, a22, 0.0));
 		shapeGuides.Add(a23);
 		ushort a24 = shapeGuideStorage.Add(new ShapeGuide("n3", ShapeGuide.Formula.MultiplyDivide, a11, a12, a23));
 		shapeGuides.Add(a24);
-		ushort a25 = shapeGuideStorage.Add(new ShapeGuide("dx3", ShapeGuide.Formula.Cos, a24, a6));
+		ushort a25 = shapeGuideStorage.Add(new ShapeGuide("dx3", ShapeGuide.Formula.cos, a24, a6));
 		shapeGuides.Add(a25);
-		ushort a26 = shapeGuideStorage.Add(new ShapeGuide("dy3", ShapeGuide.Formula.Sin, a24, a6));
+		ushort a26 = shapeGuideStorage.Add(new ShapeGuide("dy3", ShapeGuide.Formula.sin, a24, a6));
 		shapeGuides.Add(a26);
 		ushort a27 = shapeGuideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.AddSubtract, 65527, a25, 0.0));
 		shapeGuides.Add(a27);

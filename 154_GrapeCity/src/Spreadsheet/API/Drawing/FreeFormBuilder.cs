@@ -487,10 +487,10 @@ namespace GrapeCity.Spreadsheet.API.Drawing
                     // The guide value is nodeX times the shape width guide, divided by the pixel
                     // width in EMUs. It scales with the shape. For example, a node at 50 px in a
                     // 100 px wide shape resolves to half the width.
-                    ushort connectionSiteX1 = shapeAdjList.Add(new ShapeGuide("connsiteX" + stringConnectionIndex, ShapeGuide.Formula.MulDiv, unitConverter.PixelsToEmus(nodePoint.X), 65534, unitConverter.PixelsToEmus(shapeRect.Width)));
+                    ushort connectionSiteX1 = shapeAdjList.Add(new ShapeGuide("connsiteX" + stringConnectionIndex, ShapeGuide.Formula.MultiplyDivide, unitConverter.PixelsToEmus(nodePoint.X), 65534, unitConverter.PixelsToEmus(shapeRect.Width)));
                     shapeGuides.Add(connectionSiteX1);
 
-                    ushort connectionSiteY1 = shapeAdjList.Add(new ShapeGuide("connsiteY" + stringConnectionIndex, ShapeGuide.Formula.MulDiv, unitConverter.PixelsToEmus(nodePoint.Y), 65533, unitConverter.PixelsToEmus(shapeRect.Height)));
+                    ushort connectionSiteY1 = shapeAdjList.Add(new ShapeGuide("connsiteY" + stringConnectionIndex, ShapeGuide.Formula.MultiplyDivide, unitConverter.PixelsToEmus(nodePoint.Y), 65533, unitConverter.PixelsToEmus(shapeRect.Height)));
                     shapeGuides.Add(connectionSiteY1);
 
                     ConnectionSite connectionSite = new ConnectionSite(0, connectionSiteX1, connectionSiteY1);
