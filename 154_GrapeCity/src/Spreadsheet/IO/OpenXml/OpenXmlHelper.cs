@@ -17,7 +17,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         /// tag (or on the element itself when it is empty), so the caller's next Read goes on with
         /// the next sibling.
         /// </summary>
-        internal static void IgnoreReadingElement(XmlReader reader)
+        internal static void IgnoreReadingElement(this XmlReader reader)
         {
             if (reader.NodeType != XmlNodeType.Element || reader.IsEmptyElement)
                 return;
@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         /// <summary>
         /// The text of the element the reader is on; the reader is left on its end tag.
         /// </summary>
-        internal static string ReadContentText(XmlReader reader)
+        internal static string ReadContentText(this XmlReader reader)
         {
             if (reader.IsEmptyElement)
                 return string.Empty;
@@ -60,7 +60,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         /// <summary>The value of the attribute the reader is on, as ST_OnOff ("1", "true", "on").</summary>
-        internal static bool ReadAttributeAsBoolean(XmlReader reader)
+        internal static bool ReadAttributeAsBoolean(this XmlReader reader)
         {
             return ParseBoolean(reader.Value, false);
         }
@@ -108,15 +108,35 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             return ToExportPercentageValue(value).ToString(CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// Writes a property element that carries its value in a val attribute, e.g.
+        /// &lt;c:axId val="5"/&gt;; booleans as "1" and "0", numbers in the invariant culture.
+        /// </summary>
+        internal static void WritePropertyWithVal(this XmlWriter writer, string localName, string value, string prefix)
+        {
+            writer.WriteStartElement(prefix, localName, null);
+            writer.WriteAttributeString("val", value);
+            writer.WriteEndElement();
+        }
+
+        internal static void WritePropertyWithVal(this XmlWriter writer, string localName, int value, string prefix)
+            => WritePropertyWithVal(writer, localName, value.ToString(CultureInfo.InvariantCulture), prefix);
+
+        internal static void WritePropertyWithVal(this XmlWriter writer, string localName, double value, string prefix)
+            => WritePropertyWithVal(writer, localName, value.ToString(CultureInfo.InvariantCulture), prefix);
+
+        internal static void WritePropertyWithVal(this XmlWriter writer, string localName, bool value, string prefix)
+            => WritePropertyWithVal(writer, localName, value ? "1" : "0", prefix);
+
         /// <summary>Writes an empty element of the default namespace, e.g. &lt;x/&gt;.</summary>
-        internal static void WriteSelfCloseElement(XmlWriter writer, string localName)
+        internal static void WriteSelfCloseElement(this XmlWriter writer, string localName)
         {
             writer.WriteStartElement(localName);
             writer.WriteEndElement();
         }
 
         /// <summary>Writes an empty element whose prefix is declared in scope, e.g. &lt;a:noAutofit/&gt;.</summary>
-        internal static void WriteSelfCloseElement(XmlWriter writer, string prefix, string localName)
+        internal static void WriteSelfCloseElement(this XmlWriter writer, string prefix, string localName)
         {
             writer.WriteStartElement(prefix, localName, null);
             writer.WriteEndElement();
@@ -126,7 +146,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         /// Escapes what XML can't hold as ST_Xstring's _xHHHH_ (control characters, lone surrogates,
         /// U+FFFE/U+FFFF), and an underscore that would read as the start of such an escape.
         /// </summary>
-        internal static string EscapeXml(string text)
+        internal static string EscapeXml(this string text)
         {
             if (string.IsNullOrEmpty(text))
                 return text;
@@ -157,7 +177,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         /// <summary>Turns each _xHHHH_ of ST_Xstring back into its character.</summary>
-        internal static string UnescapeXml(string text)
+        internal static string UnescapeXml(this string text)
         {
             if (string.IsNullOrEmpty(text) || text.IndexOf("_x", StringComparison.Ordinal) < 0)
                 return text;
