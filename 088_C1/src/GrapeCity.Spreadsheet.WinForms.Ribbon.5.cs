@@ -1737,6 +1737,39 @@ internal interface IRibbonWindowHost
   );
 
   void ReleaseCapture();
+
+  // The members below are the ones RibbonControl2 implements for its host form as well.
+  void Attach(IProductLicensing host, bool isMdiChild, System.Windows.Forms.FormWindowState formState, System.Windows.Forms.FormBorderStyle formBorderStyle, System.Drawing.Image logo, string headerTitle, bool qatEnabled, bool backstageButtonEnabled, bool topToolBarEnabled, bool configToolBarEnabled, bool superficialButtonsAreaEnabledButNoButtons, bool optimizedGroupCaptionSizing, bool showQatCommandsFirst);
+
+  void Detach();
+
+  bool Minimized { get; }
+
+  bool BelowRibbonVisible { get; }
+
+  int RibbonAreaHeight { get; }
+
+  System.Drawing.Rectangle UpButtonScreenRect { get; }
+
+  System.Drawing.Rectangle CommandButtonScreenRect { get; }
+
+  System.Drawing.Rectangle AdditionalButtonScreenRect { get; }
+
+  System.Drawing.Rectangle TitleBarScreenRectangle { get; }
+
+  bool NeedsCaptionAlignmentWorkaround { get; set; }
+
+  void SetButtonsEnabled(bool qatEnabled, bool backstageButtonEnabled, bool topToolBarEnabled, bool configToolBarEnabled, bool superficialButtonsAreaEnabledButNoButtons, bool optimizedGroupCaptionSizing, bool showQatCommandsFirst);
+
+  void SetIcon(System.Drawing.Image logo);
+
+  void SetCaption(string caption);
+
+  void SetChildCaption(string caption);
+
+  void SetLayoutAllowed(bool allowed);
+
+  bool IsTransparentHit(int x, int y);
 }
 
 internal interface ICheckableButton : IStyledButton, IStyledComponent, ITextPresentation, IStylable, System.IDisposable
