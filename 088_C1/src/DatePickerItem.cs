@@ -15,6 +15,7 @@ using C1.Win.Ribbon.Localization;
 using C1Localization = C1.Win.Ribbon.Localization;
 using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
 using TextImageRelation = C1.Win.Ribbon.TextImageRelation;
+using DropDownAlignment = C1.Win.Ribbon.DropDownAlignment;
 
 /// <summary>
 /// Displays a calendar that enables users to select a date value.

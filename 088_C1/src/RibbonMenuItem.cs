@@ -5,6 +5,7 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Xml;
+using DropDownAlignment = C1.Win.Ribbon.DropDownAlignment;
 
 #nullable disable
 #pragma warning disable 1591

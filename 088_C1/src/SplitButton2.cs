@@ -12,6 +12,7 @@ using System.Windows.Automation.Provider;
 using System.Windows.Automation;
 using C1.Win.Accessibility;
 using C1.Win.Accessibility.Items;
+using DropDownAlignment = C1.Win.Ribbon.DropDownAlignment;
 
 #pragma warning disable 1591
 
