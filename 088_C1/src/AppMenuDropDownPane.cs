@@ -103,7 +103,7 @@ class AppMenuDropDownPane : XRibbonDropDownPane
     /// The two side panes are added whole, while the bottom pane contributes only its visible
     /// children.
     /// </summary>
-    internal override ArrayList GetAllElements()
+    internal override ArrayList GetChildren()
     {
         var lists = new ArrayList {
             _leftPane,
@@ -173,7 +173,7 @@ class AppMenuDropDownPane : XRibbonDropDownPane
         return true;
     }
 
-    internal override void ApplyStyleSet(XStyleSet styleSet)
+    internal override void ApplyStyles(XStyleSet styleSet)
     {
         RibbonThemeStyle theme = styleSet.RibbonStyle;
 

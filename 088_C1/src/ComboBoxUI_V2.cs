@@ -138,7 +138,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
         set => _resized = value;
     }
 
-    internal override ArrayList GetAllElements()
+    internal override ArrayList GetChildren()
     {
         // The scroll panel is added whole; the extra items add only their visible entries.
         var lists = new ArrayList { _scrollPanel };
@@ -254,7 +254,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
         return true;
     }
 
-    internal override void ApplyStyleSet(XStyleSet styleSet)
+    internal override void ApplyStyles(XStyleSet styleSet)
     {
         RibbonThemeStyle theme = styleSet.RibbonStyle;
         Style = styleSet[XDropDownStyles.Panel];

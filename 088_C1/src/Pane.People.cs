@@ -343,7 +343,7 @@ internal class HorizontalScrollDropDownPane : XRibbonDropDownPane
 		}
 	}
 
-	internal override ArrayList GetAccessibleChildren()
+	internal override ArrayList GetChildren()
 	{
 		ArrayList list = new ArrayList();
 		RibbonHelpers.CollectVisibleElements(list, ContentItems);

@@ -216,7 +216,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
             scrollHost.SetBounds(g, contentBounds);
         }
     }
-    internal override ArrayList GetAccessibleChildren()
+    internal override ArrayList GetChildren()
     {
         return new ArrayList
                    {
@@ -279,7 +279,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
         }
         return false;
     }
-    internal override void ApplyStyleSet(XStyleSet styleSet)
+    internal override void ApplyStyles(XStyleSet styleSet)
     {
         RibbonThemeStyle theme = styleSet.RibbonStyle;
         Style = styleSet[XBackStageViewStyles.BackstageView];

@@ -26,12 +26,12 @@ class SingleContentDropDownPane : XRibbonDropDownPane
         return null;
     }
 
-    internal override void ApplyStyleSet(XStyleSet styleSet)
+    internal override void ApplyStyles(XStyleSet styleSet)
     {
         _fillPanel.ApplyStyles(styleSet);
     }
 
-    internal override ArrayList GetAllElements()
+    internal override ArrayList GetChildren()
     {
         // The content is read through the owning drop-down's current pane, which must be a
         // SingleContentDropDownPane, or the cast throws.

@@ -187,7 +187,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
         _itemStyler.NotifyOpened();
     }
 
-    internal override System.Collections.ArrayList CollectItems()
+    internal override System.Collections.ArrayList GetChildren()
     {
         System.Collections.ArrayList list = new ArrayList();
 
