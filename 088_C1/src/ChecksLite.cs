@@ -71,8 +71,8 @@ internal class ProductInfoBase : IProductModel
         {
             if (cachedCodes == null)
             {
-                foreach (C1ProductInfoAttribute1 pi in
-                    C1ProductInfoAttribute1.GetProductInfoAttributes())
+                foreach (C1ProductInfoAttribute pi in
+                    C1ProductInfoAttribute.GetProductInfoAttributes())
                 {
                     cachedCodes += pi.ProductCode + ",";
                 }

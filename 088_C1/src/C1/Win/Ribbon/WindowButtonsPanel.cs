@@ -211,7 +211,7 @@ namespace C1.Win.Ribbon
             }
         }
 
-        private class WindowButton2 : ButtonElement, C1.Win.Ribbon.IAccessibleElement2
+        private class WindowButton2 : ButtonElement, IAccessibleElement2
         {
             private FormButtonStyle buttonStyle;
 
@@ -234,7 +234,7 @@ namespace C1.Win.Ribbon
                 this.buttonStyle = a;
             }
 
-            Element C1.Win.Ribbon.IAccessibleElement2.Element
+            Element IAccessibleElement2.Element
             {
                 get
                 {
@@ -242,7 +242,7 @@ namespace C1.Win.Ribbon
                 }
             }
 
-            System.Windows.Forms.AccessibleObject C1.Win.Ribbon.IAccessibleElement2.AccessibilityObject
+            System.Windows.Forms.AccessibleObject IAccessibleElement2.AccessibilityObject
             {
                 get
                 {
@@ -254,7 +254,7 @@ namespace C1.Win.Ribbon
                 }
             }
 
-            System.Windows.Forms.AccessibleRole C1.Win.Ribbon.IAccessibleElement2.AccessibilityRole
+            System.Windows.Forms.AccessibleRole IAccessibleElement2.AccessibilityRole
             {
                 get
                 {
@@ -263,7 +263,7 @@ namespace C1.Win.Ribbon
 
             }
 
-            string C1.Win.Ribbon.IAccessibleElement2.Name
+            string IAccessibleElement2.Name
             {
                 get
                 {
@@ -278,7 +278,7 @@ namespace C1.Win.Ribbon
 
             }
 
-            string C1.Win.Ribbon.IAccessibleElement2.Value
+            string IAccessibleElement2.Value
             {
                 get
                 {
@@ -289,7 +289,7 @@ namespace C1.Win.Ribbon
                 }
             }
 
-            System.Windows.Forms.AccessibleStates C1.Win.Ribbon.IAccessibleElement2.AccessibilityStates
+            System.Windows.Forms.AccessibleStates IAccessibleElement2.AccessibilityStates
             {
                 get
                 {
@@ -305,7 +305,7 @@ namespace C1.Win.Ribbon
 
             }
 
-            System.Collections.ArrayList C1.Win.Ribbon.IAccessibleElement2.AccessibleChildren
+            System.Collections.ArrayList IAccessibleElement2.AccessibleChildren
             {
                 get
                 {
@@ -313,7 +313,7 @@ namespace C1.Win.Ribbon
                 }
             }
 
-            string C1.Win.Ribbon.IAccessibleElement2.KeyboardShortcut
+            string IAccessibleElement2.KeyboardShortcut
             {
                 get
                 {
@@ -321,12 +321,12 @@ namespace C1.Win.Ribbon
                 }
             }
 
-            void C1.Win.Ribbon.IAccessibleElement2.DoDefaultAction()
+            void IAccessibleElement2.DoDefaultAction()
             {
                 this.OnClick();
             }
 
-            void C1.Win.Ribbon.IAccessibleElement2.SetFocusToElement()
+            void IAccessibleElement2.SetFocusToElement()
             {
             }
 
