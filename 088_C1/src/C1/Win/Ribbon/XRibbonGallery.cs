@@ -170,7 +170,7 @@ namespace C1.Win.Ribbon
 			return new Point( x, y );
 		}
 
-		internal override void AddItems( List<ItemEntry> itemList )
+		internal override void AddItems( List<IPopupLocator> itemList )
 		{
 			RibbonHelpers.CollectVisibleItems( itemList, _pane.GetItemList( ItemListType.ExtraItems ) );
 		}

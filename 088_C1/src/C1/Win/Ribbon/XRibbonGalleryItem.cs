@@ -440,7 +440,7 @@ namespace C1.Win.Ribbon
             {
                 IsHot = false;
                 ((XRibbonGalleryItem)Parent).OnClickInternal();
-                if (ElementPressTracker.IsMouseOver(this))
+                if (RibbonHelpers.IsMouseOver(this))
                     IsHot = true;
             }
 
@@ -506,7 +506,7 @@ namespace C1.Win.Ribbon
             {
                 base.OnMouseMove(e);
                 if (e.Button == MouseButtons.Left && IsEnabled)
-                    IsHot = IsPressed = ElementPressTracker.IsMouseOver(this);
+                    IsHot = IsPressed = RibbonHelpers.IsMouseOver(this);
                 TryShowZoomGalleryItemForm();
             }
 
@@ -541,7 +541,7 @@ namespace C1.Win.Ribbon
                 // no click happens.
                 if (!IsEnabled)
                 {
-                    Element top = ElementPressTracker.GetEnabledParent(this);
+                    Element top = RibbonHelpers.GetEnabledParent(this);
                     if (top != null)
                     {
                         top.IsHot = true;

@@ -54,7 +54,7 @@ namespace C1.Win.Ribbon
         protected RowPanel _bottomCell;
 #pragma warning disable 1591
 
-        protected RibbonMenuPane _pane;
+        protected StackDropDownPane _pane;
 #pragma warning restore 1591
 
 		private string _appliedDescription = string.Empty;
@@ -143,9 +143,9 @@ namespace C1.Win.Ribbon
             return true;
         }
 
-        internal override void AddItems(System.Collections.Generic.List<ItemEntry> items)
+        internal override void AddItems(System.Collections.Generic.List<IPopupLocator> items)
         {
-            ElementPressTracker.CollectVisibleItems(items, _pane.GetItemList(ItemListType.Items));
+            RibbonHelpers.CollectVisibleItems(items, _pane.GetItemList(ItemListType.Items));
         }
 
         protected override string AccName
@@ -351,20 +351,20 @@ namespace C1.Win.Ribbon
 
         internal override XRibbonDropDownPane CreatePane()
         {
-            _pane = new RibbonMenuPane(this);
+            _pane = new StackDropDownPane(this);
             return _pane;
         }
 
-        internal override ItemLayoutBase CreateForm()
+        internal override RibbonDropDownForm CreateForm()
         {
-            ItemLayoutBase form;
+            RibbonDropDownForm form;
             if (this.IsInItemList)
             {
-                form = new ItemLayoutWithDock(this);
+                form = new ApplicationMenuLayout(this);
             }
             else
             {
-                form = new ItemLayoutInline(this);
+                form = new DropDownPanel(this);
             }
 
             return form;

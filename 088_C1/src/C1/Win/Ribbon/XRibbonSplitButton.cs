@@ -96,7 +96,7 @@ internal override bool IsMeasureOnly()
 {
 return true;
 }
-internal override void AddItems(List<ItemEntry> list)
+internal override void AddItems(List<IPopupLocator> list)
 {
 // Only visible entries of the drop-down pane are collected. The pane must have been created by
 // CreatePane first.
