@@ -23,6 +23,49 @@ internal class GroupContainer : ScrollableStackPanel
 		ButtonPrevious.Text = string.Empty;
 		nextArrowImage = ButtonNext.GetImageElement(true);
 		prevArrowImage = ButtonPrevious.GetImageElement(true);
+		// The tab's groups start in the full view's row.
+		simplifiedContent = new RowPanel();
+		contentRow.Children.Add(tab.ContentPane);
+	}
+
+	/// <summary>
+	/// The page of the tab in the simplified view; the ribbon puts it in its simplified pages panel.
+	/// </summary>
+	internal Element SimplifiedContent
+	{
+		get
+		{
+			return simplifiedContent;
+		}
+	}
+
+	/// <summary>
+	/// Whether the tab's groups stand in this (full view) page or in SimplifiedContent. Switching moves the tab's
+	/// content pane between the two.
+	/// </summary>
+	internal bool IsFullView
+	{
+		get
+		{
+			return isFullView;
+		}
+		set
+		{
+			if (isFullView == value)
+				return;
+			isFullView = value;
+			Element pane = ribbonTab.ContentPane;
+			(value ? simplifiedContent : contentRow).Children.Remove(pane);
+			(value ? contentRow : simplifiedContent).Children.Add(pane);
+		}
+	}
+
+	/// <summary>
+	/// Shows the page when its tab is the selected one, and hides it otherwise.
+	/// </summary>
+	internal void SetActive(bool active)
+	{
+		SetVisibility(active);
 	}
 
 	public Element ContentPanel
@@ -136,4 +179,8 @@ internal class GroupContainer : ScrollableStackPanel
 	private XRibbonTab ribbonTab;
 
 	private bool contentVisible = true;
+
+	private RowPanel simplifiedContent;
+
+	private bool isFullView = true;
 }
