@@ -128,7 +128,7 @@ public class RibbonItemList : RibbonItemCollection2
 
 	internal override void HideQatItemsOnDetach()
 	{
-		if (ListType == ItemListType.QatItems)
+		if (ListType == ItemListType.Items)
 			_owner.UpdateQatItemsVisibility(false);
 
 		base.HideQatItemsOnDetach();
@@ -139,7 +139,7 @@ public class RibbonItemList : RibbonItemCollection2
 		// These descriptors are passed to the designer's Changing and Changed calls so the edits
 		// are tracked for undo.
 		_propertyHolder = TypeDescriptor.GetProperties(control).Find("QatItemsHolder", false);
-		if (ListType == ItemListType.QatItems)
+		if (ListType == ItemListType.Items)
 		{
 			_linksProperty = TypeDescriptor.GetProperties(_owner).Find("ItemLinks", false);
 			_links = _owner.ItemLinks;
@@ -194,7 +194,7 @@ public class RibbonItemList : RibbonItemCollection2
 	{		
 		// Only the QatItems list suspends redraws. Nothing is suspended while the ribbon is
 		// initializing or before its root is created.
-		if (ListType == ItemListType.QatItems)
+		if (ListType == ItemListType.Items)
 		{
 			RibbonControl2 ribbon = _owner.Ribbon;
 			if (ribbon != null && !ribbon.Initializing && ribbon.IsRootCreated())

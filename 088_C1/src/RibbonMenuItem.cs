@@ -37,7 +37,7 @@ internal class RibbonMenuItem : DropDownBase, IRibbonItemLayout
   internal override string GetEditorCaption(ItemListType itemListType)
   {
     // Only the children list gets a caption. For any other list this returns null.
-    return itemListType == ItemListType.ChildrenItems ? Strings.MiscStrings.MenuItemsCE : (string) null;
+    return itemListType == ItemListType.Items ? Strings.MiscStrings.MenuItemsCE : (string) null;
   }
 
   internal override string GetTextLabel() => this.Text;

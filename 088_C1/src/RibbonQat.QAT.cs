@@ -56,7 +56,7 @@ public class RibbonQat2 : RibbonElementBase
 	}
 
 	#region initialization
-	internal override void CreateXElement()
+	internal override void CreateRibbonElement()
 	{
 		this.XRibbonElement = new XRibbonQat(this);
 	}

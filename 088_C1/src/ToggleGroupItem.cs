@@ -33,7 +33,7 @@ internal class ToggleGroupItem : RibbonElementBase
 
     internal override Type[] GetEditorNewItemTypes(ItemListType listType)
     {
-        if (listType == ItemListType.ContentItems)
+        if (listType == ItemListType.Items)
             return new Type[] { typeof(RibbonToggleButton2) };
         else
             return null;
@@ -41,7 +41,7 @@ internal class ToggleGroupItem : RibbonElementBase
 
     internal override bool IsValidItem(IRibbonItem ic, ItemListType listType)
     {
-        if (listType == ItemListType.ContentItems)
+        if (listType == ItemListType.Items)
         {
             if (ic.TypeCode == RibbonItemTypeCode.ToggleButton || ic.TypeCode == RibbonItemTypeCode.RadioButton)
                 return true;
@@ -51,7 +51,7 @@ internal class ToggleGroupItem : RibbonElementBase
 
     internal override string GetEditorCaption(ItemListType listType)
     {
-        if (listType == ItemListType.ContentItems)
+        if (listType == ItemListType.Items)
             return Strings.MiscStrings.ToggleGroupItemsCE;
 
         return null;

@@ -28,7 +28,7 @@ internal class ToolBarItem : RibbonElementBase
 
     internal override string GetEditorCaption(ItemListType listType)
     {
-        if (listType == ItemListType.ContentItems)
+        if (listType == ItemListType.Items)
             return Strings.MiscStrings.ToolBarItemsCE;
         return null;
     }

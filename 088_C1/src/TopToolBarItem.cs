@@ -56,7 +56,7 @@ public class TopToolBarItem : RibbonElementBase
 
     internal override string GetEditorCaption(ItemListType listType)
     {
-        if (listType == ItemListType.ContentItems)
+        if (listType == ItemListType.Items)
             return Strings.MiscStrings.TopToolBarItemsCE;
         return null;
     }

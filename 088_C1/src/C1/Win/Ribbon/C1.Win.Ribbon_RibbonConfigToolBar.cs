@@ -68,7 +68,7 @@ namespace C1.Win.Ribbon
         {
             // Only the quick access toolbar list gets a caption; every other list type returns
             // null.
-            return listType == ItemListType.QuickAccessToolBarItems
+            return listType == ItemListType.Items
                 ? Strings.MiscStrings.ConfigToolBarItemsCE
                 : null;
         }
