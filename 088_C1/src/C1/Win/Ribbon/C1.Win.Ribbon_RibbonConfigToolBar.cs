@@ -7,24 +7,24 @@ namespace C1.Win.Ribbon
     /// <summary>
     /// Configurable toolbar to allow users to add and remove buttons during runtime.
     /// </summary>
-    public class RibbonConfigToolBar : RibbonItemContainer
+    public class ConfigToolBarControl : RibbonElementBase
     {
         #region Constructor
 
         /// <overload>
         /// Initializes a new instance of the <see cref="RibbonConfigToolBar"/> class.
         /// </overload>
-        public RibbonConfigToolBar()
+        public ConfigToolBarControl()
         {
         }
 
         #endregion
 
-        internal override void InitXRibbonElement()
+        internal override void CreateRibbonElement()
         {
             // The element is created per instance and takes this item as its owner, so it is built
             // here rather than shared.
-            XRibbonElement = new XRibbonConfigToolBar(this);
+            XRibbonElement = new ConfigToolBarElement(this);
         }
 
         #region Properties
@@ -47,9 +47,9 @@ namespace C1.Win.Ribbon
                 if ( Visible != value )
                 {
                     base.Visible = value;
-                    // During initialization the ribbon is not asked to update; layout is left to
-                    // whatever runs once loading ends.
-                    if (!initializing)
+                    // While updates are suppressed the ribbon is not asked to update; layout is left to
+                    // whatever runs once they resume.
+                    if (!IsUpdateSuppressed)
                         Ribbon.UpdateState(true, true);
                 }
             }
@@ -59,7 +59,7 @@ namespace C1.Win.Ribbon
 
         #region Methods
 
-        internal override RibbonItemTypeCode InternalTypeCode()
+        internal override RibbonItemTypeCode GetItemTypeCode()
         {
             return RibbonItemTypeCode.ConfigToolBar;
         }
