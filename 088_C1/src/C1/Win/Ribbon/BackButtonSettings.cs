@@ -19,7 +19,7 @@ namespace C1.Win.Ribbon
 
 		private RibbonBackstagePane BackstagePane
 		{
-			get { return _backstage.Owner.BackstagePane; }
+			get { return _backstage.BackstagePane; }
 		}
 
 		/// <summary>
