@@ -8,6 +8,49 @@ namespace Infragistics.Documents.Excel
 	using Infragistics.Documents.Excel.Serialization.BIFF8.EscherRecords;
 
 	/// <summary>
+	/// Represents the fill of a shape's interior.
+	/// </summary>
+	public abstract class ShapeFill
+	{
+		/// <summary>Invokes the method of the visitor for the kind of fill.</summary>
+		internal abstract TResult Accept<TArg, TResult>(IShapeFillVisitor<TArg, TResult> visitor, TArg argument);
+
+		/// <summary>Appends the fill entries to shape.DrawingProperties1 for the 97-2003 format.</summary>
+		internal abstract void PopulateDrawingProperties2003(WorksheetShape shape);
+	}
+
+	/// <summary>Calls back for each kind of <see cref="ShapeFill"/>.</summary>
+	internal interface IShapeFillVisitor<TArg, TResult>
+	{
+		TResult VisitImage(ShapeFillImage fill, TArg argument);
+
+		TResult VisitNoFill(ShapeFillNoFill fill, TArg argument);
+
+		TResult VisitSolid(ShapeFillSolid fill, TArg argument);
+	}
+
+	/// <summary>The fill of a shape with no fill: its interior shows what is behind it.</summary>
+	internal sealed class ShapeFillNoFill : ShapeFill
+	{
+		internal static readonly ShapeFillNoFill Instance = new ShapeFillNoFill();
+
+		private ShapeFillNoFill()
+		{
+		}
+
+		internal override TResult Accept<TArg, TResult>(IShapeFillVisitor<TArg, TResult> visitor, TArg argument)
+		{
+			return visitor.VisitNoFill(this, argument);
+		}
+
+		internal override void PopulateDrawingProperties2003(WorksheetShape shape)
+		{
+			// The "filled" flag (0x10) is used (0x100000) and clear.
+			shape.DrawingProperties1.Add(new PropertyTableBase.PropertyValue(PropertyType.FillStyleBooleanProperties, 0x100000u));
+		}
+	}
+
+	/// <summary>
 	/// Represents a shape fill which has a solid color.
 	/// </summary>
 	public class ShapeFillSolid : ShapeFill
@@ -87,7 +130,7 @@ namespace Infragistics.Documents.Excel
 		{
 			// Resolves the color info with no workbook context (null) before converting it to a
 			// System.Drawing color.
-			get { return Utilities.ToNative( this._colorInfo.GetResolvedColorInternal( null, false, true ) ); }
+			get { return Utilities.ToNative( this._colorInfo.GetResolvedColor( null ) ); }
             set 
             {
                 // Every set throws because the fill is immutable. The Obsolete attribute passes

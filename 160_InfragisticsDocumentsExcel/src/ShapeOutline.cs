@@ -115,6 +115,14 @@ namespace Infragistics.Documents.Excel
 	}
 
 
+	/// <summary>Calls back for each kind of <see cref="ShapeOutline"/>.</summary>
+	internal interface IShapeOutlineVisitor<TArg, TResult>
+	{
+		TResult VisitNoOutline(ShapeOutlineNoOutline outline, TArg argument);
+
+		TResult VisitSolid(ShapeOutlineSolid outline, TArg argument);
+	}
+
 	/// <summary>
 	/// The constructor is private, so the static Instance is the only object of this type.
 	/// </summary>
@@ -227,7 +235,7 @@ namespace Infragistics.Documents.Excel
         [System.ComponentModel.EditorBrowsable( System.ComponentModel.EditorBrowsableState.Never )]
         public Color Color
 		{
-            get { return Utilities.ToNative(this._colorInfo.GetResolvedColorInternal(null, false, true)); }
+            get { return Utilities.ToNative(this._colorInfo.GetResolvedColor(null)); }
             set 
             {
                 // Every set throws because the outline is immutable. The Obsolete attribute only

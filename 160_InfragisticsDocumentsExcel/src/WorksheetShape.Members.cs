@@ -161,6 +161,36 @@ namespace Infragistics.Documents.Excel
 
 		#endregion // Owner
 
+		#region Drawing properties of the 97-2003 format
+
+		private List<PropertyTableBase.PropertyValue> _drawingProperties1;
+
+		/// <summary>The entries of the shape's first property table, as its fill and outline write them.</summary>
+		internal List<PropertyTableBase.PropertyValue> DrawingProperties1
+		{
+			get
+			{
+				if (_drawingProperties1 == null)
+					_drawingProperties1 = new List<PropertyTableBase.PropertyValue>();
+
+				return _drawingProperties1;
+			}
+		}
+
+		/// <summary>
+		/// Adds the color entry (red in the low byte, then green and blue) and the opacity entry
+		/// (16.16 fixed point, 1.0 opaque) of the color to <see cref="DrawingProperties1"/>.
+		/// </summary>
+		internal void PopulateColorProperties(WorkbookColorInfo colorInfo, PropertyType colorProperty, PropertyType opacityProperty)
+		{
+			Color color = colorInfo.GetResolvedColor(this.Workbook);
+			uint colorValue = (uint)(color.R | (color.G << 8) | (color.B << 16));
+			this.DrawingProperties1.Add(new PropertyTableBase.PropertyValue(colorProperty, colorValue));
+			this.DrawingProperties1.Add(new PropertyTableBase.PropertyValue(opacityProperty, (uint)(color.A * 0x10000 / 255)));
+		}
+
+		#endregion // Drawing properties of the 97-2003 format
+
 		#region Anchors and bounds
 
 		/// <summary>The cell under the top left corner.</summary>
