@@ -6,6 +6,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 	using DataDynamics.QuaveRen;
 	using DataDynamics.JaldaFen.Ttf;
 	using GrapeCity.QuaveRen.Document.Drawing;
+	using FontStyle = System.Drawing.FontStyle;
 
 	/// <summary>
 	/// <para>Serves as a service locator and metadata information provider for subsequent PDF rendering</para>
