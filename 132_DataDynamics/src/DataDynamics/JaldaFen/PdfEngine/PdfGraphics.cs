@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using System.Drawing.Text;
 
 using DataDynamics.GDI;
-using GrapeCity.QuaveRen.ReportsCore.Export.Pdf;
 
 namespace DataDynamics.JaldaFen.PdfEngine
 {

@@ -86,6 +86,11 @@ namespace DataDynamics.JaldaFen.PdfEngine
 			WriteRaw(text);
 		}
 
+		public void Write(char c)
+		{
+			WriteRaw(c.ToString());
+		}
+
 		public void Write(string format, params object[] args)
 		{
 			WriteRaw(args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args));

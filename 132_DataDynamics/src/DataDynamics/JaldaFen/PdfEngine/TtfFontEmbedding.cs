@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using DataDynamics.JaldaFen.Ttf;
-using DataDynamics.PageReports.Math;
 using GrapeCity.QuaveRen.Export.Pdf;
 using GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender;
 
