@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Export.Pdf.AR.PDFRender;
 using GrapeCity.QuaveRen.Export.Pdf.Enums;
 using GrapeCity.QuaveRen.Export.Pdf.Page;
 using GrapeCity.QuaveRen.Export.Pdf.Section;
+using PDFRender = GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender;
 using System;
 using System.Collections.Generic;
 using System.IO;

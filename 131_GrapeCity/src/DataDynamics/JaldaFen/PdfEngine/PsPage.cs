@@ -19,8 +19,6 @@ using GrapeCity.QuaveRen.Export.Pdf;
 using GrapeCity.QuaveRen.Core.Document.Drawing.Gdi;
 using GrapeCity.QuaveRen.Core.Drawing.Gc;
 using GrapeCity.QuaveRen.Core.Document.Drawing.Gc;
-using GrapeCity.QuaveRen.Core.Drawing.Gc.Primitives;
-using GrapeCity.QuaveRen.Core.Document.Section;
 using GrapeCity.QuaveRen.Export.Pdf.AR.PDFRender;
 
 namespace DataDynamics.JaldaFen.PdfEngine

@@ -6,6 +6,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 	using System.Drawing;
 	using System.Drawing.Drawing2D;
 	using GrapeCity.QuaveRen.Export.Pdf.AR;
+	using PDFRender = GrapeCity.QuaveRen.Export.Pdf.AR.PDFRender;
 
 	internal class PdfRect :
 		PdfElement,
@@ -722,7 +723,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 				}
 
 				// PDF16 output gets flag value 0 and every other version gets 4.
-				writer.Write("<</Type /Annot /F {0} /Subtype /Link /A ", context.Version == PdfVersion.PDF16 ? 0 : 4);
+				writer.Write("<</Type /Annot /F {0} /Subtype /Link /A ", context.Version == PdfVersion.Pdf16 ? 0 : 4);
 				writer.Write("<</D [{0} 0 R /XYZ {1:0.##} {2:0.##} 0] /S /GoTo>>",
 					GetPageID(m_pageIndex),
 					y, 

@@ -118,7 +118,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
         {
             // Compression is never reported for PDF 1.1 output, even when Compress is set on the
             // render.
-            get { return _render.Version != PdfVersion.PDF11 && _render.Compress; }
+            get { return _render.Version != PdfVersion.Pdf11 && _render.Compress; }
         }
 
         public bool WithCIDset

@@ -8,7 +8,6 @@ using System.IO.IsolatedStorage;
 using System.Threading;
 using GrapeCity.QuaveRen.Export.Pdf.Page;
 using GrapeCity.QuaveRen.Export.Pdf.Section;
-using GrapeCity.QuaveRen.PdfRenderer;
 
 namespace DataDynamics.JaldaFen.PdfEngine
 {
