@@ -48,6 +48,18 @@ namespace GrapeCity.QuaveRen.PageReportModel
 		IList<Filter> Filters { get; }
 
 		Query Query { get; }
+
+		SharedDataSet SharedDataSet { get; }
+
+		CaseSensitivity CaseSensitivity { get; }
+
+		string Collation { get; }
+
+		AccentSensitivity AccentSensitivity { get; }
+
+		KanatypeSensitivity KanatypeSensitivity { get; }
+
+		WidthSensitivity WidthSensitivity { get; }
 	}
 
 	/// <summary>

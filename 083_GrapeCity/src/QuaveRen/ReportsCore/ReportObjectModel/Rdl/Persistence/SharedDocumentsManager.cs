@@ -4,9 +4,12 @@ using System.Linq;
 using System.Xml;
 using GrapeCity.QuaveRen.Extensibility;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.ReportObjectModel.Rdl.Persistence;
+using Manager = GrapeCity.QuaveRen.Core.Rdl.Serialization.SerializationContext;
+using ManagedXmlReader = GrapeCity.QuaveRen.Core.Rdl.Serialization.NamespaceMappingXmlReader;
+using SurrogateBase = GrapeCity.QuaveRen.Core.Rdl.Serialization.RdlSerializer;
 using GrapeCity.QuaveRen.ReportObjectModel.Rdl.Surrogates;
 using GrapeCity.QuaveRen.Diagnostics;
+using GrapeCity.QuaveRen.Rdl.Tools;
 
 namespace GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Persistence
 {
@@ -37,7 +40,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.ReportObjectModel.Rdl.Persistence
         DiagContext.PublishException(exception);
         throw exception;
       }
-      var resource = resourceLocator.GetResource(new ResourceInfo(dataSetReference));
+      var resource = resourceLocator.GetResource(new ResourceInfo(dataSetReference, ResourceType.Other));
       // A missing resource yields null rather than an exception, and ResolveSharedDataSet passes
       // that null straight into MergeDataSets.
       if (resource.Value == null)
