@@ -14,6 +14,11 @@ namespace GrapeCity.Spreadsheet.Charts
 {
 	public partial class ChartObject : GraphicObject, IChartObject
 	{
+		/// <summary>
+		/// The worksheet whose drawing layer holds the chart, as the painting context reads it.
+		/// </summary>
+		internal Worksheet Worksheet => WorksheetDrawing.Worksheet;
+
 		#region IShapes.AddXXX methods
 
 		/// <summary>

@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // This ApplyLineProperties call, with width 9525, Flat cap, LineStyle.None, Inset
             // alignment and Miter join, is repeated in slots 2, 15 and 22. Change those slots
             // together if they should keep matching.
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.None), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Slot 2 and slots 20 and 21 are the only ones that pass both AllowNoFillOverride and
             // AllowNoLineOverride. All other slots use StyleEntryModifier.None.
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.None), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
             // The fill is set after ApplyLineProperties. Only _fill is replaced, so the line
             // settings made just above stay in place.
             styleEntry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._fillRef._color = SchemeColor.m_n(-1);
             // The last argument, 0.95, is passed only here and in slot 8. All other
             // ApplyLineProperties calls leave it null.
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.None), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?(0.95));
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?(0.95));
             // Slots 5 and 6 hold the same StyleEntry object, not two copies. Any later change made
             // through one slot is seen through the other. To style them differently, build a
             // second entry instead of changing this one.
@@ -125,7 +125,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             styleEntry._lnRef._color = SchemeColor.m_n(-1);
             styleEntry._fillRef._color = SchemeColor.m_n(-1);
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.None), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?(0.95));
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?(0.95));
             entities[8] = styleEntry;
 
             // The third numeric argument is 0 here, and _fillRef._color is not reassigned for this
@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entities[14] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.None), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
             entities[15] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -200,7 +200,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entities[20] = (entities[21] = styleEntry);
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.5), new double?(0.5), new double?(), new double?(), new double?(), new double?())), StyleEntryModifier.None);
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.None), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,

@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // 9525 is a width in EMUs (12700 per point), so 9525 is 0.75 pt. The same width is
             // used for most lines in this style.
             ApplyLineProperties(ref v._spPr, SchemeThemeColors.Text1, 0.25, 0.75, null, 9525,
-                LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round,
+                LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                 null, null, null, null, null);
             // Writing to _lineProperties relies on ApplyLineProperties having created _spPr and
             // its line properties, so these two assignments must stay after that call.
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             ApplyLineProperties(ref v._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525,
-                LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round,
+                LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                 null, null, null, null, null);
             // This replaces any fill left on _spPr, so it must come after ApplyLineProperties,
             // which supplies the _spPr it writes into.
@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Only this line call passes a value in the last argument (0.95). The other calls
             // leave it null.
             ApplyLineProperties(ref v._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
-                LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round,
+                LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                 null, null, null, null, 0.95);
             // Radial fill: solid PhColor from 0% to 46% of the path, then fading to a transformed
             // PhColor at 100%. Stop positions are in thousandths of a percent, so 100000 means
@@ -211,7 +211,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
             ApplyLineProperties(ref v._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525,
-                LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round,
+                LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                 null, null, null, null, null);
             n[13] = v;
             SetStyleEntry(ref v, 0, 0, 0, ThemeFont.Minor,
@@ -225,7 +225,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // No colour is given to the line here because its brush is replaced by the gradient
             // set below.
             ApplyLineProperties(ref v._spPr, null, null, null, null, 9525,
-                LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round,
+                LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                 null, null, null, null, null);
             // The line gradient runs from Text1 with 0.05 and 0.95 to Text1 with 0.15 and 0.85 at
             // an angle of 90. Scaled is false, so the angle does not follow the shape's
@@ -245,7 +245,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
             ApplyLineProperties(ref v._spPr, null, null, null, null, 9525,
-                LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round,
+                LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                 null, null, null, null, null);
             // A new brush is made rather than reusing the one from entry 15, so the two entries
             // never share a gradient instance.
@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             ApplyLineProperties(ref v._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525,
-                LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round,
+                LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                 null, null, null, null, null);
             v._spPr._lineProperties.LineEndHead = new GrapeCity.Drawing.CustomLineEnd
             {

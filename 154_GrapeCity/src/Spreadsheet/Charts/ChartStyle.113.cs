@@ -33,13 +33,13 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Major, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.75), new double?(0.25), (double?)null, (double?)null, (double?)null, (double?)null)), StyleEntryModifier.None);
             // Line widths are in EMU, at 12700 per point. Here 19050 is 1.5 pt; 9525 elsewhere is
             // 0.75 pt, and 28575 is 2.25 pt.
-            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             st._defRPr = new TextFormat(true){
                 FontSize = 9
             };
             styles[1] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, 9525.0, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // This replaces any fill that ApplyLineProperties left, so the line stays but the fill
             // is this radial gradient.
             st._spPr._fill = new GradientBrush(){
@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             st._fillRef._color = SchemeColor.FromArgb(-1);
             // Here the third value is 0.5 while the first two transform arguments are null, unlike
             // the Dark1 lines above.
-            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525.0, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             st._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styles[6] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -139,14 +139,14 @@ namespace GrapeCity.Spreadsheet.Charts {
             ApplyLineProperties(ref st._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null, DashStyle.Dot, null, null, null, null);
             styles[12] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525.0, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[13] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             styles[14] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // The colour is null because the brush assigned just below supplies the colour
             // instead.
-            ApplyLineProperties(ref st._spPr, null, null, null, null, 9525.0, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref st._spPr, null, null, null, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // This brush must be set after ApplyLineProperties, because it overwrites the pen
             // brush. The gradient is vertical (angle 90): Dark1 at the 100% stop and Light1 at 0%.
             st._spPr._lineProperties.Brush = new GradientBrush(){
@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             ApplyLineProperties(ref st._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null, DashStyle.Dot, null, null, null, null);
             styles[17] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[18] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Major, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.75), new double?(0.25), (double?)null, (double?)null, (double?)null, (double?)null)), StyleEntryModifier.None);
             // This entry starts from empty shape properties, so it has a fill only and no line.
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // Slots 20 and 21 hold the same object. Changing either one later changes both.
             styles[20] = styles[21] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Major, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.75), new double?(0.25), (double?)null, (double?)null, (double?)null, (double?)null)), StyleEntryModifier.None);
-            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref st._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             st._defRPr = new TextFormat(true){
                 FontSize = 9
             };

@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// If widths are in the usual drawing units of 12700 per point, then 12700 is 1 pt,
 			// 9525 is 0.75 pt, 19050 is 1.5 pt, 28575 is 2.25 pt and 34925 is 2.75 pt.
 			ApplyLineProperties(ref entry1._spPr, SchemeThemeColors.Light1, 0.95, null, 
-				0.54, 12700.0, LineCap.Round, LineStyle.Default, PenAlignment.Center, LineJoin.Round,
+				0.54, 12700.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
 				null, null, null, null, null);
 			entry1._defRPr = new TextFormat(true) { FontSize = 9.0 };
 			entries[1] = entry1;
@@ -129,14 +129,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[12] = entry1;
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			ApplyLineProperties(ref entry1._spPr, SchemeThemeColors.Light1, 0.95, null, 
-				null, 9525.0, LineCap.Round, LineStyle.Default, PenAlignment.Center, LineJoin.Round,
+				null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
 				null, null, null, null, null);
 			entries[13] = entry1;
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			entries[14] = entry1;
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			ApplyLineProperties(ref entry1._spPr, SchemeThemeColors.Light1, 0.95, null, 
-				0.1, 9525.0, LineCap.Round, LineStyle.Default, PenAlignment.Center, LineJoin.Round,
+				0.1, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
 				null, null, null, null, null);
 			entries[15] = entry1;
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[20] = (entries[21] = entry1);
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
 			ApplyLineProperties(ref entry1._spPr, SchemeThemeColors.Light1, 0.95, null, 
-				0.54, 12700.0, LineCap.Round, LineStyle.Default, PenAlignment.Center, LineJoin.Round,
+				0.54, 12700.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
 				null, null, null, null, null);
 			entry1._defRPr = new TextFormat(true) { FontSize = 9.0 };
 			entries[22] = entry1;

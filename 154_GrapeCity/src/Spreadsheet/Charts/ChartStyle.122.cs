@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The line is 19050 wide, twice the 9525 width used by most entries here. Slots 7 and
             // 22 use 31750.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Round,
-                LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Capitalization = TextCaps.All, _v = 0.0 };
             array[1] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // This line uses the 0.25 and 0.75 transforms, the reverse order of the text colour
             // pair in slot 0. The two values still sum to 1.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, 9525.0, LineCap.Round,
-                LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // This replaces only the fill. The line set by ApplyLineProperties just above stays in
             // place, so the fill must be assigned after that call. The stop positions run from 0
             // to 100000, so 39000 sits at 39 percent of the gradient.
@@ -211,7 +211,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // A null colour is passed here because the brush is replaced by a gradient right
             // below.
-            ApplyLineProperties(ref styleEntry._spPr, null, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Solid,
+            ApplyLineProperties(ref styleEntry._spPr, null, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single,
                 PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // The line keeps the width, cap and join from ApplyLineProperties; only its brush
             // becomes the 90-degree gradient. The stops are listed with position 100000 first and
@@ -269,7 +269,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null),
                 StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 31750.0, LineCap.Round,
-                LineStyle.Solid,
+                LineStyle.Single,
                 PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
             array[22] = styleEntry;

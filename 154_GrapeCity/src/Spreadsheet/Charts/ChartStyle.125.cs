@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Widths are in EMU, at 12700 per point, so 9525 draws a 0.75 pt line. In every call
 			// here, the two transform values for a colour add up to 1.
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Round,
-					LineStyle.Simple, PenAlignment.Inset, LineJoin.Round);
+					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			// The pattern fill is applied after the line properties, so it sets _spPr._fill on the
 			// shape properties those calls left behind.
 			s._spPr._fill = new PatternBrush (PatternType.DarkDownwardDiagonal,
@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms (SchemeThemeColors.Dark1, 0.65, 0.35), StyleEntryModifier.None);
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Round,
-					LineStyle.Simple, PenAlignment.Inset, LineJoin.Round);
+					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 9,
@@ -133,18 +133,18 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525, LineCap.Round,
-					LineStyle.Simple, PenAlignment.Inset, LineJoin.Round);
+					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			s._spPr._fill = new SolidColorBrush (CreateThemeColorWithTransforms (SchemeThemeColors.Dark1, 0.75, 0.25));
 			ss [11] = s;
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, LineCap.Round,
-					LineStyle.Simple, PenAlignment.Inset, LineJoin.Round);
+					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			ss [12] = s;
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525, LineCap.Round,
-					LineStyle.Simple, PenAlignment.Inset, LineJoin.Round);
+					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			ss [13] = s;
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -152,17 +152,17 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Round,
-					LineStyle.Simple, PenAlignment.Inset, LineJoin.Round);
+					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			ss [15] = s;
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Dark1, 0.05, 0.95, null, 9525, LineCap.Round,
-					LineStyle.Simple, PenAlignment.Inset, LineJoin.Round);
+					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			ss [16] = s;
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, LineCap.Round,
-					LineStyle.Simple, PenAlignment.Inset, LineJoin.Round);
+					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			ss [17] = s;
 			// Slots 17 and 18 both hold the same entry reference, so changing the object in one
 			// slot also changes the other.
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, LineCap.Round,
-					LineStyle.Simple, PenAlignment.Inset, LineJoin.Round);
+					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			ss [23] = s;
 
 			// This is the only entry that uses the Major theme font and a 16 pt size. It is also
@@ -225,7 +225,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525, LineCap.Round,
-					LineStyle.Simple, PenAlignment.Inset, LineJoin.Round);
+					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			s._spPr._fill = new SolidColorBrush (SchemeColor.CreateThemeColor (SchemeThemeColors.Light1));
 			ss [27] = s;
 

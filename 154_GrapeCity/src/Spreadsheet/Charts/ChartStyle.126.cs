@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0.54,
 				12700D,
 				LineCap.Flat,
-				LineStyle.None,
+				LineStyle.Single,
 				PenAlignment.Inset,
 				LineJoin.Round,
 				null, null, null, null, null);
@@ -320,7 +320,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				null,
 				9525D,
 				LineCap.Flat,
-				LineStyle.None,
+				LineStyle.Single,
 				PenAlignment.Inset,
 				LineJoin.Round,
 				null, null, null, null, null);
@@ -355,7 +355,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0.1,
 				9525D,
 				LineCap.Flat,
-				LineStyle.None,
+				LineStyle.Single,
 				PenAlignment.Inset,
 				LineJoin.Round,
 				null, null, null, null, null);
@@ -472,7 +472,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0.54,
 				12700D,
 				LineCap.Flat,
-				LineStyle.None,
+				LineStyle.Single,
 				PenAlignment.Inset,
 				LineJoin.Round,
 				null, null, null, null, null);
@@ -500,7 +500,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0.54,
 				9525D,
 				LineCap.Flat,
-				LineStyle.None,
+				LineStyle.Single,
 				PenAlignment.Inset,
 				LineJoin.Round,
 				null, null, null, null, null);

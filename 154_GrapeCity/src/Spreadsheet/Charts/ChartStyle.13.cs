@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The three values after the color feed ApplyLineProperties as color transforms. This
             // 0.4, 0.6, 0.25 pattern is used again at indexes 10, 15, 16 and 22. Width 9525 is the
             // thinnest line width used in this method; the widest is 34925 at index 7.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25, 9525, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             entry._defRPr    = new TextFormat(true) { FontSize = 9, _r = 1200 };
             styles[1]        = entry;
 
@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color   = SchemeColor.m_n(0);
             entry._fillRef._color = SchemeColor.m_n(0);
             // The line and the solid fill use the same PhColor, so both follow the series color.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             entry._defRPr     = new TextFormat(true) { FontSize = 9, _r = 1200 };
             styles[2]         = entry;
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._lnRef._color = SchemeColor.m_n(0);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25, 9525, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             styles[22]    = entry;
 

@@ -31,13 +31,13 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransform
 // Every transform pair in this method adds up to 1, for example 0.15 + 0.85 and 0.65 + 0.35. This
 // width is 12700, which is 4/3 of the 9525 used by most other lines, so this outline comes out
 // thicker.
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)12700, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)12700, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
 entries[1] =  entry;
 // These two flags are the only non-None modifiers in the preset. The entry gets a border, a
 // Background1 fill and 9-point text.
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text2), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 // The fill is set after ApplyLineProperties. That call takes `_spPr` by ref and so may replace it,
 // and a fill assigned earlier could be lost.
 entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush( GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Background1));
@@ -96,7 +96,7 @@ entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, (double?)null, (double?)null, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Flat, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[9] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 // Setting Brush.Empty leaves this bordered entry with an empty brush instead of a solid
 // background.
 entry._spPr._fill = GrapeCity.Drawing.Brush.Empty;
@@ -112,26 +112,26 @@ entries[11] =  entry;
 // no fill. They differ only in their Text1 pair: 0.35/0.65, 0.65/0.35, 0.15/0.85, 0.05/0.95 and
 // 0.75/0.25.
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.35, (double?)0.65, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.35, (double?)0.65, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[12] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[13] =  entry;
 // Entries 14, 20, 21 and 29 carry only a Light1 font colour. They have no line, fill or text size
 // of their own.
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
 entries[14] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[15] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.05, (double?)0.95, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.05, (double?)0.95, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[16] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.75, (double?)0.25, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.75, (double?)0.25, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[17] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.35, (double?)0.65, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.35, (double?)0.65, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[18] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
 entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
@@ -143,11 +143,11 @@ entries[21] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
 // Entry 22 repeats the line and text settings of entry 1, including the 12700 width. It is still
 // built as a separate object, so the two can be changed independently.
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)12700, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)12700, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
 entries[22] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.35, (double?)0.65, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
+ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.35, (double?)0.65, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[23] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
 // This is the only entry with larger text, at 16 points and bold, and the only one that also sets

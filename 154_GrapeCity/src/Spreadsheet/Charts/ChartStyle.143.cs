@@ -35,12 +35,12 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true) { FontSize = 9F, Kerning = 1200, Capitalization = TextCaps.All };
             entries[0] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525F, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525F, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9F, Kerning = 1200, Capitalization = TextCaps.All, Spacing = 120, NormalizeHeight = false, Baseline = 0 };
             entries[1] = entry;
             // Only slots 2, 20 and 21 allow both the no-fill and no-line overrides.
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
-            ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525F, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525F, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._defRPr = new TextFormat(true) { FontSize = 9F, Kerning = 1200 };
             entries[2] = entry;
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entries[14] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525F, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525F, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entries[15] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Slot 16 passes no width, so the width is left to ApplyLineProperties. Its factors
@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Slots 20 and 21 share one object, like slots 5 and 6.
             entries[20] = entries[21] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525F, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525F, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9F, Kerning = 1200 };
             entries[22] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -164,7 +164,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Like slot 4, this entry draws its line from Dark1 while its text colour is based on
             // Text1.
-            ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525F, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525F, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9F, Kerning = 1200 };
             entries[28] = entry;
             // Slot 29 gets only the base settings, like slot 14.

@@ -128,7 +128,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 25,400 EMUs is 2 pt, drawn as a double line in the placeholder colour.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, 0.5, 25400d,
-                GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.Double, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round,
+                GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.ThinThin, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round,
                 null, null, null, null, null);
             e[7] = styleEntry;
 
@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // 34,925 EMUs is 2.75 pt, again a double line.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, 0.75, null, 0.7, 34925d,
-                GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.Double, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round,
+                GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.ThinThin, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round,
                 null, null, null, null, null);
             e[8] = styleEntry;
 

@@ -46,7 +46,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Widths are in EMU, where 12700 EMU is 1 pt. So this line is 1 pt, 9525 is 0.75 pt,
             // 19050 is 1.5 pt, and 34925 is 2.75 pt.
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 12700, LineCap.Flat,
-                                LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                                 null, null, null);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             defEntryList[1] = sEnt;
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2),
                 StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat,
-                                LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                                 null, null, null);
             // The fill is set after ApplyLineProperties because _spPr is passed by ref there and
             // may be replaced. A fill set earlier could be lost.
@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85,
                                             null, 9525, LineCap.Flat,
-                                LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                                 null, null, null);
             // Brush.Empty is assigned explicitly, so this entry carries an empty fill rather than
             // leaving the fill unset.
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.35, 0.65,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[12] = sEnt;
             //13
@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.65, 0.35,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[13] = sEnt;
             //14
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[15] = sEnt;
             //16
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.05, 0.95,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[16] = sEnt;
             //17
@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.75, 0.25,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[17] = sEnt;
             //18
@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.35, 0.65,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[18] = sEnt;
             //19
@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85,
                             null, 12700, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             defEntryList[22] = sEnt;
@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.35, 0.65,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[23] = sEnt;
             //24

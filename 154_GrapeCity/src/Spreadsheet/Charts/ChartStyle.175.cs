@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Charts
             array[0] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, new double?(0.95), new double?(), new double?(), new double?(), new double?(), new double?())), StyleEntryModifier.None);
             // 12700 EMU is exactly 1 pt. The line uses an inset pen, square caps and round joins.
-            ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(0.95), new double?(), new double?(0.54), new double?(12700.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Simple), new PenAlignment?(PenAlignment.Inset), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
+            ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(0.95), new double?(), new double?(0.54), new double?(12700.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Inset), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0
@@ -172,14 +172,14 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(0.95), new double?(), new double?(0.54), new double?(9525.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(DashStyle.Dash), new double?(), new long?(), new double?(), new double?());
             array[12] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-            ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(0.95), new double?(), null, new double?(9525.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Simple), new PenAlignment?(PenAlignment.Inset), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
+            ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(0.95), new double?(), null, new double?(9525.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Inset), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
             array[13] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             array[14] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // The line luminance value of 0.1 is much lower than the 0.54 used by the other inset
             // lines, so this line is fainter.
-            ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(0.95), new double?(), new double?(0.1), new double?(9525.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Simple), new PenAlignment?(PenAlignment.Inset), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
+            ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(0.95), new double?(), new double?(0.1), new double?(9525.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Inset), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
             array[15] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // This entry sets only colour transforms and no width, cap or join, so those line
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // change made through one slot shows up in the other.
             array[20] = array[21] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, new double?(0.95), new double?(), new double?(), new double?(), new double?(), new double?())), StyleEntryModifier.None);
-            ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(0.95), new double?(), new double?(0.54), new double?(12700.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Simple), new PenAlignment?(PenAlignment.Inset), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
+            ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(0.95), new double?(), new double?(0.54), new double?(12700.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Inset), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0

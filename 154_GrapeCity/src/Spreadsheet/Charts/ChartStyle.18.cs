@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
             // The line is Text1 with fractions 0.15 and 0.85, the lightest outline pairing used
             // here. It is drawn solid with a flat cap, centre alignment and round joins.
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntry._defRPr = new TextFormat(bold: true)
             {
                 FontSize = 9.0,
@@ -46,7 +46,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // entries 20/21. With them, an explicit "no fill" or "no line" can replace the
             // defaults set below.
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // The Background1 fill paints this part over whatever lies behind it.
             styleEntry._spPr._fill = new global::GrapeCity.Drawing.SolidColorBrush(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Background1));
             styleEntry._defRPr = new TextFormat(bold: true)
@@ -85,7 +85,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._fillRef._color = SchemeColor.m_n(-1);
             // Width 9525.0 is the line width shared by most entries here. The final argument,
             // 0.95, appears only on entries 5/6 and 8 and is the one way they differ from entry 7.
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
             // Slots 5 and 6 share this one StyleEntry object rather than two copies. Any later
             // change made through either slot shows up in both.
             entries[5] = (entries[6] = styleEntry);
@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             styleEntry._lnRef._color = SchemeColor.m_n(-1);
             styleEntry._fillRef._color = SchemeColor.m_n(-1);
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
             entries[8] = styleEntry;
             // The default marker is a size-4 circle. It is set on the chart style itself, not in
             // any of the thirty entries.
@@ -142,7 +142,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             entries[14] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entries[15] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // Entry 16 has no explicit width. Its fractions, 0.05 and 0.95, give the faintest line
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Assign a separate entry first if the two parts ever need to differ.
             entries[20] = (entries[21] = styleEntry);
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntry._defRPr = new TextFormat(bold: true)
             {
                 FontSize = 9.0,

@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Line widths are in EMUs, at 12700 per point. 9525 is 0.75 pt, 19050 is 1.5 pt and
             // 38100 is 3 pt.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null,
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null,
                 null, null, null, null);
             // The fill is set after ApplyLineProperties because that call receives _spPr by ref
             // and may replace it. Setting the fill first could leave it on an object that is then
@@ -146,11 +146,11 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entries[14] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, 
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, 
                 null, null, null, null, null);
             entries[15] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.05, 0.95, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, 
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.05, 0.95, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, 
                 null, null, null, null, null);
             entries[16] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             entries[20] = entries[21] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, 
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, 
                 null, null, null, null, null);
             entry._defRPr = new TextFormat(true)
             {

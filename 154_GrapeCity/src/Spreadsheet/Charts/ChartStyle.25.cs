@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entries[1] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
-            ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             lineStyle._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null));
             lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
             {
@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
             lineStyle._effectRef._color = SchemeColor.FromIndex(-1);
             // The width of 9525 is 0.75 pt in DrawingML EMU units (12700 EMU per point). The
             // 800000 argument is passed through unchanged.
-            ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, null, null, null, 800000L, null, null);
+            ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, null, null, null, 800000L, null, null);
             // Starts an empty effect list, so the glow below is the only effect on this part.
             lineStyle._spPr._effects = new DynamicArray<Effect>(0);
             // The radius works out to 20/3, about 6.67. The glow colour is built from the
@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
             lineStyle._lnRef._color = SchemeColor.FromIndex(-1);
             lineStyle._fillRef._color = SchemeColor.FromIndex(-1);
             lineStyle._effectRef._color = SchemeColor.FromIndex(-1);
-            ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, null, null, null, 800000L, null, null);
+            ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, null, null, null, 800000L, null, null);
             lineStyle._spPr._effects = new DynamicArray<Effect>(0);
             Effect glow2 = new GlowEffect
             {
@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
             // The colour argument is null because the line colour comes from the gradient brush
             // set below, not from a single scheme colour.
-            ApplyLineProperties(ref lineStyle._spPr, null, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref lineStyle._spPr, null, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             var brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[2];
             // Gradient positions use the range 0 to 100000, so this runs from the 0% stop to the
@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts
             lineStyle._spPr._lineProperties.Brush = brush;
             entries[15] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
-            ApplyLineProperties(ref lineStyle._spPr, null, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref lineStyle._spPr, null, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[2];
             // These stops are listed with the 100% position first, so the array order differs from
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts
             lineStyle._spPr._lineProperties.Brush = brush;
             entries[16] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
-            ApplyLineProperties(ref lineStyle._spPr, null, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Solid, GrapeCity.Drawing.PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref lineStyle._spPr, null, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[2];
             brush.GradientStops[0] = new SchemeGradientStop(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, 0.25, null, null, null), 100000);

@@ -26,14 +26,14 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Widths are in EMUs, at 12700 per point. 9525 is 0.75 pt, the hairline width used by
             // most entries here.
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             ent._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
             styles[1] = ent;
 
             // The AllowNoFill and AllowNoLine modifiers are set only on this entry and on slots 20
             // and 21. Every other entry uses None.
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // The solid Background1 fill is set after ApplyLineProperties, which here only set the
             // line.
             ent._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[9] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // An empty brush is assigned after the line is set, so this entry keeps the line but
             // has no fill.
             ent._spPr._fill = Brush.Empty;
@@ -113,11 +113,11 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[11] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[12] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[13] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -127,21 +127,21 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[14] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[15] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // These gridline-style entries differ only in the two colour transform values passed
             // to ApplyLineProperties. Each pair in this set adds up to 1.0.
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.05, 0.95, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.05, 0.95, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[16] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.75, 0.25, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.75, 0.25, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[17] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[18] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[22] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[23] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);

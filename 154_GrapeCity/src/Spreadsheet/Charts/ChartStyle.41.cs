@@ -47,7 +47,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // 9525 is 0.75 pt, 19050 is 1.5 pt and 28575 is 2.25 pt.
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text2, 0.15, 0.85, null,
-                    9525.0, LineCap.Flat, LineStyle.Basic, PenAlignment.Center, LineJoin.Round,
+                    9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                     null, null, null, null, null);
 
                 se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text2, 0.15, 0.85, null,
-                    9525.0, LineCap.Flat, LineStyle.Basic, PenAlignment.Center, LineJoin.Round,
+                    9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                     null, null, null, null, null);
 
                 // The modifier is set after SetStyleEntry, which was given
@@ -266,7 +266,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text1, 0.35, 0.65, null,
-                    9525.0, LineCap.Flat, LineStyle.Basic, PenAlignment.Center, LineJoin.Round,
+                    9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                     null, null, null, null, null);
             }
             array[0xc] = se;
@@ -278,7 +278,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text1, 0.65, 0.35, null,
-                    9525.0, LineCap.Flat, LineStyle.Basic, PenAlignment.Center, LineJoin.Round,
+                    9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                     null, null, null, null, null);
             }
             array[0xd] = se;
@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text2, 0.15, 0.85, null,
-                    9525.0, LineCap.Flat, LineStyle.Basic, PenAlignment.Center, LineJoin.Round,
+                    9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                     null, null, null, null, null);
             }
             array[0xf] = se;
@@ -332,7 +332,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text1, 0.75, 0.25, null,
-                    9525.0, LineCap.Flat, LineStyle.Basic, PenAlignment.Center, LineJoin.Round,
+                    9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                     null, null, null, null, null);
             }
             array[0x11] = se;
@@ -344,7 +344,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text1, 0.35, 0.65, null,
-                    9525.0, LineCap.Flat, LineStyle.Basic, PenAlignment.Center, LineJoin.Round,
+                    9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                     null, null, null, null, null);
             }
             array[0x12] = se;
@@ -373,7 +373,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text2, 0.15, 0.85, null,
-                    9525.0, LineCap.Flat, LineStyle.Basic, PenAlignment.Center, null,
+                    9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, null,
                     null, null, null, null, null);
                 se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
             }
@@ -386,7 +386,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text1, null, null, null,
-                    9525.0, LineCap.Flat, LineStyle.Basic, PenAlignment.Center, null,
+                    9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, null,
                     null, null, null, null, null);
                 // A fixed ARGB colour replaces the theme brush from the call above. This line is
                 // therefore not affected by the document theme.

@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // Line widths in this style are EMUs at 12700 per point. So 12700 is 1 pt, 9525 is
             // 0.75 pt, 3175 is 0.25 pt, 22225 is 1.75 pt, 28575 is 2.25 pt and 34925 is 2.75 pt.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, default(double?), default(double?), default(double?), 12700, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, default(double?), default(double?), default(double?), 12700, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             entry._fillRef._color = SchemeColor.CreateStyleColor(0);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default(double?), default(double?), default(double?), 9525, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default(double?), default(double?), default(double?), 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             entry._defRPr = new TextFormat(true)
             {
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // No colour is passed here, so the line colour comes only from the gradient brush
             // assigned next. That brush replaces whatever brush ApplyLineProperties set.
-            ApplyLineProperties(ref entry._spPr, default(SchemeThemeColors?), default(double?), default(double?), default(double?), 9525, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
+            ApplyLineProperties(ref entry._spPr, default(SchemeThemeColors?), default(double?), default(double?), default(double?), 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
             entry._spPr._lineProperties.Brush = new GradientBrush()
             {
                 GradientStops = new SchemeGradientStop[]
@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[14] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, default(double?), default(double?), 0.25, 9525, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, default(double?), default(double?), 0.25, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
             entries[15] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             // Here the line is applied before the line reference colour is set, unlike the other
             // entries. The two touch different fields, so the order does not matter.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, default(double?), 3175, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, default(double?), 3175, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             entry._defRPr = new TextFormat(true)
             {

@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
 
       // Line widths are in EMU, at 12700 per point, so 9525 is a 0.75 pt line.
-      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.1, 9525, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.1, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 
       entry._defRPr = new TextFormat(true)
       {
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 
-      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, null, 9525, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 
       entries[13] = entry;
 
@@ -228,7 +228,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 
-      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.1, 9525, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.1, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 
       entries[15] = entry;
 
@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
 
       // 12700 EMU is 1 pt, heavier than the 0.75 pt used by most entries here.
-      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 12700, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 12700, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 
       entry._defRPr = new TextFormat(true)
       {
@@ -290,7 +290,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 
-      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 9525, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 
       entries[23] = entry;
 

@@ -36,13 +36,13 @@ namespace GrapeCity.Spreadsheet.Charts
       // entries[1]
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
       // A width of 9525 EMU is 0.75 pt, because one point is 12700 EMU.
-      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
       entry._defRPr = new TextFormat(true) { FontSize = 10, Kerning = 1200 };
       entries[1] = entry;
 
       // entries[2]
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
       // The fill is set after ApplyLineProperties so that the call does not replace it.
       entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
       entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
@@ -90,7 +90,7 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
       entry._lnRef._color = SchemeColor.FromIndex(-1);
       // 19050 EMU is 1.5 pt, twice the hairline width used elsewhere.
-      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, 1.05, 0.95);
+      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, 1.05, 0.95);
       entries[7] = entry;
 
       // entries[8]
@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       // entries[22]
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
       entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[22] = entry;
 

@@ -53,7 +53,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85));
                 // The arguments are passed by position, with null meaning "not set". Moving an
                 // argument changes which property it sets, for example width, cap or dash.
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 12700, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 12700, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 StyleEntry entry = null;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
                 // This assigns a new ShapeProperties object. Whatever ApplyLineProperties put in
                 // _spPr just above no longer belongs to this entry.
                 entry._spPr = new ShapeProperties(false);
@@ -198,7 +198,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,  SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
                 // The transform argument after 0.95 is null here, where entries 11 and 12 pass
                 // 0.54.
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, null, 9525, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
                 entries[13] = entry;
             }
             {
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 StyleEntry entry = null;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,  SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.1, 9525, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.1, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
                 entries[15] = entry;
             }
             {
@@ -252,7 +252,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 StyleEntry entry = null;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85));
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 12700, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 12700, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
@@ -263,7 +263,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 StyleEntry entry = null;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,  SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 9525, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
                 entries[23] = entry;
             }
             {

@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 			// The width is in DrawingML EMUs, where 12700 EMU is one point, so 9525 is 0.75 pt.
 			// This hairline width recurs on most line entries below.
-			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Default, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			// The fill is written onto the _spPr that ApplyLineProperties just filled in by ref.
 			// Moving this line above that call would touch a different or unset _spPr.
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._fillRef._color = SchemeColor.FromIndex(-1);
 			// This entry never gets a new ShapeProperties. The _fill write below goes into
 			// whatever _spPr ApplyLineProperties left, so this call must stay before that write.
-			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, LineStyle.Default, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
+			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
 			// Another new brush, with the same four stops as slot 5 but as a separate object, so
 			// editing one fill leaves the other unchanged.
 			gradientBrush = new GradientBrush();
@@ -162,17 +162,17 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null);
 			array[12] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525.0, LineCap.Round, LineStyle.Default, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			array[13] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			// Slot 14 takes only what SetStyleEntry sets, with no line, fill or text changes. Slot
 			// 29 is the same.
 			array[14] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.05, 0.95, null, 9525.0, LineCap.Round, LineStyle.Default, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.05, 0.95, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			array[15] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.05, 0.95, null, 9525.0, LineCap.Round, LineStyle.Default, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.05, 0.95, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			array[16] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.5, 0.5, null, 9525.0, null, null, null, null, null, null, null, null, null);
@@ -197,7 +197,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[21] = styleEntry;
 			array[20] = styleEntry2;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Default, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			// This reads _lineProperties on the _spPr that ApplyLineProperties built on the line
 			// above. Both arrow ends are set explicitly to no arrowhead, narrow and short.
 			styleEntry._spPr._lineProperties.LineEndHead = new CustomLineEnd

@@ -60,7 +60,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // A 9525-wide line is 0.75 pt at 12700 per point; the colour is Dark1 with the 0.15
             // and 0.85 transforms.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, 0.25, null, null, null, null));
             entry._defRPr = new TextFormat(true)
             {
@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._effectRef._color = SchemeColor.m_n(-1);
             // The line uses the placeholder colour, so each series draws it in its own colour;
             // 800000 goes into one of the later optional arguments.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, null, null, null, 800000, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, null, null, null, 800000, null, null);
             // item is an alias of entry, so the effects added through item end up on the entry
             // stored below.
             item = entry;
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // The colour argument is null because the line brush is replaced with a gradient
             // straight after.
-            ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             GradientBrush gradientBrush = new GradientBrush();
             gradientBrush.GradientStops = new SchemeGradientStop[2];
             // Stop positions use a 0 to 100000 scale. Position 100000 gets the lighter 0.75/0.25
@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //17
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             gradientBrush = new GradientBrush();
             gradientBrush.GradientStops = new SchemeGradientStop[2];
             // Same as slot 15 except that each stop also has the 0.25 value in the third transform

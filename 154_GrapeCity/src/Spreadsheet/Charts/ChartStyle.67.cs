@@ -134,7 +134,7 @@ public partial class ChartStyle
     item1._lnRef._color = SchemeColor.m_n(-1);
     // 38100 is four times the usual 9525 width, drawn as a double line.
     ApplyLineProperties(ref item1._spPr,
-      SchemeThemeColors.PhColor, null, null, null, 38100, LineCap.Round, LineStyle.Double, PenAlignment.Center, null, null,
+      SchemeThemeColors.PhColor, null, null, null, 38100, LineCap.Round, LineStyle.ThinThin, PenAlignment.Center, null, null,
       null, 800000, null, null);
     a[7] = item1;
 

@@ -47,7 +47,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._spPr = new ShapeProperties(false);
 			style_entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			// Line widths are in EMUs at 12700 per point, so 9525.0 gives a 0.75 pt line.
-			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.SingleLine), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 10.0,
@@ -177,7 +177,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[14] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			style_entry._lnRef._color = SchemeColor.m_n(0);
-			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.Light1, 0.6, 0.4, null, 9525.0, new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.SingleLine), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.Light1, 0.6, 0.4, null, 9525.0, new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			entries[15] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			style_entry._lnRef._color = SchemeColor.m_n(0);
@@ -207,7 +207,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
 			style_entry._lnRef._color = SchemeColor.m_n(0);
 			// 3175 EMU gives a 0.25 pt line, the thinnest width in this preset.
-			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.SingleLine), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,

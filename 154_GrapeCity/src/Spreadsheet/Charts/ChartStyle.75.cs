@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
             // Entries 2, 12, 15 and 22 pass the full cap, style, alignment and join set. Most
             // other entries leave those arguments null.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Square, LineStyle.Normal, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._lnRef._color = SchemeColor.m_n(0);
             entry._fillRef._color = SchemeColor.m_n(0);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // index=12
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
             entry._lnRef._color = SchemeColor.m_n(0);
-            ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525.0, LineCap.Square, LineStyle.Normal, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525.0, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             GradientBrush gf = new GradientBrush();
             gf.GradientStops = new SchemeGradientStop[2];
             // Stop positions are in thousandths of a percent. 79000 is 79% along the gradient, and
@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=15
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.24, 9525.0, LineCap.Square, LineStyle.Normal, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.24, 9525.0, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entries[15] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
             // Unlike entry 15, this call passes no width and sets 0.1 as well as 0.24. So entry 16
@@ -220,7 +220,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // index=22
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._lnRef._color = SchemeColor.m_n(0);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, LineCap.Square, LineStyle.Normal, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
             entries[22] = entry;
 

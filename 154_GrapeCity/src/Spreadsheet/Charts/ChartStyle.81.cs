@@ -157,12 +157,12 @@ SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColo
 ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1,0.95,null,0.54, (double)9525, null, null, null, null, DashStyle.Dash, null, null, null, null);
 styleEntries[12] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1,0.95,null,null, (double)9525, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1,0.95,null,null, (double)9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 styleEntries[13] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 styleEntries[14] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1,0.5,0.5,null, (double)9525, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1,0.5,0.5,null, (double)9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 styleEntries[15] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1,0.6,0.4, null, null, null, null, null, null, null, null, null, null, null);
@@ -194,7 +194,7 @@ _r=1200
 };
 styleEntries[22] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1,0.95,null,0.54, (double)9525, LineCap.Flat, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1,0.95,null,0.54, (double)9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 styleEntries[23] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1,0.95,null,null, null, null, null), StyleEntryModifier.None);
 // Entry 24 has the largest text in this preset, at size 16 and bold, and is the only entry with a

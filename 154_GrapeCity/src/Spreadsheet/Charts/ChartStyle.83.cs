@@ -57,14 +57,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // The widths are EMUs at 12,700 per point: 19050 is 1.5 pt, 9525 is 0.75 pt and 28575
             // is 2.25 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25D, 0.75D, null, 19050, LineCap.Round,
-                LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             styleEntries[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                    SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                StyleEntryModifier.AllowNoLineOverride | StyleEntryModifier.AllowNoFillOverride);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15D, 0.85D, null, 9525, LineCap.Round,
-                LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // The fill is set after ApplyLineProperties, which receives _spPr by ref, so the fill
             // lands on the same shape properties that hold the line.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
@@ -169,7 +169,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.5D, 0.5D, null, 9525, null, null, null, LineJoin.Round, null, null, null, null, null);
             styleEntries[13] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25D, 0.75D, null, 19050, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25D, 0.75D, null, 19050, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntries[14] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15D, 0.85D, null, null, null, null, null, null, null, null, null, null, null);

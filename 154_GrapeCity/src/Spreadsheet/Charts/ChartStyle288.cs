@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			// Widths are in the same units throughout: 9525, 19050 and 31750 are one, two and
 			// three and a third times the base width.
-			ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050, LineCap.Round, LineStyle.Solid, PenAlignment.Center, null, null, null, null, null, null);
+			ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050, LineCap.Round, LineStyle.Single, PenAlignment.Center, null, null, null, null, null, null);
 			s._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			styles[1] = s;
 			SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+			ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			var f = new GradientBrush();
 			f.TileFlipMode = TileFlipMode.None;
 			f.RotateWithShape = true;
@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styles[14] = s;
 
 			SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark2), StyleEntryModifier.None);
-			ApplyLineProperties(ref s._spPr, null, null, null, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+			ApplyLineProperties(ref s._spPr, null, null, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			f = new GradientBrush();
 			// The stops are listed out of position order, with 100000 first and 0 second, so any
 			// consumer has to place them by position and not by array index.
@@ -276,7 +276,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styles[20] = styles[21] = s;
  
 			SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 31750, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+			ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 31750, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			s._defRPr = new TextFormat(true)
 				{
 					FontSize = 9,

@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[0] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0, _r = 1200
@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Unlike most entries, this one allows no-fill and no-line overrides. Slots 20 and 21
             // are the other entries that allow them.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // The fill is assigned after ApplyLineProperties, so it relies on _spPr already
             // existing. Slot 27 follows the same order.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
@@ -134,7 +134,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._fillRef._color = SchemeColor.m_n(-1);
             // The last argument, 0.95, is set only on this entry. Every other ApplyLineProperties
             // call leaves that argument null.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
             gradient = new GradientBrush();
             gradient.TileFlipMode = TileFlipMode.None;
             gradient.RotateWithShape = true;
@@ -173,7 +173,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[12] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entries[13] = entry;
 
             // Slots 14 and 29 keep only what SetStyleEntry sets. They add no line, fill or text
@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // The null colour argument means ApplyLineProperties sets no theme line colour here.
             // The line's colour comes only from the gradient brush assigned below.
-            ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             gradient = new GradientBrush();
             gradient.GradientStops = new SchemeGradientStop[2];
             // Stop 0 sits at position 100000 and stop 1 at position 0, so the array order is the
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Slots 15 and 16 are built from identical but separate objects. Editing one does not
             // change the other.
-            ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             gradient = new GradientBrush();
             gradient.GradientStops = new SchemeGradientStop[2];
             gradient.GradientStops[0] = new SchemeGradientStop(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.05, 0.95, null, null, null, null), 100000);
@@ -231,7 +231,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[20] = entries[21] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // Both line ends are set to no arrowhead, each with narrow width and short length.
             entry._spPr._lineProperties.LineEndHead = new CustomLineEnd
             {

@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Charts
             list[1] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, .15, .85, null, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, .15, .85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Tan, .75, .25, null, null, null, null));
             styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, _r = 1200 };
             list[2] = styleEntry;
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._lnRef._color = SchemeColor.m_n(-1);
             styleEntry._fillRef._color = SchemeColor.m_n(-1);
             styleEntry._effectRef._color = SchemeColor.m_n(-1);
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, .69804, 9525f, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, .69804, 9525f, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // The miter limit is set after ApplyLineProperties so that it goes onto the line
             // properties that call has just built.
             styleEntry._spPr._lineProperties.MiterLimit = 83.98950131233596;
@@ -150,12 +150,12 @@ namespace GrapeCity.Spreadsheet.Charts
             list[14] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, .2, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, .2, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             list[15] = styleEntry;
             // Slots 15 and 16 are built the same way, but each is a separate object. Slots 17 and
             // 18 below are too, so each can be changed without touching the other.
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, .2, 9525, LineCap.Round, LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, .2, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             list[16] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, .5, null, null, 9525, null, null, null, LineJoin.Round, null, null, null, null, null);

@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._lnRef._color = SchemeColor.FromStyleIndex(0);
 			e._fillRef._color = SchemeColor.FromStyleIndex(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.Light1, 0.85, null, null, 9525,
-				LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+				LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			// The fill is set after the line is applied to the same _spPr, so the line settings
 			// and the fill sit together on one shape.
 			e._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties(ref e._spPr, null, null, null, null, 9525,
-				LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+				LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			var gradient = new GradientBrush();
 			gradient.GradientStops = new SchemeGradientStop[2];
 			// The stop positions run from 0 to 100000. The gradient goes from the first colour at
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			e._lnRef._color = SchemeColor.FromStyleIndex(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.Light1, null, null, 0.25, 9525,
-				LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+				LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			entries[15] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
