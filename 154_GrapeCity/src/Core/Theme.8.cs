@@ -26,7 +26,7 @@ namespace GrapeCity.Core
                 var thick = SchemeColor.CreateArgbColor(unchecked((int)0xFF000000));
                 // Apply changes this colour instance in place. The same instance is later shared
                 // by the outer shadow.
-                thick.Apply(new ColorTransform(ColorTransformType.Lum, 0.44999998807907104d));
+                thick.Apply(new ColorTransform(ColorTransformType.Luminance, 0.44999998807907104d));
                 // The camera and light rig are attached only to the third effect style. The first
                 // two style levels carry no 3D scene.
                 var scene3D = new Scene3D();
@@ -398,7 +398,7 @@ namespace GrapeCity.Core
             get
             {
                 var thick = SchemeColor.CreateArgbColor(unchecked((int)0xFF000000));
-                thick.Apply(new ColorTransform(ColorTransformType.Lum, 0.75d));
+                thick.Apply(new ColorTransform(ColorTransformType.Luminance, 0.75d));
 
                 var assembly = Assembly.GetExecutingAssembly();
                 // GetManifestResourceStream returns null when no resource has this exact name. The

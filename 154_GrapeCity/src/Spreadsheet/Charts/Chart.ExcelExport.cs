@@ -422,14 +422,14 @@ namespace GrapeCity.Spreadsheet.Charts
             style._variations = new[]
             {
                 null,
-                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.6) },
-                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.8),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.2) },
-                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.8)},
-                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.6),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.4) },
-                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.5) },
-                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.7),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.3) },
-                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.7) },
-                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.5),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.5) },
+                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.6) },
+                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.8),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.2) },
+                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.8)},
+                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.6),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.4) },
+                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.5) },
+                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.7),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.3) },
+                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.7) },
+                new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.5),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.5) },
             };
 
             return style;
@@ -578,14 +578,14 @@ namespace GrapeCity.Spreadsheet.Charts
                         style._variations = new[]
                         {
                             null,
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.6) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.8),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.2) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.8)},
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.6),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.4) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.5) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.7),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.3) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.7) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.5),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.5) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.6) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.8),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.2) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.8)},
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.6),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.4) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.5) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.7),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.3) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.7) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.5),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.5) },
                         };
 
                         break;
@@ -603,14 +603,14 @@ namespace GrapeCity.Spreadsheet.Charts
                         style._variations = new[]
                         {
                             null,
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.6) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.8),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.2) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.8)},
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.6),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.4) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.5) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.7),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.3) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.7) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.5),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.5) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.6) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.8),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.2) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.8)},
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.6),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.4) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.5) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.7),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.3) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.7) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.5),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.5) },
                         };
 
                         break;
@@ -628,14 +628,14 @@ namespace GrapeCity.Spreadsheet.Charts
                         style._variations = new[]
                         {
                             null,
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.6) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.8),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.2) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.8)},
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.6),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.4) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.5) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.7),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.3) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.7) },
-                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumMod, 0.5),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LumOff, 0.5) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.6) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.8),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.2) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.8)},
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.6),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.4) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.5) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.7),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.3) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.7) },
+                            new[] { new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceModulation, 0.5),new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.LuminanceOffset, 0.5) },
                         };
 
                         break;

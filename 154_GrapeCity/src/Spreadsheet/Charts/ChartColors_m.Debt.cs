@@ -22,11 +22,11 @@ private static ChartStyle CreateDefaultStyles23()
 	// is stored in its slot before the next call.
 	StyleEntry entry = null;
 
-	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Label, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, _r = 1200 };
 	entries[0] = entry;
 
-	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Label, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	// Line widths in this method are in EMU at 12700 per point. So 19050 is 1.5 pt, 9525 is 0.75
 	// pt and 31750 is 2.5 pt.
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -116,7 +116,7 @@ private static ChartStyle CreateDefaultStyles23()
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 	entries[9] = entry;
 
-	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Label, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null);
 	entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
 	entries[10] = entry;
@@ -180,7 +180,7 @@ private static ChartStyle CreateDefaultStyles23()
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525.0, null, null, null, null, null, null, null, null, null);
 	entries[18] = entry;
 
-	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Label, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	// This is a fresh ShapeProperties holding only a solid fill, so no line properties carry over.
 	entry._spPr = new Spreadsheet.Drawing.ShapeProperties(false)
 	{
@@ -193,7 +193,7 @@ private static ChartStyle CreateDefaultStyles23()
 	// Slots 20 and 21 share one entry object, so editing one edits the other.
 	entries[20] = entries[21] = entry;
 
-	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Label, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 31750.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 	entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
 	entries[22] = entry;
@@ -202,7 +202,7 @@ private static ChartStyle CreateDefaultStyles23()
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525.0, null, null, null, LineJoin.Round, null, null, null, null, null);
 	entries[23] = entry;
 
-	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Label, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	// This is the one 18 pt entry. The other text formats in this method use 9 pt.
 	entry._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, _v = 0.0 };
 	entries[24] = entry;
@@ -212,7 +212,7 @@ private static ChartStyle CreateDefaultStyles23()
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, null, null, null, null, null);
 	entries[25] = entry;
 
-	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Label, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
 	entries[26] = entry;
 
@@ -221,7 +221,7 @@ private static ChartStyle CreateDefaultStyles23()
 	entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 	entries[27] = entry;
 
-	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Label, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	entry._spPr = CreateSpPr();
 	// CreateSpPr supplies the shape properties, and then the line is replaced with Pen.NoPen. Keep
 	// this order or the no-line setting is lost.

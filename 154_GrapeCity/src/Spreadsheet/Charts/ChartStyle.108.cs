@@ -25,14 +25,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			// In every call in this preset, the two numeric transform arguments sum to 1
 			// (0.65/0.35, 0.75/0.25, 0.15/0.85 and so on). Keep that pairing when you add or
 			// change a color.
-			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.FontRef, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// Only slot 0 sets Capitalization to All. Slots 1 and 24 set it explicitly to None,
 			// and the other entries leave it at the TextFormat default.
 			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200, Capitalization=TextCaps.All };
 			s[0] = E;
 
 
-			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.FontRef, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// Line widths are in EMUs, at 12700 per point. 9525 is 0.75 pt, 19050 is 1.5 pt and
 			// 38100 is 3 pt.
 			ApplyLineProperties(ref E._spPr, Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -51,12 +51,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			s[2] = E;
 
 
-			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.FontRef, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
 			s[3] = E;
 
 
-			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.FontRef, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			// A new ShapeProperties replaces any _spPr that SetStyleEntry left in place, so this
 			// slot gets a fill and no line settings.
 			E._spPr = new ShapeProperties(false);
@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 
 
-			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.FontRef, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			ApplyLineProperties(ref E._spPr, Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null);
 			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
 			s[10] = E;
@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s[18] = E;
 
 
-			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.FontRef, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
 			E._bodyPr = CreateTextBodyProperties();
 			s[19] = E;
@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s[20] = s[21] = E;
 
 
-			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.FontRef, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			ApplyLineProperties(ref E._spPr, Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
 			s[22] = E;
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s[23] = E;
 
 
-			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.FontRef, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// Slot 24 uses a 20 pt font, the only size in this preset other than 9 pt.
 			E._defRPr = new TextFormat(true) { FontSize=20.0, Bold=false, _r=1200, Capitalization=TextCaps.None, _t=0, p_a=false, _v=0d };
 			E._bodyPr = CreateTextBodyProperties();
@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s[25] = E;
 
 
-			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.FontRef, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
 			s[26] = E;
 
@@ -217,7 +217,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s[27] = E;
 
 
-			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.FontRef, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
 			s[28] = E;
 

@@ -25,10 +25,10 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200, Bold = true }; entries[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // The width is in EMU, where 12700 EMU is one point, so 9525 gives a 0.75 pt line.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Default, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Default, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             // The fill is set after ApplyLineProperties, so any fill that call leaves on _spPr is
             // replaced here.
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             entries[14] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Default, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null); entries[15] = entry;
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null); entries[15] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.05d, 0.95d, null, null, null, null, null, null, null, null, null, null, null); entries[16] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Slots 20 and 21 share one object, the same as slots 5 and 6.
             entries[20] = entries[21] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Default, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.6d, 0.4d, null, 9525, null, null, null, null, GrapeCity.Drawing.DashStyle.Dash, null, null, null, null); entries[23] = entry;

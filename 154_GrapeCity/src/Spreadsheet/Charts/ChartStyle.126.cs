@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0,
 				 0,
 				 0,
-				 ThemeFont.ConstantMajor,
+				 ThemeFont.Major,
 				 CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null),
 				 StyleEntryModifier.None);
 
@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0,
 				0,
 				0,
-				ThemeFont.ConstantMajor,
+				ThemeFont.Major,
 				CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null),
 				StyleEntryModifier.None);
 
@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0,
 				 0,
 				 0,
-				 ThemeFont.ConstantMajor,
+				 ThemeFont.Major,
 				 CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null),
 				 StyleEntryModifier.None);
 
@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0,
 				 0,
 				 0,
-				 ThemeFont.ConstantMajor,
+				 ThemeFont.Major,
 				 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null),
 				 StyleEntryModifier.None);
 			entry._spPr = new ShapeProperties(false)
@@ -239,7 +239,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0,
 				 0,
 				 0,
-				 ThemeFont.ConstantMajor,
+				 ThemeFont.Major,
 				 CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null),
 				 StyleEntryModifier.None);
 
@@ -432,7 +432,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0,
 				 0,
 				 0,
-				 ThemeFont.ConstantMajor,
+				 ThemeFont.Major,
 				 CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null),
 				 StyleEntryModifier.None);
 
@@ -461,7 +461,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0,
 				 0,
 				 0,
-				 ThemeFont.ConstantMajor,
+				 ThemeFont.Major,
 				 CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null),
 				 StyleEntryModifier.None);
 
@@ -513,7 +513,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				 0,
 				 0,
 				 0,
-				 ThemeFont.ConstantMajor,
+				 ThemeFont.Major,
 				 CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null),
 				 StyleEntryModifier.None);
 
@@ -570,7 +570,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 
 			// Style 27
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.ConstantMajor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
 
 			entry._defRPr = new TextFormat(true)
 			{
@@ -606,7 +606,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				0,
 				0,
 				0,
-				ThemeFont.ConstantMajor,
+				ThemeFont.Major,
 				CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null),
 				StyleEntryModifier.None);
 

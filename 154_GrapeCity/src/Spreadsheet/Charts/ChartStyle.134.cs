@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e._defRPr = new Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             a[3] = e;
 
-            SetStyleEntry(ref e, default, default, default, ThemeFont.Headings,
+            SetStyleEntry(ref e, default, default, default, ThemeFont.Major,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, 0.75, null, null, null, null, null), default);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null,
                 null, null, null, null, null);

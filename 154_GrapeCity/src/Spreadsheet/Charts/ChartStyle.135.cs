@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.Charts
             StyleEntry entry = null;
 
             //0
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Body,
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // _defRPr is assigned after SetStyleEntry, so these text settings replace whatever
             // that call left in the entry. This one adds Bold to the shared 9.0-point size and
@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[0] = entry;
 
             //1
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Body,
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Besides size and kerning, this entry pins caps, spacing, height normalisation and
             // baseline explicitly instead of leaving them unset.
@@ -73,7 +73,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[2] = entry;
 
             //3
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Body,
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
@@ -83,7 +83,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[3] = entry;
 
             //4
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Body,
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, 9525.0,
                 null, null, null, null, null, null, null, null, null);
@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[9] = entry;
 
             //10
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Body,
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525.0,
                 LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -263,7 +263,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[18] = entry;
 
             //19
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Body,
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // This entry gets a fresh shape-properties object from CreateSpPr instead of going
             // through ApplyLineProperties, so it carries a fill and no line settings. The object
@@ -287,7 +287,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[20] = entries[21] = entry;
 
             //22
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Body,
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
@@ -328,7 +328,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[25] = entry;
 
             //26
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Body,
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
@@ -346,7 +346,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[27] = entry;
 
             //28
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Body,
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {

@@ -22,12 +22,12 @@ namespace GrapeCity.Spreadsheet.Charts
             // therefore starts from the font and colour passed here and does not inherit the
             // previous entry's line, fill or text format. The Light1 colour takes a 0.85
             // transform.
-            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Body, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             // Text for this part is 9 pt, bold and all capitals, with _r set to 1200. Nearly every
             // text format in this style uses the same 1200 value.
             m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200, Capitalization = TextCaps.All, Bold = true };
             entries[0] = m;
-            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Body, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             // Line widths are in EMU, where 12700 EMU equal 1 pt, so this line is 1 pt wide. The
             // line colour is Light1 with transform values 0.95 and 0.54.
             ApplyLineProperties(ref m._spPr,
@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             entries[3] = m;
-            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Body, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.15, 0.85, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.15, 0.85, null, null, null, null), StyleEntryModifier.None);
             m._spPr = new ShapeProperties(false);
             // A solid Dark1 fill with transforms 0.65/0.35 sits behind text in Light1 with
             // transforms 0.15/0.85.
@@ -142,7 +142,7 @@ namespace GrapeCity.Spreadsheet.Charts
                  LineJoin.Round,
                  null, null, null, null, null);
             entries[9] = m;
-            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Body, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref m._spPr,
                  SchemeThemeColors.Light1,
                  0.95,
@@ -258,14 +258,14 @@ namespace GrapeCity.Spreadsheet.Charts
                  null,
                  null, null, null, null, null);
             entries[18] = m;
-            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Body, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             entries[19] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             // Slots 20 and 21 share one entry object, just as 5 and 6 do, so editing one edits
             // both.
             entries[20] = entries[21] = m;
-            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Body, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref m._spPr,
                  SchemeThemeColors.Light1,
                  0.95,
@@ -292,7 +292,7 @@ namespace GrapeCity.Spreadsheet.Charts
                  LineJoin.Round,
                  null, null, null, null, null);
             entries[23] = m;
-            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Body, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             // This text is 14 pt and bold, Capitalization is set to None in so many words, and _v
             // is 0.
             m._defRPr = new TextFormat(true) { FontSize = 14, Bold = true, _r = 1200, Capitalization = TextCaps.None, _v = 0 };
@@ -313,7 +313,7 @@ namespace GrapeCity.Spreadsheet.Charts
                  null,
                  null, null, null, null, null);
             entries[25] = m;
-            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Body, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             entries[26] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -333,7 +333,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[27] = m;
             // This text colour takes a 0.75 transform on Light1, where the similar Body-font
             // entries use 0.85.
-            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Body, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), StyleEntryModifier.None);
             m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             entries[28] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);

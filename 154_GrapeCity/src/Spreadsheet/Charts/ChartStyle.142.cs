@@ -33,7 +33,7 @@ namespace GrapeCity.Spreadsheet.Charts
             var c = UnitConverter.DefaultInternal;
             // Slot 0 sets text only: a MinorBidirectional font with Text1 modified by 0.65 and
             // 0.35, and 10 pt text. No line or fill is applied.
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorBidirectional, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             // Every _defRPr here is a new TextFormat object, so slots never share one text format
             // instance.
             entry._defRPr = new TextFormat(true)
@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 _r = 1200
             };
             styles[0] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorBidirectional, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             // A width of 9525 EMU is 0.75 pt, since 12700 EMU make one point. Most outlined slots
             // below use this width.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25, 0.75, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -63,14 +63,14 @@ namespace GrapeCity.Spreadsheet.Charts
                 _r = 1200
             };
             styles[2] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorBidirectional, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null)), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null)), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
                 _r = 1200
             };
             styles[3] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorBidirectional, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             // Slot 4 passes null for width, cap, dash, alignment and join. It therefore sets only
             // the Dark1 colour and its two modifiers, leaving the other line settings as
             // SetStyleEntry left them.
@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.m_n(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             styles[9] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorBidirectional, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // Brush.Empty is assigned after ApplyLineProperties, so it replaces any fill from that
             // call and slot 10 keeps only its outline.
@@ -164,7 +164,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[18] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorBidirectional, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
@@ -173,7 +173,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             styles[21] = styles[20] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorBidirectional, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
@@ -183,7 +183,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styles[23] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorBidirectional, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             // Slot 24 is the largest text, at 14 pt. It also explicitly clears Bold and sets _t
             // and _v to zero, which no other slot does.
             entry._defRPr = new TextFormat(true)
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.m_n(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, new DashStyle?(DashStyle.RoundDot), null, null, null, null);
             styles[25] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorBidirectional, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             styles[27] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorBidirectional, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25, 0.75, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true)
             {

@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.Charts
             var defaultUnitConverter = UnitConverter.DefaultInternal;
 
             // [0]
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText,
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             // All caps applies only to this entry. Slot 1 sets Capitalization to None explicitly
@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e[0] = styleEntry;
 
             // [1]
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText,
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             // A width of 9525 EMUs is 0.75 pt at 12,700 EMUs per point. The same hairline width is
@@ -53,7 +53,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e[1] = styleEntry;
 
             // [2]
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText,
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525d,
@@ -67,14 +67,14 @@ namespace GrapeCity.Spreadsheet.Charts
             e[2] = styleEntry;
 
             // [3]
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText,
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null),
                 StyleEntryModifier.None);
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             e[3] = styleEntry;
 
             // [4]
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText,
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null),
                 StyleEntryModifier.None);
             // This entry has no line step to supply a shape-properties object, so one is created
@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e[9] = styleEntry;
 
             // [10]
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText,
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             // The cap, compound, alignment and join arguments are all null here, unlike slot 1.
@@ -247,7 +247,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e[18] = styleEntry;
 
             // [19]
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText,
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
@@ -261,7 +261,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e[20] = e[21] = styleEntry;
 
             // [22]
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText,
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525d,
@@ -301,7 +301,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e[25] = styleEntry;
 
             // [26]
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText,
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
@@ -318,7 +318,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e[27] = styleEntry;
 
             // [28]
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText,
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             // Bold is set to false explicitly. Slot 26 has the same font and colour but leaves

@@ -73,7 +73,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entries[3] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorHAnsi, null, StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, null, StyleEntryModifier.None);
             // Both the line reference and the font reference use -1 here, unlike the other slots.
             // This is the only entry built with ThemeFont.MinorHAnsi and no font colour.
             entry._lnRef._color = SchemeColor.m_n(-1);

@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Style 1
 
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.EastAsian, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
 
             // The object initializer runs before the next line, so anything it sets on _ae can be
             // cleared there.
@@ -60,7 +60,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Style 2
 
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.EastAsian, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
 
             // The two transform values in each pair add up to 1 here (0.15 and 0.85), as they do
             // in the other Text1 pairs in this method. Keep that in mind if one of them changes.
@@ -132,7 +132,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Style 4
 
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.EastAsian, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.75d, 0.25d, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.75d, 0.25d, null, null, null, null), StyleEntryModifier.None);
 
             styleEntry._defRPr = new TextFormat(true)
             {
@@ -287,7 +287,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Style 10
 
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.EastAsian, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
 
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1,
                 0.15d,
@@ -474,7 +474,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Style 19
 
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.EastAsian, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
 
             styleEntry._defRPr = new TextFormat(true)
             {
@@ -497,7 +497,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Style 22
 
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.EastAsian, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
 
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1,
                 0.15d,
@@ -593,7 +593,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Style 26
 
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.EastAsian, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
 
             styleEntry._defRPr = new TextFormat(true)
             {
@@ -631,7 +631,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Style 28
 
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.EastAsian, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65d, 0.35d, null, null, null, null), StyleEntryModifier.None);
 
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1,
                 0.25d,

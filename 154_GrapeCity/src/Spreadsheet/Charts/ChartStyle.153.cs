@@ -36,13 +36,13 @@ namespace GrapeCity.Spreadsheet.Charts
             // writes straight into the stored entry and not into a copy.
             ref ShapeProperties shape1 = ref defaultStyle._spPr;
             // A line width of 9525 EMU is 0.75 pt, at 12700 EMU per point.
-            ApplyLineProperties(ref shape1, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Centered, LineJoin.Bevel, null, null, null, null, null);
+            ApplyLineProperties(ref shape1, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null, null, null, null, null);
             defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             styles[1] = defaultStyle;
             // This entry lets a chart's no-fill and no-line settings override the style.
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             ref ShapeProperties shape2 = ref defaultStyle._spPr;
-            ApplyLineProperties(ref shape2, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Centered, LineJoin.Bevel, null, null, null, null, null);
+            ApplyLineProperties(ref shape2, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null, null, null, null, null);
             // The fill is set after the line call, so the line call cannot leave its own fill on
             // this entry.
             defaultStyle._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
@@ -85,7 +85,7 @@ namespace GrapeCity.Spreadsheet.Charts
             defaultStyle._lnRef._color = SchemeColor.m_n(-1);
             defaultStyle._fillRef._color = SchemeColor.m_n(-1);
             ref ShapeProperties shape5 = ref defaultStyle._spPr;
-            ApplyLineProperties(ref shape5, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Centered, LineJoin.Bevel, null, null, null, null, 0.95);
+            ApplyLineProperties(ref shape5, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null, null, null, null, 0.95);
             // Slots 5 and 6 hold the same object. Changing a field through either slot changes
             // both.
             styles[6] = styles[5] = defaultStyle;
@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
             defaultStyle._lnRef._color = SchemeColor.m_n(-1);
             defaultStyle._fillRef._color = SchemeColor.m_n(-1);
             ref ShapeProperties shape8 = ref defaultStyle._spPr;
-            ApplyLineProperties(ref shape8, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Centered, LineJoin.Bevel, null, null, null, null, 0.95);
+            ApplyLineProperties(ref shape8, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null, null, null, null, 0.95);
             styles[8] = defaultStyle;
             // Unlike entries 5 to 8, only the line reference is replaced here. The fill reference
             // keeps the value SetStyleEntry gave it.
@@ -132,7 +132,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[14] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ref ShapeProperties shape15 = ref defaultStyle._spPr;
-            ApplyLineProperties(ref shape15, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Centered, LineJoin.Bevel, null, null, null, null, null);
+            ApplyLineProperties(ref shape15, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null, null, null, null, null);
             styles[15] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ref ShapeProperties shape16 = ref defaultStyle._spPr;
@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[21] = styles[20] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ref ShapeProperties shape22 = ref defaultStyle._spPr;
-            ApplyLineProperties(ref shape22, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Centered, LineJoin.Bevel, null, null, null, null, null);
+            ApplyLineProperties(ref shape22, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null, null, null, null, null);
             defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             styles[22] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.Charts
             var uc = UnitConverter.DefaultInternal;
             // The two numeric arguments passed with a theme colour always come in pairs that sum
             // to 1 in this method: 0.65/0.35, 0.75/0.25, 0.15/0.85, 0.35/0.65 and 0.05/0.95.
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             // Text-bearing entries get a fresh TextFormat each time, at 9 pt with _r = 1200. Slot
@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Charts
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             defEntryList[0] = sEnt;
             //1
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             // Widths are in EMU, where 12700 EMU is 1 pt. So this line is 1 pt, 9525 is 0.75 pt,
@@ -63,13 +63,13 @@ namespace GrapeCity.Spreadsheet.Charts
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             defEntryList[2] = sEnt;
             //3
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null),
                 StyleEntryModifier.None);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             defEntryList[3] = sEnt;
             //4
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             // Apart from the colour, every optional argument is null here, so the width, cap,
@@ -135,7 +135,7 @@ namespace GrapeCity.Spreadsheet.Charts
             defEntryList[9] = sEnt;
 
             //10
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85,
@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             null, null, null);
             defEntryList[18] = sEnt;
             //19
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
@@ -236,7 +236,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // affects both.
             defEntryList[21] = defEntryList[20] = sEnt;
             //22
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85,
@@ -255,7 +255,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             null, null, null);
             defEntryList[23] = sEnt;
             //24
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             // This is the only entry with a larger bold font, which sets it apart from the 9 pt
@@ -271,7 +271,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             null, null, null, null, null, null, null, null);
             defEntryList[25] = sEnt;
             //26
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
@@ -287,7 +287,7 @@ namespace GrapeCity.Spreadsheet.Charts
             sEnt._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             defEntryList[27] = sEnt;
             //28
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };

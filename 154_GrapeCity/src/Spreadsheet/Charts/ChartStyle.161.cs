@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(
                 ref styleEntry,
                 0, 0, 0,
-                ThemeFont.MinorDefaultASCII,
+                ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5));
 
             styleEntry._defRPr = new TextFormat(true)
@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(
                 ref styleEntry,
                 0, 0, 0,
-                ThemeFont.MinorDefaultASCII,
+                ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5));
 
             
@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(
                 ref styleEntry,
                 0, 0, 0,
-                ThemeFont.MinorDefaultASCII,
+                ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25));
 
             styleEntry._defRPr = new TextFormat(true)
@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(
                 ref styleEntry,
                 0, 0, 0,
-                ThemeFont.MinorDefaultASCII,
+                ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
 
             // This overload is called with the colour and two transform values only, leaving
@@ -321,7 +321,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(
                 ref styleEntry,
                 0, 0, 0,
-                ThemeFont.MinorDefaultASCII,
+                ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 
             ApplyLineProperties(
@@ -480,7 +480,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(
                 ref styleEntry,
                 0, 0, 0,
-                ThemeFont.MinorDefaultASCII,
+                ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 
             styleEntry._defRPr = new TextFormat(true)
@@ -503,7 +503,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(
                 ref styleEntry,
                 0, 0, 0,
-                ThemeFont.MinorDefaultASCII,
+                ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5));
 
             ApplyLineProperties(
@@ -547,7 +547,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(
                 ref styleEntry,
                 0, 0, 0,
-                ThemeFont.MinorDefaultASCII,
+                ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5));
 
             // The large bold all-capitals run is the only 18 pt text in this style; every other
@@ -586,7 +586,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(
                 ref styleEntry,
                 0, 0, 0,
-                ThemeFont.MinorDefaultASCII,
+                ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5));
 
             styleEntry._defRPr = new TextFormat(true)
@@ -620,7 +620,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(
                 ref styleEntry,
                 0, 0, 0,
-                ThemeFont.MinorDefaultASCII,
+                ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5));
 
             styleEntry._defRPr = new TextFormat(true)

@@ -32,11 +32,11 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Line widths below are in EMUs, at 12700 per point. 9525 is 0.75 pt, 9529 is just
             // over 0.75 pt, 19050 is 1.5 pt and 28575 is 2.25 pt.
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Hyperlink, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
             result.styleEntries[0x00] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Hyperlink, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null,
                 19050, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
@@ -68,7 +68,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
             result.styleEntries[0x03] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Hyperlink, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null), StyleEntryModifier.None);
             // The shape properties are replaced before the fill is set, so this slot does not
             // reuse the line settings of the previous slot.
             entry._spPr = CreateSpPr();
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             result.styleEntries[0x09] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Hyperlink, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null,
                 9525, null, null, null, null, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
@@ -190,10 +190,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // kept in this order.
             var seq = new ColorTransform[]
             {
-                new ColorTransform(ColorTransformType.LumMod, 0.95),
-                new ColorTransform(ColorTransformType.LumOff, 0.05),
+                new ColorTransform(ColorTransformType.LuminanceModulation, 0.95),
+                new ColorTransform(ColorTransformType.LuminanceOffset, 0.05),
                 new ColorTransform(ColorTransformType.Alpha, 0.42),
-                new ColorTransform(ColorTransformType.LumOff, 0.1)
+                new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)
             };
             gf.GradientStops[0] = new SchemeGradientStop(SchemeColor.m_c(SchemeThemeColors.Dark1, seq), 100000);
             // The Light1 stop carries an extra 0.1 in the second transform slot. That is the only
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             result.styleEntries[0x12] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Hyperlink, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             // This slot starts from a fresh ShapeProperties(false) instead of the line helper, so
             // it has a semi-transparent fill and no line settings.
             entry._spPr = new ShapeProperties(false);
@@ -229,7 +229,7 @@ namespace GrapeCity.Spreadsheet.Charts
             result.styleEntries[0x14] =
             result.styleEntries[0x15] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Hyperlink, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.75, 0.25, null,
                 19050, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._lineProperties.Brush = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Background1, 0.5, null, null, null, null, null));
             result.styleEntries[0x17] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Hyperlink, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             // This is double the 9 pt used by the other text entries, giving 18 pt bold.
             entry._defRPr = new TextFormat(true) { FontSize = 9 * 2, Bold = true };
             // Index 24 is the same as 0x18, so the slots still run in sequence.
@@ -255,7 +255,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 19050, LineCap.Round, null, null, null, DashStyle.SysDot, null, null, null, null);
             result.styleEntries[0x19] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Hyperlink, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
             result.styleEntries[0x1a] = entry;
 
@@ -265,7 +265,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null));
             result.styleEntries[0x1b] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Hyperlink, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
             result.styleEntries[0x1c] = entry;
 

@@ -154,9 +154,9 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._lineProperties = Pen.CreateDefault();
             // These three transforms are kept in this order, and the second LumOffset comes after
             // the first. Reordering them changes the resulting colour array.
-            var colorTransforms = new ColorTransform[] { new ColorTransform(ColorTransformType.LumMod, 0.15), 
-                                                         new ColorTransform(ColorTransformType.LumOffset, 0.85), 
-                                                         new ColorTransform(ColorTransformType.LumOffset, 0.1) };
+            var colorTransforms = new ColorTransform[] { new ColorTransform(ColorTransformType.LuminanceModulation, 0.15), 
+                                                         new ColorTransform(ColorTransformType.LuminanceOffset, 0.85), 
+                                                         new ColorTransform(ColorTransformType.LuminanceOffset, 0.1) };
             entry._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1, colorTransforms));
             entries[16] = entry;
             // idx="17"

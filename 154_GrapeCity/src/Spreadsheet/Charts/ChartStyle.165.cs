@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // In DrawingML terms, lumMod 0.05 followed by lumOff 0.95 maps nearly any luminance
             // close to white. The extra lumOff 0.1 comes after, so the order of this array is
             // significant.
-            var colTrans = new ColorTransform[] { new ColorTransform(ColorTransformType.LumMod, 0.05), new ColorTransform(ColorTransformType.LumOff, 0.95), new ColorTransform(ColorTransformType.LumOff, 0.1)};
+            var colTrans = new ColorTransform[] { new ColorTransform(ColorTransformType.LuminanceModulation, 0.05), new ColorTransform(ColorTransformType.LuminanceOffset, 0.95), new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)};
             styleEntry1._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, colTrans));
             styleEntry[16] = styleEntry1;
             ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);

@@ -33,13 +33,13 @@ namespace GrapeCity.Spreadsheet.Charts
             StyleEntry entry = null;
             IO.OpenXml.UnitConverter converter = IO.OpenXml.UnitConverter.DefaultInternal;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Lat, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             // The default run format sets only the size. TextFormat(true) is used for every
             // text-bearing entry in this preset.
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
             entries[0] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Lat, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             // Line widths in these calls are in EMUs, at 12700 per point. Here 12700 gives a 1 pt
             // line.
             ApplyLineProperties(ref entry._spPr,
@@ -69,11 +69,11 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true) { FontSize = 10 };
             entries[2] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Lat, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
             entries[3] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Lat, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.Dark1, 0.25, 0.75, null,
                 null, null, null, null, null, null,
@@ -166,7 +166,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 null, null, null, null);
             entries[9] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Lat, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.Light1, 0.95, null, 0.54,
                 9525, null, null, null, null, null,
@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 null, null, null, null);
             entries[18] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Lat, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
             entries[19] = entry;
 
@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // in both. Call SetStyleEntry first if index 21 ever needs its own values.
             entries[21] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Lat, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.Light1, 0.95, null, 0.54,
                 12700, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null,
@@ -259,7 +259,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateRgbColor(0xD9D9D9));
             entries[23] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Lat, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             // A single-slot effect list holds the drop shadow for the title font of entry 24.
             var dynDropShadow = new DynamicArray<GrapeCity.Drawing.Effects.Effect>(1);
             var dropShadow = new OuterShadowEffect();
@@ -296,7 +296,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 null, null, null, null);
             entries[25] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Lat, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
             entries[26] = entry;
 
@@ -308,7 +308,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null));
             entries[27] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Lat, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9 };
             entries[28] = entry;
 

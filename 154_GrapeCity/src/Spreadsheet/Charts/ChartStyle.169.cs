@@ -96,8 +96,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			// the series it is applied to. Each stop then gets its own saturation, luminance and
 			// tint or shade changes.
 			SchemeColor schemeColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
-			schemeColor.Apply(new ColorTransform(ColorTransformType.SatMod, 1.03));
-			schemeColor.Apply(new ColorTransform(ColorTransformType.LumMod, 1.02));
+			schemeColor.Apply(new ColorTransform(ColorTransformType.SaturationModulation, 1.03));
+			schemeColor.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 1.02));
 			schemeColor.Apply(new ColorTransform(ColorTransformType.Tint, 0.94));
 			// The gradient has three stops at positions 0, 50000 and 100000, which are thousandths
 			// of a percent: 50000 is the midpoint and 100000 is the end. Slots 1 and 2 are left
@@ -111,13 +111,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			// A new SchemeColor is created for each stop, so the transforms from the previous stop
 			// do not carry over into this one.
 			schemeColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
-			schemeColor.Apply(new ColorTransform(ColorTransformType.SatMod, 1.1));
-			schemeColor.Apply(new ColorTransform(ColorTransformType.LumMod, 1.0));
+			schemeColor.Apply(new ColorTransform(ColorTransformType.SaturationModulation, 1.1));
+			schemeColor.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 1.0));
 			schemeColor.Apply(new ColorTransform(ColorTransformType.Shade, 1.0));
 			gradientBrush.GradientStops[1] = new SchemeGradientStop(schemeColor, 50000);
 			schemeColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
-			schemeColor.Apply(new ColorTransform(ColorTransformType.SatMod, 1.2));
-			schemeColor.Apply(new ColorTransform(ColorTransformType.LumMod, 0.99));
+			schemeColor.Apply(new ColorTransform(ColorTransformType.SaturationModulation, 1.2));
+			schemeColor.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 0.99));
 			schemeColor.Apply(new ColorTransform(ColorTransformType.Shade, 0.78));
 			gradientBrush.GradientStops[2] = new SchemeGradientStop(schemeColor, 100000);
 			gradientBrush.Scaled = false;
@@ -176,9 +176,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, null, null, null, null, null, null, null, null, null, null, null, null, null);
 			((SolidColorBrush)entry._spPr._lineProperties.Brush).color.Transforms = new ColorTransform[3]
 			{
-				new ColorTransform(ColorTransformType.LumMod, 0.15),
-				new ColorTransform(ColorTransformType.LumOff, 0.85),
-				new ColorTransform(ColorTransformType.LumOff, 0.1)
+				new ColorTransform(ColorTransformType.LuminanceModulation, 0.15),
+				new ColorTransform(ColorTransformType.LuminanceOffset, 0.85),
+				new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)
 			};
 			array[16] = entry;
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

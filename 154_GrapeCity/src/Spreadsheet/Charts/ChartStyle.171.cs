@@ -102,16 +102,16 @@ namespace GrapeCity.Spreadsheet.Charts
             // substituted at render time is therefore shaded light, mid and dark, rather than a
             // fixed colour being used.
             SchemeColor cr = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
-            cr.Apply(new ColorTransform(ColorTransformType.SatMod, 1.03));
-            cr.Apply(new ColorTransform(ColorTransformType.LumMod, 1.02));
+            cr.Apply(new ColorTransform(ColorTransformType.SaturationModulation, 1.03));
+            cr.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 1.02));
             cr.Apply(new ColorTransform(ColorTransformType.Tint, 0.94));
             SchemeColor crMiddle = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
-            crMiddle.Apply(new ColorTransform(ColorTransformType.SatMod, 1.1));
-            crMiddle.Apply(new ColorTransform(ColorTransformType.LumMod, 1.0));
+            crMiddle.Apply(new ColorTransform(ColorTransformType.SaturationModulation, 1.1));
+            crMiddle.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 1.0));
             crMiddle.Apply(new ColorTransform(ColorTransformType.Shade, 100000));
             SchemeColor crEnd = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
-            crEnd.Apply(new ColorTransform(ColorTransformType.SatMod, 1.2));
-            crEnd.Apply(new ColorTransform(ColorTransformType.LumMod, 0.99));
+            crEnd.Apply(new ColorTransform(ColorTransformType.SaturationModulation, 1.2));
+            crEnd.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 0.99));
             crEnd.Apply(new ColorTransform(ColorTransformType.Shade, 0.78));
             // Three stops at 0, 50000 and 100000 put crMiddle exactly halfway along the gradient.
             gpBr.GradientStops = new SchemeGradientStop[]

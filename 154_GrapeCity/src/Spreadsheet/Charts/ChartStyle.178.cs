@@ -177,9 +177,9 @@ public partial class ChartStyle
         // 0.75 and then 0.1 offset, which is lighter than the plain 0.25/0.75 line used by other
         // parts.
         ColorTransform[] colorTransforms = [
-            new ColorTransform(ColorTransformType.LumMod, 0.25),
-            new ColorTransform(ColorTransformType.LumOff, 0.75),
-            new ColorTransform(ColorTransformType.LumOff, 0.1)
+            new ColorTransform(ColorTransformType.LuminanceModulation, 0.25),
+            new ColorTransform(ColorTransformType.LuminanceOffset, 0.75),
+            new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)
         ];
         ((SolidColorBrush)entry._spPr._lineProperties.Brush).color._p = colorTransforms;
         styles[16] = entry;

@@ -533,10 +533,10 @@ namespace GrapeCity.Spreadsheet.Charts
                         SchemeThemeColors.Dark1,
                         new ColorTransform[]
                         {
-                            new ColorTransform(ColorTransformType.lumMod, 0.95),
-                            new ColorTransform(ColorTransformType.lumOff, 0.05),
-                            new ColorTransform(ColorTransformType.shade, 0.42),
-                            new ColorTransform(ColorTransformType.lumOff, 0.1)
+                            new ColorTransform(ColorTransformType.LuminanceModulation, 0.95),
+                            new ColorTransform(ColorTransformType.LuminanceOffset, 0.05),
+                            new ColorTransform(ColorTransformType.Shade, 0.42),
+                            new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)
                         }
                     ), 
                 100000);

@@ -29,7 +29,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// SetStyleEntry is passed the same variable by ref before each slot, so it presumably
 			// hands back a fresh entry every time. If it reused the old object, every slot would
 			// end up as the last entry built.
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorLatin, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			// The text format is created read-only. FontSize is set in the initializer because the
 			// object may not accept changes once it is built. The value is a point size: 9 for
 			// most labels, 10 for the filled entry in slot 2, and 14 in slot 24.
@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				FontSize = 9.0
 			};
 			array[0] = styleEntry;
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorLatin, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			// The two transform values are given in pairs that add up to 1: 0.15/0.85, 0.35/0.65,
 			// 0.65/0.35, 0.75/0.25. Elsewhere in this method the same pairs go into
 			// CreateThemeColorWithTransforms for tinted Text1 or Dark1 colors, and these lines
@@ -59,13 +59,13 @@ namespace GrapeCity.Spreadsheet.Charts
 				FontSize = 10.0
 			};
 			array[2] = styleEntry;
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorLatin, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(isReadOnly: true)
 			{
 				FontSize = 9.0
 			};
 			array[3] = styleEntry;
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorLatin, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			// Only color and transforms are given here. Width, cap, dash and join are left null,
 			// so the shape keeps whatever defaults the outline already has.
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Dark1), new double?(0.25), new double?(0.75), null, null, null, null, null, null, null, null, null, null, null);
@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._lnRef._color = SchemeColor.m_n(-1);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(28575.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			array[9] = styleEntry;
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorLatin, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
 			styleEntry._defRPr = new TextFormat(isReadOnly: true)
 			{
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			array[18] = styleEntry;
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorLatin, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(isReadOnly: true)
 			{
 				FontSize = 9.0
@@ -166,7 +166,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Slots 20 and 21 also share one entry object. Like 5 and 6, they carry only the base
 			// font, font color and modifier flags set just above.
 			array[20] = (array[21] = styleEntry);
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorLatin, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			styleEntry._defRPr = new TextFormat(isReadOnly: true)
 			{
@@ -179,7 +179,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, null, null, null, null, new double?(9525.0), new LineCap?(LineCap.Round), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			styleEntry._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateRgbColor(14277081));
 			array[23] = styleEntry;
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorLatin, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(isReadOnly: true)
 			{
 				FontSize = 14.0
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// set just above.
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050.0), new LineCap?(LineCap.Flat), null, null, null, new DashStyle?(DashStyle.SystemDot), null, null, null, null);
 			array[25] = styleEntry;
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorLatin, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(isReadOnly: true)
 			{
 				FontSize = 9.0
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			array[27] = styleEntry;
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorLatin, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(isReadOnly: true)
 			{
 				FontSize = 9.0

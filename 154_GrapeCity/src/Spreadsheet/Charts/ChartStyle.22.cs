@@ -21,14 +21,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // SetStyleEntry hands back a new instance through the ref parameter on each call;
             // otherwise later edits would leak into earlier slots.
             StyleEntry styleEntry = null;
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
                 _r = 1200
             };
             array[0] = styleEntry;
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 _r = 1200
             };
             array[2] = styleEntry;
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
@@ -111,7 +111,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._lnRef._color = SchemeColor.m_n(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, null, null, null, null, null, null, null, null, null);
             array[9] = styleEntry;
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null);
             styleEntry._defRPr = new TextFormat(true)
             {
@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             array[18] = styleEntry;
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // on either slot changes both, so give them separate SetStyleEntry calls before
             // styling them differently.
             array[20] = (array[21] = styleEntry);
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             array[23] = styleEntry;
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // This is the only 18 pt text entry, and the only one that also sets Bold,
             // Capitalization, _t and _v explicitly. The remaining text entries are 9 pt.
             styleEntry._defRPr = new TextFormat(true)
@@ -186,7 +186,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // placeholder colour.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.SquareDot, null, null, null, null);
             array[25] = styleEntry;
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
@@ -197,7 +197,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.5, 0.5, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             array[27] = styleEntry;
-            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.MinorText, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null);
             styleEntry._defRPr = new TextFormat(true)
             {

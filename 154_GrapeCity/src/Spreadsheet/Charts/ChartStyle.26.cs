@@ -35,7 +35,7 @@ public partial class ChartStyle
         // The transform pair 0.65 and 0.35 adds up to 1, as every pair in this method does
         // (0.15/0.85, 0.25/0.75, 0.05/0.95 and so on). Keep new pairs the same way to stay
         // consistent with the rest.
-        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Others, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
+        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         // A new TextFormat is created for every entry that needs one, so no two entries share text
         // settings.
         entry._defRPr = new TextFormat(true)
@@ -44,7 +44,7 @@ public partial class ChartStyle
             _r = 1200
         };
         entries[0] = entry;
-        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Others, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
+        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         // Widths are DrawingML EMUs, where 12700 is 1 pt. 9525 is 0.75 pt, 19050 is 1.5 pt and
         // 34925 is 2.75 pt.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, new double?(0.15), new double?(0.85), new double?(), new double?(12700.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
@@ -65,14 +65,14 @@ public partial class ChartStyle
             _r = 1200
         };
         entries[2] = entry;
-        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Others, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.75), new double?(0.25), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
+        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.75), new double?(0.25), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
             _r = 1200
         };
         entries[3] = entry;
-        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Others, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
+        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, new double?(0.25), new double?(0.75), new double?(), new double?(), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entry._spPr._fill = new SolidColorBrush(CreateThemeSchemeColor(SchemeThemeColors.Light1));
         entry._defRPr = new TextFormat(true)
@@ -108,7 +108,7 @@ public partial class ChartStyle
         entry._lnRef._color = SchemeColor.m_n(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, new double?(), new double?(), new double?(), new double?(9525.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entries[9] = entry;
-        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Others, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
+        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, new double?(0.15), new double?(0.85), new double?(), new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         // Brush.Empty is set explicitly instead of leaving the fill untouched, which differs from
         // entries that assign no fill at all.
@@ -145,7 +145,7 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, new double?(0.35), new double?(0.65), new double?(), new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entries[18] = entry;
-        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Others, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
+        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
@@ -155,7 +155,7 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
         // Slots 20 and 21 hold the same object, in the same way as slots 5 and 6.
         entries[21] = entries[20] = entry;
-        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Others, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
+        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, new double?(0.15), new double?(0.85), new double?(), new double?(12700.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entry._defRPr = new TextFormat(true)
         {
@@ -166,7 +166,7 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, new double?(0.35), new double?(0.65), new double?(), new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entries[23] = entry;
-        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Others, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
+        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         // This is the only entry with a 16 pt bold size and an explicit _v of 0. Every other
         // TextFormat here uses 9 pt with _r 1200.
         entry._defRPr = new TextFormat(true)
@@ -182,7 +182,7 @@ public partial class ChartStyle
         // The 19050 width is used only here, with a flat cap and no join given.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entries[25] = entry;
-        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Others, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
+        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
@@ -195,7 +195,7 @@ public partial class ChartStyle
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, new double?(0.15), new double?(0.85), new double?(), new double?(9525.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entry._spPr._fill = new SolidColorBrush(CreateThemeSchemeColor(SchemeThemeColors.Light1));
         entries[27] = entry;
-        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Others, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
+        SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,

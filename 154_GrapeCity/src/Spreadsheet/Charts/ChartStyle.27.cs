@@ -619,9 +619,9 @@ namespace GrapeCity.Spreadsheet.Charts
             if (alpha != null)
                 schemeColor.Apply(new ColorTransform(ColorTransformType.Alpha, alpha.Value));
             if (beveledJoinLimit != null)
-                schemeColor.Apply(new ColorTransform(ColorTransformType.Sat, beveledJoinLimit.Value));
+                schemeColor.Apply(new ColorTransform(ColorTransformType.Saturation, beveledJoinLimit.Value));
             if (redMod != null)
-                schemeColor.Apply(new ColorTransform(ColorTransformType.Lum, redMod.Value));
+                schemeColor.Apply(new ColorTransform(ColorTransformType.Luminance, redMod.Value));
             if (greenMod != null)
                 schemeColor.Apply(new ColorTransform(ColorTransformType.Hue, greenMod.Value));
             return schemeColor;

@@ -94,8 +94,8 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
             ColorTransform[] cts;
             // The foreground of the pattern is PhColor scaled to 20% luminance and offset by 80%,
             // which gives a light tint. The background is plain PhColor.
-            cts = new ColorTransform[]{new ColorTransform(ColorTransformType.LumMod, 0.2),
-                    new ColorTransform(ColorTransformType.LumOff, 0.8)};
+            cts = new ColorTransform[]{new ColorTransform(ColorTransformType.LuminanceModulation, 0.2),
+                    new ColorTransform(ColorTransformType.LuminanceOffset, 0.8)};
             entry._spPr = CreateSpPr();
             // This Brush.Empty is overwritten by the very next statement, so only the pattern
             // brush is ever stored.
@@ -200,9 +200,9 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
             // Two LumOff transforms stack here: 0.25 luminance scaling, then 0.75 and 0.1 offsets.
             // This gives a lighter line than the plain 0.25/0.75 line that ApplyLineProperties
             // just set up.
-            cts = new ColorTransform[]{new ColorTransform(ColorTransformType.LumMod, 0.25),
-                    new ColorTransform(ColorTransformType.LumOff, 0.75),
-                    new ColorTransform(ColorTransformType.LumOff, 0.1)};
+            cts = new ColorTransform[]{new ColorTransform(ColorTransformType.LuminanceModulation, 0.25),
+                    new ColorTransform(ColorTransformType.LuminanceOffset, 0.75),
+                    new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)};
             ((SolidColorBrush)entry._spPr._lineProperties.Brush).color.Transforms = cts;
             arr[16] = entry;
   }

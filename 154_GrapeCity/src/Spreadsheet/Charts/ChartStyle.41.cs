@@ -87,8 +87,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 // This colour is built separately because it replaces the line brush below. The
                 // luminance transforms are applied in order, modulate first and then offset.
                 SchemeColor dark1Shade = SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1);
-                dark1Shade.Apply(new ColorTransform(ColorTransformType.lumMod, 0.25));
-                dark1Shade.Apply(new ColorTransform(ColorTransformType.lumOff, 0.75));
+                dark1Shade.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 0.25));
+                dark1Shade.Apply(new ColorTransform(ColorTransformType.LuminanceOffset, 0.75));
 
                 SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor,
                     CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, null, null, null, null, null, null),
@@ -137,25 +137,25 @@ namespace GrapeCity.Spreadsheet.Charts
                 gd.Scaled = false;
 
                 SchemeColor stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
-                stopColor.Apply(new ColorTransform(ColorTransformType.satMod, 1.03));
-                stopColor.Apply(new ColorTransform(ColorTransformType.lumMod, 1.02));
-                stopColor.Apply(new ColorTransform(ColorTransformType.tint, 0.94));
+                stopColor.Apply(new ColorTransform(ColorTransformType.SaturationModulation, 1.03));
+                stopColor.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 1.02));
+                stopColor.Apply(new ColorTransform(ColorTransformType.Tint, 0.94));
                 // Stop positions use the DrawingML scale where 100000 means 100 %. Here 0, 0xc350
                 // (50000) and 0x186a0 (100000) place the stops at the start, middle and end.
                 gd.GradientStops[0] = new SchemeGradientStop(stopColor, 0);
 
                 stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
-                stopColor.Apply(new ColorTransform(ColorTransformType.satMod, 1.1));
-                stopColor.Apply(new ColorTransform(ColorTransformType.lumMod, 1.0));
-                stopColor.Apply(new ColorTransform(ColorTransformType.shade, 1.0));
+                stopColor.Apply(new ColorTransform(ColorTransformType.SaturationModulation, 1.1));
+                stopColor.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 1.0));
+                stopColor.Apply(new ColorTransform(ColorTransformType.Shade, 1.0));
                 gd.GradientStops[1] = new SchemeGradientStop(stopColor, 0xc350);
 
                 stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
                 // Transforms are applied in the order listed. Reordering them can change the
                 // resulting colour.
-                stopColor.Apply(new ColorTransform(ColorTransformType.lumMod, 0.99));
-                stopColor.Apply(new ColorTransform(ColorTransformType.satMod, 1.2));
-                stopColor.Apply(new ColorTransform(ColorTransformType.shade, 0.78));
+                stopColor.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 0.99));
+                stopColor.Apply(new ColorTransform(ColorTransformType.SaturationModulation, 1.2));
+                stopColor.Apply(new ColorTransform(ColorTransformType.Shade, 0.78));
                 gd.GradientStops[2] = new SchemeGradientStop(stopColor, 0x186a0);
 
                 // These repeat the values set at the top of the block; the gradient ends with the
@@ -311,9 +311,9 @@ namespace GrapeCity.Spreadsheet.Charts
                 // luminance offsets. The resulting colour replaces the line brush below, so it
                 // must be assigned after ApplyLineProperties.
                 SchemeColor col = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
-                col.m_g(new ColorTransform(ColorTransformType.lumMod, 0.15));
-                col.m_g(new ColorTransform(ColorTransformType.lumOff, 0.85));
-                col.m_g(new ColorTransform(ColorTransformType.lumOff, 0.1));
+                col.m_g(new ColorTransform(ColorTransformType.LuminanceModulation, 0.15));
+                col.m_g(new ColorTransform(ColorTransformType.LuminanceOffset, 0.85));
+                col.m_g(new ColorTransform(ColorTransformType.LuminanceOffset, 0.1));
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text1, 0.15, 0.85, null,

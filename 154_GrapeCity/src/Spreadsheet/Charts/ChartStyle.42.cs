@@ -120,18 +120,18 @@ namespace GrapeCity.Spreadsheet.Charts
             // Transforms are applied in order, so changing their sequence changes the resulting
             // colour.
             schemeColor2.Apply(new ColorTransform(ColorTransformType.Shade, 1.03));
-            schemeColor2.Apply(new ColorTransform(ColorTransformType.LumMod, 1.02));
-            schemeColor2.Apply(new ColorTransform(ColorTransformType.LumOff, 0.94));
+            schemeColor2.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 1.02));
+            schemeColor2.Apply(new ColorTransform(ColorTransformType.LuminanceOffset, 0.94));
             gradientBrush.GradientStops[0] = new SchemeGradientStop(schemeColor2, 0);
             schemeColor2 = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
             schemeColor2.Apply(new ColorTransform(ColorTransformType.Shade, 1.1));
-            schemeColor2.Apply(new ColorTransform(ColorTransformType.LumMod, 1.0));
-            schemeColor2.Apply(new ColorTransform(ColorTransformType.Sat, 1.0));
+            schemeColor2.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 1.0));
+            schemeColor2.Apply(new ColorTransform(ColorTransformType.Saturation, 1.0));
             gradientBrush.GradientStops[1] = new SchemeGradientStop(schemeColor2, 50000);
             schemeColor2 = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
-            schemeColor2.Apply(new ColorTransform(ColorTransformType.LumMod, 0.99));
+            schemeColor2.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 0.99));
             schemeColor2.Apply(new ColorTransform(ColorTransformType.Shade, 1.2));
-            schemeColor2.Apply(new ColorTransform(ColorTransformType.Sat, 0.78));
+            schemeColor2.Apply(new ColorTransform(ColorTransformType.Saturation, 0.78));
             gradientBrush.GradientStops[2] = new SchemeGradientStop(schemeColor2, 100000);
             gradientBrush.Scaled = false;
             // An angle of 90 with Scaled false runs the gradient vertically, whatever the shape's

@@ -276,7 +276,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[23] = entry;
 
             // sty24
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor2, CreateThemeColorWithTransforms(
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(
                 SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // DefaultTextFormat
             entry._defRPr = new TextFormat(true)

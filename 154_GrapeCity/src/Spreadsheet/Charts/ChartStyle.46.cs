@@ -26,7 +26,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The two numbers passed with a theme colour always add up to 1 in this method (0.65 +
 			// 0.35, 0.15 + 0.85, 0.05 + 0.95, 0.75 + 0.25). Keep each pair matched when editing a
 			// shade.
-			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorAsian, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// The text format is set after SetStyleEntry, so it is not overwritten by that call.
 			entry._defRPr = new Drawing.TextFormat(true)
 			{
@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				_r = 1200
 			};
 			entries[0] = entry;
-			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorAsian, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
+			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 			// Widths look like DrawingML EMU values at 12700 per point, so 9525 is 0.75 pt.
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
 			entry._defRPr = new Drawing.TextFormat(true)
@@ -53,14 +53,14 @@ namespace GrapeCity.Spreadsheet.Charts
 				_r = 1200
 			};
 			entries[2] = entry;
-			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorAsian, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			entry._defRPr = new Drawing.TextFormat(true)
 			{
 				FontSize = 9,
 				_r = 1200
 			};
 			entries[3] = entry;
-			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorAsian, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// Only the colour and shade are given here. Width, cap, style, alignment and join are
 			// left null.
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._lnRef._color = SchemeColor.m_n(-1);
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Flat), null, null, new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
 			entries[9] = entry;
-			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorAsian, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
 			// This clears the fill that ApplyLineProperties may have left, while keeping the line.
 			entry._spPr._fill = Drawing.Brush.Empty;
@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
 			entries[18] = entry;
-			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorAsian, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			entry._defRPr = new Drawing.TextFormat(true)
 			{
 				FontSize = 9,
@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			StyleEntry plainEntry = entry;
 			entries[21] = plainEntry;
 			entries[20] = plainEntry;
-			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorAsian, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			entry._defRPr = new Drawing.TextFormat(true)
 			{
 				FontSize = 9,
@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Round), new Drawing.LineStyle?(Drawing.LineStyle.Single), new Drawing.PenAlignment?(Drawing.PenAlignment.Center), new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
 			entries[23] = entry;
-			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorAsian, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// This is the largest text in the preset, at 14, and the only entry with extra text
 			// flags set explicitly.
 			entry._defRPr = new Drawing.TextFormat(true)
@@ -198,7 +198,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// At 12700 per point, 19050 is 1.5 pt. This is the only dashed line in the preset.
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, new Drawing.LineCap?(Drawing.LineCap.Flat), null, null, null, new Drawing.DashStyle?(Drawing.DashStyle.Dash), null, null, null, null);
 			entries[25] = entry;
-			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorAsian, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			entry._defRPr = new Drawing.TextFormat(true)
 			{
 				FontSize = 9,
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
 			entry._spPr._fill = new Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			entries[27] = entry;
-			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorAsian, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			entry._defRPr = new Drawing.TextFormat(true)
 			{
 				FontSize = 9,

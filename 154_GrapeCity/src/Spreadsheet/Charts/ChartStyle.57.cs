@@ -46,7 +46,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[3] = entry;
             // Unlike most entries, this one takes the headings font and a Dark2-based color with a
             // single 0.75 transform.
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Headings, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, 0.75, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, 0.75, null, null, null, null, null), StyleEntryModifier.None);
             // Only the color and its pair are given here. Width, cap, dash and join stay null.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // width.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Headings, CreateThemeColorWithTransforms(SchemeThemeColors.Text2, null, null, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text2, null, null, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             entries[10] = entry;

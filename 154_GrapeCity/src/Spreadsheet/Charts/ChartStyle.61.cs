@@ -26,7 +26,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			StyleEntry styleEntry = null;
 			// The two transform values always sum to 1 in this method (0.65 + 0.35, 0.15 + 0.85,
 			// 0.5 + 0.5, 0.05 + 0.95, 0.35 + 0.65). Keep new pairs in the same form.
-			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Majors, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			// Replaces whatever text format SetStyleEntry left in place. This is the only entry
 			// that sets TextCaps.All.
 			styleEntry._defRPr = new TextFormat(true)
@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				Capitalization = TextCaps.All
 			};
 			array[0] = styleEntry;
-			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Majors, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			// The line is written through a ref into _spPr, so ApplyLineProperties changes the
 			// entry itself rather than a copy.
 			ref Spreadsheet.Drawing.ShapeProperties spPr = ref styleEntry._spPr;
@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				_r = 1200
 			};
 			array[2] = styleEntry;
-			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Majors, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.75), new double?(0.25), null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.75), new double?(0.25), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[3] = styleEntry;
 			// Unlike the entries around it, this one uses Dark1 for both the text and the fill.
 			// The fill is the darker 0.15/0.85 transform.
-			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Majors, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.75), new double?(0.25), null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.75), new double?(0.25), null, null, null, null)), StyleEntryModifier.None);
 			// Replaces the shape properties with a fresh instance, which drops anything
 			// SetStyleEntry had put there before the fill is set.
 			styleEntry._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
@@ -197,7 +197,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			dashStyle3 = default(DashStyle?);
 			ApplyLineProperties(ref spPr4, schemeThemeColors4, num15, num16, num17, num18, lineCap4, lineStyle4, penAlignment4, lineJoin5, dashStyle3, null, null, null, null);
 			array[9] = styleEntry;
-			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Majors, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			ref Spreadsheet.Drawing.ShapeProperties spPr5 = ref styleEntry._spPr;
 			SchemeThemeColors? schemeThemeColors5 = new SchemeThemeColors?(SchemeThemeColors.Text1);
 			double? num19 = new double?(0.15);
@@ -353,7 +353,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			dashStyle3 = default(DashStyle?);
 			ApplyLineProperties(ref spPr12, schemeThemeColors12, num47, num48, num49, num50, lineCap12, lineStyle12, penAlignment12, lineJoin3, dashStyle3, null, null, null, null);
 			array[18] = styleEntry;
-			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Majors, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
@@ -369,7 +369,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Slots 20 and 21 are the same object, so a change to either one reaches the other.
 			array[21] = (styleEntry3 = styleEntry);
 			array3[num51] = styleEntry3;
-			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Majors, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			ref Spreadsheet.Drawing.ShapeProperties spPr13 = ref styleEntry._spPr;
 			SchemeThemeColors? schemeThemeColors13 = new SchemeThemeColors?(SchemeThemeColors.Text1);
 			double? num52 = new double?(0.15);
@@ -443,7 +443,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			dashStyle3 = default(DashStyle?);
 			ApplyLineProperties(ref spPr15, schemeThemeColors15, num60, num61, num62, num63, lineCap15, lineStyle15, penAlignment15, lineJoin13, dashStyle3, null, null, null, null);
 			array[25] = styleEntry;
-			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Majors, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
@@ -471,7 +471,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The Light1 fill is set after the line, on the same ShapeProperties.
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			array[27] = styleEntry;
-			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Majors, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,

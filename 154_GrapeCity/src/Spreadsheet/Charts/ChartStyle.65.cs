@@ -211,7 +211,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[23] = styleEntry;
 			// This is the only entry that uses the LatinMajor font, and its size of 20 is the only
 			// one that is not 9.
-			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.LatinMajor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
+			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 20.0,

@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			a[3] = oEntry;
 			// This entry alone uses MinorIgnoreFontUsage, and its text colour is Dark2 with a
 			// transform rather than a plain theme colour.
-			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.MinorIgnoreFontUsage, CreateThemeColorWithTransforms ( SchemeThemeColors.Dark2, 0.75, null, null, null, null, null ), StyleEntryModifier.None );
+			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms ( SchemeThemeColors.Dark2, 0.75, null, null, null, null, null ), StyleEntryModifier.None );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null );
 			oEntry._spPr._fill = new SolidColorBrush ( SchemeColor.CreateThemeColor ( SchemeThemeColors.Light1 ) );
 			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200 };

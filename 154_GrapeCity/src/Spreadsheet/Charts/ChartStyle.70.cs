@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Each block has the same order. SetStyleEntry sets the base of entry, then line,
             // fill, text or body settings are applied to it, and only then is it stored in its
             // slot.
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Small, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
@@ -44,9 +44,9 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entries[0] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Small, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
             // Outline widths are in EMUs, where 12700 EMU is 1 pt, so 9525 gives a 0.75 pt line.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .15, .85, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Centered, LineJoin.Round);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .15, .85, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[1] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .15, .85, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Centered, LineJoin.Round);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .15, .85, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
             entry._defRPr = new TextFormat(true)
             {
@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entries[2] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Small, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .75, .25));
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .75, .25));
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entries[3] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Small, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .65, .35));
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .65, .35));
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, .25, .75);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._defRPr = new TextFormat(true)
@@ -105,7 +105,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._effectRef._color = SchemeColor.m_n(-1);
             entry._lnRef._color = SchemeColor.m_n(-1);
             ApplyLineProperties(ref entry._spPr,
-            SchemeThemeColors.PhColor, null, null, .75, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Centered, null);
+            SchemeThemeColors.PhColor, null, null, .75, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, null);
             // A LightUpwardDiagonal pattern with two colors taken from the same PhColor. The
             // foreground is the transformed one (.20, .80) and the background is the plain theme
             // color.
@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
             entry._fillRef._color = SchemeColor.m_n(-1);
             ApplyLineProperties(ref entry._spPr,
-            SchemeThemeColors.PhColor, null, null, .75, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Centered, null);
+            SchemeThemeColors.PhColor, null, null, .75, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, null);
             entry._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .20, .80), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // The list and shadow are built again instead of reusing the ones from slot 5, so
             // slots 5 and 6 never share one effect list or shadow object.
@@ -158,7 +158,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round);
             entries[9] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Small, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .15, .85, null, 9525);
             entry._defRPr = new TextFormat(true)
             {
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .35, .65, null, 9525);
             entries[18] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Small, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // both. Entry is reassigned on the next line before anything else is changed, so slot
             // 22 gets its own object.
             entries[20] = entries[21] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Small, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .35, .65, null, 9525, null, null, null, LineJoin.Round);
             entries[23] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Small, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .50, .50));
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .50, .50));
             // The largest text in the preset: 18 pt, bold, and set in all capitals. The other text
             // entries use 9 pt.
             entry._defRPr = new TextFormat(true)
@@ -244,7 +244,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.m_n(-1);
             entries[25] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Small, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
@@ -257,8 +257,8 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entries[27] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Small, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .25, .75, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Centered, LineJoin.Round);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .25, .75, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,

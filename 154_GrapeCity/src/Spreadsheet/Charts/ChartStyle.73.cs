@@ -28,14 +28,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // each slot is filled, so whether slots share state depends on what it assigns.
             StyleEntry entry = null;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorLatin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             // Bold 9 pt text; the heavier weight sets this slot apart from the plain 9 pt text
             // slots further down.
             entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, _r = 1200 };
 
             entires[0] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorLatin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             // The two fractions given with Dark1 here match the pair passed to
             // CreateThemeColorWithTransforms for the text colour, so line and text are derived
             // from the same Dark1 values.
@@ -58,12 +58,12 @@ namespace GrapeCity.Spreadsheet.Charts
 
             entires[2] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorLatin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
 
             entires[3] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorLatin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             entires[9] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorLatin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 
             // This is the only slot using 8 pt text; the others use 9 pt, except slot 24 at 16 pt.
@@ -200,7 +200,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             entires[18] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorLatin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
 
             entires[19] = entry;
@@ -218,7 +218,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             entires[21] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorLatin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
 
@@ -229,7 +229,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             entires[23] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorLatin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             // The largest text in the preset, bold 16 pt, and the only slot using
             // ThemeFont.MinorLatin.
             entry._defRPr = new TextFormat(true) { FontSize = 16.0, Bold = true, _r = 1200, _t = 0, _v = 0.0, Capitalization = TextCaps.None, p_a = false };
@@ -244,7 +244,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             entires[25] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorLatin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
 
             entires[26] = entry;
@@ -255,7 +255,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             entires[27] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorLatin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
 
             entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };

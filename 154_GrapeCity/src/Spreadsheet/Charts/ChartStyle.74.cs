@@ -29,12 +29,12 @@ namespace GrapeCity.Spreadsheet.Charts
                 // Every pair of transform values given to CreateThemeColorWithTransforms and
                 // ApplyLineProperties in this method adds up to 1, for example 0.5 and 0.5, 0.15
                 // and 0.85, or 0.35 and 0.65. Keep that relation when editing a pair.
-                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Text, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
                 e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
                 styles[0] = e;
             }
             {
-                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Text, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
                 ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, null, null, null, null, null, null, null, null, null, null);
                 e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
                 styles[1] = e;
@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 styles[2] = e;
             }
             {
-                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Text, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
                 e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
                 styles[3] = e;
             }
@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 styles[9] = e;
             }
             {
-                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Text, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
                 ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
                 e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
                 styles[10] = e;
@@ -158,7 +158,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 styles[18] = e;
             }
             {
-                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Text, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
                 e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
                 e._bodyPr = CreateTextBodyProperties();
                 styles[19] = e;
@@ -169,7 +169,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 styles[20] = styles[21] = e;
             }
             {
-                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Text, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
                 e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
                 styles[22] = e;
             }
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 styles[25] = e;
             }
             {
-                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Text, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
                 e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
                 styles[26] = e;
             }
@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 styles[27] = e;
             }
             {
-                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Text, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+                SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
                 ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
                 e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
                 styles[28] = e;

@@ -21,13 +21,13 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // The two transform values after the colour always sum to 1 in this method: 0.65 +
             // 0.35, 0.75 + 0.25. Changing one without the other breaks that pattern.
-            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Latin, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Entry 0 is the only text entry at 10 pt; the other text entries use 9 pt, and entry
             // 24 uses 14 pt.
             obj._defRPr = new TextFormat(true) { FontSize = 10.000, _r = 1200 };
             entries[0] = obj;
 
-            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Latin, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Line widths are in EMU, at 12700 per point, so 9525 gives a 0.75 pt hairline. The
             // two values after the colour sum to 1 here, 0.15 + 0.85, and they do so in every call
             // that passes both.
@@ -47,11 +47,11 @@ namespace GrapeCity.Spreadsheet.Charts
             obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
             entries[2] = obj;
 
-            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Latin, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
             entries[3] = obj;
 
-            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Latin, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Only the colour and its two transforms are passed here, so cap, dash, alignment,
             // join and width stay at whatever ApplyLineProperties leaves for null.
             ApplyLineProperties(ref obj._spPr,
@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 );
             entries[9] = obj;
 
-            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Latin, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref obj._spPr,
                 SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Inset, LineJoin.Round, null, null, null, null, null
                 );
@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 );
             entries[18] = obj;
 
-            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Latin, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
             entries[19] = obj;
 
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // need different settings.
             entries[21] = entries[20] = obj;
 
-            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Latin, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
             entries[22] = obj;
 
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 );
             entries[23] = obj;
 
-            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Latin, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // This is the largest text in the preset, at 14 pt. Bold is set to false explicitly
             // instead of being left unset.
             obj._defRPr = new TextFormat(true) { FontSize = 14.000, Bold = false, _r = 1200, _t = 0, _v = 0.0 };
@@ -218,7 +218,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 );
             entries[25] = obj;
 
-            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Latin, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
             entries[26] = obj;
 
@@ -229,7 +229,7 @@ namespace GrapeCity.Spreadsheet.Charts
             obj._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entries[27] = obj;
 
-            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Latin, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
             entries[28] = obj;
 

@@ -30,11 +30,11 @@ namespace GrapeCity.Spreadsheet.Charts
             // In every CreateThemeColorWithTransforms call in this method, the two numeric
             // arguments add up to 1. Examples are 0.65 with 0.35, 0.15 with 0.85 and 0.05 with
             // 0.95. New shades should keep that pairing.
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorHighlighted, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200 };
             entries[0] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorHighlighted, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // A width of 9525 EMU is 0.75 pt, because OpenXML counts 12700 EMU per point. This
             // width is shared by most outlines in this preset.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -49,11 +49,11 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[2] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorHighlighted, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[3] = entry;
 
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorHighlighted, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // The width, cap, dash, alignment and join are all null here, so only the colour
             // shades are given. Whatever the unset parts fall back to is decided outside this
             // method.
@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // A thinner round-capped line, 9525 EMU or 0.75 pt, in the placeholder colour.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorHighlighted, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // The only 8 pt text in this preset. The other text entries use 9 pt, except slot 24,
             // which uses 16 pt.
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entries[18] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorHighlighted, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // Slots 19 and 24 get their body properties from CreateTextBodyProperties. Slot 4
             // builds its own body properties field by field above.
@@ -156,14 +156,14 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr = CreateSpPr();
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entries[21] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorHighlighted, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entries[23] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.PowerpointText, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             // The largest and boldest text in the preset, 16 pt, uses the PowerpointText theme
             // font and a 0.5/0.5 Dark1 shade.
             entry._defRPr = new TextFormat(true) { FontSize = 16, Bold = true, Kerning = 1200, Capitalization = TextCaps.None, CharacterSpacing = 0, IsSpacingUnset = false, Baseline = 0.0 };
@@ -175,14 +175,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // slots 7 to 9.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, null, null, null, null, null);
             entries[25] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorHighlighted, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entries[27] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorHighlighted, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[28] = entry;

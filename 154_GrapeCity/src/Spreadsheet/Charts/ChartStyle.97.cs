@@ -75,11 +75,11 @@ namespace GrapeCity.Spreadsheet.Charts
       styleEntryArray[2] = styleEntry;
       // The style colour is lightened to half luminance before it is handed to SetStyleEntry.
       SchemeColor styleColor = SchemeColor.CreateStyleColor(-1);
-      styleColor.Apply(new ColorTransform(ColorTransformType.Lum, 0.5));
+      styleColor.Apply(new ColorTransform(ColorTransformType.Luminance, 0.5));
       ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(styleColor), StyleEntryModifier.None);
       // The fill reference colour gets the same Lum 0.5 transform on its own. It does not pick the
       // transform up from the font colour.
-      styleEntry._fillRef._color.Apply(new ColorTransform(ColorTransformType.Lum, 0.5));
+      styleEntry._fillRef._color.Apply(new ColorTransform(ColorTransformType.Luminance, 0.5));
       // Bold 10 pt text for this entry.
       styleEntry._defRPr = new TextFormat(true)
       {

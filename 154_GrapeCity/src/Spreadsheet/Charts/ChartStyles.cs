@@ -198,7 +198,7 @@ public partial class ChartStyle
                 null, null, null);
             // This runs after ApplyLineProperties because it adjusts the line brush that call set
             // up. It applies a Lum transform of 0.25 and an Alpha transform of 0.1 to that brush.
-            styleEntry._spPr._lineProperties.Brush.ApplyColorTransform(new ColorTransform[] { new ColorTransform(ColorTransformType.Lum, 0.25), new ColorTransform(ColorTransformType.Alpha, 0.1) });
+            styleEntry._spPr._lineProperties.Brush.ApplyColorTransform(new ColorTransform[] { new ColorTransform(ColorTransformType.Luminance, 0.25), new ColorTransform(ColorTransformType.Alpha, 0.1) });
             array[16] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

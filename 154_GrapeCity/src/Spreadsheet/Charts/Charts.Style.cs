@@ -35,13 +35,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The same variable is passed by ref to every SetStyleEntry call. Each slot keeps
 			// whatever object entry refers to at the moment it is stored.
 			StyleEntry entry = null;
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorText, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			// 900 / 100.0 gives a font size of 9. It is written this way as hundredths so it
 			// matches the 800 / 100.0 (size 8) entries.
 			entry._defRPr = new TextFormat(true) { FontSize = 900 / 100.0, _r = 1200, Capitalization = TextCaps.All };
 			cats[0] = entry;
 
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorText, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null,
 				9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
 			entry._defRPr = new TextFormat(true) { FontSize = 800 / 100.0, _r = 1200, Capitalization = TextCaps.All, _t = 120, p_a = false, _v = 0 };
@@ -56,7 +56,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
 			cats[2] = entry;
 
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorText, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5));
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5));
 			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
 			// Slot 3 sets only the vertical anchor. The other text box properties keep the
 			// defaults of a new TextBodyProperties.
@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			cats[3] = entry;
 
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorText, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75);
 			entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
@@ -113,7 +113,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Square, null, null, LineJoin.Round);
 			cats[9] = entry;
 
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorText, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525);
 			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
 			cats[10] = entry;
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525);
 			cats[18] = entry;
 
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorText, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
 			// The text box layout of slot 19 comes from CreateTextBodyProperties, as slot 24 does,
 			// not from the inline settings used for slot 4.
@@ -164,7 +164,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// besides slot 2 that allows both no-fill and no-line overrides.
 			cats[20] = cats[21] = entry;
 
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorText, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
 			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
 			cats[22] = entry;
@@ -173,7 +173,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, LineJoin.Round);
 			cats[23] = entry;
 
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorText, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			// The 16, bold, all-caps format is the largest text in this set. The other entries use
 			// 8 or 9.
 			entry._defRPr = new TextFormat(true) { FontSize = 16, _r = 1200, Bold = true, _t = 120, p_a = false, _v = 0, Capitalization = TextCaps.All };
@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Square, null, null, null, DashStyle.SystemDot);
 			cats[25] = entry;
 
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorText, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			entry._defRPr = new TextFormat(true) { FontSize = 800 / 100.0, _r = 1200 };
 			cats[26] = entry;
 
@@ -196,7 +196,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			cats[27] = entry;
 
-			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MinorText, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
+			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
 			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
 			cats[28] = entry;

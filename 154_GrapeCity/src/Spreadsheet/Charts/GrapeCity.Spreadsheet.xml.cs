@@ -125,7 +125,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entity._lnRef._color = SchemeColor.m_n(-1);
 			// 28575 EMU is a 2.25 pt line. Rounded caps and joins soften the ends and corners of
 			// this thicker stroke.
-			ApplyLineProperties(ref entity._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, GrapeCity.Drawing.LineCap.Rounded, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
+			ApplyLineProperties(ref entity._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
 			entities[7] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			entity._lnRef._color = SchemeColor.m_n(-1);
-			ApplyLineProperties(ref entity._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, GrapeCity.Drawing.LineCap.Rounded, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
+			ApplyLineProperties(ref entity._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
 			entities[9] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			entity._lnRef._color = SchemeColor.m_n(-1);
 			// 19050 EMU is a 1.5 pt line, drawn as dots with round caps.
-			ApplyLineProperties(ref entity._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, GrapeCity.Drawing.LineCap.Rounded, null, null, null, GrapeCity.Drawing.DashStyle.Dot, null, null, null, null);
+			ApplyLineProperties(ref entity._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, GrapeCity.Drawing.LineCap.Round, null, null, null, GrapeCity.Drawing.DashStyle.Dot, null, null, null, null);
 			entities[25] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);

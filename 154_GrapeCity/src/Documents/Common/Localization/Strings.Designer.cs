@@ -657,6 +657,10 @@ namespace GrapeCity.Core
     public enum ColorTransformType : byte
     {
         /// <summary>
+        /// No transform (the default value; ColorTransform.IsEmpty reports it).
+        /// </summary>
+        Undefined = 0,
+        /// <summary>
         /// Alpha.
         /// </summary>
         Alpha = 1,
