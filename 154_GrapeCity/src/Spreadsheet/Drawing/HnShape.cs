@@ -37,11 +37,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// The handle drives the raw adj, not the clamped a, and sits on the apex at (x2, top).
 			adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj, 0.0, SHAPE_GUIDE_ADJUSTMENT, x2, BuiltInGuide.Top, true));
 			ref DynamicArray<ConnectionSite> connectionSites = ref properties._connectionSites;
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.ThreeQuarterCircle, x2, BuiltInGuide.Top));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfCircle, x1, BuiltInGuide.VerticalCenter));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterCircle, BuiltInGuide.Left, BuiltInGuide.Bottom));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterCircle, x2, BuiltInGuide.Bottom));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterCircle, BuiltInGuide.Right, BuiltInGuide.Bottom));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.ThreeQuarterTurn, x2, BuiltInGuide.Top));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfTurn, x1, BuiltInGuide.VerticalCenter));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterTurn, BuiltInGuide.Left, BuiltInGuide.Bottom));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterTurn, x2, BuiltInGuide.Bottom));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterTurn, BuiltInGuide.Right, BuiltInGuide.Bottom));
 			// The connection sites are listed in path order. The angle guides give the outward
 			// direction at each site.
 			connectionSites.Add(new ConnectionSite(0.0, x3, BuiltInGuide.VerticalCenter));
@@ -76,7 +76,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			ref DynamicArray<ushort> guides = ref properties._shapeGuides;
 			// maxAdj2 scales the limit by w/ss, so a wide shape allows a wider head than a square
 			// one. The head width is measured against the short side.
-			ushort maxAdj2 = guideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Width, BuiltInGuide.ShortSide));
+			ushort maxAdj2 = guideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Width, AdjCoord.SHORT_SIDE));
 			guides.Add(maxAdj2);
 			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0.0, adj2, maxAdj2));
 			guides.Add(a2);
@@ -87,13 +87,13 @@ namespace GrapeCity.Spreadsheet.Drawing
 			guides.Add(maxAdj1);
 			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, maxAdj1));
 			guides.Add(a1);
-			ushort maxAdj3 = guideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, BuiltInGuide.Height, BuiltInGuide.ShortSide));
+			ushort maxAdj3 = guideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, SHAPE_GUIDE_ADJUSTMENT, BuiltInGuide.Height, AdjCoord.SHORT_SIDE));
 			guides.Add(maxAdj3);
 			ushort a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0.0, adj3, maxAdj3));
 			guides.Add(a3);
 			// q2 converts the head length from short-side units into height units, so that maxAdj4
 			// can leave room for it.
-			ushort q2 = guideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, a3, BuiltInGuide.ShortSide, BuiltInGuide.Height));
+			ushort q2 = guideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, a3, AdjCoord.SHORT_SIDE, BuiltInGuide.Height));
 			guides.Add(q2);
 			// maxAdj4 = SHAPE_GUIDE_ADJUSTMENT - q2. The box height (a4) plus the arrow head can
 			// never exceed the full height.
@@ -101,11 +101,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 			guides.Add(maxAdj4);
 			ushort a4 = guideStorage.Add(new ShapeGuide("a4", ShapeGuide.Formula.pin, 0.0, adj4, maxAdj4));
 			guides.Add(a4);
-			ushort dx1 = guideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a2, SHAPE_GUIDE_ADJUSTMENT));
+			ushort dx1 = guideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a2, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(dx1);
 			// The divisor 200000 halves the shaft width, so x2 and x3 sit dx2 on each side of the
 			// centre.
-			ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a1, 200000.0));
+			ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a1, 200000.0));
 			guides.Add(dx2);
 			ushort x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, BuiltInGuide.HorizontalCenter, 0.0, dx1));
 			guides.Add(x1);
@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			guides.Add(x3);
 			ushort x4 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, BuiltInGuide.HorizontalCenter, dx1, 0.0));
 			guides.Add(x4);
-			ushort y1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a3, SHAPE_GUIDE_ADJUSTMENT));
+			ushort y1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a3, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(y1);
 			ushort dy2 = guideStorage.Add(new ShapeGuide("dy2", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.Height, a4, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(dy2);
@@ -133,9 +133,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 			adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj3, 0.0, maxAdj3, BuiltInGuide.Right, y1, false));
 			adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj4, 0.0, maxAdj4, BuiltInGuide.Left, y2, false));
 			ref DynamicArray<ConnectionSite> connectionSites = ref properties._connectionSites;
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.ThreeQuarterCircle, BuiltInGuide.HorizontalCenter, BuiltInGuide.Top));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfCircle, BuiltInGuide.Left, y2));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterCircle, BuiltInGuide.HorizontalCenter, BuiltInGuide.Bottom));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.ThreeQuarterTurn, BuiltInGuide.HorizontalCenter, BuiltInGuide.Top));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfTurn, BuiltInGuide.Left, y2));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterTurn, BuiltInGuide.HorizontalCenter, BuiltInGuide.Bottom));
 			connectionSites.Add(new ConnectionSite(0.0, BuiltInGuide.Right, y2));
 			// Text is confined to the box below the arrow.
 			properties._textRect = new AdjRect(BuiltInGuide.Left, y2, BuiltInGuide.Right, BuiltInGuide.Bottom);
@@ -171,14 +171,14 @@ namespace GrapeCity.Spreadsheet.Drawing
 			adjustValues.Add(adj2);
 			ref DynamicArray<ushort> guides = ref properties._shapeGuides;
 			// The head length (adj2) is limited by h/ss, because the two heads share the height.
-			ushort maxAdj2 = guideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Height, BuiltInGuide.ShortSide));
+			ushort maxAdj2 = guideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Height, AdjCoord.SHORT_SIDE));
 			guides.Add(maxAdj2);
 			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(a1);
 			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0.0, adj2, maxAdj2));
 			guides.Add(a2);
 			// y2 is the length of each head from its end, measured in short-side units.
-			ushort y2 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a2, SHAPE_GUIDE_ADJUSTMENT));
+			ushort y2 = guideStorage.Add(new ShapeGuide("y2", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a2, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(y2);
 			// y3 mirrors y2 from the bottom, so both heads have the same length.
 			ushort y3 = guideStorage.Add(new ShapeGuide("y3", ShapeGuide.Formula.AddSubtract, BuiltInGuide.Bottom, 0.0, y2));
@@ -202,11 +202,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 			adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0.0, SHAPE_GUIDE_ADJUSTMENT, x1, y3, true));
 			adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj2, 0.0, maxAdj2, BuiltInGuide.Left, y2, false));
 			ref DynamicArray<ConnectionSite> connectionSites = ref properties._connectionSites;
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.ThreeQuarterCircle, BuiltInGuide.HorizontalCenter, BuiltInGuide.Top));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfCircle, BuiltInGuide.Left, y2));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfCircle, x1, BuiltInGuide.VerticalCenter));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfCircle, BuiltInGuide.Left, y3));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterCircle, BuiltInGuide.HorizontalCenter, BuiltInGuide.Bottom));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.ThreeQuarterTurn, BuiltInGuide.HorizontalCenter, BuiltInGuide.Top));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfTurn, BuiltInGuide.Left, y2));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfTurn, x1, BuiltInGuide.VerticalCenter));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfTurn, BuiltInGuide.Left, y3));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterTurn, BuiltInGuide.HorizontalCenter, BuiltInGuide.Bottom));
 			connectionSites.Add(new ConnectionSite(0.0, BuiltInGuide.Right, y3));
 			connectionSites.Add(new ConnectionSite(0.0, x2, BuiltInGuide.VerticalCenter));
 			connectionSites.Add(new ConnectionSite(0.0, BuiltInGuide.Right, y2));
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			ushort adj4 = guideStorage.Add(new ShapeGuide("adj4", ShapeGuide.Formula.val, 48123.0));
 			adjustValues.Add(adj4);
 			ref DynamicArray<ushort> guides = ref properties._shapeGuides;
-			ushort maxAdj2 = guideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Width, BuiltInGuide.ShortSide));
+			ushort maxAdj2 = guideStorage.Add(new ShapeGuide("maxAdj2", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Width, AdjCoord.SHORT_SIDE));
 			guides.Add(maxAdj2);
 			ushort a2 = guideStorage.Add(new ShapeGuide("a2", ShapeGuide.Formula.pin, 0.0, adj2, maxAdj2));
 			guides.Add(a2);
@@ -258,22 +258,22 @@ namespace GrapeCity.Spreadsheet.Drawing
 			guides.Add(maxAdj1);
 			ushort a1 = guideStorage.Add(new ShapeGuide("a1", ShapeGuide.Formula.pin, 0.0, adj1, maxAdj1));
 			guides.Add(a1);
-			ushort maxAdj3 = guideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Height, BuiltInGuide.ShortSide));
+			ushort maxAdj3 = guideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, BLOCK_ARC_SIZE_ADJUSTMENT, BuiltInGuide.Height, AdjCoord.SHORT_SIDE));
 			guides.Add(maxAdj3);
 			ushort a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0.0, adj3, maxAdj3));
 			guides.Add(a3);
 			// q2 divides by h/2 rather than h, because two heads share the height. With a4 limited
 			// to SHAPE_GUIDE_ADJUSTMENT - q2, the box plus both heads fit.
-			ushort q2 = guideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, a3, BuiltInGuide.ShortSide, BuiltInGuide.HalfHeight));
+			ushort q2 = guideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, a3, AdjCoord.SHORT_SIDE, BuiltInGuide.HalfHeight));
 			guides.Add(q2);
 			ushort maxAdj4 = guideStorage.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0.0, q2));
 			guides.Add(maxAdj4);
 			ushort a4 = guideStorage.Add(new ShapeGuide("a4", ShapeGuide.Formula.pin, 0.0, adj4, maxAdj4));
 			guides.Add(a4);
-			ushort dx1 = guideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a2, SHAPE_GUIDE_ADJUSTMENT));
+			ushort dx1 = guideStorage.Add(new ShapeGuide("dx1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a2, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(dx1);
 			// The divisor 200000 halves the shaft width on each side of the centre.
-			ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a1, 200000.0));
+			ushort dx2 = guideStorage.Add(new ShapeGuide("dx2", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a1, 200000.0));
 			guides.Add(dx2);
 			ushort x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.AddSubtract, BuiltInGuide.HorizontalCenter, 0.0, dx1));
 			guides.Add(x1);
@@ -283,7 +283,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			guides.Add(x3);
 			ushort x4 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.AddSubtract, BuiltInGuide.HorizontalCenter, dx1, 0.0));
 			guides.Add(x4);
-			ushort y1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a3, SHAPE_GUIDE_ADJUSTMENT));
+			ushort y1 = guideStorage.Add(new ShapeGuide("y1", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a3, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(y1);
 			// y4 mirrors the upper head length y1 from the bottom edge.
 			ushort y4 = guideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, BuiltInGuide.Bottom, 0.0, y1));
@@ -301,9 +301,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 			adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj3, 0.0, maxAdj3, BuiltInGuide.Right, y1, false));
 			adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj4, 0.0, maxAdj4, BuiltInGuide.Left, y2, false));
 			ref DynamicArray<ConnectionSite> connectionSites = ref properties._connectionSites;
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.ThreeQuarterCircle, BuiltInGuide.HorizontalCenter, BuiltInGuide.Top));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfCircle, BuiltInGuide.Left, BuiltInGuide.VerticalCenter));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterCircle, BuiltInGuide.HorizontalCenter, BuiltInGuide.Bottom));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.ThreeQuarterTurn, BuiltInGuide.HorizontalCenter, BuiltInGuide.Top));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.HalfTurn, BuiltInGuide.Left, BuiltInGuide.VerticalCenter));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterTurn, BuiltInGuide.HorizontalCenter, BuiltInGuide.Bottom));
 			connectionSites.Add(new ConnectionSite(0.0, BuiltInGuide.Right, BuiltInGuide.VerticalCenter));
 			// Text is confined to the central box between y2 and y3.
 			properties._textRect = new AdjRect(BuiltInGuide.Left, y2, BuiltInGuide.Right, y3);
@@ -364,11 +364,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// q2 and q3 turn the shaft thickness into height units. maxAdj3 then turns the
 			// remainder back into short-side units, so the head length plus the thickness fit in
 			// the height.
-			ushort q2 = guideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, a1, BuiltInGuide.ShortSide, BuiltInGuide.Height));
+			ushort q2 = guideStorage.Add(new ShapeGuide("q2", ShapeGuide.Formula.MultiplyDivide, a1, AdjCoord.SHORT_SIDE, BuiltInGuide.Height));
 			guides.Add(q2);
 			ushort q3 = guideStorage.Add(new ShapeGuide("q3", ShapeGuide.Formula.AddSubtract, SHAPE_GUIDE_ADJUSTMENT, 0.0, q2));
 			guides.Add(q3);
-			ushort maxAdj3 = guideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, q3, BuiltInGuide.Height, BuiltInGuide.ShortSide));
+			ushort maxAdj3 = guideStorage.Add(new ShapeGuide("maxAdj3", ShapeGuide.Formula.MultiplyDivide, q3, BuiltInGuide.Height, AdjCoord.SHORT_SIDE));
 			guides.Add(maxAdj3);
 			ushort a3 = guideStorage.Add(new ShapeGuide("a3", ShapeGuide.Formula.pin, 0.0, adj3, maxAdj3));
 			guides.Add(a3);
@@ -376,15 +376,15 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// units, so the head tip (a5) can never rise above the bend.
 			ushort q1 = guideStorage.Add(new ShapeGuide("q1", ShapeGuide.Formula.AddSubtract, a3, a1, 0.0));
 			guides.Add(q1);
-			ushort minAdj5 = guideStorage.Add(new ShapeGuide("minAdj5", ShapeGuide.Formula.MultiplyDivide, q1, BuiltInGuide.ShortSide, BuiltInGuide.Height));
+			ushort minAdj5 = guideStorage.Add(new ShapeGuide("minAdj5", ShapeGuide.Formula.MultiplyDivide, q1, AdjCoord.SHORT_SIDE, BuiltInGuide.Height));
 			guides.Add(minAdj5);
 			// a5 is the only guide here with a non-zero lower limit. Its handle at line 373 takes
 			// minAdj5 as its minimum.
 			ushort a5 = guideStorage.Add(new ShapeGuide("a5", ShapeGuide.Formula.pin, minAdj5, adj5, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(a5);
-			ushort th = guideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a1, SHAPE_GUIDE_ADJUSTMENT));
+			ushort th = guideStorage.Add(new ShapeGuide("th", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a1, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(th);
-			ushort aw2 = guideStorage.Add(new ShapeGuide("aw2", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a2, SHAPE_GUIDE_ADJUSTMENT));
+			ushort aw2 = guideStorage.Add(new ShapeGuide("aw2", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a2, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(aw2);
 			// th2 = th * 1 / 2. For example, th = 40 gives 20. dh2 is the part of the head that
 			// lies on each side of the shaft.
@@ -394,7 +394,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			guides.Add(dh2);
 			ushort y5 = guideStorage.Add(new ShapeGuide("y5", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.Height, a5, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(y5);
-			ushort ah = guideStorage.Add(new ShapeGuide("ah", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a3, SHAPE_GUIDE_ADJUSTMENT));
+			ushort ah = guideStorage.Add(new ShapeGuide("ah", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a3, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(ah);
 			ushort y4 = guideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, y5, 0.0, ah));
 			guides.Add(y4);
@@ -408,11 +408,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// maxAdj4 then scales this into short-side units.
 			ushort bs = guideStorage.Add(new ShapeGuide("bs", ShapeGuide.Formula.max, bw, y4));
 			guides.Add(bs);
-			ushort maxAdj4 = guideStorage.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.MultiplyDivide, bs, SHAPE_GUIDE_ADJUSTMENT, BuiltInGuide.ShortSide));
+			ushort maxAdj4 = guideStorage.Add(new ShapeGuide("maxAdj4", ShapeGuide.Formula.MultiplyDivide, bs, SHAPE_GUIDE_ADJUSTMENT, AdjCoord.SHORT_SIDE));
 			guides.Add(maxAdj4);
 			ushort a4 = guideStorage.Add(new ShapeGuide("a4", ShapeGuide.Formula.pin, 0.0, adj4, maxAdj4));
 			guides.Add(a4);
-			ushort bd = guideStorage.Add(new ShapeGuide("bd", ShapeGuide.Formula.MultiplyDivide, BuiltInGuide.ShortSide, a4, SHAPE_GUIDE_ADJUSTMENT));
+			ushort bd = guideStorage.Add(new ShapeGuide("bd", ShapeGuide.Formula.MultiplyDivide, AdjCoord.SHORT_SIDE, a4, SHAPE_GUIDE_ADJUSTMENT));
 			guides.Add(bd);
 			// bd2 = |bd - th|. For example, bd = 30 and th = 40 give 10. The inner radius cannot
 			// go negative when the outer bend is tighter than the shaft is thick.
@@ -446,11 +446,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 			adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj4, 0.0, maxAdj4, bd, BuiltInGuide.Top, true));
 			adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj5, minAdj5, SHAPE_GUIDE_ADJUSTMENT, BuiltInGuide.Right, y5, false));
 			ref DynamicArray<ConnectionSite> connectionSites = ref properties._connectionSites;
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterCircle, x6, y4));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterCircle, x8, y5));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterTurn, x6, y4));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterTurn, x8, y5));
 			connectionSites.Add(new ConnectionSite(0.0, BuiltInGuide.Right, y4));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.ThreeQuarterCircle, cx, BuiltInGuide.Top));
-			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterCircle, th2, BuiltInGuide.Bottom));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.ThreeQuarterTurn, cx, BuiltInGuide.Top));
+			connectionSites.Add(new ConnectionSite(BuiltInGuide.QuarterTurn, th2, BuiltInGuide.Bottom));
 			// The text area covers the whole bounding box rather than the shaft.
 			properties._textRect = new AdjRect(BuiltInGuide.Left, BuiltInGuide.Top, BuiltInGuide.Right, BuiltInGuide.Bottom);
 
@@ -459,9 +459,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 			pathList.LineTo(BuiltInGuide.Left, bd);
 			// The outer bend arcs start at 180 degrees and sweep a quarter turn. Each starts where
 			// the preceding LineTo ended, so the order of LineTo and ArcTo calls fixes the shape.
-			pathList.ArcTo(bd, bd, BuiltInGuide.HalfCircle, BuiltInGuide.QuarterCircle);
+			pathList.ArcTo(bd, bd, BuiltInGuide.HalfTurn, BuiltInGuide.QuarterTurn);
 			pathList.LineTo(x4, BuiltInGuide.Top);
-			pathList.ArcTo(bd, bd, BuiltInGuide.ThreeQuarterCircle, BuiltInGuide.QuarterCircle);
+			pathList.ArcTo(bd, bd, BuiltInGuide.ThreeQuarterTurn, BuiltInGuide.QuarterTurn);
 			// The path goes down the right shaft to the head base, then traces the head as right
 			// outer, tip, left outer, and inner edge.
 			pathList.LineTo(x9, y4);
@@ -474,7 +474,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			// inner arcs counterclockwise. This lets the path return along the inside of the U.
 			pathList.ArcTo(bd2, bd2, 0.0, -5400000.0);
 			pathList.LineTo(x3, th);
-			pathList.ArcTo(bd2, bd2, BuiltInGuide.ThreeQuarterCircle, -5400000.0);
+			pathList.ArcTo(bd2, bd2, BuiltInGuide.ThreeQuarterTurn, -5400000.0);
 			// The path ends at the inner edge of the left shaft's foot. Close draws the bottom
 			// edge back to the start.
 			pathList.LineTo(th, BuiltInGuide.Bottom);
