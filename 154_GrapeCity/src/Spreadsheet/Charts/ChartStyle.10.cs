@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.Charts
             s._fillRef._color = SchemeColor.CreateStyleColor(-1);
             s._effectRef._color = SchemeColor.CreateStyleColor(-1);
             s._spPr = new ShapeProperties(false);
-            s._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+            s._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             DynamicArray<Effect> e = new DynamicArray<Effect>(0);
             e.Add(new InnerShadowEffect() { Radius = cpu.EmusToPixelsFP(114300L), Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor) });
             s._spPr._effects = e;

@@ -60,13 +60,13 @@ namespace GrapeCity.Spreadsheet.Charts
 					// The pattern brush takes two colours from the same theme slot. Only the first
 					// one is transformed, with .2 and .8, so the diagonal hatch stands out against
 					// its background.
-					entry._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .2, .8), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+					entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .2, .8), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 					entry._spPr._effects = new DynamicArray<Effect> ( new Effect[] { new InnerShadowEffect() { Radius = 12, _e = SchemeColor.CreateThemeColor ( SchemeThemeColors.PhColor ) } } );
 					entries[5] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 					entry._fillRef._color = SchemeColor.m_n(-1);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 19050, null, null, null, null, null, null, null, null, null);
-					entry._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .2, .8), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+					entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .2, .8), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 					entry._spPr._effects = new DynamicArray<Effect> ( new Effect[] { new InnerShadowEffect() { Radius = 12, _e = SchemeColor.CreateThemeColor ( SchemeThemeColors.PhColor ) } } );
 					entries[6] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // entry has a pattern fill and a shadow but sets no line of its own.
             styleEntry._spPr = new ShapeProperties(false)
             {
-                _fill = new PatternBrush(PatternType.Percent75,
+                _fill = new PatternBrush(GrapeCity.Drawing.PatternType.Percent75,
                     CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null),
                     CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null)),
                 _effects = new DynamicArray<Effect>(new Effect[1]
@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // set below.
             styleEntry._spPr = new ShapeProperties(false)
             {
-                _fill = new PatternBrush(PatternType.Percent75,
+                _fill = new PatternBrush(GrapeCity.Drawing.PatternType.Percent75,
                     CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null),
                     CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null)),
                 _effects = new DynamicArray<Effect>(new Effect[1]

@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
 			// The pattern fill is applied after the line properties, so it sets _spPr._fill on the
 			// shape properties those calls left behind.
-			s._spPr._fill = new PatternBrush (PatternType.DarkDownwardDiagonal,
+			s._spPr._fill = new PatternBrush (GrapeCity.Drawing.PatternType.DarkDownwardDiagonal,
 				CreateThemeColorWithTransforms (SchemeThemeColors.Dark1, 0.1, 0.9),
 				SchemeColor.CreateThemeColor (SchemeThemeColors.Light1));
 			s._defRPr = new TextFormat (true)

@@ -65,7 +65,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
             // The pattern uses two shades of Dark1 from the same transform helper, so the fill
             // follows the theme.
-            entry._spPr._fill = new PatternBrush(PatternType.Percent75, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .65, 0.35), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .75, 0.25));
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.Percent75, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .65, 0.35), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .75, 0.25));
             var effects = new DynamicArray<Effect>(0);
 
             var shadow = new OuterShadowEffect
@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
-            entry._spPr._fill = new PatternBrush(PatternType.Percent75, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .65, 0.35), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .75, 0.25));
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.Percent75, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .65, 0.35), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .75, 0.25));
             // A fresh effects list is made so that slots 3 and 4 do not share one list. Adding to
             // one list would otherwise show up in both slots.
             effects = new DynamicArray<Effect>(0);

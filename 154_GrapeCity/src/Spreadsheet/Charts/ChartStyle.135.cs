@@ -62,7 +62,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // background.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525.0,
                 LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._spPr._fill = new PatternBrush(PatternType.DarkDownwardDiagonal,
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.DarkDownwardDiagonal,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.1, 0.9, null, null, null, null),
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._defRPr = new TextFormat(true)

@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.Charts
       chartContainer._spPr = ChartStyle.CreateSpPr();
       // The pattern uses PhColor in both its colours, with the foreground shaded by the 0.2 and
       // 0.8 transform pair. The pattern stays visible for whatever colour fills the PhColor slot.
-      chartContainer._spPr._fill = new PatternBrush(PatternType.NarrowHorizontal, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, new double?(0.2), new double?(0.8), new double?(), new double?(), new double?(), new double?()), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+      chartContainer._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowHorizontal, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, new double?(0.2), new double?(0.8), new double?(), new double?(), new double?(), new double?()), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
       // The list starts empty and holds exactly one inner shadow. Its radius is 114300 EMU, which
       // is 0.125 in at 914400 EMU per inch.
       DynamicArray<ModelEffect> drawingEffectList = new DynamicArray<ModelEffect>(0);
@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Charts
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
       chartContainer._fillRef._color = SchemeColor.m_n(-1);
       chartContainer._spPr = ChartStyle.CreateSpPr();
-      chartContainer._spPr._fill = new PatternBrush(PatternType.NarrowHorizontal, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, new double?(0.2), new double?(0.8), new double?(), new double?(), new double?(), new double?()), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+      chartContainer._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowHorizontal, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, new double?(0.2), new double?(0.8), new double?(), new double?(), new double?(), new double?()), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
       // This builds a fresh effect list and shadow instead of reusing the ones stored in entry 5.
       // Sharing one list would tie both entries' effects together, so a later change to one would
       // show up in the other.

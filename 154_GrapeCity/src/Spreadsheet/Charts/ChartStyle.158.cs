@@ -197,7 +197,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // Slots 11 and 27 use the same light downward diagonal pattern with foreground and
             // background swapped, which makes the two hatches mirror each other.
-            entry._spPr._fill = new PatternBrush(PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor), SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor), SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             styleEntries[11] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
@@ -284,7 +284,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             entry._fillRef._color = SchemeColor.SchemeColorFromPlot(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.85, null, 0.5, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._spPr._fill = new PatternBrush(PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styleEntries[27] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)

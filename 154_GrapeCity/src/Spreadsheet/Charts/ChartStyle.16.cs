@@ -65,7 +65,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			entry._spPr = CreateSpPr();
 				// The pattern's two colours are both derived from PhColor, the first with a
 				// transform, so the pattern follows the series colour.
-				entry._spPr._fill = new PatternBrush(PatternType.NarrowVertical, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+				entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowVertical, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 				entry._spPr._effects = new DynamicArray<Effect>(0) {
 					new InnerShadowEffect(){Radius = 12, Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)}
 				};
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 				entry._fillRef._color = SchemeColor.FromIndex(-1);
 			entry._spPr = CreateSpPr();
-				entry._spPr._fill = new PatternBrush(PatternType.NarrowVertical, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+				entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowVertical, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 				entry._spPr._effects = new DynamicArray<Effect>(0) {
 					new InnerShadowEffect(){Radius = 12, Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)}
 				};

@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // foreground and the plain placeholder colour as background, so the pattern follows
             // whichever series colour fills PhColor.
             styleEntry._spPr._fill = new PatternBrush(
-                PatternType.LightUpwardDiagonal,
+                GrapeCity.Drawing.PatternType.LightUpwardDiagonal,
                 CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8),
                 CreateThemeColorWithTransforms(SchemeThemeColors.PhColor));
 

@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SchemeColor schemeColor1 = ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.1, 0.9, null, null, null, null);
             // The pattern brush takes the foreground colour first and then the background. The
             // darker colour draws the diagonal stripes over a Light1 ground.
-            styleEntry1._spPr._fill = new PatternBrush(PatternType.DarkDownwardDiagonal, schemeColor1, schemeColor);
+            styleEntry1._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.DarkDownwardDiagonal, schemeColor1, schemeColor);
             styleEntry1._defRPr = new TextFormat(true)
             {
                 FontSize = 9

@@ -53,7 +53,7 @@ namespace GrapeCity.Spreadsheet.Charts
             var darkShade = CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null);
             // PatternBrush takes the foreground first, then the background. Here that is the
             // untransformed Light1 first and the Light1 with 0.95 second.
-            s._spPr._fill = new PatternBrush(PatternType.DarkDownwardDiagonal, darkShade, lightShade);
+            s._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.DarkDownwardDiagonal, darkShade, lightShade);
             s._defRPr = new TextFormat(true)
             {
                 FontSize = 9

@@ -52,7 +52,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // スタイル3
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            styleEntry._spPr._fill = new PatternBrush(PatternType.DarkDownwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.1, 0.9, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
+            styleEntry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.DarkDownwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.1, 0.9, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9

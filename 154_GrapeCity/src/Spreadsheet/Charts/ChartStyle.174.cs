@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Charts
       // Pattern, solid fill, shadow and line on entries 5 to 9 and 25 all take PhColor rather than
       // a fixed theme slot.
       e._spPr._fill = new PatternBrush(
-                PatternType.LightUpwardDiagonal,
+                GrapeCity.Drawing.PatternType.LightUpwardDiagonal,
                 CreateThemeColorWithTransforms( SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null ),
                 SchemeColor.CreateThemeColor( SchemeThemeColors.PhColor )
             );

@@ -101,7 +101,7 @@ public partial class ChartStyle
         // The pattern's foreground is PhColor adjusted by 0.2 and 0.8 and its background is plain
         // PhColor, so the stripes are drawn in two shades of the series colour.
         entry._spPr._fill = new PatternBrush(
-            PatternType.NarrowHorizontal,
+            GrapeCity.Drawing.PatternType.NarrowHorizontal,
             CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null),
             SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)
         );

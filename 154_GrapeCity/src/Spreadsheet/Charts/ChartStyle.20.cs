@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._spPr._fill = GrapeCity.Drawing.Brush.Empty;
             // The pattern uses Light1 for one color and a Dark1 with tint and shade applied for
             // the other.
-            se._spPr._fill = new PatternBrush(PatternType.LightDownwardDiagonal,
+            se._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Light1),
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1, transforms));
             entries[14] = se;
@@ -242,7 +242,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             se._spPr = CreateSpPr();
             se._spPr._fill = GrapeCity.Drawing.Brush.Empty;
-            se._spPr._fill = new PatternBrush(PatternType.LightDownwardDiagonal,
+            se._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Light1),
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1, transforms));
             entries[20] = se;
@@ -334,7 +334,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             se._spPr = CreateSpPr();
             se._spPr._fill = GrapeCity.Drawing.Brush.Empty;
-            se._spPr._fill = new PatternBrush(PatternType.LightDownwardDiagonal,
+            se._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Light1),
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1, transforms));
             entries[29] = se;

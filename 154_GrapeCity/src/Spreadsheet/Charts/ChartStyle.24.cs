@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 				entry._fillRef._color = SchemeColor.m_n(-1);
 				entry._spPr = new ShapeProperties(false);
-				entry._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, CreateThemeSchemeColor(SchemeThemeColors.Light1), CreateThemeSchemeColor(SchemeThemeColors.PhColor));
+				entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeSchemeColor(SchemeThemeColors.Light1), CreateThemeSchemeColor(SchemeThemeColors.PhColor));
 			}
 			// Slots 5 and 6 hold the same StyleEntry reference, so a later change to one of them
 			// also changes the other.

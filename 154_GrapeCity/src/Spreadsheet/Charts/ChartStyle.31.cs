@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // plain PhColor, which gives a narrow horizontal stripe in two tones of the same
             // placeholder colour.
             entry._spPr._fill = new PatternBrush(
-                PatternType.NarrowHorizontal,
+                GrapeCity.Drawing.PatternType.NarrowHorizontal,
                 CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8),
                 SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)); // scheme color, pattern color
             // A fresh effect list is built for this entry, and slot 6 builds its own again, so the

@@ -100,7 +100,7 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
             // This Brush.Empty is overwritten by the very next statement, so only the pattern
             // brush is ever stored.
             entry._spPr._fill = Brush.Empty;
-            entry._spPr._fill = new PatternBrush(PatternType.NarrowHorizontal,
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowHorizontal,
                 SchemeColor.CreateTransformedThemeColor(SchemeThemeColors.PhColor, cts),
                 SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             DynamicArray<Effect> effs = new DynamicArray<Effect>(0);

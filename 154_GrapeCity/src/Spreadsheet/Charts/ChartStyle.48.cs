@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // ApplyLineProperties, because this entry carries only a pattern fill and no line
             // settings.
             entry._spPr = CreateSpPr();
-            entry._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // Slots 5 and 6 hold the same object. A later change made through either slot shows up
             // in both, so give them separate entries if they ever need to differ.
             entries[5] = (entries[6] = entry);

@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._spPr = CreateSpPr();
                 // The pattern pairs PhColor at the 0.2/0.8 pair with plain PhColor. The two
                 // arguments must stay distinct colors, or the stripes become invisible.
-                defStyle._spPr._fill = new PatternBrush(PatternType.NarrowHorizontal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2d, 0.8d, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+                defStyle._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowHorizontal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2d, 0.8d, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
                 // Starts at capacity 0 and holds exactly one effect. A new array is created per
                 // slot so slots 5 and 6 never share an effect list.
                 DynamicArray<Effect> effects = new DynamicArray<Effect>(0);
@@ -225,7 +225,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     StyleEntryModifier.None);
                 defStyle._fillRef._color = SchemeColor.m_n(-1);
                 defStyle._spPr = CreateSpPr();
-                defStyle._spPr._fill = new PatternBrush(PatternType.NarrowHorizontal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2d, 0.8d, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+                defStyle._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowHorizontal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2d, 0.8d, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
                 DynamicArray<Effect> effects = new DynamicArray<Effect>(0);
                 effects.Add(new InnerShadowEffect() { Radius = 12, Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor) });
                 defStyle._spPr._effects = effects;

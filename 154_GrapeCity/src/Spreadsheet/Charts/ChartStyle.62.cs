@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The shape properties are reset before the pattern fill is applied, so this entry
 			// carries only the pattern brush.
 			entry._spPr = new ShapeProperties(false);
-			entry._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal
+			entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			// Slots 5 and 6 hold the same StyleEntry reference, so any later change to one also

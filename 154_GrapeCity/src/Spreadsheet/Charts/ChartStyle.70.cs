@@ -109,7 +109,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // A LightUpwardDiagonal pattern with two colors taken from the same PhColor. The
             // foreground is the transformed one (.20, .80) and the background is the plain theme
             // color.
-            entry._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .20, .80), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .20, .80), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // A new effect list is built here so that this entry owns its own list.
             var effects = new DynamicArray<Effect>(0);
             var innerShadow = new InnerShadowEffect();
@@ -128,7 +128,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._fillRef._color = SchemeColor.m_n(-1);
             ApplyLineProperties(ref entry._spPr,
             SchemeThemeColors.PhColor, null, null, .75, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, null);
-            entry._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .20, .80), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .20, .80), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // The list and shadow are built again instead of reusing the ones from slot 5, so
             // slots 5 and 6 never share one effect list or shadow object.
             effects = new DynamicArray<Effect>(0);

@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // so the fill is kept. Swapping these two steps would still work only if
             // ApplyLineProperties leaves the existing fill alone.
             entry._spPr = CreateSpPr(); // for patternFill
-            entry._spPr._fill = new GrapeCity.Drawing.PatternBrush(PatternType.Percent70, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.6, 0.4, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+            entry._spPr._fill = new GrapeCity.Drawing.PatternBrush(GrapeCity.Drawing.PatternType.Percent70, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.6, 0.4, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.7, 19050.0, null, null, null, null, null, null, null, null, null);
             // Slots 5 and 6 hold the same entry object, not two copies. A later change made
             // through either slot shows up in both. To style them apart, build a second entry.

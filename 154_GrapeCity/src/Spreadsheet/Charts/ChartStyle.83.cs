@@ -104,7 +104,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Replaces whatever shape properties SetStyleEntry left, so the pattern fill and
             // shadow are the only shape settings on this entry.
             entry._spPr = new ShapeProperties(false);
-            entry._spPr._fill = new PatternBrush(PatternType.NarrowHorizontal,
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowHorizontal,
                  CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2D, 0.8D, null, null, null, null),
                  SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // The effect list starts empty and receives exactly one inner shadow.
@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.m_n(-1);
             entry._fillRef._color = SchemeColor.m_n(-1);
             entry._spPr = new ShapeProperties(false);
-            entry._spPr._fill = new PatternBrush(PatternType.LightDownwardDiagonal,
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal,
                 CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2D, 0.8D, null, null, null, null),
                 SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // The brush is assigned on the pen instance, so the pen must be created first.

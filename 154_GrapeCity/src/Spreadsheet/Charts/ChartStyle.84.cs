@@ -46,7 +46,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             // Pattern fill with Light1 as the foreground and Light1 with a 0.95 transform as the
             // background, set after the line properties on the same spPr.
-            styleEntry._spPr._fill = new PatternBrush(PatternType.DarkDownwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.Light1), CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95));
+            styleEntry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.DarkDownwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.Light1), CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95));
             styleEntry._defRPr = new TextFormat(autoKerning: true)
             {
                 FontSize = 9.0,

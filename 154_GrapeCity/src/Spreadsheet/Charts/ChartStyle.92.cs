@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			// The shape properties are created here before the fill and effects are set on them.
 			// Setting them first would mean dereferencing a _spPr that may not exist yet.
 			styleEntry._spPr = CreateSpPr();
-			styleEntry._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+			styleEntry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			// The list starts with capacity 0 and ends up holding only the inner shadow.
 			var effects = new DynamicArray<Effect>(0);
 			var effect = new InnerShadowEffect();

@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s._spPr = new ShapeProperties(false);
 			// Pattern foreground and background are both Dark1 with slightly different transforms
 			// (0.65/0.35 and 0.75/0.25), which gives a low-contrast dark texture.
-			s._spPr._fill = new PatternBrush(PatternType.Percent75, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null));
+			s._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.Percent75, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null));
 			effects = new DynamicArray<Effect>(0);
 			shadow = new OuterShadowEffect();
 			// Entries 3 and 4 build separate but identical shadow objects, so changing one does
@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styles[3] = s;
 			SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null), StyleEntryModifier.None);
 			s._spPr = new ShapeProperties(false);
-			s._spPr._fill = new PatternBrush(PatternType.Percent75, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null));
+			s._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.Percent75, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null));
 			effects = new DynamicArray<Effect>(0);
 			shadow = new OuterShadowEffect();
 			shadow.Radius = 5.333333333333333;

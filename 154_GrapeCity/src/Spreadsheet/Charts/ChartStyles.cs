@@ -118,7 +118,7 @@ public partial class ChartStyle
                 null, null, null);
             // This pattern fill uses Light1 and the placeholder colour as its two colours. It is
             // set after the line call so it applies to the resulting _spPr.
-            styleEntry._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
+            styleEntry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             array[5] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

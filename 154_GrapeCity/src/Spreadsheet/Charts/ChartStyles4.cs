@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// This entry starts from CreateSpPr rather than a bare ShapeProperties, and then
 			// replaces only the fill with a two-colour diagonal pattern.
 			e._spPr = CreateSpPr();
-			e._spPr._fill = new PatternBrush(PatternType.LightUpwardDiagonal, CreateThemeSchemeColor(SchemeThemeColors.Light1), CreateThemeSchemeColor(SchemeThemeColors.PhColor));
+			e._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeSchemeColor(SchemeThemeColors.Light1), CreateThemeSchemeColor(SchemeThemeColors.PhColor));
 			// Slots 5 and 6 hold the same StyleEntry object, so any later change made through one
 			// slot also shows in the other. The same holds for slots 20 and 21.
 			entries[5] = entries[6] = e;

@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Dark1), new double?(0.15), new double?(0.85), null, new double?(9525.0), new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
             // The pattern brush takes a foreground and then a background colour. Here they are
             // Dark1 transformed by 0.1 and 0.9, and plain Light1.
-            styleEntry._spPr._fill = new PatternBrush(PatternType.DarkDownwardDiagonal, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.1), new double?(0.9), null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
+            styleEntry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.DarkDownwardDiagonal, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.1), new double?(0.9), null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,

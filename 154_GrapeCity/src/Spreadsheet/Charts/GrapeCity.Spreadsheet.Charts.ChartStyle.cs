@@ -150,7 +150,7 @@ public partial class ChartStyle
         // This hatched fill draws its pattern in the Light1 colour over a darker Dark1 shade. The
         // same fill is repeated in slots 20 and 29, so change all three together to keep them
         // matching.
-        styleEntry._spPr._fill = new PatternBrush(PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.15, 0.85));
+        styleEntry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.15, 0.85));
         array[14] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
         // Slots 15 and 16 are the only line entries that pass a fourth value (0.54 here, 0.51 in
@@ -177,7 +177,7 @@ public partial class ChartStyle
         array[19] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
         styleEntry._spPr = CreateSpPr();
-        styleEntry._spPr._fill = new PatternBrush(PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.15, 0.85));
+        styleEntry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.15, 0.85));
         array[20] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
         styleEntry._spPr = CreateSpPr();
@@ -234,7 +234,7 @@ public partial class ChartStyle
         array[28] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
         styleEntry._spPr = CreateSpPr();
-        styleEntry._spPr._fill = new PatternBrush(PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.15, 0.85));
+        styleEntry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.15, 0.85));
         array[29] = styleEntry;
         chartStyle.styleEntries = array;
         return chartStyle;
