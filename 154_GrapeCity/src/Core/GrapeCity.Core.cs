@@ -345,20 +345,20 @@ namespace GrapeCity.Core
                                DashStyle = GrapeCity.Drawing.DashStyle.Solid,
                             }
                    },
-                    _b = new EffectStyle[]
+                    _b = new global::EffectStyle[]
                    {
-                            new EffectStyle()
+                            new global::EffectStyle()
                             {
                                 // The first two effect styles share the single EmptyArray instance
                                 // rather than each allocating an empty array. Only the third style
                                 // carries an effect.
                                 EffectList = EmptyArray<GrapeCity.Drawing.Effects.Effect>.Instance
                             },
-                            new EffectStyle()
+                            new global::EffectStyle()
                             {
                                 EffectList = EmptyArray<GrapeCity.Drawing.Effects.Effect>.Instance
                             },
-                            new EffectStyle()
+                            new global::EffectStyle()
                             {
                                 EffectList = new GrapeCity.Drawing.Effects.Effect[]
                                 {
@@ -645,15 +645,15 @@ namespace GrapeCity.Core
                                DashStyle = GrapeCity.Drawing.DashStyle.Solid,
                             }
                    },
-                    _b = new EffectStyle[]
+                    _b = new global::EffectStyle[]
                    {
-                            new EffectStyle()
+                            new global::EffectStyle()
                             {
                                 // Only the first effect style is empty. The second holds a
                                 // reflection and the third holds a shadow plus the 3D scene.
                                 EffectList = EmptyArray<GrapeCity.Drawing.Effects.Effect>.Instance
                             },
-                            new EffectStyle()
+                            new global::EffectStyle()
                             {
                                 EffectList = new GrapeCity.Drawing.Effects.Effect[]
                                 {
@@ -674,7 +674,7 @@ namespace GrapeCity.Core
                                     }
                                 },
                             },
-                            new EffectStyle()
+                            new global::EffectStyle()
                             {
                                 EffectList = new GrapeCity.Drawing.Effects.Effect[]
                                 {

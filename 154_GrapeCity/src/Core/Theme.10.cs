@@ -289,18 +289,18 @@ namespace GrapeCity.Core
           }
         };
         // Effect styles go from none, to scene only, to a shadow, in increasing intensity.
-        themeEffectScheme._b = new EffectStyle[3]
+        themeEffectScheme._b = new global::EffectStyle[3]
         {
-          new EffectStyle()
+          new global::EffectStyle()
           {
             EffectList = EmptyArray<Effect>.Instance
           },
-          new EffectStyle()
+          new global::EffectStyle()
           {
             EffectList = EmptyArray<Effect>.Instance,
             SceneProperties = scene3D
           },
-          new EffectStyle()
+          new global::EffectStyle()
           {
             EffectList = new Effect[1]
             {
@@ -593,13 +593,13 @@ namespace GrapeCity.Core
         };
         // Both shadows set RotateWithShape to false so they stay pointing down when the shape
         // rotates.
-        themeEffectScheme._b = new EffectStyle[3]
+        themeEffectScheme._b = new global::EffectStyle[3]
         {
-          new EffectStyle()
+          new global::EffectStyle()
           {
             EffectList = EmptyArray<Effect>.Instance
           },
-          new EffectStyle()
+          new global::EffectStyle()
           {
             EffectList = new Effect[1]
             {
@@ -615,7 +615,7 @@ namespace GrapeCity.Core
             },
             SceneProperties = scene3D
           },
-          new EffectStyle()
+          new global::EffectStyle()
           {
             EffectList = new Effect[1]
             {
@@ -932,20 +932,20 @@ namespace GrapeCity.Core
             DashStyle = DashStyle.Solid
           }
         };
-        themeEffectScheme._b = new EffectStyle[3]
+        themeEffectScheme._b = new global::EffectStyle[3]
         {
-          new EffectStyle()
+          new global::EffectStyle()
           {
             EffectList = EmptyArray<Effect>.Instance
           },
-          new EffectStyle()
+          new global::EffectStyle()
           {
             EffectList = new Effect[1]
             {
               (Effect) new SoftEdgeEffect() { Radius = 1.3333333730697632 }
             }
           },
-          new EffectStyle()
+          new global::EffectStyle()
           {
             EffectList = new Effect[2]
             {

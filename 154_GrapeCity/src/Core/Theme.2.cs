@@ -173,8 +173,8 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                 ],
                 EffectStyles =
                 [
-                    new EffectStyle { EffectList = EmptyArray<Effect>.Instance },
-                    new EffectStyle
+                    new global::EffectStyle { EffectList = EmptyArray<Effect>.Instance },
+                    new global::EffectStyle
                     {
                         EffectList =
                         [
@@ -190,7 +190,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             }
                         ]
                     },
-                    new EffectStyle
+                    new global::EffectStyle
                     {
                         EffectList =
                         [
@@ -404,8 +404,8 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                 ],
                 EffectStyles =
                 [
-                    new EffectStyle { EffectList = EmptyArray<Effect>.Instance },
-                    new EffectStyle
+                    new global::EffectStyle { EffectList = EmptyArray<Effect>.Instance },
+                    new global::EffectStyle
                     {
                         EffectList =
                         [
@@ -421,7 +421,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             }
                         ]
                     },
-                    new EffectStyle
+                    new global::EffectStyle
                     {
                         EffectList =
                         [

@@ -249,9 +249,9 @@ namespace GrapeCity.Core
                             DashStyle = DashStyle.Solid,
                         },
                     },
-                    effectStyles = new EffectStyle[]{
-                        new EffectStyle{EffectList = EmptyArray<Effect>.Instance},
-                        new EffectStyle
+                    effectStyles = new global::EffectStyle[]{
+                        new global::EffectStyle{EffectList = EmptyArray<Effect>.Instance},
+                        new global::EffectStyle
                         {
                             EffectList = new Effect[]{
                                 new OuterShadowEffect
@@ -269,7 +269,7 @@ namespace GrapeCity.Core
                                 },
                             },
                         },
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             EffectList = new Effect[]{
                                 new OuterShadowEffect
@@ -525,9 +525,9 @@ namespace GrapeCity.Core
                             DashStyle = DashStyle.Solid,
                         },
                     },
-                    effectStyles = new EffectStyle[]{
-                        new EffectStyle{EffectList = EmptyArray<Effect>.Instance},
-                        new EffectStyle
+                    effectStyles = new global::EffectStyle[]{
+                        new global::EffectStyle{EffectList = EmptyArray<Effect>.Instance},
+                        new global::EffectStyle
                         {
                             EffectList = new Effect[]{
                                 new OuterShadowEffect
@@ -542,7 +542,7 @@ namespace GrapeCity.Core
                                 },
                             }
                         },
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             EffectList = new Effect[]{
                                 new OuterShadowEffect

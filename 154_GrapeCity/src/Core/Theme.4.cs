@@ -70,7 +70,7 @@ namespace GrapeCity.Core
 				// The first two effect levels are deliberately empty, so only the most intense
 				// style casts a shadow. The shared empty array avoids a separate allocation per
 				// style.
-				effectScheme.effectStyles = new EffectStyle[]{new EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new EffectStyle(){EffectList = new Effect[]{
+				effectScheme.effectStyles = new global::EffectStyle[]{new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = new Effect[]{
 						new OuterShadowEffect(){
 							// The direction and distance place the shadow below the shape. Because
 							// RotateWithShape is false, the shadow stays below even when the shape
@@ -135,7 +135,7 @@ namespace GrapeCity.Core
 					Width=1.6666666269302368, LineCap=LineCap.Flat, Style=LineStyle.Single, Alignment=PenAlignment.Center, Brush=new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), DashStyle=DashStyle.Solid}, new Pen(){
 					Width=2.3333332538604736, LineCap=LineCap.Flat, Style=LineStyle.Single, Alignment=PenAlignment.Center, Brush=new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), DashStyle=DashStyle.Solid}};
 				// As in Berlin, only the third effect level carries the shadow.
-				effectScheme.effectStyles = new EffectStyle[]{new EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new EffectStyle(){EffectList = new Effect[]{
+				effectScheme.effectStyles = new global::EffectStyle[]{new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = new Effect[]{
 						new OuterShadowEffect(){
 							Radius=6, Distance=2, Direction=90, RotateWithShape=false, Color=shadowColor, Alignment=RectAlignment.Center}}}};
 				// The gradient's second stop sits at 10000, one tenth of the range, so the colour

@@ -282,14 +282,14 @@ namespace GrapeCity.Core
         };
         // Effect styles go from none to strongest: slot 0 is an empty effect list, and only slot 2
         // also carries the 3D scene.
-        themeEffectScheme1._b = new EffectStyle[3]
+        themeEffectScheme1._b = new global::EffectStyle[3]
         {
-          new EffectStyle() { EffectList = EmptyArray<Effect>.Instance },
-          new EffectStyle() { EffectList = new Effect[1]
+          new global::EffectStyle() { EffectList = EmptyArray<Effect>.Instance },
+          new global::EffectStyle() { EffectList = new Effect[1]
           {
             new OuterShadowEffect() { Radius = 5.333333492279053, Distance = 4.0, Direction = 90.0, VerticalScalingFactor = 0.96, RotateWithShape = false, Color = color1 }
           } },
-          new EffectStyle() { EffectList = new Effect[1]
+          new global::EffectStyle() { EffectList = new Effect[1]
           {
             new OuterShadowEffect() { Radius = 8.0, Distance = 4.0, Direction = 90.0, RotateWithShape = false, Color = color2, Alignment = RectAlignment.Center }
           }, SceneProperties = scene3D }
@@ -581,14 +581,14 @@ namespace GrapeCity.Core
         themeEffectScheme3._c = penArray1;
         // Effect slot 0 has no effects, slot 1 a small shadow, and slot 2 a larger shadow at 84
         // degrees plus the 3D scene.
-        themeEffectScheme3._b = new EffectStyle[3]
+        themeEffectScheme3._b = new global::EffectStyle[3]
         {
-          new EffectStyle() { EffectList = EmptyArray<Effect>.Instance },
-          new EffectStyle() { EffectList = new Effect[1]
+          new global::EffectStyle() { EffectList = EmptyArray<Effect>.Instance },
+          new global::EffectStyle() { EffectList = new Effect[1]
           {
             new OuterShadowEffect() { Radius = 4.0, Distance = 2.6666667461395264, Direction = 90.0, RotateWithShape = false, Color = color1 }
           } },
-          new EffectStyle() { EffectList = new Effect[1]
+          new global::EffectStyle() { EffectList = new Effect[1]
           {
             new OuterShadowEffect() { Radius = 9.333333015441895, Distance = 4.0, Direction = 84.0, RotateWithShape = false, Color = color2 }
           }, SceneProperties = scene3D }

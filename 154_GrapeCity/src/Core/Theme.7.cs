@@ -234,15 +234,15 @@ namespace GrapeCity.Core
                         } };
                         // Effect styles follow the same three-level order as the fills and lines.
                         // Only the third level carries an outer shadow and the 3D scene.
-                        newScheme.effectStyles = new EffectStyle[] { new EffectStyle
+                        newScheme.effectStyles = new global::EffectStyle[] { new global::EffectStyle
                         {
                             // An empty effect list means no effect at this level. It is an empty
                             // array, not null.
                             EffectList = EmptyArray<GrapeCity.Drawing.Effects.Effect>.Instance
-                        }, new EffectStyle
+                        }, new global::EffectStyle
                         {
                             EffectList = EmptyArray<GrapeCity.Drawing.Effects.Effect>.Instance
-                        }, new EffectStyle
+                        }, new global::EffectStyle
                         {
                             EffectList = new GrapeCity.Drawing.Effects.Effect[] { new OuterShadowEffect
                             {
@@ -457,13 +457,13 @@ namespace GrapeCity.Core
                     }
                     // The first two levels have no effects. The third level has an outer shadow
                     // with no 3D scene.
-                    newScheme.effectStyles = new EffectStyle[] { new EffectStyle
+                    newScheme.effectStyles = new global::EffectStyle[] { new global::EffectStyle
                     {
                         EffectList = EmptyArray<GrapeCity.Drawing.Effects.Effect>.Instance
-                    }, new EffectStyle
+                    }, new global::EffectStyle
                     {
                         EffectList = EmptyArray<GrapeCity.Drawing.Effects.Effect>.Instance
-                    }, new EffectStyle
+                    }, new global::EffectStyle
                     {
                         EffectList = new GrapeCity.Drawing.Effects.Effect[] { new OuterShadowEffect
                         {
@@ -682,10 +682,10 @@ namespace GrapeCity.Core
                         } };
                         // Level 1 has no effect, level 2 has an inner shadow and level 3 has an
                         // outer shadow together with the 3D scene.
-                        newScheme.effectStyles = new EffectStyle[] { new EffectStyle
+                        newScheme.effectStyles = new global::EffectStyle[] { new global::EffectStyle
                         {
                             EffectList = EmptyArray<GrapeCity.Drawing.Effects.Effect>.Instance
-                        }, new EffectStyle
+                        }, new global::EffectStyle
                         {
                             EffectList = new GrapeCity.Drawing.Effects.Effect[] { new InnerShadowEffect
                             {
@@ -696,7 +696,7 @@ namespace GrapeCity.Core
                                 Direction = 225,
                                 Color = innerShadowColor
                             } }
-                        }, new EffectStyle
+                        }, new global::EffectStyle
                         {
                             EffectList = new GrapeCity.Drawing.Effects.Effect[] { new OuterShadowEffect
                             {

@@ -310,18 +310,18 @@ namespace GrapeCity.Core
                     },
                     // effect styles
                     _b = new[] {
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             // The first two effect levels share the same empty array instance
                             // rather than holding null, so consumers can iterate them without a
                             // null check.
                             EffectList = EmptyArray<Effect>.Instance
                         },
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             EffectList = EmptyArray<Effect>.Instance
                         },
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             // outer shadow
                             EffectList = new Effect[]
@@ -660,17 +660,17 @@ namespace GrapeCity.Core
                     },
                     // effect styles
                     _b = new[] {
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             // The first two effect styles are deliberately empty, so that only the
                             // third, strongest level draws a shadow.
                             EffectList = EmptyArray<Effect>.Instance
                         },
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             EffectList = EmptyArray<Effect>.Instance
                         },
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             // inner shadow
                             EffectList = new Effect[]

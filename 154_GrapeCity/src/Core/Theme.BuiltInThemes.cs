@@ -146,17 +146,17 @@ namespace GrapeCity.Core
 
                 // The first effect style keeps an empty list instead of null, so code that walks
                 // the effects of any style can treat them all alike.
-                effectScheme.EffectStyles = new EffectStyle[]
+                effectScheme.EffectStyles = new global::EffectStyle[]
                 {
-                    new EffectStyle { EffectList = EmptyArray<Effect>.Instance },
-                    new EffectStyle
+                    new global::EffectStyle { EffectList = EmptyArray<Effect>.Instance },
+                    new global::EffectStyle
                     {
                         EffectList = new Effect[]
                         {
                             new InnerShadowEffect { Radius = 2.6666667461395264, Distance = 1.3333333730697632, Direction = 225d, Color = innerShadowColor }
                         }
                     },
-                    new EffectStyle
+                    new global::EffectStyle
                     {
                         EffectList = new Effect[]
                         {
@@ -346,17 +346,17 @@ namespace GrapeCity.Core
                     SolidPen(2.6666667461395264)
                 };
 
-                effectScheme.EffectStyles = new EffectStyle[]
+                effectScheme.EffectStyles = new global::EffectStyle[]
                 {
-                    new EffectStyle { EffectList = EmptyArray<Effect>.Instance },
-                    new EffectStyle
+                    new global::EffectStyle { EffectList = EmptyArray<Effect>.Instance },
+                    new global::EffectStyle
                     {
                         EffectList = new Effect[]
                         {
                             new OuterShadowEffect { Radius = 4d, Distance = 2.6666667461395264, Direction = 45d, RotateWithShape = false, Color = outerShadowColor, Alignment = RectAlignment.BottomRight }
                         }
                     },
-                    new EffectStyle
+                    new global::EffectStyle
                     {
                         EffectList = new Effect[]
                         {

@@ -269,8 +269,8 @@ namespace GrapeCity.Core
 						}
 					},
 					_b = new[]{
-						new EffectStyle{EffectList = EmptyArray<Effect>.Instance },
-						new EffectStyle{EffectList = new Effect[]{
+						new global::EffectStyle{EffectList = EmptyArray<Effect>.Instance },
+						new global::EffectStyle{EffectList = new Effect[]{
 											new OuterShadowEffect
 											{
 												// These odd digits are single-precision values
@@ -285,7 +285,7 @@ namespace GrapeCity.Core
 											},
 										}
 									},
-						new EffectStyle{ EffectList = new Effect[]{
+						new global::EffectStyle{ EffectList = new Effect[]{
 											new OuterShadowEffect
 											{
 												// Distance 2.6666667… is 8/3 in single precision,
@@ -543,8 +543,8 @@ namespace GrapeCity.Core
 						}
 					},
 					_b = new[]{
-						new EffectStyle{EffectList = EmptyArray<Effect>.Instance },
-						new EffectStyle{
+						new global::EffectStyle{EffectList = EmptyArray<Effect>.Instance },
+						new global::EffectStyle{
 							EffectList = new Effect[]{
 								new OuterShadowEffect
 								{
@@ -559,7 +559,7 @@ namespace GrapeCity.Core
 								}  
 							} 
 						},
-						new EffectStyle { 
+						new global::EffectStyle { 
 							EffectList = new Effect[]{
 								new OuterShadowEffect
 								{
@@ -869,8 +869,8 @@ namespace GrapeCity.Core
 							}
 						},
 						_b = new[]{
-							new EffectStyle{EffectList = EmptyArray<Effect>.Instance },
-							new EffectStyle{ 
+							new global::EffectStyle{EffectList = EmptyArray<Effect>.Instance },
+							new global::EffectStyle{ 
 								EffectList = new Effect[]{
 									new OuterShadowEffect { 
 										// Soft shadow radius 4 at distance 8/3, identical to Ion.
@@ -880,7 +880,7 @@ namespace GrapeCity.Core
 										RotateWithShape = false,
 										Color = softShadow
 									} } },
-							new EffectStyle{ 
+							new global::EffectStyle{ 
 								EffectList = new Effect[]{
 									new OuterShadowEffect {
 										// Strong shadow radius 20/3 at distance 4, with a
