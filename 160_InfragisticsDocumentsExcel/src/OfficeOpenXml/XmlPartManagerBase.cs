@@ -71,6 +71,18 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			Register(this.elementLoadedCallbacks, elementName, callback, replace);
 		}
 
+		/// <summary>Calls the callback when an element of the strict namespace and local name starts.</summary>
+		internal void RegisterOnElementLoadedCallback(string strictNamespace, string localName, Action<XmlPartManagerBase> callback, bool replace)
+		{
+			this.RegisterOnElementLoadedCallback(strictNamespace + "/" + localName, callback, replace);
+		}
+
+		/// <summary>Calls the callback when an element of the strict namespace and local name has been read with its children.</summary>
+		internal void RegisterOnChildrenLoadedCallback(string strictNamespace, string localName, Action<XmlPartManagerBase> callback, bool replace)
+		{
+			this.RegisterOnChildrenLoadedCallback(strictNamespace + "/" + localName, callback, replace);
+		}
+
 		/// <summary>Calls the callback when an element of that strict name has been read with its children.</summary>
 		internal void RegisterOnChildrenLoadedCallback(string elementName, Action<XmlPartManagerBase> callback, bool replace)
 		{
@@ -93,17 +105,61 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			return this.LoadCore();
 		}
 
+		/// <summary>What the part read gives the parts that relate to it (such as the table a table part read).</summary>
+		internal object LoadedData { get; set; }
+
 		protected virtual WorkItem<object> LoadCore()
 		{
-			return WorkItem.FromResult<object>(null);
+			return WorkItem.FromResult<object>(this.LoadedData);
 		}
 
-		/// <summary>Writes the part's XML: SaveCore writes its elements; the work it gives runs after the part is written.</summary>
+		/// <summary>
+		/// Lets the manager change an element kept from load (its attributes or text, from what it
+		/// tagged it with) before it is written back, or leave it out.
+		/// </summary>
+		public virtual OverwriteRoundTripDataResult TryOverwriteRoundTripData(UnknownElementCache elementData, Stack<UnknownElementCache> ancestorStack)
+		{
+			return OverwriteRoundTripDataResult.Default;
+		}
+
+		/// <summary>Writes a kept element and those within it, each as the manager leaves it.</summary>
+		internal void WriteUnknownElementCache(UnknownElementCache element, Stack<UnknownElementCache> ancestorStack)
+		{
+			if (this.TryOverwriteRoundTripData(element, ancestorStack) == OverwriteRoundTripDataResult.OmitElementOnSave)
+				return;
+
+			QualifiedNameInfo name = element.ElementName;
+			this.XmlWriteManager.WriteStartElement(OfficeDocumentManager.GetStrictNamespace(name.NamespaceUri) + "/" + name.LocalName, null);
+			foreach (AttributeValue attribute in element.Attributes)
+			{
+				string namespaceUri = attribute.AttributeName.NamespaceUri;
+				this.XmlWriteManager.WriteAttribute(namespaceUri.Length == 0 ? attribute.AttributeName.LocalName : OfficeDocumentManager.GetStrictNamespace(namespaceUri) + "/" + attribute.AttributeName.LocalName, attribute.Value);
+			}
+
+			ancestorStack.Push(element);
+			foreach (UnknownElementCache child in element.Children)
+				this.WriteUnknownElementCache(child, ancestorStack);
+			ancestorStack.Pop();
+
+			if (element.Value != null)
+				this.XmlWriteManager.WriteString(element.Value);
+			this.XmlWriteManager.WriteEndElement();
+		}
+
+		/// <summary>
+		/// Writes the part's XML: SaveCore writes its elements, directly or in the work it gives
+		/// (such as a worksheet, which creates the parts it relates to before its element); that
+		/// work runs while the part is open.
+		/// </summary>
 		public override WorkItem Save(object context)
 		{
-			WorkItem next = null;
-			this.WritePart(p => next = this.SaveCore(context));
-			return next;
+			this.WritePart(p =>
+			{
+				WorkItem work = this.SaveCore(context);
+				if (work != null)
+					work.Run();
+			});
+			return null;
 		}
 
 		protected virtual WorkItem SaveCore(object context)
@@ -115,6 +171,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 		internal void ReadPart()
 		{
 			this.contextStack = new ContextStack();
+			this.LoadedData = null;
 			using (XmlReader reader = this.CreateXmlReader())
 				this.ReadElements(reader);
 		}

@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.QuaveRen.Core.Rendering.Components;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -8,6 +7,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Style = GrapeCity.QuaveRen.PageReportModel.Style;
 using Trace = System.Diagnostics.Trace;
+using GrapeCity.QuaveRen.Extensibility.Rendering;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity;
+using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
+using DataElementStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementStyle;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {

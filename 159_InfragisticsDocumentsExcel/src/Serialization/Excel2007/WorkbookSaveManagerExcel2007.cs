@@ -41,6 +41,16 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private List<Worksheet> worksheets;
 
+        /// <summary>The sheets written, in order: a name's localSheetId is the index of its sheet here.</summary>
+        internal List<Worksheet> Sheets { get { return this.worksheets; } }
+
+        /// <summary>The text of a formula as a package holds it: A1 references, invariant culture, no leading "=".</summary>
+        internal string GetSerializableFormula(Formula formula)
+        {
+            string text = formula.ToString(CellReferenceMode.A1, CultureInfo.InvariantCulture);
+            return text.StartsWith("=", StringComparison.Ordinal) ? text.Substring(1) : text;
+        }
+
         // The styles part's lists, built from the workbook's styles and the formats of the cells
         // before the parts are written: an xf refers to fonts, fills, borders and number formats
         // by their index here, and a cell to its xf by its index in CellXfs.
@@ -457,9 +467,12 @@ namespace Infragistics.Documents.Excel.Serialization
             throw new NotSupportedException(Utilities.GetString("LE_InvalidValueType", value.GetType()));
         }
 
+        private int sharedStringReferenceCount;
+
         private int GetSharedStringIndex(string text)
         {
             int index;
+            this.sharedStringReferenceCount++;
             if (!this.sharedStringIndexes.TryGetValue(text, out index))
             {
                 index = this.sharedStrings.Count;
@@ -468,6 +481,15 @@ namespace Infragistics.Documents.Excel.Serialization
             }
             return index;
         }
+
+        /// <summary>The strings of the shared string table, in the order of their index.</summary>
+        internal List<StringElement> SharedStringElements
+        {
+            get { return this.sharedStrings.ConvertAll(text => new StringElement(text)); }
+        }
+
+        /// <summary>The number of cells that refer to a string of the table.</summary>
+        internal int SharedStringReferenceCount { get { return this.sharedStringReferenceCount; } }
 
         private void WriteSharedStrings(XmlWriter writer)
         {

@@ -223,6 +223,11 @@ namespace Infragistics.Documents.Excel.Serialization.XLSX.DML
 			return new ST_Coordinate(long.Parse(value, NumberStyles.Integer, CultureInfo.InvariantCulture));
 		}
 
+		public static implicit operator long(ST_Coordinate coordinate)
+		{
+			return coordinate.value;
+		}
+
 		public override string ToString()
 		{
 			return this.value.ToString(CultureInfo.InvariantCulture);
@@ -625,6 +630,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 					return attribute.Value;
 			}
 			return null;
+		}
+
+		/// <summary>Starts the themeManager element of a theme manager part; the caller ends it.</summary>
+		internal static void WriteThemeManagerElement(XmlPartManagerBase partManager)
+		{
+			partManager.XmlWriteManager.WriteStartElement("http://purl.oclc.org/ooxml/drawingml/main/themeManager", "a");
 		}
 
 		internal static void ReadThemeElement(XmlPartManagerBase partManager, out string name)

@@ -2,9 +2,11 @@ using System.Drawing;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
 using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
+using Backdrop = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Backdrop;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
 {
+    using Pyramid3D = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Pyramid3D;
     /// <summary>
     /// 3D bar chart: a plain box, or a pyramid, prism or cone shape chosen by BarType.
     /// </summary>
