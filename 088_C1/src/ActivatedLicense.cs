@@ -797,7 +797,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             UpdateImages(gdsStyleSet, StyleImagePalette.StatusBar);
             height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.StatusBarHeight]);
             StatusBarControl statusBar = RibbonItem.RibbonControl as StatusBarControl;
-            if (statusBar != null && statusBar.ShowKeyTips)
+            if (statusBar != null && statusBar.KeyTipsVisible)
                 _labelElement.Style = styleSet[(Enum)XCommonStyles.OuterTextWithHotKey];
             else
                 _labelElement.Style = styleSet[(Enum)XCommonStyles.OuterText];

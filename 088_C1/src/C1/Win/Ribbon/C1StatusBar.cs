@@ -28,9 +28,9 @@ namespace C1.Win.Ribbon
 	[C1Description("C1StatusBar", "Used with C1Ribbon control to display various types of status information.")]
 	[ToolboxItem(true)]
 	[Designer("C1.Win.Ribbon.Design.C1StatusBarDesigner")]
-	[ToolboxBitmap(typeof(C1StatusBar), "C1StatusBar.png")]
+	[ToolboxBitmap(typeof(StatusBarControl), "C1StatusBar.png")]
 	[ComVisible(true)]
-	public class C1StatusBar : XView, IRibbonFormChild, IRibbonControl, ISupportDpi, ISupportDeserialization, IRibbonItem, ISupportInitialize, C1.Win.Accessibility.ISupportUiaContainer, IC1ThemeControl
+	public class StatusBarControl : XView, IRibbonLayoutItem, IRibbonControl, ISupportDpi, ISupportDeserialization, IRibbonItem, ISupportInitialize, C1.Win.Accessibility.ISupportUiaContainer, IC1ThemeControl
 	{
 		const int WM_SETREDRAW = 0x000B;
 		const int WM_ERASEBKGND = 0x0014;
@@ -43,14 +43,14 @@ namespace C1.Win.Ribbon
 		const int HTTRANSPARENT = -1;
 
 		bool _initializing;
-		bool _needUpdateStyle;
+		internal bool _stylesDirty;
 		bool _needUpdateState;
 		bool _needResumeLayout;
 		bool _initCompleted;
-		IRibbonForm _ownerForm;
+		IProductLicensing _ownerForm;
 		Control _parent;
 
-		RibbonStyle _style;
+		RibbonThemeStyle _style;
 		ImageList _smallImageList;
 		ImageList _largeImageList;
 		int _rightPaneWidth;
@@ -73,10 +73,10 @@ namespace C1.Win.Ribbon
 		/// Initializes a new C1StatusBar instance.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public C1StatusBar()
+		public StatusBarControl()
 			: base()
 		{
-			C1.Util.Licensing.ProviderInfo4.Validate(typeof(C1StatusBar), this);
+			C1.Util.Licensing.ProviderInfo4.RequestLicense(typeof(StatusBarControl), this);
 
 			SetStyle(ControlStyles.Selectable, false);
 			SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
@@ -104,8 +104,8 @@ namespace C1.Win.Ribbon
 			XStatusBar = new XStatusBar(this);
 			this.Element = XStatusBar;
 
-			LeftPaneItems = new RibbonItemCollection(this, ItemListType.Items);
-			RightPaneItems = new RibbonItemCollection(this, ItemListType.RightPaneItems);
+			LeftPaneItems = new RibbonItemCollection2(this, ItemListType.Items);
+			RightPaneItems = new RibbonItemCollection2(this, ItemListType.RightPaneItems);
 			_rightPaneWidth = -1;
 
 			_initializing = false;
@@ -159,26 +159,26 @@ namespace C1.Win.Ribbon
 			LeftPaneItems.InitializeItems();
 			RightPaneItems.InitializeItems();
 			EndUpdate();
-			_needUpdateStyle = true;
+			_stylesDirty = true;
 			_initCompleted = true;
 		}
 
-		void IRibbonFormChild.SetOwnerForm(IRibbonForm owner)
+		void IRibbonLayoutItem.AttachChild(IProductLicensing owner)
 		{
 			_ownerForm = owner;
 		}
 
-		void IRibbonFormChild.ResetOwnerForm()
+		void IRibbonLayoutItem.DetachAll()
 		{
 			_ownerForm = null;
 		}
 
-		bool IRibbonFormChild.Visible
+		bool IRibbonLayoutItem.Visible
 		{
 			get { return Visible; }
 		}
 
-		Rectangle IRibbonFormChild.SizeGripBounds
+		Rectangle IRibbonLayoutItem.ClientBounds
 		{
 			get
 			{
@@ -190,7 +190,7 @@ namespace C1.Win.Ribbon
 			}
 		}
 
-		void IRibbonFormChild.SynchronizeStyle(RibbonStyle style)
+		void IRibbonLayoutItem.SetStyle(RibbonThemeStyle style)
 		{
 			RibbonStyle = style;
 		}
@@ -220,7 +220,7 @@ namespace C1.Win.Ribbon
 			get { return Font; }
 		}
 
-		RibbonStyle IRibbonControl.RibbonStyle
+		RibbonThemeStyle IRibbonControl.RibbonStyle
 		{
 			get { return RibbonStyle; }
 		}
@@ -675,7 +675,7 @@ namespace C1.Win.Ribbon
 			return true;
 		}
 
-		private void LoadItems(RibbonItemCollection items, XmlNode paneNode)
+		private void LoadItems(RibbonItemCollection2 items, XmlNode paneNode)
 		{
 			foreach (XmlNode node in paneNode.ChildNodes)
 			{
@@ -683,7 +683,7 @@ namespace C1.Win.Ribbon
 				{
 					// Each item is added to the collection before Load is called, so it already
 					// has this control as owner while its properties are read.
-					RibbonItem item = RibbonItem.Create(node, this);
+					RibbonItem2 item = RibbonItem2.Create(node, this);
 					items.Add(item);
 					item.Load(node, this);
 
@@ -749,13 +749,13 @@ namespace C1.Win.Ribbon
 
 			// Left Pane Items
 			writer.WriteStartElement("leftPane");
-			foreach (RibbonItem item in LeftPaneItems)
+			foreach (RibbonItem2 item in LeftPaneItems)
 				item.Save(writer);
 			writer.WriteEndElement();
 
 			// Right Pane Items
 			writer.WriteStartElement("rightPane");
-			foreach (RibbonItem item in RightPaneItems)
+			foreach (RibbonItem2 item in RightPaneItems)
 				item.Save(writer);
 			writer.WriteEndElement();
 
@@ -771,7 +771,7 @@ namespace C1.Win.Ribbon
 		[C1Category("Behavior")]
 		[C1Description("C1StatusBar.LeftPaneItems", "Collection of status bar items on the left pane.")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		public RibbonItemCollection LeftPaneItems { get; }
+		public RibbonItemCollection2 LeftPaneItems { get; }
 
 		protected bool ShouldSerializeLeftPaneItems()
 		{
@@ -784,7 +784,7 @@ namespace C1.Win.Ribbon
 		[C1Category("Behavior")]
 		[C1Description("C1StatusBar.RightPaneItems", "Collection of status bar items on the right pane.")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		public RibbonItemCollection RightPaneItems { get; }
+		public RibbonItemCollection2 RightPaneItems { get; }
 
 		protected bool ShouldSerializeRightPaneItems()
 		{
@@ -866,7 +866,7 @@ namespace C1.Win.Ribbon
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public RibbonStyle RibbonStyle
+		public RibbonThemeStyle RibbonStyle
 		{
 			get
 			{
@@ -875,9 +875,9 @@ namespace C1.Win.Ribbon
 				// EndUpdate, so building it does not fire them.
 				if ( _style == null )
 				{
-					_style = new RibbonStyle();
+					_style = new RibbonThemeStyle();
 					_style.BeginUpdate();
-					_style.CopyTemplateFrom(RibbonStyle._templateMathDpi, RibbonStyle._templateMeasureObject);
+					_style.CopyTemplateFrom(RibbonThemeStyle._templateMathDpi, RibbonThemeStyle._templateMeasureObject);
 					_style.RescaleConstantsForDpi(GetDeviceDpi(), GetDeviceDpi(), this);
 					_style.EndUpdate();
 					_style.StyleChanged += OnRibbonStyleChanged;
@@ -1040,7 +1040,7 @@ namespace C1.Win.Ribbon
 			get { return base.Visible; }
 			set
 			{
-				C1RibbonForm form = _ownerForm as C1RibbonForm;
+				RibbonForm form = _ownerForm as RibbonForm;
 				// Only when the owner form is also the direct parent is the form's automatic
 				// layout turned off around the change, so showing or hiding the bar does not
 				// trigger the form's own layout adjustment; the previous setting is then restored.
@@ -1568,8 +1568,8 @@ namespace C1.Win.Ribbon
 			Component result = null;
 			if (element != null)
 			{
-				IRibbonItem item = ((IRibbonElement)element).RibbonItem;
-				if (item is RibbonItem)
+				IRibbonItem item = ((IRibbonElement)element).RibbonItem2;
+				if (item is RibbonItem2)
 					result = (Component)item;
 			}
 			if (result == null)
@@ -1605,8 +1605,8 @@ namespace C1.Win.Ribbon
 			}
 
 			Element element = null;
-			if (item is RibbonItem)
-				element = ((RibbonItem)item).XRibbonElement;
+			if (item is RibbonItem2)
+				element = ((RibbonItem2)item).XRibbonElement;
 
 			// Bounds are returned only for items whose element is hosted by this control; items on
 			// another control, and components that are not items, give Rectangle.Empty.
@@ -1661,9 +1661,9 @@ namespace C1.Win.Ribbon
 				// Deferred work runs in this order: the tooltip style and RTL first, then element
 				// state, then layout and the height fix, so the layout is measured with the
 				// current style and state.
-				if (_needUpdateStyle)
+				if (_stylesDirty)
 				{
-					_needUpdateStyle = false;
+					_stylesDirty = false;
 
 					UpdateToolTipStyle();
 
@@ -1902,7 +1902,7 @@ namespace C1.Win.Ribbon
 			get { return _ownerForm != null; }
 		}
 
-		internal bool bitGlobalMnemonic
+		internal bool KeyTipsVisible
 		{
 			get { return _bitActGlobalMnemonic; }
 			set
@@ -1965,7 +1965,7 @@ namespace C1.Win.Ribbon
 		{
 			// The style flag is set even when updates are suspended, so the next paint after
 			// resuming still refreshes the tooltip style and RTL.
-			_needUpdateStyle = true;
+			_stylesDirty = true;
 			if (_suspendUpdateCount == 0 && _parent != null)
 			{
 				_needUpdateState = true;
@@ -1977,7 +1977,7 @@ namespace C1.Win.Ribbon
 		private void UpdateToolTipStyle()
 		{
 			ToolTipSettings settings = this.ToolTipSettings;
-			RibbonStyle style = this.RibbonStyle;
+			RibbonThemeStyle style = this.RibbonStyle;
 
 			settings._toolTipGradient = (ToolTipGradient)style.ConstSet[StyleConst.TooltipGradient];
 			settings._toolTipFont = style.FontSet[StyleFont.Tooltip].GetFont(this.Font);
@@ -2019,7 +2019,7 @@ namespace C1.Win.Ribbon
 				if (base.DesignMode)
 				{
 					bFlag = true;
-					foreach (RibbonItem item in RightPaneItems)
+					foreach (RibbonItem2 item in RightPaneItems)
 					{
 						if (!item.IsDisposed && item.Visible)
 						{
@@ -2044,7 +2044,7 @@ namespace C1.Win.Ribbon
 
 		#region Mnemonics
 		// Initiate Mnemonics functionality.
-		internal void EnterMnemonics()
+		internal void OnAltPressed()
 		{
 			if (!_bitActGlobalMnemonic)
 			{
@@ -2054,7 +2054,7 @@ namespace C1.Win.Ribbon
 		}
 
 		// Abort Mnemonics functionality.
-		internal void ExitMnemonics()
+		internal void OnAltReleased()
 		{
 			if (_bitActGlobalMnemonic)
 			{
@@ -2121,7 +2121,7 @@ namespace C1.Win.Ribbon
 
 		#region Shortcut
 
-		internal bool IsShortcutEnabled()
+		internal bool HasEnabledShortcut()
 		{
 			for (int index = 0; index < _sharedItemShortcuts.Count; index++)
 			{
@@ -2185,9 +2185,9 @@ namespace C1.Win.Ribbon
 		
 		private void CloseDropDown()
 		{
-			if (_ownerForm is C1RibbonForm)
+			if (_ownerForm is RibbonForm)
 			{
-				C1Ribbon ribbon = ((C1RibbonForm)_ownerForm).Ribbon;
+				RibbonControl2 ribbon = ((RibbonForm)_ownerForm).Ribbon;
 				if (ribbon != null && ribbon.Visible)
 				{
 					RibbonControlBase ribbonBase = ribbon;
@@ -2307,14 +2307,14 @@ namespace C1.Win.Ribbon
 			if (newTheme != null)
 				themeDef = new ThemeDefinitionAdapter(newTheme);
 
-			RibbonStyle newStyle = _style;
+			RibbonThemeStyle newStyle = _style;
 			bool needSetRibbonStyle = false;
 
 			// If no style exists yet, a new one is themed first and assigned afterwards, so
 			// OnRibbonStyleChanged fires once on a fully themed style.
 			if (newStyle == null)
 			{
-				newStyle = new RibbonStyle();
+				newStyle = new RibbonThemeStyle();
 				needSetRibbonStyle = true;
 			}
 
@@ -2322,7 +2322,7 @@ namespace C1.Win.Ribbon
 			// A null theme restores the default template values into the existing style.
 			if (themeDef == null)
 			{
-				newStyle.Refresh(RibbonStyle._templateMathDpi, RibbonStyle._templateMeasureObject, false);
+				newStyle.Refresh(RibbonThemeStyle._templateMathDpi, RibbonThemeStyle._templateMeasureObject, false);
 			}
 			else
 			{
