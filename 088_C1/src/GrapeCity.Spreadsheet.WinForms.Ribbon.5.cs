@@ -1288,19 +1288,6 @@ internal interface IMaskHost
   void ValidateText();
 }
 
-internal sealed partial class IPopupLocator<TProduct>: IProductLicensing<
-TProduct
->
-where TProduct : IProductModel, new()
-{
-  /// <summary>
-  /// This class implements IProductLicensing&lt;TProduct&gt; and keeps a second instance of the
-  /// same interface in this field.
-  /// </summary>
-  private IProductLicensing<
-  TProduct
-  > innerHost;
-}
 
 /// <summary>
 /// AddPopups takes a List, not an IEnumerable, so callers hand over a concrete mutable list.
@@ -1488,11 +1475,6 @@ internal interface IComboBoxPopup : C1.Framework.IDropDownForm, System.IDisposab
   void ResetSuggestions();
 }
 
-internal partial class GenericLicenseProvider<TProduct>: System.ComponentModel.LicenseProvider
-where TProduct : IProductModel, new()
-{
-  private static GenericLicenseProvider<TProduct>.LicenseCache cachedProvider;
-}
 
 internal interface IFocusableItem
 {
