@@ -28,11 +28,6 @@ public class BackstageViewHost : DropDownBase, ISupportDeserialization
 		BackButton = new BackButtonSettings(this);
 	}
 
-	internal override void InitializeEvents()
-	{
-		SharedItem = new SharedDropDown(DropDownElement);
-	}
-
 	internal override void InitializeDefaults()
 	{
 		base.InitializeDefaults();

@@ -28,6 +28,12 @@ public abstract class DropDownBase : ImageRibbonItem
 	{
 	}
 
+	internal override void InitializeEvents()
+	{
+		// The shared item keeps the drop-down's copies (ribbon, QAT) in step; derived items may make a fuller one.
+		SharedItem = new SharedDropDown(DropDownElement);
+	}
+
 	internal override void InitializeDefaults()
 	{
 		base.InitializeDefaults();

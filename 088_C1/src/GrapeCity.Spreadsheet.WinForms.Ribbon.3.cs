@@ -2,8 +2,6 @@ using System;
 using C1.Win.Ribbon;
 using C1.Framework;
 using C1.Util.Win;
-using C1.Util.WinForms;
-using C1.Util.Ef;
 using C1.Win.Ribbon.Localization;
 using Type = System.Type;
 using System.Xml;
@@ -17,12 +15,8 @@ using System.Globalization;
 using System.Drawing.Text;
 using System.IO;
 using System.Windows.Forms.Design;
-using C1.UITypeEditors;
-using Com.C1.Util.Ef;
-using Com.C1.Util.WinForms;
-using Com.C1.Util.Win;
-using C1.Win.Ribbon.Design;
-using C1.Win.Ribbon.Localization.Strings;
+using static C1.Win.Ribbon.Localization.Strings;
+using TextImageRelation = C1.Win.Ribbon.TextImageRelation;
 using Resources = System.Resources;
 #pragma warning disable FPD414, FPD009, CS0109, CS1591, CS0465, CS0114, FPD153
 
@@ -43,7 +37,7 @@ public class ApplicationMenuHandle : DropDownBase, IAvailability
   {
     return elementName;
   }
-  internal override void CreateRibbonElement()
+  internal override void InitializeItem()
   {
     XRibbonElement = new AppMenuButton(this);
   }
@@ -89,7 +83,7 @@ public class ApplicationMenuHandle : DropDownBase, IAvailability
     this.BottomPaneList.ClearAndDisposeItemsDirect();
     cd.Changed((object) this, cf);
   }
-  internal override RibbonItemTypeCode GetItemTypeCode()
+  internal override RibbonItemTypeCode GetTypeCode()
   {
     return RibbonItemTypeCode.AppMenu;
   }
@@ -187,7 +181,7 @@ public class ApplicationMenuHandle : DropDownBase, IAvailability
         return (string) null;
     }
   }
-  internal override string GetDisplayText()
+  internal override string GetTextLabel()
   {
     return this.Text;
   }
