@@ -23,14 +23,14 @@ internal class CheckBoxItem : ButtonControl, IToggleProvider
 	{
 	}
 
-	internal override void CreateElement()
+	internal override void InitializeItem()
 	{
-		// CreateSharedItem passes XCheckBox, which casts this element, so the element must be
+		// InitializeEvents passes XCheckBox, which casts this element, so the element must be
 		// created before the shared item.
 		XRibbonElement = new XRibbonCheckBox(this);
 	}
 
-	internal override void CreateSharedItem()
+	internal override void InitializeEvents()
 	{
 		// Checked and CheckedChanged depend on this SharedCheckBox; XCheck returns it by a cast.
 		SharedItem = new SharedCheckBox(XCheckBox);
@@ -49,7 +49,7 @@ internal class CheckBoxItem : ButtonControl, IToggleProvider
 		Text = Strings.MiscStrings.CheckBox;
 	}
 
-	internal override RibbonItemTypeCode GetItemTypeCode()
+	internal override RibbonItemTypeCode GetTypeCode()
 	{
 		return RibbonItemTypeCode.CheckBox;
 	}
@@ -322,12 +322,12 @@ internal class CheckBoxItem : ButtonControl, IToggleProvider
 
 	#region IToggleProvider
 
-	ToggleState IToggleProvider.ToggleState
+	System.Windows.Automation.ToggleState IToggleProvider.ToggleState
 	{
 		get
 		{
 			// Only On and Off are reported; the indeterminate state is never used.
-			return Checked ? ToggleState.On : ToggleState.Off;
+			return Checked ? System.Windows.Automation.ToggleState.On : System.Windows.Automation.ToggleState.Off;
 		}
 	}
 

@@ -52,7 +52,7 @@ internal class RibbonToggleButton2 : ButtonControl, IUiaToggleButton, System.Win
 	/// <summary>
 	/// Overridden. Creates a new <see cref="XRibbonToggleButton"/> element for the button.
 	/// </summary>
-	internal override void CreateXRibbonElement()
+	internal override void InitializeItem()
 	{
 		XRibbonElement = new XRibbonToggleButton(this);
 	}
@@ -60,7 +60,7 @@ internal class RibbonToggleButton2 : ButtonControl, IUiaToggleButton, System.Win
 	/// <summary>
 	/// Overridden. Creates a new <see cref="SharedToggleButton"/> object to be part of an internal data structure.
 	/// </summary>
-	internal override void CreateSharedItem()
+	internal override void InitializeEvents()
 	{
 		SharedItem = new SharedToggleButton(ToggleButtonElement);
 	}
@@ -77,7 +77,7 @@ internal class RibbonToggleButton2 : ButtonControl, IUiaToggleButton, System.Win
 	/// <summary>
 	/// Returns a <see cref="RibbonItemTypeCode"/> indicating the item represented.
 	/// </summary>
-	internal override RibbonItemTypeCode GetItemTypeCode()
+	internal override RibbonItemTypeCode GetTypeCode()
 	{
 		return RibbonItemTypeCode.ToggleButton;
 	}
@@ -750,10 +750,10 @@ internal class RibbonToggleButton2 : ButtonControl, IUiaToggleButton, System.Win
 
 
 	#region IToggleProvider for Accessibility
-	ToggleState System.Windows.Automation.Provider.IToggleProvider.ToggleState
+	System.Windows.Automation.ToggleState System.Windows.Automation.Provider.IToggleProvider.ToggleState
 	{
 		// Only On and Off are reported, never Indeterminate.
-		get { return (Pressed) ? ToggleState.On : ToggleState.Off; }
+		get { return (Pressed) ? System.Windows.Automation.ToggleState.On : System.Windows.Automation.ToggleState.Off; }
 	}
 
 	void System.Windows.Automation.Provider.IToggleProvider.Toggle()
