@@ -126,15 +126,15 @@ public class RibbonItemList : RibbonItemCollection2
 		this.SkipQatSync = initialize;
 	}
 
-	internal override void HideQatItemsOnDetach()
+	internal override void ResetOwnerState()
 	{
 		if (ListType == ItemListType.Items)
 			_owner.UpdateQatItemsVisibility(false);
 
-		base.HideQatItemsOnDetach();
+		base.ResetOwnerState();
 	}
 
-	internal override void BindToControl(IRibbonControl control)
+	internal override void PropagateRibbonControl(IRibbonControl control)
 	{
 		// These descriptors are passed to the designer's Changing and Changed calls so the edits
 		// are tracked for undo.
@@ -150,10 +150,10 @@ public class RibbonItemList : RibbonItemCollection2
 			_links = _owner.HotItemLinks;
 		}
 			
-		base.BindToControl(control);
+		base.PropagateRibbonControl(control);
 	}
 
-	internal override object PrepareItem(object value)
+	internal override object CloneIfOwned(object value)
 	{
 		if (value is GroupQatItem)
 			return value;
@@ -190,7 +190,7 @@ public class RibbonItemList : RibbonItemCollection2
 		return element;
 	}
 
-	internal override void BeginSync()
+	internal override void BeforeListChange()
 	{		
 		// Only the QatItems list suspends redraws. Nothing is suspended while the ribbon is
 		// initializing or before its root is created.
@@ -206,12 +206,12 @@ public class RibbonItemList : RibbonItemCollection2
 		}
 	}
 
-	internal override void EndSync()
+	internal override void AfterListChange()
 	{
 		if (_updated)
 		{
-			// The flag is reset first so that EndSync calls only EndUpdate after a matching
-			// BeginSync.
+			// The flag is reset first so that AfterListChange calls only EndUpdate after a matching
+			// BeforeListChange.
 			_updated = false;
 			_owner.Ribbon.EndUpdate();
 		}
@@ -222,7 +222,7 @@ public class RibbonItemList : RibbonItemCollection2
 	{
 	}
 
-	internal override void InsertQatItem(int index, RibbonItem2 newItem)
+	internal override void OnItemInserting(int index, RibbonItem2 newItem)
 	{
 		if (!SyncSuspended)
 		{
@@ -288,7 +288,7 @@ public class RibbonItemList : RibbonItemCollection2
 		}
 	}
 
-	internal override void RemoveQatItemAt(int index, RibbonItem2 existItem)
+	internal override void OnItemRemoving(int index, RibbonItem2 existItem)
 	{
 		IRibbonClientDesigner designer = null;
 		if (_owner.RibbonControl != null)
@@ -450,5 +450,5 @@ public class RibbonItemList : RibbonItemCollection2
 		}
 	}
 
-	internal override void OnItemAttached(RibbonItem2 elem) { }
+	internal override void RegisterComponent(RibbonItem2 elem) { }
 }
