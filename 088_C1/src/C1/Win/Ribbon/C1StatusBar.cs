@@ -1533,10 +1533,10 @@ namespace C1.Win.Ribbon
 			{
 				// The left pane is searched first, so if both panes have an item with the same
 				// name, the left one is returned. Null or empty names always return null.
-				if (RibbonUtil.GetItemByName(name, LeftPaneItems, ref item))
+				if (RibbonHelpers.FindItemByName(name, LeftPaneItems, ref item))
 					return item;
 
-				if (RibbonUtil.GetItemByName(name, RightPaneItems, ref item))
+				if (RibbonHelpers.FindItemByName(name, RightPaneItems, ref item))
 					return item;
 			}
 
@@ -1632,20 +1632,20 @@ namespace C1.Win.Ribbon
 			_bitLogicalInfoChanged = true;
 
 			if (XStatusBar != null)
-				RibbonUtil.RemoveStylesIncludeNormalStyle(XStatusBar);
+				RibbonHelpers.MarkDirty(XStatusBar);
 
 			UpdateState();
 		}
 
 		protected override void CreateHandle()
 		{
-			RibbonUtil.LogCall(4);
-			lock (RibbonUtil.logLock)
+			RibbonHelpers.ResetIndent(4);
+			lock (RibbonHelpers.SyncRoot)
 			{
-				RibbonUtil.LogBegin(4);
+				RibbonHelpers.ResetPadding(4);
 				base.CreateHandle();
 			}
-			RibbonUtil.LogEnd(4);
+			RibbonHelpers.ResetMargin(4);
 		}
 
 		protected override void OnPaint(PaintEventArgs e)
@@ -1653,10 +1653,10 @@ namespace C1.Win.Ribbon
 			if (_suspendUpdateCount != 0)
 				return;
 
-			RibbonUtil.LogCall(5);
-			lock (RibbonUtil.logLock)
+			RibbonHelpers.ResetIndent(5);
+			lock (RibbonHelpers.SyncRoot)
 			{
-				RibbonUtil.LogBegin(5);
+				RibbonHelpers.ResetPadding(5);
 
 				// Deferred work runs in this order: the tooltip style and RTL first, then element
 				// state, then layout and the height fix, so the layout is measured with the
@@ -1687,7 +1687,7 @@ namespace C1.Win.Ribbon
 
 				base.OnPaint(e);
 			}
-			RibbonUtil.LogEnd(5);
+			RibbonHelpers.ResetMargin(5);
 		}
 
 		protected override void WndProc(ref Message m)
@@ -2065,7 +2065,7 @@ namespace C1.Win.Ribbon
 
 		protected override bool ProcessMnemonic(char charCode)
 		{
-			if (!RibbonUtil.EnableMnemonic(this))
+			if (!RibbonHelpers.IsVisibleControl(this))
 				return false;
 
 			if ((ModifierKeys & Keys.Alt) != 0)
@@ -2114,7 +2114,7 @@ namespace C1.Win.Ribbon
 
 		private IEnumerator<IMnemonicElement> EnumerateMnemonicElement(Element root, char charCode)
 		{
-			List<IMnemonicElement> items = new List<IMnemonicElement>(RibbonUtil.GetMnemonicElement(root, charCode));
+			List<IMnemonicElement> items = new List<IMnemonicElement>(RibbonHelpers.FindMnemonicElements(root, charCode));
 			return items.GetEnumerator();
 		}
 		#endregion

@@ -254,7 +254,7 @@ namespace C1.Win.Ribbon
 				{
 					return c1Ribbon.Font;
 				}
-				StatusBarControl c1StatusBar = item as StatusBarControl;
+				C1StatusBar c1StatusBar = item as C1StatusBar;
 				if (c1StatusBar != null && c1StatusBar.Font != null)
 				{
 					return c1StatusBar.Font;
