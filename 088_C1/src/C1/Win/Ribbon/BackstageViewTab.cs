@@ -10,7 +10,7 @@ namespace C1.Win.Ribbon
 {
     /// <summary>
     /// Its text, selection state, key tip and event handlers are all stored in a shared
-    /// LicenseDialog3, so every property reads and writes that object.
+    /// GrapeCity.Spreadsheet.WinForms.Ribbon.LicenseDialog3, so every property reads and writes that object.
     /// </summary>
     internal class BackstageViewTab : ImageRibbonItem
 	{
@@ -77,11 +77,11 @@ namespace C1.Win.Ribbon
 		}
 
 		/// <summary>
-		/// Creates new instance of <see cref="LicenseDialog3"/> that holds the data of this tab.
+		/// Creates new instance of <see cref="GrapeCity.Spreadsheet.WinForms.Ribbon.LicenseDialog3"/> that holds the data of this tab.
 		/// </summary>
 		internal override void InitializeEvents()
 		{
-			this.SharedItem = new LicenseDialog3(this.TabElement);
+			this.SharedItem = new global::GrapeCity.Spreadsheet.WinForms.Ribbon.LicenseDialog3(this.TabElement);
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -369,9 +369,9 @@ namespace C1.Win.Ribbon
 			get { return (BackstageTabElement)this.XRibbonElement; }
 		}
 
-		internal LicenseDialog3 SharedTabData
+		internal global::GrapeCity.Spreadsheet.WinForms.Ribbon.LicenseDialog3 SharedTabData
 		{
-			get { return (LicenseDialog3)this.SharedItem; }
+			get { return (global::GrapeCity.Spreadsheet.WinForms.Ribbon.LicenseDialog3)this.SharedItem; }
 		}
 
 		#endregion
