@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.Charts
             var uc = UnitConverter.DefaultInternal;
             // The two numeric arguments passed with a theme colour always come in pairs that sum
             // to 1 in this method: 0.65/0.35, 0.75/0.25, 0.15/0.85, 0.35/0.65 and 0.05/0.95.
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             // Text-bearing entries get a fresh TextFormat each time, at 9 pt with _r = 1200. Slot
@@ -40,13 +40,13 @@ namespace GrapeCity.Spreadsheet.Charts
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             defEntryList[0] = sEnt;
             //1
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             // Widths are in EMU, where 12700 EMU is 1 pt. So this line is 1 pt, 9525 is 0.75 pt,
             // 19050 is 1.5 pt, and 34925 is 2.75 pt.
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 12700, LineCap.Flat,
-                                LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                                 null, null, null);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             defEntryList[1] = sEnt;
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text2),
                 StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat,
-                                LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                                 null, null, null);
             // The fill is set after ApplyLineProperties because _spPr is passed by ref there and
             // may be replaced. A fill set earlier could be lost.
@@ -63,13 +63,13 @@ namespace GrapeCity.Spreadsheet.Charts
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             defEntryList[2] = sEnt;
             //3
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null),
                 StyleEntryModifier.None);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             defEntryList[3] = sEnt;
             //4
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);
             // Apart from the colour, every optional argument is null here, so the width, cap,
@@ -135,12 +135,12 @@ namespace GrapeCity.Spreadsheet.Charts
             defEntryList[9] = sEnt;
 
             //10
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85,
                                             null, 9525, LineCap.Flat,
-                                LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                                 null, null, null);
             // Brush.Empty is assigned explicitly, so this entry carries an empty fill rather than
             // leaving the fill unset.
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.35, 0.65,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[12] = sEnt;
             //13
@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.65, 0.35,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[13] = sEnt;
             //14
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[15] = sEnt;
             //16
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.05, 0.95,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[16] = sEnt;
             //17
@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.75, 0.25,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[17] = sEnt;
             //18
@@ -219,11 +219,11 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.35, 0.65,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[18] = sEnt;
             //19
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
@@ -236,12 +236,12 @@ namespace GrapeCity.Spreadsheet.Charts
             // affects both.
             defEntryList[21] = defEntryList[20] = sEnt;
             //22
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85,
                             null, 12700, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             defEntryList[22] = sEnt;
@@ -251,11 +251,11 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.35, 0.65,
                             null, 9525, LineCap.Flat,
-                            LineStyle.Solid, PenAlignment.Center, LineJoin.Round, null, null,
+                            LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
             defEntryList[23] = sEnt;
             //24
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             // This is the only entry with a larger bold font, which sets it apart from the 9 pt
@@ -271,7 +271,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             null, null, null, null, null, null, null, null);
             defEntryList[25] = sEnt;
             //26
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
@@ -287,7 +287,7 @@ namespace GrapeCity.Spreadsheet.Charts
             sEnt._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             defEntryList[27] = sEnt;
             //28
-            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.MinorLatin,
+            SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
             sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };

@@ -83,6 +83,60 @@ namespace Infragistics.Documents.Excel.Serialization
 
         internal Dictionary<int, WorkbookStyle> StylesByCellStyleXfId { get { return this.stylesByCellStyleXfId; } }
 
+        private readonly List<StringElement> sharedStringTable = new List<StringElement>();
+        private readonly List<WorkbookReferenceBase> workbookReferences = new List<WorkbookReferenceBase>();
+        private readonly List<WorkbookReferenceBase> orderedExternalReferences = new List<WorkbookReferenceBase>();
+        private readonly List<NamedReferenceInfo> namedReferenceInfos = new List<NamedReferenceInfo>();
+
+        private readonly Dictionary<string, Worksheet> worksheetsByPartName = new Dictionary<string, Worksheet>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Notes the worksheet whose cells the part holds, for the worksheet part to find when it is read.</summary>
+        internal void AddWorksheetPart(string partName, Worksheet worksheet)
+        {
+            this.worksheetsByPartName[partName] = worksheet;
+        }
+
+        /// <summary>The worksheet of a worksheet part; null for a part of no sheet of the workbook part.</summary>
+        internal Worksheet GetWorksheet(string partName)
+        {
+            Worksheet worksheet;
+            return this.worksheetsByPartName.TryGetValue(partName, out worksheet) ? worksheet : null;
+        }
+
+        /// <summary>The shared strings part's strings, by the index the cells give.</summary>
+        internal List<StringElement> SharedStringTable { get { return this.sharedStringTable; } }
+
+        /// <summary>The workbooks the external link parts read, in the order they were read.</summary>
+        internal List<WorkbookReferenceBase> WorkbookReferences { get { return this.workbookReferences; } }
+
+        /// <summary>The external workbooks by the number formulas give them ([1]Sheet1!A1 is the first).</summary>
+        internal List<WorkbookReferenceBase> OrderedExternalReferences { get { return this.orderedExternalReferences; } }
+
+        /// <summary>The defined names read, added to the workbook once all of them are read.</summary>
+        internal List<NamedReferenceInfo> NamedReferenceInfos { get { return this.namedReferenceInfos; } }
+
+        /// <summary>
+        /// Formula text as a package holds it, made ready to parse: a leading "=" and without the
+        /// prefixes of functions newer than the file format (_xlfn., _xlws.).
+        /// </summary>
+        internal static void PreprocessLoadedFormula(ref string formula)
+        {
+            if (formula == null)
+                return;
+
+            formula = formula.Replace("_xlfn._xlws.", string.Empty).Replace("_xlfn.", string.Empty).Replace("_xlws.", string.Empty);
+            if (formula.StartsWith("=", StringComparison.Ordinal) == false)
+                formula = "=" + formula;
+        }
+
+        /// <summary>A defined name read, with its hidden flag.</summary>
+        internal sealed class NamedReferenceInfo
+        {
+            public bool Hidden { get; set; }
+
+            public NamedReference Reference { get; set; }
+        }
+
         /// <summary>True while the preset table styles' own styles part is read rather than a workbook's.</summary>
         internal bool IsLoadingPresetTableStyles { get; set; }
 
@@ -168,18 +222,24 @@ namespace Infragistics.Documents.Excel.Serialization
         /// </summary>
         private static void LoadWorkbookProtection(WorkbookProtection protection, XElement element)
         {
-            bool lockStructure = IsTrue((string)element.Attribute("lockStructure"));
-            bool lockWindows = IsTrue((string)element.Attribute("lockWindows"));
+            string spinCount = (string)element.Attribute("workbookSpinCount");
+            LoadWorkbookProtection(protection, IsTrue((string)element.Attribute("lockStructure")), IsTrue((string)element.Attribute("lockWindows")),
+                (string)element.Attribute("workbookPassword"), (string)element.Attribute("workbookAlgorithmName"),
+                (string)element.Attribute("workbookHashValue"), (string)element.Attribute("workbookSaltValue"),
+                spinCount == null ? (uint?)null : uint.Parse(spinCount, CultureInfo.InvariantCulture));
+        }
 
+        /// <summary>The workbook protection element's locks and password hash, as the workbook part gives them.</summary>
+        internal static void LoadWorkbookProtection(WorkbookProtection protection, bool lockStructure, bool lockWindows,
+            string legacyPassword, string algorithmName, string hashValue, string saltValue, uint? spinCount)
+        {
             ProtectionValidationInfo validationInfo = null;
-            string legacyPassword = (string)element.Attribute("workbookPassword");
-            string algorithmName = (string)element.Attribute("workbookAlgorithmName");
             if (algorithmName != null)
             {
                 validationInfo = ProtectionValidationInfo.Create(algorithmName,
-                    Convert.FromBase64String((string)element.Attribute("workbookHashValue")),
-                    Convert.FromBase64String((string)element.Attribute("workbookSaltValue")),
-                    uint.Parse((string)element.Attribute("workbookSpinCount"), CultureInfo.InvariantCulture));
+                    Convert.FromBase64String(hashValue),
+                    Convert.FromBase64String(saltValue),
+                    spinCount ?? 0);
             }
             else if (legacyPassword != null)
             {
