@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel
 		public ControlsSynchronizer(Worksheet4 worksheet)
 		{
 			// Shares the worksheet's shape list, so changes here show in the worksheet drawing.
-			this.Shapes = ((DrawingContext)worksheet).nx.abj;
+			this.Shapes = ((DrawingContext)worksheet).DrawingObjects.abj;
 		}
 
 		public VmlDrawing2 VmlDrawing

@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       var texts = new System.Collections.Generic.List<string>();
       if (range.SheetName == null)
         range.SheetName = Book.Name;
-      var sheet = Book.aem(range);
+      var sheet = Book.GetSheetDrawingContext(range);
       if (sheet != null)
       {
         for (var row = range.Row; row <= range.LastRow; row++)
@@ -188,7 +188,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       dataRef = null;
       if (formulaLink != null)
       {
-        Book.aer(formulaLink);
+        Book.RemoveWatch(formulaLink);
         formulaLink.Changed -= new EventHandler(OnFormulaChanged);
         formulaLink.Resized -= new EventHandler(OnFormulaChanged);
         formulaLink.Reset -= new EventHandler(OnFormulaChanged);
@@ -196,7 +196,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       if (!string.IsNullOrEmpty(formula))
       {
         this.range = range;
-        var link = Book.aeq(formula, 0, 0, false, false);
+        var link = Book.CreateWatch(formula, 0, 0, false, false);
         link.Changed += new EventHandler(OnFormulaChanged);
         link.Resized += new EventHandler(OnFormulaChanged);
         link.Reset += new EventHandler(OnFormulaChanged);
@@ -212,7 +212,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       if (existingFormula != null)
       {
-        Book.aer(existingFormula);
+        Book.RemoveWatch(existingFormula);
         existingFormula.Changed -= new System.EventHandler(OnFormulaChanged);
         existingFormula.Resized -= new System.EventHandler(OnFormulaChanged);
         existingFormula.Reset -= new System.EventHandler(OnFormulaChanged);
@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       var formulaText = ChartTypeHelper.FormatRanges(ranges, false);
       if (!string.IsNullOrEmpty(formulaText))
       {
-        var link = Book.aeq(formulaText, 0, 0, false, false);
+        var link = Book.CreateWatch(formulaText, 0, 0, false, false);
         link.Changed += new System.EventHandler(OnFormulaChanged);
         link.Resized += new System.EventHandler(OnFormulaChanged);
         link.Reset += new System.EventHandler(OnFormulaChanged);
@@ -256,7 +256,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         if (formula != null)
         {
-          var text = Book.aes(formula, 0, 0, new bool?(valueText), false);
+          var text = Book.GetFormulaText(formula, 0, 0, new bool?(valueText), false);
           return "=" + text;
         }
       }
@@ -300,7 +300,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       object parsed = null;
       try
       {
-        parsed = Book.ql(formula, 0, 0, new bool?(isValueText), true);
+        parsed = Book.CompileFormula(formula, 0, 0, new bool?(isValueText), true);
       }
       catch (InvalidFormulaException ex)
       {
@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         var tableRef = formulaRef as TableReferenceToken;
         CellReference tableRange;
         int rowOffset, columnOffset;
-        tableRange = Book.vj(tableRef.TableName, tableRef.Area, tableRef.ColumnStart, tableRef.ColumnEnd, out rowOffset, out columnOffset);
+        tableRange = Book.ResolveReference(tableRef.TableName, tableRef.Area, tableRef.ColumnStart, tableRef.ColumnEnd, out rowOffset, out columnOffset);
         ranges = new System.Collections.Generic.List<CellReference>((IEnumerable<CellReference>) new CellReference[1]
         {
           tableRange

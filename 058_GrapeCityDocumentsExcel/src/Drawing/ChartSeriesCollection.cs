@@ -851,7 +851,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 					// Counts trailing numeric-or-blank cells along the bottom row, going leftward,
 					// to size the value block. If none is found, one column is still assumed so
 					// that a value range exists.
-					for (; current >= column && IsNumericOrBlank(sheet.gj(lastRow, current, true, true)); current--)
+					for (; current >= column && IsNumericOrBlank(sheet.GetRangeValues(lastRow, current, true, true)); current--)
 					{
 						valueColumnCount++;
 					}
@@ -871,7 +871,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 						{
 							// Counts numeric-or-blank cells up the last column. The row where this
 							// stops bounds the category rows above the data.
-							for (; current >= row && IsNumericOrBlank(sheet.gj(current, lastColumn, true, true)); current--)
+							for (; current >= row && IsNumericOrBlank(sheet.GetRangeValues(current, lastColumn, true, true)); current--)
 							{
 								valueRowCount++;
 							}
@@ -889,20 +889,20 @@ namespace GrapeCity.Documents.Excel.Drawing
 				}
 				else if (rowCount > 1)
 				{
-					if (IsNumericOrBlank(sheet.gj(row, column, true, true)))
+					if (IsNumericOrBlank(sheet.GetRangeValues(row, column, true, true)))
 					{
 						valueRange = new CellRange4(row, column, rowCount, columnCount);
 					}
 					else
 					{
 						int current = lastRow;
-						while (current >= row && IsNumericOrBlank(sheet.gj(current, column, true, true)))
+						while (current >= row && IsNumericOrBlank(sheet.GetRangeValues(current, column, true, true)))
 						{
 							current--;
 						}
 						// A non-numeric last cell would otherwise give an empty value range, so
 						// the boundary is moved back by one.
-						if (current == lastRow && !IsNumericOrBlank(sheet.gj(current, column, true, true)))
+						if (current == lastRow && !IsNumericOrBlank(sheet.GetRangeValues(current, column, true, true)))
 						{
 							current--;
 						}
@@ -915,18 +915,18 @@ namespace GrapeCity.Documents.Excel.Drawing
 				}
 				else
 				{
-					if (IsNumericOrBlank(sheet.gj(row, column, true, true)))
+					if (IsNumericOrBlank(sheet.GetRangeValues(row, column, true, true)))
 					{
 						valueRange = new CellRange4(row, column, rowCount, columnCount);
 					}
 					else
 					{
 						int current = lastColumn;
-						while (current >= column && IsNumericOrBlank(sheet.gj(row, current, true, true)))
+						while (current >= column && IsNumericOrBlank(sheet.GetRangeValues(row, current, true, true)))
 						{
 							current--;
 						}
-						if (current == lastColumn && !IsNumericOrBlank(sheet.gj(row, current, true, true)))
+						if (current == lastColumn && !IsNumericOrBlank(sheet.GetRangeValues(row, current, true, true)))
 						{
 							current--;
 						}
@@ -1148,7 +1148,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		private bool IsCellEmpty(DrawingContext sheet, int row, int column)
 		{
-			object value = sheet.gj(row, column, true, true);
+			object value = sheet.GetRangeValues(row, column, true, true);
 			// Any value whose text is non-empty counts as filled, including zero and whitespace.
 			if (value != null && value.ToString().Length > 0)
 			{

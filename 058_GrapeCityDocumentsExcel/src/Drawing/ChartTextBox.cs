@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel.Drawing
           var tableRef = formulaRef as TableReferenceToken;
           CellReference tableRange;
           int rowOffset, columnOffset;
-          tableRange = Book.vj(tableRef.TableName, tableRef.Area, tableRef.ColumnStart, tableRef.ColumnEnd, out rowOffset, out columnOffset);
+          tableRange = Book.ResolveReference(tableRef.TableName, tableRef.Area, tableRef.ColumnStart, tableRef.ColumnEnd, out rowOffset, out columnOffset);
           if (tableRange.RowCount != 1 && tableRange.ColumnCount != 1)
             throw new ArgumentException(Resources.ResourceStrings.ExceptionDrawingNoReferenceNode2);
           break;

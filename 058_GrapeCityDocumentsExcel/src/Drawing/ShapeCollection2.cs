@@ -33,9 +33,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         public ShapeCollection2(DrawingContext owner)
         {
             sheet = owner;
-            owner.nx.ShapeAdded += OnShapesChanged;
-            owner.nx.ShapeRemoved += OnItemChanged;
-            owner.nx.ShapeMoved += OnRangeChanged;
+            owner.DrawingObjects.ShapeAdded += OnShapesChanged;
+            owner.DrawingObjects.ShapeRemoved += OnItemChanged;
+            owner.DrawingObjects.ShapeMoved += OnRangeChanged;
         }
 
         // 所属工作表
@@ -577,12 +577,12 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         internal void UpdateVmlDrawing(WorkbookContext3 context, int drawingIndex)
         {
-            var p = sheet.nx;
+            var p = sheet.DrawingObjects;
             p.ShapeItems.Clear();
 
             var vml_shapes = sheet.ny.bj.e;
             var vml_comments = sheet.ju.bj.e;
-            var vml_layouts = sheet.nx.Layout.e;
+            var vml_layouts = sheet.DrawingObjects.Layout.e;
 
             for (int j = vml_shapes.Count - 1; j >= 0; j--)
             {
@@ -699,7 +699,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         internal void SyncCommentShapes(WorkbookContext3 context)
         {
-            foreach (var ct in sheet.nx.ShapeItems)
+            foreach (var ct in sheet.DrawingObjects.ShapeItems)
             {
                 var f = AutoShapeGeometryMap.CreateDrawingObject(sheet, ct, null);
                 if (f != null)

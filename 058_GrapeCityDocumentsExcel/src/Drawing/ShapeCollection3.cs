@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
             // arl is given column, column count, row and row count in that order. Its rectangle's
             // X and Y become the left and top, and its Width and Height become the size.
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddChart(chartType, rc.X, rc.Y, rc.Width, rc.Height);
         }
 
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             DrawingContext sheet = NativeCollection.Sheet;
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddPicture(fileName, rc.X, rc.Y, rc.Width, rc.Height);
         }
         //
@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
 
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddPicture(content, type, rc.X, rc.Y, rc.Width, rc.Height);
         }
 
@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             DrawingContext sheet = NativeCollection.Sheet;
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddShape(autoShapeType, rc.X, rc.Y, rc.Width, rc.Height);
         }
         //
@@ -193,7 +193,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             DrawingContext sheet = this.NativeCollection.Sheet;
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             // Connectors take end points instead of a size, so the range's right and bottom edges
             // are used. For example, a rectangle at X 10, Y 20 with width 30 and height 40 gives a
             // connector from (10, 20) to (40, 60).
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             DrawingContext sheet = NativeCollection.Sheet;
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddChart(name, chartType, rc.X, rc.Y, rc.Width, rc.Height);
         }
         //
@@ -319,7 +319,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             DrawingContext sheet = NativeCollection.Sheet;
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddPicture(name, fileName, rc.X, rc.Y, rc.Width, rc.Height);
         }
         //
@@ -337,7 +337,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             DrawingContext sheet = NativeCollection.Sheet;
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddPicture(name, content, type, rc.X, rc.Y, rc.Width, rc.Height);
         }
         //
@@ -355,7 +355,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             DrawingContext sheet = NativeCollection.Sheet;
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddShape(name, autoShapeType, rc.X, rc.Y, rc.Width, rc.Height);
         }
         //
@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             DrawingContext sheet = NativeCollection.Sheet;
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddConnector(name, connectorType, rc.X, rc.Y, rc.Right, rc.Bottom);
         }
         //
@@ -549,7 +549,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
 
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddCameraPicture(name, sourceRange, rc.X, rc.Y, rc.Width, rc.Height);
         }
 
@@ -579,7 +579,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (range.Worksheet != sheet.bl)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
 
-            var rc = sheet.arl(range.Column, range.ColumnCount, range.Row, range.RowCount);
+            var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddCameraPicture(name, rc.X, rc.Y, rc.Width, rc.Height);
         }
         #endregion

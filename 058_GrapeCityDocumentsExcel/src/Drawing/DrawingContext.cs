@@ -1,0 +1,61 @@
+using System.Drawing;
+
+namespace GrapeCity.Documents.Excel.Drawing
+{
+    /// <summary>
+    /// What shapes, charts, comments and slicers use of their sheet (Worksheet3 implements it).
+    /// Members as the drawing code calls them; the short names (ny, ju, xu, xv) are the ones
+    /// Worksheet3 implements explicitly.
+    /// </summary>
+    internal interface DrawingContext
+    {
+        string Name { get; }
+
+        ShapeCollection2 Shapes { get; }
+
+        ShapeCollection2 BackgroundPictures { get; }
+
+        CommentCollectionBase Comments { get; }
+
+        ThreadedCommentCollectionBase CommentsThreaded { get; }
+
+        IRange2 UsedRange { get; }
+
+        IDrawingSession DrawingObjects { get; }
+
+        ICommentManager ny { get; }
+
+        IThreadedCommentManager ju { get; }
+
+        IControlsHost xu { get; }
+
+        ekf xv { get; set; }
+
+        IWorkbookDrawing Workbook { get; }
+
+        Workbook2 WorkbookModel { get; }
+
+        ISheetDrawingCollection SlicerCache { get; }
+
+        object Evaluate(string formula, bool b = true);
+
+        CellFormat3 GetCellFormat(int row, int column);
+
+        object GetRangeValues(int row, int column, bool includeTables = true, bool includeCellFormat = true, bool includeRules = true);
+
+        /// <summary>The rectangle (points) of the cells; column first, as the callers pass them.</summary>
+        RectangleF GetBounds(int column, int columnCount, int row, int rowCount);
+
+        DrawingContext GetSheetDrawingContext(CellReference reference);
+
+        ITableBinding CreateWatch(string formula, int row, int column, bool option, bool flag = false);
+
+        void RemoveWatch(ITableBinding watch);
+
+        object CompileFormula(string formula, int row, int column, bool? option = null, bool flag = false);
+
+        string GetFormulaText(object formula, int row, int column, bool? option = null, bool flag = false);
+
+        CellReference ResolveReference(string reference, TableRegion2 region, string sheetName, string tableName, out int row, out int column);
+    }
+}
