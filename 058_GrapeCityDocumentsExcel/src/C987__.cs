@@ -638,7 +638,7 @@ namespace GrapeCity.Documents.Excel
             // formula. The other styles reuse a cached fragment builder.
             if (formulaStyle == default(FormulaFormat))
             {
-                var formula = sheet.GetFormula(row, column);
+                var formula = sheet.GetCellFormulaText(row, column);
 
                 return _engine.SerializeFormula(Parsed, new FormulaCell(_engine.Workbook3, row, column, fixRefRange, formulaStyle, formula, useR1C1Format, hideDummyFunction, isFormatAsJson, null));
             }

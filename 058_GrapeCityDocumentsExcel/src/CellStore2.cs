@@ -19,6 +19,8 @@ namespace GrapeCity.Documents.Excel
         public CellStore2(FormulaEngine engine)
         {
             this.engine = engine;
+            // Id 0 stands for no formula in the sheets' formula maps.
+            bodies.Add(null);
         }
 
         /// <summary>Set when a stored volatile formula is in use and its cells need a new pass.</summary>
@@ -83,6 +85,7 @@ namespace GrapeCity.Documents.Excel
         public void Reset()
         {
             bodies.Clear();
+            bodies.Add(null);
             ids = null;
             IsDirty = false;
         }

@@ -51,6 +51,8 @@ namespace GrapeCity.Documents.Excel
         IntervalList GetAwaitingCells();
         ValueTypeFlags GetValueType(int row, int column);
         string GetFormula(int row, int column);
+        /// <summary>The name of the table the cell is in (formulas write references to it shorter).</summary>
+        string GetCellFormulaText(int row, int column);
         RunList<string> GetFormulas(CellRange4 range);
         RangeSet GetDirtyRows();
         bool HasPendingCells();

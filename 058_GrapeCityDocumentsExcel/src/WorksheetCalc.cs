@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
                     entries = new Dictionary<int, FormulaEntry>();
                     foreach (var pair in cellIndex.GroupByValue())
                     {
-                        if (pair.Key < 0 || pair.Key >= CalcEngine.DependencyGraph.Count)
+                        if (pair.Key <= 0 || pair.Key >= CalcEngine.DependencyGraph.Count)
                             continue;
                         entries.Add(pair.Key, new FormulaEntry(pair.Key, CalcEngine.DependencyGraph.GetBody(pair.Key)) { Cells = pair.Value });
                     }
@@ -308,20 +308,9 @@ namespace GrapeCity.Documents.Excel
         {
             if (cellIndex != null)
                 return;
-            var index = new RunList<int>(-1, true);
-            var all = sheet.GetFormulaCellsIn(new CellRange4(0, 0, int.MaxValue, int.MaxValue));
-            foreach (TextSpan columns in all)
-            {
-                for (int column = columns.Start; column < columns.End; column++)
-                {
-                    foreach (IndexSpan rows in columns.Formats)
-                    {
-                        for (int row = rows.Start; row < rows.End; row++)
-                            index.SetCell(row, column, sheet.GetFormulaIdAt(sheet.GetCellReference(row, column)));
-                    }
-                }
-            }
-            cellIndex = index;
+            // The sheet's map of formula ids by cell (IWorksheet3.GetDirtyCells is Worksheet5's
+            // GetFormulaIdMap); id 0 is no formula.
+            cellIndex = sheet.GetDirtyCells();
         }
 
         public void ExecuteWatches()
@@ -337,7 +326,8 @@ namespace GrapeCity.Documents.Excel
             var result = new RunList<int>(-1, true);
             try
             {
-                var context = isArray ? FormulaContext3.ArrayFormula : (strict == true ? FormulaContext3.DynamicArray : FormulaContext3.General);
+                // The sheet parses its array formulas here (SetArrayFormula): a dynamic array when strict is set.
+                var context = strict == true ? FormulaContext3.DynamicArray : FormulaContext3.ArrayFormula;
                 int id = ParseFormulaIntoIndex(formula, cell, isR1C1, localized, isArray, validate, context);
                 text = CalcEngine.DependencyGraph.GetBody(id).FormatCell(sheet, cell.First, cell.Second, false, FormulaFormat.General);
                 result.SetFromRanges(cells, id);
@@ -353,8 +343,18 @@ namespace GrapeCity.Documents.Excel
 
         public int ParseFormulaIntoIndex(string formula, IntPair cell, bool isR1C1, bool localized, bool isArray, bool validate, FormulaContext3 context = FormulaContext3.General)
         {
-            int id = CalcEngine.CalculateFormula(formula, cell, false, isR1C1, validate, false, isArray && context == FormulaContext3.General ? FormulaContext3.ArrayFormula : context);
+            int id = CalcEngine.CalculateFormula(formula, cell, false, isR1C1, validate, false, context);
+            IndexCell(cell.First, cell.Second, id);
             return id;
+        }
+
+        /// <summary>The cell takes the formula id: the index follows, entries and dependents are found again.</summary>
+        private void IndexCell(int row, int column, int id)
+        {
+            if (cellIndex != null)
+                cellIndex.SetCell(row, column, id);
+            entries = null;
+            ClearAllDependents();
         }
 
         public int ParseArrayFormula(string formula, CellRange4 range, bool isR1C1, bool localized, bool isArray, bool validate, out string error)
@@ -376,11 +376,14 @@ namespace GrapeCity.Documents.Excel
         /// <summary>The id of the formula at cell, when it is the given id's text; else the text is parsed anew.</summary>
         public int GetCachedIndex(string formula, int id, IntPair cell, bool isR1C1)
         {
-            if (id >= 0 && id < CalcEngine.DependencyGraph.Count)
+            if (id > 0 && id < CalcEngine.DependencyGraph.Count)
             {
                 var body = CalcEngine.DependencyGraph.GetBody(id);
                 if (body.FormatCell(sheet, cell.First, cell.Second, false, FormulaFormat.General, true, isR1C1) == formula)
+                {
+                    IndexCell(cell.First, cell.Second, id);
                     return id;
+                }
             }
             return ParseFormulaIntoIndex(formula, cell, isR1C1, false, false, false);
         }
@@ -502,11 +505,15 @@ namespace GrapeCity.Documents.Excel
 
         public void RecalcCells(IEnumerable<CellRange4> ranges, bool force)
         {
+            var area = new IntervalList();
             foreach (CellRange4 range in ranges)
+                area.AddRegion(range);
+            foreach (var entry in FormulaEntries.Values.ToList())
             {
-                var cells = new IntervalList();
-                cells.AddRegion(range);
-                var formulas = sheet.GetFormulaCellsIn(range);
+                var formulas = entry.Cells.Clone();
+                formulas.IntersectWith(area);
+                if (formulas.IsEmpty)
+                    continue;
                 if (force)
                     sheet.MarkSpillDirty(formulas);
                 foreach (TextSpan columns in formulas)
@@ -540,7 +547,7 @@ namespace GrapeCity.Documents.Excel
 
         public string GetFormattedText(int id, int row, int column, bool? isR1C1 = null, FormulaFormat format = FormulaFormat.General, bool localized = true, bool raw = false, bool full = false)
         {
-            if (id < 0 || id >= CalcEngine.DependencyGraph.Count)
+            if (id <= 0 || id >= CalcEngine.DependencyGraph.Count)
                 return null;
             var body = CalcEngine.DependencyGraph.GetBody(id);
             return body.FormatCell(sheet, row, column, false, format, !raw, isR1C1 == true);
