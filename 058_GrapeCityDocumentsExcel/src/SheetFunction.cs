@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel
             // so the third sheet gives 2 + 1 = 3.
             if (er == null)
             {
-                return context.Sheet.Workbook.sheets.GetSheetIndex(context.Sheet) + 1;
+                return context.Sheet.Workbook.Sheets.GetSheetIndex(context.Sheet) + 1;
             }
             else if (er.RefKind == ReferenceKind2.Reference)
             {

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
             if (er == null)
             {
                 // With no argument, every sheet in the workbook is counted.
-                return context.Sheet.Workbook.Sheets.SheetCount;
+                return context.Sheet.Workbook.Sheets.Count;
             }
             else if (er.RefKind == ReferenceKind2.Reference)
             {
@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // An empty value behaves like a missing argument and counts all sheets.
                     case ValueKind2.Empty:
-                        return context.Sheet.Workbook.Sheets.SheetCount;
+                        return context.Sheet.Workbook.Sheets.Count;
                     case ValueKind2.Text:
                     case ValueKind2.Logical:
                         context.Error = CalcError.Value;

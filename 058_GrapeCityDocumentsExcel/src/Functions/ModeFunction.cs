@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel.Functions
             }
           }
         }
-        else if (item.HasSingleArea && item.RefKind == ReferenceKind2.Constant)
+        else if (item.HasSingleArea && item.RefKind == ReferenceKind2.Const)
         {
           item.Reset();
           while (item.IsNumericValue())

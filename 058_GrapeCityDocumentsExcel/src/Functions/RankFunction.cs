@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel.Functions
       // otherwise gives #N/A.
       if (reference.IsVolatile == true)
       {
-        var single = reference.pr(context);
+        var single = reference.EvaluateNumber(context);
         if (single != number)
         { context.Error = CalcError.NA; }
         return 1.0;

@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel.Functions
             sumSquares += number * number;
             count++;
           }
-          else if (argument.RefKind == ReferenceKind2.Constant)
+          else if (argument.RefKind == ReferenceKind2.Const)
           {
             double converted;
             CalcError error = context.Error;
@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Excel.Functions
           var number = argument.NumberValue;
           sumCubes += Math.Pow(((number - mean) / deviation), 3);
         }
-        else if (argument.RefKind == ReferenceKind2.Constant)
+        else if (argument.RefKind == ReferenceKind2.Const)
         {
           double converted;
           CalcError error = context.Error;

@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
         else if (value.IsVolatile)
         {
-          number = value.pr(context);
+          number = value.EvaluateNumber(context);
           numbers.Add(number);
           if (context.Error != CalcError.None)
           {
