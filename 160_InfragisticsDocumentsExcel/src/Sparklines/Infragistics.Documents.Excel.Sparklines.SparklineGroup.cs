@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;
 using System.Drawing;
+using Infragistics.Documents.Excel.Serialization;
+using Infragistics.Documents.Excel.Serialization.Excel2007;
 
 namespace Infragistics.Documents.Excel.Sparklines
 {
@@ -577,6 +579,65 @@ namespace Infragistics.Documents.Excel.Sparklines
                 _dateRangeFormula = null;
             else
                 this.SetDateRangeHelper(formula, CellReferenceMode.A1, false);
+        }
+        /// <summary>
+        /// Takes the settings, colours, date range and sparklines of a group read from a worksheet
+        /// part. The group is not initialized yet, so nothing is recorded for undo.
+        /// </summary>
+        internal void InitializeFrom(CT_SparklineGroup source, Worksheet worksheet, WorkbookLoadManagerExcel2007 loadManager)
+        {
+            if (source.Type.HasValue) this.Type = (SparklineType)Enum.Parse(typeof(SparklineType), source.Type.Value.ToString(), true);
+            if (source.DisplayEmptyCellsAs.HasValue) this.DisplayBlanksAs = (SparklineDisplayBlanksAs)Enum.Parse(typeof(SparklineDisplayBlanksAs), source.DisplayEmptyCellsAs.Value.ToString(), true);
+            if (source.MinAxisType.HasValue) this.VerticalAxisMinType = (SparklineAxisMinMax)Enum.Parse(typeof(SparklineAxisMinMax), source.MinAxisType.Value.ToString(), true);
+            if (source.MaxAxisType.HasValue) this.VerticalAxisMaxType = (SparklineAxisMinMax)Enum.Parse(typeof(SparklineAxisMinMax), source.MaxAxisType.Value.ToString(), true);
+            if (source.ManualMin.HasValue) this.VerticalAxisMin = source.ManualMin.Value;
+            if (source.ManualMax.HasValue) this.VerticalAxisMax = source.ManualMax.Value;
+            if (source.LineWeight.HasValue) this.LineWeight = source.LineWeight.Value;
+            this.DateAxis = source.DateAxis ?? false;
+            this.Markers = source.Markers ?? false;
+            this.HighPoint = source.High ?? false;
+            this.LowPoint = source.Low ?? false;
+            this.FirstPoint = source.First ?? false;
+            this.LastPoint = source.Last ?? false;
+            this.NegativePoints = source.Negative ?? false;
+            this.DisplayXAxis = source.DisplayXAxis ?? false;
+            this.DisplayHidden = source.DisplayHidden ?? false;
+            this.RightToLeft = source.RightToLeft ?? false;
+
+            WorkbookColorInfo color;
+            if (TryResolveColor(source.ColorSeries, loadManager, out color)) this.ColorSeries = color;
+            if (TryResolveColor(source.ColorNegative, loadManager, out color)) this.ColorNegativePoints = color;
+            if (TryResolveColor(source.ColorAxis, loadManager, out color)) this.ColorAxis = color;
+            if (TryResolveColor(source.ColorMarkers, loadManager, out color)) this.ColorMarkers = color;
+            if (TryResolveColor(source.ColorFirst, loadManager, out color)) this.ColorFirstPoint = color;
+            if (TryResolveColor(source.ColorLast, loadManager, out color)) this.ColorLastPoint = color;
+            if (TryResolveColor(source.ColorHigh, loadManager, out color)) this.ColorHighPoint = color;
+            if (TryResolveColor(source.ColorLow, loadManager, out color)) this.ColorLowPoint = color;
+
+            // Each sparkline stands in the first cell of its sqref and shows the data its formula names.
+            if (source.Sparklines != null)
+            {
+                foreach (CT_Sparkline sparkline in source.Sparklines)
+                {
+                    int row;
+                    short column;
+                    if (sparkline.Sqref == null || sparkline.Sqref.Text == null || sparkline.Sqref.Text.Count == 0
+                        || !Utilities.TryParseCellAddress(sparkline.Sqref.Text[0], out row, out column))
+                        continue;
+
+                    this.Sparklines.Add(row, column, sparkline.F, CellReferenceMode.A1);
+                }
+            }
+
+            if (!string.IsNullOrEmpty(source.F))
+                this.SetDateRangeHelper(source.F, CellReferenceMode.A1, false);
+        }
+
+        // A colour the element gives; an automatic one leaves the group's colour as it is.
+        private static bool TryResolveColor(ColorInfo colorInfo, WorkbookLoadManagerExcel2007 loadManager, out WorkbookColorInfo color)
+        {
+            color = colorInfo != null ? colorInfo.ResolveColorInfo(loadManager) : null;
+            return color != null && !color.IsAutomatic;
         }
         #endregion // Internal methods
 

@@ -10,6 +10,7 @@ using Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions;
 
 using Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions;
 using Infragistics.Documents.OfficeOpenXml.Core;
+using Infragistics.Documents.OfficeOpenXml.Excel;
 namespace Infragistics.Documents.Excel.Serialization.Excel2007
 {
 	#region SparklinesDeserializer Class
