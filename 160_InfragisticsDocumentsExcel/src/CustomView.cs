@@ -265,6 +265,9 @@ namespace Infragistics.Documents.Excel
 
 		public CustomView this[int index] { get { return this.customViews[index]; } }
 
+		/// <summary>The custom view of that id; null where the workbook has none.</summary>
+		internal CustomView this[Guid id] { get { return this.customViews.Find(customView => customView.Id == id); } }
+
 		/// <summary>
 		/// Adds a view with the current settings of the sheets.
 		/// </summary>

@@ -24,6 +24,18 @@ namespace Infragistics.Documents.Excel
 			return new ArgumentOutOfRangeException(paramName, actualValue, message);
 		}
 
+		/// <summary>
+		/// Makes a zoom read from a file a magnification the display options take: 0 (the file's
+		/// "not set") is 100 percent, others are brought into 10 to 400 percent.
+		/// </summary>
+		internal static void EnsureMagnificationIsValid(ref int magnification)
+		{
+			if (magnification == 0)
+				magnification = 100;
+			else
+				magnification = Math.Max(10, Math.Min(400, magnification));
+		}
+
 		/// <summary>Refuses a value that is not one of the enum's members.</summary>
 		internal static void VerifyEnumValue<T>(T value, string paramName = "value") where T : struct
 		{

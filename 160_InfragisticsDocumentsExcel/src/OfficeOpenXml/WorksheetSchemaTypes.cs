@@ -96,7 +96,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel
 			this.value = value;
 		}
 
-		public static explicit operator Guid(ST_Guid value)
+		public static implicit operator Guid(ST_Guid value)
 		{
 			return value.value;
 		}

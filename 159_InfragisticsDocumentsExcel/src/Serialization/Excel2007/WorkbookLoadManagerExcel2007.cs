@@ -88,19 +88,25 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly List<WorkbookReferenceBase> orderedExternalReferences = new List<WorkbookReferenceBase>();
         private readonly List<NamedReferenceInfo> namedReferenceInfos = new List<NamedReferenceInfo>();
 
-        private readonly Dictionary<string, Worksheet> worksheetsByPartName = new Dictionary<string, Worksheet>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, Sheet> sheetsByPartName = new Dictionary<string, Sheet>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>Notes the worksheet whose cells the part holds, for the worksheet part to find when it is read.</summary>
         internal void AddWorksheetPart(string partName, Worksheet worksheet)
         {
-            this.worksheetsByPartName[partName] = worksheet;
+            this.sheetsByPartName[partName] = worksheet;
         }
 
         /// <summary>The worksheet of a worksheet part; null for a part of no sheet of the workbook part.</summary>
         internal Worksheet GetWorksheet(string partName)
         {
-            Worksheet worksheet;
-            return this.worksheetsByPartName.TryGetValue(partName, out worksheet) ? worksheet : null;
+            return this.GetSheet(partName) as Worksheet;
+        }
+
+        /// <summary>The sheet of a worksheet or chartsheet part; null for a part of no sheet of the workbook part.</summary>
+        internal Sheet GetSheet(string partName)
+        {
+            Sheet sheet;
+            return this.sheetsByPartName.TryGetValue(partName, out sheet) ? sheet : null;
         }
 
         /// <summary>The shared strings part's strings, by the index the cells give.</summary>
