@@ -24,6 +24,12 @@ namespace Infragistics.Documents.Excel
 			return new ArgumentOutOfRangeException(paramName, actualValue, message);
 		}
 
+		/// <summary>The picture of an image part, as a sheet's background takes it.</summary>
+		internal static ExcelImage ToBitmap(Serialization.Excel2007.XLSX.ImageHolder imageHolder)
+		{
+			return imageHolder.Image;
+		}
+
 		/// <summary>
 		/// Makes a zoom read from a file a magnification the display options take: 0 (the file's
 		/// "not set") is 100 percent, others are brought into 10 to 400 percent.

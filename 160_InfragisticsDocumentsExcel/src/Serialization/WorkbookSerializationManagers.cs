@@ -120,11 +120,17 @@ namespace Infragistics.Documents.Excel.Serialization
 		internal List<WorkbookFontData> Fonts { get { return this.fonts; } }
 	}
 
+	/// <summary>What a writer works out once about a sheet: the relationship id of its background picture's part.</summary>
+	internal class SheetSerializationCache
+	{
+		internal string ImageBackgroundId { get; set; }
+	}
+
 	/// <summary>
 	/// What a writer works out once about a worksheet: the range of its cells, its first row and
 	/// column and those one past its last ("the undefined tail"), all zero for an empty sheet.
 	/// </summary>
-	internal sealed class WorksheetSerializationCache
+	internal sealed class WorksheetSerializationCache : SheetSerializationCache
 	{
 		internal WorksheetSerializationCache(Worksheet worksheet, WorkbookSaveFilter filter)
 		{

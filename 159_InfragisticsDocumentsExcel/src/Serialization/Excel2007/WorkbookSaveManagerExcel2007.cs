@@ -40,6 +40,26 @@ namespace Infragistics.Documents.Excel.Serialization
         }
 
         private List<Worksheet> worksheets;
+        private readonly Dictionary<Sheet, SheetSerializationCache> serializationCaches = new Dictionary<Sheet, SheetSerializationCache>();
+
+        /// <summary>What is worked out once about a worksheet for saving it: the range of its cells.</summary>
+        internal WorksheetSerializationCache GetSerializationCache(Worksheet worksheet)
+        {
+            return (WorksheetSerializationCache)this.GetSheetSerializationCache(worksheet);
+        }
+
+        /// <summary>What is worked out once about a sheet (worksheet or chartsheet) for saving it.</summary>
+        internal SheetSerializationCache GetSheetSerializationCache(Sheet sheet)
+        {
+            SheetSerializationCache cache;
+            if (this.serializationCaches.TryGetValue(sheet, out cache) == false)
+            {
+                Worksheet worksheet = sheet as Worksheet;
+                cache = worksheet != null ? new WorksheetSerializationCache(worksheet, this.filter) : new SheetSerializationCache();
+                this.serializationCaches.Add(sheet, cache);
+            }
+            return cache;
+        }
 
         /// <summary>The sheets written, in order: a name's localSheetId is the index of its sheet here.</summary>
         internal List<Worksheet> Sheets { get { return this.worksheets; } }

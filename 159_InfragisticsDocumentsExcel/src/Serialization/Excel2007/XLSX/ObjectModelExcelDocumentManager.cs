@@ -227,6 +227,18 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX
         }
 
         /// <summary>
+        /// A picture of the model (a sheet background, a legacy shape's picture): its encoded bytes go
+        /// into the part as they are; a picture held as a System.Drawing image is encoded in the format given.
+        /// </summary>
+        public WorkItem<Tuple<Uri, string>> CreateImagePart(ExcelImage image, Infragistics.Imaging.ImageFormat preferredFormat, string preferredRelationshipId = null)
+        {
+            if (image.ImageData != null)
+                return this.CreateImagePart(new ImageData(image.RawFormat, image.ImageData), preferredRelationshipId);
+
+            return this.CreateImagePart(image.GetPublicImage(true), preferredFormat == null ? null : new ImageFormat(preferredFormat.Guid), preferredRelationshipId);
+        }
+
+        /// <summary>
         /// Chooses the part manager from the format Guid already on the image data; the bytes are
         /// passed through unchanged. Unknown Guids fall back to PNG.
         /// </summary>
