@@ -199,6 +199,21 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The cell under the bottom right corner.</summary>
 		internal WorksheetCellAddress BottomRightCornerCellInternal { get { return _bottomRightCornerCell; } }
 
+		/// <summary>The offset of the top left corner into its cell, in twips.</summary>
+		internal Point TopLeftCornerOffsetInternal { get { return _topLeftCornerOffset; } }
+
+		/// <summary>The offset of the bottom right corner into its cell, in twips.</summary>
+		internal Point BottomRightCornerOffsetInternal { get { return _bottomRightCornerOffset; } }
+
+		private bool _visible = true;
+
+		/// <summary>Whether the shape is shown; a hidden shape is kept in the file but not drawn.</summary>
+		public bool Visible
+		{
+			get { return _visible; }
+			set { _visible = value; }
+		}
+
 		/// <summary>Anchors the corners to the cells, keeping their offsets into the cells.</summary>
 		internal void SetAnchors(WorksheetCellAddress topLeftCornerCell, WorksheetCellAddress bottomRightCornerCell)
 		{
