@@ -36,6 +36,32 @@ namespace Infragistics.Documents.Excel
 		TResult VisitUnknownShape(UnknownShape shape, TArg argument);
 		TResult VisitWorksheetChart(WorksheetChart shape, TArg argument);
 		TResult VisitWorksheetImage(WorksheetImage shape, TArg argument);
+		TResult VisitWorksheetCellComment(WorksheetCellComment shape, TArg argument);
+	}
+
+	/// <summary>
+	/// A visitor whose method for each kind of shape hands the shape to <see cref="VisitWorksheetShape"/>
+	/// unless it is overridden.
+	/// </summary>
+	internal abstract class WorksheetShapeVisitor<TArg, TResult> : IWorksheetShapeVisitor<TArg, TResult>
+	{
+		public virtual TResult VisitWorksheetShape(WorksheetShape shape, TArg argument) { return default(TResult); }
+
+		public virtual TResult VisitDiamondShape(DiamondShape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitEllipseShape(EllipseShape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitHeartShape(HeartShape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitIrregularSeal1Shape(IrregularSeal1Shape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitIrregularSeal2Shape(IrregularSeal2Shape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitLightningBoltShape(LightningBoltShape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitLineShape(LineShape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitPentagonShape(PentagonShape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitRectangleShape(RectangleShape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitRightTriangleShape(RightTriangleShape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitStraightConnector1Shape(StraightConnector1Shape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitUnknownShape(UnknownShape shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitWorksheetChart(WorksheetChart shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitWorksheetImage(WorksheetImage shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
+		public virtual TResult VisitWorksheetCellComment(WorksheetCellComment shape, TArg argument) { return this.VisitWorksheetShape(shape, argument); }
 	}
 
 	/// <summary>A shape that shows an image.</summary>

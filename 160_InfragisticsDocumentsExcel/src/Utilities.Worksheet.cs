@@ -24,6 +24,12 @@ namespace Infragistics.Documents.Excel
 			return new ArgumentOutOfRangeException(paramName, actualValue, message);
 		}
 
+		/// <summary>The color as HTML writes it: #rrggbb.</summary>
+		internal static string ColorToHtml(Color color)
+		{
+			return "#" + color.R.ToString("x2") + color.G.ToString("x2") + color.B.ToString("x2");
+		}
+
 		/// <summary>The picture of an image part, as a sheet's background takes it.</summary>
 		internal static ExcelImage ToBitmap(Serialization.Excel2007.XLSX.ImageHolder imageHolder)
 		{

@@ -205,6 +205,18 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The offset of the bottom right corner into its cell, in twips.</summary>
 		internal Point BottomRightCornerOffsetInternal { get { return _bottomRightCornerOffset; } }
 
+		/// <summary>How the shape follows its cells when they are resized or moved.</summary>
+		public ShapePositioningMode PositioningMode { get; set; }
+
+		/// <summary>The cell whose value the shape (such as a form control) is linked to; null where none.</summary>
+		public WorksheetCell FormulaLinkCell { get; set; }
+
+		/// <summary>The fill of the shape's interior; null where the shape keeps the default of its kind.</summary>
+		public ShapeFill Fill { get; set; }
+
+		/// <summary>The fill the shape is drawn and written with.</summary>
+		internal ShapeFill FillResolved { get { return this.Fill; } }
+
 		private bool _visible = true;
 
 		/// <summary>Whether the shape is shown; a hidden shape is kept in the file but not drawn.</summary>
@@ -664,7 +676,7 @@ namespace Infragistics.Documents.Excel
 
 		internal override TResult Accept<TArg, TResult>(IWorksheetShapeVisitor<TArg, TResult> visitor, TArg argument = default(TArg))
 		{
-			throw new NotSupportedException(Utilities.GetString("LE_NotSupportedException_CommentIsNoSheetShape"));
+			return visitor.VisitWorksheetCellComment(this, argument);
 		}
 
 		/// <summary>The cell the comment belongs to; null once the cell was deleted.</summary>
@@ -695,5 +707,21 @@ namespace Infragistics.Documents.Excel
 			_cell = cell;
 			this.SetAnchors(topLeftCornerCell, bottomRightCornerCell);
 		}
+	}
+}
+
+namespace Infragistics.Documents.Excel
+{
+	/// <summary>How a shape follows the cells under it.</summary>
+	public enum ShapePositioningMode
+	{
+		/// <summary>The shape moves and stretches with its cells.</summary>
+		MoveAndSizeWithCells,
+
+		/// <summary>The shape moves with its top left cell and keeps its size.</summary>
+		MoveWithCells,
+
+		/// <summary>The shape stays where it is.</summary>
+		DontMoveOrSizeWithCells,
 	}
 }

@@ -1673,7 +1673,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 			if ( null != fill )
 				fillcolor = Utilities.ColorToHtml(
 					Utilities.ToNative(
-					fill.ColorInfo.GetResolvedColorInternal( saveManager.Workbook, false, false ) ) );
+					fill.ColorInfo.GetResolvedColor( saveManager.Workbook ) ) );
 
 			bool? filled = null;
 
