@@ -60,6 +60,15 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 	/// <summary>The legacy (VML) drawing of a sheet: comment boxes, form controls, header and footer pictures.</summary>
 	internal abstract class VmlDrawingPartManager : XmlPartManagerBase
 	{
+		private readonly bool _shouldWriteXmlDeclaration;
+
+		protected VmlDrawingPartManager(bool shouldWriteXmlDeclaration)
+		{
+			_shouldWriteXmlDeclaration = shouldWriteXmlDeclaration;
+		}
+
+		protected override bool ShouldWriteXmlDeclaration { get { return _shouldWriteXmlDeclaration; } }
+
 		public override string ContentType { get { return "application/vnd.openxmlformats-officedocument.vmlDrawing"; } }
 
 		public override string RelationshipType { get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing"; } }

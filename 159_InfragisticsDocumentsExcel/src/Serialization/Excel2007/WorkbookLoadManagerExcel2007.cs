@@ -109,6 +109,22 @@ namespace Infragistics.Documents.Excel.Serialization
             return this.sheetsByPartName.TryGetValue(partName, out sheet) ? sheet : null;
         }
 
+        private readonly Dictionary<string, List<WorksheetShape>> rootLevelShapesByDrawingPartName = new Dictionary<string, List<WorksheetShape>>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The shapes a drawing part holds at its top level (not inside groups), by part name, for the sheet naming the part.</summary>
+        internal Dictionary<string, List<WorksheetShape>> RootLevelShapesByDrawingPartName { get { return this.rootLevelShapesByDrawingPartName; } }
+
+        /// <summary>Puts a shape read from the sheet's drawing part on the sheet.</summary>
+        internal void AttachRootLevelShapeToWorksheet(Sheet sheet, WorksheetShape shape)
+        {
+            sheet.ShapesInternal.Add(shape);
+        }
+
+        private readonly Dictionary<string, byte[]> legacyDrawingDocuments = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The bytes of the legacy (VML) drawing parts read, by part name, until a sheet takes its header/footer drawing.</summary>
+        internal Dictionary<string, byte[]> LegacyDrawingDocuments { get { return this.legacyDrawingDocuments; } }
+
         /// <summary>The shared strings part's strings, by the index the cells give.</summary>
         internal List<StringElement> SharedStringTable { get { return this.sharedStringTable; } }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 using Infragistics.Documents.OfficeOpenXml.Core;
 using Infragistics.Documents.OfficeOpenXml.Excel;
@@ -143,5 +144,22 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		internal LegacyShapeLockData LockElement { get; set; }
 		internal LegacyShapePathData PathElement { get; set; }
 		internal LegacyShapeStrokeData StrokeElement { get; set; }
+	}
+
+	/// <summary>
+	/// The legacy drawing of a sheet's header and footer pictures: the part's bytes, written back
+	/// as they were read, and its shapes, whose pictures are written as parts again.
+	/// </summary>
+	internal sealed class LegacyDrawingHFInfo
+	{
+		internal LegacyDrawingHFInfo(byte[] vmlDocumentContent, List<LegacyShapeData> shapeData)
+		{
+			this.VmlDocumentContent = vmlDocumentContent;
+			this.ShapeData = shapeData;
+		}
+
+		internal byte[] VmlDocumentContent { get; private set; }
+
+		internal List<LegacyShapeData> ShapeData { get; private set; }
 	}
 }
