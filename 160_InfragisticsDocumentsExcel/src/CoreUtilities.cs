@@ -14,6 +14,18 @@ namespace Infragistics.Documents.Core
 			return Infragistics.Documents.Excel.Utilities.GetString(name, args);
 		}
 
+		/// <summary>Reports a state the code should never reach, in debug builds.</summary>
+		internal static void DebugFail(string message)
+		{
+			System.Diagnostics.Debug.Fail(message);
+		}
+
+		internal static void ForEach<T>(IEnumerable<T> items, Action<T> action)
+		{
+			foreach (T item in items)
+				action(item);
+		}
+
 		internal static void VerifyNotNull(object value, string paramName)
 		{
 			if (value == null)

@@ -26,6 +26,22 @@ namespace Infragistics.Documents.Excel
 		Information = 2,
 	}
 
+	/// <summary>The input method (of East Asian languages) Excel switches to in a cell of the rule.</summary>
+	public enum DataValidationImeMode
+	{
+		NoControl,
+		Off,
+		On,
+		Disabled,
+		Hiragana,
+		FullKatakana,
+		HalfKatakana,
+		FullAlpha,
+		HalfAlpha,
+		FullHangul,
+		HalfHangul,
+	}
+
 	/// <summary>What Excel does when a value that breaks a rule is entered.</summary>
 	public enum DataValidationErrorStyle
 	{

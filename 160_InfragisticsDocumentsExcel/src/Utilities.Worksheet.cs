@@ -24,6 +24,53 @@ namespace Infragistics.Documents.Excel
 			return new ArgumentOutOfRangeException(paramName, actualValue, message);
 		}
 
+		/// <summary>Reads an A1 cell address such as "B3"; false where the text is none.</summary>
+		internal static bool ParseA1CellAddress(string address, WorkbookFormat format, CultureInfo culture, out short columnIndex, out int rowIndex)
+		{
+			return TryParseCellAddress(address, out rowIndex, out columnIndex);
+		}
+
+		/// <summary>The region of an A1 address ("B3:D7" or "B3") on the worksheet.</summary>
+		internal static WorksheetRegion ParseA1RegionAddress(string address, Worksheet worksheet, CultureInfo culture)
+		{
+			return worksheet.GetRegion(address, CellReferenceMode.A1);
+		}
+
+		/// <summary>The target of a link to a file as a path: a file: uri gives its local path.</summary>
+		internal static Uri CleanUri(Uri uri)
+		{
+			if (uri != null && uri.IsAbsoluteUri && uri.IsFile)
+				return new Uri(uri.LocalPath, UriKind.RelativeOrAbsolute);
+
+			return uri;
+		}
+
+		/// <summary>A file name as a relationship's target writes it, with the characters a uri can't hold escaped.</summary>
+		internal static string EscapeFileName(string fileName)
+		{
+			return Uri.EscapeUriString(fileName);
+		}
+
+		/// <summary>A file name read from a relationship's target, its escaped characters restored.</summary>
+		internal static string UnescapeFileName(string fileName)
+		{
+			return Uri.UnescapeDataString(fileName);
+		}
+
+		/// <summary>The separator of the folders of a path on this machine.</summary>
+		internal static char PathDirectorySeparatorChar { get { return Path.DirectorySeparatorChar; } }
+
+		internal static PointF CreatePointF(float x, float y)
+		{
+			return new PointF(x, y);
+		}
+
+		/// <summary>A sheet's background picture as an image part takes it.</summary>
+		internal static ExcelImage ToImage(Image image, Infragistics.Imaging.ImageFormat preferredFormat)
+		{
+			return ExcelImage.FromNativeImage(image).ToImage(preferredFormat);
+		}
+
 		/// <summary>The color as HTML writes it: #rrggbb.</summary>
 		internal static string ColorToHtml(Color color)
 		{

@@ -149,6 +149,9 @@ namespace Infragistics.Documents.Excel
 
 		public DataValidationErrorStyle ErrorStyle { get; set; }
 
+		/// <summary>The input method Excel switches to in the rule's cells.</summary>
+		public DataValidationImeMode ImeMode { get; set; }
+
 		public bool ShowInputMessage { get; set; }
 
 		public bool ShowErrorMessageForInvalidValue { get; set; }

@@ -48,6 +48,16 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX
 			}
 		}
 
+		internal static DataValidationImeMode ToDataValidationImeMode(ST_DataValidationImeMode value)
+		{
+			return (DataValidationImeMode)System.Enum.Parse(typeof(DataValidationImeMode), value.ToString(), true);
+		}
+
+		internal static ST_DataValidationImeMode ToST_DataValidationImeMode(DataValidationImeMode value)
+		{
+			return (ST_DataValidationImeMode)System.Enum.Parse(typeof(ST_DataValidationImeMode), value.ToString(), true);
+		}
+
 		internal static DataValidationType ToDataValidationType(ST_DataValidationType value)
 		{
 			switch (value)

@@ -397,7 +397,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 
             ObjectModelExcelDocumentManager excelManager = GetExcelDocumentManager(partManager);
             
-            Utilities.ParseRegionAddress(@ref, excelManager.Workbook.CurrentFormat, CellReferenceMode.A1, CultureInfo.InvariantCulture, null, -1, out int firstRow, out short firstColumn, out int lastRow, out short lastColumn);
+            Infragistics.Documents.Excel.Utilities.ParseRegionAddress(@ref, excelManager.Workbook.CurrentFormat, CellReferenceMode.A1, CultureInfo.InvariantCulture, null, -1, out int firstRow, out short firstColumn, out int lastRow, out short lastColumn);
             SortDirection direction = descending ? SortDirection.Descending : SortDirection.Ascending;
 
             SortCondition condition;
@@ -485,7 +485,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
                 return;
 
 
-            Utilities.ParseRegionAddress(@ref, wb.CurrentFormat, CellReferenceMode.A1, CultureInfo.InvariantCulture, null, -1, out int firstRow, out short firstColumn, out int lastRow, out short lastColumn);
+            Infragistics.Documents.Excel.Utilities.ParseRegionAddress(@ref, wb.CurrentFormat, CellReferenceMode.A1, CultureInfo.InvariantCulture, null, -1, out int firstRow, out short firstColumn, out int lastRow, out short lastColumn);
             // displayName is preferred as the table name, falling back to name when it is empty;
             // name itself is kept as ItemName.
             string tableName = string.IsNullOrEmpty(displayName) ? name : displayName;

@@ -2,6 +2,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 {
 	using System;
 	using Infragistics.Documents.Core;
+	using Infragistics.Documents.Excel.CalcEngine;
 	using Infragistics.Documents.Excel.FormulaUtilities;
 	using Infragistics.Documents.Excel.FormulaUtilities.CalcEngine;
 	using Infragistics.Documents.OfficeOpenXml.Core;
