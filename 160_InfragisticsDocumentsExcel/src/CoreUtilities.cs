@@ -20,7 +20,7 @@ namespace Infragistics.Documents.Core
 			System.Diagnostics.Debug.Fail(message);
 		}
 
-		internal static void ForEach<T>(IEnumerable<T> items, Action<T> action)
+		internal static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
 		{
 			foreach (T item in items)
 				action(item);

@@ -128,6 +128,26 @@ namespace Infragistics.Documents.Excel
 			_sheetNames = sheetNames;
 		}
 
+		private readonly System.Collections.Generic.Dictionary<int, WorksheetReferenceExternal> _worksheetReferences = new System.Collections.Generic.Dictionary<int, WorksheetReferenceExternal>();
+
+		/// <summary>The sheet of the index, with the values of its cells the file kept.</summary>
+		internal override WorksheetReferenceSingle GetWorksheetReference(int worksheetIndex)
+		{
+			WorksheetReferenceExternal reference;
+			if (_worksheetReferences.TryGetValue(worksheetIndex, out reference) == false)
+			{
+				reference = new WorksheetReferenceExternal(this, worksheetIndex);
+				_worksheetReferences.Add(worksheetIndex, reference);
+			}
+			return reference;
+		}
+
+		/// <summary>The file name of the workbook, as the link gives it.</summary>
+		internal string FileName { get { return _fileName; } }
+
+		/// <summary>The names of the workbook's sheets, in their order.</summary>
+		internal System.Collections.Generic.IList<string> WorksheetNames { get { return _sheetNames; } }
+
 		internal override string GetWorksheetName(int worksheetIndex)
 		{
 			string sheetName = worksheetIndex >= 0 && worksheetIndex < _sheetNames.Count ? _sheetNames[worksheetIndex] : string.Empty;
@@ -149,6 +169,150 @@ namespace Infragistics.Documents.Excel
 			}
 			return reference;
 		}
+	}
+
+	/// <summary>
+	/// A sheet of another workbook, with the values of its cells that formulas of this workbook
+	/// use, as the file kept them.
+	/// </summary>
+	internal sealed class WorksheetReferenceExternal : WorksheetReferenceSingle
+	{
+		private readonly System.Collections.Generic.SortedDictionary<int, WorksheetReferenceExternalRowValues> _rowValues = new System.Collections.Generic.SortedDictionary<int, WorksheetReferenceExternalRowValues>();
+
+		internal WorksheetReferenceExternal(ExternalWorkbookReference workbookReference, int worksheetIndex)
+			: base(workbookReference, worksheetIndex)
+		{
+		}
+
+		/// <summary>The kept values of the row, in row order.</summary>
+		internal System.Collections.Generic.IEnumerable<WorksheetReferenceExternalRowValues> CachedRowValues { get { return _rowValues.Values; } }
+
+		/// <summary>The kept values of the row of the (0-based) index; created empty where there are none yet.</summary>
+		internal WorksheetReferenceExternalRowValues GetRowValues(int rowIndex)
+		{
+			WorksheetReferenceExternalRowValues values;
+			if (_rowValues.TryGetValue(rowIndex, out values) == false)
+			{
+				values = new WorksheetReferenceExternalRowValues(rowIndex);
+				_rowValues.Add(rowIndex, values);
+			}
+			return values;
+		}
+	}
+
+	/// <summary>The kept values of a row of a sheet of another workbook, by column.</summary>
+	internal sealed class WorksheetReferenceExternalRowValues
+	{
+		private readonly System.Collections.Generic.SortedDictionary<short, object> _values = new System.Collections.Generic.SortedDictionary<short, object>();
+
+		internal WorksheetReferenceExternalRowValues(int rowIndex)
+		{
+			this.RowIndex = rowIndex;
+		}
+
+		internal int RowIndex { get; private set; }
+
+		/// <summary>The values by column index, in column order.</summary>
+		internal System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<short, object>> CachedValues { get { return _values; } }
+
+		internal void SetCachedValue(short columnIndex, object value)
+		{
+			_values[columnIndex] = value;
+		}
+	}
+
+	/// <summary>A DDE link (another program's data by service and topic) that formulas refer to through its items.</summary>
+	internal sealed class DdeLinkWorkbookReference : WorkbookReferenceBase
+	{
+		private readonly System.Collections.Generic.List<NamedReferenceBase> _namedReferences = new System.Collections.Generic.List<NamedReferenceBase>();
+
+		internal DdeLinkWorkbookReference(string service, string topic)
+		{
+			this.Service = service;
+			this.Topic = topic;
+			this.Items = new System.Collections.Generic.List<DdeItem>();
+		}
+
+		internal string Service { get; private set; }
+
+		internal string Topic { get; private set; }
+
+		internal System.Collections.Generic.List<DdeItem> Items { get; private set; }
+
+		/// <summary>A DDE link has no sheets: formulas name it as service|topic.</summary>
+		internal override string GetWorksheetName(int worksheetIndex)
+		{
+			return this.Service + "|" + this.Topic;
+		}
+
+		internal override System.Collections.Generic.IList<NamedReferenceBase> NamedReferences { get { return _namedReferences; } }
+	}
+
+	/// <summary>An item of a DDE link: its name and how it is updated.</summary>
+	internal sealed class DdeItem
+	{
+		internal DdeItem(string name, bool ole, bool advise, bool preferPic)
+		{
+			this.Name = name;
+			this.Ole = ole;
+			this.Advise = advise;
+			this.PreferPic = preferPic;
+		}
+
+		internal string Name { get; private set; }
+
+		internal bool Ole { get; private set; }
+
+		internal bool Advise { get; private set; }
+
+		internal bool PreferPic { get; private set; }
+	}
+
+	/// <summary>An OLE link (an object of another program, by its program id and file) that formulas refer to through its items.</summary>
+	internal sealed class OleLinkWorkbookReference : WorkbookReferenceBase
+	{
+		private readonly System.Collections.Generic.List<NamedReferenceBase> _namedReferences = new System.Collections.Generic.List<NamedReferenceBase>();
+
+		internal OleLinkWorkbookReference(string progId, System.Uri objectLink)
+		{
+			this.ProgId = progId;
+			this.ObjectLink = objectLink;
+			this.Items = new System.Collections.Generic.List<OleItem>();
+		}
+
+		internal string ProgId { get; private set; }
+
+		internal System.Uri ObjectLink { get; private set; }
+
+		internal System.Collections.Generic.List<OleItem> Items { get; private set; }
+
+		/// <summary>An OLE link has no sheets: formulas name it as program|file.</summary>
+		internal override string GetWorksheetName(int worksheetIndex)
+		{
+			return this.ProgId + "|" + this.ObjectLink;
+		}
+
+		internal override System.Collections.Generic.IList<NamedReferenceBase> NamedReferences { get { return _namedReferences; } }
+	}
+
+	/// <summary>An item of an OLE link: its name and how it is shown and updated.</summary>
+	internal sealed class OleItem
+	{
+		internal OleItem(string name, bool icon, bool advise, bool preferPic)
+		{
+			this.Name = name;
+			this.Icon = icon;
+			this.Advise = advise;
+			this.PreferPic = preferPic;
+		}
+
+		internal string Name { get; private set; }
+
+		internal bool Icon { get; private set; }
+
+		internal bool Advise { get; private set; }
+
+		internal bool PreferPic { get; private set; }
 	}
 
 	/// <summary>A name of another workbook, with the formula it had when the file was saved.</summary>

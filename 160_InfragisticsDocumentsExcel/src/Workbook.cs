@@ -295,6 +295,53 @@ namespace Infragistics.Documents.Excel
 			}
 		}
 
+		private readonly System.Collections.Generic.List<WorkbookReferenceBase> externalReferences = new System.Collections.Generic.List<WorkbookReferenceBase>();
+
+		/// <summary>The workbook a link names by its file name: the one the workbook refers to already, or a new one.</summary>
+		internal WorkbookReferenceBase GetWorkbookReference(string fileName)
+		{
+			foreach (WorkbookReferenceBase reference in this.externalReferences)
+			{
+				ExternalWorkbookReference external = reference as ExternalWorkbookReference;
+				if (external != null && string.Equals(external.FileName, fileName, StringComparison.OrdinalIgnoreCase))
+					return external;
+			}
+
+			ExternalWorkbookReference created = new ExternalWorkbookReference(fileName, new System.Collections.Generic.List<string>());
+			this.externalReferences.Add(created);
+			return created;
+		}
+
+		/// <summary>The DDE link to the topic of the service: the one the workbook has already, or a new one.</summary>
+		internal DdeLinkWorkbookReference GetDdeWorkbookReference(string service, string topic)
+		{
+			foreach (WorkbookReferenceBase reference in this.externalReferences)
+			{
+				DdeLinkWorkbookReference dde = reference as DdeLinkWorkbookReference;
+				if (dde != null && dde.Service == service && dde.Topic == topic)
+					return dde;
+			}
+
+			DdeLinkWorkbookReference created = new DdeLinkWorkbookReference(service, topic);
+			this.externalReferences.Add(created);
+			return created;
+		}
+
+		/// <summary>The OLE link to the object of the program: the one the workbook has already, or a new one.</summary>
+		internal OleLinkWorkbookReference GetOleWorkbookReference(string progId, Uri objectLink)
+		{
+			foreach (WorkbookReferenceBase reference in this.externalReferences)
+			{
+				OleLinkWorkbookReference ole = reference as OleLinkWorkbookReference;
+				if (ole != null && ole.ProgId == progId && Equals(ole.ObjectLink, objectLink))
+					return ole;
+			}
+
+			OleLinkWorkbookReference created = new OleLinkWorkbookReference(progId, objectLink);
+			this.externalReferences.Add(created);
+			return created;
+		}
+
 		/// <summary>The largest change between two rounds of an iterative calculation.</summary>
 		public double MaxChangeInIteration
 		{

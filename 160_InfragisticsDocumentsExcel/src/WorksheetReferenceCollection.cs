@@ -328,6 +328,12 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The cells of the table, its input row and column included.</summary>
 		public WorksheetRegion CellsInTable { get { return _cellsInTable; } }
 
+		/// <summary>The cell each value of the table's first column is put in for its row's results; null where none.</summary>
+		public WorksheetCell ColumnInputCell { get; internal set; }
+
+		/// <summary>The cell each value of the table's first row is put in for its column's results; null where none.</summary>
+		public WorksheetCell RowInputCell { get; internal set; }
+
 		internal WorksheetRegionAddress CellsInTableAddress
 		{
 			get { return _cellsInTable != null && _cellsInTable.Worksheet != null ? _cellsInTable.Address : WorksheetRegionAddress.InvalidReference; }
@@ -385,6 +391,14 @@ namespace Infragistics.Documents.Excel
 		public int Count { get { return _dataTables.Count; } }
 
 		public WorksheetDataTable this[int index] { get { return _dataTables[index]; } }
+
+		/// <summary>Adds a data table over the cells, with its input cells.</summary>
+		public WorksheetDataTable Add(WorksheetRegion cellsInTable, WorksheetCell columnInputCell, WorksheetCell rowInputCell)
+		{
+			WorksheetDataTable dataTable = new WorksheetDataTable(cellsInTable) { ColumnInputCell = columnInputCell, RowInputCell = rowInputCell };
+			_dataTables.Add(dataTable);
+			return dataTable;
+		}
 
 		internal bool RemoveInternal(WorksheetDataTable dataTable)
 		{
