@@ -91,6 +91,15 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 			return GetColumnString(columnIndex, useRelativeColumn, format, originColumnIndex, false, cellReferenceMode) + GetRowString(rowIndex, useRelativeRow, originRowIndex, cellReferenceMode);
 		}
 
+		/// <summary>The text of one cell address, the format given before the relative flags.</summary>
+		internal static string GetCellReferenceString(int rowIndex, short columnIndex, WorkbookFormat format, bool useRelativeColumn, bool useRelativeRow,
+			int originRowIndex, short originColumnIndex, bool isForR1C1Prefix, CellReferenceMode cellReferenceMode)
+		{
+			string column = GetColumnString(columnIndex, useRelativeColumn, format, originColumnIndex, isForR1C1Prefix, cellReferenceMode);
+			string row = GetRowString(rowIndex, useRelativeRow, originRowIndex, cellReferenceMode);
+			return cellReferenceMode == CellReferenceMode.R1C1 ? row + column : column + row;
+		}
+
 		/// <summary>The text of a region, "B3:D7", or of its one cell.</summary>
 		internal static string GetRegionReferenceString(WorksheetRegionAddress address, bool useRelativeColumn, bool useRelativeRow,
 			WorkbookFormat format, int originRowIndex, short originColumnIndex, CellReferenceMode cellReferenceMode)

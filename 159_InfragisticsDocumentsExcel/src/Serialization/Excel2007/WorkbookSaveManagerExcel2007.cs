@@ -13,6 +13,7 @@ using Infragistics.Documents.Excel.Serialization.Excel2007;
 using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers;
 using Infragistics.Documents.OfficeOpenXml.Core;
 using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
+using ST_CellType = Infragistics.Documents.OfficeOpenXml.Excel.ST_CellType;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -473,6 +474,39 @@ namespace Infragistics.Documents.Excel.Serialization
 
             writer.WriteElementString("v", PackagePartNames.SpreadsheetMLNamespace, text);
             writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// The type and text a cell element writes for a value kept as it is (a formula's result, a
+        /// cell of another workbook): text, a truth value, an error or a number; null gives no text.
+        /// </summary>
+        internal static void GetCellValueInfo(object value, out ST_CellType cellType, out string text)
+        {
+            if (value == null)
+            {
+                cellType = ST_CellType.n;
+                text = null;
+            }
+            else if (value is string || value is StringElement)
+            {
+                cellType = ST_CellType.str;
+                text = value.ToString();
+            }
+            else if (value is bool)
+            {
+                cellType = ST_CellType.b;
+                text = (bool)value ? "1" : "0";
+            }
+            else if (value is ErrorValue)
+            {
+                cellType = ST_CellType.e;
+                text = FormulaToken.GetErrorText(((ErrorValue)value).Code);
+            }
+            else
+            {
+                cellType = ST_CellType.n;
+                text = ToDouble(null, value).ToString("R", CultureInfo.InvariantCulture);
+            }
         }
 
         /// <summary>A number, or a date or other value as the number a cell stores for it.</summary>

@@ -269,6 +269,22 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX
             return this.CreatePart(partManager, imageData, preferredRelationshipId);
         }
 
+        /// <summary>The relationship type of the file an external link names, in the package's conformance class.</summary>
+        public string GetExternalLinkPathRelationshipType()
+        {
+            return this.Conformance == ST_ConformanceClass.Strict
+                ? "http://purl.oclc.org/ooxml/officeDocument/relationships/externalLinkPath"
+                : "http://schemas.openxmlformats.org/officeDocument/2006/relationships/externalLinkPath";
+        }
+
+        /// <summary>The relationship type of the object an OLE link names, in the package's conformance class.</summary>
+        public string GetOleObjectRelationshipType()
+        {
+            return this.Conformance == ST_ConformanceClass.Strict
+                ? "http://purl.oclc.org/ooxml/officeDocument/relationships/oleObject"
+                : "http://schemas.openxmlformats.org/officeDocument/2006/relationships/oleObject";
+        }
+
         public string GetImageRelationshipType()
         {
             // The relationship type depends on conformance, so strict packages use a different
