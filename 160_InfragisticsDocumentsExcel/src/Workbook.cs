@@ -869,7 +869,7 @@ namespace Infragistics.Documents.Excel
 
 			IPackageFactory packageFactory = (saveOptions ?? new WorkbookSaveOptions()).PackageFactoryResolved;
 			using (IPackage package = packageFactory.Open(stream, FileMode.Create))
-				WorkbookSaveManagerExcel2007.Save(this, package, filter);
+				WorkbookSaveManagerExcel2007.Save(this, package, filter, stream is FileStream ? ((FileStream)stream).Name : null);
 		}
 
 		public void Save(string fileName)

@@ -35,10 +35,13 @@ namespace Infragistics.Documents.Excel.Serialization
             this.filter = filter;
         }
 
-        internal static void Save(Workbook workbook, IPackage package, WorkbookSaveFilter filter)
+        internal static void Save(Workbook workbook, IPackage package, WorkbookSaveFilter filter, string filePath)
         {
-            new WorkbookSaveManagerExcel2007(workbook, filter).Save(package);
+            new WorkbookSaveManagerExcel2007(workbook, filter) { FilePath = filePath }.Save(package);
         }
+
+        /// <summary>The path of the file the workbook is saved to; null where it is saved to another stream.</summary>
+        internal string FilePath { get; private set; }
 
         private List<Worksheet> worksheets;
         private readonly Dictionary<Sheet, SheetSerializationCache> serializationCaches = new Dictionary<Sheet, SheetSerializationCache>();
