@@ -158,6 +158,11 @@ namespace Infragistics.Documents.Excel
 			return row.GetCellAddressString(_columnIndex, cellReferenceMode, includeWorksheetName, useRelativeColumn, useRelativeRow);
 		}
 
+		public string ToString(CellReferenceMode cellReferenceMode)
+		{
+			return this.ToString(cellReferenceMode, false);
+		}
+
 		public string ToString(CellReferenceMode cellReferenceMode, bool includeWorksheetName)
 		{
 			return this.ToString(cellReferenceMode, includeWorksheetName, false, false);

@@ -45,8 +45,61 @@ namespace Infragistics.Documents.Excel
 			_regions.Add(region.Address);
 		}
 
+		/// <summary>Adds the regions of a list of addresses (separated by spaces, or by the list separator of the worksheet's culture).</summary>
+		public void Add(string references, CellReferenceMode cellReferenceMode)
+		{
+			foreach (WorksheetRegion region in GetRegions(_worksheet, references, cellReferenceMode, _worksheet.Culture))
+				this.Add(region);
+		}
+
 		/// <summary>The rectangles of the set.</summary>
 		internal IList<WorksheetRegionAddress> Regions { get { return _regions; } }
+
+		/// <summary>The top left cell of the set's regions; null for an empty set.</summary>
+		internal WorksheetCell TopLeftCell
+		{
+			get
+			{
+				if (_regions.Count == 0)
+					return null;
+
+				int row = int.MaxValue;
+				short column = short.MaxValue;
+				foreach (WorksheetRegionAddress address in _regions)
+				{
+					row = Math.Min(row, address.FirstRowIndex);
+					column = Math.Min(column, address.FirstColumnIndex);
+				}
+				return _worksheet.Rows[row].Cells[column];
+			}
+		}
+
+		/// <summary>The regions, separated by spaces, as a file's list of references writes them.</summary>
+		public string ToString(CellReferenceMode cellReferenceMode)
+		{
+			return ToStringHelper(cellReferenceMode, _worksheet, _regions, " ");
+		}
+
+		/// <summary>The addresses joined by the separator, relative (no $), in the worksheet's format.</summary>
+		internal static string ToStringHelper(CellReferenceMode cellReferenceMode, Worksheet worksheet, IEnumerable<WorksheetRegionAddress> addresses, string separator)
+		{
+			List<string> parts = new List<string>();
+			foreach (WorksheetRegionAddress address in addresses)
+				parts.Add(FormulaUtilities.CellAddress.GetRegionReferenceString(address, true, true, worksheet.Workbook.CurrentFormat, -1, -1, cellReferenceMode));
+
+			return string.Join(separator, parts.ToArray());
+		}
+
+		/// <summary>The regions of a list of addresses, separated by spaces or by the culture's list separator.</summary>
+		internal static IList<WorksheetRegion> GetRegions(Worksheet worksheet, string references, CellReferenceMode cellReferenceMode, System.Globalization.CultureInfo culture)
+		{
+			List<WorksheetRegion> regions = new List<WorksheetRegion>();
+			string[] separators = { " ", (culture ?? System.Globalization.CultureInfo.InvariantCulture).TextInfo.ListSeparator };
+			foreach (string reference in (references ?? string.Empty).Split(separators, StringSplitOptions.RemoveEmptyEntries))
+				regions.Add(worksheet.GetRegion(reference, cellReferenceMode));
+
+			return regions;
+		}
 
 		internal bool Contains(WorksheetRegionAddress address)
 		{

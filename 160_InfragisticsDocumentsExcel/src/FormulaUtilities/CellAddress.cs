@@ -72,6 +72,12 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 		}
 
 		/// <summary>Writes a row: "3" or "$3" in A1 mode, "R3" or "R[1]" in R1C1 mode.</summary>
+		/// <summary>The text of a row number, the format given as the column's form takes it.</summary>
+		internal static string GetRowString(int rowIndex, bool useRelative, WorkbookFormat format, int originRowIndex, bool isForR1C1Prefix, CellReferenceMode cellReferenceMode)
+		{
+			return GetRowString(rowIndex, useRelative, originRowIndex, cellReferenceMode);
+		}
+
 		internal static string GetRowString(int rowIndex, bool useRelative, int originRowIndex, CellReferenceMode cellReferenceMode)
 		{
 			if (cellReferenceMode == CellReferenceMode.R1C1)
@@ -92,10 +98,10 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
 		}
 
 		/// <summary>The text of one cell address, the format given before the relative flags.</summary>
-		internal static string GetCellReferenceString(int rowIndex, short columnIndex, WorkbookFormat format, bool useRelativeColumn, bool useRelativeRow,
+		internal static string GetCellReferenceString(int rowIndex, int columnIndex, WorkbookFormat format, bool useRelativeColumn, bool useRelativeRow,
 			int originRowIndex, short originColumnIndex, bool isForR1C1Prefix, CellReferenceMode cellReferenceMode)
 		{
-			string column = GetColumnString(columnIndex, useRelativeColumn, format, originColumnIndex, isForR1C1Prefix, cellReferenceMode);
+			string column = GetColumnString((short)columnIndex, useRelativeColumn, format, originColumnIndex, isForR1C1Prefix, cellReferenceMode);
 			string row = GetRowString(rowIndex, useRelativeRow, originRowIndex, cellReferenceMode);
 			return cellReferenceMode == CellReferenceMode.R1C1 ? row + column : column + row;
 		}

@@ -118,6 +118,39 @@ namespace Infragistics.Documents.Excel.Serialization
 
 		/// <summary>The fonts written, by their index in the file.</summary>
 		internal List<WorkbookFontData> Fonts { get { return this.fonts; } }
+
+		/// <summary>
+		/// Splits a hyperlink's target: a place in the workbook (a cell, region or name, or text
+		/// after #) is the fragment; an address outside it is the protocol (the url or file), with
+		/// any fragment after its #; the file name is the protocol where it names no scheme.
+		/// </summary>
+		internal static void SeparateHyperlinkInfo(WorksheetHyperlink hyperlink, out string protocol, out string fragment, out string fileName)
+		{
+			protocol = fragment = fileName = null;
+			string address = hyperlink.TargetAddress;
+			if (string.IsNullOrEmpty(address))
+				return;
+
+			if (hyperlink.Target is string == false)
+			{
+				fragment = address;
+				return;
+			}
+
+			int hash = address.IndexOf('#');
+			if (hash >= 0)
+			{
+				fragment = address.Substring(hash + 1);
+				address = address.Substring(0, hash);
+			}
+
+			if (address.Length == 0)
+				return;
+
+			protocol = address;
+			if (address.IndexOf(':') <= 1)
+				fileName = address;
+		}
 	}
 
 	/// <summary>What a writer works out once about a sheet: the relationship id of its background picture's part.</summary>

@@ -19,6 +19,17 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
     }
 
     /// <summary>
+    /// The BIFF8 codes (ptg) of the operand tokens that refer to other sheets or workbooks, in their
+    /// reference (R), value (V) and array (A) classes.
+    /// </summary>
+    internal enum Token : byte
+    {
+        NameXR = 0x39, Ref3dR = 0x3A, Area3DR = 0x3B, RefErr3dR = 0x3C, AreaErr3dR = 0x3D,
+        NameXV = 0x59, Ref3dV = 0x5A, Area3DV = 0x5B, RefErr3dV = 0x5C, AreaErr3dV = 0x5D,
+        NameXA = 0x79, Ref3dA = 0x7A, Area3DA = 0x7B, RefErr3dA = 0x7C, AreaErr3dA = 0x7D,
+    }
+
+    /// <summary>
     /// What an operand token gives: a reference to cells, their value, or an array of values (the
     /// class bits of the BIFF8 operand codes).
     /// </summary>
@@ -56,6 +67,20 @@ namespace Infragistics.Documents.Excel.FormulaUtilities.Tokens
         internal bool Column2Absolute;
 
         /// <summary>A copy of the token that can be changed without changing this one.</summary>
+        /// <summary>The BIFF8 code of a reference to another sheet (ptgRef3d, ptgArea3d in the token's class); 0 for other tokens.</summary>
+        internal Token Token
+        {
+            get
+            {
+                ReferenceToken reference = this as ReferenceToken;
+                if (reference == null || reference.Is3DReference == false)
+                    return 0;
+
+                int baseCode = this.Type == FormulaTokenType.Area ? 0x1B : 0x1A;
+                return (Token)(baseCode + 0x20 * (1 + (int)reference.TokenClass));
+            }
+        }
+
         internal virtual FormulaToken Clone()
         {
             return (FormulaToken)this.MemberwiseClone();

@@ -277,6 +277,14 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX
                 : "http://schemas.openxmlformats.org/officeDocument/2006/relationships/externalLinkPath";
         }
 
+        /// <summary>The relationship type of a hyperlink's address outside the package, in its conformance class.</summary>
+        public string GetHyperlinkRelationshipType()
+        {
+            return this.Conformance == ST_ConformanceClass.Strict
+                ? "http://purl.oclc.org/ooxml/officeDocument/relationships/hyperlink"
+                : "http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink";
+        }
+
         /// <summary>The relationship type of the object an OLE link names, in the package's conformance class.</summary>
         public string GetOleObjectRelationshipType()
         {
