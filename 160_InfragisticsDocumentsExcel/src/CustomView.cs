@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Infragistics.Documents.Excel.Filtering;
 
 namespace Infragistics.Documents.Excel
 {
@@ -25,6 +26,7 @@ namespace Infragistics.Documents.Excel
 		private readonly Dictionary<Sheet, PrintOptionsBase> printOptions = new Dictionary<Sheet, PrintOptionsBase>();
 		private readonly Dictionary<Worksheet, HiddenRowCollection> hiddenRows = new Dictionary<Worksheet, HiddenRowCollection>();
 		private readonly Dictionary<Worksheet, HiddenColumnCollection> hiddenColumns = new Dictionary<Worksheet, HiddenColumnCollection>();
+		private readonly Dictionary<Worksheet, WorksheetFilterSettings> filterSettings = new Dictionary<Worksheet, WorksheetFilterSettings>();
 
 		#endregion // Member Variables
 
@@ -105,6 +107,25 @@ namespace Infragistics.Documents.Excel
 		public CustomViewDisplayOptions GetDisplayOptions(Worksheet worksheet)
 		{
 			return (CustomViewDisplayOptions)this.GetSheetDisplayOptions(worksheet, false);
+		}
+
+		/// <summary>The display options the view keeps for the worksheet; null if none and not asked to create them.</summary>
+		internal CustomViewDisplayOptions GetDisplayOptions(Worksheet worksheet, bool createIfMissing)
+		{
+			return (CustomViewDisplayOptions)this.GetSheetDisplayOptions(worksheet, createIfMissing);
+		}
+
+		/// <summary>The filter (and its sort) the view keeps for the worksheet; null if none and not asked to create it.</summary>
+		internal WorksheetFilterSettings GetFilterSettings(Worksheet worksheet, bool createIfMissing)
+		{
+			WorksheetFilterSettings settings;
+			if (this.filterSettings.TryGetValue(worksheet, out settings) == false && createIfMissing)
+			{
+				settings = new WorksheetFilterSettings(worksheet, true);
+				this.filterSettings.Add(worksheet, settings);
+			}
+
+			return settings;
 		}
 
 		/// <summary>
@@ -243,6 +264,7 @@ namespace Infragistics.Documents.Excel
 			{
 				this.hiddenRows.Remove(worksheet);
 				this.hiddenColumns.Remove(worksheet);
+				this.filterSettings.Remove(worksheet);
 			}
 		}
 

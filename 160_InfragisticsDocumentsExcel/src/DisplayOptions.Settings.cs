@@ -52,6 +52,18 @@ namespace Infragistics.Documents.Excel
 			get { return this.unfrozenPaneSettings ?? (this.unfrozenPaneSettings = new UnfrozenPaneSettings(this)); }
 		}
 
+		/// <summary>True where the panes are frozen at a row or column, so the file writes the frozen pane.</summary>
+		internal bool ShouldSerializeFrozenPaneSettings()
+		{
+			return this.panesAreFrozen && this.frozenPaneSettings != null && (this.frozenPaneSettings.HasHorizontalSplit || this.frozenPaneSettings.HasVerticalSplit);
+		}
+
+		/// <summary>True where the window is split (not frozen), so the file writes the split pane.</summary>
+		internal bool ShouldSerializeUnfrozenPaneSettings()
+		{
+			return this.panesAreFrozen == false && this.unfrozenPaneSettings != null && (this.unfrozenPaneSettings.HasHorizontalSplit || this.unfrozenPaneSettings.HasVerticalSplit);
+		}
+
 		private void InitializeSettingsFrom(DisplayOptions displayOptions)
 		{
 			this.showGridlines = displayOptions.showGridlines;

@@ -120,6 +120,30 @@ namespace Infragistics.Documents.Excel
 
 		#region Methods
 
+		/// <summary>
+		/// Makes the active pane and the panes' selections fit the panes the split or freeze gives:
+		/// a pane that isn't there loses its selection, and the focus goes to the last pane there is.
+		/// </summary>
+		internal void VerifySelectionInfo()
+		{
+			PaneSettingsBase panes = this.PanesAreFrozen ? (PaneSettingsBase)this.FrozenPaneSettings : this.UnfrozenPaneSettings;
+			bool rows = panes.HasHorizontalSplit, columns = panes.HasVerticalSplit;
+			Predicate<PaneLocation> exists = pane =>
+				pane == PaneLocation.TopLeft || (pane == PaneLocation.BottomLeft && rows) || (pane == PaneLocation.TopRight && columns) || (pane == PaneLocation.BottomRight && rows && columns);
+
+			if (exists(this.activePane) == false)
+				this.activePane = rows && columns ? PaneLocation.BottomRight : rows ? PaneLocation.BottomLeft : columns ? PaneLocation.TopRight : PaneLocation.TopLeft;
+
+			if (this.HasSelection)
+			{
+				for (int i = this.selection.PaneSelections.Count - 1; i >= 0; i--)
+				{
+					if (exists(this.selection.PaneSelections[i].Location) == false)
+						this.selection.PaneSelections.RemoveAt(i);
+				}
+			}
+		}
+
 		/// <summary>Copies the fields directly, so no change is recorded.</summary>
 		internal override void InitializeFrom(DisplayOptionsBase displayOptionsInternal)
 		{
@@ -258,6 +282,23 @@ namespace Infragistics.Documents.Excel
 
 					default:
 						return this.magnificationInNormalView;
+				}
+			}
+			set
+			{
+				switch (this.View)
+				{
+					case WorksheetView.PageBreakPreview:
+						this.MagnificationInPageBreakView = value;
+						break;
+
+					case WorksheetView.PageLayout:
+						this.MagnificationInPageLayoutView = value;
+						break;
+
+					default:
+						this.MagnificationInNormalView = value;
+						break;
 				}
 			}
 		}

@@ -48,6 +48,15 @@ namespace Infragistics.Documents.Excel
 			}
 		}
 
+		/// <summary>Sets the scaling factor; a factor read from a file is kept as it is, without the range check.</summary>
+		internal void SetScalingFactor(int value, bool verifyRange)
+		{
+			if (verifyRange)
+				this.ScalingFactor = value;
+			else
+				this.scalingFactor = value;
+		}
+
 		/// <summary>The pages across the sheet fits on where ScalingType is FitToPages; 0 for as many as it needs.</summary>
 		public int MaxPagesHorizontally
 		{
