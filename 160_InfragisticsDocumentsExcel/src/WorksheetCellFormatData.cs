@@ -483,6 +483,12 @@ namespace Infragistics.Documents.Excel
 			this.ReleaseEx<WorksheetCellFormatData>();
 		}
 
+		/// <summary>True where the other format holds the same values.</summary>
+		internal bool EqualsInternal(WorksheetCellFormatData other)
+		{
+			return object.ReferenceEquals(this, other) || this.HasSameData(other);
+		}
+
 		internal override bool HasSameData(GenericCacheElement other)
 		{
 			WorksheetCellFormatData format = other as WorksheetCellFormatData;

@@ -41,6 +41,9 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The owner's format as it is now.</summary>
 		public virtual WorksheetCellFormatData Element { get { return this.element; } }
 
+		/// <summary>True where the format sets nothing of its own.</summary>
+		internal bool IsEmpty { get { WorksheetCellFormatData format = this.Element; return format == null || format.IsEmpty; } }
+
 		internal object Owner { get { return _owner; } }
 
 		internal GenericCachedCollectionEx<WorksheetCellFormatData> Collection { get { return _collection; } }

@@ -60,6 +60,9 @@ namespace Infragistics.Documents.Excel
 			set { this.SetHidden(value, true); }
 		}
 
+		/// <summary>The format of the row: its cells without a format of their own take it.</summary>
+		public IWorksheetCellFormat CellFormat { get { return this.CellFormatInternal; } }
+
 		#endregion // Public Properties
 
 		#region Internal Properties
@@ -119,6 +122,7 @@ namespace Infragistics.Documents.Excel
 					this.VerifyThicknesses();
 				return _hasThickTop.Value;
 			}
+			set { _hasThickTop = value; }
 		}
 
 		/// <summary>True where a cell of the row draws a thick border along its bottom.</summary>
@@ -130,6 +134,7 @@ namespace Infragistics.Documents.Excel
 					this.VerifyThicknesses();
 				return _hasThickBottom.Value;
 			}
+			set { _hasThickBottom = value; }
 		}
 
 		/// <summary>The column indexes that hold a value, in order.</summary>
@@ -282,6 +287,26 @@ namespace Infragistics.Documents.Excel
 		internal Formula GetCellFormula(short columnIndex)
 		{
 			return this.GetCellValueRaw(columnIndex) as Formula;
+		}
+
+		internal Formula GetCellFormulaInternal(short columnIndex)
+		{
+			return this.GetCellFormula(columnIndex);
+		}
+
+		/// <summary>Gives the cell the format read from a file, without recording a change.</summary>
+		internal void SetCellFormatWhileLoading(short columnIndex, WorksheetCellFormatData format)
+		{
+			this.SetCellFormat(columnIndex, format);
+		}
+
+		/// <summary>Gives the cell the comment read from a file.</summary>
+		internal void SetCellCommentInternal(short columnIndex, WorksheetCellComment comment)
+		{
+			WorksheetCell cell = this.Cells[columnIndex];
+			comment.Cell = cell;
+			comment.OnAddedToCollection(null, this.Worksheet);
+			this.Worksheet.CellOwnedComments[cell.Address] = comment;
 		}
 
 		/// <summary>The formulas of the row's cells by column.</summary>
@@ -667,6 +692,12 @@ namespace Infragistics.Documents.Excel
 		#endregion // Clearing
 
 		#region Height and visibility
+
+		/// <summary>The row's own height in twips (-1 where it has none): 0 while hidden, unless all rows count as visible.</summary>
+		internal int GetHeight(bool treatAllAsVisible)
+		{
+			return treatAllAsVisible == false && _hidden ? 0 : _height;
+		}
 
 		/// <summary>The height in twips the row takes: 0 while hidden (unless all rows count as visible), else its own or the default.</summary>
 		internal int GetResolvedHeight(bool treatAllAsVisible)
