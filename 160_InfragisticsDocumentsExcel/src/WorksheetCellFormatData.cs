@@ -106,6 +106,9 @@ namespace Infragistics.Documents.Excel
 		WorkbookStyle Style { get; set; }
 
 		CellBorderLineStyle TopBorderStyle { get; set; }
+
+		/// <summary>Takes all the settings of another format.</summary>
+		void SetFormatting(IWorksheetCellFormat source);
 	}
 
 	/// <summary>
@@ -411,6 +414,11 @@ namespace Infragistics.Documents.Excel
 				default:
 					return WorksheetCellFormatOptions.None;
 			}
+		}
+
+		void IWorksheetCellFormat.SetFormatting(IWorksheetCellFormat source)
+		{
+			this.SetFormatting(source);
 		}
 
 		/// <summary>Copies the settings of another format.</summary>

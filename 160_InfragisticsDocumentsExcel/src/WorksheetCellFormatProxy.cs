@@ -139,6 +139,14 @@ namespace Infragistics.Documents.Excel
 				format.OnUnrooted();
 		}
 
+		/// <summary>Gives the owner's format all the settings of another format.</summary>
+		public void SetFormatting(IWorksheetCellFormat source)
+		{
+			GenericCachedCollection<WorksheetCellFormatData> collection = this.BeforeSet(true);
+			this.element.SetFormatting(source);
+			this.AfterSet(collection);
+		}
+
 		/// <summary>Changes a setting of the owner's format and tells the owner.</summary>
 		internal void SetValue(CellFormatValue value, object newValue)
 		{

@@ -610,7 +610,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 			if(_worksheet.HasCustomDefaultRowHeight &&
 				_firstCustomHeightRowIndex >= 0)
 			{
-				IList<WorksheetRow> rows = _worksheet.Rows.GetItemsInRange( 0, _firstCustomHeightRowIndex );
+				IList<WorksheetRow> rows = new List<WorksheetRow>( _worksheet.Rows.GetItemsInRange( 0, _firstCustomHeightRowIndex ) );
 				foreach (WorksheetRow row in rows)
 				{
 					if(!row.HasCustomHeight)
