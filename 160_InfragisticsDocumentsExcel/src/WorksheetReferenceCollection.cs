@@ -249,6 +249,27 @@ namespace Infragistics.Documents.Excel
 			_formula2 = formula;
 		}
 
+		/// <summary>Sets the first formula, as written for the cell of the address (in the worksheet's reference mode).</summary>
+		internal void SetFormula1(SingleTargetFormula formula, string address)
+		{
+			_formula1 = this.WithOrigin(formula, address);
+		}
+
+		internal void SetFormula2(SingleTargetFormula formula, string address)
+		{
+			_formula2 = this.WithOrigin(formula, address);
+		}
+
+		private SingleTargetFormula WithOrigin(SingleTargetFormula formula, string address)
+		{
+			if (formula != null && address != null)
+			{
+				WorksheetCell cell = this.Worksheet.GetCell(address, this.Worksheet.CellReferenceMode);
+				formula.SetOrigin(cell.RowIndex, cell.ColumnIndexInternal);
+			}
+			return formula;
+		}
+
 		private Formula GetFormula(SingleTargetFormula formula, string address)
 		{
 			if (formula == null || address == null)

@@ -997,12 +997,14 @@ namespace Infragistics.Documents.Excel
 	}
 
 	/// <summary>One cell of a row that holds something, as the row hands it out.</summary>
-	internal struct CellDataContext
+	internal sealed class CellDataContext
 	{
 		internal readonly WorksheetCellBlock CellBlock;
 		internal readonly short ColumnIndex;
 		internal readonly object CellValue;
-		internal readonly WorksheetCellFormatData CellFormatData;
+
+		/// <summary>The cell's own format; a writer gives a cell without one the format it takes.</summary>
+		internal WorksheetCellFormatData CellFormatData;
 
 		internal CellDataContext(WorksheetCellBlock cellBlock, short columnIndex, object cellValue, WorksheetCellFormatData cellFormatData)
 		{

@@ -121,9 +121,31 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			return relationshipId;
 		}
 
+		/// <summary>A relationship to a target outside the package given as text (an absolute or a relative uri).</summary>
+		internal string CreateExternalRelationship(string target, string relationshipType)
+		{
+			return this.CreateExternalRelationship(new Uri(target, UriKind.RelativeOrAbsolute), relationshipType);
+		}
+
 		internal IPackageRelationship GetRelationshipFromActivePart(string relationshipId)
 		{
 			return this.ActivePart.GetRelationship(relationshipId);
+		}
+
+		/// <summary>The relationship of the part at hand to the part written from (or read into) the object; null where there is none.</summary>
+		internal IPackageRelationship GetRelationshipFromActivePart(object partContext)
+		{
+			foreach (IPackageRelationship relationship in this.ActivePart.GetRelationships())
+			{
+				if (relationship.TargetMode != RelationshipTargetMode.Internal)
+					continue;
+
+				object data;
+				Uri partUri = System.IO.Packaging.PackUriHelper.ResolvePartUri(relationship.SourceUri, relationship.TargetUri);
+				if (this.partData.TryGetValue(partUri, out data) && object.ReferenceEquals(data, partContext))
+					return relationship;
+			}
+			return null;
 		}
 
 		/// <summary>What the part that the relationship of the part at hand leads to holds (it is read first where it has not been).</summary>

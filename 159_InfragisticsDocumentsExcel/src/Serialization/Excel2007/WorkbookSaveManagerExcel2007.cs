@@ -113,10 +113,10 @@ namespace Infragistics.Documents.Excel.Serialization
         internal List<WorksheetCellFormatData> Dxfs { get { return this.dxfs; } }
 
         /// <summary>The index in CellXfs of a cell's format; 0 (the default xf) for a cell with none.</summary>
-        internal int GetCellFormatIndex(WorksheetCellFormatData format)
+        internal uint GetCellFormatIndex(WorksheetCellFormatData format)
         {
             int index;
-            return format != null && this.cellXfIndexes.TryGetValue(format, out index) ? index : 0;
+            return format != null && this.cellXfIndexes.TryGetValue(format, out index) ? (uint)index : 0;
         }
 
         /// <summary>

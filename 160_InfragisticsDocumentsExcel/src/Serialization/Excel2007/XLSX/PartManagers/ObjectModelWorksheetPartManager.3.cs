@@ -729,7 +729,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
                     }
                 }
 
-                uint? shapeId = this.GetShapeId(shapeData);
+                uint? shapeId = GetShapeId(shapeData);
 
                 if (shapeId != null)
                 {
