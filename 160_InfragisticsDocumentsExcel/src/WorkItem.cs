@@ -35,29 +35,7 @@ namespace Infragistics.Documents.Core
 
 		internal bool IsCompleted { get { return this.isCompleted; } }
 
-		/// <summary>Work that runs this work, then the next.</summary>
-		internal WorkItem Then(Action next)
-		{
-			WorkItem first = this;
-			return new WorkItem(() =>
-			{
-				first.Run();
-				next();
-			});
-		}
 
-		/// <summary>Work that runs this work, then the work that the next step gives (none where it gives null).</summary>
-		internal WorkItem Then(Func<WorkItem> next)
-		{
-			WorkItem first = this;
-			return new WorkItem(() =>
-			{
-				first.Run();
-				WorkItem nextWork = next();
-				if (nextWork != null)
-					nextWork.Run();
-			});
-		}
 
 		/// <summary>Work that is done already and gives the result.</summary>
 		internal static WorkItem<T> FromResult<T>(T result)
@@ -99,16 +77,49 @@ namespace Infragistics.Documents.Core
 			this.Run();
 			return this.result;
 		}
+	}
 
-		/// <summary>Work that runs this work, then hands its result on to the next step.</summary>
-		internal WorkItem Then(Action<WorkItem<T>> next)
+	/// <summary>
+	/// The chaining of work items: the next work runs after the first, where there is one (the
+	/// helpers of Async give none where there is nothing to do).
+	/// </summary>
+	internal static class WorkItemExtensions
+	{
+		internal static WorkItem Then(this WorkItem first, Action next)
 		{
-			WorkItem<T> first = this;
+			return new WorkItem(() =>
+			{
+				if (first != null)
+					first.Run();
+				next();
+			});
+		}
+
+		internal static WorkItem Then(this WorkItem first, Func<WorkItem> next)
+		{
+			return new WorkItem(() =>
+			{
+				if (first != null)
+					first.Run();
+				WorkItem nextWork = next();
+				if (nextWork != null)
+					nextWork.Run();
+			});
+		}
+
+		internal static WorkItem Then<T>(this WorkItem<T> first, Action<WorkItem<T>> next)
+		{
 			return new WorkItem(() =>
 			{
 				first.Run();
 				next(first);
 			});
+		}
+
+		/// <summary>The work of each item, one after the other.</summary>
+		internal static WorkItem ForEach<T>(this IEnumerable<T> items, Func<T, WorkItem> body)
+		{
+			return Async.ForEach(items, body);
 		}
 	}
 

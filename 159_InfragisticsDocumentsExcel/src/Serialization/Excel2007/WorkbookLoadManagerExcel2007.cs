@@ -120,6 +120,11 @@ namespace Infragistics.Documents.Excel.Serialization
             sheet.ShapesInternal.Add(shape);
         }
 
+        private readonly Dictionary<uint, UnknownShape> loadedLegacyShapesByShapeId = new Dictionary<uint, UnknownShape>();
+
+        /// <summary>The shapes read from legacy drawings (controls and others), by shape id, for the parts read later that name them.</summary>
+        internal Dictionary<uint, UnknownShape> LoadedLegacyShapesByShapeId { get { return this.loadedLegacyShapesByShapeId; } }
+
         private readonly Dictionary<string, byte[]> legacyDrawingDocuments = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The bytes of the legacy (VML) drawing parts read, by part name, until a sheet takes its header/footer drawing.</summary>

@@ -162,4 +162,21 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 
 		internal List<LegacyShapeData> ShapeData { get; private set; }
 	}
+
+	/// <summary>A comment read from a comments part, with the cell it belongs to, until the legacy drawing gives its shape.</summary>
+	internal sealed class WorksheetCellCommentData
+	{
+		internal WorksheetCellCommentData(int rowIndex, short columnIndex, WorksheetCellComment comment)
+		{
+			this.RowIndex = rowIndex;
+			this.ColumnIndex = columnIndex;
+			this.Comment = comment;
+		}
+
+		internal int RowIndex { get; private set; }
+
+		internal short ColumnIndex { get; private set; }
+
+		internal WorksheetCellComment Comment { get; private set; }
+	}
 }
