@@ -335,6 +335,35 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			structure.Element.WriteTo(this.writer);
 		}
 
+		private const string MarkupCompatibilityNamespace = "http://schemas.openxmlformats.org/markup-compatibility/2006";
+
+		/// <summary>
+		/// Writes content that needs namespaces a reader may not know (mc:AlternateContent): each
+		/// choice requires its namespace (declared on the choice where asked), the fallback is for
+		/// readers that know none of them.
+		/// </summary>
+		internal void WriteAlternateContentElement(AlternateContentChoice[] choices, Action writeFallback, bool declareRequiredNamespaces = false)
+		{
+			this.writer.WriteStartElement("mc", "AlternateContent", MarkupCompatibilityNamespace);
+			foreach (AlternateContentChoice choice in choices)
+			{
+				this.writer.WriteStartElement("mc", "Choice", MarkupCompatibilityNamespace);
+				if (declareRequiredNamespaces)
+					this.WriteNamespaceDeclaration(choice.RequiredNamespace);
+				this.writer.WriteAttributeString("Requires", choice.RequiredNamespace.Prefix);
+				choice.WriteContent();
+				this.writer.WriteEndElement();
+			}
+
+			if (writeFallback != null)
+			{
+				this.writer.WriteStartElement("mc", "Fallback", MarkupCompatibilityNamespace);
+				writeFallback();
+				this.writer.WriteEndElement();
+			}
+			this.writer.WriteEndElement();
+		}
+
 		/// <summary>Writes text in the open element.</summary>
 		internal void WriteString(string text)
 		{
@@ -347,6 +376,20 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			namespaceUri = slash < 0 ? string.Empty : qualifiedName.Substring(0, slash);
 			localName = qualifiedName.Substring(slash + 1);
 		}
+	}
+
+	/// <summary>A choice of mc:AlternateContent: the namespace it requires and the writing of its content.</summary>
+	internal sealed class AlternateContentChoice
+	{
+		internal AlternateContentChoice(NamespaceDefinitions.XmlNamespaceDefinitionBase requiredNamespace, Action writeContent)
+		{
+			this.RequiredNamespace = requiredNamespace;
+			this.WriteContent = writeContent;
+		}
+
+		internal NamespaceDefinitions.XmlNamespaceDefinitionBase RequiredNamespace { get; private set; }
+
+		internal Action WriteContent { get; private set; }
 	}
 
 	/// <summary>What a part manager does with an element that it has no callback for.</summary>

@@ -167,6 +167,12 @@ namespace Infragistics.Documents.Excel.Serialization
 	{
 		internal WorksheetSerializationCache(Worksheet worksheet, WorkbookSaveFilter filter)
 		{
+			List<KeyValuePair<WorksheetCellAddress, WorksheetCellComment>> comments = new List<KeyValuePair<WorksheetCellAddress, WorksheetCellComment>>();
+			if (worksheet.HasCellOwnedComments)
+				comments.AddRange(worksheet.CellOwnedComments);
+			comments.Sort((x, y) => x.Key.RowIndex != y.Key.RowIndex ? x.Key.RowIndex.CompareTo(y.Key.RowIndex) : x.Key.ColumnIndex.CompareTo(y.Key.ColumnIndex));
+			this.CommentShapes = comments.ConvertAll(pair => pair.Value);
+
 			int firstRow = int.MaxValue, lastRow = -1, firstColumn = int.MaxValue, lastColumn = -1;
 			foreach (WorksheetRow row in filter.GetRows(worksheet, false))
 			{
@@ -187,6 +193,9 @@ namespace Infragistics.Documents.Excel.Serialization
 			this.FirstColumn = (ushort)firstColumn;
 			this.FirstColumnInUndefinedTail = (ushort)(lastColumn + 1);
 		}
+
+		/// <summary>The comments of the worksheet's cells, row by row, as its legacy drawing writes them.</summary>
+		internal IList<WorksheetCellComment> CommentShapes { get; private set; }
 
 		internal uint FirstRow { get; private set; }
 

@@ -17,6 +17,16 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		public Infragistics.Documents.OfficeOpenXml.Excel.ST_UnsignedIntHex? RGB { get; set; }
 
 		/// <summary>True where the element gives no colour.</summary>
+		/// <summary>Takes the colour another element gave (a colour read inside a fill, font or differential format).</summary>
+		public void InitializeFrom(ColorInfo source, Workbook workbook)
+		{
+			this.Auto = source.Auto;
+			this.Indexed = source.Indexed;
+			this.Theme = source.Theme;
+			this.Tint = source.Tint;
+			this.RGB = source.RGB;
+		}
+
 		public bool IsDefault
 		{
 			get { return this.Auto == null && this.Indexed == null && this.Theme == null && this.RGB == null && this.Tint == 0; }
