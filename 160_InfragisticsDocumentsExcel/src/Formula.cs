@@ -88,6 +88,21 @@ namespace Infragistics.Documents.Excel
 
         internal short OriginColumnIndex { get { return this.originColumnIndex; } }
 
+        /// <summary>True where the file marked the formula to be calculated anew on load (its kept value is not used).</summary>
+        internal bool IsDirtyOnLoad { get; set; }
+
+        /// <summary>The row of the cell the formula is written for; null for a formula on no worksheet.</summary>
+        internal WorksheetRow OwningCellRow
+        {
+            get
+            {
+                Worksheet worksheet = this.GetFormulaWorksheet();
+                return worksheet != null ? worksheet.Rows[this.originRowIndex] : null;
+            }
+        }
+
+        internal short OwningCellColumnIndex { get { return this.originColumnIndex; } }
+
         #endregion // Properties
 
         #region Parse
@@ -107,6 +122,18 @@ namespace Infragistics.Documents.Excel
         {
             FormulaParseException exception;
             Formula formula = FormulaParser.ParseFormula(value, cellReferenceMode, formulaType, format, culture, indexedReferencesDuringLoad, 0, 0, out exception);
+            if (exception != null)
+                throw exception;
+
+            return formula;
+        }
+
+        /// <summary>Parses the text as written for the cell, the reference mode and the culture of the context.</summary>
+        internal static Formula Parse(string value, FormulaType formulaType, FormulaContext context, System.Collections.IList indexedReferencesDuringLoad)
+        {
+            FormulaParseException exception;
+            Formula formula = FormulaParser.ParseFormula(value, context.CellReferenceMode, formulaType, context.Workbook.CurrentFormat, context.Culture,
+                indexedReferencesDuringLoad, context.OriginRowIndex, context.OriginColumnIndex, out exception);
             if (exception != null)
                 throw exception;
 
@@ -180,6 +207,41 @@ namespace Infragistics.Documents.Excel
                     row.SetCellValue((short)columnIndex, cellFormula);
                 }
             }
+        }
+
+        /// <summary>Puts the formula in the cell of the row, as read for that cell.</summary>
+        internal void ApplyTo(WorksheetRow row, short columnIndex, ApplyFormulaFlags flags)
+        {
+            row.SetCellValue(columnIndex, this.CreateLoadedFormulaForCell(row.Index, columnIndex, 0, 0));
+        }
+
+        /// <summary>Puts the formula of the source cell in the cell of the row, its relative references moved as filling does.</summary>
+        internal void ApplyTo(WorksheetRow sourceRow, short sourceColumnIndex, WorksheetRow row, short columnIndex, ApplyFormulaFlags flags)
+        {
+            row.SetCellValue(columnIndex, this.CreateLoadedFormulaForCell(row.Index, columnIndex, row.Index - sourceRow.Index, columnIndex - sourceColumnIndex));
+        }
+
+        // A copy for a cell read from a file: it stays in the formula's shared group and keeps its dirty mark.
+        private SingleTargetFormula CreateLoadedFormulaForCell(int rowIndex, short columnIndex, int rowOffset, int columnOffset)
+        {
+            SingleTargetFormula formula = new SingleTargetFormula(this, true);
+            if (rowOffset != 0 || columnOffset != 0)
+                formula.OffsetRelativeReferences(rowOffset, columnOffset);
+
+            formula.SetOrigin(rowIndex, columnIndex);
+            formula.IsDirtyOnLoad = this.IsDirtyOnLoad;
+            return formula;
+        }
+
+        /// <summary>A copy written for the cell that starts a group of cells sharing the formula.</summary>
+        internal Formula ToSharedFormula(int rowIndex, short columnIndex, WorkbookFormat format)
+        {
+            SingleTargetFormula shared = new SingleTargetFormula(this, false);
+            shared.SetOrigin(rowIndex, columnIndex);
+            shared.SharedGroupKey = new object();
+            shared.IsDirtyOnLoad = this.IsDirtyOnLoad;
+            shared.VerifyFormatLimits(format);
+            return shared;
         }
 
         // A copy for the cell, written as if filled from the formula's own cell by the offsets.
@@ -1078,6 +1140,13 @@ namespace Infragistics.Documents.Excel
     }
 
     /// <summary>How the references of a formula follow cells that move.</summary>
+    /// <summary>How a formula read from a file is put in a cell.</summary>
+    [Flags]
+    internal enum ApplyFormulaFlags
+    {
+        None = 0,
+    }
+
     internal enum ReferenceShiftType
     {
         /// <summary>A reference keeps pointing at the cells it named, wherever they move.</summary>

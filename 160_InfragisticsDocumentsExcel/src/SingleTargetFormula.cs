@@ -254,6 +254,13 @@ namespace Infragistics.Documents.Excel
 	/// <summary>Reads formula text into the formula of a cell, a conditional format or a named reference.</summary>
 	internal static class FormulaParser
 	{
+		/// <summary>The context for text read for the cell of the row (no row: for no cell).</summary>
+		internal static FormulaUtilities.FormulaContext CreateFormulaContext(Workbook workbook, Worksheet worksheet, WorksheetRow row, int columnIndex,
+			System.Globalization.CultureInfo culture, CellReferenceMode cellReferenceMode, FormulaType formulaType)
+		{
+			return new FormulaUtilities.FormulaContext(workbook, worksheet, row != null ? row.Index : 0, (short)System.Math.Max(columnIndex, 0), culture, cellReferenceMode, formulaType);
+		}
+
 		/// <summary>The error value of its text, such as "#N/A"; text that names no error gives #VALUE!.</summary>
 		internal static ErrorValue ParseError(string text, System.Globalization.CultureInfo culture)
 		{

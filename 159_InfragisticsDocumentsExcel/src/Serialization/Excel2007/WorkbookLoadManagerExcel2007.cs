@@ -120,6 +120,9 @@ namespace Infragistics.Documents.Excel.Serialization
             sheet.ShapesInternal.Add(shape);
         }
 
+        /// <summary>True where a cell's formula whose text another cell had already is copied from that one rather than parsed again.</summary>
+        internal bool IsDuplicateFormulaParsingOptimized { get { return true; } }
+
         private readonly Dictionary<uint, UnknownShape> loadedLegacyShapesByShapeId = new Dictionary<uint, UnknownShape>();
 
         /// <summary>The shapes read from legacy drawings (controls and others), by shape id, for the parts read later that name them.</summary>

@@ -398,9 +398,28 @@ namespace Infragistics.Documents.Excel.FormulaUtilities
             this.OriginColumnIndex = formula.OriginColumnIndex;
         }
 
+        /// <summary>The context of text read for a cell (or, with a negative column, for no cell).</summary>
+        internal FormulaContext(Workbook workbook, Worksheet worksheet, int originRowIndex, short originColumnIndex,
+            System.Globalization.CultureInfo culture, CellReferenceMode cellReferenceMode, FormulaType formulaType)
+        {
+            this.Workbook = workbook;
+            this.Worksheet = worksheet;
+            this.OriginRowIndex = originRowIndex;
+            this.OriginColumnIndex = originColumnIndex;
+            this.Culture = culture;
+            this.CellReferenceMode = cellReferenceMode;
+            this.FormulaType = formulaType;
+        }
+
         internal Workbook Workbook { get; private set; }
 
         internal Formula Formula { get; private set; }
+
+        internal System.Globalization.CultureInfo Culture { get; private set; }
+
+        internal CellReferenceMode CellReferenceMode { get; private set; }
+
+        internal FormulaType FormulaType { get; private set; }
 
         internal Worksheet Worksheet { get; private set; }
 
