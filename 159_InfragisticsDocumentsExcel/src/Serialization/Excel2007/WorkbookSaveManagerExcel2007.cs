@@ -112,6 +112,13 @@ namespace Infragistics.Documents.Excel.Serialization
 
         internal List<WorksheetCellFormatData> Dxfs { get { return this.dxfs; } }
 
+        /// <summary>Adds a differential format (of a conditional format, a table area, a sort); the result is its dxfId.</summary>
+        internal uint AddDxf(WorksheetCellFormatData format)
+        {
+            this.dxfs.Add(format);
+            return (uint)(this.dxfs.Count - 1);
+        }
+
         /// <summary>The index in CellXfs of a cell's format; 0 (the default xf) for a cell with none.</summary>
         internal uint GetCellFormatIndex(WorksheetCellFormatData format)
         {
