@@ -49,6 +49,39 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The table's id, which the records of its filters name.</summary>
 		internal uint Id { get; set; }
 
+		/// <summary>The comment of the table, as Excel's name manager shows it.</summary>
+		public string Comment { get; set; }
+
+		/// <summary>Whether the style's formats of odd and even rows alternate.</summary>
+		public bool DisplayBandedRows { get; set; } = true;
+
+		/// <summary>Whether the style's formats of odd and even columns alternate.</summary>
+		public bool DisplayBandedColumns { get; set; }
+
+		/// <summary>Whether the first column takes the style's format of the first column.</summary>
+		public bool DisplayFirstColumnFormatting { get; set; }
+
+		/// <summary>Whether the last column takes the style's format of the last column.</summary>
+		public bool DisplayLastColumnFormatting { get; set; }
+
+		/// <summary>Whether the header row shows the filter buttons.</summary>
+		public bool IsFilterUIVisible { get; set; } = true;
+
+		/// <summary>Whether the table ends with its totals row.</summary>
+		public bool IsTotalsRowVisible { get; set; }
+
+		/// <summary>True once the totals row was shown, so its labels and formulas are kept while it is hidden.</summary>
+		internal bool HasTotalsRowEverBeenVisible { get; set; }
+
+		/// <summary>Whether the row for entering a new record is shown below the data (a file's insertRow).</summary>
+		internal bool IsInsertRowVisible { get; set; }
+
+		/// <summary>True where the cells below were shifted down to show the insert row (a file's insertRowShift).</summary>
+		internal bool WereCellsShiftedToShowInsertRow { get; set; }
+
+		/// <summary>Whether the table is published to a server (a file's published).</summary>
+		internal bool Published { get; set; }
+
 		public Worksheet Worksheet { get { return _worksheet; } }
 
 		public IList<WorksheetTableColumn> Columns { get { return _columns.AsReadOnly(); } }
@@ -240,6 +273,7 @@ namespace Infragistics.Documents.Excel
 		{
 			_table = table;
 			_index = index;
+			this.Id = (uint)(index + 1);
 		}
 
 		public WorksheetTable Table { get { return _table; } }
@@ -248,6 +282,30 @@ namespace Infragistics.Documents.Excel
 
 		/// <summary>The name a loaded file gives the column, for a table without a header row.</summary>
 		internal string NameInternal { get; set; }
+
+		/// <summary>The id of the column among the table's columns, as a file numbers them.</summary>
+		internal uint Id { get; set; }
+
+		/// <summary>The text the totals row shows for the column where it has no formula.</summary>
+		public string TotalLabel { get; set; }
+
+		/// <summary>The formula the totals row calculates for the column; null for none.</summary>
+		public Formula TotalFormula { get; set; }
+
+		/// <summary>The formula every data cell of the column calculates; null for none.</summary>
+		public Formula ColumnFormula { get; private set; }
+
+		/// <summary>Sets the column's formula; with applyToCells it is also put in the column's data cells.</summary>
+		internal void SetColumnFormula(Formula formula, bool applyToCells)
+		{
+			this.ColumnFormula = formula;
+			if (applyToCells && formula != null)
+			{
+				WorksheetRegion dataArea = _table.DataAreaRegion;
+				if (dataArea != null)
+					formula.ApplyTo(_table.Worksheet.GetCachedRegion(dataArea.FirstRow, dataArea.FirstColumn + _index, dataArea.LastRow, dataArea.FirstColumn + _index));
+			}
+		}
 
 		/// <summary>
 		/// The column's name: the text of its header cell, else the name the file gave it, or
