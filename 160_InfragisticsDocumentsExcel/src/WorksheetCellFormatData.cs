@@ -106,6 +106,9 @@ namespace Infragistics.Documents.Excel
 		WorkbookStyle Style { get; set; }
 
 		CellBorderLineStyle TopBorderStyle { get; set; }
+
+		/// <summary>Takes all the settings of another format.</summary>
+		void SetFormatting(IWorksheetCellFormat source);
 	}
 
 	/// <summary>
@@ -413,6 +416,11 @@ namespace Infragistics.Documents.Excel
 			}
 		}
 
+		void IWorksheetCellFormat.SetFormatting(IWorksheetCellFormat source)
+		{
+			this.SetFormatting(source);
+		}
+
 		/// <summary>Copies the settings of another format.</summary>
 		internal void SetFormatting(IWorksheetCellFormat source)
 		{
@@ -481,6 +489,12 @@ namespace Infragistics.Documents.Excel
 		internal void OnUnrooted()
 		{
 			this.ReleaseEx<WorksheetCellFormatData>();
+		}
+
+		/// <summary>True where the other format holds the same values.</summary>
+		internal bool EqualsInternal(WorksheetCellFormatData other)
+		{
+			return object.ReferenceEquals(this, other) || this.HasSameData(other);
 		}
 
 		internal override bool HasSameData(GenericCacheElement other)

@@ -41,6 +41,9 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The owner's format as it is now.</summary>
 		public virtual WorksheetCellFormatData Element { get { return this.element; } }
 
+		/// <summary>True where the format sets nothing of its own.</summary>
+		internal bool IsEmpty { get { WorksheetCellFormatData format = this.Element; return format == null || format.IsEmpty; } }
+
 		internal object Owner { get { return _owner; } }
 
 		internal GenericCachedCollectionEx<WorksheetCellFormatData> Collection { get { return _collection; } }
@@ -134,6 +137,14 @@ namespace Infragistics.Documents.Excel
 			WorksheetCellFormatData format = this.Element;
 			if (format != null && format.Collection != null)
 				format.OnUnrooted();
+		}
+
+		/// <summary>Gives the owner's format all the settings of another format.</summary>
+		public void SetFormatting(IWorksheetCellFormat source)
+		{
+			GenericCachedCollection<WorksheetCellFormatData> collection = this.BeforeSet(true);
+			this.element.SetFormatting(source);
+			this.AfterSet(collection);
 		}
 
 		/// <summary>Changes a setting of the owner's format and tells the owner.</summary>

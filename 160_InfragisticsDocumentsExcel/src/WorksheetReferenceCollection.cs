@@ -45,8 +45,61 @@ namespace Infragistics.Documents.Excel
 			_regions.Add(region.Address);
 		}
 
+		/// <summary>Adds the regions of a list of addresses (separated by spaces, or by the list separator of the worksheet's culture).</summary>
+		public void Add(string references, CellReferenceMode cellReferenceMode)
+		{
+			foreach (WorksheetRegion region in GetRegions(_worksheet, references, cellReferenceMode, _worksheet.Culture))
+				this.Add(region);
+		}
+
 		/// <summary>The rectangles of the set.</summary>
 		internal IList<WorksheetRegionAddress> Regions { get { return _regions; } }
+
+		/// <summary>The top left cell of the set's regions; null for an empty set.</summary>
+		internal WorksheetCell TopLeftCell
+		{
+			get
+			{
+				if (_regions.Count == 0)
+					return null;
+
+				int row = int.MaxValue;
+				short column = short.MaxValue;
+				foreach (WorksheetRegionAddress address in _regions)
+				{
+					row = Math.Min(row, address.FirstRowIndex);
+					column = Math.Min(column, address.FirstColumnIndex);
+				}
+				return _worksheet.Rows[row].Cells[column];
+			}
+		}
+
+		/// <summary>The regions, separated by spaces, as a file's list of references writes them.</summary>
+		public string ToString(CellReferenceMode cellReferenceMode)
+		{
+			return ToStringHelper(cellReferenceMode, _worksheet, _regions, " ");
+		}
+
+		/// <summary>The addresses joined by the separator, relative (no $), in the worksheet's format.</summary>
+		internal static string ToStringHelper(CellReferenceMode cellReferenceMode, Worksheet worksheet, IEnumerable<WorksheetRegionAddress> addresses, string separator)
+		{
+			List<string> parts = new List<string>();
+			foreach (WorksheetRegionAddress address in addresses)
+				parts.Add(FormulaUtilities.CellAddress.GetRegionReferenceString(address, true, true, worksheet.Workbook.CurrentFormat, -1, -1, cellReferenceMode));
+
+			return string.Join(separator, parts.ToArray());
+		}
+
+		/// <summary>The regions of a list of addresses, separated by spaces or by the culture's list separator.</summary>
+		internal static IList<WorksheetRegion> GetRegions(Worksheet worksheet, string references, CellReferenceMode cellReferenceMode, System.Globalization.CultureInfo culture)
+		{
+			List<WorksheetRegion> regions = new List<WorksheetRegion>();
+			string[] separators = { " ", (culture ?? System.Globalization.CultureInfo.InvariantCulture).TextInfo.ListSeparator };
+			foreach (string reference in (references ?? string.Empty).Split(separators, StringSplitOptions.RemoveEmptyEntries))
+				regions.Add(worksheet.GetRegion(reference, cellReferenceMode));
+
+			return regions;
+		}
 
 		internal bool Contains(WorksheetRegionAddress address)
 		{
@@ -149,6 +202,9 @@ namespace Infragistics.Documents.Excel
 
 		public DataValidationErrorStyle ErrorStyle { get; set; }
 
+		/// <summary>The input method Excel switches to in the rule's cells.</summary>
+		public DataValidationImeMode ImeMode { get; set; }
+
 		public bool ShowInputMessage { get; set; }
 
 		public bool ShowErrorMessageForInvalidValue { get; set; }
@@ -191,6 +247,27 @@ namespace Infragistics.Documents.Excel
 		internal void SetFormula2(SingleTargetFormula formula)
 		{
 			_formula2 = formula;
+		}
+
+		/// <summary>Sets the first formula, as written for the cell of the address (in the worksheet's reference mode).</summary>
+		internal void SetFormula1(SingleTargetFormula formula, string address)
+		{
+			_formula1 = this.WithOrigin(formula, address);
+		}
+
+		internal void SetFormula2(SingleTargetFormula formula, string address)
+		{
+			_formula2 = this.WithOrigin(formula, address);
+		}
+
+		private SingleTargetFormula WithOrigin(SingleTargetFormula formula, string address)
+		{
+			if (formula != null && address != null)
+			{
+				WorksheetCell cell = this.Worksheet.GetCell(address, this.Worksheet.CellReferenceMode);
+				formula.SetOrigin(cell.RowIndex, cell.ColumnIndexInternal);
+			}
+			return formula;
 		}
 
 		private Formula GetFormula(SingleTargetFormula formula, string address)
@@ -325,6 +402,12 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The cells of the table, its input row and column included.</summary>
 		public WorksheetRegion CellsInTable { get { return _cellsInTable; } }
 
+		/// <summary>The cell each value of the table's first column is put in for its row's results; null where none.</summary>
+		public WorksheetCell ColumnInputCell { get; internal set; }
+
+		/// <summary>The cell each value of the table's first row is put in for its column's results; null where none.</summary>
+		public WorksheetCell RowInputCell { get; internal set; }
+
 		internal WorksheetRegionAddress CellsInTableAddress
 		{
 			get { return _cellsInTable != null && _cellsInTable.Worksheet != null ? _cellsInTable.Address : WorksheetRegionAddress.InvalidReference; }
@@ -382,6 +465,14 @@ namespace Infragistics.Documents.Excel
 		public int Count { get { return _dataTables.Count; } }
 
 		public WorksheetDataTable this[int index] { get { return _dataTables[index]; } }
+
+		/// <summary>Adds a data table over the cells, with its input cells.</summary>
+		public WorksheetDataTable Add(WorksheetRegion cellsInTable, WorksheetCell columnInputCell, WorksheetCell rowInputCell)
+		{
+			WorksheetDataTable dataTable = new WorksheetDataTable(cellsInTable) { ColumnInputCell = columnInputCell, RowInputCell = rowInputCell };
+			_dataTables.Add(dataTable);
+			return dataTable;
+		}
 
 		internal bool RemoveInternal(WorksheetDataTable dataTable)
 		{

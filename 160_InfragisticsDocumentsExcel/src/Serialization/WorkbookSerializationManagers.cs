@@ -118,16 +118,61 @@ namespace Infragistics.Documents.Excel.Serialization
 
 		/// <summary>The fonts written, by their index in the file.</summary>
 		internal List<WorkbookFontData> Fonts { get { return this.fonts; } }
+
+		/// <summary>
+		/// Splits a hyperlink's target: a place in the workbook (a cell, region or name, or text
+		/// after #) is the fragment; an address outside it is the protocol (the url or file), with
+		/// any fragment after its #; the file name is the protocol where it names no scheme.
+		/// </summary>
+		internal static void SeparateHyperlinkInfo(WorksheetHyperlink hyperlink, out string protocol, out string fragment, out string fileName)
+		{
+			protocol = fragment = fileName = null;
+			string address = hyperlink.TargetAddress;
+			if (string.IsNullOrEmpty(address))
+				return;
+
+			if (hyperlink.Target is string == false)
+			{
+				fragment = address;
+				return;
+			}
+
+			int hash = address.IndexOf('#');
+			if (hash >= 0)
+			{
+				fragment = address.Substring(hash + 1);
+				address = address.Substring(0, hash);
+			}
+
+			if (address.Length == 0)
+				return;
+
+			protocol = address;
+			if (address.IndexOf(':') <= 1)
+				fileName = address;
+		}
+	}
+
+	/// <summary>What a writer works out once about a sheet: the relationship id of its background picture's part.</summary>
+	internal class SheetSerializationCache
+	{
+		internal string ImageBackgroundId { get; set; }
 	}
 
 	/// <summary>
 	/// What a writer works out once about a worksheet: the range of its cells, its first row and
 	/// column and those one past its last ("the undefined tail"), all zero for an empty sheet.
 	/// </summary>
-	internal sealed class WorksheetSerializationCache
+	internal sealed class WorksheetSerializationCache : SheetSerializationCache
 	{
 		internal WorksheetSerializationCache(Worksheet worksheet, WorkbookSaveFilter filter)
 		{
+			List<KeyValuePair<WorksheetCellAddress, WorksheetCellComment>> comments = new List<KeyValuePair<WorksheetCellAddress, WorksheetCellComment>>();
+			if (worksheet.HasCellOwnedComments)
+				comments.AddRange(worksheet.CellOwnedComments);
+			comments.Sort((x, y) => x.Key.RowIndex != y.Key.RowIndex ? x.Key.RowIndex.CompareTo(y.Key.RowIndex) : x.Key.ColumnIndex.CompareTo(y.Key.ColumnIndex));
+			this.CommentShapes = comments.ConvertAll(pair => pair.Value);
+
 			int firstRow = int.MaxValue, lastRow = -1, firstColumn = int.MaxValue, lastColumn = -1;
 			foreach (WorksheetRow row in filter.GetRows(worksheet, false))
 			{
@@ -148,6 +193,9 @@ namespace Infragistics.Documents.Excel.Serialization
 			this.FirstColumn = (ushort)firstColumn;
 			this.FirstColumnInUndefinedTail = (ushort)(lastColumn + 1);
 		}
+
+		/// <summary>The comments of the worksheet's cells, row by row, as its legacy drawing writes them.</summary>
+		internal IList<WorksheetCellComment> CommentShapes { get; private set; }
 
 		internal uint FirstRow { get; private set; }
 

@@ -88,20 +88,50 @@ namespace Infragistics.Documents.Excel.Serialization
         private readonly List<WorkbookReferenceBase> orderedExternalReferences = new List<WorkbookReferenceBase>();
         private readonly List<NamedReferenceInfo> namedReferenceInfos = new List<NamedReferenceInfo>();
 
-        private readonly Dictionary<string, Worksheet> worksheetsByPartName = new Dictionary<string, Worksheet>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, Sheet> sheetsByPartName = new Dictionary<string, Sheet>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>Notes the worksheet whose cells the part holds, for the worksheet part to find when it is read.</summary>
         internal void AddWorksheetPart(string partName, Worksheet worksheet)
         {
-            this.worksheetsByPartName[partName] = worksheet;
+            this.sheetsByPartName[partName] = worksheet;
         }
 
         /// <summary>The worksheet of a worksheet part; null for a part of no sheet of the workbook part.</summary>
         internal Worksheet GetWorksheet(string partName)
         {
-            Worksheet worksheet;
-            return this.worksheetsByPartName.TryGetValue(partName, out worksheet) ? worksheet : null;
+            return this.GetSheet(partName) as Worksheet;
         }
+
+        /// <summary>The sheet of a worksheet or chartsheet part; null for a part of no sheet of the workbook part.</summary>
+        internal Sheet GetSheet(string partName)
+        {
+            Sheet sheet;
+            return this.sheetsByPartName.TryGetValue(partName, out sheet) ? sheet : null;
+        }
+
+        private readonly Dictionary<string, List<WorksheetShape>> rootLevelShapesByDrawingPartName = new Dictionary<string, List<WorksheetShape>>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The shapes a drawing part holds at its top level (not inside groups), by part name, for the sheet naming the part.</summary>
+        internal Dictionary<string, List<WorksheetShape>> RootLevelShapesByDrawingPartName { get { return this.rootLevelShapesByDrawingPartName; } }
+
+        /// <summary>Puts a shape read from the sheet's drawing part on the sheet.</summary>
+        internal void AttachRootLevelShapeToWorksheet(Sheet sheet, WorksheetShape shape)
+        {
+            sheet.ShapesInternal.Add(shape);
+        }
+
+        /// <summary>True where a cell's formula whose text another cell had already is copied from that one rather than parsed again.</summary>
+        internal bool IsDuplicateFormulaParsingOptimized { get { return true; } }
+
+        private readonly Dictionary<uint, UnknownShape> loadedLegacyShapesByShapeId = new Dictionary<uint, UnknownShape>();
+
+        /// <summary>The shapes read from legacy drawings (controls and others), by shape id, for the parts read later that name them.</summary>
+        internal Dictionary<uint, UnknownShape> LoadedLegacyShapesByShapeId { get { return this.loadedLegacyShapesByShapeId; } }
+
+        private readonly Dictionary<string, byte[]> legacyDrawingDocuments = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The bytes of the legacy (VML) drawing parts read, by part name, until a sheet takes its header/footer drawing.</summary>
+        internal Dictionary<string, byte[]> LegacyDrawingDocuments { get { return this.legacyDrawingDocuments; } }
 
         /// <summary>The shared strings part's strings, by the index the cells give.</summary>
         internal List<StringElement> SharedStringTable { get { return this.sharedStringTable; } }

@@ -13,6 +13,7 @@ using Infragistics.Documents.Excel.Serialization.Excel2007;
 using Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers;
 using Infragistics.Documents.OfficeOpenXml.Core;
 using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
+using ST_CellType = Infragistics.Documents.OfficeOpenXml.Excel.ST_CellType;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -34,12 +35,35 @@ namespace Infragistics.Documents.Excel.Serialization
             this.filter = filter;
         }
 
-        internal static void Save(Workbook workbook, IPackage package, WorkbookSaveFilter filter)
+        internal static void Save(Workbook workbook, IPackage package, WorkbookSaveFilter filter, string filePath)
         {
-            new WorkbookSaveManagerExcel2007(workbook, filter).Save(package);
+            new WorkbookSaveManagerExcel2007(workbook, filter) { FilePath = filePath }.Save(package);
         }
 
+        /// <summary>The path of the file the workbook is saved to; null where it is saved to another stream.</summary>
+        internal string FilePath { get; private set; }
+
         private List<Worksheet> worksheets;
+        private readonly Dictionary<Sheet, SheetSerializationCache> serializationCaches = new Dictionary<Sheet, SheetSerializationCache>();
+
+        /// <summary>What is worked out once about a worksheet for saving it: the range of its cells.</summary>
+        internal WorksheetSerializationCache GetSerializationCache(Worksheet worksheet)
+        {
+            return (WorksheetSerializationCache)this.GetSheetSerializationCache(worksheet);
+        }
+
+        /// <summary>What is worked out once about a sheet (worksheet or chartsheet) for saving it.</summary>
+        internal SheetSerializationCache GetSheetSerializationCache(Sheet sheet)
+        {
+            SheetSerializationCache cache;
+            if (this.serializationCaches.TryGetValue(sheet, out cache) == false)
+            {
+                Worksheet worksheet = sheet as Worksheet;
+                cache = worksheet != null ? new WorksheetSerializationCache(worksheet, this.filter) : new SheetSerializationCache();
+                this.serializationCaches.Add(sheet, cache);
+            }
+            return cache;
+        }
 
         /// <summary>The sheets written, in order: a name's localSheetId is the index of its sheet here.</summary>
         internal List<Worksheet> Sheets { get { return this.worksheets; } }
@@ -88,11 +112,18 @@ namespace Infragistics.Documents.Excel.Serialization
 
         internal List<WorksheetCellFormatData> Dxfs { get { return this.dxfs; } }
 
+        /// <summary>Adds a differential format (of a conditional format, a table area, a sort); the result is its dxfId.</summary>
+        internal uint AddDxf(WorksheetCellFormatData format)
+        {
+            this.dxfs.Add(format);
+            return (uint)(this.dxfs.Count - 1);
+        }
+
         /// <summary>The index in CellXfs of a cell's format; 0 (the default xf) for a cell with none.</summary>
-        internal int GetCellXfIndex(WorksheetCellFormatData format)
+        internal uint GetCellFormatIndex(WorksheetCellFormatData format)
         {
             int index;
-            return format != null && this.cellXfIndexes.TryGetValue(format, out index) ? index : 0;
+            return format != null && this.cellXfIndexes.TryGetValue(format, out index) ? (uint)index : 0;
         }
 
         /// <summary>
@@ -453,6 +484,39 @@ namespace Infragistics.Documents.Excel.Serialization
 
             writer.WriteElementString("v", PackagePartNames.SpreadsheetMLNamespace, text);
             writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// The type and text a cell element writes for a value kept as it is (a formula's result, a
+        /// cell of another workbook): text, a truth value, an error or a number; null gives no text.
+        /// </summary>
+        internal static void GetCellValueInfo(object value, out ST_CellType cellType, out string text)
+        {
+            if (value == null)
+            {
+                cellType = ST_CellType.n;
+                text = null;
+            }
+            else if (value is string || value is StringElement)
+            {
+                cellType = ST_CellType.str;
+                text = value.ToString();
+            }
+            else if (value is bool)
+            {
+                cellType = ST_CellType.b;
+                text = (bool)value ? "1" : "0";
+            }
+            else if (value is ErrorValue)
+            {
+                cellType = ST_CellType.e;
+                text = FormulaToken.GetErrorText(((ErrorValue)value).Code);
+            }
+            else
+            {
+                cellType = ST_CellType.n;
+                text = ToDouble(null, value).ToString("R", CultureInfo.InvariantCulture);
+            }
         }
 
         /// <summary>A number, or a date or other value as the number a cell stores for it.</summary>
