@@ -60,7 +60,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			/// </summary>
 			Unknown,
 			/// <summary>
-			/// Inches under the singular name the later layout and map code (124, 083) reads.
+			/// Inches under the singular name the later layout and map code (124, 083) reads
 			/// </summary>
 			Inch = Inches,
 			/// <summary>
@@ -70,7 +70,15 @@ namespace GrapeCity.QuaveRen.PageReportModel
 			/// <summary>
 			/// Picas under the singular name the later code reads.
 			/// </summary>
-			Pica = Picas
+			Pica = Picas,
+			/// <summary>
+			/// Centimeters under the short name the later map code reads.
+			/// </summary>
+			Cm = Centimeters,
+			/// <summary>
+			/// Millimeters under the short name the later map code reads.
+			/// </summary>
+			Mm = Millimeters
 		}
 
 		/// <summary>
