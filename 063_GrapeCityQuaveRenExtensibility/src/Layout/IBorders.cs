@@ -10,19 +10,19 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		/// <summary>
 		/// Gets the bottom border width.
 		/// </summary>
-		Length BottomBorderWidth { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length BottomBorderWidth { get; }
 		/// <summary>
 		/// Gets the left border width.
 		/// </summary>
-		Length LeftBorderWidth { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length LeftBorderWidth { get; }
 		/// <summary>
 		/// Gets the right border width.
 		/// </summary>
-		Length RightBorderWidth { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length RightBorderWidth { get; }
 		/// <summary>
 		/// Gets the top border width.
 		/// </summary>
-		Length TopBorderWidth { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length TopBorderWidth { get; }
 		/// <summary>
 		/// Gets the style of the bottom border line.
 		/// </summary>

@@ -10,11 +10,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 		/// <summary>
 		/// Gets the fixed width.
 		/// </summary>
-		Length FixedWidth { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length FixedWidth { get; }
 
 		/// <summary>
 		/// Gets the fixed height.
 		/// </summary>
-		Length FixedHeight { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length FixedHeight { get; }
 	}
 }

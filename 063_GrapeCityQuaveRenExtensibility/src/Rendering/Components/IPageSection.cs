@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 		/// <summary>
 		/// Gets the name of the report item having a fixed height.
 		/// </summary>
-		Length Height { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length Height { get; }
 
 		/// <summary>
 		/// Gets a value indicating whether current page is printed on last page.

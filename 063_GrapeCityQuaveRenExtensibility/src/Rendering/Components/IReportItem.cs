@@ -33,14 +33,14 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
                 /// Top and Left are lengths, so a renderer has to convert them to its own device
                 /// units before drawing.
                 /// </summary>
-                Definition.Components.Length Top { get; }
-                Definition.Components.Length Left { get; }
+                GrapeCity.QuaveRen.PageReportModel.Length Top { get; }
+                GrapeCity.QuaveRen.PageReportModel.Length Left { get; }
                 /// <summary>
                 /// Width and Height are the laid-out size of the item, kept separate from the
                 /// padding and borders that IStyle gives.
                 /// </summary>
-                Definition.Components.Length Width { get; }
-                Definition.Components.Length Height { get; }
+                GrapeCity.QuaveRen.PageReportModel.Length Width { get; }
+                GrapeCity.QuaveRen.PageReportModel.Length Height { get; }
                 /// <summary>
                 /// Bookmark and ToolTip are strings that go to interactive and export output.
                 /// </summary>

@@ -10,26 +10,26 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// <summary>
         /// Default.
         /// </summary>
-        Length Default { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Default { get; }
 
         /// <summary>
         /// TopLeft.
         /// </summary>
-        Length TopLeft { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length TopLeft { get; }
 
         /// <summary>
         /// TopRight.
         /// </summary>
-        Length TopRight { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length TopRight { get; }
 
         /// <summary>
         /// BottomLeft
         /// </summary>
-        Length BottomLeft { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length BottomLeft { get; }
 
         /// <summary>
         /// BottomRight.
         /// </summary>
-        Length BottomRight { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length BottomRight { get; }
     }
 }

@@ -33,7 +33,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
         // AutoFitTextDisabled
         bool AutoFitText { get; }
         // MinFontSize
-        GrapeCity.QuaveRen.Extensibility.Definition.Components.Length MinFontSize { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length MinFontSize { get; }
         // EquallySpacedItems
         bool EquallySpacedItems { get; }
     }

@@ -30,22 +30,22 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
 		/// <summary>
 		/// Gets the left margin of the item.
 		/// </summary>
-		Length LeftMargin { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length LeftMargin { get; }
 
 		/// <summary>
 		/// Gets the right margin of the item.
 		/// </summary>
-		Length RightMargin { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length RightMargin { get; }
 
 		/// <summary>
 		/// Gets the top margin of the item.
 		/// </summary>
-		Length TopMargin { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length TopMargin { get; }
 
 		/// <summary>
 		/// Gets the bottom margin of the item.
 		/// </summary>
-		Length BottomMargin { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length BottomMargin { get; }
 
 		/// <summary>
 		/// Gets the z-order value of the item.

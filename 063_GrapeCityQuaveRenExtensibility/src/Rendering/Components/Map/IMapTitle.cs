@@ -25,6 +25,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
 		/// <summary>
 		/// Gets a horizontal and vertical distance between the title text and its shadow.
 		/// </summary>
-		Length TextShadowOffset { get; }
+		GrapeCity.QuaveRen.PageReportModel.Length TextShadowOffset { get; }
     }
 }

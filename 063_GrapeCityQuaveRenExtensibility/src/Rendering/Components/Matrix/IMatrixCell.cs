@@ -32,11 +32,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix
         /// <summary>
         /// Gets the cell width.
         /// </summary>
-        Length Width { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Width { get; }
 
         /// <summary>
         /// Gets the cell height.
         /// </summary>
-        Length Height { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Height { get; }
     }
 }

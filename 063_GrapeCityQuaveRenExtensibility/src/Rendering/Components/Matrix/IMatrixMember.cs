@@ -10,12 +10,12 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix
         /// <summary>
         /// Gets the member width.
         /// </summary>
-        Length Width { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Width { get; }
 
         /// <summary>
         /// Gets the member height.
         /// </summary>
-        Length Height { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Height { get; }
 
         /// <summary>
         /// Gets the parent member.

@@ -10,6 +10,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// <summary>
         /// Gets or sets the column width.
         /// </summary>
-        Length Width { get; set; }
+        GrapeCity.QuaveRen.PageReportModel.Length Width { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// <summary>
         /// Gets the row height.
         /// </summary>
-        Length Height { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Height { get; }
 
         /// <summary>
         /// Gets a value indicating whether the row has dynamic visibility.

@@ -17,6 +17,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix
         /// <summary>
         /// Gets the row height.
         /// </summary>
-        Length Height { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Height { get; }
     }
 }
