@@ -1,6 +1,7 @@
 // Contracts of the chart engine (device, colour mapper, measurements, per-point styles), moved out of
 // BarCodes/_ar_.cs: they name the chart shapes and styles (Bar, Backdrop, Line, TextStyle, DataPointStyle,
-// ChartPartArea) and come in with them.
+// ChartPartArea) and come in with them. IPerPointStyleOverrides (DataPointStyle) stands in
+// Items/IPerPointStyleOverrides.cs and comes in with the chart items.
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
 	using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes;
@@ -154,15 +155,5 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 		/// the method will return 15 (2 + 3 + 1 + 4 + 5).
 		/// </remarks>
 		int GetCountPartsChart( ChartParts parts );
-	}
-}
-namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
-{
-	internal interface IPerPointStyleOverrides
-	{
-		/// <summary>
-		/// Style override for point i.
-		/// </summary>
-		DataPointStyle GetPointStyle( int i );
 	}
 }

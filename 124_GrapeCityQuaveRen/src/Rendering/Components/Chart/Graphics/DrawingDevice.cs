@@ -8,6 +8,7 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
+	using Rectangle = System.Drawing.Rectangle;
 	using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
 	/// <summary>
 	/// Keeps all projection and lighting settings in one struct so they can be saved and restored
@@ -359,7 +360,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 
         internal void RegisteredDrawEnd(IMouseHandler handler, int itemIndex)
 		{
-			RegisteredDrawEnd(handler, new DrawParams(itemIndex));
+			RegisteredDrawEnd(handler, new DrawParams(itemIndex, null));
 		}
 
 		public void Draw(Shape s)

@@ -11,6 +11,7 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 {
+	using Rectangle = System.Drawing.Rectangle;
 	using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
 	/// <summary>
 	/// This device does not actually write out to disk or draw anything.

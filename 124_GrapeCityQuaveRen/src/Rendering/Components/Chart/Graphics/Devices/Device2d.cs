@@ -11,6 +11,8 @@ using System.Linq;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
 {
+    using Bar = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Bar;
+    using Rectangle = System.Drawing.Rectangle;
     using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
     internal sealed class Device2d : DrawingDevice
     {
@@ -195,6 +197,15 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Devices
             }
         }
 
+
+        /// <summary>
+        /// A page device takes no mouse input: shapes drawn on it get no handler of their own (the series
+        /// views hand themselves out as handlers for the image map).
+        /// </summary>
+        public override IMouseHandler CreateMouseHandler(Bar bar)
+        {
+            return null;
+        }
 
         protected override void PushAAMode(AntiAliasMode mode)
         {

@@ -84,6 +84,6 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics
 
 		public string Id => _id;
 
-		public ImageMapShape shape => ImageMapShape.Poly;
+		public ImageMapShape shape => ImageMapShape.Polygon;
 	}
 }
