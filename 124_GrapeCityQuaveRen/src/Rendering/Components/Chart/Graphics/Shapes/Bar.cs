@@ -2,6 +2,7 @@ using System.Drawing;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes
 {
+    using Projection = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.ProjectionType;
     /// <summary>
     /// 3D rectangle with depth represented by the Depth field
     /// 
