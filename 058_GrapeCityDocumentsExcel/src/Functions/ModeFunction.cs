@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel.Functions
       this.IsRangeResult = true;
     }
 
-    protected override double Evaluate(
+    protected override double EvaluateNumber(
       EvalContext context,
       ArgumentReader args)
     {
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel.Functions
             }
           }
         }
-        else if (item.HasSingleArea && item.RefKind == ReferenceKind2.Constant)
+        else if (item.HasSingleArea && item.RefKind == ReferenceKind2.Const)
         {
           item.Reset();
           while (item.IsNumericValue())

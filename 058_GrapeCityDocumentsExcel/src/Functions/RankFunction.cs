@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.Functions
         new Operand(ArgumentValueFlags.Number, 0d, false, false)
       );
     }
-    protected override double Evaluate(
+    protected override double EvaluateNumber(
       EvalContext context,
       ArgumentReader args)
     {
@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel.Functions
       // otherwise gives #N/A.
       if (reference.IsVolatile == true)
       {
-        var single = reference.pr(context);
+        var single = reference.EvaluateNumber(context);
         if (single != number)
         { context.Error = CalcError.NA; }
         return 1.0;

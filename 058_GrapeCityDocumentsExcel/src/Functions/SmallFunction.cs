@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.Functions
         new Operand(ArgumentValueFlags.Number)
       );
     }
-    protected override double Evaluate(
+    protected override double EvaluateNumber(
       EvalContext context,
       ArgumentReader args)
     {
@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
         else if (value.IsVolatile)
         {
-          number = value.pr(context);
+          number = value.EvaluateNumber(context);
           numbers.Add(number);
           if (context.Error != CalcError.None)
           {

@@ -26,7 +26,7 @@ namespace GrapeCity.Core
                 var thick = SchemeColor.CreateArgbColor(unchecked((int)0xFF000000));
                 // Apply changes this colour instance in place. The same instance is later shared
                 // by the outer shadow.
-                thick.Apply(new ColorTransform(ColorTransformType.Lum, 0.44999998807907104d));
+                thick.Apply(new ColorTransform(ColorTransformType.Luminance, 0.44999998807907104d));
                 // The camera and light rig are attached only to the third effect style. The first
                 // two style levels carry no 3D scene.
                 var scene3D = new Scene3D();
@@ -310,18 +310,18 @@ namespace GrapeCity.Core
                     },
                     // effect styles
                     _b = new[] {
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             // The first two effect levels share the same empty array instance
                             // rather than holding null, so consumers can iterate them without a
                             // null check.
                             EffectList = EmptyArray<Effect>.Instance
                         },
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             EffectList = EmptyArray<Effect>.Instance
                         },
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             // outer shadow
                             EffectList = new Effect[]
@@ -398,7 +398,7 @@ namespace GrapeCity.Core
             get
             {
                 var thick = SchemeColor.CreateArgbColor(unchecked((int)0xFF000000));
-                thick.Apply(new ColorTransform(ColorTransformType.Lum, 0.75d));
+                thick.Apply(new ColorTransform(ColorTransformType.Luminance, 0.75d));
 
                 var assembly = Assembly.GetExecutingAssembly();
                 // GetManifestResourceStream returns null when no resource has this exact name. The
@@ -660,17 +660,17 @@ namespace GrapeCity.Core
                     },
                     // effect styles
                     _b = new[] {
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             // The first two effect styles are deliberately empty, so that only the
                             // third, strongest level draws a shadow.
                             EffectList = EmptyArray<Effect>.Instance
                         },
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             EffectList = EmptyArray<Effect>.Instance
                         },
-                        new EffectStyle
+                        new global::EffectStyle
                         {
                             // inner shadow
                             EffectList = new Effect[]

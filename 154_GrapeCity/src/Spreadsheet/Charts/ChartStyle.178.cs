@@ -101,7 +101,7 @@ public partial class ChartStyle
         // The pattern's foreground is PhColor adjusted by 0.2 and 0.8 and its background is plain
         // PhColor, so the stripes are drawn in two shades of the series colour.
         entry._spPr._fill = new PatternBrush(
-            PatternType.NarrowHorizontal,
+            GrapeCity.Drawing.PatternType.NarrowHorizontal,
             CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null),
             SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)
         );
@@ -177,9 +177,9 @@ public partial class ChartStyle
         // 0.75 and then 0.1 offset, which is lighter than the plain 0.25/0.75 line used by other
         // parts.
         ColorTransform[] colorTransforms = [
-            new ColorTransform(ColorTransformType.LumMod, 0.25),
-            new ColorTransform(ColorTransformType.LumOff, 0.75),
-            new ColorTransform(ColorTransformType.LumOff, 0.1)
+            new ColorTransform(ColorTransformType.LuminanceModulation, 0.25),
+            new ColorTransform(ColorTransformType.LuminanceOffset, 0.75),
+            new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)
         ];
         ((SolidColorBrush)entry._spPr._lineProperties.Brush).color._p = colorTransforms;
         styles[16] = entry;

@@ -57,14 +57,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // The widths are EMUs at 12,700 per point: 19050 is 1.5 pt, 9525 is 0.75 pt and 28575
             // is 2.25 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25D, 0.75D, null, 19050, LineCap.Round,
-                LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             styleEntries[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                    SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                StyleEntryModifier.AllowNoLineOverride | StyleEntryModifier.AllowNoFillOverride);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15D, 0.85D, null, 9525, LineCap.Round,
-                LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+                LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // The fill is set after ApplyLineProperties, which receives _spPr by ref, so the fill
             // lands on the same shape properties that hold the line.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
@@ -104,7 +104,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Replaces whatever shape properties SetStyleEntry left, so the pattern fill and
             // shadow are the only shape settings on this entry.
             entry._spPr = new ShapeProperties(false);
-            entry._spPr._fill = new PatternBrush(PatternType.NarrowHorizontal,
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowHorizontal,
                  CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2D, 0.8D, null, null, null, null),
                  SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // The effect list starts empty and receives exactly one inner shadow.
@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.m_n(-1);
             entry._fillRef._color = SchemeColor.m_n(-1);
             entry._spPr = new ShapeProperties(false);
-            entry._spPr._fill = new PatternBrush(PatternType.LightDownwardDiagonal,
+            entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal,
                 CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2D, 0.8D, null, null, null, null),
                 SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // The brush is assigned on the pen instance, so the pen must be created first.
@@ -169,7 +169,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.5D, 0.5D, null, 9525, null, null, null, LineJoin.Round, null, null, null, null, null);
             styleEntries[13] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25D, 0.75D, null, 19050, LineCap.Round, LineStyle.Simple, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25D, 0.75D, null, 19050, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntries[14] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15D, 0.85D, null, null, null, null, null, null, null, null, null, null, null);
