@@ -37,10 +37,10 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
             return new Def.List(
                name,
                Def.Content.Empty,
-               groupBy: new Def.Group(),
+               group: Def.Group.Empty,
                filters: filters,
                sort: sort,
-               content: new Def.Content(fields, null));
+               groupContent: new Def.Content(fields, null));
         }
 
         static IEnumerable<Def.Filter> GetFilters(IList<GrapeCity.QuaveRen.PageReportModel.Filter> filters,
