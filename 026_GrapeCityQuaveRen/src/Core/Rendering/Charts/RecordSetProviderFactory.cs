@@ -9,18 +9,23 @@ using System.Threading;
 using GrapeCity.QuaveRen.PageReportModel;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
-using GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordSetProvider;
+using static GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordSetProvider;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.QuaveRen.Rendering;
-using GrapeCity.QuaveRen.Rendering.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.QuaveRen.Rendering.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
-using GrapeCity.Enterprise.Data.DataEngine.Extensions;
+using TextProvidersBase = GrapeCity.BI.Data.DataProviders.TextProvidersBase;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine;
 using Report = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Report;
 using GrapeCity.Enterprise.Data.Expressions;
+using DataSetCommandBuilder = GrapeCity.QuaveRen.Rendering.BuildCommandFn;
+using Action = System.Action;
+using DataSourceTools = GrapeCity.QuaveRen.Rendering.Tools.DataSourceTools;
+using Field = GrapeCity.QuaveRen.PageReportModel.Field;
+using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
