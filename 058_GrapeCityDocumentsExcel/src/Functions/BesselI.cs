@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			// Any error already set while reading the arguments is passed in so the call can keep
 			// it.
 			CalcError error = instance.Error;
-			double result = BaseConverter.c(ref error, x, (int)num, true);
+			double result = EngineeringFunctions.BesselJSeries(ref error, x, (int)num, true);
 			instance.Error = error;
 			return result;
 		}

@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				return 0.0;
 			}
 			// The order is passed first and x second, reversing the argument order of the formula.
-			return BaseConverter.f((int)num2, num);
+			return EngineeringFunctions.BesselK((int)num2, num);
 		}
 	}
 }

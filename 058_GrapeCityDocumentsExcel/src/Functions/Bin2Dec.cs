@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return 0.0;
 			}
-			long result = BaseConverter.n(text, 2, out int num2);
+			long result = EngineeringFunctions.ParseBaseTwosComplement(text, 2, out int num2);
 			// A parsed length shorter than the text means some character was not a binary digit.
 			if (text.Length > num2)
 			{

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				return string.Empty;
 			}
 			// Every character must parse as a binary digit, else #NUM!.
-			long num3 = BaseConverter.n(text, 2, out int num4);
+			long num3 = EngineeringFunctions.ParseBaseTwosComplement(text, 2, out int num4);
 			if (num4 < text.Length)
 			{
 				instance.Error = CalcError.Num;
@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			return BaseConverter.o(num3, 16L, num2);
+			return EngineeringFunctions.FormatBaseTwosComplement(num3, 16L, num2);
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			long num3 = BaseConverter.n(text, 2, out int num4);
+			long num3 = EngineeringFunctions.ParseBaseTwosComplement(text, 2, out int num4);
 			if (num4 < text.Length)
 			{
 				instance.Error = CalcError.Num;
@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			string text2 = BaseConverter.o(num3, 16L, (int)num2);
+			string text2 = EngineeringFunctions.FormatBaseTwosComplement(num3, 16L, (int)num2);
 			// Only non-negative results are checked against the width; negative values come out at
 			// full width in any case.
 			if (0L <= num3 && num2 < text2.Length)

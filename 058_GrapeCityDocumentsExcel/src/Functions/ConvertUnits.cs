@@ -53,71 +53,71 @@ namespace GrapeCity.Documents.Excel.Functions
 			if ((text == "F" || text == "fah") && (text2 == "K" || text2 == "kel"))
 			{
 				// Kelvin is reached through Celsius by adding the offset held in
-				// BaseConverter.rvz.
-				return (num - 32.0) * 5.0 / 9.0 + BaseConverter.rvz;
+				// EngineeringFunctions.KelvinOffset.
+				return (num - 32.0) * 5.0 / 9.0 + EngineeringFunctions.KelvinOffset;
 			}
 			if ((text == "K" || text == "kel") && (text2 == "F" || text2 == "fah"))
 			{
-				return (num - BaseConverter.rvz) * 9.0 / 5.0 + 32.0;
+				return (num - EngineeringFunctions.KelvinOffset) * 9.0 / 5.0 + 32.0;
 			}
 			if ((text == "C" || text == "cel") && (text2 == "K" || text2 == "kel"))
 			{
-				return num + BaseConverter.rvz;
+				return num + EngineeringFunctions.KelvinOffset;
 			}
 			if ((text == "K" || text == "kel") && (text2 == "C" || text2 == "cel"))
 			{
-				return num - BaseConverter.rvz;
+				return num - EngineeringFunctions.KelvinOffset;
 			}
 			// The tables are tried in order and the first one that knows both units gives the
 			// result; units in different tables are never converted.
 			double result = 0.0;
 			InvariantFormats formats = engine.Host.Culture;
-			if (BaseConverter.d(BaseConverter.bs, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.ForceUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
-			if (BaseConverter.d(BaseConverter.db, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.VolumeUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
 			// This table is the one searched without the second table argument.
-			if (BaseConverter.d(BaseConverter.bd, null, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.AreaUnits, null, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
-			if (BaseConverter.d(BaseConverter.bh, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.PowerUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
-			if (BaseConverter.d(BaseConverter.rwd, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.MagneticFluxUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
-			if (BaseConverter.d(BaseConverter.ay, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.EnergyUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
-			if (BaseConverter.d(BaseConverter.an, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.TimeUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
-			if (BaseConverter.d(BaseConverter.ap, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.PressureUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
-			if (BaseConverter.d(BaseConverter.ak, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.MassUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
-			if (BaseConverter.d(BaseConverter.dc, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.LengthUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
-			if (BaseConverter.d(BaseConverter.dd, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.DataUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}
-			if (BaseConverter.d(BaseConverter.de, BaseConverter.cn, text, text2, num, ref result, formats))
+			if (EngineeringFunctions.ConvertUnits(EngineeringFunctions.SpeedUnits, EngineeringFunctions.MetricPrefixes, text, text2, num, ref result, formats))
 			{
 				return result;
 			}

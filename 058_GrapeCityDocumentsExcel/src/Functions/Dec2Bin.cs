@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			int num2 = 1;
 			// A minimum width of one digit gives the shortest form; the value is truncated toward
 			// zero.
-			return BaseConverter.o((long)num, 2L, num2);
+			return EngineeringFunctions.FormatBaseTwosComplement((long)num, 2L, num2);
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				return string.Empty;
 			}
 			// The value is truncated toward zero before conversion.
-			string text = BaseConverter.o((long)num, 16L, (long)num2);
+			string text = EngineeringFunctions.FormatBaseTwosComplement((long)num, 16L, (long)num2);
 			// Only a non-negative result is checked against the width, since negative values come
 			// out at full width.
 			if (0.0 <= num && num2 < (double)text.Length)

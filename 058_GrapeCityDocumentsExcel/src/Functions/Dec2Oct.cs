@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			return BaseConverter.o((long)num, 8L, num2);
+			return EngineeringFunctions.FormatBaseTwosComplement((long)num, 8L, num2);
 		}
 	}
 }

@@ -549,12 +549,12 @@ namespace GrapeCity.Documents.Excel.Functions
         /// Scans the whole list without breaking; a single zero result from context.h.c is enough
         /// to return false.
         /// </summary>
-        private static bool AllowsPrefix(string str, CalcContext context)
+        private static bool AllowsPrefix(string str, InvariantFormats context)
         {
             var result = true;
             foreach (var nv in ExcludedPrefixUnits)
             {
-                if (context.h.c(str, nv) == 0)
+                if (context.h.Compare(str, nv) == 0)
                     result = false;
             }
 
@@ -565,7 +565,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// convert
         /// </summary>
         internal static bool ConvertUnits(UnitEntry[] from, UnitEntry[] to, string s1,
-            string s2, double @in, ref double @out, CalcContext context)
+            string s2, double @in, ref double @out, InvariantFormats context)
         {
             double d2 = 0.0;
             double d1 = 0.0;
@@ -598,7 +598,7 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         private static bool FindUnit(UnitEntry[] from, UnitEntry[] to, string str,
-            ref double a1, ref double a2, CalcContext context)
+            ref double a1, ref double a2, InvariantFormats context)
         {
             // Reset so a unit found without a prefix contributes a neutral prefix factor of 1.0.
             a2 = 1.0;
@@ -623,7 +623,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // false in that case.
                 for (; to[counter].Name != null; counter++)
                 {
-                    if (context.h.a(str, 0, 1, to[counter].Name, 0, 1, CompareOptions.None) == 0
+                    if (context.h.Compare(str, 0, 1, to[counter].Name, 0, 1, CompareOptions.None) == 0
                         && AllowsPrefix(str, context))
                     {
                         a2 = to[counter].Factor;

@@ -1,7 +1,7 @@
 namespace GrapeCity.Documents.Excel.Functions
 {
 	/// <summary>
-	/// Implements ERFC.PRECISE as 1 minus the value from BaseConverter.a.
+	/// Implements ERFC.PRECISE as 1 minus the value from EngineeringFunctions.NormalTwoSidedProbability.
 	/// </summary>
 	internal sealed class ErfcPrecise : NumberFunction
 	{
@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.Functions
 		{
 			double x = engine.GetNumberAt(instance, 0);
 			CalcError error = CalcError.None;
-			double? num = BaseConverter.a(ref error, x);
+			double? num = EngineeringFunctions.NormalTwoSidedProbability(ref error, x, null);
 			// The value is read only when no error came back.
 			if (error != CalcError.None)
 			{

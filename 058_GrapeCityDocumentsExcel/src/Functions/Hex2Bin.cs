@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				return string.Empty;
 			}
 			int num = 1;
-			long num2 = BaseConverter.n(text, 16, out int num3);
+			long num2 = EngineeringFunctions.ParseBaseTwosComplement(text, 16, out int num3);
 			// Every character must parse as a hex digit, else #NUM!.
 			if (num3 < text.Length)
 			{
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			return BaseConverter.o(num2, 2L, num);
+			return EngineeringFunctions.FormatBaseTwosComplement(num2, 2L, num);
 		}
 	}
 }

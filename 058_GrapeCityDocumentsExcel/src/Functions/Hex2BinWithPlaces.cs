@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			long num2 = BaseConverter.n(text, 16, out int num3);
+			long num2 = EngineeringFunctions.ParseBaseTwosComplement(text, 16, out int num3);
 			if (num3 < text.Length)
 			{
 				instance.Error = CalcError.Num;
@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			string text2 = BaseConverter.o(num2, 2L, (int)num);
+			string text2 = EngineeringFunctions.FormatBaseTwosComplement(num2, 2L, (int)num);
 			// Only a non-negative result is checked against the width, since negative values come
 			// out at full width.
 			if (0L <= num2 && num < (double)text2.Length)

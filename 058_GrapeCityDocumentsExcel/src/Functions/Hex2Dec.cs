@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return 0.0;
 			}
-			long result = BaseConverter.n(text, 16, out int num);
+			long result = EngineeringFunctions.ParseBaseTwosComplement(text, 16, out int num);
 			// A parsed length shorter than the text means some character was not a hex digit.
 			if (num < text.Length)
 			{

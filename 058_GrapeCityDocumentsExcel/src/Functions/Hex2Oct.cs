@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			}
 			int num = 1;
 			// Every character must parse as a hex digit, else #NUM!.
-			long num2 = BaseConverter.n(text, 16, out int num3);
+			long num2 = EngineeringFunctions.ParseBaseTwosComplement(text, 16, out int num3);
 			if (num3 < text.Length)
 			{
 				instance.Error = CalcError.Num;
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			return BaseConverter.o(num2, 8L, num);
+			return EngineeringFunctions.FormatBaseTwosComplement(num2, 8L, num);
 		}
 	}
 }

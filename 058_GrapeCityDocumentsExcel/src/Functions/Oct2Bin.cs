@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			}
 			int num2 = 1;
 			// Every character must parse as an octal digit, else #NUM!.
-			long num3 = BaseConverter.n(text, 8, out int num4);
+			long num3 = EngineeringFunctions.ParseBaseTwosComplement(text, 8, out int num4);
 			if (num4 < text.Length)
 			{
 				instance.Error = CalcError.Num;
@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			return BaseConverter.o(num3, 2L, num2);
+			return EngineeringFunctions.FormatBaseTwosComplement(num3, 2L, num2);
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			long num3 = BaseConverter.n(text, 8, out int num4);
+			long num3 = EngineeringFunctions.ParseBaseTwosComplement(text, 8, out int num4);
 			if (num4 < text.Length)
 			{
 				instance.Error = CalcError.Num;
@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return string.Empty;
 			}
-			string text2 = BaseConverter.o(num3, 2L, (int)num2);
+			string text2 = EngineeringFunctions.FormatBaseTwosComplement(num3, 2L, (int)num2);
 			// Only a non-negative result is checked against the width, since negative values come
 			// out at full width.
 			if (0L <= num3 && num2 < (double)text2.Length)

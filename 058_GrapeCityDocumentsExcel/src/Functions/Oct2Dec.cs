@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				instance.Error = CalcError.Num;
 				return 0.0;
 			}
-			long result = BaseConverter.n(text, 8, out int num2);
+			long result = EngineeringFunctions.ParseBaseTwosComplement(text, 8, out int num2);
 			// A parsed length shorter than the text means some digit was 8, 9 or another character
 			// outside octal.
 			if (num2 < text.Length)

@@ -2444,11 +2444,11 @@ namespace GrapeCity.Documents.Excel.Functions
             2.9467022724950384e+282, 4.7147236359920616e+284, 7.590705053947219e+286, 1.2296942187394494e+289, 2.0044015765453026e+291, 3.287218585534296e+293, 5.423910666131589e+295, 9.003691705778438e+297, 1.503616514864999e+300, 2.5260757449731984e+302, 4.269068009004705e+304, 7.257415615307999e+306
             };
 
-            // The table covers 0! to 170!. Larger n returns BaseConverter.MaxValue, and negative n
+            // The table covers 0! to 170!. Larger n returns EngineeringFunctions.MaxDoubleValue, and negative n
             // gives #N/A.
             if (n >= val.Length)
             {
-                return BaseConverter.MaxValue;
+                return EngineeringFunctions.MaxDoubleValue;
             }
             else if (n < 0)
             {

@@ -1,7 +1,7 @@
 #pragma warning disable CS1591
 using System;
 using System.Numerics;
-using static BaseConverter;
+using static GrapeCity.Documents.Excel.Functions.EngineeringFunctions;
 
 
 namespace GrapeCity.Documents.Excel.Functions
@@ -42,9 +42,9 @@ namespace GrapeCity.Documents.Excel.Functions
                 return string.Empty;
             }
 
-            // BaseToDecimal reports in i where parsing stopped. Anything short of the full length
+            // ParseBaseTwosComplement reports in i where parsing stopped. Anything short of the full length
             // means a character outside 0-7 was met, such as 8, 9 or a decimal point.
-            long dec = BaseToDecimal(adStr, 8, out int i);
+            long dec = ParseBaseTwosComplement(adStr, 8, out int i);
             if (i < adStr.Length)
             {
                 context.Error = CalcError.Num;
@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel.Functions
             }
 
             // The third argument is the places count truncated to long.
-            string hexValue = DecimalToBase(dec, 16L, (long)h2);
+            string hexValue = FormatBaseTwosComplement(dec, 16L, (long)h2);
             // For non-negative values, a result wider than the requested places is an error rather
             // than being cut short. Negative results skip this check.
             if (dec >= 0 && h2 < hexValue.Length)
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             // Parsing stops at the first non-octal character, and a stop before the end yields
             // #NUM!.
-            long dec = BaseToDecimal(adStr, 8, out int i);
+            long dec = ParseBaseTwosComplement(adStr, 8, out int i);
             if (i < adStr.Length)
             {
                 context.Error = CalcError.Num;
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 return string.Empty;
             }
 
-            return DecimalToBase(dec, 16L, places);
+            return FormatBaseTwosComplement(dec, 16L, places);
         }
     }
 
@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel.Functions
             // The error is copied into a local because ERF takes it by ref and a property cannot
             // be passed that way. It is then written back after the call.
             var storedErr = context.Error;
-            var r = ERF(ref storedErr, d0, null);
+            var r = NormalTwoSidedProbability(ref storedErr, d0, null);
             context.Error = storedErr;
             return r;
         }
