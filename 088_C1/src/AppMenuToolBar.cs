@@ -53,22 +53,19 @@ internal class AppMenuToolBar : C1.Win.Ribbon.XRibbonDropDownBase, C1.Win.Access
         return false;
     }
 
-    internal override bool CanBeChecked()
+    internal bool CanBeChecked()
     {
         return false;
     }
 
-    internal override bool IsNestedDropDown()
+    internal bool IsNestedDropDown()
     {
         return false;
     }
 
-    internal override C1.Framework.Element DropDownElement
+    public override C1.Framework.Element GetDropDownSpot()
     {
-        get
-        {
-            return CheckButton;
-        }
+        return CheckButton;
     }
 
     internal override C1.Win.Ribbon.XRibbonDropDownPane CreatePane()
@@ -164,7 +161,7 @@ internal class AppMenuToolBar : C1.Win.Ribbon.XRibbonDropDownBase, C1.Win.Access
         return false;
     }
 
-    internal override void ApplyStyles(C1.Win.Ribbon.XStyleSet styleSet)
+    internal override void ApplyStyleRecursive(C1.Win.Ribbon.XStyleSet styleSet)
     {
         // The width follows the content. The height is the theme's QatItemHeight converted to
         // device units, so it grows with DPI.

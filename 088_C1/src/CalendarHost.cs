@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 
-internal class CalendarHost : RibbonElementBase2, IFocusableItem
+internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
 {
   private LicenseDialog editPanel;
   private LicenseDialog2 textPanel;

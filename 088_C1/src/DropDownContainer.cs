@@ -16,7 +16,7 @@ internal class DropDownContainer : C1.Win.Ribbon.XRibbonDropDownBase
         ToolTip = C1.Win.Ribbon.Localization.Strings.RibbonCustomization.MoreControls;
     }
 
-    internal override string GetVisibleKey()
+    internal string GetVisibleKey()
     {
         // The key stays empty while the chevron is hidden.
         string key = string.Empty;
@@ -63,22 +63,19 @@ internal class DropDownContainer : C1.Win.Ribbon.XRibbonDropDownBase
         return false;
     }
 
-    internal override bool CanBeChecked()
+    internal bool CanBeChecked()
     {
         return false;
     }
 
-    internal override bool IsNestedDropDown()
+    internal bool IsNestedDropDown()
     {
         return false;
     }
 
-    internal override C1.Framework.Element DropDownElement
+    public override C1.Framework.Element GetDropDownSpot()
     {
-        get
-        {
-            return CheckButton;
-        }
+        return CheckButton;
     }
 
     internal override C1.Win.Ribbon.XRibbonDropDownPane CreatePane()
@@ -165,7 +162,7 @@ internal class DropDownContainer : C1.Win.Ribbon.XRibbonDropDownBase
         return false;
     }
 
-    internal override void ApplyStyles(C1.Win.Ribbon.XStyleSet styleSet)
+    internal override void ApplyStyleRecursive(C1.Win.Ribbon.XStyleSet styleSet)
     {
         // The width follows the content. The height comes from QatItemHeight in device units.
         CheckButton.SetFlags(C1.Framework.Element.ElementFlags.AutoWidth, true);

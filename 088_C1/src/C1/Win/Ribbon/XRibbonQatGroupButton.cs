@@ -96,7 +96,7 @@ namespace C1.Win.Ribbon
             return new GroupPopupBehavior(this);
         }
 
-        internal override void ClearGroupItems()
+        internal void ClearGroupItems()
         {
             if (group != null)
             {
@@ -166,7 +166,7 @@ namespace C1.Win.Ribbon
             return false;
         }
 
-        internal override void ApplyStyles(XStyleSet styleSet)
+        internal override void ApplyStyleRecursive(XStyleSet styleSet)
         {
             RibbonThemeStyle theme = styleSet.RibbonStyle;
             Height = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(theme.ConstSet[StyleConst.QatItemHeight]);
