@@ -308,7 +308,7 @@ internal class AppMenuButton : XRibbonDropDownBase
 		{
 			return;
 		}
-		XStyleSet styles = ribbon.cs_.StyleSet;
+		XStyleSet styles = ribbon.RootElement.StyleSet;
 		Style textStyle = styles[XAppMenuStyles.AppButtonText];
 		Size textSize = TextRenderer.MeasureText(Text, textStyle.Font);
 		Style hotStyle = styles[XAppMenuStyles.AppButtonHotText];

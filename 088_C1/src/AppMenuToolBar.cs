@@ -334,7 +334,7 @@ internal class AppMenuToolBar : C1.Win.Ribbon.XRibbonDropDownBase, C1.Win.Access
                 RibbonDropDownForm.Current.CloseOnUiThread();
             }
 
-            ribbon.cs_.ToggleMinimized();
+            ribbon.RootElement.ToggleMinimized();
         }
     }
 

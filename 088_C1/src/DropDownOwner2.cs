@@ -76,7 +76,7 @@ internal class DropDownOwner2 : C1.Win.Ribbon.XRibbonDropDownBase
         RibbonTabItem tabItem = (RibbonTabItem)RibbonItem;
         if (!tabItem.IsInitializing)
         {
-            ILicenseStatus ribbonState = tabItem.Ribbon.cs_;
+            ILicenseStatus ribbonState = tabItem.Ribbon.RootElement;
             ribbonState.UncheckTab(tabItem.XRibbonTab);
             if (!ribbonState.IsHidden)
             {

@@ -582,7 +582,7 @@ public class BottomToolBarControl : RibbonElementBase
       this.horizontalAlignment = value;
       // The value is stored even when no ribbon is attached; it is only passed on when the chain
       // is non-null.
-      this.Ribbon?.cs_?.f(this.XRibbonElement, value);
+      this.Ribbon?.RootElement?.f(this.XRibbonElement, value);
     }
   }
   internal override RibbonItemTypeCode GetItemTypeCode()

@@ -312,7 +312,7 @@ internal class QatContextMenu : C1.Win.Ribbon.XRibbonMenu
             ribbon.Qat.Items.Add((RibbonGroup2)targetItem);
         }
         // Runs after every add or remove, including when the target matched neither type.
-        ribbon.cs_.j();
+        ribbon.RootElement.j();
     }
 
     private void OnQatPositionClick(object sender, System.EventArgs e)
@@ -337,7 +337,7 @@ internal class QatContextMenu : C1.Win.Ribbon.XRibbonMenu
             {
                 RibbonDropDownForm.Current.CloseOnUiThread();
             }
-            ribbon.cs_.m();
+            ribbon.RootElement.m();
         }
     }
 }

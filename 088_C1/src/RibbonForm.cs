@@ -1661,7 +1661,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 					{
 						if (!SystemInformation.TerminalServerSession || ribbonhost.CaptureAltKeyInTerminalSession)
 						{
-							ribbonhost.KeyTips.OnAltUp();
+							ribbonhost.KeyTips.HandleAltKeyUp();
 							eat = true;
 						}
 					}
@@ -1731,7 +1731,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 				{
 					if (registration.CaptureAltKeyInTerminalSession || !SystemInformation.TerminalServerSession)
 					{
-						baseResult = registration.KeyTips.OnAltCommand();
+						baseResult = registration.KeyTips.HandleAltKeyDown();
 					}
 				}
 

@@ -601,7 +601,7 @@ public class RibbonTabItem : Component, IRibbonItem, ISupportDpi, ISupportUiaCon
             return;
         }
         RibbonControl2 ribbon = (RibbonControl2)ribbonControl;
-        ILicenseStatus tabStrip = ribbon.cs_;
+        ILicenseStatus tabStrip = ribbon.RootElement;
         XRibbonTab selectedTab = tabStrip.SelectedTab;
         // Tab selection is only adjusted while the strip is not hidden. A newly visible tab is
         // selected only when no tab is selected; a tab being hidden hands its selection to the

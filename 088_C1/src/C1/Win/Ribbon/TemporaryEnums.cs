@@ -465,14 +465,6 @@ namespace C1.Win.Ribbon
 		Append
     }
 
-    internal interface IC1RibbonHolder
-    {
-        RibbonControl2 GetRibbonControl();
-    }
-    internal interface IC1StatusBarHolder
-    {
-        StatusBarControl GetStatusBarControl();
-    }
     /// <summary>
     /// Gallery items are passed as object, so what GetFocusedItem returns is the value to hand back
     /// to FocusItem. SetVisibleItems takes a count of items.

@@ -130,7 +130,7 @@ namespace C1.Win.Ribbon
             }
             else
             {
-                var hgl = ((RibbonControl2)(object)RibbonItem).cs_;
+                var hgl = ((RibbonControl2)(object)RibbonItem).RootElement;
                 // In the normal state the glyph is drawn in the active colour, or in the inactive
                 // text colour when layout is not allowed.
                 hgf = hgr[hgl.IsLayoutAllowed ? StyleColor.FormActiveGlyph : StyleColor.FormInactiveText];

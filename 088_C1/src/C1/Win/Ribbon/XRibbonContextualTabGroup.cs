@@ -353,7 +353,7 @@ namespace C1.Win.Ribbon
 			RibbonControl2 ribbon = group.Ribbon;
 			if (ribbon != null)
 			{
-				ILicenseStatus view = ribbon.RibbonView;
+				ILicenseStatus view = ribbon.RootElement;
 				if (view.IsHidden)
 					view.ToggleMinimized();
 				foreach (RibbonTabItem tab in group.Tabs)
@@ -411,7 +411,7 @@ namespace C1.Win.Ribbon
 					RibbonControl2 ribbon = _ribbonItem.RibbonControl as RibbonControl2;
 					if (ribbon != null)
 					{
-						ribbon.RibbonView.TabStrip.HandleRightMouseDown(e);
+						ribbon.RootElement.TabStrip.HandleRightMouseDown(e);
 					}
 				}
 			}
@@ -443,7 +443,7 @@ namespace C1.Win.Ribbon
 					RibbonControl2 ribbon = _ribbonItem.RibbonControl as RibbonControl2;
 					if (ribbon != null)
 					{
-						ribbon.RibbonView.TabStrip.HandleRightMouseUp(e);
+						ribbon.RootElement.TabStrip.HandleRightMouseUp(e);
 					}
 				}
 			}
