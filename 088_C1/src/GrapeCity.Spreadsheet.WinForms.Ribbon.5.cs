@@ -1467,10 +1467,7 @@ internal interface IComboBoxPopup : C1.Framework.IDropDownForm, System.IDisposab
   /// <summary>
   /// Returns two values as a tuple: the popup content and an int.
   /// </summary>
-  System.ValueTuple<
-  IPopupContent,
-  int
-  > GetHoveredTooltip();
+  (IPopupContent item, int visibleIndex) GetHoveredTooltip();
 
   void ResetSuggestions();
 }

@@ -162,7 +162,7 @@ internal class GroupPopupBehavior : RibbonDropDownForm
     /// Moves non-balloon tooltips to just below the popup, lined up with the group label, the QAT
     /// item or the launcher button; other elements keep the default place.
     /// </summary>
-    protected override void OnTooltipPopup(PopupEventArgs e)
+    protected override void OnTooltipPopup(C1.Win.SuperTooltip.PopupEventArgs e)
     {
         if (View.EffectiveTooltip.IsBalloon)
             return;

@@ -12,7 +12,7 @@ using C1.Win.Input;
 /// Drop-down item view that renders one combo box item as markup, with a hover and selection
 /// highlight and a list-item accessible role.
 /// </summary>
-internal class HtmlItemElement : HtmlElement, IPopupContent, IDisposable, IToolTipElement, IAccessibleElement
+internal class HtmlItemElement : C1.Framework.Html.HtmlElement, IPopupContent, IDisposable, IToolTipElement, IAccessibleElement
 {
     private readonly ComboBoxItem _item;
     private readonly IComboBoxSource _parent;
@@ -285,7 +285,7 @@ internal class HtmlItemElement : HtmlElement, IPopupContent, IDisposable, IToolT
     }
     #endregion
 
-    protected override void OnStateChanged(ElementFlags stateChange)
+    protected override void OnStateChanged(Element.ElementFlags stateChange)
     {
         base.OnStateChanged(stateChange);
         // Raises Hidden whenever IsHot differs from whether the Hot bit is part of this change.

@@ -724,8 +724,6 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	void IRibbonItem.SetOwner(IRibbonItem value, CollectionBase owner) { }
 	RibbonItemTypeCode IRibbonItem.TypeCode { get { return RibbonItemTypeCode.Ribbon; } }
 	Element IRibbonItem.ThisElement { get { return _ribbonElement; } }
-	/// <summary>The ribbon's root element (tabs, groups, quick-access toolbar); null until the handle is created.</summary>
-	internal ILicenseStatus RootElement { get { return _ribbonElement; } }
 	string IRibbonItem.TextLabel { get { return this.Text; } }
 	IContainer IRibbonItem.Container { get { return base.Container; } }
 

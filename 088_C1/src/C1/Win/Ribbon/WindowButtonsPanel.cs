@@ -215,7 +215,7 @@ namespace C1.Win.Ribbon
         {
             private FormButtonStyle buttonStyle;
 
-            private C1.Win.Ribbon.ElementAccessibleObject2 accessibleObject;
+            private ElementAccessibleObject2 accessibleObject;
 
             /// <summary>
             /// Set only by a left press. A click then needs the press and the release to both
@@ -248,7 +248,7 @@ namespace C1.Win.Ribbon
                 {
                     if (this.accessibleObject == null)
                     {
-                        this.accessibleObject = new C1.Win.Ribbon.ElementAccessibleObject2(this);
+                        this.accessibleObject = new ElementAccessibleObject2(this);
                     }
                     return this.accessibleObject;
                 }
