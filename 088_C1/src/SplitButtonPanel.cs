@@ -324,7 +324,7 @@ internal class SplitButtonPanel : InputPanel, IScrollableContainer
         this.Header.SetPendingElement(element);
     }
 
-    Style IScrollableContainer.ContainerStyle
+    Style IScrollableContainer.ElementStyle
     {
         get { return Style; }
     }
