@@ -15,7 +15,7 @@ namespace Infragistics.Documents.Excel
 	{
 		#region Member Variables
 
-		private readonly WorksheetTableCollection _collection;
+		private WorksheetTableCollection _collection;
 		private readonly List<WorksheetTableColumn> _columns = new List<WorksheetTableColumn>();
 		private Worksheet _worksheet;
 		private WorksheetRegionAddress _wholeTableAddress;
@@ -40,11 +40,25 @@ namespace Infragistics.Documents.Excel
 				_columns.Add(new WorksheetTableColumn(this, column - address.FirstColumnIndex));
 		}
 
+		/// <summary>A table read from a file: no worksheet until it is added to one, columns added one by one.</summary>
+		internal WorksheetTable(string name, uint id, int firstRow, int lastRow, short firstColumn, short lastColumn)
+		{
+			_name = name;
+			this.Id = id;
+			_wholeTableAddress = new WorksheetRegionAddress(firstRow, lastRow, firstColumn, lastColumn);
+		}
+
 		#endregion // Constructor
 
 		#region Properties
 
-		public string Name { get { return _name; } }
+		public string Name { get { return _name; } internal set { _name = value; } }
+
+		/// <summary>The table's name in a file's name attribute, where it differs from its display name.</summary>
+		internal string ItemName { get; set; }
+
+		/// <summary>The formats of the table's areas.</summary>
+		internal WorksheetTableAreaFormatsCollection<WorksheetTableArea> AreaFormats { get; } = new WorksheetTableAreaFormatsCollection<WorksheetTableArea>();
 
 		/// <summary>The table's id, which the records of its filters name.</summary>
 		internal uint Id { get; set; }
@@ -86,9 +100,9 @@ namespace Infragistics.Documents.Excel
 
 		public IList<WorksheetTableColumn> Columns { get { return _columns.AsReadOnly(); } }
 
-		public bool IsHeaderRowVisible { get { return _isHeaderRowVisible; } }
+		public bool IsHeaderRowVisible { get { return _isHeaderRowVisible; } internal set { _isHeaderRowVisible = value; } }
 
-		public WorksheetTableStyle Style { get { return _style; } }
+		public WorksheetTableStyle Style { get { return _style; } internal set { _style = value; } }
 
 		internal WorksheetRegionAddress WholeTableAddress { get { return _wholeTableAddress; } }
 
@@ -125,6 +139,21 @@ namespace Infragistics.Documents.Excel
 		#endregion // Properties
 
 		#region Methods
+
+		/// <summary>Adds the next column of a table being read, with the id the file gives it.</summary>
+		internal WorksheetTableColumn InsertColumn(uint id)
+		{
+			WorksheetTableColumn column = new WorksheetTableColumn(this, _columns.Count);
+			column.Id = id;
+			_columns.Add(column);
+			return column;
+		}
+
+		/// <summary>The whole table's area takes borders only; the other areas any setting of a differential format.</summary>
+		internal static bool CanAreaFormatValueBeSet(WorksheetTableArea area, CellFormatValue value)
+		{
+			return area != WorksheetTableArea.WholeTable || WorksheetCellFormatData.GetAssociatedFormatOption(value) == WorksheetCellFormatOptions.ApplyBorderFormatting;
+		}
 
 		internal bool Contains(int rowIndex, short columnIndex)
 		{
@@ -202,6 +231,12 @@ namespace Infragistics.Documents.Excel
 		/// </summary>
 		internal void OnRemovedFromWorkbook(Workbook workbook)
 		{
+		}
+
+		internal void OnAddedToWorksheet(WorksheetTableCollection collection, Worksheet worksheet)
+		{
+			_collection = collection;
+			_worksheet = worksheet;
 		}
 
 		internal void OnRemovedFromWorksheet()
@@ -283,6 +318,15 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The name a loaded file gives the column, for a table without a header row.</summary>
 		internal string NameInternal { get; set; }
 
+		/// <summary>The formats of the column's areas.</summary>
+		internal WorksheetTableAreaFormatsCollection<WorksheetTableColumnArea> AreaFormats { get; } = new WorksheetTableAreaFormatsCollection<WorksheetTableColumnArea>();
+
+		/// <summary>A column's area takes any setting of a differential format.</summary>
+		internal static bool CanAreaFormatValueBeSet(WorksheetTableColumnArea area, CellFormatValue value)
+		{
+			return true;
+		}
+
 		/// <summary>The id of the column among the table's columns, as a file numbers them.</summary>
 		internal uint Id { get; set; }
 
@@ -325,6 +369,7 @@ namespace Infragistics.Documents.Excel
 				}
 				return this.NameInternal ?? "Column" + (_index + 1).ToString(CultureInfo.InvariantCulture);
 			}
+			internal set { this.NameInternal = value; }
 		}
 
 		/// <summary>True while changes of the column's cells are not taken over into its formula.</summary>
@@ -428,6 +473,7 @@ namespace Infragistics.Documents.Excel
 		/// <summary>Adds a table read from a file.</summary>
 		internal void InternalAdd(WorksheetTable table)
 		{
+			table.OnAddedToWorksheet(this, _worksheet);
 			_tables.Add(table);
 		}
 
@@ -560,6 +606,23 @@ namespace Infragistics.Documents.Excel
 		{
 			return _name;
 		}
+	}
+
+	/// <summary>The areas of a table that can have their own format.</summary>
+	internal enum WorksheetTableArea
+	{
+		WholeTable,
+		DataArea,
+		HeaderRow,
+		TotalsRow,
+	}
+
+	/// <summary>The areas of a table column that can have their own format.</summary>
+	internal enum WorksheetTableColumnArea
+	{
+		DataArea,
+		HeaderCell,
+		TotalCell,
 	}
 
 	/// <summary>The formats of the areas of a table, a table column or a table style, by area.</summary>

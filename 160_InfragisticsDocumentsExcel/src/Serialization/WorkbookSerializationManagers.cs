@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Infragistics.Documents.Excel.Filtering;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -115,6 +116,17 @@ namespace Infragistics.Documents.Excel.Serialization
 		}
 
 		internal Workbook Workbook { get { return this.workbook; } }
+
+		/// <summary>The differential format of a color filter: the fill or the font color it keeps.</summary>
+		internal WorksheetCellFormatData CreateDxf(IColorFilter filter)
+		{
+			WorksheetCellFormatData format = this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat);
+			if (filter.IsCellColorFilter)
+				format.SetValue(CellFormatValue.Fill, ((FillFilter)filter).Fill);
+			else
+				format.SetValue(CellFormatValue.FontColorInfo, ((FontColorFilter)filter).FontColorInfo);
+			return format;
+		}
 
 		/// <summary>The fonts written, by their index in the file.</summary>
 		internal List<WorkbookFontData> Fonts { get { return this.fonts; } }

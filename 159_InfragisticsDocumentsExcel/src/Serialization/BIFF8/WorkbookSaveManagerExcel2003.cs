@@ -411,17 +411,6 @@ namespace Infragistics.Documents.Excel.Serialization
             }
         }
 
-        /// <summary>The differential format of a color filter: the fill or the font color it keeps.</summary>
-        internal WorksheetCellFormatData CreateDxf(IColorFilter filter)
-        {
-            WorksheetCellFormatData format = this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat);
-            if (filter.IsCellColorFilter)
-                format.SetValue(CellFormatValue.Fill, ((FillFilter)filter).Fill);
-            else
-                format.SetValue(CellFormatValue.FontColorInfo, ((FontColorFilter)filter).FontColorInfo);
-            return format;
-        }
-
         /// <summary>The tables of the worksheet: the FEATHEADR11 record, then a FEAT11 record a table.</summary>
         private void WriteTables(Worksheet worksheet)
         {

@@ -81,6 +81,30 @@ namespace Infragistics.Documents.Excel.Serialization
         /// <summary>The differential formats (dxfs), by their dxfId.</summary>
         internal List<WorksheetCellFormatData> Dxfs { get { return this.dxfs; } }
 
+        /// <summary>
+        /// Gives a table area the format read for it: its cell style, the settings of its differential format the
+        /// area can have, and the listed border settings from its border format.
+        /// </summary>
+        internal void SetAreaFormatInfo<T>(WorksheetTableAreaFormatsCollection<T> areaFormats, T area, Func<T, CellFormatValue, bool> canAreaFormatValueBeSet, WorkbookStyle style, WorksheetCellFormatData format, WorksheetCellFormatData borderFormat, CellFormatValue[] borderValues)
+        {
+            if (style == null && format == null && borderFormat == null)
+                return;
+
+            WorksheetCellFormatData areaFormat = areaFormats.GetFormatProxy(this.Workbook, area);
+            if (style != null)
+                areaFormat.Style = style;
+
+            foreach (CellFormatValue value in Enum.GetValues(typeof(CellFormatValue)))
+            {
+                if (value == CellFormatValue.Style || canAreaFormatValueBeSet(area, value) == false)
+                    continue;
+
+                WorksheetCellFormatData source = borderFormat != null && Array.IndexOf(borderValues, value) >= 0 ? borderFormat : format;
+                if (source != null && WorksheetCellFormatData.IsValueDefault(value, source.GetValue(value)) == false)
+                    areaFormat.SetValue(value, source.GetValue(value));
+            }
+        }
+
         internal Dictionary<int, WorkbookStyle> StylesByCellStyleXfId { get { return this.stylesByCellStyleXfId; } }
 
         private readonly List<StringElement> sharedStringTable = new List<StringElement>();

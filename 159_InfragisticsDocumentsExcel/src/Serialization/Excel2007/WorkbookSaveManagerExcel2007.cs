@@ -112,6 +112,34 @@ namespace Infragistics.Documents.Excel.Serialization
 
         internal List<WorksheetCellFormatData> Dxfs { get { return this.dxfs; } }
 
+        /// <summary>
+        /// Splits a table area's format for writing: its cell style, a differential format of the listed border
+        /// settings, and one of the rest; each null where the area has none.
+        /// </summary>
+        internal void GetAreaFormatInfo<T>(WorksheetTableAreaFormatsCollection<T> areaFormats, T area, out WorkbookStyle style, out WorksheetCellFormatData format, out WorksheetCellFormatData borderFormat, CellFormatValue[] borderValues)
+        {
+            style = null;
+            format = null;
+            borderFormat = null;
+
+            WorksheetCellFormatData areaFormat = areaFormats.GetFormat(area);
+            if (areaFormat == null)
+                return;
+
+            style = areaFormat.Style;
+            foreach (CellFormatValue value in Enum.GetValues(typeof(CellFormatValue)))
+            {
+                object setting = areaFormat.GetValue(value);
+                if (value == CellFormatValue.Style || WorksheetCellFormatData.IsValueDefault(value, setting))
+                    continue;
+
+                if (Array.IndexOf(borderValues, value) >= 0)
+                    (borderFormat = borderFormat ?? this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat)).SetValue(value, setting);
+                else
+                    (format = format ?? this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat)).SetValue(value, setting);
+            }
+        }
+
         /// <summary>Adds a differential format (of a conditional format, a table area, a sort); the result is its dxfId.</summary>
         internal uint AddDxf(WorksheetCellFormatData format)
         {
