@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Infragistics.Documents.Core;
 using Infragistics.Documents.Excel.Filtering;
+using Infragistics.Documents.Excel.Sorting;
 
 namespace Infragistics.Documents.Excel
 {
@@ -11,7 +12,7 @@ namespace Infragistics.Documents.Excel
 	/// A table over a region of a worksheet: an optional header row of column names and the data
 	/// rows below it. Its cells can't be split by a shift; inserted rows inside it widen it.
 	/// </summary>
-	public class WorksheetTable
+	public class WorksheetTable : ISortSettingsOwner
 	{
 		#region Member Variables
 
@@ -35,6 +36,7 @@ namespace Infragistics.Documents.Excel
 			_wholeTableAddress = address;
 			_isHeaderRowVisible = isHeaderRowVisible;
 			_style = style;
+			this.SortSettings = new SortSettings<WorksheetTableColumn>(this, null);
 
 			for (int column = address.FirstColumnIndex; column <= address.LastColumnIndex; column++)
 				_columns.Add(new WorksheetTableColumn(this, column - address.FirstColumnIndex));
@@ -46,6 +48,7 @@ namespace Infragistics.Documents.Excel
 			_name = name;
 			this.Id = id;
 			_wholeTableAddress = new WorksheetRegionAddress(firstRow, lastRow, firstColumn, lastColumn);
+			this.SortSettings = new SortSettings<WorksheetTableColumn>(this, null);
 		}
 
 		#endregion // Constructor
@@ -131,6 +134,43 @@ namespace Infragistics.Documents.Excel
 				int firstRow = _wholeTableAddress.FirstRowIndex + (_isHeaderRowVisible ? 1 : 0);
 				return _worksheet.GetCachedRegion(Math.Min(firstRow, _wholeTableAddress.LastRowIndex), _wholeTableAddress.FirstColumnIndex, _wholeTableAddress.LastRowIndex, _wholeTableAddress.LastColumnIndex);
 			}
+		}
+
+		/// <summary>The sort of the table's data rows by its columns.</summary>
+		public SortSettings<WorksheetTableColumn> SortSettings { get; private set; }
+
+		/// <summary>The rows a sort works on with the header row: the table without its totals row.</summary>
+		internal WorksheetRegion SortAndHeadersRegion
+		{
+			get
+			{
+				int lastRow = _wholeTableAddress.LastRowIndex - (this.IsTotalsRowVisible ? 1 : 0);
+				return _worksheet.GetCachedRegion(_wholeTableAddress.FirstRowIndex, _wholeTableAddress.FirstColumnIndex, Math.Max(lastRow, _wholeTableAddress.FirstRowIndex), _wholeTableAddress.LastColumnIndex);
+			}
+		}
+
+		Workbook IWorkbookProvider.Workbook { get { return _worksheet != null ? _worksheet.Workbook : null; } }
+
+		CultureInfo ISortSettingsOwner.Culture { get { return _worksheet != null && _worksheet.Workbook != null ? _worksheet.Workbook.CultureResolved : null; } }
+
+		/// <summary>The data rows a sort orders: below the header row, above the totals row; null off a worksheet or without data rows.</summary>
+		WorksheetRegion ISortSettingsOwner.SortRegion
+		{
+			get
+			{
+				if (_worksheet == null)
+					return null;
+
+				int firstRow = _wholeTableAddress.FirstRowIndex + (_isHeaderRowVisible ? 1 : 0);
+				int lastRow = _wholeTableAddress.LastRowIndex - (this.IsTotalsRowVisible ? 1 : 0);
+				return firstRow > lastRow ? null : _worksheet.GetCachedRegion(firstRow, _wholeTableAddress.FirstColumnIndex, lastRow, _wholeTableAddress.LastColumnIndex);
+			}
+		}
+
+		void ISortSettingsOwner.OnSortSettingsModified()
+		{
+			if (_worksheet != null && _worksheet.Workbook != null && _worksheet.Workbook.IsLoading == false)
+				this.SortSettings.ReapplySortConditionsToCells();
 		}
 
 		/// <summary>A table grows with rows and columns inserted inside it, so a shift may resize it.</summary>
@@ -253,7 +293,7 @@ namespace Infragistics.Documents.Excel
 	}
 
 	/// <summary>A column of a table.</summary>
-	public class WorksheetTableColumn : IFilterable
+	public class WorksheetTableColumn : IFilterable, ISortable
 	{
 		private readonly WorksheetTable _table;
 		private readonly int _index;
@@ -317,6 +357,16 @@ namespace Infragistics.Documents.Excel
 
 		/// <summary>The name a loaded file gives the column, for a table without a header row.</summary>
 		internal string NameInternal { get; set; }
+
+		/// <summary>The column's cells a sort of the table orders: its data rows.</summary>
+		internal WorksheetRegion SortRegion
+		{
+			get
+			{
+				WorksheetRegion rows = ((ISortSettingsOwner)_table).SortRegion;
+				return rows == null ? null : _table.Worksheet.GetCachedRegion(rows.FirstRow, rows.FirstColumn + _index, rows.LastRow, rows.FirstColumn + _index);
+			}
+		}
 
 		/// <summary>The formats of the column's areas.</summary>
 		internal WorksheetTableAreaFormatsCollection<WorksheetTableColumnArea> AreaFormats { get; } = new WorksheetTableAreaFormatsCollection<WorksheetTableColumnArea>();

@@ -3,12 +3,21 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using Infragistics.Documents.Excel.CalcEngine;
+using Infragistics.Documents.OfficeOpenXml.Excel;
 
 namespace Infragistics.Documents.Excel.Sorting
 {
 	/// <summary>Something a sort condition is kept for, such as a column of the sorted region.</summary>
 	public interface ISortable
 	{
+	}
+
+	/// <summary>How text in East Asian scripts is ordered, besides the default order.</summary>
+	public enum SortMethod
+	{
+		Default,
+		Stroke,
+		PinYin,
 	}
 
 	/// <summary>The order a sort puts values in.</summary>
@@ -36,8 +45,17 @@ namespace Infragistics.Documents.Excel.Sorting
 
 		internal abstract SortCondition Clone();
 
+		/// <summary>What the condition sorts a cell by, as a file names it: its value unless overridden.</summary>
+		internal virtual ST_SortBy SortByValue { get { return ST_SortBy.value; } }
+
+		/// <summary>What the condition compares of a cell: its value unless overridden.</summary>
+		internal virtual object GetSortValue(Worksheet worksheet, WorksheetRow row, int rowIndex, short columnIndex)
+		{
+			return row != null ? row.GetCellValue(columnIndex) : null;
+		}
+
 		/// <summary>Compares the values of two cells for the sort.</summary>
-		internal virtual int CompareValues(Workbook workbook, CultureInfo culture, object x, object y)
+		internal virtual int CompareValues(Workbook workbook, CultureInfo culture, bool caseSensitive, object x, object y)
 		{
 			bool xEmpty = x == null || (x as string) == string.Empty;
 			bool yEmpty = y == null || (y as string) == string.Empty;
@@ -63,7 +81,7 @@ namespace Infragistics.Documents.Excel.Sorting
 			}
 			else
 			{
-				result = string.Compare(x.ToString(), y.ToString(), culture, CompareOptions.IgnoreCase);
+				result = string.Compare(x.ToString(), y.ToString(), culture, caseSensitive ? CompareOptions.None : CompareOptions.IgnoreCase);
 			}
 
 			return _sortDirection == SortDirection.Descending ? -result : result;
@@ -94,6 +112,12 @@ namespace Infragistics.Documents.Excel.Sorting
 		}
 
 		public int Count { get { return _conditions.Count; } }
+
+		/// <summary>Sorts on the item by the condition, after the conditions there are; a condition the item had is replaced.</summary>
+		public void Add(T sortableItem, SortCondition sortCondition)
+		{
+			this.Add(sortableItem, sortCondition, true);
+		}
 
 		internal void Add(T sortableItem, SortCondition sortCondition, bool notifyOwner)
 		{
@@ -178,7 +202,7 @@ namespace Infragistics.Documents.Excel.Sorting
 	/// The sort of a region: the conditions by the items (such as columns) they sort on. The
 	/// owner gives the region; a change of the conditions sorts it again.
 	/// </summary>
-	public abstract class SortSettings<T> where T : ISortable
+	public class SortSettings<T> where T : ISortable
 	{
 		private readonly ISortSettingsOwner _owner;
 		private readonly Action<T> _validateItem;
@@ -194,6 +218,17 @@ namespace Infragistics.Documents.Excel.Sorting
 		internal ISortSettingsOwner Owner { get { return _owner; } }
 
 		public SortConditionCollection<T> SortConditions { get { return _sortConditions; } }
+
+		/// <summary>Whether text of another case sorts apart (lower case first, as the culture orders it).</summary>
+		public bool CaseSensitive { get; set; }
+
+		/// <summary>How East Asian text is ordered.</summary>
+		public SortMethod SortMethod { get; set; }
+
+		internal bool HasAlternateSortMethod { get { return this.SortMethod != SortMethod.Default; } }
+
+		/// <summary>True where the sort has a condition or a setting that is not the default.</summary>
+		internal bool HasData { get { return _sortConditions.Count > 0 || this.CaseSensitive || this.HasAlternateSortMethod; } }
 
 		internal virtual WorksheetSortType SortTypeInternal { get { return WorksheetSortType.Rows; } }
 
@@ -254,9 +289,9 @@ namespace Infragistics.Documents.Excel.Sorting
 				foreach (KeyValuePair<T, SortCondition> condition in _sortConditions)
 				{
 					int offset = GetIndex(condition.Key);
-					object x = GetValue(worksheet, region, sortRows, a, offset);
-					object y = GetValue(worksheet, region, sortRows, b, offset);
-					int result = condition.Value.CompareValues(workbook, culture, x, y);
+					object x = GetValue(condition.Value, worksheet, region, sortRows, a, offset);
+					object y = GetValue(condition.Value, worksheet, region, sortRows, b, offset);
+					int result = condition.Value.CompareValues(workbook, culture, this.CaseSensitive, x, y);
 					if (result != 0)
 						return result;
 				}
@@ -278,15 +313,19 @@ namespace Infragistics.Documents.Excel.Sorting
 		private static int GetIndex(T item)
 		{
 			RelativeIndex relativeIndex = item as RelativeIndex;
-			return relativeIndex != null ? relativeIndex.Index : 0;
+			if (relativeIndex != null)
+				return relativeIndex.Index;
+
+			WorksheetTableColumn column = item as WorksheetTableColumn;
+			return column != null ? column.Index : 0;
 		}
 
-		private static object GetValue(Worksheet worksheet, WorksheetRegion region, bool sortRows, int line, int offset)
+		private static object GetValue(SortCondition condition, Worksheet worksheet, WorksheetRegion region, bool sortRows, int line, int offset)
 		{
 			int rowIndex = sortRows ? region.FirstRow + line : region.FirstRow + offset;
 			int columnIndex = sortRows ? region.FirstColumn + offset : region.FirstColumn + line;
 			WorksheetRow row = worksheet.Rows.GetIfCreated(rowIndex);
-			return row != null ? row.GetCellValue(columnIndex) : null;
+			return condition.GetSortValue(worksheet, row, rowIndex, (short)columnIndex);
 		}
 
 		// Takes the cells of each line out, then puts them back at their sorted places.

@@ -140,6 +140,18 @@ namespace Infragistics.Documents.Excel.Serialization
             }
         }
 
+        /// <summary>The dxfId of the fill or font color a table column's sort condition sorts by; null for other sorts.</summary>
+        internal uint? GetColumnSortConditionDxfIds(WorksheetTableColumn column)
+        {
+            foreach (KeyValuePair<WorksheetTableColumn, Sorting.SortCondition> pair in column.Table.SortSettings.SortConditions)
+            {
+                Filtering.IColorFilter filter = pair.Key == column ? (pair.Value as Sorting.FilterSortCondition)?.Filter as Filtering.IColorFilter : null;
+                if (filter != null)
+                    return this.AddDxf(this.CreateDxf(filter));
+            }
+            return null;
+        }
+
         /// <summary>Adds a differential format (of a conditional format, a table area, a sort); the result is its dxfId.</summary>
         internal uint AddDxf(WorksheetCellFormatData format)
         {

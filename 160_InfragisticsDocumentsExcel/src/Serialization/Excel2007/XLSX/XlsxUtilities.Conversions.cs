@@ -1,4 +1,5 @@
 using Infragistics.Documents.Excel.Filtering;
+using Infragistics.Documents.Excel.Sorting;
 using Infragistics.Documents.OfficeOpenXml.Excel;
 
 namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX
@@ -183,6 +184,16 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX
 		internal static ST_Pane ToST_Pane(this PaneLocation value)
 		{
 			return (ST_Pane)(int)value;
+		}
+
+		internal static SortMethod ToSortMethod(this ST_SortMethod value)
+		{
+			return value == ST_SortMethod.stroke ? SortMethod.Stroke : value == ST_SortMethod.pinYin ? SortMethod.PinYin : SortMethod.Default;
+		}
+
+		internal static ST_SortMethod ToST_SortMethod(this SortMethod value)
+		{
+			return value == SortMethod.Stroke ? ST_SortMethod.stroke : value == SortMethod.PinYin ? ST_SortMethod.pinYin : ST_SortMethod.none;
 		}
 	}
 }

@@ -451,7 +451,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
             // load as a different sort order.
             //
             table.SortSettings.CaseSensitive = caseSensitive;
-            table.SortSettings.SortMethod = sortMethod;
+            table.SortSettings.SortMethod = sortMethod.ToSortMethod();
         }
 
         private static void LoadTableElement(XmlPartManagerBase partManager)

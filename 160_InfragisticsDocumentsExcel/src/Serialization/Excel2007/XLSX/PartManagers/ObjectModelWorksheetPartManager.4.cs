@@ -1126,14 +1126,14 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 				settings = customView != null ? customView.GetFilterSettings( worksheet, true ) : worksheet.FilterSettings;
 
 				settings.SortSettings.CaseSensitive = caseSensitive;
-				settings.SortSettings.SortMethod = sortingLanguage;
+				settings.SortSettings.SortMethod = sortingLanguage.ToSortMethod();
 				return;
 			}
 
 			worksheet.SortSettings.SortType = isSortByColumnEnabled ? WorksheetSortType.Columns : WorksheetSortType.Rows;
 
 			worksheet.SortSettings.CaseSensitive = caseSensitive;
-			worksheet.SortSettings.SortMethod = sortingLanguage;
+			worksheet.SortSettings.SortMethod = sortingLanguage.ToSortMethod();
 
 			int firstRowIndex;
 			short firstColumnIndex;
