@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 using Infragistics.Documents.Excel.CalcEngine;
+using Infragistics.Documents.Excel.Serialization;
 using Infragistics.Documents.OfficeOpenXml.Excel;
 
 namespace Infragistics.Documents.Excel.Filtering
@@ -473,6 +474,70 @@ namespace Infragistics.Documents.Excel.Filtering
 			Utilities.VerifyEnumValue(comparisonOperator);
 			_comparisonOperator = comparisonOperator;
 			_value = value;
+		}
+
+		/// <summary>
+		/// The condition of a file's operator and value; text compared for equality with Excel's wildcards is a text
+		/// condition: "abc*" begins with, "*abc" ends with, "*abc*" contains.
+		/// </summary>
+		internal static CustomFilterCondition CreateCustomFilterCondition(ST_FilterOperator sign, object value)
+		{
+			bool isEqual = sign == ST_FilterOperator.equal;
+			string text = value as string;
+			if (text != null && text.Length > 1 && (isEqual || sign == ST_FilterOperator.notEqual))
+			{
+				bool starts = text.EndsWith("*") && text.StartsWith("*") == false;
+				bool ends = text.StartsWith("*") && text.EndsWith("*") == false;
+				bool contains = text.Length > 2 && text.StartsWith("*") && text.EndsWith("*");
+				if (starts)
+					return new CustomFilterCondition(isEqual ? ExcelComparisonOperator.BeginsWith : ExcelComparisonOperator.DoesNotBeginWith, text.Substring(0, text.Length - 1));
+				if (ends)
+					return new CustomFilterCondition(isEqual ? ExcelComparisonOperator.EndsWith : ExcelComparisonOperator.DoesNotEndWith, text.Substring(1));
+				if (contains)
+					return new CustomFilterCondition(isEqual ? ExcelComparisonOperator.Contains : ExcelComparisonOperator.DoesNotContain, text.Substring(1, text.Length - 2));
+			}
+
+			ExcelComparisonOperator comparison;
+			switch (sign)
+			{
+				case ST_FilterOperator.lessThan: comparison = ExcelComparisonOperator.LessThan; break;
+				case ST_FilterOperator.lessThanOrEqual: comparison = ExcelComparisonOperator.LessThanOrEqual; break;
+				case ST_FilterOperator.greaterThan: comparison = ExcelComparisonOperator.GreaterThan; break;
+				case ST_FilterOperator.notEqual: comparison = ExcelComparisonOperator.NotEqual; break;
+				case ST_FilterOperator.greaterThanOrEqual: comparison = ExcelComparisonOperator.GreaterThanOrEqual; break;
+				default: comparison = ExcelComparisonOperator.Equals; break;
+			}
+			return new CustomFilterCondition(comparison, value);
+		}
+
+		/// <summary>The operator and value a file keeps for the condition: text conditions as wildcards, dates as serial numbers.</summary>
+		internal void GetSaveValues(WorkbookSaveManager saveManager, out ST_FilterOperator sign, out object value)
+		{
+			string prefix = string.Empty, suffix = string.Empty;
+			switch (_comparisonOperator)
+			{
+				case ExcelComparisonOperator.LessThan: sign = ST_FilterOperator.lessThan; break;
+				case ExcelComparisonOperator.LessThanOrEqual: sign = ST_FilterOperator.lessThanOrEqual; break;
+				case ExcelComparisonOperator.GreaterThan: sign = ST_FilterOperator.greaterThan; break;
+				case ExcelComparisonOperator.GreaterThanOrEqual: sign = ST_FilterOperator.greaterThanOrEqual; break;
+				case ExcelComparisonOperator.NotEqual: sign = ST_FilterOperator.notEqual; break;
+				case ExcelComparisonOperator.BeginsWith: sign = ST_FilterOperator.equal; suffix = "*"; break;
+				case ExcelComparisonOperator.DoesNotBeginWith: sign = ST_FilterOperator.notEqual; suffix = "*"; break;
+				case ExcelComparisonOperator.EndsWith: sign = ST_FilterOperator.equal; prefix = "*"; break;
+				case ExcelComparisonOperator.DoesNotEndWith: sign = ST_FilterOperator.notEqual; prefix = "*"; break;
+				case ExcelComparisonOperator.Contains: sign = ST_FilterOperator.equal; prefix = suffix = "*"; break;
+				case ExcelComparisonOperator.DoesNotContain: sign = ST_FilterOperator.notEqual; prefix = suffix = "*"; break;
+				default: sign = ST_FilterOperator.equal; break;
+			}
+
+			value = _value;
+			if (value is DateTime)
+				value = (saveManager != null ? ExcelCalcValue.DateTimeToExcelDate(saveManager.Workbook, (DateTime)value) : null) ?? ((DateTime)value).ToOADate();
+
+			if (value is int || value is float || value is decimal)
+				value = Convert.ToDouble(value);
+			else if (value is double == false && value is bool == false)
+				value = prefix + Convert.ToString(value, CultureInfo.InvariantCulture) + suffix;
 		}
 
 		public ExcelComparisonOperator ComparisonOperator { get { return _comparisonOperator; } }

@@ -232,32 +232,7 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
             if (oper.vt != 0x02 && oper.vt != 0x04 && oper.vt != 0x06 && oper.vt != 0x08)
                 return null;
 
-            bool isEqual = oper.grbitSign == ST_FilterOperator.equal;
-            string text = oper.vtValue as string;
-            if (text != null && text.Length > 1 && (isEqual || oper.grbitSign == ST_FilterOperator.notEqual))
-            {
-                bool starts = text.EndsWith("*") && text.StartsWith("*") == false;
-                bool ends = text.StartsWith("*") && text.EndsWith("*") == false;
-                bool contains = text.Length > 2 && text.StartsWith("*") && text.EndsWith("*");
-                if (starts)
-                    return new CustomFilterCondition(isEqual ? ExcelComparisonOperator.BeginsWith : ExcelComparisonOperator.DoesNotBeginWith, text.Substring(0, text.Length - 1));
-                if (ends)
-                    return new CustomFilterCondition(isEqual ? ExcelComparisonOperator.EndsWith : ExcelComparisonOperator.DoesNotEndWith, text.Substring(1));
-                if (contains)
-                    return new CustomFilterCondition(isEqual ? ExcelComparisonOperator.Contains : ExcelComparisonOperator.DoesNotContain, text.Substring(1, text.Length - 2));
-            }
-
-            ExcelComparisonOperator comparison;
-            switch (oper.grbitSign)
-            {
-                case ST_FilterOperator.lessThan: comparison = ExcelComparisonOperator.LessThan; break;
-                case ST_FilterOperator.lessThanOrEqual: comparison = ExcelComparisonOperator.LessThanOrEqual; break;
-                case ST_FilterOperator.greaterThan: comparison = ExcelComparisonOperator.GreaterThan; break;
-                case ST_FilterOperator.notEqual: comparison = ExcelComparisonOperator.NotEqual; break;
-                case ST_FilterOperator.greaterThanOrEqual: comparison = ExcelComparisonOperator.GreaterThanOrEqual; break;
-                default: comparison = ExcelComparisonOperator.Equals; break;
-            }
-            return new CustomFilterCondition(comparison, oper.vtValue);
+            return CustomFilterCondition.CreateCustomFilterCondition(oper.grbitSign, oper.vtValue);
         }
 
         private static AFDOper GetOperand(CustomFilterCondition condition)
@@ -266,34 +241,16 @@ namespace Infragistics.Documents.Excel.Serialization.BIFF8
                 return null;
 
             ST_FilterOperator sign;
-            string prefix = string.Empty, suffix = string.Empty;
-            switch (condition.ComparisonOperator)
-            {
-                case ExcelComparisonOperator.LessThan: sign = ST_FilterOperator.lessThan; break;
-                case ExcelComparisonOperator.LessThanOrEqual: sign = ST_FilterOperator.lessThanOrEqual; break;
-                case ExcelComparisonOperator.GreaterThan: sign = ST_FilterOperator.greaterThan; break;
-                case ExcelComparisonOperator.GreaterThanOrEqual: sign = ST_FilterOperator.greaterThanOrEqual; break;
-                case ExcelComparisonOperator.NotEqual: sign = ST_FilterOperator.notEqual; break;
-                case ExcelComparisonOperator.BeginsWith: sign = ST_FilterOperator.equal; suffix = "*"; break;
-                case ExcelComparisonOperator.DoesNotBeginWith: sign = ST_FilterOperator.notEqual; suffix = "*"; break;
-                case ExcelComparisonOperator.EndsWith: sign = ST_FilterOperator.equal; prefix = "*"; break;
-                case ExcelComparisonOperator.DoesNotEndWith: sign = ST_FilterOperator.notEqual; prefix = "*"; break;
-                case ExcelComparisonOperator.Contains: sign = ST_FilterOperator.equal; prefix = suffix = "*"; break;
-                case ExcelComparisonOperator.DoesNotContain: sign = ST_FilterOperator.notEqual; prefix = suffix = "*"; break;
-                default: sign = ST_FilterOperator.equal; break;
-            }
+            object value;
+            condition.GetSaveValues(null, out sign, out value);
 
-            object value = condition.Value;
-            if (value is DateTime)
-                value = ((DateTime)value).ToOADate();
-
-            if (value is double || value is int || value is float || value is decimal)
-                return new AFDOper(Convert.ToDouble(value), sign);
+            if (value is double)
+                return new AFDOper((double)value, sign);
 
             if (value is bool)
                 return new AFDOper { vt = 0x08, grbitSign = sign, vtValue = value };
 
-            AFDOper text = new AFDOper(prefix + Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) + suffix);
+            AFDOper text = new AFDOper((string)value);
             text.grbitSign = sign;
             return text;
         }

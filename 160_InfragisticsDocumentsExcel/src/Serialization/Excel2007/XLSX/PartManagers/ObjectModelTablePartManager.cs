@@ -773,7 +773,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 
             customFilterCondition.GetSaveValues(saveManager, out @operator, out filterValue);
 
-            NamespaceDefinitions.SpreadsheetMLMain.WriteCustomFilterElement(partManager, filterValue.ToString(), @operator);
+            NamespaceDefinitions.SpreadsheetMLMain.WriteCustomFilterElement(partManager, Convert.ToString(filterValue, CultureInfo.InvariantCulture), @operator);
 
             partManager.XmlWriteManager.WriteEndElement();            
         }
@@ -817,13 +817,13 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
                     saveende = null;
                 
                 NamespaceDefinitions.SpreadsheetMLMain.WriteDynamicFilterElement(partManager, 
-                    dynamicValuesFilter.Type2007,
+                    dynamicValuesFilter.Type2003,
                     saveva, saveende);
             }
             else
             {               
                 NamespaceDefinitions.SpreadsheetMLMain.WriteDynamicFilterElement(partManager, 
-                    dynamicValuesFilter.Type2007, val, start, end);
+                    dynamicValuesFilter.Type2003, val, start, end);
             }
             partManager.XmlWriteManager.WriteEndElement();
         }
