@@ -61,6 +61,16 @@ namespace Infragistics.Documents.Excel
 			return formula;
 		}
 
+		/// <summary>Parses an array formula; false, with the parse error, where the text is no formula.</summary>
+		internal static bool TryParse(string value, CellReferenceMode cellReferenceMode, WorkbookFormat format, System.Globalization.CultureInfo culture, out ArrayFormula formula, out FormulaParseException exception, System.Collections.IList indexedReferencesDuringLoad)
+		{
+			Formula parsed;
+			formula = Formula.TryParse(value, cellReferenceMode, FormulaType.ArrayFormula, format, culture, indexedReferencesDuringLoad, out parsed, out exception)
+				? parsed as ArrayFormula ?? new ArrayFormula(parsed)
+				: null;
+			return formula != null;
+		}
+
 		internal override Formula Clone()
 		{
 			return new ArrayFormula(this);

@@ -26,6 +26,12 @@ namespace Infragistics.Documents.Core
 				action(item);
 		}
 
+		/// <summary>The text with each line break written as the escape given (an XML attribute keeps "_x000a_"); null stays null.</summary>
+		internal static string EscapeNewLine(this string value, string escape)
+		{
+			return value == null ? null : value.Replace("\r\n", escape).Replace("\n", escape);
+		}
+
 		internal static void VerifyNotNull(object value, string paramName)
 		{
 			if (value == null)

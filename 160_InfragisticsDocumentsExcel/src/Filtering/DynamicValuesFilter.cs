@@ -26,20 +26,29 @@ namespace Infragistics.Documents.Excel.Filtering
 		/// </summary>
 		internal static Filter CreateDynamicValuesFilter(WorkbookLoadManager loadManager, IFilterable owner, ST_DynamicFilterType type, double? value1, double? value2)
 		{
+			DateTime? start, end;
+			bool isAverage = type == ST_DynamicFilterType.aboveAverage || type == ST_DynamicFilterType.belowAverage;
+			GetRange(loadManager, isAverage ? null : value1, value2, out start, out end);
+			return CreateDynamicValuesFilter(owner, type, value1, start, end);
+		}
+
+		/// <summary>
+		/// The filter of a dynamic filter type of a file, with the average (value) of an average filter or the start and
+		/// end of a date range as dates; null for no dynamic filter.
+		/// </summary>
+		internal static Filter CreateDynamicValuesFilter(IFilterable owner, ST_DynamicFilterType type, double? value, DateTime? start, DateTime? end)
+		{
 			switch (type)
 			{
 				case ST_DynamicFilterType.aboveAverage:
 				case ST_DynamicFilterType.belowAverage:
 					AverageFilterType averageType = type == ST_DynamicFilterType.aboveAverage ? AverageFilterType.AboveAverage : AverageFilterType.BelowAverage;
-					return new AverageFilter(owner, averageType, value1 ?? 0);
+					return new AverageFilter(owner, averageType, value ?? 0);
 
 				case ST_DynamicFilterType.yearToDate:
-				{
-					DateTime? start, end;
-					return GetRange(loadManager, value1, value2, out start, out end)
+					return start.HasValue && end.HasValue
 						? new YearToDateFilter(owner, start.Value, end.Value)
 						: new YearToDateFilter(owner);
-				}
 			}
 
 			if (type >= ST_DynamicFilterType.Q1 && type <= ST_DynamicFilterType.Q4)
@@ -57,8 +66,7 @@ namespace Infragistics.Documents.Excel.Filtering
 					: index % 3 == 1 ? RelativeDateRangeOffset.Current
 					: RelativeDateRangeOffset.Previous;
 
-				DateTime? start, end;
-				return GetRange(loadManager, value1, value2, out start, out end)
+				return start.HasValue && end.HasValue
 					? new RelativeDateRangeFilter(owner, offset, duration, start.Value, end.Value)
 					: new RelativeDateRangeFilter(owner, offset, duration);
 			}

@@ -1203,6 +1203,22 @@ namespace Infragistics.Documents.Excel.Filtering
 
 		public FixedDateGroupType Type { get { return _type; } }
 
+		/// <summary>The grouping a file's dateGroupItem names.</summary>
+		internal ST_DateTimeGrouping DateTimeGrouping { get { return (ST_DateTimeGrouping)_type; } }
+
+		/// <summary>The group of a file's dateGroupItem: its grouping and the parts of its date down to it; null where they make no date.</summary>
+		internal static FixedDateGroup CreateFixedDateGroup(ST_DateTimeGrouping grouping, ushort year, ushort? month, ushort? day, ushort? hour, ushort? minute, ushort? second)
+		{
+			try
+			{
+				return new FixedDateGroup((FixedDateGroupType)grouping, new DateTime(year, month ?? 1, day ?? 1, hour ?? 0, minute ?? 0, second ?? 0));
+			}
+			catch (ArgumentOutOfRangeException)
+			{
+				return null;
+			}
+		}
+
 		/// <summary>The first moment of the group.</summary>
 		public DateTime Value { get { return _value; } }
 
@@ -1312,6 +1328,15 @@ namespace Infragistics.Documents.Excel.Filtering
 	/// <summary>Keeps the highest or lowest numbers of the column: a count of them or a percentage.</summary>
 	public class TopOrBottomFilter : Filter
 	{
+		/// <summary>The kind of the filter of a file's top10 element: of values or a percentage, from the top or the bottom.</summary>
+		internal static TopOrBottomFilterType GetFilterType(bool percent, bool top)
+		{
+			if (percent)
+				return top ? TopOrBottomFilterType.TopPercentage : TopOrBottomFilterType.BottomPercentage;
+
+			return top ? TopOrBottomFilterType.TopValues : TopOrBottomFilterType.BottomValues;
+		}
+
 		private TopOrBottomFilterType _type;
 		private int _value;
 		private double _referenceValue;

@@ -241,6 +241,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 		/// <summary>The namespace of the current element as the document wrote it.</summary>
 		internal string NamespaceUriRaw { get { return this.CurrentElementName == null ? null : this.CurrentElementName.NamespaceUri; } }
 
+		// The number of child elements read so far of each open element, the part itself first.
+		private readonly List<int> childCounts = new List<int> { 0 };
+
+		/// <summary>The index of the current element among its parent's children; -1 on an element's end.</summary>
+		internal int CurrentElementIndex { get; private set; } = -1;
+
 		/// <summary>Moves to the next element start or end; false at the end of the part.</summary>
 		internal bool Read()
 		{
@@ -252,6 +258,9 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 				if (this.reader.NodeType == XmlNodeType.Element)
 				{
 					this.CurrentElementName = new QualifiedNameInfo(this.reader.NamespaceURI, this.reader.LocalName);
+					this.CurrentElementIndex = this.childCounts[this.childCounts.Count - 1]++;
+					if (this.reader.IsEmptyElement == false)
+						this.childCounts.Add(0);
 					this.attributes.Clear();
 					if (this.reader.MoveToFirstAttribute())
 					{
@@ -267,7 +276,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 				}
 
 				if (this.reader.NodeType == XmlNodeType.EndElement)
+				{
+					this.CurrentElementIndex = -1;
+					if (this.childCounts.Count > 1)
+						this.childCounts.RemoveAt(this.childCounts.Count - 1);
 					return true;
+				}
 			}
 			return false;
 		}
