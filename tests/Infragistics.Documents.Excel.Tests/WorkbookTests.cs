@@ -5,6 +5,7 @@ using System.IO.Compression;
 using Infragistics.Documents.Excel;
 using Infragistics.Documents.Excel.CalcEngine;
 using Infragistics.Documents.Excel.Filtering;
+using Infragistics.Documents.Excel.Sorting;
 using Xunit;
 
 namespace Infragistics.Documents.Excel.Tests
@@ -50,6 +51,24 @@ namespace Infragistics.Documents.Excel.Tests
             // The loaded formula is live: it follows a changed input.
             sheet.GetCell("A1").Value = 4.0;
             Assert.Equal(13.0, sheet.GetCell("B2").Value);
+        }
+
+        [Fact]
+        public void SortByCustomListPutsListedTextInListOrderThenTheRest()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets.Add("Data");
+            string[] values = { "zeta", "High", "low", "Medium", "alpha" };
+            for (int i = 0; i < values.Length; i++)
+                sheet.Rows[i].Cells[0].Value = values[i];
+
+            sheet.SortSettings.SetRegion("A1:A5");
+            sheet.SortSettings.SortConditions.Add(new RelativeIndex(0), new CustomListSortCondition(SortDirection.Ascending, "Low", "Medium", "High"));
+
+            string[] sorted = new string[values.Length];
+            for (int i = 0; i < values.Length; i++)
+                sorted[i] = (string)sheet.Rows[i].Cells[0].Value;
+            Assert.Equal(new[] { "low", "Medium", "High", "alpha", "zeta" }, sorted);
         }
 
         [Fact]
