@@ -216,5 +216,23 @@ namespace Infragistics.Documents.Excel.Serialization
 		internal ushort FirstColumn { get; private set; }
 
 		internal ushort FirstColumnInUndefinedTail { get; private set; }
+
+		/// <summary>The dxfIds of the fill and font color sort conditions of the worksheet's sort, by the condition's index.</summary>
+		internal Dictionary<int, uint> SortConditionDxfIds { get; } = new Dictionary<int, uint>();
+
+		/// <summary>The same for the sort of the worksheet's filter.</summary>
+		internal Dictionary<int, uint> FilterSortConditionDxfIds { get; } = new Dictionary<int, uint>();
+
+		internal uint? GetWorksheetSortConditionDxfIds(int index)
+		{
+			uint dxfId;
+			return this.SortConditionDxfIds.TryGetValue(index, out dxfId) ? dxfId : (uint?)null;
+		}
+
+		internal uint? GetWorksheetFilterSortConditionDxfIds(short index)
+		{
+			uint dxfId;
+			return this.FilterSortConditionDxfIds.TryGetValue(index, out dxfId) ? dxfId : (uint?)null;
+		}
 	}
 }

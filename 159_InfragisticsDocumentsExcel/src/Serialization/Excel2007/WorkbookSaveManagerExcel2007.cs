@@ -61,6 +61,11 @@ namespace Infragistics.Documents.Excel.Serialization
                 Worksheet worksheet = sheet as Worksheet;
                 cache = worksheet != null ? new WorksheetSerializationCache(worksheet, this.filter) : new SheetSerializationCache();
                 this.serializationCaches.Add(sheet, cache);
+                if (worksheet != null)
+                {
+                    this.AddSortConditionDxfs(worksheet.SortSettings, ((WorksheetSerializationCache)cache).SortConditionDxfIds);
+                    this.AddSortConditionDxfs(worksheet.FilterSettings.SortSettings, ((WorksheetSerializationCache)cache).FilterSortConditionDxfIds);
+                }
             }
             return cache;
         }
@@ -137,6 +142,17 @@ namespace Infragistics.Documents.Excel.Serialization
                     (borderFormat = borderFormat ?? this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat)).SetValue(value, setting);
                 else
                     (format = format ?? this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat)).SetValue(value, setting);
+            }
+        }
+
+        // The dxfIds of the fill and font color conditions of a sort, by the condition's index.
+        private void AddSortConditionDxfs(Sorting.SortSettings<RelativeIndex> sortSettings, Dictionary<int, uint> dxfIds)
+        {
+            foreach (KeyValuePair<RelativeIndex, Sorting.SortCondition> pair in sortSettings.SortConditions)
+            {
+                Filtering.IColorFilter filter = (pair.Value as Sorting.FilterSortCondition)?.Filter as Filtering.IColorFilter;
+                if (filter != null)
+                    dxfIds[pair.Key.Index] = this.AddDxf(this.CreateDxf(filter));
             }
         }
 
