@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Infragistics.Documents.Core;
 using Infragistics.Documents.Excel.Filtering;
+using Infragistics.Documents.Excel.Sorting;
 
 namespace Infragistics.Documents.Excel
 {
@@ -11,11 +12,11 @@ namespace Infragistics.Documents.Excel
 	/// A table over a region of a worksheet: an optional header row of column names and the data
 	/// rows below it. Its cells can't be split by a shift; inserted rows inside it widen it.
 	/// </summary>
-	public class WorksheetTable
+	public class WorksheetTable : ISortSettingsOwner
 	{
 		#region Member Variables
 
-		private readonly WorksheetTableCollection _collection;
+		private WorksheetTableCollection _collection;
 		private readonly List<WorksheetTableColumn> _columns = new List<WorksheetTableColumn>();
 		private Worksheet _worksheet;
 		private WorksheetRegionAddress _wholeTableAddress;
@@ -35,16 +36,32 @@ namespace Infragistics.Documents.Excel
 			_wholeTableAddress = address;
 			_isHeaderRowVisible = isHeaderRowVisible;
 			_style = style;
+			this.SortSettings = new SortSettings<WorksheetTableColumn>(this, null);
 
 			for (int column = address.FirstColumnIndex; column <= address.LastColumnIndex; column++)
 				_columns.Add(new WorksheetTableColumn(this, column - address.FirstColumnIndex));
+		}
+
+		/// <summary>A table read from a file: no worksheet until it is added to one, columns added one by one.</summary>
+		internal WorksheetTable(string name, uint id, int firstRow, int lastRow, short firstColumn, short lastColumn)
+		{
+			_name = name;
+			this.Id = id;
+			_wholeTableAddress = new WorksheetRegionAddress(firstRow, lastRow, firstColumn, lastColumn);
+			this.SortSettings = new SortSettings<WorksheetTableColumn>(this, null);
 		}
 
 		#endregion // Constructor
 
 		#region Properties
 
-		public string Name { get { return _name; } }
+		public string Name { get { return _name; } internal set { _name = value; } }
+
+		/// <summary>The table's name in a file's name attribute, where it differs from its display name.</summary>
+		internal string ItemName { get; set; }
+
+		/// <summary>The formats of the table's areas.</summary>
+		internal WorksheetTableAreaFormatsCollection<WorksheetTableArea> AreaFormats { get; } = new WorksheetTableAreaFormatsCollection<WorksheetTableArea>();
 
 		/// <summary>The table's id, which the records of its filters name.</summary>
 		internal uint Id { get; set; }
@@ -86,9 +103,9 @@ namespace Infragistics.Documents.Excel
 
 		public IList<WorksheetTableColumn> Columns { get { return _columns.AsReadOnly(); } }
 
-		public bool IsHeaderRowVisible { get { return _isHeaderRowVisible; } }
+		public bool IsHeaderRowVisible { get { return _isHeaderRowVisible; } internal set { _isHeaderRowVisible = value; } }
 
-		public WorksheetTableStyle Style { get { return _style; } }
+		public WorksheetTableStyle Style { get { return _style; } internal set { _style = value; } }
 
 		internal WorksheetRegionAddress WholeTableAddress { get { return _wholeTableAddress; } }
 
@@ -119,12 +136,64 @@ namespace Infragistics.Documents.Excel
 			}
 		}
 
+		/// <summary>The sort of the table's data rows by its columns.</summary>
+		public SortSettings<WorksheetTableColumn> SortSettings { get; private set; }
+
+		/// <summary>The rows a sort works on with the header row: the table without its totals row.</summary>
+		internal WorksheetRegion SortAndHeadersRegion
+		{
+			get
+			{
+				int lastRow = _wholeTableAddress.LastRowIndex - (this.IsTotalsRowVisible ? 1 : 0);
+				return _worksheet.GetCachedRegion(_wholeTableAddress.FirstRowIndex, _wholeTableAddress.FirstColumnIndex, Math.Max(lastRow, _wholeTableAddress.FirstRowIndex), _wholeTableAddress.LastColumnIndex);
+			}
+		}
+
+		Workbook IWorkbookProvider.Workbook { get { return _worksheet != null ? _worksheet.Workbook : null; } }
+
+		CultureInfo ISortSettingsOwner.Culture { get { return _worksheet != null && _worksheet.Workbook != null ? _worksheet.Workbook.CultureResolved : null; } }
+
+		/// <summary>The data rows a sort orders: below the header row, above the totals row; null off a worksheet or without data rows.</summary>
+		WorksheetRegion ISortSettingsOwner.SortRegion
+		{
+			get
+			{
+				if (_worksheet == null)
+					return null;
+
+				int firstRow = _wholeTableAddress.FirstRowIndex + (_isHeaderRowVisible ? 1 : 0);
+				int lastRow = _wholeTableAddress.LastRowIndex - (this.IsTotalsRowVisible ? 1 : 0);
+				return firstRow > lastRow ? null : _worksheet.GetCachedRegion(firstRow, _wholeTableAddress.FirstColumnIndex, lastRow, _wholeTableAddress.LastColumnIndex);
+			}
+		}
+
+		void ISortSettingsOwner.OnSortSettingsModified()
+		{
+			if (_worksheet != null && _worksheet.Workbook != null && _worksheet.Workbook.IsLoading == false)
+				this.SortSettings.ReapplySortConditionsToCells();
+		}
+
 		/// <summary>A table grows with rows and columns inserted inside it, so a shift may resize it.</summary>
 		internal bool IsResizing { get { return true; } }
 
 		#endregion // Properties
 
 		#region Methods
+
+		/// <summary>Adds the next column of a table being read, with the id the file gives it.</summary>
+		internal WorksheetTableColumn InsertColumn(uint id)
+		{
+			WorksheetTableColumn column = new WorksheetTableColumn(this, _columns.Count);
+			column.Id = id;
+			_columns.Add(column);
+			return column;
+		}
+
+		/// <summary>The whole table's area takes borders only; the other areas any setting of a differential format.</summary>
+		internal static bool CanAreaFormatValueBeSet(WorksheetTableArea area, CellFormatValue value)
+		{
+			return area != WorksheetTableArea.WholeTable || WorksheetCellFormatData.GetAssociatedFormatOption(value) == WorksheetCellFormatOptions.ApplyBorderFormatting;
+		}
 
 		internal bool Contains(int rowIndex, short columnIndex)
 		{
@@ -204,6 +273,12 @@ namespace Infragistics.Documents.Excel
 		{
 		}
 
+		internal void OnAddedToWorksheet(WorksheetTableCollection collection, Worksheet worksheet)
+		{
+			_collection = collection;
+			_worksheet = worksheet;
+		}
+
 		internal void OnRemovedFromWorksheet()
 		{
 			_worksheet = null;
@@ -218,7 +293,7 @@ namespace Infragistics.Documents.Excel
 	}
 
 	/// <summary>A column of a table.</summary>
-	public class WorksheetTableColumn : IFilterable
+	public class WorksheetTableColumn : IFilterable, ISortable
 	{
 		private readonly WorksheetTable _table;
 		private readonly int _index;
@@ -283,6 +358,25 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The name a loaded file gives the column, for a table without a header row.</summary>
 		internal string NameInternal { get; set; }
 
+		/// <summary>The column's cells a sort of the table orders: its data rows.</summary>
+		internal WorksheetRegion SortRegion
+		{
+			get
+			{
+				WorksheetRegion rows = ((ISortSettingsOwner)_table).SortRegion;
+				return rows == null ? null : _table.Worksheet.GetCachedRegion(rows.FirstRow, rows.FirstColumn + _index, rows.LastRow, rows.FirstColumn + _index);
+			}
+		}
+
+		/// <summary>The formats of the column's areas.</summary>
+		internal WorksheetTableAreaFormatsCollection<WorksheetTableColumnArea> AreaFormats { get; } = new WorksheetTableAreaFormatsCollection<WorksheetTableColumnArea>();
+
+		/// <summary>A column's area takes any setting of a differential format.</summary>
+		internal static bool CanAreaFormatValueBeSet(WorksheetTableColumnArea area, CellFormatValue value)
+		{
+			return true;
+		}
+
 		/// <summary>The id of the column among the table's columns, as a file numbers them.</summary>
 		internal uint Id { get; set; }
 
@@ -325,6 +419,7 @@ namespace Infragistics.Documents.Excel
 				}
 				return this.NameInternal ?? "Column" + (_index + 1).ToString(CultureInfo.InvariantCulture);
 			}
+			internal set { this.NameInternal = value; }
 		}
 
 		/// <summary>True while changes of the column's cells are not taken over into its formula.</summary>
@@ -428,6 +523,7 @@ namespace Infragistics.Documents.Excel
 		/// <summary>Adds a table read from a file.</summary>
 		internal void InternalAdd(WorksheetTable table)
 		{
+			table.OnAddedToWorksheet(this, _worksheet);
 			_tables.Add(table);
 		}
 
@@ -560,6 +656,23 @@ namespace Infragistics.Documents.Excel
 		{
 			return _name;
 		}
+	}
+
+	/// <summary>The areas of a table that can have their own format.</summary>
+	internal enum WorksheetTableArea
+	{
+		WholeTable,
+		DataArea,
+		HeaderRow,
+		TotalsRow,
+	}
+
+	/// <summary>The areas of a table column that can have their own format.</summary>
+	internal enum WorksheetTableColumnArea
+	{
+		DataArea,
+		HeaderCell,
+		TotalCell,
 	}
 
 	/// <summary>The formats of the areas of a table, a table column or a table style, by area.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Infragistics.Documents.Excel.Filtering;
 
 namespace Infragistics.Documents.Excel.Serialization
 {
@@ -116,6 +117,17 @@ namespace Infragistics.Documents.Excel.Serialization
 
 		internal Workbook Workbook { get { return this.workbook; } }
 
+		/// <summary>The differential format of a color filter: the fill or the font color it keeps.</summary>
+		internal WorksheetCellFormatData CreateDxf(IColorFilter filter)
+		{
+			WorksheetCellFormatData format = this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat);
+			if (filter.IsCellColorFilter)
+				format.SetValue(CellFormatValue.Fill, ((FillFilter)filter).Fill);
+			else
+				format.SetValue(CellFormatValue.FontColorInfo, ((FontColorFilter)filter).FontColorInfo);
+			return format;
+		}
+
 		/// <summary>The fonts written, by their index in the file.</summary>
 		internal List<WorkbookFontData> Fonts { get { return this.fonts; } }
 
@@ -204,5 +216,23 @@ namespace Infragistics.Documents.Excel.Serialization
 		internal ushort FirstColumn { get; private set; }
 
 		internal ushort FirstColumnInUndefinedTail { get; private set; }
+
+		/// <summary>The dxfIds of the fill and font color sort conditions of the worksheet's sort, by the condition's index.</summary>
+		internal Dictionary<int, uint> SortConditionDxfIds { get; } = new Dictionary<int, uint>();
+
+		/// <summary>The same for the sort of the worksheet's filter.</summary>
+		internal Dictionary<int, uint> FilterSortConditionDxfIds { get; } = new Dictionary<int, uint>();
+
+		internal uint? GetWorksheetSortConditionDxfIds(int index)
+		{
+			uint dxfId;
+			return this.SortConditionDxfIds.TryGetValue(index, out dxfId) ? dxfId : (uint?)null;
+		}
+
+		internal uint? GetWorksheetFilterSortConditionDxfIds(short index)
+		{
+			uint dxfId;
+			return this.FilterSortConditionDxfIds.TryGetValue(index, out dxfId) ? dxfId : (uint?)null;
+		}
 	}
 }

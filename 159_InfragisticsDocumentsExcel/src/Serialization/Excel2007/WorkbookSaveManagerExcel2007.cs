@@ -61,6 +61,11 @@ namespace Infragistics.Documents.Excel.Serialization
                 Worksheet worksheet = sheet as Worksheet;
                 cache = worksheet != null ? new WorksheetSerializationCache(worksheet, this.filter) : new SheetSerializationCache();
                 this.serializationCaches.Add(sheet, cache);
+                if (worksheet != null)
+                {
+                    this.AddSortConditionDxfs(worksheet.SortSettings, ((WorksheetSerializationCache)cache).SortConditionDxfIds);
+                    this.AddSortConditionDxfs(worksheet.FilterSettings.SortSettings, ((WorksheetSerializationCache)cache).FilterSortConditionDxfIds);
+                }
             }
             return cache;
         }
@@ -111,6 +116,57 @@ namespace Infragistics.Documents.Excel.Serialization
         internal List<StyleInfo> CellStyles { get { return this.cellStyles; } }
 
         internal List<WorksheetCellFormatData> Dxfs { get { return this.dxfs; } }
+
+        /// <summary>
+        /// Splits a table area's format for writing: its cell style, a differential format of the listed border
+        /// settings, and one of the rest; each null where the area has none.
+        /// </summary>
+        internal void GetAreaFormatInfo<T>(WorksheetTableAreaFormatsCollection<T> areaFormats, T area, out WorkbookStyle style, out WorksheetCellFormatData format, out WorksheetCellFormatData borderFormat, CellFormatValue[] borderValues)
+        {
+            style = null;
+            format = null;
+            borderFormat = null;
+
+            WorksheetCellFormatData areaFormat = areaFormats.GetFormat(area);
+            if (areaFormat == null)
+                return;
+
+            style = areaFormat.Style;
+            foreach (CellFormatValue value in Enum.GetValues(typeof(CellFormatValue)))
+            {
+                object setting = areaFormat.GetValue(value);
+                if (value == CellFormatValue.Style || WorksheetCellFormatData.IsValueDefault(value, setting))
+                    continue;
+
+                if (Array.IndexOf(borderValues, value) >= 0)
+                    (borderFormat = borderFormat ?? this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat)).SetValue(value, setting);
+                else
+                    (format = format ?? this.Workbook.CreateNewWorksheetCellFormatInternal(WorksheetCellFormatType.DifferentialFormat)).SetValue(value, setting);
+            }
+        }
+
+        // The dxfIds of the fill and font color conditions of a sort, by the condition's index.
+        private void AddSortConditionDxfs(Sorting.SortSettings<RelativeIndex> sortSettings, Dictionary<int, uint> dxfIds)
+        {
+            foreach (KeyValuePair<RelativeIndex, Sorting.SortCondition> pair in sortSettings.SortConditions)
+            {
+                Filtering.IColorFilter filter = (pair.Value as Sorting.FilterSortCondition)?.Filter as Filtering.IColorFilter;
+                if (filter != null)
+                    dxfIds[pair.Key.Index] = this.AddDxf(this.CreateDxf(filter));
+            }
+        }
+
+        /// <summary>The dxfId of the fill or font color a table column's sort condition sorts by; null for other sorts.</summary>
+        internal uint? GetColumnSortConditionDxfIds(WorksheetTableColumn column)
+        {
+            foreach (KeyValuePair<WorksheetTableColumn, Sorting.SortCondition> pair in column.Table.SortSettings.SortConditions)
+            {
+                Filtering.IColorFilter filter = pair.Key == column ? (pair.Value as Sorting.FilterSortCondition)?.Filter as Filtering.IColorFilter : null;
+                if (filter != null)
+                    return this.AddDxf(this.CreateDxf(filter));
+            }
+            return null;
+        }
 
         /// <summary>Adds a differential format (of a conditional format, a table area, a sort); the result is its dxfId.</summary>
         internal uint AddDxf(WorksheetCellFormatData format)
