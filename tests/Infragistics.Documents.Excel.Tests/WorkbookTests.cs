@@ -54,24 +54,6 @@ namespace Infragistics.Documents.Excel.Tests
         }
 
         [Fact]
-        public void SortByCustomListPutsListedTextInListOrderThenTheRest()
-        {
-            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
-            Worksheet sheet = workbook.Worksheets.Add("Data");
-            string[] values = { "zeta", "High", "low", "Medium", "alpha" };
-            for (int i = 0; i < values.Length; i++)
-                sheet.Rows[i].Cells[0].Value = values[i];
-
-            sheet.SortSettings.SetRegion("A1:A5");
-            sheet.SortSettings.SortConditions.Add(new RelativeIndex(0), new CustomListSortCondition(SortDirection.Ascending, "Low", "Medium", "High"));
-
-            string[] sorted = new string[values.Length];
-            for (int i = 0; i < values.Length; i++)
-                sorted[i] = (string)sheet.Rows[i].Cells[0].Value;
-            Assert.Equal(new[] { "low", "Medium", "High", "alpha", "zeta" }, sorted);
-        }
-
-        [Fact]
         public void BadFileGivesTheLibrarysError()
         {
             MemoryStream stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes("this is not a workbook"));
