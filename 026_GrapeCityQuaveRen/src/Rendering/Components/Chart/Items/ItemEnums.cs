@@ -77,7 +77,20 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
     AxisYLabel,
     AxisYTitle,
     ReferenceLine,
-    PlotArea
+    PlotArea,
+    // Axis parts by screen direction (124 Items/Axis.cs: bar charts swap them).
+    AxisXx,
+    AxisXy,
+    AxisXLabelsx,
+    AxisXLabelsy,
+    AxisXTitlex,
+    AxisXTitley,
+    AxisYx,
+    AxisYy,
+    AxisYLabelsx,
+    AxisYLabelsy,
+    AxisYTitlex,
+    AxisYTitley
   }
 
   internal enum DrawType
