@@ -17,7 +17,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
     Solid,
     Gradient,
     Pattern,
-    Picture
+    Picture,
+    // Draws nothing (124 Device2d skips fills of this style; the section chart's enum has it too).
+    Invisible
   }
 
   internal enum FillStyleType

@@ -46,6 +46,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics
 		}
 
 		/// <summary>
+		/// Radial brush over a path without a blend (Device2d's lightmap fills).
+		/// </summary>
+		public FillStyleDescriptor(PathEx path, PointF centerPoint, Color centerColor, Color surroundingColor)
+			: this(path, centerPoint, centerColor, surroundingColor, null)
+		{
+		}
+
+		/// <summary>
 		/// Two-color linear brush running from point1 to point2.
 		/// </summary>
 		public FillStyleDescriptor(Color color1, Color color2, PointF point1, PointF point2, BlendEx blend,
