@@ -80,9 +80,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
   public interface IRenderReportItemFactory
   {
-    IReportItem Create(IReportRenderingContext reportRenderingContext, ReportItem rdlItem, IDataScopeInternal currentDataContext);
+    IReportItem Create(IReportRenderingContext reportRenderingContext, PageReportModel.ReportItem rdlItem, IDataScopeInternal currentDataContext);
 
-    IReportItem CreateCustomReportItem(IReportRenderingContext context, CustomReportItem definition, IDataScopeInternal dataContext, IReportItemProgram<ReportItem> program);
+    IReportItem CreateCustomReportItem(IReportRenderingContext context, CustomReportItem definition, IDataScopeInternal dataContext, IReportItemProgram<PageReportModel.ReportItem> program);
   }
 
   /// <summary>

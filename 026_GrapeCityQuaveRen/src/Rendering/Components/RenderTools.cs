@@ -16,7 +16,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// <param name="rdlDataElementOutput"></param>
 		/// <param name="reportItemDefinition"></param>
 		/// <returns></returns>
-		public static Extensibility.Rendering.Components.DataElementOutput ConvertRdlDataElementOutput(PageReportModel.DataElementOutput rdlDataElementOutput, ReportItem reportItemDefinition)
+		public static Extensibility.Rendering.Components.DataElementOutput ConvertRdlDataElementOutput(PageReportModel.DataElementOutput rdlDataElementOutput, PageReportModel.ReportItem reportItemDefinition)
 		{
 			Extensibility.Rendering.Components.DataElementOutput dataElementOutput;
 			switch (rdlDataElementOutput)

@@ -8,6 +8,9 @@ using ImageSource = GrapeCity.QuaveRen.PageReportModel.ImageSource;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Interfaces
 {
+    // 124's render component ReportItem (enclosing namespace) would hide the model's.
+    using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
+
   public interface ICustomReportItemAdapter
   {
     ICustomReportItem OriginalReportItem { get; }
