@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Excel
 			return ((IEnumerable<IRange2>)this).GetEnumerator();
 		}
 		
-		DrawingContext IRange2.SheetOwner { get { return Owner; } }
+		public DrawingContext SheetOwner { get { return Owner; } }
 
 	    /// <summary>
 	    /// Gets the internal worksheet that owns this object.

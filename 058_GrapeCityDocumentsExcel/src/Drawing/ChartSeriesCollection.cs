@@ -684,8 +684,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 			IRange2 usedRange = sheet.UsedRange;
 			// The used extent is the used range's start plus its count. Requested areas are
 			// clipped to this extent further down.
-			int usedRowCount = usedRange.xi + usedRange.xc.xh;
-			int usedColumnCount = usedRange.xj + usedRange.xd.xh;
+			int usedRowCount = usedRange.FirstRow + usedRange.Rows.CellCount;
+			int usedColumnCount = usedRange.FirstColumnIndex + usedRange.Columns.CellCount;
 			// A row or column of -1 means the whole sheet axis. An empty count is rejected only
 			// when a concrete index was given.
 			if (rowCount < 1 && row != -1 || columnCount < 1 && column != -1)
@@ -1005,8 +1005,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 		private void TrimEmptyEdges(DrawingContext sheet, ref int row, ref int column, ref int rowCount, ref int columnCount)
 		{
 			IRange2 usedRange = sheet.UsedRange;
-			int usedRowCount = usedRange.xi + usedRange.xc.xh;
-			int usedColumnCount = usedRange.xj + usedRange.xd.xh;
+			int usedRowCount = usedRange.FirstRow + usedRange.Rows.CellCount;
+			int usedColumnCount = usedRange.FirstColumnIndex + usedRange.Columns.CellCount;
 
 			if (usedRowCount == 0 || usedColumnCount == 0)
 			{
