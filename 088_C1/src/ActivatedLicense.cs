@@ -77,7 +77,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         _innerPanel = new LicenseDialog2(this);
         _innerPanel.Children.Add((Element)_textElement);
         _innerPanel.Children.Add((Element)_spinPanel);
-        _textElement.MinWidth = 70;
+        _textElement.EditWidth = 70;
 
         _textPanel = new LicenseDialog(this);
         _textPanel.Children.Add((Element)_innerPanel);
@@ -123,7 +123,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
     bool C1.Framework.IMnemonicElement.HandleMnemonic()
     {
-        _textElement.ActivateEditing();
+        _textElement.Activate();
         return true;
     }
 
@@ -143,7 +143,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
     IPopupContainer IPopupLocator.GetOwnerHost()
     {
-        _textElement.ActivateEditing();
+        _textElement.Activate();
         return null;
     }
 
@@ -195,8 +195,8 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
     internal bool IsReadOnly
     {
-        get { return _textElement.Readonly; }
-        set { _textElement.Readonly = value; }
+        get { return _textElement.ReadOnly; }
+        set { _textElement.ReadOnly = value; }
     }
 
     internal string Text
@@ -306,12 +306,12 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
     internal int EditorWidth
     {
-        get { return _textElement.MinWidth; }
+        get { return _textElement.EditWidth; }
         set
         {
-            if (_textElement.MinWidth != value)
+            if (_textElement.EditWidth != value)
             {
-                _textElement.MinWidth = value;
+                _textElement.EditWidth = value;
                 OnPropertyChanged();
             }
         }
@@ -319,8 +319,8 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
     internal string EditorMask
     {
-        get { return _textElement.SeparatorChar; }
-        set { _textElement.SeparatorChar = value; }
+        get { return _textElement.Hint; }
+        set { _textElement.Hint = value; }
     }
 
     internal DateTime DateValue

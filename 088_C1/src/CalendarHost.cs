@@ -54,7 +54,7 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
     this.textPanel.Children.Add((object) this.editBox);
     this.CheckButton.Children.Add((object) this.arrowElement);
     // This is the default returned by MaxLength.
-    this.editBox.j = 80;
+    this.editBox.EditWidth = 80;
     this.labelElement.Visible = false;
     TextBox textBox = this.editBox.TextBox;
     textBox.KeyDown += new KeyEventHandler(this.OnTextBoxKeyDown);
@@ -79,8 +79,8 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
 
   internal bool IsReadOnly
   {
-    get => this.editBox.k;
-    set => this.editBox.k = value;
+    get => this.editBox.ReadOnly;
+    set => this.editBox.ReadOnly = value;
   }
 
   internal string Text => this.editBox.TextBox.Text;
@@ -166,20 +166,20 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
 
   internal int MaxLength
   {
-    get => this.editBox.j;
+    get => this.editBox.EditWidth;
     set
     {
-      if (this.editBox.j == value)
+      if (this.editBox.EditWidth == value)
         return;
-      this.editBox.j = value;
+      this.editBox.EditWidth = value;
       this.RefreshIfVisible();
     }
   }
 
   internal string Watermark
   {
-    get => this.editBox.i;
-    set => this.editBox.i = value;
+    get => this.editBox.Hint;
+    set => this.editBox.Hint = value;
   }
 
   internal DateTime Value
@@ -695,7 +695,7 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
   internal override void EndClose()
   {
     base.EndClose();
-    this.editBox.c();
+    this.editBox.Activate();
     this.SetPressed(true);
   }
 

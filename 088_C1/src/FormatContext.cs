@@ -161,11 +161,11 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 	{
 		get
 		{
-			return editBox.k;
+			return editBox.ReadOnly;
 		}
 		set
 		{
-			editBox.k = value;
+			editBox.ReadOnly = value;
 		}
 	}
 
@@ -272,13 +272,13 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 	{
 		get
 		{
-			return editBox.j;
+			return editBox.EditWidth;
 		}
 		set
 		{
-			if (editBox.j != value)
+			if (editBox.EditWidth != value)
 			{
-				editBox.j = value;
+				editBox.EditWidth = value;
 				w();
 			}
 		}
@@ -288,11 +288,11 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 	{
 		get
 		{
-			return editBox.i;
+			return editBox.Hint;
 		}
 		set
 		{
-			editBox.i = value;
+			editBox.Hint = value;
 		}
 	}
 
@@ -556,7 +556,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		textPanel = new LicenseDialog2(this);
 		textPanel.Children.Add(editBox);
 		textPanel.Children.Add(spinPanel);
-		editBox.j = 60;
+		editBox.EditWidth = 60;
 		outerPanel = new LicenseDialog(this);
 		outerPanel.Children.Add(textPanel);
 		Children.Add(HotStateChanged);
@@ -583,7 +583,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 
 	bool C1.Framework.IMnemonicElement.HandleMnemonic()
 	{
-		editBox.c();
+		editBox.Activate();
 		return true;
 	}
 
@@ -599,7 +599,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 
 	IPopupContainer IPopupLocator.GetOwnerHost()
 	{
-		editBox.c();
+		editBox.Activate();
 		return null;
 	}
 

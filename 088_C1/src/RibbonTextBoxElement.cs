@@ -45,7 +45,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 
 	bool IMnemonicElement.HandleMnemonic()
 	{
-		this.editBox.c();
+		this.editBox.Activate();
 		return true;
 	}
 
@@ -61,7 +61,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 
 	IPopupContainer IPopupLocator.GetOwnerHost()
 	{
-		this.editBox.c();
+		this.editBox.Activate();
 		return null;
 	}
 
@@ -115,11 +115,11 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 	{
 		get
 		{
-			return this.editBox.k;
+			return this.editBox.ReadOnly;
 		}
 		set
 		{
-			this.editBox.k = value;
+			this.editBox.ReadOnly = value;
 		}
 	}
 
@@ -240,13 +240,13 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 	{
 		get
 		{
-			return this.editBox.j;
+			return this.editBox.EditWidth;
 		}
 		set
 		{
-			if (this.editBox.j != value)
+			if (this.editBox.EditWidth != value)
 			{
-				this.editBox.j = value;
+				this.editBox.EditWidth = value;
 				this.w();
 			}
 		}
@@ -256,11 +256,11 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 	{
 		get
 		{
-			return this.editBox.i;
+			return this.editBox.Hint;
 		}
 		set
 		{
-			this.editBox.i = value;
+			this.editBox.Hint = value;
 		}
 	}
 
