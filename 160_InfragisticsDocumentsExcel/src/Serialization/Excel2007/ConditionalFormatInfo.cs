@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using Infragistics.Documents.OfficeOpenXml.Excel;
+
+namespace Infragistics.Documents.Excel.Serialization.Excel2007
+{
+	// What the xlsx worksheet reader gathers for the conditionalFormatting elements of a sheet
+	// (2007 rules and their x14 extension rules) before they become the sheet's conditional formats.
+	internal sealed partial class ConditionalFormatInfo
+	{
+		internal readonly Worksheet Worksheet;
+		internal readonly WorkbookLoadManager LoadManager;
+		internal readonly List<CfRuleInfo> Rules = new List<CfRuleInfo>();
+		// x14 rules of the current 2009 conditionalFormatting element, moved to Rules at its end.
+		internal readonly List<CfRuleInfo> TempRules = new List<CfRuleInfo>();
+		// 2007 rules waiting for the x14 rule carrying the same id.
+		internal readonly Dictionary<string, CfRuleInfo> ExtLstPending = new Dictionary<string, CfRuleInfo>();
+		internal CfRuleInfo CurrentRule;
+		internal bool IsPivotTable;
+		internal readonly List<string> Regions = new List<string>();
+
+		internal ConditionalFormatInfo(Worksheet worksheet, WorkbookLoadManager loadManager)
+		{
+			Worksheet = worksheet;
+			LoadManager = loadManager;
+		}
+
+		// False when no conditionalFormatting element is open (a stray child element is skipped).
+		internal static bool Assert(ConditionalFormatInfo info) { return info != null; }
+
+		// Clears what belongs to one conditionalFormatting element; the collected rules stay.
+		internal void Reset()
+		{
+			CurrentRule = null;
+			IsPivotTable = false;
+			Regions.Clear();
+		}
+	}
+
+	// One cfRule element (2007 or x14), with its cfvo values, colours, icon set, data bar, formulas and dxf.
+	internal sealed partial class CfRuleInfo
+	{
+		internal string Id;
+		internal string ExtLstId;
+		internal bool IsPivotTable;
+		internal bool IsParsingCfvoX14;
+		internal uint? DxfId;
+		internal DxfInfo CurrentDxf;
+		internal readonly List<CfvoWrapper> Values = new List<CfvoWrapper>();
+		internal readonly List<ColorInfo> Colors = new List<ColorInfo>();
+		internal readonly List<string> Formulas = new List<string>();
+		internal readonly CfIconSetInfo IconSet = new CfIconSetInfo();
+		internal readonly CfDataBarInfo DataBar = new CfDataBarInfo();
+
+		internal static bool Assert(CfRuleInfo rule) { return rule != null; }
+	}
+
+	internal sealed class CfvoWrapper
+	{
+		internal ST_CfvoType Type;
+		internal string Value;
+		internal bool GreaterOrEqual;
+	}
+
+	internal sealed class IconCriterionWrapper
+	{
+		internal ST_IconSetType IconSet;
+		internal int Id;
+	}
+
+	internal sealed class CfIconSetInfo
+	{
+		internal ST_IconSetType Type = ST_IconSetType._3TrafficLights1;
+		internal bool Percentile;
+		internal bool Reverse;
+		internal bool? ShowValue;
+		internal bool Custom;
+		// x14 cfIcon elements: the icon each criterion shows when the set is custom.
+		internal readonly List<IconCriterionWrapper> Criteria = new List<IconCriterionWrapper>();
+	}
+
+	internal sealed class CfDataBarInfo
+	{
+		internal uint? MinLength;
+		internal uint? MaxLength;
+		internal bool? ShowValue;
+		internal bool? HasBorder;
+		internal bool? HasGradient;
+		internal ST_DataBarDirection? Direction;
+		internal bool? NegativeBarColorSameAsPositive;
+		internal bool? NegativeBarBorderColorSameAsPositive;
+		internal ST_DataBarAxisPosition? AxisPosition;
+		internal ColorInfo FillColor;
+		internal ColorInfo BorderColor;
+		internal ColorInfo AxisColor;
+		internal ColorInfo NegativeFillColor;
+		internal ColorInfo NegativeBorderColor;
+	}
+}
