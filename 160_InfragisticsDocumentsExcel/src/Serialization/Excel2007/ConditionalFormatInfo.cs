@@ -27,6 +27,13 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		// False when no conditionalFormatting element is open (a stray child element is skipped).
 		internal static bool Assert(ConditionalFormatInfo info) { return info != null; }
 
+		// sqref addresses (attribute or x14 sqref element) kept as text; they are resolved on the sheet at commit.
+		internal static void PopulateRegions(ConditionalFormatInfo info, List<string> addresses)
+		{
+			if (info != null && addresses != null)
+				info.Regions.AddRange(addresses);
+		}
+
 		// Clears what belongs to one conditionalFormatting element; the collected rules stay.
 		internal void Reset()
 		{
@@ -51,7 +58,16 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		internal readonly CfIconSetInfo IconSet = new CfIconSetInfo();
 		internal readonly CfDataBarInfo DataBar = new CfDataBarInfo();
 
+		internal readonly List<string> Regions = new List<string>();
+
 		internal static bool Assert(CfRuleInfo rule) { return rule != null; }
+
+		// The rule applies to every region of the conditionalFormatting element that holds it.
+		internal void SetRegions(ConditionalFormatInfo info)
+		{
+			Regions.Clear();
+			Regions.AddRange(info.Regions);
+		}
 	}
 
 	internal sealed class CfvoWrapper
