@@ -308,6 +308,26 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			pivot = BoolOr(partManager, "pivot", false);
 		}
 
+		// The cfRule attributes (2007 and x14 cfRule share them; x14 adds id). Type, operator and time
+		// period stay schema names.
+		internal static void ReadCfRuleElement(XmlPartManagerBase partManager, Infragistics.Documents.Excel.Serialization.Excel2007.CfRuleInfo rule)
+		{
+			rule.Type = Attribute(partManager, "type");
+			rule.DxfId = UInt(partManager, "dxfId");
+			rule.Priority = Int(partManager, "priority") ?? 0;
+			rule.StopIfTrue = BoolOr(partManager, "stopIfTrue", false);
+			rule.AboveAverage = BoolOr(partManager, "aboveAverage", true);
+			rule.Percent = BoolOr(partManager, "percent", false);
+			rule.Bottom = BoolOr(partManager, "bottom", false);
+			rule.Operator = Attribute(partManager, "operator");
+			rule.Text = Attribute(partManager, "text");
+			rule.TimePeriod = Attribute(partManager, "timePeriod");
+			rule.Rank = UInt(partManager, "rank");
+			rule.StdDev = Int(partManager, "stdDev");
+			rule.EqualAverage = BoolOr(partManager, "equalAverage", false);
+			rule.Id = Attribute(partManager, "id");
+		}
+
 		internal static void ReadCfvoElement(XmlPartManagerBase partManager, out ST_CfvoType type, out string val, out bool gte)
 		{
 			type = EnumOr(partManager, "type", ST_CfvoType.num);

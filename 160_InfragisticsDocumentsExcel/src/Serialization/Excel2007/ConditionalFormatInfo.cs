@@ -47,6 +47,35 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 	internal sealed partial class CfRuleInfo
 	{
 		internal string Id;
+		internal string Type;
+		internal string Operator;
+		internal string Text;
+		internal string TimePeriod;
+		internal int Priority;
+		internal bool StopIfTrue;
+		internal bool AboveAverage;
+		internal bool Percent;
+		internal bool Bottom;
+		internal bool EqualAverage;
+		internal uint? Rank;
+		internal int? StdDev;
+		internal readonly bool IsX14;
+
+		private CfRuleInfo(bool isX14) { IsX14 = isX14; }
+
+		// A cfRule element of the main namespace (or the x14 one, isX14) read from its attributes.
+		internal static CfRuleInfo FromElement(Infragistics.Documents.OfficeOpenXml.Core.PartManagers.XmlPartManagerBase partManager, ConditionalFormatInfo info, bool isX14, string elementName)
+		{
+			var rule = new CfRuleInfo(isX14) { IsPivotTable = info.IsPivotTable };
+			Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions.SpreadsheetMLMain.ReadCfRuleElement(partManager, rule);
+			rule.SetRegions(info);
+			return rule;
+		}
+
+		internal static CfRuleInfo FromElement2009(ConditionalFormatInfo info, Infragistics.Documents.OfficeOpenXml.Core.PartManagers.XmlPartManagerBase partManager)
+		{
+			return FromElement(partManager, info, true, "http://schemas.microsoft.com/office/spreadsheetml/2009/9/main/cfRule");
+		}
 		internal string ExtLstId;
 		internal bool IsPivotTable;
 		internal bool IsParsingCfvoX14;
