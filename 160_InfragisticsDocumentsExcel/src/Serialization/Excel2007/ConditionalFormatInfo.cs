@@ -72,6 +72,28 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 			return rule;
 		}
 
+		// The x14 rule with this rule's extension id adds the 2010 parts: its cfvo values (they may be
+		// formulas), the data bar's border/gradient/direction/negative/axis settings and colours, and
+		// custom icons. Type, dxf, priority and regions stay this rule's.
+		internal void SetX14Rule(CfRuleInfo x14)
+		{
+			if (x14.Values.Count > 0) { Values.Clear(); Values.AddRange(x14.Values); }
+			if (x14.Colors.Count > 0) { Colors.Clear(); Colors.AddRange(x14.Colors); }
+			CfDataBarInfo d = DataBar, e = x14.DataBar;
+			d.MinLength = e.MinLength ?? d.MinLength;
+			d.MaxLength = e.MaxLength ?? d.MaxLength;
+			d.ShowValue = e.ShowValue ?? d.ShowValue;
+			d.HasBorder = e.HasBorder; d.HasGradient = e.HasGradient; d.Direction = e.Direction;
+			d.NegativeBarColorSameAsPositive = e.NegativeBarColorSameAsPositive;
+			d.NegativeBarBorderColorSameAsPositive = e.NegativeBarBorderColorSameAsPositive;
+			d.AxisPosition = e.AxisPosition;
+			d.FillColor = e.FillColor ?? d.FillColor;
+			d.BorderColor = e.BorderColor; d.AxisColor = e.AxisColor;
+			d.NegativeFillColor = e.NegativeFillColor; d.NegativeBorderColor = e.NegativeBorderColor;
+			IconSet.Custom = x14.IconSet.Custom;
+			IconSet.Criteria.AddRange(x14.IconSet.Criteria);
+		}
+
 		internal static CfRuleInfo FromElement2009(ConditionalFormatInfo info, Infragistics.Documents.OfficeOpenXml.Core.PartManagers.XmlPartManagerBase partManager)
 		{
 			return FromElement(partManager, info, true, "http://schemas.microsoft.com/office/spreadsheetml/2009/9/main/cfRule");
