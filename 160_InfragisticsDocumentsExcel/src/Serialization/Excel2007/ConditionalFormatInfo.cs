@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Infragistics.Documents.OfficeOpenXml.Excel;
+using Infragistics.Documents.Excel.ConditionalFormatting;
 
 namespace Infragistics.Documents.Excel.Serialization.Excel2007
 {
@@ -8,7 +9,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 	internal sealed partial class ConditionalFormatInfo
 	{
 		internal readonly Worksheet Worksheet;
-		internal readonly WorkbookLoadManager LoadManager;
+		internal readonly WorkbookLoadManagerExcel2007 LoadManager;
 		internal readonly List<CfRuleInfo> Rules = new List<CfRuleInfo>();
 		// x14 rules of the current 2009 conditionalFormatting element, moved to Rules at its end.
 		internal readonly List<CfRuleInfo> TempRules = new List<CfRuleInfo>();
@@ -18,7 +19,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		internal bool IsPivotTable;
 		internal readonly List<string> Regions = new List<string>();
 
-		internal ConditionalFormatInfo(Worksheet worksheet, WorkbookLoadManager loadManager)
+		internal ConditionalFormatInfo(Worksheet worksheet, WorkbookLoadManagerExcel2007 loadManager)
 		{
 			Worksheet = worksheet;
 			LoadManager = loadManager;
@@ -32,6 +33,70 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		{
 			if (info != null && addresses != null)
 				info.Regions.AddRange(addresses);
+		}
+
+		// Makes the sheet's conditional formats from the rules read, lowest priority first (each add goes
+		// on top). Colour scales, data bars and icon sets are not made yet (their cfvo/colour mapping is
+		// still to write); rules of unknown type are skipped.
+		internal void Commit()
+		{
+			var rules = new List<CfRuleInfo>(Rules);
+			rules.Sort((a, b) => b.Priority.CompareTo(a.Priority));
+			ConditionalFormatCollection formats = Worksheet.ConditionalFormats;
+			foreach (CfRuleInfo r in rules)
+			{
+				if (r.Regions.Count == 0)
+					continue;
+				string where = string.Join(",", r.Regions);
+				string f1 = r.Formulas.Count > 0 ? r.Formulas[0] : null;
+				ConditionalFormatBase cf;
+				switch (r.Type)
+				{
+					case "expression": cf = formats.AddFormulaCondition(where, "=" + f1, CellReferenceMode.A1); break;
+					case "cellIs":
+						var op = formats.AddOperatorCondition(where, ToOperator(r.Operator));
+						if (f1 != null) op.SetOperand1Formula("=" + f1, CellReferenceMode.A1);
+						if (r.Formulas.Count > 1) op.SetOperand2Formula("=" + r.Formulas[1], CellReferenceMode.A1);
+						cf = op; break;
+					case "top10":
+						var rank = formats.AddRankCondition(where, r.Bottom ? FormatConditionTopBottom.Bottom : FormatConditionTopBottom.Top, (int)(r.Rank ?? 10));
+						rank.IsPercent = r.Percent; cf = rank; break;
+					case "uniqueValues": cf = formats.AddUniqueCondition(where); break;
+					case "duplicateValues": cf = formats.AddDuplicateCondition(where); break;
+					case "containsBlanks": cf = formats.AddBlanksCondition(where); break;
+					case "notContainsBlanks": cf = formats.AddNoBlanksCondition(where); break;
+					case "containsErrors": cf = formats.AddErrorsCondition(where); break;
+					case "notContainsErrors": cf = formats.AddNoErrorsCondition(where); break;
+					case "containsText": cf = formats.AddTextCondition(where, r.Text, FormatConditionTextOperator.Contains); break;
+					case "notContainsText": cf = formats.AddTextCondition(where, r.Text, FormatConditionTextOperator.DoesNotContain); break;
+					case "beginsWith": cf = formats.AddTextCondition(where, r.Text, FormatConditionTextOperator.BeginsWith); break;
+					case "endsWith": cf = formats.AddTextCondition(where, r.Text, FormatConditionTextOperator.EndsWith); break;
+					case "timePeriod":
+						FormatConditionTimePeriod period;
+						if (!System.Enum.TryParse(r.TimePeriod, true, out period)) continue;
+						cf = formats.AddDateTimeCondition(where, period); break;
+					default: continue;
+				}
+				cf.StopIfTrue = r.StopIfTrue;
+				if (r.DxfId.HasValue && r.DxfId.Value < LoadManager.Dxfs.Count)
+					cf.CellFormat.SetFormatting(LoadManager.Dxfs[(int)r.DxfId.Value]);
+			}
+			Rules.Clear();
+		}
+
+		private static FormatConditionOperator ToOperator(string op)
+		{
+			switch (op)
+			{
+				case "between": return FormatConditionOperator.Between;
+				case "notBetween": return FormatConditionOperator.NotBetween;
+				case "notEqual": return FormatConditionOperator.NotEqual;
+				case "greaterThan": return FormatConditionOperator.Greater;
+				case "lessThan": return FormatConditionOperator.Less;
+				case "greaterThanOrEqual": return FormatConditionOperator.GreaterEqual;
+				case "lessThanOrEqual": return FormatConditionOperator.LessEqual;
+				default: return FormatConditionOperator.Equal;
+			}
 		}
 
 		// Clears what belongs to one conditionalFormatting element; the collected rules stay.
