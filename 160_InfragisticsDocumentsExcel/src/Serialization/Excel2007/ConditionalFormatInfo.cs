@@ -61,6 +61,13 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 					case "top10":
 						var rank = formats.AddRankCondition(where, r.Bottom ? FormatConditionTopBottom.Bottom : FormatConditionTopBottom.Top, (int)(r.Rank ?? 10));
 						rank.IsPercent = r.Percent; cf = rank; break;
+					case "aboveAverage":
+						var avg = formats.AddAverageCondition(where, r.StdDev.HasValue
+							? (r.AboveAverage ? FormatConditionAboveBelow.AboveStandardDeviation : FormatConditionAboveBelow.BelowStandardDeviation)
+							: r.AboveAverage ? (r.EqualAverage ? FormatConditionAboveBelow.EqualAboveAverage : FormatConditionAboveBelow.AboveAverage)
+							: (r.EqualAverage ? FormatConditionAboveBelow.EqualBelowAverage : FormatConditionAboveBelow.BelowAverage));
+						if (r.StdDev.HasValue) avg.NumericStandardDeviation = r.StdDev.Value;
+						cf = avg; break;
 					case "uniqueValues": cf = formats.AddUniqueCondition(where); break;
 					case "duplicateValues": cf = formats.AddDuplicateCondition(where); break;
 					case "containsBlanks": cf = formats.AddBlanksCondition(where); break;
