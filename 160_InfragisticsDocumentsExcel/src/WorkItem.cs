@@ -121,6 +121,27 @@ namespace Infragistics.Documents.Core
 		{
 			return Async.ForEach(items, body);
 		}
+
+		/// <summary>
+		/// The body for each item, one after the other, in slices: a body that gives false ends its
+		/// slice, and each slice after the first runs as the work item of the one before.
+		/// </summary>
+		internal static WorkItem ForEachSlice<T>(this IEnumerable<T> items, Func<T, bool> body)
+		{
+			IEnumerator<T> enumerator = items.GetEnumerator();
+			Func<WorkItem> slice = null;
+			slice = () =>
+			{
+				while (enumerator.MoveNext())
+				{
+					if (body(enumerator.Current) == false)
+						return new WorkItem(() => slice().Run());
+				}
+				enumerator.Dispose();
+				return WorkItem.Completed;
+			};
+			return new WorkItem(() => slice().Run());
+		}
 	}
 
 	/// <summary>Chooses between pieces of work and repeats them; a piece may give no work (null).</summary>

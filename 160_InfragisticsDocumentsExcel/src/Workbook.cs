@@ -342,6 +342,59 @@ namespace Infragistics.Documents.Excel
 			return created;
 		}
 
+		/// <summary>The workbooks and links the workbook's formulas refer to, in the order they were added.</summary>
+		internal System.Collections.Generic.IList<WorkbookReferenceBase> ExternalReferences { get { return this.externalReferences; } }
+
+		/// <summary>
+		/// The formula of a table column's totals cell for a totals row function: SUBTOTAL over the
+		/// column's data cells with the function's number (those from 101 leave hidden rows out);
+		/// null for none and for a custom function, whose formula the file gives.
+		/// </summary>
+		internal Formula GetTotalFormula(WorksheetTableColumn column, OfficeOpenXml.Excel.ST_TotalsRowFunction function)
+		{
+			string text = GetTotalFormulaText(column, function);
+			return text == null ? null : Formula.Parse(text, CellReferenceMode.A1, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>The totals row function whose formula the column's totals cell has; custom for another formula.</summary>
+		internal OfficeOpenXml.Excel.ST_TotalsRowFunction GetTotalRowFunction(WorksheetTableColumn column)
+		{
+			if (column.TotalFormula == null)
+				return OfficeOpenXml.Excel.ST_TotalsRowFunction.none;
+
+			string text = column.TotalFormula.ToString(CellReferenceMode.A1, CultureInfo.InvariantCulture);
+			foreach (OfficeOpenXml.Excel.ST_TotalsRowFunction function in Enum.GetValues(typeof(OfficeOpenXml.Excel.ST_TotalsRowFunction)))
+			{
+				if (string.Equals(GetTotalFormulaText(column, function), text, StringComparison.OrdinalIgnoreCase))
+					return function;
+			}
+			return OfficeOpenXml.Excel.ST_TotalsRowFunction.custom;
+		}
+
+		private static string GetTotalFormulaText(WorksheetTableColumn column, OfficeOpenXml.Excel.ST_TotalsRowFunction function)
+		{
+			int functionNumber;
+			switch (function)
+			{
+				case OfficeOpenXml.Excel.ST_TotalsRowFunction.average: functionNumber = 101; break;
+				case OfficeOpenXml.Excel.ST_TotalsRowFunction.countNums: functionNumber = 102; break;
+				case OfficeOpenXml.Excel.ST_TotalsRowFunction.count: functionNumber = 103; break;
+				case OfficeOpenXml.Excel.ST_TotalsRowFunction.max: functionNumber = 104; break;
+				case OfficeOpenXml.Excel.ST_TotalsRowFunction.min: functionNumber = 105; break;
+				case OfficeOpenXml.Excel.ST_TotalsRowFunction.stdDev: functionNumber = 107; break;
+				case OfficeOpenXml.Excel.ST_TotalsRowFunction.sum: functionNumber = 109; break;
+				case OfficeOpenXml.Excel.ST_TotalsRowFunction.var: functionNumber = 110; break;
+				default: return null;
+			}
+
+			WorksheetTable table = column.Table;
+			WorksheetRegionAddress address = table.WholeTableAddress;
+			int firstRow = address.FirstRowIndex + (table.IsHeaderRowVisible ? 1 : 0);
+			int lastRow = Math.Max(firstRow, address.LastRowIndex - (table.IsTotalsRowVisible ? 1 : 0));
+			string columnLetters = FormulaUtilities.CellAddress.GetColumnLetters(address.FirstColumnIndex + column.Index);
+			return string.Format(CultureInfo.InvariantCulture, "=SUBTOTAL({0},{1}{2}:{1}{3})", functionNumber, columnLetters, firstRow + 1, lastRow + 1);
+		}
+
 		/// <summary>The largest change between two rounds of an iterative calculation.</summary>
 		public double MaxChangeInIteration
 		{

@@ -238,6 +238,78 @@ namespace Infragistics.Documents.Excel
 				_owner.OnChildShapeBoundsChanged(this, oldTopLeft, oldBottomRight, false);
 		}
 
+		// The worksheet of the corner cells given before the shape is on a sheet (as a loaded shape is).
+		private Worksheet _cornerCellsWorksheet;
+
+		private Worksheet AnchorWorksheet { get { return this.Worksheet ?? _cornerCellsWorksheet; } }
+
+		/// <summary>The cell under the top left corner; setting it keeps the corner's offset into the cell.</summary>
+		public WorksheetCell TopLeftCornerCell
+		{
+			get { return this.GetCornerCell(_topLeftCornerCell); }
+			set { this.SetAnchors(this.GetCornerCellAddress(value), _bottomRightCornerCell); }
+		}
+
+		/// <summary>The cell under the bottom right corner; setting it keeps the corner's offset into the cell.</summary>
+		public WorksheetCell BottomRightCornerCell
+		{
+			get { return this.GetCornerCell(_bottomRightCornerCell); }
+			set { this.SetAnchors(_topLeftCornerCell, this.GetCornerCellAddress(value)); }
+		}
+
+		/// <summary>Where the top left corner stands in its cell, in percent of the cell's width and height.</summary>
+		public PointF TopLeftCornerPosition
+		{
+			get { return this.GetCornerPosition(_topLeftCornerCell, _topLeftCornerOffset); }
+			set { _topLeftCornerOffset = this.GetCornerOffset(_topLeftCornerCell, value); }
+		}
+
+		/// <summary>Where the bottom right corner stands in its cell, in percent of the cell's width and height.</summary>
+		public PointF BottomRightCornerPosition
+		{
+			get { return this.GetCornerPosition(_bottomRightCornerCell, _bottomRightCornerOffset); }
+			set { _bottomRightCornerOffset = this.GetCornerOffset(_bottomRightCornerCell, value); }
+		}
+
+		private WorksheetCell GetCornerCell(WorksheetCellAddress address)
+		{
+			Worksheet worksheet = this.AnchorWorksheet;
+			return worksheet == null || address.IsValid == false ? null : worksheet.Rows[address.RowIndex].Cells[address.ColumnIndex];
+		}
+
+		private WorksheetCellAddress GetCornerCellAddress(WorksheetCell cell)
+		{
+			if (cell == null)
+				throw new ArgumentNullException("value");
+
+			_cornerCellsWorksheet = cell.Worksheet;
+			return new WorksheetCellAddress(cell.RowIndex, (short)cell.ColumnIndex);
+		}
+
+		// The offset in twips as percent of the cell's size; the offset itself where the cell has no size yet.
+		private PointF GetCornerPosition(WorksheetCellAddress cell, Point offset)
+		{
+			Worksheet worksheet = this.AnchorWorksheet;
+			if (worksheet == null || cell.IsValid == false)
+				return new PointF(offset.X, offset.Y);
+
+			int width = worksheet.GetColumnWidthInTwips(cell.ColumnIndex, true);
+			int height = worksheet.GetRowHeightInTwips(cell.RowIndex, true);
+			return new PointF(width == 0 ? 0 : 100f * offset.X / width, height == 0 ? 0 : 100f * offset.Y / height);
+		}
+
+		// The percent of the cell's size as an offset in twips (kept as it is where the size is not known).
+		private Point GetCornerOffset(WorksheetCellAddress cell, PointF position)
+		{
+			Worksheet worksheet = this.AnchorWorksheet;
+			if (worksheet == null || cell.IsValid == false)
+				return Point.Round(position);
+
+			int width = worksheet.GetColumnWidthInTwips(cell.ColumnIndex, true);
+			int height = worksheet.GetRowHeightInTwips(cell.RowIndex, true);
+			return new Point((int)Math.Round(width * position.X / 100), (int)Math.Round(height * position.Y / 100));
+		}
+
 		/// <summary>The shape's rectangle on its worksheet, in twips from the top left of cell A1.</summary>
 		internal Rectangle GetBoundsInTwips()
 		{

@@ -92,9 +92,28 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 		/// </summary>
 		internal WorkItem<Tuple<Uri, string>> CreatePart(PartManagerBase partManager, object context = null, string preferredRelationshipId = null)
 		{
+			return this.CreatePart(partManager, () => this.GetNewPartUri(partManager), context, preferredRelationshipId);
+		}
+
+		/// <summary>
+		/// Creates a part of the content type under the name a loaded part had (a new name of the
+		/// kind where that is taken), written by the manager of the content type from the context.
+		/// </summary>
+		internal WorkItem<Tuple<Uri, string>> CreatePart(string contentType, string partPath, object context, string preferredRelationshipId)
+		{
+			PartManagerBase partManager = this.partManagers[contentType];
+			return this.CreatePart(partManager, () =>
+			{
+				Uri partUri = string.IsNullOrEmpty(partPath) ? null : new Uri(partPath.StartsWith("/", StringComparison.Ordinal) ? partPath : "/" + partPath, UriKind.Relative);
+				return partUri == null || this.package.PartExists(partUri) ? this.GetNewPartUri(partManager) : partUri;
+			}, context, preferredRelationshipId);
+		}
+
+		private WorkItem<Tuple<Uri, string>> CreatePart(PartManagerBase partManager, Func<Uri> getPartUri, object context, string preferredRelationshipId)
+		{
 			return new WorkItem<Tuple<Uri, string>>(() =>
 			{
-				Uri partUri = this.GetNewPartUri(partManager);
+				Uri partUri = getPartUri();
 				IPackagePart source = this.ActivePart;
 				string relationshipId = preferredRelationshipId ?? this.GetNewRelationshipId(source);
 				if (source == null)

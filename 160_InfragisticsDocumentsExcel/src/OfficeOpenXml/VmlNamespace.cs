@@ -574,4 +574,29 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 			return char.ToLowerInvariant(value[0]) + value.Substring(1);
 		}
 	}
+
+	/// <summary>The elements of no namespace: the root (xml) of a legacy drawing part.</summary>
+	internal sealed class EmptyNamespace : XmlNamespaceDefinitionBase
+	{
+		internal static readonly EmptyNamespace Instance = new EmptyNamespace();
+
+		private EmptyNamespace()
+		{
+		}
+
+		internal override string Prefix { get { return null; } }
+
+		internal override string StrictNamespaceName { get { return string.Empty; } }
+
+		/// <summary>
+		/// Starts the root of a legacy drawing and declares the VML and Office namespaces on it (those
+		/// given, the standard ones where null); the caller ends it.
+		/// </summary>
+		internal static void WriteXmlElement(XmlPartManagerBase partManager, XmlNamespaceDefinitionBase vmlNamespace, XmlNamespaceDefinitionBase officeNamespace)
+		{
+			partManager.XmlWriteManager.WriteStartElement("xml", null);
+			partManager.XmlWriteManager.WriteNamespaceDeclaration(vmlNamespace ?? VmlNamespace.Instance, false);
+			partManager.XmlWriteManager.WriteNamespaceDeclaration(officeNamespace ?? OfficeNamespace.Instance, false);
+		}
+	}
 }

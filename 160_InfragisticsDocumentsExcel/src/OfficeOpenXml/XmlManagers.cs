@@ -247,6 +247,19 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 		/// <summary>The index of the current element among its parent's children; -1 on an element's end.</summary>
 		internal int CurrentElementIndex { get; private set; } = -1;
 
+		// The depth of the element whose descendants are read fast; -1 where none is.
+		private int fastLoadingDepth = -1;
+
+		/// <summary>
+		/// Reads the descendants of the current element fast: their index among their siblings is
+		/// not counted (CurrentElementIndex stays -1 for them), as rows and cells need none.
+		/// </summary>
+		internal void UseFastLoadingForDescendants()
+		{
+			if (this.fastLoadingDepth < 0 && this.reader.IsEmptyElement == false)
+				this.fastLoadingDepth = this.reader.Depth;
+		}
+
 		/// <summary>Moves to the next element start or end; false at the end of the part.</summary>
 		internal bool Read()
 		{
@@ -255,11 +268,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			while (onNode || this.reader.Read())
 			{
 				onNode = false;
+				bool fast = this.fastLoadingDepth >= 0;
 				if (this.reader.NodeType == XmlNodeType.Element)
 				{
 					this.CurrentElementName = new QualifiedNameInfo(this.reader.NamespaceURI, this.reader.LocalName);
-					this.CurrentElementIndex = this.childCounts[this.childCounts.Count - 1]++;
-					if (this.reader.IsEmptyElement == false)
+					this.CurrentElementIndex = fast ? -1 : this.childCounts[this.childCounts.Count - 1]++;
+					if (fast == false && this.reader.IsEmptyElement == false)
 						this.childCounts.Add(0);
 					this.attributes.Clear();
 					if (this.reader.MoveToFirstAttribute())
@@ -278,7 +292,10 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 				if (this.reader.NodeType == XmlNodeType.EndElement)
 				{
 					this.CurrentElementIndex = -1;
-					if (this.childCounts.Count > 1)
+					// Below the element read fast nothing was counted; its own end is counted again.
+					if (fast && this.reader.Depth == this.fastLoadingDepth)
+						this.fastLoadingDepth = -1;
+					if ((fast == false || this.fastLoadingDepth < 0) && this.childCounts.Count > 1)
 						this.childCounts.RemoveAt(this.childCounts.Count - 1);
 					return true;
 				}

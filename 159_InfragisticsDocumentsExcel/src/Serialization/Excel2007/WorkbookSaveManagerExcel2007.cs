@@ -22,7 +22,7 @@ namespace Infragistics.Documents.Excel.Serialization
     /// strings, with their relationships and content types. A formula cell keeps its text and its
     /// calculated value.
     /// </summary>
-    internal sealed class WorkbookSaveManagerExcel2007 : WorkbookSaveManager
+    internal sealed partial class WorkbookSaveManagerExcel2007 : WorkbookSaveManager
     {
         private readonly List<string> sharedStrings = new List<string>();
         private readonly Dictionary<string, int> sharedStringIndexes = new Dictionary<string, int>(StringComparer.Ordinal);
@@ -544,7 +544,8 @@ namespace Infragistics.Documents.Excel.Serialization
 
         /// <summary>
         /// The type and text a cell element writes for a value kept as it is (a formula's result, a
-        /// cell of another workbook): text, a truth value, an error or a number; null gives no text.
+        /// cell of another workbook): text (by its shared string index where it is one), a truth value,
+        /// an error or a number; null gives no text.
         /// </summary>
         internal static void GetCellValueInfo(object value, out ST_CellType cellType, out string text)
         {
@@ -552,6 +553,11 @@ namespace Infragistics.Documents.Excel.Serialization
             {
                 cellType = ST_CellType.n;
                 text = null;
+            }
+            else if (value is StringElementIndex)
+            {
+                cellType = ST_CellType.SharedString;
+                text = value.ToString();
             }
             else if (value is string || value is StringElement)
             {
