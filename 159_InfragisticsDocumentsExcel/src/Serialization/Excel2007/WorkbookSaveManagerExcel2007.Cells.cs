@@ -33,7 +33,8 @@ namespace Infragistics.Documents.Excel.Serialization
 		{
 			Worksheet worksheet = row.Worksheet;
 			bool below = worksheet.DisplayOptions.ShowExpansionIndicatorBelowGroupedRowsResolved;
-			WorksheetRow groupRow = worksheet.Rows.GetIfCreated(below ? row.Index - 1 : row.Index + 1);
+			int groupRowIndex = below ? row.Index - 1 : row.Index + 1;
+			WorksheetRow groupRow = groupRowIndex >= 0 && groupRowIndex < worksheet.Rows.MaxCount ? worksheet.Rows.GetIfCreated(groupRowIndex) : null;
 			bool hasCollapseIndicator = groupRow != null && groupRow.Hidden && groupRow.OutlineLevel > row.OutlineLevel;
 
 			if (hasCollapseIndicator == false

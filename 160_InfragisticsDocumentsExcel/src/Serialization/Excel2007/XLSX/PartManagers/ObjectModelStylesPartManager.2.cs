@@ -672,12 +672,12 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
             var workbook = this.ExcelDocumentManager.Workbook;
             var tableStyles = workbook.CustomTableStyles;
 
-            // DefaultTableStyle is dereferenced here without a null check. The pivot default is
-            // always written as the fixed name given.
+            // A workbook without a default table style (no standard styles are carried) writes
+            // none. The pivot default is always written as the fixed name given.
             NamespaceDefinitions.SpreadsheetMLMain.WriteTableStylesElement(
                 this,
                 (uint?)tableStyles.Count,
-                workbook.DefaultTableStyle.Name,
+                workbook.DefaultTableStyle?.Name,
                 "PivotStyleLight16");
 
             Utilities.ForEach(tableStyles, s => SaveTableStyleElement(saveManager, s));
