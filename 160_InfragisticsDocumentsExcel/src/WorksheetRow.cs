@@ -976,10 +976,14 @@ namespace Infragistics.Documents.Excel
 			return this.GetValue(columnIndex);
 		}
 
-		/// <summary>Stores the value through the row; the block stays the same one, so newBlock is null.</summary>
+		/// <summary>
+		/// Stores the value through the row (an entry of a file's shared string table as its text);
+		/// the block stays the same one, so newBlock is null.
+		/// </summary>
 		internal void SetCellValueRaw(WorksheetRow row, short columnIndex, object value, out WorksheetCellBlock newBlock, bool checkForBlockingValues, bool isLoading)
 		{
-			row.SetCellValueRaw(columnIndex, value);
+			StringElement element = value as StringElement;
+			row.SetCellValueRaw(columnIndex, element != null ? element.UnformattedString : value);
 			newBlock = null;
 		}
 

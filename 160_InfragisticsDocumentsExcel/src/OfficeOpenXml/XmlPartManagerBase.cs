@@ -98,18 +98,23 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			callbacks[elementName] = callback;
 		}
 
-		/// <summary>Reads the part's XML through the registered callbacks, then gives what LoadCore makes of it.</summary>
+		/// <summary>Gives what LoadCore makes of the part.</summary>
 		public override WorkItem<object> Load()
 		{
-			this.ReadPart();
 			return this.LoadCore();
 		}
 
 		/// <summary>What the part read gives the parts that relate to it (such as the table a table part read).</summary>
 		internal object LoadedData { get; set; }
 
+		/// <summary>
+		/// Reads the part's XML through the registered callbacks and gives what it loaded. A manager
+		/// that prepares the reading (finds the sheet the part is of) does so before it calls this,
+		/// and reads nothing where there is nothing to read into.
+		/// </summary>
 		protected virtual WorkItem<object> LoadCore()
 		{
+			this.ReadPart();
 			return WorkItem.FromResult<object>(this.LoadedData);
 		}
 
