@@ -30,16 +30,23 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The level of the outline (grouping) the row or column is in; 0 for none, at most 7.</summary>
 		public int OutlineLevel
 		{
-			get { return this.outlineLevel; }
+			get { return this.OutlineLevelInternal; }
 			set
 			{
 				if (value < 0 || value > 7)
 					throw Utilities.CreateArgumentOutOfRangeException("value", value, Utilities.GetString("LE_ArgumentOutOfRangeException_OutlineLevel"));
-				this.outlineLevel = value;
+				this.OutlineLevelInternal = value;
 			}
 		}
 
 		private int outlineLevel;
+
+		/// <summary>Where the outline level is kept: on the row itself; a column keeps it in its column block.</summary>
+		internal virtual int OutlineLevelInternal
+		{
+			get { return this.outlineLevel; }
+			set { this.outlineLevel = value; }
+		}
 
 		internal bool WasRemoved { get { return _wasRemoved; } }
 

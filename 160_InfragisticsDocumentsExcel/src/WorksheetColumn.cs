@@ -41,6 +41,16 @@ namespace Infragistics.Documents.Excel
 		}
 
 		/// <summary>Splits off the block of this column alone, so its settings can change.</summary>
+		internal override int OutlineLevelInternal
+		{
+			get { return this.Worksheet.GetColumnBlock(this.IndexInternal).OutlineLevel; }
+			set
+			{
+				this.OnBeforeColumnChange().OutlineLevel = (byte)value;
+				this.OnAfterColumnChange();
+			}
+		}
+
 		internal WorksheetColumnBlock OnBeforeColumnChange()
 		{
 			return this.Worksheet.SplitColumnBlock(this.IndexInternal, this.IndexInternal);

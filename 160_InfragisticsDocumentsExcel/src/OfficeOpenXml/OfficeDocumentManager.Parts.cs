@@ -167,10 +167,16 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			return null;
 		}
 
-		/// <summary>What the part that the relationship of the part at hand leads to holds (it is read first where it has not been).</summary>
+		/// <summary>
+		/// What the part that the relationship of the part at hand leads to holds (it is read first
+		/// where it has not been); for a target outside the package (a hyperlink's), its uri.
+		/// </summary>
 		internal object GetRelationshipDataFromActivePart(string relationshipId)
 		{
 			IPackageRelationship relationship = this.GetRelationshipFromActivePart(relationshipId);
+			if (relationship != null && relationship.TargetMode == RelationshipTargetMode.External)
+				return relationship.TargetUri;
+
 			return relationship == null ? null : this.GetPartData(relationship);
 		}
 
