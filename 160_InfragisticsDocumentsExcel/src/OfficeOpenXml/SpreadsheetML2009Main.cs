@@ -32,7 +32,8 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 
 		internal static void ReadCfIconElement(XmlPartManagerBase partManager, out ST_IconSetType iconSet, out uint iconId)
 		{
-			iconSet = ParseAttributeEnumValue(Attribute(partManager, "iconSet"), ST_IconSetType._3TrafficLights1);
+			string name = Attribute(partManager, "iconSet");
+			iconSet = ParseAttributeEnumValue(name != null && name.Length > 0 && char.IsDigit(name[0]) ? "_" + name : name, ST_IconSetType._3TrafficLights1);
 			string value = Attribute(partManager, "iconId");
 			iconId = value == null ? 0 : uint.Parse(value, NumberStyles.Integer, CultureInfo.InvariantCulture);
 		}
@@ -117,6 +118,96 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			Write(partManager, "prompt", prompt);
 		}
 
+		internal static void WriteConditionalFormattingsElement(XmlPartManagerBase partManager) { Start(partManager, "conditionalFormattings"); }
+
+		internal static void WriteConditionalFormattingElement(XmlPartManagerBase partManager, bool pivot)
+		{
+			Start(partManager, "conditionalFormatting");
+			if (pivot)
+				Write(partManager, "pivot", "1");
+		}
+
+		internal static void WriteCfRuleElement(XmlPartManagerBase partManager, Infragistics.Documents.Excel.Serialization.Excel2007.CfRuleInfo rule)
+		{
+			Start(partManager, "cfRule");
+			SpreadsheetMLMain.WriteCfRuleAttributes(partManager, rule);
+			Write(partManager, "id", rule.Id);
+		}
+
+		/// <summary>A cfvo; its value is the xm:f element within it.</summary>
+		internal static void WriteCfvoElement(XmlPartManagerBase partManager, ST_CfvoType type, bool greaterOrEqual)
+		{
+			Start(partManager, "cfvo");
+			Write(partManager, "type", GetEnumAttributeString(type));
+			if (greaterOrEqual == false)
+				Write(partManager, "gte", "0");
+		}
+
+		internal static void WriteCfIconElement(XmlPartManagerBase partManager, ST_IconSetType iconSet, uint iconId)
+		{
+			Start(partManager, "cfIcon");
+			Write(partManager, "iconSet", IconSetName(iconSet));
+			Write(partManager, "iconId", iconId);
+		}
+
+		internal static void WriteColorScaleElement(XmlPartManagerBase partManager) { Start(partManager, "colorScale"); }
+
+		/// <summary>A colour element of an x14 rule (color, fillColor, borderColor, axisColor, negativeFillColor, negativeBorderColor).</summary>
+		internal static void WriteCT_ColorElement(XmlPartManagerBase partManager, string localName, bool? auto, uint? indexed, ST_UnsignedIntHex? rgb, uint? theme, double tint)
+		{
+			Start(partManager, localName);
+			if (auto != null)
+				Write(partManager, "auto", auto.Value ? "1" : "0");
+			Write(partManager, "indexed", indexed);
+			if (rgb != null)
+				Write(partManager, "rgb", rgb.Value.ToString());
+			Write(partManager, "theme", theme);
+			if (tint != 0)
+				Write(partManager, "tint", tint.ToString("R", CultureInfo.InvariantCulture));
+		}
+
+		internal static void WriteDatabarElement(XmlPartManagerBase partManager, uint? maxLength, uint? minLength, bool? showValue, bool? hasBorder, bool? hasGradient, ST_DataBarDirection? direction, bool? negativeBarColorSameAsPos, bool? negativeBarBorderColorSameAsPos, ST_DataBarAxisPosition? axisPosition)
+		{
+			Start(partManager, "dataBar");
+			Write(partManager, "minLength", minLength);
+			Write(partManager, "maxLength", maxLength);
+			Write(partManager, "showValue", showValue);
+			Write(partManager, "border", hasBorder);
+			Write(partManager, "gradient", hasGradient);
+			if (direction != null)
+				Write(partManager, "direction", GetEnumAttributeString(direction.Value));
+			Write(partManager, "negativeBarColorSameAsPositive", negativeBarColorSameAsPos);
+			Write(partManager, "negativeBarBorderColorSameAsPositive", negativeBarBorderColorSameAsPos);
+			if (axisPosition != null)
+				Write(partManager, "axisPosition", GetEnumAttributeString(axisPosition.Value));
+		}
+
+		internal static void WriteIconSetElement(XmlPartManagerBase partManager, ST_IconSetType iconSet, bool percent, bool reverse, bool? showValue, bool custom)
+		{
+			Start(partManager, "iconSet");
+			Write(partManager, "iconSet", IconSetName(iconSet));
+			Write(partManager, "showValue", showValue);
+			if (percent == false)
+				Write(partManager, "percent", "0");
+			if (reverse)
+				Write(partManager, "reverse", "1");
+			if (custom)
+				Write(partManager, "custom", "1");
+		}
+
+		// The schema's name of an icon set ("3Arrows", "NoIcons").
+		private static string IconSetName(ST_IconSetType iconSet)
+		{
+			return iconSet == ST_IconSetType.NoIcons ? "NoIcons" : GetEnumAttributeString(iconSet).TrimStart('_');
+		}
+
+		/// <summary>The id of an x14 rule: its text.</summary>
+		internal static void WriteIdElement(XmlPartManagerBase partManager, string guid)
+		{
+			Start(partManager, "id");
+			partManager.XmlWriteManager.WriteString(guid);
+		}
+
 		internal static void WriteFormula1Element(XmlPartManagerBase partManager) { Start(partManager, "formula1"); }
 
 		internal static void WriteFormula2Element(XmlPartManagerBase partManager) { Start(partManager, "formula2"); }
@@ -166,6 +257,12 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 		{
 			if (value != null)
 				Write(partManager, name, value.Value.ToString(CultureInfo.InvariantCulture));
+		}
+
+		private static void Write(XmlPartManagerBase partManager, string name, bool? value)
+		{
+			if (value != null)
+				Write(partManager, name, value.Value ? "1" : "0");
 		}
 	}
 }

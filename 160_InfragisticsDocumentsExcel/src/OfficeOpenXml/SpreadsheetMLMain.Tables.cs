@@ -351,6 +351,67 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			custom = BoolOr(partManager, "custom", false);
 		}
 
+		internal static void WriteConditionalFormattingElement(XmlPartManagerBase partManager, string sqref, bool pivot)
+		{
+			Start(partManager, "conditionalFormatting");
+			Write(partManager, "pivot", pivot, false);
+			Write(partManager, "sqref", sqref);
+		}
+
+		internal static void WriteCfRuleElement(XmlPartManagerBase partManager, Infragistics.Documents.Excel.Serialization.Excel2007.CfRuleInfo rule)
+		{
+			Start(partManager, "cfRule");
+			WriteCfRuleAttributes(partManager, rule);
+			Write(partManager, "dxfId", rule.DxfId);
+		}
+
+		// The cfRule attributes that ReadCfRuleElement reads, but the dxfId (an x14 rule has none) and the id.
+		internal static void WriteCfRuleAttributes(XmlPartManagerBase partManager, Infragistics.Documents.Excel.Serialization.Excel2007.CfRuleInfo rule)
+		{
+			Write(partManager, "type", rule.Type);
+			Write(partManager, "priority", (int?)rule.Priority);
+			Write(partManager, "stopIfTrue", rule.StopIfTrue, false);
+			Write(partManager, "aboveAverage", rule.AboveAverage, true);
+			Write(partManager, "percent", rule.Percent, false);
+			Write(partManager, "bottom", rule.Bottom, false);
+			Write(partManager, "operator", rule.Operator);
+			Write(partManager, "text", rule.Text);
+			Write(partManager, "timePeriod", rule.TimePeriod);
+			Write(partManager, "rank", rule.Rank);
+			Write(partManager, "stdDev", rule.StdDev);
+			Write(partManager, "equalAverage", rule.EqualAverage, false);
+		}
+
+		internal static void WriteFormulaElement(XmlPartManagerBase partManager, string formula) { WriteText(partManager, "formula", formula); }
+
+		internal static void WriteCfvoElement(XmlPartManagerBase partManager, ST_CfvoType type, string val, bool gte)
+		{
+			Start(partManager, "cfvo");
+			Write(partManager, "type", (ST_CfvoType?)type);
+			Write(partManager, "val", val);
+			Write(partManager, "gte", gte, true);
+		}
+
+		internal static void WriteColorScaleElement(XmlPartManagerBase partManager) { Start(partManager, "colorScale"); }
+
+		internal static void WriteDatabarElement(XmlPartManagerBase partManager, uint? maxLength, uint? minLength, bool? showValue)
+		{
+			Start(partManager, "dataBar");
+			Write(partManager, "minLength", minLength);
+			Write(partManager, "maxLength", maxLength);
+			Write(partManager, "showValue", showValue);
+		}
+
+		internal static void WriteIconSetElement(XmlPartManagerBase partManager, ST_IconSetType iconSet, bool percent, bool reverse, bool? showValue)
+		{
+			Start(partManager, "iconSet");
+			if (iconSet != ST_IconSetType._3TrafficLights1)
+				Write(partManager, "iconSet", (ST_IconSetType?)iconSet);
+			Write(partManager, "showValue", showValue);
+			Write(partManager, "percent", percent, true);
+			Write(partManager, "reverse", reverse, false);
+		}
+
 		#endregion // Data validation and conditional formats
 
 		#region Tables

@@ -22,7 +22,7 @@ namespace Infragistics.Documents.Excel.Serialization
     /// strings, with their relationships and content types. A formula cell keeps its text and its
     /// calculated value.
     /// </summary>
-    internal sealed class WorkbookSaveManagerExcel2007 : WorkbookSaveManager
+    internal sealed partial class WorkbookSaveManagerExcel2007 : WorkbookSaveManager
     {
         private readonly List<string> sharedStrings = new List<string>();
         private readonly Dictionary<string, int> sharedStringIndexes = new Dictionary<string, int>(StringComparer.Ordinal);
@@ -246,6 +246,8 @@ namespace Infragistics.Documents.Excel.Serialization
                     }
                 }
             }
+
+            this.InitializeConditionalFormats();
         }
 
         /// <summary>The xf of a format: the indexes of its resolved font, fill, border and number format.</summary>

@@ -36,8 +36,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		}
 
 		// Makes the sheet's conditional formats from the rules read, lowest priority first (each add goes
-		// on top). Colour scales, data bars and icon sets are not made yet (their cfvo/colour mapping is
-		// still to write); rules of unknown type are skipped.
+		// on top); rules of unknown type are skipped.
 		internal void Commit()
 		{
 			var rules = new List<CfRuleInfo>(Rules);
@@ -79,9 +78,28 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 					case "beginsWith": cf = formats.AddTextCondition(where, r.Text, FormatConditionTextOperator.BeginsWith); break;
 					case "endsWith": cf = formats.AddTextCondition(where, r.Text, FormatConditionTextOperator.EndsWith); break;
 					case "timePeriod":
-						FormatConditionTimePeriod period;
-						if (!System.Enum.TryParse(r.TimePeriod, true, out period)) continue;
-						cf = formats.AddDateTimeCondition(where, period); break;
+						int period = System.Array.IndexOf(ConditionalFormattingSerializer.TimePeriods, r.TimePeriod);
+						if (period < 0) continue;
+						cf = formats.AddDateTimeCondition(where, (FormatConditionTimePeriod)period); break;
+					case "colorScale":
+						if (r.Values.Count < 2) continue;
+						var scale = formats.AddColorScaleCondition(where, r.Values.Count > 2 ? ColorScaleType.ThreeColor : ColorScaleType.TwoColor);
+						var criteria = r.Values.Count > 2
+							? new[] { scale.MinimumThreshold, scale.MidpointThreshold, scale.MaximumThreshold }
+							: new[] { scale.MinimumThreshold, scale.MaximumThreshold };
+						for (int i = 0; i < criteria.Length; i++)
+						{
+							SetValue(criteria[i].InternalConditionValue, r.Values[i]);
+							if (i < r.Colors.Count) criteria[i].FormatColor = Resolve(r.Colors[i]);
+						}
+						scale.StopIfTrue = r.StopIfTrue;
+						continue;
+					case "dataBar":
+						CommitDataBar(formats.AddDataBarCondition(where), r);
+						continue;
+					case "iconSet":
+						CommitIconSet(formats.AddIconSetCondition(where, Utilities.ToFormatConditionIconSet(r.IconSet.Type)), r);
+						continue;
 					default: continue;
 				}
 				cf.StopIfTrue = r.StopIfTrue;
@@ -89,6 +107,81 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 					cf.CellFormat.SetFormatting(LoadManager.Dxfs[(int)r.DxfId.Value]);
 			}
 			Rules.Clear();
+		}
+
+		// A data bar: its points, lengths and colours, and the x14 settings (schema defaults where absent).
+		private void CommitDataBar(DataBarConditionalFormat bar, CfRuleInfo r)
+		{
+			CfDataBarInfo d = r.DataBar;
+			if (r.Values.Count > 1)
+			{
+				SetValue(bar.MinPoint, r.Values[0]);
+				SetValue(bar.MaxPoint, r.Values[1]);
+			}
+			bar.FillPercentMin = (int)(d.MinLength ?? 10);
+			bar.FillPercentMax = (int)(d.MaxLength ?? 90);
+			bar.ShowValue = d.ShowValue ?? true;
+			ColorInfo fill = d.FillColor ?? (r.Colors.Count > 0 ? r.Colors[0] : null);
+			if (fill != null) bar.BarColor = Resolve(fill);
+			bar.ShowBorder = d.HasBorder ?? false;
+			bar.BarFillType = d.HasGradient ?? true ? DataBarFillType.Gradient : DataBarFillType.SolidFill;
+			bar.Direction = (DataBarDirection)(d.Direction ?? ST_DataBarDirection.context);
+			bar.AxisPosition = (DataBarAxisPosition)(d.AxisPosition ?? ST_DataBarAxisPosition.automatic);
+			if (d.BorderColor != null) bar.BarBorderColor = Resolve(d.BorderColor);
+			if (d.AxisColor != null) bar.AxisColor = Resolve(d.AxisColor);
+			NegativeBarFormat negative = bar.NegativeBarFormat;
+			if (d.NegativeBarColorSameAsPositive == true) negative.BarColorType = DataBarNegativeBarColorType.SameAsPositive;
+			if (d.NegativeBarBorderColorSameAsPositive == false) negative.BarBorderColorType = DataBarNegativeBarColorType.Color;
+			if (d.NegativeFillColor != null) negative.BarColor = Resolve(d.NegativeFillColor);
+			if (d.NegativeBorderColor != null) negative.BarBorderColor = Resolve(d.NegativeBorderColor);
+			bar.StopIfTrue = r.StopIfTrue;
+		}
+
+		// An icon set: order, shown value, thresholds (a threshold of the first icon is not used) and custom icons.
+		private void CommitIconSet(IconSetConditionalFormat iconSet, CfRuleInfo r)
+		{
+			iconSet.IsReverseOrder = r.IconSet.Reverse;
+			iconSet.ShowValue = r.IconSet.ShowValue ?? true;
+			for (int i = 0; i < iconSet.IconCriteria.Count && i < r.Values.Count; i++)
+			{
+				IconCriterion criterion = iconSet.IconCriteria[i];
+				SetValue(criterion.InternalConditionValue, r.Values[i]);
+				criterion.Comparison = r.Values[i].GreaterOrEqual ? ThresholdComparison.GreaterThanOrEqualTo : ThresholdComparison.GreaterThan;
+				if (r.IconSet.Custom && i < r.IconSet.Criteria.Count)
+				{
+					IconCriterionWrapper icon = r.IconSet.Criteria[i];
+					FormatConditionIcon[] icons = IconSetConditionalFormat.GetIcons(Utilities.ToFormatConditionIconSet(icon.IconSet));
+					if (icons != null && icon.Id >= 0 && icon.Id < icons.Length)
+						criterion.Icon = icons[icon.Id];
+				}
+			}
+			iconSet.StopIfTrue = r.StopIfTrue;
+		}
+
+		// By ST_CfvoType: num, percent, max, min, formula, percentile, autoMin, autoMax.
+		private static readonly FormatConditionValueType[] ValueTypes =
+		{
+			FormatConditionValueType.Number, FormatConditionValueType.Percentage, FormatConditionValueType.HighestValue, FormatConditionValueType.LowestValue,
+			FormatConditionValueType.Formula, FormatConditionValueType.Percentile, FormatConditionValueType.AutomaticMinimum, FormatConditionValueType.AutomaticMaximum,
+		};
+
+		// A cfvo: a number, a formula (a value that is no number, or the formula type) or a type alone.
+		private static void SetValue(ConditionValue target, CfvoWrapper cfvo)
+		{
+			FormatConditionValueType type = ValueTypes[(int)cfvo.Type];
+			double number;
+			if (type == FormatConditionValueType.LowestValue || type == FormatConditionValueType.HighestValue
+				|| type == FormatConditionValueType.AutomaticMinimum || type == FormatConditionValueType.AutomaticMaximum)
+				target.SetValue(type);
+			else if (type != FormatConditionValueType.Formula && double.TryParse(cfvo.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+				target.SetValue(number, type);
+			else if (cfvo.Value != null)
+				target.SetFormula("=" + cfvo.Value, CellReferenceMode.A1, type);
+		}
+
+		private WorkbookColorInfo Resolve(ColorInfo color)
+		{
+			return color.ResolveColorInfo(LoadManager);
 		}
 
 		private static FormatConditionOperator ToOperator(string op)
@@ -125,7 +218,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		internal string TimePeriod;
 		internal int Priority;
 		internal bool StopIfTrue;
-		internal bool AboveAverage;
+		internal bool AboveAverage = true;
 		internal bool Percent;
 		internal bool Bottom;
 		internal bool EqualAverage;
@@ -133,7 +226,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		internal int? StdDev;
 		internal readonly bool IsX14;
 
-		private CfRuleInfo(bool isX14) { IsX14 = isX14; }
+		internal CfRuleInfo(bool isX14) { IsX14 = isX14; }
 
 		// A cfRule element of the main namespace (or the x14 one, isX14) read from its attributes.
 		internal static CfRuleInfo FromElement(Infragistics.Documents.OfficeOpenXml.Core.PartManagers.XmlPartManagerBase partManager, ConditionalFormatInfo info, bool isX14, string elementName)
