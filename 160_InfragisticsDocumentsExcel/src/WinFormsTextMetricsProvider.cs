@@ -69,7 +69,7 @@ namespace Infragistics.Documents.Excel
         {
             var font = GetFont(format);
             var addUnderlineHeight = ShouldAddUnderlineHeight(format.FontUnderlineStyleResolved);
-            // Only these three exceptions fall back to managed measurement. Any other exception
+            // Only these exceptions fall back to managed measurement. Any other exception
             // propagates to the caller.
             lock (MeasureLock)
             try
@@ -82,6 +82,11 @@ namespace Infragistics.Documents.Excel
             }
             catch (DllNotFoundException)
             {
+                return this.GetMeasuredRowHeightSafe(font, addUnderlineHeight);
+            }
+            catch (EntryPointNotFoundException)
+            {
+                // A gdi32 without the text metric functions (Mono maps it to libgdiplus).
                 return this.GetMeasuredRowHeightSafe(font, addUnderlineHeight);
             }
             catch (ArgumentException)
@@ -139,19 +144,23 @@ namespace Infragistics.Documents.Excel
             {
                 // The previous object is selected back before the font handle is deleted, because
                 // a GDI object should not be deleted while it is selected into a device context.
-                if (oldObjectHandle != IntPtr.Zero && deviceHandle != IntPtr.Zero)
+                try
                 {
-                    NativeWindowMethods.SelectObjectApi(deviceHandle, oldObjectHandle);
+                    if (oldObjectHandle != IntPtr.Zero && deviceHandle != IntPtr.Zero)
+                    {
+                        NativeWindowMethods.SelectObjectApi(deviceHandle, oldObjectHandle);
+                    }
+                    if (fontHandle != IntPtr.Zero)
+                    {
+                        NativeWindowMethods.DeleteObjectApi(fontHandle);
+                    }
                 }
-                if (fontHandle != IntPtr.Zero)
-                {
-                    NativeWindowMethods.DeleteObjectApi(fontHandle);
-                }
-                if (deviceHandle != IntPtr.Zero)
+                finally
                 {
                     // GetHdc locks the Graphics, so it must be released before this Graphics is
-                    // used again.
-                    this._graphics.ReleaseHdc();
+                    // used again, also where the GDI calls above fail (no gdi32 on this system).
+                    if (deviceHandle != IntPtr.Zero)
+                        this._graphics.ReleaseHdc();
                 }
             }
 

@@ -979,7 +979,9 @@ namespace Infragistics.Documents.Excel
 		/// <summary>Stores the value through the row; the block stays the same one, so newBlock is null.</summary>
 		internal void SetCellValueRaw(WorksheetRow row, short columnIndex, object value, out WorksheetCellBlock newBlock, bool checkForBlockingValues, bool isLoading)
 		{
-			row.SetCellValueRaw(columnIndex, value);
+			// A plain entry of a package's shared string table is kept as its text, as cells keep text.
+			StringElement element = value as StringElement;
+			row.SetCellValueRaw(columnIndex, element != null ? element.ToString() : value);
 			newBlock = null;
 		}
 

@@ -98,18 +98,22 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			callbacks[elementName] = callback;
 		}
 
-		/// <summary>Reads the part's XML through the registered callbacks, then gives what LoadCore makes of it.</summary>
+		/// <summary>Reads the part through LoadCore.</summary>
 		public override WorkItem<object> Load()
 		{
-			this.ReadPart();
 			return this.LoadCore();
 		}
 
 		/// <summary>What the part read gives the parts that relate to it (such as the table a table part read).</summary>
 		internal object LoadedData { get; set; }
 
+		/// <summary>
+		/// Reads the part's XML through the registered callbacks and gives what it read; a manager
+		/// that needs its sheet first finds it and then calls this.
+		/// </summary>
 		protected virtual WorkItem<object> LoadCore()
 		{
+			this.ReadPart();
 			return WorkItem.FromResult<object>(this.LoadedData);
 		}
 

@@ -228,26 +228,35 @@ namespace Infragistics.Documents.Excel.Serialization
             defaultXf.CellStyleXfId = 0;
             this.cellXfs.Add(defaultXf);
 
+            // The formats of the cells, and those of the rows and columns (a row element's and a col element's style).
             foreach (Worksheet worksheet in this.worksheets)
             {
+                foreach (WorksheetColumnBlock columnBlock in worksheet.ColumnBlocks)
+                    this.AddCellXf(columnBlock.CellFormat);
+
                 foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
                 {
-                    foreach (short column in row.PopulatedColumnIndexes)
-                    {
-                        WorksheetCellFormatData format = row.TryGetCellFormat(column);
-                        if (format == null || format.IsEmpty || this.cellXfIndexes.ContainsKey(format))
-                            continue;
+                    if (row.HasCellFormat)
+                        this.AddCellXf(row.CellFormatInternal.Element);
 
-                        FormatInfo xf = this.CreateFormatInfo(format, format.FormatOptions);
-                        int styleXfIndex;
-                        xf.CellStyleXfId = (uint)(format.Style != null && this.styleXfIndexes.TryGetValue(format.Style, out styleXfIndex) ? styleXfIndex : 0);
-                        this.cellXfIndexes.Add(format, this.cellXfs.Count);
-                        this.cellXfs.Add(xf);
-                    }
+                    foreach (short column in row.PopulatedColumnIndexes)
+                        this.AddCellXf(row.TryGetCellFormat(column));
                 }
             }
 
             this.InitializeConditionalFormats();
+        }
+
+        private void AddCellXf(WorksheetCellFormatData format)
+        {
+            if (format == null || format.IsEmpty || this.cellXfIndexes.ContainsKey(format))
+                return;
+
+            FormatInfo xf = this.CreateFormatInfo(format, format.FormatOptions);
+            int styleXfIndex;
+            xf.CellStyleXfId = (uint)(format.Style != null && this.styleXfIndexes.TryGetValue(format.Style, out styleXfIndex) ? styleXfIndex : 0);
+            this.cellXfIndexes.Add(format, this.cellXfs.Count);
+            this.cellXfs.Add(xf);
         }
 
         /// <summary>The xf of a format: the indexes of its resolved font, fill, border and number format.</summary>

@@ -68,7 +68,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 
 				Entry entry = new Entry
 				{
-					Sqref = ConditionBase.RegionsToStringHelper(worksheet, condition.Regions, CellReferenceMode.A1, false, false, null, ' '),
+					Sqref = ConditionBase.RegionsToStringHelper(worksheet, condition.Regions, CellReferenceMode.A1, false, true, null, ' '),
 					Pivot = condition.IsPivotTable,
 				};
 				if (rule.IsX14)

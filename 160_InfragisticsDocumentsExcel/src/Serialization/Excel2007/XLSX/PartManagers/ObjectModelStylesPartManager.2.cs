@@ -672,12 +672,12 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
             var workbook = this.ExcelDocumentManager.Workbook;
             var tableStyles = workbook.CustomTableStyles;
 
-            // DefaultTableStyle is dereferenced here without a null check. The pivot default is
-            // always written as the fixed name given.
+            // The pivot default is always written as the fixed name given; the table default only
+            // where there is one (the standard table styles aren't carried).
             NamespaceDefinitions.SpreadsheetMLMain.WriteTableStylesElement(
                 this,
                 (uint?)tableStyles.Count,
-                workbook.DefaultTableStyle.Name,
+                workbook.DefaultTableStyle?.Name,
                 "PivotStyleLight16");
 
             Utilities.ForEach(tableStyles, s => SaveTableStyleElement(saveManager, s));
