@@ -86,7 +86,7 @@ namespace Infragistics.Documents.Excel
             }
             catch (EntryPointNotFoundException)
             {
-                // The GDI library is there without the function (libgdiplus in the place of gdi32).
+                // A gdi32 without the text metric functions (Mono maps it to libgdiplus).
                 return this.GetMeasuredRowHeightSafe(font, addUnderlineHeight);
             }
             catch (ArgumentException)
@@ -142,10 +142,10 @@ namespace Infragistics.Documents.Excel
             }
             finally
             {
+                // The previous object is selected back before the font handle is deleted, because
+                // a GDI object should not be deleted while it is selected into a device context.
                 try
                 {
-                    // The previous object is selected back before the font handle is deleted, because
-                    // a GDI object should not be deleted while it is selected into a device context.
                     if (oldObjectHandle != IntPtr.Zero && deviceHandle != IntPtr.Zero)
                     {
                         NativeWindowMethods.SelectObjectApi(deviceHandle, oldObjectHandle);
@@ -157,12 +157,10 @@ namespace Infragistics.Documents.Excel
                 }
                 finally
                 {
+                    // GetHdc locks the Graphics, so it must be released before this Graphics is
+                    // used again, also where the GDI calls above fail (no gdi32 on this system).
                     if (deviceHandle != IntPtr.Zero)
-                    {
-                        // GetHdc locks the Graphics, so it must be released before this Graphics is
-                        // used again, also where the GDI calls fail (no gdi32, as under Mono).
                         this._graphics.ReleaseHdc();
-                    }
                 }
             }
 

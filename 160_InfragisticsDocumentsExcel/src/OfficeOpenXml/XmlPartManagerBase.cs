@@ -98,7 +98,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 			callbacks[elementName] = callback;
 		}
 
-		/// <summary>Gives what LoadCore makes of the part.</summary>
+		/// <summary>Reads the part through LoadCore.</summary>
 		public override WorkItem<object> Load()
 		{
 			return this.LoadCore();
@@ -108,9 +108,8 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 		internal object LoadedData { get; set; }
 
 		/// <summary>
-		/// Reads the part's XML through the registered callbacks and gives what it loaded. A manager
-		/// that prepares the reading (finds the sheet the part is of) does so before it calls this,
-		/// and reads nothing where there is nothing to read into.
+		/// Reads the part's XML through the registered callbacks and gives what it read; a manager
+		/// that needs its sheet first finds it and then calls this.
 		/// </summary>
 		protected virtual WorkItem<object> LoadCore()
 		{

@@ -228,7 +228,7 @@ namespace Infragistics.Documents.Excel.Serialization
             defaultXf.CellStyleXfId = 0;
             this.cellXfs.Add(defaultXf);
 
-            // The formats of the cells, and those of the rows and columns that their empty cells take.
+            // The formats of the cells, and those of the rows and columns (a row element's and a col element's style).
             foreach (Worksheet worksheet in this.worksheets)
             {
                 foreach (WorksheetColumnBlock columnBlock in worksheet.ColumnBlocks)
@@ -243,9 +243,10 @@ namespace Infragistics.Documents.Excel.Serialization
                         this.AddCellXf(row.TryGetCellFormat(column));
                 }
             }
+
+            this.InitializeConditionalFormats();
         }
 
-        // The xf of a format not in CellXfs yet.
         private void AddCellXf(WorksheetCellFormatData format)
         {
             if (format == null || format.IsEmpty || this.cellXfIndexes.ContainsKey(format))

@@ -672,8 +672,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
             var workbook = this.ExcelDocumentManager.Workbook;
             var tableStyles = workbook.CustomTableStyles;
 
-            // A workbook without a default table style (no standard styles are carried) writes
-            // none. The pivot default is always written as the fixed name given.
+            // The pivot default is always written as the fixed name given; the table default only
+            // where there is one (the standard table styles aren't carried).
             NamespaceDefinitions.SpreadsheetMLMain.WriteTableStylesElement(
                 this,
                 (uint?)tableStyles.Count,
