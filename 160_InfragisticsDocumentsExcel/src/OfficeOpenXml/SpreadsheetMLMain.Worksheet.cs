@@ -546,7 +546,10 @@ namespace Infragistics.Documents.OfficeOpenXml.Excel.NamespaceDefinitions
 			ca = BoolOr(partManager, "ca", false);
 			si = UInt(partManager, "si");
 			bx = BoolOr(partManager, "bx", false);
+			// An empty f element (a cell of a shared formula's group other than its first) has no text.
 			formula = Text(partManager);
+			if (formula != null && formula.Length == 0)
+				formula = null;
 		}
 
 		internal static void WriteFElement(XmlPartManagerBase partManager, string formula, ST_CellFormulaType t, bool aca, string @ref, bool dt2D, bool dtr, bool del1, bool del2, string r1, string r2, bool ca, uint? si, bool bx)

@@ -157,6 +157,11 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.PartManagers
 		/// </summary>
 		public override WorkItem Save(object context)
 		{
+			// What the part is written from stands on the context stack for the writers below.
+			this.contextStack = new ContextStack();
+			if (context != null)
+				this.contextStack.Push(context);
+
 			this.WritePart(p =>
 			{
 				WorkItem work = this.SaveCore(context);

@@ -158,26 +158,6 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 		public override string BasePartName { get { return "/xl/drawings/drawing.xml"; } }
 	}
 
-	/// <summary>The comments of a worksheet (xl/commentsN.xml).</summary>
-	internal sealed class ObjectModelCommentsPartManager : ObjectModelRoundTripPartManagerBase
-	{
-		public static readonly ObjectModelCommentsPartManager Instance = new ObjectModelCommentsPartManager();
-
-		private ObjectModelCommentsPartManager() { }
-
-		public override string ContentType { get { return "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml"; } }
-
-		public override string RelationshipType { get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments"; } }
-
-		public override string BasePartName { get { return "/xl/comments.xml"; } }
-
-		/// <summary>The relationship type of the conformance class: strict documents use the purl.oclc.org name.</summary>
-		public string GetRelationshipType(ST_ConformanceClass conformance)
-		{
-			return conformance == ST_ConformanceClass.Strict ? "http://purl.oclc.org/ooxml/officeDocument/relationships/comments" : this.RelationshipType;
-		}
-	}
-
 	/// <summary>The drawing of a sheet: its shapes, pictures and charts (xl/drawings/drawingN.xml).</summary>
 	internal sealed class ObjectModelDrawingPartManager : ObjectModelRoundTripPartManagerBase
 	{

@@ -999,7 +999,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
         /// </summary> 
         private void SaveTableStyleInfo(WorksheetTable table)
         {
-            NamespaceDefinitions.SpreadsheetMLMain.WriteTableStyleInfoElement(this, table.Style.Name,
+            // A table without a style (the standard table styles aren't carried) names none.
+            NamespaceDefinitions.SpreadsheetMLMain.WriteTableStyleInfoElement(this, table.Style?.Name,
                 table.DisplayFirstColumnFormatting, table.DisplayLastColumnFormatting,
                 table.DisplayBandedRows, table.DisplayBandedColumns);
 
