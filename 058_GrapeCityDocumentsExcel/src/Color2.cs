@@ -107,6 +107,17 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static Color2 e(Color2 color) => color.A == 0 ? FromRgb(color.ToArgb()) : FromArgb(color.ToArgb() & 0xFFFFFF);
 
+        /// <summary>The colour with full alpha (a VML "#rrggbb" colour is opaque).</summary>
+        public static Color2 ToOpaque(Color2 color) => FromArgb(255, color);
+
+        /// <summary>The 24-bit red/green/blue value, without alpha.</summary>
+        public int ToRgbValue() => this.color.ToArgb() & 0xFFFFFF;
+
+        public bool IsSystemColor => this.color.IsSystemColor;
+
+        /// <summary>The system or web colour this colour was made from (0 when none).</summary>
+        public ColorIndex ToIndexedColor() => (ColorIndex)this.color.ToKnownColor();
+
         public static explicit operator Color(Color2 color) => color.color;
 
         public static explicit operator Color2(Color color) => new Color2(color);

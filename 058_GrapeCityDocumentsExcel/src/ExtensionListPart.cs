@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
             if (dataBars.Count == 0 && worksheet.Errors.@or.Count == 0
-                && worksheet.jr.oi.Count == 0)
+                && worksheet.SlicerContext.oi.Count == 0)
             {
                 return;
             }
@@ -69,9 +69,9 @@ namespace GrapeCity.Documents.Excel
             {
                 this.WriteSparklineGroups(writer, worksheet.Errors.@or);
             }
-            if (worksheet.jr.oi.Count != 0)
+            if (worksheet.SlicerContext.oi.Count != 0)
             {
-                this.WriteSlicerList(writer, worksheet.jr.oi);
+                this.WriteSlicerList(writer, worksheet.SlicerContext.oi);
             }
 
             writer.WriteEndChildren(); // end extLst
@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel
         {
             bool bSlicer = false;
             bool bTimeSlicer = false;
-            foreach (var slicer in worksheet.jr.oi)
+            foreach (var slicer in worksheet.SlicerContext.oi)
             {
                 var cache = worksheet.Workbook2.iu.od[slicer.CacheName] as SlicerCache3;
                 if (cache == null)

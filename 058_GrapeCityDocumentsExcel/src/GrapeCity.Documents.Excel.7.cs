@@ -693,7 +693,7 @@ namespace GrapeCity.Documents.Excel
     		{
     			RelationshipWriter.a(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/pivotCacheDefinition", "pivotCache/pivotCacheDefinition" + (k + 1).ToString() + ".xml", null);
     		}
-    		for (int l = 0; l < this.workbook.DrawingObjects.od.Count; l++)
+    		for (int l = 0; l < this.workbook.DrawingObjects.Shapes.Count; l++)
     		{
     			RelationshipWriter.a(writer, "rId" + relId++, "http://schemas.microsoft.com/office/2007/relationships/slicerCache", "slicerCaches/slicerCache" + (l + 1).ToString() + ".xml", null);
     		}

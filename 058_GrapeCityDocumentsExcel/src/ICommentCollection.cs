@@ -11,6 +11,9 @@ namespace GrapeCity.Documents.Excel
     {
         VmlDrawing2 Drawings { get; }
 
+        /// <summary>The comments and their authors (SheetCommentManager.Comments).</summary>
+        CommentCollection2 Comments { get; }
+
         /// <summary>
         /// Adds a comment anchored at range. commentName is optional and defaults to null.
         /// </summary>

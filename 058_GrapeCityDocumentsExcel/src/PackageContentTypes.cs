@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Excel
                         WriteOverride(writer, $"/xl/pivotCache/pivotCacheRecords{pivotCacheRecordNo++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheRecords+xml");
                     }
 
-                    for (int i = 1; i <= workbook.DrawingObjects.od.Count; i++)
+                    for (int i = 1; i <= workbook.DrawingObjects.Shapes.Count; i++)
                     {
                         WriteOverride(writer, $"/xl/slicerCaches/slicerCache{i}.xml", "application/vnd.ms-excel.slicerCache+xml");
                     }
@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Excel
                     int slicerNo = 1;
                     foreach (Worksheet3 sheet in workbook.Sheets)
                     {
-                        if (sheet.jr.oi.Count > 0)
+                        if (sheet.SlicerContext.oi.Count > 0)
                         {
                             WriteOverride(writer, $"/xl/slicers/slicer{slicerNo++}.xml", "application/vnd.ms-excel.slicer+xml");
                             // These flags are reset for each sheet before its slicer caches are
@@ -143,9 +143,9 @@ namespace GrapeCity.Documents.Excel
                             var isTimelineType = false;
                             var isSlicerCacheType = false;
 
-                            foreach (SlicerCache4 sl in sheet.jr.oi)
+                            foreach (SlicerCache4 sl in sheet.SlicerContext.oi)
                             {
-                                var slc = sheet.Workbook2.DrawingObjects.od[sl.CacheName];
+                                var slc = sheet.Workbook2.DrawingObjects.Shapes[sl.CacheName];
                                 if (slc as SlicerCache3 != null)
                                 {
                                     if (((SlicerCache3)slc).LinkedTable != null)

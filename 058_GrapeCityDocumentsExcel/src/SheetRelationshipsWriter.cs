@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         // Caches that are missing or not SlicerCache3 are ignored
                                         // and set neither flag.
-                                        if (sheet.Workbook2.DrawingObjects.SlicerCaches[slicer.CacheName] is SlicerCache3 slicerCache)
+                                        if (sheet.Workbook2.DrawingObjects.Shapes[slicer.CacheName] is SlicerCache3 slicerCache)
                                         {
                                             if (slicerCache.LinkedTable != null)
                                             {

@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			foreach (SlicerCache3 cache in this.Shapes)
 			{
-				if (cache.Name == shape.oj)
+				if (cache.Name == shape.CacheName)
 				{
 					if (cache.Slicers.Count == 0)
 					{

@@ -186,7 +186,7 @@ namespace GrapeCity.Documents.Excel
         {
             this._slicer.Presentation = null;
             Worksheet2 sheet = (Worksheet2)_worksheet;
-            sheet.Core.jr.oi.Remove(this._slicer);
+            sheet.Core.SlicerContext.oi.Remove(this._slicer);
             if (SlicerCache.Slicers.Count == 0)
             {
                 SlicerCache.Delete();
@@ -196,7 +196,7 @@ namespace GrapeCity.Documents.Excel
         public void FromJson(string json)
         {
             SlicerCache3 cache = null;
-            foreach (SlicerCache3 candidate in ((Workbook)_worksheet.Workbook).WorkbookModel.DrawingObjects.od)
+            foreach (SlicerCache3 candidate in ((Workbook)_worksheet.Workbook).WorkbookModel.DrawingObjects.Shapes)
             {
                 if (this._slicer.CacheName == candidate.Name)
                 {
@@ -219,7 +219,7 @@ namespace GrapeCity.Documents.Excel
         {
             JsonStreamWriter2 writer = JsonWriterFactory.CreateString();
             SlicerCache3 cache = null;
-            foreach (SlicerCache3 candidate in ((Workbook)_worksheet.Workbook).WorkbookModel.DrawingObjects.od)
+            foreach (SlicerCache3 candidate in ((Workbook)_worksheet.Workbook).WorkbookModel.DrawingObjects.Shapes)
             {
                 if (this._slicer.CacheName == candidate.Name)
                 {

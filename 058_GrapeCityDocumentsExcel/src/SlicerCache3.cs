@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Excel
 
                 foreach (Worksheet4 mm in workbook.Worksheets)
                 {
-                    foreach (SlicerCache4 m in ((SlicerSheetContext)mm.jr).SlicerList)
+                    foreach (SlicerCache4 m in ((SlicerSheetContext)mm.SlicerContext).SlicerList)
                     {
                         if (m.CacheName == this.Name)
                         {
@@ -797,7 +797,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (SlicerCache4 s in Slicers)
                     {
-                        ((SlicerSheetContext)workbook.Worksheets[s.TargetName].jr).RemoveSlicerShape(s, true);
+                        ((SlicerSheetContext)workbook.Worksheets[s.TargetName].SlicerContext).RemoveSlicerShape(s, true);
                     }
                 }
                 else
@@ -830,7 +830,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (SlicerCache4 s in Slicers)
                     {
-                        ((SlicerSheetContext)workbook.Worksheets[s.TargetName].jr).SlicerList.Remove(s);
+                        ((SlicerSheetContext)workbook.Worksheets[s.TargetName].SlicerContext).SlicerList.Remove(s);
                     }
                     ((SheetShapeContainer)workbook.DrawingObjects).Shapes.Remove(this);
                 }

@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel
         public void Detach(DrawingContext parent)
         {
             Presentation = null;
-            parent.jr.afg(this, false);
+            parent.SlicerContext.RemoveSlicerShape(this, false);
         }
     }
 }

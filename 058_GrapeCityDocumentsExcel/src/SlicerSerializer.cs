@@ -334,9 +334,9 @@ namespace GrapeCity.Documents.Excel
                             {
                                 SlicerCache3 cache = null;
                                 int sameCacheNameID = 0;
-                                while (sheetView.Workbook2.DrawingObjects.SlicerCaches["TableSlicer_" + objectProperties.CaptionName + (sameCacheNameID != 0 ? Convert.ToString(sameCacheNameID) : "")] != null)
+                                while (sheetView.Workbook2.DrawingObjects.Shapes["TableSlicer_" + objectProperties.CaptionName + (sameCacheNameID != 0 ? Convert.ToString(sameCacheNameID) : "")] != null)
                                 {
-                                    SlicerCache3 cacheItem = (SlicerCache3)sheetView.Workbook2.DrawingObjects.SlicerCaches["TableSlicer_" + objectProperties.CaptionName + (sameCacheNameID != 0 ? Convert.ToString(sameCacheNameID) : "")];
+                                    SlicerCache3 cacheItem = (SlicerCache3)sheetView.Workbook2.DrawingObjects.Shapes["TableSlicer_" + objectProperties.CaptionName + (sameCacheNameID != 0 ? Convert.ToString(sameCacheNameID) : "")];
                                     if (cacheItem != null && cacheItem.tableState != null && cacheItem.tableState.Key == objectProperties.TableName && cacheItem.tableState.Label == objectProperties.ColumnName)
                                     {
                                         cache = cacheItem;
@@ -356,7 +356,7 @@ namespace GrapeCity.Documents.Excel
                                     cache.isCustomized = !objectProperties.ShowNoDataItems;
                                     cache.ShowNoDataItems = objectProperties.ShowNoDataItemsInLast;
                                     cache.ApplyFilter = objectProperties.VisuallyNoDataItems;
-                                    sheetView.Workbook2.DrawingObjects.SlicerCaches.Add((Drawing.ShapeItem)cache);
+                                    sheetView.Workbook2.DrawingObjects.Shapes.Add((Drawing.ShapeItem)cache);
                                 }
                                 objectProperties.SlicerCacheName = cache.Name;
                             }

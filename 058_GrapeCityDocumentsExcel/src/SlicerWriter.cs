@@ -15,7 +15,7 @@ internal static class SlicerWriter
   /// </summary>
   public static void WriteSlicerCaches(IPackageArchive archive, WorkbookDocument workbook)
   {
-    for (int index = 1; index <= workbook.DrawingObjects.SlicerCaches.Count; ++index)
+    for (int index = 1; index <= workbook.DrawingObjects.Shapes.Count; ++index)
     {
       string str = "xl/slicerCaches/slicerCache" + index.ToString() + ".xml";
       XmlWriterSettings settings = new XmlWriterSettings()
@@ -25,7 +25,7 @@ internal static class SlicerWriter
       using (Stream stream = archive.GetEntry(str).OpenStream())
       using (XmlWriter w = XmlWriter.Create(stream, settings))
       {
-        SlicerCache3 slicerCache = ((IList<ShapeItem>) workbook.DrawingObjects.SlicerCaches)[index - 1] as SlicerCache3;
+        SlicerCache3 slicerCache = ((IList<ShapeItem>) workbook.DrawingObjects.Shapes)[index - 1] as SlicerCache3;
         w.WriteStartDocument(true);
         w.WriteStartElement("slicerCacheDefinition", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/main");
         w.WriteAttributeString("xmlns", "mc", null, "http://schemas.openxmlformats.org/markup-compatibility/2006");
@@ -253,7 +253,7 @@ internal static class SlicerWriter
         List<SlicerCache4> linkedSlicers = new List<SlicerCache4>();
         foreach (SlicerCache4 slicerRef in worksheet.SlicerCollection.Items)
         {
-          SlicerCache3 slicerCacheInternal = workbook.DrawingObjects.SlicerCaches[slicerRef.CacheName] as SlicerCache3;
+          SlicerCache3 slicerCacheInternal = workbook.DrawingObjects.Shapes[slicerRef.CacheName] as SlicerCache3;
           if (slicerCacheInternal != null)
           {
             // A linked table takes precedence over source tables. A slicer whose cache is not

@@ -2735,7 +2735,7 @@ namespace GrapeCity.Documents.Excel
                 bool hasTableSlicers = false;
                 foreach (SlicerCache4 slicer in sheet.Slicers.Items)
                 {
-                    var cache = sheet.Workbook2.DrawingObjects.SlicerCaches[slicer.CacheName] as SlicerCache3;
+                    var cache = sheet.Workbook2.DrawingObjects.Shapes[slicer.CacheName] as SlicerCache3;
                     if (cache != null)
                     {
                         if (cache.LinkedTable != null)

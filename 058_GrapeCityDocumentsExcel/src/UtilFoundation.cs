@@ -1004,7 +1004,7 @@ namespace GrapeCity.Documents.Excel
             {
               var cache = ReadSlicerCache(reader, xlsx);
               name = cache.Name;
-              xlsx.DrawingObjects.SlicerCaches.Add(cache);
+              xlsx.DrawingObjects.Shapes.Add(cache);
             }
           }
         }

@@ -315,7 +315,7 @@ namespace GrapeCity.Documents.Excel
 
     AutoShapeKind IWorkbookDrawing.aoy(string a)
     {
-      ShapeCollectionBase shapeItems = this.DrawingObjects.od;
+      ShapeCollectionBase shapeItems = this.DrawingObjects.Shapes;
       for (int index = 0; index < shapeItems.Count; ++index)
       {
         foreach (SlicerCache4 slicer in (object) ((IList<ShapeItem>) shapeItems)[index].og as SlicerCacheCollection3)
@@ -1234,7 +1234,7 @@ namespace GrapeCity.Documents.Excel
             intSet.Add(table.UniqueId);
           this.CalculationEngine.Workbook.RemoveByName(table.Name);
         }
-        ShapeCollectionBase od = this.drawingObjects?.od;
+        ShapeCollectionBase od = this.drawingObjects?.Shapes;
         if (od != null)
         {
           // The loop walks backwards so that removing an item does not shift the items still to be
@@ -2038,7 +2038,7 @@ namespace GrapeCity.Documents.Excel
         this.CalculationEngine.EndBatch();
       }
       // drawingObjects is read directly, so this loop relies on it having been created earlier.
-      foreach (SlicerCache3 slicerCache in this.drawingObjects.od)
+      foreach (SlicerCache3 slicerCache in this.drawingObjects.Shapes)
       {
         foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
         {

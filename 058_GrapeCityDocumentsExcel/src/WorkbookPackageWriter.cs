@@ -583,7 +583,7 @@ namespace GrapeCity.Documents.Excel
         {
             int num = 1;
             var list = new List<PackageEntry>();
-            foreach (SlicerCache3 item in author.DrawingObjects.od)
+            foreach (SlicerCache3 item in author.DrawingObjects.Shapes)
             {
                 list.Add(new PackageEntry("slicerCache" + num.ToString(), new SlicerCachePart("SlicerCache", item)));
                 num++;
@@ -594,13 +594,13 @@ namespace GrapeCity.Documents.Excel
             int num1 = 1;
             foreach (var sheet in author.h(false))
             {
-                if (sheet.jr.oi.Count > 0)
+                if (sheet.SlicerContext.oi.Count > 0)
                 {
                     List<SlicerCache4> list2 = new List<SlicerCache4>();
                     List<SlicerCache4> list3 = new List<SlicerCache4>();
-                    foreach (SlicerCache4 slicer in sheet.jr.oi)
+                    foreach (SlicerCache4 slicer in sheet.SlicerContext.oi)
                     {
-                        var cache = author.DrawingObjects.od[slicer.CacheName] as SlicerCache3;
+                        var cache = author.DrawingObjects.Shapes[slicer.CacheName] as SlicerCache3;
                         if (cache != null)
                         {
                             if (cache.LinkedTable != null)

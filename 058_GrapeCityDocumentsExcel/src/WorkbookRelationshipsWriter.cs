@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Excel
 
         // Every slicer cache gets a relationship here, but WriteSlicerCaches advances its id only
         // for caches with a linked table or source tables.
-        for (int slicerIndex = 0; slicerIndex < workbook.DrawingObjects.od.Count; slicerIndex++)
+        for (int slicerIndex = 0; slicerIndex < workbook.DrawingObjects.Shapes.Count; slicerIndex++)
         {
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.microsoft.com/office/2007/relationships/slicerCache", "slicerCaches/slicerCache" + (slicerIndex + 1) + ".xml", null);
         }

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel
     {
       s.WriteStartPart(XmlNames.ColorPrefix);
       s.WriteStartChildren();
-      foreach (ShapeItem slicerCache in _wb.DrawingObjects.SlicerCaches)
+      foreach (ShapeItem slicerCache in _wb.DrawingObjects.Shapes)
       {
         s.WriteStartElement();
         s.WriteAttribute("n_", "ext");

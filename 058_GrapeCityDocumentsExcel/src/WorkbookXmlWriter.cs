@@ -466,14 +466,14 @@ namespace GrapeCity.Documents.Excel
 
     private static void WriteSlicerCaches(System.Xml.XmlWriter writer, WorkbookDocument workbook, ref int id)
     {
-      if (workbook.DrawingObjects.od.Count > 0)
+      if (workbook.DrawingObjects.Shapes.Count > 0)
       {
         // Keys are the rIds handed out here. Caches with neither a linked table nor source tables
         // are skipped without using an id.
         var localScopeSlicerCaches = new Dictionary<int, SlicerCache3>();
         var workbookScopeSlicerCaches = new Dictionary<int, SlicerCache3>();
 
-        foreach (var slicerCache in workbook.DrawingObjects.od)
+        foreach (var slicerCache in workbook.DrawingObjects.Shapes)
         {
           if (slicerCache.LinkedTable != null)
           {

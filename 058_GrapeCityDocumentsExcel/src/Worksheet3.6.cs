@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Excel
 
         object Worksheet4.jr
         {
-            get { return this.jr; }
+            get { return this.SlicerContext; }
         }
 
         object Worksheet4.js

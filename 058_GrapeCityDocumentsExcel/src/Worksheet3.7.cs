@@ -618,8 +618,8 @@ namespace GrapeCity.Documents.Excel
 
     public Dictionary<string, string> sharedStrings
     {
-      get => this.Workbook2.DrawingObjects.oc;
-      set => this.Workbook2.DrawingObjects.oc = value;
+      get => this.Workbook2.DrawingObjects.Properties;
+      set => this.Workbook2.DrawingObjects.Properties = value;
     }
 
     public Dictionary<int, int> pendingMap => this.Tables.Indexes;

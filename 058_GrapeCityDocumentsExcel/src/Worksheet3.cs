@@ -1529,7 +1529,7 @@ namespace GrapeCity.Documents.Excel
         /// Shares its backing field with SlicerCache. It returns null when that object does not
         /// implement ISheetDrawingCollection.
         /// </summary>
-        ISheetDrawingCollection DrawingContext.SlicerCache
+        public ISheetDrawingCollection SlicerContext
         {
             get
             {

@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Caches whose name does not resolve to a SlicerCache3 in the workbook are
                     // ignored for both flags.
-                    if (worksheet.Workbook2.DrawingObjects.SlicerCaches[slicerCacheInfo.CacheName] is SlicerCache3 psc)
+                    if (worksheet.Workbook2.DrawingObjects.Shapes[slicerCacheInfo.CacheName] is SlicerCache3 psc)
                     {
                         if (psc.LinkedTable != null)
                         {

@@ -1,17 +1,21 @@
-using System.Collections.Generic;
+using System.Collections;
+using GrapeCity.Documents.Excel.Drawing;
 
 namespace GrapeCity.Documents.Excel
 {
     /// <summary>
-    /// A sheet's slicer caches as ISheetDrawingCollection.oi hands them out (SlicerCacheCollection3
-    /// implements it). Members as the callers use them: Count, enumeration, Add and Remove.
+    /// A sheet's slicers as ISheetDrawingCollection.oi and ShapeItem.og hand them out
+    /// (SlicerCacheCollection3 implements it). Members as the callers use them: Count, enumeration
+    /// (of SlicerCache4), Add and Remove.
     /// </summary>
-    internal interface ekp : IEnumerable<SlicerCache4>
+    internal interface ekp : IEnumerable
     {
         int Count { get; }
 
-        SlicerCache4 Add(string name, string caption, string cacheName);
+        void Add(AutoShapeKind item);
 
-        bool Remove(SlicerCache4 item);
+        AutoShapeKind Add(string name, string caption, string cacheName);
+
+        bool Remove(AutoShapeKind item);
     }
 }

@@ -315,7 +315,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 
             // ColorHelper.b is unshown, so the color this value yields is not stated here.
-            Line.PatternColor.RGB = (Color)ColorHelper.b(16777215);
+            Line.PatternColor.RGB = (Color)Color2.b(16777215);
         }
 
         private void InitTextFont()

@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                         Color = new SolidColorFormat(shape)
                         {
                             ColorType = SolidColorType.RGB,
-                            Rgb = ColorHelper.c(16777215)
+                            Rgb = Color2.c(16777215)
                         }
                     });
                 }
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                         Color = new SolidColorFormat(shape)
                         {
                             ColorType = SolidColorType.RGB,
-                            Rgb = ColorHelper.c(16777215)
+                            Rgb = Color2.c(16777215)
                         }
                     });
 
@@ -133,7 +133,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                         Color = new SolidColorFormat(shape)
                         {
                             ColorType = SolidColorType.RGB,
-                            Rgb = ColorHelper.c(16777215)
+                            Rgb = Color2.c(16777215)
                         }
                     });
 
@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                         Color = new SolidColorFormat(shape)
                         {
                             ColorType = SolidColorType.RGB,
-                            Rgb = ColorHelper.c(16777215)
+                            Rgb = Color2.c(16777215)
                         }
                     });
                 }
@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 Color = new SolidColorFormat(shape)
                 {
                     ColorType = SolidColorType.RGB,
-                    Rgb = ColorHelper.c(16777215)
+                    Rgb = Color2.c(16777215)
                 }
             });
         }
@@ -217,7 +217,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     Color = new SolidColorFormat(shape)
                     {
                         ColorType = SolidColorType.RGB,
-                        Rgb = ColorHelper.c(16777215)
+                        Rgb = Color2.c(16777215)
                     }
                 });
 
@@ -249,7 +249,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     Color = new SolidColorFormat(shape)
                     {
                         ColorType = SolidColorType.RGB,
-                        Rgb = ColorHelper.c(16777215)
+                        Rgb = Color2.c(16777215)
                     }
                 });
 
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     Color = new SolidColorFormat(shape)
                     {
                         ColorType = SolidColorType.RGB,
-                        Rgb = ColorHelper.c(16777215)
+                        Rgb = Color2.c(16777215)
                     }
                 });
 
@@ -291,7 +291,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     Color = new SolidColorFormat(shape)
                     {
                         ColorType = SolidColorType.RGB,
-                        Rgb = ColorHelper.c(16777215)
+                        Rgb = Color2.c(16777215)
                     }
                 });
             }

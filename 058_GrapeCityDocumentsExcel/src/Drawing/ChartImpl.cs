@@ -337,29 +337,29 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public IShape AddShapeInPixel(AutoShapeType shapeType, double left, double top, double width, double height)
         {
-            // Pixel overloads convert every coordinate to points with UnitConverter.InPoint and
+            // Pixel overloads convert every coordinate to points with FormulaUtil.PointsToPixels and
             // then delegate, so validation and naming stay in one place.
-            return AddShape(shapeType, UnitConverter.InPoint(left, -1), UnitConverter.InPoint(top, -1), UnitConverter.InPoint(width, -1), UnitConverter.InPoint(height, -1));
+            return AddShape(shapeType, FormulaUtil.PointsToPixels(left, -1), FormulaUtil.PointsToPixels(top, -1), FormulaUtil.PointsToPixels(width, -1), FormulaUtil.PointsToPixels(height, -1));
         }
 
         public IShape AddChartInPixel(ChartType chartType, double left, double top, double width, double height)
         {
-            return AddChart(chartType, UnitConverter.InPoint(left, -1), UnitConverter.InPoint(top, -1), UnitConverter.InPoint(width, -1), UnitConverter.InPoint(height, -1));
+            return AddChart(chartType, FormulaUtil.PointsToPixels(left, -1), FormulaUtil.PointsToPixels(top, -1), FormulaUtil.PointsToPixels(width, -1), FormulaUtil.PointsToPixels(height, -1));
         }
 
         public IShape AddConnectorInPixel(ConnectorType connectorType, double left, double top, double width, double height)
         {
-            return AddConnector(connectorType, UnitConverter.InPoint(left, -1), UnitConverter.InPoint(top, -1), UnitConverter.InPoint(width, -1), UnitConverter.InPoint(height, -1));
+            return AddConnector(connectorType, FormulaUtil.PointsToPixels(left, -1), FormulaUtil.PointsToPixels(top, -1), FormulaUtil.PointsToPixels(width, -1), FormulaUtil.PointsToPixels(height, -1));
         }
 
         public IShape AddPictureInPixel(string filePath, double left, double top, double width, double height)
         {
-            return AddPicture(filePath, UnitConverter.InPoint(left, -1), UnitConverter.InPoint(top, -1), UnitConverter.InPoint(width, -1), UnitConverter.InPoint(height, -1));
+            return AddPicture(filePath, FormulaUtil.PointsToPixels(left, -1), FormulaUtil.PointsToPixels(top, -1), FormulaUtil.PointsToPixels(width, -1), FormulaUtil.PointsToPixels(height, -1));
         }
 
         public IShape AddPictureInPixel(System.IO.Stream stream, ImageType type, double left, double top, double width, double height)
         {
-            return AddPicture(stream, type, UnitConverter.InPoint(left, -1), UnitConverter.InPoint(top, -1), UnitConverter.InPoint(width, -1), UnitConverter.InPoint(height, -1));
+            return AddPicture(stream, type, FormulaUtil.PointsToPixels(left, -1), FormulaUtil.PointsToPixels(top, -1), FormulaUtil.PointsToPixels(width, -1), FormulaUtil.PointsToPixels(height, -1));
         }
 
         /// <summary>

@@ -205,15 +205,15 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         // Scale is the group's size in EMU divided by its child extents. For example, a 100 pt
         // wide group (1,270,000 EMU) with child Cx 2,540,000 gives a ScaleX of 0.5.
-        this.ScaleX = ((double)UnitConverter.PointsToEmu(this.ParentGroup.Width)) / (double)this.ParentGroup.GroupModel.Group.Transform.ChildExtents.Cx;
-        this.ScaleY = ((double)UnitConverter.PointsToEmu(this.ParentGroup.Height)) / (double)this.ParentGroup.GroupModel.Group.Transform.ChildExtents.Cy;
+        this.ScaleX = ((double)FormulaUtil.PointsToEmu(this.ParentGroup.Width)) / (double)this.ParentGroup.GroupModel.Group.Transform.ChildExtents.Cx;
+        this.ScaleY = ((double)FormulaUtil.PointsToEmu(this.ParentGroup.Height)) / (double)this.ParentGroup.GroupModel.Group.Transform.ChildExtents.Cy;
 
         if (container.DataSource.Offset != null)
         {
           // The child offset is mapped into group space: subtract the group's child offset, scale,
           // convert to points, then add the group's own Left.
-          Left = UnitConverter.EmuToPoints((long)((container.DataSource.Offset.X - this.ParentGroup.GroupModel.Group.Transform.ChildOffset.X) * this.ScaleX)) + this.ParentGroup.Left;
-          Top = UnitConverter.EmuToPoints((long)((container.DataSource.Offset.Y - this.ParentGroup.GroupModel.Group.Transform.ChildOffset.Y) * this.ScaleY)) + this.ParentGroup.Top;
+          Left = FormulaUtil.EmuToPoints((long)((container.DataSource.Offset.X - this.ParentGroup.GroupModel.Group.Transform.ChildOffset.X) * this.ScaleX)) + this.ParentGroup.Left;
+          Top = FormulaUtil.EmuToPoints((long)((container.DataSource.Offset.Y - this.ParentGroup.GroupModel.Group.Transform.ChildOffset.Y) * this.ScaleY)) + this.ParentGroup.Top;
         }
         ApplySize(container.DataSource.Extents);
       }

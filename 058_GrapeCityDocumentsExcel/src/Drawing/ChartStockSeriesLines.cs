@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // Default leader line: Dark1 theme colour lightened by 0.65, 0.75 pt wide (9525 EMU).
             f.Line.Color.ObjectThemeColor = ThemeColor.Dark1;
             ((SolidColorFormat)f.Line.Color).Brightness = 0.65;
-            f.Line.Weight = UnitConverter.EmuToPoints(9525L); // 0.75 pt
+            f.Line.Weight = FormulaUtil.EmuToPoints(9525L); // 0.75 pt
             return f;
         }
 

@@ -84,8 +84,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 
       base.IsUnlocked = false;
       // New comments get the default look: a pale yellow fill (0xffffe1) and a black border.
-      Fill.Color.RGB = (System.Drawing.Color)ColorHelper.FromValue(0xffffe1);
-      Line.Color.RGB = (System.Drawing.Color)ColorHelper.FromValue(0);
+      Fill.Color.RGB = (System.Drawing.Color)Color2.FromRgb(0xffffe1);
+      Line.Color.RGB = (System.Drawing.Color)Color2.FromRgb(0);
       InitializeFont();
       // Bounds are computed before the text is cleared. ComputeBounds uses Note.Range, so the
       // comment must already be set.
@@ -132,7 +132,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       IFontFormat font = base.TextFrame.TextRange.Font;
       font.Name = "Tahoma";
       font.Size = 9d;
-      font.Color.RGB = (System.Drawing.Color)ColorHelper.AutomaticColor;
+      font.Color.RGB = (System.Drawing.Color)Color2.Automatic;
     }
 
     internal void ClearText()
@@ -487,17 +487,17 @@ namespace GrapeCity.Documents.Excel.Drawing
         // Accepted forms are "#hex", "rgb(r,g,b)" or a known color name as the first word.
         // Anything else, or an empty value, falls back to the automatic color.
         if (color[0] == '#' || color.StartsWith("rgb", StringComparison.Ordinal) ||
-          Enum.GetNames(typeof(IndexedColor)).Any(name => name.ToLowerInvariant().Equals(color.Split(' ')[0].ToLowerInvariant())))
+          Enum.GetNames(typeof(ColorIndex)).Any(name => name.ToLowerInvariant().Equals(color.Split(' ')[0].ToLowerInvariant())))
         {
           Line.Color.RGB = (System.Drawing.Color)ParseColor(color);
           return;
         }
       }
 
-      Line.Color.RGB = (System.Drawing.Color)ColorHelper.AutomaticColor;
+      Line.Color.RGB = (System.Drawing.Color)Color2.Automatic;
     }
 
-    public ColorHelper ParseColor(string color)
+    public Color2 ParseColor(string color)
     {
       if (color.StartsWith("rgb", StringComparison.Ordinal))
       {
@@ -510,24 +510,24 @@ namespace GrapeCity.Documents.Excel.Drawing
           throw new ArgumentException(string.Concat(ResourceStrings.ExceptionJsonInvalidColorString2, color));
         }
 
-        return ColorHelper.FromComponents(Convert.ToInt32(parts[0]), Convert.ToInt32(parts[1]), Convert.ToInt32(parts[2]));
+        return Color2.FromRgb(Convert.ToInt32(parts[0]), Convert.ToInt32(parts[1]), Convert.ToInt32(parts[2]));
       }
 
       if (color.StartsWith("#", StringComparison.Ordinal))
       {
         // Only the first word is parsed as hex, so trailing tokens such as "#ffffe1 [80]" are
         // ignored.
-        return ColorHelper.ToOpaque(ColorHelper.FromRgb(Convert.ToInt32(color.Split(' ')[0].Replace("#", ""), 16)));
+        return Color2.ToOpaque(Color2.FromRgb(Convert.ToInt32(color.Split(' ')[0].Replace("#", ""), 16)));
       }
 
       color = color.Split(' ')[0];
-      return new ColorHelper((IndexedColor)Enum.Parse(typeof(IndexedColor), color, true));
+      return new Color2((ColorIndex)Enum.Parse(typeof(ColorIndex), color, true));
     }
 
-    private string FormatColor(ColorHelper color)
+    private string FormatColor(Color2 color)
     {
       // Hex without padding. Leading zeros are dropped, so black comes out as "#0".
-      return "#" + ColorHelper.ToOpaque(color).ToRgbValue().ToString("X");
+      return "#" + Color2.ToOpaque(color).ToRgbValue().ToString("X");
     }
 
     private void ApplyFillColor(string color)
@@ -535,7 +535,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       if (!string.IsNullOrEmpty(color))
       {
         if (color[0] == '#' || color.StartsWith("rgb", StringComparison.Ordinal) ||
-          Enum.GetNames(typeof(IndexedColor)).Any(name => name.Equals(color.Split(' ')[0], StringComparison.OrdinalIgnoreCase)))
+          Enum.GetNames(typeof(ColorIndex)).Any(name => name.Equals(color.Split(' ')[0], StringComparison.OrdinalIgnoreCase)))
         {
           Fill.Color.RGB = (System.Drawing.Color)ParseColor(color);
           return;
@@ -543,7 +543,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
 
       // Comments with no fill color, or one that cannot be read, get the pale yellow default.
-      Fill.Color.RGB = (System.Drawing.Color)ColorHelper.FromRgb(0xffffe1);
+      Fill.Color.RGB = (System.Drawing.Color)Color2.FromRgb(0xffffe1);
     }
 
     private string BuildFillColor(bool reuse = true)
@@ -558,7 +558,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       // the fill has no color.
       if (Fill != null && Fill.Color.ColorType != SolidColorType.None)
       {
-        return FormatColor((ColorHelper)Fill.Color.RGB);
+        return FormatColor((Color2)Fill.Color.RGB);
       }
 
       return color;
@@ -574,7 +574,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
       if (Line != null && Line.Color.ColorType != SolidColorType.None)
       {
-        return FormatColor((ColorHelper)Line.Color.RGB);
+        return FormatColor((Color2)Line.Color.RGB);
       }
 
       return color;
@@ -643,13 +643,13 @@ namespace GrapeCity.Documents.Excel.Drawing
       // The record swaps rows and columns: RowIndex holds the column and ColumnIndex holds the
       // row. BuildAnchor writes them back the same way.
       FromColumn = anchor.RowIndex;
-      FromColumnOffsetPoints = UnitConverter.PointsToPixels(anchor.RowOffset, -1);
+      FromColumnOffsetPoints = FormulaUtil.PointsToPixels(anchor.RowOffset, -1);
       FromRow = anchor.ColumnIndex;
-      FromRowOffsetPoints = UnitConverter.PointsToPixels(anchor.ColumnOffset, -1);
+      FromRowOffsetPoints = FormulaUtil.PointsToPixels(anchor.ColumnOffset, -1);
       ToColumn = anchor.EndRowIndex;
-      ToColumnOffsetPoints = UnitConverter.PointsToPixels(anchor.EndRowOffset, -1);
+      ToColumnOffsetPoints = FormulaUtil.PointsToPixels(anchor.EndRowOffset, -1);
       ToRow = anchor.EndColumnIndex;
-      ToRowOffsetPoints = UnitConverter.PointsToPixels(anchor.EndColumnOffset, -1);
+      ToRowOffsetPoints = FormulaUtil.PointsToPixels(anchor.EndColumnOffset, -1);
     }
 
     private void ApplyStyleBounds(ShapeStyle style)
@@ -665,13 +665,13 @@ namespace GrapeCity.Documents.Excel.Drawing
       return new AnchorRecord()
       {
         RowIndex = FromColumnIndex,
-        RowOffset = UnitConverter.PixelsToPoints(FromColumnOffset),
+        RowOffset = FormulaUtil.PixelsToPoints(FromColumnOffset),
         ColumnIndex = FromRowIndex,
-        ColumnOffset = UnitConverter.PixelsToPoints(FromRowOffset),
+        ColumnOffset = FormulaUtil.PixelsToPoints(FromRowOffset),
         EndRowIndex = ToColumnIndex,
-        EndRowOffset = UnitConverter.PixelsToPoints(ToColumnOffset),
+        EndRowOffset = FormulaUtil.PixelsToPoints(ToColumnOffset),
         EndColumnIndex = ToRowIndex,
-        EndColumnOffset = UnitConverter.PixelsToPoints(ToRowOffset)
+        EndColumnOffset = FormulaUtil.PixelsToPoints(ToRowOffset)
       };
     }
 
@@ -742,22 +742,22 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       if (insets.Label != null)
       {
-        base.TextFrame.MarginBottom = (float)UnitConverter.ParseNumberWithSuffix(insets.Label);
+        base.TextFrame.MarginBottom = (float)FormulaUtil.ParseNumberWithSuffix(insets.Label);
       }
 
       if (insets.ScreenTip != null)
       {
-        base.TextFrame.MarginLeft = (float)UnitConverter.ParseNumberWithSuffix(insets.ScreenTip);
+        base.TextFrame.MarginLeft = (float)FormulaUtil.ParseNumberWithSuffix(insets.ScreenTip);
       }
 
       if (insets.Text != null)
       {
-        base.TextFrame.MarginRight = (float)UnitConverter.ParseNumberWithSuffix(insets.Text);
+        base.TextFrame.MarginRight = (float)FormulaUtil.ParseNumberWithSuffix(insets.Text);
       }
 
       if (insets.TargetFrame != null)
       {
-        base.TextFrame.MarginTop = (float)UnitConverter.ParseNumberWithSuffix(insets.TargetFrame);
+        base.TextFrame.MarginTop = (float)FormulaUtil.ParseNumberWithSuffix(insets.TargetFrame);
       }
     }
 

@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         Workbook2 WorkbookModel { get; }
 
-        ISheetDrawingCollection SlicerCache { get; }
+        ISheetDrawingCollection SlicerContext { get; }
 
         object Evaluate(string formula, bool b = true);
 

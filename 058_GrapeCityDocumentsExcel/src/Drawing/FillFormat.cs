@@ -595,7 +595,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private void ResetPatternColors()
         {
-            Color.RGB = (System.Drawing.Color)ColorHelper.b(16777215);
+            Color.RGB = (System.Drawing.Color)Color2.b(16777215);
             PatternColor.ObjectThemeColor = ThemeColor.Accent1;
             ((SolidColorFormat)Color).ClearModelRecursive();
             ((SolidColorFormat)PatternColor).ClearModelRecursive();

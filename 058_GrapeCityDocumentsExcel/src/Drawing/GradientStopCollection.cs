@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public void Insert(int rgb, double position, double transparency = 0, int index = -1, double brightness = 0)
         {
             var stop = new GradientStop2(_shapeInfo);
-            stop.Color.RGB = (System.Drawing.Color)ColorHelper.FromRgb(rgb);
+            stop.Color.RGB = (System.Drawing.Color)Color2.FromRgb(rgb);
             stop.Position = position;
             stop.Transparency = transparency;
             stop.Color.Brightness = brightness;

@@ -1252,84 +1252,84 @@ namespace GrapeCity.Documents.Excel.Drawing
             return theme;
         }
 
-        public static NamedColor? ToSystemColor(OOModels.SystemColor color)
+        public static ColorIndex? ToSystemColor(OOModels.SystemColor color)
         {
             // Returns null for any system color outside this list.
-            NamedColor? res = null;
+            ColorIndex? res = null;
             switch (color)
             {
                 case OOModels.SystemColor.scrollBar:
-                    res = NamedColor.ScrollBar;
+                    res = ColorIndex.ScrollBar;
                     break;
                 case OOModels.SystemColor.activeCaption:
-                    res = NamedColor.ActiveCaption;
+                    res = ColorIndex.ActiveCaption;
                     break;
 
                 case OOModels.SystemColor.inactiveCaption:
-                    res = NamedColor.InactiveCaption;
+                    res = ColorIndex.InactiveCaption;
                     break;
                 case OOModels.SystemColor.menu:
-                    res = NamedColor.Menu;
+                    res = ColorIndex.Menu;
                     break;
                 case OOModels.SystemColor.window:
-                    res = NamedColor.Window;
+                    res = ColorIndex.Window;
                     break;
                 case OOModels.SystemColor.windowFrame:
-                    res = NamedColor.WindowFrame;
+                    res = ColorIndex.WindowFrame;
                     break;
                 case OOModels.SystemColor.menuText:
-                    res = NamedColor.MenuText;
+                    res = ColorIndex.MenuText;
                     break;
                 case OOModels.SystemColor.windowText:
-                    res = NamedColor.WindowText;
+                    res = ColorIndex.WindowText;
                     break;
                 case OOModels.SystemColor.activeBorder:
-                    res = NamedColor.ActiveBorder;
+                    res = ColorIndex.ActiveBorder;
                     break;
                 case OOModels.SystemColor.inactiveBorder:
-                    res = NamedColor.InactiveBorder;
+                    res = ColorIndex.InactiveBorder;
                     break;
                 case OOModels.SystemColor.appWorkspace:
-                    res = NamedColor.AppWorkspace;
+                    res = ColorIndex.AppWorkspace;
                     break;
                 case OOModels.SystemColor.highlight:
-                    res = NamedColor.Highlight;
+                    res = ColorIndex.Highlight;
                     break;
                 case OOModels.SystemColor.highlightText:
-                    res = NamedColor.HighlightText;
+                    res = ColorIndex.HighlightText;
                     break;
                 case OOModels.SystemColor.btnFace:
-                    res = NamedColor.ButtonFace;
+                    res = ColorIndex.ButtonFace;
                     break;
                 case OOModels.SystemColor.btnShadow:
-                    res = NamedColor.ButtonShadow;
+                    res = ColorIndex.ButtonShadow;
                     break;
                 case OOModels.SystemColor.grayText:
-                    res = NamedColor.GrayText;
+                    res = ColorIndex.GrayText;
                     break;
                 case OOModels.SystemColor.inactiveCaptionText:
-                    res = NamedColor.InactiveCaptionText;
+                    res = ColorIndex.InactiveCaptionText;
                     break;
                 case OOModels.SystemColor.btnHighlight:
-                    res = NamedColor.ButtonHighlight;
+                    res = ColorIndex.ButtonHighlight;
                     break;
                 case OOModels.SystemColor.infoText:
-                    res = NamedColor.InfoText;
+                    res = ColorIndex.InfoText;
                     break;
                 case OOModels.SystemColor.infoBk:
-                    res = NamedColor.Info;
+                    res = ColorIndex.Info;
                     break;
                 case OOModels.SystemColor.gradientActiveCaption:
-                    res = NamedColor.GradientActiveCaption;
+                    res = ColorIndex.GradientActiveCaption;
                     break;
                 case OOModels.SystemColor.gradientInactiveCaption:
-                    res = NamedColor.GradientInactiveCaption;
+                    res = ColorIndex.GradientInactiveCaption;
                     break;
                 case OOModels.SystemColor.menuHighlight:
-                    res = NamedColor.MenuHighlight;
+                    res = ColorIndex.MenuHighlight;
                     break;
                 case OOModels.SystemColor.menuBar:
-                    res = NamedColor.MenuBar;
+                    res = ColorIndex.MenuBar;
                     break;
             }
             return res;
@@ -1339,72 +1339,72 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Returns null for names that are not system colors. NamedColor.Info is not mapped back,
         /// so infoBk does not survive a round trip.
         /// </summary>
-        public static OOModels.SystemColor? ToModelSystemColor(NamedColor color)
+        public static OOModels.SystemColor? ToModelSystemColor(ColorIndex color)
         {
             OOModels.SystemColor? res = null;
             switch (color)
             {
-                case NamedColor.ActiveBorder:
+                case ColorIndex.ActiveBorder:
                     res = OOModels.SystemColor.activeBorder;
                     break;
-                case NamedColor.ActiveCaption:
+                case ColorIndex.ActiveCaption:
                     res = OOModels.SystemColor.activeCaption;
                     break;
-                case NamedColor.ButtonFace:
+                case ColorIndex.ButtonFace:
                     res = OOModels.SystemColor.btnFace;
                     break;
-                case NamedColor.ButtonHighlight:
+                case ColorIndex.ButtonHighlight:
                     res = OOModels.SystemColor.btnHighlight;
                     break;
-                case NamedColor.ButtonShadow:
+                case ColorIndex.ButtonShadow:
                     res = OOModels.SystemColor.btnShadow;
                     break;
-                case NamedColor.GradientActiveCaption:
+                case ColorIndex.GradientActiveCaption:
                     res = OOModels.SystemColor.gradientActiveCaption;
                     break;
-                case NamedColor.GradientInactiveCaption:
+                case ColorIndex.GradientInactiveCaption:
                     res = OOModels.SystemColor.gradientInactiveCaption;
                     break;
-                case NamedColor.GrayText:
+                case ColorIndex.GrayText:
                     res = OOModels.SystemColor.grayText;
                     break;
-                case NamedColor.Highlight:
+                case ColorIndex.Highlight:
                     res = OOModels.SystemColor.highlight;
                     break;
-                case NamedColor.HighlightText:
+                case ColorIndex.HighlightText:
                     res = OOModels.SystemColor.highlightText;
                     break;
-                case NamedColor.InactiveBorder:
+                case ColorIndex.InactiveBorder:
                     res = OOModels.SystemColor.inactiveBorder;
                     break;
-                case NamedColor.InactiveCaption:
+                case ColorIndex.InactiveCaption:
                     res = OOModels.SystemColor.inactiveCaption;
                     break;
-                case NamedColor.InactiveCaptionText:
+                case ColorIndex.InactiveCaptionText:
                     res = OOModels.SystemColor.inactiveCaptionText;
                     break;
-                case NamedColor.InfoText:
+                case ColorIndex.InfoText:
                     res = OOModels.SystemColor.infoText;
                     break;
-                case NamedColor.Menu:
+                case ColorIndex.Menu:
                     res = OOModels.SystemColor.menu;
                     break;
-                case NamedColor.MenuBar:
+                case ColorIndex.MenuBar:
                     res = OOModels.SystemColor.menuBar;
                     break;
-                case NamedColor.MenuHighlight:
+                case ColorIndex.MenuHighlight:
                     res = OOModels.SystemColor.menuHighlight;
                     break;
-                case NamedColor.MenuText:
+                case ColorIndex.MenuText:
                     res = OOModels.SystemColor.menuText;
                     break;
-                case NamedColor.Window:
+                case ColorIndex.Window:
                     res = OOModels.SystemColor.window;
                     break;
-                case NamedColor.WindowFrame:
+                case ColorIndex.WindowFrame:
                     res = OOModels.SystemColor.windowFrame;
                     break;
-                case NamedColor.WindowText:
+                case ColorIndex.WindowText:
                     res = OOModels.SystemColor.windowText;
                     break;
             }

@@ -301,7 +301,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             double ir = NumericHelper.SquareRoot(OffsetX * OffsetX + OffsetY * OffsetY);
             var shadow = new ChartLegendOptions2
             {
-                Offset = UnitConverter.PointsToEmu(ir),
+                Offset = FormulaUtil.PointsToEmu(ir),
                 Position = (int) (NumericHelper.GetAngle(OffsetX, OffsetY, ir) * 60000d),
                 Layout = GetPresetShadowVal(Type)
             };
@@ -386,8 +386,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             double ir = NumericHelper.SquareRoot(OffsetX * OffsetX + OffsetY * OffsetY);
             var shadow = new ChartSeriesFormat
             {
-                Width = UnitConverter.PointsToEmu(Blur),
-                Height = UnitConverter.PointsToEmu(ir),
+                Width = FormulaUtil.PointsToEmu(Blur),
+                Height = FormulaUtil.PointsToEmu(ir),
             };
             if (OffsetX != 0 || OffsetY != 0)
             {
@@ -402,8 +402,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             double ir = NumericHelper.SquareRoot(OffsetX * OffsetX + OffsetY * OffsetY);
             var reflection = new ChartPlotOptions
             {
-                Opacity = UnitConverter.PointsToEmu(Blur),
-                Scale = UnitConverter.PointsToEmu(ir),
+                Opacity = FormulaUtil.PointsToEmu(Blur),
+                Scale = FormulaUtil.PointsToEmu(ir),
             };
             if (OffsetX != 0 || OffsetY != 0)
             {

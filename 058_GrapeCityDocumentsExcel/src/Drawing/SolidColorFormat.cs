@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     private ThemeColor themeColor = ThemeColor.None;
 
-    private ColorHelper? rgbColor;
+    private Color2? rgbColor;
 
     private SolidColorType colorType;
 
@@ -103,14 +103,14 @@ namespace GrapeCity.Documents.Excel.Drawing
         this.themeColor = value;
         this.Dirty(ColorProperty.ObjectThemeColor);
         this.ColorType = SolidColorType.Theme;
-        this.rgbColor = default(ColorHelper?);
+        this.rgbColor = default(Color2?);
         this.Remove(ColorProperty.RGB);
         this.brightness = 0.0;
         this.Dirty(ColorProperty.Brightness);
       }
     }
 
-    public ColorHelper Rgb
+    public Color2 Rgb
     {
       get
       {
@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
       set
       {
-        this.rgbColor = new ColorHelper?(value);
+        this.rgbColor = new Color2?(value);
         this.Dirty(ColorProperty.RGB);
         this.ColorType = SolidColorType.RGB;
         PictureShape picture = this.shape as PictureShape;
@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
       set
       {
-        this.Rgb = (ColorHelper) value;
+        this.Rgb = (Color2) value;
       }
     }
 
@@ -506,7 +506,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
         else if (effects.Line != null && effects.Line.Payload != null && effects.Line.Payload.Length == 3)
         {
-          this.Rgb = ColorHelper.FromRgb(effects.Line.Payload[0], effects.Line.Payload[1], effects.Line.Payload[2]);
+          this.Rgb = Color2.FromRgb(effects.Line.Payload[0], effects.Line.Payload[1], effects.Line.Payload[2]);
 
           this.Brightness = this.ReadBrightness(effects.Line.Tables, effects.Line.Charts);
 
@@ -521,7 +521,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
         else if (effects.Fill != null)
         {
-          this.Rgb = ColorHelper.FromRgb(effects.Fill.Red.Value, effects.Fill.Green.Value, effects.Fill.Blue.Value);
+          this.Rgb = Color2.FromRgb(effects.Fill.Red.Value, effects.Fill.Green.Value, effects.Fill.Blue.Value);
 
           this.Brightness = this.ReadBrightness(effects.Fill.LumMod, effects.Fill.LumOff);
 
@@ -539,11 +539,11 @@ namespace GrapeCity.Documents.Excel.Drawing
           var systemColor = ChartTypeHelper.ToSystemColor(effects.Glow.Theme);
           if (systemColor.HasValue)
           {
-            this.Rgb = new ColorHelper(systemColor.Value);
+            this.Rgb = new Color2(systemColor.Value);
           }
           else if (effects.Glow.Payload != null && effects.Glow.Payload.Length == 3)
           {
-            this.Rgb = ColorHelper.FromRgb(effects.Glow.Payload[0], effects.Glow.Payload[1], effects.Glow.Payload[2]);
+            this.Rgb = Color2.FromRgb(effects.Glow.Payload[0], effects.Glow.Payload[1], effects.Glow.Payload[2]);
           }
 
           this.Brightness = this.ReadBrightness(effects.Glow.FrontShapes, effects.Glow.BackShapes);
@@ -553,7 +553,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
         else if (effects.ThreeD != null)
         {
-          this.Rgb = ColorHelper.FromArgb(ChartTypeHelper.GetNamedColorValue(effects.ThreeD.PresetColor));
+          this.Rgb = Color2.FromArgb(ChartTypeHelper.GetNamedColorValue(effects.ThreeD.PresetColor));
 
           this.Brightness = this.ReadBrightness(effects.ThreeD.LumMod, effects.ThreeD.LumOff);
 

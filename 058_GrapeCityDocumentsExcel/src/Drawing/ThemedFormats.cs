@@ -288,7 +288,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             set { BaseFormat.ObjectThemeColor = value; }
         }
 
-        public ColorHelper RgbColor
+        public Color2 RgbColor
         {
             get
             {
@@ -296,9 +296,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // supply the RGB while the base still supplies the color type.
                 if (OverrideFormat != null && SecondFormatSource.Validate(ColorProperty.RGB, false))
                 {
-                    return (ColorHelper)OverrideFormat.RGB;
+                    return (Color2)OverrideFormat.RGB;
                 }
-                return (ColorHelper)BaseFormat.RGB;
+                return (Color2)BaseFormat.RGB;
             }
 
             set
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         System.Drawing.Color IColorFormat.RGB
         {
             get { return (System.Drawing.Color)RgbColor; }
-            set { RgbColor = (ColorHelper)value; }
+            set { RgbColor = (Color2)value; }
         }
 
         public double TintAndShade

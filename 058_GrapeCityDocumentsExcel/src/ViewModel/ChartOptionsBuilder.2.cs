@@ -354,7 +354,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         {
                             // Label padding is given in points and converted to pixels before it
                             // is scaled to a relative value.
-                            double padding = UnitConverter.PointsToPixels((labelStyle.padding.top).value + labelStyle.padding.bottom.value, -1);
+                            double padding = FormulaUtil.PointsToPixels((labelStyle.padding.top).value + labelStyle.padding.bottom.value, -1);
                             plotAreaOption.plotsMargin.bottom += padding / chartScale;
                         }
                     }

@@ -939,62 +939,62 @@ using System.Numerics;
 			{
 				new PathPointCommand()
 				{
-					X = UnitConverter.PointsToEmu(centerX - middle),
-					Y = UnitConverter.PointsToEmu(centerY - full),
+					X = FormulaUtil.PointsToEmu(centerX - middle),
+					Y = FormulaUtil.PointsToEmu(centerY - full),
 					Kind = PathCommand2.MoveTo
 				},
 				new PathPointCommand()
 				{
-					X = UnitConverter.PointsToEmu(centerX + small),
-					Y = UnitConverter.PointsToEmu(centerY - full),
+					X = FormulaUtil.PointsToEmu(centerX + small),
+					Y = FormulaUtil.PointsToEmu(centerY - full),
 					Kind = PathCommand2.LnTo
 				},
 				new PathPointCommand()
 				{
-					X = UnitConverter.PointsToEmu(centerX + small),
-					Y = UnitConverter.PointsToEmu(centerY + small),
+					X = FormulaUtil.PointsToEmu(centerX + small),
+					Y = FormulaUtil.PointsToEmu(centerY + small),
 					Kind = PathCommand2.LnTo
 				},
 				new PathPointCommand()
 				{
-					X = UnitConverter.PointsToEmu(centerX + wide),
-					Y = UnitConverter.PointsToEmu(centerY - middle),
+					X = FormulaUtil.PointsToEmu(centerX + wide),
+					Y = FormulaUtil.PointsToEmu(centerY - middle),
 					Kind = PathCommand2.LnTo
 				},
 				new PathPointCommand()
 				{
-					X = UnitConverter.PointsToEmu(centerX + wide),
-					Y = UnitConverter.PointsToEmu(centerY + small),
+					X = FormulaUtil.PointsToEmu(centerX + wide),
+					Y = FormulaUtil.PointsToEmu(centerY + small),
 					Kind = PathCommand2.LnTo
 				},
 				new PathPointCommand()
 				{
-					X = UnitConverter.PointsToEmu(centerX - small),
-					Y = UnitConverter.PointsToEmu(centerY + full),
+					X = FormulaUtil.PointsToEmu(centerX - small),
+					Y = FormulaUtil.PointsToEmu(centerY + full),
 					Kind = PathCommand2.LnTo
 				},
 				new PathPointCommand()
 				{
-					X = UnitConverter.PointsToEmu(centerX - full),
-					Y = UnitConverter.PointsToEmu(centerY + small),
+					X = FormulaUtil.PointsToEmu(centerX - full),
+					Y = FormulaUtil.PointsToEmu(centerY + small),
 					Kind = PathCommand2.LnTo
 				},
 				new PathPointCommand()
 				{
-					X = UnitConverter.PointsToEmu(centerX - full),
-					Y = UnitConverter.PointsToEmu(centerY - middle),
+					X = FormulaUtil.PointsToEmu(centerX - full),
+					Y = FormulaUtil.PointsToEmu(centerY - middle),
 					Kind = PathCommand2.LnTo
 				},
 				new PathPointCommand()
 				{
-					X = UnitConverter.PointsToEmu(centerX - middle),
-					Y = UnitConverter.PointsToEmu(centerY + small),
+					X = FormulaUtil.PointsToEmu(centerX - middle),
+					Y = FormulaUtil.PointsToEmu(centerY + small),
 					Kind = PathCommand2.LnTo
 				},
 				new PathPointCommand()
 				{
-					X = UnitConverter.PointsToEmu(centerX - middle),
-					Y = UnitConverter.PointsToEmu(centerY - full),
+					X = FormulaUtil.PointsToEmu(centerX - middle),
+					Y = FormulaUtil.PointsToEmu(centerY - full),
 					Kind = PathCommand2.LnTo
 				},
 				new PathCloseCommand()
@@ -1042,70 +1042,70 @@ using System.Numerics;
 			// Y subtracts the sine because screen Y grows downward, so positive angles go up.
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + Math.Cos(0.3141592653589793) * outerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(0.3141592653589793) * outerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + Math.Cos(0.3141592653589793) * outerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(0.3141592653589793) * outerRadius),
 				Kind = PathCommand2.MoveTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + Math.Cos(0.9424777960769379) * innerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(0.9424777960769379) * innerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + Math.Cos(0.9424777960769379) * innerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(0.9424777960769379) * innerRadius),
 				Kind = PathCommand2.LnTo
 			});
 			// cos(90 degrees) is 0, so X is written as centerX plus zero.
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + 0.0 * outerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(Math.PI / 2.0) * outerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + 0.0 * outerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(Math.PI / 2.0) * outerRadius),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + Math.Cos(2.199114857512855) * innerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(2.199114857512855) * innerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + Math.Cos(2.199114857512855) * innerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(2.199114857512855) * innerRadius),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + Math.Cos(2.827433388230814) * outerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(2.827433388230814) * outerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + Math.Cos(2.827433388230814) * outerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(2.827433388230814) * outerRadius),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + Math.Cos(3.455751918948773) * innerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(3.455751918948773) * innerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + Math.Cos(3.455751918948773) * innerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(3.455751918948773) * innerRadius),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + Math.Cos(4.084070449666731) * outerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(4.084070449666731) * outerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + Math.Cos(4.084070449666731) * outerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(4.084070449666731) * outerRadius),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + 0.0 * innerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(Math.PI * 3.0 / 2.0) * innerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + 0.0 * innerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(Math.PI * 3.0 / 2.0) * innerRadius),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + Math.Cos(5.340707511102648) * outerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(5.340707511102648) * outerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + Math.Cos(5.340707511102648) * outerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(5.340707511102648) * outerRadius),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + Math.Cos(5.969026041820607) * innerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(5.969026041820607) * innerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + Math.Cos(5.969026041820607) * innerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(5.969026041820607) * innerRadius),
 				Kind = PathCommand2.LnTo
 			});
 			// The path returns to the first point before closing, so the outline has no gap.
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + Math.Cos(0.3141592653589793) * outerRadius),
-				Y = UnitConverter.PointsToEmu(centerY - Math.Sin(0.3141592653589793) * outerRadius),
+				X = FormulaUtil.PointsToEmu(centerX + Math.Cos(0.3141592653589793) * outerRadius),
+				Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(0.3141592653589793) * outerRadius),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathCloseCommand
@@ -1198,38 +1198,38 @@ using System.Numerics;
 				// to the bottom inner point on the centre line.
 				commands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX + 0.0),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(Math.PI / 2.0) * size),
+					X = FormulaUtil.PointsToEmu(centerX + 0.0),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(Math.PI / 2.0) * size),
 					Kind = PathCommand2.MoveTo
 				});
 				commands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX + Math.Cos(2.199114857512855) * innerRadius),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(2.199114857512855) * innerRadius),
+					X = FormulaUtil.PointsToEmu(centerX + Math.Cos(2.199114857512855) * innerRadius),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(2.199114857512855) * innerRadius),
 					Kind = PathCommand2.LnTo
 				});
 				commands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX + Math.Cos(2.827433388230814) * size),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(2.827433388230814) * size),
+					X = FormulaUtil.PointsToEmu(centerX + Math.Cos(2.827433388230814) * size),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(2.827433388230814) * size),
 					Kind = PathCommand2.LnTo
 				});
 				commands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX + Math.Cos(3.455751918948773) * innerRadius),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(3.455751918948773) * innerRadius),
+					X = FormulaUtil.PointsToEmu(centerX + Math.Cos(3.455751918948773) * innerRadius),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(3.455751918948773) * innerRadius),
 					Kind = PathCommand2.LnTo
 				});
 				commands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX + Math.Cos(4.084070449666731) * size),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(4.084070449666731) * size),
+					X = FormulaUtil.PointsToEmu(centerX + Math.Cos(4.084070449666731) * size),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(4.084070449666731) * size),
 					Kind = PathCommand2.LnTo
 				});
 				commands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX + 0.0),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(Math.PI * 3.0 / 2.0) * innerRadius),
+					X = FormulaUtil.PointsToEmu(centerX + 0.0),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(Math.PI * 3.0 / 2.0) * innerRadius),
 					Kind = PathCommand2.LnTo
 				});
 				commands.Add(new PathCloseCommand
@@ -1252,40 +1252,40 @@ using System.Numerics;
 				List<PathCommand> rightCommands = rightPath.Commands;
 				rightCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX + 0.0),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(Math.PI / 2.0) * size),
+					X = FormulaUtil.PointsToEmu(centerX + 0.0),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(Math.PI / 2.0) * size),
 					Kind = PathCommand2.MoveTo
 				});
 				// The right half mirrors the left by negating the cosine term. The Y values are
 				// unchanged.
 				rightCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX - Math.Cos(2.199114857512855) * innerRadius),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(2.199114857512855) * innerRadius),
+					X = FormulaUtil.PointsToEmu(centerX - Math.Cos(2.199114857512855) * innerRadius),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(2.199114857512855) * innerRadius),
 					Kind = PathCommand2.LnTo
 				});
 				rightCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX - Math.Cos(2.827433388230814) * size),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(2.827433388230814) * size),
+					X = FormulaUtil.PointsToEmu(centerX - Math.Cos(2.827433388230814) * size),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(2.827433388230814) * size),
 					Kind = PathCommand2.LnTo
 				});
 				rightCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX - Math.Cos(3.455751918948773) * innerRadius),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(3.455751918948773) * innerRadius),
+					X = FormulaUtil.PointsToEmu(centerX - Math.Cos(3.455751918948773) * innerRadius),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(3.455751918948773) * innerRadius),
 					Kind = PathCommand2.LnTo
 				});
 				rightCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX - Math.Cos(4.084070449666731) * size),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(4.084070449666731) * size),
+					X = FormulaUtil.PointsToEmu(centerX - Math.Cos(4.084070449666731) * size),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(4.084070449666731) * size),
 					Kind = PathCommand2.LnTo
 				});
 				rightCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX + 0.0),
-					Y = UnitConverter.PointsToEmu(centerY - Math.Sin(Math.PI * 3.0 / 2.0) * innerRadius),
+					X = FormulaUtil.PointsToEmu(centerX + 0.0),
+					Y = FormulaUtil.PointsToEmu(centerY - Math.Sin(Math.PI * 3.0 / 2.0) * innerRadius),
 					Kind = PathCommand2.LnTo
 				});
 				rightCommands.Add(new PathCloseCommand
@@ -1341,26 +1341,26 @@ using System.Numerics;
 			// tip points right at half its height.
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size * 0.4),
-				Y = UnitConverter.PointsToEmu(top + 0.5),
+				X = FormulaUtil.PointsToEmu(left + size * 0.4),
+				Y = FormulaUtil.PointsToEmu(top + 0.5),
 				Kind = PathCommand2.MoveTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size * 0.4),
-				Y = UnitConverter.PointsToEmu(top + size * 0.5),
+				X = FormulaUtil.PointsToEmu(left + size * 0.4),
+				Y = FormulaUtil.PointsToEmu(top + size * 0.5),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size * 0.9),
-				Y = UnitConverter.PointsToEmu(top + size * 0.25),
+				X = FormulaUtil.PointsToEmu(left + size * 0.9),
+				Y = FormulaUtil.PointsToEmu(top + size * 0.25),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size * 0.4),
-				Y = UnitConverter.PointsToEmu(top + 0.5),
+				X = FormulaUtil.PointsToEmu(left + size * 0.4),
+				Y = FormulaUtil.PointsToEmu(top + 0.5),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathCloseCommand
@@ -1435,26 +1435,26 @@ using System.Numerics;
 			List<PathCommand> commands = path.Commands;
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY - size / 3.0),
+				X = FormulaUtil.PointsToEmu(centerX - size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY - size / 3.0),
 				Kind = PathCommand2.MoveTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY - size / 3.0),
+				X = FormulaUtil.PointsToEmu(centerX + size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY - size / 3.0),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX),
-				Y = UnitConverter.PointsToEmu(centerY + size / 3.0),
+				X = FormulaUtil.PointsToEmu(centerX),
+				Y = FormulaUtil.PointsToEmu(centerY + size / 3.0),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY - size / 3.0),
+				X = FormulaUtil.PointsToEmu(centerX - size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY - size / 3.0),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathCloseCommand
@@ -1489,21 +1489,21 @@ using System.Numerics;
 			List<PathCommand> commands = path.Commands;
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY + size / 3.0),
+				X = FormulaUtil.PointsToEmu(centerX - size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY + size / 3.0),
 				Kind = PathCommand2.MoveTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY + size / 3.0),
+				X = FormulaUtil.PointsToEmu(centerX + size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY + size / 3.0),
 				Kind = PathCommand2.LnTo
 			});
-			commands.Add(new PathPointCommand { X = UnitConverter.PointsToEmu(centerX), Y = UnitConverter.PointsToEmu(centerY - size / 3.0), Kind = PathCommand2.LnTo });
+			commands.Add(new PathPointCommand { X = FormulaUtil.PointsToEmu(centerX), Y = FormulaUtil.PointsToEmu(centerY - size / 3.0), Kind = PathCommand2.LnTo });
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY + size / 3.0),
+				X = FormulaUtil.PointsToEmu(centerX - size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY + size / 3.0),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathCloseCommand
@@ -1535,32 +1535,32 @@ using System.Numerics;
 			List<PathCommand> commands = path.Commands;
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY - size / 5.4),
+				X = FormulaUtil.PointsToEmu(centerX - size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY - size / 5.4),
 				Kind = PathCommand2.MoveTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY - size / 5.4),
+				X = FormulaUtil.PointsToEmu(centerX + size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY - size / 5.4),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY + size / 5.4),
+				X = FormulaUtil.PointsToEmu(centerX + size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY + size / 5.4),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY + size / 5.4),
+				X = FormulaUtil.PointsToEmu(centerX - size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY + size / 5.4),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY - size / 5.4),
+				X = FormulaUtil.PointsToEmu(centerX - size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY - size / 5.4),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathCloseCommand
@@ -1688,32 +1688,32 @@ using System.Numerics;
 			List<PathCommand> commands = path.Commands;
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size / 3.0),
-				Y = UnitConverter.PointsToEmu(top + 0.5),
+				X = FormulaUtil.PointsToEmu(left + size / 3.0),
+				Y = FormulaUtil.PointsToEmu(top + 0.5),
 				Kind = PathCommand2.MoveTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size / 1.5),
-				Y = UnitConverter.PointsToEmu(top + 0.5),
+				X = FormulaUtil.PointsToEmu(left + size / 1.5),
+				Y = FormulaUtil.PointsToEmu(top + 0.5),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size * 0.625),
-				Y = UnitConverter.PointsToEmu(top + size * 0.65),
+				X = FormulaUtil.PointsToEmu(left + size * 0.625),
+				Y = FormulaUtil.PointsToEmu(top + size * 0.65),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size * 0.375),
-				Y = UnitConverter.PointsToEmu(top + size * 0.65),
+				X = FormulaUtil.PointsToEmu(left + size * 0.375),
+				Y = FormulaUtil.PointsToEmu(top + size * 0.65),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size / 3.0),
-				Y = UnitConverter.PointsToEmu(top + 0.5),
+				X = FormulaUtil.PointsToEmu(left + size / 3.0),
+				Y = FormulaUtil.PointsToEmu(top + 0.5),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathCloseCommand
@@ -1759,80 +1759,80 @@ using System.Numerics;
 			List<PathCommand> commands = path.Commands;
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - arm),
-				Y = UnitConverter.PointsToEmu(centerY - half),
+				X = FormulaUtil.PointsToEmu(centerX - arm),
+				Y = FormulaUtil.PointsToEmu(centerY - half),
 				Kind = PathCommand2.MoveTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - arm),
-				Y = UnitConverter.PointsToEmu(centerY + half),
+				X = FormulaUtil.PointsToEmu(centerX - arm),
+				Y = FormulaUtil.PointsToEmu(centerY + half),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - half),
-				Y = UnitConverter.PointsToEmu(centerY + half),
+				X = FormulaUtil.PointsToEmu(centerX - half),
+				Y = FormulaUtil.PointsToEmu(centerY + half),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - half),
-				Y = UnitConverter.PointsToEmu(centerY + arm),
+				X = FormulaUtil.PointsToEmu(centerX - half),
+				Y = FormulaUtil.PointsToEmu(centerY + arm),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + half),
-				Y = UnitConverter.PointsToEmu(centerY + arm),
+				X = FormulaUtil.PointsToEmu(centerX + half),
+				Y = FormulaUtil.PointsToEmu(centerY + arm),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + half),
-				Y = UnitConverter.PointsToEmu(centerY + half),
+				X = FormulaUtil.PointsToEmu(centerX + half),
+				Y = FormulaUtil.PointsToEmu(centerY + half),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + arm),
-				Y = UnitConverter.PointsToEmu(centerY + half),
+				X = FormulaUtil.PointsToEmu(centerX + arm),
+				Y = FormulaUtil.PointsToEmu(centerY + half),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + arm),
-				Y = UnitConverter.PointsToEmu(centerY - half),
+				X = FormulaUtil.PointsToEmu(centerX + arm),
+				Y = FormulaUtil.PointsToEmu(centerY - half),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + half),
-				Y = UnitConverter.PointsToEmu(centerY - half),
+				X = FormulaUtil.PointsToEmu(centerX + half),
+				Y = FormulaUtil.PointsToEmu(centerY - half),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + half),
-				Y = UnitConverter.PointsToEmu(centerY - arm),
+				X = FormulaUtil.PointsToEmu(centerX + half),
+				Y = FormulaUtil.PointsToEmu(centerY - arm),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - half),
-				Y = UnitConverter.PointsToEmu(centerY - arm),
+				X = FormulaUtil.PointsToEmu(centerX - half),
+				Y = FormulaUtil.PointsToEmu(centerY - arm),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - half),
-				Y = UnitConverter.PointsToEmu(centerY - half),
+				X = FormulaUtil.PointsToEmu(centerX - half),
+				Y = FormulaUtil.PointsToEmu(centerY - half),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - arm),
-				Y = UnitConverter.PointsToEmu(centerY - half),
+				X = FormulaUtil.PointsToEmu(centerX - arm),
+				Y = FormulaUtil.PointsToEmu(centerY - half),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathCloseCommand
@@ -1874,26 +1874,26 @@ using System.Numerics;
 			List<PathCommand> commands = path.Commands;
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left),
-				Y = UnitConverter.PointsToEmu(top + size),
+				X = FormulaUtil.PointsToEmu(left),
+				Y = FormulaUtil.PointsToEmu(top + size),
 				Kind = PathCommand2.MoveTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size / 2.0),
-				Y = UnitConverter.PointsToEmu(top + size - size / 2.0 * Math.Sqrt(3.0)),
+				X = FormulaUtil.PointsToEmu(left + size / 2.0),
+				Y = FormulaUtil.PointsToEmu(top + size - size / 2.0 * Math.Sqrt(3.0)),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size),
-				Y = UnitConverter.PointsToEmu(top + size),
+				X = FormulaUtil.PointsToEmu(left + size),
+				Y = FormulaUtil.PointsToEmu(top + size),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left),
-				Y = UnitConverter.PointsToEmu(top + size),
+				X = FormulaUtil.PointsToEmu(left),
+				Y = FormulaUtil.PointsToEmu(top + size),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathCloseCommand
@@ -1928,32 +1928,32 @@ using System.Numerics;
 			List<PathCommand> commands = path.Commands;
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX),
-				Y = UnitConverter.PointsToEmu(centerY - size / 2.0),
+				X = FormulaUtil.PointsToEmu(centerX),
+				Y = FormulaUtil.PointsToEmu(centerY - size / 2.0),
 				Kind = PathCommand2.MoveTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX + size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY),
+				X = FormulaUtil.PointsToEmu(centerX + size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX),
-				Y = UnitConverter.PointsToEmu(centerY + size / 2.0),
+				X = FormulaUtil.PointsToEmu(centerX),
+				Y = FormulaUtil.PointsToEmu(centerY + size / 2.0),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX - size / 2.0),
-				Y = UnitConverter.PointsToEmu(centerY),
+				X = FormulaUtil.PointsToEmu(centerX - size / 2.0),
+				Y = FormulaUtil.PointsToEmu(centerY),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(centerX),
-				Y = UnitConverter.PointsToEmu(centerY - size / 2.0),
+				X = FormulaUtil.PointsToEmu(centerX),
+				Y = FormulaUtil.PointsToEmu(centerY - size / 2.0),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathCloseCommand
@@ -2046,32 +2046,32 @@ using System.Numerics;
 			List<PathCommand> commands = path.Commands;
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size / 3.0),
-				Y = UnitConverter.PointsToEmu(top + size * 0.1),
+				X = FormulaUtil.PointsToEmu(left + size / 3.0),
+				Y = FormulaUtil.PointsToEmu(top + size * 0.1),
 				Kind = PathCommand2.MoveTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size / 1.5),
-				Y = UnitConverter.PointsToEmu(top + size * 0.1),
+				X = FormulaUtil.PointsToEmu(left + size / 1.5),
+				Y = FormulaUtil.PointsToEmu(top + size * 0.1),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size * 0.625),
-				Y = UnitConverter.PointsToEmu(top + size * 0.6),
+				X = FormulaUtil.PointsToEmu(left + size * 0.625),
+				Y = FormulaUtil.PointsToEmu(top + size * 0.6),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size * 0.375),
-				Y = UnitConverter.PointsToEmu(top + size * 0.6),
+				X = FormulaUtil.PointsToEmu(left + size * 0.375),
+				Y = FormulaUtil.PointsToEmu(top + size * 0.6),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathPointCommand
 			{
-				X = UnitConverter.PointsToEmu(left + size / 3.0),
-				Y = UnitConverter.PointsToEmu(top + size * 0.1),
+				X = FormulaUtil.PointsToEmu(left + size / 3.0),
+				Y = FormulaUtil.PointsToEmu(top + size * 0.1),
 				Kind = PathCommand2.LnTo
 			});
 			commands.Add(new PathCloseCommand
@@ -2147,45 +2147,45 @@ using System.Numerics;
 				// circle.
 				commands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX + size / 2.0),
-					Y = UnitConverter.PointsToEmu(centerY),
+					X = FormulaUtil.PointsToEmu(centerX + size / 2.0),
+					Y = FormulaUtil.PointsToEmu(centerY),
 					Kind = PathCommand2.MoveTo
 				});
 				// SwingAngle 5400000 is 90 degrees in OOXML's 60000ths of a degree, so each arc
 				// adds one quarter.
 				commands.Add(new PathArcCommand
 				{
-					RadiusX = UnitConverter.PointsToEmu(size / 2.0),
-					RadiusY = UnitConverter.PointsToEmu(
+					RadiusX = FormulaUtil.PointsToEmu(size / 2.0),
+					RadiusY = FormulaUtil.PointsToEmu(
 						size / 2.0),
-					StartAngle = UnitConverter.DegreesToOoxml(360.0),
+					StartAngle = FormulaUtil.DegreesToOoxml(360.0),
 					SwingAngle = 5400000.0,
 					Kind = PathCommand2.ArcTo
 				});
 				commands.Add(new PathArcCommand
 				{
-					RadiusX = UnitConverter.PointsToEmu(size / 2.0),
-					RadiusY = UnitConverter.PointsToEmu(
+					RadiusX = FormulaUtil.PointsToEmu(size / 2.0),
+					RadiusY = FormulaUtil.PointsToEmu(
 						size / 2.0),
-					StartAngle = UnitConverter.DegreesToOoxml(90.0),
+					StartAngle = FormulaUtil.DegreesToOoxml(90.0),
 					SwingAngle = 5400000.0,
 					Kind = PathCommand2.ArcTo
 				});
 				commands.Add(new PathArcCommand
 				{
-					RadiusX = UnitConverter.PointsToEmu(size / 2.0),
-					RadiusY = UnitConverter.PointsToEmu(
+					RadiusX = FormulaUtil.PointsToEmu(size / 2.0),
+					RadiusY = FormulaUtil.PointsToEmu(
 						size / 2.0),
-					StartAngle = UnitConverter.DegreesToOoxml(180.0),
+					StartAngle = FormulaUtil.DegreesToOoxml(180.0),
 					SwingAngle = 5400000.0,
 					Kind = PathCommand2.ArcTo
 				});
 				commands.Add(new PathArcCommand
 				{
-					RadiusX = UnitConverter.PointsToEmu(size / 2.0),
-					RadiusY = UnitConverter.PointsToEmu(
+					RadiusX = FormulaUtil.PointsToEmu(size / 2.0),
+					RadiusY = FormulaUtil.PointsToEmu(
 						size / 2.0),
-					StartAngle = UnitConverter.DegreesToOoxml(270.0),
+					StartAngle = FormulaUtil.DegreesToOoxml(270.0),
 					SwingAngle = 5400000.0,
 					Kind = PathCommand2.ArcTo
 				});
@@ -2213,29 +2213,29 @@ using System.Numerics;
 				// draw a line back through the centre to close the pie shape.
 				quarterCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX),
-					Y = UnitConverter.PointsToEmu(centerY - size / 2.0),
+					X = FormulaUtil.PointsToEmu(centerX),
+					Y = FormulaUtil.PointsToEmu(centerY - size / 2.0),
 					Kind = PathCommand2.MoveTo
 				});
 				quarterCommands.Add(new PathArcCommand
 				{
-					RadiusX = UnitConverter.PointsToEmu(size / 2.0),
-					RadiusY = UnitConverter.PointsToEmu(
+					RadiusX = FormulaUtil.PointsToEmu(size / 2.0),
+					RadiusY = FormulaUtil.PointsToEmu(
 						size / 2.0),
-					StartAngle = UnitConverter.DegreesToOoxml(270.0),
+					StartAngle = FormulaUtil.DegreesToOoxml(270.0),
 					SwingAngle = 5400000.0,
 					Kind = PathCommand2.ArcTo
 				});
 				quarterCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX),
-					Y = UnitConverter.PointsToEmu(centerY),
+					X = FormulaUtil.PointsToEmu(centerX),
+					Y = FormulaUtil.PointsToEmu(centerY),
 					Kind = PathCommand2.LnTo
 				});
 				quarterCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX),
-					Y = UnitConverter.PointsToEmu(centerY - size / 2.0),
+					X = FormulaUtil.PointsToEmu(centerX),
+					Y = FormulaUtil.PointsToEmu(centerY - size / 2.0),
 					Kind = PathCommand2.LnTo
 				});
 				quarterCommands.Add(new PathCloseCommand
@@ -2260,38 +2260,38 @@ using System.Numerics;
 				List<PathCommand> halfCommands = halfPath.Commands;
 				halfCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX),
-					Y = UnitConverter.PointsToEmu(centerY - size / 2.0),
+					X = FormulaUtil.PointsToEmu(centerX),
+					Y = FormulaUtil.PointsToEmu(centerY - size / 2.0),
 					Kind = PathCommand2.MoveTo
 				});
 				halfCommands.Add(new PathArcCommand
 				{
-					RadiusX = UnitConverter.PointsToEmu(size / 2.0),
-					RadiusY = UnitConverter.PointsToEmu(
+					RadiusX = FormulaUtil.PointsToEmu(size / 2.0),
+					RadiusY = FormulaUtil.PointsToEmu(
 						size / 2.0),
-					StartAngle = UnitConverter.DegreesToOoxml(270.0),
+					StartAngle = FormulaUtil.DegreesToOoxml(270.0),
 					SwingAngle = 5400000.0,
 					Kind = PathCommand2.ArcTo
 				});
 				halfCommands.Add(new PathArcCommand
 				{
-					RadiusX = UnitConverter.PointsToEmu(size / 2.0),
-					RadiusY = UnitConverter.PointsToEmu(
+					RadiusX = FormulaUtil.PointsToEmu(size / 2.0),
+					RadiusY = FormulaUtil.PointsToEmu(
 						size / 2.0),
-					StartAngle = UnitConverter.DegreesToOoxml(360.0),
+					StartAngle = FormulaUtil.DegreesToOoxml(360.0),
 					SwingAngle = 5400000.0,
 					Kind = PathCommand2.ArcTo
 				});
 				halfCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX),
-					Y = UnitConverter.PointsToEmu(centerY),
+					X = FormulaUtil.PointsToEmu(centerX),
+					Y = FormulaUtil.PointsToEmu(centerY),
 					Kind = PathCommand2.LnTo
 				});
 				halfCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX),
-					Y = UnitConverter.PointsToEmu(centerY - size / 2.0),
+					X = FormulaUtil.PointsToEmu(centerX),
+					Y = FormulaUtil.PointsToEmu(centerY - size / 2.0),
 					Kind = PathCommand2.LnTo
 				});
 				halfCommands.Add(new PathCloseCommand
@@ -2316,47 +2316,47 @@ using System.Numerics;
 				List<PathCommand> threeQuarterCommands = threeQuarterPath.Commands;
 				threeQuarterCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX),
-					Y = UnitConverter.PointsToEmu(centerY - size / 2.0),
+					X = FormulaUtil.PointsToEmu(centerX),
+					Y = FormulaUtil.PointsToEmu(centerY - size / 2.0),
 					Kind = PathCommand2.MoveTo
 				});
 				threeQuarterCommands.Add(new PathArcCommand
 				{
-					RadiusX = UnitConverter.PointsToEmu(size / 2.0),
-					RadiusY = UnitConverter.PointsToEmu(
+					RadiusX = FormulaUtil.PointsToEmu(size / 2.0),
+					RadiusY = FormulaUtil.PointsToEmu(
 						size / 2.0),
-					StartAngle = UnitConverter.DegreesToOoxml(270.0),
+					StartAngle = FormulaUtil.DegreesToOoxml(270.0),
 					SwingAngle = 5400000.0,
 					Kind = PathCommand2.ArcTo
 				});
 				threeQuarterCommands.Add(new PathArcCommand
 				{
-					RadiusX = UnitConverter.PointsToEmu(size / 2.0),
-					RadiusY = UnitConverter.PointsToEmu(
+					RadiusX = FormulaUtil.PointsToEmu(size / 2.0),
+					RadiusY = FormulaUtil.PointsToEmu(
 						size / 2.0),
-					StartAngle = UnitConverter.DegreesToOoxml(360.0),
+					StartAngle = FormulaUtil.DegreesToOoxml(360.0),
 					SwingAngle = 5400000.0,
 					Kind = PathCommand2.ArcTo
 				});
 				threeQuarterCommands.Add(new PathArcCommand
 				{
-					RadiusX = UnitConverter.PointsToEmu(size / 2.0),
-					RadiusY = UnitConverter.PointsToEmu(
+					RadiusX = FormulaUtil.PointsToEmu(size / 2.0),
+					RadiusY = FormulaUtil.PointsToEmu(
 						size / 2.0),
-					StartAngle = UnitConverter.DegreesToOoxml(90.0),
+					StartAngle = FormulaUtil.DegreesToOoxml(90.0),
 					SwingAngle = 5400000.0,
 					Kind = PathCommand2.ArcTo
 				});
 				threeQuarterCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX),
-					Y = UnitConverter.PointsToEmu(centerY),
+					X = FormulaUtil.PointsToEmu(centerX),
+					Y = FormulaUtil.PointsToEmu(centerY),
 					Kind = PathCommand2.LnTo
 				});
 				threeQuarterCommands.Add(new PathPointCommand
 				{
-					X = UnitConverter.PointsToEmu(centerX),
-					Y = UnitConverter.PointsToEmu(centerY - size / 2.0),
+					X = FormulaUtil.PointsToEmu(centerX),
+					Y = FormulaUtil.PointsToEmu(centerY - size / 2.0),
 					Kind = PathCommand2.LnTo
 				});
 				threeQuarterCommands.Add(new PathCloseCommand

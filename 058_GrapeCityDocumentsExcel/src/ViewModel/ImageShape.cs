@@ -110,8 +110,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     if (command.Kind == PathCommand2.MoveTo || command.Kind == PathCommand2.LnTo)
                     {
                         var point = (PathPointCommand)command;
-                        point.X += UnitConverter.PointsToEmu(x);
-                        point.Y += UnitConverter.PointsToEmu(y);
+                        point.X += FormulaUtil.PointsToEmu(x);
+                        point.Y += FormulaUtil.PointsToEmu(y);
                     }
                     if (command.Kind == PathCommand2.CubicBezTo || command.Kind == PathCommand2.QuadBezTo)
                     {
@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             var p = curve.Points[ix];
                             // Curve points are immutable tuples, so each one is replaced by a
                             // shifted copy.
-                            curve.Points[ix] = Tuple.Create(p.Item1 + UnitConverter.PointsToEmu(x), p.Item2 + UnitConverter.PointsToEmu(y));
+                            curve.Points[ix] = Tuple.Create(p.Item1 + FormulaUtil.PointsToEmu(x), p.Item2 + FormulaUtil.PointsToEmu(y));
                         }
                     }
                 }
@@ -132,7 +132,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             // Geometry, outline and anchor sizes are scaled along the shape angle: the width
             // follows the angle and the height follows the angle plus 90 degrees.
-            double radians = UnitConverter.DegreesToRadians(Angle);
+            double radians = FormulaUtil.DegreesToRadians(Angle);
             Geometry.X *= scaleX;
             Geometry.Y *= scaleY;
             Geometry.Width = ScaleLength(radians, Geometry.Width, scaleX, scaleY);
@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     if (command.Kind == PathCommand2.ArcTo)
                     {
                         var arc = (PathArcCommand)command;
-                        double arcRadians = UnitConverter.DegreesToRadians(arc.EndAngle);
+                        double arcRadians = FormulaUtil.DegreesToRadians(arc.EndAngle);
                         arc.RadiusX = ScaleLength(arcRadians, arc.RadiusX, scaleX, scaleY);
                         arc.RadiusY = ScaleLength(arcRadians + Math.PI / 2, arc.RadiusY, scaleX, scaleY);
                     }

@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// </summary>
         protected override void Scale(double scaleX, double scaleY)
         {
-            double radians = UnitConverter.DegreesToRadians(Angle);
+            double radians = FormulaUtil.DegreesToRadians(Angle);
             // Rotation is passed through ScaleLength along the stroke angle, the same way as the
             // width.
             Rotation = ScaleLength(radians, Rotation, scaleX, scaleY);
