@@ -44,8 +44,8 @@ namespace GrapeCity.Documents.Excel
             this.ColumnAxis2.af(index, count);
             this.Tables.cg(index, count);
             this.CellData2.cg(index, count);
-            this.Pictures.cg(index, count);
-            this.Groups.cg(index, count);
+            this.Pictures.DeleteRows(index, count);
+            this.Groups.DeleteRows(index, count);
             this.DataTables.lw(index, count);
             this.PageSetup.aru(index, count);
             this.Workbook2.it.acs(index, count, this);
@@ -224,8 +224,8 @@ namespace GrapeCity.Documents.Excel
             this.CellLinks.aos(row, column, rowCount, columnCount, shiftRight);
             this.Tags2.aos(row, column, rowCount, columnCount, shiftRight);
             this.Tables.ch(row, column, rowCount, columnCount, shiftRight);
-            this.Pictures.ch(row, column, rowCount, columnCount, shiftRight);
-            this.Groups.ch(row, column, rowCount, columnCount, shiftRight);
+            this.Pictures.InsertCells(row, column, rowCount, columnCount, shiftRight);
+            this.Groups.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.CellData2.ch(row, column, rowCount, columnCount, shiftRight);
             this.Errors.ch(row, column, rowCount, columnCount, shiftRight);
             this.DataTables.mb(row, column, rowCount, columnCount, shiftRight);
@@ -311,8 +311,8 @@ namespace GrapeCity.Documents.Excel
             this.CellLinks.aop(row, column, rowCount, columnCount, shiftLeft);
             this.Tags2.aop(row, column, rowCount, columnCount, shiftLeft);
             this.Tables.ci(row, column, rowCount, columnCount, shiftLeft);
-            this.Pictures.ci(row, column, rowCount, columnCount, shiftLeft);
-            this.Groups.ci(row, column, rowCount, columnCount, shiftLeft);
+            this.Pictures.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
+            this.Groups.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
             this.CellData2.ci(row, column, rowCount, columnCount, shiftLeft);
             this.DataTables.mc(row, column, rowCount, columnCount, shiftLeft);
             this.PageSetup.arw(row, column, rowCount, columnCount, shiftLeft);
@@ -724,8 +724,8 @@ namespace GrapeCity.Documents.Excel
             {
                 this.Cells2.cj(names, source, destination, target.Cells2);
                 this.Shapes2.cj(names, source, destination, target.Shapes2);
-                this.Pictures.cj(source, destination, target.Pictures);
-                this.Groups.cj(source, destination, target.Groups);
+                this.Pictures.CopyRange(source, destination, target.Pictures);
+                this.Groups.CopyRange(source, destination, target.Groups);
                 this.CellData2.cj(source, destination, target.CellData2);
             }
             Boolean formulasChanged = false;
@@ -849,8 +849,8 @@ namespace GrapeCity.Documents.Excel
             {
                 this.Cells2.cj(names, source, row, column, target.Cells2);
                 this.Shapes2.cj(names, source, row, column, target.Shapes2);
-                this.Pictures.cj(source, row, column, target.Pictures);
-                this.Groups.cj(source, row, column, target.Groups);
+                this.Pictures.CopyRange(source, row, column, target.Pictures);
+                this.Groups.CopyRange(source, row, column, target.Groups);
                 this.CellData2.cj(source, row, column, target.CellData2);
             }
             Boolean formulasChanged = false;
@@ -947,8 +947,8 @@ namespace GrapeCity.Documents.Excel
             {
                 this.Cells2.ck(names, source, row, column, target.Cells2);
                 this.Shapes2.ck(names, source, row, column, target.Shapes2);
-                this.Pictures.ck(source, row, column, target.Pictures);
-                this.Groups.ck(source, row, column, target.Groups);
+                this.Pictures.MoveRange(source, row, column, target.Pictures);
+                this.Groups.MoveRange(source, row, column, target.Groups);
                 this.CellData2.ck(source, row, column, target.CellData2);
             }
             Boolean pasteFormulas = ((pasteType & PasteType.Formulas) == PasteType.Formulas);

@@ -944,7 +944,7 @@ namespace GrapeCity.Documents.Excel
           var commentOrder = this.OrderComments(this._sheet.Comments3, this._sheet.Groups);
           var commentIndex = 0; // cells index
           var threadIndex = 0; // comment index
-          var threads = this._sheet.Groups.Threads.c;
+          var threads = this._sheet.Groups.Threads.Threads;
 
           for (int i = 0; i < commentOrder.Count; i++)
           {
@@ -967,7 +967,7 @@ namespace GrapeCity.Documents.Excel
 
             if (commentOrder[i].Equals("Comment"))
             {
-              foreach (var run in this._sheet.Comments3.d.d[commentIndex].TextRuns)
+              foreach (var run in this._sheet.Comments3.Comments.d[commentIndex].TextRuns)
               {
                 commentText.Append(wj.a(run.Text).Replace("\r\n", "<br />"));
               }
@@ -1041,8 +1041,8 @@ namespace GrapeCity.Documents.Excel
 
     private List<string> OrderComments(ICommentCollection commentCollection, INoteCollection noteCollection)
     {
-      var comments = commentCollection.d.d;
-      var threaded = noteCollection.Threads.c;
+      var comments = commentCollection.Comments.d;
+      var threaded = noteCollection.Threads.Threads;
 
       int commentIndex = 0;
       int threadIndex = 0;
@@ -1137,8 +1137,8 @@ namespace GrapeCity.Documents.Excel
 
       if (this._config.IncludeHiddenColumns)
       {
-        var comments = this._sheet.Comments3.d.d;
-        var threaded = this._sheet.Groups.Threads.c;
+        var comments = this._sheet.Comments3.Comments.d;
+        var threaded = this._sheet.Groups.Threads.Threads;
         List<string> order = this.OrderComments(this._sheet.Pictures, this._sheet.Groups);
         var commentIndex = 0;
         var threadedIndex = 0;

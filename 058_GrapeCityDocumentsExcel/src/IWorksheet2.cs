@@ -13,6 +13,8 @@ namespace GrapeCity.Documents.Excel
     {
         GrapeCity.Documents.Excel.Worksheet5 CellData { get; }
 
+        bool IsChartSheet { get; set; }
+
         GrapeCity.Documents.Excel.CellFormulas CellLayout { get; }
 
         /// <summary>

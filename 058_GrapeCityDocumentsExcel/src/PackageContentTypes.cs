@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel
                         var shapes = cinfo.Events;
                         var anchored = cinfo.Charts;
                         var drawing = cinfo.DrawingObjects;
-                        if (comments.d.d.Count > 0 || notes.Threads.c.Count > 0 || pageSetup.Picture != null || shapes.VmlDrawing != null || anchored.DrawingPart != null || cinfo.Shapes.jf_ || drawing.Layout.e.Count > 0)
+                        if (comments.Comments.d.Count > 0 || notes.Threads.Threads.Count > 0 || pageSetup.Picture != null || shapes.VmlDrawing != null || anchored.DrawingPart != null || cinfo.Shapes.jf_ || drawing.Layout.e.Count > 0)
                         {
                             xmlExtension = true;
                             break;
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel
                         if (sheet.IsVisible)
                             continue;
 
-                        if (sheet.wo)
+                        if (sheet.IsChartSheet)
                             WriteOverride(writer, $"/xl/chartsheets/sheet{chartsheetCount++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.chartsheet+xml");
                         else
                             WriteOverride(writer, $"/xl/worksheets/sheet{normalSheetCount++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml");
@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel
                     var sheetCommentNo = 1;
                     foreach (Worksheet3 sheet in workbook.Sheets)
                     {
-                        if (sheet.Pictures.d.d.Count > 0 || sheet.Groups.Threads.c.Count > 0)
+                        if (sheet.Pictures.Comments.d.Count > 0 || sheet.Groups.Threads.Threads.Count > 0)
                         {
                             WriteOverride(writer, $"/xl/comments{sheetCommentNo++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml");
                         }
@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.Excel
                     var threadedComments = 1;
                     foreach (Worksheet3 sheet in workbook.Sheets)
                     {
-                        if (sheet.Groups.Threads.c.Count > 0)
+                        if (sheet.Groups.Threads.Threads.Count > 0)
                         {
                             WriteOverride(writer, $"/xl/threadedComments/threadedComment{threadedComments++}.xml", "application/vnd.ms-excel.threadedcomments+xml");
                         }

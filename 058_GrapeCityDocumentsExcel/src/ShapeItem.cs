@@ -8,6 +8,11 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     internal interface ShapeItem
     {
+        string Name { get; }
+
+        /// <summary>The unique id of the table the cache reads, -1 when it reads pivot tables.</summary>
+        int TableIndex { get; }
+
         ekp og { get; }
 
         ShapeItem afe(Workbook2 target);
@@ -27,6 +32,8 @@ namespace GrapeCity.Documents.Excel
         void Add(ShapeItem item);
 
         bool Remove(ShapeItem item);
+
+        void RemoveAt(int index);
     }
 
     /// <summary>

@@ -273,7 +273,7 @@ namespace GrapeCity.Documents.Excel
         if (this.sheets == null)
           return;
         foreach (Worksheet3 sheet in this.sheets)
-          sheet.Pictures.d.a(this.activeSheetName);
+          sheet.Pictures.Comments.a(this.activeSheetName);
       }
     }
 
@@ -1242,9 +1242,9 @@ namespace GrapeCity.Documents.Excel
           for (int index = od.Count - 1; index >= 0; --index)
           {
             ShapeItem shapeItem = ((IList<ShapeItem>) od)[index];
-            if (shapeItem.oh >= 0 && intSet.Contains(shapeItem.oh))
+            if (shapeItem.TableIndex >= 0 && intSet.Contains(shapeItem.TableIndex))
             {
-              this.CalculationEngine.Workbook.RemoveByName(shapeItem.oe);
+              this.CalculationEngine.Workbook.RemoveByName(shapeItem.Name);
               od.Remove(shapeItem);
             }
           }

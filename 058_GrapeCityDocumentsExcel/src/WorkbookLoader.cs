@@ -778,7 +778,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static void ApplyPendingLinks(WorkbookDocument xlsfile)
         {
-            foreach (var s in xlsfile.DrawingObjects.Shapes)
+            foreach (SlicerCache3 s in xlsfile.DrawingObjects.Shapes)
             {
                 if (s.tableState != null)
                 {

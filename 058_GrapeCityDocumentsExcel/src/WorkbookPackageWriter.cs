@@ -531,7 +531,7 @@ namespace GrapeCity.Documents.Excel
                 var menu = (SheetCommentManager)sheet.Pictures;
                 // Unlike most parts, sheets here come from author.Sheets instead of h(false).
                 var threadeds = (SheetThreadedCommentManager)sheet.Groups; 
-                if (menu.Comments.d.Count > 0 || threadeds.Threads.c.Count > 0)
+                if (menu.Comments.Comments.Count > 0 || threadeds.Threads.Threads.Count > 0)
                 {
                     parts.Add(new PackageEntry("comments" + i.ToString(), new CommentsPart(menu, threadeds)));
                     i++;

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel
           {
             // Chartsheets and worksheets are numbered separately, so the part names run sheet1,
             // sheet2 within each folder while rIds keep one shared sequence.
-            if (sheet.wo)
+            if (sheet.IsChartSheet)
             {
               PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartsheet", "chartsheets/sheet" + chartsheetIndex.ToString(hv.e) + ".xml", null);
               chartsheetIndex++;

@@ -473,7 +473,7 @@ namespace GrapeCity.Documents.Excel
         var localScopeSlicerCaches = new Dictionary<int, SlicerCache3>();
         var workbookScopeSlicerCaches = new Dictionary<int, SlicerCache3>();
 
-        foreach (var slicerCache in workbook.DrawingObjects.Shapes)
+        foreach (SlicerCache3 slicerCache in workbook.DrawingObjects.Shapes)
         {
           if (slicerCache.LinkedTable != null)
           {

@@ -546,7 +546,7 @@ namespace GrapeCity.Documents.Excel
                 // CellData.MoveRanges records them. Keep this order so that no store sees the
                 // merges half applied.
                 Pictures.RemoveOverlapping(regions);
-                Groups.ge(regions);
+                Groups.RemoveOverlapping(regions);
                 CellData2.RemoveRange(regions);
                 CellValues.ClearRangeSet(regions);
                 CellStyles.RefreshRects(regions);

@@ -2261,7 +2261,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         get
         {
-            if (!Core.wo)
+            if (!Core.IsChartSheet)
             {
                 return SheetType.Worksheet;
             }

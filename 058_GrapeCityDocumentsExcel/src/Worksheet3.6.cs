@@ -836,7 +836,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return Comments3.d;
+                return Comments3.Comments;
             }
         }
 

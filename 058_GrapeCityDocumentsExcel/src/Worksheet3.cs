@@ -1515,6 +1515,12 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
+        /// <summary>
+        /// True for a chart sheet: the reader sets it for a chartsheet part, the writers then write
+        /// the sheet as one, and its chart fills the sheet.
+        /// </summary>
+        public bool IsChartSheet { get; set; }
+
         public IPivotCache2 SlicerCache
         {
             get

@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel
 								isChartSheet = true;
 								// This flag also changes the protection defaults in
 								// ReadSheetProtection, which runs later in the same element order.
-								sheet.wo = true;
+								sheet.IsChartSheet = true;
 							}
 							// Only the uid attribute is used. Scanning stops as soon as it is
 							// found.
@@ -661,11 +661,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			Dictionary<string, VmlShape> shapes = ((SheetCommentManager)comments).GetCellMap();
 			// Walks backwards so RemoveAt does not shift entries that have not been visited yet.
-			for (int i = comments.d.d.Count - 1; i >= 0; i--)
+			for (int i = comments.Comments.d.Count - 1; i >= 0; i--)
 			{
-				if (!shapes.ContainsKey(comments.d.d[i].h.ToString()))
+				if (!shapes.ContainsKey(comments.Comments.d[i].h.ToString()))
 				{
-					comments.d.d.RemoveAt(i);
+					comments.Comments.d.RemoveAt(i);
 				}
 			}
 		}
@@ -676,11 +676,11 @@ namespace GrapeCity.Documents.Excel
 		/// </summary>
 		private static void RemoveOrphanThreadedComments(INoteCollection notes)
 		{
-			for (int i = notes.Threads.c.Count - 1; i >= 0; i--)
+			for (int i = notes.Threads.Threads.Count - 1; i >= 0; i--)
 			{
-				if (((SheetThreadedCommentManager)notes).FindShape(notes.Threads.c[i].j) == null)
+				if (((SheetThreadedCommentManager)notes).FindShape(notes.Threads.Threads[i].j) == null)
 				{
-					notes.Threads.c.RemoveAt(i);
+					notes.Threads.Threads.RemoveAt(i);
 				}
 			}
 		}
@@ -1445,7 +1445,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			// The defaults differ for chart sheets and worksheets. They are set before the
 			// attributes, so explicit attributes override them.
-			if (!sheet.wo)
+			if (!sheet.IsChartSheet)
 			{
 				sheet.wn.f = true;
 				sheet.wn.g = true;

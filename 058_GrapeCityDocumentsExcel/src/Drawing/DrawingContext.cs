@@ -21,6 +21,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         IRange2 UsedRange { get; }
 
+        /// <summary>The public worksheet object of this sheet (a Worksheet2; Worksheet3.Loader).</summary>
+        object Loader { get; }
+
+        /// <summary>True for a chart sheet (its chart fills the sheet).</summary>
+        bool IsChartSheet { get; }
+
         IDrawingSession DrawingObjects { get; }
 
         ICommentManager ny { get; }
@@ -45,6 +51,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         /// <summary>The rectangle (points) of the cells; column first, as the callers pass them.</summary>
         RectangleF GetBounds(int column, int columnCount, int row, int rowCount);
+
+        /// <summary>The cells that a rectangle (points) covers.</summary>
+        CellRange4 GetCellRectangle(DoubleRect bound, ExportFormat format);
 
         DrawingContext GetSheetDrawingContext(CellReference reference);
 

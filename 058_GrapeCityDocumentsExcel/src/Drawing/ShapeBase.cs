@@ -1812,7 +1812,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // Absolute anchors use sheet EMU coordinates, with High as the vertical value and
                 // Low as the horizontal value.
-                if (OwnerWorksheet.wo)
+                if (OwnerWorksheet.IsChartSheet)
                     isFullSheet = true;
                 var absolute = (AbsoluteAnchor)DrawingModel;
                 if (absolute.Definition != null)

@@ -135,13 +135,13 @@ namespace GrapeCity.Documents.Excel.Drawing
                     if (shape.IsUnlocked && shape.IsLocked2)
                     {
                         var boundingBox = shape.RotatedBoundingBox;
-                        var boxCells = sheet.arz(boundingBox, ExportFormat.Pdf);
+                        var boxCells = sheet.GetCellRectangle(boundingBox, ExportFormat.Pdf);
                         regions.AddRegion(boxCells);
                     }
                 }
                 else
                 {
-                    var cells = sheet.arz(rotated, ExportFormat.Screen);
+                    var cells = sheet.GetCellRectangle(rotated, ExportFormat.Screen);
                     regions.AddRegion(cells);
                 }
             }
@@ -607,7 +607,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             // On a chart sheet, only the first full-sheet chart is written and nothing else is. A
             // chart sheet without one throws an exception.
-            if (sheet.wo)
+            if (sheet.IsChartSheet)
             {
                 ShapeBase chart = null; // 查找到的第一个有效图表对象
                 foreach (var x in shapes)
@@ -1202,7 +1202,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
 
             ShapeBase tros = new ChartShape(sheet, name, type, left, top, width, height);
-            if (sheet.wo)
+            if (sheet.IsChartSheet)
                 tros.IsFullSheet = true;
             this.AppendShape(tros);
             return tros;

@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             DrawingContext sheet = NativeCollection.Sheet;
             // The range must belong to this collection's sheet, or else the rectangle would be
             // worked out against the wrong layout.
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
             // arl is given column, column count, row and row count in that order. Its rectangle's
             // X and Y become the left and top, and its Width and Height become the size.
@@ -122,7 +122,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddPicture(string fileName, IRange range)
         {
             DrawingContext sheet = NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddPicture(fileName, rc.X, rc.Y, rc.Width, rc.Height);
@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddPicture(Stream content, ImageType type, IRange range)
         {
             DrawingContext sheet = NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
 
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
@@ -173,7 +173,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddShape(AutoShapeType autoShapeType, IRange range)
         {
             DrawingContext sheet = NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddShape(autoShapeType, rc.X, rc.Y, rc.Width, rc.Height);
@@ -191,7 +191,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddConnector(ConnectorType connectorType, IRange range)
         {
             DrawingContext sheet = this.NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             // Connectors take end points instead of a size, so the range's right and bottom edges
@@ -293,7 +293,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddChart(string name, ChartType chartType, IRange range)
         {
             DrawingContext sheet = NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddChart(name, chartType, rc.X, rc.Y, rc.Width, rc.Height);
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddPicture(string name, string fileName, IRange range)
         {
             DrawingContext sheet = NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddPicture(name, fileName, rc.X, rc.Y, rc.Width, rc.Height);
@@ -335,7 +335,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddPicture(string name, Stream content, ImageType type, IRange range)
         {
             DrawingContext sheet = NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddPicture(name, content, type, rc.X, rc.Y, rc.Width, rc.Height);
@@ -353,7 +353,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddShape(string name, AutoShapeType autoShapeType, IRange range)
         {
             DrawingContext sheet = NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddShape(name, autoShapeType, rc.X, rc.Y, rc.Width, rc.Height);
@@ -371,7 +371,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddConnector(string name, ConnectorType connectorType, IRange range)
         {
             DrawingContext sheet = NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
             return AddConnector(name, connectorType, rc.X, rc.Y, rc.Right, rc.Bottom);
@@ -546,7 +546,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddCameraPicture(string name, string sourceRange, IRange range)
         {
             DrawingContext sheet = NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
 
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);
@@ -576,7 +576,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public IShape AddCameraPicture(string name, IRange range)
         {
             DrawingContext sheet = NativeCollection.Sheet;
-            if (range.Worksheet != sheet.bl)
+            if (range.Worksheet != sheet.Loader)
                 throw new InvalidOperationException(ResourceStrings.ShapeRangeNotInSameSheet2);
 
             var rc = sheet.GetBounds(range.Column, range.ColumnCount, range.Row, range.RowCount);

@@ -311,7 +311,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // Goes through the owner sheet's bl member. When that is not an IWorksheet the
                 // result is null, and TopLeftCell, BottomRightCell and Hyperlink will fail.
-                return ShapeData.OwnerSheet.bl as IWorksheet;
+                return ShapeData.OwnerSheet.Loader as IWorksheet;
             }
         }
 
@@ -921,7 +921,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <remarks>The type of returned image is determined by the filename extension. (.jpg, .jpeg, .png, .gif, .bmp, etc.)</remarks>
         public void ToImage(string filename)
         {
-            ((ShapeExporter)ShapeData.OwnerWorksheet.bl).ToImage(filename, ShapeData, null);
+            ((ShapeExporter)ShapeData.OwnerWorksheet.Loader).ToImage(filename, ShapeData, null);
         }
 
         /// <summary>
@@ -932,7 +932,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <remarks>The type of returned image is determined by the filename extension. (.jpg, .jpeg, .png, .gif, .bmp, etc.)</remarks>
         public void ToImage(string filename, ImageSaveOptions options)
         {
-            ((ShapeExporter)ShapeData.OwnerWorksheet.bl).ToImage(filename, ShapeData, options);
+            ((ShapeExporter)ShapeData.OwnerWorksheet.Loader).ToImage(filename, ShapeData, options);
         }
 
         /// <summary>
@@ -942,7 +942,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <param name="type">The image type.</param>
         public void ToImage(System.IO.Stream stream, ImageType type)
         {
-            ((ShapeExporter)ShapeData.OwnerWorksheet.bl).ToImage(stream, type, ShapeData, null);
+            ((ShapeExporter)ShapeData.OwnerWorksheet.Loader).ToImage(stream, type, ShapeData, null);
         }
 
         /// <summary>
@@ -953,7 +953,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <param name="options">Additional options specifying the image resolution and color scheme.</param>
         public void ToImage(System.IO.Stream stream, ImageType type, ImageSaveOptions options)
         {
-            ((ShapeExporter)ShapeData.OwnerWorksheet.bl).ToImage(stream, type, ShapeData, options);
+            ((ShapeExporter)ShapeData.OwnerWorksheet.Loader).ToImage(stream, type, ShapeData, options);
         }
 
         /// <summary>
@@ -962,7 +962,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <param name="json">The JSON string.</param>
         public void FromJson(string json)
         {
-            ((IExcelSheet)ShapeData.OwnerWorksheet.bl).FromJson(ShapeData, json);
+            ((IExcelSheet)ShapeData.OwnerWorksheet.Loader).FromJson(ShapeData, json);
         }
 
         /// <summary>
@@ -973,7 +973,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             // JSON handling is delegated to the owner worksheet, which must implement IExcelSheet;
             // otherwise the cast throws.
-            return ((IExcelSheet)ShapeData.OwnerWorksheet.bl).ToJson(ShapeData);
+            return ((IExcelSheet)ShapeData.OwnerWorksheet.Loader).ToJson(ShapeData);
         }
     }
 }

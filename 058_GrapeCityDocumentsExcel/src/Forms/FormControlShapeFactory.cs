@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Excel.Forms
 		public ShapeBase CreateControlShape(IControl control, DrawingContext context, FormControlShape shape, int rowShift, int columnShift)
 		{
 			BaseFormControl formControl = (BaseFormControl)control;
-			IWorksheet worksheet = (IWorksheet)context.bl;
+			IWorksheet worksheet = (IWorksheet)context.Loader;
 			// When the context is not the worksheet's own core, a placeholder keeps the control
 			// and the shifts for a later build.
 			if (worksheet == null || !ReferenceEquals(((Worksheet2)worksheet).Core, context))

@@ -2376,7 +2376,7 @@ namespace GrapeCity.Documents.Excel.Template
         private IntervalList GetCommentCells(Worksheet4 sheet, IntervalList excluded)
         {
             var result = new IntervalList();
-            foreach (Comment2 comment in ((Worksheet3)sheet).Pictures.d.Comments)
+            foreach (Comment2 comment in ((Worksheet3)sheet).Pictures.Comments.Comments)
             {
                 if (!excluded.ContainsAt(comment.Range.Row, comment.Range.Column))
                 {
@@ -2388,7 +2388,7 @@ namespace GrapeCity.Documents.Excel.Template
         private IntervalList GetDrawingCells(Worksheet4 sheet)
         {
             var result = new IntervalList();
-            foreach (DrawingObject drawing in ((Worksheet3)sheet).Groups.bk.c)
+            foreach (DrawingObject drawing in ((Worksheet3)sheet).Groups.Threads.c)
             {
                 result.AddRegion(drawing.Location);
             }
@@ -2477,7 +2477,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
             CellRange4 usedRange = sheet.GetUsedRange(UsedRangeType.Data | UsedRangeType.Chart | UsedRangeType.Merge | UsedRangeType.Picture | UsedRangeType.Shape, null, UsedRangeOptions.Default);
 
-            foreach (DrawingObject drawing in ((Worksheet3)sheet).Groups.bk.c)
+            foreach (DrawingObject drawing in ((Worksheet3)sheet).Groups.Threads.c)
             {
                 usedRange.ExpandToInclude(new CellRange4(drawing.Location.Row, drawing.Location.Column, 1, 1));
             }

@@ -591,7 +591,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			// transparency, so alpha 255 at 0.25 becomes 191.
 			Color2 resolved = ((Worksheet3)shape.OwnerWorksheet).Workbook2.aa(color);
 			Color2 result = resolved;
-			if (!resolved.fh)
+			if (!resolved.IsEmpty)
 			{
 				result = Color2.d((int)Math.Round((double)resolved.ff * (1.0 - transparency)), resolved.fc, resolved.fd, resolved.fe);
 			}
