@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     }
                     if(list != null && list.Count > 0)
                     {
-                        series.FindCellByIndex(list, 0, out Worksheet2 sheet, out int row, out int column);
+                        series.FindCellByIndex(list, 0, out DrawingContext sheet, out int row, out int column);
                         // A row or column of -1 means the cell could not be found.
                         if(sheet != null && row != -1 && column != -1)
                         {

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal class ConnectorConnections : ChartObjectHolder, IConverter<ChartOptions2>
     {
-        private readonly Worksheet2 m_sheet;
+        private readonly DrawingContext m_sheet;
 
         private readonly ShapeBase m_connectorShape;
 
@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// 构造函数
         /// </summary>
-        public ConnectorConnections(Worksheet2 wb, ShapeBase shape)
+        public ConnectorConnections(DrawingContext wb, ShapeBase shape)
         {
             m_sheet = wb;
             m_connectorShape = shape;

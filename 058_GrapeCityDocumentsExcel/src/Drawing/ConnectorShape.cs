@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		public override bool IsFlippedVertical => FlipVertical;
 
-		public ConnectorShape(Worksheet2 sheet)
+		public ConnectorShape(DrawingContext sheet)
 			: base(sheet)
 		{
 			connectorFormat = new ConnectorConnections(sheet, this);
@@ -39,19 +39,19 @@ namespace GrapeCity.Documents.Excel.Drawing
 		/// Bounds are the box around both ends; the direction is kept in the flip flags set in
 		/// Initialize.
 		/// </summary>
-		public ConnectorShape(Worksheet2 sheet, string name, ConnectorType type, double beginX, double beginY, double endX, double endY)
+		public ConnectorShape(DrawingContext sheet, string name, ConnectorType type, double beginX, double beginY, double endX, double endY)
 			: base(sheet, name, Math.Min(beginX, endX), Math.Min(beginY, endY), Math.Abs(beginX - endX), Math.Abs(beginY - endY))
 		{
 			Initialize(sheet, type, beginX, beginY, endX, endY);
 		}
 
-		public ConnectorShape(Worksheet2 sheet, ChartObject chart, string name, ConnectorType type, double beginX, double beginY, double endX, double endY, bool isUserShape)
+		public ConnectorShape(DrawingContext sheet, ChartObject chart, string name, ConnectorType type, double beginX, double beginY, double endX, double endY, bool isUserShape)
 			: base(sheet, chart, name, Math.Min(beginX, endX), Math.Min(beginY, endY), Math.Abs(beginX - endX), Math.Abs(beginY - endY), isUserShape)
 		{
 			Initialize(sheet, type, beginX, beginY, endX, endY);
 		}
 
-		private void Initialize(Worksheet2 sheet, ConnectorType type, double beginX, double beginY, double endX, double endY)
+		private void Initialize(DrawingContext sheet, ConnectorType type, double beginX, double beginY, double endX, double endY)
 		{
 			// A start to the right of or below the end is drawn as a flip, since width and height
 			// are always positive.
@@ -231,12 +231,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 			return new TextStyleSettings(this, 0, 1, 0);
 		}
 
-		internal override ShapeBase CreateClone(Worksheet2 sheet, int row = 0, int column = 0)
+		internal override ShapeBase CreateClone(DrawingContext sheet, int row = 0, int column = 0)
 		{
 			return new ConnectorShape(sheet);
 		}
 
-		public override ShapeBase CreateOnSheet(Worksheet2 sheet)
+		public override ShapeBase CreateOnSheet(DrawingContext sheet)
 		{
 			ConnectorShape shape = new ConnectorShape(sheet);
 			// The copy goes through a full model round trip, read in the source workbook's context

@@ -212,7 +212,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Checks only the first reference in source; the others are not read. source must hold at
         /// least one element or the indexing throws.
         /// </summary>
-        public static bool AllCellsNumeric(Worksheet2 worksheetAccessor, System.Collections.Generic.List<CellReference> source)
+        public static bool AllCellsNumeric(DrawingContext worksheetAccessor, System.Collections.Generic.List<CellReference> source)
         {
             // The first reference is resolved to its own sheet before reading. A null result here
             // is not checked.
@@ -333,7 +333,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// one cell holds a value. Null or empty sources, and ranges that are all blank, return
         /// false.
         /// </summary>
-        public static bool IsNumericDataOnly(Worksheet2 worksheetAccessor, System.Collections.Generic.List<CellReference> sources, bool isByRow)
+        public static bool IsNumericDataOnly(DrawingContext worksheetAccessor, System.Collections.Generic.List<CellReference> sources, bool isByRow)
         {
             if (sources == null || sources.Count == 0)
             {
@@ -2978,7 +2978,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return unionRanges;
         }
 
-        public static List<object[,]> ReadValueGrids(Worksheet2 sheetAccessor, List<CellReference> ranges, bool isByRow)
+        public static List<object[,]> ReadValueGrids(DrawingContext sheetAccessor, List<CellReference> ranges, bool isByRow)
         {
             var valuesFromRanges = new List<object[,]>();
             // If any reference is an error, the whole result is empty rather than partial, so
@@ -3002,11 +3002,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             return valuesFromRanges;
         }
 
-        public static object[,] ReadValueGrid(Worksheet2 sheetAccessor, CellReference range, bool isByRow)
+        public static object[,] ReadValueGrid(DrawingContext sheetAccessor, CellReference range, bool isByRow)
         {
             // The range is resolved to its own sheet, which may differ from the accessor passed
             // in. Null is returned when it cannot be resolved.
-            Worksheet2 sheet = sheetAccessor.aem(range);
+            DrawingContext sheet = sheetAccessor.aem(range);
             if (sheet == null)
             {
                 return null;
@@ -3027,7 +3027,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return matrix;
         }
 
-        public static List<CellFormat3[,]> ReadCellGrids(Worksheet2 sheetAccessor, List<CellReference> ranges, bool isByRow)
+        public static List<CellFormat3[,]> ReadCellGrids(DrawingContext sheetAccessor, List<CellReference> ranges, bool isByRow)
         {
             var valuesFromRanges = new List<CellFormat3[,]>();
             if (ranges == null || ranges.Count == 0 || ranges.Any(m => m.IsError))
@@ -3049,9 +3049,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             return valuesFromRanges;
         }
 
-        public static CellFormat3[,] ReadCellGrid(Worksheet2 sheetAccessor, CellReference range, bool isByRow)
+        public static CellFormat3[,] ReadCellGrid(DrawingContext sheetAccessor, CellReference range, bool isByRow)
         {
-            Worksheet2 sheet = sheetAccessor.aem(range);
+            DrawingContext sheet = sheetAccessor.aem(range);
             if (sheet == null)
             {
                 return null;

@@ -25,13 +25,13 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public override ShapeKind Kind => ShapeKind.Picture;
 
-        internal static PictureShape Create(Worksheet2 a)
+        internal static PictureShape Create(DrawingContext a)
         {
             return new PictureShape(a);
         }
 
         internal static PictureShape CreateFromStreamWithOffsets(
-          Worksheet2 a,
+          DrawingContext a,
           string b,
           Stream c,
           ImageType d,
@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         internal static PictureShape CreateFromStream(
-          Worksheet2 a,
+          DrawingContext a,
           string b,
           Stream c,
           ImageType d,
@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         internal static PictureShape CreateFromReference(
-          Worksheet2 a,
+          DrawingContext a,
           string b,
           string c,
           double d,
@@ -73,7 +73,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         internal static PictureShape CreateFromPath(
-          Worksheet2 a,
+          DrawingContext a,
           string b,
           string c,
           double d,
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         internal static PictureShape CreateFromStreamWithBounds(
-          Worksheet2 a,
+          DrawingContext a,
           string b,
           Stream c,
           ImageType d,
@@ -101,13 +101,13 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private AutoShapeType autoShapeType = AutoShapeType.Rectangle;
 
-        protected PictureShape(Worksheet2 a)
+        protected PictureShape(DrawingContext a)
           : base(a)
         {
         }
 
         protected PictureShape(
-          Worksheet2 a,
+          DrawingContext a,
           string b,
           Stream c,
           ImageType d,
@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         protected PictureShape(
-          Worksheet2 a,
+          DrawingContext a,
           string b,
           Stream c,
           ImageType d,
@@ -154,7 +154,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         public PictureShape(
-          Worksheet2 a,
+          DrawingContext a,
           ChartObject b,
           string c,
           Stream d,
@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         protected PictureShape(
-          Worksheet2 a,
+          DrawingContext a,
           string b,
           string c,
           double d,
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.LoadImageFromPath(c, h);
         }
 
-        public PictureShape(Worksheet2 a, ChartObject b, string c, string d, double e, double f, double g, double h, bool i)
+        public PictureShape(DrawingContext a, ChartObject b, string c, string d, double e, double f, double g, double h, bool i)
           : base(a, b, c, e, f, g, h, i)
         {
             this.LoadImageFromPath(d, false);
@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
         
         protected PictureShape(
-          Worksheet2 a,
+          DrawingContext a,
           string b,
           string c,
           double d,
@@ -248,7 +248,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         protected PictureShape(
-          Worksheet2 a,
+          DrawingContext a,
           string b,
           Stream c,
           ImageType d,
@@ -263,7 +263,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.InitializeImage(c, d);
         }
 
-        public void Reinitialize(Worksheet2 a, string b, Stream c, ImageType d, DoubleRect e, RangeMap<double> f, RangeMap<double> g)
+        public void Reinitialize(DrawingContext a, string b, Stream c, ImageType d, DoubleRect e, RangeMap<double> f, RangeMap<double> g)
         {
             this.Reinitialize(a, b, e.X, e.Y, e.Width, e.Height, f, g);
             // The base reinitialize resets placement first, then a new picture format replaces the
@@ -528,7 +528,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return cj;
         }
 
-        internal override ShapeBase CreateClone(Worksheet2 a, int b = 0, int c = 0)
+        internal override ShapeBase CreateClone(DrawingContext a, int b = 0, int c = 0)
         {
             // The clone starts empty. Its content comes from Apply with a model, as in
             // CreateOnSheet.
@@ -543,7 +543,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
         
-        public override ShapeBase CreateOnSheet(Worksheet2 a)
+        public override ShapeBase CreateOnSheet(DrawingContext a)
         {
             var shape = new PictureShape(a);
             // The model is taken as a copy (false), so applying it to the new sheet does not share

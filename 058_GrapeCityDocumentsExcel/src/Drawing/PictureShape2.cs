@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		/// Width and height must be zero or more; a negative size throws before the image is
 		/// stored.
 		/// </summary>
-		public PictureShape2(Worksheet2 sheet, string name, byte[] imageBytes, double left, double top, double width, double height, ShapeIdentity2 identity = null)
+		public PictureShape2(DrawingContext sheet, string name, byte[] imageBytes, double left, double top, double width, double height, ShapeIdentity2 identity = null)
 			: base(sheet, name, left, top, width, height)
 		{
 			if (width < 0.0 || height < 0.0)
@@ -384,19 +384,19 @@ namespace GrapeCity.Documents.Excel.Drawing
 			};
 		}
 
-		internal override ShapeBase CreateClone(Worksheet2 sheet, int rowOffset = 0, int columnOffset = 0)
+		internal override ShapeBase CreateClone(DrawingContext sheet, int rowOffset = 0, int columnOffset = 0)
 		{
 			return ClonePicture(sheet);
 		}
 
-		private ShapeBase ClonePicture(Worksheet2 sheet)
+		private ShapeBase ClonePicture(DrawingContext sheet)
 		{
 			// The client data is cloned so the copy does not share its identity object with this
 			// picture.
 			return new PictureShape2(sheet, GenerateShapeName(sheet, null), pictureBytes, Left, Top, Width, Height, ClientData.Clone());
 		}
 
-		public override ShapeBase CreateOnSheet(Worksheet2 sheet)
+		public override ShapeBase CreateOnSheet(DrawingContext sheet)
 		{
 			return ClonePicture(sheet);
 		}
@@ -541,7 +541,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			return "_x0000_s" + Guid.NewGuid();
 		}
 
-		public static string GenerateShapeName(Worksheet2 sheet, string name)
+		public static string GenerateShapeName(DrawingContext sheet, string name)
 		{
 			ShapeCollection2 shapes = sheet.Shapes;
 			// A given name is kept only if it is not blank and not already used.
@@ -562,7 +562,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			return "Picture " + Guid.NewGuid();
 		}
 
-		public static PictureShape2 FromVmlShape(Worksheet2 sheet, VmlShape vmlShape, byte[] imageBytes)
+		public static PictureShape2 FromVmlShape(DrawingContext sheet, VmlShape vmlShape, byte[] imageBytes)
 		{
 			ShapeStyle style = vmlShape.Style;
 			// Position and size come straight from the style margins and lengths in points,
@@ -626,7 +626,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			Sheet.xp.qd();
 		}
 
-		internal override ShapeBase CloneToSheet(CellRange4 source, int targetRow, int targetColumn, Worksheet2 targetSheet, int index, bool moveInPlace = false)
+		internal override ShapeBase CloneToSheet(CellRange4 source, int targetRow, int targetColumn, DrawingContext targetSheet, int index, bool moveInPlace = false)
 		{
 			int rowOffset = targetRow - source.Row;
 			int columnOffset = targetColumn - source.Column;

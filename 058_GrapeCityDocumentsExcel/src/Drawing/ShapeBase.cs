@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 {
     internal abstract class ShapeBase : ChartObjectHolder, IConverter<AnchoredShape>, IShapeInfo, IContainer
     {
-        protected Worksheet2 Sheet;
+        protected DrawingContext Sheet;
         protected int FromRow = -1;
         protected double FromRowOffsetPoints;
         protected int FromColumn = -1;
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         protected AnchoredShape DrawingModel;
         bool isPlaceholder;
 
-        public abstract ShapeBase CreateOnSheet(Worksheet2 a);
+        public abstract ShapeBase CreateOnSheet(DrawingContext a);
         public bool IsHidden { get => FormulaChanged; set => FormulaChanged = value; }
 
         public virtual bool CanMove => true;
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        internal static CellReference EvaluateFormula(Worksheet2 a, string b)
+        internal static CellReference EvaluateFormula(DrawingContext a, string b)
         {
             if (b.StartsWith("=", StringComparison.Ordinal))
                 b = b.Substring(1);
@@ -288,13 +288,13 @@ namespace GrapeCity.Documents.Excel.Drawing
             return null;
         }
         #region ** Constructors
-        protected ShapeBase(Worksheet2 a)
+        protected ShapeBase(DrawingContext a)
         {
             this.Sheet = a;
             InitializeComponents();
         }
 
-        protected ShapeBase(Worksheet2 a, string b, double left, double top, double width, double height, RangeMap<double> oc, RangeMap<double> od)
+        protected ShapeBase(DrawingContext a, string b, double left, double top, double width, double height, RangeMap<double> oc, RangeMap<double> od)
         {
             this.Sheet = a;
             Name = b;
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             InitializeComponents();
         }
 
-        protected void Reinitialize(Worksheet2 a, string b, double left, double top, double width, double height, RangeMap<double> oc, RangeMap<double> od)
+        protected void Reinitialize(DrawingContext a, string b, double left, double top, double width, double height, RangeMap<double> oc, RangeMap<double> od)
         {
             this.Sheet = a;
             if (b != null)
@@ -320,12 +320,12 @@ namespace GrapeCity.Documents.Excel.Drawing
             InitializeComponents();
         }
 
-        protected ShapeBase(Worksheet2 a, string b, double c, double d, double e, double f)
+        protected ShapeBase(DrawingContext a, string b, double c, double d, double e, double f)
         {
             this.Initialize(a, b, c, d, e, f);
         }
 
-        protected ShapeBase(Worksheet2 a, ChartObject b, string c, double left, double top, double width, double height, bool isTool)
+        protected ShapeBase(DrawingContext a, ChartObject b, string c, double left, double top, double width, double height, bool isTool)
         {
             this.IsGrouped = isTool;
             this.Extension = b;
@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.Initialize(a, c, left, top, width, height);
         }
 
-        void Initialize(Worksheet2 a, string b, double c, double d, double e, double f)
+        void Initialize(DrawingContext a, string b, double c, double d, double e, double f)
         {
             this.Sheet = a;
 
@@ -370,7 +370,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         #region ** properties
         public virtual ShapeCollection GroupItems => throw new InvalidOperationException(ResourceStrings.ExceptionShapeGetGroupItem2);
 
-        public Worksheet2 OwnerSheet => this.Sheet;
+        public DrawingContext OwnerSheet => this.Sheet;
 
         internal int ShapeId { get => shapeId; set => shapeId = value; }
 
@@ -849,7 +849,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             RefreshAnchors();
         }
 
-        internal virtual ShapeBase CreateForSheet(Worksheet2 a)
+        internal virtual ShapeBase CreateForSheet(DrawingContext a)
         {
             return null;
         }
@@ -1790,9 +1790,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (DrawingModel == null)
                 return;
 
-            if (DrawingModel is TwoCellAnchor)
+            if (DrawingModel is OOModels.TwoCellAnchor)
             {
-                var fieldModel = (TwoCellAnchor)DrawingModel;
+                var fieldModel = (OOModels.TwoCellAnchor)DrawingModel;
                 ApplyTwoCellAnchor(fieldModel);
                 // For two-cell anchors both anchors are read, and the points and size are
                 // recomputed lazily from them on first access.
@@ -1892,7 +1892,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.HeightValue = FormulaUtil.EmuToPoints(a.Connector.High);
         }
 
-        protected void ApplyTwoCellAnchor(TwoCellAnchor a)
+        protected void ApplyTwoCellAnchor(OOModels.TwoCellAnchor a)
         {
             this.FromRow = a.Geometry.RowIndex;
             this.FromRowOffsetPoints = FormulaUtil.EmuToPoints(a.Geometry.RowOffset);
@@ -1918,8 +1918,8 @@ namespace GrapeCity.Documents.Excel.Drawing
                     b = new RangeSegment();
                 else if (DrawingModel is SizedSegment)
                     b = new SizedSegment();
-                else if (DrawingModel is TwoCellAnchor)
-                    b = new TwoCellAnchor();
+                else if (DrawingModel is OOModels.TwoCellAnchor)
+                    b = new OOModels.TwoCellAnchor();
                 else if (DrawingModel is OneCellAnchor)
                     b = new OneCellAnchor();
                 else if (DrawingModel is AbsoluteAnchor)
@@ -1939,11 +1939,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else
             {
-                b = new TwoCellAnchor();
+                b = new OOModels.TwoCellAnchor();
             }
 
-            if (b is TwoCellAnchor)
-                WriteTwoCellAnchor((TwoCellAnchor)b);
+            if (b is OOModels.TwoCellAnchor)
+                WriteTwoCellAnchor((OOModels.TwoCellAnchor)b);
             else if (b is OneCellAnchor)
                 WriteOneCellAnchor((OneCellAnchor)b);
             else if (b is AbsoluteAnchor)
@@ -2009,7 +2009,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             a.Connector = new OoLongRangeC { Low = FormulaUtil.PointsToEmu(WidthPoints), High = FormulaUtil.PointsToEmu(HeightPoints) };
         }
 
-        protected void WriteTwoCellAnchor(TwoCellAnchor a)
+        protected void WriteTwoCellAnchor(OOModels.TwoCellAnchor a)
         {
             a.Geometry = new AnchorMarker { RowIndex = this.FromRowIndex, ColIndex = this.FromColumnIndex, RowOffset = FormulaUtil.PointsToEmu(this.FromRowOffsetPoints), ColOffset = FormulaUtil.PointsToEmu(this.FromColumnOffsetPoints) };
             a.Chart = CreateToCellMarker();
@@ -2600,9 +2600,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public virtual ShapeKind Kind => ShapeKind.Shape;
 
-        internal Worksheet2 OwnerWorksheet => this.Sheet;
+        internal DrawingContext OwnerWorksheet => this.Sheet;
 
-        internal virtual ShapeBase CloneToSheet(CellRange4 bc, int bd, int be, Worksheet2 bf, int bg, bool bh = false)
+        internal virtual ShapeBase CloneToSheet(CellRange4 bc, int bd, int be, DrawingContext bf, int bg, bool bh = false)
         {
             // The offsets are the destination's 1-based row and column minus the source start.
             // Duplicate passes start + 1, so copies land one cell down and one cell right.
@@ -2631,7 +2631,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        internal virtual ShapeBase CreateClone(Worksheet2 bf, int bd = 0, int be = 0)
+        internal virtual ShapeBase CreateClone(DrawingContext bf, int bd = 0, int be = 0)
         {
             return null;
         }
@@ -2640,9 +2640,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (a == null)
                 return;
-            else if (a is TwoCellAnchor)
+            else if (a is OOModels.TwoCellAnchor)
             {
-                var fieldModel = (TwoCellAnchor)a;
+                var fieldModel = (OOModels.TwoCellAnchor)a;
                 fieldModel.Geometry.RowIndex += oq;
                 fieldModel.Geometry.ColIndex += bi;
                 fieldModel.Chart.RowIndex += oq;
@@ -2660,9 +2660,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (fieldModel == null)
                 return;
-            else if (fieldModel is TwoCellAnchor)
+            else if (fieldModel is OOModels.TwoCellAnchor)
             {
-                var fieldModel1 = (TwoCellAnchor)fieldModel;
+                var fieldModel1 = (OOModels.TwoCellAnchor)fieldModel;
                 this.FromRow = fieldModel1.Geometry.RowIndex + rowOffset;
                 this.FromColumn = fieldModel1.Geometry.ColIndex + colOffset;
                 this.ToRow = fieldModel1.Chart.RowIndex + rowOffset;

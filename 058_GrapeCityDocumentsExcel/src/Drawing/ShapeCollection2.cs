@@ -851,11 +851,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private IThreadedCommentData FindThreadedComment(int row, int column)
         {
-            foreach (var tc in sheet.CommentsThreaded)
+            foreach (IThreadedCommentData tc in sheet.CommentsThreaded)
             {
-                if (tc.bn.Row == row)
+                if (tc.Address.Row == row)
                 {
-                    if (tc.bn.Column == column)
+                    if (tc.Address.Column == column)
                     {
                         return tc;
                     }

@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			if (comment == null)
 				return;
-			comment.cm();
+			comment.RemoveFromOwner();
 		}
 
 		#endregion
@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		#region Constructors
 
-		public ThreadedCommentShape(Worksheet2 worksheet, IThreadedCommentData comment)
+		public ThreadedCommentShape(DrawingContext worksheet, IThreadedCommentData comment)
 			: base(worksheet)
 		{
 			this.comment = comment;
@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		}
 
 		public ThreadedCommentShape(
-			Worksheet2 sheet,
+			DrawingContext sheet,
 			string name,
 			IThreadedCommentData comment,
 			string text)
@@ -150,9 +150,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 		private void FillAuthorName(string text)
 		{
 			TextParagraph textRange = ((ShapeTextFrame)TextFrame).TextBody.a.c(text, -1);
-			if (!string.IsNullOrEmpty(comment.bo))
+			if (!string.IsNullOrEmpty(comment.DisplayName))
 			{
-				textRange.AddRun(comment.bo + "\n", 0).Font.Bold = true;
+				textRange.AddRun(comment.DisplayName + "\n", 0).Font.Bold = true;
 			}
 		}
 
@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		#region ICloneable
 
-		internal override ShapeBase CloneToSheet(CellRange4 sourceRange, int row, int column, Worksheet2 sheet, int order, bool keepOriginalName = false)
+		internal override ShapeBase CloneToSheet(CellRange4 sourceRange, int row, int column, DrawingContext sheet, int order, bool keepOriginalName = false)
 		{
 			CellRange4 range = ThreadedComment.bn;
 			// The cell offset is the paste target minus the source corner, for example from row 2
@@ -247,7 +247,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			return s;
 		}
 
-		internal ShapeBase FindThreadedComment(Worksheet2 sheet, CellRange4 range)
+		internal ShapeBase FindThreadedComment(DrawingContext sheet, CellRange4 range)
 		{
 			IThreadedCommentData c = null;
 
@@ -255,7 +255,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			// comment is used.
 			foreach (IThreadedCommentData threadedComment in sheet.CommentsThreaded)
 			{
-				if (range.Equals(threadedComment.bn))
+				if (range.Equals(threadedComment.Address))
 				{
 					c = threadedComment;
 				}
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			double total = 0d;
 			int index = 0;
-			while (index <= comment.bn.Column)
+			while (index <= comment.Address.Column)
 			{
 				total += sizes.ValueAt(index);
 				index++;
@@ -447,7 +447,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			double total = 0d;
 			int index = 0;
-			while (index < comment.bn.Row)
+			while (index < comment.Address.Row)
 			{
 				total += sizes.ValueAt(index);
 				index++;
@@ -867,7 +867,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			bool flag = false;
 			foreach (var cellRange in cellRanges)
 			{
-				if (cellRange.Contains(this.comment.bn))
+				if (cellRange.Contains(this.comment.Address))
 				{
 					flag = true;
 					break;
@@ -893,7 +893,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		public override ShapeBase CreateOnSheet(Worksheet2 worksheet)
+		public override ShapeBase CreateOnSheet(DrawingContext worksheet)
 		{
 			// A shallow copy shares every reference field, so the comment is cloned and components
 			// are set up again before the model is applied.

@@ -545,7 +545,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// and the slope is b. It returns an empty list when workbook calculation is off, which
         /// makes the caller return "".
         /// </summary>
-        private List<double> _linestElogo(Worksheet2 engine, string seriesValuesAlgo, string xValuesAlgo)
+        private List<double> _linestElogo(DrawingContext engine, string seriesValuesAlgo, string xValuesAlgo)
         {
             List<double> list = new List<double>();
             if (!engine.Workbook.EnableCalculation)
@@ -565,7 +565,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Polynomial fit through LINEST on the powers of x. For example, n = 2 gives the power
         /// array "{1,2}".
         /// </summary>
-        private List<double> _linestBlogo(Worksheet2 engine, string seriesValuesAlgo, string xValuesAlgo, int n)
+        private List<double> _linestBlogo(DrawingContext engine, string seriesValuesAlgo, string xValuesAlgo, int n)
         {
             List<double> list = new List<double>();
             if (!engine.Workbook.EnableCalculation)
@@ -628,7 +628,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Logarithmic fit: y is fitted against ln(x). Index 1 is the multiplier and index 2 is the
         /// constant.
         /// </summary>
-        private List<double> _linestClogo(Worksheet2 engine, string seriesValuesAlgo, string xValuesAlgo)
+        private List<double> _linestClogo(DrawingContext engine, string seriesValuesAlgo, string xValuesAlgo)
         {
             List<double> list = new List<double>();
             if (!engine.Workbook.EnableCalculation)
@@ -648,7 +648,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Power fit: ln(y) is fitted against ln(x). EXP of the intercept gives the multiplier, and
         /// the slope is the exponent.
         /// </summary>
-        private List<double> _linestDlogo(Worksheet2 engine, string seriesValuesAlgo, string xValuesAlgo)
+        private List<double> _linestDlogo(DrawingContext engine, string seriesValuesAlgo, string xValuesAlgo)
         {
             List<double> list = new List<double>();
             if (!engine.Workbook.EnableCalculation)
