@@ -51,6 +51,21 @@ namespace GrapeCity.Documents.Excel
             return _sum;
         }
 
+        /// <summary>The column side of GetRowHeight (the shapes place themselves with it).</summary>
+        public double GetColumnWidth(ExportFormat displayInflate, int index, bool isSheetView = true)
+        {
+            return ColumnAxis2.ak(displayInflate, index, isSheetView);
+        }
+
+        /// <summary>The column side of SumRowHeights, in the given units.</summary>
+        public double SumColumnWidths(ExportFormat displayInflate, int from, int count, bool isSheetView = true)
+        {
+            double _sum = 0;
+            for (var i = 0; i < count; i++)
+                _sum += GetColumnWidth(displayInflate, from + i, isSheetView);
+            return _sum;
+        }
+
         public void SetRowHidden2(int index, int count, double value)
         {
             var axis = ColumnAxis;

@@ -229,7 +229,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                         // A row or column of -1 means the cell could not be found.
                         if(sheet != null && row != -1 && column != -1)
                         {
-                            CellFormat3 cellFormat = sheet.aeo(row, column);
+                            CellFormat3 cellFormat = sheet.GetCellFormat(row, column);
                             if(cellFormat != null)
                             {
                                 text = cellFormat.FormatCode;

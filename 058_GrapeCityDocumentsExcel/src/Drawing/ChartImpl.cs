@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     return null;
 
                 if (pt.PivotTableObj == null)
-                    return (((DrawingContext)ChartObj.ParentSheet).Worksheet as IWorksheet).PivotTables[pt.ID];
+                    return (((DrawingContext)ChartObj.ParentSheet).Loader as IWorksheet).PivotTables[pt.ID];
                 else
                     return pt.PivotTableObj as IPivotTable;
             }

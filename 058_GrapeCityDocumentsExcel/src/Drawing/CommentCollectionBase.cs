@@ -26,6 +26,8 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>The cell the comment belongs to.</summary>
         CellRange4 Address { get; }
 
+        CellRange4 Location { get; }
+
         /// <summary>The author's name, written in bold before the text.</summary>
         string DisplayName { get; }
 

@@ -161,7 +161,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       // In a row above the first, the box sits 7.5 pt above that row's bottom edge. At row 0 it
       // sits 1.5 pt from the top. Negative results are clamped to 0.
       if (FromRow > 0)
-        FromRowOffsetPoints = Sheet.GetRowsHeight(FromRow, 1) - 7.5;
+        FromRowOffsetPoints = Sheet.SumRowHeights(FromRow, 1) - 7.5;
       else
         FromRowOffsetPoints = 1.5;
 

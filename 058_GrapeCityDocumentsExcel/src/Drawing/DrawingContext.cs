@@ -47,6 +47,33 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         CellFormat3 GetCellFormat(int row, int column);
 
+        /// <summary>True when the row (isRow) or column is hidden.</summary>
+        bool IsRowHidden(int index, bool isRow);
+
+        /// <summary>Heights of count rows from row, in points.</summary>
+        double SumRowHeights(int row, int count);
+
+        double GetColumnWidth(ExportFormat format, int column, bool isSheetView = true);
+
+        /// <summary>Widths of count columns from column.</summary>
+        double SumColumnWidths(ExportFormat format, int column, int count, bool isSheetView = true);
+
+        /// <summary>The row at a vertical offset, and the offset inside it.</summary>
+        int FindRowAtOffset(double y, ExportFormat format, out double offsetInRow);
+
+        int FindColumnAtOffset(double x, ExportFormat format, out double offsetInColumn);
+
+        /// <summary>Cell values of a block, every cell (the chart reads series by column so).</summary>
+        object[,] GetValues(int row, int column, int rowCount, int columnCount, bool convertDates = false);
+
+        /// <summary>Cell values of the visible rows and columns of a block (series by row).</summary>
+        object[,] GetValuesByAxis(int row, int column, int rowCount, int columnCount, bool convertDates = false);
+
+        /// <summary>Cell formats of the visible rows and columns of a block.</summary>
+        CellFormat3[,] GetCellStyles(int row, int column, int rowCount, int columnCount);
+
+        CellFormat3[,] GetCellFormatGrid(int row, int column, int rowCount, int columnCount);
+
         object GetRangeValues(int row, int column, bool includeTables = true, bool includeCellFormat = true, bool includeRules = true);
 
         /// <summary>The rectangle (points) of the cells; column first, as the callers pass them.</summary>

@@ -216,7 +216,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             // The first reference is resolved to its own sheet before reading. A null result here
             // is not checked.
-            var sheetAccessor = worksheetAccessor.aem(source[0]);
+            var sheetAccessor = worksheetAccessor.GetSheetDrawingContext(source[0]);
             var isAllValid = true;
             var valueFromRange = sheetAccessor.rf(source[0].Row, source[0].Column, source[0].RowCount, source[0].ColumnCount, false);
             for (var row = 0; row < source[0].RowCount; row++)
@@ -3006,7 +3006,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             // The range is resolved to its own sheet, which may differ from the accessor passed
             // in. Null is returned when it cannot be resolved.
-            DrawingContext sheet = sheetAccessor.aem(range);
+            DrawingContext sheet = sheetAccessor.GetSheetDrawingContext(range);
             if (sheet == null)
             {
                 return null;
@@ -3017,11 +3017,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             // Callers must pass the same flag they used elsewhere.
             if (isByRow)
             {
-                matrix = sheet.rg(range.Row, range.Column, range.RowCount, range.ColumnCount, false);
+                matrix = sheet.GetValuesByAxis(range.Row, range.Column, range.RowCount, range.ColumnCount, false);
             }
             else
             {
-                matrix = sheet.rf(range.Row, range.Column, range.RowCount, range.ColumnCount, false);
+                matrix = sheet.GetValues(range.Row, range.Column, range.RowCount, range.ColumnCount, false);
             }
 
             return matrix;
@@ -3051,7 +3051,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public static CellFormat3[,] ReadCellGrid(DrawingContext sheetAccessor, CellReference range, bool isByRow)
         {
-            DrawingContext sheet = sheetAccessor.aem(range);
+            DrawingContext sheet = sheetAccessor.GetSheetDrawingContext(range);
             if (sheet == null)
             {
                 return null;
@@ -3060,11 +3060,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             CellFormat3[,] matrix;
             if (isByRow)
             {
-                matrix = sheet.aen(range.Row, range.Column, range.RowCount, range.ColumnCount);
+                matrix = sheet.GetCellStyles(range.Row, range.Column, range.RowCount, range.ColumnCount);
             }
             else
             {
-                matrix = sheet.aep(range.Row, range.Column, range.RowCount, range.ColumnCount);
+                matrix = sheet.GetCellFormatGrid(range.Row, range.Column, range.RowCount, range.ColumnCount);
             }
 
             return matrix;

@@ -5,5 +5,6 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal interface IThreadedCommentManager
     {
+        VmlDrawing2 Drawings { get; }
     }
 }

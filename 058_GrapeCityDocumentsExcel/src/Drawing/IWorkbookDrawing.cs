@@ -19,5 +19,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// (SignatureCollection.SkipValidation). WorkbookDocument does not implement it yet.
         /// </summary>
         bool vk { get; }
+
+        bool EnableCalculation { get; }
+
+        InvariantFormats Culture { get; }
     }
 }

@@ -162,7 +162,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 this.TextFrameFormat.TextBody.c(value, rc);
 
                 // update font attr
-                var cellStyle = Sheet.aeo(rc.Row, rc.Column);
+                var cellStyle = Sheet.GetCellFormat(rc.Row, rc.Column);
                 var format = cellStyle.mah;
                 // Cell font attributes are copied only when a first run with a font exists.
                 if (TextFrameFormat.TextRange.Paragraphs != null 
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // Any previous binding is released before a new one is created, so a shape holds
                 // at most one reference.
                 this.ReleaseFormulaReference();
-                return this.Sheet.aeq(a, 0, 0, false, false);
+                return this.Sheet.CreateWatch(a, 0, 0, false, false);
             }
             return null;
         }
@@ -249,7 +249,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (this.FormulaReference != null)
             {
-                this.Sheet.aer(this.FormulaReference);
+                this.Sheet.RemoveWatch(this.FormulaReference);
                 this.FormulaReference = null;
             }
         }
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         string GetFormulaText()
         {
             if (this.FormulaReference != null && this.FormulaReference.fh != null)
-                return this.Sheet.aes(this.FormulaReference.fh, 0, 0, false, false);
+                return this.Sheet.GetFormulaText(this.FormulaReference.fh, 0, 0, false, false);
             return null;
         }
         #region ** Constructors
@@ -1076,16 +1076,16 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             double pixelOff = 0;
             double pixelWidth = 0;
-            if (!Sheet.rx(this.FromColumnIndex, false))
+            if (!Sheet.IsRowHidden(this.FromColumnIndex, false))
             {
-                var col = FormulaUtil.PointsToPixels(Sheet.asa(ExportFormat.Screen, this.FromColumnIndex), -1);
+                var col = FormulaUtil.PointsToPixels(Sheet.GetColumnWidth(ExportFormat.Screen, this.FromColumnIndex), -1);
                 // if the row before col is not hidden, then it is absolute positioned col
-                pixelOff = Sheet.tm(ExportFormat.Pdf, this.FromColumnIndex, 1, false) / col;
+                pixelOff = Sheet.SumColumnWidths(ExportFormat.Pdf, this.FromColumnIndex, 1, false) / col;
                 // The inner offset is capped at the column's pixel width, so an offset larger than
                 // the column cannot reach into the next column.
                 pixelWidth = Math.Min(this.FromColumnOffsetPoints, col);
             }
-            return Sheet.tm(ExportFormat.Pdf, 0, this.FromColumnIndex, false) + pixelWidth * pixelOff;
+            return Sheet.SumColumnWidths(ExportFormat.Pdf, 0, this.FromColumnIndex, false) + pixelWidth * pixelOff;
         }
 
         /// <summary>
@@ -1094,12 +1094,12 @@ namespace GrapeCity.Documents.Excel.Drawing
         internal double ComputeTopEdge()
         {
             double pixelOff = 0;
-            if (!Sheet.rx(this.FromRowIndex, true))
+            if (!Sheet.IsRowHidden(this.FromRowIndex, true))
             {
                 // if the row before col is not hidden, then it is absolute positioned col
-                pixelOff = Math.Min(Sheet.tn(this.FromRowIndex, 1), this.FromRowOffsetPoints);
+                pixelOff = Math.Min(Sheet.SumRowHeights(this.FromRowIndex, 1), this.FromRowOffsetPoints);
             }
-            return Sheet.tn(0, this.FromRowIndex) + pixelOff;
+            return Sheet.SumRowHeights(0, this.FromRowIndex) + pixelOff;
         }
 
         /// <summary>
@@ -1109,13 +1109,13 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             double pixelOff = 0;
             double pixelWidth = 0;
-            if (!Sheet.rx(this.ToColumnIndex, false))
+            if (!Sheet.IsRowHidden(this.ToColumnIndex, false))
             {
-                var col = FormulaUtil.PointsToPixels(Sheet.asa(ExportFormat.Screen, this.ToColumnIndex), -1);
-                pixelOff = Sheet.tm(ExportFormat.Pdf, this.ToColumnIndex, 1, false) / col;
+                var col = FormulaUtil.PointsToPixels(Sheet.GetColumnWidth(ExportFormat.Screen, this.ToColumnIndex), -1);
+                pixelOff = Sheet.SumColumnWidths(ExportFormat.Pdf, this.ToColumnIndex, 1, false) / col;
                 pixelWidth = Math.Min(this.ToColumnOffsetPoints, col);
             }
-            return Sheet.tm(ExportFormat.Pdf, 0, this.ToColumnIndex, false) + pixelWidth * pixelOff;
+            return Sheet.SumColumnWidths(ExportFormat.Pdf, 0, this.ToColumnIndex, false) + pixelWidth * pixelOff;
         }
 
         /// <summary>
@@ -1124,12 +1124,12 @@ namespace GrapeCity.Documents.Excel.Drawing
         internal double ComputeBottomEdge()
         {
             double pixelOff = 0;
-            if (!Sheet.rx(this.ToRowIndex, true))
+            if (!Sheet.IsRowHidden(this.ToRowIndex, true))
             {
                 //  if the row before col is not hidden, then it is absolute positioned col
-                pixelOff = Math.Min(Sheet.tn(this.ToRowIndex, 1), this.ToRowOffsetPoints);
+                pixelOff = Math.Min(Sheet.SumRowHeights(this.ToRowIndex, 1), this.ToRowOffsetPoints);
             }
-            return Sheet.tn(0, this.ToRowIndex) + pixelOff;
+            return Sheet.SumRowHeights(0, this.ToRowIndex) + pixelOff;
         }
 
         internal double ComputeWidthFromCells()
@@ -1367,8 +1367,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             // Sheet.aey and Sheet.aez fill the offset fields directly through out parameters. The
             // bounds cache is cleared afterwards because the old anchors no longer hold.
-            this.ToRow = Sheet.aey(bottom, ExportFormat.Screen, out this.ToRowOffsetPoints);
-            this.ToColumn = Sheet.aez(right, ExportFormat.Screen, out this.ToColumnOffsetPoints);
+            this.ToRow = Sheet.FindRowAtOffset(bottom, ExportFormat.Screen, out this.ToRowOffsetPoints);
+            this.ToColumn = Sheet.FindColumnAtOffset(right, ExportFormat.Screen, out this.ToColumnOffsetPoints);
             this.InvalidateBoundsCache();
             this.ToCellsDirty = false;
         }
@@ -1388,8 +1388,8 @@ namespace GrapeCity.Documents.Excel.Drawing
                 left = center2.Left;
                 top = center2.Top - this.WidthPoints;
             }
-            this.FromRow = Sheet.aey(top, ExportFormat.Screen, out this.FromRowOffsetPoints);
-            this.FromColumn = Sheet.aez(left, ExportFormat.Screen, out this.FromColumnOffsetPoints);
+            this.FromRow = Sheet.FindRowAtOffset(top, ExportFormat.Screen, out this.FromRowOffsetPoints);
+            this.FromColumn = Sheet.FindColumnAtOffset(left, ExportFormat.Screen, out this.FromColumnOffsetPoints);
             this.InvalidateBoundsCache();
             this.FromCellsDirty = false;
         }
@@ -1419,19 +1419,19 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         internal double GetRowPosition(int a, double b)
         {
-            double pixelOff = Sheet.tn(0, a);
+            double pixelOff = Sheet.SumRowHeights(0, a);
             // An offset inside a hidden row is ignored, so the anchor collapses onto the row's
             // start.
-            if (Sheet.tn(a, 1) > 0)
+            if (Sheet.SumRowHeights(a, 1) > 0)
                 pixelOff += b;
             return pixelOff;
         }
 
         internal double GetColumnPosition(int a, double b)
         {
-            double pixelOff = FormulaUtil.PointsToPixels(Sheet.asa(ExportFormat.Screen, 0, a), -1);
+            double pixelOff = FormulaUtil.PointsToPixels(Sheet.GetColumnWidth(ExportFormat.Screen, 0, a), -1);
             // Same rule for columns: a zero-width column contributes no inner offset.
-            if (Sheet.asa(ExportFormat.Screen, a, 1) > 0)
+            if (Sheet.GetColumnWidth(ExportFormat.Screen, a, 1) > 0)
                 pixelOff += b;
             return pixelOff;
         }

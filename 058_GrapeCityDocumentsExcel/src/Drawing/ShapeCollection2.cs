@@ -580,8 +580,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             var p = sheet.DrawingObjects;
             p.ShapeItems.Clear();
 
-            var vml_shapes = sheet.ny.bj.e;
-            var vml_comments = sheet.ju.bj.e;
+            var vml_shapes = sheet.ny.Drawings.e;
+            var vml_comments = sheet.ju.Drawings.e;
             var vml_layouts = sheet.DrawingObjects.Layout.e;
 
             for (int j = vml_shapes.Count - 1; j >= 0; j--)
@@ -720,7 +720,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             // When several comments share a cell, the map keeps the first one.
             var NewComDic = this.BuildCommentMap();
-            foreach (var x in sheet.ny.bj.e)
+            foreach (var x in sheet.ny.Drawings.e)
             {
                 // add comment here
                 foreach (var ch in x.Shapes)
@@ -738,7 +738,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
             }
 
-            foreach (var x in sheet.ny.bj.e)
+            foreach (var x in sheet.ny.Drawings.e)
             {
                 foreach (var ch in x.Shapes)
                 {
@@ -974,9 +974,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 var threaded = shape as ThreadedCommentShape;
                 if (threaded != null)
                 {
-                    if (threaded.ThreadedComment.bn.Row == row)
+                    if (threaded.ThreadedComment.Address.Row == row)
                     {
-                        if (threaded.ThreadedComment.bn.Column == column)
+                        if (threaded.ThreadedComment.Address.Column == column)
                         {
                             return shape;
                         }
@@ -995,9 +995,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 var x = shapes[i] as ThreadedCommentShape;
                 if (x != null)
                 {
-                    if (x.ThreadedComment.bn.Row == row)
+                    if (x.ThreadedComment.Address.Row == row)
                     {
-                        if (x.ThreadedComment.bn.Column == column)
+                        if (x.ThreadedComment.Address.Column == column)
                         {
                             this.RemoveShape(x);
                             this.shapeNames.Remove(x.Name);
@@ -1066,7 +1066,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
                 else if (tcm is ThreadedCommentShape)
                 {
-                    cfn.Add((tcm as ThreadedCommentShape).ThreadedComment.bn);
+                    cfn.Add((tcm as ThreadedCommentShape).ThreadedComment.Address);
                 }
                 else
                 {

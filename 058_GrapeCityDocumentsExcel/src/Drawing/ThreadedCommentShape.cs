@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			foreach (var cellRange in cellRanges)
 			{
-				if (cellRange.Equals(ThreadedComment.bn))
+				if (cellRange.Equals(ThreadedComment.Address))
 				{
 					return true;
 				}
@@ -160,13 +160,13 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			// The box starts one row above and one column right of the comment's cell, and both
 			// are clamped below.
-			FromRow = ThreadedComment.bn.Row - 1;
-			FromColumn = ThreadedComment.bn.Column + 1;
+			FromRow = ThreadedComment.Address.Row - 1;
+			FromColumn = ThreadedComment.Address.Column + 1;
 
 			// Row 0 has no row above it to measure, so a fixed 1.5 point offset is used there.
 			if (FromRow > 0)
 			{
-				FromRowOffsetPoints = Sheet.tn(FromRow, 1) - 7.5;
+				FromRowOffsetPoints = Sheet.SumRowHeights(FromRow, 1) - 7.5;
 			}
 			else
 			{
@@ -211,7 +211,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		internal override ShapeBase CloneToSheet(CellRange4 sourceRange, int row, int column, DrawingContext sheet, int order, bool keepOriginalName = false)
 		{
-			CellRange4 range = ThreadedComment.bn;
+			CellRange4 range = ThreadedComment.Address;
 			// The cell offset is the paste target minus the source corner, for example from row 2
 			// to row 5 gives moveRow 3.
 			int moveRow = row - sourceRange.Row;
@@ -559,8 +559,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 			info.Bold = hidden;
 			// Left gets the comment's row and Top its column; ApplyClientInfo reads them back the
 			// same way.
-			info.Left = ThreadedComment.bn.Row;
-			info.Top = ThreadedComment.bn.Column;
+			info.Left = ThreadedComment.Address.Row;
+			info.Top = ThreadedComment.Address.Column;
 			info.Visible = IsVisible;
 			// Placement maps to two flags: MoveAndSize sets both, Move only Resizable,
 			// FreeFloating neither. ApplyPlacement reverses this.

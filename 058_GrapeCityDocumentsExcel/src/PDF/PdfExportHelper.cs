@@ -1000,7 +1000,7 @@ namespace GrapeCity.Documents.Excel.PDF
         /// </summary>
         private static void RenderFormControl(GrapeCity.Documents.Excel.Drawing.ShapeBase shape, DoubleRect baseRectangle, ViewModelRendererBase renderer)
         {
-            Worksheet2 sheet = (Worksheet2)shape.OwnerWorksheet.bl;
+            Worksheet2 sheet = (Worksheet2)shape.OwnerWorksheet.Loader;
             FontStyle2 defaultFont = sheet.Book.GetDefinedStyle(0).mah;
             GrapeCity.Documents.Excel.ViewModel.DrawingElement pages =
                 GrapeCity.Documents.Excel.ViewModel.FormControlBase.CreateControl(sheet.Controls[shape.Name], renderer, baseRectangle, defaultFont, null).CreateElement();
@@ -1020,7 +1020,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 GrapeCity.Documents.Excel.Drawing.IShape lineShape = signature.SignatureLineShape;
                 if (lineShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)lineShape).PictureData.ClientData.m == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)shape).ClientData.m)
                 {
-                    GrapeCity.Documents.Excel.ViewModel.SignatureStatusView data = new GrapeCity.Documents.Excel.ViewModel.SignatureStatusView(signature, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.bl).Book.GetDefinedStyle(0).mah);
+                    GrapeCity.Documents.Excel.ViewModel.SignatureStatusView data = new GrapeCity.Documents.Excel.ViewModel.SignatureStatusView(signature, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).mah);
 
                     GrapeCity.Documents.Excel.ViewModel.DrawingElement pages = data.CreateElement();
                     pages.c();
@@ -1171,7 +1171,7 @@ namespace GrapeCity.Documents.Excel.PDF
             // A chart with zero width or height draws nothing, not even its border.
             if (baseRectangle.Width > 0 && baseRectangle.Height > 0)
             {
-                GrapeCity.Documents.Excel.ViewModel.ChartScaler chartView = new GrapeCity.Documents.Excel.ViewModel.ChartScaler(baseRectangle, shape.OwnerWorksheet.bl as Worksheet2, exchart.TextStyles, exchart.AllOptions, exchart.RuleActionOptions);
+                GrapeCity.Documents.Excel.ViewModel.ChartScaler chartView = new GrapeCity.Documents.Excel.ViewModel.ChartScaler(baseRectangle, shape.OwnerWorksheet.Loader as Worksheet2, exchart.TextStyles, exchart.AllOptions, exchart.RuleActionOptions);
                 chartView.Shape = ((GrapeCity.Documents.Excel.Drawing.ChartShape)shape).Extension;
                 chartView.Options = exchart.DvOption;
                 renderer.DrawElement(chartView);
@@ -1195,13 +1195,13 @@ namespace GrapeCity.Documents.Excel.PDF
         private void RenderSlicer(GrapeCity.Documents.Excel.Drawing.ShapeBase shape, DoubleRect baseRectangle, ViewModelRendererBase renderer)
         {
             // The slicer is matched by name across every slicer cache of the workbook.
-            foreach (Object cache in ((Worksheet2)shape.OwnerWorksheet.bl).Book.SlicerCaches)
+            foreach (Object cache in ((Worksheet2)shape.OwnerWorksheet.Loader).Book.SlicerCaches)
             {
                 foreach (GrapeCity.Documents.Excel.ISlicer slicer in ((GrapeCity.Documents.Excel.ISlicerCache)cache).Slicers)
                 {
                     if (shape.Name == slicer.Name)
                     {
-                        GrapeCity.Documents.Excel.ViewModel.SlicerLayout2 data = new GrapeCity.Documents.Excel.ViewModel.SlicerLayout2(slicer, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.bl).Book.GetDefinedStyle(0).mah);
+                        GrapeCity.Documents.Excel.ViewModel.SlicerLayout2 data = new GrapeCity.Documents.Excel.ViewModel.SlicerLayout2(slicer, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).mah);
 
                         GrapeCity.Documents.Excel.ViewModel.DrawingElement pages = ((GrapeCity.Documents.Excel.ViewModel.ViewModelItem)data).CreateElement();
                         pages.c();
