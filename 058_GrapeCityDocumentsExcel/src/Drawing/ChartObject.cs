@@ -2396,7 +2396,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 				CategoryAxisRange range = new CategoryAxisRange();
 				range.Settings = MapDataColumn.cat;
 				string text2 = GenerateChartName(names, ChartKind);
-				CellReference reference = Owner.OwnerSheet.CalculationOptions.im(altText.Title)[0];
+				CellReference reference = Owner.OwnerSheet.CalculationOptions.GetUnionRanges(altText.Title)[0];
 				if (reference.Row == reference.LastRow)
 				{
 					range.Start = new IdValuePair
@@ -2434,7 +2434,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 					source.Options = BubbleDataField.val;
 				}
 				string text3 = GenerateChartName(names, ChartKind);
-				CellReference reference2 = Owner.OwnerSheet.CalculationOptions.im(altText.Description)[0];
+				CellReference reference2 = Owner.OwnerSheet.CalculationOptions.GetUnionRanges(altText.Description)[0];
 				if (reference2.Row == reference2.LastRow)
 				{
 					source.Start = new IdValuePair

@@ -29,6 +29,15 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         IDrawingSession DrawingObjects { get; }
 
+        /// <summary>The sheet's calculation engine (chart titles resolve their references with it).</summary>
+        ICalcEngine CalculationOptions { get; }
+
+        /// <summary>Shape names in use on the sheet (new shapes get a free one).</summary>
+        System.Collections.Generic.HashSet<string> UniqueNames { get; }
+
+        /// <summary>The sheet's hyperlinks (Worksheet3 names them CellData2); shapes add and remove theirs.</summary>
+        IHyperlinkCollection CellData2 { get; }
+
         ICommentManager ny { get; }
 
         IThreadedCommentManager ju { get; }

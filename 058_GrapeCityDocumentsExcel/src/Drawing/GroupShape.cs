@@ -618,7 +618,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			if (this.Hyperlink != null)
 			{
-				this.Sheet.nz.gd(this);
+				this.Sheet.CellData2.Remove(this);
 			}
 			if (deleteItems)
 			{

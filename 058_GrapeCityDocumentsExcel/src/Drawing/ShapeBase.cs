@@ -772,7 +772,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public virtual void Delete(bool a = true)
         {
             if (Hyperlink != null)
-                Sheet.nz.gd(this);
+                Sheet.CellData2.Remove(this);
             if (HasPictureReference && PictureFormat != null)
                 (PictureFormat as PictureFormat).ReleaseFormulaLink();
             if (this.FormulaReference != null)
@@ -1290,7 +1290,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public string MakeUniqueName(string a)
         {
-            HashSet<string> jl = OwnerWorksheet.xq;
+            HashSet<string> jl = OwnerWorksheet.UniqueNames;
             string o = a;
             int num = 0;
             // Suffixes count up until the name is free. For example, "Rect" becomes "Rect_1" and
@@ -2524,7 +2524,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             wj.TargetShape = this;
             // Every parsed link is registered with the sheet's hyperlink list. Delete removes it
             // through Sheet.nz when the shape has a hyperlink.
-            Sheet.nz.lk.Add(wj);
+            Sheet.CellData2.Links.Add(wj);
             return wj;
         }
 
