@@ -354,15 +354,15 @@ namespace GrapeCity.Documents.Excel
             // shapes that each have both get rId1 and rId2, then rId3 and rId4.
             foreach (DrawingRelation imageRelationship in imageRelationshipList)
             {
-                if (imageRelationship.c == ChartPartKind.Blip)
+                if (imageRelationship.Kind == ChartPartKind.Blip)
                 {
-                    if (imageRelationship.d is ShapeOptions)
+                    if (imageRelationship.Item is ShapeOptions)
                     {
-                        ((ShapeOptions)imageRelationship.d).Comment = "rId" + num;
+                        ((ShapeOptions)imageRelationship.Item).Comment = "rId" + num;
                     }
-                    if (imageRelationship.d is ShapeImageData)
+                    if (imageRelationship.Item is ShapeImageData)
                     {
-                        ((ShapeImageData)imageRelationship.d).encoding = "rId" + num;
+                        ((ShapeImageData)imageRelationship.Item).encoding = "rId" + num;
                     }
                 }
                 num++;
@@ -1287,9 +1287,9 @@ namespace GrapeCity.Documents.Excel
             List<Tuple<string, ShapeImageData>> list2 = new List<Tuple<string, ShapeImageData>>();
             foreach (DrawingRelation imageRelationship in imageRelationshipList)
             {
-                if (imageRelationship.c == ChartPartKind.Blip)
+                if (imageRelationship.Kind == ChartPartKind.Blip)
                 {
-                    ShapeOptions fill = imageRelationship.d as ShapeOptions;
+                    ShapeOptions fill = imageRelationship.Item as ShapeOptions;
                     // An id was assigned even to a fill whose image has no data, but only fills
                     // with data get a Relationship entry and a media file.
                     if (fill != null && fill.Geometry != null && fill.Geometry.c != null)
@@ -1297,7 +1297,7 @@ namespace GrapeCity.Documents.Excel
                         string item = ImageStore.SaveImage(xfdoc, fill.Geometry);
                         list.Add(new Tuple<string, ShapeOptions>(item, fill));
                     }
-                    ShapeImageData imageData = imageRelationship.d as ShapeImageData;
+                    ShapeImageData imageData = imageRelationship.Item as ShapeImageData;
                     if (imageData != null && imageData.picture != null && imageData.picture.c != null)
                     {
                         string item2 = ImageStore.SaveImage(xfdoc, imageData.picture);
