@@ -464,9 +464,9 @@ namespace GrapeCity.Documents.Excel
                             {
                                 xmlWriter.WriteAttributeString("strokecolor", item.StrokeColor);
                             }
-                            if (item.Size != null && item.Size.c != 0.0)
+                            if (item.Size != null && item.Size.Value != 0.0)
                             {
-                                xmlWriter.WriteAttributeString("strokeweight", item.Size.a(InvariantFormats.e));
+                                xmlWriter.WriteAttributeString("strokeweight", item.Size.Format(InvariantFormats.e));
                             }
                             // Preferrelative="f" is written only to turn it off; when the shape is
                             // locked the attribute is left out.
@@ -507,9 +507,9 @@ namespace GrapeCity.Documents.Excel
                             {
                                 xmlWriter.WriteAttributeString("strokecolor", item.StrokeColor);
                             }
-                            if (item.Size != null && item.Size.c != 0.0)
+                            if (item.Size != null && item.Size.Value != 0.0)
                             {
-                                xmlWriter.WriteAttributeString("strokeweight", item.Size.a(InvariantFormats.e));
+                                xmlWriter.WriteAttributeString("strokeweight", item.Size.Format(InvariantFormats.e));
                             }
                             if (!item.IsLocked)
                             {

@@ -910,7 +910,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 return ve;
             }
-            double left = vr.X, top = vr.idx, width = vr.Width, height = vr.Height;
+            double left = vr.X, top = vr.Y, width = vr.Width, height = vr.Height;
             double fl = FormulaUtil.PointsToEmu(left), ft = FormulaUtil.PointsToEmu(top), fw = FormulaUtil.PointsToEmu(width), fh = FormulaUtil.PointsToEmu(height);
 
             ShapeBase parent = Parent;
@@ -976,13 +976,13 @@ namespace GrapeCity.Documents.Excel.Drawing
             // The four corners are transformed one after another by each level's flips and
             // rotation. Each level pivots about its own centre, starting with this shape's centre
             // and moving on to each parent's bounding box centre.
-            points[0] = new Vector2((float)vr.X, (float)vr.idx);
-            points[1] = new Vector2((float)vr.X, (float)(vr.idx + vr.Height));
-            points[2] = new Vector2((float)(vr.X + vr.Width), (float)vr.idx);
-            points[3] = new Vector2((float)(vr.X + vr.Width), (float)(vr.idx + vr.Height));
+            points[0] = new Vector2((float)vr.X, (float)vr.Y);
+            points[1] = new Vector2((float)vr.X, (float)(vr.Y + vr.Height));
+            points[2] = new Vector2((float)(vr.X + vr.Width), (float)vr.Y);
+            points[3] = new Vector2((float)(vr.X + vr.Width), (float)(vr.Y + vr.Height));
             Vector2 center = new Vector2();
             center.X = (float)(vr.X + vr.Width * 0.5);
-            center.Y = (float)(vr.idx + vr.Height * 0.5);
+            center.Y = (float)(vr.Y + vr.Height * 0.5);
             for (; ; parent = parent.Parent)
             {
                 if (parent.IsFlippedHorizontal)
@@ -1016,7 +1016,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     var bounds = parent.Parent.BoundingBox;
                     center.X = (float)(bounds.X + bounds.Width * 0.5);
-                    center.Y = (float)(bounds.idx + bounds.Height * 0.5);
+                    center.Y = (float)(bounds.Y + bounds.Height * 0.5);
                 }
             }
             // The result is the axis-aligned box around the transformed corners: minimum x and y,
@@ -1056,7 +1056,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (Parent == null && this.IsQuarterTurn(b))
             {
                 double jp1 = a.X + a.Width / 2 - a.Height / 2;
-                double jp = a.idx + a.Height / 2 - a.Width / 2;
+                double jp = a.Y + a.Height / 2 - a.Width / 2;
                 double jo = a.Height;
                 double jo1 = a.Width;
                 return new DoubleRect(jp1, jp, jo, jo1);
@@ -1335,7 +1335,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // height to the x coordinate, gives the right edge of the unrotated box.
                 var center = this.RotatePoint(oldRight, oldBottom, (oldLeft + oldRight) * (double)0.5, (oldTop + oldBottom) * (double)0.5, (double)270);
                 oldRight = center.X + (oldBottom - oldTop);
-                oldBottom = center.idx;
+                oldBottom = center.Y;
             }
             // Size is measured from the cached TopValue and LeftValue, so the position must
             // already be current. WidthPoints and HeightPoints therefore refresh the position
@@ -1409,7 +1409,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // then moved left by the anchored height to recover the visible left edge.
                 var center2 = this.RotatePoint(oldLeft, oldTop, (oldLeft + oldright) * (double)0.5, (oldTop + oldBottom) * (double)0.5, (double)270);
                 oldLeft = center2.X - (oldBottom - oldTop);
-                oldTop = center2.idx;
+                oldTop = center2.Y;
             }
             this.TopValue = oldTop;
             this.LeftValue = oldLeft;

@@ -149,9 +149,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         internal IShape AddPictureFromStream(string name, MemoryStream content, ImageType type, DoubleRect bounds, RangeMap<double> rowValues, RangeMap<double> columnValues, string imageUrl)
         {
-            // bounds.idx is passed as the top position, and the row and column maps are passed on
+            // bounds.Y is passed as the top position, and the row and column maps are passed on
             // so the picture can be placed against explicit sizes.
-            var shape = NativeCollection.AddPictureFromMemory(name, content, type, bounds.X, bounds.idx, bounds.Width, bounds.Height, rowValues, columnValues);
+            var shape = NativeCollection.AddPictureFromMemory(name, content, type, bounds.X, bounds.Y, bounds.Width, bounds.Height, rowValues, columnValues);
             // A null imageUrl leaves the picture format untouched. A non-null one needs the native
             // shape to be a PictureShape with a concrete PictureFormat.
             if(imageUrl != null)

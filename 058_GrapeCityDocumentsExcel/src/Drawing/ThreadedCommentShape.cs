@@ -352,10 +352,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 				style = new ShapeStyle();
 			}
 
-			style.MarginLeft.c = Left;
-			style.MarginTop.c = Top;
-			style.Width.c = Width;
-			style.Height.c = Height;
+			style.MarginLeft.Value = Left;
+			style.MarginTop.Value = Top;
+			style.Width.Value = Width;
+			style.Height.Value = Height;
 			style.Visible = IsUnlocked;
 
 			return style;
@@ -478,9 +478,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			ApplyLineColor(model.StrokeColor);
 			// A size of zero or less keeps the current line weight.
-			if (model.Size.c > 0d)
+			if (model.Size.Value > 0d)
 			{
-				Line.Weight = model.Size.c;
+				Line.Weight = model.Size.Value;
 			}
 
 			ApplyLineFormat(model.Hyperlink);
@@ -500,7 +500,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 			if (Line.Weight > 0d)
 			{
-				model.Size.c = Line.Weight;
+				model.Size.Value = Line.Weight;
 			}
 
 			model.Hyperlink = CreateLineFormat(isValue);
@@ -602,10 +602,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		private void ApplyStyleBounds(ShapeStyle style)
 		{
-			LeftValue = style.MarginLeft.c;
-			TopValue = style.MarginTop.c;
-			WidthValue = style.Width.c;
-			HeightValue = style.Height.c;
+			LeftValue = style.MarginLeft.Value;
+			TopValue = style.MarginTop.Value;
+			WidthValue = style.Width.Value;
+			HeightValue = style.Height.Value;
 		}
 
 		private void ApplyLineFormat(LineFormat2 format)

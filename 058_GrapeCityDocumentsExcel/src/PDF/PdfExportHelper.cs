@@ -1286,7 +1286,7 @@ namespace GrapeCity.Documents.Excel.PDF
             GrapeCity.Documents.Excel.Drawing.PictureShape picture = (GrapeCity.Documents.Excel.Drawing.PictureShape)shape;
             // Crop offsets move the visible part of the image inside the shape's rectangle.
             Double left = baseRectangle.X + ((GrapeCity.Documents.Excel.Drawing.PictureFormat)picture.PictureFormat).GetCropOffsetX();
-            Double top = baseRectangle.idx + ((GrapeCity.Documents.Excel.Drawing.PictureFormat)picture.PictureFormat).GetCropOffsetY();
+            Double top = baseRectangle.Y + ((GrapeCity.Documents.Excel.Drawing.PictureFormat)picture.PictureFormat).GetCropOffsetY();
             Double width = ((GrapeCity.Documents.Excel.Drawing.PictureFormat)picture.PictureFormat).GetCropWidthRatio();
             Double height = ((GrapeCity.Documents.Excel.Drawing.PictureFormat)picture.PictureFormat).GetCropHeightRatio();
             DoubleRect rect = new DoubleRect(left, top, width, height);
@@ -1302,7 +1302,7 @@ namespace GrapeCity.Documents.Excel.PDF
             SearchRotationNodes(rotationInfos, picture, picture.BoundingBox);
 
             // 回転値の作成
-            DoubleRect orgRect = new DoubleRect(baseRectangle.X, baseRectangle.idx, baseRectangle.Width + borderWeight, baseRectangle.Height + borderWeight);
+            DoubleRect orgRect = new DoubleRect(baseRectangle.X, baseRectangle.Y, baseRectangle.Width + borderWeight, baseRectangle.Height + borderWeight);
 
             GrapeCity.Documents.Excel.Drawing.PictureFormat pictureFormat = (picture.PictureFormat as GrapeCity.Documents.Excel.Drawing.PictureFormat);
             // EMF and WMF pictures return before anything is drawn, including their border.

@@ -212,7 +212,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 										// The bounds are made relative to the page origin, then
 										// shrunk by half a unit so diagonals stay inside the
 										// cell's edge borders.
-										bounds.Offset(-origin.X, -origin.idx);
+										bounds.Offset(-origin.X, -origin.Y);
 										bounds.Inflate(-0.5);
 										group.g = new DoubleRect?(bounds);
 										// A double diagonal is drawn as a thick stroke in the

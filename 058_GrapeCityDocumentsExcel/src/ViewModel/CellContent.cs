@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             DoubleRect cellRect = new DoubleRect(0, 0, ((ViewModelItem)this).Width, ((ViewModelItem)this).Height);
             DoubleRect textRect = this.AdjustForAlignment(cellRect, fontLayout, hAlign, vAlign, rotation, indent, false);
             var clip = this.Bounds2;
-            clip.Offset(-((ViewModelItem)this).Bounds.X, -((ViewModelItem)this).Bounds.idx);
+            clip.Offset(-((ViewModelItem)this).Bounds.X, -((ViewModelItem)this).Bounds.Y);
 
             bool wrap = false;
             // Fill never wraps, and distributed or justified vertical alignment falls back to

@@ -900,7 +900,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var padding = this.GetPaddingInsets();
             // Padding insets are left (e), top (g), right (f) and bottom (h). The result can have
             // negative size when the padding is larger than the cell.
-            var re = new DoubleRect(this.Bounds2.X + padding.e, this.Bounds2.idx + padding.g, this.Bounds2.Width - padding.e - padding.f, this.Bounds2.Height - padding.g - padding.h);
+            var re = new DoubleRect(this.Bounds2.X + padding.e, this.Bounds2.Y + padding.g, this.Bounds2.Width - padding.e - padding.f, this.Bounds2.Height - padding.g - padding.h);
             return re;
         }
         internal PaddingValues GetPaddingInsets()

@@ -369,11 +369,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
         if (style.FontSize.HasValue && style.FontSize == 0)
         {
           // With the icon right of the caption, it starts after the caption width plus 1.
-          iconFrame = new DoubleRect(DashColor.X + FillArgbValue + 1, DashColor.idx, selectbarwidth, DashColor.Height - (int)temp);
+          iconFrame = new DoubleRect(DashColor.X + FillArgbValue + 1, DashColor.Y, selectbarwidth, DashColor.Height - (int)temp);
         }
         else
         {
-          iconFrame = new DoubleRect(DashColor.X + 1, DashColor.idx, selectbarwidth, DashColor.Height - (int)temp);
+          iconFrame = new DoubleRect(DashColor.X + 1, DashColor.Y, selectbarwidth, DashColor.Height - (int)temp);
         }
         if (style.IndentLevel.HasValue)
         {
@@ -505,7 +505,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       ItemShape temp = new ItemShape(1.0, 0.5, (Color2)item.Line.Color.RGB, Color2.ey);
       temp.FillTransparency = 1.0;
       temp.X = X_.X + 1;
-      temp.Y = X_.idx + 1;
+      temp.Y = X_.Y + 1;
       temp.Width = X_.Width - 2;
       temp.Height = X_.Height - 2;
       Recti.f.Add(temp.BuildShape());
@@ -556,7 +556,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       ItemShape temp = new ItemShape(1.0, 0.5, (Color2)item.Line.Color.RGB, Color2.ey);
       temp.FillTransparency = 1.0;
       temp.X = X_.X + 1;
-      temp.Y = X_.idx + 1;
+      temp.Y = X_.Y + 1;
       temp.Width = X_.Width - 2;
       temp.Height = X_.Height - 2;
       Recti.f.Add(temp.BuildShape());
@@ -1068,7 +1068,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     {
       double textWidth = iconWidth / 3d * 2d;
       double textHeight = iconHeight / 3d * 2d;
-      DoubleRect rect = new DoubleRect(frame.X, frame.idx + 1, frame.Width, frame.Height);
+      DoubleRect rect = new DoubleRect(frame.X, frame.Y + 1, frame.Width, frame.Height);
       TextElement temp = CreateButtonText(saveCellDrawEx, rect, "]|[", style, textWidth, textHeight);
       Recti.f.Add(temp);
     }
@@ -1858,10 +1858,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
         return;
       }
       double axisX = 0.0;
-      double top = PicWidth.idx;
+      double top = PicWidth.Y;
       double bottom = PicWidth.Bottom;
       double barX = PicWidth.X + 1;
-      double barY = PicWidth.idx + 2;
+      double barY = PicWidth.Y + 2;
       double barWidth = PicWidth.Width - 3;
       double barHeight = PicWidth.Height - 4;
       // A dashed axis appears only for an axis strictly inside the cell; it takes 1 unit from the
@@ -1997,7 +1997,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       double iconHeight = pictureSize;
       double margin = 2.0 * placeHolderAdjustedValue;
       double fStringImageWidth = PicWidth.X + margin;
-      double iconTop = PicWidth.idx + margin;
+      double iconTop = PicWidth.Y + margin;
       CellAlignment2 Field2 = new CellAlignment2();
       if (saveCellDrawEx.X != null && saveCellDrawEx.X.Alignment != null)
       {
@@ -2008,10 +2008,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
         case VerticalAlignment.Bottom:
         case VerticalAlignment.Distributed:
         case VerticalAlignment.Justify:
-          iconTop = PicWidth.idx + PicWidth.Height - iconHeight - margin;
+          iconTop = PicWidth.Y + PicWidth.Height - iconHeight - margin;
           break;
         case VerticalAlignment.Center:
-          iconTop = PicWidth.idx + PicWidth.Height / 2.0 - iconHeight / 2.0;
+          iconTop = PicWidth.Y + PicWidth.Height / 2.0 - iconHeight / 2.0;
           break;
       }
       // Horizontal alignment moves the icon only when the Visible2 flag is set; otherwise it stays
@@ -2097,12 +2097,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
         if (saveCellDrawEx.DropdownButton.ImageData != null)
         {
           // Button images are drawn at 12 by 12, vertically centred.
-          DoubleRect PicWidth = new DoubleRect(idesBag.X, idesBag.idx + (idesBag.Height - 12.0) / 2.0, 12.0, 12.0);
+          DoubleRect PicWidth = new DoubleRect(idesBag.X, idesBag.Y + (idesBag.Height - 12.0) / 2.0, 12.0, 12.0);
           DrawButtonImage(Recti, PicWidth, saveCellDrawEx.DropdownButton.ImageData);
         }
         else if (saveCellDrawEx.DropdownButton.IsCropped || saveCellDrawEx.DropdownButton.IsScaled)
         {
-          DoubleRect PicWidth = new DoubleRect(idesBag.X + 1.0, idesBag.idx + (idesBag.Height - 3.75) / 2.0, 3.75, 3.75);
+          DoubleRect PicWidth = new DoubleRect(idesBag.X + 1.0, idesBag.Y + (idesBag.Height - 3.75) / 2.0, 3.75, 3.75);
           DrawExpandTriangle(Recti, PicWidth, saveCellDrawEx.DropdownButton.IsCropped);
         }
         if (saveCellDrawEx.DropdownButton.IsLinked)
@@ -2117,7 +2117,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       if (saveCellDrawEx.DropdownButton.EmbedImages)
       {
         GetFormat(saveCellDrawEx);
-        DoubleRect PicWidth = new DoubleRect(idesBag.X + base.Width, idesBag.idx + (idesBag.Height - CellRenderer.CheckBoxSize) / 2.0, CellRenderer.CheckBoxSize, CellRenderer.CheckBoxSize);
+        DoubleRect PicWidth = new DoubleRect(idesBag.X + base.Width, idesBag.Y + (idesBag.Height - CellRenderer.CheckBoxSize) / 2.0, CellRenderer.CheckBoxSize, CellRenderer.CheckBoxSize);
         StrokeShape item = new StrokeShape(PicWidth, Color2.w, 1.0);
         Recti.f.Add(item);
         if (saveCellDrawEx.DropdownButton.IncludeAltText)
@@ -2131,7 +2131,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         if (saveCellDrawEx.DropdownButton.ThumbnailData != null)
         {
-          DoubleRect PicWidth = new DoubleRect(idesBag.X + base.Width, idesBag.idx + (idesBag.Height - 12.0) / 2.0, 12.0, 12.0);
+          DoubleRect PicWidth = new DoubleRect(idesBag.X + base.Width, idesBag.Y + (idesBag.Height - 12.0) / 2.0, 12.0, 12.0);
           DrawButtonImage(Recti, PicWidth, saveCellDrawEx.DropdownButton.ThumbnailData);
         }
         base.Width += 15.0;
@@ -2187,17 +2187,17 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         PathPointCommand item = new PathPointCommand();
         item.X = FormulaUtil.PointsToEmu(rect.X);
-        item.Y = FormulaUtil.PointsToEmu(rect.idx);
+        item.Y = FormulaUtil.PointsToEmu(rect.Y);
         item.Kind = PathCommandKind.MoveTo;
         second.Add(item);
         PathPointCommand item2 = new PathPointCommand();
         item2.X = FormulaUtil.PointsToEmu(rect.X);
-        item2.Y = FormulaUtil.PointsToEmu(rect.idx + rect.Height);
+        item2.Y = FormulaUtil.PointsToEmu(rect.Y + rect.Height);
         item2.Kind = PathCommandKind.LnTo;
         second.Add(item2);
         PathPointCommand item3 = new PathPointCommand();
         item3.X = FormulaUtil.PointsToEmu(rect.X + rect.Width);
-        item3.Y = FormulaUtil.PointsToEmu(rect.idx + rect.Height / 2.0);
+        item3.Y = FormulaUtil.PointsToEmu(rect.Y + rect.Height / 2.0);
         item3.Kind = PathCommandKind.LnTo;
         second.Add(item3);
         PathCloseCommand item4 = new PathCloseCommand();
@@ -2208,17 +2208,17 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         PathPointCommand item = new PathPointCommand();
         item.X = FormulaUtil.PointsToEmu(rect.X);
-        item.Y = FormulaUtil.PointsToEmu(rect.idx + rect.Height);
+        item.Y = FormulaUtil.PointsToEmu(rect.Y + rect.Height);
         item.Kind = PathCommandKind.MoveTo;
         second.Add(item);
         PathPointCommand item2 = new PathPointCommand();
         item2.X = FormulaUtil.PointsToEmu(rect.X + rect.Width);
-        item2.Y = FormulaUtil.PointsToEmu(rect.idx);
+        item2.Y = FormulaUtil.PointsToEmu(rect.Y);
         item2.Kind = PathCommandKind.LnTo;
         second.Add(item2);
         PathPointCommand item3 = new PathPointCommand();
         item3.X = FormulaUtil.PointsToEmu(rect.X + rect.Width);
-        item3.Y = FormulaUtil.PointsToEmu(rect.idx + rect.Height);
+        item3.Y = FormulaUtil.PointsToEmu(rect.Y + rect.Height);
         item3.Kind = PathCommandKind.LnTo;
         second.Add(item3);
         PathCloseCommand item4 = new PathCloseCommand();

@@ -134,32 +134,32 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (this.GetAlignment() == CheckBoxAlign.Left)
             {
                 textArea.X = area.Left;
-                textArea.idx = area.Top + (area.Height / 2) - (textSize.Height / 2);
+                textArea.Y = area.Top + (area.Height / 2) - (textSize.Height / 2);
                 textArea.Width = textSize.Width;
                 textArea.Height = textSize.Height;
 
                 boxArea.X = textArea.Right + 3;
-                boxArea.idx = area.Top + (area.Height / 2) - (boxSize.Height / 2);
+                boxArea.Y = area.Top + (area.Height / 2) - (boxSize.Height / 2);
                 boxArea.Width = boxSize.Width;
                 boxArea.Height = boxSize.Height;
             }
             else if (this.GetAlignment() == CheckBoxAlign.Right)
             {
                 boxArea.X = area.Left;
-                boxArea.idx = area.Top + (area.Height / 2) - (boxSize.Height / 2);
+                boxArea.Y = area.Top + (area.Height / 2) - (boxSize.Height / 2);
                 boxArea.Width = boxSize.Width;
                 boxArea.Height = boxSize.Height;
                 textArea.X = boxArea.Right + 3;
-                textArea.idx = area.Top + (area.Height / 2) - (textSize.Height / 2);
+                textArea.Y = area.Top + (area.Height / 2) - (textSize.Height / 2);
                 textArea.Width = textSize.Width;
                 textArea.Height = textSize.Height;
             }
             else if (this.GetAlignment() == CheckBoxAlign.Top)
             {
-                textArea.idx = area.Top;
+                textArea.Y = area.Top;
                 textArea.Width = textSize.Width;
                 textArea.Height = textSize.Height;
-                boxArea.idx = textArea.Bottom + 3;
+                boxArea.Y = textArea.Bottom + 3;
                 boxArea.Width = boxSize.Width;
                 boxArea.Height = boxSize.Height;
                 if (horizontal == HorizontalAlignment.Left)
@@ -180,10 +180,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             else
             {
-                boxArea.idx = area.Top;
+                boxArea.Y = area.Top;
                 boxArea.Width = boxSize.Width;
                 boxArea.Height = boxSize.Height;
-                textArea.idx = boxArea.Bottom + 3;
+                textArea.Y = boxArea.Bottom + 3;
                 textArea.Width = textSize.Width;
                 textArea.Height = textSize.Height;
                 if (horizontal == HorizontalAlignment.Left)

@@ -195,11 +195,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
             DoubleRect uiDrawCustomRect;
             if (GetTextAlign() == CellTypeTextAlign.Left)
             {
-                uiDrawCustomRect = new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.idx, tBasicSize.Widths[0] - CellSizeInfo.Width - GetCellWidth(), currentLineHeightForStringCheck);
+                uiDrawCustomRect = new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.Y, tBasicSize.Widths[0] - CellSizeInfo.Width - GetCellWidth(), currentLineHeightForStringCheck);
             }
             else 
             {
-                uiDrawCustomRect = new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.idx, CellSizeInfo.Width, CellSizeInfo.Height);
+                uiDrawCustomRect = new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.Y, CellSizeInfo.Width, CellSizeInfo.Height);
             }
 
             DoubleRect viewDrawRect;
@@ -235,11 +235,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             currentRow++;
                             if (HitTestEnabled.Identifier == "13")
                             {
-                                uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.idx, 1, 1), 0, currentLineHeightForStringCheck * currentRow + GetCellHeight(), cellWidth, currentLineHeightForStringCheck);
+                                uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.Y, 1, 1), 0, currentLineHeightForStringCheck * currentRow + GetCellHeight(), cellWidth, currentLineHeightForStringCheck);
                             }
                             else
                             {
-                                uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.idx, 1, 1), 0, currentLineHeightForStringCheck * currentRow, cellWidth, currentLineHeightForStringCheck);
+                                uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.Y, 1, 1), 0, currentLineHeightForStringCheck * currentRow, cellWidth, currentLineHeightForStringCheck);
                             }
                         }
                     }
@@ -263,11 +263,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             currentRow++;
                             if (HitTestEnabled.Identifier == "13")
                             {
-                                uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.idx, 1, 1), 0, currentLineHeightForStringCheck * currentRow + GetCellHeight(), CellSizeInfo.Width, CellSizeInfo.Height);
+                                uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.Y, 1, 1), 0, currentLineHeightForStringCheck * currentRow + GetCellHeight(), CellSizeInfo.Width, CellSizeInfo.Height);
                             }
                             else
                             {
-                                uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.idx, 1, 1), 0, currentLineHeightForStringCheck * currentRow, CellSizeInfo.Width, CellSizeInfo.Height);
+                                uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.Y, 1, 1), 0, currentLineHeightForStringCheck * currentRow, CellSizeInfo.Width, CellSizeInfo.Height);
                             }
                         }
                        
@@ -293,7 +293,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         uiDrawCustomRect = DrawRect(viewDrawRect, -uiDrawCustomRect.Width - 3, currentLineHeightForStringCheck, cellWidth, currentLineHeightForStringCheck);
                         if (HitTestEnabled.Identifier == "13")
                         {
-                            uiDrawCustomRect.idx += GetCellHeight();
+                            uiDrawCustomRect.Y += GetCellHeight();
                         }
                         currentIndex2++;
                         if (currentIndex2 == tBasicSize.ItemsPerRow)
@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             {
                                 width += GetCellWidth();
                             }
-                            uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.idx, 1, 1), width, 0, cellWidth, currentLineHeightForStringCheck);
+                            uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.Y, 1, 1), width, 0, cellWidth, currentLineHeightForStringCheck);
                         }
                     }
                     else 
@@ -319,7 +319,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         uiDrawCustomRect = DrawRect(viewDrawRect, -uiDrawCustomRect.Width, currentLineHeightForStringCheck, CellSizeInfo.Width, CellSizeInfo.Height);
                         if (HitTestEnabled.Identifier == "13") 
                         {
-                            uiDrawCustomRect.idx += GetCellHeight();
+                            uiDrawCustomRect.Y += GetCellHeight();
                         }
                         currentIndex2++;
                         if (currentIndex2 == tBasicSize.ItemsPerRow)
@@ -331,7 +331,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             {
                                 width += GetCellWidth();
                             }
-                            uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.idx, 1, 1), width, 0, CellSizeInfo.Width, CellSizeInfo.Height);
+                            uiDrawCustomRect = DrawRect(new DoubleRect(tBasicSize.Bounds.X, tBasicSize.Bounds.Y, 1, 1), width, 0, CellSizeInfo.Width, CellSizeInfo.Height);
                         }
                     }
                 }
@@ -594,20 +594,20 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             if (textLineAlign == VerticalAlignment.Top) 
             {
-                rectStartY = cellTypeRect.idx;
+                rectStartY = cellTypeRect.Y;
             }
             else if (textLineAlign == VerticalAlignment.Bottom)
             {
-                rectStartY = cellTypeRect.idx + cellTypeRect.Height - rectHeight;
+                rectStartY = cellTypeRect.Y + cellTypeRect.Height - rectHeight;
             }
             else
             {
-                rectStartY = cellTypeRect.idx + (cellTypeRect.Height - rectHeight) / 2;
+                rectStartY = cellTypeRect.Y + (cellTypeRect.Height - rectHeight) / 2;
             }
 
             if (rectStartY < 0)
             {
-                rectStartY = cellTypeRect.idx;
+                rectStartY = cellTypeRect.Y;
             }
         }
 
@@ -719,7 +719,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                 DoubleRect textRect = default(DoubleRect);
                 textRect.X = rect.X;
-                textRect.idx = rect.idx + patding.g;
+                textRect.Y = rect.Y + patding.g;
                 textRect.Height = rect.Height - patding.h - patding.g;
                 textRect.Width = rect.Width - patding.f - GetCellWidth();
                 tmpCellTypeText.z = textRect;
@@ -734,7 +734,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         tmpCellTypeText.j = ExcelApplication.bw_.ag(GetSelectedForeColor());
                         DoubleRect fillRect = default(DoubleRect);
                         fillRect.X = rect.X;
-                        fillRect.idx = rect.idx;
+                        fillRect.Y = rect.Y;
                         fillRect.Height = rect.Height;
                         fillRect.Width = rect.Width - GetCellWidth();
                         BackgroundFill tmpTextOption = new BackgroundFill(fillRect, ExcelApplication.bw_.ag(GetSelectedBackColor()), null);
@@ -840,7 +840,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             else if (isExist && HitTestEnabled.Identifier == "11")
             {
-                ScaledShape center = new ScaledShape(new DoubleRect(customRect.X + customRect.Width / 4, customRect.idx + customRect.Width / 4, customRect.Width / 2, customRect.Width / 2), 1, Color2.w, true);
+                ScaledShape center = new ScaledShape(new DoubleRect(customRect.X + customRect.Width / 4, customRect.Y + customRect.Width / 4, customRect.Width / 2, customRect.Width / 2), 1, Color2.w, true);
                 group.f.Add(center);
             }
             else if (isExist && HitTestEnabled.Identifier == "13") 
@@ -852,7 +852,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         private DoubleRect DrawRect(DoubleRect viewDrawRect, double x, double y, double width, double height)
         {
-            return new DoubleRect(viewDrawRect.X + x, viewDrawRect.idx + y, width, height);
+            return new DoubleRect(viewDrawRect.X + x, viewDrawRect.Y + y, width, height);
         }
 
     }

@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				}
 				DrawingLayoutEngine layout = this.page.ViewModel;
 				DoubleRect bounds = layout.GetCellBounds(label.BorderLeft, label.BorderRight);
-				bounds.Offset(-this.origin.X, -this.origin.idx);
+				bounds.Offset(-this.origin.X, -this.origin.Y);
 				((ViewModelItem)content).Bounds = bounds;
 				double num2 = layout.RowRuns.j(label.BorderTop) - this.origin.X;
 				double num3 = layout.RowRuns.j(label.BorderBottom + 1) - this.origin.X;

@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         }
         private DoubleRect ToPoints(DoubleRect rect)
         {
-            return new DoubleRect(FormulaUtil.PixelsToPoints(rect.X),FormulaUtil.PixelsToPoints(rect.idx),FormulaUtil.PixelsToPoints(rect.Width),FormulaUtil.PixelsToPoints(rect.Height));
+            return new DoubleRect(FormulaUtil.PixelsToPoints(rect.X),FormulaUtil.PixelsToPoints(rect.Y),FormulaUtil.PixelsToPoints(rect.Width),FormulaUtil.PixelsToPoints(rect.Height));
         }
     }
 }

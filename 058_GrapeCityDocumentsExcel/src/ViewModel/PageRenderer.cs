@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         DoubleRect cellBounds = engine.GetCellBounds(rowIndex, columnIndex);
                         // Cell bounds come from the sheet, so they are moved by the block's origin
                         // to make them relative to this page block.
-                        cellBounds.Offset(-this.rangeBounds.X, -this.rangeBounds.idx);
+                        cellBounds.Offset(-this.rangeBounds.X, -this.rangeBounds.Y);
                         ((ViewModelItem)renderer).Bounds = cellBounds;
                     }
                 }

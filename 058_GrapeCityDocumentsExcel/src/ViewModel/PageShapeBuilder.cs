@@ -74,11 +74,11 @@ internal class PageShapeBuilder : ViewModelItem
 				DoubleRect bounds = item.SourceBounds;
 				// Moves the shape from sheet coordinates into page coordinates, so the page's
 				// top-left corner becomes the origin.
-				bounds.Offset(-pageBounds.X, -pageBounds.idx);
+				bounds.Offset(-pageBounds.X, -pageBounds.Y);
 				if (item.Shape is PictureShape picture)
 				{
 					double cropX = bounds.X + ((PictureFormat)picture.PictureFormat).GetCropOffsetX();
-					double cropY = bounds.idx + ((PictureFormat)picture.PictureFormat).GetCropOffsetY();
+					double cropY = bounds.Y + ((PictureFormat)picture.PictureFormat).GetCropOffsetY();
 					double cropWidth = ((PictureFormat)picture.PictureFormat).GetCropWidthRatio();
 					double cropHeight = ((PictureFormat)picture.PictureFormat).GetCropHeightRatio();
 					DoubleRect cropBounds = new DoubleRect(cropX, cropY, cropWidth, cropHeight);
@@ -255,7 +255,7 @@ internal class PageShapeBuilder : ViewModelItem
 		// Grows the outline by half the line weight on each side so the stroke lies centred on the
 		// edge. For example, a 2-point line on a 100×50 outline gives a 102×52 rectangle that
 		// starts 1 point up and 1 point left.
-		DoubleRect strokeBounds = new DoubleRect(outline.X - picture.Line.Weight / 2, outline.idx - picture.Line.Weight / 2, outline.Width + picture.Line.Weight, outline.Height + picture.Line.Weight);
+		DoubleRect strokeBounds = new DoubleRect(outline.X - picture.Line.Weight / 2, outline.Y - picture.Line.Weight / 2, outline.Width + picture.Line.Weight, outline.Height + picture.Line.Weight);
 		StrokeShape gradientStroke;
 		ImageShape image;
 		switch (picture.Line.Type)
@@ -331,7 +331,7 @@ internal class PageShapeBuilder : ViewModelItem
 			Vector2 center;
 			center = default(Vector2);
 			center.X = (float)(left + width * 0.5 - pageBounds.X);
-			center.Y = (float)(top + height * 0.5 - pageBounds.idx);
+			center.Y = (float)(top + height * 0.5 - pageBounds.Y);
 			// Flip codes are 0 for none, 1 for vertical, 2 for horizontal and 3 for both.
 			int flip = 0;
 			if (shape.IsFlippedVertical && shape.IsFlippedHorizontal)

@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         left = location.Item1;
                         top = location.Item2;
                     }
-                    img.Geometry = new DoubleRect(Bounds2.X + top, Bounds2.idx + left, width, height);
+                    img.Geometry = new DoubleRect(Bounds2.X + top, Bounds2.Y + left, width, height);
                     img.Anchor = Bounds2;
                     return;
                 }

@@ -658,7 +658,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							PathPointCommand lineTo = new PathPointCommand();
 							lineTo.Kind = PathCommand2.LnTo;
 							lineTo.X = this.ResolveValue(guides, series.Values[0].Address) * scaleX + FormulaUtil.PointsToEmu(bounds.X);
-							lineTo.Y = this.ResolveValue(guides, series.Values[0].DisplayText) * scaleY + FormulaUtil.PointsToEmu(bounds.idx);
+							lineTo.Y = this.ResolveValue(guides, series.Values[0].DisplayText) * scaleY + FormulaUtil.PointsToEmu(bounds.Y);
 							path.Commands.Add(lineTo);
 							break;
 						}
@@ -667,7 +667,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							PathPointCommand moveTo = new PathPointCommand();
 							moveTo.Kind = PathCommand2.MoveTo;
 							moveTo.X = this.ResolveValue(guides, series.Values[0].Address) * scaleX + FormulaUtil.PointsToEmu(bounds.X);
-							moveTo.Y = this.ResolveValue(guides, series.Values[0].DisplayText) * scaleY + FormulaUtil.PointsToEmu(bounds.idx);
+							moveTo.Y = this.ResolveValue(guides, series.Values[0].DisplayText) * scaleY + FormulaUtil.PointsToEmu(bounds.Y);
 							path.Commands.Add(moveTo);
 							break;
 						}
@@ -678,7 +678,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							foreach (LinkTarget point in series.Values)
 							{
 								double x = this.ResolveValue(guides, point.Address) * scaleX + FormulaUtil.PointsToEmu(bounds.X);
-								double y = this.ResolveValue(guides, point.DisplayText) * scaleY + FormulaUtil.PointsToEmu(bounds.idx);
+								double y = this.ResolveValue(guides, point.DisplayText) * scaleY + FormulaUtil.PointsToEmu(bounds.Y);
 								quad.Points.Add(new Tuple<double, double>(x, y));
 							}
 							path.Commands.Add(quad);
@@ -691,7 +691,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							foreach (LinkTarget point in series.Values)
 							{
 								double x = this.ResolveValue(guides, point.Address) * scaleX + FormulaUtil.PointsToEmu(bounds.X);
-								double y = this.ResolveValue(guides, point.DisplayText) * scaleY + FormulaUtil.PointsToEmu(bounds.idx);
+								double y = this.ResolveValue(guides, point.DisplayText) * scaleY + FormulaUtil.PointsToEmu(bounds.Y);
 								cubic.Points.Add(new Tuple<double, double>(x, y));
 							}
 							path.Commands.Add(cubic);

@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			}
 			// Path coordinates are in EMU while the origin is in points, so OffsetPaths converts
 			// the offset before subtracting.
-			OffsetPaths(obj.Paths, origin.X, origin.idx);
+			OffsetPaths(obj.Paths, origin.X, origin.Y);
 			obj.Line = shape.Line;
 			obj.Angle = shape.Line.Weight;
 			obj.Fill = shape.Fill;
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				// Rotation centres are stored in EMU. They are converted to points and made
 				// relative to the origin, like the paths. The (long) cast drops any fraction
 				// before conversion.
-				System.Numerics.Vector2 center = new System.Numerics.Vector2((float)(FormulaUtil.EmuToPoints((long)rotation.Item3.X) - origin.X), (float)(FormulaUtil.EmuToPoints((long)rotation.Item3.Y) - origin.idx));
+				System.Numerics.Vector2 center = new System.Numerics.Vector2((float)(FormulaUtil.EmuToPoints((long)rotation.Item3.X) - origin.X), (float)(FormulaUtil.EmuToPoints((long)rotation.Item3.Y) - origin.Y));
 				obj.Handles.Add(new Tuple<double, int, System.Numerics.Vector2>(rotation.Item1, rotation.Item2, center));
 			}
 			if (shape.Hyperlink != null)
@@ -100,7 +100,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				return;
 			}
 			double x = scaler.Host.X + picture.GetCropOffsetX();
-			double y = scaler.Host.idx + picture.GetCropOffsetY();
+			double y = scaler.Host.Y + picture.GetCropOffsetY();
 			double width = picture.GetCropWidthRatio();
 			double height = picture.GetCropHeightRatio();
 			DoubleRect value = new DoubleRect(x, y, width, height);
@@ -141,12 +141,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				{
 					foreach (Tuple<double, int, System.Numerics.Vector2> rotation in geometry.Rotations)
 					{
-						System.Numerics.Vector2 center = new System.Numerics.Vector2((float)(FormulaUtil.EmuToPoints((long)rotation.Item3.X) - origin.X), (float)(FormulaUtil.EmuToPoints((long)rotation.Item3.Y) - origin.idx));
+						System.Numerics.Vector2 center = new System.Numerics.Vector2((float)(FormulaUtil.EmuToPoints((long)rotation.Item3.X) - origin.X), (float)(FormulaUtil.EmuToPoints((long)rotation.Item3.Y) - origin.Y));
 						group.Points.Add(new Tuple<double, int, System.Numerics.Vector2>(rotation.Item1, rotation.Item2, center));
 					}
 					foreach (Tuple<double, System.Numerics.Vector2, System.Numerics.Vector2> transform in geometry.Transforms)
 					{
-						System.Numerics.Vector2 position = new System.Numerics.Vector2((float)(FormulaUtil.EmuToPoints((long)transform.Item2.X) - origin.X), (float)(FormulaUtil.EmuToPoints((long)transform.Item2.Y) - origin.idx));
+						System.Numerics.Vector2 position = new System.Numerics.Vector2((float)(FormulaUtil.EmuToPoints((long)transform.Item2.X) - origin.X), (float)(FormulaUtil.EmuToPoints((long)transform.Item2.Y) - origin.Y));
 						System.Numerics.Vector2 size = new System.Numerics.Vector2((float)FormulaUtil.EmuToPoints((long)transform.Item3.X), (float)FormulaUtil.EmuToPoints((long)transform.Item3.Y));
 						group.Curves.Add(new Tuple<double, System.Numerics.Vector2, System.Numerics.Vector2>(transform.Item1, position, size));
 					}
@@ -560,7 +560,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				left = bounds.Right - bounds.Left - right;
 				right = right - previousLeft + left;
 			}
-			DoubleRect value = new DoubleRect(left + bounds.X + leftInset, top + bounds.idx + topInset, right - left - leftInset - rightInset, bottom - top - topInset - bottomInset);
+			DoubleRect value = new DoubleRect(left + bounds.X + leftInset, top + bounds.Y + topInset, right - left - leftInset - rightInset, bottom - top - topInset - bottomInset);
 			// When insets exceed the available size, the text is centred instead and the flag
 			// marks that axis.
 			if (value.Width < 0.0)
@@ -572,7 +572,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			if (value.Height < 0.0)
 			{
 				group.IsFilled = true;
-				value.idx = top + bounds.idx;
+				value.Y = top + bounds.Y;
 				group.ScaleY = (bottom - top) / 2.0 + (topInset - bottomInset) / 2.0;
 			}
 			group.Transform = value;
@@ -580,7 +580,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			// overflow are set to clip.
 			if (container.Shape.al == TextOverflowMode.clip && container.Shape.am == TextClipMode.clip)
 			{
-				DoubleRect clip = new DoubleRect(left + bounds.X, top + bounds.idx, right - left, bottom - top);
+				DoubleRect clip = new DoubleRect(left + bounds.X, top + bounds.Y, right - left, bottom - top);
 				group.Anchor = clip;
 			}
 		}
@@ -646,7 +646,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				double height = targetBounds.Height;
 				System.Numerics.Vector2 center = default(System.Numerics.Vector2);
 				center.X = (float)(left + width * 0.5 - originBounds.X);
-				center.Y = (float)(top + height * 0.5 - originBounds.idx);
+				center.Y = (float)(top + height * 0.5 - originBounds.Y);
 				int flip = 0;
 				if (target.IsFlippedVertical && target.IsFlippedHorizontal)
 				{

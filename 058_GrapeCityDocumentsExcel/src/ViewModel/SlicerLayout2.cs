@@ -934,16 +934,16 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			// visible.
 			if (num != 0.0)
 			{
-				if (result.idx < this.TopMargin && result.Bottom < this.TopMargin + 1.0)
+				if (result.Y < this.TopMargin && result.Bottom < this.TopMargin + 1.0)
 				{
 					result.Height = Math.Floor(result.Height + 1.0);
 				}
 				else
 				{
 					double h = size.Height - this.BottomMargin;
-					if (result.Bottom > h && (double)result.idx > h - 1.0)
+					if (result.Bottom > h && (double)result.Y > h - 1.0)
 					{
-						result.idx--;
+						result.Y--;
 						result.Height++;
 					}
 				}
@@ -1080,7 +1080,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			double height = size.Height - this.TopMargin - this.BottomMargin;
 			if (width >= 0.0 && height >= 0.0)
 			{
-				return new DoubleRect(this.LeftMargin + size.X, this.TopMargin + size.idx, width, height);
+				return new DoubleRect(this.LeftMargin + size.X, this.TopMargin + size.Y, width, height);
 			}
 
 			return null;
@@ -1360,11 +1360,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				if (nullable.Value >= 0.0)
 				{
-					result.idx -= num / 2.0;
+					result.Y -= num / 2.0;
 				}
 				else
 				{
-					result.idx = result.Bottom - num / 2.0;
+					result.Y = result.Bottom - num / 2.0;
 				}
 
 				result.Width = Math.Max(num * 2.0, 2.0);
@@ -1418,7 +1418,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			double height = my.Height - this.TopMargin - this.BottomMargin + num * 2.0;
 			if (width >= 0.0 && height >= 0.0)
 			{
-				return new DoubleRect(my.X + this.LeftMargin - num, my.idx + this.TopMargin - num, width, height);
+				return new DoubleRect(my.X + this.LeftMargin - num, my.Y + this.TopMargin - num, width, height);
 			}
 
 			return null;
@@ -1533,8 +1533,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						double num6 = size.Width / 2.0;
 						// Both ends use the first marker's half-width, which is valid because
 						// every marker with a value has the same size.
-						DoublePoint value = new DoublePoint(size.X + num6, size.idx + num6);
-						DoublePoint value2 = new DoublePoint(size2.X + num6, size2.idx + num6);
+						DoublePoint value = new DoublePoint(size.X + num6, size.Y + num6);
+						DoublePoint value2 = new DoublePoint(size2.X + num6, size2.Y + num6);
 						this.segments[i] = new Tuple<DoublePoint, DoublePoint>(value, value2);
 					}
 					else

@@ -673,9 +673,9 @@ namespace GrapeCity.Documents.SolvoVio
                         vmlGeometryElement.Keywords = shape.StrokeColor;
                     }
                     // A size whose c is zero is treated as absent and not written.
-                    if (shape.Size != null && shape.Size.c != 0.0)
+                    if (shape.Size != null && shape.Size.Value != 0.0)
                     {
-                        vmlGeometryElement.Category = shape.Size.a(InvariantFormats.e);
+                        vmlGeometryElement.Category = shape.Size.Format(InvariantFormats.e);
                     }
                     if (shape.PositioningMode != null)
                     {
@@ -696,9 +696,9 @@ namespace GrapeCity.Documents.SolvoVio
                     {
                         vmlGeometryElement.Keywords = shape.StrokeColor;
                     }
-                    if (shape.Size != null && shape.Size.c != 0.0)
+                    if (shape.Size != null && shape.Size.Value != 0.0)
                     {
-                        vmlGeometryElement.Category = shape.Size.a(InvariantFormats.e);
+                        vmlGeometryElement.Category = shape.Size.Format(InvariantFormats.e);
                     }
                     if (shape.PositioningMode != null)
                     {
