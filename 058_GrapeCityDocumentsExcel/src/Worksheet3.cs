@@ -1515,6 +1515,12 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
+        /// <summary>
+        /// True for a chart sheet: the reader sets it for a chartsheet part, the writers then write
+        /// the sheet as one, and its chart fills the sheet.
+        /// </summary>
+        public bool IsChartSheet { get; set; }
+
         public IPivotCache2 SlicerCache
         {
             get
@@ -1529,7 +1535,7 @@ namespace GrapeCity.Documents.Excel
         /// Shares its backing field with SlicerCache. It returns null when that object does not
         /// implement ISheetDrawingCollection.
         /// </summary>
-        ISheetDrawingCollection DrawingContext.SlicerCache
+        public ISheetDrawingCollection SlicerContext
         {
             get
             {
