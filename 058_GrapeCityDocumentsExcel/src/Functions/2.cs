@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel.Functions
             context.Error = error;
             if (context.Error != 0)
                 return 0;
-            double yearDays = FinancialMath.i(DateConverter.ToDateTime(issue), (int)basis);
+            double yearDays = FinancialMath.h(DateConverter.ToDateTime(issue), (int)basis);
             // A negative day count, or a year length that is not positive, gives #NUM!, which
             // keeps the fraction from dividing by zero.
             if (days < 0 || yearDays <= 0)
@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Functions
             context.Error = error;
             if (context.Error != 0)
                 return 0;
-            double yearDays = FinancialMath.i(DateConverter.ToDateTime(issue), (int)basis);
+            double yearDays = FinancialMath.h(DateConverter.ToDateTime(issue), (int)basis);
             if (days < 0 || yearDays <= 0)
             {
                 context.Error = CalcError.Num;
@@ -525,7 +525,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 return 0;
             }
 
-            yearbasis = FinancialMath.i(DateConverter.ToDateTime(settlement), (int)basis);
+            yearbasis = FinancialMath.h(DateConverter.ToDateTime(settlement), (int)basis);
             CalcError error = context.Error;
             // extrapolate into days for datediff
             fraction = FinanceMath.ak(ref error, DateConverter.ToDateTime(settlement), DateConverter.ToDateTime(maturity), (int)basis);
@@ -698,9 +698,9 @@ namespace GrapeCity.Documents.Excel.Functions
                 + payment * (1 + rate * type) * (Math.Pow(1 + rate, periods) - 1) / rate);
             CalcError error;
             error = context.Error;
-            // Passes the result through ArgPreparer.e. Its error, if any, is copied to the
-            // context.
-            double checkedResult = ArgPreparer.e(ref error, result);
+            // Passes the result through ArgPreparer.CheckResult (a NaN or infinite value gives #NUM!);
+            // its error is copied to the context.
+            double checkedResult = ArgPreparer.CheckResult(ref error, result);
             context.Error = error;
             return checkedResult;
         }
@@ -786,7 +786,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 return 0;
 
             // get basis
-            yearbasis = FinancialMath.i(DateConverter.ToDateTime(settlement), (int)basis);
+            yearbasis = FinancialMath.h(DateConverter.ToDateTime(settlement), (int)basis);
 
             if (fraction <= 0 || yearbasis <= 0)
             {

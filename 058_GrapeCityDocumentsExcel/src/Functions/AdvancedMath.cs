@@ -482,8 +482,8 @@ namespace GrapeCity.Documents.Excel.Functions
 				return 0;
 			}
 
-			double d0 = numberArg.pr(context);
-			double d1 = multipleArg.pr(context);
+			double d0 = numberArg.EvaluateNumber(context);
+			double d1 = multipleArg.EvaluateNumber(context);
 
 			if (context.Error != CalcError.None) return 0;
 
@@ -738,7 +738,7 @@ namespace GrapeCity.Documents.Excel.Functions
 					// product.
 					if (r.IsVolatile)
 					{
-						p *= r.pr(context);
+						p *= r.EvaluateNumber(context);
 						if (context.Error != CalcError.None) return 0;
 						any = true;
 					}
@@ -780,8 +780,8 @@ namespace GrapeCity.Documents.Excel.Functions
 				return 0;
 			}
 
-			double d0 = numeratorArg.pr(context);
-			double d1 = denominatorArg.pr(context);
+			double d0 = numeratorArg.EvaluateNumber(context);
+			double d1 = denominatorArg.EvaluateNumber(context);
 
 			if (context.Error != CalcError.None) return 0;
 
@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				}
 				else
 				{
-					form = ArithmeticHelpers.ToInt64Checked(ref error, formArg.pr(context));
+					form = ArithmeticHelpers.ToInt64Checked(ref error, formArg.EvaluateNumber(context));
 					context.Error = error;
 					if (context.Error != CalcError.None) return string.Empty;
 				}

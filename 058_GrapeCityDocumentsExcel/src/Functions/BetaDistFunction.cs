@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Excel.Functions
       var calcError = context.Error;
       // A false return means a numeric conversion failed, and calcError then holds the error to
       // report.
-      if (!ArgPreparer.d(ref calcError, arguments, out var numbers))
+      if (!ArgPreparer.ToNumbers(ref calcError, arguments, out var numbers))
       {
         context.Error = calcError;
         return 0.0;

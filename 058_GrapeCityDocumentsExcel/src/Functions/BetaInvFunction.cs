@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel.Functions
             double lower = 0;
             double upper = 1;
             double[] numbers;
-            if (!ArgPreparer.d(ref error, values, out numbers))
+            if (!ArgPreparer.ToNumbers(ref error, values, out numbers))
                 return 0.0;
             double probability = numbers[0];
             double alpha = numbers[1];

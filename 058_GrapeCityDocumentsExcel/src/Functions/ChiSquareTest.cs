@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.Functions
 		{
 			var m1 = args.EvaluateAt(context, 0);
 			var m2 = args.EvaluateAt(context, 1);
-			ArgPreparer.Prepare(new CalcReferenceBase[] { m1, m2 });
+			ArgPreparer.DereferenceIfSingleCell(new CalcReferenceBase[] { m1, m2 });
 			int nDF;
 			int m = m1.ColumnCount;
 			int n = m1.RowCount;

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// Returns the number of combinations for a given number of items.
     /// </summary>
-    internal class CombinFunction : DatabaseFunctionBase
+    internal class CombinFunction : NumberFunction
     {
         public CombinFunction()
             : base(new string[] { "COMBIN" })
@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel.Functions
             this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number) });
         }
 
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             double num = b.GetNumberAt(a, 0);
             double c = b.GetNumberAt(a, 1);

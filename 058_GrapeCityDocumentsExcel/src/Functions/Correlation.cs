@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel.Functions
 		{
 			var m1 = args.EvaluateAt(context, 0);
 			var m2 = args.EvaluateAt(context, 1);
-			ArgPreparer.Prepare(new CalcReferenceBase[] { m1, m2 });
+			ArgPreparer.DereferenceIfSingleCell(new CalcReferenceBase[] { m1, m2 });
 			if (m1.RowCount * m1.ColumnCount != m2.RowCount * m2.ColumnCount)
 			{
 				context.Error = CalcError.NA;

@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			double rate = args.GetNumberAt(context, 0);
 			CalcReferenceBase values = args.EvaluateAt(context, 1);
 			CalcReferenceBase dates = args.EvaluateAt(context, 2);
-			ArgPreparer.c(new CalcReferenceBase[]
+			ArgPreparer.DereferenceIfSingleCell(new CalcReferenceBase[]
 			{
 				values,
 				dates

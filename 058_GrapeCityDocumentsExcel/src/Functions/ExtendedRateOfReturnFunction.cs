@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			guess = args.GetNumberAt(context, 2);
 			// The value and date references are prepared together so that they walk cell by cell
 			// in step.
-			ArgPreparer.c(new CalcReferenceBase[]
+			ArgPreparer.DereferenceIfSingleCell(new CalcReferenceBase[]
 			{
 				values,
 				dates

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// Returns the result of an F-test.
     /// </summary>
-    internal class FTestFunction : DatabaseFunctionBase
+    internal class FTestFunction : NumberFunction
     {
         /// <summary>
         /// Registered under both the legacy and the dotted name, so either spelling in a formula
@@ -21,11 +21,11 @@ namespace GrapeCity.Documents.Excel.Functions
             IsRangeResult = true;
         }
 
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             var array1 = b.EvaluateAt(a, 0);
             var array2 = b.EvaluateAt(a, 1);
-            ArgPreparer.PrepareOperands(new CalcReferenceBase[] { array1, array2 });
+            ArgPreparer.DereferenceIfSingleCell(new CalcReferenceBase[] { array1, array2 });
 
             if (array1 == null || array2 == null)
             {
@@ -73,7 +73,7 @@ namespace GrapeCity.Documents.Excel.Functions
             // decides the returned error.
             while (array1.IsNumericValue())
             {
-                if (array1.ValueCategory == ValueKind.Error)
+                if (array1.ValueCategory == ValueKind2.Error)
                 {
                     a.Error = array1.ErrorValue;
                     return 0;
@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             while (array2.IsNumericValue())
             {
-                if (array2.ValueCategory == ValueKind.Error)
+                if (array2.ValueCategory == ValueKind2.Error)
                 {
                     a.Error = array2.ErrorValue;
                     return 0;

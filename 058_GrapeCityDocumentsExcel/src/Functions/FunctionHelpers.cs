@@ -358,7 +358,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				CalcReferenceBase list = parameters.EvaluateAt(context, i);
 				if (list != null)
 				{
-					sb.Append(list.ps(context));
+					sb.Append(list.EvaluateText(context));
 				}
 			}
 			return sb.ToString();

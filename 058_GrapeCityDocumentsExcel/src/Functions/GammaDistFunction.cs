@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// Variants of the gamma distribution are used in calculating insurance rates,
     /// estimating pollution levels, and weather forecasting.
     /// </summary>
-    internal class GammaDistFunction : DatabaseFunctionBase
+    internal class GammaDistFunction : NumberFunction
     {
         public GammaDistFunction()
             : base(new string[] { "GAMMADIST", "GAMMA.DIST" })
@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// Number arguments are read first; an error already in the context survives, because
         /// ComputeGammaDist only sets one when none is present.
         /// </summary>
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             double d = b.GetNumberAt(a, 0);
             double e = b.GetNumberAt(a, 1);

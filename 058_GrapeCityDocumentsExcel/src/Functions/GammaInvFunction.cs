@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// This function returns the inverse of the cumulative gamma distribution.
     /// </summary>
-    internal class GammaInvFunction : DatabaseFunctionBase
+    internal class GammaInvFunction : NumberFunction
     {
         public GammaInvFunction()
             : base(new string[] { "GAMMAINV", "GAMMA.INV" })
@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.Functions
             this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number) });
         }
 
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             double d = b.GetNumberAt(a, 0);
             double e = b.GetNumberAt(a, 1);

@@ -3,14 +3,14 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// This function returns the natural logarithm of the gamma function.
     /// </summary>
-    internal class GammaLnFunction : DatabaseFunctionBase
+    internal class GammaLnFunction : NumberFunction
     {
         public GammaLnFunction() : base(new string[] { "GAMMALN", "GAMMALN.PRECISE" })
         {
-            this.FixedArguments = new ArgumentList(ArgumentKind.Number, 1);
+            this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Number) });
         }
 
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             double d = b.GetNumberAt(a, 0);
 

@@ -7,15 +7,15 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// GEOMEAN calculates and returns the average of an array of positive numbers.
     /// </summary>
-    internal class GeoMeanFunction : DatabaseFunctionBase
+    internal class GeoMeanFunction : NumberFunction
     {
         public GeoMeanFunction()
             : base(new string[] { "GEOMEAN" })
         {
-            VariableArguments = new ArgumentList(new ArgumentKind[] { ArgumentKind.Value });
+            VariableArguments = new OperandList(new ArgumentValueFlags[] { ArgumentValueFlags.Value });
         }
 
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             // A skipped argument such as GEOMEAN(1,,2) is a Num error.
             if (FunctionHelpers.ContainsMissingArgument(b))
@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
                 // Range operands: only cells that read as numbers are used; a negative value gives
                 // Num, while a zero makes the product 0.
-                if (operand.HasSingleArea || operand.RefKind == RefKind.Reference)
+                if (operand.HasSingleArea || operand.RefKind == ReferenceKind2.Reference)
                 {
                     double v;
                     var valList = new List<double>();
@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 else
                 {
                     double temp;
-                    temp = operand.ToNumber(a);
+                    temp = operand.EvaluateNumber(a);
                     // A scalar must be strictly positive; zero or negative gives Num, and a
                     // conversion error already set is returned.
                     if (a.Error == CalcError.None && temp > 0)

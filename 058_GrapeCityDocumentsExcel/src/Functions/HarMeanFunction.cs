@@ -6,15 +6,15 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// Returns the harmonic mean of the supplied set of numbers: the reciprocal of the arithmetic mean of reciprocals.
     /// </summary>
-    internal class HarMeanFunction : DatabaseFunctionBase
+    internal class HarMeanFunction : NumberFunction
     {
         public HarMeanFunction()
             : base(new string[] { "HARMEAN" })
         {
-            VariableArguments = new ArgumentList(new ArgumentKind[] { ArgumentKind.Value });
+            VariableArguments = new OperandList(new ArgumentValueFlags[] { ArgumentValueFlags.Value });
         }
 
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             double num = 0.0;
             int num2 = 0;
@@ -33,12 +33,12 @@ namespace GrapeCity.Documents.Excel.Functions
             for (int i = 0, len1 = matrix.Count; i < len1; i++)
             {
                 var resultL = matrix.EvaluateAt(a, i);
-                if (resultL.HasSingleArea || resultL.RefKind == RefKind.Reference)
+                if (resultL.HasSingleArea || resultL.RefKind == ReferenceKind2.Reference)
                 {
                     resultL.Reset();
                     while (resultL.IsNumericValue())
                     {
-                        if (resultL.ValueType == ValueKind.Number)
+                        if (resultL.ValueType == ValueKind2.Number)
                         {
                             // Only negatives are rejected here; a zero adds infinity to the
                             // reciprocal sum.

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// Returns the hypergeometric distribution.
     /// </summary>
-    internal class HypGeomDistFunction : DatabaseFunctionBase
+    internal class HypGeomDistFunction : NumberFunction
     {
         public HypGeomDistFunction()
             : base(new string[] { "HYPGEOMDIST" })
@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel.Functions
             this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number), new Operand(ArgumentValueFlags.Number) });
         }
 
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             double d = b.GetNumberAt(a, 0);
             double e = b.GetNumberAt(a, 1);

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// Calculates the point at which a line will intersect the y-axis by using existing x-values and y-values.
     /// </summary>
-    internal class InterceptFunction : DatabaseFunctionBase
+    internal class InterceptFunction : NumberFunction
     {
         public InterceptFunction()
             : base(new string[] { "INTERCEPT" })
@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.Functions
             this.IsRangeResult = true;
         }
 
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             CalcReferenceBase knownY = b.EvaluateAt(a, 0);
             CalcReferenceBase knownX = b.EvaluateAt(a, 1);
@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Excel.Functions
             knownY.Reset();
             while (knownX.IsNumericValue() && knownY.IsNumericValue())
             {
-                if (knownX.ValueCategory == ValueKind.Number && knownY.ValueCategory == ValueKind.Number)
+                if (knownX.ValueCategory == ValueKind2.Number && knownY.ValueCategory == ValueKind2.Number)
                 {
                     num += knownY.NumberValue;
                     num2 += knownX.NumberValue;
@@ -47,12 +47,12 @@ namespace GrapeCity.Documents.Excel.Functions
                     num4 += knownX.NumberValue * knownY.NumberValue;
                     num5++;
                 }
-                else if (knownX.ValueCategory == ValueKind.Error)
+                else if (knownX.ValueCategory == ValueKind2.Error)
                 {
                     a.Error = knownX.ErrorValue;
                     return 0;
                 }
-                else if (knownY.ValueCategory == ValueKind.Error)
+                else if (knownY.ValueCategory == ValueKind2.Error)
                 {
                     a.Error = knownY.ErrorValue;
                     return 0;
@@ -87,7 +87,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             // When either side is an array constant or computed value, both must hold the same
             // number of cells.
-            if ((b.HasSingleArea && b.RefKind == RefKind.None) || (a.HasSingleArea && a.RefKind == RefKind.None))
+            if ((b.HasSingleArea && b.RefKind == ReferenceKind2.Const) || (a.HasSingleArea && a.RefKind == ReferenceKind2.Const))
             {
                 if (b.CountCells(CriteriaTypeFlags.All) != a.CountCells(CriteriaTypeFlags.All))
                 {
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 return;
             }
 
-            if (b.RefKind == RefKind.Reference && a.RefKind == RefKind.Reference && b.CountCells(CriteriaTypeFlags.All) != a.CountCells(CriteriaTypeFlags.All))
+            if (b.RefKind == ReferenceKind2.Reference && a.RefKind == ReferenceKind2.Reference && b.CountCells(CriteriaTypeFlags.All) != a.CountCells(CriteriaTypeFlags.All))
             {
                 // Range references must have the same number of cells;
                 c = CalcError.NA;

@@ -5,15 +5,15 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// Returns the kurtosis of a data set. Kurtosis characterizes the relative peakedness or flatness of a distribution compared to the normal distribution.
     /// </summary>
-    internal class KurtFunction : DatabaseFunctionBase
+    internal class KurtFunction : NumberFunction
     {
         public KurtFunction()
             : base(new string[] { "KURT" })
         {
-            VariableArguments = new ArgumentList(new ArgumentKind[] { ArgumentKind.Value });
+            VariableArguments = new OperandList(new ArgumentValueFlags[] { ArgumentValueFlags.Value });
         }
 
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             // A skipped argument gives Div0, before any value is read.
             if (FunctionHelpers.ContainsMissingArgument(b))
@@ -38,13 +38,13 @@ namespace GrapeCity.Documents.Excel.Functions
                     operand.Reset();
                     while (operand.IsNumericValue())
                     {
-                        if (operand.ValueCategory == ValueKind.Number)
+                        if (operand.ValueCategory == ValueKind2.Number)
                         {
                             num += operand.NumberValue;
                             num2 += operand.NumberValue * operand.NumberValue;
                             count++;
                         }
-                        else if (operand.ValueCategory == ValueKind.Error)
+                        else if (operand.ValueCategory == ValueKind2.Error)
                         {
                             a.Error = operand.ErrorValue;
                             return 0;
@@ -100,7 +100,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     operand.Reset();
                     while (operand.IsNumericValue())
                     {
-                        if (operand.ValueCategory == ValueKind.Number)
+                        if (operand.ValueCategory == ValueKind2.Number)
                             num3 += Math.Pow((operand.NumberValue - num4) / num5, 4.0);
                     }
                 }

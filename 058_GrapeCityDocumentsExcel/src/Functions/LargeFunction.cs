@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel.Functions
     ///  Array    Required. The array or range of data for which you want to determine the k-th largest value.
     ///  K        Required. The position (from the largest) in the array or cell range of data to return.
     /// </summary>
-    internal class LargeFunction : DatabaseFunctionBase
+    internal class LargeFunction : NumberFunction
     {
         public LargeFunction()
             : base(new string[] { "LARGE" })
@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel.Functions
             this.FixedArguments = new OperandList(new Operand[] { new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Number) });
         }
 
-        protected override double Evaluate(CalcContext2 a, ArgumentReader b)
+        protected override double EvaluateNumber(EvalContext a, ArgumentReader b)
         {
             CalcReferenceBase[] array = new CalcReferenceBase[]
             {
@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// d set to true gathers numbers from every array; otherwise only the first is read. c is
         /// checked against the total cell count first, then against the numbers actually found.
         /// </summary>
-        public static double KthLargest(CalcContext2 a, CalcReferenceBase[] b, double c, bool d = false)
+        public static double KthLargest(EvalContext a, CalcReferenceBase[] b, double c, bool d = false)
         {
             int num = 0;
             double result;
@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         double item;
                         if (current.IsVolatile)
                         {
-                            item = current.ToNumber(a);
+                            item = current.EvaluateNumber(a);
                             if (a.Error != CalcError.None)
                             {
                                 return 0.0;

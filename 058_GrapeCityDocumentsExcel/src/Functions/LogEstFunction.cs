@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			CalcReferenceBase knownX = args.EvaluateAt(context, 1);
 			bool useConst = args.GetLogicalAt(context, 2);
 			bool withStats = args.GetLogicalAt(context, 3);
-			ArgPreparer.c(new CalcReferenceBase[]
+			ArgPreparer.DereferenceIfSingleCell(new CalcReferenceBase[]
 			{
 				knownY
 			});

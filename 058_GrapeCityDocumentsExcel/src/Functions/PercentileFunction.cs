@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel.Functions
       {
         var value = values[index];
 
-        ArgPreparer.c(value);
+        ArgPreparer.DereferenceIfSingleCell(value);
 
         if (error == CalcError.None)
         { error = value.GetError(true); }

@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			issueToMaturity = FinanceMath.ak(ref calcError, DateConverter.ToDateTime(issue), DateConverter.ToDateTime(maturity), (int)basis);
 			issueToSettlement = FinanceMath.ak(ref calcError, DateConverter.ToDateTime(issue), DateConverter.ToDateTime(settlement), (int)basis);
 			context.Error = calcError;
-			yearDays = FinancialMath.i(DateConverter.ToDateTime(settlement), (int)basis);
+			yearDays = FinancialMath.h(DateConverter.ToDateTime(settlement), (int)basis);
 			// Each interval and the year length must be positive, which also requires issue <
 			// settlement < maturity.
 			if (((issueToSettlement <= 0.0) || (yearDays <= 0.0)) || ((settlementToMaturity <= 0.0) || (issueToMaturity <= 0.0)))

@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			CalcError calcError = context.Error;
 			days = FinanceMath.ak(ref calcError, DateConverter.ToDateTime(settlement), DateConverter.ToDateTime(maturity), (int)basis);
 			context.Error = calcError;
-			double yearDays = FinancialMath.i(DateConverter.ToDateTime(settlement), (int)basis);
+			double yearDays = FinancialMath.h(DateConverter.ToDateTime(settlement), (int)basis);
 			if ((days <= 0.0) || (yearDays <= 0.0))
 			{
 				context.Error = CalcError.Num;

@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel.Functions
       double lower = args.GetNumberAt(context, 2);
       double upper = args.GetNumberAt(context, 3);
 
-      ArgPreparer.c(xRange, probRange);
+      ArgPreparer.DereferenceIfSingleCell(xRange, probRange);
 
       // With no upper limit given, the result is the probability of x being exactly equal to
       // lower.

@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel.Functions
       }
 
       foreach (var value in values)
-      { ArgPreparer.c(value); }
+      { ArgPreparer.DereferenceIfSingleCell(value); }
 
       CalcError percentileError = error;
       // A local copy of the error is passed in and copied back, so any error already present flows

@@ -407,7 +407,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 }
             }
 
-            if ((first.RefKind == ReferenceKind2.Array && first.HasSingleArea) || (second.RefKind == ReferenceKind2.Array && second.HasSingleArea))
+            if ((first.RefKind == ReferenceKind2.Const && first.HasSingleArea) || (second.RefKind == ReferenceKind2.Const && second.HasSingleArea))
             {
                 if (y_city1 != x_city1)
                 {
@@ -418,7 +418,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             // This check never overwrites an error that is already set, because it only assigns
             // when the context error is None.
-            if ((first.RefKind == ReferenceKind2.Array && !first.HasSingleArea) || (second.RefKind == ReferenceKind2.Array && !second.HasSingleArea))
+            if ((first.RefKind == ReferenceKind2.Const && !first.HasSingleArea) || (second.RefKind == ReferenceKind2.Const && !second.HasSingleArea))
             {
                 if (first.ValueType != ValueKind2.Number || second.ValueType != ValueKind2.Number)
                 {
@@ -721,7 +721,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         }
                     }
                 }
-                else if (temp.HasSingleArea && temp.RefKind == ReferenceKind2.Array)
+                else if (temp.HasSingleArea && temp.RefKind == ReferenceKind2.Const)
                 {
                     temp.Reset();
 

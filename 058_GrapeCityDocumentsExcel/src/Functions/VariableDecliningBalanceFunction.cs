@@ -18,16 +18,16 @@ namespace GrapeCity.Documents.Excel.Functions
 			});
 		}
 		/// <summary>
-		/// Marked volatile, so it is recalculated on every pass.
+		/// The result carries its own number format: built-in format 7 (FormatResult).
 		/// </summary>
-		public override bool IsVolatile
+		public override bool IsInlineResult
 		{
 			get
 			{
 				return true;
 			}
 		}
-		public override string GetLocalName(InvariantFormats formats)
+		public override string FormatResult(InvariantFormats formats)
 		{
 			return formats.ci[7];
 		}

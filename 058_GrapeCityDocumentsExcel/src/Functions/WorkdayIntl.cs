@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Excel.Functions
 									// The mask is reversed and joined to test for seven nonzero
 									// flags; a week with no working day could never be left, so it
 									// is rejected with #VALUE!.
-									string s = string.Join("", value.Reverse().Select((int a) => a.ToString()).ToArray());
+									string s = string.Join("", System.Linq.Enumerable.Reverse(value).Select((int a) => a.ToString()).ToArray());
 									if (s == "1111111")
 									{
 										instance.Error = CalcError.Value;

@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// example, 1, 2, 6 gives mean 3, deviations -2, -1, 3, cubes sum 18, squares sum 14, so
         /// (18/3) / (14/3)^1.5 is about 0.595.
         /// </summary>
-        protected override double Calculate(EvalContext context, ArgumentReader reader)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader reader)
         {
             // The context error is captured before evaluation, so only an error already set on
             // entry stops the calculation here.
@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.Excel.Functions
             VariableArguments = new OperandList(ArgumentValueFlags.Value, ArgumentValueFlags.Element);
         }
 
-        protected override double Calculate(EvalContext context, ArgumentReader reader)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader reader)
         {
             CalcReferenceBase t = reader.EvaluateAt(context, 0);
             // After the value range, the arguments come in pairs: an even index is a criteria
@@ -263,7 +263,7 @@ namespace GrapeCity.Documents.Excel.Functions
             this.FixedArguments = new OperandList(ArgumentValueFlags.Value);
             VariableArguments = new OperandList(ArgumentValueFlags.Value, ArgumentValueFlags.Element);
         }
-        protected override double Calculate(EvalContext context, ArgumentReader reader)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader reader)
         {
             // Same argument checks and pairing rules as MAXIFS. Only the comparison differs,
             // keeping the smallest value instead of the largest.

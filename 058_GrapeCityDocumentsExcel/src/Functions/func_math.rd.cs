@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     var err = CalcError.None;
                     // Any error reported through err is ignored here, so a pair of values that
                     // cannot be compared only affects the order.
-                    var compared = ValueComparer.CompareValues(ref err, Context.Context.Settings, x, y);
+                    var compared = ValueComparer.CompareValues(ref err, Context.Context.SheetContext, x, y);
                     if (compared != 0)
                     {
                         return compared * Orders[i];
@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     var x = Ranges[i].GetCell(0, first);
                     var y = Ranges[i].GetCell(0, second);
                     var err = CalcError.None;
-                    var compared = ValueComparer.CompareValues(ref err, Context.Context.Settings, x, y);
+                    var compared = ValueComparer.CompareValues(ref err, Context.Context.SheetContext, x, y);
                     if (compared != 0)
                     {
                         return compared * Orders[i];
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     // comparisons over the scanned columns.
                     for (var j = i + 1; j < columnCount; j++)
                     {
-                        if (AreColumnsEqual(array, i, j, context.Context.Settings))
+                        if (AreColumnsEqual(array, i, j, context.Context.SheetContext))
                         {
                             columnDuplicated[j] = true;
                             unique = false;
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 var unique = true;
                 for (var j = i + 1; j < rowCount; j++)
                 {
-                    if (AreRowsEqual(array, i, j, context.Context.Settings))
+                    if (AreRowsEqual(array, i, j, context.Context.SheetContext))
                     {
                         rowDuplicated[j] = true;
                         unique = false;
