@@ -656,9 +656,9 @@ namespace GrapeCity.Documents.Excel.Functions
 		public static double ComputePower(double value, double power, ref CalcError error)
 		{
 			// The power is computed with |power|, and the reciprocal is taken afterwards for
-			// negative powers. The helper is expected to return NaN for inputs with no real
+			// negative powers. Math.Pow returns NaN for inputs with no real
 			// result.
-			double d = MathHelpers.c(value, Math.Abs(power));
+			double d = Math.Pow(value, Math.Abs(power));
 			if (double.IsNaN(d))
 			{
 				error = CalcError.Num;

@@ -169,8 +169,8 @@ namespace GrapeCity.Documents.Excel.Functions
 			}
 
 			double q = 1.0 - probability;
-			double x = MathHelpers.Power(q, (double)(trials - successes))
-				* MathHelpers.Power(probability, (double)successes);
+			double x = Math.Pow(q, (double)(trials - successes))
+				* Math.Pow(probability, (double)successes);
 
 			// When q^(n-k)·p^k underflows to zero the point probability is returned as zero.
 			if (x <= 0.0)
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			}
 			// Factorials are used only when n is below 171.
 			if (n < 171)
-				return MathHelpers.Factorial(n) / (MathHelpers.Factorial(k) * MathHelpers.Factorial(n - k));
+				return NumericExtensions.Factorial(n) / (NumericExtensions.Factorial(k) * NumericExtensions.Factorial(n - k));
 			// Returns NaN when k is above 514.
 			if (k > 514)
 				return double.NaN;

@@ -447,7 +447,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
 			string s1 = args.GetTextAt(context, 0);
 			string s2 = args.GetTextAt(context, 1);
-			var res = args.Host.Culture.h.c(s1, s2) == 0;
+			var res = args.Host.Culture.h.Compare(s1, s2) == 0;
 			return res;
 		}
 	}
@@ -918,7 +918,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			}
 			// The text is lowercased first, so the helper only needs to raise the letters that
 			// should be capitals.
-			return CalcHelpers.e(args.Host, arg.ToLowerInvariant());
+			return CalcHelpers.Capitalize(arg.ToLowerInvariant());
 		}
 	}
 
@@ -1195,10 +1195,10 @@ namespace GrapeCity.Documents.Excel.Functions
 				}
 				else
 				{
-					// CalcHelpers.d builds the regex from the wildcard text. Case is ignored with
+					// WildcardToSearchPattern builds the regex from the wildcard text. Case is ignored with
 					// invariant culture, so results do not depend on the machine's culture.
 					var r2 = new System.Text.RegularExpressions.Regex(
-						CalcHelpers.d(strToFind),
+						ValueConversion.WildcardToSearchPattern(strToFind),
 						System.Text.RegularExpressions.RegexOptions.IgnoreCase
 						| System.Text.RegularExpressions.RegexOptions.CultureInvariant);
 					var m = r2.Match(whole, r);
@@ -1410,7 +1410,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				return string.Empty;
 			}
 			CalcError err = context.Error;
-			string result = CalcHelpers.c(ref err, p0, p1, p2, p3);
+			string result = CalcHelpers.ReplaceOccurrence(ref err, p0, p1, p2, p3);
 			context.Error = err;
 			return result;
 		}
@@ -1606,7 +1606,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             {
                                 var v0 = list.GetCell(r, c);
                                 var err = context.Error;
-                                var v1 = CalcHelpers.m(ref err, parameters.Settings, v0);
+                                var v1 = ValueConversion.ToText(v0, ref err, parameters.Settings, parameters.Host.Culture);
                                 context.Error = err;
                                 sb.Append(v1);
                             }
