@@ -3,11 +3,11 @@ using System;
 namespace GrapeCity.Documents.Excel
 {
     /// <summary>
-    /// Day-count helpers of the financial and date functions: the days between two dates and the
-    /// days of a year under a basis (0 US 30/360, 1 actual/actual, 2 actual/360, 3 actual/365,
-    /// 4 European 30/360).
+    /// Day-count, coupon, payment and solver helpers of the financial and date functions, with the
+    /// names their callers use. Basis: 0 US 30/360, 1 actual/actual, 2 actual/360, 3 actual/365,
+    /// 4 European 30/360.
     /// </summary>
-    internal static class FinancialMath
+    internal static partial class FinancialMath
     {
         /// <summary>
         /// Days from start to end under the basis; negative when end comes before start.

@@ -1,22 +1,20 @@
 namespace GrapeCity.Documents.Excel
 {
     /// <summary>
-    /// Working state for an iterative solve. Low and High bracket the root once HasBracket is set,
-    /// and LowValue and HighValue hold the function at those ends.
+    /// Working state of the root solver in FinancialMath: the limits Low and High of the search,
+    /// the best points seen where the function is negative and positive (the bracket that
+    /// bisection narrows), the tolerance, and Result once a root is found.
     /// </summary>
     internal struct SolverState
     {
-        public double Guess;
         public double Low;
         public double High;
-        public bool HasBracket;
-        public double LowValue;
-        public double HighValue;
-        /// <summary>
-        /// Result is meaningful only once Converged is true.
-        /// </summary>
-        public bool Converged;
-        public double Step;
+        public double NegativePoint;
+        public bool HasNegative;
+        public double NegativeValue;
+        public double PositivePoint;
+        public bool HasPositive;
+        public double PositiveValue;
         public double Tolerance;
         public double Result;
     }

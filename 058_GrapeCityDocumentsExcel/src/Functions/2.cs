@@ -852,16 +852,16 @@ namespace GrapeCity.Documents.Excel.Functions
 
             SolverState state;
 
-            state.a = 0;
-            state.b = 0;
-            state.c = 0;
-            state.d = false;
-            state.e = 0;
-            state.f = 0;
-            state.g = false;
-            state.h = 0;
-            state.i = 0;
-            state.j = 0;
+            state.Low = 0;
+            state.High = 0;
+            state.NegativePoint = 0;
+            state.HasNegative = false;
+            state.NegativeValue = 0;
+            state.PositivePoint = 0;
+            state.HasPositive = false;
+            state.PositiveValue = 0;
+            state.Tolerance = 0;
+            state.Result = 0;
 
             // Fills the solver settings after every field has been set, because a struct passed by
             // ref must be fully assigned first.
@@ -933,10 +933,10 @@ namespace GrapeCity.Documents.Excel.Functions
                 return 0;
             }
 
-            // On success the solver leaves the rate in state.j. If it fails to converge, the
+            // On success the solver leaves the rate in state.Result. If it fails to converge, the
             // result is #NUM!.
             if (FinanceMath.ac(ref state, values, guess))
-                return state.j;
+                return state.Result;
 
             context.Error = CalcError.Num;
             return 0;
@@ -1319,22 +1319,22 @@ namespace GrapeCity.Documents.Excel.Functions
             // solver state
             SolverState state;
 
-            state.a = 0;
-            state.b = 0;
-            state.c = 0;
-            state.d = false;
-            state.e = 0;
-            state.f = 0;
-            state.g = false;
-            state.h = 0;
-            state.i = 0;
-            state.j = 0;
+            state.Low = 0;
+            state.High = 0;
+            state.NegativePoint = 0;
+            state.HasNegative = false;
+            state.NegativeValue = 0;
+            state.PositivePoint = 0;
+            state.HasPositive = false;
+            state.PositiveValue = 0;
+            state.Tolerance = 0;
+            state.Result = 0;
 
             FinancialMath.ad(ref state);
             // Clamps the search range to [0, 1000], so the yield is never sought below zero or
             // above 1000.
-            state.a = Math.Max(state.a, 0);
-            state.b = Math.Min(state.b, 1000);
+            state.Low = Math.Max(state.Low, 0);
+            state.High = Math.Min(state.High, 1000);
 
             // convert the dates once
             DateTime settlementDate = DateConverter.ToDateTime(settlement);
@@ -1347,13 +1347,13 @@ namespace GrapeCity.Documents.Excel.Functions
             if (found)
             {
                 // Steps the guess up by doubling, from 1e-10 until it reaches the solver's upper
-                // bound state.b, with each call updating the state. With state.b capped at 1000,
+                // bound state.High, with each call updating the state. With state.High capped at 1000,
                 // that is about 44 steps.
-                for (guess = 1e-10; guess < state.b; guess *= 2)
+                for (guess = 1e-10; guess < state.High; guess *= 2)
                     FinanceMath.h(ref state, settlementDate, maturityDate, issueDate, firstCouponDate, rate, price, redemption, (int)frequency, (int)basis, guess);
 
                 // The final solve runs only after the first attempt succeeded and the doubling
-                // pass has run. Its result decides between returning state.j and giving #NUM!.
+                // pass has run. Its result decides between returning state.Result and giving #NUM!.
                 found = FinanceMath.q(ref state, settlementDate, maturityDate, issueDate, firstCouponDate, rate, price, redemption, (int)frequency, (int)basis);
             }
 
@@ -1363,7 +1363,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 return 0;
             }
 
-            return state.j;
+            return state.Result;
         }
     }
 

@@ -51,26 +51,26 @@ namespace GrapeCity.Documents.Excel.Functions
 			}
 			double guess = 0.1;
 			SolverState state = default(SolverState);
-			state.a = 0.0;
-			state.b = 0.0;
-			state.c = 0.0;
-			state.d = false;
-			state.e = 0.0;
-			state.f = 0.0;
-			state.g = false;
-			state.h = 0.0;
-			state.i = 0.0;
-			state.j = 0.0;
+			state.Low = 0.0;
+			state.High = 0.0;
+			state.NegativePoint = 0.0;
+			state.HasNegative = false;
+			state.NegativeValue = 0.0;
+			state.PositivePoint = 0.0;
+			state.HasPositive = false;
+			state.PositiveValue = 0.0;
+			state.Tolerance = 0.0;
+			state.Result = 0.0;
 			FinancialMath.ad(ref state);
 			// The yield is searched within [0, 1000], so negative yields are never found.
-			state.a = Math.Max(state.a, 0.0);
-			state.b = Math.Min(state.b, 1000.0);
+			state.Low = Math.Max(state.Low, 0.0);
+			state.High = Math.Min(state.High, 1000.0);
 			bool found = FinanceMath.c(ref state, settlementDate, maturityDate, coupon, price, redemption, (int)frequency, (int)basis, guess);
 			if (!found)
 			{
 				// Fallback seeds the solver with guesses doubling from 1E-10 up to the upper bound
 				// before the final attempt.
-				for (guess = 1E-10; guess < state.b; guess *= 2.0)
+				for (guess = 1E-10; guess < state.High; guess *= 2.0)
 				{
 					FinanceMath.f(ref state, settlementDate, maturityDate, coupon, price, redemption, (int)frequency, (int)basis, guess);
 				}
@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				context.Error = CalcError.Num;
 				return 0.0;
 			}
-			return state.j;
+			return state.Result;
 		}
 	}
 }

@@ -76,24 +76,24 @@ namespace GrapeCity.Documents.Excel.Functions
 				return 0.0;
 			}
 			SolverState state;
-			state.a = 0.0;
-			state.b = 0.0;
-			state.c = 0.0;
-			state.d = false;
-			state.e = 0.0;
-			state.f = 0.0;
-			state.g = false;
-			state.h = 0.0;
-			state.i = 0.0;
-			state.j = 0.0;
+			state.Low = 0.0;
+			state.High = 0.0;
+			state.NegativePoint = 0.0;
+			state.HasNegative = false;
+			state.NegativeValue = 0.0;
+			state.PositivePoint = 0.0;
+			state.HasPositive = false;
+			state.PositiveValue = 0.0;
+			state.Tolerance = 0.0;
+			state.Result = 0.0;
 			FinancialMath.ad(ref state);
 			// The rate is bounded below by -1, where 1 + rate reaches zero, and above by at most
 			// 1000.
-			state.a = -1.0;
-			state.b = Math.Min(1000.0, state.b);
+			state.Low = -1.0;
+			state.High = Math.Min(1000.0, state.High);
 			if (FinanceMath.d(ref state, dayNumbers, amounts, guess))
 			{
-				return state.j;
+				return state.Result;
 			}
 			// Fallback probes pairs of starting rates for step = 1, 2, 4 ... 1024: one below 1
 			// (9/(step+9), e.g. 0.9 then about 0.82) and one equal to step.
@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Excel.Functions
 				FinanceMath.g(ref state, guess, ref rate, dayNumbers, amounts);
 				if (FinanceMath.o(ref state, dayNumbers, amounts))
 				{
-					return state.j;
+					return state.Result;
 				}
 			}
 			context.Error = CalcError.Num;

@@ -38,35 +38,35 @@ namespace GrapeCity.Documents.Excel.Functions
 				type = 1.0;
 			}
 			SolverState state;
-			state.a = 0.0;
-			state.b = 0.0;
-			state.c = 0.0;
-			state.d = false;
-			state.e = 0.0;
-			state.f = 0.0;
-			state.g = false;
-			state.h = 0.0;
-			state.i = 0.0;
+			state.Low = 0.0;
+			state.High = 0.0;
+			state.NegativePoint = 0.0;
+			state.HasNegative = false;
+			state.NegativeValue = 0.0;
+			state.PositivePoint = 0.0;
+			state.HasPositive = false;
+			state.PositiveValue = 0.0;
+			state.Tolerance = 0.0;
 			// The solver state is fully zeroed before the helper fills in its bounds.
-			state.j = 0.0;
+			state.Result = 0.0;
 			FinancialMath.ad(ref state);
 			// Bracket limits keep (1 + rate)^periodCount below about 1.8E+298, so powers inside
 			// the solver cannot overflow; for 10 periods the bound is near 1E+29.8.
-			state.a = Math.Max(state.a, -Math.Pow(1.7976931348623157E+298, 1.0 / periodCount) + 1.0);
-			state.b = Math.Min(state.b, Math.Pow(1.7976931348623157E+298, 1.0 / periodCount) - 1.0);
+			state.Low = Math.Max(state.Low, -Math.Pow(1.7976931348623157E+298, 1.0 / periodCount) + 1.0);
+			state.High = Math.Min(state.High, Math.Pow(1.7976931348623157E+298, 1.0 / periodCount) - 1.0);
 			RateParameters parameters;
-			parameters.a = periodCount;
-			parameters.b = payment;
-			parameters.c = presentValue;
-			parameters.d = futureValue;
-			parameters.e = (int)type;
+			parameters.Periods = periodCount;
+			parameters.Payment = payment;
+			parameters.PresentValue = presentValue;
+			parameters.FutureValue = futureValue;
+			parameters.PaymentType = (int)type;
 			// The guess argument, default 0.1, is passed as the starting point.
 			bool found = FinancialMath.ai(ref state, ref parameters, precision);
 			if (!found)
 			{
 				// Fallback: rerun the search with the guess scaled up and down by 2, 4, ... up to
 				// 64 until both bracket flags are set.
-				for (int factor = 2; (!state.g || !state.d) && factor < 100; factor *= 2)
+				for (int factor = 2; (!state.HasPositive || !state.HasNegative) && factor < 100; factor *= 2)
 				{
 					FinancialMath.aj(ref state, ref parameters, precision * factor);
 					FinancialMath.aj(ref state, ref parameters, precision / factor);
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel.Functions
 			}
 			if (found)
 			{
-				return state.j;
+				return state.Result;
 			}
 			context.Error = CalcError.Num;
 			return 0.0;
