@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         // bools.
                         if (!region.IsEmpty & ignoreHiddenRows)
                         {
-                            var hiddenRows = sheet.gt();
+                            var hiddenRows = sheet.GetDirtyRows();
                             if (hiddenRows != null && hiddenRows.Count > 0)
                             {
                                 // The hidden-row set is wrapped in a span covering the range's
@@ -243,13 +243,13 @@ namespace GrapeCity.Documents.Excel.Functions
                         }
                         if (!region.IsEmpty & ignoreNested)
                         {
-                            var subtotalCells = sheet.fz(range);
+                            var subtotalCells = sheet.GetFormulaCellsIn(range);
                             if (subtotalCells != null && !subtotalCells.IsEmpty)
                             {
                                 region.ExceptWith(subtotalCells);
                                 filtered = true;
                             }
-                            var aggregateCells = sheet.ga(range);
+                            var aggregateCells = sheet.GetDependentCellsIn(range);
                             if (aggregateCells != null && !aggregateCells.IsEmpty)
                             {
                                 region.ExceptWith(aggregateCells);
@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         }
                         if (!region.IsEmpty & ignoreErrors)
                         {
-                            var errorCells = sheet.gi(range);
+                            var errorCells = sheet.GetValueCellsIn(range);
                             if (errorCells != null && !errorCells.IsEmpty)
                             {
                                 region.ExceptWith(errorCells);

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 context.Error = CalcError.Value;
                 return 0.0;
             }
-            context.Sheet.Workbook.dw(range);
+            context.Sheet.Workbook.ReleaseResult(range);
             var num = 0.0;
             var count = 0;
             ValueConversion.ParseCriteria(range.Context, criteria, out CompareOp compareOp, out object criteriaValue, range.Calc, false);

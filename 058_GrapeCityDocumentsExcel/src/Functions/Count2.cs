@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel.Functions
 						var vCalc = context.Sheet;
 						var sCalc = arg.EvaluateText(context);
 						string sOut;
-						var vaueObject = vCalc.ParseText(sCalc, out sOut);
+						var vaueObject = vCalc.EvaluateName(sCalc, out sOut);
 						if (vaueObject is double)
 							nResult++;
 						break;

@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 LastColumn = range.Column + range.ColumnCount - 1
             };
             var calcError = CalcError.None;
-            var cells = worksheet.hc(fieldName, pivotCell, keyValuePairs, ref calcError);
+            var cells = worksheet.ResolveRanges(fieldName, pivotCell, keyValuePairs, ref calcError);
             // An error from the lookup is reported as itself. No matching cell at all is reported
             // as #REF!.
             if (calcError != CalcError.None || cells == null || cells.Count == 0)

@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     CellRange4 anyCellRange = new CellRange4(row, column, lastRow - row + 1, lastColumn - column + 1);
                     var area = new IntervalList();
                     area.AddRegion(anyCellRange);
-                    IntervalList excludedArea = sheet.fz(anyCellRange);
+                    IntervalList excludedArea = sheet.GetFormulaCellsIn(anyCellRange);
                     if (excludedArea != null && !excludedArea.IsEmpty)
                     {
                         area.ExceptWith(excludedArea);
@@ -176,9 +176,9 @@ namespace GrapeCity.Documents.Excel.Functions
                             Length = lastRow - firstRow + 1
                         }, true
                         );
-                    if (ignoreHiddenRows || sheet.gu())
+                    if (ignoreHiddenRows || sheet.HasPendingCells())
                     {
-                        RangeSet hiddenRows = sheet.gt();
+                        RangeSet hiddenRows = sheet.GetDirtyRows();
                         if (hiddenRows != null)
                         {
                             rows.SymmetricExceptWith(hiddenRows);

@@ -183,7 +183,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     {
                         CalcValue cell = database.GetCell(row, cond.ColumnIndex);
 
-                        if (!CriteriaEvaluator.MatchCriteria(settings, cell, cond.CompareType, cond.CompareValue, database.Owner.Formats))
+                        if (!CriteriaEvaluator.MatchCriteria(settings, cell, cond.CompareType, cond.CompareValue, database.Owner.Culture))
                         {
                             rowMatch = false;
                             break;
