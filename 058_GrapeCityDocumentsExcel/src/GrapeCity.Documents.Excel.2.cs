@@ -1,6 +1,6 @@
 namespace GrapeCity.Documents.Excel
 {
-	internal class DataSourceManager : IDataSourceManager
+	internal class DataSourceManager : IDataSourceRegistry
 	{
 		public void AddDataSource(string name, object dataSource)
 		{

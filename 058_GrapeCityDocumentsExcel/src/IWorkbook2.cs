@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Excel
         global::StyleCollection Styles { get; }
 
         System.Collections.Generic.HashSet<int> GetTemplateTagRows();
-        GrapeCity.Documents.Excel.FlagState StateFlag { get; set; }
+        GrapeCity.Documents.Excel.FlagState LayoutFlags { get; set; }
         /// <summary>
         /// Blocks until the calculation in progress has finished.
         /// </summary>

@@ -11,8 +11,9 @@ internal class TemplateSettings
     public bool ShowTableHeaders { get; set; } = true;
 
     /// <summary>
-    /// Read by WorkbookDocument as Workbook3.ks (a member Workbook3 does not declare yet); its meaning
-    /// is not clear from that single caller, so it keeps the caller's name. Nothing sets it yet.
+    /// Read by WorkbookDocument as Workbook3.IsReadOnlyBook (its explicit member was named `ks`, the
+    /// one bool of Workbook3 it left unimplemented). Nothing sets it yet, so a workbook is not
+    /// read-only; TO VERIFY for the books of external links.
     /// </summary>
     public bool b { get; set; }
 }

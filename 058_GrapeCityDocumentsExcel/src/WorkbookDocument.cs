@@ -52,20 +52,20 @@ namespace GrapeCity.Documents.Excel
     private Worksheet3 activeSheet;
     private IPivotLayout objectHelper;
     private ShapeHostBase drawingObjects;
-    private IDataSourceManager dataSources;
+    private IDataSourceRegistry dataSources;
     private WorkbookTaskBase templateProcessor;
     private readonly IViewProvider hostInfo;
     private EntryOwner cache;
     private BookViewCollection sheetViewLists;
     private ChartCollection children;
-    private ShapeCollection shapes;
-    private CommentCollection comments2;
-    private ProtectionSettings protection;
-    private HyperlinkCollection hyperlinks;
+    private global::ShapeCollection shapes;
+    private global::CommentCollection comments2;
+    private global::ProtectionSettings protection;
+    private global::HyperlinkCollection hyperlinks;
     private string activeSheetName;
     private TemplateSettings templateSettings;
     private SignatureCollection signatures;
-    private StyleCollection styles;
+    private global::StyleCollection styles;
     private MetadataBuilder parent;
     private List<CustomDocumentProperty> customProperties;
     private NumbersFitMode numbersFitMode;
@@ -117,7 +117,7 @@ namespace GrapeCity.Documents.Excel
     public List<byte[]> BinaryParts1 = new List<byte[]>();
     public List<byte[]> BinaryParts2 = new List<byte[]>();
     public List<ExternalLinkContext> ExternalLinks = new List<ExternalLinkContext>();
-    private FlagState screenMetricsState;
+    private FlagState layoutFlags;
     private LicenseChecker licenseChecker;
     private object workbook;
     private string name;
@@ -133,10 +133,16 @@ namespace GrapeCity.Documents.Excel
 
     private WorkbookTaskBase CreateTask(Workbook2 workbook) => (WorkbookTaskBase) new WorkbookTask(workbook);
 
-    public FlagState ScreenMetricsState
+    public FlagState LayoutFlags
     {
-      get => this.screenMetricsState;
-      set => this.screenMetricsState = value;
+      get => this.layoutFlags;
+      set => this.layoutFlags = value;
+    }
+
+    FlagState Workbook2.Flags
+    {
+      get => this.layoutFlags;
+      set => this.layoutFlags = value;
     }
 
     internal StyleCallbacks StyleCallbacks
@@ -299,15 +305,15 @@ namespace GrapeCity.Documents.Excel
 
     public ChartCollection Children => this.children = this.children ?? new ChartCollection();
 
-    public ShapeCollection Shapes => this.shapes = this.shapes ?? new ShapeCollection();
+    public global::ShapeCollection Shapes => this.shapes = this.shapes ?? new global::ShapeCollection();
 
-    public CommentCollection Comments2 => this.comments2 = this.comments2 ?? new CommentCollection();
+    public global::CommentCollection Comments2 => this.comments2 = this.comments2 ?? new global::CommentCollection();
 
-    public ProtectionSettings Protection => this.protection = this.protection ?? new ProtectionSettings();
+    public global::ProtectionSettings Protection => this.protection = this.protection ?? new global::ProtectionSettings();
 
-    public HyperlinkCollection Hyperlinks => this.hyperlinks = this.hyperlinks ?? new HyperlinkCollection(this);
+    public global::HyperlinkCollection Hyperlinks => this.hyperlinks = this.hyperlinks ?? new global::HyperlinkCollection(this);
 
-    public StyleCollection Styles => this.styles = this.styles ?? new StyleCollection();
+    public global::StyleCollection Styles => this.styles = this.styles ?? new global::StyleCollection();
 
     public IPivotLayout ObjectHelper => this.objectHelper = this.objectHelper ?? (IPivotLayout) new TableRangeTracker(this);
 
@@ -722,7 +728,7 @@ namespace GrapeCity.Documents.Excel
 
     public PhoneticStore DataTable => this.SheetModel.ArrayFormulas;
 
-    public IDataSourceManager DataSources => this.dataSources = this.dataSources ?? (IDataSourceManager) new DataSourceManager();
+    public IDataSourceRegistry DataSources => this.dataSources = this.dataSources ?? (IDataSourceRegistry) new DataSourceManager();
 
     public SheetCollection Sheets => this.sheets = this.sheets ?? new SheetCollection(this);
 
@@ -774,7 +780,7 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// The last book view is treated as the current one.
     /// </summary>
-    public BookViewModel CurrentSheetView => this.SheetViewLists.c.Last<BookViewModel>();
+    public global::BookViewModel CurrentSheetView => this.SheetViewLists.c.Last<BookViewModel>();
 
     public BookViewCollection SheetViewLists
     {
@@ -1065,7 +1071,7 @@ namespace GrapeCity.Documents.Excel
       ISheetCore layout = this.RenderContext.Layout;
       // For PDF with screen metrics on, the screen digit width converted to pixels is used, so the
       // layout matches the screen.
-      return a == ExportFormat.Pdf && this.ScreenMetricsState != null && this.ScreenMetricsState.Enabled ? FormulaUtil.PointsToPixels(layout.GetDefaultDigitWidth(ExportFormat.Screen, this.GraphicsInfo), -1) : layout.GetDefaultDigitWidth(a, this.GraphicsInfo);
+      return a == ExportFormat.Pdf && this.LayoutFlags != null && this.LayoutFlags.Enabled ? FormulaUtil.PointsToPixels(layout.GetDefaultDigitWidth(ExportFormat.Screen, this.GraphicsInfo), -1) : layout.GetDefaultDigitWidth(a, this.GraphicsInfo);
     }
 
     public void RefreshLayout() => this.CalculationEngine.BeginManualCalc();
@@ -1500,7 +1506,42 @@ namespace GrapeCity.Documents.Excel
 
     Worksheet5 Workbook3.ActiveSheet => this.ActiveSheet2 == null ? (Worksheet5) null : this.ActiveSheet2.CellData;
 
-    bool Workbook3.ks => this.TemplateSettingsValue.b;
+    bool Workbook3.IsReadOnlyBook => this.TemplateSettingsValue.b;
+
+    // workbookPr's date1904, as the xlsx reader stores it (Shapes.b).
+    bool Workbook3.Uses1904Dates => this.Shapes.b;
+
+    int Workbook3.DateSystem => this.Shapes.b ? 1 : 0;
+
+    bool Workbook3.HasSheet(string a) => this.Sheets[a] != null;
+
+    int Workbook3.CompareBookOrder(int a, Workbook3 b) => this.RemapExternalLink(a, (object) b);
+
+    int Workbook3.MapExternalId(int a, Workbook2 b) => this.RemapExternalLink(a, (object) b);
+
+    void Workbook3.ApplyNumberFormats(int a, RunList<string> b) => this.ApplyCellStrings(a, b);
+
+    int Workbook3.RegisterObject(int a, object b) => this.SheetModel.ObjectTable.Add(b, a);
+
+    int Workbook2.RegisterObject(int a, object b) => this.SheetModel.ObjectTable.Add(b, a);
+
+    object Workbook2.Services => (object) this;
+
+    void Workbook2.BeginUpdate() => this.CalculationEngine.BeginBatch();
+
+    void Workbook2.EndUpdate() => this.CalculationEngine.EndBatch();
+
+    FormatRecord IWorkbook2.FindFormatRecord(string a) => this.GetStyle(a);
+
+    FormatRecord IWorkbook2.FindFormatRecord(int a) => this.GetStyle(a);
+
+    bool IWorkbook2.IsDirty
+    {
+      get => this.kw;
+      set => this.kw = value;
+    }
+
+    void IWorkbook2.RefreshFonts() => this.RunPendingUpdates();
 
     SheetList Workbook3.Worksheets => (SheetList) this.Sheets;
 
@@ -2173,7 +2214,7 @@ namespace GrapeCity.Documents.Excel
 
     public EntryOwner Cache => this.cache = this.cache ?? new EntryOwner(this);
 
-    object Workbook2.iy => (object) (this.cache = this.cache ?? new EntryOwner(this));
+    object Workbook2.Extensions => (object) (this.cache = this.cache ?? new EntryOwner(this));
 
     object IWorkbook2.SyncRoot => (object) (this.cache = this.cache ?? new EntryOwner(this));
 
