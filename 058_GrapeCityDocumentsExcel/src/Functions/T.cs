@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel.Functions
             try
             {
                 // The last argument is true for R1C1 text.
-                return context.Sheet.dd.ep(referenceText, context, !a1);
+                return context.Sheet.Calculator.GetFormulaRanges(referenceText, context, !a1);
             }
             catch
             {
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel.Functions
             }
             // The row and column are moved by the context's anchor and current-column values
             // before the lookup.
-            string formula = context.Sheet.Workbook.cr[r.SheetName].ha(r.Row + context.ColumnAnchor, r.Column + context.CurrentColumn, false, false, false);
+            string formula = context.Sheet.Workbook.Sheets[r.SheetName].GetDisplayText(r.Row + context.ColumnAnchor, r.Column + context.CurrentColumn, false, false, false);
             // No formula, an empty one, or one longer than 8192 characters gives #N/A.
             if (formula == null || formula.Length <= 0 || formula.Length > 8192)
             {
@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel.Functions
         private string Revert(string formula, CalcContext2 calcContext)
         {
             InvariantFormats formats = calcContext.Culture;
-            return calcContext.Locale.cs.ig(formula, formats.m, false, false);
+            return calcContext.Locale.CalcEngine.ReplaceFormulaText(formula, formats.m, false, false);
         }
     }
 
@@ -216,7 +216,7 @@ namespace GrapeCity.Documents.Excel.Functions
         public override bool IsInlineResult => true;
 
         string _methodErrorMessage;
-        readonly NumberParser2 formatParser = new NumberParser2();
+        readonly NumberParser formatParser = new NumberParser();
 
         public FilterXmlFunction()
             : base(new string[] { "FILTERXML" })

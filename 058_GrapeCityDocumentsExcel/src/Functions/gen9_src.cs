@@ -13,13 +13,13 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        public override bool IsVolatile => true;
+        public override bool IsInlineResult => true;
 
         /// <inheritdoc />
-        public override string GetResultFormat(InvariantFormats formats)
+        public override string FormatResult(InvariantFormats formats)
         {
             // Built-in format 13 is used as the display format of the result serial.
-            return formats.BuiltInFormats[13];
+            return formats.FormatCodes[13];
         }
 
         /// <inheritdoc />
@@ -71,12 +71,12 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        public override bool IsVolatile => true;
+        public override bool IsInlineResult => true;
 
         ///<inheritdoc />
-        public override string GetResultFormat(InvariantFormats formats)
+        public override string FormatResult(InvariantFormats formats)
         {
-            return formats.BuiltInFormats[17];
+            return formats.FormatCodes[17];
         }
 
         ///<inheritdoc />
@@ -120,19 +120,19 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         /// <inheritdoc />
-        public override bool IsVolatile => true;
+        public override bool IsInlineResult => true;
 
         /// <inheritdoc />
-        public override string GetResultFormat(InvariantFormats formats)
+        public override string FormatResult(InvariantFormats formats)
         {
-            return formats.BuiltInFormats[13];
+            return formats.FormatCodes[13];
         }
 
         /// <inheritdoc />
         protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             // Floor removes the time of day, so only the date part of the clock serial remains.
-            return System.Math.Floor(context.Sheet.Workbook.Clock.NowSerial);
+            return System.Math.Floor(context.Sheet.Workbook.CalcEngine.NowTimestamp);
         }
     }
 
@@ -491,18 +491,18 @@ namespace GrapeCity.Documents.Excel.Functions
         }
 
         ///<inheritdoc />
-        public override bool IsVolatile => true;
+        public override bool IsInlineResult => true;
 
         /// <inheritdoc />
-        public override string GetResultFormat(InvariantFormats formats)
+        public override string FormatResult(InvariantFormats formats)
         {
-            return formats.BuiltInFormats[21];
+            return formats.FormatCodes[21];
         }
 
         /// <inheritdoc />
         protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
-            return context.Sheet.Workbook.Clock.NowSerial;
+            return context.Sheet.Workbook.CalcEngine.NowTimestamp;
         }
     }
 
@@ -630,7 +630,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
                 System.DateTime date = DateConverter.ToDateTime(serial);
 
-                CalendarHelper calendar = args.Host.Culture.Calendar;
+                Calendar calendar = args.Host.Culture.cc.Calendar;
                 double week;
                 switch ((int)returnType)
                 {
@@ -1021,7 +1021,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         break;
                     case ValueKind2.Text:
                         CalcError error = context.Error;
-                        serial = ValueConversion.ParseNumber(start.GetTextValue(context), ref error, args.Host.Culture);
+                        serial = ValueConversion.ParseNumber(start.EvaluateText(context), ref error, args.Host.Culture);
                         context.Error = error;
 
                         if (context.Error != CalcError.None)
@@ -1049,7 +1049,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // Months are cut off toward zero. AddMonths clamps the day, so Jan 31 + 1 month is
                 // Feb 28 or 29, and then the code moves on to the last day of that month.
                 System.DateTime target = date.AddMonths((int)months);
-                int daysInMonth = args.Host.Culture.Calendar.GetDaysInMonth(target.Year, target.Month);
+                int daysInMonth = args.Host.Culture.cc.Calendar.GetDaysInMonth(target.Year, target.Month);
                 return DateSerial.DateTimeToSerialRounded(target.AddDays(daysInMonth - target.Day));
             }
             catch
