@@ -3,16 +3,16 @@ using System.Linq;
 namespace GrapeCity.Documents.Excel.Functions
 {
     #region TOCOL
-    internal class ToColFunction : ArrayFunctionBase
+    internal class ToColFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public ToColFunction()
             : base("TOCOL")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase array = args.EvaluateAt(context, 0);
             CalcReferenceBase ignoreArg = args.EvaluateAt(context, 1);
@@ -152,11 +152,11 @@ namespace GrapeCity.Documents.Excel.Functions
                 case 0: //CheckNone
                     return true;
                 case 1://CheckBlank
-                    return cell.Type != ValueKind.Blank;
+                    return cell.Type != ValueKind2.Empty;
                 case 2://CheckError
-                    return cell.Type != ValueKind.Error;
+                    return cell.Type != ValueKind2.Error;
                 case 3://CheckBlankError
-                    return cell.Type != ValueKind.Blank && cell.Type != ValueKind.Error;
+                    return cell.Type != ValueKind2.Empty && cell.Type != ValueKind2.Error;
                 default:
                     return false;
             }
@@ -202,16 +202,16 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region TAKE
-    internal class TakeFunction : ArrayFunctionBase
+    internal class TakeFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public TakeFunction()
             : base("TAKE")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase array = args.EvaluateAt(context, 0);
             CalcReferenceBase rowsArg = args.EvaluateAt(context, 1);
@@ -347,16 +347,16 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region DROP
-    internal class DropFunction : ArrayFunctionBase
+    internal class DropFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public DropFunction()
             : base("DROP")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase array = args.EvaluateAt(context, 0);
             CalcReferenceBase rowsArg = args.EvaluateAt(context, 1);
@@ -493,17 +493,17 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region CHOOSEROWS
-    internal class ChooseRowsFunction : ArrayFunctionBase
+    internal class ChooseRowsFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public ChooseRowsFunction()
             : base("CHOOSEROWS")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value));
-            this.VariableArguments = new ArgumentList(new ArgumentKind[] { ArgumentKind.Value });
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value));
+            this.VariableArguments = new OperandList(new ArgumentValueFlags[] { ArgumentValueFlags.Value });
             this.IsRangeResult = true;
         }
 
-        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase array = args.EvaluateAt(context, 0);
             if (array == null)
@@ -582,17 +582,17 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region CHOOSECOLS
-    internal class ChooseColsFunction : ArrayFunctionBase
+    internal class ChooseColsFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public ChooseColsFunction()
             : base("CHOOSECOLS")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value));
-            this.VariableArguments = new ArgumentList(new ArgumentKind[] { ArgumentKind.Value });
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value));
+            this.VariableArguments = new OperandList(new ArgumentValueFlags[] { ArgumentValueFlags.Value });
             this.IsRangeResult = true;
         }
 
-        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase array = args.EvaluateAt(context, 0);
             if (array == null)
@@ -665,16 +665,16 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region EXPAND
-    internal class ExpandFunction : ArrayFunctionBase
+    internal class ExpandFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public ExpandFunction()
             : base("EXPAND")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase array = args.EvaluateAt(context, 0);
             CalcReferenceBase rowsArg = args.EvaluateAt(context, 1);
@@ -796,16 +796,16 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region WRAPROWS
-    internal class WrapRowsFunction : ArrayFunctionBase
+    internal class WrapRowsFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public WrapRowsFunction()
             : base("WRAPROWS")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase array = args.EvaluateAt(context, 0);
             CalcReferenceBase wrapCountArg = args.EvaluateAt(context, 1);
@@ -913,16 +913,16 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region WRAPCOLS
-    internal class WrapColsFunction : ArrayFunctionBase
+    internal class WrapColsFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public WrapColsFunction()
             : base("WRAPCOLS")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
             this.IsRangeResult = true;
         }
 
-        public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+        public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase array = args.EvaluateAt(context, 0);
             CalcReferenceBase wrapCountArg = args.EvaluateAt(context, 1);
@@ -1038,7 +1038,7 @@ namespace GrapeCity.Documents.Excel.Functions
             values = new object[count];
             var array = arguments[0];
             CalcSettings settings = array.Context;
-            CalcContext calcContext = array.Calc;
+            InvariantFormats calcContext = array.Calc;
 
             for (int i = 0; i < count; i++)
             {
@@ -1061,15 +1061,15 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region DAVERAGE
-    internal class DAverageFunction : DatabaseFunctionBase
+    internal class DAverageFunction : NumberFunction
     {
         public DAverageFunction()
             : base("DAVERAGE")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
         }
 
-        protected override double Compute(CalcContext2 context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
@@ -1081,7 +1081,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
             // The field has to be a column name (text) or a column number; any other value type
             // gives #VALUE!.
-            if (field.RawType != ValueKind.Text && field.RawType != ValueKind.Number)
+            if (field.RawType != ValueKind2.Text && field.RawType != ValueKind2.Number)
             {
                 context.Error = CalcError.Value;
                 return 0.0;
@@ -1095,12 +1095,12 @@ namespace GrapeCity.Documents.Excel.Functions
             while (iterator.MoveNext())
             {
                 CalcValue current = iterator.Current;
-                if (current.RawType == ValueKind.Number)
+                if (current.RawType == ValueKind2.Number)
                 {
                     sum += current.NumberValue;
                     count++;
                 }
-                else if (current.RawType == ValueKind.Error)
+                else if (current.RawType == ValueKind2.Error)
                 {
                     context.Error = current.ErrorValue;
                     return 0.0;
@@ -1120,15 +1120,15 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region DCOUNT
-    internal class DCountFunction : DatabaseFunctionBase
+    internal class DCountFunction : NumberFunction
     {
         public DCountFunction()
             : base("DCOUNT")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
         }
 
-        protected override double Compute(CalcContext2 context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue? field = null;
@@ -1146,10 +1146,10 @@ namespace GrapeCity.Documents.Excel.Functions
             if (field != null)
             {
                 CalcValue value = field.Value;
-                if (value.RawType != ValueKind.Text)
+                if (value.RawType != ValueKind2.Text)
                 {
                     CalcValue value2 = field.Value;
-                    if (value2.RawType != ValueKind.Number)
+                    if (value2.RawType != ValueKind2.Number)
                     {
                         context.Error = CalcError.Value;
                         return 0.0;
@@ -1165,11 +1165,11 @@ namespace GrapeCity.Documents.Excel.Functions
                 // value is counted. An error stops the computation in both cases, although with a
                 // field a number that was just counted still falls through to the error test
                 // harmlessly.
-                if (field != null && current.RawType == ValueKind.Number)
+                if (field != null && current.RawType == ValueKind2.Number)
                     count++;
-                if (field == null && current.RawType != ValueKind.Error)
+                if (field == null && current.RawType != ValueKind2.Error)
                     count++;
-                else if (current.RawType == ValueKind.Error)
+                else if (current.RawType == ValueKind2.Error)
                 {
                     context.Error = current.ErrorValue;
                     return 0.0;
@@ -1181,15 +1181,15 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region DCOUNTA
-    internal class DCountAFunction : DatabaseFunctionBase
+    internal class DCountAFunction : NumberFunction
     {
         public DCountAFunction()
             : base("DCOUNTA")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
         }
 
-        protected override double Compute(CalcContext2 context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue? field = null;
@@ -1205,10 +1205,10 @@ namespace GrapeCity.Documents.Excel.Functions
             if (field != null)
             {
                 CalcValue value = field.Value;
-                if (value.RawType != ValueKind.Text)
+                if (value.RawType != ValueKind2.Text)
                 {
                     CalcValue value2 = field.Value;
-                    if (value2.RawType != ValueKind.Number)
+                    if (value2.RawType != ValueKind2.Number)
                     {
                         context.Error = CalcError.Value;
                         return 0.0;
@@ -1222,7 +1222,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 CalcValue current = iterator.Current;
                 // Errors are checked before counting, so a single error in a matched record fails
                 // the whole result.
-                if (current.RawType == ValueKind.Error)
+                if (current.RawType == ValueKind2.Error)
                 {
                     context.Error = current.ErrorValue;
                     return 0.0;
@@ -1230,7 +1230,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 // With a field, blanks are skipped; without one, every matched record is counted.
                 if (field != null)
                 {
-                    if (current.RawType != ValueKind.Blank)
+                    if (current.RawType != ValueKind2.Empty)
                     {
                         count++;
                     }
@@ -1245,15 +1245,15 @@ namespace GrapeCity.Documents.Excel.Functions
     }
     #endregion
     #region DGET
-    internal class DGetFunction : BarcodeEncoderBase
+    internal class DGetFunction : ElementFunction
     {
         public DGetFunction()
             : base("DGET")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
         }
 
-        protected override CalcValue ComputeValue(CalcContext2 context, ArgumentReader args)
+        protected override CalcValue EvaluateValue(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
@@ -1263,7 +1263,7 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 throw new System.ArgumentNullException("arguments");
             }
-            if (field.RawType != ValueKind.Text && field.RawType != ValueKind.Number)
+            if (field.RawType != ValueKind2.Text && field.RawType != ValueKind2.Number)
             {
                 context.Error = CalcError.Value;
                 return result;
@@ -1294,15 +1294,15 @@ namespace GrapeCity.Documents.Excel.Functions
     #endregion
 
     #region DMAX
-    internal class DMaxFunction : DatabaseFunctionBase
+    internal class DMaxFunction : NumberFunction
     {
         public DMaxFunction()
             : base("DMAX")
         {
-            this.FixedArguments = new ArgumentList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
+            this.FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Element), new Operand(ArgumentValueFlags.Value));
         }
 
-        protected override double Compute(CalcContext2 context, ArgumentReader args)
+        protected override double EvaluateNumber(EvalContext context, ArgumentReader args)
         {
             CalcReferenceBase database = args.EvaluateAt(context, 0);
             CalcValue field = args.GetScalarAt(context, 1);
@@ -1311,7 +1311,7 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 throw new System.ArgumentNullException("arguments");
             }
-            if (field.RawType != ValueKind.Text && field.RawType != ValueKind.Number)
+            if (field.RawType != ValueKind2.Text && field.RawType != ValueKind2.Number)
             {
                 context.Error = CalcError.Value;
                 return 0.0;
@@ -1324,7 +1324,7 @@ namespace GrapeCity.Documents.Excel.Functions
             while (iterator.MoveNext())
             {
                 CalcValue current = iterator.Current;
-                if (current.RawType == ValueKind.Number)
+                if (current.RawType == ValueKind2.Number)
                 {
                     if (!found || current.NumberValue > max)
                     {
@@ -1332,7 +1332,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     }
                     found = true;
                 }
-                else if (current.RawType == ValueKind.Error)
+                else if (current.RawType == ValueKind2.Error)
                 {
                     context.Error = current.ErrorValue;
                     return 0.0;

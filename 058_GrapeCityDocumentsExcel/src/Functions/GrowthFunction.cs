@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// It fits the equation y = b * m^x array.
     /// </summary>
-    internal class GrowthFunction : ArrayFunctionBase
+    internal class GrowthFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public GrowthFunction()
             : base(new string[] { "GROWTH" })
@@ -15,11 +15,11 @@ namespace GrapeCity.Documents.Excel.Functions
             this.IsRangeResult = true;
         }
 
-        public override CalcReferenceBase EvaluateArray(CalcContext2 a, ArgumentReader b)
+        public override CalcReferenceBase EvaluateResult(EvalContext a, ArgumentReader b)
         {
             var knownY = b.EvaluateAt(a, 0);
 
-            if (knownY == null || knownY.ValueType == ValueKind.Empty)
+            if (knownY == null || knownY.ValueType == ValueKind2.Empty)
             {
                 a.Error = CalcError.Value;
                 return null;
@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Excel.Functions
         public static bool IsValidMatrixOperand(CalcReferenceBase a)
         {
             if (a == null) return true;
-            if (!FunctionHelpers.AllNonBlank(new CalcReferenceBase[] { a }) && a.ValueType != ValueKind.Number)
+            if (!FunctionHelpers.AllNonBlank(new CalcReferenceBase[] { a }) && a.ValueType != ValueKind2.Number)
                 return false;
             return true;
         }

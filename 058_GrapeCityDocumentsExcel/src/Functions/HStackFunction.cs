@@ -2,33 +2,30 @@ using System;
 using System.Collections.Generic;
 namespace GrapeCity.Documents.Excel.Functions
 {
-	internal class HStackFunction : ArrayFunctionBase
+	internal class HStackFunction : GrapeCity.Documents.Excel.ValueFunction
 	{
 		public HStackFunction() : base(new string[]{"HSTACK"})
 		{
-			this.fu = new OperandList(new Operand[]
+			this.FixedArguments = new OperandList(new Operand[]
 			{
 				new Operand(ArgumentValueFlags.Value)
 			});
-			this.l = new ArgumentList(new ArgumentKind[]
-			{
-				ArgumentKind.Value
-			});
-			this.fp = true;
+			this.VariableArguments = new OperandList(new ArgumentValueFlags[] { ArgumentValueFlags.Value });
+			this.IsRangeResult = true;
 		}
 
 		/// <summary>
 		/// Stacks all arguments side by side; each area of a multi-area argument is placed in turn.
 		/// </summary>
-		public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+		public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
 		{
-			CalcReferenceBase first = args.mz(context, 0);
-			if (context.ie != CalcError.None)
+			CalcReferenceBase first = args.EvaluateAt(context, 0);
+			if (context.Error != CalcError.None)
 			{
 				return null;
 			}
-			CalcReferenceBase[] rest = args.my(context, 1);
-			if (context.ie != CalcError.None)
+			CalcReferenceBase[] rest = args.EvaluateFrom(context, 1);
+			if (context.Error != CalcError.None)
 			{
 				return null;
 			}
@@ -45,38 +42,38 @@ namespace GrapeCity.Documents.Excel.Functions
 			{
 				if (array == null)
 				{
-					context.ie = CalcError.Value;
+					context.Error = CalcError.Value;
 					return null;
 				}
-				for (int i = 0; i < array.hh; i++)
+				for (int i = 0; i < array.AreaCount; i++)
 				{
-					CalcReferenceBase area = array.ol(i);
+					CalcReferenceBase area = array.GetArea(i);
 					// Height is the tallest area, width the sum of widths, e.g. 3x2 and 1x4 give a
 					// 3x6 result.
-					rowCount = Math.Max(rowCount, area.hl);
-					columnCount += area.hm;
+					rowCount = Math.Max(rowCount, area.RowCount);
+					columnCount += area.ColumnCount;
 				}
 			}
 			CellMatrix grid = new CellMatrix(rowCount, columnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
 			foreach (CalcReferenceBase array in arrays)
 			{
-				for (int j = 0; j < array.hh; j++)
+				for (int j = 0; j < array.AreaCount; j++)
 				{
-					CalcReferenceBase area = array.ol(j);
-					for (int column = 0; column < area.hm; column++)
+					CalcReferenceBase area = array.GetArea(j);
+					for (int column = 0; column < area.ColumnCount; column++)
 					{
 						for (int row = 0; row < rowCount; row++)
 						{
-							if (row < area.hl)
+							if (row < area.RowCount)
 							{
-								grid[row, columnIndex] = area.om(row, column);
+								grid[row, columnIndex] = area.GetCell(row, column);
 							}
 							else
 							{
 								// Cells below a shorter area's height are filled with #N/A.
 								grid[row, columnIndex] = new CalcValue
 								{
-									m = CalcError.NA
+									ErrorValue = CalcError.NA
 								};
 							}
 						}
@@ -84,8 +81,8 @@ namespace GrapeCity.Documents.Excel.Functions
 					}
 				}
 			}
-			CalcRange result = new CalcRange(context.hw, true);
-			result.pd(grid);
+			CalcRange result = new CalcRange(context.Context, true);
+			result.OnArea(grid);
 			return result;
 		}
 	}

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Excel.Functions
     /// <summary>
     /// LINEST function 
     /// </summary>
-    internal class LinestFunction : ArrayFunctionBase
+    internal class LinestFunction : GrapeCity.Documents.Excel.ValueFunction
     {
         public LinestFunction()
             : base(new[] { "LINEST" })
@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel.Functions
                 new Operand(ArgumentValueFlags.Logical, false,false,false)
             });
             IsRangeResult = true;
-            ResultType = ArgumentKind.Array;
+            ResultType = ArgumentValueFlags.Array;
         }
         /// <summary>
         /// Returns the parameters of a linear trend.
@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel.Functions
         /// <param name="op">The evaluation context.</param>
         /// <param name="be">The reader of the function's arguments.</param>
         /// <returns>The result array, or null when an error has been set.</returns>
-        public override CalcReferenceBase Evaluate(CalcContext2 op, ArgumentReader be)
+        public override CalcReferenceBase EvaluateResult(EvalContext op, ArgumentReader be)
         {
             CalcReferenceBase array = be.EvaluateAt(op, 0);
             CalcReferenceBase array2 = be.EvaluateAt(op, 1);
@@ -94,17 +94,17 @@ namespace GrapeCity.Documents.Excel.Functions
                     {
                         CalcValue cell = array2.GetValue();
                         CalcValue num12 = array.GetValue();
-                        if (cell.RawType == ValueKind.Error)
+                        if (cell.RawType == ValueKind2.Error)
                         {
                             op.Error = cell.ErrorValue;
                             return null;
                         }
-                        if (num12.RawType == ValueKind.Error)
+                        if (num12.RawType == ValueKind2.Error)
                         {
                             op.Error = num12.ErrorValue;
                             return null;
                         }
-                        if (cell.RawType != ValueKind.Number || num12.RawType != ValueKind.Number)
+                        if (cell.RawType != ValueKind2.Number || num12.RawType != ValueKind2.Number)
                         {
                             op.Error = CalcError.Value;
                             return null;
@@ -313,7 +313,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     array.Reset();
                     while (array.IsNumericValue())
                     {
-                        if (array.ValueCategory != ValueKind.Number)
+                        if (array.ValueCategory != ValueKind2.Number)
                         {
                             op.Error = CalcError.Value;
                             return null;
@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     array2.Reset();
                     while (array2.IsNumericValue())
                     {
-                        if (array2.ValueCategory != ValueKind.Number)
+                        if (array2.ValueCategory != ValueKind2.Number)
                         {
                             op.Error = CalcError.Value;
                             return null;
@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     array.Reset();
                     while (array.IsNumericValue())
                     {
-                        if (array.ValueCategory != ValueKind.Number)
+                        if (array.ValueCategory != ValueKind2.Number)
                         {
                             op.Error = CalcError.Value;
                             return null;
@@ -358,7 +358,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     array2.Reset();
                     while (array2.IsNumericValue())
                     {
-                        if (array2.ValueCategory != ValueKind.Number)
+                        if (array2.ValueCategory != ValueKind2.Number)
                         {
                             op.Error = CalcError.Value;
                             return null;

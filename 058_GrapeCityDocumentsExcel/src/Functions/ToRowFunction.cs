@@ -2,25 +2,25 @@ using System;
 using System.Collections.Generic;
 namespace GrapeCity.Documents.Excel.Functions
 {
-	internal class ToRowFunction : ArrayFunctionBase
+	internal class ToRowFunction : GrapeCity.Documents.Excel.ValueFunction
 	{
 		public ToRowFunction() : base(new string[]{"TOROW"})
 		{
-			this.fu = new OperandList(new Operand[]
+			this.FixedArguments = new OperandList(new Operand[]
 			{
 				new Operand(ArgumentValueFlags.Value),
 				new Operand(ArgumentValueFlags.Value),
 				new Operand(ArgumentValueFlags.Value)
 			});
-			this.fp = true;
+			this.IsRangeResult = true;
 		}
 
-		public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+		public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
 		{
-			CalcReferenceBase source = args.mz(context, 0);
-			CalcReferenceBase ignoreArg = args.mz(context, 1);
-			CalcReferenceBase scanArg = args.mz(context, 2);
-			if (context.ie != CalcError.None)
+			CalcReferenceBase source = args.EvaluateAt(context, 0);
+			CalcReferenceBase ignoreArg = args.EvaluateAt(context, 1);
+			CalcReferenceBase scanArg = args.EvaluateAt(context, 2);
+			if (context.Error != CalcError.None)
 			{
 				return null;
 			}
@@ -28,14 +28,14 @@ namespace GrapeCity.Documents.Excel.Functions
 			// so array-valued options spill one result per cell.
 			int rows = 1;
 			int columns = 1;
-			rows = Math.Max(rows, (ignoreArg == null) ? 0 : ignoreArg.hl);
-			rows = Math.Max(rows, (scanArg == null) ? 0 : scanArg.hl);
-			columns = Math.Max(columns, (ignoreArg == null) ? 0 : ignoreArg.hm);
-			columns = Math.Max(columns, (scanArg == null) ? 0 : scanArg.hm);
+			rows = Math.Max(rows, (ignoreArg == null) ? 0 : ignoreArg.RowCount);
+			rows = Math.Max(rows, (scanArg == null) ? 0 : scanArg.RowCount);
+			columns = Math.Max(columns, (ignoreArg == null) ? 0 : ignoreArg.ColumnCount);
+			columns = Math.Max(columns, (scanArg == null) ? 0 : scanArg.ColumnCount);
 			CellMatrix grid = new CellMatrix(rows, columns, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
-			if (source == null || source.d)
+			if (source == null || source.IsEmptyCell)
 			{
-				ArrayHelpers.s(ref grid, CalcError.Value);
+				ArrayHelpers.FillWithError(ref grid, CalcError.Value);
 			}
 			else
 			{
@@ -44,30 +44,30 @@ namespace GrapeCity.Documents.Excel.Functions
 					for (int j = 0; j < columns; j++)
 					{
 						CalcError error = CalcError.None;
-						int ignore = ArrayHelpers.r(context, ignoreArg, ref error, i, j, ArrayHelpers.MatchMode.LogicalIsInvalid);
+						int ignore = ArrayHelpers.GetInteger(context, ignoreArg, ref error, i, j, ArrayHelpers.MatchMode.LogicalIsInvalid);
 						if (error != CalcError.None)
 						{
 							grid[i, j] = new CalcValue
 							{
-								m = error
+								ErrorValue = error
 							};
 						}
 						else if (ignore < 0 || ignore > 3)
 						{
 							grid[i, j] = new CalcValue
 							{
-								m = CalcError.Value
+								ErrorValue = CalcError.Value
 							};
 						}
 						else
 						{
 							error = CalcError.None;
-							bool byColumn = ArrayHelpers.q(context, scanArg, ref error, i, j);
+							bool byColumn = ArrayHelpers.GetBoolean(context, scanArg, ref error, i, j);
 							if (error != CalcError.None)
 							{
 								grid[i, j] = new CalcValue
 								{
-									m = error
+									ErrorValue = error
 								};
 							}
 							else if (rows == 1 && columns == 1)
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel.Functions
 									// If every value was filtered out, the result is #CALC!.
 									grid[i, j] = new CalcValue
 									{
-										m = CalcError.Calc
+										ErrorValue = CalcError.Calc
 									};
 								}
 								else
@@ -94,24 +94,24 @@ namespace GrapeCity.Documents.Excel.Functions
 					}
 				}
 			}
-			CalcRange result = new CalcRange(context.hw, true);
-			result.pd(grid);
+			CalcRange result = new CalcRange(context.Context, true);
+			result.OnArea(grid);
 			return result;
 		}
 
 		private bool ShouldKeep(CalcReferenceBase area, int row, int column, int ignore)
 		{
-			CalcValue value = area.om(row, column);
+			CalcValue value = area.GetCell(row, column);
 			switch (ignore)
 			{
 			case 0:
 				return true;
 			case 1:
-				return value.h != ValueKind.Blank;
+				return value.Type != ValueKind2.Empty;
 			case 2:
-				return value.h != ValueKind.Error;
+				return value.Type != ValueKind2.Error;
 			case 3:
-				return value.h != ValueKind.Blank && value.h != ValueKind.Error;
+				return value.Type != ValueKind2.Empty && value.Type != ValueKind2.Error;
 			default:
 				return false;
 			}
@@ -124,31 +124,31 @@ namespace GrapeCity.Documents.Excel.Functions
 		private CellMatrix CollectValues(CalcReferenceBase source, int ignore, bool byColumn)
 		{
 			List<CalcValue> values = new List<CalcValue>();
-			for (int i = 0; i < source.hh; i++)
+			for (int i = 0; i < source.AreaCount; i++)
 			{
-				CalcReferenceBase area = source.ol(i);
+				CalcReferenceBase area = source.GetArea(i);
 				if (!byColumn)
 				{
-					for (int row = 0; row < area.hl; row++)
+					for (int row = 0; row < area.RowCount; row++)
 					{
-						for (int column = 0; column < area.hm; column++)
+						for (int column = 0; column < area.ColumnCount; column++)
 						{
 							if (this.ShouldKeep(area, row, column, ignore))
 							{
-								values.Add(area.om(row, column));
+								values.Add(area.GetCell(row, column));
 							}
 						}
 					}
 				}
 				else
 				{
-					for (int column = 0; column < area.hm; column++)
+					for (int column = 0; column < area.ColumnCount; column++)
 					{
-						for (int row = 0; row < area.hl; row++)
+						for (int row = 0; row < area.RowCount; row++)
 						{
 							if (this.ShouldKeep(area, row, column, ignore))
 							{
-								values.Add(area.om(row, column));
+								values.Add(area.GetCell(row, column));
 							}
 						}
 					}
@@ -169,38 +169,38 @@ namespace GrapeCity.Documents.Excel.Functions
 		private CalcValue FirstValue(CalcReferenceBase source, int ignore, bool byColumn)
 		{
 			CalcValue result = default(CalcValue);
-			for (int i = 0; i < source.hh; i++)
+			for (int i = 0; i < source.AreaCount; i++)
 			{
-				CalcReferenceBase area = source.ol(i);
+				CalcReferenceBase area = source.GetArea(i);
 				if (!byColumn)
 				{
-					for (int row = 0; row < area.hl; row++)
+					for (int row = 0; row < area.RowCount; row++)
 					{
-						for (int column = 0; column < area.hm; column++)
+						for (int column = 0; column < area.ColumnCount; column++)
 						{
 							if (this.ShouldKeep(area, row, column, ignore))
 							{
-								return area.om(row, column);
+								return area.GetCell(row, column);
 							}
 						}
 					}
 				}
 				else
 				{
-					for (int column = 0; column < area.hm; column++)
+					for (int column = 0; column < area.ColumnCount; column++)
 					{
-						for (int row = 0; row < area.hl; row++)
+						for (int row = 0; row < area.RowCount; row++)
 						{
 							if (this.ShouldKeep(area, row, column, ignore))
 							{
-								return area.om(row, column);
+								return area.GetCell(row, column);
 							}
 						}
 					}
 				}
 			}
 			// If no value is kept, the cell gets #CALC!.
-			result.m = CalcError.Calc;
+			result.ErrorValue = CalcError.Calc;
 			return result;
 		}
 	}

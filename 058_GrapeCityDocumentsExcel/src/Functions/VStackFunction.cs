@@ -2,33 +2,30 @@ using System;
 using System.Collections.Generic;
 namespace GrapeCity.Documents.Excel.Functions
 {
-	internal class VStackFunction : ArrayFunctionBase
+	internal class VStackFunction : GrapeCity.Documents.Excel.ValueFunction
 	{
 		public VStackFunction() : base(new string[]{"VSTACK"})
 		{
-			this.fu = new OperandList(new Operand[]
+			this.FixedArguments = new OperandList(new Operand[]
 			{
 				new Operand(ArgumentValueFlags.Value)
 			});
-			this.l = new ArgumentList(new ArgumentKind[]
-			{
-				ArgumentKind.Value
-			});
-			this.fp = true;
+			this.VariableArguments = new OperandList(new ArgumentValueFlags[] { ArgumentValueFlags.Value });
+			this.IsRangeResult = true;
 		}
 
 		/// <summary>
 		/// Stacks all arguments vertically; each area of a multi-area argument is stacked in turn.
 		/// </summary>
-		public override CalcReferenceBase Evaluate(CalcContext2 context, ArgumentReader args)
+		public override CalcReferenceBase EvaluateResult(EvalContext context, ArgumentReader args)
 		{
-			CalcReferenceBase first = args.mz(context, 0);
-			if (context.ie != CalcError.None)
+			CalcReferenceBase first = args.EvaluateAt(context, 0);
+			if (context.Error != CalcError.None)
 			{
 				return null;
 			}
-			CalcReferenceBase[] rest = args.my(context, 1);
-			if (context.ie != CalcError.None)
+			CalcReferenceBase[] rest = args.EvaluateFrom(context, 1);
+			if (context.Error != CalcError.None)
 			{
 				return null;
 			}
@@ -45,38 +42,38 @@ namespace GrapeCity.Documents.Excel.Functions
 			{
 				if (array == null)
 				{
-					context.ie = CalcError.Value;
+					context.Error = CalcError.Value;
 					return null;
 				}
-				for (int i = 0; i < array.hh; i++)
+				for (int i = 0; i < array.AreaCount; i++)
 				{
-					CalcReferenceBase area = array.ol(i);
+					CalcReferenceBase area = array.GetArea(i);
 					// Width is the widest area, height the sum of heights, e.g. 2x3 and 4x1 give a
 					// 6x3 result.
-					columnCount = Math.Max(columnCount, area.hm);
-					rowCount += area.hl;
+					columnCount = Math.Max(columnCount, area.ColumnCount);
+					rowCount += area.RowCount;
 				}
 			}
 			CellMatrix grid = new CellMatrix(rowCount, columnCount, default(CalcValue), ArrayOptions.Default, AllocationKind.None);
 			foreach (CalcReferenceBase array in arrays)
 			{
-				for (int j = 0; j < array.hh; j++)
+				for (int j = 0; j < array.AreaCount; j++)
 				{
-					CalcReferenceBase area = array.ol(j);
-					for (int row = 0; row < area.hl; row++)
+					CalcReferenceBase area = array.GetArea(j);
+					for (int row = 0; row < area.RowCount; row++)
 					{
 						for (int column = 0; column < columnCount; column++)
 						{
-							if (column < area.hm)
+							if (column < area.ColumnCount)
 							{
-								grid[rowIndex, column] = area.om(row, column);
+								grid[rowIndex, column] = area.GetCell(row, column);
 							}
 							else
 							{
 								// Cells past a narrower area's width are filled with #N/A.
 								grid[rowIndex, column] = new CalcValue
 								{
-									m = CalcError.NA
+									ErrorValue = CalcError.NA
 								};
 							}
 						}
@@ -84,8 +81,8 @@ namespace GrapeCity.Documents.Excel.Functions
 					}
 				}
 			}
-			CalcRange result = new CalcRange(context.hw, true);
-			result.pd(grid);
+			CalcRange result = new CalcRange(context.Context, true);
+			result.OnArea(grid);
 			return result;
 		}
 	}
