@@ -2,6 +2,7 @@ using C1.Framework;
 using C1.Win.Input;
 using C1.Win.Input.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Themed button element; a named style is built for each visual state and one is picked at paint

@@ -4,7 +4,9 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Reflection;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Win.Themes.Utils;
+using C1.Win.C1Themes.Utils;
 using System.ComponentModel;
 
 partial class C1ThemeController2

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using System.Drawing;
 using System.Reflection;
 

@@ -10,7 +10,9 @@ using System.IO;
 using System.Collections.ObjectModel;
 using C1.Util.Licensing;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Win.Themes.Utils;
+using C1.Win.C1Themes.Utils;
 
 /// <summary>
 /// Represents a component used to load and apply themes to controls at design and runtime.

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using C1.Framework;
 using C1.Win.Input.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Abstract base for check-box style buttons; draws either as a push button or as a glyph beside

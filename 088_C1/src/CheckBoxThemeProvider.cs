@@ -1,6 +1,7 @@
 using C1.Framework;
 using C1.Win.Input.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using System.Drawing;
 
 #nullable disable

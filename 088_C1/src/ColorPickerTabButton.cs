@@ -3,6 +3,7 @@ using C1.Win.Input.Pickers.ColorPicker.Styles;
 using C1.Win.Input.Pickers.Styles;
 using System.Windows.Forms;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Tab button with top corners rounded only, so it joins the baseline drawn by TabsPanel.

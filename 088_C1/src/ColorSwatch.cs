@@ -6,6 +6,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Square colored button. Transparent is drawn with a red diagonal and an empty color with a gray

@@ -3,6 +3,7 @@ using C1.Win.Input.Pickers.Styles;
 using System.Drawing;
 using C1.Framework;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Color item that styles both itself and its inner swatch from the drop-down button style.

@@ -6,6 +6,7 @@ using C1.Win.Input;
 using C1.Win.Input.Pickers.FontPicker.Styles;
 using C1.Win.Input.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Item of the combobox's drop down

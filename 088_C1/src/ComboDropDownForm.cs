@@ -4,6 +4,7 @@ using C1.Win.Input;
 using C1.Win.Input.Styles;
 using C1.Win.Input.UIAutomation;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -4,6 +4,7 @@ using C1.Win.Input;
 using C1.Win.Input.Base;
 using C1.Win.Input.Pickers.FontPicker.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// The drop-down form that hosts the font list view and applies the picker theme to it.

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using C1.Framework.Accessibility;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// A scrolling view that hosts the font list panel and turns keys and mouse moves into selection

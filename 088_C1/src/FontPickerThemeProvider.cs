@@ -4,6 +4,7 @@ using C1.Win.Input.Styles;
 using C1.Win.Input.Pickers.FontPicker.Styles;
 using C1.Win.Input.Pickers.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 internal sealed class FontPickerThemeProvider : BaseThemeProvider
 {

@@ -10,6 +10,7 @@ using C1.Win.Input.Base;
 using C1.Win.Input.Styles;
 using C1.Win.Input.UIAutomation;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 [C1.Win.Input.Localization.C1Description("C1TextBox", "Represents a Windows textbox control.")]
 [ToolboxItem(true)]

@@ -4,6 +4,7 @@ using C1.Framework.Accessibility;
 using C1.Win.Input.Base.Views;
 using C1.Win.Input.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Win.Util;
 using System.Collections.Generic;
 using C1.Framework;

@@ -3,6 +3,7 @@ using System.Drawing;
 using C1.Framework;
 using C1.Win.Input.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Themed label that does not take focus or hit tests and wraps its text.

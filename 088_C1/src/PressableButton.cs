@@ -5,6 +5,7 @@ using C1;
 using C1.Framework;
 using C1.Framework.Accessibility;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using Font = System.Drawing.Font;
 
 internal abstract class PressableButton<T0> : ButtonElement, IStyleHost, IDpiStyleable, IAccessibleElement where T0 : BaseC1FrameworkStyle

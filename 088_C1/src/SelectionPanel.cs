@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using C1;
 using C1.Framework;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Panel that keeps a single selected item, shown as pressed; pressing an item selects it and

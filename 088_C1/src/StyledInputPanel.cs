@@ -7,6 +7,7 @@ using C1.Win.Input.Base;
 using C1.Win.Input.Base.Views;
 using C1.Win.Input.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Properties for text, icon and alignment forward to the inner ImageTextPanel filling the panel.

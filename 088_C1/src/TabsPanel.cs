@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Win.Util;
 
 /// <summary>

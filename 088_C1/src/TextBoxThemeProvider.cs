@@ -1,5 +1,6 @@
 using System.Drawing;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Framework;
 using C1.Win.Input.Styles;
 using C1.Util.Win;

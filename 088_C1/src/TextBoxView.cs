@@ -7,6 +7,7 @@ using C1.Win.Input;
 using C1.Win.Input.Base.Views;
 using C1.Win.Input.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Themed text box view that can mark an empty unfocused field with a dotted underline and gives

@@ -1,6 +1,9 @@
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Win.Themes.Serialization;
+using C1.Win.C1Themes.Serialization;
 using C1.Win.Themes.Utils;
+using C1.Win.C1Themes.Utils;
 using System;
 using System.Windows.Forms;
 

@@ -1,5 +1,6 @@
 using System;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 partial class C1ThemeController2
 {

@@ -1,5 +1,7 @@
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Win.Themes.Utils;
+using C1.Win.C1Themes.Utils;
 using System.Windows.Forms;
 
 partial class C1ThemeController2

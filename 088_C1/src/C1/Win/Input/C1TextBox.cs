@@ -8,6 +8,7 @@ namespace C1.Win.Input
     using C1.Win.Input.Base;
     using C1.Win.Input.UIAutomation;
     using C1.Win.Themes;
+    using C1.Win.C1Themes;
     using C1CategoryAttribute = C1.Win.Input.Localization.C1CategoryAttribute;
     using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;
 

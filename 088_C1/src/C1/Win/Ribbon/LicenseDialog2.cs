@@ -1,5 +1,6 @@
 using C1.Framework;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using System.Drawing;
 using System.Windows.Forms;
 

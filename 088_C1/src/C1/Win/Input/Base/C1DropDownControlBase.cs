@@ -13,6 +13,7 @@ using C1.Win.Input.Styles;
 using C1.Win.Input.Localization;
 using C1.Framework.TextIndicator;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using System.Collections.ObjectModel;
 using C1CategoryAttribute = C1.Win.Input.Localization.C1CategoryAttribute;
 using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;

@@ -7,6 +7,7 @@ namespace C1.Win.Input.Base
     using C1.Win.Input.UIAutomation;
     using C1.Win.Input.Validation;
     using C1.Win.Themes;
+    using C1.Win.C1Themes;
     using System;
     using System.Collections;
     using System.ComponentModel;

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using C1.Framework;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Win.Themes.Shared;
 using System.Drawing;
 using C1.Win.Input.Base;

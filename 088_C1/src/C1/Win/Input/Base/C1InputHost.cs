@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Automation.Provider;
 using C1.Framework;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Win.Themes.Shared;
 using System.Drawing;
 using System.Drawing.Design;

@@ -3,6 +3,7 @@ namespace C1.Win.Input.Styles
     using C1.Framework;
     using C1.Win.Input.Localization;
     using C1.Win.Themes;
+    using C1.Win.C1Themes;
     using System.ComponentModel;
     using System.Drawing;
     using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;

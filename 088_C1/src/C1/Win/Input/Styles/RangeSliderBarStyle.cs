@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Framework;
 using C1.Win.Input.Localization;
 using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;

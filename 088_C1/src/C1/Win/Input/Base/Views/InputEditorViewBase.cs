@@ -4,6 +4,7 @@ namespace C1.Win.Input.Base.Views
     using C1.Framework.Accessibility;
     using C1.Win.Input.Styles;
     using C1.Win.Themes;
+    using C1.Win.C1Themes;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using C1.Win.Input;
 using C1.Win.Input.Styles;
 using C1.Win.Input.Pickers.Styles;
