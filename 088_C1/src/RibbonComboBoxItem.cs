@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using C1.Framework;
 using C1.Win.Ribbon;
 
-internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
+internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
 {
     private RowPanel imageCellPanel;
     private LicenseDialog dropDownPanel;
@@ -58,14 +58,14 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         dropDownArrow = new Element();
         dropDownPanel = new LicenseDialog(this);
         textPanel = new LicenseDialog2(this);
-        Children.Add(ImageElement);
+        Children.Add(IconElement);
         Children.Add(labelElement);
         Children.Add(dropDownPanel);
         dropDownPanel.Children.Add(textPanel);
-        dropDownPanel.Children.Add(DropDownButtonElement);
+        dropDownPanel.Children.Add(CheckButton);
         textPanel.Children.Add(editBox);
         textPanel.Children.Add(displayLabel);
-        DropDownButtonElement.Children.Add(dropDownArrow);
+        CheckButton.Children.Add(dropDownArrow);
         labelElement.Visible = false;
         displayLabel.Text = string.Empty;
         displayLabel.Width = 80;
@@ -90,7 +90,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         get { return true; }
     }
 
-    internal override bool IsCollapsedState
+    internal bool IsCollapsedState
     {
         get { return IsImageHidden; }
     }
@@ -105,7 +105,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         get { return (RibbonItem2)RibbonItem; }
     }
 
-    internal override void CollectExtraItems(List<IPopupLocator> items)
+    internal override void AddItems(List<IPopupLocator> items)
     {
         RibbonHelpers.CollectVisibleItems(items, DropDownPane.GetItemList(ItemListType.ExtraItems));
     }
@@ -128,7 +128,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         set { isEditable = value; }
     }
 
-    internal ScrollableDropDownPane DropDownPane
+    internal new ScrollableDropDownPane DropDownPane
     {
         get { return dropDownPane; }
         private set { dropDownPane = value; }
@@ -456,7 +456,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
             int index = -1;
             if (button != null)
                 index = DropDownPane.ContentItems.IndexOf(button);
-            OwnerComboBox.SelectionNotifier.SetSelectedIndex(index, this);
+            OwnerComboBox.SelectionNotifier.PropagateSelectedIndex(index, this);
             // Lets CommitSelection write the newly selected text even if an earlier commit already
             // ran.
             textCommitted = false;
@@ -602,7 +602,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         if (droppedButton != null)
         {
             droppedButton.SetPressedState(false);
-            OwnerComboBox.SelectionNotifier.SetHighlightedIndex(-1, this);
+            OwnerComboBox.SelectionNotifier.PropagateHighlightedIndex(-1, this);
             droppedButton = null;
         }
         string text = Text;
@@ -622,7 +622,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         int index = -1;
         if (selectedButton != null)
             index = DropDownPane.ContentItems.IndexOf(selectedButton);
-        OwnerComboBox.SelectionNotifier.SetSelectedIndex(index, this);
+        OwnerComboBox.SelectionNotifier.PropagateSelectedIndex(index, this);
         // Compared against the saved value because the highlight may have been cleared and then
         // re-set to the same button.
         if (previousDropped != droppedButton)
@@ -912,13 +912,13 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         get { return dropDownPanel; }
     }
 
-    internal override XRibbonDropDownPane CreateDropDownPane()
+    internal override XRibbonDropDownPane CreatePane()
     {
         DropDownPane = new ScrollableDropDownPane(this);
         return DropDownPane;
     }
 
-    internal override RibbonDropDownForm CreateItemContainer()
+    internal override RibbonDropDownForm CreateForm()
     {
         return new RibbonDropDownLayout(this);
     }
@@ -1077,7 +1077,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
                 {
                     // Bold-border themes draw a full focused frame with a hot left edge. Other
                     // themes draw only a one-pixel left divider.
-                    if (IsDroppedDown || DropDownButtonElement.IsHot && IsLayoutSuspended)
+                    if (IsDroppedDown || CheckButton.IsHot && IsLayoutSuspended)
                     {
                         if (theme.FlagSet[StyleFlag.BoxBoldBorder])
                         {
@@ -1097,11 +1097,11 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
                     {
                         style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.Pressed);
                     }
-                    else if (DropDownButtonElement.IsHot && IsLayoutSuspended)
+                    else if (CheckButton.IsHot && IsLayoutSuspended)
                     {
                         style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.Hot);
                     }
-                    else if (DropDownButtonElement.IsHot)
+                    else if (CheckButton.IsHot)
                     {
                         style.Border = DpiSupport.LogicalToDeviceUnits(1, 0, 0, 0);
                         style.BorderBrush = colors.GetBrush(StyleColor.BoxHotBorder);
@@ -1115,7 +1115,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
                     arrowColor = StyleColor.BoxArrowPressed;
                 else if (!IsEnabled)
                     arrowColor = StyleColor.BoxArrowDisabled;
-                else if (DropDownButtonElement.IsHot || IsEditable && IsLayoutSuspended)
+                else if (CheckButton.IsHot || IsEditable && IsLayoutSuspended)
                     arrowColor = StyleColor.BoxArrowHot;
                 else
                     arrowColor = StyleColor.BoxArrow;
@@ -1161,8 +1161,8 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         dropDownArrow.Style = styleSet[XCommonStyles.DropDownArrow];
         dropDownArrow.Size = dropDownArrow.Style.Inflate(theme.GlyphSet.GetSize(StyleGlyph.SmallArrowDown));
         textPanel.Style = styleSet[XComboEditStyles.ComboTextPanel];
-        DropDownButtonElement.Width = -1;
-        DropDownButtonElement.Style = styleSet[XComboEditStyles.ComboDropDown];
+        CheckButton.Width = -1;
+        CheckButton.Style = styleSet[XComboEditStyles.ComboDropDown];
         bool inPanel = IsInPanel;
         AutoWidth = true;
         if (ShowsCompactMenu && !IsSuppressed)
@@ -1181,7 +1181,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
             labelElement.Style = styleSet[XQatStyles.QatText];
             labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
             Style = styleSet[XComboEditStyles.ComboEdit];
-            ImageElement.Style = styleSet[IsBorderDrawn ? XQatStyles.QatButtonImageFlip : XQatStyles.QatButtonImage];
+            IconElement.Style = styleSet[IsBorderDrawn ? XQatStyles.QatButtonImageFlip : XQatStyles.QatButtonImage];
             dropDownPanel.Height = DpiSupport.LogicalToDeviceUnits(theme.ConstSet[StyleConst.QatItemHeight]);
             dropDownPanel.Style = styleSet[XComboEditStyles.ComboPanel];
             ResetLayout();
@@ -1200,7 +1200,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
             imageCellPanel.Style = styleSet[XMenuStyles.MenuImageCell];
             int imageSize = DpiSupport.LogicalToDeviceUnits(16);
             imageCellPanel.Size = imageCellPanel.Style.Inflate(imageSize, imageSize);
-            ImageElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.InnerButtonImageFlip : XCommonStyles.InnerButtonImage];
+            IconElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.InnerButtonImageFlip : XCommonStyles.InnerButtonImage];
             // Cloned so that the indent margin does not leak into the shared ComboPanel style.
             style = styleSet[XComboEditStyles.ComboPanel].Clone();
             Thickness margins = new Thickness(DpiSupport.LogicalToDeviceUnits(labelIndent), 0, 0, 0);
@@ -1229,7 +1229,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
                 dropDownPanel.Height -= 2 * DpiSupport.LogicalToDeviceUnits(theme.ConstSet[StyleConst.SimplifiedEditPadding]);
                 labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
                 Style = styleSet[XComboEditStyles.ComboEdit];
-                ImageElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.ButtonImageFlip : XCommonStyles.ButtonImage];
+                IconElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.ButtonImageFlip : XCommonStyles.ButtonImage];
                 style = styleSet[XComboEditStyles.ComboPanel];
                 // Inside a panel, the panel style is cloned because ApplySizing may change its
                 // margins.
@@ -1257,7 +1257,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
             dropDownPanel.Height = DpiSupport.LogicalToDeviceUnits(theme.ConstSet[StyleConst.SmallItemHeight]);
             labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
             Style = styleSet[XComboEditStyles.ComboEdit];
-            ImageElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.ButtonImageFlip : XCommonStyles.ButtonImage];
+            IconElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.ButtonImageFlip : XCommonStyles.ButtonImage];
             style = styleSet[XComboEditStyles.ComboPanel];
             if (inPanel)
                 style = style.Clone();
@@ -1280,7 +1280,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
                 labelElement.Style = styleSet[XCommonStyles.OuterText];
             labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
             Style = styleSet[XComboEditStyles.ComboEdit];
-            ImageElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.OuterButtonImageFlip : XCommonStyles.OuterButtonImage];
+            IconElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.OuterButtonImageFlip : XCommonStyles.OuterButtonImage];
             dropDownPanel.Height = DpiSupport.LogicalToDeviceUnits(theme.ConstSet[StyleConst.StatusBarHeight]);
             dropDownPanel.Style = styleSet[XComboEditStyles.ComboPanel];
             ResetLayout();
@@ -1295,7 +1295,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
             Style = styleSet[XComboEditStyles.ComboEdit];
             dropDownPanel.Height = DpiSupport.LogicalToDeviceUnits(theme.ConstSet[StyleConst.QatItemHeight]);
             dropDownPanel.Style = styleSet[XComboEditStyles.ComboPanel];
-            ImageElement.Visible = false;
+            IconElement.Visible = false;
             labelElement.Visible = false;
             if (IsDropTarget || ToolTip.Length == 0)
             {
@@ -1326,7 +1326,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
                 imageCellPanel.Style = styleSet[XMenuStyles.MenuImageCell];
                 int imageSize = DpiSupport.LogicalToDeviceUnits(16);
                 imageCellPanel.Size = imageCellPanel.Style.Inflate(imageSize, imageSize);
-                ImageElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.InnerButtonImageFlip : XCommonStyles.InnerButtonImage];
+                IconElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.InnerButtonImageFlip : XCommonStyles.InnerButtonImage];
             }
             style = styleSet[XComboEditStyles.ComboPanel].Clone();
             Thickness margins = new Thickness(DpiSupport.LogicalToDeviceUnits(labelIndent), 0, 0, 0);
@@ -1426,7 +1426,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
     /// Only clicks on enabled buttons in the loaded list select and commit. Other elements are
     /// ignored.
     /// </summary>
-    internal override void OnItemClicked(Element element)
+    internal void OnItemClicked(Element element)
     {
         XRibbonButton button = element as XRibbonButton;
         if (button != null && ButtonList.IndexOf(button) >= 0)
@@ -1438,7 +1438,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
     /// re-matched, with events. textCommitted is then set so that a later commit does not overwrite
     /// the restored text.
     /// </summary>
-    internal override void CommitAndClose()
+    internal void CommitAndClose()
     {
         if (IsDragging)
         {
@@ -1457,32 +1457,32 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
     }
 
     /// <summary>
-    /// The list is loaded before deactivation finishes. Text is selected unless a keyboard
+    /// The list is loaded before the drop-down opens. Text is selected unless a keyboard
     /// drop-down is opening or the text is locked.
     /// </summary>
-    internal override void OnDeactivate()
+    internal override void BeginOpen()
     {
-        base.OnDeactivate();
+        base.BeginOpen();
         EnsureItems(false);
         if (!isDroppingDown && !IsTextLocked)
             editBox.SelectAll();
     }
 
-    internal override void OnActivate()
+    internal override void SuspendTooltip()
     {
-        base.OnActivate();
-        // Suggest is suspended while the item is active in navigation and resumed on disengage.
+        base.SuspendTooltip();
+        // Suggest is suspended while the drop-down is open and resumed when it closes.
         SuspendAutoComplete();
         if (!IsEditable)
             SetPressed(true);
     }
 
     /// <summary>
-    /// The box is redrawn pressed after disengaging, as it is on activation.
+    /// The box is redrawn pressed after the drop-down closes, as it is when it opens.
     /// </summary>
-    internal override void OnDisengage()
+    internal override void EndClose()
     {
-        base.OnDisengage();
+        base.EndClose();
         ResumeAutoComplete();
         SetPressed(true);
     }
@@ -1817,7 +1817,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         int index = -1;
         if (button != null)
             index = DropDownPane.ContentItems.IndexOf(button);
-        OwnerComboBox.SelectionNotifier.SetHighlightedIndex(index, this);
+        OwnerComboBox.SelectionNotifier.PropagateHighlightedIndex(index, this);
         if (button != null && IsDroppedDown)
         {
             System.Drawing.Rectangle bounds = button.GetBounds((Element)DropDownPane.ScrollablePanel);
@@ -1854,7 +1854,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         Children.Add(imageCellPanel);
         Children.Add(labelElement);
         Children.Add(dropDownPanel);
-        imageCellPanel.Children.Add(ImageElement);
+        imageCellPanel.Children.Add(IconElement);
         IsImageHidden = true;
     }
 
@@ -1866,7 +1866,7 @@ internal class RibbonComboBoxItem : RibbonElementBase2, IFocusableItem
         imageCellPanel?.Children.Clear();
         imageCellPanel = null;
         Children.Clear();
-        Children.Add(ImageElement);
+        Children.Add(IconElement);
         Children.Add(labelElement);
         Children.Add(dropDownPanel);
         IsImageHidden = false;

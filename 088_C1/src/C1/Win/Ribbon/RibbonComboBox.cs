@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Windows.Forms;
 using System.ComponentModel.Design.Serialization;
 using System.ComponentModel;
@@ -6,52 +6,61 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Xml;
 
+using System.Windows.Automation;
+using System.Windows.Automation.Provider;
+using C1.Win.Ribbon;
 using C1.Win.Ribbon.Localization;
+using C1.Win.Accessibility;
+using C1.Win.Accessibility.Items;
 using C1.Framework;
+using TextImageRelation = C1.Win.Ribbon.TextImageRelation;
+using DropDownAlignment = C1.Win.Ribbon.DropDownAlignment;
+using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
 
-namespace C1.Win.Ribbon
-{
+// The combo box item of the ribbon's second item model (RibbonItem2): its element is RibbonComboBoxItem and the settings
+// shared by its copies (ribbon, QAT) are kept in RibbonComboBox2.
+
     /// <summary>
     /// Represents the Windows combo box.
     /// </summary>
     [DefaultEvent("SelectedIndexChanged")]
-    internal class RibbonComboBox : RibbonDropDownBase, Accessibility.ISupportUiaContainer, 
-        Accessibility.Items.IUiaComboBox, System.Windows.Automation.Provider.IExpandCollapseProvider, 
+    internal class ComboBoxCore : DropDownBase, ISupportUiaContainer, 
+        IUiaComboBox, System.Windows.Automation.Provider.IExpandCollapseProvider, 
         System.Windows.Automation.Provider.ISelectionProvider, System.Windows.Automation.Provider.IValueProvider
     {
-        internal RibbonItemCollection _extraItems;
+        internal RibbonItemCollection2 _extraItems;
 
-        public RibbonComboBox()
+        public ComboBoxCore()
         {
         }
 
-        internal override void CreateXMapElement()
+        internal override void InitializeItem()
         {
-            XRibbonElement = new XRibbonComboBox(this);
+            XRibbonElement = new RibbonComboBoxItem(this);
         }
 
-        internal override void CreateMapToInteractive()
+        internal override void InitializeEvents()
         {
-            // The shared item is built from CustomElement, so it needs the element created earlier
-            // by CreateXMapElement.
-            SharedItem = new XSharedComboBox(CustomElement);
+            // The shared item is built from ComboElement, so it needs the element created earlier
+            // by InitializeItem.
+            SharedItem = new RibbonComboBox2(ComboElement);
         }
 
-        internal override void InitItemCollections()
+        internal override void InitializeDefaults()
         {
-            base.InitItemCollections();
+            base.InitializeDefaults();
 
             // Menu items are kept in their own collection, separate from the selectable list
             // created by the base.
-            _extraItems = new RibbonItemCollection(this, ItemListType.ExtraItems);
+            _extraItems = new RibbonItemCollection2(this, ItemListType.ExtraItems);
         }
 
-        internal override void DisposeItemCollections()
+        internal override void ReleaseResources()
         {
-            base.DisposeItemCollections();
+            base.ReleaseResources();
 
             // Disposes the menu items after the base collections. This relies on
-            // InitItemCollections having created _extraItems.
+            // InitializeDefaults having created _extraItems.
             _extraItems.ClearAndDisposeItemsDirect();
         }
 
@@ -62,12 +71,12 @@ namespace C1.Win.Ribbon
         {
             // Nested collections of the children are cleared first, while the children still
             // exist.
-            foreach (RibbonItem item in _list)
+            foreach (RibbonItem2 item in itemList)
             {
                 item.ClearCollectionsOnDesignSurface(cd);
             }
 
-            foreach (RibbonItem item in _extraItems)
+            foreach (RibbonItem2 item in _extraItems)
             {
                 item.ClearCollectionsOnDesignSurface(cd);
             }
@@ -78,7 +87,7 @@ namespace C1.Win.Ribbon
             // designer can record the change for undo and refresh.
             pd = TypeDescriptor.GetProperties(this).Find("Items", false);
             cd.Changing(this, pd);
-            _list.ClearAndDisposeItemsDirect();
+            itemList.ClearAndDisposeItemsDirect();
             cd.Changed(this, pd);
 
             pd = TypeDescriptor.GetProperties(this).Find("MenuItems", false);
@@ -89,23 +98,8 @@ namespace C1.Win.Ribbon
 
         #endregion
 
-        internal override void BeforeInnerItemRemoved(RibbonItem item)
-        {
-            base.BeforeInnerItemRemoved(item);
-
-            // Each menu item of the combo box being removed is detached from its owner. Any item
-            // returned by ResetOwner is also taken out of this box's menu items, so it is not left
-            // listed here after the removal.
-            foreach (RibbonItem it in ((RibbonComboBox)item).MenuItems)
-            {
-                RibbonItem c = it.ResetOwner();
-                if (c != null) _extraItems.RemoveDirect(c);
-            }
-        }
-
-
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public override void InitializeNew(RibbonItemCollection collection)
+        public override void InitializeNew(RibbonItemCollection2 collection)
         {
             // Newly created boxes get a default label from localized resources.
             Label = Strings.MiscStrings.ComboBox;
@@ -126,7 +120,7 @@ namespace C1.Win.Ribbon
             switch (listType)
             {
                 case ItemListType.Items:
-                    return _list;
+                    return itemList;
                 case ItemListType.ExtraItems:
                     return _extraItems;
                 default:
@@ -143,12 +137,12 @@ namespace C1.Win.Ribbon
             switch (listType)
             {
                 case ItemListType.Items:
-                    return new Type[] { typeof(RibbonButton), typeof(RibbonLabel) };
+                    return new Type[] { typeof(ButtonControl), typeof(ColorGroupLabel) };
                 case ItemListType.ExtraItems:
-                    return new Type[] { typeof(RibbonButton), typeof(RibbonColorPicker), 
-                        typeof(RibbonColorPickerItem), typeof(RibbonGallery), 
-                        typeof(RibbonLabel), typeof(RibbonMenu), typeof(RibbonSeparator), 
-                        typeof(RibbonSplitButton), typeof(RibbonToggleButton) };
+                    return new Type[] { typeof(ButtonControl), typeof(RibbonColorPicker2), 
+                        typeof(ColorPickerItem2), typeof(RibbonGallery2), 
+                        typeof(ColorGroupLabel), typeof(RibbonMenuItem), typeof(Separator2), 
+                        typeof(SplitButton2), typeof(RibbonToggleButton2) };
             }
             return null;
         }
@@ -200,7 +194,7 @@ namespace C1.Win.Ribbon
             return null;
         }
 
-        internal override string GetCaption()
+        internal override string GetTextLabel()
         {
             return Label;
         }
@@ -219,7 +213,7 @@ namespace C1.Win.Ribbon
         {
             // Attributes missing from the node fall back to the same defaults that Save omits.
             // This keeps a save followed by a load round-tripping unchanged.
-            LoadBase(node);
+            ((RibbonItem2)this).ReadXmlAttributes(node);
 
             Label = XmlUtil.Read(node, "label", string.Empty);
             LabelWidth = XmlUtil.Read(node, "labelWidth", -1);
@@ -259,13 +253,13 @@ namespace C1.Win.Ribbon
             MaxDropDownItems = XmlUtil.Read(node, "maxDropDownItems", 8);
             GripHandleVisible = XmlUtil.Read(node, "gripHandleVisible", false);
 
-            LoadGroupVisibility(node);
+            ReadXmlAttributes(node);
 
             XmlNode itemsNode;
             if (loadItems)
             {
                 // items
-                _list.ClearAndDisposeItems();
+                itemList.ClearAndDisposeItems();
                 itemsNode = node.SelectSingleNode("items");
                 if (itemsNode != null)
                 {
@@ -274,10 +268,10 @@ namespace C1.Win.Ribbon
                         // Non-element children such as comments and whitespace are skipped.
                         if (childNode.NodeType == XmlNodeType.Element)
                         {
-                            RibbonItem item = RibbonItem.Create(childNode, s);
+                            RibbonItem2 item = RibbonItem2.Create(childNode, s);
                             // Each item is added to the collection before its own Load runs, so it
                             // already has its owner while its settings and children are read.
-                            _list.Add(item);
+                            itemList.Add(item);
                             item.Load(childNode, s);
                             // Listeners are notified only after the item is fully loaded.
                             s.RaiseItemDeserialized(new ItemDeserializedEventArgs(item));
@@ -295,7 +289,7 @@ namespace C1.Win.Ribbon
                 {
                     if (childNode.NodeType == XmlNodeType.Element)
                     {
-                        RibbonItem item = RibbonItem.Create(childNode, s);
+                        RibbonItem2 item = RibbonItem2.Create(childNode, s);
                         _extraItems.Add(item);
                         item.Load(childNode, s);
                         s.RaiseItemDeserialized(new ItemDeserializedEventArgs(item));
@@ -320,7 +314,7 @@ namespace C1.Win.Ribbon
         {
             // All attributes are written before any child element, because XmlWriter cannot add
             // attributes once element content has started.
-            SaveBase(writer);
+            ((RibbonItem2)this).WriteXmlAttributes(writer);
 
             XmlUtil.Write(writer, "label", Label, string.Empty);
             XmlUtil.Write(writer, "labelWidth", LabelWidth, -1);
@@ -349,14 +343,14 @@ namespace C1.Win.Ribbon
             XmlUtil.Write(writer, "maxDropDownItems", MaxDropDownItems, 8);
             XmlUtil.Write(writer, "gripHandleVisible", GripHandleVisible, false);
 
-            SaveGroupVisibility(writer);
+            WriteXmlAttributes(writer);
 
             // items
-            if (saveItems && _list.Count > 0)
+            if (saveItems && itemList.Count > 0)
             {
                 writer.WriteStartElement("items");
 
-                foreach (RibbonItem item in _list)
+                foreach (RibbonItem2 item in itemList)
                 {
                     item.Save(writer);
                 }
@@ -369,7 +363,7 @@ namespace C1.Win.Ribbon
             {
                 writer.WriteStartElement("menuItems");
 
-                foreach (RibbonItem item in _extraItems)
+                foreach (RibbonItem2 item in _extraItems)
                 {
                     item.Save(writer);
                 }
@@ -404,7 +398,7 @@ namespace C1.Win.Ribbon
         [C1Description("RibbonComboBox.Items", "Gets an object representing the collection of the items contained in this RibbonComboBox.")]
         [C1Category("Behavior")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public new RibbonItemCollection Items
+        public new RibbonItemCollection2 Items
         {
             // Redeclared only to attach designer attributes; it returns the base collection.
             get { return base.Items; }
@@ -426,7 +420,7 @@ namespace C1.Win.Ribbon
         [C1Description("RibbonComboBox.MenuItems", "Gets the collection of menu items at the bottom of the drop-down portion of this RibbonComboBox.")]
         [C1Category("Behavior")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public RibbonItemCollection MenuItems
+        public RibbonItemCollection2 MenuItems
         {
             get { return _extraItems; }
         }
@@ -450,8 +444,8 @@ namespace C1.Win.Ribbon
         [Localizable(true)]
         public string Label
         {
-            get { return sharedItem.Label; }
-            set { sharedItem.Label = value; }
+            get { return SelectionNotifier.Label; }
+            set { SelectionNotifier.Label = value; }
         }
 
         /// <summary>
@@ -463,8 +457,8 @@ namespace C1.Win.Ribbon
         [Localizable(true)]
         public string KeyTip
         {
-            get { return sharedItem.KeyTip; }
-            set { sharedItem.KeyTip = value; }
+            get { return SelectionNotifier.UpperCaseText; }
+            set { SelectionNotifier.UpperCaseText = value; }
         }
 
         /// <summary>
@@ -475,7 +469,7 @@ namespace C1.Win.Ribbon
         [Localizable(true)]
         public string Text
         {
-            get { return sharedItem.Text; }
+            get { return SelectionNotifier.Text; }
             set
             {
                 // Null is stored as an empty string, so Text never returns null. This also makes
@@ -484,10 +478,10 @@ namespace C1.Win.Ribbon
                     value = string.Empty;
                 // The element is updated and TextChanged raised only when the value actually
                 // differs. Setting the same text again raises no event.
-                if (sharedItem.Text != value)
+                if (SelectionNotifier.Text != value)
                 {
-                    CustomElement.SetText(value);
-                    OnTextChanged();
+                    ComboElement.SetDisplayedText(value);
+                    RaiseTextChanged();
                 }
             }
         }
@@ -514,8 +508,8 @@ namespace C1.Win.Ribbon
         [Localizable(true)]
         public HorizontalAlignment TextAlign
         {
-            get { return sharedItem.TextAlign; }
-            set { sharedItem.TextAlign = value; }
+            get { return SelectionNotifier.TextAlignment; }
+            set { SelectionNotifier.TextAlignment = value; }
         }
 
         /// <summary>
@@ -526,8 +520,8 @@ namespace C1.Win.Ribbon
         [DefaultValue(RibbonComboBoxStyle.DropDown)]
         public RibbonComboBoxStyle DropDownStyle
         {
-            get { return sharedItem.DropDownStyle; }
-            set { sharedItem.DropDownStyle = value; }
+            get { return SelectionNotifier.ComboStyle; }
+            set { SelectionNotifier.ComboStyle = value; }
         }
 
         /// <summary>
@@ -539,8 +533,8 @@ namespace C1.Win.Ribbon
         [Localizable(true)]
         public DropDownAlignment DropDownAlign
         {
-            get { return sharedItem.DropDownAlign; }
-            set { sharedItem.DropDownAlign = value; }
+            get { return SelectionNotifier.Alignment; }
+            set { SelectionNotifier.Alignment = value; }
         }
 
         /// <summary>
@@ -551,8 +545,8 @@ namespace C1.Win.Ribbon
         [DefaultValue(ComboBoxAutoCompleteMode.Append)]
         public ComboBoxAutoCompleteMode AutoCompleteMode
         {
-            get { return sharedItem.AutoCompleteMode; }
-            set { sharedItem.AutoCompleteMode = value; }
+            get { return SelectionNotifier.AutoCompletion; }
+            set { SelectionNotifier.AutoCompletion = value; }
         }
 
         /// <summary>
@@ -562,28 +556,28 @@ namespace C1.Win.Ribbon
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public int SelectedIndex
         {
-            get { return sharedItem.SelectedIndex; }
+            get { return SelectionNotifier.PreviousIndex; }
             set
             {
                 // Any index outside 0..Count-1 is rejected, except -1, which clears the selection.
                 // With 3 items, 3 throws, -1 clears and 2 selects the last item.
-                if (value < 0 || value >= _list.Count)
+                if (value < 0 || value >= itemList.Count)
                 {
                     if (value == -1)
                     {
-                        CustomElement.SetSelectedIndex(null, true);
+                        ComboElement.SelectButton(null, true);
                         return;
                     }
                     else
                         throw new IndexOutOfRangeException(Strings.MiscStrings.IndexOutOfRange);
                 }
 
-                // Only RibbonButton entries can be selected. Setting the index of a label leaves
+                // Only ButtonControl entries can be selected. Setting the index of a label leaves
                 // the selection as it was and raises no error.
-                RibbonButton rb = Items[value] as RibbonButton;
+                ButtonControl rb = Items[value] as ButtonControl;
                 if (rb != null)
                 {
-                    CustomElement.SetSelectedIndex(rb.XRibbonButton, true);
+                    ComboElement.SelectButton((XRibbonButton)rb.XRibbonElement, true);
                 }
             }
         }
@@ -593,29 +587,29 @@ namespace C1.Win.Ribbon
         /// </summary>
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public RibbonButton SelectedItem
+        public ButtonControl SelectedItem
         {
             get
             {
                 // A null element button maps to a null item. A non-button item also yields null
                 // through the as-cast.
-                XRibbonButton button = CustomElement.SelectedButton;
-                return button == null ? null : ((IRibbonElement)button).RibbonItem as RibbonButton;
+                XRibbonButton button = ComboElement.SelectedButton;
+                return button == null ? null : button.RibbonItem as ButtonControl;
             }
             set
             {
                 // Null clears the selection, the same as SelectedIndex = -1.
                 if (value == null)
                 {
-                    CustomElement.SetSelectedIndex(null, true);
+                    ComboElement.SelectButton(null, true);
                     return;
                 }
                 
                 // An item that is not in this box's Items collection is ignored without error, so
                 // a button from another box cannot become the selection.
-                if (_list.IndexOf(value) >= 0)
+                if (itemList.IndexOf(value) >= 0)
                 {
-                    CustomElement.SetSelectedIndex(value.XRibbonButton, true);
+                    ComboElement.SelectButton((XRibbonButton)value.XRibbonElement, true);
                 }
             }
         }
@@ -628,7 +622,7 @@ namespace C1.Win.Ribbon
         public int HighlightedIndex
         {
             // Read from the element directly, not from the shared item.
-            get { return CustomElement.HighlightedIndex; }
+            get { return ComboElement.DroppedIndex; }
         }
 
         /// <summary>
@@ -636,12 +630,12 @@ namespace C1.Win.Ribbon
         /// </summary>
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public RibbonButton HighlightedItem
+        public ButtonControl HighlightedItem
         {
             get
             {
-                XRibbonButton button = CustomElement.HighlightedButton;
-                return button == null ? null : ((IRibbonElement)button).RibbonItem as RibbonButton;
+                XRibbonButton button = ComboElement.DroppedButton;
+                return button == null ? null : button.RibbonItem as ButtonControl;
             }
         }
 
@@ -654,7 +648,7 @@ namespace C1.Win.Ribbon
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public TextBox TextBox
         {
-            get { return CustomElement.TextBox; }
+            get { return ComboElement.TextBox; }
         }
 
         /// <summary>
@@ -666,8 +660,9 @@ namespace C1.Win.Ribbon
         [Localizable(true)]
         public int LabelWidth
         {
-            get { return sharedItem.LabelWidth; }
-            set { sharedItem.LabelWidth = value; }
+            // The shared item keeps the label width under SelectedIndex: its setter sizes each copy's label (FixedWidth).
+            get { return SelectionNotifier.SelectedIndex; }
+            set { SelectionNotifier.SelectedIndex = value; }
         }
 
         /// <summary>
@@ -680,8 +675,8 @@ namespace C1.Win.Ribbon
         [Localizable(true)]
         public int GapBeforeTextArea
         {
-            get { return sharedItem.GapBeforeTextArea; }
-            set { sharedItem.GapBeforeTextArea = value; }
+            get { return SelectionNotifier.GapBeforeTextArea; }
+            set { SelectionNotifier.GapBeforeTextArea = value; }
         }
 
         /// <summary>
@@ -693,8 +688,8 @@ namespace C1.Win.Ribbon
         [Localizable(true)]
         public int TextAreaWidth
         {
-            get { return sharedItem.TextAreaWidth; }
-            set { sharedItem.TextAreaWidth = value; }
+            get { return SelectionNotifier.TextAreaWidth; }
+            set { SelectionNotifier.TextAreaWidth = value; }
         }
 
         /// <summary>
@@ -706,8 +701,8 @@ namespace C1.Win.Ribbon
         [Localizable(true)]
         public string CueBanner
         {
-            get { return sharedItem.CueBanner; }
-            set { sharedItem.CueBanner = value; }
+            get { return SelectionNotifier.EditHint; }
+            set { SelectionNotifier.EditHint = value; }
         }
 
         /// <summary>
@@ -719,8 +714,8 @@ namespace C1.Win.Ribbon
         [Localizable(true)]
         public int MaxLength
         {
-            get { return sharedItem.MaxLength; }
-            set { sharedItem.MaxLength = value; }
+            get { return SelectionNotifier.MaxLength; }
+            set { SelectionNotifier.MaxLength = value; }
         }
 
         /// <summary>
@@ -731,8 +726,8 @@ namespace C1.Win.Ribbon
         [DefaultValue(false)]
         public bool ReadOnly
         {
-            get { return sharedItem.ReadOnly; }
-            set { sharedItem.ReadOnly = value; }
+            get { return SelectionNotifier.ReadOnly; }
+            set { SelectionNotifier.ReadOnly = value; }
         }
 
         /// <summary>
@@ -743,8 +738,8 @@ namespace C1.Win.Ribbon
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         public ContextMenuStrip ContextMenuStrip
         {
-            get { return sharedItem.ContextMenuStrip; }
-            set { sharedItem.ContextMenuStrip = value; }
+            get { return SelectionNotifier.ContextMenu; }
+            set { SelectionNotifier.ContextMenu = value; }
         }
 
         /// <summary>
@@ -755,8 +750,8 @@ namespace C1.Win.Ribbon
         [DefaultValue(8)]
         public int MaxDropDownItems
         {
-            get { return sharedItem.MaxDropDownItems; }
-            set { sharedItem.MaxDropDownItems = value; }
+            get { return SelectionNotifier.Spacing; }
+            set { SelectionNotifier.Spacing = value; }
         }
 
         /// <summary>
@@ -767,8 +762,8 @@ namespace C1.Win.Ribbon
         [DefaultValue(false)]
         public bool GripHandleVisible
         {
-            get { return sharedItem.GripHandleVisible; }
-            set { sharedItem.GripHandleVisible = value; }
+            get { return SelectionNotifier.IsFlagged; }
+            set { SelectionNotifier.IsFlagged = value; }
         }
 
         #endregion
@@ -811,15 +806,15 @@ namespace C1.Win.Ribbon
         {
             add
             {
-                sharedItem.SelectedIndexChanged += value;
+                SelectionNotifier.SelectedIndexChanged += value;
             }
             remove
             {
                 // Removal checks sharedItem for null so that handlers can be detached during
                 // teardown without an exception. Adding has no such check and assumes the shared
                 // item exists.
-                if (sharedItem != null)
-                    sharedItem.SelectedIndexChanged -= value;
+                if (SelectionNotifier != null)
+                    SelectionNotifier.SelectedIndexChanged -= value;
             }
         }
 
@@ -831,11 +826,11 @@ namespace C1.Win.Ribbon
         {
             // Handlers are stored on the shared item, not on this object. The invoker is fetched
             // from it and called with this box as sender.
-            EventHandler eh = sharedItem.InvokeSelectedIndexChanged();
+            EventHandler eh = SelectionNotifier.GetSelectedIndexChangedHandler();
             if (eh != null)
                 eh(this, e);
         }
-        internal void OnSelectedIndexChangedInternal()
+        internal void RaiseSelectedIndexChanged()
         {
             // Notifications that arrive after disposal are dropped, so no handler runs on a
             // disposed box.
@@ -843,10 +838,11 @@ namespace C1.Win.Ribbon
             {
                 // The shared item's index is refreshed from the element before handlers run, so
                 // SelectedIndex read inside a handler is already current.
-                sharedItem.SelectedIndex = CustomElement.SelectedIndex;
+                XRibbonButton selected = ComboElement.SelectedButton;
+                SelectionNotifier.PreviousIndex = selected == null ? -1 : ComboElement.ItemElements.IndexOf(selected);
 
                 OnSelectedIndexChanged(EventArgs.Empty);
-                RaiseRibbonEvent(RibbonEventType.SelectedIndexChanged);
+                NotifyRibbonEvent(RibbonEventType.SelectedIndexChanged);
             }
         }
 
@@ -859,12 +855,12 @@ namespace C1.Win.Ribbon
         {
             add
             {
-                sharedItem.HighlightedIndexChanged += value;
+                SelectionNotifier.HighlightedIndexChanged += value;
             }
             remove
             {
-                if (sharedItem != null)
-                    sharedItem.HighlightedIndexChanged -= value;
+                if (SelectionNotifier != null)
+                    SelectionNotifier.HighlightedIndexChanged -= value;
             }
         }
 
@@ -874,16 +870,16 @@ namespace C1.Win.Ribbon
         /// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
         protected virtual void OnHighlightedIndexChanged(EventArgs e)
         {
-            EventHandler eh = sharedItem.InvokeHighlightedIndexChanged();
+            EventHandler eh = SelectionNotifier.GetHighlightedIndexChangedHandler();
             if (eh != null)
                 eh(this, e);
         }
-        internal void OnHighlightedIndexChangedInternal()
+        internal void RaiseDroppedIndexChanged()
         {
             if (!IsDisposed)
             {
                 OnHighlightedIndexChanged(EventArgs.Empty);
-                RaiseRibbonEvent(RibbonEventType.HighlightedIndexChanged);
+                NotifyRibbonEvent(RibbonEventType.HighlightedIndexChanged);
             }
         }
 
@@ -896,12 +892,12 @@ namespace C1.Win.Ribbon
         {
             add
             {
-                sharedItem.GotFocus += value;
+                SelectionNotifier.GotFocus += value;
             }
             remove
             {
-                if (sharedItem != null)
-                    sharedItem.GotFocus -= value;
+                if (SelectionNotifier != null)
+                    SelectionNotifier.GotFocus -= value;
             }
         }
 
@@ -911,16 +907,16 @@ namespace C1.Win.Ribbon
         /// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
         protected virtual void OnGotFocus(EventArgs e)
         {
-            EventHandler eh = sharedItem.InvokeGotFocus();
+            EventHandler eh = SelectionNotifier.GetGotFocusHandler();
             if (eh != null)
                 eh(this, e);
         }
-        internal void OnGotFocusInternal()
+        internal void RaiseGotFocus()
         {
             if (!IsDisposed)
             {
                 OnGotFocus(EventArgs.Empty);
-                RaiseRibbonEvent(RibbonEventType.GotFocus);
+                NotifyRibbonEvent(RibbonEventType.GotFocus);
             }
         }
 
@@ -933,12 +929,12 @@ namespace C1.Win.Ribbon
         {
             add
             {
-                sharedItem.LostFocus += value;
+                SelectionNotifier.LostFocus2 += value;
             }
             remove
             {
-                if (sharedItem != null)
-                    sharedItem.LostFocus -= value;
+                if (SelectionNotifier != null)
+                    SelectionNotifier.LostFocus2 -= value;
             }
         }
 
@@ -948,16 +944,16 @@ namespace C1.Win.Ribbon
         /// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
         protected virtual void OnLostFocus(EventArgs e)
         {
-            EventHandler eh = sharedItem.InvokeLostFocus();
+            EventHandler eh = SelectionNotifier.GetLostFocusHandler();
             if (eh != null)
                 eh(this, e);
         }
-        internal void OnLostFocusInternal()
+        internal void RaiseLostFocus()
         {
             if (!IsDisposed)
             {
                 OnLostFocus(EventArgs.Empty);
-                RaiseRibbonEvent(RibbonEventType.LostFocus);
+                NotifyRibbonEvent(RibbonEventType.LostFocus);
             }
         }
 
@@ -970,12 +966,12 @@ namespace C1.Win.Ribbon
         {
             add
             {
-                sharedItem.KeyDown += value; 
+                SelectionNotifier.KeyDown += value; 
             }
             remove
             {
-                if (sharedItem != null)
-                    sharedItem.KeyDown -= value;
+                if (SelectionNotifier != null)
+                    SelectionNotifier.KeyDown -= value;
             }
         }
 
@@ -985,7 +981,7 @@ namespace C1.Win.Ribbon
         /// <param name="e">An <see cref="KeyEventArgs"/> that contains the event data.</param>
         protected virtual void OnKeyDown(KeyEventArgs e)
         {
-            KeyEventHandler eh = sharedItem.InvokeKeyDown();
+            KeyEventHandler eh = SelectionNotifier.GetKeyDownHandler();
             if (eh != null)
                 eh(this, e);
         }
@@ -993,7 +989,7 @@ namespace C1.Win.Ribbon
         /// Key events are forwarded to handlers only. Unlike the other events, no ribbon event is
         /// raised for them.
         /// </summary>
-        internal void OnKeyDownInternal(KeyEventArgs e)
+        internal void RaiseKeyDown(KeyEventArgs e)
         {
             if (!IsDisposed)
             {
@@ -1010,12 +1006,12 @@ namespace C1.Win.Ribbon
         {
             add
             {
-                sharedItem.KeyPress += value;
+                SelectionNotifier.KeyPress += value;
             }
             remove
             {
-                if (sharedItem != null)
-                    sharedItem.KeyPress -= value;
+                if (SelectionNotifier != null)
+                    SelectionNotifier.KeyPress -= value;
             }
         }
 
@@ -1025,11 +1021,11 @@ namespace C1.Win.Ribbon
         /// <param name="e">An <see cref="KeyPressEventArgs"/> that contains the event data.</param>
         protected virtual void OnKeyPress(KeyPressEventArgs e)
         {
-            KeyPressEventHandler eh = sharedItem.InvokeKeyPress();
+            KeyPressEventHandler eh = SelectionNotifier.GetKeyPressHandler();
             if (eh != null)
                 eh(this, e);
         }
-        internal void OnKeyPressInternal(KeyPressEventArgs e)
+        internal void RaiseKeyPress(KeyPressEventArgs e)
         {
             if (!IsDisposed)
             {
@@ -1046,12 +1042,12 @@ namespace C1.Win.Ribbon
         {
             add
             {
-                sharedItem.KeyUp += value;
+                SelectionNotifier.KeyUp += value;
             }
             remove
             {
-                if (sharedItem != null)
-                    sharedItem.KeyUp -= value;
+                if (SelectionNotifier != null)
+                    SelectionNotifier.KeyUp -= value;
             }
         }
 
@@ -1061,11 +1057,11 @@ namespace C1.Win.Ribbon
         /// <param name="e">An <see cref="KeyEventArgs"/> that contains the event data.</param>
         protected virtual void OnKeyUp(KeyEventArgs e)
         {
-            KeyEventHandler eh = sharedItem.InvokeKeyUp();
+            KeyEventHandler eh = SelectionNotifier.GetKeyUpHandler();
             if (eh != null)
                 eh(this, e);
         }
-        internal void OnKeyUpInternal(KeyEventArgs e)
+        internal void RaiseKeyUp(KeyEventArgs e)
         {
             if (!IsDisposed)
             {
@@ -1082,12 +1078,12 @@ namespace C1.Win.Ribbon
         {
             add
             {
-                sharedItem.TextChanged += value;
+                SelectionNotifier.TextChanged += value;
             }
             remove
             {
-                if (sharedItem != null)
-                    sharedItem.TextChanged -= value;
+                if (SelectionNotifier != null)
+                    SelectionNotifier.TextChanged -= value;
             }
         }
 
@@ -1097,7 +1093,7 @@ namespace C1.Win.Ribbon
         /// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
         protected virtual void OnTextChanged(EventArgs e)
         {
-            EventHandler eh = sharedItem.InvokeTextChanged();
+            EventHandler eh = SelectionNotifier.GetTextChangedHandler();
             if (eh != null)
                 eh(this, e);
         }
@@ -1105,16 +1101,16 @@ namespace C1.Win.Ribbon
         /// Called both by the Text setter and by element-side edits. It syncs the text, then
         /// notifies handlers and the ribbon, in that order.
         /// </summary>
-        internal void OnTextChanged()
+        internal void RaiseTextChanged()
         {
             if (!IsDisposed)
             {
                 // The shared item's copy of the text is refreshed from the element before handlers
                 // run, so handlers reading Text see the new value.
-                sharedItem.Text = CustomElement.Text;
+                SelectionNotifier.Text = ComboElement.Text;
 
                 OnTextChanged(EventArgs.Empty);
-                RaiseRibbonEvent(RibbonEventType.TextChanged);
+                NotifyRibbonEvent(RibbonEventType.TextChanged);
             }
         }
 
@@ -1127,12 +1123,12 @@ namespace C1.Win.Ribbon
         {
             add
             {
-                sharedItem.ChangeCommitted += value;
+                SelectionNotifier.ChangeCommitted += value;
             }
             remove
             {
-                if (sharedItem != null)
-                    sharedItem.ChangeCommitted -= value;
+                if (SelectionNotifier != null)
+                    SelectionNotifier.ChangeCommitted -= value;
             }
         }
 
@@ -1142,19 +1138,19 @@ namespace C1.Win.Ribbon
         /// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
         protected virtual void OnChangeCommitted(EventArgs e)
         {
-            EventHandler eh = sharedItem.InvokeChangeCommitted();
+            EventHandler eh = SelectionNotifier.GetChangeCommittedHandler();
             if (eh != null)
                 eh(this, e);
         }
         /// <summary>
         /// Notifies subscribers first, then raises the ribbon-wide event.
         /// </summary>
-        internal void OnChangeCommittedInternal()
+        internal void RaiseChangeCommitted()
         {
             if (!IsDisposed)
             {
                 OnChangeCommitted(EventArgs.Empty);
-                RaiseRibbonEvent(RibbonEventType.ChangeCommitted);
+                NotifyRibbonEvent(RibbonEventType.ChangeCommitted);
             }
         }
 
@@ -1167,12 +1163,12 @@ namespace C1.Win.Ribbon
         {
             add
             {
-                sharedItem.ChangeCanceled += value;
+                SelectionNotifier.ChangeCanceled += value;
             }
             remove
             {
-                if (sharedItem != null)
-                    sharedItem.ChangeCanceled -= value;
+                if (SelectionNotifier != null)
+                    SelectionNotifier.ChangeCanceled -= value;
             }
         }
 
@@ -1182,16 +1178,16 @@ namespace C1.Win.Ribbon
         /// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
         protected virtual void OnChangeCanceled(EventArgs e)
         {
-            EventHandler eh = sharedItem.InvokeChangeCanceled();
+            EventHandler eh = SelectionNotifier.GetChangeCanceledHandler();
             if (eh != null)
                 eh(this, e);
         }
-        internal void OnChangeCanceledInternal()
+        internal void RaiseTextRestored()
         {
             if (!IsDisposed)
             {
                 OnChangeCanceled(EventArgs.Empty);
-                RaiseRibbonEvent(RibbonEventType.ChangeCanceled);
+                NotifyRibbonEvent(RibbonEventType.ChangeCanceled);
             }
         }
 
@@ -1199,18 +1195,21 @@ namespace C1.Win.Ribbon
 
         #region Internals
 
-        internal new XRibbonComboBox CustomElement
+        internal RibbonComboBoxItem ComboElement
         {
-            // The cast assumes the element was created by CreateXMapElement as an XRibbonComboBox.
-            get { return (XRibbonComboBox)XRibbonElement; }
+            // The cast assumes the element was created by InitializeItem as a RibbonComboBoxItem.
+            get { return (RibbonComboBoxItem)XRibbonElement; }
         }
 
-        internal XSharedComboBox sharedItem
+        /// <summary>
+        /// The settings shared by every copy of the box; the copies pass selection changes on through it.
+        /// </summary>
+        internal RibbonComboBox2 SelectionNotifier
         {
             get
             {
-                // The cast assumes CreateMapToInteractive supplied an XSharedComboBox.
-                return (XSharedComboBox)SharedItem;
+                // The cast assumes InitializeEvents supplied a RibbonComboBox2.
+                return (RibbonComboBox2)SharedItem;
             }
         }
 
@@ -1218,15 +1217,15 @@ namespace C1.Win.Ribbon
 
         #region Uia support
 
-        IEnumerable<Accessibility.UiaItem> Accessibility.ISupportUiaContainer.InnerItems
+        IEnumerable<UiaItem> ISupportUiaContainer.InnerItems
         {
             get
             {
-                List<Accessibility.UiaItem> ret = new List<Accessibility.UiaItem>();
+                List<UiaItem> ret = new List<UiaItem>();
                 // The only inner element exposed to UI Automation is the drop-down button. List
                 // items are not reported through this property.
-                Accessibility.Items.UiaButton button = new Accessibility.Items.UiaButton((Accessibility.UiaItemContainer)_UiaItem, CustomElement.DropDownButton,
-                    (Accessibility.Items.IUiaButton)CustomElement.DropDownButton, null, null);
+                UiaButton button = new UiaButton(AccessibilityItem, ComboElement.CheckButton,
+                    ComboElement.CheckButton, null, null);
                 ret.Add(button);
 
                 return ret;
@@ -1243,7 +1242,7 @@ namespace C1.Win.Ribbon
                 // list differs from MaxDropDownItems. It counts as fully expanded only when the
                 // two are equal. For example, 5 items with MaxDropDownItems at 8 reports
                 // PartiallyExpanded.
-                if (base.CustomElement.ExposedInternalControl.GetItems(ItemListType.Items).Count != MaxDropDownItems) 
+                if (ComboElement.DropDownPane.GetItems(ItemListType.Items).Count != MaxDropDownItems) 
                     return System.Windows.Automation.ExpandCollapseState.PartiallyExpanded;
                 return System.Windows.Automation.ExpandCollapseState.Expanded;
             }
@@ -1281,12 +1280,12 @@ namespace C1.Win.Ribbon
         {
             // Expand and Collapse both toggle the drop-down, so each one changes the current
             // state.
-            base.CustomElement.ToggleDropDown();
+            DropDownElement.ToggleDropDown();
         }
 
         void System.Windows.Automation.Provider.IExpandCollapseProvider.Collapse()
         {
-            base.CustomElement.ToggleDropDown();
+            DropDownElement.ToggleDropDown();
         }
 
         bool System.Windows.Automation.Provider.ISelectionProvider.CanSelectMultiple
@@ -1310,9 +1309,8 @@ namespace C1.Win.Ribbon
         System.Windows.Automation.Provider.IRawElementProviderSimple[] System.Windows.Automation.Provider.ISelectionProvider.GetSelection()
         {
             System.Windows.Automation.Provider.IRawElementProviderSimple[] ret = 
-                new Accessibility.UiaItem[] { SelectedItem?._UiaItem };
+                new UiaItem[] { ((RibbonItem2)SelectedItem)?.AccessibilityItem };
             return ret;
         }
         #endregion
     }
-}
