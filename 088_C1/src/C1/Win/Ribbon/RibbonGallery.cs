@@ -6,21 +6,25 @@ using System.Xml;
 using System.Windows.Forms;
 using System.Reflection;
 using C1.Framework;
+using C1.Win.Ribbon;
 using C1.Win.Ribbon.Localization;
+using DropDownAlignment = C1.Win.Ribbon.DropDownAlignment;
+using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 
-namespace C1.Win.Ribbon
-{
+// The gallery item of the ribbon's second item model (RibbonItem2): its element is XRibbonGallery, its items are
+// GalleryItemModel entries in a GalleryItemCollection, and the settings shared by its copies are kept in GallerySettings.
+
 	/// <summary>
-	/// Displays <see cref="RibbonGalleryItem"/> objects in a user-definable format.
+	/// Displays <see cref="GalleryItemModel"/> objects in a user-definable format.
 	/// </summary>
-	internal class RibbonGallery : RibbonDropDownBase
+	internal class RibbonGallery2 : DropDownBase
 	{
 		#region Constructors and Initialization
 
 		/// <summary>
 		/// Creates a new instance of RibbonGallery.
 		/// </summary>
-		public RibbonGallery()
+		public RibbonGallery2()
 		{
 		}
 
@@ -28,17 +32,21 @@ namespace C1.Win.Ribbon
 		/// Creates the element object that the XRibbonGallery property casts back to, so this
 		/// element must stay an XRibbonGallery.
 		/// </summary>
-		internal override void CreateRibbonElement()
+		internal override void InitializeItem()
 		{
 			XRibbonElement = new XRibbonGallery(this);
+			// Items uses a gallery-specific collection, which is why the Items property can cast
+			// itemList without a type check.
+			itemList = new GalleryItemCollection(this, ItemListType.Items);
+			MenuItems = new RibbonItemCollection2(this, ItemListType.ExtraItems);
 		}
 
 
-		internal override void CreateSharedItem()
+		internal override void InitializeEvents()
 		{
-			// The shared item wraps XRibbonGallery, so CreateRibbonElement must have run before
+			// The shared item wraps XRibbonGallery, so InitializeItem must have run before
 			// this.
-			SharedItem = new SharedRibbonGallery(XRibbonGallery);
+			SharedItem = new GallerySettings(XRibbonGallery);
 		}
 
 		/// <summary>
@@ -46,25 +54,16 @@ namespace C1.Win.Ribbon
 		/// </summary>
 		/// <param name="collection">Collection the item belongs to.</param>
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public override void InitializeNew(RibbonItemCollection collection)
+		public override void InitializeNew(RibbonItemCollection2 collection)
 		{
-			CollectionChanged(collection);
 			// A new gallery gets the localized default caption, so newly added galleries are not
 			// unlabeled.
 			Text = Strings.MiscStrings.Gallery;
 		}
 
-		internal override void InitListObjects()
+		internal override void ReleaseResources()
 		{
-			// Items uses a gallery-specific collection, which is why the Items property can cast
-			// _items without a type check.
-			_items = new RibbonGalleryItemCollection(this, ItemListType.Items);
-			MenuItems = new RibbonItemCollection(this, ItemListType.ExtraItems);
-		}
-
-		internal override void ClearListObjects()
-		{
-			_items.ClearAndDisposeItemsDirect();
+			base.ReleaseResources();
 			MenuItems.ClearAndDisposeItemsDirect();
 		}
 
@@ -76,10 +75,10 @@ namespace C1.Win.Ribbon
 		{
 			// Children are cleared first, so nested galleries and menus release their own
 			// collections before this level disposes them.
-			foreach (RibbonItem item in _items)
+			foreach (RibbonItem2 item in itemList)
 				item.ClearCollectionsOnDesignSurface(cd);
 
-			foreach (RibbonItem item in MenuItems)
+			foreach (RibbonItem2 item in MenuItems)
 				item.ClearCollectionsOnDesignSurface(cd);
 
 
@@ -87,7 +86,7 @@ namespace C1.Win.Ribbon
 			// records the change to Items and MenuItems.
 			var prop = TypeDescriptor.GetProperties(this).Find("Items", false);
 			cd.Changing(this, prop);
-			_items.ClearAndDisposeItemsDirect();
+			itemList.ClearAndDisposeItemsDirect();
 			cd.Changed(this, prop);
 
 			prop = TypeDescriptor.GetProperties(this).Find("MenuItems", false);
@@ -100,24 +99,20 @@ namespace C1.Win.Ribbon
 		/// Copies the items of gallery a into this instance. Clones that come back null are
 		/// skipped, so the copy can hold fewer items than the source.
 		/// </summary>
-		internal override void MakeClone(RibbonItem a)
+		internal override void CopyStateFrom(RibbonItem2 a)
 		{
-			var g = (RibbonGallery) a;
-			foreach (RibbonItem i in g.Items)
+			// The base copies the gallery items.
+			base.CopyStateFrom(a);
+			var g = (RibbonGallery2) a;
+			foreach (RibbonItem2 i in g.MenuItems)
 			{
-				RibbonItem ni = i.InternalClone();
+				RibbonItem2 ni = i.Clone();
 				if (ni != null)
-					_items.InternalAdd(ni);
-			}
-			foreach (RibbonItem i in g.MenuItems)
-			{
-				RibbonItem ni = i.InternalClone();
-				if (ni != null)
-					MenuItems.InternalAdd(ni);
+					MenuItems.AddWithoutSync(ni);
 			}
 
 			// The item set changed, so the element must be measured again before its next layout.
-			XRibbonGallery.SetFlags(XRibbonElement.ElementFlags.NeedMeasure);
+			XRibbonGallery.NeedsRelayout = true;
 		}
 
 		/// <summary>
@@ -154,7 +149,7 @@ namespace C1.Win.Ribbon
 			switch (listType)
 			{
 				case ItemListType.Items:
-					return _items;
+					return itemList;
 
 				case ItemListType.ExtraItems:
 					return MenuItems;
@@ -172,20 +167,20 @@ namespace C1.Win.Ribbon
 			switch (a)
 			{
 				case ItemListType.Items:
-					return new [] { typeof(RibbonGalleryItem) };
+					return new [] { typeof(GalleryItemModel) };
 
 				case ItemListType.ExtraItems:
 					return new [] {
-						typeof(RibbonButton),
-						typeof(RibbonColorPicker),
-						typeof(RibbonColorPickerItem),
-						typeof(RibbonComboBox),
-						typeof(RibbonGallery),
-						typeof(RibbonLabel),
-						typeof(RibbonMenu),
-						typeof(RibbonSeparator),
-						typeof(RibbonSplitButton),
-						typeof(RibbonToggleButton)
+						typeof(ButtonControl),
+						typeof(RibbonColorPicker2),
+						typeof(ColorPickerItem2),
+						typeof(ComboBoxCore),
+						typeof(RibbonGallery2),
+						typeof(ColorGroupLabel),
+						typeof(RibbonMenuItem),
+						typeof(Separator2),
+						typeof(SplitButton2),
+						typeof(RibbonToggleButton2)
 						};
 			}
 			return null;
@@ -239,7 +234,7 @@ namespace C1.Win.Ribbon
 			return null;
 		}
 
-		internal override string GetCompactEditorCaption()
+		internal override string GetTextLabel()
 		{
 			return Text;
 		}
@@ -250,7 +245,7 @@ namespace C1.Win.Ribbon
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public override void Load(XmlNode node, ISupportDeserialization rc)
 		{
-			base.Load(node);
+			((RibbonItem2)this).ReadXmlAttributes(node);
 
 			Text = XmlUtil.Read(node, "text", string.Empty);
 			KeyTip = XmlUtil.Read(node, "keyTip", string.Empty);
@@ -276,22 +271,22 @@ namespace C1.Win.Ribbon
 			GripHandleVisible = XmlUtil.Read(node, "gripHandleVisible", true);
 			MaxDropDownHeight = XmlUtil.Read(node, "maxDropDownHeight", 420);
 
-			// ReadObject sits after the scalar attributes and before the child collections, the
-			// same position WriteObject has in Save. Keep the two in step.
-			ReadObject(node);
+			// The image attributes sit after the scalar attributes and before the child collections, the
+			// same position they have in Save. Keep the two in step.
+			((ImageRibbonItem)this).ReadXmlAttributes(node);
 
 			// Existing items are disposed before reading, so loading into a populated gallery
 			// replaces its contents rather than appending. A missing "items" node leaves the
 			// collection empty.
-			_items.ClearAndDisposeItems();
+			itemList.ClearAndDisposeItems();
 			XmlNode itemsNode = node.SelectSingleNode("items");
 			if (itemsNode != null)
 			{
 				foreach (XmlNode innernode in itemsNode.ChildNodes)
 					if (innernode.NodeType == XmlNodeType.Element)
 					{
-						RibbonItem item = Create(innernode, rc);
-						_items.Add(item);
+						RibbonItem2 item = RibbonItem2.Create(innernode, rc);
+						itemList.Add(item);
 						// The item is added to the collection before its own Load runs, so it
 						// already has this gallery as owner while reading its attributes and
 						// children. ItemDeserialized is raised only after Load, so handlers see a
@@ -311,7 +306,7 @@ namespace C1.Win.Ribbon
 				foreach (XmlNode innernode in itemsNode.ChildNodes)
 					if (innernode.NodeType == XmlNodeType.Element)
 					{
-						RibbonItem item = Create(innernode, rc);
+						RibbonItem2 item = RibbonItem2.Create(innernode, rc);
 						MenuItems.Add(item);
 						item.Load(innernode, rc);
 						rc.RaiseItemDeserialized(new ItemDeserializedEventArgs(item));
@@ -326,7 +321,7 @@ namespace C1.Win.Ribbon
 		public override void Save(XmlWriter writer)
 		{
 			writer.WriteStartElement("gallery");
-			WriteItem(writer);
+			((RibbonItem2)this).WriteXmlAttributes(writer);
 			// Each attribute is written only when it differs from the default given here, and Load
 			// falls back to the same default when the attribute is absent. The two default lists
 			// must stay identical (for example 3 visible items, 0 minimum, 420 maximum height), or
@@ -349,13 +344,13 @@ namespace C1.Win.Ribbon
 			XmlUtil.Write(writer, "gripHandleVisible", GripHandleVisible, true);
 			XmlUtil.Write(writer, "maxDropDownHeight", MaxDropDownHeight, 420);
 
-			WriteObject(writer);
+			((ImageRibbonItem)this).WriteXmlAttributes(writer);
 			// Empty collections produce no wrapper element. Load treats a missing wrapper as an
 			// empty collection.
-			if (_items.Count > 0)
+			if (itemList.Count > 0)
 			{
 				writer.WriteStartElement("items");
-				foreach (RibbonItem item in _items)
+				foreach (RibbonItem2 item in itemList)
 					item.Save(writer);
 				writer.WriteEndElement();
 			}
@@ -363,7 +358,7 @@ namespace C1.Win.Ribbon
 			if (MenuItems.Count > 0)
 			{
 				writer.WriteStartElement("menuItems");
-				foreach (RibbonItem item in MenuItems)
+				foreach (RibbonItem2 item in MenuItems)
 					item.Save(writer);
 				writer.WriteEndElement();
 			}
@@ -379,8 +374,8 @@ namespace C1.Win.Ribbon
 		[C1Category("Behavior")]
 		public bool ShowInMore
 		{
-			get { return _shared.ShowInMore; }
-			set { _shared.ShowInMore = value; }
+			get { return _shared.Enabled; }
+			set { _shared.Enabled = value; }
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
@@ -403,9 +398,9 @@ namespace C1.Win.Ribbon
 		[C1Description("RibbonGallery.Items", "Gets the collection of items in the gallery.")]
 		[C1Category("Behavior")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		public RibbonGalleryItemCollection Items
+		public new GalleryItemCollection Items
 		{
-			get { return (RibbonGalleryItemCollection) _items; }
+			get { return (GalleryItemCollection) itemList; }
 		}
 
 		/// <summary>
@@ -415,7 +410,7 @@ namespace C1.Win.Ribbon
 		{
 			// Items is serialized only when non-empty, matching Save, which writes no "items"
 			// element for an empty collection.
-			return _items.Count > 0;
+			return itemList.Count > 0;
 		}
 
 		/// <summary>
@@ -425,7 +420,7 @@ namespace C1.Win.Ribbon
 		[C1Description("RibbonGallery.MenuItems", "Gets the collection of menu items at the bottom of the drop-down portion of this RibbonGallery.")]
 		[C1Category("Behavior")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		public RibbonItemCollection MenuItems { get; private set; }
+		public RibbonItemCollection2 MenuItems { get; private set; }
 
 		/// <summary>
 		/// Asks whether MenuItems should be serialized.
@@ -443,8 +438,8 @@ namespace C1.Win.Ribbon
 		[DefaultValue(false)]
 		public bool AllowZooming
 		{
-			get { return _shared.AllowZooming; }
-			set { _shared.AllowZooming = value; }
+			get { return _shared.ShowDescription; }
+			set { _shared.ShowDescription = value; }
 		}
 
 		/// <summary>
@@ -455,8 +450,8 @@ namespace C1.Win.Ribbon
 		[DefaultValue(false)]
 		public bool AllowGroupFiltering
 		{
-			get { return _shared.AllowGroupFiltering; }
-			set { _shared.AllowGroupFiltering = value; }
+			get { return _shared.ShowItemText; }
+			set { _shared.ShowItemText = value; }
 		}
 
 		/// <summary>
@@ -497,8 +492,8 @@ namespace C1.Win.Ribbon
 		[Localizable(true)]
 		public string KeyTip
 		{
-			get { return _shared.KeyTip; }
-			set { _shared.KeyTip = value; }
+			get { return ((SharedDropDown)_shared).UpperCaseText; }
+			set { ((SharedDropDown)_shared).UpperCaseText = value; }
 		}
 
 		/// <summary>
@@ -510,8 +505,8 @@ namespace C1.Win.Ribbon
 		[Localizable(true)]
 		public DropDownAlignment DropDownAlign
 		{
-			get { return _shared.DropDownAlign; }
-			set { _shared.DropDownAlign = value; }
+			get { return ((SharedDropDown)_shared).Alignment; }
+			set { ((SharedDropDown)_shared).Alignment = value; }
 		}
 
 		/// <summary>
@@ -522,8 +517,8 @@ namespace C1.Win.Ribbon
 		[DefaultValue(true)]
 		public bool Expanded
 		{
-			get { return _shared.Expanded; }
-			set { _shared.Expanded = value; }
+			get { return _shared.ShowDropDownArrow; }
+			set { _shared.ShowDropDownArrow = value; }
 		}
 
 
@@ -579,8 +574,8 @@ namespace C1.Win.Ribbon
 		[C1Category("Behavior")]
 		public Size ItemSpacing
 		{
-			get { return _shared.ItemSpacing; }
-			set { _shared.ItemSpacing = value; }
+			get { return _shared.Index; }
+			set { _shared.Index = value; }
 		}
 
 		/// <summary>
@@ -609,8 +604,8 @@ namespace C1.Win.Ribbon
 		[DefaultValue(3)]
 		public int VisibleItems
 		{
-			get { return _shared.VisibleItems; }
-			set { _shared.VisibleItems = value; }
+			get { return _shared.IsChecked; }
+			set { _shared.IsChecked = value; }
 		}
 
 		/// <summary>
@@ -621,8 +616,8 @@ namespace C1.Win.Ribbon
 		[DefaultValue(0)]
 		public int MinVisibleItems
 		{
-			get { return _shared.MinVisibleItems; }
-			set { _shared.MinVisibleItems = value; }
+			get { return _shared.IsEnabled; }
+			set { _shared.IsEnabled = value; }
 		}
 
 		/// <summary>
@@ -633,8 +628,8 @@ namespace C1.Win.Ribbon
 		[DefaultValue(true)]
 		public bool GripHandleVisible
 		{
-			get { return _shared.GripHandleVisible; }
-			set { _shared.GripHandleVisible = value; }
+			get { return _shared.IsVisible; }
+			set { _shared.IsVisible = value; }
 		}
 
 		/// <summary>
@@ -657,8 +652,8 @@ namespace C1.Win.Ribbon
 		[DefaultValue(420)]
 		public int MaxDropDownHeight
 		{
-			get { return _shared.MaxDropDownHeight; }
-			set { _shared.MaxDropDownHeight = value; }
+			get { return _shared.IsLocked; }
+			set { _shared.IsLocked = value; }
 		}
 
 		/// <summary>
@@ -668,12 +663,12 @@ namespace C1.Win.Ribbon
 		[Browsable(false)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public RibbonControlHost ItemsPanel
+		public RibbonControlHost2 ItemsPanel
 		{
-			get { return _shared.ItemsPanel; }
+			get { return _shared.IsEffectivelyVisible; }
 			set
 			{
-				_shared.ItemsPanel = value;
+				_shared.IsEffectivelyVisible = value;
 				// The panel gets this gallery as its owner. Assigning null only clears the
 				// reference and makes no SetOwner call.
 				if (value != null)
@@ -689,17 +684,17 @@ namespace C1.Win.Ribbon
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public int SelectedIndex
 		{
-			get { return _shared.SelectedIndex; }
+			get { return _shared.IsParentEnabled; }
 			set
 			{
 				// Assigning the current index is a no-op, so SelectedIndexChanged fires only on a
 				// real change.
-				if (_shared.SelectedIndex == value)
+				if (_shared.IsParentEnabled == value)
 					return;
-				_shared.SelectedIndex = value;
+				_shared.IsParentEnabled = value;
 				// The event is raised after the shared value is updated, so handlers read the new
 				// index.
-				OnSelectedIndexChangedInt();
+				RaiseSelectedIndexChanged();
 			}
 		}
 
@@ -712,11 +707,11 @@ namespace C1.Win.Ribbon
 		{
 			get
 			{
-				return _shared.SelectedGroupName;
+				return _shared.KeyTip;
 			}
 			set
 			{
-				_shared.SelectedGroupName = value;
+				_shared.KeyTip = value;
 			}
 		}
 
@@ -726,7 +721,7 @@ namespace C1.Win.Ribbon
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public RibbonGalleryItem SelectedItem
+		public GalleryItemModel SelectedItem
 		{
 			get
 			{
@@ -734,7 +729,7 @@ namespace C1.Win.Ribbon
 				// RibbonGalleryItem.
 				XRibbonGalleryItem item = XRibbonGallery.SelectedItem;
 				if (item != null)
-					return ((IRibbonElement) item).RibbonItem as RibbonGalleryItem;
+					return item.RibbonItem as GalleryItemModel;
 				return null;
 			}
 		}
@@ -742,7 +737,7 @@ namespace C1.Win.Ribbon
 
 		#region Events
 
-		internal void OnElementToolTipShowingInt(ElementToolTipEventArgs a)
+		internal void RaiseElementToolTipShowing(ElementToolTipEventArgs a)
 		{
 			// Element callbacks can arrive after disposal. The IsDisposed check keeps user
 			// handlers from running on a disposed gallery.
@@ -757,10 +752,10 @@ namespace C1.Win.Ribbon
 		[C1Category("Behavior")]
 		public event EventHandler<ElementToolTipEventArgs> ElementToolTipShowing
 		{
-			add { _shared.ElementToolTipShowing += value; }
+			add { _shared.ToolTipShowing += value; }
 			// Removal tolerates a missing shared item, so unsubscribing after teardown does not
 			// throw. Adding needs the shared item to exist.
-			remove { if (_shared != null) _shared.ElementToolTipShowing -= value; }
+			remove { if (_shared != null) _shared.ToolTipShowing -= value; }
 		}
 
 		/// <summary>
@@ -774,14 +769,14 @@ namespace C1.Win.Ribbon
 
 
 
-		internal void OnSelectedIndexChangedInt()
+		internal void RaiseSelectedIndexChanged()
 		{
 			// Both the public event and the internal ribbon notification are skipped once the
 			// gallery is disposed.
 			if (!IsDisposed)
 			{
 				OnSelectedIndexChanged(EventArgs.Empty);
-				FireEvent(RibbonEventType.SelectedIndexChanged);
+				NotifyRibbonEvent(RibbonEventType.SelectedIndexChanged);
 			}
 		}
 
@@ -792,8 +787,8 @@ namespace C1.Win.Ribbon
 		[C1Category("Behavior")]
 		public event EventHandler SelectedIndexChanged
 		{
-			add { _shared.SelectedIndexChanged += value; }
-			remove { if (_shared != null) _shared.SelectedIndexChanged -= value; }
+			add { _shared.MouseEntered += value; }
+			remove { if (_shared != null) _shared.MouseEntered -= value; }
 		}
 
 		/// <summary>
@@ -811,14 +806,14 @@ namespace C1.Win.Ribbon
 		/// <summary>
 		/// Argument a is the newly highlighted gallery item and is passed unchanged to handlers.
 		/// </summary>
-		internal void OnHighlightedItemChangedInt(RibbonGalleryItem a)
+		internal void RaiseHighlightedItemChanged(GalleryItemModel a)
 		{
 			if (!IsDisposed)
 			{
 				OnHighlightedItemChanged(new GalleryEventArgs(a));
 				// Raises the ribbon-level HighlightedIndexChanged notification after the public
 				// event.
-				FireEvent(RibbonEventType.HighlightedIndexChanged);
+				NotifyRibbonEvent(RibbonEventType.HighlightedIndexChanged);
 			}
 		}
 
@@ -829,8 +824,8 @@ namespace C1.Win.Ribbon
 		[C1Category("Behavior")]
 		public event EventHandler<GalleryEventArgs> HighlightedItemChanged
 		{
-			add { _shared.HighlightedItemChanged += value; }
-			remove { if (_shared != null) _shared.HighlightedItemChanged -= value; }
+			add { _shared.MouseLeft += value; }
+			remove { if (_shared != null) _shared.MouseLeft -= value; }
 		}
 
 		/// <summary>
@@ -847,7 +842,7 @@ namespace C1.Win.Ribbon
 
 
 
-		internal void OnDrawItemInt(DrawItemEventArgs a)
+		internal void RaiseDrawItem(DrawItemEventArgs a)
 		{
 			if (!IsDisposed)
 				OnDrawItem(a);
@@ -860,8 +855,8 @@ namespace C1.Win.Ribbon
 		[C1Category("Behavior")]
 		public event EventHandler<DrawItemEventArgs> DrawItem
 		{
-			add { _shared.DrawItem += value; }
-			remove { if (_shared != null) _shared.DrawItem -= value; }
+			add { _shared.Alignment += value; }
+			remove { if (_shared != null) _shared.Alignment -= value; }
 		}
 
 		/// <summary>
@@ -887,13 +882,12 @@ namespace C1.Win.Ribbon
 			get { return (XRibbonGallery) XRibbonElement; }
 		}
 
-		internal SharedRibbonGallery _shared
+		internal GallerySettings _shared
 		{
 			// Every shared-state property goes through this cast, so SharedItem must be a
-			// SharedRibbonGallery whenever it is set.
-			get { return (SharedRibbonGallery) SharedItem; }
+			// GallerySettings whenever it is set.
+			get { return (GallerySettings) SharedItem; }
 		}
 
 		#endregion
 	}
-}

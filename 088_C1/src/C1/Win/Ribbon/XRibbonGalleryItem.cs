@@ -57,21 +57,21 @@ namespace C1.Win.Ribbon
 
         #region Private Property
 
-        protected IGalleryItem GalleryItem
+        protected GalleryItemModel GalleryItem
         {
             get
             {
-                return RibbonItem as IGalleryItem;
+                return RibbonItem as GalleryItemModel;
             }
         }
 
-        protected IGallery Gallery
+        protected RibbonGallery2 Gallery
         {
             get
             {
                 // Null when the item is not owned by a gallery. Render and UpdateIconElement
                 // dereference this without a check, so they require an owning gallery.
-                return GalleryItem?.ItemOwner as IGallery;
+                return GalleryItem?.ItemOwner as RibbonGallery2;
             }
         }
 
@@ -402,7 +402,7 @@ namespace C1.Win.Ribbon
                 }
                 Font itemFont = GetFont(TextElement);
                 Color itemFore = GetForeColor(TextElement, false);
-                DrawItemEventArgs e = new DrawItemEventArgs(g, r, itemFont, itemFore, RibbonItem as IGalleryItem, state);
+                DrawItemEventArgs e = new DrawItemEventArgs(g, r, itemFont, itemFore, RibbonItem as GalleryItemModel, state);
                 Gallery.RaiseDrawItem(e);
             }
             else
