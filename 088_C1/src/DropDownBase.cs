@@ -203,4 +203,27 @@ public abstract class DropDownBase : ImageRibbonItem
 	{
 		get { return (XRibbonDropDownBase)XRibbonElement; }
 	}
+
+	/// <summary>
+	/// Called by the element when its drop-down opens; the handlers are kept by the shared item.
+	/// </summary>
+	internal void RaiseDropDown()
+	{
+		if (!IsDisposed)
+			OnDropDown(EventArgs.Empty);
+	}
+
+	protected virtual void OnDropDown(EventArgs e)
+	{
+		((SharedDropDown)SharedItem).GetMouseEnterHandler()?.Invoke(this, e);
+	}
+
+	/// <summary>
+	/// Called by the element when its drop-down has closed.
+	/// </summary>
+	internal void RaiseDropDownClosed()
+	{
+		if (!IsDisposed)
+			((SharedDropDown)SharedItem).GetMouseLeaveHandler()?.Invoke(this, EventArgs.Empty);
+	}
 }

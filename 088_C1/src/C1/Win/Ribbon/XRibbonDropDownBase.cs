@@ -478,7 +478,7 @@ namespace C1.Win.Ribbon
         {
             var owner = RibbonItem as DropDownBase;
             if (owner != null)
-                owner.LaunchLicenseManager();
+                owner.RaiseDropDownClosed();
         }
 
         /// <summary>
