@@ -163,12 +163,12 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         }
     }
 
-    internal override string GetTextValue()
+    internal override string GetToolTipTextInternal()
     {
         return _label;
     }
 
-    internal override string GetLabelName()
+    internal override string GetAccessibleTextInternal()
     {
         return this.Label;
     }
@@ -440,12 +440,12 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         return result;
     }
 
-    internal override Element RootElement
+    internal override Element SelfElement
     {
         get { return _textPanel; }
     }
 
-    internal override void InvalidateDisplay(Boolean refreshOwner)
+    internal override void SetPressed(Boolean refreshOwner)
     {
         if (_textElement != null)
         {
@@ -459,7 +459,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     /// the tooltip. InnerControlInitialized records that this code set the tooltip, so it is
     /// cleared again once the label shows. The left margin applies only while the label shows.
     /// </summary>
-    internal override bool UpdateLayout(GroupSizing sizing, XStyleSet styleSet)
+    internal override bool ApplySizing(GroupSizing sizing, XStyleSet styleSet)
     {
         bool showLabel = (sizing & GroupSizing.SmallToCG) == 0 || this.GalleryColumns != 0;
         _labelElement.Visible = showLabel && this.Label.Length > 0;
@@ -698,7 +698,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         }
     }
 
-    internal override void ApplyStyles(XStyleSet styleSet)
+    internal override void ApplyStyleRecursive(XStyleSet styleSet)
     {
         RibbonThemeStyle gdsStyleSet = styleSet.RibbonStyle;
         _textPanel.Height = -1;
@@ -862,7 +862,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         _downButton.Style = styleSet[(Enum)XComboEditStyles.SpinDownButton];
 
         if (Inmorepane)
-            UpdateLayout(this.CurrentSizing, styleSet);
+            ApplySizing(this.CurrentSizing, styleSet);
     }
 
     public override Rectangle GetLabelRect(XView view)
@@ -878,7 +878,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         return view.GetBounds(_textElement);
     }
 
-    internal override void SelectTextOnActivate()
+    internal override void OnDragLeave()
     {
         if (this.IsEnabled)
         {
@@ -935,7 +935,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     /// IsRebuilding stops UpdateMaskedText from calling BindElement during a format refresh. The
     /// caller's value is restored afterwards.
     /// </summary>
-    internal override void RefreshFormat()
+    internal override void ResetDragState()
     {
         bool origState = this.IsRebuilding;
         this.IsRebuilding = true;
@@ -1657,7 +1657,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             return;
         this.InnerApiLock = true;
         IsEditing = true;
-        this.InvalidateDisplay(true);
+        this.SetPressed(true);
         TimePicker.RaiseMouseEnter();
         if (KeepSelectionOnFocus)
         {
@@ -1687,7 +1687,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         if (IsEditing)
         {
             IsEditing = false;
-            this.InvalidateDisplay(true);
+            this.SetPressed(true);
             TimePicker.RaiseMouseLeave();
         }
     }

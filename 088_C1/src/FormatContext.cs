@@ -525,7 +525,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		}
 	}
 
-	internal override C1.Framework.Element ContentElement => outerPanel;
+	internal override C1.Framework.Element SelfElement => outerPanel;
 
 	internal FormatContext(RibbonNumericBoxItem item)
 		: base(item)
@@ -651,17 +651,17 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		return base.IsInputKey(keyData);
 	}
 
-	internal override string GetCaptionValue()
+	internal override string GetToolTipTextInternal()
 	{
 		return caption;
 	}
 
-	internal override string GetLabelText()
+	internal override string GetAccessibleTextInternal()
 	{
 		return Label;
 	}
 
-	internal override void InvalidateIfReady(bool invalidate)
+	internal override void SetPressed(bool invalidate)
 	{
 		if (editBox != null && invalidate)
 		{
@@ -669,7 +669,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		}
 	}
 
-	internal override bool ApplyGroupSizing(C1.Win.Ribbon.GroupSizing sizing, C1.Win.Ribbon.XStyleSet styleSet)
+	internal override bool ApplySizing(C1.Win.Ribbon.GroupSizing sizing, C1.Win.Ribbon.XStyleSet styleSet)
 	{
 		bool showLabel = (sizing & C1.Win.Ribbon.GroupSizing.SmallToCG) == 0 || base.hc_ != C1.Win.Ribbon.ItemSize.Small;
 		labelElement.Visible = showLabel && Label.Length > 0;
@@ -701,7 +701,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		return true;
 	}
 
-	internal override void RefreshText()
+	internal override void ResetDragState()
 	{
 		bool wasUpdating = base.gq_;
 		base.gq_ = true;
@@ -910,7 +910,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		}
 	}
 
-	internal override void ApplyStyleSet(C1.Win.Ribbon.XStyleSet styleSet)
+	internal override void ApplyStyleRecursive(C1.Win.Ribbon.XStyleSet styleSet)
 	{
 		RibbonThemeStyle themeStyle = styleSet.RibbonStyle;
 		outerPanel.Height = -1;
@@ -1053,7 +1053,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		C1.Framework.Style style2 = styleSet[C1.Win.Ribbon.XComboEditStyles.UpDownOuterPanel];
 		if (applySizing)
 		{
-			// ApplyGroupSizing assigns outerPanel.Style.Margins, so a clone keeps the shared style
+			// ApplySizing assigns outerPanel.Style.Margins, so a clone keeps the shared style
 			// set unchanged.
 			style2 = style2.Clone();
 		}
@@ -1074,7 +1074,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		downButton.Style = styleSet[C1.Win.Ribbon.XComboEditStyles.SpinDownButton];
 		if (applySizing)
 		{
-			ApplyGroupSizing(base.hb_, styleSet);
+			ApplySizing(base.hb_, styleSet);
 		}
 	}
 
@@ -1118,7 +1118,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		return view.GetBounds(editBox);
 	}
 
-	internal override void FocusAndSelectAll()
+	internal override void OnDragLeave()
 	{
 		if (base.IsEnabled)
 		{
@@ -2578,7 +2578,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			committedEmpty = IsEmpty;
 			committedValue = Value;
 		}
-		InvalidateIfReady(true);
+		SetPressed(true);
 		NumericItem.RaiseMouseEnter();
 		if (gr_)
 		{
@@ -2607,7 +2607,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		if (base.gf_)
 		{
 			base.gf_ = false;
-			InvalidateIfReady(true);
+			SetPressed(true);
 			NumericItem.RaiseMouseLeave();
 		}
 	}

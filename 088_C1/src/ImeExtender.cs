@@ -8,6 +8,9 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+// Both GrapeCity.Editors and GrapeCity.Framework.Input declare these enums (same members); the extender uses the editors' ones.
+using ConvertMode = C1.Win.Input.GrapeCity.Editors.ConvertMode;
+using ImeSentenceMode = C1.Win.Input.GrapeCity.Editors.ImeSentenceMode;
 
 internal sealed class ImeExtender : System.ComponentModel.Component, IExtenderProvider
 {

@@ -5,7 +5,7 @@ using C1.Framework;
 using C1.Win.Ribbon;
 
 /// <summary>
-/// Text box item with an optional label. ApplyStyles picks heights and styles by placement:
+/// Text box item with an optional label. ApplyStyleRecursive picks heights and styles by placement:
 /// quick-access styles, a menu image cell, medium or small ribbon size, or status bar.
 /// </summary>
 internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopupLocator, IFocusableItem
@@ -77,12 +77,12 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		}
 	}
 
-	internal override string bc()
+	internal override string GetToolTipTextInternal()
 	{
 		return this.textValue;
 	}
 
-	internal override string av()
+	internal override string GetAccessibleTextInternal()
 	{
 		return Label;
 	}
@@ -273,7 +273,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		this.gh_ = false;
 	}
 
-	internal override void InvalidateIfReady(bool invalidate)
+	internal override void SetPressed(bool invalidate)
 	{
 		// Before Initialize has created editBox, nothing is invalidated.
 		if (this.editBox != null)
@@ -285,7 +285,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		}
 	}
 
-	internal override bool ApplyGroupSizing(GroupSizing groupSizing, XStyleSet styleSet)
+	internal override bool ApplySizing(GroupSizing groupSizing, XStyleSet styleSet)
 	{
 		// flag is false only when SmallToCG sizing applies and hc_ is zero. Then the label is
 		// hidden, and its text, with accelerators removed, becomes the tooltip.
@@ -454,7 +454,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		}
 	}
 
-	internal override void ApplyStyles(XStyleSet styleSet)
+	internal override void ApplyStyleRecursive(XStyleSet styleSet)
 	{
 		RibbonThemeStyle el = styleSet.RibbonStyle;
 		Style style = styleSet[XComboEditStyles.BoxText];
@@ -554,14 +554,14 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				style = styleSet[XComboEditStyles.TextBoxPanel];
 				if (ap)
 				{
-					// Cloned because ApplyGroupSizing below writes Margins into this style.
+					// Cloned because ApplySizing below writes Margins into this style.
 					// Without the clone, the styleSet instance itself would change.
 					style = style.Clone();
 				}
 				this.textBoxPanel.Style = style;
 				if (ap)
 				{
-					this.ApplyGroupSizing(this.hb_, styleSet);
+					this.ApplySizing(this.hb_, styleSet);
 				}
 				// This path ends with ApplyLargeIconSize instead of ResetLayout.
 				this.ApplyLargeIconSize();
@@ -597,7 +597,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.textBoxPanel.Style = style;
 			if (ap)
 			{
-				this.ApplyGroupSizing(this.hb_, styleSet);
+				this.ApplySizing(this.hb_, styleSet);
 			}
 			this.ResetLayout();
 			return;
@@ -653,7 +653,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		}
 	}
 
-	internal override void FocusAndSelect()
+	internal override void OnDragLeave()
 	{
 		if (base.IsEnabled)
 		{
@@ -830,7 +830,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		this.gf_ = true;
 		// The text at focus time is what Escape restores.
 		this.savedText = this.EditBox.Text;
-		this.InvalidateIfReady(true);
+		this.SetPressed(true);
 		this.TextBoxItem.RaiseGotFocus();
 		// With the left button over the box, select-all is deferred to the mouse handlers through
 		// gm_, since the click itself would place a caret.
@@ -853,7 +853,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		if (this.gf_)
 		{
 			this.gf_ = false;
-			this.InvalidateIfReady(true);
+			this.SetPressed(true);
 			this.TextBoxItem.RaiseLostFocus();
 		}
 	}
