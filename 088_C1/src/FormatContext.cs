@@ -1,3 +1,5 @@
+using C1.Win.Ribbon;
+
 internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement, IPopupLocator, IFocusableItem
 {
 	private enum CursorSection

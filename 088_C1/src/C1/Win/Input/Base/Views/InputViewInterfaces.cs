@@ -77,4 +77,11 @@ namespace C1.Win.Input.Base.Views
         void OnMouseLeave(EventArgs e);
         void OnLostFocus(EventArgs e);
     }
+
+    /// <summary>
+    /// The view of a drop-down editor: a text box view with a drop-down part (DropDownEditorViewBase, ColorPickerEditorView).
+    /// </summary>
+    internal interface IDropDownEditorViewBase : ITextBoxBaseView, IDropDownControlViewBase
+    {
+    }
 }
