@@ -18,11 +18,21 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		public abstract object GetService(Type serviceType);
 
+		/// <summary>
+		/// A renderer of the asked kind, from this item's services (null when they serve none).
+		/// </summary>
+		public virtual object GetRenderer(Type rendererType)
+		{
+			return GetService(rendererType);
+		}
+
 		#endregion
 
 		protected IDataScope DataScope { get; private set; }
 
 		#region IRenderComponent members
+
+		IRenderComponent IRenderComponent.Parent { get; set; }
 
 		public virtual IEnumerable<IRenderComponent> RenderComponents
         {

@@ -8,16 +8,16 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
-using GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Aggregates;
 using GrapeCity.Enterprise.Data.Expressions;
 using PageReportTextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity;
+using TextBoxProgram = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.TextBoxProgram;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
 	[SuppressMessage("Maintainability", "HAA0603:Delegate allocation from a method group", Justification = "Allocation happens once, no need to optimize.")]
 	internal sealed class TextBox :
-		ReportItemBase<PageReportTextBox, TextBoxComponent>,
+		ReportItemBase<PageReportTextBox, TextBoxProgram>,
 		IRenderItemProxy,
 		ITextBox, ITextItem,
 		IDocumentMapItem, IToggleController, ISortingControllerInternal
@@ -31,11 +31,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 				return
 					string.IsNullOrEmpty(Label) && ((Program.Characteristics & Characteristics.HasDocumentMapPath) == 0) &&
 					Style.HeadingLevel != 0 &&
-					ParentReport.GetLevelNumberingStyle(Style.HeadingLevel) != LevelNumberingStyle.None;
+					ReportMapExtensions.GetLevelNumberingStyle(ParentReport, Style.HeadingLevel) != PageReportModel.NumberingStyle.None;
 			}
 		}
 
-		public TextBox(TextBoxComponent program, IDataScopeInternal dataScope)
+		public TextBox(TextBoxProgram program, IDataScopeInternal dataScope)
 			: base(program, dataScope)
 		{
 			if (program.IsToggleItem)
@@ -73,7 +73,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		public override DataElementOutput DataElementOutput =>
 			RenderTools.ConvertRdlDataElementOutput(ReportItemDefinition.DataElementOutput, ReportItemDefinition);
 
-		public object Value => Program.Value(this);
+		public object Value => Program.Value.Invoke(this);
 
 		public string ValueExpression
 		{
@@ -150,6 +150,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		public Characteristics Characteristics => Program.Characteristics;
 
+		bool ITextBox.ShrinkToFit => Style.ShrinkToFit;
+
+		float ITextBox.Angle => Style.Angle;
+
 		#endregion
 
 		#region Interactivity: Actions - OnClick
@@ -196,10 +200,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			get
 			{
-				bool isInitiallyVisible = string.Equals(Program.InitialToggleState(DataScope), "expanded", StringComparison.OrdinalIgnoreCase);
+				bool isInitiallyVisible = string.Equals(Program.InitialToggleState.Invoke(DataScope), "expanded", StringComparison.OrdinalIgnoreCase);
 				// Any state other than "expanded" or "true", including null, counts as collapsed.
 				// Comparison ignores case.
-				bool currentToggleInitialValue = isInitiallyVisible || string.Equals(Program.InitialToggleState(DataScope), "true", StringComparison.OrdinalIgnoreCase);
+				bool currentToggleInitialValue = isInitiallyVisible || string.Equals(Program.InitialToggleState.Invoke(DataScope), "true", StringComparison.OrdinalIgnoreCase);
 				// toggle is considered initially enabled if the initial state is extended or if initial visibility is true
 
 				if (RenderingContext.Interactivity.ToggleStates.IsToggleStateChanged(ReportItemKey))

@@ -56,9 +56,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// Gets a collection of child components, recursively
 		/// </summary>
 		public IEnumerable<IRenderComponent> RenderComponents => Enumerable.Empty<IRenderComponent>();
+
+		IRenderComponent IRenderComponent.Parent { get; set; }
 		#endregion
 
 		#region implementation of IReportItem
+		public object GetRenderer(Type rendererType) => _textBox.GetRenderer(rendererType);
 		public string Key => _textBox.Key;
 		public string Name => _textBox.Name;
 		public string DataElementName => _textBox.DataElementName;
@@ -165,6 +168,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		public Characteristics Characteristics => _textBox.Characteristics;
 		public string ValueExpression => _textBox.ValueExpression;
 		public IItemCollection<TabStop> TabStops => _textBox.TabStops;
+		bool ITextBox.ShrinkToFit => Style.ShrinkToFit;
+		float ITextBox.Angle => Style.Angle;
         #endregion
 
         /// <summary>

@@ -52,10 +52,9 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
                 int ZIndex { get; }
                 IStyle Style { get; }
                /// <summary>
-               /// Hidden and OwnHidden are two separate flags; OwnHidden is kept apart from Hidden.
+               /// Hidden tells whether the item is hidden.
                /// </summary>
                bool Hidden { get; }
-               bool OwnHidden { get; }
                /// <summary>
                /// Action is the interaction that is linked to the item.
                /// </summary>
@@ -103,59 +102,12 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// </param>
         ChangeResult OnClick(IReportItem reportItem, int xPosition, int yPosition, string imageMapId, MouseButton button);
 
-        /// <summary>
-        /// OnDoubleClick event.
-        /// </summary>
-        /// <param name="reportItem">
-        /// Itself.
-        /// </param>
-        /// <param name="xPosition">
-        /// xPosition.
-        /// </param>
-        /// <param name="yPosition">
-        /// yPosition.
-        /// </param>
-        /// <param name="imageMapId">
-        /// imageMapId.
-        /// </param>
-        /// <param name="button">
-        /// button.
-        /// </param>
-        ChangeResult OnDoubleClick(IReportItem reportItem, int xPosition, int yPosition, string imageMapId, MouseButton button);
-
-        /// <summary>
-        /// OnValueChange event.
-        /// </summary>
-        /// <param name="reportItem">
-        /// Itself.
-        /// </param>
-        /// <param name="newValues">
-        /// newValues.
-        /// </param>
-        ChangeResult OnValueChange(IReportItem reportItem, IValueCollection newValues);
-
-        /// <summary>
-        /// OnMove event.
-        /// </summary>
-        /// <param name="reportItem">
-        /// Itself.
-        /// </param>
-        /// <param name="target">
-        /// target.
-        /// </param>
-        /// <param name="xPosition">
-        /// xPosition.
-        /// </param>
-        /// <param name="yPosition">
-        /// yPosition.
-        /// </param>
-        ChangeResult OnMove(IReportItem reportItem, IReportItem target, int xPosition, int yPosition);
         #endregion
 
         #region internal
         #region properties
         /// <summary>
-        /// Flag for visibility decided at run time, kept separate from Hidden and OwnHidden.
+        /// Flag for visibility decided at run time, kept separate from Hidden.
         /// </summary>
         bool IsDynamicallyHidden { get; }
         #endregion

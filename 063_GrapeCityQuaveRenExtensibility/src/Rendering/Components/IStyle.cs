@@ -234,6 +234,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         bool ShrinkToFit { get; }
 
         /// <summary>
+        /// The smallest width, in percent, that shrinking text to fit may condense it to.
+        /// </summary>
+        int MinCondenseRate { get; }
+
+        /// <summary>
         /// Angle.
         /// </summary>
         float Angle { get; }
@@ -279,6 +284,26 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// Font descriptor that is resolved from this style's font settings.
         /// </summary>
         GrapeCity.QuaveRen.Drawing.FontInfo FontInfo { get; }
+
+        /// <summary>
+        /// Whether the style's values are the same for every instance of the item.
+        /// </summary>
+        bool IsStatic { get; }
+
+        /// <summary>
+        /// Parsed border styles: the default one and the per-edge ones (null where the edge has none of its own).
+        /// </summary>
+        GrapeCity.QuaveRen.PageReportModel.BorderDrawingStyle DefaultBorderStyleValue { get; }
+        GrapeCity.QuaveRen.PageReportModel.BorderDrawingStyle? LeftBorderStyleValue { get; }
+        GrapeCity.QuaveRen.PageReportModel.BorderDrawingStyle? TopBorderStyleValue { get; }
+        GrapeCity.QuaveRen.PageReportModel.BorderDrawingStyle? RightBorderStyleValue { get; }
+        GrapeCity.QuaveRen.PageReportModel.BorderDrawingStyle? BottomBorderStyleValue { get; }
+
+        /// <summary>
+        /// Whether values need formatting (Format or Language set), and the culture they are formatted in.
+        /// </summary>
+        bool NeedsFormatting { get; }
+        System.Globalization.CultureInfo Culture { get; }
 
         #endregion
 

@@ -11,6 +11,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         #region public
         #region properties
         /// <summary>
+        /// Key of the text box instance (its item key as text).
+        /// </summary>
+        string Key { get; }
+
+        /// <summary>
         /// TabStops.
         /// </summary>
         IItemCollection<TabStop> TabStops { get; }
@@ -43,13 +48,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// </summary>
         [System.Obsolete("Use IStyle.Angle")]
         float Angle { get; }
-
-		/// <summary>
-        /// HeadingLevel.
-		/// </summary>
-        
-        [System.Obsolete("Use IStyle.HeadingLevel")]
-        int HeadingLevel { get; }
 
         #endregion
         #endregion

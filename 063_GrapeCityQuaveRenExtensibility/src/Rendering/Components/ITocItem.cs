@@ -13,11 +13,15 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         #region properties
 
         /// <summary>
-        /// Leader character, page number text and nesting level of the entry.
+        /// Leader character and nesting level of the entry.
         /// </summary>
         string LeadingChar { get; }
-        string PageNumber { get; }
         int Level { get; }
+
+        /// <summary>
+        /// The TOC level the entry belongs to (its style tells whether page numbers show).
+        /// </summary>
+        ITocLevel TocLevel { get; }
         #endregion
         #endregion
     }

@@ -7,18 +7,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
     public interface IToggleController
     {
         /// <summary>
-        /// Adds receiver to controlled receiver list
-        /// </summary>
-        /// <param name="controlledReceiver">receiver to add</param>
-        void AddReceiver(IToggleReceiver controlledReceiver);
-
-        /// <summary>
-        /// Removes receiver from controlled receiver list
-        /// </summary>
-        /// <param name="controlledReceiver">receiver to remove</param>
-        void RemoveReceiver(IToggleReceiver controlledReceiver);
-
-        /// <summary>
         /// Whether report item has controlled items
         /// </summary>
         bool IsToggle { get; }
@@ -37,6 +25,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// Default value of " expended" flag
         /// </summary>
         bool InitialState { get; }
+
+        /// <summary>
+        /// Key of the toggle action, null or empty when the item toggles nothing
+        /// </summary>
+        string ActionKey { get; }
 
     }
 }

@@ -31,6 +31,14 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 		}
 
 		/// <summary>
+		/// A tab stop at a position given in twips (the renderers' unit; held in inches).
+		/// </summary>
+		public TabStop(int positionTwips, string leadingChar, TabType type)
+			: this(Length.FromTwips(positionTwips, Length.Unit.Inches), leadingChar, type)
+		{
+		}
+
+		/// <summary>
 		/// Gets the Length based position of the tabStop.
 		/// </summary>
 		public Length Position => _position;

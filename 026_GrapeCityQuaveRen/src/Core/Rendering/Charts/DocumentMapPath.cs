@@ -17,6 +17,8 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using DataElementStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementStyle;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
+using Variant = GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -169,6 +171,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public int Level => this.data.Levels.Length == 0 ? this.data.Levels.Length : this.data.Levels[0];
 
         public ITocLevel TocLevel => this.data.LevelDef;
+
+        bool ITextBox.ShrinkToFit => this.Style.ShrinkToFit;
+
+        float ITextBox.Angle => this.Style.Angle;
 
         public bool IsLicenceBanner => this.data.IsLicenseBanner;
 

@@ -6,7 +6,6 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

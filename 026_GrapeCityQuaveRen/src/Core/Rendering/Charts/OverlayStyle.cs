@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Drawing;
 using System.Globalization;
 using System.IO;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -22,6 +22,7 @@ using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.
 using RdlDataElementOutput = GrapeCity.QuaveRen.PageReportModel.DataElementOutput;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using Eval = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts;
@@ -84,6 +85,14 @@ internal abstract class ReportItemBase<T0, T1> : RenderComponentBase, Expression
 		return RenderingContext.GetService(serviceType);
 	}
 
+	/// <summary>
+	/// A renderer of the asked kind, from the services of the rendering context (null when it serves none).
+	/// </summary>
+	public virtual object GetRenderer(Type rendererType)
+	{
+		return GetService(rendererType);
+	}
+
 	public virtual bool Hidden
 	{
 		get
@@ -95,7 +104,7 @@ internal abstract class ReportItemBase<T0, T1> : RenderComponentBase, Expression
 				// Without a toggle item the program alone decides visibility.
 				if (string.IsNullOrEmpty(visibility.ToggleItem))
 				{
-					return Program.Hidden(DataScope);
+					return Program.Hidden.Invoke(DataScope);
 				}
 				// With a toggle item set, the Hidden expression is evaluated directly as the
 				// starting state for the parent checks, and DataScope must not be null here. The
@@ -131,9 +140,9 @@ internal abstract class ReportItemBase<T0, T1> : RenderComponentBase, Expression
 		// inverts the program's hidden result; otherwise that result stands as is.
 		if (DataScope.IsToggleStateChanged(RenderingContext, ReportItemDefinition, ReportItemDefinition.Visibility.ToggleItem))
 		{
-			return !Program.Hidden(DataScope);
+			return !Program.Hidden.Invoke(DataScope);
 		}
-		return Program.Hidden(DataScope);
+		return Program.Hidden.Invoke(DataScope);
 	}
 
 	public virtual IAction Action
@@ -241,11 +250,11 @@ internal abstract class ReportItemBase<T0, T1> : RenderComponentBase, Expression
 
 	public Length Height => Program.Height;
 
-	public string Bookmark => Program.Bookmark(this);
+	public string Bookmark => Program.Bookmark.Invoke(this);
 
-	public string ToolTip => Program.ToolTip(this);
+	public string ToolTip => Program.ToolTip.Invoke(this);
 
-	public virtual string Label => Program.Label(this);
+	public virtual string Label => Program.Label.Invoke(this);
 
 	public int ZIndex => ReportItemDefinition.ZIndex;
 
@@ -288,7 +297,7 @@ internal abstract class ReportItemBase<T0, T1> : RenderComponentBase, Expression
 
 	public virtual bool KeepTogether => ReportItemDefinition.KeepTogether;
 
-	string IDocumentMapEntry.Path => DocumentMapPath.BuildDocumentMapPath(GetDocumentMapNode().Numerics, () => RenderingContext.Report);
+	string IDocumentMapEntry.Path => DocumentMapPath.MakeDocumentMapPath(GetDocumentMapNode().Numerics, () => RenderingContext.Report);
 
 	int IDocumentMapEntry.Level => GetDocumentMapNode().Levels.Length;
 

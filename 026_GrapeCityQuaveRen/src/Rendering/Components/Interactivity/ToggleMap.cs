@@ -8,6 +8,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Interactivity
 {
+    using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
     /// <summary>
     /// Hashtable that maps toggleable groupings to their toggle textbox and scope distance for links.
     /// </summary>

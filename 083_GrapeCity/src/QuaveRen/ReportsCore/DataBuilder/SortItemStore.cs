@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
+using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
 using GrapeCity.QuaveRen.Rdl.Tools;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Tools

@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
+using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 {

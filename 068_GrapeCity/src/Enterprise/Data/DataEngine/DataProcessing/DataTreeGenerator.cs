@@ -10,7 +10,6 @@ using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using static GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 {

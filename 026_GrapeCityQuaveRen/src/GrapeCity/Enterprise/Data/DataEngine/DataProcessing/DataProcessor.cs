@@ -9,7 +9,6 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 	using Preprocessing;
 	using ExpressionEvaluation;
 	using Definitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
-	using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 	public class DataProcessor
 	{
