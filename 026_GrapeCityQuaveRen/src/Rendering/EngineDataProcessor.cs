@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using System.Threading;
+using Action = System.Action;
 
 namespace GrapeCity.QuaveRen.Rendering
 {
@@ -70,8 +71,8 @@ namespace GrapeCity.QuaveRen.Rendering
 				CreateReportContextFn(
 					getDataSets,
 					makeExpressionContext,
-					GrapeCity.QuaveRen.Core.Rendering.Charts.EngineDataProcessor.
-						SelectRecordSetProvider(
+					GrapeCity.QuaveRen.Core.Rendering.Charts.RecordSetProviderFactory.
+						CreateRecordSetProvider(
 							getDataSets,
 							sortedContexts,
 							(reportName, exprContext) =>
@@ -81,8 +82,8 @@ namespace GrapeCity.QuaveRen.Rendering
 								var context = getContext(reportName);
 								// Credentials are memoized, so each data source is resolved at
 								// most once for each record set provider built here.
-								return GrapeCity.QuaveRen.Core.Rendering.Charts.EngineDataProcessor.
-									WithSortedData(
+								return GrapeCity.QuaveRen.Core.Rendering.Charts.RecordSetProviderFactory.
+									CreateCommandBuilder(
 										context.DataSources,
 										EngineDataProcessor.MakeEvalFunc(exprContext),
 										dataProviders,
@@ -199,8 +200,8 @@ namespace GrapeCity.QuaveRen.Rendering
 		{
 			return new DataEngine.DataProcessing.RecordSet(
 				RecordsAdapter.FromDbCommand(
-					GrapeCity.QuaveRen.Core.Rendering.Charts.EngineDataProcessor.
-						WithSortedData(
+					GrapeCity.QuaveRen.Core.Rendering.Charts.RecordSetProviderFactory.
+						CreateCommandBuilder(
 							context.DataSources,
 							MakeEvalFunc(evaluationContext),
 							dataProviders,

@@ -101,6 +101,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 				{
 					continue;
 				}
+				// A read-only list comes back as the library's list type; an array parameter takes its items.
+				Type parameterType = list[num].ParameterType;
+				if (parameterType.IsArray && value.Value is System.Collections.IEnumerable items && !parameterType.IsInstanceOfType(value.Value))
+				{
+					object[] itemArray = items.Cast<object>().ToArray();
+					Array array = Array.CreateInstance(parameterType.GetElementType(), itemArray.Length);
+					Array.Copy(itemArray, array, itemArray.Length);
+					value.Value = array;
+				}
 				objArray[num] = value.Value;
 			}
 			t0 = (T0)(constructor.Invoke(System.Linq.Enumerable.ToArray<Object>(objArray)));

@@ -8,14 +8,14 @@ using GrapeCity.Enterprise.Data.DataEngine.Collections;
 namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 {
     /// <summary>
-    /// Lists are stored as plain JSON arrays. Read always returns T0[], never the original list
-    /// type.
+    /// Lists are stored as plain JSON arrays. Read returns them as the library's read-only list,
+    /// the type the factory matches.
     /// </summary>
     internal class ReadOnlyListConverter<T0> : JsonConverter<IEnumerable<T0>>
     {
         public override IEnumerable<T0> Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
         {
-            return JsonSerializer.Deserialize<T0[]>(ref reader, options);
+            return JsonSerializer.Deserialize<T0[]>(ref reader, options).ToReadOnlyList();
         }
 
         public override void Write(Utf8JsonWriter writer, IEnumerable<T0> value, JsonSerializerOptions options)

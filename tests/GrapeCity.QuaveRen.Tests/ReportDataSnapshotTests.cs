@@ -1,0 +1,83 @@
+using System;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using GrapeCity.BI.Data.DataProviders;
+using GrapeCity.BI.Data.DataProviders.Csv;
+using GrapeCity.Enterprise.Data.DataEngine;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.Rendering;
+using Xunit;
+using Defs = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
+using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	// The page report's data run: EngineDataProcessor.FetchData reads the data set through the data providers, the data
+	// engine groups and aggregates it, and the result is a ReportDataSnapshot that saves and loads through the snapshot serializer.
+	public class ReportDataSnapshotTests
+	{
+		private sealed class MemoryLocator : ResourceLocator
+		{
+			public override Resource GetResource(ResourceInfo resourceInfo) =>
+				new Resource(resourceInfo.Name == "orders.csv" ? new MemoryStream(Encoding.UTF8.GetBytes("Customer,Amount\r\nBob,25\r\nAlice,10\r\nBob,5\r\n")) : null, null);
+		}
+
+		private sealed class Providers : IDataProvidersFactory
+		{
+			public DbProviderFactory GetFactory(string name) => name == "CSV" ? CsvDataProviderFactory.Instance : null;
+			public IDbConnectionAdapter GetAdapter(string name) => null;
+		}
+
+		private static ReportDataSnapshot FetchOrders(string dataSetName)
+		{
+			var source = new DataSource { Name = "Orders" };
+			source.ConnectionProperties.DataProvider = "CSV";
+			source.ConnectionProperties.ConnectString = ExpressionInfo.Parse("Path=orders.csv;ColumnsSeparator=,;RowsSeparator=\r\n;TextQualifier=\";HasHeaders=True");
+			var dataSet = new DataSet { Name = "OrderRows" };
+			dataSet.Query.DataSourceName = "Orders";
+			dataSet.Query.CommandText = ExpressionInfo.Parse("Customer,Amount(Double)");
+			dataSet.Fields.Add(new Field { Name = "Customer", DataField = "Customer" });
+			dataSet.Fields.Add(new Field { Name = "Amount", DataField = "Amount" });
+
+			var customer = ExpressionInfo.Parse("=Fields!Customer.Value");
+			var list = new Defs.List("Customers", Defs.Content.Empty, null, new Defs.Group("ByCustomer", new[] { customer }, null),
+				new[] { new Defs.Sort(customer, Defs.SortDirection.Ascending) },
+				new Defs.Content(new[] { customer, ExpressionInfo.Parse("=Sum(Fields!Amount.Value)") }));
+			var query = new Defs.Report("Orders", new Defs.Content(null, new Defs.Region[]
+			{
+				new Defs.DataSet(dataSetName, null, new Defs.Content(null, new Defs.Region[] { list }), new[] { "Customer", "Amount" }),
+			}));
+
+			return EngineDataProcessor.FetchData(query,
+				_ => new EngineDataProcessor.DataExecutionContext { DataSources = new[] { source }, DataSets = new[] { dataSet } },
+				new MemoryLocator(), (def, parameters) => null, CancellationToken.None, new DataParameter[0], null, null, null, new Providers());
+		}
+
+		[Fact]
+		public void FetchedDataGroupsTheRowsAndSurvivesSaveAndLoad()
+		{
+			var snapshot = FetchOrders("OrderRows");
+			ReportDataSnapshot loaded;
+			using (var stream = new MemoryStream())
+			{
+				snapshot.Save(stream);
+				stream.Position = 0;
+				loaded = ReportDataSnapshot.Load(stream);
+			}
+
+			foreach (var data in new[] { snapshot, loaded })
+			{
+				var groups = ((DataTree<object>.List)data.ResultTree.Data.Regions[0].Scope.Regions[0]).Groups;
+				Assert.Equal(new[] { "Alice", "Bob" }, groups.Select(g => g.Values[0]));
+				Assert.Equal(new[] { 10.0, 30.0 }, groups.Select(g => Convert.ToDouble(g.Values[1])));
+			}
+			Assert.Null(loaded.AggregateTree);
+			Assert.Equal(snapshot.ReportDataDefinition, loaded.ReportDataDefinition);
+		}
+	}
+}
