@@ -1,5 +1,5 @@
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Themes;
+using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.ReportsCore.ReportObjectModel;
 using System;
@@ -19,14 +19,14 @@ namespace GrapeCity.QuaveRen.Expressions
 
 		private readonly ResourceLocator _resourceLocator;
 
-		private Rdl.Themes.Theme _theme;
+		private Theme _theme;
 
 		private string _themeUri;
 
 		/// <summary>
 		/// Themes already loaded, keyed by URI, so reloading by the same URI is skipped.
 		/// </summary>
-		private readonly IDictionary<string, Rdl.Themes.Theme> _cache = new Dictionary<string, Rdl.Themes.Theme>();
+		private readonly IDictionary<string, Theme> _cache = new Dictionary<string, Theme>();
 
 		public ThemeService(PageReportModel.Report report, ResourceLocator resourceLocator)
 		{
@@ -42,7 +42,7 @@ namespace GrapeCity.QuaveRen.Expressions
 			_theme = LoadTheme(uri);
 		}
 
-		Rdl.Themes.Theme ITheme.Theme
+		Theme ITheme.Theme
 		{
 			get
 			{
@@ -63,7 +63,7 @@ namespace GrapeCity.QuaveRen.Expressions
 		/// </summary>
 		bool ITheme.ThemeAttached => !((ITheme)this).Theme.IsEmpty;
 
-		void IInternalTheme.UpdateThemeInCache(string themeUri, Rdl.Themes.Theme theme)
+		void IInternalTheme.UpdateThemeInCache(string themeUri, Theme theme)
 		{
 			// Only URIs that are already cached are replaced; a new URI is not added.
 			if (_cache.ContainsKey(themeUri))
@@ -83,21 +83,21 @@ namespace GrapeCity.QuaveRen.Expressions
 			}).ToArray();
 		}
 
-		private string[] GetThemeColors(Rdl.Themes.Theme theme, int baseColorIndex)
+		private string[] GetThemeColors(Theme theme, int baseColorIndex)
 		{
 			return Enumerable.Range(0, 6).Select((int i) => DerivedColors.GetDerivedColor(theme.Colors, i, baseColorIndex)).ToArray();
 		}
 
-		internal Rdl.Themes.Theme LoadTheme(string uri)
+		internal Theme LoadTheme(string uri)
 		{
 			// A null or empty URI gives a new empty theme that is not cached.
 			if (string.IsNullOrEmpty(uri))
 			{
-				return new Rdl.Themes.Theme();
+				return new Theme();
 			}
 			if (!_cache.TryGetValue(uri, out var theme))
 			{
-				theme = Rdl.Themes.Theme.Create(uri, ResourceLocator);
+				theme = Theme.Create(uri, ResourceLocator);
 				_cache[uri] = theme;
 			}
 			return theme;

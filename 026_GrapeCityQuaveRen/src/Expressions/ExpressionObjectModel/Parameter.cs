@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Expressions.ExpressionObjectModel
             // Matches only a non-empty ExpressionInfo; any other kind of SelectAllValue, or null,
             // leaves _selectAllValue null.
             if(rParameter.SelectAllValue is ExpressionInfo { IsEmptyString: false })
-                _selectAllValue = new ParameterValue(this) { Value = ReportEval.Evaluate(rParameter.SelectAllValue) };
+                _selectAllValue = new ParameterValue(this) { Value = ReportEval.Evaluate(rParameter.SelectAllValue, null) };
         }
 
         /// <summary>

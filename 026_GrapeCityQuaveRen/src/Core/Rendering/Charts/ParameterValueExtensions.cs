@@ -6,6 +6,8 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using System;
 using ParameterValue = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterValue;
+using Parameter = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.Parameter;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using GrapeCity.QuaveRen.Rdl;
-using GrapeCity.QuaveRen.Rdl.Themes;
+using GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -6,6 +6,7 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Properties;
+using ParameterCollection = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterCollection;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters
 {
@@ -68,7 +69,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters
 				{
 					var errorMessage = !string.IsNullOrEmpty(param.ErrorMessage)
 						? param.ErrorMessage
-						: Resources.ParameterValueIsNotValid;
+						: QuaveRen.Rendering.Properties.Resources.ParameterValueIsNotValid;
 					// NoErrors alongside IsValid being false falls back to the generic not-valid
 					// code, since GetErrorCode has no mapping for NoErrors and would throw.
 					var errorCode = param.ValidationState != ParameterValidationError.NoErrors

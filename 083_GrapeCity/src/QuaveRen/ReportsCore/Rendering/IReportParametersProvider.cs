@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Extensibility;
 using GrapeCity.QuaveRen.Extensibility.Data;
 using GrapeCity.QuaveRen.ReportsCore.Data;
 using GrapeCity.QuaveRen.SectionReportModel;
+using ParameterCollection = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterCollection;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering
 {

@@ -110,6 +110,14 @@ namespace GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes
         }
 
         /// <summary>
+        /// Copies the base colors of another instance (the theme accessor's derived colors start from the theme's).
+        /// </summary>
+        protected Colors(Colors colors) : this()
+        {
+            colors._colors.CopyTo(_colors, 0);
+        }
+
+        /// <summary>
         /// Dark1 color.
         /// </summary>
         public string Dark1

@@ -2,7 +2,7 @@ using GrapeCity.QuaveRen.Expressions.ExpressionObjectModel;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters
 {
-    internal interface IParameterInfo
+    public interface IParameterInfo
     {
         void QueryParameterChanged();
         /// <summary>
