@@ -9,7 +9,6 @@ using System.Globalization;
 
 namespace DataDynamics.GDI
 {
-	using Win32 = DataDynamics.JaldaFen.Win32;
 	
 	internal sealed class PdfRenderDevice : IRenderDevice, IDisposable
 	{
@@ -593,7 +592,7 @@ namespace DataDynamics.GDI
 
 				// Min and Abs give a positive width and height at the top-left corner, even when
 				// the transform flips an axis.
-				_page.DrawImage(_render,newImage, Math.Min(p[1].X, p[0].X), Math.Min(p[1].Y, p[0].Y), Math.Abs(p[1].X - p[0].X), Math.Abs(p[1].Y - p[0].Y));
+				_page.DrawImage(_render, RawImageData.FromImage(newImage), Math.Min(p[1].X, p[0].X), Math.Min(p[1].Y, p[0].Y), Math.Abs(p[1].X - p[0].X), Math.Abs(p[1].Y - p[0].Y));
 			}
 		}
 

@@ -11,6 +11,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
     using System.Runtime.InteropServices;
     using GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender;
     using GrapeCity.QuaveRen.Rendering.Tools;
+    using ImageEncoding = GrapeCity.QuaveRen.Export.Image.Unsafe.Section.Imaging.ImageEncoding;
 
     /// <summary>
     /// Caches images for PDF writer.

@@ -1224,7 +1224,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
             if (imageItem.Type == CanvasType.Image ||
                 imageItem.Type == CanvasType.SVGImage)
             {
-                using (var rawImage = imageItem.GetImage(GdiImagePersistenceService.Instance))
+                using (var rawImage = imageItem.GetImage())
                 {
                     var imageData = rawImage.Image;
 
@@ -1243,7 +1243,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
             if ( !cache.TryGetImageIndexByInnerKey( imageItem.InnerKey, out index ) )
             {
 
-                using (var rawImage = imageItem.GetImage(GdiImagePersistenceService.Instance))
+                using (var rawImage = imageItem.GetImage())
                 {
                     var image = rawImage.Image;
                     if (image == null)
@@ -1315,7 +1315,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
         private static Image ConvertRawImageToPng( RawImageResourceData imageData )
         {
             var stream = new MemoryStream();
-            using ( var image = imageData.CreateImage( (IImagePersistenceService)null ) )
+            using ( var image = imageData.CreateImage() )
             {
                 image.Save( stream, ImageFormat.Png );
                 return Image.FromStream( stream );
@@ -1361,7 +1361,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
                     // ensure we enable clip & restore it when operation is complete
                     SaveState();
                     IntersectClip( x, y, width, height );
-                    using ( Stream stream = new MemoryStream( imageData.Data ) )
+                    using ( Stream stream = new MemoryStream( (byte[])imageData.Data ) )
                     {
                         using ( BinaryReader reader = new BinaryReader( stream, Encoding.Unicode ) )
                         {

@@ -18,6 +18,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 	internal abstract class PdfElement
 	{
 		internal static readonly IFormatProvider __invFmt = CultureInfo.InvariantCulture;
+		internal static readonly IFormatProvider InvSrc = CultureInfo.InvariantCulture;
 
 		public abstract void Render(PdfRenderContext context, StringBuilder sb);
 

@@ -14,6 +14,9 @@ using GrapeCity.QuaveRen.Core.Document.JaldaFen.ZLib;
 using GrapeCity.QuaveRen.Core.Document.Drawing.Gdi.Utility;
 using GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender;
 using GrapeCity.QuaveRen.Export.Pdf.Win.Tools;
+using AdobeCmap = GrapeCity.PDF.Font.AdobeCmap;
+using SafeGraphics = GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender.SafeGraphics;
+using GrapeCity.QuaveRen.Drawing.Gdi;
 
 namespace DataDynamics.JaldaFen.PdfEngine
 {
@@ -3024,7 +3027,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 					{
 						if (_widths[i] != _defaultWidth)
 						{
-							ws += AdobeCmap.GetCode((ushort) charList[i], CodePage).ToString() + "[" + _widths[i] + "]";
+							ws += AdobeCmap.GetCode((ushort) charList[i], (AdobeCmap.OrderingType) Enum.Parse(typeof(AdobeCmap.OrderingType), GetOrdering(CodePage))).ToString() + "[" + _widths[i] + "]";
 						}
 					}
 					if (ws != "")

@@ -7,6 +7,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 	using System.Drawing.Drawing2D;
 	using GrapeCity.QuaveRen.Export.Pdf.AR;
 	using PDFRender = GrapeCity.QuaveRen.Export.Pdf.AR.PDFRender;
+	using GrapeCity.QuaveRen.Export.Pdf.Enums;
 
 	internal class PdfRect :
 		PdfElement,

@@ -49,10 +49,10 @@ namespace DataDynamics.JaldaFen.PdfEngine
 		}
 
 		/// <summary>Bytes from the start of object <paramref name="index"/> to the start of the next one.</summary>
-		public long GetObjectSize(int index)
+		public int GetObjectSize(int index)
 		{
 			long end = index + 1 < _objectStarts.Count ? _objectStarts[index + 1] : _lastObjectEnd;
-			return end - _objectStarts[index];
+			return (int)(end - _objectStarts[index]);
 		}
 
 		/// <summary>Bytes written so far: the offset of the next byte in the file.</summary>

@@ -165,7 +165,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 
 						page.WriteContent(contentWriter,
 										  pageWriteStates[i],
-										  resetStreamLength: (i == 0),
+										  bFirstPage: (i == 0),
 										  saImagesObject + outputIntentsCount,
 										  graphicsStatesObject + outputIntentsCount,
 										  index => firstPageID + index,
@@ -197,7 +197,7 @@ namespace DataDynamics.JaldaFen.PdfEngine
 						// throws.
 						PsPage.WriteState writeState = page.WritePageInfo(contentWriter, pagesObjectId, saImagesObject + outputIntentsCount, graphicsStatesObject + outputIntentsCount, firstPageID, currentId + 1, pageIndex, a => throw new PdfExportException("Internal error: try to export document with TOC hyperlinks"), ctx, ref annotationCount);
 
-						page.WriteContent(contentWriter, writeState, resetStreamLength: (pageIndex == 0), saImagesObject + outputIntentsCount, graphicsStatesObject + outputIntentsCount, a => throw new PdfExportException("Internal error: try to export document with TOC hyperlinks"), ctx);
+						page.WriteContent(contentWriter, writeState, bFirstPage: (pageIndex == 0), saImagesObject + outputIntentsCount, graphicsStatesObject + outputIntentsCount, a => throw new PdfExportException("Internal error: try to export document with TOC hyperlinks"), ctx);
 
 						if (this.OptimizeMemory)
 							page.ClearPdfItems();

@@ -7,7 +7,11 @@ namespace GrapeCity.QuaveRen.Export.Pdf.AR.Implementation
 	using System.Text;
 	using System.Threading;
 	using System.Linq;
-	using Core.Document.Drawing.Gdi.Text;
+	using GrapeCity.QuaveRen.Drawing.Gdi;
+	using TextAlignment = GrapeCity.QuaveRen.Drawing.TextAlignment;
+	using VerticalTextAlignment = GrapeCity.QuaveRen.Drawing.VerticalTextAlignment;
+	using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
+	using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 	using DataDynamics.JaldaFen.PdfEngine;
 	using GrapeCity.QuaveRen.Document.Section;
 	using GrapeCity.QuaveRen.Rendering.Bidi;
@@ -93,7 +97,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.AR.Implementation
 					{
 						yDelta = outRect.Height - m_outputSize.Height;
 					}
-					else if (VertAlignment == VerticalTextAlignment.Center)
+					else if (VertAlignment == VerticalTextAlignment.Middle)
 					{
 						yDelta = (outRect.Height - m_outputSize.Height) / 2.0f;
 					}
@@ -164,7 +168,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.AR.Implementation
 					{
 						point.Y = (outRect.Height - height);
 					}
-					else if (VertAlignment == VerticalTextAlignment.Center)
+					else if (VertAlignment == VerticalTextAlignment.Middle)
 					{
 
 						point.Y = TextAngle == 90 ? -(outRect.Height - height) / 2 : (outRect.Height - height) / 2;
@@ -172,7 +176,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.AR.Implementation
 				}
 				else
 				{
-					if (VertAlignment == VerticalTextAlignment.Center)
+					if (VertAlignment == VerticalTextAlignment.Middle)
 					{
 						point.Y = (outRect.Height - height) / 2;
 					}
@@ -522,7 +526,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.AR.Implementation
 
 			var format = (StringFormat)StringFormat.GenericTypographic.Clone();
 			format.Alignment = StringAlignment.Near;
-			format.FormatFlags = StringFormatFlags.None;
+			format.FormatFlags = 0;
 			if (_isRightToLeft)
 			{
 				format.FormatFlags |= StringFormatFlags.DirectionRightToLeft;

@@ -7,6 +7,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 	using DataDynamics.JaldaFen.PdfEngine;
 	using Document.Drawing;
 	using System.Linq;
+	using FontStyle = System.Drawing.FontStyle;
 
 
 	/// <summary>

@@ -101,6 +101,12 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 		public int StrikeOutPosition { get; protected set; }
 		public int StrikeOutSize { get; protected set; }
 		public bool FixedPitch { get; protected set; }
+		/// <summary>The font's family is FF_ROMAN (serif) or FF_SCRIPT.</summary>
+		public bool RomanFontFamily { get; protected set; }
+		public bool ScriptFontFamily { get; protected set; }
+		public bool UsesSymbolCharSet { get; protected set; }
+		/// <summary>The text metric's ascent (1000 em), 0 when unknown.</summary>
+		public int TextMetricAscent { get; protected set; }
 		public int FirstChar { get; protected set; }
 		public int LastChar { get; protected set; }
 		public bool Valid { get; protected set; }
@@ -323,6 +329,11 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 						StrikeOutSize = (int)otm.otmsStrikeoutSize;
 						// The low bit of tmPitchAndFamily is set for a variable-pitch font.
 						FixedPitch = (otm.otmTextMetrics.tmPitchAndFamily & 1) == 0;
+						// The high nibble holds the family: FF_ROMAN 0x10, FF_SCRIPT 0x40; SYMBOL_CHARSET is 2.
+						RomanFontFamily = (otm.otmTextMetrics.tmPitchAndFamily & 0xF0) == 0x10;
+						ScriptFontFamily = (otm.otmTextMetrics.tmPitchAndFamily & 0xF0) == 0x40;
+						UsesSymbolCharSet = otm.otmTextMetrics.tmCharSet == 2;
+						TextMetricAscent = otm.otmTextMetrics.tmAscent * 1000 / em;
 						FirstChar = otm.otmTextMetrics.tmFirstChar;
 						LastChar = otm.otmTextMetrics.tmLastChar;
 						Valid = true;
@@ -361,6 +372,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 			LineGap = Math.Max(0, family.GetLineSpacing(style) - ascent - descent) * 1000 / em;
 			FontBBox = Rectangle.FromLTRB(0, Ascent, 1000, DescentOrg);
 			CapHeight = 700;
+			UsesSymbolCharSet = font.GdiCharSet == 2;
 			FirstChar = 32;
 			LastChar = 255;
 			Valid = true;

@@ -16,16 +16,16 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Win.Tools
 		}
 		
 		// gdi -> section
-		public static Document.Drawing.FontStyle ToSection(this System.Drawing.FontStyle fontStyle)
+		public static System.Drawing.FontStyle ToSection(this System.Drawing.FontStyle fontStyle)
 		{
-			// A direct numeric cast, so both enums must use the same member values.
-			return (Document.Drawing.FontStyle)fontStyle;
+			// The section font's style is System.Drawing.FontStyle (Document.Drawing.Font.Style).
+			return fontStyle;
 		}
 
 		// section -> gdi
-		public static System.Drawing.FontStyle ToGdi(this Document.Drawing.FontStyle fontStyle)
+		public static System.Drawing.FontStyle ToGdi(this System.Drawing.FontStyle fontStyle)
 		{
-			return (System.Drawing.FontStyle)fontStyle;
+			return fontStyle;
 		}
 
 		public static System.Drawing.Drawing2D.DashStyle ToGdi(this Document.Drawing.Drawing2D.DashStyle dashStyle)
