@@ -607,7 +607,7 @@ namespace GrapeCity.QuaveRen.Rendering.Bidi
 				charType = levelRun.Characters[i];
 
 				// http://www.unicode.org/reports/tr9/#W1
-				if (charType.UnicodeClass == UnicodeClass.NonspacingMark)
+				if (charType.UnicodeClass == UnicodeClass.NonSpacingMark)
 				{
 					// A mark at the start of the run takes the run's start class.
 					if (i == 0)

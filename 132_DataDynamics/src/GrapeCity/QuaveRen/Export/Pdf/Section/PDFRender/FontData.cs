@@ -157,6 +157,22 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 				return _metrics;
 			}
 		}
+
+		private IDictionary<ushort, ushort> _verticalSubstGlyphMap;
+
+		/// <summary>The glyph substitutions of the font's GSUB 'vert' feature (forms for vertical text), read once.</summary>
+		public IDictionary<ushort, ushort> VerticalSubstGlyphMap
+		{
+			get
+			{
+				if (_verticalSubstGlyphMap == null)
+				{
+					using (var reader = CreateReader())
+						_verticalSubstGlyphMap = TtfDataImpl.ReadFeatureSubst(reader, "vert");
+				}
+				return _verticalSubstGlyphMap;
+			}
+		}
 	}
 
 	/// <summary>
