@@ -101,6 +101,209 @@ namespace DataDynamics.JaldaFen.PdfEngine
 			return embeddingInfo;
 		}
 
+		/// <summary>
+		/// Builds a TrueType file for embedding that holds only the glyphs the chars need (with
+		/// the parts of composite glyphs and the vertical forms of <paramref name="glyphMap"/>);
+		/// glyph ids stay as in the font, unused glyphs are left empty. The file's cmap maps the
+		/// chars to their glyphs. An empty char list keeps every glyph (shaped text: its glyphs
+		/// are not known from the cmap) unless <paramref name="buildEmpty"/> asks for glyph 0 only,
+		/// which gives the font's cmap for coverage checks. Returns null when a table is missing.
+		/// </summary>
+		public static TtfEmbeddingInfo CreatePartialFontFile(string newFontName, IList<uint> charList, ITtfReader reader,
+			IDictionary<ushort, ushort> glyphMap, bool buildEmpty)
+		{
+			byte[] cmapData = reader.ReadTable(TtfTableId.Cmap);
+			byte[] headData = reader.ReadTable(TtfTableId.Head);
+			byte[] hheaData = reader.ReadTable(TtfTableId.Hhea);
+			byte[] hmtxData = reader.ReadTable(TtfTableId.Hmtx);
+			byte[] maxpData = reader.ReadTable(TtfTableId.Maxp);
+			byte[] locaData = reader.ReadTable(TtfTableId.Loca);
+			byte[] glyfData = reader.ReadTable(TtfTableId.Glyf);
+			if (cmapData == null || headData == null || hheaData == null || hmtxData == null || maxpData == null ||
+				locaData == null || glyfData == null)
+				return null;
+
+			MsUnicodeFormat4 cmap = new CMapTable(cmapData, 0).GetMSUnicodeFormat4();
+			if (cmap == null)
+				return null;
+			var maxp = new MaxpTable();
+			maxp.Read(maxpData, 0);
+			int numGlyphs = maxp.numGlyphs;
+			bool longLoca = Mot.GetSHORT(headData, 50) != 0;
+			Func<int, int> glyphStart = g => longLoca ? (int)Mot.GetULONG(locaData, g * 4) : Mot.GetUSHORT(locaData, g * 2) * 2;
+
+			// The glyphs to keep, and the chars of the file's cmap with their glyphs.
+			var glyphs = new SortedSet<int> { 0 };
+			var chars = new List<uint>();
+			var charGlyphs = new List<int>();
+			if (charList.Count == 0 && !buildEmpty)
+			{
+				for (int g = 1; g < numGlyphs; g++)
+					glyphs.Add(g);
+			}
+			var sorted = new List<uint>(charList);
+			sorted.Sort();
+			for (int i = 0; i < sorted.Count; i++)
+			{
+				if (i > 0 && sorted[i] == sorted[i - 1])
+					continue;
+				int gi = cmap.GetGlyphIndex(sorted[i]);
+				if (gi <= 0 || gi >= numGlyphs)
+					continue;
+				glyphs.Add(gi);
+				// GetGlyphIndex gives glyphs for the BMP only, the reach of the format 4 cmap.
+				chars.Add(sorted[i]);
+				charGlyphs.Add(gi);
+				ushort vertical;
+				if (glyphMap != null && glyphMap.TryGetValue((ushort)gi, out vertical) && vertical < numGlyphs)
+					glyphs.Add(vertical);
+			}
+
+			// A composite glyph (negative contour count) lists its parts after the 10-byte header.
+			var pending = new Stack<int>(glyphs);
+			while (pending.Count > 0)
+			{
+				int g = pending.Pop();
+				int start = glyphStart(g);
+				if (glyphStart(g + 1) - start < 10 || Mot.GetSHORT(glyfData, start) >= 0)
+					continue;
+				int pos = start + 10;
+				int flags;
+				do
+				{
+					flags = Mot.GetUSHORT(glyfData, pos);
+					int component = Mot.GetUSHORT(glyfData, pos + 2);
+					if (component < numGlyphs && glyphs.Add(component))
+						pending.Push(component);
+					pos += 4 + ((flags & ARG_1_AND_2_ARE_WORDS) != 0 ? 4 : 2);
+					if ((flags & WE_HAVE_A_SCALE) != 0)
+						pos += 2;
+					else if ((flags & WE_HAVE_AN_X_AND_Y_SCALE) != 0)
+						pos += 4;
+					else if ((flags & WE_HAVE_A_TWO_BY_TWO) != 0)
+						pos += 8;
+				} while ((flags & MORE_COMPONENTS) != 0);
+			}
+
+			// glyf and loca keep every glyph slot; a glyph left out has no data.
+			var glyf = new MemoryStream();
+			var loca = new byte[(numGlyphs + 1) * (longLoca ? 4 : 2)];
+			for (int g = 0; g <= numGlyphs; g++)
+			{
+				if (longLoca)
+					Mot.SetULONG(loca, g * 4, (uint)glyf.Length);
+				else
+					Mot.SetUSHORT(loca, g * 2, (ushort)(glyf.Length / 2));
+				if (g == numGlyphs || !glyphs.Contains(g))
+					continue;
+				int start = glyphStart(g);
+				glyf.Write(glyfData, start, glyphStart(g + 1) - start);
+				while (glyf.Length % (longLoca ? 4 : 2) != 0)
+					glyf.WriteByte(0);
+			}
+
+			var head = (byte[])headData.Clone();
+			Mot.SetULONG(head, 8, 0);
+			var tables = new SortedDictionary<string, byte[]>(StringComparer.Ordinal)
+			{
+				{ "glyf", glyf.ToArray() }, { "head", head }, { "hhea", hheaData }, { "hmtx", hmtxData },
+				{ "loca", loca }, { "maxp", maxpData }, { "post", PostTableBuilder.CreateEmptyPostTable().Data }
+			};
+			AddTable(tables, "cvt ", reader.ReadTable(TtfTableId.Cvt));
+			AddTable(tables, "fpgm", reader.ReadTable(TtfTableId.Fpgm));
+			AddTable(tables, "prep", reader.ReadTable(TtfTableId.Prep));
+
+			// Offset table, directory, then the tables, each on a 4-byte boundary.
+			int numTables = tables.Count + 1;
+			int entrySelector = 0;
+			while ((2 << entrySelector) <= numTables)
+				entrySelector++;
+			var stream = new MemoryStream();
+			var header = new byte[12];
+			Mot.SetULONG(header, 0, 0x00010000);
+			Mot.SetUSHORT(header, 4, (ushort)numTables);
+			Mot.SetUSHORT(header, 6, (ushort)(16 << entrySelector));
+			Mot.SetUSHORT(header, 8, (ushort)entrySelector);
+			Mot.SetUSHORT(header, 10, (ushort)(numTables * 16 - (16 << entrySelector)));
+			stream.Write(header, 0, 12);
+			stream.Write(new byte[numTables * 16], 0, numTables * 16);
+
+			var directory = new DirectoryBuilder();
+			uint headOffset = 0;
+			foreach (var table in tables)
+			{
+				uint tag = Mot.GetULONG(Encoding.ASCII.GetBytes(table.Key), 0);
+				if (table.Key == "head")
+					headOffset = (uint)stream.Position;
+				directory.Add(tag, CheckSum(table.Value), (uint)stream.Position, (uint)table.Value.Length);
+				stream.Write(table.Value, 0, table.Value.Length);
+				WriteDwordAlign(stream);
+			}
+			WriteCmapTableN(FindEntry(reader, TtfTableId.Cmap, "cmap"), stream, directory,
+				MsUnicodeFormat4.CreatePartialTable(chars, charGlyphs));
+
+			var data = stream.ToArray();
+			var dir = directory.BuildTable();
+			Array.Copy(dir, 0, data, 12, dir.Length);
+			Mot.SetULONG(data, (int)headOffset + 8, unchecked(0xB1B0AFBA - CheckSum(data)));
+
+			var info = new TtfEmbeddingInfo
+			{
+				Stream = new MemoryStream(data),
+				CmapMs4 = cmap,
+				IsSymbolFont = cmap.bSymbolFont,
+				NameInFontFile = newFontName,
+				UnitsPerEm = Mot.GetUSHORT(headData, 18)
+			};
+			// Text that Windows-1252 can't hold is written as glyph ids (CID font); a symbol font too.
+			info.RequiresCidMapping = info.IsSymbolFont || !CanEncodeWinAnsi(charList);
+
+			int numberOfHMetrics = Mot.GetUSHORT(hheaData, 34);
+			info.AdvanceGlyphs = new int[glyphs.Count];
+			info.AdvanceWidths = new int[glyphs.Count];
+			int n = 0;
+			foreach (int g in glyphs)
+			{
+				info.AdvanceGlyphs[n] = g;
+				info.AdvanceWidths[n] = Mot.GetUSHORT(hmtxData, Math.Min(g, numberOfHMetrics - 1) * 4);
+				n++;
+			}
+			return info;
+		}
+
+		private static void AddTable(IDictionary<string, byte[]> tables, string tag, byte[] data)
+		{
+			if (data != null && data.Length > 0)
+				tables.Add(tag, data);
+		}
+
+		/// <summary>The font's directory entry of a table, or an entry of that tag alone.</summary>
+		private static TableEntry FindEntry(ITtfReader reader, TtfTableId id, string tag)
+		{
+			foreach (var entry in reader.Tables)
+			{
+				if (entry.TableId == id)
+					return entry;
+			}
+			var raw = new byte[16];
+			Array.Copy(Encoding.ASCII.GetBytes(tag), raw, 4);
+			return new TableEntry(raw, 0);
+		}
+
+		/// <summary>The TrueType checksum: the sum of the big-endian 32-bit words, the last one padded with zeros.</summary>
+		private static uint CheckSum(byte[] data)
+		{
+			uint sum = 0;
+			for (int i = 0; i < data.Length; i += 4)
+			{
+				uint word = 0;
+				for (int k = 0; k < 4; k++)
+					word = (word << 8) | (i + k < data.Length ? data[i + k] : (byte)0);
+				sum = unchecked(sum + word);
+			}
+			return sum;
+		}
+
       #region Internal
 
       /// <summary>
