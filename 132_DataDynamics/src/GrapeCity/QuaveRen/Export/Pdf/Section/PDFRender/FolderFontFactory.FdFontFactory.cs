@@ -138,22 +138,22 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 		{
 			var candidateStyles = new List<FontStyle>();
 			// Only bold and italic are kept, since registered entries carry no other style flags.
-			style &= Document.Drawing.FontStyle.Bold | Document.Drawing.FontStyle.Italic;
+			style &= FontStyle.Bold | FontStyle.Italic;
 
 			// Candidate order for Bold|Italic: Bold|Italic, Bold, Italic, Regular; duplicates are
 			// skipped, so Regular alone gives one entry.
 			candidateStyles.Add(style);
 			// If we did not find the specified style combination, try discarding italic.
-			var reducedStyle = style & ~Document.Drawing.FontStyle.Italic;
+			var reducedStyle = style & ~FontStyle.Italic;
 			if (!candidateStyles.Contains(reducedStyle))
 				candidateStyles.Add(reducedStyle);
 			// Then try discarding bold instead.
-			reducedStyle = style & ~Document.Drawing.FontStyle.Bold;
+			reducedStyle = style & ~FontStyle.Bold;
 			if (!candidateStyles.Contains(reducedStyle))
 				candidateStyles.Add(reducedStyle);
 			// And, finally, just try to find the regular style.
-			if (!candidateStyles.Contains(Document.Drawing.FontStyle.Regular))
-				candidateStyles.Add(Document.Drawing.FontStyle.Regular);
+			if (!candidateStyles.Contains(FontStyle.Regular))
+				candidateStyles.Add(FontStyle.Regular);
 
 			// Faces are tried in order: the requested face, its substitute, then the fallback;
 			// every style of one face is tried before the next face.
@@ -410,7 +410,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 			FontStyle style = 0;
 			bool hasRegularStyle = false;
 			string additionalStyle = "";
-			foreach (var piece in TtfDataImpl.GetFontInfo(reader, TtfDataImpl.FontStringId.Style))
+			foreach (var piece in TtfDataImpl.GetFontInfo(reader, TtfDataImpl.FontStringId.SubfamilyName))
 			{
 				switch (piece.Value.ToLowerInvariant())
 				{
@@ -443,7 +443,7 @@ namespace GrapeCity.QuaveRen.Export.Pdf.Section.PDFRender
 			if (toRegister == null)
 			{
 				var names = new List<string>();
-				foreach (var piece in TtfDataImpl.GetFontInfo(reader, TtfDataImpl.FontStringId.FullFontName))
+				foreach (var piece in TtfDataImpl.GetFontInfo(reader, TtfDataImpl.FontStringId.FullName))
 				{
 					var fname = piece.Value;
 					if (!names.Contains(fname))
