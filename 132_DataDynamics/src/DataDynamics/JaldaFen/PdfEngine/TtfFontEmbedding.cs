@@ -461,9 +461,9 @@ namespace DataDynamics.JaldaFen.PdfEngine
 		{
 			int offset = 20; //4 + 2*8
 			var pos = (uint)ttfStream.Position;
-			// The table length is the 20-byte header plus the format 4 subtable plus 256; the
-			// 6-byte header of the format 0 subtable is not counted in that sum.
-			var length = (uint)offset + newCMapEncoding.length + 256u;
+			// The table length is the 20-byte header, the format 0 subtable (6-byte header and
+			// 256 glyph ids) and the format 4 subtable.
+			var length = (uint)offset + 6u + 256u + newCMapEncoding.length;
 			directoryBuilder.Add(entry.Tag, entry.Checksum, pos, length);
 
 			//header ofset 4
