@@ -21,7 +21,22 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         IRange2 UsedRange { get; }
 
+        /// <summary>The public worksheet object of this sheet (a Worksheet2; Worksheet3.Loader).</summary>
+        object Loader { get; }
+
+        /// <summary>True for a chart sheet (its chart fills the sheet).</summary>
+        bool IsChartSheet { get; }
+
         IDrawingSession DrawingObjects { get; }
+
+        /// <summary>The sheet's calculation engine (chart titles resolve their references with it).</summary>
+        ICalcEngine CalculationOptions { get; }
+
+        /// <summary>Shape names in use on the sheet (new shapes get a free one).</summary>
+        System.Collections.Generic.HashSet<string> UniqueNames { get; }
+
+        /// <summary>The sheet's hyperlinks (Worksheet3 names them CellData2); shapes add and remove theirs.</summary>
+        IHyperlinkCollection CellData2 { get; }
 
         ICommentManager ny { get; }
 
@@ -35,16 +50,46 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         Workbook2 WorkbookModel { get; }
 
-        ISheetDrawingCollection SlicerCache { get; }
+        ISheetDrawingCollection SlicerContext { get; }
 
         object Evaluate(string formula, bool b = true);
 
         CellFormat3 GetCellFormat(int row, int column);
 
+        /// <summary>True when the row (isRow) or column is hidden.</summary>
+        bool IsRowHidden(int index, bool isRow);
+
+        /// <summary>Heights of count rows from row, in points.</summary>
+        double SumRowHeights(int row, int count);
+
+        double GetColumnWidth(ExportFormat format, int column, bool isSheetView = true);
+
+        /// <summary>Widths of count columns from column.</summary>
+        double SumColumnWidths(ExportFormat format, int column, int count, bool isSheetView = true);
+
+        /// <summary>The row at a vertical offset, and the offset inside it.</summary>
+        int FindRowAtOffset(double y, ExportFormat format, out double offsetInRow);
+
+        int FindColumnAtOffset(double x, ExportFormat format, out double offsetInColumn);
+
+        /// <summary>Cell values of a block, every cell (the chart reads series by column so).</summary>
+        object[,] GetValues(int row, int column, int rowCount, int columnCount, bool convertDates = false);
+
+        /// <summary>Cell values of the visible rows and columns of a block (series by row).</summary>
+        object[,] GetValuesByAxis(int row, int column, int rowCount, int columnCount, bool convertDates = false);
+
+        /// <summary>Cell formats of the visible rows and columns of a block.</summary>
+        CellFormat3[,] GetCellStyles(int row, int column, int rowCount, int columnCount);
+
+        CellFormat3[,] GetCellFormatGrid(int row, int column, int rowCount, int columnCount);
+
         object GetRangeValues(int row, int column, bool includeTables = true, bool includeCellFormat = true, bool includeRules = true);
 
         /// <summary>The rectangle (points) of the cells; column first, as the callers pass them.</summary>
         RectangleF GetBounds(int column, int columnCount, int row, int rowCount);
+
+        /// <summary>The cells that a rectangle (points) covers.</summary>
+        CellRange4 GetCellRectangle(DoubleRect bound, ExportFormat format);
 
         DrawingContext GetSheetDrawingContext(CellReference reference);
 

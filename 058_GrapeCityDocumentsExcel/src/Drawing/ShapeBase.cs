@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 {
     internal abstract class ShapeBase : ChartObjectHolder, IConverter<AnchoredShape>, IShapeInfo, IContainer
     {
-        protected Worksheet2 Sheet;
+        protected DrawingContext Sheet;
         protected int FromRow = -1;
         protected double FromRowOffsetPoints;
         protected int FromColumn = -1;
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         protected AnchoredShape DrawingModel;
         bool isPlaceholder;
 
-        public abstract ShapeBase CreateOnSheet(Worksheet2 a);
+        public abstract ShapeBase CreateOnSheet(DrawingContext a);
         public bool IsHidden { get => FormulaChanged; set => FormulaChanged = value; }
 
         public virtual bool CanMove => true;
@@ -162,7 +162,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 this.TextFrameFormat.TextBody.c(value, rc);
 
                 // update font attr
-                var cellStyle = Sheet.aeo(rc.Row, rc.Column);
+                var cellStyle = Sheet.GetCellFormat(rc.Row, rc.Column);
                 var format = cellStyle.mah;
                 // Cell font attributes are copied only when a first run with a font exists.
                 if (TextFrameFormat.TextRange.Paragraphs != null 
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // Any previous binding is released before a new one is created, so a shape holds
                 // at most one reference.
                 this.ReleaseFormulaReference();
-                return this.Sheet.aeq(a, 0, 0, false, false);
+                return this.Sheet.CreateWatch(a, 0, 0, false, false);
             }
             return null;
         }
@@ -249,12 +249,12 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (this.FormulaReference != null)
             {
-                this.Sheet.aer(this.FormulaReference);
+                this.Sheet.RemoveWatch(this.FormulaReference);
                 this.FormulaReference = null;
             }
         }
 
-        internal static CellReference EvaluateFormula(Worksheet2 a, string b)
+        internal static CellReference EvaluateFormula(DrawingContext a, string b)
         {
             if (b.StartsWith("=", StringComparison.Ordinal))
                 b = b.Substring(1);
@@ -284,17 +284,17 @@ namespace GrapeCity.Documents.Excel.Drawing
         string GetFormulaText()
         {
             if (this.FormulaReference != null && this.FormulaReference.fh != null)
-                return this.Sheet.aes(this.FormulaReference.fh, 0, 0, false, false);
+                return this.Sheet.GetFormulaText(this.FormulaReference.fh, 0, 0, false, false);
             return null;
         }
         #region ** Constructors
-        protected ShapeBase(Worksheet2 a)
+        protected ShapeBase(DrawingContext a)
         {
             this.Sheet = a;
             InitializeComponents();
         }
 
-        protected ShapeBase(Worksheet2 a, string b, double left, double top, double width, double height, RangeMap<double> oc, RangeMap<double> od)
+        protected ShapeBase(DrawingContext a, string b, double left, double top, double width, double height, RangeMap<double> oc, RangeMap<double> od)
         {
             this.Sheet = a;
             Name = b;
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             InitializeComponents();
         }
 
-        protected void Reinitialize(Worksheet2 a, string b, double left, double top, double width, double height, RangeMap<double> oc, RangeMap<double> od)
+        protected void Reinitialize(DrawingContext a, string b, double left, double top, double width, double height, RangeMap<double> oc, RangeMap<double> od)
         {
             this.Sheet = a;
             if (b != null)
@@ -320,12 +320,12 @@ namespace GrapeCity.Documents.Excel.Drawing
             InitializeComponents();
         }
 
-        protected ShapeBase(Worksheet2 a, string b, double c, double d, double e, double f)
+        protected ShapeBase(DrawingContext a, string b, double c, double d, double e, double f)
         {
             this.Initialize(a, b, c, d, e, f);
         }
 
-        protected ShapeBase(Worksheet2 a, ChartObject b, string c, double left, double top, double width, double height, bool isTool)
+        protected ShapeBase(DrawingContext a, ChartObject b, string c, double left, double top, double width, double height, bool isTool)
         {
             this.IsGrouped = isTool;
             this.Extension = b;
@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.Initialize(a, c, left, top, width, height);
         }
 
-        void Initialize(Worksheet2 a, string b, double c, double d, double e, double f)
+        void Initialize(DrawingContext a, string b, double c, double d, double e, double f)
         {
             this.Sheet = a;
 
@@ -370,7 +370,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         #region ** properties
         public virtual ShapeCollection GroupItems => throw new InvalidOperationException(ResourceStrings.ExceptionShapeGetGroupItem2);
 
-        public Worksheet2 OwnerSheet => this.Sheet;
+        public DrawingContext OwnerSheet => this.Sheet;
 
         internal int ShapeId { get => shapeId; set => shapeId = value; }
 
@@ -772,7 +772,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public virtual void Delete(bool a = true)
         {
             if (Hyperlink != null)
-                Sheet.nz.gd(this);
+                Sheet.CellData2.Remove(this);
             if (HasPictureReference && PictureFormat != null)
                 (PictureFormat as PictureFormat).ReleaseFormulaLink();
             if (this.FormulaReference != null)
@@ -849,7 +849,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             RefreshAnchors();
         }
 
-        internal virtual ShapeBase CreateForSheet(Worksheet2 a)
+        internal virtual ShapeBase CreateForSheet(DrawingContext a)
         {
             return null;
         }
@@ -910,7 +910,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 return ve;
             }
-            double left = vr.X, top = vr.idx, width = vr.Width, height = vr.Height;
+            double left = vr.X, top = vr.Y, width = vr.Width, height = vr.Height;
             double fl = FormulaUtil.PointsToEmu(left), ft = FormulaUtil.PointsToEmu(top), fw = FormulaUtil.PointsToEmu(width), fh = FormulaUtil.PointsToEmu(height);
 
             ShapeBase parent = Parent;
@@ -976,13 +976,13 @@ namespace GrapeCity.Documents.Excel.Drawing
             // The four corners are transformed one after another by each level's flips and
             // rotation. Each level pivots about its own centre, starting with this shape's centre
             // and moving on to each parent's bounding box centre.
-            points[0] = new Vector2((float)vr.X, (float)vr.idx);
-            points[1] = new Vector2((float)vr.X, (float)(vr.idx + vr.Height));
-            points[2] = new Vector2((float)(vr.X + vr.Width), (float)vr.idx);
-            points[3] = new Vector2((float)(vr.X + vr.Width), (float)(vr.idx + vr.Height));
+            points[0] = new Vector2((float)vr.X, (float)vr.Y);
+            points[1] = new Vector2((float)vr.X, (float)(vr.Y + vr.Height));
+            points[2] = new Vector2((float)(vr.X + vr.Width), (float)vr.Y);
+            points[3] = new Vector2((float)(vr.X + vr.Width), (float)(vr.Y + vr.Height));
             Vector2 center = new Vector2();
             center.X = (float)(vr.X + vr.Width * 0.5);
-            center.Y = (float)(vr.idx + vr.Height * 0.5);
+            center.Y = (float)(vr.Y + vr.Height * 0.5);
             for (; ; parent = parent.Parent)
             {
                 if (parent.IsFlippedHorizontal)
@@ -1016,7 +1016,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     var bounds = parent.Parent.BoundingBox;
                     center.X = (float)(bounds.X + bounds.Width * 0.5);
-                    center.Y = (float)(bounds.idx + bounds.Height * 0.5);
+                    center.Y = (float)(bounds.Y + bounds.Height * 0.5);
                 }
             }
             // The result is the axis-aligned box around the transformed corners: minimum x and y,
@@ -1056,7 +1056,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (Parent == null && this.IsQuarterTurn(b))
             {
                 double jp1 = a.X + a.Width / 2 - a.Height / 2;
-                double jp = a.idx + a.Height / 2 - a.Width / 2;
+                double jp = a.Y + a.Height / 2 - a.Width / 2;
                 double jo = a.Height;
                 double jo1 = a.Width;
                 return new DoubleRect(jp1, jp, jo, jo1);
@@ -1076,16 +1076,16 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             double pixelOff = 0;
             double pixelWidth = 0;
-            if (!Sheet.rx(this.FromColumnIndex, false))
+            if (!Sheet.IsRowHidden(this.FromColumnIndex, false))
             {
-                var col = FormulaUtil.PointsToPixels(Sheet.asa(ExportFormat.Screen, this.FromColumnIndex), -1);
+                var col = FormulaUtil.PointsToPixels(Sheet.GetColumnWidth(ExportFormat.Screen, this.FromColumnIndex), -1);
                 // if the row before col is not hidden, then it is absolute positioned col
-                pixelOff = Sheet.tm(ExportFormat.Pdf, this.FromColumnIndex, 1, false) / col;
+                pixelOff = Sheet.SumColumnWidths(ExportFormat.Pdf, this.FromColumnIndex, 1, false) / col;
                 // The inner offset is capped at the column's pixel width, so an offset larger than
                 // the column cannot reach into the next column.
                 pixelWidth = Math.Min(this.FromColumnOffsetPoints, col);
             }
-            return Sheet.tm(ExportFormat.Pdf, 0, this.FromColumnIndex, false) + pixelWidth * pixelOff;
+            return Sheet.SumColumnWidths(ExportFormat.Pdf, 0, this.FromColumnIndex, false) + pixelWidth * pixelOff;
         }
 
         /// <summary>
@@ -1094,12 +1094,12 @@ namespace GrapeCity.Documents.Excel.Drawing
         internal double ComputeTopEdge()
         {
             double pixelOff = 0;
-            if (!Sheet.rx(this.FromRowIndex, true))
+            if (!Sheet.IsRowHidden(this.FromRowIndex, true))
             {
                 // if the row before col is not hidden, then it is absolute positioned col
-                pixelOff = Math.Min(Sheet.tn(this.FromRowIndex, 1), this.FromRowOffsetPoints);
+                pixelOff = Math.Min(Sheet.SumRowHeights(this.FromRowIndex, 1), this.FromRowOffsetPoints);
             }
-            return Sheet.tn(0, this.FromRowIndex) + pixelOff;
+            return Sheet.SumRowHeights(0, this.FromRowIndex) + pixelOff;
         }
 
         /// <summary>
@@ -1109,13 +1109,13 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             double pixelOff = 0;
             double pixelWidth = 0;
-            if (!Sheet.rx(this.ToColumnIndex, false))
+            if (!Sheet.IsRowHidden(this.ToColumnIndex, false))
             {
-                var col = FormulaUtil.PointsToPixels(Sheet.asa(ExportFormat.Screen, this.ToColumnIndex), -1);
-                pixelOff = Sheet.tm(ExportFormat.Pdf, this.ToColumnIndex, 1, false) / col;
+                var col = FormulaUtil.PointsToPixels(Sheet.GetColumnWidth(ExportFormat.Screen, this.ToColumnIndex), -1);
+                pixelOff = Sheet.SumColumnWidths(ExportFormat.Pdf, this.ToColumnIndex, 1, false) / col;
                 pixelWidth = Math.Min(this.ToColumnOffsetPoints, col);
             }
-            return Sheet.tm(ExportFormat.Pdf, 0, this.ToColumnIndex, false) + pixelWidth * pixelOff;
+            return Sheet.SumColumnWidths(ExportFormat.Pdf, 0, this.ToColumnIndex, false) + pixelWidth * pixelOff;
         }
 
         /// <summary>
@@ -1124,12 +1124,12 @@ namespace GrapeCity.Documents.Excel.Drawing
         internal double ComputeBottomEdge()
         {
             double pixelOff = 0;
-            if (!Sheet.rx(this.ToRowIndex, true))
+            if (!Sheet.IsRowHidden(this.ToRowIndex, true))
             {
                 //  if the row before col is not hidden, then it is absolute positioned col
-                pixelOff = Math.Min(Sheet.tn(this.ToRowIndex, 1), this.ToRowOffsetPoints);
+                pixelOff = Math.Min(Sheet.SumRowHeights(this.ToRowIndex, 1), this.ToRowOffsetPoints);
             }
-            return Sheet.tn(0, this.ToRowIndex) + pixelOff;
+            return Sheet.SumRowHeights(0, this.ToRowIndex) + pixelOff;
         }
 
         internal double ComputeWidthFromCells()
@@ -1290,7 +1290,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public string MakeUniqueName(string a)
         {
-            HashSet<string> jl = OwnerWorksheet.xq;
+            HashSet<string> jl = OwnerWorksheet.UniqueNames;
             string o = a;
             int num = 0;
             // Suffixes count up until the name is free. For example, "Rect" becomes "Rect_1" and
@@ -1335,7 +1335,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // height to the x coordinate, gives the right edge of the unrotated box.
                 var center = this.RotatePoint(oldRight, oldBottom, (oldLeft + oldRight) * (double)0.5, (oldTop + oldBottom) * (double)0.5, (double)270);
                 oldRight = center.X + (oldBottom - oldTop);
-                oldBottom = center.idx;
+                oldBottom = center.Y;
             }
             // Size is measured from the cached TopValue and LeftValue, so the position must
             // already be current. WidthPoints and HeightPoints therefore refresh the position
@@ -1367,8 +1367,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             // Sheet.aey and Sheet.aez fill the offset fields directly through out parameters. The
             // bounds cache is cleared afterwards because the old anchors no longer hold.
-            this.ToRow = Sheet.aey(bottom, ExportFormat.Screen, out this.ToRowOffsetPoints);
-            this.ToColumn = Sheet.aez(right, ExportFormat.Screen, out this.ToColumnOffsetPoints);
+            this.ToRow = Sheet.FindRowAtOffset(bottom, ExportFormat.Screen, out this.ToRowOffsetPoints);
+            this.ToColumn = Sheet.FindColumnAtOffset(right, ExportFormat.Screen, out this.ToColumnOffsetPoints);
             this.InvalidateBoundsCache();
             this.ToCellsDirty = false;
         }
@@ -1388,8 +1388,8 @@ namespace GrapeCity.Documents.Excel.Drawing
                 left = center2.Left;
                 top = center2.Top - this.WidthPoints;
             }
-            this.FromRow = Sheet.aey(top, ExportFormat.Screen, out this.FromRowOffsetPoints);
-            this.FromColumn = Sheet.aez(left, ExportFormat.Screen, out this.FromColumnOffsetPoints);
+            this.FromRow = Sheet.FindRowAtOffset(top, ExportFormat.Screen, out this.FromRowOffsetPoints);
+            this.FromColumn = Sheet.FindColumnAtOffset(left, ExportFormat.Screen, out this.FromColumnOffsetPoints);
             this.InvalidateBoundsCache();
             this.FromCellsDirty = false;
         }
@@ -1409,7 +1409,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // then moved left by the anchored height to recover the visible left edge.
                 var center2 = this.RotatePoint(oldLeft, oldTop, (oldLeft + oldright) * (double)0.5, (oldTop + oldBottom) * (double)0.5, (double)270);
                 oldLeft = center2.X - (oldBottom - oldTop);
-                oldTop = center2.idx;
+                oldTop = center2.Y;
             }
             this.TopValue = oldTop;
             this.LeftValue = oldLeft;
@@ -1419,19 +1419,19 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         internal double GetRowPosition(int a, double b)
         {
-            double pixelOff = Sheet.tn(0, a);
+            double pixelOff = Sheet.SumRowHeights(0, a);
             // An offset inside a hidden row is ignored, so the anchor collapses onto the row's
             // start.
-            if (Sheet.tn(a, 1) > 0)
+            if (Sheet.SumRowHeights(a, 1) > 0)
                 pixelOff += b;
             return pixelOff;
         }
 
         internal double GetColumnPosition(int a, double b)
         {
-            double pixelOff = FormulaUtil.PointsToPixels(Sheet.asa(ExportFormat.Screen, 0, a), -1);
+            double pixelOff = FormulaUtil.PointsToPixels(Sheet.GetColumnWidth(ExportFormat.Screen, 0, a), -1);
             // Same rule for columns: a zero-width column contributes no inner offset.
-            if (Sheet.asa(ExportFormat.Screen, a, 1) > 0)
+            if (Sheet.GetColumnWidth(ExportFormat.Screen, a, 1) > 0)
                 pixelOff += b;
             return pixelOff;
         }
@@ -1790,9 +1790,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (DrawingModel == null)
                 return;
 
-            if (DrawingModel is TwoCellAnchor)
+            if (DrawingModel is OOModels.TwoCellAnchor)
             {
-                var fieldModel = (TwoCellAnchor)DrawingModel;
+                var fieldModel = (OOModels.TwoCellAnchor)DrawingModel;
                 ApplyTwoCellAnchor(fieldModel);
                 // For two-cell anchors both anchors are read, and the points and size are
                 // recomputed lazily from them on first access.
@@ -1812,7 +1812,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // Absolute anchors use sheet EMU coordinates, with High as the vertical value and
                 // Low as the horizontal value.
-                if (OwnerWorksheet.wo)
+                if (OwnerWorksheet.IsChartSheet)
                     isFullSheet = true;
                 var absolute = (AbsoluteAnchor)DrawingModel;
                 if (absolute.Definition != null)
@@ -1892,7 +1892,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.HeightValue = FormulaUtil.EmuToPoints(a.Connector.High);
         }
 
-        protected void ApplyTwoCellAnchor(TwoCellAnchor a)
+        protected void ApplyTwoCellAnchor(OOModels.TwoCellAnchor a)
         {
             this.FromRow = a.Geometry.RowIndex;
             this.FromRowOffsetPoints = FormulaUtil.EmuToPoints(a.Geometry.RowOffset);
@@ -1918,8 +1918,8 @@ namespace GrapeCity.Documents.Excel.Drawing
                     b = new RangeSegment();
                 else if (DrawingModel is SizedSegment)
                     b = new SizedSegment();
-                else if (DrawingModel is TwoCellAnchor)
-                    b = new TwoCellAnchor();
+                else if (DrawingModel is OOModels.TwoCellAnchor)
+                    b = new OOModels.TwoCellAnchor();
                 else if (DrawingModel is OneCellAnchor)
                     b = new OneCellAnchor();
                 else if (DrawingModel is AbsoluteAnchor)
@@ -1939,11 +1939,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else
             {
-                b = new TwoCellAnchor();
+                b = new OOModels.TwoCellAnchor();
             }
 
-            if (b is TwoCellAnchor)
-                WriteTwoCellAnchor((TwoCellAnchor)b);
+            if (b is OOModels.TwoCellAnchor)
+                WriteTwoCellAnchor((OOModels.TwoCellAnchor)b);
             else if (b is OneCellAnchor)
                 WriteOneCellAnchor((OneCellAnchor)b);
             else if (b is AbsoluteAnchor)
@@ -2009,7 +2009,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             a.Connector = new OoLongRangeC { Low = FormulaUtil.PointsToEmu(WidthPoints), High = FormulaUtil.PointsToEmu(HeightPoints) };
         }
 
-        protected void WriteTwoCellAnchor(TwoCellAnchor a)
+        protected void WriteTwoCellAnchor(OOModels.TwoCellAnchor a)
         {
             a.Geometry = new AnchorMarker { RowIndex = this.FromRowIndex, ColIndex = this.FromColumnIndex, RowOffset = FormulaUtil.PointsToEmu(this.FromRowOffsetPoints), ColOffset = FormulaUtil.PointsToEmu(this.FromColumnOffsetPoints) };
             a.Chart = CreateToCellMarker();
@@ -2524,7 +2524,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             wj.TargetShape = this;
             // Every parsed link is registered with the sheet's hyperlink list. Delete removes it
             // through Sheet.nz when the shape has a hyperlink.
-            Sheet.nz.lk.Add(wj);
+            Sheet.CellData2.Links.Add(wj);
             return wj;
         }
 
@@ -2600,9 +2600,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public virtual ShapeKind Kind => ShapeKind.Shape;
 
-        internal Worksheet2 OwnerWorksheet => this.Sheet;
+        internal DrawingContext OwnerWorksheet => this.Sheet;
 
-        internal virtual ShapeBase CloneToSheet(CellRange4 bc, int bd, int be, Worksheet2 bf, int bg, bool bh = false)
+        internal virtual ShapeBase CloneToSheet(CellRange4 bc, int bd, int be, DrawingContext bf, int bg, bool bh = false)
         {
             // The offsets are the destination's 1-based row and column minus the source start.
             // Duplicate passes start + 1, so copies land one cell down and one cell right.
@@ -2631,7 +2631,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        internal virtual ShapeBase CreateClone(Worksheet2 bf, int bd = 0, int be = 0)
+        internal virtual ShapeBase CreateClone(DrawingContext bf, int bd = 0, int be = 0)
         {
             return null;
         }
@@ -2640,9 +2640,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (a == null)
                 return;
-            else if (a is TwoCellAnchor)
+            else if (a is OOModels.TwoCellAnchor)
             {
-                var fieldModel = (TwoCellAnchor)a;
+                var fieldModel = (OOModels.TwoCellAnchor)a;
                 fieldModel.Geometry.RowIndex += oq;
                 fieldModel.Geometry.ColIndex += bi;
                 fieldModel.Chart.RowIndex += oq;
@@ -2660,9 +2660,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (fieldModel == null)
                 return;
-            else if (fieldModel is TwoCellAnchor)
+            else if (fieldModel is OOModels.TwoCellAnchor)
             {
-                var fieldModel1 = (TwoCellAnchor)fieldModel;
+                var fieldModel1 = (OOModels.TwoCellAnchor)fieldModel;
                 this.FromRow = fieldModel1.Geometry.RowIndex + rowOffset;
                 this.FromColumn = fieldModel1.Geometry.ColIndex + colOffset;
                 this.ToRow = fieldModel1.Chart.RowIndex + rowOffset;
