@@ -73,6 +73,50 @@ namespace Infragistics.Documents.Excel
 
 		/// <summary>The regions that print (the sheet's Print_Area name).</summary>
 		public PrintAreasCollection PrintAreas { get { return this.printAreas; } }
+
+		/// <summary>The name of the built-in Print_Area name of the worksheet, as files keep print areas.</summary>
+		internal const string PrintAreaName = "Print_Area";
+
+		/// <summary>
+		/// The worksheet's built-in Print_Area name, its formula the print areas (absolute, with the
+		/// sheet's name); null where the worksheet has no print area.
+		/// </summary>
+		internal NamedReference GetPrintAreaNamedReference()
+		{
+			Worksheet worksheet = this.Worksheet;
+			if (this.printAreas.Count == 0 || worksheet == null || worksheet.Workbook == null)
+				return null;
+
+			List<string> areas = new List<string>();
+			foreach (WorksheetRegion area in this.printAreas)
+				areas.Add(area.ToString(CellReferenceMode.A1, true, false, false));
+
+			NamedReference reference = new NamedReference(worksheet.Workbook.NamedReferences, worksheet);
+			reference.IsInitializing = true;
+			reference.Name = PrintAreaName;
+			reference.SetFormula("=" + string.Join(",", areas), CellReferenceMode.A1);
+			reference.IsInitializing = false;
+			return reference;
+		}
+
+		/// <summary>Takes the areas of a Print_Area name read from a file as the worksheet's print areas.</summary>
+		internal void LoadPrintAreas(NamedReferenceBase printAreaName)
+		{
+			Worksheet worksheet = this.Worksheet;
+			if (printAreaName.FormulaInternal == null)
+				return;
+
+			foreach (FormulaUtilities.Tokens.FormulaToken token in printAreaName.FormulaInternal.Tokens)
+			{
+				FormulaUtilities.Tokens.ReferenceToken reference = token as FormulaUtilities.Tokens.ReferenceToken;
+				if (reference == null)
+					continue;
+
+				this.printAreas.Add(reference.IsArea
+					? worksheet.GetCachedRegion(reference.Row, reference.Column, reference.Row2, reference.Column2)
+					: worksheet.GetCachedRegion(reference.Row, reference.Column, reference.Row, reference.Column));
+			}
+		}
 	}
 
 	/// <summary>The regions of a worksheet that print.</summary>

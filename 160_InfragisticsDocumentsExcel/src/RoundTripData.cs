@@ -106,10 +106,23 @@ namespace Infragistics.Documents.Excel
 			return worksheetIndex >= 0 && worksheetIndex < _workbook.Worksheets.Count ? _workbook.Worksheets[worksheetIndex] : null;
 		}
 
-		/// <summary>The workbook's names: those the user sees and the hidden ones.</summary>
+		/// <summary>
+		/// The workbook's names: those the user sees, the hidden ones, and the built-in Print_Area
+		/// name of each worksheet with print areas.
+		/// </summary>
 		internal override System.Collections.Generic.IList<NamedReferenceBase> NamedReferences
 		{
-			get { return new System.Collections.Generic.List<NamedReferenceBase>(_workbook.NamedReferences.AllReferences); }
+			get
+			{
+				System.Collections.Generic.List<NamedReferenceBase> references = new System.Collections.Generic.List<NamedReferenceBase>(_workbook.NamedReferences.AllReferences);
+				foreach (Worksheet worksheet in _workbook.Worksheets)
+				{
+					NamedReference printArea = worksheet.PrintOptions.GetPrintAreaNamedReference();
+					if (printArea != null)
+						references.Add(printArea);
+				}
+				return references;
+			}
 		}
 	}
 

@@ -56,7 +56,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 	/// <summary>The Dublin Core elements of the core properties: title, subject, creator, description.</summary>
 	internal sealed class DcElements : XmlNamespaceDefinitionBase
 	{
-		internal const string NamespaceUri = "http://purl.org/dc/elements/1.1";
+		internal const string NamespaceUri = "http://purl.org/dc/elements/1.1/";
 
 		internal static void ReadCreatorElement(XmlPartManagerBase partManager, out string text) { text = partManager.XmlReadManager.ReadElementText(); }
 
@@ -78,7 +78,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core.NamespaceDefinitions
 	/// <summary>The Dublin Core terms of the core properties: the dates created and modified (W3C date and time, UTC).</summary>
 	internal sealed class DcTerms : XmlNamespaceDefinitionBase
 	{
-		internal const string NamespaceUri = "http://purl.org/dc/terms";
+		internal const string NamespaceUri = "http://purl.org/dc/terms/";
 
 		internal static void ReadCreatedElement(XmlPartManagerBase partManager, out DateTime value) { value = ReadDate(partManager); }
 

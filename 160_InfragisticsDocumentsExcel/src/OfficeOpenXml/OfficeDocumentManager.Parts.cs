@@ -70,14 +70,27 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			this.package = null;
 		}
 
-		/// <summary>Loads the main part of the document; it asks for the parts it relates to.</summary>
+		/// <summary>
+		/// Loads the document's property parts (core and extended, those the package relates to and
+		/// a manager reads), then its main part, which asks for the parts it relates to.
+		/// </summary>
 		protected virtual WorkItem LoadCore()
 		{
+			List<IPackageRelationship> relationships = new List<IPackageRelationship>();
+			foreach (PartManagerBase partManager in this.partManagers.Values)
+			{
+				if (partManager is CorePropertiesPartManager || partManager is ExtendedPropertiesPartManager)
+					relationships.AddRange(this.package.GetRelationshipsByType(partManager.RelationshipType));
+			}
+
 			string type = this.Conformance == ST_ConformanceClass.Strict ? StrictOfficeDocumentRelationshipType : PackagePartNames.OfficeDocumentRelationshipType;
 			foreach (IPackageRelationship relationship in this.package.GetRelationshipsByType(type))
-				return new WorkItem(() => this.GetPartData(relationship));
+			{
+				relationships.Add(relationship);
+				break;
+			}
 
-			return null;
+			return relationships.Count == 0 ? null : new WorkItem(() => relationships.ForEach(relationship => this.GetPartData(relationship)));
 		}
 
 		protected virtual WorkItem SaveCore()

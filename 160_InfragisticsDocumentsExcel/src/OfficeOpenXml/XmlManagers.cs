@@ -107,7 +107,9 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			if (this.NamespaceUri.Length == 0)
 				return this.LocalName;
 
-			return OfficeDocumentManager.GetStrictNamespace(this.NamespaceUri) + "/" + this.LocalName;
+			// A namespace that ends in a slash (the Dublin Core ones) takes no second one.
+			string namespaceUri = OfficeDocumentManager.GetStrictNamespace(this.NamespaceUri);
+			return namespaceUri.EndsWith("/", StringComparison.Ordinal) ? namespaceUri + this.LocalName : namespaceUri + "/" + this.LocalName;
 		}
 
 		public override string ToString()

@@ -170,6 +170,22 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 		public override string RelationshipType { get { return "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing"; } }
 
 		public override string BasePartName { get { return "/xl/drawings/drawing.xml"; } }
+
+		/// <summary>
+		/// Writes the kept bytes of a drawing; a sheet's shapes are not written in DrawingML (there is
+		/// no writer for them here), so for a sheet the part holds an empty drawing, which keeps the
+		/// package valid.
+		/// </summary>
+		public override WorkItem Save(object context)
+		{
+			if (context is RoundTripControlData)
+				return base.Save(context);
+
+			byte[] emptyDrawing = System.Text.Encoding.UTF8.GetBytes(
+				"<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><xdr:wsDr xmlns:xdr=\"http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing\" xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\"/>");
+			this.PartStream.Write(emptyDrawing, 0, emptyDrawing.Length);
+			return null;
+		}
 	}
 
 	/// <summary>A pivot table of a worksheet (xl/pivotTables/pivotTableN.xml).</summary>

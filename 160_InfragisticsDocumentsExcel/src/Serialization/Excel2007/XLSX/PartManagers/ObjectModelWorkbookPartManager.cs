@@ -116,6 +116,14 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 			WorkbookLoadManagerExcel2007 loadManager = manager.ExcelDocumentManager.LoadManager;
 			foreach (WorkbookLoadManagerExcel2007.NamedReferenceInfo info in loadManager.NamedReferenceInfos)
 			{
+				// A worksheet's Print_Area name gives its print areas (the name is made again from them on save).
+				Worksheet scope = info.Reference.Scope as Worksheet;
+				if (scope != null && string.Equals(info.Reference.Name, PrintOptions.PrintAreaName, StringComparison.OrdinalIgnoreCase))
+				{
+					scope.PrintOptions.LoadPrintAreas(info.Reference);
+					continue;
+				}
+
 				if (info.Hidden)
 					manager.ExcelDocumentManager.Workbook.HiddenNamedReferences.Add(info.Reference);
 				else
