@@ -921,8 +921,7 @@ namespace Infragistics.Documents.Excel
 			}
 
 			IPackageFactory packageFactory = (saveOptions ?? new WorkbookSaveOptions()).PackageFactoryResolved;
-			using (IPackage package = packageFactory.Open(stream, FileMode.Create))
-				WorkbookSaveManagerExcel2007.Save(this, package, filter, stream is FileStream ? ((FileStream)stream).Name : null);
+			WorkbookSaveManagerExcel2007.Save(this, packageFactory, stream, filter, stream is FileStream ? ((FileStream)stream).Name : null);
 		}
 
 		public void Save(string fileName)
@@ -990,7 +989,7 @@ namespace Infragistics.Documents.Excel
 				}
 
 				using (WorkbookLoadCache loadCache = new WorkbookLoadCache(loadOptions))
-					WorkbookLoadManagerExcel2007.Load(workbook, loadCache.Open(new MemoryStream(data), FileMode.Open));
+					WorkbookLoadManagerExcel2007.Load(workbook, loadCache, new MemoryStream(data));
 				return workbook;
 			}
 			catch (Exception e) when (e is InvalidDataException || e is EndOfStreamException || e is System.Xml.XmlException

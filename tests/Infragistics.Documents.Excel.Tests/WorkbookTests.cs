@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using Infragistics.Documents.Excel;
 using Infragistics.Documents.Excel.CalcEngine;
+using Infragistics.Documents.Excel.ConditionalFormatting;
 using Infragistics.Documents.Excel.Filtering;
 using Infragistics.Documents.Excel.Sorting;
 using Xunit;
@@ -51,6 +52,32 @@ namespace Infragistics.Documents.Excel.Tests
             // The loaded formula is live: it follows a changed input.
             sheet.GetCell("A1").Value = 4.0;
             Assert.Equal(13.0, sheet.GetCell("B2").Value);
+        }
+
+        [Fact]
+        public void CellFormatAndConditionalFormatsSurviveXlsxSaveAndLoad()
+        {
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets["Data"];
+            sheet.Rows[0].CellFormat.FormatString = "0.00";
+            sheet.Rows[0].CellFormat.Fill = CellFill.CreateSolidFill(new WorkbookColorInfo(Color.Red));
+            OperatorConditionalFormat greater = sheet.ConditionalFormats.AddOperatorCondition("A1:A3", FormatConditionOperator.Greater);
+            greater.SetOperand1(4);
+            greater.CellFormat.FormatString = "0.0%";
+            // A solid bar is an x14 setting: the bar goes into the sheet's extLst too.
+            sheet.ConditionalFormats.AddDataBarCondition("B1:B3").BarFillType = DataBarFillType.SolidFill;
+
+            Worksheet loaded = SaveAndLoad(workbook).Worksheets["Data"];
+            Assert.Equal("0.00", loaded.Rows[0].CellFormat.FormatString);
+            Assert.Equal(Color.Red.ToArgb(), ((CellFillPattern)loaded.Rows[0].CellFormat.Fill).BackgroundColorInfo.Color.Value.ToArgb());
+            Assert.Equal(2, loaded.ConditionalFormats.Count);
+            DataBarConditionalFormat bar = Assert.IsType<DataBarConditionalFormat>(loaded.ConditionalFormats[0]);
+            Assert.Equal(DataBarFillType.SolidFill, bar.BarFillType);
+            Assert.Equal("B1:B3", bar.Regions[0].ToString(CellReferenceMode.A1, false, true, true));
+            OperatorConditionalFormat read = Assert.IsType<OperatorConditionalFormat>(loaded.ConditionalFormats[1]);
+            Assert.Equal(FormatConditionOperator.Greater, read.Operator);
+            Assert.Equal("=4", read.Operand1.ToString());
+            Assert.Equal("0.0%", read.CellFormat.FormatString);
         }
 
         [Fact]

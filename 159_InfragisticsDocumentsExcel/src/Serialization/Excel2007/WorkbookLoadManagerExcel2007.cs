@@ -17,24 +17,18 @@ using Infragistics.Documents.OfficeOpenXml.Core.PartManagers;
 namespace Infragistics.Documents.Excel.Serialization
 {
     /// <summary>
-    /// Reads an .xlsx package: finds the workbook part through the package relationships, then
-    /// each worksheet part through the workbook's, and fills the cells with their values and
-    /// formulas. Formulas are calculated again from the loaded cells.
+    /// Reads an .xlsx package through the workbook's part managers (ObjectModelExcelDocumentManager):
+    /// it holds what they read that other parts refer to (styles, shared strings, sheets by part,
+    /// external references, names, shapes) until the workbook is filled.
     /// </summary>
     internal sealed class WorkbookLoadManagerExcel2007 : WorkbookLoadManager
     {
-        private static readonly XNamespace Main = PackagePartNames.SpreadsheetMLNamespace;
-        private static readonly XNamespace Relationships = PackagePartNames.RelationshipsNamespace;
-
-        private readonly IPackage package;
-        private readonly List<string> sharedStrings = new List<string>();
         private readonly FontCollection majorFonts = new FontCollection();
         private readonly FontCollection minorFonts = new FontCollection();
 
-        private WorkbookLoadManagerExcel2007(Workbook workbook, IPackage package)
+        private WorkbookLoadManagerExcel2007(Workbook workbook)
             : base(workbook)
         {
-            this.package = package;
         }
 
         /// <summary>
@@ -194,93 +188,11 @@ namespace Infragistics.Documents.Excel.Serialization
         /// <summary>True while the preset table styles' own styles part is read rather than a workbook's.</summary>
         internal bool IsLoadingPresetTableStyles { get; set; }
 
-        internal static void Load(Workbook workbook, IPackage package)
+        /// <summary>Reads the package in the stream through the workbook's part managers.</summary>
+        internal static void Load(Workbook workbook, IPackageFactory packageFactory, Stream stream)
         {
-            new WorkbookLoadManagerExcel2007(workbook, package).Load();
-        }
-
-        private void Load()
-        {
-            Uri workbookPart = GetTargets(this.package.GetRelationshipsByType(PackagePartNames.OfficeDocumentRelationshipType)).Values.FirstOrDefault();
-            XDocument workbookXml = workbookPart == null ? null : this.ReadPart(workbookPart);
-            if (workbookXml == null)
-                throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
-
-            Workbook workbook = this.Workbook;
-            XElement properties = workbookXml.Root.Element(Main + "workbookPr");
-            if (properties != null && IsTrue((string)properties.Attribute("date1904")))
-                workbook.DateSystem = DateSystem.From1904;
-
-            IPackagePart workbookPackagePart = this.package.GetPart(workbookPart);
-            Uri sharedStringsPart = GetTargets(workbookPackagePart.GetRelationshipsByType(PackagePartNames.SharedStringsRelationshipType)).Values.FirstOrDefault();
-            if (sharedStringsPart != null)
-                this.ReadSharedStrings(this.ReadPart(sharedStringsPart));
-
-            // The theme comes before the sheets, whose colours refer to it.
-            Uri themePart = GetTargets(workbookPackagePart.GetRelationshipsByType(ThemePartManager.DefaultRelationshipType)).Values.FirstOrDefault();
-            if (themePart != null && this.package.PartExists(themePart))
-                this.ReadTheme(themePart);
-
-            Dictionary<string, Uri> sheetParts = GetTargets(workbookPackagePart.GetRelationshipsByType(PackagePartNames.WorksheetRelationshipType));
-            foreach (XElement sheet in workbookXml.Root.Elements(Main + "sheets").Elements(Main + "sheet"))
-            {
-                Worksheet worksheet = workbook.Worksheets.Add((string)sheet.Attribute("name"));
-                Uri partName;
-                if (sheetParts.TryGetValue((string)sheet.Attribute(Relationships + "id") ?? string.Empty, out partName))
-                    this.ReadWorksheet(worksheet, this.ReadPart(partName));
-            }
-
-            XElement protection = workbookXml.Root.Element(Main + "workbookProtection");
-            if (protection != null)
-                LoadWorkbookProtection(workbook.Protection, protection);
-        }
-
-        /// <summary>Reads the theme's colours and fonts into the workbook, which keeps the part to write it back.</summary>
-        private void ReadTheme(Uri partName)
-        {
-            using (Stream stream = this.package.GetPart(partName).GetStream(FileMode.Open, FileAccess.Read))
-            {
-                // The theme part manager is one instance: one part at a time goes through it.
-                ObjectModelThemePartManager themePartManager = ObjectModelThemePartManager.DocumentInstance;
-                lock (themePartManager)
-                {
-                    themePartManager.DocumentManager = new ExcelWorkbookDocumentManager(this.Workbook, this.majorFonts, this.minorFonts, ST_ConformanceClass.Transitional);
-                    themePartManager.PartStream = stream;
-                    themePartManager.ReadPart();
-                }
-            }
-        }
-
-        private XDocument ReadPart(Uri partName)
-        {
-            if (!this.package.PartExists(partName))
-                return null;
-
-            using (Stream stream = this.package.GetPart(partName).GetStream(FileMode.Open, FileAccess.Read))
-                return XDocument.Load(stream);
-        }
-
-        // Maps the relationships' ids to the part names of their targets.
-        private static Dictionary<string, Uri> GetTargets(IEnumerable<IPackageRelationship> relationships)
-        {
-            Dictionary<string, Uri> targets = new Dictionary<string, Uri>();
-            foreach (IPackageRelationship relationship in relationships)
-                targets[relationship.Id] = System.IO.Packaging.PackUriHelper.ResolvePartUri(relationship.SourceUri, relationship.TargetUri);
-            return targets;
-        }
-
-        /// <summary>
-        /// The structure and windows locks, and the password's hash: the legacy 16-bit one or the
-        /// one of a hash algorithm with its salt and spin count, kept to check a password given to
-        /// unprotect.
-        /// </summary>
-        private static void LoadWorkbookProtection(WorkbookProtection protection, XElement element)
-        {
-            string spinCount = (string)element.Attribute("workbookSpinCount");
-            LoadWorkbookProtection(protection, IsTrue((string)element.Attribute("lockStructure")), IsTrue((string)element.Attribute("lockWindows")),
-                (string)element.Attribute("workbookPassword"), (string)element.Attribute("workbookAlgorithmName"),
-                (string)element.Attribute("workbookHashValue"), (string)element.Attribute("workbookSaltValue"),
-                spinCount == null ? (uint?)null : uint.Parse(spinCount, CultureInfo.InvariantCulture));
+            WorkbookLoadManagerExcel2007 loadManager = new WorkbookLoadManagerExcel2007(workbook);
+            new Excel2007.XLSX.ObjectModelExcelDocumentManager(loadManager, packageFactory, stream).Run(Infragistics.Documents.Core.WorkItemScheduler.Synchronous());
         }
 
         /// <summary>The workbook protection element's locks and password hash, as the workbook part gives them.</summary>
@@ -304,73 +216,6 @@ namespace Infragistics.Documents.Excel.Serialization
             protection.AllowEditWindows = !lockWindows;
             protection.PasswordInfo.PendingValidationInfo = validationInfo;
             protection.PasswordInfo.InitializeIsProtected(lockStructure || lockWindows);
-        }
-
-        private void ReadSharedStrings(XDocument document)
-        {
-            foreach (XElement item in document.Root.Elements(Main + "si"))
-            {
-                // Rich text keeps its runs' text in r/t elements; plain text in one t element.
-                this.sharedStrings.Add(string.Concat(item.Descendants(Main + "t")
-                    .Where(t => t.Parent.Name != Main + "rPh")
-                    .Select(t => t.Value)));
-            }
-        }
-
-        private void ReadWorksheet(Worksheet worksheet, XDocument document)
-        {
-            if (document == null)
-                return;
-
-            foreach (XElement cell in document.Root.Elements(Main + "sheetData").Elements(Main + "row").Elements(Main + "c"))
-            {
-                int rowIndex;
-                short columnIndex;
-                if (!Utilities.TryParseCellAddress((string)cell.Attribute("r"), out rowIndex, out columnIndex))
-                    throw new InvalidDataException(Utilities.GetString("LE_ArgumentException_InvalidCellAddress"));
-
-                WorksheetRow row = worksheet.Rows[rowIndex];
-                XElement formula = cell.Element(Main + "f");
-                if (formula != null && formula.Value.Length > 0)
-                {
-                    row.SetCellValue(columnIndex, Formula.Parse("=" + formula.Value, CellReferenceMode.A1));
-                    continue;
-                }
-
-                object value = this.ReadValue((string)cell.Attribute("t"), cell);
-                if (value != null)
-                    row.SetCellValue(columnIndex, value);
-            }
-        }
-
-        private object ReadValue(string type, XElement cell)
-        {
-            XElement valueElement = cell.Element(Main + "v");
-            if (type == "inlineStr")
-                return string.Concat(cell.Descendants(Main + "t").Select(t => t.Value));
-            if (valueElement == null)
-                return null;
-
-            string text = valueElement.Value;
-            switch (type)
-            {
-                case "s":
-                    return this.sharedStrings[int.Parse(text, CultureInfo.InvariantCulture)];
-                case "str":
-                    return text;
-                case "b":
-                    return IsTrue(text);
-                case "e":
-                    int code = Array.IndexOf(FormulaToken.ErrorTexts, text);
-                    return ErrorValue.FromCalcErrorCode(code < 0 ? ExcelCalcErrorCode.Value : (ExcelCalcErrorCode)code);
-                default:
-                    return double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
-            }
-        }
-
-        private static bool IsTrue(string value)
-        {
-            return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

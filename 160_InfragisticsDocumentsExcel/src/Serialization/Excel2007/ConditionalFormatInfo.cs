@@ -28,11 +28,15 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		// False when no conditionalFormatting element is open (a stray child element is skipped).
 		internal static bool Assert(ConditionalFormatInfo info) { return info != null; }
 
-		// sqref addresses (attribute or x14 sqref element) kept as text; they are resolved on the sheet at commit.
+		// The sqref addresses of a conditionalFormatting element (its attribute, or the x14 sqref element
+		// after the rules) kept as text; they are resolved on the sheet at commit.
 		internal static void PopulateRegions(ConditionalFormatInfo info, List<string> addresses)
 		{
 			if (info != null && addresses != null)
+			{
+				info.Regions.Clear();
 				info.Regions.AddRange(addresses);
+			}
 		}
 
 		// Makes the sheet's conditional formats from the rules read, lowest priority first (each add goes
@@ -46,7 +50,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 			{
 				if (r.Regions.Count == 0)
 					continue;
-				string where = string.Join(",", r.Regions);
+				// Made on the first region; the others are given to it after.
+				string where = r.Regions[0];
 				string f1 = r.Formulas.Count > 0 ? r.Formulas[0] : null;
 				ConditionalFormatBase cf;
 				switch (r.Type)
@@ -93,16 +98,18 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 							if (i < r.Colors.Count) criteria[i].FormatColor = Resolve(r.Colors[i]);
 						}
 						scale.StopIfTrue = r.StopIfTrue;
+						SetRegions(scale, r);
 						continue;
 					case "dataBar":
-						CommitDataBar(formats.AddDataBarCondition(where), r);
+						SetRegions(CommitDataBar(formats.AddDataBarCondition(where), r), r);
 						continue;
 					case "iconSet":
-						CommitIconSet(formats.AddIconSetCondition(where, Utilities.ToFormatConditionIconSet(r.IconSet.Type)), r);
+						SetRegions(CommitIconSet(formats.AddIconSetCondition(where, Utilities.ToFormatConditionIconSet(r.IconSet.Type)), r), r);
 						continue;
 					default: continue;
 				}
 				cf.StopIfTrue = r.StopIfTrue;
+				SetRegions(cf, r);
 				if (r.DxfId.HasValue && r.DxfId.Value < LoadManager.Dxfs.Count)
 					cf.CellFormat.SetFormatting(LoadManager.Dxfs[(int)r.DxfId.Value]);
 			}
@@ -110,7 +117,14 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 		}
 
 		// A data bar: its points, lengths and colours, and the x14 settings (schema defaults where absent).
-		private void CommitDataBar(DataBarConditionalFormat bar, CfRuleInfo r)
+		// All the regions of a rule (sqref lists them, separated by spaces).
+		private void SetRegions(ConditionBase condition, CfRuleInfo r)
+		{
+			if (r.Regions.Count > 1)
+				condition.ReplaceAddresses(Worksheet, r.Regions.ConvertAll(a => Worksheet.GetRegions(a, CellReferenceMode.A1)[0].Address).ToArray());
+		}
+
+		private DataBarConditionalFormat CommitDataBar(DataBarConditionalFormat bar, CfRuleInfo r)
 		{
 			CfDataBarInfo d = r.DataBar;
 			if (r.Values.Count > 1)
@@ -135,10 +149,11 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 			if (d.NegativeFillColor != null) negative.BarColor = Resolve(d.NegativeFillColor);
 			if (d.NegativeBorderColor != null) negative.BarBorderColor = Resolve(d.NegativeBorderColor);
 			bar.StopIfTrue = r.StopIfTrue;
+			return bar;
 		}
 
 		// An icon set: order, shown value, thresholds (a threshold of the first icon is not used) and custom icons.
-		private void CommitIconSet(IconSetConditionalFormat iconSet, CfRuleInfo r)
+		private IconSetConditionalFormat CommitIconSet(IconSetConditionalFormat iconSet, CfRuleInfo r)
 		{
 			iconSet.IsReverseOrder = r.IconSet.Reverse;
 			iconSet.ShowValue = r.IconSet.ShowValue ?? true;
@@ -156,6 +171,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 				}
 			}
 			iconSet.StopIfTrue = r.StopIfTrue;
+			return iconSet;
 		}
 
 		// By ST_CfvoType: num, percent, max, min, formula, percentile, autoMin, autoMax.

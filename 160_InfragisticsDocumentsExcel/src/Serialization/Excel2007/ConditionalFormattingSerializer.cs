@@ -49,6 +49,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 			internal bool Pivot;
 			internal CfRuleInfo Rule;
 			internal CfRuleInfo X14Rule;
+			// The format of an x14 rule: a dxf within the rule (a 2007 rule names one of the styles part's).
+			internal WorksheetCellFormatData X14Dxf;
 		}
 
 		private readonly List<Entry> entries = new List<Entry>();
@@ -73,6 +75,9 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 				};
 				if (rule.IsX14)
 				{
+					ConditionalFormatBase format = condition as ConditionalFormatBase;
+					if (format != null && format.HasCellFormatData)
+						entry.X14Dxf = format.CellFormatData;
 					// Only the x14 rule; a data bar keeps a 2007 rule too, which names its x14 rule.
 					entry.X14Rule = rule;
 					if (rule.Type == "dataBar")
@@ -207,6 +212,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 						break;
 				}
 
+				if (entry.X14Dxf != null)
+					XLSX.PartManagers.ObjectModelStylesPartManager.SaveDxfElementHelper(partManager, saveManager, entry.X14Dxf, SpreadsheetML2009Main.Namespace + "/dxf");
 				writer.WriteEndElement(); // cfRule
 				Excel2006Main.WriteSqrefElement(partManager, entry.Sqref);
 				writer.WriteEndElement(); // sqref
@@ -391,7 +398,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 			rule.Priority = priority;
 			rule.StopIfTrue = condition.StopIfTrue;
 			ConditionalFormatBase format = condition as ConditionalFormatBase;
-			if (format != null && format.HasCellFormatData)
+			if (format != null && format.HasCellFormatData && rule.IsX14 == false)
 				rule.DxfId = saveManager.AddDxf(format.CellFormatData);
 			return rule;
 		}
