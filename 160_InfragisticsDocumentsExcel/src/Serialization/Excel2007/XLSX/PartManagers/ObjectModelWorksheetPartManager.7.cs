@@ -173,6 +173,11 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 
 		private void SaveSheetProtectionElement()
 		{
+			// An unprotected sheet has no sheetProtection element: its objects and scenarios flags
+			// alone mark a sheet protected when it is read.
+			if (_worksheet.IsProtected == false)
+				return;
+
 			WorksheetProtection protection = _worksheet.Protection;
 
 			// The legacy password is only written for transitional documents with a non-zero XOR password.
