@@ -68,6 +68,7 @@ namespace Infragistics.Documents.Excel.Tests
             sheet.ConditionalFormats.AddDataBarCondition("B1:B3").BarFillType = DataBarFillType.SolidFill;
 
             Worksheet loaded = SaveAndLoad(workbook).Worksheets["Data"];
+            Assert.False(loaded.IsProtected);
             Assert.Equal("0.00", loaded.Rows[0].CellFormat.FormatString);
             Assert.Equal(Color.Red.ToArgb(), ((CellFillPattern)loaded.Rows[0].CellFormat.Fill).BackgroundColorInfo.Color.Value.ToArgb());
             Assert.Equal(2, loaded.ConditionalFormats.Count);

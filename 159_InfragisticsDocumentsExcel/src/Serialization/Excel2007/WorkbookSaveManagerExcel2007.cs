@@ -235,6 +235,8 @@ namespace Infragistics.Documents.Excel.Serialization
             FormatInfo defaultXf = this.CreateFormatInfo(this.Workbook.Styles.NormalStyle.StyleFormatInternal, WorksheetCellFormatOptions.None);
             defaultXf.CellStyleXfId = 0;
             this.cellXfs.Add(defaultXf);
+            // A cell whose format is the workbook's default (as a loaded cell of the default xf has) takes the default xf.
+            this.cellXfIndexes[this.Workbook.CellFormats.DefaultElement] = 0;
 
             // The formats of the cells, and those of the rows and columns (a row element's and a col element's style).
             foreach (Worksheet worksheet in this.worksheets)
