@@ -1,0 +1,47 @@
+using System.IO;
+using System.IO.Compression;
+using Infragistics.Documents.Excel;
+using Infragistics.Documents.Excel.Sparklines;
+using Xunit;
+
+namespace Infragistics.Documents.Excel.Tests
+{
+    public class XlsxSheetTests
+    {
+        [Fact]
+        public void SheetFeaturesSurviveXlsxSaveAndLoad()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets.Add("S");
+            for (int i = 0; i < 3; i++)
+                sheet.Rows[i].Cells[0].Value = i + 1.0;
+            sheet.Rows[1].OutlineLevel = 1;
+            sheet.Rows[1].Hidden = true;
+            sheet.MergedCellsRegions.Add(4, 0, 5, 1);
+            sheet.Hyperlinks.Add(new WorksheetHyperlink("B1", "http://example.com/", "ex"));
+            sheet.SparklineGroups.Add(SparklineType.Column, "D1", "A1:A3");
+            sheet.PrintOptions.PrintAreas.Add(sheet.GetRegion("A1:B6"));
+            workbook.DocumentProperties.Title = "Report";
+
+            MemoryStream stream = new MemoryStream();
+            workbook.Save(stream);
+            using (ZipArchive package = new ZipArchive(new MemoryStream(stream.ToArray()), ZipArchiveMode.Read))
+            using (StreamReader reader = new StreamReader(package.GetEntry("xl/worksheets/sheet1.xml").Open()))
+            {
+                // The summary row below the hidden group carries the collapse indicator.
+                Assert.Contains("<row r=\"3\" collapsed=\"1\">", reader.ReadToEnd());
+            }
+            stream.Position = 0;
+            Workbook loadedWorkbook = Workbook.Load(stream);
+            Worksheet loaded = loadedWorkbook.Worksheets["S"];
+
+            Assert.True(loaded.Rows[1].Hidden);
+            Assert.Equal(1, loaded.Rows[1].OutlineLevel);
+            Assert.Equal(1, loaded.MergedCellsRegions.Count);
+            Assert.Equal("http://example.com/", Assert.Single(loaded.Hyperlinks).TargetAddress);
+            Assert.Equal(SparklineType.Column, Assert.Single(loaded.SparklineGroups).Type);
+            Assert.Equal("$A$1:$B$6", Assert.Single(loaded.PrintOptions.PrintAreas).ToString(CellReferenceMode.A1, false));
+            Assert.Equal("Report", loadedWorkbook.DocumentProperties.Title);
+        }
+    }
+}
