@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.IO.Compression;
 using Infragistics.Documents.Excel;
@@ -42,6 +43,20 @@ namespace Infragistics.Documents.Excel.Tests
             Assert.Equal(SparklineType.Column, Assert.Single(loaded.SparklineGroups).Type);
             Assert.Equal("$A$1:$B$6", Assert.Single(loaded.PrintOptions.PrintAreas).ToString(CellReferenceMode.A1, false));
             Assert.Equal("Report", loadedWorkbook.DocumentProperties.Title);
+        }
+
+        [Fact]
+        public void PackageWithoutItsWorkbookPartGivesTheLibrarysError()
+        {
+            MemoryStream saved = new MemoryStream();
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            workbook.Worksheets.Add("S");
+            workbook.Save(saved);
+            using (ZipArchive package = new ZipArchive(saved, ZipArchiveMode.Update, true))
+                package.GetEntry("xl/workbook.xml").Delete();
+            saved.Position = 0;
+
+            Assert.Throws<ArgumentException>(() => Workbook.Load(saved));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Infragistics.Documents.Core;
 using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.Serialization.OPC;
@@ -83,14 +84,14 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 					relationships.AddRange(this.package.GetRelationshipsByType(partManager.RelationshipType));
 			}
 
+			// A package without its main part holds no document.
 			string type = this.Conformance == ST_ConformanceClass.Strict ? StrictOfficeDocumentRelationshipType : PackagePartNames.OfficeDocumentRelationshipType;
-			foreach (IPackageRelationship relationship in this.package.GetRelationshipsByType(type))
-			{
-				relationships.Add(relationship);
-				break;
-			}
+			IPackageRelationship main = this.package.GetRelationshipsByType(type).FirstOrDefault();
+			if (main == null || this.package.PartExists(System.IO.Packaging.PackUriHelper.ResolvePartUri(main.SourceUri, main.TargetUri)) == false)
+				throw new InvalidDataException(Infragistics.Documents.Excel.Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
 
-			return relationships.Count == 0 ? null : new WorkItem(() => relationships.ForEach(relationship => this.GetPartData(relationship)));
+			relationships.Add(main);
+			return new WorkItem(() => relationships.ForEach(relationship => this.GetPartData(relationship)));
 		}
 
 		protected virtual WorkItem SaveCore()
