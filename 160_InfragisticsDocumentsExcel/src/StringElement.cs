@@ -55,10 +55,11 @@ namespace Infragistics.Documents.Excel
 		private readonly FormattedStringElement _owner;
 		private WorkbookFontData _font;
 
-		internal FormattedStringRun(FormattedStringElement owner, int firstFormattedCharAbsolute)
+		internal FormattedStringRun(FormattedStringElement owner, int firstFormattedCharAbsolute, WorkbookFontData font = null)
 			: base(firstFormattedCharAbsolute)
 		{
 			_owner = owner;
+			_font = font;
 		}
 
 		/// <summary>The run's characters: from its first to the next run's first, or to the end of the text.</summary>

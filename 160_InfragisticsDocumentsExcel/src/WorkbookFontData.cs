@@ -267,6 +267,9 @@ namespace Infragistics.Documents.Excel
 		/// <summary>The index of the first character the font applies to.</summary>
 		public int StartIndex { get { return _startIndex; } }
 
+		/// <summary>The font's settings.</summary>
+		internal WorkbookFontData Element { get { return _font; } }
+
 		public ExcelDefaultableBoolean Bold { get { return _font.Bold; } set { _font.Bold = value; _owner.OnFormattingChanged(); } }
 
 		public WorkbookColorInfo ColorInfo { get { return _font.ColorInfo; } set { _font.ColorInfo = value; _owner.OnFormattingChanged(); } }

@@ -58,5 +58,31 @@ namespace Infragistics.Documents.Excel.Tests
 
             Assert.Throws<ArgumentException>(() => Workbook.Load(saved));
         }
+
+        [Fact]
+        public void RunsOfALoadedTextAreWrittenBack()
+        {
+            // Another program makes "bold" of A1's shared string a bold run.
+            MemoryStream saved = new MemoryStream();
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            workbook.Worksheets.Add("S").Rows[0].Cells[0].Value = "plain bold";
+            workbook.Save(saved);
+            using (ZipArchive package = new ZipArchive(saved, ZipArchiveMode.Update, true))
+            {
+                package.GetEntry("xl/sharedStrings.xml").Delete();
+                using (StreamWriter writer = new StreamWriter(package.CreateEntry("xl/sharedStrings.xml").Open()))
+                    writer.Write("<sst xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><si><r><t xml:space=\"preserve\">plain </t></r>"
+                        + "<r><rPr><b/><sz val=\"11\"/><rFont val=\"Calibri\"/></rPr><t>bold</t></r></si></sst>");
+            }
+            saved.Position = 0;
+
+            MemoryStream again = new MemoryStream();
+            Workbook.Load(saved).Save(again);
+            using (ZipArchive package = new ZipArchive(new MemoryStream(again.ToArray()), ZipArchiveMode.Read))
+            using (StreamReader reader = new StreamReader(package.GetEntry("xl/sharedStrings.xml").Open()))
+                Assert.Contains("<rPr><rFont val=\"Calibri\" /><family val=\"2\" /><b /><sz val=\"11\" />", reader.ReadToEnd());
+            again.Position = 0;
+            Assert.Equal("plain bold", Assert.IsType<FormattedString>(Workbook.Load(again).Worksheets[0].Rows[0].Cells[0].Value).UnformattedString);
+        }
     }
 }

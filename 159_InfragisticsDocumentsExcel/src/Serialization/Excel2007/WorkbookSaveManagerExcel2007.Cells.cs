@@ -84,7 +84,7 @@ namespace Infragistics.Documents.Excel.Serialization
 				return value;
 
 			if (calculated == false && WorksheetCellBlock.IsStringValue(value))
-				return new StringElementIndex(this.GetSharedStringIndex(value.ToString()), value);
+				return new StringElementIndex(this.GetSharedStringIndex(value), value);
 
 			if (value is DateTime)
 				return ToDouble(this.Workbook, value);

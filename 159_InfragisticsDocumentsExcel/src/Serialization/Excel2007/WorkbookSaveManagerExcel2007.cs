@@ -24,7 +24,7 @@ namespace Infragistics.Documents.Excel.Serialization
     /// </summary>
     internal sealed partial class WorkbookSaveManagerExcel2007 : WorkbookSaveManager
     {
-        private readonly List<string> sharedStrings = new List<string>();
+        private readonly List<StringElement> sharedStrings = new List<StringElement>();
         private readonly Dictionary<string, int> sharedStringIndexes = new Dictionary<string, int>(StringComparer.Ordinal);
 
         private readonly WorkbookSaveFilter filter;
@@ -250,7 +250,17 @@ namespace Infragistics.Documents.Excel.Serialization
                         this.AddCellXf(row.CellFormatInternal.Element);
 
                     foreach (short column in row.PopulatedColumnIndexes)
+                    {
                         this.AddCellXf(row.TryGetCellFormat(column));
+
+                        // The fonts of a text's runs are written with the cells' fonts.
+                        FormattedString text = row.GetCellValueRaw(column) as FormattedString;
+                        if (text != null)
+                        {
+                            foreach (FormattedStringFont run in text.GetFormattingRuns())
+                                run.Element.SaveIndex = (uint)this.AddFont(run.Element);
+                        }
+                    }
                 }
             }
 
@@ -294,7 +304,12 @@ namespace Infragistics.Documents.Excel.Serialization
             font.Strikeout = format.FontStrikeoutResolved;
             font.UnderlineStyle = format.FontUnderlineStyleResolved;
             font.ColorInfo = format.FontColorInfoResolved;
+            return this.AddFont(font);
+        }
 
+        // The index of the font in Fonts, where it is added the first time.
+        private int AddFont(WorkbookFontData font)
+        {
             int index = this.Fonts.FindIndex(f => f.HasSameData(font));
             if (index < 0)
             {
@@ -427,15 +442,34 @@ namespace Infragistics.Documents.Excel.Serialization
 
         private int sharedStringReferenceCount;
 
-        private int GetSharedStringIndex(string text)
+        /// <summary>
+        /// The index of a cell's text in the shared string table, where it is added the first time:
+        /// plain text, or a formatted string with its runs (the runs' fonts are in Fonts already).
+        /// </summary>
+        private int GetSharedStringIndex(object value)
         {
+            StringElement element = new StringElement(value.ToString());
+            string key = element.UnformattedString;
+            FormattedString formatted = value as FormattedString;
+            if (formatted != null)
+            {
+                FormattedStringElement formattedElement = new FormattedStringElement { UnformattedString = key };
+                foreach (FormattedStringFont run in formatted.GetFormattingRuns())
+                {
+                    formattedElement.FormattingRuns.Add(new FormattedStringRun(formattedElement, run.StartIndex, run.Element));
+                    key += "\u0001" + run.StartIndex.ToString(CultureInfo.InvariantCulture) + ":" + run.Element.SaveIndex.ToString(CultureInfo.InvariantCulture);
+                }
+                if (formattedElement.HasFormatting)
+                    element = formattedElement;
+            }
+
             int index;
             this.sharedStringReferenceCount++;
-            if (!this.sharedStringIndexes.TryGetValue(text, out index))
+            if (!this.sharedStringIndexes.TryGetValue(key, out index))
             {
                 index = this.sharedStrings.Count;
-                this.sharedStrings.Add(text);
-                this.sharedStringIndexes.Add(text, index);
+                this.sharedStrings.Add(element);
+                this.sharedStringIndexes.Add(key, index);
             }
             return index;
         }
@@ -443,7 +477,7 @@ namespace Infragistics.Documents.Excel.Serialization
         /// <summary>The strings of the shared string table, in the order of their index.</summary>
         internal List<StringElement> SharedStringElements
         {
-            get { return this.sharedStrings.ConvertAll(text => new StringElement(text)); }
+            get { return this.sharedStrings; }
         }
 
         /// <summary>The number of cells that refer to a string of the table.</summary>
