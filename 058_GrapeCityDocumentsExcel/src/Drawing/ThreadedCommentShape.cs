@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			if (comment == null)
 				return;
-			comment.cm();
+			comment.RemoveFromOwner();
 		}
 
 		#endregion
@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		#region Constructors
 
-		public ThreadedCommentShape(Worksheet2 worksheet, IThreadedCommentData comment)
+		public ThreadedCommentShape(DrawingContext worksheet, IThreadedCommentData comment)
 			: base(worksheet)
 		{
 			this.comment = comment;
@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		}
 
 		public ThreadedCommentShape(
-			Worksheet2 sheet,
+			DrawingContext sheet,
 			string name,
 			IThreadedCommentData comment,
 			string text)
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			foreach (var cellRange in cellRanges)
 			{
-				if (cellRange.Equals(ThreadedComment.bn))
+				if (cellRange.Equals(ThreadedComment.Address))
 				{
 					return true;
 				}
@@ -150,9 +150,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 		private void FillAuthorName(string text)
 		{
 			TextParagraph textRange = ((ShapeTextFrame)TextFrame).TextBody.a.c(text, -1);
-			if (!string.IsNullOrEmpty(comment.bo))
+			if (!string.IsNullOrEmpty(comment.DisplayName))
 			{
-				textRange.AddRun(comment.bo + "\n", 0).Font.Bold = true;
+				textRange.AddRun(comment.DisplayName + "\n", 0).Font.Bold = true;
 			}
 		}
 
@@ -160,13 +160,13 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			// The box starts one row above and one column right of the comment's cell, and both
 			// are clamped below.
-			FromRow = ThreadedComment.bn.Row - 1;
-			FromColumn = ThreadedComment.bn.Column + 1;
+			FromRow = ThreadedComment.Address.Row - 1;
+			FromColumn = ThreadedComment.Address.Column + 1;
 
 			// Row 0 has no row above it to measure, so a fixed 1.5 point offset is used there.
 			if (FromRow > 0)
 			{
-				FromRowOffsetPoints = Sheet.tn(FromRow, 1) - 7.5;
+				FromRowOffsetPoints = Sheet.SumRowHeights(FromRow, 1) - 7.5;
 			}
 			else
 			{
@@ -209,9 +209,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		#region ICloneable
 
-		internal override ShapeBase CloneToSheet(CellRange4 sourceRange, int row, int column, Worksheet2 sheet, int order, bool keepOriginalName = false)
+		internal override ShapeBase CloneToSheet(CellRange4 sourceRange, int row, int column, DrawingContext sheet, int order, bool keepOriginalName = false)
 		{
-			CellRange4 range = ThreadedComment.bn;
+			CellRange4 range = ThreadedComment.Address;
 			// The cell offset is the paste target minus the source corner, for example from row 2
 			// to row 5 gives moveRow 3.
 			int moveRow = row - sourceRange.Row;
@@ -247,7 +247,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			return s;
 		}
 
-		internal ShapeBase FindThreadedComment(Worksheet2 sheet, CellRange4 range)
+		internal ShapeBase FindThreadedComment(DrawingContext sheet, CellRange4 range)
 		{
 			IThreadedCommentData c = null;
 
@@ -255,7 +255,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			// comment is used.
 			foreach (IThreadedCommentData threadedComment in sheet.CommentsThreaded)
 			{
-				if (range.Equals(threadedComment.bn))
+				if (range.Equals(threadedComment.Address))
 				{
 					c = threadedComment;
 				}
@@ -352,10 +352,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 				style = new ShapeStyle();
 			}
 
-			style.MarginLeft.c = Left;
-			style.MarginTop.c = Top;
-			style.Width.c = Width;
-			style.Height.c = Height;
+			style.MarginLeft.Value = Left;
+			style.MarginTop.Value = Top;
+			style.Width.Value = Width;
+			style.Height.Value = Height;
 			style.Visible = IsUnlocked;
 
 			return style;
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			double total = 0d;
 			int index = 0;
-			while (index <= comment.bn.Column)
+			while (index <= comment.Address.Column)
 			{
 				total += sizes.ValueAt(index);
 				index++;
@@ -447,7 +447,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			double total = 0d;
 			int index = 0;
-			while (index < comment.bn.Row)
+			while (index < comment.Address.Row)
 			{
 				total += sizes.ValueAt(index);
 				index++;
@@ -478,9 +478,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			ApplyLineColor(model.StrokeColor);
 			// A size of zero or less keeps the current line weight.
-			if (model.Size.c > 0d)
+			if (model.Size.Value > 0d)
 			{
-				Line.Weight = model.Size.c;
+				Line.Weight = model.Size.Value;
 			}
 
 			ApplyLineFormat(model.Hyperlink);
@@ -500,7 +500,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 			if (Line.Weight > 0d)
 			{
-				model.Size.c = Line.Weight;
+				model.Size.Value = Line.Weight;
 			}
 
 			model.Hyperlink = CreateLineFormat(isValue);
@@ -559,8 +559,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 			info.Bold = hidden;
 			// Left gets the comment's row and Top its column; ApplyClientInfo reads them back the
 			// same way.
-			info.Left = ThreadedComment.bn.Row;
-			info.Top = ThreadedComment.bn.Column;
+			info.Left = ThreadedComment.Address.Row;
+			info.Top = ThreadedComment.Address.Column;
 			info.Visible = IsVisible;
 			// Placement maps to two flags: MoveAndSize sets both, Move only Resizable,
 			// FreeFloating neither. ApplyPlacement reverses this.
@@ -602,10 +602,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		private void ApplyStyleBounds(ShapeStyle style)
 		{
-			LeftValue = style.MarginLeft.c;
-			TopValue = style.MarginTop.c;
-			WidthValue = style.Width.c;
-			HeightValue = style.Height.c;
+			LeftValue = style.MarginLeft.Value;
+			TopValue = style.MarginTop.Value;
+			WidthValue = style.Width.Value;
+			HeightValue = style.Height.Value;
 		}
 
 		private void ApplyLineFormat(LineFormat2 format)
@@ -867,7 +867,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			bool flag = false;
 			foreach (var cellRange in cellRanges)
 			{
-				if (cellRange.Contains(this.comment.bn))
+				if (cellRange.Contains(this.comment.Address))
 				{
 					flag = true;
 					break;
@@ -893,7 +893,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		public override ShapeBase CreateOnSheet(Worksheet2 worksheet)
+		public override ShapeBase CreateOnSheet(DrawingContext worksheet)
 		{
 			// A shallow copy shares every reference field, so the comment is cloned and components
 			// are set up again before the model is applied.
