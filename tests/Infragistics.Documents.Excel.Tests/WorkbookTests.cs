@@ -90,6 +90,13 @@ namespace Infragistics.Documents.Excel.Tests
             // A package signature over broken contents is refused the same way.
             byte[] brokenZip = { 0x50, 0x4B, 0x03, 0x04, 1, 2, 3, 4, 5, 6, 7, 8 };
             Assert.Throws<ArgumentException>(() => Workbook.Load(new MemoryStream(brokenZip)));
+
+            // So is a package that holds no workbook.
+            MemoryStream otherPackage = new MemoryStream();
+            using (ZipArchive package = new ZipArchive(otherPackage, ZipArchiveMode.Create, true))
+                package.CreateEntry("readme.txt");
+            otherPackage.Position = 0;
+            Assert.Throws<ArgumentException>(() => Workbook.Load(otherPackage));
         }
 
         [Theory]

@@ -70,14 +70,17 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			this.package = null;
 		}
 
-		/// <summary>Loads the main part of the document; it asks for the parts it relates to.</summary>
+		/// <summary>
+		/// Loads the main part of the document; it asks for the parts it relates to. A package
+		/// without one holds no document.
+		/// </summary>
 		protected virtual WorkItem LoadCore()
 		{
 			string type = this.Conformance == ST_ConformanceClass.Strict ? StrictOfficeDocumentRelationshipType : PackagePartNames.OfficeDocumentRelationshipType;
 			foreach (IPackageRelationship relationship in this.package.GetRelationshipsByType(type))
 				return new WorkItem(() => this.GetPartData(relationship));
 
-			return null;
+			throw new InvalidDataException();
 		}
 
 		protected virtual WorkItem SaveCore()
