@@ -72,13 +72,18 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 
 		/// <summary>
 		/// Loads the main part of the document; it asks for the parts it relates to. A package
-		/// without one holds no document.
+		/// without one of a kind a manager reads holds no document.
 		/// </summary>
 		protected virtual WorkItem LoadCore()
 		{
 			string type = this.Conformance == ST_ConformanceClass.Strict ? StrictOfficeDocumentRelationshipType : PackagePartNames.OfficeDocumentRelationshipType;
 			foreach (IPackageRelationship relationship in this.package.GetRelationshipsByType(type))
-				return new WorkItem(() => this.GetPartData(relationship));
+			{
+				Uri partUri = System.IO.Packaging.PackUriHelper.ResolvePartUri(relationship.SourceUri, relationship.TargetUri);
+				if (this.package.PartExists(partUri) && this.partManagers.ContainsKey(this.package.GetPart(partUri).ContentType))
+					return new WorkItem(() => this.GetPartData(relationship));
+				break;
+			}
 
 			throw new InvalidDataException();
 		}
