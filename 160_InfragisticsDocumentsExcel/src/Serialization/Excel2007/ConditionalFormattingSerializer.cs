@@ -321,7 +321,8 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007
 					isX14 |= iconSet.IsCustom || setType == ST_IconSetType._3Stars || setType == ST_IconSetType._3Triangles || setType == ST_IconSetType._5Boxes || setType == ST_IconSetType.NoIcons;
 					rule = new CfRuleInfo(isX14) { Type = "iconSet" };
 					rule.IconSet.Type = setType;
-					rule.IconSet.Percentile = iconSet.IsPercentile == false;
+					// The cfvo types say what the thresholds are; the set's percent flag keeps its default.
+					rule.IconSet.Percentile = true;
 					rule.IconSet.Reverse = iconSet.IsReverseOrder;
 					rule.IconSet.ShowValue = iconSet.ShowValue ? (bool?)null : false;
 					rule.IconSet.Custom = iconSet.IsCustom;
