@@ -988,8 +988,14 @@ namespace Infragistics.Documents.Excel
 					return workbook;
 				}
 
+				// The package is opened once through the load cache: first for the kind of its workbook
+				// part, which gives the workbook's format, then by the part managers.
 				using (WorkbookLoadCache loadCache = new WorkbookLoadCache(loadOptions))
-					WorkbookLoadManagerExcel2007.Load(workbook, loadCache, new MemoryStream(data));
+				{
+					MemoryStream packageStream = new MemoryStream(data);
+					workbook.SetCurrentFormatInternal(GetPackageFormat(loadCache.Open(packageStream, FileMode.Open)));
+					WorkbookLoadManagerExcel2007.Load(workbook, loadCache, packageStream);
+				}
 				return workbook;
 			}
 			catch (Exception e) when (e is InvalidDataException || e is EndOfStreamException || e is System.Xml.XmlException
@@ -1000,6 +1006,23 @@ namespace Infragistics.Documents.Excel
 		}
 
 		// Tells the format by the file's signature: a zip package or a compound document.
+		// The format an .xlsx package's workbook part is of (its content type).
+		private static WorkbookFormat GetPackageFormat(IPackage package)
+		{
+			foreach (IPackageRelationship relationship in package.GetRelationshipsByType(Serialization.OPC.PackagePartNames.OfficeDocumentRelationshipType))
+			{
+				Uri partUri = System.IO.Packaging.PackUriHelper.ResolvePartUri(relationship.SourceUri, relationship.TargetUri);
+				string contentType = package.PartExists(partUri) ? package.GetPart(partUri).ContentType : null;
+				if (contentType == Serialization.Excel2007.XLSX.PartManagers.ObjectModelMacroEnabledWorkbookPartManager.Instance.ContentType)
+					return WorkbookFormat.Excel2007MacroEnabled;
+				if (contentType == Serialization.Excel2007.XLSX.PartManagers.ObjectModelMacroEnabledTemplatePartManager.Instance.ContentType)
+					return WorkbookFormat.Excel2007MacroEnabledTemplate;
+				if (contentType == Serialization.Excel2007.XLSX.PartManagers.ObjectModelTemplatePartManager.Instance.ContentType)
+					return WorkbookFormat.Excel2007Template;
+			}
+			return WorkbookFormat.Excel2007;
+		}
+
 		private static WorkbookFormat? GetWorkbookFormat(byte[] data)
 		{
 			if (data.Length >= 4 && data[0] == 0x50 && data[1] == 0x4B && data[2] == 0x03 && data[3] == 0x04)

@@ -36,6 +36,7 @@ namespace Infragistics.Documents.Excel.Tests
 
         [Theory]
         [InlineData(WorkbookFormat.Excel2007)]
+        [InlineData(WorkbookFormat.Excel2007MacroEnabled)]
         [InlineData(WorkbookFormat.Excel97To2003)]
         public void SavedWorkbookLoadsBackWithValuesAndCalculatedFormulas(WorkbookFormat format)
         {
