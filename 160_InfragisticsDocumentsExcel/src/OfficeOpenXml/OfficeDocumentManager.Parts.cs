@@ -71,18 +71,28 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 		}
 
 		/// <summary>
-		/// Loads the main part of the document; it asks for the parts it relates to. A package
-		/// without one of a kind a manager reads holds no document.
+		/// Loads the document's property parts (core and extended, those the package relates to and
+		/// a manager reads), then its main part, which asks for the parts it relates to. A package
+		/// without a main part of a kind a manager reads holds no document.
 		/// </summary>
 		protected virtual WorkItem LoadCore()
 		{
+			List<IPackageRelationship> relationships = new List<IPackageRelationship>();
+			foreach (PartManagerBase partManager in this.partManagers.Values)
+			{
+				if (partManager is CorePropertiesPartManager || partManager is ExtendedPropertiesPartManager)
+					relationships.AddRange(this.package.GetRelationshipsByType(partManager.RelationshipType));
+			}
+
 			string type = this.Conformance == ST_ConformanceClass.Strict ? StrictOfficeDocumentRelationshipType : PackagePartNames.OfficeDocumentRelationshipType;
 			foreach (IPackageRelationship relationship in this.package.GetRelationshipsByType(type))
 			{
 				Uri partUri = System.IO.Packaging.PackUriHelper.ResolvePartUri(relationship.SourceUri, relationship.TargetUri);
-				if (this.package.PartExists(partUri) && this.partManagers.ContainsKey(this.package.GetPart(partUri).ContentType))
-					return new WorkItem(() => this.GetPartData(relationship));
-				break;
+				if (this.package.PartExists(partUri) == false || this.partManagers.ContainsKey(this.package.GetPart(partUri).ContentType) == false)
+					break;
+
+				relationships.Add(relationship);
+				return new WorkItem(() => relationships.ForEach(r => this.GetPartData(r)));
 			}
 
 			throw new InvalidDataException();
