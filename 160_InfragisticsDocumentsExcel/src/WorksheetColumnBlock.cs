@@ -92,13 +92,14 @@ namespace Infragistics.Documents.Excel
 			set { _outlineLevel = value; }
 		}
 
-		/// <summary>True where the block holds only default settings.</summary>
+		/// <summary>True where the block holds only default settings (its format may be the workbook's default one).</summary>
 		internal bool IsEmpty
 		{
 			get
 			{
 				return _width < 0 && _hidden == false && _outlineLevel == 0 && _isCustomWidth == false
-					&& (_cellFormat == null || _cellFormat.IsEmpty);
+					&& (_cellFormat == null || _cellFormat.IsEmpty
+						|| (_cellFormat.Workbook != null && _cellFormat.EqualsInternal(_cellFormat.Workbook.CellFormats.DefaultElement)));
 			}
 		}
 
