@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Infragistics.Documents.Core;
 using Infragistics.Documents.Core.Packaging;
 using Infragistics.Documents.Excel.Serialization.OPC;
@@ -73,7 +72,8 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 
 		/// <summary>
 		/// Loads the document's property parts (core and extended, those the package relates to and
-		/// a manager reads), then its main part, which asks for the parts it relates to.
+		/// a manager reads), then its main part, which asks for the parts it relates to. A package
+		/// without a main part of a kind a manager reads holds no document.
 		/// </summary>
 		protected virtual WorkItem LoadCore()
 		{
@@ -84,14 +84,18 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 					relationships.AddRange(this.package.GetRelationshipsByType(partManager.RelationshipType));
 			}
 
-			// A package without its main part holds no document.
 			string type = this.Conformance == ST_ConformanceClass.Strict ? StrictOfficeDocumentRelationshipType : PackagePartNames.OfficeDocumentRelationshipType;
-			IPackageRelationship main = this.package.GetRelationshipsByType(type).FirstOrDefault();
-			if (main == null || this.package.PartExists(System.IO.Packaging.PackUriHelper.ResolvePartUri(main.SourceUri, main.TargetUri)) == false)
-				throw new InvalidDataException(Infragistics.Documents.Excel.Utilities.GetString("LE_ArgumentException_InvalidFileFormat"));
+			foreach (IPackageRelationship relationship in this.package.GetRelationshipsByType(type))
+			{
+				Uri partUri = System.IO.Packaging.PackUriHelper.ResolvePartUri(relationship.SourceUri, relationship.TargetUri);
+				if (this.package.PartExists(partUri) == false || this.partManagers.ContainsKey(this.package.GetPart(partUri).ContentType) == false)
+					break;
 
-			relationships.Add(main);
-			return new WorkItem(() => relationships.ForEach(relationship => this.GetPartData(relationship)));
+				relationships.Add(relationship);
+				return new WorkItem(() => relationships.ForEach(r => this.GetPartData(r)));
+			}
+
+			throw new InvalidDataException();
 		}
 
 		protected virtual WorkItem SaveCore()
