@@ -253,14 +253,14 @@ namespace Infragistics.Documents.Excel.Serialization
                     {
                         this.AddCellXf(row.TryGetCellFormat(column));
 
-                        // The fonts of a text's runs are written with the cells' fonts.
-                        FormattedString text = row.GetCellValueRaw(column) as FormattedString;
-                        if (text != null)
-                        {
-                            foreach (FormattedStringFont run in text.GetFormattingRuns())
-                                run.Element.SaveIndex = (uint)this.AddFont(run.Element);
-                        }
+                        this.AddRunFonts(row.GetCellValueRaw(column) as FormattedString);
                     }
+                }
+
+                if (worksheet.HasCellOwnedComments)
+                {
+                    foreach (WorksheetCellComment comment in worksheet.CellOwnedComments.Values)
+                        this.AddRunFonts(comment.Text);
                 }
             }
 
@@ -305,6 +305,16 @@ namespace Infragistics.Documents.Excel.Serialization
             font.UnderlineStyle = format.FontUnderlineStyleResolved;
             font.ColorInfo = format.FontColorInfoResolved;
             return this.AddFont(font);
+        }
+
+        // The fonts of a text's runs are written with the cells' fonts.
+        private void AddRunFonts(FormattedString text)
+        {
+            if (text == null)
+                return;
+
+            foreach (FormattedStringFont run in text.GetFormattingRuns())
+                run.Element.SaveIndex = (uint)this.AddFont(run.Element);
         }
 
         // The index of the font in Fonts, where it is added the first time.
@@ -448,20 +458,8 @@ namespace Infragistics.Documents.Excel.Serialization
         /// </summary>
         private int GetSharedStringIndex(object value)
         {
-            StringElement element = new StringElement(value.ToString());
-            string key = element.UnformattedString;
-            FormattedString formatted = value as FormattedString;
-            if (formatted != null)
-            {
-                FormattedStringElement formattedElement = new FormattedStringElement { UnformattedString = key };
-                foreach (FormattedStringFont run in formatted.GetFormattingRuns())
-                {
-                    formattedElement.FormattingRuns.Add(new FormattedStringRun(formattedElement, run.StartIndex, run.Element));
-                    key += "\u0001" + run.StartIndex.ToString(CultureInfo.InvariantCulture) + ":" + run.Element.SaveIndex.ToString(CultureInfo.InvariantCulture);
-                }
-                if (formattedElement.HasFormatting)
-                    element = formattedElement;
-            }
+            string key;
+            StringElement element = GetStringElement(value, out key);
 
             int index;
             this.sharedStringReferenceCount++;
@@ -472,6 +470,27 @@ namespace Infragistics.Documents.Excel.Serialization
                 this.sharedStringIndexes.Add(key, index);
             }
             return index;
+        }
+
+        /// <summary>
+        /// A text as a package writes it: plain, or with its runs (whose fonts are in Fonts already);
+        /// the key tells texts with the same characters and runs.
+        /// </summary>
+        internal static StringElement GetStringElement(object text, out string key)
+        {
+            StringElement element = new StringElement(text.ToString());
+            key = element.UnformattedString;
+            FormattedString formatted = text as FormattedString;
+            if (formatted == null)
+                return element;
+
+            FormattedStringElement formattedElement = new FormattedStringElement { UnformattedString = key };
+            foreach (FormattedStringFont run in formatted.GetFormattingRuns())
+            {
+                formattedElement.FormattingRuns.Add(new FormattedStringRun(formattedElement, run.StartIndex, run.Element));
+                key += "\u0001" + run.StartIndex.ToString(CultureInfo.InvariantCulture) + ":" + run.Element.SaveIndex.ToString(CultureInfo.InvariantCulture);
+            }
+            return formattedElement.HasFormatting ? formattedElement : element;
         }
 
         /// <summary>The strings of the shared string table, in the order of their index.</summary>

@@ -11,7 +11,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 	/// The comments of a worksheet (xl/commentsN.xml): the text of each cell comment by its cell.
 	/// Read, it gives the comments (<see cref="WorksheetCellCommentData"/>), which the worksheet
 	/// joins with their shapes of the legacy drawing; written, it holds the worksheet's comments
-	/// under one author, their text plain.
+	/// under one author, their text with its runs.
 	/// </summary>
 	internal sealed class ObjectModelCommentsPartManager : XmlPartManagerBase
 	{
@@ -92,8 +92,9 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 					continue;
 
 				T.WriteCommentElement(this, comment.Cell.ToString(CellReferenceMode.A1, false, true, true), 0);
-				string text = comment.Text != null ? comment.Text.UnformattedString : string.Empty;
-				this.SaveFormattedStringElement(saveManager, new StringElement(text), T.WriteTextElement);
+				string key;
+				StringElement text = comment.Text != null ? WorkbookSaveManagerExcel2007.GetStringElement(comment.Text, out key) : new StringElement(string.Empty);
+				this.SaveFormattedStringElement(saveManager, text, T.WriteTextElement);
 				this.XmlWriteManager.WriteEndElement(); // comment
 			}
 			this.XmlWriteManager.WriteEndElement(); // commentList
