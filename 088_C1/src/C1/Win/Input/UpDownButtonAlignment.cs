@@ -22,5 +22,7 @@ namespace C1.Win.Input
     /// Displayed at the top.
     /// </summary>
     UpRightDownLeft,
+    // Both buttons stacked in the right column (the view places its up/down panel there).
+    LeftTopRightBottom,
   }
 }

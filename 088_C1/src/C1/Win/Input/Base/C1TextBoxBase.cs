@@ -1127,12 +1127,12 @@ namespace C1.Win.Input.Base
 
         protected bool ShouldSerializeButtonsSettings()
         {
-            return this.ButtonsSettings.t();
+            return this.ButtonsSettings.ShouldSerialize();
         }
 
         protected void ResetButtonsSettings()
         {
-            this.ButtonsSettings.u();
+            this.ButtonsSettings.Reset();
         }
         #endregion
 

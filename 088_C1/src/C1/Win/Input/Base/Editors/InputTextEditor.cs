@@ -20,7 +20,7 @@ namespace C1.Win.Input.Base.Editors
     /// InputTextEditor control.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never), ToolboxItem(false)]
-    internal class InputTextEditor : TextEditorBase, IInputEditor2
+    internal class InputTextEditor : TextEditorBase, IEditorCore
     {
         #region Fields
 
@@ -95,7 +95,7 @@ namespace C1.Win.Input.Base.Editors
         /// </summary>
         public bool AcceptsEscape { get; set; } = true;
 
-        void IInputEditor2.AttachHost(EditorHost host)
+        void IEditorCore.AttachHost(IEditorHost host)
         {
             AttachHost(host);
         }
@@ -104,7 +104,7 @@ namespace C1.Win.Input.Base.Editors
         /// Attaches the host which owns this editor.
         /// </summary>
         /// <param name="host">The host.</param>
-        internal virtual void AttachHost(EditorHost host)
+        internal virtual void AttachHost(IEditorHost host)
         {
             Host = host;
         }
@@ -1265,7 +1265,7 @@ namespace C1.Win.Input.Base.Editors
         /// <summary>
         /// Gets the host which owns this editor.
         /// </summary>
-        internal EditorHost Host
+        internal IEditorHost Host
         {
             get;
             private set;
@@ -2755,13 +2755,13 @@ namespace C1.Win.Input.Base.Editors
         /// The bound value is stored in Tag, which is also the slot the View property reads its
         /// view from.
         /// </summary>
-        object IInputEditor2.BoundValue
+        object IEditorCore.BoundValue
         {
             get { return Tag; }
             set { Tag = value; }
         }
 
-        bool IInputEditor2.IsUpdating
+        bool IEditorCore.IsUpdating
         {
             // The updating state is stored in TabStop.
             get { return TabStop; }
