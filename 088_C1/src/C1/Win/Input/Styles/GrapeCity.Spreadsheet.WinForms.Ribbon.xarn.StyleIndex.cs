@@ -235,7 +235,7 @@ namespace C1.Win.Input.Styles
     /// Generic drop-down styles; the new() constraint is what lets the constructor create the
     /// DropDown style of the concrete type T.
     /// </summary>
-    class DropDownControlStyles<T> : TextBoxStyles, IDropDownControlStyles<T> where T : DropDownStyle, new()
+    class DropDownControlStyles<T> : TextBoxStyles, IDropDown<T> where T : DropDownStyle, new()
     {
         protected internal DropDownControlStyles(BaseThemeProvider provider) : base(provider)
         {
