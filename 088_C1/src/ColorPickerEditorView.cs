@@ -5,7 +5,7 @@ using C1.Win.Input.Base;
 using C1.Win.Input.Base.Views;
 using C1.Win.Input.Pickers.ColorPicker.Styles;
 
-internal class ColorPickerEditorView : DropDownEditorViewBase, EditorBehavior, IDropDownEditorViewBase, IDropDownControlViewBase, IInputEditorViewBase, IAccessibleElementsHolder, ITextBoxBaseView
+internal class ColorPickerEditorView : DropDownEditorViewBase, IDropDownEditorViewBase, IDropDownControlViewBase, IInputEditorViewBase, IAccessibleElementsHolder, ITextBoxBaseView
 {
 	public ColorPickerEditorView() : base(new C1.Win.Input.ButtonsSettings(false, true, true, false))
 	{

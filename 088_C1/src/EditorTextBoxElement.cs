@@ -1,6 +1,7 @@
+using C1.Win.Input.Base.Views;
 internal class EditorTextBoxElement : PlaceholderTextBoxElement
 {
-    public EditorTextBoxElement(EditorBehavior editorView) : base(editorView)
+    public EditorTextBoxElement(ITextBoxBaseView editorView) : base(editorView)
     {
     }
 

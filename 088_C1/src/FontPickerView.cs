@@ -1,7 +1,7 @@
 using C1.Win.Input;
 using C1.Win.Input.Base.Views;
 
-internal class FontPickerView : DropDownEditorViewBase, EditorBehavior
+internal class FontPickerView : DropDownEditorViewBase, ITextBoxBaseView
 {
     /// <summary>
     /// Only the second button flag is on, which shows the drop-down button alone.

@@ -4,11 +4,11 @@ using C1.Win.Input.Base.Views;
 /// <summary>
 /// Keeps the editor's placeholder colour in step with the element style.
 /// </summary>
-internal abstract class PlaceholderTextBoxElement : InputTextBoxElementBase<EditorBehavior>, IInputTextBoxElement, IInputEditorElement
+internal abstract class PlaceholderTextBoxElement : InputTextBoxElementBase<ITextBoxBaseView>, IInputTextBoxElement, IInputEditorElement
 {
 	private IPlaceholderEditor placeholderEditor;
 
-	internal PlaceholderTextBoxElement(EditorBehavior behavior)
+	internal PlaceholderTextBoxElement(ITextBoxBaseView behavior)
 		: base(behavior)
 	{
 		// Control is cast to IPlaceholderEditor here; an invalid cast throws at construction.

@@ -1,10 +1,11 @@
+using C1.Win.Input.Base.Views;
 using C1.Win;
 using System.Windows.Forms;
 
 internal class PlainTextBoxHost : PlaceholderTextBoxElement
 {
 	// Constructors
-	public PlainTextBoxHost(EditorBehavior behavior)
+	public PlainTextBoxHost(ITextBoxBaseView behavior)
 		: base(behavior)
 	{
 	}

@@ -1,21 +1,22 @@
+using C1.Win.Input.Base.Views;
 using C1.Win.Input.Base.Editors;
 using System;
 
 internal class TaggedTextEditor : TextEditorBase, IPlaceholderEditor
 {
-	private EditorBehavior behavior;
+	private ITextBoxBaseView behavior;
 
 	/// <summary>
 	/// The behavior is read lazily from Tag and cached after the first non-null result, so later
 	/// Tag changes are ignored.
 	/// </summary>
-	private EditorBehavior Behavior
+	private ITextBoxBaseView Behavior
 	{
 		get
 		{
 			if (behavior == null)
 			{
-				behavior = base.Tag as EditorBehavior;
+				behavior = base.Tag as ITextBoxBaseView;
 			}
 			return behavior;
 		}
@@ -40,7 +41,7 @@ internal class TaggedTextEditor : TextEditorBase, IPlaceholderEditor
 	protected override void OnMouseEnter(EventArgs e)
 	{
 		base.OnMouseEnter(e);
-		// The base handler runs first. A Tag that is not an EditorBehavior makes this call throw.
+		// The base handler runs first. A Tag that is not an ITextBoxBaseView makes this call throw.
 		Behavior.OnMouseEnter(e);
 	}
 
