@@ -2489,7 +2489,7 @@ namespace C1.Win.Input.Base
 
         #region ** override
 
-        bool IEditorHost.IsDesignModeActive
+        bool IEditorHost.IsActive
         {
             get
             {
@@ -2767,6 +2767,6 @@ namespace C1.Win.Input.Base
         /// </summary>
         bool IEditorHost.Visible => base.Visible;
 
-        bool IEditorHost.IsHostDisposed => base.IsDisposed;
+        bool IEditorHost.IsLoaded => base.IsDisposed;
     }
 }
