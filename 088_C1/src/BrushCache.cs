@@ -192,9 +192,9 @@ internal class BrushCache : IDisposable
 		}
 		else
 		{
-			GradientMode2 gradientMode = properties.GetEnum<GradientMode2>(prefix + KeyEnabledGradientMode,
-				GradientMode2.None);
-			if (gradientMode == GradientMode2.None)
+			C1.Framework.GradientMode gradientMode = properties.GetEnum<C1.Framework.GradientMode>(prefix + KeyEnabledGradientMode,
+				C1.Framework.GradientMode.None);
+			if (gradientMode == C1.Framework.GradientMode.None)
 			{
 				return LoadOldBrush2(properties, prefix);
 			}
@@ -202,7 +202,7 @@ internal class BrushCache : IDisposable
 			{
 				ColorBlend colorBlend = properties.GetColorBlend(prefix + KeyEnabledInterpolationColors, null);
 
-				if (gradientMode == GradientMode2.Radial)
+				if (gradientMode == C1.Framework.GradientMode.Radial)
 				{
 					// Visible interpolation colors take priority over the two-color form.
 					if (colorBlend != null && !properties.IsHidden(prefix + KeyEnabledInterpolationColors))

@@ -110,17 +110,17 @@ internal static class GradientFormatter
 	/// <summary>
 	/// Unknown modes, including None, map to 0 degrees like Horizontal.
 	/// </summary>
-	public static float GetAngle(GradientMode2 mode)
+	public static float GetAngle(C1.Framework.GradientMode mode)
 	{
 		switch (mode)
 		{
-			case GradientMode2.Horizontal:
+			case C1.Framework.GradientMode.Horizontal:
 				return 0.0f;
-			case GradientMode2.Vertical:
+			case C1.Framework.GradientMode.Vertical:
 				return 90.0f;
-			case GradientMode2.DiagonalUp:
+			case C1.Framework.GradientMode.DiagonalUp:
 				return 135.0f;
-			case GradientMode2.DiagonalDown:
+			case C1.Framework.GradientMode.DiagonalDown:
 				return 45.0f;
 		}
 		return 0.0f;
@@ -129,12 +129,12 @@ internal static class GradientFormatter
 	/// <summary>
 	/// Any angle other than exactly 90, 135 or 45 reads back as Horizontal.
 	/// </summary>
-	public static GradientMode2 GetGradientMode(float angle)
+	public static C1.Framework.GradientMode GetGradientMode(float angle)
 	{
-		if (angle == 90.0f) return GradientMode2.Vertical;
-		else if (angle == 135.0f) return GradientMode2.DiagonalUp;
-		else if (angle == 45.0f) return GradientMode2.DiagonalDown;
-		return GradientMode2.Horizontal;
+		if (angle == 90.0f) return C1.Framework.GradientMode.Vertical;
+		else if (angle == 135.0f) return C1.Framework.GradientMode.DiagonalUp;
+		else if (angle == 45.0f) return C1.Framework.GradientMode.DiagonalDown;
+		return C1.Framework.GradientMode.Horizontal;
 	}
 
 	#endregion

@@ -34,14 +34,14 @@ internal class StyleBrushSet
 
 	ScrollBarStyle styleSheet;
 	Color[] brushColors;
-	BrushSource[] brushSources;
+	ThemeBrush[] brushSources;
 	Brush[] resultBrushes;
 
 	internal StyleBrushSet(ScrollBarStyle styleSheet)
 	{
 		this.styleSheet = styleSheet;
 		brushColors = new Color[brushArraySize];
-		brushSources = new BrushSource[brushArraySize];
+		brushSources = new ThemeBrush[brushArraySize];
 		resultBrushes = new Brush[brushArraySize];
 	}
 
@@ -88,10 +88,10 @@ internal class StyleBrushSet
 		}
 	}
 
-	internal void SetBrushSource(StyleBrush styleBrush, BrushSource brushSource)
+	internal void SetBrushSource(StyleBrush styleBrush, ThemeBrush brushSource)
 	{
 		int index = (int)styleBrush;
-		if (!BrushSource.AreEqual(brushSources[index], brushSource))
+		if (!ThemeBrush.AreEqual(brushSources[index], brushSource))
 		{
 			brushColors[index] = Color.Empty;
 			Brush brush = resultBrushes[index];
@@ -125,7 +125,7 @@ internal class StyleBrushSet
 			return brush;
 		}
 
-		BrushSource brushSource = brushSources[index];
+		ThemeBrush brushSource = brushSources[index];
 		if (brushSource != null)
 			if (!brushSource.IsGradient())
 			{
