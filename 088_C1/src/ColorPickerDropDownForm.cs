@@ -64,4 +64,6 @@ internal class ColorPickerDropDownForm : C1.Win.Input.DropDownForm, IColorValue,
 	}
 
 	private ColorPickerPanel2 _colorControl;
+
+	Color IColorValue.SelectedColor => Color;
 }

@@ -128,4 +128,6 @@ internal class ColorPickerPanel2 : XView, IColorSource, IColorValue, IVisibility
 	public event EventHandler ColorChanged2;
 
 	private ColorPickerPanel _host;
+
+	Color IColorValue.SelectedColor => Color;
 }

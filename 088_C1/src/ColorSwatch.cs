@@ -137,4 +137,7 @@ internal class ColorSwatch : PressableButton<PickerButtonStyle>, IColorValue, IS
 			return SwatchColor.ToString();
 		}
 	}
+
+	// The color a color list reports when this swatch is picked.
+	Color IColorValue.SelectedColor => SwatchColor;
 }

@@ -27,6 +27,14 @@ internal interface IFontPickerView
     string Label { get; set; }
 }
 
+/// <summary>
+/// An element that holds a color (a swatch, a color panel, the color picker's drop-down): the color it reports when picked.
+/// </summary>
+internal interface IColorValue
+{
+    System.Drawing.Color SelectedColor { get; }
+}
+
 namespace C1.Win.SuperTooltip
 {
     /// <summary>

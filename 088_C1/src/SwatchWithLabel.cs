@@ -95,4 +95,6 @@ internal class SwatchWithLabel : PressableButton<PickerButtonStyle>, IColorValue
 
 	// Static fields
 	private static Size LabelSpacing = new Size(2, 2);
+
+	Color IColorValue.SelectedColor => SwatchColor;
 }

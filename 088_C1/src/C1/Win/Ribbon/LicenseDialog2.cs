@@ -16,5 +16,8 @@ namespace C1.Win.Ribbon
         private int cachedState;
         private readonly ColorSwatch themeProvider;
         private static Size DefaultSize;
+
+        // The color of the swatch this button shows.
+        Color IColorValue.SelectedColor => themeProvider.SwatchColor;
     }
 }
