@@ -35,6 +35,22 @@ internal interface IColorValue
     System.Drawing.Color SelectedColor { get; }
 }
 
+/// <summary>
+/// The element that draws a label control (LabelElement): its text and icon, their placement, and its auto-size mode.
+/// </summary>
+internal interface ILabelElement : IDisposable
+{
+    string Text { get; set; }
+    C1.Framework.C1Icon Icon { get; set; }
+    System.Drawing.ContentAlignment TextAlign { get; set; }
+    System.Drawing.ContentAlignment ImageAlign { get; set; }
+    System.Windows.Forms.TextImageRelation TextImageRelation { get; set; }
+    System.Drawing.StringTrimming Trimming { get; set; }
+    System.Drawing.Text.HotkeyPrefix HotkeyPrefix { get; set; }
+    void UseAutoHeightWidth(bool value);
+    void ApplyStyle(C1.Win.Themes.BaseStyle baseStyle);
+}
+
 namespace C1.Win.SuperTooltip
 {
     /// <summary>

@@ -71,4 +71,11 @@ internal class LabelElement : ImageTextPanel, ILabelElement, ITextPresentation, 
 
         this.SetDirty(true);
     }
+
+    // The label control's names for the panel's text presentation settings.
+    System.Drawing.Text.HotkeyPrefix ILabelElement.HotkeyPrefix { get => Prefix; set => Prefix = value; }
+
+    System.Windows.Forms.TextImageRelation ILabelElement.TextImageRelation { get => ImageRelation; set => ImageRelation = value; }
+
+    void ILabelElement.UseAutoHeightWidth(bool value) => UpdateLayout(value);
 }
