@@ -294,7 +294,7 @@ using MeasureItemEventArgs = C1.Win.Ribbon.MeasureItemEventArgs;
 			{
 				try
 				{
-					Font fnt = new Font(args.FontFamily, styleSet != null ? styleSet.GroupFontStyleFontSize : 12);
+					Font fnt = new Font(args.FontFamily, styleSet != null ? styleSet.sampleFontSize : 12);
 					if (fnt != null)
 					{
 						SizeF len = gr.MeasureString(btn.Text, fnt, new PointF(0, 0), _DrawingStringFormat);
@@ -319,7 +319,7 @@ using MeasureItemEventArgs = C1.Win.Ribbon.MeasureItemEventArgs;
 				SizeF size;
 				if (styleSet != null)
 				{
-					size = gr.MeasureString(btn.Text, styleSet.GroupFontStyle,
+					size = gr.MeasureString(btn.Text, styleSet.sampleFont,
 						new PointF(0, 0), _DrawingStringFormat);
 				}
 				else
@@ -371,7 +371,7 @@ using MeasureItemEventArgs = C1.Win.Ribbon.MeasureItemEventArgs;
 			{
 				try
 				{
-					Font fnt = new Font(args.FontFamily, styleSet != null ? styleSet.GroupFontStyleFontSize : 12);
+					Font fnt = new Font(args.FontFamily, styleSet != null ? styleSet.sampleFontSize : 12);
 					if (fnt != null)
 					{
 						gr.DrawString(btn.Text, fnt, brush, layoutRect, _DrawingStringFormat);
@@ -387,7 +387,7 @@ using MeasureItemEventArgs = C1.Win.Ribbon.MeasureItemEventArgs;
 			if (itemDrawn)
 			{
 				if (styleSet != null)
-					gr.DrawString(btn.Text, styleSet.GroupFontStyle,
+					gr.DrawString(btn.Text, styleSet.sampleFont,
 						brush, layoutRect, _DrawingStringFormat);
 				else
 				{
