@@ -84,5 +84,25 @@ namespace Infragistics.Documents.Excel.Tests
             again.Position = 0;
             Assert.Equal("plain bold", Assert.IsType<FormattedString>(Workbook.Load(again).Worksheets[0].Rows[0].Cells[0].Value).UnformattedString);
         }
+
+        [Fact]
+        public void StrictWorkbookRelatesItsPartsTheStrictWayAndLoadsBackStrict()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.StrictOpenXml);
+            Worksheet sheet = workbook.Worksheets.Add("S");
+            sheet.Rows[0].Cells[0].Value = 2.0;
+            sheet.Rows[0].Cells[1].ApplyFormula("=A1*3");
+
+            MemoryStream stream = new MemoryStream();
+            workbook.Save(stream);
+            using (ZipArchive package = new ZipArchive(new MemoryStream(stream.ToArray()), ZipArchiveMode.Read))
+            using (StreamReader reader = new StreamReader(package.GetEntry("xl/_rels/workbook.xml.rels").Open()))
+                Assert.Contains("Type=\"http://purl.oclc.org/ooxml/officeDocument/relationships/worksheet\"", reader.ReadToEnd());
+            stream.Position = 0;
+            Workbook loaded = Workbook.Load(stream);
+
+            Assert.Equal(WorkbookFormat.StrictOpenXml, loaded.CurrentFormat);
+            Assert.Equal(6.0, loaded.Worksheets[0].Rows[0].Cells[1].Value);
+        }
     }
 }

@@ -81,7 +81,7 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			foreach (PartManagerBase partManager in this.partManagers.Values)
 			{
 				if (partManager is CorePropertiesPartManager || partManager is ExtendedPropertiesPartManager)
-					relationships.AddRange(this.package.GetRelationshipsByType(partManager.RelationshipType));
+					relationships.AddRange(this.package.GetRelationshipsByType(this.GetRelationshipType(partManager.RelationshipType)));
 			}
 
 			string type = this.Conformance == ST_ConformanceClass.Strict ? StrictOfficeDocumentRelationshipType : PackagePartNames.OfficeDocumentRelationshipType;
@@ -135,9 +135,9 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 				IPackagePart source = this.ActivePart;
 				string relationshipId = preferredRelationshipId ?? this.GetNewRelationshipId(source);
 				if (source == null)
-					this.package.CreateRelationship(partUri, partManager.RelationshipType, relationshipId);
+					this.package.CreateRelationship(partUri, this.GetRelationshipType(partManager.RelationshipType), relationshipId);
 				else
-					source.CreateRelationship(GetRelativeUri(source.Uri, partUri), partManager.RelationshipType, relationshipId);
+					source.CreateRelationship(GetRelativeUri(source.Uri, partUri), this.GetRelationshipType(partManager.RelationshipType), relationshipId);
 
 				IPackagePart part = this.package.CreatePart(partUri, partManager.ContentType);
 				if (context != null)
@@ -148,6 +148,21 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 
 				return Tuple.Create(partUri, relationshipId);
 			});
+		}
+
+		/// <summary>
+		/// A relationship type as the document's conformance class names it: a strict document names
+		/// the officeDocument relationships under purl.oclc.org (the extended properties as
+		/// extendedProperties); the package's own (core properties) stay.
+		/// </summary>
+		internal string GetRelationshipType(string relationshipType)
+		{
+			const string TransitionalRelationships = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/";
+			if (this.Conformance != ST_ConformanceClass.Strict || relationshipType == null || relationshipType.StartsWith(TransitionalRelationships, StringComparison.Ordinal) == false)
+				return relationshipType;
+
+			string name = relationshipType.Substring(TransitionalRelationships.Length);
+			return "http://purl.oclc.org/ooxml/officeDocument/relationships/" + (name == "extended-properties" ? "extendedProperties" : name);
 		}
 
 		/// <summary>A relationship from the part at hand to a target outside the package; the result is its id.</summary>

@@ -56,7 +56,7 @@ namespace Infragistics.Documents.Excel.Serialization.Excel2007.XLSX.PartManagers
 
 		private void LoadRelatedParts(string relationshipType)
 		{
-			foreach (IPackageRelationship relationship in this.DocumentManager.ActivePart.GetRelationshipsByType(relationshipType).ToList())
+			foreach (IPackageRelationship relationship in this.DocumentManager.ActivePart.GetRelationshipsByType(this.DocumentManager.GetRelationshipType(relationshipType)).ToList())
 				this.DocumentManager.GetPartData(relationship);
 		}
 
