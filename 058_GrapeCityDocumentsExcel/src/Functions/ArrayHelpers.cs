@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 
 namespace GrapeCity.Documents.Excel.Functions
@@ -117,6 +118,38 @@ namespace GrapeCity.Documents.Excel.Functions
                 return false;
             }
             return result;
+        }
+
+        /// <summary>
+        /// The result size of per-cell arguments: the largest row and column counts of the given
+        /// ones, at least 1 x 1.
+        /// </summary>
+        public static (int rows, int columns) GetDimensions(EvalContext context, IEnumerable<CalcReferenceBase> arguments)
+        {
+            int rows = 1, columns = 1;
+            foreach (CalcReferenceBase argument in arguments)
+            {
+                if (argument == null)
+                    continue;
+                rows = Math.Max(rows, argument.RowCount);
+                columns = Math.Max(columns, argument.ColumnCount);
+            }
+            return (rows, columns);
+        }
+
+        /// <summary>True when a given argument is a reference of more than one area.</summary>
+        public static bool HasMultipleAreas(IEnumerable<CalcReferenceBase> arguments)
+        {
+            foreach (CalcReferenceBase argument in arguments)
+                if (argument != null && argument.AreaCount > 1)
+                    return true;
+            return false;
+        }
+
+        /// <summary>The text cut at every occurrence of any delimiter; empty pieces are kept when keepEmpty.</summary>
+        public static string[] SplitText(string text, string[] delimiters, bool keepEmpty)
+        {
+            return text.Split(delimiters, keepEmpty ? StringSplitOptions.None : StringSplitOptions.RemoveEmptyEntries);
         }
 
         private static readonly string[] ThaiDigits = { "", "หนึ่ง", "สอง", "สาม", "สี่", "ห้า", "หก", "เจ็ด", "แปด", "เก้า" };

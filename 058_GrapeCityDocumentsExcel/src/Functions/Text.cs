@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.Functions
             FixedArguments = new OperandList(new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value), new Operand(ArgumentValueFlags.Value));
         }
 
-        public override CalcReferenceBase EvaluateArray(EvalContext calcInfo, ArgumentReader args)
+        public override CalcReferenceBase EvaluateResult(EvalContext calcInfo, ArgumentReader args)
         {
             CalcReferenceBase text = args.EvaluateAt(calcInfo, 0);
             if (text == null)
@@ -48,13 +48,12 @@ namespace GrapeCity.Documents.Excel.Functions
             List<CalcReferenceBase> argList = new List<CalcReferenceBase> { text, ignoreEmpty, matchMode, padWith };
             // The delimiters are left out of this list, so only text and the per-cell options set
             // the result size.
-            var (maxRows, maxCols) = RangeDimensions.b(calcInfo, argList);
+            var (maxRows, maxCols) = ArrayHelpers.GetDimensions(calcInfo, argList);
 
             var resultMatrix = new CellMatrix(maxRows, maxCols);
 
-            // When helper t rejects this set of arguments, the whole result is #VALUE! rather than
-            // a matrix.
-            if (ArrayHelpers.t(new List<CalcReferenceBase>() { text, colDelim, rowDelim, ignoreEmpty, matchMode }))
+            // A multi-area argument makes the whole result #VALUE! rather than a matrix.
+            if (ArrayHelpers.HasMultipleAreas(new List<CalcReferenceBase>() { text, colDelim, rowDelim, ignoreEmpty, matchMode }))
             {
                 calcInfo.Error = CalcError.Value;
                 return null;
@@ -77,7 +76,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
                             // An empty-string delimiter doesn't stop the scan right away. It is
                             // recorded here so that every text cell later becomes #VALUE!.
-                            if (value.Type == ValueKind2.Text && "".Equals(value.GetText(calcInfo.Context.ho)))
+                            if (value.Type == ValueKind2.Text && "".Equals(value.GetText(calcInfo.Context.SheetContext)))
                             {
                                 hasTextDelimiterInDelimiter = true;
                             }
@@ -87,7 +86,7 @@ namespace GrapeCity.Documents.Excel.Functions
                             {
                                 // The first error found in either delimiter fills the whole result
                                 // with that error and is returned at once.
-                                ArrayHelpers.s(ref resultMatrix, value.ErrorValue);
+                                ArrayHelpers.FillWithError(ref resultMatrix, value.ErrorValue);
                                 
                                 var errorResult = new CalcRange(calcInfo.Context, true);
                                 errorResult.OnArea(resultMatrix);
@@ -112,7 +111,7 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 for (int col = 0; col < maxCols; col++)
                 {
-                    CalcValue x = ArrayHelpers.p(text, row, col);
+                    CalcValue x = ArrayHelpers.GetCellValue(text, row, col);
                     if (x.Type == ValueKind2.Error)
                     {
                         resultMatrix[row, col] = new CalcValue() { ErrorValue = x.ErrorValue };
@@ -121,7 +120,7 @@ namespace GrapeCity.Documents.Excel.Functions
 
                     // The helper may set ce here, but ce is reset before the options are read, so
                     // a conversion error is not reported for this cell.
-                    string xts = ArrayHelpers.m(ref ce, args.Settings, x);
+                    string xts = ValueConversion.ToText(x, ref ce, args.Settings, args.Host.Culture);
 
                     // Empty input text, or an empty delimiter, gives #VALUE! for this cell instead
                     // of splitting it.
@@ -132,7 +131,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     }
                     ce = CalcError.None;
 
-                    bool ignoreEmptyValue = ArrayHelpers.q(calcInfo, ignoreEmpty, ref ce, row, col);
+                    bool ignoreEmptyValue = ArrayHelpers.GetBoolean(calcInfo, ignoreEmpty, ref ce, row, col);
 
                     if (ce != CalcError.None)
                     {
@@ -141,7 +140,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     }
                     ce = CalcError.None;
 
-                    int matchModeValue = ArrayHelpers.r(calcInfo, matchMode, ref ce, row, col, ArrayHelpers.MatchMode.None);
+                    int matchModeValue = ArrayHelpers.GetInteger(calcInfo, matchMode, ref ce, row, col, ArrayHelpers.MatchMode.None);
 
                     if (ce != CalcError.None)
                     {
@@ -157,7 +156,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         continue;
                     }
 
-                    CalcValue y = ArrayHelpers.p(padWith, row, col);
+                    CalcValue y = ArrayHelpers.GetCellValue(padWith, row, col);
 
                     // lower the input to ignore case
                     if (matchModeValue == 1)
@@ -285,8 +284,8 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 return new string[] { text };
             }
-            // The true flag is passed straight to helper a together with the delimiter list.
-            return ArrayHelpers.a(text, delimit, true);
+            // Empty pieces are kept (true); the callers turn them into #VALUE! or drop them.
+            return ArrayHelpers.SplitText(text, delimit, true);
         }
 
         public string[] CollectTexts(CalcReferenceBase range)
@@ -306,7 +305,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     CalcError ce = CalcError.None;
                     // The conversion error is ignored, so a delimiter cell that can't be read as
                     // text still adds whatever string the helper returns.
-                    str.Add(ArrayHelpers.m(ref ce, range.Context, range.GetCell(rr, rc)));
+                    str.Add(ValueConversion.ToText(range.GetCell(rr, rc), ref ce, range.Context, range.Calc));
                 }
             }
             return str.ToArray();
@@ -372,7 +371,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         CalcError ce = calcInfo.Error;
                         // Every cell of the delimiter range adds one separator, and the separators
                         // are used in turn.
-                        sepList.Add(ArrayHelpers.m(ref ce, args.Settings, iterValue));
+                        sepList.Add(ValueConversion.ToText(iterValue, ref ce, args.Settings, args.Host.Culture));
                         calcInfo.Error = ce;
                     }
                 }
@@ -408,7 +407,7 @@ namespace GrapeCity.Documents.Excel.Functions
                         {
                             CalcValue value = arr.GetCell(i, j);
                             CalcError ce = calcInfo.Error;
-                            string v = ArrayHelpers.m(ref ce, args.Settings, value);
+                            string v = ValueConversion.ToText(value, ref ce, args.Settings, args.Host.Culture);
                             calcInfo.Error = ce;
                             // Empty values are skipped only when the second argument is TRUE.
                             // Otherwise they still take a separator.
