@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel
             }
 			else
             {
-				char separator = path.StartsWith("http") ? '/' : FileSystemPaths.a;
+				char separator = path.StartsWith("http") ? '/' : FileSystemPaths.PathSeparator;
 				path = path.EndsWith(separator.ToString()) ? path : path + separator;
 			}
 			writer.WriteAttribute("path", path);

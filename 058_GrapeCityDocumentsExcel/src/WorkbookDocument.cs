@@ -249,11 +249,11 @@ namespace GrapeCity.Documents.Excel
 
     public string FullName
     {
-      get => FileSystemPaths.a(this.Path ?? string.Empty, this.Name ?? string.Empty);
+      get => FileSystemPaths.Combine(this.Path ?? string.Empty, this.Name ?? string.Empty);
       set
       {
-        this.Name = FileSystemPaths.b(value);
-        this.Path = FileSystemPaths.c(value);
+        this.Name = FileSystemPaths.GetFileName(value);
+        this.Path = FileSystemPaths.GetPathFromPathFileName(value);
       }
     }
 
@@ -744,10 +744,10 @@ namespace GrapeCity.Documents.Excel
         if (this.activeSheet == value)
           return;
         if (this.activeSheet != null)
-          this.activeSheet.SheetView.l = false;
+          this.activeSheet.SheetView.IsSelected = false;
         this.activeSheet = value;
         if (this.activeSheet != null)
-          this.activeSheet.SheetView.l = true;
+          this.activeSheet.SheetView.IsSelected = true;
         this.UpdateSheetIndex();
       }
     }
@@ -870,7 +870,7 @@ namespace GrapeCity.Documents.Excel
       // even if building it throws.
       bool enableCalculation = this.CalculationEngine.IsAutoCalc;
       if (enableCalculation)
-        this.CalculationEngine.ik(false, false);
+        this.CalculationEngine.SetCalcOptions(false, false);
       try
       {
         // The sheet is created at the end and placed after every sheet, hidden ones included, in
@@ -882,10 +882,10 @@ namespace GrapeCity.Documents.Excel
         // The notice sheet is renamed only when no sheet already has that name, so an existing
         // user sheet is not duplicated.
         if (this.Sheets[ResourceStrings.WatermarkWorksheetName2] == null)
-          sheet.qi(ResourceStrings.WatermarkWorksheetName2, true);
+          sheet.SetSheetName(ResourceStrings.WatermarkWorksheetName2, true);
         // Every other sheet is deselected, so only the notice sheet is selected and active.
         foreach (Worksheet3 other in this.EnumerateSheets(false))
-          other.SheetView.l = false;
+          other.SheetView.IsSelected = false;
         this.ActiveSheet2 = sheet;
         string text = (string) null;
         // SheetCount is the licence status code. 0 means no licence, a negative value means an
@@ -943,7 +943,7 @@ namespace GrapeCity.Documents.Excel
       finally
       {
         if (enableCalculation)
-          this.CalculationEngine.ik(true, false);
+          this.CalculationEngine.SetCalcOptions(true, false);
       }
     }
 
@@ -1103,17 +1103,17 @@ namespace GrapeCity.Documents.Excel
       if (this.ActiveSheet2 == null)
       {
         this.ActiveSheet2 = b;
-        b.SheetView.l = true;
+        b.SheetView.IsSelected = true;
       }
       else
-        b.SheetView.l = false;
+        b.SheetView.IsSelected = false;
       this.CurrentSheetView.aj = this.ActiveSheet2.Index;
       this.ClampFirstSheet();
       Dictionary<string, int> dictionary = new Dictionary<string, int>((IEqualityComparer<string>) StringComparer.OrdinalIgnoreCase);
       for (int index = 0; index < this.Sheets.Count; ++index)
         dictionary.Add(this.Sheets[index].Name, index);
       if (this.CalculationEngine != null)
-        this.CalculationEngine.fb(a, b.Name, dictionary);
+        this.CalculationEngine.UpdateSheetIndexes(a, b.Name, dictionary);
       return b;
     }
 
@@ -1130,15 +1130,15 @@ namespace GrapeCity.Documents.Excel
         sheet.ActiveRange = this.NextSheetIndex(a);
         this.SheetModel.RunPendingUpdates();
         this.Sheets.Insert(a, sheet);
-        sheet.qi(c, true);
+        sheet.SetSheetName(c, true);
         sheet.Scale = b;
         if (this.ActiveSheet2 == null)
         {
           this.ActiveSheet2 = sheet;
-          sheet.SheetView.l = true;
+          sheet.SheetView.IsSelected = true;
         }
         else
-          sheet.SheetView.l = false;
+          sheet.SheetView.IsSelected = false;
         // The active index is computed over all sheets, hidden ones included, to match the
         // ordering used for ActiveRange.
         this.CurrentSheetView.aj = this.GetAllSheets().IndexOf(this.ActiveSheet2);
@@ -1151,7 +1151,7 @@ namespace GrapeCity.Documents.Excel
           for (int index = 0; index < this.Sheets.Count; ++index)
             dictionary.Add(this.Sheets[index].Name, index);
           if (d && this.CalculationEngine != null)
-            this.CalculationEngine.fb(a, c, dictionary);
+            this.CalculationEngine.UpdateSheetIndexes(a, c, dictionary);
         }
         return sheet;
       }
@@ -1164,7 +1164,7 @@ namespace GrapeCity.Documents.Excel
       while (sheetCollection.Count <= a)
         sheetCollection.Add(new Worksheet3());
       Worksheet3 sheet = sheetCollection[a];
-      sheet.qi(b, true);
+      sheet.SetSheetName(b, true);
       return sheet;
     }
 
@@ -1287,7 +1287,7 @@ namespace GrapeCity.Documents.Excel
         this.Sheets.RemoveAt(a);
         if (this.CalculationEngine == null)
           return;
-        this.CalculationEngine.fc(sheetName, nextSheetName, previousSheetName, dictionary);
+        this.CalculationEngine.UpdateReferences(sheetName, nextSheetName, previousSheetName, dictionary);
       }
     }
 
@@ -1363,7 +1363,7 @@ namespace GrapeCity.Documents.Excel
       foreach (Worksheet3 sheet in this.EnumerateSheets(false))
       {
         bool flag = this.SelectedSheetNames.Contains(sheet.Name);
-        sheet.SheetView.l = flag;
+        sheet.SheetView.IsSelected = flag;
       }
     }
 
@@ -1376,7 +1376,7 @@ namespace GrapeCity.Documents.Excel
       names.Clear();
       foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
       {
-        if (sheet.SheetView.l)
+        if (sheet.SheetView.IsSelected)
           names.Add(sheet.Name);
       }
     }
@@ -1418,7 +1418,7 @@ namespace GrapeCity.Documents.Excel
 
     public bool HasSheetName(string a) => this.RenderContext.RemoveStyle(a);
 
-    public IFormatter GetFontMetrics(string a) => this.RenderContext.FormatCache.aif(a, this.Culture);
+    public IFormatter GetFontMetrics(string a) => this.RenderContext.FormatCache.GetFormatter(a, this.Culture);
 
     /// <summary>
     /// Returns indexes into Sheets of the sheets whose visibility is exactly Visible.
@@ -1601,15 +1601,15 @@ namespace GrapeCity.Documents.Excel
         a = a.Substring(6);
       string str = string.Empty;
       if (!string.IsNullOrEmpty(a))
-        str = FileSystemPaths.d(a) ?? string.Empty;
+        str = FileSystemPaths.GetPathRoot(a) ?? string.Empty;
       if (!string.IsNullOrEmpty(str))
       {
-        if (str != FileSystemPaths.a.ToString())
+        if (str != FileSystemPaths.PathSeparator.ToString())
           return a;
-        string d = FileSystemPaths.d(this.Path);
-        return string.IsNullOrEmpty(d) || d == FileSystemPaths.a.ToString() ? a : FileSystemPaths.a(d, a.Substring(1));
+        string d = FileSystemPaths.GetPathRoot(this.Path);
+        return string.IsNullOrEmpty(d) || d == FileSystemPaths.PathSeparator.ToString() ? a : FileSystemPaths.Combine(d, a.Substring(1));
       }
-      return FileSystemPaths.a(this.Path ?? string.Empty, a);
+      return FileSystemPaths.Combine(this.Path ?? string.Empty, a);
     }
 
     /// <summary>
@@ -1630,7 +1630,7 @@ namespace GrapeCity.Documents.Excel
       }
       if (b)
         fileName = "[" + fileName + "]";
-      return FileSystemPaths.a(this.GetLinkDirectory(a), fileName);
+      return FileSystemPaths.Combine(this.GetLinkDirectory(a), fileName);
     }
 
     /// <summary>
@@ -1686,8 +1686,8 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     public int FindExternalLink(string a, bool b)
     {
-      string b1 = FileSystemPaths.b(a);
-      a = FileSystemPaths.a(this.ResolveLinkPath(FileSystemPaths.c(a)), b1);
+      string b1 = FileSystemPaths.GetFileName(a);
+      a = FileSystemPaths.Combine(this.ResolveLinkPath(FileSystemPaths.GetPathFromPathFileName(a)), b1);
       for (int index = 0; index < this.ExternalLinks.Count; ++index)
       {
         if (this.GetLinkName(index, false, (string) null) == a)
@@ -2272,16 +2272,16 @@ namespace GrapeCity.Documents.Excel
       this.Identifier = string.Empty;
     }
 
-    public IFormatter GetFontByName(string a) => this.RenderContext.FormatCache.aif(a, InvariantFormats.e);
+    public IFormatter GetFontByName(string a) => this.RenderContext.FormatCache.GetFormatter(a, InvariantFormats.e);
 
     public HashSet<int> GetTemplateTagRows()
     {
       SharedStringSink table = this.FormulaTable;
       HashSet<int> intSet = new HashSet<int>();
       // Collects the indexes of shared strings containing "{{", which mark template tags.
-      for (int index = 0; index < table.p; ++index)
+      for (int index = 0; index < table.Count; ++index)
       {
-        if (table.e(index).Contains("{{"))
+        if (table.GetString(index).Contains("{{"))
           intSet.Add(index);
       }
       return intSet;

@@ -47,9 +47,9 @@ namespace GrapeCity.Documents.Excel
                         {
                             // If the platform separator is neither '/' nor '\', the path is left
                             // unchanged.
-                            if (FileSystemPaths.SeparatorChar == '/')
+                            if (FileSystemPaths.PathSeparator == '/')
                                 path = path.Replace("\\", "/");
-                            else if (FileSystemPaths.SeparatorChar == '\\')
+                            else if (FileSystemPaths.PathSeparator == '\\')
                                 path = path.Replace("/", "\\");
                         }
                         context.LinkPath = path;
