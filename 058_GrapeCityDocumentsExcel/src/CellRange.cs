@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel
             bool r1C1 = referenceStyle == ReferenceStyle.R1C1;
             try
             {
-                return model.CalculationEngine.ig(formula, names, r1C1, canBeArray);
+                return model.CalculationEngine.ReplaceFormulaText(formula, names, r1C1, canBeArray);
             }
             catch (InvalidFormulaException ex)
             {
@@ -4847,7 +4847,7 @@ namespace GrapeCity.Documents.Excel
             var outlineRows = new List<int>();
             foreach (CellRange4 range in ranges)
             {
-                foreach (TextSpan span in ((IWorksheet3)((Worksheet3)OwnerSheet.Core).Calculator).fz(range))
+                foreach (TextSpan span in ((IWorksheet3)((Worksheet3)OwnerSheet.Core).Calculator).GetFormulaCellsIn(range))
                 {
                     foreach (IndexSpan rowSpan in (IEnumerable<IndexSpan>)span.Formats)
                     {
@@ -6427,12 +6427,12 @@ namespace GrapeCity.Documents.Excel
             {
                 // A formula whose state is the default is calculated before its result type is
                 // read.
-                cellData.FormulaStore.eq(true);
+                cellData.FormulaStore.CalculateDirty(true);
                 CellValue4 formula = store.Formulas[formulaIndex];
                 if (formula.State == default(CalcState))
                 {
                     var sheetRange = new SheetRange { a = cellData, b = row, c = store.Index, d = formulaIndex };
-                    cellData.FormulaStore.hq(sheetRange);
+                    cellData.FormulaStore.CalculateCell(sheetRange);
                     formula = store.Formulas[formulaIndex];
                 }
                 ValueKind2 kind = formula.Kind;

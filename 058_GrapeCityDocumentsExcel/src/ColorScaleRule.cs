@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Excel
           object formula = null;
           try
           {
-            formula = ((IFormulaValues)worksheet.dd).CompileFormula(threshold.b.ToString().Substring(1), this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, null, false, FormulaContext3.General, true);
+            formula = ((IFormulaValues)worksheet.Calculator).CompileFormula(threshold.b.ToString().Substring(1), this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, null, false, FormulaContext3.General, true);
           }
           catch(InvalidFormulaException exception)
           {

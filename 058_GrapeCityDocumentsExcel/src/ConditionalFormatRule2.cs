@@ -253,7 +253,7 @@ namespace GrapeCity.Documents.Excel
                 // references resolve from that cell.
                 var validation = new ValidationCell("=0", this.Range.Bounds.Row, this.Range.Bounds.Column, sheet.Workbook.cn, ValidationType.Custom);
 
-                return new List<object> { validation.GetFormula(sheet.dd) };
+                return new List<object> { validation.GetFormula(sheet.Calculator) };
             }
             catch (InvalidFormulaException ex)
             {

@@ -160,7 +160,7 @@ namespace GrapeCity.Documents.Excel
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.FilterData);
                     j.Text = sheet.CalculationOptions.kk(sheet.NamedRanges.AutoFilter.d.ToString());
                     j.Visible = true;
-                    sheet.CalculationOptions.du.Add(j);
+                    sheet.CalculationOptions.Workbook.Add(j);
                 }
 
                 // Hidden rows
@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Excel
                         j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.Rows);
                         j.Text = sb.ToString();
                         j.Visible = true;
-                        sheet.CalculationOptions.du.Add(j);
+                        sheet.CalculationOptions.Workbook.Add(j);
                     }
                 }
 
@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.Excel
                         j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.Cols);
                         j.Text = sb.ToString();
                         j.Visible = true;
-                        sheet.CalculationOptions.du.Add(j);
+                        sheet.CalculationOptions.Workbook.Add(j);
                     }
                 }
             }
@@ -253,7 +253,7 @@ namespace GrapeCity.Documents.Excel
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.PrintArea);
                     j.Text = sheet.CalculationOptions.kk(sheet.CalculationOptions.dy);
                     j.Visible = true;
-                    sheet.CalculationOptions.du.Add(j);
+                    sheet.CalculationOptions.Workbook.Add(j);
                 }
 
                 // The two title parts are joined with a comma only when the first one is
@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Excel
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.PrintTitles);
                     j.Text = s3;
                     j.Visible = true;
-                    sheet.CalculationOptions.du.Add(j);
+                    sheet.CalculationOptions.Workbook.Add(j);
                 }
 
                 // Page breaks are cloned, so later edits to the sheet's breaks do not change the

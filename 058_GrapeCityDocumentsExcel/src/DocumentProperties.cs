@@ -480,12 +480,12 @@ namespace GrapeCity.Documents.Excel
                     {
                         // If the linked name no longer exists, the last stored value is returned
                         // instead.
-                        if (workbook.CalculationEngine.du[LinkSource] == null)
+                        if (workbook.CalculationEngine.Workbook[LinkSource] == null)
                         {
                             return customProperty.k;
                         }
 
-                        string strValue = workbook.CalculationEngine.du[LinkSource].m;
+                        string strValue = workbook.CalculationEngine.Workbook[LinkSource].m;
                         // Any reference error in the name's formula is reported as the literal
                         // text "#REF!" instead of resolving it.
                         if (strValue.Contains("#REF!"))

@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Excel
 									// of the defined name's reference, and its type is taken from
 									// the CLR type of that value. A value of any other type keeps
 									// the type from the value child.
-									ViewState2 definedName = workbook.CalculationEngine.ef(property.m);
+									ViewState2 definedName = workbook.CalculationEngine.FindSheet(property.m);
 									if (property.l && definedName != null && definedName.Value != null)
 									{
 										CalcReferenceBase reference = definedName.Extra as CalcReferenceBase;

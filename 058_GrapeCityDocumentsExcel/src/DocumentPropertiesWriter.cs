@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
                         writer.WriteStartElement("HeadingPairs");
                         // The HeadingPairs vector holds 2 variants for worksheets alone, or 4 when
                         // named ranges exist; size must match the variants written below.
-                        INameCollection titles = workbook.CalculationEngine.du;
+                        INameCollection titles = workbook.CalculationEngine.Workbook;
                         writer.WriteStartElement("vt", "vector", null);
                         writer.WriteAttributeString("size", titles.Count > 0 ? "4" : "2");
                         writer.WriteAttributeString("baseType", "variant");

@@ -1026,12 +1026,12 @@ namespace GrapeCity.Documents.Excel
             foreach (String name in names.Names)
             {
                 Boolean copied = false;
-                if (!target.CalculationOptions.du.kq(name))
+                if (!target.CalculationOptions.Workbook.kq(name))
                 {
-                    ViewState2 sheetName = this.CalculationOptions.du[name];
+                    ViewState2 sheetName = this.CalculationOptions.Workbook[name];
                     if (!Object.ReferenceEquals(sheetName, null))
                     {
-                        target.CalculationOptions.du.Add(sheetName.Clone());
+                        target.CalculationOptions.Workbook.Add(sheetName.Clone());
                         copied = true;
                     }
                 }

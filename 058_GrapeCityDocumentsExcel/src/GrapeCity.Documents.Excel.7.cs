@@ -701,7 +701,7 @@ namespace GrapeCity.Documents.Excel
     		RelationshipWriter.a(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles", "styles.xml", null);
     		// The shared strings relationship is added only when p is positive, so it is always
     		// the last id handed out.
-    		if (this.workbook.FormulaTable.p > 0)
+    		if (this.workbook.FormulaTable.Count > 0)
     		{
     			RelationshipWriter.a(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/sharedStrings", "sharedStrings.xml", null);
     		}

@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     // ~ rich data parts
 
-                    if (workbook.FormulaTable.p > 0)
+                    if (workbook.FormulaTable.Count > 0)
                         WriteOverride(writer, "/xl/sharedStrings.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml");
 
                     // Pivot tables are numbered across the whole workbook in sheet order, not per

@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Excel
 
 			TableSerializer.ApplyDefinedNames(sheet, tableNameDic);
 
-			sheet.CalculationOptions.du.ld(sheet.Name);
+			sheet.CalculationOptions.Workbook.ld(sheet.Name);
 		}
 
 		/// <summary>
@@ -660,7 +660,7 @@ namespace GrapeCity.Documents.Excel
 							break;
 						case "names":
 							jreader.Read();
-							WorkbookJsonSerializer.ReadDefinedNames(sheet.CalculationOptions.du, jreader);
+							WorkbookJsonSerializer.ReadDefinedNames(sheet.CalculationOptions.Workbook, jreader);
 							break;
 						case "rowFilter":
 							jreader.Read();

@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Excel
             source.AddListener(aic);
 
             // Registers the cache name with the calculation engine with the value "#N/A".
-            source.Sheet.Workbook.CalculationEngine.du.Add(aic.Name, "#N/A");
+            source.Sheet.Workbook.CalculationEngine.Workbook.Add(aic.Name, "#N/A");
 
             return aic;
         }
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Excel
 
             caches.Add(aic);
 
-            source.Sheet.Workbook.CalculationEngine.du.Add(aic.Name, "#N/A");
+            source.Sheet.Workbook.CalculationEngine.Workbook.Add(aic.Name, "#N/A");
 
             source.RegisterListener(aic);
 

@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel
             {
                 var info = axisAddressSheetName != null ? axisAddressSheetName + "!" + axisAddress : axisAddress.ToString();
 
-                var sheetView2 = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.EvaluateReference(info, sparkLineGroup.Items[0].Location.Row, sparkLineGroup.Items[0].Location.Column);
+                var sheetView2 = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.EvaluateDefinedName(info, sparkLineGroup.Items[0].Location.Row, sparkLineGroup.Items[0].Location.Column);
                 var axis = sheetView2.Ranges.ToList<CellReference>()[0];
                 sparkLineGroup.DataRange = axis;
             }
@@ -560,7 +560,7 @@ namespace GrapeCity.Documents.Excel
 
         public static CellReference GetRange(string rangeName, Worksheet3 sheet, int row, int col)
         {
-            var sheetView = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.EvaluateReference(rangeName, row, col);
+            var sheetView = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.EvaluateDefinedName(rangeName, row, col);
             return sheetView.Ranges.ToList<CellReference>()[0];
         }
 

@@ -210,10 +210,10 @@ namespace GrapeCity.Documents.Excel
             if (book.Comments2.at != null)
                 WriteSparklineExs(book, writer);
             // The same defaults as ReadWorkbookContent: values equal to them are omitted.
-            int maxIt = book.CalculationEngine.dq;
+            int maxIt = book.CalculationEngine.IterationLimit;
             if (maxIt != 1000)
                 writer.WriteProperty(IterativeCalculationMaximumIterationsTag, maxIt);
-            double maxValue = book.CalculationEngine.dr;
+            double maxValue = book.CalculationEngine.IterationDelta;
             if (maxValue != 0.01)
                 writer.WriteProperty(IterativeCalculationMaximumChangeTag, maxValue);
             if (book.Comments2.b)
@@ -282,7 +282,7 @@ namespace GrapeCity.Documents.Excel
             writer.EndProperty();
 
             writer.WritePropertyName(NameScopesTag);
-            WriteDefinedNames(book.CalculationEngine.du, writer);
+            WriteDefinedNames(book.CalculationEngine.Workbook, writer);
             writer.EndProperty();
 
             if (book.Shapes.t != null)
@@ -1623,8 +1623,8 @@ namespace GrapeCity.Documents.Excel
             // The iterative calculation settings are reset to the defaults the writer omits (on,
             // 0.01, 1000), so absent keys mean defaults.
             book.CalculationEngine.dn = true;
-            book.CalculationEngine.dr = 0.01;
-            book.CalculationEngine.dq = 1000;
+            book.CalculationEngine.IterationDelta = 0.01;
+            book.CalculationEngine.IterationLimit = 1000;
             int sheetCount = 0;
             bool hasOriginFrc = false;
             while (reader.Read())
@@ -1692,11 +1692,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case IterativeCalculationMaximumChangeTag:
                             double? maxChange = reader.ReadAsDouble();
-                            book.CalculationEngine.dr = maxChange.Value;
+                            book.CalculationEngine.IterationDelta = maxChange.Value;
                             break;
                         case IterativeCalculationMaximumIterationsTag:
                             int? maxIt = reader.ReadAsInt32();
-                            book.CalculationEngine.dq = maxIt.Value;
+                            book.CalculationEngine.IterationLimit = maxIt.Value;
                             break;
                         case AllowDynamicArrayTag:
                             book.Comments2.e = reader.ReadAsBoolean().Value;
@@ -1752,7 +1752,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case NameScopesTag:
                             reader.Read();
-                            ReadDefinedNames(book.CalculationEngine.du, reader);
+                            ReadDefinedNames(book.CalculationEngine.Workbook, reader);
                             break;
                         case "activeSheetIndex":
                             reader.Read();
@@ -2939,8 +2939,8 @@ namespace GrapeCity.Documents.Excel
                     if (references == null || references.Count == 0)
                     {
                         string slicerName = book.DrawingObjects.Shapes[i].Name;
-                        if (book.CalculationEngine.du.Contains(slicerName))
-                            book.CalculationEngine.du.RemoveByName(slicerName);
+                        if (book.CalculationEngine.Workbook.Contains(slicerName))
+                            book.CalculationEngine.Workbook.RemoveByName(slicerName);
                         book.DrawingObjects.Shapes.RemoveAt(i);
                     }
                 }
@@ -3034,7 +3034,7 @@ namespace GrapeCity.Documents.Excel
 
         private void CacheSlicerNames(WorkbookDocument book)
         {
-            var nameScope = book.CalculationEngine.du;
+            var nameScope = book.CalculationEngine.Workbook;
             foreach (SlicerCache3 sc in book.DrawingObjects.Shapes)
             {
                 if (!nameScope.Contains(sc.Name))

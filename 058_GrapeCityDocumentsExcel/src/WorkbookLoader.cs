@@ -129,13 +129,13 @@ namespace GrapeCity.Documents.Excel
                                                 break;
 
                                             case "iterateCount":
-                                                workbook.CalculationEngine.dq = reader.ReadContentAsInt();
+                                                workbook.CalculationEngine.IterationLimit = reader.ReadContentAsInt();
                                                 break;
 
                                             case "iterateDelta":
                                                 // A malformed iterateDelta is swallowed so it cannot
                                                 // abort loading, and the previous value is kept.
-                                                try { workbook.CalculationEngine.dr = reader.ReadContentAsDouble(); }
+                                                try { workbook.CalculationEngine.IterationDelta = reader.ReadContentAsDouble(); }
                                                 catch (Exception) { }
                                                 break;
 
@@ -741,14 +741,14 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (var nam in pair.Value)
                     {
-                        if (wb.CalculationEngine.du.kq(nam.Caption))
+                        if (wb.CalculationEngine.Workbook.kq(nam.Caption))
                         {
-                            wb.CalculationEngine.du.ko(nam.Caption);
-                            wb.CalculationEngine.du.Add(nam);
+                            wb.CalculationEngine.Workbook.ko(nam.Caption);
+                            wb.CalculationEngine.Workbook.Add(nam);
                         }
                         else
                         {
-                            wb.CalculationEngine.du.Add(nam);
+                            wb.CalculationEngine.Workbook.Add(nam);
                         }
                     }
                 }
@@ -757,14 +757,14 @@ namespace GrapeCity.Documents.Excel
                     var sheet = wb.Sheets[pair.Key];
                     foreach (var nam in pair.Value)
                     {
-                        if (sheet.CalculationOptions.du.kq(nam.Caption))
+                        if (sheet.CalculationOptions.Workbook.kq(nam.Caption))
                         {
-                            sheet.CalculationOptions.du.ko(nam.Caption);
-                            sheet.CalculationOptions.du.Add(nam);
+                            sheet.CalculationOptions.Workbook.ko(nam.Caption);
+                            sheet.CalculationOptions.Workbook.Add(nam);
                         }
                         else
                         {
-                            sheet.CalculationOptions.du.Add(nam);
+                            sheet.CalculationOptions.Workbook.Add(nam);
                         }
                     }
                 }

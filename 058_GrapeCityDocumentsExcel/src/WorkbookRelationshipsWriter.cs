@@ -73,7 +73,7 @@ namespace GrapeCity.Documents.Excel
         PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles", "styles.xml", null);
         // The shared strings part is referenced only when the count is positive, so an empty table
         // adds no relationship.
-        if (workbook.FormulaTable.p > 0)
+        if (workbook.FormulaTable.Count > 0)
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/sharedStrings", "sharedStrings.xml", null);
         for (int itemIndex = 0; itemIndex < workbook.ip.Count; itemIndex++)
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/customXml", "../customXml/item" + (itemIndex + 1) + ".xml", null);

@@ -248,11 +248,11 @@ namespace GrapeCity.Documents.Excel
       if (_wb.CalculationEngine.IterativeCalculations)
         s.WriteAttribute("iterate", "1");
       // Iteration count and delta are written only when they differ from 100 and 0.001.
-      if (_wb.CalculationEngine.MaxIterations != 100)
-        s.WriteAttribute("iterateCount", _wb.CalculationEngine.MaxIterations.ToString());
+      if (_wb.CalculationEngine.IterationLimit != 100)
+        s.WriteAttribute("iterateCount", _wb.CalculationEngine.IterationLimit.ToString());
       // The delta uses the invariant culture so the decimal separator stays a dot on any locale.
-      if (_wb.CalculationEngine.Epsilon != 0.001)
-        s.WriteAttribute("iterateDelta", _wb.CalculationEngine.Epsilon.ToString(System.Globalization.CultureInfo.InvariantCulture));
+      if (_wb.CalculationEngine.IterationDelta != 0.001)
+        s.WriteAttribute("iterateDelta", _wb.CalculationEngine.IterationDelta.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
   }
 
@@ -279,11 +279,11 @@ namespace GrapeCity.Documents.Excel
         _context.RecordFlags2 = _wb.CalculationEngine.CreateNameIndex();
       }
       // With no defined names the definedNames element gets no children at all.
-      if (_wb.CalculationEngine.DefinedNames.Count > 0)
+      if (_wb.CalculationEngine.Workbook.Count > 0)
       {
         s.WriteStartPart(XmlNames.ColorPrefix);
         s.WriteStartChildren();
-        foreach (ViewState2 dn in _wb.CalculationEngine.DefinedNames)
+        foreach (ViewState2 dn in _wb.CalculationEngine.Workbook)
         {
           // A name is written only if it is not locked and ShouldSkipDefinedName does not reject
           // it.

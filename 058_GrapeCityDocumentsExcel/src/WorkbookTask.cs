@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel
     public void Execute()
     {
       this.BeginProcessing();
-      INameCollection names = this.workbook.CalculationEngine.du;
+      INameCollection names = this.workbook.CalculationEngine.Workbook;
       TemplateOptions options = TemplateOptionsReader.ReadOptions(names);
       List<SheetBinding> bindings = new List<SheetBinding>();
       WorksheetCollection2 worksheets = this.workbook.Worksheets;
@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Excel
     public object BuildBindingPlan()
     {
       BindingPlan plan = new BindingPlan();
-      INameCollection names = this.workbook.CalculationEngine.du;
+      INameCollection names = this.workbook.CalculationEngine.Workbook;
       TemplateOptions options = TemplateOptionsReader.ReadOptions(names);
       List<SheetBinding> bindings = new List<SheetBinding>();
       WorksheetCollection2 worksheets = this.workbook.Worksheets;

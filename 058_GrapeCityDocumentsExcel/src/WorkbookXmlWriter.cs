@@ -122,14 +122,14 @@ namespace GrapeCity.Documents.Excel
 
         // iterateCount and iterateDelta are written only when they differ from 100 and 0.001. The
         // delta uses invariant culture so the decimal separator is always '.'.
-        if (workbook.CalculationEngine.dq != 100)
+        if (workbook.CalculationEngine.IterationLimit != 100)
         {
-          writer.WriteAttributeString("iterateCount", workbook.CalculationEngine.dq.ToString());
+          writer.WriteAttributeString("iterateCount", workbook.CalculationEngine.IterationLimit.ToString());
         }
 
-        if (workbook.CalculationEngine.dr != 0.001)
+        if (workbook.CalculationEngine.IterationDelta != 0.001)
         {
-          writer.WriteAttributeString("iterateDelta", workbook.CalculationEngine.dr.ToString(CultureInfo.InvariantCulture));
+          writer.WriteAttributeString("iterateDelta", workbook.CalculationEngine.IterationDelta.ToString(CultureInfo.InvariantCulture));
         }
 
         writer.WriteEndElement();
@@ -344,7 +344,7 @@ namespace GrapeCity.Documents.Excel
       // have at least one defined name to be saved
       foreach (var sheet in workbook.Sheets)
       {
-        if (sheet.CalculationOptions.du.ef > 0)
+        if (sheet.CalculationOptions.Workbook.ef > 0)
         {
           hasDefName = true;
           break;
@@ -353,7 +353,7 @@ namespace GrapeCity.Documents.Excel
 
       if (!hasDefName)
       {
-        foreach (var name in workbook.CalculationEngine.du)
+        foreach (var name in workbook.CalculationEngine.Workbook)
         {
           if (name.Locked == false)
           {
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Excel
       for (int i = 0; i < workbook.Sheets.Count; i++)
       {
         Worksheet3 worksheet = workbook.Sheets[i];
-        foreach (var nm in worksheet.CalculationOptions.du)
+        foreach (var nm in worksheet.CalculationOptions.Workbook)
         {
           if (ShouldSkipDefinedName(internalNames, nm.Caption, worksheet.Name, forFormulaEval))
             continue;
@@ -399,7 +399,7 @@ namespace GrapeCity.Documents.Excel
         }
       }
 
-      foreach (var name in workbook.CalculationEngine.du)
+      foreach (var name in workbook.CalculationEngine.Workbook)
       {
         // Locked workbook-level names are never written.
         if (name.Locked || ShouldSkipDefinedName(internalNames, name.Caption, null, forFormulaEval))

@@ -524,7 +524,7 @@ namespace GrapeCity.Documents.Excel
         {
             // All of the work runs inside one calculation-engine scope, so the checks and every
             // structural update are handled together.
-            using (Workbook2.CalculationEngine.ii(true, true))
+            using (Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 // The whole operation is refused before anything changes if any region clashes
                 // with a data table or cannot be added to the tracked ranges.
@@ -591,7 +591,7 @@ namespace GrapeCity.Documents.Excel
 
         public void UnmergeCells(IEnumerable<CellRange4> ranges)
         {
-            using (Workbook2.CalculationEngine.ii(true, false))
+            using (Workbook2.CalculationEngine.CreateCalcScope(true, false))
             {
                 // Runs inside a calculation-engine scope whose second flag differs from the one
                 // MergeCells uses.

@@ -1482,7 +1482,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         // Keeps the calculation engine scope (ii) open for the whole paste. Each PasteCell opens a
         // nested scope of its own.
-        using var scope = Book.WorkbookModel.CalculationEngine.ii(true, true);
+        using var scope = Book.WorkbookModel.CalculationEngine.CreateCalcScope(true, true);
         BeginChange();
         CellRange4 target = ((CellRange)b).AreaRanges[0];
         // Change events are raised once per pasted cell block, and only when source and target are
@@ -1502,7 +1502,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal void PasteCell(CellRange4 a, CellRange4 b, bool c, PasteType d, Worksheet2 e)
     {
-        using var scope = Book.WorkbookModel.CalculationEngine.ii(true, true);
+        using var scope = Book.WorkbookModel.CalculationEngine.CreateCalcScope(true, true);
         core.Copy(a, b, e.Core as Worksheet3, d);
         if (c)
         {
@@ -1604,7 +1604,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal void PasteValues(CellRange4 a, IRange b)
     {
-        using var scope = Book.WorkbookModel.CalculationEngine.ii(true, true);
+        using var scope = Book.WorkbookModel.CalculationEngine.CreateCalcScope(true, true);
         BeginChange();
         // Within one workbook the core paste does the work, and it reports whether anything
         // changed. Across workbooks the range is pasted piece by piece and its content is then
@@ -1638,7 +1638,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     private Worksheet2 CopySheet(Workbook a, int b)
     {
-        using var scope = Book.WorkbookModel.CalculationEngine.ii(true, true);
+        using var scope = Book.WorkbookModel.CalculationEngine.CreateCalcScope(true, true);
         // Touches every shape wrapper before the copy.
         KeepShapesAlive();
         Worksheet2 worksheet = new Worksheet2(Core.CopyTo(a.WorkbookModel, b));
@@ -2840,7 +2840,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         // The wrapper stays the same object but now points at the new core. Cached child objects
         // built on the old core are dropped in ResetCachedObjects.
         core.Loader = this;
-        model.CalculationEngine.du.lf();
+        model.CalculationEngine.Workbook.lf();
         model.Worksheets.RemoveAt(index);
         // Only when this sheet is the first sheet, the theme-related render state (sv) of the
         // temporary workbook is taken over.

@@ -570,7 +570,7 @@ namespace GrapeCity.Documents.Excel
         {
             // Each single-cell setter runs its write and refresh inside the calculation engine
             // scope that ii returns. The scope is disposed even if the write throws.
-            using (Workbook2.CalculationEngine.ii(false, false))
+            using (Workbook2.CalculationEngine.CreateCalcScope(false, false))
             {
                 CellData.SetNumber(row, column, value);
                 RefreshCell(row, column);
@@ -579,7 +579,7 @@ namespace GrapeCity.Documents.Excel
 
         public void SetBoolean(int row, int column, bool value)
         {
-            using (Workbook2.CalculationEngine.ii(false, false))
+            using (Workbook2.CalculationEngine.CreateCalcScope(false, false))
             {
                 CellData.SetBoolean(row, column, value);
                 RefreshCell(row, column);
@@ -588,7 +588,7 @@ namespace GrapeCity.Documents.Excel
 
         public void SetError(int row, int column, CalcError value)
         {
-            using (Workbook2.CalculationEngine.ii(false, false))
+            using (Workbook2.CalculationEngine.CreateCalcScope(false, false))
             {
                 CellData.SetError(row, column, value);
                 RefreshCell(row, column);
@@ -601,7 +601,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void SetText(int row, int column, string text, bool refresh = true, bool asText = false)
         {
-            using (Workbook2.CalculationEngine.ii(false, false))
+            using (Workbook2.CalculationEngine.CreateCalcScope(false, false))
             {
                 CellData.SetText(row, column, text, asText);
 
@@ -619,7 +619,7 @@ namespace GrapeCity.Documents.Excel
 
         public void SetFormulaRange(IEnumerable<CellRange4> ranges, string formula, bool calculate, bool validate, bool? dynamicArray = null)
         {
-            using (Workbook2.CalculationEngine.ii(true, true))
+            using (Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 // A null or empty formula clears the content of the ranges instead of storing a
                 // formula.
@@ -658,7 +658,7 @@ namespace GrapeCity.Documents.Excel
 
         public void SetArrayFormula(IEnumerable<CellRange4> ranges, string formula, bool calculate, bool validate, bool? dynamicArray = null)
         {
-            using (Workbook2.CalculationEngine.ii(true, true))
+            using (Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 if (string.IsNullOrEmpty(formula))
                 {
@@ -699,7 +699,7 @@ namespace GrapeCity.Documents.Excel
 
         public void SetFormulaCell(CellRange4 range, string formula, bool calculate, bool validate)
         {
-            using (Workbook2.CalculationEngine.ii(true, true))
+            using (Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 if (string.IsNullOrEmpty(formula))
                 {
@@ -730,7 +730,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void SetValues(IEnumerable<CellRange4> ranges, object value, bool asText = false, bool evaluate = true)
         {
-            using (Workbook2.CalculationEngine.ii(true, true))
+            using (Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 CellData.SetValues(ranges, value, asText, evaluate);
                 ApplyValueChange(ranges, value);
@@ -811,7 +811,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void SetValuesInRange(IEnumerable<CellRange4> ranges, object value, bool asText = false, bool evaluate = true)
         {
-            using (Workbook2.CalculationEngine.ii(true, true))
+            using (Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 CellLayout.SetValues(ranges, ToCellData(value));
                 var expanded = ExpandRange(ranges);

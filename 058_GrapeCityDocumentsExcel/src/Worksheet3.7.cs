@@ -92,8 +92,8 @@ namespace GrapeCity.Documents.Excel
       targetWorkbook.InsertSheetAt(position, (TreeNode) target);
       if (!flag && copyNamedRange)
       {
-        INameCollection sourceNames = this.Workbook2.CalculationEngine.du;
-        INameCollection targetNames = targetWorkbook.CalculationEngine.du;
+        INameCollection sourceNames = this.Workbook2.CalculationEngine.Workbook;
+        INameCollection targetNames = targetWorkbook.CalculationEngine.Workbook;
         INameCollection sheetNames = target.CalculationOptions.Workbook;
         foreach (ViewState2 name in sourceNames)
         {
@@ -323,8 +323,8 @@ namespace GrapeCity.Documents.Excel
       targetWorkbook.InsertSheetAt(position, (TreeNode) topSheet);
       if (!flag)
       {
-        INameCollection sourceNames = this.Workbook2.CalculationEngine.du;
-        INameCollection targetNames = targetWorkbook.CalculationEngine.du;
+        INameCollection sourceNames = this.Workbook2.CalculationEngine.Workbook;
+        INameCollection targetNames = targetWorkbook.CalculationEngine.Workbook;
         foreach (ViewState2 namedRange in sourceNames)
         {
           if (!namedRange.Locked && !targetNames.Contains(namedRange.Caption))

@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel
                 foreach (var expressedCell in combinedBufsTemp.ToDictionary()) {
                     var hyperlinkFormatCode = expressedCell.Key.FormatCode;
                     if (!string.IsNullOrEmpty(hyperlinkFormatCode)) {
-                        var fmt = CellValues.Sheet.aif(hyperlinkFormatCode, Workbook2.Culture);
+                        var fmt = CellValues.Sheet.GetFormatter(hyperlinkFormatCode, Workbook2.Culture);
 
                         if (fmt.IsDateFormat) {
                             foreach (var ranges in expressedCell.Value) {

@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel
             w.WriteStartPart(XmlNames.LosslessMode);
             w.WriteStartElement();
             w.WriteProperty(XmlNames.AllowCellOverflow, true);
-            if (worksheet.CalculationOptions.Names.NameCount > 0)
+            if (worksheet.CalculationOptions.Workbook.NameCount > 0)
             {
                 // Defined names are written inline. The flag is reset after the list closes, so
                 // later output is unaffected.
@@ -330,7 +330,7 @@ namespace GrapeCity.Documents.Excel
 
                 w.WriteStartPart("definedNames");
                 w.WriteStartChildren();
-                foreach (ViewState2 name in worksheet.CalculationOptions.Names)
+                foreach (ViewState2 name in worksheet.CalculationOptions.Workbook)
                 {
                     if (WorkbookXmlWriter.ShouldSkipDefinedName(Link.RecordFlags2, name.Caption, worksheet.Name, hasUnusedNames))
                         continue;

@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
             // Options are read from the template's defined names before the tree is built, because
             // node construction reads InsertMode and KeepLineSize.
-            this.Options = TemplateOptionsReader.ReadOptions(template.CalculationEngine.du);
+            this.Options = TemplateOptionsReader.ReadOptions(template.CalculationEngine.Workbook);
             this.Options.InsertMode = SelectionTarget.EntireRowColumn;
             this.Options.KeepLineSize = true;
             ReportNode root = BuildWorkbookNode(template, false, false, cancellationToken);
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         public void RenderTemplate(Workbook2 target, Workbook2 template, IDictionary<string, object> data, System.Threading.CancellationToken cancellationToken)
         {
-            this.Options = TemplateOptionsReader.ReadOptions(template.CalculationEngine.du);
+            this.Options = TemplateOptionsReader.ReadOptions(template.CalculationEngine.Workbook);
             ReportNode root = BuildWorkbookNode(template, true, true, cancellationToken);
             IItemReader reader = CreateDataReader(data);
             ResultNode result = BuildResultTree(root, reader, true, cancellationToken);
@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         public void ApplySheetNames(Workbook2 workbook, IList<IChangeItem> pages, System.Threading.CancellationToken cancellationToken)
         {
-            INameCollection names = workbook.CalculationEngine.du;
+            INameCollection names = workbook.CalculationEngine.Workbook;
             TemplateOptions templateOptions = TemplateOptionsReader.ReadOptions(names);
 
             var existingSheetesNames = new HashSet<string>();
@@ -216,7 +216,7 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         public void RenderToSheets(Workbook2 workbook, IList<SheetTemplateBuilder> builders, System.Threading.CancellationToken cancellationToken)
         {
-            INameCollection names = workbook.CalculationEngine.du;
+            INameCollection names = workbook.CalculationEngine.Workbook;
             TemplateOptions templateOptions = TemplateOptionsReader.ReadOptions(names);
 
             // Every existing sheet is refreshed over its full extent before any rendering, so that
@@ -653,7 +653,7 @@ namespace GrapeCity.Documents.Excel.Template
                     return new IChangeItem[] { builder }.ToList();
                 }
             }
-            ViewState2 option = builder.Scope.Workbook.CalculationEngine.ef("TemplateOptions.PaginateByPaperSize");
+            ViewState2 option = builder.Scope.Workbook.CalculationEngine.FindSheet("TemplateOptions.PaginateByPaperSize");
             if (option != null && option.Text.Equals("False", StringComparison.OrdinalIgnoreCase))
             {
                 return new IChangeItem[] { builder }.ToList();

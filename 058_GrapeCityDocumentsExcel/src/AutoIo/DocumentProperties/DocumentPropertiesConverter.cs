@@ -468,7 +468,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.DocumentProperties
     /// </summary>
     private static void FillSheetInfo(DocumentPropertyBag bag, WorkbookDocument workbook)
     {
-      INameCollection names = workbook.CalculationEngine.du;
+      INameCollection names = workbook.CalculationEngine.Workbook;
       List<LabelEntry> entries = new List<LabelEntry>()
       {
         new LabelEntry()
