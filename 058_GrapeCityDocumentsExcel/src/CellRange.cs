@@ -728,7 +728,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (CellRanges != null && CellRanges.Count > 0)
                 {
-                    return (IgnoredErrorType)OwnerSheet.Core.Borders.e.c(CellRanges[0].Row, CellRanges[0].Column);
+                    return (IgnoredErrorType)OwnerSheet.Core.Borders.Cells.c(CellRanges[0].Row, CellRanges[0].Column);
                 }
                 return IgnoredErrorType.None;
             }
@@ -736,10 +736,10 @@ namespace GrapeCity.Documents.Excel
             {
                 if (value == IgnoredErrorType.None)
                 {
-                    OwnerSheet.Core.Borders.e.aol(CellRanges);
+                    OwnerSheet.Core.Borders.Cells.aol(CellRanges);
                     return;
                 }
-                OwnerSheet.Core.Borders.e.Add((IEnumerable<CellRange4>)CellRanges, (int)value);
+                OwnerSheet.Core.Borders.Cells.Add((IEnumerable<CellRange4>)CellRanges, (int)value);
             }
         }
 
@@ -1517,15 +1517,15 @@ namespace GrapeCity.Documents.Excel
             StyleOverride style;
             if (_kind == ResizeUnit.Row && ColumnCount == MaxColumns)
             {
-                style = OwnerSheet.Core.CellFills.f.b(CellRanges);
+                style = OwnerSheet.Core.CellFills.Rows.b(CellRanges);
             }
             else if (_kind == ResizeUnit.Column && RowCount == MaxRows)
             {
-                style = OwnerSheet.Core.CellFills.g.b(CellRanges);
+                style = OwnerSheet.Core.CellFills.Columns.b(CellRanges);
             }
             else
             {
-                style = OwnerSheet.Core.CellFills.a(Row, Column, true);
+                style = OwnerSheet.Core.CellFills.ResolveValue(Row, Column, true);
             }
             if (style == null)
             {
@@ -1548,7 +1548,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     newRange.AddRegion(new CellRange4(range.Row, 0, range.RowCount, 1));
                 }
-                OwnerSheet.Core.CellFills.f.Add(newRange, (StyleOverride)_cellStyle.Clone());
+                OwnerSheet.Core.CellFills.Rows.Add(newRange, (StyleOverride)_cellStyle.Clone());
                 return;
             }
             if (_kind == ResizeUnit.Column && RowCount == MaxRows)
@@ -1558,10 +1558,10 @@ namespace GrapeCity.Documents.Excel
                 {
                     newRange.AddRegion(new CellRange4(0, range.Column, 1, range.ColumnCount));
                 }
-                OwnerSheet.Core.CellFills.g.Add(newRange, (StyleOverride)_cellStyle.Clone());
+                OwnerSheet.Core.CellFills.Columns.Add(newRange, (StyleOverride)_cellStyle.Clone());
                 return;
             }
-            OwnerSheet.Core.CellFills.e.Add((IEnumerable<CellRange4>)CellRanges, (StyleOverride)_cellStyle.Clone());
+            OwnerSheet.Core.CellFills.Cells.Add((IEnumerable<CellRange4>)CellRanges, (StyleOverride)_cellStyle.Clone());
         }
 
         public IValidation Validation
@@ -2579,13 +2579,13 @@ namespace GrapeCity.Documents.Excel
             {
                 if (_kind == ResizeUnit.Row && ColumnCount == MaxColumns)
                 {
-                    return OwnerSheet.Core.Pivots.f.b(CellRanges);
+                    return OwnerSheet.Core.Pivots.Rows.b(CellRanges);
                 }
                 if (_kind == ResizeUnit.Column && RowCount == MaxRows)
                 {
-                    return OwnerSheet.Core.Pivots.g.b(CellRanges);
+                    return OwnerSheet.Core.Pivots.Columns.b(CellRanges);
                 }
-                return OwnerSheet.Core.Pivots.a(Row, Column, false);
+                return OwnerSheet.Core.Pivots.ResolveValue(Row, Column, false);
             }
             set
             {
@@ -2596,7 +2596,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         newRange.AddRegion(new CellRange4(range.Row, 0, range.RowCount, 1));
                     }
-                    OwnerSheet.Core.Pivots.f.Add(newRange, value);
+                    OwnerSheet.Core.Pivots.Rows.Add(newRange, value);
                     return;
                 }
                 if (_kind == ResizeUnit.Column && RowCount == MaxRows)
@@ -2606,10 +2606,10 @@ namespace GrapeCity.Documents.Excel
                     {
                         newRange.AddRegion(new CellRange4(0, range.Column, 1, range.ColumnCount));
                     }
-                    OwnerSheet.Core.Pivots.g.Add(newRange, value);
+                    OwnerSheet.Core.Pivots.Columns.Add(newRange, value);
                     return;
                 }
-                OwnerSheet.Core.Pivots.e.Add((IEnumerable<CellRange4>)CellRanges, value);
+                OwnerSheet.Core.Pivots.Cells.Add((IEnumerable<CellRange4>)CellRanges, value);
             }
         }
 
@@ -2620,15 +2620,15 @@ namespace GrapeCity.Documents.Excel
                 ColumnSpec cellTypeInfo;
                 if (_kind == ResizeUnit.Row && ColumnCount == MaxColumns)
                 {
-                    cellTypeInfo = OwnerSheet.Core.CellStyles.f.b(CellRanges);
+                    cellTypeInfo = OwnerSheet.Core.CellStyles.Rows.b(CellRanges);
                 }
                 else if (_kind == ResizeUnit.Column && RowCount == MaxRows)
                 {
-                    cellTypeInfo = OwnerSheet.Core.CellStyles.g.b(CellRanges);
+                    cellTypeInfo = OwnerSheet.Core.CellStyles.Columns.b(CellRanges);
                 }
                 else
                 {
-                    cellTypeInfo = OwnerSheet.Core.CellStyles.a(Row, Column, false);
+                    cellTypeInfo = OwnerSheet.Core.CellStyles.ResolveValue(Row, Column, false);
                 }
 
                 if (cellTypeInfo == null)
@@ -2707,7 +2707,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         newRange.AddRegion(new CellRange4(range.Row, 0, range.RowCount, 1));
                     }
-                    OwnerSheet.Core.CellStyles.f.Add(newRange, info);
+                    OwnerSheet.Core.CellStyles.Rows.Add(newRange, info);
                     return;
                 }
                 if (_kind == ResizeUnit.Column && RowCount == MaxRows)
@@ -2717,10 +2717,10 @@ namespace GrapeCity.Documents.Excel
                     {
                         newRange.AddRegion(new CellRange4(0, range.Column, 1, range.ColumnCount));
                     }
-                    OwnerSheet.Core.CellStyles.g.Add(newRange, info);
+                    OwnerSheet.Core.CellStyles.Columns.Add(newRange, info);
                     return;
                 }
-                OwnerSheet.Core.CellStyles.e.Add((IEnumerable<CellRange4>)CellRanges, info);
+                OwnerSheet.Core.CellStyles.Cells.Add((IEnumerable<CellRange4>)CellRanges, info);
             }
         }
 
@@ -2731,15 +2731,15 @@ namespace GrapeCity.Documents.Excel
                 ElementStyle style;
                 if (_kind == ResizeUnit.Row && ColumnCount == MaxColumns)
                 {
-                    style = OwnerSheet.Core.CellLinks.f.b(CellRanges);
+                    style = OwnerSheet.Core.CellLinks.Rows.b(CellRanges);
                 }
                 else if (_kind == ResizeUnit.Column && RowCount == MaxRows)
                 {
-                    style = OwnerSheet.Core.CellLinks.g.b(CellRanges);
+                    style = OwnerSheet.Core.CellLinks.Columns.b(CellRanges);
                 }
                 else
                 {
-                    style = OwnerSheet.Core.CellLinks.a(Row, Column, false);
+                    style = OwnerSheet.Core.CellLinks.ResolveValue(Row, Column, false);
                 }
                 return style;
             }
@@ -2752,7 +2752,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         newRange.AddRegion(new CellRange4(range.Row, 0, range.RowCount, 1));
                     }
-                    OwnerSheet.Core.CellLinks.f.Add(newRange, value);
+                    OwnerSheet.Core.CellLinks.Rows.Add(newRange, value);
                     return;
                 }
                 if (_kind == ResizeUnit.Column && RowCount == MaxRows)
@@ -2762,10 +2762,10 @@ namespace GrapeCity.Documents.Excel
                     {
                         newRange.AddRegion(new CellRange4(0, range.Column, 1, range.ColumnCount));
                     }
-                    OwnerSheet.Core.CellLinks.g.Add(newRange, value);
+                    OwnerSheet.Core.CellLinks.Columns.Add(newRange, value);
                     return;
                 }
-                OwnerSheet.Core.CellLinks.e.Add((IEnumerable<CellRange4>)CellRanges, value);
+                OwnerSheet.Core.CellLinks.Cells.Add((IEnumerable<CellRange4>)CellRanges, value);
             }
         }
 
@@ -2779,10 +2779,10 @@ namespace GrapeCity.Documents.Excel
                 }
                 if (_kind == ResizeUnit.Column && RowCount == MaxRows)
                 {
-                    TextStyleSettings bindingPath = OwnerSheet.Core.Bindings.g.b(CellRanges);
+                    TextStyleSettings bindingPath = OwnerSheet.Core.Bindings.Columns.b(CellRanges);
                     return bindingPath == null ? null : bindingPath.Format;
                 }
-                return OwnerSheet.Core.Tags2.a(Row, Column, false);
+                return OwnerSheet.Core.Tags2.ResolveValue(Row, Column, false);
             }
             set
             {
@@ -2792,17 +2792,17 @@ namespace GrapeCity.Documents.Excel
                 }
                 if (_kind == ResizeUnit.Column && RowCount == MaxRows)
                 {
-                    TextStyleSettings bindingPath = OwnerSheet.Core.Bindings.g.b(CellRanges);
+                    TextStyleSettings bindingPath = OwnerSheet.Core.Bindings.Columns.b(CellRanges);
                     if (bindingPath == null)
                     {
                         bindingPath = new TextStyleSettings();
                     }
                     bindingPath.Format = value;
-                    OwnerSheet.Core.Bindings.g.Add((IEnumerable<CellRange4>)CellRanges, bindingPath);
+                    OwnerSheet.Core.Bindings.Columns.Add((IEnumerable<CellRange4>)CellRanges, bindingPath);
                     OwnerSheet.Core.BindColumnByName(CellRanges[0].Column, bindingPath.Format);
                     return;
                 }
-                OwnerSheet.Core.Tags2.e.Add(Row, Column, value);
+                OwnerSheet.Core.Tags2.Cells.Add(Row, Column, value);
                 OwnerSheet.Core.BindValueAt(Row, Column, value);
             }
         }
@@ -3045,11 +3045,11 @@ namespace GrapeCity.Documents.Excel
                         OwnerSheet.Core.CellValues.SetCellFormat(ranges, namedStyle.styleResult);
                         if (namedStyle.numberFormat != null)
                         {
-                            OwnerSheet.Core.CellStyles.e.Add(ranges, namedStyle.numberFormat);
+                            OwnerSheet.Core.CellStyles.Cells.Add(ranges, namedStyle.numberFormat);
                         }
                         if (namedStyle.overrides != null)
                         {
-                            OwnerSheet.Core.CellFills.e.Add(ranges, namedStyle.overrides);
+                            OwnerSheet.Core.CellFills.Cells.Add(ranges, namedStyle.overrides);
                         }
                     }
                 }
@@ -4751,59 +4751,59 @@ namespace GrapeCity.Documents.Excel
             switch (function)
             {
                 case ConsolidationFunction.Sum:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalSum((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalSum((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalSum(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalSum(culture.cc);
                     // These are the SUBTOTAL function numbers for each aggregate, 1 to 11.
                     functionCode = "9";
                     return;
                 case ConsolidationFunction.Count:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalCount((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalCount((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalCount(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalCount(culture.cc);
                     functionCode = "3";
                     return;
                 case ConsolidationFunction.Average:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalAverage((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalAverage((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalAverage(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalAverage(culture.cc);
                     functionCode = "1";
                     return;
                 case ConsolidationFunction.Max:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalMax((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalMax((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalMax(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalMax(culture.cc);
                     functionCode = "4";
                     return;
                 case ConsolidationFunction.Min:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalMin((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalMin((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalMin(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalMin(culture.cc);
                     functionCode = "5";
                     return;
                 case ConsolidationFunction.Product:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalProduct((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalProduct((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalProduct(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalProduct(culture.cc);
                     functionCode = "6";
                     return;
                 case ConsolidationFunction.CountNums:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalCountNums((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalCountNums((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalCountNums(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalCountNums(culture.cc);
                     functionCode = "2";
                     return;
                 case ConsolidationFunction.StdDev:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalStdDev((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalStdDev((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalStdDev(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalStdDev(culture.cc);
                     functionCode = "7";
                     return;
                 case ConsolidationFunction.StdDevp:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalStdDevp((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalStdDevp((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalStdDevp(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalStdDevp(culture.cc);
                     functionCode = "8";
                     return;
                 case ConsolidationFunction.Var:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalVar((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalVar((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalVar(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalVar(culture.cc);
                     functionCode = "10";
                     return;
                 case ConsolidationFunction.Varp:
-                    subtotalLabel = ResourceStrings.OutlineSubtotalVarp((CultureInfo)culture);
-                    grandTotalLabel = ResourceStrings.OutlineGrandTotalVarp((CultureInfo)culture);
+                    subtotalLabel = ResourceStrings.OutlineSubtotalVarp(culture.cc);
+                    grandTotalLabel = ResourceStrings.OutlineGrandTotalVarp(culture.cc);
                     functionCode = "11";
                     return;
                 default:
@@ -6222,7 +6222,7 @@ namespace GrapeCity.Documents.Excel
             public override IRange FindCells(CellRange range, SpecialCellsValue? value)
             {
                 Worksheet2 sheet = range.OwnerSheet;
-                IntervalList ranges = sheet.Core.Pivots.e.c.aq();
+                IntervalList ranges = sheet.Core.Pivots.Cells.c.aq();
                 AddExcludedRanges(range, ranges);
                 return CreateResult(sheet, ranges, false);
             }

@@ -25,20 +25,20 @@ namespace GrapeCity.Documents.Excel
             // skipped, its content stays at the old indices and falls out of step with the cells.
             this.CellData.lw(index, count);
             this.CellLayout.i(index, count);
-            this.DirtyFlags.aoq(index, count);
+            this.DirtyFlags.RemoveRowSpans(index, count);
             this.CellValues.lw(index, count);
             this.Filters.alm(index, count);
-            this.Pivots.aoq(index, count);
-            this.Sparklines.aoq(index, count);
-            this.CellStyles.aoq(index, count);
-            this.CellFills.aoq(index, count);
-            this.Borders.aoq(index, count);
-            this.ChartObjects.aoq(index, count);
+            this.Pivots.RemoveRowSpans(index, count);
+            this.Sparklines.RemoveRowSpans(index, count);
+            this.CellStyles.RemoveRowSpans(index, count);
+            this.CellFills.RemoveRowSpans(index, count);
+            this.Borders.RemoveRowSpans(index, count);
+            this.ChartObjects.RemoveRowSpans(index, count);
             dp_.aig(index, count);
             this.Cache.aik(index, count);
-            this.CellLinks.aoq(index, count);
-            this.Tags2.aoq(index, count);
-            this.Bindings.aoq(index, count);
+            this.CellLinks.RemoveRowSpans(index, count);
+            this.Tags2.RemoveRowSpans(index, count);
+            this.Bindings.RemoveRowSpans(index, count);
             this.Shapes2.cg(index, count);
             this.Cells2.cg(index, count);
             this.ColumnAxis2.af(index, count);
@@ -212,17 +212,17 @@ namespace GrapeCity.Documents.Excel
             this.Shapes2.ch(row, column, rowCount, columnCount, shiftRight);
             spansChanged = (this.CellData.mb(row, column, rowCount, columnCount, shiftRight));
             this.CellLayout.j(row, column, rowCount, columnCount, shiftRight);
-            this.DirtyFlags.aos(row, column, rowCount, columnCount, shiftRight);
+            this.DirtyFlags.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.CellValues.mb(row, column, rowCount, columnCount, shiftRight);
             this.Filters.aln(row, column, rowCount, columnCount, shiftRight);
-            this.Pivots.aos(row, column, rowCount, columnCount, shiftRight);
-            this.Sparklines.aos(row, column, rowCount, columnCount, shiftRight);
-            this.CellStyles.aos(row, column, rowCount, columnCount, shiftRight);
-            this.CellFills.aos(row, column, rowCount, columnCount, shiftRight);
-            this.Borders.aos(row, column, rowCount, columnCount, shiftRight);
-            this.ChartObjects.aos(row, column, rowCount, columnCount, shiftRight);
-            this.CellLinks.aos(row, column, rowCount, columnCount, shiftRight);
-            this.Tags2.aos(row, column, rowCount, columnCount, shiftRight);
+            this.Pivots.InsertCells(row, column, rowCount, columnCount, shiftRight);
+            this.Sparklines.InsertCells(row, column, rowCount, columnCount, shiftRight);
+            this.CellStyles.InsertCells(row, column, rowCount, columnCount, shiftRight);
+            this.CellFills.InsertCells(row, column, rowCount, columnCount, shiftRight);
+            this.Borders.InsertCells(row, column, rowCount, columnCount, shiftRight);
+            this.ChartObjects.InsertCells(row, column, rowCount, columnCount, shiftRight);
+            this.CellLinks.InsertCells(row, column, rowCount, columnCount, shiftRight);
+            this.Tags2.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.Tables.ch(row, column, rowCount, columnCount, shiftRight);
             this.Pictures.ch(row, column, rowCount, columnCount, shiftRight);
             this.Groups.ch(row, column, rowCount, columnCount, shiftRight);
@@ -299,17 +299,17 @@ namespace GrapeCity.Documents.Excel
             this.Shapes2.ci(row, column, rowCount, columnCount, shiftLeft);
             spansChanged = (this.CellData.mc(row, column, rowCount, columnCount, shiftLeft));
             this.CellLayout.k(row, column, rowCount, columnCount, shiftLeft);
-            this.DirtyFlags.aop(row, column, rowCount, columnCount, shiftLeft);
+            this.DirtyFlags.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
             this.CellValues.mc(row, column, rowCount, columnCount, shiftLeft);
             this.Filters.alo(row, column, rowCount, columnCount, shiftLeft);
-            this.Pivots.aop(row, column, rowCount, columnCount, shiftLeft);
-            this.Sparklines.aop(row, column, rowCount, columnCount, shiftLeft);
-            this.CellStyles.aop(row, column, rowCount, columnCount, shiftLeft);
-            this.CellFills.aop(row, column, rowCount, columnCount, shiftLeft);
-            this.Borders.aop(row, column, rowCount, columnCount, shiftLeft);
-            this.ChartObjects.aop(row, column, rowCount, columnCount, shiftLeft);
-            this.CellLinks.aop(row, column, rowCount, columnCount, shiftLeft);
-            this.Tags2.aop(row, column, rowCount, columnCount, shiftLeft);
+            this.Pivots.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
+            this.Sparklines.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
+            this.CellStyles.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
+            this.CellFills.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
+            this.Borders.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
+            this.ChartObjects.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
+            this.CellLinks.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
+            this.Tags2.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
             this.Tables.ci(row, column, rowCount, columnCount, shiftLeft);
             this.Pictures.ci(row, column, rowCount, columnCount, shiftLeft);
             this.Groups.ci(row, column, rowCount, columnCount, shiftLeft);
@@ -531,19 +531,19 @@ namespace GrapeCity.Documents.Excel
                 }
                 if (!this.Tables.lz(range, direction == InsertShiftDirection.Right))
                 {
-                    throw new InvalidOperationException(WorkbookMessages.InsertCellsInTableExceptionFor((CultureInfo)this.Workbook2.Culture));
+                    throw new InvalidOperationException(WorkbookMessages.InsertCellsInTableExceptionFor(this.Workbook2.Culture.cc));
                 }
                 if (!this.DataTables.lz(range, direction == InsertShiftDirection.Right))
                 {
-                    throw new InvalidOperationException(WorkbookMessages.InsertCellsInPivotTableExceptionFor((CultureInfo)this.Workbook2.Culture));
+                    throw new InvalidOperationException(WorkbookMessages.InsertCellsInPivotTableExceptionFor(this.Workbook2.Culture.cc));
                 }
                 if (!this.NamedRanges.lz(range, direction == InsertShiftDirection.Right))
                 {
-                    throw new InvalidOperationException(WorkbookMessages.InsertCellsInFilterRangeExceptionFor((CultureInfo)this.Workbook2.Culture));
+                    throw new InvalidOperationException(WorkbookMessages.InsertCellsInFilterRangeExceptionFor(this.Workbook2.Culture.cc));
                 }
                 if (!this.CellData.ad(range, direction == InsertShiftDirection.Right))
                 {
-                    throw new InvalidOperationException(WorkbookMessages.InsertCellsInMergeCellOrFormulaRangeExceptionFor((CultureInfo)this.Workbook2.Culture));
+                    throw new InvalidOperationException(WorkbookMessages.InsertCellsInMergeCellOrFormulaRangeExceptionFor(this.Workbook2.Culture.cc));
                 }
                 throw new InvalidOperationException(ResourceStrings.ExceptionInvalidOperation2);
             }
@@ -595,19 +595,19 @@ namespace GrapeCity.Documents.Excel
                 }
                 if (!this.Tables.ma(range, direction == DeleteShiftDirection.Left))
                 {
-                    throw new InvalidOperationException(WorkbookMessages.DeleteCellsInTableExceptionFor((CultureInfo)this.Workbook2.Culture));
+                    throw new InvalidOperationException(WorkbookMessages.DeleteCellsInTableExceptionFor(this.Workbook2.Culture.cc));
                 }
                 if (!this.DataTables.ma(range, direction == DeleteShiftDirection.Left))
                 {
-                    throw new InvalidOperationException(WorkbookMessages.DeleteCellsInPivotTableExceptionFor((CultureInfo)this.Workbook2.Culture));
+                    throw new InvalidOperationException(WorkbookMessages.DeleteCellsInPivotTableExceptionFor(this.Workbook2.Culture.cc));
                 }
                 if (!this.NamedRanges.ma(range, direction == DeleteShiftDirection.Left))
                 {
-                    throw new InvalidOperationException(WorkbookMessages.DeleteCellsInFilterRangeExceptionFor((CultureInfo)this.Workbook2.Culture));
+                    throw new InvalidOperationException(WorkbookMessages.DeleteCellsInFilterRangeExceptionFor(this.Workbook2.Culture.cc));
                 }
                 if (!this.CellData.ae(range, direction == DeleteShiftDirection.Left))
                 {
-                    throw new InvalidOperationException(WorkbookMessages.DeleteCellsInMergeCellOrFormulaRangeExceptionFor((CultureInfo)this.Workbook2.Culture));
+                    throw new InvalidOperationException(WorkbookMessages.DeleteCellsInMergeCellOrFormulaRangeExceptionFor(this.Workbook2.Culture.cc));
                 }
                 throw new InvalidOperationException(ResourceStrings.ExceptionInvalidOperation2);
             }
@@ -747,13 +747,13 @@ namespace GrapeCity.Documents.Excel
             {
                 this.CellValues.Copy(source, destination, target.CellValues);
                 this.Filters.alq(source, destination, target.Filters);
-                this.Pivots.aon(source, destination, target.Pivots);
-                this.Sparklines.aon(source, destination, target.Sparklines);
-                this.CellStyles.aon(source, destination, target.CellStyles);
-                this.CellFills.aon(source, destination, target.CellFills);
-                this.CellLinks.aon(source, destination, target.CellLinks);
-                this.Tags2.aon(source, destination, target.Tags2);
-                this.Bindings.aon(source, destination, target.Bindings);
+                this.Pivots.CopyTiled(source, destination, target.Pivots);
+                this.Sparklines.CopyTiled(source, destination, target.Sparklines);
+                this.CellStyles.CopyTiled(source, destination, target.CellStyles);
+                this.CellFills.CopyTiled(source, destination, target.CellFills);
+                this.CellLinks.CopyTiled(source, destination, target.CellLinks);
+                this.Tags2.CopyTiled(source, destination, target.Tags2);
+                this.Bindings.CopyTiled(source, destination, target.Bindings);
                 this.DataTables.Copy(source, destination, target.DataTables);
                 this.Workbook2.it.acv(source, destination, (Worksheet4)this);
                 this.Tables.cj(source, destination, target.Tables);
@@ -869,13 +869,13 @@ namespace GrapeCity.Documents.Excel
             {
                 this.CellValues.Copy(source, row, column, target.CellValues);
                 this.Filters.alq(source, row, column, target.Filters);
-                this.Pivots.aon(source, row, column, target.Pivots);
-                this.Sparklines.aon(source, row, column, target.Sparklines);
-                this.CellStyles.aon(source, row, column, target.CellStyles);
-                this.CellFills.aon(source, row, column, target.CellFills);
-                this.CellLinks.aon(source, row, column, target.CellLinks);
-                this.Tags2.aon(source, row, column, target.Tags2);
-                this.Bindings.aon(source, row, column, target.Bindings);
+                this.Pivots.CopyTiled(source, row, column, target.Pivots);
+                this.Sparklines.CopyTiled(source, row, column, target.Sparklines);
+                this.CellStyles.CopyTiled(source, row, column, target.CellStyles);
+                this.CellFills.CopyTiled(source, row, column, target.CellFills);
+                this.CellLinks.CopyTiled(source, row, column, target.CellLinks);
+                this.Tags2.CopyTiled(source, row, column, target.Tags2);
+                this.Bindings.CopyTiled(source, row, column, target.Bindings);
                 this.Tables.cj(source, row, column, target.Tables);
                 this.DataTables.Copy(source, row, column, target.DataTables);
                 this.Workbook2.it.acv(source, row, column, (Worksheet4)this);
@@ -973,13 +973,13 @@ namespace GrapeCity.Documents.Excel
                     this.Filters.alp(source, row, column, target.Filters);
                 }
                 this.Tables.ck(source, row, column, target.Tables);
-                this.Pivots.aoo(source, row, column, target.Pivots);
-                this.Sparklines.aoo(source, row, column, target.Sparklines);
-                this.CellStyles.aoo(source, row, column, target.CellStyles);
-                this.CellFills.aoo(source, row, column, target.CellFills);
-                this.CellLinks.aoo(source, row, column, target.CellLinks);
-                this.Tags2.aoo(source, row, column, target.Tags2);
-                this.Bindings.aoo(source, row, column, target.Bindings);
+                this.Pivots.CopyRectTo(source, row, column, target.Pivots);
+                this.Sparklines.CopyRectTo(source, row, column, target.Sparklines);
+                this.CellStyles.CopyRectTo(source, row, column, target.CellStyles);
+                this.CellFills.CopyRectTo(source, row, column, target.CellFills);
+                this.CellLinks.CopyRectTo(source, row, column, target.CellLinks);
+                this.Tags2.CopyRectTo(source, row, column, target.Tags2);
+                this.Bindings.CopyRectTo(source, row, column, target.Bindings);
                 this.DataTables.fp(source, row, column, target.DataTables);
                 this.Workbook2.it.acw(source, row, column, this);
                 this.NamedRanges.fp(source, row, column, this, target);

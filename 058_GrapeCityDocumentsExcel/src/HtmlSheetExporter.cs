@@ -1763,15 +1763,15 @@ namespace GrapeCity.Documents.Excel
 
       if (scope == RangeScope.Cell)
       {
-        tagObject = this._sheet.Pivots.a(rowIndex, columnIndex, false);
+        tagObject = this._sheet.Pivots.ResolveValue(rowIndex, columnIndex, false);
       }
       else if (scope == RangeScope.Row)
       {
-        tagObject = this._sheet.Pivots.f.c(rowIndex, 0);
+        tagObject = this._sheet.Pivots.Rows.c(rowIndex, 0);
       }
       else if (scope == RangeScope.Column)
       {
-        tagObject = this._sheet.Pivots.g.c(0, columnIndex);
+        tagObject = this._sheet.Pivots.Columns.c(0, columnIndex);
       }
 
       if (tagObject != null)

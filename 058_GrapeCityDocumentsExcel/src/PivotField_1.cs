@@ -154,7 +154,7 @@ namespace GrapeCity.Documents.Excel
             // was given, and the call fails before any state is changed.
             if (flag && fieldIndexInTable < 0)
             {
-                throw new InvalidOperationException(Resources.ResourceStrings.ExceptionInvalidDataField((CultureInfo)this.pivot.Sheet.Workbook.Culture));
+                throw new InvalidOperationException(Resources.ResourceStrings.ExceptionInvalidDataField(this.pivot.Sheet.Workbook.Culture.cc));
             }
         }
 

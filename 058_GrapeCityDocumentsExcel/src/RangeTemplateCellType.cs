@@ -139,8 +139,8 @@ namespace GrapeCity.Documents.Excel
 					CellModel model = new CellModel();
 					NamedStyle namedStyle = new NamedStyle();
 					namedStyle.styleResult = sheet.GetCellFormat(l, m);
-					namedStyle.numberFormat = sheet.CellStyles.a(l, m, false);
-					namedStyle.overrides = sheet.CellFills.a(l, m, false);
+					namedStyle.numberFormat = sheet.CellStyles.ResolveValue(l, m, false);
+					namedStyle.overrides = sheet.CellFills.ResolveValue(l, m, false);
 					model.f = namedStyle;
 					CellRange4? merge = sheet.FindMerge(l, m);
 					if (merge.HasValue)

@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (tag != null)
             {
-                this.sheet.Pivots.f.Add(rowIndex, 0, tag);
+                this.sheet.Pivots.Rows.Add(rowIndex, 0, tag);
             }
         }
 
@@ -478,7 +478,7 @@ namespace GrapeCity.Documents.Excel
                         case "tag":
                             {
                                 object value3 = JsonModelHelper.ReadJsonValue(reader);
-                                this.sheet.Pivots.e.Add(rowIndex, colIndex, value3);
+                                this.sheet.Pivots.Cells.Add(rowIndex, colIndex, value3);
                                 break;
                             }
                         case "altText":
@@ -486,7 +486,7 @@ namespace GrapeCity.Documents.Excel
                                 object value = JsonModelHelper.ReadRawValue(reader);
                                 if (value != null)
                                 {
-                                    this.sheet.Sparklines.e.Add(rowIndex, colIndex, value);
+                                    this.sheet.Sparklines.Cells.Add(rowIndex, colIndex, value);
                                 }
                                 break;
                             }
@@ -495,7 +495,7 @@ namespace GrapeCity.Documents.Excel
                                 string value2 = JsonModelHelper.ReadStringValue(reader);
                                 if (!string.IsNullOrEmpty(value2))
                                 {
-                                    this.sheet.Tags2.e.Add(rowIndex, colIndex, value2);
+                                    this.sheet.Tags2.Cells.Add(rowIndex, colIndex, value2);
                                 }
                                 break;
                             }

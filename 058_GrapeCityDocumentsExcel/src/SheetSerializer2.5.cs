@@ -665,7 +665,7 @@ namespace GrapeCity.Documents.Excel
                     // present, which keeps columns that have only size or visibility from getting
                     // an empty settings object.
                     if (hasSettings)
-                        sheet.Bindings.g.Add(0, index, settings);
+                        sheet.Bindings.Columns.Add(0, index, settings);
                 }
             }
         }
@@ -781,7 +781,7 @@ namespace GrapeCity.Documents.Excel
                                 styles.Add(style.styleName, style);
                                 if (style.overrides != null)
                                 {
-                                    sheet.CellFills.d = style.overrides;
+                                    sheet.CellFills.DefaultValue = style.overrides;
                                 }
                             }
 
@@ -802,9 +802,9 @@ namespace GrapeCity.Documents.Excel
                             sheet.Tag = ReadTagValue(reader);
                             break;
                         case "altText":
-                            if(sheet.Sparklines.d == null)
+                            if(sheet.Sparklines.DefaultValue == null)
                             {
-                                sheet.Sparklines.d = ReadAltText(reader);
+                                sheet.Sparklines.DefaultValue = ReadAltText(reader);
                             }
                             break;
                     }

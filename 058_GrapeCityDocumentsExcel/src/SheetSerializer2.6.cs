@@ -1000,7 +1000,7 @@ namespace GrapeCity.Documents.Excel
                                             {
                                                 IntervalList spanInfoList = new IntervalList();
                                                 spanInfoList.AddRegion(rangeCell);
-                                                sheet.CellStyles.e.Add(spanInfoList, rangeStyle.numberFormat);
+                                                sheet.CellStyles.Cells.Add(spanInfoList, rangeStyle.numberFormat);
 
                                             }
                                             curStyleName = rangeStyle.styleName;
@@ -1088,13 +1088,13 @@ namespace GrapeCity.Documents.Excel
                             case @"tag":
                                 object tag = this.ReadTagValue(jsonReader);
                                 // Tags are added per cell and are not checked for duplicates.
-                                sheet.Pivots.e.Add(rowIndex, columnIndex, tag);
+                                sheet.Pivots.Cells.Add(rowIndex, columnIndex, tag);
                                 break;
                             case @"altText":
                                 object altText = this.ReadAltText(jsonReader);
                                 if (altText == null)
                                     break;
-                                sheet.Sparklines.e.Add(rowIndex, columnIndex, altText);
+                                sheet.Sparklines.Cells.Add(rowIndex, columnIndex, altText);
                                 break;
                             case @"bindingPath":
                                 // A binding path may be a string or an object. An object is turned
@@ -1115,7 +1115,7 @@ namespace GrapeCity.Documents.Excel
                                     // Empty binding paths are not stored.
                                     if (!string.IsNullOrEmpty(bindingPath))
                                     {
-                                        sheet.Tags2.e.Add(rowIndex, columnIndex, bindingPath);
+                                        sheet.Tags2.Cells.Add(rowIndex, columnIndex, bindingPath);
                                     }
 
                                 }

@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.Excel
     {
       CellFormat3 format = store.Formats.GetCellStyle(0);
       format.SetAllFeatures();
-      this.merged = this.Owner.Workbook.ConvertFormat(context, format, this.Owner.SheetData.CellStyles.d, this.Owner.SheetData.CellFills.d, false);
+      this.merged = this.Owner.Workbook.ConvertFormat(context, format, this.Owner.SheetData.CellStyles.DefaultValue, this.Owner.SheetData.CellFills.DefaultValue, false);
       this.localTables = new StyleTables();
       int index = this.localTables.IndexOf(this.merged);
       this.accumulated = new RunList<int>();
@@ -192,9 +192,9 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1, 16384), -1);
-      if (this.Owner.SheetData.CellStyles.g.c != null)
+      if (this.Owner.SheetData.CellStyles.Columns.c != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellStyles.g.c.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellStyles.Columns.c.Clone();
         // The clone removes the band the layer already covers, then overlays the rest onto the
         // layer.
         styles.RemoveRegion(new CellRange4(0, 0, 1, 16384));
@@ -203,9 +203,9 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1, 16384), -1);
-      if (this.Owner.SheetData.CellFills.g.c != null)
+      if (this.Owner.SheetData.CellFills.Columns.c != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellFills.g.c.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellFills.Columns.c.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1, 16384));
         layer.Overlay(styles);
       }
@@ -221,10 +221,10 @@ namespace GrapeCity.Documents.Excel
         }
         ColumnSpec spec = null;
         if (group.Key.Items[1] >= 0)
-          spec = Owner.SheetData.CellStyles.g.a(group.Key.Items[1]);
+          spec = Owner.SheetData.CellStyles.Columns.a(group.Key.Items[1]);
         StyleOverride styleOverride = (StyleOverride) null;
         if (group.Key.Items[2] >= 0)
-          styleOverride = Owner.SheetData.CellFills.g.a(group.Key.Items[2]);
+          styleOverride = Owner.SheetData.CellFills.Columns.a(group.Key.Items[2]);
         CellFormat converted = this.Owner.Workbook.ConvertFormat(context, format, spec, styleOverride, false);
         if (converted != null)
         {
@@ -271,18 +271,18 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1048576, 1), -1);
-      if (this.Owner.SheetData.CellStyles.f.c != null)
+      if (this.Owner.SheetData.CellStyles.Rows.c != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellStyles.f.c.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellStyles.Rows.c.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1048576, 1));
         layer.Overlay(styles);
       }
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1048576, 1), -1);
-      if (this.Owner.SheetData.CellFills.f.c != null)
+      if (this.Owner.SheetData.CellFills.Rows.c != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellFills.f.c.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellFills.Rows.c.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1048576, 1));
         layer.Overlay(styles);
       }
@@ -298,10 +298,10 @@ namespace GrapeCity.Documents.Excel
         }
         ColumnSpec spec = null;
         if (group.Key.Items[1] >= 0)
-          spec = Owner.SheetData.CellStyles.f.a(group.Key.Items[1]);
+          spec = Owner.SheetData.CellStyles.Rows.a(group.Key.Items[1]);
         StyleOverride styleOverride = (StyleOverride) null;
         if (group.Key.Items[2] >= 0)
-          styleOverride = Owner.SheetData.CellFills.f.a(group.Key.Items[2]);
+          styleOverride = Owner.SheetData.CellFills.Rows.a(group.Key.Items[2]);
         CellFormat converted = this.Owner.Workbook.ConvertFormat(context, format, spec, styleOverride, false);
         if (converted != null)
         {
@@ -377,11 +377,11 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(baseLayer);
       RunList<int> styleLayer = new RunList<int>(-1, false);
       styleLayer.SetRegion(new CellRange4(0, 0, 1048576, 16384), -1);
-      styleLayer.Overlay(this.Owner.SheetData.CellStyles.e.c.Clone());
+      styleLayer.Overlay(this.Owner.SheetData.CellStyles.Cells.c.Clone());
       sources.MergeSource(styleLayer);
       RunList<int> fillLayer = new RunList<int>(-1, false);
       fillLayer.SetRegion(new CellRange4(0, 0, 1048576, 16384), -1);
-      fillLayer.Overlay(this.Owner.SheetData.CellFills.e.c.Clone());
+      fillLayer.Overlay(this.Owner.SheetData.CellFills.Cells.c.Clone());
       sources.MergeSource(fillLayer);
       // Cell results use a RunList since they cover arbitrary areas rather than whole rows or
       // columns.
@@ -396,10 +396,10 @@ namespace GrapeCity.Documents.Excel
         }
         ColumnSpec spec = null;
         if (group.Key.Items[1] >= 0)
-          spec = Owner.SheetData.CellStyles.e.a(group.Key.Items[1]);
+          spec = Owner.SheetData.CellStyles.Cells.a(group.Key.Items[1]);
         StyleOverride styleOverride = (StyleOverride) null;
         if (group.Key.Items[2] >= 0)
-          styleOverride = Owner.SheetData.CellFills.e.a(group.Key.Items[2]);
+          styleOverride = Owner.SheetData.CellFills.Cells.a(group.Key.Items[2]);
         CellFormat converted = this.Owner.Workbook.ConvertFormat(context, format, spec, styleOverride, true);
         if (converted != null)
         {
@@ -473,9 +473,9 @@ namespace GrapeCity.Documents.Excel
     public void ApplyToSheet(IWorksheetRange range, WorkbookContext workbook)
     {
       if (this.Source != null && this.Source.numberFormat != null)
-        (range.Workbook as Worksheet3).CellStyles.d = this.Source.numberFormat;
+        (range.Workbook as Worksheet3).CellStyles.DefaultValue = this.Source.numberFormat;
       if (this.Source != null && this.Source.overrides != null)
-        (range.Workbook as Worksheet3).CellFills.d = this.Source.overrides;
+        (range.Workbook as Worksheet3).CellFills.DefaultValue = this.Source.overrides;
       if (this.rowDeltas != null)
       {
         foreach (TaggedSpan<int> span in (IEnumerable<TaggedSpan<int>>) this.rowDeltas)
@@ -487,14 +487,14 @@ namespace GrapeCity.Documents.Excel
             {
               IntervalList regions = new IntervalList();
               regions.AddRegion(new CellRange4(0, span.Start, 1, span.Length));
-              (range.Workbook as Worksheet3).CellStyles.g.Add(regions, format.Json);
+              (range.Workbook as Worksheet3).CellStyles.Columns.Add(regions, format.Json);
             }
             StyleOverride styleOverride = ProjectWorkbookStyles.ToStyleOptions(format);
             if (styleOverride != null)
             {
               IntervalList regions = new IntervalList();
               regions.AddRegion(new CellRange4(0, span.Start, 1, span.Length));
-              (range.Workbook as Worksheet3).CellFills.g.Add(regions, styleOverride);
+              (range.Workbook as Worksheet3).CellFills.Columns.Add(regions, styleOverride);
             }
             CellFormat3 cellFormat = ProjectWorkbookStyles.ToCellFormat(format, workbook);
             if (cellFormat != null)
@@ -517,14 +517,14 @@ namespace GrapeCity.Documents.Excel
             {
               IntervalList regions = new IntervalList();
               regions.AddRegion(new CellRange4(span.Start, 0, span.Length, 1));
-              (range.Workbook as Worksheet3).CellStyles.f.Add(regions, format.Json);
+              (range.Workbook as Worksheet3).CellStyles.Rows.Add(regions, format.Json);
             }
             StyleOverride styleOverride = ProjectWorkbookStyles.ToStyleOptions(format);
             if (styleOverride != null)
             {
               IntervalList regions = new IntervalList();
               regions.AddRegion(new CellRange4(span.Start, 0, span.Length, 1));
-              (range.Workbook as Worksheet3).CellFills.f.Add(regions, styleOverride);
+              (range.Workbook as Worksheet3).CellFills.Rows.Add(regions, styleOverride);
             }
             CellFormat3 cellFormat = ProjectWorkbookStyles.ToCellFormat(format, workbook);
             if (cellFormat != null)
@@ -579,10 +579,10 @@ namespace GrapeCity.Documents.Excel
         if (format != null)
         {
           if (format.Json != null)
-            (range.Workbook as Worksheet3).CellStyles.e.Add(item.Item3, format.Json);
+            (range.Workbook as Worksheet3).CellStyles.Cells.Add(item.Item3, format.Json);
           StyleOverride styleOverride = ProjectWorkbookStyles.ToStyleOptions(format);
           if (styleOverride != null)
-            (range.Workbook as Worksheet3).CellFills.e.Add(item.Item3, styleOverride);
+            (range.Workbook as Worksheet3).CellFills.Cells.Add(item.Item3, styleOverride);
           CellFormat3 cellFormat = ProjectWorkbookStyles.ToCellFormat(format, workbook);
           if (cellFormat == null)
           {

@@ -649,19 +649,19 @@ namespace GrapeCity.Documents.Excel
                     {
                         int specIndex = index - 20000000;
                         if (scope == RangeScope.Cell)
-                            cellType = sheet.CellStyles.e.a(specIndex);
+                            cellType = sheet.CellStyles.Cells.a(specIndex);
                         else if (scope == RangeScope.Row)
-                            cellType = sheet.CellStyles.f.a(specIndex);
-                        else if (scope == RangeScope.Column) cellType = sheet.CellStyles.g.a(specIndex);
+                            cellType = sheet.CellStyles.Rows.a(specIndex);
+                        else if (scope == RangeScope.Column) cellType = sheet.CellStyles.Columns.a(specIndex);
                     }
                     else
                     {
                         int overrideIndex = index - 30000000;
                         if (scope == RangeScope.Cell)
-                            overrides = sheet.CellFills.e.a(overrideIndex);
+                            overrides = sheet.CellFills.Cells.a(overrideIndex);
                         else if (scope == RangeScope.Row)
-                            overrides = sheet.CellFills.f.a(overrideIndex);
-                        else if (scope == RangeScope.Column) overrides = sheet.CellFills.g.a(overrideIndex);
+                            overrides = sheet.CellFills.Rows.a(overrideIndex);
+                        else if (scope == RangeScope.Column) overrides = sheet.CellFills.Columns.a(overrideIndex);
                     }
                 }
 

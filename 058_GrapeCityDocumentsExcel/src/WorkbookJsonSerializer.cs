@@ -2376,9 +2376,9 @@ namespace GrapeCity.Documents.Excel
                     ColumnSpec namedStyleInfo = vpair.Key;
                     foreach (var innerPair in vpair.Value)
                     {
-                        book.Sheets[innerPair.Key].CellStyles.e.Add(innerPair.Value.a.d(), namedStyleInfo);
-                        book.Sheets[innerPair.Key].CellStyles.f.Add(innerPair.Value.b.d(), namedStyleInfo);
-                        book.Sheets[innerPair.Key].CellStyles.g.Add(innerPair.Value.c.d(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Cells.Add(innerPair.Value.a.d(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Rows.Add(innerPair.Value.b.d(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Columns.Add(innerPair.Value.c.d(), namedStyleInfo);
                     }
                 }
             }
@@ -3140,30 +3140,30 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (scope == StyleScope.CellStyle)
                                 {
-                                    sheet.CellFills.e.Add(loc, namedStyle.overrides);
+                                    sheet.CellFills.Cells.Add(loc, namedStyle.overrides);
                                 }
                                 if (scope == StyleScope.RowStyle)
                                 {
-                                    sheet.CellFills.f.Add(loc, namedStyle.overrides);
+                                    sheet.CellFills.Rows.Add(loc, namedStyle.overrides);
                                 }
                                 if (scope == StyleScope.ColumnStyle)
                                 {
-                                    sheet.CellFills.g.Add(loc, namedStyle.overrides);
+                                    sheet.CellFills.Columns.Add(loc, namedStyle.overrides);
                                 }
                             }
                             if (namedStyle.numberFormat != null)
                             {
                                 if (scope == StyleScope.CellStyle)
                                 {
-                                    sheet.CellStyles.e.Add(loc, namedStyle.numberFormat);
+                                    sheet.CellStyles.Cells.Add(loc, namedStyle.numberFormat);
                                 }
                                 if (scope == StyleScope.RowStyle)
                                 {
-                                    sheet.CellStyles.f.Add(loc, namedStyle.numberFormat);
+                                    sheet.CellStyles.Rows.Add(loc, namedStyle.numberFormat);
                                 }
                                 if (scope == StyleScope.ColumnStyle)
                                 {
-                                    sheet.CellStyles.g.Add(loc, namedStyle.numberFormat);
+                                    sheet.CellStyles.Columns.Add(loc, namedStyle.numberFormat);
                                 }
                             }
                         }

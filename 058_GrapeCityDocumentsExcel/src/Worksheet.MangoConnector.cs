@@ -883,7 +883,7 @@ namespace GrapeCity.Documents.Excel
         public object GetCellFormulaValue(int row, int column, bool option = false)
         {
             CellValue3 cell;
-            cell = CellLayout.Cells.a(row, column, false);
+            cell = CellLayout.Cells.ResolveValue(row, column, false);
             // Returns the formula text for formula cells and not the computed value. A cell with
             // no entry gives null.
             if (null == cell)

@@ -543,9 +543,9 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     internal int GetDimension(bool a)
     {
         CellRange4 usedRange = Core.GetUsedRange(UsedRangeType.Data | UsedRangeType.Style | UsedRangeType.Axis | UsedRangeType.Comment | UsedRangeType.ConditionalFormatting | UsedRangeType.DataValidation | UsedRangeType.Shape | UsedRangeType.Sparkline | UsedRangeType.Table);
-        Tuple<int, int> item = Core.CellStyles.b();
-        Tuple<int, int> item2 = Core.Pivots.b();
-        Tuple<int, int> item3 = Core.Sparklines.b();
+        Tuple<int, int> item = Core.CellStyles.GetExtent();
+        Tuple<int, int> item2 = Core.Pivots.GetExtent();
+        Tuple<int, int> item3 = Core.Sparklines.GetExtent();
         if (a)
         {
             // Every count is at least 1, even on an empty sheet. Example: a used range starting at

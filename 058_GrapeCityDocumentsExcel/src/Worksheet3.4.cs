@@ -774,12 +774,12 @@ namespace GrapeCity.Documents.Excel
                 return;
             }
 
-            var extent = CellLayout.Cells.e.e();
+            var extent = CellLayout.Cells.Cells.e();
             for (int column = range.Column; column < extent.Item2; column++)
             {
                 for (int row = range.Row; row < extent.Item1; row++)
                 {
-                    var cellValue = CellLayout.Cells.e.c(row, column);
+                    var cellValue = CellLayout.Cells.Cells.c(row, column);
                     if (cellValue != null)
                     {
                         if (cellValue.Kind == ValueKind.Formula)

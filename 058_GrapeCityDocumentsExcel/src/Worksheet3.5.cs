@@ -615,9 +615,9 @@ namespace GrapeCity.Documents.Excel
                 if ((clearOptions & WorksheetUpdateParts.Style) == WorksheetUpdateParts.Style)
                 {
                     this.CellValues.ClearRanges(calcRanges);
-                    this.CellStyles.aow(calcRanges);
-                    this.CellLinks.aow(calcRanges);
-                    this.CellFills.aow(calcRanges);
+                    this.CellStyles.ClearRects(calcRanges);
+                    this.CellLinks.ClearRects(calcRanges);
+                    this.CellFills.ClearRects(calcRanges);
                     if (this.cellStore2 != null)
                         this.cellStore2.gf(ranges);
                 }
@@ -641,7 +641,7 @@ namespace GrapeCity.Documents.Excel
                                 this.AutoFilterMode = false;
                         }
                     }
-                    this.Borders.aow(calcRanges);
+                    this.Borders.ClearRects(calcRanges);
                 }
 
                 // These extra stores are cleared only for an exact All request, not for any other
@@ -653,12 +653,12 @@ namespace GrapeCity.Documents.Excel
                         this.dataService.vf(ranges);
                     if (this.filters != null)
                         this.filters.afq(ranges);
-                    this.Pivots.aow(calcRanges);
-                    this.Sparklines.aow(calcRanges);
-                    this.CellStyles.aow(calcRanges);
-                    this.ChartObjects.aow(calcRanges);
-                    this.CellFills.aow(calcRanges);
-                    this.CellLinks.aow(calcRanges);
+                    this.Pivots.ClearRects(calcRanges);
+                    this.Sparklines.ClearRects(calcRanges);
+                    this.CellStyles.ClearRects(calcRanges);
+                    this.ChartObjects.ClearRects(calcRanges);
+                    this.CellFills.ClearRects(calcRanges);
+                    this.CellLinks.ClearRects(calcRanges);
                     this.Filters.als(calcRanges);
                 }
             }
@@ -1189,16 +1189,16 @@ namespace GrapeCity.Documents.Excel
             if (usedRange.HasValue)
             {
                 var u = usedRange.Value;
-                u.IntersectWith(this.CellStyles.e.c.n);
+                u.IntersectWith(this.CellStyles.Cells.c.n);
                 var u2 = usedRange.Value;
-                u2.IntersectWith(this.CellFills.e.c.n);
+                u2.IntersectWith(this.CellFills.Cells.c.n);
                 ur3.ExpandToInclude(u);
                 ur3.ExpandToInclude(u2);
             }
             else
             {
-                ur3.ExpandToInclude(this.CellStyles.e.c.n);
-                ur3.ExpandToInclude(this.CellFills.e.c.n);
+                ur3.ExpandToInclude(this.CellStyles.Cells.c.n);
+                ur3.ExpandToInclude(this.CellFills.Cells.c.n);
             }
             // An empty combined extent leaves the bounds unchanged.
             if (!ur3.IsEmpty)
