@@ -719,7 +719,7 @@ namespace GrapeCity.Documents.Excel.Template
                     ExpandFunctionArguments(a, function, a.Changes.Index.c);
                 }
                 else if (formula.Root is CellRangeToken rangeToken) {
-                    var list2 = new List<FormulaToken2>();
+                    var list2 = new List<GrapeCity.Documents.Excel.FormulaToken2>();
                     ExpandRangeReference(a, rangeToken, list2, a.Changes.Index.c);
                     if (list2.Count == 1)
                         formula.Root = list2[0];
@@ -727,7 +727,7 @@ namespace GrapeCity.Documents.Excel.Template
                         // Several result ranges are chained left to right with the union operator
                         // inside parentheses. For example, A, B and C become ((A union B) union
                         // C).
-                        FormulaToken2 combined = list2[0];
+                        GrapeCity.Documents.Excel.FormulaToken2 combined = list2[0];
                         for (int num16 = 1; num16 < list2.Count; num16++)
                             combined = new FunctionToken(BinaryOperatorKind.UNION, 0) { Arguments = { combined, list2[num16] } };
                         formula.Root = new ParenthesisToken(0, 0) { Arguments = { combined } };
@@ -736,7 +736,7 @@ namespace GrapeCity.Documents.Excel.Template
                 else if (formula.Root is ParenthesisToken) {
                     // Nested parentheses are unwrapped to reach an inner function. Any other root
                     // inside parentheses is left as it was.
-                    FormulaToken2 inner = formula.Root;
+                    GrapeCity.Documents.Excel.FormulaToken2 inner = formula.Root;
                     while (inner is ParenthesisToken && inner.Arguments != null && inner.Arguments.Count > 0)
                         inner = inner.Arguments[0];
 
@@ -875,7 +875,7 @@ namespace GrapeCity.Documents.Excel.Template
         /// Rewrites one range reference to the result cells that the referenced template cell
         /// expanded into. A reference with no entry in the lookup is copied unchanged.
         /// </summary>
-        private void ExpandRangeReference(TemplateNode2 a, CellRangeToken b, List<FormulaToken2> c, bool d = false)
+        private void ExpandRangeReference(TemplateNode2 a, CellRangeToken b, List<GrapeCity.Documents.Excel.FormulaToken2> c, bool d = false)
         {
             var row = a.Left;
             var column = a.Top;
@@ -991,25 +991,25 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         private void ExpandFunctionArguments(TemplateNode2 a, FunctionToken b, bool c = false)
         {
-            List<FormulaToken2> list = null;
+            List<GrapeCity.Documents.Excel.FormulaToken2> list = null;
             if (b.FunctionName != null && AggregateFunctions.Contains(b.FunctionName.ToLower()))
-                list = new List<FormulaToken2>();
+                list = new List<GrapeCity.Documents.Excel.FormulaToken2>();
             for (int i = 0; i < b.Arguments.Count; i++) {
                 var token = b.Arguments[i];
                 if (token is CellRangeToken rangeToken) {
-                    var list2 = new List<FormulaToken2>();
+                    var list2 = new List<GrapeCity.Documents.Excel.FormulaToken2>();
                     ExpandRangeReference(a, rangeToken, list2, c);
                     if (list != null) {
                         if (list2.Count > 0)
                             list.AddRange(list2);
                         else
-                            list.AddRange(new List<FormulaToken2> { rangeToken });
+                            list.AddRange(new List<GrapeCity.Documents.Excel.FormulaToken2> { rangeToken });
                     }
                     else if (list2.Count == 1) {
                         b.Arguments[i] = list2[0];
                     }
                     else if (list2.Count > 1) {
-                        FormulaToken2 combined = list2[0];
+                        GrapeCity.Documents.Excel.FormulaToken2 combined = list2[0];
                         for (int j = 1; j < list2.Count; j++)
                             combined = new FunctionToken(BinaryOperatorKind.UNION, 0) { Arguments = { combined, list2[j] } };
                         b.Arguments[i] = new ParenthesisToken(0, 0) { Arguments = { combined } };
