@@ -12,11 +12,11 @@ namespace GrapeCity.Documents.Excel
       TableXmlWriter.WriteStartElementWithOptionalNs(wr, namespaceUri, localName, attrNameSpace);
 
       // Null entries are skipped, so the written views can be fewer than the collection count.
-      for (int i = 0; i < bookViews.c.Count; i++)
+      for (int i = 0; i < bookViews.Items.Count; i++)
       {
-        if (bookViews.c[i] != null)
+        if (bookViews.Items[i] != null)
         {
-          BookViewsWriter.WriteWorkbookView(wr, "", "workbookView", "", bookViews.c[i]);
+          BookViewsWriter.WriteWorkbookView(wr, "", "workbookView", "", bookViews.Items[i]);
         }
       }
 
@@ -28,47 +28,47 @@ namespace GrapeCity.Documents.Excel
     {
       TableXmlWriter.WriteStartElementWithOptionalNs(wr, namespaceUri, localName, attrNameSpace);
 
-      if (bookView.u != Visibility.Visible)
+      if (bookView.Visibility != Visibility.Visible)
       {
-        wr.WriteAttributeString("visibility", StringHelper.ToCamelCase(bookView.u.ToString()));
+        wr.WriteAttributeString("visibility", StringHelper.ToCamelCase(bookView.Visibility.ToString()));
       }
 
       // Each boolean is written only when it differs from its default, so the inner conditional
       // always yields the non-default value.
-      if (bookView.v)
-        wr.WriteAttributeString("minimized", bookView.v ? "1" : "0");
+      if (bookView.Minimized)
+        wr.WriteAttributeString("minimized", bookView.Minimized ? "1" : "0");
 
-      if (!bookView.w)
-        wr.WriteAttributeString("showHorizontalScroll", bookView.w ? "1" : "0");
+      if (!bookView.ShowHorizontalScroll)
+        wr.WriteAttributeString("showHorizontalScroll", bookView.ShowHorizontalScroll ? "1" : "0");
 
-      if (!bookView.x)
-        wr.WriteAttributeString("showVerticalScroll", bookView.x ? "1" : "0");
+      if (!bookView.ShowVerticalScroll)
+        wr.WriteAttributeString("showVerticalScroll", bookView.ShowVerticalScroll ? "1" : "0");
 
-      if (!bookView.y)
-        wr.WriteAttributeString("showSheetTabs", bookView.y ? "1" : "0");
+      if (!bookView.ShowSheetTabs)
+        wr.WriteAttributeString("showSheetTabs", bookView.ShowSheetTabs ? "1" : "0");
 
-      wr.WriteAttributeString("xWindow", bookView.z.ToString(hv.e));
-      wr.WriteAttributeString("yWindow", bookView.ab.ToString(hv.e));
-      wr.WriteAttributeString("windowWidth", bookView.ad.ToString(hv.e));
-      wr.WriteAttributeString("windowHeight", bookView.af.ToString(hv.e));
+      wr.WriteAttributeString("xWindow", bookView.XWindow.ToString(InvariantFormats.Culture));
+      wr.WriteAttributeString("yWindow", bookView.YWindow.ToString(InvariantFormats.Culture));
+      wr.WriteAttributeString("windowWidth", bookView.WindowWidth.ToString(InvariantFormats.Culture));
+      wr.WriteAttributeString("windowHeight", bookView.WindowHeight.ToString(InvariantFormats.Culture));
 
       // tabRatio is omitted at 600; firstSheet and activeTab are omitted at 0.
-      if (bookView.ah != 600)
-        wr.WriteAttributeString("tabRatio", bookView.ah.ToString(hv.e));
+      if (bookView.TabRatio != 600)
+        wr.WriteAttributeString("tabRatio", bookView.TabRatio.ToString(InvariantFormats.Culture));
 
-      if (bookView.ai != 0)
-        wr.WriteAttributeString("firstSheet", bookView.ai.ToString(hv.e));
+      if (bookView.FirstSheet != 0)
+        wr.WriteAttributeString("firstSheet", bookView.FirstSheet.ToString(InvariantFormats.Culture));
 
-      if (bookView.aj != 0)
-        wr.WriteAttributeString("activeTab", bookView.aj.ToString(hv.e));
+      if (bookView.ActiveTab != 0)
+        wr.WriteAttributeString("activeTab", bookView.ActiveTab.ToString(InvariantFormats.Culture));
 
-      if (!bookView.ak)
-        wr.WriteAttributeString("autoFilterDateGrouping", bookView.ak ? "1" : "0");
+      if (!bookView.AutoFilterDateGrouping)
+        wr.WriteAttributeString("autoFilterDateGrouping", bookView.AutoFilterDateGrouping ? "1" : "0");
 
       // The extension list comes last, after all attributes, because attributes cannot follow
       // child content.
-      if (bookView.t != null)
-        TableXmlWriter.WriteExtensionList(wr, "", "extLst", "", bookView.t);
+      if (bookView.Extensions != null)
+        TableXmlWriter.WriteExtensionList(wr, "", "extLst", "", bookView.Extensions);
 
       wr.WriteEndElement();
     }

@@ -15,13 +15,13 @@ namespace GrapeCity.Documents.Excel
         }
         public bool DisplayHorizontalScrollBar
         {
-            get => _workbook.WorkbookModel.CurrentSheetView.DisplayHorizontalScrollBar;
-            set => _workbook.WorkbookModel.CurrentSheetView.DisplayHorizontalScrollBar = value;
+            get => _workbook.WorkbookModel.CurrentSheetView.ShowHorizontalScroll;
+            set => _workbook.WorkbookModel.CurrentSheetView.ShowHorizontalScroll = value;
         }
         public bool DisplayVerticalScrollBar
         {
-            get => _workbook.WorkbookModel.CurrentSheetView.DisplayVerticalScrollBar;
-            set => _workbook.WorkbookModel.CurrentSheetView.DisplayVerticalScrollBar = value;
+            get => _workbook.WorkbookModel.CurrentSheetView.ShowVerticalScroll;
+            set => _workbook.WorkbookModel.CurrentSheetView.ShowVerticalScroll = value;
         }
         public double TabRatio
         {
@@ -38,8 +38,8 @@ namespace GrapeCity.Documents.Excel
         }
         public bool DisplayWorkbookTabs
         {
-            get => _workbook.WorkbookModel.CurrentSheetView.DisplayWorkbookTabs;
-            set => _workbook.WorkbookModel.CurrentSheetView.DisplayWorkbookTabs = value;
+            get => _workbook.WorkbookModel.CurrentSheetView.ShowSheetTabs;
+            set => _workbook.WorkbookModel.CurrentSheetView.ShowSheetTabs = value;
         }
 
         public System.Drawing.Color BackColor

@@ -757,49 +757,49 @@ namespace GrapeCity.Documents.Excel
     		{
     			writer.WriteProperty("allowInvalidFormula", true);
     		}
-    		if (!this.workbook.CurrentSheetView.al.j)
+    		if (!this.workbook.CurrentSheetView.TabStrip.AllowSheetReorder)
     		{
     			writer.WriteProperty("allowSheetReorder", false);
     		}
-    		if (!this.workbook.CurrentSheetView.w)
+    		if (!this.workbook.CurrentSheetView.ShowHorizontalScroll)
     		{
     			writer.WriteProperty("showHorizontalScrollbar", false);
     		}
-    		if (!this.workbook.CurrentSheetView.x)
+    		if (!this.workbook.CurrentSheetView.ShowVerticalScroll)
     		{
     			writer.WriteProperty("showVerticalScrollbar", false);
     		}
-    		if (!this.workbook.CurrentSheetView.y)
+    		if (!this.workbook.CurrentSheetView.ShowSheetTabs)
     		{
     			writer.WriteProperty("tabStripVisible", false);
     		}
     		// The ratio is stored in thousandths, with 500 as the default. A stored value of 750
     		// is written as 0.75.
-    		if (this.workbook.CurrentSheetView.ah != 500)
+    		if (this.workbook.CurrentSheetView.TabRatio != 500)
     		{
-    			writer.WriteProperty("tabStripRatio", (double)this.workbook.CurrentSheetView.ah / 1000.0);
+    			writer.WriteProperty("tabStripRatio", (double)this.workbook.CurrentSheetView.TabRatio / 1000.0);
     		}
-    		if (this.workbook.CurrentSheetView.al.m != cbg.none)
+    		if (this.workbook.CurrentSheetView.TabStrip.Position != SpreadJSTabStripPosition.Bottom)
     		{
-    			writer.WriteProperty("tabStripPosition", (int)this.workbook.CurrentSheetView.al.m);
+    			writer.WriteProperty("tabStripPosition", (int)this.workbook.CurrentSheetView.TabStrip.Position);
     		}
-    		if (this.workbook.CurrentSheetView.al.n != 80)
+    		if (this.workbook.CurrentSheetView.TabStrip.Width != 80)
     		{
-    			writer.WriteProperty("tabStripWidth", this.workbook.CurrentSheetView.al.n);
+    			writer.WriteProperty("tabStripWidth", this.workbook.CurrentSheetView.TabStrip.Width);
     		}
-    		if (!this.workbook.CurrentSheetView.al.i)
+    		if (!this.workbook.CurrentSheetView.TabStrip.Editable)
     		{
     			writer.WriteProperty("tabEditable", false);
     		}
-    		if (!this.workbook.CurrentSheetView.al.k)
+    		if (!this.workbook.CurrentSheetView.TabStrip.NewTabVisible)
     		{
     			writer.WriteProperty("newTabVisible", false);
     		}
-    		if (this.workbook.CurrentSheetView.al.l != VisibilityMode.Auto)
+    		if (this.workbook.CurrentSheetView.TabStrip.AllSheetsListVisible != VisibilityMode.Auto)
     		{
-    			writer.WriteProperty("allSheetsListVisible", (int)this.workbook.CurrentSheetView.al.l);
+    			writer.WriteProperty("allSheetsListVisible", (int)this.workbook.CurrentSheetView.TabStrip.AllSheetsListVisible);
     		}
-    		if (!this.workbook.CurrentSheetView.al.h)
+    		if (!this.workbook.CurrentSheetView.TabStrip.NavigationVisible)
     		{
     			writer.WriteProperty("tabNavigationVisible", false);
     		}

@@ -413,9 +413,9 @@ namespace GrapeCity.Documents.Excel
 
                 // The first sheet whose IsHidden flag is set is recorded by index, and only while
                 // no index has been recorded yet.
-                if (workbook.CurrentSheetView.aj == -1 && item.IsHidden)
+                if (workbook.CurrentSheetView.ActiveTab == -1 && item.IsHidden)
                 {
-                    workbook.CurrentSheetView.aj = workbook.Sheets.Count - 1;
+                    workbook.CurrentSheetView.ActiveTab = workbook.Sheets.Count - 1;
                 }
             }
             

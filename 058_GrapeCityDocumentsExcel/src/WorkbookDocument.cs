@@ -756,7 +756,7 @@ namespace GrapeCity.Documents.Excel
     {
       // The active index counts hidden sheets too, because it is taken from the ordered list of
       // all sheets. It is -1 when there is no active sheet.
-      this.CurrentSheetView.aj = this.EnumerateSheets(false).ToList<Worksheet3>().IndexOf(this.ActiveSheet2);
+      this.CurrentSheetView.ActiveTab = this.EnumerateSheets(false).ToList<Worksheet3>().IndexOf(this.ActiveSheet2);
       this.ClampFirstSheet();
     }
 
@@ -766,9 +766,9 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     private void ClampFirstSheet()
     {
-      if ((long) this.CurrentSheetView.ai <= this.CurrentSheetView.aj)
+      if ((long) this.CurrentSheetView.FirstSheet <= this.CurrentSheetView.ActiveTab)
         return;
-      this.CurrentSheetView.ai = (uint) this.CurrentSheetView.aj;
+      this.CurrentSheetView.FirstSheet = (uint) this.CurrentSheetView.ActiveTab;
     }
 
     public bool IsCalculated
@@ -780,7 +780,7 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// The last book view is treated as the current one.
     /// </summary>
-    public global::BookViewModel CurrentSheetView => this.SheetViewLists.c.Last<BookViewModel>();
+    public global::BookViewModel CurrentSheetView => this.SheetViewLists.Items.Last<BookViewModel>();
 
     public BookViewCollection SheetViewLists
     {
@@ -788,15 +788,15 @@ namespace GrapeCity.Documents.Excel
       {
         // An empty view list is replaced by one default view, so CurrentSheetView always has an
         // element to return.
-        if (this.sheetViewLists == null || this.sheetViewLists.c.Count == 0)
+        if (this.sheetViewLists == null || this.sheetViewLists.Items.Count == 0)
         {
           this.sheetViewLists = new BookViewCollection();
-          this.sheetViewLists.c.Add(new BookViewModel()
+          this.sheetViewLists.Items.Add(new BookViewModel()
           {
-            z = 0,
-            ab = 0,
-            ad = 14370U,
-            af = 9585U
+            XWindow = 0,
+            YWindow = 0,
+            WindowWidth = 14370U,
+            WindowHeight = 9585U
           });
         }
         return this.sheetViewLists;
@@ -1107,7 +1107,7 @@ namespace GrapeCity.Documents.Excel
       }
       else
         b.SheetView.IsSelected = false;
-      this.CurrentSheetView.aj = this.ActiveSheet2.Index;
+      this.CurrentSheetView.ActiveTab = this.ActiveSheet2.Index;
       this.ClampFirstSheet();
       Dictionary<string, int> dictionary = new Dictionary<string, int>((IEqualityComparer<string>) StringComparer.OrdinalIgnoreCase);
       for (int index = 0; index < this.Sheets.Count; ++index)
@@ -1141,7 +1141,7 @@ namespace GrapeCity.Documents.Excel
           sheet.SheetView.IsSelected = false;
         // The active index is computed over all sheets, hidden ones included, to match the
         // ordering used for ActiveRange.
-        this.CurrentSheetView.aj = this.GetAllSheets().IndexOf(this.ActiveSheet2);
+        this.CurrentSheetView.ActiveTab = this.GetAllSheets().IndexOf(this.ActiveSheet2);
         this.ClampFirstSheet();
         // The name-to-index map is rebuilt only when the formula engine must be told about the new
         // sheet, through d. e alone builds the map without using it.

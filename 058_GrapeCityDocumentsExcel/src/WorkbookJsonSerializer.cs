@@ -1477,33 +1477,33 @@ namespace GrapeCity.Documents.Excel
 
         private void WriteVisualConfig(WorkbookDocument book, JsonStreamWriter2 writer)
         {
-            if (book.CurrentSheetView.ai != 0)
-                writer.WriteProperty("startSheetIndex", (double)book.CurrentSheetView.ai);
-            if (!book.CurrentSheetView.w)
+            if (book.CurrentSheetView.FirstSheet != 0)
+                writer.WriteProperty("startSheetIndex", (double)book.CurrentSheetView.FirstSheet);
+            if (!book.CurrentSheetView.ShowHorizontalScroll)
                 writer.WriteProperty("showHorizontalScrollbar", false);
-            if (!book.CurrentSheetView.x)
+            if (!book.CurrentSheetView.ShowVerticalScroll)
                 writer.WriteProperty("showVerticalScrollbar", false);
             // The ratio is stored in thousandths. The default 500 is omitted, and for example 250
             // is written as 0.25.
-            if (book.CurrentSheetView.ah != 500)
-                writer.WriteProperty("tabStripRatio", book.CurrentSheetView.ah / 1000.0);
-            if (!book.CurrentSheetView.y)
+            if (book.CurrentSheetView.TabRatio != 500)
+                writer.WriteProperty("tabStripRatio", book.CurrentSheetView.TabRatio / 1000.0);
+            if (!book.CurrentSheetView.ShowSheetTabs)
                 writer.WriteProperty("tabStripVisible", false);
 
-            if (!book.CurrentSheetView.al.j)
+            if (!book.CurrentSheetView.TabStrip.AllowSheetReorder)
                 writer.WriteProperty(AllowSheetReorderTag, false);
-            if (!book.CurrentSheetView.al.k)
+            if (!book.CurrentSheetView.TabStrip.NewTabVisible)
                 writer.WriteProperty(NewTabVisibleTag, false);
-            if (book.CurrentSheetView.al.l != VisibilityMode.Auto)
-                writer.WriteProperty("allSheetsListVisible", (int)book.CurrentSheetView.al.l);
-            if (!book.CurrentSheetView.al.i)
+            if (book.CurrentSheetView.TabStrip.AllSheetsListVisible != VisibilityMode.Auto)
+                writer.WriteProperty("allSheetsListVisible", (int)book.CurrentSheetView.TabStrip.AllSheetsListVisible);
+            if (!book.CurrentSheetView.TabStrip.Editable)
                 writer.WriteProperty(TabEditableTag, false);
-            if (!book.CurrentSheetView.al.h)
+            if (!book.CurrentSheetView.TabStrip.NavigationVisible)
                 writer.WriteProperty(TabNavigationVisibleTag, false);
-            if (book.CurrentSheetView.al.m != SpreadJSTabStripPosition.Bottom)
-                writer.WriteProperty(TabStripPositionTag, book.CurrentSheetView.al.m);
-            if (book.CurrentSheetView.al.n != 80)
-                writer.WriteProperty(TabStripWidthTag, book.CurrentSheetView.al.n);
+            if (book.CurrentSheetView.TabStrip.Position != SpreadJSTabStripPosition.Bottom)
+                writer.WriteProperty(TabStripPositionTag, book.CurrentSheetView.TabStrip.Position);
+            if (book.CurrentSheetView.TabStrip.Width != 80)
+                writer.WriteProperty(TabStripWidthTag, book.CurrentSheetView.TabStrip.Width);
         }
 
         private void WriteExternalReferences(WorkbookDocument book, JsonStreamWriter2 writer)
@@ -1718,25 +1718,25 @@ namespace GrapeCity.Documents.Excel
                             book.Comments2.ax = appearance.Value;
                             break;
                         case TabNavigationVisibleTag:
-                            book.CurrentSheetView.al.h = reader.ReadAsBoolean().Value;
+                            book.CurrentSheetView.TabStrip.NavigationVisible = reader.ReadAsBoolean().Value;
                             break;
                         case TabStripPositionTag:
-                            book.CurrentSheetView.al.m = (SpreadJSTabStripPosition)Enum.Parse(typeof(SpreadJSTabStripPosition), reader.ReadAsString());
+                            book.CurrentSheetView.TabStrip.Position = (SpreadJSTabStripPosition)Enum.Parse(typeof(SpreadJSTabStripPosition), reader.ReadAsString());
                             break;
                         case TabStripWidthTag:
-                            book.CurrentSheetView.al.n = reader.ReadAsInt32().Value;
+                            book.CurrentSheetView.TabStrip.Width = reader.ReadAsInt32().Value;
                             break;
                         case TabEditableTag:
-                            book.CurrentSheetView.al.i = reader.ReadAsBoolean().Value;
+                            book.CurrentSheetView.TabStrip.Editable = reader.ReadAsBoolean().Value;
                             break;
                         case NewTabVisibleTag:
-                            book.CurrentSheetView.al.k = reader.ReadAsBoolean().Value;
+                            book.CurrentSheetView.TabStrip.NewTabVisible = reader.ReadAsBoolean().Value;
                             break;
                         case "allSheetsListVisible":
-                            book.CurrentSheetView.al.l = (VisibilityMode)reader.ReadAsInt32().Value;
+                            book.CurrentSheetView.TabStrip.AllSheetsListVisible = (VisibilityMode)reader.ReadAsInt32().Value;
                             break;
                         case AllowSheetReorderTag:
-                            book.CurrentSheetView.al.j = reader.ReadAsBoolean().Value;
+                            book.CurrentSheetView.TabStrip.AllowSheetReorder = reader.ReadAsBoolean().Value;
                             break;
                         case "namedStyles":
                             reader.Read();
@@ -1763,7 +1763,7 @@ namespace GrapeCity.Documents.Excel
                             int newStartSheetIndex = Convert.ToInt32(reader.Value, InvariantFormats.e);
                             if (newStartSheetIndex <= 0)
                                 continue;
-                            book.CurrentSheetView.ai = (uint)newStartSheetIndex;
+                            book.CurrentSheetView.FirstSheet = (uint)newStartSheetIndex;
                             break;
                         case "sparklineExs":
                             reader.Read();
@@ -1771,21 +1771,21 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "showHorizontalScrollbar":
                             bool? showHorizontalScrollbar = reader.ReadAsBoolean();
-                            book.CurrentSheetView.w = showHorizontalScrollbar.Value;
+                            book.CurrentSheetView.ShowHorizontalScroll = showHorizontalScrollbar.Value;
                             break;
                         case "showVerticalScrollbar":
                             bool? showVerticalScrollbar = reader.ReadAsBoolean();
-                            book.CurrentSheetView.x = showVerticalScrollbar.Value;
+                            book.CurrentSheetView.ShowVerticalScroll = showVerticalScrollbar.Value;
                             break;
                         case "tabStripRatio":
                             double? tabStripRatio = reader.ReadAsDouble();
                             // This converts back to thousandths and truncates. For example, 0.25
                             // becomes 250.
-                            book.CurrentSheetView.ah = (int)(tabStripRatio.Value * 1000);
+                            book.CurrentSheetView.TabRatio = (int)(tabStripRatio.Value * 1000);
                             break;
                         case "tabStripVisible":
                             bool? tabStripVisible = reader.ReadAsBoolean();
-                            book.CurrentSheetView.y = tabStripVisible.Value;
+                            book.CurrentSheetView.ShowSheetTabs = tabStripVisible.Value;
                             break;
                         case "highlightInvalidData":
                             bool? highlightInvalidData = reader.ReadAsBoolean();

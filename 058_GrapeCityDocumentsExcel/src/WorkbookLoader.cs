@@ -723,9 +723,9 @@ namespace GrapeCity.Documents.Excel
         {
             if (w.Sheets.Count > 0)
             {
-                if (w.CurrentSheetView.aj < 0 || w.CurrentSheetView.aj >= w.Sheets.Count)
-                    w.CurrentSheetView.aj = 0;
-                w.ActiveSheet2 = w.Sheets[w.CurrentSheetView.aj];
+                if (w.CurrentSheetView.ActiveTab < 0 || w.CurrentSheetView.ActiveTab >= w.Sheets.Count)
+                    w.CurrentSheetView.ActiveTab = 0;
+                w.ActiveSheet2 = w.Sheets[w.CurrentSheetView.ActiveTab];
             }
         }
 

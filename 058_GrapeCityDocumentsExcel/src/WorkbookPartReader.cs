@@ -110,46 +110,46 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (pair.Name == "allowSheetReorder")
                     {
-                        workbook.CurrentSheetView.al.j = JsonModelHelper.ToBool(pair.Value);
+                        workbook.CurrentSheetView.TabStrip.AllowSheetReorder = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "showHorizontalScrollbar")
                     {
-                        workbook.CurrentSheetView.w = JsonModelHelper.ToBool(pair.Value);
+                        workbook.CurrentSheetView.ShowHorizontalScroll = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "showVerticalScrollbar")
                     {
-                        workbook.CurrentSheetView.x = JsonModelHelper.ToBool(pair.Value);
+                        workbook.CurrentSheetView.ShowVerticalScroll = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "tabStripVisible")
                     {
-                        workbook.CurrentSheetView.y = JsonModelHelper.ToBool(pair.Value);
+                        workbook.CurrentSheetView.ShowSheetTabs = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "tabStripRatio")
                     {
                         // The ratio arrives as a fraction and is stored as an integer in
                         // thousandths: 0.6 becomes 600. The cast truncates, so 0.6005 also gives
                         // 600.
-                        workbook.CurrentSheetView.ah = (int)(pair.DoubleValue * 1000);
+                        workbook.CurrentSheetView.TabRatio = (int)(pair.DoubleValue * 1000);
                     }
                     else if (pair.Name == "tabStripWidth")
                     {
-                        workbook.CurrentSheetView.al.n = pair.IntValue;
+                        workbook.CurrentSheetView.TabStrip.Width = pair.IntValue;
                     }
                     else if (pair.Name == "tabEditable")
                     {
-                        workbook.CurrentSheetView.al.i = JsonModelHelper.ToBool(pair.Value);
+                        workbook.CurrentSheetView.TabStrip.Editable = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "newTabVisible")
                     {
-                        workbook.CurrentSheetView.al.k = JsonModelHelper.ToBool(pair.Value);
+                        workbook.CurrentSheetView.TabStrip.NewTabVisible = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allSheetsListVisible")
                     {
-                        workbook.CurrentSheetView.al.l = (VisibilityMode)pair.IntValue;
+                        workbook.CurrentSheetView.TabStrip.AllSheetsListVisible = (VisibilityMode)pair.IntValue;
                     }
                     else if (pair.Name == "tabNavigationVisible")
                     {
-                        workbook.CurrentSheetView.al.h = JsonModelHelper.ToBool(pair.Value);
+                        workbook.CurrentSheetView.TabStrip.NavigationVisible = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "backColor")
                     {
@@ -543,60 +543,60 @@ namespace GrapeCity.Documents.Excel
                             // remains.
                             if (memberInfo.Name == TabRatioKey)
                             {
-                                workbookView.ah = Convert.ToInt32(memberInfo.Value);
+                                workbookView.TabRatio = Convert.ToInt32(memberInfo.Value);
                             }
                             switch (memberInfo.Name)
                             {
                                 case "visibility":
                                     // Parsed ignoring case. An unknown visibility name makes
                                     // Enum.Parse throw.
-                                    workbookView.u = (Visibility)Enum.Parse(typeof(Visibility), memberInfo.StringValue, true);
+                                    workbookView.Visibility = (Visibility)Enum.Parse(typeof(Visibility), memberInfo.StringValue, true);
                                     break;
                                 case "minimized":
-                                    workbookView.v = memberInfo.BoolValue;
+                                    workbookView.Minimized = memberInfo.BoolValue;
                                     break;
                                 case "showHorizontalScroll":
-                                    workbookView.w = memberInfo.BoolValue;
+                                    workbookView.ShowHorizontalScroll = memberInfo.BoolValue;
                                     break;
                                 case "showVerticalScroll":
-                                    workbookView.x = memberInfo.BoolValue;
+                                    workbookView.ShowVerticalScroll = memberInfo.BoolValue;
                                     break;
                                 case "showSheetTabs":
-                                    workbookView.y = memberInfo.BoolValue;
+                                    workbookView.ShowSheetTabs = memberInfo.BoolValue;
                                     break;
                                 case "xWindow":
-                                    workbookView.z = memberInfo.IntValue;
+                                    workbookView.XWindow = memberInfo.IntValue;
                                     break;
                                 case "yWindow":
-                                    workbookView.ab = memberInfo.IntValue;
+                                    workbookView.YWindow = memberInfo.IntValue;
                                     break;
                                 case "windowWidth":
-                                    workbookView.ad = (uint)memberInfo.IntValue;
+                                    workbookView.WindowWidth = (uint)memberInfo.IntValue;
                                     break;
                                 case "windowHeight":
-                                    workbookView.af = (uint)memberInfo.IntValue;
+                                    workbookView.WindowHeight = (uint)memberInfo.IntValue;
                                     break;
                                 case TabRatioKey:
-                                    workbookView.ah = (int)Math.Round((double)memberInfo.DoubleValue);
+                                    workbookView.TabRatio = (int)Math.Round((double)memberInfo.DoubleValue);
                                     break;
                                 case "firstSheet":
-                                    workbookView.ai = (uint)memberInfo.IntValue;
+                                    workbookView.FirstSheet = (uint)memberInfo.IntValue;
                                     break;
                                 case "activeTab":
-                                    workbookView.aj = memberInfo.IntValue;
+                                    workbookView.ActiveTab = memberInfo.IntValue;
                                     break;
                                 case "autoFilterDateGrouping":
-                                    workbookView.ak = memberInfo.BoolValue;
+                                    workbookView.AutoFilterDateGrouping = memberInfo.BoolValue;
                                     break;
                             }
                         }
                         // A negative active tab is clamped to the first tab, so later indexing
                         // never sees a value below zero.
-                        if (workbookView.aj < 0)
+                        if (workbookView.ActiveTab < 0)
                         {
-                            workbookView.aj = 0;
+                            workbookView.ActiveTab = 0;
                         }
-                        bookViews.c.Add(workbookView);
+                        bookViews.Items.Add(workbookView);
                     }
                 }
             }

@@ -38,13 +38,13 @@ namespace GrapeCity.Documents.Excel
             // sheet2 within each folder while rIds keep one shared sequence.
             if (sheet.wo)
             {
-              PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartsheet", "chartsheets/sheet" + chartsheetIndex.ToString(hv.e) + ".xml", null);
+              PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartsheet", "chartsheets/sheet" + chartsheetIndex.ToString(InvariantFormats.Culture) + ".xml", null);
               chartsheetIndex++;
               relId++;
             }
             else
             {
-              PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet", "worksheets/sheet" + worksheetIndex.ToString(hv.e) + ".xml", null);
+              PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet", "worksheets/sheet" + worksheetIndex.ToString(InvariantFormats.Culture) + ".xml", null);
               worksheetIndex++;
               relId++;
             }

@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel
     public BookViewsWriter2(WorkbookDocument wi)
       : base("bookViews")
     {
-      for (int i = 0; i < wi.SheetViewLists.Views.Count; i++)
+      for (int i = 0; i < wi.SheetViewLists.Items.Count; i++)
       {
         Children.Add(new WorkbookViewWriter(wi.CurrentSheetView));
       }

@@ -32,10 +32,10 @@ namespace GrapeCity.Documents.Excel
                     switch (reader.LocalName)
                     {
                         case "workbookView":
-                            v.c.Add(WorkbookViewsReader.ReadBookView(reader));
+                            v.Items.Add(WorkbookViewsReader.ReadBookView(reader));
                             break;
                         case "dumy":
-                            v.d = reader.ReadElementContentAsBoolean();
+                            v.Dumy = reader.ReadElementContentAsBoolean();
                             depthChanged = true;
                             break;
                     }
@@ -66,45 +66,45 @@ namespace GrapeCity.Documents.Excel
                     case "visibility":
                         // The Visibility, width, height and firstSheet values throw on input their
                         // types cannot hold.
-                        v.u = (Visibility)Enum.Parse(typeof(Visibility), reader.ReadContentAsString(), true);
+                        v.Visibility = (Visibility)Enum.Parse(typeof(Visibility), reader.ReadContentAsString(), true);
                         break;
                     case "minimized":
-                        v.v = reader.ReadContentAsBoolean();
+                        v.Minimized = reader.ReadContentAsBoolean();
                         break;
                     case "showHorizontalScroll":
-                        v.w = reader.ReadContentAsBoolean();
+                        v.ShowHorizontalScroll = reader.ReadContentAsBoolean();
                         break;
                     case "showVerticalScroll":
-                        v.x = reader.ReadContentAsBoolean();
+                        v.ShowVerticalScroll = reader.ReadContentAsBoolean();
                         break;
                     case "showSheetTabs":
-                        v.y = reader.ReadContentAsBoolean();
+                        v.ShowSheetTabs = reader.ReadContentAsBoolean();
                         break;
                     case "xWindow":
-                        v.z = reader.ReadContentAsInt();
+                        v.XWindow = reader.ReadContentAsInt();
                         break;
                     case "yWindow":
-                        v.ab = reader.ReadContentAsInt();
+                        v.YWindow = reader.ReadContentAsInt();
                         break;
                     case "windowWidth":
-                        v.ad = uint.Parse(reader.ReadContentAsString());
+                        v.WindowWidth = uint.Parse(reader.ReadContentAsString());
                         break;
                     case "windowHeight":
-                        v.af = uint.Parse(reader.ReadContentAsString());
+                        v.WindowHeight = uint.Parse(reader.ReadContentAsString());
                         break;
                     case "tabRatio":
                         // tabRatio is rounded to the nearest integer, and a midpoint goes to even,
                         // so 600.5 becomes 600.
-                        v.ah = (int)Math.Round(reader.ReadContentAsDouble());
+                        v.TabRatio = (int)Math.Round(reader.ReadContentAsDouble());
                         break;
                     case "firstSheet":
-                        v.ai = uint.Parse(reader.ReadContentAsString());
+                        v.FirstSheet = uint.Parse(reader.ReadContentAsString());
                         break;
                     case "activeTab":
-                        v.aj = reader.ReadContentAsInt();
+                        v.ActiveTab = reader.ReadContentAsInt();
                         break;
                     case "autoFilterDateGrouping":
-                        v.ak = reader.ReadContentAsBoolean();
+                        v.AutoFilterDateGrouping = reader.ReadContentAsBoolean();
                         break;
 
                 }
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (reader.LocalName == "extLst")
                     {
-                        v.t = TableXmlLoader.ReadStyleExtensionList(reader);
+                        v.Extensions = TableXmlLoader.ReadStyleExtensionList(reader);
                     }
                 }
                 if (reader.Depth <= depth) break;

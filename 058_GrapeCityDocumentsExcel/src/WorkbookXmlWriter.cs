@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel
       {
         writer.WriteStartElement("sheet");
         writer.WriteAttributeString("name", XmlHelper.EncodeEscapes(sheet.Name));
-        writer.WriteAttributeString("sheetId", sheet.Scale.ToString(hv.e));
+        writer.WriteAttributeString("sheetId", sheet.Scale.ToString(InvariantFormats.Culture));
         if (sheet.Visible != Visibility.Visible)
         {
           writer.WriteAttributeString("state", StringHelper.ToCamelCase(sheet.Visible.ToString()));
@@ -323,11 +323,11 @@ namespace GrapeCity.Documents.Excel
 
       // A positive version is written as is, -1 writes 166925, and any other value writes nothing.
       if (properties.s > 0)
-        writer.WriteAttributeString("defaultThemeVersion", properties.s.ToString(hv.e));
+        writer.WriteAttributeString("defaultThemeVersion", properties.s.ToString(InvariantFormats.Culture));
       else if (properties.s == -1)
       {
         int dThemeVersion = 166925;
-        writer.WriteAttributeString("defaultThemeVersion", dThemeVersion.ToString(hv.e));
+        writer.WriteAttributeString("defaultThemeVersion", dThemeVersion.ToString(InvariantFormats.Culture));
       }
 
       writer.WriteEndElement();
@@ -388,7 +388,7 @@ namespace GrapeCity.Documents.Excel
             writer.WriteAttributeString("comment", nm.Description.Substring(0, nm.Description.Length >= 255 ? 255 : nm.Description.Length));
 
           // localSheetId is the sheet's position in workbook.Sheets, counted from zero.
-          writer.WriteAttributeString("localSheetId", i.ToString(hv.e));
+          writer.WriteAttributeString("localSheetId", i.ToString(InvariantFormats.Culture));
 
           // When Visible is true, hidden="1" is written.
           if (nm.Visible)
@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel
           if (pivotCache.isLoaded)
           {
             writer.WriteStartElement("pivotCache");
-            writer.WriteAttributeString("cacheId", cacheInd.ToString(hv.e));
+            writer.WriteAttributeString("cacheId", cacheInd.ToString(InvariantFormats.Culture));
             writer.WriteAttributeString("r", "id", null, "rId" + relNo);
             cacheInd++;
             relNo++;

@@ -190,7 +190,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                 // When the sheet being hidden is the first tab shown (ai) or the active sheet
                 // (aj), both are moved to a neighbouring visible sheet before the visibility flag
                 // changes.
-                if ((long)Book.WorkbookModel.CurrentSheetView.ai == core.Index || Book.WorkbookModel.CurrentSheetView.aj == core.Index)
+                if ((long)Book.WorkbookModel.CurrentSheetView.FirstSheet == core.Index || Book.WorkbookModel.CurrentSheetView.ActiveTab == core.Index)
                 {
                     int num = -1;
                     // Assumes the list is in ascending order. A lower index is kept only until the
@@ -211,11 +211,11 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                     }
                     // Any non-empty list sets num in the loop, so list.First() is only a fallback.
                     num = ((num != -1) ? num : list.First());
-                    if ((long)Book.WorkbookModel.CurrentSheetView.ai == core.Index)
+                    if ((long)Book.WorkbookModel.CurrentSheetView.FirstSheet == core.Index)
                     {
-                        Book.WorkbookModel.CurrentSheetView.ai = (uint)num;
+                        Book.WorkbookModel.CurrentSheetView.FirstSheet = (uint)num;
                     }
-                    if (Book.WorkbookModel.CurrentSheetView.aj == core.Index)
+                    if (Book.WorkbookModel.CurrentSheetView.ActiveTab == core.Index)
                     {
                         Book.WorkbookModel.ActiveSheet = Book.WorkbookModel.Worksheets[num];
                     }
