@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel
 
         GrapeCity.Documents.Excel.IValueFactory ActiveRenderInfo { get; }
 
-        global::ShapeCollection Shapes { get; }
+        global::WorkbookProperties Shapes { get; }
 
         global::CommentCollection Comments2 { get; }
 

@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Excel
 
         private static void ResetShapeIds(WorkbookDocument workbook)
         {
-            workbook.Shapes.s = 0;
+            workbook.Shapes.DefaultThemeVersion = 0;
         }
 
         private static void ReadPivotCaches(IPackageArchive archive, WorkbookContext context, WorkbookDocument workbook)

@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Excel
     private EntryOwner cache;
     private BookViewCollection sheetViewLists;
     private ChartCollection children;
-    private global::ShapeCollection shapes;
+    private global::WorkbookProperties shapes;
     private global::CommentCollection comments2;
     private global::ProtectionSettings protection;
     private global::HyperlinkCollection hyperlinks;
@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Excel
 
     public ChartCollection Children => this.children = this.children ?? new ChartCollection();
 
-    public global::ShapeCollection Shapes => this.shapes = this.shapes ?? new global::ShapeCollection();
+    public global::WorkbookProperties Shapes => this.shapes = this.shapes ?? new global::WorkbookProperties();
 
     public global::CommentCollection Comments2 => this.comments2 = this.comments2 ?? new global::CommentCollection();
 
@@ -1508,10 +1508,10 @@ namespace GrapeCity.Documents.Excel
 
     bool Workbook3.IsReadOnlyBook => this.TemplateSettingsValue.b;
 
-    // workbookPr's date1904, as the xlsx reader stores it (Shapes.b).
-    bool Workbook3.Uses1904Dates => this.Shapes.b;
+    // workbookPr's date1904, as the xlsx reader stores it.
+    bool Workbook3.Uses1904Dates => this.Shapes.Date1904;
 
-    int Workbook3.DateSystem => this.Shapes.b ? 1 : 0;
+    int Workbook3.DateSystem => this.Shapes.Date1904 ? 1 : 0;
 
     bool Workbook3.HasSheet(string a) => this.Sheets[a] != null;
 

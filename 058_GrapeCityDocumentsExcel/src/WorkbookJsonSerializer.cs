@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel
             NormalizeWorkbook(book);
             book.y();
             writer.StartObject();
-            writer.WriteProperty(DefaultThemeVersion, book.Shapes.s);
+            writer.WriteProperty(DefaultThemeVersion, book.Shapes.DefaultThemeVersion);
             if (!string.IsNullOrEmpty(book.Comments2.az))
                 writer.WriteProperty(VersionTag, book.Comments2.az);
             else
@@ -285,10 +285,10 @@ namespace GrapeCity.Documents.Excel
             WriteDefinedNames(book.CalculationEngine.Workbook, writer);
             writer.EndProperty();
 
-            if (book.Shapes.t != null)
+            if (book.Shapes.FormatStringNames != null)
             {
                 writer.WritePropertyName("formatStringNames");
-                WriteFormatStringNames(book.Shapes.t, writer);
+                WriteFormatStringNames(book.Shapes.FormatStringNames, writer);
                 writer.EndProperty();
             }
 
@@ -1519,7 +1519,7 @@ namespace GrapeCity.Documents.Excel
         internal static void ResetForRead(WorkbookDocument book)
         {
             NormalizeWorkbook(book);
-            book.Shapes.s = 0;
+            book.Shapes.DefaultThemeVersion = 0;
         }
 
         public void ReadWorkbook(WorkbookDocument book, Stream stream, IList<JsonError> jsonErrors)
@@ -1587,7 +1587,7 @@ namespace GrapeCity.Documents.Excel
 
         private void ReadFormatStringNames(WorkbookDocument book, Newtonsoft.Json.JsonTextReader reader)
         {
-            book.Shapes.t = StyleWriter.SerializeJsonValue(reader, false);
+            book.Shapes.FormatStringNames = StyleWriter.SerializeJsonValue(reader, false);
         }
 
         private void HandleHiddenAutoFilterColumns(WorkbookDocument book)
@@ -1680,7 +1680,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case DefaultThemeVersion:
                             reader.Read();
-                            book.Shapes.s = Convert.ToInt32(reader.Value, InvariantFormats.e);
+                            book.Shapes.DefaultThemeVersion = Convert.ToInt32(reader.Value, InvariantFormats.e);
                             break;
                         case NumbersFitModeTag:
                             int? numbersFitMode = reader.ReadAsInt32();

@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Excel
             int slicerCacheCount = 0;
             // This is reset before parsing so that a workbookPr without defaultThemeVersion leaves
             // it at 0 rather than a value from a previous load.
-            workbook.Shapes.s = 0;
+            workbook.Shapes.DefaultThemeVersion = 0;
             var workbookEntry = archive.OpenEntry("xl/workbook.xml");
             if (workbookEntry != null)
             {
@@ -404,58 +404,58 @@ namespace GrapeCity.Documents.Excel
                 switch (reader.LocalName)
                 {
                     case "date1904":
-                        w.Shapes.b = reader.ReadContentAsBoolean();
+                        w.Shapes.Date1904 = reader.ReadContentAsBoolean();
                         break;
                     case "showObjects":
-                        w.Shapes.c = (ShapeDisplayMode)Enum.Parse(typeof(ShapeDisplayMode), reader.ReadContentAsString(), true);
+                        w.Shapes.ShowObjects = (ShapeDisplayMode)Enum.Parse(typeof(ShapeDisplayMode), reader.ReadContentAsString(), true);
                         break;
                     case "showBorderUnselectedTables":
-                        w.Shapes.d = reader.ReadContentAsBoolean();
+                        w.Shapes.ShowBorderUnselectedTables = reader.ReadContentAsBoolean();
                         break;
                     case "filterPrivacy":
-                        w.Shapes.e = reader.ReadContentAsBoolean();
+                        w.Shapes.FilterPrivacy = reader.ReadContentAsBoolean();
                         break;
                     case "promptedSolutions":
-                        w.Shapes.f = reader.ReadContentAsBoolean();
+                        w.Shapes.PromptedSolutions = reader.ReadContentAsBoolean();
                         break;
                     case "showInkAnnotation":
-                        w.Shapes.g = reader.ReadContentAsBoolean();
+                        w.Shapes.ShowInkAnnotation = reader.ReadContentAsBoolean();
                         break;
                     case "backupFile":
-                        w.Shapes.h = reader.ReadContentAsBoolean();
+                        w.Shapes.BackupFile = reader.ReadContentAsBoolean();
                         break;
                     case "saveExternalLinkValues":
-                        w.Shapes.i = reader.ReadContentAsBoolean();
+                        w.Shapes.SaveExternalLinkValues = reader.ReadContentAsBoolean();
                         break;
                     case "updateLinks":
-                        w.Shapes.j = (AutoExtendMode)Enum.Parse(typeof(AutoExtendMode), reader.ReadContentAsString(), true);
+                        w.Shapes.UpdateLinks = (AutoExtendMode)Enum.Parse(typeof(AutoExtendMode), reader.ReadContentAsString(), true);
                         break;
                     case "codeName":
-                        w.Shapes.k = reader.ReadContentAsString();
+                        w.Shapes.CodeName = reader.ReadContentAsString();
                         break;
                     case "hidePivotFieldList":
-                        w.Shapes.l = reader.ReadContentAsBoolean();
+                        w.Shapes.HidePivotFieldList = reader.ReadContentAsBoolean();
                         break;
                     case "showPivotChartFilter":
-                        w.Shapes.m = reader.ReadContentAsBoolean();
+                        w.Shapes.ShowPivotChartFilter = reader.ReadContentAsBoolean();
                         break;
                     case "allowRefreshQuery":
-                        w.Shapes.n = reader.ReadContentAsBoolean();
+                        w.Shapes.AllowRefreshQuery = reader.ReadContentAsBoolean();
                         break;
                     case "publishItems":
-                        w.Shapes.o = reader.ReadContentAsBoolean();
+                        w.Shapes.PublishItems = reader.ReadContentAsBoolean();
                         break;
                     case "checkCompatibility":
-                        w.Shapes.p = reader.ReadContentAsBoolean();
+                        w.Shapes.CheckCompatibility = reader.ReadContentAsBoolean();
                         break;
                     case "autoCompressPictures":
-                        w.Shapes.q = reader.ReadContentAsBoolean();
+                        w.Shapes.AutoCompressPictures = reader.ReadContentAsBoolean();
                         break;
                     case "refreshAllConnections":
-                        w.Shapes.r = reader.ReadContentAsBoolean();
+                        w.Shapes.RefreshAllConnections = reader.ReadContentAsBoolean();
                         break;
                     case "defaultThemeVersion":
-                        w.Shapes.s = reader.ReadContentAsInt();
+                        w.Shapes.DefaultThemeVersion = reader.ReadContentAsInt();
                         break;
                 }
             }

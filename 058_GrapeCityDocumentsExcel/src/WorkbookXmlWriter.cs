@@ -279,52 +279,52 @@ namespace GrapeCity.Documents.Excel
       writer.WriteStartElement("workbookPr");
 
       var properties = workbook.Shapes;
-      if (properties.b)
+      if (properties.Date1904)
         writer.WriteAttributeString("date1904", "1");
 
-      if (properties.c != ObjectDrawingMode.All)
-        writer.WriteAttributeString("showObjects", StringHelper.ToCamelCase(properties.c.ToString()));
+      if (properties.ShowObjects != ShapeDisplayMode.All)
+        writer.WriteAttributeString("showObjects", StringHelper.ToCamelCase(properties.ShowObjects.ToString()));
 
-      if (!properties.d)
+      if (!properties.ShowBorderUnselectedTables)
         writer.WriteAttributeString("showBorderUnselectedTables", "0");
 
-      if (properties.e)
+      if (properties.FilterPrivacy)
         writer.WriteAttributeString("filterPrivacy", "1");
-      if (properties.f)
+      if (properties.PromptedSolutions)
         writer.WriteAttributeString("promptedSolutions", "1");
-      if (!properties.g)
+      if (!properties.ShowInkAnnotation)
         writer.WriteAttributeString("showInkAnnotation", "0");
 
-      if (properties.h)
+      if (properties.BackupFile)
         writer.WriteAttributeString("backupFile", "1");
-      if (!properties.i)
+      if (!properties.SaveExternalLinkValues)
         writer.WriteAttributeString("saveExternalLinkValues", "0");
 
-      if (properties.j != UpdateRemoteLinksKind.Prompt)
-        writer.WriteAttributeString("updateLinks", StringHelper.ToCamelCase(properties.j.ToString()));
+      if (properties.UpdateLinks != AutoExtendMode.UserSet)
+        writer.WriteAttributeString("updateLinks", StringHelper.ToCamelCase(properties.UpdateLinks.ToString()));
 
-      if (properties.k != null)
-        writer.WriteAttributeString("codeName", properties.k);
+      if (properties.CodeName != null)
+        writer.WriteAttributeString("codeName", properties.CodeName);
 
-      if (properties.l)
+      if (properties.HidePivotFieldList)
         writer.WriteAttributeString("hidePivotFieldList", "1");
-      if (properties.m)
+      if (properties.ShowPivotChartFilter)
         writer.WriteAttributeString("showPivotChartFilter", "1");
-      if (properties.n)
+      if (properties.AllowRefreshQuery)
         writer.WriteAttributeString("allowRefreshQuery", "1");
-      if (properties.o)
+      if (properties.PublishItems)
         writer.WriteAttributeString("publishItems", "1");
-      if (properties.p)
+      if (properties.CheckCompatibility)
         writer.WriteAttributeString("checkCompatibility", "1");
-      if (!properties.q)
+      if (!properties.AutoCompressPictures)
         writer.WriteAttributeString("autoCompressPictures", "0");
-      if (properties.r)
+      if (properties.RefreshAllConnections)
         writer.WriteAttributeString("refreshAllConnections", "1");
 
       // A positive version is written as is, -1 writes 166925, and any other value writes nothing.
-      if (properties.s > 0)
-        writer.WriteAttributeString("defaultThemeVersion", properties.s.ToString(InvariantFormats.Culture));
-      else if (properties.s == -1)
+      if (properties.DefaultThemeVersion > 0)
+        writer.WriteAttributeString("defaultThemeVersion", properties.DefaultThemeVersion.ToString(InvariantFormats.Culture));
+      else if (properties.DefaultThemeVersion == -1)
       {
         int dThemeVersion = 166925;
         writer.WriteAttributeString("defaultThemeVersion", dThemeVersion.ToString(InvariantFormats.Culture));
