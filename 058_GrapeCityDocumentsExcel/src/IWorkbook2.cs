@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Excel
 
         global::CommentCollection Comments2 { get; }
 
-        global::ProtectionSettings Protection { get; }
+        global::WorkbookProtection Protection { get; }
 
         global::HyperlinkCollection Hyperlinks { get; }
 

@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel
     private ChartCollection children;
     private global::WorkbookProperties shapes;
     private global::CommentCollection comments2;
-    private global::ProtectionSettings protection;
+    private global::WorkbookProtection protection;
     private global::HyperlinkCollection hyperlinks;
     private string activeSheetName;
     private TemplateSettings templateSettings;
@@ -309,7 +309,7 @@ namespace GrapeCity.Documents.Excel
 
     public global::CommentCollection Comments2 => this.comments2 = this.comments2 ?? new global::CommentCollection();
 
-    public global::ProtectionSettings Protection => this.protection = this.protection ?? new global::ProtectionSettings();
+    public global::WorkbookProtection Protection => this.protection = this.protection ?? new global::WorkbookProtection();
 
     public global::HyperlinkCollection Hyperlinks => this.hyperlinks = this.hyperlinks ?? new global::HyperlinkCollection(this);
 
@@ -877,7 +877,7 @@ namespace GrapeCity.Documents.Excel
         // tab order.
         Worksheet3 sheet = this.CreateSheet(-1, false, false);
         sheet.ActiveRange = this.EnumerateSheets(false).Count<Worksheet3>();
-        if (this.Protection.e)
+        if (this.Protection.LockWindows)
           sheet.SheetView.e = true;
         // The notice sheet is renamed only when no sheet already has that name, so an existing
         // user sheet is not duplicated.

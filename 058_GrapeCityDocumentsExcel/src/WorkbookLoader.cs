@@ -472,27 +472,27 @@ namespace GrapeCity.Documents.Excel
                 switch (reader.LocalName)
                 {
                     case "workbookPassword":
-                        w.Protection.mli = reader.ReadContentAsString();
-                        w.Protection.i = true;
+                        w.Protection.LegacyPassword = reader.ReadContentAsString();
+                        w.Protection.HasPassword = true;
                         break;
                     case "workbookAlgorithmName":
-                        w.Protection.j = reader.ReadContentAsString();
+                        w.Protection.AlgorithmName = reader.ReadContentAsString();
                         break;
                     case "workbookHashValue":
-                        w.Protection.g = reader.ReadContentAsString();
-                        w.Protection.i = true;
+                        w.Protection.HashValue = reader.ReadContentAsString();
+                        w.Protection.HasPassword = true;
                         break;
                     case "workbookSaltValue":
-                        w.Protection.h = reader.ReadContentAsString();
+                        w.Protection.SaltValue = reader.ReadContentAsString();
                         break;
                     case "workbookSpinCount":
-                        w.Protection.f = reader.ReadContentAsInt();
+                        w.Protection.SpinCount = reader.ReadContentAsInt();
                         break;
                     case "lockStructure":
-                        w.Protection.d = reader.ReadContentAsBoolean();
+                        w.Protection.LockStructure = reader.ReadContentAsBoolean();
                         break;
                     case "lockWindows":
-                        w.Protection.e = reader.ReadContentAsBoolean();
+                        w.Protection.LockWindows = reader.ReadContentAsBoolean();
                         break;
                 }
             }

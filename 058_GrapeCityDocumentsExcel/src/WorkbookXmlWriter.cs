@@ -246,29 +246,29 @@ namespace GrapeCity.Documents.Excel
     private static void WriteWorkbookProtection(XmlWriter writer, WorkbookDocument workbook)
     {
       var protection = workbook.Protection;
-      if (protection.k)
+      if (protection.IsEmpty)
         return;
 
       writer.WriteStartElement("workbookProtection");
 
       // The same choice as in file sharing: the legacy password if present, otherwise the hash
       // attributes. The nested if has no braces, so the else belongs to the inner if.
-      if (protection.i)
-        if (!string.IsNullOrEmpty(protection.mli))
+      if (protection.HasPassword)
+        if (!string.IsNullOrEmpty(protection.LegacyPassword))
         {
-          writer.WriteAttributeString("workbookPassword", protection.mli);
+          writer.WriteAttributeString("workbookPassword", protection.LegacyPassword);
         }
         else
         {
-          writer.WriteAttributeString("workbookAlgorithmName", protection.j);
-          writer.WriteAttributeString("workbookHashValue", protection.g);
-          writer.WriteAttributeString("workbookSaltValue", protection.h);
-          writer.WriteAttributeString("workbookSpinCount", protection.f.ToString());
+          writer.WriteAttributeString("workbookAlgorithmName", protection.AlgorithmName);
+          writer.WriteAttributeString("workbookHashValue", protection.HashValue);
+          writer.WriteAttributeString("workbookSaltValue", protection.SaltValue);
+          writer.WriteAttributeString("workbookSpinCount", protection.SpinCount.ToString());
         }
 
-      if (protection.d)
+      if (protection.LockStructure)
         writer.WriteAttributeString("lockStructure", "1");
-      if (protection.e)
+      if (protection.LockWindows)
         writer.WriteAttributeString("lockWindows", "1");
 
       writer.WriteEndElement();
