@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel
             NormalizeWorkbook(book);
             book.y();
             writer.StartObject();
-            writer.WriteProperty(DefaultThemeVersion, book.Shapes.s);
+            writer.WriteProperty(DefaultThemeVersion, book.Shapes.DefaultThemeVersion);
             if (!string.IsNullOrEmpty(book.Comments2.az))
                 writer.WriteProperty(VersionTag, book.Comments2.az);
             else
@@ -210,10 +210,10 @@ namespace GrapeCity.Documents.Excel
             if (book.Comments2.at != null)
                 WriteSparklineExs(book, writer);
             // The same defaults as ReadWorkbookContent: values equal to them are omitted.
-            int maxIt = book.CalculationEngine.dq;
+            int maxIt = book.CalculationEngine.IterationLimit;
             if (maxIt != 1000)
                 writer.WriteProperty(IterativeCalculationMaximumIterationsTag, maxIt);
-            double maxValue = book.CalculationEngine.dr;
+            double maxValue = book.CalculationEngine.IterationDelta;
             if (maxValue != 0.01)
                 writer.WriteProperty(IterativeCalculationMaximumChangeTag, maxValue);
             if (book.Comments2.b)
@@ -282,13 +282,13 @@ namespace GrapeCity.Documents.Excel
             writer.EndProperty();
 
             writer.WritePropertyName(NameScopesTag);
-            WriteDefinedNames(book.CalculationEngine.du, writer);
+            WriteDefinedNames(book.CalculationEngine.Workbook, writer);
             writer.EndProperty();
 
-            if (book.Shapes.t != null)
+            if (book.Shapes.FormatStringNames != null)
             {
                 writer.WritePropertyName("formatStringNames");
-                WriteFormatStringNames(book.Shapes.t, writer);
+                WriteFormatStringNames(book.Shapes.FormatStringNames, writer);
                 writer.EndProperty();
             }
 
@@ -1477,33 +1477,33 @@ namespace GrapeCity.Documents.Excel
 
         private void WriteVisualConfig(WorkbookDocument book, JsonStreamWriter2 writer)
         {
-            if (book.CurrentSheetView.ai != 0)
-                writer.WriteProperty("startSheetIndex", (double)book.CurrentSheetView.ai);
-            if (!book.CurrentSheetView.w)
+            if (book.CurrentSheetView.FirstSheet != 0)
+                writer.WriteProperty("startSheetIndex", (double)book.CurrentSheetView.FirstSheet);
+            if (!book.CurrentSheetView.ShowHorizontalScroll)
                 writer.WriteProperty("showHorizontalScrollbar", false);
-            if (!book.CurrentSheetView.x)
+            if (!book.CurrentSheetView.ShowVerticalScroll)
                 writer.WriteProperty("showVerticalScrollbar", false);
             // The ratio is stored in thousandths. The default 500 is omitted, and for example 250
             // is written as 0.25.
-            if (book.CurrentSheetView.ah != 500)
-                writer.WriteProperty("tabStripRatio", book.CurrentSheetView.ah / 1000.0);
-            if (!book.CurrentSheetView.y)
+            if (book.CurrentSheetView.TabRatio != 500)
+                writer.WriteProperty("tabStripRatio", book.CurrentSheetView.TabRatio / 1000.0);
+            if (!book.CurrentSheetView.ShowSheetTabs)
                 writer.WriteProperty("tabStripVisible", false);
 
-            if (!book.CurrentSheetView.al.j)
+            if (!book.CurrentSheetView.TabStrip.AllowSheetReorder)
                 writer.WriteProperty(AllowSheetReorderTag, false);
-            if (!book.CurrentSheetView.al.k)
+            if (!book.CurrentSheetView.TabStrip.NewTabVisible)
                 writer.WriteProperty(NewTabVisibleTag, false);
-            if (book.CurrentSheetView.al.l != VisibilityMode.Auto)
-                writer.WriteProperty("allSheetsListVisible", (int)book.CurrentSheetView.al.l);
-            if (!book.CurrentSheetView.al.i)
+            if (book.CurrentSheetView.TabStrip.AllSheetsListVisible != VisibilityMode.Auto)
+                writer.WriteProperty("allSheetsListVisible", (int)book.CurrentSheetView.TabStrip.AllSheetsListVisible);
+            if (!book.CurrentSheetView.TabStrip.Editable)
                 writer.WriteProperty(TabEditableTag, false);
-            if (!book.CurrentSheetView.al.h)
+            if (!book.CurrentSheetView.TabStrip.NavigationVisible)
                 writer.WriteProperty(TabNavigationVisibleTag, false);
-            if (book.CurrentSheetView.al.m != SpreadJSTabStripPosition.Bottom)
-                writer.WriteProperty(TabStripPositionTag, book.CurrentSheetView.al.m);
-            if (book.CurrentSheetView.al.n != 80)
-                writer.WriteProperty(TabStripWidthTag, book.CurrentSheetView.al.n);
+            if (book.CurrentSheetView.TabStrip.Position != SpreadJSTabStripPosition.Bottom)
+                writer.WriteProperty(TabStripPositionTag, book.CurrentSheetView.TabStrip.Position);
+            if (book.CurrentSheetView.TabStrip.Width != 80)
+                writer.WriteProperty(TabStripWidthTag, book.CurrentSheetView.TabStrip.Width);
         }
 
         private void WriteExternalReferences(WorkbookDocument book, JsonStreamWriter2 writer)
@@ -1519,7 +1519,7 @@ namespace GrapeCity.Documents.Excel
         internal static void ResetForRead(WorkbookDocument book)
         {
             NormalizeWorkbook(book);
-            book.Shapes.s = 0;
+            book.Shapes.DefaultThemeVersion = 0;
         }
 
         public void ReadWorkbook(WorkbookDocument book, Stream stream, IList<JsonError> jsonErrors)
@@ -1587,7 +1587,7 @@ namespace GrapeCity.Documents.Excel
 
         private void ReadFormatStringNames(WorkbookDocument book, Newtonsoft.Json.JsonTextReader reader)
         {
-            book.Shapes.t = StyleWriter.SerializeJsonValue(reader, false);
+            book.Shapes.FormatStringNames = StyleWriter.SerializeJsonValue(reader, false);
         }
 
         private void HandleHiddenAutoFilterColumns(WorkbookDocument book)
@@ -1623,8 +1623,8 @@ namespace GrapeCity.Documents.Excel
             // The iterative calculation settings are reset to the defaults the writer omits (on,
             // 0.01, 1000), so absent keys mean defaults.
             book.CalculationEngine.dn = true;
-            book.CalculationEngine.dr = 0.01;
-            book.CalculationEngine.dq = 1000;
+            book.CalculationEngine.IterationDelta = 0.01;
+            book.CalculationEngine.IterationLimit = 1000;
             int sheetCount = 0;
             bool hasOriginFrc = false;
             while (reader.Read())
@@ -1680,7 +1680,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case DefaultThemeVersion:
                             reader.Read();
-                            book.Shapes.s = Convert.ToInt32(reader.Value, InvariantFormats.e);
+                            book.Shapes.DefaultThemeVersion = Convert.ToInt32(reader.Value, InvariantFormats.e);
                             break;
                         case NumbersFitModeTag:
                             int? numbersFitMode = reader.ReadAsInt32();
@@ -1692,11 +1692,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case IterativeCalculationMaximumChangeTag:
                             double? maxChange = reader.ReadAsDouble();
-                            book.CalculationEngine.dr = maxChange.Value;
+                            book.CalculationEngine.IterationDelta = maxChange.Value;
                             break;
                         case IterativeCalculationMaximumIterationsTag:
                             int? maxIt = reader.ReadAsInt32();
-                            book.CalculationEngine.dq = maxIt.Value;
+                            book.CalculationEngine.IterationLimit = maxIt.Value;
                             break;
                         case AllowDynamicArrayTag:
                             book.Comments2.e = reader.ReadAsBoolean().Value;
@@ -1718,25 +1718,25 @@ namespace GrapeCity.Documents.Excel
                             book.Comments2.ax = appearance.Value;
                             break;
                         case TabNavigationVisibleTag:
-                            book.CurrentSheetView.al.h = reader.ReadAsBoolean().Value;
+                            book.CurrentSheetView.TabStrip.NavigationVisible = reader.ReadAsBoolean().Value;
                             break;
                         case TabStripPositionTag:
-                            book.CurrentSheetView.al.m = (SpreadJSTabStripPosition)Enum.Parse(typeof(SpreadJSTabStripPosition), reader.ReadAsString());
+                            book.CurrentSheetView.TabStrip.Position = (SpreadJSTabStripPosition)Enum.Parse(typeof(SpreadJSTabStripPosition), reader.ReadAsString());
                             break;
                         case TabStripWidthTag:
-                            book.CurrentSheetView.al.n = reader.ReadAsInt32().Value;
+                            book.CurrentSheetView.TabStrip.Width = reader.ReadAsInt32().Value;
                             break;
                         case TabEditableTag:
-                            book.CurrentSheetView.al.i = reader.ReadAsBoolean().Value;
+                            book.CurrentSheetView.TabStrip.Editable = reader.ReadAsBoolean().Value;
                             break;
                         case NewTabVisibleTag:
-                            book.CurrentSheetView.al.k = reader.ReadAsBoolean().Value;
+                            book.CurrentSheetView.TabStrip.NewTabVisible = reader.ReadAsBoolean().Value;
                             break;
                         case "allSheetsListVisible":
-                            book.CurrentSheetView.al.l = (VisibilityMode)reader.ReadAsInt32().Value;
+                            book.CurrentSheetView.TabStrip.AllSheetsListVisible = (VisibilityMode)reader.ReadAsInt32().Value;
                             break;
                         case AllowSheetReorderTag:
-                            book.CurrentSheetView.al.j = reader.ReadAsBoolean().Value;
+                            book.CurrentSheetView.TabStrip.AllowSheetReorder = reader.ReadAsBoolean().Value;
                             break;
                         case "namedStyles":
                             reader.Read();
@@ -1752,7 +1752,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case NameScopesTag:
                             reader.Read();
-                            ReadDefinedNames(book.CalculationEngine.du, reader);
+                            ReadDefinedNames(book.CalculationEngine.Workbook, reader);
                             break;
                         case "activeSheetIndex":
                             reader.Read();
@@ -1763,7 +1763,7 @@ namespace GrapeCity.Documents.Excel
                             int newStartSheetIndex = Convert.ToInt32(reader.Value, InvariantFormats.e);
                             if (newStartSheetIndex <= 0)
                                 continue;
-                            book.CurrentSheetView.ai = (uint)newStartSheetIndex;
+                            book.CurrentSheetView.FirstSheet = (uint)newStartSheetIndex;
                             break;
                         case "sparklineExs":
                             reader.Read();
@@ -1771,21 +1771,21 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "showHorizontalScrollbar":
                             bool? showHorizontalScrollbar = reader.ReadAsBoolean();
-                            book.CurrentSheetView.w = showHorizontalScrollbar.Value;
+                            book.CurrentSheetView.ShowHorizontalScroll = showHorizontalScrollbar.Value;
                             break;
                         case "showVerticalScrollbar":
                             bool? showVerticalScrollbar = reader.ReadAsBoolean();
-                            book.CurrentSheetView.x = showVerticalScrollbar.Value;
+                            book.CurrentSheetView.ShowVerticalScroll = showVerticalScrollbar.Value;
                             break;
                         case "tabStripRatio":
                             double? tabStripRatio = reader.ReadAsDouble();
                             // This converts back to thousandths and truncates. For example, 0.25
                             // becomes 250.
-                            book.CurrentSheetView.ah = (int)(tabStripRatio.Value * 1000);
+                            book.CurrentSheetView.TabRatio = (int)(tabStripRatio.Value * 1000);
                             break;
                         case "tabStripVisible":
                             bool? tabStripVisible = reader.ReadAsBoolean();
-                            book.CurrentSheetView.y = tabStripVisible.Value;
+                            book.CurrentSheetView.ShowSheetTabs = tabStripVisible.Value;
                             break;
                         case "highlightInvalidData":
                             bool? highlightInvalidData = reader.ReadAsBoolean();
@@ -2376,9 +2376,9 @@ namespace GrapeCity.Documents.Excel
                     ColumnSpec namedStyleInfo = vpair.Key;
                     foreach (var innerPair in vpair.Value)
                     {
-                        book.Sheets[innerPair.Key].CellStyles.e.Add(innerPair.Value.a.d(), namedStyleInfo);
-                        book.Sheets[innerPair.Key].CellStyles.f.Add(innerPair.Value.b.d(), namedStyleInfo);
-                        book.Sheets[innerPair.Key].CellStyles.g.Add(innerPair.Value.c.d(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Cells.Add(innerPair.Value.a.d(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Rows.Add(innerPair.Value.b.d(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Columns.Add(innerPair.Value.c.d(), namedStyleInfo);
                     }
                 }
             }
@@ -2939,8 +2939,8 @@ namespace GrapeCity.Documents.Excel
                     if (references == null || references.Count == 0)
                     {
                         string slicerName = book.DrawingObjects.Shapes[i].Name;
-                        if (book.CalculationEngine.du.Contains(slicerName))
-                            book.CalculationEngine.du.RemoveByName(slicerName);
+                        if (book.CalculationEngine.Workbook.Contains(slicerName))
+                            book.CalculationEngine.Workbook.RemoveByName(slicerName);
                         book.DrawingObjects.Shapes.RemoveAt(i);
                     }
                 }
@@ -3034,7 +3034,7 @@ namespace GrapeCity.Documents.Excel
 
         private void CacheSlicerNames(WorkbookDocument book)
         {
-            var nameScope = book.CalculationEngine.du;
+            var nameScope = book.CalculationEngine.Workbook;
             foreach (SlicerCache3 sc in book.DrawingObjects.Shapes)
             {
                 if (!nameScope.Contains(sc.Name))
@@ -3140,30 +3140,30 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (scope == StyleScope.CellStyle)
                                 {
-                                    sheet.CellFills.e.Add(loc, namedStyle.overrides);
+                                    sheet.CellFills.Cells.Add(loc, namedStyle.overrides);
                                 }
                                 if (scope == StyleScope.RowStyle)
                                 {
-                                    sheet.CellFills.f.Add(loc, namedStyle.overrides);
+                                    sheet.CellFills.Rows.Add(loc, namedStyle.overrides);
                                 }
                                 if (scope == StyleScope.ColumnStyle)
                                 {
-                                    sheet.CellFills.g.Add(loc, namedStyle.overrides);
+                                    sheet.CellFills.Columns.Add(loc, namedStyle.overrides);
                                 }
                             }
                             if (namedStyle.numberFormat != null)
                             {
                                 if (scope == StyleScope.CellStyle)
                                 {
-                                    sheet.CellStyles.e.Add(loc, namedStyle.numberFormat);
+                                    sheet.CellStyles.Cells.Add(loc, namedStyle.numberFormat);
                                 }
                                 if (scope == StyleScope.RowStyle)
                                 {
-                                    sheet.CellStyles.f.Add(loc, namedStyle.numberFormat);
+                                    sheet.CellStyles.Rows.Add(loc, namedStyle.numberFormat);
                                 }
                                 if (scope == StyleScope.ColumnStyle)
                                 {
-                                    sheet.CellStyles.g.Add(loc, namedStyle.numberFormat);
+                                    sheet.CellStyles.Columns.Add(loc, namedStyle.numberFormat);
                                 }
                             }
                         }

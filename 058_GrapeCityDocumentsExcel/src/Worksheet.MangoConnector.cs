@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Excel
         {
             // All of the work runs inside one calculation-engine scope, so the checks and every
             // structural update are handled together.
-            using (Workbook2.CalculationEngine.ii(true, true))
+            using (Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 // The whole operation is refused before anything changes if any region clashes
                 // with a data table or cannot be added to the tracked ranges.
@@ -606,7 +606,7 @@ namespace GrapeCity.Documents.Excel
 
         public void UnmergeCells(IEnumerable<CellRange4> ranges)
         {
-            using (Workbook2.CalculationEngine.ii(true, false))
+            using (Workbook2.CalculationEngine.CreateCalcScope(true, false))
             {
                 // Runs inside a calculation-engine scope whose second flag differs from the one
                 // MergeCells uses.
@@ -898,7 +898,7 @@ namespace GrapeCity.Documents.Excel
         public object GetCellFormulaValue(int row, int column, bool option = false)
         {
             CellValue3 cell;
-            cell = CellLayout.Cells.a(row, column, false);
+            cell = CellLayout.Cells.ResolveValue(row, column, false);
             // Returns the formula text for formula cells and not the computed value. A cell with
             // no entry gives null.
             if (null == cell)
