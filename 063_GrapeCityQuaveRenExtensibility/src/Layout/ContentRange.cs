@@ -7,10 +7,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 	/// Ordering of ranges is left entirely to each subclass through CompareTo.
 	/// </summary>
 	[Serializable]
-	public abstract class ContentRange : IContentRange, IComparable
+	public abstract class ContentRange : IContentRange
 	{
 		public abstract IReportItem Owner { get; }
-
-		public abstract int CompareTo(Object peer);
 	}
 }

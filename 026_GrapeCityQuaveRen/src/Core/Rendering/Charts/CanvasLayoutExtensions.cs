@@ -1631,7 +1631,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
               int height)
             {
                 // MinCondenseRate is a percentage, so it is divided by 100 to give a scale factor.
-                var contentRange = new dnj(textItem, width, height, false, textItem.Style.MinCondenseRate / 100f);
+                var contentRange = new FullTextRange(textItem, width, height, false, textItem.Style.MinCondenseRate / 100f);
                 int paddingLeft = ReportItemExtensions2.ToLayoutUnits(textItem.Style.PaddingLeft);
                 return LayoutText<PageRemainder<TextRange>>(ctx, contentRange, width, height,
                   (vArrangement, vsize, cntn) => LayoutCombinators.Static<TextRange>(width, new int?(), 0, (hArrangement, hspace, hoffset) =>
@@ -1676,7 +1676,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         content.ScaleX == 1f)
                     {
                         if (textIsEmpty)
-                            content = dnk.AsSingleLine(content);
+                            content = TextContentRangeExtensions.AsSingleLine(content);
                         return ResultFactory.Complete(height, makeResult(ArrangementHelpers.CreateArrangement(firstPass, true), height, content));
                     }
                     bool textCanWrap = TextRangeExtensions.CanWrap(content);
@@ -1707,7 +1707,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                             if (metrics.Fitted)
                             {
                                 fitted = true;
-                                content = dnk.AsSingleLine(content);
+                                content = TextContentRangeExtensions.AsSingleLine(content);
                             }
                         }
                     }
@@ -1719,7 +1719,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         float maxWidth = textCanWrap | vertical ? width : float.MaxValue;
                         float maxHeight = !ctx.SectionSize.HasValue ? float.MaxValue :
                             canGrow ? space : Math.Min(space, height);
-                        metrics = TextRangeExtensions.Measure(dnk.Scale(content, scale), text, maxWidth, maxHeight, height,
+                        metrics = TextRangeExtensions.Measure(TextContentRangeExtensions.Scale(content, scale), text, maxWidth, maxHeight, height,
                           ctx.DeviceCaps, ctx.TextMetricsProvider, false);
                         // Vertical text that can grow in a section is split at the section height.
                         // The first part is at most that height.
@@ -1743,8 +1743,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         return ResultFactory.PageBreak(LayoutText(ctx, content, width, height, makeResult, firstPass));
                     if (metrics.LinesFilled == 1 && measuredFitted && !vertical && textCanWrap &&
                         !tab && !content.IsSingleLine)
-                        content = dnk.AsSingleLine(content);
-                    content = dnk.Scale(content, scale);
+                        content = TextContentRangeExtensions.AsSingleLine(content);
+                    content = TextContentRangeExtensions.Scale(content, scale);
                     if (measuredFitted && canShrink || (measuredFitted && space >= boxHeight || (!canGrow &&
                         boxHeight <= space || vertical && !measuredFitted || space >= boxHeight &&
                           metrics.CharactersFitted == 0)))

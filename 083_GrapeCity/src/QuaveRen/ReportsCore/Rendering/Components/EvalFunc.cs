@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Rendering;
+using GrapeCity.QuaveRen.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 {

@@ -3,6 +3,7 @@ using GrapeCity.QuaveRen.Document;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering;
+using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
