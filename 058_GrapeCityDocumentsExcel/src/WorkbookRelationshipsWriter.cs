@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel
           {
             // Chartsheets and worksheets are numbered separately, so the part names run sheet1,
             // sheet2 within each folder while rIds keep one shared sequence.
-            if (sheet.wo)
+            if (sheet.IsChartSheet)
             {
               PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartsheet", "chartsheets/sheet" + chartsheetIndex.ToString(hv.e) + ".xml", null);
               chartsheetIndex++;
@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Excel
 
         // Every slicer cache gets a relationship here, but WriteSlicerCaches advances its id only
         // for caches with a linked table or source tables.
-        for (int slicerIndex = 0; slicerIndex < workbook.DrawingObjects.od.Count; slicerIndex++)
+        for (int slicerIndex = 0; slicerIndex < workbook.DrawingObjects.Shapes.Count; slicerIndex++)
         {
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.microsoft.com/office/2007/relationships/slicerCache", "slicerCaches/slicerCache" + (slicerIndex + 1) + ".xml", null);
         }

@@ -135,13 +135,13 @@ namespace GrapeCity.Documents.Excel.Drawing
                     if (shape.IsUnlocked && shape.IsLocked2)
                     {
                         var boundingBox = shape.RotatedBoundingBox;
-                        var boxCells = sheet.arz(boundingBox, ExportFormat.Pdf);
+                        var boxCells = sheet.GetCellRectangle(boundingBox, ExportFormat.Pdf);
                         regions.AddRegion(boxCells);
                     }
                 }
                 else
                 {
-                    var cells = sheet.arz(rotated, ExportFormat.Screen);
+                    var cells = sheet.GetCellRectangle(rotated, ExportFormat.Screen);
                     regions.AddRegion(cells);
                 }
             }
@@ -233,7 +233,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
                 else if (shape is CommentShape)
                 {
-                    if (e.Kind == EditKind.Hidden || e.Kind == EditKind.UnHidden)
+                    if (e.Kind == ShapeChangeKind.Hidden || e.Kind == ShapeChangeKind.UnHidden)
                         ((CommentShape)shape).ApplyVisibility(e.Items, e.Kind);
                 }
 
@@ -267,9 +267,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                     crop = shape.PictureFormat.Crop;
                 }
 
-                if (args.Kind == EditKind.Insert)
+                if (args.Kind == ShapeChangeKind.Insert)
                     shape.AdjustForInsertedRanges(args.Items, shape.ObjectPlacement);
-                else if (args.Kind == EditKind.Delete)
+                else if (args.Kind == ShapeChangeKind.Delete)
                     shape.AdjustForDeletedRanges(args.Items, shape.ObjectPlacement);
 
                 if (!sheet.xp.@is.cx)
@@ -295,9 +295,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else if (shape.ObjectPlacement == Placement.Move) // 随单元格移动
             {
-                if (args.Kind == EditKind.Insert)
+                if (args.Kind == ShapeChangeKind.Insert)
                     shape.AdjustForInsertedRanges(args.Items, shape.ObjectPlacement);
-                else if (args.Kind == EditKind.Delete)
+                else if (args.Kind == ShapeChangeKind.Delete)
                     shape.AdjustForDeletedRanges(args.Items, shape.ObjectPlacement);
                 shape.UpdatePointsFromCells();
                 shape.UpdateToCells();
@@ -323,9 +323,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (current == null) continue;
                 if (current.ObjectPlacement == default(Placement)) // 默认
                 {
-                    if (e.Kind == EditKind.Insert)
+                    if (e.Kind == ShapeChangeKind.Insert)
                         current.AdjustForInsertedRange(e.Item, e.IsVisible, current.ObjectPlacement);
-                    else if (e.Kind == EditKind.Delete)
+                    else if (e.Kind == ShapeChangeKind.Delete)
                         current.AdjustForDeletedRange(e.Item, e.IsVisible, current.ObjectPlacement);
 
                     current.RefreshPointsAndSize();
@@ -337,9 +337,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
                 else if (current.ObjectPlacement == Placement.Move) // 随单元格移动
                 {
-                    if (e.Kind == EditKind.Insert)
+                    if (e.Kind == ShapeChangeKind.Insert)
                         current.AdjustForInsertedRange(e.Item, e.IsVisible, current.ObjectPlacement);
-                    else if (e.Kind == EditKind.Delete)
+                    else if (e.Kind == ShapeChangeKind.Delete)
                         current.AdjustForDeletedRange(e.Item, e.IsVisible, current.ObjectPlacement);
                     current.UpdatePointsFromCells();
                 }
@@ -580,8 +580,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             var p = sheet.DrawingObjects;
             p.ShapeItems.Clear();
 
-            var vml_shapes = sheet.ny.bj.e;
-            var vml_comments = sheet.ju.bj.e;
+            var vml_shapes = sheet.ny.Drawings.e;
+            var vml_comments = sheet.ju.Drawings.e;
             var vml_layouts = sheet.DrawingObjects.Layout.e;
 
             for (int j = vml_shapes.Count - 1; j >= 0; j--)
@@ -607,7 +607,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             // On a chart sheet, only the first full-sheet chart is written and nothing else is. A
             // chart sheet without one throws an exception.
-            if (sheet.wo)
+            if (sheet.IsChartSheet)
             {
                 ShapeBase chart = null; // 查找到的第一个有效图表对象
                 foreach (var x in shapes)
@@ -720,7 +720,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             // When several comments share a cell, the map keeps the first one.
             var NewComDic = this.BuildCommentMap();
-            foreach (var x in sheet.ny.bj.e)
+            foreach (var x in sheet.ny.Drawings.e)
             {
                 // add comment here
                 foreach (var ch in x.Shapes)
@@ -738,7 +738,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
             }
 
-            foreach (var x in sheet.ny.bj.e)
+            foreach (var x in sheet.ny.Drawings.e)
             {
                 foreach (var ch in x.Shapes)
                 {
@@ -851,11 +851,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private IThreadedCommentData FindThreadedComment(int row, int column)
         {
-            foreach (var tc in sheet.CommentsThreaded)
+            foreach (IThreadedCommentData tc in sheet.CommentsThreaded)
             {
-                if (tc.bn.Row == row)
+                if (tc.Address.Row == row)
                 {
-                    if (tc.bn.Column == column)
+                    if (tc.Address.Column == column)
                     {
                         return tc;
                     }
@@ -974,9 +974,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 var threaded = shape as ThreadedCommentShape;
                 if (threaded != null)
                 {
-                    if (threaded.ThreadedComment.bn.Row == row)
+                    if (threaded.ThreadedComment.Address.Row == row)
                     {
-                        if (threaded.ThreadedComment.bn.Column == column)
+                        if (threaded.ThreadedComment.Address.Column == column)
                         {
                             return shape;
                         }
@@ -995,9 +995,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 var x = shapes[i] as ThreadedCommentShape;
                 if (x != null)
                 {
-                    if (x.ThreadedComment.bn.Row == row)
+                    if (x.ThreadedComment.Address.Row == row)
                     {
-                        if (x.ThreadedComment.bn.Column == column)
+                        if (x.ThreadedComment.Address.Column == column)
                         {
                             this.RemoveShape(x);
                             this.shapeNames.Remove(x.Name);
@@ -1066,7 +1066,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
                 else if (tcm is ThreadedCommentShape)
                 {
-                    cfn.Add((tcm as ThreadedCommentShape).ThreadedComment.bn);
+                    cfn.Add((tcm as ThreadedCommentShape).ThreadedComment.Address);
                 }
                 else
                 {
@@ -1202,7 +1202,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
 
             ShapeBase tros = new ChartShape(sheet, name, type, left, top, width, height);
-            if (sheet.wo)
+            if (sheet.IsChartSheet)
                 tros.IsFullSheet = true;
             this.AppendShape(tros);
             return tros;
