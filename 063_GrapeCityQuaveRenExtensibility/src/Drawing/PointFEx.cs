@@ -40,5 +40,12 @@ namespace GrapeCity.QuaveRen.Extensibility.Drawing
 			_x = x;
 			_y = y;
 		}
+
+		/// <summary>
+		/// The same point as System.Drawing's (the renderers take either).
+		/// </summary>
+		public static implicit operator System.Drawing.PointF(PointFEx p) => new System.Drawing.PointF(p._x, p._y);
+
+		public static implicit operator PointFEx(System.Drawing.PointF p) => new PointFEx(p.X, p.Y);
 	}
 }

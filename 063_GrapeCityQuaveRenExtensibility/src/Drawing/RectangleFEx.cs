@@ -23,6 +23,13 @@ namespace GrapeCity.QuaveRen.Extensibility.Drawing
 		}
 		#endregion
 
+		/// <summary>
+		/// The same rectangle as System.Drawing's (the renderers take either).
+		/// </summary>
+		public static implicit operator System.Drawing.RectangleF(RectangleFEx r) => new System.Drawing.RectangleF(r._x, r._y, r._width, r._height);
+
+		public static implicit operator RectangleFEx(System.Drawing.RectangleF r) => new RectangleFEx(r.X, r.Y, r.Width, r.Height);
+
 		#region Properties
 
 		public float X

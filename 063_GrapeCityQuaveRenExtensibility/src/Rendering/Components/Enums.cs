@@ -160,6 +160,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
     public enum MetadataType
     {
         /// <summary>
+        /// No content (an entry that only marks an area).
+        /// </summary>
+        None = 0,
+        /// <summary>
         /// Text.
         /// </summary>
         MetaText = 1,

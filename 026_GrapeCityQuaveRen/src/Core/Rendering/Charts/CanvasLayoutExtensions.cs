@@ -5,9 +5,11 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Layout;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
+using GrapeCity.QuaveRen.Rendering.Tools;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+    using FunctionalExtensions = GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions;
     /// <summary>
     /// Helpers that build canvases, grids, stacks, text boxes and header/body/footer groups as
     /// two-level page layouts: an outer layout along the page height whose pieces are inner layouts

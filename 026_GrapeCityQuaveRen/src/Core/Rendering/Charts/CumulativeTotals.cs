@@ -78,7 +78,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         {
             if (expr.IsConstant)
                 return expr.EvalConstString();
-            return expr.ResolveReportItemReference();
+            return ExpressionInfoExtensions.ResolveReportItemReference(expr);
         }
 
         /// <summary>

@@ -7,6 +7,8 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Text;
+using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
+using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -9,6 +9,8 @@ using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	// The data engine's IfNotNull (a selector that returns a value) before GrapeCity.QuaveRen's Action overload.
+	using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 	/// <summary>
 	/// Combinators that build a PageRemainder from smaller ones. A PageRemainder maps the available
 	/// space to a LayoutResult2 that is failed, complete, split with a tail for the next slice, a

@@ -9,6 +9,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	using GrapeCity.QuaveRen.Rendering.Components;
 	using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 	using GrapeCity.QuaveRen.Rendering.Text;
+	using GrapeCity.QuaveRen.Rendering.Tools;
+	using ISortingController = GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity.ISortingController;
 
 	static class TextRangeExtensions
 	{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GrapeCity.QuaveRen.Rendering.Tools;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -25,22 +26,22 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		public LayoutBorders( GrapeCity.QuaveRen.Extensibility.Layout.ILayoutArea area )
 		{
 			GrapeCity.QuaveRen.Extensibility.Rendering.Components.IStyle style = GrapeCity.QuaveRen.Rendering.Components.LayoutAreaExtensionsPublic.GetStyle( area );
-			LeftBorderWidth = StyleExtensions.GetBorderWidth( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Left );
-			TopBorderWidth = StyleExtensions.GetBorderWidth( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Top );
-			RightBorderWidth = StyleExtensions.GetBorderWidth( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Right );
-			BottomBorderWidth = StyleExtensions.GetBorderWidth( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Bottom );
+			LeftBorderWidth = StyleExtensions.GetBorderWidth( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Left );
+			TopBorderWidth = StyleExtensions.GetBorderWidth( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Top );
+			RightBorderWidth = StyleExtensions.GetBorderWidth( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Right );
+			BottomBorderWidth = StyleExtensions.GetBorderWidth( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Bottom );
 			// The default is read once and shared, so all four sides resolve against the same
 			// fallback.
 			string defaultBorderStyle = StyleExtensions.GetDefaultBorderStyle( style );
-			LeftBorderStyle = StyleExtensions.GetBorderStyle( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Left, defaultBorderStyle );
-			TopBorderStyle = StyleExtensions.GetBorderStyle( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Top, defaultBorderStyle );
-			RightBorderStyle = StyleExtensions.GetBorderStyle( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Right, defaultBorderStyle );
-			BottomBorderStyle = StyleExtensions.GetBorderStyle( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Bottom, defaultBorderStyle );
+			LeftBorderStyle = StyleExtensions.GetBorderStyle( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Left, defaultBorderStyle );
+			TopBorderStyle = StyleExtensions.GetBorderStyle( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Top, defaultBorderStyle );
+			RightBorderStyle = StyleExtensions.GetBorderStyle( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Right, defaultBorderStyle );
+			BottomBorderStyle = StyleExtensions.GetBorderStyle( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Bottom, defaultBorderStyle );
 			string defaultBorderColor = style.DefaultBorderColor;
-			LeftBorderColor = StyleExtensions.GetBorderColorAsString( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Left, defaultBorderColor );
-			TopBorderColor = StyleExtensions.GetBorderColorAsString( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Top, defaultBorderColor );
-			RightBorderColor = StyleExtensions.GetBorderColorAsString( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Right, defaultBorderColor );
-			BottomBorderColor = StyleExtensions.GetBorderColorAsString( style, GrapeCity.QuaveRen.Rendering.GraphicalRenderers.BorderType.Bottom, defaultBorderColor );
+			LeftBorderColor = StyleExtensions.GetBorderColorAsString( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Left, defaultBorderColor );
+			TopBorderColor = StyleExtensions.GetBorderColorAsString( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Top, defaultBorderColor );
+			RightBorderColor = StyleExtensions.GetBorderColorAsString( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Right, defaultBorderColor );
+			BottomBorderColor = StyleExtensions.GetBorderColorAsString( style, GrapeCity.QuaveRen.PageReportModel.BorderType.Bottom, defaultBorderColor );
 		}
 		public GrapeCity.QuaveRen.PageReportModel.Length LeftBorderWidth
 		{
