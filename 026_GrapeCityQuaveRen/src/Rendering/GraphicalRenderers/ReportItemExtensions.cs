@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
+using ISortingController = GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity.ISortingController;
 namespace GrapeCity.QuaveRen.Rendering.GraphicalRenderers
 {
 	/// <summary>

@@ -26,10 +26,5 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 		/// Gets the style information for the report item.
 		/// </summary>
 		IStyle Style { get; }
-		/// <summary>
-		/// Gets the report that owns this page section, as returned by &lt;see
-		/// cref="IReport.PageHeader"/&gt; or &lt;see cref="IReport.PageFooter"/&gt;.
-		/// </summary>
-		IReport Parent { get; }
 	}
 }

@@ -10,14 +10,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
     /// </summary>
     public interface IReport : IServiceProvider
     {
-        /// <summary>
-        /// Returns a renderer type which is required for rendering section item.
-        /// </summary>
-        /// <param name="rendererType">The renderer type required.</param>
-        /// <returns>
-        /// A renderer object for rendering section item if any or null if not found.
-        /// </returns>
-        object GetSectionRenderer(Type rendererType);
 
         /// <summary>
         /// Gets the page header.
@@ -72,37 +64,37 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// <summary>
         /// Gets the width of report.
         /// </summary>
-        Length Width { get; }
+        PageReportModel.Length Width { get; }
 
         /// <summary>
         /// Gets the width of page.
         /// </summary>
-        Length PageWidth { get; }
+        PageReportModel.Length PageWidth { get; }
 
         /// <summary>
         /// Gets the height of page.
         /// </summary>
-        Length PageHeight { get; }
+        PageReportModel.Length PageHeight { get; }
 
         /// <summary>
         /// Gets a value indicating the left margin for rendering.
         /// </summary>
-        Length LeftMargin { get; }
+        PageReportModel.Length LeftMargin { get; }
 
         /// <summary>
         /// Gets a value indicating the top margin for rendering.
         /// </summary>
-        Length TopMargin { get; }
+        PageReportModel.Length TopMargin { get; }
 
         /// <summary>
         /// Gets a value indicating the right margin for rendering.
         /// </summary>
-        Length RightMargin { get; }
+        PageReportModel.Length RightMargin { get; }
 
         /// <summary>
         /// Gets a value indicating the bottom margin for rendering.
         /// </summary>
-        Length BottomMargin { get; }
+        PageReportModel.Length BottomMargin { get; }
 
         /// <summary>
         /// Gets the PaperOrientation Enumeration value that specifies the orientation page to be used for rendering.
@@ -116,24 +108,9 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         LicenseLevel LicenseLevel { get; }
 
         /// <summary>
-        /// Gets the evaluation message.
-        /// </summary>
-        string EvaluationMessage { get; }
-
-        /// <summary>
-        /// Gets the evaluation bounds.
-        /// </summary>
-        RectangleF EvaluationBounds { get; }
-
-        /// <summary>
         /// Gets the first page number.
         /// </summary>
         int StartPageNumber { get; }
-
-        /// <summary>
-        /// Gets a flag that it contains 'FoundIn' or 'Previous'
-        /// </summary>
-        bool ContainsCumulativeExpressions { get; }
 
         /// <summary>
         /// Gets a value indicating whether the rectangle's parent grouping keeps together the rows of groups or the rectangle keeps together the child items.

@@ -8,6 +8,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 		/// <summary>
 		/// Returns child ReportItems.
 		/// </summary>
-		IReadOnlyReportItemCollection ReportItems { get; }
+		System.Collections.Generic.IEnumerable<IReportItem> ReportItems { get; }
 	}
 }

@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Text;
 using TextJustify = GrapeCity.QuaveRen.Drawing.TextJustify;
 using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
+using ISortingController = GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity.ISortingController;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Rendering.Properties;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+    using Resources = GrapeCity.QuaveRen.Rendering.Properties.Resources;
     internal static class LicenseChecker
     {
         private static readonly Lazy<LicenseLevel> licenseLevel;

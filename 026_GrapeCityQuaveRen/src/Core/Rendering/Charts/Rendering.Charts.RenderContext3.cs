@@ -40,7 +40,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		public bool IsInteractive => _origin.ReportState.TargetDevice[Features.FeatureInteractivity].Supported;
 
 		public readonly Func<int, bool> IsLastPlace = _ => true;
-		public readonly LayoutPageSectionType PageSection = LayoutPageSectionType.Body;
+		public readonly LayoutPageSectionType PageSection = LayoutPageSectionType.SectionBody;
 
 		/// <summary>
 		/// Copies every per-context field but shares the origin state, so all derived contexts see
@@ -191,9 +191,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		public RenderContext3 EnterDataRegionContext() => new RenderContext3(this, true);
 
 		public RenderContext3 EnterColumnContext(int columnWidth) => new RenderContext3(this, columnWidth);
-		public RenderContext3 EnterHeaderContext() => new RenderContext3(this, RuntimeHeaderSize, LayoutPageSectionType.Header);
-		public RenderContext3 EnterBodyContext(bool? isFpl = null) => new RenderContext3(this, RuntimeBodySize, LayoutPageSectionType.Body, isFpl);
-		public RenderContext3 EnterFooterContext() => new RenderContext3(this, RuntimeFooterSize, LayoutPageSectionType.Footer);
+		public RenderContext3 EnterHeaderContext() => new RenderContext3(this, RuntimeHeaderSize, LayoutPageSectionType.SectionHeader);
+		public RenderContext3 EnterBodyContext(bool? isFpl = null) => new RenderContext3(this, RuntimeBodySize, LayoutPageSectionType.SectionBody, isFpl);
+		public RenderContext3 EnterFooterContext() => new RenderContext3(this, RuntimeFooterSize, LayoutPageSectionType.SectionFooter);
 
 		public RenderContext3 CreatePageContext(ILayoutPage page) => new RenderContext3(this, page);
 

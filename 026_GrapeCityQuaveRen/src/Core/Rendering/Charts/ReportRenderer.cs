@@ -9,7 +9,6 @@ using GrapeCity.QuaveRen.Extensibility;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Themes;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
@@ -17,6 +16,7 @@ using GrapeCity.QuaveRen.Rendering.Text;
 using GrapeCity.QuaveRen.Servicing;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
