@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen
         public static ar.Expressions.IEvaluationContext MakeContext(ar.Extensibility.Rendering.IReportInformationService reportInfo,
                                                                     ar.Layout.IPageInformationService pageInfo,
                                                                     IReadOnlyDictionary<string, object> customContext = null,
-                                                                    System.Lazy<ar.Expressions.Remote.GlobalDataTypes.Parameters> parameters = null)
+                                                                    Lazy<ar.Expressions.Remote.GlobalDataTypes.Parameters> parameters = null)
         {
             var globals = new ar.Expressions.Remote.GlobalDataTypes.Globals(reportInfo, pageInfo);
             var user = new ar.Expressions.Remote.GlobalDataTypes.User(reportInfo.UserID, reportInfo.Language);
@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen
                                                                     ar.Expressions.ThemeService themeService,
                                                                     ar.Extensibility.Rendering.IReportInformationService reportInfo,
                                                                     ResourceLocator resourceLocator,
-                                                                    System.Lazy<ar.Expressions.Remote.GlobalDataTypes.Parameters> parameters = null,
+                                                                    Lazy<ar.Expressions.Remote.GlobalDataTypes.Parameters> parameters = null,
                                                                     int themeIndex = 0,
                                                                     IReadOnlyDictionary<string, object> customContext = null)
         {
@@ -108,19 +108,19 @@ namespace GrapeCity.QuaveRen
         /// </summary>
         private sealed class EvaluationContext : ar.Expressions.IEvaluationContext, er.IExpressionContext, ee.Evaluation.IDynamicObject
         {
-            private readonly System.Lazy<object> _customCode;
+            private readonly Lazy<object> _customCode;
             private readonly ar.Layout.IPageInformationService _pageInfo;
             private readonly ResourceLocator _resourceLocator;
             public Globalization.CultureInfo Culture { get; }
             private readonly IDictionary<string, object> _contextValues;
-            private readonly Func<int, System.Lazy<object>> _forkTheme;
+            private readonly Func<int, Lazy<object>> _forkTheme;
 
             /// <summary>
             /// Returns null lazily when there is no report or theme service, or the index is past
             /// the report's theme list.
             /// </summary>
-            static private System.Lazy<object> CreateTheme(rm.Report report, ar.Expressions.ThemeService themeService, int themeIndex) =>
-                new System.Lazy<object>(() =>
+            static private Lazy<object> CreateTheme(rm.Report report, ar.Expressions.ThemeService themeService, int themeIndex) =>
+                new Lazy<object>(() =>
                 {
                     if (report == null || themeService == null || themeIndex >= report.Themes.Count)
                         return null;
@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen
                 });
 
             public EvaluationContext(rm.Report report = null,
-                                      System.Lazy<ar.Expressions.Remote.GlobalDataTypes.Parameters> parameters = null,
+                                      Lazy<ar.Expressions.Remote.GlobalDataTypes.Parameters> parameters = null,
                                       ar.Expressions.ThemeService themeService = null,
                                       int themeIndex = 0,
                                       ar.Expressions.Remote.GlobalDataTypes.DataSources dataSources = null,
@@ -141,10 +141,10 @@ namespace GrapeCity.QuaveRen
                                       ar.Expressions.Remote.GlobalDataTypes.ReportItems reportItems = null,
                                       IReadOnlyDictionary<string, object> customContextFields = null)
             {
-                // "Code" may be given either as a System.Lazy<object> or as a plain value. A plain value
+                // "Code" may be given either as a Lazy<object> or as a plain value. A plain value
                 // is wrapped so it is read only on first use.
                 if (customContextFields != null && customContextFields.ContainsKey("Code"))
-                    _customCode = customContextFields["Code"] as System.Lazy<object> ?? new System.Lazy<object>(() => customContextFields["Code"]);
+                    _customCode = customContextFields["Code"] as Lazy<object> ?? new Lazy<object>(() => customContextFields["Code"]);
                 _pageInfo = pageInfo;
                 _resourceLocator = resourceLocator;
                 Culture = culture;
@@ -153,7 +153,7 @@ namespace GrapeCity.QuaveRen
 
                 // Explicit data sources take precedence. The report's own list is built only when
                 // none were passed and a report exists. Otherwise the value is null.
-                var dss = new System.Lazy<object>(() => dataSources != null || report == null ? dataSources : new ar.Expressions.Remote.GlobalDataTypes.DataSources
+                var dss = new Lazy<object>(() => dataSources != null || report == null ? dataSources : new ar.Expressions.Remote.GlobalDataTypes.DataSources
                 {
                     AllDataSources = Linq.Enumerable.ToList(Linq.Enumerable.Select(report.DataSources, ds => new ar.Expressions.Remote.GlobalDataTypes.DataSource
                     {
@@ -166,7 +166,7 @@ namespace GrapeCity.QuaveRen
                 // The data set list is built lazily. Rewriting command text evaluates query
                 // parameters through this same context, and that can only happen once construction
                 // has finished.
-                var dsets = new System.Lazy<object>(() =>
+                var dsets = new Lazy<object>(() =>
                 {
                     if (dataSets != null || report == null)
                         return dataSets;
@@ -183,7 +183,7 @@ namespace GrapeCity.QuaveRen
                 // entries are computed once, on first read.
                 _contextValues = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
                 {
-                    {"Parameters", new System.Lazy<object>(() => parameters?.Value ?? new ar.Expressions.Remote.GlobalDataTypes.Parameters(new ar.Expressions.ExpressionObjectModel.ParameterCollection())) },
+                    {"Parameters", new Lazy<object>(() => parameters?.Value ?? new ar.Expressions.Remote.GlobalDataTypes.Parameters(new ar.Expressions.ExpressionObjectModel.ParameterCollection())) },
                     {"Globals", globals},
                     {"User", user},
                     {"ReportItems", reportItems},
@@ -230,7 +230,7 @@ namespace GrapeCity.QuaveRen
                 // returned as they are.
                 if (_contextValues.TryGetValue(name, out x))
                 {
-                    var xValue = x as System.Lazy<object>;
+                    var xValue = x as Lazy<object>;
                     return xValue != null ? xValue.Value : x;
                 }
 

@@ -12,6 +12,10 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using IEvaluationContext = GrapeCity.QuaveRen.Expressions.IEvaluationContext;
+using Parameter = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.Parameter;
+using ParameterCollection = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterCollection;
+using ParameterValue = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterValue;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.Rendering.RenderingTree
 {

@@ -32,14 +32,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public PageInfoResult GetPageNumber()
         {
-            return new PageInfoResult(startPageNumber, PageInfoStatus.Valid, isFinal: true);
+            return new PageInfoResult(startPageNumber, PageInfoStatus.Valid, hasValue: true);
         }
 
         public PageInfoResult GetPageCount()
         {
             // The page count equals the start page number, so with a start of 5 both the number
             // and the count are 5.
-            return new PageInfoResult(startPageNumber, PageInfoStatus.Valid, isFinal: true);
+            return new PageInfoResult(startPageNumber, PageInfoStatus.Valid, hasValue: true);
         }
 
         public PageInfoResult GetReportItemsOnCurrentPage(string reportItemName)

@@ -6,8 +6,10 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters;
+using Parameter = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.Parameter;
 using ParameterValue = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterValue;
 using GrapeCity.Enterprise.Data.Expressions;
+using ParameterValueCollection = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterValueCollection;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

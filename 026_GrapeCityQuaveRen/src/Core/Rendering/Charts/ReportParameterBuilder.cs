@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering.Properties;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using ParameterCollection = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterCollection;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -204,7 +205,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					// sees; the name is used when the prompt is empty.
 					var problemParamName = string.IsNullOrEmpty(parameter.Prompt) ? parameter.Name : parameter.Prompt;
 
-					throw new ReportParameterException(Resources.CyclicParameter, ReportParameterException.ErrorCodes.CyclicParameter)
+					throw new ReportParameterException(QuaveRen.Rendering.Properties.Resources.CyclicParameter, ReportParameterException.ErrorCodes.CyclicParameter)
 					{
 						Data = { { "Parameter", problemParamName } }
 					};

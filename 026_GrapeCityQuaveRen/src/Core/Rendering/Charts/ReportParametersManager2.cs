@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using ParameterCollection = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterCollection;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -31,7 +32,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// Each evaluation compiles the expression and runs it against an empty record set, so
 			// valid-value expressions cannot read data set fields.
 			Func<ExpressionInfo, object> evalExpr = exprInfo =>
-				Eval.Compile(exprInfo, null).Invoke(new Eval.Context(ReportsCore.Rendering.Paginator.PaginationRecordSet.Empty,
+				Eval.Compile(exprInfo, null).Invoke(new Eval.Context(GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordSet.Empty,
 					getExprCtx())).ToObject();
 
 			var parameterInfo = new ParameterValueResolver(evalExpr);

@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Expressions.ExpressionObjectModel;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters;
+using Parameter = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.Parameter;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.ReportParameters.Extensions
 {

@@ -2,7 +2,7 @@ using GrapeCity.QuaveRen.Expressions.ExpressionObjectModel;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters
 {
-    public interface IParameterInfo
+    internal interface IParameterInfo
     {
         void QueryParameterChanged();
         /// <summary>
