@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel
                         var shapes = cinfo.Events;
                         var anchored = cinfo.Charts;
                         var drawing = cinfo.DrawingObjects;
-                        if (comments.d.d.Count > 0 || notes.Threads.c.Count > 0 || pageSetup.Picture != null || shapes.VmlDrawing != null || anchored.DrawingPart != null || cinfo.Shapes.jf_ || drawing.Layout.e.Count > 0)
+                        if (comments.Comments.d.Count > 0 || notes.Threads.Threads.Count > 0 || pageSetup.Picture != null || shapes.VmlDrawing != null || anchored.DrawingPart != null || cinfo.Shapes.jf_ || drawing.Layout.e.Count > 0)
                         {
                             xmlExtension = true;
                             break;
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel
                         if (sheet.IsVisible)
                             continue;
 
-                        if (sheet.wo)
+                        if (sheet.IsChartSheet)
                             WriteOverride(writer, $"/xl/chartsheets/sheet{chartsheetCount++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.chartsheet+xml");
                         else
                             WriteOverride(writer, $"/xl/worksheets/sheet{normalSheetCount++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml");
@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Excel
                         WriteOverride(writer, $"/xl/pivotCache/pivotCacheRecords{pivotCacheRecordNo++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.pivotCacheRecords+xml");
                     }
 
-                    for (int i = 1; i <= workbook.DrawingObjects.od.Count; i++)
+                    for (int i = 1; i <= workbook.DrawingObjects.Shapes.Count; i++)
                     {
                         WriteOverride(writer, $"/xl/slicerCaches/slicerCache{i}.xml", "application/vnd.ms-excel.slicerCache+xml");
                     }
@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Excel
                     int slicerNo = 1;
                     foreach (Worksheet3 sheet in workbook.Sheets)
                     {
-                        if (sheet.jr.oi.Count > 0)
+                        if (sheet.SlicerContext.oi.Count > 0)
                         {
                             WriteOverride(writer, $"/xl/slicers/slicer{slicerNo++}.xml", "application/vnd.ms-excel.slicer+xml");
                             // These flags are reset for each sheet before its slicer caches are
@@ -143,9 +143,9 @@ namespace GrapeCity.Documents.Excel
                             var isTimelineType = false;
                             var isSlicerCacheType = false;
 
-                            foreach (SlicerCache4 sl in sheet.jr.oi)
+                            foreach (SlicerCache4 sl in sheet.SlicerContext.oi)
                             {
-                                var slc = sheet.Workbook2.DrawingObjects.od[sl.CacheName];
+                                var slc = sheet.Workbook2.DrawingObjects.Shapes[sl.CacheName];
                                 if (slc as SlicerCache3 != null)
                                 {
                                     if (((SlicerCache3)slc).LinkedTable != null)
@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel
                     var sheetCommentNo = 1;
                     foreach (Worksheet3 sheet in workbook.Sheets)
                     {
-                        if (sheet.Pictures.d.d.Count > 0 || sheet.Groups.Threads.c.Count > 0)
+                        if (sheet.Pictures.Comments.d.Count > 0 || sheet.Groups.Threads.Threads.Count > 0)
                         {
                             WriteOverride(writer, $"/xl/comments{sheetCommentNo++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml");
                         }
@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.Excel
                     var threadedComments = 1;
                     foreach (Worksheet3 sheet in workbook.Sheets)
                     {
-                        if (sheet.Groups.Threads.c.Count > 0)
+                        if (sheet.Groups.Threads.Threads.Count > 0)
                         {
                             WriteOverride(writer, $"/xl/threadedComments/threadedComment{threadedComments++}.xml", "application/vnd.ms-excel.threadedcomments+xml");
                         }

@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Caches whose name does not resolve to a SlicerCache3 in the workbook are
                     // ignored for both flags.
-                    if (worksheet.Workbook2.DrawingObjects.SlicerCaches[slicerCacheInfo.CacheName] is SlicerCache3 psc)
+                    if (worksheet.Workbook2.DrawingObjects.Shapes[slicerCacheInfo.CacheName] is SlicerCache3 psc)
                     {
                         if (psc.LinkedTable != null)
                         {
@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel
 
             // One comments relationship covers both plain and threaded comments. It is written if
             // either kind has items.
-            if (worksheet.Comments3.Data.Items.Count > 0 || worksheet.Groups.ThreadedComments.Items.Count > 0)
+            if (worksheet.Comments3.Comments.Items.Count > 0 || worksheet.Groups.Threads.Items.Count > 0)
             {
                 w.WriteStartElement();
                 w.WriteAttribute("n_", "Relationship");

@@ -22,7 +22,7 @@ namespace Infragistics.Documents.Excel.Serialization
     /// strings, with their relationships and content types. A formula cell keeps its text and its
     /// calculated value.
     /// </summary>
-    internal sealed class WorkbookSaveManagerExcel2007 : WorkbookSaveManager
+    internal sealed partial class WorkbookSaveManagerExcel2007 : WorkbookSaveManager
     {
         private readonly List<string> sharedStrings = new List<string>();
         private readonly Dictionary<string, int> sharedStringIndexes = new Dictionary<string, int>(StringComparer.Ordinal);
@@ -228,24 +228,35 @@ namespace Infragistics.Documents.Excel.Serialization
             defaultXf.CellStyleXfId = 0;
             this.cellXfs.Add(defaultXf);
 
+            // The formats of the cells, and those of the rows and columns (a row element's and a col element's style).
             foreach (Worksheet worksheet in this.worksheets)
             {
+                foreach (WorksheetColumnBlock columnBlock in worksheet.ColumnBlocks)
+                    this.AddCellXf(columnBlock.CellFormat);
+
                 foreach (WorksheetRow row in this.filter.GetRows(worksheet, false))
                 {
-                    foreach (short column in row.PopulatedColumnIndexes)
-                    {
-                        WorksheetCellFormatData format = row.TryGetCellFormat(column);
-                        if (format == null || format.IsEmpty || this.cellXfIndexes.ContainsKey(format))
-                            continue;
+                    if (row.HasCellFormat)
+                        this.AddCellXf(row.CellFormatInternal.Element);
 
-                        FormatInfo xf = this.CreateFormatInfo(format, format.FormatOptions);
-                        int styleXfIndex;
-                        xf.CellStyleXfId = (uint)(format.Style != null && this.styleXfIndexes.TryGetValue(format.Style, out styleXfIndex) ? styleXfIndex : 0);
-                        this.cellXfIndexes.Add(format, this.cellXfs.Count);
-                        this.cellXfs.Add(xf);
-                    }
+                    foreach (short column in row.PopulatedColumnIndexes)
+                        this.AddCellXf(row.TryGetCellFormat(column));
                 }
             }
+
+            this.InitializeConditionalFormats();
+        }
+
+        private void AddCellXf(WorksheetCellFormatData format)
+        {
+            if (format == null || format.IsEmpty || this.cellXfIndexes.ContainsKey(format))
+                return;
+
+            FormatInfo xf = this.CreateFormatInfo(format, format.FormatOptions);
+            int styleXfIndex;
+            xf.CellStyleXfId = (uint)(format.Style != null && this.styleXfIndexes.TryGetValue(format.Style, out styleXfIndex) ? styleXfIndex : 0);
+            this.cellXfIndexes.Add(format, this.cellXfs.Count);
+            this.cellXfs.Add(xf);
         }
 
         /// <summary>The xf of a format: the indexes of its resolved font, fill, border and number format.</summary>
@@ -544,7 +555,8 @@ namespace Infragistics.Documents.Excel.Serialization
 
         /// <summary>
         /// The type and text a cell element writes for a value kept as it is (a formula's result, a
-        /// cell of another workbook): text, a truth value, an error or a number; null gives no text.
+        /// cell of another workbook): text (by its shared string index where it is one), a truth value,
+        /// an error or a number; null gives no text.
         /// </summary>
         internal static void GetCellValueInfo(object value, out ST_CellType cellType, out string text)
         {
@@ -552,6 +564,11 @@ namespace Infragistics.Documents.Excel.Serialization
             {
                 cellType = ST_CellType.n;
                 text = null;
+            }
+            else if (value is StringElementIndex)
+            {
+                cellType = ST_CellType.SharedString;
+                text = value.ToString();
             }
             else if (value is string || value is StringElement)
             {
