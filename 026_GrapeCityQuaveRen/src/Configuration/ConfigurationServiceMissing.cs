@@ -27,11 +27,4 @@ namespace GrapeCity.QuaveRen.Configuration
     IEnumerable<Rendering.Components.Map.TileProviders.TileProviderInfo> TileProviders { get;}
   }
 
-  public interface IConfigurationProvider
-  {
-    ///<summary>
-    ///The xml configuration's content.
-    ///</summary>
-    string Content { get; }
-  }
 }

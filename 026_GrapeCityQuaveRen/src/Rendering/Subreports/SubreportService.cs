@@ -98,7 +98,7 @@ namespace GrapeCity.QuaveRen.Rendering.Subreports
                             resourceLocator.BaseUri = resource.ParentUri ?? resourceLocator.BaseUri;
                         }
 
-                        subreportDef = PersistenceFilter.Load(new StreamReader(resource.Value), resourceLocator, suppressErrors: true);
+                        subreportDef = PersistenceFilter.Load(new StreamReader(resource.Value), resourceLocator);
                         if (subreportItem.SubstituteThemeOnSubreport)
                             subreportDef.ThemeUri = _report.ThemeUri;
                         if (subreportItem.InheritStyleSheet)
@@ -123,7 +123,7 @@ namespace GrapeCity.QuaveRen.Rendering.Subreports
                         // and before registration.
                         if (dataSources != null && dataSources.Any(ds => ds.ConnectionProperties != null 
                         && ds.ConnectionProperties.DataProvider == "SemanticDP"))
-                            throw new Exception(Resources.SemanticSubreportNotSupported);
+                            throw new Exception(Properties.Resources.SemanticSubreportNotSupported);
 
                         _reportStore.Register(subreportItem, subreportDef);
 
@@ -144,7 +144,7 @@ namespace GrapeCity.QuaveRen.Rendering.Subreports
             if (string.IsNullOrEmpty(subreportName))
                 throw DataBuilderException.SubreportNotSpecified(subreportItem);
 
-            ResourceInfo r = new ResourceInfo(subreportName);
+            ResourceInfo r = new ResourceInfo(subreportName, ResourceType.Report);
             return resourceLocator.GetResource(r);
         }
     }
