@@ -1,7 +1,6 @@
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.ReportsCore.ReportObjectModel;
-using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportObjectModel;
 using GrapeCity.Enterprise.Data.DataEngine;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

@@ -9,12 +9,7 @@ using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.PageReportModelImpl;
-using GrapeCity.QuaveRen.ReportsCore.ReportModel;
 using GrapeCity.QuaveRen.ReportsCore.ReportObjectModel;
-using G1InternalVariables = GrapeCity.QuaveRen.Core.Rendering.DataEngine.InternalVariables;
-using G1ExpressionScope = GrapeCity.QuaveRen.Core.Rendering.DataEngine.ExpressionScope;
-using GrapeCity.QuaveRen.PageReportModel.Extensions;
 using Definitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using TablixMember = GrapeCity.QuaveRen.PageReportModel.TablixMember;
 

@@ -9,25 +9,6 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
     public static partial class ReportBuilder
     {
         /// <summary>
-        /// Flattens a member tree into its leaf members, depth first and in child order; a member
-        /// with no children is itself the only leaf.
-        /// </summary>
-        private static IEnumerable<TablixMember> IndexMember(TablixMember member)
-        {
-            if (!member.TablixMembers.Any())
-            {
-                yield return member;
-            }
-            else
-            {
-                foreach (var c in member.TablixMembers.SelectMany(c => IndexMember(c)))
-                {
-                    yield return c;
-                }
-            }
-        }
-
-        /// <summary>
         /// Get RoundingRadius corner expressions
         /// </summary>
         /// <param name="shape">Shape</param>

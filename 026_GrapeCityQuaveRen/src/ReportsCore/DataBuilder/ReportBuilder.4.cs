@@ -4,21 +4,14 @@ using System.Dynamic;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-using GrapeCity.Enterprise.Data.Common;
 using DataDef = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using GrapeCity.Enterprise.Data.DataEngine.Implementation.Common;
-using GrapeCity.Enterprise.Data.DataEngine.Implementation.QueryEngine;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Native;
 using GrapeCity.QuaveRen.Core.Rendering;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
-using StyleDef = GrapeCity.Enterprise.Data.Native.Style;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rdl.Tools;
-using GrapeCity.QuaveRen.Core.Rendering.IO;
-using GrapeCity.QuaveRen.PageReportModel.DocumentMap;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {
@@ -141,7 +134,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
         /// 添加toggle total
         /// </summary>
         /// <param name="originalTablix">原始的Tablix</param>
-        internal static Tablix AddToggleTotals(Tablix originalTablix, Report report)
+        internal static PageReportModel.Tablix AddToggleTotals(PageReportModel.Tablix originalTablix, Report report)
         {
             // Warning: it will clone a big tablix, need set the cache
             var clone = ReportComponentCloner.Clone(originalTablix, report);
@@ -168,7 +161,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
         /// </summary>
         /// <param name="reportStore">report data 缓存</param>
         /// <param name="tx">需要生成的 tablix</param>
-        internal static Tablix GetTablixWithToggleTotals(ReportStore reportStore, Tablix tx, Report report)
+        internal static PageReportModel.Tablix GetTablixWithToggleTotals(ReportStore reportStore, PageReportModel.Tablix tx, Report report)
         {
             // Clones are cached per source Tablix in the report store, so the costly clone and
             // total insertion run once per tablix.
@@ -182,7 +175,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 
         private static class BandedList
         {
-            public static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region Build(Context parent, CustomReportItem item, bool topLevel)
+            public static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region Build(Context parent, PageReportModel.CustomReportItem item, bool topLevel)
             {
                 switch (item.CustomData)
                 {

@@ -11,6 +11,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 	using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 	using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 	using GrapeCity.Enterprise.Data.Expressions;
+	using Definitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 	public static partial class ReportBuilder
 	{

@@ -104,35 +104,6 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
             }
 
             /// <summary>
-            /// Yields nothing for a null member. A data member yields its grouping directly. Any
-            /// other member kind is wrapped in a named member, and the regions built from its child
-            /// members are attached beneath it, recursively.
-            /// </summary>
-            private static IEnumerable<Region> BuildMember(Context ctx, MapMember member, ExpressionInfo[] fields)
-            {
-                if (member == null) yield break;
-                var result = new CategoryMemberGrouping(BuildCategories(ctx, member), fields);
-                if (member.MemberKind == PageReportModel.MapMemberKind.DataMember)
-                {
-                    yield return result;
-                }
-                else
-                {
-                    // Every level shares the same field array, so each grouping sees all fields of
-                    // the layer group.
-                    var region = new CategoryMemberGroupingMember(member.Name, null, result);
-                    yield return region;
-                    foreach (var memberItem in member.Members)
-                    {
-                        foreach (var r in BuildMember(ctx, memberItem, fields))
-                        {
-                            region.AddChild(r);
-                        }
-                    }
-                }
-            }
-
-            /// <summary>
             /// Gathers the expressions of a map sub-item. The common margin, size, location and
             /// style fields come first, then those of whichever subtype the item is. A null item
             /// adds nothing, so a map without a color scale, distance scale or viewport is allowed.

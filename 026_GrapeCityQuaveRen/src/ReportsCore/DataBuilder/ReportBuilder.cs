@@ -4,16 +4,15 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using GrapeCity.QuaveRen.Core.Caching;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using System.ComponentModel;
-using Grapecity.DataVisualization.Chart;
+using GrapeCity.DataVisualization.Chart;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
-using ChartEnums = Grapecity.DataVisualization.Chart.Enums;
+using ChartEnums = GrapeCity.DataVisualization.Chart.Enums;
 using Region = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region;
 using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
 using Parameter = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Parameter;
@@ -23,6 +22,7 @@ using Filter = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Filter;
 using Group = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Group;
 using Sort = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Sort;
 using SortDirection = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.SortDirection;
+using Subreport = GrapeCity.QuaveRen.PageReportModel.Subreport;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder

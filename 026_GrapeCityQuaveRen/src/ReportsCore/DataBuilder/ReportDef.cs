@@ -1,11 +1,7 @@
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
-using Definitions;
 using GrapeCity.QuaveRen.Extensibility.Data;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Subreports;
-using GrapeCity.QuaveRen.Rendering.Core;
-using GrapeCity.QuaveRen.Rendering.SectionDataProcessing;
-using GrapeCity.QuaveRen.Rendering.DataEvaluation;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {

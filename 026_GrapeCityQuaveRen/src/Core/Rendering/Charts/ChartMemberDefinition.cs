@@ -59,7 +59,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		public int StaticIndex { get; private set; }
 
-		public static ChartDef MakeDefinition(Chart chart)
+		public static ChartDef MakeDefinition(PageReportModel.Chart chart)
 		{
 			var seriesDefinitions = MakeSeriesDefinitions(chart.SeriesGroupings).ToArray();
 			IEnumerable<ChartMemberDefinition> leafMembers = null;
