@@ -34,7 +34,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
                     Concat(Exprs(t),
                         new[] { t.PageName }))
                 .When<ShapeBase>(Exprs)
-                .When<Chart>(t =>
+                .When<PageReportModel.Chart>(t =>
                     Exprs(t.ChartCustomPaletteColors))
                 .When<TableOfContents>(t =>
                     Exprs(t.Levels))
@@ -85,7 +85,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
         {
             foreach (var expr in Exprs(shape.Style))
                 yield return expr;
-            if (shape is Image image)
+            if (shape is PageReportModel.Image image)
             {
                 foreach (var e in image
                     .GetAllLocalizedValues(nameof(image.Value), ExpressionInfo.FromString)

@@ -92,7 +92,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 
 				// Category members go in as the first member list and series members as the
 				// second.
-				return new Tablix(chart.Name, Filters(chart.Filters), Members(def.CategoryMembers), Members(def.SeriesMembers),
+				return new GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Tablix(chart.Name, Filters(chart.Filters), Members(def.CategoryMembers), Members(def.SeriesMembers),
 					new Content(fields, null), rows, null);
 			}
 

@@ -115,7 +115,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			{
 				// A top-level fixed page with no dataset of its own takes the first non-null
 				// dataset name among its scope items.
-				if (string.IsNullOrEmpty(dataSetName) && component is FixedPage topLevelRegion)
+				if (string.IsNullOrEmpty(dataSetName) && component is PageReportModel.FixedPage topLevelRegion)
 				{
 					dataSetName = GetScopeItems(topLevelRegion.ReportItems).Select(GetDataSetName).FirstOrDefault(s => s != null);
 					// Without any name and with no datasets defined, the page needs no data, so
@@ -127,7 +127,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 				{
 					// The first fallback is the dataset of a FixedPage that is the first item of
 					// the report body.
-					var firstDataRegion = Report.Body.ReportItems.FirstOrDefault() as FixedPage;
+					var firstDataRegion = Report.Body.ReportItems.FirstOrDefault() as PageReportModel.FixedPage;
 					if (firstDataRegion != null) dataSetName = firstDataRegion.DataSetName;
 				}
 

@@ -112,10 +112,10 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			switch (item)
 			{
 				case DataRegion _:
-				case Map _:
+				case PageReportModel.Map _:
 				case Subreport _:
 				// A custom item counts as a region only when it carries CustomData.
-				case CustomReportItem customReportItem
+				case PageReportModel.CustomReportItem customReportItem
 					when customReportItem.CustomData != null:
 					return true;
 				default:
