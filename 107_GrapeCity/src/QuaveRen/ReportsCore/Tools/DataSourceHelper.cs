@@ -14,6 +14,8 @@ using System.Reflection;
 using DataTable = GrapeCity.QuaveRen.Extensibility.Data.DataTable;
 using DataColumn = GrapeCity.QuaveRen.Extensibility.Data.DataColumn;
 using DataRow = GrapeCity.QuaveRen.Extensibility.Data.DataRow;
+using CommandBehavior = System.Data.CommandBehavior;
+using CommandType = System.Data.CommandType;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Tools
 {
@@ -70,7 +72,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
         /// </exception>
         public DataTable ExecuteQuery(ConnectionProperties connectionProperties, Query query, Tuple<string, string> credentials, CommandBehavior commandBehavior, int previewLimit, bool wrapException = true)
         {
-            var command = _factory.CreateCommand(connectionProperties, query, _evaluatorService.Evaluate, resourceLocator: _resourceLocator, credentials: credentials);
+            var command = _factory.CreateCommand(connectionProperties, query, _evaluatorService.Evaluate, dataParams: null, resourceLocator: _resourceLocator, credentials: credentials);
             // The connection is opened outside the try, so a failure to open propagates as raised,
             // without DataSourceException wrapping and without reaching the Close in finally.
             command.Connection.Open();
@@ -136,7 +138,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Tools
         public IEnumerable<DataColumn> GetQuerySchema(
             ConnectionProperties connectionProperties, Query query, Tuple<string, string> credentials)
         {
-            var command = _factory.CreateCommand(connectionProperties, query, _evaluatorService.Evaluate, resourceLocator: _resourceLocator, credentials: credentials);
+            var command = _factory.CreateCommand(connectionProperties, query, _evaluatorService.Evaluate, dataParams: null, resourceLocator: _resourceLocator, credentials: credentials);
             command.Connection.Open();
             try
             {
