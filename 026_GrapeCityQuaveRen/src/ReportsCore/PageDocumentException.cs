@@ -27,34 +27,34 @@ namespace GrapeCity.QuaveRen.ReportsCore
 		/// <summary>
 		/// Unknown error codes fall back to the original message with InternalError.
 		/// </summary>
-		public static Exception DataBuilderException(Rendering.DataBuilderException e)
+		public static Exception DataBuilderException(QuaveRen.Rendering.DataBuilderException e)
 		{
 			switch (e.ErrorCode)
 			{
-				case Rendering.DataBuilderException.ErrorCodes.NoDataSets:
+				case QuaveRen.Rendering.DataBuilderException.ErrorCodes.NoDataSets:
 					return new ReportException(CommonResources.NoDataSetsError, e)
 					{
 						ErrorCode = ReportProcessingError.NoDataSets
 					};
-				case Rendering.DataBuilderException.ErrorCodes.SubreportNotFound:
+				case QuaveRen.Rendering.DataBuilderException.ErrorCodes.SubreportNotFound:
 					// Unlike the other cases, the source exception is not kept as the inner
 					// exception here.
 					return new ReportException(CommonResources.SubreportNotFoundError)
 					{
 						ErrorCode = ReportProcessingError.SubreportNotFound
 					};
-				case Rendering.DataBuilderException.ErrorCodes.DataSetNotFound:
+				case QuaveRen.Rendering.DataBuilderException.ErrorCodes.DataSetNotFound:
 					return new ReportException(
 						string.Format(CommonResources.DataSetNotFoundFormatError, e.Data["DataSetName"]), e)
 					{
 						ErrorCode = ReportProcessingError.DataSetNotFound
 					};
-				case Rendering.DataBuilderException.ErrorCodes.DataSetNotSpecified:
+				case QuaveRen.Rendering.DataBuilderException.ErrorCodes.DataSetNotSpecified:
 					return new ReportException(CommonResources.DataSetNotSpecifiedError, e)
 					{
 						ErrorCode = ReportProcessingError.DataSetNotSpecified
 					};
-				case Rendering.DataBuilderException.ErrorCodes.SubreportNotSpecified:
+				case QuaveRen.Rendering.DataBuilderException.ErrorCodes.SubreportNotSpecified:
 					// Reported with the same SubreportNotFound code as a missing subreport.
 					return new ReportException(string.Format(CommonResources.SubreportNotSpecifiedError, e.Data["Subreport"]), e)
 					{
@@ -80,21 +80,21 @@ namespace GrapeCity.QuaveRen.ReportsCore
 			return string.Format(message, data["Argument"]);
 		}
 
-		public static Exception DataProcessingException(Rendering.DataProcessingException e)
+		public static Exception DataProcessingException(QuaveRen.Rendering.DataProcessingException e)
 		{
 			switch (e.ErrorCode)
 			{
-				case Rendering.DataProcessingException.ErrorCodes.DataProviderNotFound:
+				case QuaveRen.Rendering.DataProcessingException.ErrorCodes.DataProviderNotFound:
 					return new ReportException(FormatDataProcessingError(CommonResources.DataProviderNotFound, e.Data), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport
 					};
-				case Rendering.DataProcessingException.ErrorCodes.DataProviderNotSpecified:
+				case QuaveRen.Rendering.DataProcessingException.ErrorCodes.DataProviderNotSpecified:
 					return new ReportException(FormatDataProcessingError(CommonResources.DataProviderNotSpecified, e.Data), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport
 					};
-				case Rendering.DataProcessingException.ErrorCodes.SharedDataSourceNotLoaded:
+				case QuaveRen.Rendering.DataProcessingException.ErrorCodes.SharedDataSourceNotLoaded:
 					return new ReportException(FormatDataProcessingError(CommonResources.SharedDataSourceNotLoaded, e.Data), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidSharedDataSource
@@ -142,28 +142,28 @@ namespace GrapeCity.QuaveRen.ReportsCore
 		/// Era configuration errors; the Era, Era1 and Era2 entries of the exception data fill the
 		/// message placeholders.
 		/// </summary>
-		public static ReportException EraConfigurationException(Rendering.EraConfigurationException e)
+		public static ReportException EraConfigurationException(QuaveRen.Rendering.EraConfigurationException e)
 		{
 			switch (e.ErrorCode)
 			{
 				// Takes its message from the CommandTextIsEmpty resource.
-				case Rendering.EraConfigurationException.ErrorCodes.ValueNotMatchPattern:
+				case QuaveRen.Rendering.EraConfigurationException.ErrorCodes.ValueNotMatchPattern:
 					return new ReportException(CommonResources.CommandTextIsEmpty, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport
 					};
-				case Rendering.EraConfigurationException.ErrorCodes.InvalidStartDateFormat:
-					return new ReportException(Resources.InvalidStartDateFormat, e)
+				case QuaveRen.Rendering.EraConfigurationException.ErrorCodes.InvalidStartDateFormat:
+					return new ReportException(CommonResources.InvalidStartDateFormat, e)
 					{
 						ErrorCode = ReportProcessingError.InternalError
 					};
-				case Rendering.EraConfigurationException.ErrorCodes.EmptyShortcutKey:
-					return new ReportException(string.Format(Resources.EmptyShortcutKey, e.Data["Era"]), e)
+				case QuaveRen.Rendering.EraConfigurationException.ErrorCodes.EmptyShortcutKey:
+					return new ReportException(string.Format(CommonResources.EmptyShortcutKey, e.Data["Era"]), e)
 					{
 						ErrorCode = ReportProcessingError.InternalError
 					};
-				case Rendering.EraConfigurationException.ErrorCodes.DuplicateStartDates:
-					return new ReportException(string.Format(Resources.DuplicateStartDates, e.Data["Era1"], e.Data["Era2"]), e)
+				case QuaveRen.Rendering.EraConfigurationException.ErrorCodes.DuplicateStartDates:
+					return new ReportException(string.Format(CommonResources.DuplicateStartDates, e.Data["Era1"], e.Data["Era2"]), e)
 					{
 						ErrorCode = ReportProcessingError.InternalError
 					};
@@ -178,12 +178,12 @@ namespace GrapeCity.QuaveRen.ReportsCore
 		/// <summary>
 		/// Unknown layout errors are reported as InvalidReport rather than InternalError.
 		/// </summary>
-		public static ReportException LayoutException(Rendering.Layout.LayoutException e)
+		public static ReportException LayoutException(QuaveRen.Rendering.Layout.LayoutException e)
 		{
 
 			switch (e.ErrorCode)
 			{
-				case Rendering.Layout.LayoutException.ErrorCodes.SubreportTooSmall:
+				case QuaveRen.Rendering.Layout.LayoutException.ErrorCodes.SubreportTooSmall:
 					// ErrorData carries the subreport name so callers can point at the item.
 					return new ReportException(
 						string.Format(CommonResources.SubreportTooSmall, e.Data["Subreport"], e.Data["Report"]), e)
@@ -192,13 +192,13 @@ namespace GrapeCity.QuaveRen.ReportsCore
 						ErrorData = new[] { (string)e.Data["Subreport"] }
 					};
 
-				case Rendering.Layout.LayoutException.ErrorCodes.InfinitePages:
+				case QuaveRen.Rendering.Layout.LayoutException.ErrorCodes.InfinitePages:
 					return new ReportException(CommonResources.InfinitePages, e)
 					{
 						ErrorCode = ReportProcessingError.InfinitePages
 					};
 
-				case Rendering.Layout.LayoutException.ErrorCodes.InvalidColumnSpacing:
+				case QuaveRen.Rendering.Layout.LayoutException.ErrorCodes.InvalidColumnSpacing:
 					// Convert.ToString turns a missing ColumnWidth into an empty string instead of
 					// failing.
 					return new ReportException(CommonResources.InvalidColumnSpacingError, e)
