@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using Infragistics.Documents.Excel;
 using Infragistics.Documents.Excel.CalcEngine;
+using Infragistics.Documents.Excel.ConditionalFormatting;
 using Infragistics.Documents.Excel.Filtering;
 using Infragistics.Documents.Excel.Sorting;
 using Xunit;
@@ -35,6 +36,7 @@ namespace Infragistics.Documents.Excel.Tests
 
         [Theory]
         [InlineData(WorkbookFormat.Excel2007)]
+        [InlineData(WorkbookFormat.Excel2007MacroEnabled)]
         [InlineData(WorkbookFormat.Excel97To2003)]
         public void SavedWorkbookLoadsBackWithValuesAndCalculatedFormulas(WorkbookFormat format)
         {
@@ -54,6 +56,33 @@ namespace Infragistics.Documents.Excel.Tests
         }
 
         [Fact]
+        public void CellFormatAndConditionalFormatsSurviveXlsxSaveAndLoad()
+        {
+            Workbook workbook = CreateWorkbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets["Data"];
+            sheet.Rows[0].CellFormat.FormatString = "0.00";
+            sheet.Rows[0].CellFormat.Fill = CellFill.CreateSolidFill(new WorkbookColorInfo(Color.Red));
+            OperatorConditionalFormat greater = sheet.ConditionalFormats.AddOperatorCondition("A1:A3", FormatConditionOperator.Greater);
+            greater.SetOperand1(4);
+            greater.CellFormat.FormatString = "0.0%";
+            // A solid bar is an x14 setting: the bar goes into the sheet's extLst too.
+            sheet.ConditionalFormats.AddDataBarCondition("B1:B3").BarFillType = DataBarFillType.SolidFill;
+
+            Worksheet loaded = SaveAndLoad(workbook).Worksheets["Data"];
+            Assert.False(loaded.IsProtected);
+            Assert.Equal("0.00", loaded.Rows[0].CellFormat.FormatString);
+            Assert.Equal(Color.Red.ToArgb(), ((CellFillPattern)loaded.Rows[0].CellFormat.Fill).BackgroundColorInfo.Color.Value.ToArgb());
+            Assert.Equal(2, loaded.ConditionalFormats.Count);
+            DataBarConditionalFormat bar = Assert.IsType<DataBarConditionalFormat>(loaded.ConditionalFormats[0]);
+            Assert.Equal(DataBarFillType.SolidFill, bar.BarFillType);
+            Assert.Equal("B1:B3", bar.Regions[0].ToString(CellReferenceMode.A1, false, true, true));
+            OperatorConditionalFormat read = Assert.IsType<OperatorConditionalFormat>(loaded.ConditionalFormats[1]);
+            Assert.Equal(FormatConditionOperator.Greater, read.Operator);
+            Assert.Equal("=4", read.Operand1.ToString());
+            Assert.Equal("0.0%", read.CellFormat.FormatString);
+        }
+
+        [Fact]
         public void BadFileGivesTheLibrarysError()
         {
             MemoryStream stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes("this is not a workbook"));
@@ -62,6 +91,13 @@ namespace Infragistics.Documents.Excel.Tests
             // A package signature over broken contents is refused the same way.
             byte[] brokenZip = { 0x50, 0x4B, 0x03, 0x04, 1, 2, 3, 4, 5, 6, 7, 8 };
             Assert.Throws<ArgumentException>(() => Workbook.Load(new MemoryStream(brokenZip)));
+
+            // So is a package that holds no workbook.
+            MemoryStream otherPackage = new MemoryStream();
+            using (ZipArchive package = new ZipArchive(otherPackage, ZipArchiveMode.Create, true))
+                package.CreateEntry("readme.txt");
+            otherPackage.Position = 0;
+            Assert.Throws<ArgumentException>(() => Workbook.Load(otherPackage));
         }
 
         [Theory]
