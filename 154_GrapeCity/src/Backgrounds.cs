@@ -23,7 +23,7 @@ struct ChartTextStyle : IEquatable<ChartTextStyle>
         defaults.baseline = -1;
         defaults.indent.Value = -1;
         defaults.colorPair = DualColor.defaults;
-        defaults.textColor._indexKind = ColorDefaults.Auto;
+        defaults.textColor.Space = ColorDefaults.Auto;
         defaults.lineSpacing.Value = -1;
         defaults.kerning = -1;
         defaults.isVisible = true;

@@ -40,8 +40,8 @@ namespace GrapeCity.Core
                 _colorScheme.Name = "Metropolitan";
                 _colorScheme._c = new SchemeColor[]
                 {
-                    SchemeColor.m_o(26),
-                    SchemeColor.m_o(24),
+                    SchemeColor.CreateSystemColor(26),
+                    SchemeColor.CreateSystemColor(24),
                     SchemeColor.CreateArgbColor(unchecked((int)0xff162f33)),
                     SchemeColor.CreateArgbColor(unchecked((int)0xffeaf0e0)),
                     SchemeColor.CreateArgbColor(unchecked((int)0xff50b4c8)),
@@ -134,7 +134,7 @@ namespace GrapeCity.Core
                     Name = "Metropolitan",
                     _d = new GrapeCity.Drawing.Brush[]
                    {
-                            new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                            new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             new GrapeCity.Drawing.GradientBrush()
                             {
                                 GradientStops = new GrapeCity.Drawing.SchemeGradientStop[]
@@ -146,7 +146,7 @@ namespace GrapeCity.Core
                                         // the far end. The stops are listed in rising position
                                         // order.
                                         positionUnits = 0,
-                                        stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                                        stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                                         {
                                             new ColorTransform()
                                             {
@@ -175,7 +175,7 @@ namespace GrapeCity.Core
                                     new GrapeCity.Drawing.SchemeGradientStop()
                                     {
                                         positionUnits=50000,
-                                        stopColor=SchemeColor.m_c(SchemeThemeColors.PhColor,new ColorTransform[]
+                                        stopColor=SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor,new ColorTransform[]
                                         {
                                            new ColorTransform()
                                            {
@@ -202,7 +202,7 @@ namespace GrapeCity.Core
                                     new GrapeCity.Drawing.SchemeGradientStop()
                                     {
                                         positionUnits=100000,
-                                        stopColor=SchemeColor.m_c(SchemeThemeColors.PhColor,new ColorTransform[]
+                                        stopColor=SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor,new ColorTransform[]
                                         {
                                             new ColorTransform()
                                             {
@@ -238,7 +238,7 @@ namespace GrapeCity.Core
                                         // begins close to the placeholder colour. It then switches
                                         // to shade transforms at the middle and end stops.
                                         positionUnits = 0,
-                                        stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                                        stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                                         {
                                             new ColorTransform()
                                             {
@@ -260,7 +260,7 @@ namespace GrapeCity.Core
                                     new GrapeCity.Drawing.SchemeGradientStop()
                                     {
                                         positionUnits=50000,
-                                        stopColor=SchemeColor.m_c(SchemeThemeColors.PhColor,new ColorTransform[]
+                                        stopColor=SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor,new ColorTransform[]
                                         {
                                            new ColorTransform()
                                            {
@@ -285,7 +285,7 @@ namespace GrapeCity.Core
                                     new GrapeCity.Drawing.SchemeGradientStop()
                                     {
                                         positionUnits=100000,
-                                        stopColor=SchemeColor.m_c(SchemeThemeColors.PhColor,new ColorTransform[]
+                                        stopColor=SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor,new ColorTransform[]
                                         {
                                             new ColorTransform()
                                             {
@@ -320,7 +320,7 @@ namespace GrapeCity.Core
                                // (1.3333333730697632), then 2. All other pen settings are the
                                // same, so the index chooses the thickness.
                                Width = 1,
-                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                                LineCap = GrapeCity.Drawing.LineCap.Flat,
                                Style = GrapeCity.Drawing.LineStyle.Single,
                                Alignment = GrapeCity.Drawing.PenAlignment.Center,
@@ -329,7 +329,7 @@ namespace GrapeCity.Core
                             new GrapeCity.Drawing.Pen()
                             {
                                Width = 1.3333333730697632,
-                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                                LineCap = GrapeCity.Drawing.LineCap.Flat,
                                Style = GrapeCity.Drawing.LineStyle.Single,
                                Alignment = GrapeCity.Drawing.PenAlignment.Center,
@@ -338,7 +338,7 @@ namespace GrapeCity.Core
                             new GrapeCity.Drawing.Pen()
                             {
                                Width = 2,
-                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                                LineCap = GrapeCity.Drawing.LineCap.Flat,
                                Style = GrapeCity.Drawing.LineStyle.Single,
                                Alignment = GrapeCity.Drawing.PenAlignment.Center,
@@ -380,9 +380,9 @@ namespace GrapeCity.Core
                    },
                     _a = new GrapeCity.Drawing.Brush[]
                    {
-                       new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),//ph
-                       new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]{new ColorTransform(){ ColorTransformType=ColorTransformType.Tint,Amount=0.949999988079071},new ColorTransform(){ColorTransformType= ColorTransformType.SaturationModulation, Amount=1.7000000476837158} })),
-                       new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]{new ColorTransform(){ ColorTransformType=ColorTransformType.Shade,Amount=0.949999988079071},new ColorTransform(){ColorTransformType= ColorTransformType.SaturationModulation, Amount=1.7000000476837158} })),
+                       new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),//ph
+                       new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]{new ColorTransform(){ ColorTransformType=ColorTransformType.Tint,Amount=0.949999988079071},new ColorTransform(){ColorTransformType= ColorTransformType.SaturationModulation, Amount=1.7000000476837158} })),
+                       new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]{new ColorTransform(){ ColorTransformType=ColorTransformType.Shade,Amount=0.949999988079071},new ColorTransform(){ColorTransformType= ColorTransformType.SaturationModulation, Amount=1.7000000476837158} })),
 
                    },
                 };
@@ -422,8 +422,8 @@ namespace GrapeCity.Core
                 _colorScheme.Name = "Parallax";
                 _colorScheme._c = new SchemeColor[]
                 {
-                    SchemeColor.m_o(26),
-                    SchemeColor.m_o(24),
+                    SchemeColor.CreateSystemColor(26),
+                    SchemeColor.CreateSystemColor(24),
                     SchemeColor.CreateArgbColor(unchecked((int)0xff212121)),
                     SchemeColor.CreateArgbColor(unchecked((int)0xffcdd0d1)),
                     SchemeColor.CreateArgbColor(unchecked((int)0xff30acec)),
@@ -516,7 +516,7 @@ namespace GrapeCity.Core
                     Name = "Parallax",
                     _d = new GrapeCity.Drawing.Brush[]
                    {
-                            new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                            new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             new GrapeCity.Drawing.GradientBrush()
                             {
                                 GradientStops = new GrapeCity.Drawing.SchemeGradientStop[]
@@ -526,7 +526,7 @@ namespace GrapeCity.Core
                                         // This gradient has only two stops, at 0 and 100000, and
                                         // it has no saturation modulation.
                                         positionUnits = 0,
-                                        stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                                        stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                                         {
                                             new ColorTransform()
                                             {
@@ -546,7 +546,7 @@ namespace GrapeCity.Core
                                     new GrapeCity.Drawing.SchemeGradientStop()
                                     {
                                         positionUnits=100000,
-                                        stopColor=SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                                        stopColor=SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                                         {
                                             new ColorTransform()
                                             {
@@ -570,7 +570,7 @@ namespace GrapeCity.Core
                                         // This gradient sets no Angle. Instead, FillToRect and
                                         // PathShadeType below give it a circular path fill.
                                         positionUnits = 0,
-                                        stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                                        stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                                         {
                                             new ColorTransform()
                                             {
@@ -589,7 +589,7 @@ namespace GrapeCity.Core
                                     new GrapeCity.Drawing.SchemeGradientStop()
                                     {
                                         positionUnits=100000,
-                                        stopColor=SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                                        stopColor=SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                                         {
                                             new ColorTransform()
                                             {
@@ -620,7 +620,7 @@ namespace GrapeCity.Core
                                // from 1 to float 5/3 (1.6666666269302368) to float 7/3
                                // (2.3333332538604736).
                                Width = 1,
-                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]{new ColorTransform(){ColorTransformType=ColorTransformType.Tint,Amount=0.60000002384185791} })),
+                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]{new ColorTransform(){ColorTransformType=ColorTransformType.Tint,Amount=0.60000002384185791} })),
                                LineCap = GrapeCity.Drawing.LineCap.Round,
                                Style = GrapeCity.Drawing.LineStyle.Single,
                                Alignment = GrapeCity.Drawing.PenAlignment.Center,
@@ -629,7 +629,7 @@ namespace GrapeCity.Core
                             new GrapeCity.Drawing.Pen()
                             {
                                Width = 1.6666666269302368,
-                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                                LineCap = GrapeCity.Drawing.LineCap.Round,
                                Style = GrapeCity.Drawing.LineStyle.Single,
                                Alignment = GrapeCity.Drawing.PenAlignment.Center,
@@ -638,7 +638,7 @@ namespace GrapeCity.Core
                             new GrapeCity.Drawing.Pen()
                             {
                                Width = 2.3333332538604736,
-                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                               Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                                LineCap = GrapeCity.Drawing.LineCap.Round,
                                Style = GrapeCity.Drawing.LineStyle.Single,
                                Alignment = GrapeCity.Drawing.PenAlignment.Center,
@@ -695,7 +695,7 @@ namespace GrapeCity.Core
                    },
                     _a = new GrapeCity.Drawing.Brush[]
                    {
-                       new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),//ph
+                       new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),//ph
                        new GrapeCity.Drawing.GradientBrush
                        {
                            GradientStops=new GrapeCity.Drawing.SchemeGradientStop[]
@@ -706,12 +706,12 @@ namespace GrapeCity.Core
                                     // luminance 1.1, and the end stop darkens through shade 0.64
                                     // and luminance 0.98.
                                     positionUnits=0,
-                                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]{new ColorTransform(){ColorTransformType=ColorTransformType.Tint, Amount = 0.8999999761581421 }, new ColorTransform(){ColorTransformType=ColorTransformType.LuminanceModulation, Amount=1.100000023841858 } })
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]{new ColorTransform(){ColorTransformType=ColorTransformType.Tint, Amount = 0.8999999761581421 }, new ColorTransform(){ColorTransformType=ColorTransformType.LuminanceModulation, Amount=1.100000023841858 } })
                                },
                                new GrapeCity.Drawing.SchemeGradientStop
                                {
                                     positionUnits=100000,
-                                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]{new ColorTransform(){ColorTransformType=ColorTransformType.Shade, Amount = 0.6399999856948853 }, new ColorTransform(){ColorTransformType=ColorTransformType.LuminanceModulation, Amount=0.9800000190734863 } })
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]{new ColorTransform(){ColorTransformType=ColorTransformType.Shade, Amount = 0.6399999856948853 }, new ColorTransform(){ColorTransformType=ColorTransformType.LuminanceModulation, Amount=0.9800000190734863 } })
                                },
                            },
                            RotateWithShape=true,

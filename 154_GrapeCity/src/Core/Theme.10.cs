@@ -35,8 +35,8 @@ namespace GrapeCity.Core
           Name = "Vapor Trail",
           _c = new SchemeColor[12]
           {
-            SchemeColor.m_o(26),
-            SchemeColor.m_o(24),
+            SchemeColor.CreateSystemColor(26),
+            SchemeColor.CreateSystemColor(24),
             SchemeColor.CreateArgbColor(-12237499),
             SchemeColor.CreateArgbColor(-2434342),
             SchemeColor.CreateArgbColor(-2150872),
@@ -184,7 +184,7 @@ namespace GrapeCity.Core
         // stronger.
         themeEffectScheme._d = new Brush[3]
         {
-          new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+          new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
           (Brush) new GradientBrush()
           {
             // Rotating with the shape keeps the 90-degree gradient aligned to the shape's own
@@ -197,7 +197,7 @@ namespace GrapeCity.Core
                 // Stop positions are in thousandths of a percent, so 0 is the start, 52000 is 52%
                 // and 100000 is the end of the gradient.
                 positionUnits = 0,
-                stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                   new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.6899999976158142 },
                   new ColorTransform() { ColorTransformType = ColorTransformType.Alpha, Amount = 1.0 },
@@ -208,7 +208,7 @@ namespace GrapeCity.Core
               new SchemeGradientStop()
               {
                 positionUnits = 52000,
-                stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                   new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.7400000095367432 },
                   new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0 },
@@ -218,7 +218,7 @@ namespace GrapeCity.Core
               new SchemeGradientStop()
               {
                 positionUnits = 100000,
-                stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                   new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.7799999713897705 },
                   new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0 },
@@ -236,7 +236,7 @@ namespace GrapeCity.Core
               new SchemeGradientStop()
               {
                 positionUnits = 0,
-                stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                   new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9599999785423279 },
                   new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0 },
@@ -246,7 +246,7 @@ namespace GrapeCity.Core
               new SchemeGradientStop()
               {
                 positionUnits = 78000,
-                stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                   new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 1.0 },
                   new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.100000023841858 },
@@ -266,7 +266,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           },
           new Pen()
@@ -275,7 +275,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           },
           new Pen()
@@ -284,7 +284,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           }
         };
@@ -320,8 +320,8 @@ namespace GrapeCity.Core
         // Fill styles: placeholder solid, a light tinted solid and a vertical gradient.
         themeEffectScheme._a = new Brush[3]
         {
-          (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
-          (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+          (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+          (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.949999988079071 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.7000000476837158 }
@@ -334,7 +334,7 @@ namespace GrapeCity.Core
               new SchemeGradientStop()
               {
                 positionUnits = 0,
-                stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                   new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9300000071525574 },
                   new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.9800000190734863 },
@@ -345,7 +345,7 @@ namespace GrapeCity.Core
               new SchemeGradientStop()
               {
                 positionUnits = 50000,
-                stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                   new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9800000190734863 },
                   new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.8999999761581421 },
@@ -356,7 +356,7 @@ namespace GrapeCity.Core
               new SchemeGradientStop()
               {
                 positionUnits = 100000,
-                stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                   new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.6299999952316284 },
                   new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2000000476837158 }
@@ -544,13 +544,13 @@ namespace GrapeCity.Core
         // This theme's backgrounds are all solid: placeholder, a lighter tint and a darker shade.
         themeEffectScheme._d = new Brush[3]
         {
-          (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
-          (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+          (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+          (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.6000000238418579 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2000000476837158 }
           })),
-          (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+          (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.75 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.600000023841858 }
@@ -564,7 +564,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           },
           new Pen()
@@ -573,7 +573,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           },
           new Pen()
@@ -582,7 +582,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+            Brush = (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
             {
               new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.949999988079071 },
               new ColorTransform() { ColorTransformType = ColorTransformType.Alpha, Amount = 0.949999988079071 },
@@ -634,8 +634,8 @@ namespace GrapeCity.Core
         };
         themeEffectScheme._a = new Brush[3]
         {
-          (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
-          (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+          (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+          (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.949999988079071 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.7000000476837158 }
@@ -648,7 +648,7 @@ namespace GrapeCity.Core
               new SchemeGradientStop()
               {
                 positionUnits = 0,
-                stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                   new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9399999976158142 },
                   new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.9800000190734863 },
@@ -659,7 +659,7 @@ namespace GrapeCity.Core
               new SchemeGradientStop()
               {
                 positionUnits = 100000,
-                stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                   new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9800000190734863 },
                   new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.7799999713897705 },
@@ -694,12 +694,12 @@ namespace GrapeCity.Core
         ImageBrush imageBrush1 = new ImageBrush(manifestResourceStream, (string) null);
         imageBrush1.RotateWithShape = true;
         imageBrush1._x._k = new DuotoneEffect();
-        imageBrush1._x._k.FirstColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+        imageBrush1._x._k.FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
         {
           new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.699999988079071 },
           new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.6299999952316284 }
         });
-        imageBrush1._x._k.SecondColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+        imageBrush1._x._k.SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
         {
           new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.10000000149011612 },
           new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.5 }
@@ -724,12 +724,12 @@ namespace GrapeCity.Core
         imageBrush2._x._q = imageBrush1._x._q;
         imageBrush2.RotateWithShape = true;
         imageBrush2._x._k = new DuotoneEffect();
-        imageBrush2._x._k.FirstColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+        imageBrush2._x._k.FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
         {
           new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.36000001430511475 },
           new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2000000476837158 }
         });
-        imageBrush2._x._k.SecondColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+        imageBrush2._x._k.SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
         {
           new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.4000000059604645 }
         });
@@ -745,8 +745,8 @@ namespace GrapeCity.Core
           Name = "Wood Type",
           _c = new SchemeColor[12]
           {
-            SchemeColor.m_o(26),
-            SchemeColor.m_o(24),
+            SchemeColor.CreateSystemColor(26),
+            SchemeColor.CreateSystemColor(24),
             SchemeColor.CreateArgbColor(-9870236),
             SchemeColor.CreateArgbColor(-1448484),
             SchemeColor.CreateArgbColor(-2930665),
@@ -898,7 +898,7 @@ namespace GrapeCity.Core
         // styles.
         themeEffectScheme._d = new Brush[3]
         {
-          (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+          (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
           (Brush) imageBrush1,
           (Brush) imageBrush2
         };
@@ -910,7 +910,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           },
           new Pen()
@@ -919,7 +919,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           },
           new Pen()
@@ -928,7 +928,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           }
         };
@@ -964,8 +964,8 @@ namespace GrapeCity.Core
         };
         themeEffectScheme._a = new Brush[3]
         {
-          (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
-          (Brush) new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+          (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+          (Brush) new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.9700000286102295 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.5 }

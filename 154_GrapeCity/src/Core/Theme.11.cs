@@ -108,17 +108,17 @@ namespace GrapeCity.Core
 			// The index is used directly on the scheme's colour array, so the caller must pass a
 			// value inside the array's range.
 			ref SchemeColor const2 = ref this.ColorScheme.colors[(int)themeColor];
-			var cv_type = const2.cv_type;
-			if (cv_type != ColorDefaults.Custom)
+			var cv_type = const2.Space;
+			if (cv_type != ColorDefaults.Rgb)
 			{
-				if (cv_type == ColorDefaults.KnownColor)
+				if (cv_type == ColorDefaults.Preset)
 				{
-					return GrapeCity.Spreadsheet.Color.FromKnownColor((KnownColor)(byte)const2.cv_left, 0.0);
+					return GrapeCity.Spreadsheet.Color.FromKnownColor((KnownColor)(byte)const2.Component1, 0.0);
 				}
 			}
 			else
 			{
-				return GrapeCity.Spreadsheet.Color.FromArgb((int)const2.Alpha, const2.cv_left, const2.cv_mid, const2.cv_right);
+				return GrapeCity.Spreadsheet.Color.FromArgb((int)const2.InternalAlpha, const2.Component1, const2.Component2, const2.Component3);
 			}
 			// Any other colour kind in the scheme falls back to opaque black (ARGB -16777216, that
 			// is 0xFF000000).
@@ -136,17 +136,17 @@ namespace GrapeCity.Core
 				{
 					return GrapeCity.Spreadsheet.Color.AutoInternal;
 				}
-				result._colorFlags = schemeColor._colorFlags;
-				result.cv_tfarray = schemeColor.cv_tfarray;
+				result._colorFlags = schemeColor.Transform;
+				result.cv_tfarray = schemeColor.Transforms;
 				schemeColor = result;
 			}
 			ColorTransform[] cv_tfarray;
 			// When the transform list has more than one entry, its entries are applied in order
 			// and the single flag transform is skipped. With zero or one entry, only the flag
 			// transform is used.
-			if (schemeColor.cv_tfarray != null && schemeColor.cv_tfarray.Length > 1)
+			if (schemeColor.Transforms != null && schemeColor.Transforms.Length > 1)
 			{
-				cv_tfarray = schemeColor.cv_tfarray;
+				cv_tfarray = schemeColor.Transforms;
 				if (cv_tfarray != null)
 				{
 					for (int i = 0; i < cv_tfarray.Length; i++)
@@ -155,11 +155,11 @@ namespace GrapeCity.Core
 					}
 				}
 			}
-			else if (schemeColor._colorFlags.ColorTransformType != 0)
+			else if (schemeColor.Transform.ColorTransformType != 0)
 			{
-				schemeColor._colorFlags.ApplyTo(ref schemeColor, workbook);
+				schemeColor.Transform.ApplyTo(ref schemeColor, workbook);
 			}
-			switch (schemeColor.cv_type)
+			switch (schemeColor.Space)
 			{
 				case ColorDefaults.Hsl:
 				{
@@ -167,23 +167,23 @@ namespace GrapeCity.Core
 				// degrees (21600000 becomes 360). Lightness and saturation are stored in units of
 				// 1/100000, so 50000 becomes 0.5. The right field is passed as lightness and the
 				// mid field as saturation.
-				GrapeCity.Spreadsheet.Imaging.HslColor.HlsToRgb(schemeColor.cv_left * 1.6666667e-05f, schemeColor.cv_right * 1e-05f, schemeColor.cv_mid * 1e-05f, out int r, out int g, out int b);
-				return GrapeCity.Spreadsheet.Color.FromArgb((int)schemeColor.Alpha, r, g, b);
+				GrapeCity.Spreadsheet.Imaging.HslColor.HlsToRgb(schemeColor.Component1 * 1.6666667e-05f, schemeColor.Component3 * 1e-05f, schemeColor.Component2 * 1e-05f, out int r, out int g, out int b);
+				return GrapeCity.Spreadsheet.Color.FromArgb((int)schemeColor.InternalAlpha, r, g, b);
 				}
-				case ColorDefaults.KnownColor:
-				case ColorDefaults.Scheme:
-				return GrapeCity.Spreadsheet.Color.FromKnownColor((KnownColor)(byte)schemeColor.cv_left, 0.0);
+				case ColorDefaults.Preset:
+				case ColorDefaults.System:
+				return GrapeCity.Spreadsheet.Color.FromKnownColor((KnownColor)(byte)schemeColor.Component1, 0.0);
 				case ColorDefaults.Theme:
 				return schemeColor.ToThemeColor(this);
-				case ColorDefaults.ThemeTint:
+				case ColorDefaults.ScRgb:
 				// Each component is stored as a percentage scaled by 1000, so multiplying by
 				// 0.00255 maps 100000 to 255. Rounding goes away from zero, so 50000 gives 127.5,
 				// which rounds to 128.
-				return GrapeCity.Spreadsheet.Color.FromArgb((int)schemeColor.Alpha, (int)Math.Round(schemeColor.cv_left * 0.00255, MidpointRounding.AwayFromZero), (int)Math.Round(schemeColor.cv_mid * 0.00255, MidpointRounding.AwayFromZero), (int)Math.Round(schemeColor.cv_right * 0.00255, MidpointRounding.AwayFromZero));
-				case ColorDefaults.Custom:
-				return GrapeCity.Spreadsheet.Color.FromArgb((int)schemeColor.Alpha, schemeColor.cv_left, schemeColor.cv_mid, schemeColor.cv_right);
-				case ColorDefaults.SystemColor:
-				switch (schemeColor.cv_left)
+				return GrapeCity.Spreadsheet.Color.FromArgb((int)schemeColor.InternalAlpha, (int)Math.Round(schemeColor.Component1 * 0.00255, MidpointRounding.AwayFromZero), (int)Math.Round(schemeColor.Component2 * 0.00255, MidpointRounding.AwayFromZero), (int)Math.Round(schemeColor.Component3 * 0.00255, MidpointRounding.AwayFromZero));
+				case ColorDefaults.Rgb:
+				return GrapeCity.Spreadsheet.Color.FromArgb((int)schemeColor.InternalAlpha, schemeColor.Component1, schemeColor.Component2, schemeColor.Component3);
+				case ColorDefaults.Indexed:
+				switch (schemeColor.Component1)
 				{
 					// These three system codes need the workbook's colour manager, so the cast
 					// requires workbook to be a Workbook. Any other implementation throws an
@@ -210,10 +210,10 @@ namespace GrapeCity.Core
 						// Indexed codes below 56 are resolved against the workbook's palette.
 						// short.MaxValue, -4105 and any other code fall through to the automatic
 						// colour.
-						if (schemeColor.cv_left < 56)
+						if (schemeColor.Component1 < 56)
 						{
 							schemeColor.ResolveIndexedColor(workbook);
-							return GrapeCity.Spreadsheet.Color.FromArgb((int)schemeColor.Alpha, schemeColor.cv_left, schemeColor.cv_mid, schemeColor.cv_right);
+							return GrapeCity.Spreadsheet.Color.FromArgb((int)schemeColor.InternalAlpha, schemeColor.Component1, schemeColor.Component2, schemeColor.Component3);
 						}
 						break;
 				}

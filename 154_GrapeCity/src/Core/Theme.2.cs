@@ -47,8 +47,8 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                 Name = "Slice",
                 Colors =
                 [
-                    SchemeColor.FromSystemColor(26),
-                    SchemeColor.FromSystemColor(24),
+                    SchemeColor.CreateSystemColor(26),
+                    SchemeColor.CreateSystemColor(24),
                     SchemeColor.CreateArgbColor(-15441516),
                     SchemeColor.CreateArgbColor(-8987660),
                     SchemeColor.CreateArgbColor(-16437407),
@@ -74,7 +74,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
 
                 FillStyles =
                 [
-                    new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                    new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                     new GradientBrush
                     {
                         RotateWithShape = true,
@@ -85,7 +85,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                                 // Gradient stop positions run from 0 at the start to 100000 at the
                                 // end of the gradient.
                                 positionUnits = 0,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.62f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.HueModulation, Amount = 0.94f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.40f },
@@ -95,7 +95,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             new SchemeGradientStop
                             {
                                 positionUnits = 100000,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.84f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.60f }
                                 ])
@@ -113,7 +113,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                                 // This second gradient fill follows the same 0 to 100000 layout as
                                 // the one above, with stronger transform amounts.
                                 positionUnits = 0,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.98f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.HueModulation, Amount = 0.94f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.30f },
@@ -123,7 +123,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             new SchemeGradientStop
                             {
                                 positionUnits = 100000,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.94f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.88f }
                                 ])
@@ -143,7 +143,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         LineCap = LineCap.Round,
                         Style = LineStyle.Single,
                         Alignment = PenAlignment.Center,
-                        Brush = new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                        Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                             new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.76f },
                             new ColorTransform { ColorTransformType = ColorTransformType.Alpha, Amount = 0.6f },
                             new ColorTransform { ColorTransformType = ColorTransformType.HueModulation, Amount = 0.94f }
@@ -156,7 +156,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         LineCap = LineCap.Round,
                         Style = LineStyle.Single,
                         Alignment = PenAlignment.Center,
-                        Brush = new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                        Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                             new ColorTransform { ColorTransformType = ColorTransformType.HueModulation, Amount = 0.94f }
                         ])),
                         DashStyle = DashStyle.Solid,
@@ -167,7 +167,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         LineCap = LineCap.Round,
                         Style = LineStyle.Single,
                         Alignment = PenAlignment.Center,
-                        Brush = new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                        Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         DashStyle = DashStyle.Solid
                     },
                 ],
@@ -210,7 +210,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                 ],
                 BackgroundFillStyles =
                 [
-                    new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                    new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.9f },
                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.97f },
                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.3f }
@@ -224,7 +224,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             new SchemeGradientStop
                             {
                                 positionUnits = 100000,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.97f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.HueModulation, Amount = 0.92f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.69f },
@@ -234,7 +234,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             new SchemeGradientStop
                             {
                                 positionUnits = 100000,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.96f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.9f }
@@ -254,7 +254,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                                 // This path gradient uses a circle, with FillToRect setting where
                                 // the circle is placed. Its stops run from 0 to 100000.
                                 positionUnits = 0,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.97f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.HueModulation, Amount = 0.92f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.69f },
@@ -264,7 +264,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             new SchemeGradientStop
                             {
                                 positionUnits = 100000,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.96f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.9f }
@@ -309,8 +309,8 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                 Name = "Wisp",
                 Colors =
                 [
-                    SchemeColor.FromSystemColor(26),
-                    SchemeColor.FromSystemColor(24),
+                    SchemeColor.CreateSystemColor(26),
+                    SchemeColor.CreateSystemColor(24),
                     SchemeColor.CreateArgbColor(-9015468),
                     SchemeColor.CreateArgbColor(-1840433),
                     SchemeColor.CreateArgbColor(-5951472),
@@ -335,8 +335,8 @@ public sealed partial class Theme : IExtensibleObject<Theme>
 
                 FillStyles =
                 [
-                    new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
-                    new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                    new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+                    new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.7f },
                         new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.04f }
                     ])),
@@ -350,7 +350,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                                 // The stops run from position 0 to position 100000 across a 90
                                 // degree gradient.
                                 positionUnits = 0,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.96f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.04f },
                                 ])
@@ -358,7 +358,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             new SchemeGradientStop
                             {
                                 positionUnits = 100000,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.98f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.94f },
                                 ])
@@ -378,7 +378,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         LineCap = LineCap.Round,
                         Style = LineStyle.Single,
                         Alignment = PenAlignment.Center,
-                        Brush = new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                        Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                             new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.9f },
                         ])),
                         DashStyle = DashStyle.Solid,
@@ -389,7 +389,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         LineCap = LineCap.Round,
                         Style = LineStyle.Single,
                         Alignment = PenAlignment.Center,
-                        Brush = new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                        Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         DashStyle = DashStyle.Solid
                     },
                     new Pen
@@ -398,7 +398,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         LineCap = LineCap.Round,
                         Style = LineStyle.Single,
                         Alignment = PenAlignment.Center,
-                        Brush = new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                        Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         DashStyle = DashStyle.Solid
                     },
                 ],
@@ -440,7 +440,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                 ],
                 BackgroundFillStyles =
                 [
-                    new SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                    new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                     new GradientBrush
                     {
                         RotateWithShape = true,
@@ -451,7 +451,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             {
                                 // This gradient runs at 90 degrees and rotates with the shape.
                                 positionUnits = 0,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.9f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.2f }
                                 ])
@@ -459,7 +459,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             new SchemeGradientStop
                             {
                                 positionUnits = 10000,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.98f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.98f }
@@ -479,7 +479,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                                 // This radial background uses a circle path, with FillToRect
                                 // setting its placement. The stops run from 0 to 100000.
                                 positionUnits = 0,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.9f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 0.92f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.2f }
@@ -488,7 +488,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                             new SchemeGradientStop
                             {
                                 positionUnits = 100000,
-                                stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, [
+                                stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                                     new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.98f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2f },
                                     new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.98f }

@@ -132,7 +132,7 @@ namespace GrapeCity.Core
                 {
                     Name = "Banded",
                     fillStyles = new Brush[]{
-                        new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null)),
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         new GradientBrush
                         {
                             RotateWithShape = true,
@@ -144,7 +144,7 @@ namespace GrapeCity.Core
                                     // middle stop halfway along the gradient. Stops are listed in
                                     // ascending position order.
                                     positionUnits = 0,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.65f },
                                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2f },
@@ -154,7 +154,7 @@ namespace GrapeCity.Core
                                 new SchemeGradientStop
                                 {
                                     positionUnits = 50000,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.7f },
                                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.24f },
@@ -164,7 +164,7 @@ namespace GrapeCity.Core
                                 new SchemeGradientStop
                                 {
                                     positionUnits = 100000,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.85f },
                                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2f },
@@ -186,7 +186,7 @@ namespace GrapeCity.Core
                                     // color. The transforms are listed in the order they appear in
                                     // the scheme, so keep that order when editing.
                                     positionUnits = 0,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.85f },
                                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.98f },
@@ -197,7 +197,7 @@ namespace GrapeCity.Core
                                 new SchemeGradientStop
                                 {
                                     positionUnits = 50000,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.85f },
                                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.05f },
@@ -207,7 +207,7 @@ namespace GrapeCity.Core
                                 new SchemeGradientStop
                                 {
                                     positionUnits = 100000,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.6f },
                                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2f },
@@ -227,7 +227,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid,
                         },
                         new Pen
@@ -236,7 +236,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid,
                         },
                         new Pen
@@ -245,7 +245,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid,
                         },
                     },
@@ -288,7 +288,7 @@ namespace GrapeCity.Core
                         },
                     },
                     backgroundFillStyles = new Brush[]{
-                        new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null)),
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         Brush.Empty,
                         new GradientBrush{
                             RotateWithShape = true,
@@ -301,7 +301,7 @@ namespace GrapeCity.Core
                                     // written. This stop's transform list differs from the end
                                     // stop's, which has no tint.
                                     positionUnits = 0,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 1 },
                                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0 },
@@ -311,7 +311,7 @@ namespace GrapeCity.Core
                                 new SchemeGradientStop
                                 {
                                     positionUnits = 100000,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 1 },
                                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1 },
@@ -453,8 +453,8 @@ namespace GrapeCity.Core
                 {
                     Name = "Basis",
                     fillStyles = new Brush[]{
-                        new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null)),
-                        new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                         {
                             new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.55f },
                             new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.3f },
@@ -470,12 +470,12 @@ namespace GrapeCity.Core
                                     // placeholder color unchanged. Passing null here means an
                                     // untransformed color.
                                     positionUnits = 0,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null),
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null),
                                 },
                                 new SchemeGradientStop
                                 {
                                     positionUnits = 90000,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 1 },
                                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.05f },
@@ -484,7 +484,7 @@ namespace GrapeCity.Core
                                 new SchemeGradientStop
                                 {
                                     positionUnits = 100000,
-                                    stopColor = SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.8f },
                                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2f },
@@ -503,7 +503,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid,
                         },
                         new Pen
@@ -512,7 +512,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid,
                         },
                         new Pen
@@ -521,7 +521,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.ThinThin,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid,
                         },
                     },
@@ -561,14 +561,14 @@ namespace GrapeCity.Core
                         },
                     },
                     backgroundFillStyles = new Brush[]{
-                        new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, null)),
-                        new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                         {
                             new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.95f },
                             new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.95f },
                             new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.4f },
                         })),
-                        new SolidColorBrush(SchemeColor.FromSchemeColor(SchemeThemeColors.PhColor, new[]
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                         {
                             new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.9f },
                             new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.85f },

@@ -38,8 +38,8 @@ namespace GrapeCity.Core
         // color fills.
         themeColorScheme._c = new SchemeColor[12]
         {
-          SchemeColor.m_o(26),
-          SchemeColor.m_o(24),
+          SchemeColor.CreateSystemColor(26),
+          SchemeColor.CreateSystemColor(24),
           SchemeColor.CreateArgbColor(-14001281),
           SchemeColor.CreateArgbColor(-5514500),
           SchemeColor.CreateArgbColor(-6372028),
@@ -188,7 +188,7 @@ namespace GrapeCity.Core
         // stored.
         Brush[] brushArray1 = new Brush[3]
         {
-          new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+          new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
           null,
           null
         };
@@ -201,13 +201,13 @@ namespace GrapeCity.Core
         // shape applies.
         gradientBrush.GradientStops = new SchemeGradientStop[2]
         {
-          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[3]
+          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[3]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.47999998927116394 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0499999523162842 },
             new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.100000023841858 }
           }) },
-          new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[3]
+          new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[3]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.7799999713897705 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.090000033378601 },
@@ -226,19 +226,19 @@ namespace GrapeCity.Core
         // shade there, so the fill darkens toward the end.
         gradientBrush.GradientStops = new SchemeGradientStop[3]
         {
-          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[3]
+          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[3]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9399999976158142 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0 },
             new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.0399999618530273 }
           }) },
-          new SchemeGradientStop() { positionUnits = 69000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[3]
+          new SchemeGradientStop() { positionUnits = 69000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[3]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.8600000143051147 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2999999523162842 },
             new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.0199999809265137 }
           }) },
-          new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[3]
+          new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[3]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.7200000286102295 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2999999523162842 },
@@ -258,7 +258,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           },
           new Pen()
@@ -267,7 +267,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           },
           new Pen()
@@ -276,7 +276,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Flat,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           }
         };
@@ -298,8 +298,8 @@ namespace GrapeCity.Core
         // slot 2, so the richest background preset draws no fill.
         themeEffectScheme1._a = new Brush[3]
         {
-          new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
-          new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[2]
+          new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+          new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[2]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.949999988079071 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.7000000476837158 }
@@ -338,8 +338,8 @@ namespace GrapeCity.Core
         // as signed ARGB ints; the position of each entry decides its role.
         themeColorScheme._c = new SchemeColor[12]
         {
-          SchemeColor.m_o(26),
-          SchemeColor.m_o(24),
+          SchemeColor.CreateSystemColor(26),
+          SchemeColor.CreateSystemColor(24),
           SchemeColor.CreateArgbColor(-12763843),
           SchemeColor.CreateArgbColor(-1315861),
           SchemeColor.CreateArgbColor(-11725772),
@@ -495,7 +495,7 @@ namespace GrapeCity.Core
         // _d only after both are set.
         Brush[] brushArray1 = new Brush[3]
         {
-          new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+          new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
           null,
           null
         };
@@ -505,13 +505,13 @@ namespace GrapeCity.Core
         gradientBrush.RotateWithShape = true;
         gradientBrush.GradientStops = new SchemeGradientStop[2]
         {
-          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[3]
+          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[3]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.6800000071525574 },
             new ColorTransform() { ColorTransformType = ColorTransformType.Alpha, Amount = 0.8999999761581421 },
             new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.0 }
           }) },
-          new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[2]
+          new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[2]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.8999999761581421 },
             new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.949999988079071 }
@@ -527,12 +527,12 @@ namespace GrapeCity.Core
         gradientBrush.RotateWithShape = true;
         gradientBrush.GradientStops = new SchemeGradientStop[2]
         {
-          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[2]
+          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[2]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9800000190734863 },
             new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.100000023841858 }
           }) },
-          new SchemeGradientStop() { positionUnits = 84000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[2]
+          new SchemeGradientStop() { positionUnits = 84000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[2]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.8999999761581421 },
             new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.8799999952316284 }
@@ -553,7 +553,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Round,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[1]
+            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[1]
             {
               new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.8999999761581421 }
             })),
@@ -565,7 +565,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Round,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           },
           new Pen()
@@ -574,7 +574,7 @@ namespace GrapeCity.Core
             LineCap = LineCap.Round,
             Style = LineStyle.Single,
             Alignment = PenAlignment.Center,
-            Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             DashStyle = DashStyle.Solid
           }
         };
@@ -598,7 +598,7 @@ namespace GrapeCity.Core
         ThemeEffectScheme themeEffectScheme4 = themeEffectScheme1;
         Brush[] brushArray4 = new Brush[3]
         {
-          new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+          new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
           null,
           null
         };
@@ -608,12 +608,12 @@ namespace GrapeCity.Core
         gradientBrush.RotateWithShape = true;
         gradientBrush.GradientStops = new SchemeGradientStop[2]
         {
-          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[2]
+          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[2]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.8999999761581421 },
             new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.100000023841858 }
           }) },
-          new SchemeGradientStop() { positionUnits = 88000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[3]
+          new SchemeGradientStop() { positionUnits = 88000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[3]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.8999999761581421 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.100000023841858 },
@@ -628,12 +628,12 @@ namespace GrapeCity.Core
         gradientBrush.RotateWithShape = true;
         gradientBrush.GradientStops = new SchemeGradientStop[2]
         {
-          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[2]
+          new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[2]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.8999999761581421 },
             new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.100000023841858 }
           }) },
-          new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[3]
+          new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[3]
           {
             new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.9800000190734863 },
             new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.100000023841858 },

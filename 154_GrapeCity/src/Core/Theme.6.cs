@@ -39,7 +39,7 @@ namespace GrapeCity.Core
             colorScheme.Name = "Droplet";
             // Twelve palette slots whose order is the slot order of the colour scheme. Reordering
             // or dropping an entry shifts every theme colour that follows it.
-            colorScheme._c = new SchemeColor[] { SchemeColor.m_o( 26), SchemeColor.m_o( 24), SchemeColor.CreateArgbColor(-13283215), SchemeColor.CreateArgbColor(-5587241), SchemeColor.CreateArgbColor(-13655058), SchemeColor.CreateArgbColor(-11810131), SchemeColor.CreateArgbColor(-7945897), SchemeColor.CreateArgbColor(-2515905), SchemeColor.CreateArgbColor(-3250637), SchemeColor.CreateArgbColor(-6070831), SchemeColor.CreateArgbColor(-11092738), SchemeColor.CreateArgbColor(-6830621)};
+            colorScheme._c = new SchemeColor[] { SchemeColor.CreateSystemColor( 26), SchemeColor.CreateSystemColor( 24), SchemeColor.CreateArgbColor(-13283215), SchemeColor.CreateArgbColor(-5587241), SchemeColor.CreateArgbColor(-13655058), SchemeColor.CreateArgbColor(-11810131), SchemeColor.CreateArgbColor(-7945897), SchemeColor.CreateArgbColor(-2515905), SchemeColor.CreateArgbColor(-3250637), SchemeColor.CreateArgbColor(-6070831), SchemeColor.CreateArgbColor(-11092738), SchemeColor.CreateArgbColor(-6830621)};
             // Each string array is a flat list of pairs, a script tag followed by its font name
             // (30 pairs here). An odd count or a swapped pair breaks the tag-to-font mapping. The
             // heading (major) list comes first and the body (minor) list second. The two lists
@@ -53,11 +53,11 @@ namespace GrapeCity.Core
             // Every brush and pen uses the placeholder colour, so the actual hue comes from
             // whatever palette colour the styled element refers to. These schemes fix only the
             // tint, shade and modulation applied to it.
-            themeEffectScheme._d[0] = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null));
+            themeEffectScheme._d[0] = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null));
             // The transforms are listed in the order they are applied. Tint lightens toward white,
             // and the modulations scale saturation and luminance. For example, a 1.1 luminance
             // modulation makes a colour 10% brighter, clamped to the valid range.
-            themeEffectScheme._d[1] = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[] {
+            themeEffectScheme._d[1] = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] {
                 new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.6899999976158142 },
                 new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0499999523162842 },
                 new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.100000023841858 }
@@ -70,20 +70,20 @@ namespace GrapeCity.Core
                 RotateWithShape = true,
                 GradientStops = new SchemeGradientStop[3]
             {
-                new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                                 new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9399999976158142 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.0800000429153442 }
                 }) },
-                new SchemeGradientStop() { positionUnits = 50000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                new SchemeGradientStop() { positionUnits = 50000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                                 new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9800000190734863 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 1.0 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.0 }
                 }) },
-                new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                                 new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.7200000286102295 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2000000476837158 },
@@ -140,7 +140,7 @@ namespace GrapeCity.Core
                 LineCap = LineCap.Flat,
                 Style = LineStyle.Single,
                 Alignment = PenAlignment.Center,
-                Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                         new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.6000000238418579 },
                 })),
@@ -152,7 +152,7 @@ namespace GrapeCity.Core
                 LineCap = LineCap.Flat,
                 Style = LineStyle.Single,
                 Alignment = PenAlignment.Center,
-                Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                 DashStyle = DashStyle.Solid
             };
             themeEffectScheme._c[2] = new Pen()
@@ -161,24 +161,24 @@ namespace GrapeCity.Core
                 LineCap = LineCap.Flat,
                 Style = LineStyle.Single,
                 Alignment = PenAlignment.Center,
-                Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                 DashStyle = DashStyle.Solid
             };
             // These are the background fills, again ordered from plain solid to richest gradient.
             themeEffectScheme._a = new Brush[3];
-            themeEffectScheme._a[0] = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null));
+            themeEffectScheme._a[0] = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null));
             // The two stops run from a lighter tint at the top to a darker shade at the bottom.
             themeEffectScheme._a[1] = new GradientBrush()
             {
                 RotateWithShape = true,
                 GradientStops = new SchemeGradientStop[2]
             {
-                new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                                 new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.8999999761581421 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.100000023841858 }
                 }) },
-                new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                                 new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.6399999856948853 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.8799999952316284 },
@@ -194,7 +194,7 @@ namespace GrapeCity.Core
                 RotateWithShape = true,
                 GradientStops = new SchemeGradientStop[2]
             {
-                new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                                 new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.8399999737739563 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 1.0 },
@@ -202,7 +202,7 @@ namespace GrapeCity.Core
                                 new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.5 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.1200000047683716 },
                 }) },
-                new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                                 new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.9200000166893005 },
                                 new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.399999976158142 },
@@ -247,9 +247,9 @@ namespace GrapeCity.Core
             // shaded to 80% with saturation raised by half.
             themeEffectScheme._d = new Brush[3]
             {
-                new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
-                new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.6499999761581421 }})),
-                new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.800000011920929 }, new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.5 }}))
+                new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+                new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.6499999761581421 }})),
+                new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.800000011920929 }, new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.5 }}))
             };
             // Line widths are 1.0, about 1.13 and 1.8. Only the widest line is half-transparent
             // (Alpha 0.5) and shaded.
@@ -263,7 +263,7 @@ namespace GrapeCity.Core
                     LineCap = LineCap.Flat,
                     Style = LineStyle.Single,
                     Alignment = PenAlignment.Center,
-                    Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                    Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                     DashStyle = DashStyle.Solid
                 },
                 new Pen()
@@ -272,7 +272,7 @@ namespace GrapeCity.Core
                     LineCap = LineCap.Flat,
                     Style = LineStyle.Single,
                     Alignment = PenAlignment.Center,
-                    Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                    Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                     DashStyle = DashStyle.Solid
                 },
                 new Pen()
@@ -281,7 +281,7 @@ namespace GrapeCity.Core
                     LineCap = LineCap.Flat,
                     Style = LineStyle.Single,
                     Alignment = PenAlignment.Center,
-                    Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                    Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                     {
                         new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.949999988079071 },
                         new ColorTransform() { ColorTransformType = ColorTransformType.Alpha, Amount = 0.5 },
@@ -315,8 +315,8 @@ namespace GrapeCity.Core
             // Fill levels 0 and 1 are solid, and only level 2 uses a gradient.
             themeEffectScheme._a = new Brush[3]
             {
-                new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
-                new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+                new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                 {
                         new ColorTransform()
                         {
@@ -336,21 +336,21 @@ namespace GrapeCity.Core
                     RotateWithShape = true,
                     GradientStops = new SchemeGradientStop[3]
                     {
-                        new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                        new SchemeGradientStop() { positionUnits = 0, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                                 {
                                         new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9300000071525574 },
                                         new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.9800000190734863 },
                                         new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.2000000476837158 },
                                         new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.0199999809265137 }
                                 }) },
-                        new SchemeGradientStop() { positionUnits = 48000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                        new SchemeGradientStop() { positionUnits = 48000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                                 {
                                         new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9800000190734863 },
                                         new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.8999999761581421 },
                                         new ColorTransform() { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.100000023841858 },
                                         new ColorTransform() { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.0299999713897705 }
                                 }) },
-                        new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new ColorTransform[]
+                        new SchemeGradientStop() { positionUnits = 100000, stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[]
                                 {
                                         new ColorTransform() { ColorTransformType = ColorTransformType.Tint, Amount = 0.9800000190734863 },
                                         new ColorTransform() { ColorTransformType = ColorTransformType.Shade, Amount = 0.800000011920929 },

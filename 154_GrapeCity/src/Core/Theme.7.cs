@@ -52,7 +52,7 @@ namespace GrapeCity.Core
                 // Each ARGB literal is the signed form of the hex value in its comment. For
                 // example, -12237499 is 0xFF3F3151: 2^32 - 12237499 = 4282729797 = 0xFF3F3151.
                 // When you change a colour, update the decimal and the hex together.
-                themeColors.colors = new SchemeColor[] { SchemeColor.FromIndex(26), SchemeColor.FromIndex(24), SchemeColor.CreateArgbColor(-12237499 /*FF3F3151*/), SchemeColor.CreateArgbColor(-2106411 /*FFDFDCE5*/), SchemeColor.CreateArgbColor(-4776382 /*FFB6B3C2*/), SchemeColor.CreateArgbColor(-2209906 /*FFDE9733*/), SchemeColor.CreateArgbColor(-4427024 /*FFBC3F30*/), SchemeColor.CreateArgbColor(-8822865 /*FF786B8F*/), SchemeColor.CreateArgbColor(-10981722 /*FF5A627A*/), SchemeColor.CreateArgbColor(-9923936 /*FF696320*/), SchemeColor.CreateArgbColor(-382116 /*FFFBF89C*/), SchemeColor.CreateArgbColor(-4430450 /*FFBCB18E*/) };
+                themeColors.colors = new SchemeColor[] { SchemeColor.CreateSystemColor(26), SchemeColor.CreateSystemColor(24), SchemeColor.CreateArgbColor(-12237499 /*FF3F3151*/), SchemeColor.CreateArgbColor(-2106411 /*FFDFDCE5*/), SchemeColor.CreateArgbColor(-4776382 /*FFB6B3C2*/), SchemeColor.CreateArgbColor(-2209906 /*FFDE9733*/), SchemeColor.CreateArgbColor(-4427024 /*FFBC3F30*/), SchemeColor.CreateArgbColor(-8822865 /*FF786B8F*/), SchemeColor.CreateArgbColor(-10981722 /*FF5A627A*/), SchemeColor.CreateArgbColor(-9923936 /*FF696320*/), SchemeColor.CreateArgbColor(-382116 /*FFFBF89C*/), SchemeColor.CreateArgbColor(-4430450 /*FFBCB18E*/) };
                 // Arguments run as name, heading Latin font, two empty strings, then
                 // script/typeface pairs; the same pattern repeats for the body font. Each pair
                 // list holds 60 strings, which is 30 script tags each followed by its typeface, so
@@ -72,7 +72,7 @@ namespace GrapeCity.Core
                             // Three fill styles, from subtle to intense. Slot 0 is set here, and
                             // slots 1 and 2 are set in the blocks below through the alias styles.
                             GrapeCity.Drawing.Brush[] newFills = new GrapeCity.Drawing.Brush[3];
-                            newFills[0] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null));
+                            newFills[0] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null));
                             fills = newFills;
                         }
                         {
@@ -92,7 +92,7 @@ namespace GrapeCity.Core
                                     // ×1.10. Reordering the transforms can change the resulting
                                     // colour.
                                     positionUnits = 0,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         // Decimals such as 0.5400000214576721 are float values
                                         // widened to double. They are meant as 0.54, 1.05, 1.10
@@ -115,7 +115,7 @@ namespace GrapeCity.Core
                                 }, new GrapeCity.Drawing.SchemeGradientStop
                                 {
                                     positionUnits = 100000,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         // The end stop is 92% opaque, so this gradient fades
                                         // slightly toward its end.
@@ -150,7 +150,7 @@ namespace GrapeCity.Core
                                     // The start stop lightens the colour (tint 0.98, luminance
                                     // ×1.04), while the two later stops darken it with shade.
                                     positionUnits = 0,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         ColorTransformType = ColorTransformType.Tint,
                                         Amount = 0.9800000190734863
@@ -166,7 +166,7 @@ namespace GrapeCity.Core
                                 }, new GrapeCity.Drawing.SchemeGradientStop
                                 {
                                     positionUnits = 69000,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         // Shade 0.88 at 69% and shade 0.78 at 100% darken the
                                         // colour progressively toward the end of the gradient.
@@ -184,7 +184,7 @@ namespace GrapeCity.Core
                                 }, new GrapeCity.Drawing.SchemeGradientStop
                                 {
                                     positionUnits = 100000,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         ColorTransformType = ColorTransformType.Shade,
                                         Amount = 0.7799999713897705
@@ -213,7 +213,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         }, new GrapeCity.Drawing.Pen
                         {
@@ -221,7 +221,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         }, new GrapeCity.Drawing.Pen
                         {
@@ -229,7 +229,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         } };
                         // Effect styles follow the same three-level order as the fills and lines.
@@ -267,8 +267,8 @@ namespace GrapeCity.Core
                                 // Slots 0 and 1 each get their own brush instance rather than one
                                 // shared object.
                                 GrapeCity.Drawing.Brush[] newBackgrounds = new GrapeCity.Drawing.Brush[3];
-                                newBackgrounds[0] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null));
-                                newBackgrounds[1] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null));
+                                newBackgrounds[0] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null));
+                                newBackgrounds[1] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null));
                                 backgroundFills = newBackgrounds;
                             }
                             {
@@ -280,7 +280,7 @@ namespace GrapeCity.Core
                                     GradientStops = new GrapeCity.Drawing.SchemeGradientStop[] { new GrapeCity.Drawing.SchemeGradientStop
                                     {
                                         positionUnits = 0,
-                                        stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                        stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                         {
                                             ColorTransformType = ColorTransformType.Tint,
                                             Amount = 0.9399999976158142
@@ -296,7 +296,7 @@ namespace GrapeCity.Core
                                     }, new GrapeCity.Drawing.SchemeGradientStop
                                     {
                                         positionUnits = 100000,
-                                        stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                        stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                         {
                                             ColorTransformType = ColorTransformType.Shade,
                                             Amount = 0.800000011920929
@@ -341,7 +341,7 @@ namespace GrapeCity.Core
                 imageBrush.blip.colorEffect = new DuotoneEffect();
                 // The first duotone colour is the placeholder colour darkened twice, by shade 0.88
                 // and then luminance ×0.88.
-                imageBrush.blip.colorEffect.FirstColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                imageBrush.blip.colorEffect.FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                 {
                     ColorTransformType = ColorTransformType.Shade,
                     Amount = 0.8799999952316284
@@ -351,7 +351,7 @@ namespace GrapeCity.Core
                     Amount = 0.8799999952316284
                 } });
                 // The second duotone colour is the untransformed placeholder colour.
-                imageBrush.blip.colorEffect.SecondColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null);
+                imageBrush.blip.colorEffect.SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null);
                 // The image is tiled from the top-left without flipping or offset. Scale 100000 on
                 // both axes means 100%.
                 imageBrush.tile = new TileInfo
@@ -369,7 +369,7 @@ namespace GrapeCity.Core
                 themeColors.Name = "Main Event";
                 // Each decimal literal must match the hex value in its comment. For example,
                 // -3618616 is 0xFFC9CDC8.
-                themeColors.colors = new SchemeColor[] { SchemeColor.FromIndex(26), SchemeColor.FromIndex(24), SchemeColor.CreateArgbColor(-12434878 /*FF403152*/), SchemeColor.CreateArgbColor(-3618616 /*FFC9CDC8*/), SchemeColor.CreateArgbColor(-4714993 /*FFB8462F*/), SchemeColor.CreateArgbColor(-5859203 /*FFA6B8BD*/), SchemeColor.CreateArgbColor(-8414607 /*FF7F7ED1*/), SchemeColor.CreateArgbColor(-10185057 /*FF659ADF*/), SchemeColor.CreateArgbColor(-6589006 /*FF9ABA72*/), SchemeColor.CreateArgbColor(-8359046 /*FF7FADBA*/), SchemeColor.CreateArgbColor(-912877 /*FFF2F1D3*/), SchemeColor.CreateArgbColor(-4807788 /*FFB6B3D4*/) };
+                themeColors.colors = new SchemeColor[] { SchemeColor.CreateSystemColor(26), SchemeColor.CreateSystemColor(24), SchemeColor.CreateArgbColor(-12434878 /*FF403152*/), SchemeColor.CreateArgbColor(-3618616 /*FFC9CDC8*/), SchemeColor.CreateArgbColor(-4714993 /*FFB8462F*/), SchemeColor.CreateArgbColor(-5859203 /*FFA6B8BD*/), SchemeColor.CreateArgbColor(-8414607 /*FF7F7ED1*/), SchemeColor.CreateArgbColor(-10185057 /*FF659ADF*/), SchemeColor.CreateArgbColor(-6589006 /*FF9ABA72*/), SchemeColor.CreateArgbColor(-8359046 /*FF7FADBA*/), SchemeColor.CreateArgbColor(-912877 /*FFF2F1D3*/), SchemeColor.CreateArgbColor(-4807788 /*FFB6B3D4*/) };
                 // The heading and body Latin font is Impact for both. Each pair list holds 60
                 // strings, which is 30 script/typeface pairs.
                 ThemeFontScheme fontScheme = ThemeFontScheme.Create("Main Event", "Impact", "", "", new string[] { "Jpan", "ＭＳ Ｐゴシック", "Hang", "맑은 고딕", "Hans", "宋体", "Hant", "新細明體", "Arab", "Times New Roman", "Hebr", "Times New Roman", "Thai", "Angsana New", "Ethi", "Nyala", "Beng", "Vrinda", "Gujr", "Shruti", "Khmr", "MoolBoran", "Knda", "Tunga", "Guru", "Raavi", "Cans", "Euphemia", "Cher", "Plantagenet Cherokee", "Yiii", "Microsoft Yi Baiti", "Tibt", "Microsoft Himalaya", "Thaa", "MV Boli", "Deva", "Mangal", "Telu", "Gautami", "Taml", "Latha", "Syrc", "Estrangelo Edessa", "Orya", "Kalinga", "Mlym", "Kartika", "Laoo", "DokChampa", "Sinh", "Iskoola Pota", "Mong", "Mongolian Baiti", "Viet", "Times New Roman", "Uigh", "Microsoft Uighur", "Geor", "Sylfaen" }, "Impact", "", "", new string[] { "Jpan", "ＭＳ Ｐゴシック", "Hang", "맑은 고딕", "Hans", "宋体", "Hant", "新細明體", "Arab", "Arial", "Hebr", "Arial", "Thai", "Cordia New", "Ethi", "Nyala", "Beng", "Vrinda", "Gujr", "Shruti", "Khmr", "DaunPenh", "Knda", "Tunga", "Guru", "Raavi", "Cans", "Euphemia", "Cher", "Plantagenet Cherokee", "Yiii", "Microsoft Yi Baiti", "Tibt", "Microsoft Himalaya", "Thaa", "MV Boli", "Deva", "Mangal", "Telu", "Gautami", "Taml", "Latha", "Syrc", "Estrangelo Edessa", "Orya", "Kalinga", "Mlym", "Kartika", "Laoo", "DokChampa", "Sinh", "Iskoola Pota", "Mong", "Mongolian Baiti", "Viet", "Arial", "Uigh", "Microsoft Uighur", "Geor", "Sylfaen" });
@@ -383,8 +383,8 @@ namespace GrapeCity.Core
                         // Unlike the other themes, all three fills are built in one array
                         // initialiser, so no slot is ever left null.
                         GrapeCity.Drawing.Brush[] fills = new GrapeCity.Drawing.Brush[]{
-                            new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
-                            new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                            new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+                            new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                             {
                                 // The middle fill is a solid colour, not a gradient: placeholder
                                 // colour with tint 0.69, saturation ×1.05 and luminance ×1.10.
@@ -422,7 +422,7 @@ namespace GrapeCity.Core
                                     LineCap = LineCap.Flat,
                                     Style = LineStyle.Single,
                                     Alignment = PenAlignment.Center,
-                                    Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         ColorTransformType = ColorTransformType.Shade,
                                         Amount = 0.6000000238418579
@@ -436,7 +436,7 @@ namespace GrapeCity.Core
                                 LineCap = LineCap.Flat,
                                 Style = LineStyle.Single,
                                 Alignment = PenAlignment.Center,
-                                Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                                Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                                 DashStyle = DashStyle.Solid
                             };
                             // 2.6666667461395264 is the float 8/3 widened to double.
@@ -446,7 +446,7 @@ namespace GrapeCity.Core
                                 LineCap = LineCap.Flat,
                                 Style = LineStyle.Single,
                                 Alignment = PenAlignment.Center,
-                                Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                                Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                                 DashStyle = DashStyle.Solid
                             };
                             lines = newLines;
@@ -482,14 +482,14 @@ namespace GrapeCity.Core
                             // Background slot 0 is a solid colour and slot 1 is a vertical
                             // gradient from light to dark.
                             GrapeCity.Drawing.Brush[] newBackgrounds = new GrapeCity.Drawing.Brush[3];
-                            newBackgrounds[0] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null));
+                            newBackgrounds[0] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null));
                             newBackgrounds[1] = new GrapeCity.Drawing.GradientBrush
                             {
                                 RotateWithShape = true,
                                 GradientStops = new GrapeCity.Drawing.SchemeGradientStop[] { new GrapeCity.Drawing.SchemeGradientStop
                                 {
                                     positionUnits = 0,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         // The gradient runs from tint 0.90 with luminance ×1.10 at
                                         // the start to shade 0.88 with luminance ×0.88 at the end.
@@ -503,7 +503,7 @@ namespace GrapeCity.Core
                                 }, new GrapeCity.Drawing.SchemeGradientStop
                                 {
                                     positionUnits = 100000,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         ColorTransformType = ColorTransformType.Shade,
                                         Amount = 0.8799999952316284
@@ -566,7 +566,7 @@ namespace GrapeCity.Core
                 themeColors.Name = "Mesh";
                 // For example, -1466311 is 0xFFEA4F79: 2^32 - 1466311 = 4293500985. Keep the
                 // decimal and hex forms in step.
-                themeColors.colors = new SchemeColor[] { SchemeColor.FromIndex(26), SchemeColor.FromIndex(24), SchemeColor.CreateArgbColor(-13222586 /*FF35414A*/), SchemeColor.CreateArgbColor(-1315861 /*FFECECEB*/), SchemeColor.CreateArgbColor(-9474193 /*FF6D7F8F*/), SchemeColor.CreateArgbColor(-4210779 /*FFBFC7DD*/), SchemeColor.CreateArgbColor(-2305916 /*FFDBC084*/), SchemeColor.CreateArgbColor(-1589409 /*FFE9ADDF*/), SchemeColor.CreateArgbColor(-1466311 /*FFEA4F79*/), SchemeColor.CreateArgbColor(-3182285 /*FFCF6A73*/), SchemeColor.CreateArgbColor(-882365 /*FFF2A243*/), SchemeColor.CreateArgbColor(-936084 /*FFF1882C*/) };
+                themeColors.colors = new SchemeColor[] { SchemeColor.CreateSystemColor(26), SchemeColor.CreateSystemColor(24), SchemeColor.CreateArgbColor(-13222586 /*FF35414A*/), SchemeColor.CreateArgbColor(-1315861 /*FFECECEB*/), SchemeColor.CreateArgbColor(-9474193 /*FF6D7F8F*/), SchemeColor.CreateArgbColor(-4210779 /*FFBFC7DD*/), SchemeColor.CreateArgbColor(-2305916 /*FFDBC084*/), SchemeColor.CreateArgbColor(-1589409 /*FFE9ADDF*/), SchemeColor.CreateArgbColor(-1466311 /*FFEA4F79*/), SchemeColor.CreateArgbColor(-3182285 /*FFCF6A73*/), SchemeColor.CreateArgbColor(-882365 /*FFF2A243*/), SchemeColor.CreateArgbColor(-936084 /*FFF1882C*/) };
                 // The heading and body font is Century Gothic. Each list holds 30 script/typeface
                 // pairs, and the two lists differ only in the Viet entry (Tahoma versus Verdana).
                 ThemeFontScheme fontScheme = ThemeFontScheme.Create("Mesh", "Century Gothic", "", "", new string[] { "Jpan", "ＭＳ ゴシック", "Hang", "맑은 고딕", "Hans", "宋体", "Hant", "新細明體", "Arab", "Tahoma", "Hebr", "Gisha", "Thai", "DilleniaUPC", "Ethi", "Nyala", "Beng", "Vrinda", "Gujr", "Shruti", "Khmr", "DaunPenh", "Knda", "Tunga", "Guru", "Raavi", "Cans", "Euphemia", "Cher", "Plantagenet Cherokee", "Yiii", "Microsoft Yi Baiti", "Tibt", "Microsoft Himalaya", "Thaa", "MV Boli", "Deva", "Mangal", "Telu", "Gautami", "Taml", "Latha", "Syrc", "Estrangelo Edessa", "Orya", "Kalinga", "Mlym", "Kartika", "Laoo", "DokChampa", "Sinh", "Iskoola Pota", "Mong", "Mongolian Baiti", "Viet", "Tahoma", "Uigh", "Microsoft Uighur", "Geor", "Sylfaen" }, "Century Gothic", "", "", new string[] { "Jpan", "ＭＳ ゴシック", "Hang", "맑은 고딕", "Hans", "宋体", "Hant", "新細明體", "Arab", "Tahoma", "Hebr", "Gisha", "Thai", "DilleniaUPC", "Ethi", "Nyala", "Beng", "Vrinda", "Gujr", "Shruti", "Khmr", "DaunPenh", "Knda", "Tunga", "Guru", "Raavi", "Cans", "Euphemia", "Cher", "Plantagenet Cherokee", "Yiii", "Microsoft Yi Baiti", "Tibt", "Microsoft Himalaya", "Thaa", "MV Boli", "Deva", "Mangal", "Telu", "Gautami", "Taml", "Latha", "Syrc", "Estrangelo Edessa", "Orya", "Kalinga", "Mlym", "Kartika", "Laoo", "DokChampa", "Sinh", "Iskoola Pota", "Mong", "Mongolian Baiti", "Viet", "Verdana", "Uigh", "Microsoft Uighur", "Geor", "Sylfaen" });
@@ -582,7 +582,7 @@ namespace GrapeCity.Core
                             // Slot 0 is set here, and slots 1 and 2 are filled below through the
                             // alias styles before the array is stored.
                             GrapeCity.Drawing.Brush[] newFills = new GrapeCity.Drawing.Brush[3];
-                            newFills[0] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null));
+                            newFills[0] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null));
                             fills = newFills;
                         }
                         {
@@ -595,7 +595,7 @@ namespace GrapeCity.Core
                                 GradientStops = new GrapeCity.Drawing.SchemeGradientStop[] { new GrapeCity.Drawing.SchemeGradientStop
                                 {
                                     positionUnits = 0,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         ColorTransformType = ColorTransformType.Tint,
                                         Amount = 0.6000000238418579
@@ -607,7 +607,7 @@ namespace GrapeCity.Core
                                 }, new GrapeCity.Drawing.SchemeGradientStop
                                 {
                                     positionUnits = 100000,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         ColorTransformType = ColorTransformType.Tint,
                                         Amount = 0.8199999928474426
@@ -626,7 +626,7 @@ namespace GrapeCity.Core
                                 GradientStops = new GrapeCity.Drawing.SchemeGradientStop[] { new GrapeCity.Drawing.SchemeGradientStop
                                 {
                                     positionUnits = 0,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         ColorTransformType = ColorTransformType.Tint,
                                         Amount = 0.9599999785423279
@@ -638,7 +638,7 @@ namespace GrapeCity.Core
                                 }, new GrapeCity.Drawing.SchemeGradientStop
                                 {
                                     positionUnits = 100000,
-                                    stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                     {
                                         ColorTransformType = ColorTransformType.Shade,
                                         Amount = 0.8399999737739563
@@ -661,7 +661,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Round,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         }, new GrapeCity.Drawing.Pen
                         {
@@ -669,7 +669,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Round,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         }, new GrapeCity.Drawing.Pen
                         {
@@ -677,7 +677,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Round,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null)),
+                            Brush = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         } };
                         // Level 1 has no effect, level 2 has an inner shadow and level 3 has an
@@ -716,14 +716,14 @@ namespace GrapeCity.Core
                                 // Background slot 0 is a solid colour and slot 1 is a vertical
                                 // gradient. Slot 2 is set below.
                                 GrapeCity.Drawing.Brush[] newBackgrounds = new GrapeCity.Drawing.Brush[3];
-                                newBackgrounds[0] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, null));
+                                newBackgrounds[0] = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null));
                                 newBackgrounds[1] = new GrapeCity.Drawing.GradientBrush
                                 {
                                     RotateWithShape = true,
                                     GradientStops = new GrapeCity.Drawing.SchemeGradientStop[] { new GrapeCity.Drawing.SchemeGradientStop
                                     {
                                         positionUnits = 0,
-                                        stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                        stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                         {
                                             ColorTransformType = ColorTransformType.Tint,
                                             Amount = 0.8999999761581421
@@ -735,7 +735,7 @@ namespace GrapeCity.Core
                                     }, new GrapeCity.Drawing.SchemeGradientStop
                                     {
                                         positionUnits = 100000,
-                                        stopColor = SchemeColor.FromThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
+                                        stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform[] { new ColorTransform
                                         {
                                             // The gradient ends at shade 0.64 with luminance
                                             // ×0.98, which is darker than the matching Main Event

@@ -217,14 +217,14 @@ namespace GrapeCity.Core
                     // fill styles
                     _d = new Brush[]
                     {
-                        new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)),
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         new GradientBrush
                         {
                             RotateWithShape = true,
                             GradientStops = new SchemeGradientStop[]
                             {
                                 new SchemeGradientStop{ positionUnits = 0, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Tint, 0.800000011920929d), 
                                         new ColorTransform(ColorTransformType.SaturationModulation, 1.0700000524520874d), 
@@ -232,7 +232,7 @@ namespace GrapeCity.Core
                                     })
                                 },
                                 new SchemeGradientStop{ positionUnits = 100000, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Tint, 0.8199999928474426d), 
                                         new ColorTransform(ColorTransformType.SaturationModulation, 1.090000033378601d), 
@@ -248,7 +248,7 @@ namespace GrapeCity.Core
                             GradientStops = new SchemeGradientStop[]
                             {
                                 new SchemeGradientStop{ positionUnits = 0, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Tint, 0.9700000286102295d), 
                                         new ColorTransform(ColorTransformType.SaturationModulation, 1.0d), 
@@ -256,7 +256,7 @@ namespace GrapeCity.Core
                                     })
                                 },
                                 new SchemeGradientStop{ positionUnits = 50000, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Shade, 1.0d), 
                                         new ColorTransform(ColorTransformType.SaturationModulation, 1.0299999713897705d), 
@@ -264,7 +264,7 @@ namespace GrapeCity.Core
                                     })
                                 },
                                 new SchemeGradientStop{ positionUnits = 100000, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Shade, 0.9300000071525574d), 
                                         new ColorTransform(ColorTransformType.SaturationModulation, 1.100000023841858d), 
@@ -286,7 +286,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         }, 
                         new Pen
@@ -295,7 +295,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         },
                         new Pen
@@ -304,7 +304,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Flat,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         }
                     },
@@ -344,8 +344,8 @@ namespace GrapeCity.Core
                     },
                     _a = new Brush[]
                     {
-                        new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)),
-                        new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                         {
                             new ColorTransform(ColorTransformType.Tint, 0.949999988079071d),
                             new ColorTransform(ColorTransformType.SaturationModulation, 1.7000000476837158d)
@@ -356,7 +356,7 @@ namespace GrapeCity.Core
                             GradientStops = new SchemeGradientStop[]
                             {
                                 new SchemeGradientStop{ positionUnits = 0, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Tint, 0.9700000286102295d), 
                                         new ColorTransform(ColorTransformType.Shade, 1.0d), 
@@ -365,7 +365,7 @@ namespace GrapeCity.Core
                                     })
                                 },
                                 new SchemeGradientStop{ positionUnits = 100000, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Tint, 0.9599999785423279d), 
                                         new ColorTransform(ColorTransformType.Shade, 0.949999988079071d), 
@@ -412,12 +412,12 @@ namespace GrapeCity.Core
                 // recoloured into the styled colour instead of keeping its own colours.
                 blipFill._x._k = new DuotoneEffect
                 {
-                    FirstColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                    FirstColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                     {
                         new ColorTransform(ColorTransformType.Tint, 0.9800000190734863d),
                         new ColorTransform(ColorTransformType.LuminanceModulation, 1.0199999809265137d)
                     }),
-                    SecondColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                    SecondColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                     {
                         new ColorTransform(ColorTransformType.Shade, 0.9800000190734863d),
                         new ColorTransform(ColorTransformType.LuminanceModulation, 0.9800000190734863d)
@@ -601,21 +601,21 @@ namespace GrapeCity.Core
                     // fill styles
                     _d = new Brush[]
                     {
-                        new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)),
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         new GradientBrush
                         {
                             RotateWithShape = true,
                             GradientStops = new SchemeGradientStop[]
                             {
                                 new SchemeGradientStop{ positionUnits = 0, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Tint, 0.800000011920929d), 
                                         new ColorTransform(ColorTransformType.LuminanceModulation, 1.0499999523162842d)
                                     })
                                 },
                                 new SchemeGradientStop{ positionUnits = 100000, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Tint, 0.8999999761581421d)
                                     })
@@ -636,7 +636,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Round,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         }, 
                         new Pen
@@ -645,7 +645,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Round,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         },
                         new Pen
@@ -654,7 +654,7 @@ namespace GrapeCity.Core
                             LineCap = LineCap.Round,
                             Style = LineStyle.Single,
                             Alignment = PenAlignment.Center,
-                            Brush = new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)),
+                            Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                             DashStyle = DashStyle.Solid
                         }
                     },
@@ -690,20 +690,20 @@ namespace GrapeCity.Core
                     },
                     _a = new Brush[]
                     {
-                        new SolidColorBrush(SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)),
+                        new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         new GradientBrush
                         {
                             RotateWithShape = true,
                             GradientStops = new SchemeGradientStop[]
                             {
                                 new SchemeGradientStop{ positionUnits = 0, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Tint, 1.0d)
                                     })
                                 },
                                 new SchemeGradientStop{ positionUnits = 100000, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Tint, 0.8399999737739563d), 
                                         new ColorTransform(ColorTransformType.Shade, 0.8399999737739563d), 
@@ -719,7 +719,7 @@ namespace GrapeCity.Core
                             GradientStops = new SchemeGradientStop[]
                             {
                                 new SchemeGradientStop{ positionUnits = 0, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, new[]
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                                     {
                                         new ColorTransform(ColorTransformType.Tint, 0.8399999737739563d), 
                                         new ColorTransform(ColorTransformType.Shade, 0.8999999761581421d), 
@@ -728,7 +728,7 @@ namespace GrapeCity.Core
                                     })
                                 },
                                 new SchemeGradientStop{ positionUnits = 100000, 
-                                    stopColor = SchemeColor.WithTransforms(SchemeThemeColors.PhColor, null)
+                                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)
                                 }
                             },
                             Angle = 90.0

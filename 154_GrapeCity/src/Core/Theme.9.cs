@@ -47,8 +47,8 @@ namespace GrapeCity.Core
           Name = "Savon",
           _c = new SchemeColor[]
           {
-            SchemeColor.m_o(26),
-            SchemeColor.m_o(24),
+            SchemeColor.CreateSystemColor(26),
+            SchemeColor.CreateSystemColor(24),
             SchemeColor.CreateArgbColor(-15432284),
             SchemeColor.CreateArgbColor(-1843503),
             SchemeColor.CreateArgbColor(-14897692),
@@ -189,7 +189,7 @@ namespace GrapeCity.Core
           Name = "Savon",
           _d = new Brush[]
           {
-            new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             new GradientBrush
             {
               RotateWithShape = true,
@@ -200,7 +200,7 @@ namespace GrapeCity.Core
                     // Stop positions run from 0 (start of the gradient) to 100000 (end), so 50000
                     // marks the midpoint.
                     positionUnits = 0,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                         [
                             new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.60000002384185791 }, 
                             new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0499999523162842 }, 
@@ -210,7 +210,7 @@ namespace GrapeCity.Core
                 new SchemeGradientStop
                 {
                     positionUnits = 100000,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.64999997615814209 },
                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1 },
@@ -220,7 +220,7 @@ namespace GrapeCity.Core
                 new SchemeGradientStop
                 {
                     positionUnits = 100000,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.69999998807907104 },
                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1 },
@@ -240,7 +240,7 @@ namespace GrapeCity.Core
                     // This fill has three stops at 0, 50000 and 100000, so the shading changes
                     // across the gradient in two equal halves.
                     positionUnits = 0,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1 },
                         new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1 }
@@ -249,7 +249,7 @@ namespace GrapeCity.Core
                 new SchemeGradientStop
                 {
                     positionUnits = 50000,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.99000000953674316 },
                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0499999523162842 },
@@ -259,7 +259,7 @@ namespace GrapeCity.Core
                 new SchemeGradientStop
                 {
                     positionUnits = 100000,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.9800000190734863 },
                         new ColorTransform { ColorTransformType = ColorTransformType.SaturationModulation, Amount = 1.0499999523162842 },
@@ -281,7 +281,7 @@ namespace GrapeCity.Core
               LineCap = LineCap.Flat,
               Style = LineStyle.Single,
               Alignment = PenAlignment.Center,
-              Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+              Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
               DashStyle = DashStyle.Solid
             },
             new Pen
@@ -290,7 +290,7 @@ namespace GrapeCity.Core
               LineCap = LineCap.Flat,
               Style = LineStyle.Single,
               Alignment = PenAlignment.Center,
-              Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+              Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
               DashStyle = DashStyle.Solid
             },
             new Pen
@@ -299,7 +299,7 @@ namespace GrapeCity.Core
               LineCap = LineCap.Flat,
               Style = LineStyle.Single,
               Alignment = PenAlignment.Center,
-              Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+              Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
               DashStyle = DashStyle.Solid
             }
           ],
@@ -345,7 +345,7 @@ namespace GrapeCity.Core
           ],
           _a =
           [
-            new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             new GradientBrush
             {
               RotateWithShape = true,
@@ -357,7 +357,7 @@ namespace GrapeCity.Core
                     // plain to most decorated. A solid brush always comes first, built from
                     // PhColor, so its hue comes from that placeholder when the style is used.
                     positionUnits = 0,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 1 }
                     ])
@@ -365,7 +365,7 @@ namespace GrapeCity.Core
                 new SchemeGradientStop
                 {
                     positionUnits = 100000,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.83999997377395630 },
                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.83999997377395630 },
@@ -386,7 +386,7 @@ namespace GrapeCity.Core
                     // transform type appears more than once. Reordering or merging them can change
                     // the resulting color.
                     positionUnits = 0,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.83999997377395630 },
                         new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.89999997615814209 },
@@ -397,7 +397,7 @@ namespace GrapeCity.Core
                 new SchemeGradientStop
                 {
                     positionUnits = 100000,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, null)
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)
                 }
               },
               Angle = 90.0
@@ -451,8 +451,8 @@ namespace GrapeCity.Core
           Name = "Slate",
           _c = new SchemeColor[]
           {
-            SchemeColor.m_o(26),
-            SchemeColor.m_o(24),
+            SchemeColor.CreateSystemColor(26),
+            SchemeColor.CreateSystemColor(24),
             SchemeColor.CreateArgbColor(-14606045),
             SchemeColor.CreateArgbColor(-2434342),
             SchemeColor.CreateArgbColor(-4438757),
@@ -593,7 +593,7 @@ namespace GrapeCity.Core
           Name = "Slate",
           _d = new Brush[]
           {
-            new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             new GradientBrush
             {
               RotateWithShape = true,
@@ -604,7 +604,7 @@ namespace GrapeCity.Core
                     // This fill has two stops, 0 and 100000. The start is lightened with a tint
                     // and a luminance boost, and the end with a tint alone.
                     positionUnits = 0,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.600000023841857910 }, 
                         new ColorTransform{ ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.10000002384185790 }
@@ -613,7 +613,7 @@ namespace GrapeCity.Core
                 new SchemeGradientStop
                 {
                     positionUnits = 100000,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.879999995231628420 }
                     ])
@@ -631,7 +631,7 @@ namespace GrapeCity.Core
                     // The second gradient fill runs from a near-full tint to a shaded, darker end,
                     // giving a vertical light-to-dark ramp at angle 90.
                     positionUnits = 0,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.959999978542327900 },
                         new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 1.03999996185302730 }
@@ -640,7 +640,7 @@ namespace GrapeCity.Core
                 new SchemeGradientStop
                 {
                     positionUnits = 100000,
-                    stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, 
+                    stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, 
                     [
                           new ColorTransform{ ColorTransformType = ColorTransformType.Shade, Amount = 0.899999976158142090 },
                           new ColorTransform { ColorTransformType = ColorTransformType.LuminanceModulation, Amount = 0.899999976158142090 }
@@ -661,7 +661,7 @@ namespace GrapeCity.Core
                 Style = LineStyle.Single,
                 Alignment = PenAlignment.Center,
                 Brush = new SolidColorBrush(
-                    SchemeColor.m_c(SchemeThemeColors.PhColor, [new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.899999976158142090 } ])
+                    SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [new ColorTransform { ColorTransformType = ColorTransformType.Shade, Amount = 0.899999976158142090 } ])
                 ),
                 DashStyle = DashStyle.Solid
               },
@@ -671,7 +671,7 @@ namespace GrapeCity.Core
                 LineCap = LineCap.Round,
                 Style = LineStyle.Single,
                 Alignment = PenAlignment.Center,
-                Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                 DashStyle = DashStyle.Solid
               },
               new Pen
@@ -680,7 +680,7 @@ namespace GrapeCity.Core
                 LineCap = LineCap.Round,
                 Style = LineStyle.Single,
                 Alignment = PenAlignment.Center,
-                Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+                Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                 DashStyle = DashStyle.Solid
               }
           },
@@ -722,8 +722,8 @@ namespace GrapeCity.Core
           ],
           _a =
           [
-            new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
-            new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+            new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+            new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
             Brush.Empty
           ]
         }, "Slate", false);

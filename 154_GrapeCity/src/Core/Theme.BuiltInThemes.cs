@@ -61,8 +61,8 @@ namespace GrapeCity.Core
                 // reordering the list changes which slot each color fills.
                 colorScheme.Colors = new SchemeColor[]
                 {
-                    SchemeColor.FromSystemColor(26),
-                    SchemeColor.FromSystemColor(24),
+                    SchemeColor.CreateSystemColor(26),
+                    SchemeColor.CreateSystemColor(24),
                     SchemeColor.CreateArgbColor(-14606047),
                     SchemeColor.CreateArgbColor(-2434342),
                     SchemeColor.CreateArgbColor(-8152790),
@@ -218,7 +218,7 @@ namespace GrapeCity.Core
                 colorScheme.Colors = new SchemeColor[]
                 {
                     SchemeColor.CreateArgbColor(-16777216),
-                    SchemeColor.FromSystemColor(24),
+                    SchemeColor.CreateSystemColor(24),
                     SchemeColor.CreateArgbColor(-10260398),
                     SchemeColor.CreateArgbColor(-3351062),
                     SchemeColor.CreateArgbColor(-1801454),

@@ -38,8 +38,8 @@ namespace GrapeCity.Core
 				{
 					Name = "Integral",
 					_c = new SchemeColor[] {
-						  SchemeColor.m_o(26)
-						, SchemeColor.m_o(24)
+						  SchemeColor.CreateSystemColor(26)
+						, SchemeColor.CreateSystemColor(24)
 						, SchemeColor.CreateArgbColor(-13411468)
 						, SchemeColor.CreateArgbColor(-2104347)
 						, SchemeColor.CreateArgbColor(-14897692)
@@ -128,7 +128,7 @@ namespace GrapeCity.Core
 				{
 					Name = "Integral",
 					_d = new Brush[] { 
-							new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+							new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 							new GradientBrush 
 							{
 								RotateWithShape = true,
@@ -138,7 +138,7 @@ namespace GrapeCity.Core
 										// Stop positions run from 0 at the start of the gradient
 										// to 100000 at the far end.
 										positionUnits = 0, 
-										stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new[] {
+										stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[] {
 												new ColorTransform { 
 													// Both stops carry the same kind of transforms and
 													// differ only in amount: 0.83 against 0.61 tint, and
@@ -159,7 +159,7 @@ namespace GrapeCity.Core
 									},
 									new SchemeGradientStop { 
 										positionUnits = 100000, 
-										stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new[] {
+										stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[] {
 												new ColorTransform { 
 													// Saturation 1.5 and luminance 1.0 both feed the far
 													// end of this circular fill; luminance 1.0 leaves
@@ -192,7 +192,7 @@ namespace GrapeCity.Core
 										// slightly darker to slightly lighter than the placeholder
 										// colour.
 										positionUnits = 0, 
-										stopColor = SchemeColor.m_c(
+										stopColor = SchemeColor.CreateThemeColor(
 											SchemeThemeColors.PhColor, new[] {
 											new ColorTransform { 
 												ColorTransformType = ColorTransformType.Tint, 
@@ -213,7 +213,7 @@ namespace GrapeCity.Core
 									},
 									new SchemeGradientStop { 
 										positionUnits = 100000, 
-										stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new[] {
+										stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[] {
 											new ColorTransform { 
 												// A shade of 1.0 leaves the colour unchanged, so
 												// only the tint and the 1.5 saturation act at this
@@ -250,21 +250,21 @@ namespace GrapeCity.Core
 							// caps and a centred alignment.
 							Width = 1, LineCap = LineCap.Flat, 
 							Style = LineStyle.Single, Alignment = PenAlignment.Center,
-							Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+							Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 							DashStyle = DashStyle.Solid
 						},
 						new Pen 
 						{ 
 							Width = 1.6666666269302368, LineCap = LineCap.Flat, 
 							Style = LineStyle.Single, Alignment = PenAlignment.Center,
-							Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+							Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 							DashStyle = DashStyle.Solid
 						},
 						new Pen 
 						{ 
 							Width = 2, LineCap = LineCap.Flat, 
 							Style = LineStyle.Single, Alignment = PenAlignment.Center,
-							Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+							Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 							DashStyle = DashStyle.Solid
 						}
 					},
@@ -303,8 +303,8 @@ namespace GrapeCity.Core
 						}
 					},
 					_a = new Brush[]{
-						new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
-						new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, new[] {
+						new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
+						new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[] {
 							new ColorTransform 
 							{ 
 								// Tint, shade and saturation are stacked on one colour: 0.95 tint,
@@ -350,8 +350,8 @@ namespace GrapeCity.Core
 				{
 					Name = "Ion",
 					_c = new SchemeColor[] {
-						 SchemeColor.m_o(26)
-						,SchemeColor.m_o(24)
+						 SchemeColor.CreateSystemColor(26)
+						,SchemeColor.CreateSystemColor(24)
 						,SchemeColor.CreateArgbColor(-14790315) 
 						,SchemeColor.CreateArgbColor(-1315861) 
 						,SchemeColor.CreateArgbColor(-5237485) 
@@ -436,7 +436,7 @@ namespace GrapeCity.Core
 				{
 					Name = "Ion",
 					_d = new Brush[] { 
-						new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+						new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 						new GradientBrush 
 						{ 
 							RotateWithShape = true,
@@ -446,7 +446,7 @@ namespace GrapeCity.Core
 									// Ion's fills are linear at a 90-degree angle rather than the
 									// circular path fills Integral uses.
 									positionUnits = 0,
-									stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new[] { new ColorTransform 
+									stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[] { new ColorTransform 
 									{
 										// A 0.64 tint with 1.18 luminance lightens the starting
 										// colour strongly. The far stop uses a 0.92 tint, an alpha
@@ -460,7 +460,7 @@ namespace GrapeCity.Core
 								new SchemeGradientStop 
 								{ 
 									positionUnits = 100000,
-									stopColor = SchemeColor.m_c(
+									stopColor = SchemeColor.CreateThemeColor(
 										SchemeThemeColors.PhColor, new[] {
 										new ColorTransform 
 										{
@@ -486,7 +486,7 @@ namespace GrapeCity.Core
 									// brightened by 1.14 to a 0.9 shade darkened by 0.84. This
 									// gives a light-to-dark vertical ramp.
 									positionUnits = 0,
-									stopColor = SchemeColor.m_c(
+									stopColor = SchemeColor.CreateThemeColor(
 										SchemeThemeColors.PhColor, new[] {
 										new ColorTransform 
 										{ 
@@ -499,7 +499,7 @@ namespace GrapeCity.Core
 								new SchemeGradientStop 
 								{ 
 									positionUnits = 100000,
-									stopColor = SchemeColor.m_c(
+									stopColor = SchemeColor.CreateThemeColor(
 										SchemeThemeColors.PhColor, new[] {
 										new ColorTransform 
 										{ 
@@ -522,7 +522,7 @@ namespace GrapeCity.Core
 							Width = 1, LineCap = LineCap.Round, 
 							Style = LineStyle.Single, 
 							Alignment = PenAlignment.Center,
-							Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+							Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 							DashStyle = DashStyle.Solid
 						},
 						new Pen 
@@ -530,7 +530,7 @@ namespace GrapeCity.Core
 							Width = 2, LineCap = LineCap.Round, 
 							Style = LineStyle.Single, 
 							Alignment = PenAlignment.Center,
-							Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+							Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 							DashStyle = DashStyle.Solid
 						},
 						new Pen 
@@ -538,7 +538,7 @@ namespace GrapeCity.Core
 							Width = 3, LineCap = LineCap.Round, 
 							Style = LineStyle.Single, 
 							Alignment = PenAlignment.Center,
-							Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+							Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 							DashStyle = DashStyle.Solid
 						}
 					},
@@ -576,7 +576,7 @@ namespace GrapeCity.Core
 						}
 				},
 				_a = new Brush[]{
-					new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+					new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 					new GradientBrush 
 					{  
 						RotateWithShape = true,
@@ -588,7 +588,7 @@ namespace GrapeCity.Core
 								// values of 45000, 65000, 125000 and 100000 place the focus
 								// off-centre.
 								positionUnits = 0,
-								stopColor = SchemeColor.m_c(
+								stopColor = SchemeColor.CreateThemeColor(
 									SchemeThemeColors.PhColor, new[] {
 									new ColorTransform 
 									{ 
@@ -612,7 +612,7 @@ namespace GrapeCity.Core
 							new SchemeGradientStop 
 							{ 
 								positionUnits = 1,
-								stopColor = SchemeColor.m_c(
+								stopColor = SchemeColor.CreateThemeColor(
 									SchemeThemeColors.PhColor, new[] {
 									new ColorTransform 
 									{ 
@@ -672,8 +672,8 @@ namespace GrapeCity.Core
 					{
 						Name = "Ion Boardroom",
 						_c = new SchemeColor[] {
-							 SchemeColor.m_o(26)
-							,SchemeColor.m_o(24)
+							 SchemeColor.CreateSystemColor(26)
+							,SchemeColor.CreateSystemColor(24)
 							,SchemeColor.CreateArgbColor(-12898215)
 							,SchemeColor.CreateArgbColor(-1315861)
 							,SchemeColor.CreateArgbColor(-5041818) 
@@ -759,7 +759,7 @@ namespace GrapeCity.Core
 					{
 						Name = "Ion Boardroom",
 						_d = new Brush[] { 
-							new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+							new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 							new GradientBrush 
 							{ 
 								RotateWithShape = true,
@@ -767,7 +767,7 @@ namespace GrapeCity.Core
 									new SchemeGradientStop 
 									{ 
 										positionUnits = 0,
-										stopColor = SchemeColor.m_c(
+										stopColor = SchemeColor.CreateThemeColor(
 											SchemeThemeColors.PhColor, new[] {
 											new ColorTransform  
 											{ 
@@ -784,7 +784,7 @@ namespace GrapeCity.Core
 									new SchemeGradientStop 
 									{ 
 										positionUnits = 100000,
-										stopColor = SchemeColor.m_c(
+										stopColor = SchemeColor.CreateThemeColor(
 											SchemeThemeColors.PhColor, new[] {
 											new ColorTransform  
 											{ 
@@ -809,7 +809,7 @@ namespace GrapeCity.Core
 									new SchemeGradientStop 
 									{ 
 										positionUnits = 0,
-										stopColor = SchemeColor.m_c(
+										stopColor = SchemeColor.CreateThemeColor(
 											SchemeThemeColors.PhColor, new[] {
 											new ColorTransform 
 											{ 
@@ -824,7 +824,7 @@ namespace GrapeCity.Core
 									new SchemeGradientStop 
 									{ 
 										positionUnits = 100000,
-										stopColor = SchemeColor.m_c(
+										stopColor = SchemeColor.CreateThemeColor(
 											SchemeThemeColors.PhColor, new[] {
 											new ColorTransform 
 											{ 
@@ -845,7 +845,7 @@ namespace GrapeCity.Core
 								Width = 1, LineCap =  LineCap.Round, 
 								Style = LineStyle.Single, 
 								Alignment = PenAlignment.Center,
-								Brush = new SolidColorBrush(SchemeColor.m_c(
+								Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(
 											SchemeThemeColors.PhColor, null)),
 								DashStyle = DashStyle.Solid
 							},
@@ -854,7 +854,7 @@ namespace GrapeCity.Core
 								Width = 2, LineCap =  LineCap.Round, 
 								Style = LineStyle.Single, 
 								Alignment = PenAlignment.Center,
-								Brush = new SolidColorBrush(SchemeColor.m_c(
+								Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(
 											SchemeThemeColors.PhColor, null)),
 								DashStyle = DashStyle.Solid
 							},
@@ -863,7 +863,7 @@ namespace GrapeCity.Core
 								Width = 3, LineCap =  LineCap.Round, 
 								Style = LineStyle.Single, 
 								Alignment = PenAlignment.Center,
-								Brush = new SolidColorBrush(SchemeColor.m_c(
+								Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(
 											SchemeThemeColors.PhColor, null)),
 								DashStyle = DashStyle.Solid
 							}
@@ -896,7 +896,7 @@ namespace GrapeCity.Core
 							}
 					},
 					_a = new Brush[]{
-						new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.PhColor, null)),
+						new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
 						new GradientBrush 
 						{ 
 							RotateWithShape = true,
@@ -906,7 +906,7 @@ namespace GrapeCity.Core
 									// Background circle stops use the same 0 to 100000 scale and
 									// the same off-centre focus rectangle as Ion.
 									positionUnits = 0,
-									stopColor = SchemeColor.m_c(
+									stopColor = SchemeColor.CreateThemeColor(
 										SchemeThemeColors.PhColor, new[] {
 										new ColorTransform 
 										{ 
@@ -931,7 +931,7 @@ namespace GrapeCity.Core
 								new SchemeGradientStop 
 								{ 
 									positionUnits = 100000,
-									stopColor = SchemeColor.m_c(SchemeThemeColors.PhColor, new[] {
+									stopColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[] {
 										new ColorTransform 
 										{ 
 											// A 0.76 shade followed by 0.56 luminance makes the

@@ -122,8 +122,8 @@ namespace GrapeCity.Drawing
     {
       if (b.m_aa())
       {
-        if (b._l >= 0)
-          return b.m_ae(a.GetSchemeColor(b._l, -1));
+        if (b.Component1 >= 0)
+          return b.m_ae(a.GetSchemeColor(b.Component1, -1));
       }
       else if (!b.m_ab())
         return b;

@@ -180,18 +180,18 @@ namespace GrapeCity.Drawing
         {
             foregroundColor = color;
 
-            if (backgroundColor._colorTransforms != null)
+            if (backgroundColor.Transforms != null)
             {
-                var previewColorTransform = backgroundColor._colorTransforms;
-                var currentColorTransform = color._colorTransforms;
+                var previewColorTransform = backgroundColor.Transforms;
+                var currentColorTransform = color.Transforms;
                 backgroundColor = color;
                 // A lone transform is wrapped in an array so the union below keeps it. Otherwise
                 // it would be lost once backgroundColor is overwritten.
-                if (currentColorTransform == null && color._colorTransform.Type != default)
+                if (currentColorTransform == null && color.Transform.Type != default)
                 {
-                    currentColorTransform = new ColorTransform[] { color._colorTransform };
+                    currentColorTransform = new ColorTransform[] { color.Transform };
                 }
-                backgroundColor._colorTransforms = ArrayHelper.Union<ColorTransform>(currentColorTransform, previewColorTransform);
+                backgroundColor.Transforms = ArrayHelper.Union<ColorTransform>(currentColorTransform, previewColorTransform);
             }
             return this;
         }
@@ -255,12 +255,12 @@ namespace GrapeCity.Drawing
         {
             // The foreground is checked first. When both colors are ChartLine, only the
             // foreground's style color is looked up, and it is used to resolve both colors.
-            if (foregroundColor._indexKind == ColorDefaults.ChartLine)
+            if (foregroundColor.Space == ColorDefaults.ChartLine)
             {
                 var color2 = colorStyle.GetStyleColor(foregroundColor, seriesIndex, dataPointIndex);
                 return ApplyColorStyle(colorStyle, color2);
             }
-            else if (backgroundColor._indexKind == ColorDefaults.ChartLine)
+            else if (backgroundColor.Space == ColorDefaults.ChartLine)
             {
                 var color1 = colorStyle.GetStyleColor(backgroundColor, seriesIndex, dataPointIndex);
                 return ApplyColorStyle(colorStyle, color1);
@@ -428,13 +428,13 @@ namespace GrapeCity.Drawing
             if (!foregroundColor.IsEmpty)
             {
                 writer.WriteStartElement("a", "fgClr", null);
-                foregroundColor.WriteContent(writer, null, "a");
+                foregroundColor.Export(writer, null, "a");
                 writer.WriteEndElement();
             }
             if (!backgroundColor.IsEmpty)
             {
                 writer.WriteStartElement("a", "bgClr", null);
-                backgroundColor.WriteContent(writer, null, "a");
+                backgroundColor.Export(writer, null, "a");
                 writer.WriteEndElement();
             }
             writer.WriteEndElement();

@@ -432,8 +432,8 @@ namespace GrapeCity.Drawing
                                 // match its concrete colour.
                                 if (workbook != null)
                                 {
-                                    color.ResolveTheme(workbook);
-                                    presetColor.ResolveTheme(workbook);
+                                    color.ResolveRgb(workbook);
+                                    presetColor.ResolveRgb(workbook);
                                     if (presetColor.IsSameType(ref color, true))
                                     {
                                         matched = true;
@@ -1139,7 +1139,7 @@ namespace GrapeCity.Drawing
                     var stop = stops[i];
                     writer.WriteStartElement("a", "gs", null);
                     writer.WriteAttributeString("pos", stop.positionUnits.ToString(invariant));
-                    stop.stopColor.WriteXml(writer, context.Workbook, "a");
+                    stop.stopColor.WriteTo(writer, context.Workbook, "a");
                     writer.WriteEndElement();
                 }
                 writer.WriteEndElement();

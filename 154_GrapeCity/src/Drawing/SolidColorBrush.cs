@@ -48,7 +48,7 @@ namespace GrapeCity.Drawing
 
     static SolidColorBrush()
     {
-      PresetBrush = new SolidColorBrush(SchemeColor.m_o(26));
+      PresetBrush = new SolidColorBrush(SchemeColor.CreateSystemColor(26));
       NoColorBrush = new SolidColorBrush(SchemeColor.Transparent);
     }
 
@@ -124,7 +124,7 @@ namespace GrapeCity.Drawing
     public override Brush ApplyColorTransform(ColorTransform[] colorTransform)
     {
       var modifyColor = this.color;
-      modifyColor.m_h(colorTransform);
+      modifyColor.Apply(colorTransform);
       return new SolidColorBrush(modifyColor);
     }
 
@@ -154,7 +154,7 @@ namespace GrapeCity.Drawing
 
     internal override Brush ApplyStyleColors(ColorStyle colorStyle, int a, int b)
     {
-      if (this.color._q == ColorDefaults._i)
+      if (this.color.Space == ColorDefaults.Style)
         return ApplyColorStyle(colorStyle, colorStyle.GetStyleColor(this.color, a, b));
 
       return this;
@@ -200,7 +200,7 @@ namespace GrapeCity.Drawing
       if (color.m_m())
       {
         writer.WriteStartElement("a", "solidFill", null);
-        color.m_l(writer, context.Workbook, "a");
+        color.WriteTo(writer, context.Workbook, "a");
         writer.WriteEndElement();
       }
     }

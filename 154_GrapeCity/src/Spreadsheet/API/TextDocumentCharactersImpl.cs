@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.API
             set
             {
                 var schemeColor = GrapeCity.Core.SchemeColor.CreateIndexedColor(value);
-                schemeColor.m_t(_workbook);
+                schemeColor.ResolveRgb(_workbook);
                 var textFormat = new TextFormat
                 {
                     Fill = new SolidColorBrush(schemeColor)

@@ -379,10 +379,10 @@ internal abstract class BarChartBase : Chart<BarSeries>
                     invertFillBrush = invertSolidFill._fill;
 
                     var color = invertFillBrush.GetColor();
-                    color.m_t(workbook);
+                    color.ResolveRgb(workbook);
                     // With an explicit invert fill, the outline is forced only when this colour
                     // check yields -1.
-                    invert = color.m_q() == -1;
+                    invert = color.GetUintColor() == -1;
                 }
 
                 // set tint value of invertFillBrush

@@ -136,9 +136,9 @@ namespace GrapeCity.Spreadsheet.Charts
             GrapeCity.Core.SchemeColor color,
             GrapeCity.Core.SchemeColor varyColor)
         {
-            if (color.Type == ColorDefaults.StyleColorType)
+            if (color.Space == ColorDefaults.Style)
             {
-                var colorIndex = color.Index;
+                var colorIndex = color.Component1;
 
                 // A negative index means "use the varying colour", so the caller's colour is
                 // returned as it is.
@@ -162,9 +162,9 @@ namespace GrapeCity.Spreadsheet.Charts
             int varyColorIndex,
             int count)
         {
-            if (color.Type == ColorDefaults.StyleColorType)
+            if (color.Space == ColorDefaults.Style)
             {
-                var colorIndex = color.Index;
+                var colorIndex = color.Component1;
 
                 // A negative varying index is clamped to 0, so the first palette entry is used
                 // rather than an out-of-range index.
@@ -453,12 +453,12 @@ namespace GrapeCity.Spreadsheet.Charts
 
                         style._colors = new[]
                         {
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.88)),
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.55)),
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.78)),
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.92)),
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.7)),
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.3))
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.88)),
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.55)),
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.78)),
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.92)),
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.7)),
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.3))
                         };
 
                         break;
@@ -553,12 +553,12 @@ namespace GrapeCity.Spreadsheet.Charts
 
                         style._colors = new[]
                         {
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.05)),
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.55)),
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.78)),
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.15)),
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.7)),
-                            GrapeCity.Core.SchemeColor.CreateTransformedThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.3))
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.05)),
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.55)),
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.78)),
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.15)),
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.7)),
+                            GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1, new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Tint, 0.3))
                         };
 
                         break;

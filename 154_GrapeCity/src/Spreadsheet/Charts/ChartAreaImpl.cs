@@ -26,14 +26,14 @@ namespace GrapeCity.Spreadsheet.Charts
         public IChartFormatOwner Parent { get { return null; } }
 
         #region IShapeProperties members
-        public ShapeProperties GetAutoFormat(Core.Theme theme, ChartObject chartObject)
+        public ShapeProperties GetAutoFormat(GrapeCity.Core.Theme theme, ChartObject chartObject)
         {
             return ChartElementImpl.GetAutoFormat(theme, _chartObject, Parent, ChartElement.ChartArea, null);
         }
 
-        Core.SchemeColor IChartFormatOwner.GetAutoColor(ChartObject chartObject)
+        GrapeCity.Core.SchemeColor IChartFormatOwner.GetAutoColor(ChartObject chartObject)
         {
-            return Core.SchemeColor.Default;
+            return GrapeCity.Core.SchemeColor.Default;
         }
 
         public IChartFormat Format

@@ -88,7 +88,7 @@ private static ChartStyle CreateDefaultStyles23()
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 	// The fill reference color is overridden after SetStyleEntry, so this assignment wins over
 	// what that call set.
-	entry._fillRef._color = SchemeColor.m_n(-1);
+	entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 	entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.85, null, null, null));
 	// Slots 5 and 6 hold the same entry object, so a later change made through either slot shows
@@ -97,12 +97,12 @@ private static ChartStyle CreateDefaultStyles23()
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 	// The line reference color is overridden after SetStyleEntry, as in slots 9 and 25.
-	entry._lnRef._color = SchemeColor.m_n(-1);
+	entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, 0.85, 31750.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 	entries[7] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-	entry._fillRef._color = SchemeColor.m_n(-1);
+	entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 	// A new ShapeProperties replaces _spPr, so this entry keeps only its fill and gets no line
 	// settings.
 	entry._spPr = new Spreadsheet.Drawing.ShapeProperties(false)
@@ -112,7 +112,7 @@ private static ChartStyle CreateDefaultStyles23()
 	entries[8] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-	entry._lnRef._color = SchemeColor.m_n(-1);
+	entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 	entries[9] = entry;
 
@@ -208,7 +208,7 @@ private static ChartStyle CreateDefaultStyles23()
 	entries[24] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-	entry._lnRef._color = SchemeColor.m_n(-1);
+	entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, null, null, null, null, null);
 	entries[25] = entry;
 

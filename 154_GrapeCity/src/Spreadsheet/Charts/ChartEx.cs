@@ -1070,9 +1070,9 @@ namespace GrapeCity.Spreadsheet.Charts
                             }
                             borderBrush = (SolidColorBrush)spPr._lineProperties.Brush;
                             ref var borderColor = ref borderBrush.color;
-                            if (borderColor.ColorKind == ColorDefaults.SchemeColorKind)
+                            if (borderColor.Space == ColorDefaults.Theme)
                             {
-                                borderColor.AddTransform(new ColorTransform(ColorTransformType.Shade, 0.5));
+                                borderColor.Apply(new ColorTransform(ColorTransformType.Shade, 0.5));
                             }
                         }
 

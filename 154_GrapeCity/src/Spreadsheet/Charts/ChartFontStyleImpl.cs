@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet.Charts
       {
         var wb=_chartObject.Worksheet.Workbook;
         var c=SchemeColor.CreateIndexedColor(value);
-        c.m_t(wb);
+        c.ResolveRgb(wb);
         TextFormat.Fill=new SolidColorBrush(c);
         _owner.OnUpdatedText();
         NotifyUI();

@@ -105,25 +105,25 @@ namespace GrapeCity.Spreadsheet.Charts
             // references, and the colours come from the placeholder set below.
             ChartStyle.SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // Placeholder -1 defers the fill colour to the series colour chosen at render time.
-            entry._fillRef._color = SchemeColor.CreatePlaceholder(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 hold the same object. A later in-place change to one would show in
             // both.
             entries[5] = (entries[6] = entry);
             ChartStyle.SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.CreatePlaceholder(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // PhColor ties the outline to the placeholder colour above. 34925 EMU is 2.75 pt, the
             // widest line in this style. Flat caps with round joins suit a series line.
             ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(34925.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
             entries[7] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.CreatePlaceholder(-1);
-            entry._fillRef._color = SchemeColor.CreatePlaceholder(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Both line and fill follow the series placeholder. The cap is null, so it is left
             // unset here.
             ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(9525.0), null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
             entries[8] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.CreatePlaceholder(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(9525.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
             entries[9] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // The line colour is the series placeholder while the text is Light1. 19050 EMU is 1.5
             // pt, with flat caps.
-            entry._lnRef._color = SchemeColor.CreatePlaceholder(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050.0), new LineCap?(LineCap.Flat), null, null, null, null, null, null, null, null);
             entries[25] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);

@@ -110,13 +110,13 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The fill colour placeholder comes from SchemeColor.m_n(-1) rather than a fixed theme
             // colour, matching the PhColor line colour used by the series entries below.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 hold the same object reference, so any later change made through one
             // slot also shows in the other. Give each slot its own entry if they ever need to
             // differ.
             entries[5] = entries[6] = entry;
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is a thick 2.25 pt line with round caps and joins. Cap, join and width are
             // given, while dash style and alignment are left null.
             ApplyLineProperties(ref entry._spPr,
@@ -127,15 +127,15 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // Both the line and fill references take the placeholder colour here, and the line
             // width is 0.75 pt with no cap or join given.
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null,
                 9525, null, null, null, null,
                 null, null, null, null, null);
             entries[8] = entry;
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null,
                 9525, LineCap.Round, null, null, LineJoin.Round,
@@ -260,7 +260,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The line is a 1.5 pt round-dot dash in the placeholder colour, with round caps and
             // no join given.
             ApplyLineProperties(ref entry._spPr,

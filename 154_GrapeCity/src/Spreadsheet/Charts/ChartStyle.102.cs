@@ -90,7 +90,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // m_n(-1) is set on the fill reference only. The line reference keeps what
             // SetStyleEntry gave it.
-            entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // _spPr is replaced with a fresh object here, not edited. Only the fill set on the
             // next line applies to this slot, and nothing carries over from what SetStyleEntry
             // left.
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // Here only the line reference gets m_n(-1). Slot 8 sets it on both references, and
             // slot 9 sets it on the line reference alone.
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // This line uses the placeholder colour with no transform values. It is the widest
             // line set here, 22225 against 9525 elsewhere.
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, new double?(22225), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat),
@@ -111,8 +111,8 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[7] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-            entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // The line cap is passed as null here, unlike slots 7 and 9, which pass Flat.
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, new double?(9525), null,
                 null, null, new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Round));
@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[8] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat),
                null, null, new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Round));
             entries[9] = entry;
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // This is the only dashed line in the style. Its width of 19050 differs from every
             // other entry's.
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, new double?(19050), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat),

@@ -104,8 +104,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // in slots 7 and 8, and 0, 2, 0 in slots 9 and 25. Only these entries also set
             // _lnRef._color afterwards, and only the ones passing 1 also set _fillRef._color.
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // The last argument, 0.95, is passed only here and in slot 8. All other
             // ApplyLineProperties calls leave it null.
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?(0.95));
@@ -115,23 +115,23 @@ namespace GrapeCity.Spreadsheet.Charts
             entities[5] = (entities[6] = styleEntry);
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This width, 15875, is the only one that differs from the 9525 used everywhere else.
             // It is 5/3 of 9525, so this line is drawn thicker than the others.
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(15875), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Round), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
             entities[7] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Flat), new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Inset), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?(0.95));
             entities[8] = styleEntry;
 
             // The third numeric argument is 0 here, and _fillRef._color is not reassigned for this
             // slot. Slot 25 follows the same pattern.
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 2, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Round), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Miter), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
             entities[9] = styleEntry;
 
@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entities[24] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 2, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Round), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(), new double?(), new long?(), new double?(), new double?());
             entities[25] = styleEntry;
 

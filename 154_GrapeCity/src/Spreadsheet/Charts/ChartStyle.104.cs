@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // style 6
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 hold the same StyleEntry object, not two copies, so a later change
             // made through either index also shows up in the other.
             list[6] = list[5] = entry;
@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // Unlike styles 11 to 30, which pass 0, 0, 0, styles 6 to 10 pass 0, 3, 2 to
             // SetStyleEntry.
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // PhColor is used together with the -1 colour placed on _lnRef just above, in styles
             // 8, 10 and 26, while styles 6 and 9 put the -1 colour on _fillRef instead.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 31750.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
@@ -104,13 +104,13 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // style 9
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 12700.0, null, null, null, LineJoin.Round, null, null, null, null, null);
             list[8] = entry;
 
             // style 10
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             list[9] = entry;
 
@@ -198,7 +198,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // style 26
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, GrapeCity.Drawing.DashStyle.DashDot, null, null, null, null);
             list[25] = entry;
 

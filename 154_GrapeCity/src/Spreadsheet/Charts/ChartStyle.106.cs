@@ -89,26 +89,26 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Both slots hold the same StyleEntry reference, so a later change to one of them also
             // shows in the other.
             entries[5] = entries[6] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Line widths here are in EMU, where 12700 is one point: 34925 is 2.75 pt, 19050 is
             // 1.5 pt and 9525 is 0.75 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 34925, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[7] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, LineJoin.Round, null, null, null, null, null);
             entries[8] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
 
@@ -189,9 +189,9 @@ namespace GrapeCity.Spreadsheet.Charts
             SchemeColor schemeColor = SchemeColor.CreatePresetColor(35);
             // The colour is changed after creation and before it is given to the effect, so the
             // shadow uses the changed colour.
-            schemeColor.p_a = 40;
-            schemeColor._q = ColorDefaults._g;
-            schemeColor._l = 35;
+            schemeColor.InternalAlpha = 40;
+            schemeColor.Space = ColorDefaults.Preset;
+            schemeColor.Component1 = 35;
             effect.Color = schemeColor;
             effects.Add(effect);
 
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, null, null, null, null, null);
             entries[25] = entry;
 

@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // The placeholder colour -1 on the fill reference works with the PhColor fill below,
             // so the fill follows the series colour rather than a fixed theme colour.
-            v._fillRef._color = SchemeColor.CreatePlaceholder(-1);
+            v._fillRef._color = SchemeColor.CreateStyleColor(-1);
             v._spPr = new ShapeProperties(false);
             v._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.7,
                 null, null, null));
@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref v, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            v._lnRef._color = SchemeColor.CreatePlaceholder(-1);
+            v._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 28575 EMUs is 2.25 pt, three times the usual 0.75 pt width, so this entry's line is
             // heavier.
             ApplyLineProperties(ref v._spPr, SchemeThemeColors.PhColor, null, null, null, 28575,
@@ -141,8 +141,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref v, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            v._lnRef._color = SchemeColor.CreatePlaceholder(-1);
-            v._fillRef._color = SchemeColor.CreatePlaceholder(-1);
+            v._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            v._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Only this line call passes a value in the last argument (0.95). The other calls
             // leave it null.
             ApplyLineProperties(ref v._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref v, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            v._lnRef._color = SchemeColor.CreatePlaceholder(-1);
+            v._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref v._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
                 LineCap.Flat, null, null, LineJoin.Round,
                 null, null, null, null, null);
@@ -346,7 +346,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // The placeholder colour on the line reference, together with the PhColor line below,
             // makes the line follow the series colour.
-            v._lnRef._color = SchemeColor.CreatePlaceholder(-1);
+            v._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref v._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
                 LineCap.Flat, null, null, null,
                 null, null, null, null, null);

@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // The fill reference colour is set to SchemeColor.m_n(-1) instead of a fixed theme
             // colour; slots 7, 8, 9 and 25 do the same for the line reference.
-            l8._fillRef._color = SchemeColor.m_n(-1);
+            l8._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
             // Slots 5 and 6 share one StyleEntry instance, so a later change to either one through
             // the array changes both.
@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref l8, 0, 3, 3,
                 ThemeFont.Minor,  SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
 
-            l8._lnRef._color = SchemeColor.m_n(-1);
+            l8._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
             // PhColor stands in for the colour taken from the fill or line reference. A width of
             // 34925 EMU is 2.75 pt (12700 EMU per point), with flat caps.
@@ -128,9 +128,9 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref l8, 0, 3, 3, ThemeFont.Minor,
                  SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
 
-            l8._lnRef._color = SchemeColor.m_n(-1);
+            l8._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
-            l8._fillRef._color = SchemeColor.m_n(-1);
+            l8._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
             // 9525 EMU is 0.75 pt. This entry takes both its line and fill reference colours from
             // m_n(-1).
@@ -142,7 +142,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref l8, 0, 3, 3,
                 ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
 
-            l8._lnRef._color = SchemeColor.m_n(-1);
+            l8._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
             ApplyLineProperties(ref l8._spPr, SchemeThemeColors.PhColor, null, null, null,
                 9525.0, LineCap.Flat, null, null, LineJoin.Round);
@@ -267,7 +267,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref l8, 0, 0, 0,
                 ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 
-            l8._lnRef._color = SchemeColor.m_n(-1);
+            l8._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
             // 19050 EMU is a 1.5 pt line in the reference colour, with flat caps.
             ApplyLineProperties(ref l8._spPr, SchemeThemeColors.PhColor, null, null, null,

@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CV.CreateThemeColor(Dark1), StyleEntryModifier.None);
 			// The fill reference colour is overridden here while the explicit fill below uses
 			// PhColor. The line-only entries 7, 9 and 25 do the same with _lnRef.
-			entry._fillRef._color = CV.m_n(-1);
+			entry._fillRef._color = CV.CreateStyleColor(-1);
 			entry._spPr = new(false);
 			entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(PhColor, null, null, 0.85, null, null, null));
 
@@ -144,21 +144,21 @@ namespace GrapeCity.Spreadsheet.Charts
 					entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CV.CreateThemeColor(Dark1), StyleEntryModifier.None);
-			entry._lnRef._color = CV.m_n(-1);
+			entry._lnRef._color = CV.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, PhColor, null, null, 0.85, 31750d, LC.Flat, null, null, LJ.Round, null, null, null, null, null);
 			entries[7] =
 				entry;
 
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CV.CreateThemeColor(Dark1), StyleEntryModifier.None);
-			entry._fillRef._color = CV.m_n(-1);
+			entry._fillRef._color = CV.CreateStyleColor(-1);
 			entry._spPr = CreateSpPr();
 			entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(PhColor, null, null, 0.85, null, null, null));
 			entries[8] =
 				entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CV.CreateThemeColor(Dark1), StyleEntryModifier.None);
-			entry._lnRef._color = CV.m_n(-1);
+			entry._lnRef._color = CV.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, PhColor, null, null, null, 9525d, LC.Flat, null, null, LJ.Round, null, null, null, null, null);
 			entries[9] =
 				entry;
@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CV.CreateThemeColor(Dark1), StyleEntryModifier.None);
-			entry._lnRef._color = CV.m_n(-1);
+			entry._lnRef._color = CV.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, PhColor, null, null, null, 19050d, LC.Flat, null, null, null, null, null, null, null, null);
 			entries[25] =
 				entry;

@@ -67,8 +67,8 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
         // The line and fill references are set together here, and then both the line and the fill
         // use PhColor.
-        entry._lnRef._color = SchemeColor.m_n(-1);
-        entry._fillRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor);
         entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
         // entries[5] and entries[6] hold the same StyleEntry reference. A later change made
@@ -76,19 +76,19 @@ public partial class ChartStyle
         // of them.
         entries[6] = entries[5] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // Slots 7 and 9 are built with identical arguments, but as separate objects, so they can
         // diverge independently.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Flat, null, null, LineJoin.Round);
         entries[7] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
         // Only the fill reference is set here. The line uses Light1 while the fill uses PhColor.
-        entry._fillRef._color = SchemeColor.m_n(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 9525.0);
         entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
         entries[8] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Flat, null, null, LineJoin.Round);
         entries[9] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -144,7 +144,7 @@ public partial class ChartStyle
         entry._bodyPr = CreateTextBodyProperties();
         entries[24] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // This is the only dashed line in the preset. It has a 19050 width and flat caps.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, DashStyle.Dash);
         entries[25] = entry;

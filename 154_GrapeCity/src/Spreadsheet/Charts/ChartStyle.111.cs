@@ -113,8 +113,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            i._lnRef._color = SchemeColor.m_n(-1);
-            i._fillRef._color = SchemeColor.m_n(-1);
+            i._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            i._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // With only the colour given and every other argument null, ApplyLineProperties gets
             // no width, cap, join or dash values for this entry.
             ApplyLineProperties(ref i._spPr,
@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            i._lnRef._color = SchemeColor.m_n(-1);
+            i._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 28575 EMU is 2.25 pt, three times the 0.75 pt hairline used elsewhere.
             ApplyLineProperties(ref i._spPr,
                 SchemeThemeColors.PhColor, null, null, null,
@@ -139,7 +139,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            i._fillRef._color = SchemeColor.m_n(-1);
+            i._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Same reset as above: only the fill on the following line survives in _spPr.
             i._spPr = new ShapeProperties(false);
             i._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.6, null, null, null, null, null));
@@ -148,7 +148,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            i._lnRef._color = SchemeColor.m_n(-1);
+            i._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref i._spPr,
                 SchemeThemeColors.PhColor, null, null, null,
                 28575, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
@@ -270,7 +270,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            i._lnRef._color = SchemeColor.m_n(-1);
+            i._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU gives a 1.5 pt dashed line with flat caps.
             ApplyLineProperties(ref i._spPr,
                 SchemeThemeColors.PhColor, null, null, null,

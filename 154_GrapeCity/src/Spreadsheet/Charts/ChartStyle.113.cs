@@ -93,8 +93,8 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // FromArgb(-1) sets every ARGB bit, giving opaque white. This overrides the reference
             // colours that SetStyleEntry set.
-            st._lnRef._color = SchemeColor.FromArgb(-1);
-            st._fillRef._color = SchemeColor.FromArgb(-1);
+            st._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            st._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Only the colour is passed; every other line attribute stays null, so it is left to
             // the defaults.
             ApplyLineProperties(ref st._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
@@ -103,25 +103,25 @@ namespace GrapeCity.Spreadsheet.Charts {
             st._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styles[5] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            st._fillRef._color = SchemeColor.FromArgb(-1);
+            st._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Here the third value is 0.5 while the first two transform arguments are null, unlike
             // the Dark1 lines above.
             ApplyLineProperties(ref st._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             st._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styles[6] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            st._lnRef._color = SchemeColor.FromArgb(-1);
+            st._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A wide line with round caps and joins and a placeholder colour, with no fill. Slot 9
             // repeats the same settings.
             ApplyLineProperties(ref st._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             styles[7] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            st._fillRef._color = SchemeColor.FromArgb(-1);
+            st._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref st._spPr, SchemeThemeColors.Light1, null, null, null, 9525.0, null, null, null, null, null, null, null, null, null);
             st._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styles[8] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            st._lnRef._color = SchemeColor.FromArgb(-1);
+            st._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref st._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             styles[9] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Major, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.75), new double?(0.25), (double?)null, (double?)null, (double?)null, (double?)null)), StyleEntryModifier.None);

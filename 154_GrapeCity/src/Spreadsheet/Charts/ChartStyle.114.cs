@@ -79,8 +79,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			// A colour from style index -1 is kept apart from the theme colour set on the entry.
 			// The same pattern appears wherever _lnRef or _fillRef is overridden below.
-			entry1._lnRef._color = GrapeCity.Core.SchemeColor.FromStyleIndex(-1);
-			entry1._fillRef._color = GrapeCity.Core.SchemeColor.FromStyleIndex(-1);
+			entry1._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+			entry1._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			// With only the placeholder colour given, every other line property is left null and
 			// therefore not set by this entry.
 			ApplyLineProperties(ref entry1._spPr, SchemeThemeColors.PhColor, 
@@ -90,19 +90,19 @@ namespace GrapeCity.Spreadsheet.Charts
 			// shows in the other. Give each slot its own entry if they need to differ.
 			entries[6] = (entries[5] = entry1);
 			SetStyleEntry(ref entry1, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			entry1._lnRef._color = GrapeCity.Core.SchemeColor.FromStyleIndex(-1);
+			entry1._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry1._spPr, SchemeThemeColors.PhColor, 
 				null, null, null, 34925.0, LineCap.Flat, null, null, LineJoin.Round,
 				null, null, null, null, null);
 			entries[7] = entry1;
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			entry1._fillRef._color = GrapeCity.Core.SchemeColor.FromStyleIndex(-1);
+			entry1._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry1._spPr, SchemeThemeColors.Light1, null, null, 
 				null, 9525.0, null, null, null, null, null, null, null, null, null);
 			entry1._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			entries[8] = entry1;
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			entry1._lnRef._color = GrapeCity.Core.SchemeColor.FromStyleIndex(-1);
+			entry1._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry1._spPr, SchemeThemeColors.PhColor, 
 				null, null, null, 28575.0, LineCap.Flat, null, null, LineJoin.Round,
 				null, null, null, null, null);
@@ -188,7 +188,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry1._bodyPr = CreateTextBodyProperties();
 			entries[24] = entry1;
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			entry1._lnRef._color = GrapeCity.Core.SchemeColor.FromStyleIndex(-1);
+			entry1._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry1._spPr, SchemeThemeColors.PhColor, 
 				null, null, null, 19050.0, LineCap.Flat, null, null, null,
 				DashStyle.SystemDot, null, null, null, null);

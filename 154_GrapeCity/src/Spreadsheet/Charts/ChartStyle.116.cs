@@ -99,27 +99,27 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
       // The same m_n(-1) value is used on the fill or line reference color in entries 5 to 9 and
       // 25. Keep them alike when changing one.
-      entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+      entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
       // Slots 5 and 6 hold the same object, so any later change to one also changes the other.
       entries[5] = entries[6] = entry;
 
       SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-      entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+      entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
       // With 28575 EMUs this is 2.25 pt, three times the 0.75 pt lines. The PhColor line color
       // goes with the m_n(-1) reference color set just above.
       ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 28575.0, GrapeCity.Drawing.LineCap.Flat, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
       entries[7] = entry;
 
       SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-      entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-      entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+      entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+      entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
       // Only the color and a 0.75 pt width are set; cap and join stay null, unlike entries 7 and
       // 9.
       ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525.0, null, null, null, null, null, null, null, null, null);
       entries[8] = entry;
 
       SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-      entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+      entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
       ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525.0, GrapeCity.Drawing.LineCap.Flat, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
       entries[9] = entry;
 
@@ -196,7 +196,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entries[24] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-      entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+      entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
       // 19050 EMUs is 1.5 pt. This is the only dashed line in the table.
       ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050.0, GrapeCity.Drawing.LineCap.Flat, null, null, null, GrapeCity.Drawing.DashStyle.SystemDash, null, null, null, null);
       entries[25] = entry;

@@ -161,8 +161,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 2, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
 			// Both the fill reference colour and the line reference colour are replaced here. Slot
 			// 7 replaces only the line colour, and slot 8 replaces only the fill colour.
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ref ShapeProperties spPr4 = ref styleEntry._spPr;
 			// PhColor is used as the line colour, and this entry has no transparency or
 			// luminance-modulation values of its own.
@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// change made through one slot shows up in the other as well.
 			array[6] = (array[5] = styleEntry);
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 2, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ref ShapeProperties spPr5 = ref styleEntry._spPr;
 			SchemeThemeColors? lineThemeColor5 = new SchemeThemeColors?(SchemeThemeColors.PhColor);
 			double? lineTransparency5 = null;
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.ApplyLineProperties(ref spPr5, lineThemeColor5, lineTransparency5, lineLumMod5, lnThemeLineLumMod5, lineW5, lnCap5, lnCmpd5, lnAdj5, lnJoin, lnDash5, lnThemeLineTrans5, lnMiter5, lnThemeLineLumOff5, spThemeLineAlpha5);
 			array[7] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 2, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ref ShapeProperties spPr6 = ref styleEntry._spPr;
 			SchemeThemeColors? lineThemeColor6 = new SchemeThemeColors?(SchemeThemeColors.Light2);
 			double? lineTransparency6 = null;
@@ -231,7 +231,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[8] = styleEntry;
 			// Slot 9 uses Text1 for its text colour, unlike its neighbours that use Text2.
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 2, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ref ShapeProperties spPr7 = ref styleEntry._spPr;
 			SchemeThemeColors? lineThemeColor7 = new SchemeThemeColors?(SchemeThemeColors.PhColor);
 			double? lineTransparency7 = null;
@@ -481,7 +481,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			array[24] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ref ShapeProperties spPr18 = ref styleEntry._spPr;
 			SchemeThemeColors? lineThemeColor18 = new SchemeThemeColors?(SchemeThemeColors.PhColor);
 			double? lineTransparency19 = null;

@@ -122,8 +122,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The fill and line references on this entry use the m_n(-1) color. The explicit line
             // below uses the placeholder color.
-            entry._fillRef._color = SchemeColor.m_n(-1);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null,
                 9525,
@@ -131,7 +131,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Slots 5 and 6 hold the same object. A change made through either slot shows in both.
             array[5] = array[6] = entry;
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // At 34925 EMUs, about 2.75 pt, this line with round caps is the widest in the preset.
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null,
@@ -139,15 +139,15 @@ namespace GrapeCity.Spreadsheet.Charts
                 LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             array[7] = entry;
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null,
                 9525,
                 null, null, null, LineJoin.Round, null, null, null, null, null);
             array[8] = entry;
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null,
                 9525,
@@ -274,16 +274,16 @@ namespace GrapeCity.Spreadsheet.Charts
             // The shadow color is a preset color with its transforms set right here. It is
             // assigned to the effect only after those transforms are in place.
             var schemeColor = SchemeColor.CreatePresetColor(35);
-            schemeColor.p_a = 40;
-            schemeColor._q = ColorDefaults._g;
-            schemeColor._l = 35;
+            schemeColor.InternalAlpha = 40;
+            schemeColor.Space = ColorDefaults.Preset;
+            schemeColor.Component1 = 35;
             effect.Color = schemeColor;
             dynamicArray.Add(effect);
             entry._defRPr._ae = dynamicArray;
             array[24] = entry;
             // 25..28
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 19050 EMU line, which is 1.5 pt, with round caps. Unlike the earlier placeholder
             // lines, no join is given.
             ApplyLineProperties(ref entry._spPr,

@@ -174,8 +174,8 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 // Index -1 is written to both the line and fill references. This replaces whatever
                 // colour SetStyleEntry put there, so it must come after that call.
-                c._lnRef._color = SchemeColor.FromSchemeIndex(-1);
-                c._fillRef._color = SchemeColor.FromSchemeIndex(-1);
+                c._lnRef._color = SchemeColor.CreateStyleColor(-1);
+                c._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
                 // The final argument, 0.95, is passed only here and in slot 8. Slot 7 leaves it
                 // null.
@@ -222,8 +222,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
             {
-                c._lnRef._color = SchemeColor.FromSchemeIndex(-1);
-                c._fillRef._color = SchemeColor.FromSchemeIndex(-1);
+                c._lnRef._color = SchemeColor.CreateStyleColor(-1);
+                c._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
                 // This is the widest line in the preset: 15875 against 9525 elsewhere. It uses a
                 // flat cap, with no line style and no pen alignment given.
@@ -244,8 +244,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
             {
-                c._lnRef._color = SchemeColor.FromSchemeIndex(-1);
-                c._fillRef._color = SchemeColor.FromSchemeIndex(-1);
+                c._lnRef._color = SchemeColor.CreateStyleColor(-1);
+                c._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
                 ApplyLineProperties(
                     ref c._spPr,
@@ -266,7 +266,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
             {
-                c._lnRef._color = SchemeColor.FromSchemeIndex(-1);
+                c._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
                 ApplyLineProperties(
                     ref c._spPr,
@@ -531,7 +531,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
             {
-                c._lnRef._color = SchemeColor.FromSchemeIndex(-1);
+                c._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
                 ApplyLineProperties(
                     ref c._spPr,

@@ -120,26 +120,26 @@ namespace GrapeCity.Spreadsheet.Charts
             // Colour index -1 is passed to m_n for the fill reference here and for the line
             // reference in the following blocks. Those entries keep the placeholder colour rather
             // than a fixed theme colour.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 hold the same object. A later change through either slot shows up in
             // both.
             entries[5] = entries[6] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Line width 34925 is used here, while the neighbouring placeholder entries use 9525
             // and 19050. Keep the values distinct if the entries must stay distinct.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 34925.0, LineCap.Square, null, null, LineJoin.Round, null, null, null, null, null);
             entries[7] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, null, null, null, LineJoin.Round, null, null, null, null, null);
             entries[8] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Square, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
 
@@ -230,9 +230,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The preset colour is changed through p_a, _q and _l before it is given to the
 			// shadow. Those changes must be made before this assignment.
 			SchemeColor color = SchemeColor.CreatePresetColor(35);
-			color.p_a = 40;
-			color._q = ColorDefaults._g;
-			color._l = 35;
+			color.InternalAlpha = 40;
+			color.Space = ColorDefaults.Preset;
+			color.Component1 = 35;
 			value.Color = color;
 			dynamicArray.Add(value);
 			// This must come after the new TextFormat for the slot has been assigned. Otherwise
@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[24] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Square, null, null, null, null, null, null, null, null);
 			entries[25] = entry;
 

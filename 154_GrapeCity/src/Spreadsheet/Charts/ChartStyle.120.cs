@@ -41,24 +41,24 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entry._bodyPr = CreateDefaultTextProperties(); de[4] = entry;
             // The middle argument of 1 appears only on slots 5, 6 and 8, which also set the fill
             // reference color.
-            SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None); entry._fillRef._color = SchemeColor.m_n(-1);
+            SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None); entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This width is twice the 9525 used for the thin lines: 2 × 9525 = 19050.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 19050, null, null, null, null, null, null, null, null, null); de[5] = entry;
-            SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None); entry._fillRef._color = SchemeColor.m_n(-1);
+            SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None); entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This width is 25400, which is between two and three times the thin width of 9525.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 25400, null, null, null, null, null, null, null, null, null); de[6] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None); entry._lnRef._color = SchemeColor.m_n(-1);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None); entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Slots 7, 9 and 25 take their line color from PhColor rather than Text1, and they
             // also set the line reference color. The round cap and join are set only where they
             // are passed here.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null); de[7] = entry;
-            SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None); entry._fillRef._color = SchemeColor.m_n(-1); entry._lnRef._color = SchemeColor.m_n(-1);
+            SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None); entry._fillRef._color = SchemeColor.CreateStyleColor(-1); entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, null, null, null, null, null, null); de[8] = entry;
 
             // The default marker belongs to the whole style, not to one entry, so where it sits
             // among the entries has no effect. It is a circle of size 5.
             result.defaultMarker = new MarkerLayout() { _symbol = MarkerStyle.Circle, _size = 5 };
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None); entry._lnRef._color = SchemeColor.m_n(-1);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None); entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null); de[9] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -111,7 +111,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // This is the only dashed line in the preset. Its width is 19050, twice the thin width
             // of 9525.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.Dash, null, null, null, null); entry._lnRef._color = SchemeColor.m_n(-1);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.Dash, null, null, null, null); entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             de[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; de[26] = entry;

@@ -54,8 +54,8 @@ namespace GrapeCity.Spreadsheet.Charts
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 					// Slots 5 and 6 are the same except for this extra effect-reference colour.
 					// Keep the two in step when changing the pattern fill or the inner shadow.
-					entry._fillRef._color = SchemeColor.m_n(-1);
-					entry._effectRef._color = SchemeColor.m_n(-1);
+					entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+					entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 19050, null, null, null, null, null, null, null, null, null);
 					// The pattern brush takes two colours from the same theme slot. Only the first
 					// one is transformed, with .2 and .8, so the diagonal hatch stands out against
@@ -64,19 +64,19 @@ namespace GrapeCity.Spreadsheet.Charts
 					entry._spPr._effects = new DynamicArray<Effect> ( new Effect[] { new InnerShadowEffect() { Radius = 12, _e = SchemeColor.CreateThemeColor ( SchemeThemeColors.PhColor ) } } );
 					entries[5] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-					entry._fillRef._color = SchemeColor.m_n(-1);
+					entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 19050, null, null, null, null, null, null, null, null, null);
 					entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .2, .8), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 					entry._spPr._effects = new DynamicArray<Effect> ( new Effect[] { new InnerShadowEffect() { Radius = 12, _e = SchemeColor.CreateThemeColor ( SchemeThemeColors.PhColor ) } } );
 					entries[6] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-					entry._lnRef._color = SchemeColor.m_n(-1);
+					entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 					// The width values used in this preset are multiples of 9525: 19050 is twice
 					// it and 28575 is three times it. Keep new widths on the same scale.
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Square, null, null, LineJoin.Round, null, null, null, null, null);
 					entries[7] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-					entry._fillRef._color = SchemeColor.m_n(-1);
+					entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
 					entry._spPr._fill = new SolidColorBrush ( SchemeColor.CreateThemeColor ( SchemeThemeColors.PhColor ) );
 					entries[8] = entry;
@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					// between slots 8 and 9, but it does not depend on that order.
 					chartStyle.defaultMarker = new MarkerLayout { _symbol = MarkerStyle.Circle, _size = 6 };
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-					entry._lnRef._color = SchemeColor.m_n(-1);
+					entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Square, null, null, LineJoin.Round, null, null, null, null, null);
 					entries[9] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35), StyleEntryModifier.None);
@@ -135,7 +135,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					entry._defRPr = new TextFormat ( true ) { FontSize = 18, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = DEFAULT_GAP_WIDTH, _v = 0 };
 					entries[24] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-					entry._lnRef._color = SchemeColor.m_n(-1);
+					entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Square, null, null, null, null, null, null, null, null);
 					entries[25] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35), StyleEntryModifier.None);

@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // The fill reference colour is replaced with SchemeColor.m_n(-1), while the visible
             // fill below uses the PhColor theme slot.
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             styleEntry._spPr = new ShapeProperties(false)
             {
                 _fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)),
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // The line reference colour is replaced the same way as the fill reference colour in
             // slot 5. The line colour itself comes from PhColor.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The line width of 31750 with a flat cap comes from the PhColor theme slot, with a
             // 0.85 transform in the third colour slot.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, 0.85, 31750.0, LineCap.Flat,
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.Charts
             array[7] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             styleEntry._spPr = new ShapeProperties(false)
             {
                 _fill = new SolidColorBrush(
@@ -165,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the same as slot 7 but thinner (9525) and without the 0.85 colour transform.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat,
                 null, null, LineJoin.Round, null, null, null, null, null);
@@ -288,7 +288,7 @@ namespace GrapeCity.Spreadsheet.Charts
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The 19050-wide flat line uses PhColor with no transforms, and its reference colour
             // is replaced as in slot 7.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat,

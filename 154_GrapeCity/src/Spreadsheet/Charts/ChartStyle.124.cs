@@ -45,21 +45,21 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // StyleEntry is a reference type, since it is initialised to null. Slots 5 and 6
             // therefore hold the same object, and a change made through either slot shows in both.
-            entry._fillRef._color = SchemeColor.m_n(-1); entries[5] = entries[6] = entry;
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1); entries[5] = entries[6] = entry;
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 31750 EMU is 2.5 pt, the widest line in this style. Entry 9 uses the same settings
             // at 9525 EMU, which is 0.75 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 31750, GrapeCity.Drawing.LineCap.Flat, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null); entries[7] = entry;
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // 12700 EMU is exactly 1 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light2, null, null, null, 12700, null, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null); entries[8] = entry;
             // The marker belongs to the style itself, not to any entry. Setting it between entries
             // does not affect entries 8 or 9.
             style.defaultMarker = new MarkerLayout { _symbol = MarkerStyle.Circle, _size = 6 };
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, GrapeCity.Drawing.LineCap.Flat, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null); entries[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 16, _r = 1200, Bold = true }; entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 15050 EMU is about 1.19 pt. This is the only entry that uses the SysDash dash style.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 15050, GrapeCity.Drawing.LineCap.Flat, null, null, null, GrapeCity.Drawing.DashStyle.SysDash, null, null, null, null); entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);

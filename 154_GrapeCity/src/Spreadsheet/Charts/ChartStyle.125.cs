@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Text1), StyleEntryModifier.None);
 			// This entry takes its fill colour from SchemeColor.m_n(-1) rather than from a theme
 			// slot. Entries 6 and 8 do the same.
-			s._fillRef._color = SchemeColor.m_n (-1);
+			s._fillRef._color = SchemeColor.CreateStyleColor (-1);
 			// 19050 EMU is a 1.5 pt line.
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Light1, null, null, null, 19050, null, null, null, null);
 			// Gradient stop positions run from 0 to 100000, which is 0% to 100%. The stop at
@@ -89,7 +89,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ss [5] = s;
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Text1), StyleEntryModifier.None);
-			s._fillRef._color = SchemeColor.m_n (-1);
+			s._fillRef._color = SchemeColor.CreateStyleColor (-1);
 			// 50800 EMU is a 4 pt line. Apart from this width, entry 6 is identical to entry 5.
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.Light1, null, null, null, 50800, null, null, null, null);
 			s._spPr._fill = new GradientBrush (false, 90, new SchemeGradientStop[] {
@@ -98,14 +98,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			ss [6] = s;
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			s._lnRef._color = SchemeColor.m_n (-1);
+			s._lnRef._color = SchemeColor.CreateStyleColor (-1);
 			// 22225 EMU is a 1.75 pt line.
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 22225, LineCap.Flat, null, null, LineJoin.Round);
 			ss [7] = s;
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			s._lnRef._color = SchemeColor.m_n (-1);
-			s._fillRef._color = SchemeColor.m_n (-1);
+			s._lnRef._color = SchemeColor.CreateStyleColor (-1);
+			s._fillRef._color = SchemeColor.CreateStyleColor (-1);
 			// 15875 EMU is a 1.25 pt line. The Light1 solid fill below it gives this entry a
 			// filled interior.
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 15875, null, null, null, LineJoin.Round);
@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			cs.defaultMarker = new MarkerLayout() { _symbol = MarkerStyle.Circle, _size = 6 };
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			s._lnRef._color = SchemeColor.m_n (-1);
+			s._lnRef._color = SchemeColor.CreateStyleColor (-1);
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round);
 			ss [9] = s;
 
@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ss [24] = s;
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor (SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			s._lnRef._color = SchemeColor.m_n (-1);
+			s._lnRef._color = SchemeColor.CreateStyleColor (-1);
 			// 19050 EMU is a 1.5 pt line with flat caps.
 			ApplyLineProperties (ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null);
 			ss [25] = s;

@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				StyleEntryModifier.None);
 			// A colour index of -1 on the fill reference is set after SetStyleEntry, so it
 			// overrides the colour that call gave the entry.
-			entry._fillRef._color = SchemeColor.FromIndex(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// Style 7 stores the same StyleEntry object as style 6, so a later change to one of
 			// the two array slots through the object shows up in both.
 			entries[5] = entry;
@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			// The line reference gets the same -1 index; here only the line reference changes,
 			// while style 9 changes both the line and fill references.
-			entry._lnRef._color = SchemeColor.FromIndex(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
 			// Width 34925 for this line, against 9525 in styles 9 and 10 and 19050 in style 26;
 			// all four use PhColor with a round join.
@@ -214,8 +214,8 @@ namespace GrapeCity.Spreadsheet.Charts
 				ThemeFont.Minor,
 				SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
 				StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.FromIndex(-1);
-			entry._fillRef._color = SchemeColor.FromIndex(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525D, null, null, null, LineJoin.Round, null, null, null, null, null);
 
 			entries[8] = entry;
@@ -228,7 +228,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				ThemeFont.Minor,
 				SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
 				StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.FromIndex(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525D, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 
 			entries[9] = entry;
@@ -555,7 +555,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				  ThemeFont.Minor,
 				  SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
 				  StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.FromIndex(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
 			ApplyLineProperties(ref entry._spPr,
 				SchemeThemeColors.PhColor,

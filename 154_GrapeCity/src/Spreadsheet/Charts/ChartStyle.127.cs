@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The fill reference colour is set before _spPr is replaced below. It is a separate
             // field, so the replacement does not undo it.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Of all the entries, only this one carries a 3D scene and shape.
             var scene = new Scene3D();
             scene._camera = new SceneCamera
@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //06
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // The line width 19050 is twice the 9525 used by most entries.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 19050,
                 null, null, null, null,
@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //07
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The width 28575 is three times 9525, the widest line in this style. It uses round
             // caps and joins.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575,
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //08
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 9525,
                 null, null, null, null,
                 null, null, null, null, null);
@@ -135,7 +135,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //09
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This matches entry 7 except for the width, which is 9525 instead of 28575.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
                 GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round,
@@ -254,7 +254,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //25
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The width is 19050, twice 9525, drawn with round caps and a SystemDot dash. No join
             // is passed, unlike entries 7 and 9.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050,

@@ -60,22 +60,22 @@ namespace GrapeCity.Spreadsheet.Charts
             // 0. They also point a reference colour at SchemeColor.m_n(-1) instead of giving a
             // fixed colour.
             SetStyleEntry(ref e, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            e._fillRef._color = SchemeColor.m_n(-1);
+            e._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
             // Indexes 5 and 6 receive the same entry.
             entries[5] =
             entries[6] = e;
 
             SetStyleEntry(ref e, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            e._lnRef._color = SchemeColor.m_n(-1);
+            e._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // These lines take PhColor, not Text1, and pass no transform values. Their colour
             // comes from the placeholder colour rather than a shaded text colour.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 34925, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entries[7] = e;
 
             SetStyleEntry(ref e, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            e._lnRef._color = SchemeColor.m_n(-1);
-            e._fillRef._color = SchemeColor.m_n(-1);
+            e._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            e._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This entry sets both the line and fill reference colours before applying a 0.75 pt
             // line.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, LineJoin.Round, null, null, null, null, null);
@@ -85,7 +85,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // can be moved without affecting entry 9.
             style.defaultMarker = new MarkerLayout { _symbol = MarkerStyle.Circle, _size = 6 };
             SetStyleEntry(ref e, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            e._lnRef._color = SchemeColor.m_n(-1);
+            e._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = e;
 
@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            e._lnRef._color = SchemeColor.m_n(-1);
+            e._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is a 1.5 pt flat-capped line with no join given, unlike the round joins used by
             // entries 7 to 9.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, null, null, null, null, null);

@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[0]     = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // The three values after the color feed ApplyLineProperties as color transforms. This
             // 0.4, 0.6, 0.25 pattern is used again at indexes 10, 15, 16 and 22. Width 9525 is the
             // thinnest line width used in this method; the widest is 34925 at index 7.
@@ -48,8 +48,8 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[1]        = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color   = SchemeColor.m_n(0);
-            entry._fillRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color   = SchemeColor.CreateStyleColor(0);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(0);
             // The line and the solid fill use the same PhColor, so both follow the series color.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[2]         = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._fillRef._color = SchemeColor.m_n(0);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(0);
             // CreateSpPr replaces the shape properties outright, so only the fill set next is
             // present on this entry. Indexes 3 and 5 get no line properties this way.
             entry._spPr           = CreateSpPr();
@@ -68,8 +68,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // This is the only entry built with ThemeFont.None and a null font color. The
             // following lines pass -1 rather than 0 to m_n for the line and font references.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, null);
-            entry._lnRef._color   = SchemeColor.m_n(-1);
-            entry._fontRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color   = SchemeColor.CreateStyleColor(-1);
+            entry._fontRef._color = SchemeColor.CreateStyleColor(-1);
             // The short overload is used here, so width, cap and join come from that overload's
             // defaults and not from the values used at other indexes.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor);
@@ -95,7 +95,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             entry._spPr             = CreateSpPr();
             entry._spPr._fill       = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Text2, null, null, 0.4));
             // Each entry that has effects gets its own new array, so no two entries share one
@@ -114,8 +114,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // 7 8 9 10 11 12 13 14 15 16 17 18
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
-            entry._lnRef._color     = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color     = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // Width 34925 with round cap and join, drawn in Light1, is paired with an outer shadow
             // below.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 34925, LineCap.Round, null, null, LineJoin.Round);
@@ -133,36 +133,36 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[7]            = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 22225, null, null, null, LineJoin.Round);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styles[8]         = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round);
             styles[9] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25, 9525);
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
 
             styles[10] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525);
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.35, 0.65));
             styles[11]        = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525);
             styles[12]          = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, LineJoin.Round);
             array = new(0);
             GlowEffect glowEffect = new GlowEffect();
@@ -173,7 +173,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[13]           = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._fillRef._color = SchemeColor.m_n(0);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(0);
             // entry2 is assigned a new ShapeProperties and a fill, but it is not stored in styles.
             // styles[14] receives entry.
             StyleEntry entry2 = entry;
@@ -186,22 +186,22 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[14] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25);
             styles[15]          = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25);
             styles[16]          = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525);
             styles[17]          = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525);
             styles[18]          = entry;
 
@@ -214,13 +214,13 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[20]                                  = styles[21] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
             styles[22]    = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // This is the only dashed line in the table: dot dashes, with a last argument of 0.5.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, DashStyle.Dot, 0.5);
             styles[23]          = entry;
@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[26]    = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525);
             // The fill uses a single transform argument, 0.95, on Text2.
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Text2, 0.95));

@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Charts
       // Only the fill reference colour is replaced here; the line reference colour is left as
       // SetStyleEntry set it. Slots 7, 9 and 25 do the reverse and replace only the line reference
       // colour.
-      entry._fillRef._color = SchemeColor.m_n(-1);
+      entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
       ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
       // Slots 5 and 6 hold the same StyleEntry instance, because the variable is declared as a
@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
       styleEntryArray[5] = styleEntryArray[6] = entry;
       
       ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // This is the widest line in the style, at 2.25 pt, with a flat cap and round join, drawn in
       // the placeholder colour.
       ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(28575.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
@@ -135,13 +135,13 @@ namespace GrapeCity.Spreadsheet.Charts
       ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
       // This matches slots 5 and 6 except for the outline width, which is 0.75 pt here instead of
       // 1.5 pt.
-      entry._fillRef._color = SchemeColor.m_n(-1);
+      entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
       ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(), new double?(), new double?(), new double?(9525.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
       styleEntryArray[8] = entry;
       
       ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // This matches slot 7 except for the line width, which is 0.75 pt here instead of 2.25 pt.
       ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       styleEntryArray[9] = entry;
@@ -236,7 +236,7 @@ namespace GrapeCity.Spreadsheet.Charts
       styleEntryArray[24] = entry;
       
       ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // This is the only dashed line in the style: 1.5 pt, flat cap and SystemDash.
       ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(DashStyle.SystemDash), new double?(), new long?(), new double?(), new double?());
       styleEntryArray[25] = entry;

@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The fill reference colour is set before ApplyLineProperties and the explicit fill
             // below it, so the entry keeps both the index-based reference and its own gradient.
-            entry._fillRef._color = SchemeColor.FromIndex(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 19050.0,
                 null, null, null, null, null, null, null, null, null);
             // The stop at position 100000 is listed before the stop at 0, so the lighter tint
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Charts
             //6
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.FromIndex(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 50800.0,
                 null, null, null, null, null, null, null, null, null);
             // Same gradient as entry 5. Only the line width passed to ApplyLineProperties differs
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Only the line reference colour is replaced here. The fill reference is left as
             // SetStyleEntry set it, unlike entry 8, which replaces both.
-            entry._lnRef._color = SchemeColor.FromIndex(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The line colour comes from PhColor rather than a fixed scheme colour. Entries 7, 9
             // and 25 differ only in width and in which cap and join values are passed.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 22225.0,
@@ -173,10 +173,10 @@ namespace GrapeCity.Spreadsheet.Charts
             //8
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.FromIndex(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Entry 8 replaces both references, then sets a solid Light1 fill over the PhColor
             // line.
-            entry._fillRef._color = SchemeColor.FromIndex(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 15875.0,
                 null, null, null, LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts
             //9
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.FromIndex(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0,
                 LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
@@ -322,7 +322,7 @@ namespace GrapeCity.Spreadsheet.Charts
             //25
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.FromIndex(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0,
                 LineCap.Flat, null, null, null, null, null, null, null, null);
             entries[25] = entry;

@@ -62,24 +62,24 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The fill reference colour is replaced after SetStyleEntry, so this value takes
             // precedence over anything that call put there.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 hold the same StyleEntry reference because StyleEntry is a reference
             // type. Changing one later also changes the other; give it its own instance first if
             // they must differ.
             entries[5] = entries[6] = entry;
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This width is three times the 9525 used for the thin lines in this preset. Entry
             // 25's 19050 is twice it.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default(double?), default(double?), default(double?), 28575, LineCap.Round, default(LineStyle?), default(PenAlignment?), LineJoin.Bevel, default(DashStyle?), default(double?), default(long?), default(double?), default(double?)); entries[7] = entry;
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Entry 8 overrides both the line and the fill reference colours. Entries 7, 9 and 25
             // override only the line.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default(double?), default(double?), default(double?), 9525, default(LineCap?), default(LineStyle?), default(PenAlignment?), default(LineJoin?), default(DashStyle?), default(double?), default(long?), default(double?), default(double?)); entries[8] = entry;
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default(double?), default(double?), default(double?), 9525, LineCap.Round, default(LineStyle?), default(PenAlignment?), LineJoin.Bevel, default(DashStyle?), default(double?), default(long?), default(double?), default(double?)); entries[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, default(double?), 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // other text entries use 9 or 10.
             entry._defRPr = new TextFormat(true) { FontSize = 14, Bold = false, _r = 1200, _t = 0, _v = 0 }; entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the only entry with a dash style, a dotted line at twice the thin width.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default(double?), default(double?), default(double?), 19050, LineCap.Round, default(LineStyle?), default(PenAlignment?), default(LineJoin?), DashStyle.SystemDot, default(double?), default(long?), default(double?), default(double?)); entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);

@@ -109,11 +109,11 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 
                 // outline
-                entry._lnRef._color = SchemeColor.CreateInvalid(-1);
+                entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
                 // Unlike entry 7, this entry invalidates both the line and the fill reference
                 // colours, because it supplies its own fill below.
-                entry._fillRef._color = SchemeColor.CreateInvalid(-1);
+                entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
                 // line
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, null, null, null, null, DashStyle.sysDot, null, null, null, null);
@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 
                 // outline
-                entry._lnRef._color = SchemeColor.CreateInvalid(-1);
+                entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
                 // line
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, DashStyle.sysDot, null, null, null, null);
@@ -140,8 +140,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
             {
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-                entry._lnRef._color = SchemeColor.CreateInvalid(-1);
-                entry._fillRef._color = SchemeColor.CreateInvalid(-1);
+                entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+                entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
                 // No ApplyLineProperties call runs for this entry, so _spPr is created here before
                 // the fill is assigned. Without it, the fill would be written into whatever _spPr
                 // SetStyleEntry produced.
@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // The other entries pass 0.
                 SetStyleEntry(ref entry, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
-                entry._lnRef._color = SchemeColor.CreateInvalid(-1);
+                entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 // Only cap and join are given here. The remaining line settings are passed as
                 // null.
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
@@ -296,7 +296,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
                 // outline
-                entry._lnRef._color = SchemeColor.CreateInvalid(-1);
+                entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 // Unlike entry 9, this line sets a round cap with no join.
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, null, null, null, null, null, null);
 

@@ -99,8 +99,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // Line and fill references take colour index -1, while slot 25 uses 0. The placeholder
             // colour in _spPr is what varies per series.
-            se._lnRef._color = SchemeColor.FromIndex(-1);
-            se._fillRef._color = SchemeColor.FromIndex(-1);
+            se._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            se._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // 50800 is wider than the 9525 used for axes and gridlines. WidthRatio scales it,
             // whereas slot 25 passes 0.25 directly.
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, WidthRatio, 50800, null, null, null, null, null, null, null, null, null);
@@ -111,7 +111,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // idx7
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            se._lnRef._color = SchemeColor.FromIndex(-1);
+            se._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Same width and scaling as slots 5/6, but with a flat cap and a line only, with no
             // fill.
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, WidthRatio, 50800, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // idx8
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            se._fillRef._color = SchemeColor.FromIndex(-1);
+            se._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This outline uses Light1 with width 12700, while the fill is the placeholder colour.
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.Light1, null, null, null, 12700, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             se._spPr._fill = new SolidColorBrush(CreateThemeSchemeColor(SchemeThemeColors.PhColor));
@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // idx9
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            se._lnRef._color = SchemeColor.FromIndex(-1);
+            se._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Only the cap and join are given. The dash style and alignment stay null, unlike slot
             // 7.
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // idx25
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            se._lnRef._color = SchemeColor.FromIndex(0);
+            se._lnRef._color = SchemeColor.CreateStyleColor(0);
             // The 0.25 ratio and width 63500 give the widest line in this style.
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, 0.25, 63500, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entries[25] = se;

@@ -89,13 +89,13 @@ namespace GrapeCity.Spreadsheet.Charts
             bodyPr.AutoFit = global::ChartDefaults.Default2;
             entries[4] = m;
             SetStyleEntry(ref m, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            m._fillRef._color = SchemeColor.CreateAutoColor(-1);
+            m._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // One StyleEntry object fills both slots 5 and 6, so a later change made through
             // either slot is seen by the other. Build a separate entry before giving one of them
             // different settings.
             entries[5] = entries[6] = m;
             SetStyleEntry(ref m, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            m._lnRef._color = SchemeColor.CreateAutoColor(-1);
+            m._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 2.75f * 12700 comes to 34925 EMU, a 2.75 pt line. PhColor leaves the actual colour
             // to be filled in per series, and the auto colour on the line reference above goes
             // with that.
@@ -112,8 +112,8 @@ namespace GrapeCity.Spreadsheet.Charts
                  null, null, null, null, null);
             entries[7] = m;
             SetStyleEntry(ref m, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            m._lnRef._color = SchemeColor.CreateAutoColor(-1);
-            m._fillRef._color = SchemeColor.CreateAutoColor(-1);
+            m._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            m._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // 0.75f * 12700 comes to 9525 EMU, a 0.75 pt outline. Both the line and fill
             // references take the auto colour, so the outline and fill follow the series colour.
             ApplyLineProperties(ref m._spPr,
@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.Charts
                  null, null, null, null, null);
             entries[8] = m;
             SetStyleEntry(ref m, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            m._lnRef._color = SchemeColor.CreateAutoColor(-1);
+            m._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref m._spPr,
                  SchemeThemeColors.PhColor,
                  null,
@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.Charts
             m._defRPr = new TextFormat(true) { FontSize = 14, Bold = true, _r = 1200, Capitalization = TextCaps.None, _v = 0 };
             entries[24] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            m._lnRef._color = SchemeColor.CreateAutoColor(-1);
+            m._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This series line is 2 pt wide (25400 EMU), uses PhColor with a 0.5 transform, and
             // has flat caps.
             ApplyLineProperties(ref m._spPr,

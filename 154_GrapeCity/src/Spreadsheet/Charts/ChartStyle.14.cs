@@ -98,24 +98,24 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Index -1 is written over the fill reference colour, so this fill takes the colour
 			// chosen per series or point rather than a fixed theme colour. Slots 8 and 25 do the
 			// same for their line colour.
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// Slots 5 and 6 hold the same object, so a later change to one of them also changes
 			// the other.
 			array[6] = (array[5] = styleEntry);
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// The line colour is the placeholder colour with no tint or shade, so it follows the
 			// -1 colour set just above. The width is 34925 EMU, about 2.75 pt (34925 / 12700),
 			// with a flat cap.
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?((double)34925), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			array[7] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?((double)9525), null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			array[8] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?((double)9525), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			array[9] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35)), StyleEntryModifier.None);
@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			array[24] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// The line uses the placeholder colour, which comes from the -1 colour set above. Its
 			// width is 19050 EMU, which is 1.5 pt.
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?((double)19050), new LineCap?(LineCap.Flat), null, null, null, null, null, null, null, null);

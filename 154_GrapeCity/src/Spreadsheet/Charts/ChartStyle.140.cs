@@ -73,26 +73,26 @@ entries[4] =  entry;
 // colour and use PhColor for their lines.
 SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
 // The fill reference colour is replaced with the value from m_n(-1).
-entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 entries[5] =  entry;
 // Slots 5 and 6 hold the same object. A later change made through one slot also shows through the
 // other.
 entries[6] =  entry;
 SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
-entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 // This width is 34925, which is about 3.67 times 9525. It is the widest line in the preset and
 // uses a flat cap.
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, (double?)null, (double?)null, (double?)null, (double?)34925, GrapeCity.Drawing.LineCap.Flat, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[7] =  entry;
 SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
-entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 // Entry 8 resets both the line and the fill reference colours. Entries 7, 9 and 25 reset only the
 // line reference colour.
-entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, (double?)null, (double?)null, (double?)null, (double?)9525, (GrapeCity.Drawing.LineCap?)null, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[8] =  entry;
 SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
-entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, (double?)null, (double?)null, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Flat, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[9] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
@@ -155,7 +155,7 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransform
 entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16d, Bold = true, _r = 1200, _v = 0 };
 entries[24] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
-entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 // This width is 19050, which is twice 9525. It uses PhColor with a flat cap and leaves the join
 // unset.
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, (double?)null, (double?)null, (double?)null, (double?)19050, GrapeCity.Drawing.LineCap.Flat, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, (GrapeCity.Drawing.LineJoin?)null, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);

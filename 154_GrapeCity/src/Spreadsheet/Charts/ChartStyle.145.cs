@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			// This slot overrides the fill reference colour and uses the placeholder colour as a
 			// solid fill. The placeholder colour lets each series take its own colour.
-			se._fillRef._color = SchemeColor.m_n(-1);
+			se._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			se._spPr = CreateSpPr();
 			se._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			// Slots 5 and 6 hold the same entry object. A change made through either index shows
@@ -113,7 +113,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //7
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// A thick line of 28575 EMU (2.25 pt) in the placeholder colour. Cap, join and dash
 			// are left unset.
 			ApplyLineProperties(ref se._spPr, new System.Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), default(double?), default(double?), new System.Nullable<double>(0.2), new System.Nullable<double>((double)28575), default(LineCap?), default(LineStyle?), default(PenAlignment?), default(LineJoin?), default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
@@ -121,8 +121,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //8
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
-			se._fillRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			se._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// Slot 8 has an outline and a fill, both in the placeholder colour, with the line
 			// reference colour and the fill reference colour both overridden.
 			ApplyLineProperties(ref se._spPr, new System.Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), default(double?), default(double?), default(double?), new System.Nullable<double>((double)9525), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
@@ -131,7 +131,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //9
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// A flat-capped 0.75 pt line in the placeholder colour, with no fill.
 			ApplyLineProperties(ref se._spPr, new System.Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), default(double?), default(double?), default(double?), new System.Nullable<double>((double)9525), new LineCap?(LineCap.Flat), default(LineStyle?), default(PenAlignment?), new LineJoin?(LineJoin.Round), default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
 			arr[9] = se;
@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //25
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(0);
+			se._lnRef._color = SchemeColor.CreateStyleColor(0);
 			// The widest line here, 63500 EMU (5 pt), in the placeholder colour. Its line
 			// reference colour index is 0 rather than -1.
 			ApplyLineProperties(ref se._spPr, new System.Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), default(double?), default(double?), new System.Nullable<double>(0.25), new System.Nullable<double>((double)63500), new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), default(DashStyle?), default(double?), default(long?), default(double?), default(double?));

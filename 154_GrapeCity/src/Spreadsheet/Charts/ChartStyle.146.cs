@@ -79,8 +79,8 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AutoFit = ChartDefaults.Default2;
             entryArray1[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // The outline takes the placeholder color (PhColor), so each series draws in its own
             // theme accent instead of one shared color.
             ApplyLineProperties(ref entry._spPr,
@@ -99,9 +99,9 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._effects = array1;
             entryArray1[5] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, 
                 LineStyle.Single, PenAlignment.Center, null, null, 
@@ -114,9 +114,9 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._effects = array1;
             entryArray1[6] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // This line-type slot uses a thicker, round-capped stroke: 22225 EMU is 1.75 pt.
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 22225.0, LineCap.Round, 
@@ -131,9 +131,9 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._effects = array1;
             entryArray1[7] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // This slot uses a fill with no outline, so _spPr is rebuilt here rather than left
             // over from the previous entry's line settings.
             entry._spPr = CreateSpPr();
@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._effects = array1;
             entryArray1[8] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, 
                 null, null, LineJoin.Round, null, 
@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entryArray1[0x18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 25400 EMU is a 2 pt round-capped stroke in the series color.
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, 0.5, 25400.0, LineCap.Round, 

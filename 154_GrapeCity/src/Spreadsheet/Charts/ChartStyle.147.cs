@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             // m_n takes an index, here 0, into the theme's line style list. Several other slots
             // pass -1 instead, so the two values are used deliberately and should not be unified.
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // 12700 and 9525 are line widths in EMUs: 12700 EMU is 1 pt and 9525 EMU is 0.75 pt.
             // Likewise 28575 is 2.25 pt, 22225 is 1.75 pt and 3175 is 0.25 pt. The 0.25 argument
             // is a transform applied to the Light1 line colour.
@@ -53,8 +53,8 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[1] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
-            entry._fillRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, GrapeCity.Drawing.LineCap.Square, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
@@ -76,8 +76,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, null, StyleEntryModifier.None);
             // Both the line reference and the font reference use -1 here, unlike the other slots.
             // This is the only entry built with ThemeFont.MinorHAnsi and no font colour.
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fontRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fontRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // CreateSpPr gives this slot its own shape properties before the fill is assigned,
             // instead of going through ApplyLineProperties.
             entry._spPr = CreateSpPr();
@@ -117,8 +117,8 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[5] = entries[6] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.5, 28575, GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             // The effect list starts empty and holds just this one shadow.
             var effects1 = new DynamicArray<GrapeCity.Drawing.Effects.Effect>(0);
@@ -135,18 +135,18 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[7] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 22225, null, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             entries[8] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // The pair 0.6 and 0.4 is passed as two colour transforms on the placeholder colour.
             // The same pair recurs across the gridline and axis slots, so a change to one slot
             // will not carry over to the others.
@@ -159,14 +159,14 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[10] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, null, null, null, null, null);
             // The Dark1 fill takes two transforms, 0.35 and 0.65, which sum to 1.
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.35, 0.65, null, null, null, null));
             entries[11] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // No line colour is given here because the line brush is replaced by the gradient
             // right after. The gradient runs at 90 degrees, from the placeholder colour at
             // position 79000 to a transformed Dark2 at position 0. The stops are stored in that
@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[12] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             var effects2 = new DynamicArray<GrapeCity.Drawing.Effects.Effect>(0);
             GrapeCity.Drawing.Effects.GlowEffect GlowEffect2 = new GrapeCity.Drawing.Effects.GlowEffect();
@@ -200,22 +200,22 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[14] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.25, 9525, GrapeCity.Drawing.LineCap.Square, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entries[15] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.1, null, null, null, null, null, null, null, null, null, null);
             entries[16] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, GrapeCity.Drawing.DashStyle.Dot, null, null, null, null);
             entries[17] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, null, null, null, null, null);
             entries[18] = entry;
 
@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[20] = entries[21] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175, GrapeCity.Drawing.LineCap.Square, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
@@ -242,7 +242,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[22] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // Unlike slot 17, this dotted line passes an extra argument of 0.5, so the two slots
             // differ only in that value.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, GrapeCity.Drawing.DashStyle.Dot, 0.5, null, null, null);
@@ -276,7 +276,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[26] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, 0.95, null, null, null, null, null));
             entries[27] = entry;

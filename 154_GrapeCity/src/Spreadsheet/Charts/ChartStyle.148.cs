@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Sets the fill reference colour through m_n with -1. The same call sets the line
             // reference colour in other entries.
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
             // The entry's own fill is based on PhColor rather than a fixed theme colour.
             styleEntry._spPr = CreateSpPr();
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Only the line reference colour is changed here; the fill reference keeps what
             // SetStyleEntry gave it.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
             // PhColor with a single transform value and a width of 19050, which is twice the 9525
             // used for the thin lines elsewhere in this method.
@@ -236,8 +236,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Both the line and the fill reference colours are set through m_n with -1 for this
             // entry.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
             // The width 38100 is four times 9525, which makes this the widest line in the style.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor,
@@ -264,7 +264,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
             // This has the same shape as entry 7 but a thinner width (9525) and no transform
             // value.
@@ -571,7 +571,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
             // The width 15875 falls between the 9525 and 19050 widths used by other entries.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor,

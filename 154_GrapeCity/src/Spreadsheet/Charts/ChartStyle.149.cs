@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // This overrides the fill-reference colour that SetStyleEntry set up, so it has to
             // come after that call.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // A new ShapeProperties is created here so the fill below has an object to go on.
             // _spPr must exist before _fill is assigned.
             entry._spPr = new ShapeProperties(false);
@@ -95,15 +95,15 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[5] = entries[6] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The line colour is the placeholder colour, so it follows whatever colour the element
             // is drawn with. Width is 0.75 pt with round caps and joins.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, 0.5, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[7] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This line is 1.25 pt, wider than the others, and keeps its placeholder colour over a
             // Light1 fill.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 15875, null, null, null, LineJoin.Round, null, null, null, null, null);
@@ -111,7 +111,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[8] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
 
@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the widest line in the table at 1.5 pt, with round caps and the placeholder
             // colour.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, null, null, null, null, null);

@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // SchemeColor.m_n(-1) is used as the fill reference colour here and as the line
             // reference colour in slots 7, 8, 9 and 25. Those same slots draw their lines from
             // SchemeThemeColors.PhColor rather than from a fixed theme colour.
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             StyleEntry[] array2 = array;
             int num = 5;
             // Slots 5 and 6 receive the same entry instance. Changing a field of one of them after
@@ -91,12 +91,12 @@ namespace GrapeCity.Spreadsheet.Charts
             array[6] = styleEntry;
             array2[num] = styleEntry3;
             SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             array[7] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, null, null, null, null, null, null, null, null, null);
             array[8] = styleEntry;
             // The default marker is set between slots 8 and 9. It belongs to the style as a whole,
@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 _size = 5
             };
             SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             array[9] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Slot 25 is the only dashed line, using DashStyle.SysDot at 1.5 pt with a flat cap.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, DashStyle.SysDot, null, null, null, null);
             array[25] = styleEntry;

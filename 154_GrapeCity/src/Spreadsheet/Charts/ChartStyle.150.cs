@@ -73,24 +73,24 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref se, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The fill reference colour is set through m_n(-1), while the shape line keeps its
             // default.
-            se._fillRef._color = SchemeColor.m_n(-1);
+            se._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 hold the same object, so changing one changes the other. Build a
             // separate entry if they need to differ.
             style[5] = style[6] = se;
             SetStyleEntry(ref se, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // From here through slot 9, and again at slot 25, the line colour comes from PhColor
             // rather than a fixed theme colour. Each of these entries gets its own width.
-            se._lnRef._color = SchemeColor.m_n(-1);
+            se._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // At 28575 this is the thickest line in the preset, with flat caps and round joins.
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             style[7] = se;
             SetStyleEntry(ref se, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            se._lnRef._color = SchemeColor.m_n(-1);
-            se._fillRef._color = SchemeColor.m_n(-1);
+            se._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            se._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
             style[8] = se;
             SetStyleEntry(ref se, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            se._lnRef._color = SchemeColor.m_n(-1);
+            se._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             style[9] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -150,7 +150,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._defRPr = new TextFormat(true) { FontSize = 14.0, Bold = false, _r = 1200, _t = 0, _v = 0 };
             style[24] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            se._lnRef._color = SchemeColor.m_n(-1);
+            se._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 1.5 pt dotted line in PhColor with flat caps. This is the only dashed entry in the
             // preset.
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.Dot, null, null, null, null);

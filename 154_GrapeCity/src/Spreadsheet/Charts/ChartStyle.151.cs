@@ -99,8 +99,8 @@ namespace GrapeCity.Spreadsheet.Charts
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
       // Entries 5, 6 and 8 set a fill reference colour through m_n(-1) and also replace the shape
       // properties. Both are part of each entry, so change them together.
-      chartContainer._fillRef._color = SchemeColor.m_n(-1);
-      chartContainer._effectRef._color = SchemeColor.m_n(-1);
+      chartContainer._fillRef._color = SchemeColor.CreateStyleColor(-1);
+      chartContainer._effectRef._color = SchemeColor.CreateStyleColor(-1);
       // CreateSpPr gives a new shape property object before the fill is assigned. The pattern
       // brush therefore belongs to this entry alone and does not carry over from the previous one.
       chartContainer._spPr = ChartStyle.CreateSpPr();
@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.Charts
       chartContainer._spPr._effects = drawingEffectList;
       styleEntryArray[5] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      chartContainer._fillRef._color = SchemeColor.m_n(-1);
+      chartContainer._fillRef._color = SchemeColor.CreateStyleColor(-1);
       chartContainer._spPr = ChartStyle.CreateSpPr();
       chartContainer._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowHorizontal, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, new double?(0.2), new double?(0.8), new double?(), new double?(), new double?(), new double?()), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
       // This builds a fresh effect list and shadow instead of reusing the ones stored in entry 5.
@@ -127,19 +127,19 @@ namespace GrapeCity.Spreadsheet.Charts
       chartContainer._spPr._effects = drawingEffectList;
       styleEntryArray[6] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      chartContainer._lnRef._color = SchemeColor.m_n(-1);
+      chartContainer._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // Entries 7, 9 and 25 draw their lines in PhColor with round caps and give only a width.
       // Every other line setting is passed as null, so it stays unset and is not forced to a value
       // here.
       ChartStyle.ApplyLineProperties(ref chartContainer._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(28575.0), new LineCap?(LineCap.Round), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round));
       styleEntryArray[7] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      chartContainer._fillRef._color = SchemeColor.m_n(-1);
+      chartContainer._fillRef._color = SchemeColor.CreateStyleColor(-1);
       chartContainer._spPr = ChartStyle.CreateSpPr();
       chartContainer._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
       styleEntryArray[8] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      chartContainer._lnRef._color = SchemeColor.m_n(-1);
+      chartContainer._lnRef._color = SchemeColor.CreateStyleColor(-1);
       ChartStyle.ApplyLineProperties(ref chartContainer._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round));
       styleEntryArray[9] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
       };
       styleEntryArray[24] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      chartContainer._lnRef._color = SchemeColor.m_n(-1);
+      chartContainer._lnRef._color = SchemeColor.CreateStyleColor(-1);
       ChartStyle.ApplyLineProperties(ref chartContainer._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Round), new LineStyle?(), new PenAlignment?(), new LineJoin?());
       styleEntryArray[25] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);

@@ -125,7 +125,7 @@ public partial class ChartStyle
     #endregion
     #region #5
     ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-    entry._fillRef._color = SchemeColor.m_n(-1);
+    entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
     ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(), new double?(), new double?(0.5), new double?(9525), new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
     entry._spPr._fill = new SolidColorBrush(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, new double?(), new double?(), new double?(0.85), new double?(), new double?(), new double?()));
     // Both slots hold the same object reference. Changing a field of entries[5] later also changes
@@ -134,7 +134,7 @@ public partial class ChartStyle
     #endregion
     #region #6
     ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-    entry._lnRef._color = SchemeColor.m_n(-1);
+    entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
     // A width of 31750 EMU is 2.5 pt. This line uses round caps and a round join but leaves style
     // and alignment unset, unlike the filled entries.
     ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(0.85), new double?(31750), new LineCap?(LineCap.Round), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
@@ -142,7 +142,7 @@ public partial class ChartStyle
     #endregion
     #region #7
     ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-    entry._fillRef._color = SchemeColor.m_n(-1);
+    entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
     // As in #4, the shape properties must exist before the fill is set, because this entry has no
     // line call.
     entry._spPr = ChartStyle.CreateSpPr();
@@ -151,7 +151,7 @@ public partial class ChartStyle
     #endregion
     #region #8
     ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-    entry._lnRef._color = SchemeColor.m_n(-1);
+    entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
     // Same round-capped line as #6 but 0.75 pt wide and with no extra colour transform.
     ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525), new LineCap?(LineCap.Round), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
     entries[9] = entry;
@@ -277,7 +277,7 @@ public partial class ChartStyle
     #endregion
     #region #23
     ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-    entry._lnRef._color = SchemeColor.m_n(-1);
+    entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
     // A round-capped 1.5 pt line with no colour transform. Compare #6, which is 2.5 pt and
     // transformed.
     ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050), new LineCap?(LineCap.Round), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());

@@ -82,30 +82,30 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref defaultStyle, 0, 2, 1, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Both references are overwritten with the same SchemeColor.m_n(-1) value after
             // SetStyleEntry has set them.
-            defaultStyle._lnRef._color = SchemeColor.m_n(-1);
-            defaultStyle._fillRef._color = SchemeColor.m_n(-1);
+            defaultStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            defaultStyle._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ref ShapeProperties shape5 = ref defaultStyle._spPr;
             ApplyLineProperties(ref shape5, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null, null, null, null, 0.95);
             // Slots 5 and 6 hold the same object. Changing a field through either slot changes
             // both.
             styles[6] = styles[5] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 2, 1, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            defaultStyle._lnRef._color = SchemeColor.m_n(-1);
-            defaultStyle._fillRef._color = SchemeColor.m_n(-1);
+            defaultStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            defaultStyle._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ref ShapeProperties shape7 = ref defaultStyle._spPr;
             // 15875 EMU is 1.25 pt, thicker than the 0.75 pt used by most entries.
             ApplyLineProperties(ref shape7, SchemeThemeColors.PhColor, null, null, null, 15875, LineCap.None, null, null, LineJoin.Bevel, null, null, null, null, null);
             styles[7] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 2, 1, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            defaultStyle._lnRef._color = SchemeColor.m_n(-1);
-            defaultStyle._fillRef._color = SchemeColor.m_n(-1);
+            defaultStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            defaultStyle._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ref ShapeProperties shape8 = ref defaultStyle._spPr;
             ApplyLineProperties(ref shape8, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null, null, null, null, 0.95);
             styles[8] = defaultStyle;
             // Unlike entries 5 to 8, only the line reference is replaced here. The fill reference
             // keeps the value SetStyleEntry gave it.
             SetStyleEntry(ref defaultStyle, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            defaultStyle._lnRef._color = SchemeColor.m_n(-1);
+            defaultStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ref ShapeProperties shape9 = ref defaultStyle._spPr;
             ApplyLineProperties(ref shape9, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.None, null, null, LineJoin.Bevel, null, null, null, null, null);
             styles[9] = defaultStyle;
@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             styles[24] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            defaultStyle._lnRef._color = SchemeColor.m_n(-1);
+            defaultStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ref ShapeProperties shape25 = ref defaultStyle._spPr;
             // No line join is given here, unlike the other PhColor entries.
             ApplyLineProperties(ref shape25, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.None, null, null, null, null, null, null, null, null);

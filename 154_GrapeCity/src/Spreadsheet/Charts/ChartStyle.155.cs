@@ -90,7 +90,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // m_n(-1) is used as the colour of the fill reference in slots 5 and 8, and of the
             // line reference in slots 7, 8, 9 and 25.
-            i._fillRef._color = SchemeColor.m_n(-1);
+            i._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // A fresh _spPr is created here, so no shape properties carry over from an earlier
             // slot.
             i._spPr = CreateSpPr();
@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntries[5] = styleEntries[6] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            i._lnRef._color = SchemeColor.m_n(-1);
+            i._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // PhColor lines are drawn with round caps and joins, at 22225 EMUs (1.75 pt) here,
             // 15875 (1.25 pt) in slot 8, 9525 (0.75 pt) in slot 9, and 19050 (1.5 pt) with a round
             // cap but no join given in slot 25.
@@ -108,15 +108,15 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntries[7] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            i._lnRef._color = SchemeColor.m_n(-1);
-            i._fillRef._color = SchemeColor.m_n(-1);
+            i._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            i._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref i._spPr, SchemeThemeColors.PhColor, null, null, null, 15875, null, null, null, LineJoin.Round, null, null, null, null, null);
             i._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 
             styleEntries[8] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            i._lnRef._color = SchemeColor.m_n(-1);
+            i._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref i._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             styleEntries[9] = i;
 
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntries[24] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            i._lnRef._color = SchemeColor.m_n(-1);
+            i._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref i._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, null, null, null, null, null);
             styleEntries[25] = i;
 

@@ -190,9 +190,9 @@ namespace GrapeCity.Spreadsheet.Charts
             // The preset color is built with index 35, and the same index is set again below along
             // with the alpha. Change both places together.
             var shadowColor = SchemeColor.CreatePresetColor(35);
-            shadowColor.Alpha = 102;
-            shadowColor.ColorKind = ColorDefaults.Preset;
-            shadowColor.PresetIndex = 35;
+            shadowColor.InternalAlpha = 102;
+            shadowColor.Space = ColorDefaults.Preset;
+            shadowColor.Component1 = 35;
             shadow.Color = shadowColor;
             effects.Add(shadow);
             // The shadow is attached to the default run properties, so it affects the text of this

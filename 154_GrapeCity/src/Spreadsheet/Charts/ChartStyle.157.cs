@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			UnitConverter unitConverter = UnitConverter.DefaultInternal;
 			// SetStyleEntry comes first because it resets the entry. Any _defRPr, _spPr or _bodyPr
 			// set before this call would not end up on the stored entry.
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 9.0,
@@ -48,9 +48,9 @@ namespace GrapeCity.Spreadsheet.Charts
 				Capitalization = TextCaps.All
 			};
 			entries[0] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			// Line widths here are in EMUs, at 12700 per point. For example, 9525 is 0.75 pt.
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.25, 0.75, null, new double?(9575.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.25, 0.75, null, new double?(9575.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 9.0,
@@ -63,27 +63,27 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[1] = empty;
 			// This entry and entries 20 and 21 are the only ones that pass AllowNoFillOverride and
 			// AllowNoLineOverride. All the others pass None.
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.15, 0.85, null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.15, 0.85, null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			// The fill is set after ApplyLineProperties so that both the line and the fill end up
 			// on the same _spPr.
-			empty._spPr._fill = new SolidColorBrush(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Light1));
+			empty._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 9.0,
 				_r = 1200
 			};
 			entries[2] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 9.0,
 				_r = 1200
 			};
 			entries[3] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Dark1), 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
-			empty._spPr._fill = new SolidColorBrush(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Light1));
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Dark1), 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
+			empty._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 9.0,
@@ -109,19 +109,19 @@ namespace GrapeCity.Spreadsheet.Charts
 			empty._bodyPr.AnchorCentered = new bool?(true);
 			empty._bodyPr.AutoFit = global::ChartDefaults.Default2;
 			entries[4] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
 			// The fill reference colour is replaced here because the gradient stops below take
 			// their colour from PhColor.
-			empty._fillRef._color = Core.SchemeColor.m_n(-1);
+			empty._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			GradientBrush gbrush = new GradientBrush();
 			// Stop positions are in thousandths of a percent, where 100000 is the end of the
 			// gradient. 51700 places the lighter stop at 51.7%. The stops are not listed in
 			// position order.
 			gbrush.GradientStops = new SchemeGradientStop[]
 			{
-				new SchemeGradientStop(CreateThemeColorWithTransforms(Core.SchemeThemeColors.PhColor, 0.6, 0.4, null, null, null, null), 51700),
-				new SchemeGradientStop(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.PhColor), 0),
-				new SchemeGradientStop(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.PhColor), 100000)
+				new SchemeGradientStop(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.PhColor, 0.6, 0.4, null, null, null, null), 51700),
+				new SchemeGradientStop(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.PhColor), 0),
+				new SchemeGradientStop(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.PhColor), 100000)
 			};
 			gbrush.Angle = 90.0;
 			gbrush.Scaled = false;
@@ -132,60 +132,60 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Slots 5 and 6 hold the same object, so a later change to one is seen through the
 			// other. Give them separate entries before styling them differently.
 			entries[5]= entries[6] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			empty._lnRef._color = Core.SchemeColor.m_n(-1);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			empty._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			// 28575 EMU is 2.25 pt, the widest line in this style.
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.PhColor), null, null, 0.7, new double?(28575.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, 0.7, new double?(28575.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			entries[7] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
 			// Both the line and fill reference colours are replaced here, because the line and the
 			// solid fill below both use PhColor.
-			empty._lnRef._color = Core.SchemeColor.m_n(-1);
-			empty._fillRef._color = Core.SchemeColor.m_n(-1);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.PhColor), null, null, null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
-			empty._spPr._fill = new SolidColorBrush(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.PhColor));
+			empty._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+			empty._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			empty._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.PhColor));
 			entries[8] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			empty._lnRef._color = Core.SchemeColor.m_n(-1);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.PhColor), null, null, null, new double?(9525.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			empty._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, null, new double?(9525.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			entries[9] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.15, 0.85, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.15, 0.85, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 9.0,
 				_r = 1200
 			};
 			entries[10] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.65, 0.35, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
-			empty._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null));
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.65, 0.35, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
+			empty._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null));
 			entries[11] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.35, 0.65, null, new double?(9525.0), null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.35, 0.65, null, new double?(9525.0), null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			entries[12] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.65, 0.35, null, new double?(9525.0), null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.65, 0.35, null, new double?(9525.0), null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			entries[13] = empty;
 			// Entry 14 adds nothing beyond what SetStyleEntry sets: no line, fill or text format.
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			entries[14] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.05, 0.95, null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.05, 0.95, null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			entries[15] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// The width is left as null here, unlike the 9525 EMU lines of the neighbouring
 			// entries.
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.05, 0.95, null, null, null, null, null, null, null, null, null, null, null);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.05, 0.95, null, null, null, null, null, null, null, null, null, null, null);
 			entries[16] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// 25400 EMU is 2 pt, drawn with square caps.
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.65, 0.35, null, new double?(25400.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.65, 0.35, null, new double?(25400.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			entries[17] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.35, 0.65, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.35, 0.65, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
 			entries[18] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 9.0,
@@ -194,22 +194,22 @@ namespace GrapeCity.Spreadsheet.Charts
 				_v = 0.0
 			};
 			entries[19] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 			// Slots 20 and 21 share one object, in the same way as slots 5 and 6.
 			entries[21]= entries[20] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 9.0,
 				_r = 1200
 			};
 			entries[22] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.35, 0.65, null, new double?(9525.0), null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.35, 0.65, null, new double?(9525.0), null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			entries[23] = empty;
 			// This is the only entry that uses the major theme font. It is bold at 14 pt, while
 			// every other text format here is 9 pt.
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Major, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Major, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 14.0,
@@ -220,23 +220,23 @@ namespace GrapeCity.Spreadsheet.Charts
 				_v = 0.0
 			};
 			entries[24] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			empty._lnRef._color = Core.SchemeColor.m_n(-1);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			empty._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			// 15875 EMU is 1.25 pt, with flat caps and no join set.
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.PhColor), null, null, null, new double?(15875.0), new LineCap?(LineCap.Flat), null, null, null, null, null, null, null, null);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, null, new double?(15875.0), new LineCap?(LineCap.Flat), null, null, null, null, null, null, null, null);
 			entries[25] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 9.0,
 				_r = 1200
 			};
 			entries[26] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			ApplyLineProperties(ref empty._spPr, new Core.SchemeThemeColors?(Core.SchemeThemeColors.Text1), 0.15, 0.85, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
-			empty._spPr._fill = new SolidColorBrush(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Light1));
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.15, 0.85, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
+			empty._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
 			entries[27] = empty;
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			empty._defRPr = new TextFormat(isThemed: true)
 			{
 				FontSize = 9.0,
@@ -246,7 +246,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			entries[28] = empty;
 			// Entry 29, like entry 14, carries only what SetStyleEntry sets.
-			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
+			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			entries[29] = empty;
 			// The array is attached only after all 30 slots are assigned.
 			chartStyle.styleEntries = entries;

@@ -46,7 +46,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // A plot index of 0 on a style reference means the colour follows the series or point
             // being drawn; -1 appears on the slots that use the colour in a different way, so keep
             // each slot's index as it is when copying it elsewhere.
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 8.0,
@@ -58,8 +58,8 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             styleEntries[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
-            entry._fillRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(0);
             // Line widths are in EMUs: 9525 is 0.75 pt, 15875 is 1.25 pt, 22225 is 1.75 pt, 28575
             // is 2.25 pt and 34925 is 2.75 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -70,7 +70,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 Kerning = 1200
             };
             styleEntries[2] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.SchemeColorFromPlot(0), StyleEntryModifier.None);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateStyleColor(0), StyleEntryModifier.None);
             // This slot builds its shape properties from scratch instead of going through
             // ApplyLineProperties, so no line override is set here and only the fill is given.
             entry._spPr = CreateSpPr();
@@ -95,8 +95,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 Kerning = 1200
             };
             styleEntries[3] = entry;
-            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.SchemeColorFromPlot(-1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(-1);
+            SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateStyleColor(-1), StyleEntryModifier.None);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._defRPr = new TextFormat(true)
@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AutoFit = ChartDefaults.Default2;
             styleEntries[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._effectRef._color = SchemeColor.SchemeColorFromPlot(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // Each slot that has effects gets a new effects list and a new ShapeProperties, so no
             // two entries share mutable effect data.
             DynamicArray<Effect> effects = new DynamicArray<Effect>(0);
@@ -137,7 +137,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr = spPr;
             styleEntries[5] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._effectRef._color = SchemeColor.SchemeColorFromPlot(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             effects = new DynamicArray<Effect>(0);
             effects.Add(new InnerShadowEffect
             {
@@ -150,8 +150,8 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr = spPr;
             styleEntries[6] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(-1);
-            entry._effectRef._color = SchemeColor.SchemeColorFromPlot(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // This line is set up before the effects are assigned because ApplyLineProperties
             // creates or updates entry._spPr; setting _effects first could leave it on an object
             // that is then replaced.
@@ -171,16 +171,16 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._effects = effects;
             styleEntries[7] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.SchemeColorFromPlot(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 22225.0, null, null, null, LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styleEntries[8] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             styleEntries[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // The two values after the colour (0.6 and 0.4) are the same pair used in slots 12,
             // 13, 18 and 23, so those outlines share one tint of the placeholder colour.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             styleEntries[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(0);
             // The 0.5 here, 0.25 in slot 15 and 0.1 in slot 16 are given in the same position, so
             // these slots differ only by that value on a Light1 line.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -200,13 +200,13 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor), SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             styleEntries[11] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // Same outline as slot 18 but dashed; slot 23 uses the same dash and adds a further
             // 0.5 argument.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, DashStyle.Dash, null, null, null, null);
             styleEntries[12] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, LineJoin.Round, null, null, null, null, null);
             effects = new DynamicArray<Effect>(0);
             // A 25400 EMU radius is a 2 pt glow in Light1 around the line.
@@ -222,18 +222,18 @@ namespace GrapeCity.Spreadsheet.Charts
             // they draw entirely from the theme references.
             styleEntries[14] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.25, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntries[15] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.1, null, null, null, null, null, null, null, null, null, null);
             styleEntries[16] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 15875.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntries[17] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
             styleEntries[18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // them also shows through the other; give each its own entry if they must differ.
             styleEntries[21] = (styleEntries[20] = entry);
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
@@ -256,7 +256,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             styleEntries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, DashStyle.Dash, 0.5, null, null, null);
             styleEntries[23] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             styleEntries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.SchemeColorFromPlot(0);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.85, null, 0.5, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styleEntries[27] = entry;

@@ -103,9 +103,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			value._bodyPr.AutoFit = ChartDefaults.Default2;
 			array[4] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			value._lnRef._color = SchemeColor.m_n(-1);
-			value._fillRef._color = SchemeColor.m_n(-1);
-			value._effectRef._color = SchemeColor.m_n(-1);
+			value._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			value._fillRef._color = SchemeColor.CreateStyleColor(-1);
+			value._effectRef._color = SchemeColor.CreateStyleColor(-1);
 			// Only the colour and width are given, so every other line setting is left null. 28575
 			// EMU is 2.25 pt.
 			ApplyLineProperties(ref value._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, null, null, null, null, null, null, null, null, null);
@@ -124,17 +124,17 @@ namespace GrapeCity.Spreadsheet.Charts
 			// need to differ.
 			array[5] = (array[6] = value);
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			value._lnRef._color = SchemeColor.m_n(-1);
+			value._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 38100 EMU gives a 3 pt line with round caps and joins.
 			ApplyLineProperties(ref value._spPr, SchemeThemeColors.PhColor, null, null, null, 38100.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			array[7] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			value._fillRef._color = SchemeColor.m_n(-1);
+			value._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			value._spPr = CreateSpPr();
 			value._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			array[8] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			value._lnRef._color = SchemeColor.m_n(-1);
+			value._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// Same as slot 7, but at 0.75 pt.
 			ApplyLineProperties(ref value._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			array[9] = value;
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			array[24] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			value._lnRef._color = SchemeColor.m_n(-1);
+			value._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 19050 EMU gives a 1.5 pt line with round caps and joins.
 			ApplyLineProperties(ref value._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			array[25] = value;

@@ -58,8 +58,8 @@ namespace GrapeCity.Spreadsheet.Charts {
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 				// This replaces the fill and effect reference colours set by SetStyleEntry. The
 				// line reference keeps its colour.
-				entry._fillRef._color = SchemeColor.FromIndex(-1);
-				entry._effectRef._color = SchemeColor.FromIndex(-1);
+				entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+				entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
 			// Entries without ApplyLineProperties need a fresh shape object before its fill and
 			// effects can be set.
 			entry._spPr = CreateSpPr();
@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			entries[5] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._fillRef._color = SchemeColor.FromIndex(-1);
+				entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			entry._spPr = CreateSpPr();
 				entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowVertical, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2, 0.8, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 				entry._spPr._effects = new DynamicArray<Effect>(0) {
@@ -83,12 +83,12 @@ namespace GrapeCity.Spreadsheet.Charts {
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 				// Only the line reference colour is replaced here. The shape gets a line but no
 				// fill.
-				entry._lnRef._color = SchemeColor.FromIndex(-1);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, (double)28575, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			entries[7] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._fillRef._color = SchemeColor.FromIndex(-1);
+				entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			entry._spPr = CreateSpPr();
 				entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			entries[8] = entry;
@@ -97,7 +97,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			style.defaultMarker = new MarkerLayout() { _symbol = MarkerStyle.Circle, _size = 6 };
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.FromIndex(-1);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, (double)9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			entries[9] = entry;
 
@@ -165,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			entries[24] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.FromIndex(-1);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 1.5 pt flat-capped line in the placeholder colour, with no join given, unlike
 			// entries 7 and 9.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, (double)19050, LineCap.Flat, null, null, null, null, null, null, null, null);

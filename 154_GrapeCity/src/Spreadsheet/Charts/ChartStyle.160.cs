@@ -102,7 +102,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref sEnt, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            sEnt._fillRef._color = SchemeColor.m_n(-1);
+            sEnt._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Entries 5 and 6 hold the same StyleEntry object, not copies, so any later change
             // made through one index also shows up at the other.
             defEntryList[6] = defEntryList[5] = sEnt;
@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref sEnt, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            sEnt._lnRef._color = SchemeColor.m_n(-1);
+            sEnt._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The line colour here is PhColor rather than a fixed scheme colour, and the reference
             // colour above is set through m_n(-1). Entries 7, 8, 9 and 25 follow the same pattern.
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.PhColor, null, null, null, 34925, LineCap.Round,
@@ -120,8 +120,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref sEnt, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            sEnt._lnRef._color = SchemeColor.m_n(-1);
-            sEnt._fillRef._color = SchemeColor.m_n(-1);
+            sEnt._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            sEnt._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null,
                 null, null, LineJoin.Round, null, null, null, null, null);
             defEntryList[8] = sEnt;
@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref sEnt, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            sEnt._lnRef._color = SchemeColor.m_n(-1);
+            sEnt._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round,
                                 null, null, LineJoin.Round, null, null, null, null, null);
             defEntryList[9] = sEnt;
@@ -266,7 +266,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             SchemeColor.CreateThemeColor(SchemeThemeColors.Light1),
                             StyleEntryModifier.None);
-            sEnt._lnRef._color = SchemeColor.m_n(-1);
+            sEnt._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round,
                             null, null, null, null, null, null, null, null);
             defEntryList[25] = sEnt;

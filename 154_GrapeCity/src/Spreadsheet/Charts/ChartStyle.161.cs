@@ -172,8 +172,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // A system colour of -1 is stored in the effect and fill references of this entry, so
             // their colour comes from this value instead of a theme slot.
-            styleEntry._effectRef._color = SchemeColor.CreateSystemColor(-1);
-            styleEntry._fillRef._color = SchemeColor.CreateSystemColor(-1);
+            styleEntry._effectRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
             ApplyLineProperties(
                 ref styleEntry._spPr,
@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 
-            styleEntry._fillRef._color = SchemeColor.CreateSystemColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
             // Fresh shape properties are made before the fill and line are set, so this entry
             // carries no shape settings over from the object used for slot 5.
@@ -253,7 +253,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 
-            styleEntry._lnRef._color = SchemeColor.CreateSystemColor(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
             // 28575 EMU is a 2.25 pt line with square caps, drawn in the placeholder colour so
             // each series gets its own colour.
@@ -274,7 +274,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 
-            styleEntry._fillRef._color = SchemeColor.CreateSystemColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
             ApplyLineProperties(
                 ref styleEntry._spPr,
@@ -305,7 +305,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 
-            styleEntry._lnRef._color = SchemeColor.CreateSystemColor(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
             ApplyLineProperties(
                 ref styleEntry._spPr,
@@ -568,7 +568,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 
-            styleEntry._lnRef._color = SchemeColor.CreateSystemColor(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
             // A 1.5 pt line with square caps, drawn as a system dash in the placeholder colour.
             ApplyLineProperties(

@@ -97,14 +97,14 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // The fill reference colour is overwritten after SetStyleEntry, so it must stay after
             // that call or SetStyleEntry would replace it.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null,
                 null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             result.styleEntries[0x05] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This call is the same as the one in slot 0x05 except for the 0.5 argument and a
             // width of 9529 EMUs.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.5,
@@ -115,20 +115,20 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Here the line reference colour is overwritten instead of the fill reference,
             // matching the PhColor line with round caps below.
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null,
                 28575, LineCap.Round, null, null, null, null, null, null, null, null);
             result.styleEntries[0x07] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null,
                 9525, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             result.styleEntries[0x08] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null,
                 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             result.styleEntries[0x09] = entry;
@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 new ColorTransform(ColorTransformType.Alpha, 0.42),
                 new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)
             };
-            gf.GradientStops[0] = new SchemeGradientStop(SchemeColor.m_c(SchemeThemeColors.Dark1, seq), 100000);
+            gf.GradientStops[0] = new SchemeGradientStop(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1, seq), 100000);
             // The Light1 stop carries an extra 0.1 in the second transform slot. That is the only
             // difference between this brush and the one in slot 0x0f.
             gf.GradientStops[1] = new SchemeGradientStop(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, 0.1, 0.36, null, null, null), 0);

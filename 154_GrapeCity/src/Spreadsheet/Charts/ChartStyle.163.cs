@@ -78,8 +78,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // This slot keeps the same -1 colour on both its line reference and its fill
             // reference.
-            entry._lnRef._color = SchemeColor.CreateColor(-1);
-            entry._fillRef._color = SchemeColor.CreateColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // A null modifier pair with 0.5 in the next position gives a different colour
             // adjustment from the luminance pairs used elsewhere.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, 0.5, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
@@ -96,8 +96,8 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[5] = entry;
             // idx="6"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.CreateColor(-1);
-            entry._fillRef._color = SchemeColor.CreateColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // _spPr is created here before the fill is set, whereas other slots rely on
             // ApplyLineProperties to supply it.
             entry._spPr = CreateSpPr();
@@ -106,13 +106,13 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[6] = entry;
             // idx="7"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.CreateColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 28575 EMU is 2.25 pt, three times the 9525 hairline used by most slots.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Square, null, null, LineJoin.Round);
             entries[7] = entry;
             // idx="8"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.CreateColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Passing null for cap, style, alignment and join leaves those pen settings unset
             // rather than forcing a value.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 9525, null, null, null, null);
@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[8] = entry;
             // idx="9"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.CreateColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Square, null, null, LineJoin.Round);
             entries[9] = entry;
             // idx="10"
@@ -198,7 +198,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
             // idx="25"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.CreateColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt. This is the only slot that passes a dash style, through the
             // extra trailing argument.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Square, null, null, null, DashStyle.Dash);

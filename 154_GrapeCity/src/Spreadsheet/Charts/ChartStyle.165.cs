@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // close to white. The extra lumOff 0.1 comes after, so the order of this array is
             // significant.
             var colTrans = new ColorTransform[] { new ColorTransform(ColorTransformType.LuminanceModulation, 0.05), new ColorTransform(ColorTransformType.LuminanceOffset, 0.95), new ColorTransform(ColorTransformType.LuminanceOffset, 0.1)};
-            styleEntry1._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, colTrans));
+            styleEntry1._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1, colTrans));
             styleEntry[16] = styleEntry1;
             ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             ChartStyle.ApplyLineProperties(ref styleEntry1._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), 0.35, 0.65, null, 9525, new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);

@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             // The fill reference colour is replaced right after SetStyleEntry, so it overrides
             // whatever colour that call put there.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.Text1, null, null, null,
                 null, null, null, null, null, null,
@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[5] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             entry._spPr = CreateSpPr();
             // The fill uses the placeholder colour, so it takes on the colour of whatever series
             // or point applies this entry.
@@ -139,7 +139,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The line reference colour is replaced here in the same way, after SetStyleEntry has
             // set it.
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 34925 EMU is a 2.75 pt line.
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null,
@@ -148,7 +148,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[7] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // 9525 EMU is a 0.75 pt line.
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.Light1, null, null, null,
@@ -158,7 +158,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[8] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 28575 EMU is a 2.25 pt line.
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null,
@@ -272,7 +272,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // to the local color reach the shadow only through that assignment.
             var color = dropShadow.Color;
             color.p_a = 102;
-            color._q = ColorDefaults._g;
+            color._q = ColorDefaults.Preset;
             color._l = 35;
             dropShadow._e = color;
             dynDropShadow.Add(dropShadow);
@@ -288,7 +288,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is a 1.5 pt line, drawn with a long dash-dot pattern.
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.PhColor, null, null, null,

@@ -104,14 +104,14 @@ namespace GrapeCity.Spreadsheet.Charts
 
             styles[4] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            s._fillRef._color = SchemeColor.m_n(-1);
+            s._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // The outline comes from Light1 while the fill comes from PhColor. In slots 5 and 8
             // the real colour therefore sits in the fill, with the outline drawn as a light edge.
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Light1, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
             s._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, null, null, null, null));
             styles[5] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            s._fillRef._color = SchemeColor.m_n(-1);
+            s._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Here both the outline and the fill use PhColor. This keeps the shape and its edge
             // the same colour before the shadow and 3-D settings below are added.
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -128,9 +128,9 @@ namespace GrapeCity.Spreadsheet.Charts
             // The shadow colour is read from the effect, adjusted, and stored in _e. Only the
             // stored value affects the effect that is added to the list.
             SchemeColor color = item.Color;
-            color.p_a = 51;
-            color._q = ColorDefaults._g;
-            color._l = 35;
+            color.InternalAlpha = 51;
+            color.Space = ColorDefaults.Preset;
+            color.Component1 = 35;
             item._e = color;
             dynamicArray.Add(item);
             s._spPr._effects = dynamicArray;
@@ -148,18 +148,18 @@ namespace GrapeCity.Spreadsheet.Charts
             s._spPr._shape3D = new Spreadsheet.Drawing.Shape3D();
             styles[6] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            s._lnRef._color = SchemeColor.m_n(-1);
+            s._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 28575 EMU is 2.25 pt, three times the 0.75 pt hairlines used elsewhere. It is drawn
             // with round caps and joins.
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             styles[7] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            s._fillRef._color = SchemeColor.m_n(-1);
+            s._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Light1, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
             s._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styles[8] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            s._lnRef._color = SchemeColor.m_n(-1);
+            s._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             styles[9] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 new ColorTransform(ColorTransformType.BlendTransform, 0.95),
                 new ColorTransform(ColorTransformType.BlendTransform, 0.1)
             };
-            s._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.m_c(SchemeThemeColors.Dark1, luminance));
+            s._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1, luminance));
             styles[16] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -240,7 +240,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             styles[24] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            s._lnRef._color = SchemeColor.m_n(-1);
+            s._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt. The square-dot dash with round caps makes this the only dashed
             // line in the preset.
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SquareDot, null, null, null, null);

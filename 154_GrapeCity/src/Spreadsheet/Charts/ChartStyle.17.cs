@@ -137,7 +137,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 			// Unlike the other entries, this one overrides the fill reference colour with m_n(-1)
 			// before setting its own solid placeholder-colour fill.
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ChartStyle.ApplyLineProperties(ref entry._spPr,
 				SchemeThemeColors.Light1, null, null, 0.5, 9525, LineCap.Round, 
 				LineStyle.Single, PenAlignment.Center, LineJoin.Round);
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 			// This entry overrides the line reference colour rather than the fill reference
 			// colour, matching its line-only properties.
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ChartStyle.ApplyLineProperties(ref entry._spPr,
 				SchemeThemeColors.PhColor, null, null, 0.85, 31750,
 				LineCap.Flat, null, null, LineJoin.Round);
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			//===================8=================
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
 				SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			entry._spPr = CreateSpPr();
 			entry._spPr._fill =
 				new SolidColorBrush(
@@ -183,7 +183,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
 				SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ChartStyle.ApplyLineProperties(ref entry._spPr,
 				SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null,
 				null, LineJoin.Round);
@@ -374,7 +374,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
 				SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ChartStyle.ApplyLineProperties(ref entry._spPr,
 				SchemeThemeColors.PhColor, null, null, null, 19050,
 				LineCap.Flat, null, null, null, null);

@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// FromIndex(-1) replaces the fill reference colour, so the theme style reference does
 			// not tint this entry. Entries 6 and 8 do the same for the fill reference, and entries
 			// 7, 9 and 25 do it for the line reference.
-			style._fillRef._color = SchemeColor.FromIndex(-1);
+			style._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref style._spPr,
 				SchemeThemeColors.Text1, null, null, null, null, null, null, null, null, null, null, null, null, null
 			);
@@ -127,14 +127,14 @@ namespace GrapeCity.Spreadsheet.Charts
             style._spPr._fill = gpBr;
             entries[5] = style;
             SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            style._fillRef._color = SchemeColor.FromIndex(-1);
+            style._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This entry has no outline, so fresh shape properties are needed to carry the
             // placeholder fill.
             style._spPr = new ShapeProperties(false);
             style._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			entries[6] = style;
             SetStyleEntry(ref style, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            style._lnRef._color = SchemeColor.FromIndex(-1);
+            style._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Entries 7, 9 and 25 draw a line in the placeholder colour with round caps. They
             // differ only in width (34925, 28575 and 19050) and, for entry 25, a system dash.
             ApplyLineProperties(ref style._spPr,
@@ -142,14 +142,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			);
 			entries[7] = style;
 			SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			style._fillRef._color = SchemeColor.FromIndex(-1);
+			style._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref style._spPr,
 				SchemeThemeColors.Light1, null, null, null, 9525, null, null, null, null, null, null, null, null, null
 			);
 			style._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			entries[8] = style;
 			SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            style._lnRef._color = SchemeColor.FromIndex(-1);
+            style._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref style._spPr,
 				SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null
 			);
@@ -243,9 +243,9 @@ namespace GrapeCity.Spreadsheet.Charts
             sdw.RotateWithShape = false;
             SchemeColor c = SchemeColor.CreatePresetColor(35);
             // The alpha value makes the shadow partly transparent.
-            c.Alpha = 102;
-            c.ColorFlags = ColorDefaults.PresetColorFlags;
-            c.PresetValue = 35;
+            c.InternalAlpha = 102;
+            c.Space = ColorDefaults.Preset;
+            c.Component1 = 35;
             sdw.Color = c;
             list.Add(sdw);
             // The shadow is attached to the default run properties, so it applies to the text
@@ -254,7 +254,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style._bodyPr = CreateTextBodyProperties();
 			entries[24] = style;
 			SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			style._lnRef._color = SchemeColor.FromIndex(-1);
+			style._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref style._spPr,
 				SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SystemDash, null, null, null, null
 			);

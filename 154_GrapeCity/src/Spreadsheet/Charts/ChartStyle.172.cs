@@ -106,12 +106,12 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // The fill reference colour is set to index -1, while the explicit fill below uses
             // PhColor. Slots 5, 6 and 8 follow this pattern.
-            styleEntry._fillRef._color = SchemeColor.FromIndex(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), null, null, null, null, null, null, null, null, null, null, null, null, null);
             styleEntry._spPr._fill = new SolidColorBrush(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, null, null, null, null));
             array[5] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            styleEntry._fillRef._color = SchemeColor.FromIndex(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This entry replaces _spPr with a new ShapeProperties(false) instead of calling
             // ApplyLineProperties, so it gets a fill but no line settings from this method.
             styleEntry._spPr = new ShapeProperties(false);
@@ -120,16 +120,16 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // Here the line reference colour is index -1, and the line itself is a round-capped
             // PhColor stroke. Slots 7 and 9 are identical in this respect.
-            styleEntry._lnRef._color = SchemeColor.FromIndex(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(28575.0), new LineCap?(LineCap.Round), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
             array[7] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            styleEntry._fillRef._color = SchemeColor.FromIndex(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), null, null, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
             styleEntry._spPr._fill = new SolidColorBrush(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, null, null, null, null));
             array[8] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.FromIndex(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(28575.0), new LineCap?(LineCap.Round), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
             array[9] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
             array[24] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.FromIndex(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the only dashed line in the preset. It is 19050 wide with round caps and
             // takes its colour from PhColor.
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050.0), new LineCap?(LineCap.Round), null, null, null, new DashStyle?(DashStyle.Dash), null, null, null, null);

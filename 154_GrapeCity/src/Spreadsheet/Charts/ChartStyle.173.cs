@@ -111,9 +111,9 @@ namespace GrapeCity.Spreadsheet.Charts
             // Keep the write-back, or the alpha and colour settings will not be stored on the
             // shadow.
             GrapeCity.Core.SchemeColor shadowColor = shadow.Color;
-            shadowColor.Alpha = 51;
-            shadowColor.Kind = ColorDefaults.Known;
-            shadowColor.KnownColorValue = 35;
+            shadowColor.InternalAlpha = 51;
+            shadowColor.Space = ColorDefaults.Known;
+            shadowColor.Component1 = 35;
             shadow.color = shadowColor;
             effects.Add(shadow);
             entry._spPr._effects = effects;

@@ -149,8 +149,8 @@ namespace GrapeCity.Spreadsheet.Charts
             );
       // Entries 5, 6, 7, 8, 9 and 25 are the only ones that override a reference colour with
       // m_n(-1). Here both the fill and the effect reference are overridden.
-      e._fillRef._color = SchemeColor.m_n( -1 );
-      e._effectRef._color = SchemeColor.m_n( -1 );
+      e._fillRef._color = SchemeColor.CreateStyleColor( -1 );
+      e._effectRef._color = SchemeColor.CreateStyleColor( -1 );
       ApplyLineProperties( ref e._spPr, SchemeThemeColors.Light1, null, null, null, 9525,
                 null, null, null, null, null, null, null, null, null );
       // The pattern's two colours both come from PhColor, and the first is also transformed.
@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor( SchemeThemeColors.Dark1 ),
                 StyleEntryModifier.None
             );
-      e._fillRef._color = SchemeColor.m_n( -1 );
+      e._fillRef._color = SchemeColor.CreateStyleColor( -1 );
       ApplyLineProperties( ref e._spPr, SchemeThemeColors.Light1, null, null, null, 9525,
                 null, null, null, null, null, null, null, null, null );
       e._spPr._fill = new GrapeCity.Drawing.SolidColorBrush( SchemeColor.CreateThemeColor( SchemeThemeColors.PhColor ) );
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor( SchemeThemeColors.Dark1 ),
                 StyleEntryModifier.None
             );
-      e._lnRef._color = SchemeColor.m_n( -1 );
+      e._lnRef._color = SchemeColor.CreateStyleColor( -1 );
       // Entries 7 and 9 are set up identically. Both use round caps and joins on a 2.25 pt line.
       ApplyLineProperties( ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 28575,
                 LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null );
@@ -220,7 +220,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor( SchemeThemeColors.Dark1 ),
                 StyleEntryModifier.None
             );
-      e._fillRef._color = SchemeColor.m_n( -1 );
+      e._fillRef._color = SchemeColor.CreateStyleColor( -1 );
       ApplyLineProperties( ref e._spPr, SchemeThemeColors.Light1, null, null, null, 9525,
                 null, null, null, null, null, null, null, null, null );
       e._spPr._fill = new GrapeCity.Drawing.SolidColorBrush( SchemeColor.CreateThemeColor( SchemeThemeColors.PhColor ) );
@@ -235,7 +235,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor( SchemeThemeColors.Dark1 ),
                 StyleEntryModifier.None
             );
-      e._lnRef._color = SchemeColor.m_n( -1 );
+      e._lnRef._color = SchemeColor.CreateStyleColor( -1 );
       ApplyLineProperties( ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 28575,
                 LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null );
       entries[ 9 ] = e;
@@ -450,7 +450,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeColor.CreateThemeColor( SchemeThemeColors.Dark1 ),
                 StyleEntryModifier.None
             );
-      e._lnRef._color = SchemeColor.m_n( -1 );
+      e._lnRef._color = SchemeColor.CreateStyleColor( -1 );
       // Entry 25 is the only dashed line in the preset, a 1.5 pt SysDot line with round caps.
       ApplyLineProperties( ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 19050,
                 LineCap.Round, null, null, null, DashStyle.SysDot, null, null, null, null );

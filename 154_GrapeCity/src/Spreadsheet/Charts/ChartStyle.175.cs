@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // The fill reference colour is overridden, and the actual fill comes from the gradient
             // set in _spPr below.
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(), new double?(), new double?(), new double?(), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
             GradientBrush gradientBrush2 = new GradientBrush();
             gradientBrush2.RotateWithShape = true;
@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // The fill reference colour is overridden here as in entry 5, while the shape fill
             // carries the visible colour.
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Fresh shape properties with only a fill are assigned, which leaves this entry
             // without explicit line settings.
             styleEntry._spPr = new ShapeProperties(false);
@@ -134,13 +134,13 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // The line reference colour is overridden, and the visible stroke is defined by the
             // explicit line properties below.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 34925 EMU is 2.75 pt, since 12700 EMU make one point. The stroke is drawn in the
             // placeholder colour with flat caps and round joins.
             ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(34925.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
             array[7] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // 9525 EMU is 1 px at 96 dpi, or 0.75 pt. This width is used by most thin lines in
             // this style.
             ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(), new double?(), new double?(), new double?(9525.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // The line reference colour is overridden as in entry 7, while the explicit line
             // properties carry the stroke.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 28575 EMU is 2.25 pt. This entry otherwise matches entry 7, which uses a 2.75 pt
             // stroke.
             ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(28575.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
@@ -237,9 +237,9 @@ namespace GrapeCity.Spreadsheet.Charts
             outerShadowEffect.Alignment = RectAlignment.Top;
             outerShadowEffect.RotateWithShape = false;
             SchemeColor schemeColor = SchemeColor.CreatePresetColor(35);
-            schemeColor.p_a = 102;
-            schemeColor._q = ColorDefaults._g;
-            schemeColor._l = 35;
+            schemeColor.InternalAlpha = 102;
+            schemeColor.Space = ColorDefaults.Preset;
+            schemeColor.Component1 = 35;
             outerShadowEffect.Color = schemeColor;
             dynamicArray.Add(outerShadowEffect);
             // The shadow is attached to the default run properties, so it applies to the text of
@@ -249,7 +249,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // The line reference colour is overridden, and the explicit dashed line below defines
             // the stroke.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt. The line uses a system dash in the placeholder colour.
             ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(DashStyle.Sys), new double?(), new long?(), new double?(), new double?());
             array[25] = styleEntry;

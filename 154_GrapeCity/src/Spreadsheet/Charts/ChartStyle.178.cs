@@ -95,8 +95,8 @@ public partial class ChartStyle
         // Index -1 is passed to SchemeColor.m_n for the fill and effect references of this entry;
         // the same call is made for the fill reference of slots 6 and 8 and the line reference of
         // slots 7, 9 and 25.
-        entry._fillRef._color = SchemeColor.m_n(-1);
-        entry._effectRef._color = SchemeColor.m_n(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
         entry._spPr = new ShapeProperties(isImplicit: false);
         // The pattern's foreground is PhColor adjusted by 0.2 and 0.8 and its background is plain
         // PhColor, so the stripes are drawn in two shades of the series colour.
@@ -119,7 +119,7 @@ public partial class ChartStyle
         entry._spPr._effects = effectList;
         styles[5] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._fillRef._color = SchemeColor.m_n(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         entry._spPr = new ShapeProperties(isImplicit: false);
         entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
         // A new effect list and shadow are made here instead of reusing those from slot 5, so the
@@ -134,17 +134,17 @@ public partial class ChartStyle
         entry._spPr._effects = effectList;
         styles[6] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // A 28575 EMU line is 2.25 pt; round caps and joins keep the series line smooth at bends.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
         styles[7] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._fillRef._color = SchemeColor.m_n(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 9525.0, null, null, null, null, null, null, null, null, null);
         entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
         styles[8] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
         styles[9] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -232,7 +232,7 @@ public partial class ChartStyle
         };
         styles[24] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // A 1.5 pt line with round caps and the SysDash pattern, drawn in the series placeholder
         // colour.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.SysDash, null, null, null, null);

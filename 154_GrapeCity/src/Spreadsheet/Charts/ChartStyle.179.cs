@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Slots 5, 6 and 8 set the fill reference colour through m_n(-1) and fill with the
             // PhColor theme colour. Slots 7 and 9 do the same for the line reference. The -1
             // argument is passed as it stands.
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
             styleEntry._spPr = ChartStyle.CreateSpPr();
             styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
@@ -220,7 +220,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                             StyleEntryModifier.None);
 
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, 
                     SchemeThemeColors.Light1, 
                     null, 
@@ -253,7 +253,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Same pattern as slot 5, but on the line reference: a 2.25 pt PhColor line with flat
             // caps and round joins. Cap style, line style and alignment arguments are left null.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, 
                     SchemeThemeColors.PhColor, 
                     null, 
@@ -281,7 +281,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                             StyleEntryModifier.None);
 
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, 
                     SchemeThemeColors.Light1, 
                     null, 
@@ -313,7 +313,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                             StyleEntryModifier.None);
 
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, 
                     SchemeThemeColors.PhColor, 
                     null, 
@@ -529,7 +529,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // after the shade. CreateThemeColorWithTransforms takes only one value per parameter
             // slot.
             gradientBrush.GradientStops[0] = new SchemeGradientStop(
-                    SchemeColor.m_c(
+                    SchemeColor.CreateThemeColor(
                         SchemeThemeColors.Dark1,
                         new ColorTransform[]
                         {

@@ -79,10 +79,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // The line reference colour is set to SchemeColor.m_n(-1), not a theme colour, and the
             // line below is drawn in PhColor. The series-like entries 5 to 9 and 25 all follow
             // this pattern.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The fill reference gets the same m_n(-1) colour as the line reference, so fill and
             // line stay matched for this entry.
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Width 9525.0 is the line width shared by most entries here. The final argument,
             // 0.95, appears only on entries 5/6 and 8 and is the one way they differ from entry 7.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
@@ -90,16 +90,16 @@ namespace GrapeCity.Spreadsheet.Charts
             // change made through either slot shows up in both.
             entries[5] = (entries[6] = styleEntry);
             SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Entry 7 uses a heavier line than its neighbours: 15875 against 9525, about 1.67
             // times as wide. It also has a round cap and leaves the line style and pen alignment
             // unset.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 15875.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[7] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
             entries[8] = styleEntry;
             // The default marker is a size-4 circle. It is set on the chart style itself, not in
@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Entry 9 sets only the line reference colour and leaves the fill reference colour
             // unset, unlike entries 5 to 8.
             SetStyleEntry(ref styleEntry, 0, 2, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entries[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 2, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Entry 25 has a round-capped line but no join setting, unlike entry 9.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, null, null, null, null, null, null);
             entries[25] = styleEntry;

@@ -124,7 +124,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			#region Style 5
 			// Start of Style
 			SetStyleEntry(ref Ss0, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-			Ss0._fillRef._color = SchemeColor.CreateSchemeColor(-1);
+			Ss0._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			var gb = new GradientBrush();
 			gb.RotateWithShape = true;
 			// Exactly three stops are allocated, and each index from 0 to 2 is filled below.
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			#region Style 6
 			// Start of Style
 			SetStyleEntry(ref Ss0, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-			Ss0._fillRef._color = SchemeColor.CreateSchemeColor(-1);
+			Ss0._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// This discards any shape properties already on the entry before the solid
 			// placeholder-colour fill is set.
 			Ss0._spPr = new ShapeProperties(false);
@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			#region Style 7
 			// Start of Style
 			SetStyleEntry(ref Ss0, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-			Ss0._lnRef._color = SchemeColor.CreateSchemeColor(-1);
+			Ss0._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
 			// 28575 EMU gives a 2.25 pt line. Round caps and joins keep the ends and corners of a
 			// thick series line smooth.
@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			#region Style 8
 			// Start of Style
 			SetStyleEntry(ref Ss0, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-			Ss0._fillRef._color = SchemeColor.CreateSchemeColor(-1);
+			Ss0._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// Shape Properties : Solid_Fill, phClr
 			
 			ApplyLineProperties(ref Ss0._spPr, SchemeThemeColors.Light1, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			#region Style 9
 			// Start of Style
 			SetStyleEntry(ref Ss0, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-			Ss0._lnRef._color = SchemeColor.CreateSchemeColor(-1);
+			Ss0._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
 			// The same settings as style 7, a 2.25 pt round line in the placeholder colour, so
 			// both entries draw alike.
@@ -355,7 +355,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			#region Style 25
 			// Start of Style
 			SetStyleEntry(ref Ss0, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-			Ss0._lnRef._color = SchemeColor.CreateSchemeColor(-1);
+			Ss0._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
 			// 19050 EMU gives a 1.5 pt dotted line, with round caps on each dot.
 			ApplyLineProperties(ref Ss0._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SystemDot, null, null, null, null);

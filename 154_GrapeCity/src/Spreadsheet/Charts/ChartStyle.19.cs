@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Arguments 0, 3, 2 mark slots 5 to 9 apart from the 0, 0, 0 used by every other
 			// entry.
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 2, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			StyleEntry[] array = c;
 			int num = 5;
 			StyleEntry styleEntry2;
@@ -98,14 +98,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 2, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
 			// Slots 7 and 9 share this pattern: an _lnRef colour override, a PhColor line, a flat
 			// cap and a round join. They differ only in width: 2.5 pt here, 0.75 pt in slot 9.
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ShapeProperties spPr4 = styleEntry._spPr;
 			ChartStyle.ApplyLineProperties(ref spPr4, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(31750d), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			c[7] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 2, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
 			// Slot 8 overrides the fill reference colour instead, and draws a 1 pt Light2 line
 			// with no cap setting.
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ShapeProperties spPr5 = styleEntry._spPr;
 			ChartStyle.ApplyLineProperties(ref spPr5, new SchemeThemeColors?(SchemeThemeColors.Light2), null, null, null, new double?(12700d), null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			c[8] = styleEntry;
@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				_size = 6
 			};
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 2, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ShapeProperties spPr6 = styleEntry._spPr;
 			ChartStyle.ApplyLineProperties(ref spPr6, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(9525d), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			c[9] = styleEntry;
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			c[24] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ShapeProperties spPr17 = styleEntry._spPr;
 			// The dash is set explicitly to None rather than left null. This line has no join
 			// setting, unlike slots 7 and 9.

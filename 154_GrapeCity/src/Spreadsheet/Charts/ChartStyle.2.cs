@@ -72,8 +72,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // -1 is passed to m_n for the effect and fill references here. Entries 6, 7, 9 and 25
             // pass the same value for their line or fill reference, so all these entries are set
             // up the same way.
-            b._effectRef._color = SchemeColor.m_n(-1);
-            b._fillRef._color = SchemeColor.m_n(-1);
+            b._effectRef._color = SchemeColor.CreateStyleColor(-1);
+            b._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // The empty brush set here is replaced by the pattern brush on the next statement.
             // After that, the ShapeProperties instance and its effect list are the only things
             // left from this initializer.
@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The pattern's foreground is the placeholder colour shifted by LumMod 0.2 and LumOff
             // 0.8. The background is the plain placeholder colour.
             b._spPr._fill = new PatternBrush(NarrowHorizontal,
-                SchemeColor.m_c(PhColor, new ColorTransform(LumMod, 0.2), new ColorTransform(LumOff, 0.8)),
+                SchemeColor.CreateThemeColor(PhColor, new ColorTransform(LumMod, 0.2), new ColorTransform(LumOff, 0.8)),
                 SchemeColor.CreateThemeColor(PhColor));
             // The list is created with an argument of 0 and then gets a single inner shadow,
             // tinted with the placeholder colour.
@@ -94,17 +94,17 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Text1), StyleEntryModifier.None);
-            b._lnRef._color = SchemeColor.m_n(-1);
-            b._fillRef._color = SchemeColor.m_n(-1);
+            b._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            b._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref b._spPr, PhColor);
             b._spPr._fill = new PatternBrush(LightDownwardDiagonal,
-                SchemeColor.m_c(PhColor, new ColorTransform(LumMod, 0.2), new ColorTransform(LumOff, 0.8)),
+                SchemeColor.CreateThemeColor(PhColor, new ColorTransform(LumMod, 0.2), new ColorTransform(LumOff, 0.8)),
                 SchemeColor.CreateThemeColor(PhColor));
             list[6] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            b._lnRef._color = SchemeColor.m_n(-1);
+            b._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 28575.0 is three times the 9525.0 width used elsewhere in this style. Entry 25 uses
             // 19050.0, which is twice that width.
             ApplyLineProperties(ref b._spPr, PhColor, lineWidth: 28575.0, lineCap: LineCap.Round, lineJoin: LineJoin.Round);
@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
-            b._fillRef._color = SchemeColor.m_n(-1);
+            b._fillRef._color = SchemeColor.CreateStyleColor(-1);
             b._spPr = new ShapeProperties(false)
                          { _fill = new SolidColorBrush(SchemeColor.CreateThemeColor(PhColor))};
             list[8] = b;
@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref b._spPr, PhColor, lineWidth: 9525.0, lineCap: LineCap.Round, lineJoin: LineJoin.Round);
-            b._lnRef._color = SchemeColor.m_n(-1);
+            b._lnRef._color = SchemeColor.CreateStyleColor(-1);
             list[9] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref b._spPr, PhColor, lineWidth: 19050.0, lineCap: LineCap.Round);
-            b._lnRef._color = SchemeColor.m_n(-1);
+            b._lnRef._color = SchemeColor.CreateStyleColor(-1);
             list[25] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,

@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Only the fill reference colour is replaced here. The line reference keeps what
             // SetStyleEntry set, unlike entries 7, 9 and 25, which replace _lnRef instead.
-            entry._fillRef._color = SchemeColor.FromIndex(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             var gradFill = new GradientBrush();
             gradFill.TileFlipMode = TileFlipMode.None;
             gradFill.RotateWithShape = true;
@@ -88,7 +88,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[5] = entries[6] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.FromIndex(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entries[7] = entry;
 
@@ -96,8 +96,8 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
             // Both the line and fill reference colours are replaced, so this entry differs from
             // entries 5 and 7, which each replace only one.
-            entry._lnRef._color = SchemeColor.FromIndex(-1);
-            entry._fillRef._color = SchemeColor.FromIndex(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             gradFill = new GradientBrush();
             gradFill.TileFlipMode = TileFlipMode.None;
             gradFill.RotateWithShape = true;
@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.Charts
             style.defaultMarker = new MarkerLayout() { _symbol = MarkerStyle.Circle, _size = 6 };
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.FromIndex(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
 
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.FromIndex(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, null, null, null, null, null, null);
             entries[25] = entry;
 

@@ -86,19 +86,19 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // m_n(-1) is applied to the fill reference colour here. The outline entries at slots
             // 7, 9 and 25 apply it to the line reference colour instead.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             entry._spPr = CreateSpPr();
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // Slots 5 and 6 hold the same object. A later change made through either slot shows in
             // both.
             entries[5] = entries[6] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 38100, LineCap.Round, null, null, LineJoin.Round,
                 null, null, null, null, null);
             entries[7] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             entry._spPr = CreateSpPr();
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             entries[8] = entry;
@@ -111,7 +111,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             // This entry differs from slot 7 only in width: 9525 here against 38100 there.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round,
                 null, null, null, null, null);
             entries[9] = entry;
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the middle of the three placeholder-coloured round-cap outlines, at 1.5 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, LineJoin.Round,
                 null, null, null, null, null);

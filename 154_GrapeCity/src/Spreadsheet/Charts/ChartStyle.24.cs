@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 1
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175, (LineCap)2, (LineStyle)0, (PenAlignment)0, (LineJoin)1, null, null, null, null, null);
 				// Entry 24 sets _t to a literal 100. This one takes the value from
 				// ChartStyle.DEFAULT_GAP_WIDTH, so changing that constant affects only this entry.
@@ -46,8 +46,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 2
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
-				entry._fillRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
+				entry._fillRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, (LineCap)2, (LineStyle)0, (PenAlignment)0, (LineJoin)1, null, null, null, null, null);
 				// The fill has to come after ApplyLineProperties because that call may assign
 				// _spPr through ref. Setting _fill first could target a different object.
@@ -59,7 +59,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 3
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-				entry._fillRef._color = SchemeColor.m_n(-1);
+				entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 				// This puts a fresh ShapeProperties in place before the fill is set. The brush
 				// then lands on new properties and not on anything SetStyleEntry left behind.
 				entry._spPr = new ShapeProperties(false);
@@ -73,8 +73,8 @@ namespace GrapeCity.Spreadsheet.Charts
 				// This is the only entry that passes a null color and a font other than Minor.
 				// Line 66 then sets the font reference color explicitly.
 				SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)2, null, StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(-1);
-				entry._fontRef._color = SchemeColor.m_n(-1);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+				entry._fontRef._color = SchemeColor.CreateStyleColor(-1);
 				// Every optional argument here is null, so only the color is passed. Line 68
 				// writes to _spPr._fill, which means it relies on this call leaving _spPr
 				// non-null.
@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 5, 6
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._fillRef._color = SchemeColor.m_n(-1);
+				entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 				entry._spPr = new ShapeProperties(false);
 				entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeSchemeColor(SchemeThemeColors.Light1), CreateThemeSchemeColor(SchemeThemeColors.PhColor));
 			}
@@ -102,8 +102,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 7
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(-1);
-				entry._effectRef._color = SchemeColor.m_n(-1);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+				entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 34925, (LineCap)0, null, null, (LineJoin)1, null, null, null, null, null);
 				// The array starts with capacity 0 and then grows through Add. This entry ends up
 				// holding exactly one effect.
@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 8
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._fillRef._color = SchemeColor.m_n(-1);
+				entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 22225, null, null, null, (LineJoin)1, null, null, null, null, null);
 				entry._spPr._fill = new SolidColorBrush(CreateThemeSchemeColor(SchemeThemeColors.PhColor));
 			}
@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 9
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(-1);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, (LineCap)0, null, null, (LineJoin)1, null, null, null, null, null);
 			}
 			entries[9] = entry;
@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 10
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, null, null, null, null, null);
 				entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
 			}
@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 11
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, null, null, null, null, null);
 				entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms((SchemeThemeColors)13, 0.35, 0.65, null, null, null, null));
 			}
@@ -164,7 +164,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 12
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, (DashStyle)2, null, null, null, null);
 			}
 			entries[12] = entry;
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 13
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, (LineJoin)1, null, null, null, null, null);
 				DynamicArray<Effect> dynamicArray2 = new DynamicArray<Effect>(0);
 				GlowEffect e2 = new GlowEffect();
@@ -196,7 +196,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 15
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.25, 9525, (LineCap)2, (LineStyle)0, (PenAlignment)0, (LineJoin)1, null, null, null, null, null);
 			}
 			entries[15] = entry;
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 16
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.1, null, null, null, null, null, null, null, null, null, null);
 			}
 			entries[16] = entry;
@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 17
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, (DashStyle)2, null, null, null, null);
 			}
 			entries[17] = entry;
@@ -220,7 +220,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 18
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, null, null, null, null, null);
 			}
 			entries[18] = entry;
@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 22
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175, (LineCap)2, (LineStyle)0, (PenAlignment)0, (LineJoin)1, null, null, null, null, null);
 				entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
 			}
@@ -252,7 +252,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 23
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				// This matches entry 17 except for the extra 0.5 argument that follows the dash
 				// style.
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, (DashStyle)2, 0.5, null, null, null);
@@ -285,7 +285,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 27
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-				entry._lnRef._color = SchemeColor.m_n(0);
+				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, null, null, null, null, null);
 				entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms((SchemeThemeColors)15, 0.95, null, null, null, null, null));
 			}

@@ -78,8 +78,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // Passing index -1 to SchemeColor.FromIndex is used the same way on every part drawn
             // in the placeholder colour. A part keeps this value only on the line, fill and effect
             // references that are explicitly set here.
-            lineStyle._lnRef._color = SchemeColor.FromIndex(-1);
-            lineStyle._effectRef._color = SchemeColor.FromIndex(-1);
+            lineStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            lineStyle._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // The width of 9525 is 0.75 pt in DrawingML EMU units (12700 EMU per point). The
             // 800000 argument is passed through unchanged.
             ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, null, null, null, 800000L, null, null);
@@ -97,9 +97,9 @@ namespace GrapeCity.Spreadsheet.Charts
             // built entry a few lines below, so only slot 5 keeps this one.
             entries[5] = (entries[6] = lineStyle);
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
-            lineStyle._lnRef._color = SchemeColor.FromIndex(-1);
-            lineStyle._fillRef._color = SchemeColor.FromIndex(-1);
-            lineStyle._effectRef._color = SchemeColor.FromIndex(-1);
+            lineStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            lineStyle._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            lineStyle._effectRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, null, null, null, 800000L, null, null);
             lineStyle._spPr._effects = new DynamicArray<Effect>(0);
             Effect glow2 = new GlowEffect
@@ -110,9 +110,9 @@ namespace GrapeCity.Spreadsheet.Charts
             lineStyle._spPr._effects.Add(glow2);
             entries[6] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
-            lineStyle._lnRef._color = SchemeColor.FromIndex(-1);
-            lineStyle._fillRef._color = SchemeColor.FromIndex(-1);
-            lineStyle._effectRef._color = SchemeColor.FromIndex(-1);
+            lineStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            lineStyle._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            lineStyle._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // This line is 22225 EMU wide, which is 1.75 pt, with round caps. The glow on this
             // part is wider as well, at 44/3 (about 14.67), with 0.14 in place of 0.25.
             ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.PhColor, null, null, null, 22225.0, LineCap.Round, null, null, null, null, null, null, null, null);
@@ -125,9 +125,9 @@ namespace GrapeCity.Spreadsheet.Charts
             lineStyle._spPr._effects.Add(glow3);
             entries[7] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
-            lineStyle._lnRef._color = SchemeColor.FromIndex(-1);
-            lineStyle._fillRef._color = SchemeColor.FromIndex(-1);
-            lineStyle._effectRef._color = SchemeColor.FromIndex(-1);
+            lineStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            lineStyle._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            lineStyle._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // Replaces the shape properties with a fresh object built with setOn: false. Nothing
             // set earlier on _spPr for this slot carries over, and this part gets a fill but no
             // line settings.
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 _size = 4
             };
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
-            lineStyle._lnRef._color = SchemeColor.FromIndex(-1);
+            lineStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, null, null, null, null, null));
@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entries[24] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1));
-            lineStyle._lnRef._color = SchemeColor.FromIndex(-1);
+            lineStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The 25400 EMU width is 2 pt with round caps. The extra 0.5 argument appears in no
             // other slot.
             ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.PhColor, null, null, 0.5, 25400.0, LineCap.Round, null, null, null, null, null, null, null, null);

@@ -89,23 +89,23 @@ public partial class ChartStyle
         // Only the fill reference colour is replaced here, while the line reference keeps what
         // SetStyleEntry gave it. Entry 8 replaces both, and entries 7, 9 and 25 replace only the
         // line reference.
-        entry._fillRef._color = SchemeColor.m_n(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         // Slots 5 and 6 hold the same object, so a later change made through either index shows in
         // both.
         entries[5] = entries[6] = entry;
         SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // The line colour is PhColor, not a fixed scheme colour. It is paired with the line
         // reference colour set just above.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, new double?(), new double?(), new double?(), new double?(34925.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entries[7] = entry;
         SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
-        entry._fillRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, new double?(), new double?(), new double?(), new double?(9525.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entries[8] = entry;
         SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, new double?(), new double?(), new double?(), new double?(9525.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entries[9] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
@@ -178,7 +178,7 @@ public partial class ChartStyle
         };
         entries[24] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // The 19050 width is used only here, with a flat cap and no join given.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
         entries[25] = entry;

@@ -321,7 +321,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// The style spPr is the base and customSpPr is composited on top of it. With neither
         /// present, an empty mutable ShapeProperties is returned instead of null.
         /// </summary>
-        internal ShapeProperties GetShapeStyle(ChartElement element, Core.Theme theme, ShapeProperties customSpPr)
+        internal ShapeProperties GetShapeStyle(ChartElement element, GrapeCity.Core.Theme theme, ShapeProperties customSpPr)
         {
             var spPr = GetChartElementSpPr(element, theme, true);
             if (customSpPr != null)
@@ -340,7 +340,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// references are turned into concrete values from the theme's effect scheme. Returns null
         /// when there is nothing to resolve and no font or effect reference is set.
         /// </summary>
-        internal ShapeProperties GetChartElementSpPr(ChartElement element, Core.Theme theme, bool mutable = true)
+        internal ShapeProperties GetChartElementSpPr(ChartElement element, GrapeCity.Core.Theme theme, bool mutable = true)
         {
             var entry = styleEntries[(int)element];
             // Cloned so the resolved values written below never change the stored entry.

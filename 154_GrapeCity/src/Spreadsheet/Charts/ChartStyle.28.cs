@@ -84,11 +84,11 @@ namespace GrapeCity.Spreadsheet.Charts
       };
       styleEntryArray[4] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 0, 1, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      entry1._fillRef._color = SchemeColor._b;
+      entry1._fillRef._color = SchemeColor.Empty;
       // Slots 5 and 6 hold the same instance. A change made through either index shows in both.
       styleEntryArray[5] = styleEntryArray[6] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 1, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      entry1._lnRef._color = SchemeColor._b;
+      entry1._lnRef._color = SchemeColor.Empty;
       // This is the only entry that scales line width, and it scales it by 3. It also uses round
       // caps as well as round joins.
       entry1._lineWidthScale = 3.0;
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._spPr = shapeProperties2;
       styleEntryArray[7] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 1, 1, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      entry1._lnRef._color = entry1._fillRef._color = SchemeColor._b;
+      entry1._lnRef._color = entry1._fillRef._color = SchemeColor.Empty;
       ShapeProperties shapeProperties3 = ChartStyle.CreateSpPr();
       shapeProperties3._lineProperties = Pen.m_b();
       shapeProperties3._lineProperties.LineJoin = LineJoin.Round;
@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._spPr = shapeProperties3;
       styleEntryArray[8] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 1, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      entry1._lnRef._color = SchemeColor._b;
+      entry1._lnRef._color = SchemeColor.Empty;
       entry1._spPr = shapeProperties3.Clone(false);
       styleEntryArray[9] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 1, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeSchemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);

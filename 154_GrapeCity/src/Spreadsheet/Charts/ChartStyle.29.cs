@@ -72,28 +72,28 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref ent, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // This entry takes its fill colour from the fill reference. It has no explicit shape
             // line or fill of its own.
-            ent._fillRef._color = SchemeColor.m_n(-1);
+            ent._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 hold the same object, so a change to one entry also shows through the
             // other. Build a separate entry if they need to differ.
             styles[5] = styles[6] = ent;
 
             SetStyleEntry(ref ent, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            ent._lnRef._color = SchemeColor.m_n(-1);
+            ent._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 28575 EMU is 2.25 pt, three times the usual 9525 hairline. This is the only entry
             // that draws this thick.
             ApplyLineProperties(ref ent._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             styles[7] = ent;
 
             SetStyleEntry(ref ent, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            ent._lnRef._color = SchemeColor.m_n(-1);
+            ent._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Both the line and fill references get a colour here, along with a 9525 EMU line in
             // the placeholder colour.
-            ent._fillRef._color = SchemeColor.m_n(-1);
+            ent._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref ent._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
             styles[8] = ent;
 
             SetStyleEntry(ref ent, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            ent._lnRef._color = SchemeColor.m_n(-1);
+            ent._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref ent._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             styles[9] = ent;
 
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[24] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            ent._lnRef._color = SchemeColor.m_n(-1);
+            ent._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt, drawn as a system dotted dash with flat caps. This is the only
             // dashed entry in the default set.
             ApplyLineProperties(ref ent._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.SysDot, null, null, null, null);

@@ -89,8 +89,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // Passing -1 to SchemeColor.m_n clears the fill reference, so this entry's fill comes
             // only from the pattern brush set below. Slots 6 and 8 use the same marker for fills,
             // and slots 7, 9 and 25 use it for lines.
-            entry._fillRef._color = SchemeColor.m_n(-1); // no fill reference
-            entry._effectRef._color = SchemeColor.m_n(-1); // no effect reference
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1); // no fill reference
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1); // no effect reference
             entry._spPr = new ShapeProperties(false);
             // The foreground is PhColor with the 0.2/0.8 transform pair and the background is
             // plain PhColor, which gives a narrow horizontal stripe in two tones of the same
@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Charts
             _styles[5] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1); // no fill reference
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1); // no fill reference
             entry._spPr = new ShapeProperties(false);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             _effects = new DynamicArray<Effect>(0);
@@ -124,18 +124,18 @@ namespace GrapeCity.Spreadsheet.Charts
             _styles[6] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1); // no line reference
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1); // no line reference
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Flat, null, null, LineJoin.Round);
             _styles[7] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1); // no fill reference
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1); // no fill reference
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 9525.0);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             _styles[8] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1); // no line reference
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1); // no line reference
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Flat, null, null, LineJoin.Round);
             _styles[9] = entry;
 
@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
             _styles[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is a 1.5 pt dotted line with a flat cap. The line reference is cleared above,
             // so the placeholder colour set here is the only source of the line.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, DashStyle.Dot);

@@ -115,13 +115,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The fill reference colour is a placeholder, and the explicit fill uses PhColor.
 			// Together they let each series or point substitute its own colour. Slots 6, 8, 7 and
 			// 9 use the same pattern for fill and line.
-			tr._fillRef._color = SchemeColor.CreatePhColor(-1);
+			tr._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			tr._spPr = new Drawing.ShapeProperties(false);
 			tr._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			entries[5] = tr;
 
 			SetStyleEntry(ref tr, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			tr._fillRef._color = SchemeColor.CreatePhColor(-1);
+			tr._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// The marker outline is Light1 with the 0.5 transform, drawn over the placeholder fill
 			// set just after.
 			ApplyLineProperties(ref tr._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Inset, LineJoin.Round, null, null, null, null, null);
@@ -129,18 +129,18 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[6] = tr;
 
 			SetStyleEntry(ref tr, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			tr._lnRef._color = SchemeColor.CreatePhColor(-1);
+			tr._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref tr._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			entries[7] = tr;
 
 			SetStyleEntry(ref tr, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			tr._fillRef._color = SchemeColor.CreatePhColor(-1);
+			tr._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref tr._spPr, SchemeThemeColors.Light1, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
 			tr._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			entries[8] = tr;
 
 			SetStyleEntry(ref tr, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			tr._lnRef._color = SchemeColor.CreatePhColor(-1);
+			tr._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref tr._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			entries[9] = tr;
 
@@ -197,7 +197,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Adds an alpha transform to the colour already made for stop 0, on top of the
 			// transforms from CreateThemeColorWithTransforms. The stop must be assigned before
 			// this call.
-			grad.GradientStops[0].Color.AddTransform(new ColorTransform(ColorTransformType.Alpha, 0.1));
+			grad.GradientStops[0].Color.Apply(new ColorTransform(ColorTransformType.Alpha, 0.1));
 			grad.GradientStops[1] = new SchemeGradientStop(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, 0.1, 0.36, null, null, null), 0);
 			grad.Angle = 90;
 			grad.Scaled = false;

@@ -91,8 +91,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // The line reference and fill reference colours are both set to m_n(-1). Their drawn
             // colour comes from the PhColor-based spPr values given below.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // PhColor is used so each series gets its own colour. The null-null-0.5 triple here
             // puts the 0.5 in a different slot from the Text1 lines elsewhere.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, 0.5, 9525L, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -112,26 +112,26 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._spPr._fill = gradientBrush;
             array[5] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // The last argument, 0.95, sets a transform on the line colour only. The solid PhColor
             // fill set after it keeps the untransformed colour.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525L, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
             styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             array[6] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A width of 28575 EMU is 2.25 pt, a heavier stroke for series lines. It uses flat
             // caps with round joins, and no dash or alignment is set.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575L, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             array[7] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, null, 9525L, null, null, null, null, null, null, null, null, null);
             styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             array[8] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575L, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             array[9] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A width of 19050 EMU is 1.5 pt, drawn dashed with flat caps in the series colour.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050L, LineCap.Flat, null, null, null, DashStyle.Dash, null, null, null, null);
             array[25] = styleEntry;

@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, null, null, null, null, null, null, null, null, null, null, null, null, null);
             brush = new GrapeCity.Drawing.GradientBrush();
             brush.RotateWithShape = true;
@@ -100,26 +100,26 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[5] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             entry._spPr = new ShapeProperties(false);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.PhColor));
             entries[6] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // 34925 EMU is 2.75 pt. Round caps and joins keep the ends and corners of the thick
             // stroke smooth.
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 34925, GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entries[7] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Light1, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.PhColor));
             entries[8] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // 28575 EMU is 2.25 pt, a little thinner than the stroke in entry 7.
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 28575, GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
@@ -208,16 +208,16 @@ namespace GrapeCity.Spreadsheet.Charts
             // is rotated.
             shadow.RotateWithShape = false;
             GrapeCity.Core.SchemeColor shadowColor = GrapeCity.Core.SchemeColor.CreatePresetColor(35);
-            shadowColor.p_a = 40;
-            shadowColor._q = ColorDefaults._g;
-            shadowColor._l = 35;
+            shadowColor.InternalAlpha = 40;
+            shadowColor.Space = ColorDefaults._g;
+            shadowColor.Component1 = 35;
             shadow.Color = shadowColor;
             effects.Add(shadow);
             entry._defRPr._ae = effects;
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt, drawn with SystemDash and round caps.
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050, GrapeCity.Drawing.LineCap.Round, null, null, null, GrapeCity.Drawing.DashStyle.SystemDash, null, null, null, null);
             entries[25] = entry;

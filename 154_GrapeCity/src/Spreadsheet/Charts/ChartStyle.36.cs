@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // This colors the fill reference with the value -1 and leaves the line reference
             // untouched. Slots 7, 9 and 25 do the opposite and color the line reference.
-            s._fillRef._color = SchemeColor.FromValue(-1);
+            s._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Light1, null, null, null, 19050, null, null,
                 null, null, null, null, null, null, null);
             // Fill uses the PhColor scheme slot, the same as slots 6 and 8. The line in slots 7, 9
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[5] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            s._fillRef._color = SchemeColor.FromValue(-1);
+            s._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Unlike the neighboring slots, this one replaces _spPr outright with a new
             // ShapeProperties(false), so no line properties are applied here.
             s._spPr = new ShapeProperties(false);
@@ -110,20 +110,20 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
             // The line-reference color is set before ApplyLineProperties runs on _spPr.
-            s._lnRef._color = SchemeColor.FromValue(-1);
+            s._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Flat, null,
                 null, LineJoin.Round, null, null, null, null, null);
             styles[7] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            s._fillRef._color = SchemeColor.FromValue(-1);
+            s._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Light1, null, null, null, 9525, null, null,
                 null, null, null, null, null, null, null);
             s._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styles[8] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            s._lnRef._color = SchemeColor.FromValue(-1);
+            s._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Flat, null,
                 null, LineJoin.Round, null, null, null, null, null);
             styles[9] = s;
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[24] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            s._lnRef._color = SchemeColor.FromValue(-1);
+            s._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the only entry with a dash style, a system dot on a 1.5 pt flat-capped line.
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null,
                 null, null, DashStyle.SysDot, null, null, null, null);

@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            style._fillRef._color = SchemeColor.CreateIndexedColor(-1);
+            style._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // A fresh shape-properties object is created here. The fill assigned next therefore
             // lands on this entry's own object and is the only shape setting this entry carries.
             style._spPr = CreateSpPr();
@@ -92,14 +92,14 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            style._lnRef._color = SchemeColor.CreateIndexedColor(-1);
+            style._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref style._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Square, null, null, LineJoin.Round);
             styles[7] = style;
 
             SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            style._fillRef._color = SchemeColor.CreateIndexedColor(-1);
+            style._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref style._spPr,
                 SchemeThemeColors.Light1, null, null, null, 9525);
             style._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
@@ -109,7 +109,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // Entries 7 and 9 are built with identical settings but as separate objects, so
             // changing one does not affect the other.
-            style._lnRef._color = SchemeColor.CreateIndexedColor(-1);
+            style._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref style._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Square, null, null, LineJoin.Round);
             styles[9] = style;
@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[24] = style;
             SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            style._lnRef._color = SchemeColor.CreateIndexedColor(-1);
+            style._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref style._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Square, null, null, null, DashStyle.SysDot);
             styles[25] = style;

@@ -101,7 +101,7 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
             // brush is ever stored.
             entry._spPr._fill = Brush.Empty;
             entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowHorizontal,
-                SchemeColor.CreateTransformedThemeColor(SchemeThemeColors.PhColor, cts),
+                SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, cts),
                 SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             DynamicArray<Effect> effs = new DynamicArray<Effect>(0);
             InnerShadowEffect isf = new InnerShadowEffect();

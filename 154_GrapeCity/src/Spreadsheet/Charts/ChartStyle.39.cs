@@ -170,10 +170,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // The same two stop colours as entry 15 are rebuilt here, with an extra 0.1 shade
             // transform added on top of each. New instances are created because AddTransform
             // changes the colour object it is called on.
-            color.AddTransform(new ColorTransform(ColorTransformType.Shade, 0.1));
+            color.Apply(new ColorTransform(ColorTransformType.Shade, 0.1));
             gradient.GradientStops[0] = new SchemeGradientStop(color, 100000);
             color = CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, 0.36, null, null, null);
-            color.AddTransform(new ColorTransform(ColorTransformType.Shade, 0.1));
+            color.Apply(new ColorTransform(ColorTransformType.Shade, 0.1));
             gradient.GradientStops[1] = new SchemeGradientStop(color, 0);
             gradient.Angle = 90;
             gradient.Scaled = false;

@@ -41,7 +41,7 @@ public partial class ChartStyle
             _seg._defRPr = new TextFormat(bytes: true) { FontSize = 10, _r = 0x4b0 };
             _se[2] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), defMods: StyleEntryModifier.None);
-            _seg._fillRef._color = SchemeColor.m_n(-1);
+            _seg._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.Light1), fillAlpha: null, fillShade: null, fillTint: 0.5, lineWidth: null, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: new LineJoin?( LineJoin.Round ), dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
             // Same ordering as entry 2: the fill is assigned after the line properties so that
             // this brush is the one that stays.
@@ -53,9 +53,9 @@ public partial class ChartStyle
             // The shadow colour is set up field by field after CreatePresetColor. All four
             // assignments must be made before the colour goes into the effect.
             var _shadowColor = SchemeColor.CreatePresetColor(35);
-            _shadowColor.p_a = 102;
-            _shadowColor._q = ColorDefaults._g;
-            _shadowColor._l = 35;
+            _shadowColor.InternalAlpha = 102;
+            _shadowColor.Space = ColorDefaults.Preset;
+            _shadowColor.Component1 = 35;
             _effects.Add(new OuterShadowEffect()
             {
                 Radius = 6.666666666666667,
@@ -69,16 +69,16 @@ public partial class ChartStyle
             _seg._defRPr = new TextFormat(bytes: true) { FontSize = 9.0, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, _r = 0x4b0 };
             _se[3] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), defMods: StyleEntryModifier.None);
-            _seg._fillRef._color = SchemeColor.m_n(-1);
+            _seg._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.Light1), fillAlpha: null, fillShade: null, fillTint: 0.5, lineWidth: null, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: new LineJoin?( LineJoin.Round ), dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
             _seg._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, ChartStyle.WidthRatio, null, null, null));
             // A new list and colour are made here rather than reusing those of entry 3. Reusing
             // them would make entries 3 and 4 share one effect list.
             _effects = new DynamicArray<Effect>(0);
             _shadowColor = SchemeColor.CreatePresetColor(35);
-            _shadowColor.p_a = 102;
-            _shadowColor._q = ColorDefaults._g;
-            _shadowColor._l = 35;
+            _shadowColor.InternalAlpha = 102;
+            _shadowColor.Space = ColorDefaults.Preset;
+            _shadowColor.Component1 = 35;
             _effects.Add(new OuterShadowEffect()
             {
                 Radius = 6.666666666666667,
@@ -96,16 +96,16 @@ public partial class ChartStyle
             _seg._bodyPr._ad = ChartDefaults.Default2;
             _se[4] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?) SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), defMods: StyleEntryModifier.None);
-            _seg._lnRef._color = SchemeColor.m_n(-1);
-            _seg._fillRef._color = SchemeColor.m_n(-1);
+            _seg._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            _seg._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.PhColor), fillAlpha: 0.5, fillShade: null, fillTint: null, lineWidth: null, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: null, dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
             // The fourth argument of CreateThemeColorWithTransforms is 0.88 here, while entries 3
             // and 4 pass ChartStyle.WidthRatio in the same position.
             _seg._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.88, null, null, null));
             _se[5] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), defMods: StyleEntryModifier.None);
-            _seg._lnRef._color = SchemeColor.m_n(-1);
-            _seg._fillRef._color = SchemeColor.m_n(-1);
+            _seg._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            _seg._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.PhColor), fillAlpha: 0.5, fillShade: null, fillTint: null, lineWidth: null, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: null, dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
             _seg._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.88, null, null, null));
             // Entry 6 repeats entry 5 and then adds a 3D scene: an orthographic front camera with
@@ -117,13 +117,13 @@ public partial class ChartStyle
             _seg._spPr._scene3D = _sc3d;
             _se[6] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), defMods: StyleEntryModifier.None);
-            _seg._lnRef._color = SchemeColor.m_n(-1);
+            _seg._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the widest line in the table, 28575 against the usual 9525, with a flat cap
             // and a round join.
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.PhColor), fillAlpha: null, fillShade: null, fillTint: null, lineWidth: 28575, lineCap: new LineCap?( LineCap.Flat ), lineStyle: null, penAlignment: null, lineJoin: new LineJoin?( LineJoin.Round ), dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
             _se[7] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), defMods: StyleEntryModifier.None);
-            _seg._fillRef._color = SchemeColor.m_n(-1);
+            _seg._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // No fill brush is set after this call. The separate brush below keeps the plain
             // PhColor theme colour with no transforms.
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.Dark1), fillAlpha: 0.75, fillShade: 0.25, fillTint: null, lineWidth: 9525, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: null, dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
@@ -136,7 +136,7 @@ public partial class ChartStyle
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.PhColor), fillAlpha: null, fillShade: null, fillTint: null, lineWidth: 9525, lineCap: new LineCap?( LineCap.Flat ), lineStyle: null, penAlignment: null, lineJoin: new LineJoin?( LineJoin.Round ), dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
             // The line reference colour is set after ApplyLineProperties here, while entries 5 to
             // 7 set it before. Both orders touch _lnRef and never _spPr.
-            _seg._lnRef._color = SchemeColor.m_n(-1);
+            _seg._lnRef._color = SchemeColor.CreateStyleColor(-1);
             _se[9] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: (ThemeFont)2, defColor: (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), defMods: StyleEntryModifier.None);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.Dark1), fillAlpha: 0.5, fillShade: 0.5, fillTint: null, lineWidth: 9525, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: null, dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
@@ -194,7 +194,7 @@ public partial class ChartStyle
             _se[24] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), defMods: StyleEntryModifier.None);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.PhColor), fillAlpha: null, fillShade: null, fillTint: 0.5, lineWidth: 9525, lineCap: new LineCap?( LineCap.Flat ), lineStyle: null, penAlignment: null, lineJoin: null, dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
-            _seg._lnRef._color = SchemeColor.m_n(-1);
+            _seg._lnRef._color = SchemeColor.CreateStyleColor(-1);
             _se[25] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: (ThemeFont)2, defColor: (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), defMods: StyleEntryModifier.None);
             _seg._defRPr = new TextFormat(bytes: true) { FontSize = 9, _r = 0x4b0 };

@@ -91,8 +91,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // Slots 5 to 9 and 25 take their line or fill colour from PhColor. Each one overrides
             // the _lnRef or _fillRef colour as well, so these slots follow the colour supplied for
             // each series.
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-            entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, 0.5, 9525d, GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             GrapeCity.Drawing.GradientBrush gradientBrush = new GrapeCity.Drawing.GradientBrush();
             gradientBrush.RotateWithShape = true;
@@ -121,13 +121,13 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = gradientBrush;
             entries[5] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-            entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525d, GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, 0.95);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, null, null, null));
             entries[6] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 28575d, GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entries[7] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -136,11 +136,11 @@ namespace GrapeCity.Spreadsheet.Charts
             // fill.
             entry._spPr = CreateSpPr();
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeSchemeColor(GrapeCity.Core.SchemeThemeColors.PhColor));
-            entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Light1, null, null, null, 9525d, null, null, null, null, null, null, null, null, null);
             entries[8] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 28575d, GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
@@ -171,7 +171,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // It replaces the brush that ApplyLineProperties set just above, so this order must
             // stay as it is.
             GrapeCity.Core.SchemeColor schemeColor1 = CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, null, null, null);
-            schemeColor1.m_g(new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Alpha, 0.1));
+            schemeColor1.Apply(new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Alpha, 0.1));
             entry._spPr._lineProperties.Brush = new GrapeCity.Drawing.SolidColorBrush(schemeColor1);
             entries[16] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // A round-capped 1.5 pt line in the placeholder colour, drawn with the SystemDot dash
             // style.
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050d, GrapeCity.Drawing.LineCap.Round, null, null, null, GrapeCity.Drawing.DashStyle.SystemDot, null, null, null, null);

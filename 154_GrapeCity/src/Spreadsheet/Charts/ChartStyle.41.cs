@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     StyleEntryModifier.None);
                 // The fill reference colour and the gradient below both use the placeholder theme
                 // colour, so each series takes its own accent colour.
-                se._fillRef._color = SchemeColor.m_n(-1);
+                se._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
                 var gd = new GradientBrush();
                 // The array has exactly three stops, and all three are assigned below; leaving one
@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor,
                     SchemeColor.CreateThemeColor(SchemeThemeColors.Text2),
                     StyleEntryModifier.None);
-                se._fillRef._color = SchemeColor.m_n(-1);
+                se._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
                 se._spPr = CreateSpPr();
                 se._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     StyleEntryModifier.None);
                 // This entry is a line-only part: the line reference takes the placeholder colour,
                 // and the 2.25 pt round-capped line is drawn in the series colour.
-                se._lnRef._color = SchemeColor.m_n(-1);
+                se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.PhColor, null, null, null,
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     StyleEntryModifier.None);
                 // The filled entry uses a 0.75 pt Light1 outline around a placeholder-colour fill.
                 // The fill is set after the line so the line call cannot override it.
-                se._fillRef._color = SchemeColor.m_n(-1);
+                se._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Light1, null, null, null,
@@ -217,7 +217,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor,
                     SchemeColor.CreateThemeColor(SchemeThemeColors.Text2),
                     StyleEntryModifier.None);
-                se._lnRef._color = SchemeColor.m_n(-1);
+                se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.PhColor, null, null, null,
@@ -311,9 +311,9 @@ namespace GrapeCity.Spreadsheet.Charts
                 // luminance offsets. The resulting colour replaces the line brush below, so it
                 // must be assigned after ApplyLineProperties.
                 SchemeColor col = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
-                col.m_g(new ColorTransform(ColorTransformType.LuminanceModulation, 0.15));
-                col.m_g(new ColorTransform(ColorTransformType.LuminanceOffset, 0.85));
-                col.m_g(new ColorTransform(ColorTransformType.LuminanceOffset, 0.1));
+                col.Apply(new ColorTransform(ColorTransformType.LuminanceModulation, 0.15));
+                col.Apply(new ColorTransform(ColorTransformType.LuminanceOffset, 0.85));
+                col.Apply(new ColorTransform(ColorTransformType.LuminanceOffset, 0.1));
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.Text1, 0.15, 0.85, null,
@@ -411,7 +411,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     StyleEntryModifier.None);
                 // A dashed 1.5 pt line in the placeholder colour, with round caps, using the
                 // system dash pattern.
-                se._lnRef._color = SchemeColor.m_n(-1);
+                se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.PhColor, null, null, null,

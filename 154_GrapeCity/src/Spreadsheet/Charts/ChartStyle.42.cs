@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet.Charts
             array[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             ApplyLineProperties(ref entry._spPr, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             gradientBrush = new GradientBrush();
             // Three stops at 0, 50000 and 100000 give start, middle and end colours at 0, 50 and
             // 100 percent. Each stop builds a new PhColor so the transforms of one stop don't
@@ -151,20 +151,20 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._spPr = CreateSpPr();
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             array[6] = entry;
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 2.75 pt line, where 34925 EMU equals 2.75 pt, with flat caps and round joins.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 34925.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             array[7] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 9525.0, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             array[8] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 2.25 pt line, where 28575 EMU equals 2.25 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             array[9] = entry;
@@ -248,8 +248,8 @@ namespace GrapeCity.Spreadsheet.Charts
             outerShadowEffect.RotateWithShape = false;
             SchemeColor schemeColor3 = SchemeColor.CreatePresetColor(PresetColorValue.Black);
             schemeColor3.m_ag(0.4);
-            schemeColor3._q = global::ColorDefaults._g;
-            schemeColor3._l = 35;
+            schemeColor3.Space = global::ColorDefaults._g;
+            schemeColor3.Component1 = 35;
             outerShadowEffect.Color = schemeColor3;
             dynamicArray.Add(outerShadowEffect);
             // The effects are attached after _defRPr is created above, because assigning them
@@ -257,7 +257,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr._ae = dynamicArray;
             array[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A custom dash with a 1.5 pt line, where 19050 EMU equals 1.5 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, DashStyle.Custom, null, null, null, null);
             array[25] = entry;

@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(CreateThemeSchemeColor(SchemeThemeColors.PhColor));
             // The fill reference gets SchemeColor.m_n(-1) while the shape fill uses PhColor.
             // Entries 5, 6 and 8 all pair the two this way, so they should be edited together.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 share one entry object, so a change made through either index shows up
             // in the other. SetStyleEntry takes entry by ref, so the next block can rebind entry
             // without touching this shared object.
@@ -137,14 +137,14 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Line entries 7, 9 and 25 give the line reference SchemeColor.m_n(-1) and draw their
             // line with PhColor, matching the fill entries.
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null,
                 28575, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             styles[7] = entry;
 
             // sty8
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // The fill reference colour is set before _spPr is created, so replacing _spPr does
             // not affect it.
             entry._spPr = CreateSpPr();
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // sty9
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null,
                 28575, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             styles[9] = entry;
@@ -288,7 +288,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // sty25
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is a dashed PhColor line 19050 wide with a flat cap, and its join is left null.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null,
                 19050, LineCap.Flat, null, null, null,

@@ -26,7 +26,7 @@ public partial class ChartStyle
         };
         b[0] = c;
         SetStyleEntry(ref c, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null), StyleEntryModifier.None);
-        c._lnRef._color = SchemeColor.m_n(0);
+        c._lnRef._color = SchemeColor.CreateStyleColor(0);
         // This outline is a third of the 9525.0 base width. Slot 22 uses the same line settings.
         ApplyLineProperties(ref c._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {
@@ -38,8 +38,8 @@ public partial class ChartStyle
         // fill does not land on an object left over from an earlier step.
         c._spPr = CreateSpPr();
         c._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeSchemeColor(SchemeThemeColors.PhColor));
-        c._lnRef._color = SchemeColor.m_n(0);
-        c._fillRef._color = SchemeColor.m_n(0);
+        c._lnRef._color = SchemeColor.CreateStyleColor(0);
+        c._fillRef._color = SchemeColor.CreateStyleColor(0);
         ApplyLineProperties(ref c._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {
             FontSize = 10.0,
@@ -49,8 +49,8 @@ public partial class ChartStyle
         SetStyleEntry(ref c, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, null, null, null, null, null, null), StyleEntryModifier.None);
         c._spPr = CreateSpPr();
         c._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.7, null, null, null));
-        c._fillRef._color = SchemeColor.m_n(-1);
-        c._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.m_d(SchemeThemeColors.PhColor, new ColorTransform(ColorTransformType.Darken, 0.7)));
+        c._fillRef._color = SchemeColor.CreateStyleColor(-1);
+        c._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new ColorTransform(ColorTransformType.Darken, 0.7)));
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {
             FontSize = 9.0
         };
@@ -82,17 +82,17 @@ public partial class ChartStyle
         // From this slot through slot 9, the second argument is 1 instead of 0. Slots 10 to 29 go
         // back to 0.
         SetStyleEntry(ref c, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        c._fillRef._color = SchemeColor.m_n(-1);
+        c._fillRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref c._spPr, SchemeThemeColors.Text1, null, null, null, 9525.0, null, null, null, null, null, null, null, null, null);
         c._spPr._fill = new GrapeCity.Drawing.PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
         b[5] = c;
         SetStyleEntry(ref c, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
         c._spPr = CreateSpPr();
         c._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeSchemeColor(SchemeThemeColors.PhColor));
-        c._fillRef._color = SchemeColor.m_n(-1);
+        c._fillRef._color = SchemeColor.CreateStyleColor(-1);
         b[6] = c;
         SetStyleEntry(ref c, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        c._lnRef._color = SchemeColor.m_n(-1);
+        c._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // The width here is three times the 9525.0 used by most lines in this style, and it comes
         // with a flat cap and a round join. Slot 9 repeats these exact settings.
         ApplyLineProperties(ref c._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, GrapeCity.Drawing.LineCap.Flat, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
@@ -100,15 +100,15 @@ public partial class ChartStyle
         SetStyleEntry(ref c, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
         c._spPr = CreateSpPr();
         c._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeSchemeColor(SchemeThemeColors.PhColor));
-        c._fillRef._color = SchemeColor.m_n(-1);
+        c._fillRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref c._spPr, SchemeThemeColors.Light1, null, null, null, 9525.0, null, null, null, null, null, null, null, null, null);
         b[8] = c;
         SetStyleEntry(ref c, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        c._lnRef._color = SchemeColor.m_n(-1);
+        c._lnRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref c._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, GrapeCity.Drawing.LineCap.Flat, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
         b[9] = c;
         SetStyleEntry(ref c, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null), StyleEntryModifier.None);
-        c._lnRef._color = SchemeColor.m_n(0);
+        c._lnRef._color = SchemeColor.CreateStyleColor(0);
         ApplyLineProperties(ref c._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {
             FontSize = 9.0
@@ -155,7 +155,7 @@ public partial class ChartStyle
         // need to differ.
         b[20] = b[21] = c;
         SetStyleEntry(ref c, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-        c._lnRef._color = SchemeColor.m_n(-1);
+        c._lnRef._color = SchemeColor.CreateStyleColor(-1);
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {
             FontSize = 9.0
         };

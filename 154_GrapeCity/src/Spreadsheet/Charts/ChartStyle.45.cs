@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet.Charts
         SchemeThemeColors.PhColor));
       // Index -1 is passed here, unlike the theme colours used elsewhere. The same value is set on
       // the line reference in the entries for slots 7, 9 and 25.
-      entryLocal._fillRef._color = SchemeColor.FromIndex(-1);
+      entryLocal._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// Both slots hold the same object. A later change through one slot also changes the
 			// other.
 			entriesLocal[5] = entriesLocal[6] = entryLocal;
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref entryLocal, 0, 0,
         0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			entryLocal._lnRef._color = SchemeColor.FromIndex(-1);
+			entryLocal._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // 28575 EMUs is 2.25 pt.
       ApplyLineProperties(ref entryLocal._spPr, SchemeThemeColors.PhColor, null, null, null,
 			28575, LineCap.Flat, null, null, null);
@@ -131,7 +131,7 @@ namespace GrapeCity.Spreadsheet.Charts
       // and line are then set on the new object.
       entryLocal._spPr = CreateSpPr();
       entryLocal._spPr._fill = Brush.Empty;
-      entryLocal._fillRef._color = SchemeColor.FromIndex(-1);
+      entryLocal._fillRef._color = SchemeColor.CreateStyleColor(-1);
       entryLocal._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(
         SchemeThemeColors.PhColor));
       // For this entry, the Light1 theme colour goes to the line while the fill uses PhColor.
@@ -142,7 +142,7 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref entryLocal, 0, 0,
         0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-      entryLocal._lnRef._color = SchemeColor.FromIndex(-1);
+      entryLocal._lnRef._color = SchemeColor.CreateStyleColor(-1);
       ApplyLineProperties(ref entryLocal._spPr, SchemeThemeColors.PhColor, null, null, null,
         28575, LineCap.Flat, null, null, LineJoin.Round);
       entriesLocal[9] = entryLocal;
@@ -267,7 +267,7 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref entryLocal, 0, 0,
         0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
         StyleEntryModifier.None);
-      entryLocal._lnRef._color = SchemeColor.FromIndex(-1);
+      entryLocal._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // 19050 EMUs is 1.5 pt. The extra final argument makes this the only dashed line in the
       // preset.
       ApplyLineProperties(ref entryLocal._spPr, SchemeThemeColors.PhColor, null, null, null,

@@ -90,7 +90,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			// The fill reference colour is set after SetStyleEntry because that call creates or
 			// resets the entry.
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// This replaces the shape properties left by SetStyleEntry with a fresh object before
 			// the fill is set.
 			entry._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
@@ -101,20 +101,20 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[6] = filledEntry;
 			entries[5] = filledEntry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// At 12700 per point, 28575 is 2.25 pt, the widest line in this preset.
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, new Drawing.LineCap?(Drawing.LineCap.Flat), null, null, new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
 			entries[7] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			// Both the line and fill reference colours are set on this entry, matching the line
 			// and fill it gets below.
-			entry._lnRef._color = SchemeColor.m_n(-1);
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
 			entry._spPr._fill = new Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			entries[8] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, new Drawing.LineCap?(Drawing.LineCap.Flat), null, null, new Drawing.LineJoin?(Drawing.LineJoin.Round), null, null, null, null, null);
 			entries[9] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._bodyPr = ChartStyle.CreateTextBodyProperties();
 			entries[24] = entry;
 			ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// At 12700 per point, 19050 is 1.5 pt. This is the only dashed line in the preset.
 			ChartStyle.ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, new Drawing.LineCap?(Drawing.LineCap.Flat), null, null, null, new Drawing.DashStyle?(Drawing.DashStyle.Dash), null, null, null, null);
 			entries[25] = entry;

@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[2] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Bold = true, Italic = false, Underline = GrapeCity.Drawing.TextUnderline.None, Strike = GrapeCity.Drawing.TextStrike.None, _r = 1200, _v = 0d };
 			entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
 			entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[4] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.85, null, null, null));
 			// Slots 5 and 6 hold the same object, so a change made later through either slot
@@ -100,21 +100,21 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[5] = entries[6] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// This line has no compound or alignment argument, unlike the round-capped lines
 			// above. Only the width, the flat cap and the round join are given.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 31750, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			entries[7] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// _spPr is replaced outright, so this entry has a fill and no line properties of its
 			// own.
 			entry._spPr = new ShapeProperties(false) { _fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor)) };
 			entries[8] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			entries[9] = entry;
 
@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[24] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// At 19050, this flat-capped placeholder-colour line is thinner than entry 7's 31750
 			// line and thicker than entry 9's 9525 line.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, null, null, null, null, null);

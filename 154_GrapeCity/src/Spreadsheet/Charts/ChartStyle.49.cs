@@ -125,8 +125,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // The line and fill references get SchemeColor.m_n(-1) instead of the Dark1 colour
             // that SetStyleEntry was given. Slots 7, 8, 9 and 25 repeat this pattern for the line
             // reference.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // PhColor is given with no transform values. The last argument, 0.95, is set only for
             // this entry.
             ApplyLineProperties(ref styleEntry._spPr,
@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Index 7
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the widest line in the preset at 22225, compared with 9525 elsewhere. It has
             // a flat cap rather than the round cap used in slots 5, 6 and 8.
             ApplyLineProperties(ref styleEntry._spPr,
@@ -148,8 +148,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // Index 8
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // Slot 8 is the only PhColor entry that also gets a solid fill, built with
@@ -160,7 +160,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Index 9
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entryArray[9] = styleEntry;
@@ -319,7 +319,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Index 25
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, null, null, null, null, null, null);
             entryArray[25] = styleEntry;

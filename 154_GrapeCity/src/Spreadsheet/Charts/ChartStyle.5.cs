@@ -78,14 +78,14 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Text1), StyleEntryModifier.None);
             // Slots that draw in the placeholder colour also override the line and fill reference
             // colours. Keep these overrides paired with each PhColor line or fill.
-            styleEntry._lnRef._color = _db.SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = _db.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = _db.SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = _db.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, _db.SchemeThemeColors.PhColor, 0.75);
             styleEntry._spPr._fill = new _cr.SolidColorBrush(CreateThemeColorWithTransforms(_db.SchemeThemeColors.PhColor));
             styles[5] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Text1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = _db.SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = _db.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = _db.SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = _db.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, _db.SchemeThemeColors.PhColor, 0.75);
             styleEntry._spPr._fill = new _cr.SolidColorBrush(CreateThemeColorWithTransforms(_db.SchemeThemeColors.PhColor));
             var scene3D = new _ae.Scene3D();
@@ -103,15 +103,15 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             styles[6] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Text1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = _db.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = _db.SchemeColor.CreateStyleColor(-1);
             // In DrawingML, widths are given in EMUs, with 12700 per point. So 28575 is 2.25 pt,
             // 9525 is 0.75 pt and 15875 is 1.25 pt. This entry also uses round caps and round
             // joins, and its colour carries a 0.7 value passed to the colour transform.
             ApplyLineProperties(ref styleEntry._spPr, _db.SchemeThemeColors.PhColor, null, null, 0.7d, 28575, _cr.LineCap.Round, null, null, _cr.LineJoin.Round, null);
             styles[7] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = _db.SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = _db.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = _db.SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = _db.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, _db.SchemeThemeColors.PhColor, 0.75);
             styleEntry._spPr._fill = new _cr.SolidColorBrush(CreateThemeColorWithTransforms(_db.SchemeThemeColors.PhColor, null, null, 0.7d));
             styles[8] = styleEntry;
@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, _db.SchemeThemeColors.PhColor, null, null, null, 9525, _cr.LineCap.Round, null, null, _cr.LineJoin.Round, null);
-            styleEntry._lnRef._color = _db.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = _db.SchemeColor.CreateStyleColor(-1);
             styles[9] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(_db.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, _db.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525);
@@ -208,7 +208,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // line reference colour is overridden here; the fill reference is left as
             // SetStyleEntry set it.
             ApplyLineProperties(ref styleEntry._spPr, _db.SchemeThemeColors.PhColor, null, null, null, 15875, _cr.LineCap.Round);
-            styleEntry._lnRef._color = _db.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = _db.SchemeColor.CreateStyleColor(-1);
             styles[25] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(_db.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new _cr.TextFormat(true)

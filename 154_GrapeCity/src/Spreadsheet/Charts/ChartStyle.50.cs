@@ -104,26 +104,26 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Both slots hold the same StyleEntry reference, because the type is a class (it is
             // initialised to null). A later change made through either slot would show up in the
             // other.
             entries[5] = entries[6] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // On the same scale, 31750 is 2.5 pt, the widest line in this preset.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 31750, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entries[7] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // 12700 is exactly 1 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light2, null, null, null, 12700, null, null, null, LineJoin.Round, null, null, null, null, null);
             entries[8] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
 
@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 is 1.5 pt. This is the only entry that combines the SysDash pattern with a
             // flat cap.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.SysDash, null, null, null, null);

@@ -144,7 +144,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       // This sets only the fill reference colour. The line reference keeps whatever SetStyleEntry
       // gave it.
-      entry._fillRef._color = SchemeColor.m_n(-1);
+      entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
       // Indexes 5 and 6 hold the same object, so a later change through either index affects both.
       entries[6] = entries[5] = entry;
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 
-      entry._lnRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
       // At 34925 EMU this line is 2.75 pt, the thickest in this style. It uses PhColor rather than
       // a fixed theme colour.
@@ -163,10 +163,10 @@ namespace GrapeCity.Spreadsheet.Charts
 
       SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 
-      entry._lnRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // Both the line and the fill reference colours are set here, unlike the neighbouring
       // entries, which set only one.
-      entry._fillRef._color = SchemeColor.m_n(-1);
+      entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
       // The line cap is passed as null here, while entries 7 and 9 pass LineCap.Flat.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, LineJoin.Round, null, null, null, null, null);
@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 
-      entry._lnRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 
@@ -323,7 +323,7 @@ namespace GrapeCity.Spreadsheet.Charts
       // the fields alone does not update the shadow.
       var color = shadow.Color;
       color.p_a = 102;
-      color._q = ColorDefaults._g;
+      color._q = ColorDefaults.Preset;
       color._l = 35;
       shadow._e = color;
       effects.Add(shadow);
@@ -337,7 +337,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 
-      entry._lnRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
       // 19050 EMU is a 1.5 pt line, drawn in PhColor with a flat cap.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, null, null, null, null, null);

@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entries[2] = entry;
 
       // entries[3]
-      SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.FromIndex(-1), StyleEntryModifier.None);
+      SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateStyleColor(-1), StyleEntryModifier.None);
       // A fresh ShapeProperties replaces whatever SetStyleEntry put there, so this entry carries
       // no line settings.
       entry._spPr = new ShapeProperties(false);
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       // entries[5]
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      entry._fillRef._color = SchemeColor.FromIndex(-1);
+      entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
       entry._spPr = new ShapeProperties(false);
       entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
       // Slots 5 and 6 hold the same object, so any change made later to one also shows in the
@@ -88,7 +88,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       // entries[7]
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.FromIndex(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // 19050 EMU is 1.5 pt, twice the hairline width used elsewhere.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, 1.05, 0.95);
       entries[7] = entry;
@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       // entries[9]
       SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.FromIndex(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
       entries[9] = entry;
 
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
       // entries[25]
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.FromIndex(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, null, null, null, null, null, null);
       entries[25] = entry;
 

@@ -199,8 +199,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 // Slots 5 and 6 build the same patterned fill with an inner shadow. They differ
                 // only in that slot 5 also sets _effectRef's color through m_n(-1). Keep the two
                 // in step when changing either.
-                defStyle._fillRef._color = SchemeColor.m_n(-1);
-                defStyle._effectRef._color = SchemeColor.m_n(-1);
+                defStyle._fillRef._color = SchemeColor.CreateStyleColor(-1);
+                defStyle._effectRef._color = SchemeColor.CreateStyleColor(-1);
                 // Assigns a fresh shape-properties object before setting the fill and effects.
                 // Whatever SetStyleEntry placed in _spPr is not kept for this slot.
                 defStyle._spPr = CreateSpPr();
@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     ThemeFont.Minor,
                     SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                     StyleEntryModifier.None);
-                defStyle._fillRef._color = SchemeColor.m_n(-1);
+                defStyle._fillRef._color = SchemeColor.CreateStyleColor(-1);
                 defStyle._spPr = CreateSpPr();
                 defStyle._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.NarrowHorizontal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2d, 0.8d, null, null, null, null), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
                 DynamicArray<Effect> effects = new DynamicArray<Effect>(0);
@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     StyleEntryModifier.None);
                 // Line-only entry: _lnRef's color goes through m_n(-1) and no fill is set. Slots 9
                 // and 25 follow the same shape with widths 9525 and 19050, against 28575 here.
-                defStyle._lnRef._color = SchemeColor.m_n(-1);
+                defStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 // Flat cap with round join. Unlike the axis lines, the dash style and alignment
                 // stay null.
                 ApplyLineProperties(ref defStyle._spPr,
@@ -270,7 +270,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                     StyleEntryModifier.None);
                 // Solid PhColor fill with no pattern or effects, unlike slots 5 and 6.
-                defStyle._fillRef._color = SchemeColor.m_n(-1);
+                defStyle._fillRef._color = SchemeColor.CreateStyleColor(-1);
                 defStyle._spPr = CreateSpPr();
                 defStyle._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
                 styles[8] = defStyle;
@@ -283,7 +283,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     ThemeFont.Minor,
                     SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                     StyleEntryModifier.None);
-                defStyle._lnRef._color = SchemeColor.m_n(-1);
+                defStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 ApplyLineProperties(ref defStyle._spPr,
                                  SchemeThemeColors.PhColor,
                                  null,
@@ -626,7 +626,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                     StyleEntryModifier.None);
                 // Same shape as slots 7 and 9, at 19050 width and with no join set.
-                defStyle._lnRef._color = SchemeColor.m_n(-1);
+                defStyle._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
                 ApplyLineProperties(ref defStyle._spPr,
                                  SchemeThemeColors.PhColor,

@@ -90,8 +90,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Both references use scheme colour -1, so their colour comes from CreateSchemeColor's
             // handling of -1 rather than from a fixed theme slot.
-            entry._lnRef._color = SchemeColor.CreateSchemeColor(-1);
-            entry._fillRef._color = SchemeColor.CreateSchemeColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Fresh shape properties are created before the gradient and the shadow are attached,
             // so nothing left over from SetStyleEntry is mixed into this slot.
             entry._spPr = new ShapeProperties(false);
@@ -134,7 +134,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // This slot repeats slot 5's gradient and shadow, except that only the fill reference
             // is set to -1 and the line reference is left as it is.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.CreateSchemeColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             entry._spPr = new ShapeProperties(false);
             var gradient2 = new GradientBrush()
             {
@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._effects = effects6;
             entries[6] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.CreateSchemeColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The width is 28575 EMU, three times the 9525 used for thin lines (at 12700 EMU per
             // point, 2.25pt against 0.75pt). The colour is passed as null because the brush is
             // replaced by the gradient afterwards.
@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._lineProperties.Brush = gradient3;
             entries[7] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.CreateSchemeColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             entry._spPr = new ShapeProperties(false);
             // Unlike slots 5 and 6, this gradient leaves TileFlipMode and RotateWithShape at the
             // brush's own defaults.
@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._effects = effects7;
             entries[8] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.CreateSchemeColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Width 9525 EMU, which is 0.75pt, in the PhColor colour and with round caps and
             // joins.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, 
@@ -301,7 +301,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true) { Kerning = 1200 };
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.CreateSchemeColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 19050 EMU (1.5pt) dotted line with round caps, coloured by PhColor.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, 
                 DashStyle.SystemDot, null, null, null, null);

@@ -105,7 +105,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 			// An index of -1 goes to SchemeColor.m_n for the fill reference colour here; the line
 			// reference colour of slots 7, 9 and 25 gets the same value.
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525.0, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
 			// The fill is the PhColor theme colour with the fourth argument at 0.85 and no tint or
 			// shade given.
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[6] = (styleEntry2 = styleEntry);
 			array2[num] = styleEntry2;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// The nullable locals here are passed in turn to the eleven-argument
 			// ApplyLineProperties call. A null leaves that argument unset, so only the values
 			// given non-null change the line.
@@ -136,12 +136,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref spPr, color, themeColorTint, themeColorShade, themeColorSaturationOffset, width, cap, compound, allignment, join, dash);
 			array[7] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			styleEntry._spPr = CreateSpPr();
 			styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.85));
 			array[8] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ref ShapeProperties spPr2 = ref styleEntry._spPr;
 			SchemeThemeColors? color2 = SchemeThemeColors.PhColor;
 			// These locals carry values over from the previous entry, so each group assigns all of
@@ -371,7 +371,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			array[24] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ref ShapeProperties spPr12 = ref styleEntry._spPr;
 			SchemeThemeColors? color12 = SchemeThemeColors.PhColor;
 			themeColorTint = null;

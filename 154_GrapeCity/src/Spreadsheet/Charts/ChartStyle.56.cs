@@ -88,8 +88,8 @@ namespace GrapeCity.Spreadsheet.Charts {
             // text and axis entries. Their line and fill reference colours are then replaced
             // through m_n(-1).
             SetStyleEntry(ref entry, 0, 2, 1, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // The line colour is the placeholder colour, not a fixed theme colour, with no tint
             // pair. The trailing 0.95 appears only on slots 5, 6 and 8.
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x2535L, new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, 0.95);
@@ -97,21 +97,21 @@ namespace GrapeCity.Spreadsheet.Charts {
             // both.
             entryArray[5] = entryArray[6] = entry;
             SetStyleEntry(ref entry, 0, 2, 1, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This differs from slots 5, 6 and 8 by width 0x3e03 and no cap, and it leaves line
             // style and alignment unset.
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x3e03L, new LineCap?(LineCap.None), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
             entryArray[7] = entry;
             SetStyleEntry(ref entry, 0, 2, 1, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x2535L, new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, 0.95);
             entryArray[8] = entry;
             // Only the line reference colour is replaced here. The fill reference keeps what
             // SetStyleEntry gave it, since the third argument is 0.
             SetStyleEntry(ref entry, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x2535L, new LineCap?(LineCap.None), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
             entryArray[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
@@ -178,7 +178,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             entry._defRPr._v = 0;
             entryArray[0x18] = entry;
             SetStyleEntry(ref entry, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Like slot 9, but with no line join. The fill reference colour is left unchanged.
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 0x2535L, new LineCap?(LineCap.None), null, null, null, null, null, null, null, null);
             entryArray[0x19] = entry;

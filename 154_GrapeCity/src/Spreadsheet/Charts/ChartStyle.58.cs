@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			//Index: 5
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			se._fillRef._color = SchemeColor.m_n(-1);
+			se._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// This replaces whatever shape properties SetStyleEntry left here, so only the fill
 			// below applies to this entry.
 			se._spPr = new GrapeCity.Spreadsheet.Drawing.ShapeProperties(false);
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			//Index: 7
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// Entries 7, 8, 9 and 25 draw their lines in PhColor, not in Dark1. The width here is
 			// 22225, against 15875 for entry 8, 9525 for entry 9 and 19050 for entry 25.
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 22225, GrapeCity.Drawing.LineCap.Flat, null, null, GrapeCity.Drawing.LineJoin.Miter, null, null, null, null, null);
@@ -109,8 +109,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			//Index: 8
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
-			se._fillRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			se._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 15875, null, null, null, GrapeCity.Drawing.LineJoin.Miter, null, null, null, null, null);
 			// Entry 8 sets both _lnRef and _fillRef colours before this, and is the only
 			// PhColor-line entry that also gets a Light1 fill.
@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			//Index: 9
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, GrapeCity.Drawing.LineCap.Flat, null, null, GrapeCity.Drawing.LineJoin.Miter, null, null, null, null, null);
 			entries[9] = se;
 
@@ -222,7 +222,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			//Index: 25
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, GrapeCity.Drawing.LineCap.Flat, null, null, null, null, null, null, null, null);
 			entries[25] = se;
 

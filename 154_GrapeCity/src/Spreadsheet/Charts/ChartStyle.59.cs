@@ -134,14 +134,14 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntry entry = null;
                 SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
                 // Entries 5 and 6 get the same object. Changing one later changes the other.
-                entry._fillRef._color = SchemeColor.m_n(-1);
+                entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
                 // The assignment chain stores one reference in both slots, not two copies.
                 entries[5] = entries[6] = entry;
             }
             {
                 StyleEntry entry = null;
                 SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-                entry._lnRef._color = SchemeColor.m_n(-1);
+                entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 // A PhColor line with a round cap and join. Width 34925 is the widest line in this
                 // preset. Compare 19050 in entry 25 and 9525 in most others.
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 34925, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
@@ -150,18 +150,18 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 StyleEntry entry = null;
                 SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-                entry._lnRef._color = SchemeColor.m_n(-1);
+                entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 // Entry 8 sets a color on both the line reference and the fill reference. Entries
                 // 7 and 9 set only the line reference, and entries 5 and 6 only the fill
                 // reference.
-                entry._fillRef._color = SchemeColor.m_n(-1);
+                entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, LineJoin.Round, null, null, null, null, null);
                 entries[8] = entry;
             }
             {
                 StyleEntry entry = null;
                 SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-                entry._lnRef._color = SchemeColor.m_n(-1);
+                entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
                 entries[9] = entry;
             }
@@ -293,9 +293,9 @@ namespace GrapeCity.Spreadsheet.Charts
                 // The shadow color starts from a preset color. Alpha and the other two fields are
                 // then set on that object. It is created here, so no other entry shares it.
                 SchemeColor shadowColor = SchemeColor.CreatePresetColor(35);
-                shadowColor.p_a = 102;
-                shadowColor._q = ColorDefaults._g;
-                shadowColor._l = 35;
+                shadowColor.InternalAlpha = 102;
+                shadowColor.Space = ColorDefaults.Preset;
+                shadowColor.Component1 = 35;
                 shadow.Color = shadowColor;
                 // The effect list is created empty and receives only the shadow. It is attached to
                 // this entry's run format only.
@@ -309,7 +309,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 StyleEntry entry = null;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,  SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-                entry._lnRef._color = SchemeColor.m_n(-1);
+                entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 // A PhColor line with a round cap and no join given. Width 19050 is twice 9525.
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, null, null, null, null, null);
                 entries[25] = entry;

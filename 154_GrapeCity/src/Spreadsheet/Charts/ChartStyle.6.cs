@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
 			array[4] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			styleEntry._fillRef._color = SchemeColor.FromIndex(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			GradientBrush gradientBrush = new();
 			gradientBrush.TileFlipMode = TileFlipMode.None;
 			gradientBrush.RotateWithShape = true;
@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._spPr._fill = gradientBrush;
 			array[5] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			styleEntry._fillRef._color = SchemeColor.FromIndex(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// A fresh brush is needed here. Changing the stops on the previous instance would also
 			// change the fill already stored in slot 5.
 			gradientBrush = new GradientBrush();
@@ -108,14 +108,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._spPr._fill = gradientBrush;
 			array[6] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.FromIndex(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 28575 EMU is 2.25 pt, three times the 0.75 pt used elsewhere. It is the only wider
 			// line in this style.
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			array[7] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.FromIndex(-1);
-			styleEntry._fillRef._color = SchemeColor.FromIndex(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// This entry never gets a new ShapeProperties. The _fill write below goes into
 			// whatever _spPr ApplyLineProperties left, so this call must stay before that write.
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
@@ -142,7 +142,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
-			styleEntry._lnRef._color = SchemeColor.FromIndex(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			array[9] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// No cap, dash, alignment or join is given, so only colour and width are set for this
@@ -237,7 +237,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[24] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, null, null, null, null, null, null);
-			styleEntry._lnRef._color = SchemeColor.FromIndex(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			array[25] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(b: true)

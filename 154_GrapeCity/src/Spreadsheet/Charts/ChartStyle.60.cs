@@ -83,7 +83,7 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
         // The line reference colour is replaced, so the stroke colour comes from the PhColor
         // scheme slot passed just below.
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // 25400 EMU is 2 pt, the widest line in this style.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, LineCap.Flat, LineStyle.Single, PenAlignment.Center, null, null, null, 800000L, null, null);
         // An explicit empty brush is stored here instead of leaving the fill unset.
@@ -93,28 +93,28 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
         // This entry replaces both the fill and the line reference colours, where entry 5 replaces
         // only the line.
-        entry._fillRef._color = SchemeColor.m_n(-1);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // 19050 EMU is 1.5 pt.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, LineStyle.Single, PenAlignment.Center, null, null, null, 800000L, null, null);
         entries[6] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // 28575 EMU is 2.25 pt. The round cap and round join differ from the flat caps used
         // elsewhere.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
         entries[7] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
-        entry._fillRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
         entries[8] = entry;
 
         // This is the only entry that passes 1 as the second index. All others pass 0.
         SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
         entries[9] = entry;
 
@@ -183,7 +183,7 @@ public partial class ChartStyle
         entries[24] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, null, null, null, null, null);
         entries[25] = entry;
 

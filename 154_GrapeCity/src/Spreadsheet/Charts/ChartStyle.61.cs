@@ -132,7 +132,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The fill reference colour is replaced with m_n(-1), and the fill itself uses the
 			// PhColor placeholder. Entry 8 repeats this pattern for fills and entries 7, 9 and 25
 			// for lines.
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			styleEntry._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			StyleEntry[] array2 = array;
@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// The line reference colour is set here, not the fill reference colour, because this
 			// entry describes a line. Its line colour is PhColor with no transforms.
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ref Spreadsheet.Drawing.ShapeProperties spPr3 = ref styleEntry._spPr;
 			SchemeThemeColors? schemeThemeColors3 = new SchemeThemeColors?(SchemeThemeColors.PhColor);
 			num3 = default(double?);
@@ -170,12 +170,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref spPr3, schemeThemeColors3, num11, num12, num13, num14, lineCap3, lineStyle4, penAlignment4, lineJoin4, dashStyle3, null, null, null, null);
 			array[7] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			styleEntry._spPr = new Spreadsheet.Drawing.ShapeProperties(false);
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			array[8] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ref Spreadsheet.Drawing.ShapeProperties spPr4 = ref styleEntry._spPr;
 			SchemeThemeColors? schemeThemeColors4 = new SchemeThemeColors?(SchemeThemeColors.PhColor);
 			num3 = default(double?);
@@ -422,7 +422,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			array[24] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ref Spreadsheet.Drawing.ShapeProperties spPr15 = ref styleEntry._spPr;
 			SchemeThemeColors? schemeThemeColors15 = new SchemeThemeColors?(SchemeThemeColors.PhColor);
 			num3 = default(double?);

@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			// The width 3175 is in EMUs at 12700 per point, so this is a 0.25 pt line. The 0.6 and
 			// 0.4 pair also appears on the other PhColor lines in this preset.
 			ApplyLineProperties(ref entry._spPr
@@ -66,8 +66,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
-			entry._fillRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(0);
 			// A width of 9525 EMU is 0.75 pt, the width used by most line entries in this preset.
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.PhColor, null, null, null, 9525
@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null)
 				, StyleEntryModifier.None);
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// The shape properties are replaced with a new instance before the fill is set, so
 			// nothing left over from earlier setup carries into this slot.
 			entry._spPr = new ShapeProperties(false);
@@ -98,8 +98,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			arr[3] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, null, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(-1);
-			entry._fontRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			entry._fontRef._color = SchemeColor.CreateStyleColor(-1);
 			// Every line argument is null here, so only the colour is set and width, cap and join
 			// are left unset.
 			ApplyLineProperties(ref entry._spPr
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
 			// The shape properties are reset before the pattern fill is applied, so this entry
 			// carries only the pattern brush.
@@ -148,8 +148,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(-1);
-			entry._effectRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
 			// A width of 34925 EMU is 2.75 pt, the heaviest line in this preset, drawn with round
 			// caps and joins under the shadow added below.
 			ApplyLineProperties(ref entry._spPr
@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// A width of 22225 EMU gives a 1.75 pt outline around the solid PhColor fill.
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.Light1, null, null, null, 22225
@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.PhColor, null, null, null, 9525
 				, LineCap.Round, null, null, LineJoin.Round
@@ -203,7 +203,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, null, null, null, null)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525
 				, null, null, null, null
@@ -220,7 +220,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525
 				, null, null, null, null
@@ -233,7 +233,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525
 				, null, null, null, null
@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525
 				, null, null, null, LineJoin.Round
@@ -272,7 +272,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.Light1, null, null, 0.25, 9525
 				, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round
@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			// The width is passed as null, unlike the 9525 used by the neighbouring entries, so
 			// this line has no explicit width.
 			ApplyLineProperties(ref entry._spPr
@@ -295,7 +295,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525
 				, null, null, null, null
@@ -305,7 +305,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525
 				, null, null, null, null
@@ -335,7 +335,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)
 				, StyleEntryModifier.None);
 
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175
 				, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round
@@ -351,7 +351,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			// This line is the only one that passes 0.5 after DashStyle.Dot. The other dotted
 			// lines in slots 12 and 17 pass null there.
 			ApplyLineProperties(ref entry._spPr
@@ -402,7 +402,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor
 				, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)
 				, StyleEntryModifier.None);
-			entry._lnRef._color = SchemeColor.m_n(0);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref entry._spPr
 				, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525
 				, null, null, null, null

@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// A fill reference colour built from m_n(-1), paired with a PhColor fill below. Slots
 			// 5, 6 and 8 use this pattern, and the placeholder colour is resolved later rather
 			// than fixed here.
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			styleEntry._spPr = new ShapeProperties(false);
 			styleEntry._spPr._fill = new SolidColorBrush(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, new double?(0.7), null, null, null));
 			// Slots 5 and 6 hold one shared StyleEntry instance. A later change made through
@@ -121,19 +121,19 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// The line reference carries the m_n(-1) colour. The PhColor line below then takes its
 			// actual colour from whatever the placeholder resolves to.
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// One null local is passed for all three optional colour transforms. Only the explicit
 			// 0.7 argument differs from slots 9 and 25.
 			double? num = null;
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), num, num, new double?(0.7), new double?(28575.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			array[7] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			styleEntry._spPr = new ShapeProperties(false);
 			styleEntry._spPr._fill = new SolidColorBrush(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, new double?(0.7), null, null, null));
 			array[8] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// The local is reset to null before reuse, so this call passes no colour transforms,
 			// unlike slot 7 which passes 0.7 in the third position.
 			num = null;
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			array[24] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			num = null;
 			// A 1.25 pt flat-capped placeholder line with no join set. This differs from slots 7
 			// and 9, which use a round join.

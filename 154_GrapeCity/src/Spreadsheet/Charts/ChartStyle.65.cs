@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// The fill reference colour is taken from SchemeColor.m_n(-1), while the explicit fill
 			// below uses the PhColor theme slot.
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			styleEntry._spPr = new ShapeProperties(false);
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.PhColor));
 			// Slots 5 and 6 receive the same instance. Any later change made through one slot is
@@ -121,18 +121,18 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// This entry styles only the line. The width here is 38100, four times the 9525 used
 			// for most lines, and no fill is set.
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// Arguments left null are passed on unchanged, so this call sets colour, width, cap
 			// and join but no transforms, line style, alignment or dash.
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, null, new double?(38100.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Miter), null, null, null, null, null);
 			array[7] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			styleEntry._spPr = new ShapeProperties(false);
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.PhColor));
 			array[8] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// This matches slot 7 apart from the width, which is 9525 instead of 38100.
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, null, new double?(9525.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Miter), null, null, null, null, null);
 			array[9] = styleEntry;
@@ -226,7 +226,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[24] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// This follows the slot 7 pattern with a width of 19050, which is 2 × 9525.
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, null, new double?(19050.0), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Miter), null, null, null, null, null);
 			array[25] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);

@@ -113,8 +113,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // The line and effect references get the -1 colour, which leaves them apart from the
             // fixed Dark1 font colour.
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // The line uses the placeholder colour, so each series draws it in its own colour;
             // 800000 goes into one of the later optional arguments.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, null, null, null, 800000, null, null);
@@ -135,9 +135,9 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //8
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // A 22225-wide round-capped line is 1.75 pt; this slot also clears the fill reference
             // colour.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 22225, LineCap.Round, null, null, null, null, null, null, null, null);
@@ -153,9 +153,9 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //9
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // The shape is filled with the placeholder colour at 0.6 and 0.4 and has no line, but
             // gets the same glow as slots 5 and 6.
             entry._spPr = new ShapeProperties(false);
@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //10
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
 
@@ -293,7 +293,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //26
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 25400-wide line is 2 pt with round caps in the placeholder colour; 0.5 goes into
             // the fourth argument, which no other slot sets.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, 0.5, 25400, LineCap.Round, null, null, null, null, null, null, null, null);

@@ -119,7 +119,7 @@ public partial class ChartStyle
       StyleEntryModifier.None);
     // Entries 5 to 9 and 25 take their fill or line colour from SchemeColor.m_n(-1) rather than
     // from a fixed theme colour.
-    item1._fillRef._color = SchemeColor.m_n(-1);
+    item1._fillRef._color = SchemeColor.CreateStyleColor(-1);
     // A new ShapeProperties replaces whatever SetStyleEntry left in _spPr, so only the fill set
     // next applies to this entry.
     item1._spPr = new ShapeProperties(false);
@@ -131,7 +131,7 @@ public partial class ChartStyle
     SetStyleEntry(ref item1, 0, 0, 0, ThemeFont.Minor,
       SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
       StyleEntryModifier.None);
-    item1._lnRef._color = SchemeColor.m_n(-1);
+    item1._lnRef._color = SchemeColor.CreateStyleColor(-1);
     // 38100 is four times the usual 9525 width, drawn as a double line.
     ApplyLineProperties(ref item1._spPr,
       SchemeThemeColors.PhColor, null, null, null, 38100, LineCap.Round, LineStyle.ThinThin, PenAlignment.Center, null, null,
@@ -141,8 +141,8 @@ public partial class ChartStyle
     SetStyleEntry(ref item1, 0, 0, 0, ThemeFont.Minor,
       SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
       StyleEntryModifier.None);
-    item1._lnRef._color = SchemeColor.m_n(-1);
-    item1._fillRef._color = SchemeColor.m_n(-1);
+    item1._lnRef._color = SchemeColor.CreateStyleColor(-1);
+    item1._fillRef._color = SchemeColor.CreateStyleColor(-1);
     ApplyLineProperties(ref item1._spPr,
       SchemeThemeColors.Light1, null, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null,
       null, null, null, null);
@@ -152,7 +152,7 @@ public partial class ChartStyle
     SetStyleEntry(ref item1, 0, 0, 0, ThemeFont.Minor,
       SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
       StyleEntryModifier.None);
-    item1._lnRef._color = SchemeColor.m_n(-1);
+    item1._lnRef._color = SchemeColor.CreateStyleColor(-1);
     ApplyLineProperties(ref item1._spPr,
       SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round,
       null, null, null);
@@ -295,7 +295,7 @@ public partial class ChartStyle
     SetStyleEntry(ref item1, 0, 0, 0, ThemeFont.Minor,
       SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
       StyleEntryModifier.None);
-    item1._lnRef._color = SchemeColor.m_n(-1);
+    item1._lnRef._color = SchemeColor.CreateStyleColor(-1);
     // No line colour is passed here; the colour comes from the _lnRef value set just above.
     ApplyLineProperties(ref item1._spPr,
       null, null, null, null, 12700, LineCap.Flat, null, null, null, null, null, null,

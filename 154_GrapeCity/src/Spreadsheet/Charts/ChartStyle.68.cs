@@ -73,23 +73,23 @@ namespace GrapeCity.Spreadsheet.Charts {
 			// Entries 5 to 9 use the 3 and 2 references and take colour from SchemeColor.m_n(-1)
 			// rather than a fixed theme colour. Entries 7 to 9 then draw their line in the
 			// placeholder colour.
-			oEntry._fillRef._color = SchemeColor.m_n ( -1 );
+			oEntry._fillRef._color = SchemeColor.CreateStyleColor ( -1 );
 			// Slots 5 and 6 hold the same object, so changing one of them after this line also
 			// changes the other.
 			a[6] = a[5] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
-			oEntry._lnRef._color = SchemeColor.m_n ( -1 );
+			oEntry._lnRef._color = SchemeColor.CreateStyleColor ( -1 );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null );
 			a[7] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
-			oEntry._lnRef._color = SchemeColor.m_n ( -1 );
-			oEntry._fillRef._color = SchemeColor.m_n ( -1 );
+			oEntry._lnRef._color = SchemeColor.CreateStyleColor ( -1 );
+			oEntry._fillRef._color = SchemeColor.CreateStyleColor ( -1 );
 			// Unlike slots 7 and 9, no LineCap is set here, and both the line and fill references
 			// take the m_n(-1) colour.
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, null, null, null, LineJoin.Round, null, null, null, null, null );
 			a[8] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
-			oEntry._lnRef._color = SchemeColor.m_n ( -1 );
+			oEntry._lnRef._color = SchemeColor.CreateStyleColor ( -1 );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null );
 			a[9] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			oEntry._defRPr = new TextFormat ( true ) { FontSize = 16d, Bold = true, _r = 1200 };
 			a[24] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
-			oEntry._lnRef._color = SchemeColor.m_n ( -1 );
+			oEntry._lnRef._color = SchemeColor.CreateStyleColor ( -1 );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, null, null, null, null, null, null );
 			a[25] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );

@@ -122,13 +122,13 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[4] = entry;
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Both slots hold the same StyleEntry instance, so a later change through either index
             // also shows up in the other. Build a separate entry if the two ever need to differ.
             entries[5] = entries[6] = entry;
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The line colour comes from the placeholder colour (PhColor), not from a fixed theme
             // slot, with round caps and joins.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
@@ -136,8 +136,8 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[7] = entry;
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This entry overrides both the line and the fill reference colours before the line is
             // applied. The entries just before and after override only one of the two.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[8] = entry;
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
                 LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
@@ -255,9 +255,9 @@ namespace GrapeCity.Spreadsheet.Charts
             // The shadow colour starts from a preset colour. Its fields are then adjusted, and
             // only after that is it assigned to the effect.
             SchemeColor color = SchemeColor.CreatePresetColor(35);
-            color.p_a = 102;
-            color._q = ColorDefaults._g;
-            color._l = 35;
+            color.InternalAlpha = 102;
+            color.Space = ColorDefaults.Preset;
+            color.Component1 = 35;
             ose.Color = color;
             effects.Add(ose);
             // The effect list replaces whatever effects the TextFormat created above started with.
@@ -267,7 +267,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The width of 19050 is double the 9525 used by the other lines, combined with a round
             // cap and a system dot dash.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050,

@@ -30,7 +30,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			entries[0] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
@@ -42,8 +42,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			entries[1] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
-			style_entry._fillRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
+			style_entry._fillRef._color = SchemeColor.CreateStyleColor(0);
 			style_entry._spPr = new ShapeProperties(false);
 			style_entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			// Line widths are in EMUs at 12700 per point, so 9525.0 gives a 0.75 pt line.
@@ -56,7 +56,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[2] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
 			// This entry's fill-reference colour is set to -1, while neighbouring entries use 0.
-			style_entry._fillRef._color = SchemeColor.m_n(-1);
+			style_entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			style_entry._spPr = new ShapeProperties(false);
 			style_entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, new double?(0.7), null, null, null));
 			style_entry._defRPr = new TextFormat(true)
@@ -68,8 +68,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			// No font colour is passed, unlike every other entry, so this slot's text colour is
 			// left unset here.
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Major, null, StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(-1);
-			style_entry._fontRef._color = SchemeColor.m_n(-1);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			style_entry._fontRef._color = SchemeColor.CreateStyleColor(-1);
 			// No width or cap is passed here, so this entry keeps whatever ApplyLineProperties
 			// does with null arguments for those settings.
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
@@ -85,12 +85,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._bodyPr._ad = ChartDefaults.Default2;
 			entries[4] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._fillRef._color = SchemeColor.m_n(-1);
+			style_entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			style_entry._spPr = new ShapeProperties(false);
 			style_entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, new double?(0.2), new double?(0.8), null, null, null, null));
 			entries[5] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._fillRef._color = SchemeColor.m_n(-1);
+			style_entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			style_entry._spPr = new ShapeProperties(false);
 			style_entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, new double?(0.2), new double?(0.8), null, null, null, null));
 			// Slots 6 and 14 are the only ones given a Shape3D. Apart from that, slot 6 has the
@@ -98,8 +98,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._spPr._shape3D = new Shape3D();
 			entries[6] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(-1);
-			style_entry._effectRef._color = SchemeColor.m_n(-1);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			style_entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
 			// 34925 EMU gives a 2.75 pt line, wider than the 0.75 pt used by most entries.
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.Light1, null, null, null, 34925.0, new LineCap?(LineCap.Round), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			DynamicArray<Effect> list = new DynamicArray<Effect>(0);
@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._spPr._effects = list;
 			entries[7] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._fillRef._color = SchemeColor.m_n(-1);
+			style_entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// 22225 EMU gives a 1.75 pt line.
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.Light1, null, null, null, 22225.0, null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			style_entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
@@ -129,10 +129,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, new LineCap?(LineCap.Round), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
-			style_entry._lnRef._color = SchemeColor.m_n(-1);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			entries[9] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
 			style_entry._defRPr = new TextFormat(true)
 			{
@@ -141,19 +141,19 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			entries[10] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
 			// The fill is based on Dark1 while the line uses PhColor, so this entry's outline and
 			// fill can differ in colour.
 			style_entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.35), new double?(0.65), null, null, null, null));
 			entries[11] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			// This is a dotted version of the 0.75 pt line; slot 17 sets the same values.
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, new DashStyle?(DashStyle.Dot), null, null, null, null);
 			entries[12] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			// A new list is needed here because entries[7] still references the earlier list;
 			// adding the glow to that one would give entry 7 a glow as well.
@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._spPr._effects = list;
 			entries[13] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._fillRef._color = SchemeColor.m_n(0);
+			style_entry._fillRef._color = SchemeColor.CreateStyleColor(0);
 			style_entry._spPr = new ShapeProperties(false);
 			// The fill transform takes its value from WidthRatio, so changing that constant also
 			// changes this colour.
@@ -176,21 +176,21 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._spPr._shape3D = new Shape3D();
 			entries[14] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.Light1, 0.6, 0.4, null, 9525.0, new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			entries[15] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			// Only the colour transforms are given here, so width, cap and join stay unset for
 			// this entry.
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.Light1, 0.5, 0.5, null, null, null, null, null, null, null, null, null, null, null);
 			entries[16] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, new DashStyle?(DashStyle.Dot), null, null, null, null);
 			entries[17] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
 			entries[18] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// one slot also shows through the other.
 			entries[20] = (entries[21] = style_entry);
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			// 3175 EMU gives a 0.25 pt line, the thinnest width in this preset.
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			style_entry._defRPr = new TextFormat(true)
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			entries[22] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			// This line is like the dotted one in slot 12 but also passes 0.5 in an extra argument
 			// position.
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, new DashStyle?(DashStyle.Dot), 0.5, null, null, null);
@@ -247,7 +247,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			entries[26] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			style_entry._lnRef._color = SchemeColor.m_n(0);
+			style_entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref style_entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
 			// Only the first transform value (0.95) is given for Dark2, while the other entries
 			// that use this helper pass two values or a different position.

@@ -101,9 +101,9 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._fillRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
             SchemeThemeColors.PhColor, null, null, .75, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, null);
             // A LightUpwardDiagonal pattern with two colors taken from the same PhColor. The
@@ -125,7 +125,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[5] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
             SchemeThemeColors.PhColor, null, null, .75, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, null);
             entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightUpwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, .20, .80), SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[6] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
             SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Flat, null, null, LineJoin.Round);
             entries[7] = entry;
@@ -148,12 +148,12 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
             ApplyLineProperties(ref entry._spPr,
             SchemeThemeColors.PhColor, null, null, null, 9525);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             entries[8] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr,
             SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round);
             entries[9] = entry;
@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
             ApplyLineProperties(ref entry._spPr,
             SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             entries[25] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35));

@@ -105,8 +105,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // The line and effect references get their colour from m_n(-1) rather than a theme
             // colour. PhColor in the line and glow below follows that placeholder, so these
             // entries adapt to each series.
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // Only the placeholder colour is passed, so every other line setting stays null here.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
             // Each glow entry gets a fresh effect list, so changing one entry's effects does not
@@ -127,9 +127,9 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Line, fill and effect references all use the m_n(-1) colour. The 1.75 pt rounded
             // line and the glow below therefore follow the series colour.
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // 22225 EMU is 1.75 pt, which is thicker than the 0.75 pt lines used elsewhere in this
             // style.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 22225, LineCap.Round, null, null, null, null, null, null, null, null);
@@ -147,9 +147,9 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // This is the same placeholder setup as slot 7, but the placeholder colour goes into a
             // solid fill instead of a line.
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             entry._spPr = CreateSpPr();
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.6, 0.4, null, null, null, null));
             effects = new DynamicArray<Effect>(0);
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[8] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
 
@@ -274,7 +274,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 25400 EMU is 2 pt, the widest line in this style.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, 0.5, 25400, LineCap.Round, null, null, null, null, null, null, null, null);
             entries[25] = entry;

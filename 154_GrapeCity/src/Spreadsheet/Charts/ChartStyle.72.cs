@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null);
 			// The fill reference color gets m_n(-1) while the fill itself uses PhColor. Entries 8
 			// and 25 follow the same pairing for their fill or line reference.
-			_Line2._fillRef._color = SchemeColor.m_n(-1);
+			_Line2._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			_Line2._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.85));
 			StyleEntry[] obj = array;
 			int num = 5;
@@ -127,20 +127,20 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[6] = (styleEntry = _Line2);
 			obj[num] = styleEntry;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			_Line2._lnRef._color = SchemeColor.m_n(-1);
+			_Line2._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// A 31750 line width is more than three times the 9525 width used by most entries
 			// here.
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.PhColor, null, null, 0.85, 31750.0, LineCap.Flat, null, null, LineJoin.Bevel, null);
 			array[7] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			_Line2._fillRef._color = SchemeColor.m_n(-1);
+			_Line2._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// CreateSpPr replaces the spPr from SetStyleEntry before the fill is set, so this
 			// entry gets only that fill.
 			_Line2._spPr = CreateSpPr();
 			_Line2._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.85));
 			array[8] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			_Line2._lnRef._color = SchemeColor.m_n(-1);
+			_Line2._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, LineJoin.Bevel, null);
 			array[9] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
@@ -249,7 +249,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			array[24] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			_Line2._lnRef._color = SchemeColor.m_n(-1);
+			_Line2._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, null);
 			array[25] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);

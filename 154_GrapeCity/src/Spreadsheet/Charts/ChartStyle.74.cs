@@ -80,7 +80,7 @@ namespace GrapeCity.Spreadsheet.Charts
             }
             {
                 SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-                e._lnRef._color = SchemeColor.FromIndex(-1);
+                e._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 // The shape properties are replaced first. The empty fill and the line settings
                 // that follow are then applied to the new object, and moving the replacement later
                 // would discard them.
@@ -94,20 +94,20 @@ namespace GrapeCity.Spreadsheet.Charts
             }
             {
                 SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-                e._lnRef._color = SchemeColor.FromIndex(-1);
+                e._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
                 styles[7] = e;
             }
             {
                 SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-                e._lnRef._color = SchemeColor.FromIndex(-1);
-                e._fillRef._color = SchemeColor.FromIndex(-1);
+                e._lnRef._color = SchemeColor.CreateStyleColor(-1);
+                e._fillRef._color = SchemeColor.CreateStyleColor(-1);
                 ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
                 styles[8] = e;
             }
             {
                 SetStyleEntry(ref e, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-                e._lnRef._color = SchemeColor.FromIndex(-1);
+                e._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
                 styles[9] = e;
             }
@@ -198,7 +198,7 @@ namespace GrapeCity.Spreadsheet.Charts
             }
             {
                 SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-                e._lnRef._color = SchemeColor.FromIndex(-1);
+                e._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 // This is the only dashed line in this style. It uses the system dot pattern on
                 // top of the settings shared with entries 7 and 8.
                 ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.SysDot, null, null, null, null);

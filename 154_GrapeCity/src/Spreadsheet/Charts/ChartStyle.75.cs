@@ -41,8 +41,8 @@ namespace GrapeCity.Spreadsheet.Charts {
             // Entries 2, 12, 15 and 22 pass the full cap, style, alignment and join set. Most
             // other entries leave those arguments null.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._lnRef._color = SchemeColor.m_n(0);
-            entry._fillRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(0);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             entry._defRPr = new TextFormat(true) { FontSize = 10.0, _r = 1200 };
             entries[2] = entry;
@@ -57,8 +57,8 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=4
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fontRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fontRef._color = SchemeColor.CreateStyleColor(-1);
             // Only the color argument is given here. Width and every other line setting stay null,
             // unlike the other entries that draw a line.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
@@ -85,7 +85,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=5, index=6
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // A fresh ShapeProperties is created here before the pattern fill is set.
             // ApplyLineProperties then runs on that same object and adds the line settings on top,
             // so the fill is kept. Swapping these two steps would still work only if
@@ -99,8 +99,8 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=7
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.5, 28575.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             // The array starts empty, and each effect added here is drawn for this entry. Entry 7
             // gets only the outer shadow.
@@ -117,18 +117,18 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=8
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 22225.0, null, null, null, LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             entries[8] = entry;
 
             // index=9, index=10
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // Entries 10, 11, 13, 17, 18, 22, 23 and 27 all call ApplyLineProperties with 0.6 and
             // 0.4 in the same argument positions. Changing one of them changes only that chart
             // part, because the values are not shared.
@@ -138,14 +138,14 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=11
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.35, 0.65, null, null, null, null));
             entries[11] = entry;
 
             // index=12
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, null, null, null, null, 9525.0, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             GradientBrush gf = new GradientBrush();
             gf.GradientStops = new SchemeGradientStop[2];
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=13
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, LineJoin.Round, null, null, null, null, null);
             // The effects list gets a new array here instead of reusing the one built for entry 7.
             // Adding the glow to that old array would also give entry 7 a glow, because entry 7
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=17
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // This is the only call that fills in the dash argument while leaving the one after it
             // null. Entry 23 matches it but also passes 0.5 in that next position.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, DashStyle.Dash, null, null, null, null);
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=18
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
             entries[18] = entry;
 
@@ -219,14 +219,14 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=22
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
             entries[22] = entry;
 
             // index=23
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, DashStyle.Dash, 0.5, null, null, null);
             entries[23] = entry;
 
@@ -239,7 +239,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=25
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.5, 28575.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             entries[25] = entry;
 
@@ -250,7 +250,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=27
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            entry._lnRef._color = SchemeColor.m_n(0);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null));
             entries[27] = entry;

@@ -78,12 +78,12 @@ namespace GrapeCity.Spreadsheet.Charts
             // Entries 5 to 9 differ from the rest by using 3 instead of 0 in the second and third
             // arguments.
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Both slots receive the same object reference. Any later change through either slot
             // changes both entries.
             entries[5] = entries[6] = entry;
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // PhColor is used with no tint pair here, so the line keeps the colour of the
             // placeholder instead of a shade of a theme colour.
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), null, null, null, 9525, new Nullable<LineCap>(LineCap.Round), null, null, new Nullable<LineJoin>(LineJoin.Round), null, null, null, null, null);
@@ -91,12 +91,12 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // Entry 8 overrides both the line and fill reference colours. Entries 7 and 9 override
             // only the line reference colour.
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), null, null, null, 9525, new Nullable<LineCap>(LineCap.Round), null, null, new Nullable<LineJoin>(LineJoin.Round), null, null, null, null, null);
             entries[8] = entry;
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), null, null, null, 9525, new Nullable<LineCap>(LineCap.Round), null, null, new Nullable<LineJoin>(LineJoin.Round), null, null, null, null, null);
             entries[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true) { FontSize = 16, Bold = true, _r = 1200, _v = 0.0 };
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This line is wider than the others, 19050 against 9525 or 12700, and sets only its
             // width and cap, leaving the other line options unset.
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), null, null, null, 19050, new Nullable<LineCap>(LineCap.Round), null, null, null, null, null, null, null, null, null);

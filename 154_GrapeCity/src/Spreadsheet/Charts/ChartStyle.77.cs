@@ -101,27 +101,27 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			// Only the fill reference colour is set to m_n(-1) here; the line reference keeps what
 			// SetStyleEntry gave it.
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// Slots 5 and 6 hold the same StyleEntry object, not two copies, so a later change to
 			// either slot's fields shows up in both.
 			styleEntryArray[5] = styleEntryArray[6] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			// Here only the line reference colour is overridden, and the outline colour is PhColor
 			// instead of a fixed theme colour.
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 28575 EMUs is 2.25 pt, three times the 0.75 pt used for the other lines in this
 			// preset.
 			ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(28575), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			styleEntryArray[7] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// This entry overrides both the line and fill reference colours, and it sets no cap or
 			// join on its 0.75 pt outline.
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(9525), null, null, null, null, null, null, null, null, null);
 			styleEntryArray[8] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(9525), new LineCap?(LineCap.Flat), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			styleEntryArray[9] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -200,7 +200,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
 			styleEntryArray[24] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 19050 EMUs is 1.5 pt. Apart from width and colour, this line sets only a flat cap
 			// and a system dotted dash; join, style and alignment stay null.
 			ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050), new LineCap?(LineCap.Flat), null, null, null, new DashStyle?(DashStyle.SysDot), null, null, null, null);

@@ -96,12 +96,12 @@ namespace GrapeCity.Spreadsheet.Charts
             // The three numbers passed here are 0, 3 and 3, where most slots pass 0, 0 and 0. This
             // holds for slots 5 through 9.
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 hold the same object. A later change made through either index shows
             // up in both.
             array[5] = (array[6] = styleEntry);
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // The line color is PhColor, with no transforms. The width and cap are given, while
             // dash and alignment stay null. Slot 8 below drops the cap and uses a narrower width
             // of 9525.
@@ -110,12 +110,12 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // This slot sets both the line-reference and fill-reference colors. Slots 7 and 9 set
             // only the line reference, and slot 5/6 only the fill reference.
-            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, null, 9525.0, null, null, null, new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Round), null, null, null, null, null);
             array[8] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, null, 9525.0, new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Round), null, null, new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Round), null, null, null, null, null);
             array[9] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
@@ -196,7 +196,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
             array[24] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1)), StyleEntryModifier.None);
-            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // The width 19050 is the widest here except for 34925 in slot 7. As in slots 7 and 9,
             // the cap is Round.
             ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, null, 19050.0, new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Round), null, null, null, null, null, null, null, null);

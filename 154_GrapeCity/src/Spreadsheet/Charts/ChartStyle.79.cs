@@ -97,23 +97,23 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The fill reference colour gets m_n(-1) here, while entries 7, 9 and 25 set it on the
             // line reference instead, and entry 8 sets it on both.
-            styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 hold the same object, not copies. Any later change made through one
             // slot also shows through the other.
             array[6] = (array[5] = styleEntry);
             SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // Line colour comes from PhColor rather than a fixed theme colour. Width is 28575 with
             // round caps and joins, three times the 9525 used by most entries.
             ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 28575.0, GrapeCity.Drawing.LineCap.Round, null, null, LineJoin.Round);
             array[7] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525.0, null, null, null, null);
             array[8] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525.0, GrapeCity.Drawing.LineCap.Round, null, null, LineJoin.Round);
             array[9] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // This is the only dashed line in the preset: SystemDot, with round caps, width 19050
             // and colour from PhColor.
             ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050.0, GrapeCity.Drawing.LineCap.Round, null, null, null, DashStyle.SystemDot);

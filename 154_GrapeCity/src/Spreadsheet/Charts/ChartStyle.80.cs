@@ -93,8 +93,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Entries 5 to 9 and 25 pass 2 as the third argument. Only 5 to 8 also pass 1 as the
 			// fourth, and only those entries reset the fill colour below.
 			SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// Entries 5/6 and 8 use identical settings and end with 0.95 in the last argument.
 			// Entry 7 differs from them only in width, round caps and the unset style and
 			// alignment.
@@ -104,19 +104,19 @@ namespace GrapeCity.Spreadsheet.Charts
 			// differently.
 			array[5] = (array[6] = styleEntry);
 			SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// This is wider than entries 5/6 and 8 and uses a round cap. Line style and pen
 			// alignment are left unset.
 			ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(15875.0), new LineCap?(LineCap.Round), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			array[7] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(9525.0), new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, new double?(0.95));
 			array[8] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 2, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// Entry 9 has no fill colour reset, unlike entries 5 to 8, because its fourth argument
 			// is 0.
 			ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(9525.0), new LineCap?(LineCap.Round), null, null, new LineJoin?(LineJoin.Round), null, null, null, null, null);
@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			};
 			array[24] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 2, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// Entry 25 sets only a width and a round cap. It gives no join, unlike entries 7 and
 			// 9.
 			ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(9525.0), new LineCap?(LineCap.Round), null, null, null, null, null, null, null, null);

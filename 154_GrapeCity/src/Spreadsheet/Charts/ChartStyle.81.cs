@@ -118,23 +118,23 @@ styleEntries[4] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,3,3,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 // The fill reference's colour is replaced with SchemeColor.m_n(-1); entries 7 to 9 and 25 do the
 // same for the line reference, and entry 8 does it for both.
-styleEntry._fillRef._color = SchemeColor.m_n(-1);
+styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 // Slots 5 and 6 receive the same StyleEntry reference, so a later change made through either slot
 // also shows in the other; build a separate entry before giving them different settings.
 styleEntries[5] = styleEntries[6] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,3,3,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-styleEntry._lnRef._color = SchemeColor.m_n(-1);
+styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 // The width uses the same unit as the 9525 and 19050 widths below, so entry 7's line at 34925 is a
 // little under four times the 9525 lines and nearly twice entry 25's 19050.
 ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null,null, null, (double)34925, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 styleEntries[7] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,3,3,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-styleEntry._lnRef._color = SchemeColor.m_n(-1);
-styleEntry._fillRef._color = SchemeColor.m_n(-1);
+styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null,null, null, (double)9525, null, null, null, LineJoin.Round, null, null, null, null, null);
 styleEntries[8] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,3,3,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-styleEntry._lnRef._color = SchemeColor.m_n(-1);
+styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null,null, null, (double)9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 styleEntries[9] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1,0.85,null,null, null, null, null), StyleEntryModifier.None);
@@ -220,9 +220,9 @@ outerShadow.Direction=90;
 outerShadow.Alignment=GrapeCity.Drawing.RectAlignment.Top;
 outerShadow.RotateWithShape=false;
 SchemeColor shadowColor = SchemeColor.CreatePresetColor(35);
-shadowColor.p_a=102;
-shadowColor._q=global::ColorDefaults._g;
-shadowColor._l=35;
+shadowColor.InternalAlpha=102;
+shadowColor.Space=global::ColorDefaults._g;
+shadowColor.Component1=35;
 outerShadow.Color = shadowColor;
 effects.Add(outerShadow);
 // The shadow goes into the text format's effect list, so it applies to the text drawn with this
@@ -230,7 +230,7 @@ effects.Add(outerShadow);
 styleEntry._defRPr._ae = effects;
 styleEntries[24] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-styleEntry._lnRef._color = SchemeColor.m_n(-1);
+styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null,null, null, (double)19050, LineCap.Round, null, null, null, null, null, null, null, null);
 styleEntries[25] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1,0.85,null,null, null, null, null), StyleEntryModifier.None);

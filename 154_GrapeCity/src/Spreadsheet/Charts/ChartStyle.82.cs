@@ -136,7 +136,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			);
 			// The fill reference color and the PhColor fill below are set together. Slots 8, 5 and
 			// 6 follow the same pattern.
-			entry._fillRef._color = SchemeColor.FromSchemeColor(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			entry._spPr = new ShapeProperties(false);
 			entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			// Slots 5 and 6 hold the same object, so any later change made through either slot
@@ -150,7 +150,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			);
 			// The line reference color is paired with a PhColor stroke. Slots 9 and 25 differ from
 			// this one only in width.
-			entry._lnRef._color = SchemeColor.FromSchemeColor(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 38100 EMU is a 3 pt line, four times the 9525 hairline used for axes and gridlines.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 38100, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			styles[7] = entry;
@@ -160,7 +160,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
 				StyleEntryModifier.None
 			);
-			entry._fillRef._color = SchemeColor.FromSchemeColor(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			entry._spPr = new ShapeProperties(false);
 			entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			styles[8] = entry;
@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
 				StyleEntryModifier.None
 			);
-			entry._lnRef._color = SchemeColor.FromSchemeColor(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			styles[9] = entry;
 
@@ -324,7 +324,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
 				StyleEntryModifier.None
 			);
-			entry._lnRef._color = SchemeColor.FromSchemeColor(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 19050 EMU is a 1.5 pt line, half the width set for slot 7.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			styles[25] = entry;

@@ -99,8 +99,8 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorCentered = true;
             styleEntries[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
-            entry._effectRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // Replaces whatever shape properties SetStyleEntry left, so the pattern fill and
             // shadow are the only shape settings on this entry.
             entry._spPr = new ShapeProperties(false);
@@ -120,8 +120,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
             StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             entry._spPr = new ShapeProperties(false);
             entry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.LightDownwardDiagonal,
                 CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.2D, 0.8D, null, null, null, null),
@@ -132,7 +132,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             styleEntries[6] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // At 2.25 pt this is the widest line in the preset, with flat caps and round joins.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             styleEntries[7] = entry;
@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                  SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
              StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             entry._spPr = new ShapeProperties(false);
             // The fill colour is built with CreateThemeSchemeColor rather than
             // SchemeColor.CreateThemeColor, unlike the other placeholder colours in this method.
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
             StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             styleEntries[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Capitalization = TextCaps.All, _v = 0d };
             styleEntries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The line colour comes from the placeholder colour at 1.5 pt with flat caps and no
             // join given.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, null, null, null, null, null);

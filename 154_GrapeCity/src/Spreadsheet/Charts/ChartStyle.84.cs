@@ -97,7 +97,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
             array[4] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This replaces the shape properties that SetStyleEntry produced, so it has to come
             // before the fill and effects are set, or they would be lost.
             styleEntry._spPr = CreateSpPr();
@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._spPr._effects = dynamicArray;
             array[5] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             styleEntry._spPr = CreateSpPr();
             styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             // A fresh effect list and shadow are built so that entry 5's effects stay as they were
@@ -149,18 +149,18 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._spPr._shape3D = new Shape3D();
             array[6] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The width is 28575 EMU, which is 2.25 pt at 12700 EMU per point. Round caps and
             // joins smooth the thick series line.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Round, null, null, LineJoin.Round);
             array[7] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, null, 9525.0, null, null, null, null);
             styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
             array[8] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, LineJoin.Round);
             array[9] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The width is 19050 EMU, which is 1.5 pt, drawn with the SysDash dash style and round
             // caps.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.SysDash);

@@ -81,14 +81,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // Entries 5 and 6 differ only in line width: 19050 EMU is 1.5 pt here, and 25400 EMU
             // is 2 pt in the next entry. Both take a Light1 outline and pass 1 in the second
             // numeric argument of SetStyleEntry.
-            obj._fillRef._color = SchemeColor.m_n(-1);
+            obj._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref obj._spPr,
                 SchemeThemeColors.Light1, null, null, null, 19050, null, null, null, null, null, null, null, null, null
                 );
             entries[5] = obj;
 
             SetStyleEntry(ref obj, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            obj._fillRef._color = SchemeColor.m_n(-1);
+            obj._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref obj._spPr,
                 SchemeThemeColors.Light1, null, null, null, 25400, null, null, null, null, null, null, null, null, null
                 );
@@ -98,22 +98,22 @@ namespace GrapeCity.Spreadsheet.Charts
             // Entries 7, 8, 9 and 25 stroke with the placeholder colour, so the series colour
             // shows through instead of Text1. Their line reference colour is set through m_n(-1)
             // before the line properties are applied.
-            obj._lnRef._color = SchemeColor.m_n(-1);
+            obj._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref obj._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null
                 );
             entries[7] = obj;
 
             SetStyleEntry(ref obj, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            obj._lnRef._color = SchemeColor.m_n(-1);
-            obj._fillRef._color = SchemeColor.m_n(-1);
+            obj._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            obj._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref obj._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, null, null, null, null, null, null
                 );
             entries[8] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            obj._lnRef._color = SchemeColor.m_n(-1);
+            obj._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref obj._spPr,
                 SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null
                 );
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            obj._lnRef._color = SchemeColor.m_n(-1);
+            obj._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the only entry given a dash style. It uses 19050 EMU, or 1.5 pt, with round
             // caps. The line colour comes from the placeholder colour rather than a fixed theme
             // colour.

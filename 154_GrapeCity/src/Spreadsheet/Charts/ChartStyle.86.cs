@@ -57,9 +57,9 @@ namespace GrapeCity.Spreadsheet.Charts {
                 // the fill reference. Other slots choose different subsets, for example slot 5
                 // sets only the fill and slot 6 sets line, fill and effect. Keep each slot's
                 // subset as written.
-                entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-                entry._effectRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-                entry._fontRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+                entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+                entry._effectRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+                entry._fontRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.PhColor), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), new System.Nullable<double>(12700), new System.Nullable<GrapeCity.Drawing.LineCap>((GrapeCity.Drawing.LineCap)(byte)2), new System.Nullable<GrapeCity.Drawing.LineStyle>((GrapeCity.Drawing.LineStyle)(byte)0), new System.Nullable<GrapeCity.Drawing.PenAlignment>((GrapeCity.Drawing.PenAlignment)(byte)0), new System.Nullable<GrapeCity.Drawing.LineJoin>((GrapeCity.Drawing.LineJoin)(byte)1), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
                 // Light1 with only the third transform, 0.9. The same fill appears again in slot 4
                 // at line 67.
@@ -110,9 +110,9 @@ namespace GrapeCity.Spreadsheet.Charts {
                 // Slot 4 repeats slot 3's shape, fill and shadow. It differs only in its insets
                 // and in how _ae is handled.
                 SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)(byte)2, default(System.Nullable<GrapeCity.Core.SchemeColor>), StyleEntryModifier.None);
-                entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-                entry._effectRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-                entry._fontRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+                entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+                entry._effectRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+                entry._fontRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.PhColor), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), new System.Nullable<double>(12700), new System.Nullable<GrapeCity.Drawing.LineCap>((GrapeCity.Drawing.LineCap)(byte)2), new System.Nullable<GrapeCity.Drawing.LineStyle>((GrapeCity.Drawing.LineStyle)(byte)0), new System.Nullable<GrapeCity.Drawing.PenAlignment>((GrapeCity.Drawing.PenAlignment)(byte)0), new System.Nullable<GrapeCity.Drawing.LineJoin>((GrapeCity.Drawing.LineJoin)(byte)1), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
                 entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Light1, default(System.Nullable<double>), default(System.Nullable<double>), new System.Nullable<double>(0.9), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>)));
                 // Fresh objects are created here rather than reusing slot 3's effect list and
@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Charts {
                 entry._bodyPr.AutoFit = global::ChartDefaults.Default2;
                 entries[4] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
-                entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+                entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
                 // This replaces any shape properties that SetStyleEntry placed in the entry. Slot
                 // 5 therefore starts from a fresh ShapeProperties(false) with no line settings.
                 // Only the fill is set after this.
@@ -158,9 +158,9 @@ namespace GrapeCity.Spreadsheet.Charts {
                 entry._spPr._effects._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[5] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
-                entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-                entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-                entry._effectRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+                entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+                entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+                entry._effectRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
                 // A 1.5 pt placeholder-colored line with transform 0.75. Cap, style, alignment and
                 // join are left null, so they are not set here.
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.PhColor), new System.Nullable<double>(0.75), default(System.Nullable<double>), default(System.Nullable<double>), new System.Nullable<double>(19050), default(System.Nullable<GrapeCity.Drawing.LineCap>), default(System.Nullable<GrapeCity.Drawing.LineStyle>), default(System.Nullable<GrapeCity.Drawing.PenAlignment>), default(System.Nullable<GrapeCity.Drawing.LineJoin>), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
@@ -195,20 +195,20 @@ namespace GrapeCity.Spreadsheet.Charts {
                 entry._spPr._shape3D._contourColor = contourColor;
                 entries[6] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
-                entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+                entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
                 // A 2.25 pt placeholder line with cap value 0 and join value 1. Style and
                 // alignment are left unset.
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.PhColor), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), new System.Nullable<double>(28575), new System.Nullable<GrapeCity.Drawing.LineCap>((GrapeCity.Drawing.LineCap)(byte)0), default(System.Nullable<GrapeCity.Drawing.LineStyle>), default(System.Nullable<GrapeCity.Drawing.PenAlignment>), new System.Nullable<GrapeCity.Drawing.LineJoin>((GrapeCity.Drawing.LineJoin)(byte)1), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
                 entries[7] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
-                entry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+                entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
                 // A thin Light1 line around a placeholder fill that has no transforms.
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.Light1), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), new System.Nullable<double>(9525), default(System.Nullable<GrapeCity.Drawing.LineCap>), default(System.Nullable<GrapeCity.Drawing.LineStyle>), default(System.Nullable<GrapeCity.Drawing.PenAlignment>), default(System.Nullable<GrapeCity.Drawing.LineJoin>), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
                 // Every transform argument is null, so this is the plain placeholder color.
                 entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.PhColor, default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>)));
                 entries[8] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
-                entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+                entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
                 // The same cap and join as slot 7, at 0.75 pt.
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.PhColor), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), new System.Nullable<double>(9525), new System.Nullable<GrapeCity.Drawing.LineCap>((GrapeCity.Drawing.LineCap)(byte)0), default(System.Nullable<GrapeCity.Drawing.LineStyle>), default(System.Nullable<GrapeCity.Drawing.PenAlignment>), new System.Nullable<GrapeCity.Drawing.LineJoin>((GrapeCity.Drawing.LineJoin)(byte)1), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
                 entries[9] = entry;
@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.Charts {
                 entry._defRPr._ae._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[24] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-                entry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+                entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
                 // A 1.25 pt placeholder line with cap value 0.
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.PhColor), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), new System.Nullable<double>(15875), new System.Nullable<GrapeCity.Drawing.LineCap>((GrapeCity.Drawing.LineCap)(byte)0), default(System.Nullable<GrapeCity.Drawing.LineStyle>), default(System.Nullable<GrapeCity.Drawing.PenAlignment>), default(System.Nullable<GrapeCity.Drawing.LineJoin>), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
                 entries[25] = entry;

@@ -79,32 +79,32 @@ namespace GrapeCity.Spreadsheet.Charts
             // for their lines. Their line or fill reference colours are overridden right after
             // SetStyleEntry.
             SetStyleEntry(ref a, 0, 2, 1, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            a._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-            a._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            a._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+            a._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // The last argument (0.95) is set only here and in entry 8. The other placeholder-line
             // entries leave it null.
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
             e[5] = a;
             SetStyleEntry(ref a, 0, 2, 1, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            a._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            a._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // Discards whatever shape properties SetStyleEntry produced, so this entry has no line
             // settings of its own.
             a._spPr = new GrapeCity.Spreadsheet.Drawing.ShapeProperties(false);
             e[6] = a;
             SetStyleEntry(ref a, 0, 2, 1, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            a._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-            a._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            a._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+            a._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // This line width (15875) is 5/3 of the 9525 used elsewhere, and the cap is flat
             // rather than square.
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 15875, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             e[7] = a;
             SetStyleEntry(ref a, 0, 2, 1, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            a._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-            a._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            a._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+            a._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, 0.95);
             e[8] = a;
             SetStyleEntry(ref a, 0, 2, 1, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            a._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            a._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             e[9] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The reference indices here are 0, 2, 0, unlike the 0, 2, 1 used by entries 5 to 9.
             // Only the line reference colour is overridden.
             SetStyleEntry(ref a, 0, 2, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            a._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+            a._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, null, null, null, null, null, null);
             e[25] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);

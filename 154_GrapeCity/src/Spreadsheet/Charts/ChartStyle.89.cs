@@ -78,26 +78,26 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref e, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			// FromValue(-1) replaces the fill reference color from SetStyleEntry with the value
 			// -1.
-			e._fillRef._color = GrapeCity.Core.SchemeColor.FromValue(-1);
+			e._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			// Slots 5 and 6 hold the same entry object, so changing a field through one slot also
 			// changes the other. Slots 20 and 21 share an entry in the same way.
 			styles[5] = styles[6] = e;
 			SetStyleEntry(ref e, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			e._lnRef._color = GrapeCity.Core.SchemeColor.FromValue(-1);
+			e._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			// PhColor ties the line color to whatever color is applied when the entry is used. The
 			// 34925 EMU width is 2.75 pt with round caps and joins.
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 34925, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			styles[7] = e;
 			SetStyleEntry(ref e, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			e._lnRef._color = GrapeCity.Core.SchemeColor.FromValue(-1);
-			e._fillRef._color = GrapeCity.Core.SchemeColor.FromValue(-1);
+			e._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+			e._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			// Slot 8 clears both the line and fill reference colors and uses a thin 0.75 pt line.
 			// This slot and the entries on either side differ only in line width, cap, and which
 			// reference colors are cleared.
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, LineJoin.Round, null, null, null, null, null);
 			styles[8] = e;
 			SetStyleEntry(ref e, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			e._lnRef._color = GrapeCity.Core.SchemeColor.FromValue(-1);
+			e._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			styles[9] = e;
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -163,9 +163,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Preset color 35 at alpha 40. The kind and preset index are set again to match the
 			// value passed to CreatePresetColor.
 			GrapeCity.Core.SchemeColor c = GrapeCity.Core.SchemeColor.CreatePresetColor(35);
-			c.Alpha = 40;
-			c.ColorKind = ColorDefaults.Preset;
-			c.PresetIndex = 35;
+			c.InternalAlpha = 40;
+			c.Space = ColorDefaults.Preset;
+			c.Component1 = 35;
 			ose.Color = c;
 			list1.Add(ose);
 			// The effect list belongs only to this slot's text format, which was created just
@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._bodyPr = CreateTextBodyProperties();
 			styles[24] = e;
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			e._lnRef._color = GrapeCity.Core.SchemeColor.FromValue(-1);
+			e._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			// The 19050 EMU width is 1.5 pt with round caps. The color comes from PhColor, as in
 			// slots 7 to 9.
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, null, null, null, null, null);

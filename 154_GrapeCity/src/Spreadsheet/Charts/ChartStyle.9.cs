@@ -67,8 +67,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // Entries that draw their line from the placeholder colour also reset the line
             // reference colour with this call.
-            entry._lnRef._color = Core.SchemeColor.m_n(-0x1);
-            entry._fillRef._color = Core.SchemeColor.m_n(-0x1);
+            entry._lnRef._color = Core.SchemeColor.CreateStyleColor(-0x1);
+            entry._fillRef._color = Core.SchemeColor.CreateStyleColor(-0x1);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.PhColor, null, null, null, 9525d, null, null, null, null, null, null, null, null, null);
             // The fill uses the placeholder colour with a single transform of 0.35, passed in a
             // different argument position from the paired values used elsewhere.
@@ -77,19 +77,19 @@ namespace GrapeCity.Spreadsheet.Charts
             // one of them also shows in the other.
             entries[5] = entries[6] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._lnRef._color = Core.SchemeColor.m_n(-0x1);
+            entry._lnRef._color = Core.SchemeColor.CreateStyleColor(-0x1);
             // This is the widest line in the table, with round caps and joins, and a single
             // transform of 0.7 on the placeholder colour.
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.PhColor, null, null, 0.69999999999999996d, 28575d, Drawing.LineCap.Round, null, null, Drawing.LineJoin.Round, null, null, null, null, null);
             entries[7] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            entry._lnRef._color = Core.SchemeColor.m_n(-0x1);
-            entry._fillRef._color = Core.SchemeColor.m_n(-0x1);
+            entry._lnRef._color = Core.SchemeColor.CreateStyleColor(-0x1);
+            entry._fillRef._color = Core.SchemeColor.CreateStyleColor(-0x1);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.PhColor, 0.75d, null, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new Drawing.SolidColorBrush(CreateThemeColorWithTransforms(Core.SchemeThemeColors.PhColor, null, null, 0.69999999999999996d, null, null, null));
             entries[8] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
-            entry._lnRef._color = Core.SchemeColor.m_n(-0x1);
+            entry._lnRef._color = Core.SchemeColor.CreateStyleColor(-0x1);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.PhColor, null, null, null, 9525d, Drawing.LineCap.Round, null, null, Drawing.LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5d, 0.5d, null, null, null, null)), StyleEntryModifier.None);
@@ -144,7 +144,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new Drawing.TextFormat(true) { FontSize = 16d, Bold = false, _r = 1200, Capitalization = Drawing.TextCaps.None, _t = 50, _v = 0d };
             entries[24] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            entry._lnRef._color = Core.SchemeColor.m_n(-0x1);
+            entry._lnRef._color = Core.SchemeColor.CreateStyleColor(-0x1);
             ApplyLineProperties(ref entry._spPr, Core.SchemeThemeColors.PhColor, null, null, null, 15875d, Drawing.LineCap.Round, null, null, null, null, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.None, new Core.SchemeColor?(CreateThemeColorWithTransforms(Core.SchemeThemeColors.Text1, 0.5d, 0.5d, null, null, null, null)), StyleEntryModifier.None);

@@ -110,8 +110,8 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntries[4] = styleEntry;
 
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
-			styleEntry._effectRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+			styleEntry._effectRef._color = SchemeColor.CreateStyleColor(-1);
 			// The shape properties are created here before the fill and effects are set on them.
 			// Setting them first would mean dereferencing a _spPr that may not exist yet.
 			styleEntry._spPr = CreateSpPr();
@@ -130,14 +130,14 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntries[5] = styleEntries[6] = styleEntry;
 
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// This line is 28575 EMU wide, which is 2.25 pt. Its colour comes from the placeholder
 			// colour, so it takes on whatever colour is supplied in place of PhColor.
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			styleEntries[7] = styleEntry;
 
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// The outline uses Light1 over a PhColor solid fill, so a light border always
 			// separates adjacent filled shapes.
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntries[8] = styleEntry;
 
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			styleEntries[9] = styleEntry;
 
@@ -237,7 +237,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntries[24] = styleEntry;
 
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// A 1.5 pt line (19050 EMU) with round caps and the system dot dash, also drawn in the
 			// placeholder colour.
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SystemDot, null, null, null, null);

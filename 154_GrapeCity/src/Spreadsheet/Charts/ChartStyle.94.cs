@@ -71,24 +71,24 @@ namespace GrapeCity.Spreadsheet.Charts
 			se._bodyPr.AutoFit = ChartDefaults.Default2;
 			add[4] = se;
 			SetStyleEntry(ref se, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-			se._fillRef._color = SchemeColor.None;
+			se._fillRef._color = SchemeColor.Empty;
 			// Slots 5 and 6 hold the same instance. Mutating either one later changes both, so
 			// give them separate entries before styling them differently.
 			add[5] = add[6] = se;
 			SetStyleEntry(ref se, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
 			// Clearing the line reference colour here leaves the explicit line from
 			// ApplyLineProperties below to define the stroke. 31750 EMU is 2.5 pt.
-			se._lnRef._color = SchemeColor.None;
+			se._lnRef._color = SchemeColor.Empty;
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 31750, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			add[7] = se;
 			SetStyleEntry(ref se, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
 			// This entry clears the fill reference colour instead of the line one and draws a 1 pt
 			// line (12700 EMU) in Light2.
-			se._fillRef._color = SchemeColor.None;
+			se._fillRef._color = SchemeColor.Empty;
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Light2, null, null, null, 12700, null, null, null, LineJoin.Round, null, null, null, null, null);
 			add[8] = se;
 			SetStyleEntry(ref se, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.None;
+			se._lnRef._color = SchemeColor.Empty;
 			// This uses the same pattern as slot 7 with a thinner stroke: 9525 EMU is 0.75 pt
 			// instead of 2.5 pt.
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 9525D, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			se._defRPr = new TextFormat(true) { FontSize = 16f, Bold = true, Kerning = 1200 };
 			add[24] = se;
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.None;
+			se._lnRef._color = SchemeColor.Empty;
 			// A 1.5 pt (19050 EMU) dotted line with round caps, with its colour taken from PhColor
 			// after the line reference colour is cleared.
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SystemDot, null, null, null, null);

@@ -112,28 +112,28 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Both slots hold the same StyleEntry reference. A later change to one of them also
             // changes the other, so give them separate entries before styling them differently.
             entries[5] = entries[6] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 34925 EMU is 2.75 pt. The PhColor placeholder leaves the actual line colour to be
             // supplied per series.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 34925, LineCap.Round, null, null, LineJoin.Miter, null, null, null, null, null);
             entries[7] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // 9525 EMU is 0.75 pt, which is one pixel at 96 DPI. This entry sets both a line
             // reference colour and a fill reference colour.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, LineJoin.Miter, null, null, null, null, null);
             entries[8] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Round, null, null, LineJoin.Miter, null, null, null, null, null);
             entries[9] = entry;
 
@@ -232,9 +232,9 @@ namespace GrapeCity.Spreadsheet.Charts
             osEffect.Alignment = DLS.RectAlignment.Top;
             osEffect.RotateWithShape = false;
             SchemeColor osColor = SchemeColor.CreatePresetColor(35);
-            osColor.p_a = 102;
-            osColor._q = ColorDefaults._g;
-            osColor._l = 35;
+            osColor.InternalAlpha = 102;
+            osColor.Space = ColorDefaults.Preset;
+            osColor.Component1 = 35;
             osEffect.Color = osColor;
             entryEffects.Add(osEffect);
             // Assign the effects only after _defRPr has been replaced above. Otherwise the new
@@ -244,7 +244,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt, drawn with round caps.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, null, null, null, null, null);
             entries[25] = entry;

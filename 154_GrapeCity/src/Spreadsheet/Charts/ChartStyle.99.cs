@@ -88,23 +88,23 @@ public partial class ChartStyle
 		SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
 		// m_n(-1) is set on the fill reference only, while slots 7 and 9 set it on the line
 		// reference and slot 8 sets it on both. Keep each slot's choice as it stands.
-		styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+		styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 		// Slots 5 and 6 hold the same entry object, so a change made through one slot shows in the
 		// other. Slots 20 and 21 share an entry in the same way.
 		array[5] = (array[6] = styleEntry);
 		SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-		styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+		styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 		// PhColor with no transforms leaves the line colour to be supplied later. The width is
 		// 34925 EMU, about 2.75 pt, against 9525 EMU (0.75 pt) for most other lines here.
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 34925.0, GrapeCity.Drawing.LineCap.Round, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, GrapeCity.Drawing.LineJoin.Round);
 		array[7] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-		styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
-		styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+		styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
+		styleEntry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525.0, (GrapeCity.Drawing.LineCap?)null, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, GrapeCity.Drawing.LineJoin.Round);
 		array[8] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
-		styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+		styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525.0, GrapeCity.Drawing.LineCap.Round, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, GrapeCity.Drawing.LineJoin.Round);
 		array[9] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
@@ -184,7 +184,7 @@ public partial class ChartStyle
 		styleEntry._bodyPr = CreateTextBodyProperties();
 		array[24] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
-		styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.m_n(-1);
+		styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 		// A 19050 EMU (1.5 pt) round-capped placeholder line. No join is given, unlike slots 7 to
 		// 9, which use a round join.
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050.0, GrapeCity.Drawing.LineCap.Round, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, (GrapeCity.Drawing.LineJoin?)null);

@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			esE[4] = se;
 			// The third argument is 1 here and for entries 6 to 8; every other entry passes 0.
 			SetStyleEntry(ref se, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			se._fillRef._color = SchemeColor.m_n(-1);
+			se._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// A fresh ShapeProperties is created because no line properties were applied for this
 			// entry, so there is nothing to add the fill to.
 			se._spPr = new ShapeProperties(false);
@@ -73,19 +73,19 @@ namespace GrapeCity.Spreadsheet.Charts
 			// also shows up in the other.
 			esE[5] = esE[6] = se;
 			SetStyleEntry(ref se, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// The line colour here is PhColor with a single 0.5 transform instead of a summing
 			// pair. Cap and join are given, but style and alignment are left null.
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, 0.5, 19050, (GrapeCity.Drawing.LineCap?)0, null, null, (GrapeCity.Drawing.LineJoin?)1, null, null, null, null, null);
 			esE[7] = se;
 			SetStyleEntry(ref se, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
-			se._fillRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			se._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
 			se._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			esE[8] = se;
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, (GrapeCity.Drawing.LineCap?)0, null, null, (GrapeCity.Drawing.LineJoin?)1, null, null, null, null, null);
 			esE[9] = se;
 			SetStyleEntry(ref se, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			se._defRPr = new TextFormat(true) {FontSize = 14f, Bold = false, _r = 1200, _t = 0, _v = 0d};
 			esE[24] = se;
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-			se._lnRef._color = SchemeColor.m_n(-1);
+			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// This is the only dashed line in the style. It is 1.5 pt wide with a PhColor line and
 			// no tint or shade.
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, (GrapeCity.Drawing.LineCap?)0, null, null, null, (GrapeCity.Drawing.DashStyle?)8, null, null, null, null);

@@ -92,9 +92,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			color = SchemeColor.CreatePresetColor(35);
 			// Alpha 40 here and 20 on the series shadow below; the series shadow is larger and
 			// fainter.
-			color.Alpha = 40;
-			color.colorTable = ColorDefaults.PresetTable;
-			color.presetIndex = 35;
+			color.InternalAlpha = 40;
+			color.Space = ColorDefaults.Preset;
+			color.Component1 = 35;
 			shadow.Color = color;
 			effects.Add(shadow);
 			s._spPr._effects = effects;
@@ -119,9 +119,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			shadow.Alignment = RectAlignment.TopLeft;
 			shadow.RotateWithShape = false;
 			color = SchemeColor.CreatePresetColor(35);
-			color.Alpha = 40;
-			color.colorTable = ColorDefaults.PresetTable;
-			color.presetIndex = 35;
+			color.InternalAlpha = 40;
+			color.Space = ColorDefaults.Preset;
+			color.Component1 = 35;
 			shadow.Color = color;
 			effects.Add(shadow);
 			s._spPr._effects = effects;
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			// The fill reference color is set to indexed -1 while the shape fill itself uses the
 			// PhColor theme slot.
-			s._fillRef._color = SchemeColor.CreateIndexed(-1);
+			s._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			s._spPr = CreateSpPr();
 			s._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			effects = new DynamicArray<Effect>(0);
@@ -165,9 +165,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			shadow.Alignment = RectAlignment.Center;
 			shadow.RotateWithShape = false;
 			color = SchemeColor.CreatePresetColor(35);
-			color.Alpha = 20;
-			color.colorTable = ColorDefaults.PresetTable;
-			color.presetIndex = 35;
+			color.InternalAlpha = 20;
+			color.Space = ColorDefaults.Preset;
+			color.Component1 = 35;
 			shadow.Color = color;
 			effects.Add(shadow);
 			s._spPr._effects = effects;
@@ -178,12 +178,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			// The same pairing as entry 5: fill reference color indexed -1, with the explicit line
 			// drawn in the PhColor theme color.
-			s._fillRef._color = SchemeColor.CreateIndexed(-1);
+			s._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, 0.85, 31750, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			styles[7] = s;
 
 			SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			s._fillRef._color = SchemeColor.CreateIndexed(-1);
+			s._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			s._spPr = CreateSpPr();
 			s._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.85, null, null, null));       
 			styles[8] = s;
@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			// Here the line reference, not the fill reference, gets indexed -1, because this entry
 			// draws only a PhColor outline.
-			s._lnRef._color = SchemeColor.CreateIndexed(-1);
+			s._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			styles[9] = s;
  
@@ -302,7 +302,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			// Same outline-only pattern as entry 9, but with a 19050 line width instead of 9525.
-			s._lnRef._color = SchemeColor.CreateIndexed(-1);
+			s._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, null, null, null, null, null);
 			styles[25] = s;
  

@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // The fill reference colour is set to SchemeColor.m_n(-1), and the fill itself is
             // placed on _spPr below.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // No ApplyLineProperties call runs for this slot, so _spPr is created explicitly
             // before the fill is assigned to it.
             entry._spPr = new ShapeProperties(false);
@@ -132,7 +132,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 1.75 pt line is 1.75 * 12700 = 22225 EMU, with a flat cap and a round join. The
             // colour is the PhColor theme slot with no transforms.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null,
@@ -144,8 +144,8 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // Both the line and the fill references are set with SchemeColor.m_n(-1) in this slot,
             // and both the line and the fill use PhColor.
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Cap, style and alignment are left null here, unlike slots 7 and 9, which set a flat
             // cap.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null,
@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null,
                 null, 0.75 * 12700, LineCap.Flat, null, null, LineJoin.Round,
                 null, null, null, null, null);
@@ -284,7 +284,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 1.5 pt line is 1.5 * 12700 = 19050 EMU, flat-capped, with the Sys dash style. This
             // is the only dashed line in the preset.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null,

@@ -102,8 +102,8 @@ public partial class ChartStyle
         // The colour on the line, fill and effect references is replaced per slot. Each entry
         // below lists exactly which references get m_n(-1), and the lists differ. Entry 5 leaves
         // the fill reference untouched.
-        entry._lnRef._color = SchemeColor.m_n(-1);
-        entry._effectRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
 
         // A null colour transform argument leaves that transform unset rather than zero. The
         // 800000 is passed in the thirteenth position unchanged.
@@ -126,9 +126,9 @@ public partial class ChartStyle
         entries[5] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
-        entry._fillRef._color = SchemeColor.m_n(-1);
-        entry._effectRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
 
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null,
             9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, null,
@@ -146,9 +146,9 @@ public partial class ChartStyle
         entries[6] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
-        entry._fillRef._color = SchemeColor.m_n(-1);
-        entry._effectRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
 
         // This entry uses a heavier 1.75 pt round-capped line and a wider glow with lower alpha,
         // 0.14 against 0.25.
@@ -164,9 +164,9 @@ public partial class ChartStyle
         entries[7] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
-        entry._fillRef._color = SchemeColor.m_n(-1);
-        entry._effectRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+        entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
         // The shape properties are reset so this entry has a fill and glow but no line settings.
         entry._spPr = new(false);
         entry._spPr._fill = new gx.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, 0.6, 0.4, null, null, null, null));
@@ -181,7 +181,7 @@ public partial class ChartStyle
         entries[8] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
             LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 
@@ -311,7 +311,7 @@ public partial class ChartStyle
         entries[24] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-        entry._lnRef._color = SchemeColor.m_n(-1);
+        entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
         // The fourth argument, 0.5, is the only non-null value in that position in this method.
         // The line is 2 pt and round-capped.

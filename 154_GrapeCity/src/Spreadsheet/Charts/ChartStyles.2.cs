@@ -128,7 +128,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // An index of -1 on the fill reference colour leaves the actual colour to be chosen
             // per series, rather than fixed by this style.
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // Slots 5 and 6 share the same StyleEntry instance, so a later change to one of them
             // also changes the other. Give slot 6 its own SetStyleEntry call before styling it
             // separately.
@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // PhColor is the series placeholder colour, so this line takes its colour from each
             // series. The line width is 34925 EMU, about 2.75 pt (12700 EMU = 1 pt).
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 34925,
@@ -149,8 +149,8 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
-            entry._fillRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // A 9525 EMU line is 0.75 pt. Both the line and fill references here defer to the
             // series colour.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
                 LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
             entries[9] = entry;
@@ -318,7 +318,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),
                 StyleEntryModifier.None);
-            entry._lnRef._color = SchemeColor.m_n(-1);
+            entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 19050 EMU line is 1.5 pt, with round caps and the series placeholder colour.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050,
                 LineCap.Round, null, null, null, null, null, null, null, null);

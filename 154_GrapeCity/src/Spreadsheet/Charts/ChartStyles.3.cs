@@ -74,9 +74,9 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // The line, fill and effect references get their color from m_n(-1) here and at slots
             // 7 and 8. Slots 9 and 25 change only the line reference.
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
-            styleEntry._effectRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, .69804, 9525f, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // The miter limit is set after ApplyLineProperties so that it goes onto the line
             // properties that call has just built.
@@ -95,9 +95,9 @@ namespace GrapeCity.Spreadsheet.Charts
             list[5] = list[6] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
-            styleEntry._effectRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // The width 28575 is three times the 9525 used for most other lines, so this element
             // draws a thicker line than the rest.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575f, LineCap.Flat, null, null, null, null, null, null, null, null);
@@ -109,9 +109,9 @@ namespace GrapeCity.Spreadsheet.Charts
             list[7] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
-            styleEntry._effectRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
+            styleEntry._effectRef._color = SchemeColor.CreateStyleColor(-1);
             // CreateSpPr stands in for ApplyLineProperties in this slot, because the entry sets a
             // fill and a glow but no line values of its own.
             styleEntry._spPr = CreateSpPr();
@@ -124,7 +124,7 @@ namespace GrapeCity.Spreadsheet.Charts
             list[8] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
             list[9] = styleEntry;
 
@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true) { FontSize = 14f, Bold = false, _r = 1200, Capitalization = TextCaps.None, _t = 50, _v = 0 };
             list[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, .5, 9525f, LineCap.Flat, null, null, null, null, null, null, null, null);
             list[25] = styleEntry;
 

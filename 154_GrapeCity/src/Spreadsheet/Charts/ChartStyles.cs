@@ -42,7 +42,7 @@ public partial class ChartStyle
             array[0] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(0);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, LineCap.Round, LineStyle.Single, PenAlignment.Center,
                 LineJoin.Round, null, null, null, null, null);
             styleEntry._defRPr = new TextFormat(autoFitSize: true)
@@ -52,8 +52,8 @@ public partial class ChartStyle
             array[1] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(0);
-            styleEntry._fillRef._color = SchemeColor.m_n(0);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(0);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                 null, null, null, null, null);
             // The fill is assigned after ApplyLineProperties, which takes _spPr by ref. That way
@@ -66,7 +66,7 @@ public partial class ChartStyle
             array[2] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This builds a fresh ShapeProperties, so nothing set earlier on _spPr for this entry
             // is kept. Only the fill that follows is applied.
             styleEntry._spPr = new ShapeProperties(false)
@@ -113,7 +113,7 @@ public partial class ChartStyle
             array[4] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, null, null, null, 9525.0, null, null, null, null, null, null,
                 null, null, null);
             // This pattern fill uses Light1 and the placeholder colour as its two colours. It is
@@ -122,7 +122,7 @@ public partial class ChartStyle
             array[5] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             // This replaces _spPr completely, so this entry has no line settings, only a solid
             // placeholder fill.
             styleEntry._spPr = new ShapeProperties(false)
@@ -132,13 +132,13 @@ public partial class ChartStyle
             array[6] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Flat, null, null, LineJoin.Round, null,
                 null, null, null, null);
             array[7] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._fillRef._color = SchemeColor.m_n(-1);
+            styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Light1, null, null, null, 9525.0, null, null, null, null, null, null,
                 null, null, null);
             // The line colour is Light1 while the fill uses the placeholder colour. The fill must
@@ -147,13 +147,13 @@ public partial class ChartStyle
             array[8] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(-1);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 28575.0, LineCap.Flat, null, null, LineJoin.Round, null,
                 null, null, null, null);
             array[9] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(0);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null,
                 null, null, null, null, null, null);
             styleEntry._defRPr = new TextFormat(autoFitSize: true)
@@ -226,7 +226,7 @@ public partial class ChartStyle
             array[20] = (array[21] = styleEntry);
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            styleEntry._lnRef._color = SchemeColor.m_n(0);
+            styleEntry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, LineCap.Round, LineStyle.Single, PenAlignment.Center,
                 LineJoin.Round, null, null, null, null, null);
             styleEntry._defRPr = new TextFormat(autoFitSize: true)

@@ -27,13 +27,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[0] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200, kern = 30, baseline = 0 };
 			entries[1] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
-			e._fillRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
+			e._fillRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.Light1, 0.85, null, null, 9525,
 				LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			// The fill is set after the line is applied to the same _spPr, so the line settings
@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[2] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			e._fillRef._color = SchemeColor.FromStyleIndex(0);
+			e._fillRef._color = SchemeColor.CreateStyleColor(0);
 			// Replaces whatever shape properties SetStyleEntry left, so this entry carries only
 			// the fill below and no line settings.
 			e._spPr = new ShapeProperties(false);
@@ -53,8 +53,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			// A style index of -1 is used for both the font colour and the line reference here,
 			// unlike the 0 used by most other entries.
-			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.FromStyleIndex(-1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(-1);
+			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateStyleColor(-1), StyleEntryModifier.None);
+			e._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, null,
 				null, null, null, null, null, null, null, null, null);
 			e._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[4] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._fillRef._color = SchemeColor.FromStyleIndex(-1);
+			e._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// This entry starts from CreateSpPr rather than a bare ShapeProperties, and then
 			// replaces only the fill with a two-colour diagonal pattern.
 			e._spPr = CreateSpPr();
@@ -88,8 +88,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[5] = entries[6] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(-1);
-			e._effectRef._color = SchemeColor.FromStyleIndex(-1);
+			e._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			e._effectRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.Light1, null, null, null, 25400,
 				LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			// The list starts empty and holds exactly one outer shadow.
@@ -106,26 +106,26 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[7] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._fillRef._color = SchemeColor.FromStyleIndex(-1);
+			e._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			e._spPr = new ShapeProperties(false);
 			e._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			entries[8] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(-1);
+			e._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 9525,
 				LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			entries[9] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525,
 				null, null, null, null, null, null, null, null, null);
 			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200 };
 			entries[10] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525,
 				null, null, null, null, null, null, null, null, null);
 			e._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.35, 0.65, null, null, null, null));
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[12] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525,
 				null, null, null, LineJoin.Round, null, null, null, null, null);
 			// This reuses the effects variable with a fresh list. Without the new list, the glow
@@ -165,25 +165,25 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[14] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.Light1, null, null, 0.25, 9525,
 				LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			entries[15] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.Light1, null, null, 0.1, null,
 				null, null, null, null, null, null, null, null, null);
 			entries[16] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525,
 				null, null, null, null, DashStyle.Dash, null, null, null, null);
 			entries[17] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525,
 				null, null, null, null, null, null, null, null, null);
 			entries[18] = e;
@@ -196,12 +196,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[20] = entries[21] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200 };
 			entries[22] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525,
 				null, null, null, null, DashStyle.Dash, 0.5, null, null, null);
 			entries[23] = e;
@@ -222,7 +222,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[26] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			e._lnRef._color = SchemeColor.FromStyleIndex(0);
+			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525,
 				null, null, null, null, null, null, null, null, null);
 			e._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Background1, 0.95, null, null, null, null, null));

@@ -1,4 +1,5 @@
 using System;
+using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.OpenXmlReaders;
 
@@ -85,7 +86,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			cats[4] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// A fresh ShapeProperties is needed because this entry makes no ApplyLineProperties
 			// call. Without it, _spPr._fill on the next line could hit an unset _spPr.
 			entry._spPr = new ShapeProperties(false);
@@ -95,21 +96,21 @@ namespace GrapeCity.Spreadsheet.Charts
 			cats[5] = cats[6] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// Unlike the other line entries, the line settings from here to slot 9 use PhColor and
 			// pass null in place of the two transform numbers.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 22225, LineCap.Square, null, null, LineJoin.Round);
 			cats[7] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-			entry._lnRef._color = SchemeColor.m_n(-1);
-			entry._fillRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, null, null, null, LineJoin.Round);
 			entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
 			cats[8] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Square, null, null, LineJoin.Round);
 			cats[9] = entry;
 
@@ -181,7 +182,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			cats[24] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-			entry._lnRef._color = SchemeColor.m_n(-1);
+			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// This is the only entry with a dash style, a dotted line with square caps and a 19050
 			// width.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Square, null, null, null, DashStyle.SystemDot);

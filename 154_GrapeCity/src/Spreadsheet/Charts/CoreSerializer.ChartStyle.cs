@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       // A 9525 EMU (0.75 pt) flat, single, centered, round-joined line in PhColor. The three
       // fractions go to the color transform slots of ApplyLineProperties.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4d, 0.6d, 0.25d, 9525d, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -47,8 +47,8 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
-      entry._fillRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
+      entry._fillRef._color = SchemeColor.CreateStyleColor(0);
       // Here the transform arguments are null, so the line uses plain PhColor. Slot 1 passes
       // fractions instead.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525d, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -66,8 +66,8 @@ namespace GrapeCity.Spreadsheet.Charts {
       // Slot 4 alone has no theme font and no font color.
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.None, null, StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(-1);
-      entry._fontRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+      entry._fontRef._color = SchemeColor.CreateStyleColor(-1);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
       entry._spPr._fill = new SolidColorBrush(
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
       // Gradient stop positions use the OOXML scale where 100000 means 100%. This runs from Light2
       // with the fourth transform at 0.5 to the same color with it at 0.
@@ -125,7 +125,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
       gradient = new GradientBrush();
       gradient.GradientStops = new[] {
@@ -149,8 +149,8 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(-1);
-      entry._effectRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+      entry._effectRef._color = SchemeColor.CreateStyleColor(-1);
       // A 34925 EMU (2.75 pt) round-capped Light1 line with an outer shadow below.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 34925d, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
       graphicEffects = new DynamicArray<GrapeCity.Drawing.Effects.Effect>(0);
@@ -169,7 +169,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._fillRef._color = SchemeColor.m_n(-1);
+      entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
       // A 22225 EMU (1.75 pt) Light1 outline around a PhColor solid fill.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 22225d, null, null, null, LineJoin.Round, null, null, null, null, null);
       entry._spPr._fill = new SolidColorBrush(
@@ -179,14 +179,14 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(-1);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525d, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
       entries[9] = entry;
 
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4d, 0.6d, 0.25d, 9525d, null, null, null, null, null, null, null, null, null);
       entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
       entries[10] = entry;
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       // Two transform fractions only, 0.6 and 0.4; the third stays null.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6d, 0.4d, null, 9525d, null, null, null, null, null, null, null, null, null);
       entry._spPr._fill = new SolidColorBrush(
@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6d, 0.4d, null, 9525d, null, null, null, LineJoin.Round, null, null, null, null, null);
       graphicEffects = new DynamicArray<GrapeCity.Drawing.Effects.Effect>(0);
       // The glow radius is 25400 EMU (2 pt) in Light1.
@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       // Same as slot 1's line except that no width, cap or join is given.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4d, 0.6d, 0.25d, null, null, null, null, null, null, null, null, null, null);
       entries[15] = entry;
@@ -251,21 +251,21 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4d, 0.6d, 0.25d, null, null, null, null, null, null, null, null, null, null);
       entries[16] = entry;
 
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6d, 0.4d, null, 9525d, null, null, null, null, null, null, null, null, null);
       entries[17] = entry;
 
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6d, 0.4d, null, 9525d, null, null, null, null, null, null, null, null, null);
       entries[18] = entry;
 
@@ -287,7 +287,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4d, 0.6d, 0.25d, 9525d, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
       entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
       entries[22] = entry;
@@ -295,7 +295,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       // A 0.75 pt system-dot dashed line. The 0.5 is the argument after the dash style.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6d, 0.4d, null, 9525d, null, null, null, null, DashStyle.SysDot, 0.5d, null, null, null);
       entries[23] = entry;
@@ -324,7 +324,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._lnRef._color = SchemeColor.m_n(0);
+      entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6d, 0.4d, null, 9525d, null, null, null, null, null, null, null, null, null);
       // The fill is Light2 with only the first transform, at 0.95.
       entry._spPr._fill = new SolidColorBrush(

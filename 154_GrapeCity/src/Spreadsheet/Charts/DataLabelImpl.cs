@@ -910,7 +910,7 @@ namespace GrapeCity.Spreadsheet.Charts
             this.Text = text;
         }
 
-        Core.SchemeColor IChartFormatOwner.GetAutoColor(ChartObject chartObject)
+        GrapeCity.Core.SchemeColor IChartFormatOwner.GetAutoColor(ChartObject chartObject)
         {
             var dataLabel = this.GetOrCreateDataLabel();
             return ((IChartFormatOwner)dataLabel).GetAutoColor(chartObject);

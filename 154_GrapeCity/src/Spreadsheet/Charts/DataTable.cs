@@ -278,9 +278,9 @@ namespace GrapeCity.Spreadsheet.Charts
             _txPr.Text = text;
         }
 
-        public Core.SchemeColor GetAutoColor(ChartObject chartObject)
+        public GrapeCity.Core.SchemeColor GetAutoColor(ChartObject chartObject)
         {
-            return Core.SchemeColor.Default;
+            return GrapeCity.Core.SchemeColor.Default;
         }
 
         public TextDocument GetAutoTextDocument(ChartObject chartObject)

@@ -103,31 +103,31 @@ public partial class ChartStyle
       ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
       // Entries 5, 6 and 8 set the fill reference colour this way and use a PhColor fill. Entries
       // 7, 9 and 25 do the same for the line reference and use a PhColor line.
-      styleEntry1._fillRef._color = SchemeColor.m_n(-1);
+      styleEntry1._fillRef._color = SchemeColor.CreateStyleColor(-1);
       // 19050 EMUs is 1.5 pt, twice the 9525 thin width.
       ChartStyle.ApplyLineProperties(ref styleEntry1._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       styleEntry1._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
       styleEntryArray[5] = styleEntry1;
       ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      styleEntry1._fillRef._color = SchemeColor.m_n(-1);
+      styleEntry1._fillRef._color = SchemeColor.CreateStyleColor(-1);
       // Entry 6 gets new shape properties from CreateSpPr, not from ApplyLineProperties, so only
       // the fill below is set on it.
       styleEntry1._spPr = ChartStyle.CreateSpPr();
       styleEntry1._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
       styleEntryArray[6] = styleEntry1;
       ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      styleEntry1._lnRef._color = SchemeColor.m_n(-1);
+      styleEntry1._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // 28575 EMUs is 2.25 pt, the widest line in this preset. A flat cap ends the line exactly at
       // its endpoints.
       ChartStyle.ApplyLineProperties(ref styleEntry1._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(28575.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       styleEntryArray[7] = styleEntry1;
       ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      styleEntry1._fillRef._color = SchemeColor.m_n(-1);
+      styleEntry1._fillRef._color = SchemeColor.CreateStyleColor(-1);
       ChartStyle.ApplyLineProperties(ref styleEntry1._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(), new double?(), new double?(), new double?(9525.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       styleEntry1._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
       styleEntryArray[8] = styleEntry1;
       ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      styleEntry1._lnRef._color = SchemeColor.m_n(-1);
+      styleEntry1._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // Same settings as entry 7. Entries 7 and 9 are built separately, so changing one does not
       // change the other.
       ChartStyle.ApplyLineProperties(ref styleEntry1._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(28575.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
@@ -198,7 +198,7 @@ public partial class ChartStyle
       };
       styleEntryArray[24] = styleEntry1;
       ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
-      styleEntry1._lnRef._color = SchemeColor.m_n(-1);
+      styleEntry1._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // 19050 EMUs is 1.5 pt, drawn with the SysDash pattern. This is the only dashed entry.
       ChartStyle.ApplyLineProperties(ref styleEntry1._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(DashStyle.SysDash), new double?(), new long?(), new double?(), new double?());
       styleEntryArray[25] = styleEntry1;

@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			// The fill reference colour is replaced after SetStyleEntry so this entry does not
 			// keep the colour that call set up.
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			DynamicArray<Effect> dynamicArray = new DynamicArray<Effect>(0);
 			InnerShadowEffect shadowEffect = new InnerShadowEffect();
 			// 12700 EMU is a 1 pt shadow distance, and 270 degrees gives the shadow's direction.
@@ -135,16 +135,16 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleArray[6] = (styleArray[5] = styleEntry);
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			// The same replacement happens here, but on the line reference.
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, 0.85, 31750.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			styleArray[7] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			styleEntry._fillRef._color = SchemeColor.m_n(-1);
+			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			styleEntry._spPr = CreateSpPr();
 			styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.85));
 			styleArray[8] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
 			styleArray[9] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
@@ -247,7 +247,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr = CreateTextBodyProperties();
 			styleArray[24] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			styleEntry._lnRef._color = SchemeColor.m_n(-1);
+			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, null, null, null, null, null);
 			styleArray[25] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);

@@ -92,7 +92,7 @@ public partial class ChartStyle
         styleEntry._bodyPr.AnchorCentered = true;
         array[4] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-        styleEntry._fillRef._color = SchemeColor.m_n(-1);
+        styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         // This replaces the shape properties that came with the entry, so the fill set below must
         // come after this line. The fill reference colour set above lives on the entry itself and
         // is kept.
@@ -102,22 +102,22 @@ public partial class ChartStyle
         // in the other. Give them separate entries if they ever need to differ.
         array[5] = (array[6] = styleEntry);
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-        styleEntry._lnRef._color = SchemeColor.m_n(-1);
+        styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // A width of 22225 EMUs gives a 1.75 pt line with round caps. This is the heaviest line in
         // the preset. It draws in the placeholder colour, so its actual hue comes from whatever
         // replaces that colour.
         ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 22225.0, LineCap.Round, null, null, LineJoin.Round);
         array[7] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-        styleEntry._lnRef._color = SchemeColor.m_n(-1);
-        styleEntry._fillRef._color = SchemeColor.m_n(-1);
+        styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+        styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         // A width of 15875 EMUs gives a 1.25 pt outline. The Light1 fill is set after this call,
         // so it sits on the same shape properties as the outline.
         ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 15875.0, null, null, null, LineJoin.Round);
         styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
         array[8] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-        styleEntry._lnRef._color = SchemeColor.m_n(-1);
+        styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // A width of 9525 EMUs gives a 0.75 pt placeholder-coloured line. Unlike slot 7, this
         // entry draws thin lines.
         ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, LineJoin.Round);
@@ -209,7 +209,7 @@ public partial class ChartStyle
         styleEntry._bodyPr = CreateTextBodyProperties();
         array[24] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-        styleEntry._lnRef._color = SchemeColor.m_n(-1);
+        styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // A width of 19050 EMUs gives a 1.5 pt line with round caps, drawn in the placeholder
         // colour.
         ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round);

@@ -92,21 +92,21 @@ public partial class ChartStyle
         SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
         // The placeholder colour (-1) leaves the fill reference colour to be supplied later
         // instead of fixing it here.
-        styleEntry._fillRef._color = SchemeColor.CreatePlaceholderColor(-1);
+        styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         // Slots 5 and 6 hold the same StyleEntry instance, so a later change through either slot
         // shows in both.
         entries[5] = entries[6] = styleEntry;
 
         SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        styleEntry._lnRef._color = SchemeColor.CreatePlaceholderColor(-1);
+        styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // PhColor pairs with the placeholder line reference set just above, so this line takes the
         // substituted colour. 34925 is in EMUs, at 12700 per point, which gives a line of 2.75 pt.
         ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 34925.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
         entries[7] = styleEntry;
 
         SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        styleEntry._lnRef._color = SchemeColor.CreatePlaceholderColor(-1);
-        styleEntry._fillRef._color = SchemeColor.CreatePlaceholderColor(-1);
+        styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
+        styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);
         // 9525 EMUs is 0.75 pt (9525 / 12700). This entry sets placeholder colours on both the
         // line and fill references, unlike slot 7, which sets only the line.
         ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, null, null, null, LineJoin.Round, null, null, null, null, null);
@@ -121,7 +121,7 @@ public partial class ChartStyle
         };
 
         SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        styleEntry._lnRef._color = SchemeColor.CreatePlaceholderColor(-1);
+        styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // Slot 9 matches slot 7 except for a thinner 0.75 pt line.
         ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, LineJoin.Round, null, null, null, null, null);
         entries[9] = styleEntry;
@@ -228,7 +228,7 @@ public partial class ChartStyle
         entries[24] = styleEntry;
 
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
-        styleEntry._lnRef._color = SchemeColor.CreatePlaceholderColor(-1);
+        styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // 19050 EMUs is 1.5 pt. The colour again comes from the placeholder line reference.
         ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, null, null, null, null, null);
         entries[25] = styleEntry;

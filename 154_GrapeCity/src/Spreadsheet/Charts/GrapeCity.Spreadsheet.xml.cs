@@ -73,8 +73,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			entities[4] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entity._lnRef._color = SchemeColor.m_n(-1);
-			entity._fillRef._color = SchemeColor.m_n(-1);
+			entity._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			entity._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// This line uses the placeholder color, which each series supplies. The line and fill
 			// reference colors above are replaced with the same value so that they come from that
 			// one color too.
@@ -112,8 +112,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			entities[5] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entity._lnRef._color = SchemeColor.m_n(-1);
-			entity._fillRef._color = SchemeColor.m_n(-1);
+			entity._lnRef._color = SchemeColor.CreateStyleColor(-1);
+			entity._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// The placeholder line is shaded by the last argument, set to 0.95. The fill below
 			// uses the unmodified placeholder color, so the outline differs slightly from the
 			// fill.
@@ -122,14 +122,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			entities[6] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entity._lnRef._color = SchemeColor.m_n(-1);
+			entity._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 28575 EMU is a 2.25 pt line. Rounded caps and joins soften the ends and corners of
 			// this thicker stroke.
 			ApplyLineProperties(ref entity._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
 			entities[7] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entity._fillRef._color = SchemeColor.m_n(-1);
+			entity._fillRef._color = SchemeColor.CreateStyleColor(-1);
 			// A light line around a placeholder fill keeps adjacent filled shapes visually
 			// separated.
 			ApplyLineProperties(ref entity._spPr, SchemeThemeColors.Light1, null, null, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -137,7 +137,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entities[8] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entity._lnRef._color = SchemeColor.m_n(-1);
+			entity._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entity._spPr, SchemeThemeColors.PhColor, null, null, null, 28575, GrapeCity.Drawing.LineCap.Round, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
 			entities[9] = entity;
 
@@ -222,7 +222,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entities[24] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			entity._lnRef._color = SchemeColor.m_n(-1);
+			entity._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 19050 EMU is a 1.5 pt line, drawn as dots with round caps.
 			ApplyLineProperties(ref entity._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, GrapeCity.Drawing.LineCap.Round, null, null, null, GrapeCity.Drawing.DashStyle.Dot, null, null, null, null);
 			entities[25] = entity;

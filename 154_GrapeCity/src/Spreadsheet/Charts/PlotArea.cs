@@ -4145,7 +4145,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		internal ShapeProperties GetDefaultGridlinesSpPr()
 		{
 			var schemeColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1);
-			schemeColor._p = new[] { new ColorTransform(ColorTransformType.LuminanceModulation, 15000), new ColorTransform(ColorTransformType.LuminanceOffset, 85000) };
+			schemeColor.Transforms = new[] { new ColorTransform(ColorTransformType.LuminanceModulation, 15000), new ColorTransform(ColorTransformType.LuminanceOffset, 85000) };
 
 			var pen = new Pen(schemeColor, 1.0);
 			pen.LineJoin = LineJoin.Round;

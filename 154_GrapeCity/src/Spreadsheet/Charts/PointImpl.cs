@@ -210,15 +210,15 @@ namespace GrapeCity.Spreadsheet.Charts
                 var color = MarkerBackgroundColor;
                 // Only indexed colors have an index; others report -1. The public index is
                 // one-based, so stored index 4 reads as 5.
-                if (color._q != global::ColorDefaults._h)
+                if (color.Space != global::ColorDefaults._h)
                     return -1;
-                return color._l + 1;
+                return color.Component1 + 1;
             }
             set
             {
                 // Converts the one-based public index back to the zero-based stored index.
                 var color = GrapeCity.Core.SchemeColor.CreateIndexedColor(value - 1);
-                color.m_t(_chartObject.Worksheet.Workbook);
+                color.ResolveRgb(_chartObject.Worksheet.Workbook);
                 this.MarkerBackgroundColor = color;
             }
         }
@@ -256,14 +256,14 @@ namespace GrapeCity.Spreadsheet.Charts
             get
             {
                 var color = MarkerForegroundColor;
-                if (color._q != global::ColorDefaults._h)
+                if (color.Space != global::ColorDefaults._h)
                     return -1;
-                return color._l + 1;
+                return color.Component1 + 1;
             }
             set
             {
                 var color = GrapeCity.Core.SchemeColor.CreateIndexedColor(value - 1);
-                color.m_t(_chartObject.Worksheet.Workbook);
+                color.ResolveRgb(_chartObject.Worksheet.Workbook);
                 this.MarkerForegroundColor = color;
             }
         }

@@ -968,13 +968,13 @@ namespace GrapeCity.Spreadsheet.Charts
                 else
                 {
                     var foreColor = MarkerForegroundColor;
-                    if (foreColor.Type != ColorDefaults.Index)
+                    if (foreColor.Space != ColorDefaults.Indexed)
                     {
                         return -1;
                     }
                     else
                     {
-                        return foreColor.Index;
+                        return foreColor.Component1;
                     }
                 }
             }

@@ -800,8 +800,8 @@ namespace GrapeCity.Spreadsheet.Commands
     public static SparklineSetting GetSparklineStylePreset(SparklineStylePreset preset)
     {
       var setting = new SparklineSetting();
-      Core.ThemeColors baseColor;
-      Core.ThemeColors negColor;
+      GrapeCity.Core.ThemeColors baseColor;
+      GrapeCity.Core.ThemeColors negColor;
       switch (preset)
       {
         case SparklineStylePreset.Preset1:
@@ -812,7 +812,7 @@ namespace GrapeCity.Spreadsheet.Commands
           // Presets 1 to 5 each step one accent from Accent1, and the negative colour is the next
           // accent. Preset3 gives Accent3, with Accent4 for negatives. Presets 6, 12 and 18 pair
           // Accent6 with Accent1 for negatives.
-          baseColor = Core.ThemeColors.Accent1 + (preset - SparklineStylePreset.Preset1);
+          baseColor = GrapeCity.Core.ThemeColors.Accent1 + (preset - SparklineStylePreset.Preset1);
           negColor = baseColor + 1;
           setting.SeriesColor = Color.FromThemeColor(baseColor, -0.499984740745262);
           setting.NegativeColor = Color.FromThemeColor(negColor, 0);
@@ -824,8 +824,8 @@ namespace GrapeCity.Spreadsheet.Commands
           setting.LastColor = color;
           break;
         case SparklineStylePreset.Preset6:
-          baseColor = Core.ThemeColors.Accent6;
-          negColor = Core.ThemeColors.Accent1;
+          baseColor = GrapeCity.Core.ThemeColors.Accent6;
+          negColor = GrapeCity.Core.ThemeColors.Accent1;
           setting.SeriesColor = Color.FromThemeColor(baseColor, -0.499984740745262);
           setting.NegativeColor = Color.FromThemeColor(negColor, 0);
           setting.MarkersColor = Color.FromThemeColor(baseColor, 0.499984740745262);
@@ -842,7 +842,7 @@ namespace GrapeCity.Spreadsheet.Commands
         case SparklineStylePreset.Preset11:
           // Same accent stepping as Presets 1 to 5, starting at Preset7. The marker colours here
           // come from the negative colour.
-          baseColor = Core.ThemeColors.Accent1 + (preset - SparklineStylePreset.Preset7);
+          baseColor = GrapeCity.Core.ThemeColors.Accent1 + (preset - SparklineStylePreset.Preset7);
           negColor = baseColor + 1;
           setting.SeriesColor = Color.FromThemeColor(baseColor, -0.249977111117893);
           setting.NegativeColor = Color.FromThemeColor(negColor, 0);
@@ -854,8 +854,8 @@ namespace GrapeCity.Spreadsheet.Commands
           setting.LastColor = color2;
           break;
         case SparklineStylePreset.Preset12:
-          baseColor = Core.ThemeColors.Accent6;
-          negColor = Core.ThemeColors.Accent1;
+          baseColor = GrapeCity.Core.ThemeColors.Accent6;
+          negColor = GrapeCity.Core.ThemeColors.Accent1;
           setting.SeriesColor = Color.FromThemeColor(baseColor, -0.249977111117893);
           setting.NegativeColor = Color.FromThemeColor(negColor, 0);
           var color3 = Color.FromThemeColor(negColor, 0.249977111117893);
@@ -871,7 +871,7 @@ namespace GrapeCity.Spreadsheet.Commands
         case SparklineStylePreset.Preset16:
         case SparklineStylePreset.Preset17:
           // Same accent stepping, starting at Preset13.
-          baseColor = Core.ThemeColors.Accent1 + (preset - SparklineStylePreset.Preset13);
+          baseColor = GrapeCity.Core.ThemeColors.Accent1 + (preset - SparklineStylePreset.Preset13);
           negColor = baseColor + 1;
           setting.SeriesColor = Color.FromThemeColor(baseColor, 0);
           setting.NegativeColor = Color.FromThemeColor(negColor, 0);
@@ -883,8 +883,8 @@ namespace GrapeCity.Spreadsheet.Commands
           setting.LastColor = color4;
           break;
         case SparklineStylePreset.Preset18:
-          baseColor = Core.ThemeColors.Accent6;
-          negColor = Core.ThemeColors.Accent1;
+          baseColor = GrapeCity.Core.ThemeColors.Accent6;
+          negColor = GrapeCity.Core.ThemeColors.Accent1;
           setting.SeriesColor = Color.FromThemeColor(baseColor, 0);
           setting.NegativeColor = Color.FromThemeColor(negColor, 0);
           var color6 = Color.FromThemeColor(baseColor, 0.249977111117893);
@@ -901,9 +901,9 @@ namespace GrapeCity.Spreadsheet.Commands
         case SparklineStylePreset.Preset23:
           // Same accent stepping, starting at Preset19. The negative colour is always derived from
           // Text1, not from the next accent.
-          baseColor = Core.ThemeColors.Accent1 + (preset - SparklineStylePreset.Preset19);
+          baseColor = GrapeCity.Core.ThemeColors.Accent1 + (preset - SparklineStylePreset.Preset19);
           setting.SeriesColor = Color.FromThemeColor(baseColor, 0.399975585192419);
-          setting.NegativeColor = Color.FromThemeColor(Core.ThemeColors.Text1, 0.499984740745262);
+          setting.NegativeColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Text1, 0.499984740745262);
           setting.MarkersColor = Color.FromThemeColor(baseColor, 0.799981688894314);
           var color7 = Color.FromThemeColor(baseColor, 0.499984740745262);
           setting.HighColor = color7;
@@ -913,9 +913,9 @@ namespace GrapeCity.Spreadsheet.Commands
           setting.LastColor = color8;
           break;
         case SparklineStylePreset.Preset24:
-          baseColor = Core.ThemeColors.Accent6;
+          baseColor = GrapeCity.Core.ThemeColors.Accent6;
           setting.SeriesColor = Color.FromThemeColor(baseColor, 0.399975585192419);
-          setting.NegativeColor = Color.FromThemeColor(Core.ThemeColors.Text1, 0.499984740745262);
+          setting.NegativeColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Text1, 0.499984740745262);
           setting.MarkersColor = Color.FromThemeColor(baseColor, 0.799981688894314);
           var color9 = Color.FromThemeColor(baseColor, 0.499984740745262);
           setting.HighColor = color9;
@@ -925,8 +925,8 @@ namespace GrapeCity.Spreadsheet.Commands
           setting.LastColor = color10;
           break;
         case SparklineStylePreset.Preset25:
-          setting.SeriesColor = Color.FromThemeColor(Core.ThemeColors.Text2, 0.499984740745262);
-          Color minMax = Color.FromThemeColor(Core.ThemeColors.Text1, 0.249977111117893);
+          setting.SeriesColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Text2, 0.499984740745262);
+          Color minMax = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Text1, 0.249977111117893);
           setting.NegativeColor = minMax;
           setting.MarkersColor = minMax;
           setting.HighColor = minMax;
@@ -935,8 +935,8 @@ namespace GrapeCity.Spreadsheet.Commands
           setting.LastColor = minMax;
           break;
         case SparklineStylePreset.Preset26:
-          setting.SeriesColor = Color.FromThemeColor(Core.ThemeColors.Text2, 0.349986266670736);
-          Color minMax1 = Color.FromThemeColor(Core.ThemeColors.Text1, 0.249977111117893);
+          setting.SeriesColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Text2, 0.349986266670736);
+          Color minMax1 = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Text1, 0.249977111117893);
           setting.NegativeColor = minMax1;
           setting.MarkersColor = minMax1;
           setting.HighColor = minMax1;
@@ -1021,23 +1021,23 @@ namespace GrapeCity.Spreadsheet.Commands
           setting.LastColor = Color.FromArgb(-16384);
           break;
         case SparklineStylePreset.Preset35:
-          setting.SeriesColor = Color.FromThemeColor(Core.ThemeColors.Text2, 0);
-          setting.NegativeColor = Color.FromThemeColor(Core.ThemeColors.Accent6, 0);
-          setting.MarkersColor = Color.FromThemeColor(Core.ThemeColors.Accent5, 0);
-          setting.HighColor = Color.FromThemeColor(Core.ThemeColors.Accent3, 0);
-          setting.LowColor = Color.FromThemeColor(Core.ThemeColors.Accent4, 0);
-          setting.FirstColor = Color.FromThemeColor(Core.ThemeColors.Accent1, 0);
-          setting.LastColor = Color.FromThemeColor(Core.ThemeColors.Accent2, 0);
+          setting.SeriesColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Text2, 0);
+          setting.NegativeColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent6, 0);
+          setting.MarkersColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent5, 0);
+          setting.HighColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent3, 0);
+          setting.LowColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent4, 0);
+          setting.FirstColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent1, 0);
+          setting.LastColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent2, 0);
           break;
         case SparklineStylePreset.Preset36:
           {
-            setting.SeriesColor = Color.FromThemeColor(Core.ThemeColors.Text2, 0);
-            setting.NegativeColor = Color.FromThemeColor(Core.ThemeColors.Accent1, 0);
-            setting.MarkersColor = Color.FromThemeColor(Core.ThemeColors.Accent6, 0);
-            setting.HighColor = Color.FromThemeColor(Core.ThemeColors.Accent4, 0);
-            setting.LowColor = Color.FromThemeColor(Core.ThemeColors.Accent5, 0);
-            setting.FirstColor = Color.FromThemeColor(Core.ThemeColors.Accent2, 0);
-            setting.LastColor = Color.FromThemeColor(Core.ThemeColors.Accent3, 0);
+            setting.SeriesColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Text2, 0);
+            setting.NegativeColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent1, 0);
+            setting.MarkersColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent6, 0);
+            setting.HighColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent4, 0);
+            setting.LowColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent5, 0);
+            setting.FirstColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent2, 0);
+            setting.LastColor = Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent3, 0);
             break;
           }
       }

@@ -365,9 +365,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 						var defaultFont = context.DefaultFont;
 						var origDefaultFont = defaultFont;
 						var color = GetDefaultTextFill().GetColor();
-						color.m_t(workbook);
+						color.ResolveRgb(workbook);
 						defaultFont.Color = Color.FromArgb(
-							(int)color.p_a, color._l, color._m, color._n);
+							(int)color.InternalAlpha, color.Component1, color.Component2, color.Component3);
 						context.DefaultFont = defaultFont;
 
 						context.DrawText(text, textRect, flags);

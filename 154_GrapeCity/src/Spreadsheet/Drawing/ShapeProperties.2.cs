@@ -2271,7 +2271,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 						var c = effect.Color;
 						// Only effects whose colour matches ColorDefaults._i are cloned and
 						// restyled. All other effects are reused as they are.
-						if (c._q == ColorDefaults._i)
+						if (c._q == ColorDefaults.Style)
                         {
 							var copyEffect = effectsArray[i].Clone();
 							copyEffects.Add(copyEffect);

@@ -795,7 +795,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		internal static void GenerateDefaultStyle(ref ShapeStyleData shapeStyle, bool outline, bool fill, bool effect, bool font)
 		{
 			if (outline)
-				shapeStyle._lineRef = new StyleReference(2, SchemeColor.GetSchemeColor(SchemeThemeColors.Accent1, new ColorTransform(ColorTransformType.LuminanceModulation | ColorTransformType.LuminanceOffset, 0.5)));
+				shapeStyle._lineRef = new StyleReference(2, SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform(ColorTransformType.LuminanceModulation | ColorTransformType.LuminanceOffset, 0.5)));
 
 			if (fill)
 				shapeStyle._fillRef = new StyleReference(1, SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1));

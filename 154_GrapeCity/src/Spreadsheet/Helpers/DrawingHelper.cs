@@ -33,10 +33,10 @@ namespace GrapeCity.Spreadsheet.Helpers
                     return color;
             }
             
-            color._p = new ColorTransform[3];
-            color._p[0] = ColorTransform.Create(ColorTransformType.RedModulation, transformValue);
-            color._p[1] = ColorTransform.Create(ColorTransformType.GreenModulation, transformValue);
-            color._p[2] = ColorTransform.Create(ColorTransformType.BlueModulation, transformValue);
+            color.Transforms = new ColorTransform[3];
+            color.Transforms[0] = ColorTransform.Create(ColorTransformType.RedModulation, transformValue);
+            color.Transforms[1] = ColorTransform.Create(ColorTransformType.GreenModulation, transformValue);
+            color.Transforms[2] = ColorTransform.Create(ColorTransformType.BlueModulation, transformValue);
 
             return color;
         }

@@ -236,17 +236,17 @@ namespace GrapeCity.Spreadsheet.UI
 
                 // Sepia-style presets keep this fixed first colour as the dark stop. In that case
                 // the theme colour that identifies the preset is read from the second colour.
-                var isSepiaColorBackground = clrChange.FirstColor._q == ColorDefaults._g && clrChange.FirstColor._l == 35;
+                var isSepiaColorBackground = clrChange.FirstColor.Space == ColorDefaults.Preset && clrChange.FirstColor.Component1 == 35;
 
                 if (isSepiaColorBackground
-                    && (clrChange.SecondColor._q == ColorDefaults._c && clrChange.SecondColor.m_q() == -2505819))
+                    && (clrChange.SecondColor.Space == ColorDefaults.Rgb && clrChange.SecondColor.GetUintColor() == -2505819))
                 {
                     return PictureCommand.RecolorPreset.Sepia;
                 }
                 var schColor = isSepiaColorBackground ? clrChange.SecondColor : clrChange.FirstColor;
-                if (schColor._q == ColorDefaults._f)
+                if (schColor.Space == ColorDefaults._f)
                 {
-                    var sch = (ThemeColors)schColor._l;
+                    var sch = (ThemeColors)schColor.Component1;
                     switch (sch)
                     {
                         case ThemeColors.Text2:

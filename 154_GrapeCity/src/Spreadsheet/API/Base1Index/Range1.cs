@@ -17,9 +17,9 @@ namespace GrapeCity.Spreadsheet.API.Base1Index
 
         public Color PatternColor { get => _interior.PatternColor; set => _interior.PatternColor = value; }
 
-        public Core.ThemeColors ThemeColor { get => _interior.ThemeColor; set => _interior.ThemeColor = value; }
+        public GrapeCity.Core.ThemeColors ThemeColor { get => _interior.ThemeColor; set => _interior.ThemeColor = value; }
 
-        public Core.ThemeColors PatternThemeColor { get => _interior.PatternThemeColor; set => _interior.PatternThemeColor = value; }
+        public GrapeCity.Core.ThemeColors PatternThemeColor { get => _interior.PatternThemeColor; set => _interior.PatternThemeColor = value; }
 
         /// <summary>
         /// The engine's colour index is zero-based, so one is added on read and taken off on write.

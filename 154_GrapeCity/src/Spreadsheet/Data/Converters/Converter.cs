@@ -207,15 +207,15 @@ namespace GrapeCity.Spreadsheet.Data.Converters
                     switch (schemeColor.SchemeColorType)
                     {
                         case ColorDefaults.Theme:
-                            text = ((SchemeThemeColors)schemeColor.ColorValue).ToString();
+                            text = ((SchemeThemeColors)schemeColor.Component1).ToString();
                             break;
                         case ColorDefaults.Previous:
-                        case ColorDefaults.Known:
+                        case ColorDefaults.Preset:
                             // Known and previous colours keep their value in the low byte, hence
                             // the byte cast before the enum cast.
-                            text = ((KnownColor)(byte)schemeColor.ColorValue).ToString();
+                            text = ((KnownColor)(byte)schemeColor.Component1).ToString();
                             break;
-                        case ColorDefaults.Argb:
+                        case ColorDefaults.Rgb:
                             int argb = schemeColor.GetUintColor();
                             // Opaque colours, and zero, drop the alpha byte and write six hex
                             // digits; any other alpha keeps all eight, e.g. 0x80FF0000 gives
@@ -233,10 +233,10 @@ namespace GrapeCity.Spreadsheet.Data.Converters
                             // Background and tint colours are resolved to a plain ARGB value
                             // first, then written as hex.
                             schemeColor.EnsureBackgroundInitialized();
-                            goto case ColorDefaults.Argb;
+                            goto case ColorDefaults.Rgb;
                         case ColorDefaults.Tint:
                             schemeColor.EnsureTintShadeInitialized();
-                            goto case ColorDefaults.Argb;
+                            goto case ColorDefaults.Rgb;
                         default: return default;
                     }
 
@@ -694,14 +694,14 @@ namespace GrapeCity.Spreadsheet.Data.Converters
                 }
                 switch (value.SchemeColorType)
                 {
-                    case ColorDefaults.Argb: text = "#" + (value.GetUintColor() & 0xFFFFFF).ToString("X6"); break;
+                    case ColorDefaults.Rgb: text = "#" + (value.GetUintColor() & 0xFFFFFF).ToString("X6"); break;
                     case ColorDefaults.Background:
                     case ColorDefaults.Tint:
-                        value.EnsureResolved(ColorConverter.GetWorkbook(parameter));
-                        goto case ColorDefaults.Argb;
-                    case ColorDefaults.Known:
+                        value.ResolveRgb(ColorConverter.GetWorkbook(parameter));
+                        goto case ColorDefaults.Rgb;
+                    case ColorDefaults.Preset:
                     case ColorDefaults.Previous:
-                        var knownColor = (KnownColor)(byte)value.ColorValue;
+                        var knownColor = (KnownColor)(byte)value.Component1;
                         if (knownColor == KnownColor.Info)
                         {
                             text = "infoBackground";
@@ -716,19 +716,19 @@ namespace GrapeCity.Spreadsheet.Data.Converters
                         break;
 
                     case ColorDefaults.Theme:
-                        var tc = (SchemeThemeColors)value.ColorValue;
+                        var tc = (SchemeThemeColors)value.Component1;
                         text = tc.ToString();
                         break;
 
                     case ColorDefaults.Extended:
-                        switch (value.ColorValue)
+                        switch (value.Component1)
                         {
                             // Extended colours are written back in the multi-token form that
                             // TryGetColor with multiTokens reads.
                             case 65: text = "window [65]"; break;
                             case 64: text = "windowText [64]"; break;
                             case 0x50: text = "infoBackground [80]"; break;
-                            default: text = "none [" + value.ColorValue.ToString(SpreadsheetHelper.InvariantCultureInfo) + "]"; break;
+                            default: text = "none [" + value.Component1.ToString(SpreadsheetHelper.InvariantCultureInfo) + "]"; break;
                         }
                         break;
 

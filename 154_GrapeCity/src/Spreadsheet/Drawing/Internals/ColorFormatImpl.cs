@@ -931,7 +931,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             switch (color.Type)
             {
                 case ColorDefaults.Theme:
-                    offset = (SchemeThemeColors)color.Value;
+                    offset = (SchemeThemeColors)color.Component1;
 
                     return offset;
                 default:

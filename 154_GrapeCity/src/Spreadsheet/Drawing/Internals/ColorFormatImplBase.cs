@@ -22,21 +22,21 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         internal bool GetColorTransform(SchemeColor color, ColorTransformType type, out double value)
         {
             value = 0;
-            if (color._p == null || color._p.Length == 0)
+            if (color.Transforms == null || color.Transforms.Length == 0)
             {
                 // Only this single-transform form is consulted when _p is null or empty.
-                if (color._o.ColorTransformType == type)
+                if (color.Transform.ColorTransformType == type)
                 {
-                    value = color._o.Amount;
+                    value = color.Transform.Amount;
                     return true;
                 }
                 return false;
             }
-            for (int i = 0; i < color._p.Length; i++)
+            for (int i = 0; i < color.Transforms.Length; i++)
             {
-                if (color._p[i].ColorTransformType == type)
+                if (color.Transforms[i].ColorTransformType == type)
                 {
-                    value = color._p[i].Amount;
+                    value = color.Transforms[i].Amount;
                     return true;
                 }
             }
@@ -48,32 +48,32 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         /// </summary>
         internal static SchemeColor RemoveColorTransform(SchemeColor color, ColorTransformType type)
         {
-            int count = color._p == null ? 0 : color._p.Length;
-            if (color._o.ColorTransformType == type)
+            int count = color.Transforms == null ? 0 : color.Transforms.Length;
+            if (color.Transform.ColorTransformType == type)
             {
-                color._o = new ColorTransform();
+                color.Transform = new ColorTransform();
             }
 
             for (int i = 0; i < count; i++)
             {
-                if (color._p[i].ColorTransformType == type)
+                if (color.Transforms[i].ColorTransformType == type)
                 {
                     // Only the first matching entry is removed.
                     ColorTransform[] newExtLs = new ColorTransform[count - 1];
-                    Array.Copy(color._p, newExtLs, i);
+                    Array.Copy(color.Transforms, newExtLs, i);
                     if (i < count - 1)
                     {
-                        Array.Copy(color._p, i + 1, newExtLs, i, count - i - 1);
+                        Array.Copy(color.Transforms, i + 1, newExtLs, i, count - i - 1);
                     }
-                    color._p = newExtLs;
+                    color.Transforms = newExtLs;
                     break;
                 }
             }
             // When the list shrinks to one entry, that entry is copied back into _o, the
             // single-transform form. The array itself is kept.
-            if (color._p != null && color._p.Length == 1)
+            if (color.Transforms != null && color.Transforms.Length == 1)
             {
-                color._o = color._p[0];
+                color.Transform = color.Transforms[0];
             }
             return color;
         }
@@ -82,44 +82,44 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             // An incompatible second transform promotes the single _o into a two-element _p list;
             // a compatible one overwrites _o in place.
-            if (color._p == null || color._p.Length == 0)
+            if (color.Transforms == null || color.Transforms.Length == 0)
             {
-                if (color._o.IsCompatibleWith(type))
+                if (color.Transform.IsCompatibleWith(type))
                 {
-                    color._o.ColorTransformType = type;
-                    color._o.Amount = value;
+                    color.Transform.ColorTransformType = type;
+                    color.Transform.Amount = value;
                 }
                 else
                 {
-                    color._p = new ColorTransform[2];
-                    color._p[0] = color._o;
-                    color._p[1] = new ColorTransform(type, value);
+                    color.Transforms = new ColorTransform[2];
+                    color.Transforms[0] = color.Transform;
+                    color.Transforms[1] = new ColorTransform(type, value);
                 }
             }
             else
             {
-                for (int i = 0; i < color._p.Length; i++)
+                for (int i = 0; i < color.Transforms.Length; i++)
                 {
                     // The first compatible entry is overwritten; if none matches, a new entry is
                     // appended.
-                    if (color._p[i].IsCompatibleWith(type))
+                    if (color.Transforms[i].IsCompatibleWith(type))
                     {
-                        color._p[i].ColorTransformType = type;
-                        color._p[i].Amount = value;
+                        color.Transforms[i].ColorTransformType = type;
+                        color.Transforms[i].Amount = value;
                         return color;
                     }
                 }
-                Array.Resize(ref color._p, color._p.Length + 1);
-                color._p[color._p.Length - 1] = new ColorTransform(type, value);
+                Array.Resize(ref color.Transforms, color.Transforms.Length + 1);
+                color.Transforms[color.Transforms.Length - 1] = new ColorTransform(type, value);
             }
             return color;
         }
 
         internal int GetRGB(Workbook workbook, SchemeColor color)
         {
-            color.m_t(workbook);
+            color.ResolveRgb(workbook);
             // A system color yields 0 instead of a resolved RGB value.
-            return color._q != ColorDefaults.SYS_COLOR ? color.m_q() : 0;
+            return color.Space != ColorDefaults.System ? color.GetUintColor() : 0;
         }
     }
 }

@@ -150,7 +150,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     var color = createdGlowEffect.Color;
                     // Transparency is stored as alpha, the inverse: a transparency of 0.25 becomes
                     // alpha 0.75.
-                    color.Apply(new Core.ColorTransform(Core.ColorTransformType.Alpha, (1 - (double)value)));
+                    color.Apply(new GrapeCity.Core.ColorTransform(GrapeCity.Core.ColorTransformType.Alpha, (1 - (double)value)));
                     createdGlowEffect.Color = color;
                     break;
             }
@@ -256,7 +256,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                 // Reports the inverse of the stored alpha, matching the conversion used by the
                 // setter.
-                return 1 - glowEffect.Color.m_e(Core.ColorTransformType.Alpha);
+                return 1 - glowEffect.Color.m_e(GrapeCity.Core.ColorTransformType.Alpha);
             }
 
             set

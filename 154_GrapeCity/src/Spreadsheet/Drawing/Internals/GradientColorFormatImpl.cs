@@ -194,10 +194,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 // When several transforms exist, the last LuminanceOffset wins, and a lumMod-only
                 // darkening then reads as 0. With a single transform, lumMod m reads back as m -
                 // 1.
-                var chs = gstops[_index].Color._p;
+                var chs = gstops[_index].Color.Transforms;
                 if (chs == null || chs.Length == 0)
                 {
-                    var transform = gstops[_index].Color._o;
+                    var transform = gstops[_index].Color.Transform;
                     if (transform.ColorTransformType == ColorTransformType.LuminanceOffset)
                     {
                         bri = transform.Amount;
@@ -237,8 +237,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 }
                 var sc = gstops[_index].Color;
                 // _l is read as the theme index only when the color kind is a theme color.
-                if (sc._q != ColorDefaults.THEME_COLOR) return SchemeThemeColors.NotThemeColor;
-                return (SchemeThemeColors)sc._l;
+                if (sc.Space != ColorDefaults.Theme) return SchemeThemeColors.NotThemeColor;
+                return (SchemeThemeColors)sc.Component1;
             }
             set
             {
@@ -273,9 +273,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 {
                     return ColorType.Unspecified;
                 }
-                var colorType = gstops[_index].Color._q;
+                var colorType = gstops[_index].Color.Space;
                 // HSL and theme colors report SchemeColor; every other kind reports ARGB.
-                if (colorType == ColorDefaults.HSL || colorType == ColorDefaults.THEME_COLOR)
+                if (colorType == ColorDefaults.Hsl || colorType == ColorDefaults.Theme)
                 {
                     return ColorType.SchemeColor;
                 }

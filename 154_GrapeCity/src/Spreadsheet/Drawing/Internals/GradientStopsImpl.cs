@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
             // The color is forced fully opaque, so any alpha byte in rgb is ignored; transparency
             // is set apart from it.
-            Core.SchemeColor c = Core.SchemeColor.CreateArgbColor(color.R, color.G, color.B, 0xFF);
+            GrapeCity.Core.SchemeColor c = GrapeCity.Core.SchemeColor.CreateArgbColor(color.R, color.G, color.B, 0xFF);
             if (transparency != 0)
                 c.p_f = transparency;
 

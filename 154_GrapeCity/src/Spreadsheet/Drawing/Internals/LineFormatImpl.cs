@@ -2,6 +2,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 {
     using Charts;
     using Core;
+    using GrapeCity.Core;
     using System;
     using GrapeCity.Drawing;
 
@@ -672,7 +673,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 color = gb.Stops[index].Color;
             }
 
-            return color.p_a;
+            return color.InternalAlpha;
         }
 
         /// <summary>

@@ -374,7 +374,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 {
                     outerEffect = new OuterShadowEffect();
                     SchemeColor color = outerEffect.Color;
-                    color.Alpha = 102;
+                    color.InternalAlpha = 102;
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
                     outerEffect._color = color;
@@ -387,7 +387,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     // Shadow34 keeps the colour's default alpha. Every other inner type gets 128.
                     if (shadowType != ShadowType.Shadow34)
                     {
-                        color.Alpha = 128;
+                        color.InternalAlpha = 128;
                     }
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
@@ -398,7 +398,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 {
                     outerEffect = new OuterShadowEffect();
                     SchemeColor color = outerEffect.Color;
-                    color.Alpha = 82;
+                    color.InternalAlpha = 82;
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
                     outerEffect._color = color;
@@ -721,7 +721,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 {
                     outerEffect = new OuterShadowEffect();
                     SchemeColor color = outerEffect.Color;
-                    color.Alpha = 102;
+                    color.InternalAlpha = 102;
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
                     outerEffect._color = color;
@@ -733,7 +733,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     SchemeColor color = effect.Color;
                     if (shadowType != ShadowType.Shadow34)
                     {
-                        color.Alpha = 128;
+                        color.InternalAlpha = 128;
                     }
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
@@ -748,11 +748,11 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     // the same values again for Shadow41 to Shadow43.
                     if (shadowType == ShadowType.Shadow41)
                     {
-                        color.Alpha = 38;
+                        color.InternalAlpha = 38;
                     }
                     else
                     {
-                        color.Alpha = 51;
+                        color.InternalAlpha = 51;
                     }
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;

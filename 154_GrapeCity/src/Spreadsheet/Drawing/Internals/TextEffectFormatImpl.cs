@@ -969,9 +969,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             // effect list (_ae) of the given format and return it. They must stay deterministic,
             // because IndexTextEffect identifies a preset by rebuilding it and comparing; any
             // change to a value here changes which stored text is recognised.
-            format._ac = new Pen(SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Text2, new ColorTransform(ColorTransformType.SaturationModulation, 155000)), 1.33333337306976f);
+            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2, new ColorTransform(ColorTransformType.SaturationModulation, 155000)), 1.33333337306976f);
             format._ac.DashStyle = DashStyle.Solid;
-            format._ad = new SolidColorBrush(SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Background2, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 85000), new ColorTransform(ColorTransformType.SaturationModulation, 155000) }));
+            format._ad = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background2, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 85000), new ColorTransform(ColorTransformType.SaturationModulation, 155000) }));
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 30;
             effect.Radius = 4;
@@ -979,7 +979,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.RotateWithShape = false;
             effect.Distance = 2.1333333333333333;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 40000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 40000);
             effect.Color = shadowcolor;
             // The list is cleared before the effect is added, so reapplying a preset does not pile
             // up effects.
@@ -991,7 +991,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         static TextFormat CreateTextEffect2(ref TextFormat format)
         {
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
-            lineColor._o = new ColorTransform(ColorTransformType.SaturationModulation, 140000);
+            lineColor.Transform = new ColorTransform(ColorTransformType.SaturationModulation, 140000);
             format._ac = new Pen(lineColor, 1.88976383209228f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.MiterLimit = 83.989501953125000;
@@ -1004,7 +1004,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.RotateWithShape = true;
             effect.Distance = 2.4146981627296586;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 50000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 50000);
             effect.Color = shadowcolor;
             format._ae.Clear();
             format._ae.Add(effect);
@@ -1023,7 +1023,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.RotateWithShape = false;
             effect.Distance = 0;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 70000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 70000);
             effect.Color = shadowcolor;
             format._ae.Clear();
             format._ae.Add(effect);
@@ -1042,7 +1042,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.RotateWithShape = true;
             effect.Radius = 4;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 30000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 30000);
             effect.Color = shadowcolor;
             format._ae.Clear();
             format._ae.Add(effect);
@@ -1052,7 +1052,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         static TextFormat CreateTextEffect5(ref TextFormat format)
         {
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
-            lineColor._o = new ColorTransform(ColorTransformType.Tint, 1000);
+            lineColor.Transform = new ColorTransform(ColorTransformType.Tint, 1000);
             format._ac = new Pen(lineColor, 2);
             format._ac.DashStyle = DashStyle.Solid;
             format._ad = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3));
@@ -1063,9 +1063,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.RotateWithShape = true;
             effect.Radius = 5;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._p = new ColorTransform[2];
-            shadowcolor._p[0] = new ColorTransform(ColorTransformType.Shade, 5000);
-            shadowcolor._p[1] = new ColorTransform(ColorTransformType.Alpha, 35000);
+            shadowcolor.Transforms = new ColorTransform[2];
+            shadowcolor.Transforms[0] = new ColorTransform(ColorTransformType.Shade, 5000);
+            shadowcolor.Transforms[1] = new ColorTransform(ColorTransformType.Alpha, 35000);
             effect.Color = shadowcolor;
             format._ae.Clear();
             format._ae.Add(effect);
@@ -1074,9 +1074,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
         static TextFormat CreateTextEffect6(ref TextFormat format)
         {
-            format._ac = new Pen(SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 200000), new ColorTransform(ColorTransformType.Tint, 72000) }), 1.88976383209228f);
+            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 200000), new ColorTransform(ColorTransformType.Tint, 72000) }), 1.88976383209228f);
             format._ac.DashStyle = DashStyle.Solid;
-            format._ad = new SolidColorBrush(SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 280000), new ColorTransform(ColorTransformType.Tint, 100000), new ColorTransform(ColorTransformType.Alpha, 5700) }));
+            format._ad = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 280000), new ColorTransform(ColorTransformType.Tint, 100000), new ColorTransform(ColorTransformType.Alpha, 5700) }));
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 267;
             effect.Alignment = RectAlignment.TopLeft;
@@ -1084,10 +1084,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.RotateWithShape = true;
             effect.Radius = 3;
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            shadowcolor._p = new ColorTransform[3];
-            shadowcolor._p[0] = new ColorTransform(ColorTransformType.SaturationModulation, 200000);
-            shadowcolor._p[1] = new ColorTransform(ColorTransformType.Shade, 1000);
-            shadowcolor._p[2] = new ColorTransform(ColorTransformType.Alpha, 60000);
+            shadowcolor.Transforms = new ColorTransform[3];
+            shadowcolor.Transforms[0] = new ColorTransform(ColorTransformType.SaturationModulation, 200000);
+            shadowcolor.Transforms[1] = new ColorTransform(ColorTransformType.Shade, 1000);
+            shadowcolor.Transforms[2] = new ColorTransform(ColorTransformType.Alpha, 60000);
             effect.Color = shadowcolor;
             format._ae.Clear();
             format._ae.Add(effect);
@@ -1096,17 +1096,17 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
         static TextFormat CreateTextEffect7(ref TextFormat format)
         {
-            format._ac = new Pen(SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 120000), new ColorTransform(ColorTransformType.Shade, 80000) }), 1.33333337306976f);
+            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 120000), new ColorTransform(ColorTransformType.Shade, 80000) }), 1.33333337306976f);
             format._ac.DashStyle = DashStyle.Solid;
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
-            lineColor._o = new ColorTransform(ColorTransformType.Tint, 1000);
+            lineColor.Transform = new ColorTransform(ColorTransformType.Tint, 1000);
             format._ad = new SolidColorBrush(lineColor);
             GlowEffect effect = new GlowEffect();
             effect.Radius = 5.574803149606299;
             SchemeColor glowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
-            glowcolor._p = new ColorTransform[2];
-            glowcolor._p[0] = new ColorTransform(ColorTransformType.SaturationModulation, 180000);
-            glowcolor._p[1] = new ColorTransform(ColorTransformType.Alpha, 30000);
+            glowcolor.Transforms = new ColorTransform[2];
+            glowcolor.Transforms[0] = new ColorTransform(ColorTransformType.SaturationModulation, 180000);
+            glowcolor.Transforms[1] = new ColorTransform(ColorTransformType.Alpha, 30000);
             effect.Color = glowcolor;
             format._ae.Clear();
             format._ae.Add(effect);
@@ -1115,16 +1115,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
         static TextFormat CreateTextEffect8(ref TextFormat format)
         {
-            format._ac = new Pen(SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Shade, 2500), new ColorTransform(ColorTransformType.Alpha, 6500) }), 1.41732287406921f);
+            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Shade, 2500), new ColorTransform(ColorTransformType.Alpha, 6500) }), 1.41732287406921f);
             format._ac.DashStyle = DashStyle.Solid;
-            SchemeColor lineColor = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 3000), new ColorTransform(ColorTransformType.Alpha, 95000) });
+            SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 3000), new ColorTransform(ColorTransformType.Alpha, 95000) });
             format._ad = new SolidColorBrush(lineColor);
             InnerShadowEffect effect = new InnerShadowEffect();
             effect.Direction = 225;
             effect.Distance = 4.041994750656168;
             effect.Radius = 5;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 60000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 60000);
             effect.Color = shadowcolor;
             format._ae.Clear();
             format._ae.Add(effect);
@@ -1133,16 +1133,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
         static TextFormat CreateTextEffect9(ref TextFormat format)
         {
-            format._ac = new Pen(SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 190000), new ColorTransform(ColorTransformType.Alpha, 55000) }), 0.0944881886243820f);
+            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 190000), new ColorTransform(ColorTransformType.Alpha, 55000) }), 0.0944881886243820f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
-            SchemeColor color = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 200000), new ColorTransform(ColorTransformType.Tint, 3000) });
+            SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 200000), new ColorTransform(ColorTransformType.Tint, 3000) });
             format._ad = new SolidColorBrush(color);
             InnerShadowEffect effect = new InnerShadowEffect();
             effect.Direction = 90;
             effect.Distance = 8;
             effect.Radius = 11;
-            SchemeColor shadowcolor = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 190000), new ColorTransform(ColorTransformType.Tint, 100000), new ColorTransform(ColorTransformType.Alpha, 74000) });
+            SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 190000), new ColorTransform(ColorTransformType.Tint, 100000), new ColorTransform(ColorTransformType.Alpha, 74000) });
             effect.Color = shadowcolor;
             format._ae.Clear();
             format._ae.Add(effect);
@@ -1152,18 +1152,18 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         static TextFormat CreateTextEffect10(ref TextFormat format)
         {
             SchemeColor outline = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
-            outline._o = new ColorTransform(ColorTransformType.Tint, 10000);
+            outline.Transform = new ColorTransform(ColorTransformType.Tint, 10000);
             format._ac = new Pen(outline, 3.06666660308838f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
-            SchemeColor lineColor = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent3, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 200000), new ColorTransform(ColorTransformType.Alpha, 50000) });
+            SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 200000), new ColorTransform(ColorTransformType.Alpha, 50000) });
             format._ad = new SolidColorBrush(lineColor);
             InnerShadowEffect effect = new InnerShadowEffect();
             effect.Direction = 135;
             effect.Distance = 5.333333333333333;
             effect.Radius = 5;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(125, 125, 125);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 73000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 73000);
             effect.Color = shadowcolor;
             format._ae.Clear();
             format._ae.Add(effect);
@@ -1172,8 +1172,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
         static TextFormat CreateTextEffect11(ref TextFormat format)
         {
-            SchemeColor startcolor = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Shade, 25000), new ColorTransform(ColorTransformType.SaturationModulation, 190000) });
-            SchemeColor endcolor = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 75000), new ColorTransform(ColorTransformType.SaturationModulation, 190000) });
+            SchemeColor startcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Shade, 25000), new ColorTransform(ColorTransformType.SaturationModulation, 190000) });
+            SchemeColor endcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 75000), new ColorTransform(ColorTransformType.SaturationModulation, 190000) });
             GradientBrush linecolor = new GradientBrush();
             linecolor.GradientStops = new SchemeGradientStop[2];
             linecolor.GradientStops[0] = new SchemeGradientStop(startcolor, 25000);
@@ -1194,7 +1194,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.RotateWithShape = false;
             effect.Alignment = RectAlignment.TopLeft;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 40000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 40000);
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -1202,8 +1202,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
         static TextFormat CreateTextEffect12(ref TextFormat format)
         {
-            SchemeColor startcolor = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.Shade, 50000), new ColorTransform(ColorTransformType.SaturationModulation, 190000) });
-            SchemeColor endcolor = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 77000), new ColorTransform(ColorTransformType.SaturationModulation, 180000) });
+            SchemeColor startcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.Shade, 50000), new ColorTransform(ColorTransformType.SaturationModulation, 190000) });
+            SchemeColor endcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 77000), new ColorTransform(ColorTransformType.SaturationModulation, 180000) });
             GradientBrush linecolor = new GradientBrush();
             linecolor.GradientStops = new SchemeGradientStop[2];
             linecolor.GradientStops[0] = new SchemeGradientStop(startcolor, 70000);
@@ -1215,7 +1215,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ac.Brush = linecolor;
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
-            SchemeColor fillcolor = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 15000), new ColorTransform(ColorTransformType.SaturationModulation, 200000) });
+            SchemeColor fillcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 15000), new ColorTransform(ColorTransformType.SaturationModulation, 200000) });
             format._ad = new SolidColorBrush(fillcolor);
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Alignment = RectAlignment.TopLeft;
@@ -1224,10 +1224,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Radius = 5.333333333333333;
             effect.RotateWithShape = false;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._p = new ColorTransform[3];
-            shadowcolor._p[0] = new ColorTransform(ColorTransformType.Shade, 5000);
-            shadowcolor._p[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
-            shadowcolor._p[2] = new ColorTransform(ColorTransformType.Alpha, 33000);
+            shadowcolor.Transforms = new ColorTransform[3];
+            shadowcolor.Transforms[0] = new ColorTransform(ColorTransformType.Shade, 5000);
+            shadowcolor.Transforms[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
+            shadowcolor.Transforms[2] = new ColorTransform(ColorTransformType.Alpha, 33000);
             effect.Color = shadowcolor;
             format._ae.Clear();
             format._ae.Add(effect);
@@ -1241,7 +1241,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms[1] = new ColorTransform(ColorTransformType.Shade, 100000);
             colorTransforms[2] = new ColorTransform(ColorTransformType.SaturationModulation, 110000);
             SchemeColor lineColor = SchemeColor.CreateArgbColor(125, 125, 125);
-            lineColor._p = colorTransforms;
+            lineColor.Transforms = colorTransforms;
             format._ac = new Pen(lineColor, 1.10666668415070f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
@@ -1249,31 +1249,31 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colortransforms1[0] = new ColorTransform(ColorTransformType.Tint, 40000);
             colortransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 250000);
             SchemeColor endColor = SchemeColor.CreateArgbColor(255, 255, 255);
-            endColor._p = colortransforms1;
+            endColor.Transforms = colortransforms1;
 
             ColorTransform[] colortransforms2 = new ColorTransform[2];
             colortransforms2[0] = new ColorTransform(ColorTransformType.Tint, 52000);
             colortransforms2[1] = new ColorTransform(ColorTransformType.SaturationModulation, 300000);
             SchemeColor midleColor = SchemeColor.CreateArgbColor(255, 255, 255);
-            midleColor._p = colortransforms2;
+            midleColor.Transforms = colortransforms2;
 
             ColorTransform[] colortransforms3 = new ColorTransform[2];
             colortransforms3[0] = new ColorTransform(ColorTransformType.Shade, 20000);
             colortransforms3[1] = new ColorTransform(ColorTransformType.SaturationModulation, 300000);
             SchemeColor midle1Color = SchemeColor.CreateArgbColor(255, 255, 255);
-            midle1Color._p = colortransforms3;
+            midle1Color.Transforms = colortransforms3;
 
             ColorTransform[] colortransforms4 = new ColorTransform[2];
             colortransforms4[0] = new ColorTransform(ColorTransformType.Shade, 52000);
             colortransforms4[1] = new ColorTransform(ColorTransformType.SaturationModulation, 300000);
             SchemeColor midle2Color = SchemeColor.CreateArgbColor(255, 255, 255);
-            midle2Color._p = colortransforms4;
+            midle2Color.Transforms = colortransforms4;
 
             ColorTransform[] colortransforms5 = new ColorTransform[2];
             colortransforms5[0] = new ColorTransform(ColorTransformType.Shade, 40000);
             colortransforms5[1] = new ColorTransform(ColorTransformType.SaturationModulation, 250000);
             SchemeColor startColor = SchemeColor.CreateArgbColor(255, 255, 255);
-            startColor._p = colortransforms5;
+            startColor.Transforms = colortransforms5;
 
             GradientBrush linecolor = new GradientBrush();
             linecolor.GradientStops = new SchemeGradientStop[5];
@@ -1293,7 +1293,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             ColorTransform[] colorTransforms1 = new ColorTransform[2];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Shade, 88000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 110000);
-            SchemeColor lineColor = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, colorTransforms1);
+            SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, colorTransforms1);
             format._ac = new Pen(lineColor, 1.10666668415070f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
@@ -1302,31 +1302,31 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 40000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.SaturationModulation, 250000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            endColor._p = colorTransforms2;
+            endColor.Transforms = colorTransforms2;
 
             ColorTransform[] colorTransforms3 = new ColorTransform[2];
             colorTransforms3[0] = new ColorTransform(ColorTransformType.Tint, 52000);
             colorTransforms3[1] = new ColorTransform(ColorTransformType.SaturationModulation, 300000);
             SchemeColor midleColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            midleColor._p = colorTransforms3;
+            midleColor.Transforms = colorTransforms3;
 
             ColorTransform[] colorTransforms4 = new ColorTransform[2];
             colorTransforms4[0] = new ColorTransform(ColorTransformType.Shade, 20000);
             colorTransforms4[1] = new ColorTransform(ColorTransformType.SaturationModulation, 300000);
             SchemeColor midle1Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            midle1Color._p = colorTransforms4;
+            midle1Color.Transforms = colorTransforms4;
 
             ColorTransform[] colorTransforms5 = new ColorTransform[2];
             colorTransforms5[0] = new ColorTransform(ColorTransformType.Tint, 52000);
             colorTransforms5[1] = new ColorTransform(ColorTransformType.SaturationModulation, 300000);
             SchemeColor midle2Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            midle2Color._p = colorTransforms5;
+            midle2Color.Transforms = colorTransforms5;
 
             ColorTransform[] colorTransforms6 = new ColorTransform[2];
             colorTransforms6[0] = new ColorTransform(ColorTransformType.Tint, 40000);
             colorTransforms6[1] = new ColorTransform(ColorTransformType.SaturationModulation, 250000);
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            startColor._p = colorTransforms6;
+            startColor.Transforms = colorTransforms6;
 
             GradientBrush linecolor = new GradientBrush();
             linecolor.GradientStops = new SchemeGradientStop[5];
@@ -1346,7 +1346,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             ColorTransform[] colorTransform = new ColorTransform[2];
             colorTransform[0] = new ColorTransform(ColorTransformType.Shade, 85000);
             colorTransform[1] = new ColorTransform(ColorTransformType.SaturationModulation, 155000);
-            SchemeColor outline = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent2, colorTransform);
+            SchemeColor outline = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2, colorTransform);
             format._ac = new Pen(outline, 2.57217836380005f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.ThinThin;
@@ -1357,19 +1357,19 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Tint, 10000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 155000);
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
-            startColor._p = colorTransforms1;
+            startColor.Transforms = colorTransforms1;
 
             ColorTransform[] colorTransforms2 = new ColorTransform[2];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 30000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.SaturationModulation, 155000);
             SchemeColor midleColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
-            midleColor._p = colorTransforms2;
+            midleColor.Transforms = colorTransforms2;
 
             ColorTransform[] colorTransforms3 = new ColorTransform[2];
             colorTransforms3[0] = new ColorTransform(ColorTransformType.Tint, 73000);
             colorTransforms3[1] = new ColorTransform(ColorTransformType.SaturationModulation, 155000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
-            endColor._p = colorTransforms3;
+            endColor.Transforms = colorTransforms3;
 
             GradientBrush gradientBrush = new GradientBrush();
             gradientBrush.GradientStops = new SchemeGradientStop[3];
@@ -1387,7 +1387,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.RotateWithShape = true;
             effect.Alignment = RectAlignment.TopLeft;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 35000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 35000);
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -1396,7 +1396,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         static TextFormat CreateTextEffect16(ref TextFormat format)
         {
             SchemeColor outline = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            outline._o = new ColorTransform(ColorTransformType.Tint, 10000);
+            outline.Transform = new ColorTransform(ColorTransformType.Tint, 10000);
             format._ac = new Pen(outline, 1.2f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
@@ -1408,14 +1408,14 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms1[1] = new ColorTransform(ColorTransformType.Shade, 100000);
             colorTransforms1[2] = new ColorTransform(ColorTransformType.SaturationModulation, 200000);
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            startColor._p = colorTransforms1;
+            startColor.Transforms = colorTransforms1;
 
             ColorTransform[] colorTransforms2 = new ColorTransform[3];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 100000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.Shade, 50000);
             colorTransforms2[2] = new ColorTransform(ColorTransformType.SaturationModulation, 150000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            endColor._p = colorTransforms2;
+            endColor.Transforms = colorTransforms2;
 
             GradientBrush gradientBrush = new GradientBrush();
             gradientBrush.GradientStops = new SchemeGradientStop[2];
@@ -1431,7 +1431,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             ColorTransform[] colorTransforms3 = new ColorTransform[2];
             colorTransforms3[0] = new ColorTransform(ColorTransformType.SaturationModulation, 220000);
             colorTransforms3[1] = new ColorTransform(ColorTransformType.Alpha, 35000);
-            shadowcolor._p = colorTransforms3;
+            shadowcolor.Transforms = colorTransforms3;
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -1447,20 +1447,20 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Shade, 20000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 200000);
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
-            startColor._p = colorTransforms1;
+            startColor.Transforms = colorTransforms1;
 
             ColorTransform[] colorTransforms2 = new ColorTransform[3];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 90000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.Shade, 89000);
             colorTransforms2[2] = new ColorTransform(ColorTransformType.SaturationModulation, 220000);
             SchemeColor midleColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
-            midleColor._p = colorTransforms2;
+            midleColor.Transforms = colorTransforms2;
 
             ColorTransform[] colorTransforms3 = new ColorTransform[2];
             colorTransforms3[0] = new ColorTransform(ColorTransformType.Tint, 12000);
             colorTransforms3[1] = new ColorTransform(ColorTransformType.SaturationModulation, 255000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
-            endColor._p = colorTransforms3;
+            endColor.Transforms = colorTransforms3;
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[3];
@@ -1475,7 +1475,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Distance = 4.533333333333333;
             effect.Radius = 7;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 65000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 65000);
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -1484,7 +1484,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         static TextFormat CreateTextEffect18(ref TextFormat format)
         {
             SchemeColor outline = SchemeColor.CreateArgbColor(255, 255, 255);
-            outline._o = new ColorTransform(ColorTransformType.Tint, 10000);
+            outline.Transform = new ColorTransform(ColorTransformType.Tint, 10000);
             format._ac = new Pen(outline, 1.86666667461395f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
@@ -1496,33 +1496,33 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms1[1] = new ColorTransform(ColorTransformType.Shade, 100000);
             colorTransforms1[2] = new ColorTransform(ColorTransformType.SaturationModulation, 150000);
             SchemeColor startcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            startcolor._p = colorTransforms1;
+            startcolor.Transforms = colorTransforms1;
 
             ColorTransform[] colorTransforms2 = new ColorTransform[3];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 89000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.Shade, 90000);
             colorTransforms2[2] = new ColorTransform(ColorTransformType.SaturationModulation, 150000);
             SchemeColor startColor1 = SchemeColor.CreateArgbColor(0, 0, 0);
-            startColor1._p = colorTransforms2;
+            startColor1.Transforms = colorTransforms2;
 
             ColorTransform[] colorTransforms3 = new ColorTransform[3];
             colorTransforms3[0] = new ColorTransform(ColorTransformType.Tint, 100000);
             colorTransforms3[1] = new ColorTransform(ColorTransformType.Shade, 75000);
             colorTransforms3[2] = new ColorTransform(ColorTransformType.SaturationModulation, 150000);
             SchemeColor midle1Color = SchemeColor.CreateArgbColor(0, 0, 0);
-            midle1Color._p = colorTransforms3;
+            midle1Color.Transforms = colorTransforms3;
 
             ColorTransform[] colorTransforms4 = new ColorTransform[2];
             colorTransforms4[0] = new ColorTransform(ColorTransformType.Shade, 47000);
             colorTransforms4[1] = new ColorTransform(ColorTransformType.SaturationModulation, 150000);
             SchemeColor midle2Color = SchemeColor.CreateArgbColor(0, 0, 0);
-            midle2Color._p = colorTransforms4;
+            midle2Color.Transforms = colorTransforms4;
 
             ColorTransform[] colorTransforms5 = new ColorTransform[2];
             colorTransforms5[0] = new ColorTransform(ColorTransformType.Shade, 39000);
             colorTransforms5[1] = new ColorTransform(ColorTransformType.SaturationModulation, 150000);
             SchemeColor endColor = SchemeColor.CreateArgbColor(0, 0, 0);
-            endColor._p = colorTransforms5;
+            endColor.Transforms = colorTransforms5;
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[5];
@@ -1550,7 +1550,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         static TextFormat CreateTextEffect19(ref TextFormat format)
         {
             SchemeColor outline = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            outline._o = new ColorTransform(ColorTransformType.Tint, 3000);
+            outline.Transform = new ColorTransform(ColorTransformType.Tint, 3000);
             format._ac = new Pen(outline, 1.86666667461395f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
@@ -1561,13 +1561,13 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 63000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.Saturation, 105000);
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            startColor._p = colorTransforms2;
+            startColor.Transforms = colorTransforms2;
 
             ColorTransform[] colorTransforms3 = new ColorTransform[2];
             colorTransforms3[0] = new ColorTransform(ColorTransformType.Shade, 50000);
             colorTransforms3[1] = new ColorTransform(ColorTransformType.SaturationModulation, 100000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            endColor._p = colorTransforms3;
+            endColor.Transforms = colorTransforms3;
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[2];
@@ -1582,7 +1582,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Distance = 5.333333333333333;
             effect.Radius = 6;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 33000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 33000);
 
             effect.Color = shadowcolor;
             format._ae.Add(effect);
@@ -1593,9 +1593,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
 
             SchemeColor outline = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            outline._p = new ColorTransform[2];
-            outline._p[0] = new ColorTransform(ColorTransformType.Shade, 50000);
-            outline._p[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
+            outline.Transforms = new ColorTransform[2];
+            outline.Transforms[0] = new ColorTransform(ColorTransformType.Shade, 50000);
+            outline.Transforms[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
             format._ac = new Pen(outline, 0.944881916046143f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
@@ -1605,22 +1605,22 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Shade, 20000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 245000);
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            startColor._p = colorTransforms1;
+            startColor.Transforms = colorTransforms1;
 
             SchemeColor midleColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            midleColor._o = new ColorTransform(ColorTransformType.SaturationModulation, 255000);
+            midleColor.Transform = new ColorTransform(ColorTransformType.SaturationModulation, 255000);
 
             ColorTransform[] colorTransforms2 = new ColorTransform[2];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Shade, 85000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.SaturationModulation, 255000);
             SchemeColor midle1Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            midle1Color._p = colorTransforms2;
+            midle1Color.Transforms = colorTransforms2;
 
             ColorTransform[] colorTransforms3 = new ColorTransform[2];
             colorTransforms3[0] = new ColorTransform(ColorTransformType.Shade, 20000);
             colorTransforms3[1] = new ColorTransform(ColorTransformType.SaturationModulation, 245000);
             SchemeColor endcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            endcolor._p = colorTransforms3;
+            endcolor.Transforms = colorTransforms3;
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[4];
@@ -1666,7 +1666,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Distance = 00;
             effect.Radius = 3;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 43000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 43000);
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -1680,7 +1680,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ac.Style = LineStyle.Single;
             format._ac.MiterLimit = 00;
             SchemeColor fillcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Background1);
-            fillcolor._o = new ColorTransform(ColorTransformType.Shade, 50000);
+            fillcolor.Transform = new ColorTransform(ColorTransformType.Shade, 50000);
             format._ad = new SolidColorBrush(fillcolor);
             format._ae.Clear();
             return format;
@@ -1698,21 +1698,21 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransform[0] = new ColorTransform(ColorTransformType.Tint, 70000);
             colorTransform[1] = new ColorTransform(ColorTransformType.SaturationModulation, 245000);
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
-            startColor._p = colorTransform;
+            startColor.Transforms = colorTransform;
 
             ColorTransform[] colorTransforms = new ColorTransform[3];
             colorTransforms[0] = new ColorTransform(ColorTransformType.Tint, 90000);
             colorTransforms[1] = new ColorTransform(ColorTransformType.Shade, 60000);
             colorTransforms[2] = new ColorTransform(ColorTransformType.SaturationModulation, 240000);
             SchemeColor midleColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
-            midleColor._p = colorTransforms;
+            midleColor.Transforms = colorTransforms;
 
             ColorTransform[] colorTransforms1 = new ColorTransform[3];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Tint, 100000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.Shade, 50000);
             colorTransforms1[2] = new ColorTransform(ColorTransformType.SaturationModulation, 240000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
-            endColor._p = colorTransforms1;
+            endColor.Transforms = colorTransforms1;
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[3];
@@ -1728,7 +1728,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Distance = 4.094488188976378;
             effect.Radius = 5;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 38000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 38000);
 
             effect.Color = shadowcolor;
             format._ae.Add(effect);
@@ -1760,7 +1760,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             ColorTransform[] colorTransform1 = new ColorTransform[2];
             colorTransform1[0] = new ColorTransform(ColorTransformType.SaturationModulation, 130000);
             colorTransform1[1] = new ColorTransform(ColorTransformType.Alpha, 60000);
-            SchemeColor color1 = SchemeColor.CreateThemeShadeColor(SchemeThemeColors.Accent1, colorTransform1);
+            SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, colorTransform1);
             effect1.Color = color1;
             format._ae.Add(effect1);
 
@@ -1787,9 +1787,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ac = new Pen();
             format._ac.Width = 00;
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
-            lineColor._p = new ColorTransform[2];
-            lineColor._p[0] = new ColorTransform(ColorTransformType.Tint, 50000);
-            lineColor._p[1] = new ColorTransform(ColorTransformType.SaturationModulation, 180000);
+            lineColor.Transforms = new ColorTransform[2];
+            lineColor.Transforms[0] = new ColorTransform(ColorTransformType.Tint, 50000);
+            lineColor.Transforms[1] = new ColorTransform(ColorTransformType.SaturationModulation, 180000);
             format._ad = new SolidColorBrush(lineColor);
             format._ae.Clear();
             return format;
@@ -1803,31 +1803,31 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Tint, 90000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
-            startColor._p = colorTransforms1;
+            startColor.Transforms = colorTransforms1;
 
             ColorTransform[] colorTransforms2 = new ColorTransform[2];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 93000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
             SchemeColor midle1Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
-            midle1Color._p = colorTransforms2;
+            midle1Color.Transforms = colorTransforms2;
 
             ColorTransform[] colorTransforms3 = new ColorTransform[2];
             colorTransforms3[0] = new ColorTransform(ColorTransformType.Shade, 89000);
             colorTransforms3[1] = new ColorTransform(ColorTransformType.SaturationModulation, 110000);
             SchemeColor midle2Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
-            midle2Color._p = colorTransforms3;
+            midle2Color.Transforms = colorTransforms3;
 
             ColorTransform[] colorTransforms4 = new ColorTransform[2];
             colorTransforms4[0] = new ColorTransform(ColorTransformType.Tint, 93000);
             colorTransforms4[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
             SchemeColor midle3Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
-            midle3Color._p = colorTransforms4;
+            midle3Color.Transforms = colorTransforms4;
 
             ColorTransform[] colorTransforms5 = new ColorTransform[2];
             colorTransforms5[0] = new ColorTransform(ColorTransformType.Tint, 90000);
             colorTransforms5[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
-            endColor._p = colorTransforms5;
+            endColor.Transforms = colorTransforms5;
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[5];
@@ -1845,7 +1845,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Distance = 4.199475065616798;
             effect.Radius = 8;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 30000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 30000);
 
             effect.Color = shadowcolor;
             format._ae.Add(effect);
@@ -1857,13 +1857,13 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ac = new Pen();
             format._ac.Width = (float)1.2;
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
-            lineColor._o = new ColorTransform(ColorTransformType.SaturationModulation, 155000);
+            lineColor.Transform = new ColorTransform(ColorTransformType.SaturationModulation, 155000);
 
             ColorTransform[] colorTransforms1 = new ColorTransform[2];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Shade, 45000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 165000);
             SchemeColor midle1Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
-            midle1Color._p = colorTransforms1;
+            midle1Color.Transforms = colorTransforms1;
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[2];
@@ -1879,7 +1879,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Radius = 8;
             effect.RotateWithShape = false;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 65000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 65000);
 
             effect.Color = shadowcolor;
             format._ae.Add(effect);
@@ -1895,31 +1895,31 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Tint, 70000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 200000);
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            startColor._p = colorTransforms1;
+            startColor.Transforms = colorTransforms1;
 
             ColorTransform[] colorTransforms2 = new ColorTransform[2];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 90000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.SaturationModulation, 130000);
             SchemeColor midle1Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            midle1Color._p = colorTransforms2;
+            midle1Color.Transforms = colorTransforms2;
 
             ColorTransform[] colorTransforms3 = new ColorTransform[2];
             colorTransforms3[0] = new ColorTransform(ColorTransformType.Tint, 90000);
             colorTransforms3[1] = new ColorTransform(ColorTransformType.SaturationModulation, 130000);
             SchemeColor midle2Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            midle2Color._p = colorTransforms3;
+            midle2Color.Transforms = colorTransforms3;
 
             ColorTransform[] colorTransforms4 = new ColorTransform[2];
             colorTransforms4[0] = new ColorTransform(ColorTransformType.Tint, 90000);
             colorTransforms4[1] = new ColorTransform(ColorTransformType.SaturationModulation, 130000);
             SchemeColor midle3Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            midle3Color._p = colorTransforms4;
+            midle3Color.Transforms = colorTransforms4;
 
             ColorTransform[] colorTransforms5 = new ColorTransform[2];
             colorTransforms5[0] = new ColorTransform(ColorTransformType.Tint, 70000);
             colorTransforms5[1] = new ColorTransform(ColorTransformType.SaturationModulation, 200000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            endColor._p = colorTransforms5;
+            endColor.Transforms = colorTransforms5;
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[5];
@@ -1937,10 +1937,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Distance = 5.333333333333333;
             effect.Radius = 9;
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            shadowcolor._p = new ColorTransform[3];
-            shadowcolor._p[0] = new ColorTransform(ColorTransformType.Tint, 80000);
-            shadowcolor._p[1] = new ColorTransform(ColorTransformType.SaturationModulation, 250000);
-            shadowcolor._p[2] = new ColorTransform(ColorTransformType.Alpha, 45000);
+            shadowcolor.Transforms = new ColorTransform[3];
+            shadowcolor.Transforms[0] = new ColorTransform(ColorTransformType.Tint, 80000);
+            shadowcolor.Transforms[1] = new ColorTransform(ColorTransformType.SaturationModulation, 250000);
+            shadowcolor.Transforms[2] = new ColorTransform(ColorTransformType.Alpha, 45000);
 
             effect.Color = shadowcolor;
             format._ae.Add(effect);
@@ -1956,32 +1956,32 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms1[1] = new ColorTransform(ColorTransformType.Shade, 75000);
             colorTransforms1[2] = new ColorTransform(ColorTransformType.SaturationModulation, 170000);
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            startColor._p = colorTransforms1;
+            startColor.Transforms = colorTransforms1;
 
             ColorTransform[] colorTransforms2 = new ColorTransform[3];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 88000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.Shade, 65000);
             colorTransforms2[2] = new ColorTransform(ColorTransformType.SaturationModulation, 172000);
             SchemeColor midle1Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            midle1Color._p = colorTransforms2;
+            midle1Color.Transforms = colorTransforms2;
 
             ColorTransform[] colorTransforms3 = new ColorTransform[2];
             colorTransforms3[0] = new ColorTransform(ColorTransformType.Shade, 65000);
             colorTransforms3[1] = new ColorTransform(ColorTransformType.SaturationModulation, 130000);
             SchemeColor midle2Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            midle2Color._p = colorTransforms3;
+            midle2Color.Transforms = colorTransforms3;
 
             ColorTransform[] colorTransforms4 = new ColorTransform[2];
             colorTransforms4[0] = new ColorTransform(ColorTransformType.Shade, 50000);
             colorTransforms4[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
             SchemeColor midle3Color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            midle3Color._p = colorTransforms4;
+            midle3Color.Transforms = colorTransforms4;
 
             ColorTransform[] colorTransforms5 = new ColorTransform[2];
             colorTransforms5[0] = new ColorTransform(ColorTransformType.Shade, 48000);
             colorTransforms5[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            endColor._p = colorTransforms5;
+            endColor.Transforms = colorTransforms5;
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[5];
@@ -2026,7 +2026,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Distance = 2;
             effect.Radius = 4;
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 40000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 40000);
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -2050,7 +2050,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             // This builder uses the four-argument CreateArgbColor overload, unlike the
             // three-argument calls elsewhere.
             SchemeColor setColour = SchemeColor.CreateArgbColor(110, 116, 122, 255);
-            setColour._o = new ColorTransform(ColorTransformType.Alpha, 43000);
+            setColour.Transform = new ColorTransform(ColorTransformType.Alpha, 43000);
             effect.Color = setColour;
             format._ae.Add(effect);
             return format;
@@ -2064,7 +2064,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             ColorTransform[] colors = new ColorTransform[2];
             colors[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 40000);
             colors[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 60000);
-            color._p = colors;
+            color.Transforms = colors;
             SolidColorBrush brush = new SolidColorBrush(color);
             format._ad = brush;
             format._ae.Clear();
@@ -2080,7 +2080,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ad = brush;
             format._ae.Clear();
             SchemeColor color1 = SchemeColor.CreateArgbColor(00, 00, 00);
-            color1._o = new ColorTransform(ColorTransformType.Alpha, 30000);
+            color1.Transform = new ColorTransform(ColorTransformType.Alpha, 30000);
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Alignment = RectAlignment.TopLeft;
             effect.RotateWithShape = false;
@@ -2128,14 +2128,14 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ac.Width = 00;
 
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
-            startColor._o = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
+            startColor.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
             SchemeColor midleColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
 
             ColorTransform[] colorTransforms2 = new ColorTransform[2];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 60000);
             colorTransforms2[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 40000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
-            endColor._p = colorTransforms2;
+            endColor.Transforms = colorTransforms2;
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[3];
@@ -2174,13 +2174,13 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ac.Style = LineStyle.Single;
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
             SchemeColor midleColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            midleColor._p = new ColorTransform[2];
-            midleColor._p[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 60000);
-            midleColor._p[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 40000);
+            midleColor.Transforms = new ColorTransform[2];
+            midleColor.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 60000);
+            midleColor.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 40000);
             SchemeColor endColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
-            endColor._p = new ColorTransform[2];
-            endColor._p[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 20000);
-            endColor._p[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 80000);
+            endColor.Transforms = new ColorTransform[2];
+            endColor.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 20000);
+            endColor.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 80000);
 
             GradientBrush brush = new GradientBrush();
             brush.GradientStops = new SchemeGradientStop[3];
@@ -2201,14 +2201,14 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
             SchemeColor color = SchemeColor.CreateArgbColor(112, 173, 71, 255);
-            color._o = new ColorTransform(ColorTransformType.Tint, 1000);
+            color.Transform = new ColorTransform(ColorTransformType.Tint, 1000);
             SolidColorBrush brush = new SolidColorBrush(color);
             format._ad = brush;
             format._ae.Clear();
             GlowEffect effect = new GlowEffect();
             effect.Radius = 4;
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            color1._o = new ColorTransform(ColorTransformType.Alpha, 40000);
+            color1.Transform = new ColorTransform(ColorTransformType.Alpha, 40000);
             effect.Color = color1;
             format._ae.Add(effect);
             return format;
@@ -2243,7 +2243,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Radius = 1;
 
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Background1);
-            shadowcolor._o = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -2261,7 +2261,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colors[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 15000);
 
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1);
-            color._p = colors;
+            color.Transforms = colors;
             SolidColorBrush brush = new SolidColorBrush(color);
             format._ad = brush;
             format._ae.Clear();
@@ -2297,7 +2297,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colors[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 60000);
             colors[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 40000);
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
-            shadowcolor._p = colors;
+            shadowcolor.Transforms = colors;
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -2338,7 +2338,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Distance = 5.333333333333333;
             effect.Radius = 6.666666666666667;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
-            shadowcolor._o = new ColorTransform(ColorTransformType.Alpha, 50000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 50000);
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -2350,11 +2350,11 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ac = new Pen();
             format._ac.Width = 00;
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Background1);
-            color1._o = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
+            color1.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
             SchemeColor color2 = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1);
-            color2._p = new ColorTransform[2];
-            color2._p[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 75000);
-            color2._p[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 25000);
+            color2.Transforms = new ColorTransform[2];
+            color2.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 75000);
+            color2.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 25000);
             // For a pattern fill the foreground and background order in this constructor decides
             // which colour draws the hatch.
             format._ad = new PatternBrush(PatternType.DarkUpwardDiagonal, color2, color1);
@@ -2369,7 +2369,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colors[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
             colors[1] = new ColorTransform(ColorTransformType.Alpha, 40000);
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1);
-            shadowcolor._p = colors;
+            shadowcolor.Transforms = colors;
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -2379,15 +2379,15 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             format.Bold = true;
             SchemeColor outlineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
-            outlineColor._o = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
+            outlineColor.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
             format._ac = new Pen(outlineColor, 1.33333337306976f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
             SchemeColor color2 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
-            color2._p = new ColorTransform[2];
-            color2._p[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 40000);
-            color2._p[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 60000);
+            color2.Transforms = new ColorTransform[2];
+            color2.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 40000);
+            color2.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 60000);
             format._ad = new PatternBrush(PatternType.NarrowHorizontal, color2, color1);
             format._ae.Clear();
             InnerShadowEffect effect = new InnerShadowEffect();
@@ -2395,7 +2395,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             // InnerShadowEffect.
             effect.Radius = 18.666666666666668;
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
-            shadowcolor._o = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
+            shadowcolor.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
             effect.Color = shadowcolor;
             format._ae.Add(effect);
             return format;
@@ -2410,9 +2410,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ac.Style = LineStyle.Single;
             SchemeColor color2 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
             SchemeColor color3 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            color3._p = new ColorTransform[2];
-            color3._p[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 20000);
-            color3._p[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 80000);
+            color3.Transforms = new ColorTransform[2];
+            color3.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 20000);
+            color3.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 80000);
             format._ad = new PatternBrush(PatternType.Percent50, color3, color2);
             format._ae.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
@@ -2435,9 +2435,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
             SchemeColor color2 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
-            color2._p = new ColorTransform[2];
-            color2._p[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 60000);
-            color2._p[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 40000);
+            color2.Transforms = new ColorTransform[2];
+            color2.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 60000);
+            color2.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 40000);
             SchemeColor color3 = SchemeColor.CreateThemeColor(SchemeThemeColors.Background1);
             format._ad = new PatternBrush(PatternType.LightDownwardDiagonal, color3, color2);
             format._ae.Clear();
@@ -2448,15 +2448,15 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             format.Bold = true;
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
-            color1._o = new ColorTransform(ColorTransformType.LuminanceModulation, 75000);
+            color1.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 75000);
             format._ac = new Pen(color1, 1.33333337306976f);
             format._ac.DashStyle = DashStyle.Solid;
             format._ac.Style = LineStyle.Single;
             SchemeColor color2 = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
             SchemeColor color3 = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
-            color3._p = new ColorTransform[2];
-            color3._p[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 20000);
-            color3._p[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 80000);
+            color3.Transforms = new ColorTransform[2];
+            color3.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 20000);
+            color3.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 80000);
             format._ad = new PatternBrush(PatternType.DarkUpwardDiagonal, color3, color2);
             format._ae.Clear();
 
@@ -2468,7 +2468,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Alignment = RectAlignment.BottomLeft;
 
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
-            color._o = new ColorTransform(ColorTransformType.LuminanceModulation, 75000);
+            color.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 75000);
             effect.Color = color;
             format._ae.Add(effect);
 

@@ -47,8 +47,8 @@ namespace GrapeCity.Spreadsheet.FormControls.Renderers
                 zoomScale <= 2 ?
                 PatternType.DenseVertical :
                 PatternType.DotGrid5Percent,
-                SchemeColor.FromSystemColor(26),
-                SchemeColor.FromSystemColor(24)
+                SchemeColor.CreateSystemColor(26),
+                SchemeColor.CreateSystemColor(24)
             ) : Drawing.Brushes.Window;
 
             context.DrawRectangle(brush, pen, rect);

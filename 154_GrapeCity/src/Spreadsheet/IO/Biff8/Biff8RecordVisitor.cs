@@ -407,9 +407,9 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
         private void ReadMsofbtOPT(ref Shape shape, int count, List<ImageBrush> blipStore, Worksheet worksheet)
         {
             List<Tuple<int, uint>> complexProperties = new List<Tuple<int, uint>>();
-            SchemeColor fc = SchemeColor.Auto;
+            SchemeColor fc = SchemeColor.Default;
             float opacity = 1;
-            SchemeColor bc = SchemeColor.Auto;
+            SchemeColor bc = SchemeColor.Default;
             float opacity2 = 1;
             uint fillType = 0;
             int fillPictureIndex = -1;
@@ -430,7 +430,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
             bool fillStyleExists = false;
             bool lineHidden = false;
             bool fillHidden = false;
-            SchemeColor lineColor = SchemeColor.Auto;
+            SchemeColor lineColor = SchemeColor.Default;
             double lineWidth = 0;
             uint lineDashing = 0;
             uint lineStyle = 0;
@@ -601,10 +601,10 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
                 }
                 else
                 {
-                    if (fc._colorKind == ColorDefaults.PresetColorKind && opacity < 1.0)
-                        fc.ResolvePresetColor(worksheet.Workbook);
-                    if (bc._colorKind == ColorDefaults.PresetColorKind && opacity2 < 1.0)
-                        bc.ResolvePresetColor(worksheet.Workbook);
+                    if (fc.Space == ColorDefaults.Preset && opacity < 1.0)
+                        fc.ResolveRgb(worksheet.Workbook);
+                    if (bc.Space == ColorDefaults.Preset && opacity2 < 1.0)
+                        bc.ResolveRgb(worksheet.Workbook);
                     switch (fillType)
                     {
                         case 0x00: // msofillSolid
@@ -696,7 +696,7 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
             }
             else
             {
-                return SchemeColor.Auto;
+                return SchemeColor.Default;
             }
         }
 

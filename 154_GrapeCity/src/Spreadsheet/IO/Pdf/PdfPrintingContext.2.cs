@@ -472,7 +472,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
 
         System.Drawing.Color ConvertToGdiPlus(SchemeColor color)
         {
-            var tran = color._p;
+            var tran = color.Transforms;
             // When the stop array has entries, it is applied in order and the single transform is
             // ignored. Each step changes the colour in place.
             if (tran != null && tran.Length > 0) // tran has priority
@@ -482,21 +482,21 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
                     tran[i].ApplyTo(ref color, this.Workbook);
                 }
             }
-            else if (color._o.ColorTransformType != 0)
+            else if (color.Transform.ColorTransformType != 0)
             {
-                color._o.ApplyTo(ref color, this.Workbook);
+                color.Transform.ApplyTo(ref color, this.Workbook);
             }
             // A colour that is not yet resolved is resolved against the workbook. If it still is
             // not resolved, Empty is returned instead of a wrong colour.
-            if (color._q != ColorDefaults._c)
+            if (color.Space != ColorDefaults.Rgb)
             {
-                color.m_t(this.Workbook);
-                if (color._q != ColorDefaults._c)
+                color.ResolveRgb(this.Workbook);
+                if (color.Space != ColorDefaults.Rgb)
                 {
                     return System.Drawing.Color.Empty;
                 }
             }
-            return System.Drawing.Color.FromArgb((int)color.p_a, color._l, color._m, color._n);
+            return System.Drawing.Color.FromArgb((int)color.InternalAlpha, color.Component1, color.Component2, color.Component3);
         }
 
         GrapeCity.Documents.Drawing.Brush ConvertToPdf(GrapeCity.Spreadsheet.Fill fill)
