@@ -87,7 +87,7 @@ namespace GrapeCity.Documents.Excel
       if (value == null || value.Kind != ValueKind.Formula)
         return null;
       // The stored formula omits the leading "=", which is added here.
-      return "=" + ((IFormulaValues)sheet.CalculationOptions).GetFormattedCellText(value.FormulaValue.fh, row, column, default(bool?), FormulaFormat.General, true);
+      return "=" + ((IFormulaValues)sheet.CalculationOptions).GetFormattedCellText(value.FormulaValue.Spec, row, column, default(bool?), FormulaFormat.General, true);
     }
 
     private void ApplyFormula(IEnumerable<CellRange4> ranges, string text)

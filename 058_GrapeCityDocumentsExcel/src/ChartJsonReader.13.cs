@@ -2,6 +2,8 @@ using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System.Collections.Generic;
 using System;
+using Series = GrapeCity.Documents.Excel.Drawing.OOModels.Series; // two imported namespaces hold this name: the one this file means
+using SeriesCollection = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesCollection; // two imported namespaces hold this name: the one this file means
 namespace GrapeCity.Documents.Excel {
   
     internal partial class ChartJsonReader

@@ -6,6 +6,7 @@ using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.AutoIo.Chart;
 using GrapeCity.Documents.Excel.AutoIo.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
+using ShapeStyle = GrapeCity.Documents.Excel.Drawing.OOModels.ShapeStyle; // two imported namespaces hold this name: the one this file means
 using OO = GrapeCity.Documents.Excel.Drawing.OOModels;
 using IoChart = GrapeCity.Documents.Excel.AutoIo.Chart;
 

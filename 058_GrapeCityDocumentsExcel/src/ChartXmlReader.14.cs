@@ -10,6 +10,9 @@ namespace GrapeCity.Documents.Excel
     using System.Xml;
     using System.Xml.Schema;
     using System.Xml.Serialization;
+    using ShapeCollection = GrapeCity.Documents.Excel.Drawing.OOModels.ShapeCollection; // two imported namespaces hold this name: the one this file means
+    using ShapeImageData = GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData; // two imported namespaces hold this name: the one this file means
+    using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
     internal partial class ChartXmlReader
     {

@@ -6,6 +6,7 @@ namespace GrapeCity.Documents.Excel
     using System.Collections.Generic;
     using System.IO;
     using System.Xml;
+    using ShapeCollection = GrapeCity.Documents.Excel.Drawing.OOModels.ShapeCollection; // two imported namespaces hold this name: the one this file means
 
     internal partial class ChartXmlReader
     {

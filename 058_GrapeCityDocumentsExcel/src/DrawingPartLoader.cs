@@ -5,6 +5,7 @@ using System.Linq;
 
 using GrapeCity.Documents.Excel.AutoIo.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
+using ShapeStyle = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeStyle; // two imported namespaces hold this name: the one this file means
 using Io = GrapeCity.Documents.Excel.AutoIo.Drawing;
 using Oo = GrapeCity.Documents.Excel.Drawing.OOModels;
 

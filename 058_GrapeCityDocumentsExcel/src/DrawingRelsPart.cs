@@ -6,6 +6,7 @@ using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.AutoIo.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using Newtonsoft.Json.Linq;
+using ShapeStyle = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeStyle; // two imported namespaces hold this name: the one this file means
 using Io = GrapeCity.Documents.Excel.AutoIo.Drawing;
 using Oo = GrapeCity.Documents.Excel.Drawing.OOModels;
 using FormatEntry = GrapeCity.Documents.Excel.Drawing.FormatEntry;

@@ -6,6 +6,9 @@ namespace GrapeCity.Documents.Excel
     using System.Collections.Generic;
     using System.Text;
     using System.Xml;
+    using ShapeCollection = GrapeCity.Documents.Excel.Drawing.OOModels.ShapeCollection; // two imported namespaces hold this name: the one this file means
+    using ShapeImageData = GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData; // two imported namespaces hold this name: the one this file means
+    using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
     internal partial class DrawingXmlWriter2
     {

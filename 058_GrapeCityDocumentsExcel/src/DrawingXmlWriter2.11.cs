@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using ShapeCollection = GrapeCity.Documents.Excel.Drawing.OOModels.ShapeCollection; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {

@@ -1,6 +1,9 @@
 using System.Xml;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
+using Series = GrapeCity.Documents.Excel.Drawing.OOModels.Series; // two imported namespaces hold this name: the one this file means
+using SeriesCollection = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesCollection; // two imported namespaces hold this name: the one this file means
+using ShapeOptions = GrapeCity.Documents.Excel.Drawing.OOModels.ShapeOptions; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {

@@ -4,6 +4,7 @@ using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System.Xml;
 using System.ComponentModel;
+using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
 
 namespace GrapeCity.Documents.Excel

@@ -6,6 +6,8 @@ namespace GrapeCity.Documents.Excel
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
+    using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
     /// <summary>
     /// This class handles save/load sheet shapes to/from workbook json.

@@ -314,7 +314,7 @@ namespace GrapeCity.Documents.Excel
                                     // from its formula info. Every other formula is evaluated
                                     // again from its formatted text.
                                     var isShared = sheet.DirtyFlags.Contains(i, j, false);
-                                    string text = ((IFormulaValues)sheet.CalculationOptions).GetFormattedCellText(cell.FormulaValue.Expression, i, j, null, FormulaFormat.General, keepExternalLink: true);
+                                    string text = ((IFormulaValues)sheet.CalculationOptions).GetFormattedCellText(cell.FormulaValue.Spec, i, j, null, FormulaFormat.General, keepExternalLink: true);
                                     if (!string.IsNullOrEmpty(text))
                                     {
                                         writer.WriteStringProperty("f", text);

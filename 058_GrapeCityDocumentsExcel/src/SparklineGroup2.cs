@@ -482,22 +482,22 @@ namespace GrapeCity.Documents.Excel
             DataTracker.Changed += OnDataRangeChanged;
         }
         private void OnDataRangeChanged(object sender, EventArgs args) {
-            if (DataTracker.fh == null)
+            if (DataTracker.Spec == null)
             {
                 collection.Worksheet.dd.ir(DataTracker);
                 dataRange.Flags = ReferenceFlags.Empty;
             }
             else
             {
-                if (DataTracker.fh.et.Count() <= 0)
+                if (DataTracker.Spec.et.Count() <= 0)
                 {
                     dataRange.Flags = ReferenceFlags.Empty;
                 }
                 else
                 {
-                    if (DataTracker.fi == null || DataTracker.fi.Name == collection.Worksheet.Name)
+                    if (DataTracker.DependentSheet == null || DataTracker.DependentSheet.Name == collection.Worksheet.Name)
                     {
-                        dataRange = DataTracker.fh.et.ToList()[0];
+                        dataRange = DataTracker.Spec.et.ToList()[0];
                     }
                 }
             }

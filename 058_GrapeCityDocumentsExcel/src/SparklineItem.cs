@@ -53,23 +53,23 @@ namespace GrapeCity.Documents.Excel
             Tracker.Changed += OnTrackerChanged;
         }
         private void OnTrackerChanged(object sender, EventArgs args) {
-            if (Tracker.fh == null)
+            if (Tracker.Spec == null)
             {
                 collection.RemoveSparklinesIn(new List<CellRange4>() { Location });
             }
             else
             {
-                if (Tracker.fh.et.Count() <= 0)
+                if (Tracker.Spec.et.Count() <= 0)
                 {
                     dataRange.Flags = ReferenceFlags.Empty;
                 }
                 else
                 {
-                    if (Tracker.fi == null || Tracker.fi.Name == collection.Worksheet.Name)
+                    if (Tracker.DependentSheet == null || Tracker.DependentSheet.Name == collection.Worksheet.Name)
                     {
-                        dataRange = Tracker.fh.et.ToList()[0];
-                        location.Row = Tracker.fj;
-                        location.Column = Tracker.fk;
+                        dataRange = Tracker.Spec.et.ToList()[0];
+                        location.Row = Tracker.FirstIndex;
+                        location.Column = Tracker.LastIndex;
                     }
                 }
             }

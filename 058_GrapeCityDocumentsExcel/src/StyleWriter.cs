@@ -10,6 +10,7 @@ using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using Newtonsoft.Json;
+using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
 // ReSharper disable LocalizableElement
 
 namespace GrapeCity.Documents.Excel

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using GrapeCity.Documents.Excel.AutoIo.Chart;
+using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
+using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {

@@ -5,6 +5,10 @@ using System.Xml;
 using System.Linq;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
+using LineDashStyle2 = GrapeCity.Documents.Excel.Drawing.LineDashStyle2; // two imported namespaces hold this name: the one this file means
+using ShapeImageData = GrapeCity.Documents.Excel.Drawing.ShapeImageData; // two imported namespaces hold this name: the one this file means
+using ShapeOptions = GrapeCity.Documents.Excel.Drawing.ShapeOptions; // two imported namespaces hold this name: the one this file means
+using ShapeStyle = GrapeCity.Documents.Excel.Drawing.ShapeStyle; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {

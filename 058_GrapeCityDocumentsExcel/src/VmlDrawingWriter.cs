@@ -8,6 +8,10 @@ namespace GrapeCity.Documents.Excel
     using System.Globalization;
     using System.Text;
     using System.Xml;
+    using LineDashStyle2 = GrapeCity.Documents.Excel.Drawing.LineDashStyle2; // two imported namespaces hold this name: the one this file means
+    using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
+    using ShapeImageData = GrapeCity.Documents.Excel.Drawing.ShapeImageData; // two imported namespaces hold this name: the one this file means
+    using ShapeOptions = GrapeCity.Documents.Excel.Drawing.ShapeOptions; // two imported namespaces hold this name: the one this file means
 
     internal static class VmlDrawingWriter
     {

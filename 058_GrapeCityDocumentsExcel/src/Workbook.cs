@@ -17,6 +17,7 @@ using GrapeCity.Documents.Excel.Forms;
 using GrapeCity.Documents.Excel.Functions;
 using GrapeCity.Documents.Excel.Resources;
 using Microsoft.Extensions.Logging;
+using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {

@@ -14,6 +14,8 @@ using GrapeCity.Documents.Excel.Drawing.OOModels;
 using GrapeCity.Documents.Imaging;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
+using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
+using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {

@@ -4,6 +4,7 @@ using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Forms;
 using System.Collections.Generic;
 using System.Linq;
+using ControlItem = GrapeCity.Documents.Excel.Drawing.ControlItem; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {

@@ -293,7 +293,7 @@ namespace GrapeCity.Documents.Excel
                                 // is used.
                                 if (pair.Item1.DataTracker != null)
                                 {
-                                    style.Annotations = ResolveValues(pair.Item1.DataRange, pair.Item1.DataTracker.fj, pair.Item1.DataTracker.fk, pair.Item1.ShowHiddenData);
+                                    style.Annotations = ResolveValues(pair.Item1.DataRange, pair.Item1.DataTracker.FirstIndex, pair.Item1.DataTracker.LastIndex, pair.Item1.ShowHiddenData);
                                 }
                                 else
                                 {

@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     private string GetDisplayText()
     {
       var text = "";
-      if (formulaLink == null || formulaLink.fh == null || formulaLink.fh.HasPendingRefs)
+      if (formulaLink == null || formulaLink.Spec == null || formulaLink.Spec.HasPendingRefs)
         return text;
       if (range.HasValue)
       {
@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     private string GetFormulaText(bool valueText = false)
     {
       if (formulaLink != null)
-        return this.FormatFormula(formulaLink.fh, valueText);
+        return this.FormatFormula(formulaLink.Spec, valueText);
       if (literal != null)
         return this.FormatLiteral(literal.Values);
       return "";

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using GrapeCity.Documents.Excel.Forms;
+using ShapeBinding = GrapeCity.Documents.Excel.Forms.ShapeBinding; // two imported namespaces hold this name: the one this file means
 namespace GrapeCity.Documents.Excel.Drawing
 {
   internal class FormControlShape : ShapeBase

@@ -313,9 +313,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 throw exception;
             }
 
-            if (this.minusBinding != null && this.minusBinding.fh != null)
+            if (this.minusBinding != null && this.minusBinding.Spec != null)
             {
-                FormulaBody body = (FormulaBody)this.minusBinding.fh;
+                FormulaBody body = (FormulaBody)this.minusBinding.Spec;
                 this.minusValues = this.EvaluateOperand(body.Parsed.j, false);
             }
         }
@@ -339,9 +339,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 throw exception;
             }
 
-            if (this.plusBinding != null && this.plusBinding.fh != null)
+            if (this.plusBinding != null && this.plusBinding.Spec != null)
             {
-                FormulaBody body = (FormulaBody)this.plusBinding.fh;
+                FormulaBody body = (FormulaBody)this.plusBinding.Spec;
                 this.plusValues = this.EvaluateOperand(body.Parsed.j, true);
             }
         }
@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 if (this.plusBinding != null)
                 {
-                    formula = this.series.GetFormulaText(this.plusBinding.fh, false, true);
+                    formula = this.series.GetFormulaText(this.plusBinding.Spec, false, true);
                 }
 
                 part = this.series.CreateNumericData(formula, this.plusReferences, this.plusValues);
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 if (this.minusBinding != null)
                 {
-                    formula = this.series.GetFormulaText(this.minusBinding.fh, false, true);
+                    formula = this.series.GetFormulaText(this.minusBinding.Spec, false, true);
                 }
 
                 part = this.series.CreateNumericData(formula, this.minusReferences, this.minusValues);
@@ -528,25 +528,25 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private void OnPlusFormulaChanged(object sender, EventArgs e)
         {
-            FormulaBody body = (FormulaBody)this.plusBinding.fh;
+            FormulaBody body = (FormulaBody)this.plusBinding.Spec;
             this.plusValues = this.EvaluateOperand(body.Parsed.j, true);
         }
 
         private void OnPlusFormulaUpdated(object sender, EventArgs e)
         {
-            FormulaBody body = (FormulaBody)this.plusBinding.fh;
+            FormulaBody body = (FormulaBody)this.plusBinding.Spec;
             this.plusValues = this.EvaluateOperand(body.Parsed.j, true);
         }
 
         private void OnMinusFormulaChanged(object sender, EventArgs e)
         {
-            FormulaBody body = (FormulaBody)this.minusBinding.fh;
+            FormulaBody body = (FormulaBody)this.minusBinding.Spec;
             this.minusValues = this.EvaluateOperand(body.Parsed.j, false);
         }
 
         private void OnMinusFormulaUpdated(object sender, EventArgs e)
         {
-            FormulaBody body = (FormulaBody)this.minusBinding.fh;
+            FormulaBody body = (FormulaBody)this.minusBinding.Spec;
             this.minusValues = this.EvaluateOperand(body.Parsed.j, false);
         }
 

@@ -3406,14 +3406,14 @@ namespace GrapeCity.Documents.Excel.Drawing
                     case OOModels.BarGrouping.percentStacked:
                         if (is3DType)
                         {
-                            if (barChart.Sizing == null || barChart.Sizing.c != OOModels.fal.bar)
+                            if (barChart.Sizing == null || barChart.Sizing.Sizing != OOModels.BarDirection.bar)
                                 return ChartType.ColumnStacked1003D;
                             else
                                 return ChartType.BarStacked1003D;
                         }
                         else
                         {
-                            if (barChart.Sizing == null || barChart.Sizing.c != OOModels.fal.bar)
+                            if (barChart.Sizing == null || barChart.Sizing.Sizing != OOModels.BarDirection.bar)
                                 return ChartType.ColumnStacked100;
                             else
                                 return ChartType.BarStacked100;
@@ -3421,14 +3421,14 @@ namespace GrapeCity.Documents.Excel.Drawing
                     case OOModels.BarGrouping.clustered:
                         if (is3DType)
                         {
-                            if (barChart.Sizing == null || barChart.Sizing.c != OOModels.fal.bar)
+                            if (barChart.Sizing == null || barChart.Sizing.Sizing != OOModels.BarDirection.bar)
                                 return ChartType.ColumnClustered3D;
                             else
                                 return ChartType.BarClustered3D;
                         }
                         else
                         {
-                            if (barChart.Sizing == null || barChart.Sizing.c != OOModels.fal.bar)
+                            if (barChart.Sizing == null || barChart.Sizing.Sizing != OOModels.BarDirection.bar)
                                 return ChartType.ColumnClustered;
                             else
                                 return ChartType.BarClustered;
@@ -3438,14 +3438,14 @@ namespace GrapeCity.Documents.Excel.Drawing
                     case OOModels.BarGrouping.standard:
                         if (is3DType)
                         {
-                            if (barChart.Sizing == null || barChart.Sizing.c != OOModels.fal.bar)
+                            if (barChart.Sizing == null || barChart.Sizing.Sizing != OOModels.BarDirection.bar)
                                 return ChartType.Column3D;
                             else
                                 return ChartType.BarClustered3D;
                         }
                         else
                         {
-                            if (barChart.Sizing == null || barChart.Sizing.c != OOModels.fal.bar)
+                            if (barChart.Sizing == null || barChart.Sizing.Sizing != OOModels.BarDirection.bar)
                                 return ChartType.ColumnClustered;
                             else
                                 return ChartType.BarClustered;
@@ -3453,14 +3453,14 @@ namespace GrapeCity.Documents.Excel.Drawing
                     case OOModels.BarGrouping.stacked:
                         if (is3DType)
                         {
-                            if (barChart.Sizing == null || barChart.Sizing.c != OOModels.fal.bar)
+                            if (barChart.Sizing == null || barChart.Sizing.Sizing != OOModels.BarDirection.bar)
                                 return ChartType.ColumnStacked3D;
                             else
                                 return ChartType.BarStacked3D;
                         }
                         else
                         {
-                            if (barChart.Sizing == null || barChart.Sizing.c != OOModels.fal.bar)
+                            if (barChart.Sizing == null || barChart.Sizing.Sizing != OOModels.BarDirection.bar)
                                 return ChartType.ColumnStacked;
                             else
                                 return ChartType.BarStacked;
@@ -3474,14 +3474,14 @@ namespace GrapeCity.Documents.Excel.Drawing
             // and dimension.
             if (is3DType)
             {
-                if (barChart.Sizing == null || barChart.Sizing.c != OOModels.fal.bar)
+                if (barChart.Sizing == null || barChart.Sizing.Sizing != OOModels.BarDirection.bar)
                     return ChartType.ColumnClustered3D;
                 else
                     return ChartType.BarClustered3D;
             }
             else
             {
-                if (barChart.Sizing == null || barChart.Sizing.c != OOModels.fal.bar)
+                if (barChart.Sizing == null || barChart.Sizing.Sizing != OOModels.BarDirection.bar)
                     return ChartType.ColumnClustered;
                 else
                     return ChartType.BarClustered;

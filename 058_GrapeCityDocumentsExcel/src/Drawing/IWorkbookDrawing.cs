@@ -4,9 +4,10 @@ namespace GrapeCity.Documents.Excel.Drawing
 {
     /// <summary>
     /// The workbook as the drawing code sees it (DrawingContext.Workbook; WorkbookDocument
-    /// implements it). Members as the callers use them.
+    /// implements it). Members as the callers use them; the shapes also hand it on as the
+    /// WorkbookContext3 their models are read and written with.
     /// </summary>
-    internal interface IWorkbookDrawing
+    internal interface IWorkbookDrawing : WorkbookContext3
     {
         /// <summary>The sheets, each as a drawing context (signature checks walk them).</summary>
         IEnumerable<DrawingContext> Worksheets { get; }

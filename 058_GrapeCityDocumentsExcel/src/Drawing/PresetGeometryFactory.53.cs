@@ -5,6 +5,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     using GrapeCity.Documents.Excel;
     using GrapeCity.Documents.Excel.Drawing;
     using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using SeriesEntry = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry; // two imported namespaces hold this name: the one this file means
     internal partial class PresetGeometryFactory
     {
         /// <summary>

@@ -283,8 +283,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         string GetFormulaText()
         {
-            if (this.FormulaReference != null && this.FormulaReference.fh != null)
-                return this.Sheet.GetFormulaText(this.FormulaReference.fh, 0, 0, false, false);
+            if (this.FormulaReference != null && this.FormulaReference.Spec != null)
+                return this.Sheet.GetFormulaText(this.FormulaReference.Spec, 0, 0, false, false);
             return null;
         }
         #region ** Constructors

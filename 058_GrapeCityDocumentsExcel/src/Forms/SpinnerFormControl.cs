@@ -1,5 +1,7 @@
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
+using ShapeData = GrapeCity.Documents.Excel.Drawing.ShapeData; // two imported namespaces hold this name: the one this file means
+using ShapeStyle = GrapeCity.Documents.Excel.Drawing.ShapeStyle; // two imported namespaces hold this name: the one this file means
 using CellTwoCellAnchor = GrapeCity.Documents.Excel.Drawing.TwoCellAnchor;
 using ShapeTwoCellAnchor = GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.AutoIo.Chart;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
+using SeriesCollection = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesCollection; // two imported namespaces hold this name: the one this file means
 using XmlAxisLayout = GrapeCity.Documents.Excel.AutoIo.Chart.AxisLayout;
 using XmlChartOptions = GrapeCity.Documents.Excel.AutoIo.Chart.ChartOptions;
 using XmlDataLabel = GrapeCity.Documents.Excel.AutoIo.Chart.DataLabel;

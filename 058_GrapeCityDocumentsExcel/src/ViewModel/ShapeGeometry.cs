@@ -6,6 +6,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 	using System.Collections.Generic;
 	using System.Globalization;
 	using System.Numerics;
+	using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
 
 	internal class ShapeGeometry
 	{

@@ -5,6 +5,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     using System.Numerics;
     using GrapeCity.Documents.Excel.Drawing;
     using GrapeCity.Documents.Excel.Drawing.OOModels;
+    using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
 	/// <summary>
 	/// Builds the render model for one drawing shape: cloned outline paths shifted into
 	/// origin-relative coordinates, plus optional picture fill, text box and rotation handles.
