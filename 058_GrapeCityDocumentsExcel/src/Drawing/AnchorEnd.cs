@@ -12,19 +12,19 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// Null means no offset has been recorded; callers must check HasValue before reading it.
         /// </summary>
-        private PictureSizeInfo? _figStart;
-        private List<PictureSizeInfo> _lastFigShiftList;
-        private List<PictureSizeInfo> _lastNotFigShiftList;
+        private CellReference? _figStart;
+        private List<CellReference> _lastFigShiftList;
+        private List<CellReference> _lastNotFigShiftList;
         private RowCol _cellStart;
 
         public AnchorEnd()
         {
             _figStart = null;
-            _lastFigShiftList = new List<PictureSizeInfo>();
-            _lastNotFigShiftList = new List<PictureSizeInfo>();
+            _lastFigShiftList = new List<CellReference>();
+            _lastNotFigShiftList = new List<CellReference>();
         }
 
-        public PictureSizeInfo? Offset
+        public CellReference? Offset
         {
             get
             {
@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// The setter stores the given reference as is, so a null assigned here makes later reads
         /// return null.
         /// </summary>
-        public List<PictureSizeInfo> Points
+        public List<CellReference> Points
         {
             get
             {
@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public List<PictureSizeInfo> Shapes
+        public List<CellReference> Shapes
         {
             get
             {

@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (!string.IsNullOrEmpty(formula)
                 && Sheet.Workbook.EnableCalculation)
             {
-                PictureSizeInfo cv = EvaluateFormula(Sheet, formula);
+                CellReference cv = EvaluateFormula(Sheet, formula);
                 ((ShapeTextFrame)TextFrame).SetTextProperties(cv);
             }
         }
@@ -396,7 +396,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                         formula = formula.Substring(1);
                     }
 
-                    PictureSizeInfo cv = shape.ApplyFormula(formula);
+                    CellReference cv = shape.ApplyFormula(formula);
 
                     shape.TextFrameFormat.TextBody.d(formula, cv);
                 }

@@ -265,15 +265,15 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         #region IChart
         /// <summary>
-        /// Each area of a multi-area range becomes one CellRange (row, column, row count, column
+        /// Each area of a multi-area range becomes one CellRange4 (row, column, row count, column
         /// count), all taken from the source's worksheet name.
         /// </summary>
         public void SetSourceData(IRange source, RowCol rowCol)
         {
-            var ra = new System.Collections.Generic.List<CellRange>();
+            var ra = new System.Collections.Generic.List<CellRange4>();
             foreach (IRange range in source.Areas)
             {
-                ra.Add(new CellRange(range.Row, range.Column, range.Rows.Count, range.Columns.Count));
+                ra.Add(new CellRange4(range.Row, range.Column, range.Rows.Count, range.Columns.Count));
             }
 
             ChartObj.SetSeriesData(source.Worksheet.Name, ra, rowCol);
@@ -285,10 +285,10 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         public void SetSourceData(IRange source)
         {
-            var ra = new System.Collections.Generic.List<CellRange>();
+            var ra = new System.Collections.Generic.List<CellRange4>();
             foreach (IRange range in source.Areas)
             {
-                ra.Add(new CellRange(range.Row, range.Column, range.Rows.Count, range.Columns.Count));
+                ra.Add(new CellRange4(range.Row, range.Column, range.Rows.Count, range.Columns.Count));
             }
 
             ChartObj.UpdateSeriesValues(source.Worksheet.Name, ra);

@@ -335,9 +335,9 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         if (series.NameReference.HasValue)
         {
-          // PictureSizeInfo is copied out, changed and stored back. This suggests a value type, so
+          // CellReference is copied out, changed and stored back. This suggests a value type, so
           // changes made in place would be lost.
-          PictureSizeInfo reference = series.NameReference.Value;
+          CellReference reference = series.NameReference.Value;
           bool changed = ReplaceSheetName(ref reference, sheet);
           series.NameReference = reference;
           if (changed)
@@ -372,12 +372,12 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// <summary>
     /// Returns true if any reference changed. Every element is written back either way.
     /// </summary>
-    private bool ReplaceSheetNames(List<PictureSizeInfo> references, DrawingContext sheet)
+    private bool ReplaceSheetNames(List<CellReference> references, DrawingContext sheet)
     {
       bool changed = false;
       for (int i = 0; i < references.Count; i++)
       {
-        PictureSizeInfo reference = references[i];
+        CellReference reference = references[i];
         if (ReplaceSheetName(ref reference, sheet))
         {
           changed = true;
@@ -392,7 +392,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// Only references to the owner sheet are moved to the target sheet. The start and end sheet
     /// names are checked separately, so a 3-D range can be only partly renamed.
     /// </summary>
-    private bool ReplaceSheetName(ref PictureSizeInfo reference, DrawingContext sheet)
+    private bool ReplaceSheetName(ref CellReference reference, DrawingContext sheet)
     {
       bool changed = false;
       if (reference.SheetName == OwnerWorksheet.Name)

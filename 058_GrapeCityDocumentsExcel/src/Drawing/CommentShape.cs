@@ -105,9 +105,9 @@ namespace GrapeCity.Documents.Excel.Drawing
       m_comment.Dispose();
     }
 
-    internal override bool OverlapsRanges(IEnumerable<CellRange> sqRangeList)
+    internal override bool OverlapsRanges(IEnumerable<CellRange4> sqRangeList)
     {
-      foreach (CellRange cellRange in sqRangeList)
+      foreach (CellRange4 cellRange in sqRangeList)
       {
         if (cellRange.Contains(m_comment.Range))
         {
@@ -188,9 +188,9 @@ namespace GrapeCity.Documents.Excel.Drawing
       Line.Weight = 1d;
     }
 
-    internal override ShapeBase CloneToSheet(CellRange source, int row, int column, DrawingContext sheet, int index, bool keepName = false)
+    internal override ShapeBase CloneToSheet(CellRange4 source, int row, int column, DrawingContext sheet, int index, bool keepName = false)
     {
-      CellRange range = Note.Range;
+      CellRange4 range = Note.Range;
       int shift_y = row - source.Row;
       int shift_x = column - source.Column;
       // Offset is called with the column shift first and the row shift second.
@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return newComment;
     }
 
-    internal ShapeBase FindComment(DrawingContext sheet, CellRange range)
+    internal ShapeBase FindComment(DrawingContext sheet, CellRange4 range)
     {
       Comment2 result = null;
 
@@ -347,7 +347,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return (base.TextFrame as IConverter<IList<DrawingAnchor>>).Create(context, reuse);
     }
 
-    internal double WidthInRange(IndexedValues<double> arrayDG)
+    internal double WidthInRange(RangeMap<double> arrayDG)
     {
       // This uses the from-row position and the row sums, even though the method is named after
       // width.
@@ -357,14 +357,14 @@ namespace GrapeCity.Documents.Excel.Drawing
       return size_right - size_left;
     }
 
-    internal double HeightInRange(IndexedValues<double> arrayDG)
+    internal double HeightInRange(RangeMap<double> arrayDG)
     {
       double size_top = ComputeFromColumnPosition(arrayDG);
       double size_down = SumThroughColumn(arrayDG);
       return size_top - size_down;
     }
 
-    private double SumThroughColumn(IndexedValues<double> arrayDG)
+    private double SumThroughColumn(RangeMap<double> arrayDG)
     {
       double size = 0;
 
@@ -377,7 +377,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return size;
     }
 
-    private double SumBeforeRow(IndexedValues<double> arrayDG)
+    private double SumBeforeRow(RangeMap<double> arrayDG)
     {
       double size = 0;
 
@@ -816,7 +816,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       base.RefreshAnchors();
     }
 
-    internal void ResizeTo(int left, int top, double width, double height, IndexedValues<double> arrColDG, IndexedValues<double> arrRowDG)
+    internal void ResizeTo(int left, int top, double width, double height, RangeMap<double> arrColDG, RangeMap<double> arrRowDG)
     {
       // Offsets are taken from the comment's own cell: columns are measured from the right edge of
       // the comment column, and rows from the top of the comment row.
@@ -827,30 +827,30 @@ namespace GrapeCity.Documents.Excel.Drawing
       RefreshPointsAndSize();
     }
 
-    private void SetToRowAt(double bottom, IndexedValues<double> arrayDG)
+    private void SetToRowAt(double bottom, RangeMap<double> arrayDG)
     {
       FindToRow(bottom + SumBeforeRow(arrayDG), arrayDG);
     }
 
-    private void SetFromRowAt(double top, IndexedValues<double> arrayDG)
+    private void SetFromRowAt(double top, RangeMap<double> arrayDG)
     {
       FindFromRow(top + SumBeforeRow(arrayDG), arrayDG);
     }
 
-    private void SetToColumnAt(double right, IndexedValues<double> arrayDG)
+    private void SetToColumnAt(double right, RangeMap<double> arrayDG)
     {
       FindToColumn(right + SumThroughColumn(arrayDG), arrayDG);
     }
 
-    private void SetFromColumnAt(double left, IndexedValues<double> arrayDG)
+    private void SetFromColumnAt(double left, RangeMap<double> arrayDG)
     {
       FindFromColumn(left + SumThroughColumn(arrayDG), arrayDG);
     }
 
-    internal void ApplyVisibility(List<CellRange> ranges, ShapeChangeKind reference)
+    internal void ApplyVisibility(List<CellRange4> ranges, ShapeChangeKind reference)
     {
       bool found = false;
-      foreach (CellRange range in ranges)
+      foreach (CellRange4 range in ranges)
       {
         if (range.Contains(m_comment.Range))
         {

@@ -58,22 +58,22 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (this.ShapeAdded == null)
                 return;
-            List<CellRange> list = new List<CellRange>();
+            List<CellRange4> list = new List<CellRange4>();
             for (int i = 0; i < spans.Count; i++)
             {
                 IndexSpan span = spans.SegmentArray[i];
-                CellRange item;
+                CellRange4 item;
                 if (byRows)
-                    item = new CellRange(span.Start, 0, span.Length, int.MaxValue);
+                    item = new CellRange4(span.Start, 0, span.Length, int.MaxValue);
                 else
-                    item = new CellRange(0, span.Start, int.MaxValue, span.Length);
+                    item = new CellRange4(0, span.Start, int.MaxValue, span.Length);
                 list.Add(item);
             }
             this.ShapeAdded(this, new ShapesChangedArgs(list, kind));
         }
         public event EventHandler<ItemChangedArgs> ShapeRemoved;
 
-        public void ApplyToCell(CellRange range, bool visible, bool inserted)
+        public void ApplyToCell(CellRange4 range, bool visible, bool inserted)
         {
             if (this.ShapeRemoved == null)
                 return;
@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
         public event EventHandler<RangeChangedArgs> ShapeMoved;
 
-        public void ApplyToCells(IEnumerable<CellRange> ranges, FormattedCell format)
+        public void ApplyToCells(IEnumerable<CellRange4> ranges, CellFormat3 format)
         {
             // IsDirty means only that ShapeMoved has listeners, which keeps the invoke below from
             // hitting null.

@@ -368,7 +368,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       base.Delete(false);
     }
-    internal override ShapeBase CloneToSheet(CellRange range, int rowOffset, int columnOffset, DrawingContext sheet, int index, bool flag = false)
+    internal override ShapeBase CloneToSheet(CellRange4 range, int rowOffset, int columnOffset, DrawingContext sheet, int index, bool flag = false)
     {
       return base.CloneToSheet(range, rowOffset, columnOffset, sheet, index, flag);
     }

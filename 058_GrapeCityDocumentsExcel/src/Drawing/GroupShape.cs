@@ -551,7 +551,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		internal override void AdjustForInsertedRange(CellRange range, bool isRow, Placement placement)
+		internal override void AdjustForInsertedRange(CellRange4 range, bool isRow, Placement placement)
 		{
 			base.AdjustForInsertedRange(range, isRow, placement);
 			foreach (ShapeBase groupItem in GroupItems)
@@ -560,7 +560,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		internal override void AdjustForDeletedRange(CellRange range, bool isRow, Placement placement)
+		internal override void AdjustForDeletedRange(CellRange4 range, bool isRow, Placement placement)
 		{
 			base.AdjustForDeletedRange(range, isRow, placement);
 			foreach (ShapeBase groupItem in GroupItems)
@@ -569,7 +569,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		internal override void AdjustForInsertedRanges(List<CellRange> ranges, Placement placement)
+		internal override void AdjustForInsertedRanges(List<CellRange4> ranges, Placement placement)
 		{
 			base.AdjustForInsertedRanges(ranges, placement);
 			foreach (ShapeBase groupItem in GroupItems)
@@ -578,7 +578,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		internal override void AdjustForDeletedRanges(List<CellRange> ranges, Placement placement)
+		internal override void AdjustForDeletedRanges(List<CellRange4> ranges, Placement placement)
 		{
 			base.AdjustForDeletedRanges(ranges, placement);
 			foreach (ShapeBase groupItem in GroupItems)

@@ -8,17 +8,17 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal class ItemChangedArgs : EventArgs
     {
-        private CellRange item;
+        private CellRange4 item;
         private bool isVisible;
         private ShapeChangeKind kind;
 
-        public ItemChangedArgs(CellRange item, bool isVisible, ShapeChangeKind kind)
+        public ItemChangedArgs(CellRange4 item, bool isVisible, ShapeChangeKind kind)
         {
             this.Item = item;
             this.IsVisible = isVisible;
             this.Kind = kind;
         }
-        public CellRange Item
+        public CellRange4 Item
         {
             get { return this.item; }
             private set { this.item = value; }

@@ -9,20 +9,20 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal class RangeChangedArgs : EventArgs
     {
-        private IEnumerable<CellRange> items;
-        private FormattedCell target;
+        private IEnumerable<CellRange4> items;
+        private CellFormat3 target;
 
-        public RangeChangedArgs(IEnumerable<CellRange> items, FormattedCell target)
+        public RangeChangedArgs(IEnumerable<CellRange4> items, CellFormat3 target)
         {
             this.Items = items;
             this.Target = target;
         }
-        public IEnumerable<CellRange> Items
+        public IEnumerable<CellRange4> Items
         {
             get { return this.items; }
             private set { this.items = value; }
         }
-        public FormattedCell Target
+        public CellFormat3 Target
         {
             get { return this.target; }
             private set { this.target = value; }

@@ -37,12 +37,12 @@ namespace GrapeCity.Documents.Excel.Drawing
       // When the chart's fs_ is set, adding series is silently skipped rather than raising an
       // error.
       if (Core.Extension.fs_ != null) return;
-      // Each area of a multi-area source becomes one CellRange of (row, column, row count, column
+      // Each area of a multi-area source becomes one CellRange4 of (row, column, row count, column
       // count). All areas are resolved against the source worksheet's name only.
-      var areas = new List<CellRange>();
+      var areas = new List<CellRange4>();
       foreach (var srca in source.Areas)
       {
-        areas.Add(new CellRange(srca.Row, srca.Column, srca.Rows.Count, srca.Columns.Count));
+        areas.Add(new CellRange4(srca.Row, srca.Column, srca.Rows.Count, srca.Columns.Count));
       }
       // The null arguments leave orientation and label detection to FillSeriesFromSheet.
       Core.FillSeriesFromSheet(source.Worksheet.Name, areas, null, null, null, null);
@@ -51,10 +51,10 @@ namespace GrapeCity.Documents.Excel.Drawing
     public void Add(IRange source, RowCol rowCol)
     {
       if (Core.Extension.fs_ != null) return;
-      var areas = new List<CellRange>();
+      var areas = new List<CellRange4>();
       foreach (var srca in source.Areas)
       {
-        areas.Add(new CellRange(srca.Row, srca.Column, srca.Rows.Count, srca.Columns.Count));
+        areas.Add(new CellRange4(srca.Row, srca.Column, srca.Rows.Count, srca.Columns.Count));
       }
       Core.FillSeriesFromSheet(source.Worksheet.Name, areas, rowCol, null, null, null);
     }
@@ -62,10 +62,10 @@ namespace GrapeCity.Documents.Excel.Drawing
     public void Add(IRange source, RowCol rowCol, bool seriesLabels, bool categoryLabels)
     {
       if (Core.Extension.fs_ != null) return;
-      var areas = new List<CellRange>();
+      var areas = new List<CellRange4>();
       foreach (var srca in source.Areas)
       {
-        areas.Add(new CellRange(srca.Row, srca.Column, srca.Rows.Count, srca.Columns.Count));
+        areas.Add(new CellRange4(srca.Row, srca.Column, srca.Rows.Count, srca.Columns.Count));
       }
       Core.FillSeriesFromSheet(source.Worksheet.Name, areas, rowCol, seriesLabels, categoryLabels, null);
     }
@@ -77,10 +77,10 @@ namespace GrapeCity.Documents.Excel.Drawing
     public void Extend(IRange source, RowCol rowCol, bool seriesLabels)
     {
       if (Core.Extension.fs_ != null) return;
-      var areas = new List<CellRange>();
+      var areas = new List<CellRange4>();
       foreach (var srca in source.Areas)
       {
-        areas.Add(new CellRange(srca.Row, srca.Column, srca.Rows.Count, srca.Columns.Count));
+        areas.Add(new CellRange4(srca.Row, srca.Column, srca.Rows.Count, srca.Columns.Count));
       }
       Core.FillSeriesRanges(source.Worksheet.Name, areas, rowCol, seriesLabels);
     }
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return GetEnumerator();
     }
 
-    internal void ApplyAreas(List<CellRange> areas)
+    internal void ApplyAreas(List<CellRange4> areas)
     {
       Core.RefreshSeries(areas);
     }
@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// <summary>
     /// Only the first series' data is updated from the areas, together with the given cell format.
     /// </summary>
-    internal void ApplyAreasWithBuffer(IEnumerable<CellRange> areas, FormattedCell format)
+    internal void ApplyAreasWithBuffer(IEnumerable<CellRange4> areas, CellFormat3 format)
     {
       Core.UpdateFirstSeriesData(areas, format);
     }

@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             string formatCode = null;
             if (sheet != null)
             {
-                PictureSizeInfo reference = chartSource.ValueReferences[0];
+                CellReference reference = chartSource.ValueReferences[0];
                 FormattedCell cell = sheet.GetCellFormat(reference.Row, reference.Column);
                 if (cell != null)
                 {

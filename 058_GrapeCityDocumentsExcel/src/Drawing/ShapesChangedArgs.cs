@@ -9,18 +9,18 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal class ShapesChangedArgs : EventArgs
     {
-        public ShapesChangedArgs(List<CellRange> items, ShapeChangeKind kind)
+        public ShapesChangedArgs(List<CellRange4> items, ShapeChangeKind kind)
         {
             this.Items = items;
             this.Kind = kind;
         }
-        public List<CellRange> Items
+        public List<CellRange4> Items
         {
             get => this.items;
             private set => this.items = value;
         }
 
-        private List<CellRange> items;
+        private List<CellRange4> items;
         public ShapeChangeKind Kind
         {
             get => this.kind;
