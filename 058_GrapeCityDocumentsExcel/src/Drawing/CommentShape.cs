@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       newComment.ApplyVmlShape(sp);
       newComment.MarkBoundsDirty();
 
-      IList<DrawingAnchor> commentsList = BuildParagraphs(sheet.Workbook, true);
+      IList<DefaultRichTextFormat> commentsList = BuildParagraphs(sheet.Workbook, true);
       newComment.ApplyParagraphs(commentsList, sheet.Workbook);
  
       if (!keepName)
@@ -335,16 +335,16 @@ namespace GrapeCity.Documents.Excel.Drawing
       return Name.Replace(" ", "_x0020_");
     }
 
-    private void ApplyParagraphs(IList<DrawingAnchor> paragraphs, WorkbookContext3 context)
+    private void ApplyParagraphs(IList<DefaultRichTextFormat> paragraphs, WorkbookContext3 context)
     {
-      (base.TextFrame as IConverter<IList<DrawingAnchor>>).Apply(paragraphs, context);
+      (base.TextFrame as IConverter<IList<DefaultRichTextFormat>>).Apply(paragraphs, context);
       // The text frame's default text is cleared after the paragraphs are loaded.
       ClearText();
     }
 
-    private IList<DrawingAnchor> BuildParagraphs(WorkbookContext3 context, bool reuse = true)
+    private IList<DefaultRichTextFormat> BuildParagraphs(WorkbookContext3 context, bool reuse = true)
     {
-      return (base.TextFrame as IConverter<IList<DrawingAnchor>>).Create(context, reuse);
+      return (base.TextFrame as IConverter<IList<DefaultRichTextFormat>>).Create(context, reuse);
     }
 
     internal double WidthInRange(RangeMap<double> arrayDG)
@@ -900,7 +900,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       // shared with the copy.
       VmlShape spContainer = BuildVmlShape(true);
       shape.ApplyVmlShape(spContainer);
-      IList<DrawingAnchor> commentsList = BuildParagraphs(OwnerWorksheet.Workbook, true);
+      IList<DefaultRichTextFormat> commentsList = BuildParagraphs(OwnerWorksheet.Workbook, true);
       shape.ApplyParagraphs(commentsList, worksheet.Workbook);
 
       // Copies within the same workbook always get a new name. Copies to another workbook are

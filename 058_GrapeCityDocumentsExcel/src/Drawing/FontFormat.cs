@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // The flag tests allow both subscript and superscript to be set from one value.
             Subscript = (style.VertAlign & ScriptPosition.Subscript) == ScriptPosition.Subscript;
             Superscript = (style.VertAlign & ScriptPosition.Superscript) == ScriptPosition.Superscript;
-            ((IConverter<ColorData>)FillFormat.SolidColor).Apply(style.Color, modelContext);
+            ((IConverter<ExcelColor>)FillFormat.SolidColor).Apply(style.Color, modelContext);
         }
 
         FontStyle2 IConverter<FontStyle2>.Create(WorkbookContext3 modelContext, bool deep)
@@ -641,7 +641,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 res.VertAlign = ScriptPosition.Superscript;
             // Color is written only when the solid color is dirty and not None.
             if (fill is not null && fill.SolidColor.Validate(true) && fill.SolidColor.ColorType != SolidColorType.None)
-                res.Color = ((IConverter<ColorData>)fill.SolidColor).Create(modelContext, deep);
+                res.Color = ((IConverter<ExcelColor>)fill.SolidColor).Create(modelContext, deep);
             return res;
         }
     }

@@ -561,7 +561,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (color != null && color.ColorType != SolidColorType.None)
             {
                 var customedColor = ApplyTintAndShade(color.TintAndShade, color.Brightness, color, false);
-                if (forSvg && ((SolidColorFormat)color).ToColorData().lym == ColorKind.Theme)
+                if (forSvg && ((SolidColorFormat)color).ToColorData().Kind == ColorKind.Theme)
                 {
                     // Each channel is padded to two hex digits. For example, 10 becomes "a" and
                     // then "0a", so the result is always seven characters.

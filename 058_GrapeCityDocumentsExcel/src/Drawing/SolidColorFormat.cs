@@ -8,9 +8,9 @@ namespace GrapeCity.Documents.Excel.Drawing
     using GrapeCity.Documents.Svg;
   /// <summary>
   /// Solid color setting that inherits each property from a parent format unless it has its own
-  /// flag set, and converts to and from chart, shape, trendline and ColorData models.
+  /// flag set, and converts to and from chart, shape, trendline and ExcelColor models.
   /// </summary>
-  internal class SolidColorFormat : FlagNode<ColorProperty>, IColorFormat, IConverter<ChartElement2>, IConverter<ShapeProperties>, IConverter<GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline>, IConverter<ColorData>
+  internal class SolidColorFormat : FlagNode<ColorProperty>, IColorFormat, IConverter<ChartElement2>, IConverter<ShapeProperties>, IConverter<GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline>, IConverter<ExcelColor>
   {
     private double tintAndShade;
 
@@ -341,17 +341,17 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// Builds the color from the local fields only; inherited values are not used. A non-zero
     /// tint/shade wins over brightness as the Tint.
     /// </summary>
-    public ColorData ToColorData()
+    public ExcelColor ToColorData()
     {
-      ColorData result = default(ColorData);
-      result.Kind = ColorDataKind.RGB;
+      ExcelColor result = default(ExcelColor);
+      result.Kind = ColorKind.RGB;
       switch(this.colorType)
       {
         case SolidColorType.None:
-        result.Kind = ColorDataKind.None;
+        result.Kind = ColorKind.None;
         break;
         case SolidColorType.Automatic:
-        result.Kind = ColorDataKind.Auto;
+        result.Kind = ColorKind.Auto;
         // An automatic color that resolves to a non-automatic source is returned as that source's
         // data. Otherwise the result stays Auto.
         SolidColorFormat automatic = this.GetAutomaticColor();
@@ -365,7 +365,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         // value.
         if (this.rgbColor.HasValue)
         {
-          result.Kind = ColorDataKind.RGB;
+          result.Kind = ColorKind.RGB;
           result.Value = this.rgbColor.Value.ToArgb();
           if (this.tintAndShade != 0.0)
           {
@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
         break;
         case SolidColorType.Theme:
-        result.Kind = ColorDataKind.Theme;
+        result.Kind = ColorKind.Theme;
         result.Value = (int) this.themeColor;
         if (this.tintAndShade != 0.0)
         {
@@ -909,16 +909,16 @@ namespace GrapeCity.Documents.Excel.Drawing
       return this.CreateModel((() => new GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline()), reuse) as GrapeCity.Documents.Excel.Drawing.OOModels.ChartTrendline;
     }
 
-    public void Apply(ColorData color, WorkbookContext3 context)
+    public void Apply(ExcelColor color, WorkbookContext3 context)
     {
       // Index colors are handled as RGB through the shape. Auto and None kinds leave this format
       // unchanged.
-      if (color.Kind == ColorDataKind.RGB || color.Kind == ColorDataKind.Index)
+      if (color.Kind == ColorKind.RGB || color.Kind == ColorKind.Index)
       {
         this.Rgb = this.shape.CreateHandle(color);
         return;
       }
-      if (color.Kind == ColorDataKind.Theme)
+      if (color.Kind == ColorKind.Theme)
       {
         this.ObjectThemeColor = (ThemeColor) color.Value;
         // The tint is set after the theme, because the theme setter resets brightness.
@@ -926,13 +926,13 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    ColorData IConverter<ColorData>.Create(WorkbookContext3 context, bool reuse)
+    ExcelColor IConverter<ExcelColor>.Create(WorkbookContext3 context, bool reuse)
     {
-      ColorData result = default(ColorData);
+      ExcelColor result = default(ExcelColor);
       if (this.ColorType == SolidColorType.RGB)
       {
         result.Value = this.Rgb.Argb;
-        result.Kind = ColorDataKind.RGB;
+        result.Kind = ColorKind.RGB;
       }
       else if (this.ColorType == SolidColorType.Theme)
       {
@@ -944,7 +944,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
           result.Tint = this.Brightness;
         }
-        result.Kind = ColorDataKind.Theme;
+        result.Kind = ColorKind.Theme;
       }
       return result;
     }
