@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
           for (var column = range.Column; column <= range.LastColumn; column++)
           {
-            var cellText = sheet.Range[row, column].xm;
+            var cellText = ((IWorksheet)sheet.Loader).Range[row, column].Text;
             texts.Add(cellText != null ? cellText : "");
           }
         }

@@ -2075,10 +2075,10 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			int num2 = chartModel.DataTable.Text.LastIndexOf('!');
 			string sheetName = chartModel.DataTable.Text.Substring(num + 1, num2 - num - 1);
 			string text = chartModel.DataTable.Text.Substring(num2 + 1);
-			linkedSheet = owner.OwnerWorksheet.xp.Worksheets[sheetName];
+			linkedSheet = owner.OwnerWorksheet.WorkbookModel.Worksheets[sheetName];
 			if (linkedSheet != null)
 			{
-				foreach (PivotTable2 table in ((PivotTableManager)owner.OwnerWorksheet.xp.Worksheets[sheetName].DataTables).Tables)
+				foreach (PivotTable2 table in ((PivotTableManager)owner.OwnerWorksheet.WorkbookModel.Worksheets[sheetName].DataTables).Tables)
 				{
 					if (string.Equals(table.bl, text))
 					{
@@ -2362,7 +2362,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		// The data set refers to that name, with a row direction when the range spans one row.
 		List<ShapeData> shapeDataList = container.Palette.e;
 		List<CategoryDataSet> list = new List<CategoryDataSet>();
-		INameCollection names = owner.OwnerWorksheet.xp.CalculationEngine.du;
+		INameCollection names = owner.OwnerWorksheet.WorkbookModel.CalculationEngine.du;
 		for (int i = 0; i < shapeDataList.Count; i++)
 		{
 			ShapeData shapeData = shapeDataList[i];

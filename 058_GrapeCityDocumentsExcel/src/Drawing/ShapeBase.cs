@@ -389,7 +389,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             get
             {
                 if (FromRowIndex >= 0 && FromColumnIndex >= 0)
-                    return Sheet.Range[FromRowIndex, FromColumnIndex];
+                    return ((IWorksheet)Sheet.Loader).Range[FromRowIndex, FromColumnIndex];
                 return null;
             }
         }
@@ -399,7 +399,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             get
             {
                 if (ToRowIndex >= 0 && ToColumnIndex >= 0)
-                    return Sheet.Range[ToRowIndex, ToColumnIndex];
+                    return ((IWorksheet)Sheet.Loader).Range[ToRowIndex, ToColumnIndex];
                 return null;
             }
         }
