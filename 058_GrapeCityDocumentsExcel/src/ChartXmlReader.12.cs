@@ -5,6 +5,7 @@ using GrapeCity.Documents.Excel.Drawing.OOModels;
 
 namespace GrapeCity.Documents.Excel
 {
+    using SeriesEntry = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry; // the path of a shape geometry, not the root namespace's SeriesEntry
     internal partial class ChartXmlReader
     {
         /// <summary>

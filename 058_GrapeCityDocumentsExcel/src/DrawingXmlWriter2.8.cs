@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel
 {
+    using SeriesEntry = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry; // the path of a shape geometry, not the root namespace's SeriesEntry
   internal partial class DrawingXmlWriter2
   {
     /// <summary>

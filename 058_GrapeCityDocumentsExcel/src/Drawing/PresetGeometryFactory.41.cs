@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using SeriesEntry = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry; // the path of a shape geometry, not the root namespace's SeriesEntry
     partial class PresetGeometryFactory
     {
         private ChartModel CreateAdjustableShapeGeometry()

@@ -7,6 +7,7 @@ using GrapeCity.Documents.Excel;
 
 #nullable disable
 namespace GrapeCity.Documents.Excel.Drawing {
+    using SeriesEntry = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry; // the path of a shape geometry, not the root namespace's SeriesEntry
 	internal partial class PresetGeometryFactory
     {
 		#region 其他方法

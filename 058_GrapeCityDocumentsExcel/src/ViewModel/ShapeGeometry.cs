@@ -1,5 +1,6 @@
 namespace GrapeCity.Documents.Excel.ViewModel
 {
+    using SeriesEntry = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry; // the path of a shape geometry, not the root namespace's SeriesEntry
 	using GrapeCity.Documents.Excel.Drawing;
 	using GrapeCity.Documents.Excel.Drawing.OOModels;
 	using System;
