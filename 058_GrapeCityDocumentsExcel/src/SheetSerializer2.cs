@@ -478,7 +478,7 @@ namespace GrapeCity.Documents.Excel
                 // Comments are written when either the plain comment entries or the threaded
                 // comment threads are non-empty; both kinds share one array.
                 if ((databaseRegion != null && databaseRegion.Comments != null && databaseRegion.Comments.Items != null && databaseRegion.Comments.Items.Count > 0) ||
-                    (threadedCommentThreads != null && threadedCommentThreads.Threads != null && threadedCommentThreads.Threads.Items != null && threadedCommentThreads.Threads.Items.Count > 0))
+                    (threadedCommentThreads != null && threadedCommentThreads.Threads != null && threadedCommentThreads.Threads.Threads != null && threadedCommentThreads.Threads.Threads.Count > 0))
                 {
                     jw.WritePropertyName(CommentsKey);
                     jw.StartArray();

@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Excel
             sb.Append("[Threaded comment]\r\n\r\nYour version of Excel allows you to read this threaded comment; however, any edits to it will get removed if the file is opened in a newer version of Excel. Learn more: ");
             sb.Append("Comment:\r\n");
             sb.Append("     ").Append(threadCmt.Text);
-            foreach (DrawingObject resp in threadCmt.Format.Items)
+            foreach (DrawingObject resp in threadCmt.Format.Threads)
             {
                 sb.Append("\r\nReply:\r\n");
                 sb.Append("    ").Append(resp.Text);

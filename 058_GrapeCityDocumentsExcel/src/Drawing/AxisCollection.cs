@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             foreach(ChartAxis current in this.items)
             {
-                if(current.CreateTitle == type && current.CreateGridlines == group)
+                if(current.Type == type && current.Group == group)
                 {
                     return current;
                 }
@@ -54,9 +54,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             foreach(ChartAxis current in this.items)
             {
-                if(type == current.CreateTitle)
+                if(type == current.Type)
                 {
-                    if(axisGroup == current.CreateGridlines)
+                    if(axisGroup == current.Group)
                     {
                         throw new InvalidOperationException(ResourceStrings.ExceptionDrawingSameAxis2);
                     }
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             ChartAxis axis = null;
             foreach(ChartAxis current in this.items)
             {
-                if(current.CreateTitle == type && current.CreateGridlines == group)
+                if(current.Type == type && current.Group == group)
                 {
                     axis = current;
                     break;
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // A date-style value model is applied only to a category axis that uses a value
                 // scale.
-                if(axis != null && axis.FillBaseModel == CategoryType.ValueScale)
+                if(axis != null && axis.EffectiveCategoryType == CategoryType.ValueScale)
                 {
                     axis.Apply(valueModel, context);
                 }

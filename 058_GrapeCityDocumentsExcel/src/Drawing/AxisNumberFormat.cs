@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.frame = new ShapeTextFrame(doc.Owner, (object)doc.ChartFormat.b as FontFormat, null);
             // Tick labels start at 9 pt, while the display-unit label starts at 10 pt.
             this.frame.TextRange.Font.Size = 9;
-            if(parent.CreateTitle == AxisType.Value && parent.CreateGridlines == AxisGroup.Secondary)
+            if(parent.Type == AxisType.Value && parent.Group == AxisGroup.Secondary)
             {
                 this.isSecondary = true;
             }
@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if(this.IsAuto)
             {
                 // The secondary value axis of a Pareto chart always shows percentages.
-                if(this.axis.Chart.ChartKind == ChartType.Pareto && this.axis.CreateTitle == AxisType.Value && this.axis.CreateGridlines == AxisGroup.Secondary)
+                if(this.axis.Chart.ChartKind == ChartType.Pareto && this.axis.Type == AxisType.Value && this.axis.Group == AxisGroup.Secondary)
                 {
                     text = "0%";
                     this.isSecondary = true;
@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     ChartSeries series = null;
                     if(this.axis.Owner.Chart.SeriesCollection.b > 0)
                     {
-                        if(this.axis.CreateGridlines == AxisGroup.Primary)
+                        if(this.axis.Group == AxisGroup.Primary)
                         {
                             series = this.axis.Owner.Chart.SeriesCollection.f(false, AxisGroup.Primary)[0];
                         }
@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                         return null;
                     }
                     List<CellReference> list = null;
-                    if(this.axis.CreateTitle == AxisType.Category)
+                    if(this.axis.Type == AxisType.Category)
                     {
                         // For Pareto and Histogram charts with non-categorical bins, the category
                         // axis reads from the ex list. For categorical bins it reads from ew, like
@@ -203,7 +203,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                             list = series.ew;
                         }
                     }
-                    else if(this.axis.CreateTitle == AxisType.Value)
+                    else if(this.axis.Type == AxisType.Value)
                     {
                         if(this.axis.Chart.ChartKind == ChartType.Pareto || this.axis.Chart.ChartKind == ChartType.Histogram)
                         {

@@ -29,19 +29,19 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
-		public AxisGroup AxisGroup => Axis.CreateGridlines;
+		public AxisGroup AxisGroup => Axis.Group;
 
-		public AxisType Type => Axis.CreateTitle;
+		public AxisType Type => Axis.Type;
 
 		public CategoryType CategoryType
 		{
 			get
 			{
-				return Axis.ApplySeriesModel;
+				return Axis.AxisCategoryType;
 			}
 			set
 			{
-				Axis.ApplySeriesModel = value;
+				Axis.AxisCategoryType = value;
 			}
 		}
 
@@ -49,12 +49,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.FillBaseModel;
+				return Axis.EffectiveCategoryType;
 			}
 			// Only code inside this assembly can set the resolved category type.
 			internal set
 			{
-				Axis.FillBaseModel = value;
+				Axis.EffectiveCategoryType = value;
 			}
 		}
 
@@ -86,11 +86,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.BuildScaleModel;
+				return Axis.MaximumScale;
 			}
 			set
 			{
-				Axis.BuildScaleModel = value;
+				Axis.MaximumScale = value;
 			}
 		}
 
@@ -98,11 +98,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.ApplyScaleModel;
+				return Axis.IsMaximumScaleAuto;
 			}
 			set
 			{
-				Axis.ApplyScaleModel = value;
+				Axis.IsMaximumScaleAuto = value;
 			}
 		}
 
@@ -122,11 +122,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.CreateLayoutModel;
+				return Axis.IsMinimumScaleAuto;
 			}
 			set
 			{
-				Axis.CreateLayoutModel = value;
+				Axis.IsMinimumScaleAuto = value;
 			}
 		}
 
@@ -134,11 +134,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.ApplyLayoutModel;
+				return Axis.MajorUnit;
 			}
 			set
 			{
-				Axis.ApplyLayoutModel = value;
+				Axis.MajorUnit = value;
 			}
 		}
 
@@ -146,11 +146,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.BuildManualScale;
+				return Axis.IsMajorUnitAuto;
 			}
 			set
 			{
-				Axis.BuildManualScale = value;
+				Axis.IsMajorUnitAuto = value;
 			}
 		}
 
@@ -158,11 +158,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.ApplyManualScale;
+				return Axis.MinorUnit;
 			}
 			set
 			{
-				Axis.ApplyManualScale = value;
+				Axis.MinorUnit = value;
 			}
 		}
 

@@ -135,19 +135,19 @@ namespace GrapeCity.Documents.Excel.Drawing
             List<OOModels.SeriesFormatDetail> axes = new List<OOModels.SeriesFormatDetail>();
             if (primaryCategory != null)
             {
-                axes.Add(primaryCategory.BuildAxisData(primaryCategory.CreateTitle, true, context, reuseModel));
+                axes.Add(primaryCategory.BuildAxisData(primaryCategory.Type, true, context, reuseModel));
             }
             if (primaryValue != null)
             {
-                axes.Add(primaryValue.BuildAxisData(primaryValue.CreateTitle, true, context, reuseModel));
+                axes.Add(primaryValue.BuildAxisData(primaryValue.Type, true, context, reuseModel));
             }
             if (secondaryCategory != null)
             {
-                axes.Add(secondaryCategory.BuildAxisData(secondaryCategory.CreateTitle, false, context, reuseModel));
+                axes.Add(secondaryCategory.BuildAxisData(secondaryCategory.Type, false, context, reuseModel));
             }
             if (secondaryValue != null)
             {
-                axes.Add(secondaryValue.BuildAxisData(secondaryValue.CreateTitle, false, context, reuseModel));
+                axes.Add(secondaryValue.BuildAxisData(secondaryValue.Type, false, context, reuseModel));
             }
             return axes;
         }

@@ -1384,14 +1384,14 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		case "PrimaryXValuesMinMax":
 			// Category axes rescale from X values only when they are not plain category scales; a
 			// text category axis has no numeric range.
-			if (primaryCategoryAxis != null && primaryCategoryAxis.FillBaseModel != CategoryType.CategoryScale)
+			if (primaryCategoryAxis != null && primaryCategoryAxis.EffectiveCategoryType != CategoryType.CategoryScale)
 			{
 				primaryCategoryAxis.RefreshScale();
 				result = true;
 			}
 			break;
 		case "SecondaryXValuesMinMax":
-			if (secondaryCategoryAxis != null && secondaryCategoryAxis.FillBaseModel != CategoryType.CategoryScale)
+			if (secondaryCategoryAxis != null && secondaryCategoryAxis.EffectiveCategoryType != CategoryType.CategoryScale)
 			{
 				secondaryCategoryAxis.RefreshScale();
 				result = true;
@@ -1525,18 +1525,18 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		switch (property)
 		{
 		case "CategoryNames":
-			seriesCollection.SetCachedValues(axis.CreateGridlines, newValue as object[]);
+			seriesCollection.SetCachedValues(axis.Group, newValue as object[]);
 			break;
 		case "CategoryType":
 		{
-			CategoryType categoryType = axis.ApplySeriesModel;
+			CategoryType categoryType = axis.AxisCategoryType;
 			if (categoryType == CategoryType.AutomaticScale)
 			{
-				axis.FillBaseModel = GetCategoryType(axis.CreateGridlines);
+				axis.EffectiveCategoryType = GetCategoryType(axis.Group);
 			}
 			else
 			{
-				axis.FillBaseModel = categoryType;
+				axis.EffectiveCategoryType = categoryType;
 			}
 			break;
 		}
@@ -1628,11 +1628,11 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		}
 		// X ranges are refreshed for value-type kinds, or when a category axis is currently on a
 		// time scale.
-		if (num > 1 || (primaryCategoryAxis != null && primaryCategoryAxis.FillBaseModel == CategoryType.TimeScale))
+		if (num > 1 || (primaryCategoryAxis != null && primaryCategoryAxis.EffectiveCategoryType == CategoryType.TimeScale))
 		{
 			seriesCollection.UpdateXValuesMinMax(AxisGroup.Primary);
 		}
-		if (num > 1 || (secondaryCategoryAxis != null && secondaryCategoryAxis.FillBaseModel == CategoryType.TimeScale))
+		if (num > 1 || (secondaryCategoryAxis != null && secondaryCategoryAxis.EffectiveCategoryType == CategoryType.TimeScale))
 		{
 			seriesCollection.UpdateXValuesMinMax(AxisGroup.Secondary);
 		}
@@ -1700,9 +1700,9 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 				// automatic scaling turned off.
 				if (chartType == ChartType.Pareto)
 				{
-					secondaryValueAxis.ApplyScaleModel = false;
-					secondaryValueAxis.BuildScaleModel = 1.0;
-					secondaryValueAxis.CreateLayoutModel = false;
+					secondaryValueAxis.IsMaximumScaleAuto = false;
+					secondaryValueAxis.MaximumScale = 1.0;
+					secondaryValueAxis.IsMinimumScaleAuto = false;
 					secondaryValueAxis.HasManualScale = 0.0;
 				}
 			}
@@ -1810,13 +1810,13 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 
 	private void UpdateCategoryTypes(AxisGroup? axisGroup = null)
 	{
-		if (primaryCategoryAxis != null && primaryCategoryAxis.ApplySeriesModel == CategoryType.AutomaticScale && (!axisGroup.HasValue || axisGroup.Value == AxisGroup.Primary))
+		if (primaryCategoryAxis != null && primaryCategoryAxis.AxisCategoryType == CategoryType.AutomaticScale && (!axisGroup.HasValue || axisGroup.Value == AxisGroup.Primary))
 		{
-			primaryCategoryAxis.FillBaseModel = GetCategoryType(AxisGroup.Primary);
+			primaryCategoryAxis.EffectiveCategoryType = GetCategoryType(AxisGroup.Primary);
 		}
-		if (secondaryCategoryAxis != null && secondaryCategoryAxis.ApplySeriesModel == CategoryType.AutomaticScale && (!axisGroup.HasValue || axisGroup.Value == AxisGroup.Secondary))
+		if (secondaryCategoryAxis != null && secondaryCategoryAxis.AxisCategoryType == CategoryType.AutomaticScale && (!axisGroup.HasValue || axisGroup.Value == AxisGroup.Secondary))
 		{
-			secondaryCategoryAxis.FillBaseModel = GetCategoryType(AxisGroup.Secondary);
+			secondaryCategoryAxis.EffectiveCategoryType = GetCategoryType(AxisGroup.Secondary);
 		}
 	}
 

@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           if (primaryCategory != null)
           {
             double categoryCrosses = primaryCategory.GetEffectiveCrossesValue();
-            if (primaryCategory.FillBaseModel == CategoryType.TimeScale && primaryCategory.CrossesPosition == AxisCrosses.Custom)
+            if (primaryCategory.EffectiveCategoryType == CategoryType.TimeScale && primaryCategory.CrossesPosition == AxisCrosses.Custom)
             {
               // A custom crossing on a time-scale category axis is applied only when it lies
               // inside the category bounds. Outside them the value axis keeps its default origin.
@@ -526,7 +526,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
               // secondaryCategory is already checked above, so the fallback of 0 is not reached.
               double categoryCrosses = secondaryCategory != null ? secondaryCategory.GetEffectiveCrossesValue() : 0.0;
-              if (secondaryCategory.FillBaseModel == CategoryType.TimeScale && secondaryCategory.CrossesPosition == AxisCrosses.Custom)
+              if (secondaryCategory.EffectiveCategoryType == CategoryType.TimeScale && secondaryCategory.CrossesPosition == AxisCrosses.Custom)
               {
                 if (secondaryCategoryOption.min != null && secondaryCategoryOption.min.value <= categoryCrosses && secondaryCategoryOption.max.value >= categoryCrosses)
                 {

@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			ChartType chartType = axis.Chart.i;
 			if (ChartTypeHelper.IsCircularType(chartType) || ChartTypeHelper.IsRadarType(chartType))
 			{
-				if (axis.CreateTitle == AxisGroup.Primary)
+				if (axis.Type == AxisGroup.Primary)
 				{
 					axisOption.overlappingLabels = (OverlappingLabels)1;
 				}
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			}
 			// Hides labels on a category axis when every category name is null or empty, unless
 			// the category type is ValueScale. A NextToAxis position is left unset (null).
-			if (!isValueAxis && axis.FillBaseModel != CategoryType.ValueScale && AreAllEmpty(axis.CategoryNames))
+			if (!isValueAxis && axis.EffectiveCategoryType != CategoryType.ValueScale && AreAllEmpty(axis.CategoryNames))
 			{
 				axisOption.labels = (AxisPosition)0;
 			}
@@ -275,21 +275,21 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			bool isTimeScale = axis.IsTimeScale();
 			// Major and minor time units fall back to BaseTimeUnit under the BuildManualScale and
 			// GetOppositeAxis flags respectively.
-			TimeUnit majorTimeUnit = ((!axis.BuildManualScale) ? axis.MajorTimeUnit : axis.BaseTimeUnit);
+			TimeUnit majorTimeUnit = ((!axis.IsMajorUnitAuto) ? axis.MajorTimeUnit : axis.BaseTimeUnit);
 			TimeUnit minorTimeUnit = ((!axis.GetOppositeAxis) ? axis.MinorTimeUnit : axis.BaseTimeUnit);
 			if (isTimeScale)
 			{
-				if (!axis.BuildManualScale || !axis.GetOppositeAxis)
+				if (!axis.IsMajorUnitAuto || !axis.GetOppositeAxis)
 				{
 					// Enum.Parse throws if the name in TimeUnitNames is not a DateMode member, so
 					// the two tables must stay in step.
 					axisOption.dateMode = (DateMode)Enum.Parse(typeof(DateMode), TimeUnitNames[axis.BaseTimeUnit]);
 				}
-				if (!axis.BuildManualScale)
+				if (!axis.IsMajorUnitAuto)
 				{
 					axisOption.majorUnit = new _AxisUnitOption(null, null)
 					{
-						value = axis.ApplyLayoutModel,
+						value = axis.MajorUnit,
 						dateMode = (DateMode)Enum.Parse(typeof(DateMode), TimeUnitNames[majorTimeUnit])
 					};
 					axisOption.overlappingLabels = (OverlappingLabels)1;
@@ -298,18 +298,18 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				{
 					axisOption.minorUnit = new _AxisUnitOption(null, null)
 					{
-						value = axis.ApplyManualScale,
+						value = axis.MinorUnit,
 						dateMode = (DateMode)Enum.Parse(typeof(DateMode), TimeUnitNames[minorTimeUnit])
 					};
 				}
 			}
 			else if (isBarGroup)
 			{
-				if (!axis.BuildManualScale)
+				if (!axis.IsMajorUnitAuto)
 				{
 					axisOption.majorUnit = new _AxisUnitOption(null, null)
 					{
-						value = axis.ApplyLayoutModel
+						value = axis.MajorUnit
 					};
 					axisOption.overlappingLabels = (OverlappingLabels)1;
 				}
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				{
 					axisOption.minorUnit = new _AxisUnitOption(null, null)
 					{
-						value = axis.ApplyManualScale
+						value = axis.MinorUnit
 					};
 				}
 			}
@@ -326,7 +326,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				double tickSpacing = axis.TickMarkSpacing;
 				if (!ChartTypeHelper.IsScatterType(chartType) && !ChartTypeHelper.IsStockType(chartType) && tickSpacing > 1.0 && !(isBarGroup || isTimeScale))
 				{
-					if (axis.MajorTickMark != 0 && axis.BuildManualScale)
+					if (axis.MajorTickMark != 0 && axis.IsMajorUnitAuto)
 					{
 						double majorUnit = tickSpacing;
 						if (axisOption.majorUnit != null)
@@ -381,7 +381,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				axisOption.max = new _ValueOption(null, null)
 				{
-					value = axis.BuildScaleModel,
+					value = axis.MaximumScale,
 					type = (ValueOptionType)0
 				};
 				axisOption.min = new _ValueOption(null, null)
@@ -395,9 +395,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				// Bar groups that are not percent-stacked always receive explicit min and max,
 				// whatever the ApplyScaleModel and CreateLayoutModel flags say.
 				bool forceRange = isBarGroup && !isPercentScale;
-				if (!axis.ApplyScaleModel || forceRange)
+				if (!axis.IsMaximumScaleAuto || forceRange)
 				{
-					double maxValue = axis.BuildScaleModel;
+					double maxValue = axis.MaximumScale;
 					// Time-scale limits arrive as spreadsheet date serials and are converted to
 					// dates before being set as the bound.
 					if (isTimeScale)
@@ -412,11 +412,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				}
 				// With a series offset, a maximum flagged by ApplyScaleModel is dropped again
 				// straight after being set.
-				if (hasSeriesOffset && axis.ApplyScaleModel && axisOption.max != null)
+				if (hasSeriesOffset && axis.IsMaximumScaleAuto && axisOption.max != null)
 				{
 					axisOption.max = null;
 				}
-				if (!axis.CreateLayoutModel || forceRange)
+				if (!axis.IsMinimumScaleAuto || forceRange)
 				{
 					double minValue = axis.HasManualScale;
 					if (isTimeScale)
@@ -429,7 +429,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						type = (ValueOptionType)0
 					};
 				}
-				if (hasSeriesOffset && axis.CreateLayoutModel && axisOption.min != null)
+				if (hasSeriesOffset && axis.IsMinimumScaleAuto && axisOption.min != null)
 				{
 					axisOption.min = null;
 				}
@@ -444,11 +444,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					type = (ValueScaleType)2
 				};
 				axisOption.logBase = axis.LogBase;
-				if (axis.ApplyScaleModel)
+				if (axis.IsMaximumScaleAuto)
 				{
 					axisOption.max = null;
 				}
-				if (axis.CreateLayoutModel)
+				if (axis.IsMinimumScaleAuto)
 				{
 					axisOption.min = null;
 				}
@@ -566,11 +566,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			// The steps below run last and only ever clear min and max, so they override every
 			// range set above. Moving any range assignment after them would bring the cleared
 			// limits back.
-			if (clearAutoRange && axis.ApplyScaleModel && axisOption.max != null)
+			if (clearAutoRange && axis.IsMaximumScaleAuto && axisOption.max != null)
 			{
 				axisOption.max = null;
 			}
-			if (clearAutoRange && axis.CreateLayoutModel && axisOption.min != null)
+			if (clearAutoRange && axis.IsMinimumScaleAuto && axisOption.min != null)
 			{
 				axisOption.min = null;
 			}
@@ -582,7 +582,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			}
 			// Clears the range of a category-type axis only when the flag for that axis's own
 			// group is set. The other group's flag has no effect here.
-			if ((axis.CreateGridlines == AxisGroup.Primary && axisOption.type == (AxisType)0 && clearPrimaryRange) || (axis.CreateGridlines == AxisGroup.Secondary && axisOption.type == (AxisType)0 && clearSecondaryRange))
+			if ((axis.Group == AxisGroup.Primary && axisOption.type == (AxisType)0 && clearPrimaryRange) || (axis.Group == AxisGroup.Secondary && axisOption.type == (AxisType)0 && clearSecondaryRange))
 			{
 				axisOption.max = null;
 				axisOption.min = null;

@@ -51,9 +51,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             // When neither flag is set, the stored values are returned unchanged and no tick
             // bounds are computed.
-            if (!pt.CreateLayoutModel && !pt.ApplyScaleModel)
+            if (!pt.IsMinimumScaleAuto && !pt.IsMaximumScaleAuto)
             {
-                return new AxisScaleRange { Minimum = pt.HasManualScale, Maximum = pt.BuildScaleModel };
+                return new AxisScaleRange { Minimum = pt.HasManualScale, Maximum = pt.MaximumScale };
             }
             double max;
             double min = 0;
@@ -61,15 +61,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
             AxisScaleRange dounleInfo = pt.ComputeTickBounds(out max);
             double range = dounleInfo.Maximum;
             var num = dounleInfo.Minimum;
-            if (!pt.ApplyScaleModel)
+            if (!pt.IsMaximumScaleAuto)
             {
-                interval = pt.BuildScaleModel;
+                interval = pt.MaximumScale;
             }
             else if (range <= 0)
             {
                 interval = 0;
             }
-            if (!pt.CreateLayoutModel)
+            if (!pt.IsMinimumScaleAuto)
             {
                 min = pt.HasManualScale;
             }
