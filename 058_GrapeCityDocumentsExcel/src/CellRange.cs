@@ -6206,7 +6206,7 @@ namespace GrapeCity.Documents.Excel
             public override IRange FindCells(CellRange range, SpecialCellsValue? value)
             {
                 Worksheet2 sheet = range.OwnerSheet;
-                IList<Comment2> comments = sheet.Core.Pictures.Comments.d;
+                IList<Comment2> comments = sheet.Core.Pictures.Comments.Comments;
                 var ranges = new IntervalList();
                 for (int index = 0; index < comments.Count; index++)
                 {

@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // The author is looked up by index in the collection's author list, so that list
                 // must not be reordered while notes point into it.
-                return _comments.Comments.c[_comment.AuthorIndex];
+                return _comments.Comments.Authors[_comment.AuthorIndex];
             }
         }
 
@@ -135,9 +135,9 @@ namespace GrapeCity.Documents.Excel
             int idx = GetIndex();
             // Returns null at the last note; GetIndex gives -1 for a note no longer in the list,
             // which makes Next return the first note.
-            if (idx >= _comments.Comments.d.Count - 1)
+            if (idx >= _comments.Comments.Comments.Count - 1)
                 return null;
-            return new CommentAdapter(_sheet, _comments.Comments.d[idx + 1]);
+            return new CommentAdapter(_sheet, _comments.Comments.Comments[idx + 1]);
         }
 
         public IComment Previous()
@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Excel
             // Returns null at the first note and also for a note no longer in the list.
             if (idx <= 0)
                 return null;
-            return new CommentAdapter(_sheet, _comments.Comments.d[idx - 1]);
+            return new CommentAdapter(_sheet, _comments.Comments.Comments[idx - 1]);
         }
 
         public CommentAdapter(Worksheet2 sheet, Comment2 comment)
@@ -158,7 +158,7 @@ namespace GrapeCity.Documents.Excel
 
         public int GetIndex()
         {
-            return _comments.Comments.d.IndexOf(_comment);
+            return _comments.Comments.Comments.IndexOf(_comment);
         }
 
         public void FromJson(string json)

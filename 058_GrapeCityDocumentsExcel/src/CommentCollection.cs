@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return _cc.Comments.d.Count;
+                return _cc.Comments.Comments.Count;
             }
         }
         public IComment this[int index]
@@ -26,9 +26,9 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 // Out-of-range indexes return null rather than throwing.
-                if (index < 0 || index >= _cc.Comments.d.Count)
+                if (index < 0 || index >= _cc.Comments.Comments.Count)
                     return null;
-                return FindComment(_cc.Comments.d[index].Range);
+                return FindComment(_cc.Comments.Comments[index].Range);
             }
         }
 
@@ -86,9 +86,9 @@ namespace GrapeCity.Documents.Excel
 
         internal IComment FindComment(CellRange4 a)
         {
-            for (int i = 0; i < _ss.Core.Pictures.Comments.d.Count; i++)
+            for (int i = 0; i < _ss.Core.Pictures.Comments.Comments.Count; i++)
             {
-                Comment2 x = _ss.Core.Pictures.Comments.d[i];
+                Comment2 x = _ss.Core.Pictures.Comments.Comments[i];
                 // Only an exact range match is found; a note inside a larger range is not
                 // returned.
                 if (x.Range.Equals(a))

@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Excel
     private static void WriteAuthors(XmlWriter a, ICommentCollection b, INoteCollection c)
     {
       a.WriteStartElement("authors");
-      foreach (string author in b.Comments.c)
+      foreach (string author in b.Comments.Authors)
       {
         a.WriteStartElement("author");
         if (StringHelper.HasEdgeWhitespace(author))
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Excel
     private static void WriteCommentList(XmlWriter a, ICommentCollection b, INoteCollection c)
     {
       a.WriteStartElement("commentList");
-      foreach (Comment2 comment in b.Comments.d)
+      foreach (Comment2 comment in b.Comments.Comments)
       {
         a.WriteStartElement("comment");
         string str = CellAddressing.ToColumnName(comment.Range.Column) + (comment.Range.Row + 1).ToString();
@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Excel
       }
       // Passing the plain author count lines each threaded comment up with the "tc={id}" author
       // written for it in WriteAuthors.
-      CommentsPartWriter.WriteThreadedCommentList(a, c, b.Comments.c.Count);
+      CommentsPartWriter.WriteThreadedCommentList(a, c, b.Comments.Authors.Count);
       a.WriteEndElement();
     }
 

@@ -967,7 +967,7 @@ namespace GrapeCity.Documents.Excel
 
             if (commentOrder[i].Equals("Comment"))
             {
-              foreach (var run in this._sheet.Comments3.Comments.d[commentIndex].TextRuns)
+              foreach (var run in this._sheet.Comments3.Comments.Comments[commentIndex].TextRuns)
               {
                 commentText.Append(wj.a(run.Text).Replace("\r\n", "<br />"));
               }
@@ -1041,7 +1041,7 @@ namespace GrapeCity.Documents.Excel
 
     private List<string> OrderComments(ICommentCollection commentCollection, INoteCollection noteCollection)
     {
-      var comments = commentCollection.Comments.d;
+      var comments = commentCollection.Comments.Comments;
       var threaded = noteCollection.Threads.Threads;
 
       int commentIndex = 0;
@@ -1137,7 +1137,7 @@ namespace GrapeCity.Documents.Excel
 
       if (this._config.IncludeHiddenColumns)
       {
-        var comments = this._sheet.Comments3.Comments.d;
+        var comments = this._sheet.Comments3.Comments.Comments;
         var threaded = this._sheet.Groups.Threads.Threads;
         List<string> order = this.OrderComments(this._sheet.Pictures, this._sheet.Groups);
         var commentIndex = 0;

@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel
                         var shapes = cinfo.Events;
                         var anchored = cinfo.Charts;
                         var drawing = cinfo.DrawingObjects;
-                        if (comments.Comments.d.Count > 0 || notes.Threads.Threads.Count > 0 || pageSetup.Picture != null || shapes.VmlDrawing != null || anchored.DrawingPart != null || cinfo.Shapes.jf_ || drawing.Layout.e.Count > 0)
+                        if (comments.Comments.Comments.Count > 0 || notes.Threads.Threads.Count > 0 || pageSetup.Picture != null || shapes.VmlDrawing != null || anchored.DrawingPart != null || cinfo.Shapes.jf_ || drawing.Layout.ShapeGroups.Count > 0)
                         {
                             xmlExtension = true;
                             break;
@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel
                     var sheetCommentNo = 1;
                     foreach (Worksheet3 sheet in workbook.Sheets)
                     {
-                        if (sheet.Pictures.Comments.d.Count > 0 || sheet.Groups.Threads.Threads.Count > 0)
+                        if (sheet.Pictures.Comments.Comments.Count > 0 || sheet.Groups.Threads.Threads.Count > 0)
                         {
                             WriteOverride(writer, $"/xl/comments{sheetCommentNo++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml");
                         }

@@ -285,8 +285,8 @@ namespace GrapeCity.Documents.Excel
             sheet.PageSetup.Picture = picture;
             // Exactly one graphic drawing is created. The section readers reach it as Format.e[0],
             // so they rely on this running before any pageHeaderFooter is read.
-            picture.Format.e.Add(new VmlDrawing3() {DrawingKind = VmlDrawingKind.GraphicVmlDrawing});
-            VmlDrawing3 drawing = picture.Format.e[0];
+            picture.Format.ShapeGroups.Add(new VmlDrawing3() {DrawingKind = VmlDrawingKind.GraphicVmlDrawing});
+            VmlDrawing3 drawing = picture.Format.ShapeGroups[0];
             // -1 marks a bound that did not appear in the JSON. Every range below requires its
             // start to differ from -1.
             int columnStart = -1;
@@ -1220,7 +1220,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (pageSetup.Picture != null)
             {
-                var vmlDrawingList = pageSetup.Picture.Format.b(VmlDrawingKind.GraphicVmlDrawing);
+                var vmlDrawingList = pageSetup.Picture.Format.GetShapes(VmlDrawingKind.GraphicVmlDrawing);
                 foreach (var temporaryPicture in vmlDrawingList)
                 {
                     if (temporaryPicture.Id.Equals("LH" + suffix))
@@ -1248,7 +1248,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (pageSetup.Picture != null)
             {
-                var vmlDrawingList = pageSetup.Picture.Format.b(VmlDrawingKind.GraphicVmlDrawing);
+                var vmlDrawingList = pageSetup.Picture.Format.GetShapes(VmlDrawingKind.GraphicVmlDrawing);
                 foreach (var temporaryPicture in vmlDrawingList)
                 {
                     if (temporaryPicture.Id.Equals("LF" + suffix))
@@ -1316,7 +1316,7 @@ namespace GrapeCity.Documents.Excel
         private static void ReadHeaderFooterSection(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader, string sectionName)
         {
             HeaderFooterText headerFooter = sheet.PageSetup.HeaderFooter;
-            VmlDrawing3 drawing = sheet.PageSetup.Picture.Format.e[0];
+            VmlDrawing3 drawing = sheet.PageSetup.Picture.Format.ShapeGroups[0];
             Dictionary<string, StreamEntry> Images = new Dictionary<string, StreamEntry>();
             string header = string.Empty;
             string footer = string.Empty;
@@ -1400,7 +1400,7 @@ namespace GrapeCity.Documents.Excel
         private static void ReadEvenHeaderFooter(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             HeaderFooterText headerFooter = sheet.PageSetup.HeaderFooter;
-            VmlDrawing3 drawing = sheet.PageSetup.Picture.Format.e[0];
+            VmlDrawing3 drawing = sheet.PageSetup.Picture.Format.ShapeGroups[0];
             Dictionary<string, StreamEntry> Images = new Dictionary<string, StreamEntry>();
             string header = string.Empty;
             string footer = string.Empty;
@@ -1449,7 +1449,7 @@ namespace GrapeCity.Documents.Excel
         private static void ReadFirstHeaderFooter(Worksheet3 sheet, Newtonsoft.Json.JsonTextReader reader)
         {
             HeaderFooterText headerFooter = sheet.PageSetup.HeaderFooter;
-            VmlDrawing3 drawing = sheet.PageSetup.Picture.Format.e[0];
+            VmlDrawing3 drawing = sheet.PageSetup.Picture.Format.ShapeGroups[0];
             Dictionary<string, StreamEntry> Images = new Dictionary<string, StreamEntry>();
             string header = string.Empty;
             string footer = string.Empty;

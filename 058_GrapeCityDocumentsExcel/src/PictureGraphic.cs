@@ -193,9 +193,9 @@ namespace GrapeCity.Documents.Excel
             _graphic.Style.Top.Value = 0;
 
             var isVmlExist = false;
-            if (_book.PageSetup.Picture.Format.Drawings.Count > 0)
+            if (_book.PageSetup.Picture.Format.ShapeGroups.Count > 0)
             {
-                foreach (VmlDrawing3 vmlDrawing in _book.PageSetup.Picture.Format.Drawings)
+                foreach (VmlDrawing3 vmlDrawing in _book.PageSetup.Picture.Format.ShapeGroups)
                 {
                     if(vmlDrawing.DrawingKind == VmlDrawingKind.GraphicVmlDrawing)
                     {
@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel
                 VmlDrawing3 vmlDrawing = new VmlDrawing3();
                 vmlDrawing.DrawingKind = VmlDrawingKind.GraphicVmlDrawing;
                 vmlDrawing.Shapes.Add(_graphic);
-                _book.PageSetup.Picture.Format.Drawings.Add(vmlDrawing);
+                _book.PageSetup.Picture.Format.ShapeGroups.Add(vmlDrawing);
             }
 
         }
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Excel
 
         VmlShape FindGraphicObject(string id)
         {
-            List<VmlShape> vmlSpShapes = _book.PageSetup.Picture.Format.FindShapes(VmlDrawingKind.GraphicVmlDrawing);
+            List<VmlShape> vmlSpShapes = _book.PageSetup.Picture.Format.GetShapes(VmlDrawingKind.GraphicVmlDrawing);
             if (vmlSpShapes.Count > 0)
             {
                 foreach (VmlShape sp in vmlSpShapes)

@@ -477,7 +477,7 @@ namespace GrapeCity.Documents.Excel
 
                 // Comments are written when either the plain comment entries or the threaded
                 // comment threads are non-empty; both kinds share one array.
-                if ((databaseRegion != null && databaseRegion.Comments != null && databaseRegion.Comments.Items != null && databaseRegion.Comments.Items.Count > 0) ||
+                if ((databaseRegion != null && databaseRegion.Comments != null && databaseRegion.Comments.Comments != null && databaseRegion.Comments.Comments.Count > 0) ||
                     (threadedCommentThreads != null && threadedCommentThreads.Threads != null && threadedCommentThreads.Threads.Threads != null && threadedCommentThreads.Threads.Threads.Count > 0))
                 {
                     jw.WritePropertyName(CommentsKey);

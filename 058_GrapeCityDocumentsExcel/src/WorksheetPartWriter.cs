@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel
 
             // One comments relationship covers both plain and threaded comments. It is written if
             // either kind has items.
-            if (worksheet.Comments3.Comments.Items.Count > 0 || worksheet.Groups.Threads.Threads.Count > 0)
+            if (worksheet.Comments3.Comments.Comments.Count > 0 || worksheet.Groups.Threads.Threads.Count > 0)
             {
                 w.WriteStartElement();
                 w.WriteAttribute("n_", "Relationship");

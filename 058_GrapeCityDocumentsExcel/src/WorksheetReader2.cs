@@ -664,11 +664,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			Dictionary<string, VmlShape> shapes = ((SheetCommentManager)comments).GetCellMap();
 			// Walks backwards so RemoveAt does not shift entries that have not been visited yet.
-			for (int i = comments.Comments.d.Count - 1; i >= 0; i--)
+			for (int i = comments.Comments.Comments.Count - 1; i >= 0; i--)
 			{
-				if (!shapes.ContainsKey(comments.Comments.d[i].h.ToString()))
+				if (!shapes.ContainsKey(comments.Comments.Comments[i].h.ToString()))
 				{
-					comments.Comments.d.RemoveAt(i);
+					comments.Comments.Comments.RemoveAt(i);
 				}
 			}
 		}

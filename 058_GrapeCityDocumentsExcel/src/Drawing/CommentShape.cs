@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
 
       // Deleting the shape also disposes the comment it owns.
-      m_comment.Dispose();
+      m_comment.RemoveFromOwner();
     }
 
     internal override bool OverlapsRanges(IEnumerable<CellRange4> sqRangeList)
@@ -145,9 +145,9 @@ namespace GrapeCity.Documents.Excel.Drawing
       // The text goes in first. When there is an author, the bold "Author\n" run is inserted at
       // position 0, in front of it.
       TextParagraph paragraph = ((ShapeTextFrame)base.TextFrame).TextBody.Paragraphs.Add(text, -1);
-      if (!string.IsNullOrEmpty(m_comment.Author))
+      if (!string.IsNullOrEmpty(m_comment.AuthorName))
       {
-        paragraph.AddRun(string.Concat(m_comment.Author, "\n"), 0).Font.Bold = true;
+        paragraph.AddRun(string.Concat(m_comment.AuthorName, "\n"), 0).Font.Bold = true;
       }
     }
 

@@ -8,7 +8,7 @@ namespace GrapeCity.Documents.Excel.Drawing
   internal class CommentShapeData
   {
     private VmlShape m_model;
-    private IList<DrawingAnchor> m_anchors;
+    private IList<DefaultRichTextFormat> m_anchors;
 
     public VmlShape Model
     {
@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    public IList<DrawingAnchor> Anchors
+    public IList<DefaultRichTextFormat> Anchors
     {
       get
       {

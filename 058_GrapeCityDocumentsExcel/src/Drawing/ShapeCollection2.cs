@@ -580,9 +580,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             var p = sheet.DrawingObjects;
             p.ShapeItems.Clear();
 
-            var vml_shapes = sheet.ny.Drawings.e;
-            var vml_comments = sheet.ju.Drawings.e;
-            var vml_layouts = sheet.DrawingObjects.Layout.e;
+            var vml_shapes = sheet.ny.Drawings.ShapeGroups;
+            var vml_comments = sheet.ju.Drawings.ShapeGroups;
+            var vml_layouts = sheet.DrawingObjects.Layout.ShapeGroups;
 
             for (int j = vml_shapes.Count - 1; j >= 0; j--)
             {
@@ -667,7 +667,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                         vml_shapes[vml_shapes.Count - 1].Shapes.Add(cmtresult.Model);
                     }
                     // The anchors produced while writing the comment are stored back on the note.
-                    vcom.Note.m = cmtresult.Anchors;
+                    vcom.Note.TextRuns = cmtresult.Anchors;
                 }
                 else if (atem is ThreadedCommentShape)
                 {
@@ -720,7 +720,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             // When several comments share a cell, the map keeps the first one.
             var NewComDic = this.BuildCommentMap();
-            foreach (var x in sheet.ny.Drawings.e)
+            foreach (var x in sheet.ny.Drawings.ShapeGroups)
             {
                 // add comment here
                 foreach (var ch in x.Shapes)
@@ -732,13 +732,13 @@ namespace GrapeCity.Documents.Excel.Drawing
                     {
                         var note = NewComDic[cfn];
                         var com = new CommentShape(sheet, note);
-                        ((IConverter<CommentShapeData>)com).Apply(new CommentShapeData() { Model = ch, Anchors = note.m }, sheet.Workbook);
+                        ((IConverter<CommentShapeData>)com).Apply(new CommentShapeData() { Model = ch, Anchors = note.TextRuns }, sheet.Workbook);
                         this.InsertShape(com, havech);
                     }
                 }
             }
 
-            foreach (var x in sheet.ny.Drawings.e)
+            foreach (var x in sheet.ny.Drawings.ShapeGroups)
             {
                 foreach (var ch in x.Shapes)
                 {
@@ -925,9 +925,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 var comment = shape as CommentShape;
                 if (comment != null)
                 {
-                    if (comment.Note.bh.Row == row)
+                    if (comment.Note.Range.Row == row)
                     {
-                        if (comment.Note.bh.Column == column)
+                        if (comment.Note.Range.Column == column)
                         {
                             return shape;
                         }
@@ -948,9 +948,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 var x = shapes[i] as CommentShape;
                 if (x != null)
                 {
-                    if (x.Note.bh.Row == row)
+                    if (x.Note.Range.Row == row)
                     {
-                        if (x.Note.bh.Column == column)
+                        if (x.Note.Range.Column == column)
                         {
                             this.RemoveShape(x);
                         }
@@ -1062,7 +1062,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 var cfn = new List<CellRange4>();
                 if (tcm is CommentShape)
                 {
-                    cfn.Add((tcm as CommentShape).Note.bh);
+                    cfn.Add((tcm as CommentShape).Note.Range);
                 }
                 else if (tcm is ThreadedCommentShape)
                 {
@@ -1083,7 +1083,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     {
                         if (result is CommentShape)
                         {
-                            var cfn1 = (result as CommentShape).Note.bh;
+                            var cfn1 = (result as CommentShape).Note.Range;
 
                             // A pasted comment replaces any comment already on the same target
                             // cell. The loop runs backwards because RemoveShape shrinks the list.
@@ -1092,7 +1092,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                                 var cmt = target.Shapes[i] as CommentShape;
                                 if (cmt != null)
                                 {
-                                    if (cmt.Note.bh.Row == cfn1.Row && cmt.Note.bh.Column == cfn1.Column)
+                                    if (cmt.Note.Range.Row == cfn1.Row && cmt.Note.Range.Column == cfn1.Column)
                                     {
                                         target.Shapes.RemoveShape(cmt);
                                     }
