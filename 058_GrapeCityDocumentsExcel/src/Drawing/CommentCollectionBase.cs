@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
@@ -8,6 +9,25 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal interface CommentCollectionBase : IEnumerable
     {
+        /// <summary>Adds a comment (a copied shape's comment goes to its new sheet so).</summary>
+        void Add(Comment2 comment);
+    }
+
+    /// <summary>
+    /// One note as the comment shapes see it (GrapeCity.Documents.Excel.Comment2 implements it).
+    /// </summary>
+    internal interface Comment2
+    {
+        CellRange4 Range { get; set; }
+
+        IList<DefaultRichTextFormat> TextRuns { get; set; }
+
+        string AuthorName { get; }
+
+        void RemoveFromOwner();
+
+        /// <summary>A copy with its own text runs.</summary>
+        Comment2 bz();
     }
 
     /// <summary>

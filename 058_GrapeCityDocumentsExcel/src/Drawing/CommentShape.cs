@@ -889,7 +889,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
       if (m_comment != null)
       {
-        shape.m_comment = m_comment.Clone();
+        shape.m_comment = m_comment.bz();
         worksheet.Comments.Add(shape.m_comment);
       }
 
