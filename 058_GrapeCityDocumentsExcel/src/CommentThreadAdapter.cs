@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            ((EntryOwner)_ss.Book.v_.iy).DeleteByName(id);
+            ((EntryOwner)_ss.Book.v_.Persons).DeleteByName(id);
         }
     }
 }

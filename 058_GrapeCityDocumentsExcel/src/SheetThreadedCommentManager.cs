@@ -126,7 +126,7 @@ internal class SheetThreadedCommentManager : INoteCollection, IAutoFilterHost, I
         }
 
         // Registers a workbook-level entry for name, and the thread stores that entry's Id.
-        var s = ((EntryOwner)worksheet.Workbook.iy).AddEntry(name);
+        var s = ((EntryOwner)worksheet.Workbook.Persons).AddEntry(name);
         var c = new DrawingObject(text, range, Threads, s.Id);
 
         var index = GetIndex(range);
@@ -154,7 +154,7 @@ internal class SheetThreadedCommentManager : INoteCollection, IAutoFilterHost, I
         foreach (var item in Threads.Threads)
         {
             if (rng.Contains(item.Address))
-                result.Add(item.a());
+                result.Add(item.Clone());
         }
         return result;
     }
@@ -387,7 +387,7 @@ internal class SheetThreadedCommentManager : INoteCollection, IAutoFilterHost, I
         }
         // Author entries are looked up in this workbook and copied into the target workbook's
         // list.
-        CopyPersons(target.Threads, (EntryOwner)((SheetThreadedCommentManager)target).worksheet.Workbook.iy);
+        CopyPersons(target.Threads, (EntryOwner)((SheetThreadedCommentManager)target).worksheet.Workbook.Persons);
     }
 
     /// <summary>
@@ -398,7 +398,7 @@ internal class SheetThreadedCommentManager : INoteCollection, IAutoFilterHost, I
     {
         foreach (var thread in targetThreads.Threads)
         {
-            var person = ((EntryOwner)worksheet.Workbook.iy).FindEntry(thread.Name);
+            var person = ((EntryOwner)worksheet.Workbook.Persons).FindEntry(thread.Name);
             var existing = persons.GetEntry(person.Name);
             if (existing == null)
             {

@@ -55,7 +55,7 @@ internal class ThreadedCommentCollection : ThreadedCommentCollectionBase, IEnume
         {
             copy.Items = new EntryCollection(copy);
             foreach (DrawingObject comment in Items)
-                copy.Items.Add(comment.a());
+                copy.Items.Add(comment.Clone());
         }
         return copy;
     }

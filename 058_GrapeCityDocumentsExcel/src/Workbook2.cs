@@ -14,6 +14,8 @@ namespace GrapeCity.Documents.Excel
         object ObjectHelper { get; }
         object DrawingObjects { get; }
         WorksheetCollection2 Worksheets { get; }
+        /// <summary>The people who wrote threaded comments (an EntryOwner; the persons part).</summary>
+        object Persons { get; }
         object GetSheetObject(int index);
         int MaxTableId();
         object RenderContext { get; }

@@ -2173,7 +2173,7 @@ namespace GrapeCity.Documents.Excel
 
     public EntryOwner Cache => this.cache = this.cache ?? new EntryOwner(this);
 
-    object Workbook2.iy => (object) (this.cache = this.cache ?? new EntryOwner(this));
+    object Workbook2.Persons => (object) (this.cache = this.cache ?? new EntryOwner(this));
 
     object IWorkbook2.SyncRoot => (object) (this.cache = this.cache ?? new EntryOwner(this));
 
