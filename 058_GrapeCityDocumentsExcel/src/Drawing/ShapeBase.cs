@@ -1429,9 +1429,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         internal double GetColumnPosition(int a, double b)
         {
-            double pixelOff = FormulaUtil.PointsToPixels(Sheet.GetColumnWidth(ExportFormat.Screen, 0, a), -1);
+            double pixelOff = FormulaUtil.PointsToPixels(Sheet.SumColumnWidths(ExportFormat.Screen, 0, a), -1);
             // Same rule for columns: a zero-width column contributes no inner offset.
-            if (Sheet.GetColumnWidth(ExportFormat.Screen, a, 1) > 0)
+            if (Sheet.SumColumnWidths(ExportFormat.Screen, a, 1) > 0)
                 pixelOff += b;
             return pixelOff;
         }
@@ -1774,7 +1774,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // A shape counts as overlapping only when the range fully encloses both anchor
                 // cells. A shape without anchors never counts.
-                if (TopLeftCell != null && r.FirstRow <= TopLeftCell.xi && r.FirstColumn <= TopLeftCell.xj && BottomRightCell != null && r.EndRow > BottomRightCell.xi && r.EndColumn > BottomRightCell.xj)
+                if (TopLeftCell != null && r.FirstRow <= TopLeftCell.Row && r.FirstColumn <= TopLeftCell.Column && BottomRightCell != null && r.EndRow > BottomRightCell.Row && r.EndColumn > BottomRightCell.Column)
                     return true;
             }
             return false;
@@ -1838,8 +1838,8 @@ namespace GrapeCity.Documents.Excel.Drawing
                 var anchorModel = DrawingModel as RangeSegment;
                 // When the owning chart fills the sheet, the fixed full-sheet EMU extent replaces
                 // the chart's own size, both here and when saving.
-                double imgWidth = Extension.Owner.b ? FormulaUtil.EmuToPoints(FullSheetWidthEmu) : Extension.Owner.Width;
-                double imgHeight = Extension.Owner.b ? FormulaUtil.EmuToPoints(FullSheetHeightEmu) : Extension.Owner.Height;
+                double imgWidth = Extension.Owner.IsFullSheet ? FormulaUtil.EmuToPoints(FullSheetWidthEmu) : Extension.Owner.Width;
+                double imgHeight = Extension.Owner.IsFullSheet ? FormulaUtil.EmuToPoints(FullSheetHeightEmu) : Extension.Owner.Height;
                 if (anchorModel.Geometry != null)
                 {
                     // Position of data on image is scaled on size
@@ -1961,8 +1961,8 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else if (b is RangeSegment)
             {
-                double imgWidth = Extension.Owner.b ? FormulaUtil.EmuToPoints(FullSheetWidthEmu) : Extension.Owner.Width;
-                double imgHeight = Extension.Owner.b ? FormulaUtil.EmuToPoints(FullSheetHeightEmu) : Extension.Owner.Height;
+                double imgWidth = Extension.Owner.IsFullSheet ? FormulaUtil.EmuToPoints(FullSheetWidthEmu) : Extension.Owner.Width;
+                double imgHeight = Extension.Owner.IsFullSheet ? FormulaUtil.EmuToPoints(FullSheetHeightEmu) : Extension.Owner.Height;
                 // A chart-held shape is saved as fractions of the chart size, each clamped to [0,
                 // 1]. For example, Left 96, offset 4 and chart width 400 give (96 + 4) / 400 =
                 // 0.25.
