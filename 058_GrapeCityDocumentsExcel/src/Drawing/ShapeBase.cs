@@ -927,12 +927,12 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
 
                 DoubleRect ica = new DoubleRect(parent.Left, parent.Top, parent.Width, parent.Height);
-                if (grp.ShapeData.n.j != null)
+                if (grp.ShapeData.RootNode.EndHead != null)
                 {
                     // Scale factors come from the ratio of two of the group's extents. They are
                     // stored on the shape so that ApplySize can reuse them.
-                    this.ScaleX = (double)grp.ShapeData.n.i.c / (double)grp.ShapeData.n.k.c;
-                    this.ScaleY = (double)grp.ShapeData.n.i.d / (double)grp.ShapeData.n.k.d;
+                    this.ScaleX = (double)grp.ShapeData.RootNode.StartTail.Low / (double)grp.ShapeData.RootNode.EndTail.Low;
+                    this.ScaleY = (double)grp.ShapeData.RootNode.StartTail.High / (double)grp.ShapeData.RootNode.EndTail.High;
                     if (parent.Parent == null)
                     {
                         // Directly under a top-level group, the position is moved from the group's
@@ -947,10 +947,10 @@ namespace GrapeCity.Documents.Excel.Drawing
                     {
                         // In nested groups the child offset is mapped through the group's own
                         // coordinate frame with the scale factors, and the result stays in EMU.
-                        fl = (fl - grp.ShapeData.n.j.c) * this.ScaleX + grp.ShapeData.n.h.c;
-                        ft = (ft - grp.ShapeData.n.j.d) * this.ScaleY + grp.ShapeData.n.h.d;
-                        fw = fw / grp.ShapeData.n.k.c * grp.ShapeData.n.i.c;
-                        fh = fh / grp.ShapeData.n.k.d * grp.ShapeData.n.i.d;
+                        fl = (fl - grp.ShapeData.RootNode.EndHead.Low) * this.ScaleX + grp.ShapeData.RootNode.StartHead.Low;
+                        ft = (ft - grp.ShapeData.RootNode.EndHead.High) * this.ScaleY + grp.ShapeData.RootNode.StartHead.High;
+                        fw = fw / grp.ShapeData.RootNode.EndTail.Low * grp.ShapeData.RootNode.StartTail.Low;
+                        fh = fh / grp.ShapeData.RootNode.EndTail.High * grp.ShapeData.RootNode.StartTail.High;
                     }
                 }
             }
@@ -2291,12 +2291,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             // The scale is the group's current size in EMU over one of the group's stored extents.
             // Child offsets and sizes are multiplied by it to land in sheet coordinates.
-            this.ScaleX = (double)FormulaUtil.PointsToEmu(ParentGroup.Width) / (double)this.ParentGroup.IsFullSheet.ShapeData.n.k.c;
-            this.ScaleY = (double)FormulaUtil.PointsToEmu(ParentGroup.Height) / (double)this.ParentGroup.IsFullSheet.ShapeData.n.k.d;
+            this.ScaleX = (double)FormulaUtil.PointsToEmu(ParentGroup.Width) / (double)this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndTail.Low;
+            this.ScaleY = (double)FormulaUtil.PointsToEmu(ParentGroup.Height) / (double)this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndTail.High;
             if (!this.IsQuarterTurn(Rotation) && a.HeadStyle != null)
             {
-                Left = FormulaUtil.EmuToPoints((long)((a.HeadStyle.Low - ParentGroup.IsFullSheet.ShapeData.n.j.c) * ScaleX)) + ParentGroup.Left;
-                Top = FormulaUtil.EmuToPoints((long)((a.HeadStyle.High - ParentGroup.IsFullSheet.ShapeData.n.j.d) * ScaleY)) + ParentGroup.Top;
+                Left = FormulaUtil.EmuToPoints((long)((a.HeadStyle.Low - ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.Low) * ScaleX)) + ParentGroup.Left;
+                Top = FormulaUtil.EmuToPoints((long)((a.HeadStyle.High - ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.High) * ScaleY)) + ParentGroup.Top;
             }
             if (!this.IsQuarterTurn(Rotation) && a.TailStyle != null)
             {
@@ -2309,8 +2309,8 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // axis factors, because the box is laid out turned.
                 Width = FormulaUtil.EmuToPoints((long)(a.TailStyle.Low * ScaleY));
                 Height = FormulaUtil.EmuToPoints((long)(a.TailStyle.High * ScaleX));
-                double left = FormulaUtil.EmuToPoints(Convert.ToInt64((a.HeadStyle.Low - (a.TailStyle.High - a.TailStyle.Low) / 2 - ParentGroup.IsFullSheet.ShapeData.n.j.c) * ScaleX)) + ParentGroup.Left;
-                double top = FormulaUtil.EmuToPoints(Convert.ToInt64((a.HeadStyle.High + (a.TailStyle.High - a.TailStyle.Low) / 2 - ParentGroup.IsFullSheet.ShapeData.n.j.d) * ScaleY)) + ParentGroup.Top;
+                double left = FormulaUtil.EmuToPoints(Convert.ToInt64((a.HeadStyle.Low - (a.TailStyle.High - a.TailStyle.Low) / 2 - ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.Low) * ScaleX)) + ParentGroup.Left;
+                double top = FormulaUtil.EmuToPoints(Convert.ToInt64((a.HeadStyle.High + (a.TailStyle.High - a.TailStyle.Low) / 2 - ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.High) * ScaleY)) + ParentGroup.Top;
                 // The stored offset describes the turned box. Shifting by half the difference
                 // between height and width moves the visible box back around the same centre.
                 Left = left + (Height - Width) / 2;
