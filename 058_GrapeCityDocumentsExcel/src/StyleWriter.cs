@@ -1888,8 +1888,8 @@ namespace GrapeCity.Documents.Excel
                 var oneCellAnchor = (SizedSegment)(object)anchor;
                 x = oneCellAnchor.Group.c * scaleX;
                 y = oneCellAnchor.Group.d * scaleY;
-                width = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.c));
-                height = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.d));
+                width = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.Low));
+                height = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.High));
             }
 
             writer.WriteProperty("x", x);

@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 				int endColumn = chart.Owner.iw_;
 				if (startRow >= 0 && endRow >= 0 && startColumn >= 0 && endColumn >= 0)
 				{
-					var range = chart.Owner.iz_.Range[
+					var range = chart.Owner.OwnerWorksheet.Range[
 						startRow,
 						startColumn,
 						endRow - startRow > 1 ? endRow - startRow : 1,
@@ -1263,7 +1263,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			// With calculation disabled, no quartiles can be evaluated, so the bounds collapse to
 			// (0, 0).
-			if (!chart.Owner.iz_.Workbook.EnableCalculation)
+			if (!chart.Owner.OwnerWorksheet.Workbook.EnableCalculation)
 				return new Tuple<double, double>(0.0, 0.0);
 
 			var val = new System.Text.StringBuilder("{");
@@ -1286,8 +1286,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 			string upperFormula = prefix + "3)";
 			string lowerFormula = prefix + "1)";
 
-			var o1 = chart.Owner.iz_.Evaluate(upperFormula, true);
-			var o2 = chart.Owner.iz_.Evaluate(lowerFormula, true);
+			var o1 = chart.Owner.OwnerWorksheet.Evaluate(upperFormula, true);
+			var o2 = chart.Owner.OwnerWorksheet.Evaluate(lowerFormula, true);
 			double q3 = Convert.ToDouble(o1);
 			double q1 = Convert.ToDouble(o2);
 			double iqr = q3 - q1;
@@ -2015,7 +2015,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		internal void FillSeriesFromSheet(string sheetName, List<CellRange4> ranges, RowCol? rowCol, bool? hasSeriesNames, bool? hasCategories, List<ChartSeries> existing = null)
 		{
 			bool linked = Extension.LinkedTable != null;
-			var tables = ((PivotTableManager)chart.Owner.iz_.xp.Worksheets[sheetName].jm).Tables;
+			var tables = ((PivotTableManager)chart.Owner.OwnerWorksheet.xp.Worksheets[sheetName].jm).Tables;
 			// Automatic pivot linking happens only for a new, empty, unlinked chart. Any range
 			// inside a table's bounds or filter area links the chart to that table.
 			if (!linked && SeriesItems.Count == 0)

@@ -41,8 +41,8 @@ namespace GrapeCity.Documents.Excel.Drawing
                     {
                         // Child offset is taken relative to the group's child origin, scaled,
                         // converted to points, then shifted by the group's own Left.
-                        Left = FormulaUtil.EmuToPoints((long)((layout.HeadStyle.c - ParentGroup.b.b.n.j.c) * ScaleX)) + ParentGroup.Left;
-                        Top = FormulaUtil.EmuToPoints((long)((layout.HeadStyle.d - ParentGroup.b.b.n.j.d) * ScaleY)) + ParentGroup.Top;
+                        Left = FormulaUtil.EmuToPoints((long)((layout.HeadStyle.Low - ParentGroup.b.b.n.j.c) * ScaleX)) + ParentGroup.Left;
+                        Top = FormulaUtil.EmuToPoints((long)((layout.HeadStyle.High - ParentGroup.b.b.n.j.d) * ScaleY)) + ParentGroup.Top;
                     }
                     ApplySize(layout.TailStyle);
                 }

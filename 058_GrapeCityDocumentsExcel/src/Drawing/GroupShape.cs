@@ -335,8 +335,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 					// The scale is the parent's current size in EMU divided by the child extent
 					// stored in the parent's model; a parent now 200 pt wide over a stored 1270000
 					// EMU (100 pt) doubles every child offset and size.
-					this.ScaleX = (double)FormulaUtil.PointsToEmu(this.ParentGroup.Width) / (double)this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndTail.c;
-					this.ScaleY = (double)FormulaUtil.PointsToEmu(this.ParentGroup.Height) / (double)this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndTail.d;
+					this.ScaleX = (double)FormulaUtil.PointsToEmu(this.ParentGroup.Width) / (double)this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndTail.Low;
+					this.ScaleY = (double)FormulaUtil.PointsToEmu(this.ParentGroup.Height) / (double)this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndTail.High;
 					// For a quarter turn, the stored box is read with swapped axes, so width takes
 					// ScaleY and height ScaleX, and the position is shifted about the centre by
 					// half the width-height difference.
@@ -346,21 +346,21 @@ namespace GrapeCity.Documents.Excel.Drawing
 						{
 							// The child offset is measured from the parent's stored child origin,
 							// then scaled and added to the parent's current position in points.
-							base.Left = FormulaUtil.EmuToPoints((long)((double)(long)((double)(transform.StartHead.c - this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.c) * this.ScaleX))) + this.ParentGroup.Left;
-							base.Top = FormulaUtil.EmuToPoints((long)((double)(long)((double)(transform.StartHead.d - this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.d) * this.ScaleY))) + this.ParentGroup.Top;
+							base.Left = FormulaUtil.EmuToPoints((long)((double)(long)((double)(transform.StartHead.Low - this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.Low) * this.ScaleX))) + this.ParentGroup.Left;
+							base.Top = FormulaUtil.EmuToPoints((long)((double)(long)((double)(transform.StartHead.High - this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.High) * this.ScaleY))) + this.ParentGroup.Top;
 						}
 						if (transform.StartTail != null)
 						{
-							base.Width = FormulaUtil.EmuToPoints((long)((double)(long)((double)transform.StartTail.c * this.ScaleX)));
-							base.Height = FormulaUtil.EmuToPoints((long)((double)(long)((double)transform.StartTail.d * this.ScaleY)));
+							base.Width = FormulaUtil.EmuToPoints((long)((double)(long)((double)transform.StartTail.Low * this.ScaleX)));
+							base.Height = FormulaUtil.EmuToPoints((long)((double)(long)((double)transform.StartTail.High * this.ScaleY)));
 						}
 					}
 					else
 					{
-						base.Width = FormulaUtil.EmuToPoints((long)((double)(long)((double)transform.StartTail.c * this.ScaleY)));
-						base.Height = FormulaUtil.EmuToPoints((long)((double)(long)((double)transform.StartTail.d * this.ScaleX)));
-						double num = FormulaUtil.EmuToPoints(Convert.ToInt64((((double)transform.StartHead.c - ((double)transform.StartTail.d - (double)transform.StartTail.c) / 2.0) - this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.c) * this.ScaleX)) + this.ParentGroup.Left;
-						double num2 = FormulaUtil.EmuToPoints(Convert.ToInt64((((double)transform.StartHead.d + ((double)transform.StartTail.d - (double)transform.StartTail.c) / 2.0) - this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.d) * this.ScaleY)) + this.ParentGroup.Top;
+						base.Width = FormulaUtil.EmuToPoints((long)((double)(long)((double)transform.StartTail.Low * this.ScaleY)));
+						base.Height = FormulaUtil.EmuToPoints((long)((double)(long)((double)transform.StartTail.High * this.ScaleX)));
+						double num = FormulaUtil.EmuToPoints(Convert.ToInt64((((double)transform.StartHead.Low - ((double)transform.StartTail.High - (double)transform.StartTail.Low) / 2.0) - this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.Low) * this.ScaleX)) + this.ParentGroup.Left;
+						double num2 = FormulaUtil.EmuToPoints(Convert.ToInt64((((double)transform.StartHead.High + ((double)transform.StartTail.High - (double)transform.StartTail.Low) / 2.0) - this.ParentGroup.IsFullSheet.ShapeData.RootNode.EndHead.High) * this.ScaleY)) + this.ParentGroup.Top;
 						base.Left = num + (base.Height - base.Width) / 2.0;
 						base.Top = num2 - (base.Height - base.Width) / 2.0;
 					}
