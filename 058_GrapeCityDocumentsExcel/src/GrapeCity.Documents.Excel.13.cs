@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Excel
             this.Cells2.cg(index, count);
             this.ColumnAxis2.af(index, count);
             this.Tables.cg(index, count);
-            this.CellData2.cg(index, count);
+            this.CellData2.DeleteRows(index, count);
             this.Pictures.DeleteRows(index, count);
             this.Groups.DeleteRows(index, count);
             this.DataTables.lw(index, count);
@@ -226,7 +226,7 @@ namespace GrapeCity.Documents.Excel
             this.Tables.ch(row, column, rowCount, columnCount, shiftRight);
             this.Pictures.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.Groups.InsertCells(row, column, rowCount, columnCount, shiftRight);
-            this.CellData2.ch(row, column, rowCount, columnCount, shiftRight);
+            this.CellData2.CopyBlock(row, column, rowCount, columnCount, shiftRight);
             this.Errors.ch(row, column, rowCount, columnCount, shiftRight);
             this.DataTables.mb(row, column, rowCount, columnCount, shiftRight);
             this.PageSetup.arv(row, column, rowCount, columnCount, shiftRight);
@@ -313,7 +313,7 @@ namespace GrapeCity.Documents.Excel
             this.Tables.ci(row, column, rowCount, columnCount, shiftLeft);
             this.Pictures.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
             this.Groups.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
-            this.CellData2.ci(row, column, rowCount, columnCount, shiftLeft);
+            this.CellData2.MoveBlock(row, column, rowCount, columnCount, shiftLeft);
             this.DataTables.mc(row, column, rowCount, columnCount, shiftLeft);
             this.PageSetup.arw(row, column, rowCount, columnCount, shiftLeft);
             this.Workbook2.it.acu(row, column, rowCount, columnCount, shiftLeft, this);
@@ -726,7 +726,7 @@ namespace GrapeCity.Documents.Excel
                 this.Shapes2.cj(names, source, destination, target.Shapes2);
                 this.Pictures.CopyRange(source, destination, target.Pictures);
                 this.Groups.CopyRange(source, destination, target.Groups);
-                this.CellData2.cj(source, destination, target.CellData2);
+                this.CellData2.Copy(source, destination, target.CellData2);
             }
             Boolean formulasChanged = false;
             if (pasteFormulas)
@@ -851,7 +851,7 @@ namespace GrapeCity.Documents.Excel
                 this.Shapes2.cj(names, source, row, column, target.Shapes2);
                 this.Pictures.CopyRange(source, row, column, target.Pictures);
                 this.Groups.CopyRange(source, row, column, target.Groups);
-                this.CellData2.cj(source, row, column, target.CellData2);
+                this.CellData2.Copy(source, row, column, target.CellData2);
             }
             Boolean formulasChanged = false;
             if (pasteFormulas)
@@ -949,7 +949,7 @@ namespace GrapeCity.Documents.Excel
                 this.Shapes2.ck(names, source, row, column, target.Shapes2);
                 this.Pictures.MoveRange(source, row, column, target.Pictures);
                 this.Groups.MoveRange(source, row, column, target.Groups);
-                this.CellData2.ck(source, row, column, target.CellData2);
+                this.CellData2.Move(source, row, column, target.CellData2);
             }
             Boolean pasteFormulas = ((pasteType & PasteType.Formulas) == PasteType.Formulas);
             if (pasteFormulas)

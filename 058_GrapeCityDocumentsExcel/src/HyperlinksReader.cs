@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Excel
                         // Dictionary.Add never sees a duplicate key.
                         if (!hasRelationId)
                         {
-                            this.worksheet.CellData2.lk.Add(item);
+                            this.worksheet.CellData2.Links.Add(item);
                         }
                         else if (!this.hyperlinkCache.ContainsKey(key))
                         {

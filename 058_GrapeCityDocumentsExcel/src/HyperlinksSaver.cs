@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel
         public DataValidationStep(Worksheet3 sheet) : base("hyperlinks")
         {
             bool hasHyperlink = false;
-            foreach (Hyperlink2 link in sheet.CellData2.Hyperlinks)
+            foreach (Hyperlink2 link in sheet.CellData2.Links)
             {
                 if (!link.IsExternal)
                 {

@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Excel
                     text = relationship.Target;
                 }
                 Hyperlink2.ParseAddress(pair.Value, text);
-                this.sheet.CellData2.lk.Add(pair.Value);
+                this.sheet.CellData2.Links.Add(pair.Value);
             }
 
             // A data bar rule that has an extension entry with the same name gets the extended

@@ -188,7 +188,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // Hyperlink formats are applied to their target ranges after the sheet formats so
                 // they are not overwritten by them.
-                foreach (Hyperlink2 hyperlink in sheet.CellData2.lk)
+                foreach (Hyperlink2 hyperlink in sheet.CellData2.Links)
                 {
                     if (hyperlink.Format != null)
                     {

@@ -1411,12 +1411,12 @@ namespace GrapeCity.Documents.Excel
 
         private static void WriteHyperlinks(XmlByteWriter writer, Worksheet3 sheet, ref int relationId)
         {
-            if (sheet.CellData2.Hyperlinks.Count > 0)
+            if (sheet.CellData2.Links.Count > 0)
             {
                 bool hasAny = false;
                 var builder = new StringBuilder();
                 builder.Append("<hyperlinks>");
-                foreach (Hyperlink2 hyperlink in sheet.CellData2.Hyperlinks)
+                foreach (Hyperlink2 hyperlink in sheet.CellData2.Links)
                 {
                     if (!hyperlink.IsExternal)
                     {

@@ -2386,7 +2386,7 @@ namespace GrapeCity.Documents.Excel
             }
             foreach (Worksheet3 sheet in book.Sheets)
             {
-                foreach (Hyperlink2 link in sheet.CellData2.lk)
+                foreach (Hyperlink2 link in sheet.CellData2.Links)
                 {
                     if (link.Format != null)
                     {

@@ -609,7 +609,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     this.Tables.aum(ranges, suspendNotification, false);
                     this.DataTables.gd(ranges);
-                    this.CellData2.gd(ranges);
+                    this.CellData2.Remove(ranges);
                 }
 
                 if ((clearOptions & WorksheetUpdateParts.Style) == WorksheetUpdateParts.Style)
