@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Excel
                 p.Options = WorksheetControlJsonReader.ReadAlternateContentChoices(jsonReader, new UnknownValueHandler());
             }
 
-            this.worksheet.Events.bw = GetAlternateContent(p).First;
+            this.worksheet.Events.ControlsPart = GetAlternateContent(p).First;
 
         }
 

@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel
 		public ControlsSynchronizer(Worksheet4 worksheet)
 		{
 			// Shares the worksheet's shape list, so changes here show in the worksheet drawing.
-			this.Shapes = ((DrawingContext)worksheet).DrawingObjects.abj;
+			this.Shapes = ((DrawingContext)worksheet).DrawingObjects.ShapeItems;
 		}
 
 		public VmlDrawing2 VmlDrawing

@@ -31,10 +31,10 @@ namespace GrapeCity.Documents.Excel
    var relations = new Dictionary<string, List<object>>();
    if (drawing.Children != null)
    {
-    var shapes = sheet.DrawingObjects.abj;
+    var shapes = sheet.DrawingObjects.ShapeItems;
     // The same collection instance is handed to sheet.Events before any shape is added, so shapes
     // appended in the loop are visible through both references.
-    sheet.Events.bv = shapes;
+    sheet.Events.Shapes = shapes;
     foreach (Io.ShapeFormat node in drawing.Children)
     {
      // Nodes that convert to null are skipped, so the shape list holds only recognised anchor

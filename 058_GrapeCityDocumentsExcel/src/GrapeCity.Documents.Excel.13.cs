@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
             this.NamedRanges.mb(row, column, rowCount, columnCount, shiftRight);
-            this.DrawingObjects.axd(new CellRange4(row, column, rowCount, columnCount), shiftRight, true);
+            this.DrawingObjects.ApplyToCell(new CellRange4(row, column, rowCount, columnCount), shiftRight, true);
             // The extra regions are added after the shift. Adding them before would make the shift
             // move them along with the cells they are meant to cover. The rule's Range is mutated,
             // and AppliesTo is then reassigned so the change takes effect.
@@ -330,7 +330,7 @@ namespace GrapeCity.Documents.Excel
             {
                 this.ColumnAxis.bb(enumerable, false);
             }
-            this.DrawingObjects.axd(new CellRange4(row, column, rowCount, columnCount), shiftLeft, false);
+            this.DrawingObjects.ApplyToCell(new CellRange4(row, column, rowCount, columnCount), shiftLeft, false);
             if (spansChanged)
             {
                 this.Workbook2.apc();

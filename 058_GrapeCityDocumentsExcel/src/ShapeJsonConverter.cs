@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Excel
                     var anchor = ReadShape(reader, sh);
                     if (!useJSONFormat)
                     {
-                        sheet.DrawingObjects.abj.Add(anchor);
+                        sheet.DrawingObjects.ShapeItems.Add(anchor);
                         sh.Properties.Add(new Tuple<string, object>("sheet", sheet));
                         shapes.Add(sh);
                     }

@@ -285,8 +285,8 @@ namespace GrapeCity.Documents.Excel
                                     throw new FormatException("Internal error: control properties were not read before reading worksheet. This error could happen when the sjs file was not written in standard format.");
                                 }
 
-                                this.sheet.Events.by.Add(value);
-                                this.sheet.Events.bx.Add(rel2.Id, value);
+                                this.sheet.Events.Controls.Add(value);
+                                this.sheet.Events.ControlsByName.Add(rel2.Id, value);
                             }
                             else
                             {

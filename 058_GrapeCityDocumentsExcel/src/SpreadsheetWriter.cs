@@ -1370,7 +1370,7 @@ namespace GrapeCity.Documents.Excel
 
         private static void WriteDrawing(XmlByteWriter writer, Worksheet3 sheet, ref int relationId)
         {
-            if (sheet.DrawingObjects.HasDrawing)
+            if (sheet.DrawingObjects.HasShapes)
             {
                 writer.WriteString("<drawing r:id=\"rId" + (relationId++).ToString() + "\"/>");
             }

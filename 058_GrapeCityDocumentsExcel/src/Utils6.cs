@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Excel
                     AnchoredShape valueAxisTableData = ReadAnchor(reader, loader);
                     if (!isFake)
                     {
-                        sheet.DrawingObjects.Anchors.Add(valueAxisTableData);
+                        sheet.DrawingObjects.ShapeItems.Add(valueAxisTableData);
 
                         loader.Properties.Add(new Tuple<string, object>("sheet", sheet));
                         shapeList.Add(loader);

@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel
                         }
                         break;
                     case VmlDrawingKind.ControlVmlDrawing:
-                        ws.Events.bu = vml;
+                        ws.Events.VmlDrawing = vml;
                         if (vml.HasControls)
                         {
                             GetImage(vmlFile, package, vml);

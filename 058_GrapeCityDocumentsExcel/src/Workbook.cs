@@ -1919,7 +1919,7 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     private static void RemoveUnsupportedShapes(IWorksheet a, HashSet<string> b)
     {
-      IList<AnchoredShape> shapeModels = ((Worksheet3) (a as Worksheet2).Core).DrawingObjects.ShapeModels;
+      IList<AnchoredShape> shapeModels = ((Worksheet3) (a as Worksheet2).Core).DrawingObjects.ShapeItems;
       for (int index = shapeModels.Count - 1; index >= 0; --index)
       {
         AnchoredShape shapeModel = shapeModels[index];
@@ -1978,7 +1978,7 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     private static void ConvertFormControls(List<JsonError> a, IWorksheet b, HashSet<string> c)
     {
-      IList<AnchoredShape> shapeModels = ((Worksheet3) (b as Worksheet2).Core).DrawingObjects.ShapeModels;
+      IList<AnchoredShape> shapeModels = ((Worksheet3) (b as Worksheet2).Core).DrawingObjects.ShapeItems;
       FormControlCollection controls = (FormControlCollection) b.Controls;
       int count = shapeModels.Count;
       for (int index = 0; index < count; ++index)

@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (var sheet in workbook.Sheets)
             {
-                sheet.Events.da();
+                sheet.Events.SyncGroupedControls();
             }
 
         }
@@ -690,13 +690,13 @@ namespace GrapeCity.Documents.Excel
         }
         static void RefreshHyperLinkDrawing(Dictionary<string, string> relations, Worksheet3 sheet, IPackageArchive fileSource)
         {
-            var shapes = sheet.Events.bw;
+            var shapes = sheet.Events.ControlsPart;
             if (shapes == null) return;
             foreach (var shape in shapes)
             {
                 // Only shapes whose Label is not already a key in bx are marked selected and
                 // loaded.
-                if (!sheet.Events.bx.ContainsKey(shape.Label))
+                if (!sheet.Events.ControlsByName.ContainsKey(shape.Label))
                 {
                     shape.IsSelected = true;
                     if (shape.Data != null)

@@ -375,7 +375,7 @@ namespace GrapeCity.Documents.Excel
       s.IsInline = false;
 
       var contents = new List<Frame2>();
-      foreach (ShapeBinding control in _worksheet.Events.FormControls)
+      foreach (ShapeBinding control in _worksheet.Events.ControlLinks)
       {
         var content = SerializeControl(control.ClientAnchor);
         if (content != null)

@@ -127,8 +127,8 @@ namespace GrapeCity.Documents.Excel
             // cell are told about it. This happens only when DrawingObjects.abm is set.
             if ((style.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
             {
-                if (this.DrawingObjects.abm)
-                    this.DrawingObjects.axe(new List<CellRange4>() { new CellRange4(row, column, 1, 1) }, style);
+                if (this.DrawingObjects.IsDirty)
+                    this.DrawingObjects.ApplyToCells(new List<CellRange4>() { new CellRange4(row, column, 1, 1) }, style);
             }
         }
 
@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Excel
             // On this path the drawing objects are notified without checking abm.
             if ((style.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
             {
-                this.DrawingObjects.axe(ranges, style);
+                this.DrawingObjects.ApplyToCells(ranges, style);
             }
         }
 

@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel
             // The drawing, VML and legacy drawing steps are added only when the matching flag is
             // set. The same flags later decide whether a relationship entry is written, so an
             // element and its relationship always appear together.
-            this.needDrawingRelationship = worksheet.DrawingObjects.HasDrawings;
+            this.needDrawingRelationship = worksheet.DrawingObjects.HasShapes;
             if (this.needDrawingRelationship)
             {
                 Children.Add(new DrawingStep());

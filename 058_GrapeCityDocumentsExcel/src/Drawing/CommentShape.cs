@@ -847,7 +847,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       FindFromColumn(left + SumThroughColumn(arrayDG), arrayDG);
     }
 
-    internal void ApplyVisibility(List<CellRange4> ranges, ShapeChangeKind reference)
+    internal void ApplyVisibility(List<CellRange4> ranges, EditKind reference)
     {
       bool found = false;
       foreach (CellRange4 range in ranges)
@@ -866,13 +866,13 @@ namespace GrapeCity.Documents.Excel.Drawing
 
       // Hiding clears the shown flag. Unhiding shows the comment again only if it was marked
       // visible in the client data.
-      if (reference == ShapeChangeKind.Hidden && base.IsUnlocked)
+      if (reference == EditKind.Hidden && base.IsUnlocked)
       {
         base.IsUnlocked = false;
         return;
       }
 
-      if (reference == ShapeChangeKind.UnHidden && m_visible)
+      if (reference == EditKind.UnHidden && m_visible)
       {
         base.IsUnlocked = true;
       }

@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// Turns each span into a whole-row or whole-column range, using int.MaxValue for the open
         /// dimension, and raises ShapeAdded. Nothing is built when there are no listeners.
         /// </summary>
-        public void SelectShape(RangeSet spans, bool byRows, ShapeChangeKind kind)
+        public void SelectShape(RangeSet spans, bool byRows, EditKind kind)
         {
             if (this.ShapeAdded == null)
                 return;
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (this.ShapeRemoved == null)
                 return;
             // The inserted flag maps to Insert, otherwise Delete.
-            this.ShapeRemoved(this, new ItemChangedArgs(range, visible, inserted ? ShapeChangeKind.Insert : ShapeChangeKind.Delete));
+            this.ShapeRemoved(this, new ItemChangedArgs(range, visible, inserted ? EditKind.Insert : EditKind.Delete));
         }
         public event EventHandler<RangeChangedArgs> ShapeMoved;
 

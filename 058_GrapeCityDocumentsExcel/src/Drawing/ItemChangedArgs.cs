@@ -10,9 +10,9 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
         private CellRange4 item;
         private bool isVisible;
-        private ShapeChangeKind kind;
+        private EditKind kind;
 
-        public ItemChangedArgs(CellRange4 item, bool isVisible, ShapeChangeKind kind)
+        public ItemChangedArgs(CellRange4 item, bool isVisible, EditKind kind)
         {
             this.Item = item;
             this.IsVisible = isVisible;
@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             get { return this.isVisible; }
             private set { this.isVisible = value; }
         }
-        public ShapeChangeKind Kind
+        public EditKind Kind
         {
             get { return this.kind; }
             private set { this.kind = value; }

@@ -233,7 +233,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
                 else if (shape is CommentShape)
                 {
-                    if (e.Kind == ShapeChangeKind.Hidden || e.Kind == ShapeChangeKind.UnHidden)
+                    if (e.Kind == EditKind.Hidden || e.Kind == EditKind.UnHidden)
                         ((CommentShape)shape).ApplyVisibility(e.Items, e.Kind);
                 }
 
@@ -267,9 +267,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                     crop = shape.PictureFormat.Crop;
                 }
 
-                if (args.Kind == ShapeChangeKind.Insert)
+                if (args.Kind == EditKind.Insert)
                     shape.AdjustForInsertedRanges(args.Items, shape.ObjectPlacement);
-                else if (args.Kind == ShapeChangeKind.Delete)
+                else if (args.Kind == EditKind.Delete)
                     shape.AdjustForDeletedRanges(args.Items, shape.ObjectPlacement);
 
                 if (!sheet.xp.@is.cx)
@@ -295,9 +295,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else if (shape.ObjectPlacement == Placement.Move) // 随单元格移动
             {
-                if (args.Kind == ShapeChangeKind.Insert)
+                if (args.Kind == EditKind.Insert)
                     shape.AdjustForInsertedRanges(args.Items, shape.ObjectPlacement);
-                else if (args.Kind == ShapeChangeKind.Delete)
+                else if (args.Kind == EditKind.Delete)
                     shape.AdjustForDeletedRanges(args.Items, shape.ObjectPlacement);
                 shape.UpdatePointsFromCells();
                 shape.UpdateToCells();
@@ -323,9 +323,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (current == null) continue;
                 if (current.ObjectPlacement == default(Placement)) // 默认
                 {
-                    if (e.Kind == ShapeChangeKind.Insert)
+                    if (e.Kind == EditKind.Insert)
                         current.AdjustForInsertedRange(e.Item, e.IsVisible, current.ObjectPlacement);
-                    else if (e.Kind == ShapeChangeKind.Delete)
+                    else if (e.Kind == EditKind.Delete)
                         current.AdjustForDeletedRange(e.Item, e.IsVisible, current.ObjectPlacement);
 
                     current.RefreshPointsAndSize();
@@ -337,9 +337,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
                 else if (current.ObjectPlacement == Placement.Move) // 随单元格移动
                 {
-                    if (e.Kind == ShapeChangeKind.Insert)
+                    if (e.Kind == EditKind.Insert)
                         current.AdjustForInsertedRange(e.Item, e.IsVisible, current.ObjectPlacement);
-                    else if (e.Kind == ShapeChangeKind.Delete)
+                    else if (e.Kind == EditKind.Delete)
                         current.AdjustForDeletedRange(e.Item, e.IsVisible, current.ObjectPlacement);
                     current.UpdatePointsFromCells();
                 }

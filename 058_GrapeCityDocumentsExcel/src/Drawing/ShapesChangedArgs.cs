@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal class ShapesChangedArgs : EventArgs
     {
-        public ShapesChangedArgs(List<CellRange4> items, ShapeChangeKind kind)
+        public ShapesChangedArgs(List<CellRange4> items, EditKind kind)
         {
             this.Items = items;
             this.Kind = kind;
@@ -21,12 +21,12 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         private List<CellRange4> items;
-        public ShapeChangeKind Kind
+        public EditKind Kind
         {
             get => this.kind;
             private set => this.kind = value;
         }
 
-        private ShapeChangeKind kind;
+        private EditKind kind;
     }
 }

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel.Reader
       _vmlDrawing = BuildDrawing(root);
       // The whole drawing is attached to the sheet before the loop runs, so it is attached even
       // when no group matches a known kind.
-      _sheet.Events.bu = _vmlDrawing;
+      _sheet.Events.VmlDrawing = _vmlDrawing;
       // Each kind occurs at most once here, because BuildDrawing creates one group per kind.
       foreach (var group in _vmlDrawing.ShapeGroups)
       {
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel.Reader
           case Drawing.VmlDrawingKind.ControlVmlDrawing:
             // This repeats the assignment made before the loop and attaches the same instance
             // again.
-            _sheet.Events.bu = _vmlDrawing;
+            _sheet.Events.VmlDrawing = _vmlDrawing;
             if (_vmlDrawing.HasControls)
             {
               RegisterLinkedImages(root.Header, group.Shapes);
