@@ -6,6 +6,7 @@ using GrapeCity.Documents.Excel.Drawing.OOModels;
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GroupShape = GrapeCity.Documents.Excel.Drawing.OOModels.GroupShape; // the data label model, not the group shape
    
    // data label of a single series point
   internal class DataLabel : DataLabelBase, IConverter<GroupShape>

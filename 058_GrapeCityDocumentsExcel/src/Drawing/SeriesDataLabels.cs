@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GroupShape = GrapeCity.Documents.Excel.Drawing.OOModels.GroupShape; // the data label model, not the group shape
     /// <summary>
     /// Series-level labels: owns the lazily created per-point DataLabel objects, keyed by point
     /// index.
