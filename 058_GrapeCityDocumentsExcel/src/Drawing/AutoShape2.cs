@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (!string.IsNullOrEmpty(formula)
                 && Sheet.Workbook.EnableCalculation)
             {
-                PictureSizeInfo cv = EvaluateFormula(Sheet, formula);
+                CellReference cv = EvaluateFormula(Sheet, formula);
                 ((ShapeTextFrame)TextFrame).SetTextProperties(cv);
             }
         }
@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // The formula reference is moved from this sheet to the target sheet before the
                 // text is recomputed.
-                shape.FormulaReference = FormulaReference.mq(OwnerWorksheet.dd.ed, shape.OwnerWorksheet.dd.ed);
+                shape.FormulaReference = FormulaReference.CloneFor(OwnerWorksheet.dd.ed, shape.OwnerWorksheet.dd.ed);
 
                 if (!string.IsNullOrEmpty(shape.Formula))
                 {
@@ -396,7 +396,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                         formula = formula.Substring(1);
                     }
 
-                    PictureSizeInfo cv = shape.ApplyFormula(formula);
+                    CellReference cv = shape.ApplyFormula(formula);
 
                     shape.TextFrameFormat.TextBody.d(formula, cv);
                 }

@@ -8,17 +8,17 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal class ItemChangedArgs : EventArgs
     {
-        private CellRange item;
+        private CellRange4 item;
         private bool isVisible;
-        private ShapeChangeKind kind;
+        private EditKind kind;
 
-        public ItemChangedArgs(CellRange item, bool isVisible, ShapeChangeKind kind)
+        public ItemChangedArgs(CellRange4 item, bool isVisible, EditKind kind)
         {
             this.Item = item;
             this.IsVisible = isVisible;
             this.Kind = kind;
         }
-        public CellRange Item
+        public CellRange4 Item
         {
             get { return this.item; }
             private set { this.item = value; }
@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             get { return this.isVisible; }
             private set { this.isVisible = value; }
         }
-        public ShapeChangeKind Kind
+        public EditKind Kind
         {
             get { return this.kind; }
             private set { this.kind = value; }

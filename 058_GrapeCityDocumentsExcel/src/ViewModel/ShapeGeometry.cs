@@ -1,11 +1,13 @@
 namespace GrapeCity.Documents.Excel.ViewModel
 {
+    using SeriesEntry = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry; // the path of a shape geometry, not the root namespace's SeriesEntry
 	using GrapeCity.Documents.Excel.Drawing;
 	using GrapeCity.Documents.Excel.Drawing.OOModels;
 	using System;
 	using System.Collections.Generic;
 	using System.Globalization;
 	using System.Numerics;
+	using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
 
 	internal class ShapeGeometry
 	{
