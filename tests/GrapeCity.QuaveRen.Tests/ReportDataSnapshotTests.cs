@@ -1,5 +1,6 @@
 using System;
-using System.Data.Common;
+using System.Configuration;
+using System.Xml;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -9,7 +10,9 @@ using GrapeCity.BI.Data.DataProviders.Csv;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Configuration;
 using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.ReportsCore.Data;
 using GrapeCity.QuaveRen.Rendering;
 using Xunit;
 using Defs = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
@@ -27,10 +30,15 @@ namespace GrapeCity.QuaveRen.Tests
 				new Resource(resourceInfo.Name == "orders.csv" ? new MemoryStream(Encoding.UTF8.GetBytes("Customer,Amount\r\nBob,25\r\nAlice,10\r\nBob,5\r\n")) : null, null);
 		}
 
-		private sealed class Providers : IDataProvidersFactory
+		// The host's data extensions configuration section registers the CSV provider; the engine's configured
+		// registry (CustomDataProvidersFactory over the handler's provider list) hands it to the data fetch.
+		private static IDataProvidersFactory Providers()
 		{
-			public DbProviderFactory GetFactory(string name) => name == "CSV" ? CsvDataProviderFactory.Instance : null;
-			public IDbConnectionAdapter GetAdapter(string name) => null;
+			var section = new XmlDocument();
+			section.LoadXml("<Data><Extension Name=\"CSV\" Type=\"" + typeof(CsvDataProviderFactory).AssemblyQualifiedName + "\" /></Data>");
+			var handler = (IConfigurationSectionHandler)Activator.CreateInstance(
+				typeof(CustomDataProvidersFactory).Assembly.GetType("GrapeCity.QuaveRen.Configuration.DataExtensionsConfigurationHandler", true), true);
+			return new CustomDataProvidersFactory((DataProviderInfoCollection)handler.Create(null, null, section.DocumentElement));
 		}
 
 		private static ReportDataSnapshot FetchOrders(string dataSetName)
@@ -55,7 +63,7 @@ namespace GrapeCity.QuaveRen.Tests
 
 			return EngineDataProcessor.FetchData(query,
 				_ => new EngineDataProcessor.DataExecutionContext { DataSources = new[] { source }, DataSets = new[] { dataSet } },
-				new MemoryLocator(), (def, parameters) => null, CancellationToken.None, new DataParameter[0], null, null, null, new Providers());
+				new MemoryLocator(), (def, parameters) => null, CancellationToken.None, new DataParameter[0], null, null, null, Providers());
 		}
 
 		[Fact]

@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Configuration;
 using GrapeCity.QuaveRen.ReportsCore.Tools;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.BI.Data.DataProviders;
+using FuncExtensions = GrapeCity.QuaveRen.Rendering.Tools.FuncExtensions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Data
 {

@@ -1,4 +1,5 @@
 using GrapeCity.QuaveRen.Configuration;
+using GrapeCity.BI.Data.DataProviders;
 using System;
 using System.Data;
 using System.Reflection;
