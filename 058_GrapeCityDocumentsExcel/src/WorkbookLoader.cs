@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Excel
             int slicerCacheCount = 0;
             // This is reset before parsing so that a workbookPr without defaultThemeVersion leaves
             // it at 0 rather than a value from a previous load.
-            workbook.Shapes.s = 0;
+            workbook.Shapes.DefaultThemeVersion = 0;
             var workbookEntry = archive.OpenEntry("xl/workbook.xml");
             if (workbookEntry != null)
             {
@@ -129,13 +129,13 @@ namespace GrapeCity.Documents.Excel
                                                 break;
 
                                             case "iterateCount":
-                                                workbook.CalculationEngine.dq = reader.ReadContentAsInt();
+                                                workbook.CalculationEngine.IterationLimit = reader.ReadContentAsInt();
                                                 break;
 
                                             case "iterateDelta":
                                                 // A malformed iterateDelta is swallowed so it cannot
                                                 // abort loading, and the previous value is kept.
-                                                try { workbook.CalculationEngine.dr = reader.ReadContentAsDouble(); }
+                                                try { workbook.CalculationEngine.IterationDelta = reader.ReadContentAsDouble(); }
                                                 catch (Exception) { }
                                                 break;
 
@@ -404,58 +404,58 @@ namespace GrapeCity.Documents.Excel
                 switch (reader.LocalName)
                 {
                     case "date1904":
-                        w.Shapes.b = reader.ReadContentAsBoolean();
+                        w.Shapes.Date1904 = reader.ReadContentAsBoolean();
                         break;
                     case "showObjects":
-                        w.Shapes.c = (ShapeDisplayMode)Enum.Parse(typeof(ShapeDisplayMode), reader.ReadContentAsString(), true);
+                        w.Shapes.ShowObjects = (ShapeDisplayMode)Enum.Parse(typeof(ShapeDisplayMode), reader.ReadContentAsString(), true);
                         break;
                     case "showBorderUnselectedTables":
-                        w.Shapes.d = reader.ReadContentAsBoolean();
+                        w.Shapes.ShowBorderUnselectedTables = reader.ReadContentAsBoolean();
                         break;
                     case "filterPrivacy":
-                        w.Shapes.e = reader.ReadContentAsBoolean();
+                        w.Shapes.FilterPrivacy = reader.ReadContentAsBoolean();
                         break;
                     case "promptedSolutions":
-                        w.Shapes.f = reader.ReadContentAsBoolean();
+                        w.Shapes.PromptedSolutions = reader.ReadContentAsBoolean();
                         break;
                     case "showInkAnnotation":
-                        w.Shapes.g = reader.ReadContentAsBoolean();
+                        w.Shapes.ShowInkAnnotation = reader.ReadContentAsBoolean();
                         break;
                     case "backupFile":
-                        w.Shapes.h = reader.ReadContentAsBoolean();
+                        w.Shapes.BackupFile = reader.ReadContentAsBoolean();
                         break;
                     case "saveExternalLinkValues":
-                        w.Shapes.i = reader.ReadContentAsBoolean();
+                        w.Shapes.SaveExternalLinkValues = reader.ReadContentAsBoolean();
                         break;
                     case "updateLinks":
-                        w.Shapes.j = (AutoExtendMode)Enum.Parse(typeof(AutoExtendMode), reader.ReadContentAsString(), true);
+                        w.Shapes.UpdateLinks = (AutoExtendMode)Enum.Parse(typeof(AutoExtendMode), reader.ReadContentAsString(), true);
                         break;
                     case "codeName":
-                        w.Shapes.k = reader.ReadContentAsString();
+                        w.Shapes.CodeName = reader.ReadContentAsString();
                         break;
                     case "hidePivotFieldList":
-                        w.Shapes.l = reader.ReadContentAsBoolean();
+                        w.Shapes.HidePivotFieldList = reader.ReadContentAsBoolean();
                         break;
                     case "showPivotChartFilter":
-                        w.Shapes.m = reader.ReadContentAsBoolean();
+                        w.Shapes.ShowPivotChartFilter = reader.ReadContentAsBoolean();
                         break;
                     case "allowRefreshQuery":
-                        w.Shapes.n = reader.ReadContentAsBoolean();
+                        w.Shapes.AllowRefreshQuery = reader.ReadContentAsBoolean();
                         break;
                     case "publishItems":
-                        w.Shapes.o = reader.ReadContentAsBoolean();
+                        w.Shapes.PublishItems = reader.ReadContentAsBoolean();
                         break;
                     case "checkCompatibility":
-                        w.Shapes.p = reader.ReadContentAsBoolean();
+                        w.Shapes.CheckCompatibility = reader.ReadContentAsBoolean();
                         break;
                     case "autoCompressPictures":
-                        w.Shapes.q = reader.ReadContentAsBoolean();
+                        w.Shapes.AutoCompressPictures = reader.ReadContentAsBoolean();
                         break;
                     case "refreshAllConnections":
-                        w.Shapes.r = reader.ReadContentAsBoolean();
+                        w.Shapes.RefreshAllConnections = reader.ReadContentAsBoolean();
                         break;
                     case "defaultThemeVersion":
-                        w.Shapes.s = reader.ReadContentAsInt();
+                        w.Shapes.DefaultThemeVersion = reader.ReadContentAsInt();
                         break;
                 }
             }
@@ -472,27 +472,27 @@ namespace GrapeCity.Documents.Excel
                 switch (reader.LocalName)
                 {
                     case "workbookPassword":
-                        w.Protection.mli = reader.ReadContentAsString();
-                        w.Protection.i = true;
+                        w.Protection.LegacyPassword = reader.ReadContentAsString();
+                        w.Protection.HasPassword = true;
                         break;
                     case "workbookAlgorithmName":
-                        w.Protection.j = reader.ReadContentAsString();
+                        w.Protection.AlgorithmName = reader.ReadContentAsString();
                         break;
                     case "workbookHashValue":
-                        w.Protection.g = reader.ReadContentAsString();
-                        w.Protection.i = true;
+                        w.Protection.HashValue = reader.ReadContentAsString();
+                        w.Protection.HasPassword = true;
                         break;
                     case "workbookSaltValue":
-                        w.Protection.h = reader.ReadContentAsString();
+                        w.Protection.SaltValue = reader.ReadContentAsString();
                         break;
                     case "workbookSpinCount":
-                        w.Protection.f = reader.ReadContentAsInt();
+                        w.Protection.SpinCount = reader.ReadContentAsInt();
                         break;
                     case "lockStructure":
-                        w.Protection.d = reader.ReadContentAsBoolean();
+                        w.Protection.LockStructure = reader.ReadContentAsBoolean();
                         break;
                     case "lockWindows":
-                        w.Protection.e = reader.ReadContentAsBoolean();
+                        w.Protection.LockWindows = reader.ReadContentAsBoolean();
                         break;
                 }
             }
@@ -723,9 +723,9 @@ namespace GrapeCity.Documents.Excel
         {
             if (w.Sheets.Count > 0)
             {
-                if (w.CurrentSheetView.aj < 0 || w.CurrentSheetView.aj >= w.Sheets.Count)
-                    w.CurrentSheetView.aj = 0;
-                w.ActiveSheet2 = w.Sheets[w.CurrentSheetView.aj];
+                if (w.CurrentSheetView.ActiveTab < 0 || w.CurrentSheetView.ActiveTab >= w.Sheets.Count)
+                    w.CurrentSheetView.ActiveTab = 0;
+                w.ActiveSheet2 = w.Sheets[w.CurrentSheetView.ActiveTab];
             }
         }
 
@@ -741,14 +741,14 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (var nam in pair.Value)
                     {
-                        if (wb.CalculationEngine.du.kq(nam.Caption))
+                        if (wb.CalculationEngine.Workbook.kq(nam.Caption))
                         {
-                            wb.CalculationEngine.du.ko(nam.Caption);
-                            wb.CalculationEngine.du.Add(nam);
+                            wb.CalculationEngine.Workbook.ko(nam.Caption);
+                            wb.CalculationEngine.Workbook.Add(nam);
                         }
                         else
                         {
-                            wb.CalculationEngine.du.Add(nam);
+                            wb.CalculationEngine.Workbook.Add(nam);
                         }
                     }
                 }
@@ -757,14 +757,14 @@ namespace GrapeCity.Documents.Excel
                     var sheet = wb.Sheets[pair.Key];
                     foreach (var nam in pair.Value)
                     {
-                        if (sheet.CalculationOptions.du.kq(nam.Caption))
+                        if (sheet.CalculationOptions.Workbook.kq(nam.Caption))
                         {
-                            sheet.CalculationOptions.du.ko(nam.Caption);
-                            sheet.CalculationOptions.du.Add(nam);
+                            sheet.CalculationOptions.Workbook.ko(nam.Caption);
+                            sheet.CalculationOptions.Workbook.Add(nam);
                         }
                         else
                         {
-                            sheet.CalculationOptions.du.Add(nam);
+                            sheet.CalculationOptions.Workbook.Add(nam);
                         }
                     }
                 }

@@ -122,14 +122,14 @@ namespace GrapeCity.Documents.Excel
 
         // iterateCount and iterateDelta are written only when they differ from 100 and 0.001. The
         // delta uses invariant culture so the decimal separator is always '.'.
-        if (workbook.CalculationEngine.dq != 100)
+        if (workbook.CalculationEngine.IterationLimit != 100)
         {
-          writer.WriteAttributeString("iterateCount", workbook.CalculationEngine.dq.ToString());
+          writer.WriteAttributeString("iterateCount", workbook.CalculationEngine.IterationLimit.ToString());
         }
 
-        if (workbook.CalculationEngine.dr != 0.001)
+        if (workbook.CalculationEngine.IterationDelta != 0.001)
         {
-          writer.WriteAttributeString("iterateDelta", workbook.CalculationEngine.dr.ToString(CultureInfo.InvariantCulture));
+          writer.WriteAttributeString("iterateDelta", workbook.CalculationEngine.IterationDelta.ToString(CultureInfo.InvariantCulture));
         }
 
         writer.WriteEndElement();
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel
       {
         writer.WriteStartElement("sheet");
         writer.WriteAttributeString("name", XmlHelper.EncodeEscapes(sheet.Name));
-        writer.WriteAttributeString("sheetId", sheet.Scale.ToString(hv.e));
+        writer.WriteAttributeString("sheetId", sheet.Scale.ToString(InvariantFormats.Culture));
         if (sheet.Visible != Visibility.Visible)
         {
           writer.WriteAttributeString("state", StringHelper.ToCamelCase(sheet.Visible.ToString()));
@@ -246,29 +246,29 @@ namespace GrapeCity.Documents.Excel
     private static void WriteWorkbookProtection(XmlWriter writer, WorkbookDocument workbook)
     {
       var protection = workbook.Protection;
-      if (protection.k)
+      if (protection.IsEmpty)
         return;
 
       writer.WriteStartElement("workbookProtection");
 
       // The same choice as in file sharing: the legacy password if present, otherwise the hash
       // attributes. The nested if has no braces, so the else belongs to the inner if.
-      if (protection.i)
-        if (!string.IsNullOrEmpty(protection.mli))
+      if (protection.HasPassword)
+        if (!string.IsNullOrEmpty(protection.LegacyPassword))
         {
-          writer.WriteAttributeString("workbookPassword", protection.mli);
+          writer.WriteAttributeString("workbookPassword", protection.LegacyPassword);
         }
         else
         {
-          writer.WriteAttributeString("workbookAlgorithmName", protection.j);
-          writer.WriteAttributeString("workbookHashValue", protection.g);
-          writer.WriteAttributeString("workbookSaltValue", protection.h);
-          writer.WriteAttributeString("workbookSpinCount", protection.f.ToString());
+          writer.WriteAttributeString("workbookAlgorithmName", protection.AlgorithmName);
+          writer.WriteAttributeString("workbookHashValue", protection.HashValue);
+          writer.WriteAttributeString("workbookSaltValue", protection.SaltValue);
+          writer.WriteAttributeString("workbookSpinCount", protection.SpinCount.ToString());
         }
 
-      if (protection.d)
+      if (protection.LockStructure)
         writer.WriteAttributeString("lockStructure", "1");
-      if (protection.e)
+      if (protection.LockWindows)
         writer.WriteAttributeString("lockWindows", "1");
 
       writer.WriteEndElement();
@@ -279,55 +279,55 @@ namespace GrapeCity.Documents.Excel
       writer.WriteStartElement("workbookPr");
 
       var properties = workbook.Shapes;
-      if (properties.b)
+      if (properties.Date1904)
         writer.WriteAttributeString("date1904", "1");
 
-      if (properties.c != ObjectDrawingMode.All)
-        writer.WriteAttributeString("showObjects", StringHelper.ToCamelCase(properties.c.ToString()));
+      if (properties.ShowObjects != ShapeDisplayMode.All)
+        writer.WriteAttributeString("showObjects", StringHelper.ToCamelCase(properties.ShowObjects.ToString()));
 
-      if (!properties.d)
+      if (!properties.ShowBorderUnselectedTables)
         writer.WriteAttributeString("showBorderUnselectedTables", "0");
 
-      if (properties.e)
+      if (properties.FilterPrivacy)
         writer.WriteAttributeString("filterPrivacy", "1");
-      if (properties.f)
+      if (properties.PromptedSolutions)
         writer.WriteAttributeString("promptedSolutions", "1");
-      if (!properties.g)
+      if (!properties.ShowInkAnnotation)
         writer.WriteAttributeString("showInkAnnotation", "0");
 
-      if (properties.h)
+      if (properties.BackupFile)
         writer.WriteAttributeString("backupFile", "1");
-      if (!properties.i)
+      if (!properties.SaveExternalLinkValues)
         writer.WriteAttributeString("saveExternalLinkValues", "0");
 
-      if (properties.j != UpdateRemoteLinksKind.Prompt)
-        writer.WriteAttributeString("updateLinks", StringHelper.ToCamelCase(properties.j.ToString()));
+      if (properties.UpdateLinks != AutoExtendMode.UserSet)
+        writer.WriteAttributeString("updateLinks", StringHelper.ToCamelCase(properties.UpdateLinks.ToString()));
 
-      if (properties.k != null)
-        writer.WriteAttributeString("codeName", properties.k);
+      if (properties.CodeName != null)
+        writer.WriteAttributeString("codeName", properties.CodeName);
 
-      if (properties.l)
+      if (properties.HidePivotFieldList)
         writer.WriteAttributeString("hidePivotFieldList", "1");
-      if (properties.m)
+      if (properties.ShowPivotChartFilter)
         writer.WriteAttributeString("showPivotChartFilter", "1");
-      if (properties.n)
+      if (properties.AllowRefreshQuery)
         writer.WriteAttributeString("allowRefreshQuery", "1");
-      if (properties.o)
+      if (properties.PublishItems)
         writer.WriteAttributeString("publishItems", "1");
-      if (properties.p)
+      if (properties.CheckCompatibility)
         writer.WriteAttributeString("checkCompatibility", "1");
-      if (!properties.q)
+      if (!properties.AutoCompressPictures)
         writer.WriteAttributeString("autoCompressPictures", "0");
-      if (properties.r)
+      if (properties.RefreshAllConnections)
         writer.WriteAttributeString("refreshAllConnections", "1");
 
       // A positive version is written as is, -1 writes 166925, and any other value writes nothing.
-      if (properties.s > 0)
-        writer.WriteAttributeString("defaultThemeVersion", properties.s.ToString(hv.e));
-      else if (properties.s == -1)
+      if (properties.DefaultThemeVersion > 0)
+        writer.WriteAttributeString("defaultThemeVersion", properties.DefaultThemeVersion.ToString(InvariantFormats.Culture));
+      else if (properties.DefaultThemeVersion == -1)
       {
         int dThemeVersion = 166925;
-        writer.WriteAttributeString("defaultThemeVersion", dThemeVersion.ToString(hv.e));
+        writer.WriteAttributeString("defaultThemeVersion", dThemeVersion.ToString(InvariantFormats.Culture));
       }
 
       writer.WriteEndElement();
@@ -344,7 +344,7 @@ namespace GrapeCity.Documents.Excel
       // have at least one defined name to be saved
       foreach (var sheet in workbook.Sheets)
       {
-        if (sheet.CalculationOptions.du.ef > 0)
+        if (sheet.CalculationOptions.Workbook.ef > 0)
         {
           hasDefName = true;
           break;
@@ -353,7 +353,7 @@ namespace GrapeCity.Documents.Excel
 
       if (!hasDefName)
       {
-        foreach (var name in workbook.CalculationEngine.du)
+        foreach (var name in workbook.CalculationEngine.Workbook)
         {
           if (name.Locked == false)
           {
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Excel
       for (int i = 0; i < workbook.Sheets.Count; i++)
       {
         Worksheet3 worksheet = workbook.Sheets[i];
-        foreach (var nm in worksheet.CalculationOptions.du)
+        foreach (var nm in worksheet.CalculationOptions.Workbook)
         {
           if (ShouldSkipDefinedName(internalNames, nm.Caption, worksheet.Name, forFormulaEval))
             continue;
@@ -388,7 +388,7 @@ namespace GrapeCity.Documents.Excel
             writer.WriteAttributeString("comment", nm.Description.Substring(0, nm.Description.Length >= 255 ? 255 : nm.Description.Length));
 
           // localSheetId is the sheet's position in workbook.Sheets, counted from zero.
-          writer.WriteAttributeString("localSheetId", i.ToString(hv.e));
+          writer.WriteAttributeString("localSheetId", i.ToString(InvariantFormats.Culture));
 
           // When Visible is true, hidden="1" is written.
           if (nm.Visible)
@@ -399,7 +399,7 @@ namespace GrapeCity.Documents.Excel
         }
       }
 
-      foreach (var name in workbook.CalculationEngine.du)
+      foreach (var name in workbook.CalculationEngine.Workbook)
       {
         // Locked workbook-level names are never written.
         if (name.Locked || ShouldSkipDefinedName(internalNames, name.Caption, null, forFormulaEval))
@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel
           if (pivotCache.isLoaded)
           {
             writer.WriteStartElement("pivotCache");
-            writer.WriteAttributeString("cacheId", cacheInd.ToString(hv.e));
+            writer.WriteAttributeString("cacheId", cacheInd.ToString(InvariantFormats.Culture));
             writer.WriteAttributeString("r", "id", null, "rId" + relNo);
             cacheInd++;
             relNo++;

@@ -190,7 +190,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                 // When the sheet being hidden is the first tab shown (ai) or the active sheet
                 // (aj), both are moved to a neighbouring visible sheet before the visibility flag
                 // changes.
-                if ((long)Book.WorkbookModel.CurrentSheetView.ai == core.Index || Book.WorkbookModel.CurrentSheetView.aj == core.Index)
+                if ((long)Book.WorkbookModel.CurrentSheetView.FirstSheet == core.Index || Book.WorkbookModel.CurrentSheetView.ActiveTab == core.Index)
                 {
                     int num = -1;
                     // Assumes the list is in ascending order. A lower index is kept only until the
@@ -211,11 +211,11 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
                     }
                     // Any non-empty list sets num in the loop, so list.First() is only a fallback.
                     num = ((num != -1) ? num : list.First());
-                    if ((long)Book.WorkbookModel.CurrentSheetView.ai == core.Index)
+                    if ((long)Book.WorkbookModel.CurrentSheetView.FirstSheet == core.Index)
                     {
-                        Book.WorkbookModel.CurrentSheetView.ai = (uint)num;
+                        Book.WorkbookModel.CurrentSheetView.FirstSheet = (uint)num;
                     }
-                    if (Book.WorkbookModel.CurrentSheetView.aj == core.Index)
+                    if (Book.WorkbookModel.CurrentSheetView.ActiveTab == core.Index)
                     {
                         Book.WorkbookModel.ActiveSheet = Book.WorkbookModel.Worksheets[num];
                     }
@@ -543,9 +543,9 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     internal int GetDimension(bool a)
     {
         CellRange4 usedRange = Core.GetUsedRange(UsedRangeType.Data | UsedRangeType.Style | UsedRangeType.Axis | UsedRangeType.Comment | UsedRangeType.ConditionalFormatting | UsedRangeType.DataValidation | UsedRangeType.Shape | UsedRangeType.Sparkline | UsedRangeType.Table);
-        Tuple<int, int> item = Core.CellStyles.b();
-        Tuple<int, int> item2 = Core.Pivots.b();
-        Tuple<int, int> item3 = Core.Sparklines.b();
+        Tuple<int, int> item = Core.CellStyles.GetExtent();
+        Tuple<int, int> item2 = Core.Pivots.GetExtent();
+        Tuple<int, int> item3 = Core.Sparklines.GetExtent();
         if (a)
         {
             // Every count is at least 1, even on an empty sheet. Example: a used range starting at
@@ -1482,7 +1482,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         // Keeps the calculation engine scope (ii) open for the whole paste. Each PasteCell opens a
         // nested scope of its own.
-        using var scope = Book.WorkbookModel.CalculationEngine.ii(true, true);
+        using var scope = Book.WorkbookModel.CalculationEngine.CreateCalcScope(true, true);
         BeginChange();
         CellRange4 target = ((CellRange)b).AreaRanges[0];
         // Change events are raised once per pasted cell block, and only when source and target are
@@ -1502,7 +1502,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal void PasteCell(CellRange4 a, CellRange4 b, bool c, PasteType d, Worksheet2 e)
     {
-        using var scope = Book.WorkbookModel.CalculationEngine.ii(true, true);
+        using var scope = Book.WorkbookModel.CalculationEngine.CreateCalcScope(true, true);
         core.Copy(a, b, e.Core as Worksheet3, d);
         if (c)
         {
@@ -1604,7 +1604,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal void PasteValues(CellRange4 a, IRange b)
     {
-        using var scope = Book.WorkbookModel.CalculationEngine.ii(true, true);
+        using var scope = Book.WorkbookModel.CalculationEngine.CreateCalcScope(true, true);
         BeginChange();
         // Within one workbook the core paste does the work, and it reports whether anything
         // changed. Across workbooks the range is pasted piece by piece and its content is then
@@ -1638,7 +1638,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     private Worksheet2 CopySheet(Workbook a, int b)
     {
-        using var scope = Book.WorkbookModel.CalculationEngine.ii(true, true);
+        using var scope = Book.WorkbookModel.CalculationEngine.CreateCalcScope(true, true);
         // Touches every shape wrapper before the copy.
         KeepShapesAlive();
         Worksheet2 worksheet = new Worksheet2(Core.CopyTo(a.WorkbookModel, b));
@@ -2840,7 +2840,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         // The wrapper stays the same object but now points at the new core. Cached child objects
         // built on the old core are dropped in ResetCachedObjects.
         core.Loader = this;
-        model.CalculationEngine.du.lf();
+        model.CalculationEngine.Workbook.lf();
         model.Worksheets.RemoveAt(index);
         // Only when this sheet is the first sheet, the theme-related render state (sv) of the
         // temporary workbook is taken over.
