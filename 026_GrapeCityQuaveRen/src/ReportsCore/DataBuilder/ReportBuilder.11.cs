@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 				if (cell.CellContents?.ReportItem == null) return Content.Empty;
 
 				return new Content(
-					children: Fields(items),
+					fields: Fields(items),
 					regions: Regions(ctx, items, false, true).ToArray());
 			}
 
@@ -90,7 +90,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 				// nested regions are still collected.
 				var content = (children.Length > 0 || items.Any())
 					? new Content(
-						children: children,
+						fields: children,
 						regions: Regions(
 										itemsCtx,
 										items.Where(IsRegion),
@@ -101,8 +101,8 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 				return new Definitions.TablixMember(
 					group: Group(member.Grouping),
 					sort: Sort(member.Sorting),
-					content: content,
-					children: member.TablixMembers.Select(m => Member(m, ctxs)));
+					header: content,
+					members: member.TablixMembers.Select(m => Member(m, ctxs)));
 			}
 
 			private static IEnumerable<ReportItem> CollectItems(TablixCorner corner)

@@ -130,9 +130,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 
 				return new DataDef.TablixMember(
 					group: Group(m.Grouping),
-					sorting: Sort(m.Sorting),
+					sort: Sort(m.Sorting),
 					header: Header(ctx, m),
-					subMembers: Members(ctx, m.Children, ctxs));
+					members: Members(ctx, m.Children, ctxs));
 			}
 
 			private static IEnumerable<Page.ReportItem> GetItems(Page.IRdlContainer container) => container == null
@@ -251,8 +251,8 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 						filters: ReportBuilder.Filters(table.Filters),
 						group: group.Group,
 						sort: group.Sort,
-						scopeContent: group.GroupContent,
-						scopeContentReportItems: false);
+						groupContent: group.GroupContent,
+						handleEmptyGroups: false);
 				}
 
 				return new DataDef.List(
@@ -305,12 +305,12 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 						NoFilters,
 						group: ReportBuilder.Group(tableGroup.Grouping),
 						sort: ReportBuilder.Sort(tableGroup.Sorting),
-						scopeContent: new DataDef.Content(
+						groupContent: new DataDef.Content(
 							fields,
 							ReportBuilder.Concat<DataDef.Region>(
 								new[] { TableGroup(ctx, table, groupIndex + 1) },
 								ReportBuilder.Regions(ctx, sectionItems, false, true))),
-						scopeContentReportItems: false);
+						handleEmptyGroups: false);
 				}
 
 				return TableDetails(parent, table.Details);

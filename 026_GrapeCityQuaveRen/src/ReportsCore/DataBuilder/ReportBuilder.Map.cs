@@ -75,7 +75,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
                 bool topLevel, string layerName)
             {
                 var content = new Content(SpatialDataFields(dataSet, ctx), null);
-                var region = new List(
+                var region = new GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.List(
                     map.Name + "." + layerName + "." + (string)dataSet.DataSetName, Content.Empty, NoFilters, NoGroup,
                     NoSort, content, false);
                 // Only top-level maps request their data set directly; nested maps return the

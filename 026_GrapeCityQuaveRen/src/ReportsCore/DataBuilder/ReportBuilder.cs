@@ -196,9 +196,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			// dropped.
 			return ((IReportComponent)reportItem).Match<IReportComponent, IEnumerable<Region>>()
 				.When<DataRegion>(x => new[] { BuildDataRegion(ctx, x, topLevel, handleEmptyGroups) })
-				.When<Map>(x => BuildMap(ctx, x, topLevel))
+				.When<PageReportModel.Map>(x => BuildMap(ctx, x, topLevel))
 				.When<Subreport>(x => MakeSubreportRegion(ctx, x, topLevel))
-				.When<CustomReportItem>(x => BuildCustomReportItem(ctx, x, topLevel))
+				.When<PageReportModel.CustomReportItem>(x => BuildCustomReportItem(ctx, x, topLevel))
 				.Otherwise(_ => Enumerable.Empty<Region>())
 				.Result.Where(r => r != null);
 		}
@@ -207,7 +207,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 		{
 			return component.Match<IReportComponent, IEnumerable<PageReportModel.Parameter>>()
 				.When<DataRegion>(x => x.DataSetParameters)
-				.When<CustomReportItem>(x => x.CustomData != null ? x.CustomData.DataSetParameters : Enumerable.Empty<PageReportModel.Parameter>())
+				.When<PageReportModel.CustomReportItem>(x => x.CustomData != null ? x.CustomData.DataSetParameters : Enumerable.Empty<PageReportModel.Parameter>())
 				.Otherwise(_ => null).Result;
 		}
 
@@ -215,7 +215,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 		{
 			return component.Match<IReportComponent, string>()
 				.When<DataRegion>(x => x.DataSetName)
-				.When<CustomReportItem>(x => x.CustomData?.DataSetName)
+				.When<PageReportModel.CustomReportItem>(x => x.CustomData?.DataSetName)
 				.Otherwise(_ => null).Result;
 		}
 
@@ -236,13 +236,13 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 				}
 
 				var region = item.Match<DataRegion, Region>()
-					.When<List>(x => BuildList(ctx, x, handleEmptyGroups))
-					.When<Table>(x => BuildTable(ctx, x, handleEmptyGroups))
-					.When<Tablix>(x => BuildTablix(ctx, x, handleEmptyGroups))
-					.When<Matrix>(x => BuildMatrix(ctx, x, handleEmptyGroups))
+					.When<PageReportModel.List>(x => BuildList(ctx, x, handleEmptyGroups))
+					.When<PageReportModel.Table>(x => BuildTable(ctx, x, handleEmptyGroups))
+					.When<PageReportModel.Tablix>(x => BuildTablix(ctx, x, handleEmptyGroups))
+					.When<PageReportModel.Matrix>(x => BuildMatrix(ctx, x, handleEmptyGroups))
 					.When<PageReportModel.Chart>(x => BuildChart(ctx, x, handleEmptyGroups))
 					.When<PageReportModel.DV.Chart>(x => BuildDVChart(ctx, x, handleEmptyGroups))
-					.When<FixedPage>(x => BuildPage(ctx, x, handleEmptyGroups))
+					.When<PageReportModel.FixedPage>(x => BuildPage(ctx, x, handleEmptyGroups))
 					.Result;
 				if (topLevel)
 				{
