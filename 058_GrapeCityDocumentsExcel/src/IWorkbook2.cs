@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel
 
         global::WorkbookProtection Protection { get; }
 
-        global::HyperlinkCollection Hyperlinks { get; }
+        global::WorkbookFileSharing Hyperlinks { get; }
 
         global::BookViewModel CurrentSheetView { get; }
 

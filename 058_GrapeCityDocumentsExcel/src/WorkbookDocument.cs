@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel
     private global::WorkbookProperties shapes;
     private global::CommentCollection comments2;
     private global::WorkbookProtection protection;
-    private global::HyperlinkCollection hyperlinks;
+    private global::WorkbookFileSharing hyperlinks;
     private string activeSheetName;
     private TemplateSettings templateSettings;
     private SignatureCollection signatures;
@@ -311,7 +311,7 @@ namespace GrapeCity.Documents.Excel
 
     public global::WorkbookProtection Protection => this.protection = this.protection ?? new global::WorkbookProtection();
 
-    public global::HyperlinkCollection Hyperlinks => this.hyperlinks = this.hyperlinks ?? new global::HyperlinkCollection(this);
+    public global::WorkbookFileSharing Hyperlinks => this.hyperlinks = this.hyperlinks ?? new global::WorkbookFileSharing(this);
 
     public global::StyleCollection Styles => this.styles = this.styles ?? new global::StyleCollection();
 

@@ -367,27 +367,27 @@ namespace GrapeCity.Documents.Excel
                 switch (reader.LocalName)
                 {
                     case "reservationPassword":
-                        w.Hyperlinks.k = reader.ReadContentAsString();
-                        w.Hyperlinks.i = true;
+                        w.Hyperlinks.ReservationPassword = reader.ReadContentAsString();
+                        w.Hyperlinks.HasPassword = true;
                         break;
                     case "readOnlyRecommended":
-                        w.Hyperlinks.e = reader.ReadContentAsBoolean();
+                        w.Hyperlinks.ReadOnlyRecommended = reader.ReadContentAsBoolean();
                         break;
                     case "userName":
-                        w.Hyperlinks.l = reader.ReadContentAsString();
+                        w.Hyperlinks.UserName = reader.ReadContentAsString();
                         break;
                     case "algorithmName":
-                        w.Hyperlinks.j = reader.ReadContentAsString();
+                        w.Hyperlinks.AlgorithmName = reader.ReadContentAsString();
                         break;
                     case "hashValue":
-                        w.Hyperlinks.g = reader.ReadContentAsString();
-                        w.Hyperlinks.i = true;
+                        w.Hyperlinks.HashValue = reader.ReadContentAsString();
+                        w.Hyperlinks.HasPassword = true;
                         break;
                     case "saltValue":
-                        w.Hyperlinks.h = reader.ReadContentAsString();
+                        w.Hyperlinks.SaltValue = reader.ReadContentAsString();
                         break;
                     case "spinCount":
-                        w.Hyperlinks.f = reader.ReadContentAsInt();
+                        w.Hyperlinks.SpinCount = reader.ReadContentAsInt();
                         break;
                 }
             }

@@ -208,35 +208,35 @@ namespace GrapeCity.Documents.Excel
     }
 
     /// <summary>
-    /// The flag m being set means no fileSharing element is written at all.
+    /// Nothing is written when no fileSharing setting is set (IsEmpty).
     /// </summary>
     private static void WriteFileSharing(System.Xml.XmlWriter writer, WorkbookDocument workbook)
     {
       var fileSharing = workbook.Hyperlinks;
-      if (fileSharing.m)
+      if (fileSharing.IsEmpty)
         return;
 
       writer.WriteStartElement("fileSharing");
-      if (fileSharing.e)
+      if (fileSharing.ReadOnlyRecommended)
       {
         writer.WriteAttributeString("readOnlyRecommended", "1");
       }
 
-      if (fileSharing.i)
+      if (fileSharing.HasPassword)
       {
-        writer.WriteAttributeString("userName", fileSharing.l);
+        writer.WriteAttributeString("userName", fileSharing.UserName);
         // A non-empty reservationPassword is written instead of the algorithm, hash, salt and spin
         // count; both forms are never written together.
-        if (!string.IsNullOrEmpty(fileSharing.k))
+        if (!string.IsNullOrEmpty(fileSharing.ReservationPassword))
         {
-          writer.WriteAttributeString("reservationPassword", fileSharing.k);
+          writer.WriteAttributeString("reservationPassword", fileSharing.ReservationPassword);
         }
         else
         {
-          writer.WriteAttributeString("algorithmName", fileSharing.j);
-          writer.WriteAttributeString("hashValue", fileSharing.g);
-          writer.WriteAttributeString("saltValue", fileSharing.h);
-          writer.WriteAttributeString("spinCount", fileSharing.f.ToString());
+          writer.WriteAttributeString("algorithmName", fileSharing.AlgorithmName);
+          writer.WriteAttributeString("hashValue", fileSharing.HashValue);
+          writer.WriteAttributeString("saltValue", fileSharing.SaltValue);
+          writer.WriteAttributeString("spinCount", fileSharing.SpinCount.ToString());
         }
       }
 
