@@ -248,7 +248,7 @@ namespace GrapeCity.Documents.Excel
         void ResetDocumentProperties();
 
         GrapeCity.Documents.Excel.NumbersFitMode NumberFitMode { get; set; }
-        global::StyleCollection Styles { get; }
+        global::WorkbookCalculation Styles { get; }
 
         System.Collections.Generic.HashSet<int> GetTemplateTagRows();
         GrapeCity.Documents.Excel.FlagState LayoutFlags { get; set; }

@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Excel
     private string activeSheetName;
     private TemplateSettings templateSettings;
     private SignatureCollection signatures;
-    private global::StyleCollection styles;
+    private global::WorkbookCalculation styles;
     private MetadataBuilder parent;
     private List<CustomDocumentProperty> customProperties;
     private NumbersFitMode numbersFitMode;
@@ -313,7 +313,7 @@ namespace GrapeCity.Documents.Excel
 
     public global::WorkbookFileSharing Hyperlinks => this.hyperlinks = this.hyperlinks ?? new global::WorkbookFileSharing(this);
 
-    public global::StyleCollection Styles => this.styles = this.styles ?? new global::StyleCollection();
+    public global::WorkbookCalculation Styles => this.styles = this.styles ?? new global::WorkbookCalculation();
 
     public IPivotLayout ObjectHelper => this.objectHelper = this.objectHelper ?? (IPivotLayout) new TableRangeTracker(this);
 

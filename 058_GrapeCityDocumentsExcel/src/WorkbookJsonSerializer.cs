@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Excel
                 writer.EndProperty();
             }
 
-            if (book.Styles.b == CalculationMode.Manual)
+            if (book.Styles.CalculationMode == CalculationMode.Manual)
                 writer.WriteProperty("calculationMode", 1);
 
             writer.WriteProperty(SheetCountTag, book.Sheets.Count);
@@ -1676,7 +1676,7 @@ namespace GrapeCity.Documents.Excel
                         case "calculationMode":
                             if (reader.ReadAsInt32().Value != 1)
                                 continue;
-                            book.Styles.b = CalculationMode.Manual;
+                            book.Styles.CalculationMode = CalculationMode.Manual;
                             break;
                         case DefaultThemeVersion:
                             reader.Read();

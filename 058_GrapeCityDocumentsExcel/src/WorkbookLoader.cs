@@ -143,15 +143,15 @@ namespace GrapeCity.Documents.Excel
                                                 switch (reader.ReadContentAsString())
                                                 {
                                                     case "manual":
-                                                        workbook.Styles.b = CalculationMode.Manual;
+                                                        workbook.Styles.CalculationMode = CalculationMode.Manual;
                                                         break;
                                                     case "autoNoTable":
-                                                        workbook.Styles.b = CalculationMode.Semiautomatic;
+                                                        workbook.Styles.CalculationMode = CalculationMode.Semiautomatic;
                                                         break;
                                                     // Any calcMode other than manual or autoNoTable,
                                                     // including unknown values, is treated as automatic.
                                                     default:
-                                                        workbook.Styles.b = CalculationMode.Automatic;
+                                                        workbook.Styles.CalculationMode = CalculationMode.Automatic;
                                                         break;
                                                 }
                                                 break;

@@ -94,10 +94,10 @@ namespace GrapeCity.Documents.Excel
         writer.WriteAttributeString("calcId", "0");
         // calcMode is written only when the mode is not Automatic. A mode other than Semiautomatic
         // or Manual gives an empty value.
-        if (workbook.Styles.b != CalculationMode.Automatic)
+        if (workbook.Styles.CalculationMode != CalculationMode.Automatic)
         {
           string calcMode = "";
-          switch (workbook.Styles.b)
+          switch (workbook.Styles.CalculationMode)
           {
             case CalculationMode.Semiautomatic:
               calcMode = "autoNoTable";
