@@ -279,7 +279,7 @@ namespace GrapeCity.Documents.Excel
         if (this.sheets == null)
           return;
         foreach (Worksheet3 sheet in this.sheets)
-          sheet.Pictures.d.a(this.activeSheetName);
+          sheet.Pictures.Comments.a(this.activeSheetName);
       }
     }
 
@@ -321,7 +321,7 @@ namespace GrapeCity.Documents.Excel
 
     AutoShapeKind IWorkbookDrawing.aoy(string a)
     {
-      ShapeCollectionBase shapeItems = this.DrawingObjects.od;
+      ShapeCollectionBase shapeItems = this.DrawingObjects.Shapes;
       for (int index = 0; index < shapeItems.Count; ++index)
       {
         foreach (SlicerCache4 slicer in (object) ((IList<ShapeItem>) shapeItems)[index].og as SlicerCacheCollection3)
@@ -1240,7 +1240,7 @@ namespace GrapeCity.Documents.Excel
             intSet.Add(table.UniqueId);
           this.CalculationEngine.Workbook.RemoveByName(table.Name);
         }
-        ShapeCollectionBase od = this.drawingObjects?.od;
+        ShapeCollectionBase od = this.drawingObjects?.Shapes;
         if (od != null)
         {
           // The loop walks backwards so that removing an item does not shift the items still to be
@@ -1248,9 +1248,9 @@ namespace GrapeCity.Documents.Excel
           for (int index = od.Count - 1; index >= 0; --index)
           {
             ShapeItem shapeItem = ((IList<ShapeItem>) od)[index];
-            if (shapeItem.oh >= 0 && intSet.Contains(shapeItem.oh))
+            if (shapeItem.TableIndex >= 0 && intSet.Contains(shapeItem.TableIndex))
             {
-              this.CalculationEngine.Workbook.RemoveByName(shapeItem.oe);
+              this.CalculationEngine.Workbook.RemoveByName(shapeItem.Name);
               od.Remove(shapeItem);
             }
           }
@@ -2079,7 +2079,7 @@ namespace GrapeCity.Documents.Excel
         this.CalculationEngine.EndBatch();
       }
       // drawingObjects is read directly, so this loop relies on it having been created earlier.
-      foreach (SlicerCache3 slicerCache in this.drawingObjects.od)
+      foreach (SlicerCache3 slicerCache in this.drawingObjects.Shapes)
       {
         foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
         {

@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Excel
 
         object Worksheet4.jr
         {
-            get { return this.jr; }
+            get { return this.SlicerContext; }
         }
 
         object Worksheet4.js
@@ -836,7 +836,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return Comments3.d;
+                return Comments3.Comments;
             }
         }
 

@@ -3,6 +3,7 @@ using System.Drawing;
 using C1.Framework;
 using C1.Win.Input.Styles;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 
 /// <summary>
 /// Themed label that does not take focus or hit tests and wraps its text.
@@ -70,4 +71,11 @@ internal class LabelElement : ImageTextPanel, ILabelElement, ITextPresentation, 
 
         this.SetDirty(true);
     }
+
+    // The label control's names for the panel's text presentation settings.
+    System.Drawing.Text.HotkeyPrefix ILabelElement.HotkeyPrefix { get => Prefix; set => Prefix = value; }
+
+    System.Windows.Forms.TextImageRelation ILabelElement.TextImageRelation { get => ImageRelation; set => ImageRelation = value; }
+
+    void ILabelElement.UseAutoHeightWidth(bool value) => UpdateLayout(value);
 }

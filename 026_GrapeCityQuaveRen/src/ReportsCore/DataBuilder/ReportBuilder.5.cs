@@ -3,20 +3,15 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.QuaveRen.Core.Rendering.Tables;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Subreports;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using static GrapeCity.QuaveRen.Rendering.Tools.FontStyleHelper;
 using static GrapeCity.QuaveRen.Rendering.Tools.PageReportModelExtensions;
 using static GrapeCity.QuaveRen.Core.Rendering.Charts.DistinctExtensions;
-using GrapeCity.QuaveRen.Rendering.Resources;
-using GrapeCity.QuaveRen.Core.Rendering.Def.Internal;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Rendering;
-using GrapeCity.QuaveRen.Rendering.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using ChartMemberDefinition = GrapeCity.QuaveRen.Core.Rendering.Charts.ChartMemberDefinition;
 using Content = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Content;
@@ -97,7 +92,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 
 				// Category members go in as the first member list and series members as the
 				// second.
-				return new Tablix(chart.Name, Filters(chart.Filters), Members(def.CategoryMembers), Members(def.SeriesMembers),
+				return new GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Tablix(chart.Name, Filters(chart.Filters), Members(def.CategoryMembers), Members(def.SeriesMembers),
 					new Content(fields, null), rows, null);
 			}
 

@@ -1,5 +1,6 @@
 using C1.Framework;
 using C1.Win.Themes;
+using C1.Win.C1Themes;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -15,5 +16,8 @@ namespace C1.Win.Ribbon
         private int cachedState;
         private readonly ColorSwatch themeProvider;
         private static Size DefaultSize;
+
+        // The color of the swatch this button shows.
+        Color IColorValue.SelectedColor => themeProvider.SwatchColor;
     }
 }

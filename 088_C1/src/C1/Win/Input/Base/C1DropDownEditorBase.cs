@@ -7,6 +7,7 @@ namespace C1.Win.Input.Base
     using C1.Win.Input.UIAutomation;
     using C1.Win.Input.Validation;
     using C1.Win.Themes;
+    using C1.Win.C1Themes;
     using System;
     using System.Collections;
     using System.ComponentModel;
@@ -2488,7 +2489,7 @@ namespace C1.Win.Input.Base
 
         #region ** override
 
-        bool IEditorHost.IsDesignModeActive
+        bool IEditorHost.IsActive
         {
             get
             {
@@ -2766,6 +2767,6 @@ namespace C1.Win.Input.Base
         /// </summary>
         bool IEditorHost.Visible => base.Visible;
 
-        bool IEditorHost.IsHostDisposed => base.IsDisposed;
+        bool IEditorHost.IsLoaded => base.IsDisposed;
     }
 }

@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using Infragistics.Documents.Excel;
+using Infragistics.Documents.Excel.Sparklines;
+using Xunit;
+
+namespace Infragistics.Documents.Excel.Tests
+{
+    public class XlsxSheetTests
+    {
+        [Fact]
+        public void SheetFeaturesSurviveXlsxSaveAndLoad()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            Worksheet sheet = workbook.Worksheets.Add("S");
+            for (int i = 0; i < 3; i++)
+                sheet.Rows[i].Cells[0].Value = i + 1.0;
+            sheet.Rows[1].OutlineLevel = 1;
+            sheet.Rows[1].Hidden = true;
+            sheet.MergedCellsRegions.Add(4, 0, 5, 1);
+            sheet.Hyperlinks.Add(new WorksheetHyperlink("B1", "http://example.com/", "ex"));
+            sheet.SparklineGroups.Add(SparklineType.Column, "D1", "A1:A3");
+            sheet.PrintOptions.PrintAreas.Add(sheet.GetRegion("A1:B6"));
+            workbook.DocumentProperties.Title = "Report";
+
+            MemoryStream stream = new MemoryStream();
+            workbook.Save(stream);
+            using (ZipArchive package = new ZipArchive(new MemoryStream(stream.ToArray()), ZipArchiveMode.Read))
+            using (StreamReader reader = new StreamReader(package.GetEntry("xl/worksheets/sheet1.xml").Open()))
+            {
+                // The summary row below the hidden group carries the collapse indicator.
+                Assert.Contains("<row r=\"3\" collapsed=\"1\">", reader.ReadToEnd());
+            }
+            stream.Position = 0;
+            Workbook loadedWorkbook = Workbook.Load(stream);
+            Worksheet loaded = loadedWorkbook.Worksheets["S"];
+
+            Assert.True(loaded.Rows[1].Hidden);
+            Assert.Equal(1, loaded.Rows[1].OutlineLevel);
+            Assert.Equal(1, loaded.MergedCellsRegions.Count);
+            Assert.Equal("http://example.com/", Assert.Single(loaded.Hyperlinks).TargetAddress);
+            Assert.Equal(SparklineType.Column, Assert.Single(loaded.SparklineGroups).Type);
+            Assert.Equal("$A$1:$B$6", Assert.Single(loaded.PrintOptions.PrintAreas).ToString(CellReferenceMode.A1, false));
+            Assert.Equal("Report", loadedWorkbook.DocumentProperties.Title);
+        }
+
+        [Fact]
+        public void PackageWithoutItsWorkbookPartGivesTheLibrarysError()
+        {
+            MemoryStream saved = new MemoryStream();
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            workbook.Worksheets.Add("S");
+            workbook.Save(saved);
+            using (ZipArchive package = new ZipArchive(saved, ZipArchiveMode.Update, true))
+                package.GetEntry("xl/workbook.xml").Delete();
+            saved.Position = 0;
+
+            Assert.Throws<ArgumentException>(() => Workbook.Load(saved));
+        }
+
+        [Fact]
+        public void RunsOfALoadedTextAreWrittenBack()
+        {
+            // Another program makes "bold" of A1's shared string a bold run.
+            MemoryStream saved = new MemoryStream();
+            Workbook workbook = new Workbook(WorkbookFormat.Excel2007);
+            workbook.Worksheets.Add("S").Rows[0].Cells[0].Value = "plain bold";
+            workbook.Save(saved);
+            using (ZipArchive package = new ZipArchive(saved, ZipArchiveMode.Update, true))
+            {
+                package.GetEntry("xl/sharedStrings.xml").Delete();
+                using (StreamWriter writer = new StreamWriter(package.CreateEntry("xl/sharedStrings.xml").Open()))
+                    writer.Write("<sst xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><si><r><t xml:space=\"preserve\">plain </t></r>"
+                        + "<r><rPr><b/><sz val=\"11\"/><rFont val=\"Calibri\"/></rPr><t>bold</t></r></si></sst>");
+            }
+            saved.Position = 0;
+
+            MemoryStream again = new MemoryStream();
+            Workbook.Load(saved).Save(again);
+            using (ZipArchive package = new ZipArchive(new MemoryStream(again.ToArray()), ZipArchiveMode.Read))
+            using (StreamReader reader = new StreamReader(package.GetEntry("xl/sharedStrings.xml").Open()))
+                Assert.Contains("<rPr><rFont val=\"Calibri\" /><family val=\"2\" /><b /><sz val=\"11\" />", reader.ReadToEnd());
+            again.Position = 0;
+            Assert.Equal("plain bold", Assert.IsType<FormattedString>(Workbook.Load(again).Worksheets[0].Rows[0].Cells[0].Value).UnformattedString);
+        }
+
+        [Fact]
+        public void StrictWorkbookRelatesItsPartsTheStrictWayAndLoadsBackStrict()
+        {
+            Workbook workbook = new Workbook(WorkbookFormat.StrictOpenXml);
+            Worksheet sheet = workbook.Worksheets.Add("S");
+            sheet.Rows[0].Cells[0].Value = 2.0;
+            sheet.Rows[0].Cells[1].ApplyFormula("=A1*3");
+
+            MemoryStream stream = new MemoryStream();
+            workbook.Save(stream);
+            using (ZipArchive package = new ZipArchive(new MemoryStream(stream.ToArray()), ZipArchiveMode.Read))
+            using (StreamReader reader = new StreamReader(package.GetEntry("xl/_rels/workbook.xml.rels").Open()))
+                Assert.Contains("Type=\"http://purl.oclc.org/ooxml/officeDocument/relationships/worksheet\"", reader.ReadToEnd());
+            stream.Position = 0;
+            Workbook loaded = Workbook.Load(stream);
+
+            Assert.Equal(WorkbookFormat.StrictOpenXml, loaded.CurrentFormat);
+            Assert.Equal(6.0, loaded.Worksheets[0].Rows[0].Cells[1].Value);
+        }
+    }
+}
