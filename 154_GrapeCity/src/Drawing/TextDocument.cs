@@ -76,7 +76,7 @@ namespace GrapeCity.Drawing
             {
                 var defRunFormat = this[0].DefaultFormat;
                 defRunFormat.FontSize = 11;
-                defRunFormat._kerning = 1200;
+                defRunFormat.Kerning = 1200;
             }
         }
 

@@ -132,7 +132,7 @@ namespace GrapeCity.Spreadsheet.API
             {
                 var textFormat = TextFormat;
                 // A null format (e.g. an empty range) reports the automatic color.
-                if (textFormat != null) return _workbook.WorkbookSet.ColorManager.ToArgbColor(_workbook, TextFormat._ad.GetColor());
+                if (textFormat != null) return _workbook.WorkbookSet.ColorManager.ToArgbColor(_workbook, TextFormat.Fill.GetColor());
                 return Color.Auto;
             }
             set

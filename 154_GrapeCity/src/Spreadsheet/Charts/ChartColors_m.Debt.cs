@@ -23,14 +23,14 @@ private static ChartStyle CreateDefaultStyles23()
 	StyleEntry entry = null;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, _r = 1200 };
+	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Kerning = 1200 };
 	entries[0] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	// Line widths in this method are in EMU at 12700 per point. So 19050 is 1.5 pt, 9525 is 0.75
 	// pt and 31750 is 2.5 pt.
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-	entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Capitalization = TextCaps.All, _v = 0.0 };
+	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Capitalization = TextCaps.All, Baseline = 0.0 };
 	entries[1] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -50,11 +50,11 @@ private static ChartStyle CreateDefaultStyles23()
 		PathShadeType = PathShadeType.Circle,
 		FillToRect = new Rectangle(50000.0, -80000.0, 50000.0, 180000.0),
 	};
-	entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 	entries[2] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, _r = 1200, _v = 0.0 };
+	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, Kerning = 1200, Baseline = 0.0 };
 	entries[3] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -64,7 +64,7 @@ private static ChartStyle CreateDefaultStyles23()
 	{
 		_fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, 0.75, null, null, null)),
 	};
-	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, _r = 1200 };
+	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Kerning = 1200 };
 	// Insets are 3.84 left and right and 1.92 top and bottom. The text wraps and is clipped in
 	// both directions, anchored at the vertical center.
 	entry._bodyPr = new TextBodyProperties
@@ -118,7 +118,7 @@ private static ChartStyle CreateDefaultStyles23()
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null);
-	entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 	entries[10] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -186,7 +186,7 @@ private static ChartStyle CreateDefaultStyles23()
 	{
 		_fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, 0.39, null, null, null)),
 	};
-	entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 	entries[19] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -195,7 +195,7 @@ private static ChartStyle CreateDefaultStyles23()
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 31750.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-	entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 	entries[22] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -204,7 +204,7 @@ private static ChartStyle CreateDefaultStyles23()
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 	// This is the one 18 pt entry. The other text formats in this method use 9 pt.
-	entry._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, _v = 0.0 };
+	entry._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, Baseline = 0.0 };
 	entries[24] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -213,7 +213,7 @@ private static ChartStyle CreateDefaultStyles23()
 	entries[25] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-	entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 	entries[26] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -226,7 +226,7 @@ private static ChartStyle CreateDefaultStyles23()
 	// CreateSpPr supplies the shape properties, and then the line is replaced with Pen.NoPen. Keep
 	// this order or the no-line setting is lost.
 	entry._spPr._lineProperties = Pen.NoPen;
-	entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+	entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 	entries[28] = entry;
 
 	SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -28,10 +28,10 @@ namespace GrapeCity.Spreadsheet.Charts
       get
       {
         // Auto is reported while the text format has no fill of its own.
-        if(TextFormat._ad == null)
+        if(TextFormat.Fill == null)
           return Color.Auto;
         var wb=_chartObject.Worksheet._workbook;
-        var c=wb.WorkbookSet.ColorManager.ToArgbColor(wb,TextFormat._ad.GetColor());
+        var c=wb.WorkbookSet.ColorManager.ToArgbColor(wb,TextFormat.Fill.GetColor());
         return c;
       }
       set

@@ -23,26 +23,26 @@ namespace GrapeCity.Spreadsheet.Charts
             StyleEntry s = null;
             UnitConverter cpu = UnitConverter.DefaultInternal;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            s._defRPr = new TextFormat(true) { FontSize = 9d, Bold = true, NormalizedSize = 1200 };
+            s._defRPr = new TextFormat(true) { FontSize = 9d, Bold = true, Kerning = 1200 };
             st[0]=s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 
-            s._defRPr = new TextFormat(true) { FontSize = 9d, Bold = false, NormalizedSize = 1200, Capitalization = TextCaps.All, LetterSpacing = 120, Kerning = false, Baseline = 0d };
+            s._defRPr = new TextFormat(true) { FontSize = 9d, Bold = false, Kerning = 1200, Capitalization = TextCaps.All, Spacing = 120, NormalizeHeight = false, Baseline = 0d };
             st[1]=s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Light1, 0.85, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             s._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            s._defRPr = new TextFormat(true) { FontSize = 10d, NormalizedSize = 1200 };
+            s._defRPr = new TextFormat(true) { FontSize = 10d, Kerning = 1200 };
             st[2]=s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-            s._defRPr = new TextFormat(true) { FontSize = 9d, NormalizedSize = 1200 };
+            s._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             st[3] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             s._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             s.
-                _defRPr = new TextFormat(true) { FontSize = 9d, NormalizedSize = 1200 };
+                _defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             s._bodyPr = new TextBodyProperties();
 
             s._bodyPr.Rotation = 0d;
@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             s._spPr._fill = Brush.Empty;
-            s._defRPr = new TextFormat(true) { FontSize = 9d, NormalizedSize = 1200 };
+            s._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             st[10]=s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.65, 0.35, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -113,7 +113,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525d, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             st[18]=s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            s._defRPr = new TextFormat(true) { FontSize = 9d, NormalizedSize = 1200 };
+            s._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             st[19]=s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Light1, 0.85, null, null, null, null, null, null, null, null, null, null, null, null);
@@ -123,20 +123,20 @@ namespace GrapeCity.Spreadsheet.Charts
             st[21] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            s._defRPr = new TextFormat(true) { FontSize = 9d, NormalizedSize = 1200 };
+            s._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             st[22]=s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             st[23] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            s._defRPr = new TextFormat(true) { FontSize = 18d, Bold = true, NormalizedSize = 1200, Capitalization = TextCaps.All, LetterSpacing = DEFAULT_GAP_WIDTH, Baseline = 0d };
+            s._defRPr = new TextFormat(true) { FontSize = 18d, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = DEFAULT_GAP_WIDTH, Baseline = 0d };
             st[24] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             s._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 19050d, LineCap.Round, null, null, null, DashStyle.SystemDash, null, null, null, null);
             st[25] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            s._defRPr = new TextFormat(true) { FontSize = 9d, NormalizedSize = 1200 };
+            s._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             st[26] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -144,7 +144,7 @@ namespace GrapeCity.Spreadsheet.Charts
             st[27]=s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 6350, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            s._defRPr = new TextFormat(true) { FontSize = 9d, NormalizedSize = 1200 };
+            s._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             st[28]=s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             st[29] = s;

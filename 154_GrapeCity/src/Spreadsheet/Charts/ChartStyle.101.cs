@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 10d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[1] = entry;
             // This is the only text-bearing entry here that allows both no-fill and no-line
@@ -64,14 +64,14 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 10d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -85,7 +85,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             // The insets keep a 2:1 horizontal-to-vertical ratio, 3.84 against 1.92, and text is
             // clipped on both axes while wrapping is on.
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[10] = entry;
 
@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             // The body properties come from the shared helper, not from an inline block like the
             // one in slot 4.
@@ -234,7 +234,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = entry;
 
@@ -252,9 +252,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 14d,
                 Bold = false,
-                _r = 1200,
-                _t = 0,
-                _v = 0d
+                Kerning = 1200,
+                Spacing = 0,
+                Baseline = 0d
             };
             entry._bodyPr = CreateTextBodyProperties();
             entries[24] = entry;
@@ -273,7 +273,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = entry;
 
@@ -290,7 +290,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[28] = entry;
 

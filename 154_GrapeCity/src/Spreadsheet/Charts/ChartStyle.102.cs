@@ -26,7 +26,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35)),
                 StyleEntryModifier.None);
             // Slot 0 is the only text entry at size 9 that also sets all-caps.
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, _r = 1200, Capitalization = GrapeCity.Drawing.TextCaps.All };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200, Capitalization = GrapeCity.Drawing.TextCaps.All };
             entries[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major,
                new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35)),
@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Center), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Round));
             // Slot 1 shares slot 0's font and colour but is one point smaller. It also adds a line
             // and the _t, p_a and _v text settings.
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 8, _r = 1200, Capitalization = GrapeCity.Drawing.TextCaps.All, _t = 120, p_a = false, _v = 0 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 8, Kerning = 1200, Capitalization = GrapeCity.Drawing.TextCaps.All, Spacing = 120, NormalizeHeight = false, Baseline = 0 };
             entries[1] = entry;
             // This is the first entry that allows the no-fill and no-line overrides. Slots 20 and
             // 21 are the only others.
@@ -48,14 +48,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is set after ApplyLineProperties because that call takes _spPr by ref and
             // may replace the object. Moving this line above it could lose the fill.
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1)),
                 StyleEntryModifier.None);
             // Bold, italic, underline and strike are set off explicitly rather than left unset, so
             // this entry states each of them.
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, Bold = false, Italic = false, Underline = GrapeCity.Drawing.TextUnderline.None, Strike = GrapeCity.Drawing.TextStrike.None, _r = 1200, _v = 0 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, Bold = false, Italic = false, Underline = GrapeCity.Drawing.TextUnderline.None, Strike = GrapeCity.Drawing.TextStrike.None, Kerning = 1200, Baseline = 0 };
             entries[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major,
                 new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Dark1, 0.65, 0.35)),
@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // style, alignment and join that other entries pass are left to the helper here.
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Dark1, new double?(0.25), new double?(0.75));
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // Slot 4 builds its text box by hand. Slots 19 and 24 use CreateTextBodyProperties
             // instead, so changing that helper does not affect this entry.
             entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major,
                 new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, new double?(0.15), new double?(0.85), null, new double?(9525));
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major,
                 new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35)), StyleEntryModifier.None);
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entry._bodyPr = CreateTextBodyProperties();
             entries[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[20] = entries[21] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major,
                 new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35)), StyleEntryModifier.None);
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, new double?(0.15), new double?(0.85), null, new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Square),
                 new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Center), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Round));
             entries[22] = entry;
@@ -196,7 +196,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major,
                 new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35)), StyleEntryModifier.None);
             // Slot 24 is the largest text entry (16) and the only one set bold.
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16, Bold = true, _r = 1200, Capitalization = GrapeCity.Drawing.TextCaps.All, _t = 120, p_a = false, _v = 0 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16, Bold = true, Kerning = 1200, Capitalization = GrapeCity.Drawing.TextCaps.All, Spacing = 120, NormalizeHeight = false, Baseline = 0 };
             entry._bodyPr = CreateTextBodyProperties();
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major,
                 new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35)), StyleEntryModifier.None);
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 8, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 8, Kerning = 1200 };
             entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // colour.
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Dark1, new double?(0.15), new double?(0.85), null, new double?(9525), new GrapeCity.Drawing.LineCap?(GrapeCity.Drawing.LineCap.Square),
                 new GrapeCity.Drawing.LineStyle?(GrapeCity.Drawing.LineStyle.Single), new GrapeCity.Drawing.PenAlignment?(GrapeCity.Drawing.PenAlignment.Center), new GrapeCity.Drawing.LineJoin?(GrapeCity.Drawing.LineJoin.Round));
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);

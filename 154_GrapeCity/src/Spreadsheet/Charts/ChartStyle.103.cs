@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = GrapeCity.Drawing.TextCaps.All
             };
             entities[0] = styleEntry;
@@ -47,7 +47,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[1] = styleEntry;
 
@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[2] = styleEntry;
 
@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[3] = styleEntry;
 
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // Slot 4 builds its text body properties field by field. Slots 19 and 24 use
             // CreateTextBodyProperties instead. Changing the helper does not affect this slot.
@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[10] = styleEntry;
 
@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
             entities[19] = styleEntry;
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[22] = styleEntry;
 
@@ -218,10 +218,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 14.0,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = GrapeCity.Drawing.TextCaps.None,
-                _t = 20,
-                _v = 0
+                Spacing = 20,
+                Baseline = 0
             };
             styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
             entities[24] = styleEntry;
@@ -235,7 +235,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[26] = styleEntry;
 
@@ -250,7 +250,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[28] = styleEntry;
 

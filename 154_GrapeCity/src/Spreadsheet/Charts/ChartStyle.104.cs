@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // The title entry is the only 9 pt bold one; style 25 is 16 pt bold, and every other
             // text entry is 9 pt regular with the same _r value of 1200.
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Bold = true, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Bold = true, Kerning = 1200 };
             list[0] = entry;
 
             // style 2
@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Line widths here are in EMU, where 12700 is one point, so 9525.0 is a 0.75 pt line,
             // 12700.0 is 1 pt, 19050.0 is 1.5 pt and 31750.0 is 2.5 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[1] = entry;
 
             // style 3
@@ -49,12 +49,12 @@ namespace GrapeCity.Spreadsheet.Charts
             // only modifier flags used in the whole table; all other entries pass
             // StyleEntryModifier.None.
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[2] = entry;
 
             // style 4
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text2, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[3] = entry;
 
             // style 5
@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // so this line sets no width, cap, compound type, alignment or join.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
             entry._bodyPr.Rotation = 0;
             entry._bodyPr.SpaceFirstLastParagraph = true;
@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Brush.Empty is assigned explicitly rather than leaving the fill unset, so this entry
             // carries a fill value of its own and the line settings above are kept.
             entry._spPr._fill = Brush.Empty;
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[10] = entry;
 
             // style 12
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // style 20
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             // Styles 20 and 25 take their text box layout from CreateTextBodyProperties instead of
             // the field-by-field setup written out for style 5.
             entry._bodyPr = CreateTextBodyProperties();
@@ -182,7 +182,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // style 23
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[22] = entry;
 
             // style 24
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // style 25
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16.0, Bold = true, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16.0, Bold = true, Kerning = 1200 };
             entry._bodyPr = CreateTextBodyProperties();
             list[24] = entry;
 
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // style 27
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[26] = entry;
 
             // style 28
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // style 29
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[28] = entry;
 
             // style 30

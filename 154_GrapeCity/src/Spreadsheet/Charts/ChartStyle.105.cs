@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 FontSize = 9.0,
                 Kerning = 1200,
                 Capitalization = TextCaps.None,
-                CharacterSpacing = 0,
+                Spacing = 0,
                 NormalizeHeight = false,
                 Baseline = 0.0
             };
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 Bold = true,
                 Kerning = 1200,
                 Capitalization = TextCaps.None,
-                CharacterSpacing = 0,
+                Spacing = 0,
                 NormalizeHeight = false,
                 Baseline = 0.0
             };

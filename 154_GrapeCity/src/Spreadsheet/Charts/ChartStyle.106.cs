@@ -31,13 +31,13 @@ namespace GrapeCity.Spreadsheet.Charts
             // This entry and several later ones use a 0.85 transform on Light1 for their text
             // colour.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, Bold = true, _r = 1200, Capitalization = TextCaps.All };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Bold = true, Kerning = 1200, Capitalization = TextCaps.All };
             entries[0] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             // With the same 12700 EMU (1 pt) width, this outline matches the one in slot 22.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 12700, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[1] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -57,17 +57,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // the centre, so the circular shade spreads outward from the middle.
             gradientBrush.FillToRect = new GrapeCity.Drawing.Rectangle(50000d, 50000d, 50000d, 50000d);
             entry._spPr._fill = gradientBrush;
-            entry._defRPr = new TextFormat(true) { FontSize = 10d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 10d, Kerning = 1200 };
             entries[2] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[3] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._spPr = new ShapeProperties(false);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             // This slot gets fully explicit body properties, while slots 19 and 24 use
             // CreateTextBodyProperties instead.
             entry._bodyPr = new TextBodyProperties();
@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The outline arguments match those in slots 11, 18 and 27, except slot 27 uses Text1
             // as its base colour.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 9525, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[10] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[18] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entry._bodyPr = CreateTextBodyProperties();
             entries[19] = entry;
 
@@ -165,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 12700, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[22] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             // _defRPr must be assigned here, before the shadow list is attached to it further
             // down.
-            entry._defRPr = new TextFormat(true) { FontSize = 16d, Bold = true, _r = 1200, _t = 100, _v = 0d };
+            entry._defRPr = new TextFormat(true) { FontSize = 16d, Bold = true, Kerning = 1200, Spacing = 100, Baseline = 0d };
 
             //Effects
             DynamicArray<Effect> effects = new DynamicArray<Effect>(0);
@@ -197,7 +197,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // The shadow is attached to the text run defaults, so it applies to the text and not
             // to the shape.
-            entry._defRPr._ae = effects;
+            entry._defRPr.Effects = effects;
             entry._bodyPr = CreateTextBodyProperties();
             entries[24] = entry;
 
@@ -207,7 +207,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[25] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[26] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -217,7 +217,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[27] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[28] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// Only slot 0 sets Capitalization to All. Slots 1 and 24 set it explicitly to None,
 			// and the other entries leave it at the TextFormat default.
-			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200, Capitalization=TextCaps.All };
+			E._defRPr = new TextFormat(true) { FontSize=9.0, Kerning=1200, Capitalization=TextCaps.All };
 			s[0] = E;
 
 
@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Line widths are in EMUs, at 12700 per point. 9525 is 0.75 pt, 19050 is 1.5 pt and
 			// 38100 is 3 pt.
 			ApplyLineProperties(ref E._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-			E._defRPr = new TextFormat(true) { FontSize=9.0, Bold=false, _r=1200, Capitalization=TextCaps.None, _t=0, p_a=false, _v=0d };
+			E._defRPr = new TextFormat(true) { FontSize=9.0, Bold=false, Kerning=1200, Capitalization=TextCaps.None, Spacing=0, NormalizeHeight=false, Baseline=0d };
 			s[1] = E;
 
 
@@ -47,12 +47,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The fill is applied after ApplyLineProperties. This gives slot 2 both an outline and
 			// a Background1 fill on the same _spPr.
 			E._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Background1));
-			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
+			E._defRPr = new TextFormat(true) { FontSize=9.0, Kerning=1200 };
 			s[2] = E;
 
 
 			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
+			E._defRPr = new TextFormat(true) { FontSize=9.0, Kerning=1200 };
 			s[3] = E;
 
 
@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// slot gets a fill and no line settings.
 			E._spPr = new ShapeProperties(false);
 			E._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Dark1, 0.15, 0.85, null, null, null, null));
-			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
+			E._defRPr = new TextFormat(true) { FontSize=9.0, Kerning=1200 };
 			E._bodyPr = new TextBodyProperties();
 			E._bodyPr.Rotation = 0.0;
 			E._bodyPr.SpaceFirstLastParagraph=true;
@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			ApplyLineProperties(ref E._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null);
-			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
+			E._defRPr = new TextFormat(true) { FontSize=9.0, Kerning=1200 };
 			s[10] = E;
 
 
@@ -171,7 +171,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 
 			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
+			E._defRPr = new TextFormat(true) { FontSize=9.0, Kerning=1200 };
 			E._bodyPr = CreateTextBodyProperties();
 			s[19] = E;
 
@@ -183,7 +183,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			ApplyLineProperties(ref E._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
+			E._defRPr = new TextFormat(true) { FontSize=9.0, Kerning=1200 };
 			s[22] = E;
 
 
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// Slot 24 uses a 20 pt font, the only size in this preset other than 9 pt.
-			E._defRPr = new TextFormat(true) { FontSize=20.0, Bold=false, _r=1200, Capitalization=TextCaps.None, _t=0, p_a=false, _v=0d };
+			E._defRPr = new TextFormat(true) { FontSize=20.0, Bold=false, Kerning=1200, Capitalization=TextCaps.None, Spacing=0, NormalizeHeight=false, Baseline=0d };
 			E._bodyPr = CreateTextBodyProperties();
 			s[24] = E;
 
@@ -207,7 +207,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 
 			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
+			E._defRPr = new TextFormat(true) { FontSize=9.0, Kerning=1200 };
 			s[26] = E;
 
 
@@ -218,7 +218,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 
 			SetStyleEntry(ref E, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			E._defRPr = new TextFormat(true) { FontSize=9.0, _r=1200 };
+			E._defRPr = new TextFormat(true) { FontSize=9.0, Kerning=1200 };
 			s[28] = E;
 
 

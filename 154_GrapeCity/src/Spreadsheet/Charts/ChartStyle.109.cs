@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // FontSize is in points, so 9 means 9 pt; _r = 1200 is given on every text format in
             // this style.
-            l8._defRPr = new TextFormat(true) {FontSize = 9, _r = 1200};
+            l8._defRPr = new TextFormat(true) {FontSize = 9, Kerning = 1200};
 
             ea[0] = l8;
 
@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref l8._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 12700,
                 LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
 
-            l8._defRPr = new TextFormat(true) {FontSize = 9, _r = 1200};
+            l8._defRPr = new TextFormat(true) {FontSize = 9, Kerning = 1200};
 
             ea[1] = l8;
 
@@ -63,13 +63,13 @@ namespace GrapeCity.Spreadsheet.Charts
             // or no-line override.
             l8._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
 
-            l8._defRPr = new TextFormat(true) {FontSize = 9, _r = 1200};
+            l8._defRPr = new TextFormat(true) {FontSize = 9, Kerning = 1200};
 
             ea[2] = l8;
 
             SetStyleEntry(ref l8, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25));
 
-            l8._defRPr = new TextFormat(true) {FontSize = 9, _r = 1200};
+            l8._defRPr = new TextFormat(true) {FontSize = 9, Kerning = 1200};
 
             ea[3] = l8;
 
@@ -83,7 +83,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             l8._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 
-            l8._defRPr = new TextFormat(true) {FontSize = 9, _r = 1200};
+            l8._defRPr = new TextFormat(true) {FontSize = 9, Kerning = 1200};
             // This is the only entry that has text body properties. Its insets are 3.84 left and
             // right and 1.92 top and bottom, and text is clipped and wrapped, centred on its
             // anchor.
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Brush.Empty is set explicitly as an empty fill on top of a 0.75 pt outline.
             l8._spPr._fill = Brush.Empty;
-            l8._defRPr = new TextFormat(true) {FontSize = 9, _r = 1200};
+            l8._defRPr = new TextFormat(true) {FontSize = 9, Kerning = 1200};
 
             ea[10] = l8;
 
@@ -229,7 +229,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref l8, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 
-            l8._defRPr = new TextFormat(true) {FontSize = 9, _r = 1200};
+            l8._defRPr = new TextFormat(true) {FontSize = 9, Kerning = 1200};
 
             ea[19] = l8;
 
@@ -244,7 +244,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref l8._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 12700,
                 LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
 
-            l8._defRPr = new TextFormat(true) {FontSize = 9, _r = 1200};
+            l8._defRPr = new TextFormat(true) {FontSize = 9, Kerning = 1200};
 
             ea[22] = l8;
 
@@ -260,7 +260,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Slot 24 is the only bold entry and the only one at 16 pt; _v is set to 0 here as
             // well.
-            l8._defRPr = new TextFormat(true) {FontSize = 16, Bold = true, _r = 1200, _v = 0.0};
+            l8._defRPr = new TextFormat(true) {FontSize = 16, Bold = true, Kerning = 1200, Baseline = 0.0};
 
             ea[24] = l8;
 
@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref l8, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 
-            l8._defRPr = new TextFormat(true) {FontSize = 9, _r = 1200};
+            l8._defRPr = new TextFormat(true) {FontSize = 9, Kerning = 1200};
 
             ea[26] = l8;
 
@@ -293,7 +293,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref l8, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 
-            l8._defRPr = new TextFormat(true) {FontSize = 9, _r = 1200};
+            l8._defRPr = new TextFormat(true) {FontSize = 9, Kerning = 1200};
 
             ea[28] = l8;
 

@@ -47,8 +47,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Light1 add up to 1, for example 0.75 and 0.25, or 0.15 and 0.85. Keep each pair
 			// summing to 1 if one of them is changed.
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, _r = 1200 };
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Kerning = 1200 };
+			entry._defRPr.Effects._innerArray = null;
 			entries[0] =
 				entry;
 
@@ -56,8 +56,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			// ApplyLineProperties takes _spPr by ref and may replace it, so fills and effects for
 			// an entry are set only after this call.
 			ApplyLineProperties(ref entry._spPr, Dark1, 0.75, 0.25, null, 19050d, LC.Round, LS.Solid, PA.Center, LJ.Round, null, null, null, null, null);
-			entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Capitalization = TextCaps.All,_v = 0 };
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Capitalization = TextCaps.All,Baseline = 0 };
+			entry._defRPr.Effects._innerArray = null;
 			entries[1] =
 				entry;
 
@@ -81,14 +81,14 @@ namespace GrapeCity.Spreadsheet.Charts
 					FillToRect = new Rectangle(50000, -80000, 50000, 180000),
 					TileRect = default
 				};
-			entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+			entry._defRPr.Effects._innerArray = null;
 			entries[2] =
 				entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CV.CreateThemeColor(Light1), StyleEntryModifier.None);
-			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None,_r = 1200,_v = 0 };
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None,Kerning = 1200,Baseline = 0 };
+			entry._defRPr.Effects._innerArray = null;
 			entries[3] =
 				entry;
 
@@ -97,8 +97,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			// call has set one up.
 			entry._spPr = CreateSpPr();
 			entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(Dark1, 0.65, 0.35, 0.75, null, null, null));
-			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, _r = 1200 };
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Kerning = 1200 };
+			entry._defRPr.Effects._innerArray = null;
 			var body =
 				entry._bodyPr = new();
 			// The insets are symmetric and the horizontal ones are twice the vertical: 3.84 left
@@ -165,8 +165,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			ApplyLineProperties(ref entry._spPr, Dark1, 0.35, 0.65, null, 9525d, null, null, null, null, null, null, null, null, null);
-			entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+			entry._defRPr.Effects._innerArray = null;
 			entries[10] =
 				entry;
 
@@ -220,8 +220,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			entry._spPr = CreateSpPr();
 			entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(Light1, 0.95, null, 0.39, null, null, null));
-			entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+			entry._defRPr.Effects._innerArray = null;
 			entries[19] =
 				entry;
 
@@ -233,8 +233,8 @@ namespace GrapeCity.Spreadsheet.Charts
 					entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+			entry._defRPr.Effects._innerArray = null;
 			entries[22] =
 				entry;
 
@@ -245,8 +245,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			// Entry 24 is the only one here at 18 points. Every other text entry uses 9.
-			entry._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, _r = 1200, _v=0};
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, Kerning = 1200, Baseline=0};
+			entry._defRPr.Effects._innerArray = null;
 			entries[24] =
 				entry;
 
@@ -257,8 +257,8 @@ namespace GrapeCity.Spreadsheet.Charts
 				entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+			entry._defRPr.Effects._innerArray = null;
 			entries[26] =
 				entry;
 
@@ -272,8 +272,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._spPr = CreateSpPr();
 			// The pen is cleared after CreateSpPr so this entry draws no outline.
 			entry._spPr._lineProperties = Pen.NoPen;
-			entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
-			entry._defRPr._ae._innerArray = null;
+			entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+			entry._defRPr.Effects._innerArray = null;
 			entries[28] =
 				entry;
 

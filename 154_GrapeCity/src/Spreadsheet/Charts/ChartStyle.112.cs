@@ -164,7 +164,7 @@ public partial class ChartStyle
         entries[23] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
         // This slot has the largest text in the style: 18 pt, bold and all caps.
-        entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Capitalization = TextCaps.All, CharacterSpacing = DEFAULT_GAP_WIDTH };
+        entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Capitalization = TextCaps.All, Spacing = DEFAULT_GAP_WIDTH };
         entry._bodyPr = CreateTextBodyProperties();
         entries[24] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

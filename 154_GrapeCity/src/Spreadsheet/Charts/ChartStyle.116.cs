@@ -36,18 +36,18 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
       // This replaces the text format that SetStyleEntry set up, so any text settings must come
       // after the SetStyleEntry call, not before it.
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 10.0, _r = 1200 };
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 10.0, Kerning = 1200 };
       // This runs on each newly created text format, after its initializer. It must stay after the
       // assignment above, or it would act on the previous format.
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr.Effects._innerArray = null;
       entries[0] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
       // The line width 9525.0 is in DrawingML EMUs at 12700 per point, so it gives a 0.75 pt line.
       // The nulls leave those line settings unset.
       ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+      entry._defRPr.Effects._innerArray = null;
       entries[1] = entry;
 
       // The override flags here and at entry 20 are the only entries that allow no-fill and
@@ -57,13 +57,13 @@ namespace GrapeCity.Spreadsheet.Charts
       // This is set after ApplyLineProperties, so the solid fill wins over any fill that call
       // might have left in the shape properties.
       entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Background1));
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 10.0, _r = 1200 };
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 10.0, Kerning = 1200 };
+      entry._defRPr.Effects._innerArray = null;
       entries[2] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+      entry._defRPr.Effects._innerArray = null;
       entries[3] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -71,8 +71,8 @@ namespace GrapeCity.Spreadsheet.Charts
       // unlike the neighbouring line entries.
       ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
       entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+      entry._defRPr.Effects._innerArray = null;
       // This is the only entry with text box layout. It uses a fresh TextBodyProperties, so
       // nothing carries over from the entry returned by SetStyleEntry.
       entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
@@ -127,8 +127,8 @@ namespace GrapeCity.Spreadsheet.Charts
       ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
       // An empty brush replaces the fill, so this part draws a border but no background.
       entry._spPr._fill = GrapeCity.Drawing.Brush.Empty;
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+      entry._defRPr.Effects._innerArray = null;
       entries[10] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -170,8 +170,8 @@ namespace GrapeCity.Spreadsheet.Charts
       entries[18] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+      entry._defRPr.Effects._innerArray = null;
       entries[19] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -180,8 +180,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
       ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+      entry._defRPr.Effects._innerArray = null;
       entries[22] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -191,8 +191,8 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
       // At 14 pt with Bold, _t and _v set explicitly, this is the largest text size in the table
       // and the only one that sets those fields.
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 14.0, Bold = false, _r = 1200, _t = 0, _v = 0.0 };
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 14.0, Bold = false, Kerning = 1200, Spacing = 0, Baseline = 0.0 };
+      entry._defRPr.Effects._innerArray = null;
       entries[24] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -202,8 +202,8 @@ namespace GrapeCity.Spreadsheet.Charts
       entries[25] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+      entry._defRPr.Effects._innerArray = null;
       entries[26] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -212,8 +212,8 @@ namespace GrapeCity.Spreadsheet.Charts
       entries[27] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, _r = 1200 };
-      entry._defRPr._ae._innerArray = null;
+      entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
+      entry._defRPr.Effects._innerArray = null;
       entries[28] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9.0,
                 Bold = true,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All,
             };
             array[0] = entry;
@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
             };
             array[1] = entry;
             // entry 2
@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 10.0,
-                _r = 1200,
+                Kerning = 1200,
             };
             array[2] = entry;
             // entry 3
@@ -86,7 +86,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
             };
             array[3] = entry;
             // entry 4
@@ -97,7 +97,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
             };
             // Label text wraps and is clipped on both axes rather than spilling past the box. It
             // is anchored centred with no rotation.
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
             };
             array[10] = entry;
             // 11
@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
             };
             array[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -239,7 +239,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
             };
             array[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -255,9 +255,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16.0,
                 Bold = true,
-                _r = 1200,
-                _t = 100,
-                _v = 0.0,
+                Kerning = 1200,
+                Spacing = 100,
+                Baseline = 0.0,
             };
             // The effect list starts empty and receives exactly one outer shadow.
             var dynamicArray = new DynamicArray<Effect>(0);
@@ -279,7 +279,7 @@ namespace GrapeCity.Spreadsheet.Charts
             schemeColor.Component1 = 35;
             effect.Color = schemeColor;
             dynamicArray.Add(effect);
-            entry._defRPr._ae = dynamicArray;
+            entry._defRPr.Effects = dynamicArray;
             array[24] = entry;
             // 25..28
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -295,7 +295,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
             };
             array[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -311,7 +311,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
             };
             array[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Charts
             c._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All
             };
             b[0] = c;
@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.Charts
             c._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             b[1] = c;
 
@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
             c._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             b[2] = c;
 
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.Charts
             c._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             b[3] = c;
 
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 c._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
-                    _r = 1200
+                    Kerning = 1200
                 };
 
                 // A fresh TextBodyProperties is created here, so anything held in _bodyPr before
@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.Charts
             c._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             b[10] = c;
 
@@ -450,7 +450,7 @@ namespace GrapeCity.Spreadsheet.Charts
             c._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             b[19] = c;
 
@@ -483,7 +483,7 @@ namespace GrapeCity.Spreadsheet.Charts
             c._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             b[22] = c;
 
@@ -516,10 +516,10 @@ namespace GrapeCity.Spreadsheet.Charts
             c._defRPr = new TextFormat(true)
             {
                 FontSize = 14,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _t = 20,
-                _v = 0
+                Spacing = 20,
+                Baseline = 0
             };
             b[24] = c;
 
@@ -550,7 +550,7 @@ namespace GrapeCity.Spreadsheet.Charts
             c._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             b[26] = c;
 
@@ -584,7 +584,7 @@ namespace GrapeCity.Spreadsheet.Charts
             c._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             b[28] = c;
 

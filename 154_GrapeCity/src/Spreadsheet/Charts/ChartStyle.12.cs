@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // so each slot states its full text settings rather than adding to a default.
             entry._defRPr = new TextFormat(true)
             {
-                    FontSize = 9.0, Bold = true, _r = 1200, Capitalization = TextCaps.All
+                    FontSize = 9.0, Bold = true, Kerning = 1200, Capitalization = TextCaps.All
             };
             entries[0] = entry;
 
@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200
+                FontSize = 9.0, Kerning = 1200
             };
             entries[1] = entry;
 
@@ -77,14 +77,14 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = gradientBrush;
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 10.0, _r = 1200
+                FontSize = 10.0, Kerning = 1200
             };
             entries[2] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null)), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
-                    FontSize = 9.0, _r = 1200
+                    FontSize = 9.0, Kerning = 1200
             };
             entries[3] = entry;
 
@@ -95,7 +95,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._defRPr = new TextFormat(true)
             {
-                    FontSize = 9.0, _r = 1200
+                    FontSize = 9.0, Kerning = 1200
             };
             // The body properties are built in full here: clipped overflow, wrapping, and centred
             // anchoring with small equal insets on opposite sides. They are not inherited from any
@@ -147,7 +147,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 9525.0, null, null, null, null, null, null, null, null, null);
             entry._defRPr = new TextFormat(true)
             {
-                    FontSize = 9.0, _r = 1200
+                    FontSize = 9.0, Kerning = 1200
             };
             entries[10] = entry;
 
@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null)), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
-                    FontSize = 9.0, _r = 1200
+                    FontSize = 9.0, Kerning = 1200
             };
             entries[19] = entry;
 
@@ -203,7 +203,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			entry._defRPr = new TextFormat(true)
 			{
-				FontSize = 9.0, _r = 1200
+				FontSize = 9.0, Kerning = 1200
 			};
 			entries[22] = entry;
 
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null)), StyleEntryModifier.None);
 			entry._defRPr = new TextFormat(true)
 			{
-				FontSize = 16.0, Bold = true, _r = 1200, _t = 100, _v = 0.0
+				FontSize = 16.0, Bold = true, Kerning = 1200, Spacing = 100, Baseline = 0.0
 			};
 			// The effect list starts empty and holds only the outer shadow added below. It is
 			// attached to the text format, not to the shape.
@@ -237,7 +237,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			dynamicArray.Add(value);
 			// This must come after the new TextFormat for the slot has been assigned. Otherwise
 			// the effect list would be attached to the previous slot's text format.
-			entry._defRPr._ae = dynamicArray;
+			entry._defRPr.Effects = dynamicArray;
 			entries[24] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null)), StyleEntryModifier.None);
 			entry._defRPr = new TextFormat(true)
 			{
-				FontSize = 9.0, _r = 1200
+				FontSize = 9.0, Kerning = 1200
 			};
 			entries[26] = entry;
 
@@ -260,7 +260,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null)), StyleEntryModifier.None);
 			entry._defRPr = new TextFormat(true)
 			{
-				FontSize = 9.0, _r = 1200
+				FontSize = 9.0, Kerning = 1200
 			};
 			entries[28] = entry;
 

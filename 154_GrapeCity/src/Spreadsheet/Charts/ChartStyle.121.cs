@@ -25,28 +25,28 @@ namespace GrapeCity.Spreadsheet.Charts
 					// one throughout this preset. Examples are .65 with .35, .15 with .85, and .5
 					// with .5. Keep that pairing when adjusting a shade.
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35), StyleEntryModifier.None);
-					entry._defRPr = new TextFormat ( true ) { FontSize = 9, _r = 1200, Bold = true };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 9, Kerning = 1200, Bold = true };
 					entries[0] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35), StyleEntryModifier.None);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .25, .75, null, 19050, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-					entry._defRPr = new TextFormat ( true ) { FontSize = 9, _r = 1200 };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 9, Kerning = 1200 };
 					entries[1] = entry;
 					// Only slots 2 and 20/21 let fill and line be overridden with none. Every
 					// other slot uses StyleEntryModifier.None.
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .15, .85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 					entry._spPr._fill = new SolidColorBrush ( SchemeColor.CreateThemeColor ( SchemeThemeColors.Background1 ) );
-					entry._defRPr = new TextFormat ( true ) { FontSize = 9, _r = 1200 };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 9, Kerning = 1200 };
 					entries[2] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .75, .25), StyleEntryModifier.None);
-					entry._defRPr = new TextFormat ( true ) { FontSize = 9, _r = 1200 };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 9, Kerning = 1200 };
 					entries[3] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .65, .35), StyleEntryModifier.None);
 					// Here only the colour and its two transforms are given. Width, cap, dash,
 					// alignment and join are passed as null and are left unset for this slot.
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, .75, .25, null, null, null, null, null, null, null, null, null, null, null);
 					entry._spPr._fill = new SolidColorBrush ( SchemeColor.CreateThemeColor ( SchemeThemeColors.Light1 ) );
-					entry._defRPr = new TextFormat ( true ) { FontSize = 9, _r = 1200 };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 9, Kerning = 1200 };
 					// Slot 4 is the only one that also sets body text properties alongside its run
 					// format.
 					entry._bodyPr = CreateDefaultTextProperties();
@@ -89,7 +89,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					entries[9] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35), StyleEntryModifier.None);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .15, .85, null, 9525, null, null, null, null, null, null, null, null, null);
-					entry._defRPr = new TextFormat ( true ) { FontSize = 9, _r = 1200 };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 9, Kerning = 1200 };
 					entries[10] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .50, .50, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -116,14 +116,14 @@ namespace GrapeCity.Spreadsheet.Charts
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .35, .65, null, 9525, null, null, null, null, null, null, null, null, null);
 					entries[18] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35), StyleEntryModifier.None);
-					entry._defRPr = new TextFormat ( true ) { FontSize = 9, _r = 1200 };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 9, Kerning = 1200 };
 					entries[19] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 					// Slots 20 and 21 get the same object, not two copies. Any later change made
 					// through one slot also shows up in the other.
 					entries[20] = entries[21] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35), StyleEntryModifier.None);
-					entry._defRPr = new TextFormat ( true ) { FontSize = 9, _r = 1200 };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 9, Kerning = 1200 };
 					entries[22] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .35, .65, null, 9525, null, null, null, LineJoin.Round, null, null, null, null, null);
@@ -132,21 +132,21 @@ namespace GrapeCity.Spreadsheet.Charts
 					// Slot 24 is the only one with 18-point, all-caps, bold text. Every other text
 					// slot uses size 9, and only slot 0 adds bold. DEFAULT_GAP_WIDTH is reused
 					// here as the value of _t.
-					entry._defRPr = new TextFormat ( true ) { FontSize = 18, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = DEFAULT_GAP_WIDTH, _v = 0 };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 18, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = DEFAULT_GAP_WIDTH, Baseline = 0 };
 					entries[24] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 					entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Square, null, null, null, null, null, null, null, null);
 					entries[25] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35), StyleEntryModifier.None);
-					entry._defRPr = new TextFormat ( true ) { FontSize = 9, _r = 1200 };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 9, Kerning = 1200 };
 					entries[26] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 					ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, .50, .50, null, 9525, null, null, null, null, null, null, null, null, null);
 					entry._spPr._fill = new SolidColorBrush ( SchemeColor.CreateThemeColor ( SchemeThemeColors.Light1 ) );
 					entries[27] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, .65, .35), StyleEntryModifier.None);
-					entry._defRPr = new TextFormat ( true ) { FontSize = 9, _r = 1200 };
+					entry._defRPr = new TextFormat ( true ) { FontSize = 9, Kerning = 1200 };
 					entries[28] = entry;
 					SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 					// Slots 14 and 29 keep only what SetStyleEntry sets up. They have no line,

@@ -23,7 +23,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null),
                 StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Bold = true };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Bold = true };
             array[0] = styleEntry;
             // The array stores references. Each slot depends on SetStyleEntry giving the ref
             // variable a fresh entry; if it reused the old object, the writes below would also
@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // 22 use 31750.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Round,
                 LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Capitalization = TextCaps.All, _v = 0.0 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Capitalization = TextCaps.All, Baseline = 0.0 };
             array[1] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     TileFlipMode = TileFlipMode.None,
                     RotateWithShape = true
                 };
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             array[2] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1),
                 StyleEntryModifier.None);
@@ -86,7 +86,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 })
             };
             styleEntry._defRPr = new TextFormat(true)
-                { FontSize = 10.0, _r = 1200, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, _v = 0.0 };
+                { FontSize = 10.0, Kerning = 1200, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, Baseline = 0.0 };
             array[3] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1),
                 StyleEntryModifier.None);
@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 })
             };
             styleEntry._defRPr = new TextFormat(true)
-                { FontSize = 10.0, _r = 1200, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, _v = 0.0 };
+                { FontSize = 10.0, Kerning = 1200, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, Baseline = 0.0 };
             // Only slot 4 gets body text properties. Slot 3 is otherwise identical.
             styleEntry._bodyPr = CreateDefaultTextProperties();
             array[4] = styleEntry;
@@ -178,7 +178,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null,
                 null, null, null, null, null);
             styleEntry._defRPr = new TextFormat(true)
-                { FontSize = 9.0, _r = 1200 };
+                { FontSize = 9.0, Kerning = 1200 };
             array[10] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
@@ -258,7 +258,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 _fill = new SolidColorBrush(
                     CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, 0.39, null, null, null))
             };
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             array[19] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
@@ -271,7 +271,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 31750.0, LineCap.Round,
                 LineStyle.Single,
                 PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             array[22] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
@@ -284,7 +284,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             // This is the largest text in the preset at 18 points, bold.
             styleEntry._defRPr = new TextFormat(true)
-                { FontSize = 18.0, Bold = true, _r = 1200, _v = 0.0 };
+                { FontSize = 18.0, Bold = true, Kerning = 1200, Baseline = 0.0 };
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
@@ -298,7 +298,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null),
                 StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)
-                { FontSize = 9.0, _r = 1200 };
+                { FontSize = 9.0, Kerning = 1200 };
             array[26] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
@@ -315,7 +315,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // format below.
             styleEntry._spPr = new ShapeProperties(false) { _lineProperties = Pen.NoPen };
             styleEntry._defRPr = new TextFormat(true)
-                { FontSize = 9.0, _r = 1200 };
+                { FontSize = 9.0, Kerning = 1200 };
             array[28] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);

@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All
             };
             entries[0] = entry;
@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[1] = entry;
 
@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = entry;
 
@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[3] = entry;
 
@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // Of the thirty entries, only this one gets body text properties.
             entry._bodyPr = CreateDefaultTextProperties();
@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[10] = entry;
 
@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[19] = entry;
 
@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = entry;
 
@@ -198,10 +198,10 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 14.0,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _t = 20,
-                _v = 0.0
+                Spacing = 20,
+                Baseline = 0.0
             };
             entries[24] = entry;
 
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = entry;
 
@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[28] = entry;
 

@@ -22,25 +22,25 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // Entry 0 matches the other 9-point text entries but is bold. Entry 24 is the only
             // other bold one, at 16 points.
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200, Bold = true }; entries[0] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Bold = true }; entries[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // The width is in EMU, where 12700 EMU is one point, so 9525 gives a 0.75 pt line.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[1] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
             // The fill is set after ApplyLineProperties, so any fill that call leaves on _spPr is
             // replaced here.
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[2] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[3] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[3] = entry;
             // This is the only entry that uses the major theme font and also gets body text
             // properties. Its line colour (Dark1) is different from its text colour (Dark2).
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, 0.75d, null, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25d, 0.75d, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entry._bodyPr = CreateDefaultTextProperties(); entries[4] = entry;
             SetStyleEntry(ref entry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // StyleEntry is a reference type, since it is initialised to null. Slots 5 and 6
@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, GrapeCity.Drawing.LineCap.Flat, null, null, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null); entries[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[10] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.65d, 0.35d, null, 9525, null, null, null, null, null, null, null, null, null);
             // The line and the fill use the same 0.65 / 0.35 transform pair, but the line uses
@@ -86,28 +86,28 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.35d, 0.65d, null, 9525, null, null, null, null, null, null, null, null, null); entries[18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[19] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // Slots 20 and 21 share one object, the same as slots 5 and 6.
             entries[20] = entries[21] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15d, 0.85d, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[22] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.6d, 0.4d, null, 9525, null, null, null, null, GrapeCity.Drawing.DashStyle.Dash, null, null, null, null); entries[23] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 16, _r = 1200, Bold = true }; entries[24] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 16, Kerning = 1200, Bold = true }; entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 15050 EMU is about 1.19 pt. This is the only entry that uses the SysDash dash style.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 15050, GrapeCity.Drawing.LineCap.Flat, null, null, null, GrapeCity.Drawing.DashStyle.SysDash, null, null, null, null); entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[26] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15d, 0.85d, null, 9525, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)); entries[27] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[28] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             entries[29] = entry;
             // The table is attached only after all 30 slots have been assigned.

@@ -22,16 +22,16 @@ namespace GrapeCity.Spreadsheet.Charts
 			// therefore holds whatever s refers to when it is assigned.
 			StyleEntry s = null;
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms (SchemeThemeColors.Dark1, 0.65, 0.35), StyleEntryModifier.None);
-			s._defRPr = new TextFormat (true) { FontSize = 9, _r = 1200, Bold = true };
+			s._defRPr = new TextFormat (true) { FontSize = 9, Kerning = 1200, Bold = true };
 			ss [0] = s;
 
 			SetStyleEntry (ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms (SchemeThemeColors.Dark1, 0.65, 0.35), StyleEntryModifier.None);
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.None,
-				_t = 0, p_a = false, _v = 0,
+				Spacing = 0, NormalizeHeight = false, Baseline = 0,
 			};
 			ss [1] = s;
 
@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			ss [2] = s;
 
@@ -56,7 +56,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			ss [3] = s;
 
@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			s._bodyPr = CreateDefaultTextProperties ();
 			ss [4] = s;
@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			ss [10] = s;
 
@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			ss [19] = s;
 
@@ -188,7 +188,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			ss [22] = s;
 
@@ -203,9 +203,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 16,
-				_r = 1200,
+				Kerning = 1200,
 				Bold = true,
-				_t = 0, p_a = false, _v = 0,
+				Spacing = 0, NormalizeHeight = false, Baseline = 0,
 			};
 			ss [24] = s;
 
@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			ss [26] = s;
 
@@ -233,7 +233,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			s._defRPr = new TextFormat (true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			ss [28] = s;
 

@@ -24,7 +24,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //00-01
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[0] = entry;
             // Slots 0 and 1 hold the same object, so a later change to one slot's entry shows up
             // in the other.
@@ -41,14 +41,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // AllowNoFillOverride and AllowNoLineOverride flags let that fill and line be switched
             // off.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[2] = entry;
 
             //03
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             // This is the same 9 pt size as the other small text entries, but bold and in Light1.
             // It is the only bold 9 pt entry.
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200, Bold = true };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200, Bold = true };
             entries[3] = entry;
 
             //04
@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 null, null, null, null,
                 null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             // Only this entry sets body properties. The others leave _bodyPr as SetStyleEntry left
             // it.
             entry._bodyPr = CreateDefaultTextProperties();
@@ -150,7 +150,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is emptied explicitly here, while entry 2, with the same line, gets a
             // Background1 fill.
             entry._spPr._fill = GrapeCity.Drawing.Brush.Empty;
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[10] = entry;
 
             //11
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //19
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[19] = entry;
 
             //20-21
@@ -226,7 +226,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //22
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[22] = entry;
 
             //23
@@ -243,12 +243,12 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 14d,
-                _r = 1200,
+                Kerning = 1200,
                 Bold = true,
                 Italic = false,
                 Capitalization = TextCaps.All,
-                _t = 50,
-                _v = 0d,
+                Spacing = 50,
+                Baseline = 0d,
             };
             entries[24] = entry;
 
@@ -264,7 +264,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //26
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[26] = entry;
 
             //27
@@ -278,7 +278,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //28
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             entries[28] = entry;
 
             //29

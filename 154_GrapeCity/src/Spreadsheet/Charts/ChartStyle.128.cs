@@ -24,10 +24,10 @@ public partial class ChartStyle
       StyleEntry styleEntry = null;
       // Slot 0 sets only light text at 9 with bold. It gets no outline or fill here.
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200,
+        Kerning = 1200,
         Bold = true
       };
       styles[0] = styleEntry;
@@ -38,14 +38,14 @@ public partial class ChartStyle
       ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(0.6), new double?(0.4), new double?(), new double?(3175.0), new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       // Capitalization is set to All, so this slot's text is drawn in capitals whatever case the
       // source text has.
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 8.0,
-        _r = 1200,
+        Kerning = 1200,
         Capitalization = TextCaps.All,
-        _t = DEFAULT_GAP_WIDTH,
-        p_a = false,
-        _v = 0.0
+        Spacing = DEFAULT_GAP_WIDTH,
+        NormalizeHeight = false,
+        Baseline = 0.0
       };
       styles[1] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -55,19 +55,19 @@ public partial class ChartStyle
       // the theme colour supplied when the style is applied decides what is drawn.
       ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(9525.0), new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 10.0,
-        _r = 1200
+        Kerning = 1200
       };
       styles[2] = styleEntry;
       // In this slot the font colour comes from m_n(0), not from a theme colour.
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateStyleColor(0)), StyleEntryModifier.None);
       styleEntry._lnRef._color = SchemeColor.CreateStyleColor(0);
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200,
+        Kerning = 1200,
         Bold = true
       };
       styles[3] = styleEntry;
@@ -77,10 +77,10 @@ public partial class ChartStyle
       // this slot.
       ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200,
+        Kerning = 1200,
         Bold = true
       };
       // Of all thirty slots, only this one also gets text body properties.
@@ -143,10 +143,10 @@ public partial class ChartStyle
       // Alpha-style pairs 0.6 and 0.4 recur on most hairline outlines. Changing them in one slot
       // does not change the others, because each call passes its own values.
       ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(0.6), new double?(0.4), new double?(), new double?(9525.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styles[10] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -196,10 +196,10 @@ public partial class ChartStyle
       ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(0.6), new double?(0.4), new double?(), new double?(9525.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       styles[18] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styles[19] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -209,10 +209,10 @@ public partial class ChartStyle
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
       styleEntry._lnRef._color = SchemeColor.CreateStyleColor(0);
       ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(0.6), new double?(0.4), new double?(), new double?(3175.0), new LineCap?(LineCap.Flat), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styles[22] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -224,15 +224,15 @@ public partial class ChartStyle
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
       // This is the largest text in the preset, at 15 in bold capitals. It uses 100 where slot 1
       // uses DEFAULT_GAP_WIDTH.
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 15.0,
-        _r = 1200,
+        Kerning = 1200,
         Bold = true,
         Capitalization = TextCaps.All,
-        _t = 100,
-        p_a = false,
-        _v = 0.0
+        Spacing = 100,
+        NormalizeHeight = false,
+        Baseline = 0.0
       };
       styles[24] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -241,10 +241,10 @@ public partial class ChartStyle
       ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Light1), new double?(), new double?(), new double?(0.5), new double?(28575.0), new LineCap?(LineCap.Round), new LineStyle?(), new PenAlignment?(), new LineJoin?(LineJoin.Round), new DashStyle?(), new double?(), new long?(), new double?(), new double?());
       styles[25] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styles[26] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -255,10 +255,10 @@ public partial class ChartStyle
       styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, new double?(), new double?(), new double?(), new double?(), new double?()));
       styles[27] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
-      styleEntry._defRPr = new TextFormat(normalize: true)
+      styleEntry._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styles[28] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);

@@ -23,14 +23,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // add up to 1, as in 0.65 + 0.35 and 0.75 + 0.25. Keep that pairing when changing a
             // shade.
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            e._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[0] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Line widths are in DrawingML EMUs, at 12700 per point. So 12700 is 1 pt, 9525 is
             // 0.75 pt, 19050 is 1.5 pt and 34925 is 2.75 pt.
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 12700, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            e._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[1] = e;
 
             // This is the only entry that passes AllowNoFillOverride and AllowNoLineOverride.
@@ -41,17 +41,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is assigned after ApplyLineProperties, because that call only targets the
             // line part of _spPr.
             e._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            e._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[2] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-            e._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[3] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             e._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            e._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // Only this entry gets body text properties as well as run properties.
             e._bodyPr = CreateDefaultTextProperties();
             entries[4] = e;
@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // Brush.Empty replaces any fill left on _spPr.
             e._spPr._fill = Brush.Empty;
-            e._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[10] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -131,7 +131,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[18] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            e._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[19] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref e._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 12700, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            e._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[22] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -151,7 +151,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // This is the only entry with a larger size (16), Bold set and _v given. Every other
             // text size in this preset is 9.
-            e._defRPr = new TextFormat(true) { FontSize = 16, _r = 1200, Bold = true, _v = 0 };
+            e._defRPr = new TextFormat(true) { FontSize = 16, Kerning = 1200, Bold = true, Baseline = 0 };
             entries[24] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -162,7 +162,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[25] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            e._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[26] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -171,7 +171,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[27] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            e._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[28] = e;
 
             SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);

@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             // _r is set to 1200 on every text format in this method, and most sizes are 9. Only
             // index 3 is bold, and only index 24 has size 15, all caps and the extra fields.
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[0]     = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // 0.4, 0.6, 0.25 pattern is used again at indexes 10, 15, 16 and 22. Width 9525 is the
             // thinnest line width used in this method; the widest is 34925 at index 7.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
-            entry._defRPr    = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr    = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[1]        = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -53,7 +53,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The line and the solid fill use the same PhColor, so both follow the series color.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
-            entry._defRPr     = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr     = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[2]         = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -62,7 +62,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // present on this entry. Indexes 3 and 5 get no line properties this way.
             entry._spPr           = CreateSpPr();
             entry._spPr._fill     = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Background1, null, null, 0.5));
-            entry._defRPr         = new TextFormat(true) { FontSize = 9, Bold = true, _r = 1200 };
+            entry._defRPr         = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200 };
             styles[3]             = entry;
 
             // This is the only entry built with ThemeFont.None and a null font color. The
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // defaults and not from the values used at other indexes.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr     = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr     = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entry._bodyPr     = new TextBodyProperties();
             entry._bodyPr.Rotation = 0;
             entry._bodyPr.SpaceFirstLastParagraph = true;
@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25, 9525);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 
             styles[10] = entry;
 
@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[18]          = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[19]    = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4, 0.6, 0.25, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[22]    = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             // Index 24 is the only entry with size 15, all caps and values for _t, p_a and _v.
-            entry._defRPr = new TextFormat(true) { FontSize = 15, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = 100, p_a = false, _v = 0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 15, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = 100, NormalizeHeight = false, Baseline = 0 };
             styles[24]    = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -237,7 +237,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[25]          = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[26]    = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[27]   = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // The body properties are left at their constructor defaults. Index 4 is the only
             // entry whose layout is filled in.
             entry._bodyPr = new TextBodyProperties();

@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[0] = entry;
       
@@ -52,7 +52,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[1] = entry;
       
@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[2] = entry;
       
@@ -75,7 +75,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[3] = entry;
       
@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       // A fresh TextBodyProperties is created here, so nothing from earlier slots carries into
       // this body layout.
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[10] = entry;
       
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[19] = entry;
       
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[22] = entry;
       
@@ -229,9 +229,9 @@ namespace GrapeCity.Spreadsheet.Charts
       {
         FontSize = 14.4,
         Bold = false,
-        _r = 1200,
-        _t = 0,
-        _v = 0.0
+        Kerning = 1200,
+        Spacing = 0,
+        Baseline = 0.0
       };
       styleEntryArray[24] = entry;
       
@@ -245,7 +245,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[26] = entry;
       
@@ -259,7 +259,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[28] = entry;
       

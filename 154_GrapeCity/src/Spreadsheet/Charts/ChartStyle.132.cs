@@ -28,14 +28,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // Line and text widths below are in EMUs, where 12700 is one point. For example, 9525
             // is 0.75 pt, 19050 is 1.5 pt and 31750 is 2.5 pt.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .75, 0.25));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200 };
             entries[0] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .75, 0.25));
             // This slot sets both a 1.5 pt outline and all-caps 9 pt text over the same tinted
             // Dark1 text color as slot 0.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, .75, 0.25, null, 19050, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200, Capitalization = TextCaps.All, _v = 0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Capitalization = TextCaps.All, Baseline = 0 };
             entries[1] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 PathShadeType = PathShadeType.Circle,
                 FillToRect = new Rectangle(50 * 1000, -80 * 1000, 50 * 1000, 180 * 1000)
             };
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[2] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
             shadow.Color = shadowColor;
             effects.Add(shadow);
             entry._spPr._effects = effects;
-            entry._defRPr = new TextFormat(true) { FontSize = 10, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, _r = 1200, _v = 0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 10, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, Kerning = 1200, Baseline = 0 };
             entries[3] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
@@ -104,7 +104,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             effects.Add(shadow);
             entry._spPr._effects = effects;
-            entry._defRPr = new TextFormat(true) { FontSize = 10, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, _r = 1200, _v = 0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 10, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, Kerning = 1200, Baseline = 0 };
 
             // Slot 4 differs from slot 3 only by these body properties. The text is clipped and
             // wrapped, anchored at the center, with left and right insets twice the top and bottom
@@ -179,7 +179,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .75, .25));
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, .35, .65, null, 9525);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[10] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -246,7 +246,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // CreateSpPr gives a fresh shape-properties object before the fill is set on it.
             entry._spPr = CreateSpPr();
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, .95, null, .39));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[19] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -255,7 +255,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .75, .25));
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, .75, .25, null, 31750, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[22] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -263,7 +263,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[23] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .75, .25));
-            entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, _r = 1200, _v = 0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Kerning = 1200, Baseline = 0 };
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -272,7 +272,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[25] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, .75, .25));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[26] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -285,7 +285,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Pen.NoPen removes the outline while the fresh shape properties from CreateSpPr are
             // kept.
             entry._spPr._lineProperties = Pen.NoPen;
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[28] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));

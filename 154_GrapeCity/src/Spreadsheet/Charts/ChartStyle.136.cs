@@ -22,13 +22,13 @@ namespace GrapeCity.Spreadsheet.Charts {
             // holds at that point.
             StyleEntry[] entries = new StyleEntry[30]; StyleEntry entry = null;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 10, _r = 1200 }; entries[0] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 10, Kerning = 1200 }; entries[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
             // The two transform values in each pair sum to one here, as in 0.15 and 0.85. The same
             // pattern holds for 0.35/0.65, 0.05/0.95 and 0.5/0.5 below, so keep them paired when
             // tuning a shade.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, default(double?), 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[1] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[1] = entry;
             // Only entries 2, 20 and 21 pass the no-fill and no-line override flags. Every other
             // entry uses None.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -36,15 +36,15 @@ namespace GrapeCity.Spreadsheet.Charts {
             // fill first would depend on the line call keeping the existing object.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, default(double?), 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            entry._defRPr = new TextFormat(true) { FontSize = 10, _r = 1200 }; entries[2] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 10, Kerning = 1200 }; entries[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[3] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
             // Unlike the other line calls, this one leaves width, cap, style, alignment and join
             // unset and passes only the Dark1 colour with its transform pair.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, default(double?), default(double?), default(LineCap?), default(LineStyle?), default(PenAlignment?), default(LineJoin?), default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entry._bodyPr = new TextBodyProperties();
             // The overflow assignment chains, so vertical and horizontal overflow are both set to
             // Clip.
@@ -86,7 +86,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // This fill is set to Brush.Empty on top of a line-styled shape, unlike entries 14 and
             // 29, which swap in a whole no-fill shape.
             entry._spPr._fill = Brush.Empty;
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[10] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, default(double?), 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
             // This fill uses Dark1 at 0.75/0.25, while its line uses Text1 at 0.65/0.35.
@@ -109,30 +109,30 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, default(double?), 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, default(DashStyle?), default(double?), default(long?), default(double?), default(double?)); entries[18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[19] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             // Slots 20 and 21 share one StyleEntry instance, the same way as slots 5 and 6.
             // Mutating either slot changes both.
             entries[20] = entries[21] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[22] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, default(double?), 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, default(DashStyle?), default(double?), default(long?), default(double?), default(double?)); entries[23] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
             // This is the largest text in the preset at 14, with bold turned off explicitly. The
             // other text entries use 9 or 10.
-            entry._defRPr = new TextFormat(true) { FontSize = 14, Bold = false, _r = 1200, _t = 0, _v = 0 }; entries[24] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 14, Bold = false, Kerning = 1200, Spacing = 0, Baseline = 0 }; entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the only entry with a dash style, a dotted line at twice the thin width.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default(double?), default(double?), default(double?), 19050, LineCap.Round, default(LineStyle?), default(PenAlignment?), default(LineJoin?), DashStyle.SystemDot, default(double?), default(long?), default(double?), default(double?)); entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[26] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, default(double?), 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)); entries[27] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 }; entries[28] = entry;
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             entry._spPr = CreateNoFillShapeProperties(); entries[29] = entry;
             // The array is attached only after all thirty slots are configured.

@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Capitalization = TextCaps.All };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Capitalization = TextCaps.All };
 
                 entries[0] = entry;
             }
@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // line
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[1] = entry;
             }
@@ -53,7 +53,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[2] = entry;
             }
@@ -62,7 +62,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[3] = entry;
             }
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 // This is the only entry in the preset that carries text body layout. All other
                 // entries leave _bodyPr as SetStyleEntry left it.
@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[10] = entry;
             }
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[19] = entry;
             }
@@ -268,7 +268,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
                 entries[22] = entry;
             }
 
@@ -285,7 +285,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = DEFAULT_GAP_WIDTH, _v = 0.0 };
+                entry._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = DEFAULT_GAP_WIDTH, Baseline = 0.0 };
 
                 entries[24] = entry;
             }
@@ -307,7 +307,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[26] = entry;
             }
@@ -326,7 +326,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[28] = entry;
             }

@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             // Text for this part is 9 pt, bold and all capitals, with _r set to 1200. Nearly every
             // text format in this style uses the same 1200 value.
-            m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200, Capitalization = TextCaps.All, Bold = true };
+            m._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Capitalization = TextCaps.All, Bold = true };
             entries[0] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             // Line widths are in EMU, where 12700 EMU equal 1 pt, so this line is 1 pt wide. The
@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.Charts
                  PenAlignment.Center,
                  LineJoin.Round,
                  null, null, null, null, null);
-            m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            m._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[1] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             m._spPr = new ShapeProperties(false);
@@ -59,17 +59,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // circular path shade spreads out from the middle of the shape.
             fillGradient.FillToRect = new Rectangle(50000d, 50000d, 50000d, 50000d);
             m._spPr._fill = fillGradient;
-            m._defRPr = new TextFormat(true) { FontSize = 10, _r = 1200 };
+            m._defRPr = new TextFormat(true) { FontSize = 10, Kerning = 1200 };
             entries[2] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            m._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[3] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.15, 0.85, null, null, null, null), StyleEntryModifier.None);
             m._spPr = new ShapeProperties(false);
             // A solid Dark1 fill with transforms 0.65/0.35 sits behind text in Light1 with
             // transforms 0.15/0.85.
             m._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null));
-            m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            m._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // Text body settings for this part: no rotation, clipping on both axes, wrapping
             // turned on, and text anchored and centred vertically. The insets are 3.84 on the left
             // and right and 1.92 on the top and bottom.
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
                  null,
                  null,
                  null, null, null, null, null);
-            m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            m._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[10] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             ApplyLineProperties(ref m._spPr,
@@ -259,7 +259,7 @@ namespace GrapeCity.Spreadsheet.Charts
                  null, null, null, null, null);
             entries[18] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-            m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            m._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[19] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             // Slots 20 and 21 share one entry object, just as 5 and 6 do, so editing one edits
@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.Charts
                  PenAlignment.Center,
                  LineJoin.Round,
                  null, null, null, null, null);
-            m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            m._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[22] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             ApplyLineProperties(ref m._spPr,
@@ -295,7 +295,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
             // This text is 14 pt and bold, Capitalization is set to None in so many words, and _v
             // is 0.
-            m._defRPr = new TextFormat(true) { FontSize = 14, Bold = true, _r = 1200, Capitalization = TextCaps.None, _v = 0 };
+            m._defRPr = new TextFormat(true) { FontSize = 14, Bold = true, Kerning = 1200, Capitalization = TextCaps.None, Baseline = 0 };
             entries[24] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             m._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -314,7 +314,7 @@ namespace GrapeCity.Spreadsheet.Charts
                  null, null, null, null, null);
             entries[25] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-            m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            m._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[26] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             ApplyLineProperties(ref m._spPr,
@@ -334,7 +334,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // This text colour takes a 0.75 transform on Light1, where the similar Body-font
             // entries use 0.85.
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), StyleEntryModifier.None);
-            m._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            m._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[28] = m;
             SetStyleEntry(ref m, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             entries[29] = m;

@@ -33,7 +33,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[0] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35)), StyleEntryModifier.None);
@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[1] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -56,14 +56,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[2] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[3] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35)), StyleEntryModifier.None);
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			// These body settings apply to slot 4 only: text clips on both axes, wraps, and is
 			// anchored to the centre.
@@ -125,7 +125,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[10] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[19] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[22] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -185,8 +185,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 16.0,
 				Bold = true,
-				_r = 1200,
-				_v = 0.0
+				Kerning = 1200,
+				Baseline = 0.0
 			};
 			array[24] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[26] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[28] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);

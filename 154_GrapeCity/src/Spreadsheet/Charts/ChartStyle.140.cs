@@ -25,14 +25,14 @@ StyleEntry entry = null;
 // or fill. Their colours come from Text1 with the pair 0.65/0.35, except entry 3, which uses
 // 0.75/0.25.
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 entries[0] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
 // Every transform pair in this method adds up to 1, for example 0.15 + 0.85 and 0.65 + 0.35. This
 // width is 12700, which is 4/3 of the 9525 used by most other lines, so this outline comes out
 // thicker.
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)12700, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 entries[1] =  entry;
 // These two flags are the only non-None modifiers in the preset. The entry gets a border, a
 // Background1 fill and 9-point text.
@@ -41,10 +41,10 @@ ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (do
 // The fill is set after ApplyLineProperties. That call takes `_spPr` by ref and so may replace it,
 // and a fill assigned earlier could be lost.
 entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush( GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Background1));
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 entries[2] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.75, (double?)0.25, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 entries[3] =  entry;
 // Entry 4 is the only one that sets text body properties. These include clipping in both
 // directions, wrapping, a centred anchor and zero rotation.
@@ -52,7 +52,7 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransform
 // No width and no cap, join or dash style are given, so only the colour is set here.
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Dark1, (double?)0.25, (double?)0.75, (double?)null, (double?)null, (GrapeCity.Drawing.LineCap?)null, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, (GrapeCity.Drawing.LineJoin?)null, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush( GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
 entry._bodyPr.Rotation = 0d;
 entry._bodyPr.SpaceFirstLastParagraph = true;
@@ -100,7 +100,7 @@ ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (do
 // Setting Brush.Empty leaves this bordered entry with an empty brush instead of a solid
 // background.
 entry._spPr._fill = GrapeCity.Drawing.Brush.Empty;
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 entries[10] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
 // The outline uses Text1 but the fill uses Dark1, both with the 0.65/0.35 pair. Changing one theme
@@ -134,7 +134,7 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.Cr
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.35, (double?)0.65, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[18] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 entries[19] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
 entries[20] =  entry;
@@ -144,7 +144,7 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransform
 // Entry 22 repeats the line and text settings of entry 1, including the 12700 width. It is still
 // built as a separate object, so the two can be changed independently.
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.15, (double?)0.85, (double?)null, (double?)12700, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 entries[22] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.35, (double?)0.65, (double?)null, (double?)9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
@@ -152,7 +152,7 @@ entries[23] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
 // This is the only entry with larger text, at 16 points and bold, and the only one that also sets
 // `_v`.
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16d, Bold = true, _r = 1200, _v = 0 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16d, Bold = true, Kerning = 1200, Baseline = 0 };
 entries[24] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
 entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
@@ -161,7 +161,7 @@ entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, (double?)null, (double?)null, (double?)null, (double?)19050, GrapeCity.Drawing.LineCap.Flat, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, (GrapeCity.Drawing.LineJoin?)null, (GrapeCity.Drawing.DashStyle?)null, (double?)null, (long?)null, (double?)null, (double?)null);
 entries[25] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 entries[26] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
 // This entry has a Light1 fill inside a Text1 outline that uses the 0.15/0.85 pair.
@@ -169,7 +169,7 @@ ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, (do
 entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush( GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
 entries[27] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, (double?)0.65, (double?)0.35, (double?)null, (double?)null, (double?)null, (double?)null), StyleEntryModifier.None);
-entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 entries[28] =  entry;
 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
 entries[29] =  entry;

@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 10.0,
-                _r = 1200
+                Kerning = 1200
             };
             styles[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             styles[1] = entry;
             // Slot 2 is the only text slot using the plain Minor font with AllowNoFillOverride and
@@ -60,14 +60,14 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 10.0,
-                _r = 1200
+                Kerning = 1200
             };
             styles[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null)), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             styles[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // Only slot 4 gets its own text body properties. It has no rotation, clips text in
             // both directions, wraps, and is anchored and centred vertically.
@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             styles[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             styles[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -177,7 +177,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             styles[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -190,9 +190,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 14.0,
                 Bold = false,
-                _r = 1200,
-                _t = 0,
-                _v = 0.0
+                Kerning = 1200,
+                Spacing = 0,
+                Baseline = 0.0
             };
             styles[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -203,7 +203,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             styles[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             styles[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);

@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.Charts
             //0
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5), StyleEntryModifier.None);
 			// Same text setup as the other 9-point slots, but bold.
-			se._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200, Bold = true };
+			se._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Bold = true };
 			arr[0] = se;
 
             //1
@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// A width of 9525 EMU at 12700 EMU per point is a 0.75 pt line. The same width is used
 			// for all the thin outlines below.
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, default(double?), new System.Nullable<double>((double)9525), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
-			se._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			se._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			arr[1] = se;
 
             //2
@@ -65,12 +65,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The gradient replaces whatever fill the line setup left on the shape properties. So
 			// it must be set after ApplyLineProperties.
 			se._spPr._fill = gradientBrush;
-			se._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			se._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			arr[2] = se;
 
             //3
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5), StyleEntryModifier.None);
-			se._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			se._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			arr[3] = se;
 
             //4
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// so this slot has a solid fill and no outline setup.
 			se._spPr = new ShapeProperties(false);
 			se._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.15, 0.85));
-			se._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			se._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			// Body layout for the labels in this slot. Text stays horizontal and wraps inside
 			// small insets, is centred vertically and horizontally, and is clipped when it
 			// overflows.
@@ -139,7 +139,7 @@ namespace GrapeCity.Spreadsheet.Charts
             //10
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5), StyleEntryModifier.None);
 			ApplyLineProperties(ref se._spPr, new System.Nullable<SchemeThemeColors>(SchemeThemeColors.Dark1), new System.Nullable<double>(0.15), new System.Nullable<double>(0.85), default(double?), new System.Nullable<double>((double)9525), new LineCap?(LineCap.Flat), default(LineStyle?), default(PenAlignment?), new LineJoin?(LineJoin.Round), default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
-			se._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			se._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			arr[10] = se;
 
             //11
@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //19
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5), StyleEntryModifier.None);
-			se._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			se._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			arr[19] = se;
 
             //20
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
             //22
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
 			ApplyLineProperties(ref se._spPr, new System.Nullable<SchemeThemeColors>(SchemeThemeColors.Dark1), new System.Nullable<double>(0.15), new System.Nullable<double>(0.85), default(double?), new System.Nullable<double>((double)9525), default(LineCap?), default(LineStyle?), default(PenAlignment?), default(LineJoin?), default(DashStyle?), default(double?), default(long?), default(double?), default(double?));
-			se._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			se._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			arr[22] = se;
 
             //23
@@ -211,7 +211,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5), StyleEntryModifier.None);
 			// The only 16-point text in this preset, explicitly not bold. The extra text fields
 			// are set only in this slot.
-			se._defRPr = new TextFormat(true) { FontSize = 16, Bold = false, _r = 1200, _t = 70, _v = 0 };
+			se._defRPr = new TextFormat(true) { FontSize = 16, Bold = false, Kerning = 1200, Spacing = 70, Baseline = 0 };
 			arr[24] = se;
 
             //25
@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //26
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5), StyleEntryModifier.None);
-			se._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			se._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			arr[26] = se;
 
             //27
@@ -236,7 +236,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             //28
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5), StyleEntryModifier.None);
-			se._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			se._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			arr[28] = se;
 
             //29

@@ -30,10 +30,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // Each entry starts from SetStyleEntry, which sets its font reference and text color.
             // The lines that follow only override shape, text and body properties for that slot.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, _r = 0x4b0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Kerning = 0x4b0 };
             entryArray1[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 0x4b0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 0x4b0 };
             entryArray1[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // Outline is Dark1 at 0.75 pt (9525 EMU; 12700 EMU make one point). The two numeric
@@ -45,17 +45,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is assigned after ApplyLineProperties has populated _spPr. It reuses that
             // same shape-property object so the outline and fill sit together.
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null));
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 0x4b0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 0x4b0 };
             entryArray1[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 0x4b0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 0x4b0 };
             entryArray1[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.15, 0.85, null, null, null, null)), StyleEntryModifier.None);
             // This slot has no outline, so a fresh shape-property object is created just to hold
             // the fill.
             entry._spPr = CreateSpPr();
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null));
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 0x4b0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 0x4b0 };
             entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
             // Horizontal, unrotated, wrapped text is clipped in both directions, so long labels
             // stay inside their box rather than spilling over the plot.
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525.0, null, 
                 null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 0x4b0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 0x4b0 };
             entryArray1[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr,
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 null, null, LineJoin.Round, null, null, null, null, null);
             entryArray1[0x12] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 0x4b0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 0x4b0 };
             entryArray1[0x13] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // Slots 20 and 21 refer to the same entry object. Any later change made through one
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // either.
             entryArray1[20] = entryArray1[0x15] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 0x4b0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 0x4b0 };
             entryArray1[0x16] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr,
@@ -222,8 +222,8 @@ namespace GrapeCity.Spreadsheet.Charts
             // caps.
             entry._defRPr = new TextFormat(true)
             { 
-                FontSize = 14.0, Bold = true, _r = 0x4b0, Capitalization = TextCaps.None, 
-                _v = 0.0
+                FontSize = 14.0, Bold = true, Kerning = 0x4b0, Capitalization = TextCaps.None, 
+                Baseline = 0.0
             };
             entryArray1[0x18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
@@ -234,7 +234,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 null, null, null, null, null, null, null, null);
             entryArray1[0x19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 0x4b0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 0x4b0 };
             entryArray1[0x1a] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr,
@@ -246,7 +246,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.Light1, 0.5, null, null, 9525.0, LineCap.Flat, 
                 LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 0x4b0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 0x4b0 };
             // An empty body-property object is set here, which differs from leaving _bodyPr unset.
             entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
             entryArray1[0x1c] = entry;

@@ -30,7 +30,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9d,
                 Bold = true,
-                _r = 1200
+                Kerning = 1200
             };
             entries[0] = entry;
 
@@ -46,9 +46,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9d,
                 Bold = false,
-                _r = 1200,
-                _t = 100,
-                _v = 0
+                Kerning = 1200,
+                Spacing = 100,
+                Baseline = 0
             };
             entries[1] = entry;
 
@@ -60,7 +60,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 10d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = entry;
 
@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9d,
                 Bold = true,
-                _r = 1200
+                Kerning = 1200
             };
             entries[3] = entry;
 
@@ -83,7 +83,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             // A fresh TextBodyProperties is created so this slot's text layout does not alter any
             // other slot. Insets of 3.84 and 1.92 give horizontal padding twice the vertical
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[10] = entry;
 
@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[19] = entry;
 
@@ -237,7 +237,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = entry;
 
@@ -256,10 +256,10 @@ namespace GrapeCity.Spreadsheet.Charts
                 FontSize = 15d,
                 Bold = true,
                 Capitalization = GrapeCity.Drawing.TextCaps.All,
-                _r = 1200,
-                _t = 100,
-                p_a = false,
-                _v = 0
+                Kerning = 1200,
+                Spacing = 100,
+                NormalizeHeight = false,
+                Baseline = 0
             };
             entries[24] = entry;
 
@@ -271,7 +271,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = entry;
 
@@ -285,7 +285,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entries[28] = entry;
 

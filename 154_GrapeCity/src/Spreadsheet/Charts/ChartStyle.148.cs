@@ -46,14 +46,14 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All,
             };
 
             // This clears _ae._innerArray after the TextFormat is built. If the assignment moved
             // above the initializer, the constructor would overwrite it. The same pattern repeats
             // for every entry that sets _defRPr.
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             // The "Style N" comments count from 1, but the array index counts from 0.
             styleEntries[0] = styleEntry;
@@ -83,14 +83,14 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _t = 20,
-                p_a = false,
-                _v = 0.0
+                Spacing = 20,
+                NormalizeHeight = false,
+                Baseline = 0.0
             };
 
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             styleEntries[1] = styleEntry;
 
@@ -123,10 +123,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
 
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             styleEntries[2] = styleEntry;
 
@@ -137,10 +137,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
 
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             styleEntries[3] = styleEntry;
 
@@ -157,10 +157,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
 
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             // A fresh text body object, whose properties are all set explicitly below.
             styleEntry._bodyPr = new TextBodyProperties();
@@ -307,10 +307,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
 
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             styleEntries[10] = styleEntry;
 
@@ -479,11 +479,11 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
-                _v = 0
+                Kerning = 1200,
+                Baseline = 0
             };
 
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             styleEntries[19] = styleEntry;
 
@@ -517,10 +517,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
 
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             styleEntries[22] = styleEntry;
 
@@ -557,13 +557,13 @@ namespace GrapeCity.Spreadsheet.Charts
                 Bold = false,
                 Italic = false,
                 Capitalization = TextCaps.None,
-                _r = 1200,
-                _t = 50,
-                p_a = false,
-                _v = 0
+                Kerning = 1200,
+                Spacing = 50,
+                NormalizeHeight = false,
+                Baseline = 0
             };
 
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             styleEntries[24] = styleEntry;
 
@@ -598,10 +598,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
 
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             styleEntries[26] = styleEntry;
 
@@ -651,12 +651,12 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
-                _t = 20,
-                _v = 0
+                Kerning = 1200,
+                Spacing = 20,
+                Baseline = 0
             };
 
-            styleEntry._defRPr._ae._innerArray = null;
+            styleEntry._defRPr.Effects._innerArray = null;
 
             styleEntries[28] = styleEntry;
 

@@ -34,14 +34,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // here, or 0.15 and 0.85 on the lines. Keep each pair summing to 1 when changing one
             // of them.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200 };
             entries[0] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Line widths are in EMUs, where 12700 EMUs make one point. 9525 is 0.75 pt, 15875 is
             // 1.25 pt and 19050 is 1.5 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, 0.54, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200, Capitalization = TextCaps.None, _t = 0, p_a = false, _v = 0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Capitalization = TextCaps.None, Spacing = 0, NormalizeHeight = false, Baseline = 0 };
             entries[1] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -49,17 +49,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // The solid fill is set after ApplyLineProperties has filled in _spPr, so the line and
             // the fill end up in the same shape properties.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[2] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[3] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // Only entry 4 carries text body properties. They clip overflow both ways, wrap the
             // text, and anchor it centred.
             entry._bodyPr = new TextBodyProperties();
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // Entry 10 uses 8 pt text, one point smaller than the other text entries.
-            entry._defRPr = new TextFormat(true) { FontSize = 8, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 8, Kerning = 1200 };
             entries[10] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -160,7 +160,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[18] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[19] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -175,7 +175,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, 0.54, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[22] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Entry 24 is the only one that uses the major theme font, at 16 pt bold. Every other
             // entry uses the minor font.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 16, Bold = true, _r = 1200, Capitalization = TextCaps.None, _t = 0, p_a = false, _v = 0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 16, Bold = true, Kerning = 1200, Capitalization = TextCaps.None, Spacing = 0, NormalizeHeight = false, Baseline = 0 };
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -196,7 +196,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[25] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[26] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, 0.54, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[28] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 10.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[0] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[1] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -52,14 +52,14 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 10.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[2] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[3] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // Only slot 4 gets a text body. Its _ad value is replaced with ChartDefaults.Default2
             // after CreateDefaultTextBody builds it.
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[10] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[19] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[22] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -185,9 +185,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 14.0,
                 Bold = false,
-                _r = 1200,
-                _t = 0,
-                _v = 0.0
+                Kerning = 1200,
+                Spacing = 0,
+                Baseline = 0.0
             };
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[26] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[28] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -27,13 +27,13 @@ namespace GrapeCity.Spreadsheet.Charts
             // transformed colour in this preset uses such a pair (0.75/0.25, 0.15/0.85,
             // 0.05/0.95). Keep the pairing when you tune a shade.
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            se._defRPr = new TextFormat(true) { FontSize = 10.0, _r = 1200 };
+            se._defRPr = new TextFormat(true) { FontSize = 10.0, Kerning = 1200 };
             style[0] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // If line widths are in EMUs (12700 per point), 9525 is a 0.75 pt hairline. 19050 is
             // 1.5 pt and 28575 is 2.25 pt.
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            se._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            se._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             style[1] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -41,17 +41,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // first would depend on _spPr already existing, and a later line call could replace
             // it.
             se._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            se._defRPr = new TextFormat(true) { FontSize = 10.0, _r = 1200 };
+            se._defRPr = new TextFormat(true) { FontSize = 10.0, Kerning = 1200 };
             style[2] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-            se._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            se._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             style[3] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Only colour and its two transform values are given here. The null arguments leave
             // width, cap, dash and join to whatever ApplyLineProperties or later layers supply.
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             se._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            se._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            se._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             // This is the only entry in the preset with its own text body settings. The other
             // entries carry no _bodyPr of their own.
             se._bodyPr = new TextBodyProperties();
@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Brush.Empty replaces the default fill, so this entry gets no fill while it keeps its
             // line.
             se._spPr._fill = Brush.Empty;
-            se._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            se._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             style[10] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             style[18] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            se._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            se._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             style[19] = se;
             // This entry, like slot 2, allows no-fill and no-line overrides, yet it has no line or
             // fill of its own.
@@ -139,7 +139,7 @@ namespace GrapeCity.Spreadsheet.Charts
             style[20] = style[21] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            se._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            se._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             style[22] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
@@ -147,7 +147,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // This is the largest font in the preset. Bold is set to false explicitly rather than
             // left unset, along with _t and _v.
-            se._defRPr = new TextFormat(true) { FontSize = 14.0, Bold = false, _r = 1200, _t = 0, _v = 0 };
+            se._defRPr = new TextFormat(true) { FontSize = 14.0, Bold = false, Kerning = 1200, Spacing = 0, Baseline = 0 };
             style[24] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             se._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -156,14 +156,14 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.Dot, null, null, null, null);
             style[25] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            se._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            se._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             style[26] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             se._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             style[27] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            se._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            se._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             style[28] = se;
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // Same as slot 14: the shape properties are replaced wholesale, so nothing set before

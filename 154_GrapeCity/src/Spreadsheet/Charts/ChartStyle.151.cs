@@ -25,19 +25,19 @@ namespace GrapeCity.Spreadsheet.Charts
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
       // Entry 0 is one of only two entries with bold text; entry 24 is the other. All other text
       // entries set size 9 without bold.
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
         Bold = true,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[0] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
       ChartStyle.ApplyLineProperties(ref chartContainer._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.25), new double?(0.75), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), LineStyle.Single, new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round));
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[1] = chartContainer;
       // Entries 2 and 20/21 are the only ones that allow no-fill and no-line overrides. Entry 2
@@ -47,17 +47,17 @@ namespace GrapeCity.Spreadsheet.Charts
       // This fill is assigned after ApplyLineProperties, so it is set on the same shape properties
       // that already hold the outline.
       chartContainer._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[2] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.75), new double?(0.25), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[3] = chartContainer;
       // Entry 4 uses Dark1 and Light1 instead of Text1 and Background1 for its text, border and
@@ -67,10 +67,10 @@ namespace GrapeCity.Spreadsheet.Charts
       // null and left unset for this border.
       ChartStyle.ApplyLineProperties(ref chartContainer._spPr, new SchemeThemeColors?(SchemeThemeColors.Dark1), new double?(0.25), new double?(0.75), new double?(), new double?(), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?());
       chartContainer._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       // Only entry 4 sets text body properties, so its label text clips rather than overflowing
       // and wraps inside the insets. A new TextBodyProperties replaces anything SetStyleEntry left
@@ -144,10 +144,10 @@ namespace GrapeCity.Spreadsheet.Charts
       styleEntryArray[9] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
       ChartStyle.ApplyLineProperties(ref chartContainer._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), new double?(), new double?(9525.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?());
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[10] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -181,10 +181,10 @@ namespace GrapeCity.Spreadsheet.Charts
       ChartStyle.ApplyLineProperties(ref chartContainer._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), new double?(), new double?(9525.0), new LineCap?(), new LineStyle?(), new PenAlignment?(), new LineJoin?());
       styleEntryArray[18] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[19] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -192,10 +192,10 @@ namespace GrapeCity.Spreadsheet.Charts
       // differ, give each its own SetStyleEntry call instead of editing this shared assignment.
       styleEntryArray[21] = styleEntryArray[20] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[22] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -204,14 +204,14 @@ namespace GrapeCity.Spreadsheet.Charts
       // Entry 24 is the largest text in the preset: 18 pt, bold and all capitals, with _t and _v
       // set only here. Its colour uses the 0.5 and 0.5 pair instead of 0.65 and 0.35.
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.5), new double?(0.5), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 18.0,
         Bold = true,
-        _r = 1200,
+        Kerning = 1200,
         Capitalization = TextCaps.All,
-        _t = ChartStyle.DEFAULT_GAP_WIDTH,
-        _v = 0.0
+        Spacing = ChartStyle.DEFAULT_GAP_WIDTH,
+        Baseline = 0.0
       };
       styleEntryArray[24] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -219,10 +219,10 @@ namespace GrapeCity.Spreadsheet.Charts
       ChartStyle.ApplyLineProperties(ref chartContainer._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Round), new LineStyle?(), new PenAlignment?(), new LineJoin?());
       styleEntryArray[25] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[26] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -230,10 +230,10 @@ namespace GrapeCity.Spreadsheet.Charts
       chartContainer._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
       styleEntryArray[27] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Major, ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
-      chartContainer._defRPr = new TextFormat(overrideDefFormat: true)
+      chartContainer._defRPr = new TextFormat(isBuiltIn: true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[28] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -35,7 +35,7 @@ public partial class ChartStyle
     {
       FontSize = 9,
       Bold = true,
-      _r = 1200
+      Kerning = 1200
     };
     entries[0] = entry;
     #endregion
@@ -46,9 +46,9 @@ public partial class ChartStyle
     entry._defRPr = new TextFormat(true)
     {
       FontSize = 9,
-      _r = 1200,
+      Kerning = 1200,
       Capitalization = TextCaps.All,
-      _v = 0
+      Baseline = 0
     };
     entries[1] = entry;
     #endregion
@@ -76,7 +76,7 @@ public partial class ChartStyle
     entry._defRPr = new TextFormat(true)
     {
       FontSize = 9,
-      _r = 1200
+      Kerning = 1200
     };
     entries[2] = entry;
     #endregion
@@ -88,8 +88,8 @@ public partial class ChartStyle
       Bold = true,
       Italic = false,
       Strike = TextStrike.None,
-      _r = 1200,
-      _v = 0
+      Kerning = 1200,
+      Baseline = 0
     };
     entries[3] = entry;
     #endregion
@@ -103,7 +103,7 @@ public partial class ChartStyle
     {
       FontSize = 9,
       Bold = true,
-      _r = 1200
+      Kerning = 1200
     };
     entry._bodyPr = new TextBodyProperties();
     entry._bodyPr.Rotation = 0;
@@ -162,7 +162,7 @@ public partial class ChartStyle
     entry._defRPr = new TextFormat(true)
     {
       FontSize = 9,
-      _r = 1200
+      Kerning = 1200
     };
     entries[10] = entry;
     #endregion
@@ -237,7 +237,7 @@ public partial class ChartStyle
     entry._defRPr = new TextFormat(true)
     {
       FontSize = 9,
-      _r = 1200
+      Kerning = 1200
     };
     entries[19] = entry;
     #endregion
@@ -254,7 +254,7 @@ public partial class ChartStyle
     entry._defRPr = new TextFormat(true)
     {
       FontSize = 9,
-      _r = 1200
+      Kerning = 1200
     };
     entries[22] = entry;
     #endregion
@@ -270,8 +270,8 @@ public partial class ChartStyle
     {
       FontSize = 18,
       Bold = true,
-      _r = 1200,
-      _v = 0
+      Kerning = 1200,
+      Baseline = 0
     };
     entries[24] = entry;
     #endregion
@@ -288,7 +288,7 @@ public partial class ChartStyle
     entry._defRPr = new TextFormat(true)
     {
       FontSize = 9,
-      _r = 1200
+      Kerning = 1200
     };
     entries[26] = entry;
     #endregion
@@ -309,7 +309,7 @@ public partial class ChartStyle
     entry._defRPr = new TextFormat(true)
     {
       FontSize = 9,
-      _r = 1200
+      Kerning = 1200
     };
     entries[28] = entry;
     #endregion

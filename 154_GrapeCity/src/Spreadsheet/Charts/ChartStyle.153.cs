@@ -29,7 +29,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             // Only entry 0 forces all-caps text. Entries 1 to 3 and the later 9-point entries keep
             // their normal case.
-            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200, Capitalization = TextCaps.All };
+            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Capitalization = TextCaps.All };
             styles[0] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             // The ref local aliases the entry's own shape properties, so ApplyLineProperties
@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ref ShapeProperties shape1 = ref defaultStyle._spPr;
             // A line width of 9525 EMU is 0.75 pt, at 12700 EMU per point.
             ApplyLineProperties(ref shape1, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null, null, null, null, null);
-            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[1] = defaultStyle;
             // This entry lets a chart's no-fill and no-line settings override the style.
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -46,17 +46,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is set after the line call, so the line call cannot leave its own fill on
             // this entry.
             defaultStyle._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[2] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[3] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ref ShapeProperties shape4 = ref defaultStyle._spPr;
             // The width argument is null, so this entry's outline takes no fixed width from here.
             ApplyLineProperties(ref shape4, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             defaultStyle._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // Text box settings for callout-style labels. This is the only entry in this style
             // with body properties.
             defaultStyle._bodyPr = new TextBodyProperties();
@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ref ShapeProperties shape10 = ref defaultStyle._spPr;
             ApplyLineProperties(ref shape10, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
-            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[10] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ref ShapeProperties shape11 = ref defaultStyle._spPr;
@@ -147,7 +147,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref shape18, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, null, null, null, null, null);
             styles[18] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[19] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             // Slots 20 and 21 share one object, the same as slots 5 and 6. Edits through either
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ref ShapeProperties shape22 = ref defaultStyle._spPr;
             ApplyLineProperties(ref shape22, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null, null, null, null, null);
-            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[22] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ref ShapeProperties shape23 = ref defaultStyle._spPr;
@@ -169,10 +169,10 @@ namespace GrapeCity.Spreadsheet.Charts
             defaultStyle._defRPr = new TextFormat(true)
             {
                 FontSize = 14,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _t = 20,
-                _v = 0
+                Spacing = 20,
+                Baseline = 0
             };
             styles[24] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -182,7 +182,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref shape25, SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.None, null, null, null, null, null, null, null, null);
             styles[25] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[26] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ref ShapeProperties shape27 = ref defaultStyle._spPr;
@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.Charts
             defaultStyle._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             styles[27] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            defaultStyle._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styles[28] = defaultStyle;
             SetStyleEntry(ref defaultStyle, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Entry 29 is bare like entry 14. The array is attached only after every slot is

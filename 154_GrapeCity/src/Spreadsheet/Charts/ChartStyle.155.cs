@@ -33,7 +33,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // pair 0.65 and 0.35, and the same pair recurs for most of the grey text in this
             // style.
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            i._defRPr = new TextFormat(true) { FontSize = 9.0f, Bold = true, _r = 1200 };
+            i._defRPr = new TextFormat(true) { FontSize = 9.0f, Bold = true, Kerning = 1200 };
             styleEntries[0] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref i._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // Capitalization, _t, p_a and _v are set explicitly here and in slot 24 only, and the
             // other text formats leave them at their defaults.
-            i._defRPr = new TextFormat(true) { FontSize = 9.0f, _r = 1200, Capitalization = TextCaps.None, _t = 0, p_a = false, _v = 0 };
+            i._defRPr = new TextFormat(true) { FontSize = 9.0f, Kerning = 1200, Capitalization = TextCaps.None, Spacing = 0, NormalizeHeight = false, Baseline = 0 };
             styleEntries[1] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -52,11 +52,11 @@ namespace GrapeCity.Spreadsheet.Charts
             // point.
             i._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 
-            i._defRPr = new TextFormat(true) { FontSize = 9.0f, _r = 1200 };
+            i._defRPr = new TextFormat(true) { FontSize = 9.0f, Kerning = 1200 };
             styleEntries[2] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-            i._defRPr = new TextFormat(true) { FontSize = 9.0f, _r = 1200 };
+            i._defRPr = new TextFormat(true) { FontSize = 9.0f, Kerning = 1200 };
             styleEntries[3] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -65,7 +65,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref i._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             i._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 
-            i._defRPr = new TextFormat(true) { FontSize = 9.0f, _r = 1200 };
+            i._defRPr = new TextFormat(true) { FontSize = 9.0f, Kerning = 1200 };
             // Slot 4 is the only entry with text body properties: horizontal text that wraps and
             // is clipped on overflow, anchored to the centre.
             i._bodyPr = new TextBodyProperties();
@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref i._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // Slot 10 is the only minor-font entry with 8 pt text.
-            i._defRPr = new TextFormat(true) { FontSize = 8.0f, _r = 1200 };
+            i._defRPr = new TextFormat(true) { FontSize = 8.0f, Kerning = 1200 };
             styleEntries[10] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -169,7 +169,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntries[18] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            i._defRPr = new TextFormat(true) { FontSize = 9.0f, _r = 1200 };
+            i._defRPr = new TextFormat(true) { FontSize = 9.0f, Kerning = 1200 };
 
             styleEntries[19] = i;
 
@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref i._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            i._defRPr = new TextFormat(true) { FontSize = 9.0f, _r = 1200 };
+            i._defRPr = new TextFormat(true) { FontSize = 9.0f, Kerning = 1200 };
 
             styleEntries[22] = i;
 
@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // Slot 24 is the only entry that uses the major theme font, with bold 16 pt text.
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            i._defRPr = new TextFormat(true) { FontSize = 16, Bold = true, _r = 1200, Capitalization = TextCaps.None, _t = 0, p_a = false, _v = 0 };
+            i._defRPr = new TextFormat(true) { FontSize = 16, Bold = true, Kerning = 1200, Capitalization = TextCaps.None, Spacing = 0, NormalizeHeight = false, Baseline = 0 };
             styleEntries[24] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntries[25] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            i._defRPr = new TextFormat(true) { FontSize = 9.0f, _r = 1200 };
+            i._defRPr = new TextFormat(true) { FontSize = 9.0f, Kerning = 1200 };
             styleEntries[26] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntries[27] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            i._defRPr = new TextFormat(true) { FontSize = 9.0f, _r = 1200 };
+            i._defRPr = new TextFormat(true) { FontSize = 9.0f, Kerning = 1200 };
 
             styleEntries[28] = i;
 

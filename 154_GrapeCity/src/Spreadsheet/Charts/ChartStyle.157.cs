@@ -41,24 +41,24 @@ namespace GrapeCity.Spreadsheet.Charts
 			// SetStyleEntry comes first because it resets the entry. Any _defRPr, _spPr or _bodyPr
 			// set before this call would not end up on the stored entry.
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All
 			};
 			entries[0] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			// Line widths here are in EMUs, at 12700 per point. For example, 9525 is 0.75 pt.
 			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.25, 0.75, null, new double?(9575.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.None,
-				_t = 20,
-				p_a = false,
-				_v = 0.0
+				Spacing = 20,
+				NormalizeHeight = false,
+				Baseline = 0.0
 			};
 			entries[1] = empty;
 			// This entry and entries 20 and 21 are the only ones that pass AllowNoFillOverride and
@@ -68,26 +68,26 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The fill is set after ApplyLineProperties so that both the line and the fill end up
 			// on the same _spPr.
 			empty._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[2] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[3] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Dark1), 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
 			empty._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			// Only entry 4 gets its own text body properties. The other entries leave _bodyPr as
 			// SetStyleEntry left it.
@@ -151,10 +151,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[9] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.15, 0.85, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[10] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -186,22 +186,22 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), 0.35, 0.65, null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
 			entries[18] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
-				_t = 20,
-				_v = 0.0
+				Kerning = 1200,
+				Spacing = 20,
+				Baseline = 0.0
 			};
 			entries[19] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 			// Slots 20 and 21 share one object, in the same way as slots 5 and 6.
 			entries[21]= entries[20] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[22] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -210,14 +210,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			// This is the only entry that uses the major theme font. It is bold at 14 pt, while
 			// every other text format here is 9 pt.
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Major, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 14.0,
 				Bold = true,
 				Italic = false,
-				_r = 1200,
-				_t = 20,
-				_v = 0.0
+				Kerning = 1200,
+				Spacing = 20,
+				Baseline = 0.0
 			};
 			entries[24] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -226,10 +226,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref empty._spPr, new GrapeCity.Core.SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.PhColor), null, null, null, new double?(15875.0), new LineCap?(LineCap.Flat), null, null, null, null, null, null, null, null);
 			entries[25] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[26] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -237,12 +237,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			empty._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
 			entries[27] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.None, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-			empty._defRPr = new TextFormat(isThemed: true)
+			empty._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
-				_t = 20,
-				_v = 0.0
+				Kerning = 1200,
+				Spacing = 20,
+				Baseline = 0.0
 			};
 			entries[28] = empty;
 			// Entry 29, like entry 14, carries only what SetStyleEntry sets.

@@ -32,10 +32,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			IO.OpenXml.UnitConverter defaultInternal = IO.OpenXml.UnitConverter.DefaultInternal;
 			// Text-only entry: it sets no shape lines, and its run format turns on all-caps.
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All
 			};
 			array[0] = value;
@@ -46,15 +46,15 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref value._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			// The bold flag in the constructor is overridden by Bold = false in the initializer,
 			// so this entry's text is not bold.
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Bold = false,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.None,
-				_t = 0,
-				p_a = false,
-				_v = 0.0
+				Spacing = 0,
+				NormalizeHeight = false,
+				Baseline = 0.0
 			};
 			array[1] = value;
 			// Both override flags are set here, so this entry is allowed to take a no-fill or
@@ -62,17 +62,17 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 			ApplyLineProperties(ref value._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 			value._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[2] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25), StyleEntryModifier.None);
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[3] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
@@ -80,10 +80,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			// line.
 			value._spPr = CreateSpPr();
 			value._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.15, 0.85));
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			value._bodyPr = new TextBodyProperties();
 			value._bodyPr.Rotation = 0.0;
@@ -140,10 +140,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[9] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
 			ApplyLineProperties(ref value._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null);
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[10] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -174,10 +174,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref value._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null);
 			array[18] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[19] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -185,10 +185,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[20] = (array[21] = value);
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
 			ApplyLineProperties(ref value._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[22] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -197,15 +197,15 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
 			// This is the only entry that uses the major theme font. At 20 pt it is the largest
 			// text in the preset, and the initializer clears bold.
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 20.0,
 				Bold = false,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.None,
-				_t = 0,
-				p_a = false,
-				_v = 0.0
+				Spacing = 0,
+				NormalizeHeight = false,
+				Baseline = 0.0
 			};
 			array[24] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -214,10 +214,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref value._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, LineJoin.Round, null, null, null, null, null);
 			array[25] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[26] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -227,11 +227,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[27] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
 			// Bold is set to true explicitly here, which matches the constructor argument.
-			value._defRPr = new TextFormat(bold: true)
+			value._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Bold = true,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[28] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

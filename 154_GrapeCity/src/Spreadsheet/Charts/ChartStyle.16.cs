@@ -20,14 +20,14 @@ namespace GrapeCity.Spreadsheet.Charts {
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// _kern is in hundredths of a point, so 1200 turns on kerning from 12 pt text. Only
 			// this entry and entry 24 set Bold.
-			entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, _kern = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200 };
 			entries[0] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// Widths are in EMU, at 12700 per point. So 19050 is 1.5 pt, 9525 is 0.75 pt and 28575
 			// is 2.25 pt.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25, 0.75, null, (double)19050, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _kern = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[1] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
@@ -37,11 +37,11 @@ namespace GrapeCity.Spreadsheet.Charts {
 				// Setting the fill earlier would write to a shape that is then replaced or is
 				// still missing.
 				entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _kern = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[2] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _kern = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[3] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			// around it.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
 				entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _kern = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			// The text body has to exist before its anchor can be set.
 			entry._bodyPr = CreateDefaultTextBody();
 			entry._bodyPr._anchor = ChartDefaults.Default2;
@@ -103,7 +103,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, (double)9525, null, null, null, null, null, null, null, null, null);
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _kern = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[10] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			entries[18] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _kern = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[19] = entry;
 
 			// AllowNoFillOverride and AllowNoLineOverride are set here and on entry 2 only.
@@ -151,7 +151,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			entries[20] = entries[21] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _kern = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[22] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
 			// This is the only entry at 18 pt, with every letter in capitals and the baseline set
 			// to 0.
-			entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, _kern = 1200, Capitalization = TextCaps.All, _spacing = DEFAULT_GAP_WIDTH, _baseline = 0 };
+			entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = DEFAULT_GAP_WIDTH, Baseline = 0 };
 			entries[24] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			entries[25] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _kern = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[26] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			entries[27] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _kern = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[28] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             // Text-bearing entries get a fresh TextFormat each time, at 9 pt with _r = 1200. Slot
             // 24 instead gets 16 pt bold.
-            sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             defEntryList[0] = sEnt;
             //1
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 12700, LineCap.Flat,
                                 LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                                 null, null, null);
-            sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             defEntryList[1] = sEnt;
             //2
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
@@ -60,13 +60,13 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is set after ApplyLineProperties because _spPr is passed by ref there and
             // may be replaced. A fill set earlier could be lost.
             sEnt._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             defEntryList[2] = sEnt;
             //3
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null),
                 StyleEntryModifier.None);
-            sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             defEntryList[3] = sEnt;
             //4
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
@@ -76,7 +76,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // dash, alignment and join stay unset.
             ApplyLineProperties(ref sEnt._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             sEnt._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // EMU insets are converted with 914400 EMU to the inch. That makes 36576 EMU 0.04 in
             // (about 3.84 px at 96 DPI) on the left and right, and 18288 EMU 0.02 in on the top
             // and bottom. Text is clipped both ways rather than overflowing, wraps, and is centred
@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Brush.Empty is assigned explicitly, so this entry carries an empty fill rather than
             // leaving the fill unset.
             sEnt._spPr._fill = Brush.Empty;
-            sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             defEntryList[10] = sEnt;
             //11
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
@@ -226,7 +226,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
-            sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             defEntryList[19] = sEnt;
             //20 and 21
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             null, 12700, LineCap.Flat,
                             LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null,
                             null, null, null);
-            sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             defEntryList[22] = sEnt;
             //23
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
@@ -260,7 +260,7 @@ namespace GrapeCity.Spreadsheet.Charts
                             StyleEntryModifier.None);
             // This is the only entry with a larger bold font, which sets it apart from the 9 pt
             // text used by the other text entries.
-            sEnt._defRPr = new TextFormat(true) { FontSize = 16, Bold = true, _r = 1200, _v = 0 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 16, Bold = true, Kerning = 1200, Baseline = 0 };
             defEntryList[24] = sEnt;
             //25
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
@@ -274,7 +274,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
-            sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             defEntryList[26] = sEnt;
             //27
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
@@ -290,7 +290,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,
                             CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                             StyleEntryModifier.None);
-            sEnt._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            sEnt._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             defEntryList[28] = sEnt;
             //29
             SetStyleEntry(ref sEnt, 0, 0, 0, ThemeFont.Minor,

@@ -30,7 +30,7 @@ namespace GrapeCity.Spreadsheet.Charts
             var unitConverter = UnitConverter.DefaultInternal;
             // idx="0"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 9F};
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9F};
             entries[0] = entry;
             // idx="1"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The 0.15 and 0.85 pair scales the Text1 luminance to 15 percent and then adds 85
             // percent. For example, a luminance of 0 becomes 0.85, a light tint.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 9F };
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9F };
             entries[1] = entry;
             // idx="2"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -46,17 +46,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is set after ApplyLineProperties because that call receives _spPr by ref
             // and can set it first.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 9F };
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9F };
             entries[2] = entry;
             // idx="3"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 9F };
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9F };
             entries[3] = entry;
             // idx="4"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 9F };
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9F };
             entry._bodyPr = new TextBodyProperties();
             entry._bodyPr.Rotation = 0;
             entry._bodyPr.SpaceFirstLastParagraph = true;
@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // idx="10"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null);
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 9F };
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9F };
             entries[10] = entry;
             // idx="11"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -169,7 +169,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[18] = entry;
             // idx="19"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 9F };
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9F };
             entries[19] = entry;
             // idx="20"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -179,7 +179,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // idx="22"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 9F };
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9F };
             entries[22] = entry;
             // idx="23"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
             // This slot differs from the other text slots: it uses 14 pt text, no capitalisation
             // and a spacing of 20.
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 14F, Capitalization = TextCaps.None, Spacing = 20 };
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 14F, Capitalization = TextCaps.None, Spacing = 20 };
             entries[24] = entry;
             // idx="25"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[25] = entry;
             // idx="26"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 9F };
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9F };
             entries[26] = entry;
             // idx="27"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[27] = entry;
             // idx="28"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(isDefault: true) { FontSize = 9F };
+            entry._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9F };
             entries[28] = entry;
             // idx="29"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -282,8 +282,8 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16,
                 Bold = true,
-                _t = 100,
-                _ae = dynDropShadow
+                Spacing = 100,
+                Effects = dynDropShadow
             };
             entries[24] = entry;
 

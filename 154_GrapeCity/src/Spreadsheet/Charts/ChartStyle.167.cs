@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
             s._defRPr = new TextFormat(true)
             {
                 FontSize = 8,
-                _r = 1200
+                Kerning = 1200
             };
             styles[10] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				{
 					FontSize = 9,
 					Bold = true,
-					_r = 1200,
+					Kerning = 1200,
 				};
 			entrys[0] = entry;
 
@@ -43,9 +43,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 				{
 					FontSize = 9,
-					_r = 1200,
+					Kerning = 1200,
 					Capitalization = TextCaps.All,
-					_v = 0,
+					Baseline = 0,
 				};
 
 			entrys[1] = entry;
@@ -89,7 +89,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 				{
 					FontSize = 9,
-					_r = 1200,
+					Kerning = 1200,
 				};
 			
 			entrys[2] = entry;
@@ -105,8 +105,8 @@ namespace GrapeCity.Spreadsheet.Charts
 					Italic = false,
 					Underline = TextUnderline.None,
 					Strike = TextStrike.None,
-					_r = 1200,
-					_v = 0,
+					Kerning = 1200,
+					Baseline = 0,
 				};
     
 			entrys[3] = entry;
@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				{
 					FontSize = 9,
 					Bold = true,
-					_r = 1200,
+					Kerning = 1200,
 				};
 			entry._bodyPr = CreateDefaultTextBody();
 			entry._bodyPr._ad = ChartDefaults.Default2;
@@ -198,7 +198,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 				{
 					FontSize = 9,
-					_r = 1200,
+					Kerning = 1200,
 				};
 			entrys[10] = entry;
 
@@ -322,7 +322,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 				{
 					FontSize = 9,
-					_r = 1200,
+					Kerning = 1200,
 				};
 			entrys[19] = entry;
 			
@@ -345,7 +345,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 				{
 					FontSize = 9,
-					_r = 1200,
+					Kerning = 1200,
 				};
 			entrys[22] = entry;
 
@@ -366,7 +366,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 				{
 					FontSize = 18,
-					Bold = true, _r = 1200, _v = 0,
+					Bold = true, Kerning = 1200, Baseline = 0,
 				};
 			entrys[24] = entry;
 
@@ -387,7 +387,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 				{
 					FontSize = 9,
-					_r = 1200,
+					Kerning = 1200,
 				};
 			entrys[26] = entry;
 
@@ -413,7 +413,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 				{
 					FontSize = 9,
-					_r = 1200,
+					Kerning = 1200,
 				};
 			entrys[28] = entry;
 

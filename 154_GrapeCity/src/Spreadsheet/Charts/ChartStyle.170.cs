@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 8,
-                _r = 1200,
+                Kerning = 1200,
             };
             items[10] = styleEntry;
 
@@ -267,8 +267,8 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16,
                 Bold = true,
-                _t = 0,
-                p_a = false,
+                Spacing = 0,
+                NormalizeHeight = false,
             };
             styleEntry._bodyPr = CreateTextBodyProperties();
             items[24] = styleEntry;

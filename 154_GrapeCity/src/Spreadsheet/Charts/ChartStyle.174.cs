@@ -437,7 +437,7 @@ namespace GrapeCity.Spreadsheet.Charts
             );
       // Entry 24 is the only entry with 18 pt, bold, all-caps text. Every other text entry uses 9
       // pt.
-      e._defRPr = new TextFormat( true ) { FontSize = 18, Bold = true, Capitalization = TextCaps.All, _t = DEFAULT_GAP_WIDTH };
+      e._defRPr = new TextFormat( true ) { FontSize = 18, Bold = true, Capitalization = TextCaps.All, Spacing = DEFAULT_GAP_WIDTH };
       e._bodyPr = CreateTextBodyProperties();
       entries[ 24 ] = e;
 

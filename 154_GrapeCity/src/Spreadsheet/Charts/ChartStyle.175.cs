@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16.0,
                 Bold = true,
-                _t = 100
+                Spacing = 100
             };
             DynamicArray<Effect> dynamicArray = new DynamicArray<Effect>(0);
             OuterShadowEffect outerShadowEffect = new OuterShadowEffect();
@@ -244,7 +244,7 @@ namespace GrapeCity.Spreadsheet.Charts
             dynamicArray.Add(outerShadowEffect);
             // The shadow is attached to the default run properties, so it applies to the text of
             // this entry rather than to its shape.
-            styleEntry._defRPr._ae = dynamicArray;
+            styleEntry._defRPr.Effects = dynamicArray;
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // The line reference colour is overridden, and the explicit dashed line below defines

@@ -24,7 +24,7 @@ public partial class ChartStyle
         // Text colour is Text1 with luminance modulation 0.65 and offset 0.35; most text entries
         // in this preset use this same pair.
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 9.0,
             Bold = true
@@ -36,7 +36,7 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
         // Widths are in EMU: 19050 is 1.5 pt and 9525 is 0.75 pt, at 12700 EMU per point.
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25, 0.75, null, 19050.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 9.0
         };
@@ -54,13 +54,13 @@ public partial class ChartStyle
         );
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
         entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 9.0
         };
         styles[2] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 9.0
         };
@@ -68,7 +68,7 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
         entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 9.0
         };
@@ -149,7 +149,7 @@ public partial class ChartStyle
         styles[9] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25, 0.75, null, 9525.0, null, null, null, null, null, null, null, null, null);
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 9.0
         };
@@ -190,7 +190,7 @@ public partial class ChartStyle
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null);
         styles[18] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 9.0
         };
@@ -209,7 +209,7 @@ public partial class ChartStyle
         styles[20] = styles[21] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25, 0.75, null, 19050.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 9.0
         };
@@ -223,12 +223,12 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
         // This part has 18 pt bold all-caps text, the largest text in this preset, where every
         // other text entry is 9 pt.
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 18.0,
             Bold = true,
             Capitalization = TextCaps.All,
-            _t = DEFAULT_GAP_WIDTH
+            Spacing = DEFAULT_GAP_WIDTH
         };
         styles[24] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -238,7 +238,7 @@ public partial class ChartStyle
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.SysDash, null, null, null, null);
         styles[25] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 9.0
         };
@@ -248,7 +248,7 @@ public partial class ChartStyle
         entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
         styles[27] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(isCenterLineIncluded: true)
+        entry._defRPr = new TextFormat(isBuiltIn: true)
         {
             FontSize = 9.0
         };

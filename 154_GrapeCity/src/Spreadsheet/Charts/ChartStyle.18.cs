@@ -24,22 +24,22 @@ namespace GrapeCity.Spreadsheet.Charts
             // fractions that sum to 1. The text defaults are bold 9 pt with _r = 1200; entry 0
             // also sets all-caps.
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Capitalization = TextCaps.All,
-                _r = 1200
+                Kerning = 1200
             };
             entries[0] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
             // The line is Text1 with fractions 0.15 and 0.85, the lightest outline pairing used
             // here. It is drawn solid with a flat cap, centre alignment and round joins.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200,
-                _v = 0.0
+                Kerning = 1200,
+                Baseline = 0.0
             };
             entries[1] = styleEntry;
             // AllowNoFillOverride and AllowNoLineOverride are set only on this entry and on
@@ -49,26 +49,26 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // The Background1 fill paints this part over whatever lies behind it.
             styleEntry._spPr._fill = new global::GrapeCity.Drawing.SolidColorBrush(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Background1));
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[3] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             styleEntry._spPr._fill = new global::GrapeCity.Drawing.SolidColorBrush(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Light1));
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // Entry 4 is the only entry with a text body. Its _ad property is set to
             // ChartDefaults.Default2.
@@ -117,10 +117,10 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[9] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null);
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[10] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -156,10 +156,10 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null);
             entries[18] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[19] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -168,10 +168,10 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[20] = (entries[21] = styleEntry);
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -180,13 +180,13 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
             // The largest text is entry 24 at 14 pt, against 9 pt everywhere else. Capitalization
             // is set explicitly to None, and _t = 20 appears only here.
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 14.0,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _t = 20,
-                _v = 0.0
+                Spacing = 20,
+                Baseline = 0.0
             };
             entries[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 2, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -195,10 +195,10 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Round, null, null, null, null, null, null, null, null);
             entries[25] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -206,10 +206,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._spPr._fill = new global::GrapeCity.Drawing.SolidColorBrush(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Light1));
             entries[27] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(global::GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(bold: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[28] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);

@@ -33,7 +33,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The text format is created read-only. FontSize is set in the initializer because the
 			// object may not accept changes once it is built. The value is a point size: 9 for
 			// most labels, 10 for the filled entry in slot 2, and 14 in slot 24.
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0
 			};
@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// CreateThemeColorWithTransforms for tinted Text1 or Dark1 colors, and these lines
 			// follow the same scheme. Changing only one half breaks that pattern.
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0
 			};
@@ -54,13 +54,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The fill is set after ApplyLineProperties. That way it lands on the shape properties
 			// that call has just prepared, and the line settings stay in place.
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 10.0
 			};
 			array[2] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0
 			};
@@ -70,7 +70,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// so the shape keeps whatever defaults the outline already has.
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Dark1), new double?(0.25), new double?(0.75), null, null, null, null, null, null, null, null, null, null, null);
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0
 			};
@@ -125,7 +125,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[9] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), null, new double?(9525.0), null, null, null, null, null, null, null, null, null);
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0
 			};
@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
 			array[18] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0
 			};
@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[20] = (array[21] = styleEntry);
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.15), new double?(0.85), null, new double?(9525.0), new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0
 			};
@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._spPr._lineProperties.Brush = new SolidColorBrush(SchemeColor.CreateRgbColor(14277081));
 			array[23] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 14.0
 			};
@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050.0), new LineCap?(LineCap.Flat), null, null, null, new DashStyle?(DashStyle.SystemDot), null, null, null, null);
 			array[25] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0
 			};
@@ -203,7 +203,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			array[27] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(isReadOnly: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0
 			};

@@ -29,7 +29,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 9d,
 				Bold = true,
-				_r = 1200
+				Kerning = 1200
 			};
 			c[0] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
@@ -43,8 +43,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9d,
-				_r = 1200,
-				_v = 0d
+				Kerning = 1200,
+				Baseline = 0d
 			};
 			c[1] = styleEntry;
 			// This is the only entry that lets a no-fill or no-line setting override the preset.
@@ -58,14 +58,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9d,
-				_r = 1200
+				Kerning = 1200
 			};
 			c[2] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9d,
-				_r = 1200
+				Kerning = 1200
 			};
 			c[3] = styleEntry;
 			// Slot 4 is the only entry using ThemeFont.MinorMajor and a Dark2 text colour with a
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9d,
-				_r = 1200
+				Kerning = 1200
 			};
 			// Only slot 4 gets its own text body. It is created fresh before _ad is set, so the
 			// change does not touch any shared default.
@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9d,
-				_r = 1200
+				Kerning = 1200
 			};
 			c[10] = styleEntry;
 			// Slot 11 is the only entry with Dark1 text.
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9d,
-				_r = 1200
+				Kerning = 1200
 			};
 			c[19] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9d,
-				_r = 1200
+				Kerning = 1200
 			};
 			c[22] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
@@ -200,7 +200,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 16d,
 				Bold = true,
-				_r = 1200
+				Kerning = 1200
 			};
 			c[24] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9d,
-				_r = 1200
+				Kerning = 1200
 			};
 			c[26] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);
@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9d,
-				_r = 1200
+				Kerning = 1200
 			};
 			c[28] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2)), StyleEntryModifier.None);

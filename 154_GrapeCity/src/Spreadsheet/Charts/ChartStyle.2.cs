@@ -31,13 +31,13 @@ namespace GrapeCity.Spreadsheet.Charts
                 CreateThemeColorWithTransforms(Text1, 0.65, 0.35), StyleEntryModifier.None);
             // Every text entry uses 9.0-size text with _r at 1200, except entry 24. Only this
             // entry and entry 24 are bold.
-            b._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, _r = 1200 };
+            b._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Kerning = 1200 };
             list[0] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(Text1, 0.65, 0.35), StyleEntryModifier.None);
             b._spPr = new ShapeProperties(false);
-            b._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[1] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -47,12 +47,12 @@ namespace GrapeCity.Spreadsheet.Charts
             // width is 9525.0, which is the same width passed to entries 9 to 13.
             ApplyLineProperties(ref b._spPr, Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             b._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(Background1));
-            b._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[2] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(Text1, 0.75, 0.25), StyleEntryModifier.None);
-            b._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[3] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // alignment and join keep ApplyLineProperties' defaults.
             ApplyLineProperties(ref b._spPr, Dark1, 0.25, 0.75);
             b._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(Light1));
-            b._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             b._bodyPr = CreateDefaultTextBody();
             // The body properties are created first, and only then is _ad overridden on them.
             b._bodyPr._ad = ChartDefaults.Default2;
@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(Text1, 0.65, 0.35), StyleEntryModifier.None);
             ApplyLineProperties(ref b._spPr, Text1, 0.15, 0.85, lineWidth: 9525.0);
-            b._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[10] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -177,7 +177,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(Text1, 0.65, 0.35), StyleEntryModifier.None);
-            b._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[19] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -188,7 +188,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(Text1, 0.65, 0.35), StyleEntryModifier.None);
-            b._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[22] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -200,7 +200,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 CreateThemeColorWithTransforms(Text1, 0.5, 0.5), StyleEntryModifier.None);
             // Unlike the other text entries, this one uses 18.0-size bold text in all caps. It
             // also sets _t to DEFAULT_GAP_WIDTH and _v to 0.0.
-            b._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = DEFAULT_GAP_WIDTH, _v = 0.0 };
+            b._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = DEFAULT_GAP_WIDTH, Baseline = 0.0 };
             list[24] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -211,7 +211,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(Text1, 0.65, 0.35), StyleEntryModifier.None);
-            b._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[26] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
@@ -222,7 +222,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(Text1, 0.65, 0.35), StyleEntryModifier.None);
-            b._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             list[28] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,

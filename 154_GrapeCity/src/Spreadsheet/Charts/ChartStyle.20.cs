@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9,
                 Bold = true,
-                _r = 1200
+                Kerning = 1200
             };
             entries[0] = se;
 
@@ -48,11 +48,11 @@ namespace GrapeCity.Spreadsheet.Charts
             se._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _t = 0,
-                p_a = false,
-                _v = 0d
+                Spacing = 0,
+                NormalizeHeight = false,
+                Baseline = 0d
             };
             entries[1] = se;
 
@@ -66,7 +66,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = se;
 
@@ -75,7 +75,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[3] = se;
 
@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             se._bodyPr = CreateDefaultTextBody();
             // The text body is created first and then changed, so _ad is set on this entry's own
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._defRPr = new TextFormat(true)
             {
                 FontSize = 8,
-                _r = 1200
+                Kerning = 1200
             };
             entries[10] = se;
 
@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[19] = se;
 
@@ -262,7 +262,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = se;
 
@@ -280,11 +280,11 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16,
                 Bold = true,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _t = 0,
-                p_a = false,
-                _v = 0d
+                Spacing = 0,
+                NormalizeHeight = false,
+                Baseline = 0d
             };
             entries[24] = se;
 
@@ -301,7 +301,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = se;
 
@@ -319,7 +319,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[28] = se;
 

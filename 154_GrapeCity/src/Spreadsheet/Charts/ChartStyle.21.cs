@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // All-caps 9 pt text. Besides this entry, only entry 24 sets Capitalization.
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200, Capitalization = TextCaps.All };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Capitalization = TextCaps.All };
             entries[0] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -33,7 +33,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // the other. Entry 22 repeats this setup.
             entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { _d = ArrowheadStyle.None, _e = ArrowheadWidth.Narrow, _c = ArrowheadLength.Short };
             entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { _d = ArrowheadStyle.None, _e = ArrowheadWidth.Narrow, _c = ArrowheadLength.Short };
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[1] = entry;
 
             // This entry and entries 20 and 21 allow the no-fill and no-line overrides. All other
@@ -41,11 +41,11 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[2] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[3] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Background1), StyleEntryModifier.None);
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Solid fill from Text1 with the same transform helper the text colours use. The label
             // text on top is Background1.
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // The text body comes from the shared default, and then only _ad is changed on it.
             entry._bodyPr = CreateDefaultTextBody();
             entry._bodyPr._ad = ChartDefaults.Default2;
@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Only the colour, transforms and width are given here. Cap, dash, alignment and join
             // stay null and are left to whatever ApplyLineProperties does with null.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[10] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -183,7 +183,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[18] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[19] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { _d = ArrowheadStyle.None, _e = ArrowheadWidth.Narrow, _c = ArrowheadLength.Short };
             entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { _d = ArrowheadStyle.None, _e = ArrowheadWidth.Narrow, _c = ArrowheadLength.Short };
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[22] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // This is the only entry with 18 pt bold text. Every other entry with text formatting
             // uses 9 pt.
-            entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = 50, _v = 0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = 50, Baseline = 0 };
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[25] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[26] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[27] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[28] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -25,14 +25,14 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[0] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[1] = styleEntry;
             // This entry and the shared entry at slots 20 and 21 are the only ones built with the
@@ -48,14 +48,14 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[2] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[3] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Background1), StyleEntryModifier.None);
@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[10] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[19] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[22] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -174,10 +174,10 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 18.0,
                 Bold = false,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _t = 50,
-                _v = 0.0
+                Spacing = 50,
+                Baseline = 0.0
             };
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[26] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[28] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All
             };
             entries[0] = entry;
@@ -40,11 +40,11 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9,
                 Bold = false,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _t = 0,
-                p_a = false,
-                _v = 0
+                Spacing = 0,
+                NormalizeHeight = false,
+                Baseline = 0
             };
             entries[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
@@ -58,14 +58,14 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
@@ -76,7 +76,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             // The body properties are created before _ad is set on them. Reversing these two lines
             // would set _ad on a null reference.
@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -165,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[19] = entry;
             // This uses the same flags as slot 2 but without its outline, fill or text format.
@@ -179,7 +179,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -193,11 +193,11 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 20,
                 Bold = false,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _t = 0,
-                p_a = false,
-                _v = 0
+                Spacing = 0,
+                NormalizeHeight = false,
+                Baseline = 0
             };
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

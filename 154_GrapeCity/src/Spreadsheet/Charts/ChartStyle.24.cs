@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 0
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-				entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, _r = 1200 };
+				entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200 };
 			}
 			entries[0] = entry;
 
@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175, (LineCap)2, (LineStyle)0, (PenAlignment)0, (LineJoin)1, null, null, null, null, null);
 				// Entry 24 sets _t to a literal 100. This one takes the value from
 				// ChartStyle.DEFAULT_GAP_WIDTH, so changing that constant affects only this entry.
-				entry._defRPr = new TextFormat(true) { FontSize = 8, _r = 1200, Capitalization = TextCaps.All, _t = ChartStyle.DEFAULT_GAP_WIDTH, p_a = false, _v = 0.0 };
+				entry._defRPr = new TextFormat(true) { FontSize = 8, Kerning = 1200, Capitalization = TextCaps.All, Spacing = ChartStyle.DEFAULT_GAP_WIDTH, NormalizeHeight = false, Baseline = 0.0 };
 			}
 			entries[1] = entry;
 
@@ -52,7 +52,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				// The fill has to come after ApplyLineProperties because that call may assign
 				// _spPr through ref. Setting _fill first could target a different object.
 				entry._spPr._fill = new SolidColorBrush(CreateThemeSchemeColor(SchemeThemeColors.PhColor));
-				entry._defRPr = new TextFormat(true) { FontSize = 10, _r = 1200 };
+				entry._defRPr = new TextFormat(true) { FontSize = 10, Kerning = 1200 };
 			}
 			entries[2] = entry;
 
@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				// then lands on new properties and not on anything SetStyleEntry left behind.
 				entry._spPr = new ShapeProperties(false);
 				entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms((SchemeThemeColors)12, null, null, 0.7, null, null, null));
-				entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+				entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			}
 			entries[3] = entry;
 
@@ -80,7 +80,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				// non-null.
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
 				entry._spPr._fill = new SolidColorBrush(CreateThemeSchemeColor(SchemeThemeColors.Light1));
-				entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+				entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 				entry._bodyPr = CreateDefaultTextBody();
 				// This override depends on CreateDefaultTextBody returning a non-null body.
 				// _bodyPr is set only in this entry.
@@ -148,7 +148,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525, null, null, null, null, null, null, null, null, null);
-				entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+				entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			}
 			entries[10] = entry;
 
@@ -228,7 +228,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 19
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-				entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+				entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			}
 			entries[19] = entry;
 
@@ -245,7 +245,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 				entry._lnRef._color = SchemeColor.CreateStyleColor(0);
 				ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175, (LineCap)2, (LineStyle)0, (PenAlignment)0, (LineJoin)1, null, null, null, null, null);
-				entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+				entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			}
 			entries[22] = entry;
 
@@ -264,7 +264,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 				// This title-like entry follows the same pattern as entry 1 but uses 100 for _t,
 				// where entry 1 uses DEFAULT_GAP_WIDTH.
-				entry._defRPr = new TextFormat(true) { FontSize = 15, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = 100, p_a = false, _v = 0.0 };
+				entry._defRPr = new TextFormat(true) { FontSize = 15, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = 100, NormalizeHeight = false, Baseline = 0.0 };
 			}
 			entries[24] = entry;
 
@@ -278,7 +278,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 26
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-				entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+				entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			}
 			entries[26] = entry;
 
@@ -294,7 +294,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// 28
 			{
 				SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-				entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+				entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			}
 			entries[28] = entry;
 

@@ -30,7 +30,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, null, null, null, null, null));
             // Kerning 1200 is in hundredths of a point, so kerning applies from 12 pt text upward.
             // At 9 pt body text it has no effect. In the 14 pt title slot (24) it does apply.
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Bold = true,
@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entries[0] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, null, null, null, null, null));
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Kerning = 1200
@@ -47,14 +47,14 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
             ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525.0, LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             lineStyle._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null));
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Kerning = 1200
             };
             entries[2] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, null, null, null, null, null));
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Kerning = 1200
@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The shape properties must exist before the fill is assigned on the next line.
             lineStyle._spPr = CreateSpPr();
             lineStyle._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null));
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Kerning = 1200
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[9] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, null, null, null, null, null));
             ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525.0, null, null, null, null, null, null, null, null, null);
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Kerning = 1200
@@ -218,7 +218,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.Light1, 0.5, null, null, 9525.0, null, null, null, LineJoin.Round, null, null, null, null, null);
             entries[18] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, null, null, null, null, null));
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Kerning = 1200
@@ -228,7 +228,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Slots 20 and 21 share one entry object, so changing either one changes both.
             entries[20] = (entries[21] = lineStyle);
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, null, null, null, null, null));
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Kerning = 1200
@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // This is the only slot with 14 pt bold text and a Text1 colour transform of 0.85,
             // compared with 0.75 elsewhere. Capitalization and baseline are set explicitly to none
             // and 0 rather than inherited.
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 14.0,
                 Bold = true,
@@ -257,7 +257,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref lineStyle._spPr, SchemeThemeColors.PhColor, null, null, 0.5, 25400.0, LineCap.Round, null, null, null, null, null, null, null, null);
             entries[25] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, null, null, null, null, null));
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Kerning = 1200
@@ -269,7 +269,7 @@ namespace GrapeCity.Spreadsheet.Charts
             lineStyle._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.85, null, null, null, null, null));
             entries[27] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, null, null, null, null, null));
-            lineStyle._defRPr = new TextFormat(inheritForegroundColor: true)
+            lineStyle._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Kerning = 1200

@@ -41,7 +41,7 @@ public partial class ChartStyle
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         entries[0] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
@@ -51,7 +51,7 @@ public partial class ChartStyle
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         entries[1] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text2), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -62,14 +62,14 @@ public partial class ChartStyle
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         entries[2] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.75), new double?(0.25), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         entries[3] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?()), StyleEntryModifier.None);
@@ -78,7 +78,7 @@ public partial class ChartStyle
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         // _bodyPr is created before _ad is set on the next line. Reversing the two lines would
         // dereference a body that does not exist yet.
@@ -116,7 +116,7 @@ public partial class ChartStyle
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         entries[10] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -149,7 +149,7 @@ public partial class ChartStyle
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         entries[19] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -160,7 +160,7 @@ public partial class ChartStyle
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         entries[22] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -173,8 +173,8 @@ public partial class ChartStyle
         {
             FontSize = 16.0,
             Bold = true,
-            _r = 1200,
-            _v = 0.0
+            Kerning = 1200,
+            Baseline = 0.0
         };
         entries[24] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -186,7 +186,7 @@ public partial class ChartStyle
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         entries[26] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -199,7 +199,7 @@ public partial class ChartStyle
         entry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         entries[28] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);

@@ -31,12 +31,12 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._defRPr = new TextFormat(true)
       {
         FontSize = 10.0,
-        _r = 1200,
+        Kerning = 1200,
         Bold = true
       };
       // Entry 0 is the only entry that clears this inner array after building its text format. It
       // is also bold at 10 pt.
-      entry1._defRPr._ae._innerArray = null;
+      entry1._defRPr.Effects._innerArray = null;
       styleEntryArray[0] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 1, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeSchemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
       entry1._lnRef._color = ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(), new double?(), new double?(), new double?(0.75), new double?(), new double?());
@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._defRPr = new TextFormat(true)
       {
         FontSize = 10.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[1] = entry1;
       // Unlike entry 1, this entry may drop its fill and its line when overridden, and it adds a
@@ -61,14 +61,14 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._defRPr = new TextFormat(true)
       {
         FontSize = 10.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[2] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeSchemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
       entry1._defRPr = new TextFormat(true)
       {
         FontSize = 10.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[3] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeSchemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -80,7 +80,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._defRPr = new TextFormat(true)
       {
         FontSize = 10.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[4] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 0, 1, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._defRPr = new TextFormat(true)
       {
         FontSize = 10.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[10] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 1, 1, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -159,7 +159,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._defRPr = new TextFormat(true)
       {
         FontSize = 10.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[19] = entry1;
       // Like entry 2, this entry allows fill and line to be overridden with none, but it sets only
@@ -177,7 +177,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._defRPr = new TextFormat(true)
       {
         FontSize = 10.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[22] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 1, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.Charts
       {
         FontSize = 18.0,
         Bold = true,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[24] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 1, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._defRPr = new TextFormat(true)
       {
         FontSize = 10.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[26] = entry1;
       ChartStyle.SetStyleEntry(ref entry1, 1, 1, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry1._defRPr = new TextFormat(true)
       {
         FontSize = 10.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[28] = entry1;
       // Like entry 21, the last slot keeps only the values SetStyleEntry gives it.

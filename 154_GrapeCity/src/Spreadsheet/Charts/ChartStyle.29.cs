@@ -20,14 +20,14 @@ namespace GrapeCity.Spreadsheet.Charts
             StyleEntry ent = null;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ent._defRPr = new TextFormat(true) { FontSize = 10d, _r = 1200 };
+            ent._defRPr = new TextFormat(true) { FontSize = 10d, Kerning = 1200 };
             styles[0] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Widths are in EMUs, at 12700 per point. 9525 is 0.75 pt, the hairline width used by
             // most entries here.
             ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            ent._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            ent._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             styles[1] = ent;
 
             // The AllowNoFill and AllowNoLine modifiers are set only on this entry and on slots 20
@@ -37,11 +37,11 @@ namespace GrapeCity.Spreadsheet.Charts
             // The solid Background1 fill is set after ApplyLineProperties, which here only set the
             // line.
             ent._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            ent._defRPr = new TextFormat(true) { FontSize = 10d, _r = 1200 };
+            ent._defRPr = new TextFormat(true) { FontSize = 10d, Kerning = 1200 };
             styles[2] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-            ent._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            ent._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             styles[3] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -49,7 +49,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // fill and text body follow.
             ApplyLineProperties(ref ent._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             ent._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            ent._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            ent._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             // Slot 4 is the only entry with text body properties. It has clipped overflow,
             // wrapping, centred anchoring and fixed insets.
             ent._bodyPr = new TextBodyProperties();
@@ -102,7 +102,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // An empty brush is assigned after the line is set, so this entry keeps the line but
             // has no fill.
             ent._spPr._fill = Brush.Empty;
-            ent._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            ent._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             styles[10] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[18] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ent._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            ent._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             styles[19] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -153,7 +153,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[20] = styles[21] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ent._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            ent._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             styles[22] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // This entry has the only 14 pt text in the default set, and it explicitly turns bold
             // off. The other text entries use 9 or 10 pt.
-            ent._defRPr = new TextFormat(true) { FontSize = 14d, Bold = false, _r = 1200, _t = 0, _v = 0d };
+            ent._defRPr = new TextFormat(true) { FontSize = 14d, Bold = false, Kerning = 1200, Spacing = 0, Baseline = 0d };
             styles[24] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[25] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ent._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            ent._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             styles[26] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styles[27] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            ent._defRPr = new TextFormat(true) { FontSize = 9d, _r = 1200 };
+            ent._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };
             styles[28] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

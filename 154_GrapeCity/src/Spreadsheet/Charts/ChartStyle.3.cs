@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9.0,
                 Bold = true,
-                _r = 1200
+                Kerning = 1200
             };
             entries[0] = entry;
 
@@ -45,9 +45,9 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All,
-                _v = 0.0
+                Baseline = 0.0
             };
             entries[1] = entry;
 
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = entry;
 
@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[3] = entry;
 
@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9.0,
                 Bold = true,
-                _r = 1200
+                Kerning = 1200
             };
             entry._bodyPr = CreateDefaultTextBody();
             // Set after CreateDefaultTextBody so it overrides whatever that default assigns to
@@ -153,7 +153,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[10] = entry;
 
@@ -198,7 +198,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[19] = entry;
 
@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = entry;
 
@@ -225,8 +225,8 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 18.0,
                 Bold = true,
-                _r = 1200,
-                _v = 0.0
+                Kerning = 1200,
+                Baseline = 0.0
             };
             entries[24] = entry;
 
@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = entry;
 
@@ -258,7 +258,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entries[28] = entry;
 

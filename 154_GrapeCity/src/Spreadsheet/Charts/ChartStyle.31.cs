@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
             // This is the only entry with size 18 text and all caps, and it is also the only one
             // that sets _t, which here takes the value DEFAULT_GAP_WIDTH.
-            entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, _t = DEFAULT_GAP_WIDTH, Capitalization = TextCaps.All };
+            entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Spacing = DEFAULT_GAP_WIDTH, Capitalization = TextCaps.All };
             _styles[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

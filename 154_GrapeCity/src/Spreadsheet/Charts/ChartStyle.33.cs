@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 14.0,
                 Capitalization = TextCaps.None,
-                _t = 20
+                Spacing = 20
             };
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

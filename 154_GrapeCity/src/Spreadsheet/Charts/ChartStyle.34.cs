@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Background1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             // This entry holds the largest text in the preset: 16 pt and bold. The shadow below is
             // attached to this text format.
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16, Bold = true, _t = 100 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16, Bold = true, Spacing = 100 };
             // The list starts with capacity 0 and grows when the shadow is added.
             GrapeCity.CalcEngine.DynamicArray<GrapeCity.Drawing.Effects.Effect> effects = new GrapeCity.CalcEngine.DynamicArray<GrapeCity.Drawing.Effects.Effect>(0);
             GrapeCity.Drawing.Effects.OuterShadowEffect shadow = new GrapeCity.Drawing.Effects.OuterShadowEffect();
@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet.Charts
             shadowColor.Component1 = 35;
             shadow.Color = shadowColor;
             effects.Add(shadow);
-            entry._defRPr._ae = effects;
+            entry._defRPr.Effects = effects;
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);

@@ -25,10 +25,10 @@ public partial class ChartStyle
             // Entries 0, 1, 10, 19, 22, 26 and 28 share this text setup: font (ThemeFont)2, Light1
             // with a 0.75 transform, and 9 pt.
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: (ThemeFont)2, defColor: (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), defMods:StyleEntryModifier.None);
-            _seg._defRPr = new TextFormat(bytes:true) { FontSize = 9, _r = 0x4b0 };
+            _seg._defRPr = new TextFormat(isBuiltIn:true) { FontSize = 9, Kerning = 0x4b0 };
             _se[0] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: (ThemeFont)2, defColor: (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), defMods: StyleEntryModifier.None);
-            _seg._defRPr = new TextFormat(bytes: true) { FontSize = 9, _r = 0x4b0 };
+            _seg._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9, Kerning = 0x4b0 };
             _se[1] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), defMods: StyleEntryModifier.None);
             // Line widths here are integers. Under the DrawingML convention of 12700 EMUs per
@@ -38,7 +38,7 @@ public partial class ChartStyle
             // replaces any fill that call set up. Moving it above the call would let
             // ApplyLineProperties write over it.
             _seg._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null));
-            _seg._defRPr = new TextFormat(bytes: true) { FontSize = 10, _r = 0x4b0 };
+            _seg._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 10, Kerning = 0x4b0 };
             _se[2] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), defMods: StyleEntryModifier.None);
             _seg._fillRef._color = SchemeColor.CreateStyleColor(-1);
@@ -66,7 +66,7 @@ public partial class ChartStyle
                 Color = _shadowColor
             });
             _seg._spPr._effects = _effects;
-            _seg._defRPr = new TextFormat(bytes: true) { FontSize = 9.0, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, _r = 0x4b0 };
+            _seg._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, Kerning = 0x4b0 };
             _se[3] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), defMods: StyleEntryModifier.None);
             _seg._fillRef._color = SchemeColor.CreateStyleColor(-1);
@@ -89,7 +89,7 @@ public partial class ChartStyle
                 Color = _shadowColor
             });
             _seg._spPr._effects = _effects;
-            _seg._defRPr = new TextFormat(bytes: true) { FontSize = 9.0, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, _r = 0x4b0, _v = 0.0 };
+            _seg._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0, Bold = true, Italic = false, Underline = TextUnderline.None, Strike = TextStrike.None, Kerning = 0x4b0, Baseline = 0.0 };
             // Of all thirty entries, only entry 4 gets a text body, which it then adjusts. Every
             // other entry leaves _bodyPr as SetStyleEntry set it.
             _seg._bodyPr = CreateDefaultTextBody();
@@ -140,7 +140,7 @@ public partial class ChartStyle
             _se[9] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: (ThemeFont)2, defColor: (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), defMods: StyleEntryModifier.None);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.Dark1), fillAlpha: 0.5, fillShade: 0.5, fillTint: null, lineWidth: 9525, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: null, dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
-            _seg._defRPr = new TextFormat(bytes: true) { FontSize = 9, _r = 0x4b0 };
+            _seg._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9, Kerning = 0x4b0 };
             _se[10] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), defMods: StyleEntryModifier.None);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.Dark1), fillAlpha: 0.75, fillShade: null, fillTint: null, lineWidth: 9525, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: new LineJoin?( LineJoin.Round ), dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
@@ -174,7 +174,7 @@ public partial class ChartStyle
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.Light1), fillAlpha: 0.5, fillShade: null, fillTint: null, lineWidth: 9525, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: new LineJoin?( LineJoin.Round ), dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
             _se[18] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: (ThemeFont)2, defColor: (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), defMods: StyleEntryModifier.None);
-            _seg._defRPr = new TextFormat(bytes: true) { FontSize = 9, _r = 0x4b0 };
+            _seg._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9, Kerning = 0x4b0 };
             _se[19] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), defMods: StyleEntryModifier.None);
             // Entries 20 and 21 hold the same StyleEntry instance, so any later change made
@@ -182,7 +182,7 @@ public partial class ChartStyle
             // calls before styling either one on its own.
             _se[20] = _se[21] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: (ThemeFont)2, defColor: (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), defMods: StyleEntryModifier.None);
-            _seg._defRPr = new TextFormat(bytes: true) { FontSize = 9, _r = 0x4b0 };
+            _seg._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9, Kerning = 0x4b0 };
             _se[22] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), defMods: StyleEntryModifier.None);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.Light1), fillAlpha: 0.5, fillShade: null, fillTint: null, lineWidth: 9525, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: new LineJoin?( LineJoin.Round ), dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
@@ -190,14 +190,14 @@ public partial class ChartStyle
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), defMods: StyleEntryModifier.None);
             // Entry 24 has the largest text in the table: 18 pt, not bold and all capitals. The
             // other text entries use 9 or 10 pt.
-            _seg._defRPr = new TextFormat(bytes: true) { FontSize = 18, Bold = false, _r = 0x4b0, Capitalization = TextCaps.All, _v = 0.0 };
+            _seg._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 18, Bold = false, Kerning = 0x4b0, Capitalization = TextCaps.All, Baseline = 0.0 };
             _se[24] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), defMods: StyleEntryModifier.None);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.PhColor), fillAlpha: null, fillShade: null, fillTint: 0.5, lineWidth: 9525, lineCap: new LineCap?( LineCap.Flat ), lineStyle: null, penAlignment: null, lineJoin: null, dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
             _seg._lnRef._color = SchemeColor.CreateStyleColor(-1);
             _se[25] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: (ThemeFont)2, defColor: (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), defMods: StyleEntryModifier.None);
-            _seg._defRPr = new TextFormat(bytes: true) { FontSize = 9, _r = 0x4b0 };
+            _seg._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9, Kerning = 0x4b0 };
             _se[26] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), defMods: StyleEntryModifier.None);
             ApplyLineProperties(sp: ref _seg._spPr, fillColor: new SchemeThemeColors?(SchemeThemeColors.Dark1), fillAlpha: 0.5, fillShade: null, fillTint: null, lineWidth: 9525, lineCap: null, lineStyle: null, penAlignment: null, lineJoin: new LineJoin?( LineJoin.Round ), dashStyle: null, lineAlpha: null, emu: null, fShade: null, fTint: null);
@@ -206,7 +206,7 @@ public partial class ChartStyle
             _seg._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null));
             _se[27] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: (ThemeFont)2, defColor: (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), defMods: StyleEntryModifier.None);
-            _seg._defRPr = new TextFormat(bytes: true) { FontSize = 9, _r = 0x4b0 };
+            _seg._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9, Kerning = 0x4b0 };
             _se[28] = _seg;
             SetStyleEntry(ref _seg, 0, 0, 0, defFont: ThemeFont.Minor, defColor: (SchemeColor?)SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), defMods: StyleEntryModifier.None);
             // The last entry gets only the SetStyleEntry defaults, with no line, fill or text

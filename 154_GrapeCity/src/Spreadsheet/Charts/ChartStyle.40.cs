@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 14d,
-                _t = 20,
+                Spacing = 20,
                 Capitalization = GrapeCity.Drawing.TextCaps.None
             };
             entries[24] = entry;

@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor,
                     CreateThemeColorWithTransforms(SchemeThemeColors.Text2, null, null, null, null, null, null),
                     StyleEntryModifier.None);
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0 };
             }
             array[0x0] = se;
 
@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round,
                     null, null, null, null, null);
 
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0 };
             }
             array[0x1] = se;
 
@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // The fill is replaced after ApplyLineProperties so the entry ends with a solid
                 // Background1 fill whatever that call left in _spPr.
                 se._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0 };
             }
             array[0x2] = se;
 
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor,
                     CreateThemeColorWithTransforms(SchemeThemeColors.Text2, null, null, null, null, null, null),
                     StyleEntryModifier.None);
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0 };
             }
             array[0x3] = se;
 
@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // This line must come after ApplyLineProperties, or that call's Dark1 brush
                 // replaces this shaded one.
                 se._spPr._lineProperties.Brush = new SolidColorBrush(dark1Shade);
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0 };
                 // Text box settings for this part: clipped overflow in both directions, wrapped
                 // text, centred anchoring, and insets with left and right twice top and bottom.
                 se._bodyPr = new TextBodyProperties();
@@ -238,7 +238,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // The fill is explicitly emptied rather than left unset, so this part draws only
                 // its outline.
                 se._spPr._fill = Brush.Empty;
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0 };
             }
             array[0xa] = se;
 
@@ -354,7 +354,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     CreateThemeSchemeColor(SchemeThemeColors.Text2),
                     StyleEntryModifier.None);
 
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0 };
             }
             array[0x13] = se;
 
@@ -375,7 +375,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     SchemeThemeColors.Text2, 0.15, 0.85, null,
                     9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, null,
                     null, null, null, null, null);
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0 };
             }
             array[0x16] = se;
 
@@ -401,7 +401,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
                 // A larger bold font is set here (16 pt against 9 pt elsewhere); the other text
                 // entries keep 9 pt.
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 16.0, Bold = true, _v = 0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 16.0, Bold = true, Baseline = 0 };
             }
             array[0x18] = se;
 
@@ -425,7 +425,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     CreateThemeSchemeColor(SchemeThemeColors.Text2),
                     StyleEntryModifier.None);
 
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0 };
             }
             array[0x1a] = se;
 
@@ -449,7 +449,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     SchemeColor.CreateThemeColor(SchemeThemeColors.Text2),
                     StyleEntryModifier.None);
 
-                se._defRPr = new TextFormat(isThemeTextFormat: true) { FontSize = 9.0 };
+                se._defRPr = new TextFormat(isBuiltIn: true) { FontSize = 9.0 };
             }
             array[0x1c] = se;
 

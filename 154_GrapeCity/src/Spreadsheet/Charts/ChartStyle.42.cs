@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // it until the array assignment changes that entry. So per-slot tweaks must come after
             // this call and before the entry is stored.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null));
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Widths in these calls are in DrawingML EMUs, at 12700 per point. Here 12700.0 is a 1
             // pt line, and 9525.0 below is 0.75 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 12700.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -69,13 +69,13 @@ namespace GrapeCity.Spreadsheet.Charts
             // CreateSpPr would leave the brush on an object that is no longer attached.
             entry._spPr = CreateSpPr();
             entry._spPr._fill = gradientBrush;
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 10.0
             };
             array[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null));
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -85,7 +85,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // come after it or would have no shape-properties object to land on.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
             array[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null));
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 9525.0, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 9525.0, null, null, null, null, null, null, null, null, null);
             array[18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null));
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -215,7 +215,7 @@ namespace GrapeCity.Spreadsheet.Charts
             array[21] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null));
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 12700.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -230,11 +230,11 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null));
             // This is the only entry with a 16 pt font. Its text also carries an outer shadow
             // effect.
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 16.0,
                 Bold = true,
-                _t = 100
+                Spacing = 100
             };
             // The effect list starts empty and holds just the one shadow that is added to it
             // below.
@@ -254,7 +254,7 @@ namespace GrapeCity.Spreadsheet.Charts
             dynamicArray.Add(outerShadowEffect);
             // The effects are attached after _defRPr is created above, because assigning them
             // earlier would lose them when the TextFormat is replaced.
-            entry._defRPr._ae = dynamicArray;
+            entry._defRPr.Effects = dynamicArray;
             array[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -262,7 +262,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, DashStyle.Custom, null, null, null, null);
             array[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null));
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -272,7 +272,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             array[27] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null));
-            entry._defRPr = new TextFormat(bold: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };

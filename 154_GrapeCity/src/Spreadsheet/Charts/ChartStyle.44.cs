@@ -43,7 +43,7 @@ public partial class ChartStyle
         ApplyLineProperties(ref c._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round, null, null, null, null, null);
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {
             FontSize = 10.0,
-            _r = 1200
+            Kerning = 1200
         };
         b[2] = c;
         SetStyleEntry(ref c, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, null, null, null, null, null, null), StyleEntryModifier.None);
@@ -60,7 +60,7 @@ public partial class ChartStyle
         c._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         // The text body keeps its own margins: left and right are 3.84 each, which is twice the
         // 1.92 used for top and bottom. Text wraps, both overflows clip, and it is anchored
@@ -146,7 +146,7 @@ public partial class ChartStyle
         SetStyleEntry(ref c, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         b[19] = c;
         SetStyleEntry(ref c, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -173,7 +173,7 @@ public partial class ChartStyle
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {
             FontSize = 15.0,
             Bold = true,
-            _t = 100,
+            Spacing = 100,
             Capitalization = GrapeCity.Drawing.TextCaps.All
         };
         b[24] = c;

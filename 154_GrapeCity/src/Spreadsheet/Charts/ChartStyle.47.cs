@@ -31,14 +31,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Each block calls SetStyleEntry first, because the fields changed afterwards belong
 			// to the entry it leaves in place.
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Bold = true, _r = 1200 };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Bold = true, Kerning = 1200 };
 			entries[0] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			// Line widths are in EMU, at 12700 per point. Here 19050 is 1.5 pt, 9525 is 0.75 pt
 			// and 31750 is 2.5 pt.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200, Capitalization = GrapeCity.Drawing.TextCaps.All, _v = 0d };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200, Capitalization = GrapeCity.Drawing.TextCaps.All, Baseline = 0d };
 			entries[1] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -59,12 +59,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			// that range, the circular path's focus rectangle reaches beyond the shape's bounds.
 			brush.FillToRect = new GrapeCity.Drawing.Rectangle(50000d, -80000d, 50000d, 180000d);
 			entry._spPr._fill = brush;
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 			entries[2] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Bold = true, Italic = false, Underline = GrapeCity.Drawing.TextUnderline.None, Strike = GrapeCity.Drawing.TextStrike.None, _r = 1200, _v = 0d };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Bold = true, Italic = false, Underline = GrapeCity.Drawing.TextUnderline.None, Strike = GrapeCity.Drawing.TextStrike.None, Kerning = 1200, Baseline = 0d };
 			entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
 			entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			entries[3] = entry;
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// entry keeps only the solid fill set next.
 			entry._spPr = new ShapeProperties(false);
 			entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, 0.75, null, null, null));
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Bold = true, _r = 1200 };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Bold = true, Kerning = 1200 };
 			entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
 			entry._bodyPr.Rotation = 0d;
 			entry._bodyPr.SpaceFirstLastParagraph = true;
@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, null, null, null, null, null, null, null, null, null);
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 			entries[10] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -186,7 +186,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// helpers and then overrides only the fill.
 			entry._spPr = CreateSpPr();
 			entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, 0.39, null, null, null));
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 			entry._bodyPr = CreateTextBodyProperties();
 			entries[19] = entry;
 
@@ -198,7 +198,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// This repeats entry 1's line setup with a width of 31750 (2.5 pt) instead of 19050,
 			// and it has no all-caps text setting.
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 31750, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 			entries[22] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -207,7 +207,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			// This is the only entry with an 18 pt font. Every other text entry uses 9 pt.
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 18d, Bold = true, _r = 1200, _v = 0d };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 18d, Bold = true, Kerning = 1200, Baseline = 0d };
 			entry._bodyPr = CreateTextBodyProperties();
 			entries[24] = entry;
 
@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[25] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 			entries[26] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// leaving the line to any default that SetStyleEntry might apply.
 			entry._spPr = new ShapeProperties(false);
 			entry._spPr._lineProperties = GrapeCity.Drawing.Pen.NoPen;
-			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, _r = 1200 };
+			entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9d, Kerning = 1200 };
 			entries[28] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

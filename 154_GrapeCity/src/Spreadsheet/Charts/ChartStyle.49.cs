@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All
             };
             entryArray[0] = styleEntry;
@@ -54,9 +54,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9d,
                 Bold = false,
-                _r = 1200,
-                _t = 20,
-                _v = 0d
+                Kerning = 1200,
+                Spacing = 20,
+                Baseline = 0d
             };
             entryArray[1] = styleEntry;
 
@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entryArray[2] = styleEntry;
 
@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             // A fresh TextBodyProperties is created here. Only the anchor is set, so every other
             // body setting stays at that type's defaults, unlike slot 4 below.
@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             // Unlike the CreateTextBodyProperties helper used in slots 19 and 24, this body layout
             // is spelled out field by field. The left and right insets are twice the top and
@@ -173,7 +173,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entryArray[10] = styleEntry;
 
@@ -246,7 +246,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             styleEntry._bodyPr = CreateTextBodyProperties();
             entryArray[19] = styleEntry;
@@ -285,7 +285,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entryArray[22] = styleEntry;
 
@@ -305,13 +305,13 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 14d,
-                _r = 1200
+                Kerning = 1200
             };
             styleEntry._bodyPr = CreateTextBodyProperties();
             // These assignments come after the initialiser and after the body properties, and they
             // touch only _defRPr, so their order relative to line 264 does not matter.
-            styleEntry._defRPr._t = 20;
-            styleEntry._defRPr._v = 0d;
+            styleEntry._defRPr.Spacing = 20;
+            styleEntry._defRPr.Baseline = 0d;
             // Capitalization is set to None explicitly here, while slot 0 asks for All.
             styleEntry._defRPr.Capitalization = TextCaps.None;
             entryArray[24] = styleEntry;
@@ -330,7 +330,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200
+                Kerning = 1200
             };
             entryArray[26] = styleEntry;
 
@@ -348,9 +348,9 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new TextFormat(true)
             {
                 FontSize = 9d,
-                _r = 1200,
-                _t = 20,
-                _v = 0d
+                Kerning = 1200,
+                Spacing = 20,
+                Baseline = 0d
             };
             entryArray[28] = styleEntry;
 

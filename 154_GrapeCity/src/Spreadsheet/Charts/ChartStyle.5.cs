@@ -32,14 +32,14 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new _cr.TextFormat(true)
             {
                 FontSize = 9,
-                _r = 12 * 100
+                Kerning = 12 * 100
             };
             styles[0] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(_db.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new _cr.TextFormat(true)
             {
                 FontSize = 9,
-                _r = 12 * 100
+                Kerning = 12 * 100
             };
             styles[1] = styleEntry;
             // Only this slot and slot 20/21 allow no-fill and no-line overrides; every other slot
@@ -51,14 +51,14 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new _cr.TextFormat(true)
             {
                 FontSize = 10,
-                _r = 12 * 100
+                Kerning = 12 * 100
             };
             styles[2] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(_db.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new _cr.TextFormat(true)
             {
                 FontSize = 9,
-                _r = 12 * 100
+                Kerning = 12 * 100
             };
             styles[3] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(_db.SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new _cr.TextFormat(true)
             {
                 FontSize = 9,
-                _r = 12 * 100
+                Kerning = 12 * 100
             };
             styleEntry._bodyPr = CreateDefaultTextBody();
             // This is the only slot that also gets a text body, and it sets _ad to
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new _cr.TextFormat(true)
             {
                 FontSize = 9,
-                _r = 12 * 100
+                Kerning = 12 * 100
             };
             styles[10] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -171,7 +171,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new _cr.TextFormat(true)
             {
                 FontSize = 9,
-                _r = 12 * 100
+                Kerning = 12 * 100
             };
             styles[19] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -183,7 +183,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new _cr.TextFormat(true)
             {
                 FontSize = 9,
-                _r = 12 * 100
+                Kerning = 12 * 100
             };
             styles[22] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -197,10 +197,10 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16,
                 Bold = false,
-                _r = 12 * 100,
+                Kerning = 12 * 100,
                 Capitalization = _cr.TextCaps.None,
-                _t = 50,
-                _v = 0
+                Spacing = 50,
+                Baseline = 0
             };
             styles[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new _cr.TextFormat(true)
             {
                 FontSize = 9,
-                _r = 12 * 100
+                Kerning = 12 * 100
             };
             styles[26] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -225,7 +225,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new _cr.TextFormat(true)
             {
                 FontSize = 9,
-                _r = 12 * 100
+                Kerning = 12 * 100
             };
             styles[28] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, _db.SchemeColor.CreateThemeColor(_db.SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9,
                 Bold = true,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[0] = entry;
 
@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[1] = entry;
 
@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[2] = entry;
 
@@ -66,7 +66,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entry._bodyPr = new TextBodyProperties
             {
@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             // Text in this box is clipped rather than spilling over. It wraps and is centred on
             // both axes.
@@ -132,7 +132,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[10] = entry;
 
@@ -178,7 +178,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             // Slots 19 and 24 each call CreateTextBodyProperties, so each gets its own
             // TextBodyProperties object.
@@ -195,7 +195,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[22] = entry;
 
@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16,
                 Bold = true,
-                _r = 1200,
+                Kerning = 1200,
             };
             entry._bodyPr = CreateTextBodyProperties();
             entries[24] = entry;
@@ -226,7 +226,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[26] = entry;
 
@@ -239,7 +239,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[28] = entry;
 

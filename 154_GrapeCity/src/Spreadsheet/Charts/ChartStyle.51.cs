@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
       {
         FontSize = 9,
         Bold = true,
-        _r = 1200,
+        Kerning = 1200,
         Capitalization = TextCaps.All
       };
 
@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9,
-        _r = 1200
+        Kerning = 1200
       };
 
       entries[1] = entry;
@@ -85,7 +85,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 10,
-        _r = 1200
+        Kerning = 1200
       };
 
       entries[2] = entry;
@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9,
-        _r = 1200
+        Kerning = 1200
       };
 
       entry._bodyPr = new TextBodyProperties()
@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9,
-        _r = 1200
+        Kerning = 1200
       };
 
       // Insets are 3.84 on the left and right and 1.92 on the top and bottom, so the horizontal
@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9,
-        _r = 1200
+        Kerning = 1200
       };
 
       entries[10] = entry;
@@ -260,7 +260,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9,
-        _r = 1200
+        Kerning = 1200
       };
 
       entry._bodyPr = CreateTextBodyProperties();
@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9,
-        _r = 1200
+        Kerning = 1200
       };
 
       entries[22] = entry;
@@ -301,9 +301,9 @@ namespace GrapeCity.Spreadsheet.Charts
       {
         FontSize = 16,
         Bold = true,
-        _r = 1200,
-        _t = 100,
-        _v = 0.0
+        Kerning = 1200,
+        Spacing = 100,
+        Baseline = 0.0
       };
 
       // This entry starts with its own empty ShapeProperties, and only the text format below
@@ -328,7 +328,7 @@ namespace GrapeCity.Spreadsheet.Charts
       shadow._e = color;
       effects.Add(shadow);
 
-      entry._defRPr._ae = effects;
+      entry._defRPr.Effects = effects;
 
       entry._bodyPr = CreateTextBodyProperties();
 
@@ -350,7 +350,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9,
-        _r = 1200
+        Kerning = 1200
       };
 
       entries[26] = entry;
@@ -370,7 +370,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9,
-        _r = 1200
+        Kerning = 1200
       };
 
       entries[28] = entry;

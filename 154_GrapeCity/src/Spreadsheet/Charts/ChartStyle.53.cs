@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 {
                     FontSize = 9.0,
                     Bold = true,
-                    _r = 1200
+                    Kerning = 1200
                 };
                 styles[0] = defStyle;
             }
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._defRPr = new TextFormat(true)
                 {
                     FontSize = 9.0,
-                    _r = 1200
+                    Kerning = 1200
                 };
                 styles[1] = defStyle;
             }
@@ -114,7 +114,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._defRPr = new TextFormat(true)
                 {
                     FontSize = 9.0,
-                    _r = 1200
+                    Kerning = 1200
                 };
                 styles[2] = defStyle;
             }
@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._defRPr = new TextFormat(true)
                 {
                     FontSize = 9.0,
-                    _r = 1200
+                    Kerning = 1200
                 };
                 styles[3] = defStyle;
             }
@@ -164,7 +164,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._defRPr = new TextFormat(true)
                 {
                     FontSize = 9.0,
-                    _r = 1200
+                    Kerning = 1200
                 };
                 // Slot 4 is the only entry with text body properties. The insets keep a 2:1 ratio,
                 // 3.84 on the sides against 1.92 on top and bottom.
@@ -330,7 +330,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._defRPr = new TextFormat(true)
                 {
                     FontSize = 9.0,
-                    _r = 1200
+                    Kerning = 1200
                 };
                 styles[10] = defStyle;
             }
@@ -538,7 +538,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._defRPr = new TextFormat(true)
                 {
                     FontSize = 9.0,
-                    _r = 1200
+                    Kerning = 1200
                 };
                 styles[19] = defStyle;
             }
@@ -565,7 +565,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._defRPr = new TextFormat(true)
                 {
                     FontSize = 9.0,
-                    _r = 1200
+                    Kerning = 1200
                 };
                 styles[22] = defStyle;
             }
@@ -610,10 +610,10 @@ namespace GrapeCity.Spreadsheet.Charts
                 {
                     FontSize = 18,
                     Bold = true,
-                    _r = 1200,
+                    Kerning = 1200,
                     Capitalization = TextCaps.All,
-                    _t = DEFAULT_GAP_WIDTH,
-                    _v = 0
+                    Spacing = DEFAULT_GAP_WIDTH,
+                    Baseline = 0
                 };
                 styles[24] = defStyle;
             }
@@ -656,7 +656,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._defRPr = new TextFormat(true)
                 {
                     FontSize = 9.0,
-                    _r = 1200
+                    Kerning = 1200
                 };
                 styles[26] = defStyle;
             }
@@ -699,7 +699,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._defRPr = new TextFormat(true)
                 {
                     FontSize = 9.0,
-                    _r = 1200
+                    Kerning = 1200
                 };
                 styles[28] = defStyle;
             }

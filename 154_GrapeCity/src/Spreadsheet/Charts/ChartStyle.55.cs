@@ -28,21 +28,21 @@ namespace GrapeCity.Spreadsheet.Charts
 			// just produced by that call.
 			StyleEntry styleEntry = null;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Bold = true,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[0] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All,
-				_v = 0.0
+				Baseline = 0.0
 			};
 			array[1] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -60,32 +60,32 @@ namespace GrapeCity.Spreadsheet.Charts
 			gradientBrush.FillToRect = new Rectangle(50000.0, -80000.0, 50000.0, 180000.0);
 			gradientBrush.TileRect = Rect.Empty;
 			styleEntry._spPr._fill = gradientBrush;
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[2] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Bold = true,
 				Italic = false,
 				Underline = TextUnderline.None,
-				_r = 1200,
-				_v = 0.0,
+				Kerning = 1200,
+				Baseline = 0.0,
 				Strike = TextStrike.None
 			};
 			array[3] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			styleEntry._spPr = CreateSpPr();
 			styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, 0.75));
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Bold = true,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntry._bodyPr = new TextBodyProperties();
 			styleEntry._bodyPr.Rotation = 0.0;
@@ -173,10 +173,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			LineJoin? join3 = (join2 = null);
 			dash = null;
 			ApplyLineProperties(ref spPr3, color3, themeColorTint, themeColorShade, themeColorSaturationOffset, width, cap2, compound2, allignment, join3, dash);
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[10] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -310,10 +310,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._spPr = CreateSpPr();
 			// A solid Light1 fill with the tint argument at 0.95 and the fourth argument at 0.39.
 			styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, 0.39));
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[19] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -339,10 +339,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			LineJoin? join4 = (join2 = LineJoin.Round);
 			dash = null;
 			ApplyLineProperties(ref spPr10, color10, themeColorTint, themeColorShade, themeColorSaturationOffset, width, cap3, compound3, allignment, join4, dash);
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[22] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -362,12 +362,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[23] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
 			// The largest text in the preset: 18 pt bold.
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 18.0,
 				Bold = true,
-				_r = 1200,
-				_v = 0.0
+				Kerning = 1200,
+				Baseline = 0.0
 			};
 			array[24] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -388,10 +388,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref spPr12, color12, themeColorTint, themeColorShade, themeColorSaturationOffset, width, cap4, compound4, allignment, join5, dash);
 			array[25] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[26] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -412,10 +412,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			array[27] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(useDefault: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			// Starts from a new ShapeProperties and sets Pen.NoPen so that this entry draws no
 			// outline.

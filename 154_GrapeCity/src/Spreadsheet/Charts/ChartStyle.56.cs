@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // across entries would tie their font settings together.
             entry._defRPr = new TextFormat(true);
             entry._defRPr.FontSize = 9f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             // Slot 0 is the only entry that forces all capitals. Slot 24 sets capitalization to
             // None explicitly.
             entry._defRPr.Capitalization = TextCaps.All;
@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), 0.15, 0.85, null, 0x2535L, new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
             entry._defRPr = new TextFormat(true);
             entry._defRPr.FontSize = 9f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             entryArray[1] = entry;
             // Besides slot 2, only the entry stored in slots 20 and 21 allows the no-line and
             // no-fill overrides.
@@ -54,19 +54,19 @@ namespace GrapeCity.Spreadsheet.Charts {
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
             entry._defRPr = new TextFormat(true);
             entry._defRPr.FontSize = 9f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             entryArray[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true);
             entry._defRPr.FontSize = 9f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             entryArray[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Dark1), 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._defRPr = new TextFormat(true);
             entry._defRPr.FontSize = 9f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             // Slot 4 is the only entry with body properties. The insets are 3.84 left and right
             // and 1.92 top and bottom, so the horizontal inset is twice the vertical one.
             entry._bodyPr = new TextBodyProperties();
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), 0.15, 0.85, null, 0x2535L, null, null, null, null, null, null, null, null, null);
             entry._defRPr = new TextFormat(true);
             entry._defRPr.FontSize = 9f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             entryArray[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), 0.5, 0.5, null, 0x2535L, null, null, null, null, null, null, null, null, null);
@@ -153,7 +153,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true);
             entry._defRPr.FontSize = 9f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             entryArray[0x13] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoLineOverride | StyleEntryModifier.AllowNoFillOverride);
             // Slots 20 and 21 share one object, as slots 5 and 6 do.
@@ -162,7 +162,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), 0.15, 0.85, null, 0x2535L, new LineCap?(LineCap.Round), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Center), new LineJoin?(LineJoin.Round), null, null, null, null, null);
             entry._defRPr = new TextFormat(true);
             entry._defRPr.FontSize = 9f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             entryArray[0x16] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), 0.35, 0.65, null, 0x2535L, null, null, null, null, new DashStyle?(DashStyle.Dash), null, null, null, null);
@@ -172,10 +172,10 @@ namespace GrapeCity.Spreadsheet.Charts {
             // Slot 24 is the only 14-point entry. All other text entries use 9 points. Its _t and
             // _v are also set only here.
             entry._defRPr.FontSize = 14f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             entry._defRPr.Capitalization = TextCaps.None;
-            entry._defRPr._t = 20;
-            entry._defRPr._v = 0;
+            entry._defRPr.Spacing = 20;
+            entry._defRPr.Baseline = 0;
             entryArray[0x18] = entry;
             SetStyleEntry(ref entry, 0, 2, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true);
             entry._defRPr.FontSize = 9f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             entryArray[0x1a] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), 0.5, 0.5, null, 0x2535L, null, null, null, null, null, null, null, null, null);
@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true);
             entry._defRPr.FontSize = 9f;
-            entry._defRPr._r = 0x4b0;
+            entry._defRPr.Kerning = 0x4b0;
             entryArray[0x1c] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entryArray[0x1d] = entry;

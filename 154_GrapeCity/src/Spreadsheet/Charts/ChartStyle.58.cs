@@ -30,7 +30,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// finished object. Entry 24 follows the same order.
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9 };
 			se._defRPr.Bold = true;
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			entries[0] = se;
 
 			//Index: 1
@@ -39,11 +39,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			// the others, because each call builds its own settings.
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Miter, null, null, null, null, null);
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9 };
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			se._defRPr.Capitalization = GrapeCity.Drawing.TextCaps.None;
-			se._defRPr._t = 0;
-			se._defRPr.p_a = false;
-			se._defRPr._v = 0;
+			se._defRPr.Spacing = 0;
+			se._defRPr.NormalizeHeight = false;
+			se._defRPr.Baseline = 0;
 			entries[1] = se;
 
 			//Index: 2
@@ -53,13 +53,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			// may replace the object. A fill set earlier could be lost with the old instance.
 			se._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9 };
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			entries[2] = se;
 
 			//Index: 3
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9 };
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			entries[3] = se;
 
 			//Index: 4
@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
 			se._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9 };
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			// Entry 4 is the only one given its own text-body settings, so the rotation, wrapping,
 			// clipping and insets below apply to it alone.
 			se._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
@@ -128,7 +128,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, GrapeCity.Drawing.LineCap.Round, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Miter, null, null, null, null, null);
 			// Entry 10 uses size 8 where the other minor-font text entries here use 9.
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 8 };
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			entries[10] = se;
 
 			//Index: 11
@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			//Index: 19
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9 };
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			entries[19] = se;
 
 			//Index: 20
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			//Index: 22
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9 };
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			entries[22] = se;
 
 			//Index: 23
@@ -213,11 +213,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			// size.
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16 };
 			se._defRPr.Bold = true;
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			se._defRPr.Capitalization = GrapeCity.Drawing.TextCaps.None;
-			se._defRPr._t = 0;
-			se._defRPr.p_a = false;
-			se._defRPr._v = 0;
+			se._defRPr.Spacing = 0;
+			se._defRPr.NormalizeHeight = false;
+			se._defRPr.Baseline = 0;
 			entries[24] = se;
 
 			//Index: 25
@@ -229,7 +229,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			//Index: 26
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9 };
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			entries[26] = se;
 
 			//Index: 27
@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			//Index: 28
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			se._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 9 };
-			se._defRPr._r = 1200;
+			se._defRPr.Kerning = 1200;
 			entries[28] = se;
 
 			//Index: 29

@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 {
                     FontSize = 9,
                     Bold = true,
-                    _r = 1200,
+                    Kerning = 1200,
                     Capitalization = TextCaps.All,
                 };
                 entries[0] = entry;
@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
-                    _r = 1200,
+                    Kerning = 1200,
                 };
                 entries[1] = entry;
             }
@@ -86,7 +86,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 10,
-                    _r = 1200,
+                    Kerning = 1200,
                 };
                 entries[2] = entry;
             }
@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
-                    _r = 1200,
+                    Kerning = 1200,
                 };
                 entries[3] = entry;
             }
@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
-                    _r = 1200,
+                    Kerning = 1200,
                 };
                 // Entry 4 is the only entry in this preset with text body properties.
                 TextBodyProperties bodyProp = new TextBodyProperties();
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
-                    _r = 1200,
+                    Kerning = 1200,
                 };
                 entries[10] = entry;
             }
@@ -238,7 +238,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
-                    _r = 1200,
+                    Kerning = 1200,
                 };
                 entries[19] = entry;
             }
@@ -256,7 +256,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
-                    _r = 1200,
+                    Kerning = 1200,
                 };
                 entries[22] = entry;
             }
@@ -275,9 +275,9 @@ namespace GrapeCity.Spreadsheet.Charts
                 {
                     FontSize = 16,
                     Bold = true,
-                    _r = 1200,
-                    _t = 100,
-                    _v = 0,
+                    Kerning = 1200,
+                    Spacing = 100,
+                    Baseline = 0,
                 };
                 // The radius is 16/3, about 5.33, and the distance is 4. Direction 90 together
                 // with top alignment places the shadow relative to the top edge. The shadow does
@@ -303,7 +303,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 effects.Add(shadow);
                 // This must run after _defRPr is assigned above. Assigning a new TextFormat
                 // afterwards would drop the shadow.
-                entry._defRPr._ae = effects;
+                entry._defRPr.Effects = effects;
                 entries[24] = entry;
             }
             {
@@ -320,7 +320,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
-                    _r = 1200,
+                    Kerning = 1200,
                 };
                 entries[26] = entry;
             }
@@ -339,7 +339,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._defRPr = new TextFormat(true)
                 {
                     FontSize = 9,
-                    _r = 1200,
+                    Kerning = 1200,
                 };
                 entries[28] = entry;
             }

@@ -20,7 +20,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// Kerning 1200 is in hundredths of a point, so kerning applies from 12 pt upwards. At
 			// FontSize 9 it does not take effect.
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Kerning = 1200,
@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// A new, empty ShapeProperties is assigned here, unlike slot 0, which keeps whatever
 			// _spPr SetStyleEntry leaves.
 			styleEntry._spPr = new ShapeProperties(false);
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Kerning = 1200
@@ -44,14 +44,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The fill is written onto the _spPr that ApplyLineProperties just filled in by ref.
 			// Moving this line above that call would touch a different or unset _spPr.
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Kerning = 1200
 			};
 			array[2] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Kerning = 1200
@@ -62,7 +62,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The body properties are then created fresh, with AutoFit overridden.
 			styleEntry._spPr = new ShapeProperties(false);
 			styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null));
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Kerning = 1200
@@ -148,7 +148,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// No cap, dash, alignment or join is given, so only colour and width are set for this
 			// line.
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null);
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Kerning = 1200
@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null);
 			array[18] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Kerning = 1200
@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				Width = ArrowheadWidth.Narrow,
 				Length = ArrowheadLength.Short
 			};
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Kerning = 1200
@@ -225,7 +225,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// This is the only 18 pt format in this style, and it is upper-cased and spaced.
 			// Spacing 50 is in hundredths of a point, so 0.5 pt. Baseline 0.0 keeps the text on
 			// the normal baseline.
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 18.0,
 				Bold = true,
@@ -240,7 +240,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			array[25] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Kerning = 1200
@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 			array[27] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(b: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Kerning = 1200

@@ -32,11 +32,11 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
         // The colour transforms used in this method come in pairs that add to one, such as
         // 0.5/0.5, 0.65/0.35 and 0.15/0.85.
-        entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+        entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
         entries[0] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+        entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
         entries[1] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -45,11 +45,11 @@ public partial class ChartStyle
         // The fill is set after ApplyLineProperties, so that call's effect on _spPr does not
         // replace it.
         entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-        entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+        entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
         entries[2] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+        entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
         entries[3] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Background1), StyleEntryModifier.None);
@@ -120,7 +120,7 @@ public partial class ChartStyle
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
         ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
-        entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+        entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
         entries[10] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -161,7 +161,7 @@ public partial class ChartStyle
         entries[18] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+        entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
         entries[19] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -169,7 +169,7 @@ public partial class ChartStyle
         entries[20] = entries[21] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+        entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
         entries[22] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -179,7 +179,7 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
         // This is the largest text in the style, at 18 pt, and it is explicitly not bold and not
         // capitalised.
-        entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = false, _r = 1200, Capitalization = TextCaps.None, _t = 50, _v = 0 };
+        entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = false, Kerning = 1200, Capitalization = TextCaps.None, Spacing = 50, Baseline = 0 };
         entries[24] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -188,7 +188,7 @@ public partial class ChartStyle
         entries[25] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+        entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
         entries[26] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -198,7 +198,7 @@ public partial class ChartStyle
         entries[27] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-        entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+        entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
         entries[28] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

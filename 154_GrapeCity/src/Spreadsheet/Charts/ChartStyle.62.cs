@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 9.0,
 				Bold = true,
-				_r = 1200
+				Kerning = 1200
 			};
 			arr[0] = entry;
 
@@ -55,11 +55,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 8.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All,
-				_t = DEFAULT_GAP_WIDTH,
-				p_a = false,
-				_v = 0
+				Spacing = DEFAULT_GAP_WIDTH,
+				NormalizeHeight = false,
+				Baseline = 0
 			};
 			arr[1] = entry;
 
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 10,
-				_r = 1200
+				Kerning = 1200
 			};
 			arr[2] = entry;
 
@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			arr[3] = entry;
 
@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			// Insets are 3.84 on the sides and 1.92 at top and bottom, a 2:1 ratio. Text is
 			// clipped in both directions and centred vertically.
@@ -212,7 +212,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 
 			arr[10] = entry;
@@ -320,7 +320,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			arr[19] = entry;
 
@@ -344,7 +344,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			arr[22] = entry;
 
@@ -368,12 +368,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 15,
 				Bold = true,
-				_r = 1200
+				Kerning = 1200
 				,
 				Capitalization = TextCaps.All,
-				_t = 100,
-				p_a = false,
-				_v = 0
+				Spacing = 100,
+				NormalizeHeight = false,
+				Baseline = 0
 			};
 			arr[24] = entry;
 
@@ -395,7 +395,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			arr[26] = entry;
 
@@ -417,7 +417,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			arr[28] = entry;
 

@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All
 			};
 			array[0] = styleEntry;
@@ -51,11 +51,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.None,
-				_t = 20,
-				p_a = false,
-				_v = 0.0
+				Spacing = 20,
+				NormalizeHeight = false,
+				Baseline = 0.0
 			};
 			array[1] = styleEntry;
 			// This entry allows no-fill and no-line overrides. It has a thin Text1 line and a
@@ -67,14 +67,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[2] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.75), new double?(0.25), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[3] = styleEntry;
 			// Text uses Background1 with no transforms so that it stays readable on the mid-tone
@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			// Text box layout for this entry: a horizontal, clipped, wrapped body, with insets of
 			// 3.84 left and right and 1.92 top and bottom, anchored to the vertical centre.
@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[10] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -181,8 +181,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
-				_v = 0.0
+				Kerning = 1200,
+				Baseline = 0.0
 			};
 			array[19] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[22] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -207,11 +207,11 @@ namespace GrapeCity.Spreadsheet.Charts
 				FontSize = 16.0,
 				Bold = false,
 				Italic = false,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.None,
-				_t = 50,
-				p_a = false,
-				_v = 0.0
+				Spacing = 50,
+				NormalizeHeight = false,
+				Baseline = 0.0
 			};
 			array[24] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -225,7 +225,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[26] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -238,9 +238,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
-				_t = 20,
-				_v = 0.0
+				Kerning = 1200,
+				Spacing = 20,
+				Baseline = 0.0
 			};
 			array[28] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);

@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All
 			};
 			array[0] = styleEntry;
@@ -50,11 +50,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 9.0,
 				Bold = false,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.None,
-				_t = 0,
-				p_a = false,
-				_v = 0.0
+				Spacing = 0,
+				NormalizeHeight = false,
+				Baseline = 0.0
 			};
 			array[1] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -65,14 +65,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[2] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new double?(0.75), new double?(0.25), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			// A bare body-properties object is used here, not CreateTextBodyProperties, so only
 			// the anchor is set and every other body setting stays at its default.
@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntry._bodyPr = new TextBodyProperties();
 			styleEntry._bodyPr.Rotation = 0.0;
@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[10] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -182,7 +182,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			// Slots 19 and 24 take their body settings from the shared helper rather than building
 			// them inline.
@@ -200,7 +200,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			// The text format is set before the line here, but the two touch different fields, so
 			// their order does not change the result.
@@ -216,11 +216,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 20.0,
 				Bold = false,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.None,
-				_t = 0,
-				p_a = false,
-				_v = 0.0
+				Spacing = 0,
+				NormalizeHeight = false,
+				Baseline = 0.0
 			};
 			styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
 			array[24] = styleEntry;
@@ -233,7 +233,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[26] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -246,7 +246,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[28] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);

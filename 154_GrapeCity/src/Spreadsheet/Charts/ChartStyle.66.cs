@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9,
                 Bold = true,
-                _r = 1200
+                Kerning = 1200
             };
             entries[0] = entry;
 
@@ -52,7 +52,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[1] = entry;
 
@@ -65,7 +65,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = entry;
 
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             // Only the anchor is set here, so every other body property keeps the default of a new
             // TextBodyProperties.
@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entry._bodyPr = new TextBodyProperties();
             entry._bodyPr.Rotation = 0.0;
@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[10] = entry;
 
@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             // CreateTextBodyProperties supplies the body settings for this slot, unlike the
             // hand-set ones in slot 4.
@@ -268,7 +268,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = entry;
 
@@ -284,9 +284,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 14,
                 Bold = true,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.None,
-                _v = 0.0
+                Baseline = 0.0
             };
             entry._bodyPr = CreateTextBodyProperties();
             entries[24] = entry;
@@ -304,7 +304,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = entry;
 
@@ -320,7 +320,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[28] = entry;
 

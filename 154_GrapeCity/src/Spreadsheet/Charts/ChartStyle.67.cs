@@ -31,7 +31,7 @@ public partial class ChartStyle
       StyleEntryModifier.None);
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 9, _r = 1200, Capitalization = TextCaps.All,
+      FontSize = 9, Kerning = 1200, Capitalization = TextCaps.All,
     };
 
     a[0] = item1;
@@ -51,7 +51,7 @@ public partial class ChartStyle
     };
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 9, _r = 1200,
+      FontSize = 9, Kerning = 1200,
     };
 
     a[1] = item1;
@@ -65,7 +65,7 @@ public partial class ChartStyle
     item1._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 9, _r = 1200,
+      FontSize = 9, Kerning = 1200,
     };
 
     a[2] = item1;
@@ -75,7 +75,7 @@ public partial class ChartStyle
       StyleEntryModifier.None);
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 9, _r = 1200,
+      FontSize = 9, Kerning = 1200,
     };
     item1._bodyPr = new TextBodyProperties()
     {
@@ -92,7 +92,7 @@ public partial class ChartStyle
     item1._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 9, _r = 1200,
+      FontSize = 9, Kerning = 1200,
     };
     // Left and right insets, 3.84, are twice the top and bottom, 1.92. The text wraps, is clipped
     // in both directions and is centred on the anchor.
@@ -166,7 +166,7 @@ public partial class ChartStyle
       null, null, null);
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 9, _r = 1200,
+      FontSize = 9, Kerning = 1200,
     };
 
     a[10] = item1;
@@ -241,7 +241,7 @@ public partial class ChartStyle
       StyleEntryModifier.None);
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 9, _r = 1200,
+      FontSize = 9, Kerning = 1200,
     };
     item1._bodyPr = CreateTextBodyProperties();
 
@@ -267,7 +267,7 @@ public partial class ChartStyle
     };
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 9, _r = 1200,
+      FontSize = 9, Kerning = 1200,
     };
 
     a[22] = item1;
@@ -286,7 +286,7 @@ public partial class ChartStyle
     // This entry is the only one with size 18 and bold text. It is set in capitals like a[0].
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 18, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = DEFAULT_GAP_WIDTH, _v = 0,
+      FontSize = 18, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = DEFAULT_GAP_WIDTH, Baseline = 0,
     };
     item1._bodyPr = CreateTextBodyProperties();
 
@@ -307,7 +307,7 @@ public partial class ChartStyle
       StyleEntryModifier.None);
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 9, _r = 1200,
+      FontSize = 9, Kerning = 1200,
     };
 
     a[26] = item1;
@@ -333,7 +333,7 @@ public partial class ChartStyle
     };
     item1._defRPr = new TextFormat(true)
     {
-      FontSize = 9, _r = 1200,
+      FontSize = 9, Kerning = 1200,
     };
 
     a[28] = item1;

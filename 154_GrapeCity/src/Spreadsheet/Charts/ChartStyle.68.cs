@@ -23,14 +23,14 @@ namespace GrapeCity.Spreadsheet.Charts {
 			StyleEntry oEntry = null;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			// Same 9 pt size as the other text entries, but this one is bold.
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200, Bold = true };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, Kerning = 1200, Bold = true };
 			a[0] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			// The width 9525.0 is in EMU. At 12700 EMU per point this gives a 0.75 pt line, the
 			// width used by most outlined entries here.
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null );
 
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200 };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, Kerning = 1200 };
 			a[1] = oEntry;
 			// This is the only entry built with the no-fill and no-line override flags. Without
 			// them it would keep its solid Background1 fill and outline even when the element asks
@@ -41,17 +41,17 @@ namespace GrapeCity.Spreadsheet.Charts {
 			// and may replace it, and a fill set earlier could be lost with the old object.
 			oEntry._spPr._fill = new SolidColorBrush ( SchemeColor.CreateThemeColor ( SchemeThemeColors.Background1 ) );
 
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200 };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, Kerning = 1200 };
 			a[2] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200 };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, Kerning = 1200 };
 			a[3] = oEntry;
 			// This entry alone uses MinorIgnoreFontUsage, and its text colour is Dark2 with a
 			// transform rather than a plain theme colour.
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms ( SchemeThemeColors.Dark2, 0.75, null, null, null, null, null ), StyleEntryModifier.None );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null );
 			oEntry._spPr._fill = new SolidColorBrush ( SchemeColor.CreateThemeColor ( SchemeThemeColors.Light1 ) );
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200 };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, Kerning = 1200 };
 			// This is the only entry with its own text-box layout. Text wraps and is clipped both
 			// ways instead of spilling out, and it stays horizontal and centred in the box.
 			oEntry._bodyPr = new TextBodyProperties ();
@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			a[9] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null );
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200 };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, Kerning = 1200 };
 			a[10] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Dark1 ), StyleEntryModifier.None );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525.0, null, null, null, null, null, null, null, null, null );
@@ -125,7 +125,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.Text2, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null );
 			a[18] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200 };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, Kerning = 1200 };
 			a[19] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			// Slots 20 and 21 share one object, so an edit meant for only one of them needs its
@@ -133,21 +133,21 @@ namespace GrapeCity.Spreadsheet.Charts {
 			a[21] = a[20] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null );
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200 };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, Kerning = 1200 };
 			a[22] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.Text2, 0.6, 0.4, null, 9525.0, null, null, null, null, DashStyle.RoundDot, null, null, null, null );
 			a[23] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			// This is the only 16 pt entry; every other sized text entry uses 9 pt.
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 16d, Bold = true, _r = 1200 };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 16d, Bold = true, Kerning = 1200 };
 			a[24] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			oEntry._lnRef._color = SchemeColor.CreateStyleColor ( -1 );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525.0, LineCap.Flat, null, null, null, null, null, null, null, null );
 			a[25] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200 };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, Kerning = 1200 };
 			a[26] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null );
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			SetStyleEntry ( ref oEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			ApplyLineProperties ( ref oEntry._spPr, SchemeThemeColors.Text2, 0.4, 0.6, null, null, null, null, null, null, null, null, null, null, null );
 
-			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, _r = 1200 };
+			oEntry._defRPr = new TextFormat ( true ) { FontSize = 9d, Kerning = 1200 };
 			a[28] = oEntry;
 			// The last slot gets only the base settings from SetStyleEntry, with no line or text
 			// overrides.

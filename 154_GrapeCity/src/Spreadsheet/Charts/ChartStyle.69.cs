@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
                 Bold = true,
                 Capitalization = TextCaps.All
             };
@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 10,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
@@ -89,7 +89,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             // Text body layout for this entry: no rotation, clipping in both directions, wrapping
             // on, and text anchored and centred vertically.
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
@@ -207,7 +207,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
@@ -221,7 +221,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
@@ -236,9 +236,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16,
                 Bold = true,
-                _r = 1200,
-                _t = 100,
-                _v = 0
+                Kerning = 1200,
+                Spacing = 100,
+                Baseline = 0
             };
             // set effect.
             DynamicArray<Effect> effects = new DynamicArray<Effect>(0);
@@ -263,7 +263,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The effect list replaces whatever effects the TextFormat created above started with.
             // It has to run after _defRPr is assigned, or it would be attached to the previous
             // entry's text format.
-            entry._defRPr._ae = effects;
+            entry._defRPr.Effects = effects;
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -278,7 +278,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
@@ -296,7 +296,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,

@@ -26,7 +26,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 9.0,
 				Bold = true,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[0] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
@@ -34,11 +34,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All,
-				_t = DEFAULT_GAP_WIDTH,
-				p_a = false,
-				_v = 0.0
+				Spacing = DEFAULT_GAP_WIDTH,
+				NormalizeHeight = false,
+				Baseline = 0.0
 			};
 			entries[1] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 10.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[2] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
@@ -62,7 +62,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[3] = style_entry;
 			// No font colour is passed, unlike every other entry, so this slot's text colour is
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			style_entry._bodyPr = CreateDefaultTextBody();
 			// This replaces one setting of the text body built just above, so it must come after
@@ -137,7 +137,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[10] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -197,7 +197,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[19] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -211,7 +211,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[22] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -227,11 +227,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 15.0,
 				Bold = true,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All,
-				_t = 100,
-				p_a = false,
-				_v = 0.0
+				Spacing = 100,
+				NormalizeHeight = false,
+				Baseline = 0.0
 			};
 			entries[24] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[26] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -257,7 +257,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			style_entry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			entries[28] = style_entry;
 			SetStyleEntry(ref style_entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);

@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
                 Bold = true
             };
             entries[0] = entry;
@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[1] = entry;
 
@@ -60,7 +60,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = entry;
 
@@ -68,7 +68,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[3] = entry;
 
@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             // A fresh TextBodyProperties is created, so this body setup belongs to slot 4 only and
             // is not shared with any other entry.
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[10] = entry;
 
@@ -203,7 +203,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[19] = entry;
 
@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = entry;
 
@@ -231,9 +231,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 18,
                 Bold = true,
-                _r = 1200,
-                _t = DEFAULT_GAP_WIDTH,
-                _v = 0,
+                Kerning = 1200,
+                Spacing = DEFAULT_GAP_WIDTH,
+                Baseline = 0,
                 Capitalization = TextCaps.All
             };
             entries[24] = entry;
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = entry;
 
@@ -262,7 +262,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[28] = entry;
 

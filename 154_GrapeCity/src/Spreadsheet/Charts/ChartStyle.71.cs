@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[0] = entry;
 
@@ -46,7 +46,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[1] = entry;
 
@@ -59,7 +59,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 10,
-                _r = 1200
+                Kerning = 1200
             };
             entries[2] = entry;
 
@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[3] = entry;
 
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             // Only slot 4 gets a fully specified text body. It uses clipped overflow, wrapping,
             // centred anchoring and symmetric insets.
@@ -171,7 +171,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             // The Light1 outline here is drawn at 0.4, a little lower than the 0.5 used by the
             // similar Light1 outlines.
@@ -239,7 +239,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[19] = entry;
 
@@ -252,7 +252,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[22] = entry;
 
@@ -267,8 +267,8 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 14,
                 Bold = true,
-                _r = 1200,
-                _v = 0,
+                Kerning = 1200,
+                Baseline = 0,
                 Capitalization = TextCaps.None
             };
             entries[24] = entry;
@@ -283,7 +283,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[26] = entry;
 
@@ -299,7 +299,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             // Slot 28 gets a default-constructed text body instead of the detailed one used for
             // slot 4.

@@ -26,20 +26,20 @@ namespace GrapeCity.Spreadsheet.Charts
 			// stored into, not by this variable.
 			StyleEntry _Line2 = null;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Bold = true
 			};
 			array[0] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null);
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
-				_v = 0.0,
+				Kerning = 1200,
+				Baseline = 0.0,
 				Capitalization = TextCaps.All
 			};
 			array[1] = _Line2;
@@ -62,22 +62,22 @@ namespace GrapeCity.Spreadsheet.Charts
 				FillToRect = new Rectangle(50000.0, -80000.0, 50000.0, 180000.0)
 			};
 			_Line2._spPr._fill = value;
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[2] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Bold = true,
 				Italic = false,
 				Underline = TextUnderline.None,
 				Strike = TextStrike.None,
-				_v = 0.0,
+				Baseline = 0.0,
 				_ak = new TextFont
 				{
 					TypefaceName = "Calibri"
@@ -89,10 +89,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			// so this entry carries only the fill below and no line.
 			_Line2._spPr = new ShapeProperties(defaultLine: false);
 			_Line2._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, 0.75));
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Bold = true
 			};
 			// A label text box with clip overflow in both directions and wrapping on. The insets
@@ -145,10 +145,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[9] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null, null);
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[10] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -210,10 +210,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525.0, null, null, null, null, null);
 			array[18] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			// The spPr is replaced here after the text format is set. Only the fill set below
 			// stays on this entry's shape.
@@ -229,10 +229,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			obj2[num2] = styleEntry;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 31750.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null);
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[22] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -240,12 +240,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			array[23] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
 			// This is the one text entry at size 18 and bold. The others use size 9.
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 18.0,
 				Bold = true,
-				_r = 1200,
-				_v = 0.0
+				Kerning = 1200,
+				Baseline = 0.0
 			};
 			array[24] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -253,10 +253,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, null);
 			array[25] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[26] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -268,10 +268,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			// outline explicitly absent.
 			_Line2._spPr = new ShapeProperties(defaultLine: false);
 			_Line2._spPr._lineProperties = Pen.NoPen;
-			_Line2._defRPr = new TextFormat(isWindows: true)
+			_Line2._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[28] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

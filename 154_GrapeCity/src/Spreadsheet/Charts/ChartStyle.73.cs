@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             // Bold 9 pt text; the heavier weight sets this slot apart from the plain 9 pt text
             // slots further down.
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Kerning = 1200 };
 
             entires[0] = entry;
 
@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             // Capitalization, _t, p_a and _v are given explicitly here and in slot 24 only; the
             // other text slots leave them at whatever TextFormat(true) sets.
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Capitalization = TextCaps.None, _t = 0, p_a = false, _v = 0.0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Capitalization = TextCaps.None, Spacing = 0, NormalizeHeight = false, Baseline = 0.0 };
 
             entires[1] = entry;
 
@@ -54,19 +54,19 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is set after ApplyLineProperties, so it sits on the shape properties that
             // call produced.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
             entires[2] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
             entires[3] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entry._bodyPr = new TextBodyProperties();
             // Text box settings are given only for this slot; slot 28 gets a TextBodyProperties
             // with nothing set, and all other slots none.
@@ -142,7 +142,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 
             // This is the only slot using 8 pt text; the others use 9 pt, except slot 24 at 16 pt.
-            entry._defRPr = new TextFormat(true) { FontSize = 8.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 8.0, Kerning = 1200 };
 
             entires[10] = entry;
 
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entires[18] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
             entires[19] = entry;
 
@@ -220,7 +220,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
             entires[22] = entry;
 
@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             // The largest text in the preset, bold 16 pt, and the only slot using
             // ThemeFont.MinorLatin.
-            entry._defRPr = new TextFormat(true) { FontSize = 16.0, Bold = true, _r = 1200, _t = 0, _v = 0.0, Capitalization = TextCaps.None, p_a = false };
+            entry._defRPr = new TextFormat(true) { FontSize = 16.0, Bold = true, Kerning = 1200, Spacing = 0, Baseline = 0.0, Capitalization = TextCaps.None, NormalizeHeight = false };
 
             entires[24] = entry;
 
@@ -245,7 +245,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entires[25] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
             entires[26] = entry;
 
@@ -258,7 +258,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
 
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             // An empty TextBodyProperties here means the slot carries its own body settings object
             // with only the values its constructor sets.
             entry._bodyPr = new TextBodyProperties();

@@ -25,7 +25,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=0
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Bold = true };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Bold = true };
             entries[0] = entry;
 
             // index=1
@@ -33,7 +33,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // Line widths are in EMUs, where 12700 equals one point. So 12700 is 1 pt, 9525 is
             // 0.75 pt, 19050 is 1.5 pt, 22225 is 1.75 pt, 28575 is 2.25 pt and 3175 is 0.25 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, null, 12700.0, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Bold = true };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Bold = true };
             entries[1] = entry;
 
             // index=2
@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             entry._fillRef._color = SchemeColor.CreateStyleColor(0);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
-            entry._defRPr = new TextFormat(true) { FontSize = 10.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 10.0, Kerning = 1200 };
             entries[2] = entry;
 
             // index=3
@@ -52,7 +52,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // This swaps in a new ShapeProperties(false) and drops whatever shape settings
             // SetStyleEntry produced for this entry.
             entry._spPr = new ShapeProperties(false);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Bold = true };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Bold = true };
             entries[3] = entry;
 
             // index=4
@@ -63,7 +63,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // unlike the other entries that draw a line.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             // Entry 4 is the only one with its own text body settings. It has clipped overflow on
             // both axes, wrapping, centered anchoring and insets of 3.84 on the left and right and
             // 1.92 on the top and bottom.
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             // 0.4 in the same argument positions. Changing one of them changes only that chart
             // part, because the values are not shared.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[10] = entry;
 
             // index=11
@@ -208,7 +208,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=19
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[19] = entry;
 
             // index=20, index=21
@@ -221,7 +221,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[22] = entry;
 
             // index=23
@@ -234,7 +234,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             // Entry 24 is the largest text here, at 15 pt, bold and all caps. The other text
             // entries use 9 or 10 pt.
-            entry._defRPr = new TextFormat(true) { FontSize = 15.0, Bold = true, _r = 1200, _t = 100, _v = 0.0, Capitalization = TextCaps.All, p_a = false };
+            entry._defRPr = new TextFormat(true) { FontSize = 15.0, Bold = true, Kerning = 1200, Spacing = 100, Baseline = 0.0, Capitalization = TextCaps.All, NormalizeHeight = false };
             entries[24] = entry;
 
             // index=25
@@ -245,7 +245,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 
             // index=26
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[26] = entry;
 
             // index=27
@@ -260,7 +260,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, null, null, 0.5, null, null, null, null, LineJoin.Round, null, null, null, null, null);
             // Bold is set to false here on purpose, not left unset, so this entry states its
             // weight outright.
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Bold = false };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Bold = false };
             entries[28] = entry;
 
             // index=29

@@ -32,11 +32,11 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             // _defRPr is set again on each entry that needs text settings. It is not carried over
             // between entries, so each text entry names its own size.
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.Text1), 0.15, 0.85, null, 12700, new Nullable<LineCap>(LineCap.Flat), new Nullable<LineStyle>(LineStyle.Single), new Nullable<PenAlignment>(PenAlignment.Center), new Nullable<LineJoin>(LineJoin.Round), null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[1] = entry;
             // Unlike the other entries, this one allows both fill and line overrides to be turned
             // off.
@@ -45,15 +45,15 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is set after ApplyLineProperties. Because both write to _spPr, this order
             // keeps the line settings from replacing this brush.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.Dark1), 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // This is the only entry here with explicit text body settings, so a new
             // TextBodyProperties is created instead of relying on any default.
             entry._bodyPr = new TextBodyProperties();
@@ -104,7 +104,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is set to Brush.Empty after the line settings, so this part is drawn with a
             // border but no fill.
             entry._spPr._fill = Brush.Empty;
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.Text1), 0.65, 0.35, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.Text1), 0.35, 0.65, null, 9525, new Nullable<LineCap>(LineCap.Flat), new Nullable<LineStyle>(LineStyle.Single), new Nullable<PenAlignment>(PenAlignment.Center), new Nullable<LineJoin>(LineJoin.Round), null, null, null, null, null);
             entries[18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // As with slots 5 and 6, slots 20 and 21 share one object, so editing either one
@@ -141,7 +141,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[20] = entries[21] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.Text1), 0.15, 0.85, null, 12700, new Nullable<LineCap>(LineCap.Flat), new Nullable<LineStyle>(LineStyle.Single), new Nullable<PenAlignment>(PenAlignment.Center), new Nullable<LineJoin>(LineJoin.Round), null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.Text1), 0.35, 0.65, null, 9525, new Nullable<LineCap>(LineCap.Flat), new Nullable<LineStyle>(LineStyle.Single), new Nullable<PenAlignment>(PenAlignment.Center), new Nullable<LineJoin>(LineJoin.Round), null, null, null, null, null);
@@ -149,7 +149,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             // This is the only entry with larger bold text, size 16 instead of 9. It also sets _v
             // to zero explicitly.
-            entry._defRPr = new TextFormat(true) { FontSize = 16, Bold = true, _r = 1200, _v = 0.0 };
+            entry._defRPr = new TextFormat(true) { FontSize = 16, Bold = true, Kerning = 1200, Baseline = 0.0 };
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -158,7 +158,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.PhColor), null, null, null, 19050, new Nullable<LineCap>(LineCap.Round), null, null, null, null, null, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, new Nullable<SchemeThemeColors>(SchemeThemeColors.Text1), 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entries[27] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new Nullable<SchemeColor>(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             entries[29] = entry;

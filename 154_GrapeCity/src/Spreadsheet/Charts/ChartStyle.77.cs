@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 10,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntryArray[0] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntryArray[1] = styleEntry;
 			// This entry and slots 20 and 21 pass AllowNoFillOverride and AllowNoLineOverride;
@@ -53,14 +53,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 10,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntryArray[2] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			// Only the anchor is set on this body; the other body properties keep the defaults
 			// from the constructor.
@@ -75,7 +75,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			// A new TextBodyProperties is built here and every field is set by hand, unlike slots
 			// 19 and 24, which use CreateTextBodyProperties.
@@ -132,7 +132,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntryArray[10] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -168,7 +168,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
 			styleEntryArray[19] = styleEntry;
@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntryArray[22] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -193,9 +193,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 14,
 				Bold = false,
-				_r = 1200,
-				_t = 0,
-				_v = 0
+				Kerning = 1200,
+				Spacing = 0,
+				Baseline = 0
 			};
 			styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
 			styleEntryArray[24] = styleEntry;
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntryArray[26] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -222,7 +222,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntryArray[28] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[0] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[1] = styleEntry;
             // This is the only entry here that allows the no-fill and no-line overrides. Every
@@ -52,14 +52,14 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[2] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new double?(0.75), new double?(0.25), null, null, null, null)), StyleEntryModifier.None);
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // Only the anchor is set here. The other text-body fields keep whatever defaults
             // TextBodyProperties starts with, unlike the fully spelled-out layout in slot 4.
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // Slot 4 sets every text-body field explicitly: no rotation, clipping on both axes,
             // wrapping, centred anchor, and insets of 3.84 left and right with 1.92 top and
@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[10] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // Slots 19 and 24 take their body properties from CreateTextBodyProperties instead of
             // setting fields inline as slots 3 and 4 do.
@@ -177,7 +177,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[22] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
@@ -190,8 +190,8 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16.0,
                 Bold = true,
-                _r = 1200,
-                _v = 0.0
+                Kerning = 1200,
+                Baseline = 0.0
             };
             styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
             array[24] = styleEntry;
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[26] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -218,7 +218,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[28] = styleEntry;
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1)), StyleEntryModifier.None);

@@ -35,17 +35,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // example 0.65 and 0.35, or 0.15 and 0.85. Keep each pair summing to 1 when tuning a
             // shade.
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 10.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[0] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[1] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -53,17 +53,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // colour and shade pair and no width, cap, style, alignment or join.
             ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, GrapeCity.Drawing.LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             styleEntry._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Background1));
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 10.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[2] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.75, 0.25), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[3] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Dark1, 0.65, 0.35), StyleEntryModifier.None);
@@ -71,10 +71,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // null, unlike the neighbouring entries that fix width 9525 and a flat cap.
             ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null);
             styleEntry._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // Of all the entries, only this one gets its own text body layout. It clips overflow
             // in both directions, wraps, and centres its anchor vertically.
@@ -122,10 +122,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // 29 instead replace the whole shape properties with CreateNoFillShapeProperties,
             // which also discards any line settings.
             styleEntry._spPr._fill = Brush.Empty;
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[10] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -158,10 +158,10 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, GrapeCity.Drawing.LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
             array[18] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[19] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -169,10 +169,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // its own SetStyleEntry call if they must be styled apart.
             array[21] = (array[20] = styleEntry);
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[22] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -181,13 +181,13 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
             // Unlike the other text formats, this one also sets Bold, _t and _v explicitly, at 14
             // points against 9 or 10 elsewhere.
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 14.0,
                 Bold = false,
-                _r = 1200,
-                _t = 0,
-                _v = 0.0
+                Kerning = 1200,
+                Spacing = 0,
+                Baseline = 0.0
             };
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -197,10 +197,10 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050.0, GrapeCity.Drawing.LineCap.Round, null, null, null, DashStyle.SystemDot);
             array[25] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[26] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -208,10 +208,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
             array[27] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(init: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[28] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -29,7 +29,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All
 			};
 			array[0] = styleEntry;
@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[1] = styleEntry;
 			// Only this entry and the shared 20/21 entry carry the no-fill and no-line override
@@ -52,14 +52,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[2] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.5), new double?(0.5), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[3] = styleEntry;
 			// This entry starts from Dark1 shaded 0.65/0.35, not from the Text1 0.5/0.5 colour
@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			// Entry 4 is the only one with its own text body settings. Left and right insets are
 			// twice the top and bottom ones (3.84 against 1.92).
@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[10] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[19] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[22] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -186,10 +186,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 14.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.None,
-				_t = 20,
-				_v = 0.0
+				Spacing = 20,
+				Baseline = 0.0
 			};
 			array[24] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 2, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[26] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			array[28] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);

@@ -36,7 +36,7 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=9,
 Bold=true,
-_r=1200
+Kerning=1200
 ,
 Capitalization=TextCaps.All
 };
@@ -49,7 +49,7 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=9
 ,
-_r=1200
+Kerning=1200
 };
 styleEntries[1] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -79,7 +79,7 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=10
 ,
-_r=1200
+Kerning=1200
 };
 styleEntries[2] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1,0.85,null,null, null, null, null), StyleEntryModifier.None);
@@ -87,7 +87,7 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=9
 ,
-_r=1200
+Kerning=1200
 };
 styleEntries[3] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1,0.65,0.35,null, null, null, null), StyleEntryModifier.None);
@@ -97,7 +97,7 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=9
 ,
-_r=1200
+Kerning=1200
 };
 styleEntry._bodyPr = new TextBodyProperties();
 styleEntry._bodyPr.Rotation=0;
@@ -146,7 +146,7 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=9
 ,
-_r=1200
+Kerning=1200
 };
 styleEntries[10] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -178,7 +178,7 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=9
 ,
-_r=1200
+Kerning=1200
 };
 styleEntries[19] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -190,7 +190,7 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=9
 ,
-_r=1200
+Kerning=1200
 };
 styleEntries[22] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -203,10 +203,10 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=16,
 Bold=true,
-_r=1200
+Kerning=1200
 ,
-_t=100,
-_v=0
+Spacing=100,
+Baseline=0
 };
 // The list is created with a capacity of 0 and grows as effects are added; here it holds a single
 // outer shadow.
@@ -227,7 +227,7 @@ outerShadow.Color = shadowColor;
 effects.Add(outerShadow);
 // The shadow goes into the text format's effect list, so it applies to the text drawn with this
 // entry's default run properties and not to the element's shape.
-styleEntry._defRPr._ae = effects;
+styleEntry._defRPr.Effects = effects;
 styleEntries[24] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -238,7 +238,7 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=9
 ,
-_r=1200
+Kerning=1200
 };
 styleEntries[26] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -250,7 +250,7 @@ styleEntry._defRPr = new TextFormat(true)
 {
 FontSize=9
 ,
-_r=1200
+Kerning=1200
 };
 styleEntries[28] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,0,0,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

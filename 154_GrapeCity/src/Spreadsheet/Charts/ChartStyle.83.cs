@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // This is the only nine-point text entry with bold set. The others at this size are
             // regular weight.
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200, Bold = true };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Bold = true };
             styleEntries[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
               CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // is 2.25 pt.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.25D, 0.75D, null, 19050, LineCap.Round,
                 LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styleEntries[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                    SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
@@ -68,11 +68,11 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is set after ApplyLineProperties, which receives _spPr by ref, so the fill
             // lands on the same shape properties that hold the line.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styleEntries[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
              CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75D, 0.25D, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styleEntries[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65D, 0.35D, null, null, null, null), StyleEntryModifier.None);
@@ -80,7 +80,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // join stay null and are left unset.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25D, 0.75D, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // Text body layout is given only for this entry. The insets are twice as large
             // horizontally as vertically (3.84 vs 1.92), and the text is clipped in both
             // directions rather than overflowing.
@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Width is set but cap and join are null, unlike entries 1 and 14, which also give
             // round caps.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15D, 0.85D, null, 9525, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styleEntries[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.5D, 0.5D, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35D, 0.65D, null, 9525, null, null, null, null, null, null, null, null, null);
             styleEntries[18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styleEntries[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                   SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // properties shows up in both.
             styleEntries[21] = styleEntries[20] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styleEntries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35D, 0.65D, null, 9525, null, null, null, LineJoin.Round, null, null, null, null, null);
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5D, 0.5D, null, null, null, null), StyleEntryModifier.None);
             // This text entry is 18 pt, bold and all caps, twice the nine-point size used by the
             // other text entries here, and it is the only one with _v set.
-            entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Capitalization = TextCaps.All, _v = 0d };
+            entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Capitalization = TextCaps.All, Baseline = 0d };
             styleEntries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -210,14 +210,14 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, null, null, null, null, null);
             styleEntries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styleEntries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.5D, 0.5D, null, 9525, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             styleEntries[27] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             styleEntries[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // The last slot has only the settings from SetStyleEntry, with no line, fill or text

@@ -27,17 +27,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // Entries 0 and 1 are set up identically: 9 pt minor theme font in Dark1 with the 0.65
             // and 0.35 transforms.
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[0] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[1] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -47,24 +47,24 @@ namespace GrapeCity.Spreadsheet.Charts
             // Pattern fill with Light1 as the foreground and Light1 with a 0.95 transform as the
             // background, set after the line properties on the same spPr.
             styleEntry._spPr._fill = new PatternBrush(GrapeCity.Drawing.PatternType.DarkDownwardDiagonal, CreateThemeColorWithTransforms(SchemeThemeColors.Light1), CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95));
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[2] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             // The text is 9 pt bold in Light1. Italic, underline and strike are switched off
             // explicitly, not left to inherit.
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Bold = true,
                 Italic = false,
                 Underline = TextUnderline.None,
                 Strike = TextStrike.None,
-                _r = 1200,
-                _v = 0.0
+                Kerning = 1200,
+                Baseline = 0.0
             };
             array[3] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
@@ -72,10 +72,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is Light1 with a single transform of 0.75 in the fourth argument, placed
             // over a 0.75 pt Dark1 border.
             styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, 0.75));
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             styleEntry._bodyPr = new TextBodyProperties();
             styleEntry._bodyPr.Rotation = 0.0;
@@ -168,10 +168,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // The line properties are set first and the fill is then cleared with Brush.Empty.
             // This keeps the border of entry 2 but drops its pattern fill.
             styleEntry._spPr._fill = Brush.Empty;
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[10] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -209,10 +209,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._spPr = CreateSpPr();
             // The same fill as entry 4, but with 0.78 in the fourth argument.
             styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, null, null, 0.78));
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[19] = styleEntry;
             // This entry allows its fill and line to be overridden with none. It is the only entry
@@ -222,10 +222,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // one slot also shows through the other.
             array[21] = (array[20] = styleEntry);
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[22] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -234,12 +234,12 @@ namespace GrapeCity.Spreadsheet.Charts
             // This is the only entry with 18 pt bold text. All the other sized text in this style
             // is 9 pt.
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 18.0,
                 Bold = true,
-                _r = 1200,
-                _v = 0.0
+                Kerning = 1200,
+                Baseline = 0.0
             };
             array[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -249,10 +249,10 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.SysDash);
             array[25] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[26] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -261,10 +261,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             array[27] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
-            styleEntry._defRPr = new TextFormat(autoKerning: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[28] = styleEntry;
             // Only the font and colour from SetStyleEntry apply to this last entry. No line, fill

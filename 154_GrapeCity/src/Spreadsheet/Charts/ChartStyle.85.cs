@@ -24,7 +24,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // Entry 0 is the only text entry at 10 pt; the other text entries use 9 pt, and entry
             // 24 uses 14 pt.
-            obj._defRPr = new TextFormat(true) { FontSize = 10.000, _r = 1200 };
+            obj._defRPr = new TextFormat(true) { FontSize = 10.000, Kerning = 1200 };
             entries[0] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref obj._spPr
                 , SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Inset, LineJoin.Round, null, null, null, null, null
                 );
-            obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
+            obj._defRPr = new TextFormat(true) { FontSize = 9.000, Kerning = 1200 };
             entries[1] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.AllowNoLineOverride);
@@ -44,11 +44,11 @@ namespace GrapeCity.Spreadsheet.Charts
             // Entry 2 combines a Text1 outline with a Background1 solid fill and 9 pt text. It is
             // also the only entry that uses AllowNoLineOverride on its own.
             obj._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
+            obj._defRPr = new TextFormat(true) { FontSize = 9.000, Kerning = 1200 };
             entries[2] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-            obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
+            obj._defRPr = new TextFormat(true) { FontSize = 9.000, Kerning = 1200 };
             entries[3] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null
                 );
             obj._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
+            obj._defRPr = new TextFormat(true) { FontSize = 9.000, Kerning = 1200 };
             // Entry 4 is the only one with explicit text body settings: no rotation, clipped
             // overflow, wrapping on, and centred anchoring. The left and right insets are twice
             // the top and bottom ones, 3.84 against 1.92.
@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Brush.Empty replaces any fill, leaving this entry with an outline and text settings
             // but no background.
             obj._spPr._fill = Brush.Empty;
-            obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
+            obj._defRPr = new TextFormat(true) { FontSize = 9.000, Kerning = 1200 };
             entries[10] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -181,7 +181,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[18] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
+            obj._defRPr = new TextFormat(true) { FontSize = 9.000, Kerning = 1200 };
             entries[19] = obj;
 
             // Both overrides are allowed here, and no line or text settings follow. Slots 20 and
@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[21] = entries[20] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
+            obj._defRPr = new TextFormat(true) { FontSize = 9.000, Kerning = 1200 };
             entries[22] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             // This is the largest text in the preset, at 14 pt. Bold is set to false explicitly
             // instead of being left unset.
-            obj._defRPr = new TextFormat(true) { FontSize = 14.000, Bold = false, _r = 1200, _t = 0, _v = 0.0 };
+            obj._defRPr = new TextFormat(true) { FontSize = 14.000, Bold = false, Kerning = 1200, Spacing = 0, Baseline = 0.0 };
             entries[24] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[25] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
+            obj._defRPr = new TextFormat(true) { FontSize = 9.000, Kerning = 1200 };
             entries[26] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[27] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            obj._defRPr = new TextFormat(true) { FontSize = 9.000, _r = 1200 };
+            obj._defRPr = new TextFormat(true) { FontSize = 9.000, Kerning = 1200 };
             entries[28] = obj;
 
             SetStyleEntry(ref obj, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -26,12 +26,12 @@ namespace GrapeCity.Spreadsheet.Charts {
                 SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)(byte)2, new System.Nullable<GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new System.Nullable<double>(0.5), new System.Nullable<double>(0.5), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>))), StyleEntryModifier.None);
                 // 9 point text with _r set to 1200. Slots 1, 10, 19, 22, 26 and 28 use the same
                 // size and _r.
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, _r = 1200};
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, Kerning = 1200};
                 // TextFormat(true) is created and then its _ae array is set to the default value
                 // at once. Slot 3 (line 46) gives _ae an empty DynamicArray instead. Slot 4 does
                 // neither. Keep each slot's form as it is, because code that reads _ae may treat
                 // these cases differently.
-                entry._defRPr._ae._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
+                entry._defRPr.Effects._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[0] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)(byte)2, new System.Nullable<GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new System.Nullable<double>(0.65), new System.Nullable<double>(0.35), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>))), StyleEntryModifier.None);
                 // If the width is read as EMU, 12700 make one point. So 15875 is 1.25 pt, 9525 is
@@ -39,8 +39,8 @@ namespace GrapeCity.Spreadsheet.Charts {
                 // (byte)0, (byte)0 and (byte)1 pick the cap, style, alignment and join by their
                 // raw enum values.
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.Text1), new System.Nullable<double>(0.25), new System.Nullable<double>(0.75), default(System.Nullable<double>), new System.Nullable<double>(15875), new System.Nullable<GrapeCity.Drawing.LineCap>((GrapeCity.Drawing.LineCap)(byte)2), new System.Nullable<GrapeCity.Drawing.LineStyle>((GrapeCity.Drawing.LineStyle)(byte)0), new System.Nullable<GrapeCity.Drawing.PenAlignment>((GrapeCity.Drawing.PenAlignment)(byte)0), new System.Nullable<GrapeCity.Drawing.LineJoin>((GrapeCity.Drawing.LineJoin)(byte)1), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, _r = 1200};
-                entry._defRPr._ae._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, Kerning = 1200};
+                entry._defRPr.Effects._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[1] = entry;
                 // Slots 2 and 20/21 are the only ones built with AllowNoFillOverride and
                 // AllowNoLineOverride. Every other slot passes None.
@@ -49,8 +49,8 @@ namespace GrapeCity.Spreadsheet.Charts {
                 // A solid Background1 fill. It is added after the line settings and does not
                 // replace them.
                 entry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Background1));
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 10d, _r = 1200};
-                entry._defRPr._ae._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 10d, Kerning = 1200};
+                entry._defRPr.Effects._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[2] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)(byte)2, default(System.Nullable<GrapeCity.Core.SchemeColor>), StyleEntryModifier.None);
                 // Slots 3 and 4 set the line, effect and font reference colors to m_n(-1), but not
@@ -83,10 +83,10 @@ namespace GrapeCity.Spreadsheet.Charts {
                 entry._spPr._effects = effects;
                 // Bold, italic, underline and strike are set explicitly to off, and _v is 0. Slots
                 // 3 and 4 are the only ones that set these.
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 10d, Bold = false, Italic = false, Underline = GrapeCity.Drawing.TextUnderline.None, Strike = GrapeCity.Drawing.TextStrike.None, _r = 1200, _v = 0d};
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 10d, Bold = false, Italic = false, Underline = GrapeCity.Drawing.TextUnderline.None, Strike = GrapeCity.Drawing.TextStrike.None, Kerning = 1200, Baseline = 0d};
                 // Unlike the other text formats, this gives _ae a fresh DynamicArray of length 0
                 // rather than clearing its inner array.
-                entry._defRPr._ae = new GrapeCity.CalcEngine.DynamicArray<GrapeCity.Drawing.Effects.Effect>(0);
+                entry._defRPr.Effects = new GrapeCity.CalcEngine.DynamicArray<GrapeCity.Drawing.Effects.Effect>(0);
                 // Text body layout for slot 3. It uses horizontal, unrotated text, clipped on both
                 // axes, with wrapping on and the text centered vertically and horizontally.
                 entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.Charts {
                 entry._spPr._effects = effects;
                 // This text format has the same values as slot 3's at line 45. _ae is left just as
                 // the TextFormat(true) constructor set it, with neither a clear nor a new array.
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 10d, Bold = false, Italic = false, Underline = GrapeCity.Drawing.TextUnderline.None, Strike = GrapeCity.Drawing.TextStrike.None, _r = 1200, _v = 0d};
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 10d, Bold = false, Italic = false, Underline = GrapeCity.Drawing.TextUnderline.None, Strike = GrapeCity.Drawing.TextStrike.None, Kerning = 1200, Baseline = 0d};
                 entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
                 entry._bodyPr.Rotation = 0;
                 entry._bodyPr.SpaceFirstLastParagraph = true;
@@ -215,8 +215,8 @@ namespace GrapeCity.Spreadsheet.Charts {
                 SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)(byte)2, new System.Nullable<GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new System.Nullable<double>(0.65), new System.Nullable<double>(0.35), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>))), StyleEntryModifier.None);
                 // A 0.75 pt Text1 line with transforms 0.15 and 0.85, and 9 point text.
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.Text1), new System.Nullable<double>(0.15), new System.Nullable<double>(0.85), default(System.Nullable<double>), new System.Nullable<double>(9525), default(System.Nullable<GrapeCity.Drawing.LineCap>), default(System.Nullable<GrapeCity.Drawing.LineStyle>), default(System.Nullable<GrapeCity.Drawing.PenAlignment>), default(System.Nullable<GrapeCity.Drawing.LineJoin>), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, _r = 1200};
-                entry._defRPr._ae._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, Kerning = 1200};
+                entry._defRPr.Effects._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[10] = entry;
                 // Slots 11 to 18, 23, 25, 27 and 29 use Dark1 as the font color. The earlier slots
                 // use Text1.
@@ -252,8 +252,8 @@ namespace GrapeCity.Spreadsheet.Charts {
                 entries[18] = entry;
                 // The same font and color as slot 0, and the same 9 point text format.
                 SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)(byte)2, new System.Nullable<GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new System.Nullable<double>(0.5), new System.Nullable<double>(0.5), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>))), StyleEntryModifier.None);
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, _r = 1200};
-                entry._defRPr._ae._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, Kerning = 1200};
+                entry._defRPr.Effects._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[19] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
                 // Slots 21 and 20 receive the same reference. Any later change made through one of
@@ -264,8 +264,8 @@ namespace GrapeCity.Spreadsheet.Charts {
                 // order changes nothing.
                 entries[20] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)(byte)2, new System.Nullable<GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new System.Nullable<double>(0.65), new System.Nullable<double>(0.35), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>))), StyleEntryModifier.None);
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, _r = 1200};
-                entry._defRPr._ae._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, Kerning = 1200};
+                entry._defRPr.Effects._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[22] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.Text1), new System.Nullable<double>(0.35), new System.Nullable<double>(0.65), default(System.Nullable<double>), new System.Nullable<double>(9525), default(System.Nullable<GrapeCity.Drawing.LineCap>), default(System.Nullable<GrapeCity.Drawing.LineStyle>), default(System.Nullable<GrapeCity.Drawing.PenAlignment>), new System.Nullable<GrapeCity.Drawing.LineJoin>((GrapeCity.Drawing.LineJoin)(byte)1), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
@@ -273,8 +273,8 @@ namespace GrapeCity.Spreadsheet.Charts {
                 SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)(byte)2, new System.Nullable<GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new System.Nullable<double>(0.65), new System.Nullable<double>(0.35), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>))), StyleEntryModifier.None);
                 // 18 point bold text in all capitals, with _v set to 0. This is the largest and
                 // only bold text in the preset.
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 18d, Bold = true, _r = 1200, Capitalization = GrapeCity.Drawing.TextCaps.All, _v = 0d};
-                entry._defRPr._ae._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 18d, Bold = true, Kerning = 1200, Capitalization = GrapeCity.Drawing.TextCaps.All, Baseline = 0d};
+                entry._defRPr.Effects._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[24] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
                 entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
@@ -282,8 +282,8 @@ namespace GrapeCity.Spreadsheet.Charts {
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.PhColor), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), new System.Nullable<double>(15875), new System.Nullable<GrapeCity.Drawing.LineCap>((GrapeCity.Drawing.LineCap)(byte)0), default(System.Nullable<GrapeCity.Drawing.LineStyle>), default(System.Nullable<GrapeCity.Drawing.PenAlignment>), default(System.Nullable<GrapeCity.Drawing.LineJoin>), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
                 entries[25] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)(byte)2, new System.Nullable<GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new System.Nullable<double>(0.65), new System.Nullable<double>(0.35), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>))), StyleEntryModifier.None);
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, _r = 1200};
-                entry._defRPr._ae._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, Kerning = 1200};
+                entry._defRPr.Effects._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[26] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
                 ApplyLineProperties(ref entry._spPr, new System.Nullable<GrapeCity.Core.SchemeThemeColors>(GrapeCity.Core.SchemeThemeColors.Text1), new System.Nullable<double>(0.65), new System.Nullable<double>(0.35), default(System.Nullable<double>), new System.Nullable<double>(9525), default(System.Nullable<GrapeCity.Drawing.LineCap>), default(System.Nullable<GrapeCity.Drawing.LineStyle>), default(System.Nullable<GrapeCity.Drawing.PenAlignment>), default(System.Nullable<GrapeCity.Drawing.LineJoin>), default(System.Nullable<GrapeCity.Drawing.DashStyle>), default(System.Nullable<double>), default(System.Nullable<long>), default(System.Nullable<double>), default(System.Nullable<double>));
@@ -292,8 +292,8 @@ namespace GrapeCity.Spreadsheet.Charts {
                 entries[27] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, (ThemeFont)(byte)2, new System.Nullable<GrapeCity.Core.SchemeColor>(CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, new System.Nullable<double>(0.65), new System.Nullable<double>(0.35), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>), default(System.Nullable<double>))), StyleEntryModifier.None);
                 // This is the only text format that sets _t, which is 20 here.
-                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, _r = 1200, _t = 20, _v = 0d};
-                entry._defRPr._ae._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
+                entry._defRPr = new GrapeCity.Drawing.TextFormat(true){FontSize = 9d, Kerning = 1200, Spacing = 20, Baseline = 0d};
+                entry._defRPr.Effects._innerArray = default(GrapeCity.Drawing.Effects.Effect[]);
                 entries[28] = entry;
                 // The last slot keeps only the base settings.
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);

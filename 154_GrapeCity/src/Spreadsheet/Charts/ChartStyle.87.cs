@@ -35,13 +35,13 @@ namespace GrapeCity.Spreadsheet.Charts
             a._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All,
             };
             e[0] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.25, 0.75, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, null, null, null, null, null, null);
-            a._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            a._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             e[1] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Same line setup as entry 1 but with a round join and a lighter transform
@@ -49,17 +49,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // properties.
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             a._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Background1));
-            a._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            a._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             e[2] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-            a._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            a._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             e[3] = a;
             // This entry gets the only full text box layout in the table. Text is clipped on both
             // axes, wrapped, horizontal and centred.
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Background1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             a._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
-            a._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            a._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             a._bodyPr = new TextBodyProperties();
             a._bodyPr.Rotation = 0;
             a._bodyPr.SpaceFirstLastParagraph = true;
@@ -109,7 +109,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e[9] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
-            a._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            a._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             e[10] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, null, null, null, null, null);
             e[18] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            a._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            a._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // Takes a shared helper's text body rather than the hand-built layout of entry 4.
             // Entry 24 does the same.
             a._bodyPr = CreateTextBodyProperties();
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e[20] = e[21] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Square, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            a._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            a._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             e[22] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, DashStyle.Dash, null, null, null, null);
@@ -162,7 +162,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             // This is the only entry with a larger font (14) and explicit non-bold, no-caps text.
             // It also sets the extra format fields _t and _v.
-            a._defRPr = new TextFormat(true) { FontSize = 14, Bold = false, _r = 1200, Capitalization = TextCaps.None, _t = 20, _v = 0 };
+            a._defRPr = new TextFormat(true) { FontSize = 14, Bold = false, Kerning = 1200, Capitalization = TextCaps.None, Spacing = 20, Baseline = 0 };
             a._bodyPr = CreateTextBodyProperties();
             e[24] = a;
             // The reference indices here are 0, 2, 0, unlike the 0, 2, 1 used by entries 5 to 9.
@@ -172,14 +172,14 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 9525, LineCap.Flat, null, null, null, null, null, null, null, null);
             e[25] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            a._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            a._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             e[26] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref a._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, 9525, null, null, null, null, null, null, null, null, null);
             a._spPr._fill = new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
             e[27] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
-            a._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            a._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             e[28] = a;
             SetStyleEntry(ref a, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
             e[29] = a;

@@ -25,13 +25,13 @@ namespace GrapeCity.Spreadsheet.Charts
             // transform arguments null. Slot 3 and others use CreateThemeSchemeColor, and the rest
             // use CreateThemeColor; each slot keeps the helper it is shown with.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorMinor, CreateThemeColorWithTransforms(SchemeThemeColors.Text2, null, null, null, null, null, null), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Bold = true, Kerning = 1200 };
             entries[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorMinor, CreateThemeColorWithTransforms(SchemeThemeColors.Text2, null, null, null, null, null, null), StyleEntryModifier.None);
             // The 9525.0 width matches 0.75 pt at 12700 units per point. The same scale gives
             // 12700.0 as 1 pt, 19050.0 as 1.5 pt and 31750.0 as 2.5 pt further down.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[1] = entry;
             // This is the only slot that allows both no-fill and no-line overrides.
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -39,15 +39,15 @@ namespace GrapeCity.Spreadsheet.Charts
             // The fill is set after ApplyLineProperties, so this brush is the fill for slot 2
             // whatever the line call leaves in _spPr.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            entry._defRPr = new TextFormat(true) { FontSize = 10.0, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 10.0, Kerning = 1200 };
             entries[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.MajorMinor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, 0.75, null, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             // Slot 4 is the only entry with its own text body layout. It clips overflow in both
             // directions, wraps text and centres the anchor. The left and right insets are double
             // the top and bottom ones: 3.84 against 1.92.
@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[10] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525.0, null, null, null, null, null, null, null, null, null);
@@ -124,14 +124,14 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null);
             entries[18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // Slots 20 and 21 share one entry object, like 5 and 6. Editing one edits the other.
             entries[20] = entries[21] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.6, 0.4, null, 9525.0, null, null, null, null, DashStyle.DashDot, null, null, null, null);
@@ -139,7 +139,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // At 16 pt bold, this is the largest text in the style. Most other text entries use 9
             // pt.
-            entry._defRPr = new TextFormat(true) { FontSize = 16.0, Bold = true, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 16.0, Bold = true, Kerning = 1200 };
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -148,14 +148,14 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.LongDashDotDot, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entries[27] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true) { FontSize = 9.0, _kerning = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             entries[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             entries[29] = entry;

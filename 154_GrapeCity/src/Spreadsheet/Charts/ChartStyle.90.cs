@@ -44,7 +44,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._defRPr = new Ap.TextFormat(true)
 			{
 				FontSize = 10.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			s.styleEntries[(0) /* items */] = e;
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._defRPr = new Ap.TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			s.styleEntries[(1) /* items */] = e;
 			// This entry alone at the start lets both no-fill and no-line values override the
@@ -69,14 +69,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._defRPr = new Ap.TextFormat(true)
 			{
 				FontSize = 10.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			s.styleEntries[(2) /* items */] = e;
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 			e._defRPr = new Ap.TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			s.styleEntries[(3) /* items */] = e;
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._defRPr = new Ap.TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			// Only this entry gets its own text body settings: clipped overflow in both
 			// directions, wrapping, centred anchor and small fixed insets.
@@ -144,7 +144,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._defRPr = new Ap.TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			s.styleEntries[(10) /* items */] = e;
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -178,7 +178,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._defRPr = new Ap.TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			s.styleEntries[(19) /* items */] = e;
 			// These entries carry the same override flags as entry 2 but set no line, fill or text
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._defRPr = new Ap.TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			s.styleEntries[(22) /* items */] = e;
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -205,9 +205,9 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				FontSize = 14.0,
 				Bold = false,
-				_r = 1200,
-				_t = 0,
-				_v = 0.0
+				Kerning = 1200,
+				Spacing = 0,
+				Baseline = 0.0
 			};
 			s.styleEntries[(24) /* items */] = e;
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -220,7 +220,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._defRPr = new Ap.TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			s.styleEntries[(26) /* items */] = e;
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -232,7 +232,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._defRPr = new Ap.TextFormat(true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			s.styleEntries[(28) /* items */] = e;
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

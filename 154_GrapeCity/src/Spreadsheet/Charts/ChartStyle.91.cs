@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.Charts
       StyleEntry entry = null;
       var UC = UnitConverter.DefaultInternal;
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _kerning = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[0] = entry;
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
       // The width here is 9575 EMU, while the other hairline entries use 9525 EMU (0.75 pt at
@@ -37,21 +37,21 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { _style = ArrowheadStyle.None, _width = ArrowheadWidth.Narrow, _length = ArrowheadLength.Short };
       // All-caps bold 9 pt text with no baseline shift. The line ends are set to no arrowheads at
       // both ends.
-      entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, _kerning = 1200, Capitalization = TextCaps.All, _baseline = 0 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Baseline = 0 };
       entries[1] = entry;
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
       // 9525 EMU is 0.75 pt, because 12700 EMU make one point.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.75, null, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
       entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null));
-      entry._defRPr = new TextFormat(true) { FontSize = 10, _kerning = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 10, Kerning = 1200 };
       entries[2] = entry;
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _kerning = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[3] = entry;
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.5, null, null, null, null, null, null, null);
       entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null));
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _kerning = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       // The text box clips overflow in both directions, wraps, and is centred vertically.
       entry._bodyPr = new TextBodyProperties()
       {
@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entries[9] = entry;
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.5, null, null, null, null, null), StyleEntryModifier.None);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.5, null, null, 9525, null, null, null, null);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _kerning = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[10] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -164,7 +164,7 @@ namespace GrapeCity.Spreadsheet.Charts
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.5, null, null, 9525, null, null, null, LineJoin.Round);
       entries[18] = entry;
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _kerning = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entry._bodyPr = CreateTextBodyProperties();
       entries[19] = entry;
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -176,7 +176,7 @@ namespace GrapeCity.Spreadsheet.Charts
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Background1, 0.85, null, null, 19050, LineCap.Round, LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
       entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { _style = ArrowheadStyle.None, _width = ArrowheadWidth.Narrow, _length = ArrowheadLength.Short };
       entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { _style = ArrowheadStyle.None, _width = ArrowheadWidth.Narrow, _length = ArrowheadLength.Short };
-      entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, _kerning = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200 };
       entries[22] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -186,7 +186,7 @@ namespace GrapeCity.Spreadsheet.Charts
       // This is the only entry that uses the major theme font. At 18 pt bold it is the largest
       // text in the style.
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-      entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, _kerning = 1200, _baseline = 0 };
+      entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Kerning = 1200, Baseline = 0 };
       entry._bodyPr = CreateTextBodyProperties();
       entries[24] = entry;
 
@@ -196,7 +196,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entries[25] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _kerning = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[26] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entries[27] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), StyleEntryModifier.None);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _kerning = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[28] = entry;
 
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

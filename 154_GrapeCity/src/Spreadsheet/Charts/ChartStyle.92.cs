@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			{
 				FontSize = 9,
 				Bold = true,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			styleEntries[0] = styleEntry;
 
@@ -45,11 +45,11 @@ namespace GrapeCity.Spreadsheet.Charts {
 			{
 				FontSize = 9,
 				Bold = false,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All,
-				_t = 120,
-				p_a = false,
-				_v = 0,
+				Spacing = 120,
+				NormalizeHeight = false,
+				Baseline = 0,
 			};
 			styleEntries[1] = styleEntry;
 
@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			styleEntries[2] = styleEntry;
 
@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			styleEntries[3] = styleEntry;
 
@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			// Entry 4 builds its body properties by hand, while entries 19 and 24 use
 			// CreateTextBodyProperties. The two must be kept apart when either is edited.
@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			styleEntries[10] = styleEntry;
 
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			styleEntry._bodyPr = CreateTextBodyProperties();
 			styleEntries[19] = styleEntry;
@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			styleEntries[22] = styleEntry;
 
@@ -228,10 +228,10 @@ namespace GrapeCity.Spreadsheet.Charts {
 			{
 				FontSize = 18,
 				Bold = true,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All,
-				_t = DEFAULT_GAP_WIDTH,
-				_v = 0,
+				Spacing = DEFAULT_GAP_WIDTH,
+				Baseline = 0,
 			};
 			styleEntry._bodyPr = CreateTextBodyProperties();
 			styleEntries[24] = styleEntry;
@@ -247,7 +247,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			styleEntries[26] = styleEntry;
 
@@ -260,7 +260,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntry._defRPr = new TextFormat(true)
 			{
 				FontSize = 9,
-				_r = 1200,
+				Kerning = 1200,
 			};
 			styleEntries[28] = styleEntry;
 

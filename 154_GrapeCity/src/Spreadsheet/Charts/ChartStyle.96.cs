@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 FontSize = 9,
                 Bold = true,
                 Capitalization = TextCaps.All,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[0] = entry;
 
@@ -47,7 +47,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[1] = entry;
 
@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 10,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[2] = entry;
 
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[3] = entry;
 
@@ -89,7 +89,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             // The insets are given in EMUs (914400 per inch) and converted to pixels. For example,
             // 36576 EMU is 0.04 in, or about 3.84 px at 96 DPI, and 18288 EMU is half that.
@@ -142,7 +142,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[10] = entry;
 
@@ -186,7 +186,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             // Text-body layout is taken from the shared helper; only slot 4 builds its own
             // settings.
@@ -203,7 +203,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[22] = entry;
 
@@ -216,9 +216,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16,
                 Bold = true,
-                _r = 1200,
-                _t = 100,
-                _v = 0,
+                Kerning = 1200,
+                Spacing = 100,
+                Baseline = 0,
             };
             // The effect list starts empty and receives only the outer shadow, which is attached
             // to this entry's default run properties.
@@ -239,7 +239,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entryEffects.Add(osEffect);
             // Assign the effects only after _defRPr has been replaced above. Otherwise the new
             // TextFormat would overwrite the list.
-            entry._defRPr._ae = entryEffects;
+            entry._defRPr.Effects = entryEffects;
             entry._bodyPr = CreateTextBodyProperties();
             entries[24] = entry;
 
@@ -253,7 +253,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[26] = entry;
 
@@ -267,7 +267,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[28] = entry;
 

@@ -23,20 +23,20 @@ public partial class ChartStyle
 		// Slot 0 has text settings only: the major theme font, Text1 with two transform values
 		// (0.65, 0.35), and 9 pt text. It sets no line or fill.
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 9.0,
-			_r = 1200
+			Kerning = 1200
 		};
 		array[0] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
 		// Same text as slot 0, plus a 12700 EMU (1 pt) flat-capped single line in Text1 with
 		// transform values 0.15 and 0.85.
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 12700.0, GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round);
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 9.0,
-			_r = 1200
+			Kerning = 1200
 		};
 		array[1] = styleEntry;
 		// This is the only slot that uses Text2 for its text and allows no-fill and no-line
@@ -44,17 +44,17 @@ public partial class ChartStyle
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text2), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round);
 		styleEntry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Background1));
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 9.0,
-			_r = 1200
+			Kerning = 1200
 		};
 		array[2] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.75, 0.25), StyleEntryModifier.None);
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 9.0,
-			_r = 1200
+			Kerning = 1200
 		};
 		array[3] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Dark1, 0.65, 0.35), StyleEntryModifier.None);
@@ -62,10 +62,10 @@ public partial class ChartStyle
 		// line colour and leaves the rest unset.
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.Dark1, 0.25, 0.75, null, null, (GrapeCity.Drawing.LineCap?)null, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, (GrapeCity.Drawing.LineJoin?)null);
 		styleEntry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 9.0,
-			_r = 1200
+			Kerning = 1200
 		};
 		// Slot 4 builds its text body by hand. Text is centred and wraps, clipped on overflow,
 		// with insets of 36576 EMU on the left and right and 18288 EMU on the top and bottom. That
@@ -111,10 +111,10 @@ public partial class ChartStyle
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 9525.0, GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round);
 		// Brush.Empty is set explicitly, so it differs from slots that leave the fill unset.
 		styleEntry._spPr._fill = GrapeCity.Drawing.Brush.Empty;
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 9.0,
-			_r = 1200
+			Kerning = 1200
 		};
 		array[10] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -149,10 +149,10 @@ public partial class ChartStyle
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.35, 0.65, null, 9525.0, GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round);
 		array[18] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 9.0,
-			_r = 1200
+			Kerning = 1200
 		};
 		// Slots 19 and 24 take their body properties from CreateTextBodyProperties instead of the
 		// hand-built body in slot 4.
@@ -162,10 +162,10 @@ public partial class ChartStyle
 		array[20] = (array[21] = styleEntry);
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.Text1, 0.15, 0.85, null, 12700.0, GrapeCity.Drawing.LineCap.Flat, GrapeCity.Drawing.LineStyle.Single, GrapeCity.Drawing.PenAlignment.Center, GrapeCity.Drawing.LineJoin.Round);
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 9.0,
-			_r = 1200
+			Kerning = 1200
 		};
 		array[22] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -174,12 +174,12 @@ public partial class ChartStyle
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
 		// Slot 24 has the largest text in the preset: 16 pt bold, with _v set to 0.0. Every other
 		// text run here is 9 pt.
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 16.0,
 			Bold = true,
-			_r = 1200,
-			_v = 0.0
+			Kerning = 1200,
+			Baseline = 0.0
 		};
 		styleEntry._bodyPr = CreateTextBodyProperties();
 		array[24] = styleEntry;
@@ -190,10 +190,10 @@ public partial class ChartStyle
 		ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050.0, GrapeCity.Drawing.LineCap.Round, (GrapeCity.Drawing.LineStyle?)null, (GrapeCity.Drawing.PenAlignment?)null, (GrapeCity.Drawing.LineJoin?)null);
 		array[25] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 9.0,
-			_r = 1200
+			Kerning = 1200
 		};
 		array[26] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -202,10 +202,10 @@ public partial class ChartStyle
 		styleEntry._spPr._fill = new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1));
 		array[27] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
-		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(autoScalable: true)
+		styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(isBuiltIn: true)
 		{
 			FontSize = 9.0,
-			_r = 1200
+			Kerning = 1200
 		};
 		array[28] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);

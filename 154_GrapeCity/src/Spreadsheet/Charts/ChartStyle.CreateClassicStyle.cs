@@ -23,28 +23,28 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The two numbers after the colour always sum to 1 in this method (0.65/0.35,
 			// 0.25/0.75, 0.15/0.85 and so on); keep that pairing when adjusting a shade.
 			SetStyleEntry(ref se, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			se._defRPr = new TextFormat(true) {FontSize = 10f, _r = 1200};
+			se._defRPr = new TextFormat(true) {FontSize = 10f, Kerning = 1200};
 			esE[0] = se;
 			SetStyleEntry(ref se, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// Line widths are in EMU at 12700 per point, so 9525 is 0.75 pt and 19050 (used below)
 			// is 1.5 pt.
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.25, 0.75, null, 9525, (GrapeCity.Drawing.LineCap?)2, (GrapeCity.Drawing.LineStyle?)0, (GrapeCity.Drawing.PenAlignment?)0, (GrapeCity.Drawing.LineJoin?)1, null, null, null, null, null);
-			se._defRPr = new TextFormat(true) {FontSize = 9f, _r = 1200};
+			se._defRPr = new TextFormat(true) {FontSize = 9f, Kerning = 1200};
 			esE[1] = se;
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, (GrapeCity.Drawing.LineCap?)2, (GrapeCity.Drawing.LineStyle?)0, (GrapeCity.Drawing.PenAlignment?)0, (GrapeCity.Drawing.LineJoin?)1, null, null, null, null, null);
 			// The fill is set after ApplyLineProperties because that call receives _spPr by ref;
 			// the assignment relies on _spPr being non-null once it returns.
 			se._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-			se._defRPr = new TextFormat(true) {FontSize = 10f, _r = 1200};
+			se._defRPr = new TextFormat(true) {FontSize = 10f, Kerning = 1200};
 			esE[2] = se;
 			SetStyleEntry(ref se, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
-			se._defRPr = new TextFormat(true) {FontSize = 9f, _r = 1200};
+			se._defRPr = new TextFormat(true) {FontSize = 9f, Kerning = 1200};
 			esE[3] = se;
 			SetStyleEntry(ref se, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
 			se._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-			se._defRPr = new TextFormat(true) {FontSize = 9f, _r = 1200};
+			se._defRPr = new TextFormat(true) {FontSize = 9f, Kerning = 1200};
 			// Only entry 4 carries explicit body properties. Rotation, overflow, wrap, insets and
 			// anchoring are all pinned here rather than left to later defaults.
 			se._bodyPr = new TextBodyProperties();
@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The fill is explicitly empty rather than absent, so this entry states "no fill"
 			// instead of inheriting one.
 			se._spPr._fill = GrapeCity.Drawing.Brush.Empty;
-			se._defRPr = new TextFormat(true) {FontSize = 9f, _r = 1200};
+			se._defRPr = new TextFormat(true) {FontSize = 9f, Kerning = 1200};
 			esE[10] = se;
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, (GrapeCity.Drawing.LineCap?)2, (GrapeCity.Drawing.LineStyle?)0, (GrapeCity.Drawing.PenAlignment?)0, (GrapeCity.Drawing.LineJoin?)1, null, null, null, null, null);
@@ -123,14 +123,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, (GrapeCity.Drawing.LineCap?)2, (GrapeCity.Drawing.LineStyle?)0, (GrapeCity.Drawing.PenAlignment?)0, (GrapeCity.Drawing.LineJoin?)1, null, null, null, null, null);
 			esE[18] = se;
 			SetStyleEntry(ref se, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			se._defRPr = new TextFormat(true) {FontSize = 9f, _r = 1200};
+			se._defRPr = new TextFormat(true) {FontSize = 9f, Kerning = 1200};
 			esE[19] = se;
 			// Entries 20 and 21 share one instance with no shape or text overrides. Like entry 2,
 			// they carry the flags that permit no-fill and no-line overrides.
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
 			esE[20] = esE[21] = se;
 			SetStyleEntry(ref se, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			se._defRPr = new TextFormat(true) {FontSize = 9f, _r = 1200};
+			se._defRPr = new TextFormat(true) {FontSize = 9f, Kerning = 1200};
 			esE[22] = se;
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, (GrapeCity.Drawing.LineCap?)2, (GrapeCity.Drawing.LineStyle?)0, (GrapeCity.Drawing.PenAlignment?)0, (GrapeCity.Drawing.LineJoin?)1, null, null, null, null, null);
@@ -138,7 +138,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref se, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			// This is the only 14 pt text entry, and the only one that also sets Bold, _t and _v
 			// explicitly.
-			se._defRPr = new TextFormat(true) {FontSize = 14f, Bold = false, _r = 1200, _t = 0, _v = 0d};
+			se._defRPr = new TextFormat(true) {FontSize = 14f, Bold = false, Kerning = 1200, Spacing = 0, Baseline = 0d};
 			esE[24] = se;
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			se._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -147,7 +147,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, (GrapeCity.Drawing.LineCap?)0, null, null, null, (GrapeCity.Drawing.DashStyle?)8, null, null, null, null);
 			esE[25] = se;
 			SetStyleEntry(ref se, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
-			se._defRPr = new TextFormat(true) {FontSize = 9f, _r = 1200};
+			se._defRPr = new TextFormat(true) {FontSize = 9f, Kerning = 1200};
 			esE[26] = se;
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.65, 0.35, null, 9525, (GrapeCity.Drawing.LineCap?)2, (GrapeCity.Drawing.LineStyle?)0, (GrapeCity.Drawing.PenAlignment?)0, (GrapeCity.Drawing.LineJoin?)1, null, null, null, null, null);
@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			esE[27] = se;
 			SetStyleEntry(ref se, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			ApplyLineProperties(ref se._spPr, SchemeThemeColors.Text1, 0.25, 0.75, null, 9525, (GrapeCity.Drawing.LineCap?)2, (GrapeCity.Drawing.LineStyle?)0, (GrapeCity.Drawing.PenAlignment?)0, (GrapeCity.Drawing.LineJoin?)1, null, null, null, null, null);
-			se._defRPr = new TextFormat(true) {FontSize = 9f, _r = 1200};
+			se._defRPr = new TextFormat(true) {FontSize = 9f, Kerning = 1200};
 			esE[28] = se;
 			SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			se._spPr = CreateNoFillShapeProperties();

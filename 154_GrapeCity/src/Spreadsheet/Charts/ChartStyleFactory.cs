@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All
             };
             entries[0] = entry;
@@ -51,10 +51,10 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 8,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All,
-                _t = 120,
-                p_a = false, _v = 0
+                Spacing = 120,
+                NormalizeHeight = false, Baseline = 0
             };
             entries[1] = entry;
 
@@ -70,7 +70,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[2] = entry;
 
@@ -79,12 +79,12 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 8,
-                _r = 1200,
+                Kerning = 1200,
                 Bold = true,
                 Italic = false,
                 Underline = TextUnderline.None,
                 Strike = TextStrike.None,
-                _v = 0
+                Baseline = 0
             };
             entries[3] = entry;
 
@@ -97,7 +97,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             // Text box settings are given only for this slot. The left and right insets are twice
             // the top and bottom ones: 3.84 against 1.92.
@@ -173,7 +173,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[10] = entry;
 
@@ -240,7 +240,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[19] = entry;
             // This entry carries both AllowNoFillOverride and AllowNoLineOverride, the same
@@ -257,7 +257,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
@@ -275,11 +275,11 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16,
                 Bold = true,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All,
-                _t = 120,
-                p_a = false,
-                _v = 0
+                Spacing = 120,
+                NormalizeHeight = false,
+                Baseline = 0
             };
             entries[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 8,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
@@ -320,7 +320,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200,
+                Kerning = 1200,
             };
             entries[28] = entry;
             // Slot 29, like slot 14, keeps only the base settings.

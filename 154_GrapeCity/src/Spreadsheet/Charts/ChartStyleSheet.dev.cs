@@ -35,7 +35,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Slot 0 is the only 9-point entry that also sets all-caps text.
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200, Capitalization = TextCaps.All
+                FontSize = 9.0, Kerning = 1200, Capitalization = TextCaps.All
             };
             entries[0] = entry;
 
@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200
+                FontSize = 9.0, Kerning = 1200
             };
             entries[1] = entry;
 
@@ -56,14 +56,14 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200
+                FontSize = 9.0, Kerning = 1200
             };
             entries[2] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200
+                FontSize = 9.0, Kerning = 1200
             };
             entries[3] = entry;
 
@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null));
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200
+                FontSize = 9.0, Kerning = 1200
             };
             // The text body settings appear only on slot 4. The insets are 3.84 left and right and
             // 1.92 top and bottom, so the side insets are twice the top and bottom ones. Text
@@ -157,7 +157,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200
+                FontSize = 9.0, Kerning = 1200
             };
             entries[10] = entry;
 
@@ -222,7 +222,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200
+                FontSize = 9.0, Kerning = 1200
             };
             entries[19] = entry;
 
@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200
+                FontSize = 9.0, Kerning = 1200
             };
             entries[22] = entry;
 
@@ -256,7 +256,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // the only entry that sets _t and _v.
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 18.0, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = 50, _v = 0.0
+                FontSize = 18.0, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = 50, Baseline = 0.0
             };
             entries[24] = entry;
 
@@ -269,7 +269,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200
+                FontSize = 9.0, Kerning = 1200
             };
             entries[26] = entry;
 
@@ -281,7 +281,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9.0, _r = 1200
+                FontSize = 9.0, Kerning = 1200
             };
             entries[28] = entry;
 

@@ -31,7 +31,7 @@ public partial class ChartStyle
         {
             FontSize = 9,
             Bold = true,
-            _r = 1200
+            Kerning = 1200
         };
         entries[0] = entry;
 
@@ -39,7 +39,7 @@ public partial class ChartStyle
         entry._defRPr = new(true)
         {
             FontSize = 9,
-            _r = 1200
+            Kerning = 1200
         };
         entries[1] = entry;
 
@@ -56,7 +56,7 @@ public partial class ChartStyle
         entry._defRPr = new(true)
         {
             FontSize = 9,
-            _r = 1200
+            Kerning = 1200
         };
         entries[2] = entry;
 
@@ -64,7 +64,7 @@ public partial class ChartStyle
         entry._defRPr = new(true)
         {
             FontSize = 9,
-            _r = 1200
+            Kerning = 1200
         };
         entries[3] = entry;
 
@@ -76,7 +76,7 @@ public partial class ChartStyle
         entry._defRPr = new(true)
         {
             FontSize = 9,
-            _r = 1200
+            Kerning = 1200
         };
 
         // The label text body is built from scratch here. Only this entry gets explicit insets,
@@ -195,7 +195,7 @@ public partial class ChartStyle
         entry._defRPr = new(true)
         {
             FontSize = 9,
-            _r = 1200
+            Kerning = 1200
         };
         entries[10] = entry;
 
@@ -273,7 +273,7 @@ public partial class ChartStyle
         entry._defRPr = new(true)
         {
             FontSize = 9,
-            _r = 1200
+            Kerning = 1200
         };
         entries[19] = entry;
 
@@ -286,7 +286,7 @@ public partial class ChartStyle
         entry._defRPr = new(true)
         {
             FontSize = 9,
-            _r = 1200
+            Kerning = 1200
         };
         entries[22] = entry;
 
@@ -303,9 +303,9 @@ public partial class ChartStyle
         {
             FontSize = 14,
             Bold = true,
-            _r = 1200,
+            Kerning = 1200,
             Capitalization = gx.TextCaps.None,
-            _v = 0
+            Baseline = 0
         };
 
         entries[24] = entry;
@@ -322,7 +322,7 @@ public partial class ChartStyle
         entry._defRPr = new(true)
         {
             FontSize = 9,
-            _r = 1200
+            Kerning = 1200
         };
         entries[26] = entry;
 
@@ -336,7 +336,7 @@ public partial class ChartStyle
         entry._defRPr = new(true)
         {
             FontSize = 9,
-            _r = 1200
+            Kerning = 1200
         };
         entries[28] = entry;
 

@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 9,
                 Bold = true,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = TextCaps.All
             };
             entries[0] = entry;
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9,
-                _r = 1200
+                Kerning = 1200
             };
             entries[1] = entry;
 
@@ -83,14 +83,14 @@ namespace GrapeCity.Spreadsheet.Charts
             // the middle.
             radialGradient.FillToRect = new Rectangle(50000, 50000, 50000, 50000);
             entry._spPr._fill = radialGradient;
-            entry._defRPr = new TextFormat(true) { FontSize = 10, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 10, Kerning = 1200 };
             entries[2] = entry;
 
             // 3
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null),
                 StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true){FontSize = 9,_r = 1200};
+            entry._defRPr = new TextFormat(true){FontSize = 9,Kerning = 1200};
             entries[3] = entry;
 
             // 4
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9, _r = 1200
+                FontSize = 9, Kerning = 1200
             };
             entry._bodyPr = new TextBodyProperties();
             entry._bodyPr.Rotation = 0;
@@ -172,7 +172,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.95, null, 0.54, 9525,
                 null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+            entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[10] = entry;
 
             // 11
@@ -250,7 +250,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9, _r = 1200
+                FontSize = 9, Kerning = 1200
             };
             entries[19] = entry;
 
@@ -269,7 +269,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             entry._defRPr = new TextFormat(true)
             {
-                FontSize = 9, _r = 1200
+                FontSize = 9, Kerning = 1200
             };
             entries[22] = entry;
 
@@ -290,9 +290,9 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 FontSize = 16,
                 Bold = true,
-                _r = 1200,
-                _t = 100,
-                _v = 0
+                Kerning = 1200,
+                Spacing = 100,
+                Baseline = 0
             };
             // The effect list starts with a capacity of 0 and grows when the shadow is added. It
             // becomes the entry's only text effect.
@@ -311,7 +311,7 @@ namespace GrapeCity.Spreadsheet.Charts
             color.Apply(new ColorTransform(ColorTransformType.Alpha, 0.4));
             shadow.Color = color;
             defRPrEffectLst.Add(shadow);
-            entry._defRPr._ae = defRPrEffectLst;
+            entry._defRPr.Effects = defRPrEffectLst;
             entries[24] = entry;
 
             // 25
@@ -328,7 +328,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null),
                 StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true){FontSize = 9,_r = 1200};
+            entry._defRPr = new TextFormat(true){FontSize = 9,Kerning = 1200};
             entries[26] = entry;
 
             // 27
@@ -346,7 +346,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.85, null, null, null, null, null),
                 StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(true){FontSize = 9,_r = 1200};
+            entry._defRPr = new TextFormat(true){FontSize = 9,Kerning = 1200};
             entries[28] = entry;
 
             // 29

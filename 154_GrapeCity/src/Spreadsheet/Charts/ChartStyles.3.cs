@@ -23,21 +23,21 @@ namespace GrapeCity.Spreadsheet.Charts
             StyleEntry styleEntry = null;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .75, null, null, null, null, null), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Bold = true, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Bold = true, Kerning = 1200 };
             list[0] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .75, null, null, null, null, null), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Kerning = 1200 };
             list[1] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, .15, .85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Tan, .75, .25, null, null, null, null));
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Kerning = 1200 };
             list[2] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .75, null, null, null, null, null), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Kerning = 1200 };
             list[3] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .75, null, null, null, null, null), StyleEntryModifier.None);
@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.Charts
             glowEffect.Color = CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .75, null, .15, null, null, null);
             dynamicArray.Add(glowEffect);
             styleEntry._spPr._effects = dynamicArray;
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Kerning = 1200 };
             // This entry alone gets text-body settings. The other slots leave _bodyPr as
             // SetStyleEntry set it.
             styleEntry._bodyPr = new TextBodyProperties();
@@ -130,7 +130,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .75, null, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, .5, .5, null, 9525, null, null, null, null, null, null, null, null, null);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Kerning = 1200 };
             list[10] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -165,7 +165,7 @@ namespace GrapeCity.Spreadsheet.Charts
             list[18] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .75, null, null, null, null, null), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Kerning = 1200 };
             list[19] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.Charts
             list[20] = list[21] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .75, null, null, null, null, null), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Kerning = 1200 };
             list[22] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .85, null, null, null, null, null), StyleEntryModifier.None);
             // The only 14-point text in this preset. Unlike the 9-point slots, Bold,
             // Capitalization, _t and _v are set here directly.
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 14f, Bold = false, _r = 1200, Capitalization = TextCaps.None, _t = 50, _v = 0 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 14f, Bold = false, Kerning = 1200, Capitalization = TextCaps.None, Spacing = 50, Baseline = 0 };
             list[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
@@ -192,7 +192,7 @@ namespace GrapeCity.Spreadsheet.Charts
             list[25] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .75, null, null, null, null, null), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Kerning = 1200 };
             list[26] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -203,7 +203,7 @@ namespace GrapeCity.Spreadsheet.Charts
             list[27] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, .75, null, null, null, null, null), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, _r = 1200 };
+            styleEntry._defRPr = new TextFormat(true) { FontSize = 9f, Kerning = 1200 };
             list[28] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

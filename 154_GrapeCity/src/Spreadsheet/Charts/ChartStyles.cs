@@ -35,7 +35,7 @@ public partial class ChartStyle
             StyleEntry styleEntry = null;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -45,7 +45,7 @@ public partial class ChartStyle
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, LineCap.Round, LineStyle.Single, PenAlignment.Center,
                 LineJoin.Round, null, null, null, null, null);
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 8.0
             };
@@ -59,7 +59,7 @@ public partial class ChartStyle
             // The fill is assigned after ApplyLineProperties, which takes _spPr by ref. That way
             // the fill lands on the ShapeProperties the call leaves in place.
             styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 10.0
             };
@@ -73,7 +73,7 @@ public partial class ChartStyle
             {
                 _fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.7, null, null, null))
             };
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -87,7 +87,7 @@ public partial class ChartStyle
             // As with the other entries, the fill comes after the line call that may replace
             // _spPr.
             styleEntry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -156,7 +156,7 @@ public partial class ChartStyle
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525.0, null, null, null,
                 null, null, null, null, null, null);
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -214,7 +214,7 @@ public partial class ChartStyle
             array[18] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -229,7 +229,7 @@ public partial class ChartStyle
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(0);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 3175.0, LineCap.Round, LineStyle.Single, PenAlignment.Center,
                 LineJoin.Round, null, null, null, null, null);
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -247,11 +247,11 @@ public partial class ChartStyle
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             // This is the one bold, all-caps text format in the style, at 15 points. The _t value
             // of 100 is kept as given.
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 15.0,
                 Bold = true,
-                _t = 100,
+                Spacing = 100,
                 Capitalization = TextCaps.All
             };
             array[24] = styleEntry;
@@ -264,7 +264,7 @@ public partial class ChartStyle
             array[25] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };
@@ -279,7 +279,7 @@ public partial class ChartStyle
             array[27] = styleEntry;
 
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-            styleEntry._defRPr = new TextFormat(autoFitSize: true)
+            styleEntry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0
             };

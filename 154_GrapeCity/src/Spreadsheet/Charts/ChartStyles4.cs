@@ -23,12 +23,12 @@ namespace GrapeCity.Spreadsheet.Charts
 			StyleEntry e = null;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200, Bold = true };
+			e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Bold = true };
 			entries[0] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			e._lnRef._color = SchemeColor.CreateStyleColor(0);
-			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200, kern = 30, baseline = 0 };
+			e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Spacing = 30, Baseline = 0 };
 			entries[1] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// The fill is set after the line is applied to the same _spPr, so the line settings
 			// and the fill sit together on one shape.
 			e._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
-			e._defRPr = new TextFormat(true) { FontSize = 10, sz = 1200 };
+			e._defRPr = new TextFormat(true) { FontSize = 10, Kerning = 1200 };
 			entries[2] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -48,7 +48,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// the fill below and no line settings.
 			e._spPr = new ShapeProperties(false);
 			e._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
-			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200, Bold = true };
+			e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200, Bold = true };
 			entries[3] = e;
 
 			// A style index of -1 is used for both the font colour and the line reference here,
@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, null,
 				null, null, null, null, null, null, null, null, null);
 			e._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200 };
+			e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			// This is the only entry with text body layout. The left and right insets are twice
 			// the top and bottom ones: 3.84 against 1.92.
 			e._bodyPr = new TextBodyProperties();
@@ -121,7 +121,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._lnRef._color = SchemeColor.CreateStyleColor(0);
 			ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, null, 9525,
 				null, null, null, null, null, null, null, null, null);
-			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200 };
+			e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[10] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[18] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200 };
+			e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[19] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -197,7 +197,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			e._lnRef._color = SchemeColor.CreateStyleColor(0);
-			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200 };
+			e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[22] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			// Unlike the other text entries, this one sets all caps, a kern of 100 and spc =
 			// false, along with the largest size in the preset.
-			e._defRPr = new TextFormat(true) { FontSize = 15, Bold = true, sz = 1200, kern = 100, baseline = 0, Capitalization = TextCaps.All, spc = false };
+			e._defRPr = new TextFormat(true) { FontSize = 15, Bold = true, Kerning = 1200, Spacing = 100, Baseline = 0, Capitalization = TextCaps.All, NormalizeHeight = false };
 			entries[24] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -218,7 +218,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[25] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200 };
+			e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[26] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -229,7 +229,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[27] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-			e._defRPr = new TextFormat(true) { FontSize = 9, sz = 1200 };
+			e._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entries[28] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

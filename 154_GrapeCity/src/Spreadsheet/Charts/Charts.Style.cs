@@ -39,13 +39,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			// 900 / 100.0 gives a font size of 9. It is written this way as hundredths so it
 			// matches the 800 / 100.0 (size 8) entries.
-			entry._defRPr = new TextFormat(true) { FontSize = 900 / 100.0, _r = 1200, Capitalization = TextCaps.All };
+			entry._defRPr = new TextFormat(true) { FontSize = 900 / 100.0, Kerning = 1200, Capitalization = TextCaps.All };
 			cats[0] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null,
 				9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
-			entry._defRPr = new TextFormat(true) { FontSize = 800 / 100.0, _r = 1200, Capitalization = TextCaps.All, _t = 120, p_a = false, _v = 0 };
+			entry._defRPr = new TextFormat(true) { FontSize = 800 / 100.0, Kerning = 1200, Capitalization = TextCaps.All, Spacing = 120, NormalizeHeight = false, Baseline = 0 };
 			cats[1] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -54,11 +54,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			// This runs after ApplyLineProperties so that it writes the fill into the same _spPr
 			// that call passed by ref.
 			entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			cats[2] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5));
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			// Slot 3 sets only the vertical anchor. The other text box properties keep the
 			// defaults of a new TextBodyProperties.
 			entry._bodyPr = new TextBodyProperties();
@@ -68,7 +68,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75);
 			entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			entry._bodyPr = new TextBodyProperties();
 			entry._bodyPr.Rotation = 0;
 			entry._bodyPr.SpaceFirstLastParagraph = true;
@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525);
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			cats[10] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			cats[18] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			// The text box layout of slot 19 comes from CreateTextBodyProperties, as slot 24 does,
 			// not from the inline settings used for slot 4.
 			entry._bodyPr = CreateTextBodyProperties();
@@ -167,7 +167,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			cats[22] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -177,7 +177,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			// The 16, bold, all-caps format is the largest text in this set. The other entries use
 			// 8 or 9.
-			entry._defRPr = new TextFormat(true) { FontSize = 16, _r = 1200, Bold = true, _t = 120, p_a = false, _v = 0, Capitalization = TextCaps.All };
+			entry._defRPr = new TextFormat(true) { FontSize = 16, Kerning = 1200, Bold = true, Spacing = 120, NormalizeHeight = false, Baseline = 0, Capitalization = TextCaps.All };
 			entry._bodyPr = CreateTextBodyProperties();
 			cats[24] = entry;
 
@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			cats[25] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
-			entry._defRPr = new TextFormat(true) { FontSize = 800 / 100.0, _r = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 800 / 100.0, Kerning = 1200 };
 			cats[26] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));
 			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round);
-			entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			cats[28] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));

@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Charts {
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
       // Every text entry uses FontSize 9 with _r = 1200, except slot 3, which is bold, and slot
       // 24.
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[0] = entry;
 
       SetStyleEntry(
@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       // A 9525 EMU (0.75 pt) flat, single, centered, round-joined line in PhColor. The three
       // fractions go to the color transform slots of ApplyLineProperties.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4d, 0.6d, 0.25d, 9525d, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[1] = entry;
 
       SetStyleEntry(
@@ -54,13 +54,13 @@ namespace GrapeCity.Spreadsheet.Charts {
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 9525d, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
       entry._spPr._fill = new SolidColorBrush(
         SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor));
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[2] = entry;
 
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, _r = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200 };
       entries[3] = entry;
 
       // Slot 4 alone has no theme font and no font color.
@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, null, null, null, null, null, null, null, null, null, null);
       entry._spPr._fill = new SolidColorBrush(
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       // Insets in EMU: 36576 is 0.04 in (914400 EMU per inch) left and right, and 18288 is 0.02 in
       // top and bottom. Text is clipped both ways, wrapped, and centered vertically.
       entry._bodyPr = new TextBodyProperties() {
@@ -188,7 +188,7 @@ namespace GrapeCity.Spreadsheet.Charts {
         CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
       entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4d, 0.6d, 0.25d, 9525d, null, null, null, null, null, null, null, null, null);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[10] = entry;
 
       SetStyleEntry(
@@ -272,7 +272,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       // Slots 19 and 24 take their body properties from CreateTextBodyProperties, unlike slot 4's
       // explicit ones.
       entry._bodyPr = CreateTextBodyProperties();
@@ -289,7 +289,7 @@ namespace GrapeCity.Spreadsheet.Charts {
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
       entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.4d, 0.6d, 0.25d, 9525d, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[22] = entry;
 
       SetStyleEntry(
@@ -304,7 +304,7 @@ namespace GrapeCity.Spreadsheet.Charts {
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
       // The title-like slot uses 15 pt, bold, all caps, with _t = 100, p_a false and _v = 0.
-      entry._defRPr = new TextFormat(true) { FontSize = 15, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = 100, p_a = false, _v = 0 };
+      entry._defRPr = new TextFormat(true) { FontSize = 15, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = 100, NormalizeHeight = false, Baseline = 0 };
       entry._bodyPr = CreateTextBodyProperties();
       entries[24] = entry;
 
@@ -318,7 +318,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         CreateThemeSchemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       entries[26] = entry;
 
       SetStyleEntry(
@@ -334,7 +334,7 @@ namespace GrapeCity.Spreadsheet.Charts {
       SetStyleEntry(
         ref entry, 0, 0, 0, ThemeFont.Minor,
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
-      entry._defRPr = new TextFormat(true) { FontSize = 9, _r = 1200 };
+      entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
       // An empty TextBodyProperties, in contrast with the factory result used in slots 19 and 24.
       entry._bodyPr = new TextBodyProperties();
       entries[28] = entry;

@@ -25,11 +25,11 @@ namespace GrapeCity.Spreadsheet.Charts
             // object, later edits would also show through slots stored earlier.
             StyleEntry entry = null;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
                 Bold = true,
-                _r = 1200
+                Kerning = 1200
             };
             array[0] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
@@ -38,10 +38,10 @@ namespace GrapeCity.Spreadsheet.Charts
             // width but leave cap, style, alignment and join unset, and slot 27 uses Text1 instead
             // of Text2.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[1] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.AllowNoFillOverride | StyleEntryModifier.AllowNoLineOverride);
@@ -50,17 +50,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // value for this slot whatever the line call sets. This entry alone also allows
             // no-fill and no-line overrides.
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[2] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[3] = entry;
             // This is the only entry that uses the major theme font and a text colour built with
@@ -68,10 +68,10 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark2, 0.75, null, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.25, 0.75, null, null, null, null, null, null, null, null, null, null, null);
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // A fresh TextBodyProperties object is created so these insets and clip settings
             // belong to this entry alone. The left and right insets, 3.84, are exactly twice the
@@ -117,10 +117,10 @@ namespace GrapeCity.Spreadsheet.Charts
             array[9] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525.0, null, null, null, null, null, null, null, null, null);
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[10] = entry;
             // This entry uses Dark1 for its text colour where the other entries use Text2. Its
@@ -154,10 +154,10 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null);
             array[18] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[19] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
@@ -166,10 +166,10 @@ namespace GrapeCity.Spreadsheet.Charts
             array[21] = (array[20] = entry);
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text2, 0.15, 0.85, null, 9525.0, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[22] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
@@ -178,11 +178,11 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             // This is the only entry with size 16 bold text. Slot 0 is bold at size 9, and every
             // other text format in this preset is size 9 and not bold.
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 16.0,
                 Bold = true,
-                _r = 1200
+                Kerning = 1200
             };
             array[24] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
@@ -190,10 +190,10 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.LongDashDotDot, null, null, null, null);
             array[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
@@ -201,10 +201,10 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
             array[27] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
-            entry._defRPr = new TextFormat(autoTextColor: true)
+            entry._defRPr = new TextFormat(isBuiltIn: true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             array[28] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);

@@ -32,23 +32,23 @@ namespace GrapeCity.Spreadsheet.Charts
 			// field set after a call belongs only to the entry stored in the next styleArray
 			// assignment, so keep each "set, configure, store" group together and in this order.
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Bold = true,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleArray[0] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
 			// Line widths are in EMUs, at 12700 per point: 19050 is 1.5 pt, 9525 is 0.75 pt and
 			// 31750 is 2.5 pt.
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 19050.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200,
+				Kerning = 1200,
 				Capitalization = TextCaps.All,
-				_v = 0.0
+				Baseline = 0.0
 			};
 			styleArray[1] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -68,22 +68,22 @@ namespace GrapeCity.Spreadsheet.Charts
 			// -80% to 180% on the vertical edges.
 			gradientBrush.FillToRect = new Rectangle(50000.0, -80000.0, 50000.0, 180000.0);
 			styleEntry._spPr._fill = gradientBrush;
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleArray[2] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Bold = true,
 				Italic = false,
 				Strike = TextStrike.None,
 				Underline = TextUnderline.None,
-				_r = 1200,
-				_v = 0.0
+				Kerning = 1200,
+				Baseline = 0.0
 			};
 			styleArray[3] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
@@ -91,11 +91,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			// touching any line.
 			styleEntry._spPr = CreateSpPr();
 			styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, 0.75));
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
 				Bold = true,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntry._bodyPr = new TextBodyProperties();
 			styleEntry._bodyPr.Rotation = 0.0;
@@ -151,10 +151,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Entries whose font is ThemeFont.None take a transformed Dark1 text colour. The
 			// others use the minor theme font with plain Dark1.
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null, null, null, null, null, null);
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleArray[10] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -215,10 +215,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
 			styleEntry._spPr = CreateSpPr();
 			styleEntry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, 0.39));
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleEntry._bodyPr = CreateTextBodyProperties();
 			styleArray[19] = styleEntry;
@@ -227,22 +227,22 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleArray[20] = (styleArray[21] = styleEntry);
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.75, 0.25, null, 31750.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleArray[22] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525.0, null, null, null, LineJoin.Round, null, null, null, null, null);
 			styleArray[23] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 18.0,
 				Bold = true,
-				_r = 1200,
-				_v = 0.0
+				Kerning = 1200,
+				Baseline = 0.0
 			};
 			styleEntry._bodyPr = CreateTextBodyProperties();
 			styleArray[24] = styleEntry;
@@ -251,10 +251,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, null, null, null, null, null);
 			styleArray[25] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25), StyleEntryModifier.None);
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleArray[26] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -265,10 +265,10 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._spPr = CreateSpPr();
 			// This entry explicitly has no outline, as opposed to simply leaving the line unset.
 			styleEntry._spPr._lineProperties = Pen.NoPen;
-			styleEntry._defRPr = new TextFormat(flag: true)
+			styleEntry._defRPr = new TextFormat(isBuiltIn: true)
 			{
 				FontSize = 9.0,
-				_r = 1200
+				Kerning = 1200
 			};
 			styleArray[28] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

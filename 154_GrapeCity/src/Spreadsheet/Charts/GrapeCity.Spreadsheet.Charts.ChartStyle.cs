@@ -30,7 +30,7 @@ public partial class ChartStyle
         {
             FontSize = 9.0,
             Bold = true,
-            _r = 1200
+            Kerning = 1200
         };
         array[0] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
@@ -40,11 +40,11 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200,
+            Kerning = 1200,
             Capitalization = TextCaps.None,
-            _t = 0,
-            p_a = false,
-            _v = 0.0
+            Spacing = 0,
+            NormalizeHeight = false,
+            Baseline = 0.0
         };
         array[1] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -53,14 +53,14 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         array[2] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25));
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         // Only the vertical anchor is set here, and every other body property keeps its default
         // value.
@@ -73,7 +73,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         // This text box clips overflow in both directions and wraps its text. The left and right
         // insets (3.84) are twice the top and bottom insets (1.92).
@@ -128,7 +128,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 8.0,
-            _r = 1200
+            Kerning = 1200
         };
         array[10] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -171,7 +171,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         styleEntry._bodyPr = CreateTextBodyProperties();
         array[19] = styleEntry;
@@ -187,7 +187,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         array[22] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -200,11 +200,11 @@ public partial class ChartStyle
         {
             FontSize = 16.0,
             Bold = true,
-            _r = 1200,
+            Kerning = 1200,
             Capitalization = TextCaps.None,
-            _t = 0,
-            p_a = false,
-            _v = 0.0
+            Spacing = 0,
+            NormalizeHeight = false,
+            Baseline = 0.0
         };
         styleEntry._bodyPr = CreateTextBodyProperties();
         array[24] = styleEntry;
@@ -218,7 +218,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         array[26] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -229,7 +229,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _r = 1200
+            Kerning = 1200
         };
         array[28] = styleEntry;
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));

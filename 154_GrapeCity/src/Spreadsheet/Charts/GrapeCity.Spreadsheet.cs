@@ -23,7 +23,7 @@ public partial class ChartStyle
         {
             FontSize = 9.0,
             Bold = true,
-            _kern = 1200,
+            Kerning = 1200,
             Capitalization = TextCaps.All
         };
         entries[0] = styleEntry;
@@ -35,7 +35,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _kern = 1200
+            Kerning = 1200
         };
         entries[1] = styleEntry;
 
@@ -63,7 +63,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 10.0,
-            _kern = 1200
+            Kerning = 1200
         };
         entries[2] = styleEntry;
 
@@ -71,7 +71,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _kern = 1200
+            Kerning = 1200
         };
         entries[3] = styleEntry;
 
@@ -81,7 +81,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _kern = 1200
+            Kerning = 1200
         };
         styleEntry._bodyPr = CreateDefaultTextBody();
         // Only slot 4 carries a text body. It takes its defaults from ChartDefaults.Default2
@@ -131,7 +131,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _kern = 1200
+            Kerning = 1200
         };
         entries[10] = styleEntry;
 
@@ -177,7 +177,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _kern = 1200
+            Kerning = 1200
         };
         entries[19] = styleEntry;
 
@@ -190,7 +190,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _kern = 1200
+            Kerning = 1200
         };
         entries[22] = styleEntry;
 
@@ -205,9 +205,9 @@ public partial class ChartStyle
         {
             FontSize = 16.0,
             Bold = true,
-            _kern = 1200,
-            _spc = 100,
-            _baseline = 0.0
+            Kerning = 1200,
+            Spacing = 100,
+            Baseline = 0.0
         };
         DynamicArray<Effect> dynamicArray = new DynamicArray<Effect>(0);
         OuterShadowEffect outerShadowEffect = new OuterShadowEffect();
@@ -224,7 +224,7 @@ public partial class ChartStyle
         dynamicArray.Add(outerShadowEffect);
         // The shadow is attached to the text run properties, so it applies to the text rather than
         // to the shape outline.
-        styleEntry._defRPr._effectList = dynamicArray;
+        styleEntry._defRPr.Effects = dynamicArray;
         entries[24] = styleEntry;
 
         SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
@@ -237,7 +237,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _kern = 1200
+            Kerning = 1200
         };
         entries[26] = styleEntry;
 
@@ -251,7 +251,7 @@ public partial class ChartStyle
         styleEntry._defRPr = new TextFormat(true)
         {
             FontSize = 9.0,
-            _kern = 1200
+            Kerning = 1200
         };
         entries[28] = styleEntry;
 

@@ -217,7 +217,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
 			// This entry has a larger font than the 9 pt used by the other text entries.
 			// Capitalization is set explicitly to none.
-			entity._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 14.0, Capitalization = GrapeCity.Drawing.TextCaps.None, _t = 20 };
+			entity._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 14.0, Capitalization = GrapeCity.Drawing.TextCaps.None, Spacing = 20 };
 			entity._bodyPr = CreateTextBodyProperties();
 			entities[24] = entity;
 

@@ -384,11 +384,11 @@ namespace GrapeCity.Spreadsheet.Charts
                     for (int j = 0, runCount = paragraph.TextRunCount; j < runCount; j++)
                     {
                         var format = paragraph.GetRun(j, out int start, out int end);
-                        if (format != null && format._ad != null && format._ad.IsSchemeBased())
+                        if (format != null && format.Fill != null && format.Fill.IsSchemeBased())
                         {
                             // Only scheme-based run fills are replaced; runs with a fixed color
                             // keep it.
-                            format._ad = finalTextFill;
+                            format.Fill = finalTextFill;
                         }
                     }
                 }
@@ -439,7 +439,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 for (int j = 0, runCount = paragraph.TextRunCount; j < runCount; j++)
                 {
                     var format = paragraph.GetRun(j, out int start, out int end);
-                    if (format != null && format._ad != null && format._ad.IsSchemeBased())
+                    if (format != null && format.Fill != null && format.Fill.IsSchemeBased())
                         return true;
                 }
             }

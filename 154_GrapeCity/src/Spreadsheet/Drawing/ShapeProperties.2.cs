@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				if (format == null)
 				{
 					format = new TextFormat();
-					format._ae._innerArray = null;
+					format.Effects._innerArray = null;
 				}
 
 				format.m_c(tf);

@@ -62,16 +62,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 {
                     if (isFill)
                     {
-                        currBrush = textFormat.FillInternal;
+                        currBrush = textFormat.Fill;
 
                         if (withRef && currBrush == null)
                         {
                             currBrush = shape.ShapeProperties?.GetDefaultTextFill();
                         }
                     }
-                    else if (textFormat != null && textFormat.Border != null)
+                    else if (textFormat != null && textFormat.Stroke != null)
                     {
-                        currBrush = textFormat.Border.Brush;
+                        currBrush = textFormat.Stroke.Brush;
                     }
                 }
             }
@@ -359,17 +359,17 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 {
                     if (textFormat.Fill == null || (overrideEmpty && textFormat.Fill == Brush.Empty))
                     {
-                        textFormat.FillInternal = shapeProperties.GetDefaultTextFill();
+                        textFormat.Fill = shapeProperties.GetDefaultTextFill();
                     }
 
-                    return textFormat.FillInternal;
+                    return textFormat.Fill;
                 }
                 else
                 {
-                    var textPen = textFormat.Border;
+                    var textPen = textFormat.Stroke;
                     if (textPen == null)
                     {
-                        textFormat.Border = textPen = new Pen(shapeProperties.GetDefaultTextFill(), 1);
+                        textFormat.Stroke = textPen = new Pen(shapeProperties.GetDefaultTextFill(), 1);
                     }
                     else if (textPen.Brush == null || (overrideEmpty && textPen.Brush == Brush.Empty))
                     {
@@ -525,22 +525,22 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                                         {
                                             if (currBrush is SolidColorBrush)
                                             {
-                                                textFormat.FillInternal = Brush.Empty;
+                                                textFormat.Fill = Brush.Empty;
                                             }
                                             else
                                             {
-                                                textFormat.FillInternal = null;
+                                                textFormat.Fill = null;
                                             }
                                         }
-                                        else if (textFormat.Border != null)
+                                        else if (textFormat.Stroke != null)
                                         {
                                             if (currBrush is SolidColorBrush)
                                             {
-                                                textFormat.Border.Brush = Brush.Empty;
+                                                textFormat.Stroke.Brush = Brush.Empty;
                                             }
                                             else
                                             {
-                                                textFormat.Border.Brush = null;
+                                                textFormat.Stroke.Brush = null;
                                             }
                                         }
                                     }
@@ -618,13 +618,13 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                                     var textFormat = WorksheetDrawing.GetOrCreateTextFormat(shape, false);
                                     if (textFormat != null)
                                     {
-                                        textFormat.Border.Brush = currBrush;
+                                        textFormat.Stroke.Brush = currBrush;
                                         // Without a width, a newly coloured text outline would not
                                         // show. A width of zero or less is raised to 1, but only
                                         // when the brush is a real one.
-                                        if (currBrush != null && currBrush != Brush.Empty && textFormat.Border.Width <= 0)
+                                        if (currBrush != null && currBrush != Brush.Empty && textFormat.Stroke.Width <= 0)
                                         {
-                                            textFormat.Border.Width = 1;
+                                            textFormat.Stroke.Width = 1;
                                         }
                                     }
                                 }

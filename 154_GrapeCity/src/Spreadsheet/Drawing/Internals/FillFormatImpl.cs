@@ -803,14 +803,14 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                 var textFormat = WorksheetDrawing.GetOrCreateTextFormat(shape, true);
                 if (_isFill)
-                    textFormat._ad = brush;
+                    textFormat.Fill = brush;
                 else
                 {
                     // A text outline is created on first use with the default text fill and a
                     // width of 1.0, then given the requested brush.
-                    if (textFormat._ac == null)
-                        textFormat._ac = new Pen(sp.GetDefaultTextFill(), 1.0);
-                    textFormat._ac.Brush = brush;
+                    if (textFormat.Stroke == null)
+                        textFormat.Stroke = new Pen(sp.GetDefaultTextFill(), 1.0);
+                    textFormat.Stroke.Brush = brush;
                 }
             }
             else if (_isFill)
@@ -2565,7 +2565,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             if (_isText)
             {
                 var textFormat = WorksheetDrawing.GetOrCreateTextFormat(shape, true);
-                textFormat._ad = brush;
+                textFormat.Fill = brush;
             }
             else
             {

@@ -108,13 +108,13 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                 if (isCreate)
                 {
-                    if (textFormat._ac == null || textFormat._ac.Visible == false)
+                    if (textFormat.Stroke == null || textFormat.Stroke.Visible == false)
                     {
-                        textFormat._ac = new Pen(new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), 1);
+                        textFormat.Stroke = new Pen(new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), 1);
                     }
                 }
 
-                pen = textFormat == null ? null : textFormat._ac;
+                pen = textFormat == null ? null : textFormat.Stroke;
             }
             else
             {
@@ -713,7 +713,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 if (_isText)
                 {
                     TextFormat textFormat = WorksheetDrawing.GetOrCreateTextFormat(shape, false);
-                    pen = textFormat == null ? null : textFormat._ac;
+                    pen = textFormat == null ? null : textFormat.Stroke;
                 }
                 else
                 {

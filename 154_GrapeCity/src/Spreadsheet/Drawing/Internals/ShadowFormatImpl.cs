@@ -59,7 +59,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 var textFormat = WorksheetDrawing.GetOrCreateTextFormat(shape, isCreate);
                 if (textFormat != null)
                 {
-                    return ref textFormat._effects;
+                    return ref textFormat.Effects;
                 }
                 else
                 {
@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             if (isText)
             {
                 var textFormat = WorksheetDrawing.GetOrCreateTextFormat(shape, true);
-                textFormat._effects = effects;
+                textFormat.Effects = effects;
             }
             else
             {

@@ -869,15 +869,15 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                 CreatePreset(i, ref build);
                 // Fill check: both null counts as equal; otherwise format._ad drives the Equals
                 // call, so a null format fill against a non-null preset fill is a mismatch.
-                if (format._ad == null && build._ad == null || format._ad != null && format._ad.Equals(build._ad))
+                if (format.Fill == null && build.Fill == null || format.Fill != null && format.Fill.Equals(build.Fill))
                 {
                     // Outline check uses the same both-null rule but also requires build._ac to be
                     // non-null before calling Equals on it.
-                    if (format._ac == null && build._ac == null || (format._ac != null && build._ac != null && format._ac.Equals(build._ac)))
+                    if (format.Stroke == null && build.Stroke == null || (format.Stroke != null && build.Stroke != null && format.Stroke.Equals(build.Stroke)))
                     {
                         // Effects are compared in order, so a format carrying the same effects in
                         // a different sequence is not recognised as the preset.
-                        if (EffectsEquals(format._ae, build._ae))
+                        if (EffectsEquals(format.Effects, build.Effects))
                             return i;
                     }
                 }
@@ -969,9 +969,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             // effect list (_ae) of the given format and return it. They must stay deterministic,
             // because IndexTextEffect identifies a preset by rebuilding it and comparing; any
             // change to a value here changes which stored text is recognised.
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2, new ColorTransform(ColorTransformType.SaturationModulation, 155000)), 1.33333337306976f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ad = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background2, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 85000), new ColorTransform(ColorTransformType.SaturationModulation, 155000) }));
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Text2, new ColorTransform(ColorTransformType.SaturationModulation, 155000)), 1.33333337306976f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background2, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 85000), new ColorTransform(ColorTransformType.SaturationModulation, 155000) }));
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 30;
             effect.Radius = 4;
@@ -983,8 +983,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Color = shadowcolor;
             // The list is cleared before the effect is added, so reapplying a preset does not pile
             // up effects.
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -992,11 +992,11 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
             lineColor.Transform = new ColorTransform(ColorTransformType.SaturationModulation, 140000);
-            format._ac = new Pen(lineColor, 1.88976383209228f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.MiterLimit = 83.989501953125000;
-            format._ac.LineJoin = LineJoin.Miter;
-            format._ad = Brush.Empty;
+            format.Stroke = new Pen(lineColor, 1.88976383209228f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.MiterLimit = 83.989501953125000;
+            format.Stroke.LineJoin = LineJoin.Miter;
+            format.Fill = Brush.Empty;
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 117;
             effect.Radius = 3;
@@ -1006,16 +1006,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 50000);
             effect.Color = shadowcolor;
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect3(ref TextFormat format)
         {
-            format._ac = new Pen(SchemeColor.CreateArgbColor(255, 255, 255), 1.93333327770233f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ad = new SolidColorBrush(SchemeColor.CreateArgbColor(255, 255, 255));
+            format.Stroke = new Pen(SchemeColor.CreateArgbColor(255, 255, 255), 1.93333327770233f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Fill = new SolidColorBrush(SchemeColor.CreateArgbColor(255, 255, 255));
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 60;
             effect.Radius = 7;
@@ -1025,16 +1025,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 70000);
             effect.Color = shadowcolor;
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect4(ref TextFormat format)
         {
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1), 1.06666672229766f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ad = new SolidColorBrush(SchemeColor.CreateArgbColor(255, 255, 255));
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1), 1.06666672229766f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Fill = new SolidColorBrush(SchemeColor.CreateArgbColor(255, 255, 255));
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 90;
             effect.Alignment = RectAlignment.TopLeft;
@@ -1044,8 +1044,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 30000);
             effect.Color = shadowcolor;
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1053,9 +1053,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
             lineColor.Transform = new ColorTransform(ColorTransformType.Tint, 1000);
-            format._ac = new Pen(lineColor, 2);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ad = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3));
+            format.Stroke = new Pen(lineColor, 2);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3));
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 125;
             effect.Alignment = RectAlignment.TopLeft;
@@ -1067,16 +1067,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             shadowcolor.Transforms[0] = new ColorTransform(ColorTransformType.Shade, 5000);
             shadowcolor.Transforms[1] = new ColorTransform(ColorTransformType.Alpha, 35000);
             effect.Color = shadowcolor;
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect6(ref TextFormat format)
         {
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 200000), new ColorTransform(ColorTransformType.Tint, 72000) }), 1.88976383209228f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ad = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 280000), new ColorTransform(ColorTransformType.Tint, 100000), new ColorTransform(ColorTransformType.Alpha, 5700) }));
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 200000), new ColorTransform(ColorTransformType.Tint, 72000) }), 1.88976383209228f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 280000), new ColorTransform(ColorTransformType.Tint, 100000), new ColorTransform(ColorTransformType.Alpha, 5700) }));
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 267;
             effect.Alignment = RectAlignment.TopLeft;
@@ -1089,18 +1089,18 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             shadowcolor.Transforms[1] = new ColorTransform(ColorTransformType.Shade, 1000);
             shadowcolor.Transforms[2] = new ColorTransform(ColorTransformType.Alpha, 60000);
             effect.Color = shadowcolor;
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect7(ref TextFormat format)
         {
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 120000), new ColorTransform(ColorTransformType.Shade, 80000) }), 1.33333337306976f);
-            format._ac.DashStyle = DashStyle.Solid;
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 120000), new ColorTransform(ColorTransformType.Shade, 80000) }), 1.33333337306976f);
+            format.Stroke.DashStyle = DashStyle.Solid;
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
             lineColor.Transform = new ColorTransform(ColorTransformType.Tint, 1000);
-            format._ad = new SolidColorBrush(lineColor);
+            format.Fill = new SolidColorBrush(lineColor);
             GlowEffect effect = new GlowEffect();
             effect.Radius = 5.574803149606299;
             SchemeColor glowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6);
@@ -1108,17 +1108,17 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             glowcolor.Transforms[0] = new ColorTransform(ColorTransformType.SaturationModulation, 180000);
             glowcolor.Transforms[1] = new ColorTransform(ColorTransformType.Alpha, 30000);
             effect.Color = glowcolor;
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect8(ref TextFormat format)
         {
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Shade, 2500), new ColorTransform(ColorTransformType.Alpha, 6500) }), 1.41732287406921f);
-            format._ac.DashStyle = DashStyle.Solid;
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Shade, 2500), new ColorTransform(ColorTransformType.Alpha, 6500) }), 1.41732287406921f);
+            format.Stroke.DashStyle = DashStyle.Solid;
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 3000), new ColorTransform(ColorTransformType.Alpha, 95000) });
-            format._ad = new SolidColorBrush(lineColor);
+            format.Fill = new SolidColorBrush(lineColor);
             InnerShadowEffect effect = new InnerShadowEffect();
             effect.Direction = 225;
             effect.Distance = 4.041994750656168;
@@ -1126,26 +1126,26 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 60000);
             effect.Color = shadowcolor;
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect9(ref TextFormat format)
         {
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 190000), new ColorTransform(ColorTransformType.Alpha, 55000) }), 0.0944881886243820f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 190000), new ColorTransform(ColorTransformType.Alpha, 55000) }), 0.0944881886243820f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 200000), new ColorTransform(ColorTransformType.Tint, 3000) });
-            format._ad = new SolidColorBrush(color);
+            format.Fill = new SolidColorBrush(color);
             InnerShadowEffect effect = new InnerShadowEffect();
             effect.Direction = 90;
             effect.Distance = 8;
             effect.Radius = 11;
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 190000), new ColorTransform(ColorTransformType.Tint, 100000), new ColorTransform(ColorTransformType.Alpha, 74000) });
             effect.Color = shadowcolor;
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1153,11 +1153,11 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             SchemeColor outline = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
             outline.Transform = new ColorTransform(ColorTransformType.Tint, 10000);
-            format._ac = new Pen(outline, 3.06666660308838f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(outline, 3.06666660308838f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3, new ColorTransform[] { new ColorTransform(ColorTransformType.SaturationModulation, 200000), new ColorTransform(ColorTransformType.Alpha, 50000) });
-            format._ad = new SolidColorBrush(lineColor);
+            format.Fill = new SolidColorBrush(lineColor);
             InnerShadowEffect effect = new InnerShadowEffect();
             effect.Direction = 135;
             effect.Distance = 5.333333333333333;
@@ -1165,8 +1165,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(125, 125, 125);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 73000);
             effect.Color = shadowcolor;
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1180,13 +1180,13 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             linecolor.GradientStops[1] = new SchemeGradientStop(endcolor, 80000);
             linecolor.Angle = 90;
 
-            format._ac = new Pen(linecolor, 3.31233596801758f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
-            format._ad = new SolidColorBrush(SchemeColor.CreateArgbColor(255, 255, 255));
+            format.Stroke = new Pen(linecolor, 3.31233596801758f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
+            format.Fill = new SolidColorBrush(SchemeColor.CreateArgbColor(255, 255, 255));
             // This builder clears the list before the effect is made; the result is the same as
             // clearing just before Add.
-            format._ae.Clear();
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 200;
             effect.Distance = 1.3333333333333333;
@@ -1196,7 +1196,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 40000);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1211,12 +1211,12 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             // not in ascending order.
             linecolor.GradientStops[1] = new SchemeGradientStop(endcolor, 00000);
             linecolor.Angle = 90;
-            format._ac = new Pen(linecolor, 3.31233596801758f);
-            format._ac.Brush = linecolor;
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(linecolor, 3.31233596801758f);
+            format.Stroke.Brush = linecolor;
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor fillcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent6, new ColorTransform[] { new ColorTransform(ColorTransformType.Tint, 15000), new ColorTransform(ColorTransformType.SaturationModulation, 200000) });
-            format._ad = new SolidColorBrush(fillcolor);
+            format.Fill = new SolidColorBrush(fillcolor);
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Alignment = RectAlignment.TopLeft;
             effect.Direction = 90;
@@ -1229,8 +1229,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             shadowcolor.Transforms[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
             shadowcolor.Transforms[2] = new ColorTransform(ColorTransformType.Alpha, 33000);
             effect.Color = shadowcolor;
-            format._ae.Clear();
-            format._ae.Add(effect);
+            format.Effects.Clear();
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1242,9 +1242,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms[2] = new ColorTransform(ColorTransformType.SaturationModulation, 110000);
             SchemeColor lineColor = SchemeColor.CreateArgbColor(125, 125, 125);
             lineColor.Transforms = colorTransforms;
-            format._ac = new Pen(lineColor, 1.10666668415070f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(lineColor, 1.10666668415070f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             ColorTransform[] colortransforms1 = new ColorTransform[2];
             colortransforms1[0] = new ColorTransform(ColorTransformType.Tint, 40000);
             colortransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 250000);
@@ -1283,8 +1283,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             linecolor.GradientStops[3] = new SchemeGradientStop(midle2Color, 79000);
             linecolor.GradientStops[4] = new SchemeGradientStop(startColor, 100000);
             linecolor.Angle = 90;
-            format._ad = linecolor;
-            format._ae.Clear();
+            format.Fill = linecolor;
+            format.Effects.Clear();
             return format;
         }
 
@@ -1294,9 +1294,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Shade, 88000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 110000);
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, colorTransforms1);
-            format._ac = new Pen(lineColor, 1.10666668415070f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(lineColor, 1.10666668415070f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
 
             ColorTransform[] colorTransforms2 = new ColorTransform[2];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 40000);
@@ -1336,8 +1336,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             linecolor.GradientStops[3] = new SchemeGradientStop(midle2Color, 79000);
             linecolor.GradientStops[4] = new SchemeGradientStop(startColor, 100000);
             linecolor.Angle = 90;
-            format._ad = linecolor;
-            format._ae.Clear();
+            format.Fill = linecolor;
+            format.Effects.Clear();
             return format;
         }
 
@@ -1347,11 +1347,11 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransform[0] = new ColorTransform(ColorTransformType.Shade, 85000);
             colorTransform[1] = new ColorTransform(ColorTransformType.SaturationModulation, 155000);
             SchemeColor outline = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2, colorTransform);
-            format._ac = new Pen(outline, 2.57217836380005f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.ThinThin;
-            format._ac.MiterLimit = 83.989501953125000;
-            format._ac.LineJoin = LineJoin.Miter;
+            format.Stroke = new Pen(outline, 2.57217836380005f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.ThinThin;
+            format.Stroke.MiterLimit = 83.989501953125000;
+            format.Stroke.LineJoin = LineJoin.Miter;
 
             ColorTransform[] colorTransforms1 = new ColorTransform[2];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Tint, 10000);
@@ -1377,8 +1377,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             gradientBrush.GradientStops[1] = new SchemeGradientStop(midleColor, 60000);
             gradientBrush.GradientStops[2] = new SchemeGradientStop(endColor, 100000);
             gradientBrush.Angle = 90;
-            format._ad = gradientBrush;
-            format._ae.Clear();
+            format.Fill = gradientBrush;
+            format.Effects.Clear();
 
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 117;
@@ -1389,7 +1389,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 35000);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1397,11 +1397,11 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             SchemeColor outline = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
             outline.Transform = new ColorTransform(ColorTransformType.Tint, 10000);
-            format._ac = new Pen(outline, 1.2f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
-            format._ac.MiterLimit = 83.989501953125000;
-            format._ac.LineJoin = LineJoin.Miter;
+            format.Stroke = new Pen(outline, 1.2f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
+            format.Stroke.MiterLimit = 83.989501953125000;
+            format.Stroke.LineJoin = LineJoin.Miter;
 
             ColorTransform[] colorTransforms1 = new ColorTransform[3];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Tint, 83000);
@@ -1422,8 +1422,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             gradientBrush.GradientStops[0] = new SchemeGradientStop(startColor, 10000);
             gradientBrush.GradientStops[1] = new SchemeGradientStop(endColor, 75000);
             gradientBrush.Angle = 90;
-            format._ad = gradientBrush;
-            format._ae.Clear();
+            format.Fill = gradientBrush;
+            format.Effects.Clear();
 
             GlowEffect effect = new GlowEffect();
             effect.Radius = 4.776902887139108;
@@ -1433,7 +1433,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransforms3[1] = new ColorTransform(ColorTransformType.Alpha, 35000);
             shadowcolor.Transforms = colorTransforms3;
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1441,8 +1441,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             // A default Pen with only the width set; dash style and line style are left at the Pen
             // defaults.
-            format._ac = new Pen();
-            format._ac.Width = 0.2f;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 0.2f;
             ColorTransform[] colorTransforms1 = new ColorTransform[2];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Shade, 20000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 200000);
@@ -1468,8 +1468,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[1] = new SchemeGradientStop(midleColor, 78000);
             brush.GradientStops[2] = new SchemeGradientStop(endColor, 100000);
             brush.Angle = 90;
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             InnerShadowEffect effect = new InnerShadowEffect();
             effect.Direction = 90;
             effect.Distance = 4.533333333333333;
@@ -1477,7 +1477,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 65000);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1485,11 +1485,11 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             SchemeColor outline = SchemeColor.CreateArgbColor(255, 255, 255);
             outline.Transform = new ColorTransform(ColorTransformType.Tint, 10000);
-            format._ac = new Pen(outline, 1.86666667461395f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
-            format._ac.MiterLimit = 83.989501953125000;
-            format._ac.LineJoin = LineJoin.Miter;
+            format.Stroke = new Pen(outline, 1.86666667461395f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
+            format.Stroke.MiterLimit = 83.989501953125000;
+            format.Stroke.LineJoin = LineJoin.Miter;
 
             ColorTransform[] colorTransforms1 = new ColorTransform[3];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Tint, 92000);
@@ -1533,8 +1533,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[4] = new SchemeGradientStop(endColor, 100000);
             brush.Angle = 90;
             brush.RotateWithShape = true;
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 00;
             effect.Distance = 00;
@@ -1543,7 +1543,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Alignment = RectAlignment.TopLeft;
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1551,11 +1551,11 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             SchemeColor outline = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
             outline.Transform = new ColorTransform(ColorTransformType.Tint, 3000);
-            format._ac = new Pen(outline, 1.86666667461395f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
-            format._ac.MiterLimit = 83.989501953125000;
-            format._ac.LineJoin = LineJoin.Miter;
+            format.Stroke = new Pen(outline, 1.86666667461395f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
+            format.Stroke.MiterLimit = 83.989501953125000;
+            format.Stroke.LineJoin = LineJoin.Miter;
 
             ColorTransform[] colorTransforms2 = new ColorTransform[2];
             colorTransforms2[0] = new ColorTransform(ColorTransformType.Tint, 63000);
@@ -1574,8 +1574,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[0] = new SchemeGradientStop(startColor, 10000);
             brush.GradientStops[1] = new SchemeGradientStop(endColor, 90000);
             brush.Angle = 90;
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Alignment = RectAlignment.TopLeft;
             effect.Direction = 90;
@@ -1585,7 +1585,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 33000);
 
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1596,10 +1596,10 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             outline.Transforms = new ColorTransform[2];
             outline.Transforms[0] = new ColorTransform(ColorTransformType.Shade, 50000);
             outline.Transforms[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
-            format._ac = new Pen(outline, 0.944881916046143f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
-            format._ac.MiterLimit = 0;
+            format.Stroke = new Pen(outline, 0.944881916046143f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
+            format.Stroke.MiterLimit = 0;
 
             ColorTransform[] colorTransforms1 = new ColorTransform[2];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Shade, 20000);
@@ -1629,8 +1629,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[2] = new SchemeGradientStop(midle1Color, 48000);
             brush.GradientStops[3] = new SchemeGradientStop(endcolor, 100000);
             brush.Angle = 90;
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             ReflectionEffect effect = new ReflectionEffect();
             effect.Direction = 90;
             effect.Alignment = RectAlignment.BottomLeft;
@@ -1643,7 +1643,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.StartAlphaPosition = 0;
             effect.VerticalScalingFactor = -1;
             effect.Radius = 1.3333333333333333;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -1651,14 +1651,14 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             // Pen.NoPen is changed in place after assignment. If NoPen hands out a shared instance
             // rather than a new one, these writes affect every user of it.
-            format._ac = Pen.NoPen;
-            format._ac.Width = (float)1.2;
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
-            format._ac.MiterLimit = 00;
+            format.Stroke = Pen.NoPen;
+            format.Stroke.Width = (float)1.2;
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
+            format.Stroke.MiterLimit = 00;
             SchemeColor fillcolor = SchemeColor.CreateArgbColor(248, 248, 248);
-            format._ad = new SolidColorBrush(fillcolor);
-            format._ae.Clear();
+            format.Fill = new SolidColorBrush(fillcolor);
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 00;
             effect.Alignment = RectAlignment.TopLeft;
@@ -1668,31 +1668,31 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 43000);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect22(ref TextFormat format)
         {
-            format._ac = Pen.NoPen;
-            format._ac.Width = (float)5.33333349227905;
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
-            format._ac.MiterLimit = 00;
+            format.Stroke = Pen.NoPen;
+            format.Stroke.Width = (float)5.33333349227905;
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
+            format.Stroke.MiterLimit = 00;
             SchemeColor fillcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Background1);
             fillcolor.Transform = new ColorTransform(ColorTransformType.Shade, 50000);
-            format._ad = new SolidColorBrush(fillcolor);
-            format._ae.Clear();
+            format.Fill = new SolidColorBrush(fillcolor);
+            format.Effects.Clear();
             return format;
         }
 
         static TextFormat CreateTextEffect23(ref TextFormat format)
         {
-            format._ac = Pen.NoPen;
-            format._ac.Width = (float)1.2;
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
-            format._ac.MiterLimit = 00;
+            format.Stroke = Pen.NoPen;
+            format.Stroke.Width = (float)1.2;
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
+            format.Stroke.MiterLimit = 00;
 
             ColorTransform[] colorTransform = new ColorTransform[2];
             colorTransform[0] = new ColorTransform(ColorTransformType.Tint, 70000);
@@ -1720,8 +1720,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[1] = new SchemeGradientStop(midleColor, 75000);
             brush.GradientStops[2] = new SchemeGradientStop(endColor, 100000);
             brush.Angle = 90;
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 91;
             effect.Alignment = RectAlignment.TopLeft;
@@ -1731,25 +1731,25 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 38000);
 
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect24(ref TextFormat format)
         {
-            format._ac = new Pen();
-            format._ac.Width = 00;
-            format._ad = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3));
-            format._ae.Clear();
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
+            format.Fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3));
+            format.Effects.Clear();
             return format;
         }
 
         static TextFormat CreateTextEffect25(ref TextFormat format)
         {
-            format._ac = new Pen();
-            format._ac.Width = 00;
-            format._ad = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1));
-            format._ae.Clear();
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
+            format.Fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1));
+            format.Effects.Clear();
 
             OuterShadowEffect effect1 = new OuterShadowEffect();
             effect1.Direction = 90;
@@ -1762,7 +1762,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             colorTransform1[1] = new ColorTransform(ColorTransformType.Alpha, 60000);
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1, colorTransform1);
             effect1.Color = color1;
-            format._ae.Add(effect1);
+            format.Effects.Add(effect1);
 
             ReflectionEffect effect2 = new ReflectionEffect();
             effect2.Direction = 90;
@@ -1778,27 +1778,27 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect2.HorizontalScalingFactor = 1;
             effect2.HorizontalSkew = 00;
 
-            format._ae.Add(effect2);
+            format.Effects.Add(effect2);
             return format;
         }
 
         static TextFormat CreateTextEffect26(ref TextFormat format)
         {
-            format._ac = new Pen();
-            format._ac.Width = 00;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
             lineColor.Transforms = new ColorTransform[2];
             lineColor.Transforms[0] = new ColorTransform(ColorTransformType.Tint, 50000);
             lineColor.Transforms[1] = new ColorTransform(ColorTransformType.SaturationModulation, 180000);
-            format._ad = new SolidColorBrush(lineColor);
-            format._ae.Clear();
+            format.Fill = new SolidColorBrush(lineColor);
+            format.Effects.Clear();
             return format;
         }
 
         static TextFormat CreateTextEffect27(ref TextFormat format)
         {
-            format._ac = new Pen();
-            format._ac.Width = (float)1.2;
+            format.Stroke = new Pen();
+            format.Stroke.Width = (float)1.2;
             ColorTransform[] colorTransforms1 = new ColorTransform[2];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Tint, 90000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 120000);
@@ -1837,8 +1837,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[3] = new SchemeGradientStop(midle3Color, 75000);
             brush.GradientStops[4] = new SchemeGradientStop(endColor, 100000);
             brush.Angle = 90;
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 84;
             effect.Alignment = RectAlignment.TopLeft;
@@ -1848,14 +1848,14 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 30000);
 
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect28(ref TextFormat format)
         {
-            format._ac = new Pen();
-            format._ac.Width = (float)1.2;
+            format.Stroke = new Pen();
+            format.Stroke.Width = (float)1.2;
             SchemeColor lineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
             lineColor.Transform = new ColorTransform(ColorTransformType.SaturationModulation, 155000);
 
@@ -1870,8 +1870,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[0] = new SchemeGradientStop(lineColor, 25000);
             brush.GradientStops[1] = new SchemeGradientStop(midle1Color, 100000);
             brush.Angle = 90;
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 90;
             effect.Alignment = RectAlignment.TopLeft;
@@ -1882,15 +1882,15 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 65000);
 
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect29(ref TextFormat format)
         {
-            format._ac = new Pen();
-            format._ac.Width = 00;
-            format._ac.DashStyle = DashStyle.Solid;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
+            format.Stroke.DashStyle = DashStyle.Solid;
             ColorTransform[] colorTransforms1 = new ColorTransform[2];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Tint, 70000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.SaturationModulation, 200000);
@@ -1929,8 +1929,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[3] = new SchemeGradientStop(midle3Color, 68000);
             brush.GradientStops[4] = new SchemeGradientStop(endColor, 100000);
             brush.Angle = 90;
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 84;
             effect.Alignment = RectAlignment.TopLeft;
@@ -1943,14 +1943,14 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             shadowcolor.Transforms[2] = new ColorTransform(ColorTransformType.Alpha, 45000);
 
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect30(ref TextFormat format)
         {
-            format._ac = new Pen();
-            format._ac.Width = 00;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
             ColorTransform[] colorTransforms1 = new ColorTransform[3];
             colorTransforms1[0] = new ColorTransform(ColorTransformType.Tint, 75000);
             colorTransforms1[1] = new ColorTransform(ColorTransformType.Shade, 75000);
@@ -1991,8 +1991,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[3] = new SchemeGradientStop(midle3Color, 92000);
             brush.GradientStops[4] = new SchemeGradientStop(endColor, 100000);
             brush.Angle = 90;
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             ReflectionEffect effect = new ReflectionEffect();
             effect.RotateWithShape = false;
             effect.Direction = 90;
@@ -2006,7 +2006,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.HorizontalSkew = 00;
             effect.VerticalSkew = 00;
             effect.Radius = 1.3333333333333333;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -2014,11 +2014,11 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             // Presets from here on also set Bold, so applying them changes the weight of the text.
             format.Bold = false;
-            format._ac = new Pen();
-            format._ac.Width = 00;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
             SolidColorBrush brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.RotateWithShape = false;
             effect.Direction = 45;
@@ -2028,18 +2028,18 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 40000);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect32(ref TextFormat format)
         {
             format.Bold = false;
-            format._ac = new Pen();
-            format._ac.Width = 00;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
             SolidColorBrush brush = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1));
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.RotateWithShape = false;
             effect.Direction = 90;
@@ -2052,33 +2052,33 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor setColour = SchemeColor.CreateArgbColor(110, 116, 122, 255);
             setColour.Transform = new ColorTransform(ColorTransformType.Alpha, 43000);
             effect.Color = setColour;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect33(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2), 2.33333325386047f);
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2), 2.33333325386047f);
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
             ColorTransform[] colors = new ColorTransform[2];
             colors[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 40000);
             colors[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 60000);
             color.Transforms = colors;
             SolidColorBrush brush = new SolidColorBrush(color);
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             return format;
         }
 
         static TextFormat CreateTextEffect34(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5), 1.06666672229766f);
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5), 1.06666672229766f);
             SchemeColor color = SchemeColor.CreateArgbColor(255, 255, 255);
             SolidColorBrush brush = new SolidColorBrush(color);
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             SchemeColor color1 = SchemeColor.CreateArgbColor(00, 00, 00);
             color1.Transform = new ColorTransform(ColorTransformType.Alpha, 30000);
             OuterShadowEffect effect = new OuterShadowEffect();
@@ -2088,27 +2088,27 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Direction = 90;
             effect.Radius = 4;
             effect.Color = color1;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect35(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen();
-            format._ac.Width = 00;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
             SolidColorBrush brush = new SolidColorBrush(color);
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             return format;
         }
 
         static TextFormat CreateTextEffect36(ref TextFormat format)
         {
             format.Bold = false;
-            format._ac = new Pen();
-            format._ac.Width = 00;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
             SchemeColor startColor = SchemeColor.CreateArgbColor(83, 87, 92, 255);
             SchemeColor endColor = SchemeColor.CreateArgbColor(197, 199, 202, 255);
             GradientBrush brush = new GradientBrush();
@@ -2116,16 +2116,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[0] = new SchemeGradientStop(startColor, 21000);
             brush.GradientStops[1] = new SchemeGradientStop(endColor, 88000);
             brush.Angle = 90;
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             return format;
         }
 
         static TextFormat CreateTextEffect37(ref TextFormat format)
         {
             format.Bold = false;
-            format._ac = new Pen();
-            format._ac.Width = 00;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
 
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
             startColor.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
@@ -2143,9 +2143,9 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[1] = new SchemeGradientStop(midleColor, 50000);
             brush.GradientStops[2] = new SchemeGradientStop(endColor, 100000);
             brush.Angle = 90;
-            format._ad = brush;
+            format.Fill = brush;
 
-            format._ae.Clear();
+            format.Effects.Clear();
             ReflectionEffect effect = new ReflectionEffect();
             effect.Alignment = RectAlignment.BottomLeft;
             effect.Direction = 90;
@@ -2162,16 +2162,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.VerticalScalingFactor = -0.9;
             effect.VerticalSkew = 00;
             effect.Visible = true;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect38(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4), 1.33333337306976f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4), 1.33333337306976f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor startColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
             SchemeColor midleColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent4);
             midleColor.Transforms = new ColorTransform[2];
@@ -2188,53 +2188,53 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             brush.GradientStops[1] = new SchemeGradientStop(midleColor, 4000);
             brush.GradientStops[2] = new SchemeGradientStop(endColor, 87000);
             brush.Angle = 90;
-            format._ad = brush;
+            format.Fill = brush;
 
-            format._ae.Clear();
+            format.Effects.Clear();
             return format;
         }
 
         static TextFormat CreateTextEffect39(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1), 1f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1), 1f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor color = SchemeColor.CreateArgbColor(112, 173, 71, 255);
             color.Transform = new ColorTransform(ColorTransformType.Tint, 1000);
             SolidColorBrush brush = new SolidColorBrush(color);
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             GlowEffect effect = new GlowEffect();
             effect.Radius = 4;
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
             color1.Transform = new ColorTransform(ColorTransformType.Alpha, 40000);
             effect.Color = color1;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect40(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = Pen.NoPen;
+            format.Stroke = Pen.NoPen;
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
             SolidColorBrush brush = new SolidColorBrush(color);
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             return format;
         }
 
         static TextFormat CreateTextEffect41(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1), 1);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1), 1);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1);
             SolidColorBrush brush = new SolidColorBrush(color);
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 45;
             effect.Alignment = RectAlignment.TopLeft;
@@ -2245,16 +2245,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Background1);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect42(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1), 1.41333329677582f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1), 1.41333329677582f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
 
             ColorTransform[] colors = new ColorTransform[2];
             colors[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 85000);
@@ -2263,8 +2263,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1);
             color.Transforms = colors;
             SolidColorBrush brush = new SolidColorBrush(color);
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 45;
             effect.Alignment = RectAlignment.BottomLeft;
@@ -2273,20 +2273,20 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Radius = 0;
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect43(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1), 1);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1), 1);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
             SolidColorBrush brush = new SolidColorBrush(color);
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 45;
             effect.Alignment = RectAlignment.TopLeft;
@@ -2299,20 +2299,20 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
             shadowcolor.Transforms = colors;
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect44(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2), 0.69291341304779f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2), 0.69291341304779f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor color = SchemeColor.CreateArgbColor(255, 255, 255);
             SolidColorBrush brush = new SolidColorBrush(color);
-            format._ad = brush;
-            format._ae.Clear();
+            format.Fill = brush;
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 45;
             effect.Alignment = RectAlignment.TopLeft;
@@ -2321,18 +2321,18 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Radius = 00;
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent2);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect45(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen();
-            format._ac.Width = 00;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
             SchemeColor fillcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Background2);
-            format._ad = new SolidColorBrush(fillcolor);
-            format._ae.Clear();
+            format.Fill = new SolidColorBrush(fillcolor);
+            format.Effects.Clear();
             InnerShadowEffect effect = new InnerShadowEffect();
             effect.Direction = 225;
             effect.Distance = 5.333333333333333;
@@ -2340,15 +2340,15 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateArgbColor(0, 0, 0);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.Alpha, 50000);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
         static TextFormat CreateTextEffect46(ref TextFormat format)
         {
             format.Bold = true;
-            format._ac = new Pen();
-            format._ac.Width = 00;
+            format.Stroke = new Pen();
+            format.Stroke.Width = 00;
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Background1);
             color1.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
             SchemeColor color2 = SchemeColor.CreateThemeColor(SchemeThemeColors.Text1);
@@ -2357,8 +2357,8 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             color2.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 25000);
             // For a pattern fill the foreground and background order in this constructor decides
             // which colour draws the hatch.
-            format._ad = new PatternBrush(PatternType.DarkUpwardDiagonal, color2, color1);
-            format._ae.Clear();
+            format.Fill = new PatternBrush(PatternType.DarkUpwardDiagonal, color2, color1);
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 45;
             effect.Distance = 2;
@@ -2371,7 +2371,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1);
             shadowcolor.Transforms = colors;
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -2380,16 +2380,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format.Bold = true;
             SchemeColor outlineColor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
             outlineColor.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
-            format._ac = new Pen(outlineColor, 1.33333337306976f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(outlineColor, 1.33333337306976f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
             SchemeColor color2 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
             color2.Transforms = new ColorTransform[2];
             color2.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 40000);
             color2.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 60000);
-            format._ad = new PatternBrush(PatternType.NarrowHorizontal, color2, color1);
-            format._ae.Clear();
+            format.Fill = new PatternBrush(PatternType.NarrowHorizontal, color2, color1);
+            format.Effects.Clear();
             InnerShadowEffect effect = new InnerShadowEffect();
             // Only the radius and colour are set; the other shadow settings keep the defaults of
             // InnerShadowEffect.
@@ -2397,7 +2397,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor shadowcolor = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent3);
             shadowcolor.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 50000);
             effect.Color = shadowcolor;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -2405,16 +2405,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             format.Bold = true;
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
-            format._ac = new Pen(color1, 1.33333337306976f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(color1, 1.33333337306976f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor color2 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
             SchemeColor color3 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
             color3.Transforms = new ColorTransform[2];
             color3.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 20000);
             color3.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 80000);
-            format._ad = new PatternBrush(PatternType.Percent50, color3, color2);
-            format._ae.Clear();
+            format.Fill = new PatternBrush(PatternType.Percent50, color3, color2);
+            format.Effects.Clear();
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Radius = 0;
             effect.Direction = 44;
@@ -2423,7 +2423,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             effect.Distance = 4;
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent1);
             effect.Color = color;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
             return format;
         }
 
@@ -2431,16 +2431,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         {
             format.Bold = true;
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
-            format._ac = new Pen(color1, 1.33333337306976f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(color1, 1.33333337306976f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor color2 = SchemeColor.CreateThemeColor(SchemeThemeColors.Accent5);
             color2.Transforms = new ColorTransform[2];
             color2.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 60000);
             color2.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 40000);
             SchemeColor color3 = SchemeColor.CreateThemeColor(SchemeThemeColors.Background1);
-            format._ad = new PatternBrush(PatternType.LightDownwardDiagonal, color3, color2);
-            format._ae.Clear();
+            format.Fill = new PatternBrush(PatternType.LightDownwardDiagonal, color3, color2);
+            format.Effects.Clear();
             return format;
         }
 
@@ -2449,16 +2449,16 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             format.Bold = true;
             SchemeColor color1 = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
             color1.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 75000);
-            format._ac = new Pen(color1, 1.33333337306976f);
-            format._ac.DashStyle = DashStyle.Solid;
-            format._ac.Style = LineStyle.Single;
+            format.Stroke = new Pen(color1, 1.33333337306976f);
+            format.Stroke.DashStyle = DashStyle.Solid;
+            format.Stroke.Style = LineStyle.Single;
             SchemeColor color2 = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
             SchemeColor color3 = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
             color3.Transforms = new ColorTransform[2];
             color3.Transforms[0] = new ColorTransform(ColorTransformType.LuminanceModulation, 20000);
             color3.Transforms[1] = new ColorTransform(ColorTransformType.LuminanceOffset, 80000);
-            format._ad = new PatternBrush(PatternType.DarkUpwardDiagonal, color3, color2);
-            format._ae.Clear();
+            format.Fill = new PatternBrush(PatternType.DarkUpwardDiagonal, color3, color2);
+            format.Effects.Clear();
 
             OuterShadowEffect effect = new OuterShadowEffect();
             effect.Direction = 44;
@@ -2470,7 +2470,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor color = SchemeColor.CreateThemeColor(SchemeThemeColors.Text2);
             color.Transform = new ColorTransform(ColorTransformType.LuminanceModulation, 75000);
             effect.Color = color;
-            format._ae.Add(effect);
+            format.Effects.Add(effect);
 
             return format;
         }

@@ -621,7 +621,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             var textElement = new PdfTextVisualElement(this)
             {
                 TextLayout = textLayout,
-                Effects = defaultTextFormat == null || defaultTextFormat._ae._size <= 0 ? null : defaultTextFormat._ae.ToArray()
+                Effects = defaultTextFormat == null || defaultTextFormat.Effects._size <= 0 ? null : defaultTextFormat.Effects.ToArray()
             };
 
             double y = Double.NaN;

@@ -1,0 +1,268 @@
+using System.Globalization;
+using System.Xml;
+using GrapeCity.IO.Packaging;
+using GrapeCity.Spreadsheet;
+using GrapeCity.Spreadsheet.IO.OpenXml;
+
+namespace GrapeCity.Drawing
+{
+    /// <summary>
+    /// The character format of a text run (DrawingML CT_TextCharacterProperties: rPr, defRPr,
+    /// endParaRPr). A value counts as given only once it is set; <see cref="IsSet"/> tells which, and
+    /// <see cref="Merge"/> fills the ones not given from another format.
+    /// </summary>
+    public class TextFormat : System.IEquatable<TextFormat>
+    {
+        private static readonly string[] UnderlineNames =
+        {
+            "none", "words", "sng", "dbl", "heavy", "dotted", "dottedHeavy", "dash", "dashHeavy", "dashLong",
+            "dashLongHeavy", "dotDash", "dotDashHeavy", "dotDotDash", "dotDotDashHeavy", "wavy", "wavyHeavy", "wavyDbl",
+        };
+        private static readonly string[] StrikeNames = { "noStrike", "sngStrike", "dblStrike" };
+        private static readonly string[] CapNames = { null, "none", "small", "all" };
+
+        /// <summary>A format that gives nothing.</summary>
+        public static readonly TextFormat Empty = new TextFormat();
+
+        private double? _fontSize;
+        private bool? _bold;
+        private bool? _italic;
+        private TextUnderline? _underline;
+        private TextStrike? _strike;
+        private int? _kernAt;
+        private int? _charSpacing;
+        private double? _baselineShift;
+        private bool? _normalizeHeight;
+        private TextCaps _capitalization;
+        private string _fontName;
+        private Brush _fill;
+        private Pen _stroke;
+        private DynamicArray<Effect> _runEffects;
+
+        public TextFormat()
+        {
+        }
+
+        /// <summary>A format built in code (the built-in chart and shape styles), not read from a file.</summary>
+        public TextFormat(bool isBuiltIn)
+        {
+            IsBuiltIn = isBuiltIn;
+        }
+
+        public TextFormat(TextFormat format)
+        {
+            if (format != null)
+                CopyFrom(format);
+        }
+
+        internal bool IsBuiltIn { get; }
+
+        /// <summary>Font size in points (sz, in 1/100 pt in the file).</summary>
+        public double FontSize { get => _fontSize ?? 0; set => _fontSize = value; }
+        public bool Bold { get => _bold ?? false; set => _bold = value; }
+        public bool Italic { get => _italic ?? false; set => _italic = value; }
+        public TextUnderline Underline { get => _underline ?? TextUnderline.None; set => _underline = value; }
+        public TextStrike Strike { get => _strike ?? TextStrike.None; set => _strike = value; }
+        /// <summary>Smallest font size to kern at, in 1/100 pt (kern).</summary>
+        public int Kerning { get => _kernAt ?? 0; set => _kernAt = value; }
+        /// <summary>Character spacing in 1/100 pt (spc).</summary>
+        public int Spacing { get => _charSpacing ?? 0; set => _charSpacing = value; }
+        /// <summary>Baseline shift in 1/1000 % of the font size (baseline); below 0 is subscript.</summary>
+        public double Baseline { get => _baselineShift ?? 0; set => _baselineShift = value; }
+        /// <summary>Whether all letters take the same height (normalizeH).</summary>
+        public bool NormalizeHeight { get => _normalizeHeight ?? false; set => _normalizeHeight = value; }
+        public TextCaps Capitalization { get => _capitalization; set => _capitalization = value; }
+        /// <summary>The latin typeface.</summary>
+        public string FontName { get => _fontName; set => _fontName = value; }
+        public Brush Fill { get => _fill; set => _fill = value; }
+        /// <summary>The text outline (ln).</summary>
+        public Pen Stroke { get => _stroke; set => _stroke = value; }
+        public DynamicArray<Effect> Effects { get => _runEffects; set => _runEffects = value; }
+
+        /// <summary>Two formats are equal when they give the same values (fill, outline and effects
+        /// compared by reference).</summary>
+        public bool Equals(TextFormat other) =>
+            other != null && _fontSize == other._fontSize && _bold == other._bold && _italic == other._italic
+            && _underline == other._underline && _strike == other._strike && _kernAt == other._kernAt
+            && _charSpacing == other._charSpacing && _baselineShift == other._baselineShift
+            && _normalizeHeight == other._normalizeHeight && _capitalization == other._capitalization
+            && _fontName == other._fontName && ReferenceEquals(_fill, other._fill)
+            && ReferenceEquals(_stroke, other._stroke) && ReferenceEquals(_runEffects, other._runEffects);
+
+        public override bool Equals(object obj) => Equals(obj as TextFormat);
+
+        public override int GetHashCode() =>
+            (_fontSize ?? 0).GetHashCode() ^ ((_bold ?? false) ? 1 : 0) ^ ((_italic ?? false) ? 2 : 0) ^ (_fontName?.GetHashCode() ?? 0);
+
+        /// <summary>Whether the format gives the attribute (Size, Bold, Italic, Underline,
+        /// Strikethrough, VerticalAlign = baseline, Name, Color = fill).</summary>
+        public bool IsSet(FontAttributes attribute)
+        {
+            switch (attribute)
+            {
+                case FontAttributes.Size: return _fontSize.HasValue;
+                case FontAttributes.Bold: return _bold.HasValue;
+                case FontAttributes.Italic: return _italic.HasValue;
+                case FontAttributes.Underline: return _underline.HasValue;
+                case FontAttributes.Strikethrough: return _strike.HasValue;
+                case FontAttributes.VerticalAlign: return _baselineShift.HasValue;
+                case FontAttributes.Name: return _fontName != null;
+                case FontAttributes.Color: return _fill != null;
+                default: return false;
+            }
+        }
+
+        public TextFormat Clone(bool deep = false)
+        {
+            var copy = new TextFormat(IsBuiltIn);
+            copy.CopyFrom(this);
+            if (deep)
+                copy._fill = _fill?.Clone();
+            return copy;
+        }
+
+        private void CopyFrom(TextFormat format)
+        {
+            _fontSize = format._fontSize;
+            _bold = format._bold;
+            _italic = format._italic;
+            _underline = format._underline;
+            _strike = format._strike;
+            _kernAt = format._kernAt;
+            _charSpacing = format._charSpacing;
+            _baselineShift = format._baselineShift;
+            _normalizeHeight = format._normalizeHeight;
+            _capitalization = format._capitalization;
+            _fontName = format._fontName;
+            _fill = format._fill;
+            _stroke = format._stroke;
+            _runEffects = format._runEffects;
+        }
+
+        /// <summary>Takes from <paramref name="format"/> each value this format doesn't give.</summary>
+        public void Merge(TextFormat format)
+        {
+            if (format == null)
+                return;
+            _fontSize = _fontSize ?? format._fontSize;
+            _bold = _bold ?? format._bold;
+            _italic = _italic ?? format._italic;
+            _underline = _underline ?? format._underline;
+            _strike = _strike ?? format._strike;
+            _kernAt = _kernAt ?? format._kernAt;
+            _charSpacing = _charSpacing ?? format._charSpacing;
+            _baselineShift = _baselineShift ?? format._baselineShift;
+            _normalizeHeight = _normalizeHeight ?? format._normalizeHeight;
+            if (_capitalization == TextCaps.Unspecified)
+                _capitalization = format._capitalization;
+            _fontName = _fontName ?? format._fontName;
+            _fill = _fill ?? format._fill;
+            _stroke = _stroke ?? format._stroke;
+            _runEffects = _runEffects ?? format._runEffects;
+        }
+
+        /// <summary>A new format: <paramref name="format"/>'s values over <paramref name="baseFormat"/>'s.</summary>
+        public static TextFormat Merge(TextFormat format, TextFormat baseFormat)
+        {
+            var result = format != null ? format.Clone() : new TextFormat();
+            result.Merge(baseFormat);
+            return result;
+        }
+
+        /// <summary>Overrides this format with each value <paramref name="format"/> gives.</summary>
+        public void Update(TextFormat format)
+        {
+            if (format == null)
+                return;
+            var merged = Merge(format, this);
+            CopyFrom(merged);
+        }
+
+        /// <summary>Reads the rPr/defRPr/endParaRPr element the reader is on; leaves the reader on its end.</summary>
+        internal void Import(XmlReader reader, PackagePart part, ImportContext context)
+        {
+            string value;
+            if ((value = reader.GetAttribute("sz")) != null)
+                _fontSize = int.Parse(value, CultureInfo.InvariantCulture) / 100.0;
+            if ((value = reader.GetAttribute("b")) != null)
+                _bold = value == "1" || value == "true";
+            if ((value = reader.GetAttribute("i")) != null)
+                _italic = value == "1" || value == "true";
+            if ((value = reader.GetAttribute("u")) != null && System.Array.IndexOf(UnderlineNames, value) >= 0)
+                _underline = (TextUnderline)System.Array.IndexOf(UnderlineNames, value);
+            if ((value = reader.GetAttribute("strike")) != null && System.Array.IndexOf(StrikeNames, value) >= 0)
+                _strike = (TextStrike)System.Array.IndexOf(StrikeNames, value);
+            if ((value = reader.GetAttribute("kern")) != null)
+                _kernAt = int.Parse(value, CultureInfo.InvariantCulture);
+            if ((value = reader.GetAttribute("spc")) != null)
+                _charSpacing = int.Parse(value, CultureInfo.InvariantCulture);
+            if ((value = reader.GetAttribute("baseline")) != null)
+                _baselineShift = int.Parse(value.TrimEnd('%'), CultureInfo.InvariantCulture);
+            if ((value = reader.GetAttribute("normalizeH")) != null)
+                _normalizeHeight = value == "1" || value == "true";
+            if ((value = reader.GetAttribute("cap")) != null && System.Array.IndexOf(CapNames, value) > 0)
+                _capitalization = (TextCaps)System.Array.IndexOf(CapNames, value);
+            if (reader.IsEmptyElement)
+                return;
+            while (reader.Read())
+            {
+                if (reader.NodeType == XmlNodeType.EndElement)
+                    return;
+                if (reader.NodeType != XmlNodeType.Element)
+                    continue;
+                switch (reader.LocalName)
+                {
+                    case "latin":
+                        _fontName = reader.GetAttribute("typeface");
+                        if (!reader.IsEmptyElement)
+                            reader.Skip();
+                        break;
+                    case "solidFill":
+                        var fill = new SolidColorBrush();
+                        fill.ReadFromXml(reader);
+                        _fill = fill;
+                        break;
+                    default:
+                        if (!reader.IsEmptyElement)
+                            reader.Skip();
+                        break;
+                }
+            }
+        }
+
+        /// <summary>Writes the format as &lt;prefix:localName&gt; with the values it gives.</summary>
+        internal void Export(XmlWriter writer, PackagePart part, ExportContext context, bool v8Scope, ref int drawingIdCounter, string localName, string prefix = "a")
+        {
+            var inv = CultureInfo.InvariantCulture;
+            writer.WriteStartElement(prefix, localName, null);
+            if (_kernAt.HasValue)
+                writer.WriteAttributeString("kern", _kernAt.Value.ToString(inv));
+            if (_fontSize.HasValue)
+                writer.WriteAttributeString("sz", ((int)System.Math.Round(_fontSize.Value * 100)).ToString(inv));
+            if (_bold.HasValue)
+                writer.WriteAttributeString("b", _bold.Value ? "1" : "0");
+            if (_italic.HasValue)
+                writer.WriteAttributeString("i", _italic.Value ? "1" : "0");
+            if (_underline.HasValue)
+                writer.WriteAttributeString("u", UnderlineNames[(int)_underline.Value]);
+            if (_strike.HasValue)
+                writer.WriteAttributeString("strike", StrikeNames[(int)_strike.Value]);
+            if (_capitalization != TextCaps.Unspecified)
+                writer.WriteAttributeString("cap", CapNames[(int)_capitalization]);
+            if (_charSpacing.HasValue)
+                writer.WriteAttributeString("spc", _charSpacing.Value.ToString(inv));
+            if (_normalizeHeight.HasValue)
+                writer.WriteAttributeString("normalizeH", _normalizeHeight.Value ? "1" : "0");
+            if (_baselineShift.HasValue)
+                writer.WriteAttributeString("baseline", ((int)System.Math.Round(_baselineShift.Value)).ToString(inv));
+            _fill?.WriteXml(writer, part, context, v8Scope, ref drawingIdCounter, prefix);
+            if (_fontName != null)
+            {
+                writer.WriteStartElement(prefix, "latin", null);
+                writer.WriteAttributeString("typeface", _fontName);
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+        }
+    }
+}
