@@ -67,7 +67,7 @@ internal struct EffectStyle
         // A null list still writes an empty effectLst, so the effectStyle element always holds the
         // effect list it requires.
         for (int length = EffectList == null ? 0 : EffectList.Length, i = 0; i < length; i++)
-            EffectList[i].Export(writer, part, context, false, ref id);
+            EffectList[i].WriteContent(writer, part, context, false, ref id);
         writer.WriteEndElement();
 
         // The scene is written only when a camera was read.

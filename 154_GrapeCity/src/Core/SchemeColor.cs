@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Xml;
 using GrapeCity.Spreadsheet;
+using GrapeCity.Spreadsheet.IO.OpenXml;
 
 namespace GrapeCity.Core
 {
@@ -378,8 +379,7 @@ namespace GrapeCity.Core
                         ? new ColorTransform(type, value / 21600000.0)
                         : new ColorTransform(type, value));
                 }
-                if (!reader.IsEmptyElement)
-                    reader.Skip();
+                reader.IgnoreReadingElement();
             }
         }
 

@@ -91,7 +91,7 @@ namespace GrapeCity.Core
             int count = this.Effects == null ? 0 : this.Effects.Length;
             for (int i = 0; i < count; i++)
             {
-                this.Effects[i].Export(writer, packagePart, context, false, ref rImageId);
+                this.Effects[i].WriteContent(writer, packagePart, context, false, ref rImageId);
             }
             writer.WriteEndElement();
             if (_scene3D != null)

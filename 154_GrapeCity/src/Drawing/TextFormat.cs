@@ -1,5 +1,7 @@
 using System.Globalization;
 using System.Xml;
+using GrapeCity.CalcEngine;
+using GrapeCity.Drawing.Effects;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.IO.OpenXml;
@@ -77,7 +79,7 @@ namespace GrapeCity.Drawing
         public Brush Fill { get => _fill; set => _fill = value; }
         /// <summary>The text outline (ln).</summary>
         public Pen Stroke { get => _stroke; set => _stroke = value; }
-        public DynamicArray<Effect> Effects { get => _runEffects; set => _runEffects = value; }
+        internal DynamicArray<Effect> Effects { get => _runEffects; set => _runEffects = value; }
 
         /// <summary>Two formats are equal when they give the same values (fill, outline and effects
         /// compared by reference).</summary>
@@ -87,7 +89,7 @@ namespace GrapeCity.Drawing
             && _charSpacing == other._charSpacing && _baselineShift == other._baselineShift
             && _normalizeHeight == other._normalizeHeight && _capitalization == other._capitalization
             && _fontName == other._fontName && ReferenceEquals(_fill, other._fill)
-            && ReferenceEquals(_stroke, other._stroke) && ReferenceEquals(_runEffects, other._runEffects);
+            && ReferenceEquals(_stroke, other._stroke) && _runEffects.Equals(other._runEffects);
 
         public override bool Equals(object obj) => Equals(obj as TextFormat);
 
@@ -158,7 +160,8 @@ namespace GrapeCity.Drawing
             _fontName = _fontName ?? format._fontName;
             _fill = _fill ?? format._fill;
             _stroke = _stroke ?? format._stroke;
-            _runEffects = _runEffects ?? format._runEffects;
+            if (_runEffects._innerArray == null)
+                _runEffects = format._runEffects;
         }
 
         /// <summary>A new format: <paramref name="format"/>'s values over <paramref name="baseFormat"/>'s.</summary>
@@ -214,8 +217,7 @@ namespace GrapeCity.Drawing
                 {
                     case "latin":
                         _fontName = reader.GetAttribute("typeface");
-                        if (!reader.IsEmptyElement)
-                            reader.Skip();
+                        reader.IgnoreReadingElement();
                         break;
                     case "solidFill":
                         var fill = new SolidColorBrush();
@@ -223,8 +225,7 @@ namespace GrapeCity.Drawing
                         _fill = fill;
                         break;
                     default:
-                        if (!reader.IsEmptyElement)
-                            reader.Skip();
+                        reader.IgnoreReadingElement();
                         break;
                 }
             }

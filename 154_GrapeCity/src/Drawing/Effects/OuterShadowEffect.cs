@@ -230,7 +230,7 @@ public class OuterShadowEffect : InnerShadowEffect
 
         if (Alignment != RectAlignment.Bottom)
         {
-            Effect.m_b(writer, Alignment);
+            Effect.WriteAlignment(writer, Alignment);
         }
 
         writer.WriteAttributeString("rotWithShape", RotateWithShape ? "1" : "0");
@@ -293,7 +293,7 @@ public class OuterShadowEffect : InnerShadowEffect
                         }
                         break;
                     case 'a':
-                        Alignment = Effect.m_a(reader);
+                        Alignment = Effect.ReadAlignment(reader);
                         break;
                     case 'r':
                         RotateWithShape = OpenXmlHelper.ReadAttributeAsBoolean(reader);

@@ -95,7 +95,7 @@ public partial class ChartStyle
         // Shadow radii are stored in pixels, not EMUs. At 914400 EMU per inch and 96 DPI, 114300
         // EMU is 12 px.
         shadow.Radius = converter.EmusToPixelsFP(114300L);
-        shadow.ShadowColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
+        shadow.Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
         effects.Add(shadow);
         entry._spPr._effects = effects;
         entries[6] = entry;

@@ -114,7 +114,7 @@ namespace GrapeCity.Spreadsheet.Charts
             shadowColor.InternalAlpha = 51;
             shadowColor.Space = ColorDefaults.Known;
             shadowColor.Component1 = 35;
-            shadow.color = shadowColor;
+            shadow.Color = shadowColor;
             effects.Add(shadow);
             entry._spPr._effects = effects;
             // A 3D scene and an empty Shape3D are set only on entry 6. No other entry here carries

@@ -107,7 +107,7 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
             InnerShadowEffect isf = new InnerShadowEffect();
             // 114300 EMU is 0.125 inch, or 12 px at 96 DPI, before the converter's own rounding.
             isf.Radius = uc.EmusToPixelsFP(114300);
-            isf.ShadowColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
+            isf.Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
             effs.Add(isf);
             entry._spPr._effects = effs;
             arr[5] = entry;
@@ -121,7 +121,7 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
             DynamicArray<Effect> effs = new DynamicArray<Effect>(0);
             InnerShadowEffect isf = new InnerShadowEffect();
             isf.Radius = uc.EmusToPixelsFP(114300);
-            isf.ShadowColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
+            isf.Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
             effs.Add(isf);
             entry._spPr._effects = effs;
             arr[6] = entry;

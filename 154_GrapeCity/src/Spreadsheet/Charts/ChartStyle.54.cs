@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
             color35.Alpha = 51;
             color35.Kind = ColorDefaults.Preset;
             color35.Level = 35;
-            effect34.color = color35;
+            effect34.Color = color35;
             effects5.Add(effect34);
             entry._spPr._effects = effects5;
             entries[5] = entry;
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts
             color38.Alpha = 51;
             color38.Kind = ColorDefaults.Preset;
             color38.Level = 35;
-            effect37.color = color38;
+            effect37.Color = color38;
             effects6.Add(effect37);
             entry._spPr._effects = effects6;
             entries[6] = entry;
@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.Charts
             color40.Alpha = 51;
             color40.Kind = ColorDefaults.Preset;
             color40.Level = 35;
-            effect39.color = color40;
+            effect39.Color = color40;
             effects7.Add(effect39);
             entry._spPr._effects = effects7;
             entries[8] = entry;

@@ -271,7 +271,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                                 var innerEffect = new InnerShadowEffect();
                                 innerEffect.Radius = outerEffect.Radius;
                                 innerEffect.Visible = outerEffect.Visible;
-                                innerEffect._color = outerEffect._color;
+                                innerEffect.Color = outerEffect.Color;
                                 innerEffect.Direction = outerEffect.Direction;
                                 innerEffect.Distance = outerEffect.Distance;
                                 effects.Add(innerEffect);
@@ -377,7 +377,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     color.InternalAlpha = 102;
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
-                    outerEffect._color = color;
+                    outerEffect.Color = color;
                     effects.Add(outerEffect);
                 }
                 else if (shadowType < ShadowType.Shadow39)
@@ -391,7 +391,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     }
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
-                    effect._color = color;
+                    effect.Color = color;
                     effects.Add(effect);
                 }
                 else
@@ -401,7 +401,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     color.InternalAlpha = 82;
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
-                    outerEffect._color = color;
+                    outerEffect.Color = color;
                     effects.Add(outerEffect);
                 }
                 // This goes through the public setter, so RotateWithShape is written for every
@@ -646,7 +646,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.Alignment = RectAlignment.Bottom;
                             // This overrides the alpha of 82 set above. GetTextShadowType checks
                             // for 64.
-                            outerEffect._color.Alpha = 64;
+                            outerEffect.Color.Alpha = 64;
                         }
                         break;
                     case ShadowType.Shadow42:
@@ -661,7 +661,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.Alignment = RectAlignment.BottomLeft;
                             // This overrides the alpha of 82 set above. GetTextShadowType checks
                             // for 51.
-                            outerEffect._color.Alpha = 51;
+                            outerEffect.Color.Alpha = 51;
                         }
                         break;
                     case ShadowType.Shadow43:
@@ -676,7 +676,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.Alignment = RectAlignment.BottomLeft;
                             // This overrides the alpha of 82 set above. GetTextShadowType checks
                             // for 51.
-                            outerEffect._color.Alpha = 51;
+                            outerEffect.Color.Alpha = 51;
                         }
                         break;
                 }
@@ -724,7 +724,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     color.InternalAlpha = 102;
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
-                    outerEffect._color = color;
+                    outerEffect.Color = color;
                     effects.Add(outerEffect);
                 }
                 else if (shadowType < ShadowType.Shadow39)
@@ -737,7 +737,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     }
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
-                    effect._color = color;
+                    effect.Color = color;
                     effects.Add(effect);
                 }
                 else
@@ -756,7 +756,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     }
                     color.ThemeColor = ColorDefaults.Text1;
                     color.LumMod = 35;
-                    outerEffect._color = color;
+                    outerEffect.Color = color;
                     effects.Add(outerEffect);
                 }
                 RotateWithShape = false;
@@ -998,7 +998,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.VerticalScalingFactor = -0.19;
                             outerEffect.VerticalSkew = 0;
                             outerEffect.Alignment = RectAlignment.Bottom;
-                            outerEffect._color.Alpha = 38;
+                            outerEffect.Color.Alpha = 38;
                         }
                         break;
                     case ShadowType.Shadow42:
@@ -1011,7 +1011,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.VerticalScalingFactor = -0.23;
                             outerEffect.VerticalSkew = 0;
                             outerEffect.Alignment = RectAlignment.BottomRight;
-                            outerEffect._color.Alpha = 51;
+                            outerEffect.Color.Alpha = 51;
                             break;
                         }
                     case ShadowType.Shadow43:
@@ -1024,7 +1024,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                             outerEffect.VerticalScalingFactor = -0.23;
                             outerEffect.VerticalSkew = 0;
                             outerEffect.Alignment = RectAlignment.BottomLeft;
-                            outerEffect._color.Alpha = 51;
+                            outerEffect.Color.Alpha = 51;
                         }
                         break;
                 }
@@ -1362,7 +1362,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                   && outerEffect.VerticalScalingFactor == -0.2
                   && outerEffect.VerticalSkew == 0
                   && outerEffect.Alignment == RectAlignment.Bottom
-                  && outerEffect._color.Alpha == 64)
+                  && outerEffect.Color.Alpha == 64)
                 {
                     type = ShadowType.Shadow41;
                 }
@@ -1373,7 +1373,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                   && outerEffect.VerticalScalingFactor == -0.3
                   && outerEffect.VerticalSkew == 0
                   && outerEffect.Alignment == RectAlignment.BottomLeft
-                  && outerEffect._color.Alpha == 51)
+                  && outerEffect.Color.Alpha == 51)
                 {
                     type = ShadowType.Shadow42;
                 }
@@ -1384,7 +1384,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                   && outerEffect.VerticalScalingFactor == -0.3
                   && outerEffect.VerticalSkew == 0
                   && outerEffect.Alignment == RectAlignment.BottomLeft
-                  && outerEffect._color.Alpha == 51)
+                  && outerEffect.Color.Alpha == 51)
                 {
                     type = ShadowType.Shadow43;
                 }
@@ -1551,7 +1551,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                   && outerEffect.VerticalScalingFactor == -0.19
                   && outerEffect.VerticalSkew == 0
                   && outerEffect.Alignment == RectAlignment.Bottom
-                  && outerEffect._color.Alpha == 38)
+                  && outerEffect.Color.Alpha == 38)
                 {
                     // The alpha value 38 must match what UpdateShapeShadowFormat writes for
                     // Shadow41. The shape and text tables use different numbers for the same
@@ -1565,7 +1565,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                   && outerEffect.VerticalScalingFactor == -0.23
                   && outerEffect.VerticalSkew == 0
                   && outerEffect.Alignment == RectAlignment.BottomRight
-                  && outerEffect._color.Alpha == 51)
+                  && outerEffect.Color.Alpha == 51)
                 {
                     type = ShadowType.Shadow42;
                 }
@@ -1576,7 +1576,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                   && outerEffect.VerticalScalingFactor == -0.23
                   && outerEffect.VerticalSkew == 0
                   && outerEffect.Alignment == RectAlignment.BottomLeft
-                  && outerEffect._color.Alpha == 51)
+                  && outerEffect.Color.Alpha == 51)
                 {
                     type = ShadowType.Shadow43;
                 }
