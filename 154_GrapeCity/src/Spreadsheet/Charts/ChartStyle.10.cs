@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts
             st[24] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             s._lnRef._color = SchemeColor.CreateStyleColor(-1);
-            ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 19050d, LineCap.Round, null, null, null, DashStyle.SystemDash, null, null, null, null);
+            ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 19050d, LineCap.Round, null, null, null, DashStyle.RoundDash, null, null, null, null);
             st[25] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             s._defRPr = new TextFormat(true) { FontSize = 9d, Kerning = 1200 };

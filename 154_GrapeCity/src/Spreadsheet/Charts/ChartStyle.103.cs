@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // SquareDot dashes appear only in slots 12, 17 and 23. Slot 17 uses the 0.5 and 0.5
             // transform pair, while slots 12 and 23 use 0.35 and 0.65.
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.SquareDot), new double?(), new long?(), new double?(), new double?());
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.RoundDash), new double?(), new long?(), new double?(), new double?());
             entities[12] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -178,7 +178,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entities[16] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.5), new double?(0.5), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.SquareDot), new double?(), new long?(), new double?(), new double?());
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.5), new double?(0.5), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.RoundDash), new double?(), new long?(), new double?(), new double?());
             entities[17] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -209,7 +209,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entities[22] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.SquareDot), new double?(), new long?(), new double?(), new double?());
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.RoundDash), new double?(), new long?(), new double?(), new double?());
             entities[23] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.5), new double?(0.5), new double?(), new double?(), new double?(), new double?())), StyleEntryModifier.None);

@@ -170,7 +170,7 @@ public partial class ChartStyle
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
         // This is the only entry with a dashed line (SysDot), using a 1.5 pt width with round
         // caps.
-        ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default, default, default, 19050, LineCap.Round, default, default, default, DashStyle.SysDot);
+        ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default, default, default, 19050, LineCap.Round, default, default, default, DashStyle.RoundDot);
         entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         entries[25] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);

@@ -222,7 +222,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // A 1.5 pt round-capped line in SystemDot dashes with the placeholder colour. No join
             // is set.
-            ApplyLineProperties(ref st._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.SystemDot, null, null, null, null);
+            ApplyLineProperties(ref st._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.RoundDot, null, null, null, null);
             styles[25] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Major, new GrapeCity.Core.SchemeColor?(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, new double?(0.75), new double?(0.25), (double?)null, (double?)null, (double?)null, (double?)null)), StyleEntryModifier.None);
             st._defRPr = new TextFormat(true){

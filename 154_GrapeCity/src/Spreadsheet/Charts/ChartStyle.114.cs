@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry1._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref entry1._spPr, SchemeThemeColors.PhColor, 
 				null, null, null, 19050.0, LineCap.Flat, null, null, null,
-				DashStyle.SystemDot, null, null, null, null);
+				DashStyle.RoundDot, null, null, null, null);
 			entries[25] = entry1;
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
 			entry1._defRPr = new TextFormat(true) { FontSize = 9.0 };

@@ -493,7 +493,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			LineStyle? lnCmpd18 = null;
 			PenAlignment? lnAdj18 = null;
 			LineJoin? lineJoin16 = null;
-			DashStyle? lnDash21 = new DashStyle?(DashStyle.SysDash);
+			DashStyle? lnDash21 = new DashStyle?(DashStyle.RoundDash);
 			double? lnThemeLineTrans18 = null;
 			long? lnMiter18 = null;
 			double? lnThemeLineLumOff17 = null;

@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // SysDash makes this a dashed thin line. Slot 17 repeats the same settings.
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null,
                 null,
-                DashStyle.SysDash, null, null, null, null);
+                DashStyle.RoundDash, null, null, null, null);
             array[12] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);
@@ -241,7 +241,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null,
                 null,
-                null, null, DashStyle.SysDash, null, null, null, null);
+                null, null, DashStyle.RoundDash, null, null, null, null);
             array[17] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1),
                 StyleEntryModifier.None);

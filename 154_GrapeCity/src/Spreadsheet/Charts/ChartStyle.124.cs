@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 15050 EMU is about 1.19 pt. This is the only entry that uses the SysDash dash style.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 15050, GrapeCity.Drawing.LineCap.Flat, null, null, null, GrapeCity.Drawing.DashStyle.SysDash, null, null, null, null); entries[25] = entry;
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 15050, GrapeCity.Drawing.LineCap.Flat, null, null, null, GrapeCity.Drawing.DashStyle.RoundDash, null, null, null, null); entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);

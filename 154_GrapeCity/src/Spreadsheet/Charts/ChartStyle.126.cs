@@ -300,7 +300,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				null,
 				null,
 				null,
-				DashStyle.ShortDash,
+				DashStyle.RoundDash,
 				null, null, null, null);
 			entries[12] = entry;
 
@@ -402,7 +402,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				null,
 				null,
 				null,
-				DashStyle.ShortDash,
+				DashStyle.RoundDash,
 				null, null, null, null);
 
 			entries[17] = entry;

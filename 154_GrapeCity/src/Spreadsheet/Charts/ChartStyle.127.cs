@@ -259,7 +259,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // is passed, unlike entries 7 and 9.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050,
                 GrapeCity.Drawing.LineCap.Round, null, null, null,
-                GrapeCity.Drawing.DashStyle.SystemDot, null, null, null, null);
+                GrapeCity.Drawing.DashStyle.RoundDot, null, null, null, null);
             entries[25] = entry;
 
             //26

@@ -238,7 +238,7 @@ namespace GrapeCity.Spreadsheet.Charts
       ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
       entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // This is the only dashed line in the style: 1.5 pt, flat cap and SystemDash.
-      ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(DashStyle.SystemDash), new double?(), new long?(), new double?(), new double?());
+      ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(DashStyle.RoundDash), new double?(), new long?(), new double?(), new double?());
       styleEntryArray[25] = entry;
       
       ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?())), StyleEntryModifier.None);

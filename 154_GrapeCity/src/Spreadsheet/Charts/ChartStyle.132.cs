@@ -188,7 +188,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[11] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, .35, .65, null, 9525, null, null, null, null, DashStyle.SysDash);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, .35, .65, null, 9525, null, null, null, null, DashStyle.RoundDash);
             entries[12] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
@@ -235,7 +235,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entries[16] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, .35, .65, null, 9525, null, null, null, null, DashStyle.SysDash);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, .35, .65, null, 9525, null, null, null, null, DashStyle.RoundDash);
             entries[17] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));

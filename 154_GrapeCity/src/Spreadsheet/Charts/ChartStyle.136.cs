@@ -125,7 +125,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the only entry with a dash style, a dotted line at twice the thin width.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default(double?), default(double?), default(double?), 19050, LineCap.Round, default(LineStyle?), default(PenAlignment?), default(LineJoin?), DashStyle.SystemDot, default(double?), default(long?), default(double?), default(double?)); entries[25] = entry;
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default(double?), default(double?), default(double?), 19050, LineCap.Round, default(LineStyle?), default(PenAlignment?), default(LineJoin?), DashStyle.RoundDot, default(double?), default(long?), default(double?), default(double?)); entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, default(double?), default(double?), default(double?), default(double?)), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 }; entries[26] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
                 // line
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, null, null, null, null, DashStyle.sysDot, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, null, null, null, null, DashStyle.RoundDot, null, null, null, null);
                 // The transform value here sits in the fourth argument position, not in the
                 // two-value pairs used elsewhere, so it does not follow the sum-to-1 pattern.
                 entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.50196, null, null, null));
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
                 // line
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, DashStyle.sysDot, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, DashStyle.RoundDot, null, null, null, null);
 
                 entries[7] = entry;
             }
@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
                 // line
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, DashStyle.dash, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, DashStyle.Dash, null, null, null, null);
                 entries[12] = entry;
             }
 
@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
                 // line
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.5, 0.5, null, 9525, null, null, null, null, DashStyle.dash, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.5, 0.5, null, 9525, null, null, null, null, DashStyle.Dash, null, null, null, null);
 
                 entries[17] = entry;
             }
@@ -276,7 +276,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
                 // line
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, DashStyle.dash, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, DashStyle.Dash, null, null, null, null);
 
                 entries[23] = entry;
             }

@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // Slot 25 is the only dashed line, using DashStyle.SysDot at 1.5 pt with a flat cap.
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, DashStyle.SysDot, null, null, null, null);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Flat, null, null, null, DashStyle.RoundDot, null, null, null, null);
             array[25] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)

@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
       styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // SystemDash differs from the plain Dash used in slots 12 and 23.
-      ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.SystemDash, null, null, null, null);
+      ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.RoundDash, null, null, null, null);
       entries[25] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
       styleEntry._defRPr = new TextFormat(true)

@@ -579,7 +579,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 LineCap.Square,
                 null, null,
                 null,
-                DashStyle.SysDash);
+                DashStyle.RoundDash);
 
             entries[25] = styleEntry;
 

@@ -252,7 +252,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // The line uses the SysDot dash with round caps, so the dots draw rounded.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null,
-                19050, LineCap.Round, null, null, null, DashStyle.SysDot, null, null, null, null);
+                19050, LineCap.Round, null, null, null, DashStyle.RoundDot, null, null, null, null);
             result.styleEntries[0x19] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);

@@ -223,7 +223,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             styleEntry1._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt, drawn with the system dash pattern and a flat cap.
-            ChartStyle.ApplyLineProperties(ref styleEntry1._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 19050, new LineCap?(LineCap.Flat), null, null, null, new DashStyle?(DashStyle.SystemDash), null, null, null, null);
+            ChartStyle.ApplyLineProperties(ref styleEntry1._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, 19050, new LineCap?(LineCap.Flat), null, null, null, new DashStyle?(DashStyle.RoundDash), null, null, null, null);
             styleEntry[25] = styleEntry1;
             ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Major, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5, null, null, null, null)), StyleEntryModifier.None);
             styleEntry1._defRPr = new TextFormat(true)

@@ -186,7 +186,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // This gridline-style entry is the same as entry 11's line except for the dotted dash.
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.Light1, 0.95, null, 0.54,
-                9525, null, null, null, null, DashStyle.SystemDot,
+                9525, null, null, null, null, DashStyle.RoundDot,
                 null, null, null, null);
             entries[12] = entry;
 
@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr,
                 SchemeThemeColors.Text1, 0.95, null, 0.54,
-                9525, null, null, null, null, DashStyle.SystemDot,
+                9525, null, null, null, null, DashStyle.RoundDot,
                 null, null, null, null);
             entries[17] = entry;
 

@@ -243,7 +243,7 @@ namespace GrapeCity.Spreadsheet.Charts
             s._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt. The square-dot dash with round caps makes this the only dashed
             // line in the preset.
-            ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SquareDot, null, null, null, null);
+            ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.RoundDash, null, null, null, null);
             styles[25] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             s._defRPr = new TextFormat(true)

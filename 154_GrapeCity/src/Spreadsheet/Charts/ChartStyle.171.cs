@@ -256,7 +256,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			style._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			ApplyLineProperties(ref style._spPr,
-				SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SystemDash, null, null, null, null
+				SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.RoundDash, null, null, null, null
 			);
 			entries[25] = style;
             SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.95), StyleEntryModifier.None);

@@ -226,7 +226,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // A line width of 19050 is twice the 9525 thin width. This is the only entry here that
             // sets a dash style.
-            ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050, GrapeCity.Drawing.LineCap.Round, null, null, null, GrapeCity.Drawing.DashStyle.SystemDash, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050, GrapeCity.Drawing.LineCap.Round, null, null, null, GrapeCity.Drawing.DashStyle.RoundDash, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)

@@ -453,7 +453,7 @@ namespace GrapeCity.Spreadsheet.Charts
       e._lnRef._color = SchemeColor.CreateStyleColor( -1 );
       // Entry 25 is the only dashed line in the preset, a 1.5 pt SysDot line with round caps.
       ApplyLineProperties( ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 19050,
-                LineCap.Round, null, null, null, DashStyle.SysDot, null, null, null, null );
+                LineCap.Round, null, null, null, DashStyle.RoundDot, null, null, null, null );
       entries[ 25 ] = e;
 
       SetStyleEntry(

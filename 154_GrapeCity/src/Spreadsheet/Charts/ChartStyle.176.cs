@@ -199,7 +199,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 19050 EMUs gives a 1.5 pt line, drawn with the SysDash dash style and round caps. No
 			// line join is passed.
-			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050), new LineCap?(LineCap.Round), null, null, null, new DashStyle?(DashStyle.SysDash), null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050), new LineCap?(LineCap.Round), null, null, null, new DashStyle?(DashStyle.RoundDash), null, null, null, null);
 			styleEntryArray[25] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)

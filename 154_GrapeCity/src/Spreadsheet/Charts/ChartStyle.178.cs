@@ -235,7 +235,7 @@ public partial class ChartStyle
         entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         // A 1.5 pt line with round caps and the SysDash pattern, drawn in the series placeholder
         // colour.
-        ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.SysDash, null, null, null, null);
+        ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.RoundDash, null, null, null, null);
         styles[25] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
         entry._defRPr = new TextFormat(isBuiltIn: true)

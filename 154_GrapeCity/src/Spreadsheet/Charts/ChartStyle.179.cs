@@ -734,7 +734,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 null, 
                 null, 
                 null, 
-                DashStyle.SysDot, 
+                DashStyle.RoundDot, 
                 null, 
                 null, 
                 null, 

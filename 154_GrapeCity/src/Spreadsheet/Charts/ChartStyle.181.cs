@@ -358,7 +358,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			Ss0._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
 			// 19050 EMU gives a 1.5 pt dotted line, with round caps on each dot.
-			ApplyLineProperties(ref Ss0._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SystemDot, null, null, null, null);
+			ApplyLineProperties(ref Ss0._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.RoundDot, null, null, null, null);
 
 			// End of Style
 			style[25] = Ss0;

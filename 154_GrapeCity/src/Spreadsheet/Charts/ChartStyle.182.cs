@@ -190,7 +190,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// This is the only dashed entry. It uses the SystemDot pattern and a 1.5 pt
 			// flat-capped line, with the color taken from the series through the line reference
 			// set just above.
-			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050.0), new LineCap?(LineCap.Flat), null, null, null, new DashStyle?(DashStyle.SystemDot), null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050.0), new LineCap?(LineCap.Flat), null, null, null, new DashStyle?(DashStyle.RoundDot), null, null, null, null);
 			array[25] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), null, null, null, null)), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(isBuiltIn: true)

@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the only dashed line in the table: 1.5 pt, round cap, square dots, using the
             // placeholder colour.
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.SquareDot, null, null, null, null);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.RoundDash, null, null, null, null);
             array[25] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor?)CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true)

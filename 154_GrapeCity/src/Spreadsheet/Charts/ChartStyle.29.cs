@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ent._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt, drawn as a system dotted dash with flat caps. This is the only
             // dashed entry in the default set.
-            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.SysDot, null, null, null, null);
+            ApplyLineProperties(ref ent._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.RoundDot, null, null, null, null);
             styles[25] = ent;
 
             SetStyleEntry(ref ent, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);

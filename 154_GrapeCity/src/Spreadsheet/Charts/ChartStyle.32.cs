@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref tr, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			// A round-capped system-dot line in the placeholder colour, 1.5 pt wide, so it follows
 			// the series colour.
-			ApplyLineProperties(ref tr._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SysDot, null, null, null, null);
+			ApplyLineProperties(ref tr._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.RoundDot, null, null, null, null);
 			entries[25] = tr;
 
 			SetStyleEntry(ref tr, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);

@@ -208,7 +208,7 @@ namespace GrapeCity.Spreadsheet.Charts
             s._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is the only entry with a dash style, a system dot on a 1.5 pt flat-capped line.
             ApplyLineProperties(ref s._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null,
-                null, null, DashStyle.SysDot, null, null, null, null);
+                null, null, DashStyle.RoundDot, null, null, null, null);
             styles[25] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null),
                 StyleEntryModifier.None);

@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 StyleEntryModifier.None);
             style._lnRef._color = SchemeColor.CreateStyleColor(-1);
             ApplyLineProperties(ref style._spPr,
-                SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Square, null, null, null, DashStyle.SysDot);
+                SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Square, null, null, null, DashStyle.RoundDot);
             styles[25] = style;
 
             SetStyleEntry(ref style, 0, 0, 0, (ThemeFont)2, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35),

@@ -269,7 +269,7 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
             // This is the same scheme with a 19050 EMU (1.5 pt) width and a square-dot dash. Here
             // the join argument is null, not Round.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null,
-                null, DashStyle.SquareDot);
+                null, DashStyle.RoundDash);
             arr[25] = entry;
   }
   {

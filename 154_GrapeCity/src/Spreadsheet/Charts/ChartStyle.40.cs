@@ -218,7 +218,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // A round-capped 1.5 pt line in the placeholder colour, drawn with the SystemDot dash
             // style.
-            ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050d, GrapeCity.Drawing.LineCap.Round, null, null, null, GrapeCity.Drawing.DashStyle.SystemDot, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050d, GrapeCity.Drawing.LineCap.Round, null, null, null, GrapeCity.Drawing.DashStyle.RoundDot, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
             entry._defRPr = new GrapeCity.Drawing.TextFormat(true)

@@ -416,7 +416,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ApplyLineProperties(ref se._spPr,
                     SchemeThemeColors.PhColor, null, null, null,
                     19050.0, LineCap.Round, null, null, null,
-                    DashStyle.SysDash, null, null, null, null);
+                    DashStyle.RoundDash, null, null, null, null);
             }
             array[0x19] = se;
 

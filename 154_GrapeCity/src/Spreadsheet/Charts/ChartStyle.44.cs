@@ -180,7 +180,7 @@ public partial class ChartStyle
         SetStyleEntry(ref c, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
         // This line is twice the 9525.0 base width and uses the system dash pattern with flat
         // caps.
-        ApplyLineProperties(ref c._spPr, SchemeThemeColors.Light1, null, null, null, 19050.0, GrapeCity.Drawing.LineCap.Flat, null, null, null, GrapeCity.Drawing.DashStyle.SystemDash, null, null, null, null);
+        ApplyLineProperties(ref c._spPr, SchemeThemeColors.Light1, null, null, null, 19050.0, GrapeCity.Drawing.LineCap.Flat, null, null, null, GrapeCity.Drawing.DashStyle.RoundDash, null, null, null, null);
         b[25] = c;
         SetStyleEntry(ref c, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
         c._defRPr = new GrapeCity.Drawing.TextFormat(true) {

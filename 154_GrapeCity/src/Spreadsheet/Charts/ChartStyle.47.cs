@@ -131,7 +131,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			// The only difference from entry 10's line is the square-dot dash. Entry 17 repeats
 			// this setup as a separate instance.
-			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, null, null, null, null, GrapeCity.Drawing.DashStyle.SquareDot, null, null, null, null);
+			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, null, null, null, null, GrapeCity.Drawing.DashStyle.RoundDash, null, null, null, null);
 			entries[12] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entries[16] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, null, null, null, null, GrapeCity.Drawing.DashStyle.SquareDot, null, null, null, null);
+			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525, null, null, null, null, GrapeCity.Drawing.DashStyle.RoundDash, null, null, null, null);
 			entries[17] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

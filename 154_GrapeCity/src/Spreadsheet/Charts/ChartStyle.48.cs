@@ -193,7 +193,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // This entry matches entry 18 except for the system dot dash.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, default(double?), 9525, default(LineCap?), default(LineStyle?), default(PenAlignment?), default(LineJoin?), new DashStyle?(DashStyle.SysDot), default(double?), default(long?), default(double?), default(double?));
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, default(double?), 9525, default(LineCap?), default(LineStyle?), default(PenAlignment?), default(LineJoin?), new DashStyle?(DashStyle.RoundDot), default(double?), default(long?), default(double?), default(double?));
             entries[17] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
@@ -224,7 +224,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.CreateStyleColor(0);
             // Like entry 17, this uses a system dot dash, and it also passes an extra 0.5 line
             // parameter.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, default(double?), 9525, default(LineCap?), default(LineStyle?), default(PenAlignment?), default(LineJoin?), new DashStyle?(DashStyle.SysDot), new double?(0.5), default(long?), default(double?), default(double?));
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6, 0.4, default(double?), 9525, default(LineCap?), default(LineStyle?), default(PenAlignment?), default(LineJoin?), new DashStyle?(DashStyle.RoundDot), new double?(0.5), default(long?), default(double?), default(double?));
             entries[23] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             // This is the largest text in the style: 15 pt, bold and all capitals, with height

@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // 19050 is 1.5 pt. This is the only entry that combines the SysDash pattern with a
             // flat cap.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.SysDash, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.RoundDash, null, null, null, null);
             entries[25] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);

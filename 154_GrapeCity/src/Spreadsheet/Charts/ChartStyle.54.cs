@@ -304,7 +304,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 19050 EMU (1.5pt) dotted line with round caps, coloured by PhColor.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, 
-                DashStyle.SystemDot, null, null, null, null);
+                DashStyle.RoundDot, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);

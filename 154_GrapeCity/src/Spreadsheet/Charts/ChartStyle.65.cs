@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// The only difference between this entry and slot 17 is the index it is stored at.
 			// Both use a 9525 width with the SquareDot dash.
-			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), new double?(0.5), new double?(0.5), null, new double?(9525.0), null, null, null, null, new DashStyle?(DashStyle.SquareDot), null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), new double?(0.5), new double?(0.5), null, new double?(9525.0), null, null, null, null, new DashStyle?(DashStyle.RoundDash), null, null, null, null);
 			array[12] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), new double?(0.5), new double?(0.5), null, new double?(9525.0), null, null, null, new LineJoin?(LineJoin.Miter), null, null, null, null, null);
@@ -173,7 +173,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), new double?(0.05), new double?(0.95), null, new double?(9525.0), new LineCap?(LineCap.Square), new LineStyle?(LineStyle.Single), new PenAlignment?(PenAlignment.Left), new LineJoin?(LineJoin.Miter), null, null, null, null, null);
 			array[16] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), new double?(0.5), new double?(0.5), null, new double?(9525.0), null, null, null, null, new DashStyle?(DashStyle.SquareDot), null, null, null, null);
+			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), new double?(0.5), new double?(0.5), null, new double?(9525.0), null, null, null, null, new DashStyle?(DashStyle.RoundDash), null, null, null, null);
 			array[17] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(GrapeCity.Core.SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), null, new double?(9525.0), null, null, null, null, null, null, null, null, null);

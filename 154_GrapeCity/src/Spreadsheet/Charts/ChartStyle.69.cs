@@ -271,7 +271,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The width of 19050 is double the 9525 used by the other lines, combined with a round
             // cap and a system dot dash.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050,
-                LineCap.Round, null, null, null, DashStyle.SysDot, null, null, null, null);
+                LineCap.Round, null, null, null, DashStyle.RoundDot, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Light1, 0.75, null, null, null, null, null), StyleEntryModifier.None);

@@ -156,7 +156,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			_Line2._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.5, 0.5));
 			array[11] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null, DashStyle.SystemDash);
+			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null, DashStyle.RoundDash);
 			array[12] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Dark1, 0.65, 0.35, null, 9525.0, null, null, null, LineJoin.Bevel, null);
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			_Line2._spPr._lineProperties.Brush = value;
 			array[16] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
-			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null, DashStyle.SystemDash);
+			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Dark1, 0.35, 0.65, null, 9525.0, null, null, null, null, DashStyle.RoundDash);
 			array[17] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Dark1, 0.5, 0.5, null, 9525.0, null, null, null, null, null);

@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 e._lnRef._color = SchemeColor.CreateStyleColor(-1);
                 // This is the only dashed line in this style. It uses the system dot pattern on
                 // top of the settings shared with entries 7 and 8.
-                ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.SysDot, null, null, null, null);
+                ApplyLineProperties(ref e._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Flat, null, null, null, DashStyle.RoundDot, null, null, null, null);
                 styles[25] = e;
             }
             {

@@ -203,7 +203,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// 19050 EMUs is 1.5 pt. Apart from width and colour, this line sets only a flat cap
 			// and a system dotted dash; join, style and alignment stay null.
-			ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050), new LineCap?(LineCap.Flat), null, null, null, new DashStyle?(DashStyle.SysDot), null, null, null, null);
+			ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), null, null, null, new double?(19050), new LineCap?(LineCap.Flat), null, null, null, new DashStyle?(DashStyle.RoundDot), null, null, null, null);
 			styleEntryArray[25] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 			styleEntry._defRPr = new TextFormat(true)

@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // This is the only dashed line in the preset: SystemDot, with round caps, width 19050
             // and colour from PhColor.
-            ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050.0, GrapeCity.Drawing.LineCap.Round, null, null, null, DashStyle.SystemDot);
+            ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050.0, GrapeCity.Drawing.LineCap.Round, null, null, null, DashStyle.RoundDot);
             array[25] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.None, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(isBuiltIn: true)

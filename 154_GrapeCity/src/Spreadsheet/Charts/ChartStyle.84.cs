@@ -246,7 +246,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // The width is 19050 EMU, which is 1.5 pt, drawn with the SysDash dash style and round
             // caps.
-            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.SysDash);
+            ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.RoundDash);
             array[25] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35));
             styleEntry._defRPr = new TextFormat(isBuiltIn: true)

@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // caps. The line colour comes from the placeholder colour rather than a fixed theme
             // colour.
             ApplyLineProperties(ref obj._spPr,
-                SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SysDash, null, null, null, null
+                SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.RoundDash, null, null, null, null
                 );
             entries[25] = obj;
 

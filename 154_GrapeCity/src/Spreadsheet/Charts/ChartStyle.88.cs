@@ -145,7 +145,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // This is a 1.5 pt long-dash-dot-dot line with round caps. Its join is left null,
             // unlike the other PhColor lines.
-            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.LongDashDotDot, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050.0, LineCap.Round, null, null, null, DashStyle.LargeDashDotDot, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
             entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };

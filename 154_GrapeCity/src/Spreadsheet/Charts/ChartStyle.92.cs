@@ -240,7 +240,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// A 1.5 pt line (19050 EMU) with round caps and the system dot dash, also drawn in the
 			// placeholder colour.
-			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SystemDot, null, null, null, null);
+			ApplyLineProperties(ref styleEntry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.RoundDot, null, null, null, null);
 			styleEntries[25] = styleEntry;
 
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);

@@ -146,7 +146,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			se._lnRef._color = SchemeColor.Empty;
 			// A 1.5 pt (19050 EMU) dotted line with round caps, with its colour taken from PhColor
 			// after the line reference colour is cleared.
-			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SystemDot, null, null, null, null);
+			ApplyLineProperties(ref se._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.RoundDot, null, null, null, null);
 			add[25] = se;
 			SetStyleEntry(ref se,  0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
 			se._defRPr = new TextFormat(true) { FontSize = 9f, Kerning = 1200 };

@@ -122,7 +122,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntryArray[24] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, (SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1)), StyleEntryModifier.None);
             styleEntry._lnRef._color = SchemeColor.CreateStyleColor(-1);
-            ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.SysDot);
+            ApplyLineProperties(ref styleEntry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, DashStyle.RoundDot);
             styleEntryArray[25] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Major, (CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Text1, 0.65, 0.35)), StyleEntryModifier.None);
             styleEntry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };

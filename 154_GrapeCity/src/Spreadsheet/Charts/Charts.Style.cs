@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 			// This is the only entry with a dash style, a dotted line with square caps and a 19050
 			// width.
-			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Square, null, null, null, DashStyle.SystemDot);
+			ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Square, null, null, null, DashStyle.RoundDot);
 			cats[25] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35));

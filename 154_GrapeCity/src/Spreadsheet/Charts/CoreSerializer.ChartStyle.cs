@@ -297,7 +297,7 @@ namespace GrapeCity.Spreadsheet.Charts {
         SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
       entry._lnRef._color = SchemeColor.CreateStyleColor(0);
       // A 0.75 pt system-dot dashed line. The 0.5 is the argument after the dash style.
-      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6d, 0.4d, null, 9525d, null, null, null, null, DashStyle.SysDot, 0.5d, null, null, null);
+      ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, 0.6d, 0.4d, null, 9525d, null, null, null, null, DashStyle.RoundDot, 0.5d, null, null, null);
       entries[23] = entry;
 
       SetStyleEntry(

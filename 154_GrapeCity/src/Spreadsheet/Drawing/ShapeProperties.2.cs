@@ -647,7 +647,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 								case "ln":
 									_lineProperties = new Pen();
-									_lineProperties.m_m(reader, unitConverter);
+									_lineProperties.Import(reader, unitConverter);
 									break;
 
 								case "noFill":
@@ -744,7 +744,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 																// marked not visible, so Export writes it back as
 																// hiddenLine.
 																_lineProperties = new Pen();
-																_lineProperties.m_m(reader, context.UnitConverter);
+																_lineProperties.Import(reader, context.UnitConverter);
 																_lineProperties.Visible = false;
 															}
 														}

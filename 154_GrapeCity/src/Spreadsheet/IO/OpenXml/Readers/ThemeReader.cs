@@ -290,7 +290,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
 			DynamicArray<Pen> pens = new DynamicArray<Pen>(3);
 			while (reader.Read() && reader.NodeType == XmlNodeType.Element) {
 				var pen = new Pen();
-				pen.m_m(reader, unitConverter);
+				pen.Import(reader, unitConverter);
 				pens.Add(pen);
 			}
 			formatScheme._c = pens.ToArray();

@@ -1,0 +1,235 @@
+using System;
+using System.Xml;
+using GrapeCity.Core;
+using GrapeCity.IO.Packaging;
+using GrapeCity.Spreadsheet;
+using GrapeCity.Spreadsheet.IO.OpenXml;
+
+namespace GrapeCity.Drawing
+{
+    /// <summary>
+    /// A line's format (DrawingML ln, CT_LineProperties): fill, width in pixels, dash, compound
+    /// style, alignment, cap, join and arrowheads. A value counts as given only once it is set
+    /// (<see cref="IsSet"/>); <see cref="NoPen"/> is the line that isn't drawn (noFill).
+    /// </summary>
+    public class Pen
+    {
+        /// <summary>The values a pen can give.</summary>
+        [Flags]
+        public enum Attributes
+        {
+            None = 0,
+            Brush = 1,
+            Width = 2,
+            DashStyle = 4,
+            Style = 8,
+            Alignment = 16,
+            LineCap = 32,
+            LineJoin = 64,
+            MiterLimit = 128,
+            LineEndHead = 256,
+            LineEndTail = 512,
+        }
+
+        private static readonly string[] DashNames =
+        {
+            "solid", "dot", "dash", "lgDash", "dashDot", "lgDashDot", "lgDashDotDot", "sysDash", "sysDot", "sysDashDot", "sysDashDotDot",
+        };
+        private static readonly string[] CompoundNames = { "sng", "dbl", "thickThin", "thinThick", "tri" };
+        private static readonly string[] CapNames = { "rnd", "sq", "flat" };
+        private static readonly string[] AlignmentNames = { "ctr", "in" };
+
+        /// <summary>The line that isn't drawn.</summary>
+        public static readonly Pen NoPen = new Pen(Brush.Empty, 0.0);
+
+        private Attributes _set;
+        private Brush _brush;
+        private double _width;
+        private DashStyle _dashStyle;
+        private LineStyle _style;
+        private PenAlignment _alignment;
+        private LineCap _lineCap;
+        private LineJoin _lineJoin;
+        private double _miterLimit;
+        private LineEnd _lineEndHead;
+        private LineEnd _lineEndTail;
+        private bool _visible = true;
+
+        public Pen()
+        {
+        }
+
+        public Pen(Brush brush, double width)
+        {
+            Brush = brush;
+            Width = width;
+        }
+
+        public Pen(SchemeColor color, double width)
+            : this(new SolidColorBrush(color), width)
+        {
+        }
+
+        public Pen(Pen pen)
+        {
+            if (pen != null)
+                CopyFrom(pen);
+        }
+
+        public Brush Brush { get => _brush; set { _brush = value; Mark(Attributes.Brush, value != null); } }
+        /// <summary>Width in pixels.</summary>
+        public double Width { get => _width; set { _width = value; _set |= Attributes.Width; } }
+        public DashStyle DashStyle { get => _dashStyle; set { _dashStyle = value; _set |= Attributes.DashStyle; } }
+        /// <summary>Compound line (single, double, thick-thin ...).</summary>
+        public LineStyle Style { get => _style; set { _style = value; _set |= Attributes.Style; } }
+        public PenAlignment Alignment { get => _alignment; set { _alignment = value; _set |= Attributes.Alignment; } }
+        public LineCap LineCap { get => _lineCap; set { _lineCap = value; _set |= Attributes.LineCap; } }
+        public LineJoin LineJoin { get => _lineJoin; set { _lineJoin = value; _set |= Attributes.LineJoin; } }
+        /// <summary>Miter limit of a miter join, as a multiple of the width.</summary>
+        public double MiterLimit { get => _miterLimit; set { _miterLimit = value; _set |= Attributes.MiterLimit; } }
+        public LineEnd LineEndHead { get => _lineEndHead; set { _lineEndHead = value; _set |= Attributes.LineEndHead; } }
+        public LineEnd LineEndTail { get => _lineEndTail; set { _lineEndTail = value; _set |= Attributes.LineEndTail; } }
+        public bool Visible { get => _visible; set => _visible = value; }
+
+        public bool IsSet(Attributes attribute) => (_set & attribute) == attribute;
+
+        /// <summary>A pen that gives nothing.</summary>
+        public bool IsEmpty() => _set == Attributes.None;
+
+        /// <summary>Whether the line isn't drawn (its fill is no fill).</summary>
+        public bool IsNoLine() => ReferenceEquals(_brush, Brush.Empty);
+
+        private void Mark(Attributes attribute, bool set)
+        {
+            if (set)
+                _set |= attribute;
+            else
+                _set &= ~attribute;
+        }
+
+        private void CopyFrom(Pen pen)
+        {
+            _set = pen._set;
+            _brush = pen._brush;
+            _width = pen._width;
+            _dashStyle = pen._dashStyle;
+            _style = pen._style;
+            _alignment = pen._alignment;
+            _lineCap = pen._lineCap;
+            _lineJoin = pen._lineJoin;
+            _miterLimit = pen._miterLimit;
+            _lineEndHead = pen._lineEndHead;
+            _lineEndTail = pen._lineEndTail;
+            _visible = pen._visible;
+        }
+
+        public Pen Clone() => new Pen(this);
+
+        /// <summary>A new pen: this pen's values over <paramref name="pen"/>'s.</summary>
+        public Pen Merge(Pen pen)
+        {
+            var result = new Pen(this);
+            if (pen == null)
+                return result;
+            foreach (Attributes attribute in Enum.GetValues(typeof(Attributes)))
+            {
+                if (attribute == Attributes.None || result.IsSet(attribute) || !pen.IsSet(attribute))
+                    continue;
+                switch (attribute)
+                {
+                    case Attributes.Brush: result.Brush = pen._brush; break;
+                    case Attributes.Width: result.Width = pen._width; break;
+                    case Attributes.DashStyle: result.DashStyle = pen._dashStyle; break;
+                    case Attributes.Style: result.Style = pen._style; break;
+                    case Attributes.Alignment: result.Alignment = pen._alignment; break;
+                    case Attributes.LineCap: result.LineCap = pen._lineCap; break;
+                    case Attributes.LineJoin: result.LineJoin = pen._lineJoin; break;
+                    case Attributes.MiterLimit: result.MiterLimit = pen._miterLimit; break;
+                    case Attributes.LineEndHead: result.LineEndHead = pen._lineEndHead; break;
+                    case Attributes.LineEndTail: result.LineEndTail = pen._lineEndTail; break;
+                }
+            }
+            return result;
+        }
+
+        /// <summary>Reads the ln element the reader is on; leaves the reader on its end.</summary>
+        internal void Import(XmlReader reader, UnitConverter unitConverter)
+        {
+            string value;
+            if ((value = reader.GetAttribute("w")) != null)
+                Width = unitConverter.EmusToPixelsFP(long.Parse(value, SpreadsheetHelper.InvariantCultureInfo));
+            if ((value = reader.GetAttribute("cap")) != null && Array.IndexOf(CapNames, value) >= 0)
+                LineCap = (LineCap)Array.IndexOf(CapNames, value);
+            if ((value = reader.GetAttribute("cmpd")) != null && Array.IndexOf(CompoundNames, value) >= 0)
+                Style = (LineStyle)Array.IndexOf(CompoundNames, value);
+            if ((value = reader.GetAttribute("algn")) != null && Array.IndexOf(AlignmentNames, value) >= 0)
+                Alignment = (PenAlignment)Array.IndexOf(AlignmentNames, value);
+            if (reader.IsEmptyElement)
+                return;
+            while (reader.Read())
+            {
+                if (reader.NodeType == XmlNodeType.EndElement)
+                    return;
+                if (reader.NodeType != XmlNodeType.Element)
+                    continue;
+                switch (reader.LocalName)
+                {
+                    case "noFill":
+                        Brush = Brush.Empty;
+                        break;
+                    case "solidFill":
+                        var fill = new SolidColorBrush();
+                        fill.ReadFromXml(reader);
+                        Brush = fill;
+                        continue;
+                    case "prstDash":
+                        int dash = Array.IndexOf(DashNames, reader.GetAttribute("val"));
+                        if (dash >= 0)
+                            DashStyle = (DashStyle)dash;
+                        break;
+                    case "round":
+                        LineJoin = LineJoin.Round;
+                        break;
+                    case "bevel":
+                        LineJoin = LineJoin.Bevel;
+                        break;
+                    case "miter":
+                        LineJoin = LineJoin.Miter;
+                        if ((value = reader.GetAttribute("lim")) != null)
+                            MiterLimit = int.Parse(value, SpreadsheetHelper.InvariantCultureInfo) / 100000.0;
+                        break;
+                }
+                reader.IgnoreReadingElement();
+            }
+        }
+
+        /// <summary>Writes the pen as &lt;prefix:localName&gt; with the values it gives.</summary>
+        internal void Export(XmlWriter writer, PackagePart part, ExportContext context, bool v8Scope, ref int drawingIdCounter, string prefix = "a", string localName = "ln")
+        {
+            writer.WriteStartElement(prefix, localName, null);
+            if (IsSet(Attributes.Width))
+                writer.WriteAttributeString("w", context.UnitConverter.PixelsToEmus(_width).ToString(SpreadsheetHelper.InvariantCultureInfo));
+            if (IsSet(Attributes.LineCap))
+                writer.WriteAttributeString("cap", CapNames[(int)_lineCap]);
+            if (IsSet(Attributes.Style))
+                writer.WriteAttributeString("cmpd", CompoundNames[(int)_style]);
+            if (IsSet(Attributes.Alignment) && (int)_alignment < AlignmentNames.Length)
+                writer.WriteAttributeString("algn", AlignmentNames[(int)_alignment]);
+            _brush?.WriteXml(writer, part, context, v8Scope, ref drawingIdCounter, prefix);
+            if (IsSet(Attributes.DashStyle) && (int)_dashStyle < DashNames.Length)
+            {
+                writer.WriteStartElement(prefix, "prstDash", null);
+                writer.WriteAttributeString("val", DashNames[(int)_dashStyle]);
+                writer.WriteEndElement();
+            }
+            if (IsSet(Attributes.LineJoin))
+            {
+                writer.WriteStartElement(prefix, _lineJoin == LineJoin.Round ? "round" : _lineJoin == LineJoin.Bevel ? "bevel" : "miter", null);
+                if (_lineJoin == LineJoin.Miter && IsSet(Attributes.MiterLimit))
+                    writer.WriteAttributeString("lim", ((int)Math.Round(_miterLimit * 100000.0)).ToString(SpreadsheetHelper.InvariantCultureInfo));
+                writer.WriteEndElement();
+            }
+            writer.WriteEndElement();
+        }
+    }
+}
