@@ -5,6 +5,9 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ControlItem = GrapeCity.Documents.Excel.Drawing.ControlItem; // two imported namespaces hold this name: the one this file means
+using ShapeBinding = GrapeCity.Documents.Excel.Forms.ShapeBinding; // two imported namespaces hold this name: the one this file means
+using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {
@@ -17,7 +20,7 @@ namespace GrapeCity.Documents.Excel
 		public ControlsSynchronizer(Worksheet4 worksheet)
 		{
 			// Shares the worksheet's shape list, so changes here show in the worksheet drawing.
-			this.Shapes = ((DrawingContext)worksheet).DrawingObjects.abj;
+			this.Shapes = ((DrawingContext)worksheet).DrawingObjects.ShapeItems;
 		}
 
 		public VmlDrawing2 VmlDrawing

@@ -55,11 +55,11 @@ namespace GrapeCity.Documents.Excel
 
         GrapeCity.Documents.Excel.IValueFactory ActiveRenderInfo { get; }
 
-        global::ShapeCollection Shapes { get; }
+        global::WorkbookProperties Shapes { get; }
 
         global::CommentCollection Comments2 { get; }
 
-        global::ProtectionSettings Protection { get; }
+        global::WorkbookProtection Protection { get; }
 
         global::HyperlinkCollection Hyperlinks { get; }
 

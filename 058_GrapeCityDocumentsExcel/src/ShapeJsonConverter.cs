@@ -6,6 +6,8 @@ namespace GrapeCity.Documents.Excel
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
+    using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
     /// <summary>
     /// This class handles save/load sheet shapes to/from workbook json.
@@ -249,7 +251,7 @@ namespace GrapeCity.Documents.Excel
                     var anchor = ReadShape(reader, sh);
                     if (!useJSONFormat)
                     {
-                        sheet.DrawingObjects.abj.Add(anchor);
+                        sheet.DrawingObjects.ShapeItems.Add(anchor);
                         sh.Properties.Add(new Tuple<string, object>("sheet", sheet));
                         shapes.Add(sh);
                     }

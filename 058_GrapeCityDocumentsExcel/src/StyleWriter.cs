@@ -10,6 +10,7 @@ using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using Newtonsoft.Json;
+using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
 // ReSharper disable LocalizableElement
 
 namespace GrapeCity.Documents.Excel
@@ -649,19 +650,19 @@ namespace GrapeCity.Documents.Excel
                     {
                         int specIndex = index - 20000000;
                         if (scope == RangeScope.Cell)
-                            cellType = sheet.CellStyles.e.a(specIndex);
+                            cellType = sheet.CellStyles.Cells.a(specIndex);
                         else if (scope == RangeScope.Row)
-                            cellType = sheet.CellStyles.f.a(specIndex);
-                        else if (scope == RangeScope.Column) cellType = sheet.CellStyles.g.a(specIndex);
+                            cellType = sheet.CellStyles.Rows.a(specIndex);
+                        else if (scope == RangeScope.Column) cellType = sheet.CellStyles.Columns.a(specIndex);
                     }
                     else
                     {
                         int overrideIndex = index - 30000000;
                         if (scope == RangeScope.Cell)
-                            overrides = sheet.CellFills.e.a(overrideIndex);
+                            overrides = sheet.CellFills.Cells.a(overrideIndex);
                         else if (scope == RangeScope.Row)
-                            overrides = sheet.CellFills.f.a(overrideIndex);
-                        else if (scope == RangeScope.Column) overrides = sheet.CellFills.g.a(overrideIndex);
+                            overrides = sheet.CellFills.Rows.a(overrideIndex);
+                        else if (scope == RangeScope.Column) overrides = sheet.CellFills.Columns.a(overrideIndex);
                     }
                 }
 
@@ -1887,8 +1888,8 @@ namespace GrapeCity.Documents.Excel
                 var oneCellAnchor = (SizedSegment)(object)anchor;
                 x = oneCellAnchor.Group.c * scaleX;
                 y = oneCellAnchor.Group.d * scaleY;
-                width = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.c));
-                height = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.d));
+                width = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.Low));
+                height = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.High));
             }
 
             writer.WriteProperty("x", x);

@@ -4,6 +4,7 @@ using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Forms;
 using System.Collections.Generic;
 using System.Linq;
+using ControlItem = GrapeCity.Documents.Excel.Drawing.ControlItem; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {
@@ -121,7 +122,7 @@ namespace GrapeCity.Documents.Excel
     public BookViewsWriter2(WorkbookDocument wi)
       : base("bookViews")
     {
-      for (int i = 0; i < wi.SheetViewLists.Views.Count; i++)
+      for (int i = 0; i < wi.SheetViewLists.Items.Count; i++)
       {
         Children.Add(new WorkbookViewWriter(wi.CurrentSheetView));
       }
@@ -248,11 +249,11 @@ namespace GrapeCity.Documents.Excel
       if (_wb.CalculationEngine.IterativeCalculations)
         s.WriteAttribute("iterate", "1");
       // Iteration count and delta are written only when they differ from 100 and 0.001.
-      if (_wb.CalculationEngine.MaxIterations != 100)
-        s.WriteAttribute("iterateCount", _wb.CalculationEngine.MaxIterations.ToString());
+      if (_wb.CalculationEngine.IterationLimit != 100)
+        s.WriteAttribute("iterateCount", _wb.CalculationEngine.IterationLimit.ToString());
       // The delta uses the invariant culture so the decimal separator stays a dot on any locale.
-      if (_wb.CalculationEngine.Epsilon != 0.001)
-        s.WriteAttribute("iterateDelta", _wb.CalculationEngine.Epsilon.ToString(System.Globalization.CultureInfo.InvariantCulture));
+      if (_wb.CalculationEngine.IterationDelta != 0.001)
+        s.WriteAttribute("iterateDelta", _wb.CalculationEngine.IterationDelta.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
   }
 
@@ -279,11 +280,11 @@ namespace GrapeCity.Documents.Excel
         _context.RecordFlags2 = _wb.CalculationEngine.CreateNameIndex();
       }
       // With no defined names the definedNames element gets no children at all.
-      if (_wb.CalculationEngine.DefinedNames.Count > 0)
+      if (_wb.CalculationEngine.Workbook.Count > 0)
       {
         s.WriteStartPart(XmlNames.ColorPrefix);
         s.WriteStartChildren();
-        foreach (ViewState2 dn in _wb.CalculationEngine.DefinedNames)
+        foreach (ViewState2 dn in _wb.CalculationEngine.Workbook)
         {
           // A name is written only if it is not locked and ShouldSkipDefinedName does not reject
           // it.
@@ -374,7 +375,7 @@ namespace GrapeCity.Documents.Excel
       s.IsInline = false;
 
       var contents = new List<Frame2>();
-      foreach (ShapeBinding control in _worksheet.Events.FormControls)
+      foreach (ShapeBinding control in _worksheet.Events.ControlLinks)
       {
         var content = SerializeControl(control.ClientAnchor);
         if (content != null)

@@ -127,8 +127,8 @@ namespace GrapeCity.Documents.Excel
             // cell are told about it. This happens only when DrawingObjects.abm is set.
             if ((style.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
             {
-                if (this.DrawingObjects.abm)
-                    this.DrawingObjects.axe(new List<CellRange4>() { new CellRange4(row, column, 1, 1) }, style);
+                if (this.DrawingObjects.IsDirty)
+                    this.DrawingObjects.ApplyToCells(new List<CellRange4>() { new CellRange4(row, column, 1, 1) }, style);
             }
         }
 
@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Excel
             // On this path the drawing objects are notified without checking abm.
             if ((style.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
             {
-                this.DrawingObjects.axe(ranges, style);
+                this.DrawingObjects.ApplyToCells(ranges, style);
             }
         }
 
@@ -609,15 +609,15 @@ namespace GrapeCity.Documents.Excel
                     }
                     this.Tables.aum(ranges, suspendNotification, false);
                     this.DataTables.gd(ranges);
-                    this.CellData2.gd(ranges);
+                    this.CellData2.Remove(ranges);
                 }
 
                 if ((clearOptions & WorksheetUpdateParts.Style) == WorksheetUpdateParts.Style)
                 {
                     this.CellValues.ClearRanges(calcRanges);
-                    this.CellStyles.aow(calcRanges);
-                    this.CellLinks.aow(calcRanges);
-                    this.CellFills.aow(calcRanges);
+                    this.CellStyles.ClearRects(calcRanges);
+                    this.CellLinks.ClearRects(calcRanges);
+                    this.CellFills.ClearRects(calcRanges);
                     if (this.cellStore2 != null)
                         this.cellStore2.gf(ranges);
                 }
@@ -641,7 +641,7 @@ namespace GrapeCity.Documents.Excel
                                 this.AutoFilterMode = false;
                         }
                     }
-                    this.Borders.aow(calcRanges);
+                    this.Borders.ClearRects(calcRanges);
                 }
 
                 // These extra stores are cleared only for an exact All request, not for any other
@@ -653,12 +653,12 @@ namespace GrapeCity.Documents.Excel
                         this.dataService.vf(ranges);
                     if (this.filters != null)
                         this.filters.afq(ranges);
-                    this.Pivots.aow(calcRanges);
-                    this.Sparklines.aow(calcRanges);
-                    this.CellStyles.aow(calcRanges);
-                    this.ChartObjects.aow(calcRanges);
-                    this.CellFills.aow(calcRanges);
-                    this.CellLinks.aow(calcRanges);
+                    this.Pivots.ClearRects(calcRanges);
+                    this.Sparklines.ClearRects(calcRanges);
+                    this.CellStyles.ClearRects(calcRanges);
+                    this.ChartObjects.ClearRects(calcRanges);
+                    this.CellFills.ClearRects(calcRanges);
+                    this.CellLinks.ClearRects(calcRanges);
                     this.Filters.als(calcRanges);
                 }
             }
@@ -957,7 +957,7 @@ namespace GrapeCity.Documents.Excel
             // The format is parsed with the workbook's culture. The zero test comes first, so a
             // value that is zero under this format and below 1 is a TimeSpan even if the negative
             // test would also match.
-            var fType = this.calculator.Sheet.aif(formatCode, this.Workbook2.Culture).aho();
+            var fType = this.calculator.Sheet.GetFormatter(formatCode, this.Workbook2.Culture).aho();
             if (fType.IsZero(value) && value < 1d)
             {
                 return ParsedValueKind.TimeSpan;
@@ -1189,16 +1189,16 @@ namespace GrapeCity.Documents.Excel
             if (usedRange.HasValue)
             {
                 var u = usedRange.Value;
-                u.IntersectWith(this.CellStyles.e.c.n);
+                u.IntersectWith(this.CellStyles.Cells.c.n);
                 var u2 = usedRange.Value;
-                u2.IntersectWith(this.CellFills.e.c.n);
+                u2.IntersectWith(this.CellFills.Cells.c.n);
                 ur3.ExpandToInclude(u);
                 ur3.ExpandToInclude(u2);
             }
             else
             {
-                ur3.ExpandToInclude(this.CellStyles.e.c.n);
-                ur3.ExpandToInclude(this.CellFills.e.c.n);
+                ur3.ExpandToInclude(this.CellStyles.Cells.c.n);
+                ur3.ExpandToInclude(this.CellFills.Cells.c.n);
             }
             // An empty combined extent leaves the bounds unchanged.
             if (!ur3.IsEmpty)

@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel
             // The drawing, VML and legacy drawing steps are added only when the matching flag is
             // set. The same flags later decide whether a relationship entry is written, so an
             // element and its relationship always appear together.
-            this.needDrawingRelationship = worksheet.DrawingObjects.HasDrawings;
+            this.needDrawingRelationship = worksheet.DrawingObjects.HasShapes;
             if (this.needDrawingRelationship)
             {
                 Children.Add(new DrawingStep());
@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel
 
             // One comments relationship covers both plain and threaded comments. It is written if
             // either kind has items.
-            if (worksheet.Comments3.Comments.Items.Count > 0 || worksheet.Groups.Threads.Items.Count > 0)
+            if (worksheet.Comments3.Comments.Comments.Count > 0 || worksheet.Groups.Threads.Threads.Count > 0)
             {
                 w.WriteStartElement();
                 w.WriteAttribute("n_", "Relationship");
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel
             w.WriteStartPart(XmlNames.LosslessMode);
             w.WriteStartElement();
             w.WriteProperty(XmlNames.AllowCellOverflow, true);
-            if (worksheet.CalculationOptions.Names.NameCount > 0)
+            if (worksheet.CalculationOptions.Workbook.NameCount > 0)
             {
                 // Defined names are written inline. The flag is reset after the list closes, so
                 // later output is unaffected.
@@ -330,7 +330,7 @@ namespace GrapeCity.Documents.Excel
 
                 w.WriteStartPart("definedNames");
                 w.WriteStartChildren();
-                foreach (ViewState2 name in worksheet.CalculationOptions.Names)
+                foreach (ViewState2 name in worksheet.CalculationOptions.Workbook)
                 {
                     if (WorkbookXmlWriter.ShouldSkipDefinedName(Link.RecordFlags2, name.Caption, worksheet.Name, hasUnusedNames))
                         continue;

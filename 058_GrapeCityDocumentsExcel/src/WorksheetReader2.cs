@@ -9,6 +9,9 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
+using ControlItem = GrapeCity.Documents.Excel.Drawing.ControlItem; // two imported namespaces hold this name: the one this file means
+using ShapeData = GrapeCity.Documents.Excel.Drawing.ShapeData; // two imported namespaces hold this name: the one this file means
+using TwoCellAnchor = GrapeCity.Documents.Excel.Drawing.TwoCellAnchor; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {
@@ -661,11 +664,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			Dictionary<string, VmlShape> shapes = ((SheetCommentManager)comments).GetCellMap();
 			// Walks backwards so RemoveAt does not shift entries that have not been visited yet.
-			for (int i = comments.Comments.d.Count - 1; i >= 0; i--)
+			for (int i = comments.Comments.Comments.Count - 1; i >= 0; i--)
 			{
-				if (!shapes.ContainsKey(comments.Comments.d[i].h.ToString()))
+				if (!shapes.ContainsKey(comments.Comments.Comments[i].h.ToString()))
 				{
-					comments.Comments.d.RemoveAt(i);
+					comments.Comments.Comments.RemoveAt(i);
 				}
 			}
 		}

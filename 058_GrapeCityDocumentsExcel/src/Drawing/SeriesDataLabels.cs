@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
+    using GroupShape = GrapeCity.Documents.Excel.Drawing.OOModels.GroupShape; // the data label model, not the group shape
     /// <summary>
     /// Series-level labels: owns the lazily created per-point DataLabel objects, keyed by point
     /// index.
@@ -238,7 +239,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             string formatCode = null;
             if (sheet != null)
             {
-                PictureSizeInfo reference = chartSource.ValueReferences[0];
+                CellReference reference = chartSource.ValueReferences[0];
                 FormattedCell cell = sheet.GetCellFormat(reference.Row, reference.Column);
                 if (cell != null)
                 {

@@ -70,14 +70,32 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 			this.package = null;
 		}
 
-		/// <summary>Loads the main part of the document; it asks for the parts it relates to.</summary>
+		/// <summary>
+		/// Loads the document's property parts (core and extended, those the package relates to and
+		/// a manager reads), then its main part, which asks for the parts it relates to. A package
+		/// without a main part of a kind a manager reads holds no document.
+		/// </summary>
 		protected virtual WorkItem LoadCore()
 		{
+			List<IPackageRelationship> relationships = new List<IPackageRelationship>();
+			foreach (PartManagerBase partManager in this.partManagers.Values)
+			{
+				if (partManager is CorePropertiesPartManager || partManager is ExtendedPropertiesPartManager)
+					relationships.AddRange(this.package.GetRelationshipsByType(this.GetRelationshipType(partManager.RelationshipType)));
+			}
+
 			string type = this.Conformance == ST_ConformanceClass.Strict ? StrictOfficeDocumentRelationshipType : PackagePartNames.OfficeDocumentRelationshipType;
 			foreach (IPackageRelationship relationship in this.package.GetRelationshipsByType(type))
-				return new WorkItem(() => this.GetPartData(relationship));
+			{
+				Uri partUri = System.IO.Packaging.PackUriHelper.ResolvePartUri(relationship.SourceUri, relationship.TargetUri);
+				if (this.package.PartExists(partUri) == false || this.partManagers.ContainsKey(this.package.GetPart(partUri).ContentType) == false)
+					break;
 
-			return null;
+				relationships.Add(relationship);
+				return new WorkItem(() => relationships.ForEach(r => this.GetPartData(r)));
+			}
+
+			throw new InvalidDataException();
 		}
 
 		protected virtual WorkItem SaveCore()
@@ -117,9 +135,9 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 				IPackagePart source = this.ActivePart;
 				string relationshipId = preferredRelationshipId ?? this.GetNewRelationshipId(source);
 				if (source == null)
-					this.package.CreateRelationship(partUri, partManager.RelationshipType, relationshipId);
+					this.package.CreateRelationship(partUri, this.GetRelationshipType(partManager.RelationshipType), relationshipId);
 				else
-					source.CreateRelationship(GetRelativeUri(source.Uri, partUri), partManager.RelationshipType, relationshipId);
+					source.CreateRelationship(GetRelativeUri(source.Uri, partUri), this.GetRelationshipType(partManager.RelationshipType), relationshipId);
 
 				IPackagePart part = this.package.CreatePart(partUri, partManager.ContentType);
 				if (context != null)
@@ -130,6 +148,21 @@ namespace Infragistics.Documents.OfficeOpenXml.Core
 
 				return Tuple.Create(partUri, relationshipId);
 			});
+		}
+
+		/// <summary>
+		/// A relationship type as the document's conformance class names it: a strict document names
+		/// the officeDocument relationships under purl.oclc.org (the extended properties as
+		/// extendedProperties); the package's own (core properties) stay.
+		/// </summary>
+		internal string GetRelationshipType(string relationshipType)
+		{
+			const string TransitionalRelationships = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/";
+			if (this.Conformance != ST_ConformanceClass.Strict || relationshipType == null || relationshipType.StartsWith(TransitionalRelationships, StringComparison.Ordinal) == false)
+				return relationshipType;
+
+			string name = relationshipType.Substring(TransitionalRelationships.Length);
+			return "http://purl.oclc.org/ooxml/officeDocument/relationships/" + (name == "extended-properties" ? "extendedProperties" : name);
 		}
 
 		/// <summary>A relationship from the part at hand to a target outside the package; the result is its id.</summary>
