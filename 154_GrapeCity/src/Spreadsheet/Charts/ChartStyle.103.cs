@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = GrapeCity.Drawing.TextCaps.All
             };
             entities[0] = styleEntry;
@@ -47,7 +47,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[1] = styleEntry;
 
@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[2] = styleEntry;
 
@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[3] = styleEntry;
 
@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             // Slot 4 builds its text body properties field by field. Slots 19 and 24 use
             // CreateTextBodyProperties instead. Changing the helper does not affect this slot.
@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[10] = styleEntry;
 
@@ -155,7 +155,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // SquareDot dashes appear only in slots 12, 17 and 23. Slot 17 uses the 0.5 and 0.5
             // transform pair, while slots 12 and 23 use 0.35 and 0.65.
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.SquareDot), new double?(), new long?(), new double?(), new double?());
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.RoundDash), new double?(), new long?(), new double?(), new double?());
             entities[12] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -178,7 +178,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entities[16] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.5), new double?(0.5), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.SquareDot), new double?(), new long?(), new double?(), new double?());
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.5), new double?(0.5), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.RoundDash), new double?(), new long?(), new double?(), new double?());
             entities[17] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
             entities[19] = styleEntry;
@@ -204,12 +204,12 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[22] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
-            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.SquareDot), new double?(), new long?(), new double?(), new double?());
+            ChartStyle.ApplyLineProperties(ref styleEntry._spPr, new SchemeThemeColors?(SchemeThemeColors.Text1), new double?(0.35), new double?(0.65), new double?(), new double?(9525), new GrapeCity.Drawing.LineCap?(), new GrapeCity.Drawing.LineStyle?(), new GrapeCity.Drawing.PenAlignment?(), new GrapeCity.Drawing.LineJoin?(), new GrapeCity.Drawing.DashStyle?(GrapeCity.Drawing.DashStyle.RoundDash), new double?(), new long?(), new double?(), new double?());
             entities[23] = styleEntry;
 
             ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.5), new double?(0.5), new double?(), new double?(), new double?(), new double?())), StyleEntryModifier.None);
@@ -218,10 +218,10 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 14.0,
-                _r = 1200,
+                Kerning = 1200,
                 Capitalization = GrapeCity.Drawing.TextCaps.None,
-                _t = 20,
-                _v = 0
+                Spacing = 20,
+                Baseline = 0
             };
             styleEntry._bodyPr = ChartStyle.CreateTextBodyProperties();
             entities[24] = styleEntry;
@@ -235,7 +235,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[26] = styleEntry;
 
@@ -250,7 +250,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._defRPr = new GrapeCity.Drawing.TextFormat(true)
             {
                 FontSize = 9.0,
-                _r = 1200
+                Kerning = 1200
             };
             entities[28] = styleEntry;
 

@@ -95,7 +95,7 @@ public partial class ChartStyle
         // Shadow radii are stored in pixels, not EMUs. At 914400 EMU per inch and 96 DPI, 114300
         // EMU is 12 px.
         shadow.Radius = converter.EmusToPixelsFP(114300L);
-        shadow.ShadowColor = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
+        shadow.Color = SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor);
         effects.Add(shadow);
         entry._spPr._effects = effects;
         entries[6] = entry;
@@ -164,13 +164,13 @@ public partial class ChartStyle
         entries[23] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5), StyleEntryModifier.None);
         // This slot has the largest text in the style: 18 pt, bold and all caps.
-        entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Capitalization = TextCaps.All, CharacterSpacing = DEFAULT_GAP_WIDTH };
+        entry._defRPr = new TextFormat(true) { FontSize = 18, Bold = true, Capitalization = TextCaps.All, Spacing = DEFAULT_GAP_WIDTH };
         entry._bodyPr = CreateTextBodyProperties();
         entries[24] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
         // This is the only entry with a dashed line (SysDot), using a 1.5 pt width with round
         // caps.
-        ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default, default, default, 19050, LineCap.Round, default, default, default, DashStyle.SysDot);
+        ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, default, default, default, 19050, LineCap.Round, default, default, default, DashStyle.RoundDot);
         entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
         entries[25] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35), StyleEntryModifier.None);

@@ -41,7 +41,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[0] = entry;
       
@@ -52,7 +52,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[1] = entry;
       
@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[2] = entry;
       
@@ -75,7 +75,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[3] = entry;
       
@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       // A fresh TextBodyProperties is created here, so nothing from earlier slots carries into
       // this body layout.
@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[10] = entry;
       
@@ -201,7 +201,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[19] = entry;
       
@@ -214,7 +214,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[22] = entry;
       
@@ -229,23 +229,23 @@ namespace GrapeCity.Spreadsheet.Charts
       {
         FontSize = 14.4,
         Bold = false,
-        _r = 1200,
-        _t = 0,
-        _v = 0.0
+        Kerning = 1200,
+        Spacing = 0,
+        Baseline = 0.0
       };
       styleEntryArray[24] = entry;
       
       ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
       entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
       // This is the only dashed line in the style: 1.5 pt, flat cap and SystemDash.
-      ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(DashStyle.SystemDash), new double?(), new long?(), new double?(), new double?());
+      ChartStyle.ApplyLineProperties(ref entry._spPr, new SchemeThemeColors?(SchemeThemeColors.PhColor), new double?(), new double?(), new double?(), new double?(19050.0), new LineCap?(LineCap.Flat), new LineStyle?(), new PenAlignment?(), new LineJoin?(), new DashStyle?(DashStyle.RoundDash), new double?(), new long?(), new double?(), new double?());
       styleEntryArray[25] = entry;
       
       ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Text1, new double?(0.65), new double?(0.35), new double?(), new double?(), new double?(), new double?())), StyleEntryModifier.None);
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[26] = entry;
       
@@ -259,7 +259,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entry._defRPr = new TextFormat(true)
       {
         FontSize = 9.0,
-        _r = 1200
+        Kerning = 1200
       };
       styleEntryArray[28] = entry;
       

@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.Charts
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Background1, 0.95, null, null, null, null, null), StyleEntryModifier.None);
             // This entry holds the largest text in the preset: 16 pt and bold. The shadow below is
             // attached to this text format.
-            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16, Bold = true, _t = 100 };
+            entry._defRPr = new GrapeCity.Drawing.TextFormat(true) { FontSize = 16, Bold = true, Spacing = 100 };
             // The list starts with capacity 0 and grows when the shadow is added.
             GrapeCity.CalcEngine.DynamicArray<GrapeCity.Drawing.Effects.Effect> effects = new GrapeCity.CalcEngine.DynamicArray<GrapeCity.Drawing.Effects.Effect>(0);
             GrapeCity.Drawing.Effects.OuterShadowEffect shadow = new GrapeCity.Drawing.Effects.OuterShadowEffect();
@@ -213,13 +213,13 @@ namespace GrapeCity.Spreadsheet.Charts
             shadowColor.Component1 = 35;
             shadow.Color = shadowColor;
             effects.Add(shadow);
-            entry._defRPr._ae = effects;
+            entry._defRPr.Effects = effects;
             entries[24] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);
             entry._lnRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);
             // 19050 EMU is 1.5 pt, drawn with SystemDash and round caps.
-            ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050, GrapeCity.Drawing.LineCap.Round, null, null, null, GrapeCity.Drawing.DashStyle.SystemDash, null, null, null, null);
+            ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.PhColor, null, null, null, 19050, GrapeCity.Drawing.LineCap.Round, null, null, null, GrapeCity.Drawing.DashStyle.RoundDash, null, null, null, null);
             entries[25] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Background1, 0.95, null, null, null, null, null), StyleEntryModifier.None);

@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
             color35.Alpha = 51;
             color35.Kind = ColorDefaults.Preset;
             color35.Level = 35;
-            effect34.color = color35;
+            effect34.Color = color35;
             effects5.Add(effect34);
             entry._spPr._effects = effects5;
             entries[5] = entry;
@@ -163,7 +163,7 @@ namespace GrapeCity.Spreadsheet.Charts
             color38.Alpha = 51;
             color38.Kind = ColorDefaults.Preset;
             color38.Level = 35;
-            effect37.color = color38;
+            effect37.Color = color38;
             effects6.Add(effect37);
             entry._spPr._effects = effects6;
             entries[6] = entry;
@@ -219,7 +219,7 @@ namespace GrapeCity.Spreadsheet.Charts
             color40.Alpha = 51;
             color40.Kind = ColorDefaults.Preset;
             color40.Level = 35;
-            effect39.color = color40;
+            effect39.Color = color40;
             effects7.Add(effect39);
             entry._spPr._effects = effects7;
             entries[8] = entry;
@@ -304,7 +304,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
             // A 19050 EMU (1.5pt) dotted line with round caps, coloured by PhColor.
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 19050, LineCap.Round, null, null, null, 
-                DashStyle.SystemDot, null, null, null, null);
+                DashStyle.RoundDot, null, null, null, null);
             entries[25] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major,
                 CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
