@@ -5,7 +5,6 @@ using GrapeCity.Documents.Excel.Drawing.OOModels;
 
 namespace GrapeCity.Documents.Excel
 {
-    using SeriesEntry = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry; // the path of a shape geometry, not the root namespace's SeriesEntry
     internal partial class ChartXmlReader
     {
         /// <summary>
@@ -483,9 +482,9 @@ namespace GrapeCity.Documents.Excel
         /// ColorModification name exactly, or Enum.Parse throws. "stroke" and "extrusionOk" are
         /// parsed as xs:boolean values.
         /// </summary>
-        public static SeriesEntry ReadGeometryPath(XmlReader reader)
+        public static Drawing.OOModels.SeriesEntry ReadGeometryPath(XmlReader reader)
         {
-            SeriesEntry result = new SeriesEntry();
+            Drawing.OOModels.SeriesEntry result = new Drawing.OOModels.SeriesEntry();
             if (!reader.IsEmptyElement || reader.HasAttributes)
             {
                 while (reader.MoveToNextAttribute())
@@ -616,9 +615,9 @@ namespace GrapeCity.Documents.Excel
         /// Collects each "path" child in document order. An empty element gives an empty list,
         /// never null.
         /// </summary>
-        public static List<SeriesEntry> ReadPathList(XmlReader reader)
+        public static List<Drawing.OOModels.SeriesEntry> ReadPathList(XmlReader reader)
         {
-            List<SeriesEntry> result = new List<SeriesEntry>();
+            List<Drawing.OOModels.SeriesEntry> result = new List<Drawing.OOModels.SeriesEntry>();
             if (reader.IsEmptyElement)
             {
                 if (!reader.HasAttributes)

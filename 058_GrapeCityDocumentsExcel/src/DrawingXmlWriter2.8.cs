@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel
 {
-    using SeriesEntry = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry; // the path of a shape geometry, not the root namespace's SeriesEntry
   internal partial class DrawingXmlWriter2
   {
     /// <summary>
@@ -647,7 +646,7 @@ namespace GrapeCity.Documents.Excel
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
       writer.WriteEndElement();
     }
-    public static void WritePath(XmlWriter writer, string prefix, string localName, string namespaceUri, SeriesEntry path)
+    public static void WritePath(XmlWriter writer, string prefix, string localName, string namespaceUri, Drawing.OOModels.SeriesEntry path)
     {
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
       // A zero width means the attribute is omitted. Readers then fall back to the shape's own
@@ -735,7 +734,7 @@ namespace GrapeCity.Documents.Excel
       }
       writer.WriteEndElement();
     }
-    public static void WritePathList(XmlWriter writer, string prefix, string localName, string namespaceUri, List<SeriesEntry> paths)
+    public static void WritePathList(XmlWriter writer, string prefix, string localName, string namespaceUri, List<Drawing.OOModels.SeriesEntry> paths)
     {
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
       // paths must be non-null. Null paths are skipped, and order is kept because paths are drawn

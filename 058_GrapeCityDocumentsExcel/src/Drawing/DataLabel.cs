@@ -6,10 +6,9 @@ using GrapeCity.Documents.Excel.Drawing.OOModels;
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
-    using GroupShape = GrapeCity.Documents.Excel.Drawing.OOModels.GroupShape; // the data label model, not the group shape
    
    // data label of a single series point
-  internal class DataLabel : DataLabelBase, IConverter<GroupShape>
+  internal class DataLabel : DataLabelBase, IConverter<OOModels.GroupShape>
   {
     int pointIndex;
     readonly NumberFormatter numberFormatter;
@@ -241,7 +240,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return nf.FormatText(val);
     }
 
-    public void Apply(GroupShape m, WorkbookContext3 context)
+    public void Apply(OOModels.GroupShape m, WorkbookContext3 context)
     {
       base.Apply(m, context);
 
@@ -289,15 +288,15 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
     }
 
-    public GroupShape Create(WorkbookContext3 context, bool all = true)
+    public OOModels.GroupShape Create(WorkbookContext3 context, bool all = true)
     {
       // A deleted label is written only as its point index plus a delete flag, with no formatting.
-      if (Format) return new GroupShape()
+      if (Format) return new OOModels.GroupShape()
       {        
         Paragraph = (UIntValue)pointIndex,
         Geometry = (BoolFlag)true
       };
-      GroupShape model = (GroupShape)base.Create(context, all);
+      OOModels.GroupShape model = (OOModels.GroupShape)base.Create(context, all);
       model.Paragraph = (UIntValue)pointIndex;
       // An entry carrying an identity is moved out of the series list into the legend block,
       // merging each non-null part into any existing body; the series list is then dropped.
@@ -394,7 +393,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     public override ShapeBase CreateModel()
     {
-      return new GroupShape() { Legend = new LegendOptions() };
+      return new OOModels.GroupShape() { Legend = new LegendOptions() };
     }
   }
   

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
-    using GroupShape = GrapeCity.Documents.Excel.Drawing.OOModels.GroupShape; // the data label model, not the group shape
     /// <summary>
     /// Series-level labels: owns the lazily created per-point DataLabel objects, keyed by point
     /// index.
@@ -279,7 +278,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
             }
 
-            result.Children = new List<GroupShape>();
+            result.Children = new List<OOModels.GroupShape>();
             foreach (DataLabel label in labels.Values)
             {
                 // When the text body has a cell range, every non-null label is written; otherwise
@@ -304,7 +303,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             labels = new Dictionary<int, DataLabel>();
             if (model.Children != null)
             {
-                foreach (GroupShape child in model.Children)
+                foreach (OOModels.GroupShape child in model.Children)
                 {
                     if (child.Paragraph != null)
                     {

@@ -1,6 +1,5 @@
 namespace GrapeCity.Documents.Excel.ViewModel
 {
-    using SeriesEntry = GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry; // the path of a shape geometry, not the root namespace's SeriesEntry
 	using GrapeCity.Documents.Excel.Drawing;
 	using GrapeCity.Documents.Excel.Drawing.OOModels;
 	using System;
@@ -632,7 +631,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				return list;
 			}
-			foreach (SeriesEntry entry in geometry.Entries)
+			foreach (Drawing.OOModels.SeriesEntry entry in geometry.Entries)
 			{
 				ShapePath path = new ShapePath();
 				path.IsClosed = entry.IsLocked;
