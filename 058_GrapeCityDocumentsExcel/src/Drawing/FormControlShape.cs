@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       IControlShape control = Formula;
       if (control == null)
         return null;
-      return control.awb(sheet, this, rowOffset, columnOffset);
+      return control.CreateConnector(sheet, this, rowOffset, columnOffset);
     }
     public override ShapeBase CreateOnSheet(DrawingContext sheet)
     {
@@ -357,7 +357,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
       else
       {
-        control.awc();
+        control.DeleteControl();
       }
     }
 
