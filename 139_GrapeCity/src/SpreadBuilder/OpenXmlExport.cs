@@ -240,7 +240,7 @@ namespace GrapeCity.SpreadBuilder
         {
             // No protection element is written unless at least one lock is requested.
             if (!lockStructure && !lockWindows) return;
-            WorkbookProtection workbookProtection = new WorkbookProtection();
+            var workbookProtection = new DocumentFormat.OpenXml.Spreadsheet.WorkbookProtection();
             if (lockStructure) workbookProtection.LockStructure = lockStructure;
             if (lockWindows) workbookProtection.LockWindows = lockWindows;
             // The password is stored only as a 16-bit verifier written as four hex digits, never

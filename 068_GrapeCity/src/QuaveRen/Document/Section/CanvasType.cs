@@ -70,5 +70,8 @@ namespace GrapeCity.QuaveRen.Document.Section
         TabStops = 68,
         SetScaleX = 69,
         TextBoundsRange = 70,
+        // Image and SVGImage are named by the PDF engine's image drawing (131 PsPage.DrawImage); nothing in the tree writes them.
+        Image = 71,
+        SVGImage = 72,
     }
 }

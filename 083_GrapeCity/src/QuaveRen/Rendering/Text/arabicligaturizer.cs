@@ -116,7 +116,14 @@ namespace GrapeCity.QuaveRen.Rendering.Text
             /// <summary>
             /// Do default shaping (all arabic shaping possible, but no recompose tashkeel).
             /// </summary>
-            Default = ComposedTashkeel | Lignum
+            Default = ComposedTashkeel | Lignum,
+
+            /// <summary>
+            /// The level the PDF text shaping asks for (132 RTextForPdf.ShapeText). No bit of the shaper
+            /// handles digits (ShapeText converts them afterwards through ProcessNumbers), so no meaning
+            /// beyond Default can be derived for it: it shapes as Default.
+            /// </summary>
+            Level4Numeral = Default
         }
     }
 }
