@@ -52,8 +52,8 @@ class C1Button : C1ButtonControl
 	[DefaultValue(ButtonType.Default)]
 	public ButtonType ButtonType
 	{
-		// Reads and writes go through the style element created lazily by StyleSource, so this
-		// property relies on StyleSource having been read earlier.
+		// Reads and writes go through the style element created lazily by Visual, so this
+		// property relies on Visual having been read earlier.
 		get { return _style.ButtonKind; }
 		set
 		{
@@ -72,7 +72,7 @@ class C1Button : C1ButtonControl
 	/// The element is created lazily on first access, which lets the base constructor reach it
 	/// before this class's own field initialisers could run.
 	/// </summary>
-	internal override IStyledComponent StyleSource
+	internal override StyledInputPanel Visual
 	{
 		get
 		{

@@ -63,7 +63,7 @@ class C1CheckBox : C1.Win.Input.Base.C1ButtonBase, ICheckBoxControl
 		SetAutoSizeMode(AutoSizeMode.GrowAndShrink);
 
 		// This reaches _style, which is non-null only because the base constructor already went
-		// through StyleSource.
+		// through Visual.
 		_style.SetCheckState(this.CheckState);
 		Appearance = Appearance.Normal;
 		CheckAlign = TextAlign = ContentAlignment.MiddleLeft;
@@ -207,7 +207,7 @@ class C1CheckBox : C1.Win.Input.Base.C1ButtonBase, ICheckBoxControl
 	{
 		// When theme styles are used, a left-button release raises Click and MouseClick here,
 		// because the standard click styles are turned off in the constructor.
-		if (e.Button == MouseButtons.Left && StyleSource.UseThemeStyles)
+		if (e.Button == MouseButtons.Left && Visual.UseThemeStyles)
 		{
 			this.OnClick(e);
 			this.OnMouseClick(e);
@@ -809,7 +809,7 @@ class C1CheckBox : C1.Win.Input.Base.C1ButtonBase, ICheckBoxControl
 
 	#region Renderer
 
-	internal override IStyledComponent StyleSource
+	internal override StyledInputPanel Visual
 	{
 		get
 		{

@@ -52,7 +52,7 @@ internal class RadioButtonControl : C1ButtonBase, ICheckBoxBase
         SetAutoSizeMode(AutoSizeMode.GrowAndShrink);
 
         // The constructor syncs the visual element with Checked here; _element is expected to be
-        // already created through VisualState during base construction, otherwise this line would
+        // already created through Visual during base construction, otherwise this line would
         // throw.
         _element.SetExpanded(this.Checked);
         this.Appearance = Appearance.Normal;
@@ -62,10 +62,10 @@ internal class RadioButtonControl : C1ButtonBase, ICheckBoxBase
     }
 
     /// <summary>
-    /// Lazily creates the visual element on first access, so any read of VisualState, including one
+    /// Lazily creates the visual element on first access, so any read of Visual, including one
     /// made by the base constructor, guarantees _element is non-null.
     /// </summary>
-    internal override IStyledComponent VisualState
+    internal override StyledInputPanel Visual
     {
         get
         {
@@ -239,7 +239,7 @@ internal class RadioButtonControl : C1ButtonBase, ICheckBoxBase
     {
         // Only left-button releases under theme styles count as clicks, which replaces the
         // standard click turned off in the constructor.
-        if (e.Button == MouseButtons.Left && this.VisualState.UseThemeStyles)
+        if (e.Button == MouseButtons.Left && this.Visual.UseThemeStyles)
         {
             this.OnClick(e);
             this.OnMouseClick(e);

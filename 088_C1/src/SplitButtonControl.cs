@@ -101,7 +101,7 @@ internal class SplitButtonControl : C1ButtonControl, ISplitButtonControl, IAutoS
     #endregion ** extended properties
 
     #region overrides
-    internal override IStyledComponent Element
+    internal override StyledInputPanel Visual
     {
         get
         {

@@ -19,7 +19,7 @@ using FocusElement = C1.Framework.Element;
 namespace C1.Win.Input.Base
 {
     /// <summary>
-    /// Button base that draws and lays out through the ButtonElement2 returned by Visual. Image and
+    /// Button base that draws and lays out through the element returned by Visual. Image and
     /// icon state is held in _imageSupport, and mnemonic underlining follows the window's UI state.
     /// </summary>
     [ToolboxItem(false)]
@@ -39,7 +39,7 @@ namespace C1.Win.Input.Base
         /// This is read by the base constructor before derived constructor bodies run, so it must
         /// already return a usable element by then.
         /// </summary>
-        internal abstract ButtonElement2 Visual { get; }
+        internal abstract StyledInputPanel Visual { get; }
 
         #region Constructor
         protected C1ButtonBase(Themes.BaseThemeProvider provider)
@@ -100,8 +100,8 @@ namespace C1.Win.Input.Base
 
         protected bool IsDefault
         {
-            get { return Visual.IsDefault; }
-            set { Visual.IsDefault = value; }
+            get { return Visual.AllowStyling; }
+            set { Visual.AllowStyling = value; }
         }
 
         #region Color
@@ -252,11 +252,11 @@ namespace C1.Win.Input.Base
                 {
                     if (Win32.LOWORDU(m.WParam) == Win32.UIS_CLEAR && Win32.HIWORDU(m.WParam) == UISF_HIDEACCEL)
                     {
-                        Visual.HotkeyPrefix = HotkeyPrefix.Show;
+                        Visual.Prefix = HotkeyPrefix.Show;
                     }
                     if (Win32.LOWORDU(m.WParam) == Win32.UIS_SET)
                     {
-                        Visual.HotkeyPrefix = HotkeyPrefix.Hide;
+                        Visual.Prefix = HotkeyPrefix.Hide;
                     }
                 }
             }
@@ -340,7 +340,7 @@ namespace C1.Win.Input.Base
                     this._useMnemonic = value;
                     // Hide consumes the ampersand but shows no underline until WM_UPDATEUISTATE
                     // asks for it. None draws the ampersand as literal text.
-                    Visual.HotkeyPrefix = value ? HotkeyPrefix.Hide : HotkeyPrefix.None;
+                    Visual.Prefix = value ? HotkeyPrefix.Hide : HotkeyPrefix.None;
                 }
             }
         }
@@ -397,11 +397,11 @@ namespace C1.Win.Input.Base
         {
             get
             {
-                return Visual.TextImageRelation;
+                return Visual.ImageRelation;
             }
             set
             {
-                Visual.TextImageRelation = value;
+                Visual.ImageRelation = value;
             }
         }
 
@@ -565,7 +565,7 @@ namespace C1.Win.Input.Base
                     // Visual is updated before base.AutoSize raises AutoSizeChanged and lays out.
                     // Trimming is forced off so auto-sized text is measured in full rather than
                     // clipped.
-                    Visual.SetAutoSize(value);
+                    Visual.AutoSize = value;
                     if (value)
                         this.Trimming = StringTrimming.None;
 
@@ -617,7 +617,7 @@ namespace C1.Win.Input.Base
 
             if (e.KeyCode == Keys.Space && !e.Handled)
             {
-                Visual.IsButtonPressed = true;
+                Visual.IsPressed = true;
                 e.Handled = true;
             }
 
@@ -632,17 +632,17 @@ namespace C1.Win.Input.Base
         {
             // Space clicks only if the press state is still set, so a press cancelled by Escape
             // produces no click.
-            if (e.KeyCode == Keys.Space && !e.Handled && Visual.IsButtonPressed)
+            if (e.KeyCode == Keys.Space && !e.Handled && Visual.IsPressed)
             {
                 this.OnClick(EventArgs.Empty);
-                Visual.IsButtonPressed = false;
+                Visual.IsPressed = false;
                 e.Handled = true;
             }
 
             // Escape releases a pending Space press without clicking.
             if (e.KeyCode == Keys.Escape && !e.Handled)
             {
-                Visual.IsButtonPressed = false;
+                Visual.IsPressed = false;
                 e.Handled = true;
             }
 

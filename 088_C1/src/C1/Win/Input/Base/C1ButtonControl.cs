@@ -101,7 +101,7 @@ namespace C1.Win.Input.Base
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left && Visual.IsButtonPressed)
+            if (e.Button == MouseButtons.Left && Visual.IsPressed)
             {
                 // Only a left-button release that ends a press on the visual clicks. This is
                 // checked before base.OnMouseUp, which clears the pressed state.
@@ -121,7 +121,7 @@ namespace C1.Win.Input.Base
             if (e.KeyCode == Keys.Escape && !e.Handled && form != null && form.CancelButton == this)
             {
                 OnClick(EventArgs.Empty);
-                Visual.IsButtonPressed = false;
+                Visual.IsPressed = false;
                 e.Handled = true;
             }
 
