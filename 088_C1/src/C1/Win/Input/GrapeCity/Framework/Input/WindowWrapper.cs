@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using C1.Framework.Forms;
+using GrapeCity.Framework.Spread.InputMan.CellType.Forms;
 
 namespace C1.Win.Input.GrapeCity.Framework.Input
 {
