@@ -9,7 +9,7 @@ namespace C1.Win.Input.Pickers.Styles
     /// <summary>
     /// Drop-down style of the pickers: the drop-down's colors and corners plus the style of its list items.
     /// </summary>
-    internal class PickerDropDownStyle : DropDownStyle
+    internal class PickerDropDownStyle : C1.Win.Input.Styles.DropDownStyle
     {
         public PickerDropDownStyle()
         {
