@@ -10,7 +10,6 @@ using C1.Win.Input.Styles;
 using C1.Util.Win;
 using System.Drawing.Text;
 
-using C1.Win.Input.ElementBase;
 
 using C1.Win.Input.Localization;
 

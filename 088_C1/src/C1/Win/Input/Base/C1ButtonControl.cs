@@ -6,7 +6,6 @@ using System.ComponentModel;
 using C1.Win.Input.UIAutomation;
 using C1.Util.Win;
 
-using C1.Win.Input.ElementBase;
 using C1.Win.Input.Localization;
 
 namespace C1.Win.Input.Base

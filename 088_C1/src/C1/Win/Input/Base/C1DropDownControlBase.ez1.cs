@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using C1.Win.Input.Util;
 
 namespace C1.Win.Input.Base
 {

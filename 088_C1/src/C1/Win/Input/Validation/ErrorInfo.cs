@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using C1.Win.Input.Localization;
 using C1.Win.SuperTooltip;
-using C1.Win.Input.Design;
 using C1DescriptionAttribute = C1.Win.Input.Localization.C1DescriptionAttribute;
 using C1CategoryAttribute = C1.Win.Input.Localization.C1CategoryAttribute;
 
