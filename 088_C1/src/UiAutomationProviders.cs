@@ -327,7 +327,7 @@ internal class CheckBoxProvider : UiaControl, IToggleProvider
     {
         // The old value is taken as the opposite of the current state: with Off = 0 and On = 1, a
         // new state of On (1) reports an old state of 1 - 1 = 0, which is Off.
-        this.RaiseUiaEvent(new AutomationPropertyChangedEventArgs(TogglePatternIdentifiers.ToggleStateProperty, (ToggleState)(1 - (int)ToggleState), ToggleState));
+        this.RaiseUiaEvent(new AutomationPropertyChangedEventArgs(TogglePatternIdentifiers.ToggleStateProperty, (System.Windows.Automation.ToggleState)(1 - (int)ToggleState), ToggleState));
     }
     public override object GetPropertyValue(int propertyId)
     {
@@ -347,7 +347,7 @@ internal class CheckBoxProvider : UiaControl, IToggleProvider
     {
        _owner.Checked = !_owner.Checked;
     }
-    public ToggleState ToggleState { get { return _owner.Checked ? ToggleState.On : ToggleState.Off; } }
+    public System.Windows.Automation.ToggleState ToggleState { get { return _owner.Checked ? System.Windows.Automation.ToggleState.On : System.Windows.Automation.ToggleState.Off; } }
 }
 
 internal class RadioButtonProvider : UiaControl, ISelectionItemProvider

@@ -1406,7 +1406,7 @@ namespace C1.Win.Input
     #endregion // Private methods
 
     #region Non-browsable properties
-    internal override bool UiaNavigateEnabled => true;
+    internal override bool IsUiaEnabled => true;
     #endregion //Non-browsable properties
 
     #region UiaControl

@@ -336,7 +336,7 @@ namespace C1.Win.Input.Base
         #endregion
 
         #region internal wnd proc
-        internal override bool UsesNativeHost => false; 
+        internal override bool IsUiaEnabled => false; 
 
         /// <summary>
         /// Processes a window message forwarded by the editor.
