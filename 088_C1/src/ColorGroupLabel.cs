@@ -22,12 +22,12 @@ internal class ColorGroupLabel : ImageRibbonItem
 
     internal override void InitializeItem()
     {
-        XRibbonElement = new LabelRibbonElement(this);
+        XRibbonElement = new CollapsibleElement(this);
     }
 
     internal override void InitializeEvents()
     {
-        SharedItem = new SharedLabel(LabelElement);
+        SharedItem = new RangedSharedItem(LabelElement);
     }
 
     internal override RibbonItemTypeCode GetTypeCode()
@@ -73,8 +73,8 @@ internal class ColorGroupLabel : ImageRibbonItem
     [DefaultValue(0)]
     public int MinTextWidth
     {
-        get { return Shared.MinTextWidth; }
-        set { Shared.MinTextWidth = value; }
+        get { return Shared.MouseEntered; }
+        set { Shared.MouseEntered = value; }
     }
 
     /// <summary>
@@ -83,62 +83,18 @@ internal class ColorGroupLabel : ImageRibbonItem
     [DefaultValue(0)]
     public int MaxTextWidth
     {
-        get { return Shared.MaxTextWidth; }
-        set { Shared.MaxTextWidth = value; }
+        get { return Shared.MouseLeft; }
+        set { Shared.MouseLeft = value; }
     }
 
-    private LabelRibbonElement LabelElement
+    private CollapsibleElement LabelElement
     {
-        get { return (LabelRibbonElement)XRibbonElement; }
+        get { return (CollapsibleElement)XRibbonElement; }
     }
 
-    private SharedLabel Shared
+    private RangedSharedItem Shared
     {
-        get { return (SharedLabel)SharedItem; }
-    }
-}
-
-/// <summary>
-/// Text and width limits shared by the synchronized copies of one label; every change is pushed to each copy.
-/// </summary>
-internal class SharedLabel : SharedItem
-{
-    private string text = string.Empty;
-    private int minTextWidth;
-    private int maxTextWidth;
-
-    internal SharedLabel(LabelRibbonElement element) : base(element)
-    {
-    }
-
-    internal override void InitializeElement(XRibbonElement element)
-    {
-        ((LabelRibbonElement)element).SetText(text, minTextWidth, maxTextWidth);
-        base.InitializeElement(element);
-    }
-
-    internal string Text
-    {
-        get { return text; }
-        set { text = value; Push(); }
-    }
-
-    internal int MinTextWidth
-    {
-        get { return minTextWidth; }
-        set { minTextWidth = value; Push(); }
-    }
-
-    internal int MaxTextWidth
-    {
-        get { return maxTextWidth; }
-        set { maxTextWidth = value; Push(); }
-    }
-
-    private void Push()
-    {
-        foreach (XRibbonElement element in SyncElements)
-            ((LabelRibbonElement)element).SetText(text, minTextWidth, maxTextWidth);
+        get { return (RangedSharedItem)SharedItem; }
     }
 }
 
@@ -146,42 +102,48 @@ internal class SharedLabel : SharedItem
 /// Element of a label item: its icon, then its text; the text is measured and kept between the
 /// item's minimum and maximum text widths.
 /// </summary>
-internal class LabelRibbonElement : IconRibbonElement
+internal class CollapsibleElement : IconRibbonElement
 {
-    private TextElement textElement;
+    internal TextElement a;
     private int minTextWidth;
     private int maxTextWidth;
 
-    internal LabelRibbonElement(IRibbonItem ribbonItem) : base(ribbonItem)
+    internal CollapsibleElement(IRibbonItem ribbonItem) : base(ribbonItem)
     {
     }
 
     protected override void Initialize()
     {
         base.Initialize();
-        textElement = new TextElement();
+        a = new TextElement();
         Children.Add(iconElement);
-        Children.Add(textElement);
+        Children.Add(a);
     }
 
     internal string Text
     {
-        get { return textElement.Text; }
+        get { return a.Text; }
+        set { a.Text = value; UpdateTextWidth(); SetDirty(); }
     }
 
-    internal void SetText(string text, int minWidth, int maxWidth)
+    /// <summary>Minimum width of the text, in logical pixels (0 = none).</summary>
+    internal int c
     {
-        textElement.Text = text;
-        minTextWidth = minWidth;
-        maxTextWidth = maxWidth;
-        UpdateTextWidth();
-        SetDirty();
+        get { return minTextWidth; }
+        set { minTextWidth = value; UpdateTextWidth(); SetDirty(); }
+    }
+
+    /// <summary>Maximum width of the text, in logical pixels (0 = none).</summary>
+    internal int d
+    {
+        get { return maxTextWidth; }
+        set { maxTextWidth = value; UpdateTextWidth(); SetDirty(); }
     }
 
     internal override void ApplyStyleRecursive(XStyleSet styleSet)
     {
-        textElement.Style = styleSet[(System.Enum)XCommonStyles.NormalText];
-        textElement.Height = textElement.Style.InflateHeight(styleSet.textHeight);
+        a.Style = styleSet[(System.Enum)XCommonStyles.NormalText];
+        a.Height = a.Style.InflateHeight(styleSet.textHeight);
         base.ApplyStyleRecursive(styleSet);
         UpdateTextWidth();
     }
@@ -193,16 +155,16 @@ internal class LabelRibbonElement : IconRibbonElement
     {
         if (minTextWidth <= 0 && maxTextWidth <= 0)
         {
-            textElement.Width = -1;
+            a.Width = -1;
             return;
         }
         ISupportDpi dpi = (ISupportDpi)RibbonItem;
-        int width = textElement.Style == null || textElement.Style.Font == null
-            ? 0 : TextRenderer.MeasureText(textElement.Text ?? string.Empty, textElement.Style.Font).Width;
+        int width = a.Style == null || a.Style.Font == null
+            ? 0 : TextRenderer.MeasureText(a.Text ?? string.Empty, a.Style.Font).Width;
         if (maxTextWidth > 0 && width > dpi.LogicalToDeviceUnits(maxTextWidth))
             width = dpi.LogicalToDeviceUnits(maxTextWidth);
         if (minTextWidth > 0 && width < dpi.LogicalToDeviceUnits(minTextWidth))
             width = dpi.LogicalToDeviceUnits(minTextWidth);
-        textElement.Width = width;
+        a.Width = width;
     }
 }

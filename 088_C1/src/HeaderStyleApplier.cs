@@ -7,7 +7,7 @@ internal class HeaderStyleApplier : CollapsibleElement
 	/// Panel style goes on this element. The child gets the text style, and its height is the menu
 	/// header height grown by that style.
 	/// </summary>
-	internal override void ApplyStyles(XStyleSet styleSet)
+	internal override void ApplyStyleRecursive(XStyleSet styleSet)
 	{
 		Style = styleSet[XMenuStyles.HeaderPanel];
 		a.Style = styleSet[XMenuStyles.HeaderText];

@@ -8,7 +8,7 @@ using System.Windows.Automation.Text;
 /// </summary>
 internal partial class InputTextRangeProvider
 {
-	private object GetAttributeValue(int attributeId)
+	public object GetAttributeValue(int attributeId)
 	{
 		Font font = control.Font;
 		if (attributeId == TextPatternIdentifiers.FontNameAttribute.Id)
