@@ -843,7 +843,7 @@ namespace C1.Win.Ribbon
             // Keys come from a dictionary and are therefore unique, so Add cannot hit a duplicate.
             foreach (string key in imageCollection.Keys)
             {
-                var item = new ImageEntry2(size, imageCollection[key], key);
+                var item = new PresetImageReference(size, imageCollection[key], key);
 
                 result.Add(key, item.Image!);
             }
@@ -855,7 +855,7 @@ namespace C1.Win.Ribbon
         /// Same size rules as GetImages: 16, 20 and 32 only, otherwise null. Entries are returned
         /// in the table's enumeration order.
         /// </summary>
-        internal static List<ImageEntry2>? GetIconEntries(int size)
+        internal static List<PresetImageReference>? GetIconEntries(int size)
         {
             Dictionary<string, int>? imageCollection = null;
             switch (size)
@@ -877,7 +877,7 @@ namespace C1.Win.Ribbon
             }
 
             // Capacity is the full table count, an upper bound once filtered keys are dropped.
-            var result = new List<ImageEntry2>(imageCollection.Count);
+            var result = new List<PresetImageReference>(imageCollection.Count);
 
             foreach (string key in imageCollection.Keys)
             {
@@ -885,7 +885,7 @@ namespace C1.Win.Ribbon
                 // case-sensitive. GetImages applies no such filter.
                 if (!key.StartsWith("Dummy"))
                 {
-                    var item = new ImageEntry2(size, imageCollection[key], key);
+                    var item = new PresetImageReference(size, imageCollection[key], key);
 
                     result.Add(item);
                 }
