@@ -51,6 +51,21 @@ internal interface ILabelElement : IDisposable
     void ApplyStyle(C1.Win.Themes.BaseStyle baseStyle);
 }
 
+/// <summary>
+/// A control that draws through a button element (C1ButtonBase); nothing calls through it.
+/// </summary>
+internal interface IButtonBaseHost
+{
+}
+
+/// <summary>
+/// A button that its form tells whether it is the default button (C1ButtonControl.NotifyDefault).
+/// </summary>
+internal interface IDefaultNotifiable
+{
+    void NotifyDefault(bool value);
+}
+
 namespace C1.Win.SuperTooltip
 {
     /// <summary>

@@ -25,7 +25,7 @@ namespace C1.Win.Input.Base
     internal abstract class C1ButtonBase : C1InputControl, IButtonBaseHost
     {
         #region Fields
-        readonly ButtonImageState _imageSupport;
+        readonly IconHolder2 _imageSupport;
         bool _useMnemonic;
         /// <summary>
         /// Element size from the last GetPreferredSize pass. A mismatch with the control's Size
@@ -47,9 +47,9 @@ namespace C1.Win.Input.Base
             // StandardClick is turned off again in C1ButtonControl, which raises Click from its
             // own mouse handling.
             SetStyle(ControlStyles.ResizeRedraw | ControlStyles.StandardClick | ControlStyles.UserPaint, true);
-            this._imageSupport = new ButtonImageState();
-            this._imageSupport.ImageChanged += new EventHandler(OnImageChanged);
-            this._imageSupport.IconChanged += new EventHandler<IconChangedEventArgs>(OnIconChanged);
+            this._imageSupport = new IconHolder2();
+            this._imageSupport.Invalidated += new EventHandler(OnImageChanged);
+            this._imageSupport.IconChanged += new EventHandler<IconHolder>(OnIconChanged);
             ImageAlign = ContentAlignment.MiddleCenter;
             TextAlign = ContentAlignment.MiddleCenter;
             // _useMnemonic starts false, so this assignment passes the change check and sets
@@ -86,7 +86,7 @@ namespace C1.Win.Input.Base
             base.ApplyStyle();
         }
 
-        private void OnIconChanged(object sender, IconChangedEventArgs e)
+        private void OnIconChanged(object sender, IconHolder e)
         {
             Visual.Icon = e.Icon;
         }
@@ -376,11 +376,11 @@ namespace C1.Win.Input.Base
         {
             get
             {
-                return this._imageSupport.DefaultIconSize;
+                return this._imageSupport.IconSize;
             }
             set
             {
-                this._imageSupport.DefaultIconSize = value;
+                this._imageSupport.IconSize = value;
             }
         }
 
