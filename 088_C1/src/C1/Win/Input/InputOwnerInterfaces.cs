@@ -30,16 +30,6 @@ namespace C1.Win.Input
     }
 
     /// <summary>
-    /// The source of a combo box's text: whether it matches an item, the text, and the helper that searches the items.
-    /// </summary>
-    internal interface IComboBoxTextSource
-    {
-        bool IsTextValid { get; }
-        string GetText();
-        FindHelper FindHelper { get; }
-    }
-
-    /// <summary>
     /// A control that owns drop-down items: the tooltip its items share, the click of an item, and its DPI.
     /// </summary>
     internal interface IDropDownItemsOwner
