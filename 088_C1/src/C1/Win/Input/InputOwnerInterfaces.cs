@@ -30,6 +30,14 @@ namespace C1.Win.Input
     }
 
     /// <summary>
+    /// An item collection that its owner can lock against changes (ComboBoxItemCollection.IsLocked); nothing calls
+    /// through the interface.
+    /// </summary>
+    internal interface IItemCollection
+    {
+    }
+
+    /// <summary>
     /// A control that owns drop-down items: the tooltip its items share, the click of an item, and its DPI.
     /// </summary>
     internal interface IDropDownItemsOwner
