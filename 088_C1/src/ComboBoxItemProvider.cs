@@ -22,12 +22,12 @@ internal class ComboBoxItemProvider :
   private ComboBoxItem _item;
   private ComboItemsListView _scrollProvider;
   private LabeledButtonElement _element;
-  private ComboBoxEditor _editor;
+  private C1.Win.Input.C1ComboBox _editor;
   private int _id;
 
   internal ComboBoxItemProvider(
     ComboBoxItem item,
-    ComboBoxEditor editor,
+    C1.Win.Input.C1ComboBox editor,
     LabeledButtonElement element,
     int id)
     : base(element, item.DisplayText)
@@ -35,7 +35,7 @@ internal class ComboBoxItemProvider :
     this._item = item;
     // Null when the editor has no drop-down yet; Subscribe, Navigate and BoundingRectangle then
     // dereference it, so a provider should only be built once the drop-down exists.
-    this._scrollProvider = editor.DropDown?.ItemsList;
+    this._scrollProvider = editor.ComboBoxDropDownForm?.ItemsList;
     this._editor = editor;
     this._id = id;
     this._element = element;
@@ -98,7 +98,7 @@ internal class ComboBoxItemProvider :
     // Sibling lookup relies on the list view's fragment roots being in the same order as the
     // drop-down's item map; index N in one must be entry N in the other.
     IRawElementProviderSimple[] embeddedFragmentRoots = ((IRawElementProviderFragment) (object) ((AutomationView) this._scrollProvider).RawElementProvider).GetEmbeddedFragmentRoots();
-    List<ComboBoxItem> list = this._editor.DropDown?.ItemMap.GetItems().ToList<ComboBoxItem>();
+    List<ComboBoxItem> list = this._editor.ComboBoxDropDownForm?.ItemMap.GetItems().ToList<ComboBoxItem>();
     switch (direction)
     {
       case NavigateDirection.Parent:
@@ -135,7 +135,7 @@ internal class ComboBoxItemProvider :
     }
   }
 
-  public void Select() => this._editor.SelectItem(this._item);
+  public void Select() => this._editor.SetSelectedItem(this._item);
 
   /// <summary>
   /// Single selection only, so adding to or removing from the selection does nothing.

@@ -36,7 +36,7 @@ internal class ComboDropDownForm : DropDownForm2, IComboBoxPopup, IDropDownForm
   /// <summary>
   /// Gets the combo box editor that owns the drop-down.
   /// </summary>
-  internal ComboBoxEditor ComboBox => _ownerCombo as ComboBoxEditor;
+  internal C1.Win.Input.C1ComboBox ComboBox => _ownerCombo as C1.Win.Input.C1ComboBox;
 
   internal ItemViewCache ItemMap => _itemCache;
 
@@ -575,6 +575,6 @@ internal class ComboDropDownForm : DropDownForm2, IComboBoxPopup, IDropDownForm
   #endregion Private methods
 
   #region IUIAControl
-  protected override UiaControl CreateAutomationControl() => new ContainerFragmentRootProvider(this, _ownerCombo as ComboBoxEditor);
+  protected override UiaControl CreateAutomationControl() => new ContainerFragmentRootProvider(this, _ownerCombo as C1.Win.Input.C1ComboBox);
   #endregion IUIAControl
 }

@@ -12,11 +12,11 @@ internal class ContainerFragmentRootProvider : UiaControl, IRawElementProviderFr
 {
 	private ComboDropDownForm owner;
 
-	private ComboBoxEditor comboBox;
+	private C1.Win.Input.C1ComboBox comboBox;
 
 	private ListAutomationProvider popupUiaControl;
 
-	internal ContainerFragmentRootProvider(ComboDropDownForm owner, ComboBoxEditor comboBox)
+	internal ContainerFragmentRootProvider(ComboDropDownForm owner, C1.Win.Input.C1ComboBox comboBox)
 		: base(owner)
 	{
 		this.owner = owner;

@@ -41,7 +41,7 @@ namespace C1.Win.Input
     private ComboBoxItem _selectedItem;
     private readonly IDropDownEditorViewBase _view;
     private readonly ComboBoxInternalTemplate _internalTemplate;
-    private ComboBoxDropDownFormBase _dropDownForm;
+    private IComboBoxPopup _dropDownForm;
     private int _maxDropDownItems;
     private AutoCompleteStringCollection _autoCompleteCustomItems;
     private readonly FindHelper _findHelper;
@@ -349,9 +349,9 @@ namespace C1.Win.Input
           // During a custom-source search the form shows its own string items, so the highlighted
           // row is found by matching DisplayText, not by reference.
           if (IsCustomSourceSearching && _selectedItem != null)
-            _dropDownForm.FormItem = _items2.FirstOrDefault(x => x.DisplayText == _selectedItem.DisplayText);
+            _dropDownForm.CurrentItem = _items2.FirstOrDefault(x => x.DisplayText == _selectedItem.DisplayText);
           else if (DroppedDown)
-            _dropDownForm.FormItem = _selectedItem;
+            _dropDownForm.CurrentItem = _selectedItem;
           UpdateEditorValues();
           UpdateIcon();
           OnSelectedItemChanged(EventArgs.Empty);
@@ -642,14 +642,14 @@ namespace C1.Win.Input
         Items.Count;
 
     bool IAutoCompleteEdit.HideSelection { get => TextBox.HideSelection; set => TextBox.HideSelection = value; }
-    int IAutoCompleteEdit.GetDropDownSelectedIndex() => _dropDownForm.GetFormSelectedIndex();
+    int IAutoCompleteEdit.GetDropDownSelectedIndex() => _dropDownForm.GetSelectedIndex();
     void IAutoCompleteEdit.UpdateAutoFormSearch(AutoSuggestMode mode, string searchText)
     {
       if (_dropDownForm == null)
       {
         CreateDropDownForm();
       }
-      _dropDownForm.UpdateAutoFormSearch(mode, searchText);
+      _dropDownForm.UpdateSuggestion(mode, searchText);
     }
 
     string IAutoCompleteEdit.AutoFormItem(int index)
@@ -816,7 +816,7 @@ namespace C1.Win.Input
     protected override void DestroyForm()
     {
       if (_dropDownForm != null)
-        _dropDownForm.TooltipShowing -= ContentTooltipProviderTooltipShowing;
+        _dropDownForm.ItemTooltipShowing -= ContentTooltipProviderTooltipShowing;
 
       base.DestroyForm();
     }
@@ -847,9 +847,9 @@ namespace C1.Win.Input
         // the item that matches what is shown.
         if (!TryUpdateSelectedIndex())
           SelectedIndex = -1;
-        _dropDownForm.FormItem = SelectedItem;
+        _dropDownForm.CurrentItem = SelectedItem;
         if (SelectedItem != null)
-          _dropDownForm.ScrollToFormItemIfRequired(SelectedItem);
+          _dropDownForm.AddItem(SelectedItem);
       }
     }
 
@@ -875,7 +875,7 @@ namespace C1.Win.Input
       // An empty list never opens, and Init runs before the base shows the form.
       if (Items.Count > 0)
       {
-        _dropDownForm.Init();
+        _dropDownForm.ResetSuggestions();
         base.DropDownFormOpening();
       }
     }
@@ -886,12 +886,12 @@ namespace C1.Win.Input
     /// <returns>The drop-down form.</returns>
     protected override IDropDownForm CreateDropDownForm()
     {
-      _dropDownForm = new C1ComboBoxDropDownForm(this, this, this);
-      _dropDownForm.TooltipShowing += ContentTooltipProviderTooltipShowing;
+      _dropDownForm = new ComboDropDownForm(this, this, this);
+      _dropDownForm.ItemTooltipShowing += ContentTooltipProviderTooltipShowing;
       return _dropDownForm;
     }
 
-    internal C1ComboBoxDropDownForm ComboBoxDropDownForm => _dropDownForm as C1ComboBoxDropDownForm;
+    internal ComboDropDownForm ComboBoxDropDownForm => _dropDownForm as ComboDropDownForm;
 
     /// <summary>
     /// Updates an icon which shows at the right side of the textbox.
@@ -909,7 +909,7 @@ namespace C1.Win.Input
             CreateDropDownForm();
           }
 
-          var image = _dropDownForm.CreateImage(_selectedItem);
+          var image = _dropDownForm.GetItemImage(_selectedItem);
           if (image != null)
           {
             _view.Icon = new C1BitmapIcon { Source = image, Size = DefaultIconSize };
@@ -945,7 +945,7 @@ namespace C1.Win.Input
         // When the typed text no longer matches the selected item, the highlight in the open list
         // is removed.
         if (SelectedItem?.DisplayText?.ToString() != Text)
-          _dropDownForm.FormItem = null;
+          _dropDownForm.CurrentItem = null;
       }
       _findHelper.ResetSearch();
     }
@@ -1034,9 +1034,9 @@ namespace C1.Win.Input
             if (DroppedDown)
             {
               // Enter keeps the current selection when no row is highlighted.
-              if (_dropDownForm.FormItem != null)
+              if (_dropDownForm.CurrentItem != null)
               {
-                SetSelectedItem(_dropDownForm.FormItem);
+                SetSelectedItem(_dropDownForm.CurrentItem);
               }
 
               DroppedDown = false;
@@ -1050,7 +1050,7 @@ namespace C1.Win.Input
             {
               // F4 commits the highlighted row before closing. A null row goes to SetSelectedItem
               // and clears the selection.
-              SetSelectedItem(_dropDownForm.FormItem);
+              SetSelectedItem(_dropDownForm.CurrentItem);
             }
 
             DroppedDown = !DroppedDown;
@@ -1200,7 +1200,7 @@ namespace C1.Win.Input
       {
         return SelectedIndex;
       }
-      return _dropDownForm.GetFormSelectedIndex();
+      return _dropDownForm.GetSelectedIndex();
     }
 
     private int GetFormItemCount()
@@ -1209,7 +1209,7 @@ namespace C1.Win.Input
       {
         return Items.Count;
       }
-      return _dropDownForm.GetFormItemCount();
+      return _dropDownForm.GetItemCount();
     }
 
     private int GetFormItemIndex(int index)
@@ -1221,7 +1221,7 @@ namespace C1.Win.Input
 
       // The drop-down may show a filtered or sorted list, so its row index is turned into the
       // matching index in Items.
-      var formItem = _dropDownForm.GetFormItem(index);
+      var formItem = _dropDownForm.GetItemAt(index);
       // While a custom-source search is open, form rows are separate items built from strings.
       // They are mapped back to a real item by DisplayText, and -1 is returned when no item has
       // that text.

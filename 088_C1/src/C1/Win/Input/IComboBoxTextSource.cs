@@ -10,4 +10,11 @@ namespace C1.Win.Input
         string GetText();
         FindHelper FindHelper { get; }
     }
+
+    /// <summary>
+    /// The combo box as its drop-down's item providers see it (C1ComboBox); nothing calls through the interface.
+    /// </summary>
+    internal interface IComboBoxEditor
+    {
+    }
 }
