@@ -131,6 +131,12 @@ namespace GrapeCity.Framework.Views
     /// <summary>A stage that may stop a message: setting e.Cancel keeps the later stages from seeing it.</summary>
     internal delegate void MessageFilterHandler(DispatchStage sender, MessageEventArgs context, System.ComponentModel.CancelEventArgs e);
 
+    /// <summary>Turns a dispatched message into a call on the element it is meant for (ElementMessage.DefaultTranslator).</summary>
+    internal interface MessageTranslator
+    {
+        void Translate(MessageEventArgs context, object element);
+    }
+
     /// <summary>Names the element that joined or left a collection.</summary>
     internal class ElementEventArgs : EventArgs
     {

@@ -34,7 +34,12 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType
             set { _value = value ? _value | flags : _value & ~flags; }
         }
     }
+}
 
+// One id generator serves this framework copy and the 150/151 framework (GrapeCity.Framework.IdGenerator<int> in
+// EnvironmentVariable, MessageRegistry, PropertyRegistry): it lives in the namespace that encloses both.
+namespace GrapeCity.Framework
+{
     /// <summary>Hands out ids one after another, starting at 1, for message and property registries.</summary>
     internal sealed class IdGenerator<T> where T : struct, IConvertible
     {
