@@ -10,7 +10,7 @@ using System.Xml;
 namespace GrapeCity.Documents.Excel
 {
   /// <summary>
-  /// Loads every external workbook link of the package into workbook.ExternalBooks, one
+  /// Loads every external workbook link of the package into workbook.ExternalLinks, one
   /// ExternalLinkContext per link part.
   /// </summary>
   internal static class ExternalLinkReader
@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Excel
           return;
         }
 
-        // The book is already added to workbook.ExternalBooks at this point, so an early return
+        // The book is already added to workbook.ExternalLinks at this point, so an early return
         // further on still keeps it, only without a path or file name.
         externalBookOfWorkbook = ExternalLinkReader.ParseFromStream( workbook, ref filePath, p );
 
@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
       List<DefinedName> externalNames = new List<DefinedName>();
       book = new ExternalLinkContext( new WorkbookDocument( workbook.HostInfo, workbook.Culture ) );
       
-      workbook.ExternalBooks.Add( book );
+      workbook.ExternalLinks.Add( book );
 
       // Case-insensitive and unique, so sheet names differing only in case are rejected as
       // duplicates in ReadSheetNames.

@@ -395,8 +395,8 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void NotifyRowsInserted(int row, int count)
         {
-            var tracker = this.workbook.CalculationEngine.en(this);
-            var changes = tracker.li(this.Worksheet, row, count);
+            var tracker = this.workbook.CalculationEngine.CreateAreaCollector(this);
+            var changes = tracker.GetInsertRowUpdates(this.Worksheet, row, count);
             if (changes != null)
             {
                 foreach (var item in changes)
@@ -407,8 +407,8 @@ namespace GrapeCity.Documents.Excel
         }
         public void NotifyRowsDeleted(int row, int count)
         {
-            var tracker = this.workbook.CalculationEngine.en(this);
-            var changes = tracker.lj(this.Worksheet, row, count);
+            var tracker = this.workbook.CalculationEngine.CreateAreaCollector(this);
+            var changes = tracker.GetDeleteRowUpdates(this.Worksheet, row, count);
             if (changes != null)
             {
                 foreach (var item in changes)
@@ -419,8 +419,8 @@ namespace GrapeCity.Documents.Excel
         }
         public void NotifyColumnsInserted(int column, int count)
         {
-            var tracker = this.workbook.CalculationEngine.en(this);
-            var changes = tracker.lg(this.Worksheet, column, count);
+            var tracker = this.workbook.CalculationEngine.CreateAreaCollector(this);
+            var changes = tracker.GetInsertColumnUpdates(this.Worksheet, column, count);
             if (changes != null)
             {
                 foreach (var item in changes)
@@ -431,8 +431,8 @@ namespace GrapeCity.Documents.Excel
         }
         public void NotifyColumnsDeleted(int column, int count)
         {
-            var tracker = this.workbook.CalculationEngine.en(this);
-            var changes = tracker.lh(this.Worksheet, column, count);
+            var tracker = this.workbook.CalculationEngine.CreateAreaCollector(this);
+            var changes = tracker.GetDeleteColumnUpdates(this.Worksheet, column, count);
             if (changes != null)
             {
                 foreach (var item in changes)
@@ -444,8 +444,8 @@ namespace GrapeCity.Documents.Excel
 
         public void NotifyRangeInserted(int row, int column, int rowCount, int columnCount, bool shiftDown)
         {
-            var tracker = this.workbook.CalculationEngine.en(this);
-            var changes = tracker.lk(this.Worksheet, row, column, rowCount, columnCount, shiftDown);
+            var tracker = this.workbook.CalculationEngine.CreateAreaCollector(this);
+            var changes = tracker.GetInsertCellsUpdates(this.Worksheet, row, column, rowCount, columnCount, shiftDown);
             if (changes != null)
             {
                 foreach (var item in changes)
@@ -457,8 +457,8 @@ namespace GrapeCity.Documents.Excel
 
         public void NotifyRangeDeleted(int row, int column, int rowCount, int columnCount, bool shiftUp)
         {
-            var tracker = this.workbook.CalculationEngine.en(this);
-            var changes = tracker.ll(this.Worksheet, row, column, rowCount, columnCount, shiftUp);
+            var tracker = this.workbook.CalculationEngine.CreateAreaCollector(this);
+            var changes = tracker.GetDeleteCellsUpdates(this.Worksheet, row, column, rowCount, columnCount, shiftUp);
             if (changes != null)
             {
                 foreach (var item in changes)
@@ -479,8 +479,8 @@ namespace GrapeCity.Documents.Excel
                 names.Names.Add(item);
             }
 
-            var tracker = this.workbook.CalculationEngine.en(this);
-            var changes = tracker.lm(this.Worksheet, source, target.Worksheet, row, column);
+            var tracker = this.workbook.CalculationEngine.CreateAreaCollector(this);
+            var changes = tracker.GetCutUpdates(this.Worksheet, source, target.Worksheet, row, column);
             if (changes != null)
             {
                 foreach (var item in changes)
@@ -506,8 +506,8 @@ namespace GrapeCity.Documents.Excel
                 names.Names.Add(item);
             }
 
-            var tracker = this.workbook.CalculationEngine.en(this);
-            var changes = tracker.ln(this.Worksheet, source, target.Worksheet, destination);
+            var tracker = this.workbook.CalculationEngine.CreateAreaCollector(this);
+            var changes = tracker.GetCopyUpdates(this.Worksheet, source, target.Worksheet, destination);
             if (changes != null)
             {
                 foreach (var item in changes)
@@ -531,8 +531,8 @@ namespace GrapeCity.Documents.Excel
                 names.Names.Add(item);
             }
 
-            var tracker = this.workbook.CalculationEngine.en(this);
-            var changes = tracker.ln(this.Worksheet, source, target.Worksheet, new CellRange4(row, column, source.RowCount, source.ColumnCount));
+            var tracker = this.workbook.CalculationEngine.CreateAreaCollector(this);
+            var changes = tracker.GetCopyUpdates(this.Worksheet, source, target.Worksheet, new CellRange4(row, column, source.RowCount, source.ColumnCount));
             if (changes != null)
             {
                 foreach (var item in changes)

@@ -578,7 +578,7 @@ using System.Linq;
 		/// </summary>
 		public void InsertRows(int index, int count)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).li(this.sheet, index, count);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).GetInsertRowUpdates(this.sheet, index, count);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -590,7 +590,7 @@ using System.Linq;
 
 		public void DeleteRows(int index, int count)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).lj(this.sheet, index, count);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).GetDeleteRowUpdates(this.sheet, index, count);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -602,7 +602,7 @@ using System.Linq;
 
 		public void InsertColumns(int index, int count)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).lg(this.sheet, index, count);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).GetInsertColumnUpdates(this.sheet, index, count);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -614,7 +614,7 @@ using System.Linq;
 
 		public void DeleteColumns(int index, int count)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).lh(this.sheet, index, count);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).GetDeleteColumnUpdates(this.sheet, index, count);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -633,7 +633,7 @@ using System.Linq;
 			{
 				builder.Names.Add(str);
 			}
-			IDictionary<IWorksheet3, IList<Selection2>>  oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).lm(this.sheet, range, newSheet.Sheet, row, column);
+			IDictionary<IWorksheet3, IList<Selection2>>  oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).GetCutUpdates(this.sheet, range, newSheet.Sheet, row, column);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -715,7 +715,7 @@ using System.Linq;
 			{
 				builder.Names.Add(str);
 			}
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).ln(this.sheet, from, newSheet.Sheet, to);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).GetCopyUpdates(this.sheet, from, newSheet.Sheet, to);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -738,7 +738,7 @@ using System.Linq;
 			{
 				builder.Names.Add(str);
 			}
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).ln(this.sheet, from, newSheet.Sheet, new CellRange4(rgTo, cgTo, from.RowCount, from.ColumnCount));
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).GetCopyUpdates(this.sheet, from, newSheet.Sheet, new CellRange4(rgTo, cgTo, from.RowCount, from.ColumnCount));
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -936,7 +936,7 @@ using System.Linq;
 
 		public bool InsertCells(int row, int column, int rowCount, int columnCount, bool shift)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).lk(this.sheet, row, column, rowCount, columnCount, shift);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).GetInsertCellsUpdates(this.sheet, row, column, rowCount, columnCount, shift);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
@@ -949,7 +949,7 @@ using System.Linq;
 
 		public bool DeleteCells(int row, int column, int rowCount, int columnCount, bool shift)
 		{
-			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).ll(this.sheet, row, column, rowCount, columnCount, shift);
+			IDictionary<IWorksheet3, IList<Selection2>> oldValidations = this.workbook.CalculationEngine.CreateAreaCollector(this).GetDeleteCellsUpdates(this.sheet, row, column, rowCount, columnCount, shift);
 			if (oldValidations != null)
 			{
 				foreach (KeyValuePair<IWorksheet3, IList<Selection2>> pair in oldValidations)
