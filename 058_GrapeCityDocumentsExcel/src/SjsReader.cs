@@ -142,7 +142,7 @@ namespace GrapeCity.Documents.Excel
                 Logger.LogWarning(ex, "Catch InvalidFormulaException in Read() of SJSReader");
             }
 
-            workbook.CalculationEngine.ed();
+            workbook.CalculationEngine.ResolveDeferredRefs();
 
             // When a background image was read, it is added to every sheet; if the image has no
             // size, 100 by 100 is used.

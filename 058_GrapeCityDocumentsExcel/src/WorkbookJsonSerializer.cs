@@ -1582,7 +1582,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
             // Recalculation runs after the data-validation formulas are checked.
-            book.CalculationEngine.ed();
+            book.CalculationEngine.ResolveDeferredRefs();
         }
 
         private void ReadFormatStringNames(WorkbookDocument book, Newtonsoft.Json.JsonTextReader reader)

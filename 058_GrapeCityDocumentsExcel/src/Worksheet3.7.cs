@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Excel
       // When the copy received a different sheet name than the source, references to the old sheet
       // name inside the copied name are rewritten to the new one.
       if (name1 != name2)
-        targetWorkbook.CalculationEngine.ec(copy, name2, name1);
+        targetWorkbook.CalculationEngine.RenameDefinedName(copy, name2, name1);
       collection.Add(copy);
     }
 
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Excel
             string name1 = topSheet.sheetModel.Name;
             string name2 = this.CellData.Name;
             if (name1 != name2)
-              targetWorkbook.CalculationEngine.ec(copy, name2, name1);
+              targetWorkbook.CalculationEngine.RenameDefinedName(copy, name2, name1);
             targetNames.Add(copy);
           }
         }

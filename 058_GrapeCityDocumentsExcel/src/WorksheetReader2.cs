@@ -2594,11 +2594,11 @@ namespace GrapeCity.Documents.Excel
 								{
 									if (reader.nodeKind != TagPosition.StartEnd)
 									{
-										value = workbook.CalculationEngine.ek(XmlHelper.DecodeEscapes(UnescapeText(reader.ReadText(HasPreserveSpace(reader)))));
+										value = workbook.CalculationEngine.GetStringId(XmlHelper.DecodeEscapes(UnescapeText(reader.ReadText(HasPreserveSpace(reader)))));
 									}
 									else
 									{
-										value = workbook.CalculationEngine.ek(string.Empty);
+										value = workbook.CalculationEngine.GetStringId(string.Empty);
 									}
 									kind = ValueKind2.Text;
 								}
@@ -2696,7 +2696,7 @@ namespace GrapeCity.Documents.Excel
 									}
 								case CellValueType.FormulaString:
 									{
-										int stringIndex = workbook.CalculationEngine.ek(XmlHelper.DecodeEscapes(UnescapeText(reader.ReadText(HasPreserveSpace(reader)))));
+										int stringIndex = workbook.CalculationEngine.GetStringId(XmlHelper.DecodeEscapes(UnescapeText(reader.ReadText(HasPreserveSpace(reader)))));
 										sheet.Calculator.eb(row, column, stringIndex, sheet.Calculator.RowCount);
 										break;
 									}
@@ -2806,7 +2806,7 @@ namespace GrapeCity.Documents.Excel
 							}
 							else
 							{
-								int stringIndex = workbook.CalculationEngine.ek(EntityPattern.Replace(text, ConvertCodePointMatch));
+								int stringIndex = workbook.CalculationEngine.GetStringId(EntityPattern.Replace(text, ConvertCodePointMatch));
 								sheet.Calculator.eb(row, column, stringIndex, sheet.Calculator.RowCount);
 							}
 						}
