@@ -10,6 +10,7 @@ using GrapeCity.Documents.Excel.AutoIo.WorksheetStyles;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using Newtonsoft.Json;
+using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
 // ReSharper disable LocalizableElement
 
 namespace GrapeCity.Documents.Excel
@@ -1887,8 +1888,8 @@ namespace GrapeCity.Documents.Excel
                 var oneCellAnchor = (SizedSegment)(object)anchor;
                 x = oneCellAnchor.Group.c * scaleX;
                 y = oneCellAnchor.Group.d * scaleY;
-                width = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.c));
-                height = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.d));
+                width = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.Low));
+                height = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.High));
             }
 
             writer.WriteProperty("x", x);

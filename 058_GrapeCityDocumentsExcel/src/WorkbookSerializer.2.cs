@@ -4,6 +4,7 @@ using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Forms;
 using System.Collections.Generic;
 using System.Linq;
+using ControlItem = GrapeCity.Documents.Excel.Drawing.ControlItem; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel
 {
@@ -374,7 +375,7 @@ namespace GrapeCity.Documents.Excel
       s.IsInline = false;
 
       var contents = new List<Frame2>();
-      foreach (ShapeBinding control in _worksheet.Events.FormControls)
+      foreach (ShapeBinding control in _worksheet.Events.ControlLinks)
       {
         var content = SerializeControl(control.ClientAnchor);
         if (content != null)

@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel
             // The drawing, VML and legacy drawing steps are added only when the matching flag is
             // set. The same flags later decide whether a relationship entry is written, so an
             // element and its relationship always appear together.
-            this.needDrawingRelationship = worksheet.DrawingObjects.HasDrawings;
+            this.needDrawingRelationship = worksheet.DrawingObjects.HasShapes;
             if (this.needDrawingRelationship)
             {
                 Children.Add(new DrawingStep());
@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel
 
             // One comments relationship covers both plain and threaded comments. It is written if
             // either kind has items.
-            if (worksheet.Comments3.Comments.Items.Count > 0 || worksheet.Groups.Threads.Items.Count > 0)
+            if (worksheet.Comments3.Comments.Comments.Count > 0 || worksheet.Groups.Threads.Threads.Count > 0)
             {
                 w.WriteStartElement();
                 w.WriteAttribute("n_", "Relationship");

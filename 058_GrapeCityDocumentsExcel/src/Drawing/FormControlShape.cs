@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using GrapeCity.Documents.Excel.Forms;
+using ShapeBinding = GrapeCity.Documents.Excel.Forms.ShapeBinding; // two imported namespaces hold this name: the one this file means
 namespace GrapeCity.Documents.Excel.Drawing
 {
   internal class FormControlShape : ShapeBase
@@ -333,7 +334,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       IControlShape control = Formula;
       if (control == null)
         return null;
-      return control.awb(sheet, this, rowOffset, columnOffset);
+      return control.CreateConnector(sheet, this, rowOffset, columnOffset);
     }
     public override ShapeBase CreateOnSheet(DrawingContext sheet)
     {
@@ -356,7 +357,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       }
       else
       {
-        control.awc();
+        control.DeleteControl();
       }
     }
 
@@ -367,7 +368,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       base.Delete(false);
     }
-    internal override ShapeBase CloneToSheet(CellRange range, int rowOffset, int columnOffset, DrawingContext sheet, int index, bool flag = false)
+    internal override ShapeBase CloneToSheet(CellRange4 range, int rowOffset, int columnOffset, DrawingContext sheet, int index, bool flag = false)
     {
       return base.CloneToSheet(range, rowOffset, columnOffset, sheet, index, flag);
     }

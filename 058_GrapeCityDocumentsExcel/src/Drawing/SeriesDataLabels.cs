@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             string formatCode = null;
             if (sheet != null)
             {
-                PictureSizeInfo reference = chartSource.ValueReferences[0];
+                CellReference reference = chartSource.ValueReferences[0];
                 FormattedCell cell = sheet.GetCellFormat(reference.Row, reference.Column);
                 if (cell != null)
                 {
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 }
             }
 
-            result.Children = new List<GroupShape>();
+            result.Children = new List<OOModels.GroupShape>();
             foreach (DataLabel label in labels.Values)
             {
                 // When the text body has a cell range, every non-null label is written; otherwise
@@ -303,7 +303,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             labels = new Dictionary<int, DataLabel>();
             if (model.Children != null)
             {
-                foreach (GroupShape child in model.Children)
+                foreach (OOModels.GroupShape child in model.Children)
                 {
                     if (child.Paragraph != null)
                     {

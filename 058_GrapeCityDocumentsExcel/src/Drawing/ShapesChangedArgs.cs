@@ -9,24 +9,24 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal class ShapesChangedArgs : EventArgs
     {
-        public ShapesChangedArgs(List<CellRange> items, ShapeChangeKind kind)
+        public ShapesChangedArgs(List<CellRange4> items, EditKind kind)
         {
             this.Items = items;
             this.Kind = kind;
         }
-        public List<CellRange> Items
+        public List<CellRange4> Items
         {
             get => this.items;
             private set => this.items = value;
         }
 
-        private List<CellRange> items;
-        public ShapeChangeKind Kind
+        private List<CellRange4> items;
+        public EditKind Kind
         {
             get => this.kind;
             private set => this.kind = value;
         }
 
-        private ShapeChangeKind kind;
+        private EditKind kind;
     }
 }

@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200, Capitalization = TextCaps.All };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200, Capitalization = TextCaps.All };
 
                 entries[0] = entry;
             }
@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // line
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[1] = entry;
             }
@@ -53,7 +53,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Background1));
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[2] = entry;
             }
@@ -62,7 +62,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.75, 0.25, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[3] = entry;
             }
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._spPr._fill = new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 // This is the only entry in the preset that carries text body layout. All other
                 // entries leave _bodyPr as SetStyleEntry left it.
@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._fillRef._color = SchemeColor.CreateStyleColor(-1);
 
                 // line
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, null, null, null, null, DashStyle.sysDot, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, null, null, null, null, DashStyle.RoundDot, null, null, null, null);
                 // The transform value here sits in the fourth argument position, not in the
                 // two-value pairs used elsewhere, so it does not follow the sum-to-1 pattern.
                 entry._spPr._fill = new SolidColorBrush(CreateThemeColorWithTransforms(SchemeThemeColors.PhColor, null, null, 0.50196, null, null, null));
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 entry._lnRef._color = SchemeColor.CreateStyleColor(-1);
 
                 // line
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, DashStyle.sysDot, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.PhColor, null, null, null, 25400, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, DashStyle.RoundDot, null, null, null, null);
 
                 entries[7] = entry;
             }
@@ -170,7 +170,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, null, null, null, null, null, null, null, null, null);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[10] = entry;
             }
@@ -189,7 +189,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
                 // line
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, DashStyle.dash, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, DashStyle.Dash, null, null, null, null);
                 entries[12] = entry;
             }
 
@@ -230,7 +230,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
                 // line
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.5, 0.5, null, 9525, null, null, null, null, DashStyle.dash, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.5, 0.5, null, 9525, null, null, null, null, DashStyle.Dash, null, null, null, null);
 
                 entries[17] = entry;
             }
@@ -248,7 +248,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[19] = entry;
             }
@@ -268,7 +268,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Flat, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
                 entries[22] = entry;
             }
 
@@ -276,7 +276,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 
                 // line
-                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, DashStyle.dash, null, null, null, null);
+                ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.35, 0.65, null, 9525, null, null, null, null, DashStyle.Dash, null, null, null, null);
 
                 entries[23] = entry;
             }
@@ -285,7 +285,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.5, 0.5, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, _r = 1200, Capitalization = TextCaps.All, _t = DEFAULT_GAP_WIDTH, _v = 0.0 };
+                entry._defRPr = new TextFormat(true) { FontSize = 18.0, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Spacing = DEFAULT_GAP_WIDTH, Baseline = 0.0 };
 
                 entries[24] = entry;
             }
@@ -307,7 +307,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[26] = entry;
             }
@@ -326,7 +326,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
 
                 // text
-                entry._defRPr = new TextFormat(true) { FontSize = 9.0, _r = 1200 };
+                entry._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
 
                 entries[28] = entry;
             }

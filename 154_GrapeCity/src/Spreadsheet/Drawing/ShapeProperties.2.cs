@@ -282,7 +282,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				if (format == null)
 				{
 					format = new TextFormat();
-					format._ae._innerArray = null;
+					format.Effects._innerArray = null;
 				}
 
 				format.m_c(tf);
@@ -647,7 +647,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 								case "ln":
 									_lineProperties = new Pen();
-									_lineProperties.m_m(reader, unitConverter);
+									_lineProperties.Import(reader, unitConverter);
 									break;
 
 								case "noFill":
@@ -744,7 +744,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 																// marked not visible, so Export writes it back as
 																// hiddenLine.
 																_lineProperties = new Pen();
-																_lineProperties.m_m(reader, context.UnitConverter);
+																_lineProperties.Import(reader, context.UnitConverter);
 																_lineProperties.Visible = false;
 															}
 														}

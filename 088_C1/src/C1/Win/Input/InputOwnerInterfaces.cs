@@ -30,13 +30,11 @@ namespace C1.Win.Input
     }
 
     /// <summary>
-    /// The source of a combo box's text: whether it matches an item, the text, and the helper that searches the items.
+    /// An item collection that its owner can lock against changes (ComboBoxItemCollection.IsLocked); nothing calls
+    /// through the interface.
     /// </summary>
-    internal interface IComboBoxTextSource
+    internal interface IItemCollection
     {
-        bool IsTextValid { get; }
-        string GetText();
-        FindHelper FindHelper { get; }
     }
 
     /// <summary>
