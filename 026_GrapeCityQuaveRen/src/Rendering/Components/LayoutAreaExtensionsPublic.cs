@@ -143,7 +143,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
                     // A region that has a tooltip but no action is not reported as interactive. An
                     // area with no report item, or whose item is shown on screen, passes the
                     // device check.
-                    if ((area.Tooltip == null || area.Action != null) && layoutArea.ReportItem?.TargetDevice.IsVisible(TargetDeviceKind.Screen) != false)
+                    if ((area.Tooltip == null || area.Action != null) && (layoutArea.ReportItem == null || LayersUtils.IsVisible((TargetDeviceKind)layoutArea.ReportItem.TargetDevice, TargetDeviceKind.Screen)))
                         return new HitTestInfo(HitTestResult.InteractiveArea, layoutArea, area.Id, null);
                 }
             }

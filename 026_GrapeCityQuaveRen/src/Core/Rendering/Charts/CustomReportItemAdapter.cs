@@ -38,6 +38,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public GrapeCity.QuaveRen.Extensibility.Rendering.Components.ChangeResult OnClick(GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReportItem reportItem, int xPosition, int yPosition, string imageMapId, GrapeCity.QuaveRen.Extensibility.Rendering.Components.MouseButton button) => this.OriginalReportItem.OnClick(reportItem, xPosition, yPosition, imageMapId, button);
         public bool IsDynamicallyHidden => this.OriginalReportItem.IsDynamicallyHidden;
         public string StyleName => this.OriginalReportItem.StyleName;
+        public object GetRenderer(System.Type rendererType) => this.OriginalReportItem.GetRenderer(rendererType);
+        GrapeCity.QuaveRen.Extensibility.Rendering.Components.IRenderComponent GrapeCity.QuaveRen.Extensibility.Rendering.Components.IRenderComponent.Parent { get => this.OriginalReportItem.Parent; set => this.OriginalReportItem.Parent = value; }
+        public GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReportItem GetRenderItem(float dpiX, float dpiY) => this.OriginalReportItem.GetRenderItem(dpiX, dpiY);
+        public string Type => this.OriginalReportItem.Type;
+        public System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, object>> CustomProperties => this.OriginalReportItem.CustomProperties;
+        public System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, byte[]>> ReferencedImages => this.OriginalReportItem.ReferencedImages;
         public GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind TargetDevice => this.OriginalReportItem.TargetDevice;
         public bool KeepTogether => this.OriginalReportItem.KeepTogether;
         public GrapeCity.QuaveRen.Extensibility.Rendering.Components.ICustomReportItem OriginalReportItem

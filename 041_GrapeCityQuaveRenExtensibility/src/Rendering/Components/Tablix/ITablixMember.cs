@@ -4,7 +4,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix
 	/// <summary>
 	/// One node of a row or column hierarchy; it can receive visibility toggles.
 	/// </summary>
-	public interface ITablixMember: IToggleReceiver
+	public interface ITablixMember: IToggleReceiver, IDocumentMapItem
 	{
 		IItemCollection<ITablixMember> Children
 		{

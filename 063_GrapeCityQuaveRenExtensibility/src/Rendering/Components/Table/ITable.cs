@@ -20,12 +20,12 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// <summary>
         /// Gets the table groups.
         /// </summary>
-        ITableGroupCollection TableGroups { get; }
+        IItemCollection<ITableGroup> TableGroups { get; }
 
         /// <summary>
         /// Gets the details.
         /// </summary>
-        ITableDetailCollection Details { get; }
+        IItemCollection<ITableDetail> Details { get; }
 
         /// <summary>
         /// Gets the columns.

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// <summary>
         /// Gets the detail rows.
         /// </summary>
-        ITableRowCollection Rows { get; }
+        IItemCollection<ITableRow> Rows { get; }
 
         /// <summary>
         /// Gets a value indicating whether a page break is inserted at the start.

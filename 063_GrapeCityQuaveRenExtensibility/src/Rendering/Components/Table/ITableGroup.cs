@@ -13,7 +13,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// <summary>
         /// Gets the sub groups.
         /// </summary>
-        ITableGroupCollection SubGroups { get; }
+        IItemCollection<ITableGroup> SubGroups { get; }
 
         /// <summary>
         /// Gets the header rows.
@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// <summary>
         /// Gets the details.
         /// </summary>
-        ITableDetailCollection Details { get; }
+        IItemCollection<ITableDetail> Details { get; }
 
         /// <summary>
         /// Gets the data collection name.

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// <summary>
         /// Gets the cells of the row.
         /// </summary>
-        ITableCellCollection Cells { get; }
+        System.Collections.Generic.IEnumerable<ITableCell> Cells { get; }
 
         /// <summary>
         /// Gets the row height.
