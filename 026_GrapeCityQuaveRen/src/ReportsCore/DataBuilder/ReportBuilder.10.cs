@@ -226,7 +226,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 					var ctx = rootCtx;
 					ctx = rowCtxs[rowPath] ?? ctx;
 					ctx = colCtxs[colPath] ?? ctx;
-					return KeyValue(_, ctx);
+					return new KeyValuePair<TablixCell, Context>(_, ctx);
 				}).ToArray()).SelectMany(x => x).ToDictionary(x => x.Key, x => x.Value);
 			}
 

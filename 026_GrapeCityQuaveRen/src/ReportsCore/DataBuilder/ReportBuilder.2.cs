@@ -189,7 +189,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder {
             // An expression that uses the row number also pulls in RowNumberExpr so the engine
             // supplies it. The equality check keeps RowNumberExpr from being added a second time
             // when it is itself the expression.
-            var xflds = e.ContainsRowNumber() && !Equals( e, RowNumberExpr ) ? Exprs( e ).Concat( new[] { RowNumberExpr } ) : Exprs( e );
+            var xflds = GrapeCity.QuaveRen.Rdl.Tools.ExpressionInfoExtensions.ContainsRowNumber(e) && !Equals( e, RowNumberExpr ) ? Exprs( e ).Concat( new[] { RowNumberExpr } ) : Exprs( e );
             return xflds;
         }
 

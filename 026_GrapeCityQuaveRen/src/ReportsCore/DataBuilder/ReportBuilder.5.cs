@@ -72,7 +72,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 				// Charts for which IsOneFigureChart is true get all their data points merged into
 				// one series, so the tablix has a single row whose cells are every point from
 				// every series in ChartData order.
-				if (IsOneFigureChart(chart))
+				if (GrapeCity.QuaveRen.Rendering.Tools.PageReportModelExtensions.IsOneFigureChart(chart))
 				{
 					var series = new ChartSeriesCollection();
 					var s = new ChartSeries();

@@ -1,3 +1,4 @@
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Rendering.Components.DV;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;

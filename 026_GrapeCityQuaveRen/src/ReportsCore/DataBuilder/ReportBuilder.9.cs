@@ -9,7 +9,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 
 	using CoreRend = GrapeCity.QuaveRen.Core.Rendering.Charts;
 	using DataDef = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
-	using Expr = GrapeCity.Enterprise.Data.DataEngine.Expressions;
+	using Expr = GrapeCity.Enterprise.Data.Expressions;
 	using Page = GrapeCity.QuaveRen.PageReportModel;
 
 	public static partial class ReportBuilder

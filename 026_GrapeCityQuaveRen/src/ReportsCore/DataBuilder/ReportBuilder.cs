@@ -64,7 +64,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			// ctx.DataSetRefs through RequestDataSet. The next line reads DataSetRefs, so it must
 			// stay after this one. The comparer removes duplicates by reference, so a region
 			// instance yielded twice is kept once.
-			var uniqueRegions = new HashSet<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region>(regions, new ObjectRefComparer<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region>());
+			var uniqueRegions = new HashSet<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region>(regions, new GrapeCity.QuaveRen.Rendering.Tools.ObjectRefComparer<GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.Region>());
 			var dataSets = ctx.DataSetRefs.Select(MakeRegion).ToArray();
 
 			// This sequence is lazy and is only enumerated when the report content is built.
@@ -196,9 +196,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			// dropped.
 			return ((IReportComponent)reportItem).Match<IReportComponent, IEnumerable<Region>>()
 				.When<DataRegion>(x => new[] { BuildDataRegion(ctx, x, topLevel, handleEmptyGroups) })
-				.When<PageReportModel.Map>(x => BuildMap(ctx, x, topLevel))
+				.When<PageReportModel.Map>(x => Map.Build(ctx, x, topLevel))
 				.When<Subreport>(x => MakeSubreportRegion(ctx, x, topLevel))
-				.When<PageReportModel.CustomReportItem>(x => BuildCustomReportItem(ctx, x, topLevel))
+				.When<PageReportModel.CustomReportItem>(x => CustomReportItem.Build(ctx, x, topLevel))
 				.Otherwise(_ => Enumerable.Empty<Region>())
 				.Result.Where(r => r != null);
 		}
@@ -237,12 +237,12 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 
 				var region = item.Match<DataRegion, Region>()
 					.When<PageReportModel.List>(x => BuildList(ctx, x, handleEmptyGroups))
-					.When<PageReportModel.Table>(x => BuildTable(ctx, x, handleEmptyGroups))
-					.When<PageReportModel.Tablix>(x => BuildTablix(ctx, x, handleEmptyGroups))
-					.When<PageReportModel.Matrix>(x => BuildMatrix(ctx, x, handleEmptyGroups))
-					.When<PageReportModel.Chart>(x => BuildChart(ctx, x, handleEmptyGroups))
-					.When<PageReportModel.DV.Chart>(x => BuildDVChart(ctx, x, handleEmptyGroups))
-					.When<PageReportModel.FixedPage>(x => BuildPage(ctx, x, handleEmptyGroups))
+					.When<PageReportModel.Table>(x => Table.Build(ctx, x))
+					.When<PageReportModel.Tablix>(x => Tablix.Build(ctx, x))
+					.When<PageReportModel.Matrix>(x => Matrix.Build(ctx, x))
+					.When<PageReportModel.Chart>(x => Chart.Build(ctx, x))
+					.When<PageReportModel.DV.Chart>(x => DVChart.Build(ctx, x))
+					.When<PageReportModel.FixedPage>(x => FixedPage.Build(ctx, x, handleEmptyGroups))
 					.Result;
 				if (topLevel)
 				{
