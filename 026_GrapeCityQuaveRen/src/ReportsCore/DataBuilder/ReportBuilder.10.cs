@@ -165,7 +165,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 						// member context, so the toggles it registers stay apart from the member's
 						// own.
 						var sortingContext = context.MakeChildContext("");
-						sortingContext.RegisterToggles(textBox);
+						sortingContext.RegisterToggles(new[] { textBox });
 					}
 				}
 
@@ -195,7 +195,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 							// box for both toggle and sort; any other member registers it as a
 							// plain tablix text box.
 							if (member.IsRecurciveHierarchy() && member.IsSelfToggled())
-								ctx.RegisterToggleAndSort(textBox);
+								ctx.RegisterToggleAndSort(new[] { textBox });
 							else
 								ctx.RegisterTablixTextBoxes(new[] { textBox }.OfType<PageReportModel.TextBox>().ToArray());
 						}

@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			ctx.ReportStore.Register(reportName, ctx.Report);
 			ctx.ReportInternalName = reportName;
 			var reportItems = Containers(root.PageHeader, root.PageFooter, root.Body)
-				.SelectMany(x => x.Items).ToArray();
+				.SelectMany(x => x.ReportItems).ToArray();
 			var fields = Concat(
 				Fields(root),
 				Fields(reportItems)).Uniq().ToArray();
@@ -265,7 +265,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			var report = reportDef.ReportDefinition;
 			var ctx = parent.MakeChildContext(subreport, subreport.Report, report);
 
-			var reportItems = Containers(report.PageHeader, report.PageFooter, report.Body).SelectMany(x => x.Items).ToArray();
+			var reportItems = Containers(report.PageHeader, report.PageFooter, report.Body).SelectMany(x => x.ReportItems).ToArray();
 			ctx.RegisterToggleAndSort(reportItems);
 			var regions = Regions(ctx, reportItems.Where(IsRegion), topLevel);
 			// A subreport yields a single region named after the subreport. Its own top-level
