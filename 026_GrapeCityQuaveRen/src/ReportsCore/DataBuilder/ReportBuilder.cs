@@ -198,7 +198,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 				.When<DataRegion>(x => new[] { BuildDataRegion(ctx, x, topLevel, handleEmptyGroups) })
 				.When<PageReportModel.Map>(x => Map.Build(ctx, x, topLevel))
 				.When<Subreport>(x => MakeSubreportRegion(ctx, x, topLevel))
-				.When<PageReportModel.CustomReportItem>(x => CustomReportItem.Build(ctx, x, topLevel))
+				.When<PageReportModel.CustomReportItem>(x => new[] { CustomReportItem.Build(ctx, x, topLevel) })
 				.Otherwise(_ => Enumerable.Empty<Region>())
 				.Result.Where(r => r != null);
 		}
