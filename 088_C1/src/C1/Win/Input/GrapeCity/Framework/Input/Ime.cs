@@ -8,6 +8,10 @@ using System.Windows.Forms;
 
 using C1.Framework;
 using C1.Framework.Drawing.Gdi;
+// The IME's native calls, structures and composition font are 094's built platform layer (one copy of each).
+using FontBuilder = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.FontBuilder;
+using GdiNative = GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods;
+using NativeTypes = GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods;
 
 namespace C1.Win.Input.GrapeCity.Framework.Input
 {
@@ -804,7 +808,7 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                     {
                         if (ime.IsValid)
                         {
-                            NativeTypes.NativePoint pos = new NativeTypes.NativePoint();
+                            NativeTypes.POINT pos = new NativeTypes.POINT();
                             GdiNative.ImmGetStatusWindowPos(ime.Handle, ref pos);
                             return new Point(pos.X, pos.Y);
                         }
@@ -819,7 +823,7 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                     {
                         if (ime.IsValid)
                         {
-                            NativeTypes.NativePoint pos = new NativeTypes.NativePoint(value.X, value.Y);
+                            NativeTypes.POINT pos = new NativeTypes.POINT(value.X, value.Y);
                             GdiNative.ImmSetStatusWindowPos(ime.Handle, ref pos);
                         }
                     }
@@ -1191,9 +1195,9 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                             NativeTypes.COMPOSITIONFORM comp = new NativeTypes.COMPOSITIONFORM();
                             // The style tells IMM which form to report; only the current position
                             // is read from the result.
-                            comp.dwStyle = Ime32.CFS_POINT; // Ignore all otheres
+                            comp.Style = Ime32.CFS_POINT; // Ignore all otheres
                             GdiNative.ImmGetCompositionWindow(ime.Handle, ref comp);
-                            return new Point(comp.ptCurrentPos.X, comp.ptCurrentPos.Y);
+                            return new Point(comp.CurrentPosition.X, comp.CurrentPosition.Y);
                         }
                         return Point.Empty;
                     }
@@ -1221,9 +1225,9 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                         {
                             NativeTypes.COMPOSITIONFORM comp = new NativeTypes.COMPOSITIONFORM();
                             // Requests the rectangle form; the work area comes back in rcArea.
-                            comp.dwStyle = Ime32.CFS_RECT;
+                            comp.Style = Ime32.CFS_RECT;
                             GdiNative.ImmGetCompositionWindow(ime.Handle, ref comp);
-                            return new Rectangle(comp.rcArea.Left, comp.rcArea.Top, comp.rcArea.Width, comp.rcArea.Height);
+                            return new Rectangle(comp.Area.Left, comp.Area.Top, comp.Area.Width, comp.Area.Height);
                         }
                         return Rectangle.Empty;
                     }
@@ -1420,7 +1424,7 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                     if (ime.IsValid)
                     {
                         NativeTypes.COMPOSITIONFORM comp = new NativeTypes.COMPOSITIONFORM();
-                        comp.dwStyle = Ime32.CFS_DEFAULT;
+                        comp.Style = Ime32.CFS_DEFAULT;
                         GdiNative.ImmSetCompositionWindow(ime.Handle, ref comp);
                     }
                 }
@@ -1612,7 +1616,7 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                         NativeTypes.LOGFONT font = new NativeTypes.LOGFONT();
                         if (ime.IsValid && GdiNative.ImmGetCompositionFont(ime.Handle, ref font))
                         {
-                            return FontBuilder.FromLogFont(font);
+                            return FontBuilder.FromNative(font);
                         }
                     }
                     return null;
@@ -1628,7 +1632,7 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                     {
                         if (ime.IsValid)
                         {
-                            NativeTypes.LOGFONT font = FontBuilder.ToLogFont(value);
+                            NativeTypes.LOGFONT font = FontBuilder.ToNative(value);
                             GdiNative.ImmSetCompositionFont(ime.Handle, ref font);
                         }
                     }
@@ -1760,9 +1764,9 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                     if (ime.IsValid)
                     {
                         NativeTypes.COMPOSITIONFORM comp = new NativeTypes.COMPOSITIONFORM();
-                        comp.ptCurrentPos = new NativeTypes.NativePoint(position.X, position.Y);
+                        comp.CurrentPosition = new NativeTypes.POINT(position.X, position.Y);
                         // The point-only form drops any work area that was set earlier.
-                        comp.dwStyle = Ime32.CFS_POINT;
+                        comp.Style = Ime32.CFS_POINT;
                         GdiNative.ImmSetCompositionWindow(ime.Handle, ref comp);
                     }
                 }
@@ -1780,11 +1784,11 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                     if (ime.IsValid)
                     {
                         NativeTypes.COMPOSITIONFORM comp = new NativeTypes.COMPOSITIONFORM();
-                        comp.ptCurrentPos = new NativeTypes.NativePoint(position.X, position.Y);
+                        comp.CurrentPosition = new NativeTypes.POINT(position.X, position.Y);
                         // The rectangle form carries both the position and the work area in one
                         // call.
-                        comp.dwStyle = Ime32.CFS_RECT;
-                        comp.rcArea = new NativeTypes.NativeRect(workArea);
+                        comp.Style = Ime32.CFS_RECT;
+                        comp.Area = new NativeTypes.RECT(workArea);
                         GdiNative.ImmSetCompositionWindow(ime.Handle, ref comp);
                     }
                 }
@@ -2117,10 +2121,10 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                         {
                             NativeTypes.CANDIDATEFORM candidate = new NativeTypes.CANDIDATEFORM();
                             // The index selects which of the IME's candidate windows is described.
-                            candidate.dwIndex = _index;
-                            candidate.dwStyle = Ime32.CFS_CANDIDATEPOS;
+                            candidate.Index = _index;
+                            candidate.Style = Ime32.CFS_CANDIDATEPOS;
                             GdiNative.ImmGetCandidateWindow(ime.Handle, _index, ref candidate);
-                            return new Point(candidate.ptCurrentPos.X, candidate.ptCurrentPos.Y);
+                            return new Point(candidate.CurrentPosition.X, candidate.CurrentPosition.Y);
                         }
                         return Point.Empty;
                     }
@@ -2132,9 +2136,9 @@ namespace C1.Win.Input.GrapeCity.Framework.Input
                         if (ime.IsValid)
                         {
                             NativeTypes.CANDIDATEFORM candidate = new NativeTypes.CANDIDATEFORM();
-                            candidate.dwIndex = _index;
-                            candidate.dwStyle = Ime32.CFS_CANDIDATEPOS;
-                            candidate.ptCurrentPos = new NativeTypes.NativePoint(value.X, value.Y);
+                            candidate.Index = _index;
+                            candidate.Style = Ime32.CFS_CANDIDATEPOS;
+                            candidate.CurrentPosition = new NativeTypes.POINT(value.X, value.Y);
                             GdiNative.ImmSetCandidateWindow(ime.Handle, ref candidate);
                         }
                     }
