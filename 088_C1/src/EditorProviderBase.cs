@@ -5,14 +5,15 @@ using C1.Win.Input.Base;
 using C1.Win.Input.UIAutomation;
 
 /// <summary>
-/// UI Automation provider of a text-box based editor: offers the Value pattern over the editor's
-/// text; derived providers (NumericEditorProvider) add their own patterns and value conversion.
+/// UI Automation provider of a text-box based editor (C1TextBoxBase.CreateUiaControl): offers the
+/// Value pattern over the editor's text; derived providers (NumericEditorProvider) add their own
+/// patterns and value conversion.
 /// </summary>
-internal abstract class EditorProviderBase : UiaControl, IValueProvider
+internal class EditorProviderBase : UiaControl, IValueProvider
 {
     private readonly C1TextBoxBase _editor;
 
-    protected EditorProviderBase(C1TextBoxBase editor) : base(editor)
+    internal EditorProviderBase(C1TextBoxBase editor) : base(editor)
     {
         _editor = editor;
     }

@@ -10,6 +10,8 @@ namespace C1.Win.Input.Formating
     using System.Text.RegularExpressions;
     using C1.Win.Input.Validation;
     using C1.Win.Input;
+    // The character tests are 094's built CharHelper (big kana = upper kana) and TextWidthHelper.
+    using CharHelper = global::GrapeCity.Framework.Spread.InputMan.CellType.CharHelper;
     using C1.Win.Input.GrapeCity.Editors.Fields;
 
     /// <summary>
@@ -47,7 +49,8 @@ namespace C1.Win.Input.Formating
         string editMaskSet;
         bool saveLiterals = true;
         LiteralDisplayMode showLiterals;
-        MaskHost control;
+        // The host (the masked text box) through its ITextEditor implementation.
+        C1.Win.Input.ITextEditor control;
         TextInfo textInfo;
         private int positionCount;
         private char[] editBuffer;
@@ -120,7 +123,7 @@ namespace C1.Win.Input.Formating
         /// </summary>
         /// <param name="parent">Host-control.</param>
         /// <param name="isMaskedMode">Masked mode.</param>
-        internal MaskInfo(MaskHost parent, bool isMaskedMode)
+        internal MaskInfo(C1.Win.Input.ITextEditor parent, bool isMaskedMode)
         {
             CustomPlaceholders = new PlaceholderCollection(reservedMaskChars);
             control = parent;
@@ -481,7 +484,7 @@ namespace C1.Win.Input.Formating
         /// <returns>Returns a value indicating whether the <see cref="EditMask">EditMask</see> property should be persisted.</returns>
         protected bool ShouldSerializeEditMask()
         {
-            return !control.InitializingControlProperties() && editMaskSet != null;
+            return !control.HasSelection() && editMaskSet != null;
         }
 
         /// <summary>
@@ -512,7 +515,7 @@ namespace C1.Win.Input.Formating
             string content = this.saveBlanks ? Content : EffectiveText;
             try
             {
-                this.fields = FieldParser.ParseFields(editMask);
+                this.fields = InputMaskParser.ParseFields(editMask);
                 this.IsRegexpActive = (this.fields.Length != 0);
                 IsRegexpPatternRecognized = IsRegexpActive || editMask == "";
                 InitEditBuffer();
@@ -625,7 +628,7 @@ namespace C1.Win.Input.Formating
             {
                 if ((this.Inherit & MaskInfoInheritProperties.ErrorMessage) != 0)
                 {
-                    return control.GetErrorMessage();
+                    return control.GetPattern();
                 }
                 return err_message;
             }
@@ -713,7 +716,7 @@ namespace C1.Win.Input.Formating
                     this.saveLiterals = value;
                     if (IsMaskedMode() && !this.ContentStale)
                     {
-                        this.control.EditMaskInfoChanged();
+                        this.control.DeleteSelection();
                     }
                 }
             }
@@ -733,7 +736,7 @@ namespace C1.Win.Input.Formating
                     this.saveBlanks = value;
                     if (this.IsMaskedMode() && !this.ContentStale)
                     {
-                        this.control.EditMaskInfoChanged();
+                        this.control.DeleteSelection();
                     }
                 }
             }
@@ -753,7 +756,7 @@ namespace C1.Win.Input.Formating
                     this.spacePlace = value;
                     if (this.IsMaskedMode() && this.saveBlanks && !this.ContentStale)
                     {
-                        this.control.EditMaskInfoChanged();
+                        this.control.DeleteSelection();
                     }
                 }
             }
@@ -983,7 +986,7 @@ namespace C1.Win.Input.Formating
                 }
                 else if (this.changeInProgress && this.autoTroweled)
                 {
-                    this.control.ControlEditMaskInfoAutoTroweling(true, false);
+                    this.control.SetEditState(true, false);
                     this.autoTroweled = false;
                 }
                 this.changeInProgress = value;
@@ -2164,11 +2167,11 @@ namespace C1.Win.Input.Formating
                 {
                     if ((e.Modifiers & Keys.Shift) == 0)
                     {
-                        this.control.ControlEditMaskInfoAutoTroweling(true, true);
+                        this.control.SetEditState(true, true);
                     }
                     else
                     {
-                        this.control.ControlEditMaskInfoAutoTroweling(false, true);
+                        this.control.SetEditState(false, true);
                     }
                     e.Handled = true;
                     return;
@@ -2383,7 +2386,7 @@ namespace C1.Win.Input.Formating
                     }
                     if (this.jumpPos == -1)
                     {
-                        this.control.ControlEditMaskInfoAutoTroweling(true, true);
+                        this.control.SetEditState(true, true);
                     }
                     else
                     {
@@ -2414,7 +2417,7 @@ namespace C1.Win.Input.Formating
                 }
                 else
                 {
-                    this.control.ControlEditMaskInfoAutoTroweling(false, true);
+                    this.control.SetEditState(false, true);
                 }
             }
             e.Handled = true;
@@ -2640,7 +2643,7 @@ namespace C1.Win.Input.Formating
             {
                 if (!this.AutoTabSuspended)
                 {
-                    this.control.ControlEditMaskInfoAutoTroweling(true, false);
+                    this.control.SetEditState(true, false);
                 }
                 else
                 {
@@ -2664,7 +2667,7 @@ namespace C1.Win.Input.Formating
             string text = this.control.Text;
             int length = text.Length;
             // Input is limited by both the mask length and the control's MaxLength.
-            int maxLength = this.positionCount > this.control.GetMaxLength() ? this.control.GetMaxLength() : this.positionCount;
+            int maxLength = this.positionCount > this.control.GetCaretPosition() ? this.control.GetCaretPosition() : this.positionCount;
             SetSelectionParameters(length);
             // Typing over a full selection starts from the empty mask. In ShowAlways the first
             // editable position is then selected.
@@ -2728,7 +2731,7 @@ namespace C1.Win.Input.Formating
                     {
                         TrySkipToMatch(text, length, e.KeyChar, this.enSelStart);
                     }
-                    this.control.EditMaskInfoCharRejected();
+                    this.control.ClearSelection();
                     return;
                 }
                 char[] chars = text.ToCharArray();
@@ -2755,7 +2758,7 @@ namespace C1.Win.Input.Formating
                 {
                     if (!this.AutoTabSuspended)
                     {
-                        this.control.ControlEditMaskInfoAutoTroweling(true, false);
+                        this.control.SetEditState(true, false);
                         return;
                     }
                     this.autoTroweled = true;
@@ -2830,7 +2833,7 @@ namespace C1.Win.Input.Formating
                     {
                         if (!this.AutoTabSuspended)
                         {
-                            this.control.ControlEditMaskInfoAutoTroweling(true, false);
+                            this.control.SetEditState(true, false);
                             return;
                         }
                         this.autoTroweled = true;
@@ -2861,9 +2864,9 @@ namespace C1.Win.Input.Formating
                 {
                     capacity += ((LiteralField)fi).Text.Length;
                 }
-                else if (fi is EditableField)
+                else if (fi is CharacterField)
                 {
-                    capacity += ((EditableField)fi).MaxCount;
+                    capacity += ((CharacterField)fi).MaxCount;
                 }
             }
 
@@ -2895,9 +2898,9 @@ namespace C1.Win.Input.Formating
                         buf++;
                     }
                 }
-                else if (fi is EditableField)
+                else if (fi is CharacterField)
                 {
-                    EditableField cf = (EditableField)fi;
+                    CharacterField cf = (CharacterField)fi;
                     for (i = 0; i < cf.MaxCount; i++)
                     {
                         EditablePositionCount++;
@@ -2960,32 +2963,32 @@ namespace C1.Win.Input.Formating
             {
                 if (this.fields.Length <= field)
                     return false;
-                return this.fields[field] is EditableField && ((EditableField)this.fields[field]).CharFilter.IsMatch(chr);
+                return this.fields[field] is CharacterField && ((CharacterField)this.fields[field]).CharFilter.IsMatch(chr);
             }
             else if (field < 0)
             {
                 switch (field)
                 {
                     case maskTypeHalfWidth: //[H]
-                        return CharClassifier.IsHalfWidthChar(chr);
+                        return TextWidthHelper.IsHalfWidthChar(chr);
                     case maskTypeHalfWidthKatakana: //[K]
-                        return CharClassifier.IsHalfWidthChar(chr) && CharClassifier.IsKatakanaChar(chr);
+                        return TextWidthHelper.IsHalfWidthChar(chr) && TextWidthHelper.IsKatakanaChar(chr);
                     case maskTypeFullWidthDigit: //[９]
-                        return CharClassifier.IsFullWidthChar(chr) && CharHelper.IsDigit(chr);
+                        return TextWidthHelper.IsFullWidthChar(chr) && CharHelper.IsDigit(chr);
                     case maskTypeFullWidthKatakana: //[Ｋ]
-                        return CharClassifier.IsFullWidthChar(chr) && CharClassifier.IsKatakanaChar(chr);
+                        return TextWidthHelper.IsFullWidthChar(chr) && TextWidthHelper.IsKatakanaChar(chr);
                     case maskTypeHiragana: //[Ｊ]
-                        return CharClassifier.IsHiraganaChar(chr);
+                        return TextWidthHelper.IsHiraganaChar(chr);
                     case maskTypeFullWidth: //[Ｚ]
-                        return CharClassifier.IsFullWidthChar(chr);
+                        return TextWidthHelper.IsFullWidthChar(chr);
                     case maskTypeHalfWidthBigKatakana: //[N]
-                        return CharClassifier.IsHalfWidthChar(chr) && CharClassifier.IsKatakanaChar(chr) && CharHelper.IsBigKana(chr);
+                        return TextWidthHelper.IsHalfWidthChar(chr) && TextWidthHelper.IsKatakanaChar(chr) && CharHelper.IsUpperKana(chr);
                     case maskTypeFullWidthBigKatakana: //[Ｎ]
-                        return CharClassifier.IsFullWidthChar(chr) && CharClassifier.IsKatakanaChar(chr) && CharHelper.IsBigKana(chr);
+                        return TextWidthHelper.IsFullWidthChar(chr) && TextWidthHelper.IsKatakanaChar(chr) && CharHelper.IsUpperKana(chr);
                     case maskTypeFullWidthBigHiragana: //[Ｇ]
-                        return CharClassifier.IsFullWidthChar(chr) && CharClassifier.IsHiraganaChar(chr) && CharHelper.IsBigKana(chr);
+                        return TextWidthHelper.IsFullWidthChar(chr) && TextWidthHelper.IsHiraganaChar(chr) && CharHelper.IsUpperKana(chr);
                     case maskTypeSurrogate: //[Ｔ]
-                        return CharClassifier.IsSurrogate(chr);
+                        return TextWidthHelper.IsSurrogate(chr);
                     case maskTypeInnerDigit: //[0]
                     case maskTypeInnerOptionalDigit: //[9]
                         return Char.IsDigit(chr);
@@ -3029,7 +3032,7 @@ namespace C1.Win.Input.Formating
         {
             if (text != this.control.Text)
             {
-                this.control.EditMaskInfoDisplayControlTextChange(text);
+                this.control.SetTextValue(text);
             }
         }
 
@@ -3037,7 +3040,7 @@ namespace C1.Win.Input.Formating
         {
             if (text != this.control.Text)
             {
-                this.control.EditMaskInfoSetControlText(text);
+                this.control.InsertText(text);
             }
         }
 

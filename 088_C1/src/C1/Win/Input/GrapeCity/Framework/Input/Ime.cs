@@ -8,9 +8,9 @@ using System.Windows.Forms;
 
 using C1.Framework;
 using C1.Framework.Drawing.Gdi;
-// The IME's native calls, structures and composition font are 094's built platform layer (one copy of each).
+// The IME's native calls (UnsafeNativeMethods), structures (NativeMethods) and composition font are 094's built platform layer (one copy each).
 using FontBuilder = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.FontBuilder;
-using GdiNative = GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods;
+using GdiNative = GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods;
 using NativeTypes = GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods;
 
 namespace C1.Win.Input.GrapeCity.Framework.Input
