@@ -31,7 +31,7 @@ namespace C1.Win.Input
   [System.ComponentModel.ToolboxItem(true)]
   [ToolboxBitmap(typeof(C1ComboBox), "C1ComboBox.png")]
   [Designer("C1.Win.Input.Design.C1ComboBoxDesigner")]
-  internal class C1ComboBox : C1DropDownEditorBase, IComboBox, IDropDownEditorBase, IDropDownControlBase, IComboBoxItemsOwner, IAutoCompleteEdit, IInputEditor, IEmbeddedEditor, IComboBoxTextSource, IComboBoxEditor
+  internal class C1ComboBox : C1DropDownEditorBase, IComboBox, IDropDownEditorBase, IDropDownControlBase, IComboBoxItemsOwner, IAutoSuggestBox, IInputEditor, IEmbeddedEditor, IComboBoxTextSource, IComboBoxEditor
   {
     #region Fields
 
@@ -44,7 +44,7 @@ namespace C1.Win.Input
     private IComboBoxPopup _dropDownForm;
     private int _maxDropDownItems;
     private AutoCompleteStringCollection _autoCompleteCustomItems;
-    private readonly FindHelper _findHelper;
+    private readonly AutoSuggestController _findHelper;
     private readonly ItemKeySearch _keySearch;
     private string _itemDisplayMember = string.Empty;
     private string _itemValueMember = string.Empty;
@@ -70,7 +70,7 @@ namespace C1.Win.Input
       InitilizeView(_view);
       _internalTemplate = (ComboBoxInternalTemplate)TextBox;
       ApplyStyle();
-      _findHelper = new FindHelper(this);
+      _findHelper = new AutoSuggestController(this);
 
       _keySearch = new ItemKeySearch(this);
     }
@@ -414,7 +414,7 @@ namespace C1.Win.Input
             SelectedItem = Items[_defaultSelectedIndex];
           }
           OnSelectedIndexChanged(EventArgs.Empty);
-          _findHelper.ResetSelection();
+          _findHelper.MoveCaretToEnd();
         }
       }
     }
@@ -628,22 +628,22 @@ namespace C1.Win.Input
 
     List<ComboBoxItem> IComboBoxItemsOwner.GetItems()
     {
-      return GetAutoCompleteItems(_findHelper.FindHelperOpenedSearching, AutoCompleteSource == AutoCompleteSource.CustomSource);
+      return GetAutoCompleteItems(_findHelper.IsSuggesting, AutoCompleteSource == AutoCompleteSource.CustomSource);
     }
 
     #endregion // IComboBoxItemsOwner
 
-    #region IAutoCompleteEdit Implementations
+    #region IAutoSuggestBox Implementations
 
-    bool IAutoCompleteEdit.IsImeComposing => TextBoxWrapper.IsImeCharComposition;
+    bool IAutoSuggestBox.IsEditable => TextBoxWrapper.IsImeCharComposition;
 
-    int IAutoCompleteEdit.FormItemCount => AutoCompleteSource == AutoCompleteSource.CustomSource ?
+    int IAutoSuggestBox.CharacterCount => AutoCompleteSource == AutoCompleteSource.CustomSource ?
         AutoCompleteCustomSource.Count :
         Items.Count;
 
-    bool IAutoCompleteEdit.HideSelection { get => TextBox.HideSelection; set => TextBox.HideSelection = value; }
-    int IAutoCompleteEdit.GetDropDownSelectedIndex() => _dropDownForm.GetSelectedIndex();
-    void IAutoCompleteEdit.UpdateAutoFormSearch(AutoSuggestMode mode, string searchText)
+    bool IAutoSuggestBox.HideSelection { get => TextBox.HideSelection; set => TextBox.HideSelection = value; }
+    int IAutoSuggestBox.GetCaretIndex() => _dropDownForm.GetSelectedIndex();
+    void IAutoSuggestBox.UpdateSuggestions(AutoSuggestMode mode, string searchText)
     {
       if (_dropDownForm == null)
       {
@@ -652,7 +652,7 @@ namespace C1.Win.Input
       _dropDownForm.UpdateSuggestion(mode, searchText);
     }
 
-    string IAutoCompleteEdit.AutoFormItem(int index)
+    string IAutoSuggestBox.GetSuggestion(int index)
     {
       string result;
       if (AutoCompleteSource == AutoCompleteSource.CustomSource)
@@ -666,12 +666,12 @@ namespace C1.Win.Input
       return result;
     }
 
-    void IAutoCompleteEdit.AutoFormValueSelection(string text)
+    void IAutoSuggestBox.ApplyCompletion(string text)
     {
       _internalTemplate.ValueSelection(text);
     }
 
-    #endregion IAutoCompleteEdit Implementations
+    #endregion IAutoSuggestBox Implementations
 
     /// <summary>
     /// Gets a value whether the control text can be set.
@@ -709,7 +709,7 @@ namespace C1.Win.Input
       return string.Empty;
     }
 
-    FindHelper IComboBoxTextSource.FindHelper => _findHelper;
+    AutoSuggestController IComboBoxTextSource.FindHelper => _findHelper;
 
     private AutoCompleteStringCollection _autoCompleteCustomSource;
     /// <summary>
@@ -841,7 +841,7 @@ namespace C1.Win.Input
     protected override void OnDropDownOpened(EventArgs e)
     {
       base.OnDropDownOpened(e);
-      if (!_findHelper.FindHelperOpenedSearching)
+      if (!_findHelper.IsSuggesting)
       {
         // On opening, the selection is taken again from the current Text, so the list highlights
         // the item that matches what is shown.
@@ -940,14 +940,14 @@ namespace C1.Win.Input
         SelectedIndex = -1;
       }
       base.OnTextChanged(e);
-      if (!_findHelper.FindHelperOpenedSearching && DroppedDown && SelectedIndex > -1)
+      if (!_findHelper.IsSuggesting && DroppedDown && SelectedIndex > -1)
       {
         // When the typed text no longer matches the selected item, the highlight in the open list
         // is removed.
         if (SelectedItem?.DisplayText?.ToString() != Text)
           _dropDownForm.CurrentItem = null;
       }
-      _findHelper.ResetSearch();
+      _findHelper.ApplyPendingOpen();
     }
     /// <summary>
     /// Raises the <see cref="C1DropDownEditorBase.ValueChanged"/> event.
@@ -958,7 +958,7 @@ namespace C1.Win.Input
       base.OnValueChanged(e);
       // While the drop-down search is running, a value change does not reselect, so the typed
       // search text is not replaced.
-      if (!_findHelper.FindHelperOpenedSearching &&
+      if (!_findHelper.IsSuggesting &&
            !TryUpdateSelectedIndex())
       {
         SelectedIndex = -1;
@@ -1095,7 +1095,7 @@ namespace C1.Win.Input
     protected override void OnDropDownClosed(EventArgs e)
     {
       base.OnDropDownClosed(e);
-      _findHelper.StopSearch();
+      _findHelper.ResetSuggesting();
     }
 
     /// <summary>
@@ -1117,7 +1117,7 @@ namespace C1.Win.Input
     #region Private methods
 
     private bool IsCustomSourceSearching =>
-      _findHelper.FindHelperOpenedSearching && AutoCompleteSource == AutoCompleteSource.CustomSource && DroppedDown;
+      _findHelper.IsSuggesting && AutoCompleteSource == AutoCompleteSource.CustomSource && DroppedDown;
 
     private bool TryUpdateSelectedIndex()
     {

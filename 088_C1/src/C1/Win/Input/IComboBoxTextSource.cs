@@ -1,14 +1,14 @@
 namespace C1.Win.Input
 {
     /// <summary>
-    /// The source of a combo box's text: whether it matches an item, the text, and the helper that searches the items.
-    /// Written from C1ComboBox's explicit implementation; it comes into the build with the combo box and its FindHelper.
+    /// The source of a combo box's text: whether it matches an item, the text, and the helper that suggests items as the text is typed (AutoSuggestController).
+    /// Written from C1ComboBox's explicit implementation; it comes into the build with the combo box.
     /// </summary>
     internal interface IComboBoxTextSource
     {
         bool IsTextValid { get; }
         string GetText();
-        FindHelper FindHelper { get; }
+        AutoSuggestController FindHelper { get; }
     }
 
     /// <summary>

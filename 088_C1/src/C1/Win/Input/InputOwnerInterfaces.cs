@@ -6,20 +6,6 @@ namespace C1.Win.Input
     // implementers (C1ComboBox, C1SplitButton) provide.
 
     /// <summary>
-    /// A box that an auto-complete list works against: its text box's state and the items of its suggestion list.
-    /// </summary>
-    internal interface IAutoCompleteEdit
-    {
-        bool IsImeComposing { get; }
-        int FormItemCount { get; }
-        bool HideSelection { get; set; }
-        int GetDropDownSelectedIndex();
-        void UpdateAutoFormSearch(AutoSuggestMode mode, string searchText);
-        string AutoFormItem(int index);
-        void AutoFormValueSelection(string text);
-    }
-
-    /// <summary>
     /// The owner of a combo box's item list: its direction, the format its items are shown with, and the items.
     /// </summary>
     internal interface IComboBoxItemsOwner
