@@ -1,3 +1,4 @@
+using CharHelper = global::GrapeCity.Framework.Spread.InputMan.CellType.CharHelper; // 094's built character tests (one copy)
 using C1.Win.Input.GrapeCity.Editors;
 using C1.Win.Input.GrapeCity.Framework.Input;
 using C1.Win.Input.GrapeCity.Resources;
@@ -1611,15 +1612,15 @@ internal sealed class ImeExtender : System.ComponentModel.Component, IExtenderPr
 
     private static char ToHankakuAscii(char src)
     {
-        if (!C1.Win.Input.CharHelper.IsAlphabet(src))
+        if (!CharHelper.IsAlphabet(src))
         {
             return src;
         }
-        if (C1.Win.Input.CharHelper.IsFullWidth(src))
+        if (CharHelper.IsFullWidth(src))
         {
-            src = C1.Win.Input.CharHelper.ToHalfWidth(src);
+            src = CharHelper.ToHalfWidth(src);
         }
-        if (C1.Win.Input.CharHelper.IsLower(src))
+        if (CharHelper.IsLower(src))
         {
             src = char.ToUpperInvariant(src);
         }
@@ -1628,13 +1629,13 @@ internal sealed class ImeExtender : System.ComponentModel.Component, IExtenderPr
 
     private static char ToHankakuSymbol(char src)
     {
-        if (!C1.Win.Input.CharHelper.IsSymbol(src))
+        if (!CharHelper.IsSymbol(src))
         {
             return src;
         }
-        if (C1.Win.Input.CharHelper.IsFullWidth(src))
+        if (CharHelper.IsFullWidth(src))
         {
-            src = C1.Win.Input.CharHelper.ToHalfWidth(src);
+            src = CharHelper.ToHalfWidth(src);
         }
         return src;
     }

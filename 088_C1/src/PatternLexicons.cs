@@ -1,3 +1,4 @@
+using CharHelper = global::GrapeCity.Framework.Spread.InputMan.CellType.CharHelper; // 094's built character tests (one copy)
 using System;
 using C1.Framework.Text.Lexicons;
 using System.Globalization;
@@ -455,49 +456,49 @@ internal abstract class PatternLexicons
         /// Full-width forms come from the C1 input helper when Symbols is first used, so they
         /// follow that helper's mapping rather than fixed code points.
         /// </summary>
-        public static readonly char FullWidthA = C1.Win.Input.CharHelper.ToFullWidth('A');
+        public static readonly char FullWidthA = CharHelper.ToFullWidth('A');
 
-        public static readonly char FullWidthLowerA = C1.Win.Input.CharHelper.ToFullWidth('a');
+        public static readonly char FullWidthLowerA = CharHelper.ToFullWidth('a');
 
-        public static readonly char FullWidthB = C1.Win.Input.CharHelper.ToFullWidth('B');
+        public static readonly char FullWidthB = CharHelper.ToFullWidth('B');
 
-        public static readonly char FullWidthD = C1.Win.Input.CharHelper.ToFullWidth('D');
+        public static readonly char FullWidthD = CharHelper.ToFullWidth('D');
 
-        public static readonly char FullWidthJ = C1.Win.Input.CharHelper.ToFullWidth('J');
+        public static readonly char FullWidthJ = CharHelper.ToFullWidth('J');
 
-        public static readonly char FullWidthK = C1.Win.Input.CharHelper.ToFullWidth('K');
+        public static readonly char FullWidthK = CharHelper.ToFullWidth('K');
 
-        public static readonly char FullWidthW = C1.Win.Input.CharHelper.ToFullWidth('W');
+        public static readonly char FullWidthW = CharHelper.ToFullWidth('W');
 
-        public static readonly char FullWidthX = C1.Win.Input.CharHelper.ToFullWidth('X');
+        public static readonly char FullWidthX = CharHelper.ToFullWidth('X');
 
-        public static readonly char FullWidthZ = C1.Win.Input.CharHelper.ToFullWidth('Z');
+        public static readonly char FullWidthZ = CharHelper.ToFullWidth('Z');
 
-        public static readonly char FullWidthT = C1.Win.Input.CharHelper.ToFullWidth('T');
+        public static readonly char FullWidthT = CharHelper.ToFullWidth('T');
 
-        public static readonly char FullWidthN = C1.Win.Input.CharHelper.ToFullWidth('N');
+        public static readonly char FullWidthN = CharHelper.ToFullWidth('N');
 
-        public static readonly char FullWidthG = C1.Win.Input.CharHelper.ToFullWidth('G');
+        public static readonly char FullWidthG = CharHelper.ToFullWidth('G');
 
-        public static readonly char FullWidthM = C1.Win.Input.CharHelper.ToFullWidth('M');
+        public static readonly char FullWidthM = CharHelper.ToFullWidth('M');
 
-        public static readonly char FullWidthI = C1.Win.Input.CharHelper.ToFullWidth('I');
+        public static readonly char FullWidthI = CharHelper.ToFullWidth('I');
 
-        public static readonly char FullWidthV = C1.Win.Input.CharHelper.ToFullWidth('V');
+        public static readonly char FullWidthV = CharHelper.ToFullWidth('V');
 
-        public static readonly char FullWidthLowerZ = C1.Win.Input.CharHelper.ToFullWidth('z');
+        public static readonly char FullWidthLowerZ = CharHelper.ToFullWidth('z');
 
-        public static readonly char FullWidthZero = C1.Win.Input.CharHelper.ToFullWidth('0');
+        public static readonly char FullWidthZero = CharHelper.ToFullWidth('0');
 
-        public static readonly char FullWidthOne = C1.Win.Input.CharHelper.ToFullWidth('1');
+        public static readonly char FullWidthOne = CharHelper.ToFullWidth('1');
 
-        public static readonly char FullWidthNine = C1.Win.Input.CharHelper.ToFullWidth('9');
+        public static readonly char FullWidthNine = CharHelper.ToFullWidth('9');
 
-        public static readonly char FullWidthUpperF = C1.Win.Input.CharHelper.ToFullWidth('F');
+        public static readonly char FullWidthUpperF = CharHelper.ToFullWidth('F');
 
-        public static readonly char FullWidthLowerF = C1.Win.Input.CharHelper.ToFullWidth('f');
+        public static readonly char FullWidthLowerF = CharHelper.ToFullWidth('f');
 
-        public static readonly char FullWidthUnderscore = C1.Win.Input.CharHelper.ToFullWidth('_');
+        public static readonly char FullWidthUnderscore = CharHelper.ToFullWidth('_');
 
         /// <summary>
         /// Token keys are compared by reference. Each one is a distinct object, and the lexicon

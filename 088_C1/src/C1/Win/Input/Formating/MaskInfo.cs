@@ -2963,7 +2963,7 @@ namespace C1.Win.Input.Formating
             {
                 if (this.fields.Length <= field)
                     return false;
-                return this.fields[field] is CharacterField && ((CharacterField)this.fields[field]).CharFilter.IsMatch(chr);
+                return this.fields[field] is CharacterField && ((CharacterField)this.fields[field]).CharFilter.IsAllowed(chr);
             }
             else if (field < 0)
             {

@@ -1,3 +1,4 @@
+using CharHelper = global::GrapeCity.Framework.Spread.InputMan.CellType.CharHelper; // 094's built character tests (one copy)
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -1,3 +1,4 @@
+using CharHelper = global::GrapeCity.Framework.Spread.InputMan.CellType.CharHelper; // 094's built character tests (one copy)
 #nullable disable
 using System;
 using System.Collections.Generic;
