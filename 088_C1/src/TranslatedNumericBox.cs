@@ -59,18 +59,18 @@ internal class TranslatedNumericBox : DropDownTextEditor, IValueSetter
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
 		// The translator sees keys before the base editor handles them.
-		this.translatable.ValueTranslator.KeyDown(e);
+		this.translatable.ValueTranslator.HandleKeyDown(e);
 		base.OnKeyDown(e);
 	}
 	protected override void OnKeyPress(KeyPressEventArgs e)
 	{
-		this.translatable.ValueTranslator.KeyPress(e);
+		this.translatable.ValueTranslator.HandleKeyPress(e);
 		base.OnKeyPress(e);
 	}
 	protected override void SetClipboardText(string str)
 	{
 		base.SetClipboardText(str);
-		this.translatable.ValueTranslator.ProcessClipboard(this.Text);
+		this.translatable.ValueTranslator.SuggestText(this.Text);
 	}
 	#region Update methods
 	public void Assign(object dataValue)

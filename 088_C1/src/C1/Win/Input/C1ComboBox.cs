@@ -31,7 +31,7 @@ namespace C1.Win.Input
   [System.ComponentModel.ToolboxItem(true)]
   [ToolboxBitmap(typeof(C1ComboBox), "C1ComboBox.png")]
   [Designer("C1.Win.Input.Design.C1ComboBoxDesigner")]
-  internal class C1ComboBox : C1DropDownEditorBase, IComboBox, IDropDownEditorBase, IDropDownControlBase, IComboBoxItemsOwner, IAutoSuggestBox, IInputEditor, IEmbeddedEditor, IComboBoxTextSource, IComboBoxEditor
+  internal class C1ComboBox : C1DropDownEditorBase, IComboBox, IDropDownEditorBase, IDropDownControlBase, IComboBoxItemsOwner, IAutoSuggestBox, IInputEditor, IEmbeddedEditor, ITranslatable, IComboBoxEditor
   {
     #region Fields
 
@@ -40,7 +40,7 @@ namespace C1.Win.Input
     private BindingSource _dataSource;
     private ComboBoxItem _selectedItem;
     private readonly IDropDownEditorViewBase _view;
-    private readonly ComboBoxInternalTemplate _internalTemplate;
+    private readonly IValueSetter _internalTemplate;
     private IComboBoxPopup _dropDownForm;
     private int _maxDropDownItems;
     private AutoCompleteStringCollection _autoCompleteCustomItems;
@@ -66,9 +66,9 @@ namespace C1.Win.Input
       Items = new ComboBoxItemCollection(this);
       Items.CollectionChanged += Items_CollectionChanged;
 
-      _view = new ComboBoxView(null);
+      _view = new ComboEditorView(null);
       InitilizeView(_view);
-      _internalTemplate = (ComboBoxInternalTemplate)TextBox;
+      _internalTemplate = (IValueSetter)TextBox;
       ApplyStyle();
       _findHelper = new AutoSuggestController(this);
 
@@ -668,7 +668,7 @@ namespace C1.Win.Input
 
     void IAutoSuggestBox.ApplyCompletion(string text)
     {
-      _internalTemplate.ValueSelection(text);
+      _internalTemplate.SetKey(text);
     }
 
     #endregion IAutoSuggestBox Implementations
@@ -676,11 +676,11 @@ namespace C1.Win.Input
     /// <summary>
     /// Gets a value whether the control text can be set.
     /// </summary>
-    bool IComboBoxTextSource.IsTextValid
+    bool ITranslatable.AllowsNull
     {
       get
       {
-        if (SelectedItem != null && _internalTemplate.IsItemValueValid(SelectedItem.Value))
+        if (SelectedItem != null && _internalTemplate.Accepts(SelectedItem.Value))
         {
           return true;
         }
@@ -696,9 +696,9 @@ namespace C1.Win.Input
     /// Gets the text in the combobox
     /// </summary>
     /// <returns>The text in the combobox</returns>
-    string IComboBoxTextSource.GetText()
+    string ITranslatable.GetDisplayValue()
     {
-      if (SelectedItem != null && _internalTemplate.IsItemValueValid(SelectedItem.Value))
+      if (SelectedItem != null && _internalTemplate.Accepts(SelectedItem.Value))
       {
         return SelectedItem.DisplayText;
       }
@@ -709,7 +709,7 @@ namespace C1.Win.Input
       return string.Empty;
     }
 
-    AutoSuggestController IComboBoxTextSource.FindHelper => _findHelper;
+    AutoSuggestController ITranslatable.ValueTranslator => _findHelper;
 
     private AutoCompleteStringCollection _autoCompleteCustomSource;
     /// <summary>
@@ -1191,7 +1191,7 @@ namespace C1.Win.Input
 
     private void UpdateEditorValues()
     {
-      _internalTemplate.UpdateValues(_selectedItem?.Value);
+      _internalTemplate.Assign(_selectedItem?.Value);
     }
 
     private int GetFormSelectedIndex()
