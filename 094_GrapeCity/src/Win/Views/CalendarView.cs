@@ -8,6 +8,7 @@ using System.Drawing.Imaging;
 using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.Win.Spread.InputMan.CellType;
+using GestureType = GrapeCity.Framework.GestureType;
 
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Accessibility;

@@ -1,4 +1,5 @@
 using GrapeCity.Win.Spread.InputMan.CellType;
+using GestureType = GrapeCity.Framework.GestureType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using System;
 using GrapeCity.Win.Spread.InputMan;

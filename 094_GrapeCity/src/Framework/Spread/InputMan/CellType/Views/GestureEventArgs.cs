@@ -1,8 +1,9 @@
 using System.Drawing;
 
-namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
+namespace GrapeCity.Framework
 {
-    /// <summary>The gesture ids of WM_GESTURE (GID_*); NOTIFY stands for WM_GESTURENOTIFY.</summary>
+    /// <summary>The gesture ids of WM_GESTURE (GID_*); NOTIFY stands for WM_GESTURENOTIFY.
+    /// In namespace GrapeCity.Framework so that 094's CellType views and 151's GestureEventArgs and MessagePipe share it.</summary>
     internal enum GestureType : uint
     {
         NOTIFY = 0,
@@ -14,7 +15,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
         TWOFINGERTAP = 6,
         PRESSANDTAP = 7,
     }
+}
 
+namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
+{
     /// <summary>The flags of a gesture (GF_*).</summary>
     internal enum InputNotificationType : uint
     {
