@@ -1,3 +1,5 @@
+using ImeSentenceMode = GrapeCity.Framework.Input.ImeSentenceMode;
+using ConvertMode = GrapeCity.Framework.Input.ConvertMode;
 using System;
 using System.Collections.Generic;
 

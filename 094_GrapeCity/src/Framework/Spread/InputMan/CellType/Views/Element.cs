@@ -236,6 +236,22 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
         void RemoveMessageProcessor(IMessageProcessor processor);
     }
 
+    /// <summary>Whether the IME only sends to its host or also receives its messages.</summary>
+    internal enum ImeType
+    {
+        Unidirection,
+        Bidirection,
+    }
+
+    /// <summary>IME hot key identifiers (IME_CHOTKEY_*, IME_JHOTKEY_*, IME_KHOTKEY_*, IME_THOTKEY_*) given to ImmSimulateHotKey.</summary>
+    internal enum ImeHotKeys
+    {
+    }
+}
+
+// 094's CellType IME code and 151's ImeDevice share these (151 names them in GrapeCity.Framework.Input).
+namespace GrapeCity.Framework.Input
+{
     /// <summary>How the IME converts what is typed.</summary>
     [Serializable]
     internal enum ConvertMode
@@ -257,17 +273,5 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
         BiasForNames,
         BiasForSpeech,
         Direct,
-    }
-
-    /// <summary>Whether the IME only sends to its host or also receives its messages.</summary>
-    internal enum ImeType
-    {
-        Unidirection,
-        Bidirection,
-    }
-
-    /// <summary>IME hot key identifiers (IME_CHOTKEY_*, IME_JHOTKEY_*, IME_KHOTKEY_*, IME_THOTKEY_*) given to ImmSimulateHotKey.</summary>
-    internal enum ImeHotKeys
-    {
     }
 }

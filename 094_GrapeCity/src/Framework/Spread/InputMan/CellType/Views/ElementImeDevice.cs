@@ -1,3 +1,5 @@
+using ImeSentenceMode = GrapeCity.Framework.Input.ImeSentenceMode;
+using ConvertMode = GrapeCity.Framework.Input.ConvertMode;
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
 {
     using System;

@@ -1,3 +1,4 @@
+using ImeSentenceMode = GrapeCity.Framework.Input.ImeSentenceMode;
 #region Using
 
 using System;

@@ -9,7 +9,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls
     using GrapeCity.Framework.Spread.InputMan.CellType.Input;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
     using static GrapeCity.Framework.Spread.InputMan.CellType.Input.Ime;
-    using ImeSentenceMode = GrapeCity.Framework.Spread.InputMan.CellType.Input.ImeSentenceMode;
+    using ImeSentenceMode = GrapeCity.Framework.Input.ImeSentenceMode;
     using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Documents;
     using Font = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Font;
     using Brush = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Brush;

@@ -1,3 +1,4 @@
+using ImeSentenceMode = GrapeCity.Framework.Input.ImeSentenceMode;
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
@@ -324,7 +325,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
             UnlockImeNotify();
         }
 
-        public override void Convert(string convertString, GrapeCity.Framework.Spread.InputMan.CellType.Input.ConvertMode mode)
+        public override void Convert(string convertString, GrapeCity.Framework.Input.ConvertMode mode)
         {
             // Conversion is sent only when the IME is both active and enabled. Otherwise the call
             // does nothing.
