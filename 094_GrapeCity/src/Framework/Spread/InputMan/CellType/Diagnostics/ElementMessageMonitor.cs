@@ -1,8 +1,9 @@
 using System;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Diagnostics
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Views;
+
     /// <summary>
     /// Sits on one element, reports every message it receives through MessageMonitored, and then
     /// passes the message on to the processor it replaced.
