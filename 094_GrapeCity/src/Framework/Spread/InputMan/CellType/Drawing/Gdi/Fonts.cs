@@ -4,32 +4,6 @@ using System.Drawing;
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 {
     /// <summary>
-    /// Font clipping precisions
-    /// </summary>
-    [Flags]
-    internal enum FontClipPrecision : byte
-    {
-        /// <summary>
-        /// The values are GDI CLIP_* constants stored as a byte, and several can be combined.
-        /// </summary>
-        Default = GraphicsConst.CLIP_DEFAULT_PRECIS,
-        Character = GraphicsConst.CLIP_CHARACTER_PRECIS,
-        Stroke = GraphicsConst.CLIP_STROKE_PRECIS,
-        Mask = GraphicsConst.CLIP_MASK,
-        LeftHandAngles = GraphicsConst.CLIP_LH_ANGLES,
-        TrueTypeAlways = GraphicsConst.CLIP_TT_ALWAYS,
-        /// <summary>
-        /// Aliased CLIP_DFA_OVERRIDE
-        /// </summary>
-        DefaultDisable = GraphicsConst.CLIP_DFA_DISABLE,
-        /// <summary>
-        /// Both DFA members map to GDI constants and should not be renumbered.
-        /// </summary>
-        DefaultOverride = GraphicsConst.CLIP_DFA_OVERRIDE,
-        Embedded =GraphicsConst.CLIP_EMBEDDED, 
-    }
-
-    /// <summary>
     /// The font family is specified in the lower four bits
     /// </summary>   
     internal enum FontFamily : byte
@@ -57,6 +31,65 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         /// Old English
         /// </summary>
         Decorative = GraphicsConst.FF_DECORATIVE,
+    }
+
+    /// <summary>
+    /// Weights structure
+    /// </summary>
+    internal static class FontWeight
+    {
+        /// <summary>
+        /// The values are GDI FW_* weights. Some names are aliases with the same value, such as
+        /// Normal and Regular, Bold and DemiBold's neighbours, and UltraLight and ExtraLight, so a
+        /// switch cannot list both names of a pair.
+        /// </summary>
+        public const int Default = GraphicsConst.FW_DONTCARE;
+        public const int Thin = GraphicsConst.FW_THIN;
+        public const int ExtraLight = GraphicsConst.FW_EXTRALIGHT;
+        public const int UltraLight = GraphicsConst.FW_ULTRALIGHT;
+        public const int Light = GraphicsConst.FW_LIGHT;
+        public const int Normal = GraphicsConst.FW_NORMAL;
+        public const int Regular = GraphicsConst.FW_REGULAR;
+        public const int Medium = GraphicsConst.FW_MEDIUM;
+        public const int SemiBold = GraphicsConst.FW_SEMIBOLD;
+        public const int DemiBold = GraphicsConst.FW_DEMIBOLD;
+        public const int Bold = GraphicsConst.FW_BOLD;
+        public const int ExtraBold = GraphicsConst.FW_EXTRABOLD;
+        public const int UltraBold = GraphicsConst.FW_ULTRABOLD;
+        public const int Heavy = GraphicsConst.FW_HEAVY;
+        public const int Black = GraphicsConst.FW_BLACK;
+    }
+}
+
+// 094's CellType GDI fonts and 151's FontBuilder/GdiFont share these.
+namespace GrapeCity.Framework
+{
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
+
+    /// <summary>
+    /// Font clipping precisions
+    /// </summary>
+    [Flags]
+    internal enum FontClipPrecision : byte
+    {
+        /// <summary>
+        /// The values are GDI CLIP_* constants stored as a byte, and several can be combined.
+        /// </summary>
+        Default = GraphicsConst.CLIP_DEFAULT_PRECIS,
+        Character = GraphicsConst.CLIP_CHARACTER_PRECIS,
+        Stroke = GraphicsConst.CLIP_STROKE_PRECIS,
+        Mask = GraphicsConst.CLIP_MASK,
+        LeftHandAngles = GraphicsConst.CLIP_LH_ANGLES,
+        TrueTypeAlways = GraphicsConst.CLIP_TT_ALWAYS,
+        /// <summary>
+        /// Aliased CLIP_DFA_OVERRIDE
+        /// </summary>
+        DefaultDisable = GraphicsConst.CLIP_DFA_DISABLE,
+        /// <summary>
+        /// Both DFA members map to GDI constants and should not be renumbered.
+        /// </summary>
+        DefaultOverride = GraphicsConst.CLIP_DFA_OVERRIDE,
+        Embedded =GraphicsConst.CLIP_EMBEDDED, 
     }
 
     /// <summary>
@@ -113,32 +146,5 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         /// Given as the literal 6, the numeric value GDI uses for ClearType natural quality.
         /// </summary>
         ClearTypeNatural = 6,
-    }
-
-    /// <summary>
-    /// Weights structure
-    /// </summary>
-    internal static class FontWeight
-    {
-        /// <summary>
-        /// The values are GDI FW_* weights. Some names are aliases with the same value, such as
-        /// Normal and Regular, Bold and DemiBold's neighbours, and UltraLight and ExtraLight, so a
-        /// switch cannot list both names of a pair.
-        /// </summary>
-        public const int Default = GraphicsConst.FW_DONTCARE;
-        public const int Thin = GraphicsConst.FW_THIN;
-        public const int ExtraLight = GraphicsConst.FW_EXTRALIGHT;
-        public const int UltraLight = GraphicsConst.FW_ULTRALIGHT;
-        public const int Light = GraphicsConst.FW_LIGHT;
-        public const int Normal = GraphicsConst.FW_NORMAL;
-        public const int Regular = GraphicsConst.FW_REGULAR;
-        public const int Medium = GraphicsConst.FW_MEDIUM;
-        public const int SemiBold = GraphicsConst.FW_SEMIBOLD;
-        public const int DemiBold = GraphicsConst.FW_DEMIBOLD;
-        public const int Bold = GraphicsConst.FW_BOLD;
-        public const int ExtraBold = GraphicsConst.FW_EXTRABOLD;
-        public const int UltraBold = GraphicsConst.FW_ULTRABOLD;
-        public const int Heavy = GraphicsConst.FW_HEAVY;
-        public const int Black = GraphicsConst.FW_BLACK;
     }
 }

@@ -23,7 +23,10 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
         Append = 0,
         Prepend = 1
     }
+}
 
+namespace GrapeCity.Framework
+{
     /// <summary>
     /// The field names and their order follow the GDI TEXTMETRIC members. The metrics are in the
     /// units of the device context that measured them.
