@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Resources;
 using IntPtr = System.IntPtr;
+using GrapeCity.Framework;
 
 /// <summary>
 /// Represents a gdi font.

@@ -1,3 +1,5 @@
+// GraphicsBackend is 094's GraphicsType (Gdiplus, Gdi): one enum for both parts.
+using GraphicsBackend = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.GraphicsType;
 /// <summary>
 /// Wraps one drawing surface and hands it out either as GDI+ Graphics or as DeviceGraphics; the
 /// backend given at construction stays the base, and the other form is created only when asked for.
@@ -33,7 +35,7 @@ internal sealed class GraphicsContext : System.IDisposable
 
     public GraphicsContext(DeviceGraphics gdiGraphics)
     {
-		this.m_baseGraphicsType = GraphicsBackend.GDI;
+		this.m_baseGraphicsType = GraphicsBackend.Gdi;
 		this.m_graphics = null;
 		this.m_gdiGraphics = gdiGraphics;
 	}
@@ -60,7 +62,7 @@ internal sealed class GraphicsContext : System.IDisposable
 	/// so drawing done through it is finished first.
 	/// </summary>
 	public DeviceGraphics GdiGraphics { get {
-			if (this.m_baseGraphicsType == GraphicsBackend.GDI) {
+			if (this.m_baseGraphicsType == GraphicsBackend.Gdi) {
 				if (this.m_graphics != null) {
 					this.m_graphics.Dispose();
 					this.m_graphics = null;
@@ -86,7 +88,7 @@ internal sealed class GraphicsContext : System.IDisposable
                 this.m_gdiGraphics = null;
             }
             break;
-        case GraphicsBackend.GDI:
+        case GraphicsBackend.Gdi:
             if (this.m_graphics != null)
             {
                 this.m_graphics.Flush();
@@ -108,14 +110,14 @@ internal sealed class GraphicsContext : System.IDisposable
 	internal GraphicsBackend CurrentGraphicsType { get {
 			if (this.m_baseGraphicsType == GraphicsBackend.Gdiplus) {
 				if (this.m_gdiGraphics != null) {
-					return GraphicsBackend.GDI;
+					return GraphicsBackend.Gdi;
 				} else {
 					return GraphicsBackend.Gdiplus;
 				}
 			} else if (this.m_graphics != null) {
 				return GraphicsBackend.Gdiplus;
 			} else {
-				return GraphicsBackend.GDI;
+				return GraphicsBackend.Gdi;
 			}
 		} }
 
@@ -134,7 +136,7 @@ internal sealed class GraphicsContext : System.IDisposable
             }
             break;
 
-        case GraphicsBackend.GDI:
+        case GraphicsBackend.Gdi:
             if (this.m_graphics != null)
             {
                 this.m_graphics.Dispose();

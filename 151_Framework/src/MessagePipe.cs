@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.ComponentModel;
 using GrapeCity.Framework.Views;
+using GrapeCity.Framework;
 
 	internal sealed class ContextMenuDispatcher : DeviceBase
 	{
