@@ -26,4 +26,35 @@ namespace GrapeCity.Framework.Views
 
         public abstract int Height { get; }
     }
+
+    /// <summary>
+    /// The caret device an element container starts with (DispatchTargets); it only stores the caret settings,
+    /// and MessagePipe's CaretController moves the native caret from them. 151's form of 094's ElementCaretDevice.
+    /// </summary>
+    internal class CaretBase : CaretDevice
+    {
+        TimeSpan _blinkTime = TimeSpan.Zero;
+        CaretFace _face;
+        Point _position = Point.Empty;
+
+        public CaretBase(IElementContainer owner) : base(owner) { }
+
+        public override TimeSpan BlinkTime
+        {
+            get { return _blinkTime; }
+            set { _blinkTime = value; }
+        }
+
+        public override CaretFace Face
+        {
+            get { return _face; }
+            set { _face = value; }
+        }
+
+        public override Point Position
+        {
+            get { return _position; }
+            set { _position = value; }
+        }
+    }
 }
