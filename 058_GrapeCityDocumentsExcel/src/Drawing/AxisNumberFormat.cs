@@ -191,16 +191,16 @@ namespace GrapeCity.Documents.Excel.Drawing
                         {
                             if(Axis.Chart.SeriesCollection[0].Bins != BinsType.BinsTypeCategorical)
                             {
-                                list = series.ex;
+                                list = series.ValueReferences;
                             }
                             else
                             {
-                                list = series.ew;
+                                list = series.XValueReferences;
                             }
                         }
                         else
                         {
-                            list = series.ew;
+                            list = series.XValueReferences;
                         }
                     }
                     else if(this.axis.Type == AxisType.Value)
@@ -215,12 +215,12 @@ namespace GrapeCity.Documents.Excel.Drawing
                             }
                             else
                             {
-                                list = series.ex;
+                                list = series.ValueReferences;
                             }
                         }
                         else
                         {
-                            list = series.ex;
+                            list = series.ValueReferences;
                         }
                     }
                     if(list != null && list.Count > 0)

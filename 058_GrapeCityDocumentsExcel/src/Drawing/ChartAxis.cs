@@ -1330,7 +1330,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         while (enumerator.MoveNext())
         {
           ChartSeries series = enumerator.Current;
-          var dataCount = ChartTypeHelper.GetChartTypeKind(series.fd);
+          var dataCount = ChartTypeHelper.GetChartTypeKind(series.ChartType);
           if (series.AxisGroup == axisGroup && dataCount == 1)
           {
             return series;

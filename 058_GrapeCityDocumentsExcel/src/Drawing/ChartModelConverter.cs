@@ -435,7 +435,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                         ChartType? firstType = default(ChartType?);
                         if (primarySeries.Count > 0)
                         {
-                            firstType = primarySeries[0].fd;
+                            firstType = primarySeries[0].ChartType;
                             primaryGroup = this.BuildGroupForType(firstType.Value, AxisGroup.Primary, context, reuseModel);
                         }
                     }
@@ -657,20 +657,20 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     if (!typesByIndex.ContainsKey(series.InitialIndex))
                     {
-                        if (ChartTypeHelper.IsScatterType(series.fd))
+                        if (ChartTypeHelper.IsScatterType(series.ChartType))
                         {
                             hasScatter = true;
                         }
-                        typesByIndex.Add(series.InitialIndex, series.fd);
+                        typesByIndex.Add(series.InitialIndex, series.ChartType);
                     }
                     else
                     {
                         ChartType existingType = typesByIndex[series.InitialIndex];
-                        if (existingType != series.fd)
+                        if (existingType != series.ChartType)
                         {
-                            if (this.ShouldReplaceScatterType(existingType, series.fd))
+                            if (this.ShouldReplaceScatterType(existingType, series.ChartType))
                             {
-                                typesByIndex[series.InitialIndex] = series.fd;
+                                typesByIndex[series.InitialIndex] = series.ChartType;
                             }
                         }
                     }
@@ -678,10 +678,10 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // Only the first line-like type is kept in chartTypes. For example, Line followed
                 // by LineMarkers yields just Line, because the line group builder already gathers
                 // every line-like series.
-                if (chartTypes.Contains(series.fd) == false && (ChartTypeHelper.IsLineLikeType(series.fd) && hasLine) == false)
+                if (chartTypes.Contains(series.ChartType) == false && (ChartTypeHelper.IsLineLikeType(series.ChartType) && hasLine) == false)
                 {
-                    chartTypes.Add(series.fd);
-                    if (ChartTypeHelper.IsLineLikeType(series.fd))
+                    chartTypes.Add(series.ChartType);
+                    if (ChartTypeHelper.IsLineLikeType(series.ChartType))
                     {
                         hasLine = true;
                     }
@@ -1170,7 +1170,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             };
             foreach (var series in this.SeriesCollection.GetVisibleSeries(false, axisGroup))
             {
-                if (series.fd == chartType)
+                if (series.ChartType == chartType)
                 {
                     OOModels.ShapeBody seriesModel = series.Create(context, reuseModel) as OOModels.ShapeBody;
                     if (seriesModel != null)
@@ -1271,7 +1271,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // Any line-like series joins a line-like group regardless of its exact type, which
                 // is why combo building keeps only one line-like type.
-                if (series.fd == chartType || ChartTypeHelper.IsLineLikeType(series.fd) && ChartTypeHelper.IsLineLikeType(chartType))
+                if (series.ChartType == chartType || ChartTypeHelper.IsLineLikeType(series.ChartType) && ChartTypeHelper.IsLineLikeType(chartType))
                 {
                     OOModels.ShapeText seriesModel = series.Create(context, reuseModel) as OOModels.ShapeText;
                     if (seriesModel != null)
@@ -1398,7 +1398,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             element.Items = (OOModels.BoolFlag)true;
             foreach (var series in this.SeriesCollection.GetVisibleSeries(false, axisGroup))
             {
-                if (series.fd == chartType)
+                if (series.ChartType == chartType)
                 {
                     OOModels.EffectNode seriesModel = series.Create(context, reuseModel) as OOModels.EffectNode;
                     if (seriesModel != null)
@@ -1448,7 +1448,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             element.Text = (OOModels.BoolFlag)false;
             foreach (var series in this.SeriesCollection.GetVisibleSeries(false, axisGroup))
             {
-                if (series.fd == chartType)
+                if (series.ChartType == chartType)
                 {
                     OOModels.LineNode seriesModel = series.Create(context, reuseModel) as OOModels.LineNode;
                     if (seriesModel != null)
@@ -1490,7 +1490,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             foreach (var series in this.SeriesCollection.GetVisibleSeries(false, axisGroup))
             {
                 // Plain Radar series are also accepted into a RadarMarkers group.
-                if (series.fd == chartType || series.fd == ChartType.Radar && chartType == ChartType.RadarMarkers)
+                if (series.ChartType == chartType || series.ChartType == ChartType.Radar && chartType == ChartType.RadarMarkers)
                 {
                     OOModels.PlaceholderNode seriesModel = series.Create(context, reuseModel) as OOModels.PlaceholderNode;
                     if (seriesModel != null)
@@ -1589,7 +1589,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             OOModels.AxisElement element = new OOModels.AxisElement();
             foreach (var series in this.SeriesCollection.GetVisibleSeries(false, axisGroup))
             {
-                if (series.fd == chartType)
+                if (series.ChartType == chartType)
                 {
                     OOModels.GroupNode seriesModel = series.Create(context, reuseModel) as OOModels.GroupNode;
                     if (seriesModel != null)
@@ -1619,7 +1619,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             OOModels.LegendElement element = new OOModels.LegendElement();
             foreach (var series in this.SeriesCollection.GetVisibleSeries(false, axisGroup))
             {
-                if (series.fd == ChartType.Line)
+                if (series.ChartType == ChartType.Line)
                 {
                     OOModels.ShapeText seriesModel = series.Create(context, reuseModel) as OOModels.ShapeText;
                     if (seriesModel != null)
@@ -1677,7 +1677,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             foreach (var series in this.SeriesCollection.GetVisibleSeries(false, axisGroup))
             {
-                if (series.fd == chartType)
+                if (series.ChartType == chartType)
                 {
                     OOModels.MarkerNode seriesModel = series.Create(context, reuseModel) as OOModels.MarkerNode;
                     if (seriesModel != null)
@@ -1766,7 +1766,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         private bool HasSecondarySeriesOfType(ChartType chartType)
         {
-            return this.chart.SeriesCollection.SeriesItems.Any(series => { return series.AxisGroup == AxisGroup.Secondary && series.fd == chartType; });
+            return this.chart.SeriesCollection.SeriesItems.Any(series => { return series.AxisGroup == AxisGroup.Secondary && series.ChartType == chartType; });
         }
     }
 }

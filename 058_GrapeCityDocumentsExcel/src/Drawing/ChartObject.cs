@@ -1935,7 +1935,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			{
 				while (enumerator.MoveNext())
 				{
-					int item = ChartTypeHelper.GetChartTypeKind(enumerator.Current.fd);
+					int item = ChartTypeHelper.GetChartTypeKind(enumerator.Current.ChartType);
 					if (!list.Contains(item))
 					{
 						list.Add(item);
@@ -1984,7 +1984,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		}
 		// A time scale is chosen only from the first series on the axis, and only when that
 		// series' X data checks as numeric-only on the owning sheet.
-		if (series.ew != null && ChartTypeHelper.IsNumericDataOnly(owner.OwnerSheet, series.ew, SeriesVisible))
+		if (series.XValueReferences != null && ChartTypeHelper.IsNumericDataOnly(owner.OwnerSheet, series.XValueReferences, SeriesVisible))
 		{
 			return true;
 		}

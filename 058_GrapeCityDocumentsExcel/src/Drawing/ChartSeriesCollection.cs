@@ -57,23 +57,23 @@ namespace GrapeCity.Documents.Excel.Drawing
 				// Each series with existing values consumes the next part. A bubble series then
 				// consumes another part for its sizes. Once the parts run out, the remaining
 				// series are left unchanged.
-				if (series.ex != null && series.ex.Count > 0 && next < parts.Count)
+				if (series.ValueReferences != null && series.ValueReferences.Count > 0 && next < parts.Count)
 				{
-					List<CellReference> values = new List<CellReference>(series.ex);
+					List<CellReference> values = new List<CellReference>(series.ValueReferences);
 					CellReference part = parts[next++];
 					values.Add(ChartTypeHelper.CreateCellRange(sheetName, part.Row, part.Column, part.RowCount, part.ColumnCount));
 					series.SetValuesFormula(ChartTypeHelper.FormatRanges(values, false), false);
 				}
-				if (ChartTypeHelper.IsBubbleType(series.fd) && series.gx_ != null && series.gx_.Count > 0 && next < parts.Count)
+				if (ChartTypeHelper.IsBubbleType(series.ChartType) && series.BubbleSizeReferences != null && series.BubbleSizeReferences.Count > 0 && next < parts.Count)
 				{
-					List<CellReference> sizes = new List<CellReference>(series.gx_);
+					List<CellReference> sizes = new List<CellReference>(series.BubbleSizeReferences);
 					CellReference part = parts[next++];
 					sizes.Add(ChartTypeHelper.CreateCellRange(sheetName, part.Row, part.Column, part.RowCount, part.ColumnCount));
 					series.SetBubbleSizesFormula(ChartTypeHelper.FormatRanges(sizes, false), false);
 				}
-				if (withCategories && series.ew != null && series.ew.Count > 0)
+				if (withCategories && series.XValueReferences != null && series.XValueReferences.Count > 0)
 				{
-					List<CellReference> categories = new List<CellReference>(series.ew);
+					List<CellReference> categories = new List<CellReference>(series.XValueReferences);
 					categories.Add(ChartTypeHelper.CreateCellRange(sheetName, first.Row, first.Column, first.RowCount, first.ColumnCount));
 					series.SetXValuesFormula(ChartTypeHelper.FormatRanges(categories, false), false);
 				}
@@ -1788,7 +1788,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			foreach (var item in seriesList)
 			{
-				item.y(plotOrder);
+				item.ShiftPlotOrder(plotOrder);
 			}
 		}
 
@@ -1817,7 +1817,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			foreach (var item in seriesList)
 			{
-				if (item.AxisGroup == axisGroup && ChartTypeHelper.GetChartTypeKind(item.fd) == 1)
+				if (item.AxisGroup == axisGroup && ChartTypeHelper.GetChartTypeKind(item.ChartType) == 1)
 				{
 					item.SetXValues(values);
 				}
@@ -1828,7 +1828,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			foreach (ChartSeries item in seriesList)
 			{
-				if (series != item && item.AxisGroup == series.AxisGroup && ChartTypeHelper.GetChartTypeKind(item.fd) == 1)
+				if (series != item && item.AxisGroup == series.AxisGroup && ChartTypeHelper.GetChartTypeKind(item.ChartType) == 1)
 				{
 					item.SetXValuesFormula(formula, false);
 				}
@@ -1981,11 +1981,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 				if (list.Count > 0)
 				{
 					var first = list[0];
-					if (first != null && first.ew != null && first.ew.Count > 0)
+					if (first != null && first.XValueReferences != null && first.XValueReferences.Count > 0)
 					{
 						// Re-evaluates whether the first series' categories are numeric only. Only
 						// category-type charts, meaning kind 1, use that flag.
-						first.hb_ = ChartTypeHelper.IsNumericDataOnly(Extension.Owner.g, first.ew, first.PlotVisibleOnly);
+						first.hb_ = ChartTypeHelper.IsNumericDataOnly(Extension.Owner.g, first.XValueReferences, first.PlotVisibleOnly);
 					}
 				}
 			}

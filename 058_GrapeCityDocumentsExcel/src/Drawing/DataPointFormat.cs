@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         internal SolidColorFormat GetFillColor()
         {
-            if (ChartTypeHelper.IsNonLineType(series.fd))
+            if (ChartTypeHelper.IsNonLineType(series.ChartType))
                 return GetAutomaticColor();
             else
                 return null;
@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         internal SolidColorFormat GetLineColor()
         {
-            if (ChartTypeHelper.IsLineLikeType(series.fd))
+            if (ChartTypeHelper.IsLineLikeType(series.ChartType))
                 return GetAutomaticColor();
             else
                 return null;
@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private SolidColorFormat GetMarkerColor()
         {
-            if (ChartTypeHelper.HasMarkers(series.fd))
+            if (ChartTypeHelper.HasMarkers(series.ChartType))
                 return GetAutomaticColor();
             else
                 return null;
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             var varyColors = series.SplitSettings.aa;
 
-            return (series.ChartGroup.b == 1 && varyColors) || (ChartTypeHelper.IsPieFamily(series.fd) && varyColors);
+            return (series.ChartGroup.b == 1 && varyColors) || (ChartTypeHelper.IsPieFamily(series.ChartType) && varyColors);
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             int sourceIndex = 0;
             int visibleCount = 0;
 
-            foreach (var range in series.ex)
+            foreach (var range in series.ValueReferences)
             {
                 var sheet = series.Worksheet.aem(range);
 
@@ -383,7 +383,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             model.Hyperlink = CreatePictureOptions();
             // Explosion is written only for circular chart types.
-            if(ChartTypeHelper.IsCircularType(series.fd) && TryAdd(SeriesProperty.Explosion))
+            if(ChartTypeHelper.IsCircularType(series.ChartType) && TryAdd(SeriesProperty.Explosion))
             {
                 model.Caption = (UIntValue)Explosion;
             }

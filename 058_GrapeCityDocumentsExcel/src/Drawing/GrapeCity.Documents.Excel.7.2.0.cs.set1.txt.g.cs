@@ -177,7 +177,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         protected override ShapeFormat CreateFormat()
         {
-            return new ShapeFormat(this.series.hc_, null, () => this.CreateAccentColor(), null, null);
+            return new ShapeFormat(this.series.Chart, null, () => this.CreateAccentColor(), null, null);
         }
 
         protected override ShapeFormat CreateDefaultFormat()
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 if (this.format == null)
                 {
-                    this.format = new ShapeFormat(this.series.hc_, null, null, null, null);
+                    this.format = new ShapeFormat(this.series.Chart, null, null, null, null);
                 }
 
                 this.format.Apply(source.Transform, context);

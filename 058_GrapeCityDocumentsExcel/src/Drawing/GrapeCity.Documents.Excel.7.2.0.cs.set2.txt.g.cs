@@ -398,7 +398,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private bool IsByColumns()
         {
-            return this.series.hc_.k.he_ == RowCol.Columns;
+            return this.series.Chart.k.he_ == RowCol.Columns;
         }
     }
 

@@ -1190,7 +1190,7 @@ namespace GrapeCity.Documents.Excel.Template
                                 value3.Row = row;
                                 value3.Column = column;
                                 value3.ExpandTo(item.Width, item.Height);
-                                copy.gw_ = value3;
+                                copy.NameReference = value3;
                                 var chartRef2 = value3.ToA1Reference(null, null);
                                 copy.SetNameFormula(chartRef2, true);
                                 dictionary.Add(item, copy);
@@ -1220,9 +1220,9 @@ namespace GrapeCity.Documents.Excel.Template
                                     var value5 = item2.Value;
                                     var refs2 = ReportPaginator.GetRelatedCells(key, value4);
                                     var list3 = BuildReferences(refs2, a);
-                                    value5.ew.Clear();
-                                    value5.ew.AddRange(list3);
-                                    var text2 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(value5.ew, true);
+                                    value5.XValueReferences.Clear();
+                                    value5.XValueReferences.AddRange(list3);
+                                    var text2 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(value5.XValueReferences, true);
                                     value5.SetXValuesFormula(text2, true);
                                 }
                             }
@@ -1249,9 +1249,9 @@ namespace GrapeCity.Documents.Excel.Template
                                     var value7 = item3.Value;
                                     var refs4 = ReportPaginator.GetRelatedCells(key2, value6);
                                     var list5 = BuildReferences(refs4, a);
-                                    value7.ex.Clear();
-                                    value7.ex.AddRange(list5);
-                                    var text4 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(value7.ex, true);
+                                    value7.ValueReferences.Clear();
+                                    value7.ValueReferences.AddRange(list5);
+                                    var text4 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(value7.ValueReferences, true);
                                     value7.SetValuesFormula(text4, true);
                                 }
                             }
@@ -1279,9 +1279,9 @@ namespace GrapeCity.Documents.Excel.Template
                                 var value9 = item4.Value;
                                 var refs6 = ReportPaginator.GetRelatedCells(key3, value8);
                                 var list7 = BuildReferences(refs6, a);
-                                value9.gx_.Clear();
-                                value9.gx_.AddRange(list7);
-                                var text6 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(value9.gx_, true);
+                                value9.BubbleSizeReferences.Clear();
+                                value9.BubbleSizeReferences.AddRange(list7);
+                                var text6 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(value9.BubbleSizeReferences, true);
                                 value9.SetBubbleSizesFormula(text6, true);
                             }
                         }

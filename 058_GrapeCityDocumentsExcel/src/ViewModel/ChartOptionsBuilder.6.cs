@@ -650,7 +650,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var d = errorBar.Context.Values;
             for (int i = 0; i < errorBar.Context.PointCount; i++)
             {
-                if (errorBar.Context.hc_.BlanksDisplay == DisplayBlanksAs.Zero || ((values[i] != null) && d[i] != null))
+                if (errorBar.Context.Chart.BlanksDisplay == DisplayBlanksAs.Zero || ((values[i] != null) && d[i] != null))
                 {
                     var iE = new _ErrorValueOption();
                     if (!string.IsNullOrEmpty(errorBar.PlusFormula))

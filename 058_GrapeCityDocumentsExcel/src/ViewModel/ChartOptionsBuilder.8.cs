@@ -300,7 +300,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // With the first dimension of this value equal to 1, a non-circular chart whose points
             // carry their own formats is colored by category instead of by series, and the series
             // legend items are marked hidden.
-            if (series.hc_.k.b == 1 && !ChartTypeHelper.IsCircularType(chartType) && !series.AreAllPointsDefault())
+            if (series.Chart.k.b == 1 && !ChartTypeHelper.IsCircularType(chartType) && !series.AreAllPointsDefault())
             {
                 defaultGroupColumn = categoryField;
                 hideSeriesItems = true;
@@ -647,10 +647,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 double?[] values = series.Values;
                 // A series is skipped when every referenced cell is an error; the flag starts true
                 // only for a non-empty list and is cleared by the first non-error cell.
-                bool flag = series.ex != null && series.ex.Count > 0;
-                if (series.ex != null)
+                bool flag = series.ValueReferences != null && series.ValueReferences.Count > 0;
+                if (series.ValueReferences != null)
                 {
-                    foreach (CellReference item in series.ex)
+                    foreach (CellReference item in series.ValueReferences)
                     {
                         if (!item.IsError)
                         {
