@@ -2,6 +2,7 @@ using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
 using System.Collections.Generic;
+using ChartSeries = GrapeCity.Documents.Excel.Drawing.ChartSeries; // ambiguity
 using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
 
 namespace GrapeCity.Documents.Excel

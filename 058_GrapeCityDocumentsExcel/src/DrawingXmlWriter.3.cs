@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
+using ChartSeries = GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeries; // ambiguity
 
 namespace GrapeCity.Documents.Excel
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GrapeCity.Documents.Excel.Drawing
 {
@@ -136,6 +137,37 @@ namespace GrapeCity.Documents.Excel.Drawing
 		public List<CellReference> GetValueRanges() => ValueReferences;
 
 		public List<CellReference> GetXValueRanges() => XValueReferences;
+
+		/// <summary>No X values, or none but empty ones.</summary>
+		public bool HasEmptyXValues()
+		{
+			return XValues == null || XValues.Length == 0 || XValues.All(value => value == null);
+		}
+
+		/// <summary>A formula as the user gives it, without its leading '='.</summary>
+		public string StripFormulaPrefix(string formula)
+		{
+			if (!string.IsNullOrEmpty(formula) && formula[0] == '=')
+				return formula.Substring(1);
+			return formula;
+		}
+
+		/// <summary>Whether any of the references overlaps one of the changed ranges.</summary>
+		public bool IntersectsRanges(List<CellReference> references, List<CellRange4> ranges)
+		{
+			if (references == null || ranges == null)
+				return false;
+			foreach (CellReference reference in references)
+			{
+				CellRange4 area = new CellRange4(reference.Row, reference.Column, reference.LastRow - reference.Row + 1, reference.LastColumn - reference.Column + 1);
+				foreach (CellRange4 range in ranges)
+				{
+					if (area.Intersects(range))
+						return true;
+				}
+			}
+			return false;
+		}
 		#endregion
 
 		#region Formats and parts
@@ -162,7 +194,27 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		public ErrorBarModel YErrorBars => yErrorBars ?? (yErrorBars = new ErrorBarModel(this, ErrorBarDirection.Y));
 
-		public bool HasErrorBars { get; set; }
+		public bool HasXErrorBars => xErrorBars != null;
+
+		public bool HasYErrorBars => yErrorBars != null;
+
+		/// <summary>Turning error bars on gives the series Y error bars; off drops both.</summary>
+		public bool HasErrorBars
+		{
+			get => HasXErrorBars || HasYErrorBars;
+			set
+			{
+				if (!value)
+				{
+					xErrorBars = null;
+					yErrorBars = null;
+				}
+				else if (!HasErrorBars)
+				{
+					yErrorBars = new ErrorBarModel(this, ErrorBarDirection.Y);
+				}
+			}
+		}
 
 		public int Explosion { get; set; }
 

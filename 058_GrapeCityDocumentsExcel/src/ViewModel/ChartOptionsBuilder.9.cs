@@ -4,6 +4,7 @@ using System.Linq;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using GrapeCity.DataVisualization.Options;
+using ChartSeries = GrapeCity.Documents.Excel.Drawing.ChartSeries; // ambiguity
 using AxisGroup = GrapeCity.Documents.Excel.Drawing.AxisGroup;
 using AxisPosition = GrapeCity.DataVisualization.Options.AxisPosition;
 using ChartType = GrapeCity.Documents.Excel.Drawing.ChartType;

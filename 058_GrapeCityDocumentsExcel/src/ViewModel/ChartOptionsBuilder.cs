@@ -4,6 +4,7 @@ using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
+using ChartSeries = GrapeCity.Documents.Excel.Drawing.ChartSeries; // ambiguity
 
 namespace GrapeCity.Documents.Excel.ViewModel
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
+using ChartSeries = GrapeCity.Documents.Excel.Drawing.ChartSeries; // ambiguity
 
 
 namespace GrapeCity.Documents.Excel.ViewModel
