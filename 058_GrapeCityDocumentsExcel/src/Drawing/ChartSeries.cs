@@ -138,6 +138,18 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		public List<CellReference> GetXValueRanges() => XValueReferences;
 
+		/// <summary>
+		/// The point's share of the series total (a fraction, shown as a percentage by the
+		/// label's "0%" format); the total is taken over the absolute values, as a pie draws them.
+		/// </summary>
+		public double GetPercentOfTotal(int index)
+		{
+			if (Values == null || index < 0 || index >= Values.Length || !Values[index].HasValue)
+				return 0;
+			double total = Values.Where(value => value.HasValue).Sum(value => Math.Abs(value.Value));
+			return total == 0 ? 0 : Math.Abs(Values[index].Value) / total;
+		}
+
 		/// <summary>No X values, or none but empty ones.</summary>
 		public bool HasEmptyXValues()
 		{
