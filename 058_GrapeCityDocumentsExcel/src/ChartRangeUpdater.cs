@@ -44,10 +44,10 @@ namespace GrapeCity.Documents.Excel
 					ChartSeries item = seriesCollection.SeriesItems[i];
 					TemplateCell nameCell = null;
 					CellReference? nameReference = null;
-					Nullable<CellReference> currentName = item.gw_;
+					Nullable<CellReference> currentName = item.NameReference;
 					if (currentName.HasValue)
 					{
-						currentName = item.gw_;
+						currentName = item.NameReference;
 						CellReference value = currentName.Value;
 						nameReference = new Nullable<CellReference>(value);
 						nameCell = MergeRangeHelper.FindCell(value, cells);
@@ -60,20 +60,20 @@ namespace GrapeCity.Documents.Excel
 							// The reference is moved to the expanded cell and sized to its width
 							// and height.
 							value.ExpandTo(nameCell.Width, nameCell.Height);
-							item.gw_ = new Nullable<CellReference>(value);
+							item.NameReference = new Nullable<CellReference>(value);
 							string s = value.ToA1Reference(null, null);
 							item.SetNameFormula(s, true);
 						}
 					}
 					List<SeriesGroup> xValueGroups = null;
-					if (item.ew != null && item.ew.Count > 0)
+					if (item.XValueReferences != null && item.XValueReferences.Count > 0)
 					{
 						xValueGroups = new List<SeriesGroup>();
 						List<CellReference> xReferences = new List<CellReference>();
-						int count1 = item.ew.Count;
+						int count1 = item.XValueReferences.Count;
 						for (int j = 0; j < count1; j++)
 						{
-							CellReference item1 = item.ew[j];
+							CellReference item1 = item.XValueReferences[j];
 							List<TemplateCell> matched = MergeRangeHelper.FindCells(item1, cells);
 							if (matched != null && matched.Count > 0)
 							{
@@ -108,20 +108,20 @@ namespace GrapeCity.Documents.Excel
 							}
 						}
 						// Entries are rebuilt in place so the list and its formula stay in step.
-						item.ew.Clear();
-						item.ew.AddRange(xReferences);
-						string s1 = ChartTypeHelper.FormatRanges(item.ew, true);
+						item.XValueReferences.Clear();
+						item.XValueReferences.AddRange(xReferences);
+						string s1 = ChartTypeHelper.FormatRanges(item.XValueReferences, true);
 						item.SetXValuesFormula(s1, true);
 					}
 					List<SeriesGroup> valueGroups = null;
-					if (item.ex != null && item.ex.Count > 0)
+					if (item.ValueReferences != null && item.ValueReferences.Count > 0)
 					{
 						valueGroups = new List<SeriesGroup>();
 						List<CellReference> valueReferences = new List<CellReference>();
-						int count2 = item.ex.Count;
+						int count2 = item.ValueReferences.Count;
 						for (int k = 0; k < count2; k++)
 						{
-							CellReference reference = item.ex[k];
+							CellReference reference = item.ValueReferences[k];
 							List<TemplateCell> matched1 = MergeRangeHelper.FindCells(reference, cells);
 							if (matched1 != null && matched1.Count > 0)
 							{
@@ -151,20 +151,20 @@ namespace GrapeCity.Documents.Excel
 								valueReferences.Add(reference);
 							}
 						}
-						item.ex.Clear();
-						item.ex.AddRange(valueReferences);
-						string s2 = ChartTypeHelper.FormatRanges(item.ex, true);
+						item.ValueReferences.Clear();
+						item.ValueReferences.AddRange(valueReferences);
+						string s2 = ChartTypeHelper.FormatRanges(item.ValueReferences, true);
 						item.SetValuesFormula(s2, true);
 					}
 					List<SeriesEntry> bubbleEntries = null;
-					if (item.gx_ != null && item.gx_.Count > 0)
+					if (item.BubbleSizeReferences != null && item.BubbleSizeReferences.Count > 0)
 					{
 						bubbleEntries = new List<SeriesEntry>();
 						List<CellReference> bubbleReferences = new List<CellReference>();
-						int count3 = item.gx_.Count;
+						int count3 = item.BubbleSizeReferences.Count;
 						for (int l = 0; l < count3; l++)
 						{
-							CellReference item2 = item.gx_[l];
+							CellReference item2 = item.BubbleSizeReferences[l];
 							TemplateCell bubbleCell = MergeRangeHelper.FindCell(item2, cells);
 							if (bubbleCell != null && (bubbleCell.LeftParent != null || bubbleCell.RightParent != null))
 							{
@@ -177,9 +177,9 @@ namespace GrapeCity.Documents.Excel
 								bubbleReferences.Add(item2);
 							}
 						}
-						item.gx_.Clear();
-						item.gx_.AddRange(bubbleReferences);
-						string s3 = ChartTypeHelper.FormatRanges(item.gx_, true);
+						item.BubbleSizeReferences.Clear();
+						item.BubbleSizeReferences.AddRange(bubbleReferences);
+						string s3 = ChartTypeHelper.FormatRanges(item.BubbleSizeReferences, true);
 						item.SetBubbleSizesFormula(s3, true);
 					}
 					// New series are only made when the series name came from a template cell.
@@ -206,10 +206,10 @@ namespace GrapeCity.Documents.Excel
 						newSeries.ExplicitIndex = -1;
 						newSeries.SetPlotOrderIndex(-1);
 						seriesCollection.SeriesItems.Add(newSeries);
-						newSeries.gw_ = new Nullable<CellReference>(value1);
+						newSeries.NameReference = new Nullable<CellReference>(value1);
 						string s4 = value1.ToA1Reference(null, null);
 						newSeries.SetNameFormula(s4, true);
-						if (item.ew != null && xValueGroups != null && xValueGroups.Count > 0)
+						if (item.XValueReferences != null && xValueGroups != null && xValueGroups.Count > 0)
 						{
 							List<CellReference> newXReferences = new List<CellReference>();
 							foreach (SeriesGroup group in xValueGroups)
@@ -220,15 +220,15 @@ namespace GrapeCity.Documents.Excel
 									newXReferences.AddRange(parts);
 								}
 							}
-							if (newSeries.ew != null)
+							if (newSeries.XValueReferences != null)
 							{
-								newSeries.ew.Clear();
-								newSeries.ew.AddRange(newXReferences);
+								newSeries.XValueReferences.Clear();
+								newSeries.XValueReferences.AddRange(newXReferences);
 							}
 							string s5 = ChartTypeHelper.FormatRanges(newXReferences, true);
 							newSeries.SetXValuesFormula(s5, true);
 						}
-						if (item.ex != null && valueGroups != null && valueGroups.Count > 0)
+						if (item.ValueReferences != null && valueGroups != null && valueGroups.Count > 0)
 						{
 							List<CellReference> newValueReferences = new List<CellReference>();
 							foreach (SeriesGroup group1 in valueGroups)
@@ -246,15 +246,15 @@ namespace GrapeCity.Documents.Excel
 								}
 								newValueReferences.AddRange(parts1);
 							}
-							if (newSeries.ex != null)
+							if (newSeries.ValueReferences != null)
 							{
-								newSeries.ex.Clear();
-								newSeries.ex.AddRange(newValueReferences);
+								newSeries.ValueReferences.Clear();
+								newSeries.ValueReferences.AddRange(newValueReferences);
 							}
 							string s6 = ChartTypeHelper.FormatRanges(newValueReferences, true);
 							newSeries.SetValuesFormula(s6, true);
 						}
-						if (item.gx_ == null || bubbleEntries == null || bubbleEntries.Count <= 0)
+						if (item.BubbleSizeReferences == null || bubbleEntries == null || bubbleEntries.Count <= 0)
 						{
 							continue;
 						}
@@ -264,10 +264,10 @@ namespace GrapeCity.Documents.Excel
 							List<CellReference> parts2 = MergeRangeHelper.SplitByCell(entry.Point, entry.Region, dependent);
 							newBubbleReferences.AddRange(parts2);
 						}
-						if (newSeries.gx_ != null)
+						if (newSeries.BubbleSizeReferences != null)
 						{
-							newSeries.gx_.Clear();
-							newSeries.gx_.AddRange(newBubbleReferences);
+							newSeries.BubbleSizeReferences.Clear();
+							newSeries.BubbleSizeReferences.AddRange(newBubbleReferences);
 						}
 						string s7 = ChartTypeHelper.FormatRanges(newBubbleReferences, true);
 						newSeries.SetBubbleSizesFormula(s7, true);

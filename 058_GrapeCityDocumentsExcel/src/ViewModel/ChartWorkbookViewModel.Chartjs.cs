@@ -757,7 +757,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                     // Bar series without ew entries share the categories of the first such series.
                     // This keeps their points aligned on one category set.
-                    if (ChartTypeHelper.IsBarType(serieInfo.ChartType) && (null == serieInfo.ew || serieInfo.ew.Count == 0))
+                    if (ChartTypeHelper.IsBarType(serieInfo.ChartType) && (null == serieInfo.XValueReferences || serieInfo.XValueReferences.Count == 0))
                     {
                         if (null == cateLast)
                         {
