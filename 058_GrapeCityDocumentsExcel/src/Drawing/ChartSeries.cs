@@ -132,6 +132,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		public int ValueLength => Values != null ? Values.Length : 0;
 
+		/// <summary>The series' points: one a value.</summary>
+		public int PointCount => ValueLength;
+
 		public CellReference? GetNameCell() => NameReference;
 
 		public List<CellReference> GetValueRanges() => ValueReferences;

@@ -143,11 +143,11 @@ namespace GrapeCity.Documents.Excel.Drawing
       string nf = numberFormatText;
       if (!TryAdd(DataLabelProperty.NumberFormat, false))
       {
-        if (NumberFormatLinked && chartSource.ValueRanges != null && chartSource.ValueRanges.Count > 0)
+        if (NumberFormatLinked && chartSource.ValueReferences != null && chartSource.ValueReferences.Count > 0)
         {
           DrawingContext sheet;
           int row, column;
-          chartSource.FindCellByIndex(chartSource.ValueRanges, pointIndex, out sheet, out row, out column);
+          chartSource.FindCellByIndex(chartSource.ValueReferences, pointIndex, out sheet, out row, out column);
           if (sheet != null && row != -1 && column != -1)
           {
             FormattedCell cell = sheet.GetCellFormat(row, column);
