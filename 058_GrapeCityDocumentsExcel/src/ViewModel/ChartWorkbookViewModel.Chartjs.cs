@@ -4,6 +4,7 @@ using System.Linq;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
+using ChartSeries = GrapeCity.Documents.Excel.Drawing.ChartSeries; // ambiguity
 
 
 namespace GrapeCity.Documents.Excel.ViewModel
@@ -756,7 +757,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                     // Bar series without ew entries share the categories of the first such series.
                     // This keeps their points aligned on one category set.
-                    if (ChartTypeHelper.IsBarType(serieInfo.ChartType) && (null == serieInfo.ew || serieInfo.ew.Count == 0))
+                    if (ChartTypeHelper.IsBarType(serieInfo.ChartType) && (null == serieInfo.XValueReferences || serieInfo.XValueReferences.Count == 0))
                     {
                         if (null == cateLast)
                         {
