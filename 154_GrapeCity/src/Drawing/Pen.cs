@@ -51,8 +51,8 @@ namespace GrapeCity.Drawing
         private LineCap _lineCap;
         private LineJoin _lineJoin;
         private double _miterLimit;
-        private LineEnd _lineEndHead;
-        private LineEnd _lineEndTail;
+        private CustomLineEnd _lineEndHead;
+        private CustomLineEnd _lineEndTail;
         private bool _visible = true;
 
         public Pen()
@@ -87,8 +87,8 @@ namespace GrapeCity.Drawing
         public LineJoin LineJoin { get => _lineJoin; set { _lineJoin = value; _set |= Attributes.LineJoin; } }
         /// <summary>Miter limit of a miter join, as a multiple of the width.</summary>
         public double MiterLimit { get => _miterLimit; set { _miterLimit = value; _set |= Attributes.MiterLimit; } }
-        public LineEnd LineEndHead { get => _lineEndHead; set { _lineEndHead = value; _set |= Attributes.LineEndHead; } }
-        public LineEnd LineEndTail { get => _lineEndTail; set { _lineEndTail = value; _set |= Attributes.LineEndTail; } }
+        public CustomLineEnd LineEndHead { get => _lineEndHead; set { _lineEndHead = value; _set |= Attributes.LineEndHead; } }
+        public CustomLineEnd LineEndTail { get => _lineEndTail; set { _lineEndTail = value; _set |= Attributes.LineEndTail; } }
         public bool Visible { get => _visible; set => _visible = value; }
 
         public bool IsSet(Attributes attribute) => (_set & attribute) == attribute;
@@ -198,6 +198,16 @@ namespace GrapeCity.Drawing
                         if ((value = reader.GetAttribute("lim")) != null)
                             MiterLimit = int.Parse(value, SpreadsheetHelper.InvariantCultureInfo) / 100000.0;
                         break;
+                    case "headEnd":
+                        var head = new CustomLineEnd();
+                        head.ReadFromXml(reader);
+                        LineEndHead = head;
+                        break;
+                    case "tailEnd":
+                        var tail = new CustomLineEnd();
+                        tail.ReadFromXml(reader);
+                        LineEndTail = tail;
+                        break;
                 }
                 reader.IgnoreReadingElement();
             }
@@ -229,6 +239,10 @@ namespace GrapeCity.Drawing
                     writer.WriteAttributeString("lim", ((int)Math.Round(_miterLimit * 100000.0)).ToString(SpreadsheetHelper.InvariantCultureInfo));
                 writer.WriteEndElement();
             }
+            if (IsSet(Attributes.LineEndHead))
+                _lineEndHead.WriteXml(writer, prefix, "headEnd");
+            if (IsSet(Attributes.LineEndTail))
+                _lineEndTail.WriteXml(writer, prefix, "tailEnd");
             writer.WriteEndElement();
         }
     }

@@ -56,15 +56,15 @@ namespace GrapeCity.Spreadsheet.Charts
             // its line properties, so these two assignments must stay after that call.
             v._spPr._lineProperties.LineEndHead = new DrawLineEnd
             {
-                ArrowStyle = ArrowheadStyle.None,
-                ArrowWidth = ArrowheadWidth.Narrow,
-                ArrowLength = ArrowheadLength.Short
+                Type = ArrowheadStyle.None,
+                Width = ArrowheadWidth.Narrow,
+                Length = ArrowheadLength.Short
             };
             v._spPr._lineProperties.LineEndTail = new DrawLineEnd
             {
-                ArrowStyle = ArrowheadStyle.None,
-                ArrowWidth = ArrowheadWidth.Narrow,
-                ArrowLength = ArrowheadLength.Short
+                Type = ArrowheadStyle.None,
+                Width = ArrowheadWidth.Narrow,
+                Length = ArrowheadLength.Short
             };
             v._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             n[1] = v;
@@ -302,15 +302,15 @@ namespace GrapeCity.Spreadsheet.Charts
                 null, null, null, null, null);
             v._spPr._lineProperties.LineEndHead = new GrapeCity.Drawing.CustomLineEnd
             {
-                ArrowStyle = GrapeCity.Drawing.ArrowheadStyle.None,
-                ArrowWidth = GrapeCity.Drawing.ArrowheadWidth.Narrow,
-                ArrowLength = GrapeCity.Drawing.ArrowheadLength.Short
+                Type = GrapeCity.Drawing.ArrowheadStyle.None,
+                Width = GrapeCity.Drawing.ArrowheadWidth.Narrow,
+                Length = GrapeCity.Drawing.ArrowheadLength.Short
             };
             v._spPr._lineProperties.LineEndTail = new GrapeCity.Drawing.CustomLineEnd
             {
-                ArrowStyle = GrapeCity.Drawing.ArrowheadStyle.None,
-                ArrowWidth = GrapeCity.Drawing.ArrowheadWidth.Narrow,
-                ArrowLength = GrapeCity.Drawing.ArrowheadLength.Short
+                Type = GrapeCity.Drawing.ArrowheadStyle.None,
+                Width = GrapeCity.Drawing.ArrowheadWidth.Narrow,
+                Length = GrapeCity.Drawing.ArrowheadLength.Short
             };
             v._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             n[22] = v;

@@ -31,8 +31,8 @@ namespace GrapeCity.Spreadsheet.Charts
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 19050, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
             // Head and tail each get their own CustomLineEnd, so changing one end does not change
             // the other. Entry 22 repeats this setup.
-            entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { _d = ArrowheadStyle.None, _e = ArrowheadWidth.Narrow, _c = ArrowheadLength.Short };
-            entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { _d = ArrowheadStyle.None, _e = ArrowheadWidth.Narrow, _c = ArrowheadLength.Short };
+            entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { Type = ArrowheadStyle.None, Width = ArrowheadWidth.Narrow, Length = ArrowheadLength.Short };
+            entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { Type = ArrowheadStyle.None, Width = ArrowheadWidth.Narrow, Length = ArrowheadLength.Short };
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[1] = entry;
 
@@ -193,8 +193,8 @@ namespace GrapeCity.Spreadsheet.Charts
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Text1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Text1, 0.15, 0.85, null, 9525, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Round, null, null, null, null, null);
-            entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { _d = ArrowheadStyle.None, _e = ArrowheadWidth.Narrow, _c = ArrowheadLength.Short };
-            entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { _d = ArrowheadStyle.None, _e = ArrowheadWidth.Narrow, _c = ArrowheadLength.Short };
+            entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { Type = ArrowheadStyle.None, Width = ArrowheadWidth.Narrow, Length = ArrowheadLength.Short };
+            entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { Type = ArrowheadStyle.None, Width = ArrowheadWidth.Narrow, Length = ArrowheadLength.Short };
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             entries[22] = entry;
 

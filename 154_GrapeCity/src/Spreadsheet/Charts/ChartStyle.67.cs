@@ -47,7 +47,7 @@ public partial class ChartStyle
     // fill _spPr.
     item1._spPr._lineProperties.LineEndTail = new CustomLineEnd()
     {
-      _d = ArrowheadStyle.None, _e = ArrowheadWidth.Medium, _c = ArrowheadLength.Long,
+      Type = ArrowheadStyle.None, Width = ArrowheadWidth.Medium, Length = ArrowheadLength.Long,
     };
     item1._defRPr = new TextFormat(true)
     {
@@ -263,7 +263,7 @@ public partial class ChartStyle
       null, null, null);
     item1._spPr._lineProperties.LineEndTail = new CustomLineEnd()
     {
-      _d = ArrowheadStyle.None, _e = ArrowheadWidth.Medium, _c = ArrowheadLength.Long,
+      Type = ArrowheadStyle.None, Width = ArrowheadWidth.Medium, Length = ArrowheadLength.Long,
     };
     item1._defRPr = new TextFormat(true)
     {
@@ -329,7 +329,7 @@ public partial class ChartStyle
       null, null, null);
     item1._spPr._lineProperties.LineEndTail = new CustomLineEnd()
     {
-      _d = ArrowheadStyle.None, _e = ArrowheadWidth.Medium, _c = ArrowheadLength.Long,
+      Type = ArrowheadStyle.None, Width = ArrowheadWidth.Medium, Length = ArrowheadLength.Long,
     };
     item1._defRPr = new TextFormat(true)
     {

@@ -198,15 +198,15 @@ namespace GrapeCity.Spreadsheet.Charts
 			// only take effect if an arrow type is set later.
 			element._spPr._lineProperties.LineEndHead = new CustomLineEnd
 			{
-				_type = ArrowheadStyle.None,
-				_width = ArrowheadWidth.Narrow,
-				_length = ArrowheadLength.Short
+				Type = ArrowheadStyle.None,
+				Width = ArrowheadWidth.Narrow,
+				Length = ArrowheadLength.Short
 			};
 			element._spPr._lineProperties.LineEndTail = new CustomLineEnd
 			{
-				_type = ArrowheadStyle.None,
-				_width = ArrowheadWidth.Narrow,
-				_length = ArrowheadLength.Short
+				Type = ArrowheadStyle.None,
+				Width = ArrowheadWidth.Narrow,
+				Length = ArrowheadLength.Short
 			};
 			element._defRPr = new TextFormat(true)
 			{

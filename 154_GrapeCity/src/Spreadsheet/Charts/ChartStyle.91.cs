@@ -33,8 +33,8 @@ namespace GrapeCity.Spreadsheet.Charts
       // The width here is 9575 EMU, while the other hairline entries use 9525 EMU (0.75 pt at
       // 12700 EMU per point).
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Light1, 0.75, null, null, 9575, LineCap.Round, LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
-      entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { _style = ArrowheadStyle.None, _width = ArrowheadWidth.Narrow, _length = ArrowheadLength.Short };
-      entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { _style = ArrowheadStyle.None, _width = ArrowheadWidth.Narrow, _length = ArrowheadLength.Short };
+      entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { Type = ArrowheadStyle.None, Width = ArrowheadWidth.Narrow, Length = ArrowheadLength.Short };
+      entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { Type = ArrowheadStyle.None, Width = ArrowheadWidth.Narrow, Length = ArrowheadLength.Short };
       // All-caps bold 9 pt text with no baseline shift. The line ends are set to no arrowheads at
       // both ends.
       entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200, Capitalization = TextCaps.All, Baseline = 0 };
@@ -174,8 +174,8 @@ namespace GrapeCity.Spreadsheet.Charts
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, CreateThemeColorWithTransforms(SchemeThemeColors.Background1, 0.85, null, null, null, null, null), StyleEntryModifier.None);
       // 19050 EMU is 1.5 pt, twice the usual 9525 EMU hairline.
       ApplyLineProperties(ref entry._spPr, SchemeThemeColors.Background1, 0.85, null, null, 19050, LineCap.Round, LineStyle.Single, PenAlignment.Inset, LineJoin.Round);
-      entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { _style = ArrowheadStyle.None, _width = ArrowheadWidth.Narrow, _length = ArrowheadLength.Short };
-      entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { _style = ArrowheadStyle.None, _width = ArrowheadWidth.Narrow, _length = ArrowheadLength.Short };
+      entry._spPr._lineProperties.LineEndHead = new CustomLineEnd() { Type = ArrowheadStyle.None, Width = ArrowheadWidth.Narrow, Length = ArrowheadLength.Short };
+      entry._spPr._lineProperties.LineEndTail = new CustomLineEnd() { Type = ArrowheadStyle.None, Width = ArrowheadWidth.Narrow, Length = ArrowheadLength.Short };
       entry._defRPr = new TextFormat(true) { FontSize = 9, Bold = true, Kerning = 1200 };
       entries[22] = entry;
 

@@ -235,11 +235,11 @@ namespace GrapeCity.Spreadsheet.Charts
             // Both line ends are set to no arrowhead, each with narrow width and short length.
             entry._spPr._lineProperties.LineEndHead = new CustomLineEnd
             {
-                _d = ArrowheadStyle.None, _e = ArrowheadWidth.Narrow, _c = ArrowheadLength.Short
+                Type = ArrowheadStyle.None, Width = ArrowheadWidth.Narrow, Length = ArrowheadLength.Short
             };
             entry._spPr._lineProperties.LineEndTail = new CustomLineEnd
             {
-                _d = ArrowheadStyle.None, _e = ArrowheadWidth.Narrow, _c = ArrowheadLength.Short
+                Type = ArrowheadStyle.None, Width = ArrowheadWidth.Narrow, Length = ArrowheadLength.Short
             };
             entry._defRPr = new TextFormat(true)
             {

@@ -411,7 +411,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					{
 						Width = ArrowheadWidth.Medium,
 						Length = ArrowheadLength.Medium,
-						Style = ArrowheadStyle.Triangle,
+						Type = ArrowheadStyle.Triangle,
 						Transparency = 1
 					};
 

@@ -462,7 +462,7 @@ namespace GrapeCity.Spreadsheet.UI
             var init = Math.Max(pen.Width, 1);
             maxPenWidth = Math.Max(init, maxPenWidth);
 
-            if (pen.LineEndHead.Type != ArrowheadStyle.NoArrow)
+            if (pen.LineEndHead.Type != ArrowheadStyle.None)
             {
                 // The head's width and length are each scaled by the clamped pen width, and the
                 // larger of the two can raise maxPenWidth. For example, a width-2 pen with a
@@ -476,7 +476,7 @@ namespace GrapeCity.Spreadsheet.UI
                 }
             }
 
-            if (pen.LineEndTail.Type != ArrowheadStyle.NoArrow)
+            if (pen.LineEndTail.Type != ArrowheadStyle.None)
             {
                 var width = GetLineCapSize(pen.LineEndTail.Width, pen.LineEndTail.Type) * init;
                 var length = GetLineCapSize(pen.LineEndTail.Length, pen.LineEndTail.Type) * init;
@@ -531,7 +531,7 @@ namespace GrapeCity.Spreadsheet.UI
         public static double GetLineCapSize(ArrowheadWidth arrowheadWidth, ArrowheadStyle arrowheadStyle, double lineCapScale = 1)
         {
             // Unlike the length overload, NoArrow gives 0 here.
-            if (arrowheadStyle != ArrowheadStyle.NoArrow)
+            if (arrowheadStyle != ArrowheadStyle.None)
             {
                 if (arrowheadStyle == ArrowheadStyle.Arrow)
                 {

@@ -267,15 +267,15 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             switch (updateType)
             {
                 case UpdatelineFormatType.BeginArrowheadLength:
-                    headEnd._c = (ArrowheadLength)value;
+                    headEnd.Length = (ArrowheadLength)value;
                     pen.LineEndHead = headEnd;
                     break;
                 case UpdatelineFormatType.BeginArrowheadStyle:
-                    headEnd._d = (ArrowheadStyle)value;
+                    headEnd.Type = (ArrowheadStyle)value;
                     pen.LineEndHead = headEnd;
                     break;
                 case UpdatelineFormatType.BeginArrowheadWidth:
-                    headEnd._e = (ArrowheadWidth)value;
+                    headEnd.Width = (ArrowheadWidth)value;
                     pen.LineEndHead = headEnd;
                     break;
                 case UpdatelineFormatType.DashStyle:
@@ -292,15 +292,15 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     pen.DashStyle = (DashStyle)value;
                     break;
                 case UpdatelineFormatType.EndArrowheadLength:
-                    tailEnd._c = (ArrowheadLength)value;
+                    tailEnd.Length = (ArrowheadLength)value;
                     pen.LineEndTail = tailEnd;
                     break;
                 case UpdatelineFormatType.EndArrowheadStyle:
-                    tailEnd._d = (ArrowheadStyle)value;
+                    tailEnd.Type = (ArrowheadStyle)value;
                     pen.LineEndTail = tailEnd;
                     break;
                 case UpdatelineFormatType.EndArrowheadWidth:
-                    tailEnd._e = (ArrowheadWidth)value;
+                    tailEnd.Width = (ArrowheadWidth)value;
                     pen.LineEndTail = tailEnd;
                     break;
                 case UpdatelineFormatType.InsetPen:
@@ -440,7 +440,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                 if (pen != null)
                 {
-                    return pen.LineEndHead._d;
+                    return pen.LineEndHead.Type;
                 }
                 else
                 {
@@ -466,7 +466,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                 if (pen != null)
                 {
-                    return pen.LineEndHead._e;
+                    return pen.LineEndHead.Width;
                 }
                 else
                 {
@@ -515,7 +515,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                 if (pen != null)
                 {
-                    return pen.LineEndTail._c;
+                    return pen.LineEndTail.Length;
                 }
                 else
                 {
@@ -541,7 +541,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                 if (pen != null)
                 {
-                    return pen.LineEndTail._d;
+                    return pen.LineEndTail.Type;
                 }
                 else
                 {
@@ -567,7 +567,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
 
                 if (pen != null)
                 {
-                    return pen.LineEndTail._e;
+                    return pen.LineEndTail.Width;
                 }
                 else
                 {
