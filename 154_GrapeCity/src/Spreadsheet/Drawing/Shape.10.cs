@@ -457,8 +457,8 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var adjustHandles = ref prop._adjustHandles;
             // Both handles are angle handles placed on the arc end points. They follow x1,y1 and
             // x2,y2 as the adjust values change.
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Angle, adj1, 0d, PIE_360_DEGREE_ADJUSTMENT, x1, y1, false));
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Angle, adj2, 0d, PIE_360_DEGREE_ADJUSTMENT, x2, y2, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, adj1, 0d, PIE_360_DEGREE_ADJUSTMENT, x1, y1, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, adj2, 0d, PIE_360_DEGREE_ADJUSTMENT, x2, y2, false));
 
             ref var connectionSites = ref prop._connectionSites;
             connectionSites.Add(new ConnectionSite(cang1, x1, y1));
@@ -570,10 +570,10 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var adjustHandles = ref prop._adjustHandles;
             // The handles for adj1 and adj4 are limited by maxAdj1 and maxAdj4, which are computed
             // from other adjust values, so their ranges shift as the shape changes.
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XPosition, adj1, 0d, maxAdj1, th, PresetGuide.Bottom, true));
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XPosition, adj2, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, PresetGuide.Right, y4, false));
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XPosition, adj3, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, x4, PresetGuide.Top, true));
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XPosition, adj4, 0d, maxAdj4, bd, PresetGuide.Top, true));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0d, maxAdj1, th, PresetGuide.Bottom, true));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj2, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, PresetGuide.Right, y4, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj3, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, x4, PresetGuide.Top, true));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj4, 0d, maxAdj4, bd, PresetGuide.Top, true));
 
             ref var connectionSites = ref prop._connectionSites;
             connectionSites.Add(new ConnectionSite(PresetGuide.ThreeQuarterCircle, x4, PresetGuide.Top));
@@ -634,7 +634,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var guides = ref prop._shapeGuides;
             ushort x1 = guideStorage.Add(new ShapeGuide("x1", ShapeGuide.Formula.MultiplyDivide, PresetGuide.Width, adj1, SHAPE_GUIDE_ADJUSTMENT)); guides.Add(x1);
             ref var adjustHandles = ref prop._adjustHandles;
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XPosition, adj1, 0 - CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, x1, PresetGuide.VerticalCenter, true));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0 - CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, x1, PresetGuide.VerticalCenter, true));
             prop._textRect = new AdjRect(PresetGuide.Left, PresetGuide.Top, PresetGuide.Right, PresetGuide.Bottom);
             // The path is an open polyline from the top left corner, down at x1, to the bottom
             // right corner. It has no fill, so only the lines are drawn.

@@ -51,8 +51,8 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         ref var _adjustHandles = ref _shape._adjustHandles;
         // Both axes share the range -2147483647..CALLOUT_LOCATION_LIMIT, so the leader end may be
         // dragged well outside the box on either side.
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj2, -2147483647, CALLOUT_LOCATION_LIMIT, _adj1, -2147483647, CALLOUT_LOCATION_LIMIT, _x1, _y1));
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj4, -2147483647, CALLOUT_LOCATION_LIMIT, _adj3, -2147483647, CALLOUT_LOCATION_LIMIT, _x2, _y2));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj2, -2147483647, CALLOUT_LOCATION_LIMIT, _adj1, -2147483647, CALLOUT_LOCATION_LIMIT, _x1, _y1));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj4, -2147483647, CALLOUT_LOCATION_LIMIT, _adj3, -2147483647, CALLOUT_LOCATION_LIMIT, _x2, _y2));
 
         // The same four connection sites are used by every callout variant in this file, so
         // connectors keep their attachment index when the variant changes.
@@ -140,9 +140,9 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         ref var _adjustHandles = ref _shape._adjustHandles;
         // One handle per leader point, added in the same order as the points, so handle index n
         // moves point n+1.
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj2, -2147483647, CALLOUT_LOCATION_LIMIT, _adj1, -2147483647, CALLOUT_LOCATION_LIMIT, _x1, _y1));
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj4, -2147483647, CALLOUT_LOCATION_LIMIT, _adj3, -2147483647, CALLOUT_LOCATION_LIMIT, _x2, _y2));
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj6, -2147483647, CALLOUT_LOCATION_LIMIT, _adj5, -2147483647, CALLOUT_LOCATION_LIMIT, _x3, _y3));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj2, -2147483647, CALLOUT_LOCATION_LIMIT, _adj1, -2147483647, CALLOUT_LOCATION_LIMIT, _x1, _y1));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj4, -2147483647, CALLOUT_LOCATION_LIMIT, _adj3, -2147483647, CALLOUT_LOCATION_LIMIT, _x2, _y2));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj6, -2147483647, CALLOUT_LOCATION_LIMIT, _adj5, -2147483647, CALLOUT_LOCATION_LIMIT, _x3, _y3));
 
         ref var _connectionSites = ref _shape._connectionSites;
         ConnectionSite _cnt_site_0 = new ConnectionSite(0d, (ushort)65530, (ushort)65528);
@@ -237,10 +237,10 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         // Handles follow the pattern of the other callouts: even adjust for x, odd adjust for y,
         // one handle per leader point.
         ref var _adjustHandles = ref _shape._adjustHandles;
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj2, -2147483647, CALLOUT_LOCATION_LIMIT, _adj1, -2147483647, CALLOUT_LOCATION_LIMIT, _x1, _y1));
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj4, -2147483647, CALLOUT_LOCATION_LIMIT, _adj3, -2147483647, CALLOUT_LOCATION_LIMIT, _x2, _y2));
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj6, -2147483647, CALLOUT_LOCATION_LIMIT, _adj5, -2147483647, CALLOUT_LOCATION_LIMIT, _x3, _y3));
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj8, -2147483647, CALLOUT_LOCATION_LIMIT, _adj7, -2147483647, CALLOUT_LOCATION_LIMIT, _x4, _y4));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj2, -2147483647, CALLOUT_LOCATION_LIMIT, _adj1, -2147483647, CALLOUT_LOCATION_LIMIT, _x1, _y1));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj4, -2147483647, CALLOUT_LOCATION_LIMIT, _adj3, -2147483647, CALLOUT_LOCATION_LIMIT, _x2, _y2));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj6, -2147483647, CALLOUT_LOCATION_LIMIT, _adj5, -2147483647, CALLOUT_LOCATION_LIMIT, _x3, _y3));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj8, -2147483647, CALLOUT_LOCATION_LIMIT, _adj7, -2147483647, CALLOUT_LOCATION_LIMIT, _x4, _y4));
 
         ref var _connectionSites = ref _shape._connectionSites;
         ConnectionSite _cnt_site_0 = new ConnectionSite(0d, (ushort)65530, (ushort)65528);
@@ -333,7 +333,7 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         ref var _adjustHandles = ref _shape._adjustHandles;
         // The handle range 0..25000 equals the pin bounds above, so dragging cannot push adj to a
         // value the pin would then silently clip.
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj, 0d, 25000d, (ushort)65532, _x1, false));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj, 0d, 25000d, (ushort)65532, _x1, false));
 
         // These are the same four sites as in the callouts, listed in reverse order. A connector's
         // site index therefore means a different site here.
@@ -435,7 +435,7 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         _shapeGuides2.Add(_ib);
 
         ref var _adjustHandles = ref _shape._adjustHandles;
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)65532, _x1, false));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj, 0d, BLOCK_ARC_SIZE_ADJUSTMENT, (ushort)65532, _x1, false));
 
         ref var _connectionSites = ref _shape._connectionSites;
         ConnectionSite _cnt_site_0 = new ConnectionSite((ushort)65526, (ushort)65527, (ushort)65531);
@@ -515,8 +515,8 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         _shapeGuides2.Add(_x2);
 
         ref var _adjustHandles = ref _shape._adjustHandles;
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj2, -2147483647, CALLOUT_LOCATION_LIMIT, _adj1, -2147483647, CALLOUT_LOCATION_LIMIT, _x1, _y1));
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj4, -2147483647, CALLOUT_LOCATION_LIMIT, _adj3, -2147483647, CALLOUT_LOCATION_LIMIT, _x2, _y2));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj2, -2147483647, CALLOUT_LOCATION_LIMIT, _adj1, -2147483647, CALLOUT_LOCATION_LIMIT, _x1, _y1));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj4, -2147483647, CALLOUT_LOCATION_LIMIT, _adj3, -2147483647, CALLOUT_LOCATION_LIMIT, _x2, _y2));
 
         ref var _connectionSites = ref _shape._connectionSites;
         ConnectionSite _cnt_site_0 = new ConnectionSite(0d, (ushort)65530, (ushort)65528);
@@ -595,9 +595,9 @@ IThreeDFormat, IShapeAdjustHandles, IShape, IGroupShapes, IShapeConnectionSites,
         _shapeGuides2.Add(_x3);
 
         ref var _adjustHandles = ref _shape._adjustHandles;
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj2, -2147483647, CALLOUT_LOCATION_LIMIT, _adj1, -2147483647, CALLOUT_LOCATION_LIMIT, _x1, _y1));
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj4, -2147483647, CALLOUT_LOCATION_LIMIT, _adj3, -2147483647, CALLOUT_LOCATION_LIMIT, _x2, _y2));
-        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, _adj6, -2147483647, CALLOUT_LOCATION_LIMIT, _adj5, -2147483647, CALLOUT_LOCATION_LIMIT, _x3, _y3));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj2, -2147483647, CALLOUT_LOCATION_LIMIT, _adj1, -2147483647, CALLOUT_LOCATION_LIMIT, _x1, _y1));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj4, -2147483647, CALLOUT_LOCATION_LIMIT, _adj3, -2147483647, CALLOUT_LOCATION_LIMIT, _x2, _y2));
+        _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, _adj6, -2147483647, CALLOUT_LOCATION_LIMIT, _adj5, -2147483647, CALLOUT_LOCATION_LIMIT, _x3, _y3));
 
         ref var _connectionSites = ref _shape._connectionSites;
         ConnectionSite _cnt_site_0 = new ConnectionSite(0d, (ushort)65530, (ushort)65528);

@@ -126,11 +126,11 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             // Handle limits reuse the clamped guides. The adj1 range ends at a2, matching the pin
             // above, and adj2 is limited by maxAdj2.
-            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj1, 0d, a2, x1, y5, false));
-            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj2, 0d, maxAdj2, (ushort)65530, y4, false));
+            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0d, a2, x1, y5, false));
+            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj2, 0d, maxAdj2, (ushort)65530, y4, false));
             // Only the adj3 handle is created with the final flag set to true. The other two are
             // created with false.
-            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj3, 0d, maxAdj3, x1, (ushort)65529, true));
+            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj3, 0d, maxAdj3, x1, (ushort)65529, true));
 
             a._connectionSites.Add(new ConnectionSite((ushort)65522, (ushort)65532, q12));
             a._connectionSites.Add(new ConnectionSite((ushort)65522, x1, y4));
@@ -295,9 +295,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             ushort stAng3 = a._shapeGuideStorage.Add(new ShapeGuide("stAng3", ShapeGuide.Formula.AddSubtract, (ushort)65522, 0d, dang2));
             a._shapeGuides.Add(stAng3);
 
-            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj1, 0d, a2, x1, y5, false));
-            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj2, 0d, maxAdj2, (ushort)65530, y4, false));
-            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj3, 0d, maxAdj3, x1, (ushort)65529, true));
+            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0d, a2, x1, y5, false));
+            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj2, 0d, maxAdj2, (ushort)65530, y4, false));
+            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj3, 0d, maxAdj3, x1, (ushort)65529, true));
 
             // The connection sites are listed in a different order from the plain block arc. Code
             // that addresses a site by position sees different points for each shape.
@@ -463,9 +463,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             // Here the adj1 and adj2 handles are created with the final flag set to true and the
             // adj3 handle with false, the reverse of the other two shapes.
-            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj1, 0d, a2, x7, y1, true));
-            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj2, 0d, maxAdj2, x4, (ushort)65531, true));
-            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj3, 0d, maxAdj3, (ushort)65530, y1, false));
+            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0d, a2, x7, y1, true));
+            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj2, 0d, maxAdj2, x4, (ushort)65531, true));
+            a._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj3, 0d, maxAdj3, (ushort)65530, y1, false));
 
             a._connectionSites.Add(new ConnectionSite((ushort)65526, x6, (ushort)65531));
             a._connectionSites.Add(new ConnectionSite((ushort)65526, x4, y1));

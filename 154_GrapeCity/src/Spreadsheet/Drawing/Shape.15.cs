@@ -188,9 +188,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             // The first handle moves vertically along the center line at height rh. The second
             // moves horizontally at the top edge and starts at 25000, matching the a2 pin. The
             // third moves vertically at the left edge between minAdj3 and a1.
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj1, 0.0, SHAPE_GUIDE_ADJUSTMENT, BuiltInGuide.HorizontalCenter, rh, false));
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj2, 25000.0, SHAPE_GUIDE_ADJUSTMENT, x2, BuiltInGuide.Top, true));
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, adj3, minAdj3, a1, BuiltInGuide.Left, dy1, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0.0, SHAPE_GUIDE_ADJUSTMENT, BuiltInGuide.HorizontalCenter, rh, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj2, 25000.0, SHAPE_GUIDE_ADJUSTMENT, x2, BuiltInGuide.Top, true));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj3, minAdj3, a1, BuiltInGuide.Left, dy1, false));
 
             ref var cis = ref shape._connectionSites;
             // The first argument of each site is its outward angle: three-quarter turn faces up,

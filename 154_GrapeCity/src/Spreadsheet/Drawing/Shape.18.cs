@@ -104,11 +104,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             // The bounds of each handle match the bounds of its Pin guide, so dragging can never
             // request a value the clamp would change. The limits of the second and third handles
             // are guides and move with the other values.
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, pa1, 1000d, 36745d, (ushort)65532, y3, false));
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, pa2, 0d, maxAdj2, (ushort)65530, y2, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, pa1, 1000d, 36745d, (ushort)65532, y3, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, pa2, 0d, maxAdj2, (ushort)65530, y2, false));
             // Only this handle passes true as its last argument, and its position uses x2 instead
             // of a fixed x.
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, pa3, 1000d, maxAdj3, x2, (ushort)65531, true));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, pa3, 1000d, maxAdj3, x2, (ushort)65531, true));
 
             ref var connectionSites = ref props._connectionSites;
             connectionSites.Add(new ConnectionSite(0d, x3, (ushort)65528));
@@ -193,9 +193,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(yC2);
 
             ref var adjustHandles = ref props._adjustHandles;
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, pa1, 0d, 36745d, (ushort)65532, y1, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, pa1, 0d, 36745d, (ushort)65532, y1, false));
             // The upper bound of this handle is mAdj2, matching the Pin on a2.
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, pa2, 0d, mAdj2, (ushort)65530, y2, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, pa2, 0d, mAdj2, (ushort)65530, y2, false));
 
             ref var connectionSites = ref props._connectionSites;
             connectionSites.Add(new ConnectionSite(0d, x2, yC1));
@@ -255,7 +255,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(x2);
 
             ref var adjustHandles = ref props._adjustHandles;
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, pa1, 0d, SHAPE_GUIDE_ADJUSTMENT, (ushort)65532, y1, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, pa1, 0d, SHAPE_GUIDE_ADJUSTMENT, (ushort)65532, y1, false));
 
             ref var connectionSites = ref props._connectionSites;
             connectionSites.Add(new ConnectionSite(0d, x2, (ushort)65528));
@@ -365,7 +365,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             guides.Add(yC3);
 
             ref var adjustHandles = ref props._adjustHandles;
-            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, pa1, 0d, 51965d, (ushort)65532, th, false));
+            adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, pa1, 0d, 51965d, (ushort)65532, th, false));
 
             ref var connectionSites = ref props._connectionSites;
             connectionSites.Add(new ConnectionSite((ushort)65522, xM, yM));

@@ -129,7 +129,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             // Each value is clamped to plus or minus CALLOUT_LOCATION_LIMIT, so the tip can be
             // dragged outside the shape bounds only that far.
             ah.Add(new AdjustHandle(
-                ShapeAdjustHandleType.Xy,
+                ShapeAdjustHandleType.XY,
                 adj1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT,
                 adj2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT,
                 xPos, yPos

@@ -479,13 +479,13 @@ namespace GrapeCity.Spreadsheet.Drawing
       shapeGuides.Add(ib);
       // The handle for adj2 is bounded by maxAng, which follows the other adjustments, so the tip
       // can never be dragged past the body.
-      shapeProperties._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.None, adj2, 0.0, maxAng, xA, yA, false));
-      shapeProperties._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.None, adj4, 0.0, PIE_360_DEGREE_ADJUSTMENT, xE, yE, false));
+      shapeProperties._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, adj2, 0.0, maxAng, xA, yA, false));
+      shapeProperties._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, adj4, 0.0, PIE_360_DEGREE_ADJUSTMENT, xE, yE, false));
       // The only handle whose last argument is true is the one for adj5.
-      shapeProperties._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.None, adj5, 0.0, 25000.0, xB, yB, true));
+      shapeProperties._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, adj5, 0.0, 25000.0, xB, yB, true));
       // This handle edits two values at once: adj1 within [0, maxAdj1] and adj3 within [0,
       // PIE_360_DEGREE_ADJUSTMENT].
-      shapeProperties._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.None, adj1, 0.0, maxAdj1, adj3, 0.0, PIE_360_DEGREE_ADJUSTMENT, xF, yF));
+      shapeProperties._adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Polar, adj1, 0.0, maxAdj1, adj3, 0.0, PIE_360_DEGREE_ADJUSTMENT, xF, yF));
       shapeProperties._connectionSites.Add(new ConnectionSite(aI, xI, yI));
       shapeProperties._connectionSites.Add(new ConnectionSite(ptAng, xGp, yGp));
       shapeProperties._connectionSites.Add(new ConnectionSite(aA, xA, yA));

@@ -41,8 +41,8 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g4);
         //handles
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
         //connection sites
         sites.Add(new ConnectionSite(0.0, 65530, 65528));
         sites.Add(new ConnectionSite(65520, 65527, 65529));
@@ -124,11 +124,11 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         var g6 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, 65534, a6, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g6);
         //handles
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
         // The third handle drags the pointer tip (g6, g5). It has the same limits and the same
         // x-before-y order as the other handles.
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a6, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a5, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g6, g5));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a6, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a5, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g6, g5));
         //connection sites
         sites.Add(new ConnectionSite(0.0, 65530, 65528));
         sites.Add(new ConnectionSite(65520, 65527, 65529));
@@ -210,11 +210,11 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         var g8 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.MultiplyDivide, 65534, a8, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g8);
         //handles
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a6, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a5, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g6, g5));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a6, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a5, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g6, g5));
         // The fourth handle drags the tip, with arguments in the same x-then-y order.
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a8, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a7, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g8, g7));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a8, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a7, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g8, g7));
         //connection sites
         sites.Add(new ConnectionSite(0.0, 65530, 65528));
         sites.Add(new ConnectionSite(65520, 65527, 65529));
@@ -278,8 +278,8 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         var g4 = guideStorage.Add(new ShapeGuide("x2", ShapeGuide.Formula.MultiplyDivide, 65534, a4, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g4);
         //handles
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
         //connection sites
         sites.Add(new ConnectionSite(0.0, 65530, 65528));
         sites.Add(new ConnectionSite(65520, 65527, 65529));
@@ -351,9 +351,9 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         var g6 = guideStorage.Add(new ShapeGuide("x3", ShapeGuide.Formula.MultiplyDivide, 65534, a6, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g6);
         //handles
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a6, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a5, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g6, g5));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a6, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a5, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g6, g5));
         //connection sites
         sites.Add(new ConnectionSite(0.0, 65530, 65528));
         sites.Add(new ConnectionSite(65520, 65527, 65529));
@@ -433,10 +433,10 @@ public partial class Shape : DrawingObject, IThreeDFormat, IShapeAdjustHandles, 
         var g8 = guideStorage.Add(new ShapeGuide("x4", ShapeGuide.Formula.MultiplyDivide, 65534, a8, SHAPE_GUIDE_ADJUSTMENT));
         guides.Add(g8);
         //handles
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a6, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a5, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g6, g5));
-        handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position, a8, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a7, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g8, g7));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a2, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a1, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g2, g1));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a4, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a3, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g4, g3));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a6, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a5, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g6, g5));
+        handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, a8, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, a7, -CALLOUT_LOCATION_LIMIT, CALLOUT_LOCATION_LIMIT, g8, g7));
         //connection sites
         sites.Add(new ConnectionSite(0.0, 65530, 65528));
         sites.Add(new ConnectionSite(65520, 65527, 65529));

@@ -57,8 +57,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 		ref DynamicArray<AdjustHandle> handles=ref properties._adjustHandles;
 		// The handle bounds 0..maxAdj1 match the pin range used for a1, so dragging stays within
 		// the clamped values.
-		handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position,adj1,0d,maxAdj1,65532,y1,false));
-		handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position,adj2,0d,maxAdj2,x1,65531,true));
+		handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY,adj1,0d,maxAdj1,65532,y1,false));
+		handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY,adj2,0d,maxAdj2,x1,65531,true));
 		ref DynamicArray<ConnectionSite> sites=ref properties._connectionSites;
 		sites.Add(new ConnectionSite(0d,cx2,cy2));
 		sites.Add(new ConnectionSite(65520,cx1,cy1));
@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		ushort ib=storage.Add(new ShapeGuide("ib",ShapeGuide.Formula.AddSubtract,65529,0d,it));
 		guides.Add(ib);
 		ref DynamicArray<AdjustHandle> handles=ref properties._adjustHandles;
-		handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position,adj,0d,maxAdj,x1,65531,true));
+		handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY,adj,0d,maxAdj,x1,65531,true));
 		ref DynamicArray<ConnectionSite> sites=ref properties._connectionSites;
 		sites.Add(new ConnectionSite(0d,65530,65528));
 		sites.Add(new ConnectionSite(65520,x2,y2));
@@ -296,7 +296,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		ushort x2=storage.Add(new ShapeGuide("x2",ShapeGuide.Formula.MultiplyDivide,x1,1d,2d));
 		guides.Add(x2);
 		ref DynamicArray<AdjustHandle> handles=ref properties._adjustHandles;
-		handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position,adj,0d,maxAdj,x1,65531,true));
+		handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY,adj,0d,maxAdj,x1,65531,true));
 		ref DynamicArray<ConnectionSite> sites=ref properties._connectionSites;
 		sites.Add(new ConnectionSite(65526,x2,65531));
 		sites.Add(new ConnectionSite(65522,65532,65528));
@@ -349,7 +349,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		ushort x4=storage.Add(new ShapeGuide("x4",ShapeGuide.Formula.AddSubtract,65530,0d,ch2));
 		guides.Add(x4);
 		ref DynamicArray<AdjustHandle> handles=ref properties._adjustHandles;
-		handles.Add(new AdjustHandle(ShapeAdjustHandleType.Position,adj,0d,25000d,ch,65531,true));
+		handles.Add(new AdjustHandle(ShapeAdjustHandleType.XY,adj,0d,25000d,ch,65531,true));
 		ref DynamicArray<ConnectionSite> sites=ref properties._connectionSites;
 		sites.Add(new ConnectionSite(65520,65527,ch));
 		sites.Add(new ConnectionSite(65522,65532,65528));

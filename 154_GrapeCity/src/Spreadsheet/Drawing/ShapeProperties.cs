@@ -75,10 +75,10 @@ namespace GrapeCity.Spreadsheet.Drawing
             ref var _adjustHandles = ref x._adjustHandles;
             // Each handle's limits repeat the pin bounds of its guide, so a drag cannot push a
             // value past the range it is clamped to. Keep both in step when changing either.
-            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.xy, adjustValue1, 0d, maxAdj1, x2, y3, true));
-            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.xy, adjustValue2, 0d, maxAdj2, x1, (ushort)65529, true));
-            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.xy, adjustValue3, 0d, maxAdj3, (ushort)65530, y3, false));
-            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.xy, adjustValue4, 0d, maxAdj4, (ushort)65532, y2, false));
+            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adjustValue1, 0d, maxAdj1, x2, y3, true));
+            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adjustValue2, 0d, maxAdj2, x1, (ushort)65529, true));
+            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adjustValue3, 0d, maxAdj3, (ushort)65530, y3, false));
+            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adjustValue4, 0d, maxAdj4, (ushort)65532, y2, false));
             ref var _connectionSites = ref x._connectionSites;
             _connectionSites.Add(new ConnectionSite((ushort)65526, (ushort)65527, (ushort)65531));
             _connectionSites.Add(new ConnectionSite((ushort)65522, (ushort)65532, y1));
@@ -267,11 +267,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             var y8 = _shapeGuideStorage.Add(new ShapeGuide("y8", ShapeGuide.Formula.AddSubtract, (ushort)65529, 0d, dy1));
             _shapeGuides.Add(y8);
             ref var _adjustHandles = ref x._adjustHandles;
-            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.xy, adjustValue1, 0d, SHAPE_GUIDE_ADJUSTMENT, (ushort)65527, q_1, false));
-            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.xy, adjustValue2, 25000d, 75000d, x2, (ushort)65529, true));
+            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adjustValue1, 0d, SHAPE_GUIDE_ADJUSTMENT, (ushort)65527, q_1, false));
+            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adjustValue2, 25000d, 75000d, x2, (ushort)65529, true));
             // This handle's range is the guides minAdj3 and a1, so its limits move whenever adj1
             // changes.
-            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.xy, adjustValue3, minAdj3, a1, (ushort)65532, y8, false));
+            _adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adjustValue3, minAdj3, a1, (ushort)65532, y8, false));
             ref var _connectionSites = ref x._connectionSites;
             _connectionSites.Add(new ConnectionSite((ushort)65526, (ushort)65527, q_1));
             _connectionSites.Add(new ConnectionSite((ushort)65522, (ushort)65505, y2));

@@ -191,7 +191,7 @@ public partial class Shape
 		ref DynamicArray<AdjustHandle> adjustHandles = ref shp._adjustHandles;
 		// The handle uses the same 0..50000 limits as the pin above. It moves along x at guide x1,
 		// so dragging it changes the size of the cut.
-		adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Custom, adj, 0.0, 50000.0, a4, 65529, true));
+		adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj, 0.0, 50000.0, a4, 65529, true));
 		ref DynamicArray<ConnectionSite> connectionSites = ref shp._connectionSites;
 		connectionSites.Add(new ConnectionSite(65526, 65527, 65531));
 		connectionSites.Add(new ConnectionSite(65522, 65532, 65528));
@@ -258,7 +258,7 @@ public partial class Shape
 		ushort a4 = shapeGuideStorage.Add(new ShapeGuide("y4", ShapeGuide.Formula.AddSubtract, 65529, 0.0, a2));
 		shapeGuides.Add(a4);
 		ref DynamicArray<AdjustHandle> adjustHandles = ref shp._adjustHandles;
-		adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.Custom, adj1, 0.0, 50000.0, a2, 65531, true));
+		adjustHandles.Add(new AdjustHandle(ShapeAdjustHandleType.XY, adj1, 0.0, 50000.0, a2, 65531, true));
 		ref DynamicArray<ConnectionSite> connectionSites = ref shp._connectionSites;
 		connectionSites.Add(new ConnectionSite(65526, 65527, 65531));
 		connectionSites.Add(new ConnectionSite(65522, 65532, 65528));
