@@ -59,6 +59,17 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
+		/// <summary>
+		/// Called when the chart's type changes: the series takes the given type (null: the
+		/// chart's) and, when one is given, the axis group (the volume stock charts set both).
+		/// </summary>
+		public void ResetChartType(ChartType? type, AxisGroup? axisGroup)
+		{
+			ChartType = type ?? (Chart != null ? Chart.ChartKind : chartType);
+			if (axisGroup.HasValue)
+				AxisGroup = axisGroup.Value;
+		}
+
 		/// <summary>The type the series was loaded or last drawn with.</summary>
 		public ChartType DisplayChartType { get; set; }
 
