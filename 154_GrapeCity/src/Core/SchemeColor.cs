@@ -208,7 +208,7 @@ namespace GrapeCity.Core
                         SetRgb(0, 0, 0);
                         break;
                     }
-                    var schemeColor = theme.ColorScheme.colors[slot];
+                    var schemeColor = theme.ColorScheme._c[slot];
                     schemeColor.ResolveRgb(workbook);
                     SetRgb(schemeColor.Component1, schemeColor.Component2, schemeColor.Component3);
                     break;

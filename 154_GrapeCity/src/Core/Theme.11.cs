@@ -107,7 +107,7 @@ namespace GrapeCity.Core
 			}
 			// The index is used directly on the scheme's colour array, so the caller must pass a
 			// value inside the array's range.
-			ref SchemeColor const2 = ref this.ColorScheme.colors[(int)themeColor];
+			ref SchemeColor const2 = ref this.ColorScheme._c[(int)themeColor];
 			var cv_type = const2.Space;
 			if (cv_type != ColorDefaults.Rgb)
 			{

@@ -45,7 +45,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
             ThemeColorScheme defaultColorScheme = new ThemeColorScheme
             {
                 Name = "Slice",
-                Colors =
+                _c =
                 [
                     SchemeColor.CreateSystemColor(26),
                     SchemeColor.CreateSystemColor(24),
@@ -307,7 +307,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
             ThemeColorScheme defaultColorScheme = new ThemeColorScheme
             {
                 Name = "Wisp",
-                Colors =
+                _c =
                 [
                     SchemeColor.CreateSystemColor(26),
                     SchemeColor.CreateSystemColor(24),

@@ -37,7 +37,7 @@ namespace GrapeCity.Core
                 ThemeColorScheme colorScheme = new ThemeColorScheme
                 {
                     Name = "Banded",
-                    colors = new[]
+                    _c = new[]
                     {
                         SchemeColor.CreateArgbColor(-13882324),
                         SchemeColor.CreateArgbColor(-1),
@@ -360,7 +360,7 @@ namespace GrapeCity.Core
                 ThemeColorScheme colorScheme = new ThemeColorScheme
                 {
                     Name = "Basis",
-                    colors = new[]
+                    _c = new[]
                     {
                         SchemeColor.CreateArgbColor(-16777216),
                         SchemeColor.CreateArgbColor(-1),

@@ -59,7 +59,7 @@ namespace GrapeCity.Core
                 colorScheme.Name = "Organic";
                 // Twelve entries in a fixed order. Scheme lookups depend on position, so
                 // reordering the list changes which slot each color fills.
-                colorScheme.Colors = new SchemeColor[]
+                colorScheme._c = new SchemeColor[]
                 {
                     SchemeColor.CreateSystemColor(26),
                     SchemeColor.CreateSystemColor(24),
@@ -215,7 +215,7 @@ namespace GrapeCity.Core
 
                 ThemeColorScheme colorScheme = new ThemeColorScheme();
                 colorScheme.Name = "Retrospect";
-                colorScheme.Colors = new SchemeColor[]
+                colorScheme._c = new SchemeColor[]
                 {
                     SchemeColor.CreateArgbColor(-16777216),
                     SchemeColor.CreateSystemColor(24),
