@@ -715,8 +715,8 @@ namespace GrapeCity.Documents.Excel
 			Worksheet3 sheet = (Worksheet3)target.OwnerSheet.bz_;
 			// The rows are switched to automatic height unless they already report a height state;
 			// a null state counts as automatic.
-			var autoHeight = !sheet.ColumnAxis.ay.c(target.Row, target.RowCount) ?? true;
-			sheet.ColumnAxis.ay(target.Row, target.RowCount, autoHeight);
+			var autoHeight = !sheet.ColumnAxis.WrapRuns.c(target.Row, target.RowCount) ?? true;
+			sheet.ColumnAxis.SetFontFlag(target.Row, target.RowCount, autoHeight);
 		}
 
 		public bool IsSizeSet

@@ -139,14 +139,14 @@ namespace GrapeCity.Documents.Excel
 		private static void MeasureRange(IRange range, out double x, out double y, out double width, out double height)
 		{
 			Worksheet3 sheet = (Worksheet3)((Worksheet2)range.Worksheet).Core;
-			RangeMap<double> columnWidths = sheet.ColumnAxis2.am(ExportFormat.Screen);
-			RangeMap<double> rowHeights = sheet.ColumnAxis.am(ExportFormat.Pdf);
-			int firstColumn = sheet.ColumnAxis2.at(range.Column);
+			RangeMap<double> columnWidths = sheet.ColumnAxis2.GetSizeRuns(ExportFormat.Screen);
+			RangeMap<double> rowHeights = sheet.ColumnAxis.GetSizeRuns(ExportFormat.Pdf);
+			int firstColumn = sheet.ColumnAxis2.GetOffset(range.Column);
 			// The end index is mapped past the range and then stepped back, giving the last
 			// inclusive index.
-			int lastColumn = sheet.ColumnAxis2.at(range.Column + range.ColumnCount) - 1;
-			int firstRow = sheet.ColumnAxis.at(range.Row);
-			int lastRow = sheet.ColumnAxis.at(range.Row + range.RowCount) - 1;
+			int lastColumn = sheet.ColumnAxis2.GetOffset(range.Column + range.ColumnCount) - 1;
+			int firstRow = sheet.ColumnAxis.GetOffset(range.Row);
+			int lastRow = sheet.ColumnAxis.GetOffset(range.Row + range.RowCount) - 1;
 			// Sums everything before the first index; with firstColumn 0 the range is empty and x
 			// is 0.
 			x = SumSegments(columnWidths, 0, firstColumn - 1);

@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Excel
 					case "starSize":
 					{
 						// Star sizes are stored from the raw string.
-						this.sheet.ColumnAxis2.StarSizes.AssignAt(column, 1, reader.ReadString());
+						this.sheet.ColumnAxis2.TextRuns.AssignAt(column, 1, reader.ReadString());
 						continue;
 					}
 					case "visible":

@@ -164,10 +164,10 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 // Hidden rows
-                if (sheet.ColumnAxis.ao.SegmentArray != null && sheet.ColumnAxis.ao.SegmentArray.Length != 0)
+                if (sheet.ColumnAxis.HiddenRuns.SegmentArray != null && sheet.ColumnAxis.HiddenRuns.SegmentArray.Length != 0)
                 {
                     cv.ShowColumnHeaders = true;
-                    RangeSet rhs = sheet.ColumnAxis.ao;
+                    RangeSet rhs = sheet.ColumnAxis.HiddenRuns;
                     CellRange4 ar = sheet.NamedRanges.AutoFilter.d;
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
@@ -207,10 +207,10 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 // Hidden columns
-                if (sheet.ColumnAxis2.ao.SegmentArray != null && sheet.ColumnAxis2.ao.SegmentArray.Length != 0)
+                if (sheet.ColumnAxis2.HiddenRuns.SegmentArray != null && sheet.ColumnAxis2.HiddenRuns.SegmentArray.Length != 0)
                 {
                     cv.ShowRowHeaders = true;
-                    RangeSet chs = sheet.ColumnAxis2.ao;
+                    RangeSet chs = sheet.ColumnAxis2.HiddenRuns;
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
                     // Each hidden column run becomes a full-height range over rows 0 to 1048575.

@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Excel
             this.Bindings.RemoveRowSpans(index, count);
             this.Shapes2.cg(index, count);
             this.Cells2.cg(index, count);
-            this.ColumnAxis2.af(index, count);
+            this.ColumnAxis2.DeleteAt(index, count);
             this.Tables.cg(index, count);
             this.CellData2.DeleteRows(index, count);
             this.Pictures.DeleteRows(index, count);
@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Excel
             IEnumerable<IndexSpan> enumerable = (this.NamedRanges.mc(row, column, rowCount, columnCount, shiftLeft));
             if (!Object.ReferenceEquals(enumerable, null))
             {
-                this.ColumnAxis.bb(enumerable, false);
+                this.ColumnAxis.SetHidden(enumerable, false);
             }
             this.DrawingObjects.ApplyToCell(new CellRange4(row, column, rowCount, columnCount), shiftLeft, false);
             if (spansChanged)
@@ -993,11 +993,11 @@ namespace GrapeCity.Documents.Excel
             }
             if ((pasteFormats && source.IsEntireRow) || (pasteType & PasteType.RowHeights) == PasteType.RowHeights)
             {
-                this.ColumnAxis.fp(source.FirstRow, source.RowCount, row, target.ColumnAxis);
+                this.ColumnAxis.Copy(source.FirstRow, source.RowCount, row, target.ColumnAxis);
             }
             if ((pasteFormats && source.IsEntireColumn) || (pasteType & PasteType.ColumnWidths) == PasteType.ColumnWidths)
             {
-                this.ColumnAxis2.fp(source.FirstColumn, source.ColumnCount, column, target.ColumnAxis2);
+                this.ColumnAxis2.Copy(source.FirstColumn, source.ColumnCount, column, target.ColumnAxis2);
             }
             this.CopyDefinedNames(target, names);
             if (suspendCalculation)
@@ -1078,10 +1078,10 @@ namespace GrapeCity.Documents.Excel
         {
             if (isRow)
             {
-                this.ColumnAxis.ae(index, count);
+                this.ColumnAxis.InsertAt(index, count);
                 return;
             }
-            this.ColumnAxis2.ae(index, count);
+            this.ColumnAxis2.InsertAt(index, count);
         }
 
         public void AutoFitRows(Int32 row, Int32 count)
@@ -1135,21 +1135,21 @@ namespace GrapeCity.Documents.Excel
                 height = Math.Round(height * 1.1 * 4.0) / 4.0;
                 // The height is applied to the whole requested row range, so the last run
                 // processed decides the value that remains.
-                this.ColumnAxis.an(row, count, height);
+                this.ColumnAxis.ApplySize(row, count, height);
             }
         }
 
         public RangeMap<Double> GetColumnSizes(ExportFormat format)
         {
             RangeMap<Double> sizes;
-            sizes = (this.ColumnAxis2.am(format));
+            sizes = (this.ColumnAxis2.GetSizeRuns(format));
             return sizes;
         }
 
         public Double GetColumnWidth(Int32 column, Boolean flag = true)
         {
             Double width;
-            width = (this.ColumnAxis2.ah(column, flag));
+            width = (this.ColumnAxis2.GetPixelSize(column, flag));
             return width;
         }
 
@@ -1161,7 +1161,7 @@ namespace GrapeCity.Documents.Excel
             // cost grows with count.
             for (Int32 i = 0; i < count; i++)
             {
-                total = total + this.ColumnAxis2.ah(column + i, flag);
+                total = total + this.ColumnAxis2.GetPixelSize(column + i, flag);
             }
             return total;
         }
@@ -1169,7 +1169,7 @@ namespace GrapeCity.Documents.Excel
         public Double GetRowHeight2(ExportFormat format, Int32 row, Boolean flag = true)
         {
             Double height;
-            height = (this.ColumnAxis2.ak(format, row, flag));
+            height = (this.ColumnAxis2.GetRenderedSize(format, row, flag));
             return height;
         }
         

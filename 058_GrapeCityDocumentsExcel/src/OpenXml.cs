@@ -592,7 +592,7 @@ namespace GrapeCity.Documents.Excel
             RangeMap<double> rowHeights = this.sheet.ColumnAxis.SizeRunsSnapshot.Clone();
             rowHeights.Compact();
             rows.UnionWith(rowHeights.ToSpanList());
-            rows.UnionWith(this.sheet.ColumnAxis.FormattedIndexes);
+            rows.UnionWith(this.sheet.ColumnAxis.StyleRuns);
             rows.UnionWith(this.sheet.ColumnAxis.StyleRuns);
             rows.UnionWith(this.sheet.ColumnAxis.FillRuns);
             rows.UnionWith(this.sheet.ColumnAxis.BorderRuns);
@@ -630,7 +630,7 @@ namespace GrapeCity.Documents.Excel
                     rows.ExceptWith(this.context.TextMode2.Row, this.context.TextMode2.RowCount);
                 }
             }
-            foreach (int markedIndex in this.sheet.ColumnAxis.MarkedIndexes)
+            foreach (int markedIndex in this.sheet.ColumnAxis.SummaryIndexSet)
             {
                 rows.InsertMerge(markedIndex, 1);
             }
@@ -662,9 +662,9 @@ namespace GrapeCity.Documents.Excel
                     }
                     lastRow = row;
                     bool isStyled = this.sheet.ColumnAxis.StyleRuns.Contains(row);
-                    bool isFormatted = this.sheet.ColumnAxis.FormattedIndexes.Contains(row);
+                    bool isFormatted = this.sheet.ColumnAxis.StyleRuns.Contains(row);
                     int styleIndex = this.sheet.ColumnAxis.StyleIndexMap.ValueAt(row);
-                    bool isMarked = this.sheet.ColumnAxis.MarkedIndexes.Contains(row);
+                    bool isMarked = this.sheet.ColumnAxis.SummaryIndexSet.Contains(row);
                     int rowStyle = -1;
                     if (rowStyles != null)
                     {
@@ -936,12 +936,12 @@ namespace GrapeCity.Documents.Excel
             // LastIndex is zero-based, so 1 is added to turn it into a count.
             rowCount = System.Math.Max(rowCount, sheet.ColumnAxis.LastIndex + 1);
             columnCount = System.Math.Max(columnCount, sheet.ColumnAxis2.LastIndex + 1);
-            RangeSet formattedRows = sheet.ColumnAxis.FormattedIndexes;
+            RangeSet formattedRows = sheet.ColumnAxis.StyleRuns;
             if (formattedRows != null && formattedRows.Count > 0)
             {
                 rowCount = System.Math.Max(formattedRows[formattedRows.Count - 1].Start, rowCount);
             }
-            RangeSet formattedColumns = sheet.ColumnAxis2.FormattedIndexes;
+            RangeSet formattedColumns = sheet.ColumnAxis2.StyleRuns;
             if (formattedColumns != null && formattedColumns.Count > 0)
             {
                 columnCount = System.Math.Max(formattedColumns[formattedColumns.Count - 1].Start, columnCount);

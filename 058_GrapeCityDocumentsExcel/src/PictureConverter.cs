@@ -443,9 +443,9 @@ namespace GrapeCity.Documents.Excel
                 // The range maps are filled from the sheet's axes before they are used to place
                 // the shape.
                 var o = a.Sheets[d.ShapeName].ColumnAxis;
-                b.AssignRanges(o.ao, 0d);
+                b.AssignRanges(o.HiddenRuns, 0d);
                 var p = a.Sheets[d.ShapeName].ColumnAxis2;
-                c.AssignRanges(p.ao, 0d);
+                c.AssignRanges(p.HiddenRuns, 0d);
                 IShape shape = null;
                 DoubleRect location = new DoubleRect(d.Left, d.Top, d.Width, d.Height);
                 var imageType = isBase64 ? GetImageType(d.Source) : ImageType.PNG;

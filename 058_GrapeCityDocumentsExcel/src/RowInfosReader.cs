@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					continue;
 				}
-				axis.StarSizes.AssignAt(row, 1, reader.ReadString());
+				axis.TextRuns.AssignAt(row, 1, reader.ReadString());
 			}
 			return;
 		}

@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel
                 RangeSet hiddenRows = new RangeSet();
                 hiddenRows.InsertMerge(0, 1048576);
                 hiddenRows.SymmetricExceptWith(visibleRows);
-                this.sheet.ColumnAxis.bb(hiddenRows.SegmentArray, true);
+                this.sheet.ColumnAxis.SetHidden(hiddenRows.SegmentArray, true);
             }
             this.sheet.CellData.aq_.j();
         }
@@ -407,11 +407,11 @@ namespace GrapeCity.Documents.Excel
             // Zero and negative heights are not applied here; a height of 0 hides the row instead.
             if (height > 0)
             {
-                this.sheet.ColumnAxis.ao(rowIndex, 1, height);
+                this.sheet.ColumnAxis.ApplySizeRuns(rowIndex, 1, height);
             }
             if (customFormat)
             {
-                this.sheet.ColumnAxis.bb.f(rowIndex, 1, true);
+                this.sheet.ColumnAxis.StyleRuns.f(rowIndex, 1, true);
             }
             bool includeStyles2 = base.Workbook.OpenOptions.IncludeStyles;
             if (includeStyles2)
@@ -433,15 +433,15 @@ namespace GrapeCity.Documents.Excel
             }
             if (hidden || height == 0.0)
             {
-                this.sheet.ColumnAxis.ao.f(rowIndex, 1, true);
+                this.sheet.ColumnAxis.HiddenRuns.f(rowIndex, 1, true);
             }
             if (outlineLevel > 0)
             {
-                this.sheet.ColumnAxis.at.j(rowIndex, outlineLevel, true);
+                this.sheet.ColumnAxis.GroupLevels.j(rowIndex, outlineLevel, true);
             }
             if (filtered)
             {
-                this.sheet.ColumnAxis.au.Add(rowIndex);
+                this.sheet.ColumnAxis.SummaryIndexSet.Add(rowIndex);
             }
             // Rows that are not hidden go into visibleRows. A height of 0 hides the row but does
             // not clear hidden, so that row still counts as visible in the range set used by

@@ -723,7 +723,7 @@ namespace GrapeCity.Documents.Excel
 		private void WriteDefaultSizes(Worksheet3 a, JsonStreamWriter2 b)
 		{
 			// Nothing is written unless either axis has a custom default size.
-			if (!(a.ColumnAxis.CustomDefaultSize > 0.0) && !(a.ColumnAxis2.CustomDefaultSize > 0.0))
+			if (!(a.ColumnAxis.RawSizeRuns.DefaultValue > 0.0) && !(a.ColumnAxis2.RawSizeRuns.DefaultValue > 0.0))
 			{
 				return;
 			}
@@ -732,9 +732,9 @@ namespace GrapeCity.Documents.Excel
 			b.WriteProperty("colHeaderRowHeight", (int)a.DefaultColumnWidth);
 			b.WriteProperty("rowHeaderColWidth", (int)a.DefaultRowHeight);
 			// A custom size is used when set, otherwise the axis default.
-			double defaultRowHeightResolved = FormulaUtil.PixelsToPoints((a.ColumnAxis.CustomDefaultSize > 0.0) ? a.ColumnAxis.CustomDefaultSize : FormulaUtil.PixelsToPoints(a.ColumnAxis.DefaultSize));
+			double defaultRowHeightResolved = FormulaUtil.PixelsToPoints((a.ColumnAxis.RawSizeRuns.DefaultValue > 0.0) ? a.ColumnAxis.RawSizeRuns.DefaultValue : FormulaUtil.PixelsToPoints(a.ColumnAxis.SizeValue));
 			b.WriteProperty("rowHeight", defaultRowHeightResolved);
-			double num = FormulaUtil.RoundToPixels((a.ColumnAxis2.CustomDefaultSize > 0.0) ? a.ColumnAxis2.CustomDefaultSize : a.ColumnAxis2.DefaultSize, WorkbookJsonSerializer.MeasureDefaultHeight(a.Workbook2), false);
+			double num = FormulaUtil.RoundToPixels((a.ColumnAxis2.RawSizeRuns.DefaultValue > 0.0) ? a.ColumnAxis2.RawSizeRuns.DefaultValue : a.ColumnAxis2.SizeValue, WorkbookJsonSerializer.MeasureDefaultHeight(a.Workbook2), false);
 			b.WriteProperty("colWidth", num);
 			b.EndObject();
 			b.EndProperty();

@@ -186,17 +186,17 @@ internal partial class SheetSerializer2
     HashSet<int> keyHash = new HashSet<int>();
     keyHash.Add(0);
     keyHash.Add(ws.Bindings.ColumnLayer.GetExtent().Item2);
-    foreach (TaggedSpan<double> item in ws.ColumnAxis2.CustomSizes)
+    foreach (TaggedSpan<double> item in ws.ColumnAxis2.SizeRuns)
     {
       keyHash.Add(item.Start);
       keyHash.Add(item.End);
     }
-    foreach (IndexSpan item in ws.ColumnAxis2.Hidden)
+    foreach (IndexSpan item in ws.ColumnAxis2.HiddenRuns)
     {
       keyHash.Add(item.Start);
       keyHash.Add(item.End);
     }
-    foreach (TaggedSpan<string> item in ws.ColumnAxis2.StarSizes)
+    foreach (TaggedSpan<string> item in ws.ColumnAxis2.TextRuns)
     {
       keyHash.Add(item.Start);
       keyHash.Add(item.End);
@@ -218,7 +218,7 @@ internal partial class SheetSerializer2
     List<int> keys = keyHash.ToList();
     keys.Sort();
 
-    double columnSize = FormulaUtil.RoundToPixels(ws.ColumnAxis2.DefaultSize, defaultColumnWidth, false);
+    double columnSize = FormulaUtil.RoundToPixels(ws.ColumnAxis2.SizeValue, defaultColumnWidth, false);
     t = new RangeMap<double>(columnSize, true);
     RangeSet collapsed = ws.ColumnAxis2.Collapsed.ToSpanList();
     CellRange3 usedRange = this.GetUsedRangeOrDefault(ws, UsedRangeType.All);
@@ -232,7 +232,7 @@ internal partial class SheetSerializer2
 
       bool isDefaultWidth = ws.ColumnAxis2.IsDefaultSize(index, 1).Value;
       double colSize = ws.ColumnAxis2.GetSize(ExportFormat.Screen, index, true);
-      bool isHiddenColumn = ws.ColumnAxis2.Hidden.Contains(index);
+      bool isHiddenColumn = ws.ColumnAxis2.HiddenRuns.Contains(index);
 
       // The whole run is recorded at once. A hidden column is stored as -1 rather than as its
       // width, so readers of t can tell it apart from a real size.
@@ -297,9 +297,9 @@ internal partial class SheetSerializer2
           w.WriteProperty("size", colSize);
         }
 
-        if (!string.IsNullOrEmpty(ws.ColumnAxis2.StarSizes.ValueAt(j)))
+        if (!string.IsNullOrEmpty(ws.ColumnAxis2.TextRuns.ValueAt(j)))
         {
-          w.WriteProperty("starSize", ws.ColumnAxis2.StarSizes.ValueAt(j));
+          w.WriteProperty("starSize", ws.ColumnAxis2.TextRuns.ValueAt(j));
         }
 
         w.EndObject();
@@ -320,7 +320,7 @@ internal partial class SheetSerializer2
 
     // The default height is converted from pixels to points so it matches the sizes stored in t
     // below.
-    double defaultRowHeight = FormulaUtil.PixelsToPoints(ws.ColumnAxis.DefaultSize);
+    double defaultRowHeight = FormulaUtil.PixelsToPoints(ws.ColumnAxis.SizeValue);
 
     t = new RangeMap<double>(defaultRowHeight, true);
     RangeSet collapsed = ws.ColumnAxis.Collapsed.ToSpanList();
@@ -341,9 +341,9 @@ internal partial class SheetSerializer2
       w.StartObject();
       bool isDefaultHeight = false;
 
-      double rowSize = ws.ColumnAxis.SizeMap.ValueAt(i, out isDefaultHeight);
+      double rowSize = ws.ColumnAxis.SizeRuns.ValueAt(i, out isDefaultHeight);
 
-      bool isDefaultRow = ws.ColumnAxis.Hidden.Contains(i);
+      bool isDefaultRow = ws.ColumnAxis.HiddenRuns.Contains(i);
       bool isHidden = ws.ColumnAxis.UserHidden.Contains(i);
 
       if (!isDefaultHeight || isDefaultRow || isHidden)
@@ -414,9 +414,9 @@ internal partial class SheetSerializer2
         }
       }
 
-      if (!string.IsNullOrEmpty(ws.ColumnAxis.StarSizes.ValueAt(i)))
+      if (!string.IsNullOrEmpty(ws.ColumnAxis.TextRuns.ValueAt(i)))
       {
-        w.WriteProperty("starSize", ws.ColumnAxis.StarSizes.ValueAt(i));
+        w.WriteProperty("starSize", ws.ColumnAxis.TextRuns.ValueAt(i));
       }
 
       if (pb.Contains(i))

@@ -587,25 +587,25 @@ namespace GrapeCity.Documents.Excel
 			}
 			// Existing segments are saved and re-added after the default is changed, so explicit
 			// sizes survive the new default.
-			var pr = sheet.ColumnAxis.@as.Clone();
-			sheet.ColumnAxis.@as.Clear();
+			var pr = sheet.ColumnAxis.RawSizeRuns.Clone();
+			sheet.ColumnAxis.RawSizeRuns.Clear();
 			sheet.ColumnSize = defaultWidth;
 			foreach (var dd in pr)
 			{
-				sheet.ColumnAxis.@as.AddSegment(dd, true);
+				sheet.ColumnAxis.RawSizeRuns.AddSegment(dd, true);
 			}
 
 			// A non-positive default height is stored as -1, leaving the row default unset.
 			if (defaultHeight <= 0)
-				sheet.ColumnAxis2.ap.DefaultValue = -1d;
+				sheet.ColumnAxis2.SizeRuns.DefaultValue = -1d;
 			else
 			{
-				var pc = sheet.ColumnAxis2.ap.Clone();
-				sheet.ColumnAxis2.ap.Clear();
+				var pc = sheet.ColumnAxis2.SizeRuns.Clone();
+				sheet.ColumnAxis2.SizeRuns.Clear();
 				sheet.DefaultColumnWidth2 = defaultHeight;
 				foreach (var dd in pc)
 				{
-					sheet.ColumnAxis2.ap.AddSegment(dd, true);
+					sheet.ColumnAxis2.SizeRuns.AddSegment(dd, true);
 				}
 			}
 

@@ -506,7 +506,7 @@ namespace GrapeCity.Documents.Excel
             var axis = sheet.ColumnAxis;
             // The axis is cleared and its default size reset before reading, so only the entries
             // in this array survive; any earlier row sizes or hidden flags are dropped.
-            axis.@as.u();
+            axis.RawSizeRuns.u();
             sheet.ColumnSize = -1;
             int index = -1;
             int depth = reader.Depth;
@@ -537,14 +537,14 @@ namespace GrapeCity.Documents.Excel
                                 case "size":
                                     reader.Read();
                                     var size = Convert.ToDouble(reader.Value, InvariantFormats.e);
-                                    axis.ao(index, 1, size);
+                                    axis.ApplySizeRuns(index, 1, size);
                                     break;
                                 case "visible":
                                     reader.Read();
                                     if (!Convert.ToBoolean(reader.Value))
                                     {
-                                        axis.ao.p(index, 1);
-                                        axis.bc.p(index, 1);
+                                        axis.HiddenRuns.p(index, 1);
+                                        axis.HiddenMarkRuns.p(index, 1);
                                     }
                                     break;
                                 case "pageBreak":
@@ -562,14 +562,14 @@ namespace GrapeCity.Documents.Excel
                                     // way the "resizable" case guards it.
                                     if (isFilter.Value)
                                     {
-                                        axis.bc.y(index, 1);
+                                        axis.HiddenMarkRuns.y(index, 1);
                                     }
                                     break;
                                 case "starSize":
                                     string starSize = reader.ReadAsString();
                                     // The star size is kept as the raw text from the JSON and is
                                     // not parsed into a number.
-                                    axis.aq.w(index, 1, starSize);
+                                    axis.TextRuns.w(index, 1, starSize);
 
                                     break;
                             }
@@ -584,8 +584,8 @@ namespace GrapeCity.Documents.Excel
             var axis = sheet.ColumnAxis2;
             // The column sizes are cleared and the default marker set to -1 before reading, so
             // columns missing from the array lose any earlier width.
-            axis.ap.u();
-            axis.ap.j = -1;
+            axis.SizeRuns.u();
+            axis.SizeRuns.j = -1;
             int index = -1;
             int depth = reader.Depth;
             while (reader.Read())
@@ -615,13 +615,13 @@ namespace GrapeCity.Documents.Excel
                                 case "size":
                                     reader.Read();
                                     var size = Convert.ToDouble(reader.Value, InvariantFormats.e);
-                                    axis.ao(index, 1, size);
+                                    axis.ApplySizeRuns(index, 1, size);
                                     break;
                                 case "visible":
                                     reader.Read();
                                     if (!Convert.ToBoolean(reader.Value))
                                     {
-                                        axis.ao.p(index, 1);
+                                        axis.HiddenRuns.p(index, 1);
                                     }
                                     break;
                                 case "resizable":

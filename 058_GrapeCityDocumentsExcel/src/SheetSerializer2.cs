@@ -501,13 +501,13 @@ namespace GrapeCity.Documents.Excel
                 {
                     jw.WriteProperty("showColumnOutline", false);
                 }
-                if (s.ColumnAxis != null && s.ColumnAxis.Items != null && (s.ColumnAxis.Items as List<OutlineGroup>).Count > 0)
+                if (s.ColumnAxis != null && s.ColumnAxis.GroupList != null && (s.ColumnAxis.GroupList as List<OutlineGroup>).Count > 0)
                 {
                     jw.WritePropertyName("rowOutlines");
                     new PivotAxisSerializer().WriteAxis(s, jw, true);
                     jw.EndProperty();
                 }
-                if (s.ColumnAxis2 != null && s.ColumnAxis2.Items != null && (s.ColumnAxis2.Items as List<OutlineGroup>).Count > 0)
+                if (s.ColumnAxis2 != null && s.ColumnAxis2.GroupList != null && (s.ColumnAxis2.GroupList as List<OutlineGroup>).Count > 0)
                 {
                     jw.WritePropertyName("columnOutlines");
                     new PivotAxisSerializer().WriteAxis(s, jw, false);

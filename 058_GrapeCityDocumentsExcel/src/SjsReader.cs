@@ -337,23 +337,23 @@ namespace GrapeCity.Documents.Excel
             {
                 // A default row height of -1 is replaced by 62; the existing segments are cloned,
                 // cleared and added back so they survive the reset.
-                if (sheet.ColumnAxis2.ap.DefaultValue == -1)
+                if (sheet.ColumnAxis2.SizeRuns.DefaultValue == -1)
                 {
                     const double defaultWidth = 62;
-                    RangeMap<double> widths = sheet.ColumnAxis2.ap.Clone();
-                    sheet.ColumnAxis2.ap.Clear();
-                    sheet.ColumnAxis2.ap.DefaultValue = defaultWidth;
+                    RangeMap<double> widths = sheet.ColumnAxis2.SizeRuns.Clone();
+                    sheet.ColumnAxis2.SizeRuns.Clear();
+                    sheet.ColumnAxis2.SizeRuns.DefaultValue = defaultWidth;
 
                     foreach (var item in widths)
                     {
-                        sheet.ColumnAxis2.ap.AddSegment(item, true);
+                        sheet.ColumnAxis2.SizeRuns.AddSegment(item, true);
                     }
                 }
 
                 // Both dictionaries are keyed by sheet name, so a duplicate sheet name makes Add
                 // throw.
-                columnWidths.Add(sheet.Name, sheet.ColumnAxis.@as.Clone());
-                rowHeights.Add(sheet.Name, sheet.ColumnAxis2.ap.Clone());
+                columnWidths.Add(sheet.Name, sheet.ColumnAxis.RawSizeRuns.Clone());
+                rowHeights.Add(sheet.Name, sheet.ColumnAxis2.SizeRuns.Clone());
             }
         }
         

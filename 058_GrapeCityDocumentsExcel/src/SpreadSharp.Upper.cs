@@ -56,6 +56,57 @@ namespace GrapeCity.Documents.Excel
         int GetVisibleStart(int index);
         int GetVisibleEnd(int index);
         SheetAxis CloneFor(Worksheet4 worksheet);
+        // The rest of SheetAxis's surface (its one implementer), which the sheet's callers reach
+        // through this interface.
+        double BaseSize { get; }
+        CellRange4 UsedRange { get; }
+        bool IsDefaultSize { get; set; }
+        double SizeValue { get; set; }
+        double SizeInPoints { get; set; }
+        double SizeInPixels { get; set; }
+        bool SummaryAfterDetail { get; set; }
+        int MaxOutlineLevel { get; }
+        HashSet<int> SummaryIndexes { get; }
+        List<OutlineGroup> Groups { get; }
+        object GroupList { get; }
+        bool UsesCustomDefault { get; set; }
+        RangeMap<double> SizeRuns { get; }
+        RangeMap<string> TextRuns { get; }
+        RangeMap<double> SizeRunsSnapshot { get; }
+        RangeMap<double> RawSizeRuns { get; }
+        RangeSet FillRuns { get; }
+        RangeSet BorderRuns { get; }
+        RangeSet WrapRuns { get; }
+        RangeSet FontRuns { get; }
+        RangeSet StyleRuns { get; }
+        RangeSet HiddenMarkRuns { get; }
+        void InsertAt(int start, int count);
+        void DeleteAt(int start, int count);
+        CellRange4 GetUsedRange(CellRange4 range);
+        double GetSize(int index, bool includeHidden = true);
+        double GetSize(int index, out bool isDefault, bool includeHidden = true);
+        double GetPixelSize(int index, bool includeHidden = true);
+        void SetSize(int start, int count, double size);
+        void SetWidth(int start, int count, double pixels);
+        double GetRenderedSize(ExportFormat format, int index, bool includeHidden = true);
+        double GetPdfSize(ExportFormat format, int index, bool includeHidden = true);
+        RangeMap<double> GetSizeRuns(ExportFormat format);
+        void ApplySize(int start, int count, double size);
+        void ApplySizeRuns(int start, int count, double size);
+        void RemoveFontRuns(int start, int count);
+        void RemoveSizeRuns(int start, int count);
+        bool? GetCustomState(int start, int count);
+        int SkipHidden(int index);
+        int GetOffset(int index);
+        int GetIndexAtOffset(int offset);
+        int CountVisibleBetween(int a, int b);
+        bool? GetHiddenState(int start, int count);
+        void SetFontFlag(int start, int count, bool value);
+        void SetAlignFlag(int start, int count);
+        void SetHidden(int start, int count, bool hidden, bool flag = false);
+        void SetHidden(IEnumerable<IndexSpan> spans, bool hidden);
+        bool IsSummaryIndex(int index);
+        void Invalidate();
     }
 
     internal interface IPivotTable2 : IAutoFilterHost

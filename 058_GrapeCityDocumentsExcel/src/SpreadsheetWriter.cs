@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Excel
                     rowSet.UnionWith(worksheet.ColumnAxis.StyleRuns);
                     rowSet.UnionWith(worksheet.ColumnAxis.FillRuns);
                     rowSet.UnionWith(worksheet.ColumnAxis.BorderRuns);
-                    rowSet.UnionWith(worksheet.ColumnAxis.OutlineLevels.ToSpanList());
+                    rowSet.UnionWith(worksheet.ColumnAxis.GroupLevels.ToSpanList());
                     if (worksheet.ColumnAxis.UsesCustomDefault)
                     {
                         foreach (IndexSpan span in worksheet.ColumnAxis.WrapRuns)
@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Excel
                             rowSet.ExceptWith(dimension.Row, dimension.RowCount);
                         }
                     }
-                    foreach (int collapsedIndex in worksheet.ColumnAxis.CollapsedIndexes)
+                    foreach (int collapsedIndex in worksheet.ColumnAxis.SummaryIndexSet)
                     {
                         rowSet.InsertMerge(collapsedIndex, 1);
                     }
@@ -187,8 +187,8 @@ namespace GrapeCity.Documents.Excel
                             bool thickTop = worksheet.ColumnAxis.BorderRuns.Contains(row);
                             bool customFormat = worksheet.ColumnAxis.StyleRuns.Contains(row);
                             bool hidden = worksheet.ColumnAxis.HiddenRuns.Contains(row);
-                            int outlineLevel = worksheet.ColumnAxis.OutlineLevels.ValueAt(row);
-                            bool collapsed = worksheet.ColumnAxis.CollapsedIndexes.Contains(row);
+                            int outlineLevel = worksheet.ColumnAxis.GroupLevels.ValueAt(row);
+                            bool collapsed = worksheet.ColumnAxis.SummaryIndexSet.Contains(row);
                             int rowStyle = -1;
                             if (rowStyles != null)
                             {

@@ -2277,8 +2277,8 @@ namespace GrapeCity.Documents.Excel
           IWorksheet2 tempSheet = (tempWorkbook.Worksheets[index] as Worksheet2).Core;
           // Column axis sizes are copied from the live sheets onto the reopened template, so the
           // template keeps the current column sizing.
-          tempSheet.ColumnAxis.Size = sourceSheet.ColumnAxis.Size;
-          tempSheet.ColumnAxis2.Size = sourceSheet.ColumnAxis2.Size;
+          tempSheet.ColumnAxis.SizeValue = sourceSheet.ColumnAxis.SizeValue;
+          tempSheet.ColumnAxis2.SizeValue = sourceSheet.ColumnAxis2.SizeValue;
         }
         for (int index = 0; index < this.Worksheets.Count; ++index)
           this.Worksheets[index].Visible = Visibility.Visible;

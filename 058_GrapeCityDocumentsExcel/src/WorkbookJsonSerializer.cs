@@ -1599,11 +1599,11 @@ namespace GrapeCity.Documents.Excel
                 IEnumerable<IndexSpan> rangeHiddenRows;
                 IEnumerable<IndexSpan> rangeHiddenCols;
                 workSheet.NamedRanges.AutoFilter.a(workSheet, out rangeHiddenRows, out rangeHiddenCols);
-                workSheet.ColumnAxis.bb(rangeHiddenCols, true);
+                workSheet.ColumnAxis.SetHidden(rangeHiddenCols, true);
                 foreach (TableModel table in workSheet.Tables.Tables)
                 {
                     table.AutoFilter.AutoFilter.a(workSheet, out rangeHiddenRows, out rangeHiddenCols);
-                    workSheet.ColumnAxis.bb(rangeHiddenCols, true);
+                    workSheet.ColumnAxis.SetHidden(rangeHiddenCols, true);
                 }
             }
         }
@@ -2413,21 +2413,21 @@ namespace GrapeCity.Documents.Excel
             {
                 // A default width of -1 is a marker that gets replaced by 62 while the explicit
                 // column segments are kept.
-                if (ws.ColumnAxis2.ap.DefaultValue == -1d)
+                if (ws.ColumnAxis2.SizeRuns.DefaultValue == -1d)
                 {
                     double defaultColumnWidth = 62d;
-                    RangeMap<double> savedSizes = ws.ColumnAxis2.ap.Clone();
-                    ws.ColumnAxis2.ap.Clear();
-                    ws.ColumnAxis2.ap.DefaultValue = defaultColumnWidth;
+                    RangeMap<double> savedSizes = ws.ColumnAxis2.SizeRuns.Clone();
+                    ws.ColumnAxis2.SizeRuns.Clear();
+                    ws.ColumnAxis2.SizeRuns.DefaultValue = defaultColumnWidth;
                     foreach (TaggedSpan<double> segment in savedSizes)
                     {
-                        ws.ColumnAxis2.ap.AddSegment(segment, true);
+                        ws.ColumnAxis2.SizeRuns.AddSegment(segment, true);
                     }
                 }
                 // Row and column sizes are taken after hidden auto-filter columns are applied, and
                 // are used below to place pictures, slicers and comments.
-                rowSizes.Add(ws.Name, ws.ColumnAxis.@as.Clone());
-                columnSizes.Add(ws.Name, ws.ColumnAxis2.ap.Clone());
+                rowSizes.Add(ws.Name, ws.ColumnAxis.RawSizeRuns.Clone());
+                columnSizes.Add(ws.Name, ws.ColumnAxis2.SizeRuns.Clone());
             }
 
             this.ApplyShapeAnchors(shapeAnchors);
@@ -2655,10 +2655,10 @@ namespace GrapeCity.Documents.Excel
                 for (int row = 0; row < 1048576; row++)
                 {
                     bool isDefault;
-                    double size = sheet.ColumnAxis.ag(row, out isDefault, false);
+                    double size = sheet.ColumnAxis.GetSize(row, out isDefault, false);
                     // Default-sized rows are measured as the sheet's custom row height when one is
                     // set, otherwise converted from pixels.
-                    if (isDefault && !sheet.ColumnAxis.am)
+                    if (isDefault && !sheet.ColumnAxis.UsesCustomDefault)
                     {
                         if (customRowHeight)
                             size = sheet.ColumnSize;
@@ -2688,9 +2688,9 @@ namespace GrapeCity.Documents.Excel
                 double remaining = left.HasValue ? left.Value : 0d;
                 for (int column = 0; column < 16384; column++)
                 {
-                    double size = sheet.ColumnAxis2.ag(column, false);
+                    double size = sheet.ColumnAxis2.GetSize(column, false);
                     if (useScreenWidth)
-                        size = sheet.ColumnAxis2.al(ExportFormat.Screen, column, false);
+                        size = sheet.ColumnAxis2.GetPdfSize(ExportFormat.Screen, column, false);
                     if (!(size <= 0d))
                     {
                         remaining -= size;
@@ -2715,8 +2715,8 @@ namespace GrapeCity.Documents.Excel
                 for (int row = 0; row < 1048576; row++)
                 {
                     bool isDefault;
-                    double size = sheet.ColumnAxis.ag(row, out isDefault, false);
-                    if (isDefault && !sheet.ColumnAxis.am)
+                    double size = sheet.ColumnAxis.GetSize(row, out isDefault, false);
+                    if (isDefault && !sheet.ColumnAxis.UsesCustomDefault)
                     {
                         if (customRowHeight)
                             size = sheet.ColumnSize;
@@ -2755,9 +2755,9 @@ namespace GrapeCity.Documents.Excel
             double remainingWidth = (width.HasValue ? width.Value : 0d) + (left.HasValue ? left.Value : 0d);
             for (int column = 0; column < 16384; column++)
             {
-                double size = sheet.ColumnAxis2.ag(column, false);
+                double size = sheet.ColumnAxis2.GetSize(column, false);
                 if (useScreenWidth)
-                    size = sheet.ColumnAxis2.al(ExportFormat.Screen, column, false);
+                    size = sheet.ColumnAxis2.GetPdfSize(ExportFormat.Screen, column, false);
                 if (!(size <= 0d))
                 {
                     remainingWidth -= size;
@@ -3016,10 +3016,10 @@ namespace GrapeCity.Documents.Excel
                             RangeMap<double> rowMap = rowSizes[slicer.Worksheet.Name].Clone();
                             // Hidden rows and columns are sized 0 in the copies so the shape
                             // bounds skip them.
-                            rowMap.AssignRanges(rowAxis.ao, 0d);
+                            rowMap.AssignRanges(rowAxis.HiddenRuns, 0d);
                             AxisLayout columnAxis = sheet.ColumnAxis2;
                             RangeMap<double> columnMap = columnSizes[slicer.Worksheet.Name].Clone();
-                            columnMap.AssignRanges(columnAxis.ao, 0d);
+                            columnMap.AssignRanges(columnAxis.HiddenRuns, 0d);
                             Drawing.IShape sp = ((ShapeCollection3)(object)slicer.Worksheet.Shapes).AddGroupShapeWithBounds(slicer.Record, slicerInfo.MarginLeft, slicerInfo.MarginRight, slicerInfo.MarginBottom, slicerInfo.MarginTop, columnMap, rowMap);
                             GroupModel shapeFormat = ((SlicerShape)(object)sp).Model;
                             shapeFormat.r = slicerInfo.Draft;

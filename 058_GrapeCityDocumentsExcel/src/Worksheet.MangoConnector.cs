@@ -11,32 +11,32 @@ namespace GrapeCity.Documents.Excel
 
         public void SetRowHidden(int index, int count, bool hidden)
         {
-            ColumnAxis2.bb(index, count, hidden, true);
+            ColumnAxis2.SetHidden(index, count, hidden, true);
         }
 
         public void SetRowsHidden(IEnumerable<IndexSpan> ranges, bool hidden)
         {
-            ColumnAxis2.bb(ranges, hidden);
+            ColumnAxis2.SetHidden(ranges, hidden);
         }
 
         public void SetRowHeight(int index, int count, double value)
         {
-            ColumnAxis2.ai(index, count, value);
+            ColumnAxis2.SetSize(index, count, value);
         }
 
         public void SetColumnWidth(int index, int count, double value)
         {
-            ColumnAxis2.aj(index, count, value);
+            ColumnAxis2.SetWidth(index, count, value);
         }
 
         public RangeMap<double> GetRowHeights(ExportFormat displayInflate)
         {
-            return ColumnAxis.am(displayInflate);
+            return ColumnAxis.GetSizeRuns(displayInflate);
         }
 
         public double GetRowHeight(ExportFormat displayInflate, int index, bool isSheetView = true)
         {
-            return ColumnAxis.ak(displayInflate, index, isSheetView);
+            return ColumnAxis.GetRenderedSize(displayInflate, index, isSheetView);
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel
         /// <summary>The column side of GetRowHeight (the shapes place themselves with it).</summary>
         public double GetColumnWidth(ExportFormat displayInflate, int index, bool isSheetView = true)
         {
-            return ColumnAxis2.ak(displayInflate, index, isSheetView);
+            return ColumnAxis2.GetRenderedSize(displayInflate, index, isSheetView);
         }
 
         /// <summary>The column side of SumRowHeights, in the given units.</summary>
@@ -69,8 +69,8 @@ namespace GrapeCity.Documents.Excel
         public void SetRowHidden2(int index, int count, double value)
         {
             var axis = ColumnAxis;
-            axis.az.y(index, count);
-            axis.an(index, count, value);
+            axis.FontRuns.y(index, count);
+            axis.ApplySize(index, count, value);
             if (value <= 0)
                 axis.SetHiddenMark(index, count, true);
             else
@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // A null hidden state is treated as visible, so only rows reported hidden as true
                 // are skipped and take up no height.
-                bool? hide = ColumnAxis.ax(r, 1);
+                bool? hide = ColumnAxis.GetHiddenState(r, 1);
                 if (!hide.HasValue || !hide.Value)
                 {
                     // Heights are always measured with ExportFormat.Pdf, whatever displayInflate
@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Excel
             // negative.
             for (int c = 0; c < 16384; c++)
             {
-                bool? hide = ColumnAxis2.ax(c, 1);
+                bool? hide = ColumnAxis2.GetHiddenState(c, 1);
                 if (!hide.HasValue || !hide.Value)
                 {
                     double w = 0;
@@ -196,17 +196,17 @@ namespace GrapeCity.Documents.Excel
 
         public System.Nullable<bool> GetRowHiddenState(int index, int count)
         {
-            return ColumnAxis.ax(index, count);
+            return ColumnAxis.GetHiddenState(index, count);
         }
 
         public System.Nullable<bool> GetColumnHiddenState(int index, int count)
         {
-            return ColumnAxis2.ax(index, count);
+            return ColumnAxis2.GetHiddenState(index, count);
         }
 
         public RangeSet GetAxis(bool isRow)
         {
-            return isRow ? ColumnAxis.ao : ColumnAxis2.ao;
+            return isRow ? ColumnAxis.HiddenRuns : ColumnAxis2.HiddenRuns;
         }
 
         public bool IsRowHidden(int row, bool isRow)
@@ -214,24 +214,24 @@ namespace GrapeCity.Documents.Excel
             bool? hide;
             if (!isRow)
             {
-                hide = ColumnAxis2.ax(row, 1);
+                hide = ColumnAxis2.GetHiddenState(row, 1);
                 return hide.HasValue && hide.Value;
             }
             else
             {
-                hide = ColumnAxis.ax(row, 1);
+                hide = ColumnAxis.GetHiddenState(row, 1);
                 return hide.HasValue && hide.Value;
             }
         }
 
         public void SetColumnHidden(int index, int count, bool hidden)
         {
-            ColumnAxis.bb(index, count, hidden, true);
+            ColumnAxis.SetHidden(index, count, hidden, true);
         }
 
         public void SetColumnsHidden(IEnumerable<IndexSpan> ranges, bool hidden)
         {
-            ColumnAxis.bb(ranges, hidden);
+            ColumnAxis.SetHidden(ranges, hidden);
         }
 
         public void SetHidden(int index, int count, bool hidden)
@@ -266,19 +266,19 @@ namespace GrapeCity.Documents.Excel
 
             if ((type & UsedRangeType.Axis) == UsedRangeType.Axis)
             {
-                foreach (var o in ColumnAxis2.ap)
+                foreach (var o in ColumnAxis2.SizeRuns)
                 {
                     rowPoints.Add(o.Start);
                     rowPoints.Add(o.End);
                 }
 
-                foreach (var o in ColumnAxis2.ao)
+                foreach (var o in ColumnAxis2.HiddenRuns)
                 {
                     rowPoints.Add(o.Start);
                     rowPoints.Add(o.End);
                 }
 
-                foreach (var o in ColumnAxis2.at)
+                foreach (var o in ColumnAxis2.GroupLevels)
                 {
                     rowPoints.Add(o.Start);
                     rowPoints.Add(o.End);
@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Excel
 
                 // These entries are single indexes, so each one is stored as the half-open pair o
                 // and o + 1 to match the Start and End boundaries of the runs.
-                foreach (var o in ColumnAxis2.au)
+                foreach (var o in ColumnAxis2.SummaryIndexSet)
                 {
                     rowPoints.Add(o);
                     rowPoints.Add(o + 1);
@@ -330,25 +330,25 @@ namespace GrapeCity.Documents.Excel
 
             if ((type & UsedRangeType.Axis) == UsedRangeType.Axis)
             {
-                foreach (var o in ColumnAxis2.ap)
+                foreach (var o in ColumnAxis2.SizeRuns)
                 {
                     rowPoints.Add(o.Start);
                     rowPoints.Add(o.End);
                 }
 
-                foreach (var o in ColumnAxis2.ao)
+                foreach (var o in ColumnAxis2.HiddenRuns)
                 {
                     rowPoints.Add(o.Start);
                     rowPoints.Add(o.End);
                 }
 
-                foreach (var o in ColumnAxis2.at)
+                foreach (var o in ColumnAxis2.GroupLevels)
                 {
                     rowPoints.Add(o.Start);
                     rowPoints.Add(o.End);
                 }
 
-                foreach (var o in ColumnAxis2.au)
+                foreach (var o in ColumnAxis2.SummaryIndexSet)
                 {
                     rowPoints.Add(o);
                     rowPoints.Add(o + 1);
@@ -362,21 +362,21 @@ namespace GrapeCity.Documents.Excel
 
         public bool ColumnsHidden
         {
-            get { return ColumnAxis.an; }
-            set { ColumnAxis.an = value; }
+            get { return ColumnAxis.IsSummaryAfter; }
+            set { ColumnAxis.IsSummaryAfter = value; }
         }
 
         public bool IsCalculated
         {
-            get { return ColumnAxis2.an; }
-            set { ColumnAxis2.an = value; }
+            get { return ColumnAxis2.IsSummaryAfter; }
+            set { ColumnAxis2.IsSummaryAfter = value; }
         }
 
         public int FirstRow
         {
             get
             {
-                return ColumnAxis.ai;
+                return ColumnAxis.MaxOutlineLevel;
             }
         }
 
@@ -384,7 +384,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return ColumnAxis2.ai;
+                return ColumnAxis2.MaxOutlineLevel;
             }
         }
 
@@ -396,12 +396,12 @@ namespace GrapeCity.Documents.Excel
 
         public bool IsHiddenByAutofilter(int row)
         {
-            return ColumnAxis.bc(row);
+            return ColumnAxis.IsSummaryIndex(row);
         }
 
         public bool IsHiddenByAutofilterCol(int col)
         {
-            return ColumnAxis2.bc(col);
+            return ColumnAxis2.IsSummaryIndex(col);
         }
 
         public void ClearAxes(int rowLevel = 0, int columnLevel = 0)

@@ -1329,7 +1329,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             }
             else
             {
-                bool? flag = core.ColumnAxis.ax(num, num2);
+                bool? flag = core.ColumnAxis.GetHiddenState(num, num2);
                 if (flag.HasValue && flag.Value)
                 {
                     intervals.AddRegion(item);
@@ -1531,8 +1531,8 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             Start = a.Column,
             Length = a.ColumnCount
         }, true);
-        rowSpans.SymmetricExceptWith(core.ColumnAxis.ao);
-        columnSpans.SymmetricExceptWith((Core as Worksheet3).ColumnAxis2.ao);
+        rowSpans.SymmetricExceptWith(core.ColumnAxis.HiddenRuns);
+        columnSpans.SymmetricExceptWith((Core as Worksheet3).ColumnAxis2.HiddenRuns);
         List<CellRange4> list = new List<CellRange4>();
         int num = 0;
         int num2 = 0;

@@ -29,8 +29,8 @@ namespace GrapeCity.Documents.Excel
         }
         public double DefaultColumnWidth2
         {
-            get => ColumnAxis2.DefaultSize;
-            set => ColumnAxis2.DefaultSize = value;
+            get => ColumnAxis2.SizeValue;
+            set => ColumnAxis2.SizeValue = value;
         }
         public double RowPadding
         {
@@ -39,8 +39,8 @@ namespace GrapeCity.Documents.Excel
         }
         public double ColumnSize
         {
-            get => ColumnAxis.DefaultSize;
-            set => ColumnAxis.DefaultSize = value;
+            get => ColumnAxis.SizeValue;
+            set => ColumnAxis.SizeValue = value;
         }
         public double DefaultColumnWidth { get => columnWidthDefault; set => columnWidthDefault = value; }
         public double DefaultRowHeight { get => rowHeightDefault; set => rowHeightDefault = value; }
@@ -162,7 +162,7 @@ namespace GrapeCity.Documents.Excel
                                     width = MeasureWrappedHeight(row, text, font, indent, runs);
                                     // When the column is already wider than the wrapped text
                                     // needs, this cell adds nothing to the maximum.
-                                    if (ColumnAxis2.Sizes.ValueAt(column) > width)
+                                    if (ColumnAxis2.SizeRuns.ValueAt(column) > width)
                                     {
                                         continue;
                                     }
@@ -191,7 +191,7 @@ namespace GrapeCity.Documents.Excel
                                 else
                                 {
                                     width = MeasureWrappedHeight(row, text, font, indent);
-                                    if (ColumnAxis2.Sizes.ValueAt(column) > width)
+                                    if (ColumnAxis2.SizeRuns.ValueAt(column) > width)
                                     {
                                         continue;
                                     }
@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Excel
             // The number of lines that fit is the row size divided by the line height times
             // CharWidthFactor. Zero is raised to one, so a short row never divides the width by
             // zero.
-            int lines = (int)System.Math.Floor(ColumnAxis.Sizes.ValueAt(row) / (size.Height * Worksheet3.CharWidthFactor));
+            int lines = (int)System.Math.Floor(ColumnAxis.SizeRuns.ValueAt(row) / (size.Height * Worksheet3.CharWidthFactor));
             if (lines == 0) lines = 1;
 
             double unit = GetDefaultSize(ExportFormat.Pdf);
@@ -268,7 +268,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // Row heights are written and then refreshed span by span, and one axis change
                 // covering all spans is raised at the end.
-                ColumnAxis.Sizes.AssignAt(span.Start, span.Length, span.Tag);
+                ColumnAxis.SizeRuns.AssignAt(span.Start, span.Length, span.Tag);
                 ColumnAxis.RefreshSizes(span.Start, span.Length);
                 // With includeMerged, rows whose tallest cell was in a merge across columns stay
                 // marked as custom-sized. All other fitted rows lose that mark.
@@ -397,7 +397,7 @@ namespace GrapeCity.Documents.Excel
                                             // Hidden columns add no width.
                                             for (int index = column; index < endColumn; index++)
                                             {
-                                                bool? hidden = ColumnAxis2.IsHidden(index, 1);
+                                                bool? hidden = ColumnAxis2.GetHiddenState(index, 1);
                                                 if (!hidden.HasValue || !hidden.Value)
                                                     width += ColumnAxis2.GetSize(ExportFormat.Pdf, index, false);
                                             }
@@ -738,7 +738,7 @@ namespace GrapeCity.Documents.Excel
                 for (int i = 0; i < rowCount; i++)
                 {
                     // The index can be listed twice, once as hidden and once as part of a merge.
-                    bool? hidden = ColumnAxis.IsHidden(i + row, 1);
+                    bool? hidden = ColumnAxis.GetHiddenState(i + row, 1);
                     if (hidden == true)
                         indices.Add(row + i);
                 }
@@ -755,7 +755,7 @@ namespace GrapeCity.Documents.Excel
                 for (int i = 0; i < columnCount; i++)
                 {
                     int index = column + i;
-                    bool? hidden = ColumnAxis2.IsHidden(index, 1);
+                    bool? hidden = ColumnAxis2.GetHiddenState(index, 1);
                     if (hidden == true)
                         indices.Add(index);
                     else if (ColumnAxis2.FindRunIndex(i + column) > 0)
@@ -909,7 +909,7 @@ namespace GrapeCity.Documents.Excel
             Tags2.RemoveColumnSpans(row, count);
             Shapes2.InsertRows(row, count);
             Cells2.NotifyRowsInserted(row, count);
-            ColumnAxis.InsertRange(row, count);
+            ColumnAxis.InsertAt(row, count);
             NamedRanges.HideRows(row, count);
             Tables.InsertRows(row, count);
             CellData2.InsertRows(row, count);
@@ -994,7 +994,7 @@ namespace GrapeCity.Documents.Excel
             Tags2.InsertColumnSpans(row, count);
             Shapes2.DeleteRows(row, count);
             Cells2.NotifyRowsDeleted(row, count);
-            ColumnAxis.DeleteRange(row, count);
+            ColumnAxis.DeleteAt(row, count);
             Tables.InsertColumns(row, count);
             CellData2.InsertColumns(row, count);
             Pictures.DeleteRows(row, count);
@@ -1065,7 +1065,7 @@ namespace GrapeCity.Documents.Excel
             Bindings.RemoveRowSpans(column, count);
             Shapes2.InsertColumns(column, count);
             Cells2.NotifyColumnsInserted(column, count);
-            ColumnAxis2.InsertRange(column, count);
+            ColumnAxis2.InsertAt(column, count);
             NamedRanges.ShowRows(column, count);
             Tables.DeleteRows(column, count);
             CellData2.DeleteRows(column, count);

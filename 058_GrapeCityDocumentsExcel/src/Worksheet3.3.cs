@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Excel
             // before the next run, or to column 16383 when no run follows. For example, with the
             // next run starting at 9, the bound is 8.
             var _srow = _ms1.End - 1;
-            var _sorg = ColumnAxis2.au(_srow);
+            var _sorg = ColumnAxis2.GetIndexAtOffset(_srow);
 
             for (int var3 = _ov.Start; var3 < _ov.End; var3++)
             {
@@ -421,7 +421,7 @@ namespace GrapeCity.Documents.Excel
             // The text cell here is the first column of the run. Its overflow reaches back to the
             // end of the previous run.
             var _srow = _ni.Start;
-            var _sorg = ColumnAxis2.au(_srow);
+            var _sorg = ColumnAxis2.GetIndexAtOffset(_srow);
 
             for (int var3 = _ov.Start; var3 < _ov.End; var3++)
             {
@@ -970,7 +970,7 @@ namespace GrapeCity.Documents.Excel
                 // primary entry and cropping, and the other uses the secondary entry and scaling.
                 if (this.ColumnAxis.IsSummaryRow(_zd))
                 {
-                    if (this.ColumnAxis.bc(_zd))
+                    if (this.ColumnAxis.IsSummaryIndex(_zd))
                     {
                         _zt.IsCropped = true;
                         if (OutlineColumn.PrimaryEntry != null && OutlineColumn.PrimaryEntry.Item1 is byte[])

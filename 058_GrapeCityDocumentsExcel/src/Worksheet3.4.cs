@@ -966,13 +966,13 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public RectangleF GetBounds(int column, int columnCount, int row, int rowCount)
         {
-            var columnSizes = ColumnAxis2.am(ExportFormat.Screen);
-            var rowSizes = ColumnAxis.am(ExportFormat.Pdf);
+            var columnSizes = ColumnAxis2.GetSizeRuns(ExportFormat.Screen);
+            var rowSizes = ColumnAxis.GetSizeRuns(ExportFormat.Pdf);
 
-            int firstColumn = ColumnAxis2.at(column);
-            int lastColumn = ColumnAxis2.at(column + columnCount) - 1;
-            int firstRow = ColumnAxis.at(row);
-            int lastRow = ColumnAxis.at(row + rowCount) - 1;
+            int firstColumn = ColumnAxis2.GetOffset(column);
+            int lastColumn = ColumnAxis2.GetOffset(column + columnCount) - 1;
+            int firstRow = ColumnAxis.GetOffset(row);
+            int lastRow = ColumnAxis.GetOffset(row + rowCount) - 1;
 
             // x is the sum of every column before the first one, and the same holds for y. A first
             // index of 0 gives an end of -1, so the offset is 0.

@@ -527,7 +527,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // With isRow set, only the row span of each range is checked. The column span
                     // is ignored, and the reverse holds for columns.
-                    if (this.ColumnAxis.ar(item.Row, item.RowCount) == true)
+                    if (this.ColumnAxis.GetCustomState(item.Row, item.RowCount) == true)
                         continue;
                     else
                     {
@@ -537,7 +537,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    if (this.ColumnAxis2.ar(item.Column, item.ColumnCount) == true)
+                    if (this.ColumnAxis2.GetCustomState(item.Column, item.ColumnCount) == true)
                         continue;
                     else
                     {
@@ -559,11 +559,11 @@ namespace GrapeCity.Documents.Excel
             {
                 if (isRow)
                 {
-                    this.ColumnAxis.fu(item.Row, item.RowCount);
+                    this.ColumnAxis.RemoveSizeAndWrap(item.Row, item.RowCount);
                 }
                 else
                 {
-                    this.ColumnAxis2.fu(item.Column, item.ColumnCount);
+                    this.ColumnAxis2.RemoveSizeAndWrap(item.Column, item.ColumnCount);
                 }
             }
         }
@@ -738,8 +738,8 @@ namespace GrapeCity.Documents.Excel
         {
             this.CellData.ClearAll();
 
-            this.ColumnAxis2.bu();
-            this.ColumnAxis.bu();
+            this.ColumnAxis2.Invalidate();
+            this.ColumnAxis.Invalidate();
 
             if (null != this.calculator)
             {
@@ -977,7 +977,7 @@ namespace GrapeCity.Documents.Excel
 
         RangeSet IFormulaContext.GetSheetInfo()
         {
-            return this.ColumnAxis.ao;
+            return this.ColumnAxis.HiddenRuns;
         }
 
         IntPair IFormulaContext.ActiveCell

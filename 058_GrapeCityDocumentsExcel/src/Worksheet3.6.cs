@@ -378,82 +378,82 @@ namespace GrapeCity.Documents.Excel
 
         RangeSet Worksheet4.jv
         {
-            get { return this.ColumnAxis.ao; }
+            get { return this.ColumnAxis.HiddenRuns; }
         }
 
         RangeSet Worksheet4.jw
         {
-            get { return this.ColumnAxis2.ao; }
+            get { return this.ColumnAxis2.HiddenRuns; }
         }
 
         public double GetRowSize(int row, out bool hidden)
         {
-            return this.ColumnAxis.@as.c(row, out hidden);
+            return this.ColumnAxis.RawSizeRuns.c(row, out hidden);
         }
 
         public void SetRowSize(int row, double size)
         {
-            this.ColumnAxis.@as.w(row, 1, size);
+            this.ColumnAxis.RawSizeRuns.w(row, 1, size);
         }
 
         public void SetRowExtent(int row, double size)
         {
-            this.ColumnAxis.ao(row, 1, size);
+            this.ColumnAxis.ApplySizeRuns(row, 1, size);
         }
 
         public void UpdateRows(int row, int count)
         {
-            this.ColumnAxis.aq(row, count);
+            this.ColumnAxis.RemoveSizeRuns(row, count);
         }
 
         public double GetColumnSize(int column, out bool hidden)
         {
-            return this.ColumnAxis2.@as.c(column, out hidden);
+            return this.ColumnAxis2.RawSizeRuns.c(column, out hidden);
         }
 
         public void SetColumnSize(int column, double size)
         {
-            this.ColumnAxis2.@as.w(column, 1, size);
+            this.ColumnAxis2.RawSizeRuns.w(column, 1, size);
         }
 
         public void SetColumnExtent(int column, double size)
         {
-            this.ColumnAxis2.ao(column, 1, size);
+            this.ColumnAxis2.ApplySizeRuns(column, 1, size);
         }
 
         public void UpdateColumns(int column, int count)
         {
-            this.ColumnAxis2.aq(column, count);
+            this.ColumnAxis2.RemoveSizeRuns(column, count);
         }
 
         public bool ContainsRowMark(int row)
         {
-            return this.ColumnAxis.ay.Contains(row);
+            return this.ColumnAxis.WrapRuns.Contains(row);
         }
 
         public bool ContainsColumnMark(int column)
         {
-            return this.ColumnAxis2.ay.Contains(column);
+            return this.ColumnAxis2.WrapRuns.Contains(column);
         }
 
         public bool ContainsRowFlag(int row)
         {
-            return this.ColumnAxis.aw.Contains(row);
+            return this.ColumnAxis.FillRuns.Contains(row);
         }
 
         public bool ContainsColumnFlag(int column)
         {
-            return this.ColumnAxis2.aw.Contains(column);
+            return this.ColumnAxis2.FillRuns.Contains(column);
         }
 
         public void AddRowFlag(int row)
         {
-            this.ColumnAxis.aw.InsertMerge(row, 1);
+            this.ColumnAxis.FillRuns.InsertMerge(row, 1);
         }
 
         public void AddColumnFlag(int column)
         {
-            this.ColumnAxis2.aw.InsertMerge(column, 1);
+            this.ColumnAxis2.FillRuns.InsertMerge(column, 1);
         }
 
         int Worksheet4.GetFormulaIndex(CellRange4 range)
@@ -677,20 +677,20 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public CellRange4 ToPixelRange(CellRange4 range)
         {
-            int startRow = this.ColumnAxis.at(range.FirstRow);
-            int endRow = this.ColumnAxis.at(range.EndRow);
-            int startColumn = this.ColumnAxis2.at(range.FirstColumn);
-            int endColumn = this.ColumnAxis2.at(range.EndColumn);
+            int startRow = this.ColumnAxis.GetOffset(range.FirstRow);
+            int endRow = this.ColumnAxis.GetOffset(range.EndRow);
+            int startColumn = this.ColumnAxis2.GetOffset(range.FirstColumn);
+            int endColumn = this.ColumnAxis2.GetOffset(range.EndColumn);
             var result = new CellRange4(startRow, startColumn, endRow - startRow, endColumn - startColumn);
             return result;
         }
 
         public CellRange4 ToPointRange(CellRange4 range)
         {
-            int startRow = this.ColumnAxis.au(range.FirstRow);
-            int endRow = this.ColumnAxis.au(range.EndRow);
-            int startColumn = this.ColumnAxis2.au(range.FirstColumn);
-            int endColumn = this.ColumnAxis2.au(range.EndColumn);
+            int startRow = this.ColumnAxis.GetIndexAtOffset(range.FirstRow);
+            int endRow = this.ColumnAxis.GetIndexAtOffset(range.EndRow);
+            int startColumn = this.ColumnAxis2.GetIndexAtOffset(range.FirstColumn);
+            int endColumn = this.ColumnAxis2.GetIndexAtOffset(range.EndColumn);
             var result = new CellRange4(startRow, startColumn, endRow - startRow, endColumn - startColumn);
             return result;
         }

@@ -743,16 +743,16 @@ namespace GrapeCity.Documents.Excel
 				{
 					num3 = levels.ValueAt(num);
 				}
-				double size = this.ColumnAxis2.ag(num, out bool hidden, true);
-				bool a2 = this.ColumnAxis2.ao.b(num);
+				double size = this.ColumnAxis2.GetSize(num, out bool hidden, true);
+				bool a2 = this.ColumnAxis2.HiddenRuns.b(num);
 				// A zero-width column counts as collapsed even if its collapsed flag is clear.
 				if (!a2 && size == 0.0)
 				{
 					a2 = true;
 				}
-				bool a3 = this.ColumnAxis2.az.b(num);
-				int num4 = this.ColumnAxis2.at.ValueAt(num);
-				bool flag = this.ColumnAxis2.au.Contains(num);
+				bool a3 = this.ColumnAxis2.FontRuns.b(num);
+				int num4 = this.ColumnAxis2.GroupLevels.ValueAt(num);
+				bool flag = this.ColumnAxis2.SummaryIndexSet.Contains(num);
 				if (hidden && a2)
 				{
 					size = 0.0;
@@ -787,12 +787,12 @@ namespace GrapeCity.Documents.Excel
 
 		public RangeMap<int> GetRowIndexes()
 		{
-			return this.ColumnAxis.at;
+			return this.ColumnAxis.GroupLevels;
 		}
 
 		public RangeMap<int> GetColumnIndexes()
 		{
-			return this.ColumnAxis2.at;
+			return this.ColumnAxis2.GroupLevels;
 		}
 
 		public object Calculate(object value, int row, int col, bool fitCol = false)

@@ -786,13 +786,13 @@ namespace GrapeCity.Documents.Excel
             var tchRangeForEnd = range;
             // When the next column exists with a size above 0 and neighbours are included, one
             // more column is read, so the right neighbour's left border is compared too.
-            if (!skipNeighbors && ColumnAxis2.ag(range.EndColumn, false) > 0) {
+            if (!skipNeighbors && ColumnAxis2.GetSize(range.EndColumn, false) > 0) {
                 ++tchRangeForStart.ColumnCount;
                 ++tchRange.ColumnCount;
             }
 
             // do we need to apply a one cell overlap at the start
-            if (!skipNeighbors && tchRange.Column > 0 && ColumnAxis2.ag(range.Column - 1, false) > 0) {
+            if (!skipNeighbors && tchRange.Column > 0 && ColumnAxis2.GetSize(range.Column - 1, false) > 0) {
                 --tchRange.Column;
                 ++tchRange.ColumnCount;
 
@@ -912,13 +912,13 @@ namespace GrapeCity.Documents.Excel
             var tchRangeForStart = range;
             // rows for end col
             var tchRangeForEnd = range;
-            if (!skipNeighbors && ColumnAxis.ag(range.EndRow, false) > 0) {
+            if (!skipNeighbors && ColumnAxis.GetSize(range.EndRow, false) > 0) {
                 ++tchRangeForStart.RowCount;
                 ++tchRange.RowCount;
             }
 
             // do we need to apply a one cell overlap at the start
-            if (!skipNeighbors && tchRange.Row > 0 && ColumnAxis.ag(range.Row - 1, false) > 0) {
+            if (!skipNeighbors && tchRange.Row > 0 && ColumnAxis.GetSize(range.Row - 1, false) > 0) {
                 --tchRange.Row;
                 ++tchRange.RowCount;
 

@@ -931,7 +931,7 @@ namespace GrapeCity.Documents.Excel
             boundaries.Add(0);
             boundaries.Add(worksheet.Bindings.Header.GetBounds().Item2);
             boundaries.Add(worksheet.Pivots.Header.GetBounds().Item2);
-            foreach (TaggedSpan<string> span in worksheet.ColumnAxis2.StarSizes)
+            foreach (TaggedSpan<string> span in worksheet.ColumnAxis2.TextRuns)
             {
                 boundaries.Add(span.Start);
                 boundaries.Add(span.End);
@@ -941,12 +941,12 @@ namespace GrapeCity.Documents.Excel
             // is written.
             if (boundaries.Count > 1)
             {
-                foreach (TaggedSpan<double> span in worksheet.ColumnAxis2.Sizes)
+                foreach (TaggedSpan<double> span in worksheet.ColumnAxis2.SizeRuns)
                 {
                     boundaries.Add(span.Start);
                     boundaries.Add(span.End);
                 }
-                foreach (IndexSpan span in worksheet.ColumnAxis2.HiddenSet)
+                foreach (IndexSpan span in worksheet.ColumnAxis2.HiddenRuns)
                 {
                     boundaries.Add(span.Start);
                     boundaries.Add(span.End);
@@ -957,7 +957,7 @@ namespace GrapeCity.Documents.Excel
             // [0,5) and [5,8).
             List<int> sorted = boundaries.ToList();
             sorted.Sort();
-            FormulaUtil.RoundToPixels(worksheet.ColumnAxis2.DefaultSize, defaultHeight, false);
+            FormulaUtil.RoundToPixels(worksheet.ColumnAxis2.SizeValue, defaultHeight, false);
             // Visibility is checked per column, unlike the hidden flag, which is taken only from
             // the segment start.
             RangeSet visible = worksheet.ColumnAxis2.VisibleRuns.ToRangeSet();
@@ -967,7 +967,7 @@ namespace GrapeCity.Documents.Excel
                 int end = sorted[x + 1];
                 bool isDefaultSize = worksheet.ColumnAxis2.HasDefaultSize(start, 1).Value;
                 double size = worksheet.ColumnAxis2.GetSize(ExportFormat.Screen, start, true);
-                bool hasHidden = worksheet.ColumnAxis2.HiddenSet.Contains(start);
+                bool hasHidden = worksheet.ColumnAxis2.HiddenRuns.Contains(start);
                 for (int i = start; i < end; i++)
                 {
                     w.WriteStartElement();
@@ -1018,9 +1018,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         w.WriteProperty("size", size);
                     }
-                    if (!string.IsNullOrEmpty(worksheet.ColumnAxis2.StarSizes.GetValue(i)))
+                    if (!string.IsNullOrEmpty(worksheet.ColumnAxis2.TextRuns.GetValue(i)))
                     {
-                        w.WriteAttribute("starSize", worksheet.ColumnAxis2.StarSizes.GetValue(i));
+                        w.WriteAttribute("starSize", worksheet.ColumnAxis2.TextRuns.GetValue(i));
                     }
                     w.WriteEndElement();
                 }
@@ -1036,9 +1036,9 @@ namespace GrapeCity.Documents.Excel
         private void WriteRows(XmlWriterBase w)
         {
             int count = 0;
-            if (worksheet.ColumnAxis.StarSizes.Count > 0)
+            if (worksheet.ColumnAxis.TextRuns.Count > 0)
             {
-                TaggedSpan<string> last = worksheet.ColumnAxis.StarSizes.Items[worksheet.ColumnAxis.StarSizes.Count - 1];
+                TaggedSpan<string> last = worksheet.ColumnAxis.TextRuns.Items[worksheet.ColumnAxis.TextRuns.Count - 1];
                 count = last.Start + last.Length;
             }
 
@@ -1048,7 +1048,7 @@ namespace GrapeCity.Documents.Excel
                 w.WriteStartChildren();
                 for (int i = 0; i < count; i++)
                 {
-                    string starSize = worksheet.ColumnAxis.StarSizes.GetValue(i);
+                    string starSize = worksheet.ColumnAxis.TextRuns.GetValue(i);
                     if (string.IsNullOrEmpty(starSize))
                     {
                         w.WriteNull2();

@@ -2144,7 +2144,7 @@ namespace GrapeCity.Documents.Excel
 				// A zero or missing width also marks the columns hidden.
 				if (hidden || width == 0.0)
 				{
-					RangeSet hiddenColumns = sheet.ColumnAxis2.ao;
+					RangeSet hiddenColumns = sheet.ColumnAxis2.HiddenRuns;
 					if (hiddenColumns.Count == 0 || hiddenColumns[hiddenColumns.Count - 1].End < first)
 					{
 						hiddenColumns.Add(first, count, true);
@@ -2156,7 +2156,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				if (outlineLevel > 0)
 				{
-					RangeMap<int> levels = sheet.ColumnAxis2.at;
+					RangeMap<int> levels = sheet.ColumnAxis2.GroupLevels;
 					if (levels.Count == 0 || levels[levels.Count - 1].iee < first)
 					{
 						levels.AddRange(first, count, outlineLevel, true);
@@ -2174,7 +2174,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					for (int column = first; column <= last; column++)
 					{
-						sheet.ColumnAxis2.au.Add(column);
+						sheet.ColumnAxis2.SummaryIndexSet.Add(column);
 					}
 				}
 				if (style > 0 && options.HasStyle)
@@ -2183,17 +2183,17 @@ namespace GrapeCity.Documents.Excel
 				}
 			}
 			// With no outline levels, collapsed flags are meaningless and are cleared.
-			if (sheet.ColumnAxis2.at.Count == 0)
+			if (sheet.ColumnAxis2.GroupLevels.Count == 0)
 			{
-				sheet.ColumnAxis2.au.Clear();
+				sheet.ColumnAxis2.SummaryIndexSet.Clear();
 				return;
 			}
-			RangeMap<int> outline = sheet.ColumnAxis2.at;
+			RangeMap<int> outline = sheet.ColumnAxis2.GroupLevels;
 			int startColumn = outline[0].ied;
 			int endColumn = outline[outline.Count - 1].iee + 1;
 			// Collapsed columns outside the outline span are dropped, except one column just past
 			// its end. For example, levels on 2..5 keep collapsed columns 2..6.
-			sheet.ColumnAxis2.au.RemoveWhere(column => column < startColumn || column > endColumn);
+			sheet.ColumnAxis2.SummaryIndexSet.RemoveWhere(column => column < startColumn || column > endColumn);
 		}
 
 		private static void ReadMergeCells(Worksheet3 sheet, XmlChunkReader reader)
@@ -2389,15 +2389,15 @@ namespace GrapeCity.Documents.Excel
 				// Only an explicit ht="0" hides a row through its height; the -1 default does not.
 				if (hidden || height == 0.0)
 				{
-					sheet.ColumnAxis.ao.Add(row, 1, true);
+					sheet.ColumnAxis.HiddenRuns.Add(row, 1, true);
 				}
 				if (outlineLevel > 0)
 				{
-					sheet.ColumnAxis.at.SetPoint(row, outlineLevel, true);
+					sheet.ColumnAxis.GroupLevels.SetPoint(row, outlineLevel, true);
 				}
 				if (collapsed)
 				{
-					sheet.ColumnAxis.au.Add(row);
+					sheet.ColumnAxis.SummaryIndexSet.Add(row);
 				}
 				// Visible rows are collected so zeroHeight sheets can hide every row that was not
 				// listed.

@@ -171,13 +171,13 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        return sheet.ColumnAxis.an;
+        return sheet.ColumnAxis.IsSummaryAfter;
       }
 
       set
       {
         // Row headings are stored on ColumnAxis and column headings on ColumnAxis2.
-        sheet.ColumnAxis.an = value;
+        sheet.ColumnAxis.IsSummaryAfter = value;
       }
     }
 
@@ -185,12 +185,12 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        return sheet.ColumnAxis2.an;
+        return sheet.ColumnAxis2.IsSummaryAfter;
       }
 
       set
       {
-        sheet.ColumnAxis2.an = value;
+        sheet.ColumnAxis2.IsSummaryAfter = value;
       }
     }
 
@@ -327,8 +327,8 @@ namespace GrapeCity.Documents.Excel
         // the adjusted values.
         if (this.PaneState == null || this.PaneState.State != global::GrapeCity.Documents.Excel.PaneState.Frozen)
         {
-          margins.First = sheet.ColumnAxis.@as(margins.First);
-          margins.Second = sheet.ColumnAxis2.@as(margins.Second);
+          margins.First = sheet.ColumnAxis.SkipHidden(margins.First);
+          margins.Second = sheet.ColumnAxis2.SkipHidden(margins.Second);
         }
 
         return margins;
@@ -757,8 +757,8 @@ namespace GrapeCity.Documents.Excel
       {
         if (this.Pane == null || this.Pane.State != PaneState.Frozen)
         {
-          margins.First = sheet.ColumnAxis.@as(margins.First);
-          margins.Second = sheet.ColumnAxis2.@as(margins.Second);
+          margins.First = sheet.ColumnAxis.SkipHidden(margins.First);
+          margins.Second = sheet.ColumnAxis2.SkipHidden(margins.Second);
         }
 
         return margins;

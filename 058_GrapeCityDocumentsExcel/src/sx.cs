@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 List<IGroupInfo> list = new List<IGroupInfo>();
-                foreach (OutlineGroup group in this.worksheet.Core.ColumnAxis.ak)
+                foreach (OutlineGroup group in this.worksheet.Core.ColumnAxis.Groups)
                 {
                     if (group.Level == 1)
                     {
@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel
                 // Assumes the core is a Worksheet3. If it is not, the cast yields null and the
                 // loop throws.
                 Worksheet3 sheet = this.worksheet.Core as Worksheet3;
-                foreach (OutlineGroup group in sheet.ColumnAxis2.ak)
+                foreach (OutlineGroup group in sheet.ColumnAxis2.Groups)
                 {
                     if (group.Level == 1)
                     {
@@ -276,7 +276,7 @@ namespace GrapeCity.Documents.Excel
                 while (num < list[list.Count - 1].Item2)
                 {
                     int item = list[list.Count - 1].Item1;
-                    this.worksheet.Core.ColumnAxis.fq(item, i - item);
+                    this.worksheet.Core.ColumnAxis.InsertIndexRun(item, i - item);
                     list.RemoveAt(list.Count - 1);
                 }
             }
@@ -291,7 +291,7 @@ namespace GrapeCity.Documents.Excel
                     if (list[num4].Item2 > 0)
                     {
                         int num5 = list[num4].Item1;
-                        this.worksheet.Core.ColumnAxis.fq(num5, num3 - num5);
+                        this.worksheet.Core.ColumnAxis.InsertIndexRun(num5, num3 - num5);
                         num3 = num5;
                     }
                 }
@@ -433,13 +433,13 @@ namespace GrapeCity.Documents.Excel
             result.Add(index);
             // Child rows are collected only when the row starts a group. The scan stops at the
             // first row whose level is not deeper, or at the end of the style used range.
-            if (this.worksheet.Core.ColumnAxis.fw(index))
+            if (this.worksheet.Core.ColumnAxis.IsSummaryRow(index))
             {
                 var usedRange = this.worksheet.Core.GetUsedRange(UsedRangeType.Style, null, UsedRangeOptions.Default);
-                int parentLevel = this.worksheet.Core.ColumnAxis.fy(index);
+                int parentLevel = this.worksheet.Core.ColumnAxis.FindRunIndex(index);
                 for (int i = index + 1; i < usedRange.EndRow; ++i)
                 {
-                    var level = this.worksheet.Core.ColumnAxis.fy(i);
+                    var level = this.worksheet.Core.ColumnAxis.FindRunIndex(i);
                     if (level <= parentLevel)
                     {
                         break;
@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel
 
         public bool GetCollapsed(int index)
         {
-            return this.worksheet.Core.ColumnAxis.bc(index);
+            return this.worksheet.Core.ColumnAxis.IsSummaryIndex(index);
         }
 
         /// <summary>
@@ -460,7 +460,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void SetCollapsed(int index, bool collapsed)
         {
-            this.worksheet.Core.ColumnAxis.fv(index, !collapsed);
+            this.worksheet.Core.ColumnAxis.SetGroupCollapsed(index, !collapsed);
         }
     }
 

@@ -1560,12 +1560,12 @@ namespace GrapeCity.Documents.Excel.PDF
                 {
                     if (sheet.PageSetup.ww.v)
                     {
-                        x = sheet.ColumnAxis.ap.Clone();
+                        x = sheet.ColumnAxis.SizeRuns.Clone();
                     }
 
                     if (sheet.PageSetup.ww.u)
                     {
-                        y = sheet.ColumnAxis2.ap.Clone();
+                        y = sheet.ColumnAxis2.SizeRuns.Clone();
                     }
                 }
 
@@ -1605,18 +1605,18 @@ namespace GrapeCity.Documents.Excel.PDF
                     {
                         // Each axis is cleared and rebuilt span by span, with the start, length
                         // and tag of each span.
-                        sheet.ColumnAxis.ap.Clear();
+                        sheet.ColumnAxis.SizeRuns.Clear();
                         foreach (TaggedSpan<Double> item in x)
                         {
-                            sheet.ColumnAxis.an(item.Start, item.Length, item.Tag);
+                            sheet.ColumnAxis.ApplySize(item.Start, item.Length, item.Tag);
                         }
                     }
                     if (y != null)
                     {
-                        sheet.ColumnAxis2.ap.Clear();
+                        sheet.ColumnAxis2.SizeRuns.Clear();
                         foreach (TaggedSpan<Double> item in y)
                         {
-                            sheet.ColumnAxis2.an(item.Start, item.Length, item.Tag);
+                            sheet.ColumnAxis2.ApplySize(item.Start, item.Length, item.Tag);
                         }
                     }
                 }
