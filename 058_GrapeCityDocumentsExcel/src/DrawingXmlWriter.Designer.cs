@@ -1260,13 +1260,13 @@ namespace GrapeCity.Documents.Excel
 
         public static bool HasCameraTool(GrapeCity.Documents.Excel.Drawing.OOModels.ShapeChart model)
         {
-            bool hasExtensions = model.Effect != null && model.Effect.EffectBody != null && model.Effect.EffectBody.Extensions != null && model.Effect.EffectBody.Extensions.Items != null;
+            bool hasExtensions = model.Effect != null && model.Effect.EffectBody != null && model.Effect.EffectBody.Color != null && model.Effect.EffectBody.Color.Items != null;
             if (hasExtensions)
             {
                 bool found = false;
-                for (int index = 0; index < model.Effect.EffectBody.Extensions.Items.Count; index++)
+                for (int index = 0; index < model.Effect.EffectBody.Color.Items.Count; index++)
                 {
-                    if (model.Effect.EffectBody.Extensions.Items[index] is GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel)
+                    if (model.Effect.EffectBody.Color.Items[index] is GrapeCity.Documents.Excel.Drawing.OOModels.OoTransformModel)
                     {
                         found = true;
                     }

@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Excel
 					writer.WritePropertyName("cameraTool");
 					writer.StartObject();
 					var transformModel = model as OoTransformModel;
-					writer.WriteProperty("cellRange", transformModel.Transform.CellRange);					
+					writer.WriteProperty("cellRange", transformModel.Transform.Name);					
 					writer.EndObject(); // cameratool
 				}
 			}

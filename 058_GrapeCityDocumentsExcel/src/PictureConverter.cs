@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using GrapeCity.Documents.Excel.Drawing;
+using PictureFormat = GrapeCity.Documents.Excel.Drawing.PictureFormat; // the picture format class, not the image-kind enum of GrapeCity.Documents.Excel
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
 using HttpUtility = System.Web.HttpUtility;

@@ -1,4 +1,5 @@
 using GrapeCity.Documents.Excel.Drawing;
+using PictureFormat = GrapeCity.Documents.Excel.Drawing.PictureFormat; // the picture format class, not the image-kind enum of GrapeCity.Documents.Excel
 using GrapeCity.Documents.Excel.Reader;
 using GrapeCity.Documents.Imaging;
 using System;

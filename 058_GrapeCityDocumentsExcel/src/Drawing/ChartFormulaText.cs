@@ -309,8 +309,8 @@ namespace GrapeCity.Documents.Excel.Drawing
       if (parsed == null)
         return;
       var body = (FormulaBody) parsed;
-      this.ValidateSource(body.Parsed.j);
-      ApplyReference(body.Parsed.j);
+      this.ValidateSource(body.Parsed.Root);
+      ApplyReference(body.Parsed.Root);
     }
 
     /// <summary>

@@ -290,5 +290,337 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		public bool IsLowerBoundAutoValue { get; set; }
 		#endregion
+
+		#region Formulas
+		// The sheet watches each of the series' formulas; a change in the cells reads them again.
+		private ITableBinding nameBinding;
+		private ITableBinding valuesBinding;
+		private ITableBinding xValuesBinding;
+		private ITableBinding bubbleSizesBinding;
+
+		/// <summary>
+		/// Drops the old watch and watches the new formula, raising changed when its cells change
+		/// and updated when its reference moves or resizes.
+		/// </summary>
+		public ITableBinding ReplaceFormulaReference(ITableBinding binding, string formula, EventHandler changed, EventHandler updated)
+		{
+			DrawingContext sheet = Worksheet;
+			if (binding != null)
+			{
+				binding.Changed -= changed;
+				binding.Resized -= updated;
+				binding.Reset -= updated;
+				if (sheet != null)
+					sheet.RemoveWatch(binding);
+			}
+			if (sheet == null || string.IsNullOrEmpty(formula))
+				return null;
+			ITableBinding result = sheet.CreateWatch(formula, 0, 0, false, false);
+			result.Changed += changed;
+			result.Resized += updated;
+			result.Reset += updated;
+			return result;
+		}
+
+		public string GetFormulaText(object spec, bool r1c1, bool flag)
+		{
+			if (spec == null || Worksheet == null)
+				return null;
+			return Worksheet.GetFormulaText(spec, 0, 0, r1c1, flag);
+		}
+
+		private string FormulaOf(ITableBinding binding, bool r1c1)
+		{
+			return binding != null ? GetFormulaText(binding.Spec, r1c1, false) : null;
+		}
+
+		private static FormulaToken2 RootOf(ITableBinding binding)
+		{
+			return (binding?.Spec as FormulaBody)?.Parsed?.Root;
+		}
+
+		/// <summary>The cells of the references, row by row, as the sheet holds them.</summary>
+		private List<object> ReadCells(List<CellReference> references)
+		{
+			var cells = new List<object>();
+			if (Worksheet == null || references == null)
+				return cells;
+			foreach (object[,] grid in ChartTypeHelper.ReadValueGrids(Worksheet, references, false))
+			{
+				if (grid == null)
+					continue;
+				for (int row = grid.GetLowerBound(0); row <= grid.GetUpperBound(0); row++)
+					for (int column = grid.GetLowerBound(1); column <= grid.GetUpperBound(1); column++)
+						cells.Add(grid[row, column]);
+			}
+			return cells;
+		}
+
+		private static double?[] ToNumbers(IEnumerable<object> cells)
+		{
+			return cells.Select(cell => ChartTypeHelper.TryConvertToNumber(cell, out double? number) ? number : null).ToArray();
+		}
+
+		/// <summary>
+		/// The references of a formula, or, for a literal array, its values (a name that stands
+		/// for a range is evaluated to the range).
+		/// </summary>
+		private List<CellReference> ReadOperand(FormulaToken2 token, out object[] literal)
+		{
+			literal = null;
+			if (token is ArrayToken array)
+			{
+				CellMatrix matrix = array.Values;
+				literal = new object[matrix.GetDimension(1)];
+				for (int index = 0; index < literal.Length; index++)
+					literal[index] = matrix[0, index].ToObject(null);
+				return null;
+			}
+			if (token is TextToken text)
+			{
+				literal = new object[] { text.Text };
+				return null;
+			}
+			if (token is NumberToken number)
+			{
+				literal = new object[] { number.Value };
+				return null;
+			}
+			if (token is NameToken name && Worksheet != null)
+				return Worksheet.Evaluate(name.Name, true) as List<CellReference>;
+			List<CellReference> references = ChartTypeHelper.FlattenReferences(token, false);
+			return references != null && references.Count > 0 ? references : null;
+		}
+
+		/// <summary>
+		/// Sets the series name from a formula: a reference names the cell(s) that hold it, a
+		/// text literal is the name itself. notify is not used for the name.
+		/// </summary>
+		public void SetNameFormula(string formula, bool notify)
+		{
+			formula = StripFormulaPrefix(formula);
+			nameBinding = ReplaceFormulaReference(nameBinding, formula, OnNameChanged, OnNameChanged);
+			if (nameBinding == null)
+			{
+				NameReference = null;
+				return;
+			}
+			ReadName();
+		}
+
+		private void OnNameChanged(object sender, EventArgs e) => ReadName();
+
+		private void ReadName()
+		{
+			List<CellReference> references = ReadOperand(RootOf(nameBinding), out object[] literal);
+			NameReference = references != null ? references[0] : (CellReference?)null;
+			object[] cells = references != null ? ReadCells(references).ToArray() : literal;
+			if (cells != null)
+				SeriesName = string.Join(" ", cells.Where(cell => cell != null).Select(cell => Convert.ToString(cell, System.Globalization.CultureInfo.CurrentCulture)));
+		}
+
+		public void SetValuesFormula(string formula, bool notify)
+		{
+			formula = StripFormulaPrefix(formula);
+			valuesBinding = ReplaceFormulaReference(valuesBinding, formula, OnValuesChanged, OnValuesChanged);
+			if (valuesBinding == null)
+			{
+				ValueReferences = null;
+				Values = null;
+				return;
+			}
+			ReadValues();
+		}
+
+		private void OnValuesChanged(object sender, EventArgs e) => ReadValues();
+
+		private void ReadValues()
+		{
+			List<CellReference> references = ReadOperand(RootOf(valuesBinding), out object[] literal);
+			ValueReferences = references;
+			Values = ToNumbers(references != null ? ReadCells(references) : (IEnumerable<object>)literal ?? new object[0]);
+		}
+
+		/// <summary>
+		/// Sets the categories (X values). With notify, the other category series of the same
+		/// axis group take the same categories, as a category chart shares one axis.
+		/// </summary>
+		public void SetXValuesFormula(string formula, bool notify)
+		{
+			formula = StripFormulaPrefix(formula);
+			xValuesBinding = ReplaceFormulaReference(xValuesBinding, formula, OnXValuesChanged, OnXValuesChanged);
+			if (xValuesBinding == null)
+			{
+				XValueReferences = null;
+				XValues = null;
+			}
+			else
+			{
+				ReadXValues();
+			}
+			if (notify && collection != null && ChartTypeHelper.GetChartTypeKind(ChartType) == 1)
+				collection.UpdateSiblingSeriesRange(this, formula);
+		}
+
+		private void OnXValuesChanged(object sender, EventArgs e) => ReadXValues();
+
+		private void ReadXValues()
+		{
+			List<CellReference> references = ReadOperand(RootOf(xValuesBinding), out object[] literal);
+			XValueReferences = references;
+			XValues = references != null ? ReadCells(references).ToArray() : literal;
+		}
+
+		/// <summary>Cached categories, as a category chart's shared axis hands them on.</summary>
+		public void SetXValues(object[] values)
+		{
+			XValues = values;
+		}
+
+		/// <summary>Values computed by the chart itself (a hierarchy's sums), without a reference.</summary>
+		public void SetValuesAndRange(double?[] values)
+		{
+			Values = values;
+		}
+
+		public void SetBubbleSizesFormula(string formula, bool notify)
+		{
+			formula = StripFormulaPrefix(formula);
+			bubbleSizesBinding = ReplaceFormulaReference(bubbleSizesBinding, formula, OnBubbleSizesChanged, OnBubbleSizesChanged);
+			if (bubbleSizesBinding == null)
+			{
+				BubbleSizeReferences = null;
+				BubbleSizes = null;
+				return;
+			}
+			ReadBubbleSizes();
+		}
+
+		private void OnBubbleSizesChanged(object sender, EventArgs e) => ReadBubbleSizes();
+
+		private void ReadBubbleSizes()
+		{
+			List<CellReference> references = ReadOperand(RootOf(bubbleSizesBinding), out object[] literal);
+			BubbleSizeReferences = references;
+			BubbleSizes = ToNumbers(references != null ? ReadCells(references) : (IEnumerable<object>)literal ?? new object[0]);
+		}
+
+		/// <summary>Reads again the parts whose cells lie in the changed ranges.</summary>
+		public void RefreshRanges(List<CellRange4> ranges)
+		{
+			if (NameReference.HasValue && IntersectsRanges(new List<CellReference> { NameReference.Value }, ranges))
+				ReadName();
+			if (IntersectsRanges(ValueReferences, ranges))
+				ReadValues();
+			if (IntersectsRanges(XValueReferences, ranges))
+				ReadXValues();
+			if (IntersectsRanges(BubbleSizeReferences, ranges))
+				ReadBubbleSizes();
+			xErrorBars?.RefreshValues(ranges);
+			yErrorBars?.RefreshValues(ranges);
+		}
+
+		/// <summary>The series formula: =SERIES(name, categories, values, plot order[, bubble sizes]).</summary>
+		public string FormulaA1
+		{
+			get => GetSeriesFormula(false);
+			set => SetSeriesFormula(value);
+		}
+
+		public string FormulaR1C1
+		{
+			get => GetSeriesFormula(true);
+			set => SetSeriesFormula(value);
+		}
+
+		private string GetSeriesFormula(bool r1c1)
+		{
+			string name = FormulaOf(nameBinding, r1c1);
+			if (name == null && !string.IsNullOrEmpty(SeriesName))
+				name = "\"" + SeriesName.Replace("\"", "\"\"") + "\"";
+			var parts = new List<string> { name ?? "", FormulaOf(xValuesBinding, r1c1) ?? "", FormulaOf(valuesBinding, r1c1) ?? "", (PlotOrder + 1).ToString(System.Globalization.CultureInfo.InvariantCulture) };
+			if (bubbleSizesBinding != null)
+				parts.Add(FormulaOf(bubbleSizesBinding, r1c1));
+			return "=SERIES(" + string.Join(",", parts) + ")";
+		}
+
+		private void SetSeriesFormula(string formula)
+		{
+			string text = StripFormulaPrefix(formula)?.Trim() ?? "";
+			if (!text.StartsWith("SERIES(", StringComparison.OrdinalIgnoreCase) || !text.EndsWith(")"))
+				throw new InvalidFormulaException(formula);
+			List<string> args = SplitArguments(text.Substring(7, text.Length - 8));
+			if (args.Count < 3)
+				throw new InvalidFormulaException(formula);
+			SetNameFormula(args[0], true);
+			SetXValuesFormula(args[1], true);
+			SetValuesFormula(args[2], true);
+			if (args.Count > 4)
+				SetBubbleSizesFormula(args[4], true);
+		}
+
+		// Splits at the commas outside parentheses, braces and quotes.
+		private static List<string> SplitArguments(string text)
+		{
+			var args = new List<string>();
+			int depth = 0, start = 0;
+			bool quoted = false;
+			for (int index = 0; index < text.Length; index++)
+			{
+				char c = text[index];
+				if (c == '"' || c == '\'')
+					quoted = !quoted;
+				else if (quoted)
+					continue;
+				else if (c == '(' || c == '{')
+					depth++;
+				else if (c == ')' || c == '}')
+					depth--;
+				else if (c == ',' && depth == 0)
+				{
+					args.Add(text.Substring(start, index - start).Trim());
+					start = index + 1;
+				}
+			}
+			args.Add(text.Substring(start).Trim());
+			return args;
+		}
+
+		/// <summary>
+		/// Reads a numRef/numLit source (error-bar plus/minus): its formula, and the cached or
+		/// literal numbers by point index.
+		/// </summary>
+		public void ExtractValues(OOModels.ExtensionContainer container, out string formula, out List<double?> values)
+		{
+			formula = container?.Content?.Identifier;
+			OOModels.ExtensionPart data = container?.Content != null ? container.Content.ExtensionPart : container?.Extension;
+			values = null;
+			if (data == null)
+				return;
+			int count = (int)(data.Index?.Index ?? 0);
+			foreach (OOModels.NamedRef point in data.NamedRefs)
+				count = Math.Max(count, (int)point.Code + 1);
+			values = new List<double?>(new double?[count]);
+			foreach (OOModels.NamedRef point in data.NamedRefs)
+			{
+				if (double.TryParse(point.Title, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double number))
+					values[(int)point.Code] = number;
+			}
+		}
+
+		/// <summary>The numbers written as a numCache/numLit: one point per value that is set.</summary>
+		public OOModels.ExtensionPart CreateNumericData(string formula, List<CellReference> references, double?[] values)
+		{
+			var data = new OOModels.ExtensionPart { Key = "General" };
+			int count = values != null ? values.Length : 0;
+			data.Index = count;
+			for (int index = 0; index < count; index++)
+			{
+				if (values[index].HasValue)
+					data.NamedRefs.Add(new OOModels.NamedRef { Code = (uint)index, Title = values[index].Value.ToString("R", System.Globalization.CultureInfo.InvariantCulture) });
+			}
+			return data;
+		}
+		#endregion
 	}
 }

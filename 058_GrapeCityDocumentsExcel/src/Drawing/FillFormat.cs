@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 // The outgoing picture fill receives the new value before it is replaced.
                 if (pictureFill != null)
                 {
-                    pictureFill.b(value);
+                    pictureFill.HandOver(value);
                 }
                 PictureFormat previous = pictureFill;
                 pictureFill = value;
@@ -986,9 +986,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                     TextureHorizontalScale = (double)point.Layout.Margin.Value / 100000.0;
                     TextureVerticalScale = (double)point.Layout.Padding.Value / 100000.0;
                 }
-                if (point.Details.ab != null)
+                if (point.Details.Marker != null)
                 {
-                    double transparency = AlphaToTransparency(point.Details.ab.Limits.Value);
+                    double transparency = AlphaToTransparency(point.Details.Marker.Limits.Value);
                     SolidColor.Transparency = transparency;
                     // Assigning through the property also marks Transparency as set locally.
                     Transparency = transparency;
@@ -1360,7 +1360,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // 0.25 gives 75000.
             if (point.Details != null)
             {
-                point.Details.ab = new ShapeRenderOptions
+                point.Details.Marker = new ShapeRenderOptions
                 {
                     Limits = new OoIntSettingD
                     {

@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (this.minusBinding != null && this.minusBinding.Spec != null)
             {
                 FormulaBody body = (FormulaBody)this.minusBinding.Spec;
-                this.minusValues = this.EvaluateOperand(body.Parsed.j, false);
+                this.minusValues = this.EvaluateOperand(body.Parsed.Root, false);
             }
         }
 
@@ -342,7 +342,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (this.plusBinding != null && this.plusBinding.Spec != null)
             {
                 FormulaBody body = (FormulaBody)this.plusBinding.Spec;
-                this.plusValues = this.EvaluateOperand(body.Parsed.j, true);
+                this.plusValues = this.EvaluateOperand(body.Parsed.Root, true);
             }
         }
 
@@ -529,25 +529,25 @@ namespace GrapeCity.Documents.Excel.Drawing
         private void OnPlusFormulaChanged(object sender, EventArgs e)
         {
             FormulaBody body = (FormulaBody)this.plusBinding.Spec;
-            this.plusValues = this.EvaluateOperand(body.Parsed.j, true);
+            this.plusValues = this.EvaluateOperand(body.Parsed.Root, true);
         }
 
         private void OnPlusFormulaUpdated(object sender, EventArgs e)
         {
             FormulaBody body = (FormulaBody)this.plusBinding.Spec;
-            this.plusValues = this.EvaluateOperand(body.Parsed.j, true);
+            this.plusValues = this.EvaluateOperand(body.Parsed.Root, true);
         }
 
         private void OnMinusFormulaChanged(object sender, EventArgs e)
         {
             FormulaBody body = (FormulaBody)this.minusBinding.Spec;
-            this.minusValues = this.EvaluateOperand(body.Parsed.j, false);
+            this.minusValues = this.EvaluateOperand(body.Parsed.Root, false);
         }
 
         private void OnMinusFormulaUpdated(object sender, EventArgs e)
         {
             FormulaBody body = (FormulaBody)this.minusBinding.Spec;
-            this.minusValues = this.EvaluateOperand(body.Parsed.j, false);
+            this.minusValues = this.EvaluateOperand(body.Parsed.Root, false);
         }
 
         private Nullable<double>[] EvaluateOperand(FormulaToken2 token, bool isPlus)

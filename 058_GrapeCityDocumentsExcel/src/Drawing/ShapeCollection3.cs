@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // shape to be a PictureShape with a concrete PictureFormat.
             if(imageUrl != null)
             {
-                ((shape as PictureShape).PictureFormat as PictureFormat).imageUrl = imageUrl;
+                ((shape as PictureShape).PictureFormat as PictureFormat).Url = imageUrl;
             }
             return GetOrCreateExtension<PictureShape3>(shape);
         }

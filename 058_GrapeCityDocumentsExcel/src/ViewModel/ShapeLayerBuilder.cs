@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Numerics;
 using GrapeCity.Documents.Excel.Drawing;
+using PictureFormat = GrapeCity.Documents.Excel.Drawing.PictureFormat; // the picture format class, not the image-kind enum of GrapeCity.Documents.Excel
 
 namespace GrapeCity.Documents.Excel.ViewModel
 {
