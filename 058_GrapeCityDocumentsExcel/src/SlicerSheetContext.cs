@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Excel
 
                 foreach (var sapcc in shapes)
                 {
-                    if (sapcc is GroupModel && (sapcc as GroupModel).c == shape)
+                    if (sapcc is GroupModel && (sapcc as GroupModel).Slicer == shape)
                     {
                         shapes.RemoveShape(sapcc);
                         break;

@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             foreach (var range in series.ValueReferences)
             {
-                var sheet = series.Worksheet.aem(range);
+                var sheet = series.Worksheet.GetSheetDrawingContext(range);
 
                 if (range.RowCount == 1)
                 {

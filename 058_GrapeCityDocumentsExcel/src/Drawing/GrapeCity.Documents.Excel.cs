@@ -218,7 +218,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // is not checked.
             var sheetAccessor = worksheetAccessor.GetSheetDrawingContext(source[0]);
             var isAllValid = true;
-            var valueFromRange = sheetAccessor.rf(source[0].Row, source[0].Column, source[0].RowCount, source[0].ColumnCount, false);
+            var valueFromRange = sheetAccessor.GetValues(source[0].Row, source[0].Column, source[0].RowCount, source[0].ColumnCount, false);
             for (var row = 0; row < source[0].RowCount; row++)
             {
                 for (var col = 0; col < source[0].ColumnCount; col++)

@@ -618,12 +618,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 			// Marks the picture so that a later ToVmlShape call throws instead of writing a
 			// removed shape.
 			syncState = SignaturesCollectionSynchronizationState.PendingRemove;
-			Sheet.xp.qc();
+			Sheet.WorkbookModel.qc();
 		}
 
 		internal override void OnDuplicated()
 		{
-			Sheet.xp.qd();
+			Sheet.WorkbookModel.qd();
 		}
 
 		internal override ShapeBase CloneToSheet(CellRange4 source, int targetRow, int targetColumn, DrawingContext targetSheet, int index, bool moveInPlace = false)

@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             // Only the first value reference is read; a missing sheet or cell or an empty format
             // code gives "General".
-            DrawingContext sheet = chartSource.Worksheet.GetSheet(chartSource.ValueReferences[0]);
+            DrawingContext sheet = chartSource.Worksheet.GetSheetDrawingContext(chartSource.ValueReferences[0]);
             string formatCode = null;
             if (sheet != null)
             {

@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 else if (args.Kind == EditKind.Delete)
                     shape.AdjustForDeletedRanges(args.Items, shape.ObjectPlacement);
 
-                if (!sheet.xp.@is.cx)
+                if (!sheet.WorkbookModel.@is.cx)
                 {
                     shape.RefreshPointsAndSize();
                 }

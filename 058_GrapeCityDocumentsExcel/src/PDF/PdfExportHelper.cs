@@ -975,7 +975,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // No watermark for the publishForGdi path. Otherwise the licence state of the shape's
             // workbook decides.
-            String watermark = publishForGdi ? null : GetImageWatermarkText(shape.OwnerWorksheet.xp as WorkbookDocument);
+            String watermark = publishForGdi ? null : GetImageWatermarkText(shape.OwnerWorksheet.WorkbookModel as WorkbookDocument);
             if (!String.IsNullOrEmpty(watermark))
             {
                 var textFormat = new GrapeCity.Documents.Text.TextFormat() { RecalcFontSizeForFallbackFonts = false };
