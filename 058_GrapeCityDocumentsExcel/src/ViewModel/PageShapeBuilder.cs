@@ -3,6 +3,8 @@ namespace GrapeCity.Documents.Excel.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Numerics;
+using PictureShape = GrapeCity.Documents.Excel.Drawing.PictureShape; // the drawing's picture shape, not the form-field model of this namespace
+using PictureFormat = GrapeCity.Documents.Excel.Drawing.PictureFormat; // the picture format class, not the image-kind enum of GrapeCity.Documents.Excel
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Forms;
 

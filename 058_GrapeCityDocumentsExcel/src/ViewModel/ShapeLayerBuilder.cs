@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Numerics;
 using GrapeCity.Documents.Excel.Drawing;
 using PictureFormat = GrapeCity.Documents.Excel.Drawing.PictureFormat; // the picture format class, not the image-kind enum of GrapeCity.Documents.Excel
+using PictureShape = GrapeCity.Documents.Excel.Drawing.PictureShape; // the drawing's picture shape, not the form-field model of this namespace
 
 namespace GrapeCity.Documents.Excel.ViewModel
 {
