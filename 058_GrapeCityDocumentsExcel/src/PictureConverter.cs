@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using GrapeCity.Documents.Excel.Drawing;
-using PictureFormat = GrapeCity.Documents.Excel.Drawing.PictureFormat; // the picture format class, not the image-kind enum of GrapeCity.Documents.Excel
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
 using HttpUtility = System.Web.HttpUtility;
@@ -29,7 +28,7 @@ namespace GrapeCity.Documents.Excel
 
         internal static void WritePicture(PictureShape a, JsonStreamWriter2 b, RangeMap<double> c = null, RangeMap<double> d = null)
         {
-            var l_imageFormat = a.PictureFormat as PictureFormat;
+            var l_imageFormat = a.PictureFormat as GrapeCity.Documents.Excel.Drawing.PictureFormat;
             b.StartObject();
 
             double lLeft, lRight, lBottom, lTop;
@@ -61,7 +60,7 @@ namespace GrapeCity.Documents.Excel
 
             // The crop is written only when the built model has a source rectangle, and its edges
             // are written as doubles. ParseCropRect truncates them back to int.
-            var lSrcRect = ((PictureFormat)a.PictureFormat).Create(a.OwnerWorksheet.Workbook, true);
+            var lSrcRect = ((GrapeCity.Documents.Excel.Drawing.PictureFormat)a.PictureFormat).Create(a.OwnerWorksheet.Workbook, true);
 
             if (lSrcRect != null)
             {
@@ -70,10 +69,10 @@ namespace GrapeCity.Documents.Excel
                     b.WritePropertyName("srcRect");
                     b.StartObject();
                     var lRect = lSrcRect.Fill3;
-                    b.WriteProperty("l", (double)lRect.Left.b);
-                    b.WriteProperty("t", (double)lRect.Top.b);
-                    b.WriteProperty("r", (double)lRect.Right.b);
-                    b.WriteProperty("b", (double)lRect.Bottom.b);
+                    b.WriteProperty("l", (double)lRect.Left.Value);
+                    b.WriteProperty("t", (double)lRect.Top.Value);
+                    b.WriteProperty("r", (double)lRect.Right.Value);
+                    b.WriteProperty("b", (double)lRect.Bottom.Value);
                     b.EndObject();
                     b.EndProperty();
                 }
@@ -191,7 +190,7 @@ namespace GrapeCity.Documents.Excel
             b.EndObject();
         }
 
-        private static void WriteImageSource(PictureFormat a, JsonStreamWriter2 b)
+        private static void WriteImageSource(GrapeCity.Documents.Excel.Drawing.PictureFormat a, JsonStreamWriter2 b)
         {
             // The method writes nothing when there is neither a link nor any image bytes, and
             // "src" is then left out of the object.
@@ -464,12 +463,12 @@ namespace GrapeCity.Documents.Excel
 
                 if (!string.IsNullOrEmpty(d.Content))
                 {
-                    ((PictureFormat)shape.PictureFormat).Description = d.Content;
+                    ((GrapeCity.Documents.Excel.Drawing.PictureFormat)shape.PictureFormat).Description = d.Content;
                 }
 
                 if (d.CropRect != null)
                 {
-                    ((PictureFormat)shape.PictureFormat).ApplyCropModel(d.CropRect);
+                    ((GrapeCity.Documents.Excel.Drawing.PictureFormat)shape.PictureFormat).ApplyCropModel(d.CropRect);
                 }
 
                 if (!string.IsNullOrEmpty(d.BackColor))

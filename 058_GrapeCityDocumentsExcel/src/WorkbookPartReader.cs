@@ -1,5 +1,4 @@
 using GrapeCity.Documents.Excel.Drawing;
-using PictureFormat = GrapeCity.Documents.Excel.Drawing.PictureFormat; // the picture format class, not the image-kind enum of GrapeCity.Documents.Excel
 using GrapeCity.Documents.Excel.Reader;
 using GrapeCity.Documents.Imaging;
 using System;
@@ -398,7 +397,7 @@ namespace GrapeCity.Documents.Excel
                                 // The bitmap is built over the same stream that is kept in y.a, so
                                 // that stream must stay open for as long as the image is used.
                                 this.Workbook.y.d = new GcBitmap(this.Workbook.y.a);
-                                this.Workbook.y.d.ApplyLicenseKey(PictureFormat.LicenseKey);
+                                this.Workbook.y.d.ApplyLicenseKey(GrapeCity.Documents.Excel.Drawing.PictureFormat.LicenseKey);
                             }
                         }
                     }

@@ -310,14 +310,20 @@ namespace GrapeCity.Documents.Excel.Drawing
                     Transparency = 1.0 - blip.Marker.Limits.Value / 100000.0;
             }
             if (point.Fill3 != null)
-            {
-                cropLeft = (point.Fill3.Left?.Value ?? 0) / 100000.0;
-                cropTop = (point.Fill3.Top?.Value ?? 0) / 100000.0;
-                cropRight = (point.Fill3.Right?.Value ?? 0) / 100000.0;
-                cropBottom = (point.Fill3.Bottom?.Value ?? 0) / 100000.0;
-            }
+                ApplyCropModel(point.Fill3);
             if (point.Layout != null)
                 TextureTiled = true;
+        }
+
+        /// <summary>
+        /// Takes the crop from a srcRect (each edge in 1/1000 of a percent of the picture).
+        /// </summary>
+        public void ApplyCropModel(EdgeValues rect)
+        {
+            cropLeft = (rect.Left?.Value ?? 0) / 100000.0;
+            cropTop = (rect.Top?.Value ?? 0) / 100000.0;
+            cropRight = (rect.Right?.Value ?? 0) / 100000.0;
+            cropBottom = (rect.Bottom?.Value ?? 0) / 100000.0;
         }
 
         /// <summary>

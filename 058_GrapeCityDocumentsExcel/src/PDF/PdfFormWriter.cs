@@ -24,6 +24,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
+using PictureShape = GrapeCity.Documents.Excel.ViewModel.PictureShape; // ambiguity: the form-field button model, as the widget code reads it
 
 internal class PdfFormWriter : ViewModelRendererBase
 {

@@ -3,8 +3,6 @@ namespace GrapeCity.Documents.Excel.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Numerics;
-using PictureShape = GrapeCity.Documents.Excel.Drawing.PictureShape; // the drawing's picture shape, not the form-field model of this namespace
-using PictureFormat = GrapeCity.Documents.Excel.Drawing.PictureFormat; // the picture format class, not the image-kind enum of GrapeCity.Documents.Excel
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Forms;
 
@@ -77,12 +75,12 @@ internal class PageShapeBuilder : ViewModelItem
 				// Moves the shape from sheet coordinates into page coordinates, so the page's
 				// top-left corner becomes the origin.
 				bounds.Offset(-pageBounds.X, -pageBounds.Y);
-				if (item.Shape is PictureShape picture)
+				if (item.Shape is GrapeCity.Documents.Excel.Drawing.PictureShape picture)
 				{
-					double cropX = bounds.X + ((PictureFormat)picture.PictureFormat).GetCropOffsetX();
-					double cropY = bounds.Y + ((PictureFormat)picture.PictureFormat).GetCropOffsetY();
-					double cropWidth = ((PictureFormat)picture.PictureFormat).GetCropWidthRatio();
-					double cropHeight = ((PictureFormat)picture.PictureFormat).GetCropHeightRatio();
+					double cropX = bounds.X + ((GrapeCity.Documents.Excel.Drawing.PictureFormat)picture.PictureFormat).GetCropOffsetX();
+					double cropY = bounds.Y + ((GrapeCity.Documents.Excel.Drawing.PictureFormat)picture.PictureFormat).GetCropOffsetY();
+					double cropWidth = ((GrapeCity.Documents.Excel.Drawing.PictureFormat)picture.PictureFormat).GetCropWidthRatio();
+					double cropHeight = ((GrapeCity.Documents.Excel.Drawing.PictureFormat)picture.PictureFormat).GetCropHeightRatio();
 					DoubleRect cropBounds = new DoubleRect(cropX, cropY, cropWidth, cropHeight);
 					DoubleRect? anchor = bounds;
 					AddPicture(group, bounds, cropBounds, anchor, picture, pageBounds);

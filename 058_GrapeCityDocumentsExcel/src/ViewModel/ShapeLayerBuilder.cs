@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Numerics;
 using GrapeCity.Documents.Excel.Drawing;
-using PictureFormat = GrapeCity.Documents.Excel.Drawing.PictureFormat; // the picture format class, not the image-kind enum of GrapeCity.Documents.Excel
-using PictureShape = GrapeCity.Documents.Excel.Drawing.PictureShape; // the drawing's picture shape, not the form-field model of this namespace
 
 namespace GrapeCity.Documents.Excel.ViewModel
 {
@@ -54,9 +52,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // top-left of the range.
                 bounds.Offset(-origin.X, -origin.Y);
 
-                if (shape.Shape is PictureShape picture)
+                if (shape.Shape is GrapeCity.Documents.Excel.Drawing.PictureShape picture)
                 {
-                    PictureFormat format = (PictureFormat)picture.PictureFormat;
+                    GrapeCity.Documents.Excel.Drawing.PictureFormat format = (GrapeCity.Documents.Excel.Drawing.PictureFormat)picture.PictureFormat;
                     double left = bounds.X + format.GetCropOffsetX();
                     double top = bounds.Y + format.GetCropOffsetY();
                     double width = format.GetCropWidthRatio();
@@ -72,9 +70,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// Adds the image followed by its outline stroke. EMF and WMF pictures return before
         /// anything is added.
         /// </summary>
-        private void AddPicture(ElementGroup group, DoubleRect bounds, DoubleRect imageBounds, DoubleRect? anchor, PictureShape picture, DoubleRect origin)
+        private void AddPicture(ElementGroup group, DoubleRect bounds, DoubleRect imageBounds, DoubleRect? anchor, GrapeCity.Documents.Excel.Drawing.PictureShape picture, DoubleRect origin)
         {
-            PictureFormat format = picture.PictureFormat as PictureFormat;
+            GrapeCity.Documents.Excel.Drawing.PictureFormat format = picture.PictureFormat as GrapeCity.Documents.Excel.Drawing.PictureFormat;
 
             // rotation
             // a tuple(angle,0 none 1 v 2 h 3 h&v,rotatecenter)
