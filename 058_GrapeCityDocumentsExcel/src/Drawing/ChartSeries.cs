@@ -291,6 +291,67 @@ namespace GrapeCity.Documents.Excel.Drawing
 		public bool IsLowerBoundAutoValue { get; set; }
 		#endregion
 
+		#region Ranges and categories
+		/// <summary>The type the series groups and draws with (as loaded or last drawn).</summary>
+		public ChartType EffectiveChartType => DisplayChartType;
+
+		/// <summary>A series the user filtered out of the chart (its values are not drawn).</summary>
+		public bool HasHiddenValues { get; set; }
+
+		/// <summary>Whether the categories are numbers only (a category chart then spaces them by value).</summary>
+		public bool HasNumericCategories { get; set; }
+
+		/// <summary>
+		/// Smallest and largest value; an empty series gives Minimum = double.MaxValue and
+		/// Maximum = double.MinValue, so it takes no part in an axis range.
+		/// </summary>
+		public AxisScaleRange ValueRange => RangeOf(Values);
+
+		/// <summary>The same over the numeric X values (scatter and bubble series).</summary>
+		public AxisScaleRange XValueRange => RangeOf(XValues?.Select(value => ChartTypeHelper.TryConvertToNumber(value, out double? number) ? number : null));
+
+		private static AxisScaleRange RangeOf(IEnumerable<double?> values)
+		{
+			var range = new AxisScaleRange { Minimum = double.MaxValue, Maximum = double.MinValue };
+			if (values == null)
+				return range;
+			foreach (double? value in values)
+			{
+				if (!value.HasValue)
+					continue;
+				range.Minimum = Math.Min(range.Minimum, value.Value);
+				range.Maximum = Math.Max(range.Maximum, value.Value);
+			}
+			return range;
+		}
+
+		/// <summary>
+		/// Levels of the categories: the category cells per point (a two-column category range
+		/// beside one value column gives two).
+		/// </summary>
+		public int GetCategoryCount()
+		{
+			if (XValues == null || Values == null || Values.Length == 0)
+				return 1;
+			return Math.Max(1, XValues.Length / Values.Length);
+		}
+
+		public bool IsMultiLevelXValues => GetCategoryCount() > 1;
+
+		private CategoryTreeBuilder hierarchy;
+
+		/// <summary>The category tree of a treemap or sunburst series (null for other types).</summary>
+		public CategoryTreeBuilder HierarchyDataModel
+		{
+			get
+			{
+				if (ChartType != ChartType.Treemap && ChartType != ChartType.Sunburst)
+					return null;
+				return hierarchy ?? (hierarchy = new CategoryTreeBuilder(this));
+			}
+		}
+		#endregion
+
 		#region Formulas
 		// The sheet watches each of the series' formulas; a change in the cells reads them again.
 		private ITableBinding nameBinding;
@@ -437,6 +498,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		private void ReadValues()
 		{
 			List<CellReference> references = ReadOperand(RootOf(valuesBinding), out object[] literal);
+			hierarchy = null;
 			ValueReferences = references;
 			Values = ToNumbers(references != null ? ReadCells(references) : (IEnumerable<object>)literal ?? new object[0]);
 		}
@@ -467,6 +529,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		private void ReadXValues()
 		{
 			List<CellReference> references = ReadOperand(RootOf(xValuesBinding), out object[] literal);
+			hierarchy = null;
 			XValueReferences = references;
 			XValues = references != null ? ReadCells(references).ToArray() : literal;
 		}

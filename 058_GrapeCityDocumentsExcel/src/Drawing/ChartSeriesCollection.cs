@@ -1243,13 +1243,13 @@ namespace GrapeCity.Documents.Excel.Drawing
 				}
 				else
 				{
-					if (s.gz_.Minimum < minVal)
+					if (s.ValueRange.Minimum < minVal)
 					{
-						minVal = s.gz_.Minimum;
+						minVal = s.ValueRange.Minimum;
 					}
-					if (s.gz_.Maximum > maxVal)
+					if (s.ValueRange.Maximum > maxVal)
 					{
-						maxVal = s.gz_.Maximum;
+						maxVal = s.ValueRange.Maximum;
 					}
 				}
 			}
@@ -1336,15 +1336,15 @@ namespace GrapeCity.Documents.Excel.Drawing
 			double maxVal = double.MinValue;
 			foreach (var s in GetSeriesByAxis(AxisGroup.Secondary))
 			{
-				if (s.gz_.Minimum < minVal)
+				if (s.ValueRange.Minimum < minVal)
 				{
 					// 最小値変更
-					minVal = s.gz_.Minimum;
+					minVal = s.ValueRange.Minimum;
 				}
-				if (s.gz_.Maximum > maxVal)
+				if (s.ValueRange.Maximum > maxVal)
 				{
 					// 最大値変更
-					maxVal = s.gz_.Maximum;
+					maxVal = s.ValueRange.Maximum;
 				}
 			}
 			SecondaryValuesMinMax = new AxisScaleRange { Minimum = minVal, Maximum = maxVal };
@@ -1365,13 +1365,13 @@ namespace GrapeCity.Documents.Excel.Drawing
 			{
 				foreach (var s in list)
 				{
-					if (s.ha_.Minimum < minVal)
+					if (s.XValueRange.Minimum < minVal)
 					{
-						minVal = s.ha_.Minimum;
+						minVal = s.XValueRange.Minimum;
 					}
-					if (s.ha_.Maximum > maxVal)
+					if (s.XValueRange.Maximum > maxVal)
 					{
-						maxVal = s.ha_.Maximum;
+						maxVal = s.XValueRange.Maximum;
 					}
 				}
 				PrimaryXValuesMinMax = new AxisScaleRange { Minimum = minVal, Maximum = maxVal };
@@ -1391,13 +1391,13 @@ namespace GrapeCity.Documents.Excel.Drawing
 			{
 				foreach (var s in list)
 				{
-					if (s.ha_.Minimum < minVal)
+					if (s.XValueRange.Minimum < minVal)
 					{
-						minVal = s.ha_.Minimum;
+						minVal = s.XValueRange.Minimum;
 					}
-					if (s.ha_.Maximum > maxVal)
+					if (s.XValueRange.Maximum > maxVal)
 					{
-						maxVal = s.ha_.Maximum;
+						maxVal = s.XValueRange.Maximum;
 					}
 				}
 				SecondaryXValuesMinMax = new AxisScaleRange { Minimum = minVal, Maximum = maxVal };
@@ -1985,7 +1985,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 					{
 						// Re-evaluates whether the first series' categories are numeric only. Only
 						// category-type charts, meaning kind 1, use that flag.
-						first.hb_ = ChartTypeHelper.IsNumericDataOnly(Extension.Owner.g, first.XValueReferences, first.PlotVisibleOnly);
+						first.HasNumericCategories = ChartTypeHelper.IsNumericDataOnly(Extension.Owner.g, first.XValueReferences, first.PlotVisibleOnly);
 					}
 				}
 			}

@@ -193,9 +193,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 int level = 0;
                 if(series.HierarchyDataModel != null)
                 {
-                    if(series.HierarchyDataModel.hk_ != null && series.HierarchyDataModel.hk_.Count > 0)
+                    if(series.HierarchyDataModel.Nodes != null && series.HierarchyDataModel.Nodes.Count > 0)
                     {
-                        var nodes = series.HierarchyDataModel.hk_;
+                        var nodes = series.HierarchyDataModel.Nodes;
                         level = nodes.Count - 1;
                         for (int i = 0; i < nodes.Count; i++)
                         {

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             this.series = series;
             this.byColumns = this.IsByColumns();
-            this.rows = this.BuildRows(series.gy_, series.Values);
+            this.rows = this.BuildRows(series.XValues, series.Values);
             this.nodes = this.BuildTree();
         }
 

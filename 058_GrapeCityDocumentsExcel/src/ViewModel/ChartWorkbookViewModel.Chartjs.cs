@@ -545,7 +545,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // are flattened point by point.
             if (enc2list != null && enc2list.Count > 0 && enc2list[0] != null && ChartTypeHelper.IsHierarchical(enc2list[0].ChartType))
             {
-                data2d = enc2list[0].HierarchyDataModel.f();
+                data2d = enc2list[0].HierarchyDataModel.GetLeafRows();
             }
             else
             {
@@ -570,7 +570,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var dataOption = new _DataOption() { values = data2d, name = dataName };
             // The date format is chosen only from the first series' flag, and it applies to the
             // whole data option.
-            if (chart.SeriesCollection.b > 0 && chart.SeriesCollection[0].hb_)
+            if (chart.SeriesCollection.b > 0 && chart.SeriesCollection[0].HasNumericCategories)
             {
                 dataOption.dateFormats = new List<string>() { "date" };
             }
@@ -674,7 +674,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     if (info.Items == null)
                     {
                         info.Items = new object[rawValues.Length];
-                        if (serieInfo.hb_)
+                        if (serieInfo.HasNumericCategories)
                         {
                             for (int j = 0; j < rawValues.Length; j++)
                             {
@@ -785,7 +785,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     // Null X values are removed only for hb_ series. This shortens curData
                     // relative to Values, so later indexes go past the end and GetFormattedValue
                     // returns null for them.
-                    if (serieInfo.hb_)
+                    if (serieInfo.HasNumericCategories)
                     {
                         curData = this.RemoveNullValues(curData);
                     }
@@ -798,7 +798,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         if ((curCatAxis != null && !curCatAxis.HasNumericScale() && !ChartTypeHelper.AllValuesArenvoZoOrBlank(curData, false))
                             || ChartTypeHelper.IsPieType(chart.ChartKind))
                         {
-                            var t = this.BuildCategoryLabels(curData, serieInfo.hb_);
+                            var t = this.BuildCategoryLabels(curData, serieInfo.HasNumericCategories);
                             curCateData = t.Item1;
                             curData = t.Item2;
                         }
