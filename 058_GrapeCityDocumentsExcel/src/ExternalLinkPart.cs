@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel
 		public ExternalLinkPart(ExternalLinkContext source, string id) : base("externalLink")
 		{
 			link = source;
-			workbook = link.b();
+			workbook = link.Workbook();
 			relationId = id;
 			Children.Add(new ExternalBookPart(workbook));
 		}
@@ -31,9 +31,9 @@ namespace GrapeCity.Documents.Excel
 			writer.IsInline = false;
 			writer.WriteStartPart("option");
 			writer.WriteStartElement();
-			writer.WriteAttribute("name", link.mlp);
+			writer.WriteAttribute("name", link.FileName);
 
-			string path = link.mlq;
+			string path = link.Path;
 			// A null or empty path is written as an empty attribute rather than skipped.
 			if (String.IsNullOrEmpty(path))
             {

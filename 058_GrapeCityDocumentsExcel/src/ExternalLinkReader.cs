@@ -137,19 +137,19 @@ namespace GrapeCity.Documents.Excel
         if ( name.SheetIndex < 0 )
         {
           // A duplicate name replaces the earlier one, so the last definition in the part wins.
-          if ( !book.Context.CalculationEngine.Names.Contains( newName.Caption ) )
+          if ( !book.Workbook.CalculationEngine.Names.Contains( newName.Caption ) )
           {
-            book.Context.CalculationEngine.Names.Add( newName );
+            book.Workbook.CalculationEngine.Names.Add( newName );
           }
           else
           {
-            book.Context.CalculationEngine.Names.RemoveWithoutPostProcess( newName.Caption );
-            book.Context.CalculationEngine.Names.Add( newName );
+            book.Workbook.CalculationEngine.Names.RemoveWithoutPostProcess( newName.Caption );
+            book.Workbook.CalculationEngine.Names.Add( newName );
           }
         }
         else
         {
-          var sheet = book.GetSheetByIndex( name.SheetIndex, false, false );
+          var sheet = book.GetSheet( name.SheetIndex );
 
           // A name whose sheet index has no sheet is dropped silently.
           if ( sheet != null )
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel
           // sheetId is used both as an index into SheetDataSet and into sheetNames, so the two
           // lists must stay in the same order.
           index = reader.ParseIntValue();
-          sheet = book.SheetDataSet[ index ];
+          sheet = book.Sheets[ index ];
         }
         else if ( name == "refreshError" )
         {

@@ -713,9 +713,9 @@ namespace GrapeCity.Documents.Excel
     	/// </summary>
     	public override void WriteExtras(XmlWriterBase writer)
     	{
-    		Dictionary<string, object> extras = this.workbook.Comments2.bh;
+    		Dictionary<string, object> extras = this.workbook.Comments2.Extras;
     		// Nothing is written when there are no extra parts and no extra dictionary entries.
-    		if (this.Extras.Count == 0 && this.workbook.Comments2.bh.Count == 0)
+    		if (this.Extras.Count == 0 && this.workbook.Comments2.Extras.Count == 0)
     		{
     			return;
     		}
@@ -729,31 +729,31 @@ namespace GrapeCity.Documents.Excel
     				part.WriteXml(writer);
     			}
     		}
-    		if (this.workbook.CalculationEngine.dh || this.workbook.Comments2.e)
+    		if (this.workbook.CalculationEngine.dh || this.workbook.Comments2.AllowDynamicArray)
     		{
     			writer.WriteProperty("allowDynamicArray", true);
     		}
-    		if (this.workbook.Comments2.ax == 1)
+    		if (this.workbook.Comments2.ScrollbarAppearance == 1)
     		{
     			writer.WriteProperty("scrollbarAppearance", 1);
     		}
-    		if (this.workbook.NumberFitMode != cfe.compatibility)
+    		if (this.workbook.NumberFitMode != NumbersFitMode.Mask)
     		{
     			writer.WriteProperty("numbersFitMode", (int)this.workbook.NumberFitMode);
     		}
-    		if (this.workbook.Comments2.b)
+    		if (this.workbook.Comments2.EnableAccessibility)
     		{
     			writer.WriteProperty("enableAccessibility", true);
     		}
-    		if (this.workbook.Comments2.c == cci.cell)
+    		if (this.workbook.Comments2.PivotAreaReference == 0)
     		{
     			writer.WriteProperty("pivotAreaReference", 0);
     		}
-    		if (!this.workbook.Comments2.d)
+    		if (!this.workbook.Comments2.FormulaFormatHint)
     		{
     			writer.WriteProperty("formulaFormatHint", false);
     		}
-    		if (this.workbook.Comments2.f)
+    		if (this.workbook.Comments2.AllowInvalidFormula)
     		{
     			writer.WriteProperty("allowInvalidFormula", true);
     		}
@@ -803,176 +803,176 @@ namespace GrapeCity.Documents.Excel
     		{
     			writer.WriteProperty("tabNavigationVisible", false);
     		}
-    		if (this.workbook.Comments2.av.Kind != 0)
+    		if (this.workbook.Comments2.BackColor.Kind != 0)
     		{
-    			ColorAttributeWriter.WriteColor(this.workbook, "backColor", this.workbook.Comments2.av, writer, false, true, false);
+    			ColorAttributeWriter.WriteColor(this.workbook, "backColor", this.workbook.Comments2.BackColor, writer, false, true, false);
     		}
-    		if (this.workbook.Comments2.au)
+    		if (this.workbook.Comments2.HighlightInvalidData)
     		{
-    			writer.WriteProperty("highlightInvalidData", this.workbook.Comments2.au);
+    			writer.WriteProperty("highlightInvalidData", this.workbook.Comments2.HighlightInvalidData);
     		}
-    		if (this.workbook.Comments2.aw.Kind != 0)
+    		if (this.workbook.Comments2.GrayAreaBackColor.Kind != 0)
     		{
-    			ColorAttributeWriter.WriteColor(this.workbook, "grayAreaBackColor", this.workbook.Comments2.aw, writer, false, true, false);
+    			ColorAttributeWriter.WriteColor(this.workbook, "grayAreaBackColor", this.workbook.Comments2.GrayAreaBackColor, writer, false, true, false);
     		}
-    		if (!this.workbook.Comments2.g)
+    		if (!this.workbook.Comments2.AllowUserDragDrop)
     		{
-    			writer.WriteProperty("allowUserDragDrop", this.workbook.Comments2.g);
+    			writer.WriteProperty("allowUserDragDrop", this.workbook.Comments2.AllowUserDragDrop);
     		}
-    		if (!this.workbook.Comments2.h)
+    		if (!this.workbook.Comments2.AllowUserDragFill)
     		{
-    			writer.WriteProperty("allowUserDragFill", this.workbook.Comments2.h);
+    			writer.WriteProperty("allowUserDragFill", this.workbook.Comments2.AllowUserDragFill);
     		}
-    		if (!this.workbook.Comments2.i)
+    		if (!this.workbook.Comments2.AllowUserZoom)
     		{
-    			writer.WriteProperty("allowUserZoom", this.workbook.Comments2.i);
+    			writer.WriteProperty("allowUserZoom", this.workbook.Comments2.AllowUserZoom);
     		}
-    		if (!this.workbook.Comments2.j)
+    		if (!this.workbook.Comments2.AllowUserResize)
     		{
-    			writer.WriteProperty("allowUserResize", this.workbook.Comments2.j);
+    			writer.WriteProperty("allowUserResize", this.workbook.Comments2.AllowUserResize);
     		}
-    		if (!this.workbook.Comments2.k)
+    		if (!this.workbook.Comments2.AllowUndo)
     		{
-    			writer.WriteProperty("allowUndo", this.workbook.Comments2.k);
+    			writer.WriteProperty("allowUndo", this.workbook.Comments2.AllowUndo);
     		}
-    		if (!this.workbook.Comments2.l)
+    		if (!this.workbook.Comments2.AllowContextMenu)
     		{
-    			writer.WriteProperty("allowContextMenu", this.workbook.Comments2.l);
+    			writer.WriteProperty("allowContextMenu", this.workbook.Comments2.AllowContextMenu);
     		}
-    		if (!this.workbook.Comments2.m)
+    		if (!this.workbook.Comments2.AllowUserDeselect)
     		{
-    			writer.WriteProperty("allowUserDeselect", this.workbook.Comments2.m);
+    			writer.WriteProperty("allowUserDeselect", this.workbook.Comments2.AllowUserDeselect);
     		}
-    		if (this.workbook.Comments2.n != FillOption.Auto)
+    		if (this.workbook.Comments2.DefaultDragFillType != FillOption.Auto)
     		{
-    			writer.WriteProperty("defaultDragFillType", (int)this.workbook.Comments2.n);
+    			writer.WriteProperty("defaultDragFillType", (int)this.workbook.Comments2.DefaultDragFillType);
     		}
-    		if (!this.workbook.Comments2.o)
+    		if (!this.workbook.Comments2.ShowDragFillSmartTag)
     		{
-    			writer.WriteProperty("showDragFillSmartTag", this.workbook.Comments2.o);
+    			writer.WriteProperty("showDragFillSmartTag", this.workbook.Comments2.ShowDragFillSmartTag);
     		}
-    		if (!this.workbook.Comments2.p)
+    		if (!this.workbook.Comments2.ScrollbarShowMax)
     		{
-    			writer.WriteProperty("scrollbarShowMax", this.workbook.Comments2.p);
+    			writer.WriteProperty("scrollbarShowMax", this.workbook.Comments2.ScrollbarShowMax);
     		}
-    		if (this.workbook.Comments2.q)
+    		if (this.workbook.Comments2.ScrollbarMaxAlign)
     		{
-    			writer.WriteProperty("scrollbarMaxAlign", this.workbook.Comments2.q);
+    			writer.WriteProperty("scrollbarMaxAlign", this.workbook.Comments2.ScrollbarMaxAlign);
     		}
-    		if (!this.workbook.Comments2.r)
+    		if (!this.workbook.Comments2.CutCopyIndicatorVisible)
     		{
-    			writer.WriteProperty("cutCopyIndicatorVisible", this.workbook.Comments2.r);
+    			writer.WriteProperty("cutCopyIndicatorVisible", this.workbook.Comments2.CutCopyIndicatorVisible);
     		}
     		// The border colour is compared as an exact string, so "#217346" is treated as the
     		// default but a lowercase or otherwise differently formatted copy of it is written.
-    		if (!this.workbook.Comments2.s.Equals("#217346"))
+    		if (!this.workbook.Comments2.CutCopyIndicatorBorderColor.Equals("#217346"))
     		{
-    			writer.WriteAttribute("cutCopyIndicatorBorderColor", this.workbook.Comments2.s);
+    			writer.WriteAttribute("cutCopyIndicatorBorderColor", this.workbook.Comments2.CutCopyIndicatorBorderColor);
     		}
-    		if (this.workbook.Comments2.t != cbl.none)
+    		if (this.workbook.Comments2.ShowResizeTip != HeaderAxes.None)
     		{
-    			writer.WriteProperty("showResizeTip", (int)this.workbook.Comments2.t);
+    			writer.WriteProperty("showResizeTip", (int)this.workbook.Comments2.ShowResizeTip);
     		}
-    		if (!this.workbook.Comments2.u)
+    		if (!this.workbook.Comments2.ShowDragDropTip)
     		{
-    			writer.WriteProperty("showDragDropTip", this.workbook.Comments2.u);
+    			writer.WriteProperty("showDragDropTip", this.workbook.Comments2.ShowDragDropTip);
     		}
-    		if (!this.workbook.Comments2.v)
+    		if (!this.workbook.Comments2.ShowDragFillTip)
     		{
-    			writer.WriteProperty("showDragFillTip", this.workbook.Comments2.v);
+    			writer.WriteProperty("showDragFillTip", this.workbook.Comments2.ShowDragFillTip);
     		}
-    		if (this.workbook.Comments2.w)
+    		if (this.workbook.Comments2.ScrollIgnoreHidden)
     		{
-    			writer.WriteProperty("scrollIgnoreHidden", this.workbook.Comments2.w);
+    			writer.WriteProperty("scrollIgnoreHidden", this.workbook.Comments2.ScrollIgnoreHidden);
     		}
-    		if (this.workbook.Comments2.x != cbn.none)
+    		if (this.workbook.Comments2.ShowScrollTip != ResizeDirection.None)
     		{
-    			writer.WriteProperty("showScrollTip", (int)this.workbook.Comments2.x);
+    			writer.WriteProperty("showScrollTip", (int)this.workbook.Comments2.ShowScrollTip);
     		}
-    		if (this.workbook.Comments2.y != cbr.none)
+    		if (this.workbook.Comments2.ColumnResizeMode != ViewMode2.Normal)
     		{
-    			writer.WriteProperty("columnResizeMode", (int)this.workbook.Comments2.y);
+    			writer.WriteProperty("columnResizeMode", (int)this.workbook.Comments2.ColumnResizeMode);
     		}
-    		if (this.workbook.Comments2.z != cbr.none)
+    		if (this.workbook.Comments2.RowResizeMode != ViewMode2.Normal)
     		{
-    			writer.WriteProperty("rowResizeMode", (int)this.workbook.Comments2.z);
+    			writer.WriteProperty("rowResizeMode", (int)this.workbook.Comments2.RowResizeMode);
     		}
-    		if (this.workbook.Comments2.aa)
+    		if (this.workbook.Comments2.UseTouchLayout)
     		{
-    			writer.WriteProperty("useTouchLayout", this.workbook.Comments2.aa);
+    			writer.WriteProperty("useTouchLayout", this.workbook.Comments2.UseTouchLayout);
     		}
-    		if (this.workbook.Comments2.ab)
+    		if (this.workbook.Comments2.HideSelection)
     		{
-    			writer.WriteProperty("hideSelection", this.workbook.Comments2.ab);
+    			writer.WriteProperty("hideSelection", this.workbook.Comments2.HideSelection);
     		}
-    		if (!this.workbook.Comments2.ac)
+    		if (!this.workbook.Comments2.AllowUserEditFormula)
     		{
-    			writer.WriteProperty("allowUserEditFormula", this.workbook.Comments2.ac);
+    			writer.WriteProperty("allowUserEditFormula", this.workbook.Comments2.AllowUserEditFormula);
     		}
-    		if (!this.workbook.Comments2.ad)
+    		if (!this.workbook.Comments2.EnableFormulaTextbox)
     		{
-    			writer.WriteProperty("enableFormulaTextbox", this.workbook.Comments2.ad);
+    			writer.WriteProperty("enableFormulaTextbox", this.workbook.Comments2.EnableFormulaTextbox);
     		}
-    		if (this.workbook.Comments2.ae != RenderMode2.Enhanced)
+    		if (this.workbook.Comments2.ResizeZeroIndicator != RenderMode2.Enhanced)
     		{
-    			writer.WriteProperty("resizeZeroIndicator", (int)this.workbook.Comments2.ae);
+    			writer.WriteProperty("resizeZeroIndicator", (int)this.workbook.Comments2.ResizeZeroIndicator);
     		}
-    		if (this.workbook.Comments2.af != cbm.none)
+    		if (this.workbook.Comments2.AutoFitType != CopyTarget.Cell)
     		{
-    			writer.WriteProperty("autoFitType", (int)this.workbook.Comments2.af);
+    			writer.WriteProperty("autoFitType", (int)this.workbook.Comments2.AutoFitType);
     		}
-    		if (this.workbook.Comments2.ag)
+    		if (this.workbook.Comments2.CalcOnDemand)
     		{
-    			writer.WriteProperty("calcOnDemand", this.workbook.Comments2.ag);
+    			writer.WriteProperty("calcOnDemand", this.workbook.Comments2.CalcOnDemand);
     		}
-    		if (!this.workbook.Comments2.ah)
+    		if (!this.workbook.Comments2.DynamicReferences)
     		{
-    			writer.WriteProperty("dynamicReferences", this.workbook.Comments2.ah);
+    			writer.WriteProperty("dynamicReferences", this.workbook.Comments2.DynamicReferences);
     		}
-    		if (!this.workbook.Comments2.ai)
+    		if (!this.workbook.Comments2.AllowCopyPasteExcelStyle)
     		{
-    			writer.WriteProperty("allowCopyPasteExcelStyle", this.workbook.Comments2.ai);
+    			writer.WriteProperty("allowCopyPasteExcelStyle", this.workbook.Comments2.AllowCopyPasteExcelStyle);
     		}
-    		if (this.workbook.Comments2.aj)
+    		if (this.workbook.Comments2.AllowExtendPasteRange)
     		{
-    			writer.WriteProperty("allowExtendPasteRange", this.workbook.Comments2.aj);
+    			writer.WriteProperty("allowExtendPasteRange", this.workbook.Comments2.AllowExtendPasteRange);
     		}
-    		if (this.workbook.Comments2.ak != HeaderMode.AllHeaders)
+    		if (this.workbook.Comments2.CopyPasteHeaderOptions != HeaderMode.AllHeaders)
     		{
-    			writer.WriteProperty("copyPasteHeaderOptions", (int)this.workbook.Comments2.ak);
+    			writer.WriteProperty("copyPasteHeaderOptions", (int)this.workbook.Comments2.CopyPasteHeaderOptions);
     		}
-    		if (this.workbook.Comments2.al)
+    		if (this.workbook.Comments2.AllowUserDragMerge)
     		{
-    			writer.WriteProperty("allowUserDragMerge", this.workbook.Comments2.al);
+    			writer.WriteProperty("allowUserDragMerge", this.workbook.Comments2.AllowUserDragMerge);
     		}
-    		if (this.workbook.Comments2.am)
+    		if (this.workbook.Comments2.ScrollByPixel)
     		{
-    			writer.WriteProperty("scrollByPixel", this.workbook.Comments2.am);
+    			writer.WriteProperty("scrollByPixel", this.workbook.Comments2.ScrollByPixel);
     		}
-    		if (this.workbook.Comments2.an != 5.0)
+    		if (this.workbook.Comments2.ScrollPixel != 5.0)
     		{
-    			writer.WriteProperty("scrollPixel", this.workbook.Comments2.an);
+    			writer.WriteProperty("scrollPixel", this.workbook.Comments2.ScrollPixel);
     		}
-    		if (!this.workbook.Comments2.ao)
+    		if (!this.workbook.Comments2.AllowAutoCreateHyperlink)
     		{
-    			writer.WriteProperty("allowAutoCreateHyperlink", this.workbook.Comments2.ao);
+    			writer.WriteProperty("allowAutoCreateHyperlink", this.workbook.Comments2.AllowAutoCreateHyperlink);
     		}
-    		if (this.workbook.Comments2.ap)
+    		if (this.workbook.Comments2.PasteSkipInvisibleRange)
     		{
-    			writer.WriteProperty("pasteSkipInvisibleRange", this.workbook.Comments2.ap);
+    			writer.WriteProperty("pasteSkipInvisibleRange", this.workbook.Comments2.PasteSkipInvisibleRange);
     		}
-    		if (this.workbook.Comments2.aq)
+    		if (this.workbook.Comments2.AllowAutoExtendFilterRange)
     		{
-    			writer.WriteProperty("allowAutoExtendFilterRange", this.workbook.Comments2.aq);
+    			writer.WriteProperty("allowAutoExtendFilterRange", this.workbook.Comments2.AllowAutoExtendFilterRange);
     		}
-    		if (this.workbook.Comments2.@as)
+    		if (this.workbook.Comments2.SaveChangesForSheet)
     		{
-    			writer.WriteProperty("saveChangesForSheet", this.workbook.Comments2.@as);
+    			writer.WriteProperty("saveChangesForSheet", this.workbook.Comments2.SaveChangesForSheet);
     		}
-    		if (this.workbook.Comments2.be != null)
+    		if (this.workbook.Comments2.BuiltInFileIcons != null)
     		{
     			writer.WriteStartPart("builtInFileIcons");
-    			writer.WriteRawValue2(this.workbook.Comments2.be);
+    			writer.WriteRawValue2(this.workbook.Comments2.BuiltInFileIcons);
     		}
     		// The background image is written only when styles are included. Only the first sheet
     		// whose first background picture has image data is used, and the break ends the sheet
@@ -1017,7 +1017,7 @@ namespace GrapeCity.Documents.Excel
     				}
     			}
     		}
-    		if (this.workbook.Comments2.ay != null && this.workbook.Comments2.ay.Count != 0)
+    		if (this.workbook.Comments2.NamedPatterns != null && this.workbook.Comments2.NamedPatterns.Count != 0)
     		{
     			writer.WriteStartPart("namedPatterns");
     			this.WriteNamedPatterns(this.workbook, writer);
@@ -1025,7 +1025,7 @@ namespace GrapeCity.Documents.Excel
     		// The customList part is always written, even when there are no lists.
     		writer.WriteStartPart("customList");
     		this.WriteCustomLists(this.workbook, writer);
-    		if (this.workbook.Comments2.at != null)
+    		if (this.workbook.Comments2.SparklineTypes != null)
     		{
     			writer.WriteStartPart("sparklineExs");
     			this.WriteSparklineTypes(this.workbook, writer);
@@ -1035,13 +1035,13 @@ namespace GrapeCity.Documents.Excel
     			writer.WriteStartPart("dataManager");
     			writer.WriteRawValue2(this.workbook.gm);
     		}
-    		if (this.workbook.Comments2.bf)
+    		if (this.workbook.Comments2.IncrementalCalculation)
     		{
-    			writer.WriteProperty("incrementalCalculation", this.workbook.Comments2.bf);
+    			writer.WriteProperty("incrementalCalculation", this.workbook.Comments2.IncrementalCalculation);
     		}
-    		if (this.workbook.Comments2.bg != 0)
+    		if (this.workbook.Comments2.AllowDragHeaderToMove != 0)
     		{
-    			writer.WriteProperty("allowDragHeaderToMove", this.workbook.Comments2.bg);
+    			writer.WriteProperty("allowDragHeaderToMove", this.workbook.Comments2.AllowDragHeaderToMove);
     		}
     		// Free-form entries are written last, each under its key as the part name. A key equal
     		// to a built-in property name would produce a second entry with that name.
@@ -1055,10 +1055,10 @@ namespace GrapeCity.Documents.Excel
     	private void WriteSparklineTypes(WorkbookDocument document, XmlWriterBase writer)
     	{
     		writer.WriteStartChildren();
-    		foreach (SparklineEx sparkline in document.Comments2.at)
+    		foreach (SparklineEx sparkline in document.Comments2.SparklineTypes)
     		{
     			writer.WriteStartElement();
-    			writer.WriteAttribute("typeName", sparkline.a);
+    			writer.WriteAttribute("typeName", sparkline.TypeName);
     			writer.WriteEndElement();
     		}
     		writer.WriteEndChildren();
@@ -1069,7 +1069,7 @@ namespace GrapeCity.Documents.Excel
     		// attribute name. Keys must therefore be valid attribute names, and each key appears
     		// only once because they come from a dictionary.
     		writer.WriteStartElement();
-    		foreach (KeyValuePair<string, string> pattern in document.Comments2.ay)
+    		foreach (KeyValuePair<string, string> pattern in document.Comments2.NamedPatterns)
     		{
     			writer.WriteAttribute(pattern.Key, pattern.Value);
     		}
@@ -1078,7 +1078,7 @@ namespace GrapeCity.Documents.Excel
     	private void WriteCustomLists(WorkbookDocument document, XmlWriterBase writer)
     	{
     		writer.WriteStartChildren();
-    		foreach (List<string> list in document.Comments2.ar)
+    		foreach (List<string> list in document.Comments2.CustomLists)
     		{
     			writer.WriteArray(list.ToArray());
     		}

@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel
 
         global::WorkbookProperties Shapes { get; }
 
-        global::CommentCollection Comments2 { get; }
+        SpreadJSWorkbookOptions Comments2 { get; }
 
         global::WorkbookProtection Protection { get; }
 

@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel
             c.StartObject();
             c.WriteProperty(namePropName, b.FileName);
 
-            string d = b.FolderPath;
+            string d = b.Path;
 
             if (string.IsNullOrEmpty(d))
             {
@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel
             c.EndProperty();
 
             c.WritePropertyName(sheetNamesPropName);
-            WorkbookDocument e = b.GetWorkbook();
+            WorkbookDocument e = b.Workbook();
             string[] g = new string[e.Sheets.Count];
             for (int i = 0; i < e.Sheets.Count; i++)
             {
@@ -166,9 +166,9 @@ namespace GrapeCity.Documents.Excel
 
             // Cell values are loaded only after the whole link has been read, because "data" may
             // come before "sheetNames". Only sheets listed in SheetInfos are loaded.
-            foreach (var item in a.SheetInfos)
+            foreach (var item in a.Sheets)
             {
-                if (cellInfo.TryGetValue(item.SheetName, out var info))
+                if (cellInfo.TryGetValue(item.Name, out var info))
                 {
                     item.Sheet.CellValues.Load(info, true);
                 }
@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Excel
                                     path = path.Replace("/", "\\");
                                 }
                             }
-                            a.FolderPath = path;
+                            a.Path = path;
                             break;
                     }
                 }

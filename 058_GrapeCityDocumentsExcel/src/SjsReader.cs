@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel
             {
                 WorkbookLoader.ApplyDefinedNames(workbook, context.ShapeGroups);
             }
-            workbook.Comments2.bh.Remove("frc");
+            workbook.Comments2.Extras.Remove("frc");
         }
 
         private static string GetSheetPartPath(WorkbookContext context, RelationEntry item, out string temp)

@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Excel
     private BookViewCollection sheetViewLists;
     private ChartCollection children;
     private global::WorkbookProperties shapes;
-    private global::CommentCollection comments2;
+    private SpreadJSWorkbookOptions comments2;
     private global::WorkbookProtection protection;
     private global::WorkbookFileSharing hyperlinks;
     private string activeSheetName;
@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel
 
     public global::WorkbookProperties Shapes => this.shapes = this.shapes ?? new global::WorkbookProperties();
 
-    public global::CommentCollection Comments2 => this.comments2 = this.comments2 ?? new global::CommentCollection();
+    public SpreadJSWorkbookOptions Comments2 => this.comments2 = this.comments2 ?? new SpreadJSWorkbookOptions();
 
     public global::WorkbookProtection Protection => this.protection = this.protection ?? new global::WorkbookProtection();
 
@@ -1563,11 +1563,11 @@ namespace GrapeCity.Documents.Excel
       {
         // An empty sheet name means a name scoped to the workbook. Otherwise the name is looked up
         // on that sheet of the linked workbook.
-        jbToMatch = this.ExternalLinks[a - 1].d(c);
+        jbToMatch = this.ExternalLinks[a - 1].FindDefinedName(c);
       }
       else
       {
-        Worksheet3 sheet = this.ExternalLinks[a - 1].i(b);
+        Worksheet3 sheet = this.ExternalLinks[a - 1].GetSheet(b);
         jbToMatch = sheet == null ? (ViewState2) null : sheet.CalculationOptions.FindSheet(c);
       }
       CellReference reference = this.CalculationEngine.GetNameReference(jbToMatch);
@@ -1577,14 +1577,14 @@ namespace GrapeCity.Documents.Excel
 
     CellReference Workbook3.ResolveAreaRef(int a, string b, TableRegion2 c, string d, string e, out int f, out int g)
     {
-      CellReference reference = this.ExternalLinks[a - 1].j.ResolveTableReference(b, c, d, e, out f, out g);
+      CellReference reference = this.ExternalLinks[a - 1].Workbook.ResolveTableReference(b, c, d, e, out f, out g);
       reference.SheetIndex = a;
       return reference;
     }
 
     private string GetLinkDirectory(int a)
     {
-      string hyperlinkTarget = this.ExternalLinks[a].mlq ?? string.Empty;
+      string hyperlinkTarget = this.ExternalLinks[a].Path ?? string.Empty;
       return this.ResolveLinkPath(hyperlinkTarget);
     }
 
@@ -1618,13 +1618,13 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     public string GetLinkName(int a, bool b, string c)
     {
-      string fileName = this.ExternalLinks[a].mlp;
-      if (this.ExternalLinks[a].mlo)
+      string fileName = this.ExternalLinks[a].FileName;
+      if (this.ExternalLinks[a].IsInternal)
       {
         if (b)
         {
           ExternalLinkContext link = this.ExternalLinks[a];
-          return c == fileName && link.a() > 0 && c == link.e(0) ? string.Empty : "[" + fileName + "]";
+          return c == fileName && link.SheetCount > 0 && c == link.GetSheetName(0) ? string.Empty : "[" + fileName + "]";
         }
         return fileName;
       }
@@ -1653,7 +1653,7 @@ namespace GrapeCity.Documents.Excel
         return (IWorksheet3) null;
       if (this.ExternalLinks[a] == null)
         return (IWorksheet3) null;
-      Worksheet3 sheet = this.ExternalLinks[a].i(b);
+      Worksheet3 sheet = this.ExternalLinks[a].GetSheet(b);
       return sheet == null ? (IWorksheet3) null : (IWorksheet3) sheet.CellData;
     }
 
@@ -1669,11 +1669,11 @@ namespace GrapeCity.Documents.Excel
       int num = ((WorkbookDocument) b).FindExternalLink(sourceString, false);
       if (num >= 0)
         return num + 1;
-      ExternalLinkContext link = this.ExternalLinks[a - 1].c();
+      ExternalLinkContext link = this.ExternalLinks[a - 1].Clone();
       if (link != null)
       {
         ((WorkbookDocument) b).ExternalLinks.Add(link);
-        link.i = sourceString;
+        link.FullPath = sourceString;
       }
       return ((WorkbookDocument) b).ExternalLinks.Count;
     }
@@ -1704,7 +1704,7 @@ namespace GrapeCity.Documents.Excel
         if (a.StartsWith("\\") || a.StartsWith("/"))
           a = a.Substring(1);
       }
-      link.i = a;
+      link.FullPath = a;
       this.ExternalLinks.Add(link);
       return this.ExternalLinks.Count - 1;
     }
@@ -1719,8 +1719,8 @@ namespace GrapeCity.Documents.Excel
     {
       foreach (ExternalLinkContext link in this.ExternalLinks)
       {
-        link.mls = (List<FormulaCell2>) null;
-        link.mlt = (List<NameRecord>) null;
+        link.ReferencingFormulas = (List<FormulaCell2>) null;
+        link.ReferencingNames = (List<NameRecord>) null;
       }
       int count = this.Sheets.Count;
       for (int index = 0; index < count; ++index)
@@ -1756,7 +1756,7 @@ namespace GrapeCity.Documents.Excel
       for (int index = 0; index < lfListArray.Length && index < this.ExternalLinks.Count; ++index)
       {
         if (lfListArray[index] != null)
-          this.ExternalLinks[index].mls = lfListArray[index];
+          this.ExternalLinks[index].ReferencingFormulas = lfListArray[index];
       }
       foreach (KeyValuePair<int, Dictionary<string, HashSet<string>>> keyValuePair in this.CalculationEngine.GetReferencedNames())
       {
@@ -1775,7 +1775,7 @@ namespace GrapeCity.Documents.Excel
               lgList.Add(record);
             }
           }
-          this.ExternalLinks[keyValuePair.Key - 1].mlt = lgList;
+          this.ExternalLinks[keyValuePair.Key - 1].ReferencingNames = lgList;
         }
       }
       // Builds the old-to-new map for compacting links. Unused links get -1, and used links are
@@ -1787,7 +1787,7 @@ namespace GrapeCity.Documents.Excel
       bool flag = false;
       for (int index = 0; index < this.ExternalLinks.Count; ++index)
       {
-        if (this.ExternalLinks[index].mls == null && this.ExternalLinks[index].mlt == null)
+        if (this.ExternalLinks[index].ReferencingFormulas == null && this.ExternalLinks[index].ReferencingNames == null)
         {
           numArray[index] = -1;
         }
@@ -1806,7 +1806,7 @@ namespace GrapeCity.Documents.Excel
       // ShiftReferences, so that formulas already point at the compacted numbers.
       for (int index = this.ExternalLinks.Count - 1; index >= 0; --index)
       {
-        if (this.ExternalLinks[index].mls == null && this.ExternalLinks[index].mlt == null)
+        if (this.ExternalLinks[index].ReferencingFormulas == null && this.ExternalLinks[index].ReferencingNames == null)
           this.ExternalLinks.RemoveAt(index);
       }
     }

@@ -94,24 +94,24 @@ namespace GrapeCity.Documents.Excel
             book.y();
             writer.StartObject();
             writer.WriteProperty(DefaultThemeVersion, book.Shapes.DefaultThemeVersion);
-            if (!string.IsNullOrEmpty(book.Comments2.az))
-                writer.WriteProperty(VersionTag, book.Comments2.az);
+            if (!string.IsNullOrEmpty(book.Comments2.Version))
+                writer.WriteProperty(VersionTag, book.Comments2.Version);
             else
                 writer.WriteProperty(VersionTag, CurrentVersion);
-            if (book.Comments2.bf)
-                writer.WriteProperty("incrementalCalculation", book.Comments2.bf);
-            if (book.Comments2.bg != 0)
-                writer.WriteProperty(AllowDragHeaderToMove, book.Comments2.bg);
+            if (book.Comments2.IncrementalCalculation)
+                writer.WriteProperty("incrementalCalculation", book.Comments2.IncrementalCalculation);
+            if (book.Comments2.AllowDragHeaderToMove != 0)
+                writer.WriteProperty(AllowDragHeaderToMove, book.Comments2.AllowDragHeaderToMove);
             if (book.CustomDocumentProperties.Count > 0)
             {
                 writer.WritePropertyName("docProps");
                 WriteDocumentProperties(writer, book);
                 writer.EndProperty();
             }
-            if (book.Comments2.be != null)
+            if (book.Comments2.BuiltInFileIcons != null)
             {
                 writer.WritePropertyName("builtInFileIcons");
-                writer.WriteRawContent(book.Comments2.be);
+                writer.WriteRawContent(book.Comments2.BuiltInFileIcons);
                 writer.EndProperty();
             }
 
@@ -121,95 +121,95 @@ namespace GrapeCity.Documents.Excel
             writer.WriteProperty(SheetCountTag, book.Sheets.Count);
             if (book.NumberFitMode != NumbersFitMode.Mask)
                 writer.WriteProperty(NumbersFitModeTag, (int)book.NumberFitMode);
-            if (book.CalculationEngine.dh || book.Comments2.e)
+            if (book.CalculationEngine.dh || book.Comments2.AllowDynamicArray)
                 writer.WriteProperty(AllowDynamicArrayTag, true);
-            if (book.Comments2.f)
+            if (book.Comments2.AllowInvalidFormula)
                 writer.WriteProperty("allowInvalidFormula", true);
-            if (!book.Comments2.g)
+            if (!book.Comments2.AllowUserDragDrop)
                 writer.WriteProperty("allowUserDragDrop", false);
-            if (!book.Comments2.h)
+            if (!book.Comments2.AllowUserDragFill)
                 writer.WriteProperty("allowUserDragFill", false);
             if (!book.CalculationEngine.dn)
                 writer.WriteProperty(IterativeCalculationTag, false);
-            if (!book.Comments2.i)
+            if (!book.Comments2.AllowUserZoom)
                 writer.WriteProperty("allowUserZoom", false);
-            if (!book.Comments2.j)
+            if (!book.Comments2.AllowUserResize)
                 writer.WriteProperty("allowUserResize", false);
-            if (!book.Comments2.k)
+            if (!book.Comments2.AllowUndo)
                 writer.WriteProperty("allowUndo", false);
-            if (!book.Comments2.l)
+            if (!book.Comments2.AllowContextMenu)
                 writer.WriteProperty("allowContextMenu", false);
-            if (!book.Comments2.m)
+            if (!book.Comments2.AllowUserDeselect)
                 writer.WriteProperty("allowUserDeselect", false);
-            if (book.Comments2.n != FillOption.Auto)
-                writer.WriteProperty("defaultDragFillType", book.Comments2.n);
-            if (!book.Comments2.o)
+            if (book.Comments2.DefaultDragFillType != FillOption.Auto)
+                writer.WriteProperty("defaultDragFillType", book.Comments2.DefaultDragFillType);
+            if (!book.Comments2.ShowDragFillSmartTag)
                 writer.WriteProperty("showDragFillSmartTag", false);
-            if (!book.Comments2.p)
+            if (!book.Comments2.ScrollbarShowMax)
                 writer.WriteProperty("scrollbarShowMax", false);
-            if (book.Comments2.q)
+            if (book.Comments2.ScrollbarMaxAlign)
                 writer.WriteProperty("scrollbarMaxAlign", true);
-            if (!book.Comments2.r)
+            if (!book.Comments2.CutCopyIndicatorVisible)
                 writer.WriteProperty("cutCopyIndicatorVisible", false);
-            if (!book.Comments2.s.Equals("#217346"))
-                writer.WriteProperty("cutCopyIndicatorBorderColor", book.Comments2.s);
-            if (book.Comments2.t != HeaderAxes.None)
-                writer.WriteProperty("showResizeTip", book.Comments2.t);
-            if (!book.Comments2.u)
+            if (!book.Comments2.CutCopyIndicatorBorderColor.Equals("#217346"))
+                writer.WriteProperty("cutCopyIndicatorBorderColor", book.Comments2.CutCopyIndicatorBorderColor);
+            if (book.Comments2.ShowResizeTip != HeaderAxes.None)
+                writer.WriteProperty("showResizeTip", book.Comments2.ShowResizeTip);
+            if (!book.Comments2.ShowDragDropTip)
                 writer.WriteProperty("showDragDropTip", false);
-            if (!book.Comments2.v)
+            if (!book.Comments2.ShowDragFillTip)
                 writer.WriteProperty("showDragFillTip", false);
-            if (book.Comments2.w)
+            if (book.Comments2.ScrollIgnoreHidden)
                 writer.WriteProperty("scrollIgnoreHidden", true);
-            if (book.Comments2.x != ResizeDirection.None)
-                writer.WriteProperty("showScrollTip", book.Comments2.x);
-            if (book.Comments2.y != ViewMode2.Normal)
-                writer.WriteProperty("columnResizeMode", book.Comments2.y);
-            if (book.Comments2.z != ViewMode2.Normal)
-                writer.WriteProperty("rowResizeMode", book.Comments2.z);
-            if (book.Comments2.aa)
-                writer.WriteProperty("useTouchLayout", book.Comments2.aa);
-            if (book.Comments2.ab)
-                writer.WriteProperty("hideSelection", book.Comments2.ab);
-            if (!book.Comments2.ac)
-                writer.WriteProperty("allowUserEditFormula", book.Comments2.ac);
-            if (!book.Comments2.ad)
-                writer.WriteProperty("enableFormulaTextbox", book.Comments2.ad);
-            if (book.Comments2.ae != RenderMode2.Enhanced)
-                writer.WriteProperty("resizeZeroIndicator", book.Comments2.ae);
-            if (book.Comments2.af != CopyTarget.Cell)
-                writer.WriteProperty("autoFitType", book.Comments2.af);
-            if (book.Comments2.ag)
+            if (book.Comments2.ShowScrollTip != ResizeDirection.None)
+                writer.WriteProperty("showScrollTip", book.Comments2.ShowScrollTip);
+            if (book.Comments2.ColumnResizeMode != ViewMode2.Normal)
+                writer.WriteProperty("columnResizeMode", book.Comments2.ColumnResizeMode);
+            if (book.Comments2.RowResizeMode != ViewMode2.Normal)
+                writer.WriteProperty("rowResizeMode", book.Comments2.RowResizeMode);
+            if (book.Comments2.UseTouchLayout)
+                writer.WriteProperty("useTouchLayout", book.Comments2.UseTouchLayout);
+            if (book.Comments2.HideSelection)
+                writer.WriteProperty("hideSelection", book.Comments2.HideSelection);
+            if (!book.Comments2.AllowUserEditFormula)
+                writer.WriteProperty("allowUserEditFormula", book.Comments2.AllowUserEditFormula);
+            if (!book.Comments2.EnableFormulaTextbox)
+                writer.WriteProperty("enableFormulaTextbox", book.Comments2.EnableFormulaTextbox);
+            if (book.Comments2.ResizeZeroIndicator != RenderMode2.Enhanced)
+                writer.WriteProperty("resizeZeroIndicator", book.Comments2.ResizeZeroIndicator);
+            if (book.Comments2.AutoFitType != CopyTarget.Cell)
+                writer.WriteProperty("autoFitType", book.Comments2.AutoFitType);
+            if (book.Comments2.CalcOnDemand)
                 writer.WriteProperty("calcOnDemand", true);
-            if (!book.Comments2.ah)
+            if (!book.Comments2.DynamicReferences)
                 writer.WriteProperty("dynamicReferences", false);
-            if (!book.Comments2.ai)
+            if (!book.Comments2.AllowCopyPasteExcelStyle)
                 writer.WriteProperty("allowCopyPasteExcelStyle", false);
-            if (book.Comments2.aj)
+            if (book.Comments2.AllowExtendPasteRange)
                 writer.WriteProperty("allowExtendPasteRange", true);
-            if (book.Comments2.ak != HeaderMode.AllHeaders)
-                writer.WriteProperty("copyPasteHeaderOptions", book.Comments2.ak);
-            if (book.Comments2.al)
+            if (book.Comments2.CopyPasteHeaderOptions != HeaderMode.AllHeaders)
+                writer.WriteProperty("copyPasteHeaderOptions", book.Comments2.CopyPasteHeaderOptions);
+            if (book.Comments2.AllowUserDragMerge)
                 writer.WriteProperty("allowUserDragMerge", true);
-            if (book.Comments2.am)
+            if (book.Comments2.ScrollByPixel)
                 writer.WriteProperty("scrollByPixel", true);
-            if (book.Comments2.an != 5d)
-                writer.WriteProperty("scrollPixel", book.Comments2.an);
-            if (!book.Comments2.ao)
+            if (book.Comments2.ScrollPixel != 5d)
+                writer.WriteProperty("scrollPixel", book.Comments2.ScrollPixel);
+            if (!book.Comments2.AllowAutoCreateHyperlink)
                 writer.WriteProperty("allowAutoCreateHyperlink", false);
-            if (book.Comments2.ap)
+            if (book.Comments2.PasteSkipInvisibleRange)
                 writer.WriteProperty("pasteSkipInvisibleRange", true);
-            if (book.Comments2.aq)
+            if (book.Comments2.AllowAutoExtendFilterRange)
                 writer.WriteProperty("allowAutoExtendFilterRange", true);
-            if (book.Comments2.@as)
+            if (book.Comments2.SaveChangesForSheet)
                 writer.WriteProperty("saveChangesForSheet", true);
-            if (book.Comments2.ay != null && book.Comments2.ay.Count != 0)
+            if (book.Comments2.NamedPatterns != null && book.Comments2.NamedPatterns.Count != 0)
                 WriteNamedPatterns(book, writer);
             writer.WritePropertyName("customList");
             WriteArrayStrings(book, writer);
             writer.EndProperty();
 
-            if (book.Comments2.at != null)
+            if (book.Comments2.SparklineTypes != null)
                 WriteSparklineExs(book, writer);
             // The same defaults as ReadWorkbookContent: values equal to them are omitted.
             int maxIt = book.CalculationEngine.IterationLimit;
@@ -218,13 +218,13 @@ namespace GrapeCity.Documents.Excel
             double maxValue = book.CalculationEngine.IterationDelta;
             if (maxValue != 0.01)
                 writer.WriteProperty(IterativeCalculationMaximumChangeTag, maxValue);
-            if (book.Comments2.b)
+            if (book.Comments2.EnableAccessibility)
                 writer.WriteProperty(EnableAccessibilityTag, true);
-            if (!book.Comments2.d)
+            if (!book.Comments2.FormulaFormatHint)
                 writer.WriteProperty(FormulaFormatHintTag, false);
-            if (book.Comments2.c == 0)
+            if (book.Comments2.PivotAreaReference == 0)
                 writer.WriteProperty(PivotAreaReferenceTag, 0);
-            if (book.Comments2.ax == 1)
+            if (book.Comments2.ScrollbarAppearance == 1)
                 writer.WriteProperty(ScrollbarAppearanceTag, 1);
             if (book.IsCalculated)
                 writer.WriteProperty(ReferenceStyleTag, 1);
@@ -233,12 +233,12 @@ namespace GrapeCity.Documents.Excel
             // index goes to activeSheetTabIndex.
             writer.WriteProperty("activeSheetIndex", book.ActiveSheet2.wm ? -1 : book.ActiveSheet2.Index);
 
-            if (book.Comments2.au)
-                writer.WriteProperty("highlightInvalidData", book.Comments2.au);
-            if ((byte)book.Comments2.av.lym != 0)
-                StyleWriter.WriteColorProperty(book, "backColor", book.Comments2.av, writer, false, true, false);
-            if ((byte)book.Comments2.aw.lym != 0)
-                StyleWriter.WriteColorProperty(book, "grayAreaBackColor", book.Comments2.aw, writer, false, true, false);
+            if (book.Comments2.HighlightInvalidData)
+                writer.WriteProperty("highlightInvalidData", book.Comments2.HighlightInvalidData);
+            if ((byte)book.Comments2.BackColor.lym != 0)
+                StyleWriter.WriteColorProperty(book, "backColor", book.Comments2.BackColor, writer, false, true, false);
+            if ((byte)book.Comments2.GrayAreaBackColor.lym != 0)
+                StyleWriter.WriteColorProperty(book, "grayAreaBackColor", book.Comments2.GrayAreaBackColor, writer, false, true, false);
 
             // Only the first sheet that has a background picture supplies the workbook-level
             // background image.
@@ -661,10 +661,10 @@ namespace GrapeCity.Documents.Excel
         {
             writer.WritePropertyName("sparklineExs");
             writer.StartArray();
-            foreach (SparklineEx item in book.Comments2.at)
+            foreach (SparklineEx item in book.Comments2.SparklineTypes)
             {
                 writer.StartObject();
-                writer.WriteProperty("typeName", item.a);
+                writer.WriteProperty("typeName", item.TypeName);
                 writer.EndObject();
             }
 
@@ -676,7 +676,7 @@ namespace GrapeCity.Documents.Excel
         {
             writer.WritePropertyName("namedPatterns");
             writer.StartObject();
-            foreach (KeyValuePair<string, string> pattern in book.Comments2.ay)
+            foreach (KeyValuePair<string, string> pattern in book.Comments2.NamedPatterns)
             {
                 writer.WriteProperty(pattern.Key, pattern.Value);
             }
@@ -687,7 +687,7 @@ namespace GrapeCity.Documents.Excel
         private void WriteArrayStrings(WorkbookDocument book, JsonStreamWriter2 writer)
         {
             writer.StartArray();
-            foreach (List<string> strs in book.Comments2.ar)
+            foreach (List<string> strs in book.Comments2.CustomLists)
             {
                 writer.WriteArray(strs.ToArray());
             }
@@ -1651,11 +1651,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "incrementalCalculation":
                             reader.Read();
-                            book.Comments2.bf = Convert.ToBoolean(reader.Value);
+                            book.Comments2.IncrementalCalculation = Convert.ToBoolean(reader.Value);
                             break;
                         case AllowDragHeaderToMove:
                             reader.Read();
-                            book.Comments2.bg = Convert.ToInt32(reader.Value, InvariantFormats.e);
+                            book.Comments2.AllowDragHeaderToMove = Convert.ToInt32(reader.Value, InvariantFormats.e);
                             break;
                         case "docProps":
                             reader.Read();
@@ -1669,11 +1669,11 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "builtInFileIcons":
                             reader.Read();
-                            book.Comments2.be = SheetSerializer2.ReadJsonText(reader);
+                            book.Comments2.BuiltInFileIcons = SheetSerializer2.ReadJsonText(reader);
                             break;
                         case VersionTag:
                             reader.Read();
-                            book.Comments2.az = (string)reader.Value;
+                            book.Comments2.Version = (string)reader.Value;
                             break;
                         case "calculationMode":
                             if (reader.ReadAsInt32().Value != 1)
@@ -1701,23 +1701,23 @@ namespace GrapeCity.Documents.Excel
                             book.CalculationEngine.IterationLimit = maxIt.Value;
                             break;
                         case AllowDynamicArrayTag:
-                            book.Comments2.e = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowDynamicArray = reader.ReadAsBoolean().Value;
                             break;
                         case EnableAccessibilityTag:
                             bool? enableAccess = reader.ReadAsBoolean();
-                            book.Comments2.b = enableAccess.Value;
+                            book.Comments2.EnableAccessibility = enableAccess.Value;
                             break;
                         case PivotAreaReferenceTag:
                             int? pivotRef = reader.ReadAsInt32();
-                            book.Comments2.c = pivotRef.Value;
+                            book.Comments2.PivotAreaReference = pivotRef.Value;
                             break;
                         case FormulaFormatHintTag:
                             bool? fmtHint = reader.ReadAsBoolean();
-                            book.Comments2.d = fmtHint.Value;
+                            book.Comments2.FormulaFormatHint = fmtHint.Value;
                             break;
                         case ScrollbarAppearanceTag:
                             int? appearance = reader.ReadAsInt32();
-                            book.Comments2.ax = appearance.Value;
+                            book.Comments2.ScrollbarAppearance = appearance.Value;
                             break;
                         case TabNavigationVisibleTag:
                             book.CurrentSheetView.TabStrip.NavigationVisible = reader.ReadAsBoolean().Value;
@@ -1791,7 +1791,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case "highlightInvalidData":
                             bool? highlightInvalidData = reader.ReadAsBoolean();
-                            book.Comments2.au = highlightInvalidData.Value;
+                            book.Comments2.HighlightInvalidData = highlightInvalidData.Value;
                             break;
                         case "formatStringNames":
                             this.ReadFormatStringNames(book, reader);
@@ -1799,12 +1799,12 @@ namespace GrapeCity.Documents.Excel
                         case "backColor":
                             string backColor = reader.ReadAsString();
                             if (string.IsNullOrEmpty(backColor)) continue;
-                            book.Comments2.av = StyleWriter.ParseColorInfo(backColor);
+                            book.Comments2.BackColor = StyleWriter.ParseColorInfo(backColor);
                             break;
                         case "grayAreaBackColor":
                             string grayAreaBackColor = reader.ReadAsString();
                             if (string.IsNullOrEmpty(grayAreaBackColor)) continue;
-                            book.Comments2.aw = StyleWriter.ParseColorInfo(grayAreaBackColor);
+                            book.Comments2.GrayAreaBackColor = StyleWriter.ParseColorInfo(grayAreaBackColor);
                             break;
                         case "backgroundImage":
                             {
@@ -1880,127 +1880,127 @@ namespace GrapeCity.Documents.Excel
                             SheetSerializer.ReadSheets(book, reader);
                             break;
                         case "allowInvalidFormula":
-                            book.Comments2.f = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowInvalidFormula = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserDragDrop":
-                            book.Comments2.g = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowUserDragDrop = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserDragFill":
-                            book.Comments2.h = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowUserDragFill = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserZoom":
-                            book.Comments2.i = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowUserZoom = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserResize":
-                            book.Comments2.j = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowUserResize = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUndo":
-                            book.Comments2.k = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowUndo = reader.ReadAsBoolean().Value;
                             break;
                         case "allowContextMenu":
-                            book.Comments2.l = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowContextMenu = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserDeselect":
-                            book.Comments2.m = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowUserDeselect = reader.ReadAsBoolean().Value;
                             break;
                         case "defaultDragFillType":
-                            book.Comments2.n = (FillOption)reader.ReadAsInt32().Value;
+                            book.Comments2.DefaultDragFillType = (FillOption)reader.ReadAsInt32().Value;
                             break;
                         case "showDragFillSmartTag":
-                            book.Comments2.o = reader.ReadAsBoolean().Value;
+                            book.Comments2.ShowDragFillSmartTag = reader.ReadAsBoolean().Value;
                             break;
                         case "scrollbarShowMax":
-                            book.Comments2.p = reader.ReadAsBoolean().Value;
+                            book.Comments2.ScrollbarShowMax = reader.ReadAsBoolean().Value;
                             break;
                         case "scrollbarMaxAlign":
-                            book.Comments2.q = reader.ReadAsBoolean().Value;
+                            book.Comments2.ScrollbarMaxAlign = reader.ReadAsBoolean().Value;
                             break;
                         case "cutCopyIndicatorVisible":
-                            book.Comments2.r = reader.ReadAsBoolean().Value;
+                            book.Comments2.CutCopyIndicatorVisible = reader.ReadAsBoolean().Value;
                             break;
                         case "cutCopyIndicatorBorderColor":
-                            book.Comments2.s = reader.ReadAsString();
+                            book.Comments2.CutCopyIndicatorBorderColor = reader.ReadAsString();
                             break;
                         case "showResizeTip":
-                            book.Comments2.t = (HeaderAxes)reader.ReadAsInt32().Value;
+                            book.Comments2.ShowResizeTip = (HeaderAxes)reader.ReadAsInt32().Value;
                             break;
                         case "showDragDropTip":
-                            book.Comments2.u = reader.ReadAsBoolean().Value;
+                            book.Comments2.ShowDragDropTip = reader.ReadAsBoolean().Value;
                             break;
                         case "showDragFillTip":
-                            book.Comments2.v = reader.ReadAsBoolean().Value;
+                            book.Comments2.ShowDragFillTip = reader.ReadAsBoolean().Value;
                             break;
                         case "scrollIgnoreHidden":
-                            book.Comments2.w = reader.ReadAsBoolean().Value;
+                            book.Comments2.ScrollIgnoreHidden = reader.ReadAsBoolean().Value;
                             break;
                         case "showScrollTip":
-                            book.Comments2.x = (ResizeDirection)reader.ReadAsInt32().Value;
+                            book.Comments2.ShowScrollTip = (ResizeDirection)reader.ReadAsInt32().Value;
                             break;
                         case "columnResizeMode":
-                            book.Comments2.y = (ViewMode2)reader.ReadAsInt32().Value;
+                            book.Comments2.ColumnResizeMode = (ViewMode2)reader.ReadAsInt32().Value;
                             break;
                         case "rowResizeMode":
-                            book.Comments2.z = (ViewMode2)reader.ReadAsInt32().Value;
+                            book.Comments2.RowResizeMode = (ViewMode2)reader.ReadAsInt32().Value;
                             break;
                         case "useTouchLayout":
-                            book.Comments2.aa = reader.ReadAsBoolean().Value;
+                            book.Comments2.UseTouchLayout = reader.ReadAsBoolean().Value;
                             break;
                         case "hideSelection":
-                            book.Comments2.ab = reader.ReadAsBoolean().Value;
+                            book.Comments2.HideSelection = reader.ReadAsBoolean().Value;
                             break;
                         case "allowUserEditFormula":
-                            book.Comments2.ac = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowUserEditFormula = reader.ReadAsBoolean().Value;
                             break;
                         case "enableFormulaTextbox":
-                            book.Comments2.ad = reader.ReadAsBoolean().Value;
+                            book.Comments2.EnableFormulaTextbox = reader.ReadAsBoolean().Value;
                             break;
                         case "resizeZeroIndicator":
-                            book.Comments2.ae = (RenderMode2)reader.ReadAsInt32().Value;
+                            book.Comments2.ResizeZeroIndicator = (RenderMode2)reader.ReadAsInt32().Value;
                             break;
                         case "autoFitType":
-                            book.Comments2.af = (CopyTarget)reader.ReadAsInt32().Value;
+                            book.Comments2.AutoFitType = (CopyTarget)reader.ReadAsInt32().Value;
                             break;
                         case "calcOnDemand":
-                            book.Comments2.ag = reader.ReadAsBoolean().Value;
+                            book.Comments2.CalcOnDemand = reader.ReadAsBoolean().Value;
                             break;
                         case "dynamicReferences":
-                            book.Comments2.ah = reader.ReadAsBoolean().Value;
+                            book.Comments2.DynamicReferences = reader.ReadAsBoolean().Value;
                             break;
                         case "allowCopyPasteExcelStyle":
-                            book.Comments2.ai = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowCopyPasteExcelStyle = reader.ReadAsBoolean().Value;
                             break;
                         case "allowExtendPasteRange":
-                            book.Comments2.aj = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowExtendPasteRange = reader.ReadAsBoolean().Value;
                             break;
                         case "copyPasteHeaderOptions":
-                            book.Comments2.ak = (HeaderMode)reader.ReadAsInt32().Value;
+                            book.Comments2.CopyPasteHeaderOptions = (HeaderMode)reader.ReadAsInt32().Value;
                             break;
                         case "allowUserDragMerge":
-                            book.Comments2.al = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowUserDragMerge = reader.ReadAsBoolean().Value;
                             break;
                         case "scrollByPixel":
-                            book.Comments2.am = reader.ReadAsBoolean().Value;
+                            book.Comments2.ScrollByPixel = reader.ReadAsBoolean().Value;
                             break;
                         case "scrollPixel":
-                            book.Comments2.an = reader.ReadAsDouble().Value;
+                            book.Comments2.ScrollPixel = reader.ReadAsDouble().Value;
                             break;
                         case "allowAutoCreateHyperlink":
-                            book.Comments2.ao = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowAutoCreateHyperlink = reader.ReadAsBoolean().Value;
                             break;
                         case "pasteSkipInvisibleRange":
-                            book.Comments2.ap = reader.ReadAsBoolean().Value;
+                            book.Comments2.PasteSkipInvisibleRange = reader.ReadAsBoolean().Value;
                             break;
                         case "allowAutoExtendFilterRange":
-                            book.Comments2.aq = reader.ReadAsBoolean().Value;
+                            book.Comments2.AllowAutoExtendFilterRange = reader.ReadAsBoolean().Value;
                             break;
                         case "customList":
-                            book.Comments2.ar = ReadArrayStrings(reader);
+                            book.Comments2.CustomLists = ReadArrayStrings(reader);
                             break;
                         case "saveChangesForSheet":
-                            book.Comments2.@as = reader.ReadAsBoolean().Value;
+                            book.Comments2.SaveChangesForSheet = reader.ReadAsBoolean().Value;
                             break;
                         case "namedPatterns":
-                            book.Comments2.ay = ReadNamedPatterns(reader);
+                            book.Comments2.NamedPatterns = ReadNamedPatterns(reader);
                             break;
                         case "tableStyles":
                             ReadTableStyles((IStyleCollection2)book.iw, reader);
@@ -2316,12 +2316,12 @@ namespace GrapeCity.Documents.Excel
                 if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject) exs = new SparklineEx();
                 if (reader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {
-                    if (book.Comments2.at == null)
-                        book.Comments2.at = new List<SparklineEx>();
-                    book.Comments2.at.Add(exs);
+                    if (book.Comments2.SparklineTypes == null)
+                        book.Comments2.SparklineTypes = new List<SparklineEx>();
+                    book.Comments2.SparklineTypes.Add(exs);
                 }
                 if (reader.TokenType == Newtonsoft.Json.JsonToken.PropertyName && reader.Value as string == "typeName")
-                    exs.a = reader.ReadAsString();
+                    exs.TypeName = reader.ReadAsString();
             }
         }
 

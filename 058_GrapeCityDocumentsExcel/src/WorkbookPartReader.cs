@@ -94,11 +94,11 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (pair.Name == "allowDynamicArray")
                     {
-                        workbook.Comments2.e = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowDynamicArray = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "scrollbarAppearance")
                     {
-                        this.Workbook.aq.Comments2.ax = System.Convert.ToInt32(pair.Value);
+                        this.Workbook.aq.Comments2.ScrollbarAppearance = System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "numbersFitMode")
                     {
@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (pair.Name == "allowInvalidFormula")
                     {
-                        this.Workbook.aq.Comments2.f = JsonModelHelper.ToBool(pair.Value);
+                        this.Workbook.aq.Comments2.AllowInvalidFormula = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowSheetReorder")
                     {
@@ -156,19 +156,19 @@ namespace GrapeCity.Documents.Excel
                         string colorStr = pair.StringValue;
                         if (!string.IsNullOrEmpty(colorStr))
                         {
-                            workbook.Comments2.av= (StyleWriter.ParseColorInfo(colorStr));
+                            workbook.Comments2.BackColor= (StyleWriter.ParseColorInfo(colorStr));
                         }
                     }
                     else if (pair.Name == "highlightInvalidData")
                     {
-                        workbook.Comments2.au = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.HighlightInvalidData = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "grayAreaBackColor")
                     {
                         string colorStr = pair.StringValue;
                         if (!string.IsNullOrEmpty(colorStr))
                         {
-                            workbook.Comments2.aw= (StyleWriter.ParseColorInfo(colorStr));
+                            workbook.Comments2.GrayAreaBackColor= (StyleWriter.ParseColorInfo(colorStr));
                         }
                     }
                     else if (pair.Name == "version")
@@ -219,167 +219,167 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (pair.Name == "allowUserDragDrop")
                     {
-                        workbook.Comments2.g = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowUserDragDrop = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowUserDragFill")
                     {
-                        workbook.Comments2.h = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowUserDragFill = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowUserZoom")
                     {
-                        workbook.Comments2.i = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowUserZoom = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowUserResize")
                     {
-                        workbook.Comments2.j = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowUserResize = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowUndo")
                     {
-                        workbook.Comments2.k = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowUndo = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowContextMenu")
                     {
-                        workbook.Comments2.l = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowContextMenu = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowUserDeselect")
                     {
-                        workbook.Comments2.m = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowUserDeselect = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "DefaultDragFillType")
                     {
-                        workbook.Comments2.n = (FillOption)System.Convert.ToInt32(pair.Value);
+                        workbook.Comments2.DefaultDragFillType = (FillOption)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "showDragFillSmartTag")
                     {
-                        workbook.Comments2.o = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.ShowDragFillSmartTag = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "scrollbarShowMax")
                     {
-                        workbook.Comments2.p = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.ScrollbarShowMax = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "scrollbarMaxAlign")
                     {
-                        workbook.Comments2.q = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.ScrollbarMaxAlign = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "cutCopyIndicatorVisible")
                     {
-                        workbook.Comments2.r = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.CutCopyIndicatorVisible = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "CutCopyIndicatorBorderColor")
                     {
-                        workbook.Comments2.s = pair.Value.ToString();
+                        workbook.Comments2.CutCopyIndicatorBorderColor = pair.Value.ToString();
                     }
                     else if (pair.Name == "showResizeTip")
                     {
-                        workbook.Comments2.t = (HeaderAxes)System.Convert.ToInt32(pair.Value);
+                        workbook.Comments2.ShowResizeTip = (HeaderAxes)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "showDragDropTip")
                     {
-                        workbook.Comments2.u = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.ShowDragDropTip = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "showDragFillTip")
                     {
-                        workbook.Comments2.v = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.ShowDragFillTip = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "scrollIgnoreHidden")
                     {
-                        workbook.Comments2.w = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.ScrollIgnoreHidden = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "showScrollTip")
                     {
-                        workbook.Comments2.x = (ResizeDirection)System.Convert.ToInt32(pair.Value);
+                        workbook.Comments2.ShowScrollTip = (ResizeDirection)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "columnResizeMode")
                     {
-                        workbook.Comments2.y = (ViewMode2)System.Convert.ToInt32(pair.Value);
+                        workbook.Comments2.ColumnResizeMode = (ViewMode2)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "rowResizeMode")
                     {
-                        workbook.Comments2.z = (ViewMode2)System.Convert.ToInt32(pair.Value);
+                        workbook.Comments2.RowResizeMode = (ViewMode2)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "useTouchLayout")
                     {
-                        workbook.Comments2.aa = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.UseTouchLayout = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "hideSelection")
                     {
-                        workbook.Comments2.ab = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.HideSelection = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowUserEditFormula")
                     {
-                        workbook.Comments2.ac = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowUserEditFormula = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "enableFormulaTextbox")
                     {
-                        workbook.Comments2.ad = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.EnableFormulaTextbox = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "resizeZeroIndicator")
                     {
-                        workbook.Comments2.ae = (RenderMode2)System.Convert.ToInt32(pair.Value);
+                        workbook.Comments2.ResizeZeroIndicator = (RenderMode2)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "autoFitType")
                     {
-                        workbook.Comments2.af = (CopyTarget)System.Convert.ToInt32(pair.Value);
+                        workbook.Comments2.AutoFitType = (CopyTarget)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "calcOnDemand")
                     {
-                        workbook.Comments2.ag = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.CalcOnDemand = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "dynamicReferences")
                     {
-                        workbook.Comments2.ah = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.DynamicReferences = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowCopyPasteExcelStyle")
                     {
-                        workbook.Comments2.ai = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowCopyPasteExcelStyle = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowExtendPasteRange")
                     {
-                        workbook.Comments2.aj = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowExtendPasteRange = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "CopyPasteHeaderOptions")
                     {
-                        workbook.Comments2.ak = (HeaderMode)System.Convert.ToInt32(pair.Value);
+                        workbook.Comments2.CopyPasteHeaderOptions = (HeaderMode)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "allowUserDragMerge")
                     {
-                        workbook.Comments2.al = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowUserDragMerge = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "scrollByPixel")
                     {
-                        workbook.Comments2.am = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.ScrollByPixel = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "scrollPixel")
                     {
-                        workbook.Comments2.an = System.Convert.ToDouble(pair.Value);
+                        workbook.Comments2.ScrollPixel = System.Convert.ToDouble(pair.Value);
                     }
                     else if (pair.Name == "allowAutoCreateHyperlink")
                     {
-                        workbook.Comments2.ao = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowAutoCreateHyperlink = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "enableAccessibility")
                     {
-                        workbook.Comments2.b = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.EnableAccessibility = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "pivotAreaReference")
                     {
-                        workbook.Comments2.c = System.Convert.ToInt32(pair.Value);
+                        workbook.Comments2.PivotAreaReference = System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "formulaFormatHint")
                     {
-                        workbook.Comments2.d = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.FormulaFormatHint = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "pasteSkipInvisibleRange")
                     {
-                        workbook.Comments2.ap = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.PasteSkipInvisibleRange = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowAutoExtendFilterRange")
                     {
-                        workbook.Comments2.aq = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.AllowAutoExtendFilterRange = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "saveChangesForSheet")
                     {
-                        workbook.Comments2.@as = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.SaveChangesForSheet = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "backgroundImage" && this.Workbook.bg.IncludeStyles)
                     {
@@ -428,7 +428,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 subItem.Add(item.ToString());
                             }
-                            workbook.Comments2.ar.Add(subItem);
+                            workbook.Comments2.CustomLists.Add(subItem);
                         }
                     }
 
@@ -439,7 +439,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             // Dictionary Add throws if the same pattern name appears twice, or if
                             // the dictionary already has that key.
-                            workbook.Comments2.ay.Add(member.Name, member.StringValue);
+                            workbook.Comments2.NamedPatterns.Add(member.Name, member.StringValue);
                         }
                     }
                     else if (pair.Name == "sparklineExs")
@@ -455,16 +455,16 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     if (menInfo.Name == "typeName")
                                     {
-                                        rule.a = menInfo.StringValue;
+                                        rule.TypeName = menInfo.StringValue;
                                     }
                                 }
                                 // The list is created lazily, so it stays null when there are no
                                 // sparkline entries. Entries that are not objects are skipped.
-                                if (workbook.Comments2.at == null)
+                                if (workbook.Comments2.SparklineTypes == null)
                                 {
-                                    workbook.Comments2.at = new List<SparklineEx>();
+                                    workbook.Comments2.SparklineTypes = new List<SparklineEx>();
                                 }
-                                workbook.Comments2.at.Add(rule);
+                                workbook.Comments2.SparklineTypes.Add(rule);
                             }                            
                         }
                     }
@@ -480,20 +480,20 @@ namespace GrapeCity.Documents.Excel
                     else if (pair.Name == "builtInFileIcons")
                     {
                         if (pair.Value is TableJsonNode jsonInfo)
-                            workbook.Comments2.be = jsonInfo.ToString();
+                            workbook.Comments2.BuiltInFileIcons = jsonInfo.ToString();
                     }
                     else if (pair.Name == "incrementalCalculation")
                     {
-                        workbook.Comments2.bf = JsonModelHelper.ToBool(pair.Value);
+                        workbook.Comments2.IncrementalCalculation = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowDragHeaderToMove")
                     {
-                        workbook.Comments2.bg = System.Convert.ToInt32(pair.Value);
+                        workbook.Comments2.AllowDragHeaderToMove = System.Convert.ToInt32(pair.Value);
                     }
                     else
                     {
                         // Dictionary Add throws on a name that is already present.
-                        workbook.Comments2.bh.Add(pair.Name, pair.Value);
+                        workbook.Comments2.Extras.Add(pair.Name, pair.Value);
                     }
 
                 }

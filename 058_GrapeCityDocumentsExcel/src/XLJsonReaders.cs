@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel
                     switch (reader.ReadRaw() as string)
                     {
                     case NameProperty:
-                        context.LinkName = reader.ReadString();
+                        context.FileName = reader.ReadString();
                         break;
                     case PathProperty:
                         string path = reader.ReadString();
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel
                             else if (FileSystemPaths.PathSeparator == '\\')
                                 path = path.Replace("/", "\\");
                         }
-                        context.LinkPath = path;
+                        context.Path = path;
                         break;
                     }
                 }
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
                 // The indexer throws KeyNotFoundException for a sheet that was named in sheetNames
                 // but had no entry in sheetDataSet.
                 RunList<string> values = valuesBySheet[sheet.Name];
-                sheet.Worksheet.CellValues.LoadValues(values, true);
+                sheet.Sheet.CellValues.LoadValues(values, true);
             }
         }
     }
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Excel
                             }
                             else
                             {
-                                sheet = context.GetSheet(sheetId, true, true);
+                                sheet = context.GetSheet(sheetId);
                             }
                             break;
                         case "c_":
