@@ -71,12 +71,10 @@ namespace GrapeCity.Documents.Excel
     }
 
     /// <summary>The cached sheet of that name, compared without case; null when there is none.</summary>
-    public SheetInfo FindSheet(string name)
+    public Worksheet3 FindSheet(string name)
     {
-      return this.Sheets.FirstOrDefault(s => string.Equals(s.Name, name, System.StringComparison.OrdinalIgnoreCase));
+      return this.Sheets.FirstOrDefault(s => string.Equals(s.Name, name, System.StringComparison.OrdinalIgnoreCase))?.Sheet;
     }
-
-    public Worksheet3 GetSheet(string name) => this.FindSheet(name)?.Sheet;
 
     /// <summary>The cached sheet at that index; null when the index is out of range.</summary>
     public Worksheet3 GetSheet(int index)

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel
 		public ExternalLinkPart(ExternalLinkContext source, string id) : base("externalLink")
 		{
 			link = source;
-			workbook = link.Workbook();
+			workbook = link.Workbook;
 			relationId = id;
 			Children.Add(new ExternalBookPart(workbook));
 		}

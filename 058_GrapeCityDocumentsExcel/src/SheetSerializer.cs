@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // Paths starting with "http" are treated as URLs and end with '/'. Other paths end
                 // with the local directory separator, so "C:\x" becomes "C:\x\".
-                char t = d.StartsWith("http") ? '/' : FileSystemPaths.DirectorySeparator;
+                char t = d.StartsWith("http") ? '/' : FileSystemPaths.PathSeparator;
 
                 d = StringUtil.EndsWithChar(d, t) ? d : d + t;
 
@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel
             c.EndProperty();
 
             c.WritePropertyName(sheetNamesPropName);
-            WorkbookDocument e = b.Workbook();
+            WorkbookDocument e = b.Workbook;
             string[] g = new string[e.Sheets.Count];
             for (int i = 0; i < e.Sheets.Count; i++)
             {
@@ -198,11 +198,11 @@ namespace GrapeCity.Documents.Excel
                             // style. A null path throws here.
                             if (!path.StartsWith("http", StringComparison.Ordinal))
                             {
-                                if (FileSystemPaths.DirectorySeparator == '/')
+                                if (FileSystemPaths.PathSeparator == '/')
                                 {
                                     path = path.Replace("\\", "/");
                                 }
-                                else if (FileSystemPaths.DirectorySeparator == '\\')
+                                else if (FileSystemPaths.PathSeparator == '\\')
                                 {
                                     path = path.Replace("/", "\\");
                                 }

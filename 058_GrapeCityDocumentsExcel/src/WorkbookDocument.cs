@@ -1567,7 +1567,7 @@ namespace GrapeCity.Documents.Excel
       }
       else
       {
-        Worksheet3 sheet = this.ExternalLinks[a - 1].GetSheet(b);
+        Worksheet3 sheet = this.ExternalLinks[a - 1].FindSheet(b);
         jbToMatch = sheet == null ? (ViewState2) null : sheet.CalculationOptions.FindSheet(c);
       }
       CellReference reference = this.CalculationEngine.GetNameReference(jbToMatch);
@@ -1653,7 +1653,7 @@ namespace GrapeCity.Documents.Excel
         return (IWorksheet3) null;
       if (this.ExternalLinks[a] == null)
         return (IWorksheet3) null;
-      Worksheet3 sheet = this.ExternalLinks[a].GetSheet(b);
+      Worksheet3 sheet = this.ExternalLinks[a].FindSheet(b);
       return sheet == null ? (IWorksheet3) null : (IWorksheet3) sheet.CellData;
     }
 

@@ -2012,7 +2012,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     public CellReference TryParseReference(string a, TableRegion2 b, string c, string d, out int e, out int f)
     {
-        return core.Workbook.CalculationEngine.ds.dk(a, b, c, d, out e, out f);
+        return core.Workbook.CalculationEngine.Workbook3.dk(a, b, c, d, out e, out f);
     }
 
     public string GetDisplayText(int a, int b)

@@ -36,24 +36,24 @@ namespace GrapeCity.Documents.Excel.Template
 
         public override void WriteTo(FormulaWriter writer, FormulaContext context)
         {
-            writer.e("{");
+            writer.Write("{");
             // Writes ';' between rows and ',' between columns. Values must be non-null here, or
             // GetLength throws.
             for (int r = 0; r < this.values.GetLength(0); r++)
             {
                 if (r > 0)
                 {
-                    writer.e(";");
+                    writer.Write(";");
                 }
                 for (int r2 = 0; r2 < this.values.GetLength(1); r2++)
                 {
                     if (r2 > 0)
                     {
-                        writer.e(",");
+                        writer.Write(",");
                     }
                 }
             }
-            writer.e("}");
+            writer.Write("}");
         }
     }
 }

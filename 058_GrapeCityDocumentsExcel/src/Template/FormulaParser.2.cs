@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Excel.Template
 
       ArrayExpr names = expr as ArrayExpr;
       if (names != null)
-        return new NameListSource(names.Values.ToArray());
+        return new NameListSource(names.Names.ToArray());
 
       OperatorExpression call = expr as OperatorExpression;
       if (call != null)
@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Excel.Template
         IFunction function;
         // Arguments are resolved before the name lookup, so nested references are built even for
         // an unknown function.
-        foreach (Expr arg in call.Arguments)
+        foreach (Expr arg in call.Children)
           args.Add(Evaluate(scope, arg));
         // Lookup is by upper-case name, so a template may write the function in any case; an
         // unknown name yields null rather than an error.
@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Excel.Template
       ParenthesizedExpression paren = expr as ParenthesizedExpression;
       // Parentheses only group, so the single inner expression is evaluated in their place.
       if (paren != null)
-        return Evaluate(scope, paren.Arguments[0]);
+        return Evaluate(scope, paren.Children[0]);
 
       throw new NotSupportedException();
     }

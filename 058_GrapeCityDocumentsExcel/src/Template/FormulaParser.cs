@@ -1875,7 +1875,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
             var writer = new FormulaWriter();
             RenderNode(writer, node, context);
-            return writer.ToFormula(context.Options, context.Style);
+            return writer.ToFormula();
         }
 
         public void RenderNode(FormulaWriter writer, Expr node, FormulaContext context)

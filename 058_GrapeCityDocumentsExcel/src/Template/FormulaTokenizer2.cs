@@ -58,9 +58,9 @@ namespace GrapeCity.Documents.Excel.Template
                         state = this.ReadTokenStart();
                         continue;
                     case TemplateTokenState.Reference:
-                        // options.e selects R1C1 reading of references. When it is false, the A1
+                        // options.UseR1C1 selects R1C1 reading of references. When it is false, the A1
                         // reader is used.
-                        state = ((!options.e)
+                        state = ((!options.UseR1C1)
                             ? this.ReadA1Reference()
                             : this.ReadR1C1Reference());
                         continue;
@@ -112,16 +112,16 @@ namespace GrapeCity.Documents.Excel.Template
                 this.tokenStart = this.position;
                 if (IsDigit(current))
                 {
-                    // With reference parsing on (options.f) and A1 style, a leading digit may
+                    // With reference parsing on (options.ParseReferences) and A1 style, a leading digit may
                     // begin a whole-row range such as "1:3". It goes to the reference reader,
                     // which hands plain numbers back to the number reader.
-                    return (!options.f || options.e)
+                    return (!options.ParseReferences || options.UseR1C1)
                         ? TemplateTokenState.Number
                         : TemplateTokenState.Reference;
                 }
-                // options.a is compared against the decimal separator position in ReadNumber, so a
+                // options.DecimalSeparator is compared against the decimal separator position in ReadNumber, so a
                 // leading separator such as ".5" is read as a number.
-                if (current == options.a)
+                if (current == options.DecimalSeparator)
                 {
                     return TemplateTokenState.Number;
                 }
@@ -152,9 +152,9 @@ namespace GrapeCity.Documents.Excel.Template
                 {
                     return TemplateTokenState.TableItem;
                 }
-                if (options.f)
+                if (options.ParseReferences)
                 {
-                    if (options.e)
+                    if (options.UseR1C1)
                     {
                         switch (current)
                         {
@@ -286,9 +286,9 @@ namespace GrapeCity.Documents.Excel.Template
 
         private bool TryReadSeparator(char c)
         {
-            // options.b is the argument separator character. It is compared first, so it takes
+            // options.ArgumentSeparator is the argument separator character. It is compared first, so it takes
             // precedence over the fixed ';' below if both are the same.
-            if (c == options.b)
+            if (c == options.ArgumentSeparator)
             {
                 this.Skip();
                 this.AddToken(TemplateLexemeKind.Comma);
@@ -395,7 +395,7 @@ namespace GrapeCity.Documents.Excel.Template
         /// <summary>
         /// Extracts row and column numbers from A1 text in [start, end). Letters form a base-26
         /// column where A=1 and AA=27, and digits form a row. Both are converted to 0-based values.
-        /// Relative parts are then shifted by the base column (options.d) or base row (options.c).
+        /// Relative parts are then shifted by the base column (options.ColumnOffset) or base row (options.RowOffset).
         /// </summary>
         private bool TryGetA1Indexes(TemplateReferenceFlags flags, int start, int end, out int first, out int second)
         {
@@ -446,7 +446,7 @@ namespace GrapeCity.Documents.Excel.Template
                     }
                     if (relative)
                     {
-                        column -= this.options.d;
+                        column -= this.options.ColumnOffset;
                     }
                     if ((flags & (TemplateReferenceFlags.Row | TemplateReferenceFlags.Column)) == (TemplateReferenceFlags.Row | TemplateReferenceFlags.Column))
                     {
@@ -488,7 +488,7 @@ namespace GrapeCity.Documents.Excel.Template
                     }
                     if (relative)
                     {
-                        row -= this.options.c;
+                        row -= this.options.RowOffset;
                     }
                     if ((flags & (TemplateReferenceFlags.Row | TemplateReferenceFlags.Column)) == (TemplateReferenceFlags.Row | TemplateReferenceFlags.Column))
                     {
@@ -989,7 +989,7 @@ namespace GrapeCity.Documents.Excel.Template
             }
             // This reader is normally reached only in R1C1 mode, but ReadLogical can route here.
             // In A1 mode a successful R1C1 parse is rejected.
-            if (!this.options.e)
+            if (!this.options.UseR1C1)
             {
                 return TemplateTokenState.Error;
             }
@@ -1017,7 +1017,7 @@ namespace GrapeCity.Documents.Excel.Template
             bool lastRowIsRelative = true;
             bool readFraction = true;
             char current = this.Current();
-            if (current == options.a)
+            if (current == options.DecimalSeparator)
             {
                 current = this.Peek(1);
                 // A lone decimal separator not followed by a digit becomes a Dot token.
@@ -1036,7 +1036,7 @@ namespace GrapeCity.Documents.Excel.Template
                     current = this.Advance();
                 }
                 while (IsDigit(current));
-                if (current != options.a)
+                if (current != options.DecimalSeparator)
                 {
                     readFraction = false;
                     // A colon after digits is taken as a row range only when a digit or "$digit"
@@ -1148,7 +1148,7 @@ namespace GrapeCity.Documents.Excel.Template
                 }
                 return TemplateTokenState.Name;
             }
-            if (options.f)
+            if (options.ParseReferences)
             {
                 return TemplateTokenState.Reference;
             }

@@ -183,39 +183,39 @@ namespace GrapeCity.Documents.Excel.Template
             // a second child exists. Unary nodes built as [null, x] print as "-x" because the null
             // left operand is skipped.
             if (this.Operator != ExpressionOperator.None) {
-                WriteOperand(writer, context, l[0]);
+                WriteOperand(writer, context, Children[0]);
                 WriteOperator(writer, this.Operator);
-                if (l.Count > 1)
-                    WriteOperand(writer, context, l[1]);
+                if (Children.Count > 1)
+                    WriteOperand(writer, context, Children[1]);
                 return;
             }
             // ANCHORARRAY prints as a spill suffix, as in "A1#". SINGLE prints as an
             // implicit-intersection prefix, as in "@A1".
             if (Name == "ANCHORARRAY") {
-                l[0].WriteTo(writer, context);
-                writer.e("#");
+                Children[0].WriteTo(writer, context);
+                writer.Write("#");
                 return;
             }
             if (Name == "SINGLE")
             {
-                writer.e("@");
-                l[0].WriteTo(writer, context);
+                writer.Write("@");
+                Children[0].WriteTo(writer, context);
                 return;
             }
             // A positive book index is written as "[2]!" before the name. Zero or negative writes
             // nothing.
             if (BookIndex > 0)
             {
-                writer.e("[" + this.BookIndex.ToString() + "]!");
+                writer.Write("[" + this.BookIndex.ToString() + "]!");
             }
             string text = Name;
-            writer.e(text);
-            ExpressionFormatter.b(this, writer, context);
-            ExpressionFormatter.a(this, writer, context);
+            writer.Write(text);
+            ExpressionFormatter.WriteArguments(this, writer, context);
+            ExpressionFormatter.CloseArguments(this, writer, context);
         }
         private void WriteOperand(FormulaWriter writer, FormulaContext context, Expr n)
         {
-            if (n == null || n.j)
+            if (n == null || n.IsOmitted)
                 return;
             n.WriteTo(writer, context);
         }
@@ -229,58 +229,58 @@ namespace GrapeCity.Documents.Excel.Template
                 case ExpressionOperator.None:
                     break;
                 case ExpressionOperator.Add:
-                    writer.e("+");
+                    writer.Write("+");
                     break;
                 case ExpressionOperator.Sub:
-                    writer.e("-");
+                    writer.Write("-");
                     break;
                 case ExpressionOperator.Mul:
-                    writer.e("*");
+                    writer.Write("*");
                     break;
                 case ExpressionOperator.Div:
-                    writer.e("/");
+                    writer.Write("/");
                     break;
                 case ExpressionOperator.Exp:
-                    writer.e("^");
+                    writer.Write("^");
                     break;
                 case ExpressionOperator.Per:
-                    writer.e("%");
+                    writer.Write("%");
                     break;
                 case ExpressionOperator.Concat:
-                    writer.e("&");
+                    writer.Write("&");
                     break;
                 case ExpressionOperator.Range:
-                    writer.e(":");
+                    writer.Write(":");
                     break;
                 case ExpressionOperator.Union:
-                    writer.e(",");
+                    writer.Write(",");
                     break;
                 case ExpressionOperator.Intersect:
-                    writer.e(" ");
+                    writer.Write(" ");
                     break;
                 case ExpressionOperator.DynamicRange:
-                    writer.e("#");
+                    writer.Write("#");
                     break;
                 case ExpressionOperator.Single:
-                    writer.e("@");
+                    writer.Write("@");
                     return;
                 case ExpressionOperator.EqualTo:
-                    writer.e("=");
+                    writer.Write("=");
                     break;
                 case ExpressionOperator.NotEqualTo:
-                    writer.e("<>");
+                    writer.Write("<>");
                     break;
                 case ExpressionOperator.LessThan:
-                    writer.e("<");
+                    writer.Write("<");
                     break;
                 case ExpressionOperator.LessThanOrEqualTo:
-                    writer.e("<=");
+                    writer.Write("<=");
                     break;
                 case ExpressionOperator.GreaterThan:
-                    writer.e(">");
+                    writer.Write(">");
                     break;
                 case ExpressionOperator.GreaterThanOrEqualTo:
-                    writer.e(">=");
+                    writer.Write(">=");
                     break;
             }
         }

@@ -11,44 +11,44 @@ namespace GrapeCity.Documents.Excel.Template
     {
         public override ValueKindMask ValueType {
             get {
-                if (l.Count > 0)
-                    return l[0].ValueType;
+                if (Children.Count > 0)
+                    return Children[0].ValueType;
                 else
                     return R.None;
             }
             set {
-                if (l.Count > 0)
-                    l[0].ValueType = value;
+                if (Children.Count > 0)
+                    Children[0].ValueType = value;
             }
         }
         public override ValueKindMask ResultType {
             get {
-                if (l.Count > 0)
-                    return l[0].ResultType;
+                if (Children.Count > 0)
+                    return Children[0].ResultType;
                 else
                     return R.None;
             }
             set {
-                if (l.Count > 0)
-                    l[0].ResultType = value;
+                if (Children.Count > 0)
+                    Children[0].ResultType = value;
             }
         }
         public override bool IsVolatile {
             get {
-                return l.Count > 0 && l[0].IsVolatile;
+                return Children.Count > 0 && Children[0].IsVolatile;
             }
             set {
-                if (l.Count > 0)
-                    l[0].IsVolatile = value;
+                if (Children.Count > 0)
+                    Children[0].IsVolatile = value;
             }
         }
         public override bool IsArray {
             get {
-                return l.Count > 0 && l[0].IsArray;
+                return Children.Count > 0 && Children[0].IsArray;
             }
             set {
-                if (l.Count > 0)
-                    l[0].IsArray = value;
+                if (Children.Count > 0)
+                    Children[0].IsArray = value;
             }
         }
         /// <summary>
@@ -65,15 +65,15 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         public override void WriteTo(FormulaWriter writer, FormulaContext context)
         {
-            writer.e("(");
-            foreach (Expr o in l)
+            writer.Write("(");
+            foreach (Expr o in Children)
             {
                 if (o != null)
                 {
                     o.WriteTo(writer, context);
                 }
             }
-            writer.e(")");
+            writer.Write(")");
         }
     }
 }

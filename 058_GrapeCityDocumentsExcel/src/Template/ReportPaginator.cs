@@ -2413,8 +2413,8 @@ namespace GrapeCity.Documents.Excel.Template
         {
             page.Source = sheet.Name;
             page.Key = sheet.Name;
-            var formulaOptions = new FormulaOptions2(sheet.Workbook.CalculationEngine.ds, 0, 0, FormulaContext3.General, false, false, false, false, null);
-            var parser = new cmn();
+            var formulaOptions = new FormulaOptions2(sheet.Workbook.CalculationEngine.Workbook3, 0, 0, FormulaContext3.General, false, false, false, false, null);
+            var parser = new TemplateExpressionParser();
             var descriptor = parser.ParseTemplate(sheet.Name, formulaOptions);
             if (descriptor != null)
             {
@@ -3598,8 +3598,8 @@ namespace GrapeCity.Documents.Excel.Template
             {
                 return;
             }
-            var formulaOptions = new FormulaOptions2(sheet.Workbook.CalculationEngine.ds, node.StartRow, node.StartColumn, FormulaContext3.General, false, false, false, false, null);
-            var parser = new cmn();
+            var formulaOptions = new FormulaOptions2(sheet.Workbook.CalculationEngine.Workbook3, node.StartRow, node.StartColumn, FormulaContext3.General, false, false, false, false, null);
+            var parser = new TemplateExpressionParser();
             var descriptor = parser.ParseTemplate(node.Source as string, formulaOptions);
             if (descriptor == null)
             {
@@ -3620,8 +3620,8 @@ namespace GrapeCity.Documents.Excel.Template
             node.Code = descriptor.Label;
             if (descriptor.Layout != null)
             {
-                node.IsDirty = descriptor.Layout.k;
-                page.IsDirty |= descriptor.Layout.k;
+                node.IsDirty = descriptor.Layout.HasPageFunction;
+                page.IsDirty |= descriptor.Layout.HasPageFunction;
                 node.PageSetup = descriptor.Layout;
                 if (node.PageSetup is ArrayExpr)
                 {
@@ -3651,9 +3651,9 @@ namespace GrapeCity.Documents.Excel.Template
                     if (expr is CellRefExpr)
                     {
                         var cellRef = (expr as CellRefExpr);
-                        GetOrCreateNode(sheet, cellRef.l, cellRef.m, nodes);
+                        GetOrCreateNode(sheet, cellRef.Row, cellRef.Column, nodes);
                     }
-                    foreach (Expr child in expr.l)
+                    foreach (Expr child in expr.Children)
                     {
                         queue.Enqueue(child);
                     }
@@ -3999,7 +3999,7 @@ namespace GrapeCity.Documents.Excel.Template
                 int distance = int.MaxValue;
                 foreach (ReportNode candidate in dataFields)
                 {
-                    string text2 = (candidate.PageSetup as ArrayExpr).d;
+                    string text2 = (candidate.PageSetup as ArrayExpr).Path;
                     if (string.Equals(text, text2, StringComparison.InvariantCultureIgnoreCase) &&
                         (found == null || Math.Abs(node.StartRow - candidate.StartRow) + Math.Abs(node.StartColumn - candidate.StartColumn) < distance))
                     {
@@ -4007,7 +4007,7 @@ namespace GrapeCity.Documents.Excel.Template
                         distance = Math.Abs(node.StartRow - candidate.StartRow) + Math.Abs(node.StartColumn - candidate.StartColumn);
                     }
 
-                    var list = (from segment in (candidate.PageSetup as ArrayExpr).e
+                    var list = (from segment in (candidate.PageSetup as ArrayExpr).Names
                                 select segment.ToUpper()).ToList();
                     string text3 = string.Join(".", list);
                     if (string.Equals(text, text3, StringComparison.InvariantCultureIgnoreCase) &&
