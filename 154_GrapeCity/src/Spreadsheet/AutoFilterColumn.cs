@@ -353,7 +353,7 @@ namespace GrapeCity.Spreadsheet
 							while (true)
 							{
 								ColorType colorType = color._colorType;
-								if (colorType == ColorType.Auto || colorType == ColorType.NoDefinedColor)
+								if (colorType == ColorType.Auto || colorType == ColorType.None)
 								{
 									filterEntry.FontColor = Color.AutoInternal;
 									break;

@@ -799,7 +799,7 @@ namespace GrapeCity.Spreadsheet
 
 						currentColor = this.CompositeFontColor(data.worksheet, row, column);
 
-						if (currentColor._colorType == ColorType.Empty)
+						if (currentColor._colorType == ColorType.None)
 						{
 							if (!hasRows)
 							{

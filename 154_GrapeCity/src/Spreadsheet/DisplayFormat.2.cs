@@ -166,7 +166,7 @@ partial class DisplayFormat : IInterior
                 // For a solid fill the visible colour is the pattern colour, so Color and
                 // PatternColor swap sources depending on the pattern type.
                 var color = fill.PatternType == PatternType.Solid ? fill._patternColor : fill._backgroundColor;
-                return color._colorType != ColorType.Empty ? color : Color.AutoInternal;
+                return color._colorType != ColorType.None ? color : Color.AutoInternal;
             }
             else
             {
@@ -185,7 +185,7 @@ partial class DisplayFormat : IInterior
             if (fill._gradientEffectId == int.MinValue)
             {
                 var color = fill.PatternType == PatternType.Solid ? fill._backgroundColor : fill._patternColor;
-                return color._colorType != ColorType.Empty ? color : Color.AutoInternal;
+                return color._colorType != ColorType.None ? color : Color.AutoInternal;
             }
             else
             {
@@ -298,7 +298,7 @@ partial class DisplayFormat : IInterior
             if (fill._gradientEffectId == int.MinValue)
             {
                 var color = ((IInterior)this).Color;
-                return color._colorType != ColorType.Empty ? color.Tint : 0;
+                return color._colorType != ColorType.None ? color.Tint : 0;
             }
             else
             {
@@ -321,7 +321,7 @@ partial class DisplayFormat : IInterior
             if (fill._gradientEffectId == int.MinValue)
             {
                 var color = ((IInterior)this).PatternColor;
-                return color._colorType != ColorType.Empty ? color.Tint : 0;
+                return color._colorType != ColorType.None ? color.Tint : 0;
             }
             else
             {

@@ -493,7 +493,11 @@ namespace GrapeCity.Spreadsheet
         Auto = 0,
         ARGB = 2,
         Index = 1,
-        Theme = 3
+        Theme = 3,
+        /// <summary>Only the tint of a change is set (FillImpl's TintAndShade setters): the base colour stays.</summary>
+        Tint = 4,
+        /// <summary>No colour set (Color.EmptyInternal; Font's ColorType_NotSet).</summary>
+        None = 255
     }
 
     public enum ColumnDataType

@@ -3489,7 +3489,7 @@ namespace GrapeCity.Spreadsheet
 					a._style = BorderLineStyle.Unset;
 				}
 			}
-			if (a._color._colorType != ColorType.Unset)
+			if (a._color._colorType != ColorType.None)
 			{
 				if (!a._color.Equals(ref b._color))
 				{

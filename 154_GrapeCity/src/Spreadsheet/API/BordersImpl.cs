@@ -183,7 +183,7 @@ namespace GrapeCity.Spreadsheet.API
 							_cachedBorderData._top._color.Equals(_cachedBorderData._right._color) &&
 							_cachedBorderData._top._color.Equals(_cachedBorderData._bottom._color))
 						{
-							return (_cachedBorderData._top._color._colorType != ColorType.Invalid) ? _cachedBorderData._top._color : Color.AutoInternal;
+							return (_cachedBorderData._top._color._colorType != ColorType.None) ? _cachedBorderData._top._color : Color.AutoInternal;
 						}
 						break;
 				}

@@ -517,7 +517,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 SchemeColor stopColor;
                 // A theme colour stays a theme reference, so the stops follow later theme changes.
                 // Otherwise the resolved ARGB value is used.
-                if (colorFormat.Type == ColorType.SchemeColor)
+                if (colorFormat.Type == GrapeCity.Core.ColorType.SchemeColor)
                 {
                     stopColor = SchemeColor.CreateThemeColor(colorFormat.ObjectThemeColor);
                 }
@@ -617,7 +617,7 @@ namespace GrapeCity.Spreadsheet.Commands
         private bool IsMidtoneSolidFill(IFillFormat fill, Workbook workbook)
         {
             // Other colour kinds, such as unresolved or empty colours, are treated as not midtone.
-            if (fill.Type == FillType.Solid && (fill.ForeColor.Type == ColorType.ARGB || fill.ForeColor.Type == ColorType.SchemeColor))
+            if (fill.Type == FillType.Solid && (fill.ForeColor.Type == GrapeCity.Core.ColorType.ARGB || fill.ForeColor.Type == GrapeCity.Core.ColorType.SchemeColor))
             {
                 Color color = workbook.WorkbookSet.ColorManager.ToArgbColor(workbook, fill.ForeColor.Color);
                 HslColor hslColor = new HslColor(color);

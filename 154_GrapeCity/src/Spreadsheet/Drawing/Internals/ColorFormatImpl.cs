@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         /// SchemeColor for a fore colour, which matches the theme defaults reported by
         /// ObjectThemeColor.
         /// </summary>
-        public override ColorType Type
+        public override GrapeCity.Core.ColorType Type
         {
             get
             {
@@ -131,7 +131,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     }
                     else
                     {
-                        return ColorType.Unspecified;
+                        return GrapeCity.Core.ColorType.Unspecified;
                     }
                 }
                 else
@@ -144,20 +144,20 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     case ColorDefaults.Default:
                         if (!color.IsDefault())
                         {
-                            return ColorType.Unspecified;
+                            return GrapeCity.Core.ColorType.Unspecified;
                         }
                         else if (!_isForeColor)
                         {
-                            return ColorType.ARGB;
+                            return GrapeCity.Core.ColorType.ARGB;
                         }
                         else
                         {
-                            return ColorType.SchemeColor;
+                            return GrapeCity.Core.ColorType.SchemeColor;
                         }
                     case ColorDefaults.Theme:
-                        return ColorType.SchemeColor;
+                        return GrapeCity.Core.ColorType.SchemeColor;
                     default:
-                        return ColorType.ARGB;
+                        return GrapeCity.Core.ColorType.ARGB;
                 }
             }
         }

@@ -12,7 +12,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
         public abstract int ARGB { get; set; }
         public abstract short SchemeColor { get; set; }
         public abstract double TintAndShade { get; set; }
-        public abstract ColorType Type { get; }
+        public abstract GrapeCity.Core.ColorType Type { get; }
         #endregion
 
         /// <summary>

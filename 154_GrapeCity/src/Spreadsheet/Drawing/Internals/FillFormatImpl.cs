@@ -2589,12 +2589,12 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             SchemeColor color2;
             switch (ForeColor.Type)
             {
-                case ColorType.ARGB:
+                case GrapeCity.Core.ColorType.ARGB:
                     // Only the RGB part of the fore colour is kept, since the mask drops the alpha
                     // byte. An unknown colour type falls back to Accent1.
                     color2 = SchemeColor.CreateRgbColor(ForeColor.ARGB & 0xffffff);
                     break;
-                case ColorType.SchemeColor:
+                case GrapeCity.Core.ColorType.SchemeColor:
                     color2 = SchemeColor.CreateThemeColor(ForeColor.ObjectThemeColor);
                     break;
                 default:

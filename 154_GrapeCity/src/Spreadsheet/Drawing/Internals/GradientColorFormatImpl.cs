@@ -264,24 +264,24 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
             }
         }
 
-        public override ColorType Type
+        public override GrapeCity.Core.ColorType Type
         {
             get
             {
                 var gstops = GetGradientStops(_shapes[0], _isText, _isFill, true);
                 if (gstops == null)
                 {
-                    return ColorType.Unspecified;
+                    return GrapeCity.Core.ColorType.Unspecified;
                 }
                 var colorType = gstops[_index].Color.Space;
                 // HSL and theme colors report SchemeColor; every other kind reports ARGB.
                 if (colorType == ColorDefaults.Hsl || colorType == ColorDefaults.Theme)
                 {
-                    return ColorType.SchemeColor;
+                    return GrapeCity.Core.ColorType.SchemeColor;
                 }
                 else
                 {
-                    return ColorType.ARGB;
+                    return GrapeCity.Core.ColorType.ARGB;
                 }
 
             }

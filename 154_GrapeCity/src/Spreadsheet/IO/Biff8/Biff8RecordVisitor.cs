@@ -1811,16 +1811,16 @@ namespace GrapeCity.Spreadsheet.IO.Biff8
         {
             switch ((ColorType)xclrType)
             {
-                case ColorType.Automatic:
+                case ColorType.Auto:
                     return Color.AutoInternal;
 
-                case ColorType.Indexed:
+                case ColorType.Index:
                     return Color.FromIndexedColorInternal((int)xclrValue);
 
-                case ColorType.ARgbValue:
+                case ColorType.ARGB:
                     return FromLongRGBA(xclrValue);
 
-                case ColorType.Themed:
+                case ColorType.Theme:
                     return Color.FromThemeColor((ThemeColors)xclrValue);
             }
             return Color.EmptyInternal;

@@ -592,7 +592,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             var backgroundColor = fill._backgroundColor;
             // A pattern with no foreground colour falls back to the window text colour. Automatic
             // and Solid fills instead become a solid brush of that colour.
-            if (color._colorType == ColorType.None || color._colorType == ColorType.Unknown)
+            if (color._colorType == ColorType.None || color._colorType == ColorType.None)
             {
                 if (fill._patternType == PatternType.Automatic || fill._patternType == PatternType.Solid)
                     return new GrapeCity.Documents.Drawing.SolidBrush(base.ConvertToGdiPlus(color));
@@ -601,7 +601,7 @@ namespace GrapeCity.Spreadsheet.IO.Pdf
             }
             // A missing background colour falls back to the window colour, so the hatch always has
             // two colours.
-            if (backgroundColor._colorType == ColorType.None || backgroundColor._colorType == ColorType.Unknown)
+            if (backgroundColor._colorType == ColorType.None || backgroundColor._colorType == ColorType.None)
             {
                 backgroundColor = Color.FromKnownColor(GrapeCity.Core.KnownColor.Window);
             }

@@ -11,6 +11,7 @@ using GrapeCity.Drawing.Effects;
 
 namespace GrapeCity.Spreadsheet.IO.Pdf
 {
+    using Color = System.Drawing.Color;
     using Drawing = GrapeCity.Drawing;
     using IDrawingContext = GrapeCity.Drawing.IDrawingContext;
     using IDrawingVisual = GrapeCity.Drawing.IDrawingVisual;
