@@ -1,12 +1,12 @@
 using System;
 using System.Text;
 
-namespace GrapeCity.CalcEngine
+namespace GrapeCity
 {
     /// <summary>
     /// Small string and number helpers shared by the parser and the functions.
     /// </summary>
-    internal static class CoreRT
+    internal static partial class CoreRT
     {
         internal static bool IsWhiteSpace(char c) => c == ' ' || c == '\t' || c == '\r' || c == '\n' || c == '\u00A0' || c == '\u3000' || char.IsWhiteSpace(c);
 

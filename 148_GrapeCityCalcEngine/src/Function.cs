@@ -1,6 +1,6 @@
 #nullable disable
 
-using NetUtils = GrapeCity.CalcEngine.CoreRT;
+using NetUtils = GrapeCity.CoreRT;
 using System;
 
 namespace GrapeCity.CalcEngine

@@ -895,7 +895,7 @@ namespace GrapeCity.Native
             var lineCount = lines._size;
             // Right-to-left order only applies to multi-line text. The columns are then placed
             // from the last line to the first, so the first line ends up rightmost.
-            var rightToLeft = (flags & TextFormatFlags.SingleLine) == 0 && (eastAsian || CoreRT.m_f(text));
+            var rightToLeft = (flags & TextFormatFlags.SingleLine) == 0 && (eastAsian || CoreRT.IsRightToLeft(text));
 
             int firstLine;
             int endLine, step;

@@ -252,7 +252,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         /// </summary>
         internal bool IsEmpty()
         {
-            return _type == PivotValueType.Empty && Spreadsheet.Serialization.CoreRT.IsInfinityOrNaN( _number );
+            return _type == PivotValueType.Empty && CoreRT.IsInfinityOrNaN( _number );
         }
 
         internal bool IsEnforcedEmpty()
