@@ -53,7 +53,7 @@ public sealed class TextBodyProperties
     this.fontScale = 1;
     this.shapeGuides = ShapeGuideStorage.Create();
     this.adjustValues = new DynamicArray<ushort>(0);
-    this.AutoFit = ChartDefaults._a;
+    this.AutoFit = ChartDefaults.None;
     // NaN marks an inset as unset. The getters then supply 9.6 horizontally and 4.8 vertically,
     // and the writer omits the attribute.
     this.leftInset = this.rightInset = this.bottomInset = this.topInset = double.NaN;
@@ -494,7 +494,7 @@ public sealed class TextBodyProperties
           switch (reader.LocalName)
           {
             case "normAutofit":
-              this.AutoFit = ChartDefaults._b;
+              this.AutoFit = ChartDefaults.Normal;
               if (reader.MoveToFirstAttribute())
               {
                 do
@@ -522,12 +522,12 @@ public sealed class TextBodyProperties
               ShapeProperties.ImportShapeGuideList(reader, ref this.adjustValues, ref this.shapeGuides);
               continue;
             case "noAutofit":
-              this.AutoFit = ChartDefaults._a;
+              this.AutoFit = ChartDefaults.None;
               continue;
             // The element name is matched with this exact casing; the element "spAutoFit" will not
             // match differently cased names.
             case "spAutoFit":
-              this.AutoFit = ChartDefaults._c;
+              this.AutoFit = ChartDefaults.Rect;
               continue;
             default:
               OpenXmlHelper.IgnoreReadingElement(reader);
@@ -682,10 +682,10 @@ public sealed class TextBodyProperties
     }
     switch (this.AutoFit)
     {
-      case ChartDefaults._a:
+      case ChartDefaults.None:
         OpenXmlHelper.WriteSelfCloseElement(writer, "a", "noAutofit");
         break;
-      case ChartDefaults._b:
+      case ChartDefaults.Normal:
         // Defaults (scale 1, reduction 0) write nothing, so normal autofit with default values is
         // not emitted at all. For example, fontScale 0.925 is written as 92500.
         if (this.fontScale != 1 || this.lineSpacingReduction != 0)
@@ -699,7 +699,7 @@ public sealed class TextBodyProperties
           break;
         }
         break;
-      case ChartDefaults._c:
+      case ChartDefaults.Rect:
         OpenXmlHelper.WriteSelfCloseElement(writer, "a", "spAutoFit");
         break;
     }

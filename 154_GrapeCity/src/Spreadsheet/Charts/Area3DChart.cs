@@ -111,12 +111,12 @@ namespace GrapeCity.Spreadsheet.Charts
             // added to files that lacked it.
             if (this._gapDepth != INVALID_GAP_DEPTH)
             {
-                ChartWriter.WritePropertyWithVal(writer, "gapDepth", this._gapDepth, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "gapDepth", this._gapDepth, prefix);
             }
             base.ExportNode(writer, packagePart, context, parent, ref rImageId, prefix);
             // The series axis id is written after the base axis ids, giving the three-axis order
             // that import reads back.
-            ChartWriter.WritePropertyWithVal(writer, "axId", this._axId3, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "axId", this._axId3, prefix);
         }
 
         internal override ChartType GetChartType(ChartObject chartObject, Series series)

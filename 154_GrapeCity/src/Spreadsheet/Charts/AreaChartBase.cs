@@ -222,11 +222,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Children are written in a fixed order: grouping, varyColors, series, dLbls,
 			// dropLines, then the two axId elements, category before value, matching the order
 			// they are read back.
-			ChartWriter.WritePropertyWithVal(writer, "grouping", this._grouping.GetGrouping(), prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "grouping", this._grouping.GetGrouping(), prefix);
 			// varyColors is written only when false; a true value is left out.
 			if (!this._varyColors)
 			{
-				ChartWriter.WritePropertyWithVal(writer, "varyColors", "0", prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "varyColors", "0", prefix);
 			}
 			int count = this.Count;
 			int i = 0;
@@ -245,8 +245,8 @@ namespace GrapeCity.Spreadsheet.Charts
 				this._dropLines.Export(writer, packagePart, context, ref rImageId, parent, false, "spPr", prefix);
 				writer.WriteEndElement();
 			}
-			ChartWriter.WritePropertyWithVal(writer, "axId", this._catAxId, prefix);
-			ChartWriter.WritePropertyWithVal(writer, "axId", this._valAxId, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "axId", this._catAxId, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "axId", this._valAxId, prefix);
 		}
 
 		internal override void UpdateAxisMinMaxValues(ChartObject chartObject, ref double min, ref double max, IValueAxis axis, Size chartSize)

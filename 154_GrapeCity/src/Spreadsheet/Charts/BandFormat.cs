@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Charts
         internal void Export(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, GrapeCity.Spreadsheet.Drawing.GraphicFrame parent, int count, string prefix = "c")
         {
             writer.WriteStartElement(prefix, "bandFmt", null);
-            ChartWriter.WritePropertyWithVal(writer, "idx", _idx, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "idx", _idx, prefix);
             // An automatic colour is resolved from the chart's colour style before writing, using
             // the band idx out of count bands. It assumes parent holds a ChartObject.
             if (ChartHelper.IsAutoColor(_spPr))

@@ -729,17 +729,17 @@ namespace GrapeCity.Spreadsheet.Charts
             // is missing. A value is therefore restored the same whether it was written or
             // omitted.
             if (_gapWidth != DEFAULT_GAP_DEPTH_OR_WIDTH)
-                ChartWriter.WritePropertyWithVal(writer, "gapWidth", _gapWidth, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "gapWidth", _gapWidth, prefix);
             if (_gapDepth != DEFAULT_GAP_DEPTH_OR_WIDTH)
-                ChartWriter.WritePropertyWithVal(writer, "gapDepth", _gapDepth, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "gapDepth", _gapDepth, prefix);
 
             BarSeries.ExportShape(writer, BarShape);
 
             // The three axId elements are written in category, value, series order, the same order
             // the import uses to assign them.
-            ChartWriter.WritePropertyWithVal(writer, "axId", _catAxisId, prefix);
-            ChartWriter.WritePropertyWithVal(writer, "axId", _valAxisId, prefix);
-            ChartWriter.WritePropertyWithVal(writer, "axId", _axId3, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "axId", _catAxisId, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "axId", _valAxisId, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "axId", _axId3, prefix);
         }
 
         internal override ChartType GetChartType(ChartObject chartObject, Series series)

@@ -192,12 +192,12 @@ namespace GrapeCity.Spreadsheet.Charts
             // Values equal to the defaults (gapWidth 150, overlap 0) are left out of the markup.
             // The reader then keeps the constructor's 150 and the field's 0, so a write and a
             // later read give the same result.
-            if (_gapWidth != 150) ChartWriter.WritePropertyWithVal(writer, "gapWidth", _gapWidth, prefix);
-            if (_overlap != 0) ChartWriter.WritePropertyWithVal(writer, "overlap", _overlap, prefix);
+            if (_gapWidth != 150) OpenXmlHelper.WritePropertyWithVal(writer, "gapWidth", _gapWidth, prefix);
+            if (_overlap != 0) OpenXmlHelper.WritePropertyWithVal(writer, "overlap", _overlap, prefix);
             // The category axis id is written before the value axis id, and serLines is written
             // after both.
-            ChartWriter.WritePropertyWithVal(writer, "axId", _catAxisId, prefix);
-            ChartWriter.WritePropertyWithVal(writer, "axId", _valAxisId, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "axId", _catAxisId, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "axId", _valAxisId, prefix);
             if (_serLines != null)
             {
                 writer.WriteStartElement(prefix, "serLines", null);

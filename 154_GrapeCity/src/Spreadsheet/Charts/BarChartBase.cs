@@ -490,14 +490,14 @@ internal abstract class BarChartBase : Chart<BarSeries>
     {
         // Elements are written in schema order: barDir, grouping, varyColors, ser, dLbls.
         // Reordering them can make the file invalid for other readers.
-        ChartWriter.WritePropertyWithVal(writer, "barDir", this._barDir == BarDirection.Column ? "col" : "bar", prefix);
+        OpenXmlHelper.WritePropertyWithVal(writer, "barDir", this._barDir == BarDirection.Column ? "col" : "bar", prefix);
 
-        ChartWriter.WritePropertyWithVal(writer, "grouping", this._grouping.GetBarGrouping(), prefix);
+        OpenXmlHelper.WritePropertyWithVal(writer, "grouping", this._grouping.GetBarGrouping(), prefix);
 
         // Written only when false. Its absence on import leaves _varyColors at its initial false,
         // so the value survives a round trip either way.
         if (!this._varyColors)
-            ChartWriter.WritePropertyWithVal(writer, "varyColors", "0", prefix); // only write when value is false
+            OpenXmlHelper.WritePropertyWithVal(writer, "varyColors", "0", prefix); // only write when value is false
 
         for (int i = 0, n = this.Count; i < n; ++i)
             this[i].Export(writer, packagePart, context, parent, this, ref rImageId, prefix, "ser");

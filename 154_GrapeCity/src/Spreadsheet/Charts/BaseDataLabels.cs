@@ -309,7 +309,7 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 if (IsSet(DataLabelVisibilities.LeaderLines))
                 {
-                    ChartWriter.WritePropertyWithVal(writer, "showLeaderLines", ShowLeaderLines, extensionPrefix);
+                    OpenXmlHelper.WritePropertyWithVal(writer, "showLeaderLines", ShowLeaderLines, extensionPrefix);
                 }
 
                 if (_leaderLines != null)

@@ -156,11 +156,11 @@ namespace GrapeCity.Spreadsheet.Charts
             }
             if (!double.IsNaN(BinSize))
             {
-                ChartWriter.WritePropertyWithVal(writer, "binSize", BinSize, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "binSize", BinSize, prefix);
             }
             if (BinCount > 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "binCount", BinCount, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "binCount", BinCount, prefix);
             }
             writer.WriteEndElement();
         }

@@ -315,16 +315,16 @@ namespace GrapeCity.Spreadsheet.Charts
             // 100 is the default, so it is only written when it differs. Import keeps 100 when the
             // element is absent.
             if (_bubbleScale != 100)
-                ChartWriter.WritePropertyWithVal(writer, "bubbleScale", _bubbleScale, prefix);
-            ChartWriter.WritePropertyWithVal(writer, "showNegBubbles", _showNegBubbles, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "bubbleScale", _bubbleScale, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "showNegBubbles", _showNegBubbles, prefix);
             // Any value other than Width is written as "area".
             switch (_sizeRepresents)
             {
                 case SizeRepresents.Width:
-                    ChartWriter.WritePropertyWithVal(writer, "sizeRepresents", "w", prefix);
+                    OpenXmlHelper.WritePropertyWithVal(writer, "sizeRepresents", "w", prefix);
                     break;
                 default:
-                    ChartWriter.WritePropertyWithVal(writer, "sizeRepresents", "area", prefix);
+                    OpenXmlHelper.WritePropertyWithVal(writer, "sizeRepresents", "area", prefix);
                     break;
             }
         }

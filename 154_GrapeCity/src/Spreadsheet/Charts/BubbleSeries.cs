@@ -140,7 +140,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			if (!_invertIfNegative)
 			{
 				// c:invertIfNegative默认值为true，当为false时，才导出标记。                
-				ChartWriter.WritePropertyWithVal(writer, "invertIfNegative", "0", prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "invertIfNegative", "0", prefix);
 			}
 
 			base.ExportNode(writer, packagePart, context, parent, chart, ref rImageId, prefix);
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			if (_bubble3D != null)
 			{
-				ChartWriter.WritePropertyWithVal(writer, "bubble3D", _bubble3D.Value ? "1" : "0", prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "bubble3D", _bubble3D.Value ? "1" : "0", prefix);
 			}
 		}
 

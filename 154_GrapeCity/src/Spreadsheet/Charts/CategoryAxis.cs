@@ -324,7 +324,7 @@ namespace GrapeCity.Spreadsheet.Charts
         private protected override void ExportCore(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, GraphicFrame parent, ref int rImageId, string prefix)
         {
             base.ExportCore(writer, packagePart, context, parent, ref rImageId, prefix);
-            ChartWriter.WritePropertyWithVal(writer, "auto", Auto ? "1" : "0", prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "auto", Auto ? "1" : "0", prefix);
             string value;
             switch (this._lblAlgn)
             {
@@ -338,28 +338,28 @@ namespace GrapeCity.Spreadsheet.Charts
                     value = "ctr";
                     break;
             }
-            ChartWriter.WritePropertyWithVal(writer, "lblAlgn", value, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "lblAlgn", value, prefix);
 
-            ChartWriter.WritePropertyWithVal(writer, "lblOffset", this._lblOffset, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "lblOffset", this._lblOffset, prefix);
             ExportTimeUnit(writer, this._baseTimeUnit, "baseTimeUnit");
             // Zero means no value was set, so the element is left out and readers use their
             // automatic unit.
             if (this._majorUnit != 0d)
             {
-                ChartWriter.WritePropertyWithVal(writer, "majorUnit", _majorUnit, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "majorUnit", _majorUnit, prefix);
             }
             ExportTimeUnit(writer, this._majorTimeUnit, "majorTimeUnit");
             if (this._minorUnit != 0d)
             {
-                ChartWriter.WritePropertyWithVal(writer, "minorUnit", _minorUnit, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "minorUnit", _minorUnit, prefix);
             }
             ExportTimeUnit(writer, this._minorTimeUnit, "minorTimeUnit");
             // -1 means no skip was set, and the element is omitted.
             if (this._tickLblSkip != -1)
-                ChartWriter.WritePropertyWithVal(writer, "tickLblSkip", _tickLblSkip, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "tickLblSkip", _tickLblSkip, prefix);
             if (this._tickMarkSkip != -1)
-                ChartWriter.WritePropertyWithVal(writer, "tickMarkSkip", _tickMarkSkip, prefix);
-            ChartWriter.WritePropertyWithVal(writer, "noMultiLvlLbl", _noMultiLvlLbl ? "1" : "0", prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "tickMarkSkip", _tickMarkSkip, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "noMultiLvlLbl", _noMultiLvlLbl ? "1" : "0", prefix);
         }
 
         /// <summary>
@@ -383,7 +383,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 default:
                     return;
             }
-            ChartWriter.WritePropertyWithVal(writer, name, value, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, name, value, prefix);
         }
 
         internal override double GetAxisPadding(IDrawingContext context)

@@ -81,7 +81,7 @@ private static ChartStyle CreateDefaultStyles23()
 		InsetBottom = 1.92,
 		AnchorAlignment = VerticalAlignment.Center,
 		AnchorCentered = true,
-		AutoFit = ChartDefaults.Default2
+		AutoFit = ChartDefaults.Rect
 	};
 	entries[4] = entry;
 

@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // A chart with no title object is written as auto title deleted, so readers do not put
             // in a default title of their own.
-            ChartWriter.WritePropertyWithVal(writer, "autoTitleDeleted", autoTitleDeleted || _title == null ? "1" : "0", prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "autoTitleDeleted", autoTitleDeleted || _title == null ? "1" : "0", prefix);
 
             int pivotCount = pivotFormats.Length;
             if (pivotCount > 0)
@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             if (_legend != null) _legend.Export(writer, packagePart, context, parent, prefix);
 
-            ChartWriter.WritePropertyWithVal(writer, "plotVisOnly", this.plotVisibleOnly ? "1" : "0", prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "plotVisOnly", this.plotVisibleOnly ? "1" : "0", prefix);
 
             // Any value other than NotPlotted or Interpolated falls back to "zero"; NotPlotted
             // maps to "gap" and Interpolated maps to "span".
@@ -61,7 +61,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 case DisplayBlanksAs.NotPlotted: showBlanksAs = "gap"; break;
                 case DisplayBlanksAs.Interpolated: showBlanksAs = "span"; break;
             }
-            ChartWriter.WritePropertyWithVal(writer, "dispBlanksAs", showBlanksAs, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "dispBlanksAs", showBlanksAs, prefix);
             
             // The extension list is written only when it would hold something. Today that means
             // only dispNaAsBlank. If another extension is added here, HasExtensionList must also
@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // left out.
             if (!showDataLabelsOverMax)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showDLblsOverMax", "0", prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showDLblsOverMax", "0", prefix);
             }
             
             writer.WriteEndElement();//chart

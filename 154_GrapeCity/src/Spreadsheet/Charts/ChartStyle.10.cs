@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet.Charts
             s._bodyPr.InsetBottom = 1.92d;
             s._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             s._bodyPr.AnchorCentered = true;
-            s._bodyPr.AutoFit = ChartDefaults.Default2;
+            s._bodyPr.AutoFit = ChartDefaults.Rect;
             st[4] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             s._fillRef._color = SchemeColor.CreateStyleColor(-1);

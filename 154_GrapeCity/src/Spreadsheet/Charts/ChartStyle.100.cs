@@ -99,7 +99,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = 1.92;
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = new bool?(true);
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
             // The two 3 arguments differ from the 0 used elsewhere. They select theme-level style
             // references, and the colours come from the placeholder set below.

@@ -104,7 +104,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 InsetBottom = 1.92,
                 AnchorAlignment = VerticalAlignment.Center,
                 AnchorCentered = true,
-                AutoFit = ChartDefaults.Default2
+                AutoFit = ChartDefaults.Rect
             };
             entries[4] = entry;
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Anchoring is centred both ways: AnchorAlignment is centred vertically, and
             // AnchorCentered centres the text as well.
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = global::ChartDefaults.Rect;
             entries[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
                 new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);

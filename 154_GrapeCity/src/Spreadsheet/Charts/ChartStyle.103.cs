@@ -97,7 +97,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr.InsetBottom = 1.92;
             styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             styleEntry._bodyPr.AnchorCentered = true;
-            styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             entities[4] = styleEntry;
 
             // The three numeric arguments differ from the usual 0, 0, 0. They are 0, 2, 1 here and

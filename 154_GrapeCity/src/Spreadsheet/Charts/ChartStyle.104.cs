@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorCentered = true;
             // The AutoFit value is taken from a shared default rather than written inline, unlike
             // every other text body setting in this entry.
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             list[4] = entry;
 
             // style 6

@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Charts
             v._bodyPr.InsetBottom = 1.92;
             v._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             v._bodyPr.AnchorCentered = true;
-            v._bodyPr.AutoFit = ChartDefaults.Default2;
+            v._bodyPr.AutoFit = ChartDefaults.Rect;
             n[4] = v;
 
             SetStyleEntry(ref v, 0, 0, 0, ThemeFont.Minor,

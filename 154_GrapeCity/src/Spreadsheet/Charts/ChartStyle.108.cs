@@ -79,7 +79,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Slot 4 is the only entry that spells out its text body settings field by field.
 			// Slots 19 and 24 use CreateTextBodyProperties instead, so edits here do not reach
 			// them.
-			E._bodyPr.AutoFit = ChartDefaults.Default2;
+			E._bodyPr.AutoFit = ChartDefaults.Rect;
 			s[4] = E;
 
 

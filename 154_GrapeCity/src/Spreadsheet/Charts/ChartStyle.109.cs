@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
             l8._bodyPr.InsetBottom = 1.92;
             l8._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             l8._bodyPr.AnchorCentered = true;
-            l8._bodyPr.AutoFit = ChartDefaults.Default2;
+            l8._bodyPr.AutoFit = ChartDefaults.Rect;
             ea[4] = l8;
 
             SetStyleEntry(ref l8, 0, 3, 3, ThemeFont.Minor,  SchemeColor.CreateThemeColor(SchemeThemeColors.Text1));

@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			body.InsetBottom = 1.92;
 			body.AnchorAlignment = VerticalAlignment.Center;
 			body.AnchorCentered = true;
-			body.AutoFit = ChartDefaults.Default2;
+			body.AutoFit = ChartDefaults.Rect;
 			entries[4] =
 				entry;
 

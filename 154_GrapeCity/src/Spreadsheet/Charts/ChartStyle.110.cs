@@ -62,7 +62,7 @@ public partial class ChartStyle
         entry._bodyPr.InsetBottom = 1.92;
         entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
         entry._bodyPr.AnchorCentered = true;
-        entry._bodyPr.AutoFit = ChartDefaults.Default2;
+        entry._bodyPr.AutoFit = ChartDefaults.Rect;
         entries[4] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
         // The line and fill references are set together here, and then both the line and the fill

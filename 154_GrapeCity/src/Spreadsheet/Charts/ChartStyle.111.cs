@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Anchoring at the centre both vertically and as centred text keeps the label centred
             // in its box whatever its size.
             b.AnchorCentered = true;
-            b.AutoFit = ChartDefaults.Default2;
+            b.AutoFit = ChartDefaults.Rect;
             e[4] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor,

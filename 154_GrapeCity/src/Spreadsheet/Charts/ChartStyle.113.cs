@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts {
                 InsetBottom = 1.92,
                 AnchorAlignment = VerticalAlignment.Center,
                 AnchorCentered = new bool?(true),
-                AutoFit = ChartDefaults.Default2
+                AutoFit = ChartDefaults.Rect
             };
             styles[4] = st;
             SetStyleEntry(ref st, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);

@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry1._bodyPr.InsetBottom = 1.92;
 			entry1._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			entry1._bodyPr.AnchorCentered = true;
-			entry1._bodyPr.AutoFit = ChartDefaults.Default2;
+			entry1._bodyPr.AutoFit = ChartDefaults.Rect;
 			entries[4] = entry1;
 			SetStyleEntry(ref entry1, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			// A colour from style index -1 is kept apart from the theme colour set on the entry.

@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Charts
       // This is the nullable form with an explicit true, so the value counts as set rather than
       // absent.
       entry._bodyPr.AnchorCentered = new bool?(true);
-      entry._bodyPr.AutoFit = ChartDefaults.Default2;
+      entry._bodyPr.AutoFit = ChartDefaults.Rect;
       entries[4] = entry;
 
       // From here through entry 9, the second numeric argument is 1 instead of 0.

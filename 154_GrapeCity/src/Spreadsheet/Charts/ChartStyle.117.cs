@@ -154,7 +154,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr.InsetBottom = 1.92;
 			styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			styleEntry._bodyPr.AnchorCentered = new bool?(true);
-			styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+			styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 			array[4] = styleEntry;
 			// The three numbers are 0, 3 and 2 for slots 5 through 9, while almost every other
 			// slot uses 0, 0 and 0.

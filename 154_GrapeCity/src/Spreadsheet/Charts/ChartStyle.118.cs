@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 InsetBottom = 1.92,
                 AnchorAlignment = VerticalAlignment.Center,
                 AnchorCentered = true,
-                AutoFit = ChartDefaults.Default2,
+                AutoFit = ChartDefaults.Rect,
             };
             array[4] = entry;
             // entry 5

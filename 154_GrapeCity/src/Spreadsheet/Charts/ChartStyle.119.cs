@@ -158,7 +158,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 c._bodyPr.AnchorCentered = true;
 
                 // This is the only entry in this preset that sets an AutoFit value.
-                c._bodyPr.AutoFit = ChartDefaults.Default2;
+                c._bodyPr.AutoFit = ChartDefaults.Rect;
             }
 
             b[4] = c;

@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetTop        = 1.92;
             entry._bodyPr.InsetRight      = 3.84;
             entry._bodyPr.InsetBottom     = 1.92;
-            entry._bodyPr.AutoFit         = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit         = ChartDefaults.Rect;
             styles[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1));

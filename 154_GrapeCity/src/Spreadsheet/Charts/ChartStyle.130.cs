@@ -24,7 +24,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			textBodyProperties.InsetTop = (textBodyProperties.InsetBottom = 1.92);
 			textBodyProperties.AnchorAlignment = VerticalAlignment.Center;
 			textBodyProperties.AnchorCentered = true;
-			textBodyProperties.AutoFit = global::ChartDefaults.Default2;
+			textBodyProperties.AutoFit = global::ChartDefaults.Rect;
 			return textBodyProperties;
 		}
 	}

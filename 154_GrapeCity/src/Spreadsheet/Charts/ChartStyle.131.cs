@@ -110,7 +110,7 @@ namespace GrapeCity.Spreadsheet.Charts
       
       entry._bodyPr.AnchorCentered = new bool?(true);
       
-      entry._bodyPr.AutoFit = ChartDefaults.Default2;
+      entry._bodyPr.AutoFit = ChartDefaults.Rect;
       styleEntryArray[4] = entry;
       
       ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);

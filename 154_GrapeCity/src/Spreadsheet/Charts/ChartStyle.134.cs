@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             e._bodyPr.AnchorCentered = true;
             // Auto-fit comes from a shared chart default, not a value set in this preset.
-            e._bodyPr.AutoFit = global::ChartDefaults.Default2;
+            e._bodyPr.AutoFit = global::ChartDefaults.Rect;
             a[4] = e;
 
             SetStyleEntry(ref e, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), default);

@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             entry._bodyPr.InsetBottom = 1.92;
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = global::ChartDefaults.Default2; entries[4] = entry;
+            entry._bodyPr.AutoFit = global::ChartDefaults.Rect; entries[4] = entry;
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The fill reference colour is replaced after SetStyleEntry, so this value takes
             // precedence over anything that call put there.

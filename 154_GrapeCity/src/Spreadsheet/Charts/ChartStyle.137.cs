@@ -99,7 +99,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     entry._bodyPr.AnchorCentered = true;
                     // The autofit value comes from the global ChartDefaults class, not from this
                     // type.
-                    entry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+                    entry._bodyPr.AutoFit = global::ChartDefaults.Rect;
                 }
 
                 entries[4] = entry;

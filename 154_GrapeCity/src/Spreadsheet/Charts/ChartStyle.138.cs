@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 InsetBottom = 1.92,
                 AnchorAlignment = VerticalAlignment.Center,
                 AnchorCentered = true,
-                AutoFit = ChartDefaults.Default2,
+                AutoFit = ChartDefaults.Rect,
             };
             entries[4] = se;
 

@@ -86,7 +86,7 @@ namespace GrapeCity.Spreadsheet.Charts
             bodyPr.InsetBottom = 1.92;
             bodyPr.AnchorAlignment = VerticalAlignment.Center;
             bodyPr.AnchorCentered = true;
-            bodyPr.AutoFit = global::ChartDefaults.Default2;
+            bodyPr.AutoFit = global::ChartDefaults.Rect;
             entries[4] = m;
             SetStyleEntry(ref m, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
             m._fillRef._color = SchemeColor.CreateStyleColor(-1);

@@ -67,7 +67,7 @@ entry._bodyPr.InsetRight = 3.84;
 entry._bodyPr.InsetBottom = 1.92;
 entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 entry._bodyPr.AnchorCentered = true;
-entry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+entry._bodyPr.AutoFit = global::ChartDefaults.Rect;
 entries[4] =  entry;
 // Entries 5 to 9 pass 3 and 3 where all other entries pass 0 and 0. They share a Light1 font
 // colour and use PhColor for their lines.

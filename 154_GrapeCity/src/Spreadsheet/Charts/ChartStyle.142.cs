@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = c.EmusToPixelsFP((long)18288);
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = global::ChartDefaults.Rect;
             styles[4] = entry;
             SetStyleEntry(ref entry, 0, 1, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // The reference colour m_n(-1) is applied to the fill reference here. Slots 7, 8, 9

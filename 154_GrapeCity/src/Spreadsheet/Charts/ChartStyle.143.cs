@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
             // The autofit value comes from the global ChartDefaults type, not from this namespace.
-            entry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = global::ChartDefaults.Rect;
             entries[4] = entry;
             ChartStyle.SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // A style colour index of -1 is passed wherever a slot takes its colour from the fill

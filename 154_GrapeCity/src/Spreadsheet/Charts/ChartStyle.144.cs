@@ -102,7 +102,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             styleEntry._bodyPr.AnchorCentered = true;
             // ChartDefaults.Default2 is used as the autofit value as it stands.
-            styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             e[4] = styleEntry;
 
             // [5], [6]

@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			se._bodyPr.InsetBottom = 1.92d;
 			se._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			se._bodyPr.AnchorCentered = new bool?(true);
-			se._bodyPr.AutoFit = ChartDefaults.Default2;
+			se._bodyPr.AutoFit = ChartDefaults.Rect;
 			arr[4] = se;
 
             //5

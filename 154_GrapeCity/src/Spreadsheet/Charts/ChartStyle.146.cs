@@ -76,7 +76,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // sits in the middle of its box.
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entryArray1[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             entry._lnRef._color = SchemeColor.CreateStyleColor(-1);

@@ -183,7 +183,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // box.
             styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             styleEntry._bodyPr.AnchorCentered = true;
-            styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 
             styleEntries[4] = styleEntry;
 

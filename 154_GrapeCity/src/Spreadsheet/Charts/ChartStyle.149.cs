@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = converter.EmusToPixelsFP(18288L);
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -68,7 +68,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._bodyPr.InsetBottom = 1.92;
             se._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             se._bodyPr.AnchorCentered = true;
-            se._bodyPr.AutoFit = ChartDefaults.Default2;
+            se._bodyPr.AutoFit = ChartDefaults.Rect;
             style[4] = se;
             SetStyleEntry(ref se, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The fill reference colour is set through m_n(-1), while the shape line keeps its

@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.Charts
       chartContainer._bodyPr.AnchorCentered = new bool?(true);
       // Auto-fit comes from the shared chart default, not a literal value, so this entry follows
       // that default if it changes.
-      chartContainer._bodyPr.AutoFit = ChartDefaults.Default2;
+      chartContainer._bodyPr.AutoFit = ChartDefaults.Rect;
       styleEntryArray[4] = chartContainer;
       ChartStyle.SetStyleEntry(ref chartContainer, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
       // Entries 5, 6 and 8 set a fill reference colour through m_n(-1) and also replace the shape

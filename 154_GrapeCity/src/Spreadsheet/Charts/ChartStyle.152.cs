@@ -120,7 +120,7 @@ public partial class ChartStyle
     entry._bodyPr.InsetBottom = converter.EmusToPixelsFP(18288);
     entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
     entry._bodyPr.AnchorCentered = true;
-    entry._bodyPr.AutoFit = ChartDefaults.Default2;
+    entry._bodyPr.AutoFit = ChartDefaults.Rect;
     entries[4] = entry;
     #endregion
     #region #5

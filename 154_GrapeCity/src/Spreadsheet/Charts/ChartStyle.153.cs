@@ -75,7 +75,7 @@ namespace GrapeCity.Spreadsheet.Charts
             defaultStyle._bodyPr.InsetBottom = unitConverter.EmusToPixelsFP(18288);
             defaultStyle._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             defaultStyle._bodyPr.AnchorCentered = true;
-            defaultStyle._bodyPr.AutoFit = ChartDefaults.Default2;
+            defaultStyle._bodyPr.AutoFit = ChartDefaults.Rect;
             styles[4] = defaultStyle;
             // The next entries, 5 to 9 and 25, differ from the others in the last two numeric
             // arguments and in their PhColor lines. The line colour is then supplied per series.

@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
         InsetBottom = defaultInternal.EmusToPixelsFP(18288L),
         AnchorAlignment = VerticalAlignment.Center,
         AnchorCentered = new bool?(true),
-        AutoFit = ChartDefaults.Default2
+        AutoFit = ChartDefaults.Rect
       };
       entries[4] = styleEntry;
       SetStyleEntry(ref styleEntry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);

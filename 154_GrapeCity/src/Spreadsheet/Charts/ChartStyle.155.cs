@@ -84,7 +84,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             i._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             i._bodyPr.AnchorCentered = true;
-            i._bodyPr.AutoFit = ChartDefaults.Default2;
+            i._bodyPr.AutoFit = ChartDefaults.Rect;
             styleEntries[4] = i;
 
             SetStyleEntry(ref i, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorCentered = true;
             // Together with the clip overflow and wrapping above, this sets how the label box fits
             // its text.
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 3, 3, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

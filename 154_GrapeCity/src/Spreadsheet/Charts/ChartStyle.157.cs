@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			empty._bodyPr.InsetBottom = unitConverter.EmusToPixelsFP(18288L);
 			empty._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			empty._bodyPr.AnchorCentered = new bool?(true);
-			empty._bodyPr.AutoFit = global::ChartDefaults.Default2;
+			empty._bodyPr.AutoFit = global::ChartDefaults.Rect;
 			entries[4] = empty;
 			SetStyleEntry(ref empty, 0, 0, 0, ThemeFont.Minor, new GrapeCity.Core.SchemeColor?(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
 			// The fill reference colour is replaced here because the gradient stops below take

@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetLeft = (entry._bodyPr.InsetRight = unitConverter.EmusToPixelsFP(38100L));
             entry._bodyPr.InsetTop = (entry._bodyPr.InsetBottom = unitConverter.EmusToPixelsFP(19050L));
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entry._defRPr = new TextFormat(true)
             {
                 FontSize = 9.0,
@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = unitConverter.EmusToPixelsFP(18288L);
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             styleEntries[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
             entry._effectRef._color = SchemeColor.CreateStyleColor(-1);

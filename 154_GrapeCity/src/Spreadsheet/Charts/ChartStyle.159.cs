@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			value._bodyPr.InsetBottom = defaultInternal.EmusToPixelsFP(18288L);
 			value._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			value._bodyPr.AnchorCentered = true;
-			value._bodyPr.AutoFit = ChartDefaults.Default2;
+			value._bodyPr.AutoFit = ChartDefaults.Rect;
 			array[4] = value;
 			SetStyleEntry(ref value, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			value._lnRef._color = SchemeColor.CreateStyleColor(-1);

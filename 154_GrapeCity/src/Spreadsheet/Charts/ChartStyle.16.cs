@@ -52,7 +52,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
 			// The text body has to exist before its anchor can be set.
 			entry._bodyPr = CreateDefaultTextBody();
-			entry._bodyPr._anchor = ChartDefaults.Default2;
+			entry._bodyPr._anchor = ChartDefaults.Rect;
 			entries[4] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

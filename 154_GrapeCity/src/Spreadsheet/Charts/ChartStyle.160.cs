@@ -95,7 +95,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 InsetBottom = uc.EmusToPixelsFP(18288),
                 AnchorAlignment = VerticalAlignment.Center,
                 AnchorCentered = true,
-                AutoFit = ChartDefaults.Default2
+                AutoFit = ChartDefaults.Rect
             };
             defEntryList[4] = sEnt;
             //5 and 6

@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.Charts
             textBodyProperties.InsetRight = converter.EmusToPixelsFP(38100);
             textBodyProperties.InsetBottom = converter.EmusToPixelsFP(19050);
 
-            textBodyProperties.AutoFit = ChartDefaults.Default2;
+            textBodyProperties.AutoFit = ChartDefaults.Rect;
 
             entries[3] = styleEntry;
 
@@ -160,7 +160,7 @@ namespace GrapeCity.Spreadsheet.Charts
             textBodyProperties.AnchorAlignment = VerticalAlignment.Center;
             textBodyProperties.AnchorCentered = true;
 
-            textBodyProperties.AutoFit = ChartDefaults.Default2;
+            textBodyProperties.AutoFit = ChartDefaults.Rect;
 
             entries[4] = styleEntry;
 

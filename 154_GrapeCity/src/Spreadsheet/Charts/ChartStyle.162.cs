@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = cnv.EmusToPixelsFP(18288);
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             result.styleEntries[0x04] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

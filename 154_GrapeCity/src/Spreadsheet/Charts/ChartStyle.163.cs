@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = unitConverter.EmusToPixelsFP(18288);
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
             // idx="5"
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Charts
             Entry._bodyPr.InsetBottom = converter.EmusToPixelsFP(18288);
             Entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             Entry._bodyPr.AnchorCentered = true;
-            Entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            Entry._bodyPr.AutoFit = ChartDefaults.Rect;
             styleEntries[4] = Entry;
 
             SetStyleEntry(ref Entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

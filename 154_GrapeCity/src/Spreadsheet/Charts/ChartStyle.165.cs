@@ -57,7 +57,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry1._bodyPr.InsetTop = dCell.EmusToPixelsFP(19050L);
             styleEntry1._bodyPr.InsetRight = dCell.EmusToPixelsFP(38100L);
             styleEntry1._bodyPr.InsetBottom = dCell.EmusToPixelsFP(19050L);
-            styleEntry1._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry1._bodyPr.AutoFit = ChartDefaults.Rect;
             styleEntry[3] = styleEntry1;
             ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Major, new SchemeColor?(ChartStyle.CreateThemeColorWithTransforms(SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null)), StyleEntryModifier.None);
             ChartStyle.ApplyLineProperties(ref styleEntry1._spPr, new SchemeThemeColors?(SchemeThemeColors.Dark1), 0.5, 0.5, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -88,7 +88,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // AnchorCentered, together with the centre anchor, centres the text block both
             // vertically and horizontally inside its inset box.
             styleEntry1._bodyPr.AnchorCentered = new bool?(true);
-            styleEntry1._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry1._bodyPr.AutoFit = ChartDefaults.Rect;
             styleEntry[4] = styleEntry1;
             ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
             styleEntry1._fillRef._color = SchemeColor.CreateStyleColor(-1);

@@ -99,7 +99,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = converter.EmusToPixelsFP(18288);
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
 
             entries[4] = entry;
 

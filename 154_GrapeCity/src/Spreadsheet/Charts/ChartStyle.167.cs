@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // A centred anchor works together with the Center anchor alignment above. Together
             // they place the text in the middle of the box both ways.
             s._bodyPr.AnchorCentered = new bool?(true);
-            s._bodyPr.AutoFit = ChartDefaults.Default2;
+            s._bodyPr.AutoFit = ChartDefaults.Rect;
 
             styles[4] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			c._bodyPr.AnchorCentered = new global::System.Nullable<bool>(true);
 			// Autofit comes from a shared ChartDefaults value rather than a new object, so every
 			// user of that value sees the same instance.
-			c._bodyPr.AutoFit = global::ChartDefaults.Default2;
+			c._bodyPr.AutoFit = global::ChartDefaults.Rect;
 			b[4] = c;
 			SetStyleEntry(ref c, 0, 0, 0, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// Entries 5, 6 and 8 change the colour on the fill reference, while entries 7 and 9

@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._bodyPr.InsetBottom = 1.92;
 			entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			entry._bodyPr.AnchorCentered = true;
-			entry._bodyPr.AutoFit = ChartDefaults.Default2;
+			entry._bodyPr.AutoFit = ChartDefaults.Rect;
 			array[4] = entry;
 			SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
 			// A style colour of -1 fills from the referenced series colour instead of a fixed

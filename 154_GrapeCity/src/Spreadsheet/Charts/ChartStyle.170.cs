@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr.InsetTop = 2;
             styleEntry._bodyPr.InsetRight = 4;
             styleEntry._bodyPr.InsetBottom = 2;
-            styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             items[3] = styleEntry;
 
             // スタイル5
@@ -101,7 +101,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr.InsetBottom = 1.92;
             styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             styleEntry._bodyPr.AnchorCentered = true;
-            styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             items[4] = styleEntry;
 
             // スタイル6

@@ -86,7 +86,7 @@ namespace GrapeCity.Spreadsheet.Charts
             style._bodyPr.AnchorCentered = true;
             // Entry 4 spells out its text body layout field by field. The title-like entries 19
             // and 24 use CreateTextBodyProperties instead.
-            style._bodyPr.AutoFit = ChartDefaults.Default2;
+            style._bodyPr.AutoFit = ChartDefaults.Rect;
 			entries[4] = style;
 			SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Light1), StyleEntryModifier.None);
 			// FromIndex(-1) replaces the fill reference colour, so the theme style reference does

@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetTop = 2;
             entry._bodyPr.InsetRight = 4;
             entry._bodyPr.InsetBottom = 2;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[3] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Major, CreateThemeColorWithTransforms(GrapeCity.Core.SchemeThemeColors.Dark1, 0.65, 0.35, null, null, null, null), StyleEntryModifier.None);
             ApplyLineProperties(ref entry._spPr, GrapeCity.Core.SchemeThemeColors.Dark1, 0.25, 0.75, null, 9525, null, null, null, null, null, null, null, null, null);
@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = 1.92;
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // Entries 5, 6 and 8 set the fill reference colour. Entries 7, 9 and 25 set the line

@@ -104,7 +104,7 @@ namespace GrapeCity.Spreadsheet.Charts
       e._bodyPr.InsetTop = 2.0;
       e._bodyPr.InsetRight = 4.0;
       e._bodyPr.InsetBottom = 2.0;
-      e._bodyPr.AutoFit = global::ChartDefaults.Default2;
+      e._bodyPr.AutoFit = global::ChartDefaults.Rect;
       entries[ 3 ] = e;
 
       SetStyleEntry(
@@ -134,7 +134,7 @@ namespace GrapeCity.Spreadsheet.Charts
         InsetBottom = 1.92,
         AnchorAlignment = VerticalAlignment.Center,
         AnchorCentered = true,
-        AutoFit = global::ChartDefaults.Default2
+        AutoFit = global::ChartDefaults.Rect
       };
       entries[ 4 ] = e;
 

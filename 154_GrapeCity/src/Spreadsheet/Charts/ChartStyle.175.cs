@@ -98,7 +98,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr.InsetBottom = defaultInternal.EmusToPixelsFP(18288L);
             styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             styleEntry._bodyPr.AnchorCentered = true;
-            styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             array[4] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Light1)), StyleEntryModifier.None);
             // The fill reference colour is overridden, and the actual fill comes from the gradient

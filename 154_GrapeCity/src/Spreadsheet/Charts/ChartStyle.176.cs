@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr.InsetBottom = defaultInternal.EmusToPixelsFP(18288);
 			styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			styleEntry._bodyPr.AnchorCentered = new bool?(true);
-			styleEntry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+			styleEntry._bodyPr.AutoFit = global::ChartDefaults.Rect;
 			styleEntryArray[4] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);

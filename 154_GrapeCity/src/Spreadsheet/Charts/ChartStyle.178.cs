@@ -88,7 +88,7 @@ public partial class ChartStyle
             InsetBottom = unitConverter.EmusToPixelsFP(18288L),
             AnchorAlignment = VerticalAlignment.Center,
             AnchorCentered = true,
-            AutoFit = ChartDefaults.Default2
+            AutoFit = ChartDefaults.Rect
         };
         styles[4] = entry;
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

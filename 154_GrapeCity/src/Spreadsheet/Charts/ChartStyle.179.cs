@@ -188,7 +188,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr.InsetBottom = unitConverter.EmusToPixelsFP(18288);
             styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             styleEntry._bodyPr.AnchorCentered = true;
-            styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 
             styleEntries[4] = styleEntry;
 

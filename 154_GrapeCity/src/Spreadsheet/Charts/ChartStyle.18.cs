@@ -73,7 +73,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Entry 4 is the only entry with a text body. Its _ad property is set to
             // ChartDefaults.Default2.
             styleEntry._bodyPr = CreateDefaultTextBody();
-            styleEntry._bodyPr._ad = ChartDefaults.Default2;
+            styleEntry._bodyPr._ad = ChartDefaults.Rect;
             entries[4] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 2, 1, ThemeFont.Minor, new global::System.Nullable<global::GrapeCity.Core.SchemeColor>(global::GrapeCity.Core.SchemeColor.CreateThemeColor(global::GrapeCity.Core.SchemeThemeColors.Dark1)), StyleEntryModifier.None);
             // The line reference colour is set to SchemeColor.m_n(-1), not a theme colour, and the

@@ -116,7 +116,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			Ss0._bodyPr.AnchorCentered = true;
 			// The auto-fit mode comes from the shared chart defaults rather than being set per
 			// style.
-			Ss0._bodyPr.AutoFit = ChartDefaults.Default2;
+			Ss0._bodyPr.AutoFit = ChartDefaults.Rect;
 			// End of Style
 			style[4] = Ss0;
 			#endregion

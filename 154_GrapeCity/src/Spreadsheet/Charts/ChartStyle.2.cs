@@ -64,7 +64,7 @@ namespace GrapeCity.Spreadsheet.Charts
             b._defRPr = new TextFormat(true) { FontSize = 9.0, Kerning = 1200 };
             b._bodyPr = CreateDefaultTextBody();
             // The body properties are created first, and only then is _ad overridden on them.
-            b._bodyPr._ad = ChartDefaults.Default2;
+            b._bodyPr._ad = ChartDefaults.Rect;
             list[4] = b;
 
             SetStyleEntry(ref b, 0, 0, 0, ThemeFont.Minor,

@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Charts
             se._bodyPr = CreateDefaultTextBody();
             // The text body is created first and then changed, so _ad is set on this entry's own
             // body.
-            se._bodyPr._ad = ChartDefaults.Default2;
+            se._bodyPr._ad = ChartDefaults.Rect;
             entries[4] = se;
 
             SetStyleEntry(ref se, 0, 0, 0, ThemeFont.Minor,

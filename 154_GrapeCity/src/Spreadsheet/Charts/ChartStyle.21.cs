@@ -58,7 +58,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._defRPr = new TextFormat(true) { FontSize = 9, Kerning = 1200 };
             // The text body comes from the shared default, and then only _ad is changed on it.
             entry._bodyPr = CreateDefaultTextBody();
-            entry._bodyPr._ad = ChartDefaults.Default2;
+            entry._bodyPr._ad = ChartDefaults.Rect;
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

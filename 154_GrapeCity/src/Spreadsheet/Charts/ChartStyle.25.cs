@@ -71,7 +71,7 @@ namespace GrapeCity.Spreadsheet.Charts
             };
             // Only this slot gets a text body. Its wrap mode is taken from ChartDefaults.Default2.
             lineStyle._bodyPr = CreateDefaultTextBody();
-            lineStyle._bodyPr._wrap = ChartDefaults.Default2;
+            lineStyle._bodyPr._wrap = ChartDefaults.Rect;
             entries[4] = lineStyle;
             SetStyleEntry(ref lineStyle, 0, 0, 0, ThemeFont.Minor, CreateThemeSchemeColor(SchemeThemeColors.Dark1));
             lineStyle._spPr = CreateSpPr();

@@ -66,7 +66,7 @@ namespace GrapeCity.Spreadsheet.Charts
             ent._bodyPr.InsetBottom = 1.92;
             ent._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             ent._bodyPr.AnchorCentered = true;
-            ent._bodyPr.AutoFit = ChartDefaults.Default2;
+            ent._bodyPr.AutoFit = ChartDefaults.Rect;
             styles[4] = ent;
 
             SetStyleEntry(ref ent, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

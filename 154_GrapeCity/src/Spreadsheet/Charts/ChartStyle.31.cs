@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = 1.92; // bottom inset
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center; // anchor: ctr
             entry._bodyPr.AnchorCentered = true; // anchor center
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
 
             _styles[4] = entry;
 

@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			tr._bodyPr.InsetBottom = 1.92;
 			tr._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			tr._bodyPr.AnchorCentered = true;
-			tr._bodyPr.AutoFit = ChartDefaults.Default2;
+			tr._bodyPr.AutoFit = ChartDefaults.Rect;
 			entries[4] = tr;
 
 			SetStyleEntry(ref tr, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -85,7 +85,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 InsetBottom = 1.92,
                 AnchorAlignment = VerticalAlignment.Center,
                 AnchorCentered = true,
-                AutoFit = ChartDefaults.Default2
+                AutoFit = ChartDefaults.Rect
             };
             array[4] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -78,7 +78,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorCentered = true;
             // Wrapping, clipping and the centred anchor above all act together with this auto-fit
             // setting for the label box.
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Light1), StyleEntryModifier.None);

@@ -90,7 +90,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr.InsetBottom = defaultInternal.EmusToPixelsFP(18288L);
 			styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			styleEntry._bodyPr.AnchorCentered = new bool?(true);
-			styleEntry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+			styleEntry._bodyPr.AutoFit = global::ChartDefaults.Rect;
 			array[4] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
 			// A style colour of -1 is set on both the line and fill references. The spPr colours

@@ -85,7 +85,7 @@ namespace GrapeCity.Spreadsheet.Charts
             s._bodyPr.InsetBottom = uc.EmusToPixelsFP(18288L);
             s._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             s._bodyPr.AnchorCentered = true;
-            s._bodyPr.AutoFit = ChartDefaults.Default2;
+            s._bodyPr.AutoFit = ChartDefaults.Rect;
             #endregion Set text body properties
             styles[4] = s;
             SetStyleEntry(ref s, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),

@@ -76,7 +76,7 @@ namespace GrapeCity.Spreadsheet.Charts
             style._bodyPr.InsetBottom = conv.EmusToPixelsFP(18288);
             style._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             style._bodyPr.AnchorCentered = true;
-            style._bodyPr.AutoFit = ChartDefaults.Default2;
+            style._bodyPr.AutoFit = ChartDefaults.Rect;
             styles[4] = style;
 
             SetStyleEntry(ref style, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1),

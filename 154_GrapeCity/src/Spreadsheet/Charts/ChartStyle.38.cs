@@ -80,7 +80,7 @@ SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor,
             entry._bodyPr.InsetBottom = uc.EmusToPixelsFP(18288);
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             arr[4] = entry;
   }
   {

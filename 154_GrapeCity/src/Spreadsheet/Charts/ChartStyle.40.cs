@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // Only this slot gets a text box (_bodyPr). Text is clipped rather than spilling in
             // both directions, it wraps, and it is centred both vertically and horizontally.
             entry._bodyPr = new GrapeCity.Drawing.TextBodyProperties();
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entry._bodyPr.Rotation = 0;
             entry._bodyPr.SpaceFirstLastParagraph = true;
             entry._bodyPr.VerticalOverflowValue = GrapeCity.Drawing.TextOverflowType.Clip;

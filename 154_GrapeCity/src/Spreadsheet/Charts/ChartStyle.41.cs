@@ -104,7 +104,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 // Text box settings for this part: clipped overflow in both directions, wrapped
                 // text, centred anchoring, and insets with left and right twice top and bottom.
                 se._bodyPr = new TextBodyProperties();
-                se._bodyPr.AutoFit = ChartDefaults.Default2;
+                se._bodyPr.AutoFit = ChartDefaults.Rect;
                 se._bodyPr.Rotation = 0;
                 se._bodyPr.SpaceFirstLastParagraph = true;
                 se._bodyPr.VerticalOverflowValue = TextOverflowType.Clip;

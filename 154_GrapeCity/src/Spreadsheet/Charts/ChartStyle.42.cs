@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // bottom. Clip overflow with wrapping keeps label text inside the box.
             entry._bodyPr = new TextBodyProperties
             {
-                AutoFit = ChartDefaults.Default2,
+                AutoFit = ChartDefaults.Rect,
                 Rotation = 0.0,
                 SpaceFirstLastParagraph = true,
                 VerticalOverflowValue = TextOverflowType.Clip,

@@ -105,7 +105,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // overflows clip, and the anchor is vertically centred.
             entry._bodyPr = new TextBodyProperties();
             // Autofit comes from ChartDefaults.Default2 and is not set here.
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entry._bodyPr.Rotation = 0;
             entry._bodyPr.SpaceFirstLastParagraph = true;
             entry._bodyPr.VerticalOverflowValue = TextOverflowType.Clip;

@@ -96,7 +96,7 @@ namespace GrapeCity.Spreadsheet.Charts
       entryLocal._bodyPr.InsetBottom = conv.EmusToPixelsFP(18288);
       entryLocal._bodyPr.AnchorAlignment = VerticalAlignment.Center;
       entryLocal._bodyPr.AnchorCentered = true;
-      entryLocal._bodyPr.AutoFit = ChartDefaults.Default2;
+      entryLocal._bodyPr.AutoFit = ChartDefaults.Rect;
       entriesLocal[4] = entryLocal;
 
       SetStyleEntry(ref entryLocal, 0, 0,

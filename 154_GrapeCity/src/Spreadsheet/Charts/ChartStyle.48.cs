@@ -99,7 +99,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorCentered = new bool?(true);
             // Auto-fit is read from a shared global default rather than set here. Changing that
             // default also changes this entry.
-            entry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = global::ChartDefaults.Rect;
             entries[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             entry._fillRef._color = SchemeColor.CreateStyleColor(-1);

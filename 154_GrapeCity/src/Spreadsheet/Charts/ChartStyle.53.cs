@@ -184,7 +184,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 defStyle._bodyPr.AnchorAlignment = VerticalAlignment.Center;
                 defStyle._bodyPr.AnchorCentered = true;
                 // Set last, after the insets and anchor it may depend on when the text is fitted.
-                defStyle._bodyPr.AutoFit = global::ChartDefaults.Default2;
+                defStyle._bodyPr.AutoFit = global::ChartDefaults.Rect;
                 styles[4] = defStyle;
             }
 

@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr.InsetBottom = 1.92;
 			styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			styleEntry._bodyPr.AnchorCentered = true;
-			styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+			styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 			array[4] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
 			// An index of -1 goes to SchemeColor.m_n for the fill reference colour here; the line

@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet.Charts {
             entry._bodyPr.InsetBottom = 1.92;
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entryArray[4] = entry;
             // These series entries pass 0, 2, 1 to SetStyleEntry, unlike the 0, 0, 0 used by most
             // text and axis entries. Their line and fill reference colours are then replaced

@@ -66,7 +66,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
             // Text clips on both axes, wraps, and stays anchored at the vertical center.
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
             // The entries from 5 through 9 are the only ones built with the non-zero reference
             // arguments 3 and 2.

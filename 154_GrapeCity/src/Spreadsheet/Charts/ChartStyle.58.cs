@@ -86,7 +86,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			se._bodyPr.InsetBottom = 1.92;
 			se._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			se._bodyPr.AnchorCentered = true;
-			se._bodyPr.AutoFit = ChartDefaults.Default2;
+			se._bodyPr.AutoFit = ChartDefaults.Rect;
 			entries[4] = se;
 
 			//Index: 5

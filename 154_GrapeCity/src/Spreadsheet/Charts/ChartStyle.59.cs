@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 bodyProp.InsetBottom = 1.92;
                 bodyProp.AnchorAlignment = VerticalAlignment.Center;
                 bodyProp.AnchorCentered = true;
-                bodyProp.AutoFit = ChartDefaults.Default2;
+                bodyProp.AutoFit = ChartDefaults.Rect;
                 entry._bodyPr = bodyProp;
                 entries[4] = entry;
             }

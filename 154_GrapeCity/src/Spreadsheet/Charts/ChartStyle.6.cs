@@ -68,7 +68,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				Kerning = 1200
 			};
 			styleEntry._bodyPr = CreateDefaultTextBody();
-			styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+			styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 			array[4] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);

@@ -76,7 +76,7 @@ public partial class ChartStyle
             InsetBottom = 1.92,
             AnchorAlignment = VerticalAlignment.Center,
             AnchorCentered = true,
-            AutoFit = ChartDefaults.Default2
+            AutoFit = ChartDefaults.Rect
         };
         entries[4] = entry;
 

@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr.AnchorCentered = new bool?(true);
 			// The auto-fit mode comes from the shared ChartDefaults value rather than being built
 			// per entry.
-			styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+			styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 			array[4] = styleEntry;
 			ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1)), StyleEntryModifier.None);
 			// A fill reference colour built from m_n(-1), paired with a PhColor fill below. Slots

@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // The insets are 3.84 on the left and right and 1.92 on the top and bottom, so the
             // horizontal padding is twice the vertical. Text wraps, is clipped in both directions,
             // and is anchored to the centre.
-            style._bodyPr.Rotation = 0.0; style._bodyPr.SpaceFirstLastParagraph = true; style._bodyPr.VerticalOverflowValue = TextOverflowType.Clip; style._bodyPr.HorizontalOverflowValue = TextOverflowType.Clip; style._bodyPr.VerticalText = TextOrientation.Horizontal; style._bodyPr.WrapText = true; style._bodyPr.InsetLeft = 3.84; style._bodyPr.InsetTop = 1.92; style._bodyPr.InsetRight = 3.84; style._bodyPr.InsetBottom = 1.92; style._bodyPr.AnchorAlignment = VerticalAlignment.Center; style._bodyPr.AnchorCentered = true; style._bodyPr.AutoFit = global::ChartDefaults.Default2; array[0x4] = style;
+            style._bodyPr.Rotation = 0.0; style._bodyPr.SpaceFirstLastParagraph = true; style._bodyPr.VerticalOverflowValue = TextOverflowType.Clip; style._bodyPr.HorizontalOverflowValue = TextOverflowType.Clip; style._bodyPr.VerticalText = TextOrientation.Horizontal; style._bodyPr.WrapText = true; style._bodyPr.InsetLeft = 3.84; style._bodyPr.InsetTop = 1.92; style._bodyPr.InsetRight = 3.84; style._bodyPr.InsetBottom = 1.92; style._bodyPr.AnchorAlignment = VerticalAlignment.Center; style._bodyPr.AnchorCentered = true; style._bodyPr.AutoFit = global::ChartDefaults.Rect; array[0x4] = style;
             // Slots 0x5 and 0x6 hold one shared instance, so a change made through either slot is
             // seen through both. The fill reference color comes from SchemeColor.m_n(-1), where 0
             // - 0x1 is simply -1.

@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			oEntry._bodyPr.InsetBottom = 1.92;
 			oEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			oEntry._bodyPr.AnchorCentered = true;
-			oEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+			oEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 			a[4] = oEntry;
 			SetStyleEntry ( ref oEntry, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor ( SchemeThemeColors.Text2 ), StyleEntryModifier.None );
 			// Entries 5 to 9 use the 3 and 2 references and take colour from SchemeColor.m_n(-1)

@@ -97,7 +97,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorCentered = true;
             // Insets on this entry are even on both sides: 3.84 left and right, 1.92 top and
             // bottom.
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
 
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));

@@ -111,7 +111,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			_Line2._bodyPr.InsetBottom = 1.92;
 			_Line2._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			_Line2._bodyPr.AnchorCentered = true;
-			_Line2._bodyPr.AutoFit = ChartDefaults.Default2;
+			_Line2._bodyPr.AutoFit = ChartDefaults.Rect;
 			array[4] = _Line2;
 			SetStyleEntry(ref _Line2, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			ApplyLineProperties(ref _Line2._spPr, SchemeThemeColors.Light1, null, null, 0.5, 9525.0, LineCap.Round, LineStyle.Single, PenAlignment.Center, LineJoin.Bevel, null);

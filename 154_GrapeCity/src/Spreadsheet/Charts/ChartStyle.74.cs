@@ -75,7 +75,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 e._bodyPr.AnchorCentered = true;
                 // The remaining text body settings in this entry are assigned one by one, while
                 // entries 19 and 24 take theirs from CreateTextBodyProperties.
-                e._bodyPr.AutoFit = ChartDefaults.Default2;
+                e._bodyPr.AutoFit = ChartDefaults.Rect;
                 styles[4] = e;
             }
             {

@@ -73,7 +73,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = new bool?(true);
             // AutoFit takes a shared default value instead of a literal.
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
             // Entries 5 to 9 differ from the rest by using 3 instead of 0 in the second and third
             // arguments.

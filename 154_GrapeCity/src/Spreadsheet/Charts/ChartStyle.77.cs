@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr.InsetBottom = 1.92;
 			styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			styleEntry._bodyPr.AnchorCentered = new bool?(true);
-			styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+			styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 			styleEntryArray[4] = styleEntry;
 			// From slot 5 onward, some entries pass 1 as the second index to SetStyleEntry instead
 			// of 0. These are the entries that follow with m_n(-1) overrides.

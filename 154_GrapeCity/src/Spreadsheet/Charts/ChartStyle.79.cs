@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr.InsetBottom = 1.92;
             styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             styleEntry._bodyPr.AnchorCentered = true;
-            styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             array[4] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 1, 0, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
             // The fill reference colour gets m_n(-1) here, while entries 7, 9 and 25 set it on the

@@ -88,7 +88,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr.InsetBottom = 1.92;
 			styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			styleEntry._bodyPr.AnchorCentered = new bool?(true);
-			styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+			styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 			array[4] = styleEntry;
 			// Entries 5 to 9 and 25 pass 2 as the third argument. Only 5 to 8 also pass 1 as the
 			// fourth, and only those entries reset the fill colour below.

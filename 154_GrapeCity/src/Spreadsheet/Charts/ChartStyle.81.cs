@@ -113,7 +113,7 @@ styleEntry._bodyPr.InsetRight=3.84;
 styleEntry._bodyPr.InsetBottom=1.92;
 styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 styleEntry._bodyPr.AnchorCentered = true;
-styleEntry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+styleEntry._bodyPr.AutoFit = global::ChartDefaults.Rect;
 styleEntries[4] = styleEntry;
 SetStyleEntry(ref styleEntry, 0,3,3,ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 // The fill reference's colour is replaced with SchemeColor.m_n(-1); entries 7 to 9 and 25 do the

@@ -126,7 +126,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entry._bodyPr.InsetBottom = 1.92;
 			entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			entry._bodyPr.AnchorCentered = true;
-			entry._bodyPr.AutoFit = ChartDefaults.Default2;
+			entry._bodyPr.AutoFit = ChartDefaults.Rect;
 			styles[4] = entry;
 
 			SetStyleEntry(ref entry, 0, 0, 0,

@@ -94,7 +94,7 @@ namespace GrapeCity.Spreadsheet.Charts
             styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             styleEntry._bodyPr.AnchorCentered = true;
             // Auto-fit is taken from ChartDefaults.Default2 and is not set to a value here.
-            styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+            styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
             array[4] = styleEntry;
             SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1));
             styleEntry._fillRef._color = SchemeColor.CreateStyleColor(-1);

@@ -105,7 +105,7 @@ namespace GrapeCity.Spreadsheet.Charts {
                 entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
                 entry._bodyPr.AnchorCentered = new System.Nullable<bool>(true);
                 // Both text bodies take their AutoFit from ChartDefaults.Default2.
-                entry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+                entry._bodyPr.AutoFit = global::ChartDefaults.Rect;
                 entries[3] = entry;
                 // Slot 4 repeats slot 3's shape, fill and shadow. It differs only in its insets
                 // and in how _ae is handled.
@@ -143,7 +143,7 @@ namespace GrapeCity.Spreadsheet.Charts {
                 entry._bodyPr.InsetBottom = 1.92;
                 entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
                 entry._bodyPr.AnchorCentered = new System.Nullable<bool>(true);
-                entry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+                entry._bodyPr.AutoFit = global::ChartDefaults.Rect;
                 entries[4] = entry;
                 SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, new System.Nullable<GrapeCity.Core.SchemeColor>(GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
                 entry._fillRef._color = GrapeCity.Core.SchemeColor.CreateStyleColor(-1);

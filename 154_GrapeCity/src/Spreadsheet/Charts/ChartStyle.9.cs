@@ -62,7 +62,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = 1.9199999999999999;
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
             SetStyleEntry(ref entry, 0x0, 0x0, 0x0, ThemeFont.Minor, new Core.SchemeColor?(Core.SchemeColor.CreateThemeColor(Core.SchemeThemeColors.Text1)), StyleEntryModifier.None);
             // Entries that draw their line from the placeholder colour also reset the line

@@ -108,7 +108,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			e._bodyPr.InsetBottom = converter.EmusToPixelsFP(18288L);
 			e._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			e._bodyPr.AnchorCentered = true;
-			e._bodyPr.AutoFit = ChartDefaults.Default2;
+			e._bodyPr.AutoFit = ChartDefaults.Rect;
 			s.styleEntries[(4) /* items */] = e;
 			SetStyleEntry(ref e, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);
 			e._fillRef._color = SchemeColor.Empty; //StyleRef的颜色为undefined

@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Charts
         InsetBottom = UC.EmusToPixelsFP(18288),
         AnchorAlignment = VerticalAlignment.Center, 
         AnchorCentered = true, 
-        AutoFit = ChartDefaults.Default2
+        AutoFit = ChartDefaults.Rect
       };
       entries[4] = entry;
       SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

@@ -106,7 +106,7 @@ namespace GrapeCity.Spreadsheet.Charts {
 			styleEntry._bodyPr.InsetBottom = converter.EmusToPixelsFP(18288L);
 			styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			styleEntry._bodyPr.AnchorCentered = true;
-			styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+			styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 			styleEntries[4] = styleEntry;
 
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

@@ -68,7 +68,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			se._bodyPr.InsetBottom = dpi.EmusToPixelsFP(18288);
 			se._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			se._bodyPr.AnchorCentered = true;
-			se._bodyPr.AutoFit = ChartDefaults.Default2;
+			se._bodyPr.AutoFit = ChartDefaults.Rect;
 			add[4] = se;
 			SetStyleEntry(ref se, 0, 3, 2, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text2), StyleEntryModifier.None);
 			se._fillRef._color = SchemeColor.Empty;

@@ -76,7 +76,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
             // The text is clipped both ways and wrapped, and it is anchored at the centre.
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
             SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
             // CreateStyleColor(-1) is used on fill and line references in slots 5 to 9 and in slot

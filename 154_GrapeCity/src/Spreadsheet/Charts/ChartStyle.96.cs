@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 InsetBottom = converter.EmusToPixelsFP(18288),
                 AnchorAlignment = VerticalAlignment.Center,
                 AnchorCentered = true,
-                AutoFit = ChartDefaults.Default2,
+                AutoFit = ChartDefaults.Rect,
             };
             entries[4] = entry;
 

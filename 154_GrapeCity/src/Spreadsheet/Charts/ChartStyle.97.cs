@@ -127,7 +127,7 @@ namespace GrapeCity.Spreadsheet.Charts
       styleEntry._bodyPr.InsetBottom = defaultInternal.EmusToPixelsFP(18288L);
       styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
       styleEntry._bodyPr.AnchorCentered = new bool?(true);
-      styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+      styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
       styleEntryArray[4] = styleEntry;
       ChartStyle.SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
       // Fill and effect references take a style colour rather than a fixed theme colour.

@@ -83,7 +83,7 @@ public partial class ChartStyle
 		styleEntry._bodyPr.InsetBottom = defaultInternal.EmusToPixelsFP(18288L);
 		styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 		styleEntry._bodyPr.AnchorCentered = true;
-		styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+		styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 		array[4] = styleEntry;
 		SetStyleEntry(ref styleEntry, 0, 3, 3, ThemeFont.Minor, GrapeCity.Core.SchemeColor.CreateThemeColor(GrapeCity.Core.SchemeThemeColors.Text1), StyleEntryModifier.None);
 		// m_n(-1) is set on the fill reference only, while slots 7 and 9 set it on the line

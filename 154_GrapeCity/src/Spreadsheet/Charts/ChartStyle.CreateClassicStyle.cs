@@ -60,7 +60,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			se._bodyPr.InsetBottom = 1.92;
 			se._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			se._bodyPr.AnchorCentered = true;
-			se._bodyPr.AutoFit = global::ChartDefaults.Default2;
+			se._bodyPr.AutoFit = global::ChartDefaults.Rect;
 			esE[4] = se;
 			// The third argument is 1 here and for entries 6 to 8; every other entry passes 0.
 			SetStyleEntry(ref se, 0, 1, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Text1), StyleEntryModifier.None);

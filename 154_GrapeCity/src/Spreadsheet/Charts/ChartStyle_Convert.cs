@@ -95,7 +95,7 @@ public partial class ChartStyle
         entry._bodyPr.InsetBottom = 1.92;
         entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
         entry._bodyPr.AnchorCentered = true;
-        entry._bodyPr.AutoFit = global::ChartDefaults.Default2;
+        entry._bodyPr.AutoFit = global::ChartDefaults.Rect;
         entries[4] = entry;
 
         SetStyleEntry(ref entry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

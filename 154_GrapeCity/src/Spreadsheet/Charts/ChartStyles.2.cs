@@ -119,7 +119,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
             // The auto-fit mode is taken from ChartDefaults.Default2.
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = entry;
 
             // 5

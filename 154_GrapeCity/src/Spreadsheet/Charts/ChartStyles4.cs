@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.Charts
             e._bodyPr.InsetBottom = 1.92;
             e._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             e._bodyPr.AnchorCentered = true;
-            e._bodyPr.AutoFit = ChartDefaults.Default2;
+            e._bodyPr.AutoFit = ChartDefaults.Rect;
             entries[4] = e;
 
 			SetStyleEntry(ref e, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

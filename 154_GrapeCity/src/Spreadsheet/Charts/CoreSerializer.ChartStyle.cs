@@ -87,7 +87,7 @@ namespace GrapeCity.Spreadsheet.Charts {
         InsetBottom = converter.EmusToPixelsFP(18288),
         AnchorAlignment = VerticalAlignment.Center,
         AnchorCentered = true,
-        AutoFit = global::ChartDefaults.Default2
+        AutoFit = global::ChartDefaults.Rect
       };
       entries[4] = entry;
 

@@ -139,7 +139,7 @@ namespace GrapeCity.Spreadsheet.Charts
             bodyProperties.InsetLeft = bodyProperties.InsetRight = 4;
             bodyProperties.InsetTop = bodyProperties.InsetBottom = 2;
             bodyProperties.AnchorCentered = true;
-            bodyProperties.AutoFit = ChartDefaults.Default2;
+            bodyProperties.AutoFit = ChartDefaults.Rect;
             bodyProperties.AnchorAlignment = VerticalAlignment.Center;
             return bodyProperties;
         }
@@ -229,7 +229,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             if (_delete)
             {
-                ChartWriter.WritePropertyWithVal(writer, "delete", "1", prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "delete", "1", prefix);
             }
 
             if (_dLblPos != DataLabelPosition.Unspecified && chart.SupportExportDataLabelPosition())
@@ -256,37 +256,37 @@ namespace GrapeCity.Spreadsheet.Charts
             // fall back to their defaults.
             if ((visibleSet & DataLabelVisibilities.LegendKey) != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showLegendKey", (visible & DataLabelVisibilities.LegendKey) != 0, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showLegendKey", (visible & DataLabelVisibilities.LegendKey) != 0, prefix);
             }
 
             if ((visibleSet & DataLabelVisibilities.Value) != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showVal", (visible & DataLabelVisibilities.Value) != 0, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showVal", (visible & DataLabelVisibilities.Value) != 0, prefix);
             }
 
             if ((visibleSet & DataLabelVisibilities.CategoryName) != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showCatName", (visible & DataLabelVisibilities.CategoryName) != 0, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showCatName", (visible & DataLabelVisibilities.CategoryName) != 0, prefix);
             }
 
             if ((visibleSet & DataLabelVisibilities.SeriesName) != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showSerName", (visible & DataLabelVisibilities.SeriesName) != 0, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showSerName", (visible & DataLabelVisibilities.SeriesName) != 0, prefix);
             }
 
             if ((visibleSet & DataLabelVisibilities.Percentage) != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showPercent", (visible & DataLabelVisibilities.Percentage) != 0, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showPercent", (visible & DataLabelVisibilities.Percentage) != 0, prefix);
             }
 
             if ((visibleSet & DataLabelVisibilities.BubbleSize) != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showBubbleSize", (visible & DataLabelVisibilities.BubbleSize) != 0, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showBubbleSize", (visible & DataLabelVisibilities.BubbleSize) != 0, prefix);
             }
 
             if ((visibleSet & DataLabelVisibilities.LeaderLines) != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showLeaderLines", (visible & DataLabelVisibilities.LeaderLines) != 0, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showLeaderLines", (visible & DataLabelVisibilities.LeaderLines) != 0, prefix);
             }
 
             if (_tx != null)

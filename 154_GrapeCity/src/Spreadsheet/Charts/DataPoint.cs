@@ -145,17 +145,17 @@ namespace GrapeCity.Spreadsheet.Charts
         internal virtual void Export(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent, Chart chart, Series series, ref int rId, string prefix = OpenXmlPrefix.Chart)
         {
             writer.WriteStartElement(prefix, OpenXmlElements.dPt, null);
-            ChartWriter.WritePropertyWithVal(writer, OpenXmlElements.idx, _idx, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, OpenXmlElements.idx, _idx, prefix);
             if(_invertIfNegative.HasValue)
-                ChartWriter.WritePropertyWithVal(writer, OpenXmlElements.invertIfNegative, _invertIfNegative.Value, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, OpenXmlElements.invertIfNegative, _invertIfNegative.Value, prefix);
             if(_marker!=null)
                 _marker.Export(writer, packagePart, context, parent, prefix);
             if(_bubble3D.HasValue)
-                ChartWriter.WritePropertyWithVal(writer, OpenXmlElements.bubble3D, _bubble3D.Value, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, OpenXmlElements.bubble3D, _bubble3D.Value, prefix);
             // The -1 default keeps explosion out of the output, and any negative value is left out
             // as well.
             if(_explosion>=0)
-                ChartWriter.WritePropertyWithVal(writer, OpenXmlElements.explosion, _explosion, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, OpenXmlElements.explosion, _explosion, prefix);
             if (_spPr!=null)
                 _spPr.Export(writer, packagePart, context, ref rId, parent, false, OpenXmlElements.spPr, prefix);
             if(_pictureOptions!=null)

@@ -186,19 +186,19 @@ namespace GrapeCity.Spreadsheet.Charts
             writer.WriteStartElement(prefix, "dTable", null);
             if (!ShowHorizontalBorder)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showHorzBorder", "0", prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showHorzBorder", "0", prefix);
             }
             if (!ShowVerticalBorder)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showVertBorder", "0", prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showVertBorder", "0", prefix);
             }
             if (!ShowOutline)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showOutline", "0", prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showOutline", "0", prefix);
             }
             if (!ShowKeys)
             {
-                ChartWriter.WritePropertyWithVal(writer, "showKeys", "0", prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "showKeys", "0", prefix);
             }
 
             int levelRelIdx = 0;

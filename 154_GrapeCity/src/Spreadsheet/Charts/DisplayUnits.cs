@@ -182,11 +182,11 @@ namespace GrapeCity.Spreadsheet.Charts
             writer.WriteStartElement(prefix, "dispUnits", null);
             if (HasCustomUnit)
             {
-                ChartWriter.WritePropertyWithVal(writer, "custUnit", _custUnit, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "custUnit", _custUnit, prefix);
             }
             else
             {
-                ChartWriter.WritePropertyWithVal(writer, "builtInUnit", _builtInUnit.GetAxisUnit(), prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "builtInUnit", _builtInUnit.GetAxisUnit(), prefix);
             }
 
             if (_dispUnitsLbl != null)

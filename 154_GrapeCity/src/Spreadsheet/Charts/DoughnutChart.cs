@@ -115,7 +115,7 @@ namespace GrapeCity.Spreadsheet.Charts
             base.ExportNode(writer, packagePart, context, parent, ref rImageId, prefix);
             // holeSize is written after the base nodes, following the pie child order that the
             // doughnutChart schema expects.
-            ChartWriter.WritePropertyWithVal(writer, "holeSize", _holeSize, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "holeSize", _holeSize, prefix);
         }
         #endregion
 

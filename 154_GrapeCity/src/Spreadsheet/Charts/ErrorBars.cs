@@ -646,7 +646,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			if (!ignoreErrDir)
 			{
 				// Some callers write the direction themselves or omit it, so it can be suppressed.
-				ChartWriter.WritePropertyWithVal(writer, "errDir", (this._errDir == ErrorBarDirection.X) ? "x" : "y", prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "errDir", (this._errDir == ErrorBarDirection.X) ? "x" : "y", prefix);
 			}
 			string val;
 			switch (this._errBarInclude)
@@ -661,7 +661,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				val = "both";
 				break;
 			}
-			ChartWriter.WritePropertyWithVal(writer, "errBarType", val, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "errBarType", val, prefix);
 			val = null;
 			switch (this._errValType)
 			{
@@ -684,13 +684,13 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 			if (!string.IsNullOrEmpty(val))
 			{
-				ChartWriter.WritePropertyWithVal(writer, "errValType", val, prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "errValType", val, prefix);
 			}
 			// noEndCap is written only when caps are on. Readers treat the element as absent
 			// otherwise.
 			if (!this._noEndCap)
 			{
-				ChartWriter.WritePropertyWithVal(writer, "noEndCap", "0", prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "noEndCap", "0", prefix);
 			}
 			if (this._plus != null)
 			{
@@ -700,7 +700,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				this._minus.Export(writer, packagePart, context, parent, "minus", prefix);
 			}
-			ChartWriter.WritePropertyWithVal(writer, "val", this._errorValue, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "val", this._errorValue, prefix);
 			int blipId = 0;
 			ShapeProperties spPr = this._spPr;
 			if (spPr != null)

@@ -930,7 +930,7 @@ namespace GrapeCity.Spreadsheet.Charts
         private protected override void ExportNode(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent,
             ref int rImageId, string prefix = "c")
         {
-            ChartWriter.WritePropertyWithVal(writer, "wireframe", _wireframe ? "1" : "0", prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "wireframe", _wireframe ? "1" : "0", prefix);
             {
                 var serCnt = Count;
                 for (int serIndex = 0; serIndex < serCnt; serIndex++)
@@ -942,11 +942,11 @@ namespace GrapeCity.Spreadsheet.Charts
                 _bandFmts.Export(writer, packagePart, context, parent, prefix);
             }
 
-            ChartWriter.WritePropertyWithVal(writer, "axId", _catAxId, prefix);
-            ChartWriter.WritePropertyWithVal(writer, "axId", _valAxId, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "axId", _catAxId, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "axId", _valAxId, prefix);
             // The series axis id is written only when it is not -1.
             if (_seriesAxId != -1)
-                ChartWriter.WritePropertyWithVal(writer, "axId", _seriesAxId, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "axId", _seriesAxId, prefix);
         }
 
         /// <summary>

@@ -89,7 +89,7 @@ namespace GrapeCity.Spreadsheet.Charts
             entry._bodyPr.InsetBottom = 1.92;
             entry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
             entry._bodyPr.AnchorCentered = true;
-            entry._bodyPr.AutoFit = ChartDefaults.Default2;
+            entry._bodyPr.AutoFit = ChartDefaults.Rect;
             array[4] = entry;
             // Slots 5 to 9 pass 0, 3, 2 to SetStyleEntry where every other slot passes 0, 0, 0.
             // Keep these values together when editing this group.

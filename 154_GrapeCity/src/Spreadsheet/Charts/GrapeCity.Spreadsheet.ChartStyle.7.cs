@@ -98,7 +98,7 @@ public partial class ChartStyle
       styleEntry1._bodyPr.AnchorAlignment = VerticalAlignment.Center;
       styleEntry1._bodyPr.AnchorCentered = new bool?(true);
       // Uses the shared default from ChartDefaults rather than an autofit value built here.
-      styleEntry1._bodyPr.AutoFit = ChartDefaults.Default2;
+      styleEntry1._bodyPr.AutoFit = ChartDefaults.Rect;
       styleEntryArray[4] = styleEntry1;
       ChartStyle.SetStyleEntry(ref styleEntry1, 0, 0, 0, ThemeFont.Minor, new SchemeColor?(SchemeColor.CreateThemeColor(SchemeThemeColors.Text1)), StyleEntryModifier.None);
       // Entries 5, 6 and 8 set the fill reference colour this way and use a PhColor fill. Entries

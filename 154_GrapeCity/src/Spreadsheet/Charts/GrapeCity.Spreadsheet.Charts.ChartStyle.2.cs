@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			styleEntry._bodyPr.InsetBottom = unitConverter.EmusToPixelsFP(18288L);
 			styleEntry._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			styleEntry._bodyPr.AnchorCentered = true;
-			styleEntry._bodyPr.AutoFit = ChartDefaults.Default2;
+			styleEntry._bodyPr.AutoFit = ChartDefaults.Rect;
 			styleArray[4] = styleEntry;
 			SetStyleEntry(ref styleEntry, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);
 			// The fill reference colour is replaced after SetStyleEntry so this entry does not

@@ -69,7 +69,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			entity._bodyPr.AnchorAlignment = VerticalAlignment.Center;
 			entity._bodyPr.AnchorCentered = true;
 			// AutoFit uses the shared chart default rather than a value chosen for this entry.
-			entity._bodyPr.AutoFit = global::ChartDefaults.Default2;
+			entity._bodyPr.AutoFit = global::ChartDefaults.Rect;
 			entities[4] = entity;
 
 			SetStyleEntry(ref entity, 0, 0, 0, ThemeFont.Minor, SchemeColor.CreateThemeColor(SchemeThemeColors.Dark1), StyleEntryModifier.None);

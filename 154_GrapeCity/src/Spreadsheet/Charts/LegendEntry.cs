@@ -62,8 +62,8 @@ namespace GrapeCity.Spreadsheet.Charts
 		{
 			writer.WriteStartElement(prefix, "legendEntry", null);
 
-			ChartWriter.WritePropertyWithVal(writer, "idx", _idx, prefix);
-			ChartWriter.WritePropertyWithVal(writer, "delete", _delete, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "idx", _idx, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "delete", _delete, prefix);
 
 			var rImageId = 0;
 			// Text properties are written only when imported or set, after idx and delete, as the

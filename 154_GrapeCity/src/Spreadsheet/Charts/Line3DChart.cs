@@ -243,11 +243,11 @@ namespace GrapeCity.Spreadsheet.Charts
 			// into stored data.
 			if (_gapDepth != int.MinValue)
 			{
-				ChartWriter.WritePropertyWithVal(writer, "gapDepth", _gapDepth, prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "gapDepth", _gapDepth, prefix);
 			}
 
 			// The series axis id is written even when unset, so the value int.MinValue can appear.
-			ChartWriter.WritePropertyWithVal(writer, "axId", _axId3, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "axId", _axId3, prefix);
 		}
 
 		internal override ChartType GetChartType(ChartObject chartObject, Series series)

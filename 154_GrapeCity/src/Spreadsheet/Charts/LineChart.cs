@@ -1791,8 +1791,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 			// Marker and smooth are always written, so a re-read file restores both flags
 			// explicitly.
-			ChartWriter.WritePropertyWithVal(writer, "marker", _showMarker ? "1" : "0", prefix);
-			ChartWriter.WritePropertyWithVal(writer, "smooth", _smooth ? "1" : "0", prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "marker", _showMarker ? "1" : "0", prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "smooth", _smooth ? "1" : "0", prefix);
 		}
 		internal override ChartType GetChartType(ChartObject chartObject, Series series)
 		{

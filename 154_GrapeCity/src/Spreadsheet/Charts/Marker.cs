@@ -362,11 +362,11 @@ namespace GrapeCity.Spreadsheet.Charts
             writer.WriteStartElement(prefix, OpenXmlElements.marker, null);
             var unparsed = _symbol.UnparseMarkerStyle();
             if (!string.IsNullOrEmpty(unparsed))
-                ChartWriter.WritePropertyWithVal(writer, OpenXmlElements.symbol, unparsed, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, OpenXmlElements.symbol, unparsed, prefix);
             // Size is written only for a visible symbol and only from MINIMUM_SIZE (2) up; for a
             // smaller value the element is left out and the size is lost on export.
             if (_symbol != MarkerStyle.None && _size >= MINIMUM_SIZE)
-                ChartWriter.WritePropertyWithVal(writer, OpenXmlElements.size, _size, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, OpenXmlElements.size, _size, prefix);
             int rId = 0;
             if (_spPr != null)
             {

@@ -986,12 +986,12 @@ namespace GrapeCity.Spreadsheet.Charts
 
         private protected override void ExportNode(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent, ref int rImageId, string prefix = "c")
         {
-            ChartWriter.WritePropertyWithVal(writer, "ofPieType", _ofPieType == OfPieType.Pie ? "pie" : "bar", prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "ofPieType", _ofPieType == OfPieType.Pie ? "pie" : "bar", prefix);
             base.ExportNode(writer, packagePart, context, parent, ref rImageId, prefix);
             // 150 is the default gap width, so it is written only when it differs.
             if (_gapWidth != 150)
             {
-                ChartWriter.WritePropertyWithVal(writer, "gapWidth", _gapWidth, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "gapWidth", _gapWidth, prefix);
             }
 
             string? stringSplitType;
@@ -1020,14 +1020,14 @@ namespace GrapeCity.Spreadsheet.Charts
             {
                 if (!string.IsNullOrEmpty(stringSplitType))
                 {
-                    ChartWriter.WritePropertyWithVal(writer, "splitType", stringSplitType, prefix);
+                    OpenXmlHelper.WritePropertyWithVal(writer, "splitType", stringSplitType, prefix);
                 }
 
-                ChartWriter.WritePropertyWithVal(writer, "splitPos", _splitPos, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "splitPos", _splitPos, prefix);
             }
             else if (_splitType == SplitType.Custom)
             {
-                ChartWriter.WritePropertyWithVal(writer, "splitType", stringSplitType, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "splitType", stringSplitType, prefix);
             }
 
             int val = _custSplit.Length;
@@ -1036,12 +1036,12 @@ namespace GrapeCity.Spreadsheet.Charts
                 writer.WriteStartElement(prefix, "custSplit", null);
                 for (int i = 0; i < val; i++)
                 {
-                    ChartWriter.WritePropertyWithVal(writer, "secondPiePt", _custSplit._innerArray[i], prefix);
+                    OpenXmlHelper.WritePropertyWithVal(writer, "secondPiePt", _custSplit._innerArray[i], prefix);
                 }
                 writer.WriteEndElement();
             }
 
-            ChartWriter.WritePropertyWithVal(writer, "secondPieSize", _secondPieSize, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "secondPieSize", _secondPieSize, prefix);
 
             if (_serLines != null)
             {

@@ -1180,7 +1180,7 @@ namespace GrapeCity.Spreadsheet.Charts
                 writer.WriteAttributeString("uri", EXT_DATALABEL);
                 if (ShowRange)
                 {
-                    ChartWriter.WritePropertyWithVal(writer, "showDataLabelsRange", "1", NS_PREFIX);
+                    OpenXmlHelper.WritePropertyWithVal(writer, "showDataLabelsRange", "1", NS_PREFIX);
                 }
 
 

@@ -61,15 +61,15 @@ namespace GrapeCity.Spreadsheet.Charts
 			// default.
 			if (!this._applyToFront)
 			{
-				ChartWriter.WritePropertyWithVal(writer, "applyToFront", "0", prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "applyToFront", "0", prefix);
 			}
 			if (!this._applyToSides)
 			{
-				ChartWriter.WritePropertyWithVal(writer, "applyToSides", "0", prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "applyToSides", "0", prefix);
 			}
 			if (!this._applyToEnd)
 			{
-				ChartWriter.WritePropertyWithVal(writer, "applyToEnd", "0", prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "applyToEnd", "0", prefix);
 			}
 			// Unlisted formats are written as stretch.
 			string val = "stretch";
@@ -85,8 +85,8 @@ namespace GrapeCity.Spreadsheet.Charts
 				val = "stretch";
 				break;
 			}
-			ChartWriter.WritePropertyWithVal(writer, "pictureFormat", val, prefix);
-			ChartWriter.WritePropertyWithVal(writer, "pictureStackUnit", this._pictureStackUnit, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "pictureFormat", val, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "pictureStackUnit", this._pictureStackUnit, prefix);
 			writer.WriteEndElement();
 		}
 

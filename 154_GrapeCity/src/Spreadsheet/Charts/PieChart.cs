@@ -524,7 +524,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			// Zero is the default and is left out of the file.
 			if (this._firstSliceAng != 0)
 			{
-				ChartWriter.WritePropertyWithVal(writer, "firstSliceAng", this._firstSliceAng, prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "firstSliceAng", this._firstSliceAng, prefix);
 			}
 		}
 

@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         private protected override void ExportNode(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent, ref int rImageId, string prefix = "c")
         {
-            ChartWriter.WritePropertyWithVal(writer, "varyColors", _varyColors, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "varyColors", _varyColors, prefix);
             for (int i = Count, n = 0; n < i; n++)
             {
                 this[n].Export(writer, packagePart, context, parent, this, ref rImageId, prefix);

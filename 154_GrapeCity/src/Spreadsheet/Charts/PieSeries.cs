@@ -173,7 +173,7 @@ namespace GrapeCity.Spreadsheet.Charts
         /// </summary>
         private protected override void ExportNode(XmlWriter writer, PackagePart packagePart, ExportContext context, GraphicFrame parent, Chart chart, ref int rImageId, string prefix = "c")
         {
-            if (_explosion != 0) ChartWriter.WritePropertyWithVal(writer, "explosion", _explosion, prefix);
+            if (_explosion != 0) OpenXmlHelper.WritePropertyWithVal(writer, "explosion", _explosion, prefix);
 
             BarSeries.ExportDataPoints(_dataPoints, this, writer, packagePart, context, parent, ref rImageId, prefix);
 

@@ -67,7 +67,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
             // An idx of 0 is left out of the output, so it is written only when nonzero.
             if (_idx != 0)
-                ChartWriter.WritePropertyWithVal(writer, "idx", _idx, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "idx", _idx, prefix);
 
             // A fresh blip id is requested before each part that may embed an image. dLbl reuses
             // whichever id was requested last, or 0 when neither spPr nor txPr is present.

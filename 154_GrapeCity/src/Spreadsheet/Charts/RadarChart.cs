@@ -984,16 +984,16 @@ namespace GrapeCity.Spreadsheet.Charts
                     break;
             }
 
-            ChartWriter.WritePropertyWithVal(writer, "radarStyle", radarStyle, prefix);
-            ChartWriter.WritePropertyWithVal(writer, "varyColors", _varyColors, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "radarStyle", radarStyle, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "varyColors", _varyColors, prefix);
 
             for (int seriesIndex = 0, seriesCount = this.Count; seriesIndex < seriesCount; seriesIndex++)
                 this[seriesIndex].Export(writer, packagePart, context, parent, this, ref rImageId, prefix, "ser");
 
             _dLbls?.Export(writer, packagePart, context, parent, this, ref rImageId, prefix, "dLbls");
 
-            ChartWriter.WritePropertyWithVal(writer, "axId", _catAxId, prefix);
-            ChartWriter.WritePropertyWithVal(writer, "axId", _valAxId, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "axId", _catAxId, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "axId", _valAxId, prefix);
         }
 
         internal override void SetCategoryAxis(Axis primaryCategoryAxis)

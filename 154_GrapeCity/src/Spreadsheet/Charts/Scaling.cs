@@ -70,15 +70,15 @@ namespace GrapeCity.Spreadsheet.Charts
             writer.WriteStartElement(prefix, name, null);
 
             if (_logBase >= 2 && _logBase <= 1000)
-                ChartWriter.WritePropertyWithVal(writer, "logBase", _logBase, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "logBase", _logBase, prefix);
 
-            ChartWriter.WritePropertyWithVal(writer, "orientation", _orientation == Orientation.MaxMin ? "maxMin" : "minMax", prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "orientation", _orientation == Orientation.MaxMin ? "maxMin" : "minMax", prefix);
 
             if (!double.IsNaN(_max))
-                ChartWriter.WritePropertyWithVal(writer, "max", _max, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "max", _max, prefix);
 
             if (!double.IsNaN(_min))
-                ChartWriter.WritePropertyWithVal(writer, "min", _min, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "min", _min, prefix);
 
             writer.WriteEndElement();
         }

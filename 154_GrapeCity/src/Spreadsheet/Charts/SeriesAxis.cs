@@ -124,9 +124,9 @@ namespace GrapeCity.Spreadsheet.Charts
             base.ExportCore(writer, packagePart, context, parent, ref rImageId, prefix);
             // A value of -1 means the skip was never set, so the element is left out of the file.
             if (_tickLblSkip != -1)
-                ChartWriter.WritePropertyWithVal(writer, "tickLblSkip", _tickLblSkip, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "tickLblSkip", _tickLblSkip, prefix);
             if (_tickMarkSkip != -1)
-                ChartWriter.WritePropertyWithVal(writer, "tickMarkSkip", _tickMarkSkip, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "tickMarkSkip", _tickMarkSkip, prefix);
         }
 
         internal override FormatResult GetLabelFormat(Workbook workbook, ChartPaintingContext context, IDrawingContext drawingContext, ChartObject chartObject,

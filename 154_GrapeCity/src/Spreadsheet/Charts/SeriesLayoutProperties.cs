@@ -210,7 +210,7 @@ namespace GrapeCity.Spreadsheet.Charts
             }
             if (value != null)
             {
-                ChartWriter.WritePropertyWithVal(writer, "parentLabelLayout", value, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "parentLabelLayout", value, prefix);
             }
             value = null;
             switch (_regionLabelLayout)
@@ -229,7 +229,7 @@ namespace GrapeCity.Spreadsheet.Charts
             // string.
             if (_regionLabelLayout != default(RegionLabelLayout) && !string.IsNullOrEmpty(value))
             {
-                ChartWriter.WritePropertyWithVal(writer, "regionLabelLayout", value, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "regionLabelLayout", value, prefix);
             }
             if (_visibility != DEFAULT_VISIBILITIES)
             {
@@ -283,7 +283,7 @@ namespace GrapeCity.Spreadsheet.Charts
                     writer.WriteStartElement(prefix, "subtotals", null);
                     for (int i = 0; i < itemCount; i++)
                     {
-                        ChartWriter.WritePropertyWithVal(writer, "idx", _subtotals[i], prefix);
+                        OpenXmlHelper.WritePropertyWithVal(writer, "idx", _subtotals[i], prefix);
                     }
                     writer.WriteEndElement();
                 }

@@ -191,7 +191,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			{
 				this._layout.Export(writer, packagePart, context, parent, prefix);
 			}
-			ChartWriter.WritePropertyWithVal(writer, "overlay", this._overlay, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "overlay", this._overlay, prefix);
 			if (this._spPr != null)
 			{
 				this._spPr.Export(writer, packagePart, context, ref rImageId, parent, false, "spPr", prefix);

@@ -720,7 +720,7 @@ namespace GrapeCity.Spreadsheet.Charts
             Frangi.FreeFormBuilder builder = Frangi.FreeFormBuilder.Create(worksheet,
                 Rectangle.UnitSquare, new Size(1, 1));
             builder.AddPath(true);
-            Frangi.FreeFormNode node = smooth ? new Frangi.FreeFormNode(GrapeCity.Spreadsheet.Drawing.EditingType.Symmetric, GrapeCity.Spreadsheet.Drawing.SegmentType.Bezier,default) 
+            Frangi.FreeFormNode node = smooth ? new Frangi.FreeFormNode(GrapeCity.Spreadsheet.Drawing.EditingType.Symmetric, GrapeCity.Spreadsheet.Drawing.SegmentType.Curve,default) 
                 : new Frangi.FreeFormNode(GrapeCity.Spreadsheet.Drawing.EditingType.Corner, GrapeCity.Spreadsheet.Drawing.SegmentType.Line,default);
             labelAnchorPoint = Point.InvalidPoint;
 
@@ -996,34 +996,34 @@ namespace GrapeCity.Spreadsheet.Charts
                     type = "movingAvg";
                     break;
             }
-            ChartWriter.WritePropertyWithVal(writer, "trendlineType", type, prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "trendlineType", type, prefix);
 
-            if (exportOrder) ChartWriter.WritePropertyWithVal(writer, "order", Order, prefix);
+            if (exportOrder) OpenXmlHelper.WritePropertyWithVal(writer, "order", Order, prefix);
 
-            if (Type == TrendlineType.MovingAverage) ChartWriter.WritePropertyWithVal(writer, "period", Period, prefix);
+            if (Type == TrendlineType.MovingAverage) OpenXmlHelper.WritePropertyWithVal(writer, "period", Period, prefix);
 
             // A zero extension is left out because a missing element reads back as 0.
             double val = Forward;
             if (val != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "forward", val, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "forward", val, prefix);
             }
 
             val = Backward;
             if (val != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "backward", val, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "backward", val, prefix);
             }
 
             // NaN means the intercept is not fixed and the regression chooses it, so no element is
             // written.
             if (!double.IsNaN(Intercept))
             {
-                ChartWriter.WritePropertyWithVal(writer, "intercept", Intercept, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "intercept", Intercept, prefix);
             }
 
-            ChartWriter.WritePropertyWithVal(writer, "dispRSqr", DisplayRSquare ? "1" : "0", prefix);
-            ChartWriter.WritePropertyWithVal(writer, "dispEq", DisplayEquation ? "1" : "0", prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "dispRSqr", DisplayRSquare ? "1" : "0", prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "dispEq", DisplayEquation ? "1" : "0", prefix);
             if (_trendlineLbl != null) _trendlineLbl.Export(writer, packagePart, context, parent, ref rImageId, prefix);
 
             writer.WriteEndElement();

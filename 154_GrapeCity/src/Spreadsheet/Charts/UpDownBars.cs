@@ -105,7 +105,7 @@ namespace GrapeCity.Spreadsheet.Charts
             writer.WriteStartElement(prefix, "upDownBars", null);
 
             if (_gapWidth != 150)
-                ChartWriter.WritePropertyWithVal(writer, "gapWidth", _gapWidth, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "gapWidth", _gapWidth, prefix);
 
             // Each bar set requests its own blip id before export, so up and down bars do not
             // share one.

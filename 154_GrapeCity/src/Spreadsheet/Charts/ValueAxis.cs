@@ -391,15 +391,15 @@ namespace GrapeCity.Spreadsheet.Charts
         private protected override void ExportCore(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart packagePart, ExportContext context, GrapeCity.Spreadsheet.Drawing.GraphicFrame parent, ref int rImageId, string prefix)
         {
             base.ExportCore(writer, packagePart, context, parent, ref rImageId, prefix);
-            ChartWriter.WritePropertyWithVal(writer, "crossBetween", this._crossBetween == CrossBetween.Between ? "between" : "midCat", prefix);
+            OpenXmlHelper.WritePropertyWithVal(writer, "crossBetween", this._crossBetween == CrossBetween.Between ? "between" : "midCat", prefix);
             // Zero units mean automatic and are not written.
             if (_majorUnit != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "majorUnit", _majorUnit, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "majorUnit", _majorUnit, prefix);
             }
             if (_minorUnit != 0)
             {
-                ChartWriter.WritePropertyWithVal(writer, "minorUnit", _minorUnit, prefix);
+                OpenXmlHelper.WritePropertyWithVal(writer, "minorUnit", _minorUnit, prefix);
             }
             _dispUnits?.Export(writer, packagePart, context, parent, ref rImageId, prefix);
         }

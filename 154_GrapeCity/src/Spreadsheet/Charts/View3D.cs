@@ -88,17 +88,17 @@ namespace GrapeCity.Spreadsheet.Charts
 		{
 			writer.WriteStartElement(prefix, "view3D", null);
 
-			ChartWriter.WritePropertyWithVal(writer, "rotX", _rotX, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "rotX", _rotX, prefix);
 			// hPercent and perspective are written only when they differ from the automatic state
 			// or the default. This relies on the reader keeping the same defaults.
 			if (!_autoScaling)
-				ChartWriter.WritePropertyWithVal(writer, "hPercent", _hPercent, prefix);
-			ChartWriter.WritePropertyWithVal(writer, "rotY", _rotY, prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "hPercent", _hPercent, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "rotY", _rotY, prefix);
 			if (_depthPercent > 0)
-				ChartWriter.WritePropertyWithVal(writer, "depthPercent", _depthPercent, prefix);
-			ChartWriter.WritePropertyWithVal(writer, "rAngAx", _rAngAx ? "1" : "0", prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "depthPercent", _depthPercent, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "rAngAx", _rAngAx ? "1" : "0", prefix);
 			if (_perspective != DEFAULT_PERSPECTIVE)
-				ChartWriter.WritePropertyWithVal(writer, "perspective", _perspective, prefix);
+				OpenXmlHelper.WritePropertyWithVal(writer, "perspective", _perspective, prefix);
 			writer.WriteEndElement();
 		}
 

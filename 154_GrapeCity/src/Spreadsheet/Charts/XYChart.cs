@@ -350,7 +350,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		private protected override void ExportNode(XmlWriter writer, PackagePart packagePart,
 			ExportContext context, GraphicFrame parent, ref int rImageId, string prefix = "c")
 		{
-			ChartWriter.WritePropertyWithVal(writer, "varyColors", _varyColors, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "varyColors", _varyColors, prefix);
 
 			//c:ser
 			int cSeries = this.Count;
@@ -361,8 +361,8 @@ namespace GrapeCity.Spreadsheet.Charts
 			_dLbls?.Export(writer, packagePart,context,parent, this, ref rImageId, prefix, "dLbls");
 			// The category axis id is written first and the value axis id second. ImportAxId reads
 			// them back in that order.
-			ChartWriter.WritePropertyWithVal(writer, "axId", _catAxId,prefix);
-			ChartWriter.WritePropertyWithVal(writer, "axId", _valAxId, prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "axId", _catAxId,prefix);
+			OpenXmlHelper.WritePropertyWithVal(writer, "axId", _valAxId, prefix);
 		}
 
 		internal override Chart Clone(ChartObject chartObject, bool includeSeries)

@@ -408,7 +408,7 @@ namespace GrapeCity.Spreadsheet.Commands
             switch (shapeData.Type)
             {
                 case ShapeType.Picture:
-                case ShapeType.GroupShape:
+                case ShapeType.Group:
                 case ShapeType.Connector:
                     chartObject.AddConnectorInternal(shapeData, left, top, left + width, top + height);
                     return;

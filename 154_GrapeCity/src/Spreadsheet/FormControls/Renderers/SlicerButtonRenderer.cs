@@ -53,7 +53,7 @@ namespace GrapeCity.Spreadsheet.FormControls.Renderers
             var line = border.All;
             // A uniform line can be stroked with the rounded fill in one call. Mixed per-side
             // lines are filled first and then drawn side by side.
-            if (border.All._style != Formatting.BorderLineStyle.Unset)
+            if (border.All._style != BorderLineStyle.Unset)
             {
                 var pen = styles.GetPen(ref line);
                 context.DrawRoundedRectangle(brush, pen, rect, roundRadius, roundRadius);

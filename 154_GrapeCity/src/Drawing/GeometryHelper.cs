@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+
+namespace GrapeCity.Drawing
+{
+    /// <summary>
+    /// Plane geometry of the drawing layer (y grows downwards, so a positive angle turns clockwise on screen).
+    /// Angles are in radians unless a name says degrees.
+    /// </summary>
+    internal static class GeometryHelper
+    {
+        internal static double ToRadians(double degrees) => degrees * (Math.PI / 180.0);
+
+        /// <summary>The same angle in degrees within [0, 360).</summary>
+        internal static double ToPositiveDegree(double degrees)
+        {
+            degrees %= 360.0;
+            return degrees < 0 ? degrees + 360.0 : degrees;
+        }
+
+        /// <summary>The direction from <paramref name="from"/> to <paramref name="to"/> in degrees (0 = along +x).</summary>
+        internal static double CalculateAngle(Point from, Point to) =>
+            Math.Atan2(to.Y - from.Y, to.X - from.X) * (180.0 / Math.PI);
+
+        internal static double Distance(Point a, Point b) => Distance(a.X, a.Y, b.X, b.Y);
+
+        internal static double Distance(double x1, double y1, double x2, double y2)
+        {
+            double dx = x2 - x1, dy = y2 - y1;
+            return Math.Sqrt(dx * dx + dy * dy);
+        }
+
+        /// <summary><paramref name="point"/> turned about <paramref name="center"/>.</summary>
+        internal static Point Rotate(Point center, Point point, double radians)
+        {
+            double cos = Math.Cos(radians), sin = Math.Sin(radians);
+            double dx = point.X - center.X, dy = point.Y - center.Y;
+            return new Point(center.X + dx * cos - dy * sin, center.Y + dx * sin + dy * cos);
+        }
+
+        /// <summary><paramref name="rect"/> moved so that its centre turns about <paramref name="center"/> (its size stays).</summary>
+        internal static Rectangle Rotate(Point center, Rectangle rect, double radians)
+        {
+            double halfWidth = rect.Width / 2, halfHeight = rect.Height / 2;
+            var c = Rotate(center, new Point(rect.Left + halfWidth, rect.Top + halfHeight), radians);
+            return new Rectangle(c.X - halfWidth, c.Y - halfHeight, c.X + halfWidth, c.Y + halfHeight);
+        }
+
+        /// <summary>The four corners (top-left, top-right, bottom-right, bottom-left) of <paramref name="rect"/> turned about its centre.</summary>
+        internal static Point[] Rotate(Rectangle rect, double radians) => Rotate(rect, radians, rect.Width / 2, rect.Height / 2);
+
+        /// <summary>The four corners of <paramref name="rect"/> turned about the point (<paramref name="pivotX"/>, <paramref name="pivotY"/>) from its top-left corner.</summary>
+        internal static Point[] Rotate(Rectangle rect, double radians, double pivotX, double pivotY)
+        {
+            var pivot = new Point(rect.Left + pivotX, rect.Top + pivotY);
+            return new[]
+            {
+                Rotate(pivot, new Point(rect.Left, rect.Top), radians),
+                Rotate(pivot, new Point(rect.Right, rect.Top), radians),
+                Rotate(pivot, new Point(rect.Right, rect.Bottom), radians),
+                Rotate(pivot, new Point(rect.Left, rect.Bottom), radians),
+            };
+        }
+
+        /// <summary>Turns <paramref name="rect"/> a quarter turn about its centre (width and height swap).</summary>
+        internal static void Rotate90(ref Rectangle rect)
+        {
+            double cx = (rect.Left + rect.Right) / 2, cy = (rect.Top + rect.Bottom) / 2;
+            double halfWidth = rect.Height / 2, halfHeight = rect.Width / 2;
+            rect = new Rectangle(cx - halfWidth, cy - halfHeight, cx + halfWidth, cy + halfHeight);
+        }
+
+        /// <summary>Mirrors <paramref name="rect"/> about the vertical (<paramref name="flipH"/>) and/or horizontal line through (x, y).</summary>
+        internal static Rectangle Flip(Rectangle rect, double x, double y, bool flipH, bool flipV)
+        {
+            double left = rect.Left, top = rect.Top, right = rect.Right, bottom = rect.Bottom;
+            if (flipH)
+            {
+                left = 2 * x - rect.Right;
+                right = 2 * x - rect.Left;
+            }
+            if (flipV)
+            {
+                top = 2 * y - rect.Bottom;
+                bottom = 2 * y - rect.Top;
+            }
+            return new Rectangle(left, top, right, bottom);
+        }
+
+        internal static void MinMax(IList<Point> points, out double minX, out double maxX, out double minY, out double maxY)
+        {
+            minX = minY = double.MaxValue;
+            maxX = maxY = double.MinValue;
+            for (int i = 0; i < points.Count; i++)
+            {
+                var p = points[i];
+                if (p.X < minX) minX = p.X;
+                if (p.X > maxX) maxX = p.X;
+                if (p.Y < minY) minY = p.Y;
+                if (p.Y > maxY) maxY = p.Y;
+            }
+        }
+
+        /// <summary>Where segment a1-a2 meets segment b1-b2; (NaN, NaN) when they do not meet.</summary>
+        internal static Point IntersectLines(ref Point a1, ref Point a2, ref Point b1, ref Point b2)
+        {
+            double rx = a2.X - a1.X, ry = a2.Y - a1.Y, sx = b2.X - b1.X, sy = b2.Y - b1.Y;
+            double denominator = rx * sy - ry * sx;
+            if (denominator == 0)
+                return new Point(double.NaN, double.NaN);
+            double qx = b1.X - a1.X, qy = b1.Y - a1.Y;
+            double t = (qx * sy - qy * sx) / denominator, u = (qx * ry - qy * rx) / denominator;
+            if (t < 0 || t > 1 || u < 0 || u > 1)
+                return new Point(double.NaN, double.NaN);
+            return new Point(a1.X + t * rx, a1.Y + t * ry);
+        }
+
+        /// <summary>True when segment p1-p2 has a point inside <paramref name="rect"/> (an end inside, or crossing an edge).</summary>
+        internal static bool ContainsLine(Point p1, Point p2, Rectangle rect)
+        {
+            if (Contains(rect, p1) || Contains(rect, p2))
+                return true;
+            Point tl = new Point(rect.Left, rect.Top), tr = new Point(rect.Right, rect.Top),
+                br = new Point(rect.Right, rect.Bottom), bl = new Point(rect.Left, rect.Bottom);
+            return !double.IsNaN(IntersectLines(ref p1, ref p2, ref tl, ref tr).X) || !double.IsNaN(IntersectLines(ref p1, ref p2, ref tr, ref br).X)
+                || !double.IsNaN(IntersectLines(ref p1, ref p2, ref br, ref bl).X) || !double.IsNaN(IntersectLines(ref p1, ref p2, ref bl, ref tl).X);
+        }
+
+        /// <summary>All of <paramref name="rect"/> lies inside the ellipse.</summary>
+        internal static bool IsInsideEllipse(Rectangle rect, Point center, double radiusX, double radiusY) =>
+            InEllipse(rect.Left, rect.Top, center, radiusX, radiusY) && InEllipse(rect.Right, rect.Top, center, radiusX, radiusY)
+            && InEllipse(rect.Right, rect.Bottom, center, radiusX, radiusY) && InEllipse(rect.Left, rect.Bottom, center, radiusX, radiusY);
+
+        /// <summary><paramref name="rect"/> and the ellipse share some area.</summary>
+        internal static bool IsIntersect(Rectangle rect, Point center, double radiusX, double radiusY)
+        {
+            double x = Math.Max(rect.Left, Math.Min(center.X, rect.Right)), y = Math.Max(rect.Top, Math.Min(center.Y, rect.Bottom));
+            return InEllipse(x, y, center, radiusX, radiusY);
+        }
+
+        /// <summary>The ellipse's outline crosses <paramref name="rect"/>: it is partly inside and partly outside.</summary>
+        internal static bool IntersectsEllipse(Rectangle rect, Point center, double radiusX, double radiusY) =>
+            IsIntersect(rect, center, radiusX, radiusY) && !IsInsideEllipse(rect, center, radiusX, radiusY);
+
+        private static bool Contains(Rectangle rect, Point p) => p.X >= rect.Left && p.X <= rect.Right && p.Y >= rect.Top && p.Y <= rect.Bottom;
+
+        private static bool InEllipse(double x, double y, Point center, double radiusX, double radiusY)
+        {
+            double dx = (x - center.X) / radiusX, dy = (y - center.Y) / radiusY;
+            return dx * dx + dy * dy <= 1.0;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>The kind of a drawing object (the shape API's Type), numbered as the Office shape types.</summary>
+    public enum ShapeType
+    {
+        Unspecified = -2,
+        Callout = 2,
+        Chart = 3,
+        Comment = 4,
+        Group = 6,
+        FormControl = 8,
+        Line = 9,
+        LinkedPicture = 11,
+        Picture = 13,
+        Slicer = 25,
+        Graphic = 28,
+    }
+}
