@@ -85,7 +85,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
         {
             foreach (var expr in Exprs(shape.Style))
                 yield return expr;
-            if (shape is PageReportModel.Image image)
+            if ((ReportItem)shape is PageReportModel.Image image)
             {
                 foreach (var e in image
                     .GetAllLocalizedValues(nameof(image.Value), ExpressionInfo.FromString)

@@ -185,6 +185,37 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 				SubreportsDeep = parent.SubreportsDeep;
 			}
 
+			/// <summary>
+			/// A subreport's context: the parent's stores over the subreport's definition, with its own
+			/// data set references, one subreport level deeper.
+			/// </summary>
+			private Context(Context parent, Report report)
+			{
+				Report = report;
+				_dataSets = report.DataSets;
+				ReportStore = parent.ReportStore;
+				SubreportService = parent.SubreportService;
+				ResourceLocator = parent.ResourceLocator;
+				DataSetRefs = new Dictionary<string, IList<Region>>(StringComparer.InvariantCultureIgnoreCase);
+				SubreportsDeep = parent.SubreportsDeep + 1;
+			}
+
+			internal Report ResolveReport(PageReportModel.Subreport subreport)
+			{
+				if (SubreportsDeep >= MaxSubreportsDeep)
+					throw DataBuilderException.CyclicSubreportReferences();
+				return SubreportService.ResolveSubreport(subreport, ResourceLocator) ?? throw DataBuilderException.SubreportNotFound(subreport.ReportName);
+			}
+
+			internal Context MakeChildContext(PageReportModel.Subreport subreport, Report report)
+			{
+				var current = new Context(this, report) { _parent = this, _name = subreport.Name };
+				current.ReportInternalName = ReportStore.GetNextReportName();
+				ReportStore.Register(current.ReportInternalName, report);
+				current.ResolveToggle(subreport);
+				return current;
+			}
+
 			private static bool HasSortTargetInParents(Context context, string sortTarget)
 			{
 				if (string.IsNullOrEmpty(sortTarget))

@@ -60,7 +60,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
         // Per-plot encodings, actions and text or tooltip template expressions go to the inner
         // detail content, separate from the style fields above.
         var expressions = DistinctExtensions.Uniq(chart.Plots.SelectMany(plot => Concat(new IEnumerable<ExpressionInfo>[] {
-            plot.Encodings.GetExpressions(),
+            plot.Encodings.GetFieldItems().Select(x => x.Value),
             Fields(plot.Config.Action),
             ChartRenderer.TemplateExpressions(plot.Config.Text.Template, plot.Encodings),
             ChartRenderer.TemplateExpressions(plot.Config.Tooltip.Template, plot.Encodings)

@@ -1,4 +1,5 @@
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
+using GrapeCity.QuaveRen.Core.Rendering.Charts;
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 {
 	using System.Collections.Generic;
@@ -52,6 +53,22 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 					MapOrDefault(data as MapSpatialDataRegion, CollectSpatialDataRegionFields),
 					MapOrDefault(data as MapSpatialDataSet, ds => GetSpatialFields(ds, ctx))
 				);
+			}
+
+			private static IEnumerable<ExpressionInfo> CollectShapefileFields(MapShapefile shapefile) => Fields(shapefile.MapFieldNames);
+
+			private static IEnumerable<ExpressionInfo> CollectSpatialDataRegionFields(MapSpatialDataRegion dataRegion) => Fields(dataRegion.VectorData);
+
+			/// <summary>
+			/// The data set's fields (when a context is given) and its spatial field; a spatial field
+			/// given as a plain name, such as Shape, becomes "=Fields!Shape.Value".
+			/// </summary>
+			private static IEnumerable<ExpressionInfo> GetSpatialFields(MapSpatialDataSet dataSet, Context ctx)
+			{
+				var spatialField = dataSet.SpatialField == null ? null
+					: dataSet.SpatialField.IsExpression ? dataSet.SpatialField
+					: ExpressionInfo.FromString($"=Fields!{dataSet.SpatialField.Expression}.Value");
+				return Concat(ctx?.GetDataSetFields((string)dataSet.DataSetName), new[] { spatialField }).Uniq();
 			}
 
 			private static IEnumerable<ExpressionInfo> PointRulesFields(MapPointRules rules)

@@ -24,29 +24,27 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
                     map.ShadowIntensity,
                     map.TextAntiAliasingQuality,
                     map.AntiAliasing)).Concat(Fields(map.PageBreak)).Concat(Fields(map.ActionInfo))
-                    .Concat(MapOrDefault(map.MapBorderSkin, skin => Fields(skin.MapTextBorderSkin, skin.MapTitleBorderSkin, skin.ColorScaleBorderSkin, skin.ColorScaleTitleBorderSkin,
-                            skin.DistanceScaleBorderSkin, skin.LegendBorderSkin)) ?? Enumerable.Empty<ExpressionInfo>());
+                    .Concat(MapOrDefault(map.MapBorderSkin, skin => Fields(skin.Style).Concat(Fields(skin.MapBorderSkinType))) ?? Enumerable.Empty<ExpressionInfo>());
                 var items = new MapSubItem[] {map.MapColorScale, map.MapDistanceScale, map.MapViewport}.Concat(map.MapTitles.Cast<MapSubItem>()).Concat(map.MapLegends.Cast<MapSubItem>());
                 expressions = expressions.Concat(Fields(items.SelectMany(ItemFields)));
                 // Only layers without their own data region feed the map's own expressions; vector
-                // layers bound to a MapDataRegion are collected per region below, so an expression
+                // layers bound to a map data region are collected per region below, so an expression
                 // is not loaded twice.
                 var layers = map.MapLayers.Select(l => new
                 {
                     Layer = l,
                     DataLayer = l as MapVectorLayer
-                }).Where(l => l.DataLayer == null || l.DataLayer.MapDataRegion == null).Select(l => l.Layer);
-                expressions = expressions.Concat(Fields(layers.SelectMany(layer => Fields(LayerFields(layer)))));
+                }).Where(l => l.DataLayer == null || string.IsNullOrEmpty(l.DataLayer.MapDataRegionName)).Select(l => l.Layer);
+                expressions = expressions.Concat(Fields(layers.SelectMany(layer => layer is MapVectorLayer vectorLayer ? Fields(LayerFields(vectorLayer)) : Fields(layer.VisibilityMode, layer.MinimumZoom, layer.MaximumZoom, layer.Transparency))));
                 // Layers sharing a data region name become one region whose fields are the
-                // de-duplicated union of every layer in the group; the first layer's MapDataRegion
-                // stands for the whole group, so same-named regions are assumed to carry the same
-                // settings.
+                // de-duplicated union of every layer in the group; the map's data region of that
+                // name stands for the whole group.
                 var regions =
-                    map.MapLayers.OfType<MapVectorLayer>().Where(layer => layer.MapDataRegion != null)
-                        .GroupBy(layer => layer.MapDataRegion.Name)
+                    map.MapLayers.OfType<MapVectorLayer>().Where(layer => !string.IsNullOrEmpty(layer.MapDataRegionName))
+                        .GroupBy(layer => layer.MapDataRegionName)
                         .Select(g => new
                         {
-                            Region = g.First().MapDataRegion,
+                            Region = map.MapDataRegions.FirstOrDefault(r => r.Name == g.Key),
                             Fields = LayerFields(g)
                         });
                 // Every vector layer whose spatial data is a MapSpatialDataSet yields its own list

@@ -72,6 +72,18 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 			return new Report(
 				reportName,
 				new Content(fields, Concat(dataSets, uniqueRegions, serverRegions)));
+
+			// A data set that regions asked for, holding those regions.
+			Region MakeRegion(KeyValuePair<string, IList<Region>> dataSetRef)
+			{
+				var dataSet = root.DataSets.First(t => string.Equals(t.Name, dataSetRef.Key, StringComparison.InvariantCultureIgnoreCase));
+				return MakeDataSet(dataSet, GetServerDataset(dataSet, ctx.ResourceLocator), new Parameter[0], new Content(null, dataSetRef.Value));
+			}
+
+			// Data sets that no region asked for still get a region of their own.
+			bool CreateServerDataset(IDataSet dataSet) => !ctx.DataSetRefs.ContainsKey(dataSet.Name);
+
+			Region MakeServerRegion(IDataSet dataSet) => MakeDataSet(dataSet, GetServerDataset(dataSet, ctx.ResourceLocator), new Parameter[0]);
 		}
 
 		private static IDataSet GetServerDataset(IDataSet dataSet, ResourceLocator resourceLocator)
@@ -261,16 +273,31 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 		{
 			// Subreport items are collected from the resolved report's header, footer and body,
 			// the same way as for the root report.
-			var reportDef = parent.ResolveReport(subreport.Report);
-			var report = reportDef.ReportDefinition;
-			var ctx = parent.MakeChildContext(subreport, subreport.Report, report);
+			var report = parent.ResolveReport(subreport);
+			var ctx = parent.MakeChildContext(subreport, report);
 
 			var reportItems = Containers(report.PageHeader, report.PageFooter, report.Body).SelectMany(x => x.ReportItems).ToArray();
 			ctx.RegisterToggleAndSort(reportItems);
 			var regions = Regions(ctx, reportItems.Where(IsRegion), topLevel);
 			// A subreport yields a single region named after the subreport. Its own top-level
 			// regions are nested inside that region's content.
-			yield return new Region(subreport.Name, subreport.Parent.LocationId, new Content(regions: regions.ToArray()));
+			yield return new SimpleRegion(subreport.Name, null, new Content(null, regions.ToArray()));
+		}
+
+		private static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.List BuildList(Context ctx, PageReportModel.List list, bool handleEmptyGroups)
+		{
+			var fields = Fields(list).Uniq();
+			var items = GetScopeItems(list.ReportItems).ToArray();
+			// The list's child context is scoped to its grouping, so toggles and sorts inside it
+			// resolve against the group.
+			var listCtx = ctx.MakeChildContext(list.Grouping);
+			listCtx.RegisterToggleAndSort(items);
+			var sortFields = listCtx.GetSortFields(list.Grouping);
+			var visibilityExpressions = list.Visibility.Hidden.IsExpression ? new[] { list.Visibility.Hidden } : new ExpressionInfo[0];
+			var groupFields = Concat(GroupFields(list.Grouping), Fields(items), sortFields, visibilityExpressions).Uniq();
+			var regions = Regions(listCtx, items.Where(IsRegion), handleEmptyGroups: true);
+			return new GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.List(list.Name, new Content(fields, null), Filters(list.Filters),
+				Group(list.Grouping), Sort(list.Sorting), new Content(groupFields, regions.ToArray()), handleEmptyGroups);
 		}
 
 		private static Group Group(Grouping g)
