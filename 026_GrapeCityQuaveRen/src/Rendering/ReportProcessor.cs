@@ -18,8 +18,8 @@ using GrapeCity.QuaveRen.Rendering.Subreports;
 using GrapeCity.QuaveRen.ReportsCore.DataBuilder;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.ReportParameters;
 using DB = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
-using EvaluationContext = GrapeCity.QuaveRen.Expressions.EvaluationContext;
 using IEvaluationContext = GrapeCity.QuaveRen.Expressions.IEvaluationContext;
+using Variant = GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant;
 using ReportInformationService = GrapeCity.QuaveRen.Expressions.ReportInformationService;
 
 namespace GrapeCity.QuaveRen.Rendering
