@@ -12,15 +12,15 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering
 	{
 		/// <summary>
 		/// Gets the image for a layout area; when useCache is true a cached instance may be
-		/// returned and should be given back through ReleaseImageData.
+		/// returned.
 		/// </summary>
-		Image GetImageData(ILayoutArea area, bool useCache);
+		ImageInfo GetImageData(ILayoutArea area, bool useCache);
 
 		/// <summary>
 		/// Gets the image for an image report item, with the same caching rule as the area
 		/// overload.
 		/// </summary>
-		Image GetImageData(IImage image, bool useCache);
+		ImageInfo GetImageData(IImage image, bool useCache);
 
 		/// <summary>
 		/// Gets the key identifying the image shown by a layout area.
@@ -37,20 +37,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering
 	    /// </summary>
 	    string GetImageKey(IStyle style);
 
-        /// <summary>
-        /// Releases an image obtained from GetImageData; the reference is passed by ref so the
-        /// implementation can reset the caller's variable.
-        /// </summary>
-        void ReleaseImageData(ref Image cachedImage);
-
 		/// <summary>
 		/// Gets the image referenced by a style, with the same caching rule as the other overloads.
 		/// </summary>
-		Image GetImageData(IStyle style, bool useCache);
+		ImageInfo GetImageData(IStyle style, bool useCache);
 
-	    /// <summary>
-	    /// Gets the raw bytes of the image defined by an image report item.
-	    /// </summary>
-	    byte[] GetImageBytes(IImage imgDefinition);
 	}
 }

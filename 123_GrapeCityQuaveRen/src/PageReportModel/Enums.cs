@@ -24,6 +24,9 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	/// <summary>The line style of a border side (BorderStyle).</summary>
 	public enum BorderDrawingStyle { None, Dotted, Dashed, Solid, Double, DashDot, DashDotDot, Groove, Ridge, Inset, WindowInset, Outset }
 
+	/// <summary>The border line styles an RDL 2008 report offers (no 3D styles).</summary>
+	public enum BorderDrawingStyle2008 { None, Dotted, Dashed, Solid, Double, DashDot, DashDotDot }
+
 	/// <summary>The order columns are laid out in (LayoutDirection).</summary>
 	public enum LayoutDirection { LTR, RTL }
 

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using Action = System.Action;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
 
 namespace GrapeCity.QuaveRen.Rendering.GraphicalRenderers
 {
@@ -173,7 +174,7 @@ namespace GrapeCity.QuaveRen.Rendering.GraphicalRenderers
 		{
 			Color color = ColorExtension.ToColor(penStyle.DefaultBorderColor);
 			float width = penStyle.DefaultBorderWidth.ToTwips();
-			PenEx penEx = canvas.CreatePen(color.ApplyTransparency(transparency), width);
+			PenEx penEx = canvas.CreatePen(ColorExtension.ApplyTransparency(color, transparency), width);
 			if (IsBorderDouble(penStyle))
 			{
 				// A double border keeps a solid pen at a third of the width. Other styles get the
@@ -199,7 +200,7 @@ namespace GrapeCity.QuaveRen.Rendering.GraphicalRenderers
 
 		internal static BrushEx CreateBrush(this IDrawingCanvas canvas, Color color, double transparency)
 		{
-			return canvas.CreateSolidBrush(color.ApplyTransparency(transparency));
+			return canvas.CreateSolidBrush(ColorExtension.ApplyTransparency(color, transparency));
 		}
 
 		public static BrushEx CreateBrush(this IDrawingCanvas canvas, IStyle style, RectangleF boundRectEx)

@@ -7,6 +7,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+    using System; // Lazy<T> is System.Lazy<T>, not the data engine's
     internal sealed class DocumentMapProvider : IDocumentMapProvider
     {
         private readonly Func<DocumentMapNode> buildDocumentMap;

@@ -90,7 +90,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                                  RectangleF controlBounds, RectangleF clientRect,
                                                  RectangleF displayRect, SizeF roundings)
         {
-            if (borderStyle == BorderDrawingStyle.Undefined) return;
+            if (borderStyle == BorderDrawingStyles.Undefined) return;
 
             PointF from = new PointF(), to = new PointF();
             var fromRadius = roundings.Width;
@@ -717,7 +717,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         private static void DrawBorderRectangle(IDrawingCanvas canvas, float borderWidth, BorderDrawingStyle borderStyle,
                                                 Color borderColor, RectangleF areaRect)
         {
-            if (borderStyle == BorderDrawingStyle.Undefined) return;
+            if (borderStyle == BorderDrawingStyles.Undefined) return;
 
             using (var pen = PenFromStyle(canvas, borderStyle, borderColor, borderWidth))
             {
@@ -728,7 +728,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         private static void DrawBorderEllipse(IDrawingCanvas canvas, float borderWidth, BorderDrawingStyle borderStyle,
                                               Color borderColor, RectangleF clientRect)
         {
-            if (borderStyle == BorderDrawingStyle.Undefined) return;
+            if (borderStyle == BorderDrawingStyles.Undefined) return;
 
             using (var pen = PenFromStyle(canvas, borderStyle, borderColor, borderWidth))
             {
@@ -748,7 +748,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         internal static void DrawBorderLines(IDrawingCanvas canvas, float borderWidth, BorderDrawingStyle borderStyle,
                                              Color borderColor, PointF[] lines)
         {
-            if (borderStyle == BorderDrawingStyle.Undefined) return;
+            if (borderStyle == BorderDrawingStyles.Undefined) return;
 
             using (var pen = PenFromStyle(canvas, borderStyle, borderColor, borderWidth))
             {
@@ -1742,7 +1742,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="horzAlign">Horizontal alignment.</param>
         /// <param name="vertAlign">Vertical alignment.</param>
         private static void GetAlignments(ITextItem textItem, IStyle styleEvaluator, out StringAlignmentEx horzAlign,
-                                          out StringAlignmentEx vertAlign, out bool isJustified, out TextJustify textJustify)
+                                          out StringLineAlignmentEx vertAlign, out bool isJustified, out TextJustify textJustify)
         {
             // Check boxes take their text alignment from the check alignment, mirrored onto the
             // text area. Other items use the style's horizontal and vertical alignment.
@@ -1775,15 +1775,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     case CheckAlignment.BottomLeft:
                     case CheckAlignment.BottomCenter:
                     case CheckAlignment.BottomRight:
-                        vertAlign = StringAlignmentEx.Far;
+                        vertAlign = StringLineAlignmentEx.Far;
                         break;
                     case CheckAlignment.TopLeft:
                     case CheckAlignment.TopCenter:
                     case CheckAlignment.TopRight:
-                        vertAlign = StringAlignmentEx.Near;
+                        vertAlign = StringLineAlignmentEx.Near;
                         break;
                     default:
-                        vertAlign = StringAlignmentEx.Center;
+                        vertAlign = StringLineAlignmentEx.Center;
                         break;
                 }
             }
@@ -1804,7 +1804,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="forceSwapWidthHeight">Force to use text size as width, height on text box angle 0deg</param>
         /// <param name="textBounds">Actual size of measured text bounds</param>
         internal static Matrix3x2 CreateTextTransform(float textAngle,
-            StringAlignmentEx horizontalAlignment, StringAlignmentEx verticalAlignment,
+            StringAlignmentEx horizontalAlignment, StringLineAlignmentEx verticalAlignment,
             RectangleF reportItemBounds, SizeF textBounds, bool forceSwapWidthHeight = false)
         {
             // Normalises any angle, including large negative ones, into [0, 360).
@@ -1835,8 +1835,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             var rotatedLocation = rotatedRect.Location;
             var deltaX = horizontalAlignment == StringAlignmentEx.Far ? reportItemBounds.Width - rotatedRect.Width :
                 horizontalAlignment == StringAlignmentEx.Center ? (reportItemBounds.Width - rotatedRect.Width) / 2 : 0;
-            var deltaY = verticalAlignment == StringAlignmentEx.Far ? reportItemBounds.Height - rotatedRect.Height :
-                    verticalAlignment == StringAlignmentEx.Center ? (reportItemBounds.Height - rotatedRect.Height) / 2 : 0;
+            var deltaY = verticalAlignment == StringLineAlignmentEx.Far ? reportItemBounds.Height - rotatedRect.Height :
+                    verticalAlignment == StringLineAlignmentEx.Center ? (reportItemBounds.Height - rotatedRect.Height) / 2 : 0;
 
             var boundRect = reportItemBounds.Location;
 
@@ -1888,7 +1888,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <param name="allowVerticalGrowth">Whether the text may grow vertically.</param>
         private static void PrepareStringFormat(StringFormatEx stringFormat, ITextItem textItem, IStyle styleEvaluator,
                                                 ITextLayoutService layoutService,
-                                                StringAlignmentEx horizontal, StringAlignmentEx vertical,
+                                                StringAlignmentEx horizontal, StringLineAlignmentEx vertical,
                                                 bool allowVerticalGrowth)
         {
             StringFormatFlagsEx flags = 0;

@@ -81,7 +81,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                             //Gets the image strip from Resource Locator
                             if (resourceLocator != null)
                             {
-                                var resource = resourceLocator.GetResource(new ResourceInfo(name));
+                                var resource = resourceLocator.GetResource(new ResourceInfo(name, ResourceType.Other));
                                 // The built-in shapes are laid out for a 360-unit square, which is
                                 // why iconSize defaults to 360. A strip that loads replaces it
                                 // with the strip image's own size.

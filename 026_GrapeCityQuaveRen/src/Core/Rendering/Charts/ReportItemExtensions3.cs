@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ISortingController = GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity.ISortingController;
+using ImageSizing = GrapeCity.QuaveRen.Extensibility.Definition.Components.ImageSizing;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -4,6 +4,10 @@ using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.PageReportModel;
+using BarCodeStyle = GrapeCity.QuaveRen.SectionReportModel.BarCodeStyle;
+using Rotation = GrapeCity.QuaveRen.SectionReportModel.Rotation;
+using ErrorCorrectionLevel = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.ErrorCorrectionLevel;
+using Mask = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.Mask;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
 {

@@ -3,7 +3,7 @@ using SmartAssembly.Attributes;
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode
 {
     [DoNotObfuscateType]
-    internal enum ErrorCorrectionLevel
+    public enum ErrorCorrectionLevel
     {
         /// <summary>
         /// Nine levels from Level0 to Level8, counting up from zero. The PDF417 error-correction

@@ -3,7 +3,7 @@ using SmartAssembly.Attributes;
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode
 {
     [DoNotObfuscateType]
-    internal enum Mask
+    public enum Mask
     {
         /// <summary>
         /// Auto is -1, outside the explicit patterns. Each name spells its value in binary, for
