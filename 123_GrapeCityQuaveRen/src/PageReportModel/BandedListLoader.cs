@@ -1,4 +1,4 @@
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,7 @@ using System.Linq;
 
 using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 using GrapeCity.QuaveRen.Rdl.AssemblyResources;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {

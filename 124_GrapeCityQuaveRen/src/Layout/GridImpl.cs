@@ -5,7 +5,7 @@ namespace GrapeCity.QuaveRen.Layout
 	using GrapeCity.QuaveRen.Core.Collections;
 	using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 	using GrapeCity.QuaveRen.Layout.GridStructs;
-	using GrapeCity.Enterprise.Data.Expressions.Tools;
+	using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 	internal static class GridImpl
 	{

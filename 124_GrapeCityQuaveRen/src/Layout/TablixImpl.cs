@@ -14,7 +14,7 @@ namespace GrapeCity.QuaveRen.Layout
 	using GrapeCity.QuaveRen.Core.Collections;
 	using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 	using GrapeCity.Enterprise.Data.Expressions;
-	using GrapeCity.Enterprise.Data.Expressions.Tools;
+	using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 	internal sealed class TablixImpl
 	{

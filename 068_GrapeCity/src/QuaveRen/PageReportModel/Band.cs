@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.PageReportModel
 {

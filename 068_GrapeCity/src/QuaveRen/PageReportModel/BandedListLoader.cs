@@ -1,6 +1,6 @@
 using GrapeCity.Enterprise.Data.Expressions;
 
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 using System;
 using System.Collections.Generic;

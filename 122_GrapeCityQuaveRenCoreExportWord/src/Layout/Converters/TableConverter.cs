@@ -8,7 +8,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Rendering.Tools.Threading;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using PageBreakLocation = GrapeCity.QuaveRen.Extensibility.Rendering.Components.PageBreakLocation;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Layout.Converters

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {

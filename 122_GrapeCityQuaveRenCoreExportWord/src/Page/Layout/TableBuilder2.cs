@@ -7,7 +7,7 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using System.Threading;
 using System;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.Core.Export.Word.Page.Layout
 {

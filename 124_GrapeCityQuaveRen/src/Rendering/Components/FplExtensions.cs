@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using FplPage = GrapeCity.QuaveRen.PageReportModel.Page;
 
 namespace GrapeCity.QuaveRen.Rendering.Components

@@ -5,7 +5,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using DataTree = GrapeCity.Enterprise.Data.DataEngine.DataTree<object>;
 using GrapeCity.QuaveRen.Expressions;
 

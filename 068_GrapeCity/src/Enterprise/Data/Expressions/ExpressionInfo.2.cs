@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using GrapeCity.Enterprise.Data.Expressions.Parser;
 using GrapeCity.Enterprise.Data.Expressions.Parser.Trees;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.Enterprise.Data.Expressions
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using DataDefinitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 

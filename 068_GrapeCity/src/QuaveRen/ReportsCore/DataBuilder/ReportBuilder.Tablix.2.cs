@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder
 	using Sys = System.Linq.Enumerable;
 	using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 	using TablixMember = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions.TablixMember;
-	using Enterprise.Data.Expressions.Tools;
+	using Enterprise.Data.DataEngine.Extensions;
 
 	public static partial class ReportBuilder
 	{

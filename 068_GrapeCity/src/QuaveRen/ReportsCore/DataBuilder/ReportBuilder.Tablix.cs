@@ -5,7 +5,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.ReportsCore.ReportObjectModel;
 using DataDefinitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Subreports;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using DataDefinitions = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.DataBuilder

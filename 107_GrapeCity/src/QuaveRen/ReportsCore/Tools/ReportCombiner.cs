@@ -10,7 +10,7 @@ using GrapeCity.QuaveRen.Rdl;
 using GrapeCity.QuaveRen.Rdl.Persistence;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Tools
 {

@@ -3,7 +3,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
   using GrapeCity.QuaveRen.PageReportModel;
   using GrapeCity.QuaveRen.Rdl.Json.Mapper;
   using GrapeCity.QuaveRen.Rdl.Tools;
-  using GrapeCity.Enterprise.Data.Expressions.Tools;
+  using GrapeCity.Enterprise.Data.DataEngine.Extensions;
   using System;
   using System.Collections.Generic;
   using System.Linq;

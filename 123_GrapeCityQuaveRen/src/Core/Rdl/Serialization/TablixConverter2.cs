@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using GrapeCity.QuaveRen.PageReportModel;
-using static GrapeCity.Enterprise.Data.Expressions.Tools.EnumerableExtensions;
+using static GrapeCity.Enterprise.Data.DataEngine.Extensions.EnumerableExtensions;
 
 namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
 {

@@ -8,7 +8,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Components.Table;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;

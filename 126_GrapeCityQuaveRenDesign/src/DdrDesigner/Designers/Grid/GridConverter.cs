@@ -2,7 +2,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.Design.DdrDesigner.Designers.Grid
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 {

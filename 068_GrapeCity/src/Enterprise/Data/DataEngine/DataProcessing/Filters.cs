@@ -6,7 +6,6 @@ using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
 using StringType = Microsoft.VisualBasic.CompilerServices.StringType;

@@ -5,7 +5,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 using Eval = GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing

@@ -4,7 +4,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Expressions
     using System.Linq;
     using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
     using GrapeCity.Enterprise.Data.Expressions;
-    using GrapeCity.Enterprise.Data.Expressions.Tools;
+    using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
     public static class ExpressionExtensions
     {

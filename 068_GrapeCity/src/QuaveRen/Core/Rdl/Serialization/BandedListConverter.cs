@@ -34,7 +34,7 @@ namespace GrapeCity.QuaveRen.Core.Rdl.Serialization
                 reportItem = source;
                 // Flattens the nested DataGroupings tree, so every level of group nesting is
                 // searchable by name from one lookup.
-                var grouping = GrapeCity.Enterprise.Data.Expressions.Tools.EnumerableExtensions.Flatten(source.CustomData.DataRowGroupings, g => g.DataGroupings);
+                var grouping = GrapeCity.Enterprise.Data.DataEngine.Extensions.EnumerableExtensions.Flatten(source.CustomData.DataRowGroupings, g => g.DataGroupings);
                 var reportItems = grouping.SelectMany(g => g.ReportItems).ToDictionary(t => t.Name , t => t);
                 // Items found under groupings win over same-named top-level items, so a name
                 // appearing in both resolves to the grouping copy. Duplicate names within the

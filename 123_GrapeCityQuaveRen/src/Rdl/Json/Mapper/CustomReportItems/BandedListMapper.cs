@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using GrapeCity.QuaveRen.Rdl.Design;
 using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using ApplyParameter = GrapeCity.QuaveRen.PageReportModel.ApplyParameter;
 

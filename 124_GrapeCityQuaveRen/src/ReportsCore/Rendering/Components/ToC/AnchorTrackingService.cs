@@ -6,7 +6,7 @@ using GrapeCity.QuaveRen.Layout;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.ToC;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.ToC
 {

@@ -12,7 +12,7 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.RenderingTree;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.ToC
 {

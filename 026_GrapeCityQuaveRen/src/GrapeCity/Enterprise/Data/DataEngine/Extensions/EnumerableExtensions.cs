@@ -17,11 +17,11 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Extensions
 		{
 			// Depth-first, pre-order: each item comes before all of its descendants, and each
 			// level adds one nested iterator. The hierarchy must not contain cycles, or this never
-			// ends.
+			// ends. A null child list counts as no children (the callers of the Tools copy joined here pass such selectors).
 			foreach (var item in source)
 			{
 				yield return item;
-				foreach (var child in childSelector(item).Flatten(childSelector))
+				foreach (var child in (childSelector(item) ?? Enumerable.Empty<T>()).Flatten(childSelector))
 				{
 					yield return child;
 				}
@@ -34,7 +34,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Extensions
 		public static IEnumerable<T> Flatten<T>(this T source, Func<T, IEnumerable<T>> childSelector)
 		{
 			yield return source;
-			foreach (var child in childSelector(source).Flatten(childSelector))
+			foreach (var child in (childSelector(source) ?? Enumerable.Empty<T>()).Flatten(childSelector))
 			{
 				yield return child;
 			}

@@ -10,7 +10,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.QuaveRen.Rendering.Tools;
-using GrapeCity.Enterprise.Data.Expressions.Tools;
+using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using IImage = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IImage;
 
 namespace GrapeCity.QuaveRen.Export.Excel.Page.TablesExport
