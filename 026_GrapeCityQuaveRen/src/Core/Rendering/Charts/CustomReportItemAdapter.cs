@@ -40,10 +40,6 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public string StyleName => this.OriginalReportItem.StyleName;
         public object GetRenderer(System.Type rendererType) => this.OriginalReportItem.GetRenderer(rendererType);
         GrapeCity.QuaveRen.Extensibility.Rendering.Components.IRenderComponent GrapeCity.QuaveRen.Extensibility.Rendering.Components.IRenderComponent.Parent { get => this.OriginalReportItem.Parent; set => this.OriginalReportItem.Parent = value; }
-        public GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReportItem GetRenderItem(float dpiX, float dpiY) => this.OriginalReportItem.GetRenderItem(dpiX, dpiY);
-        public string Type => this.OriginalReportItem.Type;
-        public System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, object>> CustomProperties => this.OriginalReportItem.CustomProperties;
-        public System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, byte[]>> ReferencedImages => this.OriginalReportItem.ReferencedImages;
         public GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind TargetDevice => this.OriginalReportItem.TargetDevice;
         public bool KeepTogether => this.OriginalReportItem.KeepTogether;
         public GrapeCity.QuaveRen.Extensibility.Rendering.Components.ICustomReportItem OriginalReportItem
