@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using CustomData = GrapeCity.QuaveRen.Extensibility.Rendering.CustomData;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
