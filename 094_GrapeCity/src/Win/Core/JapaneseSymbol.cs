@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 
 

@@ -295,7 +295,7 @@ namespace GrapeCity.Win.Views
             if (TouchKeyboardHelper.Visible)
                 return true;
 
-            IntPtr hkl = UnsafeNativeMethods.GetKeyboardLayout(0);
+            IntPtr hkl = (IntPtr)UnsafeNativeMethods.GetKeyboardLayout(0);
 
             int num = UnsafeNativeMethods.ImmGetDescription(hkl, IntPtr.Zero, 0);
 

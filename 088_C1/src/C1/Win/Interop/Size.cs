@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using C1.Win.Interop;
+using Strings = C1.Win.C1Themes.Strings;
 
 namespace C1.Win.Interop
 {

@@ -46,7 +46,7 @@ namespace C1.Win.Accessibility.Items {
         public void Toggle() {
             // The state is read before the toggle so the change event can carry both the old and
             // the new value.
-            ToggleState oldState = ToggleState;
+            System.Windows.Automation.ToggleState oldState = ToggleState;
             s.Toggle();
             // The event is raised after the source item has changed, so the new value is read back
             // from the source item.
