@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Core
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     /// <summary>
     /// Wraps the Japanese IME language COM object to get conversion, reverse conversion and
     /// reconversion results.

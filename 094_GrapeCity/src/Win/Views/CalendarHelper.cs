@@ -20,7 +20,6 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Win.Value.Date;
 using GrapeCity.Win.Views.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 using Graphics = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Graphics;
 using SymbolDirection = GrapeCity.Win.Spread.InputMan.CellType.SymbolDirection;
@@ -34,6 +33,7 @@ using HorizontalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 #endregion
 namespace GrapeCity.Win.Views
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     /// <summary>
     /// 日付に関するヘルパー関数を集めたもの。
     /// </summary>

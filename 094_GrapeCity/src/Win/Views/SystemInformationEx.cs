@@ -3,11 +3,11 @@ using System.Drawing;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using future = GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Views
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 	internal class SystemInformationEx
 	{
 		static string _systemPasswordChar;

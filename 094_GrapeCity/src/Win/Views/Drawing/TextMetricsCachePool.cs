@@ -1,9 +1,9 @@
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.Collections.Generic;
 using System.Drawing;
 
 namespace GrapeCity.Win.Views.Drawing
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     /// <summary>
     /// Caches the native TEXTMETRIC per font, counted by reference. Height, average width and
     /// maximum width users all share the same entry.

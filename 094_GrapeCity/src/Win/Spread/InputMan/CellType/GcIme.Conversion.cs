@@ -1,10 +1,10 @@
 using System;
 using System.Security.Permissions;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Core;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 // GcIme's conversion-list lookups, kept apart from GcIme.cs (the IME extender for the input
 // controls): the address box's region segment uses them without the extender.
 internal sealed partial class GcIme

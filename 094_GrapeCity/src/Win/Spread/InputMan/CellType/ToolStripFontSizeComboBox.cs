@@ -7,10 +7,10 @@ using System.Windows.Forms;
 using GrapeCity.Win.Core;
 using GrapeCity.Win.MultiTouch;
 using FarPoint.Win.Touch;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 	[System.Windows.Forms.Design.ToolStripItemDesignerAvailability(System.Windows.Forms.Design.ToolStripItemDesignerAvailability.None)]
 	[System.ComponentModel.Designer("GrapeCity.Win.Spread.InputMan.CellType.Design.ToolStripItemDesigner, GrapeCity.Win.PluginInputMan.Design, Version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457")]
     class ToolStripFontSizeComboBox : ToolStripComboBox

@@ -3,12 +3,12 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using View = GrapeCity.Framework.Spread.InputMan.CellType.Views.View;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 	/// <summary>
 	/// 提供一个用于执行平滑渐变动画的类。这个类只能在 Windows Vista 上才能生效。
 	/// </summary>

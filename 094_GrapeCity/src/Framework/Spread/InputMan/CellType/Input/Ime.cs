@@ -4,11 +4,11 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.Drawing;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Input
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 	/// <summary>
 	/// Wraps the input method editor of one host window. Status, composition and candidate windows
 	/// are created lazily and register themselves in the fields below, so there is at most one of

@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.Runtime.InteropServices;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Boreas
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     internal class NormalTextMeasurer : IMeasurer
     {
         public Size Measure(

@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.Runtime.InteropServices;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 	/// <summary>
 	/// Owns a GDI bitmap handle and keeps its size and format, so they can be read without querying
 	/// GDI.

@@ -1,8 +1,8 @@
 using System;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
   /// <summary>
   /// Always fills with LOGBRUSH style 1 and has no colour. Clone gives an equal brush with a new
   /// handle.

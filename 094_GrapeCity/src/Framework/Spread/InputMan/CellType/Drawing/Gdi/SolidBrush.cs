@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
   internal sealed class SolidBrush : Brush
   {
     // Fields

@@ -1,6 +1,6 @@
 using System;using System.Drawing;using System.Drawing.Drawing2D;using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders{
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 internal class FocusRectangleRender
 {
 	public virtual void Draw(Graphics graphics, Rectangle bounds)

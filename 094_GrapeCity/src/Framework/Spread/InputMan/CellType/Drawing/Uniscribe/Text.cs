@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.Runtime.InteropServices;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Uniscribe
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     /// <summary>
     /// Wraps the native string analysis calls. Each method works on the analysis handle held in a
     /// TextContext.

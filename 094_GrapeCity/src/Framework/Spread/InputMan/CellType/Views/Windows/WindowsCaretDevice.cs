@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.ComponentModel;
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     /// <summary>
     /// Mirrors the logical caret onto the Win32 system caret, which exists only while the owner has
     /// keyboard focus.

@@ -1,10 +1,10 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using System.ComponentModel;
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     internal class WindowsDisplayDevice : ElementDisplayDevice
     {
         public WindowsDisplayDevice(IElementContainer owner)

@@ -1,6 +1,5 @@
 using ImeSentenceMode = GrapeCity.Framework.Input.ImeSentenceMode;
 using GrapeCity.Framework.Spread.InputMan.CellType.Input;
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 using System;
 using System.Collections.Generic;
@@ -10,6 +9,7 @@ using System.Runtime.InteropServices;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     internal sealed class WindowsImeDevice : ElementImeDevice, IMessageWindow, IWin32Window
     {
         #region Fields

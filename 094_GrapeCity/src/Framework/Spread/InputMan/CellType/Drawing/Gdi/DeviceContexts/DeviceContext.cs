@@ -1,7 +1,7 @@
-using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     /// <include file='Resources/DrawingResources.xml' path='Resources/ClassDescriptions/Class[@name="DeviceContext"]/Description/*' />
     [global::System.Runtime.InteropServices.ComVisible(true)]
     [global::System.Security.Permissions.PermissionSet(global::System.Security.Permissions.SecurityAction.InheritanceDemand, Name = "FullTrust")]
