@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using BrushCreationException = GrapeCity.Framework.Spread.InputMan.CellType.SystemErrorException;
+using MessageWords = GrapeCity.Framework.Spread.InputMan.CellType.NumberTranslator;
 
 /// <summary>
 /// Wraps a GDI device-context handle that derived classes assign through the protected Handle

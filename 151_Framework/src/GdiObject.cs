@@ -1,4 +1,5 @@
 using System;
+using BrushCreationException = GrapeCity.Framework.Spread.InputMan.CellType.SystemErrorException;
 
 internal abstract partial class GdiObject : MarshalByRefObject, IDisposable, ICloneable
 {
@@ -15,6 +16,25 @@ internal abstract partial class GdiObject : MarshalByRefObject, IDisposable, ICl
         get
         {
             return handle;
+        }
+        protected set
+        {
+            if (handle == value)
+                return;
+            // A new handle replaces the owned one, which is deleted first.
+            if (handle != IntPtr.Zero && !NativeMethods.DeleteObject(handle))
+                throw new BrushCreationException();
+            handle = value;
+        }
+    }
+
+    protected virtual void Dispose(bool disposing)
+    {
+        if (handle != IntPtr.Zero)
+        {
+            if (!NativeMethods.DeleteObject(handle))
+                throw new BrushCreationException();
+            handle = IntPtr.Zero;
         }
     }
 

@@ -16,6 +16,7 @@ internal static class NativeMethods
     public const int LOGPIXELSX = 88;
     public const int LOGPIXELSY = 90;
     public const int NULLREGION = 1;
+    public const int WINDING = 2;
     public const int RGN_AND = 1;
     public const int RGN_COPY = 5;
     public const int RGN_DIFF = 4;
@@ -44,6 +45,12 @@ internal static class NativeMethods
     public static extern bool Chord(IntPtr hdc, int left, int top, int right, int bottom, int xStart, int yStart, int xEnd, int yEnd);
     [DllImport("gdi32.dll")]
     public static extern int CombineRgn(IntPtr destination, IntPtr source1, IntPtr source2, int mode);
+    [DllImport("gdi32.dll")]
+    public static extern IntPtr CreatePolygonRgn(NativeTypes.NativePoint[] points, int count, int fillMode);
+    [DllImport("gdi32.dll")]
+    public static extern int GetRegionData(IntPtr region, int count, byte[] data);
+    [DllImport("gdi32.dll")]
+    public static extern bool SetRectRgn(IntPtr region, int left, int top, int right, int bottom);
     [DllImport("gdi32.dll")]
     public static extern IntPtr CreateBitmap(int width, int height, int planes, int bitsPerPixel, byte[] bits);
     [DllImport("gdi32.dll")]

@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
@@ -33,6 +32,7 @@ using HorizontalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing
 #endregion
 namespace GrapeCity.Win.Views
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
     using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
     /// <summary>
     /// 日付に関するヘルパー関数を集めたもの。

@@ -2,12 +2,12 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts;
 using GrapeCity.Framework.Spread.InputMan.CellType.Mathematics;
 using Font = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Font;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DeviceContexts;
 	/// <summary>
 	/// Wraps a Win32 device context so cell drawing code can use a System.Drawing-like API. Page
 	/// unit, page scale and transforms are kept in the device context's mapping mode, extents,
