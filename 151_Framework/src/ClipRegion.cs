@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using TransformMatrix = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.TransformMatrix;
 using BrushCreationException = GrapeCity.Framework.Spread.InputMan.CellType.SystemErrorException;
 
 /// <summary>
@@ -20,6 +21,9 @@ internal sealed class ClipRegion : GdiObject
         if (NativeMethods.CombineRgn(Handle, regionHandle, IntPtr.Zero, NativeMethods.RGN_COPY) == 0)
             throw new BrushCreationException();
     }
+
+    /// <summary>The transform the region is seen through; null when it has none.</summary>
+    public TransformMatrix TransformMatrix { get; set; }
 
     /// <summary>The region's own handle, handed to the device context's clipping calls.</summary>
     public IntPtr InternalHandle => Handle;

@@ -2,11 +2,23 @@ using System;
 using System.Drawing;
 using CombineMode = System.Drawing.Drawing2D.CombineMode;
 using CoordinateSpace = System.Drawing.Drawing2D.CoordinateSpace;
-using DashCap = GrapeCity.Framework.Drawing.Gdi.DashCap;
-using DashStyle = GrapeCity.Framework.Drawing.Gdi.DashStyle;
-using LineJoin = GrapeCity.Framework.Drawing.Gdi.LineJoin;
-using Fraction = GrapeCity.Framework.Mathematics.Fraction<int>;
-using FloatMatrix = GrapeCity.Framework.Mathematics.Matrix<float>;
+using DashCap = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DashCap;
+using DashStyle = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DashStyle;
+using LineJoin = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.LineJoin;
+using Fraction = GrapeCity.Framework.Spread.InputMan.CellType.Mathematics.Fraction<int>;
+using FloatMatrix = GrapeCity.Framework.Spread.InputMan.CellType.Mathematics.Matrix<float>;
+// 094's older framework holds these under other names: the affine matrix, its point, the unit table and the string format.
+using AffineMatrix = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.TransformMatrix;
+using TransformablePoint = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Coordinate;
+using UnitConversions = GrapeCity.Framework.Spread.InputMan.CellType.Mathematics.MeasureConversionTable;
+using StringFormat2 = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.StringFormat;
+using StringFormatFlags = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.StringFormatFlags;
+using StringAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.StringAlignment;
+using TabMode = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.TabUnit;
+using HotkeyPrefix2 = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.HotkeyPrefix;
+using StringTrimming = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.StringTrimming;
+using MatrixOrder = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.TransformOrder;
+using BrushCreationException = GrapeCity.Framework.Spread.InputMan.CellType.SystemErrorException;
 
 /// <summary>
 /// Wraps a DrawTarget and keeps a cached copy of its mapping mode and window and viewport extents.
@@ -597,7 +609,7 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 		// Far and Center vertical alignment are done by hand for multiline text. The layout is
 		// shifted by the measured height. For example, with a height of 100 and text 40 high,
 		// centering moves Y down by 30.
-		if ((format.FormatFlags & StringFormatFlags.Multiline) != 0 && format.LineAlignment != StringAlignment.Near)
+		if ((format.FormatFlags & StringFormatFlags.MultiLine) != 0 && format.LineAlignment != StringAlignment.Near)
 		{
 			Size textSize = DeviceContext.MeasureText(text, layout.Size, flags);
 			switch (format.LineAlignment)
@@ -647,7 +659,7 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 	private TextFormatFlags2 ToTextFormatFlags(StringFormat2 format)
 	{
 		TextFormatFlags2 flags = TextFormatFlags2.Default;
-		if ((format.FormatFlags & StringFormatFlags.DirectionVertical) != 0)
+		if ((format.FormatFlags & StringFormatFlags.Vertical) != 0)
 		{
 			throw new NotSupportedException();
 		}
@@ -675,7 +687,7 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 				flags |= TextFormatFlags2.Bottom;
 				break;
 		}
-		if ((format.FormatFlags & StringFormatFlags.Multiline) != 0)
+		if ((format.FormatFlags & StringFormatFlags.MultiLine) != 0)
 		{
 			if ((format.FormatFlags & StringFormatFlags.NoWrap) == 0)
 			{
@@ -704,7 +716,7 @@ internal sealed class DeviceGraphics : MarshalByRefObject, IDisposable
 			int firstTabOffset;
 			TabMode tabMode;
 			int[] tabStops = format.GetTabStops(out firstTabOffset, out tabMode);
-			if (tabMode == TabMode.Uniform)
+			if (tabMode == TabMode.Character)
 			{
 				// A single uniform tab stop below 255 with no first offset is packed into bits 8
 				// and up of the flags. Other tab layouts keep the default tab width.

@@ -5,6 +5,7 @@ using System.Drawing.Text;
 using System.Resources;
 using IntPtr = System.IntPtr;
 using GrapeCity.Framework;
+using BrushCreationException = GrapeCity.Framework.Spread.InputMan.CellType.SystemErrorException;
 
 /// <summary>
 /// Represents a gdi font.

@@ -2,11 +2,13 @@ using System;
 using System.Drawing;
 using CombineMode = System.Drawing.Drawing2D.CombineMode;
 using CoordinateSpace = System.Drawing.Drawing2D.CoordinateSpace;
-using DashCap = GrapeCity.Framework.Drawing.Gdi.DashCap;
-using DashStyle = GrapeCity.Framework.Drawing.Gdi.DashStyle;
-using LineJoin = GrapeCity.Framework.Drawing.Gdi.LineJoin;
-using Fraction = GrapeCity.Framework.Mathematics.Fraction<int>;
-using FloatMatrix = GrapeCity.Framework.Mathematics.Matrix<float>;
+using DashCap = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DashCap;
+using DashStyle = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DashStyle;
+using LineJoin = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.LineJoin;
+using Fraction = GrapeCity.Framework.Spread.InputMan.CellType.Mathematics.Fraction<int>;
+using FloatMatrix = GrapeCity.Framework.Spread.InputMan.CellType.Mathematics.Matrix<float>;
+using BrushCreationException = GrapeCity.Framework.Spread.InputMan.CellType.SystemErrorException;
+using RangeValidator = GrapeCity.Framework.Spread.InputMan.CellType.EnumHelper;
 
 internal sealed class NotImplementedStyle : GdiObject
 {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.ComponentModel;
 using GrapeCity.Framework.Views;
 using GrapeCity.Framework;
+using BrushCreationException = GrapeCity.Framework.Spread.InputMan.CellType.SystemErrorException;
 
 	internal sealed class ContextMenuDispatcher : DeviceBase
 	{

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Windows;
 using GrapeCity.Win.Spread.InputMan.CellType;
@@ -10,6 +9,7 @@ using DropDown = GrapeCity.Win.Spread.InputMan.CellType.DropDown;
 
 namespace GrapeCity.Win.Views
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Views;
     /// <summary>
     /// An input container with a drop-down: its drop-down button (or Alt+Down, F4) opens a holder
     /// window below the editor that shows the element the subclass creates (a calendar, a picker,

@@ -10,7 +10,7 @@ using GrapeCity.Win;
 using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using Graphics = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.Graphics;
 using SolidBrush = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.SolidBrush;
-namespace GrapeCity.Win.Views.Drawing; internal class SymbolHelper { 
+namespace GrapeCity.Win.Views.Drawing; using SolidPen = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.SolidPen; internal class SymbolHelper { 
  /// <summary>
  /// When direction is -1 this only measures and returns the glyph size. Otherwise it draws and
  /// returns an empty size. Every symbol method here follows that contract.

@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using IntPtr = System.IntPtr;
 using Microsoft.Win32;
+using FontFamily = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.FontFamily;
 namespace GrapeCity.Framework.Drawing.Gdi
 {   
 	/// <summary>
