@@ -11,10 +11,10 @@ using C1.Framework.Drawing.Gdi;
 // The IME's native calls (UnsafeNativeMethods), structures (NativeMethods) and composition font are 094's built platform layer (one copy each).
 using FontBuilder = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.FontBuilder;
 using GdiNative = GrapeCity.Framework.Spread.InputMan.CellType.Platform.UnsafeNativeMethods;
-using NativeTypes = GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods;
 
 namespace C1.Win.Input.GrapeCity.Framework.Input
 {
+    using NativeTypes = global::GrapeCity.Framework.Spread.InputMan.CellType.Platform.NativeMethods;
     /// <summary>
     /// Represents the ime device for your own framework control which needs ime support.
     /// That's means ime support is global to given host window.
