@@ -2065,10 +2065,10 @@ namespace GrapeCity.Documents.Excel
         {
           var child = drawing.f[i];
           var textElement = child as ViewModel.TextElement;
-          if (textElement != null && !string.IsNullOrEmpty(textElement.w))
+          if (textElement != null && !string.IsNullOrEmpty(textElement.Text))
           {
             var span = new HtmlFont();
-            span.Text = wj.a(textElement.w);
+            span.Text = wj.a(textElement.Text);
 
             (node as HtmlElement).Children.Add(span);
           }

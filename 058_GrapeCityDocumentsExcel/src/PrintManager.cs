@@ -1066,12 +1066,12 @@ namespace GrapeCity.Documents.Excel
                 var bgPic = new ImageShape(new DoubleRect(0, 0, page.Bounds.Width, page.Bounds.Height));
                 bgPic.ImageData = range.Worksheet.BackgroundPicture;
                 bgPic.IsRotated = true;
-                paintingView.f.Add(bgPic);
+                paintingView.Elements.Add(bgPic);
             }
 
             PdfFormWriter painter = new PdfFormWriter(page, PdfExportHelper.aw(), options, null, wsPrintInfo.Context.h.FormatCulture.cg);
 
-            paintingView.f.Add(gridView.a());
+            paintingView.Elements.Add(gridView.a());
 
             if (paintingView != null)
             {
@@ -1091,12 +1091,12 @@ namespace GrapeCity.Documents.Excel
                 // Content is only ever shrunk to fit, never enlarged, and the smaller factor keeps
                 // the aspect ratio. Example: 600 wide in a 300 wide rect gives 0.5.
                 var pagezoom = pagerangewidth < pagerangeheight ? pagerangewidth : pagerangeheight;
-                paintingView.asm(pagezoom, pagezoom * wsPrintInfo.Context.g);
+                paintingView.ApplyScale(pagezoom, pagezoom * wsPrintInfo.Context.g);
                 sheetrangewidth = sheetrangewidth * pagezoom;
                 sheetrangeheight = sheetrangeheight * pagezoom;
                 // The scaled content is centred in the target rectangle.
-                paintingView.asl(rect.X + (rect.Width - sheetrangewidth) /2, rect.Y + (rect.Height - sheetrangeheight) / 2);
-                paintingView.c();
+                paintingView.Translate(rect.X + (rect.Width - sheetrangewidth) /2, rect.Y + (rect.Height - sheetrangeheight) / 2);
+                paintingView.Prepare();
                 // The font size is reset before drawing so that bp_ only takes a value from this
                 // draw.
                 painter.LastFontSize = -1;

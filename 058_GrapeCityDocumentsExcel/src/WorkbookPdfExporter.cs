@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Excel
             pageRenderer.Initialize(layout, range.Row, range.Column, range.LastRow, range.LastColumn, pageSettings, false, true, null, false);
             ViewModel.DrawingElement element = pageRenderer.CreateElement();
             // The element is prepared before it is returned, so callers receive it ready to draw.
-            element.c();
+            element.Prepare();
             return element;
         }
 

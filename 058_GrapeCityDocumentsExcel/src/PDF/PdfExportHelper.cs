@@ -606,7 +606,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 /* Since the page resolution is supposed to be 96dpi */
                 graphics.Transform *= Matrix3x2.CreateScale((Single)(96d / 72), (Single)(96d / 72));
 
-                pages.c();
+                pages.Prepare();
                 // Set to -1 before every drawing pass with this renderer.
                 renderer.LastFontSize = -1d;
                 renderer.DrawElement(pages);
@@ -1004,7 +1004,7 @@ namespace GrapeCity.Documents.Excel.PDF
             FontStyle2 defaultFont = sheet.Book.GetDefinedStyle(0).mah;
             GrapeCity.Documents.Excel.ViewModel.DrawingElement pages =
                 GrapeCity.Documents.Excel.ViewModel.FormControlBase.CreateControl(sheet.Controls[shape.Name], renderer, baseRectangle, defaultFont, null).CreateElement();
-            pages.c();
+            pages.Prepare();
             renderer.DrawElement(pages);
         }
 
@@ -1023,7 +1023,7 @@ namespace GrapeCity.Documents.Excel.PDF
                     GrapeCity.Documents.Excel.ViewModel.SignatureStatusView data = new GrapeCity.Documents.Excel.ViewModel.SignatureStatusView(signature, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).mah);
 
                     GrapeCity.Documents.Excel.ViewModel.DrawingElement pages = data.CreateElement();
-                    pages.c();
+                    pages.Prepare();
                     renderer.DrawElement(pages);
                     // The loop stops at the first matching signature, so a second signature on the
                     // same line is not drawn.
@@ -1067,7 +1067,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // インライン図形をGCGraphicsに描画してSVGに出力
             PdfClosedShapeRenderer graphRender = new PdfClosedShapeRenderer(graph, GetFontCollection(), null, false);
-            pages.c();
+            pages.Prepare();
             graphRender.LastFontSize = -1;
             graphRender.DrawElement(pages);
             graph.ToSvgDocument().Save(stream);
@@ -1204,7 +1204,7 @@ namespace GrapeCity.Documents.Excel.PDF
                         GrapeCity.Documents.Excel.ViewModel.SlicerLayout2 data = new GrapeCity.Documents.Excel.ViewModel.SlicerLayout2(slicer, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).mah);
 
                         GrapeCity.Documents.Excel.ViewModel.DrawingElement pages = ((GrapeCity.Documents.Excel.ViewModel.ViewModelItem)data).CreateElement();
-                        pages.c();
+                        pages.Prepare();
                         renderer.DrawElement(pages);
                         break;
                     }
@@ -2446,7 +2446,7 @@ namespace GrapeCity.Documents.Excel.PDF
                     var minScale = Math.Min(scaleX, scaleY);
                     width *= minScale;
                     height *= minScale;
-                    element.asm(minScale, minScale);
+                    element.ApplyScale(minScale, minScale);
                 }
 
                 // The content is centred in the area. In the example above, it starts 100 points
@@ -2457,8 +2457,8 @@ namespace GrapeCity.Documents.Excel.PDF
                 // written this way.
                 var writer = new PdfFormWriter(page, GetFontCollection(), options, null, sheet.Context.h.FormatCulture.cg);
                 writer.BeginRender(Color2.ey);
-                element.asl(startX, startY);
-                element.c();
+                element.Translate(startX, startY);
+                element.Prepare();
                 writer.DrawElement(element);
             }
         }

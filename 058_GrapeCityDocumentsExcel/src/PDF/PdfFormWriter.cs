@@ -57,7 +57,7 @@ internal class PdfFormWriter : ViewModelRendererBase
     base.DrawTextElement(cmd);
 
     // A link covers the anchor when one is given, and otherwise the painted bounds.
-    this.AddLink(cmd.Link, cmd.Anchor ?? cmd.PaintingBounds);
+    this.AddLink(cmd.Link, cmd.Anchor ?? cmd.TextBounds);
   }
 
   protected override void DrawTextGroup(GroupShape cmd, bool supportComment)

@@ -171,20 +171,20 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 return;
             }
 
-            ElementGroup group = new ElementGroup();
+            DrawingContainer group = new DrawingContainer();
 
             this.leftSection.Arrange(this.leftSection.Bounds);
             DoubleSize rightSize = this.rightSection.Bounds;
             this.rightSection.Arrange(rightSize);
 
             LayoutElement left = this.leftSection.Layout;
-            group.Children.Add(left);
+            group.Elements.Add(left);
 
             LayoutElement right = this.rightSection.Layout;
             // The right section is pushed against the right edge. For example, width 100 and right
             // width 30 place it at x = 70.
             right.Offset(size.Width - rightSize.Width, 0d);
-            group.Children.Add(right);
+            group.Elements.Add(right);
 
             this.layout = group;
         }
@@ -271,9 +271,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             public void Arrange(DoubleSize size)
             {
-                ElementGroup group = new ElementGroup();
-                this.ArrangeItems(group.Children, size);
-                this.ArrangeFillText(group.Children, size);
+                DrawingContainer group = new DrawingContainer();
+                this.ArrangeItems(group.Elements, size);
+                this.ArrangeFillText(group.Elements, size);
                 this.Layout = group;
             }
 

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// </summary>
     internal class BarcodeShape : DrawingElement
     {
-        public Bounds Frame;
+        public DoubleRect Frame;
         public CodeType Symbology;
         public string Data;
         public int Left;
@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         protected override void Offset(double x, double y)
         {
             Frame.Offset(x, y);
-            Renderer.OffsetBy(x, y);
+            Renderer.Translate(x, y);
         }
 
         protected override void Scale(double scaleX, double scaleY)
@@ -62,7 +62,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             Top = (int)(Top * scaleY);
             Bottom = (int)(Bottom * scaleY);
             // The renderer is scaled with the frame so that the caption stays inside it.
-            Renderer.ScaleBy(scaleX, scaleY);
+            Renderer.ApplyScale(scaleX, scaleY);
         }
     }
 }

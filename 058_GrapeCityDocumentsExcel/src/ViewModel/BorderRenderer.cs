@@ -176,11 +176,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					{
 						line.Color = Color2.w;
 					}
-					container.f.Add(new LineShape(new DoublePoint(line.StartX, line.StartY), new DoublePoint(line.EndX, line.EndY), line.Thickness, line.Color, line.Dash, line.Offset, null));
+					container.Elements.Add(new LineShape(new DoublePoint(line.StartX, line.StartY), new DoublePoint(line.EndX, line.EndY), line.Thickness, line.Color, line.Dash, line.Offset, null));
 				}
 			}
 			// Diagonals are added last, so they are drawn on top of the edge borders.
-			container.f.Add(this.BuildDiagonals());
+			container.Elements.Add(this.BuildDiagonals());
 			return container;
 		}
 		private DrawingContainer BuildDiagonals()
@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 										// cell's edge borders.
 										bounds.Offset(-origin.X, -origin.Y);
 										bounds.Inflate(-0.5);
-										group.g = new DoubleRect?(bounds);
+										group.Clip = new DoubleRect?(bounds);
 										// A double diagonal is drawn as a thick stroke in the
 										// border colour, then a thin stroke in Color2.ey down its
 										// middle, which leaves two parallel lines. The order of
@@ -232,33 +232,33 @@ namespace GrapeCity.Documents.Excel.ViewModel
 											}
 											if (cell.i.maj.j)
 											{
-												group.f.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), 3.0, color, null, 0.0, null));
+												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), 3.0, color, null, 0.0, null));
 											}
 											if (cell.i.maj.i)
 											{
-												group.f.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), 3.0, color, null, 0.0, null));
+												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), 3.0, color, null, 0.0, null));
 											}
 											if (cell.i.maj.j)
 											{
-												group.f.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), 1.0, Color2.ey, null, 0.0, null));
+												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), 1.0, Color2.ey, null, 0.0, null));
 											}
 											if (cell.i.maj.i)
 											{
-												group.f.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), 1.0, Color2.ey, null, 0.0, null));
+												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), 1.0, Color2.ey, null, 0.0, null));
 											}
-											container.f.Add(group);
+											container.Elements.Add(group);
 										}
 										else
 										{
 											if (cell.i.maj.j)
 											{
-												group.f.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), cell.i.maj.h));
+												group.Elements.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), cell.i.maj.h));
 											}
 											if (cell.i.maj.i)
 											{
-												group.f.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), cell.i.maj.h));
+												group.Elements.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), cell.i.maj.h));
 											}
-											container.f.Add(group);
+											container.Elements.Add(group);
 										}
 									}
 								}

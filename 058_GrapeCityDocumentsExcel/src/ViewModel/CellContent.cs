@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 DrawingElement inplaceShape = GetDescendants();
                 if (inplaceShape != null)
-                    inplaceShape.asl(-((ViewModelItem)this).X, -((ViewModelItem)this).Y);
+                    inplaceShape.Translate(-((ViewModelItem)this).X, -((ViewModelItem)this).Y);
                 Content = inplaceShape;
             }
             else
@@ -99,25 +99,25 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     displayText = this.HitTestEnabled;
                 // Tabs are removed before drawing.
                 displayText = StringHelper.RemoveTabs(displayText);
-                textElement.w = displayText;
-                textElement.x = CellRenderBase.CreateCellInfo(this.X.Font);
-                textElement.a = this.X.Font.Size;
-                textElement.j = this.ApplyBlackAndWhite(base.IsGroup.e.h.ag(this.X.Font.Color));
-                textElement.ac = this.Children;
-                textElement.ad = this.GetHorizontalAlignment(this.X);
-                textElement.ae = GetVerticalAlignment(this.X);
-                textElement.ag = this.X != null && this.X.Alignment != null ? this.X.Alignment.TextRotation : 0;
+                textElement.Text = displayText;
+                textElement.Format = CellRenderBase.CreateCellInfo(this.X.Font);
+                textElement.FontSize = this.X.Font.Size;
+                textElement.Foreground = this.ApplyBlackAndWhite(base.IsGroup.e.h.ag(this.X.Font.Color));
+                textElement.OriginalText = this.Children;
+                textElement.HorizontalAlign = this.GetHorizontalAlignment(this.X);
+                textElement.VerticalAlign = GetVerticalAlignment(this.X);
+                textElement.Rotation = this.X != null && this.X.Alignment != null ? this.X.Alignment.TextRotation : 0;
                 var cellRect = new DoubleRect(0, 0, ((ViewModelItem)this).Width, ((ViewModelItem)this).Height);
-                textElement.z = AdjustForAlignment(cellRect, this.CreateLayout(this.X.Font), textElement.ad, textElement.ae, 0, this.X.Alignment == null ? 0 : this.X.Alignment.IndentLevel, false);
+                textElement.TextBounds = AdjustForAlignment(cellRect, this.CreateLayout(this.X.Font), textElement.HorizontalAlign, textElement.VerticalAlign, 0, this.X.Alignment == null ? 0 : this.X.Alignment.IndentLevel, false);
                 var clip = this.Bounds2;
                 // The clip rectangle is held in sheet coordinates and moved into cell-local ones.
                 clip.Offset(-((ViewModelItem)this).X, -((ViewModelItem)this).Y);
-                textElement.i = new System.Nullable<DoubleRect>(clip);
+                textElement.ClipBounds = new System.Nullable<DoubleRect>(clip);
                 // Wrap and shrink-to-fit are passed to the text element only for in-place cells.
                 if (this.Bounds && this.X.Alignment != null)
                 {
-                    textElement.aa = this.X.Alignment.WrapText;
-                    textElement.ab = this.X.Alignment.ShrinkToFit;
+                    textElement.IsWrapped = this.X.Alignment.WrapText;
+                    textElement.ShrinkToFit = this.X.Alignment.ShrinkToFit;
                 }
                 Content = textElement;
             }

@@ -628,18 +628,18 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     return new TextElement
                     {
-                        w = text,
-                        x = CellRenderBase.CreateCellInfo(format.Font),
-                        a = format.Font.Size,
-                        j = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
-                        ad = hAlign,
-                        ae = va,
-                        z = result,
-                        i = rect,
-                        aa = true,
-                        ag = rotation,
-                        ab = true,
-                        ac = this.Children,
+                        Text = text,
+                        Format = CellRenderBase.CreateCellInfo(format.Font),
+                        FontSize = format.Font.Size,
+                        Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                        HorizontalAlign = hAlign,
+                        VerticalAlign = va,
+                        TextBounds = result,
+                        ClipBounds = rect,
+                        IsWrapped = true,
+                        Rotation = rotation,
+                        ShrinkToFit = true,
+                        OriginalText = this.Children,
                     };
                 }
 
@@ -648,8 +648,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 var textSize = this.Size.CreateTypedValue(text, format.Font, null, false, 0);
 
                 var textElement = new TextElement();
-                textElement.w = text;
-                textElement.x = CellRenderBase.CreateCellInfo(format.Font);
+                textElement.Text = text;
+                textElement.Format = CellRenderBase.CreateCellInfo(format.Font);
                 // For 90 and 180 the text runs along the cell height, so height is the space that
                 // limits it. For example, text 120 wide in a 60 high cell at size 11 becomes size
                 // 5.5.
@@ -658,12 +658,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     // A zero-size area gives empty text instead of a zero font size or a division
                     // by zero.
                     if (result.Height == 0)
-                        textElement.w = string.Empty;
+                        textElement.Text = string.Empty;
                     else if (textSize.Width < result.Height)
-                        textElement.a = format.Font.Size;
+                        textElement.FontSize = format.Font.Size;
                     else
                     {
-                        textElement.a = format.Font.Size * result.Height / textSize.Width;
+                        textElement.FontSize = format.Font.Size * result.Height / textSize.Width;
                     }
                 }
                 else if (rotation == 255)
@@ -671,29 +671,29 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     // Stacked text (rotation 255) is scaled so that all characters, each taken as
                     // 1.1 times the line height, fit inside the height.
                     if (result.Height == 0)
-                        textElement.w = string.Empty;
+                        textElement.Text = string.Empty;
                     else
-                        textElement.a = format.Font.Size * result.Height / (textSize.Height * 1.1 * text.Length);
+                        textElement.FontSize = format.Font.Size * result.Height / (textSize.Height * 1.1 * text.Length);
                 }
                 else
                 {
                     if (result.Width == 0)
-                        textElement.w = string.Empty;
+                        textElement.Text = string.Empty;
                     else if (textSize.Width < result.Width)
-                        textElement.a = format.Font.Size;
+                        textElement.FontSize = format.Font.Size;
                     else
                     {
-                        textElement.a = format.Font.Size * result.Width / textSize.Width;
+                        textElement.FontSize = format.Font.Size * result.Width / textSize.Width;
                     }
                 }
 
-                textElement.j = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color));
-                textElement.ad = hAlign;
-                textElement.ae = va;
-                textElement.z = result;
-                textElement.i = rect;
-                textElement.ag = rotation;
-                textElement.ac = this.Children;
+                textElement.Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color));
+                textElement.HorizontalAlign = hAlign;
+                textElement.VerticalAlign = va;
+                textElement.TextBounds = result;
+                textElement.ClipBounds = rect;
+                textElement.Rotation = rotation;
+                textElement.OriginalText = this.Children;
 
                 return textElement;
             }
@@ -761,16 +761,16 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 return new TextElement
                 {
-                    w = text,
-                    x = CellRenderBase.CreateCellInfo(format.Font),
-                    a = format.Font.Size,
-                    j = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
-                    ad = hAlign,
-                    ae = va,
-                    z = result,
-                    i = rect,
-                    ag = rotation,
-                    ac = this.Children,
+                    Text = text,
+                    Format = CellRenderBase.CreateCellInfo(format.Font),
+                    FontSize = format.Font.Size,
+                    Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                    HorizontalAlign = hAlign,
+                    VerticalAlign = va,
+                    TextBounds = result,
+                    ClipBounds = rect,
+                    Rotation = rotation,
+                    OriginalText = this.Children,
                 };
             }
 
@@ -800,16 +800,16 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             return new TextElement
             {
-                w = text,
-                x = CellRenderBase.CreateCellInfo(format.Font),
-                a = format.Font.Size,
-                j = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
-                ad = hAlign,
-                ae = va,
-                z = fitRect,
-                i = rect,
-                ag = rotation,
-                ac = this.Children,
+                Text = text,
+                Format = CellRenderBase.CreateCellInfo(format.Font),
+                FontSize = format.Font.Size,
+                Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                HorizontalAlign = hAlign,
+                VerticalAlign = va,
+                TextBounds = fitRect,
+                ClipBounds = rect,
+                Rotation = rotation,
+                OriginalText = this.Children,
             };
         }
 

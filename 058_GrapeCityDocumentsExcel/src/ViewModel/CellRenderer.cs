@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         DrawDropdownButton(container, this);
       }
       // Returning null rather than an empty container lets the caller skip adding anything.
-      if (container.f.Count == 0)
+      if (container.Elements.Count == 0)
       {
         return null;
       }
@@ -326,41 +326,41 @@ namespace GrapeCity.Documents.Excel.ViewModel
           {
             // Without a background colour, an enabled bordered button gets a vertical
             // white-to-blue gradient.
-            Recti.f.Add(CreateGradient(DashColor));
+            Recti.Elements.Add(CreateGradient(DashColor));
           }
           else
           {
-            Recti.f.Add(new BackgroundFill(DashColor, Workbook.bw_.ag(ExcelColor.FromString(style.FontName)), null));
+            Recti.Elements.Add(new BackgroundFill(DashColor, Workbook.bw_.ag(ExcelColor.FromString(style.FontName)), null));
           }
         }
         else
         {
           if (style.FontName != null)
           {
-            Recti.f.Add(new BackgroundFill(DashColor, Workbook.bw_.ag(ExcelColor.FromString(style.FontName)), null));
+            Recti.Elements.Add(new BackgroundFill(DashColor, Workbook.bw_.ag(ExcelColor.FromString(style.FontName)), null));
           }
           else
           {
-            Recti.f.Add(new BackgroundFill(DashColor, Color2.cg, null));
+            Recti.Elements.Add(new BackgroundFill(DashColor, Color2.cg, null));
           }
         }
-        Recti.f.Add(new StrokeShape(DashColor, Color2.d(0xFF, 0x6E, 0x6E, 0x6E), 0.5));
+        Recti.Elements.Add(new StrokeShape(DashColor, Color2.d(0xFF, 0x6E, 0x6E, 0x6E), 0.5));
       }
       else if (style.FontName != null)
       {
-        Recti.f.Add(new BackgroundFill(DashColor, Workbook.bw_.ag(ExcelColor.FromString(style.FontName)), null));
-        Recti.f.Add(new StrokeShape(DashColor, Color2.d(0xFF, 0x6E, 0x6E, 0x6E), 0.5));
+        Recti.Elements.Add(new BackgroundFill(DashColor, Workbook.bw_.ag(ExcelColor.FromString(style.FontName)), null));
+        Recti.Elements.Add(new StrokeShape(DashColor, Color2.d(0xFF, 0x6E, 0x6E, 0x6E), 0.5));
       }
       else
       {
-        Recti.f.Add(new BackgroundFill(DashColor, Color2.ey, null));
+        Recti.Elements.Add(new BackgroundFill(DashColor, Color2.ey, null));
       }
       DrawingContainer temp4 = new DrawingContainer();
       // Clipping to the button keeps oversized icons and captions inside it.
-      temp4.g = new DoubleRect?(DashColor);
+      temp4.Clip = new DoubleRect?(DashColor);
       if (stringArraya != null)
       {
-        temp4.f.Add(stringArraya);
+        temp4.Elements.Add(stringArraya);
       }
       // A zero-width icon area draws no icon but still keeps the caption.
       if (selectbarwidth != 0)
@@ -436,7 +436,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           }
         }
       }
-      Recti.f.Add(temp4);
+      Recti.Elements.Add(temp4);
     }
 
     /// <summary>
@@ -501,14 +501,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         item.Fill.Color.RGB = System.Drawing.Color.DarkGray;
       }
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
       ItemShape temp = new ItemShape(1.0, 0.5, (Color2)item.Line.Color.RGB, Color2.ey);
       temp.FillTransparency = 1.0;
       temp.X = X_.X + 1;
       temp.Y = X_.Y + 1;
       temp.Width = X_.Width - 2;
       temp.Height = X_.Height - 2;
-      Recti.f.Add(temp.BuildShape());
+      Recti.Elements.Add(temp.BuildShape());
     }
 
     /// <summary>
@@ -552,14 +552,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         item.Fill.Color.RGB = System.Drawing.Color.DarkGray;
       }
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
       ItemShape temp = new ItemShape(1.0, 0.5, (Color2)item.Line.Color.RGB, Color2.ey);
       temp.FillTransparency = 1.0;
       temp.X = X_.X + 1;
       temp.Y = X_.Y + 1;
       temp.Width = X_.Width - 2;
       temp.Height = X_.Height - 2;
-      Recti.f.Add(temp.BuildShape());
+      Recti.Elements.Add(temp.BuildShape());
     }
 
     /// <summary>
@@ -595,7 +595,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         item.Fill.Color.RGB = System.Drawing.Color.DarkGray;
       }
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     /// <summary>
@@ -639,7 +639,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         item.Fill.Color.RGB = System.Drawing.Color.DarkGray;
       }
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     /// <summary>
@@ -667,7 +667,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         byte[] buffer = Convert.FromBase64String(style.NumberFormat.Split(new char[] { ',' })[1]);
         ImageShape temp = new ImageShape(new DoubleRect(x, y, iconWidth, iconHeight));
         temp.ImageData = buffer;
-        Recti.f.Add(temp);
+        Recti.Elements.Add(temp);
       }
     }
 
@@ -713,7 +713,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         item.Fill.Color.RGB = System.Drawing.Color.DarkGray;
       }
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     /// <summary>
@@ -724,7 +724,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       double textWidth = iconWidth / 3d * 2d;
       double textHeight = iconHeight / 3d * 2d;
       TextElement temp = CreateButtonText(saveCellDrawEx, frame, "...", style, textWidth, textHeight);
-      Recti.f.Add(temp);
+      Recti.Elements.Add(temp);
     }
 
     /// <summary>
@@ -765,7 +765,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       item.Fill = new FillFormat(host, null, null, null);
       item.Fill.Visible = false;
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     private void DrawRightArrow(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
@@ -802,7 +802,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       item.Fill = new FillFormat(host, null, null, null);
       item.Fill.Visible = false;
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     /// <summary>
@@ -846,7 +846,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         item.Fill.Color.RGB = System.Drawing.Color.DarkGray;
       }
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     private void DrawPlusIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
@@ -888,7 +888,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         item.Fill.Color.RGB = System.Drawing.Color.DarkGray;
       }
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     /// <summary>
@@ -928,7 +928,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       item.Fill = new FillFormat(host, null, null, null);
       item.Fill.Visible = false;
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     /// <summary>
@@ -973,7 +973,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       item.Fill = new FillFormat(host, null, null, null);
       item.Fill.Visible = false;
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     private void DrawUndoIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
@@ -1013,7 +1013,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       item.Fill = new FillFormat(host, null, null, null);
       item.Fill.Visible = false;
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     /// <summary>
@@ -1058,7 +1058,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       item.Fill = new FillFormat(host, null, null, null);
       item.Fill.Visible = false;
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     /// <summary>
@@ -1070,7 +1070,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       double textHeight = iconHeight / 3d * 2d;
       DoubleRect rect = new DoubleRect(frame.X, frame.Y + 1, frame.Width, frame.Height);
       TextElement temp = CreateButtonText(saveCellDrawEx, rect, "]|[", style, textWidth, textHeight);
-      Recti.f.Add(temp);
+      Recti.Elements.Add(temp);
     }
 
     private void DrawSpinLeftIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
@@ -1112,7 +1112,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         item.Fill.Color.RGB = System.Drawing.Color.DarkGray;
       }
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     private void DrawSpinRightIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
@@ -1154,7 +1154,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         item.Fill.Color.RGB = System.Drawing.Color.DarkGray;
       }
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     /// <summary>
@@ -1362,19 +1362,19 @@ namespace GrapeCity.Documents.Excel.ViewModel
       DoubleRect hLIMR = AdjustForAlignment(hLcem, tEXTMETRIC, horizontalAlignment, verticalAlignment, Field3, Field2, saveCellDrawEx.Parent != null);
       TextElement textElement = new TextElement();
       // Font size is the average of the two text extents.
-      textElement.a = ((float)imageWidth + (float)imageHeight) / 2f;
+      textElement.FontSize = ((float)imageWidth + (float)imageHeight) / 2f;
       FontStyle2 hLFont = new FontStyle2();
       hLFont.Name = "Microsoft YaHei";
-      textElement.x = CellRenderBase.CreateCellInfo(hLFont);
-      textElement.j = ApplyBlackAndWhite(Color2.d(0xFF, 0x6E, 0x6E, 0x6E));
+      textElement.Format = CellRenderBase.CreateCellInfo(hLFont);
+      textElement.Foreground = ApplyBlackAndWhite(Color2.d(0xFF, 0x6E, 0x6E, 0x6E));
       if (style.IsBold.HasValue && !((bool)style.IsBold))
       {
-        textElement.j = ApplyBlackAndWhite(Color2.ap);
+        textElement.Foreground = ApplyBlackAndWhite(Color2.ap);
       }
-      textElement.ad = horizontalAlignment;
-      textElement.ae = verticalAlignment;
-      textElement.z = hLIMR;
-      textElement.w = str2;
+      textElement.HorizontalAlign = horizontalAlignment;
+      textElement.VerticalAlign = verticalAlignment;
+      textElement.TextBounds = hLIMR;
+      textElement.Text = str2;
       return textElement;
     }
 
@@ -1604,38 +1604,38 @@ namespace GrapeCity.Documents.Excel.ViewModel
         wrap = true;
       }
       TextElement textElement = new TextElement();
-      textElement.x = CellRenderBase.CreateCellInfo(Field.Font);
-      textElement.a = Field.Font.Size;
+      textElement.Format = CellRenderBase.CreateCellInfo(Field.Font);
+      textElement.FontSize = Field.Font.Size;
       TextElement stringArray = textElement;
       if (style.IsBold.HasValue && style.IsBold.Value == false)
       {
-        stringArray.j = Color2.ap;
+        stringArray.Foreground = Color2.ap;
       }
       else
       {
-        stringArray.j = ApplyBlackAndWhite(Workbook.bw_.ag(Field.Font.Color));
+        stringArray.Foreground = ApplyBlackAndWhite(Workbook.bw_.ag(Field.Font.Color));
       }
-      stringArray.ac = saveCellDrawEx.Children;
-      stringArray.ad = horizontalAlignment;
-      stringArray.ae = verticalAlignment;
-      stringArray.z = bqaRect;
-      stringArray.i = rect;
+      stringArray.OriginalText = saveCellDrawEx.Children;
+      stringArray.HorizontalAlign = horizontalAlignment;
+      stringArray.VerticalAlign = verticalAlignment;
+      stringArray.TextBounds = bqaRect;
+      stringArray.ClipBounds = rect;
       if (Field.Alignment != null)
       {
-        stringArray.ag = Field.Alignment.TextRotation;
+        stringArray.Rotation = Field.Alignment.TextRotation;
       }
       if (saveCellDrawEx.Padding != null)
       {
-        stringArray.ah = saveCellDrawEx.Padding.s;
+        stringArray.Indent = saveCellDrawEx.Padding.s;
       }
 
       if (wrap)
       {
-        stringArray.w = str2;
-        stringArray.aa = true;
+        stringArray.Text = str2;
+        stringArray.IsWrapped = true;
         if (Field.Alignment != null && Field.Alignment.ShrinkToFit)
         {
-          stringArray.ab = true;
+          stringArray.ShrinkToFit = true;
         }
         return stringArray;
       }
@@ -1665,12 +1665,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
         || (temp3 && Field3 > 90.0 && Field3 < 180.0 && bqaRect.Width > temp2.Height * str2.Length)
         || (temp3 && Field3 == 180.0 && bqaRect.Height > temp2.Height * str2.Length))
       {
-        stringArray.w = str2;
+        stringArray.Text = str2;
         return stringArray;
       }
       if (Field.Alignment != null && Field.Alignment.ShrinkToFit && horizontalAlignment != HorizontalAlignment.Fill)
       {
-        stringArray.w = str2;
+        stringArray.Text = str2;
         double scale = 1.0;
         if (Field.Alignment.TextRotation == 255.0)
         {
@@ -1678,7 +1678,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           // 1.0.
           if (bqaRect.Height == 0.0)
           {
-            stringArray.w = string.Empty;
+            stringArray.Text = string.Empty;
           }
           else
           {
@@ -1691,7 +1691,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
           if (bqaRect.Width == 0.0)
           {
-            stringArray.w = string.Empty;
+            stringArray.Text = string.Empty;
           }
           else if (temp3)
           {
@@ -1704,7 +1704,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         }
         else if (bqaRect.Width == 0.0)
         {
-          stringArray.w = string.Empty;
+          stringArray.Text = string.Empty;
         }
         else if (temp3)
         {
@@ -1714,7 +1714,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
           scale = bqaRect.Width / temp2.Width;
         }
-        stringArray.a = Field.Font.Size * scale;
+        stringArray.FontSize = Field.Font.Size * scale;
         return stringArray;
       }
       double num = bqaRect.Left;
@@ -1760,9 +1760,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
       double top = rect.Top;
       double bottom = rect.Bottom;
       DoubleRect anchor = new DoubleRect(left, top, right - left, bottom - top);
-      stringArray.w = str2;
-      stringArray.z = bqaRect;
-      stringArray.i = anchor;
+      stringArray.Text = str2;
+      stringArray.TextBounds = bqaRect;
+      stringArray.ClipBounds = anchor;
       return stringArray;
     }
 
@@ -1809,7 +1809,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
               {
                 temp2 = Workbook.bw_.ag(temp.Background);
               }
-              Recti.f.Add(new PatternShape(PicWidth, temp.PatternType, Workbook.bw_.ag(temp.Foreground), temp2));
+              Recti.Elements.Add(new PatternShape(PicWidth, temp.PatternType, Workbook.bw_.ag(temp.Foreground), temp2));
               return;
             case FillPattern.None:
             case FillPattern.Solid:
@@ -1817,7 +1817,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
               {
                 return;
               }
-              Recti.f.Add(new BackgroundFill(PicWidth, Workbook.bw_.ag(temp.Background), null));
+              Recti.Elements.Add(new BackgroundFill(PicWidth, Workbook.bw_.ag(temp.Background), null));
               return;
           }
         }
@@ -1836,7 +1836,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           // Normalises negative angles, so -90 becomes 270.
           element.r = (gradient.Degree % 360 + 360) % 360;
           element.s = new DoublePoint(gradient.Left, gradient.Top);
-          Recti.f.Add(element);
+          Recti.Elements.Add(element);
         }
       }
     }
@@ -1906,17 +1906,17 @@ namespace GrapeCity.Documents.Excel.ViewModel
           temp4.Flags = Field.BarColor.Flags | ColorParts.Tint;
           temp3.Add(new LayoutOffset(Workbook.bw_.ag(Field.BarColor), temp));
           temp3.Add(new LayoutOffset(Workbook.bw_.ag(temp4), temp2));
-          Recti.f.Add(new GradientFillElement(new DoubleRect(barX, barY, barWidth, barHeight), temp3, GradientFillType.Linear));
+          Recti.Elements.Add(new GradientFillElement(new DoubleRect(barX, barY, barWidth, barHeight), temp3, GradientFillType.Linear));
         }
         else
         {
-          Recti.f.Add(new BackgroundFill(new DoubleRect(barX, barY, barWidth, barHeight), Workbook.bw_.ag(Field.BarColor), null));
+          Recti.Elements.Add(new BackgroundFill(new DoubleRect(barX, barY, barWidth, barHeight), Workbook.bw_.ag(Field.BarColor), null));
         }
         if (Field.HasBorder)
         {
           StrokeShape temp5 = new StrokeShape(new DoubleRect(barX, barY, barWidth, barHeight), Workbook.bw_.ag(Field.FillColor), 1.0);
           temp5.JoinStyle = LineJoinStyle.Miter;
-          Recti.f.Add(temp5);
+          Recti.Elements.Add(temp5);
         }
       }
       if (Field.HasBorder)
@@ -1930,7 +1930,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         temp6.Add(1.0);
         // Dash offset from the Y position keeps the 3-on-1-off pattern continuous across
         // vertically adjacent cells.
-        Recti.f.Add(new LineShape(new DoublePoint(axisX, top), new DoublePoint(axisX, bottom), 1.0, Workbook.bw_.ag(Field.BorderColor), temp6, ((ViewModelItem)this).Y % 4.0, null));
+        Recti.Elements.Add(new LineShape(new DoublePoint(axisX, top), new DoublePoint(axisX, bottom), 1.0, Workbook.bw_.ag(Field.BorderColor), temp6, ((ViewModelItem)this).Y % 4.0, null));
       }
     }
 
@@ -2037,13 +2037,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
       if (iconRect.Left < PicWidth.Left || iconRect.Right > PicWidth.Right || iconRect.Top < PicWidth.Top || iconRect.Bottom > PicWidth.Bottom)
       {
         DrawingContainer clip = new DrawingContainer();
-        clip.g = PicWidth;
-        clip.f.Add(icon);
-        Recti.f.Add(clip);
+        clip.Clip = PicWidth;
+        clip.Elements.Add(icon);
+        Recti.Elements.Add(clip);
       }
       else
       {
-        Recti.f.Add(icon);
+        Recti.Elements.Add(icon);
       }
     }
 
@@ -2119,11 +2119,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
         GetFormat(saveCellDrawEx);
         DoubleRect PicWidth = new DoubleRect(idesBag.X + base.Width, idesBag.Y + (idesBag.Height - CellRenderer.CheckBoxSize) / 2.0, CellRenderer.CheckBoxSize, CellRenderer.CheckBoxSize);
         StrokeShape item = new StrokeShape(PicWidth, Color2.w, 1.0);
-        Recti.f.Add(item);
+        Recti.Elements.Add(item);
         if (saveCellDrawEx.DropdownButton.IncludeAltText)
         {
           FreeformScaler hLcrs = CreateFilterIcon(PicWidth);
-          Recti.f.Add(hLcrs);
+          Recti.Elements.Add(hLcrs);
         }
         base.Width += 11.549999999999999;
       }
@@ -2175,7 +2175,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       item.Fill = new FillFormat(host, null, null, null);
       item.Fill.Solid();
       item.Fill.Color.RGB = System.Drawing.Color.Black;
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     private List<ShapePath> CreateTrianglePath(DoubleRect rect, bool expanded)
@@ -2238,7 +2238,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       item.Outline = PicWidth;
       item.IsFilled = base.PageOptions.BlackAndWhite;
       item.ImageData = bytes;
-      Recti.f.Add(item);
+      Recti.Elements.Add(item);
     }
 
     internal Stream GetIconStream(IconSetType2 iconSetType, int index)
@@ -2266,7 +2266,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         DrawingElement element = InvalidateLayout();
         if (element != null)
         {
-          Recti.f.Add(element);
+          Recti.Elements.Add(element);
         }
       }
       // The worksheet background runs before the value so that, for an empty cell, it can place
@@ -2279,7 +2279,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         DrawingElement element = CreateValueCell();
         if (element != null)
         {
-          Recti.f.Add(element);
+          Recti.Elements.Add(element);
         }
       }
       this.Content = Recti;
@@ -2352,48 +2352,48 @@ namespace GrapeCity.Documents.Excel.ViewModel
         // leaving the shrink amount to the layout of the wrapped lines.
         if (temp)
         {
-          return new TextElement() { w = str2, x = CellRenderBase.CreateCellInfo(Field.Font), a = Field.Font.Size, j = ApplyBlackAndWhite(Workbook.bw_.ag(Field.Font.Color)), ad = horizontalAlignment, ae = verticalAlignment, z = bqaRect, i = qarect, aa = true, ag = Field.Alignment.TextRotation, ab = true, ac = base.Children };
+          return new TextElement() { Text = str2, Format = CellRenderBase.CreateCellInfo(Field.Font), FontSize = Field.Font.Size, Foreground = ApplyBlackAndWhite(Workbook.bw_.ag(Field.Font.Color)), HorizontalAlign = horizontalAlignment, VerticalAlign = verticalAlignment, TextBounds = bqaRect, ClipBounds = qarect, IsWrapped = true, Rotation = Field.Alignment.TextRotation, ShrinkToFit = true, OriginalText = base.Children };
         }
         DoubleSize textSize = base.Size.bk(str2, Field.Font, null, false, 0.0);
         TextElement shrunk = new TextElement();
-        shrunk.w = str2;
-        shrunk.x = CellRenderBase.CreateCellInfo(Field.Font);
+        shrunk.Text = str2;
+        shrunk.Format = CellRenderBase.CreateCellInfo(Field.Font);
         // Text that already fits keeps its declared font size; shrink-to-fit never enlarges.
         if (textSize.Width < bqaRect.Width)
         {
-          shrunk.a = Field.Font.Size;
+          shrunk.FontSize = Field.Font.Size;
         }
         else
         {
           // Font size scales linearly with the ratio of available to measured width: size 11,
           // width 60, text 120 gives 5.5.
-          shrunk.a = Field.Font.Size * bqaRect.Width / textSize.Width;
+          shrunk.FontSize = Field.Font.Size * bqaRect.Width / textSize.Width;
         }
-        shrunk.j = ApplyBlackAndWhite(Workbook.bw_.ag(Field.Font.Color));
-        shrunk.ad = horizontalAlignment;
-        shrunk.ae = verticalAlignment;
-        shrunk.z = bqaRect;
-        shrunk.i = qarect;
-        shrunk.ag = Field.Alignment.TextRotation;
-        shrunk.ac = base.Children;
+        shrunk.Foreground = ApplyBlackAndWhite(Workbook.bw_.ag(Field.Font.Color));
+        shrunk.HorizontalAlign = horizontalAlignment;
+        shrunk.VerticalAlign = verticalAlignment;
+        shrunk.TextBounds = bqaRect;
+        shrunk.ClipBounds = qarect;
+        shrunk.Rotation = Field.Alignment.TextRotation;
+        shrunk.OriginalText = base.Children;
         return shrunk;
       }
       if (base.Size.bk(str2, Field.Font, null, false, 0.0).Width < bqaRect.Width)
       {
         TextElement fitting = new TextElement();
-        fitting.w = str2;
-        fitting.x = CellRenderBase.CreateCellInfo(Field.Font);
-        fitting.a = Field.Font.Size;
-        fitting.j = ApplyBlackAndWhite(Workbook.bw_.ag(Field.Font.Color));
-        fitting.ad = horizontalAlignment;
-        fitting.ae = verticalAlignment;
-        fitting.z = bqaRect;
-        fitting.i = qarect;
+        fitting.Text = str2;
+        fitting.Format = CellRenderBase.CreateCellInfo(Field.Font);
+        fitting.FontSize = Field.Font.Size;
+        fitting.Foreground = ApplyBlackAndWhite(Workbook.bw_.ag(Field.Font.Color));
+        fitting.HorizontalAlign = horizontalAlignment;
+        fitting.VerticalAlign = verticalAlignment;
+        fitting.TextBounds = bqaRect;
+        fitting.ClipBounds = qarect;
         if (Field.Alignment != null)
         {
-          fitting.ag = Field.Alignment.TextRotation;
+          fitting.Rotation = Field.Alignment.TextRotation;
         }
-        fitting.ac = base.Children;
+        fitting.OriginalText = base.Children;
         return fitting;
       }
       DoubleRect bqaRect2 = ApplyFitOffset(qarect, hLSpiltNumber, saveCellDrawEx.Parent != null);
@@ -2407,19 +2407,19 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       str2 = new string('#', num);
       TextElement overflow = new TextElement();
-      overflow.w = str2;
-      overflow.x = CellRenderBase.CreateCellInfo(Field.Font);
-      overflow.a = Field.Font.Size;
-      overflow.j = ApplyBlackAndWhite(Workbook.bw_.ag(Field.Font.Color));
-      overflow.ad = horizontalAlignment;
-      overflow.ae = verticalAlignment;
-      overflow.z = bqaRect2;
-      overflow.i = qarect;
+      overflow.Text = str2;
+      overflow.Format = CellRenderBase.CreateCellInfo(Field.Font);
+      overflow.FontSize = Field.Font.Size;
+      overflow.Foreground = ApplyBlackAndWhite(Workbook.bw_.ag(Field.Font.Color));
+      overflow.HorizontalAlign = horizontalAlignment;
+      overflow.VerticalAlign = verticalAlignment;
+      overflow.TextBounds = bqaRect2;
+      overflow.ClipBounds = qarect;
       if (Field.Alignment != null)
       {
-        overflow.ag = Field.Alignment.TextRotation;
+        overflow.Rotation = Field.Alignment.TextRotation;
       }
-      overflow.ac = base.Children;
+      overflow.OriginalText = base.Children;
       return overflow;
     }
 
@@ -2467,31 +2467,31 @@ namespace GrapeCity.Documents.Excel.ViewModel
         wrap = true;
       }
       TextElement textElement = new TextElement();
-      textElement.x = CellRenderBase.CreateCellInfo(Field2.Font);
-      textElement.a = Field2.Font.Size;
+      textElement.Format = CellRenderBase.CreateCellInfo(Field2.Font);
+      textElement.FontSize = Field2.Font.Size;
       TextElement stringArray = textElement;
-      stringArray.j = ApplyBlackAndWhite(Workbook.bw_.ag(Field2.Font.Color));
-      stringArray.ac = saveCellDrawEx.Children;
-      stringArray.ad = horizontalAlignment;
-      stringArray.ae = verticalAlignment;
-      stringArray.z = bqaRect;
-      stringArray.i = qarect;
+      stringArray.Foreground = ApplyBlackAndWhite(Workbook.bw_.ag(Field2.Font.Color));
+      stringArray.OriginalText = saveCellDrawEx.Children;
+      stringArray.HorizontalAlign = horizontalAlignment;
+      stringArray.VerticalAlign = verticalAlignment;
+      stringArray.TextBounds = bqaRect;
+      stringArray.ClipBounds = qarect;
       if (Field2.Alignment != null)
       {
-        stringArray.ag = Field2.Alignment.TextRotation;
-        stringArray.ai = Field2.Alignment.JustifyLastLine;
+        stringArray.Rotation = Field2.Alignment.TextRotation;
+        stringArray.JustifyLastLine = Field2.Alignment.JustifyLastLine;
       }
       if (saveCellDrawEx.Padding != null)
       {
-        stringArray.ah = saveCellDrawEx.Padding.s;
+        stringArray.Indent = saveCellDrawEx.Padding.s;
       }
       if (wrap)
       {
-        stringArray.w = str2;
-        stringArray.aa = true;
+        stringArray.Text = str2;
+        stringArray.IsWrapped = true;
         if (Field2.Alignment != null && Field2.Alignment.ShrinkToFit)
         {
-          stringArray.ab = true;
+          stringArray.ShrinkToFit = true;
         }
         return stringArray;
       }
@@ -2520,12 +2520,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
         || (temp2 && Field3 > 90.0 && Field3 < 180.0 && bqaRect.Width > temp.Height * str2.Length)
         || (temp2 && Field3 == 180.0 && bqaRect.Height > temp.Height * str2.Length))
       {
-        stringArray.w = str2;
+        stringArray.Text = str2;
         return stringArray;
       }
       if (Field2.Alignment != null && Field2.Alignment.ShrinkToFit && horizontalAlignment != HorizontalAlignment.Fill)
       {
-        stringArray.w = str2;
+        stringArray.Text = str2;
         double Field4 = 1.0;
         if (Field2.Alignment.TextRotation == 255.0)
         {
@@ -2533,7 +2533,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           // 1.0.
           if (bqaRect.Height == 0.0)
           {
-            stringArray.w = string.Empty;
+            stringArray.Text = string.Empty;
           }
           else
           {
@@ -2546,7 +2546,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
           if (bqaRect.Width == 0.0)
           {
-            stringArray.w = string.Empty;
+            stringArray.Text = string.Empty;
           }
           else if (temp2)
           {
@@ -2559,7 +2559,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         }
         else if (bqaRect.Width == 0.0)
         {
-          stringArray.w = string.Empty;
+          stringArray.Text = string.Empty;
         }
         else if (temp2)
         {
@@ -2569,7 +2569,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
           Field4 = bqaRect.Width / temp.Width;
         }
-        stringArray.a = Field2.Font.Size * Field4;
+        stringArray.FontSize = Field2.Font.Size * Field4;
         return stringArray;
       }
       double num = bqaRect.Left;
@@ -2611,9 +2611,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
       double top = qarect.Top;
       double bottom = qarect.Bottom;
       DoubleRect anchor = new DoubleRect(left, top, right - left, bottom - top);
-      stringArray.w = str2;
-      stringArray.z = bqaRect;
-      stringArray.i = anchor;
+      stringArray.Text = str2;
+      stringArray.TextBounds = bqaRect;
+      stringArray.ClipBounds = anchor;
       return stringArray;
     }
 
@@ -2716,12 +2716,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       DoubleRect layoutRect = AdjustForAlignment(area, tEXTMETRIC, horizontalAlignment, verticalAlignment, 0.0, 0, saveCellDrawEx.Parent != null);
       TextElement textElement = new TextElement();
-      textElement.x = CellRenderBase.CreateCellInfo(font);
-      textElement.a = font.Size;
-      textElement.j = ApplyBlackAndWhite(Workbook.bw_.ag(color));
-      textElement.ad = horizontalAlignment;
-      textElement.ae = verticalAlignment;
-      textElement.z = layoutRect;
+      textElement.Format = CellRenderBase.CreateCellInfo(font);
+      textElement.FontSize = font.Size;
+      textElement.Foreground = ApplyBlackAndWhite(Workbook.bw_.ag(color));
+      textElement.HorizontalAlign = horizontalAlignment;
+      textElement.VerticalAlign = verticalAlignment;
+      textElement.TextBounds = layoutRect;
       text = text.Replace("\n", "");
       if (String.IsNullOrEmpty(text))
       {
@@ -2733,9 +2733,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
       double right = layoutRect.Right;
       double top = layoutRect.Top;
       double bottom = layoutRect.Bottom;
-      textElement.w = text;
-      textElement.z = layoutRect;
-      textElement.i = new DoubleRect(left, top, right - left, bottom - top);
+      textElement.Text = text;
+      textElement.TextBounds = layoutRect;
+      textElement.ClipBounds = new DoubleRect(left, top, right - left, bottom - top);
       return textElement;
     }
 
@@ -3015,7 +3015,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           DrawingElement element = CreateWatermarkText(this);
           if (element != null)
           {
-            Recti.f.Add(element);
+            Recti.Elements.Add(element);
           }
         }
       }
@@ -3046,7 +3046,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           item.ImageKind = ToImageType(temp1);
           item.Layout = ToImageLayout(Padding.r);
         }
-        Recti.f.Add(item);
+        Recti.Elements.Add(item);
       }
     }
 

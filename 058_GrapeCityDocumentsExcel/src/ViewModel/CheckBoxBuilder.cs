@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             model.ak=this.definition.AltContent;
             model.al=this.definition.Content;
             model.bg=this.definition.Format;
-            container.f.Add(model);
+            container.Elements.Add(model);
             Content=container;
         }
     }

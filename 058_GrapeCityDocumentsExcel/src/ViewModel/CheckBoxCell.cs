@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // it according to the check-box position.
             this.ArrangeParts(boxSize, textSize, contentArea, horizontal, vertical, out DoubleRect boxArea, out DoubleRect textArea);
             StrokeShape box = new StrokeShape(boxArea, Color2.w, 1);
-            container.f.Add(box);
+            container.Elements.Add(box);
             bool? state = this.GetCheckState();
             // A null state means indeterminate, which is drawn as a filled square inset by 2. A
             // false state draws only the empty box.
@@ -105,20 +105,20 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 boxArea.Inflate(-2);
                 BackgroundFill fill = new BackgroundFill(boxArea, Color2.bq, null);
-                container.f.Add(fill);
+                container.Elements.Add(fill);
             }
             else if (state == true)
             {
                 FreeformScaler mark = CellRenderer.CreateFilterIcon(boxArea);
-                container.f.Add(mark);
+                container.Elements.Add(mark);
             }
             TextElement text = new TextElement();
-            text.w = caption;
-            text.z = textArea;
-            text.x = CellRenderBase.CreateCellInfo(format.Font);
-            text.a = format.Font.Size;
-            text.j = this.ApplyBlackAndWhite(this.Workbook.bw_.ag(format.Font.Color));
-            container.f.Add(text);
+            text.Text = caption;
+            text.TextBounds = textArea;
+            text.Format = CellRenderBase.CreateCellInfo(format.Font);
+            text.FontSize = format.Font.Size;
+            text.Foreground = this.ApplyBlackAndWhite(this.Workbook.bw_.ag(format.Font.Color));
+            container.Elements.Add(text);
             this.Content = container;
         }
 

@@ -164,13 +164,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 stringAlignment = HorizontalAlignment.Left;
             }
 
-            viewCellTypeRect.g = customRect;
+            viewCellTypeRect.Clip = customRect;
             if (Padding != null)
             {
                 customRect = ReserveBorderSpace(viewCellTypeRect, customRect, this);
 
                 customRect = GetContentBounds(customRect);
-                tCellTypeGroup.f.Add(viewCellTypeRect);
+                tCellTypeGroup.Elements.Add(viewCellTypeRect);
             }
             if (indentLevel > 0)
             {
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
 
             DrawingContainer tGroupCellType = new DrawingContainer();
-            tGroupCellType.g = customRect;
+            tGroupCellType.Clip = customRect;
 
             DoubleRect contentRect = customRect;
             double verticalInset = -CellSizeInfo.Width / 4;
@@ -336,7 +336,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                 }
             }
-            tCellTypeGroup.f.Add(tGroupCellType);
+            tCellTypeGroup.Elements.Add(tGroupCellType);
             Content = tCellTypeGroup;
         }
 
@@ -676,11 +676,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 var tmpCellTypeText = new TextElement();
                 if (align == CellTypeTextAlign.Left)
                 {
-                    tmpCellTypeText.w = str + " ";
+                    tmpCellTypeText.Text = str + " ";
                 }
                 else
                 {
-                    tmpCellTypeText.w = " " + str;
+                    tmpCellTypeText.Text = " " + str;
                 }
 
                 object resultValue = Visible2;
@@ -722,44 +722,44 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 textRect.Y = rect.Y + patding.g;
                 textRect.Height = rect.Height - patding.h - patding.g;
                 textRect.Width = rect.Width - patding.f - GetCellWidth();
-                tmpCellTypeText.z = textRect;
-                tmpCellTypeText.x = CellRenderBase.CreateCellInfo(CellFormat.Font);
-                tmpCellTypeText.a = CellFormat.Font.r;
-                tmpCellTypeText.ad = HorizontalAlignment.Center;
-                tmpCellTypeText.j = ApplyBlackAndWhite(ExcelApplication.bw_.ag(CellFormat.Font.lzx));
+                tmpCellTypeText.TextBounds = textRect;
+                tmpCellTypeText.Format = CellRenderBase.CreateCellInfo(CellFormat.Font);
+                tmpCellTypeText.FontSize = CellFormat.Font.r;
+                tmpCellTypeText.HorizontalAlign = HorizontalAlignment.Center;
+                tmpCellTypeText.Foreground = ApplyBlackAndWhite(ExcelApplication.bw_.ag(CellFormat.Font.lzx));
 
                 if (isExist) {
                     try
                     {
-                        tmpCellTypeText.j = ExcelApplication.bw_.ag(GetSelectedForeColor());
+                        tmpCellTypeText.Foreground = ExcelApplication.bw_.ag(GetSelectedForeColor());
                         DoubleRect fillRect = default(DoubleRect);
                         fillRect.X = rect.X;
                         fillRect.Y = rect.Y;
                         fillRect.Height = rect.Height;
                         fillRect.Width = rect.Width - GetCellWidth();
                         BackgroundFill tmpTextOption = new BackgroundFill(fillRect, ExcelApplication.bw_.ag(GetSelectedBackColor()), null);
-                        group.f.Add(tmpTextOption);
+                        group.Elements.Add(tmpTextOption);
                     }
                     catch (Exception) { }
                 }
-                group.f.Add(tmpCellTypeText);
+                group.Elements.Add(tmpCellTypeText);
             }
             else
             {
                 var tmpCellTypeText = new TextElement();
                 if (align == CellTypeTextAlign.Left)
                 {
-                    tmpCellTypeText.w = str + " ";
+                    tmpCellTypeText.Text = str + " ";
                 }
                 else 
                 {
-                    tmpCellTypeText.w = " " + str;
+                    tmpCellTypeText.Text = " " + str;
                 }
-                tmpCellTypeText.z = rect;
-                tmpCellTypeText.x = CellRenderBase.CreateCellInfo(CellFormat.Font);
-                tmpCellTypeText.a = CellFormat.Font.r;
-                tmpCellTypeText.j = ApplyBlackAndWhite(ExcelApplication.bw_.ag(CellFormat.Font.lzx));
-                group.f.Add(tmpCellTypeText);
+                tmpCellTypeText.TextBounds = rect;
+                tmpCellTypeText.Format = CellRenderBase.CreateCellInfo(CellFormat.Font);
+                tmpCellTypeText.FontSize = CellFormat.Font.r;
+                tmpCellTypeText.Foreground = ApplyBlackAndWhite(ExcelApplication.bw_.ag(CellFormat.Font.lzx));
+                group.Elements.Add(tmpCellTypeText);
             }
         }
 
@@ -768,12 +768,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (HitTestEnabled.Identifier == "12")
             {
                 StrokeShape box = new StrokeShape(customRect, Color2.w, 1);
-                group.f.Add(box);
+                group.Elements.Add(box);
             }
             else if (HitTestEnabled.Identifier == "11")
             {
                 ScaledShape circle = new ScaledShape(customRect, 1, Color2.w);
-                group.f.Add(circle);
+                group.Elements.Add(circle);
             }
 
             bool isExist = false;
@@ -836,17 +836,17 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (isExist && HitTestEnabled.Identifier == "12")
             {
                 FreeformScaler path = CellRenderer.CreateFilterIcon(customRect);
-                group.f.Add(path);
+                group.Elements.Add(path);
             }
             else if (isExist && HitTestEnabled.Identifier == "11")
             {
                 ScaledShape center = new ScaledShape(new DoubleRect(customRect.X + customRect.Width / 4, customRect.Y + customRect.Width / 4, customRect.Width / 2, customRect.Width / 2), 1, Color2.w, true);
-                group.f.Add(center);
+                group.Elements.Add(center);
             }
             else if (isExist && HitTestEnabled.Identifier == "13") 
             {
                 BackgroundFill cellTypeImage = new BackgroundFill(customRect, ExcelApplication.bw_.ag(GetSelectedBackColor()), null);
-                group.f.Add(cellTypeImage);
+                group.Elements.Add(cellTypeImage);
             }
         }
 

@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             model.Selected=this.definition.Count;
             model.Names=this.definition.Items;
             model.Grouped=this.definition.Ordered;
-            container.f.Add(model);
+            container.Elements.Add(model);
             Content=container;
         }
     }

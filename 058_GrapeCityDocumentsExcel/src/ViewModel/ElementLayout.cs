@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         g = new DoubleRect(0d, 0d, FormulaUtil.PointsToPixels(ArrangedSize.Width, -1),
                             FormulaUtil.PointsToPixels(ArrangedSize.Height, -1))
                     };
-                    clipped.f.Add(this.Visual);
+                    clipped.Elements.Add(this.Visual);
                     this.Visual = clipped;
                 }
 
@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 double top = rect.Top + Margin.Top2;
                 double left = rect.Left + Margin.Left2;
 
-                this.Visual.asl(FormulaUtil.PointsToPixels(left, -1), FormulaUtil.PointsToPixels(top, -1));
+                this.Visual.Translate(FormulaUtil.PointsToPixels(left, -1), FormulaUtil.PointsToPixels(top, -1));
             }
 
             protected DoubleSize ArrangeWithMargin(DoubleSize size)
@@ -315,7 +315,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                     child.Arrange(new DoubleRect(x, y, cellWidth, cellHeight));
 
-                    container.f.Add(child.Visual);
+                    container.Elements.Add(child.Visual);
                 }
 
                 this.Visual = container;
@@ -331,7 +331,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         new DoubleRect(0d, 0d, FormulaUtil.PointsToPixels(size.Width, -1),
                             FormulaUtil.PointsToPixels(size.Height, -1)),
                         this.Background.Value, null);
-                    container.f.Add((DrawingElement) fill);
+                    container.Elements.Add((DrawingElement) fill);
                 }
             }
 
@@ -853,7 +853,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                     child.Arrange(rect);
 
-                    container.f.Add(child.Visual);
+                    container.Elements.Add(child.Visual);
                 }
 
                 this.Visual = container;
@@ -1036,7 +1036,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                     child.Arrange(rect);
 
-                    container.f.Add(child.Visual);
+                    container.Elements.Add(child.Visual);
 
                     // When truncating, children are added until one ends past the available
                     // length. The one that crosses the edge is still drawn.
@@ -1278,15 +1278,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                 var gl = new global::GrapeCity.Documents.Excel.ViewModel.TextElement
                 {
-                    j = this.Brush,
-                    w = text,
-                    a = this._style.Size,
-                    x = new FontStyleKey {FontName = _style.Name}
+                    Foreground = this.Brush,
+                    Text = text,
+                    FontSize = this._style.Size,
+                    Format = new FontStyleKey {FontName = _style.Name}
                 };
 
                 if (Wrapping == TextWrapping.Wrap && _overflows)
                 {
-                    gl.aa = true;
+                    gl.IsWrapped = true;
 
                     // If the space given is smaller than both one character column and one line,
                     // nothing is drawn.
@@ -1298,10 +1298,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     double width = Math.Min(_singleLineWidth, Math.Max(size.Width, _charColumnWidth));
                     double height = Math.Min(_charColumnHeight, Math.Max(size.Height, _singleLineHeight));
 
-                    gl.z = new DoubleRect(0d, 0d, width, height);
+                    gl.TextBounds = new DoubleRect(0d, 0d, width, height);
                 }
 
-                gl.asl(0d, _rowSpacing * this._style.Size);
+                gl.Translate(0d, _rowSpacing * this._style.Size);
                 base.Visual = gl;
 
                 return size;
@@ -2288,8 +2288,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (fill != null && stroke != null)
                 {
                     var container = new DrawingContainer();
-                    container.f.Add((DrawingElement) fill);
-                    container.f.Add((DrawingElement) stroke);
+                    container.Elements.Add((DrawingElement) fill);
+                    container.Elements.Add((DrawingElement) stroke);
                     this.Visual = container;
                 }
                 else if (fill != null)
@@ -2471,8 +2471,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (startCap != null && endCap != null)
                 {
                     var container = new DrawingContainer();
-                    container.f.Add((DrawingElement) startCap);
-                    container.f.Add((DrawingElement) endCap);
+                    container.Elements.Add((DrawingElement) startCap);
+                    container.Elements.Add((DrawingElement) endCap);
                     this.Visual = container;
                 }
                 else if (startCap != null)
@@ -2541,8 +2541,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (start != null && end != null)
                 {
                     var container = new DrawingContainer();
-                    container.f.Add((DrawingElement) start);
-                    container.f.Add((DrawingElement) end);
+                    container.Elements.Add((DrawingElement) start);
+                    container.Elements.Add((DrawingElement) end);
                     this.Visual = container;
                 }
                 else if (start != null)

@@ -261,8 +261,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 								return;
 							}
 							BackgroundFill background = new BackgroundFill(bounds, this.Sheet.Book.ag(fill.Background), null);
-							background.o = this.mergeTranslucent;
-							container.f.Add(background);
+							background.MergeTranslucent = this.mergeTranslucent;
+							container.Elements.Add(background);
 							return;
 						case FillPattern.DarkVertical:
 						case FillPattern.DarkHorizontal:
@@ -294,7 +294,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							}
 							PatternShape shape = new PatternShape(bounds, fill.PatternType, this.Sheet.Book.ag(fill.Foreground), backColor);
 							shape.o = this.mergeTranslucent;
-							container.f.Add(shape);
+							container.Elements.Add(shape);
 							return;
 					}
 				}
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						element.r = (gradient.Degree % 360.0 + 360.0) % 360.0;
 						element.s = new DoublePoint(gradient.Left, gradient.Top);
 						element.o = this.mergeTranslucent;
-						container.f.Add(element);
+						container.Elements.Add(element);
 						return;
 					}
 				}

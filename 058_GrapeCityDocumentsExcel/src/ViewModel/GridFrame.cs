@@ -5,15 +5,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// </summary>
     internal class GridFrame : ViewModelItem
     {
-        private readonly ColorValue lineColor = ColorValue.w;
+        private readonly Color2 lineColor = Color2.w;
 
         protected override void OnUpdateLayout()
         {
             DrawingContainer container = new DrawingContainer();
-            container.f.Add(new LineShape(0, 0, this.Width, 0, this.lineColor));
-            container.f.Add(new LineShape(0, this.Height, this.Width, this.Height, this.lineColor));
-            container.f.Add(new LineShape(0, 0, 0, this.Height, this.lineColor));
-            container.f.Add(new LineShape(this.Width, 0, this.Width, this.Height, this.lineColor));
+            container.Elements.Add(new LineShape(0, 0, this.Width, 0, this.lineColor));
+            container.Elements.Add(new LineShape(0, this.Height, this.Width, this.Height, this.lineColor));
+            container.Elements.Add(new LineShape(0, 0, 0, this.Height, this.lineColor));
+            container.Elements.Add(new LineShape(this.Width, 0, this.Width, this.Height, this.lineColor));
             this.Content = container;
         }
     }

@@ -582,13 +582,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         offset = lineHeight - height;
                     }
-                    item.Bounds = new DoubleRect(left, top + offset, width, height);
+                    item.TextBounds = new DoubleRect(left, top + offset, width, height);
                     item.FontSize = runs[index].Item2.Size; // Set font size
 
                     var color = AdjustColor(context.Workbook.ResolveColor(runs[index].Item2.Color));
-                    item.Color = color;
-                    item.FontKey = CreateFontKey(runs[index].Item2);
-                    container.Items.Add(item);
+                    item.Foreground = color;
+                    item.Format = CreateFontKey(runs[index].Item2);
+                    container.Elements.Add(item);
                     left += width;
                 }
                 else if (runs[index].Item1 is ShapeImageData)
@@ -600,7 +600,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         image.IsFilled = true;
                     }
                     image.ImageData = imageData.picture.Data;
-                    container.Items.Add(image);
+                    container.Elements.Add(image);
                     left += image.Geometry.Width;
                 }
             }

@@ -67,12 +67,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
             CellFormat3 format = this.sheetPage.Context.h.bh(0);
             DoubleSize size = this.sheetPage.Context.e.CreateTypedValue(text, format.Font, null, false, 0);
             TextElement caption = new TextElement();
-            caption.w = text;
+            caption.Text = text;
             // Unlike row headers, column letters are centred both horizontally and vertically.
-            caption.z = new DoubleRect((this.Width - size.Width) / 2, (this.Height - size.Height) / 2, size.Width, size.Height);
-            caption.a = format.Font.Size;
-            caption.x = CreateFontKey(format.Font);
-            caption.i = new Nullable<DoubleRect>(new DoubleRect(0, 0, Width, Height));
+            caption.TextBounds = new DoubleRect((this.Width - size.Width) / 2, (this.Height - size.Height) / 2, size.Width, size.Height);
+            caption.FontSize = format.Font.Size;
+            caption.Format = CreateFontKey(format.Font);
+            caption.ClipBounds = new Nullable<DoubleRect>(new DoubleRect(0, 0, Width, Height));
             this.Content = caption;
         }
 
@@ -129,11 +129,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 // One line at the left edge of each column; the right edge of the last column
                 // comes from the outer rectangle.
-                container.f.Add(new LineShape(offset, 0, offset, this.Height, ColorValue.w));
+                container.Elements.Add(new LineShape(offset, 0, offset, this.Height, Color2.w));
                 offset += this.columns[index].Value;
             }
 
-            container.f.Add(new StrokeShape(new DoubleRect(0, 0, this.Width, this.Height), ColorValue.w, 1));
+            container.Elements.Add(new StrokeShape(new DoubleRect(0, 0, this.Width, this.Height), Color2.w, 1));
             this.Content = container;
         }
     }

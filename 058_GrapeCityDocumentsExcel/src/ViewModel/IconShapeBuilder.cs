@@ -824,7 +824,7 @@ using System.Numerics;
 		/// must be within the chosen set's icon count. Unmatched sets return an empty container,
 		/// never null.
 		/// </summary>
-		public static DrawingContainer CreateIcon(IconSetType2 iconSet, int index, Bounds bounds)
+		public static DrawingContainer CreateIcon(IconSetType2 iconSet, int index, DoubleRect bounds)
 		{
 			DrawingContainer container = new DrawingContainer();
 
@@ -893,7 +893,7 @@ using System.Numerics;
 		/// Draws the set's arrow as one outlined, filled polygon pointing one way, then rotates it
 		/// with a handle whose angle comes from the style.
 		/// </summary>
-		private static DrawingContainer CreateArrow(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateArrow(int styleIndex, int index, DoubleRect bounds)
 		{
 			DrawingContainer container = new DrawingContainer();
 			// The arrow spans 3.5 * size in both directions, so it fills the smaller side of the
@@ -911,9 +911,9 @@ using System.Numerics;
 			shape.Line = new LineFormatImpl(host, null, null);
 			shape.Angle = 0.75;
 			shape.Line.Solid();
-			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][lastIndex - index].PrimaryColor));
+			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][lastIndex - index].PrimaryColor));
 			shape.Fill.Solid();
-			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][lastIndex - index].SecondaryColor));
+			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][lastIndex - index].SecondaryColor));
 			// The centre sits at 1.75 * size from the top-left corner, the middle of the 3.5 *
 			// size square. With size 4, that is 7 pt in.
 			double centerX =
@@ -1015,15 +1015,15 @@ using System.Numerics;
 		/// outlined in the primary colour on top. The fill must come first or it would hide the
 		/// outline.
 		/// </summary>
-		private static DrawingContainer CreateCircle(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateCircle(int styleIndex, int index, DoubleRect bounds)
 		{
 			DrawingContainer container = new DrawingContainer();
 			// The trailing true selects the filled variant of ScaledShape. The next call omits it
 			// to get the outline.
-			ScaledShape fill = new ScaledShape(bounds, 0.75, ColorValue.FromRgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)),
+			ScaledShape fill = new ScaledShape(bounds, 0.75, Color2.FromRgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)),
 				true);
 			container.Elements.Add(fill);
-			ScaledShape outline = new ScaledShape(bounds, 0.75, ColorValue.FromRgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)));
+			ScaledShape outline = new ScaledShape(bounds, 0.75, Color2.FromRgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)));
 			container.Elements.Add(outline);
 			return container;
 		}
@@ -1119,7 +1119,7 @@ using System.Numerics;
 		/// Position 2 is a full star, 0 an empty one and 1 a half star. Any other position returns
 		/// an empty container.
 		/// </summary>
-		private static DrawingContainer CreateStar(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateStar(int styleIndex, int index, DoubleRect bounds)
 		{
 			DrawingContainer container = new DrawingContainer();
 			// The outer radius is min / 1.8 and the inner radius is 0.4 of that. For an 18 pt
@@ -1138,10 +1138,10 @@ using System.Numerics;
 				StubDrawingHost host = new StubDrawingHost();
 				shape.Fill = new FillFormat(host, null, null, null);
 				shape.Fill.Solid();
-				shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+				shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 				shape.Line = new LineFormatImpl(host, null, null);
 				shape.Line.Solid();
-				shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor("#727272"));
+				shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor("#727272"));
 				shape.Angle = 0.75;
 				container.Elements.Add(shape);
 				shape = IconShapeBuilder.CreateStarShape(size, innerRadius, centerX, centerY);
@@ -1153,7 +1153,7 @@ using System.Numerics;
 				shape.Line = new LineFormatImpl(host, null, null);
 				shape.Line.Solid();
 				shape.Angle = 0.75;
-				shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+				shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 				container.Elements.Add(shape);
 			}
 
@@ -1169,7 +1169,7 @@ using System.Numerics;
 				emptyStar.Fill.Color.RGB = System.Drawing.Color.White;
 				emptyStar.Line = new LineFormatImpl(emptyHost, null, null);
 				emptyStar.Line.Solid();
-				emptyStar.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor("#727272"));
+				emptyStar.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor("#727272"));
 				emptyStar.Angle = 0.75;
 				container.Elements.Add(emptyStar);
 				emptyStar = IconShapeBuilder.CreateStarShape(size, innerRadius, centerX, centerY);
@@ -1179,7 +1179,7 @@ using System.Numerics;
 				emptyStar.Fill.Transparency = 1.0;
 				emptyStar.Line = new LineFormatImpl(emptyHost, null, null);
 				emptyStar.Line.Solid();
-				emptyStar.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor("#727272"));
+				emptyStar.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor("#727272"));
 				emptyStar.Angle = 0.75;
 				container.Elements.Add(emptyStar);
 			}
@@ -1239,10 +1239,10 @@ using System.Numerics;
 				StubDrawingHost halfHost = new StubDrawingHost();
 				leftHalf.Fill = new FillFormat(halfHost, null, null, null);
 				leftHalf.Fill.Solid();
-				leftHalf.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+				leftHalf.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 				leftHalf.Line = new LineFormatImpl(halfHost, null, null);
 				leftHalf.Line.Solid();
-				leftHalf.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+				leftHalf.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 				leftHalf.Angle = 0.75;
 				container.Elements.Add(leftHalf);
 				FreeformScaler rightHalf = new FreeformScaler();
@@ -1309,7 +1309,7 @@ using System.Numerics;
 				outline.Fill.Transparency = 1.0;
 				outline.Line = new LineFormatImpl(halfHost, null, null);
 				outline.Line.Solid();
-				outline.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor("#727272"));
+				outline.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor("#727272"));
 				outline.Angle = 0.75;
 				container.Elements.Add(outline);
 			}
@@ -1322,15 +1322,15 @@ using System.Numerics;
 		/// a 10 pt cell size is 12, the pole is 0.72 wide and 9.6 tall, and the pennant spans x
 		/// from 4.8 to 10.8.
 		/// </summary>
-		private static DrawingContainer CreateFlag(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateFlag(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height) * 1.2;
 			double left = bounds.X;
 			double top = bounds.Y;
 			DrawingContainer container = new DrawingContainer();
 			// The 0.5 pt offsets here and in later shapes nudge edges onto half points.
-			BackgroundFill pole = new BackgroundFill(new Bounds(left + size * 0.2 + 0.5, top + 0.5, size * 0.06, size * 0.8),
-				ColorValue.FromArgb(ColorInfo.ParseHexColor("#808080")), null);
+			BackgroundFill pole = new BackgroundFill(new DoubleRect(left + size * 0.2 + 0.5, top + 0.5, size * 0.06, size * 0.8),
+				Color2.FromArgb(ExcelColor.ParseHexColor("#808080")), null);
 			container.Elements.Add(pole);
 			FreeformScaler shape = new FreeformScaler();
 			shape.Host = bounds;
@@ -1370,10 +1370,10 @@ using System.Numerics;
 			StubDrawingHost host = new StubDrawingHost();
 			shape.Fill = new FillFormat(host, null, null, null);
 			shape.Fill.Solid();
-			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 			shape.Line = new LineFormatImpl(host, null, null);
 			shape.Line.Solid();
-			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			shape.Angle = 0.75;
 			container.Elements.Add(shape);
 			return container;
@@ -1384,27 +1384,27 @@ using System.Numerics;
 		/// the square's size, centred in it, filled with the tertiary colour and outlined in the
 		/// primary colour.
 		/// </summary>
-		private static DrawingContainer CreateFramedLight(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateFramedLight(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double left = bounds.X;
 			double top = bounds.Y;
 			DrawingContainer container = new DrawingContainer();
-			StrokeShape frame = new StrokeShape(new Bounds(left + 0.5, top + 0.5, size, size),
-				ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
-			BackgroundFill background = new BackgroundFill(new Bounds(left + 0.5, top + 0.5, size, size),
-				ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), null);
+			StrokeShape frame = new StrokeShape(new DoubleRect(left + 0.5, top + 0.5, size, size),
+				Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
+			BackgroundFill background = new BackgroundFill(new DoubleRect(left + 0.5, top + 0.5, size, size),
+				Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), null);
 			container.Elements.Add(frame);
 			container.Elements.Add(background);
 			// The disc's offset is size / 2 - 0.4 * size = 0.1 * size. For a 10 pt square, the
 			// disc starts 1.5 pt in, counting the 0.5 offset, and is 8 pt wide.
-			ScaledShape light = new ScaledShape(new Bounds(size / 2.0 + left + 0.5 - size * 0.8 / 2.0,
+			ScaledShape light = new ScaledShape(new DoubleRect(size / 2.0 + left + 0.5 - size * 0.8 / 2.0,
 				size / 2.0 + top + 0.5 - size * 0.8 / 2.0, size * 0.8, size * 0.8), 0.75,
-				ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), true);
+				Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), true);
 			container.Elements.Add(light);
-			ScaledShape lightOutline = new ScaledShape(new Bounds(size / 2.0 + left + 0.5 - size * 0.8 / 2.0,
+			ScaledShape lightOutline = new ScaledShape(new DoubleRect(size / 2.0 + left + 0.5 - size * 0.8 / 2.0,
 				size / 2.0 + top + 0.5 - size * 0.8 / 2.0, size * 0.8, size * 0.8), 0.75,
-				ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
+				Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
 			container.Elements.Add(lightOutline);
 			return container;
 		}
@@ -1413,7 +1413,7 @@ using System.Numerics;
 		/// A downward triangle 2/3 of size tall, spanning the full width and centred on the
 		/// square's middle.
 		/// </summary>
-		private static DrawingContainer CreateTriangleDown(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateTriangleDown(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double centerX = size / 2.0 + bounds.X;
@@ -1424,10 +1424,10 @@ using System.Numerics;
 			StubDrawingHost host = new StubDrawingHost();
 			shape.Fill = new FillFormat(host, null, null, null);
 			shape.Fill.Solid();
-			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 			shape.Line = new LineFormatImpl(host, null, null);
 			shape.Line.Solid();
-			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			shape.Angle = 0.75;
 			container.Elements.Add(shape);
 			ShapePath path = new ShapePath();
@@ -1467,7 +1467,7 @@ using System.Numerics;
 		/// <summary>
 		/// Same as CreateTriangleDown but with the apex at the top.
 		/// </summary>
-		private static DrawingContainer CreateTriangleUp(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateTriangleUp(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double centerX = size / 2.0 + bounds.X;
@@ -1478,10 +1478,10 @@ using System.Numerics;
 			StubDrawingHost host = new StubDrawingHost();
 			shape.Fill = new FillFormat(host, null, null, null);
 			shape.Fill.Solid();
-			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 			shape.Line = new LineFormatImpl(host, null, null);
 			shape.Line.Solid();
-			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			shape.Angle = 0.75;
 			container.Elements.Add(shape);
 			ShapePath path = new ShapePath();
@@ -1517,7 +1517,7 @@ using System.Numerics;
 		/// A horizontal bar the full width and 2 * size / 5.4 tall, with a rotation handle about
 		/// the centre taken from the style angle. With size 10, it is about 3.7 pt tall.
 		/// </summary>
-		private static DrawingContainer CreateDash(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateDash(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double centerX = bounds.X + size / 2.0;
@@ -1570,10 +1570,10 @@ using System.Numerics;
 			StubDrawingHost host = new StubDrawingHost();
 			shape.Fill = new FillFormat(host, null, null, null);
 			shape.Fill.Solid();
-			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 			shape.Line = new LineFormatImpl(host, null, null);
 			shape.Line.Solid();
-			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			shape.Angle = 0.75;
 			return container;
 		}
@@ -1582,7 +1582,7 @@ using System.Numerics;
 		/// Position 0 is a down triangle, 1 a dash and 2 an up triangle. Any other position returns
 		/// an empty container.
 		/// </summary>
-		private static DrawingContainer CreateTriangle(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateTriangle(int styleIndex, int index, DoubleRect bounds)
 		{
 			DrawingContainer container = new DrawingContainer();
 			if (index == 1)
@@ -1605,7 +1605,7 @@ using System.Numerics;
 		/// Position 2 is a disc, 1 a triangle and anything else a diamond, so out-of-range
 		/// positions fall through to the diamond and index into Styles with that value.
 		/// </summary>
-		private static DrawingContainer CreateSign(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateSign(int styleIndex, int index, DoubleRect bounds)
 		{
 			if (index == 2)
 			{
@@ -1624,7 +1624,7 @@ using System.Numerics;
 		/// Position 2 is a check, 1 an exclamation mark and anything else a cross, with the same
 		/// fall-through as CreateSign.
 		/// </summary>
-		private static DrawingContainer CreateSymbol2(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateSymbol2(int styleIndex, int index, DoubleRect bounds)
 		{
 			if (index == 2)
 			{
@@ -1643,15 +1643,15 @@ using System.Numerics;
 		/// The check is two bars, a short upright and a long horizontal, both rotated about the
 		/// icon centre by the style angle. The style's -45 degrees tilts them into a check.
 		/// </summary>
-		private static DrawingContainer CreateCheckMark(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateCheckMark(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double centerX = bounds.X + size / 2.0;
 			double centerY = bounds.Y + size / 2.0;
 			DrawingContainer container = new DrawingContainer();
 			BackgroundFill bar = new BackgroundFill(
-				new Bounds(centerX - size * 0.375, centerY - size * 0.25, size * 0.2,
-					size * 0.5), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), null);
+				new DoubleRect(centerX - size * 0.375, centerY - size * 0.25, size * 0.2,
+					size * 0.5), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), null);
 			// Each bar gets its own handle tuple, and both use the same pivot so the bars stay
 			// joined after rotation.
 			Tuple<double, int, Vector2> item
@@ -1660,8 +1660,8 @@ using System.Numerics;
 			bar.Handles.Add(item);
 			container.Elements.Add(bar);
 			bar = new BackgroundFill(
-				new Bounds(centerX - size * 0.375, centerY + size * 0.05, size * 0.75,
-					size * 0.2), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), null);
+				new DoubleRect(centerX - size * 0.375, centerY + size * 0.05, size * 0.75,
+					size * 0.2), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), null);
 			Tuple<double, int, Vector2> item2
 				= new Tuple<double, int, Vector2>(IconShapeBuilder.Styles[styleIndex][index].Angle * 180.0 / 3.141592653589793, 0,
 					new Vector2((float)centerX, (float)centerY));
@@ -1674,7 +1674,7 @@ using System.Numerics;
 		/// A tapered stroke from the top to 0.65 of the height, with a dot below it drawn as a
 		/// filled disc followed by an outlined disc at the same bounds.
 		/// </summary>
-		private static DrawingContainer CreateExclamation(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateExclamation(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double left = bounds.X;
@@ -1723,18 +1723,18 @@ using System.Numerics;
 			StubDrawingHost host = new StubDrawingHost();
 			shape.Fill = new FillFormat(host, null, null, null);
 			shape.Fill.Solid();
-			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 			shape.Line = new LineFormatImpl(host, null, null);
 			shape.Line.Solid();
-			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			shape.Angle = 0.75;
 			ScaledShape dot = new ScaledShape(
-				new Bounds(left + size * 0.35, top + size * 0.75, size * 0.3,
-					size * 0.3), 0.75, ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), true);
+				new DoubleRect(left + size * 0.35, top + size * 0.75, size * 0.3,
+					size * 0.3), 0.75, Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), true);
 			container.Elements.Add(dot);
 			dot = new ScaledShape(
-				new Bounds(left + size * 0.35, top + size * 0.75, size * 0.3,
-					size * 0.3), 0.75, ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
+				new DoubleRect(left + size * 0.35, top + size * 0.75, size * 0.3,
+					size * 0.3), 0.75, Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
 			container.Elements.Add(dot);
 			return container;
 		}
@@ -1743,7 +1743,7 @@ using System.Numerics;
 		/// A plus-shaped outline with arms 0.5 * size long and 0.15 * size thick. The style's 45
 		/// degree handle angle turns it into an X.
 		/// </summary>
-		private static DrawingContainer CreateCross(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateCross(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double centerX = bounds.X + size / 2.0;
@@ -1842,10 +1842,10 @@ using System.Numerics;
 			StubDrawingHost host = new StubDrawingHost();
 			shape.Fill = new FillFormat(host, null, null, null);
 			shape.Fill.Solid();
-			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 			shape.Line = new LineFormatImpl(host, null, null);
 			shape.Line.Solid();
-			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			shape.Angle = 0.75;
 			// Locked so the geometry stays as built while the handle rotates it.
 			shape.IsLocked = true;
@@ -1860,7 +1860,7 @@ using System.Numerics;
 		/// An equilateral triangle standing on the bottom edge. Its height is size * sqrt(3) / 2,
 		/// about 8.66 pt for a 10 pt cell.
 		/// </summary>
-		private static DrawingContainer CreateSignTriangle(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateSignTriangle(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double left = bounds.X;
@@ -1903,10 +1903,10 @@ using System.Numerics;
 			StubDrawingHost host = new StubDrawingHost();
 			shape.Fill = new FillFormat(host, null, null, null);
 			shape.Fill.Solid();
-			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 			shape.Line = new LineFormatImpl(host, null, null);
 			shape.Line.Solid();
-			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			shape.Angle = 0.75;
 			return container;
 		}
@@ -1914,7 +1914,7 @@ using System.Numerics;
 		/// <summary>
 		/// A square turned on its corner, with vertices at the midpoints of the square's edges.
 		/// </summary>
-		private static DrawingContainer CreateSignDiamond(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateSignDiamond(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double centerX = bounds.X + size / 2.0;
@@ -1963,10 +1963,10 @@ using System.Numerics;
 			StubDrawingHost host = new StubDrawingHost();
 			shape.Fill = new FillFormat(host, null, null, null);
 			shape.Fill.Solid();
-			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 			shape.Line = new LineFormatImpl(host, null, null);
 			shape.Line.Solid();
-			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+			shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			shape.Angle = 0.75;
 			return container;
 		}
@@ -1975,7 +1975,7 @@ using System.Numerics;
 		/// Circled versions of CreateSymbol2's marks, with the same position mapping and
 		/// fall-through to the cross.
 		/// </summary>
-		private static DrawingContainer CreateSymbol(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateSymbol(int styleIndex, int index, DoubleRect bounds)
 		{
 			if (index == 2)
 			{
@@ -1995,27 +1995,27 @@ using System.Numerics;
 		/// drawn on top in the tertiary colour. The disc must be added first so the mark stays
 		/// visible.
 		/// </summary>
-		private static DrawingContainer CreateCircledCheckMark(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateCircledCheckMark(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double centerX = bounds.X + size / 2.0;
 			double centerY = bounds.Y + size / 2.0;
 			DrawingContainer container = new DrawingContainer();
-			ScaledShape circle = new ScaledShape(bounds, 0.75, ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), true);
+			ScaledShape circle = new ScaledShape(bounds, 0.75, Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), true);
 			container.Elements.Add(circle);
-			circle = new ScaledShape(bounds, 0.75, ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
+			circle = new ScaledShape(bounds, 0.75, Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
 			container.Elements.Add(circle);
 			BackgroundFill bar = new BackgroundFill(
-				new Bounds(centerX - size * 0.325, centerY - size * 0.25, size * 0.2,
-					size * 0.5), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), null);
+				new DoubleRect(centerX - size * 0.325, centerY - size * 0.25, size * 0.2,
+					size * 0.5), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), null);
 			Tuple<double, int, Vector2> item
 				= new Tuple<double, int, Vector2>(IconShapeBuilder.Styles[styleIndex][index].Angle * 180.0 / 3.141592653589793, 0,
 					new Vector2((float)centerX, (float)centerY));
 			bar.Handles.Add(item);
 			container.Elements.Add(bar);
 			bar = new BackgroundFill(
-				new Bounds(centerX - size * 0.325, centerY + size * 0.05, size * 0.65,
-					size * 0.2), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), null);
+				new DoubleRect(centerX - size * 0.325, centerY + size * 0.05, size * 0.65,
+					size * 0.2), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), null);
 			Tuple<double, int, Vector2> item2
 				= new Tuple<double, int, Vector2>(IconShapeBuilder.Styles[styleIndex][index].Angle * 180.0 / 3.141592653589793, 0,
 					new Vector2((float)centerX, (float)centerY));
@@ -2028,15 +2028,15 @@ using System.Numerics;
 		/// A disc, then a tapered stroke and a dot in the tertiary colour. Both pieces sit inside
 		/// the disc, from 0.1 to 0.95 of the height.
 		/// </summary>
-		private static DrawingContainer CreateCircledExclamation(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateCircledExclamation(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double left = bounds.X;
 			double top = bounds.Y;
 			DrawingContainer container = new DrawingContainer();
-			ScaledShape circle = new ScaledShape(bounds, 0.75, ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), true);
+			ScaledShape circle = new ScaledShape(bounds, 0.75, Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), true);
 			container.Elements.Add(circle);
-			circle = new ScaledShape(bounds, 0.75, ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
+			circle = new ScaledShape(bounds, 0.75, Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
 			container.Elements.Add(circle);
 			FreeformScaler shape = new FreeformScaler();
 			shape.Host = bounds;
@@ -2081,12 +2081,12 @@ using System.Numerics;
 			StubDrawingHost host = new StubDrawingHost();
 			shape.Fill = new FillFormat(host, null, null, null);
 			shape.Fill.Solid();
-			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor));
+			shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor));
 			shape.Line = new LineFormatImpl(host, null, null);
 			shape.Angle = 0.0;
 			circle = new ScaledShape(
-				new Bounds(left + size * 0.35, top + size * 0.65, size * 0.3,
-					size * 0.3), 0.75, ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), true);
+				new DoubleRect(left + size * 0.35, top + size * 0.65, size * 0.3,
+					size * 0.3), 0.75, Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), true);
 			container.Elements.Add(circle);
 			return container;
 		}
@@ -2095,27 +2095,27 @@ using System.Numerics;
 		/// A disc with a plus of two bars in the tertiary colour, both rotated about the centre by
 		/// the style angle.
 		/// </summary>
-		private static DrawingContainer CreateCircledCross(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateCircledCross(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double centerX = bounds.X + size / 2.0;
 			double centerY = bounds.Y + size / 2.0;
 			DrawingContainer container = new DrawingContainer();
-			ScaledShape circle = new ScaledShape(bounds, 0.75, ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), true);
+			ScaledShape circle = new ScaledShape(bounds, 0.75, Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor)), true);
 			container.Elements.Add(circle);
-			circle = new ScaledShape(bounds, 0.75, ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
+			circle = new ScaledShape(bounds, 0.75, Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
 			container.Elements.Add(circle);
 			BackgroundFill bar = new BackgroundFill(
-				new Bounds(centerX - size * 0.375, centerY - size * 0.1, size * 0.75,
-					size * 0.2), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), null);
+				new DoubleRect(centerX - size * 0.375, centerY - size * 0.1, size * 0.75,
+					size * 0.2), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), null);
 			Tuple<double, int, Vector2> item
 				= new Tuple<double, int, Vector2>(IconShapeBuilder.Styles[styleIndex][index].Angle * 180.0 / 3.141592653589793, 0,
 					new Vector2((float)centerX, (float)centerY));
 			bar.Handles.Add(item);
 			container.Elements.Add(bar);
 			bar = new BackgroundFill(
-				new Bounds(centerX - size * 0.1, centerY - size * 0.375, size * 0.2,
-					size * 0.75), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), null);
+				new DoubleRect(centerX - size * 0.1, centerY - size * 0.375, size * 0.2,
+					size * 0.75), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].TertiaryColor)), null);
 			Tuple<double, int, Vector2> item2
 				= new Tuple<double, int, Vector2>(IconShapeBuilder.Styles[styleIndex][index].Angle * 180.0 / 3.141592653589793, 0,
 					new Vector2((float)centerX, (float)centerY));
@@ -2128,13 +2128,13 @@ using System.Numerics;
 		/// A circle outline in every case. Positions 1 to 4 add a filled wedge of one to four
 		/// quarters, and position 0 is the bare outline.
 		/// </summary>
-		private static DrawingContainer CreateQuarter(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateQuarter(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height);
 			double centerX = bounds.X + size / 2.0;
 			double centerY = bounds.Y + size / 2.0;
 			DrawingContainer container = new DrawingContainer();
-			ScaledShape outline = new ScaledShape(bounds, 0.75, ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
+			ScaledShape outline = new ScaledShape(bounds, 0.75, Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), false);
 			container.Elements.Add(outline);
 			if (index == 4)
 			{
@@ -2196,11 +2196,11 @@ using System.Numerics;
 				StubDrawingHost host = new StubDrawingHost();
 				shape.Fill = new FillFormat(host, null, null, null);
 				shape.Fill.Solid();
-				shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+				shape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 				shape.Line = new LineFormatImpl(host, null, null);
 				shape.Line.Solid();
 				shape.Angle = 0.75;
-				shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+				shape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			}
 			else if (index == 1)
 			{
@@ -2245,11 +2245,11 @@ using System.Numerics;
 				StubDrawingHost quarterHost = new StubDrawingHost();
 				quarterShape.Fill = new FillFormat(quarterHost, null, null, null);
 				quarterShape.Fill.Solid();
-				quarterShape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+				quarterShape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 				quarterShape.Line = new LineFormatImpl(quarterHost, null, null);
 				quarterShape.Line.Solid();
 				quarterShape.Angle = 0.75;
-				quarterShape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+				quarterShape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			}
 			else if (index == 2)
 			{
@@ -2301,11 +2301,11 @@ using System.Numerics;
 				StubDrawingHost halfHost = new StubDrawingHost();
 				halfShape.Fill = new FillFormat(halfHost, null, null, null);
 				halfShape.Fill.Solid();
-				halfShape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+				halfShape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 				halfShape.Line = new LineFormatImpl(halfHost, null, null);
 				halfShape.Line.Solid();
 				halfShape.Angle = 0.75;
-				halfShape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+				halfShape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			}
 			else if (index == 3)
 			{
@@ -2366,11 +2366,11 @@ using System.Numerics;
 				StubDrawingHost threeQuarterHost = new StubDrawingHost();
 				threeQuarterShape.Fill = new FillFormat(threeQuarterHost, null, null, null);
 				threeQuarterShape.Fill.Solid();
-				threeQuarterShape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
+				threeQuarterShape.Fill.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].SecondaryColor));
 				threeQuarterShape.Line = new LineFormatImpl(threeQuarterHost, null, null);
 				threeQuarterShape.Line.Solid();
 				threeQuarterShape.Angle = 0.75;
-				threeQuarterShape.Line.Color.RGB = System.Drawing.Color.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
+				threeQuarterShape.Line.Color.RGB = System.Drawing.Color.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor));
 			}
 
 			return container;
@@ -2380,7 +2380,7 @@ using System.Numerics;
 		/// Four bars of width size rising in steps of one size, all ending at top + 5 * size. With
 		/// a 20 pt cell, size is 4, the bars are 8, 12, 16 and 20 pt tall, and all reach 20.5.
 		/// </summary>
-		private static DrawingContainer CreateRating(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateRating(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height) * 0.2;
 			double left = bounds.X;
@@ -2394,36 +2394,36 @@ using System.Numerics;
 			DrawingContainer container = new DrawingContainer();
 			// Each bar's fill is added before its frame so the frame stays on top.
 			BackgroundFill bar = new BackgroundFill(
-				new Bounds(left + size + 0.5, top + size * 3.0 + 0.5, size,
-					size * 2.0), ColorValue.FromArgb(ColorInfo.ParseHexColor(colors[0])), null);
+				new DoubleRect(left + size + 0.5, top + size * 3.0 + 0.5, size,
+					size * 2.0), Color2.FromArgb(ExcelColor.ParseHexColor(colors[0])), null);
 			container.Elements.Add(bar);
 			StrokeShape frame = new StrokeShape(
-				new Bounds(left + size + 0.5, top + size * 3.0 + 0.5, size,
-					size * 2.0), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
+				new DoubleRect(left + size + 0.5, top + size * 3.0 + 0.5, size,
+					size * 2.0), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
 			container.Elements.Add(frame);
 			bar = new BackgroundFill(
-				new Bounds(left + size * 2.0 + 0.5, top + size * 2.0 + 0.5,
-					size, size * 3.0), ColorValue.FromArgb(ColorInfo.ParseHexColor(colors[1])), null);
+				new DoubleRect(left + size * 2.0 + 0.5, top + size * 2.0 + 0.5,
+					size, size * 3.0), Color2.FromArgb(ExcelColor.ParseHexColor(colors[1])), null);
 			container.Elements.Add(bar);
 			frame = new StrokeShape(
-				new Bounds(left + size * 2.0 + 0.5, top + size * 2.0 + 0.5,
-					size, size * 3.0), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
+				new DoubleRect(left + size * 2.0 + 0.5, top + size * 2.0 + 0.5,
+					size, size * 3.0), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
 			container.Elements.Add(frame);
 			bar = new BackgroundFill(
-				new Bounds(left + size * 3.0 + 0.5, top + size + 0.5, size,
-					size * 4.0), ColorValue.FromArgb(ColorInfo.ParseHexColor(colors[2])), null);
+				new DoubleRect(left + size * 3.0 + 0.5, top + size + 0.5, size,
+					size * 4.0), Color2.FromArgb(ExcelColor.ParseHexColor(colors[2])), null);
 			container.Elements.Add(bar);
 			frame = new StrokeShape(
-				new Bounds(left + size * 3.0 + 0.5, top + size + 0.5, size,
-					size * 4.0), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
+				new DoubleRect(left + size * 3.0 + 0.5, top + size + 0.5, size,
+					size * 4.0), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
 			container.Elements.Add(frame);
 			bar = new BackgroundFill(
-				new Bounds(left + size * 4.0 + 0.5, top + 0.5, size,
-					size * 5.0), ColorValue.FromArgb(ColorInfo.ParseHexColor(colors[3])), null);
+				new DoubleRect(left + size * 4.0 + 0.5, top + 0.5, size,
+					size * 5.0), Color2.FromArgb(ExcelColor.ParseHexColor(colors[3])), null);
 			container.Elements.Add(bar);
 			frame = new StrokeShape(
-				new Bounds(left + size * 4.0 + 0.5, top + 0.5, size,
-					size * 5.0), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
+				new DoubleRect(left + size * 4.0 + 0.5, top + 0.5, size,
+					size * 5.0), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
 			container.Elements.Add(frame);
 			return container;
 		}
@@ -2432,7 +2432,7 @@ using System.Numerics;
 		/// A 2x2 grid of squares, each half the smaller side. Colours fill top-left, top-right,
 		/// bottom-left, then bottom-right, and each box gets a primary-colour frame after its fill.
 		/// </summary>
-		private static DrawingContainer CreateBoxes(int styleIndex, int index, Bounds bounds)
+		private static DrawingContainer CreateBoxes(int styleIndex, int index, DoubleRect bounds)
 		{
 			double size = Math.Min(bounds.Width, bounds.Height) / 2.0;
 			double left = bounds.X;
@@ -2443,31 +2443,31 @@ using System.Numerics;
 				' '
 			});
 			DrawingContainer container = new DrawingContainer();
-			BackgroundFill box = new BackgroundFill(new Bounds(left + 0.5, top + 0.5, size, size),
-				ColorValue.FromArgb(ColorInfo.ParseHexColor(colors[0])), null);
+			BackgroundFill box = new BackgroundFill(new DoubleRect(left + 0.5, top + 0.5, size, size),
+				Color2.FromArgb(ExcelColor.ParseHexColor(colors[0])), null);
 			container.Elements.Add(box);
-			StrokeShape frame = new StrokeShape(new Bounds(left + 0.5, top + 0.5, size, size),
-				ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
+			StrokeShape frame = new StrokeShape(new DoubleRect(left + 0.5, top + 0.5, size, size),
+				Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
 			container.Elements.Add(frame);
-			box = new BackgroundFill(new Bounds(left + size + 0.5, top + 0.5, size, size),
-				ColorValue.FromArgb(ColorInfo.ParseHexColor(colors[1])), null);
+			box = new BackgroundFill(new DoubleRect(left + size + 0.5, top + 0.5, size, size),
+				Color2.FromArgb(ExcelColor.ParseHexColor(colors[1])), null);
 			container.Elements.Add(box);
-			frame = new StrokeShape(new Bounds(left + size + 0.5, top + 0.5, size, size),
-				ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
+			frame = new StrokeShape(new DoubleRect(left + size + 0.5, top + 0.5, size, size),
+				Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
 			container.Elements.Add(frame);
-			box = new BackgroundFill(new Bounds(left + 0.5, top + size + 0.5, size, size),
-				ColorValue.FromArgb(ColorInfo.ParseHexColor(colors[2])), null);
+			box = new BackgroundFill(new DoubleRect(left + 0.5, top + size + 0.5, size, size),
+				Color2.FromArgb(ExcelColor.ParseHexColor(colors[2])), null);
 			container.Elements.Add(box);
-			frame = new StrokeShape(new Bounds(left + 0.5, top + size + 0.5, size, size),
-				ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
+			frame = new StrokeShape(new DoubleRect(left + 0.5, top + size + 0.5, size, size),
+				Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
 			container.Elements.Add(frame);
 			box = new BackgroundFill(
-				new Bounds(left + size + 0.5, top + size + 0.5, size,
-					size), ColorValue.FromArgb(ColorInfo.ParseHexColor(colors[3])), null);
+				new DoubleRect(left + size + 0.5, top + size + 0.5, size,
+					size), Color2.FromArgb(ExcelColor.ParseHexColor(colors[3])), null);
 			container.Elements.Add(box);
 			frame = new StrokeShape(
-				new Bounds(left + size + 0.5, top + size + 0.5, size,
-					size), ColorValue.FromArgb(ColorInfo.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
+				new DoubleRect(left + size + 0.5, top + size + 0.5, size,
+					size), Color2.FromArgb(ExcelColor.ParseHexColor(IconShapeBuilder.Styles[styleIndex][index].PrimaryColor)), 0.75);
 			container.Elements.Add(frame);
 			return container;
 		}

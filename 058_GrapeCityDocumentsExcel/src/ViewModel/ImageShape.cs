@@ -12,9 +12,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// </summary>
     internal class ImageShape : DrawingElement
     {
-        public Bounds Geometry;
-        public Bounds? Anchor;
-        public Bounds Outline;
+        public DoubleRect Geometry;
+        public DoubleRect? Anchor;
+        public DoubleRect Outline;
         public bool IsFilled;
         public byte[] ImageData;
         public Stream ImageStream;
@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public ImageLayout Layout = ImageLayout.Stretch;
         public List<ShapePath> Paths = new List<ShapePath>();
 
-        public ImageShape(Bounds geometry) : base(false)
+        public ImageShape(DoubleRect geometry) : base(false)
         {
             Geometry = geometry;
         }

@@ -11,10 +11,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public Point Start;
         public Point End;
         public double Weight;
-        public ColorValue Stroke;
+        public Color2 Stroke;
         public DoubleList Dash;
         public double Thickness;
-        public Bounds? Anchor;
+        public DoubleRect? Anchor;
 
         /// <summary>
         /// Private constructor used only by Clone, which then sets every field itself.
@@ -26,17 +26,17 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// <summary>
         /// Convenience constructor with weight 1, no dash, thickness 0 and no anchor.
         /// </summary>
-        public LineShape(double x1, double y1, double x2, double y2, ColorValue stroke)
+        public LineShape(double x1, double y1, double x2, double y2, Color2 stroke)
             : this(new Point(x1, y1), new Point(x2, y2), 1d, stroke, null, 0d, null)
         {
         }
 
         public LineShape(Point start, Point end)
-            : this(start, end, 1d, ColorValue.Black, null, 0d, null)
+            : this(start, end, 1d, Color2.Black, null, 0d, null)
         {
         }
 
-        public LineShape(Point start, Point end, double weight, ColorValue stroke, DoubleList dash, double thickness, Bounds? anchor = null)
+        public LineShape(Point start, Point end, double weight, Color2 stroke, DoubleList dash, double thickness, DoubleRect? anchor = null)
             : base(false)
         {
             Start = start;

@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             model.Indices=this.definition.Count;
             model.Index=((ListOptions)this.definition).Count;
             model.Names=this.definition.Items;
-            container.f.Add(model);
+            container.Elements.Add(model);
             Content=container;
         }
     }

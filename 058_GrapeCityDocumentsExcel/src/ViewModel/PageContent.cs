@@ -159,34 +159,34 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             if (fillBackground)
             {
-                var ptrn = new BackgroundFill(this.regionGrid.Bounds, (ColorValue)this.sheetPage.Context.h.BookView.BackColor);
-                container.f.Add(ptrn);
+                var ptrn = new BackgroundFill(this.regionGrid.Bounds, (Color2)this.sheetPage.Context.h.BookView.BackColor);
+                container.Elements.Add(ptrn);
             }
             if (this.drawBackgroundPicture && this.contentInfo.Range.Worksheet.BackgroundPicture != null)
             {
                 var bg = new ImageShape(new DoubleRect(0, 0, Width, Height));
                 bg.ImageData = this.contentInfo.Range.Worksheet.BackgroundPicture;
                 bg.IsRotated = true;
-                container.f.Add(bg);
+                container.Elements.Add(bg);
             }
             // Order sets stacking: background fill, then picture, then page content, then the
             // outline on top.
-            container.f.Add(pageElement);
+            container.Elements.Add(pageElement);
 
             if (drawOutline)
             {
-                var rect = new StrokeShape(new DoubleRect(0, 0, Width, this.Height), ColorValue.w, 1);
-                container.f.Add(rect);
+                var rect = new StrokeShape(new DoubleRect(0, 0, Width, this.Height), Color2.w, 1);
+                container.Elements.Add(rect);
             }
 
-            if (container != null && container.f.Count > 0)
+            if (container != null && container.Elements.Count > 0)
             {
                 // Scaling by the context factor is applied before the zoom factor, and the zoom
                 // step is skipped at exactly 1.
-                container.asm(1d, this.sheetPage.Context.g);
+                container.ApplyScale(1d, this.sheetPage.Context.g);
                 if (this.contentInfo.ZoomFactor != 1)
                 {
-                    container.asm(this.contentInfo.ZoomFactor, this.contentInfo.ZoomFactor);
+                    container.ApplyScale(this.contentInfo.ZoomFactor, this.contentInfo.ZoomFactor);
                 }
             }
 

@@ -35,7 +35,7 @@ internal class PageShapeBuilder : ViewModelItem
 		DrawingLayoutEngine layout = page.ViewModel;
 		DoubleRect rangeBounds = layout.GetRangeBoundsFromCells(range);
 		List<ShapeGeometry> shapes = layout.ShapesIn(rangeBounds);
-		ElementGroup group = new ElementGroup();
+		DrawingContainer group = new DrawingContainer();
 		// Draft printing leaves out every floating object.
 		if (!pageSettings.Draft && shapes != null)
 		{
@@ -106,7 +106,7 @@ internal class PageShapeBuilder : ViewModelItem
 								outline.CapStyle = line.CapStyle;
 								outline.JoinStyle = line.JoinStyle;
 								outline.DashStyle = line.DashStyle;
-								group.f.Add(outline);
+								group.Elements.Add(outline);
 							}
 						}
 					}
@@ -164,14 +164,14 @@ internal class PageShapeBuilder : ViewModelItem
 							{
 								PageSettings settings = pageSettings;
 								FormControlBase formControl = FormControlBase.CreateControl(control, valueFactory, bounds, font, settings);
-								group.f.Add(formControl.CreateElement());
+								group.Elements.Add(formControl.CreateElement());
 							}
 						}
 					}
 				}
 			}
 		}
-		group.g = new DoubleRect(0, 0, Width, Height);
+		group.Clip = new DoubleRect(0, 0, Width, Height);
 		Content = group;
 	}
 
@@ -179,7 +179,7 @@ internal class PageShapeBuilder : ViewModelItem
 	/// Returns true only in standalone mode and only for check boxes, drop-downs, list boxes and
 	/// option buttons, after adding their element. Otherwise it returns false and adds nothing.
 	/// </summary>
-	private bool TryAddLegacyControl(ElementGroup group, IValueFactory valueFactory, DoubleRect bounds, FontStyle2 font, GrapeCity.Documents.Excel.Forms.IControl control)
+	private bool TryAddLegacyControl(DrawingContainer group, IValueFactory valueFactory, DoubleRect bounds, FontStyle2 font, GrapeCity.Documents.Excel.Forms.IControl control)
 	{
 		if (standalone)
 		{
@@ -189,25 +189,25 @@ internal class PageShapeBuilder : ViewModelItem
 			case GrapeCity.Documents.Excel.Forms.FormControlType.CheckBox:
 			{
 				LegacyCheckBoxControl checkBox = new LegacyCheckBoxControl((GrapeCity.Documents.Excel.Forms.ICheckBox)control, bounds, valueFactory, pageSettings, font);
-				group.f.Add(((ViewModelItem)checkBox).CreateElement());
+				group.Elements.Add(((ViewModelItem)checkBox).CreateElement());
 				return true;
 			}
 			case GrapeCity.Documents.Excel.Forms.FormControlType.DropDown:
 			{
 				ComboBoxControl comboBox = new ComboBoxControl((GrapeCity.Documents.Excel.Forms.IDropDown)control, bounds, valueFactory, pageSettings, font);
-				group.f.Add(((ViewModelItem)comboBox).CreateElement());
+				group.Elements.Add(((ViewModelItem)comboBox).CreateElement());
 				return true;
 			}
 			case GrapeCity.Documents.Excel.Forms.FormControlType.ListBox:
 			{
 				LegacyListBoxControl listBox = new LegacyListBoxControl((GrapeCity.Documents.Excel.Forms.IListBox)control, bounds, valueFactory, pageSettings, font);
-				group.f.Add(((ViewModelItem)listBox).CreateElement());
+				group.Elements.Add(((ViewModelItem)listBox).CreateElement());
 				return true;
 			}
 			case GrapeCity.Documents.Excel.Forms.FormControlType.OptionButton:
 			{
 				OptionButtonItemControl optionButton = new OptionButtonItemControl((GrapeCity.Documents.Excel.Forms.IOptionButton)control, bounds, valueFactory, pageSettings, font);
-				group.f.Add(((ViewModelItem)optionButton).CreateElement());
+				group.Elements.Add(((ViewModelItem)optionButton).CreateElement());
 				return true;
 			}
 			}
@@ -215,27 +215,27 @@ internal class PageShapeBuilder : ViewModelItem
 		return false;
 	}
 
-	private void AddSignature(ISignature signature, ElementGroup group, DoubleRect bounds, IValueFactory valueFactory, PageSettings settings, FontStyle2 font)
+	private void AddSignature(ISignature signature, DrawingContainer group, DoubleRect bounds, IValueFactory valueFactory, PageSettings settings, FontStyle2 font)
 	{
 		SignatureStatusView view = new SignatureStatusView(signature, bounds, valueFactory, settings, font);
-		group.f.Add(view.CreateElement());
+		group.Elements.Add(view.CreateElement());
 	}
 
-	private void AddSlicer(ISlicer slicer, ElementGroup group, DoubleRect bounds, IValueFactory valueFactory, PageSettings settings, FontStyle2 font)
+	private void AddSlicer(ISlicer slicer, DrawingContainer group, DoubleRect bounds, IValueFactory valueFactory, PageSettings settings, FontStyle2 font)
 	{
 		SlicerLayout2 layout = new SlicerLayout2(slicer, bounds, valueFactory, settings, font);
-		group.f.Add(((ViewModelItem)layout).CreateElement());
+		group.Elements.Add(((ViewModelItem)layout).CreateElement());
 	}
 
-	private void AddChart(ElementGroup group, ChartOptionsBuilder options, DoubleRect bounds, Worksheet2 sheet)
+	private void AddChart(DrawingContainer group, ChartOptionsBuilder options, DoubleRect bounds, Worksheet2 sheet)
 	{
 		ChartScaler scaler = new ChartScaler(bounds, sheet, options.TextStyles, options.AllOptions, options.RuleActionOptions);
 		scaler.Options = options.DvOption;
 		scaler.Shape = options.Chart;
-		group.f.Add(scaler);
+		group.Elements.Add(scaler);
 	}
 
-	private void AddPicture(ElementGroup group, DoubleRect outline, DoubleRect imageBounds, DoubleRect? anchor, GrapeCity.Documents.Excel.Drawing.PictureShape picture, DoubleRect pageBounds)
+	private void AddPicture(DrawingContainer group, DoubleRect outline, DoubleRect imageBounds, DoubleRect? anchor, GrapeCity.Documents.Excel.Drawing.PictureShape picture, DoubleRect pageBounds)
 	{
 		GrapeCity.Documents.Excel.Drawing.PictureFormat format = picture.PictureFormat as GrapeCity.Documents.Excel.Drawing.PictureFormat;
 		// EMF images without a picture reference, and all WMF images, are skipped entirely, border
@@ -275,7 +275,7 @@ internal class PageShapeBuilder : ViewModelItem
 				{
 					solidStroke.Points.Add(new Tuple<double, int, Vector2>(item.Item1, item.Item2, item.Item3));
 				}
-				group.f.Add(solidStroke);
+				group.Elements.Add(solidStroke);
 			}
 			break;
 		case GrapeCity.Documents.Excel.Drawing.FillType.Gradient:
@@ -292,7 +292,7 @@ internal class PageShapeBuilder : ViewModelItem
 			{
 				gradientStroke.Points.Add(new Tuple<double, int, Vector2>(item2.Item1, item2.Item2, item2.Item3));
 			}
-			group.f.Add(gradientStroke);
+			group.Elements.Add(gradientStroke);
 			break;
 		}
 		// The border is added before the image, so the image is painted on top of it.
@@ -313,7 +313,7 @@ internal class PageShapeBuilder : ViewModelItem
 			image.Label = picture.Hyperlink.ky;
 		}
 		image.ImageKind = format.Type;
-		group.f.Add(image);
+		group.Elements.Add(image);
 	}
 
 	/// <summary>
@@ -359,10 +359,10 @@ internal class PageShapeBuilder : ViewModelItem
 		}
 	}
 
-	private void AddShape(ElementGroup group, ShapeGeometry geometry, DoubleRect bounds, DoubleRect pageBounds, PageSettings settings)
+	private void AddShape(DrawingContainer group, ShapeGeometry geometry, DoubleRect bounds, DoubleRect pageBounds, PageSettings settings)
 	{
 		ShapeViewBuilder view = new ShapeViewBuilder(geometry, bounds, pageBounds, settings);
-		group.f.Add(view.CreateElement());
+		group.Elements.Add(view.CreateElement());
 	}
 
 	private Color2 ToLineColor(Color2 color)

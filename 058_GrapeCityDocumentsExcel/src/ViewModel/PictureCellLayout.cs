@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         internal new DrawingElement InvalidateChildren()
         {
             DrawingContainer tCellTypeGroup = new DrawingContainer();
-            tCellTypeGroup.f.Add(CreateImage());
+            tCellTypeGroup.Elements.Add(CreateImage());
             return tCellTypeGroup;
         }
     }

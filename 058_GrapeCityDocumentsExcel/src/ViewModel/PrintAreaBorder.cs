@@ -33,9 +33,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // Draws an outer 2-unit stroke and an inner 1-unit stroke, then shrinks the rect to
             // the inside of the strokes before shading.
             celltextRect.Inflate(0.5);
-            border.f.Add(new StrokeShape(celltextRect, Color2.bq, 2));
+            border.Elements.Add(new StrokeShape(celltextRect, Color2.bq, 2));
             celltextRect.Inflate(-1.5);
-            border.f.Add(new StrokeShape(celltextRect, Color2.ey, 1));
+            border.Elements.Add(new StrokeShape(celltextRect, Color2.ey, 1));
             celltextRect.Inflate(-0.5);
             activeCellRect.Inflate(-0.5);
             // The active cell is clipped to the selection; the selection area around it gets a
@@ -46,25 +46,25 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (activeCellRect.Left > celltextRect.Left)
             {
                 var tmp = new DoubleRect(celltextRect.Left, celltextRect.Top, activeCellRect.Left - celltextRect.Left, celltextRect.Height);
-                border.f.Add(new BackgroundFill(tmp, gray, null));
+                border.Elements.Add(new BackgroundFill(tmp, gray, null));
             }
 
             if (activeCellRect.Right < celltextRect.Right)
             {
                 var tmp = new DoubleRect(activeCellRect.Right, celltextRect.Top, celltextRect.Right - activeCellRect.Right, celltextRect.Height);
-                border.f.Add(new BackgroundFill(tmp, gray, null));
+                border.Elements.Add(new BackgroundFill(tmp, gray, null));
             }
 
             if (activeCellRect.Top > celltextRect.Top)
             {
                 var tmp = new DoubleRect(celltextRect.Top, activeCellRect.Left, activeCellRect.Width, activeCellRect.Top - celltextRect.Top);
-                border.f.Add(new BackgroundFill(tmp, gray, null));
+                border.Elements.Add(new BackgroundFill(tmp, gray, null));
             }
 
             if (activeCellRect.Bottom < celltextRect.Bottom)
             {
                 var tmp = new DoubleRect(activeCellRect.Left, activeCellRect.Bottom, activeCellRect.Width, celltextRect.Bottom - activeCellRect.Bottom);
-                border.f.Add(new BackgroundFill(tmp, gray, null));
+                border.Elements.Add(new BackgroundFill(tmp, gray, null));
             }
 
             Content = border;

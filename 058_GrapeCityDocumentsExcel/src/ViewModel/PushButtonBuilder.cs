@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             model.Offset2=this.definition.Palette.l.g;
             model.IsVisible=this.definition.Palette.l.f;
             model.IsLocked=this.definition.Palette.l.h;
-            container.f.Add(model);
+            container.Elements.Add(model);
             Content=container;
         }
     }

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             model.Enabled=this.definition.IsDefault;
             model.Title=this.definition.Key;
             model.Note=this.definition.Path;
-            container.f.Add(model);
+            container.Elements.Add(model);
             Content=container;
         }
     }

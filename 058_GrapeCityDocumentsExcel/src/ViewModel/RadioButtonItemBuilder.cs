@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 model.Label=this.definition.Binding.b;
                 model.Description=this.definition.Binding.c;
             }
-            container.f.Add(model);
+            container.Elements.Add(model);
             Content=container;
         }
     }

@@ -72,14 +72,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
             CellFormat3 format = this.sheetPage.Context.h.bh(0);
             DoubleSize size = this.sheetPage.Context.e.CreateTypedValue(text, format.Font, null, false, 0);
             TextElement caption = new TextElement();
-            caption.w = text;
+            caption.Text = text;
             // Text is centred horizontally and placed against the bottom of the cell.
-            caption.z = new DoubleRect((this.Width - size.Width) / 2, this.Height - size.Height, size.Width, size.Height);
-            caption.a = format.Font.Size;
-            caption.x = CreateFontKey(format.Font);
+            caption.TextBounds = new DoubleRect((this.Width - size.Width) / 2, this.Height - size.Height, size.Width, size.Height);
+            caption.FontSize = format.Font.Size;
+            caption.Format = CreateFontKey(format.Font);
             // Clipping to the label bounds keeps long numbers from spilling into neighbouring
             // headers.
-            caption.i = new Nullable<DoubleRect>(new DoubleRect(0, 0, Width, Height));
+            caption.ClipBounds = new Nullable<DoubleRect>(new DoubleRect(0, 0, Width, Height));
             this.Content = caption;
         }
 
@@ -107,11 +107,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 double rowHeight = this.rows[index].Value;
                 // One line at the top edge of each row; the bottom edge of the last row comes from
                 // the outer rectangle.
-                container.f.Add(new LineShape(0, offset, this.Width, offset, ColorValue.w));
+                container.Elements.Add(new LineShape(0, offset, this.Width, offset, Color2.w));
                 offset += rowHeight;
             }
 
-            container.f.Add(new StrokeShape(new DoubleRect(0, 0, this.Width, this.Height), ColorValue.w, 1));
+            container.Elements.Add(new StrokeShape(new DoubleRect(0, 0, this.Width, this.Height), Color2.w, 1));
             this.Content = container;
         }
     }

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             DrawingLayoutEngine engine = this.page.ViewModel;
             DoubleRect rangeBounds = engine.GetRangeBoundsFromCells(this.range);
             List<ShapeGeometry> shapes = engine.BackgroundPicturesIn(rangeBounds);
-            ElementGroup group = new ElementGroup();
+            DrawingContainer group = new DrawingContainer();
             // Draft printing skips all pictures. The clip and Content are still set.
             if (!this.pageSettings.Draft && shapes != null)
             {
@@ -38,12 +38,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 this.AddPictures(group, shapes, origin);
             }
 
-            group.ClipBounds = new DoubleRect?(new DoubleRect(0, 0, this.Width, this.Height));
+            group.Clip = new DoubleRect?(new DoubleRect(0, 0, this.Width, this.Height));
 
             this.Content = group;
         }
 
-        private void AddPictures(ElementGroup group, List<ShapeGeometry> shapes, DoubleRect origin)
+        private void AddPictures(DrawingContainer group, List<ShapeGeometry> shapes, DoubleRect origin)
         {
             foreach (ShapeGeometry shape in shapes)
             {
@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// Adds the image followed by its outline stroke. EMF and WMF pictures return before
         /// anything is added.
         /// </summary>
-        private void AddPicture(ElementGroup group, DoubleRect bounds, DoubleRect imageBounds, DoubleRect? anchor, GrapeCity.Documents.Excel.Drawing.PictureShape picture, DoubleRect origin)
+        private void AddPicture(DrawingContainer group, DoubleRect bounds, DoubleRect imageBounds, DoubleRect? anchor, GrapeCity.Documents.Excel.Drawing.PictureShape picture, DoubleRect origin)
         {
             GrapeCity.Documents.Excel.Drawing.PictureFormat format = picture.PictureFormat as GrapeCity.Documents.Excel.Drawing.PictureFormat;
 
@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 image.Label = picture.Hyperlink.Address;
             }
-            group.Children.Add(image);
+            group.Elements.Add(image);
 
             // Then, print lines
             switch (picture.Line.Type)
@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                                     point.Item1, point.Item2, point.Item3));
                             }
 
-                            group.Children.Add(scaler);
+                            group.Elements.Add(scaler);
 
                             break;
                         }
@@ -191,7 +191,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             stroke.Points.Add(new Tuple<double, int, Vector2>(
                                 point.Item1, point.Item2, point.Item3));
                         }
-                        group.Children.Add(stroke);
+                        group.Elements.Add(stroke);
 
                         break;
                     }
@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                                     point.Item1, point.Item2, point.Item3));
                             }
 
-                            group.Children.Add(scaler);
+                            group.Elements.Add(scaler);
 
                             break;
                         }
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                             stroke.Points.Add(new Tuple<double, int, Vector2>(
                                 point.Item1, point.Item2, point.Item3));
                         }
-                        group.Children.Add(stroke);
+                        group.Elements.Add(stroke);
 
                         break;
                     }

@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 model.Tags.Add(this.definition.Entries[index]);
             }
-            container.f.Add(model);
+            container.Elements.Add(model);
             Content=container;
         }
     }

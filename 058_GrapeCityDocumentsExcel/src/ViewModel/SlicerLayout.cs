@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         protected override void OnUpdateLayout()
         {
             base.OnUpdateLayout();
-            ElementGroup group = new ElementGroup();
+            DrawingContainer group = new DrawingContainer();
             base.Content = group;
             group.Clip = new DoubleRect(0.0, 0.0, availableWidth, availableHeight);
             ISlicerItems slicerItems = slicer.SlicerCache.SlicerItems;
@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 int column = i - row * numberOfColumns;
                 // Every item is passed as having data, so the no-data colors are never chosen from
                 // here.
-                AddItem(columnWidth, out var itemHeight, row, column, slicerItem.Value, true, slicerItem.Selected, group.Children);
+                AddItem(columnWidth, out var itemHeight, row, column, slicerItem.Value, true, slicerItem.Selected, group.Elements);
                 // Height is added only when a row is complete, and it uses the last item's height.
                 // A final partial row never adds to it. Items are placed by their own height times
                 // the row, which assumes all items share one height.

@@ -94,9 +94,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		{
 			var container = new DrawingContainer();
 			var background = new BackgroundFill(new DoubleRect(0.0, 0.0, this.bounds.Width, this.bounds.Height), InteriorColor);
-			container.f.Add(background);
+			container.Elements.Add(background);
 			var border = new StrokeShape(new DoubleRect(0.0, 0.0, this.bounds.Width, this.bounds.Height), BorderColor, 1.0);
-			container.f.Add(border);
+			container.Elements.Add(border);
 			var node = new LayoutNode<DrawingContainer>(container);
 			var margin = node.Margin;
 			margin.Left = FramePadding;
@@ -111,9 +111,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			string caption = this.slicer.Caption;
 			var node = new LayoutNode<DrawingElement>(new TextElement
 			{
-				a = this.font.Size,
-				w = caption,
-				x = new FontStyleKey
+				FontSize = this.font.Size,
+				Text = caption,
+				Format = new FontStyleKey
 				{
 					Bold = true,
 					FontName = this.font.Name
@@ -190,7 +190,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		{
 			double left = this.bounds.Left;
 			double top = this.bounds.Top;
-			conn.Element.asl(conn.Padding.Left + left, conn.Padding.Top + top);
+			conn.Element.Translate(conn.Padding.Left + left, conn.Padding.Top + top);
 			double y = conn.Margin.Top;
 			for (int i = 0; i < list.Count; i++)
 			{
@@ -198,7 +198,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				int x = node.Padding.Left + conn.Margin.Left;
 				int f = node.Padding.Top;
 				y = y + f;
-				node.Element.asl(x, y);
+				node.Element.Translate(x, y);
 				y = y + node.Extent.Height;
 				y = y + node.Padding.Bottom;
 			}
@@ -210,7 +210,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			for (int i = 0; i < list.Count; i++)
 			{
 				var node = list[i];
-				container.f.Add(node.Element);
+				container.Elements.Add(node.Element);
 			}
 
 			Content = container;

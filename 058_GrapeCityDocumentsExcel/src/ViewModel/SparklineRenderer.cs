@@ -562,8 +562,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             element.FontSize = fontSize;
             element.Foreground = textColor;
             element.Text = text;
-            element.FontKey = fontKey;
-            element.LayoutBounds = bounds;
+            element.Format = fontKey;
+            element.TextBounds = bounds;
             element.HorizontalAlign = horizontal;
             element.VerticalAlign = verticalAlignment;
             element.ClipBounds = bounds;

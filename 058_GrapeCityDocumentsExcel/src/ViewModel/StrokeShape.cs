@@ -11,8 +11,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// </summary>
     internal class StrokeShape : DrawingElement
     {
-        public Bounds Geometry;
-        public ColorValue Stroke;
+        public DoubleRect Geometry;
+        public Color2 Stroke;
         public double Rotation;
         public LineCapStyle CapStyle;
         public LineJoinStyle JoinStyle;
@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public double Angle;
         public List<Tuple<double, int, Vector2>> Points = new List<Tuple<double, int, Vector2>>();
 
-        public StrokeShape(Bounds geometry, ColorValue stroke, double rotation = 1d) : base(false)
+        public StrokeShape(DoubleRect geometry, Color2 stroke, double rotation = 1d) : base(false)
         {
             Geometry = geometry;
             Stroke = stroke;

@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 var widthOptions=(WidthOptions)this.definition;
                 ((SizedFieldModel)model).cy=widthOptions.Label;
             }
-            container.f.Add(model);
+            container.Elements.Add(model);
             Content=container;
         }
     }

@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 }
                 else
                 {
-                    if (IsGroup) result.ClipBounds = new DoubleRect(0.0, 0.0, Width, Height);
+                    if (IsGroup) result.Clip = new DoubleRect(0.0, 0.0, Width, Height);
                     return result;
                 }
             }

@@ -10,8 +10,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// </summary>
     internal class GroupShape : DrawingElement
     {
-        public Bounds Transform;
-        public Bounds? Anchor;
+        public DoubleRect Transform;
+        public DoubleRect? Anchor;
         public PathSettings Settings;
         public string Label;
         public bool IsClosed;
