@@ -17,9 +17,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var container=new DrawingContainer();
             var model=new PolygonShape();
             this.ApplyPageSettings(model,container);
-            model.az=FormControlKind.ComboBox;
-            model.ak=this.definition.AltContent;
-            model.al=this.definition.Content;
+            model.Type=FormControlKind.ComboBox;
+            model.AlternateContent=this.definition.AltContent;
+            model.Content=this.definition.Content;
             model.Hidden=this.definition.Sorted;
             model.Locked=this.definition.Distinct;
             // The cast reads the ListOptions Count. The next line reads the FlagOptions Count, so

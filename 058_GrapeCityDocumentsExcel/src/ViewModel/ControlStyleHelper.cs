@@ -4,23 +4,23 @@ namespace GrapeCity.Documents.Excel.ViewModel
     {
         public static void CopyControlProperties(FormFieldModel model,GrapeCity.Documents.Excel.Forms.IControl control)
         {
-            model.au=control.Name;
+            model.Name=control.Name;
             // Enabled and Visible are stored inverted, as disabled and hidden flags.
-            model.aq=!control.Enabled;
-            model.@as=control.PrintObject;
-            model.ar=control.Locked;
-            model.at=!control.Visible;
+            model.Disabled=!control.Enabled;
+            model.Printable=control.PrintObject;
+            model.Locked=control.Locked;
+            model.Hidden=!control.Visible;
         }
         /// <summary>
         /// Fixed defaults: white, black, size 11, black and width 1.
         /// </summary>
         public static void ApplyDefaultStyle(FormFieldModel model)
         {
-            model.t=System.Drawing.Color.White;
-            model.ao=System.Drawing.Color.Black;
-            model.an=11;
-            model.ax=System.Drawing.Color.Black;
-            model.aw=1;
+            model.BackColor=System.Drawing.Color.White;
+            model.ForeColor=System.Drawing.Color.Black;
+            model.FontSize=11;
+            model.BorderColor=System.Drawing.Color.Black;
+            model.BorderWidth=1;
         }
     }
 }

@@ -2181,11 +2181,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     return base.ArrangeContent(size);
                 }
 
-                DoublePoint location = this.Clip.z.Location;
+                DoublePoint location = this.Clip.PaintingBounds.Location;
 
                 // The clip keeps its position and is resized to the arranged size in pixels. The
                 // shared model object is changed and becomes the visual.
-                this.Clip.z = new DoubleRect(location.ids, location.Y,
+                this.Clip.PaintingBounds = new DoubleRect(location.ids, location.Y,
                     FormulaUtil.PointsToPixels(size.Width, -1), FormulaUtil.PointsToPixels(size.Height, -1));
                 this.Visual = this.Clip;
 

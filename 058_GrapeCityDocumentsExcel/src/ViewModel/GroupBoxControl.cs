@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             this.model=new PolygonShape()
             {
-                az=FormControlKind.ListBox
+                Type=FormControlKind.ListBox
             };
             ControlStyleHelper.ApplyDefaultStyle(this.model);
             this.clipper=new ElementLayout.ContentClipper()
@@ -259,7 +259,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         protected override void ReadControlState()
         {
             base.ReadControlState();
-            this.model.ak=this.control.Items.Select(item=>item.Value).ToArray();
+            this.model.AlternateContent=this.control.Items.Select(item=>item.Value).ToArray();
             // Single selection stores the index. Other modes store the index of every selected
             // item, and Visible marks which of the two forms is used.
             if(this.control.SelectionMode==GrapeCity.Documents.Excel.Forms.ListBoxSelectionMode.Single)

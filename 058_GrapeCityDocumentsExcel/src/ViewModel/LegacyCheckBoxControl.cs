@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             this.model=new PolygonShape()
             {
-                az=FormControlKind.ComboBox
+                Type=FormControlKind.ComboBox
             };
             ControlStyleHelper.ApplyDefaultStyle(this.model);
             this.clipper=new ElementLayout.ContentClipper()
@@ -191,7 +191,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             base.ReadControlState();
             // Item texts are copied in list order on every refresh. The selected index goes into
             // Index.
-            this.model.ak=this.control.Items.Select(item=>item.Value).ToArray();
+            this.model.AlternateContent=this.control.Items.Select(item=>item.Value).ToArray();
             this.model.Index=this.control.SelectedIndex;
             ControlStyleHelper.CopyControlProperties(this.model,this.control);
         }

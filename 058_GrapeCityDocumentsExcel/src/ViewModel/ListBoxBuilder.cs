@@ -17,9 +17,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var container=new DrawingContainer();
             var model=new PolygonShape();
             this.ApplyPageSettings(model,container);
-            model.az=FormControlKind.ListBox;
-            model.ak=this.definition.AltContent;
-            model.al=this.definition.Content;
+            model.Type=FormControlKind.ListBox;
+            model.AlternateContent=this.definition.AltContent;
+            model.Content=this.definition.Content;
             model.Locked=this.definition.Distinct;
             // The cast reads the ListOptions member of this name. The uncast reads on the next
             // lines take the IntArrayOptions member instead, so Hidden and Visible, and Indices

@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             };
             var optionModel=new HyperlinkShape()
             {
-                az=FormControlKind.RadioButtonItem,
+                Type=FormControlKind.RadioButtonItem,
                 Image=CheckMarkStyle.Circle
             };
             ControlStyleHelper.ApplyDefaultStyle(optionModel);
@@ -142,8 +142,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var group=collection.Layout.l(this.control);
             // Both fields get the group's selected index, which is the state of the whole group
             // rather than of this button alone.
-            this.model.ak=group.SelectedIndex;
-            this.model.al=group.SelectedIndex;
+            this.model.AlternateContent=group.SelectedIndex;
+            this.model.Content=group.SelectedIndex;
             // Joins the worksheet name and the group box name with an underscore: "Sheet1" and
             // "Group 1" give "Sheet1_Group 1". With no group box the result ends in the
             // underscore, as in "Sheet1_".

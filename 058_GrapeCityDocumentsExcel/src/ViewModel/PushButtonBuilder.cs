@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var container=new DrawingContainer();
             var model=new PictureShape();
             this.ApplyPageSettings(model,container);
-            model.az=FormControlKind.PushButton;
+            model.Type=FormControlKind.PushButton;
             model.Fill=this.definition.Mode;
             // Every following read goes through Palette and its nested members. A null palette, or
             // a null nested member, throws before the model is added.

@@ -16,8 +16,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var container=new DrawingContainer();
             var model=new TextShape();
             this.ApplyPageSettings(model,container);
-            model.az=FormControlKind.RadioButtonGroup;
-            model.au=this.definition.Name;
+            model.Type=FormControlKind.RadioButtonGroup;
+            model.Name=this.definition.Name;
             model.Enabled=this.definition.IsDefault;
             model.Title=this.definition.Key;
             model.Note=this.definition.Path;

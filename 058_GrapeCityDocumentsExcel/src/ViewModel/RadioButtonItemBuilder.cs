@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var container=new DrawingContainer();
             var model=new HyperlinkShape();
             this.ApplyPageSettings(model,container);
-            model.az=FormControlKind.RadioButtonItem;
+            model.Type=FormControlKind.RadioButtonItem;
             model.Url=this.definition.Source;
             model.Image=this.definition.Format;
             // With no binding, the alt text, pinned flag, label and description keep whatever the

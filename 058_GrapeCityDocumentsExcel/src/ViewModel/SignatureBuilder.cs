@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var container=new DrawingContainer();
             var model=new TaggedShape();
             this.ApplyPageSettings(model,container);
-            model.az=FormControlKind.Signature;
+            model.Type=FormControlKind.Signature;
             model.Outline=this.definition.Alignment;
             model.IsHidden=this.definition.Wrapped;
             // Entries are appended in order after any tags the model already has. An empty list
