@@ -3022,10 +3022,10 @@ namespace GrapeCity.Documents.Excel
                             columnMap.AssignRanges(columnAxis.HiddenRuns, 0d);
                             Drawing.IShape sp = ((ShapeCollection3)(object)slicer.Worksheet.Shapes).AddGroupShapeWithBounds(slicer.Record, slicerInfo.MarginLeft, slicerInfo.MarginRight, slicerInfo.MarginBottom, slicerInfo.MarginTop, columnMap, rowMap);
                             GroupModel shapeFormat = ((SlicerShape)(object)sp).Model;
-                            shapeFormat.r = slicerInfo.Draft;
-                            shapeFormat.t = slicerInfo.CenterHorizontally;
-                            shapeFormat.a = slicerInfo.CenterVertically;
-                            shapeFormat.b = slicerInfo.BlackAndWhite;
+                            shapeFormat.IsLocked = slicerInfo.Draft;
+                            shapeFormat.IsVisible = slicerInfo.CenterHorizontally;
+                            shapeFormat.AllowMove = slicerInfo.CenterVertically;
+                            shapeFormat.AllowResize = slicerInfo.BlackAndWhite;
                             sp.Placement = StyleWriter.ToPlacement(slicerInfo.PrintGridlines, slicerInfo.PrintHeadings);
                         }
                     }

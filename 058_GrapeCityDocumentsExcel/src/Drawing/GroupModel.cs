@@ -28,6 +28,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public bool AllowResize { get; set; } = true;
 
+        /// <summary>Places the slicer again (SpreadJS load): a null name keeps the shape's name.</summary>
+        public void UpdatePosition(DrawingContext sheet, string name, double left, double top, double width, double height, RangeMap<double> rowValues, RangeMap<double> columnValues)
+        {
+            Reinitialize(sheet, name, left, top, width, height, rowValues, columnValues);
+        }
+
         public override ShapeType Type => ShapeType.Slicer;
 
         public override ShapeKind Kind => ShapeKind.Shape;
