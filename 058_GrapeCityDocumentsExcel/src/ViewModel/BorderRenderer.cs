@@ -569,9 +569,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			}
 			segment.BottomLeft = this.verticalGrid[start, line];
 			segment.Bottom = this.verticalGrid[end, line];
-			double x = this.columns[line].a;
-			double top = this.rows[start].a;
-			double bottom = this.rows[end].a;
+			double x = this.columns[line].Offset;
+			double top = this.rows[start].Offset;
+			double bottom = this.rows[end].Offset;
 			segment.Bounds = new DoubleRect(x, top, 0.0, bottom - top);
 			return segment;
 		}
@@ -594,9 +594,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			}
 			segment.BottomLeft = this.horizontalGrid[line, start];
 			segment.Bottom = this.horizontalGrid[line, end];
-			double y = this.rows[line].a;
-			double left = this.columns[start].a;
-			double right = this.columns[end].a;
+			double y = this.rows[line].Offset;
+			double left = this.columns[start].Offset;
+			double right = this.columns[end].Offset;
 			segment.Bounds = new DoubleRect(left, y, right - left, 0.0);
 			return segment;
 		}

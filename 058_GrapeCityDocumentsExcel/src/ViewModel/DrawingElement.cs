@@ -37,6 +37,17 @@ namespace GrapeCity.Documents.Excel.ViewModel
             Scale(sx, sy);
         }
 
+        /// <summary>
+        /// The length of a segment lying at the given angle (radians) once x is scaled by sx and
+        /// y by sy: a width uses the element's angle, a height the angle plus a quarter turn.
+        /// </summary>
+        protected static double ScaleLength(double angle, double length, double sx, double sy)
+        {
+            double x = System.Math.Cos(angle) * sx;
+            double y = System.Math.Sin(angle) * sy;
+            return length * System.Math.Sqrt(x * x + y * y);
+        }
+
         /// <summary>Called once the element stands where it is drawn, before it is rendered.</summary>
         public virtual void Prepare()
         {

@@ -162,10 +162,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							}
 							else
 							{
-								double left = this.columns[run.Start].a;
-								double right = this.columns[run.End].a;
-								double top = this.rows[span.Start].a;
-								double bottom = this.rows[span.End].a;
+								double left = this.columns[run.Start].Offset;
+								double right = this.columns[run.End].Offset;
+								double top = this.rows[span.Start].Offset;
+								double bottom = this.rows[span.End].Offset;
 								this.AddFill(container, new DoubleRect(left, top, right - left, bottom - top), style);
 							}
 						}
@@ -191,10 +191,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					}
 					foreach (FillRegion fillRegion in merged)
 					{
-						double left2 = this.columns[fillRegion.Region.FirstColumn].a;
-						double right2 = this.columns[fillRegion.Region.EndColumn].a;
-						double top2 = this.rows[fillRegion.Region.FirstRow].a;
-						double bottom2 = this.rows[fillRegion.Region.EndRow].a;
+						double left2 = this.columns[fillRegion.Region.FirstColumn].Offset;
+						double right2 = this.columns[fillRegion.Region.EndColumn].Offset;
+						double top2 = this.rows[fillRegion.Region.FirstRow].Offset;
+						double bottom2 = this.rows[fillRegion.Region.EndRow].Offset;
 						this.AddFill(container, new DoubleRect(left2, top2, right2 - left2, bottom2 - top2), fillRegion.Pattern);
 					}
 				}

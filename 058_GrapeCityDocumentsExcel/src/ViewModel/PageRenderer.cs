@@ -80,18 +80,18 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // because no row follows it.
                 if (row < this.rowBoundaries.Length - 1)
                 {
-                    this.rowBoundaries[row].c = indexes[row];
-                    this.rowBoundaries[row].b = sizes[row];
+                    this.rowBoundaries[row].Index = indexes[row];
+                    this.rowBoundaries[row].Size = sizes[row];
                 }
                 if (row == 0)
                 {
-                    this.rowBoundaries[row].a = 0D;
+                    this.rowBoundaries[row].Offset = 0D;
                 }
                 else
                 {
                     // Each offset is the previous offset plus the previous size, so the entries
                     // must be filled in ascending order.
-                    this.rowBoundaries[row].a = this.rowBoundaries[row - 1].a + this.rowBoundaries[row - 1].b;
+                    this.rowBoundaries[row].Offset = this.rowBoundaries[row - 1].Offset + this.rowBoundaries[row - 1].Size;
                 }
             }
             this.columnBoundaries = new GridBoundary[this.cellRange.ColumnCount + 1];
@@ -101,16 +101,16 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 if (column < this.columnBoundaries.Length - 1)
                 {
-                    this.columnBoundaries[column].c = indexes[column];
-                    this.columnBoundaries[column].b = sizes[column];
+                    this.columnBoundaries[column].Index = indexes[column];
+                    this.columnBoundaries[column].Size = sizes[column];
                 }
                 if (column == 0)
                 {
-                    this.columnBoundaries[column].a = 0;
+                    this.columnBoundaries[column].Offset = 0;
                 }
                 else
                 {
-                    this.columnBoundaries[column].a = this.columnBoundaries[column - 1].a + this.columnBoundaries[column - 1].b;
+                    this.columnBoundaries[column].Offset = this.columnBoundaries[column - 1].Offset + this.columnBoundaries[column - 1].Size;
                 }
             }
         }
