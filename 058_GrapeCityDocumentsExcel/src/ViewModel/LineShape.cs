@@ -8,8 +8,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// </summary>
     internal class LineShape : DrawingElement
     {
-        public Point Start;
-        public Point End;
+        public DoublePoint Start;
+        public DoublePoint End;
         public double Weight;
         public Color2 Stroke;
         public DoubleList Dash;
@@ -27,16 +27,16 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// Convenience constructor with weight 1, no dash, thickness 0 and no anchor.
         /// </summary>
         public LineShape(double x1, double y1, double x2, double y2, Color2 stroke)
-            : this(new Point(x1, y1), new Point(x2, y2), 1d, stroke, null, 0d, null)
+            : this(new DoublePoint(x1, y1), new DoublePoint(x2, y2), 1d, stroke, null, 0d, null)
         {
         }
 
-        public LineShape(Point start, Point end)
+        public LineShape(DoublePoint start, DoublePoint end)
             : this(start, end, 1d, Color2.Black, null, 0d, null)
         {
         }
 
-        public LineShape(Point start, Point end, double weight, Color2 stroke, DoubleList dash, double thickness, DoubleRect? anchor = null)
+        public LineShape(DoublePoint start, DoublePoint end, double weight, Color2 stroke, DoubleList dash, double thickness, DoubleRect? anchor = null)
             : base(false)
         {
             Start = start;
