@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.isAuto = true;
             this.axis = parent;
             ChartObject doc = this.axis.Owner.Chart;
-            this.frame = new ShapeTextFrame(doc.Owner, (object)doc.ChartFormat.b as FontFormat, null);
+            this.frame = new ShapeTextFrame(doc.Owner, (object)doc.ChartFormat.Font as FontFormat, null);
             // Tick labels start at 9 pt, while the display-unit label starts at 10 pt.
             this.frame.TextRange.Font.Size = 9;
             if(parent.Type == AxisType.Value && parent.Group == AxisGroup.Secondary)
@@ -247,7 +247,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         private void ResetTextFrame()
         {
             ChartObject doc = this.axis.Owner.Chart;
-            ShapeTextFrame textFrame = new ShapeTextFrame(doc.Owner, (object)doc.ChartFormat.b as FontFormat, null);
+            ShapeTextFrame textFrame = new ShapeTextFrame(doc.Owner, (object)doc.ChartFormat.Font as FontFormat, null);
             if(this.frame != null)
             {
                 ((FontFormat)this.frame.TextBody.TextFormat.Font).b(null);

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       this.autoText = true;
       this.owner = parent;
-      this.textFrame = new ShapeTextFrame(this.owner.Owner, (object) this.owner.ChartFormat.b as FontFormat, (IFontFormat) null);
+      this.textFrame = new ShapeTextFrame(this.owner.Owner, (object) this.owner.ChartFormat.Font as FontFormat, (IFontFormat) null);
       this.textFrame.TextBody.TextFormat.Font.Size = this.DefaultFontSize;
       this.textFrame.TextBody.TextFormat.Direction = TextDirection.Horizontal;
     }
@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal void ResetText()
     {
-      ShapeTextFrame frame = new ShapeTextFrame(this.owner.Owner, (object) this.owner.ChartFormat.b as FontFormat, (IFontFormat) null);
+      ShapeTextFrame frame = new ShapeTextFrame(this.owner.Owner, (object) this.owner.ChartFormat.Font as FontFormat, (IFontFormat) null);
       if (this.textFrame != null)
         ((FontFormat) this.textFrame.TextBody.TextFormat.Font).b((object) null);
       this.textFrame = frame;

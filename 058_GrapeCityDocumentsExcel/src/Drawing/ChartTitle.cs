@@ -60,8 +60,8 @@ namespace GrapeCity.Documents.Excel.Drawing
         return;
       if (model.Outline != null && model.Outline.Items != null && model.Outline.Items.Count > 0 && model.Outline.Items[0].PrimaryLayer != null && model.Outline.Items[0].PrimaryLayer.Target != null && model.Outline.Items[0].PrimaryLayer.Target.ZOrder == 0 && !model.Outline.Items[0].PrimaryLayer.Target.ZOrderSet)
       {
-        if (((FontFormat)this.owner.ChartFormat.b).Validate(FontPropertyKind.Size, true) && this.owner.ChartFormat.b.Size > 1.0)
-          model.Outline.Items[0].PrimaryLayer.Target.ZOrder = (int) (this.owner.ChartFormat.b.Size * 100.0);
+        if (((FontFormat)this.owner.ChartFormat.Font).Validate(FontPropertyKind.Size, true) && this.owner.ChartFormat.Font.Size > 1.0)
+          model.Outline.Items[0].PrimaryLayer.Target.ZOrder = (int) (this.owner.ChartFormat.Font.Size * 100.0);
         else
           model.Outline.Items[0].PrimaryLayer.Target.ZOrderSet = true;
       }
@@ -69,8 +69,8 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         if (model.Position == null || model.Position.Font == null || (model.Position.Font.Items == null || model.Position.Font.Items.Count <= 0) || (model.Position.Font.Items[0].PrimaryLayer == null || model.Position.Font.Items[0].PrimaryLayer.Target == null || model.Position.Font.Items[0].PrimaryLayer.Target.ZOrder != 0) || model.Position.Font.Items[0].PrimaryLayer.Target.ZOrderSet)
           return;
-        if (((FontFormat)this.owner.ChartFormat.b).Validate(FontPropertyKind.Size, true) && this.owner.ChartFormat.b.Size > 1.0)
-          model.Position.Font.Items[0].PrimaryLayer.Target.ZOrder = (int) (this.owner.ChartFormat.b.Size * 100.0);
+        if (((FontFormat)this.owner.ChartFormat.Font).Validate(FontPropertyKind.Size, true) && this.owner.ChartFormat.Font.Size > 1.0)
+          model.Position.Font.Items[0].PrimaryLayer.Target.ZOrder = (int) (this.owner.ChartFormat.Font.Size * 100.0);
         else
           model.Position.Font.Items[0].PrimaryLayer.Target.ZOrderSet = true;
       }

@@ -259,7 +259,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         // A series entry with its flag set marks text taken from a cell range; such labels stay
         // automatic, while other position text is treated as fixed text.
         if (m.GlowPart != null && m.GlowPart.Series != null) {
-          foreach (Series series in m.GlowPart.Series) {
+          foreach (OOModels.Series series in m.GlowPart.Series) {
             if (series.Format != null && series.Format.Value) {
               rangeText = true;
               break;
@@ -302,8 +302,8 @@ namespace GrapeCity.Documents.Excel.Drawing
       // merging each non-null part into any existing body; the series list is then dropped.
       if (model.GlowPart != null && model.GlowPart.Series != null && model.GlowPart.Series.Count > 0)
       {
-        Series identitySeries = null;
-        foreach (Series series in model.GlowPart.Series)
+        OOModels.Series identitySeries = null;
+        foreach (OOModels.Series series in model.GlowPart.Series)
         {
           if (series.Identity != null)
           {
@@ -391,7 +391,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       return model;
     }
 
-    public override ShapeBase CreateModel()
+    public override OOModels.ShapeBase CreateModel()
     {
       return new OOModels.GroupShape() { Legend = new LegendOptions() };
     }

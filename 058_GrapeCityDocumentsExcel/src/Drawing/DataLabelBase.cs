@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// Base for series-level and point-level labels: each option getter falls back to parentLabel
     /// when this level has not set it.
     /// </summary>
-    internal abstract class DataLabelBase : ChartFormatHolder<DataLabelProperty>, IConverter<ShapeBase>
+    internal abstract class DataLabelBase : ChartFormatHolder<DataLabelProperty>, IConverter<OOModels.ShapeBase>
     {
         #region Members
         protected ChartSeries chartSource;
@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         protected bool? isCustomized;
         protected DataLabelBase parentLabel;
         protected LinesFormatBase format2;
-        protected ShapeBase sourceModel;
+        protected OOModels.ShapeBase sourceModel;
         /// <summary>
         /// Defaults of "General", linked and "," match the values Create leaves out of the model
         /// when nothing was set.
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
         #endregion Ctor
 
-        public abstract ShapeBase CreateModel();
+        public abstract OOModels.ShapeBase CreateModel();
 
         public abstract void ResetModel();
 
@@ -545,7 +545,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         }
 
         #region OOXml
-        public void Apply(ShapeBase model, WorkbookContext3 context)
+        public void Apply(OOModels.ShapeBase model, WorkbookContext3 context)
         {
             sourceModel = model;
 
@@ -650,9 +650,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// With reuse the loaded model object itself is modified and returned; otherwise a clone is
         /// changed, leaving the source as it was.
         /// </summary>
-        public ShapeBase Create(WorkbookContext3 context, bool reuse = true)
+        public OOModels.ShapeBase Create(WorkbookContext3 context, bool reuse = true)
         {
-            ShapeBase result = null;
+            OOModels.ShapeBase result = null;
             if (sourceModel != null)
             {
                 result = reuse ? sourceModel : sourceModel.Clone();

@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public ShapeTextFrame CreateTextFrame()
         {
             ChartObject doc = this.axis.Owner.Chart;
-            return new ShapeTextFrame(doc.Owner, (object)doc.ChartFormat.b as FontFormat, null) { TextBody = { TextFormat = { Font = { Size = 10 } } } };
+            return new ShapeTextFrame(doc.Owner, (object)doc.ChartFormat.Font as FontFormat, null) { TextBody = { TextFormat = { Font = { Size = 10 } } } };
         }
         private ChartTextBox TextBox => frame.TextBody;
         public ChartAxis Axis => axis;

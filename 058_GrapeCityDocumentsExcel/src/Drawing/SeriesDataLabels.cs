@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// Series-level labels: owns the lazily created per-point DataLabel objects, keyed by point
     /// index.
     /// </summary>
-    internal class SeriesDataLabels : DataLabelBase, IConverter<ChartGroup>
+    internal class SeriesDataLabels : DataLabelBase, IConverter<OOModels.ChartGroup>
     {
         private Dictionary<int, DataLabel> labels;
 
@@ -254,11 +254,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             return "General";
         }
 
-        public new ChartGroup Create(WorkbookContext3 context, bool reuse = true)
+        public new OOModels.ChartGroup Create(WorkbookContext3 context, bool reuse = true)
         {
             // The cast assumes that the base returns a ChartGroup, as it does from CreateModel or
             // from a loaded ChartGroup.
-            ChartGroup result = base.Create(context, reuse) as ChartGroup;
+            OOModels.ChartGroup result = base.Create(context, reuse) as OOModels.ChartGroup;
             if (ShowLeaderLines)
             {
                 result.Reflection = new ExtensionList2();
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             return result;
         }
 
-        public void Apply(ChartGroup model, WorkbookContext3 context)
+        public void Apply(OOModels.ChartGroup model, WorkbookContext3 context)
         {
             base.Apply(model, context);
             // Old point labels are discarded, so only labels present in the model survive; Ids out
@@ -362,9 +362,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public override ShapeBase CreateModel()
+        public override OOModels.ShapeBase CreateModel()
         {
-            return new ChartGroup();
+            return new OOModels.ChartGroup();
         }
     }
 }
