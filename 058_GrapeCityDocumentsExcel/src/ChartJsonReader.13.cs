@@ -15,9 +15,9 @@ namespace GrapeCity.Documents.Excel {
         /// deeper, do not end it early. Keys it does not know are passed over, and any nested value
         /// under them is read through without being stored.
         /// </summary>
-        public static ChartOptions ReadChartStyle(Newtonsoft.Json.JsonTextReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions ReadChartStyle(Newtonsoft.Json.JsonTextReader reader)
         {
-            var model = new ChartOptions();
+            var model = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions();
             // The depth is taken before the first Read, so it is the depth of the token the caller
             // left the reader on. Every reader in this class keeps that same contract.
             var startDepth = reader.Depth;

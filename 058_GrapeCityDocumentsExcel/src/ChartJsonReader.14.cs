@@ -686,9 +686,9 @@ namespace GrapeCity.Documents.Excel
     /// Reads connector properties. The start and end connection references go to separate
     /// properties, so their order in the input does not matter.
     /// </summary>
-    public static ChartOptions2 ReadConnectorProps(Newtonsoft.Json.JsonTextReader reader)
+    public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 ReadConnectorProps(Newtonsoft.Json.JsonTextReader reader)
     {
-      ChartOptions2 props = new ChartOptions2();
+      GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 props = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2();
       int depth = reader.Depth;
       while (reader.Read())
       {

@@ -50,7 +50,7 @@ TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(r
 ReadIntegerValue(reader,true);}}return result;}public static ScaleOptions2 ReadGlowEffect(Newtonsoft.Json.JsonTextReader reader){var result=new ScaleOptions2();int depth=reader.Depth;while(reader.Read()){if(
 reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"rad":
 reader.Read();result.Offset=Convert.ToInt64(reader.Value);break;case"grow":reader.Read();result.Visible=Convert.ToBoolean(reader.Value);break;}}
-}return result;}public static BorderSet ReadColorChangeEffect(Newtonsoft.Json.JsonTextReader reader){var result=new BorderSet();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==
+}return result;}public static GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet ReadColorChangeEffect(Newtonsoft.Json.JsonTextReader reader){var result=new GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==
 Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"clrFrom":
 result.Outline=ReadFillColor(reader);break;case"clrTo":result.Shadow=ReadFillColor(reader);break;case"useA":reader.Read();result.Enabled=Convert.ToBoolean(reader.Value);
 // ReadColorChoiceFill, ReadColorChoiceLine, ReadColorChoiceShadow, ReadOuterShadow,

@@ -645,9 +645,9 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads embedded picture bytes together with their format.
     /// </summary>
-    public static ImageData ReadBlipBinaryData(Newtonsoft.Json.JsonTextReader reader)
+    public static GrapeCity.Documents.Excel.Drawing.OOModels.ImageData ReadBlipBinaryData(Newtonsoft.Json.JsonTextReader reader)
     {
-        ImageData imageData = new ImageData();
+        GrapeCity.Documents.Excel.Drawing.OOModels.ImageData imageData = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
         int depth = reader.Depth;
         while (reader.Read())
         {

@@ -699,9 +699,9 @@ namespace GrapeCity.Documents.Excel
         /// Each colour form goes to its own property, so an object with several colour keys fills
         /// several properties instead of one winning.
         /// </summary>
-        public static ShapeProperties ReadFillColor(Newtonsoft.Json.JsonTextReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties ReadFillColor(Newtonsoft.Json.JsonTextReader reader)
         {
-            ShapeProperties obj = new ShapeProperties();
+            GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties obj = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties();
             int prevDepth = reader.Depth;
             while (reader.Read())
             {

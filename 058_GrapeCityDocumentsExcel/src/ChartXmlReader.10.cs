@@ -638,9 +638,9 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// Reads the useA flag, then the clrFrom and clrTo color wrappers.
 		/// </summary>
-		public static BorderSet ReadColorChangeEffect(XmlReader xmlReader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet ReadColorChangeEffect(XmlReader xmlReader)
 		{
-			BorderSet array = new BorderSet();
+			GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet array = new GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet();
 			if (xmlReader.IsEmptyElement && !xmlReader.HasAttributes)
 			{
 				return array;

@@ -517,9 +517,9 @@ internal partial class ChartXmlReader
 		return result;
 	}
 
-	public static ImageData ReadBlipData(XmlReader a)
+	public static GrapeCity.Documents.Excel.Drawing.OOModels.ImageData ReadBlipData(XmlReader a)
 	{
-		ImageData result = new ImageData();
+		GrapeCity.Documents.Excel.Drawing.OOModels.ImageData result = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
 		if (a.IsEmptyElement && !a.HasAttributes)
 		{
 			return result;

@@ -958,9 +958,9 @@ namespace GrapeCity.Documents.Excel
         /// Reads the "ds" stops in order, since the dash pattern repeats in that order, and reads
         /// the "dumy" flag into IsEnabled.
         /// </summary>
-        public static RangeList ReadCustomLineDash(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.RangeList ReadCustomLineDash(XmlReader reader)
         {
-            RangeList result = new RangeList();
+            GrapeCity.Documents.Excel.Drawing.OOModels.RangeList result = new GrapeCity.Documents.Excel.Drawing.OOModels.RangeList();
             if (reader.IsEmptyElement)
             {
                 if (!reader.HasAttributes)

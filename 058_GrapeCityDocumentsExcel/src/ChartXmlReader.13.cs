@@ -249,8 +249,8 @@ namespace GrapeCity.Documents.Excel {
 			reader.MoveToElement();
 			return result;
 		}
-		public static TextOptions ReadNonVisualDrawingProps2(XmlReader reader) {
-			TextOptions result = new TextOptions();
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.TextOptions ReadNonVisualDrawingProps2(XmlReader reader) {
+			GrapeCity.Documents.Excel.Drawing.OOModels.TextOptions result = new GrapeCity.Documents.Excel.Drawing.OOModels.TextOptions();
 			if(reader.IsEmptyElement && !reader.HasAttributes) return result;
 			while(reader.MoveToNextAttribute()) {
 				switch(reader.LocalName) {
@@ -324,8 +324,8 @@ namespace GrapeCity.Documents.Excel {
 			reader.MoveToElement();
 			return result;
 		}
-		public static FlagOptions ReadGraphicFrameLocks2(XmlReader reader) {
-			FlagOptions result = new FlagOptions();
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.FlagOptions ReadGraphicFrameLocks2(XmlReader reader) {
+			GrapeCity.Documents.Excel.Drawing.OOModels.FlagOptions result = new GrapeCity.Documents.Excel.Drawing.OOModels.FlagOptions();
 			if(reader.IsEmptyElement && !reader.HasAttributes) return result;
 			while(reader.MoveToNextAttribute()) {
 				switch(reader.LocalName) {

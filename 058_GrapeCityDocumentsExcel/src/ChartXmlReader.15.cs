@@ -798,7 +798,7 @@ namespace GrapeCity.Documents.Excel
                         }
 
                     case "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image":
-                        foreach (ImageData image in CollectNamedShapeRefs(relationship.Id, shapes))
+                        foreach (GrapeCity.Documents.Excel.Drawing.OOModels.ImageData image in CollectNamedShapeRefs(relationship.Id, shapes))
                         {
                             if (image != null)
                             {
@@ -829,7 +829,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (relationship.Type == "http://purl.oclc.org/ooxml/officeDocument/relationships/image")
                     {
-                        foreach (ImageData image in CollectNamedShapeRefs(relationship.Id, shapes))
+                        foreach (GrapeCity.Documents.Excel.Drawing.OOModels.ImageData image in CollectNamedShapeRefs(relationship.Id, shapes))
                         {
                             if (image != null)
                             {
@@ -954,7 +954,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 // One ImageData instance is created and shared by every holder
                                 // that names this relationship.
-                                ImageData item = new ImageData();
+                                GrapeCity.Documents.Excel.Drawing.OOModels.ImageData item = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                                 item.Bytes = XmlHelper.GetPartBytes(targetEntry, archive);
                                 string extension = Path.GetExtension(relationship.Target);
                                 item.Format = GetImageFormat(extension);
@@ -1023,9 +1023,9 @@ namespace GrapeCity.Documents.Excel
         /// Walks a group recursively and returns the image slots bound to relationId, creating
         /// empty ImageData where a matching slot has none so the caller can fill in bytes.
         /// </summary>
-        private static List<ImageData> CollectImages(GroupedShape group, string relationId)
+        private static List<GrapeCity.Documents.Excel.Drawing.OOModels.ImageData> CollectImages(GroupedShape group, string relationId)
         {
-            List<ImageData> list1 = new List<ImageData>();
+            List<GrapeCity.Documents.Excel.Drawing.OOModels.ImageData> list1 = new List<GrapeCity.Documents.Excel.Drawing.OOModels.ImageData>();
             using (IEnumerator<ShapeBase3> enumerator = group.Children.GetEnumerator())
             {
                 while (enumerator.MoveNext())
@@ -1040,7 +1040,7 @@ namespace GrapeCity.Documents.Excel
                             // stored on the shape.
                             if (definition.LayoutInfo.acf.a.an == null)
                             {
-                                definition.LayoutInfo.acf.a.an = new ImageData();
+                                definition.LayoutInfo.acf.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                             }
                             list1.Add(definition.LayoutInfo.acf.a.an);
                         }
@@ -1055,7 +1055,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (chart.Effects.a.an == null)
                                 {
-                                    chart.Effects.a.an = new ImageData();
+                                    chart.Effects.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                                 }
                                 list1.Add(chart.Effects.a.an);
                             }
@@ -1068,7 +1068,7 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         if (styled.Style == null)
                                         {
-                                            styled.Style = new ImageData();
+                                            styled.Style = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                                         }
                                         list1.Add(styled.Style);
                                         // Only the first styled model with this id is taken per
@@ -1083,7 +1083,7 @@ namespace GrapeCity.Documents.Excel
                     // Nested groups are searched recursively, so images at any depth are found.
                     if (current is GroupedShape)
                     {
-                        foreach (ImageData image in CollectImages(current as GroupedShape, relationId))
+                        foreach (GrapeCity.Documents.Excel.Drawing.OOModels.ImageData image in CollectImages(current as GroupedShape, relationId))
                         {
                             list1.Add(image);
                         }

@@ -491,9 +491,9 @@ namespace GrapeCity.Documents.Excel
 		/// Each color kind sets a different property, so an element holding two choices keeps both
 		/// rather than the last one.
 		/// </summary>
-		public static ShapeProperties ReadColorChoice(XmlReader a)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties ReadColorChoice(XmlReader a)
 		{
-			ShapeProperties @do = new ShapeProperties();
+			GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties @do = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties();
 			if (a.IsEmptyElement && !a.HasAttributes)
 			{
 				return @do;
@@ -892,9 +892,9 @@ namespace GrapeCity.Documents.Excel
 			return @do;
 		}
 
-		public static ExtensionList ReadExtensionContainer(XmlReader a)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList ReadExtensionContainer(XmlReader a)
 		{
-			ExtensionList @do = new ExtensionList();
+			GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList @do = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList();
 			if (a.IsEmptyElement && !a.HasAttributes)
 			{
 				return @do;
@@ -993,9 +993,9 @@ namespace GrapeCity.Documents.Excel
 		/// Used for both "numCache" and "numLit"; points are added in document order and may be
 		/// fewer than ptCount.
 		/// </summary>
-		public static ExtensionPart ReadNumberCache(XmlReader a)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart ReadNumberCache(XmlReader a)
 		{
-			ExtensionPart @do = new ExtensionPart();
+			GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart @do = new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart();
 			if (a.IsEmptyElement && !a.HasAttributes)
 			{
 				return @do;

@@ -372,9 +372,9 @@ namespace GrapeCity.Documents.Excel
         /// Reads a style container. "id" must parse as an unsigned 32-bit integer, and each named
         /// entry fills one property, with the last occurrence winning.
         /// </summary>
-        public static ChartOptions ReadChartSpace2(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions ReadChartSpace2(XmlReader reader)
         {
-            ChartOptions result = new ChartOptions();
+            GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions result = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions();
 
             if (reader.IsEmptyElement && !reader.HasAttributes)
                 return result;
@@ -981,9 +981,9 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// No attributes are read, so any attributes on this element are ignored.
         /// </summary>
-        public static ChartOptions2 ReadNonVisualConnectorProps(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 ReadNonVisualConnectorProps(XmlReader reader)
         {
-            ChartOptions2 result = new ChartOptions2();
+            GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 result = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2();
 
             if (reader.IsEmptyElement && !reader.HasAttributes)
                 return result;

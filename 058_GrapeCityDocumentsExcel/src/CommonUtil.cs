@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
         /// Returns null when there is no image or no bytes. Otherwise returns "media/" plus the
         /// generated name, reusing the existing path when the same bytes were added before.
         /// </summary>
-        public string AddImage(ImageData iImageData)
+        public string AddImage(GrapeCity.Documents.Excel.Drawing.OOModels.ImageData iImageData)
         {
             if (null == iImageData || iImageData.Bytes == null)
             {

@@ -524,7 +524,7 @@ namespace GrapeCity.Documents.Excel
             return null;
         }
 
-        public static void WriteBlipData(JsonStreamWriter2 a, ImageData b)
+        public static void WriteBlipData(JsonStreamWriter2 a, GrapeCity.Documents.Excel.Drawing.OOModels.ImageData b)
         {
             a.StartObject();
                 if (b != null)

@@ -427,7 +427,7 @@ namespace GrapeCity.Documents.Excel
             writer.StartObject();
             writer.EndObject();
         }
-        public static void WriteColorChoice(JsonStreamWriter2 writer, ShapeProperties model)
+        public static void WriteColorChoice(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties model)
         {
             writer.StartObject();
             if (model != null)
@@ -675,7 +675,7 @@ namespace GrapeCity.Documents.Excel
             }
             writer.EndObject();
         }
-        public static void WriteExtensionListHolder(JsonStreamWriter2 writer, ExtensionList model)
+        public static void WriteExtensionListHolder(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList model)
         {
             writer.StartObject();
             if (model != null)
@@ -727,7 +727,7 @@ namespace GrapeCity.Documents.Excel
             }
             writer.EndObject();
         }
-        public static void WriteNumberDataSet(JsonStreamWriter2 writer, ExtensionPart model, bool omitPoints)
+        public static void WriteNumberDataSet(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart model, bool omitPoints)
         {
             writer.StartObject();
             if (model != null)

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Excel
 {
 	internal partial class DrawingXmlWriter
 	{
-		public static void WriteAreaChartSeries(JsonStreamWriter2 writer, LabelOptions options)
+		public static void WriteAreaChartSeries(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.LabelOptions options)
 		{
 			writer.StartObject();
 			if (options != null && options.Label != null)
@@ -619,7 +619,7 @@ namespace GrapeCity.Documents.Excel
 			writer.EndObject();
 		}
 
-		public static void WriteConnectorNonVisualProps(JsonStreamWriter2 writer, ChartOptions2 props)
+		public static void WriteConnectorNonVisualProps(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 props)
 		{
 			writer.StartObject();
 			if (props != null)
@@ -1103,7 +1103,7 @@ namespace GrapeCity.Documents.Excel
 			writer.EndObject();
 		}
 
-		public static void WriteColorChangeEffect(JsonStreamWriter2 writer, BorderSet effect)
+		public static void WriteColorChangeEffect(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet effect)
 		{
 			writer.StartObject();
 			if (effect != null)

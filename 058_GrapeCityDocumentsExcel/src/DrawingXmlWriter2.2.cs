@@ -931,7 +931,7 @@ namespace GrapeCity.Documents.Excel
         /// Writes every colour form that is set, in a fixed order. Nothing here limits the output
         /// to a single child, so the caller decides how many are populated.
         /// </summary>
-        public static void WriteColorChoice(XmlWriter writer, string prefix, string localName, string namespaceUri, ShapeProperties choice)
+        public static void WriteColorChoice(XmlWriter writer, string prefix, string localName, string namespaceUri, GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties choice)
         {
             WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
             if (choice.Fill != null)

@@ -478,7 +478,7 @@ namespace GrapeCity.Documents.Excel
       writer.WriteAttributeString("val", model.Mode.ToString());
       writer.WriteEndElement();
     }
-    public static void WriteChartLines(XmlWriter writer, string prefix, string localName, string namespaceUri, EntryList model)
+    public static void WriteChartLines(XmlWriter writer, string prefix, string localName, string namespaceUri, GrapeCity.Documents.Excel.Drawing.OOModels.EntryList model)
     {
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
       if (model.Settings != null)

@@ -798,7 +798,7 @@ namespace GrapeCity.Documents.Excel
 			sw.WriteEndElement();
 		}
 
-		public static void WritePieChartSeries(System.Xml.XmlWriter sw, string prefix, string localName, string ns, LabelOptions toWrite)
+		public static void WritePieChartSeries(System.Xml.XmlWriter sw, string prefix, string localName, string ns, GrapeCity.Documents.Excel.Drawing.OOModels.LabelOptions toWrite)
 		{
 			WriteStartElementWithNamespace(sw, prefix, localName, ns);
 			if (toWrite.Label != null)

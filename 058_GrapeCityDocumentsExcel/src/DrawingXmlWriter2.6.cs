@@ -659,7 +659,7 @@ namespace GrapeCity.Documents.Excel
 		/// Writes the chart-style root. The cs prefix and chart-style namespace are fixed here, and
 		/// the prefix and ns arguments are used only for the children.
 		/// </summary>
-		public static void WriteChartStyle2(XmlWriter writer, string prefix, string localName, string ns, ChartOptions options)
+		public static void WriteChartStyle2(XmlWriter writer, string prefix, string localName, string ns, GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions options)
 		{
 			writer.WriteStartElement("cs", localName, DrawingXmlWriter2.ChartStyleNamespace);
 			// Declares the a prefix on the root so the nested DrawingML elements can use it
@@ -1121,7 +1121,7 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// Connector properties: locks first, then the start and end connections, then extLst.
 		/// </summary>
-		public static void WriteConnectorProps(XmlWriter writer, string prefix, string localName, string ns, ChartOptions2 props, FormatEntry entry)
+		public static void WriteConnectorProps(XmlWriter writer, string prefix, string localName, string ns, GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 props, FormatEntry entry)
 		{
 			DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, ns);
 			if (props.Flags != null)

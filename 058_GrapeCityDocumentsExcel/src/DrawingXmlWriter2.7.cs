@@ -347,7 +347,7 @@ namespace GrapeCity.Documents.Excel
 			w.WriteEndElement();
 		}
 
-		public static void WriteColorChange(XmlWriter w, string prefix, string localName, string ns, BorderSet model)
+		public static void WriteColorChange(XmlWriter w, string prefix, string localName, string ns, GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet model)
 		{
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
 			// useA follows the same pattern: it appears only as "0", and true is implied when the

@@ -850,7 +850,7 @@ namespace GrapeCity.Documents.Excel
       writer.WriteAttributeString("sp", stop.Second.Value.ToString(InvariantFormats.e));
       writer.WriteEndElement();
     }
-    public static void WriteCustomDash(XmlWriter writer, string prefix, string localName, string namespaceUri, RangeList dashes)
+    public static void WriteCustomDash(XmlWriter writer, string prefix, string localName, string namespaceUri, GrapeCity.Documents.Excel.Drawing.OOModels.RangeList dashes)
     {
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
       // Ranges must be non-null. Each non-null pair becomes one dash-and-gap stop, kept in order.

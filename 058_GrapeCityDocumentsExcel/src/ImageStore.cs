@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Excel
         /// Returns the file name without the xl/media/ prefix; if the same bytes were already
         /// saved, the earlier name is returned and nothing is written.
         /// </summary>
-        public static string SaveImage(IPackageArchive archive, ImageData image)
+        public static string SaveImage(IPackageArchive archive, GrapeCity.Documents.Excel.Drawing.OOModels.ImageData image)
         {
             var fileName = FindImageName(image.Bytes);
             if (!string.IsNullOrEmpty(fileName))

@@ -182,9 +182,9 @@ namespace GrapeCity.Documents.Excel
         /// ImageID. The fill relid is checked before the imagedata relid, so a shape matching on
         /// its fill is never also matched through its imagedata.
         /// </summary>
-        private static List<ImageData> GetZipPictures(string ImageID, VmlDrawing2 vmlCollection)
+        private static List<GrapeCity.Documents.Excel.Drawing.OOModels.ImageData> GetZipPictures(string ImageID, VmlDrawing2 vmlCollection)
         {
-            var imageDatas = new List<ImageData>();
+            var imageDatas = new List<GrapeCity.Documents.Excel.Drawing.OOModels.ImageData>();
             foreach (var vmlDrawing in vmlCollection.ShapeGroups)
             {
                 foreach (var drawing in vmlDrawing.Shapes)
@@ -193,7 +193,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (drawing.Protection.Geometry == null)
                         {
-                            drawing.Protection.Geometry = new ImageData();
+                            drawing.Protection.Geometry = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
                         imageDatas.Add(drawing.Protection.Geometry);
                     }
@@ -201,7 +201,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (drawing.ImageData.picture == null)
                         {
-                            drawing.ImageData.picture = new ImageData();
+                            drawing.ImageData.picture = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
                         imageDatas.Add(drawing.ImageData.picture);
                     }

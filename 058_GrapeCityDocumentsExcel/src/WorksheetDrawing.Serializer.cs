@@ -317,9 +317,9 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static TextOptions ReadNonVisualDrawingProps(Newtonsoft.Json.JsonTextReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextOptions ReadNonVisualDrawingProps(Newtonsoft.Json.JsonTextReader reader)
         {
-            TextOptions result = new TextOptions();
+            GrapeCity.Documents.Excel.Drawing.OOModels.TextOptions result = new GrapeCity.Documents.Excel.Drawing.OOModels.TextOptions();
             int depth = reader.Depth;
             while (reader.Read())
             {
@@ -373,9 +373,9 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static FlagOptions ReadGraphicFrameLocks2(Newtonsoft.Json.JsonTextReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.FlagOptions ReadGraphicFrameLocks2(Newtonsoft.Json.JsonTextReader reader)
         {
-            FlagOptions result = new FlagOptions();
+            GrapeCity.Documents.Excel.Drawing.OOModels.FlagOptions result = new GrapeCity.Documents.Excel.Drawing.OOModels.FlagOptions();
             int depth = reader.Depth;
             while (reader.Read())
             {

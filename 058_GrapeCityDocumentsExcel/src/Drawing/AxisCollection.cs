@@ -129,9 +129,9 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// Returns the first connection id of the first paretoLine entry, or null if there is none.
         /// </summary>
-        private uint? FindParetoLineId(List<ShapeData> models)
+        private uint? FindParetoLineId(List<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData> models)
         {
-            foreach(ShapeData current in models)
+            foreach(GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData current in models)
             {
                 if(current.Locks == ExtendedChartType.paretoLine)
                 {

@@ -2360,12 +2360,12 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		}
 		// The sheet-range text in each series' alternate text is turned into a new defined name.
 		// The data set refers to that name, with a row direction when the range spans one row.
-		List<ShapeData> shapeDataList = container.Palette.e;
+		List<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData> shapeDataList = container.Palette.e;
 		List<CategoryDataSet> list = new List<CategoryDataSet>();
 		INameCollection names = owner.OwnerWorksheet.WorkbookModel.CalculationEngine.du;
 		for (int i = 0; i < shapeDataList.Count; i++)
 		{
-			ShapeData shapeData = shapeDataList[i];
+			GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData shapeData = shapeDataList[i];
 			string text = null;
 			if (shapeData.PrimaryAxis != null && shapeData.PrimaryAxis.f != null && shapeData.PrimaryAxis.f.c != null)
 			{

@@ -1932,11 +1932,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			AxisGroup axisGroup = AxisGroup.Primary;
 			var result = new List<ChartSeries>();
-			List<ShapeData> shapes = container.Palette.e;
-			ShapeData first = null;
+			List<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData> shapes = container.Palette.e;
+			GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData first = null;
 			for (int pp = 0; pp < shapes.Count; pp++)
 			{
-				ShapeData shape = shapes[pp];
+				GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData shape = shapes[pp];
 				shape.TextBody = chart.colorStyle;
 				ChartType type;
 				type = ChartTypeHelper.ToChartType(shape.Locks);

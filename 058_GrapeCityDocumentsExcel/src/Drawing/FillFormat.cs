@@ -1242,7 +1242,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             };
         }
 
-        private void ReadPath(DataLabelFormat path)
+        private void ReadPath(GrapeCity.Documents.Excel.Drawing.OOModels.DataLabelFormat path)
         {
             if (path != null)
             {
@@ -1251,9 +1251,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        private DataLabelFormat CreatePath()
+        private GrapeCity.Documents.Excel.Drawing.OOModels.DataLabelFormat CreatePath()
         {
-            return new DataLabelFormat
+            return new GrapeCity.Documents.Excel.Drawing.OOModels.DataLabelFormat
             {
                 Outline = PathShape,
                 Brush = CreateFillToRect()

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// <summary>
     /// 表示一个形状的荧光格式。
     /// </summary>
-    internal class GlowEffect : FlagNode<GlowChangeFlags>, IGlowFormat, IConverter<TextFormat2>
+    internal class GlowEffect : FlagNode<GlowChangeFlags>, IGlowFormat, IConverter<GrapeCity.Documents.Excel.Drawing.OOModels.TextFormat2>
     {
         /// <summary>
         /// Glow settings that inherit radius and transparency from a parent glow until set locally.
@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         private SolidColorFormat _color;
         private double _radius;
         private double _transparency;
-        private TextFormat2 _glowEffectModel;
+        private GrapeCity.Documents.Excel.Drawing.OOModels.TextFormat2 _glowEffectModel;
         public GlowEffect(IShapeInfo shapeInfo, GlowEffect parentFormat=null) :base(null)
         {
             this._shapeInfo = shapeInfo;
@@ -66,12 +66,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         #region IConverter 实现
 
-        public void Apply(TextFormat2 glowEffectModel, WorkbookContext3 context)
+        public void Apply(GrapeCity.Documents.Excel.Drawing.OOModels.TextFormat2 glowEffectModel, WorkbookContext3 context)
         {
             _glowEffectModel = glowEffectModel;
         }
 
-        public TextFormat2 Create(WorkbookContext3 context, bool useCached = true)
+        public GrapeCity.Documents.Excel.Drawing.OOModels.TextFormat2 Create(WorkbookContext3 context, bool useCached = true)
         {
             if (_glowEffectModel != null)
             {
@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        private void ApplyColorModel(TextFormat2 model)
+        private void ApplyColorModel(GrapeCity.Documents.Excel.Drawing.OOModels.TextFormat2 model)
         {
             // Nothing is written until the Color property has been read at least once.
             if (_color == null)

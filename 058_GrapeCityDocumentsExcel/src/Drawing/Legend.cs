@@ -4,7 +4,7 @@ using GrapeCity.Documents.Excel.Drawing.OOModels;
 namespace GrapeCity.Documents.Excel.Drawing
 {
     // model map for chart Legend
-    internal class Legend : ChartNodeBase, IConverter<ShapeOptions>
+    internal class Legend : ChartNodeBase, IConverter<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeOptions>
     {
         private readonly ChartObject chart;
         private ShapeTextFrame textFrame;
@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         private LegendPosition position = LegendPosition.Right;
         private ScaleAnchor mode = ScaleAnchor.Center;
         private bool overlay;
-        private ShapeOptions model;
+        private GrapeCity.Documents.Excel.Drawing.OOModels.ShapeOptions model;
 
         public Legend(ChartObject chart)
         {
@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// <summary>
         /// Same as Apply but leaves the entries alone; Apply also applies the saved entry list.
         /// </summary>
-        public void LoadModel(ShapeOptions m, WorkbookContext3 context)
+        public void LoadModel(GrapeCity.Documents.Excel.Drawing.OOModels.ShapeOptions m, WorkbookContext3 context)
         {
             this.model = m;
             this.mode = m.Mode;
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        public void Apply(ShapeOptions m, WorkbookContext3 context)
+        public void Apply(GrapeCity.Documents.Excel.Drawing.OOModels.ShapeOptions m, WorkbookContext3 context)
         {
             this.model = m;
             if (m.Size != null)
@@ -99,9 +99,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             this.legendEntries.ApplyModels(m.Links, context);
         }
 
-        public ShapeOptions Create(WorkbookContext3 context, bool all = true)
+        public GrapeCity.Documents.Excel.Drawing.OOModels.ShapeOptions Create(WorkbookContext3 context, bool all = true)
         {
-            ShapeOptions m = null;
+            GrapeCity.Documents.Excel.Drawing.OOModels.ShapeOptions m = null;
             if (this.model != null)
             {
                 // With all set, the loaded model is updated in place; otherwise a clone is filled.
@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else
             {
-                m = new ShapeOptions();
+                m = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeOptions();
             }
             m.Mode = this.mode;
             m.Size = (FormatRef)ChartTypeHelper.ToModelLegendPosition(Position);

@@ -179,7 +179,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// searches the parent's children for a geometry whose transform name matches this chart's
         /// name, and returns null if nothing is found.
         /// </summary>
-        ShapeGeometry FindChartShape(ChartShape chatInnerSheet)
+        GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGeometry FindChartShape(ChartShape chatInnerSheet)
         {
             if (chatInnerSheet.Model != null)
             {
@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                 foreach (var obj in chatInnerSheet.Parent.u.b.c)
                 {
-                    if (obj is ShapeGeometry cgfModel)
+                    if (obj is GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGeometry cgfModel)
                     {
                         // The name must match exactly and case-sensitively. The first geometry
                         // that matches is returned.
@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         private void LoadAxisModels(ChartShape chatInnerSheet)
         {
-            ShapeGeometry gcModel = FindChartShape(chatInnerSheet);
+            GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGeometry gcModel = FindChartShape(chatInnerSheet);
             // Only Content.b.d is null-checked. Content and Content.b are taken as present
             // whenever the geometry is found.
             if (gcModel != null && gcModel.Content.b.d != null)
