@@ -361,7 +361,7 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        private ShapeProperties Xl2Gc_Anchoer(CommentOptions xl)
+        private ShapeProperties Xl2Gc_Anchoer(GrapeCity.Documents.Excel.AutoIo.Comments.CommentOptions xl)
         {
             if(xl == null)
                 return null;

@@ -390,7 +390,7 @@ namespace GrapeCity.Documents.Excel
     StyleOptions = ConvertChartContainer(node.Lock),
     SeriesOptions = ConvertChartArea(node.Alignment),
     ShapeObject = ConvertChartLayout(node.CellFormat),
-    LayoutOptions = ConvertLegend(node.CellBorder),
+    GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions = ConvertLegend(node.CellBorder),
    };
   }
 
@@ -879,7 +879,7 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  public static ChartTrendline ConvertTextRun(DataPoint node)
+  public static ChartTrendline ConvertTextRun(GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint node)
   {
    if (node == null)
     return null;
@@ -1066,7 +1066,7 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  public static PlotAreaOptions ConvertTextTabStop(LayoutOptions node)
+  public static PlotAreaOptions ConvertTextTabStop(GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions node)
   {
    if (node == null)
     return null;
@@ -1722,7 +1722,7 @@ namespace GrapeCity.Documents.Excel
   }
 
   // CT_ApplicationNonVisualDrawingProps
-  public static ChartElementOptions ConvertCellProperties(ShapeInfo node, Dictionary<string, List<object>> relations)
+  public static ChartElementOptions ConvertCellProperties(GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo node, Dictionary<string, List<object>> relations)
   {
    if (node == null)
     return null;
@@ -2522,7 +2522,7 @@ namespace GrapeCity.Documents.Excel
 
    return new TrendlineList
    {
-    Items = AutoIo.ValueConversions.SelectList<ChartTrendline, DataPoint>(node.Items, ConvertTextRun)
+    Items = AutoIo.ValueConversions.SelectList<ChartTrendline, GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint>(node.Items, ConvertTextRun)
    };
   }
 
@@ -2596,7 +2596,7 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  internal static PlotAreaOptions ConvertCharacterTrack(LayoutOptions node)
+  internal static PlotAreaOptions ConvertCharacterTrack(GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions node)
   {
    if (node == null)
     return null;

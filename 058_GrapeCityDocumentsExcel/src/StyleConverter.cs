@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel
         /// Builds the serializable style from the internal records. Any of styleOverride,
         /// columnSpec, format and record may be null; document must not be null.
         /// </summary>
-        public static CellFormat CreateWorksheetStyle(StyleOverride styleOverride, ColumnSpec columnSpec, CellFormat3 format, WorkbookDocument document, FormatRecord record = null)
+        public static GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat CreateWorksheetStyle(StyleOverride styleOverride, ColumnSpec columnSpec, CellFormat3 format, WorkbookDocument document, FormatRecord record = null)
         {
             // When a record is given, its Apply* values decide which parts are emitted and the
             // format's AppliedFlags are ignored. Without a record, a null format yields false for
@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Excel
             // this is null.
             var defaultFont = document.RenderContext.qh.ro?.FirstOrDefault();
 
-            var style = new CellFormat
+            var style = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat
             {
                 Font = applyFill ? ToFillDefinition(format?.Fill, document) : null,
                 Comment = styleOverride?.BackgroundImage?.Source,
@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel
         /// vertical, width 1. A fill whose pattern is None is dropped because it would draw
         /// nothing.
         /// </summary>
-        internal static void NormalizeStyle(CellFormat style)
+        internal static void NormalizeStyle(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style)
         {
             if (style.Font?.Definition?.Alignment?.Mode == BrushPattern.None)
                 style.Font = null;
@@ -389,7 +389,7 @@ namespace GrapeCity.Documents.Excel
             }).ToArray();
         }
 
-        public static CellFormat3 ToStyleModel(CellFormat style)
+        public static CellFormat3 ToStyleModel(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style)
         {
             if (style == null)
                 return null;
@@ -408,7 +408,7 @@ namespace GrapeCity.Documents.Excel
         /// For each part, an explicit true in the style forces the part on. A null falls back to
         /// whether the part was produced, and an explicit false never sets it.
         /// </summary>
-        private static StyleParts GetAppliedParts(CellFormat3 format, CellFormat style)
+        private static StyleParts GetAppliedParts(CellFormat3 format, GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style)
         {
             StyleParts parts = StyleParts.None;
 
@@ -442,7 +442,7 @@ namespace GrapeCity.Documents.Excel
         /// An explicit false yields the default protection with no flags set. Otherwise defaults of
         /// locked and not hidden are filled in.
         /// </summary>
-        private static CellProtection ToProtection(CellFormat style)
+        private static CellProtection ToProtection(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style)
         {
             if (style.Shadowed == false)
                 return default(CellProtection);
@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel
             return protection;
         }
 
-        public static void ApplyProtection(CellFormat style, ref CellProtection protection)
+        public static void ApplyProtection(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style, ref CellProtection protection)
         {
             // Only values that are present set the state flags. The defaults of locked = true and
             // hidden = false are written without flags.
@@ -477,7 +477,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static string ToFormatCode(CellFormat style)
+        private static string ToFormatCode(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style)
         {
             // An explicit false forces the "General" format code instead of returning null.
             if (style.Kerning == false)
@@ -485,7 +485,7 @@ namespace GrapeCity.Documents.Excel
             return style.Borders?.Key;
         }
 
-        private static FontStyle2 ToFont(CellFormat style)
+        private static FontStyle2 ToFont(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style)
         {
             if (style.AllowBlank == false)
                 return null;
@@ -498,7 +498,7 @@ namespace GrapeCity.Documents.Excel
             return result.Flags == 0 ? null : result;
         }
 
-        public static void ApplyFont(CellFormat style, FontStyle2 font)
+        public static void ApplyFont(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style, FontStyle2 font)
         {
             // This must run first, because ApplyFontKey assigns Flags outright. Any flags set
             // before it would be overwritten.
@@ -552,7 +552,7 @@ namespace GrapeCity.Documents.Excel
             font.Flags = FontParts.Size | FontParts.Name | FontParts.Bold | FontParts.Italic;
         }
 
-        private static StyleBase ToFill(CellFormat style)
+        private static StyleBase ToFill(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style)
         {
             if (style.Printable == false)
                 return null;
@@ -569,7 +569,7 @@ namespace GrapeCity.Documents.Excel
         /// isDefault is true when there is no fill definition, or when the result is a pattern of
         /// type None. Gradients and solid fills leave isDefault unchanged.
         /// </summary>
-        public static void ApplyFill(CellFormat style, ref bool isDefault, ref StyleBase fill)
+        public static void ApplyFill(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style, ref bool isDefault, ref StyleBase fill)
         {
             var definition = style.Font;
             if (definition != null)
@@ -693,7 +693,7 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        private static CellBorders ToBorders(CellFormat style)
+        private static CellBorders ToBorders(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style)
         {
             if (style.Outlined == false)
                 return null;
@@ -705,7 +705,7 @@ namespace GrapeCity.Documents.Excel
             return result.EdgeFlags == 0 ? null : result;
         }
 
-        public static void ApplyBorder(CellFormat style, CellBorders borders)
+        public static void ApplyBorder(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style, CellBorders borders)
         {
             // Each edge is written only when the source edge exists. ApplyBorderEdge then adds
             // that side to EdgeFlags.
@@ -734,7 +734,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static CellAlignment2 ToAlignment(CellFormat style)
+        private static CellAlignment2 ToAlignment(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style)
         {
             if (style.Embossed == false)
                 return null;
@@ -747,7 +747,7 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static void ApplyAlignment(CellFormat style, CellAlignment2 alignment, bool useDefaults)
+        public static void ApplyAlignment(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style, CellAlignment2 alignment, bool useDefaults)
         {
             if (style.HorizontalAlignment.HasValue)
             {
@@ -793,7 +793,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        public static StyleOverride ToStyleRecord(CellFormat style)
+        public static StyleOverride ToStyleRecord(GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat style)
         {
             if (style == null)
                 return null;

@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             while (a.Read());
         }
 
-        private static ImageData ReadPathShade(JsonReader a, UnknownValueHandler b)
+        private static GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData ReadPathShade(JsonReader a, UnknownValueHandler b)
         {
             // A reader that has just been created reports None. One Read here lets this method be
             // called at the top level of a document as well as for a nested value.
@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 return null;
             }
 
-            ImageData r = new ImageData();
+            GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData r = new GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData();
             // The depth is recorded while the reader is still on StartObject. For example, if
             // StartObject is at depth 2, the properties inside are at depth 3 and the matching
             // EndObject is back at 2.
@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             return r;
         }
 
-        private static void FillPathShade(JsonReader a, ImageData b, UnknownValueHandler c)
+        private static void FillPathShade(JsonReader a, GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData b, UnknownValueHandler c)
         {
             // The loop has the same shape as in FillLinearShade: "continue" advances through the
             // a.Read() in the loop condition.

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Entry point for a whole drawing part. Keys are written in the order the checks appear,
         /// so reordering the blocks changes the output text, though not the JSON meaning.
         /// </summary>
-        public static void WriteVmlDocument(JsonWriter writer, VmlDrawingPart value)
+        public static void WriteVmlDocument(JsonWriter writer, GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlDrawingPart value)
         {
             // A null part produces a bare JSON null rather than an empty object. Callers can tell
             // "no part" apart from "part with no fields".

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 {
     internal partial class VmlJsonReader
     {
-        public static VmlDrawingPart ReadVmlDrawing(JsonReader reader, UnknownValueHandler handler)
+        public static GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlDrawingPart ReadVmlDrawing(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 handler.SkipUnknownValue("SjsCtVmlDrawing", UnknownValueHandler.ReferenceMarkers.StartObjectMarker, reader);
                 return (null);
             }
-            VmlDrawingPart result = new VmlDrawingPart();
+            GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlDrawingPart result = new GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlDrawingPart();
             int startDepth = reader.Depth;
             if (!reader.Read())
             {
@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             return result;
         }
-        private static void FillVmlDrawing(JsonReader reader, VmlDrawingPart target, UnknownValueHandler handler)
+        private static void FillVmlDrawing(JsonReader reader, GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlDrawingPart target, UnknownValueHandler handler)
         {
             do
             {

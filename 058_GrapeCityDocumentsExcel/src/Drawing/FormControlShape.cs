@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       var definition = binding.ModelShape.Definition;
       if (definition.Alignment == null)
-        definition.Alignment = new ChartOptions2();
+        definition.Alignment = new GrapeCity.Documents.Excel.ChartOptions2();
       var options = definition.Alignment;
       // The scale fields are reused to carry the anchor cells: MajorUnit is the row, Minimum the
       // column, MinorUnit the row offset and Maximum the column offset. Primary holds the From

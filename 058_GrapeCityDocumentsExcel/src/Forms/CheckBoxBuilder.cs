@@ -177,7 +177,7 @@ namespace GrapeCity.Documents.Excel.Forms
     /// Every position field is zero and both cell markers are empty. Only MoveWithCells is set, so
     /// the control moves with its cells.
     /// </summary>
-    public override ControlItem BuildClientData(ShapeBounds bounds)
+    public override GrapeCity.Documents.Excel.Drawing.ControlItem BuildClientData(ShapeBounds bounds)
     {
       Drawing.TwoCellAnchor anchor = new Drawing.TwoCellAnchor()
       {
@@ -193,7 +193,7 @@ namespace GrapeCity.Documents.Excel.Forms
         StartRowOffset = new int?(0),
         EndRow = new int?(0)
       };
-      ControlItem item = new ControlItem();
+      GrapeCity.Documents.Excel.Drawing.ControlItem item = new GrapeCity.Documents.Excel.Drawing.ControlItem();
       item.ItemValue = bounds.ZIndex;
       item.Data = shapeData;
       item.Tooltip = this.DisplayName() + " " + bounds.Name;

@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel.Forms
       };
     }
 
-    public override ControlItem BuildClientData(ShapeBounds bounds)
+    public override GrapeCity.Documents.Excel.Drawing.ControlItem BuildClientData(ShapeBounds bounds)
     {
       Drawing.TwoCellAnchor anchor = new Drawing.TwoCellAnchor()
       {
@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Excel.Forms
         EndRow = new int?(0),
         StartRowOffset = new int?(0)
       };
-      ControlItem item = new ControlItem();
+      GrapeCity.Documents.Excel.Drawing.ControlItem item = new GrapeCity.Documents.Excel.Drawing.ControlItem();
       item.ItemValue = bounds.ZIndex;
       item.Data = shapeData;
       item.Tooltip = this.DisplayName() + " " + bounds.Name;

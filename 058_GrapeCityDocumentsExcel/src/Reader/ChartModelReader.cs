@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel.Reader
       };
     }
 
-    private NamedValue ReadDataPoint(DataPoint node) {
+    private NamedValue ReadDataPoint(GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint node) {
       if (node == null) { return null; };
       return new NamedValue()
       {
@@ -1056,7 +1056,7 @@ namespace GrapeCity.Documents.Excel.Reader
           // Index and Extensions stay unset on the inner sets.
           var valueSet = new NamedValueSet()
           {
-            Values = ValueConversions.SelectList<NamedValue, DataPoint>(axisValues.Categories, ReadDataPoint),
+            Values = ValueConversions.SelectList<NamedValue, GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint>(axisValues.Categories, ReadDataPoint),
           };
           groups.Groups.Add(valueSet);
         }

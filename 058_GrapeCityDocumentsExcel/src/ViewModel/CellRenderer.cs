@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           break;
         }
       }
-      List<CellStyleData> list = saveCellDrawEx.Padding.w;
+      List<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> list = saveCellDrawEx.Padding.w;
       DoubleRect leftRect = LayoutSideButtons(Recti, PicWidth, saveCellDrawEx, true, list, selected);
       // The list is reversed so right-side buttons are placed from the outer edge inward, then
       // restored so the shared list keeps its order for the next layout.
@@ -177,9 +177,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Places each button whose side matches, shrinking the rectangle by its width plus a 1-unit
     /// gap, and returns what is left.
     /// </summary>
-    private DoubleRect LayoutSideButtons(DrawingContainer Recti, DoubleRect PicWidth, CellRenderer saveCellDrawEx, bool left, List<CellStyleData> list, bool selected)
+    private DoubleRect LayoutSideButtons(DrawingContainer Recti, DoubleRect PicWidth, CellRenderer saveCellDrawEx, bool left, List<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> list, bool selected)
     {
-      foreach (CellStyleData style in list)
+      foreach (GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style in list)
       {
         double Field;
         // Rotation 0 marks a left-side button; any other value is right-side.
@@ -287,7 +287,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Paints the button background and border, then its caption and icon in a child container
     /// clipped to the button.
     /// </summary>
-    private void DrawButton(CellStyleData style, DoubleRect DashColor, TextElement stringArraya, DrawingContainer Recti, double FillArgbValue, DoubleRect X_, CellRenderer saveCellDrawEx, double iconWidth, double iconHeight)
+    private void DrawButton(GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect DashColor, TextElement stringArraya, DrawingContainer Recti, double FillArgbValue, DoubleRect X_, CellRenderer saveCellDrawEx, double iconWidth, double iconHeight)
     {
       double selectbarwidth = iconWidth;
       double temp;
@@ -456,7 +456,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// <summary>
     /// Draws a plus sign with a square frame inset by 1 on each side.
     /// </summary>
-    private void DrawCollapseIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawCollapseIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2d - iconWidth / 3d / 3d * 2d);
       float y = (float)(X_.Top + X_.Height / 2d);
@@ -514,7 +514,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// <summary>
     /// Draws a minus sign with the same frame, the collapsed counterpart of the plus sign.
     /// </summary>
-    private void DrawExpandIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawExpandIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2d - iconWidth / 3d / 3d * 2d);
       float y = (float)(X_.Top + X_.Height / 2d);
@@ -565,7 +565,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// <summary>
     /// Draws a circle with a cut-out cross, built at eleven-twelfths of the icon size.
     /// </summary>
-    private void DrawCancelIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawCancelIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2.0 - iconWidth / 12.0 * 11.0 / 2.0 / 3.0 * 2.0);
       float y = (float)(X_.Top + X_.Height / 2.0);
@@ -601,7 +601,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// <summary>
     /// Draws a twelve-point filled cross for the clear button.
     /// </summary>
-    private void DrawClearIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawClearIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2d - iconWidth / 6d * 5d / 2d / 3d * 2d);
       float y = (float)(X_.Top + X_.Height / 2d);
@@ -646,7 +646,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Draws the custom image only when the source is a "data:image" URI; the part after the first
     /// comma is decoded as base64.
     /// </summary>
-    private void DrawCustomImage(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawCustomImage(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       double x = X_.Left + 1;
       double y = X_.Top + X_.Height / 2.0 - iconHeight / 2.0;
@@ -675,7 +675,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Draws a filled downward triangle; its height is four-fifths of the width step so it looks
     /// flatter than wide.
     /// </summary>
-    private void DrawDropdownIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawDropdownIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2d - iconWidth / 3d / 3d * 2d);
       float y = (float)(X_.Top + X_.Height / 2d - iconHeight / 3d / 3d * 2d);
@@ -719,7 +719,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// <summary>
     /// The ellipsis is text, sized from the average of two-thirds of the icon width and height.
     /// </summary>
-    private void DrawEllipsisText(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, CellRenderer saveCellDrawEx, double iconWidth, double iconHeight)
+    private void DrawEllipsisText(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, CellRenderer saveCellDrawEx, double iconWidth, double iconHeight)
     {
       double textWidth = iconWidth / 3d * 2d;
       double textHeight = iconHeight / 3d * 2d;
@@ -731,7 +731,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Draws an open chevron pointing left; the start point is right of centre so the point lands
     /// near the middle.
     /// </summary>
-    private void DrawLeftArrow(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawLeftArrow(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2.0 + iconWidth / 6.0 / 3.0 * 2.0);
       float y = (float)(X_.Top + X_.Height / 2.0 - iconHeight / 3.0 / 3.0 * 2.0);
@@ -768,7 +768,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       Recti.Elements.Add(item);
     }
 
-    private void DrawRightArrow(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawRightArrow(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2.0 - iconWidth / 6.0 / 3.0 * 2.0);
       float y = (float)(X_.Top + X_.Height / 2.0 - iconHeight / 3.0 / 3.0 * 2.0);
@@ -808,7 +808,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// <summary>
     /// A single horizontal stroke of two width steps.
     /// </summary>
-    private void DrawMinusIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawMinusIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2d - iconWidth / 3d / 3d * 2d);
       float y = (float)(X_.Top + X_.Height / 2d);
@@ -849,7 +849,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       Recti.Elements.Add(item);
     }
 
-    private void DrawPlusIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawPlusIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2d - iconWidth / 3d / 3d * 2d);
       float y = (float)(X_.Top + X_.Height / 2d);
@@ -894,7 +894,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// <summary>
     /// Checkmark from left, down to the middle step, then up to two steps right.
     /// </summary>
-    private void DrawOkIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawOkIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2d - iconWidth / 3d / 3d * 2d);
       float y = (float)(X_.Top + X_.Height / 2d);
@@ -935,7 +935,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Redo is an arc over two quarter turns from 90 degrees plus an arrow head; undo uses 270
     /// degrees.
     /// </summary>
-    private void DrawRedoIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawRedoIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2.0);
       float y = (float)(X_.Top + X_.Height / 2.0 + iconHeight / 3.0 / 3.0 * 2.0);
@@ -976,7 +976,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       Recti.Elements.Add(item);
     }
 
-    private void DrawUndoIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawUndoIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2.0);
       float y = (float)(X_.Top + X_.Height / 2.0 - iconHeight / 3.0 / 3.0 * 2.0);
@@ -1020,7 +1020,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Magnifier made of a full ellipse of four quarter arcs and a handle starting on the rim at 45
     /// degrees.
     /// </summary>
-    private void DrawSearchIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawSearchIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2d - iconWidth / 8d * 3d / 3d * 2d);
       float y = (float)(X_.Top + X_.Height / 2d - iconHeight / 8d / 3d * 2d);
@@ -1064,7 +1064,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// <summary>
     /// The "]|[" text stands for a separator; the 1-unit drop lines it up with other captions.
     /// </summary>
-    private void DrawSeparatorText(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, CellRenderer saveCellDrawEx, double iconWidth, double iconHeight)
+    private void DrawSeparatorText(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, CellRenderer saveCellDrawEx, double iconWidth, double iconHeight)
     {
       double textWidth = iconWidth / 3d * 2d;
       double textHeight = iconHeight / 3d * 2d;
@@ -1073,7 +1073,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       Recti.Elements.Add(temp);
     }
 
-    private void DrawSpinLeftIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawSpinLeftIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2d + iconWidth / 3d / 3d * 2d);
       float y = (float)(X_.Top + X_.Height / 2d - iconHeight / 3d / 3d * 2d);
@@ -1115,7 +1115,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       Recti.Elements.Add(item);
     }
 
-    private void DrawSpinRightIcon(DoubleRect X_, double availableWidth, CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
+    private void DrawSpinRightIcon(DoubleRect X_, double availableWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, DoubleRect frame, DrawingContainer Recti, double FillArgbValue, double iconWidth, double iconHeight)
     {
       float x = (float)(X_.Left + availableWidth / 2d - iconWidth / 3d / 3d * 2d);
       float y = (float)(X_.Top + X_.Height / 2d - iconHeight / 3d / 3d * 2d);
@@ -1331,7 +1331,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Formats the icon text through the cell's number format; a non-General format that yields
     /// empty text gives no element.
     /// </summary>
-    private TextElement CreateButtonText(CellRenderer saveCellDrawEx, DoubleRect rect, string strText, CellStyleData style, double imageWidth, double imageHeight)
+    private TextElement CreateButtonText(CellRenderer saveCellDrawEx, DoubleRect rect, string strText, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, double imageWidth, double imageHeight)
     {
       string text = strText;
       if (text == null)
@@ -1531,7 +1531,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Caption area is the caption width plus 2; it sits at the right of the button unless icon
     /// placement 0 puts it on the left.
     /// </summary>
-    private DoubleRect GetButtonTextBounds(DoubleRect PicWidth, CellStyleData style, double captionWidth, double iconWidth, double iconHeight)
+    private DoubleRect GetButtonTextBounds(DoubleRect PicWidth, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style, double captionWidth, double iconWidth, double iconHeight)
     {
       captionWidth += 2.0;
       double border;
@@ -1556,7 +1556,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Builds the button caption with the cell's format and left/centre alignment, reusing the same
     /// fit, shrink and overflow rules as string cells.
     /// </summary>
-    private TextElement CreateButtonLabel(CellRenderer saveCellDrawEx, DoubleRect rect, CellStyleData style)
+    private TextElement CreateButtonLabel(CellRenderer saveCellDrawEx, DoubleRect rect, GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData style)
     {
       string text = style.FontColor;
       if (text == null)
