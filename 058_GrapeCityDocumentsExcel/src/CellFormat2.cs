@@ -959,7 +959,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					// A theme font also sets the concrete name that the theme resolves for this
 					// workbook.
-					format.Font.Name = this.themeProvider.ThemeSettings.n[value, this.workbook];
+					format.Font.Name = this.themeProvider.ThemeSettings.FontScheme[value, this.workbook];
 					format.Font.Flags |= FontParts.Name;
 				}
 				format.Font.Flags |= FontParts.Scheme;

@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (CustomViewInfo customView in workbook.vj)
                 {
-                    if (string.Equals(customView.k, viewName, StringComparison.CurrentCultureIgnoreCase))
+                    if (string.Equals(customView.Name, viewName, StringComparison.CurrentCultureIgnoreCase))
                     {
                         return new SheetCustomView(workbook, customView);
                     }
@@ -68,11 +68,11 @@ namespace GrapeCity.Documents.Excel
             // is added.
             foreach (CustomViewInfo customView in workbook.vj)
             {
-                if (string.Equals(customView.k, viewName, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(customView.Name, viewName, StringComparison.OrdinalIgnoreCase))
                 {
                     foreach (IWorksheet2 worksheet in workbook.Worksheets)
                     {
-                        SheetViewOptions cv = FindSheetCustomView(customView.l, worksheet.vt.b);
+                        SheetViewOptions cv = FindSheetCustomView(customView.Id, worksheet.vt.b);
                         if (cv != null)
                         {
                             worksheet.vt.b.Remove(cv);

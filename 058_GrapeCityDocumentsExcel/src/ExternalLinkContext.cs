@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel
     }
 
     /// <summary>The workbook that holds the link's cached sheets and names.</summary>
-    public WorkbookDocument Workbook { get; }
+    public WorkbookDocument Workbook { get; set; }
 
     /// <summary>The linked workbook's file name, without its folder.</summary>
     public string FileName { get; set; }

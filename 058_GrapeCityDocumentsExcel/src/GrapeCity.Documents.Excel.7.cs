@@ -445,7 +445,7 @@ namespace GrapeCity.Documents.Excel
     		this.theme = theme;
     		// Both font sets are checked here because FontSchemeWriter reads them without a null
     		// check.
-    		if (theme.m.Count == 0 || theme.n.qe == null || theme.n.qf == null)
+    		if (theme.ColorScheme.Count == 0 || theme.FontScheme.MajorFont == null || theme.FontScheme.MinorFont == null)
     		{
     			this.useDefault = true;
     			return;
@@ -465,7 +465,7 @@ namespace GrapeCity.Documents.Excel
     	}
     	public override void WriteAttributes(XmlWriterBase writer)
     	{
-    		writer.WriteAttribute("name", this.theme.j);
+    		writer.WriteAttribute("name", this.theme.Name);
     	}
     }
 }
@@ -492,7 +492,7 @@ namespace GrapeCity.Documents.Excel
     	public ColorSchemeWriter(ThemeDefinition theme) : base("clrScheme")
     	{
     		this.theme = theme;
-    		ColorScheme2 scheme = this.theme.m;
+    		ColorScheme2 scheme = this.theme.ColorScheme;
     		if (scheme.colors.Length != 0 && scheme.colors.Length == 12)
     		{
     			// The twelve slots are added in the order the theme schema expects, from dk1 to
@@ -513,7 +513,7 @@ namespace GrapeCity.Documents.Excel
     	}
     	public override void WriteAttributes(XmlWriterBase writer)
     	{
-    		writer.WriteAttribute("name", this.theme.m.Name);
+    		writer.WriteAttribute("name", this.theme.ColorScheme.Name);
     	}
     }
 }
@@ -572,8 +572,8 @@ namespace GrapeCity.Documents.Excel
     {
     	public FontSchemeWriter(ThemeDefinition theme) : base("fontScheme")
     	{
-    		this.Children.Add(new ThemeFontWriter("majorFont", theme.n.qe));
-    		this.Children.Add(new ThemeFontWriter("minorFont", theme.n.qf));
+    		this.Children.Add(new ThemeFontWriter("majorFont", theme.FontScheme.MajorFont));
+    		this.Children.Add(new ThemeFontWriter("minorFont", theme.FontScheme.MinorFont));
     	}
     }
 }

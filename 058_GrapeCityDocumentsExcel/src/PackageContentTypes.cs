@@ -420,7 +420,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (!kv.Key.EndsWith(".bin", System.StringComparison.Ordinal))
                 {
-                    var extension = EmbeddingInfo.a(kv.Key);
+                    var extension = EmbeddingInfo.GetKey(kv.Key);
                     if (defaultContentTypes.TryGetValue(extension, out var memberContentTypeDetails))
                     {
                         // Keyed by extension, so several members with the same extension produce a
@@ -432,7 +432,7 @@ namespace GrapeCity.Documents.Excel
 
             foreach (var mctd in contentTypes.Values)
             {
-                WriteDefault(writer, mctd.d, mctd.e);
+                WriteDefault(writer, mctd.Extension, mctd.ContentType);
             }
         }
 

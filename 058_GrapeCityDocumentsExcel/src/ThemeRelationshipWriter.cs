@@ -15,10 +15,10 @@ namespace GrapeCity.Documents.Excel
         internal static void WriteThemeRelationships(IPackageArchive archive, ThemeDefinition themesPart)
         {
             // With no media there are no image relationships and the rels part is never created.
-            if (themesPart.Media == null || themesPart.Media.Images == null)
+            if (themesPart.Parts == null || themesPart.Parts.PartBlobs == null)
                 return;
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            foreach (KeyValuePair<PartKey, byte[]> entry in themesPart.Media.Images)
+            foreach (KeyValuePair<PartKey, byte[]> entry in themesPart.Parts.PartBlobs)
             {
                 // The image format is parsed from the extension of RelationshipType, with the
                 // leading dot removed, so that extension must match an ImageFileFormat name; a
@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Excel
             xmlWriter.WriteStartElement("Relationships", "http://schemas.openxmlformats.org/package/2006/relationships");
             // This second pass visits the same dictionary, so every Id found here was mapped in
             // the first pass.
-            foreach (KeyValuePair<PartKey, byte[]> entry in themesPart.Media.Images)
+            foreach (KeyValuePair<PartKey, byte[]> entry in themesPart.Parts.PartBlobs)
             {
                 xmlWriter.WriteStartElement("Relationship");
                 xmlWriter.WriteAttributeString("Id", entry.Key.Path);

@@ -110,10 +110,10 @@ namespace GrapeCity.Documents.Excel
                     switch (reader.Value.ToString())
                     {
                         case "headerFont":
-                            theme.FontScheme.MajorFonts.Latin.Typeface = reader.ReadAsString();
+                            theme.FontScheme.MajorFont.Latin.Typeface = reader.ReadAsString();
                             break;
                         case "bodyFont":
-                            theme.FontScheme.MinorFonts.Latin.Typeface = reader.ReadAsString();
+                            theme.FontScheme.MinorFont.Latin.Typeface = reader.ReadAsString();
                             break;
                         case "name":
                             // Only the font scheme name is set here, not the theme name.
@@ -131,8 +131,8 @@ namespace GrapeCity.Documents.Excel
             writer.WritePropertyName(font);
             writer.StartObject();
             writer.WriteProperty("name", theme.FontScheme.Name);
-            writer.WriteProperty("headerFont", theme.FontScheme.MajorFonts.Latin.Typeface);
-            writer.WriteProperty("bodyFont", theme.FontScheme.MinorFonts.Latin.Typeface);
+            writer.WriteProperty("headerFont", theme.FontScheme.MajorFont.Latin.Typeface);
+            writer.WriteProperty("bodyFont", theme.FontScheme.MinorFont.Latin.Typeface);
             writer.EndObject();
         }
 
@@ -148,27 +148,27 @@ namespace GrapeCity.Documents.Excel
             {
                 theme.ColorScheme = defaultTheme.ColorScheme;
             }
-            if (string.IsNullOrEmpty(theme.FontScheme.MajorFonts.Latin.Typeface))
+            if (string.IsNullOrEmpty(theme.FontScheme.MajorFont.Latin.Typeface))
             {
-                theme.FontScheme.MajorFonts.Latin = defaultTheme.FontScheme.MajorFonts.Latin;
+                theme.FontScheme.MajorFont.Latin = defaultTheme.FontScheme.MajorFonts.Latin;
             }
-            if (string.IsNullOrEmpty(theme.FontScheme.MinorFonts.Latin.Typeface))
+            if (string.IsNullOrEmpty(theme.FontScheme.MinorFont.Latin.Typeface))
             {
-                theme.FontScheme.MinorFonts.Latin = defaultTheme.FontScheme.MinorFonts.Latin;
+                theme.FontScheme.MinorFont.Latin = defaultTheme.FontScheme.MinorFonts.Latin;
             }
-            if ((theme.ExtensionList != null) &&
-                (theme.ExtensionList.Items != null) &&
-                (theme.ExtensionList.Items.Count > 0))
+            if ((theme.Extensions != null) &&
+                (theme.Extensions.Extensions != null) &&
+                (theme.Extensions.Extensions.Count > 0))
             {
                 // Only the first extension item is checked; if its theme family lacks a name, id
                 // or vid, the whole extension list is dropped.
                 if (
-                    (String.IsNullOrEmpty(theme.ExtensionList.Items[0].ThemeFamily.Name)) ||
-                    (String.IsNullOrEmpty(theme.ExtensionList.Items[0].ThemeFamily.Id)) ||
-                    (String.IsNullOrEmpty(theme.ExtensionList.Items[0].ThemeFamily.Vid))
+                    (String.IsNullOrEmpty(theme.Extensions.Extensions[0].Relation.RelationId)) ||
+                    (String.IsNullOrEmpty(theme.Extensions.Extensions[0].Relation.ThemeName)) ||
+                    (String.IsNullOrEmpty(theme.Extensions.Extensions[0].Relation.Version))
                     )
                 {
-                    theme.ExtensionList = null;
+                    theme.Extensions = null;
                 }
             }
         }
@@ -373,10 +373,10 @@ namespace GrapeCity.Documents.Excel
             {
                 // New font sets replace any existing ones so that fonts absent from the JSON stay
                 // empty and ApplyThemeDefaults can fill them.
-                theme.FontScheme.MajorFonts = new FontSet();
-                theme.FontScheme.MinorFonts = new FontSet();
+                theme.FontScheme.MajorFont = new FontSet();
+                theme.FontScheme.MinorFont = new FontSet();
 
-                theme.ThemeElements = new ThemeElementSet { Identifier = ThemeDefinition.CreateDefaultIdentifier() };
+                theme.FormatScheme = new ThemeElementSet { Identifier = ThemeDefinition.CreateDefaultIdentifier() };
                 // Loop ends at the EndObject at this depth, so nested objects read by the helpers
                 // do not stop it.
                 var endDepth = reader.Depth;
@@ -397,7 +397,7 @@ namespace GrapeCity.Documents.Excel
                                     theme.Name = themeName == "Office" ? "Office Theme" : themeName;
                                     theme.ColorScheme.Name = themeName;
                                     theme.FontScheme.Name = themeName;
-                                    theme.ThemeElements.Name = themeName;
+                                    theme.FormatScheme.Name = themeName;
                                 }
                                 break;
                             case themeColor:
@@ -410,19 +410,19 @@ namespace GrapeCity.Documents.Excel
                                 break;
                             case headingFont:
                                 reader.Read();
-                                theme.FontScheme.MajorFonts.Latin.Typeface = reader.Value as string;
+                                theme.FontScheme.MajorFont.Latin.Typeface = reader.Value as string;
                                 break;
                             case bodyFont:
                                 reader.Read();
-                                theme.FontScheme.MinorFonts.Latin.Typeface = reader.Value as string;
+                                theme.FontScheme.MinorFont.Latin.Typeface = reader.Value as string;
                                 break;
                             case headingFontList:
                                 reader.Read();
-                                theme.FontScheme.MajorFonts.Supplements = GetFontList(reader);
+                                theme.FontScheme.MajorFont.Supplements = GetFontList(reader);
                                 break;
                             case bodyFontList:
                                 reader.Read();
-                                theme.FontScheme.MinorFonts.Supplements = GetFontList(reader);
+                                theme.FontScheme.MinorFont.Supplements = GetFontList(reader);
                                 break;
                             case font:
                                 {

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel
             // This writes the prefix declaration explicitly on the root, so later elements passed
             // a null namespace resolve "a" to the drawing namespace.
             writer.WriteAttributeString(XmlnsName, DrawingPrefix, null, "http://schemas.openxmlformats.org/drawingml/2006/main");
-            writer.WriteAttributeString("name", theme.j);
+            writer.WriteAttributeString("name", theme.Name);
 
             // The color scheme, font scheme and format scheme must be written in this order inside
             // themeElements.
@@ -49,9 +49,9 @@ namespace GrapeCity.Documents.Excel
             writer.WriteStartElement(DrawingPrefix, "objectDefaults", null);
             // k is raw XML inserted unescaped inside objectDefaults, which is still written when k
             // is empty.
-            if (!string.IsNullOrEmpty(theme.k))
+            if (!string.IsNullOrEmpty(theme.ObjectDefaults))
             {
-                writer.WriteRaw(theme.k);
+                writer.WriteRaw(theme.ObjectDefaults);
             }
             writer.WriteEndElement();
 
@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
 
     private static void WriteExtensionList(XmlWriter writer, ThemeDefinition theme)
     {
-      var extensionList = theme.l;
+      var extensionList = theme.Extensions;
       // A null or empty list leaves extLst empty. Each entry keeps its list position.
       if (extensionList != null && extensionList.Extensions != null && extensionList.Extensions.Count > 0)
       {
@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel
     private static void WriteFormatScheme(XmlWriter writer, ThemeDefinition theme)
     {
         writer.WriteStartElement(DrawingPrefix, "fmtScheme", null);
-        var formatScheme = theme.o;
+        var formatScheme = theme.FormatScheme;
         // With no format scheme, an empty fmtScheme element is still written.
         if (formatScheme != null)
         {
@@ -117,21 +117,21 @@ namespace GrapeCity.Documents.Excel
         writer.WriteStartElement(DrawingPrefix, "fontScheme", null);
         // theme.n is dereferenced without a null check here, so the null-conditional checks below
         // only guard qe and qf.
-        writer.WriteAttributeString("name", theme.n.qd);
+        writer.WriteAttributeString("name", theme.FontScheme.Name);
 
         writer.WriteStartElement(DrawingPrefix, "majorFont", null);
         // When qe or qf is null, the majorFont or minorFont element is still written, but it stays
         // empty.
-        if (theme.n?.qe != null)
+        if (theme.FontScheme?.MajorFont != null)
         {
-            WriteFontSet(writer, theme.n.qe);
+            WriteFontSet(writer, theme.FontScheme.MajorFont);
         }
         writer.WriteEndElement();
         
         writer.WriteStartElement(DrawingPrefix, "minorFont", null);
-        if (theme.n?.qf != null)
+        if (theme.FontScheme?.MinorFont != null)
         {
-            WriteFontSet(writer, theme.n.qf);
+            WriteFontSet(writer, theme.FontScheme.MinorFont);
         }
         writer.WriteEndElement();
                 
@@ -173,8 +173,8 @@ namespace GrapeCity.Documents.Excel
     {
         writer.WriteStartElement(DrawingPrefix, "clrScheme", null);
         // theme.m is dereferenced before any check, so a null color scheme throws here.
-        writer.WriteAttributeString("name", theme.m.Name);
-        ColorScheme2 clrScheme = theme.m;
+        writer.WriteAttributeString("name", theme.ColorScheme.Name);
+        ColorScheme2 clrScheme = theme.ColorScheme;
         // The twelve slots are written only when the array holds exactly twelve entries. Otherwise
         // clrScheme is written with just its name and no children. The slot order below, dark and
         // light pairs, then accents, then hyperlink colors, is the order the element expects.

@@ -14,17 +14,17 @@ namespace GrapeCity.Documents.Excel
     {
       // The constructor applies the Office definition first and clears IsBuiltIn, so the theme is
       // writable while the parts below are assigned.
-      var themeObj = new Theme(themeSupplement.j);
+      var themeObj = new Theme(themeSupplement.Name);
        
       //Create ThemeColorScheme
       ThemeColorSchemeImpl colorScheme = new ThemeColorSchemeImpl();
-      colorScheme.SchemeName = themeSupplement.m.Name;
+      colorScheme.SchemeName = themeSupplement.ColorScheme.Name;
 
       // Color slots are filled in definition order, and position i is taken as the ThemeColor
       // value i.
-      for (int i = 0; i < themeSupplement.m.colors.Length; i++)
+      for (int i = 0; i < themeSupplement.ColorScheme.colors.Length; i++)
       {
-        var color = themeSupplement.m.colors[i];
+        var color = themeSupplement.ColorScheme.colors[i];
 
         if (color.fj)
         {
@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Excel
 
       //Create ThemeFontScheme
       themeObj.ThemeFontScheme = new ThemeFontSchemeImpl();
-      ((ThemeFontSchemeImpl)themeObj.ThemeFontScheme).SchemeName = themeSupplement.n.Name;
+      ((ThemeFontSchemeImpl)themeObj.ThemeFontScheme).SchemeName = themeSupplement.FontScheme.Name;
 
       // The variable named minorFonts holds the major set, and majorFonts holds the minor set. The
       // data is mapped correctly; only the local names are swapped.
@@ -52,53 +52,53 @@ namespace GrapeCity.Documents.Excel
       // The Latin slot is replaced with a new font, while EastAsian and ComplexScript reuse the
       // ones the constructor created.
       minorFonts[FontLanguageIndex.Latin] = new ThemeFontImpl(FontLanguageIndex.Latin);
-      ((ThemeFontImpl)minorFonts[FontLanguageIndex.Latin]).Typeface = themeSupplement.n.MajorFont.Latin.Typeface;
-      ((ThemeFontImpl)minorFonts[FontLanguageIndex.Latin]).Panose = themeSupplement.n.MajorFont.Latin.Panose;
+      ((ThemeFontImpl)minorFonts[FontLanguageIndex.Latin]).Typeface = themeSupplement.FontScheme.MajorFont.Latin.Typeface;
+      ((ThemeFontImpl)minorFonts[FontLanguageIndex.Latin]).Panose = themeSupplement.FontScheme.MajorFont.Latin.Panose;
 
-      ((ThemeFontImpl)minorFonts[FontLanguageIndex.EastAsian]).Typeface = themeSupplement.n.MajorFont.EastAsian.Typeface;
-      ((ThemeFontImpl)minorFonts[FontLanguageIndex.EastAsian]).Panose = themeSupplement.n.MajorFont.EastAsian.Panose;
+      ((ThemeFontImpl)minorFonts[FontLanguageIndex.EastAsian]).Typeface = themeSupplement.FontScheme.MajorFont.EastAsian.Typeface;
+      ((ThemeFontImpl)minorFonts[FontLanguageIndex.EastAsian]).Panose = themeSupplement.FontScheme.MajorFont.EastAsian.Panose;
 
-      ((ThemeFontImpl)minorFonts[FontLanguageIndex.ComplexScript]).Typeface = themeSupplement.n.MajorFont.ComplexScript.Typeface;
-      ((ThemeFontImpl)minorFonts[FontLanguageIndex.ComplexScript]).Panose = themeSupplement.n.MajorFont.ComplexScript.Panose;
+      ((ThemeFontImpl)minorFonts[FontLanguageIndex.ComplexScript]).Typeface = themeSupplement.FontScheme.MajorFont.ComplexScript.Typeface;
+      ((ThemeFontImpl)minorFonts[FontLanguageIndex.ComplexScript]).Panose = themeSupplement.FontScheme.MajorFont.ComplexScript.Panose;
 
       ((ThemeFontSchemeImpl)themeObj.ThemeFontScheme).Major = minorFonts;
 
-      if (themeSupplement.n.MajorFont.Supplements!=null)
+      if (themeSupplement.FontScheme.MajorFont.Supplements!=null)
       {
         minorFonts.supplementalFonts = new List<ScriptFont>();
-        for (int i = 0; i < themeSupplement.n.MajorFont.Supplements.Count; i++)
+        for (int i = 0; i < themeSupplement.FontScheme.MajorFont.Supplements.Count; i++)
         {
-          minorFonts.supplementalFonts.Add(themeSupplement.n.MajorFont.Supplements[i].Clone());
+          minorFonts.supplementalFonts.Add(themeSupplement.FontScheme.MajorFont.Supplements[i].Clone());
         }
       }
 
       ThemeFontsImpl majorFonts = new ThemeFontsImpl();
       majorFonts[FontLanguageIndex.Latin] = new ThemeFontImpl(FontLanguageIndex.Latin);
-      ((ThemeFontImpl)majorFonts[FontLanguageIndex.Latin]).Typeface = themeSupplement.n.MinorFont.Latin.Typeface;
-      ((ThemeFontImpl)majorFonts[FontLanguageIndex.Latin]).Panose = themeSupplement.n.MinorFont.Latin.Panose;
+      ((ThemeFontImpl)majorFonts[FontLanguageIndex.Latin]).Typeface = themeSupplement.FontScheme.MinorFont.Latin.Typeface;
+      ((ThemeFontImpl)majorFonts[FontLanguageIndex.Latin]).Panose = themeSupplement.FontScheme.MinorFont.Latin.Panose;
 
-      ((ThemeFontImpl)majorFonts[FontLanguageIndex.EastAsian]).Typeface = themeSupplement.n.MinorFont.EastAsian.Typeface;
-      ((ThemeFontImpl)majorFonts[FontLanguageIndex.EastAsian]).Panose = themeSupplement.n.MinorFont.EastAsian.Panose;
+      ((ThemeFontImpl)majorFonts[FontLanguageIndex.EastAsian]).Typeface = themeSupplement.FontScheme.MinorFont.EastAsian.Typeface;
+      ((ThemeFontImpl)majorFonts[FontLanguageIndex.EastAsian]).Panose = themeSupplement.FontScheme.MinorFont.EastAsian.Panose;
 
-      ((ThemeFontImpl)majorFonts[FontLanguageIndex.ComplexScript]).Typeface = themeSupplement.n.MinorFont.ComplexScript.Typeface;
-      ((ThemeFontImpl)majorFonts[FontLanguageIndex.ComplexScript]).Panose = themeSupplement.n.MinorFont.ComplexScript.Panose;
+      ((ThemeFontImpl)majorFonts[FontLanguageIndex.ComplexScript]).Typeface = themeSupplement.FontScheme.MinorFont.ComplexScript.Typeface;
+      ((ThemeFontImpl)majorFonts[FontLanguageIndex.ComplexScript]).Panose = themeSupplement.FontScheme.MinorFont.ComplexScript.Panose;
 
-      if (themeSupplement.n.MinorFont.Supplements!=null)
+      if (themeSupplement.FontScheme.MinorFont.Supplements!=null)
       {
         majorFonts.supplementalFonts = new List<ScriptFont>();
-        for (int i = 0; i < themeSupplement.n.MinorFont.Supplements.Count; i++)
+        for (int i = 0; i < themeSupplement.FontScheme.MinorFont.Supplements.Count; i++)
         {
-          majorFonts.supplementalFonts.Add(themeSupplement.n.MinorFont.Supplements[i].Clone());
+          majorFonts.supplementalFonts.Add(themeSupplement.FontScheme.MinorFont.Supplements[i].Clone());
         }
       }
       ((ThemeFontSchemeImpl)themeObj.ThemeFontScheme).Minor = majorFonts;
 
-      themeObj.Extension = themeSupplement.o.Clone();
+      themeObj.Extension = themeSupplement.FormatScheme.Clone();
 
-      themeObj.usages = themeSupplement.l.Clone();
+      themeObj.usages = themeSupplement.Extensions.Clone();
 
       // The built-in flag is applied last, because every setter above throws once it is true.
-      themeObj.IsBuiltIn = themeSupplement.p;
+      themeObj.IsBuiltIn = themeSupplement.IsBuiltIn;
       return themeObj;
     }
 
@@ -106,15 +106,15 @@ namespace GrapeCity.Documents.Excel
       {
           // The name is set before IsBuiltIn is changed, so the target theme must not already be
           // built-in.
-          themeObj.Name = themeSupplement.j;
+          themeObj.Name = themeSupplement.Name;
 
           //Create ThemeColorScheme
           ThemeColorSchemeImpl colorScheme = new ThemeColorSchemeImpl();
-          colorScheme.SchemeName = themeSupplement.m.Name;
+          colorScheme.SchemeName = themeSupplement.ColorScheme.Name;
 
-          for (int i = 0; i < themeSupplement.m.colors.Length; i++)
+          for (int i = 0; i < themeSupplement.ColorScheme.colors.Length; i++)
           {
-              var color = themeSupplement.m.colors[i];
+              var color = themeSupplement.ColorScheme.colors[i];
 
               if (color.fj)
               {
@@ -131,61 +131,61 @@ namespace GrapeCity.Documents.Excel
 
           //Create ThemeFontScheme
           themeObj.ThemeFontScheme = new ThemeFontSchemeImpl();
-          ((ThemeFontSchemeImpl)themeObj.ThemeFontScheme).SchemeName = themeSupplement.n.Name;
+          ((ThemeFontSchemeImpl)themeObj.ThemeFontScheme).SchemeName = themeSupplement.FontScheme.Name;
 
           // As in FromDefinition, minorFonts holds the major set and majorFonts holds the minor
           // set.
           ThemeFontsImpl minorFonts = new ThemeFontsImpl();
 
           minorFonts[FontLanguageIndex.Latin] = new ThemeFontImpl(FontLanguageIndex.Latin);
-          ((ThemeFontImpl)minorFonts[FontLanguageIndex.Latin]).Typeface = themeSupplement.n.MajorFont.Latin.Typeface;
-          ((ThemeFontImpl)minorFonts[FontLanguageIndex.Latin]).Panose = themeSupplement.n.MajorFont.Latin.Panose;
+          ((ThemeFontImpl)minorFonts[FontLanguageIndex.Latin]).Typeface = themeSupplement.FontScheme.MajorFont.Latin.Typeface;
+          ((ThemeFontImpl)minorFonts[FontLanguageIndex.Latin]).Panose = themeSupplement.FontScheme.MajorFont.Latin.Panose;
 
-          ((ThemeFontImpl)minorFonts[FontLanguageIndex.EastAsian]).Typeface = themeSupplement.n.MajorFont.EastAsian.Typeface;
-          ((ThemeFontImpl)minorFonts[FontLanguageIndex.EastAsian]).Panose = themeSupplement.n.MajorFont.EastAsian.Panose;
+          ((ThemeFontImpl)minorFonts[FontLanguageIndex.EastAsian]).Typeface = themeSupplement.FontScheme.MajorFont.EastAsian.Typeface;
+          ((ThemeFontImpl)minorFonts[FontLanguageIndex.EastAsian]).Panose = themeSupplement.FontScheme.MajorFont.EastAsian.Panose;
 
-          ((ThemeFontImpl)minorFonts[FontLanguageIndex.ComplexScript]).Typeface = themeSupplement.n.MajorFont.ComplexScript.Typeface;
-          ((ThemeFontImpl)minorFonts[FontLanguageIndex.ComplexScript]).Panose = themeSupplement.n.MajorFont.ComplexScript.Panose;
+          ((ThemeFontImpl)minorFonts[FontLanguageIndex.ComplexScript]).Typeface = themeSupplement.FontScheme.MajorFont.ComplexScript.Typeface;
+          ((ThemeFontImpl)minorFonts[FontLanguageIndex.ComplexScript]).Panose = themeSupplement.FontScheme.MajorFont.ComplexScript.Panose;
 
           ((ThemeFontSchemeImpl)themeObj.ThemeFontScheme).Major = minorFonts;
 
-          if (themeSupplement.n.MajorFont.Supplements != null)
+          if (themeSupplement.FontScheme.MajorFont.Supplements != null)
           {
               minorFonts.supplementalFonts = new List<ScriptFont>();
-              for (int i = 0; i < themeSupplement.n.MajorFont.Supplements.Count; i++)
+              for (int i = 0; i < themeSupplement.FontScheme.MajorFont.Supplements.Count; i++)
               {
-                  minorFonts.supplementalFonts.Add(themeSupplement.n.MajorFont.Supplements[i].Clone());
+                  minorFonts.supplementalFonts.Add(themeSupplement.FontScheme.MajorFont.Supplements[i].Clone());
               }
           }
 
           ThemeFontsImpl majorFonts = new ThemeFontsImpl();
           majorFonts[FontLanguageIndex.Latin] = new ThemeFontImpl(FontLanguageIndex.Latin);
-          ((ThemeFontImpl)majorFonts[FontLanguageIndex.Latin]).Typeface = themeSupplement.n.MinorFont.Latin.Typeface;
-          ((ThemeFontImpl)majorFonts[FontLanguageIndex.Latin]).Panose = themeSupplement.n.MinorFont.Latin.Panose;
+          ((ThemeFontImpl)majorFonts[FontLanguageIndex.Latin]).Typeface = themeSupplement.FontScheme.MinorFont.Latin.Typeface;
+          ((ThemeFontImpl)majorFonts[FontLanguageIndex.Latin]).Panose = themeSupplement.FontScheme.MinorFont.Latin.Panose;
 
-          ((ThemeFontImpl)majorFonts[FontLanguageIndex.EastAsian]).Typeface = themeSupplement.n.MinorFont.EastAsian.Typeface;
-          ((ThemeFontImpl)majorFonts[FontLanguageIndex.EastAsian]).Panose = themeSupplement.n.MinorFont.EastAsian.Panose;
+          ((ThemeFontImpl)majorFonts[FontLanguageIndex.EastAsian]).Typeface = themeSupplement.FontScheme.MinorFont.EastAsian.Typeface;
+          ((ThemeFontImpl)majorFonts[FontLanguageIndex.EastAsian]).Panose = themeSupplement.FontScheme.MinorFont.EastAsian.Panose;
 
-          ((ThemeFontImpl)majorFonts[FontLanguageIndex.ComplexScript]).Typeface = themeSupplement.n.MinorFont.ComplexScript.Typeface;
-          ((ThemeFontImpl)majorFonts[FontLanguageIndex.ComplexScript]).Panose = themeSupplement.n.MinorFont.ComplexScript.Panose;
+          ((ThemeFontImpl)majorFonts[FontLanguageIndex.ComplexScript]).Typeface = themeSupplement.FontScheme.MinorFont.ComplexScript.Typeface;
+          ((ThemeFontImpl)majorFonts[FontLanguageIndex.ComplexScript]).Panose = themeSupplement.FontScheme.MinorFont.ComplexScript.Panose;
 
-          if (themeSupplement.n.MinorFont.Supplements != null)
+          if (themeSupplement.FontScheme.MinorFont.Supplements != null)
           {
               majorFonts.supplementalFonts = new List<ScriptFont>();
-              for (int i = 0; i < themeSupplement.n.MinorFont.Supplements.Count; i++)
+              for (int i = 0; i < themeSupplement.FontScheme.MinorFont.Supplements.Count; i++)
               {
-                  majorFonts.supplementalFonts.Add(themeSupplement.n.MinorFont.Supplements[i].Clone());
+                  majorFonts.supplementalFonts.Add(themeSupplement.FontScheme.MinorFont.Supplements[i].Clone());
               }
           }
           ((ThemeFontSchemeImpl)themeObj.ThemeFontScheme).Minor = majorFonts;
 
-          themeObj.Extension = themeSupplement.o.Clone();
+          themeObj.Extension = themeSupplement.FormatScheme.Clone();
 
-          themeObj.usages = themeSupplement.l.Clone();
+          themeObj.usages = themeSupplement.Extensions.Clone();
 
           // This is set last so that the target is writable while all the parts above are
           // replaced.
-          themeObj.IsBuiltIn = themeSupplement.p;
+          themeObj.IsBuiltIn = themeSupplement.IsBuiltIn;
       }
 
 
@@ -195,20 +195,20 @@ namespace GrapeCity.Documents.Excel
       /// </summary>
       internal static ThemeDefinition ToDefinition(ITheme theme)
         {
-          var themeSupplement = new ThemeDefinition { j = theme.Name };
+          var themeSupplement = new ThemeDefinition { Name = theme.Name };
 
           //Create ColorScheme2 Object
           var colorScheme = new ColorScheme2();
           PopulateThemeColorScheme(colorScheme, theme.ThemeColorScheme);
-          themeSupplement.m = colorScheme;
+          themeSupplement.ColorScheme = colorScheme;
 
           //Create FontScheme Object
           var fontScheme = new FontScheme();
           PopulateThemeFontScheme(fontScheme, theme.ThemeFontScheme);
-          themeSupplement.n = fontScheme;
+          themeSupplement.FontScheme = fontScheme;
 
-          themeSupplement.o = ((Theme)theme).Extension.Clone();
-          themeSupplement.l = ((Theme)theme).usages.Clone();
+          themeSupplement.FormatScheme = ((Theme)theme).Extension.Clone();
+          themeSupplement.Extensions = ((Theme)theme).usages.Clone();
           return themeSupplement;
         }
 

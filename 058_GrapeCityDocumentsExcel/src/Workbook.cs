@@ -1251,7 +1251,7 @@ namespace GrapeCity.Documents.Excel
 
     private void UpdateExcelLink(int index, IWorkbook sourceWorkbook)
     {
-      ((WorkbookDocument) this.WorkbookModel).ExternalLinks[index].LinkedWorkbook = ((Workbook) sourceWorkbook).WorkbookModel as WorkbookDocument;
+      ((WorkbookDocument) this.WorkbookModel).ExternalLinks[index].Workbook = ((Workbook) sourceWorkbook).WorkbookModel as WorkbookDocument;
       this.Dirty();
     }
 

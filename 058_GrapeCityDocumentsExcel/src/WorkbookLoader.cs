@@ -529,44 +529,44 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (reader.LocalName == "name")
                                 {
-                                    view.k = reader.ReadContentAsString();
+                                    view.Name = reader.ReadContentAsString();
                                 }
                                 if (reader.LocalName == "guid")
                                 {
-                                    view.l = reader.ReadContentAsString();
+                                    view.Id = reader.ReadContentAsString();
                                 }
                                 else if (reader.LocalName == "maximized")
                                 {
-                                    view.p = reader.ReadContentAsBoolean();
+                                    view.Maximized = reader.ReadContentAsBoolean();
                                 }
                                 else if (reader.LocalName == "includePrintSettings")
                                 {
-                                    view.n = reader.ReadContentAsBoolean();
+                                    view.PrintSettings = reader.ReadContentAsBoolean();
                                 }
                                 else if (reader.LocalName == "includeHiddenRowCol")
                                 {
-                                    view.m = reader.ReadContentAsBoolean();
+                                    view.RowColSettings = reader.ReadContentAsBoolean();
                                 }
                                 else if (reader.LocalName == "activeSheetId")
                                 {
-                                    view.o = reader.ReadContentAsInt();
+                                    view.ActiveSheetId = reader.ReadContentAsInt();
                                 }
                                 else if (reader.LocalName == "xWindow")
                                 {
-                                    view.q = reader.ReadContentAsInt();
+                                    view.XWindow = reader.ReadContentAsInt();
                                 }
                                 else if (reader.LocalName == "yWindow")
                                 {
-                                    view.r = reader.ReadContentAsInt();
+                                    view.YWindow = reader.ReadContentAsInt();
                                 }
                                 else if (reader.LocalName == "windowWidth")
                                 {
                                     // uint.Parse throws on negative or non-numeric sizes.
-                                    view.s = uint.Parse(reader.ReadContentAsString());
+                                    view.WindowWidth = uint.Parse(reader.ReadContentAsString());
                                 }
                                 else if (reader.LocalName == "windowHeight")
                                 {
-                                    view.t = uint.Parse(reader.ReadContentAsString());
+                                    view.WindowHeight = uint.Parse(reader.ReadContentAsString());
                                 }
                             } while (reader.MoveToNextAttribute());
                         }

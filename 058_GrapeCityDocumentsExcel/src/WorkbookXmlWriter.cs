@@ -155,19 +155,19 @@ namespace GrapeCity.Documents.Excel
         foreach (var customView in customViews)
         {
           writer.WriteStartElement("customWorkbookView");
-          writer.WriteAttributeString("name", customView.k);
-          writer.WriteAttributeString("guid", customView.l);
-          if (!customView.n)
+          writer.WriteAttributeString("name", customView.Name);
+          writer.WriteAttributeString("guid", customView.Id);
+          if (!customView.PrintSettings)
             writer.WriteAttributeString("includePrintSettings", "0");
-          if (!customView.m)
+          if (!customView.RowColSettings)
             writer.WriteAttributeString("includeHiddenRowCol", "0");
-          if (customView.p)
+          if (customView.Maximized)
             writer.WriteAttributeString("maximized", "1");
-          writer.WriteAttributeString("xWindow", customView.q.ToString());
-          writer.WriteAttributeString("yWindow", customView.r.ToString());
-          writer.WriteAttributeString("windowWidth", customView.s.ToString());
-          writer.WriteAttributeString("windowHeight", customView.t.ToString());
-          writer.WriteAttributeString("activeSheetId", customView.o.ToString());
+          writer.WriteAttributeString("xWindow", customView.XWindow.ToString());
+          writer.WriteAttributeString("yWindow", customView.YWindow.ToString());
+          writer.WriteAttributeString("windowWidth", customView.WindowWidth.ToString());
+          writer.WriteAttributeString("windowHeight", customView.WindowHeight.ToString());
+          writer.WriteAttributeString("activeSheetId", customView.ActiveSheetId.ToString());
           writer.WriteEndElement();
         }
         writer.WriteEndElement();

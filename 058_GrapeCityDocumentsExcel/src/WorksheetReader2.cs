@@ -5824,7 +5824,7 @@ namespace GrapeCity.Documents.Excel
 					case "http://schemas.openxmlformats.org/officeDocument/2006/relationships/package":
 					case "http://schemas.openxmlformats.org/officeDocument/2006/relationships/oleObject":
 						{
-							string embeddingName = EmbeddingInfo.a(relationship.Target);
+							string embeddingName = EmbeddingInfo.GetKey(relationship.Target);
 							RegisterEmbedding(sheet, relationship, embeddingName);
 							break;
 						}
@@ -5872,11 +5872,11 @@ namespace GrapeCity.Documents.Excel
 			{
 				embedding = new EmbeddingInfo
 				{
-					d = name
+					Extension = name
 				};
 				embeddings.Add(name, embedding);
 			}
-			embedding.f = relationship.Type == "http://schemas.openxmlformats.org/officeDocument/2006/relationships/package";
+			embedding.IsPackage = relationship.Type == "http://schemas.openxmlformats.org/officeDocument/2006/relationships/package";
 		}
 
 		/// <summary>

@@ -967,7 +967,7 @@ namespace GrapeCity.Documents.Excel
                     current.Scheme = value;
                     if (value != ThemeFont.None)
                     {
-                        current.Name = themeProvider.ThemeSettings.n[value, workbook];
+                        current.Name = themeProvider.ThemeSettings.FontScheme[value, workbook];
                         current.Flags |= FontParts.Name;
                     }
                     current.Flags |= FontParts.Scheme;
