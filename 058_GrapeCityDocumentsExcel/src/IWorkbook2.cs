@@ -85,6 +85,7 @@ namespace GrapeCity.Documents.Excel
         int SheetCount { get; }
 
         bool IsExporting { get; }
+        bool HasSheetData { get; }
 
         bool IsPrinting { get; }
 

@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Excel
       this.culture = CultureInfo.CurrentCulture;
       this.implProvider = provider;
       this.WorkbookModel = this.NewImpl();
-      this.WorkbookModel.CreateSheet(-1, true, false);
+      this.WorkbookModel.GetSheet(-1, true, false);
     }
 
     internal Workbook Clone()
@@ -830,11 +830,11 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        return WorkbookDocument.TagSerializer;
+        return WorkbookDocument.SharedJsonSerializer;
       }
       set
       {
-        WorkbookDocument.TagSerializer = value;
+        WorkbookDocument.SharedJsonSerializer = value;
       }
     }
 
@@ -842,11 +842,11 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        return WorkbookDocument.ValueSerializer;
+        return WorkbookDocument.JsonSerializer;
       }
       set
       {
-        WorkbookDocument.ValueSerializer = value;
+        WorkbookDocument.JsonSerializer = value;
       }
     }
 
@@ -854,11 +854,11 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        return WorkbookDocument.RequestHandler;
+        return WorkbookDocument.WebRequestHandler;
       }
       set
       {
-        WorkbookDocument.RequestHandler = value;
+        WorkbookDocument.WebRequestHandler = value;
       }
     }
 
@@ -1091,19 +1091,19 @@ namespace GrapeCity.Documents.Excel
       if (canOverride)
       {
         IList<FunctionCallInfo> removed;
-        FunctionRegistry.Functions.TryRemove(upperInvariant, out removed);
+        GrapeCity.Documents.Excel.Functions.FunctionTable.ByName.TryRemove(upperInvariant, out removed);
       }
-      else if (FunctionRegistry.Functions.ContainsKey(upperInvariant))
+      else if (GrapeCity.Documents.Excel.Functions.FunctionTable.ByName.ContainsKey(upperInvariant))
         throw new ArgumentException(ResourceStrings.ExceptionFormulaNameExists2);
       IList<FunctionCallInfo> valueOrDefault;
-      if (!FunctionRegistry.Functions.TryGetValue(upperInvariant, out valueOrDefault))
+      if (!GrapeCity.Documents.Excel.Functions.FunctionTable.ByName.TryGetValue(upperInvariant, out valueOrDefault))
       {
         valueOrDefault = (IList<FunctionCallInfo>) new List<FunctionCallInfo>();
-        FunctionRegistry.Functions.GetOrAdd(upperInvariant, valueOrDefault);
+        GrapeCity.Documents.Excel.Functions.FunctionTable.ByName.GetOrAdd(upperInvariant, valueOrDefault);
         // The volatile flag is recorded only when a name is first registered. Later overloads
         // added under the same name do not change it.
         if (func.IsVolatile)
-          FunctionRegistry.VolatileFunctions.Add(upperInvariant);
+          GrapeCity.Documents.Excel.Functions.FunctionTable.VolatileFunctions.Add(upperInvariant);
       }
       valueOrDefault.Add((FunctionCallInfo) func);
     }
@@ -1147,7 +1147,7 @@ namespace GrapeCity.Documents.Excel
       if (this.WorkbookModel.IsPrinting)
         return (Worksheet2) null;
       bool sheetsEmpty = this.WorkbookModel.ActiveSheet == null;
-      IWorksheet2 sheet = this.WorkbookModel.CreateSheet(index, true, hidden);
+      IWorksheet2 sheet = this.WorkbookModel.GetSheet(index, true, hidden);
       if (hidden)
         sheet.IsHidden = true;
       Worksheet2 worksheet = new Worksheet2(sheet);
@@ -1217,7 +1217,7 @@ namespace GrapeCity.Documents.Excel
       // enumeration starts.
       impl.LoadExternalLinks();
       for (int i = 0; i < impl.ExternalLinks.Count; ++i)
-        yield return impl.GetExternalLinkName(i, false, (string) null);
+        yield return impl.GetLinkName(i, false, (string) null);
     }
 
     public void UpdateExcelLinks()
@@ -1241,7 +1241,7 @@ namespace GrapeCity.Documents.Excel
       // Only the first link whose name matches is updated. An unmatched name does nothing.
       for (int index = 0; index < impl.ExternalLinks.Count; ++index)
       {
-        if (impl.GetExternalLinkName(index, false, (string) null) == name)
+        if (impl.GetLinkName(index, false, (string) null) == name)
         {
           this.UpdateExcelLink(index, sourceWorkbook);
           break;
@@ -1612,7 +1612,7 @@ namespace GrapeCity.Documents.Excel
       IWorkbook2 model = this.NewImpl();
       model.LayoutFlags = this.WorkbookModel.LayoutFlags;
       this.WorkbookModel = model;
-      this.WorkbookModel.CreateSheet(-1, true, false);
+      this.WorkbookModel.GetSheet(-1, true, false);
       (this.ActiveSheet as Worksheet2).LoadCsv(a, b);
     }
 
@@ -2457,7 +2457,7 @@ namespace GrapeCity.Documents.Excel
       bool flag = false;
       try
       {
-        WorkbookDocument.RegisterLicense(key, callingAssembly);
+        WorkbookDocument.SetLicense(key, callingAssembly);
       }
       catch
       {
@@ -2504,12 +2504,12 @@ namespace GrapeCity.Documents.Excel
 
     internal FormatRecord GetNamedEntry(string a)
     {
-      return this.impl.GetFormatRecord(a);
+      return this.impl.FindFormatRecord(a);
     }
 
     internal FormatRecord GetEntryByIndex(int a)
     {
-      return this.impl.GetFormatRecord(a);
+      return this.impl.FindFormatRecord(a);
     }
 
     internal bool TrySetNamedEntry(string a, FormatRecord b)

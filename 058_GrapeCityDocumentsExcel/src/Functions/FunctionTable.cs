@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -14,14 +15,17 @@ namespace GrapeCity.Documents.Excel.Functions
     internal static class FunctionTable
     {
         private static readonly object sync = new object();
-        private static Dictionary<string, List<FunctionCallInfo>> byName;
+        private static ConcurrentDictionary<string, IList<FunctionCallInfo>> byName;
         private static HashSet<string> rangeFunctions;
 
-        /// <summary>Kernels by upper-case name.</summary>
-        public static Dictionary<string, List<FunctionCallInfo>> ByName
+        /// <summary>Kernels by upper-case name; the workbook's custom functions go in here too.</summary>
+        public static ConcurrentDictionary<string, IList<FunctionCallInfo>> ByName
         {
             get { EnsureLoaded(); return byName; }
         }
+
+        /// <summary>Names of the custom functions registered as volatile.</summary>
+        public static HashSet<string> VolatileFunctions { get; } = new HashSet<string>(StringComparer.Ordinal);
 
         /// <summary>Names of the functions whose result is a range reference (OFFSET, INDEX ...).</summary>
         public static HashSet<string> RangeFunctions
@@ -35,7 +39,7 @@ namespace GrapeCity.Documents.Excel.Functions
             {
                 if (byName != null)
                     return;
-                var names = new Dictionary<string, List<FunctionCallInfo>>(StringComparer.Ordinal);
+                var names = new ConcurrentDictionary<string, IList<FunctionCallInfo>>(StringComparer.Ordinal);
                 var ranges = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 foreach (Type type in KernelTypes())
                 {
@@ -45,8 +49,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     foreach (string name in kernel.ParameterNames)
                     {
                         string key = name.ToUpperInvariant();
-                        if (!names.TryGetValue(key, out var list))
-                            names.Add(key, list = new List<FunctionCallInfo>());
+                        IList<FunctionCallInfo> list = names.GetOrAdd(key, _ => new List<FunctionCallInfo>());
                         list.Add(kernel);
                         if (kernel.IsRangeResult)
                             ranges.Add(key);
@@ -71,8 +74,7 @@ namespace GrapeCity.Documents.Excel.Functions
                     foreach (string name in kernel.ParameterNames)
                     {
                         string key = name.ToUpperInvariant();
-                        if (!byName.TryGetValue(key, out var list))
-                            byName.Add(key, list = new List<FunctionCallInfo>());
+                        IList<FunctionCallInfo> list = byName.GetOrAdd(key, _ => new List<FunctionCallInfo>());
                         if (!list.Any(k => k.GetType() == kernel.GetType()))
                             list.Add(kernel);
                         if (kernel.IsRangeResult)
