@@ -14,6 +14,7 @@ namespace GrapeCity.Documents.Excel
         GrapeCity.Documents.Excel.Worksheet5 CellData { get; }
 
         bool IsChartSheet { get; set; }
+        object Loader { get; set; }
 
         GrapeCity.Documents.Excel.CellFormulas CellLayout { get; }
 

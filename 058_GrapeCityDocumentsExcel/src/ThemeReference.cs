@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel
             if(null != theme)
             {
                 // Takes the first extension whose relation id matches.
-                var extension = System.Linq.Enumerable.FirstOrDefault(theme.l.Extensions, this.MatchesRelation);
+                var extension = System.Linq.Enumerable.FirstOrDefault(theme.Extensions.Extensions, this.MatchesRelation);
                 if(null != extension && null != extension.Relation)
                 {
                     this.ThemeName = extension.Relation.ThemeName;

@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel
     private static void WriteFontScheme(XmlWriter writer, ThemeDefinition theme)
     {
         writer.WriteStartElement(DrawingPrefix, "fontScheme", null);
-        // theme.n is dereferenced without a null check here, so the null-conditional checks below
+        // theme.FontScheme is dereferenced without a null check here, so the null-conditional checks below
         // only guard qe and qf.
         writer.WriteAttributeString("name", theme.FontScheme.Name);
 
@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Excel
     private static void WriteColorScheme(XmlWriter writer, ThemeDefinition theme)
     {
         writer.WriteStartElement(DrawingPrefix, "clrScheme", null);
-        // theme.m is dereferenced before any check, so a null color scheme throws here.
+        // theme.ColorScheme is dereferenced before any check, so a null color scheme throws here.
         writer.WriteAttributeString("name", theme.ColorScheme.Name);
         ColorScheme2 clrScheme = theme.ColorScheme;
         // The twelve slots are written only when the array holds exactly twelve entries. Otherwise

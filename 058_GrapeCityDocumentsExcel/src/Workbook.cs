@@ -1048,8 +1048,8 @@ namespace GrapeCity.Documents.Excel
         this.impl.Culture = InvariantFormats.FromCulture(this.culture);
         if (!flag)
           return;
-        this.impl.RenderContext.Themes.ApplyCulture(this.impl.Culture);
-        ((GrapeCity.Documents.Excel.Theme) this.Theme).IsBuiltIn = this.impl.RenderContext.Themes.CurrentTheme.IsBuiltIn;
+        this.impl.RenderContext.Styles.ApplyCulture(this.impl.Culture);
+        ((GrapeCity.Documents.Excel.Theme) this.Theme).IsBuiltIn = this.impl.RenderContext.Styles.ThemeSettings.IsBuiltIn;
       }
     }
 
@@ -1135,7 +1135,7 @@ namespace GrapeCity.Documents.Excel
 
     internal Color2 GetFontInfo(ExcelColor pos)
     {
-      return this.impl.RenderContext.GetColor(pos);
+      return this.impl.RenderContext.GetCellFormat(pos);
     }
 
     /// <summary>
@@ -2471,7 +2471,7 @@ namespace GrapeCity.Documents.Excel
 
     internal void ApplyThemeChanges()
     {
-      this.impl.RenderContext.InvalidateThemes();
+      this.impl.RenderContext.ClearStyles();
       this.RaiseUpdated();
     }
 

@@ -351,8 +351,8 @@ namespace GrapeCity.Documents.Excel
         {
             this.workbook.ReleaseSheets();
             var fonts = SheetStyleTable.CellStyles;
-            FontSet majorFont = ThemeStyles.ThemeSettings.n.qe;
-            FontSet minorFont = ThemeStyles.ThemeSettings.n.qf;
+            FontSet majorFont = ThemeStyles.ThemeSettings.FontScheme.MajorFont;
+            FontSet minorFont = ThemeStyles.ThemeSettings.FontScheme.MinorFont;
             // Only the first FirstRow fonts are visited; only names in the major or minor scheme
             // change.
             for (var i = 0; i < SheetStyleTable.FirstRow; i++)

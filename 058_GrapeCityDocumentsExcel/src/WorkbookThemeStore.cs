@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Excel
       var xl = _workbook.WorkbookModel.iv.qi;
       _workbookTheme = (Theme)Themes.FromDefinition(xl.ThemeSettings);
       _workbookTheme.OwnerWorkbook = _workbook;
-      _workbookTheme.IsBuiltIn = xl.ThemeSettings.p;
+      _workbookTheme.IsBuiltIn = xl.ThemeSettings.IsBuiltIn;
       return _workbookTheme;
     }
 
