@@ -1836,13 +1836,13 @@ namespace GrapeCity.Documents.Excel
             {
                 if (model.SheetCount == 0)
                 {
-                    throw new InvalidOperationException(ask.a(ResourceStrings.ExceptionLicenseCreateWorkbookNoLicense2));
+                    throw new InvalidOperationException(ResourceFormatter.Format(ResourceStrings.ExceptionLicenseCreateWorkbookNoLicense2));
                 }
                 if (model.SheetCount < 0)
                 {
-                    throw new InvalidOperationException(ask.a(ask.a(ResourceStrings.ExceptionLicenseCreateWorkbookEvaluationLicense2)));
+                    throw new InvalidOperationException(ResourceFormatter.Format(ResourceFormatter.Format(ResourceStrings.ExceptionLicenseCreateWorkbookEvaluationLicense2)));
                 }
-                throw new InvalidOperationException(ask.a(ResourceStrings.ExceptionLicenseCreateWorkbookProductLicense2));
+                throw new InvalidOperationException(ResourceFormatter.Format(ResourceStrings.ExceptionLicenseCreateWorkbookProductLicense2));
             }
         }
 

@@ -909,7 +909,7 @@ namespace GrapeCity.Documents.Excel
             notice.Styles["color"] = "#FF0000";
             notice.Styles["font-size"] = "10pt";
             notice.Styles["font-family"] = "Arial";
-            notice.Text = wj.a(ask.a(ResourceStrings.WatermarkNoLicense2));
+            notice.Text = wj.a(ResourceFormatter.Format(ResourceStrings.WatermarkNoLicense2));
             body.Children.Add(notice);
           }
         }

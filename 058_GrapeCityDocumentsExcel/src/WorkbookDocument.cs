@@ -894,19 +894,19 @@ namespace GrapeCity.Documents.Excel
         if (this.SheetCount == 0)
         {
           if (a)
-            text = ask.a(ResourceStrings.WatermarkNoLicenseExceedSaveNumber2);
+            text = ResourceFormatter.Format(ResourceStrings.WatermarkNoLicenseExceedSaveNumber2);
           else
-            text = ask.a(ResourceStrings.WatermarkNoLicense2);
+            text = ResourceFormatter.Format(ResourceStrings.WatermarkNoLicense2);
         }
         else if (this.SheetCount < 0)
         {
           if (this.IsPrinting)
-            text = ask.a(ResourceStrings.WatermarkEvaluationLicenseExpired2);
+            text = ResourceFormatter.Format(ResourceStrings.WatermarkEvaluationLicenseExpired2);
           else
-            text = ask.a(ResourceStrings.WatermarkEvaluationLicense2);
+            text = ResourceFormatter.Format(ResourceStrings.WatermarkEvaluationLicense2);
         }
         else
-          text = ask.a(ResourceStrings.WatermarkProductLicenseExpired2);
+          text = ResourceFormatter.Format(ResourceStrings.WatermarkProductLicenseExpired2);
         // The message cell is merged over a fixed block with a dashed border, centred and wrapped
         // so that the full text shows.
         CellRange4 a1 = new CellRange4(5, 3, 10, 16);
