@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Excel
       // Sheets are written as archive entries named after ExportFileName. Images found while
       // writing a sheet are rendered to their own entries. CSS is collected across sheets and
       // written once at the end.
-      using (IPackageArchive archive = ((IStreamOpener) ApplicationContext.ServicesFactory.CreateServices().ArchiveOpener).Open(stream, StreamAccessMode.Create, true))
+      using (IPackageArchive archive = ((IStreamOpener) ApplicationContext.ServicesFactory.CreateServices().PackageFactory).Open(stream, StreamAccessMode.Create, true))
       {
         StringBuilder css = new StringBuilder();
         foreach (IWorksheet sheet in sheets)
@@ -1069,8 +1069,8 @@ namespace GrapeCity.Documents.Excel
     public void PrintOut(PrintOutOptions options = null)
     {
       IExcelServices services = ApplicationContext.ServicesFactory.CreateServices();
-      using (IPrintWriter printWriter = (IPrintWriter) services.Printer)
-        printWriter.PrintToPdf(this, (IWorkbookExporter) services.Exporter, Workbook.ResolvePrintOptions(options), new int?());
+      using (IPrintWriter printWriter = (IPrintWriter) services.Styles)
+        printWriter.PrintToPdf(this, (IWorkbookExporter) services.PartSource, Workbook.ResolvePrintOptions(options), new int?());
     }
 
     private static PrintOutOptions ResolvePrintOptions(PrintOutOptions options)
@@ -2379,7 +2379,7 @@ namespace GrapeCity.Documents.Excel
       }
       // Data sources are held by the model and do not survive the save/reopen, so they are copied
       // onto the new workbook before processing.
-      foreach (KeyValuePair<string, object> keyValuePair in ((WorkbookDocument) this.WorkbookModel).TemplateData.GetDataSources())
+      foreach (KeyValuePair<string, object> keyValuePair in ((WorkbookDocument) this.WorkbookModel).DataSources.ToDictionary())
         workbook.AddDataSource(keyValuePair.Key, keyValuePair.Value);
       workbook.ProcessTemplate();
       workbook.Worksheets[0].Activate();
