@@ -246,22 +246,22 @@ namespace GrapeCity.Documents.Excel
 
             if (printSettings)
             {
-                if (!string.IsNullOrEmpty(sheet.CalculationOptions.dy))
+                if (!string.IsNullOrEmpty(sheet.CalculationOptions.PrintArea))
                 {
                     cv.ShowComments = true;
                     ViewState2 j = new ViewState2();
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.PrintArea);
-                    j.Text = sheet.CalculationOptions.kk(sheet.CalculationOptions.dy);
+                    j.Text = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintArea);
                     j.Visible = true;
                     sheet.CalculationOptions.Workbook.Add(j);
                 }
 
                 // The two title parts are joined with a comma only when the first one is
                 // non-empty. With only the second part, the text is that part alone.
-                if (!string.IsNullOrEmpty(sheet.CalculationOptions.ea) || !string.IsNullOrEmpty(sheet.CalculationOptions.dz))
+                if (!string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleRows) || !string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleColumns))
                 {
-                    string s1 = sheet.CalculationOptions.kk(sheet.CalculationOptions.ea);
-                    string s2 = sheet.CalculationOptions.kk(sheet.CalculationOptions.dz);
+                    string s1 = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintTitleRows);
+                    string s2 = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintTitleColumns);
                     string s3 = "";
 
                     if (!string.IsNullOrEmpty(s1))

@@ -411,11 +411,11 @@ namespace GrapeCity.Documents.Excel
 										if (reference != null && reference.RefKind == ReferenceKind2.Reference && reference.Ranges != null && System.Linq.Enumerable.Count<CellReference>(reference.Ranges) > 0)
 										{
 											CellReference cell = System.Linq.Enumerable.First<CellReference>(reference.Ranges);
-											// SheetIndex is 1-based: an index of 1 uses @is[0].
+											// SheetIndex is 1-based: an index of 1 uses ExternalLinks[0].
 											// Other indexes look up the sheet by name.
 											if (cell.SheetIndex > 0 && cell.SheetIndex - 1 < workbook.kv)
 											{
-												Worksheet3 sheet = workbook.@is[cell.SheetIndex - 1].i(cell.SheetName);
+												Worksheet3 sheet = workbook.ExternalLinks[cell.SheetIndex - 1].FindSheet(cell.SheetName);
 												if (sheet != null)
 												{
 													property.k = sheet.CellData.gj(cell.Row, cell.Column, true);

@@ -465,7 +465,7 @@ namespace GrapeCity.Documents.Excel
             // the model is dropped.
             this.worksheet.Book.v_.dd.fk(Name);
             foreach (IWorksheet3 ws in this.worksheet.Book.v_.dd.ds.cr)
-                ws.Calculator.du.le(Name);
+                ws.Calculator.Workbook.le(Name);
             this.worksheet.Book.v_.dd.du.le(Name);
 
             tables.Tables.Remove(CoreTable);

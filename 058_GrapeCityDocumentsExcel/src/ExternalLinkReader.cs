@@ -137,14 +137,14 @@ namespace GrapeCity.Documents.Excel
         if ( name.SheetIndex < 0 )
         {
           // A duplicate name replaces the earlier one, so the last definition in the part wins.
-          if ( !book.Workbook.CalculationEngine.Names.Contains( newName.Caption ) )
+          if ( !book.Workbook.CalculationEngine.Workbook.Contains( newName.Caption ) )
           {
-            book.Workbook.CalculationEngine.Names.Add( newName );
+            book.Workbook.CalculationEngine.Workbook.Add( newName );
           }
           else
           {
-            book.Workbook.CalculationEngine.Names.RemoveWithoutPostProcess( newName.Caption );
-            book.Workbook.CalculationEngine.Names.Add( newName );
+            book.Workbook.CalculationEngine.Workbook.RemoveByName( newName.Caption );
+            book.Workbook.CalculationEngine.Workbook.Add( newName );
           }
         }
         else
@@ -154,14 +154,14 @@ namespace GrapeCity.Documents.Excel
           // A name whose sheet index has no sheet is dropped silently.
           if ( sheet != null )
           {
-            if ( !sheet.CalculationOptions.Names.Contains( newName.Caption ) )
+            if ( !sheet.CalculationOptions.Workbook.Contains( newName.Caption ) )
             {
-              sheet.CalculationOptions.Names.Add( newName );
+              sheet.CalculationOptions.Workbook.Add( newName );
             }
             else
             {
-              sheet.CalculationOptions.Names.RemoveWithoutPostProcess( newName.Caption );
-              sheet.CalculationOptions.Names.Add( newName );
+              sheet.CalculationOptions.Workbook.RemoveByName( newName.Caption );
+              sheet.CalculationOptions.Workbook.Add( newName );
             }
           }
         }

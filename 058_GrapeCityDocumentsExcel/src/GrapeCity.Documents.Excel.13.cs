@@ -445,7 +445,7 @@ namespace GrapeCity.Documents.Excel
             list0 = System.Linq.Enumerable.ToList<CellRange4>(System.Linq.Enumerable.OrderBy<CellRange4, Int32>(enumerable, LambdaCache.RowStartKey ?? (LambdaCache.RowStartKey = new Func<CellRange4, Int32>(LambdaCache.Instance.GetRowStart))));
             // All the blocks run inside one workbook-level scope that is disposed at the end, so
             // they are treated as a single operation.
-            using (this.Workbook2.dd.ii(true, true))
+            using (this.Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 // The list is sorted by start, ascending, and walked from the last entry back.
                 // Each insertion only shifts content at or after its own start, so the starts
@@ -462,7 +462,7 @@ namespace GrapeCity.Documents.Excel
         {
             List<CellRange4> list0;
             list0 = System.Linq.Enumerable.ToList<CellRange4>(System.Linq.Enumerable.OrderBy<CellRange4, Int32>(enumerable, LambdaCache.RowEndKey ?? (LambdaCache.RowEndKey = new Func<CellRange4, Int32>(LambdaCache.Instance.GetRowEnd))));
-            using (this.Workbook2.dd.ii(true, true))
+            using (this.Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 // The list is sorted by end and processed from the highest down. Removing a later
                 // block never moves the indices of an earlier block that has not been handled yet.
@@ -477,7 +477,7 @@ namespace GrapeCity.Documents.Excel
         {
             List<CellRange4> list0;
             list0 = System.Linq.Enumerable.ToList<CellRange4>(System.Linq.Enumerable.OrderBy<CellRange4, Int32>(enumerable, LambdaCache.ColumnStartKey ?? (LambdaCache.ColumnStartKey = new Func<CellRange4, Int32>(LambdaCache.Instance.GetColumnStart))));
-            using (this.Workbook2.dd.ii(true, true))
+            using (this.Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 for (Int32 i = list0.Count - 1; i >= 0; i--)
                 {
@@ -490,7 +490,7 @@ namespace GrapeCity.Documents.Excel
         {
             List<CellRange4> list0;
             list0 = System.Linq.Enumerable.ToList<CellRange4>(System.Linq.Enumerable.OrderBy<CellRange4, Int32>(enumerable, LambdaCache.ColumnEndKey ?? (LambdaCache.ColumnEndKey = new Func<CellRange4, Int32>(LambdaCache.Instance.GetColumnEnd))));
-            using (this.Workbook2.dd.ii(true, true))
+            using (this.Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 // Each column block is handed to AdjustLayoutAt with force false, so every block
                 // is checked by CanDeleteRowsAt before it is removed.
@@ -556,7 +556,7 @@ namespace GrapeCity.Documents.Excel
             {
                 list0 = System.Linq.Enumerable.ToList<CellRange4>(System.Linq.Enumerable.OrderBy<CellRange4, Int32>(enumerable, LambdaCache.ColumnKey ?? (LambdaCache.ColumnKey = new Func<CellRange4, Int32>(LambdaCache.Instance.GetRowSpanEnd))));
             }
-            using (this.Workbook2.dd.ii(true, true))
+            using (this.Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 // The list is sorted by the key that matches the shift axis and walked backwards.
                 // Shifting one range therefore does not displace the ranges still to be inserted.
@@ -620,7 +620,7 @@ namespace GrapeCity.Documents.Excel
             {
                 list0 = System.Linq.Enumerable.ToList<CellRange4>(System.Linq.Enumerable.OrderBy<CellRange4, Int32>(enumerable, LambdaCache.ColumnSortKey ?? (LambdaCache.ColumnSortKey = new Func<CellRange4, Int32>(LambdaCache.Instance.GetRowFromRange))));
             }
-            using (this.Workbook2.dd.ii(true, true))
+            using (this.Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 // Deleting runs in reverse sort order for the same reason as inserting. A removed
                 // range only pulls in cells after it, so earlier ranges keep their coordinates.
@@ -734,7 +734,7 @@ namespace GrapeCity.Documents.Excel
                 // Names referenced by the copied formulas are collected here. CopyDefinedNames
                 // brings them into the target afterwards, so pasted formulas can still resolve
                 // them.
-                foreach (String name in this.CalculationOptions.kn(source))
+                foreach (String name in this.CalculationOptions.GetUsedFieldNames(source))
                 {
                     names.Names.Add(name);
                 }
@@ -796,11 +796,11 @@ namespace GrapeCity.Documents.Excel
             {
                 if (sameWorkbook)
                 {
-                    this.CalculationOptions.it(destination);
+                    this.CalculationOptions.NotifyRectChanged(destination);
                 }
                 else
                 {
-                    target.CalculationOptions.it(destination);
+                    target.CalculationOptions.NotifyRectChanged(destination);
                 }
             }
             if (!Object.ReferenceEquals(this.shapes, null) && pasteFormats)
@@ -856,7 +856,7 @@ namespace GrapeCity.Documents.Excel
             Boolean formulasChanged = false;
             if (pasteFormulas)
             {
-                foreach (String name in this.CalculationOptions.kn(source))
+                foreach (String name in this.CalculationOptions.GetUsedFieldNames(source))
                 {
                     names.Names.Add(name);
                 }
@@ -910,11 +910,11 @@ namespace GrapeCity.Documents.Excel
             {
                 if (sameWorkbook)
                 {
-                    this.CalculationOptions.it(destination);
+                    this.CalculationOptions.NotifyRectChanged(destination);
                 }
                 else
                 {
-                    target.CalculationOptions.it(destination);
+                    target.CalculationOptions.NotifyRectChanged(destination);
                 }
             }
             if (!Object.ReferenceEquals(this.shapes, null) && pasteFormats)
@@ -954,7 +954,7 @@ namespace GrapeCity.Documents.Excel
             Boolean pasteFormulas = ((pasteType & PasteType.Formulas) == PasteType.Formulas);
             if (pasteFormulas)
             {
-                foreach (String name in this.CalculationOptions.kn(source))
+                foreach (String name in this.CalculationOptions.GetUsedFieldNames(source))
                 {
                     names.Names.Add(name);
                 }
@@ -1008,9 +1008,9 @@ namespace GrapeCity.Documents.Excel
             {
                 // Both the source and the destination are recalculated after a paste that changed
                 // formulas.
-                this.CalculationOptions.it(source);
+                this.CalculationOptions.NotifyRectChanged(source);
                 CellRange4 destination = (new CellRange4(row, column, source.RowCount, source.ColumnCount));
-                target.CalculationOptions.it(destination);
+                target.CalculationOptions.NotifyRectChanged(destination);
             }
             this.pendingMap.Clear();
             return true;
@@ -1026,7 +1026,7 @@ namespace GrapeCity.Documents.Excel
             foreach (String name in names.Names)
             {
                 Boolean copied = false;
-                if (!target.CalculationOptions.Workbook.kq(name))
+                if (!target.CalculationOptions.Workbook.Contains(name))
                 {
                     ViewState2 sheetName = this.CalculationOptions.Workbook[name];
                     if (!Object.ReferenceEquals(sheetName, null))
@@ -1036,12 +1036,12 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
                 // The workbook-scope fallback applies only when no sheet-scoped copy was made.
-                if (!copied && !target.Workbook2.dd.du.kq(name))
+                if (!copied && !target.Workbook2.CalculationEngine.Workbook.kq(name))
                 {
-                    ViewState2 workbookName = this.Workbook2.dd.du[name];
+                    ViewState2 workbookName = this.Workbook2.CalculationEngine.Workbook[name];
                     if (!Object.ReferenceEquals(workbookName, null))
                     {
-                        target.Workbook2.dd.du.Add(workbookName.Clone());
+                        target.Workbook2.CalculationEngine.Workbook.Add(workbookName.Clone());
                         copied = true;
                     }
                 }

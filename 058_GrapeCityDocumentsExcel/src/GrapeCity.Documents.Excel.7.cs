@@ -675,7 +675,7 @@ namespace GrapeCity.Documents.Excel
     				relId++;
     			}
     		}
-    		for (int j = 0; j < this.workbook.@is.Count; j++)
+    		for (int j = 0; j < this.workbook.ExternalLinks.Count; j++)
     		{
     			// Each external link part is named after its own relationship id. For example,
     			// rId4 points to externalLinks/rId4.xml.

@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel
                             WriteOverride(writer, $"/xl/worksheets/sheet{normalSheetCount++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml");
                     }
 
-                    for (int i = 1; i <= workbook.@is.Count; i++)
+                    for (int i = 1; i <= workbook.ExternalLinks.Count; i++)
                     {
                         WriteOverride(writer, $"/xl/externalLinks/externalLink{i}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.externalLink+xml");
                     }

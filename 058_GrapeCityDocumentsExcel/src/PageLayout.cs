@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Excel
 
             // The string is parsed as a comma-separated list of ranges. A break through one of
             // those ranges is widened so that it covers the whole range.
-            var prm = worksheet.CalculationOptions.dy;
+            var prm = worksheet.CalculationOptions.PrintArea;
             if (!string.IsNullOrEmpty(prm))
             {
                 RangeList ranges = RangeList.Parse(prm, RangeSeparator.Comma);
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Excel
             // row span is stored in FirstColumn and LastColumn.
             pageBreak.LastColumn = 1048575;
 
-            var prm = worksheet.CalculationOptions.dy;
+            var prm = worksheet.CalculationOptions.PrintArea;
             if (!string.IsNullOrEmpty(prm))
             {
                 RangeList ranges = RangeList.Parse(prm, RangeSeparator.Comma);

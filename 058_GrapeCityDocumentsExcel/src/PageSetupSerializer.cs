@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Excel
             writer.StartObject();
             IPageSetup2 pageSetup = sheet.PageSetup;
             // An empty or null value means no repeated columns, and both keys are omitted.
-            string repeatColumns = sheet.CalculationOptions.dz;
+            string repeatColumns = sheet.CalculationOptions.PrintTitleColumns;
             if (!string.IsNullOrEmpty(repeatColumns))
             {
                 // The end index is inclusive. Column 2 with ColumnCount 3 gives repeatColumnEnd =
@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             // An empty or null value means no repeated rows, and both keys are omitted.
-            string repeatRows = sheet.CalculationOptions.ea;
+            string repeatRows = sheet.CalculationOptions.PrintTitleRows;
             if (!string.IsNullOrEmpty(repeatRows))
             {
                 CellRange4 rows = CellRange4.Parse(repeatRows);
@@ -676,9 +676,9 @@ namespace GrapeCity.Documents.Excel
             // a positive size. It never overwrites a value already set in dy.
             if (rowStart != -1 && rowRange > 0 && columnStart != -1 && columnRange > 0)
             {
-                if (string.IsNullOrEmpty(sheet.CalculationOptions.dy))
+                if (string.IsNullOrEmpty(sheet.CalculationOptions.PrintArea))
                 {
-                    sheet.CalculationOptions.dy = new CellRange4(rowStart, columnStart, rowRange, columnRange).ToString();
+                    sheet.CalculationOptions.PrintArea = new CellRange4(rowStart, columnStart, rowRange, columnRange).ToString();
                 }
             }
 

@@ -755,7 +755,7 @@ namespace GrapeCity.Documents.Excel
                                                                         // own name is made sheet-relative by clearing
                                                                         // SheetName, so for example Sheet1!A1:E1 becomes
                                                                         // A1:E1 when it sits on Sheet1.
-                                                                        CellReference r = ((CalcReferenceBase)this.sheet.Workbook2.dd.eo(f, sparkline.Location.Row, sparkline.Location.Column)).Ranges.ToList<CellReference>()[0];
+                                                                        CellReference r = ((CalcReferenceBase)this.sheet.Workbook2.CalculationEngine.EvaluateDefinedName(f, sparkline.Location.Row, sparkline.Location.Column)).Ranges.ToList<CellReference>()[0];
                                                                         if (r.SheetName == this.sheet.Name)
                                                                             r.SheetName = null;
                                                                         sparkline.DataRange = r;
@@ -777,7 +777,7 @@ namespace GrapeCity.Documents.Excel
                                     if (sqTemp != null && sparkGroup.Items.Count > 0)
                                     {
                                         var sparkline2 = sparkGroup.Items[0];
-                                        CalcReferenceBase groupRef = ((CalcReferenceBase)this.sheet.Workbook2.dd.eo(sqTemp, sparkline2.Location.Row, sparkline2.Location.Column));
+                                        CalcReferenceBase groupRef = ((CalcReferenceBase)this.sheet.Workbook2.CalculationEngine.EvaluateDefinedName(sqTemp, sparkline2.Location.Row, sparkline2.Location.Column));
                                         sparkGroup.DataRange = groupRef.Ranges.ToList<CellReference>()[0];
                                         // The decision to strip the sheet name from the group
                                         // range follows the first sparkline's DataRange sheet, not

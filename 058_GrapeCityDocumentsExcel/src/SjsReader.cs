@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.Excel
                         // Each external link gets its own workbook document sharing the host info
                         // and culture, and is added before its part is read.
                         var externalBook = new ExternalLinkContext(new WorkbookDocument(workbook.HostInfo, workbook.Culture));
-                        workbook.@is.Add(externalBook);
+                        workbook.ExternalLinks.Add(externalBook);
                         WritePart(archive, new ExternalBookOptionReader(externalBook), filePath);
                     }
                 }

@@ -441,7 +441,7 @@ namespace GrapeCity.Documents.Excel
                 shapeInternal.AllowMove = objectProperties.AllowMove;
                 shapeInternal.AllowResize = objectProperties.AllowResize;
 
-                var names = ((WorkbookDocument)cache.workbook).CalculationEngine.Names;
+                var names = ((WorkbookDocument)cache.workbook).CalculationEngine.Workbook;
                 if (!names.Contains(cache.Name))
                     names.Add(cache.Name, "#N/A");
             }

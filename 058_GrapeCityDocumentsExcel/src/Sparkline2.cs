@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel
             }
             set
             {
-                CalcReferenceBase exp = this._worksheet.Book.WorkbookModel.CalculationEngine.eo(value, _sparkline.Location.Row, _sparkline.Location.Column) as CalcReferenceBase;
+                CalcReferenceBase exp = this._worksheet.Book.WorkbookModel.CalculationEngine.EvaluateDefinedName(value, _sparkline.Location.Row, _sparkline.Location.Column) as CalcReferenceBase;
                 if (exp == null || exp.Ranges.Count() != 1)
                 {
                     throw new ArgumentException(GrapeCity.Documents.Excel.Resources.ResourceStrings.ExceptionRangeInvalid2);

@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel
                     this._sparkLineGroup.DataRange = default(CellReference);
                     return;
                 }
-                CalcReferenceBase exp = this._worksheet.Core.Workbook.CalculationEngine.eo(value, _sparkLineGroup.Items[0].Location.Row, _sparkLineGroup.Items[0].Location.Column) as CalcReferenceBase;
+                CalcReferenceBase exp = this._worksheet.Core.Workbook.CalculationEngine.EvaluateDefinedName(value, _sparkLineGroup.Items[0].Location.Row, _sparkLineGroup.Items[0].Location.Column) as CalcReferenceBase;
                 if (exp == null || exp.Ranges.Count() != 1)
                 {
                     throw new ArgumentException(GrapeCity.Documents.Excel.Resources.ResourceStrings.ExceptionRangeInvalid2);

@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel
             var references = new List<CellReference>();
             foreach (var item in Items)
             {
-                var result = (CalcReferenceBase)workbook.CalcEngine.eo(item.GetReference(), 0, 0);
+                var result = (CalcReferenceBase)workbook.CalcEngine.EvaluateDefinedName(item.GetReference(), 0, 0);
                 references.Add(result.Ranges.ToList()[0]);
             }
             for (int index = 0; index < references.Count - 1; index++)
@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.Excel
             var references = new List<CellReference>();
             foreach (var item in Items)
             {
-                var result = (CalcReferenceBase)workbook.CalcEngine.eo(item.GetReference(), 0, 0);
+                var result = (CalcReferenceBase)workbook.CalcEngine.EvaluateDefinedName(item.GetReference(), 0, 0);
                 references.Add(result.Ranges.ToList()[0]);
             }
             for (int index = 0; index < references.Count - 1; index++)
@@ -431,7 +431,7 @@ namespace GrapeCity.Documents.Excel
                 return;
             }
             string text = GetLocationText();
-            var range = ((CalcReferenceBase)workbook.CalcEngine.eo(text, 0, 0)).Ranges.ToList()[0];
+            var range = ((CalcReferenceBase)workbook.CalcEngine.EvaluateDefinedName(text, 0, 0)).Ranges.ToList()[0];
             Orientation3 orientation = Orientation3.Column;
             if (kind == SparklineRowCol.RowsSquare)
             {
@@ -441,7 +441,7 @@ namespace GrapeCity.Documents.Excel
             for (int index = 0; index < Items.Count; index++)
             {
                 SparklineItem item = Items[index];
-                var result = (CalcReferenceBase)workbook.CalcEngine.eo(parts[index].ToAbsoluteAddress(0, 0), item.Location.Row, item.Location.Column);
+                var result = (CalcReferenceBase)workbook.CalcEngine.EvaluateDefinedName(parts[index].ToAbsoluteAddress(0, 0), item.Location.Row, item.Location.Column);
                 item.DataRange = result.Ranges.ToList()[0];
             }
         }

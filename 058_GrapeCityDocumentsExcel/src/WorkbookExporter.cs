@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel
 		private static void WriteCustomPropertyParts(IPackageArchive archive, WorkbookDocument workbook)
 		{
 			int num = 1;
-			foreach (Worksheet3 sheet in workbook.h(false))
+			foreach (Worksheet3 sheet in workbook.EnumerateSheets(false))
 			{
 				foreach (KeyValuePair<string, byte[]> keyValuePair in sheet.imageData)
 				{

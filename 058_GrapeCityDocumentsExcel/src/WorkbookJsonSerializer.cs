@@ -327,7 +327,7 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteRawValue(book.gm);
                 writer.EndProperty();
             }
-            if (book.@is.Count > 0)
+            if (book.ExternalLinks.Count > 0)
             {
                 writer.WritePropertyName(ExternalReferenceTag);
                 WriteExternalReferences(book, writer);
@@ -1511,9 +1511,9 @@ namespace GrapeCity.Documents.Excel
         private void WriteExternalReferences(WorkbookDocument book, JsonStreamWriter2 writer)
         {
             writer.StartObject();
-            for (int i = 0; i < book.@is.Count; i++)
+            for (int i = 0; i < book.ExternalLinks.Count; i++)
             {
-                SheetSerializer.WriteSheet(i + 1, book.@is[i], writer);
+                SheetSerializer.WriteSheet(i + 1, book.ExternalLinks[i], writer);
             }
             writer.EndObject();
         }

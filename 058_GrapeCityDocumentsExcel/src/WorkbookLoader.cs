@@ -741,7 +741,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (var nam in pair.Value)
                     {
-                        if (wb.CalculationEngine.Workbook.kq(nam.Caption))
+                        if (wb.CalculationEngine.Workbook.Contains(nam.Caption))
                         {
                             wb.CalculationEngine.Workbook.ko(nam.Caption);
                             wb.CalculationEngine.Workbook.Add(nam);
@@ -757,7 +757,7 @@ namespace GrapeCity.Documents.Excel
                     var sheet = wb.Sheets[pair.Key];
                     foreach (var nam in pair.Value)
                     {
-                        if (sheet.CalculationOptions.Workbook.kq(nam.Caption))
+                        if (sheet.CalculationOptions.Workbook.Contains(nam.Caption))
                         {
                             sheet.CalculationOptions.Workbook.ko(nam.Caption);
                             sheet.CalculationOptions.Workbook.Add(nam);

@@ -194,7 +194,7 @@ namespace GrapeCity.Documents.Excel
 
         static void RefreshThreadedCommentShapes(WorkbookDocument book)
         {
-            var sheets = book.h(false);
+            var sheets = book.EnumerateSheets(false);
             foreach (var sheet in sheets)
             {
                 foreach (Drawing.ShapeBase shape in sheet.Shapes)
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Excel
         {
             var list = new List<PackageEntry>();
             int i = 1;
-            foreach (var sheet in author.h(false))
+            foreach (var sheet in author.EnumerateSheets(false))
             {
                 foreach (var prop in sheet.Events.bz)
                 {
@@ -363,7 +363,7 @@ namespace GrapeCity.Documents.Excel
             var shareStrings = new SheetDefaults();
             var list = new List<PackageEntry>();
             var i = 0;
-            foreach (var sheet in author.h(false))
+            foreach (var sheet in author.EnumerateSheets(false))
             {
                 var path = $"sheet{(i + 1).ToString()}";
                 list.Add(new PackageEntry(path, new WorksheetPartWriter(author, sheet, shareStrings, key, path)));
@@ -379,7 +379,7 @@ namespace GrapeCity.Documents.Excel
         {
             int num = 0;
             var list = new List<PackageEntry>();
-            foreach (var sheet in author.h(false))
+            foreach (var sheet in author.EnumerateSheets(false))
             {
                 foreach (var cachedTable in ((Worksheet3)sheet).Tables.Tables)
                 {
@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Excel
 
             int j = 1;
             var tableList = new List<PackageEntry>();
-            foreach (var sheet in author.h(false))
+            foreach (var sheet in author.EnumerateSheets(false))
             {
                 foreach (PivotTable2 item in ((PivotTableManager)sheet.DataTables).Tables)
                 {
@@ -458,7 +458,7 @@ namespace GrapeCity.Documents.Excel
             Counters drawingsWriter = new Counters();
             var list = new List<PackageEntry>();
             int i = 0;
-            foreach (var sheet in author.h(false))
+            foreach (var sheet in author.EnumerateSheets(false))
             {
                 var x2 = (Drawing.DrawingChangeNotifier)sheet.DrawingObjects;
                 if (x2.HasShapes)
@@ -484,7 +484,7 @@ namespace GrapeCity.Documents.Excel
         private static void AddVmlDrawings(WorkbookDocument author, WriteContext key, List<PackageEntry> parts)
         {
             var vmlList = new List<Drawing.VmlDrawing2>();
-            foreach (var sheet in author.h(false))
+            foreach (var sheet in author.EnumerateSheets(false))
             {
                 var x2 = sheet.PageSetup as PageLayout;
                 var vml = VmlDrawingWriter.BuildSheetVmlPart(sheet, key.DrawingState2);
@@ -592,7 +592,7 @@ namespace GrapeCity.Documents.Excel
             parts.Add(new PackageEntry("slicerCaches", list));
             var list1 = new List<PackageEntry>();
             int num1 = 1;
-            foreach (var sheet in author.h(false))
+            foreach (var sheet in author.EnumerateSheets(false))
             {
                 if (sheet.SlicerContext.oi.Count > 0)
                 {
@@ -649,10 +649,10 @@ namespace GrapeCity.Documents.Excel
             // Ids begin after one per sheet; with 3 sheets the first link is rId4.
             int num = author.Sheets.Count + 1;
             List<PackageEntry> list = new List<PackageEntry>();
-            for (int i = 0; i < author.@is.Count; i++)
+            for (int i = 0; i < author.ExternalLinks.Count; i++)
             {
                 var referenceId = "rId" + (num + i).ToString();
-                list.Add(new PackageEntry(referenceId, new ExternalLinkPart(author.@is[i], referenceId)));
+                list.Add(new PackageEntry(referenceId, new ExternalLinkPart(author.ExternalLinks[i], referenceId)));
             }
             if (list.Count > 0)
             {

@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel
 
         // External link part numbers are 1-based and follow list order, matching the
         // externalReference elements written in WorkbookXmlWriter.
-        for (int linkIndex = 0; linkIndex < workbook.@is.Count; linkIndex++)
+        for (int linkIndex = 0; linkIndex < workbook.ExternalLinks.Count; linkIndex++)
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/externalLink", "externalLinks/externalLink" + (linkIndex + 1) + ".xml", null);
 
         // One relationship is written per tracked range, loaded or not, while WritePivotCaches

@@ -70,10 +70,10 @@ namespace GrapeCity.Documents.Excel
         WriteSheets(writer, workbook, ref relId);
 
         // external references
-        if (workbook.@is.Count > 0)
+        if (workbook.ExternalLinks.Count > 0)
         {
           writer.WriteStartElement("externalReferences");
-          foreach (var externalLink in workbook.@is)
+          foreach (var externalLink in workbook.ExternalLinks)
           {
             writer.WriteStartElement("externalReference");
             // External references take the ids right after the sheets, in list order, as in the

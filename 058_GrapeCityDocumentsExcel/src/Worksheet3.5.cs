@@ -591,7 +591,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void UpdateRangeParts(IEnumerable<CellRange4> ranges, WorksheetUpdateParts clearOptions = WorksheetUpdateParts.All, bool suspendNotification = true)
         {
-            using (var disp = this.Workbook2.dd.ii(true, true))
+            using (var disp = this.Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 // Data tables are notified before any content is removed, so they still see the
                 // old cells.

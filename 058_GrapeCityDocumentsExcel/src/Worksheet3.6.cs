@@ -598,7 +598,7 @@ namespace GrapeCity.Documents.Excel
             // that list. Zero or less resolves by name in this workbook.
             if (reference.SheetIndex > 0)
             {
-                return this.Workbook2.@is[reference.SheetIndex - 1].i(reference.SheetName);
+                return this.Workbook2.ExternalLinks[reference.SheetIndex - 1].FindSheet(reference.SheetName);
             }
             else
             {

@@ -5147,7 +5147,7 @@ namespace GrapeCity.Documents.Excel
 							if (formula != null && group.Items.Count > 0)
 							{
 								SparklineItem firstItem = group.Items[0];
-								CalcReferenceBase reference = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.eo(formula, firstItem.Location.Row, firstItem.Location.Column);
+								CalcReferenceBase reference = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.EvaluateDefinedName(formula, firstItem.Location.Row, firstItem.Location.Column);
 								group.DataRange = reference.Ranges.ToList()[0];
 								// A reference to this same sheet loses its sheet name, so it stays
 								// relative to the owning sheet.
@@ -5205,7 +5205,7 @@ namespace GrapeCity.Documents.Excel
 						item.Location = CellRange4.Parse(reader.ReadText(false));
 						if (formula != "")
 						{
-							CalcReferenceBase reference = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.eo(formula, item.Location.Row, item.Location.Column);
+							CalcReferenceBase reference = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.EvaluateDefinedName(formula, item.Location.Row, item.Location.Column);
 							CellReference dataRange = reference.Ranges.ToList()[0];
 							if (dataRange.SheetName == sheet.Name)
 							{

@@ -2362,7 +2362,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		// The data set refers to that name, with a row direction when the range spans one row.
 		List<ShapeData> shapeDataList = container.Palette.e;
 		List<CategoryDataSet> list = new List<CategoryDataSet>();
-		INameCollection names = owner.OwnerWorksheet.WorkbookModel.CalculationEngine.du;
+		INameCollection names = owner.OwnerWorksheet.WorkbookModel.CalculationEngine.Workbook;
 		for (int i = 0; i < shapeDataList.Count; i++)
 		{
 			ShapeData shapeData = shapeDataList[i];

@@ -229,7 +229,7 @@ namespace GrapeCity.Documents.Excel.Template
                         var source = ((GrapeCity.Documents.Excel.Core.Table.TableManager)templateSheet.Tables).Tables[i.Key];
                         // The template name is applied only when the guard call on it returns
                         // false. Otherwise the result table keeps its own name.
-                        if (!a.Workbook.dd.du.kq(source.Name))
+                        if (!a.Workbook.CalculationEngine.Workbook.kq(source.Name))
                             table.Name = source.Name;
                         table.SortState = source.SortState.a();
                         table.needsRefresh = source.needsRefresh;
@@ -822,7 +822,7 @@ namespace GrapeCity.Documents.Excel.Template
             if (b.Changes.Shapes != null) {
                 // The workbook flag is set for the whole copy loop and cleared afterwards. An
                 // exception thrown inside the loop leaves it set.
-                a.Workbook.dd.dv = true;
+                a.Workbook.CalculationEngine.dv = true;
                 var sheet = a as Worksheet3;
                 var list = new List<GrapeCity.Documents.Excel.Drawing.ChartShape>();
                 foreach (GrapeCity.Documents.Excel.Drawing.ShapeBase shape in b.Changes.Shapes) {
@@ -867,7 +867,7 @@ namespace GrapeCity.Documents.Excel.Template
                     chartShapes.Add(b, list);
                 // ShapeCount is incremented even when the shape list is empty.
                 b.Changes.ShapeCount++;
-                a.Workbook.dd.dv = false;
+                a.Workbook.CalculationEngine.dv = false;
             }
         }
 

@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
       // manager and workbook are present.
       if (this.Manager == null)
         return false;
-      return this.Manager.Worksheet.Workbook.dd != null && this.Manager.Worksheet.Workbook.dd.du.kq(name);
+      return this.Manager.Worksheet.Workbook.CalculationEngine != null && this.Manager.Worksheet.Workbook.CalculationEngine.Workbook.kq(name);
     }
   }
 }

@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
         // A negative id means the totals cell holds no formula.
         if (formulaId < 0)
           return TotalsRowFunction.none;
-        switch (this.Table.Sheet.Workbook.dd.fo(formulaId, this.Table.Name, this.Name))
+        switch (this.Table.Sheet.Workbook.CalculationEngine.fo(formulaId, this.Table.Name, this.Name))
         {
           // These codes follow the subtotal function numbers that ignore hidden rows, for example
           // 109 is sum; any other code maps to custom.
@@ -247,7 +247,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
         this.Table.Sheet.rk(row, column, value, false, false);
       this.Name = value;
       // The old name is captured first so formulas that refer to it can be renamed to the new one.
-      this.Table.Sheet.Workbook.dd.ff(this.Table.Name, oldName, value);
+      this.Table.Sheet.Workbook.CalculationEngine.ff(this.Table.Name, oldName, value);
       this.Table.NotifyListeners();
     }
 

@@ -474,7 +474,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 				{
 					// Tells the workbook the name has gone, after the table has left the
 					// collection.
-					this.Worksheet.Workbook.dd.fg(removed.Name);
+					this.Worksheet.Workbook.CalculationEngine.fg(removed.Name);
 				}
 			}
 		}
@@ -512,7 +512,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 				bool flag2 = this.Worksheet != null;
 				if (flag2)
 				{
-					this.Worksheet.Workbook.dd.fg(removed.Name);
+					this.Worksheet.Workbook.CalculationEngine.fg(removed.Name);
 				}
 			}
 		}
@@ -660,7 +660,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 				bool flag6 = this.Worksheet != null;
 				if (flag6)
 				{
-					this.Worksheet.Workbook.dd.fg(removed.Name);
+					this.Worksheet.Workbook.CalculationEngine.fg(removed.Name);
 				}
 			}
 		}
@@ -714,7 +714,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 					bool flag3 = target.Worksheet != null;
 					if (flag3)
 					{
-						target.Worksheet.Workbook.dd.fg(existing.Name);
+						target.Worksheet.Workbook.CalculationEngine.fg(existing.Name);
 					}
 				}
 				else
@@ -999,7 +999,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 							bool flag4 = notify;
 							if (flag4)
 							{
-								this.Worksheet.Workbook.dd.fg(table.Name);
+								this.Worksheet.Workbook.CalculationEngine.fg(table.Name);
 							}
 						}
 						list.Add(table);
@@ -1218,7 +1218,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 							tableColumn.TotalsFormulaValue = engine.RenameTableColumn(tableColumn.TotalsFormulaValue, table.name, copy.name);
 						}
 					}
-					this.Worksheet.Workbook.dd.hx(table.name, copy.name, (IWorksheet3)this.Worksheet.CellData, (IWorksheet3)worksheet.CellData);
+					this.Worksheet.Workbook.CalculationEngine.hx(table.name, copy.name, (IWorksheet3)this.Worksheet.CellData, (IWorksheet3)worksheet.CellData);
 					worksheet.CalculationOptions.Invalidate();
 					bool flag7 = !flag;
 					if (flag7)

@@ -335,8 +335,8 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				if ( !NameValidator.IsPlainIdentifier(value) ) {
 					throw new ArgumentException(ResourceStrings.ExceptionInvalidArgument2 + value);
 				}
-				if (name != null && Sheet != null && Sheet.Workbook.dd != null) {
-					INameCollection names = Sheet.Workbook.dd.Workbook;
+				if (name != null && Sheet != null && Sheet.Workbook.CalculationEngine != null) {
+					INameCollection names = Sheet.Workbook.CalculationEngine.Workbook;
 					// A clash is allowed when the new name differs from the old one only in case,
 					// so a table can be renamed to a different case.
 					if (names.Contains(value) && !name.Equals(value, StringComparison.OrdinalIgnoreCase)) {
@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 					// formulas keep pointing at it.
 					if (names.Contains(name)) {
 						names[name].Caption = value;
-						Sheet.Workbook.dd.fe(Name, value);
+						Sheet.Workbook.CalculationEngine.fe(Name, value);
 					}
 				}
 				name =  value;
@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 					}
 					// The defined name is updated after every header change, because the body
 					// reference it holds has moved.
-					Sheet.Workbook.dd.fg(Name);
+					Sheet.Workbook.CalculationEngine.fg(Name);
 				}
 			}
 		}
@@ -515,7 +515,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 							totalsRowCount = 0;
 						}
 					}
-					Sheet.Workbook.dd.fg(Name);
+					Sheet.Workbook.CalculationEngine.fg(Name);
 				}
 			}
 		}
@@ -667,8 +667,8 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 		/// </summary>
 		private void OnRangeChanged() {
 			AutoFilter.AutoFilter.d = RangeWithoutTotals;
-			if (Sheet != null && Sheet.Workbook.dd != null) {
-				Sheet.Workbook.dd.Workbook[name].Text = BuildReference().ToAbsoluteAddress(0, 0, null);
+			if (Sheet != null && Sheet.Workbook.CalculationEngine != null) {
+				Sheet.Workbook.CalculationEngine.Workbook[name].Text = BuildReference().ToAbsoluteAddress(0, 0, null);
 				RebuildColumnNames(false);
 			} else
 				NotifyListeners();
@@ -824,7 +824,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				Sheet.SetText(range.Row, range.Column + index, Columns[index].Name, false, false );
 				// Each rename is passed on with the old name, so references to the column follow
 				// it.
-				Sheet.Workbook.dd.ff(Name, oldNames[index], Columns[index].Name);
+				Sheet.Workbook.CalculationEngine.ff(Name, oldNames[index], Columns[index].Name);
 			}
 			NotifyListeners();
 		}
@@ -880,7 +880,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				AutoFilter.HideRows(row, count);
 				CellFormats.InsertRows(row, count);
 				OnRangeChanged();
-				Sheet.Workbook.dd.fg( name );
+				Sheet.Workbook.CalculationEngine.fg( name );
 			}
 		}
 
@@ -906,7 +906,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				AutoFilter.ApplyFilterAt(row, count, Sheet);
 				CellFormats.DeleteRows(row, count);
 				OnRangeChanged();
-				Sheet.Workbook.dd.fg( name );
+				Sheet.Workbook.CalculationEngine.fg( name );
 			}
 		}
 		
@@ -935,7 +935,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 			AutoFilter.ShowRows(column, count);
 			CellFormats.InsertColumns(column, count);
 			OnRangeChanged();
-			Sheet.Workbook.dd.fg( name );
+			Sheet.Workbook.CalculationEngine.fg( name );
 		}
 
 		public void DeleteColumns(int column, int count) {
@@ -970,7 +970,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				if (column < range.FirstColumn)
 					range.Column = column;
 				this.Range = range;
-				Sheet.Workbook.dd.fg( name );
+				Sheet.Workbook.CalculationEngine.fg( name );
 			}
 		}
 
@@ -2685,18 +2685,18 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 		}
 		
 		public void RegisterName() {
-			if (Sheet != null && Sheet.Workbook.dd != null) {
+			if (Sheet != null && Sheet.Workbook.CalculationEngine != null) {
 				ViewState2 definedName = new ViewState2();
 				definedName.Locked = true;
 				definedName.Caption = Name;
 				definedName.Text = BuildReference().ToAbsoluteAddress(0, 0, null);
-				Sheet.Workbook.dd.Workbook.Add(definedName);
+				Sheet.Workbook.CalculationEngine.Workbook.Add(definedName);
 			}
 		}
 		
 		public void UnregisterName() {
 			if (Sheet != null) {
-				ISheetViewState state = Sheet.Workbook.dd;
+				ISheetViewState state = Sheet.Workbook.CalculationEngine;
 				if (state != null)
 					state.Workbook.RemoveByName(Name);
 			}
