@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel
         object formula;
         try
         {
-          formula = this.formulaCell.GetFormula(sheet.CalculationOptions);
+          formula = this.formulaCell.GetFormula(sheet.Calculator);
         }
         catch (InvalidFormulaException ex)
         {

@@ -935,7 +935,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			this.source = source;
 			this.workbook = workbook;
-			this.themeProvider = workbook.WorkbookModel.iv.qi;
+			this.themeProvider = workbook.WorkbookModel.RenderContext.qi;
 		}
 
 		internal CellFormat3 Record

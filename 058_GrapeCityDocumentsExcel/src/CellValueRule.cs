@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Excel
           object formula;
           try
           {
-            formula = rule.GetFormula(sheet.CalculationOptions);
+            formula = rule.GetFormula(sheet.Calculator);
           }
           catch (InvalidFormulaException ex)
           {

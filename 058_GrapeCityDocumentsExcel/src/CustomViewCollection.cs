@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel
             // each call, or null if no view has that name.
             get
             {
-                foreach (CustomViewInfo customView in workbook.vj)
+                foreach (CustomViewInfo customView in workbook.CustomViews)
                 {
                     if (string.Equals(customView.Name, viewName, StringComparison.CurrentCultureIgnoreCase))
                     {
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return workbook.vj.Count;
+                return workbook.CustomViews.Count;
             }
         }
 
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel
             // A view with the same name (ordinal, case-insensitive) is replaced. Its per-sheet
             // options are matched by the id in l and removed from every sheet before the new view
             // is added.
-            foreach (CustomViewInfo customView in workbook.vj)
+            foreach (CustomViewInfo customView in workbook.CustomViews)
             {
                 if (string.Equals(customView.Name, viewName, StringComparison.OrdinalIgnoreCase))
                 {
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel
                         }
                     }
 
-                    workbook.vj.Remove(customView);
+                    workbook.CustomViews.Remove(customView);
                     break;
                 }
             }
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel
             string guid = Guid.NewGuid().ToString().ToUpperInvariant();
             CustomViewInfo newView = new CustomViewInfo(viewName, NameFormatter.WrapInBraces(guid), workbook.ActiveSheet.Scale, printSettings, rowColSettings);
 
-            workbook.vj.Add(newView);
+            workbook.CustomViews.Add(newView);
 
             // Every worksheet gets its own options entry under the same id, even when neither flag
             // is set.
@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Excel
             int count = Count;
             for (int i = 0; i < count; i++)
             {
-                CustomViewInfo customView = workbook.vj[i];
+                CustomViewInfo customView = workbook.CustomViews[i];
                 yield return new SheetCustomView(workbook, customView);
             }
         }

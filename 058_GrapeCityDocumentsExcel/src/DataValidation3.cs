@@ -740,7 +740,7 @@ namespace GrapeCity.Documents.Excel
         {
           try
           {
-            source.Add(this.formula1.GetFormula(worksheet.CalculationOptions));
+            source.Add(this.formula1.GetFormula(worksheet.Calculator));
           }
           catch (InvalidFormulaException ex)
           {
@@ -758,7 +758,7 @@ namespace GrapeCity.Documents.Excel
         {
           try
           {
-            source.Add(this.formula2.GetFormula(worksheet.CalculationOptions));
+            source.Add(this.formula2.GetFormula(worksheet.Calculator));
           }
           catch (InvalidFormulaException ex)
           {

@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Excel
         object formula;
         try
         {
-          formula = this.Bounds.GetFormula(sheet.CalculationOptions);
+          formula = this.Bounds.GetFormula(sheet.Calculator);
         }
         catch (InvalidFormulaException ex)
         {
@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Excel
             object textFormula;
             try
             {
-              textFormula = textCell.GetFormula(sheet.CalculationOptions);
+              textFormula = textCell.GetFormula(sheet.Calculator);
             }
             catch (InvalidFormulaException ex)
             {

@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel
 		
 		public void ClearRange(CellRange4 addedRange)
 		{
-			IWorksheetModel model = (IWorksheetModel)this.worksheet.Workbook.iv;
+			IWorksheetModel model = (IWorksheetModel)this.worksheet.Workbook.RenderContext;
 			model.Layout.amw();
 			IWorksheetRange cells = (IWorksheetRange)this.worksheet.CellValues;
 			cells.SetRangeText(new List<CellRange4>

@@ -43,6 +43,7 @@ namespace GrapeCity.Documents.Excel
         bool IsCalculated { get; set; }
 
         GrapeCity.Documents.Excel.IWorksheetModel RenderContext { get; }
+        System.Collections.Generic.List<CustomViewInfo> CustomViews { get; }
         object Workbook { get; set; }
 
         GrapeCity.Documents.Excel.LicenseChecker CalculationContextValue { get; set; }

@@ -192,7 +192,7 @@ namespace GrapeCity.Documents.Excel
           object formula = null;
           try
           {
-            ICalcEngine engine = sheet.CalculationOptions;
+            ICalcEngine engine = sheet.Calculator;
             string text = threshold.Value.ToString().Substring(1);
             formula = ((IFormulaValues)engine).CompileFormula(text, AppliesTo.FirstRow, AppliesTo.FirstColumn, null, false, FormulaContext3.General, true);
           }

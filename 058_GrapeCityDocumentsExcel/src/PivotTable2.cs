@@ -920,7 +920,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void CollectChanges()
         {
-            StyleSheet styles = ((WorkbookStyleManager)this.Sheet.Workbook.iv).SheetStyleTable;
+            StyleSheet styles = ((WorkbookStyleManager)this.Sheet.Workbook.RenderContext).SheetStyleTable;
             int[,] current;
             foreach (PivotFormatModel format in this.ChangedCells)
             {

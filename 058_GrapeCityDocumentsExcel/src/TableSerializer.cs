@@ -587,7 +587,7 @@ namespace GrapeCity.Documents.Excel
         table.headerRowCount = showHeader ? 1 : 0;
         table.totalsRowCount = showFooter ? 1 : 0;
         table.totalsChanged = showFooter;
-        var definedNames = serializer.Workbook2.CalculationOptions;
+        var definedNames = serializer.Workbook2.CalculationEngine;
         // A clash with an existing defined name is resolved by adding "_" and the sheet name.
         // Example: "Sales" on sheet "Q1" becomes "Sales_Q1". The old-to-new pair is recorded so
         // formulas can be renamed later.

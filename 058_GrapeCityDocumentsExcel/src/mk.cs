@@ -50,8 +50,8 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public bool EnableIterativeCalculation
         {
-            get { return this.workbook.WorkbookModel.CalculationOptions.DefaultManualCalc; }
-            set { this.workbook.WorkbookModel.CalculationOptions.DefaultManualCalc = value; }
+            get { return this.workbook.WorkbookModel.CalculationEngine.DefaultManualCalc; }
+            set { this.workbook.WorkbookModel.CalculationEngine.DefaultManualCalc = value; }
         }
 
         /// <summary>
@@ -59,14 +59,14 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public int MaximumIterations
         {
-            get { return this.workbook.WorkbookModel.CalculationOptions.IterationLimit; }
-            set { this.workbook.WorkbookModel.CalculationOptions.IterationLimit = value; }
+            get { return this.workbook.WorkbookModel.CalculationEngine.IterationLimit; }
+            set { this.workbook.WorkbookModel.CalculationEngine.IterationLimit = value; }
         }
 
         public double MaximumChange
         {
-            get { return this.workbook.WorkbookModel.CalculationOptions.IterationDelta; }
-            set { this.workbook.WorkbookModel.CalculationOptions.IterationDelta = value; }
+            get { return this.workbook.WorkbookModel.CalculationEngine.IterationDelta; }
+            set { this.workbook.WorkbookModel.CalculationEngine.IterationDelta = value; }
         }
 
         public CalculationMode CalculationMode

@@ -19,18 +19,18 @@ namespace GrapeCity.Documents.Excel.Cryptography
       this.skipCertificateValidation = true;
       this.workbook = workbook;
       // Loading here registers existing signature-line pictures before the first lookup.
-      this.SignatureStore.@as.LoadSignatures();
+      this.SignatureStore.Signatures.LoadSignatures();
     }
 
     internal WorkbookDocument SignatureStore => (WorkbookDocument) this.workbook.WorkbookModel;
 
-    public ISignature this[int index] => new SignatureItem(this, this.SignatureStore.@as[index]);
+    public ISignature this[int index] => new SignatureItem(this, this.SignatureStore.Signatures[index]);
 
-    public bool CanAddSignatureLine => !this.SignatureStore.@as.HasSignedSignatures;
+    public bool CanAddSignatureLine => !this.SignatureStore.Signatures.HasSignedSignatures;
 
     public IWorkbook Parent => this.workbook;
 
-    public int Count => this.SignatureStore.@as.Count;
+    public int Count => this.SignatureStore.Signatures.Count;
 
     public bool SkipCertificateValidationOnExporting
     {
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel.Cryptography
 
     public ISignature AddNonVisibleSignature()
     {
-      SignatureShape signature = this.SignatureStore.@as.AddSignature();
+      SignatureShape signature = this.SignatureStore.Signatures.AddSignature();
       return new SignatureItem(this, signature);
     }
 
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel.Cryptography
       double height = 100.5)
     {
       ShapeCollection3 shapes = (ShapeCollection3) worksheet.Shapes;
-      SignatureShape signature = this.SignatureStore.@as.AddSignatureLine((Worksheet3) ((Worksheet2) worksheet).Core, left, top, width, height);
+      SignatureShape signature = this.SignatureStore.Signatures.AddSignatureLine((Worksheet3) ((Worksheet2) worksheet).Core, left, top, width, height);
       // The new picture must also be added to the worksheet's shape collection to appear on the
       // sheet.
       shapes.NativeCollection.bm(signature.Shape);
@@ -63,10 +63,10 @@ namespace GrapeCity.Documents.Excel.Cryptography
     {
       // Snapshots wrappers into a list so changes to the store during enumeration do not affect
       // it.
-      int count = this.SignatureStore.@as.Count;
+      int count = this.SignatureStore.Signatures.Count;
       List<ISignature> signatureList = new List<ISignature>(count);
       for (int index = 0; index < count; index++)
-        signatureList.Add(new SignatureItem(this, this.SignatureStore.@as[index]));
+        signatureList.Add(new SignatureItem(this, this.SignatureStore.Signatures[index]));
       return signatureList.GetEnumerator();
     }
 

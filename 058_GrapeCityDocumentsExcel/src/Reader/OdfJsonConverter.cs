@@ -433,9 +433,9 @@ namespace GrapeCity.Documents.Excel.Reader
         int i = 0;
         var tableNameChecked = tableName;
         // The case-insensitive compare stops a table from clashing with its own registered name.
-        if (!tableNameChecked.Equals(table.Name, StringComparison.OrdinalIgnoreCase) && parentSheet != null && parentSheet.Workbook2.CalculationOptions != null)
+        if (!tableNameChecked.Equals(table.Name, StringComparison.OrdinalIgnoreCase) && parentSheet != null && parentSheet.Workbook2.CalculationEngine != null)
         {
-          var names = parentSheet.Workbook2.CalculationOptions.Names;
+          var names = parentSheet.Workbook2.CalculationEngine.Names;
           while (names.Contains(tableNameChecked))
           {
             // Suffixes count up from _1 until the name is not yet in the workbook's names. For

@@ -247,7 +247,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
         this.Table.Sheet.rk(row, column, value, false, false);
       this.Name = value;
       // The old name is captured first so formulas that refer to it can be renamed to the new one.
-      this.Table.Sheet.Workbook.CalculationEngine.ff(this.Table.Name, oldName, value);
+      this.Table.Sheet.Workbook.CalculationEngine.ReplaceReference(this.Table.Name, oldName, value);
       this.Table.NotifyListeners();
     }
 

@@ -474,7 +474,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 				{
 					// Tells the workbook the name has gone, after the table has left the
 					// collection.
-					this.Worksheet.Workbook.CalculationEngine.fg(removed.Name);
+					this.Worksheet.Workbook.CalculationEngine.RemoveSheetReferences(removed.Name);
 				}
 			}
 		}
@@ -512,7 +512,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 				bool flag2 = this.Worksheet != null;
 				if (flag2)
 				{
-					this.Worksheet.Workbook.CalculationEngine.fg(removed.Name);
+					this.Worksheet.Workbook.CalculationEngine.RemoveSheetReferences(removed.Name);
 				}
 			}
 		}
@@ -660,7 +660,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 				bool flag6 = this.Worksheet != null;
 				if (flag6)
 				{
-					this.Worksheet.Workbook.CalculationEngine.fg(removed.Name);
+					this.Worksheet.Workbook.CalculationEngine.RemoveSheetReferences(removed.Name);
 				}
 			}
 		}
@@ -714,7 +714,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 					bool flag3 = target.Worksheet != null;
 					if (flag3)
 					{
-						target.Worksheet.Workbook.CalculationEngine.fg(existing.Name);
+						target.Worksheet.Workbook.CalculationEngine.RemoveSheetReferences(existing.Name);
 					}
 				}
 				else
@@ -999,7 +999,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 							bool flag4 = notify;
 							if (flag4)
 							{
-								this.Worksheet.Workbook.CalculationEngine.fg(table.Name);
+								this.Worksheet.Workbook.CalculationEngine.RemoveSheetReferences(table.Name);
 							}
 						}
 						list.Add(table);
@@ -1218,7 +1218,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 							tableColumn.TotalsFormulaValue = engine.RenameTableColumn(tableColumn.TotalsFormulaValue, table.name, copy.name);
 						}
 					}
-					this.Worksheet.Workbook.CalculationEngine.hx(table.name, copy.name, (IWorksheet3)this.Worksheet.CellData, (IWorksheet3)worksheet.CellData);
+					this.Worksheet.Workbook.CalculationEngine.CopyDefinedName(table.name, copy.name, (IWorksheet3)this.Worksheet.CellData, (IWorksheet3)worksheet.CellData);
 					worksheet.CalculationOptions.Invalidate();
 					bool flag7 = !flag;
 					if (flag7)
@@ -1245,7 +1245,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 		/// </summary>
 		private void CopyTableFormats(TableModel source, TableModel destination, Worksheet4 sheet)
 		{
-			ISheetCore layout = ((IWorksheetModel)sheet.Workbook.iv).Layout;
+			ISheetCore layout = ((IWorksheetModel)sheet.Workbook.RenderContext).Layout;
 			destination.RowSize = this.Worksheet.ResolveFormat(source.RowSize, layout);
 			destination.ColumnOffset = this.Worksheet.ResolveFormat(source.ColumnOffset, layout);
 			destination.HeaderOffset = this.Worksheet.ResolveFormat(source.HeaderOffset, layout);

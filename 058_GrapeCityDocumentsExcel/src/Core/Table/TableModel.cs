@@ -346,7 +346,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 					// formulas keep pointing at it.
 					if (names.Contains(name)) {
 						names[name].Caption = value;
-						Sheet.Workbook.CalculationEngine.fe(Name, value);
+						Sheet.Workbook.CalculationEngine.ReplaceSheetName(Name, value);
 					}
 				}
 				name =  value;
@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 					}
 					// The defined name is updated after every header change, because the body
 					// reference it holds has moved.
-					Sheet.Workbook.CalculationEngine.fg(Name);
+					Sheet.Workbook.CalculationEngine.RemoveSheetReferences(Name);
 				}
 			}
 		}
@@ -515,7 +515,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 							totalsRowCount = 0;
 						}
 					}
-					Sheet.Workbook.CalculationEngine.fg(Name);
+					Sheet.Workbook.CalculationEngine.RemoveSheetReferences(Name);
 				}
 			}
 		}
@@ -685,7 +685,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 
 		private void SaveHeaderFormats() {
 			IWorksheetRange cells = Sheet.CellValues as IWorksheetRange;
-			IWorksheetModel model = Sheet.Workbook.iv as IWorksheetModel;
+			IWorksheetModel model = Sheet.Workbook.RenderContext as IWorksheetModel;
 			int row = Range.Row;
 			for (int index = 0; index < Columns.Count; index++) {
 				int column = Range.Column + index;
@@ -699,7 +699,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 
 		private void SaveTotalsFormats() {
 			IWorksheetRange cells = Sheet.CellValues as IWorksheetRange;
-			IWorksheetModel model = Sheet.Workbook.iv as IWorksheetModel;
+			IWorksheetModel model = Sheet.Workbook.RenderContext as IWorksheetModel;
 			int row = Range.EndRow - 1;
 			for (int index = 0; index < Columns.Count; index++) {
 				int column = Range.Column + index;
@@ -749,7 +749,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 		
 		private void ApplyHeaderFormats() {
 			IWorksheetRange cells = Sheet.CellValues as IWorksheetRange;
-			IWorksheetModel model = Sheet.Workbook.iv as IWorksheetModel;
+			IWorksheetModel model = Sheet.Workbook.RenderContext as IWorksheetModel;
 			int row = Range.Row;
 			for (int index = 0; index < Columns.Count; index++) {
 				// A saved index that finds no format leaves that header cell as it is.
@@ -764,7 +764,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 		
 		private void ApplyTotalsFormats() {
 			IWorksheetRange cells = Sheet.CellValues as IWorksheetRange;
-			IWorksheetModel model = Sheet.Workbook.iv as IWorksheetModel;
+			IWorksheetModel model = Sheet.Workbook.RenderContext as IWorksheetModel;
 			int row = Range.EndRow - 1;
 			for (int index = 0; index < Columns.Count; index++) {
 				CellFormat3 format = model.Layout.amt(Columns[index].ColumnOffset);
@@ -824,7 +824,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				Sheet.SetText(range.Row, range.Column + index, Columns[index].Name, false, false );
 				// Each rename is passed on with the old name, so references to the column follow
 				// it.
-				Sheet.Workbook.CalculationEngine.ff(Name, oldNames[index], Columns[index].Name);
+				Sheet.Workbook.CalculationEngine.ReplaceReference(Name, oldNames[index], Columns[index].Name);
 			}
 			NotifyListeners();
 		}
@@ -869,7 +869,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 						// rows.
 						if (column.SortIndex >= 0) {
 							IWorksheetRange cellStore = Sheet.CellValues as IWorksheetRange;
-							CellFormat3 format = ((IWorksheetModel)Sheet.Workbook.iv).Layout.amt(column.SortIndex);
+							CellFormat3 format = ((IWorksheetModel)Sheet.Workbook.RenderContext).Layout.amt(column.SortIndex);
 							if (format != null) {
 								format.ApplyDefaults();
 								cellStore.SetRangeStyle(new List<CellRange4>(){cells}, format, false);
@@ -880,7 +880,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				AutoFilter.HideRows(row, count);
 				CellFormats.InsertRows(row, count);
 				OnRangeChanged();
-				Sheet.Workbook.CalculationEngine.fg( name );
+				Sheet.Workbook.CalculationEngine.RemoveSheetReferences( name );
 			}
 		}
 
@@ -906,7 +906,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				AutoFilter.ApplyFilterAt(row, count, Sheet);
 				CellFormats.DeleteRows(row, count);
 				OnRangeChanged();
-				Sheet.Workbook.CalculationEngine.fg( name );
+				Sheet.Workbook.CalculationEngine.RemoveSheetReferences( name );
 			}
 		}
 		
@@ -935,7 +935,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 			AutoFilter.ShowRows(column, count);
 			CellFormats.InsertColumns(column, count);
 			OnRangeChanged();
-			Sheet.Workbook.CalculationEngine.fg( name );
+			Sheet.Workbook.CalculationEngine.RemoveSheetReferences( name );
 		}
 
 		public void DeleteColumns(int column, int count) {
@@ -970,7 +970,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				if (column < range.FirstColumn)
 					range.Column = column;
 				this.Range = range;
-				Sheet.Workbook.CalculationEngine.fg( name );
+				Sheet.Workbook.CalculationEngine.RemoveSheetReferences( name );
 			}
 		}
 
