@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					MemoryStream memoryStream = new MemoryStream();
 					stream.CopyTo(memoryStream);
-					workbook.ip.Add(memoryStream.ToArray());
+					workbook.BinaryParts1.Add(memoryStream.ToArray());
 				}
 				entry = archive.OpenEntry("customXml/itemProps" + num.ToString() + ".xml");
 				if (entry == null)
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					MemoryStream memoryStream2 = new MemoryStream();
 					stream2.CopyTo(memoryStream2);
-					workbook.iq.Add(memoryStream2.ToArray());
+					workbook.BinaryParts2.Add(memoryStream2.ToArray());
 				}
 				num++;
 			}

@@ -16,17 +16,17 @@ namespace GrapeCity.Documents.Excel
         {
             // Items are numbered from 1; item i+1 pairs with itemProps i+1 by position in ip and
             // iq.
-            for (var i = 0; i < workbook.ip.Count; i++)
+            for (var i = 0; i < workbook.BinaryParts1.Count; i++)
             {
                 using (Stream s = archive.GetEntry($"customXml/item{i + 1}.xml").OpenStream())
                 {
-                    var ent = workbook.ip[i];
+                    var ent = workbook.BinaryParts1[i];
                     s.Write(ent, 0, ent.Length);
                 }
 
                 // iq may be shorter than ip; items past its end are written without props or
                 // relationships.
-                if (i < workbook.iq.Count)
+                if (i < workbook.BinaryParts2.Count)
                 {
                     using (Stream s = archive.GetEntry($"customXml/_rels/item{i + 1}.xml.rels").OpenStream())
                     {
@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Excel
 
                     using (Stream s = archive.GetEntry($"customXml/itemProps{i + 1}.xml").OpenStream())
                     {
-                        var ent = workbook.iq[i];
+                        var ent = workbook.BinaryParts2[i];
                         s.Write(ent, 0, ent.Length);
                     }
                 }

@@ -118,9 +118,9 @@ namespace GrapeCity.Documents.Excel
 					stringBuilder.Remove(stringBuilder.Length - 1, 1);
 				}
 				// Without a deserializer the raw JSON builder itself is returned.
-				if (WorkbookDocument.gp != null)
+				if (WorkbookDocument.SharedJsonSerializer != null)
 				{
-					result = WorkbookDocument.gp.Deserialize(stringBuilder.ToString());
+					result = WorkbookDocument.SharedJsonSerializer.Deserialize(stringBuilder.ToString());
 				}
 				else
 				{

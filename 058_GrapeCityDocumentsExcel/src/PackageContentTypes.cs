@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteStartDocument(true);
                     writer.WriteStartElement("Types", "http://schemas.openxmlformats.org/package/2006/content-types");
                     // A printer-settings Default for .bin is written only when mhl has entries.
-                    if (workbook.mhl.Count > 0)
+                    if (workbook.BinaryParts3.Count > 0)
                     {
                         WriteDefault(writer, "bin", "application/vnd.openxmlformats-officedocument.spreadsheetml.printerSettings");
                     }
@@ -306,7 +306,7 @@ namespace GrapeCity.Documents.Excel
 
                     // itemProps numbering starts at 1 and matches the item numbers used by
                     // CustomXmlPartWriter.
-                    for (var i = 0; i < workbook.iq.Count; i++)
+                    for (var i = 0; i < workbook.BinaryParts2.Count; i++)
                     {
                         WriteOverride(writer, $"/customXml/itemProps{i + 1}.xml", "application/vnd.openxmlformats-officedocument.customXmlProperties+xml");
                     }

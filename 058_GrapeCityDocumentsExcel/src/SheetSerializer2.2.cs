@@ -686,9 +686,9 @@ namespace GrapeCity.Documents.Excel
 		private void WriteProtection(Worksheet3 a, JsonStreamWriter2 b)
 		{
 			// Nothing is written for an unprotected sheet.
-			if (a.Protection.IsProtected)
+			if (a.Protection.AllowSelectLockedCells)
 			{
-				b.WriteProperty("isProtected", a.Protection.IsProtected);
+				b.WriteProperty("isProtected", a.Protection.AllowSelectLockedCells);
 				b.WritePropertyName("protectionOptions");
 				ProtectionSerializer.Write(a.Protection, b);
 				b.EndProperty();

@@ -791,13 +791,13 @@ namespace GrapeCity.Documents.Excel
 							break;
 						case "isProtected":
 							jreader.Read();
-							sheet.wn.mke = Convert.ToBoolean(jreader.Value);
-							sheet.wn.e = sheet.wn.mke;
+							sheet.Protection.PasswordHashed = Convert.ToBoolean(jreader.Value);
+							sheet.Protection.AllowSelectLockedCells = sheet.Protection.PasswordHashed;
 							break;
 						case "protectionOption":
 						case "protectionOptions":
 							jreader.Read();
-							ProtectionSerializer.d(sheet.wn, jreader);
+							ProtectionSerializer.d(sheet.Protection, jreader);
 							break;
 						case "addition":
 							jreader.Read();

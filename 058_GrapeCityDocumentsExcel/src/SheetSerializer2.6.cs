@@ -1430,9 +1430,9 @@ namespace GrapeCity.Documents.Excel
                     stringBuilder.Remove(stringBuilder.Length - 1, 1);
                 }
 
-                if (WorkbookDocument.gp != null)
+                if (WorkbookDocument.SharedJsonSerializer != null)
                 {
-                    tagVal = WorkbookDocument.gp.Deserialize(stringBuilder.ToString());
+                    tagVal = WorkbookDocument.SharedJsonSerializer.Deserialize(stringBuilder.ToString());
                 }
                 else
                 {

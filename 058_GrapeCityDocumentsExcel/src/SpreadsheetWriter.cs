@@ -3075,7 +3075,7 @@ namespace GrapeCity.Documents.Excel
             if (!sheet.Protection.IsDefault)
             {
                 builder.Append("<sheetProtection");
-                if (sheet.Protection.HasPassword)
+                if (sheet.Protection.UsePasswordHash)
                 {
                     if (!string.IsNullOrEmpty(sheet.Protection.Password))
                     {
@@ -3083,13 +3083,13 @@ namespace GrapeCity.Documents.Excel
                     }
                     else
                     {
-                        builder.Append(" algorithmName=\"" + sheet.Protection.AlgorithmName + "\"");
-                        builder.Append(" hashValue=\"" + sheet.Protection.HashValue + "\"");
-                        builder.Append(" saltValue=\"" + sheet.Protection.SaltValue + "\"");
-                        builder.Append(" spinCount=\"" + sheet.Protection.SpinCount.ToString() + "\"");
+                        builder.Append(" algorithmName=\"" + sheet.Protection.HashAlgorithm + "\"");
+                        builder.Append(" hashValue=\"" + sheet.Protection.PasswordHash + "\"");
+                        builder.Append(" saltValue=\"" + sheet.Protection.Salt + "\"");
+                        builder.Append(" spinCount=\"" + sheet.Protection.Iterations.ToString() + "\"");
                     }
                 }
-                if (sheet.Protection.Sheet)
+                if (sheet.Protection.AllowSelectLockedCells)
                 {
                     builder.Append(" sheet=\"1\"");
                 }
@@ -3133,7 +3133,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     builder.Append(" deleteRows=\"0\"");
                 }
-                if (!sheet.Protection.AllowSelectLocked)
+                if (!sheet.Protection.LockCells)
                 {
                     builder.Append(" selectLockedCells=\"1\"");
                 }
@@ -3149,7 +3149,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     builder.Append(" pivotTables=\"0\"");
                 }
-                if (!sheet.Protection.AllowSelectUnlocked)
+                if (!sheet.Protection.LockWindows)
                 {
                     builder.Append(" selectUnlockedCells=\"1\"");
                 }

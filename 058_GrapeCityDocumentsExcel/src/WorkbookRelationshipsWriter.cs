@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel
         // adds no relationship.
         if (workbook.FormulaTable.Count > 0)
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/sharedStrings", "sharedStrings.xml", null);
-        for (int itemIndex = 0; itemIndex < workbook.ip.Count; itemIndex++)
+        for (int itemIndex = 0; itemIndex < workbook.BinaryParts1.Count; itemIndex++)
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/customXml", "../customXml/item" + (itemIndex + 1) + ".xml", null);
 
         if (workbook.Thumbnail != null)

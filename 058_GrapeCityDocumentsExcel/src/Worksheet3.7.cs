@@ -23,9 +23,9 @@ namespace GrapeCity.Documents.Excel
         int imageIndex = this.cellStore.Setup.t;
         if (imageIndex >= 0)
         {
-          byte[] imageBytes = source.Workbook2.mhl[imageIndex];
-          this.Workbook2.mhl.Add(imageBytes);
-          this.cellStore.Setup.t = this.Workbook2.mhl.Count - 1;
+          byte[] imageBytes = source.Workbook2.BinaryParts3[imageIndex];
+          this.Workbook2.BinaryParts3.Add(imageBytes);
+          this.cellStore.Setup.t = this.Workbook2.BinaryParts3.Count - 1;
         }
       }
     }
@@ -195,9 +195,9 @@ namespace GrapeCity.Documents.Excel
           // last slot.
           if (imageIndex >= 0)
           {
-            byte[] imageBytes = this.Workbook2.mhl[imageIndex];
-            targetWorkbook.mhl.Add(imageBytes);
-            target.PageSetup.Setup.t = targetWorkbook.mhl.Count - 1;
+            byte[] imageBytes = this.Workbook2.BinaryParts3[imageIndex];
+            targetWorkbook.BinaryParts3.Add(imageBytes);
+            target.PageSetup.Setup.t = targetWorkbook.BinaryParts3.Count - 1;
           }
         }
       }
@@ -429,9 +429,9 @@ namespace GrapeCity.Documents.Excel
           int imageIndex = this.cellStore.Setup.t;
           if (imageIndex >= 0)
           {
-            byte[] imageBytes = this.Workbook2.mhl[imageIndex];
-            targetWorkbook.mhl.Add(imageBytes);
-            topSheet.PageSetup.Setup.t = targetWorkbook.mhl.Count - 1;
+            byte[] imageBytes = this.Workbook2.BinaryParts3[imageIndex];
+            targetWorkbook.BinaryParts3.Add(imageBytes);
+            topSheet.PageSetup.Setup.t = targetWorkbook.BinaryParts3.Count - 1;
           }
         }
       }

@@ -1450,45 +1450,45 @@ namespace GrapeCity.Documents.Excel
 			// attributes, so explicit attributes override them.
 			if (!sheet.IsChartSheet)
 			{
-				sheet.wn.f = true;
-				sheet.wn.g = true;
+				sheet.Protection.AllowSelectUnlockedCells = true;
+				sheet.Protection.AllowFormatCells = true;
 			}
 			else
 			{
-				sheet.wn.mke = true;
+				sheet.Protection.PasswordHashed = true;
 			}
 			while (reader.ReadAttribute())
 			{
 				switch (reader.AttributeName())
 				{
 					case "algorithmName":
-						sheet.wn.ac = reader.AttributeValue();
+						sheet.Protection.HashAlgorithm = reader.AttributeValue();
 						break;
 					case "formatColumns":
 						// Most attributes here are stored negated: an attribute value of 1 is
 						// stored as false.
-						sheet.wn.i = !reader.AttributeAsBool();
+						sheet.Protection.AllowFormatRows = !reader.AttributeAsBool();
 						break;
 					case "insertColumns":
-						sheet.wn.k = !reader.AttributeAsBool();
+						sheet.Protection.AllowInsertRows = !reader.AttributeAsBool();
 						break;
 					case "deleteColumns":
-						sheet.wn.n = !reader.AttributeAsBool();
+						sheet.Protection.AllowDeleteRows = !reader.AttributeAsBool();
 						break;
 					case "hashValue":
-						sheet.wn.z = reader.AttributeValue();
+						sheet.Protection.PasswordHash = reader.AttributeValue();
 						// Either a hash or a legacy password marks the sheet as having a password.
-						sheet.wn.ab = true;
+						sheet.Protection.UsePasswordHash = true;
 						break;
 					case "saltValue":
-						sheet.wn.aa = reader.AttributeValue();
+						sheet.Protection.Salt = reader.AttributeValue();
 						break;
 					case "spinCount":
 						// A spinCount that cannot be parsed is logged and skipped, and the
 						// remaining attributes are still read.
 						try
 						{
-							sheet.wn.y = reader.ParseIntValue();
+							sheet.Protection.Iterations = reader.ParseIntValue();
 						}
 						catch
 						{
@@ -1496,49 +1496,49 @@ namespace GrapeCity.Documents.Excel
 						}
 						break;
 					case "scenarios":
-						sheet.wn.g = !reader.AttributeAsBool();
+						sheet.Protection.AllowFormatCells = !reader.AttributeAsBool();
 						break;
 					case "formatCells":
-						sheet.wn.h = !reader.AttributeAsBool();
+						sheet.Protection.AllowFormatColumns = !reader.AttributeAsBool();
 						break;
 					case "pivotTables":
-						sheet.wn.s = !reader.AttributeAsBool();
+						sheet.Protection.AllowEditObjects = !reader.AttributeAsBool();
 						break;
 					case "formatRows":
-						sheet.wn.j = !reader.AttributeAsBool();
+						sheet.Protection.AllowInsertColumns = !reader.AttributeAsBool();
 						break;
 					case "insertRows":
-						sheet.wn.l = !reader.AttributeAsBool();
+						sheet.Protection.AllowInsertHyperlinks = !reader.AttributeAsBool();
 						break;
 					case "deleteRows":
-						sheet.wn.o = !reader.AttributeAsBool();
+						sheet.Protection.AllowSort = !reader.AttributeAsBool();
 						break;
 					case "autoFilter":
-						sheet.wn.r = !reader.AttributeAsBool();
+						sheet.Protection.AllowPivotTables = !reader.AttributeAsBool();
 						break;
 					case "password":
-						sheet.wn.mkd = reader.AttributeValue();
-						sheet.wn.ab = true;
+						sheet.Protection.Password = reader.AttributeValue();
+						sheet.Protection.UsePasswordHash = true;
 						break;
 					case "sheet":
-						sheet.wn.e = reader.AttributeAsBool();
+						sheet.Protection.AllowSelectLockedCells = reader.AttributeAsBool();
 						// The sheet attribute also overwrites the default set above.
-						sheet.wn.mke = sheet.wn.e;
+						sheet.Protection.PasswordHashed = sheet.Protection.AllowSelectLockedCells;
 						break;
 					case "objects":
-						sheet.wn.f = !reader.AttributeAsBool();
+						sheet.Protection.AllowSelectUnlockedCells = !reader.AttributeAsBool();
 						break;
 					case "insertHyperlinks":
-						sheet.wn.m = !reader.AttributeAsBool();
+						sheet.Protection.AllowDeleteColumns = !reader.AttributeAsBool();
 						break;
 					case "selectLockedCells":
-						sheet.wn.p = !reader.AttributeAsBool();
+						sheet.Protection.LockCells = !reader.AttributeAsBool();
 						break;
 					case "sort":
-						sheet.wn.q = !reader.AttributeAsBool();
+						sheet.Protection.AllowFilter = !reader.AttributeAsBool();
 						break;
 					case "selectUnlockedCells":
-						sheet.wn.t = !reader.AttributeAsBool();
+						sheet.Protection.LockWindows = !reader.AttributeAsBool();
 						break;
 				}
 			}
