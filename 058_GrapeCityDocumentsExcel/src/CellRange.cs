@@ -287,7 +287,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     _formulaListener.ApplyFilterValue(value, false);
                 }
-                if (OwnerSheet.Core.Workbook.CalculationEngine.dp)
+                if (OwnerSheet.Core.Workbook.CalculationEngine.IterativeCalculations)
                 {
                     OwnerSheet.Book.Calculate();
                 }
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     _formulaListener.ApplyFilterValue(value, false);
                 }
-                if (OwnerSheet.Core.Workbook.CalculationEngine.dp)
+                if (OwnerSheet.Core.Workbook.CalculationEngine.IterativeCalculations)
                 {
                     OwnerSheet.Book.Calculate();
                 }
@@ -409,7 +409,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     _formulaListener.ApplyFilterValue(value, false);
                 }
-                if (OwnerSheet.Core.Workbook.CalculationEngine.dp)
+                if (OwnerSheet.Core.Workbook.CalculationEngine.IterativeCalculations)
                 {
                     OwnerSheet.Book.Calculate();
                 }
@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // When the engine flag is set, values go through the range path and the whole book
                 // is calculated again right away.
-                if (OwnerSheet.Core.Workbook.CalculationEngine.dp)
+                if (OwnerSheet.Core.Workbook.CalculationEngine.IterativeCalculations)
                 {
                     OwnerSheet.SetRangeValues(CellRanges, value, OwnerSheet.Book.AutoParse);
                     OwnerSheet.Book.Calculate();
@@ -973,7 +973,7 @@ namespace GrapeCity.Documents.Excel
         private void SetValueCore(object value)
         {
             OwnerSheet.SetRangeObjects(CellRanges, value, OwnerSheet.Book.AutoParse);
-            if (OwnerSheet.Core.Workbook.CalculationEngine.dp)
+            if (OwnerSheet.Core.Workbook.CalculationEngine.IterativeCalculations)
             {
                 OwnerSheet.Book.Calculate();
             }
@@ -986,7 +986,7 @@ namespace GrapeCity.Documents.Excel
             {
                 _formulaListener.ApplyFilterValue(formula, false);
             }
-            if (OwnerSheet.Core.Workbook.CalculationEngine.dp)
+            if (OwnerSheet.Core.Workbook.CalculationEngine.IterativeCalculations)
             {
                 OwnerSheet.Book.Calculate();
             }
@@ -1004,7 +1004,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (OwnerSheet.Book.EnableCalculation)
             {
-                if (OwnerSheet.Core.Workbook.CalculationEngine.dp)
+                if (OwnerSheet.Core.Workbook.CalculationEngine.IterativeCalculations)
                 {
                     OwnerSheet.Book.Calculate();
                     return;

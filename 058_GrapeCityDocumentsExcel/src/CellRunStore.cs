@@ -3891,7 +3891,7 @@ namespace GrapeCity.Documents.Excel
 			// allows iteration. This avoids re-entering the calculation.
 			if (state == CalcState.Calculating)
 			{
-				if (Owner.FormulaStore.dp)
+				if (Owner.FormulaStore.IterativeCalculations)
 				{
 					state = (formula.State = CalcState.Interative);
 					Formulas[dataIndex] = formula;

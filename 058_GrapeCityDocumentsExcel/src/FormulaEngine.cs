@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Excel {
         /// Iterative calculation of circular references is allowed (the workbook's iterate flag):
         /// a cell met again while it is calculating is then iterated instead of being an error.
         /// </summary>
-        public bool dp { get; set; }
+        public bool IterativeCalculations { get; set; }
         /// <summary>A cell in iterative state was read: the engine is iterating.</summary>
         void ISheetViewState.ia() {
             BeginIteration();

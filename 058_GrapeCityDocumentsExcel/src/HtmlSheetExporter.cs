@@ -2957,7 +2957,7 @@ namespace GrapeCity.Documents.Excel
         styles[HtmlNode.TextDecorationProp] = HtmlNode.NoneValue;
       }
 
-      var color = this.FormatColor(this._sheet.Workbook2.aa(font.Color));
+      var color = this.FormatColor(this._sheet.Workbook2.GetColor(font.Color));
 
       if (!string.IsNullOrEmpty(color))
       {
@@ -3100,7 +3100,7 @@ namespace GrapeCity.Documents.Excel
         return string.Empty;
       }
 
-      return this.FormatColor(workbook.aa(((PatternFillStyle)fill).Background));
+      return this.FormatColor(workbook.GetColor(((PatternFillStyle)fill).Background));
     }
 
     private string FormatGradientFill(WorkbookDocument workbook, StyleBase fill)
@@ -3123,7 +3123,7 @@ namespace GrapeCity.Documents.Excel
       for (int i = 0, n = stops.Count; i < n; i++)
       {
         var stop = stops[i];
-        s.Append(this.FormatColor(workbook.aa(stop.Color)));
+        s.Append(this.FormatColor(workbook.GetColor(stop.Color)));
         s.Append(space);
         s.Append(stop.Position.ToString("p"));
 

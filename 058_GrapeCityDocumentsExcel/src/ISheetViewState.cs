@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel
         /// Sets the enabled flag and the recalc choice in one call.
         /// </summary>
         void SetCalcOptions(bool enabled, bool recalc);
-        bool dp { get; }
+        bool IterativeCalculations { get; set; }
         void ia();
         void eb();
     }

@@ -899,7 +899,7 @@ internal partial class SheetSerializer2
     EntryList sharedFormulas = null;
     if (ShouldRecalculate())
     {
-      sharedFormulas = ws.CalculationOptions.GetSharedFormulas(false);
+      sharedFormulas = ws.CalculationOptions.BuildDependencyGraph(false);
     }
 
     foreach (TextSpan rowSpan in area)
@@ -1339,7 +1339,7 @@ internal partial class SheetSerializer2
 
   private static void WriteSharedFormulas(Worksheet3 ws, JsonStreamWriter2 w)
   {
-    EntryList sf = ws.CalculationOptions.GetSharedFormulas(false);
+    EntryList sf = ws.CalculationOptions.BuildDependencyGraph(false);
     if (sf == null)
     {
       return;

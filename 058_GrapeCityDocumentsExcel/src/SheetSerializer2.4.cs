@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Excel
 
 			TableSerializer.ApplyDefinedNames(sheet, tableNameDic);
 
-			sheet.CalculationOptions.Workbook.ld(sheet.Name);
+			sheet.CalculationOptions.Workbook.ApplySheetName(sheet.Name);
 		}
 
 		/// <summary>

@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Excel
                                                 break;
 
                                             case "iterate":
-                                                workbook.CalculationEngine.dp = reader.ReadContentAsBoolean();
+                                                workbook.CalculationEngine.IterativeCalculations = reader.ReadContentAsBoolean();
                                                 break;
 
                                             case "iterateCount":
@@ -743,7 +743,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (wb.CalculationEngine.Workbook.Contains(nam.Caption))
                         {
-                            wb.CalculationEngine.Workbook.ko(nam.Caption);
+                            wb.CalculationEngine.Workbook.RemoveByName(nam.Caption);
                             wb.CalculationEngine.Workbook.Add(nam);
                         }
                         else
@@ -759,7 +759,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (sheet.CalculationOptions.Workbook.Contains(nam.Caption))
                         {
-                            sheet.CalculationOptions.Workbook.ko(nam.Caption);
+                            sheet.CalculationOptions.Workbook.RemoveByName(nam.Caption);
                             sheet.CalculationOptions.Workbook.Add(nam);
                         }
                         else

@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					DocumentPropertiesReader.ReadDocumentProperties(archive, workbook);
 				}
-				if (!options.OverwriteExisting && !workbook.CalculationEngine.dp)
+				if (!options.OverwriteExisting && !workbook.CalculationEngine.IterativeCalculations)
 				{
 					workbook.ApplyLayout();
 				}

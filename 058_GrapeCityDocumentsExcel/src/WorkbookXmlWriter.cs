@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel
           writer.WriteAttributeString("refMode", "R1C1");
         }
 
-        if (workbook.CalculationEngine.dp)
+        if (workbook.CalculationEngine.IterativeCalculations)
         {
           writer.WriteAttributeString("iterate", "1");
         }

@@ -2840,7 +2840,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         // The wrapper stays the same object but now points at the new core. Cached child objects
         // built on the old core are dropped in ResetCachedObjects.
         core.Loader = this;
-        model.CalculationEngine.Workbook.lf();
+        model.CalculationEngine.Workbook.ClearCache();
         model.Worksheets.RemoveAt(index);
         // Only when this sheet is the first sheet, the theme-related render state (sv) of the
         // temporary workbook is taken over.

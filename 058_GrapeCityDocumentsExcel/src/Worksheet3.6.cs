@@ -727,7 +727,7 @@ namespace GrapeCity.Documents.Excel
 
         Color2 GrapeCity.Documents.Excel.Drawing.IShapeInfo.CreateHandle(ExcelColor color)
         {
-            return this.Workbook2.aa(color);
+            return this.Workbook2.GetColor(color);
         }
 
         string GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeFontName(ThemeFont font)

@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Excel
                                                     // set.
                                                     if (!Workbook2.RenderContext.qh.rt[CellValues.GetColumnIndex(range1.Start + r, ranges.Start + c)].mes) {
                                                         if (defCellData.Font == null || defCellData.Font.Flags == 0) {
-                                                            var format = Workbook2.aa(buf.Font.Color);
+                                                            var format = Workbook2.GetColor(buf.Font.Color);
                                                             reMapIxsOfHyperlinkCells.SetRegion(new CellRange4(range1.Start + r, ranges.Start + c, 1, 1), format);
                                                         }
                                                     }

@@ -590,7 +590,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		{
 			// Resolves theme and indexed colours to ARGB first. Alpha is then scaled by 1 minus
 			// transparency, so alpha 255 at 0.25 becomes 191.
-			Color2 resolved = ((Worksheet3)shape.OwnerWorksheet).Workbook2.aa(color);
+			Color2 resolved = ((Worksheet3)shape.OwnerWorksheet).Workbook2.GetColor(color);
 			Color2 result = resolved;
 			if (!resolved.IsEmpty)
 			{

@@ -1198,7 +1198,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 					engine.RenameTableColumnInRanges(CellRange4.EntireSheet, table.name, copy.name);
 					try
 					{
-						engine.Workbook.ky(table.name, copy.name);
+						engine.Workbook.ReplaceSheetName(table.name, copy.name);
 					}
 					catch (InvalidFormulaException ex)
 					{
