@@ -728,7 +728,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (CellRanges != null && CellRanges.Count > 0)
                 {
-                    return (IgnoredErrorType)OwnerSheet.Core.Borders.Cells.c(CellRanges[0].Row, CellRanges[0].Column);
+                    return (IgnoredErrorType)OwnerSheet.Core.Borders.Cells.GetValueAt(CellRanges[0].Row, CellRanges[0].Column);
                 }
                 return IgnoredErrorType.None;
             }
@@ -1350,7 +1350,7 @@ namespace GrapeCity.Documents.Excel
             {
                 var format = new CellFormat3();
                 format.Protection.IsLocked = value;
-                format.Protection.mac = ProtectionState.Locked;
+                format.Protection.Modified = ProtectionState.Locked;
                 _styleTarget.ApplyFormat(format, true);
             }
         }
@@ -1373,7 +1373,7 @@ namespace GrapeCity.Documents.Excel
             {
                 var format = new CellFormat3();
                 format.Protection.IsHidden = value;
-                format.Protection.mac = ProtectionState.Hidden;
+                format.Protection.Modified = ProtectionState.Hidden;
                 _styleTarget.ApplyFormat(format, true);
             }
         }
@@ -1517,11 +1517,11 @@ namespace GrapeCity.Documents.Excel
             StyleOverride style;
             if (_kind == ResizeUnit.Row && ColumnCount == MaxColumns)
             {
-                style = OwnerSheet.Core.CellFills.Rows.b(CellRanges);
+                style = OwnerSheet.Core.CellFills.Rows.GetFirstValue(CellRanges);
             }
             else if (_kind == ResizeUnit.Column && RowCount == MaxRows)
             {
-                style = OwnerSheet.Core.CellFills.Columns.b(CellRanges);
+                style = OwnerSheet.Core.CellFills.Columns.GetFirstValue(CellRanges);
             }
             else
             {
@@ -2579,11 +2579,11 @@ namespace GrapeCity.Documents.Excel
             {
                 if (_kind == ResizeUnit.Row && ColumnCount == MaxColumns)
                 {
-                    return OwnerSheet.Core.Pivots.Rows.b(CellRanges);
+                    return OwnerSheet.Core.Pivots.Rows.GetFirstValue(CellRanges);
                 }
                 if (_kind == ResizeUnit.Column && RowCount == MaxRows)
                 {
-                    return OwnerSheet.Core.Pivots.Columns.b(CellRanges);
+                    return OwnerSheet.Core.Pivots.Columns.GetFirstValue(CellRanges);
                 }
                 return OwnerSheet.Core.Pivots.ResolveValue(Row, Column, false);
             }
@@ -2620,11 +2620,11 @@ namespace GrapeCity.Documents.Excel
                 ColumnSpec cellTypeInfo;
                 if (_kind == ResizeUnit.Row && ColumnCount == MaxColumns)
                 {
-                    cellTypeInfo = OwnerSheet.Core.CellStyles.Rows.b(CellRanges);
+                    cellTypeInfo = OwnerSheet.Core.CellStyles.Rows.GetFirstValue(CellRanges);
                 }
                 else if (_kind == ResizeUnit.Column && RowCount == MaxRows)
                 {
-                    cellTypeInfo = OwnerSheet.Core.CellStyles.Columns.b(CellRanges);
+                    cellTypeInfo = OwnerSheet.Core.CellStyles.Columns.GetFirstValue(CellRanges);
                 }
                 else
                 {
@@ -2731,11 +2731,11 @@ namespace GrapeCity.Documents.Excel
                 ElementStyle style;
                 if (_kind == ResizeUnit.Row && ColumnCount == MaxColumns)
                 {
-                    style = OwnerSheet.Core.CellLinks.Rows.b(CellRanges);
+                    style = OwnerSheet.Core.CellLinks.Rows.GetFirstValue(CellRanges);
                 }
                 else if (_kind == ResizeUnit.Column && RowCount == MaxRows)
                 {
-                    style = OwnerSheet.Core.CellLinks.Columns.b(CellRanges);
+                    style = OwnerSheet.Core.CellLinks.Columns.GetFirstValue(CellRanges);
                 }
                 else
                 {
@@ -2779,7 +2779,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 if (_kind == ResizeUnit.Column && RowCount == MaxRows)
                 {
-                    TextStyleSettings bindingPath = OwnerSheet.Core.Bindings.Columns.b(CellRanges);
+                    TextStyleSettings bindingPath = OwnerSheet.Core.Bindings.Columns.GetFirstValue(CellRanges);
                     return bindingPath == null ? null : bindingPath.Format;
                 }
                 return OwnerSheet.Core.Tags2.ResolveValue(Row, Column, false);
@@ -2792,7 +2792,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 if (_kind == ResizeUnit.Column && RowCount == MaxRows)
                 {
-                    TextStyleSettings bindingPath = OwnerSheet.Core.Bindings.Columns.b(CellRanges);
+                    TextStyleSettings bindingPath = OwnerSheet.Core.Bindings.Columns.GetFirstValue(CellRanges);
                     if (bindingPath == null)
                     {
                         bindingPath = new TextStyleSettings();

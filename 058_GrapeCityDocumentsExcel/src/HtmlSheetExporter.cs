@@ -1767,11 +1767,11 @@ namespace GrapeCity.Documents.Excel
       }
       else if (scope == RangeScope.Row)
       {
-        tagObject = this._sheet.Pivots.Rows.c(rowIndex, 0);
+        tagObject = this._sheet.Pivots.Rows.GetValueAt(rowIndex, 0);
       }
       else if (scope == RangeScope.Column)
       {
-        tagObject = this._sheet.Pivots.Columns.c(0, columnIndex);
+        tagObject = this._sheet.Pivots.Columns.GetValueAt(0, columnIndex);
       }
 
       if (tagObject != null)

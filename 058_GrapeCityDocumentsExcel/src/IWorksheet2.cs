@@ -15,6 +15,7 @@ namespace GrapeCity.Documents.Excel
 
         bool IsChartSheet { get; set; }
         object Loader { get; set; }
+        ICalcEngine CalculationOptions { get; }
 
         GrapeCity.Documents.Excel.CellFormulas CellLayout { get; }
 

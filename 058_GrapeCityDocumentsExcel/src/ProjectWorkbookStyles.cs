@@ -284,18 +284,18 @@ namespace GrapeCity.Documents.Excel
 
             if (style.HasValue(CellFormat.LockedKey))
             {
-                xf.Protection.f = style.Entries;
+                xf.Protection.IsLocked = style.Entries;
                 xf.AppliedFlags |= StyleParts.Protection;
                 // Locked and hidden each add their own bit to the protection state, so either can
                 // be set without the other.
-                xf.Protection.mac |= ProtectionState.Locked;
+                xf.Protection.Modified |= ProtectionState.Locked;
             }
 
             if (style.HasValue(CellFormat.HiddenKey))
             {
-                xf.Protection.e = style.HasEntries;
+                xf.Protection.IsHidden = style.HasEntries;
                 xf.AppliedFlags |= StyleParts.Protection;
-                xf.Protection.mac |= ProtectionState.Hidden;
+                xf.Protection.Modified |= ProtectionState.Hidden;
             }
 
             if (style.HasValue(CellFormat.QuotePrefixKey))
@@ -927,12 +927,12 @@ namespace GrapeCity.Documents.Excel
 
                 if ((cellFormat.AppliedFlags & StyleParts.Protection) != 0)
                 {
-                    sty.Entries = cellFormat.Protection.f;
+                    sty.Entries = cellFormat.Protection.IsLocked;
                     // The hidden value is copied only when the Hidden bit is set. The locked value
                     // is always copied once protection is applied.
-                    if (cellFormat.Protection.mac.HasFlag(ProtectionState.Hidden))
+                    if (cellFormat.Protection.Modified.HasFlag(ProtectionState.Hidden))
                     {
-                        sty.HasEntries = cellFormat.Protection.e;
+                        sty.HasEntries = cellFormat.Protection.IsHidden;
                     }
                 }
 
@@ -1143,8 +1143,8 @@ namespace GrapeCity.Documents.Excel
                 sty.NumberFormat = format;
             }
 
-            sty.Entries = cellFormat.Protection.f;
-            sty.HasEntries = cellFormat.Protection.e;
+            sty.Entries = cellFormat.Protection.IsLocked;
+            sty.HasEntries = cellFormat.Protection.IsHidden;
             sty.IsSealed = cellFormat.QuotePrefix;
             return sty;
 

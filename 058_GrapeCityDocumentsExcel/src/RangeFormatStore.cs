@@ -3304,7 +3304,7 @@ namespace GrapeCity.Documents.Excel
         public void ApplyFormat(CellFormat3 format)
         {
             CellStyleKey key = default(CellStyleKey);
-            key.Protection.f = true;
+            key.Protection.IsLocked = true;
             if ((format.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
             {
                 key.CellXfIndex = Formats.GetNumberFormatId(format.FormatCode);

@@ -363,8 +363,8 @@ namespace GrapeCity.Documents.Excel
 			for (int i = 0; i < j; i++)
 			{
 				var wi = styles.GetValue(0, i);
-				var wj = sheet.Pivots.Columns.c(0, i);
-				var wk = sheet.Sparklines.Columns.c(0, i);
+				var wj = sheet.Pivots.Columns.GetValueAt(0, i);
+				var wk = sheet.Sparklines.Columns.GetValueAt(0, i);
 				// Separated hidden style names are treated as no style, so such a column is
 				// written only if it has a pivot tag or alt text.
 				if ((!string.IsNullOrEmpty(wi) && !WorkbookJsonSerializer.IsSeparatedHiddenName(wi)) || wj != null || wk != null)
@@ -459,8 +459,8 @@ namespace GrapeCity.Documents.Excel
 			for (var i = 0; i < m; i++)
 			{
 				var wi = styles.GetValue(i, 0);
-				var wj = sheet.Pivots.Rows.c(i, 0);
-				var wk = sheet.Sparklines.Rows.c(i, 0);
+				var wj = sheet.Pivots.Rows.GetValueAt(i, 0);
+				var wk = sheet.Sparklines.Rows.GetValueAt(i, 0);
 				if ((!string.IsNullOrEmpty(wi) && !WorkbookJsonSerializer.IsSeparatedHiddenName(wi)) || wj != null || wk != null)
 				{
 					for (var k = n; k < i; k++)

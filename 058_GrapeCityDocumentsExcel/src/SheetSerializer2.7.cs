@@ -885,13 +885,13 @@ namespace GrapeCity.Documents.Excel
                     case "locked":
                         // These values are unboxed with a direct cast, so they must be JSON
                         // booleans. Any other type throws InvalidCastException.
-                        format.Protection.Locked = (bool)key.Value;
-                        format.Protection.AppliedFlags |= ProtectionState.Locked;
+                        format.Protection.IsLocked = (bool)key.Value;
+                        format.Protection.Modified |= ProtectionState.Locked;
                         format.AppliedFlags |= StyleParts.Protection;
                         break;
                     case "hidden":
-                        format.Protection.Hidden = (bool)key.Value;
-                        format.Protection.AppliedFlags |= ProtectionState.Hidden;
+                        format.Protection.IsHidden = (bool)key.Value;
+                        format.Protection.Modified |= ProtectionState.Hidden;
                         format.AppliedFlags |= StyleParts.Protection;
                         break;
                     case "textIndent":

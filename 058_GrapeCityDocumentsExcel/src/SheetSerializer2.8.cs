@@ -185,16 +185,16 @@ namespace GrapeCity.Documents.Excel
                                 continue;
                             // A direct cast: a non-boolean JSON value here throws
                             // InvalidCastException rather than being converted.
-                            node.styleResult.Protection.Locked = (bool)(jsonReader.Value);
-                            node.styleResult.Protection.Flags |= ProtectionState.Locked;
+                            node.styleResult.Protection.IsLocked = (bool)(jsonReader.Value);
+                            node.styleResult.Protection.Modified |= ProtectionState.Locked;
                             node.styleResult.AppliedFlags |= StyleParts.Protection;
                             break;
                         case "hidden":
                             jsonReader.Read();
                             if (jsonReader.Value == null)
                                 continue;
-                            node.styleResult.Protection.Hidden = (bool)(jsonReader.Value);
-                            node.styleResult.Protection.Flags |= ProtectionState.Hidden;
+                            node.styleResult.Protection.IsHidden = (bool)(jsonReader.Value);
+                            node.styleResult.Protection.Modified |= ProtectionState.Hidden;
                             node.styleResult.AppliedFlags |= StyleParts.Protection;
                             break;
                         case "textIndent":

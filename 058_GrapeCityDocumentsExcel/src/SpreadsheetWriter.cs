@@ -2107,7 +2107,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     WriteAlignment(writer, format.Alignment);
                 }
-                if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && format.Protection.AppliedFlags != 0)
+                if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && format.Protection.Modified != 0)
                 {
                     WriteProtection(writer, format.Protection);
                 }

@@ -60,8 +60,8 @@ namespace GrapeCity.Documents.Excel
                 ColumnWidth = (int?)null,
                 Superscript = null as bool?,
                 TextEffect = PassThroughDocument(styleOverride?.LabelData, defaultFont),
-                Wrap = applyProtection && format?.Protection.mac.HasFlag(ProtectionState.Locked) == true ? format?.Protection.IsLocked : null,
-                ShrinkToFit = applyProtection && format?.Protection.mac.HasFlag(ProtectionState.Hidden) == true ? format?.Protection.IsHidden : null,
+                Wrap = applyProtection && format?.Protection.Modified.HasFlag(ProtectionState.Locked) == true ? format?.Protection.IsLocked : null,
+                ShrinkToFit = applyProtection && format?.Protection.Modified.HasFlag(ProtectionState.Hidden) == true ? format?.Protection.IsHidden : null,
                 Formula = record?.Name,
                 Hint = null,
                 Merged = format?.AppliedFlags.HasFlag(StyleParts.QuotePrefix) == true ? format?.QuotePrefix : null,
@@ -429,7 +429,7 @@ namespace GrapeCity.Documents.Excel
             if (style.Kerning == true || style.Kerning == null && format.FormatCode != null)
                 parts |= StyleParts.FormatCode;
 
-            if (style.Shadowed == true || style.Shadowed == null && format.Protection.mac != ProtectionState.None)
+            if (style.Shadowed == true || style.Shadowed == null && format.Protection.Modified != ProtectionState.None)
                 parts |= StyleParts.Protection;
 
             if (style.Merged == true)
@@ -459,7 +459,7 @@ namespace GrapeCity.Documents.Excel
             if (style.Wrap.HasValue)
             {
                 protection.IsLocked = style.Wrap.Value;
-                protection.mac |= ProtectionState.Locked;
+                protection.Modified |= ProtectionState.Locked;
             }
             else
             {
@@ -469,7 +469,7 @@ namespace GrapeCity.Documents.Excel
             if (style.ShrinkToFit.HasValue)
             {
                 protection.IsHidden = style.ShrinkToFit.Value;
-                protection.mac |= ProtectionState.Hidden;
+                protection.Modified |= ProtectionState.Hidden;
             }
             else
             {

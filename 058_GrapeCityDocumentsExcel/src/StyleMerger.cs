@@ -192,9 +192,9 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1, 16384), -1);
-      if (this.Owner.SheetData.CellStyles.Columns.c != null)
+      if (this.Owner.SheetData.CellStyles.Columns.GetValueAt != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellStyles.Columns.c.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellStyles.Columns.GetValueAt.Clone();
         // The clone removes the band the layer already covers, then overlays the rest onto the
         // layer.
         styles.RemoveRegion(new CellRange4(0, 0, 1, 16384));
@@ -203,9 +203,9 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1, 16384), -1);
-      if (this.Owner.SheetData.CellFills.Columns.c != null)
+      if (this.Owner.SheetData.CellFills.Columns.GetValueAt != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellFills.Columns.c.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellFills.Columns.GetValueAt.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1, 16384));
         layer.Overlay(styles);
       }
@@ -271,18 +271,18 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1048576, 1), -1);
-      if (this.Owner.SheetData.CellStyles.Rows.c != null)
+      if (this.Owner.SheetData.CellStyles.Rows.GetValueAt != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellStyles.Rows.c.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellStyles.Rows.GetValueAt.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1048576, 1));
         layer.Overlay(styles);
       }
       sources.MergeSource(layer);
       layer = new RunList<int>(-1, false);
       layer.SetRegion(new CellRange4(0, 0, 1048576, 1), -1);
-      if (this.Owner.SheetData.CellFills.Rows.c != null)
+      if (this.Owner.SheetData.CellFills.Rows.GetValueAt != null)
       {
-        RunList<int> styles = this.Owner.SheetData.CellFills.Rows.c.Clone();
+        RunList<int> styles = this.Owner.SheetData.CellFills.Rows.GetValueAt.Clone();
         styles.RemoveRegion(new CellRange4(0, 0, 1048576, 1));
         layer.Overlay(styles);
       }
@@ -377,11 +377,11 @@ namespace GrapeCity.Documents.Excel
       sources.MergeSource(baseLayer);
       RunList<int> styleLayer = new RunList<int>(-1, false);
       styleLayer.SetRegion(new CellRange4(0, 0, 1048576, 16384), -1);
-      styleLayer.Overlay(this.Owner.SheetData.CellStyles.Cells.c.Clone());
+      styleLayer.Overlay(this.Owner.SheetData.CellStyles.Cells.GetValueAt.Clone());
       sources.MergeSource(styleLayer);
       RunList<int> fillLayer = new RunList<int>(-1, false);
       fillLayer.SetRegion(new CellRange4(0, 0, 1048576, 16384), -1);
-      fillLayer.Overlay(this.Owner.SheetData.CellFills.Cells.c.Clone());
+      fillLayer.Overlay(this.Owner.SheetData.CellFills.Cells.GetValueAt.Clone());
       sources.MergeSource(fillLayer);
       // Cell results use a RunList since they cover arbitrary areas rather than whole rows or
       // columns.
@@ -644,7 +644,7 @@ namespace GrapeCity.Documents.Excel
         return;
       CellFormat3 format = this.Source.styleResult;
       CellStyleKey key = new CellStyleKey();
-      key.Protection.f = true;
+      key.Protection.IsLocked = true;
       key.CellXfIndex = styles.GetNumberFormatId(format.FormatCode);
       styles.CellStyles[0] = format.Font;
       if (styles.CellStyles[0] == null)

@@ -373,11 +373,11 @@ namespace GrapeCity.Documents.Excel
             writer.WriteStartElement("protection");
             // Each attribute is written only if its flag in mac is set. With neither flag set, an
             // empty protection element is written.
-            if ((protection.mac & ProtectionState.Locked) == ProtectionState.Locked)
+            if ((protection.Modified & ProtectionState.Locked) == ProtectionState.Locked)
             {
                 writer.WriteAttributeString("locked", protection.IsLocked ? "1" : "0");
             }
-            if ((protection.mac & ProtectionState.Hidden) == ProtectionState.Hidden)
+            if ((protection.Modified & ProtectionState.Hidden) == ProtectionState.Hidden)
             {
                 writer.WriteAttributeString("hidden", protection.IsHidden ? "1" : "0");
             }
@@ -589,7 +589,7 @@ namespace GrapeCity.Documents.Excel
                 // Protection is read without a null check, so every CellXfs entry must carry one.
                 // If mac is zero after defaults, nothing is written.
                 xf.Protection.ApplyDefaults();
-                if ((int)(xf.Protection.mac) != 0)
+                if ((int)(xf.Protection.Modified) != 0)
                 {
                     WriteProtection(writer, xf.Protection);
                 }
@@ -658,7 +658,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
                 xf.Protection.ApplyDefaults();
-                if ((int)(xf.Protection.mac) != 0)
+                if ((int)(xf.Protection.Modified) != 0)
                 {
                     WriteProtection(writer, xf.Protection);
                 }

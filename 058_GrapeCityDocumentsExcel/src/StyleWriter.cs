@@ -776,15 +776,15 @@ namespace GrapeCity.Documents.Excel
             }
 
             if ((sourceFormat.AppliedFlags & StyleParts.Protection) == StyleParts.Protection &&
-                (sourceFormat.Protection.mac & ProtectionState.Locked) == ProtectionState.Locked)
+                (sourceFormat.Protection.Modified & ProtectionState.Locked) == ProtectionState.Locked)
             {
-                writer.WriteProperty("locked", sourceFormat.Protection.f);
+                writer.WriteProperty("locked", sourceFormat.Protection.IsLocked);
             }
 
             if ((sourceFormat.AppliedFlags & StyleParts.Protection) == StyleParts.Protection &&
-                (sourceFormat.Protection.mac & ProtectionState.Hidden) == ProtectionState.Hidden)
+                (sourceFormat.Protection.Modified & ProtectionState.Hidden) == ProtectionState.Hidden)
             {
-                writer.WriteProperty("hidden", sourceFormat.Protection.e);
+                writer.WriteProperty("hidden", sourceFormat.Protection.IsHidden);
             }
 
             // The alignment is completed the same way, which also changes the format that was
@@ -888,14 +888,14 @@ namespace GrapeCity.Documents.Excel
                     WriteBorderBlock(workbook, format.Border, writer);
                 }
 
-                if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && (format.Protection.mac & ProtectionState.Locked) == ProtectionState.Locked)
+                if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && (format.Protection.Modified & ProtectionState.Locked) == ProtectionState.Locked)
                 {
-                    writer.WriteProperty("locked", format.Protection.f);
+                    writer.WriteProperty("locked", format.Protection.IsLocked);
                 }
 
-                if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && (format.Protection.mac & ProtectionState.Hidden) == ProtectionState.Hidden)
+                if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && (format.Protection.Modified & ProtectionState.Hidden) == ProtectionState.Hidden)
                 {
-                    writer.WriteProperty("hidden", format.Protection.e);
+                    writer.WriteProperty("hidden", format.Protection.IsHidden);
                 }
 
                 if ((format.AppliedFlags & StyleParts.Alignment) == StyleParts.Alignment && format.Alignment != null)

@@ -295,14 +295,14 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return target.GetFormat().Protection.Hidden;
+                return target.GetFormat().Protection.IsHidden;
             }
             set
             {
                 // Starts from an empty format so that only the flagged protection part is merged.
                 CellFormat3 format = new CellFormat3();
-                format.Protection.Hidden = value;
-                format.Protection.Flags = ProtectionState.Hidden;
+                format.Protection.IsHidden = value;
+                format.Protection.Modified = ProtectionState.Hidden;
                 target.ApplyFormat(format);
             }
         }
@@ -477,13 +477,13 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return target.GetFormat().Protection.Locked;
+                return target.GetFormat().Protection.IsLocked;
             }
             set
             {
                 CellFormat3 format = new CellFormat3();
-                format.Protection.Locked = value;
-                format.Protection.Flags = ProtectionState.Locked;
+                format.Protection.IsLocked = value;
+                format.Protection.Modified = ProtectionState.Locked;
                 target.ApplyFormat(format);
             }
         }

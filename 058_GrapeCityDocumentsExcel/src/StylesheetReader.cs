@@ -1615,12 +1615,12 @@ namespace GrapeCity.Documents.Excel
                 if (reader.LocalName == "hidden")
                 {
                     protection.IsHidden = reader.ReadContentAsBoolean();
-                    protection.Flags |= ProtectionState.Hidden;
+                    protection.Modified |= ProtectionState.Hidden;
                 }
                 else if (reader.LocalName == "locked")
                 {
                     protection.IsLocked = reader.ReadContentAsBoolean();
-                    protection.Flags |= ProtectionState.Locked;
+                    protection.Modified |= ProtectionState.Locked;
                 }
             }
             return protection;

@@ -2799,7 +2799,7 @@ namespace GrapeCity.Documents.Excel
                     format.Alignment.AppliedFlags |= CellAlignmentParts.VAlignment;
                     format.Merge(namedStyle.styleResult, true);
                     CellStyleKey key = default(CellStyleKey);
-                    key.Protection.f = true;
+                    key.Protection.IsLocked = true;
                     if ((namedStyle.styleResult.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
                     {
                         key.CellXfIndex = styleSheet.GetNumberFormatId(format.FormatCode);

@@ -188,7 +188,7 @@ namespace GrapeCity.Documents.Excel
                                     break;
                                 case "customWorkbookViews":
                                     if (options.IsNone)
-                                        ReadCustomWorkbookViews(reader, workbook.vj);
+                                        ReadCustomWorkbookViews(reader, workbook.CustomViews);
                                     break;
                             }
                         }

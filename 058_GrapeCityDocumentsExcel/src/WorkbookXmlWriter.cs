@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel
 
         writer.WriteEndElement();
 
-        WorkbookXmlWriter.WriteCustomWorkbookViews(writer, workbook.vj);
+        WorkbookXmlWriter.WriteCustomWorkbookViews(writer, workbook.CustomViews);
 
         // Pivot and slicer caches continue the same relId sequence after the external references,
         // so this order must stay.

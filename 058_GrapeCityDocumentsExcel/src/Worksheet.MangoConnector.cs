@@ -684,7 +684,7 @@ namespace GrapeCity.Documents.Excel
             // Returns null for a cell that is marked dirty and has a formula, while the flag
             // checked first is false, so text is never shown for a result that has not been
             // recalculated.
-            if (!DirtyFlags.Cells.c.l && DirtyFlags.Cells.c(row, column) &&
+            if (!DirtyFlags.Cells.GetValueAt.l && DirtyFlags.Cells.GetValueAt(row, column) &&
                 CellLayout.GetFormula(row, column) != null)
                 return null;
             else

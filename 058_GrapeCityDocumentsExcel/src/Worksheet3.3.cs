@@ -206,7 +206,7 @@ namespace GrapeCity.Documents.Excel
 
             for (int var3 = _ov.Start; var3 < _ov.End; var3++)
             {
-                var _override = CellFills.Cells.c(var3, _sorg);
+                var _override = CellFills.Cells.GetValueAt(var3, _sorg);
                 // Cells with an enabled override are left out of both overflow and rotation
                 // collection.
                 if (_override != null && _override.IsEnabled)
@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel
 
             for (int var3 = _ov.Start; var3 < _ov.End; var3++)
             {
-                var _override = CellFills.Cells.c(var3, _sorg);
+                var _override = CellFills.Cells.GetValueAt(var3, _sorg);
                 if (_override != null && _override.IsEnabled)
                     continue;
 
@@ -646,21 +646,21 @@ namespace GrapeCity.Documents.Excel
                 isDraw.SetRegion(item, 10);
             }
 
-            if (!CellStyles.Cells.c.IsEmpty)
+            if (!CellStyles.Cells.GetValueAt.IsEmpty)
             {
-                var _hclp = CellStyles.Cells.c.ToRanges();
+                var _hclp = CellStyles.Cells.GetValueAt.ToRanges();
                 isDraw.SetFromRanges(_hclp, 10);
             }
 
-            if (!CellFills.Cells.c.IsEmpty)
+            if (!CellFills.Cells.GetValueAt.IsEmpty)
             {
-                var _hclp = CellFills.Cells.c.ToRanges();
+                var _hclp = CellFills.Cells.GetValueAt.ToRanges();
                 isDraw.SetFromRanges(_hclp, 10);
             }
 
-            if (!CellLinks.Cells.c.IsEmpty)
+            if (!CellLinks.Cells.GetValueAt.IsEmpty)
             {
-                var _hclp = CellLinks.Cells.c.ToRanges();
+                var _hclp = CellLinks.Cells.GetValueAt.ToRanges();
                 isDraw.SetFromRanges(_hclp, 10);
             }
 

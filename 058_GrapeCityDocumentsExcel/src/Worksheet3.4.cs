@@ -779,7 +779,7 @@ namespace GrapeCity.Documents.Excel
             {
                 for (int row = range.Row; row < extent.Item1; row++)
                 {
-                    var cellValue = CellLayout.Cells.Cells.c(row, column);
+                    var cellValue = CellLayout.Cells.Cells.GetValueAt(row, column);
                     if (cellValue != null)
                     {
                         if (cellValue.Kind == ValueKind.Formula)

@@ -1189,16 +1189,16 @@ namespace GrapeCity.Documents.Excel
             if (usedRange.HasValue)
             {
                 var u = usedRange.Value;
-                u.IntersectWith(this.CellStyles.Cells.c.n);
+                u.IntersectWith(this.CellStyles.Cells.GetValueAt.n);
                 var u2 = usedRange.Value;
-                u2.IntersectWith(this.CellFills.Cells.c.n);
+                u2.IntersectWith(this.CellFills.Cells.GetValueAt.n);
                 ur3.ExpandToInclude(u);
                 ur3.ExpandToInclude(u2);
             }
             else
             {
-                ur3.ExpandToInclude(this.CellStyles.Cells.c.n);
-                ur3.ExpandToInclude(this.CellFills.Cells.c.n);
+                ur3.ExpandToInclude(this.CellStyles.Cells.GetValueAt.n);
+                ur3.ExpandToInclude(this.CellFills.Cells.GetValueAt.n);
             }
             // An empty combined extent leaves the bounds unchanged.
             if (!ur3.IsEmpty)

@@ -764,11 +764,11 @@ namespace GrapeCity.Documents.Excel
 
     private void BindTemplate()
     {
-      foreach (TypedTextSpan<int> columnSpan in this.Tags2.Cells.c)
+      foreach (TypedTextSpan<int> columnSpan in this.Tags2.Cells.GetValueAt)
       {
         foreach (TaggedSpan<int> rowSpan in (IEnumerable<TaggedSpan<int>>) columnSpan.Values)
         {
-          string str = this.Tags2.Cells.c(rowSpan.Start, columnSpan.Start);
+          string str = this.Tags2.Cells.GetValueAt(rowSpan.Start, columnSpan.Start);
           if (!string.IsNullOrEmpty(str))
           {
             // For plain objects, tag paths are resolved under the "ds." root, e.g. the tag "Name"

@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel
 				num = tableDataSource.GetRowCount();
 				if (this.autoFit && num > 0)
 				{
-					this.Bindings.Columns.c.Clear();
+					this.Bindings.Columns.GetValueAt.Clear();
 					for (int i = 0; i < tableDataSource.GetColumnCount(); i++)
 					{
 						this.SetHeaderCell(tableDataSource.GetColumnName(i), i);
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel
 					num = list.Count;
 					if (this.autoFit && num > 0)
 					{
-						this.Bindings.Columns.c.Clear();
+						this.Bindings.Columns.GetValueAt.Clear();
 						object obj = list[0];
 						IReadOnlyCollection<string> readOnlyCollection = null;
 						if (obj is IColumnNameProvider)
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				if (AutoGenerateColumns && num > 0)
 				{
-					this.Bindings.Columns.c.Clear();
+					this.Bindings.Columns.GetValueAt.Clear();
 					for (int j = 0; j < array.Length; j++)
 					{
 						this.SetHeaderCell(array[j], j);
@@ -131,12 +131,12 @@ namespace GrapeCity.Documents.Excel
 			}
 			// Each bound column run stores its source column name in the Format of the settings at
 			// row 0, as written by SetHeaderCell.
-			RunList<int> c = this.Bindings.Columns.c;
+			RunList<int> c = this.Bindings.Columns.GetValueAt;
 			for (int k = 0; k < num; k++)
 			{
 				foreach (TypedTextSpan<int> item3 in c)
 				{
-					TextStyleSettings settings = this.Bindings.Columns.c(0, item3.Start);
+					TextStyleSettings settings = this.Bindings.Columns.GetValueAt(0, item3.Start);
 					if (settings != null)
 					{
 						string columnName = settings.Format;
@@ -188,7 +188,7 @@ namespace GrapeCity.Documents.Excel
 
 		private void SetHeaderCell(string a, int b)
 		{
-			TextStyleSettings settings = this.Bindings.Columns.c(0, b);
+			TextStyleSettings settings = this.Bindings.Columns.GetValueAt(0, b);
 			if (settings == null)
 			{
 				settings = new TextStyleSettings();

@@ -3847,12 +3847,12 @@ namespace GrapeCity.Documents.Excel
 							// Only the literal "1" sets these flags. "true" does not.
 							if (reader.AttributeValue() == "1")
 							{
-								cellFormat.Protection.e = true;
+								cellFormat.Protection.IsHidden = true;
 							}
 						}
 						else if (attribute == "locked" && reader.AttributeValue() == "1")
 						{
-							cellFormat.Protection.f = true;
+							cellFormat.Protection.IsLocked = true;
 						}
 					}
 				}

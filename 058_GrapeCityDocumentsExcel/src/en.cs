@@ -321,7 +321,7 @@ namespace GrapeCity.Documents.Excel
                                                     // Both the left border color and the border flags
                                                     // must be clear to continue; either one being set
                                                     // yields true.
-                                                    if (this.LeftBorderColor.GetValueOrDefault() == 0 && this.BorderInfo.AppliedFlags == 0)
+                                                    if (this.LeftBorderColor.GetValueOrDefault() == 0 && this.BorderInfo.Modified == 0)
                                                     {
                                                         if (this.IsStrikethrough != true)
                                                         {
