@@ -741,7 +741,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (pasteValues | pasteFormulas)
             {
-                formulasChanged = (this.CellData.ai(source, destination, target.CellData, pasteValues, pasteFormulas));
+                formulasChanged = (this.CellData.CopyRangeTiled(source, destination, target.CellData, pasteValues, pasteFormulas));
             }
             if (pasteFormats)
             {
@@ -863,7 +863,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (pasteValues | pasteFormulas)
             {
-                formulasChanged = (this.CellData.ai(source, destination, target.CellData, pasteValues, pasteFormulas));
+                formulasChanged = (this.CellData.CopyRangeTiled(source, destination, target.CellData, pasteValues, pasteFormulas));
             }
             if (pasteFormats)
             {

@@ -16,6 +16,7 @@ namespace GrapeCity.Documents.Excel
         bool IsChartSheet { get; set; }
         object Loader { get; set; }
         ICalcEngine CalculationOptions { get; }
+        ProtectionOptions Protection { get; }
 
         GrapeCity.Documents.Excel.CellFormulas CellLayout { get; }
 

@@ -298,12 +298,12 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (formula != null)
                                 {
-                                    this.sheet.Calculator.dz(rowIndex, colIndex, sharedFormulaIndex, cellValue, valueKind, formula, formulaRange, new bool?(!hasValue), this.forceRecalc);
+                                    this.sheet.Calculator.SetNumberCellRange(rowIndex, colIndex, sharedFormulaIndex, cellValue, valueKind, formula, formulaRange, new bool?(!hasValue), this.forceRecalc);
                                 }
                                 else
                                 {
                                     int formulaId = this.sheet.Calculator.dd.jg(sharedFormulaIndex, true);
-                                    this.sheet.Calculator.eg(rowIndex, colIndex, formulaId, cellValue, valueKind, this.sheet.Calculator.RowCount, new bool?(!hasValue));
+                                    this.sheet.Calculator.SetCellValue(rowIndex, colIndex, formulaId, cellValue, valueKind, this.sheet.Calculator.RowCount, new bool?(!hasValue));
                                 }
                             }
                             else if (hasRange)
@@ -321,11 +321,11 @@ namespace GrapeCity.Documents.Excel
                                 // hasValue being false is passed on as "no cached value"; with
                                 // forceRecalc set the cell is recalculated rather than using the
                                 // stored result.
-                                this.sheet.Calculator.ea(rowIndex, colIndex, formula, formulaRange, cellValue, valueKind, isArrayFormula, this.forceRecalc, !this.forceRecalc, new bool?(!hasValue));
+                                this.sheet.Calculator.SetArrayCell(rowIndex, colIndex, formula, formulaRange, cellValue, valueKind, isArrayFormula, this.forceRecalc, !this.forceRecalc, new bool?(!hasValue));
                             }
                             else
                             {
-                                this.sheet.Calculator.dy(rowIndex, colIndex, formula, cellValue, valueKind, this.forceRecalc, !this.forceRecalc, new bool?(!hasValue));
+                                this.sheet.Calculator.SetNumberCell(rowIndex, colIndex, formula, cellValue, valueKind, this.forceRecalc, !this.forceRecalc, new bool?(!hasValue));
                             }
                         }
                         else if (hasValue)
@@ -333,10 +333,10 @@ namespace GrapeCity.Documents.Excel
                             switch (valueKind)
                             {
                                 case ValueKind2.Number:
-                                    this.sheet.Calculator.ed(rowIndex, colIndex, cellValue, this.sheet.Calculator.RowCount);
+                                    this.sheet.Calculator.SetDoubleCell(rowIndex, colIndex, cellValue, this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.Text:
-                                    this.sheet.Calculator.eb(rowIndex, colIndex, Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
+                                    this.sheet.Calculator.SetTextCell(rowIndex, colIndex, Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.Logical:
                                     this.sheet.Calculator.ee(rowIndex, colIndex, Convert.ToBoolean(cellValue), this.sheet.Calculator.RowCount);

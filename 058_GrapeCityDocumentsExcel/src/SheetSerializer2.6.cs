@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             columnIndex = Convert.ToInt32(jsonReader.Value);
 
-                            if (columnIndex >= sheet.Calculator.ai.Count)
+                            if (columnIndex >= sheet.Calculator.CopyRangeTiled.Count)
                             {
                                 sheet.Calculator.ColumnCount = columnIndex + 1;
                             }
@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Excel
                                 brk = true;
                                 break;
                             }
-                            if (columnIndex >= sheet.Calculator.ai.Count)
+                            if (columnIndex >= sheet.Calculator.CopyRangeTiled.Count)
                             {
                                 sheet.Calculator.ColumnCount = columnIndex + 1;
                             }
@@ -1247,7 +1247,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     idx = sheet.Workbook2.FormulaTable.i(s, true, true);
                 }
-                sheet.CellData.eb(rowIndex, columnIndex, idx, sheet.CellData.RowCount);
+                sheet.CellData.SetTextCell(rowIndex, columnIndex, idx, sheet.CellData.RowCount);
             }
             return idx;
         }
@@ -1282,7 +1282,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                sheet.CellData.ed(rowIndex, columnIndex, d, sheet.CellData.RowCount);
+                sheet.CellData.SetDoubleCell(rowIndex, columnIndex, d, sheet.CellData.RowCount);
             }
         }
 
@@ -1294,7 +1294,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                sheet.CellData.ed(rowIndex, columnIndex, d, sheet.CellData.RowCount);
+                sheet.CellData.SetDoubleCell(rowIndex, columnIndex, d, sheet.CellData.RowCount);
             }
         }
 
@@ -1359,7 +1359,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                sheet.CellData.ea(rowIndex, columnIndex, formula, arrayInfoRange, curValue, valueKind, isDynamicArray, isInnerTable, false, saveFormulaInfo);
+                sheet.CellData.SetArrayCell(rowIndex, columnIndex, formula, arrayInfoRange, curValue, valueKind, isDynamicArray, isInnerTable, false, saveFormulaInfo);
             }
         }
 
@@ -1379,11 +1379,11 @@ namespace GrapeCity.Documents.Excel
                 if (sharedFormula >= 0)
                 {
                     int charIndex = sheet.Calculator.dd.jg(sharedFormula, true);
-                    sheet.Calculator.eg(rowIndex, columnIndex, charIndex, curValue, valueKind, sheet.Calculator.RowCount, saveFormulaInfo);
+                    sheet.Calculator.SetCellValue(rowIndex, columnIndex, charIndex, curValue, valueKind, sheet.Calculator.RowCount, saveFormulaInfo);
                 }
                 else
                 {
-                    sheet.Calculator.dy(rowIndex, columnIndex, formula, curValue, valueKind, isInnerTable, false, saveFormulaInfo);
+                    sheet.Calculator.SetNumberCell(rowIndex, columnIndex, formula, curValue, valueKind, isInnerTable, false, saveFormulaInfo);
                 }
             }
         }
@@ -1398,7 +1398,7 @@ namespace GrapeCity.Documents.Excel
             else
             {
                 idx = sheet.Workbook2.CellFormats.Add(d);
-                sheet.CellData.eb(rowIndex, columnIndex, idx, sheet.CellData.RowCount);
+                sheet.CellData.SetTextCell(rowIndex, columnIndex, idx, sheet.CellData.RowCount);
             }
             return idx;
         }

@@ -1783,8 +1783,8 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             // The password is stored only when it is non-empty. Otherwise the sheet is protected
             // with no password.
-            core.wn.c(a);
-            core.wn.ab = true;
+            core.Protection.c(a);
+            core.Protection.ab = true;
         }
     }
 
@@ -1792,11 +1792,11 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         // With a password set (ab), an empty or wrong password throws. Without one, any value
         // unprotects.
-        if (core.wn.ab && (string.IsNullOrEmpty(a) || !core.wn.b(a)))
+        if (core.Protection.ab && (string.IsNullOrEmpty(a) || !core.Protection.b(a)))
         {
             throw new ArgumentException(ResourceStrings.ExceptionEncryptInvalidPassword2);
         }
-        core.wn.d();
+        core.Protection.d();
     }
 
     public IAutoFilter AutoFilter
@@ -2071,7 +2071,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             if (protectionSettings == null)
             {
-                protectionSettings = new SheetProtectionSettings(core.wn);
+                protectionSettings = new SheetProtectionSettings(core.Protection);
             }
             return protectionSettings;
         }
@@ -2081,16 +2081,16 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         get
         {
-            return core.wn.mke;
+            return core.Protection.mke;
         }
         set
         {
-            core.wn.mke = value;
+            core.Protection.mke = value;
             // The second flag (e) follows the protection flag only for worksheets, not for chart
             // sheets.
             if (Type == SheetType.Worksheet)
             {
-                core.wn.e = value;
+                core.Protection.e = value;
             }
         }
     }
@@ -2928,7 +2928,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     public void AddBarcodes(GrapeCity.Documents.Excel.Drawing.ImageType a)
     {
         List<CellRange4> list = new List<CellRange4>();
-        foreach (CellRunStore item in Core.CellData.ai)
+        foreach (CellRunStore item in Core.CellData.CopyRangeTiled)
         {
             for (int i = 0; i < item.RunCount; i++)
             {

@@ -2506,7 +2506,7 @@ namespace GrapeCity.Documents.Excel
 					}
 					// Counts grow as cells are read, so a missing or too small dimension element
 					// is tolerated.
-					if (column >= sheet.Calculator.ai.Count)
+					if (column >= sheet.Calculator.CopyRangeTiled.Count)
 					{
 						sheet.Calculator.ColumnCount = column + 1;
 					}
@@ -2538,14 +2538,14 @@ namespace GrapeCity.Documents.Excel
 							{
 								if (formula != null)
 								{
-									sheet.Calculator.dz(row, column, sharedIndex, 0.0, ValueKind2.Empty, formula, formulaRange, true, false);
+									sheet.Calculator.SetNumberCellRange(row, column, sharedIndex, 0.0, ValueKind2.Empty, formula, formulaRange, true, false);
 								}
 								else
 								{
 									// A shared formula follower (si without text) reuses the
 									// formula id registered by the shared group's anchor cell.
 									int formulaId = sheet.Calculator.dd.jg(sharedIndex, true);
-									sheet.Calculator.eg(row, column, formulaId, 0.0, ValueKind2.Empty, sheet.Calculator.RowCount, true);
+									sheet.Calculator.SetCellValue(row, column, formulaId, 0.0, ValueKind2.Empty, sheet.Calculator.RowCount, true);
 								}
 								sharedIndex = -1;
 								formula = null;
@@ -2557,11 +2557,11 @@ namespace GrapeCity.Documents.Excel
 							}
 							if (sharedIndex == -2)
 							{
-								sheet.Calculator.ea(row, column, formula, formulaRange, 0.0, ValueKind2.Empty, cellMetadata >= 0, false, false, true);
+								sheet.Calculator.SetArrayCell(row, column, formula, formulaRange, 0.0, ValueKind2.Empty, cellMetadata >= 0, false, false, true);
 							}
 							else
 							{
-								sheet.Calculator.dy(row, column, formula, 0.0, ValueKind2.Empty, false, false, true);
+								sheet.Calculator.SetNumberCell(row, column, formula, 0.0, ValueKind2.Empty, false, false, true);
 							}
 							sharedIndex = -1;
 							formula = null;
@@ -2635,21 +2635,21 @@ namespace GrapeCity.Documents.Excel
 								{
 									if (formula != null)
 									{
-										sheet.Calculator.dz(row, column, sharedIndex, value, kind, formula, formulaRange, false, false);
+										sheet.Calculator.SetNumberCellRange(row, column, sharedIndex, value, kind, formula, formulaRange, false, false);
 									}
 									else
 									{
 										int formulaId = sheet.Calculator.dd.jg(sharedIndex, true);
-										sheet.Calculator.eg(row, column, formulaId, value, kind, sheet.Calculator.RowCount, false);
+										sheet.Calculator.SetCellValue(row, column, formulaId, value, kind, sheet.Calculator.RowCount, false);
 									}
 								}
 								else if (sharedIndex == -2)
 								{
-									sheet.Calculator.ea(row, column, formula, formulaRange, value, kind, cellMetadata >= 0, false, false, null);
+									sheet.Calculator.SetArrayCell(row, column, formula, formulaRange, value, kind, cellMetadata >= 0, false, false, null);
 								}
 								else
 								{
-									sheet.Calculator.dy(row, column, formula, value, kind, false, false, null);
+									sheet.Calculator.SetNumberCell(row, column, formula, value, kind, false, false, null);
 								}
 								// The pending formula is cleared once written, so it cannot carry
 								// into the next cell.
@@ -2668,13 +2668,13 @@ namespace GrapeCity.Documents.Excel
 								case CellValueType.Number:
 									{
 										double number = reader.ParseTextDouble();
-										sheet.Calculator.ed(row, column, number, sheet.Calculator.RowCount);
+										sheet.Calculator.SetDoubleCell(row, column, number, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.SharedString:
 									{
 										int sharedString = reader.ParseTextInt();
-										sheet.Calculator.eb(row, column, sharedString, sheet.Calculator.RowCount);
+										sheet.Calculator.SetTextCell(row, column, sharedString, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.Boolean:
@@ -2687,7 +2687,7 @@ namespace GrapeCity.Documents.Excel
 									{
 										string dateText = reader.ReadText(false);
 										DateTimeParser.Instance.ParseText(dateText, out double dateValue, out string _, InvariantFormats.e);
-										sheet.Calculator.ed(row, column, dateValue, sheet.Calculator.RowCount);
+										sheet.Calculator.SetDoubleCell(row, column, dateValue, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.Error:
@@ -2700,7 +2700,7 @@ namespace GrapeCity.Documents.Excel
 								case CellValueType.FormulaString:
 									{
 										int stringIndex = workbook.CalculationEngine.GetStringId(XmlHelper.DecodeEscapes(UnescapeText(reader.ReadText(HasPreserveSpace(reader)))));
-										sheet.Calculator.eb(row, column, stringIndex, sheet.Calculator.RowCount);
+										sheet.Calculator.SetTextCell(row, column, stringIndex, sheet.Calculator.RowCount);
 										break;
 									}
 							}
@@ -2795,7 +2795,7 @@ namespace GrapeCity.Documents.Excel
 							if (runs.Count > 0)
 							{
 								int runIndex = workbook.CellFormats.Add(runs);
-								sheet.Calculator.eb(row, column, runIndex, sheet.Calculator.RowCount);
+								sheet.Calculator.SetTextCell(row, column, runIndex, sheet.Calculator.RowCount);
 							}
 							else if (phoneticRuns != null || phoneticSettings != null)
 							{
@@ -2805,12 +2805,12 @@ namespace GrapeCity.Documents.Excel
 									Segments = phoneticRuns,
 									Settings = phoneticSettings
 								});
-								sheet.Calculator.eb(row, column, phoneticIndex, sheet.Calculator.RowCount);
+								sheet.Calculator.SetTextCell(row, column, phoneticIndex, sheet.Calculator.RowCount);
 							}
 							else
 							{
 								int stringIndex = workbook.CalculationEngine.GetStringId(EntityPattern.Replace(text, ConvertCodePointMatch));
-								sheet.Calculator.eb(row, column, stringIndex, sheet.Calculator.RowCount);
+								sheet.Calculator.SetTextCell(row, column, stringIndex, sheet.Calculator.RowCount);
 							}
 						}
 					}
