@@ -935,7 +935,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			this.source = source;
 			this.workbook = workbook;
-			this.themeProvider = workbook.WorkbookModel.iv.qi;
+			this.themeProvider = workbook.WorkbookModel.RenderContext.qi;
 		}
 
 		internal CellFormat3 Record
@@ -959,7 +959,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					// A theme font also sets the concrete name that the theme resolves for this
 					// workbook.
-					format.Font.Name = this.themeProvider.ThemeSettings.n[value, this.workbook];
+					format.Font.Name = this.themeProvider.ThemeSettings.FontScheme[value, this.workbook];
 					format.Font.Flags |= FontParts.Name;
 				}
 				format.Font.Flags |= FontParts.Scheme;

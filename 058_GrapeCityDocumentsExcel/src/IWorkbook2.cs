@@ -43,6 +43,7 @@ namespace GrapeCity.Documents.Excel
         bool IsCalculated { get; set; }
 
         GrapeCity.Documents.Excel.IWorksheetModel RenderContext { get; }
+        System.Collections.Generic.List<CustomViewInfo> CustomViews { get; }
         object Workbook { get; set; }
 
         GrapeCity.Documents.Excel.LicenseChecker CalculationContextValue { get; set; }
@@ -85,6 +86,7 @@ namespace GrapeCity.Documents.Excel
         int SheetCount { get; }
 
         bool IsExporting { get; }
+        bool HasSheetData { get; }
 
         bool IsPrinting { get; }
 

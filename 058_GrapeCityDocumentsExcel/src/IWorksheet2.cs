@@ -14,6 +14,9 @@ namespace GrapeCity.Documents.Excel
         GrapeCity.Documents.Excel.Worksheet5 CellData { get; }
 
         bool IsChartSheet { get; set; }
+        object Loader { get; set; }
+        ICalcEngine CalculationOptions { get; }
+        ProtectionOptions Protection { get; }
 
         GrapeCity.Documents.Excel.CellFormulas CellLayout { get; }
 

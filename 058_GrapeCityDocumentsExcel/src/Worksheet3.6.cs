@@ -598,7 +598,7 @@ namespace GrapeCity.Documents.Excel
             // that list. Zero or less resolves by name in this workbook.
             if (reference.SheetIndex > 0)
             {
-                return this.Workbook2.@is[reference.SheetIndex - 1].i(reference.SheetName);
+                return this.Workbook2.ExternalLinks[reference.SheetIndex - 1].FindSheet(reference.SheetName);
             }
             else
             {
@@ -727,7 +727,7 @@ namespace GrapeCity.Documents.Excel
 
         Color2 GrapeCity.Documents.Excel.Drawing.IShapeInfo.CreateHandle(ExcelColor color)
         {
-            return this.Workbook2.aa(color);
+            return this.Workbook2.GetColor(color);
         }
 
         string GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeFontName(ThemeFont font)
