@@ -105,34 +105,34 @@ internal sealed class ParagraphProperties : IResettable
             // writes nothing, not even an empty element.
             switch (LevelKind)
             {
-                case ParagraphLevel._a:
+                case ParagraphLevel.Default:
                     name = "defPPr";
                     break;
-                case ParagraphLevel._b:
+                case ParagraphLevel.Level1:
                     name = "lvl1PPr";
                     break;
-                case ParagraphLevel._c:
+                case ParagraphLevel.Level2:
                     name = "lvl2PPr";
                     break;
-                case ParagraphLevel._d:
+                case ParagraphLevel.Level3:
                     name = "lvl3PPr";
                     break;
-                case ParagraphLevel._e:
+                case ParagraphLevel.Level4:
                     name = "lvl4PPr";
                     break;
-                case ParagraphLevel._f:
+                case ParagraphLevel.Level5:
                     name = "lvl5PPr";
                     break;
-                case ParagraphLevel._g:
+                case ParagraphLevel.Level6:
                     name = "lvl6PPr";
                     break;
-                case ParagraphLevel._h:
+                case ParagraphLevel.Level7:
                     name = "lvl7PPr";
                     break;
-                case ParagraphLevel._i:
+                case ParagraphLevel.Level8:
                     name = "lvl8PPr";
                     break;
-                case ParagraphLevel._j:
+                case ParagraphLevel.Level9:
                     name = "lvl9PPr";
                     break;
                 default:
@@ -554,16 +554,16 @@ internal struct TabStop2
         string alignment = string.Empty;
         switch (this.Alignment)
         {
-            case TabAlignment._a:
+            case TabAlignment.Left:
                 alignment = "l";
                 break;
-            case TabAlignment._b:
+            case TabAlignment.Center:
                 alignment = "ctr";
                 break;
-            case TabAlignment._c:
+            case TabAlignment.Right:
                 alignment = "r";
                 break;
-            case TabAlignment._d:
+            case TabAlignment.Decimal:
                 alignment = "dec";
                 break;
             default:
@@ -589,16 +589,16 @@ internal struct TabStop2
                     switch (valueStart)
                     {
                         case 'l':
-                            this.Alignment = TabAlignment._a;
+                            this.Alignment = TabAlignment.Left;
                             break;
                         case 'c':
-                            this.Alignment = TabAlignment._b;
+                            this.Alignment = TabAlignment.Center;
                             break;
                         case 'r':
-                            this.Alignment = TabAlignment._c;
+                            this.Alignment = TabAlignment.Right;
                             break;
                         case 'd':
-                            this.Alignment = TabAlignment._d;
+                            this.Alignment = TabAlignment.Decimal;
                             break;
                     }
                 }
@@ -633,9 +633,9 @@ internal struct BulletFormat
 
     internal void WriteXml(System.Xml.XmlWriter writer, GrapeCity.IO.Packaging.PackagePart part, GrapeCity.Spreadsheet.IO.OpenXml.ExportContext context, ParagraphProperties paragraph, ref int counter)
     {
-        // AutoNumberType._ap is the non-auto-numbered case: it writes a picture, buChar or buNone
+        // AutoNumberType.Bullet is the non-auto-numbered case: it writes a picture, buChar or buNone
         // instead. Any other kind writes buAutoNum, with code emitted as startAt.
-        if (this.AutoNumber != AutoNumberType._ap)
+        if (this.AutoNumber != AutoNumberType.Bullet)
         {
             // The default kind with a zero code counts as no numbering, so nothing is written.
             if (this.AutoNumber != default(AutoNumberType) || this.code != 0)
@@ -678,90 +678,90 @@ internal struct BulletFormat
         switch (text)
         {
             case "alphaLcParenBoth":
-                return AutoNumberType._a;
+                return AutoNumberType.AlphaLcParenBoth;
             case "alphaUcParenBoth":
-                return AutoNumberType._b;
+                return AutoNumberType.AlphaUcParenBoth;
             case "alphaLcParenR":
-                return AutoNumberType._c;
+                return AutoNumberType.AlphaLcParenR;
             case "alphaUcParenR":
-                return AutoNumberType._d;
+                return AutoNumberType.AlphaUcParenR;
             case "alphaLcPeriod":
-                return AutoNumberType._e;
+                return AutoNumberType.AlphaLcPeriod;
             case "alphaUcPeriod":
-                return AutoNumberType._f;
+                return AutoNumberType.AlphaUcPeriod;
             case "arabicParenBoth":
-                return AutoNumberType._g;
+                return AutoNumberType.ArabicParenBoth;
             case "arabicParenR":
-                return AutoNumberType._h;
+                return AutoNumberType.ArabicParenR;
             case "arabicPeriod":
-                return AutoNumberType._i;
+                return AutoNumberType.ArabicPeriod;
             case "arabicPlain":
-                return AutoNumberType._j;
+                return AutoNumberType.ArabicPlain;
             case "romanLcParenBoth":
-                return AutoNumberType._k;
+                return AutoNumberType.RomanLcParenBoth;
             case "romanUcParenBoth":
-                return AutoNumberType._l;
+                return AutoNumberType.RomanUcParenBoth;
             case "romanLcParenR":
-                return AutoNumberType._m;
+                return AutoNumberType.RomanLcParenR;
             case "romanUcParenR":
-                return AutoNumberType._n;
+                return AutoNumberType.RomanUcParenR;
             case "romanLcPeriod":
-                return AutoNumberType._o;
+                return AutoNumberType.RomanLcPeriod;
             case "romanUcPeriod":
-                return AutoNumberType._p;
+                return AutoNumberType.RomanUcPeriod;
             case "circleNumDbPlain":
-                return AutoNumberType._q;
+                return AutoNumberType.CircleNumDbPlain;
             case "circleNumWdBlackPlain":
-                return AutoNumberType._r;
+                return AutoNumberType.CircleNumWdBlackPlain;
             case "circleNumWdWhitePlain":
-                return AutoNumberType._s;
+                return AutoNumberType.CircleNumWdWhitePlain;
             case "arabicDbPeriod":
-                return AutoNumberType._t;
+                return AutoNumberType.ArabicDbPeriod;
             case "arabicDbPlain":
-                return AutoNumberType._u;
+                return AutoNumberType.ArabicDbPlain;
             case "ea1ChsPeriod":
-                return AutoNumberType._v;
+                return AutoNumberType.Ea1ChsPeriod;
             case "ea1ChsPlain":
-                return AutoNumberType._w;
+                return AutoNumberType.Ea1ChsPlain;
             case "ea1ChtPeriod":
-                return AutoNumberType._x;
+                return AutoNumberType.Ea1ChtPeriod;
             case "ea1ChtPlain":
-                return AutoNumberType._y;
+                return AutoNumberType.Ea1ChtPlain;
             case "ea1JpnChsDbPeriod":
-                return AutoNumberType._z;
+                return AutoNumberType.Ea1JpnChsDbPeriod;
             case "ea1JpnKorPlain":
-                return AutoNumberType._aa;
+                return AutoNumberType.Ea1JpnKorPlain;
             case "ea1JpnKorPeriod":
-                return AutoNumberType._ab;
+                return AutoNumberType.Ea1JpnKorPeriod;
             case "arabic1Minus":
-                return AutoNumberType._ac;
+                return AutoNumberType.Arabic1Minus;
             case "arabic2Minus":
-                return AutoNumberType._ad;
+                return AutoNumberType.Arabic2Minus;
             case "hebrew2Minus":
-                return AutoNumberType._ae;
+                return AutoNumberType.Hebrew2Minus;
             case "thaiAlphaPeriod":
-                return AutoNumberType._af;
+                return AutoNumberType.ThaiAlphaPeriod;
             case "thaiAlphaParenR":
-                return AutoNumberType._ag;
+                return AutoNumberType.ThaiAlphaParenR;
             case "thaiAlphaParenBoth":
-                return AutoNumberType._ah;
+                return AutoNumberType.ThaiAlphaParenBoth;
             case "thaiNumPeriod":
-                return AutoNumberType._ai;
+                return AutoNumberType.ThaiNumPeriod;
             case "thaiNumParenR":
-                return AutoNumberType._aj;
+                return AutoNumberType.ThaiNumParenR;
             case "thaiNumParenBoth":
-                return AutoNumberType._ak;
+                return AutoNumberType.ThaiNumParenBoth;
             case "hindiAlphaPeriod":
-                return AutoNumberType._al;
+                return AutoNumberType.HindiAlphaPeriod;
             case "hindiNumPeriod":
-                return AutoNumberType._am;
+                return AutoNumberType.HindiNumPeriod;
             case "hindiNumParenR":
-                return AutoNumberType._an;
+                return AutoNumberType.HindiNumParenR;
             case "hindiAlpha1Period":
-                return AutoNumberType._ao;
+                return AutoNumberType.HindiAlpha1Period;
             default:
                 // An unrecognised numbering name falls back to the first kind, alphaLcParenBoth.
-                return AutoNumberType._a;
+                return AutoNumberType.AlphaLcParenBoth;
         }
     }
 
@@ -769,127 +769,127 @@ internal struct BulletFormat
     {
         switch (type)
         {
-            case AutoNumberType._a:
+            case AutoNumberType.AlphaLcParenBoth:
                 writer.WriteAttributeString("type", "alphaLcParenBoth");
                 break;
-            case AutoNumberType._b:
+            case AutoNumberType.AlphaUcParenBoth:
                 writer.WriteAttributeString("type", "alphaUcParenBoth");
                 break;
-            case AutoNumberType._c:
+            case AutoNumberType.AlphaLcParenR:
                 writer.WriteAttributeString("type", "alphaLcParenR");
                 break;
-            case AutoNumberType._d:
+            case AutoNumberType.AlphaUcParenR:
                 writer.WriteAttributeString("type", "alphaUcParenR");
                 break;
-            case AutoNumberType._e:
+            case AutoNumberType.AlphaLcPeriod:
                 writer.WriteAttributeString("type", "alphaLcPeriod");
                 break;
-            case AutoNumberType._f:
+            case AutoNumberType.AlphaUcPeriod:
                 writer.WriteAttributeString("type", "alphaUcPeriod");
                 break;
-            case AutoNumberType._g:
+            case AutoNumberType.ArabicParenBoth:
                 writer.WriteAttributeString("type", "arabicParenBoth");
                 break;
-            case AutoNumberType._h:
+            case AutoNumberType.ArabicParenR:
                 writer.WriteAttributeString("type", "arabicParenR");
                 break;
-            case AutoNumberType._i:
+            case AutoNumberType.ArabicPeriod:
                 writer.WriteAttributeString("type", "arabicPeriod");
                 break;
-            case AutoNumberType._j:
+            case AutoNumberType.ArabicPlain:
                 writer.WriteAttributeString("type", "arabicPlain");
                 break;
-            case AutoNumberType._k:
+            case AutoNumberType.RomanLcParenBoth:
                 writer.WriteAttributeString("type", "romanLcParenBoth");
                 break;
-            case AutoNumberType._l:
+            case AutoNumberType.RomanUcParenBoth:
                 writer.WriteAttributeString("type", "romanUcParenBoth");
                 break;
-            case AutoNumberType._m:
+            case AutoNumberType.RomanLcParenR:
                 writer.WriteAttributeString("type", "romanLcParenR");
                 break;
-            case AutoNumberType._n:
+            case AutoNumberType.RomanUcParenR:
                 writer.WriteAttributeString("type", "romanUcParenR");
                 break;
-            case AutoNumberType._o:
+            case AutoNumberType.RomanLcPeriod:
                 writer.WriteAttributeString("type", "romanLcPeriod");
                 break;
-            case AutoNumberType._p:
+            case AutoNumberType.RomanUcPeriod:
                 writer.WriteAttributeString("type", "romanUcPeriod");
                 break;
-            case AutoNumberType._q:
+            case AutoNumberType.CircleNumDbPlain:
                 writer.WriteAttributeString("type", "circleNumDbPlain");
                 break;
-            case AutoNumberType._r:
+            case AutoNumberType.CircleNumWdBlackPlain:
                 writer.WriteAttributeString("type", "circleNumWdBlackPlain");
                 break;
-            case AutoNumberType._s:
+            case AutoNumberType.CircleNumWdWhitePlain:
                 writer.WriteAttributeString("type", "circleNumWdWhitePlain");
                 break;
-            case AutoNumberType._t:
+            case AutoNumberType.ArabicDbPeriod:
                 writer.WriteAttributeString("type", "arabicDbPeriod");
                 break;
-            case AutoNumberType._u:
+            case AutoNumberType.ArabicDbPlain:
                 writer.WriteAttributeString("type", "arabicDbPlain");
                 break;
-            case AutoNumberType._v:
+            case AutoNumberType.Ea1ChsPeriod:
                 writer.WriteAttributeString("type", "ea1ChsPeriod");
                 break;
-            case AutoNumberType._w:
+            case AutoNumberType.Ea1ChsPlain:
                 writer.WriteAttributeString("type", "ea1ChsPlain");
                 break;
-            case AutoNumberType._x:
+            case AutoNumberType.Ea1ChtPeriod:
                 writer.WriteAttributeString("type", "ea1ChtPeriod");
                 break;
-            case AutoNumberType._y:
+            case AutoNumberType.Ea1ChtPlain:
                 writer.WriteAttributeString("type", "ea1ChtPlain");
                 break;
-            case AutoNumberType._z:
+            case AutoNumberType.Ea1JpnChsDbPeriod:
                 writer.WriteAttributeString("type", "ea1JpnChsDbPeriod");
                 break;
-            case AutoNumberType._aa:
+            case AutoNumberType.Ea1JpnKorPlain:
                 writer.WriteAttributeString("type", "ea1JpnKorPlain");
                 break;
-            case AutoNumberType._ab:
+            case AutoNumberType.Ea1JpnKorPeriod:
                 writer.WriteAttributeString("type", "ea1JpnKorPeriod");
                 break;
-            case AutoNumberType._ac:
+            case AutoNumberType.Arabic1Minus:
                 writer.WriteAttributeString("type", "arabic1Minus");
                 break;
-            case AutoNumberType._ad:
+            case AutoNumberType.Arabic2Minus:
                 writer.WriteAttributeString("type", "arabic2Minus");
                 break;
-            case AutoNumberType._ae:
+            case AutoNumberType.Hebrew2Minus:
                 writer.WriteAttributeString("type", "hebrew2Minus");
                 break;
-            case AutoNumberType._af:
+            case AutoNumberType.ThaiAlphaPeriod:
                 writer.WriteAttributeString("type", "thaiAlphaPeriod");
                 break;
-            case AutoNumberType._ag:
+            case AutoNumberType.ThaiAlphaParenR:
                 writer.WriteAttributeString("type", "thaiAlphaParenR");
                 break;
-            case AutoNumberType._ah:
+            case AutoNumberType.ThaiAlphaParenBoth:
                 writer.WriteAttributeString("type", "thaiAlphaParenBoth");
                 break;
-            case AutoNumberType._ai:
+            case AutoNumberType.ThaiNumPeriod:
                 writer.WriteAttributeString("type", "thaiNumPeriod");
                 break;
-            case AutoNumberType._aj:
+            case AutoNumberType.ThaiNumParenR:
                 writer.WriteAttributeString("type", "thaiNumParenR");
                 break;
-            case AutoNumberType._ak:
+            case AutoNumberType.ThaiNumParenBoth:
                 writer.WriteAttributeString("type", "thaiNumParenBoth");
                 break;
-            case AutoNumberType._al:
+            case AutoNumberType.HindiAlphaPeriod:
                 writer.WriteAttributeString("type", "hindiAlphaPeriod");
                 break;
-            case AutoNumberType._am:
+            case AutoNumberType.HindiNumPeriod:
                 writer.WriteAttributeString("type", "hindiNumPeriod");
                 break;
-            case AutoNumberType._an:
+            case AutoNumberType.HindiNumParenR:
                 writer.WriteAttributeString("type", "hindiNumParenR");
                 break;
-            case AutoNumberType._ao:
+            case AutoNumberType.HindiAlpha1Period:
                 writer.WriteAttributeString("type", "hindiAlpha1Period");
                 break;
             default:

@@ -227,89 +227,89 @@ public sealed class TextBodyProperties
     switch (name)
     {
       case "textNoShape":
-        return TextWarpPreset._a;
+        return TextWarpPreset.TextNoShape;
       case "textPlain":
-        return TextWarpPreset._b;
+        return TextWarpPreset.TextPlain;
       case "textStop":
-        return TextWarpPreset._c;
+        return TextWarpPreset.TextStop;
       case "textTriangle":
-        return TextWarpPreset._d;
+        return TextWarpPreset.TextTriangle;
       case "textTriangleInverted":
-        return TextWarpPreset._e;
+        return TextWarpPreset.TextTriangleInverted;
       case "textChevron":
-        return TextWarpPreset._f;
+        return TextWarpPreset.TextChevron;
       case "textChevronInverted":
-        return TextWarpPreset._g;
+        return TextWarpPreset.TextChevronInverted;
       case "textRingInside":
-        return TextWarpPreset._h;
+        return TextWarpPreset.TextRingInside;
       case "textRingOutside":
-        return TextWarpPreset._i;
+        return TextWarpPreset.TextRingOutside;
       case "textArchUp":
-        return TextWarpPreset._j;
+        return TextWarpPreset.TextArchUp;
       case "textArchDown":
-        return TextWarpPreset._k;
+        return TextWarpPreset.TextArchDown;
       case "textCircle":
-        return TextWarpPreset._l;
+        return TextWarpPreset.TextCircle;
       case "textButton":
-        return TextWarpPreset._m;
+        return TextWarpPreset.TextButton;
       case "textArchUpPour":
-        return TextWarpPreset._n;
+        return TextWarpPreset.TextArchUpPour;
       case "textArchDownPour":
-        return TextWarpPreset._o;
+        return TextWarpPreset.TextArchDownPour;
       case "textCirclePour":
-        return TextWarpPreset._p;
+        return TextWarpPreset.TextCirclePour;
       case "textButtonPour":
-        return TextWarpPreset._q;
+        return TextWarpPreset.TextButtonPour;
       case "textCurveUp":
-        return TextWarpPreset._r;
+        return TextWarpPreset.TextCurveUp;
       case "textCurveDown":
-        return TextWarpPreset._s;
+        return TextWarpPreset.TextCurveDown;
       case "textCanUp":
-        return TextWarpPreset._t;
+        return TextWarpPreset.TextCanUp;
       case "textCanDown":
-        return TextWarpPreset._u;
+        return TextWarpPreset.TextCanDown;
       case "textWave1":
-        return TextWarpPreset._v;
+        return TextWarpPreset.TextWave1;
       case "textWave2":
-        return TextWarpPreset._w;
+        return TextWarpPreset.TextWave2;
       case "textDoubleWave1":
-        return TextWarpPreset._x;
+        return TextWarpPreset.TextDoubleWave1;
       case "textWave4":
-        return TextWarpPreset._y;
+        return TextWarpPreset.TextWave4;
       case "textInflate":
-        return TextWarpPreset._z;
+        return TextWarpPreset.TextInflate;
       case "textDeflate":
-        return TextWarpPreset._aa;
+        return TextWarpPreset.TextDeflate;
       case "textInflateBottom":
-        return TextWarpPreset._ab;
+        return TextWarpPreset.TextInflateBottom;
       case "textDeflateBottom":
-        return TextWarpPreset._ac;
+        return TextWarpPreset.TextDeflateBottom;
       case "textInflateTop":
-        return TextWarpPreset._ad;
+        return TextWarpPreset.TextInflateTop;
       case "textDeflateTop":
-        return TextWarpPreset._ae;
+        return TextWarpPreset.TextDeflateTop;
       case "textDeflateInflate":
-        return TextWarpPreset._af;
+        return TextWarpPreset.TextDeflateInflate;
       case "textDeflateInflateDeflate":
-        return TextWarpPreset._ag;
+        return TextWarpPreset.TextDeflateInflateDeflate;
       case "textFadeRight":
-        return TextWarpPreset._ah;
+        return TextWarpPreset.TextFadeRight;
       case "textFadeLeft":
-        return TextWarpPreset._ai;
+        return TextWarpPreset.TextFadeLeft;
       case "textFadeUp":
-        return TextWarpPreset._aj;
+        return TextWarpPreset.TextFadeUp;
       case "textFadeDown":
-        return TextWarpPreset._ak;
+        return TextWarpPreset.TextFadeDown;
       case "textSlantUp":
-        return TextWarpPreset._al;
+        return TextWarpPreset.TextSlantUp;
       case "textSlantDown":
-        return TextWarpPreset._am;
+        return TextWarpPreset.TextSlantDown;
       case "textCascadeUp":
-        return TextWarpPreset._an;
+        return TextWarpPreset.TextCascadeUp;
       case "textCascadeDown":
-        return TextWarpPreset._ao;
+        return TextWarpPreset.TextCascadeDown;
       default:
-        return TextWarpPreset._a;
+        return TextWarpPreset.TextNoShape;
     }
   }
 
@@ -710,127 +710,127 @@ public sealed class TextBodyProperties
   {
     switch (preset)
     {
-      case TextWarpPreset._a:
+      case TextWarpPreset.TextNoShape:
         writer.WriteAttributeString("prst", "textNoShape");
         break;
-      case TextWarpPreset._b:
+      case TextWarpPreset.TextPlain:
         writer.WriteAttributeString("prst", "textPlain");
         break;
-      case TextWarpPreset._c:
+      case TextWarpPreset.TextStop:
         writer.WriteAttributeString("prst", "textStop");
         break;
-      case TextWarpPreset._d:
+      case TextWarpPreset.TextTriangle:
         writer.WriteAttributeString("prst", "textTriangle");
         break;
-      case TextWarpPreset._e:
+      case TextWarpPreset.TextTriangleInverted:
         writer.WriteAttributeString("prst", "textTriangleInverted");
         break;
-      case TextWarpPreset._f:
+      case TextWarpPreset.TextChevron:
         writer.WriteAttributeString("prst", "textChevron");
         break;
-      case TextWarpPreset._g:
+      case TextWarpPreset.TextChevronInverted:
         writer.WriteAttributeString("prst", "textChevronInverted");
         break;
-      case TextWarpPreset._h:
+      case TextWarpPreset.TextRingInside:
         writer.WriteAttributeString("prst", "textRingInside");
         break;
-      case TextWarpPreset._i:
+      case TextWarpPreset.TextRingOutside:
         writer.WriteAttributeString("prst", "textRingOutside");
         break;
-      case TextWarpPreset._j:
+      case TextWarpPreset.TextArchUp:
         writer.WriteAttributeString("prst", "textArchUp");
         break;
-      case TextWarpPreset._k:
+      case TextWarpPreset.TextArchDown:
         writer.WriteAttributeString("prst", "textArchDown");
         break;
-      case TextWarpPreset._l:
+      case TextWarpPreset.TextCircle:
         writer.WriteAttributeString("prst", "textCircle");
         break;
-      case TextWarpPreset._m:
+      case TextWarpPreset.TextButton:
         writer.WriteAttributeString("prst", "textButton");
         break;
-      case TextWarpPreset._n:
+      case TextWarpPreset.TextArchUpPour:
         writer.WriteAttributeString("prst", "textArchUpPour");
         break;
-      case TextWarpPreset._o:
+      case TextWarpPreset.TextArchDownPour:
         writer.WriteAttributeString("prst", "textArchDownPour");
         break;
-      case TextWarpPreset._p:
+      case TextWarpPreset.TextCirclePour:
         writer.WriteAttributeString("prst", "textCirclePour");
         break;
-      case TextWarpPreset._q:
+      case TextWarpPreset.TextButtonPour:
         writer.WriteAttributeString("prst", "textButtonPour");
         break;
-      case TextWarpPreset._r:
+      case TextWarpPreset.TextCurveUp:
         writer.WriteAttributeString("prst", "textCurveUp");
         break;
-      case TextWarpPreset._s:
+      case TextWarpPreset.TextCurveDown:
         writer.WriteAttributeString("prst", "textCurveDown");
         break;
-      case TextWarpPreset._t:
+      case TextWarpPreset.TextCanUp:
         writer.WriteAttributeString("prst", "textCanUp");
         break;
-      case TextWarpPreset._u:
+      case TextWarpPreset.TextCanDown:
         writer.WriteAttributeString("prst", "textCanDown");
         break;
-      case TextWarpPreset._v:
+      case TextWarpPreset.TextWave1:
         writer.WriteAttributeString("prst", "textWave1");
         break;
-      case TextWarpPreset._w:
+      case TextWarpPreset.TextWave2:
         writer.WriteAttributeString("prst", "textWave2");
         break;
-      case TextWarpPreset._x:
+      case TextWarpPreset.TextDoubleWave1:
         writer.WriteAttributeString("prst", "textDoubleWave1");
         break;
-      case TextWarpPreset._y:
+      case TextWarpPreset.TextWave4:
         writer.WriteAttributeString("prst", "textWave4");
         break;
-      case TextWarpPreset._z:
+      case TextWarpPreset.TextInflate:
         writer.WriteAttributeString("prst", "textInflate");
         break;
-      case TextWarpPreset._aa:
+      case TextWarpPreset.TextDeflate:
         writer.WriteAttributeString("prst", "textDeflate");
         break;
-      case TextWarpPreset._ab:
+      case TextWarpPreset.TextInflateBottom:
         writer.WriteAttributeString("prst", "textInflateBottom");
         break;
-      case TextWarpPreset._ac:
+      case TextWarpPreset.TextDeflateBottom:
         writer.WriteAttributeString("prst", "textDeflateBottom");
         break;
-      case TextWarpPreset._ad:
+      case TextWarpPreset.TextInflateTop:
         writer.WriteAttributeString("prst", "textInflateTop");
         break;
-      case TextWarpPreset._ae:
+      case TextWarpPreset.TextDeflateTop:
         writer.WriteAttributeString("prst", "textDeflateTop");
         break;
-      case TextWarpPreset._af:
+      case TextWarpPreset.TextDeflateInflate:
         writer.WriteAttributeString("prst", "textDeflateInflate");
         break;
-      case TextWarpPreset._ag:
+      case TextWarpPreset.TextDeflateInflateDeflate:
         writer.WriteAttributeString("prst", "textDeflateInflateDeflate");
         break;
-      case TextWarpPreset._ah:
+      case TextWarpPreset.TextFadeRight:
         writer.WriteAttributeString("prst", "textFadeRight");
         break;
-      case TextWarpPreset._ai:
+      case TextWarpPreset.TextFadeLeft:
         writer.WriteAttributeString("prst", "textFadeLeft");
         break;
-      case TextWarpPreset._aj:
+      case TextWarpPreset.TextFadeUp:
         writer.WriteAttributeString("prst", "textFadeUp");
         break;
-      case TextWarpPreset._ak:
+      case TextWarpPreset.TextFadeDown:
         writer.WriteAttributeString("prst", "textFadeDown");
         break;
-      case TextWarpPreset._al:
+      case TextWarpPreset.TextSlantUp:
         writer.WriteAttributeString("prst", "textSlantUp");
         break;
-      case TextWarpPreset._am:
+      case TextWarpPreset.TextSlantDown:
         writer.WriteAttributeString("prst", "textSlantDown");
         break;
-      case TextWarpPreset._an:
+      case TextWarpPreset.TextCascadeUp:
         writer.WriteAttributeString("prst", "textCascadeUp");
         break;
-      case TextWarpPreset._ao:
+      case TextWarpPreset.TextCascadeDown:
         writer.WriteAttributeString("prst", "textCascadeDown");
         break;
     }
