@@ -1,4 +1,4 @@
-namespace GrapeCity.Spreadsheet.Drawing
+namespace GrapeCity.Spreadsheet.FormControls
 {
     /// <summary>The state a form control button is drawn in; Hot and Pressed combine.</summary>
     [System.Flags]

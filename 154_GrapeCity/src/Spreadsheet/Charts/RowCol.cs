@@ -1,4 +1,4 @@
-namespace GrapeCity.Spreadsheet
+namespace GrapeCity.Spreadsheet.Charts
 {
     /// <summary>Whether chart series come from rows or columns of the source range (the Office XlRowCol numbers).</summary>
     public enum RowCol
