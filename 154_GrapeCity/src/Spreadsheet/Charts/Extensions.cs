@@ -228,7 +228,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		public static string UnparseMarkerStyle(MarkerStyle symbol)
+		public static string UnparseMarkerStyle(this MarkerStyle symbol)
 		{
 			switch (symbol)
 			{
@@ -957,7 +957,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return val;
 		}
 
-		internal static string GetSeriesLayoutId(SeriesLayout seriesLayout)
+		internal static string GetSeriesLayoutId(this SeriesLayout seriesLayout)
 		{
 			// Any layout not listed returns an empty string.
 			var layoutId = "";
@@ -992,7 +992,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			return layoutId;
 		}
-		internal static string GetDataLabelPosition(DataLabelPosition dLblPos)
+		internal static string GetDataLabelPosition(this DataLabelPosition dLblPos)
 		{
 			// Unlisted positions give an empty string, which ExportDataLabelPosition uses to skip
 			// writing the element.
@@ -1037,7 +1037,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				writer.WritePropertyWithVal("dLblPos", val, prefix);
 		}
 
-		internal static string GetPosition(Position position)
+		internal static string GetPosition(this Position position)
 		{
 			switch (position)
 			{
@@ -1054,7 +1054,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return null;
 		}
 
-		internal static string GetLegendPosition(LegendPosition legendPosition)
+		internal static string GetLegendPosition(this LegendPosition legendPosition)
 		{
 			switch (legendPosition)
 			{
@@ -1073,7 +1073,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		internal static string GetPosAlign(PositionAlignment positionAlignment)
+		internal static string GetPosAlign(this PositionAlignment positionAlignment)
 		{
 			// Initialised to "ctr" so unlisted alignments are written as center, matching the
 			// parse default.
@@ -1089,7 +1089,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return ret;
 		}
 
-		internal static string GetAxisUnit(DisplayUnit builtInUnit)
+		internal static string GetAxisUnit(this DisplayUnit builtInUnit)
 		{
 			switch (builtInUnit)
 			{
@@ -1117,14 +1117,14 @@ namespace GrapeCity.Spreadsheet.Charts
 			return "hundredThousands";
 		}
 
-		internal static string GetDisplayAxisUnit(DisplayUnit builtInUnit)
+		internal static string GetDisplayAxisUnit(this DisplayUnit builtInUnit)
 		{
 			// The lookup key is built from the enum name, for example "Axis.Unit.Millions" for
 			// Millions, so renaming an enum member changes the key.
 			return Localizer.Chart.GetLocalizedText($"Axis.Unit.{builtInUnit}", null);
 		}
 		
-		internal static string GetGrouping(Grouping grouping)
+		internal static string GetGrouping(this Grouping grouping)
 		{
 			switch (grouping)
 			{
@@ -1137,7 +1137,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			}
 		}
 
-		internal static string GetBarGrouping(BarGrouping barGrouping)
+		internal static string GetBarGrouping(this BarGrouping barGrouping)
 		{
 			switch (barGrouping)
 			{
@@ -1151,7 +1151,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return "clustered";
 		}
 
-		internal static string GetStringDimensionType(StringDimensionType stringDimensionType)
+		internal static string GetStringDimensionType(this StringDimensionType stringDimensionType)
 		{
 			switch (stringDimensionType)
 			{
@@ -1163,7 +1163,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			return "entityId";
 		}
 
-		internal static string GetNumericDimensionType(NumericDimensionType numericDimensionType)
+		internal static string GetNumericDimensionType(this NumericDimensionType numericDimensionType)
 		{
 			switch (numericDimensionType)
 			{

@@ -1,0 +1,10 @@
+namespace GrapeCity.Native
+{
+    /// <summary>What a rich text layout block holds: a text run, a line break or a picture.</summary>
+    internal enum RichTextBlockType
+    {
+        Run,
+        LineBreak,
+        Picture,
+    }
+}
