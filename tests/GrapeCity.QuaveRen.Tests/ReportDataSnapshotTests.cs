@@ -12,7 +12,9 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Configuration;
 using GrapeCity.QuaveRen.PageReportModel;
+using GrapeCity.QuaveRen.Rdl.Persistence;
 using GrapeCity.QuaveRen.ReportsCore.Data;
+using GrapeCity.QuaveRen.ReportsCore.DataBuilder;
 using GrapeCity.QuaveRen.Rendering;
 using Xunit;
 using Defs = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
@@ -64,6 +66,26 @@ namespace GrapeCity.QuaveRen.Tests
 			return EngineDataProcessor.FetchData(query,
 				_ => new EngineDataProcessor.DataExecutionContext { DataSources = new[] { source }, DataSets = new[] { dataSet } },
 				new MemoryLocator(), (def, parameters) => null, CancellationToken.None, new DataParameter[0], null, null, null, Providers());
+		}
+
+		// A page report's data definition comes from its layout (ReportBuilder): the table's data set region holds the table,
+		// and the fetch reads the data set's rows for it.
+		[Fact]
+		public void PageReportTableGetsItsDataSetRowsThroughTheBuiltDefinition()
+		{
+			var report = PersistenceFilter.Load(new StringReader(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Orders.rdlx"))), new DefaultResourceLocator());
+			var locator = new MemoryLocator();
+			var query = ReportBuilder.Build(new ReportBuilder.Context(report, locator, new ReportStore(report, locator)), report);
+
+			var dataSet = (Defs.DataSet)query.Content.Regions[0];
+			Assert.Equal("OrderLines", dataSet.Name);
+			Assert.Equal("OrdersTable", dataSet.Content.Regions.Single().Name);
+
+			var snapshot = EngineDataProcessor.FetchData(query,
+				_ => new EngineDataProcessor.DataExecutionContext { DataSources = report.DataSources.ToArray(), DataSets = report.DataSets.OfType<DataSet>().ToArray() },
+				locator, (def, parameters) => null, CancellationToken.None, new DataParameter[0], null, null, null, Providers());
+			var table = snapshot.ResultTree.Data.Regions[0].Scope.Regions[0];
+			Assert.Equal("OrdersTable", table.Name);
 		}
 
 		[Fact]

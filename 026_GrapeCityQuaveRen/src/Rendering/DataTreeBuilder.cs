@@ -263,7 +263,7 @@ namespace GrapeCity.QuaveRen.Rendering
           dataBuilderCfg?.DataProviders, LocatorFn(report, dataBuilderCfg?.LocateDataSource),
           CredentialsFn(report, dataBuilderCfg?.ResolveCredentials)).UseCache();
 
-        reportParametersManager = report.CreateParametersManager(resourceLocator, Ctx, getRecordSetFn);
+        reportParametersManager = ParametersManagerBuilder.CreateParametersManager(report, resourceLocator, Ctx, getRecordSetFn);
       }
       else
       {
@@ -274,7 +274,7 @@ namespace GrapeCity.QuaveRen.Rendering
       // The context is stored only here, after the parameters manager exists. Until then, Ctx
       // returns null. The parameters are wrapped in a Lazy so that the manager's Parameters are
       // read only when an expression first asks for them, not while the context is being built.
-      evalCtxKeeper[0] = report.Build(new Lazy<Parameters>(() => new Parameters(reportParametersManager.Parameters)), resourceLocator, reportInfo ?? new ReportInformationService("", report.Name), customContext);
+      evalCtxKeeper[0] = ExpressionContextBuilder.Build(report, new Lazy<Parameters>(() => new Parameters(reportParametersManager.Parameters)), resourceLocator, reportInfo ?? new ReportInformationService("", report.Name), customContext);
 
       var result = new Tuple<IEvaluationContext, IReportParametersManager>(evalCtxKeeper[0], reportParametersManager);
 

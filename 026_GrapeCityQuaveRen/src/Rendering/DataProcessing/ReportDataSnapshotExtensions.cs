@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing
             var state = new InteractiveSortState();
             foreach (var action in actions)
             {
-                if (action.Kind != ActionKind.ToggleSort)
+                if (action.Kind != ActionKind.Sort)
                     continue;
 
                 var itemKey = action.ItemKey;
@@ -34,7 +34,7 @@ namespace GrapeCity.QuaveRen.Rendering.DataProcessing
             }
 
             var rebuilt = DataTreeBuilder.RebuildResultTree(snapshot, parameters,
-                (reportDef, dataParams) => DataTreeBuilder.CreateSnapshotEvaluationContext(reportStore.GetReport(reportDef.Name), dataParams, reportStore.ResourceLocator, customContext: customContext), state);
+                (reportDef, dataParams) => DataTreeBuilder.CreateSnapshotEvaluationContext(reportStore.GetReport(reportDef.Name), dataParams, reportStore.ResourceLocator, null, customContext), state);
 
             // The definition and the aggregate tree are reused, and only the result tree is
             // replaced.

@@ -27,7 +27,7 @@ namespace GrapeCity.QuaveRen.Rendering.RenderingTree
 			// Parameters are built only when the evaluation context first asks for them, so
 			// reports that never reference parameters skip evaluating defaults.
 			var lazyParameters = new Lazy<Parameters>(() => CreateParameters(context.ReportParameters, dataParameters));
-			return ReportEval.MakeContext(new ReportInformationService("", reportName), new PageInformationService(null), customContext, lazyParameters);
+			return ReportEval.MakeContext(new ReportInformationService("", reportName), new PageInformationService((GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReport)null), customContext, lazyParameters);
 		}
 
 		public static IEvaluationContext Build(Report reportDef, Lazy<Parameters> parameters, ResourceLocator resourceLocator,
@@ -85,7 +85,7 @@ namespace GrapeCity.QuaveRen.Rendering.RenderingTree
 			// Defaults that are expressions are evaluated against the given context, or a fresh
 			// one with no report or parameters when none is given.
 			var emptyContext = evaluationContext?.Value ?? ReportEval.MakeContext(new ReportInformationService((IReportInformationService)null),
-				new PageInformationService(null), null, null);
+				new PageInformationService((GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReport)null), null, null);
 			reportParameter.Values.AddRange(values.Select(v => new ParameterValue
 			{
 				Value = v is ExpressionInfo expressionInfo ? ReportEval.Evaluate(expressionInfo, emptyContext) : v
