@@ -1,7 +1,8 @@
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using System.Collections.Generic;
+using GrapeCity.QuaveRen.Rendering.Components.Map.TileProviders;
 
-namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.TileProviders
+namespace GrapeCity.QuaveRen.Rendering.GraphicalRenderers.Map.TileProviders
 {
     public interface ITileProvidersManager
     {        
