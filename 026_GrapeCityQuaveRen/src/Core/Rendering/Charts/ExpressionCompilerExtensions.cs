@@ -5,6 +5,8 @@ using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
+using static GrapeCity.Enterprise.Data.Expressions.Evaluation.ExpressionExtensions;
+using Variant = GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
