@@ -18,6 +18,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.JpCalendar;
 using GrapeCity.QuaveRen.Loader;
 using CommonProperties = GrapeCity.QuaveRen.ReportsCore.AssemblyResources.CommonResources;
+using ParameterCollection = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterCollection;
 
 namespace GrapeCity.QuaveRen.Document
 {

@@ -8,7 +8,6 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Themes;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Interactivity;
@@ -25,6 +24,7 @@ using Image = GrapeCity.QuaveRen.PageReportModel.Image;
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 using Style = GrapeCity.QuaveRen.PageReportModel.Style;
+using Subreport = GrapeCity.QuaveRen.PageReportModel.Subreport;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
+using ITableRow = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table.ITableRow;
 
 namespace GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes
 {
