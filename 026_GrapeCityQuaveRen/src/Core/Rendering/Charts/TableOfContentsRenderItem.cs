@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         #region fields
 
         private readonly TableOfContents tableOfContents;
-        private Lazy<IItemCollection<StyleProgram>> levelStylePrograms;
+        private System.Lazy<IItemCollection<StyleProgram>> levelStylePrograms;
         private string overflowName;
         private Length fixedHeight;
         internal readonly string LicenseBannerText;
@@ -71,13 +71,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
             // Style programs are built lazily, on first use, and shared by the level builder and
             // RequiresRenderingServices.
-            levelStylePrograms = new Lazy<IItemCollection<StyleProgram>>(() => levelDefs
+            levelStylePrograms = new System.Lazy<IItemCollection<StyleProgram>>(() => levelDefs
                 .Select(lDef => context.GetProgram(lDef.Style, this))
                 .ToItemCollection());
 
             // Levels pair each style program with its definition by position, so both sequences
             // come from the same levelDefs and stay the same length.
-            var levels = new Lazy<IItemCollection<ITocLevel>>(() =>
+            var levels = new System.Lazy<IItemCollection<ITocLevel>>(() =>
                 LevelStylePrograms.ZipEx(levelDefs, (program, def) => new TocLevelItem
                 {
                     Name = def.Name,

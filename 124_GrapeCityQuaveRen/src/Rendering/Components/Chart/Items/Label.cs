@@ -11,6 +11,8 @@ using SizeF = System.Drawing.SizeF;
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 {
 	using Text = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Shapes.Text;
+	// The render item Line of the enclosing namespace would hide the chart's.
+	using Line = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Line;
 	/// <summary>
 	/// Represents a label item.
 	/// </summary>

@@ -2,6 +2,9 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
 {
+    // The render item Line of the enclosing namespace would hide the chart's.
+    using Line = GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Line;
+
     [System.Diagnostics.CodeAnalysis.SuppressMessage("GrapeCity.QuaveRen.Rendering.Analyzers.Core", "GC0017:IComponentMethodRule")]
     internal sealed class Tick
     {
