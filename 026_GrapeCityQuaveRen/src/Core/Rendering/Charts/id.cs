@@ -981,7 +981,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		public Drawing.FontInfo FontInfo
+		public GrapeCity.QuaveRen.Drawing.FontInfo FontInfo
 		{
 			get
 			{
@@ -1001,7 +1001,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// A zero, negative or NaN bound height selects the negative string format. Only a strictly
 		/// positive height selects the positive one.
 		/// </summary>
-		public Drawing.StringFormatEx GetStringFormat(float boundHeight)
+		public GrapeCity.QuaveRen.Drawing.StringFormatEx GetStringFormat(float boundHeight)
 		{
 			if (!(boundHeight > 0f))
 			{
