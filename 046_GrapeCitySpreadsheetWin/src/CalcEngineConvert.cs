@@ -80,7 +80,7 @@ internal sealed class CalcEngineConvert
     {
         // Maps non-finite results to the #NUM! error instead of storing NaN or infinity in a cell.
         if (double.IsNaN(value) || double.IsInfinity(value))
-            return CalcEngine.CalcError.Num;
+            return GrapeCity.CalcEngine.CalcError.Num;
         return value;
     }
 

@@ -872,7 +872,7 @@ namespace C1.Util
 				{
 					using (Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
 					{
-						graphics.EnumerateMetafile(m_transformedMetafile, PointF.Empty, new Graphics.EnumerateMetadradeVoc(this.EmfPlusRecordTransform));
+						graphics.EnumerateMetafile(m_transformedMetafile, PointF.Empty, new Graphics.EnumerateMetafileProc(this.EmfPlusRecordTransform));
 					}
 				}
 

@@ -54,5 +54,14 @@ namespace GrapeCity.Win.Spread.InputMan.CellType
         {
             return _padding.HasValue;
         }
+
+        /// <summary>
+        /// Whether no value of the style is set (GcFieldStyler serializes only a style that is not the default).
+        /// </summary>
+        public bool IsDefault()
+        {
+            return !ShouldSerializeBackColor() && !ShouldSerializeForeColor() && !ShouldSerializeFont()
+                && !ShouldSerializeMargin() && !ShouldSerializePadding();
+        }
     }
 }
