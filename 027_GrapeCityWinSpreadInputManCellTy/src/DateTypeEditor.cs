@@ -79,7 +79,7 @@ namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 				public myCalendar()
 				{
 					this.InitializeComponent();
-					this.Keyboard.FocusedElement = _calendarView.Children[0];
+					((global::GrapeCity.Framework.Spread.InputMan.CellType.Views.IElementContainer)this).Keyboard.FocusedElement = _calendarView.Children[0];
 				}
 
 				internal Size GetRealSize()
