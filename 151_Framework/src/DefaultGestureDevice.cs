@@ -40,11 +40,11 @@ internal class DefaultGestureDevice : GestureDevice
 
         //Processor
         messagePipe.Processor.Processed += this.Processor_BeforeProcess;
-        messagePipe.Processor.AfterProcess += this.Processor_AfterProcess;
+        messagePipe.Processor.PostProcessing += this.Processor_AfterProcess;
 
         //Notifier
         messagePipe.Notifier.Processed += this.Notifier_BeforeNotify;
-        messagePipe.Notifier.AfterNotify += this.Notifier_AfterNotify;
+        messagePipe.Notifier.PostNotifying += this.Notifier_AfterNotify;
     }
     #endregion
     
@@ -351,7 +351,7 @@ internal class DefaultGestureDevice : GestureDevice
                 var container = element as IElementContainer;
                 if(container != null) 
 				{
-                    container.Dispatcher.SynchronouslyDispatch(DispatchTargets.ProcessMessageMessage, e);
+                    container.Dispatcher.SynchronouslyDispatch(DispatchTargets.ReDispatchMessage, e);
                     return;
                 }
             }

@@ -333,12 +333,12 @@ internal class DispatchTargets: IElementContainer, IElement, IChaos, IElementEnv
 				this.m_Owner.OnElementContainerChanged( EventArgs.Empty );
 				return ;
 			}
-			if( m == ChildElementCollection.ElementAdded )
+			if( m == ChildElementCollection.ElementAddedMessage )
 			{
 				this.m_Owner.OnElementAdded( c as ElementEventArgs );
 				return ;
 			}
-			if( m == ChildElementCollection.ElementRemoved )
+			if( m == ChildElementCollection.ElementRemovedMessage )
 			{
 				this.m_Owner.OnElementRemoved( c as ElementEventArgs );
 				return ;
@@ -399,7 +399,7 @@ internal class DispatchTargets: IElementContainer, IElement, IChaos, IElementEnv
 		public void AsynchronouslyDispatch( ElementMessage m, object c)
 		{
 			// Structural notifications are dropped here; they are never queued.
-			if( m == SharedEvents.EventKeys.ContainerChanged || m == ChildElementCollection.ElementAdded || m == ChildElementCollection.ElementRemoved )
+			if( m == SharedEvents.EventKeys.ContainerChanged || m == ChildElementCollection.ElementAddedMessage || m == ChildElementCollection.ElementRemovedMessage )
 			{
 				return ;
 			}

@@ -86,3 +86,12 @@ internal sealed class SavedState
 
     public int State { get; }
 }
+
+/// <summary>How a window scroll invalidates what it uncovers (ScrollWindowEx SW_* flags).</summary>
+[Flags]
+internal enum ScrollInvalidationHint
+{
+    ScrollOperation = 0x0001,
+    TrackNonCommonInvalidation = 0x0002,
+    NullDevice = 0x0004,
+}

@@ -29,8 +29,8 @@ using BrushCreationException = GrapeCity.Framework.Spread.InputMan.CellType.Syst
 			DispatchingElementMessagePipe pipe = this.Owner.MessagePipe;
 			pipe.ProcessFilter.Processed += new MessageFilterHandler(this.HandleProcessFilter);
 			pipe.Processor.Processed += new MessageFilterHandler(this.HandleProcess);
-			pipe.Notifier.BeforeNotify += new MessageFilterHandler(this.HandleBeforeNotify);
-			pipe.Notifier.AfterNotify += new MessageHandler(this.HandleAfterNotify);
+			pipe.Notifier.Processed += new MessageFilterHandler(this.HandleBeforeNotify);
+			pipe.Notifier.PostNotifying += new MessageHandler(this.HandleAfterNotify);
 		}
 
 		private void HandleProcessFilter(DispatchStage sender, MessageEventArgs context, System.ComponentModel.CancelEventArgs e)
@@ -94,7 +94,7 @@ using BrushCreationException = GrapeCity.Framework.Spread.InputMan.CellType.Syst
 						IElementContainer container = el as IElementContainer;
 						if (container != null)
 						{
-							container.Dispatcher.SynchronouslyDispatch(DispatchTargets.PreProcessRoutedEvent, context);
+							container.Dispatcher.SynchronouslyDispatch(DispatchTargets.ReDispatchMessage, context);
 							return;
 						}
 					}
@@ -170,6 +170,17 @@ internal class ControlRedrawer : ContainerDisplayDevice
 		{
 			ScrollInvalidationHint hints = ScrollInvalidationHint.NullDevice | ScrollInvalidationHint.TrackNonCommonInvalidation | ScrollInvalidationHint.ScrollOperation;
 			Scroll(dx, dy, scrollRect, clipRect, hints);
+		}
+
+		/// <summary>Scrolls the control's window contents; the uncovered part is invalidated as the hints say.</summary>
+		protected void Scroll(int dx, int dy, System.Drawing.Rectangle scrollRect, System.Drawing.Rectangle clipRect, ScrollInvalidationHint hints)
+		{
+			System.Windows.Forms.Control control = this.Owner as System.Windows.Forms.Control;
+			if (control == null || !control.IsHandleCreated)
+				return;
+			NativeTypes.NativeRect scroll = new NativeTypes.NativeRect(scrollRect);
+			NativeTypes.NativeRect clip = new NativeTypes.NativeRect(clipRect);
+			NativeMethods.ScrollWindowEx(control.Handle, dx, dy, ref scroll, ref clip, IntPtr.Zero, IntPtr.Zero, (int)hints);
 		}
 	}
 

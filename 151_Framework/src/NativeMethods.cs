@@ -45,6 +45,8 @@ internal static class NativeMethods
     public static extern bool Chord(IntPtr hdc, int left, int top, int right, int bottom, int xStart, int yStart, int xEnd, int yEnd);
     [DllImport("gdi32.dll")]
     public static extern int CombineRgn(IntPtr destination, IntPtr source1, IntPtr source2, int mode);
+    [DllImport("user32.dll")]
+    public static extern int ScrollWindowEx(IntPtr hWnd, int dx, int dy, ref NativeTypes.NativeRect scroll, ref NativeTypes.NativeRect clip, IntPtr updateRegion, IntPtr updateRect, int flags);
     [DllImport("gdi32.dll")]
     public static extern IntPtr CreatePolygonRgn(NativeTypes.NativePoint[] points, int count, int fillMode);
     [DllImport("gdi32.dll")]

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using System.Globalization;
-using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Forms;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
@@ -14,6 +13,7 @@ using static GrapeCity.Framework.Spread.InputMan.CellType.Views.Visual;
 
 namespace GrapeCity.Win.Views
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType;
     /// <summary>
     /// Implements a numeric input control. Allows users to enter numeric values with validation.
     /// </summary>

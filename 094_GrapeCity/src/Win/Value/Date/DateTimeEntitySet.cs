@@ -4,13 +4,13 @@ using System.Linq;
 using System.Text;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan;
-using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Win;
 using GrapeCity.Win.Text;
 using GrapeCity.Win.Views;
 
 namespace GrapeCity.Win.Value.Date
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType;
 	using CalendarHelper = GrapeCity.Win.Views.CalendarHelper;
 	/// <summary>
 	/// Provides a DateTime element set.

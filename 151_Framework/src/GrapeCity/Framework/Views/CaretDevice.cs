@@ -27,6 +27,40 @@ namespace GrapeCity.Framework.Views
         public abstract int Height { get; }
     }
 
+    /// <summary>A block caret of a given size; a gray one is drawn with the gray pattern (CreateCaret's bitmap 1).</summary>
+    internal sealed class CaretShape : CaretFace
+    {
+        int _width;
+        int _height;
+
+        public CaretShape(int width, int height)
+        {
+            _width = width;
+            _height = height;
+        }
+
+        public override int Width => _width;
+
+        public override int Height => _height;
+
+        public bool IsGray { get; set; }
+    }
+
+    /// <summary>A caret drawn from an image.</summary>
+    internal sealed class BitmapCaretFace : CaretFace
+    {
+        public BitmapCaretFace(System.Drawing.Image image)
+        {
+            Image = image;
+        }
+
+        public System.Drawing.Image Image { get; set; }
+
+        public override int Width => Image.Width;
+
+        public override int Height => Image.Height;
+    }
+
     /// <summary>
     /// The caret device an element container starts with (DispatchTargets); it only stores the caret settings,
     /// and MessagePipe's CaretController moves the native caret from them. 151's form of 094's ElementCaretDevice.

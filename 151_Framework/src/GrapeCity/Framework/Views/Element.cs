@@ -137,6 +137,12 @@ namespace GrapeCity.Framework.Views
         void Translate(MessageEventArgs context, object element);
     }
 
+    /// <summary>The handler of the ElementAdded and ElementRemoved events.</summary>
+    internal delegate void ElementEventHandler(object sender, ElementEventArgs e);
+
+    /// <summary>The handler of a visual element's Paint event.</summary>
+    internal delegate void PaintEventHandler(object sender, ClipPaintEventArgs e);
+
     /// <summary>Names the element that joined or left a collection.</summary>
     internal class ElementEventArgs : EventArgs
     {

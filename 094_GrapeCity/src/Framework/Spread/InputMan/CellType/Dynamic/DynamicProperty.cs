@@ -98,6 +98,9 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Dynamic
             return new DynamicProperty(name, ownerType, propertyType, defaultValue);
         }
 
+        /// <summary>The property's metadata as a type sees it: no type overrides the declared default, so it is the property.</summary>
+        public DynamicProperty GetPropertyMetadata(DynamicType type) => this;
+
         /// <summary>Checks that a value can be stored in the property.</summary>
         public bool IsValidValue(object value)
         {
