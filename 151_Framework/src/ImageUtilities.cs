@@ -3,7 +3,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using GrapeCity.Framework.Drawing.Renders;
+using ImageSizeMode = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ImageSizeMode;
 
 /// <summary>
 /// Static drawing helpers for controls: image layout, gray-out, sunken and raised effects, and

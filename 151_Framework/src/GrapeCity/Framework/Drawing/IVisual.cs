@@ -11,6 +11,9 @@ namespace GrapeCity.Framework.Drawing
         /// <summary>Paints the part of the element that lies inside clipRectangle.</summary>
         void Paint(GraphicsContext context, Rectangle clipRectangle);
 
+        /// <summary>Whether a point of the parent's coordinates lies on the element.</summary>
+        bool Contains(Point point);
+
         Point Location { get; set; }
 
         Size Size { get; set; }
