@@ -2,8 +2,9 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Framework.Drawing;
-using HorizontalAlignment = GrapeCity.Framework.Drawing.HorizontalAlignment;
-using VerticalAlignment = GrapeCity.Framework.Drawing.VerticalAlignment;
+using HorizontalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.HorizontalAlignment;
+using VerticalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.VerticalAlignment;
+using AttachAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.AttachAlignment;
 
 	static class AlignmentHelper
 	{

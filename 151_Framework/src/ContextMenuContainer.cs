@@ -865,6 +865,25 @@ internal class ContextMenuContainer : VisualElement, GrapeCity.Framework.Views.I
 	// ========================
 	// Focus Related
 	// ========================
+	/// <summary>
+	/// True when the container's hot element is this element or lies beneath it. While another
+	/// window holds the mouse capture and this container does not, no element is under the mouse.
+	/// </summary>
+	public bool IsMouseOver
+	{
+		get
+		{
+			if (Container.Mouse == null)
+			{
+				return false;
+			}
+			if (!Container.Mouse.Capture && NativeMethods.GetCapture() != System.IntPtr.Zero)
+			{
+				return false;
+			}
+			return object.ReferenceEquals(Container.Mouse.HotElement, this) || ViewElement.IsAncestor(this, Container.Mouse.HotElement);
+		}
+	}
 	public bool ContainsFocus
 	{
 		get

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms.VisualStyles;
 using GrapeCity.Framework.Views;
 using VisualEffect = GrapeCity.Framework.Spread.InputMan.CellType.Views.VisualEffect;
+using BoundsHelper = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentRender;
 
 
 #region VisualElement
@@ -437,7 +438,7 @@ internal class VisualElement : ViewElement, GrapeCity.Framework.Drawing.IVisual
                 case VisualEffect.Inset:
                     ImageUtilities.Insert(image, EffectColor);
                     break;
-                case VisualEffect.Raised2:
+                case VisualEffect.Raised:
                     ImageUtilities.Raised(image, EffectColor);
                     break;
             }
@@ -632,7 +633,7 @@ internal class VisualElement : ViewElement, GrapeCity.Framework.Drawing.IVisual
     {
         if (current == null) return;
 
-        var ca = current.Query<ControlHost>();
+        var ca = current.Query<IHostControl>();
         if (ca != null && ca.Control != null)
         {
             VisualStyleRenderer vs = new VisualStyleRenderer(vse);

@@ -122,3 +122,15 @@ internal interface ICommandTarget
 
     void ExecuteElementCommand(CommandEventArgs e, RoutingContext context);
 }
+
+/// <summary>An element that finds the element under a point itself (VisualElement.HitTest asks for it first).</summary>
+internal interface HitTester
+{
+    GrapeCity.Framework.Views.IElement HitTest(System.Drawing.Point point);
+}
+
+/// <summary>An element container that is a window: the control that hosts it.</summary>
+internal interface IHostControl
+{
+    System.Windows.Forms.Control Control { get; }
+}
