@@ -229,6 +229,13 @@ namespace GrapeCity.Framework.Views
             }
         }
 
+        /// <summary>The element the pointer is over, as this device tracks it (HotElement).</summary>
+        internal IElement EnteredElement
+        {
+            get { return _enteredElement; }
+            set { _enteredElement = value; }
+        }
+
         public override IElement HotElement => _enteredElement;
     }
 

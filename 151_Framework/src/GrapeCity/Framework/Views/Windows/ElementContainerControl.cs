@@ -4,7 +4,11 @@ namespace GrapeCity.Framework.Views.Windows {
     using System.Windows.Forms;
     using System.Drawing;
     using System.Collections.Generic;
-    using GrapeCity.Framework.Forms; 
+    using FrameworkControl = GrapeCity.Framework.Spread.InputMan.CellType.Forms.FrameworkControl;
+    // This control names the routed message (message, arguments, routing context) ElementMessage and the message id
+    // global::ElementMessage; the other framework files call the first MessageEventArgs.
+    using ElementMessage = global::MessageEventArgs;
+    using MessageWords = GrapeCity.Framework.Spread.InputMan.CellType.NumberTranslator;
  
     [ToolboxItem(false)]
     public class ElementContainerControl : FrameworkControl, IElementContainer, IElement, IChaos, IElementEnvironment, IHostControl, IMessageProcessor, IWin32Window {
@@ -13,19 +17,19 @@ namespace GrapeCity.Framework.Views.Windows {
         /// receives the dispatch message. Posting and running therefore always pair one to one, in
         /// arrival order.
         /// </summary>
-        class ElementContainerMessagePump : DispatchTargets.ElementMessagePump {
-            Queue<ElementMessage> pendingMessages;
+        class ElementContainerMessagePump : DispatchTargets.ContainerMessagePump {
+            Queue<MessageEventArgs> pendingMessages;
             ElementContainerControl owner;
             public ElementContainerMessagePump(ElementContainerControl owner) : base(owner) {
                 this.owner = owner;
-                pendingMessages = new Queue<ElementMessage>();
+                pendingMessages = new Queue<MessageEventArgs>();
             }
 
             /// <summary>
             /// RunPump is reserved as the marker that drains the queue, so posting it would queue a
             /// marker with no real message behind it.
             /// </summary>
-            public override void Post(ElementMessage message) {
+            public override void Post(MessageEventArgs message) {
                 if (message.Message == DispatchingElementMessagePump.RunPumpMessage) {
                     throw new ExecutionEngineException("You can not post a RunPump message");
                 }
@@ -36,7 +40,7 @@ namespace GrapeCity.Framework.Views.Windows {
                 // Reading Handle creates the window handle if it does not exist yet. Each posted
                 // message produces exactly one UMS_DISPATCH, which later arrives as one RunPump
                 // send.
-                NativeMethods.PostMessage(owner.Handle, DispatchTargets.ElementMessagePump.UMS_DISPATCH, 0, 0);
+                NativeMethods.PostMessage(owner.Handle, DispatchTargets.ContainerMessagePump.PumpMessageId, 0, 0);
 
             }
 
@@ -44,7 +48,7 @@ namespace GrapeCity.Framework.Views.Windows {
             /// A RunPump send stands for the oldest queued message. Any other message is processed
             /// directly on the caller's stack.
             /// </summary>
-            public override void Send(ElementMessage message) {
+            public override void Send(MessageEventArgs message) {
                 if (message.Message == DispatchingElementMessagePump.RunPumpMessage) {
                     // A RunPump with nothing queued means the dispatch notifications and the queue
                     // no longer match one to one.
@@ -97,7 +101,7 @@ namespace GrapeCity.Framework.Views.Windows {
                 // A routed message is handed to its source element's dispatcher. If the arguments
                 // are not an ElementMessage, it falls through and is forwarded like any other
                 // message.
-                if (message == DispatchTargets.Route) {
+                if (message == DispatchTargets.AsynDispatchMessage) {
                     var routed = args as ElementMessage;
                     if (routed != null) {
                         routed.Context.Source.Dispatcher.SynchronouslyDispatch(routed.Message, routed.Arguments);
@@ -110,7 +114,7 @@ namespace GrapeCity.Framework.Views.Windows {
                 // For mouse enter and mouse down, args wrap an original message raised by some
                 // element. Its mouse coordinates are relative to the nearest hosting Control, not
                 // to this one.
-                if (message == DispatchTargets.MouseEnterMessage ||
+                if (message == DispatchTargets.ReDispatchMessage ||
                     message == ElementFrame.MouseDownMessage) {
                     original = args as ElementMessage;
                     object arguments = original.Arguments;
@@ -264,12 +268,12 @@ namespace GrapeCity.Framework.Views.Windows {
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         internal virtual MouseDevice CreateMouseDevice() {
-            return new DefaultMouseDevice(this);
+            return new ElementMouseDevice(this);
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         internal virtual KeyboardDevice CreateKeyboardDevice() {
-            return new DefaultKeyboardDevice(this);
+            return new ElementKeyboardDevice(this);
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
@@ -293,17 +297,17 @@ namespace GrapeCity.Framework.Views.Windows {
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         internal virtual CaretDevice CreateCaretDevice() {
-            return new DefaultCaretDevice(this);
+            return new CaretController(this);
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         internal virtual DisplayDevice CreateDisplayDevice() {
-            return new DefaultDisplayDevice(this);
+            return new ControlRedrawer(this);
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         internal virtual GestureDevice CreateGestureDevice() {
-            return new TouchGestureDevice(this);
+            return new PanningGestureHandler(this);
         }
 
         #endregion
@@ -335,7 +339,7 @@ namespace GrapeCity.Framework.Views.Windows {
         IElementCollection IElement.Children {
             get {
                 if (children == null) {
-                    children = new ElementCollection(this);
+                    children = new ChildElementCollection(this);
                 }
 
                 return children;
@@ -1019,7 +1023,7 @@ namespace GrapeCity.Framework.Views.Windows {
         /// </summary>
         protected override void OnGotFocus(EventArgs e) {
             IElement target = null;
-            var keyboardDevice = (this as IElementContainer).Keyboard as DefaultKeyboardDevice;
+            var keyboardDevice = (this as IElementContainer).Keyboard as ElementKeyboardDevice;
             if (keyboardDevice != null) {
                 target = keyboardDevice.FocusedElement;
             }
@@ -1191,7 +1195,7 @@ namespace GrapeCity.Framework.Views.Windows {
         internal virtual bool IsPressAndHoldEnabled(Message m) {
             Point location = new Point((int)MessageWords.LowWord(m.LParam), (int)MessageWords.HighWord(m.LParam));
             location = PointToClient(location);
-            var element = ElementHitTester.HitTest(this, new Point(location.X, location.Y));
+            var element = VisualElement.HitTest(this, new Point(location.X, location.Y));
             if (element == null) {
                 return false;
             }
@@ -1223,7 +1227,7 @@ namespace GrapeCity.Framework.Views.Windows {
                 location = PointToClient(new Point(x, y));
             }
 
-            var popupArgs = new ContextMenuPopupEventArgs(location, fromKeyboard);
+            var popupArgs = new ContextMenuEventArgs(location, fromKeyboard);
             // Subclasses get the first chance. Elements receive the menu only if the subclass
             // leaves it unhandled.
             OnContextMenuPopup(popupArgs);
@@ -1240,7 +1244,7 @@ namespace GrapeCity.Framework.Views.Windows {
         /// </summary>
         bool OnGesture(ref Message m) {
             GestureEventArgs gestureArgs;
-            bool handled = (gesture as TouchGestureDevice).ProcessMessage(ref m, out gestureArgs);
+            bool handled = (gesture as PanningGestureHandler).ProcessMessage(ref m, out gestureArgs);
             if (gestureArgs != null) {
                 switch (gestureArgs.Type) {
                     case GestureType.NOTIFY:
@@ -1286,7 +1290,7 @@ namespace GrapeCity.Framework.Views.Windows {
             return handled;
         }
 
-        internal virtual void OnContextMenuPopup(ContextMenuPopupEventArgs e) {
+        internal virtual void OnContextMenuPopup(ContextMenuEventArgs e) {
         }
 
         #region IMessageProcessor Members
@@ -1350,7 +1354,7 @@ namespace GrapeCity.Framework.Views.Windows {
         /// </summary>
         protected override void OnPaint(PaintEventArgs e) {
             if (display != null) {
-                using (var context = new PaintContext(e.Graphics)) {
+                using (var context = new GraphicsContext(e.Graphics)) {
                     display.OnPaint(context, e.ClipRectangle);
                 }
             }
