@@ -8,6 +8,11 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 using GrapeCity.Framework;
 using GrapeCity.Framework.Drawing.Gdi;
+// 094's IME layer names the message processor, its host window, the hot keys and the extension mode otherwise.
+using IMessageProcessor = GrapeCity.Framework.Spread.InputMan.CellType.Input.IMessageProcessor;
+using IMessageProcessorHost = GrapeCity.Framework.Spread.InputMan.CellType.Input.IMessageWindow;
+using ImeHotKey = GrapeCity.Framework.Spread.InputMan.CellType.Input.ImeHotKeys;
+using ImeExtensionMode = GrapeCity.Framework.Spread.InputMan.CellType.Input.ImeType;
 
 /// <summary>
 /// This class wraps up IMM32 API functions, and make ime features (conversion, composition, candidate, etc.)
@@ -98,7 +103,7 @@ internal sealed partial class ImeController : IDisposable
 	/// <param name="window">
 	///     Window to enable IME.
 	/// </param>
-	public ImeController(IWin32Window window) : this(window, ImeExtensionMode.Standard)
+	public ImeController(IWin32Window window) : this(window, ImeExtensionMode.Unidirection)
 	{
 	}
 
@@ -119,14 +124,14 @@ internal sealed partial class ImeController : IDisposable
 		// The message processor is hooked only when Extended is asked for and the host can take
 		// processors. Otherwise the mode falls back to Standard and IME messages never reach this
 		// controller.
-		if (imeType == ImeExtensionMode.Extended && window is IMessageProcessorHost)
+		if (imeType == ImeExtensionMode.Bidirection && window is IMessageProcessorHost)
 		{
-			_ImeType = ImeExtensionMode.Extended;
+			_ImeType = ImeExtensionMode.Bidirection;
 			(host as IMessageProcessorHost).AddMessageProcessor(messageProcessor);
 		}
 		else
 		{
-			_ImeType = ImeExtensionMode.Standard;
+			_ImeType = ImeExtensionMode.Unidirection;
 		}
 	}
 
@@ -413,7 +418,7 @@ internal sealed partial class ImeController : IDisposable
 
 		// This mirrors the constructor: only the Extended mode registered the processor, so only
 		// that mode removes it.
-		if (_ImeType == ImeExtensionMode.Extended)
+		if (_ImeType == ImeExtensionMode.Bidirection)
 		{
 			(host as IMessageProcessorHost).RemoveMessageProcessor(messageProcessor);
 		}
