@@ -1,3 +1,4 @@
+using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 
 namespace GrapeCity.QuaveRen.Extensibility.Layout
@@ -5,7 +6,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 	public struct LayoutInfo
 	{
 		public LayoutInfo(IReport report, ITargetDevice targetDevice)
-			: this(report, targetDevice, null)
+			: this(report, targetDevice, (LayoutNotificationCallback)null)
 		{
 		}
 
@@ -19,6 +20,26 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 			TargetDevice = targetDevice;
 			Report = report;
 			NotificationCallback = notificationCallback;
+		}
+
+		public LayoutInfo(IReport report, ITargetDevice targetDevice, ITextMetricsProvider textMetricsProvider)
+			: this(report, targetDevice, textMetricsProvider, null)
+		{
+		}
+
+		public LayoutInfo(IReport report, ITargetDevice targetDevice, ITextMetricsProvider textMetricsProvider, LayoutNotificationCallback notificationCallback)
+			: this(report, targetDevice, notificationCallback)
+		{
+			TextMetricsProvider = textMetricsProvider;
+		}
+
+		/// <summary>
+		/// Measures text for the layout; null when the caller gave none.
+		/// </summary>
+		public ITextMetricsProvider TextMetricsProvider
+		{
+			get;
+			set;
 		}
 
 		public ITargetDevice TargetDevice

@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
 
 namespace GrapeCity.QuaveRen.Rendering.Image
 {
@@ -185,7 +186,7 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 					// argument naming the missing resource, keeping the original exception as
 					// inner. Which argument index is used depends on the visualizer type; types
 					// not listed report an empty argument.
-					throw new DataVisualizerResourceException(info.DataVisualizerType, locator.Source, arg.ToString(), ex);
+					throw new DataVisualizerResourceException(info.DataVisualizerType, (PageReportModel.ImageSource)locator.Source, arg.ToString(), ex);
 				}
 				throw;
 			}
@@ -243,7 +244,7 @@ namespace GrapeCity.QuaveRen.Rendering.Image
 					path = locator.Value as string;
 					if (_resourceLocator != null)
 					{
-						Resource resource = _resourceLocator.GetResource(new ResourceInfo(path));
+						Resource resource = _resourceLocator.GetResource(new ResourceInfo(path, ResourceType.Other));
 						// A resource that resolves with no stream yields null bytes rather than an
 						// exception.
 						if (resource.Value == null)

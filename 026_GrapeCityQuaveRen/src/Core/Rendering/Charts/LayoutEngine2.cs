@@ -77,7 +77,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 // under the anchor and bookmarker service keys, so all three share one provider.
                 if (report.GetService(typeof(IDocumentMapProvider)) == null)
                 {
-                    var provider = new DocumentMapProvider(report);
+                    var provider = new DocumentMapProvider(() => report);
                     container.AddService(typeof(AnchorService), provider.Anchors);
                     container.AddService(typeof(DocumentMapBookmarker), provider.Anchors);
                     container.AddService(typeof(IDocumentMapProvider), provider);

@@ -8,7 +8,7 @@ using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
-using GrapeCity.QuaveRen.Rdl.Themes;
+// The theme types (ITheme) are built in GrapeCity.QuaveRen.Expressions.
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Interactivity;
@@ -26,6 +26,7 @@ using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 using Style = GrapeCity.QuaveRen.PageReportModel.Style;
 using GrapeCity.Enterprise.Data.Expressions;
+using Subreport = GrapeCity.QuaveRen.PageReportModel.Subreport;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
