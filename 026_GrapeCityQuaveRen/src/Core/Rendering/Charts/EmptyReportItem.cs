@@ -93,6 +93,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
     /// </summary>
     public object GetService(Type serviceType) => ((this.body as IRenderComponent).IfNotNull<IRenderComponent, object>((Func<IRenderComponent, object>) (x => x.GetService(serviceType))));
 
+    /// <summary>
+    /// A renderer of the asked kind, from the services of the body it stands in (null when none).
+    /// </summary>
+    public object GetRenderer(Type rendererType) => GetService(rendererType);
+
+    IRenderComponent IRenderComponent.Parent { get; set; }
+
     public bool ConsumeWhiteSpace => false;
   }
 }

@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Rendering.Image;
+using ImageSource = GrapeCity.QuaveRen.PageReportModel.ImageSource;
 
 
 namespace GrapeCity.QuaveRen.Rendering.Tools.Image

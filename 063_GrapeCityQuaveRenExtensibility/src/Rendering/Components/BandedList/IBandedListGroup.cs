@@ -48,11 +48,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.BandedList
         /// <summary>
         /// SubGroups.
         /// </summary>
-        IBandedListGroupCollection SubGroups { get; }
+        IItemCollection<IBandedListGroup> SubGroups { get; }
         /// <summary>
         /// Details.
         /// </summary>
-        IDetailBandCollection Details { get; }
+        IItemCollection<IBand> Details { get; }
 
         /// <summary>
         /// Name of the data collection used when this group is exported as data.

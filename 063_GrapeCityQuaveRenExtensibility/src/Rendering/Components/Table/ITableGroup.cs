@@ -71,11 +71,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         bool KeepTogether { get; }
 
         /// <summary>
-        /// Gets a value indicating whether the group has dynamic visibility.
-        /// </summary>
-        bool HasDynamicVisibility { get; }
-
-        /// <summary>
         /// Gets a value indicating whether an orphaned footer is prevented.
         /// </summary>
         bool PreventOrphanedFooter { get; }
