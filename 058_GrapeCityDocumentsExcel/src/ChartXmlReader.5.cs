@@ -10,9 +10,9 @@ namespace GrapeCity.Documents.Excel
 		/// Reads a chart line element such as dropLines, hiLowLines or serLines; only the spPr
 		/// child is kept and any other child is passed over.
 		/// </summary>
-		public static EntryList ReadChartLines(XmlReader xmlReader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.EntryList ReadChartLines(XmlReader xmlReader)
 		{
-			EntryList result = new EntryList();
+			GrapeCity.Documents.Excel.Drawing.OOModels.EntryList result = new GrapeCity.Documents.Excel.Drawing.OOModels.EntryList();
 			// A self-closing element has no children and no end tag to wait for, so an empty model
 			// is returned straight away.
 			if (xmlReader.IsEmptyElement && !xmlReader.HasAttributes)

@@ -285,9 +285,9 @@ namespace GrapeCity.Documents.Excel
     /// Reads the chart style number. byte.Parse accepts only 0 to 255; a larger or non-numeric
     /// value throws OverflowException or FormatException.
     /// </summary>
-    public static ChartOptions ReadStyle(XmlReader ba)
+    public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions ReadStyle(XmlReader ba)
     {
-      ChartOptions chartOptions = new ChartOptions();
+      GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions chartOptions = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions();
       if (ba.IsEmptyElement && !ba.HasAttributes)
         return chartOptions;
       while (ba.MoveToNextAttribute())

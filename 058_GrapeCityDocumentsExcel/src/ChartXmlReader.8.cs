@@ -221,9 +221,9 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// Wraps a single "ser" child read by ReadBarPictureSeries into LabelOptions.Label.
         /// </summary>
-        public static LabelOptions ReadAreaSeries2(XmlReader xr)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.LabelOptions ReadAreaSeries2(XmlReader xr)
         {
-            var value = new LabelOptions();
+            var value = new GrapeCity.Documents.Excel.Drawing.OOModels.LabelOptions();
             if(xr.IsEmptyElement && !xr.HasAttributes)
                 return value;
             if (xr.IsEmptyElement)

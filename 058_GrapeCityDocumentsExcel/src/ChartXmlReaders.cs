@@ -887,9 +887,9 @@ namespace GrapeCity.Documents.Excel
         /// Used for both major and minor gridlines. Each extLst adds an entry, and a later spPr
         /// replaces an earlier one.
         /// </summary>
-        public static EntryList ReadGridlines(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.EntryList ReadGridlines(XmlReader reader)
         {
-            EntryList gridlines = new EntryList();
+            GrapeCity.Documents.Excel.Drawing.OOModels.EntryList gridlines = new GrapeCity.Documents.Excel.Drawing.OOModels.EntryList();
             if (reader.IsEmptyElement && !reader.HasAttributes)
             {
                 return gridlines;
@@ -1545,9 +1545,9 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// polygonId and pcaRings are kept as raw strings. The ring data is not decoded here.
         /// </summary>
-        public static PropertyEntry ReadGeoPolygons(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.PropertyEntry ReadGeoPolygons(XmlReader reader)
         {
-            PropertyEntry polygon = new PropertyEntry();
+            GrapeCity.Documents.Excel.Drawing.OOModels.PropertyEntry polygon = new GrapeCity.Documents.Excel.Drawing.OOModels.PropertyEntry();
             if (reader.IsEmptyElement && !reader.HasAttributes)
             {
                 return polygon;
@@ -1727,9 +1727,9 @@ namespace GrapeCity.Documents.Excel
             return results;
         }
 
-        public static GradientStop2 ReadGeoDataPointQuery(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.GradientStop2 ReadGeoDataPointQuery(XmlReader reader)
         {
-            GradientStop2 query = new GradientStop2();
+            GrapeCity.Documents.Excel.Drawing.OOModels.GradientStop2 query = new GrapeCity.Documents.Excel.Drawing.OOModels.GradientStop2();
             if (reader.IsEmptyElement && !reader.HasAttributes)
             {
                 return query;
@@ -1886,9 +1886,9 @@ namespace GrapeCity.Documents.Excel
             return entityTypes;
         }
 
-        public static ColorScheme ReadGeoChildEntitiesQuery(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ColorScheme ReadGeoChildEntitiesQuery(XmlReader reader)
         {
-            ColorScheme query = new ColorScheme();
+            GrapeCity.Documents.Excel.Drawing.OOModels.ColorScheme query = new GrapeCity.Documents.Excel.Drawing.OOModels.ColorScheme();
             if (reader.IsEmptyElement && !reader.HasAttributes)
             {
                 return query;

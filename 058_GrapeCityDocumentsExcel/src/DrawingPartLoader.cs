@@ -1660,7 +1660,7 @@ namespace GrapeCity.Documents.Excel
   }
 
   // CT_NonVisualDrawingShapeProps
-  public static DrawingNamedOptions ConvertCellBorderEdge(GradientFill node, Dictionary<string, List<object>> relations)
+  public static DrawingNamedOptions ConvertCellBorderEdge(GrapeCity.Documents.Excel.AutoIo.Drawing.GradientFill node, Dictionary<string, List<object>> relations)
   {
    if (node == null)
     return null;
@@ -1673,7 +1673,7 @@ namespace GrapeCity.Documents.Excel
   }
 
   // CT_NonVisualConnectorProperties
-  public static ShapeTextBody ConvertCellParagraph(PatternFill node, Dictionary<string, List<object>> relations)
+  public static ShapeTextBody ConvertCellParagraph(GrapeCity.Documents.Excel.AutoIo.Drawing.PatternFill node, Dictionary<string, List<object>> relations)
   {
    if (node == null)
     return null;

@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Excel
 			sw.WriteEndElement();
 		}
 
-		public static void WriteChartStyle(System.Xml.XmlWriter sw, string prefix, string localName, string ns, ChartOptions toWrite)
+		public static void WriteChartStyle(System.Xml.XmlWriter sw, string prefix, string localName, string ns, GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions toWrite)
 		{
 			WriteStartElementWithNamespace(sw, prefix, localName, ns);
 			sw.WriteAttributeString("val", toWrite.Flags.ToString(InvariantFormats.e));

@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Excel
         /// Position and anchor values are collected into the loader as name/value tuples. Property
         /// names not listed below fall through the switch unchanged.
         /// </summary>
-        private static TwoCellAnchor ReadAnchor(Newtonsoft.Json.JsonTextReader reader, PropertyBag2 loader)
+        private static GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor ReadAnchor(Newtonsoft.Json.JsonTextReader reader, PropertyBag2 loader)
         {
             ChartPartModel chartSpace = null;
             var name = "";
@@ -403,7 +403,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            var anchor = new TwoCellAnchor();
+            var anchor = new GrapeCity.Documents.Excel.Drawing.OOModels.TwoCellAnchor();
             if (!string.IsNullOrEmpty(alt))
             {
                 anchor.tag = alt;

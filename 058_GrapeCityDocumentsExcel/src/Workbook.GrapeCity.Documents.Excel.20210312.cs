@@ -469,9 +469,9 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static LabelOptions ReadAreaChartGroup(Newtonsoft.Json.JsonTextReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.LabelOptions ReadAreaChartGroup(Newtonsoft.Json.JsonTextReader reader)
         {
-            LabelOptions result = new LabelOptions();
+            GrapeCity.Documents.Excel.Drawing.OOModels.LabelOptions result = new GrapeCity.Documents.Excel.Drawing.OOModels.LabelOptions();
             var depth = reader.Depth;
             while (reader.Read())
             {
