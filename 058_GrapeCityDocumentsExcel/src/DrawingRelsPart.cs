@@ -652,13 +652,13 @@ namespace GrapeCity.Documents.Excel
 		/// Count and Offset are nullable and omitted when empty. Width, Height and Depth are always
 		/// written. A mode of zero is the default and is left out.
 		/// </summary>
-		public static ShapeInfo ConvertParagraphProps(ChartElementOptions options, FormatEntry formatEntry)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo ConvertParagraphProps(ChartElementOptions options, FormatEntry formatEntry)
 		{
 			if (options == null)
 			{
 				return null;
 			}
-			ShapeInfo result = new ShapeInfo
+			GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo result = new GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo
 			{
 				RefA = ((options.Count != null) ? new IntegerValue(options.Count.Value) : null),
 				RefB = new IntegerValue(options.Width),
@@ -965,13 +965,13 @@ namespace GrapeCity.Documents.Excel
 		/// A null list, null items or an empty list all give null. ConvertEntryList by contrast
 		/// keeps an empty list.
 		/// </summary>
-		public static EntryList ConvertGroupList(NameValueList list)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList ConvertGroupList(NameValueList list)
 		{
 			if (list == null || list.Items == null || list.Items.Count == 0)
 			{
 				return null;
 			}
-			return new EntryList
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList
 			{
 				Entries = list.Items.Select(pair => new ValueTag
 				{
@@ -1954,13 +1954,13 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		public static LayoutOptions ConvertLayoutOptions(PlotAreaOptions options)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions ConvertLayoutOptions(PlotAreaOptions options)
 		{
 			if (options == null)
 			{
 				return null;
 			}
-			return new LayoutOptions
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions
 			{
 				Options = ConvertFormatOptions(options.Fill)
 			};
@@ -3209,13 +3209,13 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// An empty item list still produces an EntryList. Only a null list is treated as absent.
 		/// </summary>
-		internal static EntryList ConvertEntryList(NameValueList list)
+		internal static GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList ConvertEntryList(NameValueList list)
 		{
 			if (list == null)
 			{
 				return null;
 			}
-			return new EntryList
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList
 			{
 				Entries = ValueConversions.SelectList(list.Items, new Func<Oo.NameValuePair, ValueTag>(ConvertValueTag))
 			};
@@ -3765,13 +3765,13 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		internal static LayoutOptions ConvertChartLayoutOptions(PlotAreaOptions options)
+		internal static GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions ConvertChartLayoutOptions(PlotAreaOptions options)
 		{
 			if (options == null)
 			{
 				return null;
 			}
-			return new LayoutOptions
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions
 			{
 				Options = ConvertEdgeOptions(options.Fill)
 			};
