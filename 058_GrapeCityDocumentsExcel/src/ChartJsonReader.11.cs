@@ -70,7 +70,7 @@ internal partial class ChartJsonReader
                     }
                 case "extLst":
                     {
-                        chart.Insets = (tuple.Item2 as ExtensionList);
+                        chart.Insets = (tuple.Item2 as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList);
                         continue;
                     }
             }
@@ -191,7 +191,7 @@ internal partial class ChartJsonReader
                     }
                 case "extLst":
                     {
-                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as ExtensionList);
+                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList);
                         continue;
                     }
             }
@@ -258,7 +258,7 @@ internal partial class ChartJsonReader
                     }
                 case "extLst":
                     {
-                        chart.Insets = (tuple.Item2 as ExtensionList);
+                        chart.Insets = (tuple.Item2 as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList);
                         continue;
                     }
             }
@@ -479,7 +479,7 @@ internal partial class ChartJsonReader
                     }
                 case "extLst":
                     {
-                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as ExtensionList);
+                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList);
                         continue;
                     }
             }
@@ -525,7 +525,7 @@ internal partial class ChartJsonReader
                     }
                 case "extLst":
                     {
-                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as ExtensionList);
+                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList);
                         continue;
                     }
             }

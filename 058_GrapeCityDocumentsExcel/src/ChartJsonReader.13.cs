@@ -566,9 +566,9 @@ namespace GrapeCity.Documents.Excel {
         /// No key is recognised, so this always returns PageOrientation2.@default. It still reads
         /// through the whole object so the caller resumes after it.
         /// </summary>
-        public static PageOrientation2 ReadDefaultValue(Newtonsoft.Json.JsonTextReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2 ReadDefaultValue(Newtonsoft.Json.JsonTextReader reader)
         {
-            var model = PageOrientation2.@default;
+            var model = GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2.@default;
             var startDepth = reader.Depth;
 
             while (reader.Read())
@@ -651,7 +651,7 @@ namespace GrapeCity.Documents.Excel {
                             // The integer is cast straight to the enum, so a number with no named
                             // member is stored as it is and is not rejected. For example, 7 gives
                             // (PageOrientation2)7.
-                            model.ViewMode = (PageOrientation2)Convert.ToInt32(reader.Value);
+                            model.ViewMode = (GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2)Convert.ToInt32(reader.Value);
                             break;
                         case "blackAndWhite":
                             reader.Read();

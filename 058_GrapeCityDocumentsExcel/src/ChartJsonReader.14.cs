@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel
       segment.Chart.LayoutInfo.PlotOptions.Range = AutoShapeType2.Rectangle2;
       segment.Chart.Effects = new ChartDataPoint();
       segment.Chart.Effects.Details = new ChartFormatting();
-      segment.Chart.Effects.Details.Image = new ImageData();
+      segment.Chart.Effects.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
       // Position and size stay null until their keys appear, so each edge below is set only from
       // the values that are actually present.
       double? x = new double?();

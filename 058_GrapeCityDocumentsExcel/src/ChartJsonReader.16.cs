@@ -442,9 +442,9 @@ namespace GrapeCity.Documents.Excel
     /// Skips the whole object and always returns email. Property names are read but never used, so
     /// the JSON content has no effect on the result.
     /// </summary>
-    public static PrintQuality2 ReadBlipCompressionState(Newtonsoft.Json.JsonTextReader reader)
+    public static GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2 ReadBlipCompressionState(Newtonsoft.Json.JsonTextReader reader)
     {
-        PrintQuality2 result = PrintQuality2.email;
+        GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2 result = GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2.email;
         int depth = reader.Depth;
         while (reader.Read())
         {
@@ -529,7 +529,7 @@ namespace GrapeCity.Documents.Excel
                                                                                                             // The compression state is read here as a plain
                                                                                                             // integer cast. The object-form reader above is not
                                                                                                             // used for this key.
-                                                                                                            formatting.Kind = (PrintQuality2)Convert.ToInt32(reader.Value);
+                                                                                                            formatting.Kind = (GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2)Convert.ToInt32(reader.Value);
                                                                                                         }
                                                                                                     }
                                                                                                     else

@@ -229,7 +229,7 @@ namespace GrapeCity.Documents.Excel
                         target.Labels = value as List<SeriesRoot>;
                         break;
                     case "extLst":
-                        target.Transform = value as ExtensionList;
+                        target.Transform = value as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList;
                         break;
                 }
             }
@@ -391,7 +391,7 @@ namespace GrapeCity.Documents.Excel
                         target.Labels = value as List<SeriesRoot>;
                         break;
                     case "extLst":
-                        target.Transform = value as ExtensionList;
+                        target.Transform = value as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList;
                         break;
                 }
             }
@@ -546,7 +546,7 @@ namespace GrapeCity.Documents.Excel
                         target.Labels = value as List<SeriesRoot>;
                         break;
                     case "extLst":
-                        target.Transform = value as ExtensionList;
+                        target.Transform = value as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList;
                         break;
                 }
             }
@@ -723,7 +723,7 @@ namespace GrapeCity.Documents.Excel
                         target.Labels = value as List<SeriesRoot>;
                         break;
                     case "extLst":
-                        target.Transform = value as ExtensionList;
+                        target.Transform = value as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList;
                         break;
                 }
             }
@@ -885,7 +885,7 @@ namespace GrapeCity.Documents.Excel
                         target.Labels = value as List<SeriesRoot>;
                         break;
                     case "extLst":
-                        target.Transform = value as ExtensionList;
+                        target.Transform = value as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList;
                         break;
                 }
             }

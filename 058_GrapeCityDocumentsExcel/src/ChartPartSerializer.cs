@@ -198,11 +198,11 @@ namespace GrapeCity.Documents.Excel
       return obj;
     }
 
-    private DataPoint BuildDataPoint(NamedValue source)
+    private GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint BuildDataPoint(NamedValue source)
     {
       if (source == null) return null;
 
-      DataPoint obj = new DataPoint();
+      GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint obj = new GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint();
       obj.Value = IntegerValue.FromLong(source.Value);
       obj.PointShape = new TextRun2(source.Name);
       return obj;
@@ -1091,7 +1091,7 @@ namespace GrapeCity.Documents.Excel
       return obj;
     }
 
-    private SeriesDefinition BuildSeriesDefinition(ExtensionPart source)
+    private SeriesDefinition BuildSeriesDefinition(GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart source)
     {
       if (source == null) return null;
       SeriesDefinition obj = new SeriesDefinition();
@@ -1131,7 +1131,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       AxisValues obj = new AxisValues();
-      obj.Categories = ValueConversions.SelectList<DataPoint, NamedValue>(source.Values, BuildDataPoint);
+      obj.Categories = ValueConversions.SelectList<GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint, NamedValue>(source.Values, BuildDataPoint);
       return obj;
     }
 
@@ -1145,7 +1145,7 @@ namespace GrapeCity.Documents.Excel
       obj.ValueSource = BuildIndexValues(source.Index);
       obj.Values = firstGroup == null ? null : ValueConversions.ToList<AxisValues>(new AxisValues()
       {
-        Categories = ValueConversions.SelectList<DataPoint, NamedValue>(firstGroup.Values, BuildDataPoint)
+        Categories = ValueConversions.SelectList<GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint, NamedValue>(firstGroup.Values, BuildDataPoint)
       });
       obj.Extensions = BuildExtensionList(source.Extensions);
       // Whenever Groups is not null, this replaces Values with one AxisValues per group, in the
@@ -1157,7 +1157,7 @@ namespace GrapeCity.Documents.Excel
         foreach (NamedValueSet group in source.Groups)
         {
           AxisValues item = new AxisValues();
-          item.Categories = ValueConversions.SelectList<DataPoint, NamedValue>(group.Values, BuildDataPoint);
+          item.Categories = ValueConversions.SelectList<GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint, NamedValue>(group.Values, BuildDataPoint);
           values.Add(item);
         }
         obj.Values = values;

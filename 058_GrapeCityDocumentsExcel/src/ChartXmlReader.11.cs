@@ -423,7 +423,7 @@ internal partial class ChartXmlReader
 				result.Caption = a.ReadContentAsString();
 				break;
 			case "cstate":
-				result.Kind = (PrintQuality2)Enum.Parse(typeof(PrintQuality2), a.ReadContentAsString());
+				result.Kind = (GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2)Enum.Parse(typeof(GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2), a.ReadContentAsString());
 				// Attributes are read before children because MoveToElement must restore the
 				// element position before the depth-based child loop starts.
 				break;
@@ -634,7 +634,7 @@ internal partial class ChartXmlReader
 		{
 			if (a.LocalName == "prst")
 			{
-				result.Scale = (PatternFillStyle)Enum.Parse(typeof(PatternFillStyle), a.ReadContentAsString());
+				result.Scale = (GrapeCity.Documents.Excel.Drawing.OOModels.PatternFillStyle)Enum.Parse(typeof(GrapeCity.Documents.Excel.Drawing.OOModels.PatternFillStyle), a.ReadContentAsString());
 			}
 		}
 		a.MoveToElement();

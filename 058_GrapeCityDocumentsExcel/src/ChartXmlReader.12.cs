@@ -867,9 +867,9 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static DataOptions ReadLineRoundJoin(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions ReadLineRoundJoin(XmlReader reader)
         {
-            DataOptions result = new DataOptions();
+            GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions result = new GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions();
             if (reader.IsEmptyElement)
             {
                 if (!reader.HasAttributes)

@@ -10,9 +10,9 @@ namespace GrapeCity.Documents.Excel
         /// equals groupName. Missing entries are created and attached in place, so callers can
         /// write to every returned entry. An empty shape list yields an empty list.
         /// </summary>
-        private static List<ImageData> CollectNamedShapeRefs(string groupName, IList<AnchoredShape> shapes)
+        private static List<GrapeCity.Documents.Excel.Drawing.OOModels.ImageData> CollectNamedShapeRefs(string groupName, IList<AnchoredShape> shapes)
         {
-            List<ImageData> imageList = new List<ImageData>();
+            List<GrapeCity.Documents.Excel.Drawing.OOModels.ImageData> imageList = new List<GrapeCity.Documents.Excel.Drawing.OOModels.ImageData>();
             foreach (AnchoredShape shape in shapes)
             {
                 // A chart shape is checked in three places: its effects element, the children of
@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
                         // holds null and later edits reach the shape model.
                         if (shape.Chart.Effects.a.an == null)
                         {
-                            shape.Chart.Effects.a.an = new ImageData();
+                            shape.Chart.Effects.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
                         imageList.Add(shape.Chart.Effects.a.an);
                     }
@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (styledChild.Style == null)
                                 {
-                                    styledChild.Style = new ImageData();
+                                    styledChild.Style = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                                 }
                                 imageList.Add(styledChild.Style);
                                 break;
@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (shape.Chart.LayoutInfo.Format.a.an == null)
                         {
-                            shape.Chart.LayoutInfo.Format.a.an = new ImageData();
+                            shape.Chart.LayoutInfo.Format.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
                         imageList.Add(shape.Chart.LayoutInfo.Format.a.an);
                     }
@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (shape.Definition.LayoutInfo.Format.a.an == null)
                         {
-                            shape.Definition.LayoutInfo.Format.a.an = new ImageData();
+                            shape.Definition.LayoutInfo.Format.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
                         imageList.Add(shape.Definition.LayoutInfo.Format.a.an);
                     }
@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (styledChild.Style == null)
                                 {
-                                    styledChild.Style = new ImageData();
+                                    styledChild.Style = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                                 }
                                 imageList.Add(styledChild.Style);
                                 break;
@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             if (shape.Group.ShapeData.r.a.an == null)
                             {
-                                shape.Group.ShapeData.r.a.an = new ImageData();
+                                shape.Group.ShapeData.r.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                             }
                             imageList.Add(shape.Group.ShapeData.r.a.an);
                         }
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     if (styledChild.Style == null)
                                     {
-                                        styledChild.Style = new ImageData();
+                                        styledChild.Style = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                                     }
                                     imageList.Add(styledChild.Style);
                                     break;
@@ -122,7 +122,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     // Nested matches are appended in the order CollectImages yields them, after
                     // this group's own matches.
-                    foreach (ImageData image in CollectImages(shape.Group, groupName))
+                    foreach (GrapeCity.Documents.Excel.Drawing.OOModels.ImageData image in CollectImages(shape.Group, groupName))
                     {
                         imageList.Add(image);
                     }

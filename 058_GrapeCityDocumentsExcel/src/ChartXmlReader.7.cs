@@ -554,7 +554,7 @@ namespace GrapeCity.Documents.Excel
             viewSettings.Zoom = uint.Parse(ba.ReadContentAsString());
             break;
           case "orientation":
-            viewSettings.ViewMode = (PageOrientation2) Enum.Parse(typeof (PageOrientation2), ba.ReadContentAsString());
+            viewSettings.ViewMode = (GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2) Enum.Parse(typeof (GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2), ba.ReadContentAsString());
             break;
           case "blackAndWhite":
             viewSettings.ShowGrid = ba.ReadContentAsBoolean();

@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// Returns the style elements of the style specified by the index. If the <paramref name="index"/> is invalid, returns null.
 		/// </summary>
-		public List<TableStyleElement> GetStyleElements(int index)
+		public List<GrapeCity.Documents.Excel.Core.Style.TableStyleElement> GetStyleElements(int index)
 		{
 			// An out-of-range index gives null here, whereas FindStyle(int) throws.
 			if (index < 0 || index >= this.DefaultStyleTable.Context.Count)
@@ -218,11 +218,11 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// Returns the style elements of the style specified by the name. If the <paramref name="name"/> is invalid, returns null.
 		/// </summary>
-		public List<TableStyleElement> GetStyleElements(string name)
+		public List<GrapeCity.Documents.Excel.Core.Style.TableStyleElement> GetStyleElements(string name)
 		{
 			var style = this.FindStyle(name);
 			if (style == null) return null;
-			var elements = new List<TableStyleElement>();
+			var elements = new List<GrapeCity.Documents.Excel.Core.Style.TableStyleElement>();
 			foreach (TableStyleElement2 element in style.Elements)
 			{
 				CellFormat3 format = null;
@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					format = this.NumberFormatTable.GetColumnStyle(element.DxfIndex);
 				}
-				elements.Add(new TableStyleElement()
+				elements.Add(new GrapeCity.Documents.Excel.Core.Style.TableStyleElement()
 				{
 					Priority = element.Size,
 					ElementType = element.ElementType,

@@ -671,11 +671,11 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  public static ChartOptions2 ConvertGraphicProperties(TransformData node)
+  public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 ConvertGraphicProperties(TransformData node)
   {
    if (node == null) return null;
 
-   return new ChartOptions2
+   return new GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2
    {
     Flags = ConvertGraphicPosition(node.Offset),
     Primary = ConvertGraphicSize(node.Size),
@@ -980,7 +980,7 @@ namespace GrapeCity.Documents.Excel
    ChartFormatting format = new ChartFormatting
    {
     Text = node.FamilyName,
-    Kind = AutoIo.ValueConversions.ParseEnum(node.StyleName, PrintQuality2.none),
+    Kind = AutoIo.ValueConversions.ParseEnum(node.StyleName, GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2.none),
     ErrorBar = ConvertTextBullet(node.Size),
     Border = node.Spacing != null ? ConvertFirstTextStyle(node.Spacing.Paragraphs != null ? node.Spacing.Paragraphs : node.Spacing.TabStops != null ? node.Spacing.TabStops.b : null) : null,
     Options = ConvertTextBulletFont(node.Decoration),
@@ -1038,12 +1038,12 @@ namespace GrapeCity.Documents.Excel
    return new PlaceholderOptions();
   }
 
-  public static PaddingOptions ConvertTextBulletColor(EmphasisInfo node)
+  public static GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions ConvertTextBulletColor(EmphasisInfo node)
   {
    if (node == null)
     return null;
 
-   return new PaddingOptions
+   return new GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions
    {
     Top = ConvertColorValue(node.Bold),
     Bottom = ConvertColorValue(node.Italic)
@@ -1084,7 +1084,7 @@ namespace GrapeCity.Documents.Excel
 
    return new ChartAxisLink
    {
-    Scale = AutoIo.ValueConversions.ParseEnum(node.Name, PatternFillStyle.pct5),
+    Scale = AutoIo.ValueConversions.ParseEnum(node.Name, GrapeCity.Documents.Excel.Drawing.OOModels.PatternFillStyle.pct5),
     Primary = ConvertTextProperties(node.Left),
     Secondary = ConvertTextProperties(node.Right)
    };
@@ -1119,7 +1119,7 @@ namespace GrapeCity.Documents.Excel
     LineOptions = ConvertSolidFill(node.ShapeName),
     FillOptions = ConvertGradientStops(node.SeriesList),
     MarkerOptions = ConvertGradientFill(node.Fill),
-    DataOptions = ConvertPatternFill(node.Line),
+    GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions = ConvertPatternFill(node.Line),
     BorderOptions = ConvertBlipFill(node.Effect),
    };
   }
@@ -1157,12 +1157,12 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  public static DataOptions ConvertGradientFill(FillData2 node)
+  public static GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions ConvertGradientFill(FillData2 node)
   {
    if (node == null)
     return null;
 
-   return new DataOptions();
+   return new GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions();
   }
 
   public static MarkerOptions2 ConvertPatternFill(LineData2 node)
@@ -2081,7 +2081,7 @@ namespace GrapeCity.Documents.Excel
     LegendDetails = ConvertAxisNode(node.DataLabels),
     TitleText = ConvertAxisTitle(node.LabelStyle),
     Entries = node.SeriesList == null ? null :
-     AutoIo.ValueConversions.SelectList<SeriesEntry, ChartSeriesEntry>(node.SeriesList.b, ConvertAxisLabel)
+     AutoIo.ValueConversions.SelectList<GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry, ChartSeriesEntry>(node.SeriesList.b, ConvertAxisLabel)
    };
   }
 
@@ -2220,12 +2220,12 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  internal static SeriesEntry ConvertAxisLabel(ChartSeriesEntry node)
+  internal static GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry ConvertAxisLabel(ChartSeriesEntry node)
   {
    if (node == null)
     return null;
 
-   return new SeriesEntry
+   return new GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry
    {
     Offset = node.Color.ToNullableLong().Value,
     Length = node.Background.ToNullableLong().Value,
@@ -2505,9 +2505,9 @@ namespace GrapeCity.Documents.Excel
    return value == null ? BevelPreset.circle : AutoIo.ValueConversions.ParseEnum(value, BevelPreset.circle);
   }
 
-  internal static PatternFillStyle ParseTextureMode(string value)
+  internal static GrapeCity.Documents.Excel.Drawing.OOModels.PatternFillStyle ParseTextureMode(string value)
   {
-   return value == null ? PatternFillStyle.pct5 : AutoIo.ValueConversions.ParseEnum(value, PatternFillStyle.pct5);
+   return value == null ? GrapeCity.Documents.Excel.Drawing.OOModels.PatternFillStyle.pct5 : AutoIo.ValueConversions.ParseEnum(value, GrapeCity.Documents.Excel.Drawing.OOModels.PatternFillStyle.pct5);
   }
 
   internal static DragAxis ParseNoneStyle(string value)
@@ -2637,12 +2637,12 @@ namespace GrapeCity.Documents.Excel
   /// <summary>
   /// Any non-null value maps to email, and only null maps to none.
   /// </summary>
-  internal static PrintQuality2 ParseHyperlinkKind(string value)
+  internal static GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2 ParseHyperlinkKind(string value)
   {
    if (value == null)
-    return PrintQuality2.none;
+    return GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2.none;
 
-   return PrintQuality2.email;
+   return GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2.email;
   }
 
   internal static Oo.ShapeFormat ConvertSmartArt(SpacingInfo node)
@@ -2889,12 +2889,12 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  internal static BorderSet ConvertGlossyFill(TrendlineFormat node)
+  internal static GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet ConvertGlossyFill(TrendlineFormat node)
   {
    if (node == null)
     return null;
 
-   return new BorderSet
+   return new GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet
    {
     Enabled = node.Name == null || AutoIo.ValueConversions.IsTrueValue(node.Name),
     Outline = ConvertChartTextProperties(node.Start),
@@ -2931,12 +2931,12 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  internal static PaddingOptions ConvertColorBand(EmphasisInfo node)
+  internal static GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions ConvertColorBand(EmphasisInfo node)
   {
    if (node == null)
     return null;
 
-   return new PaddingOptions
+   return new GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions
    {
     Top = ConvertColorValue(node.Bold),
     Bottom = ConvertColorValue(node.Italic)

@@ -561,29 +561,29 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		public static GradientFill ConvertHyperlinkRun(DrawingNamedOptions run, FormatEntry formatEntry)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.GradientFill ConvertHyperlinkRun(DrawingNamedOptions run, FormatEntry formatEntry)
 		{
 			if (run == null)
 			{
 				return null;
 			}
-			return new GradientFill
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.GradientFill
 			{
 				Color = ConvertRunProperties(run.Options, formatEntry),
-				Stops = new GradientStop2
+				Stops = new GrapeCity.Documents.Excel.AutoIo.Drawing.GradientStop2
 				{
 					Run = new TextRun2(run.Name)
 				}
 			};
 		}
 
-		public static PatternFill ConvertLineBreak(ShapeTextBody lineBreak, FormatEntry formatEntry)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.PatternFill ConvertLineBreak(ShapeTextBody lineBreak, FormatEntry formatEntry)
 		{
 			if (lineBreak == null)
 			{
 				return null;
 			}
-			return new PatternFill
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.PatternFill
 			{
 				Color = ConvertRunProperties(lineBreak.Options, formatEntry)
 			};
@@ -599,7 +599,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Name = field.Label,
 				Path = field.Description,
-				Stop = ((field.Name != null) ? new GradientStop2
+				Stop = ((field.Name != null) ? new GrapeCity.Documents.Excel.AutoIo.Drawing.GradientStop2
 				{
 					Run = new TextRun2(field.Name)
 				} : null),
@@ -836,7 +836,7 @@ namespace GrapeCity.Documents.Excel
 			return new PictureFill
 			{
 				Layer1 = ConvertParagraphProps(styleSet.Layer1, formatEntry),
-				ImageData = ConvertExtensionList(styleSet.StyleRef, formatEntry),
+				GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData = ConvertExtensionList(styleSet.StyleRef, formatEntry),
 				Layer2 = ConvertParagraphProps(styleSet.Layer2, formatEntry),
 				Layer3 = ConvertParagraphProps(styleSet.Layer3, formatEntry),
 				Layer4 = ConvertParagraphProps(styleSet.Layer4, formatEntry),
@@ -1552,7 +1552,7 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		public static TransformData ConvertTransformData(ChartOptions2 options, FormatEntry formatEntry)
+		public static TransformData ConvertTransformData(GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 options, FormatEntry formatEntry)
 		{
 			if (options == null)
 			{
@@ -1748,13 +1748,13 @@ namespace GrapeCity.Documents.Excel
 			return null;
 		}
 
-		public static DataPoint ConvertDataPoint(ChartTrendline trendline)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint ConvertDataPoint(ChartTrendline trendline)
 		{
 			if (trendline == null)
 			{
 				return null;
 			}
-			return new DataPoint
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint
 			{
 				Fill = ToPercentValue(trendline.Layout.Value),
 				Border = ConvertShapeStyle(trendline.Fill),
@@ -1776,7 +1776,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				return null;
 			}
-			List<DataPoint> list = new List<DataPoint>();
+			List<GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint> list = new List<GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint>();
 			foreach (ChartTrendline trendline in trendlines.Items)
 			{
 				list.Add(ConvertDataPoint(trendline));
@@ -1800,13 +1800,13 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		public static ImageData ConvertImageData(DataLabelFormat format)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData ConvertImageData(DataLabelFormat format)
 		{
 			if (format == null)
 			{
 				return null;
 			}
-			return new ImageData
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData
 			{
 				Source = format.Outline.ToString(),
 				Options = ConvertFormatOptions(format.Brush)
@@ -2699,7 +2699,7 @@ namespace GrapeCity.Documents.Excel
 				TextBody = ConvertTextBodyFormat(shape.SmartArt, formatEntry),
 				ErrorBars = ConvertErrorBarFormat(shape.Hyperlink),
 				Trendline = ConvertTrendlineFormat(shape.MarkerStyle),
-				DataPoint = ConvertAreaFormat(shape.BorderStyle),
+				GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint = ConvertAreaFormat(shape.BorderStyle),
 				DataPoints = ValueConversions.ToList<PartFormats>(ConvertShapeFormatParts(shape.FontStyle)),
 				SeriesData = ConvertShapeSettings(shape.ShapeStyle, formatEntry),
 				Ticks = ConvertValueAxisFormat(shape.ShapeEffects, formatEntry),
@@ -2957,7 +2957,7 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		internal static TrendlineFormat ConvertTrendlineFormat(BorderSet borderSet)
+		internal static TrendlineFormat ConvertTrendlineFormat(GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet borderSet)
 		{
 			if (borderSet == null)
 			{
@@ -3261,7 +3261,7 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		internal static ChartSeriesList ConvertChartSeriesList(List<SeriesEntry> entries)
+		internal static ChartSeriesList ConvertChartSeriesList(List<GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry> entries)
 		{
 			if (entries == null)
 			{
@@ -3269,11 +3269,11 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ChartSeriesList
 			{
-				Series = ValueConversions.SelectList(entries, new Func<SeriesEntry, ChartSeriesEntry>(ConvertChartSeriesEntry))
+				Series = ValueConversions.SelectList(entries, new Func<GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry, ChartSeriesEntry>(ConvertChartSeriesEntry))
 			};
 		}
 
-		internal static ChartSeriesEntry ConvertChartSeriesEntry(SeriesEntry entry)
+		internal static ChartSeriesEntry ConvertChartSeriesEntry(GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry entry)
 		{
 			if (entry == null)
 			{
@@ -3681,7 +3681,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ValueCollection2
 			{
-				Items = ValueConversions.SelectList(trendlines.Items, new Func<ChartTrendline, DataPoint>(ConvertDataPoint))
+				Items = ValueConversions.SelectList(trendlines.Items, new Func<ChartTrendline, GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint>(ConvertDataPoint))
 			};
 		}
 
@@ -3698,13 +3698,13 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		internal static ImageData ConvertLabelImageData(DataLabelFormat format)
+		internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData ConvertLabelImageData(DataLabelFormat format)
 		{
 			if (format == null)
 			{
 				return null;
 			}
-			return new ImageData
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData
 			{
 				Options = ConvertEdgeOptions(format.Brush),
 				Source = format.Outline.ToString()

@@ -816,49 +816,49 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        public static HorizontalAlignment ToHorizontalAlignment(HorizontalAlignment2 alignment)
+        public static HorizontalAlignment ToHorizontalAlignment(GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2 alignment)
         {
             switch (alignment)
             {
-                case HorizontalAlignment2.Left:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Left:
                     return HorizontalAlignment.Left;
-                case HorizontalAlignment2.Center:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Center:
                     return HorizontalAlignment.Center;
-                case HorizontalAlignment2.Right:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Right:
                     return HorizontalAlignment.Right;
-                case HorizontalAlignment2.General:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.General:
                     return HorizontalAlignment.General;
-                case HorizontalAlignment2.CenterContinuous:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.CenterContinuous:
                     return HorizontalAlignment.CenterContinuous;
-                case HorizontalAlignment2.Distributed:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Distributed:
                     return HorizontalAlignment.Distributed;
                 default:
                     return HorizontalAlignment.General;
             }
         }
-        HorizontalAlignment2 FromHorizontalAlignment(HorizontalAlignment alignment)
+        GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2 FromHorizontalAlignment(HorizontalAlignment alignment)
         {
             switch (alignment)
             {
                 case HorizontalAlignment.General:
-                    return HorizontalAlignment2.General;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.General;
                 case HorizontalAlignment.Left:
-                    return HorizontalAlignment2.Left;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Left;
                 case HorizontalAlignment.Center:
-                    return HorizontalAlignment2.Center;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Center;
                 case HorizontalAlignment.Right:
-                    return HorizontalAlignment2.Right;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Right;
                 // Fill and Justify have no counterpart and collapse to General.
                 case HorizontalAlignment.Fill:
-                    return HorizontalAlignment2.General;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.General;
                 case HorizontalAlignment.Justify:
-                    return HorizontalAlignment2.General;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.General;
                 case HorizontalAlignment.CenterContinuous:
-                    return HorizontalAlignment2.CenterContinuous;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.CenterContinuous;
                 case HorizontalAlignment.Distributed:
-                    return HorizontalAlignment2.Distributed;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Distributed;
                 default:
-                    return HorizontalAlignment2.General;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.General;
             }
         }
         /// <summary>

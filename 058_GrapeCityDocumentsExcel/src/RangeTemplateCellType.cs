@@ -87,14 +87,14 @@ namespace GrapeCity.Documents.Excel
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.Append("[");
 			double offset = 0.0;
-			List<CellPadding> rowPaddings = new List<CellPadding>();
-			List<CellPadding> columnPaddings = new List<CellPadding>();
+			List<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding> rowPaddings = new List<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>();
+			List<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding> columnPaddings = new List<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>();
 			for (int i = templateRange.Row; i < templateRange.Row + templateRange.RowCount; i++)
 			{
 				// Each row's height is stored as a fraction of the total; e.g. rows of 10 and 30
 				// give offsets 0, 0.25 and sizes 0.25, 0.75.
 				double rowHeight = FormulaUtil.PixelsToPoints(sheet.GetDistance(i, 1)) / TemplateStyle.Fill.MaxValue.Value;
-				rowPaddings.Add(new CellPadding
+				rowPaddings.Add(new GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding
 				{
 					Horizontal = offset,
 					Vertical = rowHeight
@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Excel
 			for (int k = templateRange.Column; k < templateRange.Column + templateRange.ColumnCount; k++)
 			{
 				double columnWidth = FormulaUtil.PixelsToPoints(sheet.GetRowsHeight(ExportFormat.Screen, k, 1, true)) / TemplateStyle.Fill.MinValue.Value;
-				columnPaddings.Add(new CellPadding
+				columnPaddings.Add(new GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding
 				{
 					Horizontal = offset,
 					Vertical = columnWidth

@@ -176,7 +176,7 @@ internal class RichDataWriter
             ImageFileFormat format;
             if (!System.Enum.TryParse<ImageFileFormat>(lower, true, out format))
               format = ImageFileFormat.png;
-            ChartFormatting blipTarget = new ChartFormatting() { Text = rid2, Image = new ImageData() { Bytes = image.Data, Format = format } };
+            ChartFormatting blipTarget = new ChartFormatting() { Text = rid2, Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData() { Bytes = image.Data, Format = format } };
             rels.Add(new DrawingRelation(ChartPartKind.Blip, blipTarget));
             xmlWriter.WriteAttributeString("r", "id", null, rid2);
             xmlWriter.WriteEndElement();

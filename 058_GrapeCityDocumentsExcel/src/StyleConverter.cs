@@ -863,9 +863,9 @@ namespace GrapeCity.Documents.Excel
             return entries?.Select(op => new StyleEntry2 { Indent = op.Indent, Text = op.Text, Alignment = op.Alignment }).ToList();
         }
 
-        public static List<CellStyleData> ToStyleEntries(IReadOnlyList<IStyleData> entries)
+        public static List<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> ToStyleEntries(IReadOnlyList<IStyleData> entries)
         {
-            return entries?.Select(op => new CellStyleData
+            return entries?.Select(op => new GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData
             {
                 IndentLevel = op.IndentLevel, BorderWeight = op.BorderWeight, Rotation = op.Rotation, FontFamily = op.FontFamily, WrapText = op.WrapText, Opacity = op.Opacity, FontColor = op.FontColor, NumberFormat = op.NumberFormat, IsBold = op.IsBold, FontSize = op.FontSize, Fill = op.Fill, Pattern = op.Pattern, FontName = op.FontName
             }).ToList();
@@ -898,7 +898,7 @@ namespace GrapeCity.Documents.Excel
             return spec;
         }
 
-        public static IReadOnlyList<CellStyleData> CopyStyleEntries(IReadOnlyList<CellStyleData> entries)
+        public static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> CopyStyleEntries(IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellStyleData> entries)
         {
             return entries?.ToList();
         }

@@ -822,7 +822,7 @@ namespace GrapeCity.Documents.Excel
                     // style data reach the formatter.
                     var formatterEntry = new StyleEntry
                     {
-                        Record = new StyleRecord
+                        Record = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.StyleRecord
                         {
                             Version = styleData.Version,
                             Type = styleData.Type,

@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel
                 // leading dot removed, so that extension must match an ImageFileFormat name; a
                 // name with no extension makes Substring throw.
                 string extension = Path.GetExtension(entry.Key.RelationshipType);
-                string mediaPartName = ImageStore.SaveImage(archive, new ImageData()
+                string mediaPartName = ImageStore.SaveImage(archive, new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData()
                 {
                     Bytes = entry.Value,
                     Format = (ImageFileFormat)Enum.Parse(typeof(ImageFileFormat), extension.Substring(1))

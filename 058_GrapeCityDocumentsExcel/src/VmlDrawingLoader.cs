@@ -882,7 +882,7 @@ namespace GrapeCity.Documents.Excel
                     case "type":
                         // Enum.Parse here is case-sensitive and throws on an unknown fill type,
                         // and nothing in this loader catches it.
-                        fs.Anchor = (FillKind)Enum.Parse(typeof(FillKind), xr.ReadContentAsString());
+                        fs.Anchor = (GrapeCity.Documents.Excel.Drawing.FillKind)Enum.Parse(typeof(GrapeCity.Documents.Excel.Drawing.FillKind), xr.ReadContentAsString());
                         break;
                     case "on":
                         fs.IsHidden = ParseTrueFalse(xr.ReadContentAsString());
@@ -1018,7 +1018,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (xr.LocalName == "type")
                 {
-                    holder.Title = (FillKind)Enum.Parse(typeof(FillKind), xr.ReadContentAsString());
+                    holder.Title = (GrapeCity.Documents.Excel.Drawing.FillKind)Enum.Parse(typeof(GrapeCity.Documents.Excel.Drawing.FillKind), xr.ReadContentAsString());
                 }
             }
             xr.MoveToElement();

@@ -1984,7 +1984,7 @@ namespace GrapeCity.Documents.Excel
       for (int index = 0; index < count; ++index)
       {
         AnchoredShape shapeModel = shapeModels[index];
-        ChartOptions2 controlData = shapeModel?.Definition?.Alignment;
+        GrapeCity.Documents.Excel.ChartOptions2 controlData = shapeModel?.Definition?.Alignment;
         if (controlData != null)
         {
           shapeModels[index] = controls.DeserializeControl(shapeModel, controlData, a);

@@ -532,9 +532,9 @@ namespace GrapeCity.Documents.Excel
         /// Does not read any value. It consumes the object and always returns Center. The real
         /// value is read by ReadTextAlignmentElement.
         /// </summary>
-        public static TextAlignment2 ReadTextAlignment(Newtonsoft.Json.JsonTextReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.TextAlignment2 ReadTextAlignment(Newtonsoft.Json.JsonTextReader reader)
         {
-            var result = TextAlignment2.Center;
+            var result = GrapeCity.Documents.Excel.Drawing.OOModels.TextAlignment2.Center;
             int depth = reader.Depth;
             while (reader.Read())
             {
@@ -552,7 +552,7 @@ namespace GrapeCity.Documents.Excel
         {
             var result = new Wrapper();
             reader.Read();
-            result.Inner = (TextAlignment2)Convert.ToInt32(reader.Value);
+            result.Inner = (GrapeCity.Documents.Excel.Drawing.OOModels.TextAlignment2)Convert.ToInt32(reader.Value);
             return result;
         }
 

@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads an array of string-value objects into DataPoint entries. The null and empty rules
         /// are the same as for the relationship list.
         /// </summary>
-        static IReadOnlyList<DataPoint> ReadStrValList(
+        static IReadOnlyList<GrapeCity.Documents.Excel.DataPoint> ReadStrValList(
           JsonReader reader,
           UnknownValueHandler schemaInfo)
         {
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 return null;
             }
 
-            var result = new List<DataPoint>();
+            var result = new List<GrapeCity.Documents.Excel.DataPoint>();
             var startDepth = reader.Depth;
 
             if (!reader.Read())
@@ -134,12 +134,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// </summary>
         static void FillStrValList(
           JsonReader reader,
-          List<DataPoint> list,
+          List<GrapeCity.Documents.Excel.DataPoint> list,
           UnknownValueHandler schemaInfo)
         {
             do
             {
-                DataPoint obj;
+                GrapeCity.Documents.Excel.DataPoint obj;
 
                 switch (reader.TokenType)
                 {

@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             "whiteSmoke", "yellow", "yellowGreen"
         };
 
-        public ColorScheme Colors { get; set; }
+        public GrapeCity.Documents.Excel.ColorScheme Colors { get; set; }
 
         public override string FolderName => "Colors";
 
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         protected override void ApplyConfiguration(ModelBuilder builder)
         {
-            builder.AddEntity<ColorScheme>(m =>
+            builder.AddEntity<GrapeCity.Documents.Excel.ColorScheme>(m =>
             {
                 m.Required(e => e.Tint).a("id");
                 m.Required(e => e.Name).a("meth").d(HexPattern);

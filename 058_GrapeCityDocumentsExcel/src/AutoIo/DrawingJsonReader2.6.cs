@@ -1238,7 +1238,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// This reads the stretch settings. The body is filled by PopulateStretchInfo, which has to
         /// leave the reader on the matching EndObject, or the depth check below throws.
         /// </summary>
-        private static LayoutOptions ReadStretchInfo(JsonReader a, UnknownValueHandler b)
+        private static GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions ReadStretchInfo(JsonReader a, UnknownValueHandler b)
         {
             if (a.TokenType == JsonToken.None)
             {
@@ -1251,7 +1251,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 return null;
             }
 
-            LayoutOptions r = new LayoutOptions();
+            GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions r = new GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions();
             // As in the other readers, the depth is captured on StartObject, before the first Read
             // into the body.
             var initialDepth = a.Depth;

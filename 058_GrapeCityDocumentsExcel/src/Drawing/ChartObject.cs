@@ -564,7 +564,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			{
 				line.LineOptions = new FormatHolder
 				{
-					Format = (LineDashStyle2)Enum.Parse(typeof(LineDashStyle2), dashStyle)
+					Format = (GrapeCity.Documents.Excel.Drawing.OOModels.LineDashStyle2)Enum.Parse(typeof(GrapeCity.Documents.Excel.Drawing.OOModels.LineDashStyle2), dashStyle)
 				};
 			}
 			format.SoftEdgeFormat = line;

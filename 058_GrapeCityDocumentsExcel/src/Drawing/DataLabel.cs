@@ -357,7 +357,7 @@ namespace GrapeCity.Documents.Excel.Drawing
           GroupedExtension extension = LabelFormat.Create(context, all);
           model.Position = extension;
           model.Outline = null;
-          model.GlowPart = new SeriesCollection();
+          model.GlowPart = new GrapeCity.Documents.Excel.Drawing.OOModels.SeriesCollection();
           Series rangeSeries = new Series();
           rangeSeries.Name = "{CE6537A1-D6FC-4f65-9D91-7224C49458BB}";
           rangeSeries.Points = new ReferenceList();

@@ -1097,11 +1097,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             fill.Scale = AutoShapeGeometryMap.ToPatternFillKind(Pattern);
             if (PatternForeground.ColorType != SolidColorType.None)
             {
-                fill.Primary = ((IConverter<ShapeProperties>)PatternForeground).Create(context, writeAll);
+                fill.Primary = ((IConverter<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties>)PatternForeground).Create(context, writeAll);
             }
             if (Color.ColorType != SolidColorType.None)
             {
-                fill.Secondary = ((IConverter<ShapeProperties>)Color).Create(context, writeAll);
+                fill.Secondary = ((IConverter<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties>)Color).Create(context, writeAll);
             }
             return fill;
         }

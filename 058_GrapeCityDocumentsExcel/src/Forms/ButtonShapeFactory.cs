@@ -113,19 +113,19 @@ namespace GrapeCity.Documents.Excel.Forms
             options.LineFormat = new ChartFloor();
             options.LineFormat.Line = new SheetDrawingModel();
             options.LineFormat.Line.Payload = new byte[3];
-            options.PrimaryImage = new ShapeImageData();
+            options.PrimaryImage = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData();
             string fontName = this.FontName();
             options.PrimaryImage.ImageName = fontName;
             // The font name goes into just one of the two extra image slots, chosen by the context
             // flag cg.
             if (this.Context.cg)
             {
-                options.SecondaryImage = new ShapeImageData();
+                options.SecondaryImage = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData();
                 options.SecondaryImage.ImageName = fontName;
             }
             else
             {
-                options.TertiaryImage = new ShapeImageData();
+                options.TertiaryImage = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData();
                 options.TertiaryImage.ImageName = fontName;
             }
             namedOptions.Name = this.LocalizedName() + " " + bounds.Name;

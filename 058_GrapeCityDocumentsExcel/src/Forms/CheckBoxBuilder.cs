@@ -148,12 +148,12 @@ namespace GrapeCity.Documents.Excel.Forms
       drawingOptions.LineFormat = new ChartFloor();
       drawingOptions.LineFormat.Line = new SheetDrawingModel();
       drawingOptions.LineFormat.Line.Payload = new byte[3];
-      drawingOptions.PrimaryImage = new ShapeImageData();
+      drawingOptions.PrimaryImage = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData();
       // The font is read once and assigned to both images, so the two images always name the same
       // font.
       string fontName = this.FontName();
       drawingOptions.PrimaryImage.ImageName = fontName;
-      drawingOptions.SecondaryImage = new ShapeImageData();
+      drawingOptions.SecondaryImage = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData();
       drawingOptions.SecondaryImage.ImageName = fontName;
       // This is the visible label, for example "チェック 3" when the language is JaJp.
       namedOptions.Name = this.LocalizedName() + " " + bounds.Name;

@@ -126,10 +126,10 @@ namespace GrapeCity.Documents.Excel.Forms
             runProperties.LineFormat.Line = new SheetDrawingModel();
             // The three-byte payload is left all zero.
             runProperties.LineFormat.Line.Payload = new byte[3];
-            runProperties.PrimaryImage = new ShapeImageData();
+            runProperties.PrimaryImage = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData();
             string fontName = FontName();
             runProperties.PrimaryImage.ImageName = fontName;
-            runProperties.SecondaryImage = new ShapeImageData();
+            runProperties.SecondaryImage = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData();
             runProperties.SecondaryImage.ImageName = fontName;
             // The run text is localized, for example "グループ 1" for Japanese, while the caption
             // above stays English.
@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel.Forms
             return new ControlState() { ControlType = LegacyControlKind.GBox, Column = 1 };
         }
 
-        public override ControlItem BuildClientData(ShapeBounds bounds)
+        public override GrapeCity.Documents.Excel.Drawing.ControlItem BuildClientData(ShapeBounds bounds)
         {
             // MoveWithCells is set to 1, and the From and To markers are left at their defaults.
             // The start and end rows below are also 0.
@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel.Forms
             };
             // ItemValue reuses ZIndex, which ties this entry to the drawing shape and to the VML
             // shape with the same number.
-            return new ControlItem()
+            return new GrapeCity.Documents.Excel.Drawing.ControlItem()
             {
                 ItemValue = bounds.ZIndex,
                 Data = data,

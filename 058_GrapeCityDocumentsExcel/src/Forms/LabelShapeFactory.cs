@@ -127,10 +127,10 @@ namespace GrapeCity.Documents.Excel.Forms
             runProperties.LineFormat.Line = new SheetDrawingModel();
             // The three-byte payload is left all zero.
             runProperties.LineFormat.Line.Payload = new byte[3];
-            runProperties.PrimaryImage = new ShapeImageData();
+            runProperties.PrimaryImage = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData();
             string fontName = FontName();
             runProperties.PrimaryImage.ImageName = fontName;
-            runProperties.SecondaryImage = new ShapeImageData();
+            runProperties.SecondaryImage = new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeImageData();
             runProperties.SecondaryImage.ImageName = fontName;
             // The run text is localized, for example "标签 1" for Simplified Chinese, while the
             // caption above stays English.
@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Excel.Forms
             return new ControlState() { ControlType = LegacyControlKind.Label, Row = 1 };
         }
 
-        public override ControlItem BuildClientData(ShapeBounds bounds)
+        public override GrapeCity.Documents.Excel.Drawing.ControlItem BuildClientData(ShapeBounds bounds)
         {
             var anchor = new Drawing.TwoCellAnchor()
             {
@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel.Forms
             };
             // ItemValue reuses ZIndex so this entry lines up with the matching drawing shape and
             // VML shape.
-            return new ControlItem()
+            return new GrapeCity.Documents.Excel.Drawing.ControlItem()
             {
                 ItemValue = bounds.ZIndex,
                 Data = data,

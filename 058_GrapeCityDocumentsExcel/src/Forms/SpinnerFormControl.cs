@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.Forms
         /// The anchor moves and sizes with cells and starts at row 0, offset 0; the tooltip uses
         /// the same "name index" text as the drawing caption.
         /// </summary>
-        public override ControlItem BuildClientData(ShapeBounds bounds)
+        public override GrapeCity.Documents.Excel.Drawing.ControlItem BuildClientData(ShapeBounds bounds)
         {
             CellTwoCellAnchor anchor = new CellTwoCellAnchor
             {
@@ -117,7 +117,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 StartRow = 0,
                 StartRowOffset = 0
             };
-            return new ControlItem
+            return new GrapeCity.Documents.Excel.Drawing.ControlItem
             {
                 ItemValue = bounds.ZIndex,
                 Data = data,

@@ -532,23 +532,23 @@ internal class PdfFormWriter : ViewModelRendererBase
     }
   }
 
-  private AnnotationFlags GetAnnotationFlag(bool visible, bool printable)
+  private GrapeCity.Documents.Pdf.Annotations.AnnotationFlags GetAnnotationFlag(bool visible, bool printable)
   {
     // Print is the starting flag. When the element is not visible, Print is removed.
-    AnnotationFlags annotationFlag = AnnotationFlags.Print;
+    GrapeCity.Documents.Pdf.Annotations.AnnotationFlags annotationFlag = GrapeCity.Documents.Pdf.Annotations.AnnotationFlags.Print;
     if (visible)
     {
       if (printable)
       {
-        annotationFlag |= AnnotationFlags.NoView;
+        annotationFlag |= GrapeCity.Documents.Pdf.Annotations.AnnotationFlags.NoView;
       }
     }
     else
     {
-      annotationFlag &= ~AnnotationFlags.Print;
+      annotationFlag &= ~GrapeCity.Documents.Pdf.Annotations.AnnotationFlags.Print;
       if (printable)
       {
-        annotationFlag |= AnnotationFlags.Hidden;
+        annotationFlag |= GrapeCity.Documents.Pdf.Annotations.AnnotationFlags.Hidden;
       }
     }
 

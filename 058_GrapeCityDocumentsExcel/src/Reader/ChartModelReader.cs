@@ -893,9 +893,9 @@ namespace GrapeCity.Documents.Excel.Reader
       };
     }
 
-    private EntryList ReadEntryList(ChartReference node) {
+    private GrapeCity.Documents.Excel.Drawing.OOModels.EntryList ReadEntryList(ChartReference node) {
       if (node == null) { return null; };
-      return new EntryList()
+      return new GrapeCity.Documents.Excel.Drawing.OOModels.EntryList()
       {
         Settings = DrawingPartLoader.ConvertChartShape(node.Position, shapeCache),
       };
@@ -983,7 +983,7 @@ namespace GrapeCity.Documents.Excel.Reader
       return new ExtensionContent()
       {
         Identifier = formula,
-        ExtensionPart = ReadExtensionPart(node.Definition),
+        GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart = ReadExtensionPart(node.Definition),
         ExtensionItems = ReadExtensionList(node.Extensions),
       };
     }
@@ -998,9 +998,9 @@ namespace GrapeCity.Documents.Excel.Reader
       };
     }
 
-    private ExtensionPart ReadExtensionPart(SeriesDefinition node) {
+    private GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart ReadExtensionPart(SeriesDefinition node) {
       if (node == null) { return null; };
-      return new ExtensionPart()
+      return new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart()
       {
         Key = node.TextStyle?.b,
         Index = ReadUIntValue(node.ValueSource),
@@ -1378,7 +1378,7 @@ namespace GrapeCity.Documents.Excel.Reader
       {
         Caption = ReadShadowBlur(node.Font),
         Items = ReadSByteZero(node.Fill),
-        Insets = ValueConversions.SelectList<EntryList, ChartReference>(node.Points, ReadEntryList),
+        Insets = ValueConversions.SelectList<GrapeCity.Documents.Excel.Drawing.OOModels.EntryList, ChartReference>(node.Points, ReadEntryList),
       };
       ((ChartGroupBase)chart).Items = ValueConversions.SelectList<IntValue, SeriesValues>(node.Ranges, ReadIntValue);
       ((ChartGroupBase)chart).Insets = ReadExtensionList(node.Frame);
@@ -1451,7 +1451,7 @@ namespace GrapeCity.Documents.Excel.Reader
         Alignment = ReadDouble(node.Spec),
         Items7 = ReadItemList(node.Values),
         Insets7 = ReadUShortSeventyFive(node.Labels),
-        Legend = ValueConversions.SelectList<EntryList, ChartReference>(node.Points, ReadEntryList),
+        Legend = ValueConversions.SelectList<GrapeCity.Documents.Excel.Drawing.OOModels.EntryList, ChartReference>(node.Points, ReadEntryList),
       };
       ((ChartGroupBase)chart).Insets = ReadExtensionList(node.Frame);
       ((ChartSeriesElement)chart).Items = (BoolFlag)ValueConversions.IsEnabled(node.Anchor.Text, null);
@@ -1721,7 +1721,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new Wrapper()
       {
-        Inner = ValueConversions.ParseNullableEnum<TextAlignment2>(node?.Text).Value,
+        Inner = ValueConversions.ParseNullableEnum<GrapeCity.Documents.Excel.Drawing.OOModels.TextAlignment2>(node?.Text).Value,
       };
     }
 
