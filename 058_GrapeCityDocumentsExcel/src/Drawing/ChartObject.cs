@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using ChartOptions = GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions; // two imported namespaces hold this name: the chart style model
 
 internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, IShapeInfo, IPivotSink
 {

@@ -17,6 +17,7 @@ using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
 using IPath = GrapeCity.Documents.Drawing.IPath;
 using FontStyle = GrapeCity.DataVisualization.Chart.FontStyle;
 using PatternType = GrapeCity.Documents.Excel.Drawing.PatternType;
+using Math = System.Math; // ambiguity: the numeric functions (DataVisualization.TypeScript holds another Math)
 
 namespace GrapeCity.Documents.Excel.PDF
 {

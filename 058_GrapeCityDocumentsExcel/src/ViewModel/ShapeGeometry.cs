@@ -7,6 +7,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 	using System.Globalization;
 	using System.Numerics;
 	using ShapeBase = GrapeCity.Documents.Excel.Drawing.ShapeBase; // two imported namespaces hold this name: the one this file means
+	using ConnectorShape = GrapeCity.Documents.Excel.Drawing.ConnectorShape; // two imported namespaces hold this name: the drawing shape this file measures
 
 	internal class ShapeGeometry
 	{
