@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       LegendInfo obj = new LegendInfo();
-      obj.Info = IntegerValue.FromInt(source.Flags);
+      obj.Info = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Flags);
       return obj;
     }
 
@@ -203,7 +203,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint obj = new GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint();
-      obj.Value = IntegerValue.FromLong(source.Value);
+      obj.Value = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Value);
       obj.PointShape = new TextRun2(source.Name);
       return obj;
     }
@@ -226,7 +226,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       SeriesValues obj = new SeriesValues();
-      obj.Data = IntegerValue.FromInt(source.Count);
+      obj.Data = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Count);
       return obj;
     }
 
@@ -235,7 +235,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       SeriesValues obj = new SeriesValues();
-      obj.Data = IntegerValue.FromLong(source.Index);
+      obj.Data = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Index);
       return obj;
     }
 
@@ -382,7 +382,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       LayoutInfo obj = new LayoutInfo();
-      obj.Anchor = IntegerValue.FromInt(source.Value);
+      obj.Anchor = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -391,7 +391,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       BorderInfo obj = new BorderInfo();
-      obj.Line = IntegerValue.FromInt(source.Value);
+      obj.Line = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -400,7 +400,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       FillInfo obj = new FillInfo();
-      obj.Brush = IntegerValue.FromInt(source.Value);
+      obj.Brush = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -409,7 +409,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       ShadowInfo obj = new ShadowInfo();
-      obj.Offset = IntegerValue.FromInt(source.Value);
+      obj.Offset = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -418,7 +418,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       EffectInfo obj = new EffectInfo();
-      obj.Glow = IntegerValue.FromInt(source.Value);
+      obj.Glow = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -438,7 +438,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       MarkerInfo obj = new MarkerInfo();
-      obj.Size = IntegerValue.FromLong(source.Index);
+      obj.Size = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Index);
       return obj;
     }
 
@@ -460,7 +460,7 @@ namespace GrapeCity.Documents.Excel
       // ThemeStyle is never null. Only its Data is null when BaseExtensions is null. Otherwise
       // Data holds the entry count: three base extensions give a Data of 3, and an empty
       // collection gives 0.
-      obj.ThemeStyle = new SeriesValues() { Data = source.BaseExtensions == null ? null : IntegerValue.FromInt(source.BaseExtensions.Count) };
+      obj.ThemeStyle = new SeriesValues() { Data = source.BaseExtensions == null ? null : GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.BaseExtensions.Count) };
       obj.PaletteStyle = BuildShapeStyle(source.Bounds);
       obj.StrokeStyle = ValueConversions.ToVisibilityName(source.Text);
       obj.GradientStyle = BuildSeriesNameHolder(source.AxisPosition);
@@ -1007,7 +1007,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       ChartFormulaHolder obj = new ChartFormulaHolder();
-      obj.Formula = IntegerValue.FromInt(source.Value);
+      obj.Formula = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -1016,7 +1016,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       ChartFormulaPair obj = new ChartFormulaPair();
-      obj.Formula = IntegerValue.FromInt(source.Value);
+      obj.Formula = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -1085,7 +1085,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       SeriesItem obj = new SeriesItem();
-      obj.Formula = IntegerValue.FromLong(source.Code);
+      obj.Formula = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Code);
       obj.TextStyle = new TextRun2(source.Note);
       obj.LabelStyle = new TextRun2(source.Title);
       return obj;
@@ -1189,7 +1189,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       TitleHolder obj = new TitleHolder();
-      obj.Text = IntegerValue.FromInt(source.Value);
+      obj.Text = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -1395,7 +1395,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       TitleModel obj = new TitleModel();
-      obj.Text = IntegerValue.FromInt(source.Value);
+      obj.Text = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -1429,7 +1429,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       FrameModel obj = new FrameModel();
-      obj.Color = IntegerValue.FromInt(source.Value);
+      obj.Color = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -1520,7 +1520,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       FillModel obj = new FillModel();
-      obj.Color = IntegerValue.FromInt(source.Value);
+      obj.Color = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -1594,7 +1594,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       ChartBorderHolder obj = new ChartBorderHolder();
-      obj.Border = IntegerValue.FromInt(source.Value);
+      obj.Border = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -1703,7 +1703,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       ChartAxisHolder obj = new ChartAxisHolder();
-      obj.Format = IntegerValue.FromLong(source.Value);
+      obj.Format = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Value);
       return obj;
     }
 
@@ -1839,7 +1839,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       ChartOutlineHolder obj = new ChartOutlineHolder();
-      obj.Outline = IntegerValue.FromInt(source.Size);
+      obj.Outline = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Size);
       return obj;
     }
 
@@ -1847,7 +1847,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       ChartShadowHolder obj = new ChartShadowHolder();
-      obj.Shadow = IntegerValue.FromInt(source.Value);
+      obj.Shadow = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.Value);
       return obj;
     }
 
@@ -1958,15 +1958,15 @@ namespace GrapeCity.Documents.Excel
       LegendStyle obj = new LegendStyle();
       // Scale, Zoom and PrintScale use the 64-bit integer form. PageWidth and PageHeight use the
       // 32-bit form.
-      obj.Frame = IntegerValue.FromLong(source.Scale);
-      obj.Background = IntegerValue.FromLong(source.Zoom);
+      obj.Frame = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Scale);
+      obj.Background = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Zoom);
       obj.Font = source.ViewMode.ToString();
       obj.FontName = ValueConversions.ToFlagString(source.ShowGrid, "0");
       obj.FontSize = ValueConversions.ToFlagString(source.ShowRuler, "0");
       obj.Color = ValueConversions.ToFlagString(source.ShowHeadings, "0");
-      obj.TextFrame = IntegerValue.FromInt(source.PageWidth);
-      obj.TextBackground = IntegerValue.FromInt(source.PageHeight);
-      obj.TextOutline = IntegerValue.FromLong(source.PrintScale);
+      obj.TextFrame = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.PageWidth);
+      obj.TextBackground = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(source.PageHeight);
+      obj.TextOutline = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.PrintScale);
       return obj;
     }
 

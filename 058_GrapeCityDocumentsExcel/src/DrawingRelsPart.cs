@@ -431,7 +431,7 @@ namespace GrapeCity.Documents.Excel
 				Skew = ConvertChartFormat(bounds.Shadow),
 				Offset = ConvertChartStyle(bounds.Glow),
 				Bounds = ConvertShapeFormatWithText(bounds.ThreeD),
-				Position = new IntegerValue((long)offset.Size)
+				Position = new GrapeCity.Documents.Excel.AutoIo.IntegerValue((long)offset.Size)
 			};
 		}
 
@@ -635,7 +635,7 @@ namespace GrapeCity.Documents.Excel
 				TextFormat = ConvertFillProps(options.LineFormat),
 				Source = (options.CropSet ? options.Crop.ToString() : null),
 				Remark = ConvertFontScheme(options.QuaternaryImage),
-				Anchor = ((options.ZOrder != 0) ? new IntegerValue(options.ZOrder) : null),
+				Anchor = ((options.ZOrder != 0) ? new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.ZOrder) : null),
 				Tag = (options.TransformSet ? options.Transform.ToString() : null)
 			} : null;
 		}
@@ -660,12 +660,12 @@ namespace GrapeCity.Documents.Excel
 			}
 			GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo result = new GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo
 			{
-				RefA = ((options.Count != null) ? new IntegerValue(options.Count.Value) : null),
-				RefB = new IntegerValue(options.Width),
-				RefC = new IntegerValue(options.Height),
-				RefD = ((options.Offset != null) ? new IntegerValue(options.Offset.Value) : null),
+				RefA = ((options.Count != null) ? new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.Count.Value) : null),
+				RefB = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.Width),
+				RefC = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.Height),
+				RefD = ((options.Offset != null) ? new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.Offset.Value) : null),
 				NameText = (options.Kind?.ToString()),
-				RefE = new IntegerValue(options.Depth),
+				RefE = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.Depth),
 				IdText = ValueConversions.ToFlagString(options.Visible, null),
 				LabelText = ValueConversions.ToFlagString(options.Enabled, null),
 				TitleText = (((int)options.Mode == 0) ? null : options.Mode.ToString()),
@@ -711,7 +711,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new JoinStyle
 			{
-				Measure = new IntegerValue(index.Index)
+				Measure = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(index.Index)
 			};
 		}
 
@@ -763,7 +763,7 @@ namespace GrapeCity.Documents.Excel
 			return new ReflectionSettings
 			{
 				Name = line.LineStyle.ToString(),
-				Measure = new IntegerValue(line.Weight)
+				Measure = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(line.Weight)
 			};
 		}
 
@@ -793,7 +793,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ShadowOffset
 			{
-				Measure = new IntegerValue(value.Number)
+				Measure = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(value.Number)
 			};
 		}
 
@@ -859,13 +859,13 @@ namespace GrapeCity.Documents.Excel
 			{
 				Tag = properties.Anchor?.ToString(),
 				Note = ValueConversions.ToBoolString(properties.Italic, null),
-				RotationMeasure = IntegerValue.FromNullableInt(properties.BottomInset),
+				RotationMeasure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableInt(properties.BottomInset),
 				Label = ValueConversions.ToBoolString(properties.Rtl, null),
 				Description = properties.VerticalOverflow?.ToString(),
-				WidthMeasure = IntegerValue.FromNullableInt(properties.LeftInset),
-				OffsetMeasure = IntegerValue.FromNullableInt(properties.RightInset),
-				AnchorMeasure = IntegerValue.FromNullableInt(properties.Rotation),
-				HeightMeasure = IntegerValue.FromNullableInt(properties.TopInset),
+				WidthMeasure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableInt(properties.LeftInset),
+				OffsetMeasure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableInt(properties.RightInset),
+				AnchorMeasure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableInt(properties.Rotation),
+				HeightMeasure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableInt(properties.TopInset),
 				Keywords = ValueConversions.ToFlagString(properties.SmallCaps, "0"),
 				AltText = properties.HorizontalAlignment?.ToString(),
 				Title = properties.HorizontalOverflow?.ToString(),
@@ -916,7 +916,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Fill = ConvertOffset(settings.HeadStyle),
 				Outline = ConvertSize(settings.TailStyle),
-				Color = ((settings.Size == 0) ? null : new IntegerValue(settings.Size)),
+				Color = ((settings.Size == 0) ? null : new GrapeCity.Documents.Excel.AutoIo.IntegerValue(settings.Size)),
 				Id = ValueConversions.ToFlagString(settings.HeadEnabled, "0"),
 				Label = ValueConversions.ToFlagString(settings.TailEnabled, "0")
 			};
@@ -930,8 +930,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ColorRange
 			{
-				Low = new IntegerValue(range.Low),
-				High = new IntegerValue(range.High)
+				Low = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(range.Low),
+				High = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(range.High)
 			};
 		}
 
@@ -943,8 +943,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new GradientStops
 			{
-				Start = new IntegerValue(range.Low),
-				End = new IntegerValue(range.High)
+				Start = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(range.Low),
+				End = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(range.High)
 			};
 		}
 
@@ -1059,7 +1059,7 @@ namespace GrapeCity.Documents.Excel
 				PrimaryText = ConvertTextStyle3(options.ValueTrackerA),
 				SecondaryText = ConvertTextStyle3(options.ValueTrackerB),
 				Nodes = ConvertExtensionList(options.DataLabels, formatEntry),
-				Color = ((options.SeriesIndex != -1) ? new IntegerValue(options.SeriesIndex) : null),
+				Color = ((options.SeriesIndex != -1) ? new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.SeriesIndex) : null),
 				Title = options.Kind?.ToString(),
 				Description = ((options.Mode != 0) ? options.Mode.ToString() : null),
 				Alias = ((options.AxisKind != 0) ? options.AxisKind.ToString() : null)
@@ -1126,7 +1126,7 @@ namespace GrapeCity.Documents.Excel
 				Hint = ((options.SourceUrl != null) ? options.SourceUrl : null),
 				AltText = ((options.LinkTarget != null) ? options.LinkTarget : null),
 				Tag = ValueConversions.ToFlagString(options.IsVisible ?? options.IsLinked, "0"),
-				Id = new IntegerValue(StyleIdResolver.ResolveStyleId(formatEntry, options, null))
+				Id = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(StyleIdResolver.ResolveStyleId(formatEntry, options, null))
 			};
 			return result;
 		}
@@ -1145,19 +1145,19 @@ namespace GrapeCity.Documents.Excel
 			{
 				CornerA = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.ColIndex)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.ColIndex)
 				},
 				CornerC = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.RowIndex)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.RowIndex)
 				},
 				CornerB = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.ColOffset)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.ColOffset)
 				},
 				CornerD = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.RowOffset)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.RowOffset)
 				}
 			};
 		}
@@ -1413,7 +1413,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new TextStyle2
 			{
-				Coordinate = IntegerValue.FromInt(pair.Weight),
+				Coordinate = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(pair.Weight),
 				Text = ValueConversions.ToFlagString(pair.StartEnabled, "0"),
 				Label = ValueConversions.ToFlagString(pair.EndEnabled, "0"),
 				PrimaryColor = ConvertOffset(pair.StartHead),
@@ -1593,8 +1593,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new TransformSize
 			{
-				Width = IntegerValue.FromInt(size.Width),
-				Height = IntegerValue.FromInt(size.Height)
+				Width = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(size.Width),
+				Height = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(size.Height)
 			};
 		}
 
@@ -1795,7 +1795,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ContentBlock
 			{
-				Color = IntegerValue.FromInt(state.Size),
+				Color = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(state.Size),
 				Text = ValueConversions.ToFlagString(state.Weight, null)
 			};
 		}
@@ -1838,7 +1838,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ShapeRun
 			{
-				Color = IntegerValue.FromLong(point.Index),
+				Color = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(point.Index),
 				Text = ValueConversions.ToFlagString(point.Visible, null),
 				Style = ConvertBlipFill(point.Details, formatEntry),
 				Options = ConvertFormatOptions(point.Fill3),
@@ -1945,8 +1945,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ShapeProperties2
 			{
-				Primary = IntegerValue.FromLong(layout.Width),
-				Secondary = IntegerValue.FromLong(layout.Height),
+				Primary = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(layout.Width),
+				Secondary = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(layout.Height),
 				Fill = ToPercentValue(layout.Margin.Value),
 				Stroke = ToPercentValue(layout.Padding.Value),
 				Name = layout.Alignment.ToString(),
@@ -2340,7 +2340,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ScaleMeasure
 			{
-				Measure = IntegerValue.FromInt(settings[0].Value)
+				Measure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(settings[0].Value)
 			};
 		}
 
@@ -2356,7 +2356,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new MarginMeasure
 			{
-				Measure = IntegerValue.FromInt(settings[0].Value)
+				Measure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(settings[0].Value)
 			};
 		}
 
@@ -2435,19 +2435,19 @@ namespace GrapeCity.Documents.Excel
 			{
 				CornerA = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.ColIndex)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.ColIndex)
 				},
 				CornerB = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.ColOffset)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.ColOffset)
 				},
 				CornerC = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.RowIndex)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.RowIndex)
 				},
 				CornerD = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.RowOffset)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.RowOffset)
 				}
 			};
 		}
@@ -2581,13 +2581,13 @@ namespace GrapeCity.Documents.Excel
 				{
 					Fill = new GradientStops
 					{
-						Start = new IntegerValue(0),
-						End = new IntegerValue(0)
+						Start = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(0),
+						End = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(0)
 					},
 					Outline = new ColorRange
 					{
-						Low = new IntegerValue(0),
-						High = new IntegerValue(0)
+						Low = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(0),
+						High = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(0)
 					}
 				};
 				style.PatternData.Effects = ConvertShapeEffects(new ChartSeriesSet
@@ -2642,7 +2642,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Bounds = new ShapeMetadata
 				{
-					Id = new IntegerValue(2),
+					Id = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(2),
 					Label = ((info != null) ? info.Reference : ""),
 					Tag = (linked ? "1" : "0")
 				},

@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new ModelChartOptions()
       {
-        Flags = (System.Byte)IntegerValue.GetLongOrDefault(node?.Info),
+        Flags = (System.Byte)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Info),
       };
     }
 
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new NamedValue()
       {
-        Value = (uint)IntegerValue.GetLongOrDefault(node.Value),
+        Value = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.Value),
         Name = node.PointShape?.b,
       };
     }
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new UIntValue()
       {
-        Index = (System.UInt32)IntegerValue.GetLongOrDefault(node?.Data),
+        Index = (System.UInt32)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Data),
       };
     }
 
@@ -216,7 +216,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new IntValue()
       {
-        Count = (System.Int32)IntegerValue.GetLongOrDefault(node?.Data),
+        Count = (System.Int32)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Data),
       };
     }
 
@@ -336,7 +336,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new SByteValue()
       {
-        Value = (System.SByte)IntegerValue.GetLongOrDefault(node?.Anchor),
+        Value = (System.SByte)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Anchor),
       };
     }
 
@@ -344,7 +344,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new UShortPercentValue()
       {
-        Value = (System.UInt16)IntegerValue.GetLongOrDefault(node?.Line),
+        Value = (System.UInt16)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Line),
       };
     }
 
@@ -352,7 +352,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new UShortZeroValue()
       {
-        Value = (System.UInt16)IntegerValue.GetLongOrDefault(node?.Brush),
+        Value = (System.UInt16)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Brush),
       };
     }
 
@@ -360,7 +360,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new UShortHundredValue()
       {
-        Value = (System.UInt16)IntegerValue.GetLongOrDefault(node?.Offset),
+        Value = (System.UInt16)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Offset),
       };
     }
 
@@ -368,7 +368,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new ByteThirtyValue()
       {
-        Value = (System.Byte)IntegerValue.GetLongOrDefault(node?.Glow),
+        Value = (System.Byte)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Glow),
       };
     }
 
@@ -386,7 +386,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new UIntValue()
       {
-        Index = (System.UInt32)IntegerValue.GetLongOrDefault(node?.Size),
+        Index = (System.UInt32)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Size),
       };
     }
 
@@ -913,7 +913,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new ByteTwoValue()
       {
-        Value = (System.Byte)IntegerValue.GetLongOrDefault(node?.Formula),
+        Value = (System.Byte)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Formula),
       };
     }
 
@@ -921,7 +921,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new OptionalByte()
       {
-        Value = (System.Byte)IntegerValue.GetLongOrDefault(node?.Formula),
+        Value = (System.Byte)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Formula),
       };
     }
 
@@ -992,7 +992,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new NamedRef()
       {
-        Code = (uint)IntegerValue.GetLongOrDefault(node.Formula),
+        Code = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.Formula),
         Note = node.TextStyle?.b,
         Title = node.LabelStyle?.b,
       };
@@ -1088,7 +1088,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new ShadowBlurValue()
       {
-        Value = (System.UInt16)IntegerValue.GetLongOrDefault(node?.Text),
+        Value = (System.UInt16)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Text),
       };
     }
 
@@ -1308,7 +1308,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new UShortNoneValue()
       {
-        Value = (System.UInt16)IntegerValue.GetLongOrDefault(node?.Text),
+        Value = (System.UInt16)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Text),
       };
     }
 
@@ -1341,7 +1341,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new ByteTenValue()
       {
-        Value = (System.Byte)IntegerValue.GetLongOrDefault(node?.Color),
+        Value = (System.Byte)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Color),
       };
     }
 
@@ -1418,7 +1418,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new SByteZeroValue()
       {
-        Value = (System.SByte)IntegerValue.GetLongOrDefault(node?.Color),
+        Value = (System.SByte)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Color),
       };
     }
 
@@ -1488,7 +1488,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new UShortSeventyFiveValue()
       {
-        Value = (System.UInt16)IntegerValue.GetLongOrDefault(node?.Border),
+        Value = (System.UInt16)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Border),
       };
     }
 
@@ -1599,7 +1599,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new UIntHundredValue()
       {
-        Value = (uint)IntegerValue.GetLongOrDefault(node?.Format),
+        Value = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Format),
       };
     }
 
@@ -1729,7 +1729,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new SizeValue()
       {
-        Size = (System.UInt16)IntegerValue.GetLongOrDefault(node?.Outline),
+        Size = (System.UInt16)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Outline),
       };
     }
 
@@ -1737,7 +1737,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new UShortValue()
       {
-        Value = (System.UInt16)IntegerValue.GetLongOrDefault(node?.Shadow),
+        Value = (System.UInt16)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node?.Shadow),
       };
     }
 
@@ -1842,15 +1842,15 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new ViewSettings()
       {
-        Scale = (uint)IntegerValue.GetLongOrDefault(node.Frame),
-        Zoom = (uint)IntegerValue.GetLongOrDefault(node.Background),
+        Scale = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.Frame),
+        Zoom = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.Background),
         ViewMode = ValueConversions.ParseEnum(node.Font, PageOrientation2.@default),
         ShowGrid = ValueConversions.IsEnabled(node.FontName, "0"),
         ShowRuler = ValueConversions.IsEnabled(node.FontSize, "0"),
         ShowHeadings = ValueConversions.IsEnabled(node.Color, "0"),
-        PageWidth = (int)IntegerValue.GetLongOrDefault(node.TextFrame),
-        PageHeight = (int)IntegerValue.GetLongOrDefault(node.TextBackground),
-        PrintScale = (uint)IntegerValue.GetLongOrDefault(node.TextOutline),
+        PageWidth = (int)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.TextFrame),
+        PageHeight = (int)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.TextBackground),
+        PrintScale = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.TextOutline),
       };
     }
 
