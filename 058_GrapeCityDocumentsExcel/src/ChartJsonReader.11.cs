@@ -1,6 +1,7 @@
 namespace GrapeCity.Documents.Excel;
 
 using System;
+using ChartGroup = GrapeCity.Documents.Excel.Drawing.OOModels.ChartGroup; // two imported namespaces hold this name: the one this file means
 using System.Collections.Generic;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;

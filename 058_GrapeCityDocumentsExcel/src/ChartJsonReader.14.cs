@@ -1,4 +1,6 @@
 using GrapeCity.Documents.Excel.AutoIo.Chart;
+using ChartElement = GrapeCity.Documents.Excel.Drawing.OOModels.ChartElement; // two imported namespaces hold this name: the one this file means
+using ChartSeriesOptions2 = GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesOptions2; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
 

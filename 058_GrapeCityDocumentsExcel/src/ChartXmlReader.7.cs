@@ -1,4 +1,5 @@
 using GrapeCity.Documents.Excel.Drawing;
+using DataLabel = GrapeCity.Documents.Excel.Drawing.OOModels.DataLabel; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
 using System.Xml;

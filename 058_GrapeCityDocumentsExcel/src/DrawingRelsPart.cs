@@ -1,4 +1,15 @@
 using System;
+using ShapeLayout = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeLayout; // two imported namespaces hold this name: the one this file means
+using IntegerValue = GrapeCity.Documents.Excel.AutoIo.IntegerValue; // two imported namespaces hold this name: the one this file means
+using DataLabel = GrapeCity.Documents.Excel.AutoIo.Drawing.DataLabel; // two imported namespaces hold this name: the one this file means
+using MarkerFormat = GrapeCity.Documents.Excel.AutoIo.Drawing.MarkerFormat; // two imported namespaces hold this name: the one this file means
+using PlotArea = GrapeCity.Documents.Excel.AutoIo.Drawing.PlotArea; // two imported namespaces hold this name: the one this file means
+using FlagSet = GrapeCity.Documents.Excel.AutoIo.Drawing.FlagSet; // two imported namespaces hold this name: the one this file means
+using SeriesList = GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesList; // two imported namespaces hold this name: the one this file means
+using FormatHolder = GrapeCity.Documents.Excel.AutoIo.Drawing.FormatHolder; // two imported namespaces hold this name: the one this file means
+using FormatOptions = GrapeCity.Documents.Excel.AutoIo.Drawing.FormatOptions; // two imported namespaces hold this name: the one this file means
+using ChartSeries = GrapeCity.Documents.Excel.AutoIo.Drawing.ChartSeries; // two imported namespaces hold this name: the one this file means
+using ShapeLink = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeLink; // two imported namespaces hold this name: the one this file means
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,5 @@
 using System;
+using AxisTitle = GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle; // two imported namespaces hold this name: the one this file means
 using System.Linq;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;

@@ -1,4 +1,6 @@
 using System;
+using TextFormat2 = GrapeCity.Documents.Excel.Drawing.OOModels.TextFormat2; // two imported namespaces hold this name: the one this file means
+using ShapeFormat = GrapeCity.Documents.Excel.Drawing.OOModels.ShapeFormat; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 

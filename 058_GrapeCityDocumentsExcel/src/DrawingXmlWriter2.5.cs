@@ -1,4 +1,5 @@
 using System.Xml;
+using DataLabel = GrapeCity.Documents.Excel.Drawing.OOModels.DataLabel; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using Series = GrapeCity.Documents.Excel.Drawing.OOModels.Series; // two imported namespaces hold this name: the one this file means

@@ -1,4 +1,5 @@
 using GrapeCity.Documents.Excel.Drawing;
+using TextFormat2 = GrapeCity.Documents.Excel.Drawing.OOModels.TextFormat2; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
 using System.Xml;

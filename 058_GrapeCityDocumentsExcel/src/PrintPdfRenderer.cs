@@ -1,4 +1,5 @@
 using GrapeCity.Documents.Excel.PDF;
+using PrintScaling = GrapeCity.Documents.Excel.PDF.PrintScaling; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Pdf;
 using System;
 using System.Drawing.Printing;

@@ -1,4 +1,5 @@
 using System;
+using ChartElement = GrapeCity.Documents.Excel.AutoIo.Chart.ChartElement; // two imported namespaces hold this name: the one this file means
 using System.IO;
 using GrapeCity.Documents.Excel.Drawing;
 using System.Collections.Generic;

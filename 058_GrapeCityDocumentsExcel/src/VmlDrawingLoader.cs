@@ -1,4 +1,5 @@
 using System;
+using TextFormat2 = GrapeCity.Documents.Excel.Drawing.TextFormat2; // two imported namespaces hold this name: the one this file means
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;

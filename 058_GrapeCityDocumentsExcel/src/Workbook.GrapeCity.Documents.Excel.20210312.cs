@@ -1,6 +1,10 @@
 namespace GrapeCity.Documents.Excel
 {
     using System;
+    using ChartElement = GrapeCity.Documents.Excel.Drawing.OOModels.ChartElement; // two imported namespaces hold this name: the one this file means
+    using ChartSeriesOptions = GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesOptions; // two imported namespaces hold this name: the one this file means
+    using DataLabelText = GrapeCity.Documents.Excel.Drawing.OOModels.DataLabelText; // two imported namespaces hold this name: the one this file means
+    using PlotAreaModel = GrapeCity.Documents.Excel.Drawing.OOModels.PlotAreaModel; // two imported namespaces hold this name: the one this file means
     using System.Collections.Generic;
     using GrapeCity.Documents.Excel.AutoIo.Chart;
     using GrapeCity.Documents.Excel.Drawing.OOModels;

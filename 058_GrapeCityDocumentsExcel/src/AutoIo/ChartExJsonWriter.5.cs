@@ -1,6 +1,7 @@
 namespace GrapeCity.Documents.Excel.AutoIo
 {
     using System.Collections.Generic;
+    using DataPoint = GrapeCity.Documents.Excel.AutoIo.ChartEx.DataPoint; // two imported namespaces hold this name: the one this file means
     using GrapeCity.Documents.Excel.AutoIo.ChartEx;
     using GrapeCity.Documents.Excel.AutoIo.Drawing;
     using Newtonsoft.Json;

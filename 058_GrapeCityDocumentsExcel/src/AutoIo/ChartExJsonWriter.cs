@@ -1,6 +1,10 @@
 namespace GrapeCity.Documents.Excel.AutoIo;
 
 using System.Linq;
+using OptionsHolder = GrapeCity.Documents.Excel.AutoIo.ChartEx.OptionsHolder; // two imported namespaces hold this name: the one this file means
+using SeriesList = GrapeCity.Documents.Excel.AutoIo.ChartEx.SeriesList; // two imported namespaces hold this name: the one this file means
+using DataPoint = GrapeCity.Documents.Excel.AutoIo.ChartEx.DataPoint; // two imported namespaces hold this name: the one this file means
+using LineStyle2 = GrapeCity.Documents.Excel.AutoIo.ChartEx.LineStyle2; // two imported namespaces hold this name: the one this file means
 using Newtonsoft.Json;
 using System.IO;
 using GrapeCity.Documents.Excel.AutoIo.ChartEx;

@@ -1,4 +1,5 @@
 using GrapeCity.Documents.Excel.AutoIo.Chart;
+using DataLabel = GrapeCity.Documents.Excel.AutoIo.Chart.DataLabel; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.AutoIo.Drawing;
 using Newtonsoft.Json;
 using System.Collections.Generic;

@@ -1,6 +1,8 @@
 namespace GrapeCity.Documents.Excel.AutoIo
 {
     using System;
+    using GlowHolder = GrapeCity.Documents.Excel.AutoIo.Drawing.GlowHolder; // two imported namespaces hold this name: the one this file means
+    using LayoutHolder = GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutHolder; // two imported namespaces hold this name: the one this file means
     using GrapeCity.Documents.Excel.AutoIo.Chart;
     using GrapeCity.Documents.Excel.AutoIo.Drawing;
     using Newtonsoft.Json;

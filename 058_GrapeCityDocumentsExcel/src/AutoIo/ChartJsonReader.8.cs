@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using LabelText = GrapeCity.Documents.Excel.AutoIo.Chart.LabelText; // two imported namespaces hold this name: the one this file means
 using System;
 using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.AutoIo.Drawing;

@@ -1,6 +1,8 @@
 namespace GrapeCity.Documents.Excel.AutoIo
 {
     using GrapeCity.Documents.Excel.AutoIo.Chart;
+    using LabelText = GrapeCity.Documents.Excel.AutoIo.Chart.LabelText; // two imported namespaces hold this name: the one this file means
+    using TagText = GrapeCity.Documents.Excel.AutoIo.Chart.TagText; // two imported namespaces hold this name: the one this file means
     using GrapeCity.Documents.Excel.AutoIo.Drawing;
     using Newtonsoft.Json;
 		internal partial class ChartJsonWriter

@@ -1,5 +1,9 @@
 namespace GrapeCity.Documents.Excel.AutoIo {
     using GrapeCity.Documents.Excel.AutoIo.Chart;
+    using DataLabel = GrapeCity.Documents.Excel.AutoIo.Chart.DataLabel; // two imported namespaces hold this name: the one this file means
+    using DataPoint = GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint; // two imported namespaces hold this name: the one this file means
+    using SeriesHolder = GrapeCity.Documents.Excel.AutoIo.Chart.SeriesHolder; // two imported namespaces hold this name: the one this file means
+    using CaptionText = GrapeCity.Documents.Excel.AutoIo.Chart.CaptionText; // two imported namespaces hold this name: the one this file means
     using GrapeCity.Documents.Excel.AutoIo.Drawing;
     using Newtonsoft.Json;
 

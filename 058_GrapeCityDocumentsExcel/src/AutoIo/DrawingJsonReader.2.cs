@@ -1,5 +1,7 @@
 #nullable disable
 using System;
+using LineStyle2 = GrapeCity.Documents.Excel.AutoIo.Drawing.LineStyle2; // two imported namespaces hold this name: the one this file means
+using FormatHolder = GrapeCity.Documents.Excel.AutoIo.Drawing.FormatHolder; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.AutoIo.ChartEx;
 using GrapeCity.Documents.Excel.AutoIo.Drawing;
 using Newtonsoft.Json;

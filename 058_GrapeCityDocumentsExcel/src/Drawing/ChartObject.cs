@@ -1,5 +1,7 @@
 namespace GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel;
+using TextDirection2 = GrapeCity.Documents.Excel.Drawing.OOModels.TextDirection2; // two imported namespaces hold this name: the one this file means
+using ExtensionList = GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using GrapeCity.Documents.Excel.Resources;
 using System;

@@ -1,6 +1,7 @@
 namespace GrapeCity.Documents.Excel.Drawing
 {
     using System;
+    using ImageData = GrapeCity.Documents.Excel.Drawing.OOModels.ImageData; // two imported namespaces hold this name: the one this file means
     using System.Globalization;
     using System.IO;
     using GrapeCity.Documents.Excel;

@@ -1,4 +1,5 @@
 using GrapeCity.DataVisualization.Options;
+using ErrorBarErrorType = GrapeCity.Documents.Excel.Drawing.ErrorBarErrorType; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing;
 using System;
 using System.Collections.Generic;

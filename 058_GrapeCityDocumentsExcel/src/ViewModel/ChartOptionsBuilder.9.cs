@@ -1,4 +1,5 @@
 using System;
+using ChartGroup = GrapeCity.Documents.Excel.Drawing.ChartGroup; // two imported namespaces hold this name: the one this file means
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.Documents.Excel.Drawing;

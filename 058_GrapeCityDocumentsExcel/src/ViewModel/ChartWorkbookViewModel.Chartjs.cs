@@ -1,4 +1,6 @@
 using System;
+using AxisType = GrapeCity.Documents.Excel.Drawing.AxisType; // two imported namespaces hold this name: the one this file means
+using ShapeFormat = GrapeCity.Documents.Excel.Drawing.ShapeFormat; // two imported namespaces hold this name: the one this file means
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.DataVisualization.Options;
