@@ -295,6 +295,23 @@ namespace GrapeCity.Documents.Excel.Drawing
 		/// <summary>The type the series groups and draws with (as loaded or last drawn).</summary>
 		public ChartType EffectiveChartType => DisplayChartType;
 
+		/// <summary>
+		/// The chart group (the chart's settings per chart kind and axis) that draws this series:
+		/// gap width, doughnut hole, bubble scale, split of a pie of pie, automatic fill.
+		/// </summary>
+		public ChartGroup SplitSettings
+		{
+			get
+			{
+				if (Chart == null)
+					return null;
+				ChartGroupKind kind = ChartTypeHelper.GetChartGroup(EffectiveChartType);
+				if (!Enum.TryParse(kind.ToString(), out ChartGroupType type))
+					return null;
+				return Chart.GetGroup(type).GetOrAddGroup(AxisGroup);
+			}
+		}
+
 		/// <summary>A series the user filtered out of the chart (its values are not drawn).</summary>
 		public bool HasHiddenValues { get; set; }
 

@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (series.SplitSettings == null)
                 return false;
 
-            var varyColors = series.SplitSettings.aa;
+            var varyColors = series.SplitSettings.UseAutomaticFill;
 
             return (series.ChartGroup.b == 1 && varyColors) || (ChartTypeHelper.IsPieFamily(series.ChartType) && varyColors);
         }

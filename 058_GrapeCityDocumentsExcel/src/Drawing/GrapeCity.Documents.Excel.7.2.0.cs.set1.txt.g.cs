@@ -190,7 +190,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         internal SolidColorFormat CreateAccentColor()
         {
-            return new SolidColorFormat(this.series.SplitSettings.o, null) { ObjectThemeColor = (ThemeColor)Enum.Parse(typeof(ThemeColor), "Accent" + (this.series.ExplicitIndex % 6 + 1).ToString(), false) };
+            return new SolidColorFormat(this.series.SplitSettings.ParentChart, null) { ObjectThemeColor = (ThemeColor)Enum.Parse(typeof(ThemeColor), "Accent" + (this.series.ExplicitIndex % 6 + 1).ToString(), false) };
         }
 
         public void Apply(SeriesRoot source, WorkbookContext3 context)

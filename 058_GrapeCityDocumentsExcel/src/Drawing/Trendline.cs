@@ -329,7 +329,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         internal SolidColorFormat CreateAccentColor()
         {
-            return new SolidColorFormat(owner.SplitSettings.Workbook, null)
+            return new SolidColorFormat(owner.SplitSettings.ParentChart, null)
             {
                 ObjectThemeColor = (ThemeColor)Enum.Parse(typeof(ThemeColor), "Accent" + ((owner.ExplicitIndex % 6) + 1))
             };

@@ -313,7 +313,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 pc.startAngle = this.GetBubbleScale(s0);
                 // Doughnut hole size is stored as a percentage; for example, 50 becomes an inner
                 // radius of 0.5.
-                if (typeOptions.IsDoughnut) { pc.innerRadius = s0.SplitSettings.d / 100.0; }
+                if (typeOptions.IsDoughnut) { pc.innerRadius = s0.SplitSettings.DoughnutHoleSize / 100.0; }
                 pc.sweep = 360.0;
             }
             if (typeOptions.IsRadar)

@@ -490,7 +490,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 return 0;
             }
-            return series.SplitSettings.Value;
+            return series.SplitSettings.BubbleScale;
         }
 
         /// <summary>
