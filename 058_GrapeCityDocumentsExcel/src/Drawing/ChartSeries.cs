@@ -312,6 +312,64 @@ namespace GrapeCity.Documents.Excel.Drawing
 			}
 		}
 
+		/// <summary>The workbook's number formats and culture, as the series' labels format with them.</summary>
+		public InvariantFormats GetNumberFormatCulture()
+		{
+			return Worksheet?.Workbook?.Culture;
+		}
+
+		/// <summary>
+		/// A point's value as a label shows it: through the number format when one is given
+		/// ("General" or none: the plain number), empty for a missing value.
+		/// </summary>
+		public string GetFormattedValue(int index, string format)
+		{
+			if (Values == null || index < 0 || index >= Values.Length || !Values[index].HasValue)
+				return "";
+			double value = Values[index].Value;
+			if (string.IsNullOrEmpty(format) || format == "General" || GetNumberFormatCulture() == null)
+				return value.ToString(System.Globalization.CultureInfo.CurrentCulture);
+			return new NumberFormatFactory().CreateFormatter(format, GetNumberFormatCulture(), false).FormatText(value);
+		}
+
+		/// <summary>
+		/// A point's category as a label shows it: its category cell (the innermost level of
+		/// multi-level categories), else its number from 1.
+		/// </summary>
+		public string GetCategoryText(int index)
+		{
+			int levels = GetCategoryCount();
+			int position = index * levels + levels - 1;
+			if (XValues == null || index < 0 || position >= XValues.Length || XValues[position] == null)
+				return (index + 1).ToString(System.Globalization.CultureInfo.CurrentCulture);
+			return Convert.ToString(XValues[position], System.Globalization.CultureInfo.CurrentCulture);
+		}
+
+		/// <summary>
+		/// The sheet cell that holds the index-th value of the references, counted through them in
+		/// order, row by row within each.
+		/// </summary>
+		public bool FindCellByIndex(List<CellReference> references, int index, out DrawingContext sheet, out int row, out int column)
+		{
+			sheet = null;
+			row = column = -1;
+			if (references == null || index < 0)
+				return false;
+			foreach (CellReference reference in references)
+			{
+				int count = reference.RowCount * reference.ColumnCount;
+				if (index < count)
+				{
+					sheet = Worksheet?.GetSheetDrawingContext(reference) ?? Worksheet;
+					row = reference.Row + index / reference.ColumnCount;
+					column = reference.Column + index % reference.ColumnCount;
+					return true;
+				}
+				index -= count;
+			}
+			return false;
+		}
+
 		/// <summary>A series the user filtered out of the chart (its values are not drawn).</summary>
 		public bool HasHiddenValues { get; set; }
 
