@@ -110,11 +110,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.HasManualScale;
+				return Axis.MinimumScale;
 			}
 			set
 			{
-				Axis.HasManualScale = value;
+				Axis.MinimumScale = value;
 			}
 		}
 
@@ -170,11 +170,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			get
 			{
-				return Axis.GetOppositeAxis;
+				return Axis.IsMinorUnitAuto;
 			}
 			set
 			{
-				Axis.GetOppositeAxis = value;
+				Axis.IsMinorUnitAuto = value;
 			}
 		}
 

@@ -1706,7 +1706,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 					secondaryValueAxis.IsMaximumScaleAuto = false;
 					secondaryValueAxis.MaximumScale = 1.0;
 					secondaryValueAxis.IsMinimumScaleAuto = false;
-					secondaryValueAxis.HasManualScale = 0.0;
+					secondaryValueAxis.MinimumScale = 0.0;
 				}
 			}
 			// Pareto and Histogram never get a secondary category axis. The return skips nothing

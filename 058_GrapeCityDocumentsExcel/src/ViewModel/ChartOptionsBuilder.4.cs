@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             };
             if (!primaryScatter && !primaryLine && !ChartTypeHelper.IsAreaType(chartShape.Extension.ChartKind))
             {
-              var series = chartModel.SeriesCollection.g(AxisGroup.Primary);
+              var series = chartModel.SeriesCollection.GetSeriesByAxis(AxisGroup.Primary);
               var firstSeries = (series.Count != 0 ? series[0] : null);
               if (primaryCategory.ApplyInitialState)
               {
@@ -371,7 +371,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
               };
               if (!secondaryScatter && !secondaryLine)
               {
-                var firstSeries = chartModel.SeriesCollection.g(AxisGroup.Secondary)[0];
+                var firstSeries = chartModel.SeriesCollection.GetSeriesByAxis(AxisGroup.Secondary)[0];
                 if (secondaryCategory.ApplyInitialState)
                 {
                   secondaryCategoryOption.min = new _ValueOption()

@@ -276,10 +276,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			// Major and minor time units fall back to BaseTimeUnit under the BuildManualScale and
 			// GetOppositeAxis flags respectively.
 			TimeUnit majorTimeUnit = ((!axis.IsMajorUnitAuto) ? axis.MajorTimeUnit : axis.BaseTimeUnit);
-			TimeUnit minorTimeUnit = ((!axis.GetOppositeAxis) ? axis.MinorTimeUnit : axis.BaseTimeUnit);
+			TimeUnit minorTimeUnit = ((!axis.IsMinorUnitAuto) ? axis.MinorTimeUnit : axis.BaseTimeUnit);
 			if (isTimeScale)
 			{
-				if (!axis.IsMajorUnitAuto || !axis.GetOppositeAxis)
+				if (!axis.IsMajorUnitAuto || !axis.IsMinorUnitAuto)
 				{
 					// Enum.Parse throws if the name in TimeUnitNames is not a DateMode member, so
 					// the two tables must stay in step.
@@ -294,7 +294,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					};
 					axisOption.overlappingLabels = (OverlappingLabels)1;
 				}
-				if (!axis.GetOppositeAxis)
+				if (!axis.IsMinorUnitAuto)
 				{
 					axisOption.minorUnit = new _AxisUnitOption(null, null)
 					{
@@ -313,7 +313,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					};
 					axisOption.overlappingLabels = (OverlappingLabels)1;
 				}
-				if (!axis.GetOppositeAxis)
+				if (!axis.IsMinorUnitAuto)
 				{
 					axisOption.minorUnit = new _AxisUnitOption(null, null)
 					{
@@ -343,7 +343,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							value = majorUnit
 						};
 					}
-					if (axis.MinorTickMark != 0 && axis.GetOppositeAxis)
+					if (axis.MinorTickMark != 0 && axis.IsMinorUnitAuto)
 					{
 						double minorUnit = tickSpacing;
 						if (axisOption.minorUnit != null)
@@ -386,7 +386,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				};
 				axisOption.min = new _ValueOption(null, null)
 				{
-					value = axis.HasManualScale,
+					value = axis.MinimumScale,
 					type = (ValueOptionType)0
 				};
 			}
@@ -418,7 +418,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				}
 				if (!axis.IsMinimumScaleAuto || forceRange)
 				{
-					double minValue = axis.HasManualScale;
+					double minValue = axis.MinimumScale;
 					if (isTimeScale)
 					{
 						minValue = aqz.i(DateSerial.SerialToDateTime(minValue));

@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // bounds are computed.
             if (!pt.IsMinimumScaleAuto && !pt.IsMaximumScaleAuto)
             {
-                return new AxisScaleRange { Minimum = pt.HasManualScale, Maximum = pt.MaximumScale };
+                return new AxisScaleRange { Minimum = pt.MinimumScale, Maximum = pt.MaximumScale };
             }
             double max;
             double min = 0;
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             if (!pt.IsMinimumScaleAuto)
             {
-                min = pt.HasManualScale;
+                min = pt.MinimumScale;
             }
             else if (num < 0)
             {
@@ -173,7 +173,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (ChartTypeHelper.IsBarType(chart.ChartKind)) return true;
             if (chart.ChartKind == ChartType.Combo)
             {
-                var enc2s = chart.SeriesCollection.g(group);
+                var enc2s = chart.SeriesCollection.GetSeriesByAxis(group);
                 bool isAllDoughnut = true;
                 foreach (var univariateChartObj in enc2s)
                 {
@@ -198,7 +198,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (IsRadialOrBarType(chart.ChartKind)) return true;
             if (chart.ChartKind == ChartType.Combo)
             {
-                foreach (var univariateChartObj in chart.SeriesCollection.g(group))
+                foreach (var univariateChartObj in chart.SeriesCollection.GetSeriesByAxis(group))
                 {
                     if (IsRadialOrBarType(univariateChartObj.ChartType))
                         return true;
@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (ChartTypeHelper.IsLineType(chart.ChartKind)) return true;
             if (chart.ChartKind == ChartType.Combo)
             {
-                var enc2s = chart.SeriesCollection.g(group);
+                var enc2s = chart.SeriesCollection.GetSeriesByAxis(group);
                 bool isAllPie = true;
                 foreach (var univariateChartObj in enc2s)
                 {
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (ChartTypeHelper.IsRadarType(chart.ChartKind)) return true;
             if (chart.ChartKind == ChartType.Combo)
             {
-                var enc2s = chart.SeriesCollection.g(group);
+                var enc2s = chart.SeriesCollection.GetSeriesByAxis(group);
                 bool isAllWaterfall = true;
                 foreach (var univariateChartObj in enc2s)
                 {
@@ -287,7 +287,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (ChartTypeHelper.IsColumnType(chart.ChartKind)) return true;
             if (chart.ChartKind == ChartType.Combo)
             {
-                var enc2s = chart.SeriesCollection.g(group);
+                var enc2s = chart.SeriesCollection.GetSeriesByAxis(group);
                 bool isAllHistogram = true;
                 foreach (var univariateChartObj in enc2s)
                 {
@@ -323,7 +323,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// </summary>
         bool AllBarSeriesInGroup(ChartObject chart, AxisGroup group)
         {
-            var enc2s = chart.SeriesCollection.g(group);
+            var enc2s = chart.SeriesCollection.GetSeriesByAxis(group);
             bool isAllBarWithRange = true;
             foreach (var univariateChartObj in enc2s)
             {
