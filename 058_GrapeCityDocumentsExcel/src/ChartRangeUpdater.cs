@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			foreach (ChartShape chart in charts)
 			{
-				ChartSeriesCollection seriesCollection = chart.Extension.k;
+				ChartSeriesCollection seriesCollection = chart.Extension.SeriesCollection;
 				// The count is taken up front, so series added for dependents are not reprocessed
 				// in this pass.
 				int count = seriesCollection.SeriesItems.Count;

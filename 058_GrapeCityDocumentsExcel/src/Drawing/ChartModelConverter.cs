@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             get
             {
-                return this.chart.Axes.a(AxisType.Category, AxisGroup.Primary);
+                return this.chart.Axes.GetAxis(AxisType.Category, AxisGroup.Primary);
             }
         }
 
@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             get
             {
-                return this.chart.Axes.a(AxisType.Value, AxisGroup.Primary);
+                return this.chart.Axes.GetAxis(AxisType.Value, AxisGroup.Primary);
             }
         }
 
@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             get
             {
-                return this.chart.Axes.a(AxisType.Category, AxisGroup.Secondary);
+                return this.chart.Axes.GetAxis(AxisType.Category, AxisGroup.Secondary);
             }
         }
 
@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             get
             {
-                return this.chart.Axes.a(AxisType.Value, AxisGroup.Secondary);
+                return this.chart.Axes.GetAxis(AxisType.Value, AxisGroup.Secondary);
             }
         }
 
@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             get
             {
-                return this.chart.Axes.a(AxisType.SeriesAxis, AxisGroup.Primary);
+                return this.chart.Axes.GetAxis(AxisType.SeriesAxis, AxisGroup.Primary);
             }
         }
 

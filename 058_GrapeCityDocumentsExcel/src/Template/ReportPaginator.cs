@@ -2119,7 +2119,7 @@ namespace GrapeCity.Documents.Excel.Template
                     {
                         if (shape.Type == ShapeType.Chart)
                         {
-                            var chart = (shape as ChartShape).Extension.k;
+                            var chart = (shape as ChartShape).Extension.SeriesCollection;
                             int count = chart.SeriesItems.Count;
                             if (node.SecondaryIndex == null)
                             {

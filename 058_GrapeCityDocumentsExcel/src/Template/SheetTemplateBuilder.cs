@@ -1146,7 +1146,7 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         private void UpdateChartSeries(Worksheet4 a, TemplateNode2 b, GrapeCity.Documents.Excel.Drawing.ChartShape c)
         {
-            var k = c.Extension.k;
+            var k = c.Extension.SeriesCollection;
             // The count is read before the loop, so series added inside it are not processed
             // again.
             int count = k.SeriesItems.Count;

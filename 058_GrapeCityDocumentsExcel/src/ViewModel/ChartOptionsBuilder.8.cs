@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (showValue)
             {
                 string text3 = "";
-                ChartAxis axis = labels.ChartTypeInfo.Axes.a(AxisType.Value, AxisGroup.Primary);
+                ChartAxis axis = labels.ChartTypeInfo.Axes.GetAxis(AxisType.Value, AxisGroup.Primary);
                 if (axis != null && axis.DisplayUnitKind != DisplayUnit.None)
                 {
                     double factor = axis.DisplayUnitFactor(axis.DisplayUnitKind);
@@ -300,7 +300,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // With the first dimension of this value equal to 1, a non-circular chart whose points
             // carry their own formats is colored by category instead of by series, and the series
             // legend items are marked hidden.
-            if (series.Chart.k.b == 1 && !ChartTypeHelper.IsCircularType(chartType) && !series.AreAllPointsDefault())
+            if (series.Chart.SeriesCollection.b == 1 && !ChartTypeHelper.IsCircularType(chartType) && !series.AreAllPointsDefault())
             {
                 defaultGroupColumn = categoryField;
                 hideSeriesItems = true;

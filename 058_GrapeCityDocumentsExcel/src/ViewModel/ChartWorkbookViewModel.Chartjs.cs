@@ -555,7 +555,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             if (data2d != null && data2d.Count > 0)
             {
-                var plotAxis = chart.Axes.a(AxisType.Category, AxisGroup.Primary);
+                var plotAxis = chart.Axes.GetAxis(AxisType.Category, AxisGroup.Primary);
                 if ((ChartTypeHelper.IsLineType(chart.ChartKind) || ChartTypeHelper.IsAreaType(chart.ChartKind)) && plotAxis != null && plotAxis.HasNumericScale())
                 {
                     string axisAlias = "x";
@@ -653,7 +653,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             bool isTimeAxis = false;
             var axis = chart != null
                 && chart.Axes != null
-                ? chart.Axes.a(AxisType.Category, AxisGroup.Primary)
+                ? chart.Axes.GetAxis(AxisType.Category, AxisGroup.Primary)
                 : null;
             isTimeAxis = axis != null
                 && axis.IsTimeScale();
@@ -782,7 +782,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         curBubbleSize = serieInfo.BubbleSizes;
                     }
-                    var curCatAxis = chart.Axes.a(AxisType.Category, serieInfo.AxisGroup);
+                    var curCatAxis = chart.Axes.GetAxis(AxisType.Category, serieInfo.AxisGroup);
 
                     // Null X values are removed only for hb_ series. This shortens curData
                     // relative to Values, so later indexes go past the end and GetFormattedValue
