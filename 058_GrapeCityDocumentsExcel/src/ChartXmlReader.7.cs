@@ -1,4 +1,5 @@
 using GrapeCity.Documents.Excel.Drawing;
+using DataLabel = GrapeCity.Documents.Excel.Drawing.OOModels.DataLabel; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
 using System.Xml;
@@ -285,9 +286,9 @@ namespace GrapeCity.Documents.Excel
     /// Reads the chart style number. byte.Parse accepts only 0 to 255; a larger or non-numeric
     /// value throws OverflowException or FormatException.
     /// </summary>
-    public static ChartOptions ReadStyle(XmlReader ba)
+    public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions ReadStyle(XmlReader ba)
     {
-      ChartOptions chartOptions = new ChartOptions();
+      GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions chartOptions = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions();
       if (ba.IsEmptyElement && !ba.HasAttributes)
         return chartOptions;
       while (ba.MoveToNextAttribute())
@@ -554,7 +555,7 @@ namespace GrapeCity.Documents.Excel
             viewSettings.Zoom = uint.Parse(ba.ReadContentAsString());
             break;
           case "orientation":
-            viewSettings.ViewMode = (PageOrientation2) Enum.Parse(typeof (PageOrientation2), ba.ReadContentAsString());
+            viewSettings.ViewMode = (GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2) Enum.Parse(typeof (GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2), ba.ReadContentAsString());
             break;
           case "blackAndWhite":
             viewSettings.ShowGrid = ba.ReadContentAsBoolean();

@@ -1,4 +1,15 @@
 using System;
+using ShapeLayout = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeLayout; // two imported namespaces hold this name: the one this file means
+using IntegerValue = GrapeCity.Documents.Excel.AutoIo.IntegerValue; // two imported namespaces hold this name: the one this file means
+using DataLabel = GrapeCity.Documents.Excel.AutoIo.Drawing.DataLabel; // two imported namespaces hold this name: the one this file means
+using MarkerFormat = GrapeCity.Documents.Excel.AutoIo.Drawing.MarkerFormat; // two imported namespaces hold this name: the one this file means
+using PlotArea = GrapeCity.Documents.Excel.AutoIo.Drawing.PlotArea; // two imported namespaces hold this name: the one this file means
+using FlagSet = GrapeCity.Documents.Excel.AutoIo.Drawing.FlagSet; // two imported namespaces hold this name: the one this file means
+using SeriesList = GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesList; // two imported namespaces hold this name: the one this file means
+using FormatHolder = GrapeCity.Documents.Excel.AutoIo.Drawing.FormatHolder; // two imported namespaces hold this name: the one this file means
+using FormatOptions = GrapeCity.Documents.Excel.AutoIo.Drawing.FormatOptions; // two imported namespaces hold this name: the one this file means
+using ChartSeries = GrapeCity.Documents.Excel.AutoIo.Drawing.ChartSeries; // two imported namespaces hold this name: the one this file means
+using ShapeLink = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeLink; // two imported namespaces hold this name: the one this file means
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -431,7 +442,7 @@ namespace GrapeCity.Documents.Excel
 				Skew = ConvertChartFormat(bounds.Shadow),
 				Offset = ConvertChartStyle(bounds.Glow),
 				Bounds = ConvertShapeFormatWithText(bounds.ThreeD),
-				Position = new IntegerValue((long)offset.Size)
+				Position = new GrapeCity.Documents.Excel.AutoIo.IntegerValue((long)offset.Size)
 			};
 		}
 
@@ -561,29 +572,29 @@ namespace GrapeCity.Documents.Excel
 			}
 		}
 
-		public static GradientFill ConvertHyperlinkRun(DrawingNamedOptions run, FormatEntry formatEntry)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.GradientFill ConvertHyperlinkRun(DrawingNamedOptions run, FormatEntry formatEntry)
 		{
 			if (run == null)
 			{
 				return null;
 			}
-			return new GradientFill
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.GradientFill
 			{
 				Color = ConvertRunProperties(run.Options, formatEntry),
-				Stops = new GradientStop2
+				Stops = new GrapeCity.Documents.Excel.AutoIo.Drawing.GradientStop2
 				{
 					Run = new TextRun2(run.Name)
 				}
 			};
 		}
 
-		public static PatternFill ConvertLineBreak(ShapeTextBody lineBreak, FormatEntry formatEntry)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.PatternFill ConvertLineBreak(ShapeTextBody lineBreak, FormatEntry formatEntry)
 		{
 			if (lineBreak == null)
 			{
 				return null;
 			}
-			return new PatternFill
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.PatternFill
 			{
 				Color = ConvertRunProperties(lineBreak.Options, formatEntry)
 			};
@@ -599,7 +610,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Name = field.Label,
 				Path = field.Description,
-				Stop = ((field.Name != null) ? new GradientStop2
+				Stop = ((field.Name != null) ? new GrapeCity.Documents.Excel.AutoIo.Drawing.GradientStop2
 				{
 					Run = new TextRun2(field.Name)
 				} : null),
@@ -635,7 +646,7 @@ namespace GrapeCity.Documents.Excel
 				TextFormat = ConvertFillProps(options.LineFormat),
 				Source = (options.CropSet ? options.Crop.ToString() : null),
 				Remark = ConvertFontScheme(options.QuaternaryImage),
-				Anchor = ((options.ZOrder != 0) ? new IntegerValue(options.ZOrder) : null),
+				Anchor = ((options.ZOrder != 0) ? new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.ZOrder) : null),
 				Tag = (options.TransformSet ? options.Transform.ToString() : null)
 			} : null;
 		}
@@ -652,20 +663,20 @@ namespace GrapeCity.Documents.Excel
 		/// Count and Offset are nullable and omitted when empty. Width, Height and Depth are always
 		/// written. A mode of zero is the default and is left out.
 		/// </summary>
-		public static ShapeInfo ConvertParagraphProps(ChartElementOptions options, FormatEntry formatEntry)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo ConvertParagraphProps(ChartElementOptions options, FormatEntry formatEntry)
 		{
 			if (options == null)
 			{
 				return null;
 			}
-			ShapeInfo result = new ShapeInfo
+			GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo result = new GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo
 			{
-				RefA = ((options.Count != null) ? new IntegerValue(options.Count.Value) : null),
-				RefB = new IntegerValue(options.Width),
-				RefC = new IntegerValue(options.Height),
-				RefD = ((options.Offset != null) ? new IntegerValue(options.Offset.Value) : null),
+				RefA = ((options.Count != null) ? new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.Count.Value) : null),
+				RefB = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.Width),
+				RefC = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.Height),
+				RefD = ((options.Offset != null) ? new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.Offset.Value) : null),
 				NameText = (options.Kind?.ToString()),
-				RefE = new IntegerValue(options.Depth),
+				RefE = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.Depth),
 				IdText = ValueConversions.ToFlagString(options.Visible, null),
 				LabelText = ValueConversions.ToFlagString(options.Enabled, null),
 				TitleText = (((int)options.Mode == 0) ? null : options.Mode.ToString()),
@@ -711,7 +722,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new JoinStyle
 			{
-				Measure = new IntegerValue(index.Index)
+				Measure = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(index.Index)
 			};
 		}
 
@@ -763,7 +774,7 @@ namespace GrapeCity.Documents.Excel
 			return new ReflectionSettings
 			{
 				Name = line.LineStyle.ToString(),
-				Measure = new IntegerValue(line.Weight)
+				Measure = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(line.Weight)
 			};
 		}
 
@@ -793,7 +804,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ShadowOffset
 			{
-				Measure = new IntegerValue(value.Number)
+				Measure = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(value.Number)
 			};
 		}
 
@@ -836,7 +847,7 @@ namespace GrapeCity.Documents.Excel
 			return new PictureFill
 			{
 				Layer1 = ConvertParagraphProps(styleSet.Layer1, formatEntry),
-				ImageData = ConvertExtensionList(styleSet.StyleRef, formatEntry),
+				GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData = ConvertExtensionList(styleSet.StyleRef, formatEntry),
 				Layer2 = ConvertParagraphProps(styleSet.Layer2, formatEntry),
 				Layer3 = ConvertParagraphProps(styleSet.Layer3, formatEntry),
 				Layer4 = ConvertParagraphProps(styleSet.Layer4, formatEntry),
@@ -859,13 +870,13 @@ namespace GrapeCity.Documents.Excel
 			{
 				Tag = properties.Anchor?.ToString(),
 				Note = ValueConversions.ToBoolString(properties.Italic, null),
-				RotationMeasure = IntegerValue.FromNullableInt(properties.BottomInset),
+				RotationMeasure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableInt(properties.BottomInset),
 				Label = ValueConversions.ToBoolString(properties.Rtl, null),
 				Description = properties.VerticalOverflow?.ToString(),
-				WidthMeasure = IntegerValue.FromNullableInt(properties.LeftInset),
-				OffsetMeasure = IntegerValue.FromNullableInt(properties.RightInset),
-				AnchorMeasure = IntegerValue.FromNullableInt(properties.Rotation),
-				HeightMeasure = IntegerValue.FromNullableInt(properties.TopInset),
+				WidthMeasure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableInt(properties.LeftInset),
+				OffsetMeasure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableInt(properties.RightInset),
+				AnchorMeasure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableInt(properties.Rotation),
+				HeightMeasure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableInt(properties.TopInset),
 				Keywords = ValueConversions.ToFlagString(properties.SmallCaps, "0"),
 				AltText = properties.HorizontalAlignment?.ToString(),
 				Title = properties.HorizontalOverflow?.ToString(),
@@ -916,7 +927,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Fill = ConvertOffset(settings.HeadStyle),
 				Outline = ConvertSize(settings.TailStyle),
-				Color = ((settings.Size == 0) ? null : new IntegerValue(settings.Size)),
+				Color = ((settings.Size == 0) ? null : new GrapeCity.Documents.Excel.AutoIo.IntegerValue(settings.Size)),
 				Id = ValueConversions.ToFlagString(settings.HeadEnabled, "0"),
 				Label = ValueConversions.ToFlagString(settings.TailEnabled, "0")
 			};
@@ -930,8 +941,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ColorRange
 			{
-				Low = new IntegerValue(range.Low),
-				High = new IntegerValue(range.High)
+				Low = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(range.Low),
+				High = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(range.High)
 			};
 		}
 
@@ -943,8 +954,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new GradientStops
 			{
-				Start = new IntegerValue(range.Low),
-				End = new IntegerValue(range.High)
+				Start = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(range.Low),
+				End = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(range.High)
 			};
 		}
 
@@ -965,13 +976,13 @@ namespace GrapeCity.Documents.Excel
 		/// A null list, null items or an empty list all give null. ConvertEntryList by contrast
 		/// keeps an empty list.
 		/// </summary>
-		public static EntryList ConvertGroupList(NameValueList list)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList ConvertGroupList(NameValueList list)
 		{
 			if (list == null || list.Items == null || list.Items.Count == 0)
 			{
 				return null;
 			}
-			return new EntryList
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList
 			{
 				Entries = list.Items.Select(pair => new ValueTag
 				{
@@ -1059,7 +1070,7 @@ namespace GrapeCity.Documents.Excel
 				PrimaryText = ConvertTextStyle3(options.ValueTrackerA),
 				SecondaryText = ConvertTextStyle3(options.ValueTrackerB),
 				Nodes = ConvertExtensionList(options.DataLabels, formatEntry),
-				Color = ((options.SeriesIndex != -1) ? new IntegerValue(options.SeriesIndex) : null),
+				Color = ((options.SeriesIndex != -1) ? new GrapeCity.Documents.Excel.AutoIo.IntegerValue(options.SeriesIndex) : null),
 				Title = options.Kind?.ToString(),
 				Description = ((options.Mode != 0) ? options.Mode.ToString() : null),
 				Alias = ((options.AxisKind != 0) ? options.AxisKind.ToString() : null)
@@ -1126,7 +1137,7 @@ namespace GrapeCity.Documents.Excel
 				Hint = ((options.SourceUrl != null) ? options.SourceUrl : null),
 				AltText = ((options.LinkTarget != null) ? options.LinkTarget : null),
 				Tag = ValueConversions.ToFlagString(options.IsVisible ?? options.IsLinked, "0"),
-				Id = new IntegerValue(StyleIdResolver.ResolveStyleId(formatEntry, options, null))
+				Id = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(StyleIdResolver.ResolveStyleId(formatEntry, options, null))
 			};
 			return result;
 		}
@@ -1145,19 +1156,19 @@ namespace GrapeCity.Documents.Excel
 			{
 				CornerA = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.ColIndex)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.ColIndex)
 				},
 				CornerC = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.RowIndex)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.RowIndex)
 				},
 				CornerB = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.ColOffset)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.ColOffset)
 				},
 				CornerD = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.RowOffset)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.RowOffset)
 				}
 			};
 		}
@@ -1413,7 +1424,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new TextStyle2
 			{
-				Coordinate = IntegerValue.FromInt(pair.Weight),
+				Coordinate = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(pair.Weight),
 				Text = ValueConversions.ToFlagString(pair.StartEnabled, "0"),
 				Label = ValueConversions.ToFlagString(pair.EndEnabled, "0"),
 				PrimaryColor = ConvertOffset(pair.StartHead),
@@ -1552,7 +1563,7 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		public static TransformData ConvertTransformData(ChartOptions2 options, FormatEntry formatEntry)
+		public static TransformData ConvertTransformData(GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 options, FormatEntry formatEntry)
 		{
 			if (options == null)
 			{
@@ -1593,8 +1604,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new TransformSize
 			{
-				Width = IntegerValue.FromInt(size.Width),
-				Height = IntegerValue.FromInt(size.Height)
+				Width = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(size.Width),
+				Height = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(size.Height)
 			};
 		}
 
@@ -1748,13 +1759,13 @@ namespace GrapeCity.Documents.Excel
 			return null;
 		}
 
-		public static DataPoint ConvertDataPoint(ChartTrendline trendline)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint ConvertDataPoint(ChartTrendline trendline)
 		{
 			if (trendline == null)
 			{
 				return null;
 			}
-			return new DataPoint
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint
 			{
 				Fill = ToPercentValue(trendline.Layout.Value),
 				Border = ConvertShapeStyle(trendline.Fill),
@@ -1776,7 +1787,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				return null;
 			}
-			List<DataPoint> list = new List<DataPoint>();
+			List<GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint> list = new List<GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint>();
 			foreach (ChartTrendline trendline in trendlines.Items)
 			{
 				list.Add(ConvertDataPoint(trendline));
@@ -1795,18 +1806,18 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ContentBlock
 			{
-				Color = IntegerValue.FromInt(state.Size),
+				Color = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(state.Size),
 				Text = ValueConversions.ToFlagString(state.Weight, null)
 			};
 		}
 
-		public static ImageData ConvertImageData(DataLabelFormat format)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData ConvertImageData(DataLabelFormat format)
 		{
 			if (format == null)
 			{
 				return null;
 			}
-			return new ImageData
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData
 			{
 				Source = format.Outline.ToString(),
 				Options = ConvertFormatOptions(format.Brush)
@@ -1838,7 +1849,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ShapeRun
 			{
-				Color = IntegerValue.FromLong(point.Index),
+				Color = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(point.Index),
 				Text = ValueConversions.ToFlagString(point.Visible, null),
 				Style = ConvertBlipFill(point.Details, formatEntry),
 				Options = ConvertFormatOptions(point.Fill3),
@@ -1945,8 +1956,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ShapeProperties2
 			{
-				Primary = IntegerValue.FromLong(layout.Width),
-				Secondary = IntegerValue.FromLong(layout.Height),
+				Primary = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(layout.Width),
+				Secondary = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(layout.Height),
 				Fill = ToPercentValue(layout.Margin.Value),
 				Stroke = ToPercentValue(layout.Padding.Value),
 				Name = layout.Alignment.ToString(),
@@ -1954,13 +1965,13 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		public static LayoutOptions ConvertLayoutOptions(PlotAreaOptions options)
+		public static GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions ConvertLayoutOptions(PlotAreaOptions options)
 		{
 			if (options == null)
 			{
 				return null;
 			}
-			return new LayoutOptions
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions
 			{
 				Options = ConvertFormatOptions(options.Fill)
 			};
@@ -2340,7 +2351,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ScaleMeasure
 			{
-				Measure = IntegerValue.FromInt(settings[0].Value)
+				Measure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(settings[0].Value)
 			};
 		}
 
@@ -2356,7 +2367,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new MarginMeasure
 			{
-				Measure = IntegerValue.FromInt(settings[0].Value)
+				Measure = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromInt(settings[0].Value)
 			};
 		}
 
@@ -2435,19 +2446,19 @@ namespace GrapeCity.Documents.Excel
 			{
 				CornerA = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.ColIndex)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.ColIndex)
 				},
 				CornerB = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.ColOffset)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.ColOffset)
 				},
 				CornerC = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.RowIndex)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.RowIndex)
 				},
 				CornerD = new AnchorHolder
 				{
-					Anchor = new IntegerValue(marker.RowOffset)
+					Anchor = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(marker.RowOffset)
 				}
 			};
 		}
@@ -2581,13 +2592,13 @@ namespace GrapeCity.Documents.Excel
 				{
 					Fill = new GradientStops
 					{
-						Start = new IntegerValue(0),
-						End = new IntegerValue(0)
+						Start = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(0),
+						End = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(0)
 					},
 					Outline = new ColorRange
 					{
-						Low = new IntegerValue(0),
-						High = new IntegerValue(0)
+						Low = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(0),
+						High = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(0)
 					}
 				};
 				style.PatternData.Effects = ConvertShapeEffects(new ChartSeriesSet
@@ -2642,7 +2653,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Bounds = new ShapeMetadata
 				{
-					Id = new IntegerValue(2),
+					Id = new GrapeCity.Documents.Excel.AutoIo.IntegerValue(2),
 					Label = ((info != null) ? info.Reference : ""),
 					Tag = (linked ? "1" : "0")
 				},
@@ -2699,7 +2710,7 @@ namespace GrapeCity.Documents.Excel
 				TextBody = ConvertTextBodyFormat(shape.SmartArt, formatEntry),
 				ErrorBars = ConvertErrorBarFormat(shape.Hyperlink),
 				Trendline = ConvertTrendlineFormat(shape.MarkerStyle),
-				DataPoint = ConvertAreaFormat(shape.BorderStyle),
+				GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint = ConvertAreaFormat(shape.BorderStyle),
 				DataPoints = ValueConversions.ToList<PartFormats>(ConvertShapeFormatParts(shape.FontStyle)),
 				SeriesData = ConvertShapeSettings(shape.ShapeStyle, formatEntry),
 				Ticks = ConvertValueAxisFormat(shape.ShapeEffects, formatEntry),
@@ -2957,7 +2968,7 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		internal static TrendlineFormat ConvertTrendlineFormat(BorderSet borderSet)
+		internal static TrendlineFormat ConvertTrendlineFormat(GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet borderSet)
 		{
 			if (borderSet == null)
 			{
@@ -3209,13 +3220,13 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// An empty item list still produces an EntryList. Only a null list is treated as absent.
 		/// </summary>
-		internal static EntryList ConvertEntryList(NameValueList list)
+		internal static GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList ConvertEntryList(NameValueList list)
 		{
 			if (list == null)
 			{
 				return null;
 			}
-			return new EntryList
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList
 			{
 				Entries = ValueConversions.SelectList(list.Items, new Func<Oo.NameValuePair, ValueTag>(ConvertValueTag))
 			};
@@ -3261,7 +3272,7 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		internal static ChartSeriesList ConvertChartSeriesList(List<SeriesEntry> entries)
+		internal static ChartSeriesList ConvertChartSeriesList(List<GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry> entries)
 		{
 			if (entries == null)
 			{
@@ -3269,11 +3280,11 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ChartSeriesList
 			{
-				Series = ValueConversions.SelectList(entries, new Func<SeriesEntry, ChartSeriesEntry>(ConvertChartSeriesEntry))
+				Series = ValueConversions.SelectList(entries, new Func<GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry, ChartSeriesEntry>(ConvertChartSeriesEntry))
 			};
 		}
 
-		internal static ChartSeriesEntry ConvertChartSeriesEntry(SeriesEntry entry)
+		internal static ChartSeriesEntry ConvertChartSeriesEntry(GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry entry)
 		{
 			if (entry == null)
 			{
@@ -3681,7 +3692,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new ValueCollection2
 			{
-				Items = ValueConversions.SelectList(trendlines.Items, new Func<ChartTrendline, DataPoint>(ConvertDataPoint))
+				Items = ValueConversions.SelectList(trendlines.Items, new Func<ChartTrendline, GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint>(ConvertDataPoint))
 			};
 		}
 
@@ -3698,13 +3709,13 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		internal static ImageData ConvertLabelImageData(DataLabelFormat format)
+		internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData ConvertLabelImageData(DataLabelFormat format)
 		{
 			if (format == null)
 			{
 				return null;
 			}
-			return new ImageData
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData
 			{
 				Options = ConvertEdgeOptions(format.Brush),
 				Source = format.Outline.ToString()
@@ -3765,13 +3776,13 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		internal static LayoutOptions ConvertChartLayoutOptions(PlotAreaOptions options)
+		internal static GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions ConvertChartLayoutOptions(PlotAreaOptions options)
 		{
 			if (options == null)
 			{
 				return null;
 			}
-			return new LayoutOptions
+			return new GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions
 			{
 				Options = ConvertEdgeOptions(options.Fill)
 			};

@@ -1,4 +1,5 @@
 using System.Xml;
+using DataLabel = GrapeCity.Documents.Excel.Drawing.OOModels.DataLabel; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using Series = GrapeCity.Documents.Excel.Drawing.OOModels.Series; // two imported namespaces hold this name: the one this file means
@@ -220,7 +221,7 @@ namespace GrapeCity.Documents.Excel
 			sw.WriteEndElement();
 		}
 
-		public static void WriteChartStyle(System.Xml.XmlWriter sw, string prefix, string localName, string ns, ChartOptions toWrite)
+		public static void WriteChartStyle(System.Xml.XmlWriter sw, string prefix, string localName, string ns, GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions toWrite)
 		{
 			WriteStartElementWithNamespace(sw, prefix, localName, ns);
 			sw.WriteAttributeString("val", toWrite.Flags.ToString(InvariantFormats.e));

@@ -1,11 +1,14 @@
 namespace GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel;
+using TextDirection2 = GrapeCity.Documents.Excel.Drawing.OOModels.TextDirection2; // two imported namespaces hold this name: the one this file means
+using ExtensionList = GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using GrapeCity.Documents.Excel.Resources;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using ChartOptions = GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions; // two imported namespaces hold this name: the chart style model
 
 internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, IShapeInfo, IPivotSink
 {
@@ -564,7 +567,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			{
 				line.LineOptions = new FormatHolder
 				{
-					Format = (LineDashStyle2)Enum.Parse(typeof(LineDashStyle2), dashStyle)
+					Format = (GrapeCity.Documents.Excel.Drawing.OOModels.LineDashStyle2)Enum.Parse(typeof(GrapeCity.Documents.Excel.Drawing.OOModels.LineDashStyle2), dashStyle)
 				};
 			}
 			format.SoftEdgeFormat = line;
@@ -1703,7 +1706,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 					secondaryValueAxis.IsMaximumScaleAuto = false;
 					secondaryValueAxis.MaximumScale = 1.0;
 					secondaryValueAxis.IsMinimumScaleAuto = false;
-					secondaryValueAxis.HasManualScale = 0.0;
+					secondaryValueAxis.MinimumScale = 0.0;
 				}
 			}
 			// Pareto and Histogram never get a secondary category axis. The return skips nothing

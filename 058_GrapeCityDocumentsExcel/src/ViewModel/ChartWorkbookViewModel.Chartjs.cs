@@ -1,4 +1,6 @@
 using System;
+using AxisType = GrapeCity.Documents.Excel.Drawing.AxisType; // two imported namespaces hold this name: the one this file means
+using ShapeFormat = GrapeCity.Documents.Excel.Drawing.ShapeFormat; // two imported namespaces hold this name: the one this file means
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.DataVisualization.Options;
@@ -54,7 +56,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // bounds are computed.
             if (!pt.IsMinimumScaleAuto && !pt.IsMaximumScaleAuto)
             {
-                return new AxisScaleRange { Minimum = pt.HasManualScale, Maximum = pt.MaximumScale };
+                return new AxisScaleRange { Minimum = pt.MinimumScale, Maximum = pt.MaximumScale };
             }
             double max;
             double min = 0;
@@ -72,7 +74,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             if (!pt.IsMinimumScaleAuto)
             {
-                min = pt.HasManualScale;
+                min = pt.MinimumScale;
             }
             else if (num < 0)
             {
@@ -171,7 +173,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (ChartTypeHelper.IsBarType(chart.ChartKind)) return true;
             if (chart.ChartKind == ChartType.Combo)
             {
-                var enc2s = chart.SeriesCollection.g(group);
+                var enc2s = chart.SeriesCollection.GetSeriesByAxis(group);
                 bool isAllDoughnut = true;
                 foreach (var univariateChartObj in enc2s)
                 {
@@ -196,7 +198,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (IsRadialOrBarType(chart.ChartKind)) return true;
             if (chart.ChartKind == ChartType.Combo)
             {
-                foreach (var univariateChartObj in chart.SeriesCollection.g(group))
+                foreach (var univariateChartObj in chart.SeriesCollection.GetSeriesByAxis(group))
                 {
                     if (IsRadialOrBarType(univariateChartObj.ChartType))
                         return true;
@@ -236,7 +238,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (ChartTypeHelper.IsLineType(chart.ChartKind)) return true;
             if (chart.ChartKind == ChartType.Combo)
             {
-                var enc2s = chart.SeriesCollection.g(group);
+                var enc2s = chart.SeriesCollection.GetSeriesByAxis(group);
                 bool isAllPie = true;
                 foreach (var univariateChartObj in enc2s)
                 {
@@ -260,7 +262,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (ChartTypeHelper.IsRadarType(chart.ChartKind)) return true;
             if (chart.ChartKind == ChartType.Combo)
             {
-                var enc2s = chart.SeriesCollection.g(group);
+                var enc2s = chart.SeriesCollection.GetSeriesByAxis(group);
                 bool isAllWaterfall = true;
                 foreach (var univariateChartObj in enc2s)
                 {
@@ -285,7 +287,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (ChartTypeHelper.IsColumnType(chart.ChartKind)) return true;
             if (chart.ChartKind == ChartType.Combo)
             {
-                var enc2s = chart.SeriesCollection.g(group);
+                var enc2s = chart.SeriesCollection.GetSeriesByAxis(group);
                 bool isAllHistogram = true;
                 foreach (var univariateChartObj in enc2s)
                 {
@@ -321,7 +323,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// </summary>
         bool AllBarSeriesInGroup(ChartObject chart, AxisGroup group)
         {
-            var enc2s = chart.SeriesCollection.g(group);
+            var enc2s = chart.SeriesCollection.GetSeriesByAxis(group);
             bool isAllBarWithRange = true;
             foreach (var univariateChartObj in enc2s)
             {
@@ -553,7 +555,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             if (data2d != null && data2d.Count > 0)
             {
-                var plotAxis = chart.Axes.a(AxisType.Category, AxisGroup.Primary);
+                var plotAxis = chart.Axes.GetAxis(AxisType.Category, AxisGroup.Primary);
                 if ((ChartTypeHelper.IsLineType(chart.ChartKind) || ChartTypeHelper.IsAreaType(chart.ChartKind)) && plotAxis != null && plotAxis.HasNumericScale())
                 {
                     string axisAlias = "x";
@@ -651,7 +653,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             bool isTimeAxis = false;
             var axis = chart != null
                 && chart.Axes != null
-                ? chart.Axes.a(AxisType.Category, AxisGroup.Primary)
+                ? chart.Axes.GetAxis(AxisType.Category, AxisGroup.Primary)
                 : null;
             isTimeAxis = axis != null
                 && axis.IsTimeScale();
@@ -780,7 +782,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         curBubbleSize = serieInfo.BubbleSizes;
                     }
-                    var curCatAxis = chart.Axes.a(AxisType.Category, serieInfo.AxisGroup);
+                    var curCatAxis = chart.Axes.GetAxis(AxisType.Category, serieInfo.AxisGroup);
 
                     // Null X values are removed only for hb_ series. This shortens curData
                     // relative to Values, so later indexes go past the end and GetFormattedValue
