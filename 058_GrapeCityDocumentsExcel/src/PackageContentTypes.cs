@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel
                     }
 
                     // rich data parts requirement
-                    var itemInfo = workbook.SheetModel.s;
+                    var itemInfo = workbook.SheetModel.Options;
                     if (itemInfo != null && itemInfo.Records != null && itemInfo.Records.Count > 0)
                     {
                         WriteOverride(writer, "/xl/richData/rdrichvalue.xml", "application/vnd.ms-excel.rdrichvalue+xml");

@@ -454,10 +454,10 @@ namespace GrapeCity.Documents.Excel
             // The single "&" evaluates both sides, so when Selection is null the right-hand side
             // still dereferences it. The active cell moves only if the one-cell range at (row,
             // column) lies inside the selection.
-            if (sheet.Selection != null & isSelected && sheet.Selection.d.Contains(new CellRange4(row, column, 1, 1)))
+            if (sheet.Selection != null & isSelected && sheet.Selection.Cells.Contains(new CellRange4(row, column, 1, 1)))
             {
-                sheet.Selection.b.a = row;
-                sheet.Selection.b.b = column;
+                sheet.Selection.Region.First = row;
+                sheet.Selection.Region.Second = column;
             }
         }
 

@@ -399,9 +399,9 @@ namespace GrapeCity.Documents.Excel
             if (ranges.Count > 0)
             {
                 selective = true;
-                sheet.Selection.b = new IntPair { First = ranges[0].Row, Second = ranges[0].Column };
-                sheet.Selection.c = (activeSelectedRangeIndex == null ? 1 : activeSelectedRangeIndex.Value);
-                sheet.Selection.d = ranges;
+                sheet.Selection.Region = new IntPair { First = ranges[0].Row, Second = ranges[0].Column };
+                sheet.Selection.Index = (activeSelectedRangeIndex == null ? 1 : activeSelectedRangeIndex.Value);
+                sheet.Selection.Cells = ranges;
             }
         }
 

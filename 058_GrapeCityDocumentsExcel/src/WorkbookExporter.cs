@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			// A new value table is created for this save and cleared after writing, so nothing
 			// carries over between saves.
-			workbook.SheetModel.s = new ValueTable();
+			workbook.SheetModel.Options = new ValueTable();
 			PackageRelationshipsWriter.WritePackageRelationships(archive, workbook);
 			StyleRegistry styleRegistry = VmlDrawingWriter.BuildVmlDrawings(archive, workbook);
 			DrawingXmlWriter2.WriteSheetDrawing(archive, workbook, styleRegistry);
@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel
 			// Clears the static drawing and image state so the next save starts empty.
 			DrawingXmlWriter2.ResetThreadLists();
 			ImageStore.ClearImages();
-			workbook.SheetModel.s = null;
+			workbook.SheetModel.Options = null;
 			if (withSummarySheet)
 			{
 				workbook.ActiveSheet2 = activeSheet;
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				builder.AddDynamicArrayPart();
 			}
-			ValueTable valueTable = workbook.SheetModel.s;
+			ValueTable valueTable = workbook.SheetModel.Options;
 			valueTable.BuildRecords();
 			if (valueTable != null && valueTable.Records != null && valueTable.Records.Count > 0)
 			{

@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Excel
         }
 
         // RichData relationship
-        ValueTable richValues = workbook.SheetModel.s;
+        ValueTable richValues = workbook.SheetModel.Options;
         // The check on SheetModel.cu runs under the lock on RequestHandlerHolder.SyncRoot.
         lock (RequestHandlerHolder.SyncRoot)
         {

@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				return;
 			}
-			if (workbook.SheetModel == null || workbook.SheetModel.s == null || workbook.SheetModel.s.Records == null)
+			if (workbook.SheetModel == null || workbook.SheetModel.Options == null || workbook.SheetModel.Options.Records == null)
 			{
 				return;
 			}
@@ -116,8 +116,8 @@ namespace GrapeCity.Documents.Excel
 				return null;
 			}
 			RichValueEntry entry = part.Entries[link.Position];
-			ValueRecord record = workbook.SheetModel.s.Records[entry.Index];
-			RecordType recordType = workbook.SheetModel.s.Types[record.Index];
+			ValueRecord record = workbook.SheetModel.Options.Records[entry.Index];
+			RecordType recordType = workbook.SheetModel.Options.Types[record.Index];
 			// Only the "_error" and "_webimage" record types give a value; every other type gives
 			// null.
 			if (recordType.name == "_error")

@@ -250,7 +250,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             {
                 return null;
             }
-            return new CellRange(this, core.Selection.b.First, core.Selection.b.Second, 1, 1, false);
+            return new CellRange(this, core.Selection.Region.First, core.Selection.Region.Second, 1, 1, false);
         }
     }
 
@@ -262,7 +262,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             {
                 return 0;
             }
-            return core.Selection.c;
+            return core.Selection.Index;
         }
     }
 
@@ -274,7 +274,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             {
                 return null;
             }
-            return new CellRange(this, core.Selection.d, ResizeUnit.Cell);
+            return new CellRange(this, core.Selection.Cells, ResizeUnit.Cell);
         }
     }
 
@@ -647,12 +647,12 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             throw new ArgumentException(ResourceStrings.ExceptionRangeEmpty2);
         }
-        core.Selection.b = new IntPair
+        core.Selection.Region = new IntPair
         {
             First = list[0].Row,
             Second = list[0].Column
         };
-        core.Selection.d = list;
+        core.Selection.Cells = list;
         RaiseSelectionChange(new RangeEventArgs(a));
     }
 
@@ -660,21 +660,21 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         CellRange4 range = new CellRange4(a.Row, a.Column, 1, 1);
         range = NormalizeRange(range);
-        List<CellRange4> list = core.Selection.d;
+        List<CellRange4> list = core.Selection.Cells;
         bool flag = false;
         for (int i = 0; i < list.Count; i++)
         {
             if (list[i].Contains(range))
             {
-                core.Selection.b = new IntPair
+                core.Selection.Region = new IntPair
                 {
                     First = range.Row,
                     Second = range.Column
                 };
-                core.Selection.c = i;
+                core.Selection.Index = i;
                 if (SelectionChange != null)
                 {
-                    RaiseSelectionChange(new RangeEventArgs(new CellRange(this, core.Selection.d, ResizeUnit.Cell)));
+                    RaiseSelectionChange(new RangeEventArgs(new CellRange(this, core.Selection.Cells, ResizeUnit.Cell)));
                 }
                 flag = true;
                 break;
@@ -690,13 +690,13 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         List<CellRange4> list = new List<CellRange4>();
         AddAreas(list, a);
-        core.Selection.b = new IntPair
+        core.Selection.Region = new IntPair
         {
             First = b.Row,
             Second = b.Column
         };
-        core.Selection.c = c;
-        core.Selection.d = list;
+        core.Selection.Index = c;
+        core.Selection.Cells = list;
         RaiseSelectionChange(new RangeEventArgs(a));
     }
 
@@ -709,13 +709,13 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             list.RemoveAt(list.Count - 1);
         }
         AddAreas(list, a);
-        core.Selection.b = new IntPair
+        core.Selection.Region = new IntPair
         {
             First = b.Row,
             Second = b.Column
         };
-        core.Selection.c = list.Count - 1;
-        core.Selection.d = list;
+        core.Selection.Index = list.Count - 1;
+        core.Selection.Cells = list;
         RaiseSelectionChange(new RangeEventArgs(a));
     }
 

@@ -1239,12 +1239,12 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public override void BeforeWrite()
         {
-            this.workbook.SheetModel.SharedValues = new ValueTable();
+            this.workbook.SheetModel.Options = new ValueTable();
         }
 
         public override void AfterWrite()
         {
-            this.workbook.SheetModel.SharedValues = null;
+            this.workbook.SheetModel.Options = null;
         }
     }
 }

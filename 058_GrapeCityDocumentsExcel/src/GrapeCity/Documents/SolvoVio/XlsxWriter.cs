@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using GrapeCity.Documents.Excel;
 using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.AutoIo.Comments;
 using GrapeCity.Documents.Excel.AutoIo.DocumentProperties;
