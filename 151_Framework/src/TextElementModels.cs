@@ -2,26 +2,9 @@ using System;
 using System.Drawing;
 using System.Windows.Forms.VisualStyles;
 using GrapeCity.Framework.Views;
+using VisualEffect = GrapeCity.Framework.Spread.InputMan.CellType.Views.VisualEffect;
+using BoundsHelper = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentRender;
 
-#region Statics
-
-/// <summary>
-/// Shared registries. The key is registered once, when the nested class is first used.
-/// </summary>
-internal static class SharedEvents
-{
-    public static readonly MessageRegistry Events = new MessageRegistry();
-    public static readonly CommandRegistry Services = new CommandRegistry();
-
-    #region Nested Types
-
-    internal static class EventKeys
-    {
-        public static ElementMessage ContainerChanged = Events.Register("ContainerChanged");
-    }
-    #endregion
-}
-#endregion
 
 #region VisualElement
 
@@ -455,7 +438,7 @@ internal class VisualElement : ViewElement, GrapeCity.Framework.Drawing.IVisual
                 case VisualEffect.Inset:
                     ImageUtilities.Insert(image, EffectColor);
                     break;
-                case VisualEffect.Raised2:
+                case VisualEffect.Raised:
                     ImageUtilities.Raised(image, EffectColor);
                     break;
             }
@@ -650,7 +633,7 @@ internal class VisualElement : ViewElement, GrapeCity.Framework.Drawing.IVisual
     {
         if (current == null) return;
 
-        var ca = current.Query<ControlHost>();
+        var ca = current.Query<IHostControl>();
         if (ca != null && ca.Control != null)
         {
             VisualStyleRenderer vs = new VisualStyleRenderer(vse);
