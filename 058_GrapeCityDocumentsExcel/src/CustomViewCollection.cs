@@ -301,13 +301,13 @@ namespace GrapeCity.Documents.Excel
                     cv.Items = l;
                 }
 
-                cv.Customization = sheet.PageSetup.wv.a();
-                if (sheet.PageSetup.wu != null)
+                cv.Customization = sheet.PageSetup.HeaderFooter2.a();
+                if (sheet.PageSetup.Margins != null)
                 {
-                    cv.PrintLayout = sheet.PageSetup.wu.a();
+                    cv.PrintLayout = sheet.PageSetup.Margins.a();
                 }
 
-                if (sheet.PageSetup.ww != null)
+                if (sheet.PageSetup.Setup != null)
                 {
                     cv.ShowRuler = true;
                     if (sheet.SheetData.m.b)
@@ -315,12 +315,12 @@ namespace GrapeCity.Documents.Excel
                         cv.ShowFormulas = true;
                     }
 
-                    cv.Links = sheet.PageSetup.ww.a();
+                    cv.Links = sheet.PageSetup.Setup.a();
                 }
 
-                if (sheet.PageSetup.wx != null)
+                if (sheet.PageSetup.HeaderFooter != null)
                 {
-                    cv.Theme = sheet.PageSetup.wx.a();
+                    cv.Theme = sheet.PageSetup.HeaderFooter.a();
                 }
             }
 

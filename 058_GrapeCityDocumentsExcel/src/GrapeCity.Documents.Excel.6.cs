@@ -1644,14 +1644,14 @@ namespace GrapeCity.Documents.Excel
 		}
 		public static void WriteColor(WorkbookDocument document, string name, ExcelColor color, XmlWriterBase writer, bool resolveTheme = false, bool useAutoForeground = true, bool extra = false)
 		{
-			ISheetCore sheet = document.RenderContext.qh;
+			ISheetCore sheet = document.RenderContext.Layout;
 			if (color.Kind == ColorKind.Theme)
 			{
 				if (resolveTheme)
 				{
 					// Theme colors resolve to RGB only on request; otherwise a theme name with
 					// tint is written.
-					Color2 themeColor = document.RenderContext.qi.sv.m[(ThemeColor)color.Value];
+					Color2 themeColor = document.RenderContext.Styles.ThemeSettings.ColorScheme[(ThemeColor)color.Value];
 					writer.WriteAttribute(name, StyleWriter.ToCssRgb(themeColor, color.Tint));
 					return;
 				}

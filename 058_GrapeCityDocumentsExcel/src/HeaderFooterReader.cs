@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Excel
         public override void OnAfterLoad()
         {
             // Replaces any previous header/footer object with the one built during this load.
-            this.worksheet.PageSetup.wx = this.headerFooter;
+            this.worksheet.PageSetup.HeaderFooter = this.headerFooter;
         }
     }
 }

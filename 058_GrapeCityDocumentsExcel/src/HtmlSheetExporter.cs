@@ -1118,7 +1118,7 @@ namespace GrapeCity.Documents.Excel
       this._spanBottom = this._pageSetup.RowRuns.m(this._printRange.FirstColumnIndex + this._printRange.ColumnCount);
       this._spanRight = this._pageSetup.ColumnRuns.m(this._printRange.FirstRow + this._printRange.RowCount);
 
-      var pageSetup = this._sheet.PageSetup.ww;
+      var pageSetup = this._sheet.PageSetup.Setup;
 
       this._tableStyle = this._sheet.GetRenderData(new CellRange4(this._printRange.FirstRow, this._printRange.FirstColumnIndex, this._printRange.RowCount, this._printRange.ColumnCount), this._config.IncludeGridlines, pageSetup != null && pageSetup.draftQuality, pageSetup != null && pageSetup.blackAndWhite, false);
       this._emValue = this._sheet.Workbook2.GetPageWidth(ExportFormat.Pdf);

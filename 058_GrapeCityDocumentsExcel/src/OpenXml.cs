@@ -403,9 +403,9 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteAttribute("showWhiteSpace", "0");
             }
-            if (this.view.Margins.Row != 0 || this.view.Margins.Column != 0)
+            if (this.view.Margins.First != 0 || this.view.Margins.Second != 0)
             {
-                writer.WriteAttribute("topLeftCell", StringHelper.ToColumnLetters(this.view.Margins.Column) + (this.view.Margins.Row + 1).ToString());
+                writer.WriteAttribute("topLeftCell", StringHelper.ToColumnLetters(this.view.Margins.Second) + (this.view.Margins.First + 1).ToString());
             }
             if (this.view.ZoomPercent != 100)
             {
@@ -463,16 +463,16 @@ namespace GrapeCity.Documents.Excel
             {
                 // When a pane exists, a top-left selection at A1 is left out, as it carries
                 // nothing beyond the defaults. Without a pane, every selection is written.
-                if (this.view.PaneState == null || selection.Corner != PaneRegion.TopLeft || selection.Region.Row != 0 || selection.Region.Column != 0)
+                if (this.view.PaneState == null || selection.Corner != PaneRegion.TopLeft || selection.Region.First != 0 || selection.Region.Second != 0)
                 {
                     writer.WriteStartElement();
                     writer.WriteAttribute(XmlNames.NumberPrefix, "selection");
                     writer.WriteAttribute("pane", StringHelper.ToCamelCase(selection.Corner.ToString()));
                     // Zero-based Row 2, Column 1 gives activeCell "B3". The attribute is left out
                     // for A1.
-                    if (selection.Region.Row != 0 || selection.Region.Column != 0)
+                    if (selection.Region.First != 0 || selection.Region.Second != 0)
                     {
-                        writer.WriteAttribute("activeCell", StringHelper.ToColumnLetters(selection.Region.Column) + (selection.Region.Row + 1).ToString());
+                        writer.WriteAttribute("activeCell", StringHelper.ToColumnLetters(selection.Region.Second) + (selection.Region.First + 1).ToString());
                     }
                     if (selection.Index != 0)
                     {

@@ -18,11 +18,11 @@ namespace GrapeCity.Documents.Excel
             // The shared PageSetup is created here if missing, so this reader and PageSetupReader
             // write into one instance. The reference is fixed when the reader is constructed, not
             // at load time.
-            if (data.PageSetup.ww == null)
+            if (data.PageSetup.Setup == null)
             {
-                data.PageSetup.ww = new PageSetup();
+                data.PageSetup.Setup = new PageSetup();
             }
-            this.pageSetup = data.PageSetup.ww;
+            this.pageSetup = data.PageSetup.Setup;
             this.worksheet = data;
             this.PartName = "pageMargins";
             this.Index = 2;
@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel
         public override void OnAfterLoad()
         {
             // Margins are published only after the whole part has been read.
-            this.worksheet.PageSetup.wv = this.margins;
+            this.worksheet.PageSetup.HeaderFooter2 = this.margins;
         }
     }
 }

@@ -38,24 +38,24 @@ namespace GrapeCity.Documents.Excel
         {
             // While no print options exist this reads as Dpi600. The setter writes both
             // resolutions, and the getter reads only the vertical one.
-            get => ws.PageSetup.ww == null ? PrintQuality.Dpi600 : (PrintQuality)ws.PageSetup.ww.verticalResolution;
+            get => ws.PageSetup.Setup == null ? PrintQuality.Dpi600 : (PrintQuality)ws.PageSetup.Setup.verticalResolution;
             set
             {
                 // The options object must exist before any of its fields are written. Every setter
                 // that writes to ww follows this pattern.
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.horizontalResolution = (DpiResolution)value;
-                ws.PageSetup.ww.verticalResolution = (DpiResolution)value;
+                ws.PageSetup.Setup.horizontalResolution = (DpiResolution)value;
+                ws.PageSetup.Setup.verticalResolution = (DpiResolution)value;
             }
         }
 
         public bool BlackAndWhite
         {
-            get => ws.PageSetup.ww != null && ws.PageSetup.ww.draftQuality;
+            get => ws.PageSetup.Setup != null && ws.PageSetup.Setup.draftQuality;
             set
             {
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.draftQuality = value;
+                ws.PageSetup.Setup.draftQuality = value;
             }
         }
 
@@ -66,69 +66,69 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public double LeftMargin
         {
-            get => ws.PageSetup.wv.mko * 72;
+            get => ws.PageSetup.HeaderFooter2.mko * 72;
             set
             {
                 // Zero is allowed and negative values are rejected before anything is stored, so a
                 // failed set leaves the old margin unchanged.
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.wv.mko = value / 72;
+                ws.PageSetup.HeaderFooter2.mko = value / 72;
             }
         }
 
         public double RightMargin
         {
-            get => ws.PageSetup.wv.b * 72;
+            get => ws.PageSetup.HeaderFooter2.b * 72;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.wv.b = value / 72;
+                ws.PageSetup.HeaderFooter2.b = value / 72;
             }
         }
 
         public double TopMargin
         {
-            get => ws.PageSetup.wv.c * 72;
+            get => ws.PageSetup.HeaderFooter2.c * 72;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.wv.c = value / 72;
+                ws.PageSetup.HeaderFooter2.c = value / 72;
             }
         }
 
         public double BottomMargin
         {
-            get => ws.PageSetup.wv.d * 72;
+            get => ws.PageSetup.HeaderFooter2.d * 72;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.wv.d = value / 72;
+                ws.PageSetup.HeaderFooter2.d = value / 72;
             }
         }
 
         public double HeaderMargin
         {
-            get => ws.PageSetup.wv.e * 72;
+            get => ws.PageSetup.HeaderFooter2.e * 72;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.wv.e = value / 72;
+                ws.PageSetup.HeaderFooter2.e = value / 72;
             }
         }
 
         public double FooterMargin
         {
-            get => ws.PageSetup.wv.f * 72;
+            get => ws.PageSetup.HeaderFooter2.f * 72;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionNegativeArgument2);
-                ws.PageSetup.wv.f = value / 72;
+                ws.PageSetup.HeaderFooter2.f = value / 72;
             }
         }
 
@@ -138,108 +138,108 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public string CenterFooter
         {
-            get => ws.PageSetup.wx == null || ws.PageSetup.wx.centerHeader == null ? string.Empty : GetHeaderFooterText("&C", ws.PageSetup.wx.centerHeader);
+            get => ws.PageSetup.HeaderFooter == null || ws.PageSetup.HeaderFooter.centerHeader == null ? string.Empty : GetHeaderFooterText("&C", ws.PageSetup.HeaderFooter.centerHeader);
             set
             {
                 // Setting one section rebuilds the whole string from the current values of the
                 // other two. This is what keeps the other two sections intact. If all three
                 // sections end up empty, the stored string becomes null.
                 var footerInfo = GetHeaderFooterInfo(LeftFooter, value, RightFooter);
-                if (ws.PageSetup.wx == null)
-                    ws.PageSetup.wx = new HeaderFooterText();
-                ws.PageSetup.wx.centerHeader = footerInfo;
+                if (ws.PageSetup.HeaderFooter == null)
+                    ws.PageSetup.HeaderFooter = new HeaderFooterText();
+                ws.PageSetup.HeaderFooter.centerHeader = footerInfo;
             }
         }
 
         public string CenterHeader
         {
-            get => ws.PageSetup.wx == null || ws.PageSetup.wx.leftHeader == null ? string.Empty : GetHeaderFooterText("&C", ws.PageSetup.wx.leftHeader);
+            get => ws.PageSetup.HeaderFooter == null || ws.PageSetup.HeaderFooter.leftHeader == null ? string.Empty : GetHeaderFooterText("&C", ws.PageSetup.HeaderFooter.leftHeader);
             set
             {
                 // The other sections must be read before the store is replaced, because this call
                 // reads them through the getters.
                 var headerInfo = GetHeaderFooterInfo(LeftHeader, value, RightHeader);
-                if (ws.PageSetup.wx == null)
-                    ws.PageSetup.wx = new HeaderFooterText();
-                ws.PageSetup.wx.leftHeader = headerInfo;
+                if (ws.PageSetup.HeaderFooter == null)
+                    ws.PageSetup.HeaderFooter = new HeaderFooterText();
+                ws.PageSetup.HeaderFooter.leftHeader = headerInfo;
             }
         }
 
         public string LeftFooter
         {
-            get => ws.PageSetup.wx == null || ws.PageSetup.wx.centerHeader == null ? string.Empty : GetHeaderFooterText("&L", ws.PageSetup.wx.centerHeader);
+            get => ws.PageSetup.HeaderFooter == null || ws.PageSetup.HeaderFooter.centerHeader == null ? string.Empty : GetHeaderFooterText("&L", ws.PageSetup.HeaderFooter.centerHeader);
             set
             {
                 var footerInfo = GetHeaderFooterInfo(value, CenterFooter, RightFooter);
-                if (ws.PageSetup.wx == null)
-                    ws.PageSetup.wx = new HeaderFooterText();
-                ws.PageSetup.wx.centerHeader = footerInfo;
+                if (ws.PageSetup.HeaderFooter == null)
+                    ws.PageSetup.HeaderFooter = new HeaderFooterText();
+                ws.PageSetup.HeaderFooter.centerHeader = footerInfo;
             }
         }
 
         public string LeftHeader
         {
-            get => ws.PageSetup.wx == null || ws.PageSetup.wx.leftHeader == null ? string.Empty : GetHeaderFooterText("&L", ws.PageSetup.wx.leftHeader);
+            get => ws.PageSetup.HeaderFooter == null || ws.PageSetup.HeaderFooter.leftHeader == null ? string.Empty : GetHeaderFooterText("&L", ws.PageSetup.HeaderFooter.leftHeader);
             set
             {
                 var headerInfo = GetHeaderFooterInfo(value, CenterHeader, RightHeader);
-                if (ws.PageSetup.wx == null)
-                    ws.PageSetup.wx = new HeaderFooterText();
-                ws.PageSetup.wx.leftHeader = headerInfo;
+                if (ws.PageSetup.HeaderFooter == null)
+                    ws.PageSetup.HeaderFooter = new HeaderFooterText();
+                ws.PageSetup.HeaderFooter.leftHeader = headerInfo;
             }
         }
 
         public string RightFooter
         {
-            get => ws.PageSetup.wx == null || ws.PageSetup.wx.centerHeader == null ? string.Empty : GetHeaderFooterText("&R", ws.PageSetup.wx.centerHeader);
+            get => ws.PageSetup.HeaderFooter == null || ws.PageSetup.HeaderFooter.centerHeader == null ? string.Empty : GetHeaderFooterText("&R", ws.PageSetup.HeaderFooter.centerHeader);
             set
             {
                 var footerInfo = GetHeaderFooterInfo(LeftFooter, CenterFooter, value);
-                if (ws.PageSetup.wx == null)
-                    ws.PageSetup.wx = new HeaderFooterText();
-                ws.PageSetup.wx.centerHeader = footerInfo;
+                if (ws.PageSetup.HeaderFooter == null)
+                    ws.PageSetup.HeaderFooter = new HeaderFooterText();
+                ws.PageSetup.HeaderFooter.centerHeader = footerInfo;
             }
         }
 
         public string RightHeader
         {
-            get => ws.PageSetup.wx == null || ws.PageSetup.wx.leftHeader == null ? string.Empty : GetHeaderFooterText("&R", ws.PageSetup.wx.leftHeader);
+            get => ws.PageSetup.HeaderFooter == null || ws.PageSetup.HeaderFooter.leftHeader == null ? string.Empty : GetHeaderFooterText("&R", ws.PageSetup.HeaderFooter.leftHeader);
             set
             {
                 var headerInfo = GetHeaderFooterInfo(LeftHeader, CenterHeader, value);
-                if (ws.PageSetup.wx == null)
-                    ws.PageSetup.wx = new HeaderFooterText();
-                ws.PageSetup.wx.leftHeader = headerInfo;
+                if (ws.PageSetup.HeaderFooter == null)
+                    ws.PageSetup.HeaderFooter = new HeaderFooterText();
+                ws.PageSetup.HeaderFooter.leftHeader = headerInfo;
             }
         }
 
         public bool CenterHorizontally
         {
-            get => ws.PageSetup.wu != null && ws.PageSetup.wu.isDraft;
+            get => ws.PageSetup.Margins != null && ws.PageSetup.Margins.isDraft;
             set
             {
                 CreatePrintHeadingsAndGridlinesIfNeeded();
-                ws.PageSetup.wu.isDraft = value;
+                ws.PageSetup.Margins.isDraft = value;
             }
         }
 
         public bool CenterVertically
         {
-            get => ws.PageSetup.wu != null && ws.PageSetup.wu.isCentered;
+            get => ws.PageSetup.Margins != null && ws.PageSetup.Margins.isCentered;
             set
             {
                 CreatePrintHeadingsAndGridlinesIfNeeded();
-                ws.PageSetup.wu.isCentered = value;
+                ws.PageSetup.Margins.isCentered = value;
             }
         }
 
         public bool Draft
         {
-            get => ws.PageSetup.ww != null && ws.PageSetup.ww.blackAndWhite;
+            get => ws.PageSetup.Setup != null && ws.PageSetup.Setup.blackAndWhite;
             set
             {
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.blackAndWhite = value;
+                ws.PageSetup.Setup.blackAndWhite = value;
             }
         }
 
@@ -247,49 +247,49 @@ namespace GrapeCity.Documents.Excel
         {
             // The stored number is used only while the flag is on. Otherwise the page number is
             // automatic and reads as 1.
-            get => ws.PageSetup.ww != null && ws.PageSetup.ww.printErrors ? ws.PageSetup.ww.pagesWide : 1;
+            get => ws.PageSetup.Setup != null && ws.PageSetup.Setup.printErrors ? ws.PageSetup.Setup.pagesWide : 1;
             set
             {
                 CreatePrintOptionsIfNeeded();
                 // Setting an explicit number also turns off automatic numbering.
                 // IsAutoFirstPageNumber reads the same flag, inverted.
-                ws.PageSetup.ww.printErrors = true;
-                ws.PageSetup.ww.pagesWide = value;
+                ws.PageSetup.Setup.printErrors = true;
+                ws.PageSetup.Setup.pagesWide = value;
             }
         }
 
         public bool IsAutoFirstPageNumber
         {
-            get => ws.PageSetup.ww == null || !ws.PageSetup.ww.printErrors;
+            get => ws.PageSetup.Setup == null || !ws.PageSetup.Setup.printErrors;
             set
             {
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.printErrors = !value;
+                ws.PageSetup.Setup.printErrors = !value;
             }
         }
 
         public int FitToPagesTall
         {
-            get => ws.PageSetup.ww == null ? 0 : ws.PageSetup.ww.copies;
+            get => ws.PageSetup.Setup == null ? 0 : ws.PageSetup.Setup.copies;
             set
             {
                 // Zero is accepted and only negative values throw. An unset value reads as 0.
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionInvalidArgument2);
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.copies = value;
+                ws.PageSetup.Setup.copies = value;
             }
         }
 
         public int FitToPagesWide
         {
-            get => ws.PageSetup.ww == null ? 0 : ws.PageSetup.ww.pagesTall;
+            get => ws.PageSetup.Setup == null ? 0 : ws.PageSetup.Setup.pagesTall;
             set
             {
                 if (value < 0)
                     throw new ArgumentException(ResourceStrings.ExceptionInvalidArgument2);
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.pagesTall = value;
+                ws.PageSetup.Setup.pagesTall = value;
             }
         }
 
@@ -303,21 +303,21 @@ namespace GrapeCity.Documents.Excel
 
         public bool OddAndEvenPagesHeaderFooter
         {
-            get => ws.PageSetup.wx == null ? false : ws.PageSetup.wx.isDifferentFirst;
+            get => ws.PageSetup.HeaderFooter == null ? false : ws.PageSetup.HeaderFooter.isDifferentFirst;
             set
             {
                 CreateHeaderFooterIfNeeded();
-                ws.PageSetup.wx.isDifferentFirst = value;
+                ws.PageSetup.HeaderFooter.isDifferentFirst = value;
             }
         }
 
         public bool DifferentFirstPageHeaderFooter
         {
-            get => ws.PageSetup.wx == null ? false : ws.PageSetup.wx.isDifferentOddEven;
+            get => ws.PageSetup.HeaderFooter == null ? false : ws.PageSetup.HeaderFooter.isDifferentOddEven;
             set
             {
                 CreateHeaderFooterIfNeeded();
-                ws.PageSetup.wx.isDifferentOddEven = value;
+                ws.PageSetup.HeaderFooter.isDifferentOddEven = value;
             }
         }
 
@@ -325,53 +325,53 @@ namespace GrapeCity.Documents.Excel
         {
             // Reads as true while no header/footer part exists. AlignMarginsHeaderFooter uses the
             // same default.
-            get => ws.PageSetup.wx == null ? true : ws.PageSetup.wx.withDocument;
+            get => ws.PageSetup.HeaderFooter == null ? true : ws.PageSetup.HeaderFooter.withDocument;
             set
             {
                 CreateHeaderFooterIfNeeded();
-                ws.PageSetup.wx.withDocument = value;
+                ws.PageSetup.HeaderFooter.withDocument = value;
             }
         }
 
         public bool AlignMarginsHeaderFooter
         {
-            get => ws.PageSetup.wx == null ? true : ws.PageSetup.wx.alignWithMargins;
+            get => ws.PageSetup.HeaderFooter == null ? true : ws.PageSetup.HeaderFooter.alignWithMargins;
             set
             {
                 CreateHeaderFooterIfNeeded();
-                ws.PageSetup.wx.alignWithMargins = value;
+                ws.PageSetup.HeaderFooter.alignWithMargins = value;
             }
         }
 
         public Order Order
         {
             // An unset order, NA, and DownThenOver all read as DownThenOver.
-            get => ws.PageSetup.ww == null || ws.PageSetup.ww.printOrder == PageOrder.NA || ws.PageSetup.ww.printOrder == PageOrder.DownThenOver ? Order.DownThenOver : Order.OverThenDown;
+            get => ws.PageSetup.Setup == null || ws.PageSetup.Setup.printOrder == PageOrder.NA || ws.PageSetup.Setup.printOrder == PageOrder.DownThenOver ? Order.DownThenOver : Order.OverThenDown;
             set
             {
                 CreatePrintOptionsIfNeeded();
                 // Values other than the two known orders are ignored, although the options object
                 // has already been created by then.
                 if (value == Order.DownThenOver)
-                    ws.PageSetup.ww.printOrder = PageOrder.DownThenOver;
+                    ws.PageSetup.Setup.printOrder = PageOrder.DownThenOver;
                 else if (value == Order.OverThenDown)
-                    ws.PageSetup.ww.printOrder = PageOrder.OverThenDown;
+                    ws.PageSetup.Setup.printOrder = PageOrder.OverThenDown;
             }
         }
 
         public PageOrientation Orientation
         {
-            get => ws.PageSetup.ww == null ? PageOrientation.Portrait : (PageOrientation)ws.PageSetup.ww.orientation;
+            get => ws.PageSetup.Setup == null ? PageOrientation.Portrait : (PageOrientation)ws.PageSetup.Setup.orientation;
             set
             {
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.orientation = (PageOrientation2)value;
+                ws.PageSetup.Setup.orientation = (PageOrientation2)value;
             }
         }
 
         public PaperSize PaperSize
         {
-            get => ws.PageSetup.ww == null ? PaperSize.Letter : ws.PageSetup.ww.paper;
+            get => ws.PageSetup.Setup == null ? PaperSize.Letter : ws.PageSetup.Setup.paper;
             set
             {
                 CreatePrintOptionsIfNeeded();
@@ -380,7 +380,7 @@ namespace GrapeCity.Documents.Excel
                 // this check, so it still exists after an exception.
                 if (value == PaperSize.User || !Enum.IsDefined(typeof(PaperSize), value))
                     throw new Exception(ResourceStrings.ExceptionInvalidValue2);
-                ws.PageSetup.ww.paper = value;
+                ws.PageSetup.Setup.paper = value;
             }
         }
 
@@ -391,57 +391,57 @@ namespace GrapeCity.Documents.Excel
             if (width <= 0 || height <= 0)
                 throw new Exception(ResourceStrings.ExceptionInvalidValue2);
             CreatePrintOptionsIfNeeded();
-            ws.PageSetup.ww.width = width;
-            ws.PageSetup.ww.height = height;
+            ws.PageSetup.Setup.width = width;
+            ws.PageSetup.Setup.height = height;
             // User is set last, so the stored width and height are already in place when the paper
             // reports User.
-            ws.PageSetup.ww.paper = PaperSize.User;
+            ws.PageSetup.Setup.paper = PaperSize.User;
         }
 
         public double PaperWidth
         {
             // Only User paper uses the stored width. Named sizes, and a sheet with no options,
             // take the width from the size table, with Letter as the default.
-            get => ws.PageSetup.ww == null ? ws.PageSetup.arq(PaperSize.Letter, false).idu : (ws.PageSetup.ww.paper == PaperSize.User ? ws.PageSetup.ww.width : ws.PageSetup.arq(ws.PageSetup.ww.paper, false).idu);
+            get => ws.PageSetup.Setup == null ? ws.PageSetup.arq(PaperSize.Letter, false).idu : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.width : ws.PageSetup.arq(ws.PageSetup.Setup.paper, false).idu);
         }
 
         public double PaperHeight
         {
-            get => ws.PageSetup.ww == null ? ws.PageSetup.arq(PaperSize.Letter, false).idv : (ws.PageSetup.ww.paper == PaperSize.User ? ws.PageSetup.ww.height : ws.PageSetup.arq(ws.PageSetup.ww.paper, false).idv);
+            get => ws.PageSetup.Setup == null ? ws.PageSetup.arq(PaperSize.Letter, false).idv : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.height : ws.PageSetup.arq(ws.PageSetup.Setup.paper, false).idv);
         }
 
         public bool PrintGridlines
         {
-            get => ws.PageSetup.wu != null && ws.PageSetup.wu.isHidden;
+            get => ws.PageSetup.Margins != null && ws.PageSetup.Margins.isHidden;
             set
             {
                 CreatePrintHeadingsAndGridlinesIfNeeded();
-                ws.PageSetup.wu.isHidden = value;
+                ws.PageSetup.Margins.isHidden = value;
             }
         }
 
         public bool PrintHeadings
         {
-            get => ws.PageSetup.wu != null && ws.PageSetup.wu.Both;
+            get => ws.PageSetup.Margins != null && ws.PageSetup.Margins.Both;
             set
             {
                 CreatePrintHeadingsAndGridlinesIfNeeded();
-                ws.PageSetup.wu.Both = value;
+                ws.PageSetup.Margins.Both = value;
             }
         }
 
         public bool PrintNotes
         {
-            get => ws.PageSetup.ww != null && ws.PageSetup.ww.commentsMode != SpecialCellPlacement.None;
+            get => ws.PageSetup.Setup != null && ws.PageSetup.Setup.commentsMode != SpecialCellPlacement.None;
             set
             {
                 CreatePrintOptionsIfNeeded();
                 // True always selects AtEnd, and false selects None. PrintComments can store other
                 // placements, and this getter reports all of them except None as true.
                 if (value)
-                    ws.PageSetup.ww.commentsMode = SpecialCellPlacement.AtEnd;
+                    ws.PageSetup.Setup.commentsMode = SpecialCellPlacement.AtEnd;
                 else
-                    ws.PageSetup.ww.commentsMode = SpecialCellPlacement.None;
+                    ws.PageSetup.Setup.commentsMode = SpecialCellPlacement.None;
             }
         }
 
@@ -477,11 +477,11 @@ namespace GrapeCity.Documents.Excel
 
         public int PrintCopies
         {
-            get => ws.PageSetup.ww == null ? 1 : ws.PageSetup.ww.startPage;
+            get => ws.PageSetup.Setup == null ? 1 : ws.PageSetup.Setup.startPage;
             set
             {
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.startPage = value;
+                ws.PageSetup.Setup.startPage = value;
             }
         }
 
@@ -489,11 +489,11 @@ namespace GrapeCity.Documents.Excel
         {
             // While no options exist this reads as "All". The setter stores the string as given,
             // without any check.
-            get => ws.PageSetup.ww == null ? "All" : ws.PageSetup.ww.printArea;
+            get => ws.PageSetup.Setup == null ? "All" : ws.PageSetup.Setup.printArea;
             set
             {
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.printArea = value;
+                ws.PageSetup.Setup.printArea = value;
             }
         }
 
@@ -501,33 +501,33 @@ namespace GrapeCity.Documents.Excel
         {
             // A stored value of 0 means unset and reads as 100. The setter accepts only values
             // from 10 to 400 inclusive. A rejected value creates no storage and changes nothing.
-            get => ws.PageSetup.ww == null ? 100 : (ws.PageSetup.ww.scale == 0 ? 100 : ws.PageSetup.ww.scale);
+            get => ws.PageSetup.Setup == null ? 100 : (ws.PageSetup.Setup.scale == 0 ? 100 : ws.PageSetup.Setup.scale);
             set
             {
                 if ((value < 10) || (value > 400))
                     throw new ArgumentException(ResourceStrings.ExceptionInvalidArgument2);
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.scale = value;
+                ws.PageSetup.Setup.scale = value;
             }
         }
 
         public PrintLocation PrintComments
         {
-            get => ws.PageSetup.ww == null ? PrintLocation.NoComments : (PrintLocation)ws.PageSetup.ww.commentsMode;
+            get => ws.PageSetup.Setup == null ? PrintLocation.NoComments : (PrintLocation)ws.PageSetup.Setup.commentsMode;
             set
             {
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.commentsMode = (SpecialCellPlacement)value;
+                ws.PageSetup.Setup.commentsMode = (SpecialCellPlacement)value;
             }
         }
 
         public PrintErrors PrintErrors
         {
-            get => ws.PageSetup.ww == null ? PrintErrors.Displayed : (PrintErrors)ws.PageSetup.ww.errorMode;
+            get => ws.PageSetup.Setup == null ? PrintErrors.Displayed : (PrintErrors)ws.PageSetup.Setup.errorMode;
             set
             {
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.errorMode = (ErrorDisplayMode)value;
+                ws.PageSetup.Setup.errorMode = (ErrorDisplayMode)value;
             }
         }
 
@@ -626,21 +626,21 @@ namespace GrapeCity.Documents.Excel
 
         public bool BestFitColumns
         {
-            get => ws.PageSetup.ww == null ? false : ws.PageSetup.ww.fitToPage;
+            get => ws.PageSetup.Setup == null ? false : ws.PageSetup.Setup.fitToPage;
             set
             {
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.fitToPage = value;
+                ws.PageSetup.Setup.fitToPage = value;
             }
         }
 
         public bool BestFitRows
         {
-            get => ws.PageSetup.ww == null ? false : ws.PageSetup.ww.useFirstPageNumber;
+            get => ws.PageSetup.Setup == null ? false : ws.PageSetup.Setup.useFirstPageNumber;
             set
             {
                 CreatePrintOptionsIfNeeded();
-                ws.PageSetup.ww.useFirstPageNumber = value;
+                ws.PageSetup.Setup.useFirstPageNumber = value;
             }
         }
 
@@ -725,26 +725,26 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private void CreatePrintOptionsIfNeeded()
         {
-            if (ws.PageSetup.ww == null)
-                ws.PageSetup.ww = new PageSetup();
+            if (ws.PageSetup.Setup == null)
+                ws.PageSetup.Setup = new PageSetup();
         }
 
         private void CreateHeaderFooterIfNeeded()
         {
-            if (ws.PageSetup.wx == null)
-                ws.PageSetup.wx = new HeaderFooterText();
+            if (ws.PageSetup.HeaderFooter == null)
+                ws.PageSetup.HeaderFooter = new HeaderFooterText();
         }
 
         private void CreatePrintHeadingsAndGridlinesIfNeeded()
         {
-            if (ws.PageSetup.wu == null)
-                ws.PageSetup.wu = new PrintFlags();
+            if (ws.PageSetup.Margins == null)
+                ws.PageSetup.Margins = new PrintFlags();
         }
 
         private void EnsureHeaderFooterPicture()
         {
-            if (ws.PageSetup.wy == null)
-                ws.PageSetup.wy = new PictureSettings();
+            if (ws.PageSetup.Picture == null)
+                ws.PageSetup.Picture = new PictureSettings();
         }
 
         public void FromJson(string json)

@@ -22,11 +22,11 @@ namespace GrapeCity.Documents.Excel
         {
             // An existing instance is reused, so values already written by PageMarginsReader are
             // kept.
-            if (this.worksheet.PageSetup.ww == null)
+            if (this.worksheet.PageSetup.Setup == null)
             {
-                this.worksheet.PageSetup.ww = new PageSetup();
+                this.worksheet.PageSetup.Setup = new PageSetup();
             }
-            this.pageSetup = this.worksheet.PageSetup.ww;
+            this.pageSetup = this.worksheet.PageSetup.Setup;
         }
 
         public override void ReadUnknownProperty(JsonReaderBase reader)

@@ -702,20 +702,20 @@ namespace GrapeCity.Documents.Excel
                 ctx.CellIndexes.Add(item.Item2, idx);
                 idx++;
             }
-            this.Workbook.Host.RenderContext.qh.SetNamedStyles(hs);
+            this.Workbook.Host.RenderContext.Layout.SetNamedStyles(hs);
 
             for (int i = 0; i < this.Workbook.Layout.f.e.y; i++)
             {
                 CellFormat format = this.Workbook.Layout.f.e.g(i);
 
-                int styleIndex = this.Workbook.Host.RenderContext.qh.AddColumnStyle(ProjectWorkbookStyles.ToCellFormat(format, ctx));
+                int styleIndex = this.Workbook.Host.RenderContext.Layout.AddColumnStyle(ProjectWorkbookStyles.ToCellFormat(format, ctx));
 
                 // ColumnIndexes maps each position in the source list to the index returned by
                 // AddColumnStyle, and the two can differ.
                 this.Workbook.ColumnIndexes.Add(i, styleIndex);
             }
 
-            this.ReadNumberFormats(ctx.Host.RenderContext.qh, io_reader.StyleSheet, ctx);
+            this.ReadNumberFormats(ctx.Host.RenderContext.Layout, io_reader.StyleSheet, ctx);
             this.ReadTableStyles(io_reader.StyleSheet, (IStyleCollection2)ctx.Host.iw);
 
             // `map` translates a dxf position in the file into the index returned by AddRowStyle.
@@ -723,7 +723,7 @@ namespace GrapeCity.Documents.Excel
             for (int i = 0; i < this.Workbook.Layout.f.f.y; i++)
             {
                 CellFormat format = this.Workbook.Layout.f.f.g(i);
-                int dxfIndex = this.Workbook.Host.RenderContext.qh.AddRowStyle(ProjectWorkbookStyles.ToCellFormat(format, ctx), false);
+                int dxfIndex = this.Workbook.Host.RenderContext.Layout.AddRowStyle(ProjectWorkbookStyles.ToCellFormat(format, ctx), false);
                 map.Add(i, dxfIndex);
             }
 

@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel
 
         public override void OnAfterLoad()
         {
-            this.worksheet.PageSetup.wu = this.printFlags;
+            this.worksheet.PageSetup.Margins = this.printFlags;
             this.printFlags.Gridlines = this.showRowHeader;
             this.printFlags.Headings = this.showColumnHeader;
         }

@@ -91,9 +91,9 @@ namespace GrapeCity.Documents.Excel
 
         void ReserveColumnStyles(WriteContext context)
         {
-            for (int j = Book.RenderContext.qh.ColumnStyleCount, i = 0; i < j; i++)
+            for (int j = Book.RenderContext.Layout.ColumnStyleCount, i = 0; i < j; i++)
             {
-                CellFormat3 format = Book.RenderContext.qh.GetColumnStyle(i);
+                CellFormat3 format = Book.RenderContext.Layout.GetColumnStyle(i);
                 var style = ConvertFormat(context, format, null, null, false);
                 var index = Converters.Extended.h(style, false);
                 context.Extras.g.Add(i, index);
@@ -102,9 +102,9 @@ namespace GrapeCity.Documents.Excel
 
         void ReserveRowStyles(WriteContext context)
         {
-            for (int j = Book.RenderContext.qh.RowStyleCount, i = 0; i < j; i++)
+            for (int j = Book.RenderContext.Layout.RowStyleCount, i = 0; i < j; i++)
             {
-                CellFormat3 format = Book.RenderContext.qh.GetRowStyle(i);
+                CellFormat3 format = Book.RenderContext.Layout.GetRowStyle(i);
                 var style = ConvertFormat(context, format, null, null, false);
                 var index = Converters.Fallback.h(style, false);
                 context.Extras.h.Add(i, index);
@@ -118,11 +118,11 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         void ReserveCellStyles(WriteContext context)
         {
-            var count = Book.RenderContext.qh.StyleFormatCount;
+            var count = Book.RenderContext.Layout.StyleFormatCount;
             var dict = new Dictionary<int, int>();
             for (int i = 0; i < count; i++)
             {
-                FormatRecord record = Book.RenderContext.qh.GetStyleRecord(i);
+                FormatRecord record = Book.RenderContext.Layout.GetStyleRecord(i);
                 // The record's own StyleId is cleared before conversion. Otherwise ConvertFormat
                 // would look it up and give the named style a parent index of its own.
                 record.Format.StyleId = -1;
@@ -133,7 +133,7 @@ namespace GrapeCity.Documents.Excel
                 dict.Add(i, styleIndex);
             }
             context.Extras.j = dict;
-            ISheetCore core = Book.RenderContext.qh;
+            ISheetCore core = Book.RenderContext.Layout;
             // DefaultStyleIndex is used as the count of leading named styles. When it is 0,
             // Plain.u is left unchanged.
             int namedStyleCount = core.DefaultStyleIndex;

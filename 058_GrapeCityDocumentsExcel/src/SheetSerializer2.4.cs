@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Excel
 
 				StyleWriter.WriteColorProperty(sheet.Workbook2, "foreColor", run.Font.lzx, writer, false, false, false);
 
-				StyleWriter.WriteFontProperties(sheet.Workbook2.RenderContext.qh, run.Font, writer, false, false, null, false, true);
+				StyleWriter.WriteFontProperties(sheet.Workbook2.RenderContext.Layout, run.Font, writer, false, false, null, false, true);
 				if (run.Font.g != ThemeFont.None)
 					writer.WriteProperty("themeFont", run.Font.g == ThemeFont.Major ? "Headings" : "Body");
 				writer.WriteProperty("vertAlign", (int)run.Font.l);

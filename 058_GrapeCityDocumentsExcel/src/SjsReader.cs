@@ -62,7 +62,7 @@ namespace GrapeCity.Documents.Excel
                     // The StyleSheetReader pass over the first sheet's part runs before
                     // styles.json is read.
                     WritePart(archive, new StylesheetReader2(context), "styles.json");
-                    WritePart(archive, new afz(workbook.RenderContext.qi, workbook.Culture.ch, 0), "theme.json");
+                    WritePart(archive, new afz(workbook.RenderContext.Styles, workbook.Culture.ch, 0), "theme.json");
                 }
 
                 // Shared strings are read before the sheets, which refer to them.
@@ -177,7 +177,7 @@ namespace GrapeCity.Documents.Excel
             string sheetName = context.Host.Sheets[0].Name;
             if (context.Layout.a(sheetName) != null)
             {
-                context.Layout.a(sheetName).Diff.k(context.Host.RenderContext.qh as StyleSheet);
+                context.Layout.a(sheetName).Diff.k(context.Host.RenderContext.Layout as StyleSheet);
             }
             foreach (KeyValuePair<string, SheetContext> input in context.Layout.e)
             {

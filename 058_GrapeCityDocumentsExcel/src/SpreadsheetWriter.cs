@@ -749,9 +749,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         writer.WriteString(" state=\"" + StringHelper.ToCamelCase(view.ViewVisibility.ToString()) + "\"");
                     }
-                    if (view.Margins.Row != 0 || view.Margins.Column != 0)
+                    if (view.Margins.First != 0 || view.Margins.Second != 0)
                     {
-                        writer.WriteString(" topLeftCell=\"" + StringHelper.ToColumnLetters(view.Margins.Column) + (view.Margins.Row + 1).ToString() + "\"");
+                        writer.WriteString(" topLeftCell=\"" + StringHelper.ToColumnLetters(view.Margins.Second) + (view.Margins.First + 1).ToString() + "\"");
                     }
                     if (view.ViewMode != 0)
                     {
@@ -790,7 +790,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     writer.WriteString(" ySplit=\"" + pane.ColumnOffset.ToString(InvariantFormats.Culture) + "\"");
                 }
-                writer.WriteString(" topLeftCell=\"" + new CellRange4(pane.Anchor.Row, pane.Anchor.Column, 1, 1).ToString() + "\"");
+                writer.WriteString(" topLeftCell=\"" + new CellRange4(pane.Anchor.First, pane.Anchor.Second, 1, 1).ToString() + "\"");
                 if (pane.Corner != PaneRegion.TopLeft)
                 {
                     writer.WriteString(" activePane=\"" + StringHelper.ToCamelCase(pane.Corner.ToString()) + "\"");
@@ -809,9 +809,9 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteString("<selection");
                 writer.WriteString(" pane=\"" + StringHelper.ToCamelCase(selection.Corner.ToString()) + "\"");
-                if (selection.Region.Row != 0 || selection.Region.Column != 0)
+                if (selection.Region.First != 0 || selection.Region.Second != 0)
                 {
-                    writer.WriteString(" activeCell=\"" + StringHelper.ToColumnLetters(selection.Region.Column) + (selection.Region.Row + 1).ToString() + "\"");
+                    writer.WriteString(" activeCell=\"" + StringHelper.ToColumnLetters(selection.Region.Second) + (selection.Region.First + 1).ToString() + "\"");
                 }
                 if (selection.Index != 0)
                 {
@@ -3251,9 +3251,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         builder.Append(string.Concat(" view=\"", StringHelper.ToCamelCase(view.Mode.ToString()), "\""));
                     }
-                    if (view.Margins.Row != 0 || view.Margins.Column != 0)
+                    if (view.Margins.First != 0 || view.Margins.Second != 0)
                     {
-                        builder.Append(string.Concat(" topLeftCell=\"", StringHelper.ToColumnLetters(view.Margins.Column), (view.Margins.Row + 1).ToString(), "\""));
+                        builder.Append(string.Concat(" topLeftCell=\"", StringHelper.ToColumnLetters(view.Margins.Second), (view.Margins.First + 1).ToString(), "\""));
                     }
                     if (view.DefaultRowHeight != 64)
                     {
@@ -3288,7 +3288,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             builder.Append(string.Concat(" ySplit=\"", view.PaneState.ColumnOffset.ToString(InvariantFormats.Culture), "\""));
                         }
-                        builder.Append(string.Concat(" topLeftCell=\"", new CellRange4(view.PaneState.Anchor.Row, view.PaneState.Anchor.Column, 1, 1).ToString(), "\""));
+                        builder.Append(string.Concat(" topLeftCell=\"", new CellRange4(view.PaneState.Anchor.First, view.PaneState.Anchor.Second, 1, 1).ToString(), "\""));
                         if (view.PaneState.Corner != PaneRegion.TopLeft)
                         {
                             builder.Append(string.Concat(" activePane=\"", StringHelper.ToCamelCase(view.PaneState.Corner.ToString()), "\""));
@@ -3301,13 +3301,13 @@ namespace GrapeCity.Documents.Excel
                     }
                     foreach (SheetSelection selection in view.Selections)
                     {
-                        if (view.PaneState == null || selection.Corner != PaneRegion.TopLeft || selection.Region.Row != 0 || selection.Region.Column != 0)
+                        if (view.PaneState == null || selection.Corner != PaneRegion.TopLeft || selection.Region.First != 0 || selection.Region.Second != 0)
                         {
                             builder.Append("<selection");
                             builder.Append(string.Concat(" pane=\"", StringHelper.ToCamelCase(selection.Corner.ToString()), "\""));
-                            if (selection.Region.Row != 0 || selection.Region.Column != 0)
+                            if (selection.Region.First != 0 || selection.Region.Second != 0)
                             {
-                                builder.Append(string.Concat(" activeCell=\"", StringHelper.ToColumnLetters(selection.Region.Column), (selection.Region.Row + 1).ToString(), "\""));
+                                builder.Append(string.Concat(" activeCell=\"", StringHelper.ToColumnLetters(selection.Region.Second), (selection.Region.First + 1).ToString(), "\""));
                             }
                             if (selection.Index != 0)
                             {

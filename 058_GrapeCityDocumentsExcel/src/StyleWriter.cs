@@ -689,7 +689,7 @@ namespace GrapeCity.Documents.Excel
 
             if ((format.AppliedFlags & StyleParts.Font) == StyleParts.Font && format.Font != null)
             {
-                WriteFontProperties(workbook.RenderContext.qh, format.Font, writer, true, isCell, cellFont);
+                WriteFontProperties(workbook.RenderContext.Layout, format.Font, writer, true, isCell, cellFont);
                 if ((format.Font.Flags & FontParts.Color) == FontParts.Color)
                 {
                     WriteColorProperty(workbook, "foreColor", format.Font.Color, writer, false, false, true);
@@ -742,7 +742,7 @@ namespace GrapeCity.Documents.Excel
 
         internal static void WriteFormatProperties(WorkbookDocument workbook, CellFormat3 sourceFormat, JsonStreamWriter2 writer, bool overGrid = false, bool testStyle = false, IWorksheetStyleData styleData = null)
         {
-            ISheetCore names = workbook.RenderContext.qh;
+            ISheetCore names = workbook.RenderContext.Layout;
             if ((sourceFormat.AppliedFlags & StyleParts.Fill) == StyleParts.Fill && sourceFormat.Fill != null)
             {
                 WriteFill(workbook, sourceFormat.Fill, writer);
@@ -856,7 +856,7 @@ namespace GrapeCity.Documents.Excel
 
         public static void WriteStyleBlock(WorkbookDocument workbook, CellFormat3 format, JsonStreamWriter2 writer, StyleOverride dataFormat = null)
         {
-            ISheetCore names = workbook.RenderContext.qh;
+            ISheetCore names = workbook.RenderContext.Layout;
             writer.WritePropertyName("style");
             writer.StartObject();
             if (format != null)
@@ -1146,7 +1146,7 @@ namespace GrapeCity.Documents.Excel
         public static void WriteColorProperty(WorkbookDocument parentJPO, string name, ExcelColor color, JsonStreamWriter2 jPut, bool mbThemeAsJSON = false,
             bool mbDefaultIsRGB = true, bool mbInStyle = false)
         {
-            ISheetCore names = parentJPO.RenderContext.qh;
+            ISheetCore names = parentJPO.RenderContext.Layout;
             // A theme color is written either as a CSS rgb string resolved through the workbook
             // theme or as a readable name such as "Accent 1 -25". Colors whose kind matches none
             // of these branches write nothing.
@@ -1154,7 +1154,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (mbThemeAsJSON)
                 {
-                    Color2 cRGB = parentJPO.RenderContext.qi.sv.m[(ThemeColor)color.Value];
+                    Color2 cRGB = parentJPO.RenderContext.Styles.ThemeSettings.ColorScheme[(ThemeColor)color.Value];
                     jPut.WriteProperty(name, ToCssRgb(cRGB, color.Tint));
                 }
                 else
@@ -1183,12 +1183,12 @@ namespace GrapeCity.Documents.Excel
         public static void WriteColorFormatProperty(WorkbookDocument parentJPO, string name, IColorFormat color, JsonStreamWriter2 jPut, bool mbThemeAsJSON = false,
             bool mbDefaultIsRGB = true, bool mbInStyle = false)
         {
-            var sheetTheme = parentJPO.RenderContext.qh;
+            var sheetTheme = parentJPO.RenderContext.Layout;
             if (color.ColorType == SolidColorType.Theme)
             {
                 if (mbThemeAsJSON)
                 {
-                    Color2 cRGB = parentJPO.RenderContext.qi.sv.m[color.ObjectThemeColor];
+                    Color2 cRGB = parentJPO.RenderContext.Styles.ThemeSettings.ColorScheme[color.ObjectThemeColor];
                     jPut.WriteProperty(name, ToCssRgb(cRGB, color.TintAndShade));
                 }
                 else
@@ -2592,12 +2592,12 @@ namespace GrapeCity.Documents.Excel
 
         internal static Color2? GetThemeOrRgbColor(Worksheet3 formattingContext, ExcelColor color)
         {
-            ISheetCore names = formattingContext.Workbook2.RenderContext.qh;
+            ISheetCore names = formattingContext.Workbook2.RenderContext.Layout;
             if (color.Kind == ColorKind.Theme)
             {
                 // The tint is applied to every color kind. Automatic and other kinds give null, so
                 // callers must handle a missing color.
-                return ColorScheme2.ApplyTint(formattingContext.Workbook2.RenderContext.qi.sv.m[(ThemeColor)color.Value], color.Tint);
+                return ColorScheme2.ApplyTint(formattingContext.Workbook2.RenderContext.Styles.ThemeSettings.ColorScheme[(ThemeColor)color.Value], color.Tint);
             }
 
             if (color.Kind == ColorKind.RGB)

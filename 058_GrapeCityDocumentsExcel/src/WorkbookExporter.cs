@@ -72,8 +72,8 @@ namespace GrapeCity.Documents.Excel
 			WorkbookExporter.BuildMetadata(workbook);
 			WorkbookRelationshipsWriter.Write(archive, workbook, flag);
 			PackagePartWriter.WriteVbaRelationships(archive, workbook, flag);
-			ThemeXmlWriter.WriteThemePart(archive, workbook.RenderContext.qi.sv);
-			ThemeRelationshipWriter.WriteThemeRelationships(archive, workbook.RenderContext.qi.sv);
+			ThemeXmlWriter.WriteThemePart(archive, workbook.RenderContext.Styles.ThemeSettings);
+			ThemeRelationshipWriter.WriteThemeRelationships(archive, workbook.RenderContext.Styles.ThemeSettings);
 			PersonListWriter.WritePersons(archive, workbook);
 			CommentsPartWriter.WriteComments(archive, workbook);
 			ThreadedCommentsWriter.WriteThreadedComments(archive, workbook);

@@ -341,7 +341,7 @@ namespace GrapeCity.Documents.Excel
             var tableStyles = containerDictionary["Table"];
             var pivotTableStyles = containerDictionary["Pivot"];
 
-            var defaults = book.RenderContext.qh.NameStyleTable.DefaultStyleTable;
+            var defaults = book.RenderContext.Layout.NameStyleTable.DefaultStyleTable;
             string slicerStyleName = defaults.SlicerStyle;
             string tableStyleName = defaults.TableStyle;
             string pivotStyleName = defaults.PivotStyle;
@@ -619,7 +619,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 if ((format.AppliedFlags & StyleParts.Font) == StyleParts.Font && format.Font != null)
                 {
-                    StyleWriter.WriteFontProperties(book.RenderContext.qh, format.Font, writer, true, false, null, false, false);
+                    StyleWriter.WriteFontProperties(book.RenderContext.Layout, format.Font, writer, true, false, null, false, false);
                     if ((format.Font.lzw & FontParts.Color) == FontParts.Color)
                     {
                         StyleWriter.WriteColorProperty(book, "foreColor", format.Font.lzx, writer, false, false, true);
@@ -1454,7 +1454,7 @@ namespace GrapeCity.Documents.Excel
         {
             writer.StartArray();
 
-            ISheetCore styles = book.RenderContext.qh;
+            ISheetCore styles = book.RenderContext.Layout;
 
             for (int n = 0; n < styles.DefaultStyleIndex; n++)
             {
@@ -2016,7 +2016,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     tableStyle = newTableName;
                                 }
-                                book.RenderContext.qh.NameStyleTable.DefaultStyleTable.TableStyle = tableStyle;
+                                book.RenderContext.Layout.NameStyleTable.DefaultStyleTable.TableStyle = tableStyle;
                                 break;
                             }
                         case "slicerStyles":
@@ -2030,7 +2030,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     tableStyle = newTableName;
                                 }
-                                book.RenderContext.qh.NameStyleTable.DefaultStyleTable.SlicerStyle = tableStyle;
+                                book.RenderContext.Layout.NameStyleTable.DefaultStyleTable.SlicerStyle = tableStyle;
                                 break;
                             }
                         case "pivotTableStyles":
@@ -2044,7 +2044,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     tableStyle = newTableName;
                                 }
-                                book.RenderContext.qh.NameStyleTable.DefaultStyleTable.PivotStyle = tableStyle;
+                                book.RenderContext.Layout.NameStyleTable.DefaultStyleTable.PivotStyle = tableStyle;
                                 break;
                             }
                         default:
@@ -2785,7 +2785,7 @@ namespace GrapeCity.Documents.Excel
             {
                 pair.Value.Resolve(namedStyleMap);
             }
-            StyleSheet styleSheet = book.RenderContext.qh as StyleSheet;
+            StyleSheet styleSheet = book.RenderContext.Layout as StyleSheet;
             bool normalReplaced = false;
             CellFormat3 defaultFormat = null;
             foreach (KeyValuePair<string, NamedStyle> pair in namedStyleMap)
@@ -3080,7 +3080,7 @@ namespace GrapeCity.Documents.Excel
                         NamedStyle namedStyle;
                         if (namedStyleMap.TryGetValue(nameInfo.DisplayName, out namedStyle))
                         {
-                            int index = sheet.Workbook2.RenderContext.qh.FindStyleFormatIndex(namedStyle.basedOnName);
+                            int index = sheet.Workbook2.RenderContext.Layout.FindStyleFormatIndex(namedStyle.basedOnName);
                             // Index 0 is the Normal format and is not assigned here.
                             if (index > 0)
                                 namedStyle.styleResult.StyleId = index;

@@ -243,7 +243,7 @@ namespace GrapeCity.Documents.Excel
             var parts = new List<PackageEntry>();
 
             parts.Add(new PackageEntry("workbook", new WorkbookPartWriter(author, optimizationContext)));
-            parts.Add(new PackageEntry("theme", new ThemePartWriter(author.RenderContext.qi.sv)));
+            parts.Add(new PackageEntry("theme", new ThemePartWriter(author.RenderContext.Styles.ThemeSettings)));
             parts.Add(new PackageEntry("styles", new StylesheetWriter(author, optimizationContext)));
             if (options.IncludeStyles)
             {

@@ -37,8 +37,8 @@ namespace GrapeCity.Documents.Excel
 				XmlSignatureReader.VerifySignatures(archive, stream, workbook);
 				if (options.HasStyle)
 				{
-					ThemePartReader.ReadTheme(archive, workbook.RenderContext.qi);
-					StylesheetReader.ReadStylesheet(archive, workbook.RenderContext.qh);
+					ThemePartReader.ReadTheme(archive, workbook.RenderContext.Styles);
+					StylesheetReader.ReadStylesheet(archive, workbook.RenderContext.Layout);
 				}
 				RichValueReader.LoadRichValues(archive, workbook);
 				MetadataReader.LoadMetadata(archive, workbook);

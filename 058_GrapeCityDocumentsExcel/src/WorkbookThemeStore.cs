@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel
       }
 
       // Nothing is written until the workbook model holds a theme settings container.
-      var xl = _workbook.WorkbookModel.RenderContext.qi;
+      var xl = _workbook.WorkbookModel.RenderContext.Styles;
       if (xl != null && theme != null)
       {
         _workbookTheme = (Theme)theme;
@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Excel
         return _workbookTheme;
       }
 
-      var xl = _workbook.WorkbookModel.RenderContext.qi;
+      var xl = _workbook.WorkbookModel.RenderContext.Styles;
       _workbookTheme = (Theme)Themes.FromDefinition(xl.ThemeSettings);
       _workbookTheme.OwnerWorkbook = _workbook;
       _workbookTheme.IsBuiltIn = xl.ThemeSettings.IsBuiltIn;

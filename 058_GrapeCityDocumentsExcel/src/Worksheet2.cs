@@ -1940,7 +1940,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     string GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeFontName(ThemeFont a)
     {
-        return Book.WorkbookModel.RenderContext.qi.sv.n[a, Book];
+        return Book.WorkbookModel.RenderContext.Styles.ThemeSettings.FontScheme[a, Book];
     }
 
     ActiveHost GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeInfo()
@@ -2846,7 +2846,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         // temporary workbook is taken over.
         if (index == 0)
         {
-            model.RenderContext.qi.sv = workbook.WorkbookModel.RenderContext.qi.sv;
+            model.RenderContext.Styles.ThemeSettings = workbook.WorkbookModel.RenderContext.Styles.ThemeSettings;
         }
         if (num)
         {
@@ -2885,7 +2885,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     private void AddNormalStyle(Workbook a)
     {
-        ISheetCore styles = a.WorkbookModel.RenderContext.qh;
+        ISheetCore styles = a.WorkbookModel.RenderContext.Layout;
         if (styles.LastColumn <= 0)
         {
             return;

@@ -503,7 +503,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (excelColor.Kind == ColorKind.Theme)
                 {
-                    result = ColorScheme2.ApplyTint(this.Workbook2.RenderContext.Styles.sv.m[(ThemeColor)excelColor.Value], excelColor.Tint).j();
+                    result = ColorScheme2.ApplyTint(this.Workbook2.RenderContext.Styles.ThemeSettings.ColorScheme[(ThemeColor)excelColor.Value], excelColor.Tint).j();
                 }
                 else if (excelColor.Kind == ColorKind.RGB)
                 {
@@ -732,7 +732,7 @@ namespace GrapeCity.Documents.Excel
 
         string GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeFontName(ThemeFont font)
         {
-            return this.Workbook2.RenderContext.Styles.sv.n[font, this.Workbook2];
+            return this.Workbook2.RenderContext.Styles.ThemeSettings.FontScheme[font, this.Workbook2];
         }
 
         ActiveHost GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeInfo()

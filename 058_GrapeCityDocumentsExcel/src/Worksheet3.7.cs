@@ -598,7 +598,7 @@ namespace GrapeCity.Documents.Excel
       }
     }
 
-    public int ResolveFormat(int i, object b) => this.Workbook2.RenderContext.qh.MapColumnStyleIndex(i, (ISheetCore) b);
+    public int ResolveFormat(int i, object b) => this.Workbook2.RenderContext.Layout.MapColumnStyleIndex(i, (ISheetCore) b);
 
     /// <summary>
     /// The getter and setter cross-wire to the opposite maps on qh; callers here only create and
@@ -606,14 +606,14 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     public Dictionary<int, int> RowIndexMap
     {
-      get => this.Workbook2.RenderContext.qh.ColumnIndexMap;
-      set => this.Workbook2.RenderContext.qh.ColumnIndexMap = value;
+      get => this.Workbook2.RenderContext.Layout.ColumnIndexMap;
+      set => this.Workbook2.RenderContext.Layout.ColumnIndexMap = value;
     }
 
     public Dictionary<int, int> ColumnIndexMap
     {
-      get => this.Workbook2.RenderContext.qh.RowIndexMap;
-      set => this.Workbook2.RenderContext.qh.RowIndexMap = value;
+      get => this.Workbook2.RenderContext.Layout.RowIndexMap;
+      set => this.Workbook2.RenderContext.Layout.RowIndexMap = value;
     }
 
     public Dictionary<string, string> sharedStrings

@@ -247,16 +247,16 @@ namespace GrapeCity.Documents.Excel
 										ReadCustomSheetViews(sheet, relations, reader, pageSetupRelations);
 										break;
 									case "printOptions":
-										sheet.PageSetup.wu = ReadPrintOptions(reader);
+										sheet.PageSetup.Margins = ReadPrintOptions(reader);
 										break;
 									case "pageMargins":
-										sheet.PageSetup.wv = ReadPageMargins(reader);
+										sheet.PageSetup.HeaderFooter2 = ReadPageMargins(reader);
 										break;
 									case "pageSetup":
-										sheet.PageSetup.ww = ReadPageSetup(reader, relations, pageSetupRelations);
+										sheet.PageSetup.Setup = ReadPageSetup(reader, relations, pageSetupRelations);
 										break;
 									case "headerFooter":
-										sheet.PageSetup.wx = ReadHeaderFooter(reader);
+										sheet.PageSetup.HeaderFooter = ReadHeaderFooter(reader);
 										break;
 									case "rowBreaks":
 										sheet.PageSetup.wz = ReadPageBreaks(reader);

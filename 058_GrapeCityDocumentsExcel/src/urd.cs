@@ -636,7 +636,7 @@ namespace GrapeCity.Documents.Excel
         public RunFont(Workbook workbook, List<FontStyle2> styles)
         {
             this.workbook = workbook;
-            themeProvider = workbook.WorkbookModel.RenderContext.qi;
+            themeProvider = workbook.WorkbookModel.RenderContext.Styles;
             this.styles = styles;
         }
 

@@ -1556,14 +1556,14 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 RangeMap<Double> x = null;
                 RangeMap<Double> y = null;
-                if (sheet.PageSetup.ww != null)
+                if (sheet.PageSetup.Setup != null)
                 {
-                    if (sheet.PageSetup.ww.v)
+                    if (sheet.PageSetup.Setup.v)
                     {
                         x = sheet.ColumnAxis.SizeRuns.Clone();
                     }
 
-                    if (sheet.PageSetup.ww.u)
+                    if (sheet.PageSetup.Setup.u)
                     {
                         y = sheet.ColumnAxis2.SizeRuns.Clone();
                     }
