@@ -659,7 +659,7 @@ namespace GrapeCity.Documents.Excel
 				}
 			}
 
-			sheet.Shapes2.kq.Add(validation);
+			sheet.Shapes2.Rules.Add(validation);
 		}
 
 		/// <summary>
@@ -900,9 +900,9 @@ namespace GrapeCity.Documents.Excel
 		internal static Tuple<int, int> GetMaxCellBounds(Worksheet3 sheet) {
 			var maxRow = 0;
 			var maxColumn = 0;
-			if (sheet.Shapes2 != null && sheet.Shapes2.kq != null)
+			if (sheet.Shapes2 != null && sheet.Shapes2.Rules != null)
 			{
-				foreach (var item in sheet.Shapes2.kq)
+				foreach (var item in sheet.Shapes2.Rules)
 				{
 					// Max throws on an empty sequence, so every validation here must have at least
 					// one range.

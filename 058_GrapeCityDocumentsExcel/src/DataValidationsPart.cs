@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
 
             writer.IsInline = IsVisible;
 
-            var dataValidations = worksheet.Shapes2.kq;
+            var dataValidations = worksheet.Shapes2.Rules;
             if (dataValidations != null && dataValidations.Count > 0)
             {
                 writer.WriteStartElement();

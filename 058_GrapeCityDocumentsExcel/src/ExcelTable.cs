@@ -315,7 +315,7 @@ namespace GrapeCity.Documents.Excel
             if (delta > 0)
             {
                 CellRange4 bodyRange = CoreTable.DataBodyRange;
-                foreach (DataValidation3 validation in Context.Core.Shapes2.kq)
+                foreach (DataValidation3 validation in Context.Core.Shapes2.Rules)
                     foreach (CellRange4 dfs in validation.Range2.ToSet().EnumerateRegions())
                     {
                         if (dfs.FirstRow != bodyRange.FirstRow || dfs.EndRow != bodyRange.EndRow ||

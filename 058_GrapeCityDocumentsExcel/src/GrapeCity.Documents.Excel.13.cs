@@ -179,7 +179,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         break;
                     }
-                    foreach (DataValidation3 validation in this.Shapes2.kq)
+                    foreach (DataValidation3 validation in this.Shapes2.Rules)
                     {
                         foreach (CellRange4 area in validation.Range2.ToSet().EnumerateRegions())
                         {

@@ -1214,7 +1214,7 @@ namespace GrapeCity.Documents.Excel
 					break;
 				}
 			}
-			worksheet.Shapes2.kq.Add(item);
+			worksheet.Shapes2.Rules.Add(item);
 		}
 		private static List<CellRange4> ReadCondition(DataValidation3 validation, JsonReaderBase reader, out bool? ignoreBlank)
 		{

@@ -448,7 +448,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     writer.WriteProperty("ySplit", this.view.PaneState.YSplit);
                 }
-                writer.WriteAttribute("topLeftCell", new CellRange4(this.view.PaneState.TopLeftCell.Row, this.view.PaneState.TopLeftCell.Column, 1, 1).ToString());
+                writer.WriteAttribute("topLeftCell", new CellRange4(this.view.PaneState.Anchor.First, this.view.PaneState.Anchor.Second, 1, 1).ToString());
                 if (this.view.PaneState.ActivePane != PaneRegion.TopLeft)
                 {
                     writer.WriteAttribute("activePane", StringHelper.ToCamelCase(this.view.PaneState.ActivePane.ToString()));

@@ -392,7 +392,7 @@ namespace GrapeCity.Documents.Excel
                 slicerClipRange = rangeInWsRows.Value;
 
             foreach (DataValidation3 slicer in ((Worksheet3) ws.Core).Shapes2
-                .kq)
+                .Rules)
             {
                 if (slicer.HasIcon && slicer.Icon.f == HighlightType.icon && slicer.Icon.e == ArrowPosition.OutsideRight)
                 {

@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Excel
                 StyleRecord bs = namedStyles[idx];
                 // Throws KeyNotFoundException if a named style points at a record position outside
                 // the reserved range.
-                var intValue = dict[bs.b];
+                var intValue = dict[bs.XfId];
                 // When several named styles resolve to the same reserved index, only the first one
                 // in record order keeps a name entry. Later ones are skipped.
                 if (!intSet.Contains(intValue))
@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Excel
                     intSet.Add(intValue);
                     // Uses the indexer, so a repeated name with a different index replaces the
                     // earlier entry.
-                    namedStyleIndexes[bs.a] = intValue;
+                    namedStyleIndexes[bs.Name] = intValue;
                 }
             }
             Converters.Plain.u = namedStyleIndexes;

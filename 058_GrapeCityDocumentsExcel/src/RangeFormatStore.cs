@@ -1909,9 +1909,9 @@ namespace GrapeCity.Documents.Excel
             }
             for (int j = 0; j < Formats.DefaultStyleIndex; j++)
             {
-                if (Formats.NamedStyles[j].b == common)
+                if (Formats.NamedStyles[j].XfId == common)
                 {
-                    return Formats.NamedStyles[j].a;
+                    return Formats.NamedStyles[j].Name;
                 }
             }
             return null;

@@ -444,7 +444,7 @@ namespace GrapeCity.Documents.Excel
                     // still read so that the reader stays in position.
                     var validation = DataValidationSerializer.ReadValidation(null, reader);
                     if (validation != null && !HasFilterState())
-                        sheet.Shapes2.kq.Add(validation);
+                        sheet.Shapes2.Rules.Add(validation);
                 }
             }
         }

@@ -144,9 +144,9 @@ namespace GrapeCity.Documents.Excel
                 // making Add throw.
                 foreach (var style in System.Linq.Enumerable.Take(sheet.NamedStyles, sheet.DefaultStyleIndex))
                 {
-                    if (!(this.NamedFormats.ContainsKey(style.a)))
+                    if (!(this.NamedFormats.ContainsKey(style.Name)))
                     {
-                        this.NamedFormats.Add(style.a, style);
+                        this.NamedFormats.Add(style.Name, style);
                     };
                 }
             };

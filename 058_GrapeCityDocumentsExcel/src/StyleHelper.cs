@@ -247,9 +247,9 @@ namespace GrapeCity.Documents.Excel
             {
                 StyleRecord copy = record;
                 // Ids not in the map are kept as they are.
-                if (styleFormatMap.TryGetValue(record.b, out int mapped))
+                if (styleFormatMap.TryGetValue(record.XfId, out int mapped))
                 {
-                    copy.b = mapped;
+                    copy.XfId = mapped;
                 }
 
                 sheet.AddNamedStyleRecord(copy);

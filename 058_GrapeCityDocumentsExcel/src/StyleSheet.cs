@@ -966,7 +966,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (NamedStyleIndices != null && NamedStyleIndices.TryGetValue(name, out int num))
             {
-                xfid = NamedStyles[num].b;
+                xfid = NamedStyles[num].XfId;
             }
             if (xfid >= 0)
             {
@@ -982,9 +982,9 @@ namespace GrapeCity.Documents.Excel
             xfmt = ToStyleFormat(clonedStyle);
             AddStyleFormat(xfmt);
             var record = CreateNamedStyleRecord(clonedStyle);
-            record.b = styleFormatCount - 1;
+            record.XfId = styleFormatCount - 1;
             AddNamedStyleRecord(record);
-            xfid = record.b;
+            xfid = record.XfId;
             return true;
         }
 
@@ -1001,7 +1001,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (t.c == ct)
                     {
-                        num = t.b;
+                        num = t.XfId;
                         break;
                     }
                 }
@@ -1020,9 +1020,9 @@ namespace GrapeCity.Documents.Excel
             xfmt = ToStyleFormat(n);
             AddStyleFormat(xfmt);
             StyleRecord record = CreateNamedStyleRecord(n);
-            record.b = styleFormatCount - 1;
+            record.XfId = styleFormatCount - 1;
             AddNamedStyleRecord(record);
-            num = record.b;
+            num = record.XfId;
             return true;
         }
 
@@ -1181,7 +1181,7 @@ namespace GrapeCity.Documents.Excel
             {
                 AddStyleFormat(ToStyleFormat(style));
                 StyleRecord record = CreateNamedStyleRecord(style);
-                record.b = styleFormatCount - 1;
+                record.XfId = styleFormatCount - 1;
                 AddNamedStyleRecord(record);
             }
             return true;
@@ -1207,7 +1207,7 @@ namespace GrapeCity.Documents.Excel
                 NamedStyleMap.Add(s.Name, s);
                 AddStyleFormat(ToStyleFormat(s));
                 var record = CreateNamedStyleRecord(s);
-                record.b = styleFormatCount - 1;
+                record.XfId = styleFormatCount - 1;
                 AddNamedStyleRecord(record);
             }
         }
@@ -1216,7 +1216,7 @@ namespace GrapeCity.Documents.Excel
         {
             return new StyleRecord
             {
-                a = style.Name,
+                Name = style.Name,
                 c = style.NumberFormatId,
                 d = style.IsHidden,
                 e = style.IsLocked
@@ -1317,8 +1317,8 @@ namespace GrapeCity.Documents.Excel
             AddStyleFormat(ToStyleFormat(style));
             StyleRecord item = new StyleRecord
             {
-                a = style.Name,
-                b = styleFormatCount - 1,
+                Name = style.Name,
+                XfId = styleFormatCount - 1,
                 c = style.NumberFormatId,
                 e = true
             };
@@ -1345,7 +1345,7 @@ namespace GrapeCity.Documents.Excel
                 int num2;
                 if (NamedStyleIndices.TryGetValue(name, out num2))
                 {
-                    num = NamedStyles[num2].b;
+                    num = NamedStyles[num2].XfId;
                     if (NamedStyles[num2].c < 0)
                     {
                         for (int i = num2; i < namedStyleCount - 1; i++)
@@ -1368,7 +1368,7 @@ namespace GrapeCity.Documents.Excel
                     bool flag2 = false;
                     for (int i = 0; i < DefaultStyleIndex; i++)
                     {
-                        if (NamedStyles[i].b == num)
+                        if (NamedStyles[i].XfId == num)
                         {
                             flag2 = true;
                             break;
@@ -1455,9 +1455,9 @@ namespace GrapeCity.Documents.Excel
             int num2;
             if (NamedStyleIndices.TryGetValue(name, out num2))
             {
-                num = NamedStyles[num2].b;
+                num = NamedStyles[num2].XfId;
                 NamedStyles[num2] = CreateNamedStyleRecord(xfmt);
-                NamedStyles[num2].b = num;
+                NamedStyles[num2].XfId = num;
             }
             if (num < 0)
             {
@@ -1465,7 +1465,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     AddStyleFormat(ToStyleFormat(xfmt));
                     var record = CreateNamedStyleRecord(xfmt);
-                    record.b = styleFormatCount - 1;
+                    record.XfId = styleFormatCount - 1;
                     AddNamedStyleRecord(record);
                 }
                 return;
@@ -2503,7 +2503,7 @@ namespace GrapeCity.Documents.Excel
                 NamedStyles[0] = xf;
                 namedStyleCount = 1;
                 NamedStyleIndices = new Dictionary<string, int>();
-                NamedStyleIndices.Add(xf.a, 0);
+                NamedStyleIndices.Add(xf.Name, 0);
                 return;
             }
             if (namedStyleCount == NamedStyles.Length)
@@ -2511,7 +2511,7 @@ namespace GrapeCity.Documents.Excel
                 NamedStyles = ArrayExtensions.Resize<StyleRecord>(NamedStyles, int.MaxValue, 0);
             }
             NamedStyles[namedStyleCount] = xf;
-            NamedStyleIndices.Add(xf.a, namedStyleCount);
+            NamedStyleIndices.Add(xf.Name, namedStyleCount);
             namedStyleCount++;
         }
 
@@ -2520,11 +2520,11 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void UpdateNamedStyleRecord(StyleRecord xf)
         {
-            if (NamedStyleIndices.ContainsKey(xf.a))
+            if (NamedStyleIndices.ContainsKey(xf.Name))
             {
                 for (int i = 0; i < DefaultStyleIndex; i++)
                 {
-                    if (NamedStyles[i].a == xf.a)
+                    if (NamedStyles[i].Name == xf.Name)
                     {
                         NamedStyles[i] = xf;
                         break;
@@ -2803,20 +2803,20 @@ namespace GrapeCity.Documents.Excel
                 for (int i = 0; i < namedStyleCount; i++)
                 {
                     var record = NamedStyles[i];
-                    if (record.b == oldStyleFormatId)
+                    if (record.XfId == oldStyleFormatId)
                     {
                         record.c = -1;
                         record.d = false;
-                        record.b = key.NumFormatId;
-                        record.a = book.MakeUniqueStyleName(record.a);
-                        if (string.Equals(record.a, styleName, StringComparison.InvariantCultureIgnoreCase))
+                        record.XfId = key.NumFormatId;
+                        record.Name = book.MakeUniqueStyleName(record.Name);
+                        if (string.Equals(record.Name, styleName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             record.c = HyperlinkStyleId;
                         }
                         book.AddNamedStyleRecord(record);
 
-                        if (!book.NamedStyleMap.ContainsKey(record.a) && NamedStyleMap.ContainsKey(record.a))
-                            book.NamedStyleMap.Add(record.a, NamedStyleMap[record.a].Copy());
+                        if (!book.NamedStyleMap.ContainsKey(record.Name) && NamedStyleMap.ContainsKey(record.Name))
+                            book.NamedStyleMap.Add(record.Name, NamedStyleMap[record.Name].Copy());
                         break;
                     }
                 }
@@ -2928,8 +2928,8 @@ namespace GrapeCity.Documents.Excel
                     if (NamedStyles[i].c >= 0)
                     {
                         var style = builtinStylesById[NamedStyles[i].c];
-                        NamedStyles[i].a = style.Name;
-                        int xfid = NamedStyles[i].b;
+                        NamedStyles[i].Name = style.Name;
+                        int xfid = NamedStyles[i].XfId;
                         StyleFormats[xfid] = ToStyleFormat(style);
                     }
                 }

@@ -448,21 +448,21 @@ namespace GrapeCity.Documents.Excel
                     StyleRecord style = styles[i];
                     // usedStyleFormats is read only when removeUnused is true. In that case it is
                     // non-null, because both come from IsResizable.
-                    if (removeUnused && (style.b >= usedStyleFormats.Length || !usedStyleFormats[style.b]))
+                    if (removeUnused && (style.XfId >= usedStyleFormats.Length || !usedStyleFormats[style.XfId]))
                     {
                         continue;
                     }
                     writer.WriteStartElement("cellStyle");
-                    writer.WriteAttributeString("name", style.a);
+                    writer.WriteAttributeString("name", style.Name);
                     if (removeUnused)
                     {
                         // Every style that reaches this point passed the used check, so its b
                         // value is always a key of the map.
-                        writer.WriteAttributeString("xfId", styleFormatMap[style.b].ToString(InvariantFormats.e));
+                        writer.WriteAttributeString("xfId", styleFormatMap[style.XfId].ToString(InvariantFormats.e));
                     }
                     else
                     {
-                        writer.WriteAttributeString("xfId", style.b.ToString(InvariantFormats.e));
+                        writer.WriteAttributeString("xfId", style.XfId.ToString(InvariantFormats.e));
                     }
                     // A negative c marks a style with no builtinId, so the attribute is skipped.
                     if (style.c >= 0)

@@ -1726,7 +1726,7 @@ namespace GrapeCity.Documents.Excel
       for (int index = 0; index < count; ++index)
       {
         Worksheet3 sheet = this.Sheets[index];
-        IList<DataValidation3> mu = sheet.Shapes2.kq;
+        IList<DataValidation3> mu = sheet.Shapes2.Rules;
         if (mu.Count != 0 && mu != null)
         {
           foreach (DataValidation3 validation in (IEnumerable<DataValidation3>) mu)

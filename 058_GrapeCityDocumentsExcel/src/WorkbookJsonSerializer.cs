@@ -1461,8 +1461,8 @@ namespace GrapeCity.Documents.Excel
                 StyleRecord info = styles.NamedStyles[n];
                 // Only the named styles before DefaultStyleIndex are written. Each one is resolved
                 // against the style sheet and has all features marked.
-                FormatRecord style = styles.StyleFormats[info.b].Resolve(styles as StyleSheet);
-                style.Name = info.a;
+                FormatRecord style = styles.StyleFormats[info.XfId].Resolve(styles as StyleSheet);
+                style.Name = info.Name;
                 style.Format.SetAllFeatures();
                 StyleWriter.WriteStyleRecord(book, style, writer, null, null);
             }
@@ -1573,7 +1573,7 @@ namespace GrapeCity.Documents.Excel
 
             foreach (Worksheet3 sheet in book.Sheets)
             {
-                foreach (DataValidation3 validation in sheet.Shapes2.kq)
+                foreach (DataValidation3 validation in sheet.Shapes2.Rules)
                 {
                     List<string> strings = validation.GetFormulaTexts(sheet);
                     if (strings != null && strings.Count > 0)
@@ -2890,7 +2890,7 @@ namespace GrapeCity.Documents.Excel
                         StyleRecord styleRecord = styleSheet.CreateNamedStyleRecord(record);
                         // The new named style points at the style format just appended, which is
                         // the last one.
-                        styleRecord.b = styleSheet.StyleFormatCount - 1;
+                        styleRecord.XfId = styleSheet.StyleFormatCount - 1;
                         styleSheet.AddNamedStyleRecord(styleRecord);
                         styleSheet.NamedStyleMap[namedStyle.styleName] = record;
                     }
@@ -3117,7 +3117,7 @@ namespace GrapeCity.Documents.Excel
                             if (namedStyle.userData != null)
                             {
                                 DataValidation3 exist = null;
-                                foreach (DataValidation3 r in sheet.Shapes2.kq)
+                                foreach (DataValidation3 r in sheet.Shapes2.Rules)
                                 {
                                     if (r.Equals(namedStyle.userData))
                                     {
@@ -3130,7 +3130,7 @@ namespace GrapeCity.Documents.Excel
                                 if (exist == null)
                                 {
                                     ((DataValidation3)namedStyle.userData).Range2 = RangeList.FromSet(loc);
-                                    sheet.Shapes2.kq.Add(namedStyle.userData as DataValidation3);
+                                    sheet.Shapes2.Rules.Add(namedStyle.userData as DataValidation3);
                                 }
                                 else
                                 {

@@ -185,29 +185,29 @@ namespace GrapeCity.Documents.Excel
             ref var styleNormal = ref style.NamedStyles[0];
             // Entry 0 is kept when its b is 0; otherwise the first entry with b 0 wins, or else
             // the lowest b seen.
-            if (styleNormal.b != 0)
+            if (styleNormal.XfId != 0)
             {
-                var builtinId = styleNormal.b;
+                var builtinId = styleNormal.XfId;
                 // Scans no further than DefaultStyleIndex, and never past the array end.
                 var length = Math.Min(style.DefaultStyleIndex, style.NamedStyles.Length);
                 for (var i = 0; i < length; i++)
                 {
                     ref var f = ref style.NamedStyles[i];
-                    if (f.b == 0)
+                    if (f.XfId == 0)
                     {
                         styleNormal = f;
                         break;
                     }
 
-                    if (f.b < builtinId)
+                    if (f.XfId < builtinId)
                     {
-                        builtinId = f.b;
+                        builtinId = f.XfId;
                         styleNormal = f;
                     }
                 }
             }
 
-            var styleName = styleNormal.a;
+            var styleName = styleNormal.Name;
             // A name missing from the map, a null entry or an empty map all give every part
             // applied.
             if (style.NamedStyleMap == null || style.NamedStyleMap.Count < 1)

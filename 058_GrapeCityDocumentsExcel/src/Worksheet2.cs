@@ -1925,7 +1925,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal IList<DataValidation3> GetValidations()
     {
-        return core.Shapes2.kq;
+        return core.Shapes2.Rules;
     }
 
     internal void ResizeColumn(int a, int b)

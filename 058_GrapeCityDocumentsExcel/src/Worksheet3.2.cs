@@ -935,12 +935,12 @@ namespace GrapeCity.Documents.Excel
                     // row is capped at 1048575.
                     if (row < view.PaneState.SplitRow)
                         view.PaneState.SplitRow += count;
-                    if (row < view.PaneState.TopLeftCell.First)
+                    if (row < view.PaneState.Anchor.First)
                     {
-                        view.PaneState.TopLeftCell = new IntPair
+                        view.PaneState.Anchor = new IntPair
                         {
-                            First = Math.Min(view.PaneState.TopLeftCell.First + count, 1048575),
-                            Second = view.PaneState.TopLeftCell.Second
+                            First = Math.Min(view.PaneState.Anchor.First + count, 1048575),
+                            Second = view.PaneState.Anchor.Second
                         };
                     }
                 }
@@ -1023,15 +1023,15 @@ namespace GrapeCity.Documents.Excel
                         if (view.PaneState.SplitRow <= 0)
                             view.PaneState.SplitRow = 1;
                     }
-                    if (row < view.PaneState.TopLeftCell.First)
+                    if (row < view.PaneState.Anchor.First)
                     {
                         // The top-left row moves up by the deleted rows above it and never goes
                         // below 1.
-                        int removed = Math.Min(view.PaneState.TopLeftCell.First, row + count) - row;
-                        view.PaneState.TopLeftCell = new IntPair
+                        int removed = Math.Min(view.PaneState.Anchor.First, row + count) - row;
+                        view.PaneState.Anchor = new IntPair
                         {
-                            First = Math.Max(view.PaneState.TopLeftCell.First - removed, 1),
-                            Second = view.PaneState.TopLeftCell.Second
+                            First = Math.Max(view.PaneState.Anchor.First - removed, 1),
+                            Second = view.PaneState.Anchor.Second
                         };
                     }
                 }
@@ -1090,12 +1090,12 @@ namespace GrapeCity.Documents.Excel
                     // capped at 16383.
                     if (column < view.PaneState.SplitColumn)
                         view.PaneState.SplitColumn += count;
-                    if (column < view.PaneState.TopLeftCell.Second)
+                    if (column < view.PaneState.Anchor.Second)
                     {
-                        view.PaneState.TopLeftCell = new IntPair
+                        view.PaneState.Anchor = new IntPair
                         {
-                            First = view.PaneState.TopLeftCell.First,
-                            Second = Math.Min(view.PaneState.TopLeftCell.Second + count, 16383)
+                            First = view.PaneState.Anchor.First,
+                            Second = Math.Min(view.PaneState.Anchor.Second + count, 16383)
                         };
                     }
                 }
