@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Excel
 		/// </summary>
 		public IFont Font
 		{
-			get { return this.font ?? (font = new FontFormat(this, this.range.OwnerSheet.bw_)); }
+			get { return this.font ?? (font = new FontFormat(this, this.range.OwnerSheet.Book)); }
 		}
 
 		/// <summary>
@@ -166,43 +166,43 @@ namespace GrapeCity.Documents.Excel
 
 		public WorkbookContext3 Worksheet
 		{
-			get { return this.range.OwnerSheet.bw_; }
+			get { return this.range.OwnerSheet.Book; }
 		}
 
 		private BorderEdge GetVisibleBorder(int row, int column, BordersIndex index)
 		{
 			// Inside a hidden row or column the edge is reported as stored, without borrowing from
 			// a neighbouring visible cell.
-			if (range.OwnerSheet.bz_.GetRowHiddenState(row, 1) == true || range.OwnerSheet.bz_.GetColumnHiddenState(column, 1) == true)
+			if (range.OwnerSheet.Core.GetRowHiddenState(row, 1) == true || range.OwnerSheet.Core.GetColumnHiddenState(column, 1) == true)
 				return this.ToBorderEdge(this.GetBorderLine(row, column, index));
 
 			BorderLine2 line = this.GetBorderLine(row, column, index);
 
 			// A left edge next to hidden columns also shows the right edge of the nearest visible
 			// column before them; the heavier of the two lines wins through BorderLine2.Max.
-			if (index == BordersIndex.EdgeLeft && column > 0 && range.OwnerSheet.bz_.GetColumnHiddenState(column - 1, 1) == true)
+			if (index == BordersIndex.EdgeLeft && column > 0 && range.OwnerSheet.Core.GetColumnHiddenState(column - 1, 1) == true)
 			{
-				var visibleColumn = ((Worksheet3)range.OwnerSheet.bz_).ColumnAxis2.bn(column - 1);
+				var visibleColumn = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis2.bn(column - 1);
 				// A negative result means no visible column exists on that side, so only the
 				// cell's own line is kept.
 				if (visibleColumn >= 0)
 					line = BorderLine2.Max(line, this.GetBorderLine(row, visibleColumn, BordersIndex.EdgeRight));
 			}
-			else if (index == BordersIndex.EdgeRight && column < 16384 && range.OwnerSheet.bz_.GetColumnHiddenState(column + 1, 1) == true)
+			else if (index == BordersIndex.EdgeRight && column < 16384 && range.OwnerSheet.Core.GetColumnHiddenState(column + 1, 1) == true)
 			{
-				var visibleColumn = ((Worksheet3)range.OwnerSheet.bz_).ColumnAxis2.bm(column + 1);
+				var visibleColumn = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis2.bm(column + 1);
 				if (visibleColumn >= 0)
 					line = BorderLine2.Max(line, this.GetBorderLine(row, visibleColumn, BordersIndex.EdgeLeft));
 			}
-			else if (index == BordersIndex.EdgeTop && row > 0 && range.OwnerSheet.bz_.GetRowHiddenState(row - 1, 1) == true)
+			else if (index == BordersIndex.EdgeTop && row > 0 && range.OwnerSheet.Core.GetRowHiddenState(row - 1, 1) == true)
 			{
-				var visibleRow = ((Worksheet3)range.OwnerSheet.bz_).ColumnAxis.bn(row - 1);
+				var visibleRow = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis.bn(row - 1);
 				if (visibleRow >= 0)
 					line = BorderLine2.Max(line, this.GetBorderLine(visibleRow, column, BordersIndex.EdgeBottom));
 			}
-			else if (index == BordersIndex.EdgeBottom && column < 1048576 && range.OwnerSheet.bz_.GetRowHiddenState(row + 1, 1) == true)
+			else if (index == BordersIndex.EdgeBottom && column < 1048576 && range.OwnerSheet.Core.GetRowHiddenState(row + 1, 1) == true)
 			{
-				var visibleRow = ((Worksheet3)range.OwnerSheet.bz_).ColumnAxis.bm(row + 1);
+				var visibleRow = ((Worksheet3)range.OwnerSheet.Core).ColumnAxis.bm(row + 1);
 				if (visibleRow >= 0)
 					line = BorderLine2.Max(line, this.GetBorderLine(visibleRow, column, BordersIndex.EdgeTop));
 			}
@@ -224,24 +224,24 @@ namespace GrapeCity.Documents.Excel
 				// Only the first column of a merged area has a left edge; other columns return
 				// null.
 				if (column == cell.Column)
-					line = ((Worksheet3)range.OwnerSheet.bz_).GetVerticalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row, column);
+					line = ((Worksheet3)range.OwnerSheet.Core).GetVerticalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row, column);
 			}
 			else if (index == BordersIndex.EdgeRight)
 			{
 				// EndColumn is exclusive, so the last column of the area is EndColumn - 1. For a
 				// merge over columns 2 to 4, EndColumn is 5 and only column 4 has a right edge.
 				if (column == cell.EndColumn - 1)
-					line = ((Worksheet3)range.OwnerSheet.bz_).GetVerticalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row, column + 1);
+					line = ((Worksheet3)range.OwnerSheet.Core).GetVerticalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row, column + 1);
 			}
 			else if (index == BordersIndex.EdgeTop)
 			{
 				if (row == cell.FirstRow)
-					line = ((Worksheet3)range.OwnerSheet.bz_).GetHorizontalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row, column);
+					line = ((Worksheet3)range.OwnerSheet.Core).GetHorizontalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row, column);
 			}
 			else if (index == BordersIndex.EdgeBottom)
 			{
 				if (row == cell.EndRow - 1)
-					line = ((Worksheet3)range.OwnerSheet.bz_).GetHorizontalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row + 1, column);
+					line = ((Worksheet3)range.OwnerSheet.Core).GetHorizontalBorderSegments(new CellRange4(row, column, 1, 1), false).b(row + 1, column);
 			}
 			return line;
 		}
@@ -356,7 +356,7 @@ namespace GrapeCity.Documents.Excel
 		public void SaveFormatTo(BorderEdges edges)
 		{
 			// This passes cachedFormat, which stays null until GetFormat has been called.
-			range.OwnerSheet.bw_.WorkbookModel.iv.ajh(edges, cachedFormat);
+			range.OwnerSheet.Book.WorkbookModel.iv.ajh(edges, cachedFormat);
 		}
 
 		public Color2 GetColor(ExcelColor color)
@@ -365,7 +365,7 @@ namespace GrapeCity.Documents.Excel
 				return Color2.b(color.Value);
 
 			if (this.range != null)
-				return this.range.OwnerSheet.bw_.GetFontInfo(color);
+				return this.range.OwnerSheet.Book.GetFontInfo(color);
 
 			return new Color2();
 		}
@@ -712,7 +712,7 @@ namespace GrapeCity.Documents.Excel
 			if (!(this.source is RangeStyleTarget))
 				return;
 			var target = ((RangeStyleTarget)this.source).Range;
-			Worksheet3 sheet = (Worksheet3)target.OwnerSheet.bz_;
+			Worksheet3 sheet = (Worksheet3)target.OwnerSheet.Core;
 			// The rows are switched to automatic height unless they already report a height state;
 			// a null state counts as automatic.
 			var autoHeight = !sheet.ColumnAxis.WrapRuns.c(target.Row, target.RowCount) ?? true;

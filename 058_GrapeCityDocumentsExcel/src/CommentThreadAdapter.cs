@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel
                 string d = _x.DisplayName;
                 // The author is looked up in the workbook's shared entry cache by the stored
                 // display name.
-                return new AuthorAdapter(((WorkbookDocument)_ss.Book.v_).Cache.FindEntry(d));
+                return new AuthorAdapter(((WorkbookDocument)_ss.Book.WorkbookModel).Cache.FindEntry(d));
             }
         }
         public DateTime Date
@@ -219,9 +219,9 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void RemoveCommentId(string id)
         {
-            for (int n = 0; n < _ss.Book.v_.Worksheets.Count; n++)
+            for (int n = 0; n < _ss.Book.WorkbookModel.Worksheets.Count; n++)
             {
-                foreach (DrawingObject thread in ((Worksheet3)_ss.Book.v_.Worksheets[n]).Groups.Threads.Threads)
+                foreach (DrawingObject thread in ((Worksheet3)_ss.Book.WorkbookModel.Worksheets[n]).Groups.Threads.Threads)
                 {
                     if (thread.Name.Equals(id))
                         return;
@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            ((EntryOwner)_ss.Book.v_.Extensions).DeleteByName(id);
+            ((EntryOwner)_ss.Book.WorkbookModel.Extensions).DeleteByName(id);
         }
     }
 }

@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // The font wrapper takes the owning sheet's workbook-level object as well as
                     // this condition; it is built once and reused.
-                    font = new FontFormat(this, Sheet.bw_);
+                    font = new FontFormat(this, Sheet.Book);
                 }
 
                 return font;
@@ -523,7 +523,7 @@ namespace GrapeCity.Documents.Excel
             // range pass as valid.
             if (rule is string && rule.ToString().StartsWith("=", StringComparison.Ordinal) && this.Range != null)
             {
-                var context = Range.OwnerSheet.bz_.CalculationOptions;
+                var context = Range.OwnerSheet.Core.CalculationOptions;
                 try
                 {
                     if (DataValidation2.HasFormulaError(context, rule.ToString(), formatCondContext.AppliesTo.Row, formatCondContext.AppliesTo.Column))
@@ -546,7 +546,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (value is string && value.ToString().StartsWith("=", StringComparison.Ordinal))
             {
-                var context = this.Range.OwnerSheet.bz_.CalculationOptions;
+                var context = this.Range.OwnerSheet.Core.CalculationOptions;
                 object formula;
                 var val = value.ToString();
                 try
@@ -560,7 +560,7 @@ namespace GrapeCity.Documents.Excel
                     throw new InvalidFormulaException("The condition format's formula in " + new CellRange4(row, column, 1, 1) + " is invalid! [" + ex.Message + "]");
                 }
 
-                var rp = this.Range.OwnerSheet.bw_.v_.CalculationOptions;
+                var rp = this.Range.OwnerSheet.Book.v_.CalculationOptions;
                 // A formula that compiles can still be rejected here as unsupported for
                 // conditional formatting.
                 if (rp.fn(formula))
@@ -580,7 +580,7 @@ namespace GrapeCity.Documents.Excel
         {
             // Parses the JSON into a new rule for this sheet; the current rule is untouched until
             // the type check passes.
-            var format = new ConditionalFormatSerializer().ReadRule(this.Sheet.bz_ as Worksheet3, pstrCondition);
+            var format = new ConditionalFormatSerializer().ReadRule(this.Sheet.Core as Worksheet3, pstrCondition);
             // Types with their own condition classes are refused, so this wrapper never holds a
             // rule it cannot represent.
             if (format.Type == ConditionalRuleType.AboveAverage || format.Type == ConditionalRuleType.ColorScale || format.Type == ConditionalRuleType.UniqueValues || format.Type == ConditionalRuleType.Top10 || format.Type == ConditionalRuleType.DuplicateValues || format.Type == ConditionalRuleType.DataBar || format.Type == ConditionalRuleType.IconSet)
@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Excel
         {
             // Writes only this condition's rule, not the whole set.
             var val = JsonWriterFactory.CreateString();
-            ConditionalFormatSerializer.WriteRule(this.Sheet.bz_ as Worksheet3, this.Rule, val);
+            ConditionalFormatSerializer.WriteRule(this.Sheet.Core as Worksheet3, this.Rule, val);
             return val.ToString();
         }
         // end class

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel
             this.cellRange = sheet;
             // Rules are held by the sheet; this collection is a filtered view of them for one
             // range.
-            this.sheetConditions = sheet.OwnerSheet.bz_.Cells2;
+            this.sheetConditions = sheet.OwnerSheet.Core.Cells2;
         }
 
         #endregion
@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Excel
             // Clears the cached list so the new rule appears on the next read, then notifies the
             // workbook.
             this.conditionList = null;
-            this.cellRange.OwnerSheet.bw_.n();
+            this.cellRange.OwnerSheet.Book.n();
             return value;
         }
 
@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (value is string && value.ToString().StartsWith("=", StringComparison.Ordinal))
             {
-                var context = this.cellRange.OwnerSheet.bz_.CalculationOptions;
+                var context = this.cellRange.OwnerSheet.Core.CalculationOptions;
                 object formula;
                 var val = (string)value;
                 try
@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.Excel
                     throw new InvalidFormulaException("The condition format's formula in " + new CellRange4(row, column, 1, 1) + " is invalid! [" + ex.Message + "]");
                 }
 
-                var rp = this.cellRange.OwnerSheet.bw_.v_.CalculationOptions;
+                var rp = this.cellRange.OwnerSheet.Book.v_.CalculationOptions;
                 // A compiled formula may still use something not allowed in conditional
                 // formatting; that is reported as unsupported.
                 if (rp.fn(formula))

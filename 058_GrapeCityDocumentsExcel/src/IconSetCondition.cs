@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Excel
         /// <param name="pstrCondition">The first formula for the cell icon set conditional formatting rule.</param>
         public void FromJson(string pstrCondition)
         {
-            var val = new ConditionalFormatSerializer().ReadRule(Sheet.bz_ as Worksheet3, pstrCondition);
+            var val = new ConditionalFormatSerializer().ReadRule(Sheet.Core as Worksheet3, pstrCondition);
             // Only icon set rules are accepted; the current rule stays in place if the type is
             // wrong.
             if (val.Type != ConditionalRuleType.IconSet)
@@ -173,7 +173,7 @@ namespace GrapeCity.Documents.Excel
         public string ToJson()
         {
             var val = JsonWriterFactory.CreateString();
-            ConditionalFormatSerializer.WriteRule(Sheet.bz_ as Worksheet3, Rule, val);
+            ConditionalFormatSerializer.WriteRule(Sheet.Core as Worksheet3, Rule, val);
             return val.ToString();
         }
 

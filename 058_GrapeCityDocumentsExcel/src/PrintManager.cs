@@ -1035,7 +1035,7 @@ namespace GrapeCity.Documents.Excel
             bool printTransparentCell = (options != null && options.PrintTransparentCell);
             gridView.Initialize(wsPrintInfo, range.Row, range.Column, range.LastRow, range.LastColumn, pageSetting, printTransparentCell, true, null, false);
 
-            PdfExportHelper.ak(page.Doc, wsPrintInfo.Context.h);
+            PdfExportHelper.ak(page.Doc, wsPrintInfo.Context.Workbook);
             if (options != null)
             {
                 if (options.DocumentProperties != null)
@@ -1069,7 +1069,7 @@ namespace GrapeCity.Documents.Excel
                 paintingView.Elements.Add(bgPic);
             }
 
-            PdfFormWriter painter = new PdfFormWriter(page, PdfExportHelper.aw(), options, null, wsPrintInfo.Context.h.FormatCulture.cg);
+            PdfFormWriter painter = new PdfFormWriter(page, PdfExportHelper.aw(), options, null, wsPrintInfo.Context.Workbook.FormatCulture.cg);
 
             paintingView.Elements.Add(gridView.a());
 

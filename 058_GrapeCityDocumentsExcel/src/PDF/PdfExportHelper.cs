@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel.PDF
             documentRenderer.Children.Add(sheetRenderer);
 
             /* for additional Rendering */
-            Workbook book = printSheet.Context.h;
+            Workbook book = printSheet.Context.Workbook;
             // Headings are as wide as the digits of the last printed row number, with a minimum of
             // three. A last row index of 9999 prints row 10000, which gives five digits.
             Int32 rowHeadingWidth = Math.Max((printArea.LastRow + 1).ToString().Length, 3);
@@ -2042,7 +2042,7 @@ namespace GrapeCity.Documents.Excel.PDF
             // Add content for the page
             PrintSheetPage sheet = printManager.GetWorksheetContext(pageInfo.PageContent.Range.Worksheet);
             var dataConfig = new PageLayout(sheet, pageInfo, pageIndex, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, null, false);
-            dataConfig.Render(new PdfFormWriter(page, fonts, pdfOptions, docColors, sheet.Context.h.FormatCulture.cg));
+            dataConfig.Render(new PdfFormWriter(page, fonts, pdfOptions, docColors, sheet.Context.Workbook.FormatCulture.cg));
 
             // Draw watermark
             if (!String.IsNullOrEmpty(watermark))
@@ -2294,7 +2294,7 @@ namespace GrapeCity.Documents.Excel.PDF
             Int32 rowHeadingWidth = Math.Max((useablePaperSize.Row + useablePaperSize.RowCount).ToString().Length, 3);
             // Same heading width formula as SaveSheetImage: digits of Row + RowCount, minimum 3.
             // The two must stay in step.
-            Double pixelColumnWidth = activeSheet.Context.h.MeasureValue(ExportFormat.Pdf) * rowHeadingWidth + 0.36363636363636365 * activeSheet.Context.h.GetDefinedStyle(0).mah.Size;
+            Double pixelColumnWidth = activeSheet.Context.Workbook.MeasureValue(ExportFormat.Pdf) * rowHeadingWidth + 0.36363636363636365 * activeSheet.Context.Workbook.GetDefinedStyle(0).mah.Size;
             return paginator.GetColumnPages(activeSheet, useablePaperSize, pixelColumnWidth);
         }
 
@@ -2389,7 +2389,7 @@ namespace GrapeCity.Documents.Excel.PDF
             GrapeCity.Documents.Excel.ViewModel.DrawingElement element = dataConfig.CreateElement();
 
             /* NOTE: ドキュメントプロパティ設定 PDF保存時に適応させる */
-            PdfExportHelper.ApplyWorkbookProperties(page.Doc, sheet.Context.h);
+            PdfExportHelper.ApplyWorkbookProperties(page.Doc, sheet.Context.Workbook);
 
             // PDF出力オプション設定
             if (options != null)
@@ -2455,7 +2455,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 Double startY = area.Y + (area.Height - height) / 2;
                 // No shared image store is passed, so images are not shared with other pages
                 // written this way.
-                var writer = new PdfFormWriter(page, GetFontCollection(), options, null, sheet.Context.h.FormatCulture.cg);
+                var writer = new PdfFormWriter(page, GetFontCollection(), options, null, sheet.Context.Workbook.FormatCulture.cg);
                 writer.BeginRender(Color2.ey);
                 element.Translate(startX, startY);
                 element.Prepare();

@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var container = new DrawingContainer();
             // A non-Auto book background colour fills the region only when no sheet has a
             // background picture.
-            bool fillBackground = sheetPage.Context.h.v_.tq.av.Kind != ColorKind.Auto;
+            bool fillBackground = sheetPage.Context.Workbook.v_.tq.av.Kind != ColorKind.Auto;
             if (fillBackground)
             {
                 using (IEnumerator<PrintSheetPage> sheets = sheetPage.Context.i.a())
@@ -159,7 +159,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             if (fillBackground)
             {
-                var ptrn = new BackgroundFill(this.regionGrid.Bounds, (Color2)this.sheetPage.Context.h.BookView.BackColor);
+                var ptrn = new BackgroundFill(this.regionGrid.Bounds, (Color2)this.sheetPage.Context.Workbook.BookView.BackColor);
                 container.Elements.Add(ptrn);
             }
             if (this.drawBackgroundPicture && this.contentInfo.Range.Worksheet.BackgroundPicture != null)

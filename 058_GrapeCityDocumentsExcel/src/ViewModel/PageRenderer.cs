@@ -353,7 +353,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 // The alignment flag is kept only if it was already set and the context culture is
                 // CJK. Otherwise it is cleared.
-                renderer.i.Alignment.i = renderer.i.Alignment.i && LocaleHelper.IsCjkCulture(this.page.Context.h.Culture);
+                renderer.i.Alignment.i = renderer.i.Alignment.i && LocaleHelper.IsCjkCulture(this.page.Context.Workbook.Culture);
             }
             return renderer;
         }
@@ -371,7 +371,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 logger.LogError(exception, "Assert maxCharCount <= 0 failed");
                 throw exception;
             }
-            System.Globalization.CultureInfo culture = this.page.Context.h.Culture;
+            System.Globalization.CultureInfo culture = this.page.Context.Workbook.Culture;
             string text = value.ToString(culture);
             if (text.Length <= maxCharCount)
             {
@@ -523,7 +523,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                                     // A formatted number that is too wide overflows only in
                                     // Overflow mode. In any other mode it is replaced by '#'
                                     // characters, one per character of width.
-                                    if (this.CurrentSheet.Book.v_.vm == NumbersFitMode.Overflow)
+                                    if (this.CurrentSheet.Book.WorkbookModel.vm == NumbersFitMode.Overflow)
                                     {
                                         renderer.rawText = formatted;
                                     }
