@@ -136,10 +136,10 @@ namespace GrapeCity.Documents.Excel
 
             // The new rule takes the old rule's place, keeping its priority position and this
             // condition's ranges.
-            int n = RuleSet.bq.IndexOf(Rule);
-            RuleSet.bq.Remove(Rule);
+            int n = RuleSet.Rules.IndexOf(Rule);
+            RuleSet.Rules.Remove(Rule);
             rc.AppliesTo = new RangeList((IEnumerable<CellRange4>)Range.CellRanges);
-            RuleSet.bq.Insert(n, rc);
+            RuleSet.Rules.Insert(n, rc);
             Rule = rc as AboveAverageRule;
 
             // Cleared so the next access builds wrappers bound to the new rule.

@@ -277,7 +277,7 @@ namespace GrapeCity.Documents.Excel
                     var icon = value as IconSetSelection?;
                     if (!icon.HasValue)
                         throw new ArgumentException(ResourceStrings.ExceptionInvalidArgument2 + value);
-                    filter = new IconFilterCriteria(icon.Value.a, icon.Value.b, AutoFilterOperator.Icon);
+                    filter = new IconFilterCriteria(icon.Value.IconSet, icon.Value.IconIndex, AutoFilterOperator.Icon);
                     break;
 
                 case AutoFilterOperator.NoFill:

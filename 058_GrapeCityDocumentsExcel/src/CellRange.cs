@@ -2292,7 +2292,7 @@ namespace GrapeCity.Documents.Excel
             if (criteria1 is IIcon)
             {
                 var icon = (IconItem)criteria1;
-                criteria1 = new IconSetSelection { b = icon.Index, a = icon.SetType };
+                criteria1 = new IconSetSelection { IconIndex = icon.Index, IconSet = icon.SetType };
             }
             else if (criteria1 is Color2)
             {

@@ -800,7 +800,7 @@ namespace GrapeCity.Documents.Excel {
 		static void WriteCustomStyleIconSet(IconSetSelection iSet, JsonStreamWriter2 writer) {
 			writer.StartObject();
 			writer.WritePropertyName(iconSetType);
-			WriteIconSet(iSet.IconSetType, writer);
+			WriteIconSet(iSet.IconSet, writer);
 			writer.EndProperty();
 			writer.WritePropertyName(iconIndex);
 			writer.WriteValue(iSet.Id);
@@ -1789,67 +1789,67 @@ namespace GrapeCity.Documents.Excel {
 					}
 					switch (type) {
 					case 0:
-						iconSet.IconSetType = IconSetType2.Icon3Arrows;
+						iconSet.IconSet = IconSetType2.Icon3Arrows;
 						break;
 					case 1:
-						iconSet.IconSetType = IconSetType2.Icon3ArrowsGray;
+						iconSet.IconSet = IconSetType2.Icon3ArrowsGray;
 						break;
 					case 4:
-						iconSet.IconSetType = IconSetType2.Icon3Flags;
+						iconSet.IconSet = IconSetType2.Icon3Flags;
 						break;
 					case 5:
-						iconSet.IconSetType = IconSetType2.Icon3TrafficLights1;
+						iconSet.IconSet = IconSetType2.Icon3TrafficLights1;
 						break;
 					case 6:
-						iconSet.IconSetType = IconSetType2.Icon3TrafficLights2;
+						iconSet.IconSet = IconSetType2.Icon3TrafficLights2;
 						break;
 					case 7:
-						iconSet.IconSetType = IconSetType2.Icon3Signs;
+						iconSet.IconSet = IconSetType2.Icon3Signs;
 						break;
 					case 8:
-						iconSet.IconSetType = IconSetType2.Icon3Symbols;
+						iconSet.IconSet = IconSetType2.Icon3Symbols;
 						break;
 					case 9:
-						iconSet.IconSetType = IconSetType2.Icon3Symbols2;
+						iconSet.IconSet = IconSetType2.Icon3Symbols2;
 						break;
 					case 10:
-						iconSet.IconSetType = IconSetType2.Icon4Arrows;
+						iconSet.IconSet = IconSetType2.Icon4Arrows;
 						break;
 					case 11:
-						iconSet.IconSetType = IconSetType2.Icon4ArrowsGray;
+						iconSet.IconSet = IconSetType2.Icon4ArrowsGray;
 						break;
 					case 12:
-						iconSet.IconSetType = IconSetType2.Icon4RedToBlack;
+						iconSet.IconSet = IconSetType2.Icon4RedToBlack;
 						break;
 					case 13:
-						iconSet.IconSetType = IconSetType2.Icon4Rating;
+						iconSet.IconSet = IconSetType2.Icon4Rating;
 						break;
 					case 14:
-						iconSet.IconSetType = IconSetType2.Icon4TrafficLights;
+						iconSet.IconSet = IconSetType2.Icon4TrafficLights;
 						break;
 					case 15:
-						iconSet.IconSetType = IconSetType2.Icon5Arrows;
+						iconSet.IconSet = IconSetType2.Icon5Arrows;
 						break;
 					case 16:
-						iconSet.IconSetType = IconSetType2.Icon5ArrowsGray;
+						iconSet.IconSet = IconSetType2.Icon5ArrowsGray;
 						break;
 					case 17:
-						iconSet.IconSetType = IconSetType2.Icon5Rating;
+						iconSet.IconSet = IconSetType2.Icon5Rating;
 						break;
 					case 18:
-						iconSet.IconSetType = IconSetType2.Icon5Quarters;
+						iconSet.IconSet = IconSetType2.Icon5Quarters;
 						break;
 					case 3:
-						iconSet.IconSetType = IconSetType2.Icon3Stars;
+						iconSet.IconSet = IconSetType2.Icon3Stars;
 						break;
 					case 2:
-						iconSet.IconSetType = IconSetType2.Icon3Triangles;
+						iconSet.IconSet = IconSetType2.Icon3Triangles;
 						break;
 					case 19:
-						iconSet.IconSetType = IconSetType2.Icon5Boxes;
+						iconSet.IconSet = IconSetType2.Icon5Boxes;
 						break;
 					case 20:
-						iconSet.IconSetType = IconSetType2.IconNoIcons;
+						iconSet.IconSet = IconSetType2.IconNoIcons;
 						break;
 					}
 				}

@@ -263,7 +263,7 @@ namespace GrapeCity.Documents.Excel
             if (delta > 0)
             {
                 CellRange4 bodyRange = CoreTable.DataBodyRange;
-                foreach (ConditionalFormatRule2 rule in Context.Core.Cells2.bq)
+                foreach (ConditionalFormatRule2 rule in Context.Core.Cells2.Rules)
                     foreach (CellRange4 tp in rule.Range.EnumerateRegions())
                     {
                         // Only regions that span exactly the body rows and overlap its columns are

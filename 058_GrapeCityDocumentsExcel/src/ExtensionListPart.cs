@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel
             writer.IsInline = IsVisible;
 
             var dataBars = new List<ConditionalFormatRule2>();
-            foreach (var item in this.worksheet.Cells2.bq)
+            foreach (var item in this.worksheet.Cells2.Rules)
             {
                 if (item.IsExtended)
                 {
@@ -637,13 +637,13 @@ namespace GrapeCity.Documents.Excel
                             writer.WriteStartElement();
                             writer.WriteAttribute("n_", "cfIcon");
 
-                            if (custom.a != IconSetType2.Icon3TrafficLights1 || sh.IsCustom)
+                            if (custom.IconSet != IconSetType2.Icon3TrafficLights1 || sh.IsCustom)
                             {
-                                writer.WriteAttribute("iconSet", IconSetTable.ToName(custom.a));
+                                writer.WriteAttribute("iconSet", IconSetTable.ToName(custom.IconSet));
                             }
-                            if (custom.b != -1)
+                            if (custom.IconIndex != -1)
                             {
-                                writer.WriteProperty("iconId", custom.b);
+                                writer.WriteProperty("iconId", custom.IconIndex);
                             }
                             writer.WriteEndElement();
                         }

@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel
                     Boolean atTop = (range.FirstRow == body.FirstRow);
                     if (!Object.ReferenceEquals(this.cellStore2, null))
                     {
-                        foreach (ConditionalFormatRule2 rule in this.Cells2.bq)
+                        foreach (ConditionalFormatRule2 rule in this.Cells2.Rules)
                         {
                             foreach (CellRange4 area in rule.Range.EnumerateRegions())
                             {

@@ -1091,8 +1091,8 @@ namespace GrapeCity.Documents.Excel
             {
                 return new IconSetSelection
                 {
-                    a = IconSet,
-                    b = iconIndex
+                    IconSet = IconSet,
+                    IconIndex = iconIndex
                 };
             }
         }
@@ -1158,7 +1158,7 @@ namespace GrapeCity.Documents.Excel
                         }
 
                         IconSetSelection selection = (IconSetSelection)icon;
-                        if (selection.a == IconSet && selection.b == this.iconIndex)
+                        if (selection.IconSet == IconSet && selection.IconIndex == this.iconIndex)
                         {
                             matched = true;
                         }

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel
         {
             // The stored selection is first looked up in its set's icon table, so a set type and
             // index pair resolves to the actual icon before matching.
-            IconSetSelection iconSet = IconSetTable.GetIcons(icon.a)[icon.b];
+            IconSetSelection iconSet = IconSetTable.GetIcons(icon.IconSet)[icon.IconIndex];
 
             for (int i = 0; i < IconMapping.IconEntries.Length; i++)
             {
@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel
             if (icon == IconType.NoCellIcon)
             {
                 // No icon is stored as the empty icon set at position 0.
-                return new IconSetSelection { b = 0, a = IconSetType2.IconNoIcons };
+                return new IconSetSelection { IconIndex = 0, IconSet = IconSetType2.IconNoIcons };
             }
 
             // Reverses ToIconType: icon type 1 maps to table position 0; values outside the table

@@ -1018,7 +1018,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return;
             }
-            foreach (ConditionalFormatRule2 rule in ((SheetConditionalFormats)this.Sheet.jj).Rules)
+            foreach (ConditionalFormatRule2 rule in ((SheetConditionalFormats)this.Sheet.ConditionalFormats).Rules)
             {
                 IntervalList ranges = rule.Range.Clone();
                 if (this.DataBodyRange.Contains(ranges.Bounds))

@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel
                 // Only the used data range can contain expanded cells. The part of each rule
                 // outside it is kept as it stands.
                 GrapeCity.Documents.Excel.CellRange4 usedRange = sheet.GetUsedRange(UsedRangeType.Data, default(GrapeCity.Documents.Excel.CellRange4?), GrapeCity.Documents.Excel.UsedRangeOptions.Default);
-                foreach (GrapeCity.Documents.Excel.ConditionalFormatRule2 rule in ((GrapeCity.Documents.Excel.IFormatConditions2)sheet.jj).Rules)
+                foreach (GrapeCity.Documents.Excel.ConditionalFormatRule2 rule in ((GrapeCity.Documents.Excel.IFormatConditions2)sheet.ConditionalFormats).Rules)
                 {
                     bool changed = false;
                     // bounds starts as the rule's area with the used range cut out. The loop below

@@ -1057,12 +1057,12 @@ namespace GrapeCity.Documents.Excel
                                                                             IconSetSelection bis = new IconSetSelection();
                                                                             if ((o1 = e3.Properties["iconSet"]) != null)
                                                                             {
-                                                                                bis.a = IconSetTable.ParseIconSet(o1 as string);
+                                                                                bis.IconSet = IconSetTable.ParseIconSet(o1 as string);
                                                                             }
 
                                                                             if ((o1 = e3.Properties["iconId"]) != null)
                                                                             {
-                                                                                bis.b = Convert.ToInt32(o1);
+                                                                                bis.IconIndex = Convert.ToInt32(o1);
                                                                             }
                                                                             alreadyIss.Add(bis);
                                                                         }

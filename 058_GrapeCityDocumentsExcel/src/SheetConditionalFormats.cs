@@ -401,7 +401,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (var item in changes)
                 {
-                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value);
+                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                 }
             }
         }
@@ -413,7 +413,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (var item in changes)
                 {
-                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value);
+                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                 }
             }
         }
@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (var item in changes)
                 {
-                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value);
+                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                 }
             }
         }
@@ -437,7 +437,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (var item in changes)
                 {
-                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value);
+                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                 }
             }
         }
@@ -450,7 +450,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (var item in changes)
                 {
-                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value);
+                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                 }
             }
         }
@@ -463,7 +463,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (var item in changes)
                 {
-                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value);
+                    ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                 }
             }
         }
@@ -489,11 +489,11 @@ namespace GrapeCity.Documents.Excel
                     // be mapped across workbooks.
                     if (this.workbook.@is == item.Key.Workbook)
                     {
-                        ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value);
+                        ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                     }
                     else
                     {
-                        ((SheetConditionalFormats)target.Worksheet.Workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value, this.Worksheet);
+                        ((SheetConditionalFormats)target.Worksheet.Workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value, this.Worksheet);
                     }
                 }
             }
@@ -514,11 +514,11 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (this.workbook.@is == item.Key.Workbook)
                     {
-                        ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value);
+                        ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                     }
                     else
                     {
-                        ((SheetConditionalFormats)target.Worksheet.Workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value, this.Worksheet);
+                        ((SheetConditionalFormats)target.Worksheet.Workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value, this.Worksheet);
                     }
                 }
             }
@@ -539,11 +539,11 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (this.workbook.@is == item.Key.Workbook)
                     {
-                        ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value);
+                        ((SheetConditionalFormats)this.workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value);
                     }
                     else
                     {
-                        ((SheetConditionalFormats)target.Worksheet.Workbook.Worksheets[item.Key.Index].jj).ApplyChanges(item.Value, this.Worksheet);
+                        ((SheetConditionalFormats)target.Worksheet.Workbook.Worksheets[item.Key.Index].ConditionalFormats).ApplyChanges(item.Value, this.Worksheet);
                     }
                 }
             }
@@ -766,7 +766,7 @@ namespace GrapeCity.Documents.Excel
 
         IEnumerable<IRangeValueProvider> ISourceProvider.GetProviders(Worksheet4 sheet)
         {
-            return ((SheetConditionalFormats)sheet.jj).EnumerateRules();
+            return ((SheetConditionalFormats)sheet.ConditionalFormats).EnumerateRules();
         }
 
         /// <summary>

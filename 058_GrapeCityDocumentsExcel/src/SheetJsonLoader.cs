@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel
             // settings copied onto it; any other extension rule is added as a new rule.
             if (this.extConditionalFormats.Count > 0)
             {
-                foreach (ConditionalFormatRule2 condit in this.sheet.Cells2.bq)
+                foreach (ConditionalFormatRule2 condit in this.sheet.Cells2.Rules)
                 {
                     if (condit.Type == ConditionalRuleType.DataBar && this.extConditionalFormats.ContainsKey(condit.Name))
                     {
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (condit2.Type != ConditionalRuleType.DataBar)
                     {
-                        this.sheet.Cells2.bq.Add(condit2);
+                        this.sheet.Cells2.Rules.Add(condit2);
                     }
                 }
             }
@@ -193,16 +193,16 @@ namespace GrapeCity.Documents.Excel
             // on the order in which the base and extension rules were read. The comparer never
             // returns 0 and treats equal priorities as "greater", so rules sharing a priority have
             // no fixed relative order.
-            bool flag2 = this.sheet.Cells2.bq.Count > 0;
+            bool flag2 = this.sheet.Cells2.Rules.Count > 0;
             if (flag2)
             {
                 List<ConditionalFormatRule2> list = new List<ConditionalFormatRule2>();
-                list.AddRange(this.sheet.Cells2.bq);
-                this.sheet.Cells2.bq.Clear();
+                list.AddRange(this.sheet.Cells2.Rules);
+                this.sheet.Cells2.Rules.Clear();
                 list.Sort((ConditionalFormatRule2 r1, ConditionalFormatRule2 r2) => (r1.Priority < r2.Priority) ? (-1) : 1);
                 foreach (ConditionalFormatRule2 item in list)
                 {
-                    this.sheet.Cells2.bq.Add(item);
+                    this.sheet.Cells2.Rules.Add(item);
                 }
             }
 

@@ -444,8 +444,8 @@ namespace GrapeCity.Documents.Excel
                 SortOn = this.SortOn,
                 CellIcon = new IconSetSelection()
                 {
-                    a = ((IconItem)Icon).SetType,
-                    b = Icon.Index
+                    IconSet = ((IconItem)Icon).SetType,
+                    IconIndex = Icon.Index
                 }
             };
         }

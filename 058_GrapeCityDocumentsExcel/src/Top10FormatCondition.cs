@@ -102,12 +102,12 @@ namespace GrapeCity.Documents.Excel
         throw new InvalidOperationException(string.Format(ResourceStrings.ExceptionWrongTypeCFFromJson, (object) FormatConditionType.Top10));
       // The old rule's index is taken before removal so the new rule keeps the same priority slot
       // in the list.
-      int num = this.RuleSet.bq.IndexOf(this.Rule);
-      this.RuleSet.bq.Remove(this.Rule);
+      int num = this.RuleSet.Rules.IndexOf(this.Rule);
+      this.RuleSet.Rules.Remove(this.Rule);
       // The imported rule is pinned to this condition's ranges rather than any range carried in
       // the JSON.
       rule.AppliesTo = new RangeList((IEnumerable<CellRange4>) this.Range.CellRanges);
-      this.RuleSet.bq.Insert(num, rule);
+      this.RuleSet.Rules.Insert(num, rule);
       this.Rule = rule;
       // Cached format objects belong to the old rule; clearing them makes the next access build
       // them for the new one.

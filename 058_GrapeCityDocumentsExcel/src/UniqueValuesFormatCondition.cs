@@ -80,10 +80,10 @@ namespace GrapeCity.Documents.Excel
       if (rule.Type != ConditionalRuleType.UniqueValues && rule.Type != ConditionalRuleType.DuplicateValues)
         throw new InvalidOperationException(string.Format(ResourceStrings.ExceptionWrongTypeCFFromJson, (object) "UniqueValues or DuplicateValues"));
       // The index is read before Remove so the replacement keeps the original priority position.
-      int num = this.RuleSet.bq.IndexOf(this.Rule);
-      this.RuleSet.bq.Remove(this.Rule);
+      int num = this.RuleSet.Rules.IndexOf(this.Rule);
+      this.RuleSet.Rules.Remove(this.Rule);
       rule.AppliesTo = new RangeList((IEnumerable<CellRange4>) this.Range.CellRanges);
-      this.RuleSet.bq.Insert(num, rule);
+      this.RuleSet.Rules.Insert(num, rule);
       // This cast yields null for a rule that is not a DuplicateValuesRule.
       this.Rule = (object) rule as DuplicateValuesRule;
       // Cached formats point at the replaced rule, so they are reset to be rebuilt on demand.

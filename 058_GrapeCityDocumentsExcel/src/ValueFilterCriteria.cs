@@ -761,7 +761,7 @@ namespace GrapeCity.Documents.Excel
 			IconSetSelection wanted = this.target;
 			// Only an exact icon match (both fields equal) is moved; any two non-matching icons
 			// compare as equal.
-			if (first.b == wanted.b && first.a == wanted.a)
+			if (first.IconIndex == wanted.IconIndex && first.IconSet == wanted.IconSet)
 			{
 				if (this.order == SortOrder2.Ascending)
 				{
@@ -769,7 +769,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				return 1;
 			}
-			if (second.b == wanted.b && second.a == wanted.a)
+			if (second.IconIndex == wanted.IconIndex && second.IconSet == wanted.IconSet)
 			{
 				if (this.order == SortOrder2.Ascending)
 				{

@@ -794,9 +794,9 @@ namespace GrapeCity.Documents.Excel
         {
             var cell = new CellRange4(row, column, 1, 1);
             IList<int> tableIds = new List<int>();
-            for (int i = 0, c = this.Cells2.bq.Count; i < c; i++)
+            for (int i = 0, c = this.Cells2.Rules.Count; i < c; i++)
             {
-                foreach (CellRange4 item in this.Cells2.bq[i].bp)
+                foreach (CellRange4 item in this.Cells2.Rules[i].bp)
                 {
                     // The break stops after the first hit, so each index is added at most once.
                     if (cell.Intersects(item))

@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel
 				rules.Sort((first, second) => (first.Priority >= second.Priority) ? 1 : -1);
 				foreach (ConditionalFormatRule2 rule in rules)
 				{
-					sheet.Cells2.bq.Add(rule);
+					sheet.Cells2.Rules.Add(rule);
 				}
 			}
 			// Runs last, because comments and VML shapes are only loaded in ReadRelatedParts.
@@ -4730,11 +4730,11 @@ namespace GrapeCity.Documents.Excel
 										string attribute = reader.AttributeName();
 										if (attribute == "iconSet")
 										{
-											icon.a = IconSetTable.ParseIconSet(reader.AttributeValue());
+											icon.IconSet = IconSetTable.ParseIconSet(reader.AttributeValue());
 										}
 										else if (attribute == "iconId")
 										{
-											icon.b = reader.ParseIntValue();
+											icon.IconIndex = reader.ParseIntValue();
 										}
 									}
 									icons.Add(icon);

@@ -109,11 +109,11 @@ namespace GrapeCity.Documents.Excel
             }
 
             writer.IsInline = IsVisible;
-            if (this.worksheet.Cells2.bq != null && this.worksheet.Cells2.bq.Count > 0)
+            if (this.worksheet.Cells2.Rules != null && this.worksheet.Cells2.Rules.Count > 0)
             {
-                for (int i = 0; i < this.worksheet.Cells2.bq.Count; i++)
+                for (int i = 0; i < this.worksheet.Cells2.Rules.Count; i++)
                 {
-                    var item = this.worksheet.Cells2.bq[i];
+                    var item = this.worksheet.Cells2.Rules[i];
                     if (item != null)
                     {
                         if (item is IconSetRule2 && (item as IconSetRule2).IsExtended)

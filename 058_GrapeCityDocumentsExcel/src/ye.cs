@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Excel
             if (criteria is IconSetSelection)
             {
                 IconSetSelection selection = (IconSetSelection)criteria;
-                criteria = new IconItem(selection.a, selection.b);
+                criteria = new IconItem(selection.IconSet, selection.IconIndex);
             }
             else
             {

@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Excel.Template
                 // cell is registered with the page. The rule can then follow the cell when rows or
                 // columns shift. A relative reference is offset by the rule's top-left: reference
                 // row 2 on a rule at row 10 gives row 12.
-                foreach (IRangeValueProvider provider in (page.Scope.jj as SheetConditionalFormats).EnumerateRules())
+                foreach (IRangeValueProvider provider in (page.Scope.ConditionalFormats as SheetConditionalFormats).EnumerateRules())
                 {
                     var rule = provider as CellValueRule;
                     if (rule != null)
@@ -2204,7 +2204,7 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         private void MarkConditionalFormatCells(Worksheet4 sheet, Dictionary<string, ReportNode> nodes)
         {
-            var formats = sheet.jj as SheetConditionalFormats;
+            var formats = sheet.ConditionalFormats as SheetConditionalFormats;
 
             if (formats.Rules == null || formats.Rules.Count == 0)
             {

@@ -283,7 +283,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
             if (conditionalFormatRegions.Count == 0)
                 return;
-            foreach (ConditionalFormatRule2 rule in (templateSheet.jj as SheetConditionalFormats).EnumerateRules()) {
+            foreach (ConditionalFormatRule2 rule in (templateSheet.ConditionalFormats as SheetConditionalFormats).EnumerateRules()) {
                 var regions = new IntervalList();
                 foreach (var kvp in conditionalFormatRegions) {
                     if (rule.Range.ContainsAt(kvp.Key.StartRow, kvp.Key.StartColumn))
@@ -318,7 +318,7 @@ namespace GrapeCity.Documents.Excel.Template
                             }
                         }
                     }
-                    (a.jj as SheetConditionalFormats).Rules.Add(copy);
+                    (a.ConditionalFormats as SheetConditionalFormats).Rules.Add(copy);
                 }
             }
         }

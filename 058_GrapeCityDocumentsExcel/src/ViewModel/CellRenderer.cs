@@ -1983,7 +1983,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       else
       {
         Field = saveCellDrawEx.Parent;
-        flag = Field.GetValueOrDefault().a == IconSetType2.IconNoIcons;
+        flag = Field.GetValueOrDefault().IconSet == IconSetType2.IconNoIcons;
       }
       if (flag)
       {
@@ -2030,7 +2030,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       DoubleRect iconRect = new DoubleRect(fStringImageWidth, iconTop, pictureSize, iconHeight);
       Field = saveCellDrawEx.Parent;
-      DrawingContainer icon = IconShapeBuilder.CreateIcon(Field.Value.a, Field.Value.b, iconRect);
+      DrawingContainer icon = IconShapeBuilder.CreateIcon(Field.Value.IconSet, Field.Value.IconIndex, iconRect);
 
       // An icon that spills past the cell is wrapped in a clipping container; one that fits is
       // added directly.
@@ -2243,7 +2243,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
     internal Stream GetIconStream(IconSetType2 iconSetType, int index)
     {
-      IconType iconType = IconMapping.ToIconType(new IconSetSelection() { a = iconSetType, b = index });
+      IconType iconType = IconMapping.ToIconType(new IconSetSelection() { IconSet = iconSetType, IconIndex = index });
       // The resource name is built from the icon type name; a missing resource is not checked
       // here.
       Stream stream = ResourceTable.OpenStream("GrapeCity.Documents.Excel.Resources.ConditionalFormattingIcons." + iconType.ToString() + ".png");
