@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel
             if (cache.isRefreshable) o.WriteAttribute("optimizeMemory", "1");
             // The record count here and the one in PivotCacheRecordsWriter both come from
             // ItemIndexTable.Records, so the two parts always agree.
-            o.WriteAttribute("recordCount", cache.ItemIndexTable.Records.Count.ToString(InvariantFormats.Provider));
+            o.WriteAttribute("recordCount", cache.ItemIndexTable.Groups.Count.ToString(InvariantFormats.Provider));
             if (cache.isSharedCache) o.WriteAttribute("refreshOnLoad", "1");
             if (cache.autoRefresh) o.WriteAttribute("supportSubquery", "1");
             if (cache.showDrillIndicators) o.WriteAttribute("supportAdvancedDrill", "1");
@@ -439,7 +439,7 @@ namespace GrapeCity.Documents.Excel
         {
             w.WriteStartPart(PivotTableConstants.RelationIdPrefix);
             w.WriteArray(PivotTableConstants.PivotTableDefinitionIds);
-            w.WriteProperty(PivotTableConstants.CountAttribute, cache.ItemIndexTable.Records.Count);
+            w.WriteProperty(PivotTableConstants.CountAttribute, cache.ItemIndexTable.Groups.Count);
         }
 
         //CT_PivotCacheRecord
@@ -447,7 +447,7 @@ namespace GrapeCity.Documents.Excel
         {
             w.WriteStartPart(XmlNames.ColorPrefix);
             w.WriteStartChildren();
-            foreach (var record in cache.ItemIndexTable.Records)
+            foreach (var record in cache.ItemIndexTable.Groups)
             {
                 //CT_PivotCacheRecord
                 w.WriteStartElement();

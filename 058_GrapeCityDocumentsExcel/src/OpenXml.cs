@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Excel
             }
             // This test must stay equal to the outline test below plus FitToPage. Otherwise the
             // element could be opened with no child to write, or a needed child could be skipped.
-            if (this.sheet.SheetData.OutlineProperties.IsEnabled || !this.sheet.SheetData.OutlineProperties.RowHeadings || !this.sheet.SheetData.OutlineProperties.ColumnHeadings || !this.sheet.SheetData.OutlineProperties.IsPrinted || this.sheet.SheetData.PageSetupProperties.FitToPage)
+            if (this.sheet.SheetData.Headings.IsEnabled || !this.sheet.SheetData.Headings.RowHeadings || !this.sheet.SheetData.Headings.ColumnHeadings || !this.sheet.SheetData.Headings.IsPrinted || this.sheet.SheetData.PageSetupProperties.FitToPage)
             {
                 hasContent = true;
             }
@@ -280,11 +280,11 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteAttribute("fitToPage", "1");
                     writer.WriteEndElement();
                 }
-                if (this.sheet.SheetData.OutlineProperties.IsEnabled || !this.sheet.SheetData.OutlineProperties.RowHeadings || !this.sheet.SheetData.OutlineProperties.ColumnHeadings || !this.sheet.SheetData.OutlineProperties.IsPrinted)
+                if (this.sheet.SheetData.Headings.IsEnabled || !this.sheet.SheetData.Headings.RowHeadings || !this.sheet.SheetData.Headings.ColumnHeadings || !this.sheet.SheetData.Headings.IsPrinted)
                 {
                     writer.WriteStartElement();
                     writer.WriteAttribute("n_", "outlinePr");
-                    HeadingVisibility outline = this.sheet.SheetData.OutlineProperties;
+                    HeadingVisibility outline = this.sheet.SheetData.Headings;
                     if (outline.IsEnabled)
                     {
                         writer.WriteAttribute("applyStyles", "1");

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Excel
 
     public int Index => this.cache.Position;
 
-    public int RecordCount => this.cache.ItemIndexTable.Records.Count;
+    public int RecordCount => this.cache.ItemIndexTable.Groups.Count;
 
     /// <summary>
     /// LastRefreshTime is a serial date number and is converted to a DateTime here.

@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return pivotTable.CacheDefinition.bb[fieldIndex].IsVisible;
+                return pivotTable.CacheDefinition.Fields[fieldIndex].IsVisible;
             }
         }
 
@@ -501,9 +501,9 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                if (sourceName == null && fieldIndex < pivotTable.CacheDefinition.bb.Count)
+                if (sourceName == null && fieldIndex < pivotTable.CacheDefinition.Fields.Count)
                 {
-                    sourceName = pivotTable.CacheDefinition.bb[fieldIndex].Name;
+                    sourceName = pivotTable.CacheDefinition.Fields[fieldIndex].Name;
                 }
                 return sourceName;
             }
@@ -582,7 +582,7 @@ namespace GrapeCity.Documents.Excel
                 if (fieldIndex != value)
                 {
                     fieldIndex = value;
-                    sourceName = pivotTable.CacheDefinition.bb[value].Name;
+                    sourceName = pivotTable.CacheDefinition.Fields[value].Name;
                     customName = null;
                 }
             }
@@ -976,10 +976,10 @@ namespace GrapeCity.Documents.Excel
             fieldIndex = index;
             if (pivotTable.CacheDefinition != null)
             {
-                sourceName = pivotTable.CacheDefinition.bb[index].Name;
-                if (pivotTable.CacheDefinition.bb[index].GroupLevel > 0)
+                sourceName = pivotTable.CacheDefinition.Fields[index].Name;
+                if (pivotTable.CacheDefinition.Fields[index].GroupLevel > 0)
                 {
-                    NumberFormatId = pivotTable.CacheDefinition.bb[index].GroupLevel;
+                    NumberFormatId = pivotTable.CacheDefinition.Fields[index].GroupLevel;
                 }
                 // ShowRowGrandTotals is set through its property, so when the value changes this
                 // already calls GetDescendants on the table.
@@ -1050,7 +1050,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private void AddGroupedFields()
         {
-            PivotField cacheField = pivotTable.CacheDefinition.bb[fieldIndex];
+            PivotField cacheField = pivotTable.CacheDefinition.Fields[fieldIndex];
             if (cacheField.Grouping != null)
             {
                 System.Collections.Generic.List<int> groupIndexes = new System.Collections.Generic.List<int>();
@@ -1058,7 +1058,7 @@ namespace GrapeCity.Documents.Excel
                 groupIndexes.Add(baseIndex);
                 for (int i = baseIndex - 1; i >= 0; i--)
                 {
-                    PivotField other = pivotTable.CacheDefinition.bb[i];
+                    PivotField other = pivotTable.CacheDefinition.Fields[i];
                     if (!other.IsVisible && other.Grouping != null && other.Grouping.b == fieldIndex)
                     {
                         groupIndexes.Add(i);
@@ -1114,7 +1114,7 @@ namespace GrapeCity.Documents.Excel
             System.Collections.Generic.List<PivotItem3> oldItems = new System.Collections.Generic.List<PivotItem3>();
             oldItems.AddRange(ItemCollection);
             ItemCollection.Clear();
-            PivotField cacheField = pivotTable.CacheDefinition.bb[fieldIndex];
+            PivotField cacheField = pivotTable.CacheDefinition.Fields[fieldIndex];
             cacheField.IsRemoved = true;
             isExpanded = true;
             if (cacheField.Grouping == null)
@@ -1509,7 +1509,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return pivotTable.CacheDefinition.bb[fieldIndex].HasFormula;
+                return pivotTable.CacheDefinition.Fields[fieldIndex].HasFormula;
             }
         }
 
@@ -1521,11 +1521,11 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                if (string.IsNullOrEmpty(pivotTable.CacheDefinition.bb[fieldIndex].Formula))
+                if (string.IsNullOrEmpty(pivotTable.CacheDefinition.Fields[fieldIndex].Formula))
                 {
                     return null;
                 }
-                return "=" + pivotTable.CacheDefinition.bb[fieldIndex].Formula;
+                return "=" + pivotTable.CacheDefinition.Fields[fieldIndex].Formula;
             }
             set
             {
@@ -1536,11 +1536,11 @@ namespace GrapeCity.Documents.Excel
                     value = value.Substring(1);
                 }
                 pivotTable.Sheet.qr(value, pivotTable.CacheDefinition.bh);
-                pivotTable.CacheDefinition.bb[fieldIndex].Formula = value;
+                pivotTable.CacheDefinition.Fields[fieldIndex].Formula = value;
                 // The parsed form and the item lookup by name are cleared so that they match the
                 // new text.
-                pivotTable.CacheDefinition.bb[fieldIndex].ParsedFormula = null;
-                pivotTable.CacheDefinition.bb[fieldIndex].ItemIndexByName.Clear();
+                pivotTable.CacheDefinition.Fields[fieldIndex].ParsedFormula = null;
+                pivotTable.CacheDefinition.Fields[fieldIndex].ItemIndexByName.Clear();
                 pivotTable.CacheDefinition.t();
             }
         }

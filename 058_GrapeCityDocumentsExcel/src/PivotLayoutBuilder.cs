@@ -2858,8 +2858,8 @@ namespace GrapeCity.Documents.Excel
                 {
                     records.Sort((first, second) =>
                     {
-                        var firstRecord = Cache.ItemTable.Records[first];
-                        var secondRecord = Cache.ItemTable.Records[second];
+                        var firstRecord = Cache.ItemTable.Groups[first];
+                        var secondRecord = Cache.ItemTable.Groups[second];
                         for (var sortLevel = 0; sortLevel < cacheFieldIndexes.Count; sortLevel++)
                         {
                             var sortField = cacheFieldIndexes[sortLevel];
@@ -2882,7 +2882,7 @@ namespace GrapeCity.Documents.Excel
 
                         return 0;
                     });
-                    var record = Cache.ItemTable.Records[records[0]];
+                    var record = Cache.ItemTable.Groups[records[0]];
                     PivotNode node = null;
                     var parent = root;
                     for (var level = 0; level < cacheFieldIndexes.Count; level++)
@@ -2907,7 +2907,7 @@ namespace GrapeCity.Documents.Excel
 
                     for (var recordIndex = 1; recordIndex < records.Count; recordIndex++)
                     {
-                        var nextRecord = Cache.ItemTable.Records[records[recordIndex]];
+                        var nextRecord = Cache.ItemTable.Groups[records[recordIndex]];
                         for (var level = 0; level < cacheFieldIndexes.Count; level++)
                         {
                             var cacheFieldIndex = cacheFieldIndexes[level];
@@ -3019,9 +3019,9 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            for (var recordIndex = 0; recordIndex < Cache.ItemTable.Records.Count; recordIndex++)
+            for (var recordIndex = 0; recordIndex < Cache.ItemTable.Groups.Count; recordIndex++)
             {
-                var record = Cache.ItemTable.Records[recordIndex];
+                var record = Cache.ItemTable.Groups[recordIndex];
                 var visible = true;
                 var passesFilters = pivotTable.Tracker.IsRecordVisible(record);
                 for (var fieldIndex = 0; fieldIndex < record.Count; fieldIndex++)
@@ -3097,7 +3097,7 @@ namespace GrapeCity.Documents.Excel
             // error is returned before any numeric work.
             foreach (var recordIndex in indexes)
             {
-                var itemIndex = Cache.ItemTable.Records[recordIndex][fieldIndex];
+                var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
                 var item = Cache.Fields[fieldIndex].Items[itemIndex];
                 if (item.kind == PivotAxisCode.Error2)
                 {
@@ -3225,7 +3225,7 @@ namespace GrapeCity.Documents.Excel
             var values = new List<double>();
             foreach (var recordIndex in indexes)
             {
-                var itemIndex = Cache.ItemTable.Records[recordIndex][fieldIndex];
+                var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
                 var item = Cache.Fields[fieldIndex].Items[itemIndex];
                 // Only numbers and dates count as numeric. Dates enter as OLE automation serials,
                 // so averaging dates yields a serial number. Text and booleans are skipped.
@@ -3247,7 +3247,7 @@ namespace GrapeCity.Documents.Excel
             var values = new List<double>();
             foreach (var recordIndex in indexes)
             {
-                var itemIndex = Cache.ItemTable.Records[recordIndex][fieldIndex];
+                var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
                 var item = Cache.Fields[fieldIndex].Items[itemIndex];
                 if (item.kind == PivotAxisCode.Number2)
                 {
@@ -3268,7 +3268,7 @@ namespace GrapeCity.Documents.Excel
             var hasValues = false;
             foreach (var recordIndex in indexes)
             {
-                var itemIndex = Cache.ItemTable.Records[recordIndex][fieldIndex];
+                var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
                 if (Cache.Fields[fieldIndex].Items[itemIndex].kind != PivotAxisCode.Missing)
                 {
                     count++;
@@ -3292,7 +3292,7 @@ namespace GrapeCity.Documents.Excel
             var hasValues = false;
             foreach (var recordIndex in indexes)
             {
-                var itemIndex = Cache.ItemTable.Records[recordIndex][fieldIndex];
+                var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
                 if (Cache.Fields[fieldIndex].Items[itemIndex].kind == PivotAxisCode.Number2)
                 {
                     count++;
@@ -3315,7 +3315,7 @@ namespace GrapeCity.Documents.Excel
             var seen = new HashSet<int>();
             foreach (var recordIndex in indexes)
             {
-                var itemIndex = Cache.ItemTable.Records[recordIndex][fieldIndex];
+                var itemIndex = Cache.ItemTable.Groups[recordIndex][fieldIndex];
                 // Distinctness is decided by cache item index, not by numeric value. Two records
                 // with the same number count once because they share a cache item.
                 if (Cache.Fields[fieldIndex].Items[itemIndex].kind == PivotAxisCode.Number2 && !seen.Contains(itemIndex))
@@ -3704,7 +3704,7 @@ namespace GrapeCity.Documents.Excel
             var result = new List<int>(indexes);
             // Records are kept only when they match every location on the path, that is, equal
             // item indexes for each listed field.
-            result.RemoveAll(recordIndex => locations.Any(location => Cache.ItemTable.Records[recordIndex][location.FieldIndex] != location.ItemIndex));
+            result.RemoveAll(recordIndex => locations.Any(location => Cache.ItemTable.Groups[recordIndex][location.FieldIndex] != location.ItemIndex));
             return result;
         }
 
@@ -3940,7 +3940,7 @@ namespace GrapeCity.Documents.Excel
                                 var indexes = new List<int>();
                                 // A null parent record list means all cache records, so the range
                                 // 0 to count-1 stands in for it.
-                                CollectCalculatedItemIndexes(parent.Indices ?? new List<int>(Enumerable.Range(0, Cache.ItemTable.Records.Count)), indexes, filter, new List<ItemLocation>());
+                                CollectCalculatedItemIndexes(parent.Indices ?? new List<int>(Enumerable.Range(0, Cache.ItemTable.Groups.Count)), indexes, filter, new List<ItemLocation>());
                                 indexes.Sort();
                                 node.Indices = indexes;
                                 AddCalculatedChildNodes(node, layout, includeAll, level + 1);
@@ -3976,7 +3976,7 @@ namespace GrapeCity.Documents.Excel
         private List<int> GetRecordsForItem(int fieldIndex, int itemIndex)
         {
             var result = new List<int>();
-            var records = Cache.ItemTable.Records;
+            var records = Cache.ItemTable.Groups;
             for (var recordIndex = 0; recordIndex < records.Count; recordIndex++)
             {
                 if (records[recordIndex][fieldIndex] == itemIndex)
@@ -4014,7 +4014,7 @@ namespace GrapeCity.Documents.Excel
                     sourceField = field,
                     position = position,
                 };
-                var records = Cache.ItemTable.Records;
+                var records = Cache.ItemTable.Groups;
                 // Child records are kept where the record's item index equals the loop position.
                 // This relies on position and cache index being the same for this field.
                 child.Indices = node.Indices.FindAll(recordIndex => records[recordIndex][field.FieldIndex] == position);

@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Excel
                             // The record count is taken from the same Records list that
                             // WritePivotCacheRecords iterates. The two parts therefore agree on
                             // the number of <r> rows.
-                            xmlWriter.WriteAttributeString("recordCount", current.ItemIndexTable.Records.Count.ToString(InvariantFormats.Culture));
+                            xmlWriter.WriteAttributeString("recordCount", current.ItemIndexTable.Groups.Count.ToString(InvariantFormats.Culture));
                             if (current.isSharedCache)
                             {
                                 xmlWriter.WriteAttributeString("refreshOnLoad", "1");
@@ -1500,8 +1500,8 @@ namespace GrapeCity.Documents.Excel
                             xmlWriter.WriteAttributeString("xmlns", "r", null, "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
                             // This count comes from the same list as the definition's recordCount,
                             // so the two agree.
-                            xmlWriter.WriteAttributeString("count", current.ItemIndexTable.Records.Count.ToString(InvariantFormats.Culture));
-                            foreach (List<int> list in current.ItemIndexTable.Records)
+                            xmlWriter.WriteAttributeString("count", current.ItemIndexTable.Groups.Count.ToString(InvariantFormats.Culture));
+                            foreach (List<int> list in current.ItemIndexTable.Groups)
                             {
                                 xmlWriter.WriteStartElement("r");
                                 // The position in the record selects the field. The first value

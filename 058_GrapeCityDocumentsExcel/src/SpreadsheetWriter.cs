@@ -3765,7 +3765,7 @@ namespace GrapeCity.Documents.Excel
             {
                 filterMode = sheet.SheetData.HasFilter;
             }
-            if (filterMode || sheet.SheetData.SyncHorizontal || sheet.SheetData.SyncVertical || sheet.SheetData.SyncRef != null || sheet.SheetData.TransitionEvaluation || sheet.SheetData.TransitionEntry || !sheet.SheetData.Published || sheet.SheetData.CodeName != null || !sheet.SheetData.EnableConditionalCalculation || sheet.SheetData.TabColor.Kind != 0 || sheet.SheetData.OutlineProperties.ApplyStyles || !sheet.SheetData.OutlineProperties.SummaryBelow || !sheet.SheetData.OutlineProperties.SummaryRight || !sheet.SheetData.OutlineProperties.ShowOutlineSymbols || !sheet.SheetData.PageSetupProperties.AutoPageBreaks || sheet.SheetData.PageSetupProperties.FitToPage)
+            if (filterMode || sheet.SheetData.SyncHorizontal || sheet.SheetData.SyncVertical || sheet.SheetData.SyncRef != null || sheet.SheetData.TransitionEvaluation || sheet.SheetData.TransitionEntry || !sheet.SheetData.Published || sheet.SheetData.CodeName != null || !sheet.SheetData.EnableConditionalCalculation || sheet.SheetData.TabColor.Kind != 0 || sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols || !sheet.SheetData.PageSetupProperties.AutoPageBreaks || sheet.SheetData.PageSetupProperties.FitToPage)
             {
                 writer.WriteBytes(sheetPrStart);
                 if (sheet.SheetData.SyncHorizontal)
@@ -3813,22 +3813,22 @@ namespace GrapeCity.Documents.Excel
                 {
                     WriteColor(writer, "<tabColor", sheet.SheetData.TabColor);
                 }
-                if (sheet.SheetData.OutlineProperties.ApplyStyles || !sheet.SheetData.OutlineProperties.SummaryBelow || !sheet.SheetData.OutlineProperties.SummaryRight || !sheet.SheetData.OutlineProperties.ShowOutlineSymbols)
+                if (sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols)
                 {
                     writer.WriteBytes(outlinePr);
-                    if (sheet.SheetData.OutlineProperties.ApplyStyles)
+                    if (sheet.SheetData.Headings.ApplyStyles)
                     {
                         writer.WriteBytes(applyStyles);
                     }
-                    if (!sheet.SheetData.OutlineProperties.SummaryBelow)
+                    if (!sheet.SheetData.Headings.SummaryBelow)
                     {
                         writer.WriteBytes(summaryBelow);
                     }
-                    if (!sheet.SheetData.OutlineProperties.SummaryRight)
+                    if (!sheet.SheetData.Headings.SummaryRight)
                     {
                         writer.WriteBytes(summaryRight);
                     }
-                    if (!sheet.SheetData.OutlineProperties.ShowOutlineSymbols)
+                    if (!sheet.SheetData.Headings.ShowOutlineSymbols)
                     {
                         writer.WriteBytes(showOutlineSymbols);
                     }
