@@ -615,13 +615,13 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                System.Collections.Generic.List<PivotItem2> list = this.owner.PivotTable.Cache.Fields[this.owner.FieldIndex].Items;
+                System.Collections.Generic.List<PivotItem2> list = this.owner.PivotTable.CacheDefinition.Fields[this.owner.FieldIndex].Items;
                 if (((list == null) 
                             || (list.Count == 0)))
                 {
                     return false;
                 }
-                return this.owner.PivotTable.Cache.Fields[this.owner.FieldIndex].Items[this.Index].IsSelected;
+                return this.owner.PivotTable.CacheDefinition.Fields[this.owner.FieldIndex].Items[this.Index].IsSelected;
             }
         }
         
@@ -729,7 +729,7 @@ namespace GrapeCity.Documents.Excel
             {
                 int fieldIndex = this.owner.FieldIndex;
                 int itemIndex = this.Index;
-                CellFilter filter = this.owner.PivotTable.Cache.GetCellFilter(fieldIndex, itemIndex);
+                CellFilter filter = this.owner.PivotTable.CacheDefinition.GetCellFilter(fieldIndex, itemIndex);
                 if ((filter == null))
                 {
                     return null;
@@ -740,7 +740,7 @@ namespace GrapeCity.Documents.Excel
             {
                 int fieldIndex = this.owner.FieldIndex;
                 int itemIndex = this.Index;
-                CellFilter filter = this.owner.PivotTable.Cache.GetCellFilter(fieldIndex, itemIndex);
+                CellFilter filter = this.owner.PivotTable.CacheDefinition.GetCellFilter(fieldIndex, itemIndex);
                 // Items with no cache filter, and values equal to the stored text, leave
                 // everything unchanged.
                 if (((filter == null) 
@@ -769,10 +769,10 @@ namespace GrapeCity.Documents.Excel
                 // table on this cache refreshes.
                 filter.escapedText = formula;
                 filter.Reset();
-                this.owner.PivotTable.Cache.IsModified = true;
-                this.owner.PivotTable.Worksheet.RegisterFormula(formula, this.owner.CustomName, this.owner.PivotTable.Cache.Source);
-                this.owner.PivotTable.Cache.Recalculate();
-                (this.owner.PivotTable.Worksheet.PivotTables as IPivotTable2).RefreshTablesForCache(this.owner.PivotTable.Cache);
+                this.owner.PivotTable.CacheDefinition.IsModified = true;
+                this.owner.PivotTable.Worksheet.RegisterFormula(formula, this.owner.CustomName, this.owner.PivotTable.CacheDefinition.Source);
+                this.owner.PivotTable.CacheDefinition.Recalculate();
+                (this.owner.PivotTable.Worksheet.PivotTables as IPivotTable2).RefreshTablesForCache(this.owner.PivotTable.CacheDefinition);
             }
         }
         
@@ -816,11 +816,11 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private void UpdateDefaultText()
         {
-            if ((this.owner.PivotTable.Cache == null))
+            if ((this.owner.PivotTable.CacheDefinition == null))
             {
                 return;
             }
-            PivotField field = this.owner.PivotTable.Cache.Fields[this.owner.FieldIndex];
+            PivotField field = this.owner.PivotTable.CacheDefinition.Fields[this.owner.FieldIndex];
             if ((this.Index < field.Items.Count))
             {
                 object fieldValue = field.Items[this.Index].Value;
@@ -905,7 +905,7 @@ namespace GrapeCity.Documents.Excel
             this.owner = from;
             // When there is a cache and the owner's IsHiddenInSource is false, the item starts not
             // visible.
-            if (((this.owner.PivotTable.Cache != null) 
+            if (((this.owner.PivotTable.CacheDefinition != null) 
                         && (this.owner.IsHiddenInSource == false)))
             {
                 this.visible = false;

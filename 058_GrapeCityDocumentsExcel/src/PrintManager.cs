@@ -256,7 +256,7 @@ namespace GrapeCity.Documents.Excel
             PrintSheetPage context = GetWorksheetContext(range.Worksheet);
             DoubleRect bounds = context.ViewModel.GetRangeBoundsFromCells(new CellRange4(range.Row, range.Column, range.RowCount, range.ColumnCount));
             // Only the height is scaled by the context's row factor; the width is used as it is.
-            bounds.Height *= context.Context.g;
+            bounds.Height *= context.Context.ScaleFactor;
             return new SizeF((float)bounds.Width, (float)bounds.Height);
         }
 
@@ -1078,7 +1078,7 @@ namespace GrapeCity.Documents.Excel
                 var gcSheet = this.GetWorksheetContext(range.Worksheet).ViewModel;
                 // The height is scaled by the row factor so that it matches the drawn size; the
                 // width is not scaled.
-                double sheetrangeheight = gcSheet.ColumnRuns.SumMappedRange(range.Row, range.LastRow) * wsPrintInfo.Context.g;
+                double sheetrangeheight = gcSheet.ColumnRuns.SumMappedRange(range.Row, range.LastRow) * wsPrintInfo.Context.ScaleFactor;
                 double sheetrangewidth = gcSheet.RowRuns.SumMappedRange(range.Column, range.LastColumn);
 
                 double pagerangewidth = 1;
@@ -1091,7 +1091,7 @@ namespace GrapeCity.Documents.Excel
                 // Content is only ever shrunk to fit, never enlarged, and the smaller factor keeps
                 // the aspect ratio. Example: 600 wide in a 300 wide rect gives 0.5.
                 var pagezoom = pagerangewidth < pagerangeheight ? pagerangewidth : pagerangeheight;
-                paintingView.ApplyScale(pagezoom, pagezoom * wsPrintInfo.Context.g);
+                paintingView.ApplyScale(pagezoom, pagezoom * wsPrintInfo.Context.ScaleFactor);
                 sheetrangewidth = sheetrangewidth * pagezoom;
                 sheetrangeheight = sheetrangeheight * pagezoom;
                 // The scaled content is centred in the target rectangle.
@@ -1166,7 +1166,7 @@ namespace GrapeCity.Documents.Excel
             // The page height is divided by the row height factor of the workbook context so that
             // it is compared with unscaled row heights; the zoom division below does the same for
             // the print scale.
-            pageHeight /= this.GetWorksheetContext(worksheetPrintArea.Worksheet).Context.g;
+            pageHeight /= this.GetWorksheetContext(worksheetPrintArea.Worksheet).Context.ScaleFactor;
             if(zoomScale > 0 && zoomScale != 1)
             {
                 pageHeight /= zoomScale;

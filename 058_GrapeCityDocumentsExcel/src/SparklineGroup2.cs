@@ -471,20 +471,20 @@ namespace GrapeCity.Documents.Excel
         private void AttachDataTracker() {
             if (DataTracker != null)
             {
-                collection.Worksheet.dd.ir(DataTracker);
+                collection.Worksheet.CalculationOptions.ir(DataTracker);
                 DataTracker.Changed -= OnDataRangeChanged;
             }
             if (DataRange.Flags == ReferenceFlags.Empty)
             {
                 return;
             }
-            DataTracker = collection.Worksheet.dd.iq(DataRange.ToA1Reference(), Items[0].Location.Row, Items[0].Location.Column, true, true);
+            DataTracker = collection.Worksheet.CalculationOptions.iq(DataRange.ToA1Reference(), Items[0].Location.Row, Items[0].Location.Column, true, true);
             DataTracker.Changed += OnDataRangeChanged;
         }
         private void OnDataRangeChanged(object sender, EventArgs args) {
             if (DataTracker.Spec == null)
             {
-                collection.Worksheet.dd.ir(DataTracker);
+                collection.Worksheet.CalculationOptions.ir(DataTracker);
                 dataRange.Flags = ReferenceFlags.Empty;
             }
             else

@@ -42,14 +42,14 @@ namespace GrapeCity.Documents.Excel
         private void AttachTracker() {
             if (Tracker != null)
             {
-                collection.Worksheet.dd.ir(Tracker);
+                collection.Worksheet.CalculationOptions.ir(Tracker);
                 Tracker.Changed -= OnTrackerChanged;
             }
             if (DataRange.ToA1Reference() == "")
             {
                 return;
             }
-            Tracker = collection.Worksheet.dd.iq(DataRange.ToA1Reference(), Location.Row, Location.Column, true, true);
+            Tracker = collection.Worksheet.CalculationOptions.iq(DataRange.ToA1Reference(), Location.Row, Location.Column, true, true);
             Tracker.Changed += OnTrackerChanged;
         }
         private void OnTrackerChanged(object sender, EventArgs args) {
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel
             {
                 copy.RenameSheet(oldSheetName, newSheetName);
             }
-            copy.Tracker = ((SparklineCollection)sparklines).Worksheet.dd.iq(copy.DataRange.ToA1Reference(), copy.Location.Row, copy.Location.Column, true, true);
+            copy.Tracker = ((SparklineCollection)sparklines).Worksheet.CalculationOptions.iq(copy.DataRange.ToA1Reference(), copy.Location.Row, copy.Location.Column, true, true);
             copy.Tracker.Changed += copy.OnTrackerChanged;
             return copy;
         }

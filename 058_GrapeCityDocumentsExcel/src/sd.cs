@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Excel
 
         public Color2 GetColor(ExcelColor color)
         {
-            return range.OwnerSheet.Book.ag(color);
+            return range.OwnerSheet.Book.GetFontInfo(color);
         }
 
         /// <summary>

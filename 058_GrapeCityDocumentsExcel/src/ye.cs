@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Excel
 
         public Color2 GetColor(ExcelColor color)
         {
-            return worksheet.Book.ag(color);
+            return worksheet.Book.GetFontInfo(color);
         }
 
     }

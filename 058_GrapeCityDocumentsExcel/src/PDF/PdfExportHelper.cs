@@ -339,7 +339,7 @@ namespace GrapeCity.Documents.Excel.PDF
             // Height is divided here and multiplied by the same factor when the canvas is sized
             // and in DrawSheet's transform. Heading heights added in between are therefore scaled
             // by that factor too.
-            paperSize.Height /= (float)printSheet.Context.g;
+            paperSize.Height /= (float)printSheet.Context.ScaleFactor;
 
             // Setup sheet
             PageSettings setup = printManager.GetPageSettings(printArea.Worksheet, PageType.OddPage);
@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel.PDF
             documentRenderer.Height = paperSize.Height;
 
             // Resolution is fixed to 96 dpi
-            GrapeCity.Documents.Imaging.GcBitmap bitmap = new GrapeCity.Documents.Imaging.GcBitmap((Int32)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (Int32)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.g) + 1, false, 96f, 96f, false);
+            GrapeCity.Documents.Imaging.GcBitmap bitmap = new GrapeCity.Documents.Imaging.GcBitmap((Int32)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (Int32)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.ScaleFactor) + 1, false, 96f, 96f, false);
             bitmap.ApplyLicenseKey(LicenseKey);
             if (imageType != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
             {
@@ -529,13 +529,13 @@ namespace GrapeCity.Documents.Excel.PDF
             else
             {
                 // Create SVG
-                GrapeCity.Documents.Svg.GcSvgGraphics graph = new GrapeCity.Documents.Svg.GcSvgGraphics((float)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (float)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.g) + 1);
+                GrapeCity.Documents.Svg.GcSvgGraphics graph = new GrapeCity.Documents.Svg.GcSvgGraphics((float)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (float)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.ScaleFactor) + 1);
                 graph.ApplyLicenseKey(LicenseKey);
                 // SVG has no canvas background, so an opaque background is drawn as a rectangle
                 // the size of the image.
                 if (backColor != Color.Transparent)
                 {
-                    graph.FillRectangle(new RectangleF(new PointF(0f, 0f), new SizeF((float)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (float)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.g) + 1)), backColor);
+                    graph.FillRectangle(new RectangleF(new PointF(0f, 0f), new SizeF((float)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (float)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.ScaleFactor) + 1)), backColor);
                 }
 
                 // Text stays as text elements instead of outlines. Character positions are written
@@ -601,7 +601,7 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 // The user scale is applied first, then the points-to-pixels factor. The vertical
                 // scale also includes the same factor used to size the canvas.
-                graphics.Transform *= Matrix3x2.CreateScale((Single)scaleX, (Single)(scaleY * printSheet.Context.g));
+                graphics.Transform *= Matrix3x2.CreateScale((Single)scaleX, (Single)(scaleY * printSheet.Context.ScaleFactor));
 
                 /* Since the page resolution is supposed to be 96dpi */
                 graphics.Transform *= Matrix3x2.CreateScale((Single)(96d / 72), (Single)(96d / 72));

@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 											}
 											else
 											{
-												color = this.page.Context.Workbook.ag(cell.i.maj.h.Color);
+												color = this.page.Context.Workbook.GetFontInfo(cell.i.maj.h.Color);
 											}
 											if (cell.i.maj.j)
 											{
@@ -326,7 +326,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					}
 					break;
 			}
-			Color2 color = this.page.Context.Workbook.ag(edge.Color);
+			Color2 color = this.page.Context.Workbook.GetFontInfo(edge.Color);
 			return new LineShape(start, end, pattern.TotalWidth, color, pattern.SecondarySegments, pattern.Repeat, null);
 		}
 		private IList<BorderLine> CreateLines(CellBorderSet segment)

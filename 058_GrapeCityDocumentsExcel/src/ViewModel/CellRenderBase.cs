@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // The width is measured once and cached. -1 marks it as not yet computed.
                 if (digitWidth < 0)
                 {
-                    digitWidth = this.Workbook.Book.af(Size.l);
+                    digitWidth = this.Workbook.Book.MeasureValue(Size.l);
                 }
                 return digitWidth;
             }
@@ -248,7 +248,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // A cell with no format of its own falls back to the workbook's format at index 0.
             if (result == null)
             {
-                result = this.Workbook.Book.bh((int)0);
+                result = this.Workbook.Book.GetDefinedStyle((int)0);
             }
             return result;
         }
@@ -595,7 +595,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     Format = numberFormatter,
                     CellBorder = CellRenderBase.CreateCellInfo(format.Font),
                     Padding = format.Font.Size,
-                    FontColor = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                    FontColor = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
                     HorizontalAnchor = hAlign,
                     VerticalAnchor = va,
                     ContextBounds = result,
@@ -631,7 +631,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         Text = text,
                         Format = CellRenderBase.CreateCellInfo(format.Font),
                         FontSize = format.Font.Size,
-                        Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                        Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
                         HorizontalAlign = hAlign,
                         VerticalAlign = va,
                         TextBounds = result,
@@ -687,7 +687,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                 }
 
-                textElement.Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color));
+                textElement.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color));
                 textElement.HorizontalAlign = hAlign;
                 textElement.VerticalAlign = va;
                 textElement.TextBounds = result;
@@ -764,7 +764,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     Text = text,
                     Format = CellRenderBase.CreateCellInfo(format.Font),
                     FontSize = format.Font.Size,
-                    Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                    Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
                     HorizontalAlign = hAlign,
                     VerticalAlign = va,
                     TextBounds = result,
@@ -803,7 +803,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 Text = text,
                 Format = CellRenderBase.CreateCellInfo(format.Font),
                 FontSize = format.Font.Size,
-                Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
                 HorizontalAlign = hAlign,
                 VerticalAlign = va,
                 TextBounds = fitRect,

@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Computed once and cached; a zero width stands for "not yet computed", so a genuine
     /// quarter-width of zero is recomputed on every read.
     /// </summary>
-    private DoublePoint DefaultOffset { get { if (cachedSize.ids == 0.0) { double single = Workbook.Book.af(base.Size.l) / 4.0; if (base.Size.l == 0) { single = Math.Ceiling(single); } cachedSize.ids = single; cachedSize.Y = single; } return cachedSize; } }
+    private DoublePoint DefaultOffset { get { if (cachedSize.ids == 0.0) { double single = Workbook.Book.MeasureValue(base.Size.l) / 4.0; if (base.Size.l == 0) { single = Math.Ceiling(single); } cachedSize.ids = single; cachedSize.Y = single; } return cachedSize; } }
 
     public bool Visible2 { get { return visible2; } set { visible2 = value; } }
     public bool Bounds { get { return boundsFlag; } set { boundsFlag = value; } }
@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           // The caption width is measured with the workbook's first font.
           if (!String.IsNullOrEmpty(style.FontColor))
           {
-            Field = Workbook.Book.u_.bk(style.FontColor, Workbook.Book.bh(0).Font, null, false, 0.0).Width;
+            Field = Workbook.Book.u_.bk(style.FontColor, Workbook.Book.GetDefinedStyle(0).Font, null, false, 0.0).Width;
           }
           // An explicit width overrides the computed one: icon plus 2, plus 4 more with a border,
           // plus caption width plus 2.
@@ -330,14 +330,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
           }
           else
           {
-            Recti.Elements.Add(new BackgroundFill(DashColor, Workbook.Book.ag(ExcelColor.FromString(style.FontName)), null));
+            Recti.Elements.Add(new BackgroundFill(DashColor, Workbook.Book.GetFontInfo(ExcelColor.FromString(style.FontName)), null));
           }
         }
         else
         {
           if (style.FontName != null)
           {
-            Recti.Elements.Add(new BackgroundFill(DashColor, Workbook.Book.ag(ExcelColor.FromString(style.FontName)), null));
+            Recti.Elements.Add(new BackgroundFill(DashColor, Workbook.Book.GetFontInfo(ExcelColor.FromString(style.FontName)), null));
           }
           else
           {
@@ -348,7 +348,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       else if (style.FontName != null)
       {
-        Recti.Elements.Add(new BackgroundFill(DashColor, Workbook.Book.ag(ExcelColor.FromString(style.FontName)), null));
+        Recti.Elements.Add(new BackgroundFill(DashColor, Workbook.Book.GetFontInfo(ExcelColor.FromString(style.FontName)), null));
         Recti.Elements.Add(new StrokeShape(DashColor, Color2.d(0xFF, 0x6E, 0x6E, 0x6E), 0.5));
       }
       else
@@ -1613,7 +1613,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       else
       {
-        stringArray.Foreground = ApplyBlackAndWhite(Workbook.Book.ag(Field.Font.Color));
+        stringArray.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(Field.Font.Color));
       }
       stringArray.OriginalText = saveCellDrawEx.Children;
       stringArray.HorizontalAlign = horizontalAlignment;
@@ -1807,9 +1807,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
               }
               else
               {
-                temp2 = Workbook.Book.ag(temp.Background);
+                temp2 = Workbook.Book.GetFontInfo(temp.Background);
               }
-              Recti.Elements.Add(new PatternShape(PicWidth, temp.PatternType, Workbook.Book.ag(temp.Foreground), temp2));
+              Recti.Elements.Add(new PatternShape(PicWidth, temp.PatternType, Workbook.Book.GetFontInfo(temp.Foreground), temp2));
               return;
             case FillPattern.None:
             case FillPattern.Solid:
@@ -1817,7 +1817,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
               {
                 return;
               }
-              Recti.Elements.Add(new BackgroundFill(PicWidth, Workbook.Book.ag(temp.Background), null));
+              Recti.Elements.Add(new BackgroundFill(PicWidth, Workbook.Book.GetFontInfo(temp.Background), null));
               return;
           }
         }
@@ -1830,7 +1830,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           List<LayoutOffset> list = new List<LayoutOffset>();
           foreach (GradientStop5 item in gradient.Stops)
           {
-            list.Add(new LayoutOffset(Workbook.Book.ag(item.Color), item.Position));
+            list.Add(new LayoutOffset(Workbook.Book.GetFontInfo(item.Color), item.Position));
           }
           GradientFillElement element = new GradientFillElement(PicWidth, list, gradient.FillType);
           // Normalises negative angles, so -90 becomes 270.
@@ -1904,17 +1904,17 @@ namespace GrapeCity.Documents.Excel.ViewModel
           temp4.Value = Field.BarColor.Value;
           temp4.Kind = Field.BarColor.Kind;
           temp4.Flags = Field.BarColor.Flags | ColorParts.Tint;
-          temp3.Add(new LayoutOffset(Workbook.Book.ag(Field.BarColor), temp));
-          temp3.Add(new LayoutOffset(Workbook.Book.ag(temp4), temp2));
+          temp3.Add(new LayoutOffset(Workbook.Book.GetFontInfo(Field.BarColor), temp));
+          temp3.Add(new LayoutOffset(Workbook.Book.GetFontInfo(temp4), temp2));
           Recti.Elements.Add(new GradientFillElement(new DoubleRect(barX, barY, barWidth, barHeight), temp3, GradientFillType.Linear));
         }
         else
         {
-          Recti.Elements.Add(new BackgroundFill(new DoubleRect(barX, barY, barWidth, barHeight), Workbook.Book.ag(Field.BarColor), null));
+          Recti.Elements.Add(new BackgroundFill(new DoubleRect(barX, barY, barWidth, barHeight), Workbook.Book.GetFontInfo(Field.BarColor), null));
         }
         if (Field.HasBorder)
         {
-          StrokeShape temp5 = new StrokeShape(new DoubleRect(barX, barY, barWidth, barHeight), Workbook.Book.ag(Field.FillColor), 1.0);
+          StrokeShape temp5 = new StrokeShape(new DoubleRect(barX, barY, barWidth, barHeight), Workbook.Book.GetFontInfo(Field.FillColor), 1.0);
           temp5.JoinStyle = LineJoinStyle.Miter;
           Recti.Elements.Add(temp5);
         }
@@ -1930,7 +1930,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         temp6.Add(1.0);
         // Dash offset from the Y position keeps the 3-on-1-off pattern continuous across
         // vertically adjacent cells.
-        Recti.Elements.Add(new LineShape(new DoublePoint(axisX, top), new DoublePoint(axisX, bottom), 1.0, Workbook.Book.ag(Field.BorderColor), temp6, ((ViewModelItem)this).Y % 4.0, null));
+        Recti.Elements.Add(new LineShape(new DoublePoint(axisX, top), new DoublePoint(axisX, bottom), 1.0, Workbook.Book.GetFontInfo(Field.BorderColor), temp6, ((ViewModelItem)this).Y % 4.0, null));
       }
     }
 
@@ -2352,7 +2352,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         // leaving the shrink amount to the layout of the wrapped lines.
         if (temp)
         {
-          return new TextElement() { Text = str2, Format = CellRenderBase.CreateCellInfo(Field.Font), FontSize = Field.Font.Size, Foreground = ApplyBlackAndWhite(Workbook.Book.ag(Field.Font.Color)), HorizontalAlign = horizontalAlignment, VerticalAlign = verticalAlignment, TextBounds = bqaRect, ClipBounds = qarect, IsWrapped = true, Rotation = Field.Alignment.TextRotation, ShrinkToFit = true, OriginalText = base.Children };
+          return new TextElement() { Text = str2, Format = CellRenderBase.CreateCellInfo(Field.Font), FontSize = Field.Font.Size, Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(Field.Font.Color)), HorizontalAlign = horizontalAlignment, VerticalAlign = verticalAlignment, TextBounds = bqaRect, ClipBounds = qarect, IsWrapped = true, Rotation = Field.Alignment.TextRotation, ShrinkToFit = true, OriginalText = base.Children };
         }
         DoubleSize textSize = base.Size.bk(str2, Field.Font, null, false, 0.0);
         TextElement shrunk = new TextElement();
@@ -2369,7 +2369,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
           // width 60, text 120 gives 5.5.
           shrunk.FontSize = Field.Font.Size * bqaRect.Width / textSize.Width;
         }
-        shrunk.Foreground = ApplyBlackAndWhite(Workbook.Book.ag(Field.Font.Color));
+        shrunk.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(Field.Font.Color));
         shrunk.HorizontalAlign = horizontalAlignment;
         shrunk.VerticalAlign = verticalAlignment;
         shrunk.TextBounds = bqaRect;
@@ -2384,7 +2384,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         fitting.Text = str2;
         fitting.Format = CellRenderBase.CreateCellInfo(Field.Font);
         fitting.FontSize = Field.Font.Size;
-        fitting.Foreground = ApplyBlackAndWhite(Workbook.Book.ag(Field.Font.Color));
+        fitting.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(Field.Font.Color));
         fitting.HorizontalAlign = horizontalAlignment;
         fitting.VerticalAlign = verticalAlignment;
         fitting.TextBounds = bqaRect;
@@ -2410,7 +2410,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       overflow.Text = str2;
       overflow.Format = CellRenderBase.CreateCellInfo(Field.Font);
       overflow.FontSize = Field.Font.Size;
-      overflow.Foreground = ApplyBlackAndWhite(Workbook.Book.ag(Field.Font.Color));
+      overflow.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(Field.Font.Color));
       overflow.HorizontalAlign = horizontalAlignment;
       overflow.VerticalAlign = verticalAlignment;
       overflow.TextBounds = bqaRect2;
@@ -2470,7 +2470,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       textElement.Format = CellRenderBase.CreateCellInfo(Field2.Font);
       textElement.FontSize = Field2.Font.Size;
       TextElement stringArray = textElement;
-      stringArray.Foreground = ApplyBlackAndWhite(Workbook.Book.ag(Field2.Font.Color));
+      stringArray.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(Field2.Font.Color));
       stringArray.OriginalText = saveCellDrawEx.Children;
       stringArray.HorizontalAlign = horizontalAlignment;
       stringArray.VerticalAlign = verticalAlignment;
@@ -2718,7 +2718,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       TextElement textElement = new TextElement();
       textElement.Format = CellRenderBase.CreateCellInfo(font);
       textElement.FontSize = font.Size;
-      textElement.Foreground = ApplyBlackAndWhite(Workbook.Book.ag(color));
+      textElement.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(color));
       textElement.HorizontalAlign = horizontalAlignment;
       textElement.VerticalAlign = verticalAlignment;
       textElement.TextBounds = layoutRect;
@@ -2954,7 +2954,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       }
       else
       {
-        hLFont.Value = Workbook.Book.ag(color).fl;
+        hLFont.Value = Workbook.Book.GetFontInfo(color).fl;
       }
       return hLFont;
     }

@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         protected override void OnUpdateLayout()
         {
             // A missing format falls back to the workbook format at index 0.
-            CellFormat3 format = this.i ?? this.Workbook.Book.bh(0);
+            CellFormat3 format = this.i ?? this.Workbook.Book.GetDefinedStyle(0);
             string caption = GetCaption();
             DoubleSize textSize = TextMeasurer.bk(caption, format.Font, null, false, 0);
             DoubleSize fontSize = this.CreateLayout(format.Font);
@@ -117,7 +117,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             text.TextBounds = textArea;
             text.Format = CellRenderBase.CreateCellInfo(format.Font);
             text.FontSize = format.Font.Size;
-            text.Foreground = this.ApplyBlackAndWhite(this.Workbook.Book.ag(format.Font.Color));
+            text.Foreground = this.ApplyBlackAndWhite(this.Workbook.Book.GetFontInfo(format.Font.Color));
             container.Elements.Add(text);
             this.Content = container;
         }

@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		private bool IsTranslucent(PatternFillStyle fill)
 		{
 			// Translucent means the resolved alpha is not 255.
-			return this.Sheet.Book.ag(fill.Background).ff != 255.0;
+			return this.Sheet.Book.GetFontInfo(fill.Background).ff != 255.0;
 		}
 		private double GetTotalRotation(GrapeCity.Documents.Excel.Drawing.IShape shape)
 		{
@@ -260,7 +260,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							{
 								return;
 							}
-							BackgroundFill background = new BackgroundFill(bounds, this.Sheet.Book.ag(fill.Background), null);
+							BackgroundFill background = new BackgroundFill(bounds, this.Sheet.Book.GetFontInfo(fill.Background), null);
 							background.MergeTranslucent = this.mergeTranslucent;
 							container.Elements.Add(background);
 							return;
@@ -290,9 +290,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							}
 							else
 							{
-								backColor = this.Sheet.Book.ag(fill.Background);
+								backColor = this.Sheet.Book.GetFontInfo(fill.Background);
 							}
-							PatternShape shape = new PatternShape(bounds, fill.PatternType, this.Sheet.Book.ag(fill.Foreground), backColor);
+							PatternShape shape = new PatternShape(bounds, fill.PatternType, this.Sheet.Book.GetFontInfo(fill.Foreground), backColor);
 							shape.o = this.mergeTranslucent;
 							container.Elements.Add(shape);
 							return;
@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						List<LayoutOffset> list = new List<LayoutOffset>();
 						foreach (GradientStop5 stop in gradient.Stops)
 						{
-							list.Add(new LayoutOffset(this.Sheet.Book.ag(stop.Color), stop.Position));
+							list.Add(new LayoutOffset(this.Sheet.Book.GetFontInfo(stop.Color), stop.Position));
 						}
 						GradientFillElement element = new GradientFillElement(bounds, list, gradient.FillType);
 						// The angle is normalised into 0 to 360. For example, -90 becomes 270.

@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             base.OnUpdateLayout();
             string text = GetColumnName(this.columnIndex);
-            CellFormat3 format = this.sheetPage.Context.Workbook.bh(0);
+            CellFormat3 format = this.sheetPage.Context.Workbook.GetDefinedStyle(0);
             DoubleSize size = this.sheetPage.Context.e.CreateTypedValue(text, format.Font, null, false, 0);
             TextElement caption = new TextElement();
             caption.Text = text;

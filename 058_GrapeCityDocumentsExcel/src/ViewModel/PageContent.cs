@@ -183,7 +183,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 // Scaling by the context factor is applied before the zoom factor, and the zoom
                 // step is skipped at exactly 1.
-                container.ApplyScale(1d, this.sheetPage.Context.g);
+                container.ApplyScale(1d, this.sheetPage.Context.ScaleFactor);
                 if (this.contentInfo.ZoomFactor != 1)
                 {
                     container.ApplyScale(this.contentInfo.ZoomFactor, this.contentInfo.ZoomFactor);

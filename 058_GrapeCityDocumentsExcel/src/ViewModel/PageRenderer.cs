@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             IFormatter formatter = null;
             if (format == null)
             {
-                format = this.CurrentSheet.Book.bh(0);
+                format = this.CurrentSheet.Book.GetDefinedStyle(0);
             }
             if (!string.IsNullOrEmpty(format.FormatCode) && string.Compare(format.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
             {

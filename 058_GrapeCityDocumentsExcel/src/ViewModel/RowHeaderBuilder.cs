@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             base.OnUpdateLayout();
             // Row indexes are zero-based, so index 0 shows "1".
             string text = (this.rowIndex + 1).ToString();
-            CellFormat3 format = this.sheetPage.Context.Workbook.bh(0);
+            CellFormat3 format = this.sheetPage.Context.Workbook.GetDefinedStyle(0);
             DoubleSize size = this.sheetPage.Context.e.CreateTypedValue(text, format.Font, null, false, 0);
             TextElement caption = new TextElement();
             caption.Text = text;

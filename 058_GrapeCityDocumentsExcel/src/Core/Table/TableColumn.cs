@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
       {
         // Formats against the first data-body cell of this column, so the text returned is
         // relative to that anchor.
-        return this.DataFormulaValue != null ? ((IFormulaValues) this.Table.Sheet.dd).GetFormattedObjectText(this.DataFormulaValue, this.Table.DataBodyRange.Row, this.Table.DataBodyRange.Column + this.Index, new bool?(), FormulaFormat.File, false, false, false) : (string) null;
+        return this.DataFormulaValue != null ? ((IFormulaValues) this.Table.Sheet.CalculationOptions).GetFormattedObjectText(this.DataFormulaValue, this.Table.DataBodyRange.Row, this.Table.DataBodyRange.Column + this.Index, new bool?(), FormulaFormat.File, false, false, false) : (string) null;
       }
       // Only stores raw text; the getter ignores it and reads DataFormulaValue, so the new text
       // shows up only after ResolveFormulas runs.
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
     {
       get
       {
-        return this.TotalsFormulaValue != null ? ((IFormulaValues) this.Table.Sheet.dd).GetFormattedObjectText(this.TotalsFormulaValue, this.Table.TotalsRange.Row, this.Table.TotalsRange.Column + this.Index, new bool?(), FormulaFormat.File, false, false, false) : (string) null;
+        return this.TotalsFormulaValue != null ? ((IFormulaValues) this.Table.Sheet.CalculationOptions).GetFormattedObjectText(this.TotalsFormulaValue, this.Table.TotalsRange.Row, this.Table.TotalsRange.Column + this.Index, new bool?(), FormulaFormat.File, false, false, false) : (string) null;
       }
       set => this.totalsFormulaText = value;
     }
@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 
     public string GetFormulaText()
     {
-      return this.DataFormulaValue != null ? ((IFormulaValues) this.Table.Sheet.dd).GetFormattedCellText(this.DataFormulaValue, this.Table.DataBodyRange.Row, this.Table.DataBodyRange.Column + this.Index, new bool?(), FormulaFormat.File, false) : (string) null;
+      return this.DataFormulaValue != null ? ((IFormulaValues) this.Table.Sheet.CalculationOptions).GetFormattedCellText(this.DataFormulaValue, this.Table.DataBodyRange.Row, this.Table.DataBodyRange.Column + this.Index, new bool?(), FormulaFormat.File, false) : (string) null;
     }
 
     public void SetName(string value)
@@ -335,7 +335,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
         // set. Errors are rethrown with the table name added.
         try
         {
-          this.DataFormulaValue = ((IFormulaValues) this.Table.Sheet.dd).CompileFormula(this.dataFormulaText, this.Table.DataBodyRange.Row, this.Table.DataBodyRange.Column + this.Index, new bool?(), false, this.IsArray ? FormulaContext3.ArrayFormula : FormulaContext3.General, true);
+          this.DataFormulaValue = ((IFormulaValues) this.Table.Sheet.CalculationOptions).CompileFormula(this.dataFormulaText, this.Table.DataBodyRange.Row, this.Table.DataBodyRange.Column + this.Index, new bool?(), false, this.IsArray ? FormulaContext3.ArrayFormula : FormulaContext3.General, true);
         }
         catch (InvalidFormulaException ex)
         {
@@ -349,7 +349,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
         return;
       try
       {
-        this.TotalsFormulaValue = ((IFormulaValues) this.Table.Sheet.dd).CompileFormula(this.totalsFormulaText, this.Table.TotalsRange.Row, this.Table.TotalsRange.Column + this.Index, new bool?(), false, FormulaContext3.General, true);
+        this.TotalsFormulaValue = ((IFormulaValues) this.Table.Sheet.CalculationOptions).CompileFormula(this.totalsFormulaText, this.Table.TotalsRange.Row, this.Table.TotalsRange.Column + this.Index, new bool?(), false, FormulaContext3.General, true);
       }
       catch (InvalidFormulaException ex)
       {
@@ -365,7 +365,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
         value = value.Substring(1);
       try
       {
-        this.DataFormulaValue = ((IFormulaValues) this.Table.Sheet.dd).CompileFormula(value, this.Table.DataBodyRange.Row, this.Table.DataBodyRange.Column + this.Index, new bool?(inclusiveReference), false, FormulaContext3.General, true);
+        this.DataFormulaValue = ((IFormulaValues) this.Table.Sheet.CalculationOptions).CompileFormula(value, this.Table.DataBodyRange.Row, this.Table.DataBodyRange.Column + this.Index, new bool?(inclusiveReference), false, FormulaContext3.General, true);
       }
       catch (InvalidFormulaException ex)
       {
