@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Excel
             // Clears the cached list so the new rule appears on the next read, then notifies the
             // workbook.
             this.conditionList = null;
-            this.cellRange.OwnerSheet.Book.n();
+            this.cellRange.OwnerSheet.Book.RaiseUpdated();
             return value;
         }
 

@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel
         public void ShowLevels(int rowLevels = 0, int columnLevels = 0)
         {
             this.worksheet.ResizeColumn(rowLevels - 1, columnLevels - 1);
-            this.worksheet.Book.n();
+            this.worksheet.Book.RaiseUpdated();
         }
     }
 

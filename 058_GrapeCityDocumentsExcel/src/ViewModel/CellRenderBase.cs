@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     else if (format.Alignment.TextRotation != 90 &&
                         format.Alignment.TextRotation != 180)
                     {
-                        switch (Workbook.Book.bk(formatCode ?? "General").GetAlignment(value))
+                        switch (Workbook.Book.FindNamedItem(formatCode ?? "General").GetAlignment(value))
                         {
                             case HorizontalAlignment2.Left:
                                 hAlign = HorizontalAlignment.Left;
@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 return null;
             }
 
-            IFormatter formatter = Workbook.Book.bk(format.FormatCode);
+            IFormatter formatter = Workbook.Book.FindNamedItem(format.FormatCode);
             // Any explicit format other than General is formatted in full without width checks.
             // The caller then measures the real text width to detect overflow.
             if (!string.IsNullOrEmpty(format.FormatCode) &&

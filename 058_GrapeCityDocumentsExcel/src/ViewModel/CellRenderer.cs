@@ -1342,7 +1342,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       string str2 = null;
       if (!String.IsNullOrEmpty(Field.FormatCode) && String.Compare(Field.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
       {
-        str2 = Workbook.Book.bk(Field.FormatCode).ahp((object)text);
+        str2 = Workbook.Book.FindNamedItem(Field.FormatCode).ahp((object)text);
         if (String.IsNullOrEmpty(str2))
         {
           return null;
@@ -1567,7 +1567,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       string str2 = null;
       if (!String.IsNullOrEmpty(Field.FormatCode) && String.Compare(Field.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
       {
-        str2 = Workbook.Book.bk(Field.FormatCode).ahp((object)text);
+        str2 = Workbook.Book.FindNamedItem(Field.FormatCode).ahp((object)text);
         if (String.IsNullOrEmpty(str2))
         {
           return null;
@@ -2312,7 +2312,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         if (!String.IsNullOrEmpty(Field.FormatCode) && String.Compare(Field.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
         {
-          str2 = Workbook.Book.bk(Field.FormatCode).ahp(((CellRenderBase)saveCellDrawEx).Visible2);
+          str2 = Workbook.Book.FindNamedItem(Field.FormatCode).ahp(((CellRenderBase)saveCellDrawEx).Visible2);
         }
         else if (((CellRenderBase)saveCellDrawEx).Visible2 is bool)
         {
@@ -2430,7 +2430,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       string str2 = null;
       if (!String.IsNullOrEmpty(Field2.FormatCode) && String.Compare(Field2.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
       {
-        str2 = Workbook.Book.bk(Field2.FormatCode).ahp((object)Field);
+        str2 = Workbook.Book.FindNamedItem(Field2.FormatCode).ahp((object)Field);
         if (String.IsNullOrEmpty(str2))
         {
           return null;

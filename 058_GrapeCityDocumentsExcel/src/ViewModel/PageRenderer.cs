@@ -484,7 +484,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             if (!string.IsNullOrEmpty(format.FormatCode) && string.Compare(format.FormatCode, "General", StringComparison.OrdinalIgnoreCase) != 0)
             {
-                formatter = this.CurrentSheet.Book.bk(format.FormatCode);
+                formatter = this.CurrentSheet.Book.FindNamedItem(format.FormatCode);
             }
             if (((CellRenderBase)renderer).Visible2 != value)
             {
