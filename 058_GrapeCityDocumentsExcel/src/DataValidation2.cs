@@ -53,33 +53,33 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            _dataContext.OwnerSheet.Validation_Add(type, ToStyle(alertStyle), ToOperator(validationOperator), formula1, formula2, _dataContext.AreaRanges);
+            _dataContext.OwnerSheet.AddValidation(type, ToStyle(alertStyle), ToOperator(validationOperator), formula1, formula2, _dataContext.AreaRanges);
         }
 
         public void Delete()
         {
-            _dataContext.OwnerSheet.Validation_Delete(_dataContext.AreaRanges);
+            _dataContext.OwnerSheet.RemoveValidation(_dataContext.AreaRanges);
         }
 
         public ValidationAlertStyle AlertStyle
         {
-            get { return FromStyle(_dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).ErrorStyle); }
+            get { return FromStyle(_dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).ErrorStyle); }
             // Changing one core field rewrites the whole rule, so the other fields are read back
             // first and passed on unchanged.
-            set { _dataContext.OwnerSheet.Validation_Modify(Type, ToStyle(value), ToOperator(Operator), Formula1, Formula2, _dataContext.AreaRanges); }
+            set { _dataContext.OwnerSheet.ModifyValidation(Type, ToStyle(value), ToOperator(Operator), Formula1, Formula2, _dataContext.AreaRanges); }
         }
         public string ErrorMessage
         {
-            get { return _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).ErrorMessage; }
+            get { return _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).ErrorMessage; }
             set
             {
                 // Setters of this kind do nothing when no rule exists on the range or when the
                 // value is unchanged; they never create a rule from nothing.
-                var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 if (rule != null && rule.ErrorMessage != value) {
                     // The rule is fetched a second time through GetOrCreate before writing, so the
                     // write goes to the rule object that the sheet stores for these areas.
-                    rule = _dataContext.OwnerSheet.Validation_GetOrCreate(_dataContext.AreaRanges);
+                    rule = _dataContext.OwnerSheet.GetValidationInfo(_dataContext.AreaRanges);
                     rule.ErrorMessage = value;
                 }
             }
@@ -91,16 +91,16 @@ namespace GrapeCity.Documents.Excel
                 // Unlike most getters here, this one returns null instead of throwing when no rule
                 // exists or the lookup fails.
                 try {
-                    var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                    var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                     return rule != null ? rule.ErrorTitle : null;
                 }
                 catch (Exception) { return null; }
             }
             set
             {
-                var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 if (rule != null && rule.ErrorTitle != value) {
-                    rule = _dataContext.OwnerSheet.Validation_GetOrCreate(_dataContext.AreaRanges);
+                    rule = _dataContext.OwnerSheet.GetValidationInfo(_dataContext.AreaRanges);
                     rule.ErrorTitle = value;
                 }
             }
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel
             get {
                 // The formula is evaluated relative to the range's top-left cell; a null result is
                 // returned as an empty string, never as null.
-                var v = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).GetValueAt(FormulaSlot.Formula1, (object)_dataContext.OwnerSheet.WorksheetOrBook as Worksheet4, _dataContext.Row, _dataContext.Column, false);
+                var v = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).GetValueAt(FormulaSlot.Formula1, (object)_dataContext.OwnerSheet.Core as Worksheet4, _dataContext.Row, _dataContext.Column, false);
                 return v == null ? string.Empty : v; }
 
             set
@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Excel
                     throw new System.NotSupportedException(ResourceStrings.ExceptionNotSupportedValue2);
                 }
 
-                _dataContext.OwnerSheet.Validation_Modify(type, ToStyle(AlertStyle), ToOperator(Operator), f, Formula2, _dataContext.AreaRanges);
+                _dataContext.OwnerSheet.ModifyValidation(type, ToStyle(AlertStyle), ToOperator(Operator), f, Formula2, _dataContext.AreaRanges);
             }
         }
 
@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Excel
                 switch (Operator) {
                     case ValidationOperator.Between:
                     case ValidationOperator.NotBetween: {
-                            var v = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).GetValueAt(FormulaSlot.Formula2, (object)_dataContext.OwnerSheet.WorksheetOrBook as Worksheet4, _dataContext.Row, _dataContext.Column, false);
+                            var v = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).GetValueAt(FormulaSlot.Formula2, (object)_dataContext.OwnerSheet.Core as Worksheet4, _dataContext.Row, _dataContext.Column, false);
                             return v == null ? string.Empty : v;
                         }
                     default:
@@ -158,17 +158,17 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
 
-                _dataContext.OwnerSheet.Validation_Modify(type, ToStyle(AlertStyle), ToOperator(op), Formula1, f, _dataContext.AreaRanges);
+                _dataContext.OwnerSheet.ModifyValidation(type, ToStyle(AlertStyle), ToOperator(op), Formula1, f, _dataContext.AreaRanges);
             }
         }
         public bool IgnoreBlank
         {
-            get { return _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).IgnoreBlank; }
+            get { return _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).IgnoreBlank; }
             set
             {
-                var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 if (rule != null && rule.IgnoreBlank != value) {
-                    rule = _dataContext.OwnerSheet.Validation_GetOrCreate(_dataContext.AreaRanges);
+                    rule = _dataContext.OwnerSheet.GetValidationInfo(_dataContext.AreaRanges);
                     rule.IgnoreBlank = value;
                 }
             }
@@ -176,12 +176,12 @@ namespace GrapeCity.Documents.Excel
 
         public string InputMessage
         {
-            get { return _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).InputMessage; }
+            get { return _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).InputMessage; }
             set
             {
-                var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 if (rule != null && rule.InputMessage != value) {
-                    rule = _dataContext.OwnerSheet.Validation_GetOrCreate(_dataContext.AreaRanges);
+                    rule = _dataContext.OwnerSheet.GetValidationInfo(_dataContext.AreaRanges);
                     rule.InputMessage = value;
                 }
             }
@@ -191,16 +191,16 @@ namespace GrapeCity.Documents.Excel
         {
             get {
                 try {
-                    var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                    var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                     return rule != null ? rule.InputTitle : null;
                 }
                 catch (Exception) { return null; }
             }
             set
             {
-                var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 if (rule != null && rule.InputTitle != value) {
-                    rule = _dataContext.OwnerSheet.Validation_GetOrCreate(_dataContext.AreaRanges);
+                    rule = _dataContext.OwnerSheet.GetValidationInfo(_dataContext.AreaRanges);
                     rule.InputTitle = value;
                 }
             }
@@ -209,20 +209,20 @@ namespace GrapeCity.Documents.Excel
         public ValidationOperator Operator
         {
             get {
-                var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 return FromOperator(rule.Operator);
             }
-            set { _dataContext.OwnerSheet.Validation_Modify(Type, ToStyle(AlertStyle), ToOperator(value), Formula1, Formula2, _dataContext.AreaRanges); }
+            set { _dataContext.OwnerSheet.ModifyValidation(Type, ToStyle(AlertStyle), ToOperator(value), Formula1, Formula2, _dataContext.AreaRanges); }
         }
 
         public bool ShowError
         {
-            get { return _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).ShowErrorMessage; }
+            get { return _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).ShowErrorMessage; }
             set
             {
-                var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 if (rule != null && rule.ShowErrorMessage != value) {
-                    rule = _dataContext.OwnerSheet.Validation_GetOrCreate(_dataContext.AreaRanges);
+                    rule = _dataContext.OwnerSheet.GetValidationInfo(_dataContext.AreaRanges);
                     rule.ShowErrorMessage = value;
                 }
             }
@@ -233,12 +233,12 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public bool ShowInputMessage
         {
-            get { return _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).InCellDropdown; }
+            get { return _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).InCellDropdown; }
             set
             {
-                var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 if (rule != null && rule.InCellDropdown != value) {
-                    rule = _dataContext.OwnerSheet.Validation_GetOrCreate(_dataContext.AreaRanges);
+                    rule = _dataContext.OwnerSheet.GetValidationInfo(_dataContext.AreaRanges);
                     rule.InCellDropdown = value;
                 }
             }
@@ -246,12 +246,12 @@ namespace GrapeCity.Documents.Excel
 
         public ValidationType Type
         {
-            get { return _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).Type; }
+            get { return _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).Type; }
             set
             {
                 // Setting the type to None is silently ignored; use Delete to remove a rule.
                 if (value != ValidationType.None) {
-                    _dataContext.OwnerSheet.Validation_Modify(value, ToStyle(AlertStyle), ToOperator(Operator), Formula1, Formula2, _dataContext.AreaRanges);
+                    _dataContext.OwnerSheet.ModifyValidation(value, ToStyle(AlertStyle), ToOperator(Operator), Formula1, Formula2, _dataContext.AreaRanges);
                 }
             }
         }
@@ -264,7 +264,7 @@ namespace GrapeCity.Documents.Excel
             get {
                 DataValidation3 rule = null;
                 try {
-                    rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                    rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 }
                 catch (Exception) { return true; }
 
@@ -272,18 +272,18 @@ namespace GrapeCity.Documents.Excel
                     return true;
                 }
                 object value = _dataContext.OwnerSheet.GetCellValue(_dataContext.Row, _dataContext.Column, false);
-                return rule.Validate((object)_dataContext.OwnerSheet.WorksheetOrBook as Worksheet3, _dataContext.Row, _dataContext.Column, value);
+                return rule.Validate((object)_dataContext.OwnerSheet.Core as Worksheet3, _dataContext.Row, _dataContext.Column, value);
             }
         }
 
         public IMEModeType IMEMode
         {
-            get { return _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).ImeMode; }
+            get { return _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).ImeMode; }
             set
             {
-                var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 if (rule != null && rule.ImeMode != value) {
-                    rule = _dataContext.OwnerSheet.Validation_GetOrCreate(_dataContext.AreaRanges);
+                    rule = _dataContext.OwnerSheet.GetValidationInfo(_dataContext.AreaRanges);
                     rule.ImeMode = value;
                 }
             }
@@ -292,14 +292,14 @@ namespace GrapeCity.Documents.Excel
         public bool InCellDropdown
         {
             // Stored inverted: true here means the rule's ShowInputMessage flag is false.
-            get { return !_dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges).ShowInputMessage; }
+            get { return !_dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges).ShowInputMessage; }
             set
             {
-                var rule = _dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges);
+                var rule = _dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges);
                 // The comparison uses the negated value so that an unchanged setting skips the
                 // write, the same as the other setters.
                 if (rule != null && rule.ShowInputMessage != !value) {
-                    rule = _dataContext.OwnerSheet.Validation_GetOrCreate(_dataContext.AreaRanges);
+                    rule = _dataContext.OwnerSheet.GetValidationInfo(_dataContext.AreaRanges);
                     rule.ShowInputMessage = !value;
                 }
             }
@@ -314,12 +314,12 @@ namespace GrapeCity.Documents.Excel
         {
             var rule = DataValidationSerializer.ParseValidation(json);
             rule.Range2 = new RangeList((IEnumerable<CellRange4>)_dataContext.AreaRanges);
-            _dataContext.OwnerSheet.Validation_Delete(_dataContext.AreaRanges);
-            _dataContext.OwnerSheet.Validation_Rules().Add(rule);
+            _dataContext.OwnerSheet.RemoveValidation(_dataContext.AreaRanges);
+            _dataContext.OwnerSheet.GetValidations().Add(rule);
         }
         public string ToJson()
         {
-            return DataValidationSerializer.SerializeValidation(_dataContext.OwnerSheet.Validation_Get(_dataContext.AreaRanges));
+            return DataValidationSerializer.SerializeValidation(_dataContext.OwnerSheet.GetValidation(_dataContext.AreaRanges));
         }
 
         /// <summary>
@@ -419,7 +419,7 @@ namespace GrapeCity.Documents.Excel
             if (formula is string && formula != null && formula.ToString().StartsWith("=", StringComparison.Ordinal)) {
                 bool isInvalidFormula;
                 try {
-                    isInvalidFormula = HasFormulaError(_dataContext.OwnerSheet.WorksheetOrBook.CalculationOptions, formula.ToString(), _dataContext.Row, _dataContext.Column);
+                    isInvalidFormula = HasFormulaError(_dataContext.OwnerSheet.Core.CalculationOptions, formula.ToString(), _dataContext.Row, _dataContext.Column);
                 }
                 catch (Exception ex) {
                     // Compile failures come out as InvalidFormulaException naming the top-left
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Excel
         bool IsInvalidValidationValue(ValidationType type, object formula)
         {
             if (formula is string && ((string)formula).StartsWith("=", StringComparison.Ordinal)) {
-                var calcEngine = _dataContext.OwnerSheet.WorksheetOrBook.CalculationOptions;
+                var calcEngine = _dataContext.OwnerSheet.Core.CalculationOptions;
                 var f = (string)formula;
                 object result;
                 try {
