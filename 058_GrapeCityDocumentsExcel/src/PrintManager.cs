@@ -306,7 +306,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (ColumnPageBreak page in PaginateColumns(printArea, pageWidth, keepTogetherRanges, repeatSettings, zoomScale, allowZoomHorizontal, false))
                     {
-                        result.Add(page.u);
+                        result.Add(page.EndColumn);
                     }
                     continue;
                 }
@@ -314,7 +314,7 @@ namespace GrapeCity.Documents.Excel
                 // another.
                 foreach (RowPageBreak page in PaginateRows(printArea, pageHeight, keepTogetherRanges, repeatSettings, zoomScale, allowZoomVertical, false))
                 {
-                    result.Add(page.t);
+                    result.Add(page.EndRow);
                 }
             }
             return result;
@@ -431,7 +431,7 @@ namespace GrapeCity.Documents.Excel
 
                 var page = this.CreateRowPageBreak(worksheetPrintArea, zoomScale, titleRowStart, titleRowEnd, -1, -1, pls, rowStart, pageHeight, allowZoom, false);
                 if (page == null) break;
-                int pageEndRow = page.t;
+                int pageEndRow = page.EndRow;
                 int tailRowStart = -1;
                 int tailRowEnd = -1;
                 if (repeatSettings != null && repeatSettings.Count > 0)
@@ -463,7 +463,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (keepTogetherRanges != null && keepTogetherRanges.Count > 0)
                 {
-                    pageEndRow = page.t;
+                    pageEndRow = page.EndRow;
                     foreach (var keepTogetherRange in keepTogetherRanges)
                     {
                         // Whole-column ranges are skipped because their height is the whole sheet.
@@ -489,12 +489,12 @@ namespace GrapeCity.Documents.Excel
                         }
                     }
 
-                    page.t = pageEndRow;
+                    page.EndRow = pageEndRow;
                 }
 
                 // When a kept-together range begins at the page's first row, the end goes before
                 // the start and the page cannot hold the title, tail and range together.
-                if (page.s > page.t)
+                if (page.StartRow > page.EndRow)
                 {
                     throw new InvalidOperationException(ResourceStrings.ExceptionPdfKeepTogetherAndRepeatHeightTooLarge2);
                 }
@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.Excel
                 // Two pages in a row with the same start and end mean rowStart did not move
                 // forward, most often because the titles and tail fill the page. The fit search
                 // passes inPagination and gets null, so it can try a smaller zoom.
-                if (lastPage != null && lastPage.s == page.s && lastPage.t == page.t)
+                if (lastPage != null && lastPage.StartRow == page.StartRow && lastPage.EndRow == page.EndRow)
                 {
                     if (inPagination)
                     {
@@ -516,15 +516,15 @@ namespace GrapeCity.Documents.Excel
                 lastPage = page;
 
                 // The last page is clipped to the print area, which ends the loop.
-                if (page.t >= worksheetPrintArea.LastRow)
+                if (page.EndRow >= worksheetPrintArea.LastRow)
                 {
-                    page.t = worksheetPrintArea.LastRow;
+                    page.EndRow = worksheetPrintArea.LastRow;
                     break;
                 }
 
-                if (page.t < worksheetPrintArea.LastRow)
+                if (page.EndRow < worksheetPrintArea.LastRow)
                 {
-                    rowStart = page.t + 1;
+                    rowStart = page.EndRow + 1;
                 }
             }
 
@@ -584,7 +584,7 @@ namespace GrapeCity.Documents.Excel
 
                 var page = this.CreateColumnPageBreak(worksheetPrintArea, zoomScale, titleColumnStart, titleColumnEnd, -1, -1, printHeading, headingWidth, columnStart, pageWidth, allowZoom, false);
                 if (page == null) break;
-                int pageEndColumn = page.u;
+                int pageEndColumn = page.EndColumn;
                 int tailColumnStart = -1;
                 int tailColumnEnd = -1;
                 if (repeatSettings != null && repeatSettings.Count > 0)
@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (keepTogetherRanges != null && keepTogetherRanges.Count > 0)
                 {
-                    pageEndColumn = page.u;
+                    pageEndColumn = page.EndColumn;
                     foreach (var keepTogetherRange in keepTogetherRanges)
                     {
                         // Whole-row ranges are skipped; a range wider than the page throws instead
@@ -634,19 +634,19 @@ namespace GrapeCity.Documents.Excel
                             }
                         }
                     }
-                    page.u = pageEndColumn;
+                    page.EndColumn = pageEndColumn;
                 }
 
                 // A start after the end means the title, tail and kept-together columns cannot
                 // share one page.
-                if(page.t  > page.u)
+                if(page.StartColumn  > page.EndColumn)
                 {
                     throw new InvalidOperationException(ResourceStrings.ExceptionPdfKeepTogetherAndRepeatWidthTooLarge2);
                 }
 
                 // An unchanged break means no progress; the fit search gets null so it can try a
                 // smaller zoom.
-                if (lastPage != null && lastPage.t == page.t && lastPage.u == page.u)
+                if (lastPage != null && lastPage.StartColumn == page.StartColumn && lastPage.EndColumn == page.EndColumn)
                 {
                     if (inPagination)
                     {
@@ -658,15 +658,15 @@ namespace GrapeCity.Documents.Excel
                 pages.Add(page);
 
                 lastPage = page;
-                if (page.u >= worksheetPrintArea.LastColumn)
+                if (page.EndColumn >= worksheetPrintArea.LastColumn)
                 {
-                    page.u = worksheetPrintArea.LastColumn;
+                    page.EndColumn = worksheetPrintArea.LastColumn;
                     break;
                 }
 
-                if (page.u < worksheetPrintArea.LastColumn)
+                if (page.EndColumn < worksheetPrintArea.LastColumn)
                 {
-                    columnStart = page.u + 1;
+                    columnStart = page.EndColumn + 1;
                 }
             }
             return pages;
@@ -709,7 +709,7 @@ namespace GrapeCity.Documents.Excel
                 var rows = this.GetRowBreaksForPageCount(printArea, height, rowsPerPage, false);
                 // Rows only: the zoom from the first row break is used again for the columns so
                 // both directions share one scale.
-                height = rows[0].u;
+                height = rows[0].ZoomFactor;
                 double pageContentWidth = worksheetPrintInfo.GetPrintHeight();
                 var columns = this.GetColumnBreaksForPageCount(printArea, height, columnsPerPage, pageContentWidth, false);
                 return this.BuildPages(rows, columns, printArea.Worksheet.PageSetup.Order);
@@ -724,7 +724,7 @@ namespace GrapeCity.Documents.Excel
                 double pageContentWidth = worksheetPrintInfo.GetPrintHeight();
                 var columns = this.GetColumnBreaksForPageCount(printArea, width, columnsPerPage, pageContentWidth, false);
                 // Columns only: the zoom from the first column break is used again for the rows.
-                width = columns[0].v;
+                width = columns[0].ZoomFactor;
                 var rows = this.GetRowBreaksForPageCount(printArea, width, rowsPerPage, false);
                 return this.BuildPages(rows, columns, printArea.Worksheet.PageSetup.Order);
             }
@@ -789,16 +789,16 @@ namespace GrapeCity.Documents.Excel
             {
                 var page = this.CreateRowPageBreak(printArea, zoomScale, titleRowInfo.TitleStart, titleRowInfo.TitleEnd, titleRowInfo.TailStart, titleRowInfo.TailEnd, printHeading, rowStart, pageHeight, useMinScale, true);
                 if (page == null) break;
-                if (page.t >= printArea.LastRow)
+                if (page.EndRow >= printArea.LastRow)
                 {
-                    page.t = printArea.LastRow;
+                    page.EndRow = printArea.LastRow;
                     pages.Add(page);
                     break;
                 }
                 else
                 {
                     pages.Add(page);
-                    rowStart = page.t + 1;
+                    rowStart = page.EndRow + 1;
                 }
             }
             return pages;
@@ -862,16 +862,16 @@ namespace GrapeCity.Documents.Excel
             {
                 var page = this.CreateColumnPageBreak(printArea, zoomScale, titleColumnInfo.TitleStart, titleColumnInfo.TitleEnd, titleColumnInfo.TailStart, titleColumnInfo.TailEnd, pageContentWidth > 0, pageContentWidth, columnStart, pageWidth, useMaxScale, true);
                 if (page == null) break;
-                if (page.u >= printArea.LastColumn)
+                if (page.EndColumn >= printArea.LastColumn)
                 {
-                    page.u = printArea.LastColumn;
+                    page.EndColumn = printArea.LastColumn;
                     pages.Add(page);
                     break;
                 }
                 else
                 {
                     pages.Add(page);
-                    columnStart = page.u + 1;
+                    columnStart = page.EndColumn + 1;
                 }
             }
             return pages;
@@ -888,7 +888,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         // Row and column breaks must come from the same worksheet; a mismatch
                         // throws.
-                        if (!columns[i].o.Equals(rows[j].n))
+                        if (!columns[i].Sheet.Equals(rows[j].Sheet))
                         {
                             throw new InvalidOperationException();
                         }
@@ -907,7 +907,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     for (int j = 0; j < columns.Count; j++)
                     {
-                        if (!columns[j].o.Equals(rows[i].n))
+                        if (!columns[j].Sheet.Equals(rows[i].Sheet))
                         {
                             throw new InvalidOperationException();
                         }
@@ -926,9 +926,9 @@ namespace GrapeCity.Documents.Excel
             }
             // Trailing pages with nothing to print are removed only when the sheet sets no print
             // area and no title rows or columns. An explicit print area keeps its blank pages.
-            if (string.IsNullOrEmpty(rows[0].n.PageSetup.PrintArea) &&
-                            string.IsNullOrEmpty(rows[0].n.PageSetup.PrintTitleRows) &&
-                            string.IsNullOrEmpty(rows[0].n.PageSetup.PrintTitleColumns))
+            if (string.IsNullOrEmpty(rows[0].Sheet.PageSetup.PrintArea) &&
+                            string.IsNullOrEmpty(rows[0].Sheet.PageSetup.PrintTitleRows) &&
+                            string.IsNullOrEmpty(rows[0].Sheet.PageSetup.PrintTitleColumns))
             {
                 while (pages.Count > 0)
                 {
@@ -1157,12 +1157,12 @@ namespace GrapeCity.Documents.Excel
                 repeatTitle = false;
             }
             RowPageBreak newPage = new RowPageBreak();
-            newPage.m = this.GetWorksheetContext(worksheetPrintArea.Worksheet);
-            newPage.n = worksheetPrintArea.Worksheet;
-            newPage.u = zoomScale;
-            newPage.o = titleRowStart;
-            newPage.p = titleRowEnd;
-            newPage.v = printHeading;
+            newPage.Page = this.GetWorksheetContext(worksheetPrintArea.Worksheet);
+            newPage.Sheet = worksheetPrintArea.Worksheet;
+            newPage.ZoomFactor = zoomScale;
+            newPage.TitleRowStart = titleRowStart;
+            newPage.TitleRowEnd = titleRowEnd;
+            newPage.HasColumnHeader = printHeading;
             // The page height is divided by the row height factor of the workbook context so that
             // it is compared with unscaled row heights; the zoom division below does the same for
             // the print scale.
@@ -1204,26 +1204,26 @@ namespace GrapeCity.Documents.Excel
             {
                 return null;
             }
-            newPage.s = rowRange.Item1;
-            newPage.t = rowRange.Item2;
+            newPage.StartRow = rowRange.Item1;
+            newPage.EndRow = rowRange.Item2;
 
             // calc repeat tail
-            if (inPagination && repeatTail && newPage.t >= tailRowStart)
+            if (inPagination && repeatTail && newPage.EndRow >= tailRowStart)
             {
                 pageHeight += rowRuns.SumMappedRange(tailRowStart, tailRowEnd);
                 rowRange = rowRuns.FindEndIndex(currentRowStart, pageHeight, false);
-                newPage.s = rowRange.Item1;
-                newPage.t = rowRange.Item2;
-                newPage.q = -1;
-                newPage.r = -1;
+                newPage.StartRow = rowRange.Item1;
+                newPage.EndRow = rowRange.Item2;
+                newPage.TailRowStart = -1;
+                newPage.TailRowEnd = -1;
             }
             else
             {
-                newPage.q = tailRowStart;
-                newPage.r = tailRowEnd;
+                newPage.TailRowStart = tailRowStart;
+                newPage.TailRowEnd = tailRowEnd;
             }
-            newPage.w = -1;
-            newPage.x = 0;
+            newPage.StartY = -1;
+            newPage.Height = 0;
 
             // Only when useMinScale is false: each row span that starts inside this page and
             // overlaps the print area's columns pulls the page end back to the row before it, so
@@ -1236,23 +1236,23 @@ namespace GrapeCity.Documents.Excel
                     return newPage;
                 foreach (var keepRows in keeRowsAyTogether)
                 {
-                    if (keepRows.Index > newPage.t)
+                    if (keepRows.Index > newPage.EndRow)
                     {
                         break;
                     }
-                    if (keepRows.Index > newPage.s && keepRows.FirstColumn <= worksheetPrintArea.Column + worksheetPrintArea.Columns.Count - 1 && keepRows.LastColumn > worksheetPrintArea.Column)
+                    if (keepRows.Index > newPage.StartRow && keepRows.FirstColumn <= worksheetPrintArea.Column + worksheetPrintArea.Columns.Count - 1 && keepRows.LastColumn > worksheetPrintArea.Column)
                     {
-                        newPage.t = keepRows.Index - 1;
+                        newPage.EndRow = keepRows.Index - 1;
                     }
                 }
             }
 
             // The kept-together rows can move the end back before the tail start, and the tail may
             // have been cleared above, so it is set again for this page.
-            if (repeatTail && newPage.t < tailRowStart)
+            if (repeatTail && newPage.EndRow < tailRowStart)
             {
-                newPage.q = tailRowStart;
-                newPage.r = tailRowEnd;
+                newPage.TailRowStart = tailRowStart;
+                newPage.TailRowEnd = tailRowEnd;
             } 
             return newPage;
         }
@@ -1271,14 +1271,14 @@ namespace GrapeCity.Documents.Excel
                 repeatTitle = false;
             }
             ColumnPageBreak newPage = new ColumnPageBreak();
-            newPage.n = this.GetWorksheetContext(worksheetPrintArea.Worksheet);
-            newPage.o = worksheetPrintArea.Worksheet;
-            newPage.v = zoomScale;
-            newPage.p = titleColumnStart;
-            newPage.q = titleColumnEnd;
-            newPage.x = printHeading;
-            newPage.w = headingWidth;
-            newPage.o = worksheetPrintArea.Worksheet;
+            newPage.Page = this.GetWorksheetContext(worksheetPrintArea.Worksheet);
+            newPage.Sheet = worksheetPrintArea.Worksheet;
+            newPage.ZoomFactor = zoomScale;
+            newPage.TitleColumnStart = titleColumnStart;
+            newPage.TitleColumnEnd = titleColumnEnd;
+            newPage.HasRowHeader = printHeading;
+            newPage.RowHeaderWidth = headingWidth;
+            newPage.Sheet = worksheetPrintArea.Worksheet;
 
             // Unlike the row version, the width is not divided by the row height factor; only the
             // print scale applies. The heading width is taken off after the zoom division, so it
@@ -1312,26 +1312,26 @@ namespace GrapeCity.Documents.Excel
             {
                 return null;
             }
-            newPage.t = columnRange.Item1;
-            newPage.u = columnRange.Item2;
+            newPage.StartColumn = columnRange.Item1;
+            newPage.EndColumn = columnRange.Item2;
 
             // calc repeat tail
-            if (repeatTail && newPage.u >= tailColumnStart)
+            if (repeatTail && newPage.EndColumn >= tailColumnStart)
             {
                 pageWidth += columnsInfo.SumMappedRange(tailColumnStart, tailColumnEnd);
                 columnRange = columnsInfo.FindEndIndex(currentColumnStart, pageWidth, false);
-                newPage.t = columnRange.Item1;
-                newPage.u = columnRange.Item2;
-                newPage.r = -1;
-                newPage.s = -1;
+                newPage.StartColumn = columnRange.Item1;
+                newPage.EndColumn = columnRange.Item2;
+                newPage.TailColumnStart = -1;
+                newPage.TailColumnEnd = -1;
             }
             else
             {
-                newPage.r = tailColumnStart;
-                newPage.s = tailColumnEnd;
+                newPage.TailColumnStart = tailColumnStart;
+                newPage.TailColumnEnd = tailColumnEnd;
             }
-            newPage.z = 0;
-            newPage.y = -1;
+            newPage.Width = 0;
+            newPage.StartX = -1;
             if (!useMaxScale)
             {
                 var keeRowsAyTogether = this.GetWorksheetContext(worksheetPrintArea.Worksheet).GetRepeatColumnSpans();
@@ -1339,22 +1339,22 @@ namespace GrapeCity.Documents.Excel
                     return newPage;
                 foreach (var keepRows in keeRowsAyTogether)
                 {
-                    if (keepRows.Index > newPage.u)
+                    if (keepRows.Index > newPage.EndColumn)
                     {
                         break;
                     }
                     // The span's FirstColumn and LastColumn are compared with the print area's
                     // rows here, because these spans run across rows for column breaks.
-                    if (keepRows.Index > newPage.t && keepRows.FirstColumn <= worksheetPrintArea.Row + worksheetPrintArea.Rows.Count - 1 && keepRows.LastColumn > worksheetPrintArea.Row)
+                    if (keepRows.Index > newPage.StartColumn && keepRows.FirstColumn <= worksheetPrintArea.Row + worksheetPrintArea.Rows.Count - 1 && keepRows.LastColumn > worksheetPrintArea.Row)
                     {
-                        newPage.u = keepRows.Index - 1;
+                        newPage.EndColumn = keepRows.Index - 1;
                     }
                 }
             }
-            if (repeatTail && newPage.u < tailColumnStart)
+            if (repeatTail && newPage.EndColumn < tailColumnStart)
             {
-                newPage.r = tailColumnStart;
-                newPage.s = tailColumnEnd;
+                newPage.TailColumnStart = tailColumnStart;
+                newPage.TailColumnEnd = tailColumnEnd;
             }
             return newPage;
         }

@@ -2325,7 +2325,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 {
                     // The heading width is computed once over all ranges, so every range is
                     // paginated with the same width.
-                    lastColumnSegmentList.Add(segment.u);
+                    lastColumnSegmentList.Add(segment.EndColumn);
                 }
             }
 
@@ -2355,7 +2355,7 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 foreach (var segment in paginator.GetRowPages(sheet, useablePaperSize))
                 {
-                    lastRowSegmentList.Add(segment.t);
+                    lastRowSegmentList.Add(segment.EndRow);
                 }
             }
 

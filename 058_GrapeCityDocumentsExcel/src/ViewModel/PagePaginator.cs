@@ -571,9 +571,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                 // Create new print result
                 var printResult = new RowPageBreak();
-                printResult.m = page;
-                printResult.v = printHeadings;
-                printResult.n = page.Sheet;
+                printResult.Page = page;
+                printResult.HasColumnHeader = printHeadings;
+                printResult.Sheet = page.Sheet;
 
                 // 页面除标题行或标题列的可用高度
                 double usefulLength1 = usefulLength;
@@ -588,15 +588,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     if (currentRow > titleRowEnd)
                     {
                         titleHeight = repeatRowsHeight;
-                        printResult.o = titleRowStart;
-                        printResult.p = titleRowEnd;
+                        printResult.TitleRowStart = titleRowStart;
+                        printResult.TitleRowEnd = titleRowEnd;
                     }
                     else if (currentRow > titleRowStart)
                     {
                         // Add repeating heading rows to the print range
                         titleHeight = fp.SumMappedRange(titleRowStart, currentRow - 1);
-                        printResult.o = titleRowStart;
-                        printResult.p = currentRow - 1;
+                        printResult.TitleRowStart = titleRowStart;
+                        printResult.TitleRowEnd = currentRow - 1;
                     }
 
                     usefulLength1 -= titleHeight;
@@ -615,8 +615,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // fit is then redone in the smaller space.
                 if (tailRowStart >= 0 && Math.Min(rangeTo, yspan.Item2) < tailRowEnd)
                 {
-                    printResult.q = tailRowStart;
-                    printResult.r = tailRowEnd;
+                    printResult.TailRowStart = tailRowStart;
+                    printResult.TailRowEnd = tailRowEnd;
 
                     // Tail rows
                     usefulLength1 -= rowTailHeight;
@@ -627,12 +627,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                 }
 
-                printResult.s = yspan.Item1;
+                printResult.StartRow = yspan.Item1;
                 // Clamped so the last page never runs past this break segment.
-                printResult.t = Math.Min(rangeTo, yspan.Item2);
-                printResult.u = zoomResult;
+                printResult.EndRow = Math.Min(rangeTo, yspan.Item2);
+                printResult.ZoomFactor = zoomResult;
                 sheetPages.Add(printResult);
-                currentRow = printResult.t + 1;
+                currentRow = printResult.EndRow + 1;
             }
 
             return sheetPages;
@@ -651,7 +651,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var ranges = new List<Tuple<int, int>>();
             foreach (var item in columnPages)
             {
-                ranges.Add(new Tuple<int, int>(item.t, item.u));
+                ranges.Add(new Tuple<int, int>(item.StartColumn, item.EndColumn));
             }
 
             return ranges;
@@ -791,10 +791,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                 // Create new result to track the page we are printing..
                 var printResult = new ColumnPageBreak();
-                printResult.n = page;
-                printResult.w = heightForHeader;
-                printResult.x = printHeadings;
-                printResult.o = page.Sheet;
+                printResult.Page = page;
+                printResult.RowHeaderWidth = heightForHeader;
+                printResult.HasRowHeader = printHeadings;
+                printResult.Sheet = page.Sheet;
 
                 // 除标题行或标题列的可用宽度
                 double headerWidthExtractFromUsefulWidth = usefulLength;
@@ -806,15 +806,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     if (currentColumn > titleColTo)
                     {
                         tailHeaderWidth = colTitleWidth;
-                        printResult.p = titleColFrom;
-                        printResult.q = titleColTo;
+                        printResult.TitleColumnStart = titleColFrom;
+                        printResult.TitleColumnEnd = titleColTo;
                     }
                     else if (currentColumn > titleColFrom)
                     {
                         // calculate total width for repeating column and add it to print range
                         tailHeaderWidth = columnRuns.SumMappedRange(titleColFrom, currentColumn - 1);
-                        printResult.p = titleColFrom;
-                        printResult.q = currentColumn - 1;
+                        printResult.TitleColumnStart = titleColFrom;
+                        printResult.TitleColumnEnd = currentColumn - 1;
                     }
 
                     // 页宽度 = 纸张宽度 - 标题列宽度
@@ -833,8 +833,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // Tail columns go only on pages that end before the tail block ends.
                 if (tailFrom >= 0 && Math.Min(rangeTo, xspan.Item2) < tailTo)
                 {
-                    printResult.r = tailFrom;
-                    printResult.s = tailTo;
+                    printResult.TailColumnStart = tailFrom;
+                    printResult.TailColumnEnd = tailTo;
 
                     headerWidthExtractFromUsefulWidth -= colTailWidth;
                     xspan = columnRuns.FindEndIndex(currentColumn, headerWidthExtractFromUsefulWidth, false);
@@ -844,12 +844,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                 }
 
-                printResult.t = xspan.Item1;
-                printResult.u = Math.Min(rangeTo, xspan.Item2);
-                printResult.v = zoomResult;
+                printResult.StartColumn = xspan.Item1;
+                printResult.EndColumn = Math.Min(rangeTo, xspan.Item2);
+                printResult.ZoomFactor = zoomResult;
                 cols.Add(printResult);
 
-                currentColumn = printResult.u + 1;
+                currentColumn = printResult.EndColumn + 1;
             }
 
             return cols;
@@ -872,7 +872,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         // Every band must come from the same sheet, or the page would mix sheets;
                         // this throws otherwise.
-                        if (rx[horiCount].o.Equals(rw[vertiCount].n) == false)
+                        if (rx[horiCount].Sheet.Equals(rw[vertiCount].Sheet) == false)
                         {
                             var ie = new InvalidOperationException(@"Error on getSheetPages.");
                             Logger.LogError(ie, @"Get sheet pages failed.");
@@ -890,7 +890,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     for (int horiCount = 0; horiCount < rx.Count; horiCount++)
                     {
-                        if (rx[horiCount].o.Equals(rw[vertiCount].n) == false)
+                        if (rx[horiCount].Sheet.Equals(rw[vertiCount].Sheet) == false)
                         {
                             var ie = new InvalidOperationException(@"Error on getSheetPages.");
                             Logger.LogError(ie, @"Get sheet pages failed.");
@@ -908,9 +908,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
 
             // 隐藏多余的空白页
-            if (string.IsNullOrEmpty(rw[0].n.PageSetup.PrintArea)
-                && string.IsNullOrEmpty(rw[0].n.PageSetup.PrintTitleRows)
-                && string.IsNullOrEmpty(rw[0].n.PageSetup.PrintTitleColumns))
+            if (string.IsNullOrEmpty(rw[0].Sheet.PageSetup.PrintArea)
+                && string.IsNullOrEmpty(rw[0].Sheet.PageSetup.PrintTitleRows)
+                && string.IsNullOrEmpty(rw[0].Sheet.PageSetup.PrintTitleColumns))
             {
                 while (result.Count > 0)
                 {
@@ -924,7 +924,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 }
             }
 
-            var printPageIndexs = ParsePageRange(rw[0].n.PageSetup.PrintPageRange);
+            var printPageIndexs = ParsePageRange(rw[0].Sheet.PageSetup.PrintPageRange);
             if (printPageIndexs != null && printPageIndexs.Count > 0)
             {
                 // Set all pages doesn't need to print ASAP.
