@@ -1636,7 +1636,7 @@ namespace GrapeCity.Documents.Excel
         if (this._cells[columnOffset, rowOffset] != null)
         {
           text = this._cells[columnOffset, rowOffset].rawText;
-          format = this._cells[columnOffset, rowOffset].i;
+          format = this._cells[columnOffset, rowOffset].X;
           cell = this._cells[columnOffset, rowOffset];
 
           if ((((ViewModel.CellRenderBase)cell).Visible2 is double) && !string.IsNullOrEmpty(text) && text.Contains("#") && !string.IsNullOrEmpty(format.FormatCode)
@@ -1870,9 +1870,9 @@ namespace GrapeCity.Documents.Excel
         this.AddDataBar(rowIndex, columnIndex, container, cell, colSpan, rowSpan);
       }
 
-      if (cell.g != null)
+      if (cell.Parent != null)
       {
-        if (cell.g.Value.a != IconSetType2.IconNoIcons)
+        if (cell.Parent.Value.IconSet != IconSetType2.IconNoIcons)
         {
           if (format.Alignment.TextRotation == 0
               || (!(format.Alignment.TextRotation > 0 && format.Alignment.TextRotation <= 180) && format.Alignment.TextRotation != 255))
@@ -1914,7 +1914,7 @@ namespace GrapeCity.Documents.Excel
 
       HtmlNode content = null;
 
-      if (string.IsNullOrEmpty(cell.h))
+      if (string.IsNullOrEmpty(cell.Children))
       {
         content = new HtmlElement();
       }
@@ -2040,9 +2040,9 @@ namespace GrapeCity.Documents.Excel
 
       if (!element.Styles.ContainsKey(HtmlNode.PaddingLeftProp))
       {
-        if (cell.g != null)
+        if (cell.Parent != null)
         {
-          if ((cell.g.Value.a != IconSetType2.IconNoIcons) && (format.Alignment.IndentLevel > 0))
+          if ((cell.Parent.Value.IconSet != IconSetType2.IconNoIcons) && (format.Alignment.IndentLevel > 0))
           {
             content.Styles["left"] = HtmlNode.ToPixels(-1 * format.Alignment.IndentLevel * (int)FormulaUtil.PixelsToPoints(this._emValue));
             element.Styles[HtmlNode.PaddingLeftProp] = "0px";
@@ -2084,7 +2084,7 @@ namespace GrapeCity.Documents.Excel
       {
         content.Styles[HtmlNode.PositionProp] = "absolute";
         content.Styles["left"] = HtmlNode.ToPixels((int)((((ViewModel.CellRenderBase)cell).Bounds / cell.Width) * this.SumWidths(columnIndex, colSpan)));
-        content.Styles[HtmlNode.WidthAttr] = HtmlNode.ToPixels(this.SumWidths(columnIndex, colSpan) - (int)((cell.j / cell.Width) * this.SumWidths(columnIndex, colSpan)) - 2);
+        content.Styles[HtmlNode.WidthAttr] = HtmlNode.ToPixels(this.SumWidths(columnIndex, colSpan) - (int)((cell.Y / cell.Width) * this.SumWidths(columnIndex, colSpan)) - 2);
 
         switch (format.Alignment.VerticalAlign)
         {
@@ -2334,7 +2334,7 @@ namespace GrapeCity.Documents.Excel
           {
             Attributes =
                   {
-                      [HtmlNode.HrefAttr] = FormatHref(cell.h),
+                      [HtmlNode.HrefAttr] = FormatHref(cell.Children),
                       [HtmlNode.TargetAttr] = this.GetTargetName(this._config.HyperLinkTarget)
                   }
           };
@@ -2535,7 +2535,7 @@ namespace GrapeCity.Documents.Excel
 
       var rect = new DoubleRect(iconWidth / 6.0, iconHeight / 6.0, iconWidth, iconHeight);
 
-      var icon = ViewModel.IconShapeBuilder.CreateIcon(cell.g.Value.a, cell.g.Value.b, rect);
+      var icon = ViewModel.IconShapeBuilder.CreateIcon(cell.Parent.Value.IconSet, cell.Parent.Value.IconIndex, rect);
 
       var stream = new MemoryStream();
       Workbook.PdfExporter.SaveCanvasViewModel(stream, iconWidth, iconHeight, icon);

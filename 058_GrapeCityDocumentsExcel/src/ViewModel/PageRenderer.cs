@@ -193,7 +193,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         renderer.PageRowIndex = row;
                         renderer.PageColumnIndex = column;
                         this.cellRenderers[row, column] = renderer;
-                        SetCellText(renderer, records[row, column].Value, renderer.i);
+                        SetCellText(renderer, records[row, column].Value, renderer.X);
                         DrawingLayoutEngine engine = this.page.ViewModel;
                         int rowIndex = engine.ColumnRuns.m(renderer.RowIndex);
                         int columnIndex = engine.RowRuns.m(renderer.ColumnIndex);
@@ -341,7 +341,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             renderer.PageColumnIndex = record.RowSpan;
             renderer.RowCount = record.OutlineColumnLevel;
             renderer.ColumnCount = record.OutlineRowLevel;
-            renderer.i = record.Format;
+            renderer.X = record.Format;
             renderer.Padding = record.Borders;
             renderer.DataBar = record.Validation;
             renderer.Parent = record.AlignmentInfo;
@@ -353,7 +353,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 // The alignment flag is kept only if it was already set and the context culture is
                 // CJK. Otherwise it is cleared.
-                renderer.i.Alignment.i = renderer.i.Alignment.i && LocaleHelper.IsCjkCulture(this.page.Context.Workbook.Culture);
+                renderer.X.Alignment.i = renderer.X.Alignment.i && LocaleHelper.IsCjkCulture(this.page.Context.Workbook.Culture);
             }
             return renderer;
         }
@@ -493,7 +493,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // Rich text with a number format uses the raw cell value whenever the sheet's
                 // display text differs from it, so that the formatter is applied to that raw value
                 // instead.
-                if (((CellRenderBase)renderer).Visible2 is List<RichTextRun> && !string.IsNullOrEmpty(renderer.i.FormatCode))
+                if (((CellRenderBase)renderer).Visible2 is List<RichTextRun> && !string.IsNullOrEmpty(renderer.X.FormatCode))
                 {
                     object rawValue = this.page.Sheet.GetCellValueRaw(renderer.RowIndex, renderer.ColumnIndex, true);
                     string rawText = rawValue != null ? rawValue.ToString() : string.Empty;
@@ -625,15 +625,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
         int GetMaxCharCount(CellRenderer renderer)
         {
             int count = 0;
-            if (renderer.i.Alignment != null)
+            if (renderer.X.Alignment != null)
             {
-                if (renderer.i.Alignment.f || renderer.i.Alignment.lyb > 0)
+                if (renderer.X.Alignment.f || renderer.X.Alignment.lyb > 0)
                 {
                     count = 100;
                     return count;
                 }
             }
-            FontStyle2 font = renderer.i.Font;
+            FontStyle2 font = renderer.X.Font;
             if (font != null)
             {
                 double width = this.page.Sheet.Core.tm(this.ValueFactory.l, renderer.ColumnIndex, renderer.RowSpan, false);
