@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 											}
 											else
 											{
-												color = this.page.Context.Workbook.GetFontInfo(cell.i.maj.h.Color);
+												color = this.page.Context.Workbook.GetFontInfo(cell.X.maj.h.Color);
 											}
 											if (cell.X.maj.j)
 											{
