@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel
             StyleBase fill = this.CreateFill(row, column, cellValue, Math.Min(thresholdCount, colorCount));
             if(fill != null)
             {
-              result.Style.mai = fill;
+              result.Style.Fill = fill;
             }
           }
         }

@@ -3093,7 +3093,7 @@ namespace GrapeCity.Documents.Excel
 
     private string FormatPatternFill(WorkbookDocument workbook, StyleBase fill)
     {
-      var colorKind = ((PatternFillStyle)fill).Background.lym;
+      var colorKind = ((PatternFillStyle)fill).Background.Kind;
 
       if ((colorKind == ColorKind.Auto) || ((byte)colorKind == 0))
       {

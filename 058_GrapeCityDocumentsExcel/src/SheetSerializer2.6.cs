@@ -1046,8 +1046,8 @@ namespace GrapeCity.Documents.Excel
                                             // "General" (compared case-insensitively) are
                                             // recorded. These are the cells that later keep their
                                             // format instead of receiving the default date format.
-                                            if ((rangeStyle.styleResult.mag & StyleParts.FormatCode) == StyleParts.FormatCode
-                                                && !string.Equals(rangeStyle.styleResult.mam, "General", StringComparison.OrdinalIgnoreCase))
+                                            if ((rangeStyle.styleResult.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode
+                                                && !string.Equals(rangeStyle.styleResult.FormatCode, "General", StringComparison.OrdinalIgnoreCase))
                                             {
                                                 formattedCells.AddRegion(rangeCell);
                                             }

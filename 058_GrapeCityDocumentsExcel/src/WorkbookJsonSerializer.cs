@@ -235,9 +235,9 @@ namespace GrapeCity.Documents.Excel
 
             if (book.Comments2.HighlightInvalidData)
                 writer.WriteProperty("highlightInvalidData", book.Comments2.HighlightInvalidData);
-            if ((byte)book.Comments2.BackColor.lym != 0)
+            if ((byte)book.Comments2.BackColor.Kind != 0)
                 StyleWriter.WriteColorProperty(book, "backColor", book.Comments2.BackColor, writer, false, true, false);
-            if ((byte)book.Comments2.GrayAreaBackColor.lym != 0)
+            if ((byte)book.Comments2.GrayAreaBackColor.Kind != 0)
                 StyleWriter.WriteColorProperty(book, "grayAreaBackColor", book.Comments2.GrayAreaBackColor, writer, false, true, false);
 
             // Only the first sheet that has a background picture supplies the workbook-level

@@ -785,7 +785,7 @@ namespace GrapeCity.Documents.Excel
                     var _cpy = item.Key.Fill as PatternFillStyle;
                     // A pattern fill with pattern type 0 and both colour fields zero draws
                     // nothing. It is left out, so it neither paints nor clears grid lines.
-                    if (_cpy == null || _cpy.PatternType != 0 || _cpy.Background.lym != 0 || _cpy.Foreground.lym != 0)
+                    if (_cpy == null || _cpy.PatternType != 0 || _cpy.Background.Kind != 0 || _cpy.Foreground.Kind != 0)
                         _fcs.SetSpan(item.Value, item.Key.Fill);
                 }
             }

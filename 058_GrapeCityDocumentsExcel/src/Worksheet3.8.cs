@@ -652,7 +652,7 @@ namespace GrapeCity.Documents.Excel
 
 		public bool IsHidden3(int row, int column)
 		{
-			return this.CellValues.GetCellFormatAt(row, column).mal.f;
+			return this.CellValues.GetCellFormatAt(row, column).Protection.f;
 		}
 
 		public bool IsLocked4(int row, int column)
@@ -677,7 +677,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			if (this.GetValue(row, column, false, true) is string)
 			{
-				HorizontalAlignment alignment = this.CellValues.GetCellFormatAt(row, column).mak.HorizontalAlign;
+				HorizontalAlignment alignment = this.CellValues.GetCellFormatAt(row, column).Alignment.HorizontalAlign;
 				switch (alignment)
 				{
 				default:

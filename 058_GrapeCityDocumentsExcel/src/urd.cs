@@ -170,7 +170,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         internal FontStyle2 DefaultFormat()
         {
-            FontStyle2 font = worksheet.GetCellBuffer(row, column).mah;
+            FontStyle2 font = worksheet.GetCellBuffer(row, column).Font;
             if (font != null)
             {
                 return font.Clone();

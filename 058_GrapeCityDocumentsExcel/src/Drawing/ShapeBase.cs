@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
                 // update font attr
                 var cellStyle = Sheet.GetCellFormat(rc.Row, rc.Column);
-                var format = cellStyle.mah;
+                var format = cellStyle.Font;
                 // Cell font attributes are copied only when a first run with a font exists.
                 if (TextFrameFormat.TextRange.Paragraphs != null 
                     && TextFrameFormat.TextRange.Paragraphs.Count > 0

@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private void OnRangeChanged(object sender, RangeChangedArgs e)
         {
-            if (e.Target != null && (e.Target.mag & StyleParts.FormatCode) == StyleParts.FormatCode)
+            if (e.Target != null && (e.Target.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
             {
                 foreach (var shape in shapes)
                 {

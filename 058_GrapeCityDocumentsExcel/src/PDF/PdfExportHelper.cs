@@ -431,7 +431,7 @@ namespace GrapeCity.Documents.Excel.PDF
             Int32 rowHeadingWidth = Math.Max((printArea.LastRow + 1).ToString().Length, 3);
             // The same width formula appears in GetColumnPageInfos. Keep the two in step, or
             // headings and column pagination will disagree.
-            Double pixelColumnWidth = book.MeasureValue(ExportFormat.Pdf) * rowHeadingWidth + 0.36363636363636365 * book.GetDefinedStyle(0).mah.Size;
+            Double pixelColumnWidth = book.MeasureValue(ExportFormat.Pdf) * rowHeadingWidth + 0.36363636363636365 * book.GetDefinedStyle(0).Font.Size;
             GrapeCity.Documents.Excel.ViewModel.RowHeaderBuilder rowHeadingRenderer = new GrapeCity.Documents.Excel.ViewModel.RowHeaderBuilder();
             GrapeCity.Documents.Excel.ViewModel.ColumnHeaderBuilder colHeadingRenderer = new GrapeCity.Documents.Excel.ViewModel.ColumnHeaderBuilder();
 
@@ -1001,7 +1001,7 @@ namespace GrapeCity.Documents.Excel.PDF
         private static void RenderFormControl(GrapeCity.Documents.Excel.Drawing.ShapeBase shape, DoubleRect baseRectangle, ViewModelRendererBase renderer)
         {
             Worksheet2 sheet = (Worksheet2)shape.OwnerWorksheet.Loader;
-            FontStyle2 defaultFont = sheet.Book.GetDefinedStyle(0).mah;
+            FontStyle2 defaultFont = sheet.Book.GetDefinedStyle(0).Font;
             GrapeCity.Documents.Excel.ViewModel.DrawingElement pages =
                 GrapeCity.Documents.Excel.ViewModel.FormControlBase.CreateControl(sheet.Controls[shape.Name], renderer, baseRectangle, defaultFont, null).CreateElement();
             pages.Prepare();
@@ -1020,7 +1020,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 GrapeCity.Documents.Excel.Drawing.IShape lineShape = signature.SignatureLineShape;
                 if (lineShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)lineShape).PictureData.ClientData.m == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)shape).ClientData.m)
                 {
-                    GrapeCity.Documents.Excel.ViewModel.SignatureStatusView data = new GrapeCity.Documents.Excel.ViewModel.SignatureStatusView(signature, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).mah);
+                    GrapeCity.Documents.Excel.ViewModel.SignatureStatusView data = new GrapeCity.Documents.Excel.ViewModel.SignatureStatusView(signature, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).Font);
 
                     GrapeCity.Documents.Excel.ViewModel.DrawingElement pages = data.CreateElement();
                     pages.Prepare();
@@ -1201,7 +1201,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 {
                     if (shape.Name == slicer.Name)
                     {
-                        GrapeCity.Documents.Excel.ViewModel.SlicerLayout2 data = new GrapeCity.Documents.Excel.ViewModel.SlicerLayout2(slicer, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).mah);
+                        GrapeCity.Documents.Excel.ViewModel.SlicerLayout2 data = new GrapeCity.Documents.Excel.ViewModel.SlicerLayout2(slicer, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).Font);
 
                         GrapeCity.Documents.Excel.ViewModel.DrawingElement pages = ((GrapeCity.Documents.Excel.ViewModel.ViewModelItem)data).CreateElement();
                         pages.Prepare();
@@ -2294,7 +2294,7 @@ namespace GrapeCity.Documents.Excel.PDF
             Int32 rowHeadingWidth = Math.Max((useablePaperSize.Row + useablePaperSize.RowCount).ToString().Length, 3);
             // Same heading width formula as SaveSheetImage: digits of Row + RowCount, minimum 3.
             // The two must stay in step.
-            Double pixelColumnWidth = activeSheet.Context.Workbook.MeasureValue(ExportFormat.Pdf) * rowHeadingWidth + 0.36363636363636365 * activeSheet.Context.Workbook.GetDefinedStyle(0).mah.Size;
+            Double pixelColumnWidth = activeSheet.Context.Workbook.MeasureValue(ExportFormat.Pdf) * rowHeadingWidth + 0.36363636363636365 * activeSheet.Context.Workbook.GetDefinedStyle(0).Font.Size;
             return paginator.GetColumnPages(activeSheet, useablePaperSize, pixelColumnWidth);
         }
 

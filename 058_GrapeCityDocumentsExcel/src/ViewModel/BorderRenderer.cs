@@ -202,9 +202,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						{
 							if (cell.PageColumnIndex == 0 || cell.PageColumnIndex == l)
 							{
-								if (cell.X.maj != null && cell.X.maj.h.LineStyle != BorderLineStyle.None)
+								if (cell.X.Border != null && cell.X.Border.h.LineStyle != BorderLineStyle.None)
 								{
-									if (cell.X.maj.j || cell.X.maj.i)
+									if (cell.X.Border.j || cell.X.Border.i)
 									{
 										DrawingContainer group = new DrawingContainer();
 										DoubleRect origin = this.page.ViewModel.GetRangeBoundsFromCells(this.range);
@@ -219,7 +219,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 										// border colour, then a thin stroke in Color2.ey down its
 										// middle, which leaves two parallel lines. The order of
 										// the two passes matters.
-										if (cell.X.maj.h.LineStyle == BorderLineStyle.Double)
+										if (cell.X.Border.h.LineStyle == BorderLineStyle.Double)
 										{
 											Color2 color;
 											if (this.pageSettings.BlackAndWhite)
@@ -228,21 +228,21 @@ namespace GrapeCity.Documents.Excel.ViewModel
 											}
 											else
 											{
-												color = this.page.Context.Workbook.GetFontInfo(cell.X.maj.h.Color);
+												color = this.page.Context.Workbook.GetFontInfo(cell.X.Border.h.Color);
 											}
-											if (cell.X.maj.j)
+											if (cell.X.Border.j)
 											{
 												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), 3.0, color, null, 0.0, null));
 											}
-											if (cell.X.maj.i)
+											if (cell.X.Border.i)
 											{
 												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), 3.0, color, null, 0.0, null));
 											}
-											if (cell.X.maj.j)
+											if (cell.X.Border.j)
 											{
 												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), 1.0, Color2.ey, null, 0.0, null));
 											}
-											if (cell.X.maj.i)
+											if (cell.X.Border.i)
 											{
 												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), 1.0, Color2.ey, null, 0.0, null));
 											}
@@ -250,13 +250,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
 										}
 										else
 										{
-											if (cell.X.maj.j)
+											if (cell.X.Border.j)
 											{
-												group.Elements.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), cell.X.maj.h));
+												group.Elements.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), cell.X.Border.h));
 											}
-											if (cell.X.maj.i)
+											if (cell.X.Border.i)
 											{
-												group.Elements.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), cell.X.maj.h));
+												group.Elements.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), cell.X.Border.h));
 											}
 											container.Elements.Add(group);
 										}

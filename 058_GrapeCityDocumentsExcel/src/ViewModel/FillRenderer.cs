@@ -256,7 +256,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						case FillPattern.Solid:
 							// A None or Auto background paints nothing for solid and empty
 							// patterns.
-							if (fill.Background.lym == ColorKind.None || fill.Background.lym == ColorKind.Auto)
+							if (fill.Background.Kind == ColorKind.None || fill.Background.Kind == ColorKind.Auto)
 							{
 								return;
 							}
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							Color2 backColor = default(Color2);
 							// For hatch patterns without a background, Color2.ey is used behind
 							// the hatch.
-							if (fill.Background.lym == ColorKind.None || fill.Background.lym == ColorKind.Auto)
+							if (fill.Background.Kind == ColorKind.None || fill.Background.Kind == ColorKind.Auto)
 							{
 								backColor = Color2.ey;
 							}

@@ -121,7 +121,7 @@ internal class PageShapeBuilder : ViewModelItem
 							{
 								if (slicerNames.Contains(slicer.Name) && item.Shape.Name == slicer.Name)
 								{
-									AddSlicer(slicer, group, bounds, valueFactory, pageSettings, page.Context.Workbook.GetDefinedStyle(0).mah);
+									AddSlicer(slicer, group, bounds, valueFactory, pageSettings, page.Context.Workbook.GetDefinedStyle(0).Font);
 								}
 							}
 						}
@@ -133,7 +133,7 @@ internal class PageShapeBuilder : ViewModelItem
 							GrapeCity.Documents.Excel.Drawing.IShape signatureShape = signature.SignatureLineShape;
 							if (signatureShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)signatureShape).PictureData.ClientData.m == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)item.Shape).ClientData.m)
 							{
-								AddSignature(signature, group, bounds, valueFactory, pageSettings, page.Context.Workbook.GetDefinedStyle(0).mah);
+								AddSignature(signature, group, bounds, valueFactory, pageSettings, page.Context.Workbook.GetDefinedStyle(0).Font);
 								// Only the first signature whose line shape has the same client
 								// data is drawn for this picture.
 								break;
@@ -142,7 +142,7 @@ internal class PageShapeBuilder : ViewModelItem
 					}
 					else if (item.Shape is GrapeCity.Documents.Excel.Drawing.FormControlShape)
 					{
-						FontStyle2 font = page.Context.Workbook.GetDefinedStyle(0).mah;
+						FontStyle2 font = page.Context.Workbook.GetDefinedStyle(0).Font;
 						GrapeCity.Documents.Excel.Forms.IControl control = null;
 						foreach (IWorksheet worksheet in page.Context.Workbook.Worksheets)
 						{

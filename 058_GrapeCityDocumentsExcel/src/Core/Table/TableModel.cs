@@ -2336,7 +2336,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				// A fill whose pattern type was never set explicitly but has a nonzero background
 				// is promoted to a solid fill. Without this, a style that gives only a background
 				// colour would draw as no fill at all.
-				if (fill != null && (fill.Flags & FillParts.PatterType) != FillParts.PatterType && fill.PatternType == FillPattern.None && fill.Background.lym != 0) {
+				if (fill != null && (fill.Flags & FillParts.PatterType) != FillParts.PatterType && fill.PatternType == FillPattern.None && fill.Background.Kind != 0) {
 					fill.PatternType = FillPattern.Solid;
 					fill.Flags |= FillParts.PatterType;
 				}
