@@ -227,7 +227,7 @@ internal class ColorFilter : IPivotFilter2
                         }
                         else
                         {
-                            var fontColor = formatCellItems.Font.lzx;
+                            var fontColor = formatCellItems.Font.Color;
                             if (this.Operator == AutoFilterOperator.AutomaticFontColor)
                             {
                                 // Automatic font color also counts theme color 1 as a match.

@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel
         public double MeasureRowHeight(int rowIndex)
         {
             int len = Math.Max(rowIndex.ToString().Length, 3);
-            return this.worksheet.Book.MeasureValue(ExportFormat.Pdf) * len + this.worksheet.Book.GetDefinedStyle(0).Font.r * (4d / 11d);
+            return this.worksheet.Book.MeasureValue(ExportFormat.Pdf) * len + this.worksheet.Book.GetDefinedStyle(0).Font.Size * (4d / 11d);
         }
 
         /// <summary>

@@ -321,20 +321,20 @@ namespace GrapeCity.Documents.Excel
 			if (run.Children != null && run.Children.Count > 0)
 				WriteRichTextRuns(sheet, run.Children, writer);
 
-			if (run.Font != null && run.Font.lzw != FontParts.None)
+			if (run.Font != null && run.Font.Flags != FontParts.None)
 			{
 				writer.WritePropertyName("style");
 				writer.StartObject();
 
-				StyleWriter.WriteColorProperty(sheet.Workbook2, "foreColor", run.Font.lzx, writer, false, false, false);
+				StyleWriter.WriteColorProperty(sheet.Workbook2, "foreColor", run.Font.Color, writer, false, false, false);
 
 				StyleWriter.WriteFontProperties(sheet.Workbook2.RenderContext.Layout, run.Font, writer, false, false, null, false, true);
-				if (run.Font.g != ThemeFont.None)
-					writer.WriteProperty("themeFont", run.Font.g == ThemeFont.Major ? "Headings" : "Body");
+				if (run.Font.Scheme != ThemeFont.None)
+					writer.WriteProperty("themeFont", run.Font.Scheme == ThemeFont.Major ? "Headings" : "Body");
 				writer.WriteProperty("vertAlign", (int)run.Font.l);
-				if (run.Font.lzw.HasFlag(FontParts.Outline))
+				if (run.Font.Flags.HasFlag(FontParts.Outline))
 					writer.WriteProperty("isOutlineStyle", run.Font.n);
-				if (run.Font.lzw.HasFlag(FontParts.Shadow))
+				if (run.Font.Flags.HasFlag(FontParts.Shadow))
 					writer.WriteProperty("isShadowStyle", run.Font.m);
 
 				writer.EndObject();

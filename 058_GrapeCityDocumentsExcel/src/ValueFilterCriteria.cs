@@ -1042,7 +1042,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				return this.cachedValues[itemIndex - this.cacheStart];
 			}
-			return this.sheet.GetCellValue(this.sheet.GetCellFormatAt(itemIndex, this.fixedIndex).Font.lzx);
+			return this.sheet.GetCellValue(this.sheet.GetCellFormatAt(itemIndex, this.fixedIndex).Font.Color);
 		}
 	}
 	internal class ColumnFontColorComparer : FontColorComparerBase
@@ -1058,7 +1058,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				return this.cachedValues[itemIndex - this.cacheStart];
 			}
-			return this.sheet.GetCellValue(this.sheet.GetCellFormatAt(this.fixedIndex, itemIndex).Font.lzx);
+			return this.sheet.GetCellValue(this.sheet.GetCellFormatAt(this.fixedIndex, itemIndex).Font.Color);
 		}
 	}
 	internal class RowValuesComparer : SortValueComparer

@@ -1443,7 +1443,7 @@ namespace GrapeCity.Documents.Excel
       if (!a.HasValue)
       {
         CellFormat3 defaultStyle = this.RenderContext.Layout.GetCellStyle(0);
-        a = new double?(FormulaUtil.MeasureFontWidth(defaultStyle.Font.lzz, defaultStyle.Font.r, ExportFormat.Screen));
+        a = new double?(FormulaUtil.MeasureFontWidth(defaultStyle.Font.Name, defaultStyle.Font.Size, ExportFormat.Screen));
       }
       foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
       {

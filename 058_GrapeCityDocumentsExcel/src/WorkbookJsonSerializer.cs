@@ -620,13 +620,13 @@ namespace GrapeCity.Documents.Excel
                 if ((format.AppliedFlags & StyleParts.Font) == StyleParts.Font && format.Font != null)
                 {
                     StyleWriter.WriteFontProperties(book.RenderContext.Layout, format.Font, writer, true, false, null, false, false);
-                    if ((format.Font.lzw & FontParts.Color) == FontParts.Color)
+                    if ((format.Font.Flags & FontParts.Color) == FontParts.Color)
                     {
-                        StyleWriter.WriteColorProperty(book, "foreColor", format.Font.lzx, writer, false, false, true);
+                        StyleWriter.WriteColorProperty(book, "foreColor", format.Font.Color, writer, false, false, true);
                     }
-                    if (format.Font.g != ThemeFont.None)
+                    if (format.Font.Scheme != ThemeFont.None)
                     {
-                        writer.WriteProperty("themeFont", format.Font.g == ThemeFont.Major ? "Headings" : "Body");
+                        writer.WriteProperty("themeFont", format.Font.Scheme == ThemeFont.Major ? "Headings" : "Body");
                     }
                 }
 
@@ -2849,9 +2849,9 @@ namespace GrapeCity.Documents.Excel
                     }
                     record.IsHidden = true;
                     record.Format = namedStyle.styleResult;
-                    if ((record.Format.AppliedFlags & StyleParts.Font) == StyleParts.Font && (record.Format.Font.lzw & FontParts.Scheme) != FontParts.Scheme)
+                    if ((record.Format.AppliedFlags & StyleParts.Font) == StyleParts.Font && (record.Format.Font.Flags & FontParts.Scheme) != FontParts.Scheme)
                     {
-                        record.Format.Font.lzw |= FontParts.Scheme;
+                        record.Format.Font.Flags |= FontParts.Scheme;
                     }
                     if (defaultFormat == null)
                     {

@@ -362,9 +362,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 else
                     _cellFormat = ExcelApplication.bw_.bh(0);
 
-                var fontSize = _cellFormat.Font.r - 1;
+                var fontSize = _cellFormat.Font.Size - 1;
 
-                _cellFormat.Font.r = fontSize;
+                _cellFormat.Font.Size = fontSize;
 
                 return _cellFormat;
             }
@@ -724,9 +724,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 textRect.Width = rect.Width - patding.f - GetCellWidth();
                 tmpCellTypeText.TextBounds = textRect;
                 tmpCellTypeText.Format = CellRenderBase.CreateCellInfo(CellFormat.Font);
-                tmpCellTypeText.FontSize = CellFormat.Font.r;
+                tmpCellTypeText.FontSize = CellFormat.Font.Size;
                 tmpCellTypeText.HorizontalAlign = HorizontalAlignment.Center;
-                tmpCellTypeText.Foreground = ApplyBlackAndWhite(ExcelApplication.bw_.ag(CellFormat.Font.lzx));
+                tmpCellTypeText.Foreground = ApplyBlackAndWhite(ExcelApplication.bw_.ag(CellFormat.Font.Color));
 
                 if (isExist) {
                     try
@@ -757,8 +757,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 }
                 tmpCellTypeText.TextBounds = rect;
                 tmpCellTypeText.Format = CellRenderBase.CreateCellInfo(CellFormat.Font);
-                tmpCellTypeText.FontSize = CellFormat.Font.r;
-                tmpCellTypeText.Foreground = ApplyBlackAndWhite(ExcelApplication.bw_.ag(CellFormat.Font.lzx));
+                tmpCellTypeText.FontSize = CellFormat.Font.Size;
+                tmpCellTypeText.Foreground = ApplyBlackAndWhite(ExcelApplication.bw_.ag(CellFormat.Font.Color));
                 group.Elements.Add(tmpCellTypeText);
             }
         }
