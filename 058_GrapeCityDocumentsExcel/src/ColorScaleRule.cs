@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel
       {
         ConditionalValue lower = new ConditionalValue() { kind = ColorScaleValueType.Min };
         Thresholds.Add(lower);
-        ConditionalValue middle = new ConditionalValue() { kind = ColorScaleValueType.Percentile, b = "50" };
+        ConditionalValue middle = new ConditionalValue() { kind = ColorScaleValueType.Percentile, Value = "50" };
         Thresholds.Add(middle);
         ConditionalValue upper = new ConditionalValue() { kind = ColorScaleValueType.Max };
         Thresholds.Add(upper);
@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Excel
       var worksheet = source;
       foreach(var threshold in this.Thresholds)
       {
-        if(threshold.b == null || threshold.IsAutomatic)
+        if(threshold.Value == null || threshold.IsAutomatic)
         {
           if(!HasExtremes())
           {
@@ -161,14 +161,14 @@ namespace GrapeCity.Documents.Excel
             this.max = DoubleExtremes.Max(numbers);
             this.min = DoubleExtremes.Min(numbers);
           }
-          threshold.b = GetThresholdValue(this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, threshold);
+          threshold.Value = GetThresholdValue(this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, threshold);
         }
         if(threshold.IsFormula)
         {
           object formula = null;
           try
           {
-            formula = ((IFormulaValues)worksheet.Calculator).CompileFormula(threshold.b.ToString().Substring(1), this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, null, false, FormulaContext3.General, true);
+            formula = ((IFormulaValues)worksheet.Calculator).CompileFormula(threshold.Value.ToString().Substring(1), this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, null, false, FormulaContext3.General, true);
           }
           catch(InvalidFormulaException exception)
           {
@@ -186,7 +186,7 @@ namespace GrapeCity.Documents.Excel
         }
         else
         {
-          yield return threshold.b.ToString();
+          yield return threshold.Value.ToString();
         }
       }
     }
@@ -199,7 +199,7 @@ namespace GrapeCity.Documents.Excel
         ConditionalValue threshold = this.Thresholds[index];
         if(threshold.IsFormula)
         {
-          threshold.b = "=" + values.GetFormattedObjectText(formula, this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, null, FormulaFormat.General, true, false, false);
+          threshold.Value = "=" + values.GetFormattedObjectText(formula, this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, null, FormulaFormat.General, true, false, false);
         }
         index++;
       }
@@ -350,7 +350,7 @@ namespace GrapeCity.Documents.Excel
       }
       else if(kind == ColorScaleValueType.Num)
       {
-        var cell = new ValidationCell(threshold.b, this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, this.sheet.Workbook.Culture, ValidationType.Custom);
+        var cell = new ValidationCell(threshold.Value, this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, this.sheet.Workbook.Culture, ValidationType.Custom);
         condition = cell.GetNumericCondition(this.sheet as CalcContext3, row, column);
         if(condition != null)
         {
@@ -359,7 +359,7 @@ namespace GrapeCity.Documents.Excel
       }
       else if(kind == ColorScaleValueType.Percent)
       {
-        var cell = new ValidationCell(threshold.b, this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, this.sheet.Workbook.Culture, ValidationType.Custom);
+        var cell = new ValidationCell(threshold.Value, this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, this.sheet.Workbook.Culture, ValidationType.Custom);
         condition = cell.GetNumericCondition(this.sheet as CalcContext3, row, column);
         if(condition != null)
         {
@@ -372,7 +372,7 @@ namespace GrapeCity.Documents.Excel
       }
       else if(kind == ColorScaleValueType.Formula)
       {
-        var cell = new ValidationCell(threshold.b, this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, this.sheet.Workbook.Culture, ValidationType.Custom);
+        var cell = new ValidationCell(threshold.Value, this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, this.sheet.Workbook.Culture, ValidationType.Custom);
         condition = cell.GetNumericCondition(this.sheet as CalcContext3, row, column);
         if(condition != null)
         {
@@ -381,7 +381,7 @@ namespace GrapeCity.Documents.Excel
       }
       else if(kind == ColorScaleValueType.Percentile)
       {
-        var cell = new ValidationCell(threshold.b, this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, this.sheet.Workbook.Culture, ValidationType.Custom);
+        var cell = new ValidationCell(threshold.Value, this.AppliesTo.FirstRow, this.AppliesTo.FirstColumn, this.sheet.Workbook.Culture, ValidationType.Custom);
         condition = cell.GetNumericCondition(this.sheet as CalcContext3, row, column);
         if(condition != null)
         {

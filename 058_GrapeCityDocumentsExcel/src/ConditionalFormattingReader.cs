@@ -318,7 +318,7 @@ namespace GrapeCity.Documents.Excel
                                                         {
                                                             // The threshold value is stored as a formula, e.g.
                                                             // val 50 becomes "=50".
-                                                            item.b = "=" + ((value != null) ? value.ToString() : null);
+                                                            item.Value = "=" + ((value != null) ? value.ToString() : null);
                                                         }
                                                         colorScaleRule.Thresholds.Add(item);
                                                     }
@@ -377,11 +377,11 @@ namespace GrapeCity.Documents.Excel
                                                                     // or non-string val becomes "=0".
                                                                     if (string.IsNullOrWhiteSpace(value as string))
                                                                     {
-                                                                        item.b = "=0";
+                                                                        item.Value = "=0";
                                                                     }
                                                                     else
                                                                     {
-                                                                        item.b = "=" + ((value != null) ? value.ToString() : null);
+                                                                        item.Value = "=" + ((value != null) ? value.ToString() : null);
                                                                     }
                                                                 }
                                                                 dataBarRule.Thresholds.Add(item);
@@ -481,7 +481,7 @@ namespace GrapeCity.Documents.Excel
                                                         }
                                                         if ((value = cfvoNode.Properties["val"]) != null)
                                                         {
-                                                            item.b = "=" + ((value != null) ? value.ToString() : null);
+                                                            item.Value = "=" + ((value != null) ? value.ToString() : null);
                                                         }
                                                         if ((value = cfvoNode.Properties["gte"]) != null)
                                                         {

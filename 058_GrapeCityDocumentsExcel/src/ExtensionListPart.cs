@@ -494,7 +494,7 @@ namespace GrapeCity.Documents.Excel
                             writer.WriteStartElement();
                             writer.WriteAttribute("n_", "cfvo");
                             writer.WriteAttribute("type", StringHelper.ToCamelCase(cfvo.kind.ToString()));
-                            if (cfvo.b != null)
+                            if (cfvo.Value != null)
                             {
                                 writer.WriteStartPart("c_");
                                 writer.WriteStartChildren();
@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.Excel
                                 writer.WriteAttribute("n_", "f");
                                 writer.WriteStartPart("c_");
                                 writer.WriteStartChildren();
-                                var strCfvoValue = Convert.ToString(cfvo.b, InvariantFormats.e);
+                                var strCfvoValue = Convert.ToString(cfvo.Value, InvariantFormats.e);
                                 writer.WriteValue6(strCfvoValue.StartsWith("=", StringComparison.Ordinal) ? strCfvoValue.Substring(1) : strCfvoValue);
                                 writer.WriteEndChildren();
                                 writer.WriteEndElement();
@@ -613,7 +613,7 @@ namespace GrapeCity.Documents.Excel
                                 writer.WriteAttribute("gte", "0");
                             }
 
-                            if (cfvo.b != null)
+                            if (cfvo.Value != null)
                             {
                                 writer.WriteStartPart("c_");
                                 writer.WriteStartChildren();
@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel
                                 writer.WriteAttribute("n_", "f");
                                 writer.WriteStartPart("c_");
                                 writer.WriteStartChildren();
-                                var strCfvoValue = Convert.ToString(cfvo.b, InvariantFormats.e);
+                                var strCfvoValue = Convert.ToString(cfvo.Value, InvariantFormats.e);
                                 writer.WriteValue6(strCfvoValue.StartsWith("=", StringComparison.Ordinal) ? strCfvoValue.Substring(1) : strCfvoValue);
                                 writer.WriteEndChildren();
                                 writer.WriteEndElement();

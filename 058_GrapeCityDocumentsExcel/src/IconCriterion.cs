@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // The flag chooses between greater-or-equal and strictly greater for this
                 // threshold.
-                if (this.rule.Thresholds[this.index].c)
+                if (this.rule.Thresholds[this.index].isInclusive)
                 {
                     return FormatConditionOperator.GreaterEqual;
                 }
@@ -78,10 +78,10 @@ namespace GrapeCity.Documents.Excel
                 switch (value)
                 {
                     case FormatConditionOperator.Greater:
-                        this.rule.Thresholds[this.index].c = false;
+                        this.rule.Thresholds[this.index].isInclusive = false;
                         break;
                     case FormatConditionOperator.GreaterEqual:
-                        this.rule.Thresholds[this.index].c = true;
+                        this.rule.Thresholds[this.index].isInclusive = true;
                         break;
                     default:
                         // Only Greater and GreaterEqual can be stored; any other operator throws
@@ -115,11 +115,11 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.rule.Thresholds[this.index].b;
+                return this.rule.Thresholds[this.index].Value;
             }
             set
             {
-                this.rule.Thresholds[this.index].b = value;
+                this.rule.Thresholds[this.index].Value = value;
                 this.condition.Refresh();
             }
         }

@@ -917,7 +917,7 @@ namespace GrapeCity.Documents.Excel
                                                                                     if ((v1=newCti.Properties["type"])!=null)
                                                                                         cv.kind = (ColorScaleValueType)Enum.Parse(typeof(ColorScaleValueType), v1 as string, true);
                                                                                     if ((v1 = newCti.Properties["val"]) != null)
-                                                                                        cv.b = "=" + v1;
+                                                                                        cv.Value = "=" + v1;
                                                                                     object o4 = newCti.Properties["c_"];
                                                                                     if (o4 != null && o4 is JsonArray && (o4 as JsonArray).Count > 0
                                                                                             && (o4 as JsonArray)[0] != null
@@ -925,7 +925,7 @@ namespace GrapeCity.Documents.Excel
                                                                                     {
                                                                                         object o5 = ((o4 as JsonArray)[0] as TableJsonNode).Properties["c_"];
                                                                                         if (o5 != null && o5 is JsonArray && (o5 as JsonArray).Count > 0)
-                                                                                            cv.b = "=" + (o5 as JsonArray)[0];
+                                                                                            cv.Value = "=" + (o5 as JsonArray)[0];
                                                                                     }
 
                                                                                     // Thresholds are added in document order. A data bar
@@ -1041,7 +1041,7 @@ namespace GrapeCity.Documents.Excel
                                                                                                     string infex = o7 as string;
                                                                                                     if (infex != null)
                                                                                                     {
-                                                                                                        cv.b = "=" + infex;
+                                                                                                        cv.Value = "=" + infex;
                                                                                                     }
                                                                                                 }
                                                                                             }

@@ -3551,7 +3551,7 @@ namespace GrapeCity.Documents.Excel
 											}
 											else if (attribute == "val")
 											{
-												threshold.b = "=" + UnescapeText(reader.AttributeValue());
+												threshold.Value = "=" + UnescapeText(reader.AttributeValue());
 											}
 										}
 										colorScale.Thresholds.Add(threshold);
@@ -3624,11 +3624,11 @@ namespace GrapeCity.Documents.Excel
 													// A blank threshold value is read as "=0".
 													if (string.IsNullOrWhiteSpace(thresholdValue))
 													{
-														threshold.b = "=0";
+														threshold.Value = "=0";
 													}
 													else
 													{
-														threshold.b = "=" + thresholdValue;
+														threshold.Value = "=" + thresholdValue;
 													}
 												}
 											}
@@ -3722,11 +3722,11 @@ namespace GrapeCity.Documents.Excel
 											string thresholdValue = UnescapeText(reader.AttributeValue());
 											if (string.IsNullOrWhiteSpace(thresholdValue))
 											{
-												threshold.b = "=0";
+												threshold.Value = "=0";
 											}
 											else
 											{
-												threshold.b = "=" + thresholdValue;
+												threshold.Value = "=" + thresholdValue;
 											}
 										}
 										else if (attribute == "gte")
@@ -4614,7 +4614,7 @@ namespace GrapeCity.Documents.Excel
 											}
 											if (reader.nodeKind != TagPosition.End && reader.Value == "xm:f")
 											{
-												threshold.b = "=" + UnescapeText(reader.ReadText(false));
+												threshold.Value = "=" + UnescapeText(reader.ReadText(false));
 											}
 										}
 									}
@@ -4716,7 +4716,7 @@ namespace GrapeCity.Documents.Excel
 											}
 											if (reader.nodeKind != TagPosition.End && reader.Value == "xm:f")
 											{
-												threshold.b = "=" + UnescapeText(reader.ReadText(false));
+												threshold.Value = "=" + UnescapeText(reader.ReadText(false));
 											}
 										}
 									}

@@ -255,9 +255,9 @@ namespace GrapeCity.Documents.Excel
                         writer.WriteAttribute("n_", "cfvo");
                         writer.WriteAttribute("type", StringHelper.ToCamelCase(cfvo.kind.ToString()));
 
-                        if (cfvo.b != null)
+                        if (cfvo.Value != null)
                         {
-                            var strCfvoValue = Convert.ToString(cfvo.b, InvariantFormats.e);
+                            var strCfvoValue = Convert.ToString(cfvo.Value, InvariantFormats.e);
                             writer.WriteAttribute("val", strCfvoValue.StartsWith("=", StringComparison.Ordinal) ? strCfvoValue.Substring(1) : strCfvoValue);
                         }
 
@@ -323,9 +323,9 @@ namespace GrapeCity.Documents.Excel
                         writer.WriteAttribute("type", StringHelper.ToCamelCase(cfvo.kind.ToString()));
                     }
 
-                    if (cfvo.b != null)
+                    if (cfvo.Value != null)
                     {
-                        var strCfvoValue = Convert.ToString(cfvo.b, InvariantFormats.e);
+                        var strCfvoValue = Convert.ToString(cfvo.Value, InvariantFormats.e);
                         writer.WriteAttribute("val", strCfvoValue.StartsWith("=", StringComparison.Ordinal) ? strCfvoValue.Substring(1) : strCfvoValue);
                     }
 
@@ -422,9 +422,9 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteAttribute("n_", "cfvo");
                     writer.WriteAttribute("type", StringHelper.ToCamelCase(cfvo.kind.ToString()));
 
-                    if (cfvo.b != null)
+                    if (cfvo.Value != null)
                     {
-                        var strCfvoValue = Convert.ToString(cfvo.b, InvariantFormats.e);
+                        var strCfvoValue = Convert.ToString(cfvo.Value, InvariantFormats.e);
                         writer.WriteAttribute("val", strCfvoValue.StartsWith("=", StringComparison.Ordinal) ? strCfvoValue.Substring(1) : strCfvoValue);
                     }
 
