@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel
             bool hasContent = false;
             // An indexed tab color counts as no tab color here, so only RGB or theme colors open
             // the element.
-            if (this.sheet.SheetData.TabColor.Kind != ColorKind.Index)
+            if (this.sheet.SheetData.Layout.Kind != ColorKind.Index)
             {
                 hasContent = true;
             }
@@ -248,11 +248,11 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteAttribute("n_", "sheetPr");
                 writer.WriteStartPart("c_");
                 writer.WriteStartChildren();
-                if (this.sheet.SheetData.TabColor.Kind != ColorKind.Index)
+                if (this.sheet.SheetData.Layout.Kind != ColorKind.Index)
                 {
                     writer.WriteStartElement();
                     writer.WriteAttribute("n_", "tabColor");
-                    ExcelColor tabColor = this.sheet.SheetData.TabColor;
+                    ExcelColor tabColor = this.sheet.SheetData.Layout;
                     if (tabColor.Kind == ColorKind.RGB)
                     {
                         writer.WriteAttribute("rgb", ExcelColor.ToHexString(tabColor.Value));

@@ -947,7 +947,7 @@ namespace GrapeCity.Documents.Excel
 							jreader.Read();
 							if (string.IsNullOrEmpty(jreader.Value as string))
 								continue;
-							sheet.SheetData.k = StyleWriter.ParseColorInfo(jreader.Value as string);
+							sheet.SheetData.Headings = StyleWriter.ParseColorInfo(jreader.Value as string);
 							break;
 						case "selections":
 							this.ReadSelection(sheet, jreader, out hasSelection);

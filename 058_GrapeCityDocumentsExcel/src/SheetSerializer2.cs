@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Excel
                 WriteAltText(jw, s.Sparklines.Data);
             }
 
-            var c = s.SheetData.TabColor;
+            var c = s.SheetData.Layout;
             if (c.Kind != ColorKind.None)
             {
                 StyleWriter.WriteColorProperty(s.Workbook2, SheetTabColorKey, c, jw, false, true, false);

@@ -3765,7 +3765,7 @@ namespace GrapeCity.Documents.Excel
             {
                 filterMode = sheet.SheetData.HasFilter;
             }
-            if (filterMode || sheet.SheetData.SyncHorizontal || sheet.SheetData.SyncVertical || sheet.SheetData.SyncRef != null || sheet.SheetData.TransitionEvaluation || sheet.SheetData.TransitionEntry || !sheet.SheetData.Published || sheet.SheetData.CodeName != null || !sheet.SheetData.EnableConditionalCalculation || sheet.SheetData.TabColor.Kind != 0 || sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols || !sheet.SheetData.PageSetupProperties.AutoPageBreaks || sheet.SheetData.PageSetupProperties.FitToPage)
+            if (filterMode || sheet.SheetData.SyncHorizontal || sheet.SheetData.SyncVertical || sheet.SheetData.SyncRef != null || sheet.SheetData.TransitionEvaluation || sheet.SheetData.TransitionEntry || !sheet.SheetData.Published || sheet.SheetData.CodeName != null || !sheet.SheetData.EnableConditionalCalculation || sheet.SheetData.Layout.Kind != 0 || sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols || !sheet.SheetData.PageSetupProperties.AutoPageBreaks || sheet.SheetData.PageSetupProperties.FitToPage)
             {
                 writer.WriteBytes(sheetPrStart);
                 if (sheet.SheetData.SyncHorizontal)
@@ -3809,9 +3809,9 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteBytes(enableFormatConditionsCalculation);
                 }
                 writer.WriteBytes(closer);
-                if (sheet.SheetData.TabColor.Kind != 0)
+                if (sheet.SheetData.Layout.Kind != 0)
                 {
-                    WriteColor(writer, "<tabColor", sheet.SheetData.TabColor);
+                    WriteColor(writer, "<tabColor", sheet.SheetData.Layout);
                 }
                 if (sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols)
                 {

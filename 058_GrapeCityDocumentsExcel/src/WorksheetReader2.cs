@@ -724,7 +724,7 @@ namespace GrapeCity.Documents.Excel
 						}
 						break;
 					case "enableFormatConditionsCalculation":
-						sheet.SheetData.j = reader.AttributeAsBool();
+						sheet.SheetData.Layout = reader.AttributeAsBool();
 						break;
 				}
 			}
@@ -752,16 +752,16 @@ namespace GrapeCity.Documents.Excel
 						switch (reader.AttributeName())
 						{
 							case "summaryBelow":
-								sheet.SheetData.l.d = reader.AttributeAsBool();
+								sheet.SheetData.Flags.d = reader.AttributeAsBool();
 								break;
 							case "summaryRight":
-								sheet.SheetData.l.e = reader.AttributeAsBool();
+								sheet.SheetData.Flags.e = reader.AttributeAsBool();
 								break;
 							case "applyStyles":
-								sheet.SheetData.l.b = reader.AttributeAsBool();
+								sheet.SheetData.Flags.b = reader.AttributeAsBool();
 								break;
 							case "showOutlineSymbols":
-								sheet.SheetData.l.c = reader.AttributeAsBool();
+								sheet.SheetData.Flags.c = reader.AttributeAsBool();
 								break;
 						}
 					}
@@ -783,7 +783,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				else if (reader.Value == "tabColor")
 				{
-					sheet.SheetData.k = ReadColor(reader);
+					sheet.SheetData.Headings = ReadColor(reader);
 				}
 			}
 		}
