@@ -309,25 +309,25 @@ namespace GrapeCity.Documents.Excel
 				case BordersIndex.DiagonalDown:
 					// Both diagonals share one line definition; each flag decides whether that
 					// line is shown for its direction.
-					if (format.Border.i)
-						return format.Border.h;
+					if (format.Border.DiagonalDown)
+						return format.Border.DiagonalBorder;
 					break;
 				case BordersIndex.DiagonalUp:
-					if (format.Border.j)
-						return format.Border.h;
+					if (format.Border.DiagonalUp)
+						return format.Border.DiagonalBorder;
 					break;
 				case BordersIndex.EdgeBottom:
-					return format.Border.lyh;
+					return format.Border.BottomBorder;
 				case BordersIndex.EdgeLeft:
-					return format.Border.lye;
+					return format.Border.LeftBorder;
 				case BordersIndex.EdgeRight:
-					return format.Border.lyf;
+					return format.Border.RightBorder;
 				case BordersIndex.EdgeTop:
-					return format.Border.lyg;
+					return format.Border.TopBorder;
 				case BordersIndex.InsideHorizontal:
-					return format.Border.f;
+					return format.Border.HorizontalBorder;
 				case BordersIndex.InsideVertical:
-					return format.Border.g;
+					return format.Border.VerticalBorder;
 			}
 
 			return new BorderEdge();

@@ -51,10 +51,10 @@ namespace GrapeCity.Documents.Excel
             double borderWidth = 0d;
             if (format.Border != null)
             {
-                double width1 = PicturePlacer.GetBorderWidth(format.Border.lyh);
-                double width2 = PicturePlacer.GetBorderWidth(format.Border.lyg);
-                double width3 = PicturePlacer.GetBorderWidth(format.Border.lye);
-                double width4 = PicturePlacer.GetBorderWidth(format.Border.lyf);
+                double width1 = PicturePlacer.GetBorderWidth(format.Border.BottomBorder);
+                double width2 = PicturePlacer.GetBorderWidth(format.Border.TopBorder);
+                double width3 = PicturePlacer.GetBorderWidth(format.Border.LeftBorder);
+                double width4 = PicturePlacer.GetBorderWidth(format.Border.RightBorder);
                 // One border width, the widest of the four edges, is taken off both sides in each
                 // direction.
                 borderWidth = System.Math.Max(System.Math.Max(width1, width2), System.Math.Max(width3, width4));

@@ -782,12 +782,12 @@ namespace GrapeCity.Documents.Excel
             {
                 // Diagonal border lines are cleared on every returned format, whatever their
                 // source.
-                if (range1.Border != null && ((range1.Border.lyd & (BorderEdges.Diagonal | BorderEdges.DiagonalDown | BorderEdges.DiagonalUp)) != 0))
+                if (range1.Border != null && ((range1.Border.EdgeFlags & (BorderEdges.Diagonal | BorderEdges.DiagonalDown | BorderEdges.DiagonalUp)) != 0))
                 {
-                    range1.Border.h = default(BorderEdge);
-                    range1.Border.j = false;
-                    range1.Border.i = false;
-                    range1.Border.lyd &= ~(BorderEdges.Diagonal | BorderEdges.DiagonalDown | BorderEdges.DiagonalUp);
+                    range1.Border.DiagonalBorder = default(BorderEdge);
+                    range1.Border.DiagonalUp = false;
+                    range1.Border.DiagonalDown = false;
+                    range1.Border.EdgeFlags &= ~(BorderEdges.Diagonal | BorderEdges.DiagonalDown | BorderEdges.DiagonalUp);
                 }
             }
             return _range;

@@ -326,29 +326,29 @@ namespace GrapeCity.Documents.Excel
                                                     cell = merges[mergeMap.GetValue(row, column)];
                                                 }
 
-                                                if ((format.Border.lyd & BorderEdges.Left) != 0)
+                                                if ((format.Border.EdgeFlags & BorderEdges.Left) != 0)
                                                 {
-                                                    BorderLine2 left = ((IWorksheetRange)this.Worksheet.CellValues).GetRangeDescriptor(format.Border.lye, true);
+                                                    BorderLine2 left = ((IWorksheetRange)this.Worksheet.CellValues).GetRangeDescriptor(format.Border.LeftBorder, true);
                                                     // When several rules set the same edge, the greater
                                                     // border line wins, whatever the order of the rules.
                                                     verticalBorders.SetRegionIf(new CellRange4(cell.FirstRow, cell.FirstColumn, cell.RowCount, 1), left, this.IsGreater);
                                                 }
-                                                if ((format.Border.lyd & BorderEdges.Right) != 0)
+                                                if ((format.Border.EdgeFlags & BorderEdges.Right) != 0)
                                                 {
-                                                    BorderLine2 right = ((IWorksheetRange)this.Worksheet.CellValues).GetRangeDescriptor(format.Border.lyf, true);
+                                                    BorderLine2 right = ((IWorksheetRange)this.Worksheet.CellValues).GetRangeDescriptor(format.Border.RightBorder, true);
                                                     // Vertical borders are keyed by column. Right edges
                                                     // go at EndColumn, which is the left edge of the
                                                     // next column.
                                                     verticalBorders.SetRegionIf(new CellRange4(cell.FirstRow, cell.EndColumn, cell.RowCount, 1), right, this.IsGreater);
                                                 }
-                                                if ((format.Border.lyd & BorderEdges.Top) != 0)
+                                                if ((format.Border.EdgeFlags & BorderEdges.Top) != 0)
                                                 {
-                                                    BorderLine2 top = ((IWorksheetRange)this.Worksheet.CellValues).GetRangeDescriptor(format.Border.lyg, true);
+                                                    BorderLine2 top = ((IWorksheetRange)this.Worksheet.CellValues).GetRangeDescriptor(format.Border.TopBorder, true);
                                                     horizontalBorders.SetRegionIf(new CellRange4(cell.FirstRow, cell.FirstColumn, 1, cell.ColumnCount), top, this.IsGreater);
                                                 }
-                                                if ((format.Border.lyd & BorderEdges.Bottom) != 0)
+                                                if ((format.Border.EdgeFlags & BorderEdges.Bottom) != 0)
                                                 {
-                                                    BorderLine2 bottom = ((IWorksheetRange)this.Worksheet.CellValues).GetRangeDescriptor(format.Border.lyh, true);
+                                                    BorderLine2 bottom = ((IWorksheetRange)this.Worksheet.CellValues).GetRangeDescriptor(format.Border.BottomBorder, true);
                                                     horizontalBorders.SetRegionIf(new CellRange4(cell.EndRow, cell.FirstColumn, 1, cell.ColumnCount), bottom, this.IsGreater);
                                                 }
                                             }

@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Excel
             if (defaultFormat.Border != null)
             {
               if (cellFormat.Border == null)
-                cellFormat.Border = defaultFormat.Border.b();
+                cellFormat.Border = defaultFormat.Border.LeftBorder();
               else
                 cellFormat.Border.Merge(defaultFormat.Border, false);
             }
@@ -630,7 +630,7 @@ namespace GrapeCity.Documents.Excel
       if (defaultFormat.Fill != null)
         selectionFormat.Fill = defaultFormat.Fill.Clone();
       if (defaultFormat.Border != null)
-        selectionFormat.Border = defaultFormat.Border.b();
+        selectionFormat.Border = defaultFormat.Border.LeftBorder();
       selectionFormat.AppliedFlags |= StyleParts.Font | StyleParts.Fill | StyleParts.Border;
       range.SetCellStyle(remainder, selectionFormat, true, false);
     }

@@ -658,10 +658,10 @@ namespace GrapeCity.Documents.Excel.Template
                     var ruleDetail = (CellFormat3)b.GetRangeValues(row, column, true, true, true);
                     double num11 = 0.0;
                     if (ruleDetail.Border != null) {
-                        var num12 = GetBorderWidth(ruleDetail.Border.lyh);
-                        var num13 = GetBorderWidth(ruleDetail.Border.lyg);
-                        var num14 = GetBorderWidth(ruleDetail.Border.lye);
-                        var num15 = GetBorderWidth(ruleDetail.Border.lyf);
+                        var num12 = GetBorderWidth(ruleDetail.Border.BottomBorder);
+                        var num13 = GetBorderWidth(ruleDetail.Border.TopBorder);
+                        var num14 = GetBorderWidth(ruleDetail.Border.LeftBorder);
+                        var num15 = GetBorderWidth(ruleDetail.Border.RightBorder);
                         // The widest of the four borders is used as an inset on every side.
                         num11 = Math.Max(Math.Max(num12, num13), Math.Max(num14, num15));
                     }

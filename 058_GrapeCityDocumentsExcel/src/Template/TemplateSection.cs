@@ -621,10 +621,10 @@ namespace GrapeCity.Documents.Excel.Template
         double gridLineMaxWidth = 0;
         if (grid.Border != null)
         {
-          double bottomGridLine = TemplateSection.GetBorderWidth(grid.Border.lyh);
-          double topGridLine = TemplateSection.GetBorderWidth(grid.Border.lyg);
-          double leftGridLine = TemplateSection.GetBorderWidth(grid.Border.lye);
-          double rightGridLine = TemplateSection.GetBorderWidth(grid.Border.lyf);
+          double bottomGridLine = TemplateSection.GetBorderWidth(grid.Border.BottomBorder);
+          double topGridLine = TemplateSection.GetBorderWidth(grid.Border.TopBorder);
+          double leftGridLine = TemplateSection.GetBorderWidth(grid.Border.LeftBorder);
+          double rightGridLine = TemplateSection.GetBorderWidth(grid.Border.RightBorder);
           gridLineMaxWidth = Math.Max(Math.Max(bottomGridLine, topGridLine), Math.Max(leftGridLine, rightGridLine));
         }
         // A non-positive size fills the cell area less twice the widest border, so the image stays

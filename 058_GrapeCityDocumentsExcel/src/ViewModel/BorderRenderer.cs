@@ -202,9 +202,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						{
 							if (cell.PageColumnIndex == 0 || cell.PageColumnIndex == l)
 							{
-								if (cell.X.Border != null && cell.X.Border.h.LineStyle != BorderLineStyle.None)
+								if (cell.X.Border != null && cell.X.Border.DiagonalBorder.LineStyle != BorderLineStyle.None)
 								{
-									if (cell.X.Border.j || cell.X.Border.i)
+									if (cell.X.Border.DiagonalUp || cell.X.Border.DiagonalDown)
 									{
 										DrawingContainer group = new DrawingContainer();
 										DoubleRect origin = this.page.ViewModel.GetRangeBoundsFromCells(this.range);
@@ -219,7 +219,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 										// border colour, then a thin stroke in Color2.ey down its
 										// middle, which leaves two parallel lines. The order of
 										// the two passes matters.
-										if (cell.X.Border.h.LineStyle == BorderLineStyle.Double)
+										if (cell.X.Border.DiagonalBorder.LineStyle == BorderLineStyle.Double)
 										{
 											Color2 color;
 											if (this.pageSettings.BlackAndWhite)
@@ -228,21 +228,21 @@ namespace GrapeCity.Documents.Excel.ViewModel
 											}
 											else
 											{
-												color = this.page.Context.Workbook.GetFontInfo(cell.X.Border.h.Color);
+												color = this.page.Context.Workbook.GetFontInfo(cell.X.Border.DiagonalBorder.Color);
 											}
-											if (cell.X.Border.j)
+											if (cell.X.Border.DiagonalUp)
 											{
 												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), 3.0, color, null, 0.0, null));
 											}
-											if (cell.X.Border.i)
+											if (cell.X.Border.DiagonalDown)
 											{
 												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), 3.0, color, null, 0.0, null));
 											}
-											if (cell.X.Border.j)
+											if (cell.X.Border.DiagonalUp)
 											{
 												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), 1.0, Color2.ey, null, 0.0, null));
 											}
-											if (cell.X.Border.i)
+											if (cell.X.Border.DiagonalDown)
 											{
 												group.Elements.Add(new LineShape(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), 1.0, Color2.ey, null, 0.0, null));
 											}
@@ -250,13 +250,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
 										}
 										else
 										{
-											if (cell.X.Border.j)
+											if (cell.X.Border.DiagonalUp)
 											{
-												group.Elements.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), cell.X.Border.h));
+												group.Elements.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Bottom), new DoublePoint(bounds.Right, bounds.Top), cell.X.Border.DiagonalBorder));
 											}
-											if (cell.X.Border.i)
+											if (cell.X.Border.DiagonalDown)
 											{
-												group.Elements.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), cell.X.Border.h));
+												group.Elements.Add(this.CreateDiagonalLine(new DoublePoint(bounds.Left, bounds.Top), new DoublePoint(bounds.Right, bounds.Bottom), cell.X.Border.DiagonalBorder));
 											}
 											container.Elements.Add(group);
 										}

@@ -1099,13 +1099,13 @@ namespace GrapeCity.Documents.Excel.Core.Table
 			map.AddSpan(regions.Clone());
 			foreach (CellFormat3 format in map.Values)
 			{
-				bool flag2 = format.Border != null && (format.Border.lyd & (BorderEdges.Diagonal | BorderEdges.DiagonalDown | BorderEdges.DiagonalUp)) != 0;
+				bool flag2 = format.Border != null && (format.Border.EdgeFlags & (BorderEdges.Diagonal | BorderEdges.DiagonalDown | BorderEdges.DiagonalUp)) != 0;
 				if (flag2)
 				{
-					format.Border.h = default(BorderEdge);
-					format.Border.j = false;
-					format.Border.i = false;
-					format.Border.lyd &= ~(BorderEdges.Diagonal | BorderEdges.DiagonalDown | BorderEdges.DiagonalUp);
+					format.Border.DiagonalBorder = default(BorderEdge);
+					format.Border.DiagonalUp = false;
+					format.Border.DiagonalDown = false;
+					format.Border.EdgeFlags &= ~(BorderEdges.Diagonal | BorderEdges.DiagonalDown | BorderEdges.DiagonalUp);
 				}
 			}
 			return map;
