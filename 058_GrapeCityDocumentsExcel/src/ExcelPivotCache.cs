@@ -562,7 +562,7 @@ namespace GrapeCity.Documents.Excel
 						otherItems.Add(item);
 				}
 
-				var fi = Model.PivotTable.cu.bb[Model.FieldIndex].Grouping;
+				var fi = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping;
 				// Month and quarter groups are ordered by item index rather than by value. Each
 				// direction then moves one end item: ascending moves the first item to just before
 				// the last two, and descending moves the former first item to position 1. For 14
@@ -605,19 +605,19 @@ namespace GrapeCity.Documents.Excel
 		private int CompareItems(PivotItem3 pa, PivotItem3 pb)
 		{
 			object first = null;
-			if (Model.PivotTable.cu.bb[Model.FieldIndex].Grouping != null)
-				first = Model.PivotTable.cu.bb[Model.FieldIndex].Grouping.Items[pa.Index].s;
+			if (Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping != null)
+				first = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping.Items[pa.Index].s;
 			else
-				first = Model.PivotTable.cu.bb[Model.FieldIndex].Entries[pa.Index].s;
+				first = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Entries[pa.Index].s;
 			// Dates are turned into OLE Automation doubles, so they sort together with numbers.
 			if (first is DateTime)
 				first = ((DateTime)first).ToOADate();
 
 			object second = null;
-			if (Model.PivotTable.cu.bb[Model.FieldIndex].Grouping != null)
-				second = Model.PivotTable.cu.bb[Model.FieldIndex].Grouping.Items[pb.Index].s;
+			if (Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping != null)
+				second = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Grouping.Items[pb.Index].s;
 			else
-				second = Model.PivotTable.cu.bb[Model.FieldIndex].Entries[pb.Index].s;
+				second = Model.PivotTable.CacheDefinition.Fields[Model.FieldIndex].Entries[pb.Index].s;
 			if (second is DateTime)
 				second = ((DateTime)second).ToOADate();
 
@@ -719,7 +719,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			// Calculated items are refused if any cache field in the table is grouped, not only
 			// this one.
-			foreach (var field in Model.PivotTable.cu.bb)
+			foreach (var field in Model.PivotTable.CacheDefinition.bb)
 			{
 				if (field.Grouping != null)
 					throw new NotSupportedException(ResourceStrings.CalculatedItemGroupedField2);
@@ -776,7 +776,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Model.Formula = value;
 				// Setting a formula recalculates using the table's cache.
-				Model.PivotTable.dx.adm(Model.PivotTable.cu);
+				Model.PivotTable.dx.adm(Model.PivotTable.CacheDefinition);
 			}
 		}
 

@@ -1393,7 +1393,7 @@ namespace GrapeCity.Documents.Excel
             int idx;
             if (isPropValueFirst)
             {
-                idx = sheet.CellData.cd(rowIndex, columnIndex, d);
+                idx = sheet.CellData.SetRichText(rowIndex, columnIndex, d);
             }
             else
             {

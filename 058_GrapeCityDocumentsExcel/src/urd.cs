@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel
             if (store.HasRuns(this.GetTextIndex()))
             {
                 runs = this.CloneRuns();
-                ((Worksheet3)(object)this.worksheet.Core).CellData.cd(this.row, this.column, runs);
+                ((Worksheet3)(object)this.worksheet.Core).CellData.SetRichText(this.row, this.column, runs);
             }
         }
 
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel
         {
             RichTextRun run = CreateRun(text);
             runs.Add(run);
-            ((Worksheet3)(object)worksheet.Core).CellData.cd(row, column, runs); // 更新单元格
+            ((Worksheet3)(object)worksheet.Core).CellData.SetRichText(row, column, runs); // 更新单元格
             return new TextRun(this, worksheet.Book, run);
         }
 
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Excel
                     run3.Font = DefaultFormat();
                     runs.Add(run3);
                 }
-                ((Worksheet3)(object)worksheet.Core).CellData.cd(row, column, runs);
+                ((Worksheet3)(object)worksheet.Core).CellData.SetRichText(row, column, runs);
                 return new TextRun(this, worksheet.Book, result);
             }
             return null;
@@ -290,7 +290,7 @@ namespace GrapeCity.Documents.Excel
                     num = 0;
                 }
                 runs.InsertRange(num, collection);
-                ((Worksheet3)(object)worksheet.Core).CellData.cd(row, column, runs);
+                ((Worksheet3)(object)worksheet.Core).CellData.SetRichText(row, column, runs);
                 if (run != null)
                 {
                     return new TextRun(this, worksheet.Book, run);
@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Excel
                     num2 = 0;
                 }
                 runs.InsertRange(num2, collection2);
-                ((Worksheet3)(object)worksheet.Core).CellData.cd(row, column, runs);
+                ((Worksheet3)(object)worksheet.Core).CellData.SetRichText(row, column, runs);
                 if (selected.Count > 0)
                 {
                     return new CompositeTextRun(this, worksheet.Book, selected);
@@ -329,7 +329,7 @@ namespace GrapeCity.Documents.Excel
                 runs.Remove(run);
                 runs.InsertRange(num, list);
             }
-            ((Worksheet3)(object)worksheet.Core).CellData.cd(row, column, runs);
+            ((Worksheet3)(object)worksheet.Core).CellData.SetRichText(row, column, runs);
             if (result != null)
             {
                 return new TextRun(this, worksheet.Book, result);
@@ -526,14 +526,14 @@ namespace GrapeCity.Documents.Excel
             {
                 runs.Insert(index + 1, run);
             }
-            ((Worksheet3)(object)worksheet.Core).CellData.cd(row, column, runs);
+            ((Worksheet3)(object)worksheet.Core).CellData.SetRichText(row, column, runs);
             return new TextRun(this, worksheet.Book, run);
         }
 
         internal void RemoveRun(RichTextRun run)
         {
             runs.Remove(run);
-            ((Worksheet3)(object)worksheet.Core).CellData.cd(row, column, runs);
+            ((Worksheet3)(object)worksheet.Core).CellData.SetRichText(row, column, runs);
         }
 
         /// <summary>
@@ -542,7 +542,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         internal void Commit()
         {
-            ((Worksheet3)(object)worksheet.Core).CellData.cd(row, column, runs);
+            ((Worksheet3)(object)worksheet.Core).CellData.SetRichText(row, column, runs);
         }
     }
 
