@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel
         this.RowIndexMap = new Dictionary<int, int>();
         this.ColumnIndexMap = new Dictionary<int, int>();
         this.sharedStrings = new Dictionary<string, string>();
-        this.Workbook2.SheetModel.cw = new Dictionary<int, int>();
+        this.Workbook2.SheetModel.IndexRemap = new Dictionary<int, int>();
       }
       // MemberwiseClone shares every reference field with the source. Each part below that the
       // copy must own is either replaced with its own clone or set to null so it is rebuilt
@@ -227,7 +227,7 @@ namespace GrapeCity.Documents.Excel
       this.sharedStrings = (Dictionary<string, string>) null;
       this.ColumnIndexMap = (Dictionary<int, int>) null;
       this.pendingMap.Clear();
-      this.Workbook2.SheetModel.cw = (Dictionary<int, int>) null;
+      this.Workbook2.SheetModel.IndexRemap = (Dictionary<int, int>) null;
       if (this.rangeIndex != null)
         target.rangeIndex = this.rangeIndex.CloneFor(target);
       if (this.sheetViews != null)
@@ -265,14 +265,14 @@ namespace GrapeCity.Documents.Excel
             if (externalIndex > 0)
             {
               int mappedIndex;
-              // The cw map caches each external index already remapped during this copy, so every
+              // The IndexRemap map caches each external index already remapped during this copy, so every
               // name that refers to "[2]" gets the same target index. It is created at the start
               // of a cross-workbook copy and set back to null at the end; outside a copy it is
               // null and this lookup would throw.
-              if (!this.Workbook2.SheetModel.cw.TryGetValue(externalIndex, out mappedIndex))
+              if (!this.Workbook2.SheetModel.IndexRemap.TryGetValue(externalIndex, out mappedIndex))
               {
-                mappedIndex = this.Workbook2.qe(externalIndex, targetWorkbook);
-                this.Workbook2.SheetModel.cw.Add(externalIndex, mappedIndex);
+                mappedIndex = this.Workbook2.RemapExternalLink(externalIndex, targetWorkbook);
+                this.Workbook2.SheetModel.IndexRemap.Add(externalIndex, mappedIndex);
               }
               // Only indexes that actually change are queued, so a name whose indexes all stay the
               // same keeps its text as it was.
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel
         this.RowIndexMap = new Dictionary<int, int>();
         this.ColumnIndexMap = new Dictionary<int, int>();
         this.sharedStrings = new Dictionary<string, string>();
-        this.Workbook2.SheetModel.cw = new Dictionary<int, int>();
+        this.Workbook2.SheetModel.IndexRemap = new Dictionary<int, int>();
       }
       Worksheet3 topSheet = (Worksheet3) this.MemberwiseClone();
       if (this.sheetModel != null)
@@ -344,10 +344,10 @@ namespace GrapeCity.Documents.Excel
                   if (externalIndex > 0)
                   {
                     int mappedIndex;
-                    if (!this.Workbook2.SheetModel.cw.TryGetValue(externalIndex, out mappedIndex))
+                    if (!this.Workbook2.SheetModel.IndexRemap.TryGetValue(externalIndex, out mappedIndex))
                     {
-                      mappedIndex = this.Workbook2.qe(externalIndex, targetWorkbook);
-                      this.Workbook2.SheetModel.cw.Add(externalIndex, mappedIndex);
+                      mappedIndex = this.Workbook2.RemapExternalLink(externalIndex, targetWorkbook);
+                      this.Workbook2.SheetModel.IndexRemap.Add(externalIndex, mappedIndex);
                     }
                     if (externalIndex != mappedIndex)
                       tupleList.Add(new Tuple<System.Text.RegularExpressions.Group, string>(group, mappedIndex.ToString()));
@@ -439,7 +439,7 @@ namespace GrapeCity.Documents.Excel
       this.sharedStrings = (Dictionary<string, string>) null;
       this.ColumnIndexMap = (Dictionary<int, int>) null;
       this.pendingMap.Clear();
-      this.Workbook2.SheetModel.cw = (Dictionary<int, int>) null;
+      this.Workbook2.SheetModel.IndexRemap = (Dictionary<int, int>) null;
       if (this.BackgroundPicture != null)
         topSheet.BackgroundPicture = this.BackgroundPicture.Clone();
       topSheet.Loader = (object) null;
