@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel
             }
 			int id;
 			// Only positive format ids found in the context map are written, as the mapped id.
-			if (dataField.i > 0 && this.Link.Extras.i.TryGetValue(dataField.i, out id))
+			if (dataField.i > 0 && this.Link.Extras.ColorMap.TryGetValue(dataField.i, out id))
 			{
 				writer.WriteProperty("numFmtId", id);
 			}

@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			int id;
 			// The dxfId is written only when c is non-negative and found in the context map.
-			if (format.c >= 0 && this.Link.Extras.g.TryGetValue(format.c, out id))
+			if (format.c >= 0 && this.Link.Extras.FillMap.TryGetValue(format.c, out id))
             {
 				writer.WriteProperty("dxfId", id);
             }

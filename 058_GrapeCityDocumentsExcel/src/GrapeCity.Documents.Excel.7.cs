@@ -247,15 +247,15 @@ namespace GrapeCity.Documents.Excel
     		// styles part, so the map must already hold that offset when the table is written.
     		if (this.table.HeaderOffset >= 0)
     		{
-    			writer.WriteProperty("headerRowDxfId", this.Link.Extras.g[this.table.HeaderOffset]);
+    			writer.WriteProperty("headerRowDxfId", this.Link.Extras.FillMap[this.table.HeaderOffset]);
     		}
     		if (this.table.TotalRowOffset >= 0)
     		{
-    			writer.WriteProperty("totalsRowDxfId", this.Link.Extras.g[this.table.TotalRowOffset]);
+    			writer.WriteProperty("totalsRowDxfId", this.Link.Extras.FillMap[this.table.TotalRowOffset]);
     		}
     		if (this.table.RowSize >= 0)
     		{
-    			writer.WriteProperty("dataDxfId", this.Link.Extras.g[this.table.RowSize]);
+    			writer.WriteProperty("dataDxfId", this.Link.Extras.FillMap[this.table.RowSize]);
     		}
     		if (this.table.HeaderFormat != null)
     		{
@@ -315,15 +315,15 @@ namespace GrapeCity.Documents.Excel
     				}
     				if (column.RowOffset >= 0)
     				{
-    					writer.WriteProperty("headerRowDxfId", this.Link.Extras.g[column.RowOffset]);
+    					writer.WriteProperty("headerRowDxfId", this.Link.Extras.FillMap[column.RowOffset]);
     				}
     				if (column.ColumnOffset >= 0)
     				{
-    					writer.WriteProperty("totalsRowDxfId", this.Link.Extras.g[column.ColumnOffset]);
+    					writer.WriteProperty("totalsRowDxfId", this.Link.Extras.FillMap[column.ColumnOffset]);
     				}
     				if (column.SortIndex >= 0)
     				{
-    					writer.WriteProperty("dataDxfId", this.Link.Extras.g[column.SortIndex]);
+    					writer.WriteProperty("dataDxfId", this.Link.Extras.FillMap[column.SortIndex]);
     				}
     				if (column.Caption != null)
     				{

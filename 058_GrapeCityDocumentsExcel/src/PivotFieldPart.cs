@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel
 			int id;
 			// Only positive format ids that are registered in the context map are written, using
 			// the mapped id rather than the field's own.
-			if (pivotField.NumberFormatId > 0 && this.Link.Extras.i.TryGetValue(pivotField.NumberFormatId, out id))
+			if (pivotField.NumberFormatId > 0 && this.Link.Extras.ColorMap.TryGetValue(pivotField.NumberFormatId, out id))
 			{
 				writer.WriteProperty("numFmtId", id);
 			}

@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel
                 CellFormat3 format = Book.RenderContext.Layout.GetColumnStyle(i);
                 var style = ConvertFormat(context, format, null, null, false);
                 var index = Converters.Extended.h(style, false);
-                context.Extras.g.Add(i, index);
+                context.Extras.FillMap.Add(i, index);
             }
         }
 
@@ -107,7 +107,7 @@ namespace GrapeCity.Documents.Excel
                 CellFormat3 format = Book.RenderContext.Layout.GetRowStyle(i);
                 var style = ConvertFormat(context, format, null, null, false);
                 var index = Converters.Fallback.h(style, false);
-                context.Extras.h.Add(i, index);
+                context.Extras.BorderMap.Add(i, index);
             }
         }
 
@@ -132,7 +132,7 @@ namespace GrapeCity.Documents.Excel
                 var styleIndex = Converters.Plain.h(style, true);
                 dict.Add(i, styleIndex);
             }
-            context.Extras.j = dict;
+            context.Extras.StyleMap = dict;
             ISheetCore core = Book.RenderContext.Layout;
             // DefaultStyleIndex is used as the count of leading named styles. When it is 0,
             // Plain.u is left unchanged.
@@ -943,9 +943,9 @@ namespace GrapeCity.Documents.Excel
 
                 // Maps the record's parent style id through the index table that ReserveCellStyles
                 // filled. Ids missing from the table leave XfId unset.
-                if (context.Extras.j != null && context.Extras.j.ContainsKey(cellFormat.StyleId))
+                if (context.Extras.StyleMap != null && context.Extras.StyleMap.ContainsKey(cellFormat.StyleId))
                 {
-                    sty.XfId = context.Extras.j[cellFormat.StyleId];
+                    sty.XfId = context.Extras.StyleMap[cellFormat.StyleId];
                     // A parent index of 0 is dropped rather than stored, so a style based on the
                     // first reserved cell style carries no XfId at all.
                     if (sty.XfId == 0)

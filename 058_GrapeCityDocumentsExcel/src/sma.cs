@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Excel
                             if (style.DxfId >= 0)
                             {
                                 int id = -1;
-                                if (context.Extras.g.TryGetValue(style.DxfId, out id))
+                                if (context.Extras.FillMap.TryGetValue(style.DxfId, out id))
                                 {
                                     writer.WriteProperty("dxfId", id);
                                 }
@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
@@ -449,7 +449,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
@@ -476,7 +476,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
@@ -528,7 +528,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
@@ -561,7 +561,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
@@ -587,7 +587,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
