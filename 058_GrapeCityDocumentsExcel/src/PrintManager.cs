@@ -1376,13 +1376,13 @@ namespace GrapeCity.Documents.Excel
             p.TailColumnStart = pageTailColumnStart;
             p.TailColumnEnd = pageTailColumnEnd;
             p.RowHeaderVisible = rowHeaderVisible;
-            p.r = scaleOverScaleBounds;
-            p.t = 0;
-            p.s = -1;
-            p.v = 0;
-            p.u = -1; 
+            p.ZoomFactor = scaleOverScaleBounds;
+            p.ExtraRowCount = 0;
+            p.ExtraRowIndex = -1;
+            p.ExtraColumnCount = 0;
+            p.ExtraColumnIndex = -1; 
 
-            p.a(this.GetWorksheetContext(range.Worksheet), range, firstPageRow, firstPageColumn, DoubleSize.FromSizeF(pageRect), inPagination, generatePageContentInfo, false);
+            p.Layout(this.GetWorksheetContext(range.Worksheet), range, firstPageRow, firstPageColumn, DoubleSize.FromSizeF(pageRect), inPagination, generatePageContentInfo, false);
 
             return p;
         }

@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
               && (!tailRowsHidden.HasValue || !tailRowsHidden.Value);
             // Repeat rows are given as a start and a count, not a start and an end. They need a
             // start of 0 or more and a count greater than 0.
-            bool hasRepeatRows = (info.s >= 0) && (info.t > 0);
+            bool hasRepeatRows = (info.ExtraRowIndex >= 0) && (info.ExtraRowCount > 0);
 
             bool? titleColumnsHidden = page.Sheet.Core.aqg(info.TitleColumnStart, info.TitleColumnEnd - info.TitleColumnStart + 1);
             bool hasTitleColumns =
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
               (info.TailColumnStart >= 0)
               && (info.TailColumnEnd >= info.TailColumnStart)
               && (!tailColumnsHidden.HasValue || !tailColumnsHidden.Value);
-            bool hasRepeatColumns = (info.u >= 0) && (info.v > 0);
+            bool hasRepeatColumns = (info.ExtraColumnIndex >= 0) && (info.ExtraColumnCount > 0);
 
             int rowCount = 1;
             if (hasTitleRows)
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     // Repeated columns use PrintRangeLayout with the flags false then true.
                     // Repeated rows pass true then false, and their shared corner passes true,
                     // true.
-                    PrintRangeLayout titleRepeat = new PrintRangeLayout(page, info.TitleRowStart, info.u, info.TitleRowEnd, info.u + info.v - 1, settings, false, true, printFlag, customBorders);
+                    PrintRangeLayout titleRepeat = new PrintRangeLayout(page, info.TitleRowStart, info.ExtraColumnIndex, info.TitleRowEnd, info.ExtraColumnIndex + info.ExtraColumnCount - 1, settings, false, true, printFlag, customBorders);
                     titleRepeat.X = left;
                     titleRepeat.Y = top;
                     this.regions[row, column] = titleRepeat;
@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             column++;
             if (hasRepeatColumns)
             {
-                PrintRangeLayout bodyRepeat = new PrintRangeLayout(page, info.Range.Row, info.u, this.GetLastRow(info.Range), info.u + info.v - 1, settings, false, true, printFlag, customBorders);
+                PrintRangeLayout bodyRepeat = new PrintRangeLayout(page, info.Range.Row, info.ExtraColumnIndex, this.GetLastRow(info.Range), info.ExtraColumnIndex + info.ExtraColumnCount - 1, settings, false, true, printFlag, customBorders);
                 bodyRepeat.X = left;
                 bodyRepeat.Y = top;
                 this.regions[row, column] = bodyRepeat;
@@ -167,8 +167,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             if (hasRepeatRows)
             {
-                int repeatStart = info.s;
-                int repeatEnd = info.s + info.t - 1;
+                int repeatStart = info.ExtraRowIndex;
+                int repeatEnd = info.ExtraRowIndex + info.ExtraRowCount - 1;
                 row++;
                 column = 0;
                 left = 0;
@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 column++;
                 if (hasRepeatColumns)
                 {
-                    PrintRangeLayout repeatCorner = new PrintRangeLayout(page, repeatStart, info.u, repeatEnd, info.u + info.v - 1, settings, true, true, printFlag, customBorders);
+                    PrintRangeLayout repeatCorner = new PrintRangeLayout(page, repeatStart, info.ExtraColumnIndex, repeatEnd, info.ExtraColumnIndex + info.ExtraColumnCount - 1, settings, true, true, printFlag, customBorders);
                     repeatCorner.X = left;
                     repeatCorner.Y = top;
                     this.regions[row, column] = repeatCorner;
@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 column++;
                 if (hasRepeatColumns)
                 {
-                    PrintRangeLayout tailRepeat = new PrintRangeLayout(page, info.TailRowStart, info.u, info.TailRowEnd, info.u + info.v - 1, settings, false, true, printFlag, customBorders);
+                    PrintRangeLayout tailRepeat = new PrintRangeLayout(page, info.TailRowStart, info.ExtraColumnIndex, info.TailRowEnd, info.ExtraColumnIndex + info.ExtraColumnCount - 1, settings, false, true, printFlag, customBorders);
                     tailRepeat.X = left;
                     tailRepeat.Y = top;
                     this.regions[row, column] = tailRepeat;
