@@ -768,7 +768,7 @@ namespace GrapeCity.Documents.Excel.Template
                 if (node2.Changes.StartRow == scope.StartRow && node2.Changes.StartColumn == scope.StartColumn)
                     return node2;
 
-                foreach (var item in node2.Children)
+                foreach (var item in node2.ChildNodes)
                 {
                     var found = this.FindNode(item, scope);
                     if (found != null)
@@ -901,7 +901,7 @@ namespace GrapeCity.Documents.Excel.Template
                 if (node2.Changes.StartRow == scope.StartRow && node2.Changes.StartColumn == scope.StartColumn)
                     return node2;
 
-                foreach (var item in node2.Children)
+                foreach (var item in node2.ChildNodes)
                 {
                     var found = this.FindNode(item, scope);
                     if (found != null)

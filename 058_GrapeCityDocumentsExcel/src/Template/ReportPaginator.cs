@@ -1861,7 +1861,7 @@ namespace GrapeCity.Documents.Excel.Template
                         continue;
                     }
                 }
-                foreach (TemplateNode2 child in templateItem.ak)
+                foreach (TemplateNode2 child in templateItem.ChildNodes)
                 {
                     queue.Enqueue(child);
                 }
@@ -1916,7 +1916,7 @@ namespace GrapeCity.Documents.Excel.Template
                     return keyValuePair.Value[0];
                 }
             }
-            foreach (TemplateNode2 child in node.ak)
+            foreach (TemplateNode2 child in node.ChildNodes)
             {
                 var wrapList = this.FindWrapList(child);
                 if (wrapList != null)

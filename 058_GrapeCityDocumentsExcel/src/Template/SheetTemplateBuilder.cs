@@ -138,10 +138,10 @@ namespace GrapeCity.Documents.Excel.Template
             var deletedRows = new RangeSet();
             var deletedColumns = new RangeSet();
             var deletedRegions = new IntervalList();
-            foreach (var j in rootNode.ak)
+            foreach (var j in rootNode.ChildNodes)
                 CollectTableNodes(j);
             CopyTables(a);
-            foreach (var k in rootNode.ak)
+            foreach (var k in rootNode.ChildNodes)
                 FillNode(k, a, overwriteLinks, deletedRows, deletedColumns, deletedRegions, c, f, e);
             foreach (var l in overwriteLinks)
                 FillOverwriteLink(l, a);
@@ -461,7 +461,7 @@ namespace GrapeCity.Documents.Excel.Template
         private void CollectTableNodes(TemplateNode2 a)
         {
             if (a.Changes.HasContent) {
-                foreach (var k in a.ak)
+                foreach (var k in a.ChildNodes)
                     CollectTableNodes(k);
             }
             else if (a.Changes.Header == FillMode.Container) {
@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel.Template
                     tuple.Item2.TryAdd(a.Changes);
                     tableNodes[a.Changes.Description] = tuple;
                 }
-                foreach (var l in a.ak)
+                foreach (var l in a.ChildNodes)
                     CollectTableNodes(l);
             }
         }
@@ -498,7 +498,7 @@ namespace GrapeCity.Documents.Excel.Template
             // Cancellation is checked once per node, so a large fill can stop between nodes.
             h.ThrowIfCancellationRequested();
             if (a.Changes.HasContent) {
-                foreach (var k in a.ak)
+                foreach (var k in a.ChildNodes)
                     FillNode(k, b, c, d, e, f, g, h, i);
                 return;
             }
@@ -809,7 +809,7 @@ namespace GrapeCity.Documents.Excel.Template
                 ((CellStoreSet<ElementStyle>)b.CellLinks).Cells.Add(a.Left, a.Top, item3);
             }
 
-            foreach (var child2 in a.ak)
+            foreach (var child2 in a.ChildNodes)
                 FillNode(child2, b, c, d, e, f, g, h, i);
         }
 
@@ -1135,7 +1135,7 @@ namespace GrapeCity.Documents.Excel.Template
         private void ApplyStylesRecursive(Worksheet4 a, TemplateNode2 b)
         {
             ApplyLineStyle(a, b);
-            foreach (var k in b.ak)
+            foreach (var k in b.ChildNodes)
                 ApplyStylesRecursive(a, k);
         }
 
@@ -1458,7 +1458,7 @@ namespace GrapeCity.Documents.Excel.Template
 
             // Comments are never copied for overwrite nodes, because c is false.
             CopyShapes(b, a, c: false);
-            foreach (var k in a.ak)
+            foreach (var k in a.ChildNodes)
                 FillOverwriteNode(k, b, c);
         }
 
