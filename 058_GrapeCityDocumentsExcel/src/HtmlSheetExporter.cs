@@ -1118,7 +1118,7 @@ namespace GrapeCity.Documents.Excel
       this._spanBottom = this._pageSetup.RowRuns.m(this._printRange.FirstColumnIndex + this._printRange.ColumnCount);
       this._spanRight = this._pageSetup.ColumnRuns.m(this._printRange.FirstRow + this._printRange.RowCount);
 
-      var pageSetup = this._sheet.PageSetup.ww;
+      var pageSetup = this._sheet.PageSetup.Setup;
 
       this._tableStyle = this._sheet.GetRenderData(new CellRange4(this._printRange.FirstRow, this._printRange.FirstColumnIndex, this._printRange.RowCount, this._printRange.ColumnCount), this._config.IncludeGridlines, pageSetup != null && pageSetup.draftQuality, pageSetup != null && pageSetup.blackAndWhite, false);
       this._emValue = this._sheet.Workbook2.GetPageWidth(ExportFormat.Pdf);
@@ -1636,7 +1636,7 @@ namespace GrapeCity.Documents.Excel
         if (this._cells[columnOffset, rowOffset] != null)
         {
           text = this._cells[columnOffset, rowOffset].rawText;
-          format = this._cells[columnOffset, rowOffset].i;
+          format = this._cells[columnOffset, rowOffset].X;
           cell = this._cells[columnOffset, rowOffset];
 
           if ((((ViewModel.CellRenderBase)cell).Visible2 is double) && !string.IsNullOrEmpty(text) && text.Contains("#") && !string.IsNullOrEmpty(format.FormatCode)
@@ -1870,9 +1870,9 @@ namespace GrapeCity.Documents.Excel
         this.AddDataBar(rowIndex, columnIndex, container, cell, colSpan, rowSpan);
       }
 
-      if (cell.g != null)
+      if (cell.Parent != null)
       {
-        if (cell.g.Value.a != IconSetType2.IconNoIcons)
+        if (cell.Parent.Value.IconSet != IconSetType2.IconNoIcons)
         {
           if (format.Alignment.TextRotation == 0
               || (!(format.Alignment.TextRotation > 0 && format.Alignment.TextRotation <= 180) && format.Alignment.TextRotation != 255))
@@ -1914,7 +1914,7 @@ namespace GrapeCity.Documents.Excel
 
       HtmlNode content = null;
 
-      if (string.IsNullOrEmpty(cell.h))
+      if (string.IsNullOrEmpty(cell.Children))
       {
         content = new HtmlElement();
       }
@@ -2040,9 +2040,9 @@ namespace GrapeCity.Documents.Excel
 
       if (!element.Styles.ContainsKey(HtmlNode.PaddingLeftProp))
       {
-        if (cell.g != null)
+        if (cell.Parent != null)
         {
-          if ((cell.g.Value.a != IconSetType2.IconNoIcons) && (format.Alignment.IndentLevel > 0))
+          if ((cell.Parent.Value.IconSet != IconSetType2.IconNoIcons) && (format.Alignment.IndentLevel > 0))
           {
             content.Styles["left"] = HtmlNode.ToPixels(-1 * format.Alignment.IndentLevel * (int)FormulaUtil.PixelsToPoints(this._emValue));
             element.Styles[HtmlNode.PaddingLeftProp] = "0px";
@@ -2084,7 +2084,7 @@ namespace GrapeCity.Documents.Excel
       {
         content.Styles[HtmlNode.PositionProp] = "absolute";
         content.Styles["left"] = HtmlNode.ToPixels((int)((((ViewModel.CellRenderBase)cell).Bounds / cell.Width) * this.SumWidths(columnIndex, colSpan)));
-        content.Styles[HtmlNode.WidthAttr] = HtmlNode.ToPixels(this.SumWidths(columnIndex, colSpan) - (int)((cell.j / cell.Width) * this.SumWidths(columnIndex, colSpan)) - 2);
+        content.Styles[HtmlNode.WidthAttr] = HtmlNode.ToPixels(this.SumWidths(columnIndex, colSpan) - (int)((cell.Y / cell.Width) * this.SumWidths(columnIndex, colSpan)) - 2);
 
         switch (format.Alignment.VerticalAlign)
         {
@@ -2334,7 +2334,7 @@ namespace GrapeCity.Documents.Excel
           {
             Attributes =
                   {
-                      [HtmlNode.HrefAttr] = FormatHref(cell.h),
+                      [HtmlNode.HrefAttr] = FormatHref(cell.Children),
                       [HtmlNode.TargetAttr] = this.GetTargetName(this._config.HyperLinkTarget)
                   }
           };
@@ -2535,7 +2535,7 @@ namespace GrapeCity.Documents.Excel
 
       var rect = new DoubleRect(iconWidth / 6.0, iconHeight / 6.0, iconWidth, iconHeight);
 
-      var icon = ViewModel.IconShapeBuilder.CreateIcon(cell.g.Value.a, cell.g.Value.b, rect);
+      var icon = ViewModel.IconShapeBuilder.CreateIcon(cell.Parent.Value.IconSet, cell.Parent.Value.IconIndex, rect);
 
       var stream = new MemoryStream();
       Workbook.PdfExporter.SaveCanvasViewModel(stream, iconWidth, iconHeight, icon);
@@ -3093,7 +3093,7 @@ namespace GrapeCity.Documents.Excel
 
     private string FormatPatternFill(WorkbookDocument workbook, StyleBase fill)
     {
-      var colorKind = ((PatternFillStyle)fill).Background.lym;
+      var colorKind = ((PatternFillStyle)fill).Background.Kind;
 
       if ((colorKind == ColorKind.Auto) || ((byte)colorKind == 0))
       {

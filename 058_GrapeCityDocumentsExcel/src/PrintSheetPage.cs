@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel
         public double MeasureRowHeight(int rowIndex)
         {
             int len = Math.Max(rowIndex.ToString().Length, 3);
-            return this.worksheet.Book.af(ExportFormat.Pdf) * len + this.worksheet.Book.bh(0).Font.r * (4d / 11d);
+            return this.worksheet.Book.MeasureValue(ExportFormat.Pdf) * len + this.worksheet.Book.GetDefinedStyle(0).Font.Size * (4d / 11d);
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel
                 UsedRangeType.PivotTable | UsedRangeType.Slicer | UsedRangeType.Shape | UsedRangeType.Sparkline | UsedRangeType.Table,
                 UsedRangeOptions.Graphics);
 
-            if (ws.Book.v_.tq.au)
+            if (ws.Book.WorkbookModel.tq.au)
             {
                 ur.ExpandToInclude(this.Calc1(ws, rangeInWsRows));
             }
@@ -392,7 +392,7 @@ namespace GrapeCity.Documents.Excel
                 slicerClipRange = rangeInWsRows.Value;
 
             foreach (DataValidation3 slicer in ((Worksheet3) ws.Core).Shapes2
-                .kq)
+                .Rules)
             {
                 if (slicer.HasIcon && slicer.Icon.f == HighlightType.icon && slicer.Icon.e == ArrowPosition.OutsideRight)
                 {

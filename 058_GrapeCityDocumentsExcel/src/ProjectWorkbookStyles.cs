@@ -91,23 +91,23 @@ namespace GrapeCity.Documents.Excel
 
         void ReserveColumnStyles(WriteContext context)
         {
-            for (int j = Book.RenderContext.qh.ColumnStyleCount, i = 0; i < j; i++)
+            for (int j = Book.RenderContext.Layout.ColumnStyleCount, i = 0; i < j; i++)
             {
-                CellFormat3 format = Book.RenderContext.qh.GetColumnStyle(i);
+                CellFormat3 format = Book.RenderContext.Layout.GetColumnStyle(i);
                 var style = ConvertFormat(context, format, null, null, false);
                 var index = Converters.Extended.h(style, false);
-                context.Extras.g.Add(i, index);
+                context.Extras.FillMap.Add(i, index);
             }
         }
 
         void ReserveRowStyles(WriteContext context)
         {
-            for (int j = Book.RenderContext.qh.RowStyleCount, i = 0; i < j; i++)
+            for (int j = Book.RenderContext.Layout.RowStyleCount, i = 0; i < j; i++)
             {
-                CellFormat3 format = Book.RenderContext.qh.GetRowStyle(i);
+                CellFormat3 format = Book.RenderContext.Layout.GetRowStyle(i);
                 var style = ConvertFormat(context, format, null, null, false);
                 var index = Converters.Fallback.h(style, false);
-                context.Extras.h.Add(i, index);
+                context.Extras.BorderMap.Add(i, index);
             }
         }
 
@@ -118,11 +118,11 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         void ReserveCellStyles(WriteContext context)
         {
-            var count = Book.RenderContext.qh.StyleFormatCount;
+            var count = Book.RenderContext.Layout.StyleFormatCount;
             var dict = new Dictionary<int, int>();
             for (int i = 0; i < count; i++)
             {
-                FormatRecord record = Book.RenderContext.qh.GetStyleRecord(i);
+                FormatRecord record = Book.RenderContext.Layout.GetStyleRecord(i);
                 // The record's own StyleId is cleared before conversion. Otherwise ConvertFormat
                 // would look it up and give the named style a parent index of its own.
                 record.Format.StyleId = -1;
@@ -132,8 +132,8 @@ namespace GrapeCity.Documents.Excel
                 var styleIndex = Converters.Plain.h(style, true);
                 dict.Add(i, styleIndex);
             }
-            context.Extras.j = dict;
-            ISheetCore core = Book.RenderContext.qh;
+            context.Extras.StyleMap = dict;
+            ISheetCore core = Book.RenderContext.Layout;
             // DefaultStyleIndex is used as the count of leading named styles. When it is 0,
             // Plain.u is left unchanged.
             int namedStyleCount = core.DefaultStyleIndex;
@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Excel
                 StyleRecord bs = namedStyles[idx];
                 // Throws KeyNotFoundException if a named style points at a record position outside
                 // the reserved range.
-                var intValue = dict[bs.b];
+                var intValue = dict[bs.XfId];
                 // When several named styles resolve to the same reserved index, only the first one
                 // in record order keeps a name entry. Later ones are skipped.
                 if (!intSet.Contains(intValue))
@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Excel
                     intSet.Add(intValue);
                     // Uses the indexer, so a repeated name with a different index replaces the
                     // earlier entry.
-                    namedStyleIndexes[bs.a] = intValue;
+                    namedStyleIndexes[bs.Name] = intValue;
                 }
             }
             Converters.Plain.u = namedStyleIndexes;
@@ -943,9 +943,9 @@ namespace GrapeCity.Documents.Excel
 
                 // Maps the record's parent style id through the index table that ReserveCellStyles
                 // filled. Ids missing from the table leave XfId unset.
-                if (context.Extras.j != null && context.Extras.j.ContainsKey(cellFormat.StyleId))
+                if (context.Extras.StyleMap != null && context.Extras.StyleMap.ContainsKey(cellFormat.StyleId))
                 {
-                    sty.XfId = context.Extras.j[cellFormat.StyleId];
+                    sty.XfId = context.Extras.StyleMap[cellFormat.StyleId];
                     // A parent index of 0 is dropped rather than stored, so a style based on the
                     // first reserved cell style carries no XfId at all.
                     if (sty.XfId == 0)

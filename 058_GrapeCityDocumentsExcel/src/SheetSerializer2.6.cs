@@ -399,9 +399,9 @@ namespace GrapeCity.Documents.Excel
             if (ranges.Count > 0)
             {
                 selective = true;
-                sheet.Selection.b = new IntPair { First = ranges[0].Row, Second = ranges[0].Column };
-                sheet.Selection.c = (activeSelectedRangeIndex == null ? 1 : activeSelectedRangeIndex.Value);
-                sheet.Selection.d = ranges;
+                sheet.Selection.Region = new IntPair { First = ranges[0].Row, Second = ranges[0].Column };
+                sheet.Selection.Index = (activeSelectedRangeIndex == null ? 1 : activeSelectedRangeIndex.Value);
+                sheet.Selection.Cells = ranges;
             }
         }
 
@@ -1046,8 +1046,8 @@ namespace GrapeCity.Documents.Excel
                                             // "General" (compared case-insensitively) are
                                             // recorded. These are the cells that later keep their
                                             // format instead of receiving the default date format.
-                                            if ((rangeStyle.styleResult.mag & StyleParts.FormatCode) == StyleParts.FormatCode
-                                                && !string.Equals(rangeStyle.styleResult.mam, "General", StringComparison.OrdinalIgnoreCase))
+                                            if ((rangeStyle.styleResult.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode
+                                                && !string.Equals(rangeStyle.styleResult.FormatCode, "General", StringComparison.OrdinalIgnoreCase))
                                             {
                                                 formattedCells.AddRegion(rangeCell);
                                             }
@@ -1393,7 +1393,7 @@ namespace GrapeCity.Documents.Excel
             int idx;
             if (isPropValueFirst)
             {
-                idx = sheet.CellData.cd(rowIndex, columnIndex, d);
+                idx = sheet.CellData.SetRichText(rowIndex, columnIndex, d);
             }
             else
             {

@@ -1443,7 +1443,7 @@ namespace GrapeCity.Documents.Excel
       if (!a.HasValue)
       {
         CellFormat3 defaultStyle = this.RenderContext.Layout.GetCellStyle(0);
-        a = new double?(FormulaUtil.MeasureFontWidth(defaultStyle.Font.lzz, defaultStyle.Font.r, ExportFormat.Screen));
+        a = new double?(FormulaUtil.MeasureFontWidth(defaultStyle.Font.Name, defaultStyle.Font.Size, ExportFormat.Screen));
       }
       foreach (Worksheet3 sheet in (IEnumerable<Worksheet3>) this.Sheets)
       {
@@ -1726,7 +1726,7 @@ namespace GrapeCity.Documents.Excel
       for (int index = 0; index < count; ++index)
       {
         Worksheet3 sheet = this.Sheets[index];
-        IList<DataValidation3> mu = sheet.Shapes2.kq;
+        IList<DataValidation3> mu = sheet.Shapes2.Rules;
         if (mu.Count != 0 && mu != null)
         {
           foreach (DataValidation3 validation in (IEnumerable<DataValidation3>) mu)

@@ -247,16 +247,16 @@ namespace GrapeCity.Documents.Excel
 										ReadCustomSheetViews(sheet, relations, reader, pageSetupRelations);
 										break;
 									case "printOptions":
-										sheet.PageSetup.wu = ReadPrintOptions(reader);
+										sheet.PageSetup.Margins = ReadPrintOptions(reader);
 										break;
 									case "pageMargins":
-										sheet.PageSetup.wv = ReadPageMargins(reader);
+										sheet.PageSetup.HeaderFooter2 = ReadPageMargins(reader);
 										break;
 									case "pageSetup":
-										sheet.PageSetup.ww = ReadPageSetup(reader, relations, pageSetupRelations);
+										sheet.PageSetup.Setup = ReadPageSetup(reader, relations, pageSetupRelations);
 										break;
 									case "headerFooter":
-										sheet.PageSetup.wx = ReadHeaderFooter(reader);
+										sheet.PageSetup.HeaderFooter = ReadHeaderFooter(reader);
 										break;
 									case "rowBreaks":
 										sheet.PageSetup.wz = ReadPageBreaks(reader);
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel
 				rules.Sort((first, second) => (first.Priority >= second.Priority) ? 1 : -1);
 				foreach (ConditionalFormatRule2 rule in rules)
 				{
-					sheet.Cells2.bq.Add(rule);
+					sheet.Cells2.Rules.Add(rule);
 				}
 			}
 			// Runs last, because comments and VML shapes are only loaded in ReadRelatedParts.
@@ -724,7 +724,7 @@ namespace GrapeCity.Documents.Excel
 						}
 						break;
 					case "enableFormatConditionsCalculation":
-						sheet.SheetData.j = reader.AttributeAsBool();
+						sheet.SheetData.Layout = reader.AttributeAsBool();
 						break;
 				}
 			}
@@ -752,16 +752,16 @@ namespace GrapeCity.Documents.Excel
 						switch (reader.AttributeName())
 						{
 							case "summaryBelow":
-								sheet.SheetData.l.d = reader.AttributeAsBool();
+								sheet.SheetData.Flags.d = reader.AttributeAsBool();
 								break;
 							case "summaryRight":
-								sheet.SheetData.l.e = reader.AttributeAsBool();
+								sheet.SheetData.Flags.e = reader.AttributeAsBool();
 								break;
 							case "applyStyles":
-								sheet.SheetData.l.b = reader.AttributeAsBool();
+								sheet.SheetData.Flags.b = reader.AttributeAsBool();
 								break;
 							case "showOutlineSymbols":
-								sheet.SheetData.l.c = reader.AttributeAsBool();
+								sheet.SheetData.Flags.c = reader.AttributeAsBool();
 								break;
 						}
 					}
@@ -783,7 +783,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				else if (reader.Value == "tabColor")
 				{
-					sheet.SheetData.k = ReadColor(reader);
+					sheet.SheetData.Headings = ReadColor(reader);
 				}
 			}
 		}
@@ -3551,7 +3551,7 @@ namespace GrapeCity.Documents.Excel
 											}
 											else if (attribute == "val")
 											{
-												threshold.b = "=" + UnescapeText(reader.AttributeValue());
+												threshold.Value = "=" + UnescapeText(reader.AttributeValue());
 											}
 										}
 										colorScale.Thresholds.Add(threshold);
@@ -3624,11 +3624,11 @@ namespace GrapeCity.Documents.Excel
 													// A blank threshold value is read as "=0".
 													if (string.IsNullOrWhiteSpace(thresholdValue))
 													{
-														threshold.b = "=0";
+														threshold.Value = "=0";
 													}
 													else
 													{
-														threshold.b = "=" + thresholdValue;
+														threshold.Value = "=" + thresholdValue;
 													}
 												}
 											}
@@ -3722,11 +3722,11 @@ namespace GrapeCity.Documents.Excel
 											string thresholdValue = UnescapeText(reader.AttributeValue());
 											if (string.IsNullOrWhiteSpace(thresholdValue))
 											{
-												threshold.b = "=0";
+												threshold.Value = "=0";
 											}
 											else
 											{
-												threshold.b = "=" + thresholdValue;
+												threshold.Value = "=" + thresholdValue;
 											}
 										}
 										else if (attribute == "gte")
@@ -4614,7 +4614,7 @@ namespace GrapeCity.Documents.Excel
 											}
 											if (reader.nodeKind != TagPosition.End && reader.Value == "xm:f")
 											{
-												threshold.b = "=" + UnescapeText(reader.ReadText(false));
+												threshold.Value = "=" + UnescapeText(reader.ReadText(false));
 											}
 										}
 									}
@@ -4716,7 +4716,7 @@ namespace GrapeCity.Documents.Excel
 											}
 											if (reader.nodeKind != TagPosition.End && reader.Value == "xm:f")
 											{
-												threshold.b = "=" + UnescapeText(reader.ReadText(false));
+												threshold.Value = "=" + UnescapeText(reader.ReadText(false));
 											}
 										}
 									}
@@ -4730,11 +4730,11 @@ namespace GrapeCity.Documents.Excel
 										string attribute = reader.AttributeName();
 										if (attribute == "iconSet")
 										{
-											icon.a = IconSetTable.ParseIconSet(reader.AttributeValue());
+											icon.IconSet = IconSetTable.ParseIconSet(reader.AttributeValue());
 										}
 										else if (attribute == "iconId")
 										{
-											icon.b = reader.ParseIntValue();
+											icon.IconIndex = reader.ParseIntValue();
 										}
 									}
 									icons.Add(icon);

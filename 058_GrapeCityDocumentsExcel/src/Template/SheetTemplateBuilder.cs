@@ -138,10 +138,10 @@ namespace GrapeCity.Documents.Excel.Template
             var deletedRows = new RangeSet();
             var deletedColumns = new RangeSet();
             var deletedRegions = new IntervalList();
-            foreach (var j in rootNode.ak)
+            foreach (var j in rootNode.ChildNodes)
                 CollectTableNodes(j);
             CopyTables(a);
-            foreach (var k in rootNode.ak)
+            foreach (var k in rootNode.ChildNodes)
                 FillNode(k, a, overwriteLinks, deletedRows, deletedColumns, deletedRegions, c, f, e);
             foreach (var l in overwriteLinks)
                 FillOverwriteLink(l, a);
@@ -283,7 +283,7 @@ namespace GrapeCity.Documents.Excel.Template
         {
             if (conditionalFormatRegions.Count == 0)
                 return;
-            foreach (ConditionalFormatRule2 rule in (templateSheet.jj as SheetConditionalFormats).EnumerateRules()) {
+            foreach (ConditionalFormatRule2 rule in (templateSheet.ConditionalFormats as SheetConditionalFormats).EnumerateRules()) {
                 var regions = new IntervalList();
                 foreach (var kvp in conditionalFormatRegions) {
                     if (rule.Range.ContainsAt(kvp.Key.StartRow, kvp.Key.StartColumn))
@@ -318,7 +318,7 @@ namespace GrapeCity.Documents.Excel.Template
                             }
                         }
                     }
-                    (a.jj as SheetConditionalFormats).Rules.Add(copy);
+                    (a.ConditionalFormats as SheetConditionalFormats).Rules.Add(copy);
                 }
             }
         }
@@ -461,7 +461,7 @@ namespace GrapeCity.Documents.Excel.Template
         private void CollectTableNodes(TemplateNode2 a)
         {
             if (a.Changes.HasContent) {
-                foreach (var k in a.ak)
+                foreach (var k in a.ChildNodes)
                     CollectTableNodes(k);
             }
             else if (a.Changes.Header == FillMode.Container) {
@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel.Template
                     tuple.Item2.TryAdd(a.Changes);
                     tableNodes[a.Changes.Description] = tuple;
                 }
-                foreach (var l in a.ak)
+                foreach (var l in a.ChildNodes)
                     CollectTableNodes(l);
             }
         }
@@ -498,7 +498,7 @@ namespace GrapeCity.Documents.Excel.Template
             // Cancellation is checked once per node, so a large fill can stop between nodes.
             h.ThrowIfCancellationRequested();
             if (a.Changes.HasContent) {
-                foreach (var k in a.ak)
+                foreach (var k in a.ChildNodes)
                     FillNode(k, b, c, d, e, f, g, h, i);
                 return;
             }
@@ -658,10 +658,10 @@ namespace GrapeCity.Documents.Excel.Template
                     var ruleDetail = (CellFormat3)b.GetRangeValues(row, column, true, true, true);
                     double num11 = 0.0;
                     if (ruleDetail.Border != null) {
-                        var num12 = GetBorderWidth(ruleDetail.Border.lyh);
-                        var num13 = GetBorderWidth(ruleDetail.Border.lyg);
-                        var num14 = GetBorderWidth(ruleDetail.Border.lye);
-                        var num15 = GetBorderWidth(ruleDetail.Border.lyf);
+                        var num12 = GetBorderWidth(ruleDetail.Border.BottomBorder);
+                        var num13 = GetBorderWidth(ruleDetail.Border.TopBorder);
+                        var num14 = GetBorderWidth(ruleDetail.Border.LeftBorder);
+                        var num15 = GetBorderWidth(ruleDetail.Border.RightBorder);
                         // The widest of the four borders is used as an inset on every side.
                         num11 = Math.Max(Math.Max(num12, num13), Math.Max(num14, num15));
                     }
@@ -809,7 +809,7 @@ namespace GrapeCity.Documents.Excel.Template
                 ((CellStoreSet<ElementStyle>)b.CellLinks).Cells.Add(a.Left, a.Top, item3);
             }
 
-            foreach (var child2 in a.ak)
+            foreach (var child2 in a.ChildNodes)
                 FillNode(child2, b, c, d, e, f, g, h, i);
         }
 
@@ -1135,7 +1135,7 @@ namespace GrapeCity.Documents.Excel.Template
         private void ApplyStylesRecursive(Worksheet4 a, TemplateNode2 b)
         {
             ApplyLineStyle(a, b);
-            foreach (var k in b.ak)
+            foreach (var k in b.ChildNodes)
                 ApplyStylesRecursive(a, k);
         }
 
@@ -1458,7 +1458,7 @@ namespace GrapeCity.Documents.Excel.Template
 
             // Comments are never copied for overwrite nodes, because c is false.
             CopyShapes(b, a, c: false);
-            foreach (var k in a.ak)
+            foreach (var k in a.ChildNodes)
                 FillOverwriteNode(k, b, c);
         }
 

@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // The width is measured once and cached. -1 marks it as not yet computed.
                 if (digitWidth < 0)
                 {
-                    digitWidth = this.Workbook.Book.af(Size.l);
+                    digitWidth = this.Workbook.Book.MeasureValue(Size.l);
                 }
                 return digitWidth;
             }
@@ -248,7 +248,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // A cell with no format of its own falls back to the workbook's format at index 0.
             if (result == null)
             {
-                result = this.Workbook.Book.bh((int)0);
+                result = this.Workbook.Book.GetDefinedStyle((int)0);
             }
             return result;
         }
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     else if (format.Alignment.TextRotation != 90 &&
                         format.Alignment.TextRotation != 180)
                     {
-                        switch (Workbook.Book.bk(formatCode ?? "General").GetAlignment(value))
+                        switch (Workbook.Book.FindNamedItem(formatCode ?? "General").GetAlignment(value))
                         {
                             case HorizontalAlignment2.Left:
                                 hAlign = HorizontalAlignment.Left;
@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 return null;
             }
 
-            IFormatter formatter = Workbook.Book.bk(format.FormatCode);
+            IFormatter formatter = Workbook.Book.FindNamedItem(format.FormatCode);
             // Any explicit format other than General is formatted in full without width checks.
             // The caller then measures the real text width to detect overflow.
             if (!string.IsNullOrEmpty(format.FormatCode) &&
@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // Negative indent levels are treated as zero so that they never widen the bounds.
             indent = Math.Max(0, indent);
             //计算偏移
-            if (this.Workbook.Book.v_.ja != null && this.Workbook.Book.v_.ja.b)
+            if (this.Workbook.Book.WorkbookModel.ja != null && this.Workbook.Book.WorkbookModel.ja.b)
             {
                 // When this workbook option is set, the character width used for margins is fixed
                 // at 4.5 instead of the measured font width.
@@ -595,7 +595,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     Format = numberFormatter,
                     CellBorder = CellRenderBase.CreateCellInfo(format.Font),
                     Padding = format.Font.Size,
-                    FontColor = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                    FontColor = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
                     HorizontalAnchor = hAlign,
                     VerticalAnchor = va,
                     ContextBounds = result,
@@ -631,7 +631,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         Text = text,
                         Format = CellRenderBase.CreateCellInfo(format.Font),
                         FontSize = format.Font.Size,
-                        Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                        Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
                         HorizontalAlign = hAlign,
                         VerticalAlign = va,
                         TextBounds = result,
@@ -687,7 +687,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                 }
 
-                textElement.Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color));
+                textElement.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color));
                 textElement.HorizontalAlign = hAlign;
                 textElement.VerticalAlign = va;
                 textElement.TextBounds = result;
@@ -764,7 +764,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     Text = text,
                     Format = CellRenderBase.CreateCellInfo(format.Font),
                     FontSize = format.Font.Size,
-                    Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                    Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
                     HorizontalAlign = hAlign,
                     VerticalAlign = va,
                     TextBounds = result,
@@ -793,7 +793,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             // Under the Overflow fit mode the formatted text is kept and drawn into fitRect. Any
             // other mode replaces it with as many '#' marks as fit.
-            if (this.Workbook.Book.v_.vm != NumbersFitMode.Overflow)
+            if (this.Workbook.Book.WorkbookModel.vm != NumbersFitMode.Overflow)
             {
                 text = new string('#', maxChars);
             }
@@ -803,7 +803,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 Text = text,
                 Format = CellRenderBase.CreateCellInfo(format.Font),
                 FontSize = format.Font.Size,
-                Foreground = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
                 HorizontalAlign = hAlign,
                 VerticalAlign = va,
                 TextBounds = fitRect,
