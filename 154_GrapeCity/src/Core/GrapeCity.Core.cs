@@ -57,7 +57,7 @@ namespace GrapeCity.Core
                 // must keep an even length. The keys are four-letter ISO 15924 script codes such
                 // as Jpan, Hang and Arab. The heading list and the body list are separate arrays
                 // with identical contents, so editing one leaves the other unchanged.
-                ThemeFontScheme _fontScheme = ThemeFontScheme.m_b(
+                ThemeFontScheme _fontScheme = ThemeFontScheme.Create(
                     "Metropolitan", "Calibri Light", "", "",
                     new string[] {
                            "Jpan","ＭＳ Ｐゴシック",
@@ -440,7 +440,7 @@ namespace GrapeCity.Core
                 // lists are again separate arrays with the same contents. Several script keys use
                 // different fonts here than in the first theme. For example, Hebr maps to Miriam
                 // and Viet maps to Arial.
-                ThemeFontScheme _fontScheme = ThemeFontScheme.m_b(
+                ThemeFontScheme _fontScheme = ThemeFontScheme.Create(
                     "Parallax", "Corbel", "", "",
                     new string[] {
                            "Jpan","HGｺﾞｼｯｸM",

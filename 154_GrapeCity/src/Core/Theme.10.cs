@@ -51,7 +51,7 @@ namespace GrapeCity.Core
         };
         // The script list alternates a script tag with its font name, so its length must stay
         // even; 60 entries give 30 script mappings.
-        ThemeFontScheme fontScheme = ThemeFontScheme.m_b("Vapor Trail", "Century Gothic", "", "", new string[60]
+        ThemeFontScheme fontScheme = ThemeFontScheme.Create("Vapor Trail", "Century Gothic", "", "", new string[60]
         {
           "Jpan",
           "ＭＳ Ｐゴシック",
@@ -412,7 +412,7 @@ namespace GrapeCity.Core
             SchemeColor.CreateArgbColor(-5525595)
           }
         };
-        ThemeFontScheme fontScheme = ThemeFontScheme.m_b("View", "Century Schoolbook", "", "", new string[60]
+        ThemeFontScheme fontScheme = ThemeFontScheme.Create("View", "Century Schoolbook", "", "", new string[60]
         {
           "Jpan",
           "ＭＳ ゴシック",
@@ -761,7 +761,7 @@ namespace GrapeCity.Core
         };
         // This theme adds Greek and Cyrillic entries and omits Georgian, giving 62 entries, or 31
         // script pairs, instead of 60.
-        ThemeFontScheme fontScheme = ThemeFontScheme.m_b("Wood Type", "Rockwell Condensed", "", "", new string[62]
+        ThemeFontScheme fontScheme = ThemeFontScheme.Create("Wood Type", "Rockwell Condensed", "", "", new string[62]
         {
           "Grek",
           "Cambria",
@@ -1020,7 +1020,7 @@ namespace GrapeCity.Core
     {
       // The flag passed as true marks the result as a clone, unlike the built-in themes, which
       // pass false.
-      return new Theme(this.ColorScheme.Clone(), this.FontScheme.Clone(), this.EffectScheme.m_a(), this.Name, true);
+      return new Theme(this.ColorScheme.Clone(), this.FontScheme.Clone(), this.EffectScheme.Copy(), this.Name, true);
     }
   }
 }

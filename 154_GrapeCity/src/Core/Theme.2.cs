@@ -72,7 +72,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
             {
                 Name = "Slice",
 
-                FillStyles =
+                _a =
                 [
                     new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                     new GradientBrush
@@ -132,7 +132,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         Angle = 90d,
                     }
                 ],
-                LineStyles =
+                _c =
                 [
                     new Pen
                     {
@@ -171,7 +171,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         DashStyle = DashStyle.Solid
                     },
                 ],
-                EffectStyles =
+                _b =
                 [
                     new global::EffectStyle { EffectList = EmptyArray<Effect>.Instance },
                     new global::EffectStyle
@@ -208,7 +208,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         SceneProperties = scene3d
                     },
                 ],
-                BackgroundFillStyles =
+                _d =
                 [
                     new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
                         new ColorTransform { ColorTransformType = ColorTransformType.Tint, Amount = 0.9f },
@@ -333,7 +333,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
             {
                 Name = "Wisp",
 
-                FillStyles =
+                _a =
                 [
                     new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                     new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, [
@@ -367,7 +367,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         Angle = 90d,
                     },
                 ],
-                LineStyles =
+                _c =
                 [
                     new Pen
                     {
@@ -402,7 +402,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         DashStyle = DashStyle.Solid
                     },
                 ],
-                EffectStyles =
+                _b =
                 [
                     new global::EffectStyle { EffectList = EmptyArray<Effect>.Instance },
                     new global::EffectStyle
@@ -438,7 +438,7 @@ public sealed partial class Theme : IExtensibleObject<Theme>
                         ]
                     },
                 ],
-                BackgroundFillStyles =
+                _d =
                 [
                     new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                     new GradientBrush

@@ -131,7 +131,7 @@ namespace GrapeCity.Core
                 ThemeEffectScheme effectScheme = new ThemeEffectScheme
                 {
                     Name = "Banded",
-                    fillStyles = new Brush[]{
+                    _a = new Brush[]{
                         new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         new GradientBrush
                         {
@@ -219,7 +219,7 @@ namespace GrapeCity.Core
                             Scaled = false,
                         },
                     },
-                    lineStyles = new Pen[]{
+                    _c = new Pen[]{
                         new Pen{
                             // The three line widths step up in sequence. In Banded, 2.6666667 is
                             // twice 1.3333334.
@@ -249,7 +249,7 @@ namespace GrapeCity.Core
                             DashStyle = DashStyle.Solid,
                         },
                     },
-                    effectStyles = new global::EffectStyle[]{
+                    _b = new global::EffectStyle[]{
                         new global::EffectStyle{EffectList = EmptyArray<Effect>.Instance},
                         new global::EffectStyle
                         {
@@ -287,7 +287,7 @@ namespace GrapeCity.Core
                             }
                         },
                     },
-                    backgroundFillStyles = new Brush[]{
+                    _d = new Brush[]{
                         new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         Brush.Empty,
                         new GradientBrush{
@@ -452,7 +452,7 @@ namespace GrapeCity.Core
                 ThemeEffectScheme effectScheme = new ThemeEffectScheme
                 {
                     Name = "Basis",
-                    fillStyles = new Brush[]{
+                    _a = new Brush[]{
                         new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                         {
@@ -495,7 +495,7 @@ namespace GrapeCity.Core
                             FillToRect = new Rectangle(100000d, 100000d, 100000d, 100000d),
                         },
                     },
-                    lineStyles = new Pen[]{
+                    _c = new Pen[]{
                         new Pen{
                             // This is the thinnest of the three Basis pens. The widest pen uses
                             // the ThinThin double-line style instead of Single.
@@ -525,7 +525,7 @@ namespace GrapeCity.Core
                             DashStyle = DashStyle.Solid,
                         },
                     },
-                    effectStyles = new global::EffectStyle[]{
+                    _b = new global::EffectStyle[]{
                         new global::EffectStyle{EffectList = EmptyArray<Effect>.Instance},
                         new global::EffectStyle
                         {
@@ -560,7 +560,7 @@ namespace GrapeCity.Core
                             SceneProperties = scene,
                         },
                     },
-                    backgroundFillStyles = new Brush[]{
+                    _d = new Brush[]{
                         new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)),
                         new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new[]
                         {

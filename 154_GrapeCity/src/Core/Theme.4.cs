@@ -45,7 +45,7 @@ namespace GrapeCity.Core
 				// Fill styles are indexed by position, typically as subtle, moderate and intense,
 				// so keep three entries in this order. PhColor is a placeholder resolved to the
 				// colour of the shape being styled. That is why no stop carries a fixed colour.
-				effectScheme.fillStyles = new Brush[]{new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), new GradientBrush(){
+				effectScheme._a = new Brush[]{new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), new GradientBrush(){
 					RotateWithShape=true, GradientStops=new []{
 						new SchemeGradientStop(){positionUnits=0, stopColor=SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new []{
 							new ColorTransform(){ColorTransformType=ColorTransformType.Tint, Amount=0.6000000238418579}, new ColorTransform(){ColorTransformType=ColorTransformType.SaturationModulation, Amount=1}, new ColorTransform(){ColorTransformType=ColorTransformType.LuminanceModulation, Amount=1.100000023841858}})}, 
@@ -63,14 +63,14 @@ namespace GrapeCity.Core
 				// Three widths, growing from 1 to 2, match the three fill levels. Only width
 				// differs between the pens; cap, alignment and dash are kept the same so that
 				// level alone changes weight.
-				effectScheme.lineStyles = new []{new Pen(){
+				effectScheme._c = new []{new Pen(){
 					Width=1, LineCap=LineCap.Flat, Style=LineStyle.Single, Alignment=PenAlignment.Center, Brush=new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), DashStyle=DashStyle.Solid}, new Pen(){
 					Width=1.3333333730697632, LineCap=LineCap.Flat, Style=LineStyle.Single, Alignment=PenAlignment.Center, Brush=new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), DashStyle=DashStyle.Solid}, new Pen(){
 					Width=2, LineCap=LineCap.Flat, Style=LineStyle.Single, Alignment=PenAlignment.Center, Brush=new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), DashStyle=DashStyle.Solid}};
 				// The first two effect levels are deliberately empty, so only the most intense
 				// style casts a shadow. The shared empty array avoids a separate allocation per
 				// style.
-				effectScheme.effectStyles = new global::EffectStyle[]{new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = new Effect[]{
+				effectScheme._b = new global::EffectStyle[]{new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = new Effect[]{
 						new OuterShadowEffect(){
 							// The direction and distance place the shadow below the shape. Because
 							// RotateWithShape is false, the shadow stays below even when the shape
@@ -78,7 +78,7 @@ namespace GrapeCity.Core
 							Radius=6, Distance=2, Direction=90, RotateWithShape=false, Color=shadowColor, Alignment=RectAlignment.Center}}}};
 				// Background fills follow the same three-level, positional rule as the fill
 				// styles. Gradient stop positions run from 0 to 100000, so 50000 is the midpoint.
-				effectScheme.backgroundFillStyles = new Brush[]{new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new []{
+				effectScheme._d = new Brush[]{new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new []{
 						new ColorTransform(){ColorTransformType=ColorTransformType.Tint, Amount=0.949999988079071}, new ColorTransform(){ColorTransformType=ColorTransformType.SaturationModulation, Amount=1.7000000476837158}})), new GradientBrush(){
 					RotateWithShape=true, Angle=42, GradientStops=new []{
 						new SchemeGradientStop(){positionUnits=0, stopColor=SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new []{
@@ -115,7 +115,7 @@ namespace GrapeCity.Core
 				effectScheme.Name = "Circuit";
 				// The first gradient is angled at 84 rather than 90, so it runs slightly off
 				// vertical. The second gradient uses only two stops where Berlin's has three.
-				effectScheme.fillStyles = new Brush[]{new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), new GradientBrush(){
+				effectScheme._a = new Brush[]{new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), new GradientBrush(){
 					RotateWithShape=true, GradientStops=new []{
 						new SchemeGradientStop(){positionUnits=0, stopColor=SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new []{
 							new ColorTransform(){ColorTransformType=ColorTransformType.Tint, Amount=0.5799999833106995}, new ColorTransform(){ColorTransformType=ColorTransformType.SaturationModulation, Amount=1.0800000429153442}, new ColorTransform(){ColorTransformType=ColorTransformType.LuminanceModulation, Amount=1.100000023841858}})}, 
@@ -130,18 +130,18 @@ namespace GrapeCity.Core
 					Angle=90}};
 				// Widths step by about a third: 1, 1.67 and 2.33. That makes every level heavier
 				// than the matching Berlin pen.
-				effectScheme.lineStyles = new []{new Pen(){
+				effectScheme._c = new []{new Pen(){
 					Width=1, LineCap=LineCap.Flat, Style=LineStyle.Single, Alignment=PenAlignment.Center, Brush=new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), DashStyle=DashStyle.Solid}, new Pen(){
 					Width=1.6666666269302368, LineCap=LineCap.Flat, Style=LineStyle.Single, Alignment=PenAlignment.Center, Brush=new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), DashStyle=DashStyle.Solid}, new Pen(){
 					Width=2.3333332538604736, LineCap=LineCap.Flat, Style=LineStyle.Single, Alignment=PenAlignment.Center, Brush=new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), DashStyle=DashStyle.Solid}};
 				// As in Berlin, only the third effect level carries the shadow.
-				effectScheme.effectStyles = new global::EffectStyle[]{new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = new Effect[]{
+				effectScheme._b = new global::EffectStyle[]{new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = EmptyArray<Effect>.Instance}, new global::EffectStyle(){EffectList = new Effect[]{
 						new OuterShadowEffect(){
 							Radius=6, Distance=2, Direction=90, RotateWithShape=false, Color=shadowColor, Alignment=RectAlignment.Center}}}};
 				// The gradient's second stop sits at 10000, one tenth of the range, so the colour
 				// change happens near the start and the end colour fills the rest. Brush.Empty
 				// takes the third background slot, which keeps the array at three entries.
-				effectScheme.backgroundFillStyles = new Brush[]{new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), new GradientBrush(){
+				effectScheme._d = new Brush[]{new SolidColorBrush(SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, null)), new GradientBrush(){
 					RotateWithShape=true, Angle=90, GradientStops=new []{
 						new SchemeGradientStop(){positionUnits=0, stopColor=SchemeColor.CreateThemeColor(SchemeThemeColors.PhColor, new []{
 							new ColorTransform(){ColorTransformType=ColorTransformType.Tint, Amount=0.9800000190734863}, new ColorTransform(){ColorTransformType=ColorTransformType.HueModulation, Amount=0.9399999976158142}, new ColorTransform(){ColorTransformType=ColorTransformType.SaturationModulation, Amount=1.4800000190734863}, new ColorTransform(){ColorTransformType=ColorTransformType.LuminanceModulation, Amount=1.5}})}, 

@@ -55,7 +55,7 @@ namespace GrapeCity.Core
         // The script arrays are flat pairs, a script tag followed by the font for that script, so
         // each array must have an even length and tag and font must stay adjacent. The two empty
         // strings after each Latin font are passed as given for both the heading and body fonts.
-        ThemeFontScheme themeFontScheme = ThemeFontScheme.m_b("Damask", "Bookman Old Style", "", "", new string[]
+        ThemeFontScheme themeFontScheme = ThemeFontScheme.Create("Damask", "Bookman Old Style", "", "", new string[]
         {
           "Jpan",
           "ＭＳ Ｐゴシック",
@@ -355,7 +355,7 @@ namespace GrapeCity.Core
         // Heading and body both use "Gill Sans MT" and identical script-font pair lists, so any
         // edit to one list has to be repeated in the other to keep them matching. Each list holds
         // tag, font, tag, font.
-        ThemeFontScheme themeFontScheme = ThemeFontScheme.m_b("Dividend", "Gill Sans MT", "", "", new string[]
+        ThemeFontScheme themeFontScheme = ThemeFontScheme.Create("Dividend", "Gill Sans MT", "", "", new string[]
         {
           "Grek",
           "Corbel",

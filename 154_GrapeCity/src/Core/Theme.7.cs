@@ -202,12 +202,12 @@ namespace GrapeCity.Core
                             };
                             // This assignment happens only after all three slots are filled, so
                             // the scheme never holds a fill array with a null slot.
-                            effectScheme.fillStyles = fills;
+                            effectScheme._a = fills;
                         }
                         // Three line styles of increasing width, 1, about 1.67 and about 2.33.
                         // Each is a single, solid, centred line with a flat cap, drawn in the
                         // placeholder colour.
-                        newScheme.lineStyles = new GrapeCity.Drawing.Pen[] { new GrapeCity.Drawing.Pen
+                        newScheme._c = new GrapeCity.Drawing.Pen[] { new GrapeCity.Drawing.Pen
                         {
                             Width = 1,
                             LineCap = LineCap.Flat,
@@ -234,7 +234,7 @@ namespace GrapeCity.Core
                         } };
                         // Effect styles follow the same three-level order as the fills and lines.
                         // Only the third level carries an outer shadow and the 3D scene.
-                        newScheme.effectStyles = new global::EffectStyle[] { new global::EffectStyle
+                        newScheme._b = new global::EffectStyle[] { new global::EffectStyle
                         {
                             // An empty effect list means no effect at this level. It is an empty
                             // array, not null.
@@ -305,7 +305,7 @@ namespace GrapeCity.Core
                                     PathShadeType = PathShadeType.Circle,
                                     FillToRect = new GrapeCity.Drawing.Rectangle(50000, 50000, 50000, 50000)
                                 };
-                                effectScheme.backgroundFillStyles = backgroundFills;
+                                effectScheme._d = backgroundFills;
                             }
                         }
                         // The theme is returned only after colours, fonts and every style array of
@@ -403,7 +403,7 @@ namespace GrapeCity.Core
                         };
                         // The image brush in slot 2 is the same instance built above. Reading the
                         // property again creates a new brush and stream.
-                        newScheme.fillStyles = fills;
+                        newScheme._a = fills;
                     }
                     effectScheme = newScheme;
                     {
@@ -453,11 +453,11 @@ namespace GrapeCity.Core
                         }
                         // Set only after all three pens exist, so the scheme never holds a null
                         // pen slot.
-                        newScheme.lineStyles = lines;
+                        newScheme._c = lines;
                     }
                     // The first two levels have no effects. The third level has an outer shadow
                     // with no 3D scene.
-                    newScheme.effectStyles = new global::EffectStyle[] { new global::EffectStyle
+                    newScheme._b = new global::EffectStyle[] { new global::EffectStyle
                     {
                         EffectList = EmptyArray<GrapeCity.Drawing.Effects.Effect>.Instance
                     }, new global::EffectStyle
@@ -525,7 +525,7 @@ namespace GrapeCity.Core
                             // effectScheme and newScheme refer to the same scheme, so this
                             // completes the object whose fills and lines were set through
                             // newScheme.
-                            effectScheme.backgroundFillStyles = backgroundFills;
+                            effectScheme._d = backgroundFills;
                         }
                         return new Theme(themeColors, fontScheme, effectScheme, "Main Event", false);
                     }
@@ -651,11 +651,11 @@ namespace GrapeCity.Core
                                 Angle = 90
                             };
                             // Stored only after all three fill slots are set.
-                            effectScheme.fillStyles = fills;
+                            effectScheme._a = fills;
                         }
                         // Three line styles with round caps, widths 1, 2 and 8/3, all solid and
                         // centred in the placeholder colour.
-                        newScheme.lineStyles = new GrapeCity.Drawing.Pen[] { new GrapeCity.Drawing.Pen
+                        newScheme._c = new GrapeCity.Drawing.Pen[] { new GrapeCity.Drawing.Pen
                         {
                             Width = 1,
                             LineCap = LineCap.Round,
@@ -682,7 +682,7 @@ namespace GrapeCity.Core
                         } };
                         // Level 1 has no effect, level 2 has an inner shadow and level 3 has an
                         // outer shadow together with the 3D scene.
-                        newScheme.effectStyles = new global::EffectStyle[] { new global::EffectStyle
+                        newScheme._b = new global::EffectStyle[] { new global::EffectStyle
                         {
                             EffectList = EmptyArray<GrapeCity.Drawing.Effects.Effect>.Instance
                         }, new global::EffectStyle
@@ -756,7 +756,7 @@ namespace GrapeCity.Core
                                 GrapeCity.Drawing.Brush[] styles = backgroundFills;
                                 // Brush.Empty keeps slot 2 non-null, the same as in Main Event.
                                 styles[2] = GrapeCity.Drawing.Brush.Empty;
-                                effectScheme.backgroundFillStyles = backgroundFills;
+                                effectScheme._d = backgroundFills;
                             }
                             // The theme is returned only after the background fills are stored, so
                             // every style array of the scheme is complete.

@@ -65,7 +65,7 @@ namespace GrapeCity.Core
                 // font in the same shape. Each pair list must have an even length, with the tag
                 // before the face. Both lists here are identical, so headings and body text fall
                 // back to the same faces.
-                var fontScheme = ThemeFontScheme.CreateScheme(
+                var fontScheme = ThemeFontScheme.Create(
                     "Parcel",
                     "Gill Sans MT",
                     "",
@@ -457,7 +457,7 @@ namespace GrapeCity.Core
                 };
                 // The script list differs from Parcel's. It has no Grek or Cyrl entries, and Viet
                 // maps to Tahoma for headings but Verdana for body text.
-                var fontScheme = ThemeFontScheme.CreateScheme(
+                var fontScheme = ThemeFontScheme.Create(
                     "Quotable",
                     "Century Gothic",
                     "",

@@ -60,7 +60,7 @@ namespace GrapeCity.Core
             SchemeColor.CreateArgbColor(-749312),
             SchemeColor.CreateArgbColor(-9200229)
           }
-        }, ThemeFontScheme.m_b("Savon", "Century Gothic", "", "", new string[]
+        }, ThemeFontScheme.Create("Savon", "Century Gothic", "", "", new string[]
         {
           "Jpan",
           "\uFF2D\uFF33 \u30B4\u30B7\u30C3\u30AF",
@@ -464,7 +464,7 @@ namespace GrapeCity.Core
             SchemeColor.CreateArgbColor(-1474478),
             SchemeColor.CreateArgbColor(-739685)
           }
-        }, ThemeFontScheme.m_b("Slate", "Calisto MT", "", "", new string[]
+        }, ThemeFontScheme.Create("Slate", "Calisto MT", "", "", new string[]
         {
           "Jpan",
           "\uFF2D\uFF33 \uFF30\u30B4\u30B7\u30C3\u30AF",

@@ -128,7 +128,7 @@ namespace GrapeCity.Core
                 fillGradient.Angle = 90d;
                 // Fill styles go from plain to elaborate: a solid placeholder fill, a gradient,
                 // then the duotone picture.
-                effectScheme.FillStyles = new Brush[]
+                effectScheme._a = new Brush[]
                 {
                     new SolidColorBrush(PhColor(null)),
                     fillGradient,
@@ -137,7 +137,7 @@ namespace GrapeCity.Core
 
                 // Widths are thirds stored at single precision: 1.6666666269302368 is 5/3 and
                 // 2.6666667461395264 is 8/3. Later 1.3333333730697632 is 4/3.
-                effectScheme.LineStyles = new Pen[]
+                effectScheme._c = new Pen[]
                 {
                     SolidPen(1d),
                     SolidPen(1.6666666269302368),
@@ -146,7 +146,7 @@ namespace GrapeCity.Core
 
                 // The first effect style keeps an empty list instead of null, so code that walks
                 // the effects of any style can treat them all alike.
-                effectScheme.EffectStyles = new global::EffectStyle[]
+                effectScheme._b = new global::EffectStyle[]
                 {
                     new global::EffectStyle { EffectList = EmptyArray<Effect>.Instance },
                     new global::EffectStyle
@@ -186,7 +186,7 @@ namespace GrapeCity.Core
                 };
                 // Background styles mirror the fill styles by position. The third slot holds
                 // Brush.Empty, so this theme has no picture background.
-                effectScheme.BackgroundFillStyles = new Brush[]
+                effectScheme._d = new Brush[]
                 {
                     new SolidColorBrush(PhColor(null)),
                     backgroundGradient,
@@ -332,21 +332,21 @@ namespace GrapeCity.Core
                 darkGradient.FillToRect = new Rectangle(100000d, 100000d, 100000d, 100000d);
 
                 // Same ordering as Organic: solid, then the lighter gradient, then the darker one.
-                effectScheme.FillStyles = new Brush[]
+                effectScheme._a = new Brush[]
                 {
                     new SolidColorBrush(PhColor(null)),
                     lightGradient,
                     darkGradient
                 };
 
-                effectScheme.LineStyles = new Pen[]
+                effectScheme._c = new Pen[]
                 {
                     SolidPen(1.3333333730697632),
                     SolidPen(1.6666666269302368),
                     SolidPen(2.6666667461395264)
                 };
 
-                effectScheme.EffectStyles = new global::EffectStyle[]
+                effectScheme._b = new global::EffectStyle[]
                 {
                     new global::EffectStyle { EffectList = EmptyArray<Effect>.Instance },
                     new global::EffectStyle
@@ -400,7 +400,7 @@ namespace GrapeCity.Core
 
                 // This theme lists only two background styles, a transformed solid color and the
                 // gradient, with no third entry.
-                effectScheme.BackgroundFillStyles = new Brush[]
+                effectScheme._d = new Brush[]
                 {
                     new SolidColorBrush(PhColor(
                         new ColorTransform(ColorTransformType.Tint, 0.8999999761581421),

@@ -51,7 +51,7 @@ namespace GrapeCity.Core
 						, SchemeColor.CreateArgbColor(-9724123)
 						, SchemeColor.CreateArgbColor(-5084414)
 					}
-				}, ThemeFontScheme.m_b(
+				}, ThemeFontScheme.Create(
 					"Integral",
 					"Tw Cen MT Condensed",  "", "", 
 						new string[] { 
@@ -363,7 +363,7 @@ namespace GrapeCity.Core
 						,SchemeColor.CreateArgbColor(-10960454) 
 						,SchemeColor.CreateArgbColor(-6422581) 
 					}
-				}, ThemeFontScheme.m_b (
+				}, ThemeFontScheme.Create (
 					"Ion"
 					,"Century Gothic", "", "",  
 						new string[] {
@@ -685,7 +685,7 @@ namespace GrapeCity.Core
 							,SchemeColor.CreateArgbColor(-7368817) 
 							,SchemeColor.CreateArgbColor(-5921371) 
 						}
-					}, ThemeFontScheme.m_b (
+					}, ThemeFontScheme.Create (
 						"Ion Boardroom"
 						,"Century Gothic", 
 							"", "",  

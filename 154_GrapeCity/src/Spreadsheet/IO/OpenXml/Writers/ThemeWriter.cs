@@ -128,8 +128,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Writers
         {
           var fontScript = font[i];
           writer.WriteStartElement(prefix, "font", null);
-          writer.WriteAttributeString("script", fontScript._a);
-          writer.WriteAttributeString("typeface", fontScript._b);
+          writer.WriteAttributeString("script", fontScript._script);
+          writer.WriteAttributeString("typeface", fontScript._typeface);
           writer.WriteEndElement();
         }
       }
