@@ -69,7 +69,7 @@ namespace GrapeCity.QuaveRen.Tests
 		}
 
 		// A page report's data definition comes from its layout (ReportBuilder): the table's data set region holds the table,
-		// and the fetch reads the data set's rows for it.
+		// and the fetch gives the table the data set's rows.
 		[Fact]
 		public void PageReportTableGetsItsDataSetRowsThroughTheBuiltDefinition()
 		{
@@ -84,8 +84,11 @@ namespace GrapeCity.QuaveRen.Tests
 			var snapshot = EngineDataProcessor.FetchData(query,
 				_ => new EngineDataProcessor.DataExecutionContext { DataSources = report.DataSources.ToArray(), DataSets = report.DataSets.OfType<DataSet>().ToArray() },
 				locator, (def, parameters) => null, CancellationToken.None, new DataParameter[0], null, null, null, Providers());
-			var table = snapshot.ResultTree.Data.Regions[0].Scope.Regions[0];
+			var table = (DataTree<object>.List)snapshot.ResultTree.Data.Regions[0].Scope.Regions[0];
 			Assert.Equal("OrdersTable", table.Name);
+			// One detail group a row, in the file's order, holding the cells' values.
+			Assert.Equal(new[] { "Bob", "Alice", "Bob" }, table.Groups.Select(g => g.Values[0]));
+			Assert.Equal(new[] { 50.0, 20.0, 10.0 }, table.Groups.Select(g => Convert.ToDouble(g.Values[1])));
 		}
 
 		[Fact]
