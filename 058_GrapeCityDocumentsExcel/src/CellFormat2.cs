@@ -715,8 +715,8 @@ namespace GrapeCity.Documents.Excel
 			Worksheet3 sheet = (Worksheet3)target.OwnerSheet.bz_;
 			// The rows are switched to automatic height unless they already report a height state;
 			// a null state counts as automatic.
-			var autoHeight = !sheet.ColumnAxis.ay.c(target.Row, target.RowCount) ?? true;
-			sheet.ColumnAxis.ay(target.Row, target.RowCount, autoHeight);
+			var autoHeight = !sheet.ColumnAxis.WrapRuns.c(target.Row, target.RowCount) ?? true;
+			sheet.ColumnAxis.SetFontFlag(target.Row, target.RowCount, autoHeight);
 		}
 
 		public bool IsSizeSet
@@ -935,7 +935,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			this.source = source;
 			this.workbook = workbook;
-			this.themeProvider = workbook.WorkbookModel.iv.qi;
+			this.themeProvider = workbook.WorkbookModel.RenderContext.qi;
 		}
 
 		internal CellFormat3 Record
@@ -959,7 +959,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					// A theme font also sets the concrete name that the theme resolves for this
 					// workbook.
-					format.Font.Name = this.themeProvider.ThemeSettings.n[value, this.workbook];
+					format.Font.Name = this.themeProvider.ThemeSettings.FontScheme[value, this.workbook];
 					format.Font.Flags |= FontParts.Name;
 				}
 				format.Font.Flags |= FontParts.Scheme;

@@ -24,9 +24,9 @@ namespace GrapeCity.Documents.Excel
             // each call, or null if no view has that name.
             get
             {
-                foreach (CustomViewInfo customView in workbook.vj)
+                foreach (CustomViewInfo customView in workbook.CustomViews)
                 {
-                    if (string.Equals(customView.k, viewName, StringComparison.CurrentCultureIgnoreCase))
+                    if (string.Equals(customView.Name, viewName, StringComparison.CurrentCultureIgnoreCase))
                     {
                         return new SheetCustomView(workbook, customView);
                     }
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return workbook.vj.Count;
+                return workbook.CustomViews.Count;
             }
         }
 
@@ -66,20 +66,20 @@ namespace GrapeCity.Documents.Excel
             // A view with the same name (ordinal, case-insensitive) is replaced. Its per-sheet
             // options are matched by the id in l and removed from every sheet before the new view
             // is added.
-            foreach (CustomViewInfo customView in workbook.vj)
+            foreach (CustomViewInfo customView in workbook.CustomViews)
             {
-                if (string.Equals(customView.k, viewName, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(customView.Name, viewName, StringComparison.OrdinalIgnoreCase))
                 {
                     foreach (IWorksheet2 worksheet in workbook.Worksheets)
                     {
-                        SheetViewOptions cv = FindSheetCustomView(customView.l, worksheet.vt.b);
+                        SheetViewOptions cv = FindSheetCustomView(customView.Id, worksheet.vt.b);
                         if (cv != null)
                         {
                             worksheet.vt.b.Remove(cv);
                         }
                     }
 
-                    workbook.vj.Remove(customView);
+                    workbook.CustomViews.Remove(customView);
                     break;
                 }
             }
@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel
             string guid = Guid.NewGuid().ToString().ToUpperInvariant();
             CustomViewInfo newView = new CustomViewInfo(viewName, NameFormatter.WrapInBraces(guid), workbook.ActiveSheet.Scale, printSettings, rowColSettings);
 
-            workbook.vj.Add(newView);
+            workbook.CustomViews.Add(newView);
 
             // Every worksheet gets its own options entry under the same id, even when neither flag
             // is set.
@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Excel
             int count = Count;
             for (int i = 0; i < count; i++)
             {
-                CustomViewInfo customView = workbook.vj[i];
+                CustomViewInfo customView = workbook.CustomViews[i];
                 yield return new SheetCustomView(workbook, customView);
             }
         }
@@ -164,10 +164,10 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 // Hidden rows
-                if (sheet.ColumnAxis.ao.SegmentArray != null && sheet.ColumnAxis.ao.SegmentArray.Length != 0)
+                if (sheet.ColumnAxis.HiddenRuns.SegmentArray != null && sheet.ColumnAxis.HiddenRuns.SegmentArray.Length != 0)
                 {
                     cv.ShowColumnHeaders = true;
-                    RangeSet rhs = sheet.ColumnAxis.ao;
+                    RangeSet rhs = sheet.ColumnAxis.HiddenRuns;
                     CellRange4 ar = sheet.NamedRanges.AutoFilter.d;
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
@@ -207,10 +207,10 @@ namespace GrapeCity.Documents.Excel
                 }
 
                 // Hidden columns
-                if (sheet.ColumnAxis2.ao.SegmentArray != null && sheet.ColumnAxis2.ao.SegmentArray.Length != 0)
+                if (sheet.ColumnAxis2.HiddenRuns.SegmentArray != null && sheet.ColumnAxis2.HiddenRuns.SegmentArray.Length != 0)
                 {
                     cv.ShowRowHeaders = true;
-                    RangeSet chs = sheet.ColumnAxis2.ao;
+                    RangeSet chs = sheet.ColumnAxis2.HiddenRuns;
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
                     // Each hidden column run becomes a full-height range over rows 0 to 1048575.
@@ -246,22 +246,22 @@ namespace GrapeCity.Documents.Excel
 
             if (printSettings)
             {
-                if (!string.IsNullOrEmpty(sheet.CalculationOptions.dy))
+                if (!string.IsNullOrEmpty(sheet.CalculationOptions.PrintArea))
                 {
                     cv.ShowComments = true;
                     ViewState2 j = new ViewState2();
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.PrintArea);
-                    j.Text = sheet.CalculationOptions.kk(sheet.CalculationOptions.dy);
+                    j.Text = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintArea);
                     j.Visible = true;
                     sheet.CalculationOptions.Workbook.Add(j);
                 }
 
                 // The two title parts are joined with a comma only when the first one is
                 // non-empty. With only the second part, the text is that part alone.
-                if (!string.IsNullOrEmpty(sheet.CalculationOptions.ea) || !string.IsNullOrEmpty(sheet.CalculationOptions.dz))
+                if (!string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleRows) || !string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleColumns))
                 {
-                    string s1 = sheet.CalculationOptions.kk(sheet.CalculationOptions.ea);
-                    string s2 = sheet.CalculationOptions.kk(sheet.CalculationOptions.dz);
+                    string s1 = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintTitleRows);
+                    string s2 = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintTitleColumns);
                     string s3 = "";
 
                     if (!string.IsNullOrEmpty(s1))

@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
 
         internal static void WritePicture(PictureShape a, JsonStreamWriter2 b, RangeMap<double> c = null, RangeMap<double> d = null)
         {
-            var l_imageFormat = a.PictureFormat as PictureFormat;
+            var l_imageFormat = a.PictureFormat as GrapeCity.Documents.Excel.Drawing.PictureFormat;
             b.StartObject();
 
             double lLeft, lRight, lBottom, lTop;
@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel
 
             // The crop is written only when the built model has a source rectangle, and its edges
             // are written as doubles. ParseCropRect truncates them back to int.
-            var lSrcRect = ((PictureFormat)a.PictureFormat).Create(a.OwnerWorksheet.Workbook, true);
+            var lSrcRect = ((GrapeCity.Documents.Excel.Drawing.PictureFormat)a.PictureFormat).Create(a.OwnerWorksheet.Workbook, true);
 
             if (lSrcRect != null)
             {
@@ -69,10 +69,10 @@ namespace GrapeCity.Documents.Excel
                     b.WritePropertyName("srcRect");
                     b.StartObject();
                     var lRect = lSrcRect.Fill3;
-                    b.WriteProperty("l", (double)lRect.Left.b);
-                    b.WriteProperty("t", (double)lRect.Top.b);
-                    b.WriteProperty("r", (double)lRect.Right.b);
-                    b.WriteProperty("b", (double)lRect.Bottom.b);
+                    b.WriteProperty("l", (double)lRect.Left.Value);
+                    b.WriteProperty("t", (double)lRect.Top.Value);
+                    b.WriteProperty("r", (double)lRect.Right.Value);
+                    b.WriteProperty("b", (double)lRect.Bottom.Value);
                     b.EndObject();
                     b.EndProperty();
                 }
@@ -190,7 +190,7 @@ namespace GrapeCity.Documents.Excel
             b.EndObject();
         }
 
-        private static void WriteImageSource(PictureFormat a, JsonStreamWriter2 b)
+        private static void WriteImageSource(GrapeCity.Documents.Excel.Drawing.PictureFormat a, JsonStreamWriter2 b)
         {
             // The method writes nothing when there is neither a link nor any image bytes, and
             // "src" is then left out of the object.
@@ -443,9 +443,9 @@ namespace GrapeCity.Documents.Excel
                 // The range maps are filled from the sheet's axes before they are used to place
                 // the shape.
                 var o = a.Sheets[d.ShapeName].ColumnAxis;
-                b.AssignRanges(o.ao, 0d);
+                b.AssignRanges(o.HiddenRuns, 0d);
                 var p = a.Sheets[d.ShapeName].ColumnAxis2;
-                c.AssignRanges(p.ao, 0d);
+                c.AssignRanges(p.HiddenRuns, 0d);
                 IShape shape = null;
                 DoubleRect location = new DoubleRect(d.Left, d.Top, d.Width, d.Height);
                 var imageType = isBase64 ? GetImageType(d.Source) : ImageType.PNG;
@@ -463,12 +463,12 @@ namespace GrapeCity.Documents.Excel
 
                 if (!string.IsNullOrEmpty(d.Content))
                 {
-                    ((PictureFormat)shape.PictureFormat).Description = d.Content;
+                    ((GrapeCity.Documents.Excel.Drawing.PictureFormat)shape.PictureFormat).Description = d.Content;
                 }
 
                 if (d.CropRect != null)
                 {
-                    ((PictureFormat)shape.PictureFormat).ApplyCropModel(d.CropRect);
+                    ((GrapeCity.Documents.Excel.Drawing.PictureFormat)shape.PictureFormat).ApplyCropModel(d.CropRect);
                 }
 
                 if (!string.IsNullOrEmpty(d.BackColor))

@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.Excel
                         // Each external link gets its own workbook document sharing the host info
                         // and culture, and is added before its part is read.
                         var externalBook = new ExternalLinkContext(new WorkbookDocument(workbook.HostInfo, workbook.Culture));
-                        workbook.@is.Add(externalBook);
+                        workbook.ExternalLinks.Add(externalBook);
                         WritePart(archive, new ExternalBookOptionReader(externalBook), filePath);
                     }
                 }
@@ -337,23 +337,23 @@ namespace GrapeCity.Documents.Excel
             {
                 // A default row height of -1 is replaced by 62; the existing segments are cloned,
                 // cleared and added back so they survive the reset.
-                if (sheet.ColumnAxis2.ap.DefaultValue == -1)
+                if (sheet.ColumnAxis2.SizeRuns.DefaultValue == -1)
                 {
                     const double defaultWidth = 62;
-                    RangeMap<double> widths = sheet.ColumnAxis2.ap.Clone();
-                    sheet.ColumnAxis2.ap.Clear();
-                    sheet.ColumnAxis2.ap.DefaultValue = defaultWidth;
+                    RangeMap<double> widths = sheet.ColumnAxis2.SizeRuns.Clone();
+                    sheet.ColumnAxis2.SizeRuns.Clear();
+                    sheet.ColumnAxis2.SizeRuns.DefaultValue = defaultWidth;
 
                     foreach (var item in widths)
                     {
-                        sheet.ColumnAxis2.ap.AddSegment(item, true);
+                        sheet.ColumnAxis2.SizeRuns.AddSegment(item, true);
                     }
                 }
 
                 // Both dictionaries are keyed by sheet name, so a duplicate sheet name makes Add
                 // throw.
-                columnWidths.Add(sheet.Name, sheet.ColumnAxis.@as.Clone());
-                rowHeights.Add(sheet.Name, sheet.ColumnAxis2.ap.Clone());
+                columnWidths.Add(sheet.Name, sheet.ColumnAxis.RawSizeRuns.Clone());
+                rowHeights.Add(sheet.Name, sheet.ColumnAxis2.SizeRuns.Clone());
             }
         }
         
@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel
             {
                 WorkbookLoader.ApplyDefinedNames(workbook, context.ShapeGroups);
             }
-            workbook.Comments2.bh.Remove("frc");
+            workbook.Comments2.Extras.Remove("frc");
         }
 
         private static string GetSheetPartPath(WorkbookContext context, RelationEntry item, out string temp)

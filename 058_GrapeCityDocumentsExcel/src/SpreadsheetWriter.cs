@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Excel
                     rowSet.UnionWith(worksheet.ColumnAxis.StyleRuns);
                     rowSet.UnionWith(worksheet.ColumnAxis.FillRuns);
                     rowSet.UnionWith(worksheet.ColumnAxis.BorderRuns);
-                    rowSet.UnionWith(worksheet.ColumnAxis.OutlineLevels.ToSpanList());
+                    rowSet.UnionWith(worksheet.ColumnAxis.GroupLevels.ToSpanList());
                     if (worksheet.ColumnAxis.UsesCustomDefault)
                     {
                         foreach (IndexSpan span in worksheet.ColumnAxis.WrapRuns)
@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Excel
                             rowSet.ExceptWith(dimension.Row, dimension.RowCount);
                         }
                     }
-                    foreach (int collapsedIndex in worksheet.ColumnAxis.CollapsedIndexes)
+                    foreach (int collapsedIndex in worksheet.ColumnAxis.SummaryIndexSet)
                     {
                         rowSet.InsertMerge(collapsedIndex, 1);
                     }
@@ -187,8 +187,8 @@ namespace GrapeCity.Documents.Excel
                             bool thickTop = worksheet.ColumnAxis.BorderRuns.Contains(row);
                             bool customFormat = worksheet.ColumnAxis.StyleRuns.Contains(row);
                             bool hidden = worksheet.ColumnAxis.HiddenRuns.Contains(row);
-                            int outlineLevel = worksheet.ColumnAxis.OutlineLevels.ValueAt(row);
-                            bool collapsed = worksheet.ColumnAxis.CollapsedIndexes.Contains(row);
+                            int outlineLevel = worksheet.ColumnAxis.GroupLevels.ValueAt(row);
+                            bool collapsed = worksheet.ColumnAxis.SummaryIndexSet.Contains(row);
                             int rowStyle = -1;
                             if (rowStyles != null)
                             {
@@ -2107,7 +2107,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     WriteAlignment(writer, format.Alignment);
                 }
-                if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && format.Protection.AppliedFlags != 0)
+                if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && format.Protection.Modified != 0)
                 {
                     WriteProtection(writer, format.Protection);
                 }
@@ -3075,7 +3075,7 @@ namespace GrapeCity.Documents.Excel
             if (!sheet.Protection.IsDefault)
             {
                 builder.Append("<sheetProtection");
-                if (sheet.Protection.HasPassword)
+                if (sheet.Protection.UsePasswordHash)
                 {
                     if (!string.IsNullOrEmpty(sheet.Protection.Password))
                     {
@@ -3083,13 +3083,13 @@ namespace GrapeCity.Documents.Excel
                     }
                     else
                     {
-                        builder.Append(" algorithmName=\"" + sheet.Protection.AlgorithmName + "\"");
-                        builder.Append(" hashValue=\"" + sheet.Protection.HashValue + "\"");
-                        builder.Append(" saltValue=\"" + sheet.Protection.SaltValue + "\"");
-                        builder.Append(" spinCount=\"" + sheet.Protection.SpinCount.ToString() + "\"");
+                        builder.Append(" algorithmName=\"" + sheet.Protection.HashAlgorithm + "\"");
+                        builder.Append(" hashValue=\"" + sheet.Protection.PasswordHash + "\"");
+                        builder.Append(" saltValue=\"" + sheet.Protection.Salt + "\"");
+                        builder.Append(" spinCount=\"" + sheet.Protection.Iterations.ToString() + "\"");
                     }
                 }
-                if (sheet.Protection.Sheet)
+                if (sheet.Protection.AllowSelectLockedCells)
                 {
                     builder.Append(" sheet=\"1\"");
                 }
@@ -3133,7 +3133,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     builder.Append(" deleteRows=\"0\"");
                 }
-                if (!sheet.Protection.AllowSelectLocked)
+                if (!sheet.Protection.LockCells)
                 {
                     builder.Append(" selectLockedCells=\"1\"");
                 }
@@ -3149,7 +3149,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     builder.Append(" pivotTables=\"0\"");
                 }
-                if (!sheet.Protection.AllowSelectUnlocked)
+                if (!sheet.Protection.LockWindows)
                 {
                     builder.Append(" selectUnlockedCells=\"1\"");
                 }

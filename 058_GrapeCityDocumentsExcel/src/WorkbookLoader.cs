@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Excel
                                                 break;
 
                                             case "iterate":
-                                                workbook.CalculationEngine.dp = reader.ReadContentAsBoolean();
+                                                workbook.CalculationEngine.IterativeCalculations = reader.ReadContentAsBoolean();
                                                 break;
 
                                             case "iterateCount":
@@ -188,7 +188,7 @@ namespace GrapeCity.Documents.Excel
                                     break;
                                 case "customWorkbookViews":
                                     if (options.IsNone)
-                                        ReadCustomWorkbookViews(reader, workbook.vj);
+                                        ReadCustomWorkbookViews(reader, workbook.CustomViews);
                                     break;
                             }
                         }
@@ -529,44 +529,44 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (reader.LocalName == "name")
                                 {
-                                    view.k = reader.ReadContentAsString();
+                                    view.Name = reader.ReadContentAsString();
                                 }
                                 if (reader.LocalName == "guid")
                                 {
-                                    view.l = reader.ReadContentAsString();
+                                    view.Id = reader.ReadContentAsString();
                                 }
                                 else if (reader.LocalName == "maximized")
                                 {
-                                    view.p = reader.ReadContentAsBoolean();
+                                    view.Maximized = reader.ReadContentAsBoolean();
                                 }
                                 else if (reader.LocalName == "includePrintSettings")
                                 {
-                                    view.n = reader.ReadContentAsBoolean();
+                                    view.PrintSettings = reader.ReadContentAsBoolean();
                                 }
                                 else if (reader.LocalName == "includeHiddenRowCol")
                                 {
-                                    view.m = reader.ReadContentAsBoolean();
+                                    view.RowColSettings = reader.ReadContentAsBoolean();
                                 }
                                 else if (reader.LocalName == "activeSheetId")
                                 {
-                                    view.o = reader.ReadContentAsInt();
+                                    view.ActiveSheetId = reader.ReadContentAsInt();
                                 }
                                 else if (reader.LocalName == "xWindow")
                                 {
-                                    view.q = reader.ReadContentAsInt();
+                                    view.XWindow = reader.ReadContentAsInt();
                                 }
                                 else if (reader.LocalName == "yWindow")
                                 {
-                                    view.r = reader.ReadContentAsInt();
+                                    view.YWindow = reader.ReadContentAsInt();
                                 }
                                 else if (reader.LocalName == "windowWidth")
                                 {
                                     // uint.Parse throws on negative or non-numeric sizes.
-                                    view.s = uint.Parse(reader.ReadContentAsString());
+                                    view.WindowWidth = uint.Parse(reader.ReadContentAsString());
                                 }
                                 else if (reader.LocalName == "windowHeight")
                                 {
-                                    view.t = uint.Parse(reader.ReadContentAsString());
+                                    view.WindowHeight = uint.Parse(reader.ReadContentAsString());
                                 }
                             } while (reader.MoveToNextAttribute());
                         }
@@ -741,9 +741,9 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (var nam in pair.Value)
                     {
-                        if (wb.CalculationEngine.Workbook.kq(nam.Caption))
+                        if (wb.CalculationEngine.Workbook.Contains(nam.Caption))
                         {
-                            wb.CalculationEngine.Workbook.ko(nam.Caption);
+                            wb.CalculationEngine.Workbook.RemoveByName(nam.Caption);
                             wb.CalculationEngine.Workbook.Add(nam);
                         }
                         else
@@ -757,9 +757,9 @@ namespace GrapeCity.Documents.Excel
                     var sheet = wb.Sheets[pair.Key];
                     foreach (var nam in pair.Value)
                     {
-                        if (sheet.CalculationOptions.Workbook.kq(nam.Caption))
+                        if (sheet.CalculationOptions.Workbook.Contains(nam.Caption))
                         {
-                            sheet.CalculationOptions.Workbook.ko(nam.Caption);
+                            sheet.CalculationOptions.Workbook.RemoveByName(nam.Caption);
                             sheet.CalculationOptions.Workbook.Add(nam);
                         }
                         else

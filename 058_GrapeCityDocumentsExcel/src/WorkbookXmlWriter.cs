@@ -70,10 +70,10 @@ namespace GrapeCity.Documents.Excel
         WriteSheets(writer, workbook, ref relId);
 
         // external references
-        if (workbook.@is.Count > 0)
+        if (workbook.ExternalLinks.Count > 0)
         {
           writer.WriteStartElement("externalReferences");
-          foreach (var externalLink in workbook.@is)
+          foreach (var externalLink in workbook.ExternalLinks)
           {
             writer.WriteStartElement("externalReference");
             // External references take the ids right after the sheets, in list order, as in the
@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel
           writer.WriteAttributeString("refMode", "R1C1");
         }
 
-        if (workbook.CalculationEngine.dp)
+        if (workbook.CalculationEngine.IterativeCalculations)
         {
           writer.WriteAttributeString("iterate", "1");
         }
@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel
 
         writer.WriteEndElement();
 
-        WorkbookXmlWriter.WriteCustomWorkbookViews(writer, workbook.vj);
+        WorkbookXmlWriter.WriteCustomWorkbookViews(writer, workbook.CustomViews);
 
         // Pivot and slicer caches continue the same relId sequence after the external references,
         // so this order must stay.
@@ -155,19 +155,19 @@ namespace GrapeCity.Documents.Excel
         foreach (var customView in customViews)
         {
           writer.WriteStartElement("customWorkbookView");
-          writer.WriteAttributeString("name", customView.k);
-          writer.WriteAttributeString("guid", customView.l);
-          if (!customView.n)
+          writer.WriteAttributeString("name", customView.Name);
+          writer.WriteAttributeString("guid", customView.Id);
+          if (!customView.PrintSettings)
             writer.WriteAttributeString("includePrintSettings", "0");
-          if (!customView.m)
+          if (!customView.RowColSettings)
             writer.WriteAttributeString("includeHiddenRowCol", "0");
-          if (customView.p)
+          if (customView.Maximized)
             writer.WriteAttributeString("maximized", "1");
-          writer.WriteAttributeString("xWindow", customView.q.ToString());
-          writer.WriteAttributeString("yWindow", customView.r.ToString());
-          writer.WriteAttributeString("windowWidth", customView.s.ToString());
-          writer.WriteAttributeString("windowHeight", customView.t.ToString());
-          writer.WriteAttributeString("activeSheetId", customView.o.ToString());
+          writer.WriteAttributeString("xWindow", customView.XWindow.ToString());
+          writer.WriteAttributeString("yWindow", customView.YWindow.ToString());
+          writer.WriteAttributeString("windowWidth", customView.WindowWidth.ToString());
+          writer.WriteAttributeString("windowHeight", customView.WindowHeight.ToString());
+          writer.WriteAttributeString("activeSheetId", customView.ActiveSheetId.ToString());
           writer.WriteEndElement();
         }
         writer.WriteEndElement();

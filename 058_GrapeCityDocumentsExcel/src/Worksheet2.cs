@@ -1329,7 +1329,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             }
             else
             {
-                bool? flag = core.ColumnAxis.ax(num, num2);
+                bool? flag = core.ColumnAxis.GetHiddenState(num, num2);
                 if (flag.HasValue && flag.Value)
                 {
                     intervals.AddRegion(item);
@@ -1531,8 +1531,8 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             Start = a.Column,
             Length = a.ColumnCount
         }, true);
-        rowSpans.SymmetricExceptWith(core.ColumnAxis.ao);
-        columnSpans.SymmetricExceptWith((Core as Worksheet3).ColumnAxis2.ao);
+        rowSpans.SymmetricExceptWith(core.ColumnAxis.HiddenRuns);
+        columnSpans.SymmetricExceptWith((Core as Worksheet3).ColumnAxis2.HiddenRuns);
         List<CellRange4> list = new List<CellRange4>();
         int num = 0;
         int num2 = 0;
@@ -1783,8 +1783,8 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             // The password is stored only when it is non-empty. Otherwise the sheet is protected
             // with no password.
-            core.wn.c(a);
-            core.wn.ab = true;
+            core.Protection.c(a);
+            core.Protection.ab = true;
         }
     }
 
@@ -1792,11 +1792,11 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         // With a password set (ab), an empty or wrong password throws. Without one, any value
         // unprotects.
-        if (core.wn.ab && (string.IsNullOrEmpty(a) || !core.wn.b(a)))
+        if (core.Protection.ab && (string.IsNullOrEmpty(a) || !core.Protection.b(a)))
         {
             throw new ArgumentException(ResourceStrings.ExceptionEncryptInvalidPassword2);
         }
-        core.wn.d();
+        core.Protection.d();
     }
 
     public IAutoFilter AutoFilter
@@ -2012,7 +2012,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     public CellReference TryParseReference(string a, TableRegion2 b, string c, string d, out int e, out int f)
     {
-        return core.Workbook.CalculationEngine.ds.dk(a, b, c, d, out e, out f);
+        return core.Workbook.CalculationEngine.Workbook3.dk(a, b, c, d, out e, out f);
     }
 
     public string GetDisplayText(int a, int b)
@@ -2071,7 +2071,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             if (protectionSettings == null)
             {
-                protectionSettings = new SheetProtectionSettings(core.wn);
+                protectionSettings = new SheetProtectionSettings(core.Protection);
             }
             return protectionSettings;
         }
@@ -2081,16 +2081,16 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         get
         {
-            return core.wn.mke;
+            return core.Protection.mke;
         }
         set
         {
-            core.wn.mke = value;
+            core.Protection.mke = value;
             // The second flag (e) follows the protection flag only for worksheets, not for chart
             // sheets.
             if (Type == SheetType.Worksheet)
             {
-                core.wn.e = value;
+                core.Protection.e = value;
             }
         }
     }
@@ -2840,7 +2840,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         // The wrapper stays the same object but now points at the new core. Cached child objects
         // built on the old core are dropped in ResetCachedObjects.
         core.Loader = this;
-        model.CalculationEngine.Workbook.lf();
+        model.CalculationEngine.Workbook.ClearCache();
         model.Worksheets.RemoveAt(index);
         // Only when this sheet is the first sheet, the theme-related render state (sv) of the
         // temporary workbook is taken over.
@@ -2928,7 +2928,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     public void AddBarcodes(GrapeCity.Documents.Excel.Drawing.ImageType a)
     {
         List<CellRange4> list = new List<CellRange4>();
-        foreach (CellRunStore item in Core.CellData.ai)
+        foreach (CellRunStore item in Core.CellData.CopyRangeTiled)
         {
             for (int i = 0; i < item.RunCount; i++)
             {

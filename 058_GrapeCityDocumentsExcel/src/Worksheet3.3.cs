@@ -202,11 +202,11 @@ namespace GrapeCity.Documents.Excel
             // before the next run, or to column 16383 when no run follows. For example, with the
             // next run starting at 9, the bound is 8.
             var _srow = _ms1.End - 1;
-            var _sorg = ColumnAxis2.au(_srow);
+            var _sorg = ColumnAxis2.GetIndexAtOffset(_srow);
 
             for (int var3 = _ov.Start; var3 < _ov.End; var3++)
             {
-                var _override = CellFills.Cells.c(var3, _sorg);
+                var _override = CellFills.Cells.GetValueAt(var3, _sorg);
                 // Cells with an enabled override are left out of both overflow and rotation
                 // collection.
                 if (_override != null && _override.IsEnabled)
@@ -421,11 +421,11 @@ namespace GrapeCity.Documents.Excel
             // The text cell here is the first column of the run. Its overflow reaches back to the
             // end of the previous run.
             var _srow = _ni.Start;
-            var _sorg = ColumnAxis2.au(_srow);
+            var _sorg = ColumnAxis2.GetIndexAtOffset(_srow);
 
             for (int var3 = _ov.Start; var3 < _ov.End; var3++)
             {
-                var _override = CellFills.Cells.c(var3, _sorg);
+                var _override = CellFills.Cells.GetValueAt(var3, _sorg);
                 if (_override != null && _override.IsEnabled)
                     continue;
 
@@ -646,21 +646,21 @@ namespace GrapeCity.Documents.Excel
                 isDraw.SetRegion(item, 10);
             }
 
-            if (!CellStyles.Cells.c.IsEmpty)
+            if (!CellStyles.Cells.GetValueAt.IsEmpty)
             {
-                var _hclp = CellStyles.Cells.c.ToRanges();
+                var _hclp = CellStyles.Cells.GetValueAt.ToRanges();
                 isDraw.SetFromRanges(_hclp, 10);
             }
 
-            if (!CellFills.Cells.c.IsEmpty)
+            if (!CellFills.Cells.GetValueAt.IsEmpty)
             {
-                var _hclp = CellFills.Cells.c.ToRanges();
+                var _hclp = CellFills.Cells.GetValueAt.ToRanges();
                 isDraw.SetFromRanges(_hclp, 10);
             }
 
-            if (!CellLinks.Cells.c.IsEmpty)
+            if (!CellLinks.Cells.GetValueAt.IsEmpty)
             {
-                var _hclp = CellLinks.Cells.c.ToRanges();
+                var _hclp = CellLinks.Cells.GetValueAt.ToRanges();
                 isDraw.SetFromRanges(_hclp, 10);
             }
 
@@ -970,7 +970,7 @@ namespace GrapeCity.Documents.Excel
                 // primary entry and cropping, and the other uses the secondary entry and scaling.
                 if (this.ColumnAxis.IsSummaryRow(_zd))
                 {
-                    if (this.ColumnAxis.bc(_zd))
+                    if (this.ColumnAxis.IsSummaryIndex(_zd))
                     {
                         _zt.IsCropped = true;
                         if (OutlineColumn.PrimaryEntry != null && OutlineColumn.PrimaryEntry.Item1 is byte[])

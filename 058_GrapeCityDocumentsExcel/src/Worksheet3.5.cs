@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel
             // The calculator is created on first use. Every setter that goes through it repeats
             // this check.
             if (this.calculator == null)
-                this.calculator = this.Workbook2.iv.air(this);
+                this.calculator = this.Workbook2.RenderContext.air(this);
             var st = new CellFormat3();
             st.QuotePrefix = quotePrefix;
             // Only the QuotePrefix flag is set, so the cell keeps its font, fill, borders and
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Excel
         public void SetQuotePrefixRanges(IEnumerable<CellRange4> ranges, bool quotePrefix)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.iv.air(this);
+                this.calculator = this.Workbook2.RenderContext.air(this);
             var st = new CellFormat3();
             st.QuotePrefix = quotePrefix;
             st.AppliedFlags = StyleParts.QuotePrefix;
@@ -87,14 +87,14 @@ namespace GrapeCity.Documents.Excel
         public void SetFormula(int rowIndex, int colIndex, string value)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.iv.air(this);
+                this.calculator = this.Workbook2.RenderContext.air(this);
             this.calculator.SetRangeLabel(rowIndex, colIndex, value);
         }
 
         public void SetCellValue(int row, int column, CellBorders style)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.iv.air(this);
+                this.calculator = this.Workbook2.RenderContext.air(this);
             this.calculator.SetCellValueAt(row, column, style);
         }
 
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel
             // cell-data state.
             this.CellData.ResetBook();
             if (this.calculator == null)
-                this.calculator = this.Workbook2.iv.air(this);
+                this.calculator = this.Workbook2.RenderContext.air(this);
             this.calculator.SetCellFormatWithFlags(row, column, style, sharedStyle, false);
             // A cell holding rich text keeps a font per run. Setting the cell font alone would
             // leave those runs unchanged, so each run receives the same font.
@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Excel
         public void SetValueWithContext(int row, int column, CellBorders style, bool sharedStyle = true)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.iv.air(this);
+                this.calculator = this.Workbook2.RenderContext.air(this);
             this.calculator.SetCellValueWithFlags(row, column, style, sharedStyle, this.Workbook2.tk);
         }
 
@@ -527,7 +527,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // With isRow set, only the row span of each range is checked. The column span
                     // is ignored, and the reverse holds for columns.
-                    if (this.ColumnAxis.ar(item.Row, item.RowCount) == true)
+                    if (this.ColumnAxis.GetCustomState(item.Row, item.RowCount) == true)
                         continue;
                     else
                     {
@@ -537,7 +537,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else
                 {
-                    if (this.ColumnAxis2.ar(item.Column, item.ColumnCount) == true)
+                    if (this.ColumnAxis2.GetCustomState(item.Column, item.ColumnCount) == true)
                         continue;
                     else
                     {
@@ -559,11 +559,11 @@ namespace GrapeCity.Documents.Excel
             {
                 if (isRow)
                 {
-                    this.ColumnAxis.fu(item.Row, item.RowCount);
+                    this.ColumnAxis.RemoveSizeAndWrap(item.Row, item.RowCount);
                 }
                 else
                 {
-                    this.ColumnAxis2.fu(item.Column, item.ColumnCount);
+                    this.ColumnAxis2.RemoveSizeAndWrap(item.Column, item.ColumnCount);
                 }
             }
         }
@@ -591,7 +591,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void UpdateRangeParts(IEnumerable<CellRange4> ranges, WorksheetUpdateParts clearOptions = WorksheetUpdateParts.All, bool suspendNotification = true)
         {
-            using (var disp = this.Workbook2.dd.ii(true, true))
+            using (var disp = this.Workbook2.CalculationEngine.CreateCalcScope(true, true))
             {
                 // Data tables are notified before any content is removed, so they still see the
                 // old cells.
@@ -738,8 +738,8 @@ namespace GrapeCity.Documents.Excel
         {
             this.CellData.ClearAll();
 
-            this.ColumnAxis2.bu();
-            this.ColumnAxis.bu();
+            this.ColumnAxis2.Invalidate();
+            this.ColumnAxis.Invalidate();
 
             if (null != this.calculator)
             {
@@ -977,7 +977,7 @@ namespace GrapeCity.Documents.Excel
 
         RangeSet IFormulaContext.GetSheetInfo()
         {
-            return this.ColumnAxis.ao;
+            return this.ColumnAxis.HiddenRuns;
         }
 
         IntPair IFormulaContext.ActiveCell
@@ -1189,16 +1189,16 @@ namespace GrapeCity.Documents.Excel
             if (usedRange.HasValue)
             {
                 var u = usedRange.Value;
-                u.IntersectWith(this.CellStyles.Cells.c.n);
+                u.IntersectWith(this.CellStyles.Cells.GetValueAt.n);
                 var u2 = usedRange.Value;
-                u2.IntersectWith(this.CellFills.Cells.c.n);
+                u2.IntersectWith(this.CellFills.Cells.GetValueAt.n);
                 ur3.ExpandToInclude(u);
                 ur3.ExpandToInclude(u2);
             }
             else
             {
-                ur3.ExpandToInclude(this.CellStyles.Cells.c.n);
-                ur3.ExpandToInclude(this.CellFills.Cells.c.n);
+                ur3.ExpandToInclude(this.CellStyles.Cells.GetValueAt.n);
+                ur3.ExpandToInclude(this.CellFills.Cells.GetValueAt.n);
             }
             // An empty combined extent leaves the bounds unchanged.
             if (!ur3.IsEmpty)
