@@ -148,6 +148,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		public string ToggleItem
 			=> rowDefinition.Visibility.IfNotNull(v => v.ToggleItem);
 
+		/// <summary>
+		/// True when the row's Hidden is an expression that is not constant (the rule ItemComponent2 applies to items).
+		/// </summary>
+		public bool HasDynamicVisibility
+			=> rowDefinition.Visibility?.Hidden != null && !rowDefinition.Visibility.Hidden.IsConstant;
+
 		private readonly TableRow rowDefinition;
 		private readonly RowRenderState renderState;
 
