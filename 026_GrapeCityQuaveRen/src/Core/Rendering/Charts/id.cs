@@ -579,13 +579,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		public ImageSource BackgroundImageSource
+		public Extensibility.Rendering.Components.ImageSource BackgroundImageSource
 		{
 			get
 			{
 				// Read from the style definition directly, not through the scope, so this value is
 				// the same for every scope.
-				return this.program.Style.BackgroundImage.Source;
+				return (Extensibility.Rendering.Components.ImageSource)this.program.Style.BackgroundImage.Source;
 			}
 		}
 

@@ -30,7 +30,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// <summary>
         /// Gets the columns.
         /// </summary>
-        ITableColumnCollection Columns { get; }
+        IItemCollection<ITableColumn> Columns { get; }
 
         /// <summary>
         /// Gets the output for the detail data element.

@@ -8,8 +8,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
     public interface ITableColumn : IToggleReceiver
     {
         /// <summary>
-        /// Gets or sets the column width.
+        /// Gets the column width.
         /// </summary>
-        GrapeCity.QuaveRen.PageReportModel.Length Width { get; set; }
+        GrapeCity.QuaveRen.PageReportModel.Length Width { get; }
     }
 }
