@@ -33,6 +33,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
 			return null;
 		}
 
+		IRenderComponent IRenderComponent.Parent { get; set; }
+
 		public string Name { get { return string.Empty; } }
 
 		public string DataElementName { get { return string.Empty; } }

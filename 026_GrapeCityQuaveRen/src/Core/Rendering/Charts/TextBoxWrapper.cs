@@ -45,6 +45,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		public IEnumerable<IRenderComponent> RenderComponents => _original.RenderComponents;
 
+		/// <summary>
+		/// A renderer of the asked kind, from the original's services (null when they serve none).
+		/// </summary>
+		public object GetRenderer(Type rendererType) => GetService(rendererType);
+
+		IRenderComponent IRenderComponent.Parent { get; set; }
+
 		public string Label => _original.Label;
 
 		public string DataElementName => _original.DataElementName;
