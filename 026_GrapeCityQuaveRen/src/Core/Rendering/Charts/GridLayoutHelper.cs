@@ -119,7 +119,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             FillColumnData<T>(columns, 0, 0, data, rtl);
             // Widths are reversed for right-to-left so that they line up with the mirrored
             // columns.
-            var widths2 = !rtl ? (IEnumerable<int>)widths : widths.Reverse();
+            var widths2 = !rtl ? (IEnumerable<int>)widths : Enumerable.Reverse(widths);
             var zipped = columns.ZipEx(widths2, (x, y) => new CanvasLayoutExtensions.Stripe<T>(x, y));
             return zipped.ToLazyList();
         }

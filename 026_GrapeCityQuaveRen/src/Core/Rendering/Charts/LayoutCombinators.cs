@@ -546,9 +546,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// Always breaks before the layout, whatever the space. The layout is then laid out on the
 		/// next page.
 		/// </summary>
-		public static PageRemainder<TI> PageBreakBefore<TI>(PageRemainder<TI> layout) => new PageRemainder<TI>(_ => ResultFactory.PageBreak(layout));
+		public static PageRemainder<TI> PageBreakBefore<TI>(this PageRemainder<TI> layout) => new PageRemainder<TI>(_ => ResultFactory.PageBreak(layout));
 
-		public static PageRemainder<TI> PageBreakAfter<TI>(PageRemainder<TI> layout) =>
+		public static PageRemainder<TI> PageBreakAfter<TI>(this PageRemainder<TI> layout) =>
 			new PageRemainder<TI>(size =>
 			{
 				var result = layout (size);
@@ -1098,7 +1098,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		#region SuppressPageBreaks
 
-		public static PageRemainder<T> SuppressPageBreaks<T> (PageRemainder<T> layout, bool suppressLeading = false)
+		public static PageRemainder<T> SuppressPageBreaks<T> (this PageRemainder<T> layout, bool suppressLeading = false)
 		{
 			if (layout == null) throw new ArgumentNullException(nameof(layout));
 			return
@@ -1120,7 +1120,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		#region TakeAtLeast
 
-		public static PageRemainder<TR> TakeAtLeast<TI, TR>(PageRemainder<TI> layout, int size, Func<int?, TI, TR> updateResult)
+		public static PageRemainder<TR> TakeAtLeast<TI, TR>(this PageRemainder<TI> layout, int size, Func<int?, TI, TR> updateResult)
 		{
 			if (layout == null) throw new ArgumentNullException(nameof(layout));
 			return new PageRemainder<TR>(space =>
