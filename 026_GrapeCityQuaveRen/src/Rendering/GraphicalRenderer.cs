@@ -22,6 +22,9 @@ using GrapeCity.QuaveRen.Rendering.Text;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using DVChart = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV.IChart;
 using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
+using ImageSizing = GrapeCity.QuaveRen.Extensibility.Definition.Components.ImageSizing;
+using ISortingController = GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity.ISortingController;
+using SortState = GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity.SortState;
 
 namespace GrapeCity.QuaveRen.Rendering
 {
@@ -318,7 +321,7 @@ namespace GrapeCity.QuaveRen.Rendering
 
             var device = context.TargetDevice[Features.TargetDevice];
             var target = (TargetDeviceKind) device.Descriptor;
-            if (!LayersUtils.IsVisible(area.ReportItem.TargetDevice, target))
+            if (!LayersUtils.IsVisible((Extensibility.Rendering.Components.TargetDeviceKind)area.ReportItem.TargetDevice, (Extensibility.Rendering.Components.TargetDeviceKind)target))
             {
                 // this is item for another device
                 Trace.TraceInformation("Report item {0} is not visible on target device {1}",
@@ -934,7 +937,7 @@ namespace GrapeCity.QuaveRen.Rendering
                 // PreRender that returned true gets a matching PostRender.
                 if (area.ReportItem != null)
                 {
-                    if (!LayersUtils.IsVisible(area.ReportItem.TargetDevice, target))
+                    if (!LayersUtils.IsVisible((Extensibility.Rendering.Components.TargetDeviceKind)area.ReportItem.TargetDevice, (Extensibility.Rendering.Components.TargetDeviceKind)target))
                     {
                         return;
                     }

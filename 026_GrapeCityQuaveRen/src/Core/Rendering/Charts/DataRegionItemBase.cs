@@ -24,7 +24,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// </summary>
         private GrapeCity.QuaveRen.PageReportModel.DataRegion RegionDefinition => (GrapeCity.QuaveRen.PageReportModel.DataRegion) this.ReportItemDefinition;
         public string DataSetName => this.RegionDefinition.DataSetName;
-        public string NoRowsMessage => this.RegionProgram.NoRows(this.DataScope);
+        public string NoRowsMessage => this.RegionProgram.NoRows.Invoke(this.DataScope);
         /// <summary>
         /// Only a DataRegionScope carries the no-rows state. Any other or null scope reports false.
         /// </summary>
@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public bool PageBreakAtStart => this.RegionDefinition.PageBreakAtStart;
         public bool PageBreakAtEnd => this.RegionDefinition.PageBreakAtEnd;
         public virtual bool NewSection => this.RegionDefinition.NewSection;
-        public string PageName => this.RegionProgram.PageName(this.DataScope);
+        public string PageName => this.RegionProgram.PageName.Invoke(this.DataScope);
         public GrapeCity.QuaveRen.PageReportModel.Length FixedWidth => this.RegionDefinition.FixedWidth;
         public GrapeCity.QuaveRen.PageReportModel.Length FixedHeight => this.RegionDefinition.FixedHeight;
     }

@@ -11,6 +11,8 @@ using TargetDeviceKind = GrapeCity.QuaveRen.PageReportModel.TargetDeviceKind;
 using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
+	// The data engine's IfNotNull (a selector that returns a value) before GrapeCity.QuaveRen's Action overload.
+	using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 	/// <summary>
 	/// Stands in for a real item with zero size, empty text and no data output, while style,
 	/// visibility, shape and services come from the wrapped item.
