@@ -3,7 +3,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
     /// <summary>
     /// Represents a CheckBox Item to be rendered in the output document.
     /// </summary>
-    internal sealed class CheckBox : GrapeCity.QuaveRen.Core.Rendering.Charts.ReportItemBase<GrapeCity.QuaveRen.PageReportModel.CheckBox, GrapeCity.QuaveRen.Core.Rendering.Charts.CheckBoxComponent>, GrapeCity.QuaveRen.Extensibility.Rendering.Components.ICheckBox
+    internal sealed class CheckBox : GrapeCity.QuaveRen.Core.Rendering.Charts.ReportItemBase<GrapeCity.QuaveRen.PageReportModel.CheckBox, GrapeCity.QuaveRen.ReportsCore.Rendering.Components.CheckBoxProgram>, GrapeCity.QuaveRen.Extensibility.Rendering.Components.ICheckBox
     {
         private string _contentValue;
         /// <summary>
@@ -11,7 +11,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
         /// </summary>
         /// <param name="program">Program for the report item.</param>
         /// <param name="dataScope">Data scope of the item.</param>
-        public CheckBox(GrapeCity.QuaveRen.Core.Rendering.Charts.CheckBoxComponent program, IDataScopeInternal dataScope) : base(program, dataScope)
+        public CheckBox(GrapeCity.QuaveRen.ReportsCore.Rendering.Components.CheckBoxProgram program, IDataScopeInternal dataScope) : base(program, dataScope)
         {
         }
 
@@ -49,7 +49,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
         /// <summary>
         /// Gets the value that indicates whether to show the check mark.
         /// </summary>
-        public bool Checked => Program.Checked(DataScope);
+        public bool Checked => Program.Checked.Invoke(DataScope);
 
         /// <summary>
         /// Gets the alignment of the check box element in its parent object.
@@ -59,7 +59,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
         /// <summary>
         /// Gets the label of the check box.
         /// </summary>
-        public object Value => Program.Value(DataScope);
+        public object Value => Program.Value.Invoke(DataScope);
 
         private bool NeedsEvaluation => Program.AlwaysEvaluate;
 

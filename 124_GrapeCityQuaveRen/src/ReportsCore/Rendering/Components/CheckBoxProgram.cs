@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
+using CheckBox = GrapeCity.QuaveRen.PageReportModel.CheckBox;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 {
