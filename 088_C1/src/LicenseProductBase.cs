@@ -25,7 +25,7 @@ internal class LicenseProductBase : LicensedProduct
     {
       if (this.productCodes == null)
       {
-        foreach (C1ProductInfoAttribute3 productInfo in C1ProductInfoAttribute3.GetProductInfoAttributes())
+        foreach (C1ProductInfoAttribute productInfo in C1ProductInfoAttribute.GetProductInfoAttributes())
           this.productCodes = this.productCodes + productInfo.ProductCode + ",";
         if (this.productCodes == null)
           this.productCodes = this.DefaultProductCode;
