@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Collections.Generic;
-using GrapeCity.Win.Commons.Design;
 
 namespace GrapeCity.Win.Spread.InputMan.CellType.Design
 {
