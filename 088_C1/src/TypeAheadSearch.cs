@@ -7,7 +7,7 @@ internal class TypeAheadSearch : IDisposable
 	#region Fields
 
 	private readonly Timer _timer;
-	private readonly ComboBoxEditor _owner;
+	private readonly C1ComboBox _owner;
 	private string _searchKey;
 
 	#endregion
@@ -16,8 +16,8 @@ internal class TypeAheadSearch : IDisposable
 	/// <summary>
 	/// Creates a new instance of <see cref="TypeAheadSearch"/>.
 	/// </summary>
-	/// <param name="owner"><see cref="ComboBoxEditor"/> that will use an instance of <see cref="TypeAheadSearch"/>.</param>
-	public TypeAheadSearch(ComboBoxEditor owner)
+	/// <param name="owner"><see cref="C1ComboBox"/> that will use an instance of <see cref="TypeAheadSearch"/>.</param>
+	public TypeAheadSearch(C1ComboBox owner)
 	{
 		_owner = owner;
 		// Keys typed within 300 ms of each other extend the same search text.
@@ -80,7 +80,7 @@ internal class TypeAheadSearch : IDisposable
 		}
 
 		_timer.Start();
-		return _owner._comboBox?.FindIndex(_searchKey);
+		return _owner.ComboBoxDropDownForm?.FindItemByText(_searchKey);
 	}
 
 	#endregion

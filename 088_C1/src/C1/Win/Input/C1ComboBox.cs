@@ -45,7 +45,7 @@ namespace C1.Win.Input
     private int _maxDropDownItems;
     private AutoCompleteStringCollection _autoCompleteCustomItems;
     private readonly AutoSuggestController _findHelper;
-    private readonly ItemKeySearch _keySearch;
+    private readonly TypeAheadSearch _keySearch;
     private string _itemDisplayMember = string.Empty;
     private string _itemValueMember = string.Empty;
     private int _defaultSelectedIndex = -1;
@@ -72,7 +72,7 @@ namespace C1.Win.Input
       ApplyStyle();
       _findHelper = new AutoSuggestController(this);
 
-      _keySearch = new ItemKeySearch(this);
+      _keySearch = new TypeAheadSearch(this);
     }
 
     /// <summary>
@@ -1237,7 +1237,7 @@ namespace C1.Win.Input
 
     private bool FindItem(Keys key)
     {
-      var item = this._keySearch.FindByKey(key);
+      var item = this._keySearch.FindItem(key);
       if (item != null)
       {
         SelectedItem = item;
