@@ -909,7 +909,7 @@ namespace GrapeCity.Documents.Excel
             notice.Styles["color"] = "#FF0000";
             notice.Styles["font-size"] = "10pt";
             notice.Styles["font-family"] = "Arial";
-            notice.Text = wj.a(ask.a(ResourceStrings.WatermarkNoLicense2));
+            notice.Text = wj.a(ResourceFormatter.Format(ResourceStrings.WatermarkNoLicense2));
             body.Children.Add(notice);
           }
         }
@@ -1767,11 +1767,11 @@ namespace GrapeCity.Documents.Excel
       }
       else if (scope == RangeScope.Row)
       {
-        tagObject = this._sheet.Pivots.Rows.c(rowIndex, 0);
+        tagObject = this._sheet.Pivots.Rows.GetValueAt(rowIndex, 0);
       }
       else if (scope == RangeScope.Column)
       {
-        tagObject = this._sheet.Pivots.Columns.c(0, columnIndex);
+        tagObject = this._sheet.Pivots.Columns.GetValueAt(0, columnIndex);
       }
 
       if (tagObject != null)
@@ -2065,10 +2065,10 @@ namespace GrapeCity.Documents.Excel
         {
           var child = drawing.f[i];
           var textElement = child as ViewModel.TextElement;
-          if (textElement != null && !string.IsNullOrEmpty(textElement.w))
+          if (textElement != null && !string.IsNullOrEmpty(textElement.Text))
           {
             var span = new HtmlFont();
-            span.Text = wj.a(textElement.w);
+            span.Text = wj.a(textElement.Text);
 
             (node as HtmlElement).Children.Add(span);
           }
@@ -2957,7 +2957,7 @@ namespace GrapeCity.Documents.Excel
         styles[HtmlNode.TextDecorationProp] = HtmlNode.NoneValue;
       }
 
-      var color = this.FormatColor(this._sheet.Workbook2.aa(font.Color));
+      var color = this.FormatColor(this._sheet.Workbook2.GetColor(font.Color));
 
       if (!string.IsNullOrEmpty(color))
       {
@@ -3100,7 +3100,7 @@ namespace GrapeCity.Documents.Excel
         return string.Empty;
       }
 
-      return this.FormatColor(workbook.aa(((PatternFillStyle)fill).Background));
+      return this.FormatColor(workbook.GetColor(((PatternFillStyle)fill).Background));
     }
 
     private string FormatGradientFill(WorkbookDocument workbook, StyleBase fill)
@@ -3123,7 +3123,7 @@ namespace GrapeCity.Documents.Excel
       for (int i = 0, n = stops.Count; i < n; i++)
       {
         var stop = stops[i];
-        s.Append(this.FormatColor(workbook.aa(stop.Color)));
+        s.Append(this.FormatColor(workbook.GetColor(stop.Color)));
         s.Append(space);
         s.Append(stop.Position.ToString("p"));
 

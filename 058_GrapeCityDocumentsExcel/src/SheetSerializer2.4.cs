@@ -363,8 +363,8 @@ namespace GrapeCity.Documents.Excel
 			for (int i = 0; i < j; i++)
 			{
 				var wi = styles.GetValue(0, i);
-				var wj = sheet.Pivots.Columns.c(0, i);
-				var wk = sheet.Sparklines.Columns.c(0, i);
+				var wj = sheet.Pivots.Columns.GetValueAt(0, i);
+				var wk = sheet.Sparklines.Columns.GetValueAt(0, i);
 				// Separated hidden style names are treated as no style, so such a column is
 				// written only if it has a pivot tag or alt text.
 				if ((!string.IsNullOrEmpty(wi) && !WorkbookJsonSerializer.IsSeparatedHiddenName(wi)) || wj != null || wk != null)
@@ -459,8 +459,8 @@ namespace GrapeCity.Documents.Excel
 			for (var i = 0; i < m; i++)
 			{
 				var wi = styles.GetValue(i, 0);
-				var wj = sheet.Pivots.Rows.c(i, 0);
-				var wk = sheet.Sparklines.Rows.c(i, 0);
+				var wj = sheet.Pivots.Rows.GetValueAt(i, 0);
+				var wk = sheet.Sparklines.Rows.GetValueAt(i, 0);
 				if ((!string.IsNullOrEmpty(wi) && !WorkbookJsonSerializer.IsSeparatedHiddenName(wi)) || wj != null || wk != null)
 				{
 					for (var k = n; k < i; k++)
@@ -587,31 +587,31 @@ namespace GrapeCity.Documents.Excel
 			}
 			// Existing segments are saved and re-added after the default is changed, so explicit
 			// sizes survive the new default.
-			var pr = sheet.ColumnAxis.@as.Clone();
-			sheet.ColumnAxis.@as.Clear();
+			var pr = sheet.ColumnAxis.RawSizeRuns.Clone();
+			sheet.ColumnAxis.RawSizeRuns.Clear();
 			sheet.ColumnSize = defaultWidth;
 			foreach (var dd in pr)
 			{
-				sheet.ColumnAxis.@as.AddSegment(dd, true);
+				sheet.ColumnAxis.RawSizeRuns.AddSegment(dd, true);
 			}
 
 			// A non-positive default height is stored as -1, leaving the row default unset.
 			if (defaultHeight <= 0)
-				sheet.ColumnAxis2.ap.DefaultValue = -1d;
+				sheet.ColumnAxis2.SizeRuns.DefaultValue = -1d;
 			else
 			{
-				var pc = sheet.ColumnAxis2.ap.Clone();
-				sheet.ColumnAxis2.ap.Clear();
+				var pc = sheet.ColumnAxis2.SizeRuns.Clone();
+				sheet.ColumnAxis2.SizeRuns.Clear();
 				sheet.DefaultColumnWidth2 = defaultHeight;
 				foreach (var dd in pc)
 				{
-					sheet.ColumnAxis2.ap.AddSegment(dd, true);
+					sheet.ColumnAxis2.SizeRuns.AddSegment(dd, true);
 				}
 			}
 
 			TableSerializer.ApplyDefinedNames(sheet, tableNameDic);
 
-			sheet.CalculationOptions.Workbook.ld(sheet.Name);
+			sheet.CalculationOptions.Workbook.ApplySheetName(sheet.Name);
 		}
 
 		/// <summary>
@@ -791,13 +791,13 @@ namespace GrapeCity.Documents.Excel
 							break;
 						case "isProtected":
 							jreader.Read();
-							sheet.wn.mke = Convert.ToBoolean(jreader.Value);
-							sheet.wn.e = sheet.wn.mke;
+							sheet.Protection.PasswordHashed = Convert.ToBoolean(jreader.Value);
+							sheet.Protection.AllowSelectLockedCells = sheet.Protection.PasswordHashed;
 							break;
 						case "protectionOption":
 						case "protectionOptions":
 							jreader.Read();
-							ProtectionSerializer.d(sheet.wn, jreader);
+							ProtectionSerializer.d(sheet.Protection, jreader);
 							break;
 						case "addition":
 							jreader.Read();

@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel
 				num = tableDataSource.GetRowCount();
 				if (this.autoFit && num > 0)
 				{
-					this.Bindings.Columns.c.Clear();
+					this.Bindings.Columns.GetValueAt.Clear();
 					for (int i = 0; i < tableDataSource.GetColumnCount(); i++)
 					{
 						this.SetHeaderCell(tableDataSource.GetColumnName(i), i);
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel
 					num = list.Count;
 					if (this.autoFit && num > 0)
 					{
-						this.Bindings.Columns.c.Clear();
+						this.Bindings.Columns.GetValueAt.Clear();
 						object obj = list[0];
 						IReadOnlyCollection<string> readOnlyCollection = null;
 						if (obj is IColumnNameProvider)
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				if (AutoGenerateColumns && num > 0)
 				{
-					this.Bindings.Columns.c.Clear();
+					this.Bindings.Columns.GetValueAt.Clear();
 					for (int j = 0; j < array.Length; j++)
 					{
 						this.SetHeaderCell(array[j], j);
@@ -131,12 +131,12 @@ namespace GrapeCity.Documents.Excel
 			}
 			// Each bound column run stores its source column name in the Format of the settings at
 			// row 0, as written by SetHeaderCell.
-			RunList<int> c = this.Bindings.Columns.c;
+			RunList<int> c = this.Bindings.Columns.GetValueAt;
 			for (int k = 0; k < num; k++)
 			{
 				foreach (TypedTextSpan<int> item3 in c)
 				{
-					TextStyleSettings settings = this.Bindings.Columns.c(0, item3.Start);
+					TextStyleSettings settings = this.Bindings.Columns.GetValueAt(0, item3.Start);
 					if (settings != null)
 					{
 						string columnName = settings.Format;
@@ -188,7 +188,7 @@ namespace GrapeCity.Documents.Excel
 
 		private void SetHeaderCell(string a, int b)
 		{
-			TextStyleSettings settings = this.Bindings.Columns.c(0, b);
+			TextStyleSettings settings = this.Bindings.Columns.GetValueAt(0, b);
 			if (settings == null)
 			{
 				settings = new TextStyleSettings();
@@ -743,16 +743,16 @@ namespace GrapeCity.Documents.Excel
 				{
 					num3 = levels.ValueAt(num);
 				}
-				double size = this.ColumnAxis2.ag(num, out bool hidden, true);
-				bool a2 = this.ColumnAxis2.ao.b(num);
+				double size = this.ColumnAxis2.GetSize(num, out bool hidden, true);
+				bool a2 = this.ColumnAxis2.HiddenRuns.b(num);
 				// A zero-width column counts as collapsed even if its collapsed flag is clear.
 				if (!a2 && size == 0.0)
 				{
 					a2 = true;
 				}
-				bool a3 = this.ColumnAxis2.az.b(num);
-				int num4 = this.ColumnAxis2.at.ValueAt(num);
-				bool flag = this.ColumnAxis2.au.Contains(num);
+				bool a3 = this.ColumnAxis2.FontRuns.b(num);
+				int num4 = this.ColumnAxis2.GroupLevels.ValueAt(num);
+				bool flag = this.ColumnAxis2.SummaryIndexSet.Contains(num);
 				if (hidden && a2)
 				{
 					size = 0.0;
@@ -787,12 +787,12 @@ namespace GrapeCity.Documents.Excel
 
 		public RangeMap<int> GetRowIndexes()
 		{
-			return this.ColumnAxis.at;
+			return this.ColumnAxis.GroupLevels;
 		}
 
 		public RangeMap<int> GetColumnIndexes()
 		{
-			return this.ColumnAxis2.at;
+			return this.ColumnAxis2.GroupLevels;
 		}
 
 		public object Calculate(object value, int row, int col, bool fitCol = false)

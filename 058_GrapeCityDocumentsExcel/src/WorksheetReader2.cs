@@ -1450,45 +1450,45 @@ namespace GrapeCity.Documents.Excel
 			// attributes, so explicit attributes override them.
 			if (!sheet.IsChartSheet)
 			{
-				sheet.wn.f = true;
-				sheet.wn.g = true;
+				sheet.Protection.AllowSelectUnlockedCells = true;
+				sheet.Protection.AllowFormatCells = true;
 			}
 			else
 			{
-				sheet.wn.mke = true;
+				sheet.Protection.PasswordHashed = true;
 			}
 			while (reader.ReadAttribute())
 			{
 				switch (reader.AttributeName())
 				{
 					case "algorithmName":
-						sheet.wn.ac = reader.AttributeValue();
+						sheet.Protection.HashAlgorithm = reader.AttributeValue();
 						break;
 					case "formatColumns":
 						// Most attributes here are stored negated: an attribute value of 1 is
 						// stored as false.
-						sheet.wn.i = !reader.AttributeAsBool();
+						sheet.Protection.AllowFormatRows = !reader.AttributeAsBool();
 						break;
 					case "insertColumns":
-						sheet.wn.k = !reader.AttributeAsBool();
+						sheet.Protection.AllowInsertRows = !reader.AttributeAsBool();
 						break;
 					case "deleteColumns":
-						sheet.wn.n = !reader.AttributeAsBool();
+						sheet.Protection.AllowDeleteRows = !reader.AttributeAsBool();
 						break;
 					case "hashValue":
-						sheet.wn.z = reader.AttributeValue();
+						sheet.Protection.PasswordHash = reader.AttributeValue();
 						// Either a hash or a legacy password marks the sheet as having a password.
-						sheet.wn.ab = true;
+						sheet.Protection.UsePasswordHash = true;
 						break;
 					case "saltValue":
-						sheet.wn.aa = reader.AttributeValue();
+						sheet.Protection.Salt = reader.AttributeValue();
 						break;
 					case "spinCount":
 						// A spinCount that cannot be parsed is logged and skipped, and the
 						// remaining attributes are still read.
 						try
 						{
-							sheet.wn.y = reader.ParseIntValue();
+							sheet.Protection.Iterations = reader.ParseIntValue();
 						}
 						catch
 						{
@@ -1496,49 +1496,49 @@ namespace GrapeCity.Documents.Excel
 						}
 						break;
 					case "scenarios":
-						sheet.wn.g = !reader.AttributeAsBool();
+						sheet.Protection.AllowFormatCells = !reader.AttributeAsBool();
 						break;
 					case "formatCells":
-						sheet.wn.h = !reader.AttributeAsBool();
+						sheet.Protection.AllowFormatColumns = !reader.AttributeAsBool();
 						break;
 					case "pivotTables":
-						sheet.wn.s = !reader.AttributeAsBool();
+						sheet.Protection.AllowEditObjects = !reader.AttributeAsBool();
 						break;
 					case "formatRows":
-						sheet.wn.j = !reader.AttributeAsBool();
+						sheet.Protection.AllowInsertColumns = !reader.AttributeAsBool();
 						break;
 					case "insertRows":
-						sheet.wn.l = !reader.AttributeAsBool();
+						sheet.Protection.AllowInsertHyperlinks = !reader.AttributeAsBool();
 						break;
 					case "deleteRows":
-						sheet.wn.o = !reader.AttributeAsBool();
+						sheet.Protection.AllowSort = !reader.AttributeAsBool();
 						break;
 					case "autoFilter":
-						sheet.wn.r = !reader.AttributeAsBool();
+						sheet.Protection.AllowPivotTables = !reader.AttributeAsBool();
 						break;
 					case "password":
-						sheet.wn.mkd = reader.AttributeValue();
-						sheet.wn.ab = true;
+						sheet.Protection.Password = reader.AttributeValue();
+						sheet.Protection.UsePasswordHash = true;
 						break;
 					case "sheet":
-						sheet.wn.e = reader.AttributeAsBool();
+						sheet.Protection.AllowSelectLockedCells = reader.AttributeAsBool();
 						// The sheet attribute also overwrites the default set above.
-						sheet.wn.mke = sheet.wn.e;
+						sheet.Protection.PasswordHashed = sheet.Protection.AllowSelectLockedCells;
 						break;
 					case "objects":
-						sheet.wn.f = !reader.AttributeAsBool();
+						sheet.Protection.AllowSelectUnlockedCells = !reader.AttributeAsBool();
 						break;
 					case "insertHyperlinks":
-						sheet.wn.m = !reader.AttributeAsBool();
+						sheet.Protection.AllowDeleteColumns = !reader.AttributeAsBool();
 						break;
 					case "selectLockedCells":
-						sheet.wn.p = !reader.AttributeAsBool();
+						sheet.Protection.LockCells = !reader.AttributeAsBool();
 						break;
 					case "sort":
-						sheet.wn.q = !reader.AttributeAsBool();
+						sheet.Protection.AllowFilter = !reader.AttributeAsBool();
 						break;
 					case "selectUnlockedCells":
-						sheet.wn.t = !reader.AttributeAsBool();
+						sheet.Protection.LockWindows = !reader.AttributeAsBool();
 						break;
 				}
 			}
@@ -2144,7 +2144,7 @@ namespace GrapeCity.Documents.Excel
 				// A zero or missing width also marks the columns hidden.
 				if (hidden || width == 0.0)
 				{
-					RangeSet hiddenColumns = sheet.ColumnAxis2.ao;
+					RangeSet hiddenColumns = sheet.ColumnAxis2.HiddenRuns;
 					if (hiddenColumns.Count == 0 || hiddenColumns[hiddenColumns.Count - 1].End < first)
 					{
 						hiddenColumns.Add(first, count, true);
@@ -2156,7 +2156,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				if (outlineLevel > 0)
 				{
-					RangeMap<int> levels = sheet.ColumnAxis2.at;
+					RangeMap<int> levels = sheet.ColumnAxis2.GroupLevels;
 					if (levels.Count == 0 || levels[levels.Count - 1].iee < first)
 					{
 						levels.AddRange(first, count, outlineLevel, true);
@@ -2174,7 +2174,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					for (int column = first; column <= last; column++)
 					{
-						sheet.ColumnAxis2.au.Add(column);
+						sheet.ColumnAxis2.SummaryIndexSet.Add(column);
 					}
 				}
 				if (style > 0 && options.HasStyle)
@@ -2183,17 +2183,17 @@ namespace GrapeCity.Documents.Excel
 				}
 			}
 			// With no outline levels, collapsed flags are meaningless and are cleared.
-			if (sheet.ColumnAxis2.at.Count == 0)
+			if (sheet.ColumnAxis2.GroupLevels.Count == 0)
 			{
-				sheet.ColumnAxis2.au.Clear();
+				sheet.ColumnAxis2.SummaryIndexSet.Clear();
 				return;
 			}
-			RangeMap<int> outline = sheet.ColumnAxis2.at;
+			RangeMap<int> outline = sheet.ColumnAxis2.GroupLevels;
 			int startColumn = outline[0].ied;
 			int endColumn = outline[outline.Count - 1].iee + 1;
 			// Collapsed columns outside the outline span are dropped, except one column just past
 			// its end. For example, levels on 2..5 keep collapsed columns 2..6.
-			sheet.ColumnAxis2.au.RemoveWhere(column => column < startColumn || column > endColumn);
+			sheet.ColumnAxis2.SummaryIndexSet.RemoveWhere(column => column < startColumn || column > endColumn);
 		}
 
 		private static void ReadMergeCells(Worksheet3 sheet, XmlChunkReader reader)
@@ -2389,15 +2389,15 @@ namespace GrapeCity.Documents.Excel
 				// Only an explicit ht="0" hides a row through its height; the -1 default does not.
 				if (hidden || height == 0.0)
 				{
-					sheet.ColumnAxis.ao.Add(row, 1, true);
+					sheet.ColumnAxis.HiddenRuns.Add(row, 1, true);
 				}
 				if (outlineLevel > 0)
 				{
-					sheet.ColumnAxis.at.SetPoint(row, outlineLevel, true);
+					sheet.ColumnAxis.GroupLevels.SetPoint(row, outlineLevel, true);
 				}
 				if (collapsed)
 				{
-					sheet.ColumnAxis.au.Add(row);
+					sheet.ColumnAxis.SummaryIndexSet.Add(row);
 				}
 				// Visible rows are collected so zeroHeight sheets can hide every row that was not
 				// listed.
@@ -2506,7 +2506,7 @@ namespace GrapeCity.Documents.Excel
 					}
 					// Counts grow as cells are read, so a missing or too small dimension element
 					// is tolerated.
-					if (column >= sheet.Calculator.ai.Count)
+					if (column >= sheet.Calculator.CopyRangeTiled.Count)
 					{
 						sheet.Calculator.ColumnCount = column + 1;
 					}
@@ -2538,14 +2538,14 @@ namespace GrapeCity.Documents.Excel
 							{
 								if (formula != null)
 								{
-									sheet.Calculator.dz(row, column, sharedIndex, 0.0, ValueKind2.Empty, formula, formulaRange, true, false);
+									sheet.Calculator.SetNumberCellRange(row, column, sharedIndex, 0.0, ValueKind2.Empty, formula, formulaRange, true, false);
 								}
 								else
 								{
 									// A shared formula follower (si without text) reuses the
 									// formula id registered by the shared group's anchor cell.
 									int formulaId = sheet.Calculator.dd.jg(sharedIndex, true);
-									sheet.Calculator.eg(row, column, formulaId, 0.0, ValueKind2.Empty, sheet.Calculator.RowCount, true);
+									sheet.Calculator.SetCellValue(row, column, formulaId, 0.0, ValueKind2.Empty, sheet.Calculator.RowCount, true);
 								}
 								sharedIndex = -1;
 								formula = null;
@@ -2557,11 +2557,11 @@ namespace GrapeCity.Documents.Excel
 							}
 							if (sharedIndex == -2)
 							{
-								sheet.Calculator.ea(row, column, formula, formulaRange, 0.0, ValueKind2.Empty, cellMetadata >= 0, false, false, true);
+								sheet.Calculator.SetArrayCell(row, column, formula, formulaRange, 0.0, ValueKind2.Empty, cellMetadata >= 0, false, false, true);
 							}
 							else
 							{
-								sheet.Calculator.dy(row, column, formula, 0.0, ValueKind2.Empty, false, false, true);
+								sheet.Calculator.SetNumberCell(row, column, formula, 0.0, ValueKind2.Empty, false, false, true);
 							}
 							sharedIndex = -1;
 							formula = null;
@@ -2635,21 +2635,21 @@ namespace GrapeCity.Documents.Excel
 								{
 									if (formula != null)
 									{
-										sheet.Calculator.dz(row, column, sharedIndex, value, kind, formula, formulaRange, false, false);
+										sheet.Calculator.SetNumberCellRange(row, column, sharedIndex, value, kind, formula, formulaRange, false, false);
 									}
 									else
 									{
 										int formulaId = sheet.Calculator.dd.jg(sharedIndex, true);
-										sheet.Calculator.eg(row, column, formulaId, value, kind, sheet.Calculator.RowCount, false);
+										sheet.Calculator.SetCellValue(row, column, formulaId, value, kind, sheet.Calculator.RowCount, false);
 									}
 								}
 								else if (sharedIndex == -2)
 								{
-									sheet.Calculator.ea(row, column, formula, formulaRange, value, kind, cellMetadata >= 0, false, false, null);
+									sheet.Calculator.SetArrayCell(row, column, formula, formulaRange, value, kind, cellMetadata >= 0, false, false, null);
 								}
 								else
 								{
-									sheet.Calculator.dy(row, column, formula, value, kind, false, false, null);
+									sheet.Calculator.SetNumberCell(row, column, formula, value, kind, false, false, null);
 								}
 								// The pending formula is cleared once written, so it cannot carry
 								// into the next cell.
@@ -2668,13 +2668,13 @@ namespace GrapeCity.Documents.Excel
 								case CellValueType.Number:
 									{
 										double number = reader.ParseTextDouble();
-										sheet.Calculator.ed(row, column, number, sheet.Calculator.RowCount);
+										sheet.Calculator.SetDoubleCell(row, column, number, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.SharedString:
 									{
 										int sharedString = reader.ParseTextInt();
-										sheet.Calculator.eb(row, column, sharedString, sheet.Calculator.RowCount);
+										sheet.Calculator.SetTextCell(row, column, sharedString, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.Boolean:
@@ -2687,7 +2687,7 @@ namespace GrapeCity.Documents.Excel
 									{
 										string dateText = reader.ReadText(false);
 										DateTimeParser.Instance.ParseText(dateText, out double dateValue, out string _, InvariantFormats.e);
-										sheet.Calculator.ed(row, column, dateValue, sheet.Calculator.RowCount);
+										sheet.Calculator.SetDoubleCell(row, column, dateValue, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.Error:
@@ -2700,7 +2700,7 @@ namespace GrapeCity.Documents.Excel
 								case CellValueType.FormulaString:
 									{
 										int stringIndex = workbook.CalculationEngine.GetStringId(XmlHelper.DecodeEscapes(UnescapeText(reader.ReadText(HasPreserveSpace(reader)))));
-										sheet.Calculator.eb(row, column, stringIndex, sheet.Calculator.RowCount);
+										sheet.Calculator.SetTextCell(row, column, stringIndex, sheet.Calculator.RowCount);
 										break;
 									}
 							}
@@ -2795,7 +2795,7 @@ namespace GrapeCity.Documents.Excel
 							if (runs.Count > 0)
 							{
 								int runIndex = workbook.CellFormats.Add(runs);
-								sheet.Calculator.eb(row, column, runIndex, sheet.Calculator.RowCount);
+								sheet.Calculator.SetTextCell(row, column, runIndex, sheet.Calculator.RowCount);
 							}
 							else if (phoneticRuns != null || phoneticSettings != null)
 							{
@@ -2805,12 +2805,12 @@ namespace GrapeCity.Documents.Excel
 									Segments = phoneticRuns,
 									Settings = phoneticSettings
 								});
-								sheet.Calculator.eb(row, column, phoneticIndex, sheet.Calculator.RowCount);
+								sheet.Calculator.SetTextCell(row, column, phoneticIndex, sheet.Calculator.RowCount);
 							}
 							else
 							{
 								int stringIndex = workbook.CalculationEngine.GetStringId(EntityPattern.Replace(text, ConvertCodePointMatch));
-								sheet.Calculator.eb(row, column, stringIndex, sheet.Calculator.RowCount);
+								sheet.Calculator.SetTextCell(row, column, stringIndex, sheet.Calculator.RowCount);
 							}
 						}
 					}
@@ -3847,12 +3847,12 @@ namespace GrapeCity.Documents.Excel
 							// Only the literal "1" sets these flags. "true" does not.
 							if (reader.AttributeValue() == "1")
 							{
-								cellFormat.Protection.e = true;
+								cellFormat.Protection.IsHidden = true;
 							}
 						}
 						else if (attribute == "locked" && reader.AttributeValue() == "1")
 						{
-							cellFormat.Protection.f = true;
+							cellFormat.Protection.IsLocked = true;
 						}
 					}
 				}
@@ -5147,7 +5147,7 @@ namespace GrapeCity.Documents.Excel
 							if (formula != null && group.Items.Count > 0)
 							{
 								SparklineItem firstItem = group.Items[0];
-								CalcReferenceBase reference = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.eo(formula, firstItem.Location.Row, firstItem.Location.Column);
+								CalcReferenceBase reference = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.EvaluateDefinedName(formula, firstItem.Location.Row, firstItem.Location.Column);
 								group.DataRange = reference.Ranges.ToList()[0];
 								// A reference to this same sheet loses its sheet name, so it stays
 								// relative to the owning sheet.
@@ -5205,7 +5205,7 @@ namespace GrapeCity.Documents.Excel
 						item.Location = CellRange4.Parse(reader.ReadText(false));
 						if (formula != "")
 						{
-							CalcReferenceBase reference = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.eo(formula, item.Location.Row, item.Location.Column);
+							CalcReferenceBase reference = (CalcReferenceBase)sheet.Workbook2.CalculationEngine.EvaluateDefinedName(formula, item.Location.Row, item.Location.Column);
 							CellReference dataRange = reference.Ranges.ToList()[0];
 							if (dataRange.SheetName == sheet.Name)
 							{
@@ -5824,7 +5824,7 @@ namespace GrapeCity.Documents.Excel
 					case "http://schemas.openxmlformats.org/officeDocument/2006/relationships/package":
 					case "http://schemas.openxmlformats.org/officeDocument/2006/relationships/oleObject":
 						{
-							string embeddingName = EmbeddingInfo.a(relationship.Target);
+							string embeddingName = EmbeddingInfo.GetKey(relationship.Target);
 							RegisterEmbedding(sheet, relationship, embeddingName);
 							break;
 						}
@@ -5872,11 +5872,11 @@ namespace GrapeCity.Documents.Excel
 			{
 				embedding = new EmbeddingInfo
 				{
-					d = name
+					Extension = name
 				};
 				embeddings.Add(name, embedding);
 			}
-			embedding.f = relationship.Type == "http://schemas.openxmlformats.org/officeDocument/2006/relationships/package";
+			embedding.IsPackage = relationship.Type == "http://schemas.openxmlformats.org/officeDocument/2006/relationships/package";
 		}
 
 		/// <summary>

@@ -220,22 +220,22 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (license.StatusCode == 0)
                 {
-                    message = TextLocalizer.a(ResourceStrings.PdfWatermarkNoLicense2);
+                    message = ask.a(ResourceStrings.PdfWatermarkNoLicense2);
                 }
                 else if (license.StatusCode < 0)
                 {
                     if (license.IsEvaluationOver)
                     {
-                        message = TextLocalizer.a(ResourceStrings.PdfWatermarkEvaluationLicenseExpired2);
+                        message = ask.a(ResourceStrings.PdfWatermarkEvaluationLicenseExpired2);
                     }
                     else
                     {
-                        message = TextLocalizer.a(ResourceStrings.PdfWatermarkEvaluationLicense2);
+                        message = ask.a(ResourceStrings.PdfWatermarkEvaluationLicense2);
                     }
                 }
                 else
                 {
-                    message = TextLocalizer.a(ResourceStrings.PdfWatermarkProductLicenseExpired2);
+                    message = ask.a(ResourceStrings.PdfWatermarkProductLicenseExpired2);
                 }
             }
 
@@ -254,22 +254,22 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (license.StatusCode == 0)
                 {
-                    message = TextLocalizer.a(ResourceStrings.ImageWatermarkNoLicense2);
+                    message = ask.a(ResourceStrings.ImageWatermarkNoLicense2);
                 }
                 else if (license.StatusCode < 0)
                 {
                     if (license.IsEvaluationOver)
                     {
-                        message = TextLocalizer.a(ResourceStrings.ImageWatermarkEvaluationLicenseExpired2);
+                        message = ask.a(ResourceStrings.ImageWatermarkEvaluationLicenseExpired2);
                     }
                     else
                     {
-                        message = TextLocalizer.a(ResourceStrings.ImageWatermarkEvaluationLicense2);
+                        message = ask.a(ResourceStrings.ImageWatermarkEvaluationLicense2);
                     }
                 }
                 else
                 {
-                    message = TextLocalizer.a(ResourceStrings.ImageWatermarkProductLicenseExpired2);
+                    message = ask.a(ResourceStrings.ImageWatermarkProductLicenseExpired2);
                 }
             }
 
@@ -606,7 +606,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 /* Since the page resolution is supposed to be 96dpi */
                 graphics.Transform *= Matrix3x2.CreateScale((Single)(96d / 72), (Single)(96d / 72));
 
-                pages.c();
+                pages.Prepare();
                 // Set to -1 before every drawing pass with this renderer.
                 renderer.LastFontSize = -1d;
                 renderer.DrawElement(pages);
@@ -975,7 +975,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // No watermark for the publishForGdi path. Otherwise the licence state of the shape's
             // workbook decides.
-            String watermark = publishForGdi ? null : GetImageWatermarkText(shape.OwnerWorksheet.xp as WorkbookDocument);
+            String watermark = publishForGdi ? null : GetImageWatermarkText(shape.OwnerWorksheet.WorkbookModel as WorkbookDocument);
             if (!String.IsNullOrEmpty(watermark))
             {
                 var textFormat = new GrapeCity.Documents.Text.TextFormat() { RecalcFontSizeForFallbackFonts = false };
@@ -1004,7 +1004,7 @@ namespace GrapeCity.Documents.Excel.PDF
             FontStyle2 defaultFont = sheet.Book.GetDefinedStyle(0).mah;
             GrapeCity.Documents.Excel.ViewModel.DrawingElement pages =
                 GrapeCity.Documents.Excel.ViewModel.FormControlBase.CreateControl(sheet.Controls[shape.Name], renderer, baseRectangle, defaultFont, null).CreateElement();
-            pages.c();
+            pages.Prepare();
             renderer.DrawElement(pages);
         }
 
@@ -1023,7 +1023,7 @@ namespace GrapeCity.Documents.Excel.PDF
                     GrapeCity.Documents.Excel.ViewModel.SignatureStatusView data = new GrapeCity.Documents.Excel.ViewModel.SignatureStatusView(signature, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).mah);
 
                     GrapeCity.Documents.Excel.ViewModel.DrawingElement pages = data.CreateElement();
-                    pages.c();
+                    pages.Prepare();
                     renderer.DrawElement(pages);
                     // The loop stops at the first matching signature, so a second signature on the
                     // same line is not drawn.
@@ -1067,7 +1067,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // インライン図形をGCGraphicsに描画してSVGに出力
             PdfClosedShapeRenderer graphRender = new PdfClosedShapeRenderer(graph, GetFontCollection(), null, false);
-            pages.c();
+            pages.Prepare();
             graphRender.LastFontSize = -1;
             graphRender.DrawElement(pages);
             graph.ToSvgDocument().Save(stream);
@@ -1204,7 +1204,7 @@ namespace GrapeCity.Documents.Excel.PDF
                         GrapeCity.Documents.Excel.ViewModel.SlicerLayout2 data = new GrapeCity.Documents.Excel.ViewModel.SlicerLayout2(slicer, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).mah);
 
                         GrapeCity.Documents.Excel.ViewModel.DrawingElement pages = ((GrapeCity.Documents.Excel.ViewModel.ViewModelItem)data).CreateElement();
-                        pages.c();
+                        pages.Prepare();
                         renderer.DrawElement(pages);
                         break;
                     }
@@ -1560,12 +1560,12 @@ namespace GrapeCity.Documents.Excel.PDF
                 {
                     if (sheet.PageSetup.ww.v)
                     {
-                        x = sheet.ColumnAxis.ap.Clone();
+                        x = sheet.ColumnAxis.SizeRuns.Clone();
                     }
 
                     if (sheet.PageSetup.ww.u)
                     {
-                        y = sheet.ColumnAxis2.ap.Clone();
+                        y = sheet.ColumnAxis2.SizeRuns.Clone();
                     }
                 }
 
@@ -1605,18 +1605,18 @@ namespace GrapeCity.Documents.Excel.PDF
                     {
                         // Each axis is cleared and rebuilt span by span, with the start, length
                         // and tag of each span.
-                        sheet.ColumnAxis.ap.Clear();
+                        sheet.ColumnAxis.SizeRuns.Clear();
                         foreach (TaggedSpan<Double> item in x)
                         {
-                            sheet.ColumnAxis.an(item.Start, item.Length, item.Tag);
+                            sheet.ColumnAxis.ApplySize(item.Start, item.Length, item.Tag);
                         }
                     }
                     if (y != null)
                     {
-                        sheet.ColumnAxis2.ap.Clear();
+                        sheet.ColumnAxis2.SizeRuns.Clear();
                         foreach (TaggedSpan<Double> item in y)
                         {
-                            sheet.ColumnAxis2.an(item.Start, item.Length, item.Tag);
+                            sheet.ColumnAxis2.ApplySize(item.Start, item.Length, item.Tag);
                         }
                     }
                 }
@@ -2446,7 +2446,7 @@ namespace GrapeCity.Documents.Excel.PDF
                     var minScale = Math.Min(scaleX, scaleY);
                     width *= minScale;
                     height *= minScale;
-                    element.asm(minScale, minScale);
+                    element.ApplyScale(minScale, minScale);
                 }
 
                 // The content is centred in the area. In the example above, it starts 100 points
@@ -2457,8 +2457,8 @@ namespace GrapeCity.Documents.Excel.PDF
                 // written this way.
                 var writer = new PdfFormWriter(page, GetFontCollection(), options, null, sheet.Context.h.FormatCulture.cg);
                 writer.BeginRender(Color2.ey);
-                element.asl(startX, startY);
-                element.c();
+                element.Translate(startX, startY);
+                element.Prepare();
                 writer.DrawElement(element);
             }
         }

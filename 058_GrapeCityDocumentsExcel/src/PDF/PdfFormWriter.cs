@@ -24,6 +24,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
+using PictureShape = GrapeCity.Documents.Excel.ViewModel.PictureShape; // ambiguity: the form-field button model, as the widget code reads it
 
 internal class PdfFormWriter : ViewModelRendererBase
 {
@@ -56,7 +57,7 @@ internal class PdfFormWriter : ViewModelRendererBase
     base.DrawTextElement(cmd);
 
     // A link covers the anchor when one is given, and otherwise the painted bounds.
-    this.AddLink(cmd.Link, cmd.Anchor ?? cmd.PaintingBounds);
+    this.AddLink(cmd.Link, cmd.Anchor ?? cmd.TextBounds);
   }
 
   protected override void DrawTextGroup(GroupShape cmd, bool supportComment)
