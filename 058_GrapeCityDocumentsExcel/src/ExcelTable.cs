@@ -432,7 +432,7 @@ namespace GrapeCity.Documents.Excel
                         if (column.Index < _table.Range.ColumnCount)
                             (worksheet.Core as Worksheet3).SetText(_table.Range.FirstRow, _table.Range.FirstColumn + column.Index, column.Name, false, false);
                 foreach (var row in listRowsToRecalculateHeight)
-                    (worksheet.Core as Worksheet3).ColumnAxis.ao.p(row, 1);
+                    (worksheet.Core as Worksheet3).ColumnAxis.HiddenRuns.p(row, 1);
             }
 
             // Formula names are remapped through the ids collected while parsing, and then the
@@ -465,7 +465,7 @@ namespace GrapeCity.Documents.Excel
             // the model is dropped.
             this.worksheet.Book.v_.dd.fk(Name);
             foreach (IWorksheet3 ws in this.worksheet.Book.v_.dd.ds.cr)
-                ws.Calculator.du.le(Name);
+                ws.Calculator.Workbook.le(Name);
             this.worksheet.Book.v_.dd.du.le(Name);
 
             tables.Tables.Remove(CoreTable);

@@ -137,31 +137,31 @@ namespace GrapeCity.Documents.Excel
         if ( name.SheetIndex < 0 )
         {
           // A duplicate name replaces the earlier one, so the last definition in the part wins.
-          if ( !book.Context.CalculationEngine.Names.Contains( newName.Caption ) )
+          if ( !book.Workbook.CalculationEngine.Workbook.Contains( newName.Caption ) )
           {
-            book.Context.CalculationEngine.Names.Add( newName );
+            book.Workbook.CalculationEngine.Workbook.Add( newName );
           }
           else
           {
-            book.Context.CalculationEngine.Names.RemoveWithoutPostProcess( newName.Caption );
-            book.Context.CalculationEngine.Names.Add( newName );
+            book.Workbook.CalculationEngine.Workbook.RemoveByName( newName.Caption );
+            book.Workbook.CalculationEngine.Workbook.Add( newName );
           }
         }
         else
         {
-          var sheet = book.GetSheetByIndex( name.SheetIndex, false, false );
+          var sheet = book.GetSheet( name.SheetIndex );
 
           // A name whose sheet index has no sheet is dropped silently.
           if ( sheet != null )
           {
-            if ( !sheet.CalculationOptions.Names.Contains( newName.Caption ) )
+            if ( !sheet.CalculationOptions.Workbook.Contains( newName.Caption ) )
             {
-              sheet.CalculationOptions.Names.Add( newName );
+              sheet.CalculationOptions.Workbook.Add( newName );
             }
             else
             {
-              sheet.CalculationOptions.Names.RemoveWithoutPostProcess( newName.Caption );
-              sheet.CalculationOptions.Names.Add( newName );
+              sheet.CalculationOptions.Workbook.RemoveByName( newName.Caption );
+              sheet.CalculationOptions.Workbook.Add( newName );
             }
           }
         }
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel
           // sheetId is used both as an index into SheetDataSet and into sheetNames, so the two
           // lists must stay in the same order.
           index = reader.ParseIntValue();
-          sheet = book.SheetDataSet[ index ];
+          sheet = book.Sheets[ index ];
         }
         else if ( name == "refreshError" )
         {

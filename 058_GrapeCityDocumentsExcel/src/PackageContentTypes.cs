@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteStartDocument(true);
                     writer.WriteStartElement("Types", "http://schemas.openxmlformats.org/package/2006/content-types");
                     // A printer-settings Default for .bin is written only when mhl has entries.
-                    if (workbook.mhl.Count > 0)
+                    if (workbook.BinaryParts3.Count > 0)
                     {
                         WriteDefault(writer, "bin", "application/vnd.openxmlformats-officedocument.spreadsheetml.printerSettings");
                     }
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel
                             WriteOverride(writer, $"/xl/worksheets/sheet{normalSheetCount++}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml");
                     }
 
-                    for (int i = 1; i <= workbook.@is.Count; i++)
+                    for (int i = 1; i <= workbook.ExternalLinks.Count; i++)
                     {
                         WriteOverride(writer, $"/xl/externalLinks/externalLink{i}.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.externalLink+xml");
                     }
@@ -306,7 +306,7 @@ namespace GrapeCity.Documents.Excel
 
                     // itemProps numbering starts at 1 and matches the item numbers used by
                     // CustomXmlPartWriter.
-                    for (var i = 0; i < workbook.iq.Count; i++)
+                    for (var i = 0; i < workbook.BinaryParts2.Count; i++)
                     {
                         WriteOverride(writer, $"/customXml/itemProps{i + 1}.xml", "application/vnd.openxmlformats-officedocument.customXmlProperties+xml");
                     }
@@ -420,7 +420,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (!kv.Key.EndsWith(".bin", System.StringComparison.Ordinal))
                 {
-                    var extension = EmbeddingInfo.a(kv.Key);
+                    var extension = EmbeddingInfo.GetKey(kv.Key);
                     if (defaultContentTypes.TryGetValue(extension, out var memberContentTypeDetails))
                     {
                         // Keyed by extension, so several members with the same extension produce a
@@ -432,7 +432,7 @@ namespace GrapeCity.Documents.Excel
 
             foreach (var mctd in contentTypes.Values)
             {
-                WriteDefault(writer, mctd.d, mctd.e);
+                WriteDefault(writer, mctd.Extension, mctd.ContentType);
             }
         }
 

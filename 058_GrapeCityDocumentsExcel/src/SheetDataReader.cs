@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel
                 RangeSet hiddenRows = new RangeSet();
                 hiddenRows.InsertMerge(0, 1048576);
                 hiddenRows.SymmetricExceptWith(visibleRows);
-                this.sheet.ColumnAxis.bb(hiddenRows.SegmentArray, true);
+                this.sheet.ColumnAxis.SetHidden(hiddenRows.SegmentArray, true);
             }
             this.sheet.CellData.aq_.j();
         }
@@ -298,12 +298,12 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (formula != null)
                                 {
-                                    this.sheet.Calculator.dz(rowIndex, colIndex, sharedFormulaIndex, cellValue, valueKind, formula, formulaRange, new bool?(!hasValue), this.forceRecalc);
+                                    this.sheet.Calculator.SetNumberCellRange(rowIndex, colIndex, sharedFormulaIndex, cellValue, valueKind, formula, formulaRange, new bool?(!hasValue), this.forceRecalc);
                                 }
                                 else
                                 {
                                     int formulaId = this.sheet.Calculator.dd.jg(sharedFormulaIndex, true);
-                                    this.sheet.Calculator.eg(rowIndex, colIndex, formulaId, cellValue, valueKind, this.sheet.Calculator.RowCount, new bool?(!hasValue));
+                                    this.sheet.Calculator.SetCellValue(rowIndex, colIndex, formulaId, cellValue, valueKind, this.sheet.Calculator.RowCount, new bool?(!hasValue));
                                 }
                             }
                             else if (hasRange)
@@ -321,11 +321,11 @@ namespace GrapeCity.Documents.Excel
                                 // hasValue being false is passed on as "no cached value"; with
                                 // forceRecalc set the cell is recalculated rather than using the
                                 // stored result.
-                                this.sheet.Calculator.ea(rowIndex, colIndex, formula, formulaRange, cellValue, valueKind, isArrayFormula, this.forceRecalc, !this.forceRecalc, new bool?(!hasValue));
+                                this.sheet.Calculator.SetArrayCell(rowIndex, colIndex, formula, formulaRange, cellValue, valueKind, isArrayFormula, this.forceRecalc, !this.forceRecalc, new bool?(!hasValue));
                             }
                             else
                             {
-                                this.sheet.Calculator.dy(rowIndex, colIndex, formula, cellValue, valueKind, this.forceRecalc, !this.forceRecalc, new bool?(!hasValue));
+                                this.sheet.Calculator.SetNumberCell(rowIndex, colIndex, formula, cellValue, valueKind, this.forceRecalc, !this.forceRecalc, new bool?(!hasValue));
                             }
                         }
                         else if (hasValue)
@@ -333,10 +333,10 @@ namespace GrapeCity.Documents.Excel
                             switch (valueKind)
                             {
                                 case ValueKind2.Number:
-                                    this.sheet.Calculator.ed(rowIndex, colIndex, cellValue, this.sheet.Calculator.RowCount);
+                                    this.sheet.Calculator.SetDoubleCell(rowIndex, colIndex, cellValue, this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.Text:
-                                    this.sheet.Calculator.eb(rowIndex, colIndex, Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
+                                    this.sheet.Calculator.SetTextCell(rowIndex, colIndex, Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.Logical:
                                     this.sheet.Calculator.ee(rowIndex, colIndex, Convert.ToBoolean(cellValue), this.sheet.Calculator.RowCount);
@@ -407,11 +407,11 @@ namespace GrapeCity.Documents.Excel
             // Zero and negative heights are not applied here; a height of 0 hides the row instead.
             if (height > 0)
             {
-                this.sheet.ColumnAxis.ao(rowIndex, 1, height);
+                this.sheet.ColumnAxis.ApplySizeRuns(rowIndex, 1, height);
             }
             if (customFormat)
             {
-                this.sheet.ColumnAxis.bb.f(rowIndex, 1, true);
+                this.sheet.ColumnAxis.StyleRuns.f(rowIndex, 1, true);
             }
             bool includeStyles2 = base.Workbook.OpenOptions.IncludeStyles;
             if (includeStyles2)
@@ -433,15 +433,15 @@ namespace GrapeCity.Documents.Excel
             }
             if (hidden || height == 0.0)
             {
-                this.sheet.ColumnAxis.ao.f(rowIndex, 1, true);
+                this.sheet.ColumnAxis.HiddenRuns.f(rowIndex, 1, true);
             }
             if (outlineLevel > 0)
             {
-                this.sheet.ColumnAxis.at.j(rowIndex, outlineLevel, true);
+                this.sheet.ColumnAxis.GroupLevels.j(rowIndex, outlineLevel, true);
             }
             if (filtered)
             {
-                this.sheet.ColumnAxis.au.Add(rowIndex);
+                this.sheet.ColumnAxis.SummaryIndexSet.Add(rowIndex);
             }
             // Rows that are not hidden go into visibleRows. A height of 0 hides the row but does
             // not clear hidden, so that row still counts as visible in the range set used by

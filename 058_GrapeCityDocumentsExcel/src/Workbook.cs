@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Excel
       this.culture = CultureInfo.CurrentCulture;
       this.implProvider = provider;
       this.WorkbookModel = this.NewImpl();
-      this.WorkbookModel.CreateSheet(-1, true, false);
+      this.WorkbookModel.GetSheet(-1, true, false);
     }
 
     internal Workbook Clone()
@@ -184,7 +184,7 @@ namespace GrapeCity.Documents.Excel
       // Sheets are written as archive entries named after ExportFileName. Images found while
       // writing a sheet are rendered to their own entries. CSS is collected across sheets and
       // written once at the end.
-      using (IPackageArchive archive = ((IStreamOpener) ApplicationContext.ServicesFactory.CreateServices().ArchiveOpener).Open(stream, StreamAccessMode.Create, true))
+      using (IPackageArchive archive = ((IStreamOpener) ApplicationContext.ServicesFactory.CreateServices().PackageFactory).Open(stream, StreamAccessMode.Create, true))
       {
         StringBuilder css = new StringBuilder();
         foreach (IWorksheet sheet in sheets)
@@ -830,11 +830,11 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        return WorkbookDocument.TagSerializer;
+        return WorkbookDocument.SharedJsonSerializer;
       }
       set
       {
-        WorkbookDocument.TagSerializer = value;
+        WorkbookDocument.SharedJsonSerializer = value;
       }
     }
 
@@ -842,11 +842,11 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        return WorkbookDocument.ValueSerializer;
+        return WorkbookDocument.JsonSerializer;
       }
       set
       {
-        WorkbookDocument.ValueSerializer = value;
+        WorkbookDocument.JsonSerializer = value;
       }
     }
 
@@ -854,11 +854,11 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        return WorkbookDocument.RequestHandler;
+        return WorkbookDocument.WebRequestHandler;
       }
       set
       {
-        WorkbookDocument.RequestHandler = value;
+        WorkbookDocument.WebRequestHandler = value;
       }
     }
 
@@ -1048,8 +1048,8 @@ namespace GrapeCity.Documents.Excel
         this.impl.Culture = InvariantFormats.FromCulture(this.culture);
         if (!flag)
           return;
-        this.impl.RenderContext.Themes.ApplyCulture(this.impl.Culture);
-        ((GrapeCity.Documents.Excel.Theme) this.Theme).IsBuiltIn = this.impl.RenderContext.Themes.CurrentTheme.IsBuiltIn;
+        this.impl.RenderContext.Styles.ApplyCulture(this.impl.Culture);
+        ((GrapeCity.Documents.Excel.Theme) this.Theme).IsBuiltIn = this.impl.RenderContext.Styles.ThemeSettings.IsBuiltIn;
       }
     }
 
@@ -1069,8 +1069,8 @@ namespace GrapeCity.Documents.Excel
     public void PrintOut(PrintOutOptions options = null)
     {
       IExcelServices services = ApplicationContext.ServicesFactory.CreateServices();
-      using (IPrintWriter printWriter = (IPrintWriter) services.Printer)
-        printWriter.PrintToPdf(this, (IWorkbookExporter) services.Exporter, Workbook.ResolvePrintOptions(options), new int?());
+      using (IPrintWriter printWriter = (IPrintWriter) services.Styles)
+        printWriter.PrintToPdf(this, (IWorkbookExporter) services.PartSource, Workbook.ResolvePrintOptions(options), new int?());
     }
 
     private static PrintOutOptions ResolvePrintOptions(PrintOutOptions options)
@@ -1091,19 +1091,19 @@ namespace GrapeCity.Documents.Excel
       if (canOverride)
       {
         IList<FunctionCallInfo> removed;
-        FunctionRegistry.Functions.TryRemove(upperInvariant, out removed);
+        GrapeCity.Documents.Excel.Functions.FunctionTable.ByName.TryRemove(upperInvariant, out removed);
       }
-      else if (FunctionRegistry.Functions.ContainsKey(upperInvariant))
+      else if (GrapeCity.Documents.Excel.Functions.FunctionTable.ByName.ContainsKey(upperInvariant))
         throw new ArgumentException(ResourceStrings.ExceptionFormulaNameExists2);
       IList<FunctionCallInfo> valueOrDefault;
-      if (!FunctionRegistry.Functions.TryGetValue(upperInvariant, out valueOrDefault))
+      if (!GrapeCity.Documents.Excel.Functions.FunctionTable.ByName.TryGetValue(upperInvariant, out valueOrDefault))
       {
         valueOrDefault = (IList<FunctionCallInfo>) new List<FunctionCallInfo>();
-        FunctionRegistry.Functions.GetOrAdd(upperInvariant, valueOrDefault);
+        GrapeCity.Documents.Excel.Functions.FunctionTable.ByName.GetOrAdd(upperInvariant, valueOrDefault);
         // The volatile flag is recorded only when a name is first registered. Later overloads
         // added under the same name do not change it.
         if (func.IsVolatile)
-          FunctionRegistry.VolatileFunctions.Add(upperInvariant);
+          GrapeCity.Documents.Excel.Functions.FunctionTable.VolatileFunctions.Add(upperInvariant);
       }
       valueOrDefault.Add((FunctionCallInfo) func);
     }
@@ -1135,7 +1135,7 @@ namespace GrapeCity.Documents.Excel
 
     internal Color2 GetFontInfo(ExcelColor pos)
     {
-      return this.impl.RenderContext.GetColor(pos);
+      return this.impl.RenderContext.GetCellFormat(pos);
     }
 
     /// <summary>
@@ -1147,7 +1147,7 @@ namespace GrapeCity.Documents.Excel
       if (this.WorkbookModel.IsPrinting)
         return (Worksheet2) null;
       bool sheetsEmpty = this.WorkbookModel.ActiveSheet == null;
-      IWorksheet2 sheet = this.WorkbookModel.CreateSheet(index, true, hidden);
+      IWorksheet2 sheet = this.WorkbookModel.GetSheet(index, true, hidden);
       if (hidden)
         sheet.IsHidden = true;
       Worksheet2 worksheet = new Worksheet2(sheet);
@@ -1217,7 +1217,7 @@ namespace GrapeCity.Documents.Excel
       // enumeration starts.
       impl.LoadExternalLinks();
       for (int i = 0; i < impl.ExternalLinks.Count; ++i)
-        yield return impl.GetExternalLinkName(i, false, (string) null);
+        yield return impl.GetLinkName(i, false, (string) null);
     }
 
     public void UpdateExcelLinks()
@@ -1241,7 +1241,7 @@ namespace GrapeCity.Documents.Excel
       // Only the first link whose name matches is updated. An unmatched name does nothing.
       for (int index = 0; index < impl.ExternalLinks.Count; ++index)
       {
-        if (impl.GetExternalLinkName(index, false, (string) null) == name)
+        if (impl.GetLinkName(index, false, (string) null) == name)
         {
           this.UpdateExcelLink(index, sourceWorkbook);
           break;
@@ -1251,7 +1251,7 @@ namespace GrapeCity.Documents.Excel
 
     private void UpdateExcelLink(int index, IWorkbook sourceWorkbook)
     {
-      ((WorkbookDocument) this.WorkbookModel).ExternalLinks[index].LinkedWorkbook = ((Workbook) sourceWorkbook).WorkbookModel as WorkbookDocument;
+      ((WorkbookDocument) this.WorkbookModel).ExternalLinks[index].Workbook = ((Workbook) sourceWorkbook).WorkbookModel as WorkbookDocument;
       this.Dirty();
     }
 
@@ -1612,7 +1612,7 @@ namespace GrapeCity.Documents.Excel
       IWorkbook2 model = this.NewImpl();
       model.LayoutFlags = this.WorkbookModel.LayoutFlags;
       this.WorkbookModel = model;
-      this.WorkbookModel.CreateSheet(-1, true, false);
+      this.WorkbookModel.GetSheet(-1, true, false);
       (this.ActiveSheet as Worksheet2).LoadCsv(a, b);
     }
 
@@ -2277,8 +2277,8 @@ namespace GrapeCity.Documents.Excel
           IWorksheet2 tempSheet = (tempWorkbook.Worksheets[index] as Worksheet2).Core;
           // Column axis sizes are copied from the live sheets onto the reopened template, so the
           // template keeps the current column sizing.
-          tempSheet.ColumnAxis.Size = sourceSheet.ColumnAxis.Size;
-          tempSheet.ColumnAxis2.Size = sourceSheet.ColumnAxis2.Size;
+          tempSheet.ColumnAxis.SizeValue = sourceSheet.ColumnAxis.SizeValue;
+          tempSheet.ColumnAxis2.SizeValue = sourceSheet.ColumnAxis2.SizeValue;
         }
         for (int index = 0; index < this.Worksheets.Count; ++index)
           this.Worksheets[index].Visible = Visibility.Visible;
@@ -2379,7 +2379,7 @@ namespace GrapeCity.Documents.Excel
       }
       // Data sources are held by the model and do not survive the save/reopen, so they are copied
       // onto the new workbook before processing.
-      foreach (KeyValuePair<string, object> keyValuePair in ((WorkbookDocument) this.WorkbookModel).TemplateData.GetDataSources())
+      foreach (KeyValuePair<string, object> keyValuePair in ((WorkbookDocument) this.WorkbookModel).DataSources.ToDictionary())
         workbook.AddDataSource(keyValuePair.Key, keyValuePair.Value);
       workbook.ProcessTemplate();
       workbook.Worksheets[0].Activate();
@@ -2457,7 +2457,7 @@ namespace GrapeCity.Documents.Excel
       bool flag = false;
       try
       {
-        WorkbookDocument.RegisterLicense(key, callingAssembly);
+        WorkbookDocument.SetLicense(key, callingAssembly);
       }
       catch
       {
@@ -2471,7 +2471,7 @@ namespace GrapeCity.Documents.Excel
 
     internal void ApplyThemeChanges()
     {
-      this.impl.RenderContext.InvalidateThemes();
+      this.impl.RenderContext.ClearStyles();
       this.RaiseUpdated();
     }
 
@@ -2504,12 +2504,12 @@ namespace GrapeCity.Documents.Excel
 
     internal FormatRecord GetNamedEntry(string a)
     {
-      return this.impl.GetFormatRecord(a);
+      return this.impl.FindFormatRecord(a);
     }
 
     internal FormatRecord GetEntryByIndex(int a)
     {
-      return this.impl.GetFormatRecord(a);
+      return this.impl.FindFormatRecord(a);
     }
 
     internal bool TrySetNamedEntry(string a, FormatRecord b)

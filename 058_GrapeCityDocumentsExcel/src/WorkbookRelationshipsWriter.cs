@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel
 
         // External link part numbers are 1-based and follow list order, matching the
         // externalReference elements written in WorkbookXmlWriter.
-        for (int linkIndex = 0; linkIndex < workbook.@is.Count; linkIndex++)
+        for (int linkIndex = 0; linkIndex < workbook.ExternalLinks.Count; linkIndex++)
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/externalLink", "externalLinks/externalLink" + (linkIndex + 1) + ".xml", null);
 
         // One relationship is written per tracked range, loaded or not, while WritePivotCaches
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel
         // adds no relationship.
         if (workbook.FormulaTable.Count > 0)
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/sharedStrings", "sharedStrings.xml", null);
-        for (int itemIndex = 0; itemIndex < workbook.ip.Count; itemIndex++)
+        for (int itemIndex = 0; itemIndex < workbook.BinaryParts1.Count; itemIndex++)
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/customXml", "../customXml/item" + (itemIndex + 1) + ".xml", null);
 
         if (workbook.Thumbnail != null)

@@ -193,9 +193,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 int level = 0;
                 if(series.HierarchyDataModel != null)
                 {
-                    if(series.HierarchyDataModel.hk_ != null && series.HierarchyDataModel.hk_.Count > 0)
+                    if(series.HierarchyDataModel.Nodes != null && series.HierarchyDataModel.Nodes.Count > 0)
                     {
-                        var nodes = series.HierarchyDataModel.hk_;
+                        var nodes = series.HierarchyDataModel.Nodes;
                         level = nodes.Count - 1;
                         for (int i = 0; i < nodes.Count; i++)
                         {
@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             foreach (var range in series.ValueReferences)
             {
-                var sheet = series.Worksheet.aem(range);
+                var sheet = series.Worksheet.GetSheetDrawingContext(range);
 
                 if (range.RowCount == 1)
                 {

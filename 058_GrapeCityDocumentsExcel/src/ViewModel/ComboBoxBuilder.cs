@@ -17,9 +17,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var container=new DrawingContainer();
             var model=new PolygonShape();
             this.ApplyPageSettings(model,container);
-            model.az=FormControlKind.ComboBox;
-            model.ak=this.definition.AltContent;
-            model.al=this.definition.Content;
+            model.Type=FormControlKind.ComboBox;
+            model.AlternateContent=this.definition.AltContent;
+            model.Content=this.definition.Content;
             model.Hidden=this.definition.Sorted;
             model.Locked=this.definition.Distinct;
             // The cast reads the ListOptions Count. The next line reads the FlagOptions Count, so
@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             model.Selected=this.definition.Count;
             model.Names=this.definition.Items;
             model.Grouped=this.definition.Ordered;
-            container.f.Add(model);
+            container.Elements.Add(model);
             Content=container;
         }
     }
