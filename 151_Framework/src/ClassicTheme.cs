@@ -1,3 +1,4 @@
+using GrapeCity.Framework.Drawing.Themes;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

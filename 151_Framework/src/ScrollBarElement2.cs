@@ -1,3 +1,4 @@
+using GrapeCity.Framework.Drawing.Themes;
 using System.Drawing;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using GrapeCity.Framework.Drawing;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
 
 /// <summary>
 /// Draws small glyphs centered in a rectangle, either through the theme (the instance members) or

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms.VisualStyles;
 using GrapeCity.Framework.Views;
 using VisualEffect = GrapeCity.Framework.Spread.InputMan.CellType.Views.VisualEffect;
-using BoundsHelper = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentRender;
 
 
 #region VisualElement

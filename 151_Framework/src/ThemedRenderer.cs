@@ -1,3 +1,4 @@
+using GrapeCity.Framework.Drawing.Themes;
 using GrapeCity.Framework.Drawing;
 using System;
 using System.Drawing;

@@ -5,7 +5,6 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using GrapeCity.Framework.Spread.InputMan.CellType;
 using GrapeCity.Win.Views.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
@@ -22,6 +21,7 @@ using Symbols = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Symbols;
 using SymbolDirection = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.SymbolDirection;
 namespace GrapeCity.Win.Views
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
     using SymbolButton = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.SymbolButton;
     internal class CalendarScrollBarView : ScrollBar
     {

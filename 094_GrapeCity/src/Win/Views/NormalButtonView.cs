@@ -9,7 +9,6 @@ using GrapeCity.Framework.Spread.InputMan.CellType;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
@@ -25,6 +24,7 @@ using CheckState = System.Windows.Forms.CheckState;
 
 namespace GrapeCity.Win.Views
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 	/// <summary>
 	/// 2009-01-07  v5.0 ブラウザと同等のレンダリングをするように変更しました。
 	/// </summary>

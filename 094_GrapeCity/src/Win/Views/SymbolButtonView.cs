@@ -11,7 +11,6 @@ using GrapeCity.Framework.Spread.InputMan.CellType.Platform;
 using GrapeCity.Win.Spread.InputMan.CellType;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing;
 using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout;
@@ -20,6 +19,7 @@ using ButtonState = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.
 
 namespace GrapeCity.Win.Views
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 	using SymbolButton = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.SymbolButton;
 	using FlatButtonAppearance = GrapeCity.Win.Spread.InputMan.CellType.FlatButtonAppearance;
 	/// <summary>

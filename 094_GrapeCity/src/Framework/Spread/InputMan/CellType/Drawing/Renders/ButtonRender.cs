@@ -1,9 +1,9 @@
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
     /// <summary>
     /// Draws a push button face with the theme: the face in its state, drawn as the default
     /// button while focused, and a focus rectangle inside the content when asked for.
@@ -87,6 +87,7 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
     /// <summary>Draws the border of a box with the theme.</summary>
     internal class BorderRender : ComponentRender
     {

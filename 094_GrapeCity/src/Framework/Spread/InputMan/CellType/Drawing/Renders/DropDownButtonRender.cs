@@ -1,6 +1,6 @@
-using System.Drawing;using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
-using System.Windows.Forms;
+using System.Drawing;using System.Windows.Forms;
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders{
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 internal class DropDownButtonRender : ComponentRender
 {
 	public SymbolDirection Direction;

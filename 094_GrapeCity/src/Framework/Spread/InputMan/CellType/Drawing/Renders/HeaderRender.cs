@@ -1,9 +1,9 @@
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
     /// <summary>
     /// 绘制表头的呈现器。
     /// </summary>

@@ -1,9 +1,9 @@
 using System.Drawing;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
     /// <summary>
     /// Paints a themed scroll bar and owns one render per part. Each part draws with its own Theme
     /// when set, otherwise with this bar's Theme, and takes its arrow direction or orientation from

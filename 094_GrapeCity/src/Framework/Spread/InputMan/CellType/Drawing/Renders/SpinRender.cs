@@ -1,10 +1,10 @@
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
     /// <summary>
     /// Paints a themed spin control with two buttons. Their placement and arrow direction come from
     /// Orientation through InitUpDownButton.
