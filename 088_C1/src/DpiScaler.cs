@@ -5,7 +5,7 @@ using C1.Framework;
 /// Converts pixel values between DPI settings with 96 DPI as the base. For example, a target of 144
 /// DPI gives a scale of 1.5.
 /// </summary>
-internal class DpiScaler
+internal partial class DpiScaler
 {
     private const int DefaultDpi = 96;
 

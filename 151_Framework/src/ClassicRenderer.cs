@@ -1,3 +1,4 @@
+using AffineMatrix = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.TransformMatrix;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Security;

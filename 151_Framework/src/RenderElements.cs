@@ -39,6 +39,12 @@ internal enum ProgressBarOrientation
 	Vertical,
 }
 
+internal enum ProgressBarChunkSizeMode
+{
+	Automatic,
+	Manual,
+}
+
 internal enum RenderOrientation
 {
 	Horizontal,
@@ -284,17 +290,41 @@ namespace GrapeCity.Framework.Drawing.Themes
 
 		public ProgressBarOrientation Orientation { get { return orientation; } }
 
-		/// <summary>One chunk of the bar, growing toward Direction.</summary>
+		/// <summary>How the filled part is drawn: in blocks, or as one continuous bar.</summary>
+		internal enum ProgressBarChunkStyle
+		{
+			Blocks,
+			Continuous,
+		}
+
+		/// <summary>The filled part of the bar, growing toward Direction.</summary>
 		internal class ProgressBarChunkElement : RenderElement
 		{
 			private readonly ArrowDirection direction;
+			private readonly ProgressBarChunkStyle style;
+			private readonly ProgressBarChunkSizeMode sizeMode;
+			private readonly int chunkSize;
+			private readonly int chunkSpaceSize;
 
-			public ProgressBarChunkElement(ArrowDirection direction)
+			public ProgressBarChunkElement(ArrowDirection direction) : this(direction, ProgressBarChunkStyle.Blocks, ProgressBarChunkSizeMode.Automatic, 0, 0)
+			{
+			}
+
+			public ProgressBarChunkElement(ArrowDirection direction, ProgressBarChunkStyle style, ProgressBarChunkSizeMode sizeMode, int chunkSize, int chunkSpaceSize)
 			{
 				this.direction = direction;
+				this.style = style;
+				this.sizeMode = sizeMode;
+				this.chunkSize = chunkSize;
+				this.chunkSpaceSize = chunkSpaceSize;
 			}
 
 			public ArrowDirection Direction { get { return direction; } }
+			public ProgressBarChunkStyle Style { get { return style; } }
+			/// <summary>Automatic: chunks two thirds of the bar's thickness; Manual: ChunkSize and ChunkSpaceSize.</summary>
+			public ProgressBarChunkSizeMode SizeMode { get { return sizeMode; } }
+			public int ChunkSize { get { return chunkSize; } }
+			public int ChunkSpaceSize { get { return chunkSpaceSize; } }
 		}
 	}
 

@@ -1,3 +1,4 @@
+using ThemeUtilities = GrapeCity.Framework.Spread.InputMan.CellType.Mathematics.Math;
 using System;
 using System.Drawing;
 using GrapeCity.Framework;
