@@ -8,7 +8,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 		/// <summary>
 		/// Gets the contents of the list.
 		/// </summary>
-		IItemCollection<IListContent> Contents { get; }
+		System.Collections.Generic.IEnumerable<IListContent> Contents { get; }
 
 		/// <summary>
 		/// Gets a value indicating whether the list can grow horizontally.

@@ -12,6 +12,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	using GrapeCity.QuaveRen.Rendering;
 	using GrapeCity.QuaveRen.Rendering.Components;
 	using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+	using GrapeCity.Enterprise.Data.Expressions;
 	internal sealed partial class ListRenderComponent
 	{
 		private sealed class LevelContentItem : MemoryReportItem, IListContent, IReportItem, IRenderComponent, System.IServiceProvider, IDocumentMapItem, IReportItemContainer, IGroup, ISectionRegion

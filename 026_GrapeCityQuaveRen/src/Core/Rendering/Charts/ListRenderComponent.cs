@@ -47,6 +47,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			return item.GetService(serviceType);
 		}
 
+		/// <summary>
+		/// A renderer of the asked kind, from the wrapped item's services (null when it serves none), as
+		/// the other render items give it.
+		/// </summary>
+		public object GetRenderer(Type rendererType) => GetService(rendererType);
+
+		IRenderComponent IRenderComponent.Parent { get; set; }
+
 		public IEnumerable<IRenderComponent> RenderComponents
 		{
 			get { return Contents.Cast<IRenderComponent>(); }
