@@ -26,7 +26,6 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Tablix;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using Image = GrapeCity.QuaveRen.Rendering.Components.Image;
 using DataRegion = GrapeCity.QuaveRen.PageReportModel.DataRegion;
-using ElementPosition = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ElementPosition;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
@@ -194,7 +193,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			}
 			else if (rdlItem is PageReportModel.CheckBox)
 			{
-				reportItem = new CheckBox((CheckBoxComponent)program1, currentDataContext);
+				reportItem = new CheckBox((ReportsCore.Rendering.Components.CheckBoxProgram)program1, currentDataContext);
 			}
 			else if (rdlItem is PageReportModel.Image)
 			{
@@ -270,7 +269,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		private static IReportItem CrateTextBox(IReportRenderingContext reportRenderingContext, ReportItem rdlItem, IDataScopeInternal currentDataContext, IReportItemProgram<ReportItem> program)
 		{
-			var textBox = (TextBoxComponent)program;
+			var textBox = (ReportsCore.Rendering.Components.TextBoxProgram)program;
 
 			// Have to cache textbox in this case. Otherwise resources in TextBox cache will be doubled.
 			if (textBox.IsStatic && !reportRenderingContext.ReportStore.ToggleMap.IsToggle(rdlItem as PageReportModel.TextBox)

@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Localization;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using TextBoxProgram = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.TextBoxProgram;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
@@ -94,7 +95,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 				Style = itemInternal.ReportItemDefinition.Style
 			};
 
-			var textBoxProgram = (TextBoxComponent)itemInternal.Program.RenderingContext.GetProgram(textBoxDefinition, dataScope);
+			var textBoxProgram = (TextBoxProgram)itemInternal.Program.RenderingContext.GetProgram(textBoxDefinition, dataScope);
 
 			return new TextBox(textBoxProgram, dataScope);
 		}

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Rendering.Tools.Image;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using Components = GrapeCity.QuaveRen.Rendering.Components;
 using Model = GrapeCity.QuaveRen.PageReportModel;
+using TextBoxProgram = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.TextBoxProgram;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -28,7 +29,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
             // The text box is built with the data scope passed in, not the item's own scope, so
             // its value is evaluated in that scope.
-            return new TextBox((TextBoxComponent)itemInternal.Program.RenderingContext.GetProgram(textBox, dataScope), dataScope);
+            return new TextBox((TextBoxProgram)itemInternal.Program.RenderingContext.GetProgram(textBox, dataScope), dataScope);
         }
     
         /// <summary>
@@ -49,7 +50,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 Style = itemInternal.ReportItemDefinition.Style 
             };
 
-            return new TextBox((TextBoxComponent)itemInternal.Program.RenderingContext.GetProgram(textBox, itemInternal.DataScope), itemInternal.DataScope);
+            return new TextBox((TextBoxProgram)itemInternal.Program.RenderingContext.GetProgram(textBox, itemInternal.DataScope), itemInternal.DataScope);
         }
 
         /// <summary>
@@ -65,7 +66,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             // would lose its font size override.
             if (item is TextboxProxy textboxProxy)
             {
-                var textbox = new TextBox(textboxProxy.Program as TextBoxComponent, justAddedDataScope);
+                var textbox = new TextBox(textboxProxy.Program as TextBoxProgram, justAddedDataScope);
                 // When the rebuilt text box no longer matches the proxy's font size, it is wrapped
                 // in a new proxy that carries the original size over.
                 if (textbox.Style.FontSize != textboxProxy.Style.FontSize)
