@@ -13,6 +13,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
     using System.Linq;
     using Color = System.Drawing.Color;
     using Length = GrapeCity.QuaveRen.PageReportModel.Length;
+    // The code-annotation attributes (System.Diagnostics.CodeAnalysis holds an inaccessible NotNullAttribute here).
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
     /// <summary>
     /// Runtime view of a map color scale: every property is evaluated from the report definition on

@@ -6,6 +6,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
     using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
     using ImageSource = GrapeCity.QuaveRen.PageReportModel.ImageSource;
     using Length = GrapeCity.QuaveRen.PageReportModel.Length;
+    // The code-annotation attributes (System.Diagnostics.CodeAnalysis holds an inaccessible NotNullAttribute here).
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
+    using CanBeNullAttribute = JetBrains.Annotations.CanBeNullAttribute;
 
     /// <summary>
     /// One entry of the color scale: a start, middle and end value, a fill color, and a style that
