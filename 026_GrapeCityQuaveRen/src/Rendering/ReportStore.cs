@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Rdl.Tools;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components.Interactivity;
 using Report = GrapeCity.QuaveRen.PageReportModel.Report;
+using Subreport = GrapeCity.QuaveRen.PageReportModel.Subreport;
 
 namespace GrapeCity.QuaveRen.Rendering
 {

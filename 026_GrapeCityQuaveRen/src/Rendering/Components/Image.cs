@@ -6,17 +6,19 @@ using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using RdlImage = GrapeCity.QuaveRen.PageReportModel.Image;
+using ImageSource = GrapeCity.QuaveRen.PageReportModel.ImageSource;
+using ImageProgram = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.ImageProgram;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
-    internal sealed class Image : ReportItemBase<RdlImage, ImageComponent>, Extensibility.Rendering.Components.IImage
+    internal sealed class Image : ReportItemBase<RdlImage, ImageProgram>, Extensibility.Rendering.Components.IImage
     {
         /// <summary>
         /// Creates a new instance of the Image class.
         /// </summary>
         /// <param name="program">The program that the item is based on.</param>
         /// <param name="dataScope">The data scope of the item.</param>
-        public Image(ImageComponent program, IDataScopeInternal dataScope)
+        public Image(ImageProgram program, IDataScopeInternal dataScope)
             : base(program, dataScope)
         {
         }
@@ -29,7 +31,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
         {
             get
             {
-                var value = Program.Value(this);
+                var value = Program.Value.Invoke(this);
                 if (value is DataVisualizerInfo)
                 {
                     return value;
@@ -45,13 +47,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components
             }
         }
 
-        public ImageSource Source => Program.Source(DataScope);
+        public ImageSource Source => Program.Source.Invoke(DataScope);
 
-        public string MimeType => Program.MimeType(DataScope);
+        public string MimeType => Program.MimeType.Invoke(DataScope);
 
-        public string VerticalAlignment => Program.VerticalAlignment(DataScope);
+        public string VerticalAlignment => Program.VerticalAlignment.Invoke(DataScope);
 
-        public string HorizontalAlignment => Program.HorizontalAlignment(DataScope);
+        public string HorizontalAlignment => Program.HorizontalAlignment.Invoke(DataScope);
 
         public ImageSizing Sizing => ReportItemDefinition.Sizing;
 

@@ -255,7 +255,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		private static IReportItem CreateImage(ReportItem rdlItem, IDataScopeInternal currentDataContext, IReportItemProgram<ReportItem> program)
 		{
-			var image = (ImageComponent)program;
+			var image = (ReportsCore.Rendering.Components.ImageProgram)program;
 
 			// Have to cache image in this case. Otherwise resources in Image cache will be doubled.
 			if (image.IsStatic && !image.HasDrillthroughAction && !NotInTableOrIsInLabeledTableGrouping(rdlItem))

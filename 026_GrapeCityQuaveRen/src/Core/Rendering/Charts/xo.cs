@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
+using Subreport = GrapeCity.QuaveRen.PageReportModel.Subreport;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using ImageSource = GrapeCity.QuaveRen.PageReportModel.ImageSource;
+using Image = GrapeCity.QuaveRen.PageReportModel.Image;
 
 namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components
 {
