@@ -19,14 +19,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 	/// <exclude/>
 	internal sealed class Rectangle : ShapeComponentBase, IRectangle
 	{
-		public Rectangle(RectangleProgram program, IDataScopeInternal dataScope)
+		public Rectangle(ContainerProgram program, IDataScopeInternal dataScope)
 			: base(program, dataScope)
 		{
 		}
 
 		Container RectangleDefinition => (Container)ReportItemDefinition;
 
-		RectangleProgram MyProgram => (RectangleProgram)Program;
+		ContainerProgram MyProgram => (ContainerProgram)Program;
 
 		public override Extensibility.Rendering.Components.DataElementOutput DataElementOutput
 		{
@@ -78,6 +78,6 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		/// <summary>
 		/// Evaluated through the program for the current data scope on each read.
 		/// </summary>
-		public string PageName => MyProgram.PageName(DataScope);
+		public string PageName => MyProgram.PageName.Invoke(DataScope);
 	}
 }

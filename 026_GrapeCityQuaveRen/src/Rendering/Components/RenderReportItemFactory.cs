@@ -209,7 +209,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			}
 			else if (rdlItem is Container)
 			{
-				reportItem = new Rectangle((RectangleProgram)program1, currentDataContext);
+				reportItem = new Rectangle((ContainerProgram)program1, currentDataContext);
 			}
 			else if (rdlItem is PageReportModel.OverflowPlaceHolder)
 			{
@@ -248,7 +248,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 				throw new InvalidOperationException($"Cannot find region '{rdlItem.Name}'");
 
 			return new Subreport(
-				(RenderingProgram)program,
+				(SubreportProgram)program,
                 (SubreportDataScope)subreportDataSope,
                 String.IsNullOrEmpty(errorText) ? Resources.SubreportErrorMessage : errorText);
 		}

@@ -2,26 +2,26 @@ using System;
 using System.Linq;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
-using GrapeCity.QuaveRen.Localization;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using TextBoxProgram = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.TextBoxProgram;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
-	internal sealed class Subreport : ReportItemBase<GrapeCity.QuaveRen.PageReportModel.Subreport, RenderingProgram>, ISubreport
+	internal sealed class Subreport : ReportItemBase<GrapeCity.QuaveRen.PageReportModel.Subreport, SubreportProgram>, ISubreport
 	{
 		internal readonly string ErrorMessage;
 
 		private IReport _report;
 		private Exception _error;
 
-		public Subreport(RenderingProgram program, SubreportDataScope dataScope, string errorMessage) : base(program, dataScope)
+		public Subreport(SubreportProgram program, SubreportDataScope dataScope, string errorMessage) : base(program, dataScope)
 		{
 			ErrorMessage = errorMessage;
 		}
 
-		public string NoRowsMessage => Program.NoRowsMessage(DataScope);
+		public string NoRowsMessage => Program.NoRowsMessage.Invoke(DataScope);
 
 		/// <summary>
 		/// True only when building the nested report threw; ProcessedWithError is read before
@@ -76,7 +76,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		public string OverflowName => ReportItemDefinition.OverflowName;
 
-		public string PageName => Program.PageName(DataScope);
+		public string PageName => Program.PageName.Invoke(DataScope);
 
 		/// <summary>
 		/// Builds a text box at the item's origin with its size and style so it covers the whole

@@ -95,7 +95,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             }
             else if (item is Rectangle rectangle)
             {
-                return new Rectangle((RectangleProgram)rectangle.Program, justAddedDataScope);
+                return new Rectangle((ContainerProgram)rectangle.Program, justAddedDataScope);
             }
             else if (item is Shape shape)
             {

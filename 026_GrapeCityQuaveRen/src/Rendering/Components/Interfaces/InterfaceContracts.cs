@@ -10,6 +10,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Interfaces
 {
     // 124's render component ReportItem (enclosing namespace) would hide the model's.
     using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
+    using Subreport = GrapeCity.QuaveRen.PageReportModel.Subreport;
 
   public interface ICustomReportItemAdapter
   {
