@@ -5,6 +5,7 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using static GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
+using Line = GrapeCity.QuaveRen.PageReportModel.Line;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -439,7 +440,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.DefaultBorderWidth(this.scope);
+				return this.program.DefaultBorderWidth.Invoke(this.scope);
 			}
 		}
 
@@ -447,7 +448,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.LeftBorderWidth(this.scope);
+				return this.program.LeftBorderWidth.Invoke(this.scope);
 			}
 		}
 
@@ -455,7 +456,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.TopBorderWidth(this.scope);
+				return this.program.TopBorderWidth.Invoke(this.scope);
 			}
 		}
 
@@ -463,7 +464,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.RightBorderWidth(this.scope);
+				return this.program.RightBorderWidth.Invoke(this.scope);
 			}
 		}
 
@@ -471,7 +472,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.BottomBorderWidth(this.scope);
+				return this.program.BottomBorderWidth.Invoke(this.scope);
 			}
 		}
 
@@ -479,7 +480,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.DefaultBorderStyle(this.scope);
+				return this.program.DefaultBorderStyle.Invoke(this.scope);
 			}
 		}
 
@@ -491,7 +492,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				string value = this.program.LeftBorderStyle(this.scope);
+				string value = this.program.LeftBorderStyle.Invoke(this.scope);
 				return string.IsNullOrEmpty(value) ? this.DefaultBorderStyle : value;
 			}
 		}
@@ -500,7 +501,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				string value = this.program.TopBorderStyle(this.scope);
+				string value = this.program.TopBorderStyle.Invoke(this.scope);
 				return string.IsNullOrEmpty(value) ? this.DefaultBorderStyle : value;
 			}
 		}
@@ -509,7 +510,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				string value = this.program.RightBorderStyle(this.scope);
+				string value = this.program.RightBorderStyle.Invoke(this.scope);
 				return string.IsNullOrEmpty(value) ? this.DefaultBorderStyle : value;
 			}
 		}
@@ -518,7 +519,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				string value = this.program.BottomBorderStyle(this.scope);
+				string value = this.program.BottomBorderStyle.Invoke(this.scope);
 				return string.IsNullOrEmpty(value) ? this.DefaultBorderStyle : value;
 			}
 		}
@@ -527,7 +528,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.DefaultBorderColor(this.scope);
+				return this.program.DefaultBorderColor.Invoke(this.scope);
 			}
 		}
 
@@ -535,7 +536,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.LeftBorderColor(this.scope);
+				return this.program.LeftBorderColor.Invoke(this.scope);
 			}
 		}
 
@@ -543,7 +544,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.TopBorderColor(this.scope);
+				return this.program.TopBorderColor.Invoke(this.scope);
 			}
 		}
 
@@ -551,7 +552,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.RightBorderColor(this.scope);
+				return this.program.RightBorderColor.Invoke(this.scope);
 			}
 		}
 
@@ -559,7 +560,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.BottomBorderColor(this.scope);
+				return this.program.BottomBorderColor.Invoke(this.scope);
 			}
 		}
 
@@ -567,7 +568,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.BackgroundColor(this.scope);
+				return this.program.BackgroundColor.Invoke(this.scope);
 			}
 		}
 
@@ -575,17 +576,18 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.BackgroundImageValue(this.scope);
+				return this.program.BackgroundImageValue.Invoke(this.scope);
 			}
 		}
 
-		public ImageSource BackgroundImageSource
+		public GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource BackgroundImageSource
 		{
 			get
 			{
 				// Read from the style definition directly, not through the scope, so this value is
-				// the same for every scope.
-				return this.program.Style.BackgroundImage.Source;
+				// the same for every scope. The model's and the extension API's ImageSource have the
+				// same members and values (124's StyleImpl casts the same way).
+				return (GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource)this.program.Style.BackgroundImage.Source;
 			}
 		}
 
@@ -593,7 +595,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.BackgroundImageMimeType(this.scope);
+				return this.program.BackgroundImageMimeType.Invoke(this.scope);
 			}
 		}
 
@@ -601,7 +603,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.BackgroundRepeat(this.scope);
+				return this.program.BackgroundRepeat.Invoke(this.scope);
 			}
 		}
 
@@ -624,7 +626,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.BackgroundGradientType(this.scope);
+				return this.program.BackgroundGradientType.Invoke(this.scope);
 			}
 		}
 
@@ -632,7 +634,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.BackgroundGradientEndColor(this.scope);
+				return this.program.BackgroundGradientEndColor.Invoke(this.scope);
 			}
 		}
 
@@ -640,7 +642,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.PaddingLeft(this.scope);
+				return this.program.PaddingLeft.Invoke(this.scope);
 			}
 		}
 
@@ -648,7 +650,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.PaddingTop(this.scope);
+				return this.program.PaddingTop.Invoke(this.scope);
 			}
 		}
 
@@ -656,7 +658,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.PaddingRight(this.scope);
+				return this.program.PaddingRight.Invoke(this.scope);
 			}
 		}
 
@@ -664,7 +666,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.PaddingBottom(this.scope);
+				return this.program.PaddingBottom.Invoke(this.scope);
 			}
 		}
 
@@ -681,7 +683,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				{
 					return "lr-tb";
 				}
-				return this.program.WritingMode(this.scope);
+				return this.program.WritingMode.Invoke(this.scope);
 			}
 		}
 
@@ -689,7 +691,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.FontFamily(this.scope);
+				return this.program.FontFamily.Invoke(this.scope);
 			}
 		}
 
@@ -697,7 +699,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.FontSize(this.scope);
+				return this.program.FontSize.Invoke(this.scope);
 			}
 		}
 
@@ -705,7 +707,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.FontStyle(this.scope);
+				return this.program.FontStyle.Invoke(this.scope);
 			}
 		}
 
@@ -713,7 +715,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.FontWeight(this.scope);
+				return this.program.FontWeight.Invoke(this.scope);
 			}
 		}
 
@@ -721,7 +723,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.TextDecoration(this.scope);
+				return this.program.TextDecoration.Invoke(this.scope);
 			}
 		}
 
@@ -729,7 +731,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.Direction(this.scope);
+				return this.program.Direction.Invoke(this.scope);
 			}
 		}
 
@@ -737,7 +739,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.WrapMode(this.scope);
+				return this.program.WrapMode.Invoke(this.scope);
 			}
 		}
 
@@ -745,7 +747,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.Color(this.scope);
+				return this.program.Color.Invoke(this.scope);
 			}
 		}
 
@@ -753,7 +755,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.TextAlign(this.scope);
+				return this.program.TextAlign.Invoke(this.scope);
 			}
 		}
 
@@ -761,7 +763,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.TextJustify(this.scope);
+				return this.program.TextJustify.Invoke(this.scope);
 			}
 		}
 
@@ -769,7 +771,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.VerticalAlign(this.scope);
+				return this.program.VerticalAlign.Invoke(this.scope);
 			}
 		}
 
@@ -777,7 +779,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.Format(this.scope);
+				return this.program.Format.Invoke(this.scope);
 			}
 		}
 
@@ -785,7 +787,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.LineHeight(this.scope);
+				return this.program.LineHeight.Invoke(this.scope);
 			}
 		}
 
@@ -793,7 +795,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.Language(this.scope);
+				return this.program.Language.Invoke(this.scope);
 			}
 		}
 
@@ -801,7 +803,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.Calendar(this.scope);
+				return this.program.Calendar.Invoke(this.scope);
 			}
 		}
 
@@ -809,7 +811,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.NumeralLanguage(this.scope);
+				return this.program.NumeralLanguage.Invoke(this.scope);
 			}
 		}
 
@@ -817,7 +819,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.NumeralVariant(this.scope);
+				return this.program.NumeralVariant.Invoke(this.scope);
 			}
 		}
 
@@ -825,7 +827,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.LineSpacing(this.scope);
+				return this.program.LineSpacing.Invoke(this.scope);
 			}
 		}
 
@@ -833,7 +835,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.CharacterSpacing(this.scope);
+				return this.program.CharacterSpacing.Invoke(this.scope);
 			}
 		}
 
@@ -841,7 +843,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.ShadowOffset(this.scope);
+				return this.program.ShadowOffset.Invoke(this.scope);
 			}
 		}
 
@@ -853,7 +855,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				if (this.program.ShrinkToFit(this.scope) && !string.Equals(this.WritingMode, "tb-rl", StringComparison.OrdinalIgnoreCase))
+				if (this.program.ShrinkToFit.Invoke(this.scope) && !string.Equals(this.WritingMode, "tb-rl", StringComparison.OrdinalIgnoreCase))
 				{
 					return this.IsUncondensed();
 				}
@@ -865,7 +867,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.MinCondenseRate(this.scope);
+				return this.program.MinCondenseRate.Invoke(this.scope);
 			}
 		}
 
@@ -880,7 +882,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				{
 					return 0f;
 				}
-				return this.program.Angle(this.scope);
+				return this.program.Angle.Invoke(this.scope);
 			}
 		}
 
@@ -888,7 +890,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.HeadingLevel(this.scope);
+				return this.program.HeadingLevel.Invoke(this.scope);
 			}
 		}
 
@@ -896,7 +898,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.MaxLevel(this.scope);
+				return this.program.MaxLevel.Invoke(this.scope);
 			}
 		}
 
@@ -904,7 +906,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.LeadingChar(this.scope);
+				return this.program.LeadingChar.Invoke(this.scope);
 			}
 		}
 
@@ -929,7 +931,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			get
 			{
-				return this.program.TextIndent(this.scope);
+				return this.program.TextIndent.Invoke(this.scope);
 			}
 		}
 
