@@ -26,7 +26,6 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Tablix;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using Image = GrapeCity.QuaveRen.Rendering.Components.Image;
 using DataRegion = GrapeCity.QuaveRen.PageReportModel.DataRegion;
-using ElementPosition = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ElementPosition;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
@@ -194,7 +193,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			}
 			else if (rdlItem is PageReportModel.CheckBox)
 			{
-				reportItem = new CheckBox((CheckBoxComponent)program1, currentDataContext);
+				reportItem = new CheckBox((ReportsCore.Rendering.Components.CheckBoxProgram)program1, currentDataContext);
 			}
 			else if (rdlItem is PageReportModel.Image)
 			{
@@ -210,7 +209,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			}
 			else if (rdlItem is Container)
 			{
-				reportItem = new Rectangle((RectangleProgram)program1, currentDataContext);
+				reportItem = new Rectangle((ContainerProgram)program1, currentDataContext);
 			}
 			else if (rdlItem is PageReportModel.OverflowPlaceHolder)
 			{
@@ -249,14 +248,14 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 				throw new InvalidOperationException($"Cannot find region '{rdlItem.Name}'");
 
 			return new Subreport(
-				(RenderingProgram)program,
+				(SubreportProgram)program,
                 (SubreportDataScope)subreportDataSope,
                 String.IsNullOrEmpty(errorText) ? Resources.SubreportErrorMessage : errorText);
 		}
 
 		private static IReportItem CreateImage(ReportItem rdlItem, IDataScopeInternal currentDataContext, IReportItemProgram<ReportItem> program)
 		{
-			var image = (ImageComponent)program;
+			var image = (ReportsCore.Rendering.Components.ImageProgram)program;
 
 			// Have to cache image in this case. Otherwise resources in Image cache will be doubled.
 			if (image.IsStatic && !image.HasDrillthroughAction && !NotInTableOrIsInLabeledTableGrouping(rdlItem))
@@ -270,7 +269,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		private static IReportItem CrateTextBox(IReportRenderingContext reportRenderingContext, ReportItem rdlItem, IDataScopeInternal currentDataContext, IReportItemProgram<ReportItem> program)
 		{
-			var textBox = (TextBoxComponent)program;
+			var textBox = (ReportsCore.Rendering.Components.TextBoxProgram)program;
 
 			// Have to cache textbox in this case. Otherwise resources in TextBox cache will be doubled.
 			if (textBox.IsStatic && !reportRenderingContext.ReportStore.ToggleMap.IsToggle(rdlItem as PageReportModel.TextBox)
