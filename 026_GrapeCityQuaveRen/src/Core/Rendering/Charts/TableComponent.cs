@@ -35,7 +35,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				return;
 			Columns = item.TableColumns.Cast<GrapeCity.QuaveRen.PageReportModel.TableColumn>()
 				.Select(col => new { col, hidden = col.Visibility != null && EvalConst(col.Visibility.Hidden, false) })
-				.Select(p => new RenderedTableColumn(p.col.Width, p.hidden)).ToItemCollection();
+				.Select(p => new RenderedTableColumn(p.col.Width, p.hidden)).ToItemCollection<ITableColumn>();
 		}
 
 		/// <summary>

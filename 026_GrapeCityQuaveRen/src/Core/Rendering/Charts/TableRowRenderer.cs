@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 				var calc = renderState.GroupingLabel;
 				var res = calc != null
-					? calc(DataScope)
+					? calc.Invoke(DataScope)
 					: null;
 				return Convert.ToString(res ?? String.Empty);
 			}
@@ -104,7 +104,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						}
 						// The hidden value is evaluated on the row's own scope; only the toggle
 						// lookup below uses the scope remapped to the table row.
-						bool val = renderState.Hidden(DataScope);
+						bool val = renderState.Hidden.Invoke(DataScope);
 						if (!string.IsNullOrEmpty(visibility.ToggleItem))
 						{
 							// A toggle flips the default hidden state rather than replacing it, so
