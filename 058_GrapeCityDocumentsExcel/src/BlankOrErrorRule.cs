@@ -69,8 +69,8 @@ namespace GrapeCity.Documents.Excel
         if (this.ranges != null)
         {
           this.cachedRangeSet = this.ranges.ToSet();
-          this.formulaCell.row = this.cachedRangeSet.k.Row;
-          this.formulaCell.column = this.cachedRangeSet.k.Column;
+          this.formulaCell.row = this.cachedRangeSet.Bounds.Row;
+          this.formulaCell.column = this.cachedRangeSet.Bounds.Column;
         }
         else
           this.cachedRangeSet = null;

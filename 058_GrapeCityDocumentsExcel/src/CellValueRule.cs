@@ -25,8 +25,8 @@ namespace GrapeCity.Documents.Excel
           this.cachedRangeSet = this.ranges.ToSet();
           foreach (ValidationCell current in this.Formulas)
           {
-            current.row = this.cachedRangeSet.k.Row;
-            current.column = this.cachedRangeSet.k.Column;
+            current.row = this.cachedRangeSet.Bounds.Row;
+            current.column = this.cachedRangeSet.Bounds.Column;
           }
         }
         else

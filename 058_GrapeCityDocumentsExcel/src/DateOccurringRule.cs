@@ -109,8 +109,8 @@ namespace GrapeCity.Documents.Excel
         if (this.ranges != null)
         {
           this.cachedRangeSet = this.ranges.ToSet();
-          this.Priority.row = this.cachedRangeSet.k.Row;
-          this.Priority.column = this.cachedRangeSet.k.Column;
+          this.Priority.row = this.cachedRangeSet.Bounds.Row;
+          this.Priority.column = this.cachedRangeSet.Bounds.Column;
         }
         else
           this.cachedRangeSet = null;

@@ -64,9 +64,9 @@ namespace GrapeCity.Documents.Excel
                 // used as the key into the relationship map. A sheet whose r:id has no
                 // relationship entry makes this lookup fail, so both must be read before this
                 // loop.
-                foreach (RelationEntry sheet in this.Workbook.at)
+                foreach (RelationEntry sheet in this.Workbook.Relations)
                 {
-                    sheet.Target = this.Workbook.@as[sheet.Name].Target;
+                    sheet.Target = this.Workbook.SheetsByName[sheet.Name].Target;
                 }
 
                 // Lossless options are read last. When the sheet list and the relationships are
@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private void ReadLossless(object losslessObj)
         {
-            WorkbookDocument workbook = this.Workbook.aq;
+            WorkbookDocument workbook = this.Workbook.Host;
             TableJsonNode losslessNode = (losslessObj as TableJsonNode);
             if (losslessNode != null)
             {
@@ -98,15 +98,15 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (pair.Name == "scrollbarAppearance")
                     {
-                        this.Workbook.aq.Comments2.ScrollbarAppearance = System.Convert.ToInt32(pair.Value);
+                        this.Workbook.Host.Comments2.ScrollbarAppearance = System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "numbersFitMode")
                     {
-                        this.Workbook.aq.NumberFitMode = (NumbersFitMode)System.Convert.ToInt32(pair.Value);
+                        this.Workbook.Host.NumberFitMode = (NumbersFitMode)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "allowInvalidFormula")
                     {
-                        this.Workbook.aq.Comments2.AllowInvalidFormula = JsonModelHelper.ToBool(pair.Value);
+                        this.Workbook.Host.Comments2.AllowInvalidFormula = JsonModelHelper.ToBool(pair.Value);
                     }
                     else if (pair.Name == "allowSheetReorder")
                     {
@@ -184,36 +184,36 @@ namespace GrapeCity.Documents.Excel
                             // producer kind unchanged, but the version is still parsed.
                             if (string.Equals(prodName, "Document Solution for Excel-net", StringComparison.InvariantCultureIgnoreCase))
                             {
-                                this.Workbook.an = ProducerKind.DorviNix;
+                                this.Workbook.Document = ProducerKind.DorviNix;
                             }
                             else if (string.Equals(prodName, "sjs", StringComparison.InvariantCultureIgnoreCase))
                             {
-                                this.Workbook.an = ProducerKind.SpreadJS;
+                                this.Workbook.Document = ProducerKind.SpreadJS;
                             }
 
                             // A missing or malformed version string clears the stored version
                             // instead of failing the whole read.
                             try
                             {
-                                this.Workbook.ao = Version.Parse(prodVer);
+                                this.Workbook.FormatVersion = Version.Parse(prodVer);
                             }
                             catch (Exception)
                             {
-                                this.Workbook.ao = null;
+                                this.Workbook.FormatVersion = null;
                             }
                             
                             // For files from SpreadJS before 17.0.0 or from this library before
                             // 7.1.0, this flag is forced to false. An unparsed version never
                             // triggers it. For example, SpreadJS 16.2.0 clears it, and 17.0.0
                             // keeps it.
-                            if ((this.Workbook.an == ProducerKind.SpreadJS
-                                && this.Workbook.ao != null
-                                && this.Workbook.ao < new Version(17, 0, 0))
-                                || (this.Workbook.an == ProducerKind.DorviNix
-                                && this.Workbook.ao != null
-                                && this.Workbook.ao < new Version(7, 1, 0)))
+                            if ((this.Workbook.Document == ProducerKind.SpreadJS
+                                && this.Workbook.FormatVersion != null
+                                && this.Workbook.FormatVersion < new Version(17, 0, 0))
+                                || (this.Workbook.Document == ProducerKind.DorviNix
+                                && this.Workbook.FormatVersion != null
+                                && this.Workbook.FormatVersion < new Version(7, 1, 0)))
                             {
-                                this.Workbook.ap.b = false;
+                                this.Workbook.CalcOptions.b = false;
                             }
                         }
                     }
@@ -470,7 +470,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (pair.Name == "tabStripPosition")
                     {
-                        this.Workbook.aq.CurrentSheetView.al.m =(SpreadJSTabStripPosition)System.Convert.ToInt32(pair.Value);
+                        this.Workbook.Host.CurrentSheetView.al.m =(SpreadJSTabStripPosition)System.Convert.ToInt32(pair.Value);
                     }
                     else if (pair.Name == "dataManager")
                     {
@@ -602,7 +602,7 @@ namespace GrapeCity.Documents.Excel
             }
             // The collection is replaced even when it has no children, so an empty bookViews node
             // leaves an empty view list.
-            this.Workbook.aq.SheetViewLists = bookViews;
+            this.Workbook.Host.SheetViewLists = bookViews;
         }
 
         private void ReadSheets(TableJsonNode sheetRoot)
@@ -665,13 +665,13 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            this.Workbook.at.Add(sheetInfo);
+            this.Workbook.Relations.Add(sheetInfo);
         }
 
         private void ReadCalcProperties(TableJsonNode json)
         {
-            var workbook = this.Workbook.aq;
-            ISheetViewState options = this.Workbook.aq.CalculationEngine;
+            var workbook = this.Workbook.Host;
+            ISheetViewState options = this.Workbook.Host.CalculationEngine;
             foreach (var item in json.Properties)
             {
                 if (item.Name == CalcIdKey)
@@ -820,7 +820,7 @@ namespace GrapeCity.Documents.Excel
                         }
                         // Relationships are keyed by Id. A duplicate id, or a missing id that
                         // leaves the key null, throws.
-                        this.Workbook.@as.Add(relationship.Id, relationship);
+                        this.Workbook.SheetsByName.Add(relationship.Id, relationship);
                     }
                 }
             }

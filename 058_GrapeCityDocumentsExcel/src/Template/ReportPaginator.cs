@@ -293,7 +293,7 @@ namespace GrapeCity.Documents.Excel.Template
                                 if (formula.RefNodes != null && formula.RefNodes.Count() == 1)
                                 {
                                     CellReference reference = formula.RefNodes.First();
-                                    CellRange4 ruleRange = rule.Range.k;
+                                    CellRange4 ruleRange = rule.Range.Bounds;
                                     int row = reference.IsRowRelative ? reference.Row + ruleRange.Row : reference.Row;
                                     int column = reference.IsColumnRelative ? reference.Column + ruleRange.Column : reference.Column;
                                     page.cellNodeMap.Add(new CellRange4(row, column, 1, 1), null);
