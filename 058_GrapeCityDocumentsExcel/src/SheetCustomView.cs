@@ -159,10 +159,10 @@ namespace GrapeCity.Documents.Excel
                     // missing, the current hidden state is left as it is, unlike the else branch,
                     // which clears it.
                     string rowsName = NameFormatter.GetQualifiedName(viewInfo.Id, BuiltInName.Rows);
-                    if (sheet.NameManager.Names.Contains(rowsName))
+                    if (sheet.CalculationOptions.Workbook.Contains(rowsName))
                     {
-                        string rowsFormula = sheet.NameManager.Names.GetFormula(rowsName, false, FormulaFormat.General);
-                        System.Collections.Generic.IEnumerable<CellReference> rows = sheet.NameManager.ParseReferences(rowsFormula);
+                        string rowsFormula = sheet.CalculationOptions.Workbook.GetRefersTo(rowsName, false, FormulaFormat.General);
+                        System.Collections.Generic.IEnumerable<CellReference> rows = sheet.CalculationOptions.EvaluateRanges(rowsFormula);
                         // Hidden items are cleared before the stored ranges are hidden again, so
                         // only the ranges in the name end up hidden.
                         sheet.ColumnAxis.HiddenItems.Reset();
@@ -180,10 +180,10 @@ namespace GrapeCity.Documents.Excel
                 if (view.ShowRowHeaders)
                 {
                     string colsName = NameFormatter.GetQualifiedName(viewInfo.Id, BuiltInName.Cols);
-                    if (sheet.NameManager.Names.Contains(colsName))
+                    if (sheet.CalculationOptions.Workbook.Contains(colsName))
                     {
-                        string colsFormula = sheet.NameManager.Names.GetFormula(colsName, false, FormulaFormat.General);
-                        System.Collections.Generic.IEnumerable<CellReference> columns = sheet.NameManager.ParseReferences(colsFormula);
+                        string colsFormula = sheet.CalculationOptions.Workbook.GetRefersTo(colsName, false, FormulaFormat.General);
+                        System.Collections.Generic.IEnumerable<CellReference> columns = sheet.CalculationOptions.EvaluateRanges(colsFormula);
                         sheet.ColumnAxis2.HiddenItems.Reset();
                         foreach (CellReference reference in columns)
                         {
@@ -205,24 +205,24 @@ namespace GrapeCity.Documents.Excel
                 string printAreaName = NameFormatter.GetQualifiedName(viewInfo.Id, BuiltInName.PrintArea);
                 // A missing print area name leaves the current print area unchanged, whereas
                 // missing print titles clear both title rows and columns.
-                if (sheet.NameManager.Names.Contains(printAreaName))
+                if (sheet.CalculationOptions.Workbook.Contains(printAreaName))
                 {
-                    sheet.NameManager.PrintArea = sheet.NameManager.Names.GetFormula(printAreaName, false, FormulaFormat.General);
+                    sheet.CalculationOptions.PrintArea = sheet.CalculationOptions.Workbook.GetRefersTo(printAreaName, false, FormulaFormat.General);
                 }
 
                 string printTitlesName = NameFormatter.GetQualifiedName(viewInfo.Id, BuiltInName.PrintTitles);
-                if (sheet.NameManager.Names.Contains(printTitlesName))
+                if (sheet.CalculationOptions.Workbook.Contains(printTitlesName))
                 {
-                    string printTitles = sheet.NameManager.Names.GetFormula(printTitlesName, false, FormulaFormat.General);
+                    string printTitles = sheet.CalculationOptions.Workbook.GetRefersTo(printTitlesName, false, FormulaFormat.General);
                     // Both title rows and title columns are extracted from the one print titles
                     // formula.
-                    sheet.NameManager.PrintTitleRows = sheet.NameManager.ExtractReference(DefinedNameKind2.PrintTitleRows, printTitles, false, false);
-                    sheet.NameManager.PrintTitleColumns = sheet.NameManager.ExtractReference(DefinedNameKind2.PrintTitleColumns, printTitles, false, false);
+                    sheet.CalculationOptions.PrintTitleRows = sheet.CalculationOptions.ReadPrintSetting(DefinedNameKind2.PrintTitleRows, printTitles, false, false);
+                    sheet.CalculationOptions.PrintTitleColumns = sheet.CalculationOptions.ReadPrintSetting(DefinedNameKind2.PrintTitleColumns, printTitles, false, false);
                 }
                 else
                 {
-                    sheet.NameManager.PrintTitleRows = null;
-                    sheet.NameManager.PrintTitleColumns = null;
+                    sheet.CalculationOptions.PrintTitleRows = null;
+                    sheet.CalculationOptions.PrintTitleColumns = null;
                 }
 
                 // printsetup
