@@ -132,7 +132,7 @@ namespace GrapeCity.Documents.Excel
             // current split stays as it is.
             if (view.Pane != null)
             {
-                sheet.SplitPanes(view.Pane.SplitRow, view.Pane.SplitColumn);
+                sheet.SplitPanes(view.Pane.RowOffset, view.Pane.ColumnOffset);
             }
 
             // Filters and hidden rows and columns are only touched when the view was saved with

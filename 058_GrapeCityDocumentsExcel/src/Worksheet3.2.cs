@@ -933,8 +933,8 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Panes and the top-left cell move down with inserted rows above them. The top
                     // row is capped at 1048575.
-                    if (row < view.PaneState.SplitRow)
-                        view.PaneState.SplitRow += count;
+                    if (row < view.PaneState.RowOffset)
+                        view.PaneState.RowOffset += count;
                     if (row < view.PaneState.Anchor.First)
                     {
                         view.PaneState.Anchor = new IntPair
@@ -1014,14 +1014,14 @@ namespace GrapeCity.Documents.Excel
             {
                 if (view.PaneState != null)
                 {
-                    if (row < view.PaneState.SplitRow)
+                    if (row < view.PaneState.RowOffset)
                     {
                         // Only the deleted rows above the split move it. Example: split 10,
                         // deleting rows 8-12 removes 2 and leaves 8. The split never goes below 1.
-                        int removed = Math.Min(view.PaneState.SplitRow, row + count) - row;
-                        view.PaneState.SplitRow -= removed;
-                        if (view.PaneState.SplitRow <= 0)
-                            view.PaneState.SplitRow = 1;
+                        int removed = Math.Min(view.PaneState.RowOffset, row + count) - row;
+                        view.PaneState.RowOffset -= removed;
+                        if (view.PaneState.RowOffset <= 0)
+                            view.PaneState.RowOffset = 1;
                     }
                     if (row < view.PaneState.Anchor.First)
                     {
@@ -1088,8 +1088,8 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Split and top-left column move right with inserted columns. The column is
                     // capped at 16383.
-                    if (column < view.PaneState.SplitColumn)
-                        view.PaneState.SplitColumn += count;
+                    if (column < view.PaneState.ColumnOffset)
+                        view.PaneState.ColumnOffset += count;
                     if (column < view.PaneState.Anchor.Second)
                     {
                         view.PaneState.Anchor = new IntPair
