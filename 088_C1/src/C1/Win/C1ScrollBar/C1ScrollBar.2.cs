@@ -2233,7 +2233,7 @@ namespace C1.Win.C1ScrollBar
                 ThemeSolidBrush3 solid = brush as ThemeSolidBrush3;
                 if(solid == null)
                 {
-                    b.BrushSet.SetBrush(c, brush);
+                    b.BrushSet.SetBrushSource(c, brush);
                     return;
                 }
 

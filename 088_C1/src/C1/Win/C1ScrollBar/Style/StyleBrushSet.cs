@@ -34,14 +34,14 @@ internal class StyleBrushSet
 
 	ScrollBarStyle styleSheet;
 	Color[] brushColors;
-	ThemeBrush[] brushSources;
+	ThemeBrush2[] brushSources;
 	Brush[] resultBrushes;
 
 	internal StyleBrushSet(ScrollBarStyle styleSheet)
 	{
 		this.styleSheet = styleSheet;
 		brushColors = new Color[brushArraySize];
-		brushSources = new ThemeBrush[brushArraySize];
+		brushSources = new ThemeBrush2[brushArraySize];
 		resultBrushes = new Brush[brushArraySize];
 	}
 
@@ -88,10 +88,10 @@ internal class StyleBrushSet
 		}
 	}
 
-	internal void SetBrushSource(StyleBrush styleBrush, ThemeBrush brushSource)
+	internal void SetBrushSource(StyleBrush styleBrush, ThemeBrush2 brushSource)
 	{
 		int index = (int)styleBrush;
-		if (!ThemeBrush.AreEqual(brushSources[index], brushSource))
+		if (!ThemeBrush2.AreEqual(brushSources[index], brushSource))
 		{
 			brushColors[index] = Color.Empty;
 			Brush brush = resultBrushes[index];
@@ -125,7 +125,7 @@ internal class StyleBrushSet
 			return brush;
 		}
 
-		ThemeBrush brushSource = brushSources[index];
+		ThemeBrush2 brushSource = brushSources[index];
 		if (brushSource != null)
 			if (!brushSource.IsGradient())
 			{
