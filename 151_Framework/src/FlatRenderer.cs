@@ -27,7 +27,7 @@ internal class FlatRenderer : ClassicRenderer
 	/// <param name="bounds">The bounds in which the check box is drawn.</param>
 	protected override void DrawCheckBox(Graphics g, CheckBoxElement context, Rectangle bounds)
 	{
-		DrawCheckBox(g, AlignmentHelper.Align(bounds, (Rectangle)(AlignedRectangle)bounds, ContentAlignment.MiddleCenter), context.State, context.CheckState, ColorScheme);
+		DrawCheckBox(g, (AlignedRectangle)AlignmentHelper.Align(bounds, (Rectangle)(AlignedRectangle)bounds, ContentAlignment.MiddleCenter), context.State, context.CheckState, ColorScheme);
 	}
 
 	/// <summary>
@@ -38,7 +38,7 @@ internal class FlatRenderer : ClassicRenderer
 	/// <param name="bounds">The bounds in which the radio button is drawn.</param>
 	protected override void DrawRadioButton(Graphics g, RadioButtonElement context, Rectangle bounds)
 	{
-		DrawRadioButton(g, AlignmentHelper.Align(bounds, (Rectangle)(AlignedRectangle)bounds, ContentAlignment.MiddleCenter), context.State, context.Checked, ColorScheme);
+		DrawRadioButton(g, (AlignedRectangle)AlignmentHelper.Align(bounds, (Rectangle)(AlignedRectangle)bounds, ContentAlignment.MiddleCenter), context.State, context.Checked, ColorScheme);
 	}
 
 	/// <summary>

@@ -90,7 +90,7 @@ internal class ThickBorderRenderer : ClassicRenderer
 	protected override void DrawCheckBox(Graphics g, CheckBoxElement context, Rectangle bounds)
 	{
 		// Centres the check box glyph inside the given bounds before drawing it.
-		DrawCheckBox(g, AlignmentHelper.Align(bounds, (Rectangle)(AlignedRectangle)bounds, ContentAlignment.MiddleCenter), context.State, context.CheckState, ColorScheme);
+		DrawCheckBox(g, (AlignedRectangle)AlignmentHelper.Align(bounds, (Rectangle)(AlignedRectangle)bounds, ContentAlignment.MiddleCenter), context.State, context.CheckState, ColorScheme);
 	}
 
 	/// <summary>
@@ -147,7 +147,7 @@ internal class ThickBorderRenderer : ClassicRenderer
 	/// <param name="bounds">The bounds in which the radio button is drawn.</param>
 	protected override void DrawRadioButton(Graphics g, RadioButtonElement context, Rectangle bounds)
 	{
-		DrawRadioButton(g, AlignmentHelper.Align(bounds, (Rectangle)(AlignedRectangle)bounds, ContentAlignment.MiddleCenter), context.State, context.Checked, ColorScheme);
+		DrawRadioButton(g, (AlignedRectangle)AlignmentHelper.Align(bounds, (Rectangle)(AlignedRectangle)bounds, ContentAlignment.MiddleCenter), context.State, context.Checked, ColorScheme);
 	}
 
 	/// <summary>
