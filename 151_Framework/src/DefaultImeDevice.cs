@@ -25,6 +25,20 @@ internal class DefaultImeDevice : ImeDevice
     #region Constructors
     public DefaultImeDevice(IElementContainer owner) : base(owner) 
 	{
+        // The native IME of the owner's window, where the system has one (DBCS input).
+        IWin32Window window = owner as IWin32Window;
+        if (window != null && SystemInformation.DbcsEnabled)
+        {
+            _ime = new ImeController(window);
+        }
+    }
+
+    private ImeController _ime;
+
+    /// <summary>The owner window's IME controller; null where no IME is present.</summary>
+    public ImeController Ime
+    {
+        get { return _ime; }
     }
     #endregion
 

@@ -281,7 +281,7 @@ namespace GrapeCity.Framework.Views.Windows {
             // When no IME is present, no status event is hooked.
             var imeDevice = new DefaultImeDevice(this);
             if (imeDevice.Ime != null) {
-                imeDevice.Ime.StatusWindow.ContextStatusChanged += new EventHandler(StatusWindow_ContextStatusChanged);
+                imeDevice.Ime.StatusWindow.StatusChanged += new EventHandler(StatusWindow_ContextStatusChanged);
             }
 
             return imeDevice;
