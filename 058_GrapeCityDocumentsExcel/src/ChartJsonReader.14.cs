@@ -170,7 +170,7 @@ namespace GrapeCity.Documents.Excel
             // case.
             if (((AnchoredShape) segment).Geometry.Content.Series.Binding.Source == null)
               ((AnchoredShape) segment).Geometry.Content.Series.Binding.Source = new ChartNode();
-            ((AnchoredShape) segment).Geometry.Content.Series.Binding.Source.Series = property.Item2 as ChartElement;
+            ((AnchoredShape) segment).Geometry.Content.Series.Binding.Source.Series = property.Item2 as GrapeCity.Documents.Excel.AutoIo.Chart.ChartElement;
             continue;
           default:
             continue;

@@ -1134,12 +1134,12 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  public static FormatHolder ConvertSolidFill(ShapeName node)
+  public static GrapeCity.Documents.Excel.Drawing.OOModels.FormatHolder ConvertSolidFill(ShapeName node)
   {
    if (node == null)
     return null;
 
-   return new FormatHolder
+   return new GrapeCity.Documents.Excel.Drawing.OOModels.FormatHolder
    {
     Format = AutoIo.ValueConversions.ParseEnum(node.Value, LineDashStyle2.solid)
    };
@@ -1156,12 +1156,12 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  public static RangeList ConvertGradientStops(SeriesList node)
+  public static GrapeCity.Documents.Excel.Drawing.OOModels.RangeList ConvertGradientStops(SeriesList node)
   {
    if (node == null)
     return null;
 
-   return new RangeList
+   return new GrapeCity.Documents.Excel.Drawing.OOModels.RangeList
    {
     Ranges = node.Items?.Select(r => ConvertGradientStop(r))?.ToList()
    };
@@ -1206,12 +1206,12 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  public static ShapeLayout ConvertEffectList(GroupFormat node)
+  public static GrapeCity.Documents.Excel.Drawing.OOModels.ShapeLayout ConvertEffectList(GroupFormat node)
   {
    if (node == null)
     return null;
 
-   return new ShapeLayout
+   return new GrapeCity.Documents.Excel.Drawing.OOModels.ShapeLayout
    {
     Origin = ConvertEffectEntry(node.MainTransform),
     ExtentBox = ConvertEffectEntry(node.LineTransform),
@@ -2912,11 +2912,11 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  internal static TextFormat2 ConvertNumberFormat(DataLabelsFormat node)
+  internal static GrapeCity.Documents.Excel.Drawing.OOModels.TextFormat2 ConvertNumberFormat(DataLabelsFormat node)
   {
    if (node == null)
     return null;
-   return new TextFormat2
+   return new GrapeCity.Documents.Excel.Drawing.OOModels.TextFormat2
    {
     Angle = node.Fill.ToNullableLong() ?? 0,
     Fill = ConvertLineProperties(node.Position),

@@ -408,7 +408,7 @@ namespace GrapeCity.Documents.Excel
 			return null;
 		}
 
-		public static GroupFormat ConvertGeometry(ShapeLayout layout)
+		public static GroupFormat ConvertGeometry(GrapeCity.Documents.Excel.Drawing.OOModels.ShapeLayout layout)
 		{
 			if (layout == null)
 			{

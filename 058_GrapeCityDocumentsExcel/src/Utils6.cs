@@ -314,7 +314,7 @@ namespace GrapeCity.Documents.Excel
             // These defaults stand when a flag is missing or read as null.
             bool dynamicMove = true, dynamicSize = true;
             bool useAnimation = false;
-            ChartElement hoverStyle = null;
+            GrapeCity.Documents.Excel.AutoIo.Chart.ChartElement hoverStyle = null;
             int depth = reader.Depth;
             while (reader.Read())
             {

@@ -892,9 +892,9 @@ namespace GrapeCity.Documents.Excel
         /// Hover options. "borderStyle" and "symbolStyle" are nested objects read by their own
         /// readers, and the other keys are scalars.
         /// </summary>
-        public static ChartElement ReadHoverStyle(Newtonsoft.Json.JsonTextReader reader)
+        public static GrapeCity.Documents.Excel.AutoIo.Chart.ChartElement ReadHoverStyle(Newtonsoft.Json.JsonTextReader reader)
         {
-            ChartElement result = new ChartElement();
+            GrapeCity.Documents.Excel.AutoIo.Chart.ChartElement result = new GrapeCity.Documents.Excel.AutoIo.Chart.ChartElement();
             var depth = reader.Depth;
             while (reader.Read())
             {

@@ -1456,7 +1456,7 @@ internal partial class ChartExJsonWriter
         /// Writes a spacing object. Dash goes to "spcPct" and Join goes to "spcPts". Both are
         /// written when both are set.
         /// </summary>
-        private static void WriteSpacing(JsonWriter jsonWriter, LineStyle2 lineStyle)
+        private static void WriteSpacing(JsonWriter jsonWriter, GrapeCity.Documents.Excel.AutoIo.Drawing.LineStyle2 lineStyle)
 {
             if (lineStyle == null)
             {
