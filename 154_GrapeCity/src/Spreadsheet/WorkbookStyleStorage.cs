@@ -364,7 +364,7 @@ namespace GrapeCity.Spreadsheet
 
             if (_styles.IsFlattenStyles)
             {
-                if ((styleFormat._attributes & StyleFormatAttributes.Fill) != 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_FILL) != 0)
                 {
                     // A gradient fill needs its effect interned first, so the fill carries a valid
                     // effect id before the fill itself is interned.
@@ -382,7 +382,7 @@ namespace GrapeCity.Spreadsheet
                     styleData._fillID = _normalNamedStyleData._fillID;
                 }
 
-                if ((styleFormat._attributes & StyleFormatAttributes.Font) != 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_FONT) != 0)
                 {
                     styleData._fontID = _fonts.Intern(styleFormat._font, 0);
                     styleData._applyment |= StyleFormatApplyment.Font;
@@ -392,7 +392,7 @@ namespace GrapeCity.Spreadsheet
                     styleData._fontID = _normalNamedStyleData._fontID;
                 }
 
-                if ((styleFormat._attributes & StyleFormatAttributes.Border) != 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_BORDER) != 0)
                 {
                     styleData._borderID = _borders.Intern(styleFormat._border, 0);
                     styleData._applyment |= StyleFormatApplyment.Border;
@@ -402,7 +402,7 @@ namespace GrapeCity.Spreadsheet
                     styleData._borderID = _normalNamedStyleData._borderID;
                 }
 
-                if ((styleFormat._attributes & StyleFormatAttributes.Numberformat) != 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_NUMBER_FORMAT) != 0)
                 {
                     styleData._numberFormatID = _numberFormats.Intern(styleFormat._numFmt, 0);
                     styleData._applyment |= StyleFormatApplyment.NumberFormat;
@@ -418,7 +418,7 @@ namespace GrapeCity.Spreadsheet
                     styleData._applyment |= StyleFormatApplyment.ExtendedFormat;
                 }
 
-                if ((styleFormat._attributes & StyleFormatAttributes.Alignment) == 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_ALIGNMENT) == 0)
                 {
                     styleData._alignment = _normalNamedStyleData._alignment;
                 }
@@ -428,7 +428,7 @@ namespace GrapeCity.Spreadsheet
                     styleData._applyment |= StyleFormatApplyment.Alignment;
                 }
 
-                if ((styleFormat._attributes & StyleFormatAttributes.Protection) == 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_PROTECTION) == 0)
                 {
                     styleData._protection = _normalNamedStyleData._protection;
                 }
@@ -440,7 +440,7 @@ namespace GrapeCity.Spreadsheet
             }
             else
             {
-                if ((styleFormat._attributes & StyleFormatAttributes.Fill) != 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_FILL) != 0)
                 {
                     if ((FillPatternType)styleFormat._fill._patternType >= FillPatternType.GradientLinear
                         && styleFormat._fill._gradientEffectId == int.MinValue)
@@ -451,19 +451,19 @@ namespace GrapeCity.Spreadsheet
                     styleData._applyment |= StyleFormatApplyment.Fill;
                 }
 
-                if ((styleFormat._attributes & StyleFormatAttributes.Font) != 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_FONT) != 0)
                 {
                     styleData._fontID = _fonts.Intern(styleFormat._font, 0);
                     styleData._applyment |= StyleFormatApplyment.Font;
                 }
 
-                if ((styleFormat._attributes & StyleFormatAttributes.Border) != 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_BORDER) != 0)
                 {
                     styleData._borderID = _borders.Intern(styleFormat._border, 0);
                     styleData._applyment |= StyleFormatApplyment.Border;
                 }
 
-                if ((styleFormat._attributes & StyleFormatAttributes.Numberformat) != 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_NUMBER_FORMAT) != 0)
                 {
                     styleData._numberFormatID = _numberFormats.Intern(styleFormat._numFmt, 0);
                     styleData._applyment |= StyleFormatApplyment.NumberFormat;
@@ -475,13 +475,13 @@ namespace GrapeCity.Spreadsheet
                     styleData._applyment |= StyleFormatApplyment.ExtendedFormat;
                 }
 
-                if ((styleFormat._attributes & StyleFormatAttributes.Alignment) != 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_ALIGNMENT) != 0)
                 {
                     styleData._alignment = styleFormat._alignment;
                     styleData._applyment |= StyleFormatApplyment.Alignment;
                 }
 
-                if ((styleFormat._attributes & StyleFormatAttributes.Protection) != 0)
+                if ((styleFormat._attributes & StyleFormat.ATTR_PROTECTION) != 0)
                 {
                     styleData._protection = styleFormat._protection;
                     styleData._applyment |= StyleFormatApplyment.Protection;
@@ -499,7 +499,7 @@ namespace GrapeCity.Spreadsheet
         {
             var styleData = StyleData.Empty;
 
-            if ((styleFormat._attributes & StyleFormatAttributes.Fill) != 0)
+            if ((styleFormat._attributes & StyleFormat.ATTR_FILL) != 0)
             {
                 if ((FillPatternType)styleFormat._fill._patternType >= FillPatternType.GradientLinear
                     && styleFormat._fill._gradientEffectId == int.MinValue)
@@ -510,19 +510,19 @@ namespace GrapeCity.Spreadsheet
                 styleData._applyment |= StyleFormatApplyment.Fill;
             }
 
-            if ((styleFormat._attributes & StyleFormatAttributes.Font) != 0)
+            if ((styleFormat._attributes & StyleFormat.ATTR_FONT) != 0)
             {
                 styleData._fontID = _fonts.Intern(styleFormat._font, 0);
                 styleData._applyment |= StyleFormatApplyment.Font;
             }
 
-            if ((styleFormat._attributes & StyleFormatAttributes.Border) != 0)
+            if ((styleFormat._attributes & StyleFormat.ATTR_BORDER) != 0)
             {
                 styleData._borderID = _borders.Intern(styleFormat._border, 0);
                 styleData._applyment |= StyleFormatApplyment.Border;
             }
 
-            if ((styleFormat._attributes & StyleFormatAttributes.Numberformat) != 0)
+            if ((styleFormat._attributes & StyleFormat.ATTR_NUMBER_FORMAT) != 0)
             {
                 styleData._numberFormatID = _numberFormats.Intern(styleFormat._numFmt, 0);
                 styleData._applyment |= StyleFormatApplyment.NumberFormat;
@@ -534,13 +534,13 @@ namespace GrapeCity.Spreadsheet
                 styleData._applyment |= StyleFormatApplyment.ExtendedFormat;
             }
 
-            if ((styleFormat._attributes & StyleFormatAttributes.Alignment) != 0)
+            if ((styleFormat._attributes & StyleFormat.ATTR_ALIGNMENT) != 0)
             {
                 styleData._alignment = styleFormat._alignment;
                 styleData._applyment |= StyleFormatApplyment.Alignment;
             }
 
-            if ((styleFormat._attributes & StyleFormatAttributes.Protection) != 0)
+            if ((styleFormat._attributes & StyleFormat.ATTR_PROTECTION) != 0)
             {
                 styleData._protection = styleFormat._protection;
                 styleData._applyment |= StyleFormatApplyment.Protection;

@@ -580,23 +580,23 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
                     {
                         case 0x0000: // fsxPatternStyle 
                             styleFormat._fill._patternType = (PatternType)record.ReadByte();
-                            styleFormat._attributes |= AttributesIndex.Fill;
+                            styleFormat._attributes |= StyleFormat.ATTR_FILL;
                             break;
 
                         case 0x0001: // fsxPatternColor
                             styleFormat._fill._patternColor.ImportBiff12(record);
-                            styleFormat._attributes |= AttributesIndex.Fill;
+                            styleFormat._attributes |= StyleFormat.ATTR_FILL;
                             break;
 
                         case 0x0002: // fsxPatternBkColor
                             styleFormat._fill._backgroundColor.ImportBiff12(record);
-                            styleFormat._attributes |= AttributesIndex.Fill;
+                            styleFormat._attributes |= StyleFormat.ATTR_FILL;
                             break;
 
                         case 0x0003: // fsxGradientStyle
                             styleFormat._gradientFillEffect.ImportBiff12(record);
                             styleFormat._fill._patternType = (PatternType)styleFormat._gradientFillEffect._gradientType;
-                            styleFormat._attributes |= AttributesIndex.Fill;
+                            styleFormat._attributes |= StyleFormat.ATTR_FILL;
                             break;
 
                         case 0x0004: // fsxGradientStop
@@ -610,62 +610,62 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
                         case 0x0005: // fsxFontColor
                             styleFormat._font._color.ImportBiff12(record);
                             styleFormat._font._attributes |= FontAttributes.Color;
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x0006: //fsxBorderTop
                             styleFormat._border._top.ImportBiff12XFPropBorder(record);
-                            styleFormat._attributes |= AttributesIndex.Border;
+                            styleFormat._attributes |= StyleFormat.ATTR_BORDER;
                             break;
 
                         case 0x0007: // fsxBorderBot
                             styleFormat._border._bottom.ImportBiff12XFPropBorder(record);
-                            styleFormat._attributes |= AttributesIndex.Border;
+                            styleFormat._attributes |= StyleFormat.ATTR_BORDER;
                             break;
 
                         case 0x0008: // fsxBorderLeft
                             styleFormat._border._left.ImportBiff12XFPropBorder(record);
-                            styleFormat._attributes |= AttributesIndex.Border;
+                            styleFormat._attributes |= StyleFormat.ATTR_BORDER;
                             break;
 
                         case 0x0009: // fsxBorderRight
                             styleFormat._border._right.ImportBiff12XFPropBorder(record);
-                            styleFormat._attributes |= AttributesIndex.Border;
+                            styleFormat._attributes |= StyleFormat.ATTR_BORDER;
                             break;
 
                         case 0x000a: // fsxBorderDiag
                             styleFormat._border._diagonal.ImportBiff12XFPropBorder(record);
-                            styleFormat._attributes |= AttributesIndex.Border;
+                            styleFormat._attributes |= StyleFormat.ATTR_BORDER;
                             break;
 
                         case 0x000b: // fsxBorderVert
                             styleFormat._border._vertical.ImportBiff12XFPropBorder(record);
-                            styleFormat._attributes |= AttributesIndex.Border;
+                            styleFormat._attributes |= StyleFormat.ATTR_BORDER;
                             break;
 
                         case 0x000c: // fsxBorderHor 
                             styleFormat._border._horizontal.ImportBiff12XFPropBorder(record);
-                            styleFormat._attributes |= AttributesIndex.Border;
+                            styleFormat._attributes |= StyleFormat.ATTR_BORDER;
                             break;
 
                         case 0x000d: // fsxBorderDiagUp
                             styleFormat._border._diagonalUp = record.ReadByte();
-                            styleFormat._attributes |= AttributesIndex.Border;
+                            styleFormat._attributes |= StyleFormat.ATTR_BORDER;
                             break;
 
                         case 0x000e: // fsxBorderDiagDwn
                             styleFormat._border._diagonalDown = record.ReadByte();
-                            styleFormat._attributes |= AttributesIndex.Border;
+                            styleFormat._attributes |= StyleFormat.ATTR_BORDER;
                             break;
 
                         case 0x000f: // fsxAlignHoriz
                             styleFormat._alignment.HAlignment = ToHorizontalAlignment(record.ReadByte());
-                            styleFormat._attributes |= AttributesIndex.Alignment;
+                            styleFormat._attributes |= StyleFormat.ATTR_ALIGNMENT;
                             break;
 
                         case 0x0010: // fsxAlignVert
                             styleFormat._alignment.VAlignment = (VerticalAlignment)record.ReadByte();
-                            styleFormat._attributes |= AttributesIndex.Alignment;
+                            styleFormat._attributes |= StyleFormat.ATTR_ALIGNMENT;
                             break;
 
                         case 0x0011: // fsxAlignRotn
@@ -677,127 +677,127 @@ namespace GrapeCity.Spreadsheet.IO.Biff12.Readers
                                 else
                                     styleFormat._alignment.TextRotation = (180 - _iOrientation);
                             }
-                            styleFormat._attributes |= AttributesIndex.Alignment;
+                            styleFormat._attributes |= StyleFormat.ATTR_ALIGNMENT;
                             break;
 
                         case 0x0012: // fsxAlignTextInd 
                             styleFormat._alignment.Indent = record.ReadUInt16();
-                            styleFormat._attributes |= AttributesIndex.Alignment;
+                            styleFormat._attributes |= StyleFormat.ATTR_ALIGNMENT;
                             break;
 
                         case 0x0013: // fsxAlignTextDir
                             styleFormat._alignment.ReadingOrder = (TextReadingOrder)record.ReadByte();
-                            styleFormat._attributes |= AttributesIndex.Alignment;
+                            styleFormat._attributes |= StyleFormat.ATTR_ALIGNMENT;
                             break;
 
                         case 0x0014: // fsxAlignFWrap
                             styleFormat._alignment.WrapText = record.ReadByte() == 1;
-                            styleFormat._attributes |= AttributesIndex.Alignment;
+                            styleFormat._attributes |= StyleFormat.ATTR_ALIGNMENT;
                             break;
 
                         case 0x0015: // fsxAlignCJustLast
                             styleFormat._alignment.HAlignment = HorizontalAlignment.Distributed;
-                            styleFormat._attributes |= AttributesIndex.Alignment;
+                            styleFormat._attributes |= StyleFormat.ATTR_ALIGNMENT;
                             break;
 
                         case 0x0016: // fsxAlignShrToFit
                             styleFormat._alignment.ShrinkToFit = record.ReadByte() == 1;
-                            styleFormat._attributes |= AttributesIndex.Alignment;
+                            styleFormat._attributes |= StyleFormat.ATTR_ALIGNMENT;
                             break;
 
                         case 0x0018: // fsxFontName
                             styleFormat._font.Name = record.ReadLPWideString();
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x0019: // fsxFontWgt
                             styleFormat._font.Bold = record.ReadUInt16() >= 700;
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x001a: // fsxFontUl
                             styleFormat._font.Underline = (UnderlineStyle)(byte)record.ReadUInt16();
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x001b: // fsxFontSuper
                             styleFormat._font.VerticalAlign = (VerticalTextAlignment)(byte)record.ReadUInt16();
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x001c: // fsxFontSlant
                             styleFormat._font.Italic = record.ReadByte() == 1;
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x001d: // fsxFontStrike
                             styleFormat._font.Strikethrough = record.ReadByte() == 1;
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x001e: // fsxFontOutline
                             styleFormat._font.Outline = record.ReadByte() == 1;
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x001f: // fsxFontShadow
                             styleFormat._font.Shadow = record.ReadByte() == 1;
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x0020: // fsxFontCondense 
                             styleFormat._font.Condense = record.ReadByte() == 1;
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x0021: // fsxFontExtend
                             styleFormat._font.Extend = record.ReadByte() == 1;
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x0022: // fsxFontCharSet
                             styleFormat._font.CharSet = (CharacterSet)record.ReadByte();
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x0023: // fsxFontFamily
                             styleFormat._font._fontFamily = (FontFamily)record.ReadByte();
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x0024: // szValue
                             styleFormat._font.Size = UnitConverter.TwipsToPoints(record.ReadInt32());
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x0025: // fsxFontScheme 
                             styleFormat._font.ThemeFont = (ThemeFont)record.ReadByte();
-                            styleFormat._attributes |= AttributesIndex.Font;
+                            styleFormat._attributes |= StyleFormat.ATTR_FONT;
                             break;
 
                         case 0x0026: // fsxNumFmt
                             styleFormat._numFmt._formatString = record.ReadLPWideString();
-                            styleFormat._attributes |= AttributesIndex.NumberFormat;
+                            styleFormat._attributes |= StyleFormat.ATTR_NUMBER_FORMAT;
                             break;
 
                         case 0x0029: // fsxNumFmtID
                             styleFormat._numFmt._id = record.ReadUInt16();
-                            styleFormat._attributes |= AttributesIndex.NumberFormat;
+                            styleFormat._attributes |= StyleFormat.ATTR_NUMBER_FORMAT;
                             break;
 
                         case 0x002A: // fsxAlignTextInd2
                             styleFormat._alignment.RelativeIndent = record.ReadUInt16();
-                            styleFormat._attributes |= AttributesIndex.Alignment;
+                            styleFormat._attributes |= StyleFormat.ATTR_ALIGNMENT;
                             break;
 
                         case 0x002B: // fsxLocked
                             styleFormat._protection.Locked = (record.ReadByte() == 1);
-                            styleFormat._attributes |= AttributesIndex.Protection;
+                            styleFormat._attributes |= StyleFormat.ATTR_PROTECTION;
                             break;
 
                         case 0x002C: // fsxHidden
                             styleFormat._protection.FormulaHidden = (record.ReadByte() == 1);
-                            styleFormat._attributes |= AttributesIndex.Protection;
+                            styleFormat._attributes |= StyleFormat.ATTR_PROTECTION;
                             break;
                     }
                 }
