@@ -25,8 +25,8 @@ namespace GrapeCity.Documents.Excel
           this.cachedRangeSet = this.ranges.ToSet();
           foreach (ValidationCell current in this.Formulas)
           {
-            current.row = this.cachedRangeSet.k.Row;
-            current.column = this.cachedRangeSet.k.Column;
+            current.row = this.cachedRangeSet.Bounds.Row;
+            current.column = this.cachedRangeSet.Bounds.Column;
           }
         }
         else
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Excel
           object formula;
           try
           {
-            formula = rule.GetFormula(sheet.CalculationOptions);
+            formula = rule.GetFormula(sheet.Calculator);
           }
           catch (InvalidFormulaException ex)
           {

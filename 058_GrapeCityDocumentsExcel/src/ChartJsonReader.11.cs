@@ -1,6 +1,7 @@
 namespace GrapeCity.Documents.Excel;
 
 using System;
+using ChartGroup = GrapeCity.Documents.Excel.Drawing.OOModels.ChartGroup; // two imported namespaces hold this name: the one this file means
 using System.Collections.Generic;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
@@ -70,7 +71,7 @@ internal partial class ChartJsonReader
                     }
                 case "extLst":
                     {
-                        chart.Insets = (tuple.Item2 as ExtensionList);
+                        chart.Insets = (tuple.Item2 as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList);
                         continue;
                     }
             }
@@ -191,7 +192,7 @@ internal partial class ChartJsonReader
                     }
                 case "extLst":
                     {
-                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as ExtensionList);
+                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList);
                         continue;
                     }
             }
@@ -258,7 +259,7 @@ internal partial class ChartJsonReader
                     }
                 case "extLst":
                     {
-                        chart.Insets = (tuple.Item2 as ExtensionList);
+                        chart.Insets = (tuple.Item2 as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList);
                         continue;
                     }
             }
@@ -479,7 +480,7 @@ internal partial class ChartJsonReader
                     }
                 case "extLst":
                     {
-                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as ExtensionList);
+                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList);
                         continue;
                     }
             }
@@ -525,7 +526,7 @@ internal partial class ChartJsonReader
                     }
                 case "extLst":
                     {
-                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as ExtensionList);
+                        ((ChartGroupBase)chart).Insets = (tuple.Item2 as GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList);
                         continue;
                     }
             }

@@ -1,4 +1,5 @@
 using GrapeCity.Documents.Excel.Drawing;
+using DataLabel = GrapeCity.Documents.Excel.Drawing.OOModels.DataLabel; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System.Collections.Generic;
 using System;
@@ -15,9 +16,9 @@ namespace GrapeCity.Documents.Excel {
         /// deeper, do not end it early. Keys it does not know are passed over, and any nested value
         /// under them is read through without being stored.
         /// </summary>
-        public static ChartOptions ReadChartStyle(Newtonsoft.Json.JsonTextReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions ReadChartStyle(Newtonsoft.Json.JsonTextReader reader)
         {
-            var model = new ChartOptions();
+            var model = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions();
             // The depth is taken before the first Read, so it is the depth of the token the caller
             // left the reader on. Every reader in this class keeps that same contract.
             var startDepth = reader.Depth;
@@ -566,9 +567,9 @@ namespace GrapeCity.Documents.Excel {
         /// No key is recognised, so this always returns PageOrientation2.@default. It still reads
         /// through the whole object so the caller resumes after it.
         /// </summary>
-        public static PageOrientation2 ReadDefaultValue(Newtonsoft.Json.JsonTextReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2 ReadDefaultValue(Newtonsoft.Json.JsonTextReader reader)
         {
-            var model = PageOrientation2.@default;
+            var model = GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2.@default;
             var startDepth = reader.Depth;
 
             while (reader.Read())
@@ -651,7 +652,7 @@ namespace GrapeCity.Documents.Excel {
                             // The integer is cast straight to the enum, so a number with no named
                             // member is stored as it is and is not rejected. For example, 7 gives
                             // (PageOrientation2)7.
-                            model.ViewMode = (PageOrientation2)Convert.ToInt32(reader.Value);
+                            model.ViewMode = (GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2)Convert.ToInt32(reader.Value);
                             break;
                         case "blackAndWhite":
                             reader.Read();

@@ -1,4 +1,6 @@
 using GrapeCity.Documents.Excel.AutoIo.Chart;
+using ChartElement = GrapeCity.Documents.Excel.Drawing.OOModels.ChartElement; // two imported namespaces hold this name: the one this file means
+using ChartSeriesOptions2 = GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesOptions2; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
 
@@ -27,7 +29,7 @@ namespace GrapeCity.Documents.Excel
       segment.Chart.LayoutInfo.PlotOptions.Range = AutoShapeType2.Rectangle2;
       segment.Chart.Effects = new ChartDataPoint();
       segment.Chart.Effects.Details = new ChartFormatting();
-      segment.Chart.Effects.Details.Image = new ImageData();
+      segment.Chart.Effects.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
       // Position and size stay null until their keys appear, so each edge below is set only from
       // the values that are actually present.
       double? x = new double?();
@@ -686,9 +688,9 @@ namespace GrapeCity.Documents.Excel
     /// Reads connector properties. The start and end connection references go to separate
     /// properties, so their order in the input does not matter.
     /// </summary>
-    public static ChartOptions2 ReadConnectorProps(Newtonsoft.Json.JsonTextReader reader)
+    public static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 ReadConnectorProps(Newtonsoft.Json.JsonTextReader reader)
     {
-      ChartOptions2 props = new ChartOptions2();
+      GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2 props = new GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions2();
       int depth = reader.Depth;
       while (reader.Read())
       {

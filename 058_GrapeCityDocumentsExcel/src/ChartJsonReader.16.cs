@@ -442,9 +442,9 @@ namespace GrapeCity.Documents.Excel
     /// Skips the whole object and always returns email. Property names are read but never used, so
     /// the JSON content has no effect on the result.
     /// </summary>
-    public static PrintQuality2 ReadBlipCompressionState(Newtonsoft.Json.JsonTextReader reader)
+    public static GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2 ReadBlipCompressionState(Newtonsoft.Json.JsonTextReader reader)
     {
-        PrintQuality2 result = PrintQuality2.email;
+        GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2 result = GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2.email;
         int depth = reader.Depth;
         while (reader.Read())
         {
@@ -529,7 +529,7 @@ namespace GrapeCity.Documents.Excel
                                                                                                             // The compression state is read here as a plain
                                                                                                             // integer cast. The object-form reader above is not
                                                                                                             // used for this key.
-                                                                                                            formatting.Kind = (PrintQuality2)Convert.ToInt32(reader.Value);
+                                                                                                            formatting.Kind = (GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2)Convert.ToInt32(reader.Value);
                                                                                                         }
                                                                                                     }
                                                                                                     else
@@ -645,9 +645,9 @@ namespace GrapeCity.Documents.Excel
     /// <summary>
     /// Reads embedded picture bytes together with their format.
     /// </summary>
-    public static ImageData ReadBlipBinaryData(Newtonsoft.Json.JsonTextReader reader)
+    public static GrapeCity.Documents.Excel.Drawing.OOModels.ImageData ReadBlipBinaryData(Newtonsoft.Json.JsonTextReader reader)
     {
-        ImageData imageData = new ImageData();
+        GrapeCity.Documents.Excel.Drawing.OOModels.ImageData imageData = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
         int depth = reader.Depth;
         while (reader.Read())
         {

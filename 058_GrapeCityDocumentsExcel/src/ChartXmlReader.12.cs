@@ -867,9 +867,9 @@ namespace GrapeCity.Documents.Excel
             return result;
         }
 
-        public static DataOptions ReadLineRoundJoin(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions ReadLineRoundJoin(XmlReader reader)
         {
-            DataOptions result = new DataOptions();
+            GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions result = new GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions();
             if (reader.IsEmptyElement)
             {
                 if (!reader.HasAttributes)
@@ -958,9 +958,9 @@ namespace GrapeCity.Documents.Excel
         /// Reads the "ds" stops in order, since the dash pattern repeats in that order, and reads
         /// the "dumy" flag into IsEnabled.
         /// </summary>
-        public static RangeList ReadCustomLineDash(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.RangeList ReadCustomLineDash(XmlReader reader)
         {
-            RangeList result = new RangeList();
+            GrapeCity.Documents.Excel.Drawing.OOModels.RangeList result = new GrapeCity.Documents.Excel.Drawing.OOModels.RangeList();
             if (reader.IsEmptyElement)
             {
                 if (!reader.HasAttributes)

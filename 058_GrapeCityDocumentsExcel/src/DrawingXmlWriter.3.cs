@@ -1,4 +1,5 @@
 using System;
+using AxisTitle = GrapeCity.Documents.Excel.Drawing.OOModels.AxisTitle; // two imported namespaces hold this name: the one this file means
 using System.Linq;
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
@@ -427,7 +428,7 @@ namespace GrapeCity.Documents.Excel
             writer.StartObject();
             writer.EndObject();
         }
-        public static void WriteColorChoice(JsonStreamWriter2 writer, ShapeProperties model)
+        public static void WriteColorChoice(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties model)
         {
             writer.StartObject();
             if (model != null)
@@ -675,7 +676,7 @@ namespace GrapeCity.Documents.Excel
             }
             writer.EndObject();
         }
-        public static void WriteExtensionListHolder(JsonStreamWriter2 writer, ExtensionList model)
+        public static void WriteExtensionListHolder(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList model)
         {
             writer.StartObject();
             if (model != null)
@@ -727,7 +728,7 @@ namespace GrapeCity.Documents.Excel
             }
             writer.EndObject();
         }
-        public static void WriteNumberDataSet(JsonStreamWriter2 writer, ExtensionPart model, bool omitPoints)
+        public static void WriteNumberDataSet(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart model, bool omitPoints)
         {
             writer.StartObject();
             if (model != null)

@@ -1,4 +1,5 @@
 using GrapeCity.Documents.Excel.Drawing;
+using TextFormat2 = GrapeCity.Documents.Excel.Drawing.OOModels.TextFormat2; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
 using System.Xml;
@@ -347,7 +348,7 @@ namespace GrapeCity.Documents.Excel
 			w.WriteEndElement();
 		}
 
-		public static void WriteColorChange(XmlWriter w, string prefix, string localName, string ns, BorderSet model)
+		public static void WriteColorChange(XmlWriter w, string prefix, string localName, string ns, GrapeCity.Documents.Excel.Drawing.OOModels.BorderSet model)
 		{
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
 			// useA follows the same pattern: it appears only as "0", and true is implied when the

@@ -263,7 +263,7 @@ namespace GrapeCity.Documents.Excel
             if (delta > 0)
             {
                 CellRange4 bodyRange = CoreTable.DataBodyRange;
-                foreach (ConditionalFormatRule2 rule in Context.Core.Cells2.bq)
+                foreach (ConditionalFormatRule2 rule in Context.Core.Cells2.Rules)
                     foreach (CellRange4 tp in rule.Range.EnumerateRegions())
                     {
                         // Only regions that span exactly the body rows and overlap its columns are
@@ -315,7 +315,7 @@ namespace GrapeCity.Documents.Excel
             if (delta > 0)
             {
                 CellRange4 bodyRange = CoreTable.DataBodyRange;
-                foreach (DataValidation3 validation in Context.Core.Shapes2.kq)
+                foreach (DataValidation3 validation in Context.Core.Shapes2.Rules)
                     foreach (CellRange4 dfs in validation.Range2.ToSet().EnumerateRegions())
                     {
                         if (dfs.FirstRow != bodyRange.FirstRow || dfs.EndRow != bodyRange.EndRow ||
@@ -463,10 +463,10 @@ namespace GrapeCity.Documents.Excel
 
             // The table name is removed from the workbook and from every sheet's name list before
             // the model is dropped.
-            this.worksheet.Book.v_.dd.fk(Name);
-            foreach (IWorksheet3 ws in this.worksheet.Book.v_.dd.ds.cr)
-                ws.Calculator.du.le(Name);
-            this.worksheet.Book.v_.dd.du.le(Name);
+            this.worksheet.Book.WorkbookModel.dd.fk(Name);
+            foreach (IWorksheet3 ws in this.worksheet.Book.WorkbookModel.dd.ds.cr)
+                ws.Calculator.Workbook.le(Name);
+            this.worksheet.Book.WorkbookModel.dd.du.le(Name);
 
             tables.Tables.Remove(CoreTable);
             this._table = null;

@@ -113,8 +113,8 @@ namespace GrapeCity.Documents.Excel
         if (this.ranges != null)
         {
           this.cachedRangeSet = this.ranges.ToSet();
-          this.formulaCell.row = this.cachedRangeSet.k.Row;
-          this.formulaCell.column = this.cachedRangeSet.k.Column;
+          this.formulaCell.row = this.cachedRangeSet.Bounds.Row;
+          this.formulaCell.column = this.cachedRangeSet.Bounds.Column;
         }
         else
           this.cachedRangeSet = null;
@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Excel
         object formula;
         try
         {
-          formula = this.Bounds.GetFormula(sheet.CalculationOptions);
+          formula = this.Bounds.GetFormula(sheet.Calculator);
         }
         catch (InvalidFormulaException ex)
         {
@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Excel
             object textFormula;
             try
             {
-              textFormula = textCell.GetFormula(sheet.CalculationOptions);
+              textFormula = textCell.GetFormula(sheet.Calculator);
             }
             catch (InvalidFormulaException ex)
             {

@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Excel
             writer.IsInline = IsVisible;
 
             var dataBars = new List<ConditionalFormatRule2>();
-            foreach (var item in this.worksheet.Cells2.bq)
+            foreach (var item in this.worksheet.Cells2.Rules)
             {
                 if (item.IsExtended)
                 {
@@ -494,7 +494,7 @@ namespace GrapeCity.Documents.Excel
                             writer.WriteStartElement();
                             writer.WriteAttribute("n_", "cfvo");
                             writer.WriteAttribute("type", StringHelper.ToCamelCase(cfvo.kind.ToString()));
-                            if (cfvo.b != null)
+                            if (cfvo.Value != null)
                             {
                                 writer.WriteStartPart("c_");
                                 writer.WriteStartChildren();
@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.Excel
                                 writer.WriteAttribute("n_", "f");
                                 writer.WriteStartPart("c_");
                                 writer.WriteStartChildren();
-                                var strCfvoValue = Convert.ToString(cfvo.b, InvariantFormats.e);
+                                var strCfvoValue = Convert.ToString(cfvo.Value, InvariantFormats.e);
                                 writer.WriteValue6(strCfvoValue.StartsWith("=", StringComparison.Ordinal) ? strCfvoValue.Substring(1) : strCfvoValue);
                                 writer.WriteEndChildren();
                                 writer.WriteEndElement();
@@ -613,7 +613,7 @@ namespace GrapeCity.Documents.Excel
                                 writer.WriteAttribute("gte", "0");
                             }
 
-                            if (cfvo.b != null)
+                            if (cfvo.Value != null)
                             {
                                 writer.WriteStartPart("c_");
                                 writer.WriteStartChildren();
@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel
                                 writer.WriteAttribute("n_", "f");
                                 writer.WriteStartPart("c_");
                                 writer.WriteStartChildren();
-                                var strCfvoValue = Convert.ToString(cfvo.b, InvariantFormats.e);
+                                var strCfvoValue = Convert.ToString(cfvo.Value, InvariantFormats.e);
                                 writer.WriteValue6(strCfvoValue.StartsWith("=", StringComparison.Ordinal) ? strCfvoValue.Substring(1) : strCfvoValue);
                                 writer.WriteEndChildren();
                                 writer.WriteEndElement();
@@ -637,13 +637,13 @@ namespace GrapeCity.Documents.Excel
                             writer.WriteStartElement();
                             writer.WriteAttribute("n_", "cfIcon");
 
-                            if (custom.a != IconSetType2.Icon3TrafficLights1 || sh.IsCustom)
+                            if (custom.IconSet != IconSetType2.Icon3TrafficLights1 || sh.IsCustom)
                             {
-                                writer.WriteAttribute("iconSet", IconSetTable.ToName(custom.a));
+                                writer.WriteAttribute("iconSet", IconSetTable.ToName(custom.IconSet));
                             }
-                            if (custom.b != -1)
+                            if (custom.IconIndex != -1)
                             {
-                                writer.WriteProperty("iconId", custom.b);
+                                writer.WriteProperty("iconId", custom.IconIndex);
                             }
                             writer.WriteEndElement();
                         }

@@ -909,7 +909,7 @@ namespace GrapeCity.Documents.Excel
             notice.Styles["color"] = "#FF0000";
             notice.Styles["font-size"] = "10pt";
             notice.Styles["font-family"] = "Arial";
-            notice.Text = wj.a(ask.a(ResourceStrings.WatermarkNoLicense2));
+            notice.Text = wj.a(ResourceFormatter.Format(ResourceStrings.WatermarkNoLicense2));
             body.Children.Add(notice);
           }
         }
@@ -1118,7 +1118,7 @@ namespace GrapeCity.Documents.Excel
       this._spanBottom = this._pageSetup.RowRuns.m(this._printRange.FirstColumnIndex + this._printRange.ColumnCount);
       this._spanRight = this._pageSetup.ColumnRuns.m(this._printRange.FirstRow + this._printRange.RowCount);
 
-      var pageSetup = this._sheet.PageSetup.ww;
+      var pageSetup = this._sheet.PageSetup.Setup;
 
       this._tableStyle = this._sheet.GetRenderData(new CellRange4(this._printRange.FirstRow, this._printRange.FirstColumnIndex, this._printRange.RowCount, this._printRange.ColumnCount), this._config.IncludeGridlines, pageSetup != null && pageSetup.draftQuality, pageSetup != null && pageSetup.blackAndWhite, false);
       this._emValue = this._sheet.Workbook2.GetPageWidth(ExportFormat.Pdf);
@@ -1636,7 +1636,7 @@ namespace GrapeCity.Documents.Excel
         if (this._cells[columnOffset, rowOffset] != null)
         {
           text = this._cells[columnOffset, rowOffset].rawText;
-          format = this._cells[columnOffset, rowOffset].i;
+          format = this._cells[columnOffset, rowOffset].X;
           cell = this._cells[columnOffset, rowOffset];
 
           if ((((ViewModel.CellRenderBase)cell).Visible2 is double) && !string.IsNullOrEmpty(text) && text.Contains("#") && !string.IsNullOrEmpty(format.FormatCode)
@@ -1767,11 +1767,11 @@ namespace GrapeCity.Documents.Excel
       }
       else if (scope == RangeScope.Row)
       {
-        tagObject = this._sheet.Pivots.Rows.c(rowIndex, 0);
+        tagObject = this._sheet.Pivots.Rows.GetValueAt(rowIndex, 0);
       }
       else if (scope == RangeScope.Column)
       {
-        tagObject = this._sheet.Pivots.Columns.c(0, columnIndex);
+        tagObject = this._sheet.Pivots.Columns.GetValueAt(0, columnIndex);
       }
 
       if (tagObject != null)
@@ -1870,9 +1870,9 @@ namespace GrapeCity.Documents.Excel
         this.AddDataBar(rowIndex, columnIndex, container, cell, colSpan, rowSpan);
       }
 
-      if (cell.g != null)
+      if (cell.Parent != null)
       {
-        if (cell.g.Value.a != IconSetType2.IconNoIcons)
+        if (cell.Parent.Value.IconSet != IconSetType2.IconNoIcons)
         {
           if (format.Alignment.TextRotation == 0
               || (!(format.Alignment.TextRotation > 0 && format.Alignment.TextRotation <= 180) && format.Alignment.TextRotation != 255))
@@ -1914,7 +1914,7 @@ namespace GrapeCity.Documents.Excel
 
       HtmlNode content = null;
 
-      if (string.IsNullOrEmpty(cell.h))
+      if (string.IsNullOrEmpty(cell.Children))
       {
         content = new HtmlElement();
       }
@@ -2040,9 +2040,9 @@ namespace GrapeCity.Documents.Excel
 
       if (!element.Styles.ContainsKey(HtmlNode.PaddingLeftProp))
       {
-        if (cell.g != null)
+        if (cell.Parent != null)
         {
-          if ((cell.g.Value.a != IconSetType2.IconNoIcons) && (format.Alignment.IndentLevel > 0))
+          if ((cell.Parent.Value.IconSet != IconSetType2.IconNoIcons) && (format.Alignment.IndentLevel > 0))
           {
             content.Styles["left"] = HtmlNode.ToPixels(-1 * format.Alignment.IndentLevel * (int)FormulaUtil.PixelsToPoints(this._emValue));
             element.Styles[HtmlNode.PaddingLeftProp] = "0px";
@@ -2065,10 +2065,10 @@ namespace GrapeCity.Documents.Excel
         {
           var child = drawing.f[i];
           var textElement = child as ViewModel.TextElement;
-          if (textElement != null && !string.IsNullOrEmpty(textElement.w))
+          if (textElement != null && !string.IsNullOrEmpty(textElement.Text))
           {
             var span = new HtmlFont();
-            span.Text = wj.a(textElement.w);
+            span.Text = wj.a(textElement.Text);
 
             (node as HtmlElement).Children.Add(span);
           }
@@ -2084,7 +2084,7 @@ namespace GrapeCity.Documents.Excel
       {
         content.Styles[HtmlNode.PositionProp] = "absolute";
         content.Styles["left"] = HtmlNode.ToPixels((int)((((ViewModel.CellRenderBase)cell).Bounds / cell.Width) * this.SumWidths(columnIndex, colSpan)));
-        content.Styles[HtmlNode.WidthAttr] = HtmlNode.ToPixels(this.SumWidths(columnIndex, colSpan) - (int)((cell.j / cell.Width) * this.SumWidths(columnIndex, colSpan)) - 2);
+        content.Styles[HtmlNode.WidthAttr] = HtmlNode.ToPixels(this.SumWidths(columnIndex, colSpan) - (int)((cell.Y / cell.Width) * this.SumWidths(columnIndex, colSpan)) - 2);
 
         switch (format.Alignment.VerticalAlign)
         {
@@ -2334,7 +2334,7 @@ namespace GrapeCity.Documents.Excel
           {
             Attributes =
                   {
-                      [HtmlNode.HrefAttr] = FormatHref(cell.h),
+                      [HtmlNode.HrefAttr] = FormatHref(cell.Children),
                       [HtmlNode.TargetAttr] = this.GetTargetName(this._config.HyperLinkTarget)
                   }
           };
@@ -2535,7 +2535,7 @@ namespace GrapeCity.Documents.Excel
 
       var rect = new DoubleRect(iconWidth / 6.0, iconHeight / 6.0, iconWidth, iconHeight);
 
-      var icon = ViewModel.IconShapeBuilder.CreateIcon(cell.g.Value.a, cell.g.Value.b, rect);
+      var icon = ViewModel.IconShapeBuilder.CreateIcon(cell.Parent.Value.IconSet, cell.Parent.Value.IconIndex, rect);
 
       var stream = new MemoryStream();
       Workbook.PdfExporter.SaveCanvasViewModel(stream, iconWidth, iconHeight, icon);
@@ -2957,7 +2957,7 @@ namespace GrapeCity.Documents.Excel
         styles[HtmlNode.TextDecorationProp] = HtmlNode.NoneValue;
       }
 
-      var color = this.FormatColor(this._sheet.Workbook2.aa(font.Color));
+      var color = this.FormatColor(this._sheet.Workbook2.GetColor(font.Color));
 
       if (!string.IsNullOrEmpty(color))
       {
@@ -3093,14 +3093,14 @@ namespace GrapeCity.Documents.Excel
 
     private string FormatPatternFill(WorkbookDocument workbook, StyleBase fill)
     {
-      var colorKind = ((PatternFillStyle)fill).Background.lym;
+      var colorKind = ((PatternFillStyle)fill).Background.Kind;
 
       if ((colorKind == ColorKind.Auto) || ((byte)colorKind == 0))
       {
         return string.Empty;
       }
 
-      return this.FormatColor(workbook.aa(((PatternFillStyle)fill).Background));
+      return this.FormatColor(workbook.GetColor(((PatternFillStyle)fill).Background));
     }
 
     private string FormatGradientFill(WorkbookDocument workbook, StyleBase fill)
@@ -3123,7 +3123,7 @@ namespace GrapeCity.Documents.Excel
       for (int i = 0, n = stops.Count; i < n; i++)
       {
         var stop = stops[i];
-        s.Append(this.FormatColor(workbook.aa(stop.Color)));
+        s.Append(this.FormatColor(workbook.GetColor(stop.Color)));
         s.Append(space);
         s.Append(stop.Position.ToString("p"));
 

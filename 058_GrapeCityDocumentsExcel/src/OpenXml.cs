@@ -232,13 +232,13 @@ namespace GrapeCity.Documents.Excel
             bool hasContent = false;
             // An indexed tab color counts as no tab color here, so only RGB or theme colors open
             // the element.
-            if (this.sheet.SheetData.TabColor.Kind != ColorKind.Index)
+            if (this.sheet.SheetData.Layout.Kind != ColorKind.Index)
             {
                 hasContent = true;
             }
             // This test must stay equal to the outline test below plus FitToPage. Otherwise the
             // element could be opened with no child to write, or a needed child could be skipped.
-            if (this.sheet.SheetData.OutlineProperties.IsEnabled || !this.sheet.SheetData.OutlineProperties.RowHeadings || !this.sheet.SheetData.OutlineProperties.ColumnHeadings || !this.sheet.SheetData.OutlineProperties.IsPrinted || this.sheet.SheetData.PageSetupProperties.FitToPage)
+            if (this.sheet.SheetData.Headings.IsEnabled || !this.sheet.SheetData.Headings.RowHeadings || !this.sheet.SheetData.Headings.ColumnHeadings || !this.sheet.SheetData.Headings.IsPrinted || this.sheet.SheetData.PageSetupProperties.FitToPage)
             {
                 hasContent = true;
             }
@@ -248,11 +248,11 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteAttribute("n_", "sheetPr");
                 writer.WriteStartPart("c_");
                 writer.WriteStartChildren();
-                if (this.sheet.SheetData.TabColor.Kind != ColorKind.Index)
+                if (this.sheet.SheetData.Layout.Kind != ColorKind.Index)
                 {
                     writer.WriteStartElement();
                     writer.WriteAttribute("n_", "tabColor");
-                    ExcelColor tabColor = this.sheet.SheetData.TabColor;
+                    ExcelColor tabColor = this.sheet.SheetData.Layout;
                     if (tabColor.Kind == ColorKind.RGB)
                     {
                         writer.WriteAttribute("rgb", ExcelColor.ToHexString(tabColor.Value));
@@ -280,11 +280,11 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteAttribute("fitToPage", "1");
                     writer.WriteEndElement();
                 }
-                if (this.sheet.SheetData.OutlineProperties.IsEnabled || !this.sheet.SheetData.OutlineProperties.RowHeadings || !this.sheet.SheetData.OutlineProperties.ColumnHeadings || !this.sheet.SheetData.OutlineProperties.IsPrinted)
+                if (this.sheet.SheetData.Headings.IsEnabled || !this.sheet.SheetData.Headings.RowHeadings || !this.sheet.SheetData.Headings.ColumnHeadings || !this.sheet.SheetData.Headings.IsPrinted)
                 {
                     writer.WriteStartElement();
                     writer.WriteAttribute("n_", "outlinePr");
-                    HeadingVisibility outline = this.sheet.SheetData.OutlineProperties;
+                    HeadingVisibility outline = this.sheet.SheetData.Headings;
                     if (outline.IsEnabled)
                     {
                         writer.WriteAttribute("applyStyles", "1");
@@ -403,9 +403,9 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteAttribute("showWhiteSpace", "0");
             }
-            if (this.view.Margins.Row != 0 || this.view.Margins.Column != 0)
+            if (this.view.Margins.First != 0 || this.view.Margins.Second != 0)
             {
-                writer.WriteAttribute("topLeftCell", StringHelper.ToColumnLetters(this.view.Margins.Column) + (this.view.Margins.Row + 1).ToString());
+                writer.WriteAttribute("topLeftCell", StringHelper.ToColumnLetters(this.view.Margins.Second) + (this.view.Margins.First + 1).ToString());
             }
             if (this.view.ZoomPercent != 100)
             {
@@ -448,7 +448,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     writer.WriteProperty("ySplit", this.view.PaneState.YSplit);
                 }
-                writer.WriteAttribute("topLeftCell", new CellRange4(this.view.PaneState.TopLeftCell.Row, this.view.PaneState.TopLeftCell.Column, 1, 1).ToString());
+                writer.WriteAttribute("topLeftCell", new CellRange4(this.view.PaneState.Anchor.First, this.view.PaneState.Anchor.Second, 1, 1).ToString());
                 if (this.view.PaneState.ActivePane != PaneRegion.TopLeft)
                 {
                     writer.WriteAttribute("activePane", StringHelper.ToCamelCase(this.view.PaneState.ActivePane.ToString()));
@@ -463,16 +463,16 @@ namespace GrapeCity.Documents.Excel
             {
                 // When a pane exists, a top-left selection at A1 is left out, as it carries
                 // nothing beyond the defaults. Without a pane, every selection is written.
-                if (this.view.PaneState == null || selection.Corner != PaneRegion.TopLeft || selection.Region.Row != 0 || selection.Region.Column != 0)
+                if (this.view.PaneState == null || selection.Corner != PaneRegion.TopLeft || selection.Region.First != 0 || selection.Region.Second != 0)
                 {
                     writer.WriteStartElement();
                     writer.WriteAttribute(XmlNames.NumberPrefix, "selection");
                     writer.WriteAttribute("pane", StringHelper.ToCamelCase(selection.Corner.ToString()));
                     // Zero-based Row 2, Column 1 gives activeCell "B3". The attribute is left out
                     // for A1.
-                    if (selection.Region.Row != 0 || selection.Region.Column != 0)
+                    if (selection.Region.First != 0 || selection.Region.Second != 0)
                     {
-                        writer.WriteAttribute("activeCell", StringHelper.ToColumnLetters(selection.Region.Column) + (selection.Region.Row + 1).ToString());
+                        writer.WriteAttribute("activeCell", StringHelper.ToColumnLetters(selection.Region.Second) + (selection.Region.First + 1).ToString());
                     }
                     if (selection.Index != 0)
                     {

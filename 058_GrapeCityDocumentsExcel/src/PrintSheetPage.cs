@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Excel
         public double MeasureRowHeight(int rowIndex)
         {
             int len = Math.Max(rowIndex.ToString().Length, 3);
-            return this.worksheet.Book.af(ExportFormat.Pdf) * len + this.worksheet.Book.bh(0).Font.r * (4d / 11d);
+            return this.worksheet.Book.MeasureValue(ExportFormat.Pdf) * len + this.worksheet.Book.GetDefinedStyle(0).Font.Size * (4d / 11d);
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel
                 UsedRangeType.PivotTable | UsedRangeType.Slicer | UsedRangeType.Shape | UsedRangeType.Sparkline | UsedRangeType.Table,
                 UsedRangeOptions.Graphics);
 
-            if (ws.Book.v_.tq.au)
+            if (ws.Book.WorkbookModel.tq.au)
             {
                 ur.ExpandToInclude(this.Calc1(ws, rangeInWsRows));
             }
@@ -392,7 +392,7 @@ namespace GrapeCity.Documents.Excel
                 slicerClipRange = rangeInWsRows.Value;
 
             foreach (DataValidation3 slicer in ((Worksheet3) ws.Core).Shapes2
-                .kq)
+                .Rules)
             {
                 if (slicer.HasIcon && slicer.Icon.f == HighlightType.icon && slicer.Icon.e == ArrowPosition.OutsideRight)
                 {
@@ -464,9 +464,9 @@ namespace GrapeCity.Documents.Excel
         private CellRange4 Calc3(Worksheet2 ws, CellRange4? rangeInWsRows)
         {
             var r = ws.Core.CellValues.ajw();
-            var cmts = ws.Core.CellStyles.Cells.c.Clone();
-            var rows = ((Worksheet3) ws.Core).CellFills.Cells.c.Clone();
-            var fi = ws.Core.CellLinks.Cells.c.Clone();
+            var cmts = ws.Core.CellStyles.Cells.GetValueAt.Clone();
+            var rows = ((Worksheet3) ws.Core).CellFills.Cells.GetValueAt.Clone();
+            var fi = ws.Core.CellLinks.Cells.GetValueAt.Clone();
 
             if (r == null && cmts.IsEmpty && fi.IsEmpty && rows.IsEmpty)
                 return CellRange4.Empty;

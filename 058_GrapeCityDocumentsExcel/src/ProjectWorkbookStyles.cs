@@ -91,23 +91,23 @@ namespace GrapeCity.Documents.Excel
 
         void ReserveColumnStyles(WriteContext context)
         {
-            for (int j = Book.RenderContext.qh.ColumnStyleCount, i = 0; i < j; i++)
+            for (int j = Book.RenderContext.Layout.ColumnStyleCount, i = 0; i < j; i++)
             {
-                CellFormat3 format = Book.RenderContext.qh.GetColumnStyle(i);
+                CellFormat3 format = Book.RenderContext.Layout.GetColumnStyle(i);
                 var style = ConvertFormat(context, format, null, null, false);
                 var index = Converters.Extended.h(style, false);
-                context.Extras.g.Add(i, index);
+                context.Extras.FillMap.Add(i, index);
             }
         }
 
         void ReserveRowStyles(WriteContext context)
         {
-            for (int j = Book.RenderContext.qh.RowStyleCount, i = 0; i < j; i++)
+            for (int j = Book.RenderContext.Layout.RowStyleCount, i = 0; i < j; i++)
             {
-                CellFormat3 format = Book.RenderContext.qh.GetRowStyle(i);
+                CellFormat3 format = Book.RenderContext.Layout.GetRowStyle(i);
                 var style = ConvertFormat(context, format, null, null, false);
                 var index = Converters.Fallback.h(style, false);
-                context.Extras.h.Add(i, index);
+                context.Extras.BorderMap.Add(i, index);
             }
         }
 
@@ -118,11 +118,11 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         void ReserveCellStyles(WriteContext context)
         {
-            var count = Book.RenderContext.qh.StyleFormatCount;
+            var count = Book.RenderContext.Layout.StyleFormatCount;
             var dict = new Dictionary<int, int>();
             for (int i = 0; i < count; i++)
             {
-                FormatRecord record = Book.RenderContext.qh.GetStyleRecord(i);
+                FormatRecord record = Book.RenderContext.Layout.GetStyleRecord(i);
                 // The record's own StyleId is cleared before conversion. Otherwise ConvertFormat
                 // would look it up and give the named style a parent index of its own.
                 record.Format.StyleId = -1;
@@ -132,8 +132,8 @@ namespace GrapeCity.Documents.Excel
                 var styleIndex = Converters.Plain.h(style, true);
                 dict.Add(i, styleIndex);
             }
-            context.Extras.j = dict;
-            ISheetCore core = Book.RenderContext.qh;
+            context.Extras.StyleMap = dict;
+            ISheetCore core = Book.RenderContext.Layout;
             // DefaultStyleIndex is used as the count of leading named styles. When it is 0,
             // Plain.u is left unchanged.
             int namedStyleCount = core.DefaultStyleIndex;
@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Excel
                 StyleRecord bs = namedStyles[idx];
                 // Throws KeyNotFoundException if a named style points at a record position outside
                 // the reserved range.
-                var intValue = dict[bs.b];
+                var intValue = dict[bs.XfId];
                 // When several named styles resolve to the same reserved index, only the first one
                 // in record order keeps a name entry. Later ones are skipped.
                 if (!intSet.Contains(intValue))
@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Excel
                     intSet.Add(intValue);
                     // Uses the indexer, so a repeated name with a different index replaces the
                     // earlier entry.
-                    namedStyleIndexes[bs.a] = intValue;
+                    namedStyleIndexes[bs.Name] = intValue;
                 }
             }
             Converters.Plain.u = namedStyleIndexes;
@@ -284,18 +284,18 @@ namespace GrapeCity.Documents.Excel
 
             if (style.HasValue(CellFormat.LockedKey))
             {
-                xf.Protection.f = style.Entries;
+                xf.Protection.IsLocked = style.Entries;
                 xf.AppliedFlags |= StyleParts.Protection;
                 // Locked and hidden each add their own bit to the protection state, so either can
                 // be set without the other.
-                xf.Protection.mac |= ProtectionState.Locked;
+                xf.Protection.Modified |= ProtectionState.Locked;
             }
 
             if (style.HasValue(CellFormat.HiddenKey))
             {
-                xf.Protection.e = style.HasEntries;
+                xf.Protection.IsHidden = style.HasEntries;
                 xf.AppliedFlags |= StyleParts.Protection;
-                xf.Protection.mac |= ProtectionState.Hidden;
+                xf.Protection.Modified |= ProtectionState.Hidden;
             }
 
             if (style.HasValue(CellFormat.QuotePrefixKey))
@@ -816,49 +816,49 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        public static HorizontalAlignment ToHorizontalAlignment(HorizontalAlignment2 alignment)
+        public static HorizontalAlignment ToHorizontalAlignment(GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2 alignment)
         {
             switch (alignment)
             {
-                case HorizontalAlignment2.Left:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Left:
                     return HorizontalAlignment.Left;
-                case HorizontalAlignment2.Center:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Center:
                     return HorizontalAlignment.Center;
-                case HorizontalAlignment2.Right:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Right:
                     return HorizontalAlignment.Right;
-                case HorizontalAlignment2.General:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.General:
                     return HorizontalAlignment.General;
-                case HorizontalAlignment2.CenterContinuous:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.CenterContinuous:
                     return HorizontalAlignment.CenterContinuous;
-                case HorizontalAlignment2.Distributed:
+                case GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Distributed:
                     return HorizontalAlignment.Distributed;
                 default:
                     return HorizontalAlignment.General;
             }
         }
-        HorizontalAlignment2 FromHorizontalAlignment(HorizontalAlignment alignment)
+        GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2 FromHorizontalAlignment(HorizontalAlignment alignment)
         {
             switch (alignment)
             {
                 case HorizontalAlignment.General:
-                    return HorizontalAlignment2.General;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.General;
                 case HorizontalAlignment.Left:
-                    return HorizontalAlignment2.Left;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Left;
                 case HorizontalAlignment.Center:
-                    return HorizontalAlignment2.Center;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Center;
                 case HorizontalAlignment.Right:
-                    return HorizontalAlignment2.Right;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Right;
                 // Fill and Justify have no counterpart and collapse to General.
                 case HorizontalAlignment.Fill:
-                    return HorizontalAlignment2.General;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.General;
                 case HorizontalAlignment.Justify:
-                    return HorizontalAlignment2.General;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.General;
                 case HorizontalAlignment.CenterContinuous:
-                    return HorizontalAlignment2.CenterContinuous;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.CenterContinuous;
                 case HorizontalAlignment.Distributed:
-                    return HorizontalAlignment2.Distributed;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.Distributed;
                 default:
-                    return HorizontalAlignment2.General;
+                    return GrapeCity.Documents.Excel.AutoIo.Styles.HorizontalAlignment2.General;
             }
         }
         /// <summary>
@@ -927,12 +927,12 @@ namespace GrapeCity.Documents.Excel
 
                 if ((cellFormat.AppliedFlags & StyleParts.Protection) != 0)
                 {
-                    sty.Entries = cellFormat.Protection.f;
+                    sty.Entries = cellFormat.Protection.IsLocked;
                     // The hidden value is copied only when the Hidden bit is set. The locked value
                     // is always copied once protection is applied.
-                    if (cellFormat.Protection.mac.HasFlag(ProtectionState.Hidden))
+                    if (cellFormat.Protection.Modified.HasFlag(ProtectionState.Hidden))
                     {
-                        sty.HasEntries = cellFormat.Protection.e;
+                        sty.HasEntries = cellFormat.Protection.IsHidden;
                     }
                 }
 
@@ -943,9 +943,9 @@ namespace GrapeCity.Documents.Excel
 
                 // Maps the record's parent style id through the index table that ReserveCellStyles
                 // filled. Ids missing from the table leave XfId unset.
-                if (context.Extras.j != null && context.Extras.j.ContainsKey(cellFormat.StyleId))
+                if (context.Extras.StyleMap != null && context.Extras.StyleMap.ContainsKey(cellFormat.StyleId))
                 {
-                    sty.XfId = context.Extras.j[cellFormat.StyleId];
+                    sty.XfId = context.Extras.StyleMap[cellFormat.StyleId];
                     // A parent index of 0 is dropped rather than stored, so a style based on the
                     // first reserved cell style carries no XfId at all.
                     if (sty.XfId == 0)
@@ -1143,8 +1143,8 @@ namespace GrapeCity.Documents.Excel
                 sty.NumberFormat = format;
             }
 
-            sty.Entries = cellFormat.Protection.f;
-            sty.HasEntries = cellFormat.Protection.e;
+            sty.Entries = cellFormat.Protection.IsLocked;
+            sty.HasEntries = cellFormat.Protection.IsHidden;
             sty.IsSealed = cellFormat.QuotePrefix;
             return sty;
 

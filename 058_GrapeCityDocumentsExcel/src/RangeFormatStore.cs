@@ -1909,9 +1909,9 @@ namespace GrapeCity.Documents.Excel
             }
             for (int j = 0; j < Formats.DefaultStyleIndex; j++)
             {
-                if (Formats.NamedStyles[j].b == common)
+                if (Formats.NamedStyles[j].XfId == common)
                 {
-                    return Formats.NamedStyles[j].a;
+                    return Formats.NamedStyles[j].Name;
                 }
             }
             return null;
@@ -3304,7 +3304,7 @@ namespace GrapeCity.Documents.Excel
         public void ApplyFormat(CellFormat3 format)
         {
             CellStyleKey key = default(CellStyleKey);
-            key.Protection.f = true;
+            key.Protection.IsLocked = true;
             if ((format.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
             {
                 key.CellXfIndex = Formats.GetNumberFormatId(format.FormatCode);

@@ -755,7 +755,7 @@ namespace GrapeCity.Documents.Excel
                                                                         // own name is made sheet-relative by clearing
                                                                         // SheetName, so for example Sheet1!A1:E1 becomes
                                                                         // A1:E1 when it sits on Sheet1.
-                                                                        CellReference r = ((CalcReferenceBase)this.sheet.Workbook2.dd.eo(f, sparkline.Location.Row, sparkline.Location.Column)).Ranges.ToList<CellReference>()[0];
+                                                                        CellReference r = ((CalcReferenceBase)this.sheet.Workbook2.CalculationEngine.EvaluateDefinedName(f, sparkline.Location.Row, sparkline.Location.Column)).Ranges.ToList<CellReference>()[0];
                                                                         if (r.SheetName == this.sheet.Name)
                                                                             r.SheetName = null;
                                                                         sparkline.DataRange = r;
@@ -777,7 +777,7 @@ namespace GrapeCity.Documents.Excel
                                     if (sqTemp != null && sparkGroup.Items.Count > 0)
                                     {
                                         var sparkline2 = sparkGroup.Items[0];
-                                        CalcReferenceBase groupRef = ((CalcReferenceBase)this.sheet.Workbook2.dd.eo(sqTemp, sparkline2.Location.Row, sparkline2.Location.Column));
+                                        CalcReferenceBase groupRef = ((CalcReferenceBase)this.sheet.Workbook2.CalculationEngine.EvaluateDefinedName(sqTemp, sparkline2.Location.Row, sparkline2.Location.Column));
                                         sparkGroup.DataRange = groupRef.Ranges.ToList<CellReference>()[0];
                                         // The decision to strip the sheet name from the group
                                         // range follows the first sparkline's DataRange sheet, not
@@ -917,7 +917,7 @@ namespace GrapeCity.Documents.Excel
                                                                                     if ((v1=newCti.Properties["type"])!=null)
                                                                                         cv.kind = (ColorScaleValueType)Enum.Parse(typeof(ColorScaleValueType), v1 as string, true);
                                                                                     if ((v1 = newCti.Properties["val"]) != null)
-                                                                                        cv.b = "=" + v1;
+                                                                                        cv.Value = "=" + v1;
                                                                                     object o4 = newCti.Properties["c_"];
                                                                                     if (o4 != null && o4 is JsonArray && (o4 as JsonArray).Count > 0
                                                                                             && (o4 as JsonArray)[0] != null
@@ -925,7 +925,7 @@ namespace GrapeCity.Documents.Excel
                                                                                     {
                                                                                         object o5 = ((o4 as JsonArray)[0] as TableJsonNode).Properties["c_"];
                                                                                         if (o5 != null && o5 is JsonArray && (o5 as JsonArray).Count > 0)
-                                                                                            cv.b = "=" + (o5 as JsonArray)[0];
+                                                                                            cv.Value = "=" + (o5 as JsonArray)[0];
                                                                                     }
 
                                                                                     // Thresholds are added in document order. A data bar
@@ -1041,7 +1041,7 @@ namespace GrapeCity.Documents.Excel
                                                                                                     string infex = o7 as string;
                                                                                                     if (infex != null)
                                                                                                     {
-                                                                                                        cv.b = "=" + infex;
+                                                                                                        cv.Value = "=" + infex;
                                                                                                     }
                                                                                                 }
                                                                                             }
@@ -1057,12 +1057,12 @@ namespace GrapeCity.Documents.Excel
                                                                             IconSetSelection bis = new IconSetSelection();
                                                                             if ((o1 = e3.Properties["iconSet"]) != null)
                                                                             {
-                                                                                bis.a = IconSetTable.ParseIconSet(o1 as string);
+                                                                                bis.IconSet = IconSetTable.ParseIconSet(o1 as string);
                                                                             }
 
                                                                             if ((o1 = e3.Properties["iconId"]) != null)
                                                                             {
-                                                                                bis.b = Convert.ToInt32(o1);
+                                                                                bis.IconIndex = Convert.ToInt32(o1);
                                                                             }
                                                                             alreadyIss.Add(bis);
                                                                         }

@@ -321,20 +321,20 @@ namespace GrapeCity.Documents.Excel
 			if (run.Children != null && run.Children.Count > 0)
 				WriteRichTextRuns(sheet, run.Children, writer);
 
-			if (run.Font != null && run.Font.lzw != FontParts.None)
+			if (run.Font != null && run.Font.Flags != FontParts.None)
 			{
 				writer.WritePropertyName("style");
 				writer.StartObject();
 
-				StyleWriter.WriteColorProperty(sheet.Workbook2, "foreColor", run.Font.lzx, writer, false, false, false);
+				StyleWriter.WriteColorProperty(sheet.Workbook2, "foreColor", run.Font.Color, writer, false, false, false);
 
-				StyleWriter.WriteFontProperties(sheet.Workbook2.RenderContext.qh, run.Font, writer, false, false, null, false, true);
-				if (run.Font.g != ThemeFont.None)
-					writer.WriteProperty("themeFont", run.Font.g == ThemeFont.Major ? "Headings" : "Body");
+				StyleWriter.WriteFontProperties(sheet.Workbook2.RenderContext.Layout, run.Font, writer, false, false, null, false, true);
+				if (run.Font.Scheme != ThemeFont.None)
+					writer.WriteProperty("themeFont", run.Font.Scheme == ThemeFont.Major ? "Headings" : "Body");
 				writer.WriteProperty("vertAlign", (int)run.Font.l);
-				if (run.Font.lzw.HasFlag(FontParts.Outline))
+				if (run.Font.Flags.HasFlag(FontParts.Outline))
 					writer.WriteProperty("isOutlineStyle", run.Font.n);
-				if (run.Font.lzw.HasFlag(FontParts.Shadow))
+				if (run.Font.Flags.HasFlag(FontParts.Shadow))
 					writer.WriteProperty("isShadowStyle", run.Font.m);
 
 				writer.EndObject();
@@ -363,8 +363,8 @@ namespace GrapeCity.Documents.Excel
 			for (int i = 0; i < j; i++)
 			{
 				var wi = styles.GetValue(0, i);
-				var wj = sheet.Pivots.Columns.c(0, i);
-				var wk = sheet.Sparklines.Columns.c(0, i);
+				var wj = sheet.Pivots.Columns.GetValueAt(0, i);
+				var wk = sheet.Sparklines.Columns.GetValueAt(0, i);
 				// Separated hidden style names are treated as no style, so such a column is
 				// written only if it has a pivot tag or alt text.
 				if ((!string.IsNullOrEmpty(wi) && !WorkbookJsonSerializer.IsSeparatedHiddenName(wi)) || wj != null || wk != null)
@@ -459,8 +459,8 @@ namespace GrapeCity.Documents.Excel
 			for (var i = 0; i < m; i++)
 			{
 				var wi = styles.GetValue(i, 0);
-				var wj = sheet.Pivots.Rows.c(i, 0);
-				var wk = sheet.Sparklines.Rows.c(i, 0);
+				var wj = sheet.Pivots.Rows.GetValueAt(i, 0);
+				var wk = sheet.Sparklines.Rows.GetValueAt(i, 0);
 				if ((!string.IsNullOrEmpty(wi) && !WorkbookJsonSerializer.IsSeparatedHiddenName(wi)) || wj != null || wk != null)
 				{
 					for (var k = n; k < i; k++)
@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Excel
 
 			TableSerializer.ApplyDefinedNames(sheet, tableNameDic);
 
-			sheet.CalculationOptions.Workbook.ld(sheet.Name);
+			sheet.CalculationOptions.Workbook.ApplySheetName(sheet.Name);
 		}
 
 		/// <summary>
@@ -791,13 +791,13 @@ namespace GrapeCity.Documents.Excel
 							break;
 						case "isProtected":
 							jreader.Read();
-							sheet.wn.mke = Convert.ToBoolean(jreader.Value);
-							sheet.wn.e = sheet.wn.mke;
+							sheet.Protection.PasswordHashed = Convert.ToBoolean(jreader.Value);
+							sheet.Protection.AllowSelectLockedCells = sheet.Protection.PasswordHashed;
 							break;
 						case "protectionOption":
 						case "protectionOptions":
 							jreader.Read();
-							ProtectionSerializer.d(sheet.wn, jreader);
+							ProtectionSerializer.d(sheet.Protection, jreader);
 							break;
 						case "addition":
 							jreader.Read();
@@ -947,7 +947,7 @@ namespace GrapeCity.Documents.Excel
 							jreader.Read();
 							if (string.IsNullOrEmpty(jreader.Value as string))
 								continue;
-							sheet.SheetData.k = StyleWriter.ParseColorInfo(jreader.Value as string);
+							sheet.SheetData.Headings = StyleWriter.ParseColorInfo(jreader.Value as string);
 							break;
 						case "selections":
 							this.ReadSelection(sheet, jreader, out hasSelection);

@@ -749,9 +749,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         writer.WriteString(" state=\"" + StringHelper.ToCamelCase(view.ViewVisibility.ToString()) + "\"");
                     }
-                    if (view.Margins.Row != 0 || view.Margins.Column != 0)
+                    if (view.Margins.First != 0 || view.Margins.Second != 0)
                     {
-                        writer.WriteString(" topLeftCell=\"" + StringHelper.ToColumnLetters(view.Margins.Column) + (view.Margins.Row + 1).ToString() + "\"");
+                        writer.WriteString(" topLeftCell=\"" + StringHelper.ToColumnLetters(view.Margins.Second) + (view.Margins.First + 1).ToString() + "\"");
                     }
                     if (view.ViewMode != 0)
                     {
@@ -790,7 +790,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     writer.WriteString(" ySplit=\"" + pane.ColumnOffset.ToString(InvariantFormats.Culture) + "\"");
                 }
-                writer.WriteString(" topLeftCell=\"" + new CellRange4(pane.Anchor.Row, pane.Anchor.Column, 1, 1).ToString() + "\"");
+                writer.WriteString(" topLeftCell=\"" + new CellRange4(pane.Anchor.First, pane.Anchor.Second, 1, 1).ToString() + "\"");
                 if (pane.Corner != PaneRegion.TopLeft)
                 {
                     writer.WriteString(" activePane=\"" + StringHelper.ToCamelCase(pane.Corner.ToString()) + "\"");
@@ -809,9 +809,9 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteString("<selection");
                 writer.WriteString(" pane=\"" + StringHelper.ToCamelCase(selection.Corner.ToString()) + "\"");
-                if (selection.Region.Row != 0 || selection.Region.Column != 0)
+                if (selection.Region.First != 0 || selection.Region.Second != 0)
                 {
-                    writer.WriteString(" activeCell=\"" + StringHelper.ToColumnLetters(selection.Region.Column) + (selection.Region.Row + 1).ToString() + "\"");
+                    writer.WriteString(" activeCell=\"" + StringHelper.ToColumnLetters(selection.Region.Second) + (selection.Region.First + 1).ToString() + "\"");
                 }
                 if (selection.Index != 0)
                 {
@@ -2107,7 +2107,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     WriteAlignment(writer, format.Alignment);
                 }
-                if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && format.Protection.AppliedFlags != 0)
+                if ((format.AppliedFlags & StyleParts.Protection) == StyleParts.Protection && format.Protection.Modified != 0)
                 {
                     WriteProtection(writer, format.Protection);
                 }
@@ -3075,7 +3075,7 @@ namespace GrapeCity.Documents.Excel
             if (!sheet.Protection.IsDefault)
             {
                 builder.Append("<sheetProtection");
-                if (sheet.Protection.HasPassword)
+                if (sheet.Protection.UsePasswordHash)
                 {
                     if (!string.IsNullOrEmpty(sheet.Protection.Password))
                     {
@@ -3083,13 +3083,13 @@ namespace GrapeCity.Documents.Excel
                     }
                     else
                     {
-                        builder.Append(" algorithmName=\"" + sheet.Protection.AlgorithmName + "\"");
-                        builder.Append(" hashValue=\"" + sheet.Protection.HashValue + "\"");
-                        builder.Append(" saltValue=\"" + sheet.Protection.SaltValue + "\"");
-                        builder.Append(" spinCount=\"" + sheet.Protection.SpinCount.ToString() + "\"");
+                        builder.Append(" algorithmName=\"" + sheet.Protection.HashAlgorithm + "\"");
+                        builder.Append(" hashValue=\"" + sheet.Protection.PasswordHash + "\"");
+                        builder.Append(" saltValue=\"" + sheet.Protection.Salt + "\"");
+                        builder.Append(" spinCount=\"" + sheet.Protection.Iterations.ToString() + "\"");
                     }
                 }
-                if (sheet.Protection.Sheet)
+                if (sheet.Protection.AllowSelectLockedCells)
                 {
                     builder.Append(" sheet=\"1\"");
                 }
@@ -3133,7 +3133,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     builder.Append(" deleteRows=\"0\"");
                 }
-                if (!sheet.Protection.AllowSelectLocked)
+                if (!sheet.Protection.LockCells)
                 {
                     builder.Append(" selectLockedCells=\"1\"");
                 }
@@ -3149,7 +3149,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     builder.Append(" pivotTables=\"0\"");
                 }
-                if (!sheet.Protection.AllowSelectUnlocked)
+                if (!sheet.Protection.LockWindows)
                 {
                     builder.Append(" selectUnlockedCells=\"1\"");
                 }
@@ -3251,9 +3251,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         builder.Append(string.Concat(" view=\"", StringHelper.ToCamelCase(view.Mode.ToString()), "\""));
                     }
-                    if (view.Margins.Row != 0 || view.Margins.Column != 0)
+                    if (view.Margins.First != 0 || view.Margins.Second != 0)
                     {
-                        builder.Append(string.Concat(" topLeftCell=\"", StringHelper.ToColumnLetters(view.Margins.Column), (view.Margins.Row + 1).ToString(), "\""));
+                        builder.Append(string.Concat(" topLeftCell=\"", StringHelper.ToColumnLetters(view.Margins.Second), (view.Margins.First + 1).ToString(), "\""));
                     }
                     if (view.DefaultRowHeight != 64)
                     {
@@ -3288,7 +3288,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             builder.Append(string.Concat(" ySplit=\"", view.PaneState.ColumnOffset.ToString(InvariantFormats.Culture), "\""));
                         }
-                        builder.Append(string.Concat(" topLeftCell=\"", new CellRange4(view.PaneState.Anchor.Row, view.PaneState.Anchor.Column, 1, 1).ToString(), "\""));
+                        builder.Append(string.Concat(" topLeftCell=\"", new CellRange4(view.PaneState.Anchor.First, view.PaneState.Anchor.Second, 1, 1).ToString(), "\""));
                         if (view.PaneState.Corner != PaneRegion.TopLeft)
                         {
                             builder.Append(string.Concat(" activePane=\"", StringHelper.ToCamelCase(view.PaneState.Corner.ToString()), "\""));
@@ -3301,13 +3301,13 @@ namespace GrapeCity.Documents.Excel
                     }
                     foreach (SheetSelection selection in view.Selections)
                     {
-                        if (view.PaneState == null || selection.Corner != PaneRegion.TopLeft || selection.Region.Row != 0 || selection.Region.Column != 0)
+                        if (view.PaneState == null || selection.Corner != PaneRegion.TopLeft || selection.Region.First != 0 || selection.Region.Second != 0)
                         {
                             builder.Append("<selection");
                             builder.Append(string.Concat(" pane=\"", StringHelper.ToCamelCase(selection.Corner.ToString()), "\""));
-                            if (selection.Region.Row != 0 || selection.Region.Column != 0)
+                            if (selection.Region.First != 0 || selection.Region.Second != 0)
                             {
-                                builder.Append(string.Concat(" activeCell=\"", StringHelper.ToColumnLetters(selection.Region.Column), (selection.Region.Row + 1).ToString(), "\""));
+                                builder.Append(string.Concat(" activeCell=\"", StringHelper.ToColumnLetters(selection.Region.Second), (selection.Region.First + 1).ToString(), "\""));
                             }
                             if (selection.Index != 0)
                             {
@@ -3765,7 +3765,7 @@ namespace GrapeCity.Documents.Excel
             {
                 filterMode = sheet.SheetData.HasFilter;
             }
-            if (filterMode || sheet.SheetData.SyncHorizontal || sheet.SheetData.SyncVertical || sheet.SheetData.SyncRef != null || sheet.SheetData.TransitionEvaluation || sheet.SheetData.TransitionEntry || !sheet.SheetData.Published || sheet.SheetData.CodeName != null || !sheet.SheetData.EnableConditionalCalculation || sheet.SheetData.TabColor.Kind != 0 || sheet.SheetData.OutlineProperties.ApplyStyles || !sheet.SheetData.OutlineProperties.SummaryBelow || !sheet.SheetData.OutlineProperties.SummaryRight || !sheet.SheetData.OutlineProperties.ShowOutlineSymbols || !sheet.SheetData.PageSetupProperties.AutoPageBreaks || sheet.SheetData.PageSetupProperties.FitToPage)
+            if (filterMode || sheet.SheetData.SyncHorizontal || sheet.SheetData.SyncVertical || sheet.SheetData.SyncRef != null || sheet.SheetData.TransitionEvaluation || sheet.SheetData.TransitionEntry || !sheet.SheetData.Published || sheet.SheetData.CodeName != null || !sheet.SheetData.EnableConditionalCalculation || sheet.SheetData.Layout.Kind != 0 || sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols || !sheet.SheetData.PageSetupProperties.AutoPageBreaks || sheet.SheetData.PageSetupProperties.FitToPage)
             {
                 writer.WriteBytes(sheetPrStart);
                 if (sheet.SheetData.SyncHorizontal)
@@ -3809,26 +3809,26 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteBytes(enableFormatConditionsCalculation);
                 }
                 writer.WriteBytes(closer);
-                if (sheet.SheetData.TabColor.Kind != 0)
+                if (sheet.SheetData.Layout.Kind != 0)
                 {
-                    WriteColor(writer, "<tabColor", sheet.SheetData.TabColor);
+                    WriteColor(writer, "<tabColor", sheet.SheetData.Layout);
                 }
-                if (sheet.SheetData.OutlineProperties.ApplyStyles || !sheet.SheetData.OutlineProperties.SummaryBelow || !sheet.SheetData.OutlineProperties.SummaryRight || !sheet.SheetData.OutlineProperties.ShowOutlineSymbols)
+                if (sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols)
                 {
                     writer.WriteBytes(outlinePr);
-                    if (sheet.SheetData.OutlineProperties.ApplyStyles)
+                    if (sheet.SheetData.Headings.ApplyStyles)
                     {
                         writer.WriteBytes(applyStyles);
                     }
-                    if (!sheet.SheetData.OutlineProperties.SummaryBelow)
+                    if (!sheet.SheetData.Headings.SummaryBelow)
                     {
                         writer.WriteBytes(summaryBelow);
                     }
-                    if (!sheet.SheetData.OutlineProperties.SummaryRight)
+                    if (!sheet.SheetData.Headings.SummaryRight)
                     {
                         writer.WriteBytes(summaryRight);
                     }
-                    if (!sheet.SheetData.OutlineProperties.ShowOutlineSymbols)
+                    if (!sheet.SheetData.Headings.ShowOutlineSymbols)
                     {
                         writer.WriteBytes(showOutlineSymbols);
                     }

@@ -373,11 +373,11 @@ namespace GrapeCity.Documents.Excel
             writer.WriteStartElement("protection");
             // Each attribute is written only if its flag in mac is set. With neither flag set, an
             // empty protection element is written.
-            if ((protection.mac & ProtectionState.Locked) == ProtectionState.Locked)
+            if ((protection.Modified & ProtectionState.Locked) == ProtectionState.Locked)
             {
                 writer.WriteAttributeString("locked", protection.IsLocked ? "1" : "0");
             }
-            if ((protection.mac & ProtectionState.Hidden) == ProtectionState.Hidden)
+            if ((protection.Modified & ProtectionState.Hidden) == ProtectionState.Hidden)
             {
                 writer.WriteAttributeString("hidden", protection.IsHidden ? "1" : "0");
             }
@@ -448,21 +448,21 @@ namespace GrapeCity.Documents.Excel
                     StyleRecord style = styles[i];
                     // usedStyleFormats is read only when removeUnused is true. In that case it is
                     // non-null, because both come from IsResizable.
-                    if (removeUnused && (style.b >= usedStyleFormats.Length || !usedStyleFormats[style.b]))
+                    if (removeUnused && (style.XfId >= usedStyleFormats.Length || !usedStyleFormats[style.XfId]))
                     {
                         continue;
                     }
                     writer.WriteStartElement("cellStyle");
-                    writer.WriteAttributeString("name", style.a);
+                    writer.WriteAttributeString("name", style.Name);
                     if (removeUnused)
                     {
                         // Every style that reaches this point passed the used check, so its b
                         // value is always a key of the map.
-                        writer.WriteAttributeString("xfId", styleFormatMap[style.b].ToString(InvariantFormats.e));
+                        writer.WriteAttributeString("xfId", styleFormatMap[style.XfId].ToString(InvariantFormats.e));
                     }
                     else
                     {
-                        writer.WriteAttributeString("xfId", style.b.ToString(InvariantFormats.e));
+                        writer.WriteAttributeString("xfId", style.XfId.ToString(InvariantFormats.e));
                     }
                     // A negative c marks a style with no builtinId, so the attribute is skipped.
                     if (style.c >= 0)
@@ -589,7 +589,7 @@ namespace GrapeCity.Documents.Excel
                 // Protection is read without a null check, so every CellXfs entry must carry one.
                 // If mac is zero after defaults, nothing is written.
                 xf.Protection.ApplyDefaults();
-                if ((int)(xf.Protection.mac) != 0)
+                if ((int)(xf.Protection.Modified) != 0)
                 {
                     WriteProtection(writer, xf.Protection);
                 }
@@ -658,7 +658,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
                 xf.Protection.ApplyDefaults();
-                if ((int)(xf.Protection.mac) != 0)
+                if ((int)(xf.Protection.Modified) != 0)
                 {
                     WriteProtection(writer, xf.Protection);
                 }

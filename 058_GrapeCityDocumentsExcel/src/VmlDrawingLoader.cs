@@ -1,4 +1,5 @@
 using System;
+using TextFormat2 = GrapeCity.Documents.Excel.Drawing.TextFormat2; // two imported namespaces hold this name: the one this file means
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
@@ -182,9 +183,9 @@ namespace GrapeCity.Documents.Excel
         /// ImageID. The fill relid is checked before the imagedata relid, so a shape matching on
         /// its fill is never also matched through its imagedata.
         /// </summary>
-        private static List<ImageData> GetZipPictures(string ImageID, VmlDrawing2 vmlCollection)
+        private static List<GrapeCity.Documents.Excel.Drawing.OOModels.ImageData> GetZipPictures(string ImageID, VmlDrawing2 vmlCollection)
         {
-            var imageDatas = new List<ImageData>();
+            var imageDatas = new List<GrapeCity.Documents.Excel.Drawing.OOModels.ImageData>();
             foreach (var vmlDrawing in vmlCollection.ShapeGroups)
             {
                 foreach (var drawing in vmlDrawing.Shapes)
@@ -193,7 +194,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (drawing.Protection.Geometry == null)
                         {
-                            drawing.Protection.Geometry = new ImageData();
+                            drawing.Protection.Geometry = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
                         imageDatas.Add(drawing.Protection.Geometry);
                     }
@@ -201,7 +202,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (drawing.ImageData.picture == null)
                         {
-                            drawing.ImageData.picture = new ImageData();
+                            drawing.ImageData.picture = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
                         imageDatas.Add(drawing.ImageData.picture);
                     }
@@ -882,7 +883,7 @@ namespace GrapeCity.Documents.Excel
                     case "type":
                         // Enum.Parse here is case-sensitive and throws on an unknown fill type,
                         // and nothing in this loader catches it.
-                        fs.Anchor = (FillKind)Enum.Parse(typeof(FillKind), xr.ReadContentAsString());
+                        fs.Anchor = (GrapeCity.Documents.Excel.Drawing.FillKind)Enum.Parse(typeof(GrapeCity.Documents.Excel.Drawing.FillKind), xr.ReadContentAsString());
                         break;
                     case "on":
                         fs.IsHidden = ParseTrueFalse(xr.ReadContentAsString());
@@ -1018,7 +1019,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (xr.LocalName == "type")
                 {
-                    holder.Title = (FillKind)Enum.Parse(typeof(FillKind), xr.ReadContentAsString());
+                    holder.Title = (GrapeCity.Documents.Excel.Drawing.FillKind)Enum.Parse(typeof(GrapeCity.Documents.Excel.Drawing.FillKind), xr.ReadContentAsString());
                 }
             }
             xr.MoveToElement();

@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			// A new value table is created for this save and cleared after writing, so nothing
 			// carries over between saves.
-			workbook.SheetModel.s = new ValueTable();
+			workbook.SheetModel.Options = new ValueTable();
 			PackageRelationshipsWriter.WritePackageRelationships(archive, workbook);
 			StyleRegistry styleRegistry = VmlDrawingWriter.BuildVmlDrawings(archive, workbook);
 			DrawingXmlWriter2.WriteSheetDrawing(archive, workbook, styleRegistry);
@@ -72,8 +72,8 @@ namespace GrapeCity.Documents.Excel
 			WorkbookExporter.BuildMetadata(workbook);
 			WorkbookRelationshipsWriter.Write(archive, workbook, flag);
 			PackagePartWriter.WriteVbaRelationships(archive, workbook, flag);
-			ThemeXmlWriter.WriteThemePart(archive, workbook.RenderContext.qi.sv);
-			ThemeRelationshipWriter.WriteThemeRelationships(archive, workbook.RenderContext.qi.sv);
+			ThemeXmlWriter.WriteThemePart(archive, workbook.RenderContext.Styles.ThemeSettings);
+			ThemeRelationshipWriter.WriteThemeRelationships(archive, workbook.RenderContext.Styles.ThemeSettings);
 			PersonListWriter.WritePersons(archive, workbook);
 			CommentsPartWriter.WriteComments(archive, workbook);
 			ThreadedCommentsWriter.WriteThreadedComments(archive, workbook);
@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel
 			// Clears the static drawing and image state so the next save starts empty.
 			DrawingXmlWriter2.ResetThreadLists();
 			ImageStore.ClearImages();
-			workbook.SheetModel.s = null;
+			workbook.SheetModel.Options = null;
 			if (withSummarySheet)
 			{
 				workbook.ActiveSheet2 = activeSheet;
@@ -124,7 +124,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				builder.AddDynamicArrayPart();
 			}
-			ValueTable valueTable = workbook.SheetModel.s;
+			ValueTable valueTable = workbook.SheetModel.Options;
 			valueTable.BuildRecords();
 			if (valueTable != null && valueTable.Records != null && valueTable.Records.Count > 0)
 			{
@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel
 		private static void WriteCustomPropertyParts(IPackageArchive archive, WorkbookDocument workbook)
 		{
 			int num = 1;
-			foreach (Worksheet3 sheet in workbook.h(false))
+			foreach (Worksheet3 sheet in workbook.EnumerateSheets(false))
 			{
 				foreach (KeyValuePair<string, byte[]> keyValuePair in sheet.imageData)
 				{

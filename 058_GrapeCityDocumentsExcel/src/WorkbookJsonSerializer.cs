@@ -235,9 +235,9 @@ namespace GrapeCity.Documents.Excel
 
             if (book.Comments2.HighlightInvalidData)
                 writer.WriteProperty("highlightInvalidData", book.Comments2.HighlightInvalidData);
-            if ((byte)book.Comments2.BackColor.lym != 0)
+            if ((byte)book.Comments2.BackColor.Kind != 0)
                 StyleWriter.WriteColorProperty(book, "backColor", book.Comments2.BackColor, writer, false, true, false);
-            if ((byte)book.Comments2.GrayAreaBackColor.lym != 0)
+            if ((byte)book.Comments2.GrayAreaBackColor.Kind != 0)
                 StyleWriter.WriteColorProperty(book, "grayAreaBackColor", book.Comments2.GrayAreaBackColor, writer, false, true, false);
 
             // Only the first sheet that has a background picture supplies the workbook-level
@@ -327,7 +327,7 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteRawValue(book.gm);
                 writer.EndProperty();
             }
-            if (book.@is.Count > 0)
+            if (book.ExternalLinks.Count > 0)
             {
                 writer.WritePropertyName(ExternalReferenceTag);
                 WriteExternalReferences(book, writer);
@@ -341,7 +341,7 @@ namespace GrapeCity.Documents.Excel
             var tableStyles = containerDictionary["Table"];
             var pivotTableStyles = containerDictionary["Pivot"];
 
-            var defaults = book.RenderContext.qh.NameStyleTable.DefaultStyleTable;
+            var defaults = book.RenderContext.Layout.NameStyleTable.DefaultStyleTable;
             string slicerStyleName = defaults.SlicerStyle;
             string tableStyleName = defaults.TableStyle;
             string pivotStyleName = defaults.PivotStyle;
@@ -619,14 +619,14 @@ namespace GrapeCity.Documents.Excel
                 }
                 if ((format.AppliedFlags & StyleParts.Font) == StyleParts.Font && format.Font != null)
                 {
-                    StyleWriter.WriteFontProperties(book.RenderContext.qh, format.Font, writer, true, false, null, false, false);
-                    if ((format.Font.lzw & FontParts.Color) == FontParts.Color)
+                    StyleWriter.WriteFontProperties(book.RenderContext.Layout, format.Font, writer, true, false, null, false, false);
+                    if ((format.Font.Flags & FontParts.Color) == FontParts.Color)
                     {
-                        StyleWriter.WriteColorProperty(book, "foreColor", format.Font.lzx, writer, false, false, true);
+                        StyleWriter.WriteColorProperty(book, "foreColor", format.Font.Color, writer, false, false, true);
                     }
-                    if (format.Font.g != ThemeFont.None)
+                    if (format.Font.Scheme != ThemeFont.None)
                     {
-                        writer.WriteProperty("themeFont", format.Font.g == ThemeFont.Major ? "Headings" : "Body");
+                        writer.WriteProperty("themeFont", format.Font.Scheme == ThemeFont.Major ? "Headings" : "Body");
                     }
                 }
 
@@ -1454,15 +1454,15 @@ namespace GrapeCity.Documents.Excel
         {
             writer.StartArray();
 
-            ISheetCore styles = book.RenderContext.qh;
+            ISheetCore styles = book.RenderContext.Layout;
 
             for (int n = 0; n < styles.DefaultStyleIndex; n++)
             {
                 StyleRecord info = styles.NamedStyles[n];
                 // Only the named styles before DefaultStyleIndex are written. Each one is resolved
                 // against the style sheet and has all features marked.
-                FormatRecord style = styles.StyleFormats[info.b].Resolve(styles as StyleSheet);
-                style.Name = info.a;
+                FormatRecord style = styles.StyleFormats[info.XfId].Resolve(styles as StyleSheet);
+                style.Name = info.Name;
                 style.Format.SetAllFeatures();
                 StyleWriter.WriteStyleRecord(book, style, writer, null, null);
             }
@@ -1511,9 +1511,9 @@ namespace GrapeCity.Documents.Excel
         private void WriteExternalReferences(WorkbookDocument book, JsonStreamWriter2 writer)
         {
             writer.StartObject();
-            for (int i = 0; i < book.@is.Count; i++)
+            for (int i = 0; i < book.ExternalLinks.Count; i++)
             {
-                SheetSerializer.WriteSheet(i + 1, book.@is[i], writer);
+                SheetSerializer.WriteSheet(i + 1, book.ExternalLinks[i], writer);
             }
             writer.EndObject();
         }
@@ -1573,7 +1573,7 @@ namespace GrapeCity.Documents.Excel
 
             foreach (Worksheet3 sheet in book.Sheets)
             {
-                foreach (DataValidation3 validation in sheet.Shapes2.kq)
+                foreach (DataValidation3 validation in sheet.Shapes2.Rules)
                 {
                     List<string> strings = validation.GetFormulaTexts(sheet);
                     if (strings != null && strings.Count > 0)
@@ -2016,7 +2016,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     tableStyle = newTableName;
                                 }
-                                book.RenderContext.qh.NameStyleTable.DefaultStyleTable.TableStyle = tableStyle;
+                                book.RenderContext.Layout.NameStyleTable.DefaultStyleTable.TableStyle = tableStyle;
                                 break;
                             }
                         case "slicerStyles":
@@ -2030,7 +2030,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     tableStyle = newTableName;
                                 }
-                                book.RenderContext.qh.NameStyleTable.DefaultStyleTable.SlicerStyle = tableStyle;
+                                book.RenderContext.Layout.NameStyleTable.DefaultStyleTable.SlicerStyle = tableStyle;
                                 break;
                             }
                         case "pivotTableStyles":
@@ -2044,7 +2044,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     tableStyle = newTableName;
                                 }
-                                book.RenderContext.qh.NameStyleTable.DefaultStyleTable.PivotStyle = tableStyle;
+                                book.RenderContext.Layout.NameStyleTable.DefaultStyleTable.PivotStyle = tableStyle;
                                 break;
                             }
                         default:
@@ -2785,7 +2785,7 @@ namespace GrapeCity.Documents.Excel
             {
                 pair.Value.Resolve(namedStyleMap);
             }
-            StyleSheet styleSheet = book.RenderContext.qh as StyleSheet;
+            StyleSheet styleSheet = book.RenderContext.Layout as StyleSheet;
             bool normalReplaced = false;
             CellFormat3 defaultFormat = null;
             foreach (KeyValuePair<string, NamedStyle> pair in namedStyleMap)
@@ -2799,7 +2799,7 @@ namespace GrapeCity.Documents.Excel
                     format.Alignment.AppliedFlags |= CellAlignmentParts.VAlignment;
                     format.Merge(namedStyle.styleResult, true);
                     CellStyleKey key = default(CellStyleKey);
-                    key.Protection.f = true;
+                    key.Protection.IsLocked = true;
                     if ((namedStyle.styleResult.AppliedFlags & StyleParts.FormatCode) == StyleParts.FormatCode)
                     {
                         key.CellXfIndex = styleSheet.GetNumberFormatId(format.FormatCode);
@@ -2849,9 +2849,9 @@ namespace GrapeCity.Documents.Excel
                     }
                     record.IsHidden = true;
                     record.Format = namedStyle.styleResult;
-                    if ((record.Format.AppliedFlags & StyleParts.Font) == StyleParts.Font && (record.Format.Font.lzw & FontParts.Scheme) != FontParts.Scheme)
+                    if ((record.Format.AppliedFlags & StyleParts.Font) == StyleParts.Font && (record.Format.Font.Flags & FontParts.Scheme) != FontParts.Scheme)
                     {
-                        record.Format.Font.lzw |= FontParts.Scheme;
+                        record.Format.Font.Flags |= FontParts.Scheme;
                     }
                     if (defaultFormat == null)
                     {
@@ -2890,7 +2890,7 @@ namespace GrapeCity.Documents.Excel
                         StyleRecord styleRecord = styleSheet.CreateNamedStyleRecord(record);
                         // The new named style points at the style format just appended, which is
                         // the last one.
-                        styleRecord.b = styleSheet.StyleFormatCount - 1;
+                        styleRecord.XfId = styleSheet.StyleFormatCount - 1;
                         styleSheet.AddNamedStyleRecord(styleRecord);
                         styleSheet.NamedStyleMap[namedStyle.styleName] = record;
                     }
@@ -3022,10 +3022,10 @@ namespace GrapeCity.Documents.Excel
                             columnMap.AssignRanges(columnAxis.HiddenRuns, 0d);
                             Drawing.IShape sp = ((ShapeCollection3)(object)slicer.Worksheet.Shapes).AddGroupShapeWithBounds(slicer.Record, slicerInfo.MarginLeft, slicerInfo.MarginRight, slicerInfo.MarginBottom, slicerInfo.MarginTop, columnMap, rowMap);
                             GroupModel shapeFormat = ((SlicerShape)(object)sp).Model;
-                            shapeFormat.r = slicerInfo.Draft;
-                            shapeFormat.t = slicerInfo.CenterHorizontally;
-                            shapeFormat.a = slicerInfo.CenterVertically;
-                            shapeFormat.b = slicerInfo.BlackAndWhite;
+                            shapeFormat.IsLocked = slicerInfo.Draft;
+                            shapeFormat.IsVisible = slicerInfo.CenterHorizontally;
+                            shapeFormat.AllowMove = slicerInfo.CenterVertically;
+                            shapeFormat.AllowResize = slicerInfo.BlackAndWhite;
                             sp.Placement = StyleWriter.ToPlacement(slicerInfo.PrintGridlines, slicerInfo.PrintHeadings);
                         }
                     }
@@ -3080,7 +3080,7 @@ namespace GrapeCity.Documents.Excel
                         NamedStyle namedStyle;
                         if (namedStyleMap.TryGetValue(nameInfo.DisplayName, out namedStyle))
                         {
-                            int index = sheet.Workbook2.RenderContext.qh.FindStyleFormatIndex(namedStyle.basedOnName);
+                            int index = sheet.Workbook2.RenderContext.Layout.FindStyleFormatIndex(namedStyle.basedOnName);
                             // Index 0 is the Normal format and is not assigned here.
                             if (index > 0)
                                 namedStyle.styleResult.StyleId = index;
@@ -3117,7 +3117,7 @@ namespace GrapeCity.Documents.Excel
                             if (namedStyle.userData != null)
                             {
                                 DataValidation3 exist = null;
-                                foreach (DataValidation3 r in sheet.Shapes2.kq)
+                                foreach (DataValidation3 r in sheet.Shapes2.Rules)
                                 {
                                     if (r.Equals(namedStyle.userData))
                                     {
@@ -3130,7 +3130,7 @@ namespace GrapeCity.Documents.Excel
                                 if (exist == null)
                                 {
                                     ((DataValidation3)namedStyle.userData).Range2 = RangeList.FromSet(loc);
-                                    sheet.Shapes2.kq.Add(namedStyle.userData as DataValidation3);
+                                    sheet.Shapes2.Rules.Add(namedStyle.userData as DataValidation3);
                                 }
                                 else
                                 {

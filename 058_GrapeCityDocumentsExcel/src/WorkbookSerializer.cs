@@ -37,8 +37,8 @@ namespace GrapeCity.Documents.Excel
 				XmlSignatureReader.VerifySignatures(archive, stream, workbook);
 				if (options.HasStyle)
 				{
-					ThemePartReader.ReadTheme(archive, workbook.RenderContext.qi);
-					StylesheetReader.ReadStylesheet(archive, workbook.RenderContext.qh);
+					ThemePartReader.ReadTheme(archive, workbook.RenderContext.Styles);
+					StylesheetReader.ReadStylesheet(archive, workbook.RenderContext.Layout);
 				}
 				RichValueReader.LoadRichValues(archive, workbook);
 				MetadataReader.LoadMetadata(archive, workbook);
@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					DocumentPropertiesReader.ReadDocumentProperties(archive, workbook);
 				}
-				if (!options.OverwriteExisting && !workbook.CalculationEngine.dp)
+				if (!options.OverwriteExisting && !workbook.CalculationEngine.IterativeCalculations)
 				{
 					workbook.ApplyLayout();
 				}
@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				return;
 			}
-			if (workbook.SheetModel == null || workbook.SheetModel.s == null || workbook.SheetModel.s.Records == null)
+			if (workbook.SheetModel == null || workbook.SheetModel.Options == null || workbook.SheetModel.Options.Records == null)
 			{
 				return;
 			}
@@ -116,8 +116,8 @@ namespace GrapeCity.Documents.Excel
 				return null;
 			}
 			RichValueEntry entry = part.Entries[link.Position];
-			ValueRecord record = workbook.SheetModel.s.Records[entry.Index];
-			RecordType recordType = workbook.SheetModel.s.Types[record.Index];
+			ValueRecord record = workbook.SheetModel.Options.Records[entry.Index];
+			RecordType recordType = workbook.SheetModel.Options.Types[record.Index];
 			// Only the "_error" and "_webimage" record types give a value; every other type gives
 			// null.
 			if (recordType.name == "_error")

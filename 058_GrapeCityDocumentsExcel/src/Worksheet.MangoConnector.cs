@@ -684,7 +684,7 @@ namespace GrapeCity.Documents.Excel
             // Returns null for a cell that is marked dirty and has a formula, while the flag
             // checked first is false, so text is never shown for a result that has not been
             // recalculated.
-            if (!DirtyFlags.Cells.c.l && DirtyFlags.Cells.c(row, column) &&
+            if (!DirtyFlags.Cells.GetValueAt.l && DirtyFlags.Cells.GetValueAt(row, column) &&
                 CellLayout.GetFormula(row, column) != null)
                 return null;
             else
@@ -1110,7 +1110,7 @@ namespace GrapeCity.Documents.Excel
 
         public string FormatValueByIndex(int index, object value, double width)
         {
-            string format = Workbook2.RenderContext.qh.rr[index].g;
+            string format = Workbook2.RenderContext.Layout.rr[index].g;
             return FormatValue(format, value, width);
         }
 
@@ -1130,7 +1130,7 @@ namespace GrapeCity.Documents.Excel
 
         public string FormatWithIndex(int index, object value)
         {
-            string format = Workbook2.RenderContext.qh.rr[index].g;
+            string format = Workbook2.RenderContext.Layout.rr[index].g;
             return FormatWithCulture(format, value);
         }
 

@@ -250,7 +250,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             {
                 return null;
             }
-            return new CellRange(this, core.Selection.b.First, core.Selection.b.Second, 1, 1, false);
+            return new CellRange(this, core.Selection.Region.First, core.Selection.Region.Second, 1, 1, false);
         }
     }
 
@@ -262,7 +262,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             {
                 return 0;
             }
-            return core.Selection.c;
+            return core.Selection.Index;
         }
     }
 
@@ -274,7 +274,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             {
                 return null;
             }
-            return new CellRange(this, core.Selection.d, ResizeUnit.Cell);
+            return new CellRange(this, core.Selection.Cells, ResizeUnit.Cell);
         }
     }
 
@@ -647,12 +647,12 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             throw new ArgumentException(ResourceStrings.ExceptionRangeEmpty2);
         }
-        core.Selection.b = new IntPair
+        core.Selection.Region = new IntPair
         {
             First = list[0].Row,
             Second = list[0].Column
         };
-        core.Selection.d = list;
+        core.Selection.Cells = list;
         RaiseSelectionChange(new RangeEventArgs(a));
     }
 
@@ -660,21 +660,21 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         CellRange4 range = new CellRange4(a.Row, a.Column, 1, 1);
         range = NormalizeRange(range);
-        List<CellRange4> list = core.Selection.d;
+        List<CellRange4> list = core.Selection.Cells;
         bool flag = false;
         for (int i = 0; i < list.Count; i++)
         {
             if (list[i].Contains(range))
             {
-                core.Selection.b = new IntPair
+                core.Selection.Region = new IntPair
                 {
                     First = range.Row,
                     Second = range.Column
                 };
-                core.Selection.c = i;
+                core.Selection.Index = i;
                 if (SelectionChange != null)
                 {
-                    RaiseSelectionChange(new RangeEventArgs(new CellRange(this, core.Selection.d, ResizeUnit.Cell)));
+                    RaiseSelectionChange(new RangeEventArgs(new CellRange(this, core.Selection.Cells, ResizeUnit.Cell)));
                 }
                 flag = true;
                 break;
@@ -690,13 +690,13 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         List<CellRange4> list = new List<CellRange4>();
         AddAreas(list, a);
-        core.Selection.b = new IntPair
+        core.Selection.Region = new IntPair
         {
             First = b.Row,
             Second = b.Column
         };
-        core.Selection.c = c;
-        core.Selection.d = list;
+        core.Selection.Index = c;
+        core.Selection.Cells = list;
         RaiseSelectionChange(new RangeEventArgs(a));
     }
 
@@ -709,13 +709,13 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             list.RemoveAt(list.Count - 1);
         }
         AddAreas(list, a);
-        core.Selection.b = new IntPair
+        core.Selection.Region = new IntPair
         {
             First = b.Row,
             Second = b.Column
         };
-        core.Selection.c = list.Count - 1;
-        core.Selection.d = list;
+        core.Selection.Index = list.Count - 1;
+        core.Selection.Cells = list;
         RaiseSelectionChange(new RangeEventArgs(a));
     }
 
@@ -1783,8 +1783,8 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             // The password is stored only when it is non-empty. Otherwise the sheet is protected
             // with no password.
-            core.wn.c(a);
-            core.wn.ab = true;
+            core.Protection.c(a);
+            core.Protection.ab = true;
         }
     }
 
@@ -1792,11 +1792,11 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         // With a password set (ab), an empty or wrong password throws. Without one, any value
         // unprotects.
-        if (core.wn.ab && (string.IsNullOrEmpty(a) || !core.wn.b(a)))
+        if (core.Protection.ab && (string.IsNullOrEmpty(a) || !core.Protection.b(a)))
         {
             throw new ArgumentException(ResourceStrings.ExceptionEncryptInvalidPassword2);
         }
-        core.wn.d();
+        core.Protection.d();
     }
 
     public IAutoFilter AutoFilter
@@ -1925,7 +1925,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal IList<DataValidation3> GetValidations()
     {
-        return core.Shapes2.kq;
+        return core.Shapes2.Rules;
     }
 
     internal void ResizeColumn(int a, int b)
@@ -1940,7 +1940,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     string GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeFontName(ThemeFont a)
     {
-        return Book.WorkbookModel.RenderContext.qi.sv.n[a, Book];
+        return Book.WorkbookModel.RenderContext.Styles.ThemeSettings.FontScheme[a, Book];
     }
 
     ActiveHost GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeInfo()
@@ -2071,7 +2071,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             if (protectionSettings == null)
             {
-                protectionSettings = new SheetProtectionSettings(core.wn);
+                protectionSettings = new SheetProtectionSettings(core.Protection);
             }
             return protectionSettings;
         }
@@ -2081,16 +2081,16 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         get
         {
-            return core.wn.mke;
+            return core.Protection.mke;
         }
         set
         {
-            core.wn.mke = value;
+            core.Protection.mke = value;
             // The second flag (e) follows the protection flag only for worksheets, not for chart
             // sheets.
             if (Type == SheetType.Worksheet)
             {
-                core.wn.e = value;
+                core.Protection.e = value;
             }
         }
     }
@@ -2840,13 +2840,13 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         // The wrapper stays the same object but now points at the new core. Cached child objects
         // built on the old core are dropped in ResetCachedObjects.
         core.Loader = this;
-        model.CalculationEngine.Workbook.lf();
+        model.CalculationEngine.Workbook.ClearCache();
         model.Worksheets.RemoveAt(index);
         // Only when this sheet is the first sheet, the theme-related render state (sv) of the
         // temporary workbook is taken over.
         if (index == 0)
         {
-            model.RenderContext.qi.sv = workbook.WorkbookModel.RenderContext.qi.sv;
+            model.RenderContext.Styles.ThemeSettings = workbook.WorkbookModel.RenderContext.Styles.ThemeSettings;
         }
         if (num)
         {
@@ -2885,7 +2885,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     private void AddNormalStyle(Workbook a)
     {
-        ISheetCore styles = a.WorkbookModel.RenderContext.qh;
+        ISheetCore styles = a.WorkbookModel.RenderContext.Layout;
         if (styles.LastColumn <= 0)
         {
             return;
@@ -2928,7 +2928,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     public void AddBarcodes(GrapeCity.Documents.Excel.Drawing.ImageType a)
     {
         List<CellRange4> list = new List<CellRange4>();
-        foreach (CellRunStore item in Core.CellData.ai)
+        foreach (CellRunStore item in Core.CellData.CopyRangeTiled)
         {
             for (int i = 0; i < item.RunCount; i++)
             {

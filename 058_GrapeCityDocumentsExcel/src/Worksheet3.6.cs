@@ -503,7 +503,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (excelColor.Kind == ColorKind.Theme)
                 {
-                    result = ColorScheme2.ApplyTint(this.Workbook2.RenderContext.Styles.sv.m[(ThemeColor)excelColor.Value], excelColor.Tint).j();
+                    result = ColorScheme2.ApplyTint(this.Workbook2.RenderContext.Styles.ThemeSettings.ColorScheme[(ThemeColor)excelColor.Value], excelColor.Tint).j();
                 }
                 else if (excelColor.Kind == ColorKind.RGB)
                 {
@@ -598,7 +598,7 @@ namespace GrapeCity.Documents.Excel
             // that list. Zero or less resolves by name in this workbook.
             if (reference.SheetIndex > 0)
             {
-                return this.Workbook2.@is[reference.SheetIndex - 1].i(reference.SheetName);
+                return this.Workbook2.ExternalLinks[reference.SheetIndex - 1].FindSheet(reference.SheetName);
             }
             else
             {
@@ -727,12 +727,12 @@ namespace GrapeCity.Documents.Excel
 
         Color2 GrapeCity.Documents.Excel.Drawing.IShapeInfo.CreateHandle(ExcelColor color)
         {
-            return this.Workbook2.aa(color);
+            return this.Workbook2.GetColor(color);
         }
 
         string GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeFontName(ThemeFont font)
         {
-            return this.Workbook2.RenderContext.Styles.sv.n[font, this.Workbook2];
+            return this.Workbook2.RenderContext.Styles.ThemeSettings.FontScheme[font, this.Workbook2];
         }
 
         ActiveHost GrapeCity.Documents.Excel.Drawing.IShapeInfo.GetThemeInfo()

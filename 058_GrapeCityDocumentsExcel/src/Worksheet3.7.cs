@@ -23,9 +23,9 @@ namespace GrapeCity.Documents.Excel
         int imageIndex = this.cellStore.Setup.t;
         if (imageIndex >= 0)
         {
-          byte[] imageBytes = source.Workbook2.mhl[imageIndex];
-          this.Workbook2.mhl.Add(imageBytes);
-          this.cellStore.Setup.t = this.Workbook2.mhl.Count - 1;
+          byte[] imageBytes = source.Workbook2.BinaryParts3[imageIndex];
+          this.Workbook2.BinaryParts3.Add(imageBytes);
+          this.cellStore.Setup.t = this.Workbook2.BinaryParts3.Count - 1;
         }
       }
     }
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel
         this.RowIndexMap = new Dictionary<int, int>();
         this.ColumnIndexMap = new Dictionary<int, int>();
         this.sharedStrings = new Dictionary<string, string>();
-        this.Workbook2.SheetModel.cw = new Dictionary<int, int>();
+        this.Workbook2.SheetModel.IndexRemap = new Dictionary<int, int>();
       }
       // MemberwiseClone shares every reference field with the source. Each part below that the
       // copy must own is either replaced with its own clone or set to null so it is rebuilt
@@ -195,9 +195,9 @@ namespace GrapeCity.Documents.Excel
           // last slot.
           if (imageIndex >= 0)
           {
-            byte[] imageBytes = this.Workbook2.mhl[imageIndex];
-            targetWorkbook.mhl.Add(imageBytes);
-            target.PageSetup.Setup.t = targetWorkbook.mhl.Count - 1;
+            byte[] imageBytes = this.Workbook2.BinaryParts3[imageIndex];
+            targetWorkbook.BinaryParts3.Add(imageBytes);
+            target.PageSetup.Setup.t = targetWorkbook.BinaryParts3.Count - 1;
           }
         }
       }
@@ -227,7 +227,7 @@ namespace GrapeCity.Documents.Excel
       this.sharedStrings = (Dictionary<string, string>) null;
       this.ColumnIndexMap = (Dictionary<int, int>) null;
       this.pendingMap.Clear();
-      this.Workbook2.SheetModel.cw = (Dictionary<int, int>) null;
+      this.Workbook2.SheetModel.IndexRemap = (Dictionary<int, int>) null;
       if (this.rangeIndex != null)
         target.rangeIndex = this.rangeIndex.CloneFor(target);
       if (this.sheetViews != null)
@@ -265,14 +265,14 @@ namespace GrapeCity.Documents.Excel
             if (externalIndex > 0)
             {
               int mappedIndex;
-              // The cw map caches each external index already remapped during this copy, so every
+              // The IndexRemap map caches each external index already remapped during this copy, so every
               // name that refers to "[2]" gets the same target index. It is created at the start
               // of a cross-workbook copy and set back to null at the end; outside a copy it is
               // null and this lookup would throw.
-              if (!this.Workbook2.SheetModel.cw.TryGetValue(externalIndex, out mappedIndex))
+              if (!this.Workbook2.SheetModel.IndexRemap.TryGetValue(externalIndex, out mappedIndex))
               {
-                mappedIndex = this.Workbook2.qe(externalIndex, targetWorkbook);
-                this.Workbook2.SheetModel.cw.Add(externalIndex, mappedIndex);
+                mappedIndex = this.Workbook2.RemapExternalLink(externalIndex, targetWorkbook);
+                this.Workbook2.SheetModel.IndexRemap.Add(externalIndex, mappedIndex);
               }
               // Only indexes that actually change are queued, so a name whose indexes all stay the
               // same keeps its text as it was.
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel
         this.RowIndexMap = new Dictionary<int, int>();
         this.ColumnIndexMap = new Dictionary<int, int>();
         this.sharedStrings = new Dictionary<string, string>();
-        this.Workbook2.SheetModel.cw = new Dictionary<int, int>();
+        this.Workbook2.SheetModel.IndexRemap = new Dictionary<int, int>();
       }
       Worksheet3 topSheet = (Worksheet3) this.MemberwiseClone();
       if (this.sheetModel != null)
@@ -344,10 +344,10 @@ namespace GrapeCity.Documents.Excel
                   if (externalIndex > 0)
                   {
                     int mappedIndex;
-                    if (!this.Workbook2.SheetModel.cw.TryGetValue(externalIndex, out mappedIndex))
+                    if (!this.Workbook2.SheetModel.IndexRemap.TryGetValue(externalIndex, out mappedIndex))
                     {
-                      mappedIndex = this.Workbook2.qe(externalIndex, targetWorkbook);
-                      this.Workbook2.SheetModel.cw.Add(externalIndex, mappedIndex);
+                      mappedIndex = this.Workbook2.RemapExternalLink(externalIndex, targetWorkbook);
+                      this.Workbook2.SheetModel.IndexRemap.Add(externalIndex, mappedIndex);
                     }
                     if (externalIndex != mappedIndex)
                       tupleList.Add(new Tuple<System.Text.RegularExpressions.Group, string>(group, mappedIndex.ToString()));
@@ -429,9 +429,9 @@ namespace GrapeCity.Documents.Excel
           int imageIndex = this.cellStore.Setup.t;
           if (imageIndex >= 0)
           {
-            byte[] imageBytes = this.Workbook2.mhl[imageIndex];
-            targetWorkbook.mhl.Add(imageBytes);
-            topSheet.PageSetup.Setup.t = targetWorkbook.mhl.Count - 1;
+            byte[] imageBytes = this.Workbook2.BinaryParts3[imageIndex];
+            targetWorkbook.BinaryParts3.Add(imageBytes);
+            topSheet.PageSetup.Setup.t = targetWorkbook.BinaryParts3.Count - 1;
           }
         }
       }
@@ -439,7 +439,7 @@ namespace GrapeCity.Documents.Excel
       this.sharedStrings = (Dictionary<string, string>) null;
       this.ColumnIndexMap = (Dictionary<int, int>) null;
       this.pendingMap.Clear();
-      this.Workbook2.SheetModel.cw = (Dictionary<int, int>) null;
+      this.Workbook2.SheetModel.IndexRemap = (Dictionary<int, int>) null;
       if (this.BackgroundPicture != null)
         topSheet.BackgroundPicture = this.BackgroundPicture.Clone();
       topSheet.Loader = (object) null;
@@ -598,7 +598,7 @@ namespace GrapeCity.Documents.Excel
       }
     }
 
-    public int ResolveFormat(int i, object b) => this.Workbook2.RenderContext.qh.MapColumnStyleIndex(i, (ISheetCore) b);
+    public int ResolveFormat(int i, object b) => this.Workbook2.RenderContext.Layout.MapColumnStyleIndex(i, (ISheetCore) b);
 
     /// <summary>
     /// The getter and setter cross-wire to the opposite maps on qh; callers here only create and
@@ -606,14 +606,14 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     public Dictionary<int, int> RowIndexMap
     {
-      get => this.Workbook2.RenderContext.qh.ColumnIndexMap;
-      set => this.Workbook2.RenderContext.qh.ColumnIndexMap = value;
+      get => this.Workbook2.RenderContext.Layout.ColumnIndexMap;
+      set => this.Workbook2.RenderContext.Layout.ColumnIndexMap = value;
     }
 
     public Dictionary<int, int> ColumnIndexMap
     {
-      get => this.Workbook2.RenderContext.qh.RowIndexMap;
-      set => this.Workbook2.RenderContext.qh.RowIndexMap = value;
+      get => this.Workbook2.RenderContext.Layout.RowIndexMap;
+      set => this.Workbook2.RenderContext.Layout.RowIndexMap = value;
     }
 
     public Dictionary<string, string> sharedStrings
@@ -764,11 +764,11 @@ namespace GrapeCity.Documents.Excel
 
     private void BindTemplate()
     {
-      foreach (TypedTextSpan<int> columnSpan in this.Tags2.Cells.c)
+      foreach (TypedTextSpan<int> columnSpan in this.Tags2.Cells.GetValueAt)
       {
         foreach (TaggedSpan<int> rowSpan in (IEnumerable<TaggedSpan<int>>) columnSpan.Values)
         {
-          string str = this.Tags2.Cells.c(rowSpan.Start, columnSpan.Start);
+          string str = this.Tags2.Cells.GetValueAt(rowSpan.Start, columnSpan.Start);
           if (!string.IsNullOrEmpty(str))
           {
             // For plain objects, tag paths are resolved under the "ds." root, e.g. the tag "Name"

@@ -109,11 +109,11 @@ namespace GrapeCity.Documents.Excel
             }
 
             writer.IsInline = IsVisible;
-            if (this.worksheet.Cells2.bq != null && this.worksheet.Cells2.bq.Count > 0)
+            if (this.worksheet.Cells2.Rules != null && this.worksheet.Cells2.Rules.Count > 0)
             {
-                for (int i = 0; i < this.worksheet.Cells2.bq.Count; i++)
+                for (int i = 0; i < this.worksheet.Cells2.Rules.Count; i++)
                 {
-                    var item = this.worksheet.Cells2.bq[i];
+                    var item = this.worksheet.Cells2.Rules[i];
                     if (item != null)
                     {
                         if (item is IconSetRule2 && (item as IconSetRule2).IsExtended)
@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Excel
                             if (style.DxfId >= 0)
                             {
                                 int id = -1;
-                                if (context.Extras.g.TryGetValue(style.DxfId, out id))
+                                if (context.Extras.FillMap.TryGetValue(style.DxfId, out id))
                                 {
                                     writer.WriteProperty("dxfId", id);
                                 }
@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
@@ -255,9 +255,9 @@ namespace GrapeCity.Documents.Excel
                         writer.WriteAttribute("n_", "cfvo");
                         writer.WriteAttribute("type", StringHelper.ToCamelCase(cfvo.kind.ToString()));
 
-                        if (cfvo.b != null)
+                        if (cfvo.Value != null)
                         {
-                            var strCfvoValue = Convert.ToString(cfvo.b, InvariantFormats.e);
+                            var strCfvoValue = Convert.ToString(cfvo.Value, InvariantFormats.e);
                             writer.WriteAttribute("val", strCfvoValue.StartsWith("=", StringComparison.Ordinal) ? strCfvoValue.Substring(1) : strCfvoValue);
                         }
 
@@ -323,9 +323,9 @@ namespace GrapeCity.Documents.Excel
                         writer.WriteAttribute("type", StringHelper.ToCamelCase(cfvo.kind.ToString()));
                     }
 
-                    if (cfvo.b != null)
+                    if (cfvo.Value != null)
                     {
-                        var strCfvoValue = Convert.ToString(cfvo.b, InvariantFormats.e);
+                        var strCfvoValue = Convert.ToString(cfvo.Value, InvariantFormats.e);
                         writer.WriteAttribute("val", strCfvoValue.StartsWith("=", StringComparison.Ordinal) ? strCfvoValue.Substring(1) : strCfvoValue);
                     }
 
@@ -422,9 +422,9 @@ namespace GrapeCity.Documents.Excel
                     writer.WriteAttribute("n_", "cfvo");
                     writer.WriteAttribute("type", StringHelper.ToCamelCase(cfvo.kind.ToString()));
 
-                    if (cfvo.b != null)
+                    if (cfvo.Value != null)
                     {
-                        var strCfvoValue = Convert.ToString(cfvo.b, InvariantFormats.e);
+                        var strCfvoValue = Convert.ToString(cfvo.Value, InvariantFormats.e);
                         writer.WriteAttribute("val", strCfvoValue.StartsWith("=", StringComparison.Ordinal) ? strCfvoValue.Substring(1) : strCfvoValue);
                     }
 
@@ -449,7 +449,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
@@ -476,7 +476,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
@@ -528,7 +528,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
@@ -561,7 +561,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }
@@ -587,7 +587,7 @@ namespace GrapeCity.Documents.Excel
             if (f.DxfId >= 0)
             {
                 int id = -1;
-                if (context.Extras.g.TryGetValue(f.DxfId, out id))
+                if (context.Extras.FillMap.TryGetValue(f.DxfId, out id))
                 {
                     writer.WriteProperty("dxfId", id);
                 }

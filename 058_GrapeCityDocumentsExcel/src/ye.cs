@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Excel
             if (criteria is IconSetSelection)
             {
                 IconSetSelection selection = (IconSetSelection)criteria;
-                criteria = new IconItem(selection.a, selection.b);
+                criteria = new IconItem(selection.IconSet, selection.IconIndex);
             }
             else
             {
@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Excel
 
         public Color2 GetColor(ExcelColor color)
         {
-            return worksheet.Book.ag(color);
+            return worksheet.Book.GetFontInfo(color);
         }
 
     }

@@ -1,11 +1,14 @@
 namespace GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel;
+using TextDirection2 = GrapeCity.Documents.Excel.Drawing.OOModels.TextDirection2; // two imported namespaces hold this name: the one this file means
+using ExtensionList = GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using GrapeCity.Documents.Excel.Resources;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using ChartOptions = GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions; // two imported namespaces hold this name: the chart style model
 
 internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, IShapeInfo, IPivotSink
 {
@@ -564,7 +567,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 			{
 				line.LineOptions = new FormatHolder
 				{
-					Format = (LineDashStyle2)Enum.Parse(typeof(LineDashStyle2), dashStyle)
+					Format = (GrapeCity.Documents.Excel.Drawing.OOModels.LineDashStyle2)Enum.Parse(typeof(GrapeCity.Documents.Excel.Drawing.OOModels.LineDashStyle2), dashStyle)
 				};
 			}
 			format.SoftEdgeFormat = line;
@@ -1703,7 +1706,7 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 					secondaryValueAxis.IsMaximumScaleAuto = false;
 					secondaryValueAxis.MaximumScale = 1.0;
 					secondaryValueAxis.IsMinimumScaleAuto = false;
-					secondaryValueAxis.HasManualScale = 0.0;
+					secondaryValueAxis.MinimumScale = 0.0;
 				}
 			}
 			// Pareto and Histogram never get a secondary category axis. The return skips nothing
@@ -2360,12 +2363,12 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		}
 		// The sheet-range text in each series' alternate text is turned into a new defined name.
 		// The data set refers to that name, with a row direction when the range spans one row.
-		List<ShapeData> shapeDataList = container.Palette.e;
+		List<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData> shapeDataList = container.Palette.e;
 		List<CategoryDataSet> list = new List<CategoryDataSet>();
-		INameCollection names = owner.OwnerWorksheet.WorkbookModel.CalculationEngine.du;
+		INameCollection names = owner.OwnerWorksheet.WorkbookModel.CalculationEngine.Workbook;
 		for (int i = 0; i < shapeDataList.Count; i++)
 		{
-			ShapeData shapeData = shapeDataList[i];
+			GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData shapeData = shapeDataList[i];
 			string text = null;
 			if (shapeData.PrimaryAxis != null && shapeData.PrimaryAxis.f != null && shapeData.PrimaryAxis.f.c != null)
 			{

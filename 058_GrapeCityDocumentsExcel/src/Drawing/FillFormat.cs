@@ -1097,11 +1097,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             fill.Scale = AutoShapeGeometryMap.ToPatternFillKind(Pattern);
             if (PatternForeground.ColorType != SolidColorType.None)
             {
-                fill.Primary = ((IConverter<ShapeProperties>)PatternForeground).Create(context, writeAll);
+                fill.Primary = ((IConverter<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties>)PatternForeground).Create(context, writeAll);
             }
             if (Color.ColorType != SolidColorType.None)
             {
-                fill.Secondary = ((IConverter<ShapeProperties>)Color).Create(context, writeAll);
+                fill.Secondary = ((IConverter<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeProperties>)Color).Create(context, writeAll);
             }
             return fill;
         }
@@ -1242,7 +1242,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             };
         }
 
-        private void ReadPath(DataLabelFormat path)
+        private void ReadPath(GrapeCity.Documents.Excel.Drawing.OOModels.DataLabelFormat path)
         {
             if (path != null)
             {
@@ -1251,9 +1251,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
         }
 
-        private DataLabelFormat CreatePath()
+        private GrapeCity.Documents.Excel.Drawing.OOModels.DataLabelFormat CreatePath()
         {
-            return new DataLabelFormat
+            return new GrapeCity.Documents.Excel.Drawing.OOModels.DataLabelFormat
             {
                 Outline = PathShape,
                 Brush = CreateFillToRect()

@@ -220,22 +220,22 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (license.StatusCode == 0)
                 {
-                    message = TextLocalizer.a(ResourceStrings.PdfWatermarkNoLicense2);
+                    message = ask.a(ResourceStrings.PdfWatermarkNoLicense2);
                 }
                 else if (license.StatusCode < 0)
                 {
                     if (license.IsEvaluationOver)
                     {
-                        message = TextLocalizer.a(ResourceStrings.PdfWatermarkEvaluationLicenseExpired2);
+                        message = ask.a(ResourceStrings.PdfWatermarkEvaluationLicenseExpired2);
                     }
                     else
                     {
-                        message = TextLocalizer.a(ResourceStrings.PdfWatermarkEvaluationLicense2);
+                        message = ask.a(ResourceStrings.PdfWatermarkEvaluationLicense2);
                     }
                 }
                 else
                 {
-                    message = TextLocalizer.a(ResourceStrings.PdfWatermarkProductLicenseExpired2);
+                    message = ask.a(ResourceStrings.PdfWatermarkProductLicenseExpired2);
                 }
             }
 
@@ -254,22 +254,22 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (license.StatusCode == 0)
                 {
-                    message = TextLocalizer.a(ResourceStrings.ImageWatermarkNoLicense2);
+                    message = ask.a(ResourceStrings.ImageWatermarkNoLicense2);
                 }
                 else if (license.StatusCode < 0)
                 {
                     if (license.IsEvaluationOver)
                     {
-                        message = TextLocalizer.a(ResourceStrings.ImageWatermarkEvaluationLicenseExpired2);
+                        message = ask.a(ResourceStrings.ImageWatermarkEvaluationLicenseExpired2);
                     }
                     else
                     {
-                        message = TextLocalizer.a(ResourceStrings.ImageWatermarkEvaluationLicense2);
+                        message = ask.a(ResourceStrings.ImageWatermarkEvaluationLicense2);
                     }
                 }
                 else
                 {
-                    message = TextLocalizer.a(ResourceStrings.ImageWatermarkProductLicenseExpired2);
+                    message = ask.a(ResourceStrings.ImageWatermarkProductLicenseExpired2);
                 }
             }
 
@@ -339,7 +339,7 @@ namespace GrapeCity.Documents.Excel.PDF
             // Height is divided here and multiplied by the same factor when the canvas is sized
             // and in DrawSheet's transform. Heading heights added in between are therefore scaled
             // by that factor too.
-            paperSize.Height /= (float)printSheet.Context.g;
+            paperSize.Height /= (float)printSheet.Context.ScaleFactor;
 
             // Setup sheet
             PageSettings setup = printManager.GetPageSettings(printArea.Worksheet, PageType.OddPage);
@@ -425,13 +425,13 @@ namespace GrapeCity.Documents.Excel.PDF
             documentRenderer.Children.Add(sheetRenderer);
 
             /* for additional Rendering */
-            Workbook book = printSheet.Context.h;
+            Workbook book = printSheet.Context.Workbook;
             // Headings are as wide as the digits of the last printed row number, with a minimum of
             // three. A last row index of 9999 prints row 10000, which gives five digits.
             Int32 rowHeadingWidth = Math.Max((printArea.LastRow + 1).ToString().Length, 3);
             // The same width formula appears in GetColumnPageInfos. Keep the two in step, or
             // headings and column pagination will disagree.
-            Double pixelColumnWidth = book.MeasureValue(ExportFormat.Pdf) * rowHeadingWidth + 0.36363636363636365 * book.GetDefinedStyle(0).mah.Size;
+            Double pixelColumnWidth = book.MeasureValue(ExportFormat.Pdf) * rowHeadingWidth + 0.36363636363636365 * book.GetDefinedStyle(0).Font.Size;
             GrapeCity.Documents.Excel.ViewModel.RowHeaderBuilder rowHeadingRenderer = new GrapeCity.Documents.Excel.ViewModel.RowHeaderBuilder();
             GrapeCity.Documents.Excel.ViewModel.ColumnHeaderBuilder colHeadingRenderer = new GrapeCity.Documents.Excel.ViewModel.ColumnHeaderBuilder();
 
@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel.PDF
             documentRenderer.Height = paperSize.Height;
 
             // Resolution is fixed to 96 dpi
-            GrapeCity.Documents.Imaging.GcBitmap bitmap = new GrapeCity.Documents.Imaging.GcBitmap((Int32)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (Int32)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.g) + 1, false, 96f, 96f, false);
+            GrapeCity.Documents.Imaging.GcBitmap bitmap = new GrapeCity.Documents.Imaging.GcBitmap((Int32)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (Int32)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.ScaleFactor) + 1, false, 96f, 96f, false);
             bitmap.ApplyLicenseKey(LicenseKey);
             if (imageType != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
             {
@@ -529,13 +529,13 @@ namespace GrapeCity.Documents.Excel.PDF
             else
             {
                 // Create SVG
-                GrapeCity.Documents.Svg.GcSvgGraphics graph = new GrapeCity.Documents.Svg.GcSvgGraphics((float)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (float)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.g) + 1);
+                GrapeCity.Documents.Svg.GcSvgGraphics graph = new GrapeCity.Documents.Svg.GcSvgGraphics((float)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (float)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.ScaleFactor) + 1);
                 graph.ApplyLicenseKey(LicenseKey);
                 // SVG has no canvas background, so an opaque background is drawn as a rectangle
                 // the size of the image.
                 if (backColor != Color.Transparent)
                 {
-                    graph.FillRectangle(new RectangleF(new PointF(0f, 0f), new SizeF((float)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (float)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.g) + 1)), backColor);
+                    graph.FillRectangle(new RectangleF(new PointF(0f, 0f), new SizeF((float)Math.Round(paperSize.Width * ConversionFactor * scaleX) + 1, (float)Math.Round(paperSize.Height * ConversionFactor * scaleY * printSheet.Context.ScaleFactor) + 1)), backColor);
                 }
 
                 // Text stays as text elements instead of outlines. Character positions are written
@@ -601,12 +601,12 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 // The user scale is applied first, then the points-to-pixels factor. The vertical
                 // scale also includes the same factor used to size the canvas.
-                graphics.Transform *= Matrix3x2.CreateScale((Single)scaleX, (Single)(scaleY * printSheet.Context.g));
+                graphics.Transform *= Matrix3x2.CreateScale((Single)scaleX, (Single)(scaleY * printSheet.Context.ScaleFactor));
 
                 /* Since the page resolution is supposed to be 96dpi */
                 graphics.Transform *= Matrix3x2.CreateScale((Single)(96d / 72), (Single)(96d / 72));
 
-                pages.c();
+                pages.Prepare();
                 // Set to -1 before every drawing pass with this renderer.
                 renderer.LastFontSize = -1d;
                 renderer.DrawElement(pages);
@@ -1001,10 +1001,10 @@ namespace GrapeCity.Documents.Excel.PDF
         private static void RenderFormControl(GrapeCity.Documents.Excel.Drawing.ShapeBase shape, DoubleRect baseRectangle, ViewModelRendererBase renderer)
         {
             Worksheet2 sheet = (Worksheet2)shape.OwnerWorksheet.Loader;
-            FontStyle2 defaultFont = sheet.Book.GetDefinedStyle(0).mah;
+            FontStyle2 defaultFont = sheet.Book.GetDefinedStyle(0).Font;
             GrapeCity.Documents.Excel.ViewModel.DrawingElement pages =
                 GrapeCity.Documents.Excel.ViewModel.FormControlBase.CreateControl(sheet.Controls[shape.Name], renderer, baseRectangle, defaultFont, null).CreateElement();
-            pages.c();
+            pages.Prepare();
             renderer.DrawElement(pages);
         }
 
@@ -1020,10 +1020,10 @@ namespace GrapeCity.Documents.Excel.PDF
                 GrapeCity.Documents.Excel.Drawing.IShape lineShape = signature.SignatureLineShape;
                 if (lineShape != null && ((GrapeCity.Documents.Excel.Drawing.PictureShape4)lineShape).PictureData.ClientData.m == ((GrapeCity.Documents.Excel.Drawing.PictureShape2)shape).ClientData.m)
                 {
-                    GrapeCity.Documents.Excel.ViewModel.SignatureStatusView data = new GrapeCity.Documents.Excel.ViewModel.SignatureStatusView(signature, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).mah);
+                    GrapeCity.Documents.Excel.ViewModel.SignatureStatusView data = new GrapeCity.Documents.Excel.ViewModel.SignatureStatusView(signature, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).Font);
 
                     GrapeCity.Documents.Excel.ViewModel.DrawingElement pages = data.CreateElement();
-                    pages.c();
+                    pages.Prepare();
                     renderer.DrawElement(pages);
                     // The loop stops at the first matching signature, so a second signature on the
                     // same line is not drawn.
@@ -1067,7 +1067,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // インライン図形をGCGraphicsに描画してSVGに出力
             PdfClosedShapeRenderer graphRender = new PdfClosedShapeRenderer(graph, GetFontCollection(), null, false);
-            pages.c();
+            pages.Prepare();
             graphRender.LastFontSize = -1;
             graphRender.DrawElement(pages);
             graph.ToSvgDocument().Save(stream);
@@ -1201,10 +1201,10 @@ namespace GrapeCity.Documents.Excel.PDF
                 {
                     if (shape.Name == slicer.Name)
                     {
-                        GrapeCity.Documents.Excel.ViewModel.SlicerLayout2 data = new GrapeCity.Documents.Excel.ViewModel.SlicerLayout2(slicer, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).mah);
+                        GrapeCity.Documents.Excel.ViewModel.SlicerLayout2 data = new GrapeCity.Documents.Excel.ViewModel.SlicerLayout2(slicer, baseRectangle, renderer, null, ((Worksheet2)shape.OwnerWorksheet.Loader).Book.GetDefinedStyle(0).Font);
 
                         GrapeCity.Documents.Excel.ViewModel.DrawingElement pages = ((GrapeCity.Documents.Excel.ViewModel.ViewModelItem)data).CreateElement();
-                        pages.c();
+                        pages.Prepare();
                         renderer.DrawElement(pages);
                         break;
                     }
@@ -1556,14 +1556,14 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 RangeMap<Double> x = null;
                 RangeMap<Double> y = null;
-                if (sheet.PageSetup.ww != null)
+                if (sheet.PageSetup.Setup != null)
                 {
-                    if (sheet.PageSetup.ww.v)
+                    if (sheet.PageSetup.Setup.v)
                     {
                         x = sheet.ColumnAxis.SizeRuns.Clone();
                     }
 
-                    if (sheet.PageSetup.ww.u)
+                    if (sheet.PageSetup.Setup.u)
                     {
                         y = sheet.ColumnAxis2.SizeRuns.Clone();
                     }
@@ -2042,7 +2042,7 @@ namespace GrapeCity.Documents.Excel.PDF
             // Add content for the page
             PrintSheetPage sheet = printManager.GetWorksheetContext(pageInfo.PageContent.Range.Worksheet);
             var dataConfig = new PageLayout(sheet, pageInfo, pageIndex, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, null, false);
-            dataConfig.Render(new PdfFormWriter(page, fonts, pdfOptions, docColors, sheet.Context.h.FormatCulture.cg));
+            dataConfig.Render(new PdfFormWriter(page, fonts, pdfOptions, docColors, sheet.Context.Workbook.FormatCulture.cg));
 
             // Draw watermark
             if (!String.IsNullOrEmpty(watermark))
@@ -2294,7 +2294,7 @@ namespace GrapeCity.Documents.Excel.PDF
             Int32 rowHeadingWidth = Math.Max((useablePaperSize.Row + useablePaperSize.RowCount).ToString().Length, 3);
             // Same heading width formula as SaveSheetImage: digits of Row + RowCount, minimum 3.
             // The two must stay in step.
-            Double pixelColumnWidth = activeSheet.Context.h.MeasureValue(ExportFormat.Pdf) * rowHeadingWidth + 0.36363636363636365 * activeSheet.Context.h.GetDefinedStyle(0).mah.Size;
+            Double pixelColumnWidth = activeSheet.Context.Workbook.MeasureValue(ExportFormat.Pdf) * rowHeadingWidth + 0.36363636363636365 * activeSheet.Context.Workbook.GetDefinedStyle(0).Font.Size;
             return paginator.GetColumnPages(activeSheet, useablePaperSize, pixelColumnWidth);
         }
 
@@ -2325,7 +2325,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 {
                     // The heading width is computed once over all ranges, so every range is
                     // paginated with the same width.
-                    lastColumnSegmentList.Add(segment.u);
+                    lastColumnSegmentList.Add(segment.EndColumn);
                 }
             }
 
@@ -2355,7 +2355,7 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 foreach (var segment in paginator.GetRowPages(sheet, useablePaperSize))
                 {
-                    lastRowSegmentList.Add(segment.t);
+                    lastRowSegmentList.Add(segment.EndRow);
                 }
             }
 
@@ -2389,7 +2389,7 @@ namespace GrapeCity.Documents.Excel.PDF
             GrapeCity.Documents.Excel.ViewModel.DrawingElement element = dataConfig.CreateElement();
 
             /* NOTE: ドキュメントプロパティ設定 PDF保存時に適応させる */
-            PdfExportHelper.ApplyWorkbookProperties(page.Doc, sheet.Context.h);
+            PdfExportHelper.ApplyWorkbookProperties(page.Doc, sheet.Context.Workbook);
 
             // PDF出力オプション設定
             if (options != null)
@@ -2446,7 +2446,7 @@ namespace GrapeCity.Documents.Excel.PDF
                     var minScale = Math.Min(scaleX, scaleY);
                     width *= minScale;
                     height *= minScale;
-                    element.asm(minScale, minScale);
+                    element.ApplyScale(minScale, minScale);
                 }
 
                 // The content is centred in the area. In the example above, it starts 100 points
@@ -2455,10 +2455,10 @@ namespace GrapeCity.Documents.Excel.PDF
                 Double startY = area.Y + (area.Height - height) / 2;
                 // No shared image store is passed, so images are not shared with other pages
                 // written this way.
-                var writer = new PdfFormWriter(page, GetFontCollection(), options, null, sheet.Context.h.FormatCulture.cg);
+                var writer = new PdfFormWriter(page, GetFontCollection(), options, null, sheet.Context.Workbook.FormatCulture.cg);
                 writer.BeginRender(Color2.ey);
-                element.asl(startX, startY);
-                element.c();
+                element.Translate(startX, startY);
+                element.Prepare();
                 writer.DrawElement(element);
             }
         }

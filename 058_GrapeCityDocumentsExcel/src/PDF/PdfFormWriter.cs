@@ -57,7 +57,7 @@ internal class PdfFormWriter : ViewModelRendererBase
     base.DrawTextElement(cmd);
 
     // A link covers the anchor when one is given, and otherwise the painted bounds.
-    this.AddLink(cmd.Link, cmd.Anchor ?? cmd.PaintingBounds);
+    this.AddLink(cmd.Link, cmd.Anchor ?? cmd.TextBounds);
   }
 
   protected override void DrawTextGroup(GroupShape cmd, bool supportComment)
@@ -532,23 +532,23 @@ internal class PdfFormWriter : ViewModelRendererBase
     }
   }
 
-  private AnnotationFlags GetAnnotationFlag(bool visible, bool printable)
+  private GrapeCity.Documents.Pdf.Annotations.AnnotationFlags GetAnnotationFlag(bool visible, bool printable)
   {
     // Print is the starting flag. When the element is not visible, Print is removed.
-    AnnotationFlags annotationFlag = AnnotationFlags.Print;
+    GrapeCity.Documents.Pdf.Annotations.AnnotationFlags annotationFlag = GrapeCity.Documents.Pdf.Annotations.AnnotationFlags.Print;
     if (visible)
     {
       if (printable)
       {
-        annotationFlag |= AnnotationFlags.NoView;
+        annotationFlag |= GrapeCity.Documents.Pdf.Annotations.AnnotationFlags.NoView;
       }
     }
     else
     {
-      annotationFlag &= ~AnnotationFlags.Print;
+      annotationFlag &= ~GrapeCity.Documents.Pdf.Annotations.AnnotationFlags.Print;
       if (printable)
       {
-        annotationFlag |= AnnotationFlags.Hidden;
+        annotationFlag |= GrapeCity.Documents.Pdf.Annotations.AnnotationFlags.Hidden;
       }
     }
 

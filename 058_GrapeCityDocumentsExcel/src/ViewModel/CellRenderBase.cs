@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // The width is measured once and cached. -1 marks it as not yet computed.
                 if (digitWidth < 0)
                 {
-                    digitWidth = this.Workbook.Book.af(Size.l);
+                    digitWidth = this.Workbook.Book.MeasureValue(Size.l);
                 }
                 return digitWidth;
             }
@@ -248,7 +248,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // A cell with no format of its own falls back to the workbook's format at index 0.
             if (result == null)
             {
-                result = this.Workbook.Book.bh((int)0);
+                result = this.Workbook.Book.GetDefinedStyle((int)0);
             }
             return result;
         }
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     else if (format.Alignment.TextRotation != 90 &&
                         format.Alignment.TextRotation != 180)
                     {
-                        switch (Workbook.Book.bk(formatCode ?? "General").GetAlignment(value))
+                        switch (Workbook.Book.FindNamedItem(formatCode ?? "General").GetAlignment(value))
                         {
                             case HorizontalAlignment2.Left:
                                 hAlign = HorizontalAlignment.Left;
@@ -378,7 +378,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 return null;
             }
 
-            IFormatter formatter = Workbook.Book.bk(format.FormatCode);
+            IFormatter formatter = Workbook.Book.FindNamedItem(format.FormatCode);
             // Any explicit format other than General is formatted in full without width checks.
             // The caller then measures the real text width to detect overflow.
             if (!string.IsNullOrEmpty(format.FormatCode) &&
@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // Negative indent levels are treated as zero so that they never widen the bounds.
             indent = Math.Max(0, indent);
             //计算偏移
-            if (this.Workbook.Book.v_.ja != null && this.Workbook.Book.v_.ja.b)
+            if (this.Workbook.Book.WorkbookModel.ja != null && this.Workbook.Book.WorkbookModel.ja.b)
             {
                 // When this workbook option is set, the character width used for margins is fixed
                 // at 4.5 instead of the measured font width.
@@ -595,7 +595,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     Format = numberFormatter,
                     CellBorder = CellRenderBase.CreateCellInfo(format.Font),
                     Padding = format.Font.Size,
-                    FontColor = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
+                    FontColor = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
                     HorizontalAnchor = hAlign,
                     VerticalAnchor = va,
                     ContextBounds = result,
@@ -628,18 +628,18 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     return new TextElement
                     {
-                        w = text,
-                        x = CellRenderBase.CreateCellInfo(format.Font),
-                        a = format.Font.Size,
-                        j = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
-                        ad = hAlign,
-                        ae = va,
-                        z = result,
-                        i = rect,
-                        aa = true,
-                        ag = rotation,
-                        ab = true,
-                        ac = this.Children,
+                        Text = text,
+                        Format = CellRenderBase.CreateCellInfo(format.Font),
+                        FontSize = format.Font.Size,
+                        Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
+                        HorizontalAlign = hAlign,
+                        VerticalAlign = va,
+                        TextBounds = result,
+                        ClipBounds = rect,
+                        IsWrapped = true,
+                        Rotation = rotation,
+                        ShrinkToFit = true,
+                        OriginalText = this.Children,
                     };
                 }
 
@@ -648,8 +648,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 var textSize = this.Size.CreateTypedValue(text, format.Font, null, false, 0);
 
                 var textElement = new TextElement();
-                textElement.w = text;
-                textElement.x = CellRenderBase.CreateCellInfo(format.Font);
+                textElement.Text = text;
+                textElement.Format = CellRenderBase.CreateCellInfo(format.Font);
                 // For 90 and 180 the text runs along the cell height, so height is the space that
                 // limits it. For example, text 120 wide in a 60 high cell at size 11 becomes size
                 // 5.5.
@@ -658,12 +658,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     // A zero-size area gives empty text instead of a zero font size or a division
                     // by zero.
                     if (result.Height == 0)
-                        textElement.w = string.Empty;
+                        textElement.Text = string.Empty;
                     else if (textSize.Width < result.Height)
-                        textElement.a = format.Font.Size;
+                        textElement.FontSize = format.Font.Size;
                     else
                     {
-                        textElement.a = format.Font.Size * result.Height / textSize.Width;
+                        textElement.FontSize = format.Font.Size * result.Height / textSize.Width;
                     }
                 }
                 else if (rotation == 255)
@@ -671,29 +671,29 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     // Stacked text (rotation 255) is scaled so that all characters, each taken as
                     // 1.1 times the line height, fit inside the height.
                     if (result.Height == 0)
-                        textElement.w = string.Empty;
+                        textElement.Text = string.Empty;
                     else
-                        textElement.a = format.Font.Size * result.Height / (textSize.Height * 1.1 * text.Length);
+                        textElement.FontSize = format.Font.Size * result.Height / (textSize.Height * 1.1 * text.Length);
                 }
                 else
                 {
                     if (result.Width == 0)
-                        textElement.w = string.Empty;
+                        textElement.Text = string.Empty;
                     else if (textSize.Width < result.Width)
-                        textElement.a = format.Font.Size;
+                        textElement.FontSize = format.Font.Size;
                     else
                     {
-                        textElement.a = format.Font.Size * result.Width / textSize.Width;
+                        textElement.FontSize = format.Font.Size * result.Width / textSize.Width;
                     }
                 }
 
-                textElement.j = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color));
-                textElement.ad = hAlign;
-                textElement.ae = va;
-                textElement.z = result;
-                textElement.i = rect;
-                textElement.ag = rotation;
-                textElement.ac = this.Children;
+                textElement.Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color));
+                textElement.HorizontalAlign = hAlign;
+                textElement.VerticalAlign = va;
+                textElement.TextBounds = result;
+                textElement.ClipBounds = rect;
+                textElement.Rotation = rotation;
+                textElement.OriginalText = this.Children;
 
                 return textElement;
             }
@@ -761,16 +761,16 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 return new TextElement
                 {
-                    w = text,
-                    x = CellRenderBase.CreateCellInfo(format.Font),
-                    a = format.Font.Size,
-                    j = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
-                    ad = hAlign,
-                    ae = va,
-                    z = result,
-                    i = rect,
-                    ag = rotation,
-                    ac = this.Children,
+                    Text = text,
+                    Format = CellRenderBase.CreateCellInfo(format.Font),
+                    FontSize = format.Font.Size,
+                    Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
+                    HorizontalAlign = hAlign,
+                    VerticalAlign = va,
+                    TextBounds = result,
+                    ClipBounds = rect,
+                    Rotation = rotation,
+                    OriginalText = this.Children,
                 };
             }
 
@@ -793,23 +793,23 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             // Under the Overflow fit mode the formatted text is kept and drawn into fitRect. Any
             // other mode replaces it with as many '#' marks as fit.
-            if (this.Workbook.Book.v_.vm != NumbersFitMode.Overflow)
+            if (this.Workbook.Book.WorkbookModel.vm != NumbersFitMode.Overflow)
             {
                 text = new string('#', maxChars);
             }
 
             return new TextElement
             {
-                w = text,
-                x = CellRenderBase.CreateCellInfo(format.Font),
-                a = format.Font.Size,
-                j = ApplyBlackAndWhite(Workbook.Book.ag(format.Font.Color)),
-                ad = hAlign,
-                ae = va,
-                z = fitRect,
-                i = rect,
-                ag = rotation,
-                ac = this.Children,
+                Text = text,
+                Format = CellRenderBase.CreateCellInfo(format.Font),
+                FontSize = format.Font.Size,
+                Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(format.Font.Color)),
+                HorizontalAlign = hAlign,
+                VerticalAlign = va,
+                TextBounds = fitRect,
+                ClipBounds = rect,
+                Rotation = rotation,
+                OriginalText = this.Children,
             };
         }
 

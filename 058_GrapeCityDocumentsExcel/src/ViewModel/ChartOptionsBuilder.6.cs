@@ -1,4 +1,5 @@
 using GrapeCity.DataVisualization.Options;
+using ErrorBarErrorType = GrapeCity.Documents.Excel.Drawing.ErrorBarErrorType; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing;
 using System;
 using System.Collections.Generic;
@@ -312,7 +313,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 pc.startAngle = this.GetBubbleScale(s0);
                 // Doughnut hole size is stored as a percentage; for example, 50 becomes an inner
                 // radius of 0.5.
-                if (typeOptions.IsDoughnut) { pc.innerRadius = s0.SplitSettings.d / 100.0; }
+                if (typeOptions.IsDoughnut) { pc.innerRadius = s0.SplitSettings.DoughnutHoleSize / 100.0; }
                 pc.sweep = 360.0;
             }
             if (typeOptions.IsRadar)

@@ -162,10 +162,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							}
 							else
 							{
-								double left = this.columns[run.Start].a;
-								double right = this.columns[run.End].a;
-								double top = this.rows[span.Start].a;
-								double bottom = this.rows[span.End].a;
+								double left = this.columns[run.Start].Offset;
+								double right = this.columns[run.End].Offset;
+								double top = this.rows[span.Start].Offset;
+								double bottom = this.rows[span.End].Offset;
 								this.AddFill(container, new DoubleRect(left, top, right - left, bottom - top), style);
 							}
 						}
@@ -191,10 +191,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					}
 					foreach (FillRegion fillRegion in merged)
 					{
-						double left2 = this.columns[fillRegion.Region.FirstColumn].a;
-						double right2 = this.columns[fillRegion.Region.EndColumn].a;
-						double top2 = this.rows[fillRegion.Region.FirstRow].a;
-						double bottom2 = this.rows[fillRegion.Region.EndRow].a;
+						double left2 = this.columns[fillRegion.Region.FirstColumn].Offset;
+						double right2 = this.columns[fillRegion.Region.EndColumn].Offset;
+						double top2 = this.rows[fillRegion.Region.FirstRow].Offset;
+						double bottom2 = this.rows[fillRegion.Region.EndRow].Offset;
 						this.AddFill(container, new DoubleRect(left2, top2, right2 - left2, bottom2 - top2), fillRegion.Pattern);
 					}
 				}
@@ -232,7 +232,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		private bool IsTranslucent(PatternFillStyle fill)
 		{
 			// Translucent means the resolved alpha is not 255.
-			return this.Sheet.Book.ag(fill.Background).ff != 255.0;
+			return this.Sheet.Book.GetFontInfo(fill.Background).ff != 255.0;
 		}
 		private double GetTotalRotation(GrapeCity.Documents.Excel.Drawing.IShape shape)
 		{
@@ -256,13 +256,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						case FillPattern.Solid:
 							// A None or Auto background paints nothing for solid and empty
 							// patterns.
-							if (fill.Background.lym == ColorKind.None || fill.Background.lym == ColorKind.Auto)
+							if (fill.Background.Kind == ColorKind.None || fill.Background.Kind == ColorKind.Auto)
 							{
 								return;
 							}
-							BackgroundFill background = new BackgroundFill(bounds, this.Sheet.Book.ag(fill.Background), null);
-							background.o = this.mergeTranslucent;
-							container.f.Add(background);
+							BackgroundFill background = new BackgroundFill(bounds, this.Sheet.Book.GetFontInfo(fill.Background), null);
+							background.MergeTranslucent = this.mergeTranslucent;
+							container.Elements.Add(background);
 							return;
 						case FillPattern.DarkVertical:
 						case FillPattern.DarkHorizontal:
@@ -284,17 +284,17 @@ namespace GrapeCity.Documents.Excel.ViewModel
 							Color2 backColor = default(Color2);
 							// For hatch patterns without a background, Color2.ey is used behind
 							// the hatch.
-							if (fill.Background.lym == ColorKind.None || fill.Background.lym == ColorKind.Auto)
+							if (fill.Background.Kind == ColorKind.None || fill.Background.Kind == ColorKind.Auto)
 							{
 								backColor = Color2.ey;
 							}
 							else
 							{
-								backColor = this.Sheet.Book.ag(fill.Background);
+								backColor = this.Sheet.Book.GetFontInfo(fill.Background);
 							}
-							PatternShape shape = new PatternShape(bounds, fill.PatternType, this.Sheet.Book.ag(fill.Foreground), backColor);
+							PatternShape shape = new PatternShape(bounds, fill.PatternType, this.Sheet.Book.GetFontInfo(fill.Foreground), backColor);
 							shape.o = this.mergeTranslucent;
-							container.f.Add(shape);
+							container.Elements.Add(shape);
 							return;
 					}
 				}
@@ -310,14 +310,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						List<LayoutOffset> list = new List<LayoutOffset>();
 						foreach (GradientStop5 stop in gradient.Stops)
 						{
-							list.Add(new LayoutOffset(this.Sheet.Book.ag(stop.Color), stop.Position));
+							list.Add(new LayoutOffset(this.Sheet.Book.GetFontInfo(stop.Color), stop.Position));
 						}
 						GradientFillElement element = new GradientFillElement(bounds, list, gradient.FillType);
 						// The angle is normalised into 0 to 360. For example, -90 becomes 270.
 						element.r = (gradient.Degree % 360.0 + 360.0) % 360.0;
 						element.s = new DoublePoint(gradient.Left, gradient.Top);
 						element.o = this.mergeTranslucent;
-						container.f.Add(element);
+						container.Elements.Add(element);
 						return;
 					}
 				}
