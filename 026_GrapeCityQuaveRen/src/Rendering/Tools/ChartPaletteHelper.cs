@@ -8,7 +8,9 @@ using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using GrapeCity.QuaveRen.Expressions;
-using GrapeCity.QuaveRen.Rdl.Themes;
+// The theme types (ITheme, Theme) are built in GrapeCity.QuaveRen.Expressions; ChartPaletteInfo/ChartPaletteType in ReportsCore.Tools.
+using GrapeCity.QuaveRen.ReportsCore.Tools;
+using Theme = GrapeCity.QuaveRen.Expressions.Remote.GlobalDataTypes.Theme;
 using GrapeCity.QuaveRen.Rendering.Properties;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;

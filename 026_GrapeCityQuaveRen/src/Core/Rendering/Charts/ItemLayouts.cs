@@ -71,7 +71,7 @@ internal static class ItemLayouts
                 // A text box with a static instance memoizes its layout on the component, so later
                 // compositions reuse the first result. This ignores any size passed to later
                 // calls.
-                var interp = (textItem as ExpressionItem)?.Program as TextBoxComponent;
+                var interp = (textItem as ExpressionItem)?.Program as GrapeCity.QuaveRen.ReportsCore.Rendering.Components.TextBoxProgram;
                 var textbox = interp?.StaticInstance;
                 if (interp != null && interp.LayoutProgram != null)
                     return (PageRemainder<PageRemainder<LayoutItem>>)interp.LayoutProgram;

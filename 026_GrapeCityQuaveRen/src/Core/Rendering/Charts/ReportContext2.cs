@@ -26,6 +26,9 @@ using Report = GrapeCity.QuaveRen.PageReportModel.Report;
 using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 using Style = GrapeCity.QuaveRen.PageReportModel.Style;
 using Subreport = GrapeCity.QuaveRen.PageReportModel.Subreport;
+using TextBox = GrapeCity.QuaveRen.PageReportModel.TextBox;
+using CheckBox = GrapeCity.QuaveRen.PageReportModel.CheckBox;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
@@ -41,7 +44,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		private readonly DocumentMapProvider documentMapProvider;
 		private readonly DocumentMapProvider parentDocumentMapProvider;
 		private readonly IDictionary<ReportContext2.StyleKey, StyleProgram> stylePrograms = new Dictionary<ReportContext2.StyleKey, StyleProgram>();
-		private readonly IDictionary<ReportItem, IReportItemProgram<ReportItem>> itemPrograms = new Dictionary<ReportItem, IReportItemProgram<ReportItem>>(new ObjectRefComparer<ReportItem>());
+		private readonly IDictionary<ReportItem, IReportItemProgram<ReportItem>> itemPrograms = new Dictionary<ReportItem, IReportItemProgram<ReportItem>>(new GrapeCity.QuaveRen.Rendering.Tools.ObjectRefComparer<ReportItem>());
 		private string reportInternalName;
 		private Report reportDefinition;
 		private InteractiveStateStore interactivity;
@@ -276,7 +279,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		public IStyle CreateStyle(StyleProgram program, IDataScopeInternal dataScope)
 		{
-			// A static style has no data dependent values, so one ProgramStyle instance is built
+			// A static style has no data dependent values, so one ScopedStyle instance is built
 			// and then shared by all later callers of this program.
 			if (program.IsStatic)
 			{
@@ -286,7 +289,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					return program.StaticInstance;
 				}
 			}
-			ProgramStyle programStyle = new ProgramStyle(program, dataScope);
+			ScopedStyle programStyle = new ScopedStyle(program, dataScope);
 			if (program.IsStatic)
 			{
 				// Without a prior check under the lock, two threads may each build an instance.
@@ -308,7 +311,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 			// When the evaluator is not itself a data scope, the default data scope is used.
 			// GetProgram throws if that is also null.
-			return new ProgramStyle(GetProgram(style, dataScopeInternal ?? this.defaultDataScope, null), dataScopeInternal ?? this.defaultDataScope);
+			return new ScopedStyle(GetProgram(style, dataScopeInternal ?? this.defaultDataScope, null), dataScopeInternal ?? this.defaultDataScope);
 		}
 
 		public IStyle CreateStyleEvaluator(Style style, IExpressionEvaluatorService expressionEvaluator)
@@ -409,22 +412,22 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			TextBox textBox = item as TextBox;
 			if (textBox != null)
 			{
-				return new TextBoxComponent(this, textBox, content, null);
+				return new TextBoxProgram(this, textBox, content, null);
 			}
 			CheckBox checkBox = item as CheckBox;
 			if (checkBox != null)
 			{
-				return new CheckBoxComponent(this, checkBox, content);
+				return new CheckBoxProgram(this, checkBox, content);
 			}
 			TextItem textItem = item as TextItem;
 			if (textItem != null)
 			{
-				return new TextItemComponent<TextItem>(this, textItem, content, null);
+				return new TextItemProgram<TextItem>(this, textItem, content, null);
 			}
 			Image image = item as Image;
 			if (image != null)
 			{
-				return new ImageComponent(this, image, content);
+				return new ImageProgram(this, image, content);
 			}
 			Table table = item as Table;
 			if (table != null)
@@ -444,12 +447,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			Subreport subreport = item as Subreport;
 			if (subreport != null)
 			{
-				return new RenderingProgram(this, subreport, content);
+				return new SubreportProgram(this, subreport, content);
 			}
 			Container container = item as Container;
 			if (container != null)
 			{
-				return new RectangleProgram(this, container, content);
+				return new ContainerProgram(this, container, content);
 			}
 			return new ItemComponent2<ReportItem>(this, item, content, null);
 		}
@@ -587,7 +590,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 			// The subreport inherits the caller's language only when its own Language evaluates to
 			// null or empty.
-			if (string.IsNullOrEmpty(Convert.ToString(report2.Language.EvalConst(false), CultureInfo.InvariantCulture)))
+			if (string.IsNullOrEmpty(Convert.ToString(GrapeCity.Enterprise.Data.Expressions.Evaluation.ExpressionExtensions.EvalConst(report2.Language, false), CultureInfo.InvariantCulture)))
 			{
 				if (language != null)
 				{

@@ -622,7 +622,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     Height = realTb.ReportItemDefinition.Height,
                     Style = withStyle ? realTb.ReportItemDefinition.Style : new GrapeCity.QuaveRen.PageReportModel.Style()
                 };
-                var fakeTextBox = new TextboxProxy(new TextBox(new TextBoxComponent(realTb.Program.RenderingContext, fakeDef, realTb.DataScope?.DataContent, withStyle ? realTb.Program.Style : null), tbdataScope), tbdataScope);
+                var fakeTextBox = new TextboxProxy(new TextBox(new GrapeCity.QuaveRen.ReportsCore.Rendering.Components.TextBoxProgram(realTb.Program.RenderingContext, fakeDef, realTb.DataScope?.DataContent, withStyle ? realTb.Program.Style : null), tbdataScope), tbdataScope);
                 // The background image is turned off on the filler box.
                 fakeTextBox.DisableBackgroundImage();
                 return fakeTextBox;

@@ -317,7 +317,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     var name = string.Format("#{0}", id);
                     var proxy = new TextboxProxy(
                         new GrapeCity.QuaveRen.Rendering.Components.TextBox(
-                            new TextBoxComponent(w.Program.RenderingContext,
+                            new GrapeCity.QuaveRen.ReportsCore.Rendering.Components.TextBoxProgram(w.Program.RenderingContext,
                                 new GrapeCity.QuaveRen.PageReportModel.TextBox
                                 {
                                     Name = name,
