@@ -52,6 +52,16 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			return GetEnumerator();
 		}
 
+		// ITableRowCollection is an ICollection: the rows' array serves its copy and lock.
+		void System.Collections.ICollection.CopyTo(System.Array array, int index)
+		{
+			((System.Collections.ICollection)_rows).CopyTo(array, index);
+		}
+
+		bool System.Collections.ICollection.IsSynchronized => false;
+
+		object System.Collections.ICollection.SyncRoot => _rows;
+
 		public bool PrintAtBottom
 		{
 			get { return _printAtBottom; }

@@ -226,12 +226,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		public bool PageBreakAtStart
 		{
-			get { return (Definition.Grouping != null) && Definition.Grouping.PageBreakAtStart; }
+			get { return (Definition.Grouping != null) && (Definition.Grouping.PageBreak.BreakLocation is BreakLocation.Start or BreakLocation.StartAndEnd); }
 		}
 
 		public bool PageBreakAtEnd
 		{
-			get { return (Definition.Grouping != null) && Definition.Grouping.PageBreakAtEnd; }
+			get { return (Definition.Grouping != null) && (Definition.Grouping.PageBreak.BreakLocation is BreakLocation.End or BreakLocation.StartAndEnd); }
 		}
 
 		public string Label

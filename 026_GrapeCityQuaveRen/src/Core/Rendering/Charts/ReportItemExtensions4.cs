@@ -12,47 +12,8 @@ using TextBoxProgram = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.TextB
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
-    internal static class ReportItemExtensions4
+    internal static partial class ReportItemExtensions4
     {
-        internal static ITextBox CreateTextBox(this ExpressionItem itemInternal, string name, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo value, IDataScopeInternal dataScope)
-        {
-            var textBox = new Model.TextBox
-            {
-                Name = name,
-                Value = value,
-                Left = Model.Length.Zero,
-                Top = Model.Length.Zero,
-                Width = itemInternal.ReportItemDefinition.Width,
-                Height = itemInternal.ReportItemDefinition.Height,
-                Style = itemInternal.ReportItemDefinition.Style
-            };
-
-            // The text box is built with the data scope passed in, not the item's own scope, so
-            // its value is evaluated in that scope.
-            return new TextBox((TextBoxProgram)itemInternal.Program.RenderingContext.GetProgram(textBox, dataScope), dataScope);
-        }
-    
-        /// <summary>
-        /// The covering text box takes the item's size and style, is named after it with a
-        /// "_CoveringTextBox" suffix, and shows the given string as its value.
-        /// </summary>
-        internal static ITextBox CreateCoveringTextBox(this ExpressionItem itemInternal, string value)
-        {
-            //New TextBox is created to override the default style since it's not set by clone.
-            var textBox = new Model.TextBox
-            {
-                Name = itemInternal.Name + "_CoveringTextBox",
-                Value = (GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)value,
-                Left = Model.Length.Zero,
-                Top = Model.Length.Zero,
-                Width = itemInternal.ReportItemDefinition.Width,
-                Height = itemInternal.ReportItemDefinition.Height,
-                Style = itemInternal.ReportItemDefinition.Style 
-            };
-
-            return new TextBox((TextBoxProgram)itemInternal.Program.RenderingContext.GetProgram(textBox, itemInternal.DataScope), itemInternal.DataScope);
-        }
-
         /// <summary>
         /// Rebuilds the item over a forked copy of its data scope, so that a new rendering pass
         /// evaluates against its own evaluation context; types not listed here are returned

@@ -23,7 +23,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// <summary>
         /// Both arguments are required; a null row or cell is rejected before any field is set.
         /// </summary>
-        internal TableCellRenderer(TableRowRenderer parentRow, global::GrapeCity.QuaveRen.PageReportModel.TableCell rdlCell)
+        internal TableCellRenderer(TableRowRenderer parentRow, global::GrapeCity.QuaveRen.PageReportModel.TableCell rdlCell, int startColumn)
         {
             if (parentRow == null)
                 throw new global::System.ArgumentException(nameof(parentRow));
@@ -31,6 +31,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 throw new global::System.ArgumentNullException(nameof(rdlCell));
             row = parentRow;
             cell = rdlCell;
+            StartColumn = startColumn;
 
         }
 
@@ -43,6 +44,26 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// Gets the number of columns this cell spans.
         /// </summary>
         public int ColSpan => cell.ColSpan;
+
+        /// <summary>
+        /// Gets the index of the first column this cell covers: the column spans of the cells
+        /// before it in the row, added up.
+        /// </summary>
+        public int StartColumn { get; }
+
+        public ITableRow ParentRow => row;
+
+        public ITable ParentTable => row.ParentTable;
+
+        /// <summary>
+        /// Gets the height of the row this cell is in.
+        /// </summary>
+        public Length Height => row.Height;
+
+        /// <summary>
+        /// Gets the width, in twips, of the columns this cell spans.
+        /// </summary>
+        public float SpanWidth => row.ParentTable.Columns.Skip(StartColumn).Take(ColSpan).Sum(c => c.Width.ToTwips());
 
         /// <summary>
         /// Gets the number of rows this cell spans.

@@ -63,9 +63,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public IItemCollection<ITableRow> Rows => parentTable.CreateRows(details.TableRows, rowStates, DataScope).ToItemCollection();
 
         /// <inheritdoc cref="GrapeCity.QuaveRen.PageReportModel.Grouping"/>
-        public bool PageBreakAtStart => details.Grouping != null && details.Grouping.PageBreakAtStart;
+        public bool PageBreakAtStart => details.Grouping != null && (details.Grouping.PageBreak.BreakLocation is BreakLocation.Start or BreakLocation.StartAndEnd);
         /// <inheritdoc cref="GrapeCity.QuaveRen.PageReportModel.Grouping"/>
-        public bool PageBreakAtEnd => details.Grouping != null && details.Grouping.PageBreakAtEnd;
+        public bool PageBreakAtEnd => details.Grouping != null && (details.Grouping.PageBreak.BreakLocation is BreakLocation.End or BreakLocation.StartAndEnd);
         /// <inheritdoc cref="GrapeCity.QuaveRen.PageReportModel.Details"/>
         public bool KeepTogether => details.KeepTogether;
         /// <inheritdoc cref="GrapeCity.QuaveRen.PageReportModel.Details"/>

@@ -38,9 +38,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				// Each enumeration creates new cell renderers, so repeated reads give distinct
 				// instances.
+				var startColumn = 0;
 				foreach (var tableCell in rowDefinition.TableCells)
 				{
-					yield return new TableCellRenderer(this, tableCell);
+					yield return new TableCellRenderer(this, tableCell, startColumn);
+					startColumn += tableCell.ColSpan;
 				}
 			}
 		}

@@ -32,7 +32,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// <summary>
         /// Gets the cell height.
         /// </summary>
-        Length Height { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length Height { get; }
 
         /// <summary>
         /// Gets the width of the spanned columns.
