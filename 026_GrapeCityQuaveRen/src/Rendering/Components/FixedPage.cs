@@ -89,6 +89,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components
             }
         }
 
+        // The built 063 IFixedPage hands the contents out as an IList.
+        IList<IFixedPageContent> IFixedPage.Contents => Contents.ToList();
+
         /// <summary>
         /// Gets the number of fixed page outputs created from the fixed page.
         /// </summary>

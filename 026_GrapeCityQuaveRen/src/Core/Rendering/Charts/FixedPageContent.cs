@@ -46,6 +46,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public IEnumerable<IPage> Pages => GetDefinitions().Select(CreatePage);
 
+        // The built 063 IFixedPageContent hands the pages out as an item collection.
+        IItemCollection<IPage> IFixedPageContent.Pages => Pages.ToLazyItemCollection();
+
         /// <summary>
         /// A null label result becomes an empty string, so callers always get a string.
         /// </summary>

@@ -298,7 +298,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				// The result can be zero or negative when Left lies at or beyond the report width.
 				// No clamping is done.
 				result = report.Width - item.Left;
-				if (item is FixedPage)
+				if (item is PageReportModel.FixedPage)
 				{
 					result -= report.LeftMargin + report.RightMargin;
 				}
@@ -335,7 +335,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				// The body height is used here, not a page height, even when the parent is a page
 				// header or footer.
 				result = report.Body.Height - item.Top;
-				if (item is FixedPage)
+				if (item is PageReportModel.FixedPage)
 				{
 					result -= report.TopMargin + report.BottomMargin;
 				}
