@@ -1375,7 +1375,7 @@ namespace GrapeCity.Documents.Excel.PDF
                             }
 
                             lineInfo.Paths = linePaths;
-                            lineInfo.asl(borderWeight / 2, borderWeight / 2);
+                            lineInfo.Translate(borderWeight / 2, borderWeight / 2);
                             lineInfo.IsLocked = true;
 
                             foreach (System.Tuple<Double, Int32, System.Numerics.Vector2> item in rotationInfos)
@@ -1398,7 +1398,7 @@ namespace GrapeCity.Documents.Excel.PDF
                                 border.Points.Add(new Tuple<double, int, Vector2>(item.Item1, item.Item2, item.Item3));
                             }
 
-                            border.asl(borderWeight / 2, borderWeight / 2);
+                            border.Translate(borderWeight / 2, borderWeight / 2);
                             renderer.DrawElement(border);
                         }
                     }
@@ -1421,7 +1421,7 @@ namespace GrapeCity.Documents.Excel.PDF
                         }
 
                         borderInfo.Paths = linePaths;
-                        borderInfo.asl(borderWeight / 2, borderWeight / 2);
+                        borderInfo.Translate(borderWeight / 2, borderWeight / 2);
                         borderInfo.IsLocked = true;
 
                         foreach (System.Tuple<Double, Int32, System.Numerics.Vector2> item in rotationInfos)
@@ -1446,7 +1446,7 @@ namespace GrapeCity.Documents.Excel.PDF
                             border.Points.Add(new Tuple<double, int, Vector2>(item.Item1, item.Item2, item.Item3));
                         }
 
-                        border.asl(borderWeight / 2, borderWeight / 2);
+                        border.Translate(borderWeight / 2, borderWeight / 2);
 
                         renderer.DrawElement(border);
                     }
@@ -1853,7 +1853,7 @@ namespace GrapeCity.Documents.Excel.PDF
                     var printTransparentCell = saveOptions != null && saveOptions.PrintTransparentCell;
                     PrintSheetPage sheet = printManager.GetWorksheetContext(pageInfo.PageContent.Range.Worksheet);
                     var dataConfig
-                        = new PageLayout(sheet, pageInfo, i, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, saveOptions?.BorderOptions, saveOptions?.FormFields == true);
+                        = new GrapeCity.Documents.Excel.ViewModel.PageLayout(sheet, pageInfo, i, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, saveOptions?.BorderOptions, saveOptions?.FormFields == true);
                     // All pages share the image store and font collection, so images and fonts
                     // used on several pages are shared across the document.
                     dataConfig.Render(new PdfFormWriter(page, fonts, saveOptions, docColors, book.FormatCulture.cg));
@@ -2041,7 +2041,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // Add content for the page
             PrintSheetPage sheet = printManager.GetWorksheetContext(pageInfo.PageContent.Range.Worksheet);
-            var dataConfig = new PageLayout(sheet, pageInfo, pageIndex, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, null, false);
+            var dataConfig = new GrapeCity.Documents.Excel.ViewModel.PageLayout(sheet, pageInfo, pageIndex, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, null, false);
             dataConfig.Render(new PdfFormWriter(page, fonts, pdfOptions, docColors, sheet.Context.Workbook.FormatCulture.cg));
 
             // Draw watermark
@@ -2122,8 +2122,8 @@ namespace GrapeCity.Documents.Excel.PDF
             doc.DocumentInfo.Subject = book.BuiltInDocumentProperties.Subject;
             doc.DocumentInfo.Keywords = book.BuiltInDocumentProperties.Keywords;
             doc.DocumentInfo.Creator = book.BuiltInDocumentProperties.NameOfApplication;
-            doc.DocumentInfo.CreationDate = book.BuiltInDocumentProperties.CreatedDate;
-            doc.DocumentInfo.ModifyDate = book.BuiltInDocumentProperties.LastSavedTime;
+            doc.DocumentInfo.CreationDate = (GrapeCity.Documents.Pdf.Spec.PdfDateTime)book.BuiltInDocumentProperties.CreatedDate;
+            doc.DocumentInfo.ModifyDate = (GrapeCity.Documents.Pdf.Spec.PdfDateTime)book.BuiltInDocumentProperties.LastSavedTime;
             // Producer is read before Metadata is set to null, because it is no longer available
             // after that.
             if (doc.Metadata != null && !String.IsNullOrEmpty(doc.Metadata.Producer))
@@ -2172,9 +2172,9 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // CreationDate and ModifyDate are copied even when unset, and replace the workbook
             // dates applied earlier.
-            doc.DocumentInfo.CreationDate = docProps.CreationDate;
+            doc.DocumentInfo.CreationDate = (GrapeCity.Documents.Pdf.Spec.PdfDateTime)docProps.CreationDate;
 
-            doc.DocumentInfo.ModifyDate = docProps.ModifyDate;
+            doc.DocumentInfo.ModifyDate = (GrapeCity.Documents.Pdf.Spec.PdfDateTime)docProps.ModifyDate;
 
             if (docProps.Producer != null)
             {
@@ -2385,7 +2385,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // No border options are passed and form fields are off, so pages drawn here carry no
             // form fields.
-            var dataConfig = new PageLayout(sheet, pageInfo, pageInfo.PageNumber, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, null, false);
+            var dataConfig = new GrapeCity.Documents.Excel.ViewModel.PageLayout(sheet, pageInfo, pageInfo.PageNumber, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, null, false);
             GrapeCity.Documents.Excel.ViewModel.DrawingElement element = dataConfig.CreateElement();
 
             /* NOTE: ドキュメントプロパティ設定 PDF保存時に適応させる */

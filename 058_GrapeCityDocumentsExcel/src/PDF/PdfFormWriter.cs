@@ -25,6 +25,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
 using PictureShape = GrapeCity.Documents.Excel.ViewModel.PictureShape; // ambiguity: the form-field button model, as the widget code reads it
+using GroupShape = GrapeCity.Documents.Excel.ViewModel.GroupShape; // the text shape the renderer base draws
 
 internal class PdfFormWriter : ViewModelRendererBase
 {
@@ -51,6 +52,8 @@ internal class PdfFormWriter : ViewModelRendererBase
       this.ImageList = cache.Images;
     }
   }
+
+  protected override RectangleF? CanvasBounds => new RectangleF(PointF.Empty, this.pdfPage.Size);
 
   protected override void DrawTextElement(TextElement cmd)
   {

@@ -16,7 +16,7 @@ using Pen = GrapeCity.Documents.Drawing.Pen;
 using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
 using IPath = GrapeCity.Documents.Drawing.IPath;
 using FontStyle = GrapeCity.DataVisualization.Chart.FontStyle;
-using PatternType = GrapeCity.Documents.Excel.Drawing.PatternType;
+using PatternType = GrapeCity.Documents.Excel.PatternType;
 using Math = System.Math; // ambiguity: the numeric functions (DataVisualization.TypeScript holds another Math)
 
 namespace GrapeCity.Documents.Excel.PDF
@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Excel.PDF
     /// colours are parsed into fields before each drawing call, so one call's colour state is
     /// overwritten by the next.
     /// </summary>
-    class PdfRenderEngine : BaseRenderEngine, IRenderEngineApi, IStyle
+    class PdfRenderEngine : BaseRenderEngine, IRenderEngineApi, GrapeCity.DataVisualization.Chart.IStyle
     {
         private readonly GcGraphics _graphics;
         private readonly IFontCollection _fonts;
@@ -457,7 +457,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 new FontFeature(FeatureTag.liga, false)
             };
 
-            bool italic = this.fontStyle != null && this.fontStyle == FontStyle.italic;
+            bool italic = this.fontStyle != null && this.fontStyle == FontStyle.Italic;
             // Bold is chosen only when the weight is exactly "Bold". Numeric or lowercase weights
             // are drawn as regular.
             bool isBold = this.fontWeight != null && "Bold".Equals(this.fontWeight);
@@ -842,7 +842,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 new FontFeature(FeatureTag.liga, false)
             };
 
-            bool italic = this.fontStyle != null && this.fontStyle == FontStyle.italic;
+            bool italic = this.fontStyle != null && this.fontStyle == FontStyle.Italic;
             bool isBold = this.fontWeight != null && "Bold".Equals(this.fontWeight);
             format.Font = ViewModelRendererBase.FindFontOrFallback(_fonts,
                 this.fontFamily.split(",")[0],

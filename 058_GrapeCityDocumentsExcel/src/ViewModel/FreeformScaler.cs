@@ -104,14 +104,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     // Path coordinates are in EMU while dx and dy are in points, so each offset is
                     // converted before it is added; handles are moved in points.
-                    if (command.Kind == PathCommandKind.MoveTo || command.Kind == PathCommandKind.LnTo)
+                    if (command.Kind == PathCommand2.MoveTo || command.Kind == PathCommand2.LnTo)
                     {
                         ((PathPointCommand)command).X = ((PathPointCommand)command).X + FormulaUtil.PointsToEmu(dx);
                         ((PathPointCommand)command).Y = ((PathPointCommand)command).Y + FormulaUtil.PointsToEmu(dy);
                     }
                     // Bezier commands hold a list of control points, and every one of them is
                     // moved.
-                    if (command.Kind == PathCommandKind.CubicBezTo || command.Kind == PathCommandKind.QuadBezTo)
+                    if (command.Kind == PathCommand2.CubicBezTo || command.Kind == PathCommand2.QuadBezTo)
                     {
                         for (int index = 0; index < ((PathCurveCommand)command).Points.Count; index++)
                         {
@@ -137,12 +137,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 foreach (PathCommand command in path.Commands)
                 {
-                    if (command.Kind == PathCommandKind.MoveTo || command.Kind == PathCommandKind.LnTo)
+                    if (command.Kind == PathCommand2.MoveTo || command.Kind == PathCommand2.LnTo)
                     {
                         ((PathPointCommand)command).X = ((PathPointCommand)command).X + FormulaUtil.PointsToEmu(dx);
                         ((PathPointCommand)command).Y = ((PathPointCommand)command).Y + FormulaUtil.PointsToEmu(dy);
                     }
-                    if (command.Kind == PathCommandKind.CubicBezTo || command.Kind == PathCommandKind.QuadBezTo)
+                    if (command.Kind == PathCommand2.CubicBezTo || command.Kind == PathCommand2.QuadBezTo)
                     {
                         for (int index = 0; index < ((PathCurveCommand)command).Points.Count; index++)
                         {
@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 foreach (PathCommand command in path.Commands)
                 {
-                    if (command.Kind == PathCommandKind.MoveTo || command.Kind == PathCommandKind.LnTo)
+                    if (command.Kind == PathCommand2.MoveTo || command.Kind == PathCommand2.LnTo)
                     {
                         ((PathPointCommand)command).X = ((PathPointCommand)command).X * scaleX;
                         ((PathPointCommand)command).Y = ((PathPointCommand)command).Y * scaleY;
@@ -182,14 +182,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     // An arc radius scales by the factor along its own direction: RadiusX along
                     // the end angle and RadiusY a quarter turn (pi/2) from it. With no rotation
                     // and scaleX 2, scaleY 1, that gives 2x and 1x.
-                    if (command.Kind == PathCommandKind.ArcTo)
+                    if (command.Kind == PathCommand2.ArcTo)
                     {
                         PathArcCommand arc = (PathArcCommand)command;
                         double angle = FormulaUtil.DegreesToRadians(arc.EndAngle);
                         arc.RadiusX = ScaleAlongAngle(angle, arc.RadiusX, scaleX, scaleY);
                         arc.RadiusY = ScaleAlongAngle(angle + 1.5707963267948966d, arc.RadiusY, scaleX, scaleY);
                     }
-                    if (command.Kind == PathCommandKind.CubicBezTo || command.Kind == PathCommandKind.QuadBezTo)
+                    if (command.Kind == PathCommand2.CubicBezTo || command.Kind == PathCommand2.QuadBezTo)
                     {
                         for (int index = 0; index < ((PathCurveCommand)command).Points.Count; index++)
                         {

@@ -194,7 +194,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             commands.Add(new PathCloseCommand
             {
-                Kind = PathCommandKind.Close
+                Kind = PathCommand2.Close
             });
         }
 
@@ -204,7 +204,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 X = FormulaUtil.PointsToEmu(x),
                 Y = FormulaUtil.PointsToEmu(y),
-                Kind = PathCommandKind.MoveTo
+                Kind = PathCommand2.MoveTo
             });
         }
 
@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 X = FormulaUtil.PointsToEmu(x),
                 Y = FormulaUtil.PointsToEmu(y),
-                Kind = PathCommandKind.LnTo
+                Kind = PathCommand2.LnTo
             });
         }
 
@@ -222,7 +222,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             PathArcCommand item = new PathArcCommand
             {
-                Kind = PathCommandKind.ArcTo,
+                Kind = PathCommand2.ArcTo,
                 StartAngle = FormulaUtil.DegreesToOoxml(startAngle),
                 SwingAngle = 5400000.0,
                 RadiusX = FormulaUtil.PointsToEmu(radiusX),

@@ -107,15 +107,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
             pageInfo.PageContent.ZoomFactor = scale;
         }
 
-        public void Render(Canvas2 canvas)
+        public void Render(GrapeCity.Documents.Excel.PDF.ViewModelRendererBase canvas)
         {
 
-            canvas.Clear(Color2.White);
+            canvas.BeginRender(Color2.White);
             var element = CreateElement();
             if (element != null)
             {
                 element.Prepare();
-                canvas.Draw(element);
+                canvas.DrawElement(element);
             }
         }
     }

@@ -5,7 +5,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 	/// </summary>
 	internal abstract class PathCommand
 	{
-		public PathCommandKind Kind;
+		public PathCommand2 Kind;
 
 		public abstract PathCommand Clone();
 	}

@@ -268,13 +268,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 X = FormulaUtil.PointsToEmu(0),
                 Y = FormulaUtil.PointsToEmu(radius),
-                Kind = PathCommandKind.MoveTo,
+                Kind = PathCommand2.MoveTo,
             });
 
             // 2 TOP-LEFT arc
             PathArcCommand topLeft = new PathArcCommand
             {
-                Kind = PathCommandKind.ArcTo,
+                Kind = PathCommand2.ArcTo,
                 StartAngle = FormulaUtil.DegreesToOoxml(180),
                 SwingAngle = EmuAngleFactor,
                 RadiusX = FormulaUtil.PointsToEmu(radius),
@@ -287,13 +287,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 X = FormulaUtil.PointsToEmu(bounds.Width - radius),
                 Y = FormulaUtil.PointsToEmu(0),
-                Kind = PathCommandKind.LnTo,
+                Kind = PathCommand2.LnTo,
             });
 
             // 4 TOP-RIGHT arc
             PathArcCommand topRight = new PathArcCommand
             {
-                Kind = PathCommandKind.ArcTo,
+                Kind = PathCommand2.ArcTo,
                 StartAngle = FormulaUtil.DegreesToOoxml(270),
                 SwingAngle = EmuAngleFactor,
                 RadiusX = FormulaUtil.PointsToEmu(radius),
@@ -306,13 +306,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 X = FormulaUtil.PointsToEmu(bounds.Width),
                 Y = FormulaUtil.PointsToEmu(bounds.Height - radius),
-                Kind = PathCommandKind.LnTo,
+                Kind = PathCommand2.LnTo,
             });
 
             // 6 BOTTOM-RIGHT arc
             PathArcCommand bottomRight = new PathArcCommand
             {
-                Kind = PathCommandKind.ArcTo,
+                Kind = PathCommand2.ArcTo,
                 StartAngle = FormulaUtil.DegreesToOoxml(0),
                 SwingAngle = EmuAngleFactor,
                 RadiusX = FormulaUtil.PointsToEmu(radius),
@@ -325,13 +325,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 X = FormulaUtil.PointsToEmu(radius),
                 Y = FormulaUtil.PointsToEmu(bounds.Height),
-                Kind = PathCommandKind.LnTo,
+                Kind = PathCommand2.LnTo,
             });
 
             // 8 BOTTOM-LEFT arc
             PathArcCommand bottomLeft = new PathArcCommand
             {
-                Kind = PathCommandKind.ArcTo,
+                Kind = PathCommand2.ArcTo,
                 StartAngle = FormulaUtil.DegreesToOoxml(90),
                 SwingAngle = EmuAngleFactor,
                 RadiusX = FormulaUtil.PointsToEmu(radius),
@@ -342,7 +342,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // 9 Close the block
             commands.Add(new PathCloseCommand
             {
-                Kind = PathCommandKind.Close
+                Kind = PathCommand2.Close
             });
 
             clip.Add(path);

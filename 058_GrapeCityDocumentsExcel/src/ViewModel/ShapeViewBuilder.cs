@@ -614,13 +614,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			{
 				foreach (PathCommand command in path.Commands)
 				{
-					if (command.Kind == PathCommandKind.MoveTo || command.Kind == PathCommandKind.LnTo)
+					if (command.Kind == PathCommand2.MoveTo || command.Kind == PathCommand2.LnTo)
 					{
 						PathPointCommand point = (PathPointCommand)command;
 						point.X = point.X - FormulaUtil.PointsToEmu(offsetX);
 						point.Y = point.Y - FormulaUtil.PointsToEmu(offsetY);
 					}
-					if (command.Kind == PathCommandKind.CubicBezTo || command.Kind == PathCommandKind.QuadBezTo)
+					if (command.Kind == PathCommand2.CubicBezTo || command.Kind == PathCommand2.QuadBezTo)
 					{
 						PathCurveCommand curve = (PathCurveCommand)command;
 						for (int i = 0; i < curve.Points.Count; i++)

@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     internal class PathSettings
     {
         public double Angle;
-        public CellFormat Style;
+        public CellFormat3 Style;
         public bool IsFlipped;
     }
 
@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     internal class TextRun
     {
         private readonly PathSettings settings;
-        private CellSource font;
+        private FontStyle2 font;
         public float Width;
         public float Height;
         public float Scale = 1f;
@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             this.settings = settings;
         }
 
-        public CellSource Font
+        public FontStyle2 Font
         {
             get
             {
@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
         }
 
-        public CellAlignmentInfo Paint { get; set; }
+        public CellAlignment2 Paint { get; set; }
     }
 
     internal class TextSpan
@@ -196,14 +196,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
     internal class CharacterFormat
     {
         private readonly TextRun run;
-        private CellSource charFormat;
+        private FontStyle2 charFormat;
 
         public CharacterFormat(TextRun run)
         {
             this.run = run;
         }
 
-        public CellSource CharFormat
+        public FontStyle2 CharFormat
         {
             get
             {
@@ -222,9 +222,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 {
                     // If either bold or italic is set, both are set before the merge with the
                     // run's font.
-                    if ((charFormat.Flags & StyleFlags.Bold) == StyleFlags.Bold || (charFormat.Flags & StyleFlags.Italic) == StyleFlags.Italic)
+                    if ((charFormat.Flags & FontParts.Bold) == FontParts.Bold || (charFormat.Flags & FontParts.Italic) == FontParts.Italic)
                     {
-                        charFormat.Flags |= StyleFlags.Bold | StyleFlags.Italic;
+                        charFormat.Flags |= FontParts.Bold | FontParts.Italic;
                     }
                     charFormat.Merge(run.Font, false);
                 }
