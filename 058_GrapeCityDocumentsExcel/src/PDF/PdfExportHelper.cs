@@ -220,22 +220,22 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (license.StatusCode == 0)
                 {
-                    message = ask.a(ResourceStrings.PdfWatermarkNoLicense2);
+                    message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkNoLicense2);
                 }
                 else if (license.StatusCode < 0)
                 {
                     if (license.IsEvaluationOver)
                     {
-                        message = ask.a(ResourceStrings.PdfWatermarkEvaluationLicenseExpired2);
+                        message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkEvaluationLicenseExpired2);
                     }
                     else
                     {
-                        message = ask.a(ResourceStrings.PdfWatermarkEvaluationLicense2);
+                        message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkEvaluationLicense2);
                     }
                 }
                 else
                 {
-                    message = ask.a(ResourceStrings.PdfWatermarkProductLicenseExpired2);
+                    message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkProductLicenseExpired2);
                 }
             }
 
@@ -254,22 +254,22 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (license.StatusCode == 0)
                 {
-                    message = ask.a(ResourceStrings.ImageWatermarkNoLicense2);
+                    message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkNoLicense2);
                 }
                 else if (license.StatusCode < 0)
                 {
                     if (license.IsEvaluationOver)
                     {
-                        message = ask.a(ResourceStrings.ImageWatermarkEvaluationLicenseExpired2);
+                        message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkEvaluationLicenseExpired2);
                     }
                     else
                     {
-                        message = ask.a(ResourceStrings.ImageWatermarkEvaluationLicense2);
+                        message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkEvaluationLicense2);
                     }
                 }
                 else
                 {
-                    message = ask.a(ResourceStrings.ImageWatermarkProductLicenseExpired2);
+                    message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkProductLicenseExpired2);
                 }
             }
 
@@ -590,7 +590,7 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 Color2 gridColor = Color2.b(printSheet.Sheet.SheetView.GridlineColor.ToArgb());
                 GrapeCity.Documents.Excel.ViewModel.StrokeShape background = new GrapeCity.Documents.Excel.ViewModel.StrokeShape(new DoubleRect(0, 0, documentRenderer.Width, documentRenderer.Height), gridColor, 1.0);
-                pages = new GrapeCity.Documents.Excel.ViewModel.DrawingContainer { f = { pages, background } };
+                pages = new GrapeCity.Documents.Excel.ViewModel.DrawingContainer { Elements = { pages, background } };
             }
 
             // The licence is checked only when showWatermark is true. Otherwise no watermark text
@@ -1180,7 +1180,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
                 // A border is drawn only for an explicit line color. Automatic lines are left to
                 // the chart view itself.
-                if (chartLine.Color != null && chartLine.Color.ColorType != GrapeCity.Documents.Excel.Drawing.ColorType.Automatic)
+                if (chartLine.Color != null && chartLine.Color.ColorType != GrapeCity.Documents.Excel.Drawing.SolidColorType.Automatic)
                 {
                     GrapeCity.Documents.Excel.ViewModel.StrokeShape chartBorder = new GrapeCity.Documents.Excel.ViewModel.StrokeShape(baseRectangle, (Color2)chartLine.Color.RGB, chartLine.Weight);
                     chartBorder.CapStyle = chartLine.CapStyle;
@@ -1357,7 +1357,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 case GrapeCity.Documents.Excel.Drawing.FillType.Solid:
                     // A solid border is skipped when its color is automatic or when the picture is
                     // SVG.
-                    if (picture.Line.Color.ColorType != GrapeCity.Documents.Excel.Drawing.ColorType.Automatic && pictureFormat.PictureType != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
+                    if (picture.Line.Color.ColorType != GrapeCity.Documents.Excel.Drawing.SolidColorType.Automatic && pictureFormat.PictureType != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
                     {
                         // Rounded pictures get a freeform border built from cloned clip paths.
                         // Square ones get a plain stroked rectangle.

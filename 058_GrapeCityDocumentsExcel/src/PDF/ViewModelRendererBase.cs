@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel.PDF
     /// derive from it and replace the steps they draw otherwise. Written from its subclasses and
     /// from PdfExportHelper's calls.
     /// </summary>
-    internal abstract class ViewModelRendererBase
+    internal abstract class ViewModelRendererBase : IValueFactory
     {
         protected ViewModelRendererBase(GcGraphics graphics, IFontCollection fontCollection, IShrinkToFitSettings shrinkToFitSettings = null, bool supportComment = false)
         {
@@ -281,6 +281,54 @@ namespace GrapeCity.Documents.Excel.PDF
                 Graphics.FillRectangle(bounds, cmd.BackColor);
             if (cmd.BorderWidth > 0 && cmd.BorderColor.A != 0)
                 Graphics.DrawRectangle(bounds, cmd.BorderColor, (float)cmd.BorderWidth);
+        }
+
+        /// <summary>
+        /// The measure of a font's widest digit (the spreadsheet's column width unit) and of its
+        /// line height, in points.
+        /// </summary>
+        public DoubleSize CreateNumberValue(string fontName, double fontSize, bool bold, bool italic)
+        {
+            var style = new FontStyle2 { Name = fontName, Bold = bold, Italic = italic };
+            TextFormat format = CreateTextFormat(style, 1d);
+            format.FontSize = (float)fontSize;
+            double width = 0d, height = 0d;
+            for (char digit = '0'; digit <= '9'; digit++)
+            {
+                TextLayout layout = Graphics.CreateTextLayout();
+                if (FontCollection is FontCollection fonts)
+                    layout.FontCollection = fonts;
+                layout.Append(digit.ToString(), format);
+                layout.PerformLayout(true);
+                width = Math.Max(width, layout.ContentWidth);
+                height = Math.Max(height, layout.ContentHeight);
+            }
+            return new DoubleSize(width, height);
+        }
+
+        /// <summary>
+        /// The size of a text in a cell font, wrapped at the width when one is given (0: one
+        /// line per paragraph). Rich text runs are measured in the cell font.
+        /// </summary>
+        public DoubleSize CreateTypedValue(string text, FontStyle2 font, object runs = null, bool wrap = false, double width = 0d)
+        {
+            if (string.IsNullOrEmpty(text))
+                return new DoubleSize(0d, 0d);
+            TextLayout layout = Graphics.CreateTextLayout();
+            if (FontCollection is FontCollection fonts)
+                layout.FontCollection = fonts;
+            if (width > 0d)
+            {
+                layout.MaxWidth = (float)width;
+                layout.WrapMode = WrapMode.WordWrap;
+            }
+            else
+            {
+                layout.WrapMode = WrapMode.NoWrap;
+            }
+            layout.Append(text, CreateTextFormat(font, 1d));
+            layout.PerformLayout(true);
+            return new DoubleSize(layout.ContentWidth, layout.ContentHeight);
         }
 
         /// <summary>A shape's outline paths, then the text it holds.</summary>

@@ -15,15 +15,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
     {
 #region Color
 
-        public IDvOption DvOption { get; }
-
-        public ChartObject Chart { get; }
-
-        public List<ITextStyleOption> TextStyles { get; }
-
-        public List<IRuleActionPropertyOption> RuleActionOptions { get; }
-
-        public List<IOption> AllOptions { get; }
+        // DvOption, Chart, TextStyles, RuleActionOptions and AllOptions: ChartOptionsBuilder.cs holds
+        // them over the fields its constructor fills (the same five properties stood here too).
 
 
 
