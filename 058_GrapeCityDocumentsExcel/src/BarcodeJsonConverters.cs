@@ -147,6 +147,10 @@ namespace GrapeCity.Documents.Excel
         public string BackColor { get; set; }
         public string FontName { get; set; }
         public int FontSize { get; set; }
+        // The three the barcode readers and renderer read beside family, style and size.
+        public string FontWeight { get; set; }
+        public string TextDecoration { get; set; }
+        public string TextAlign { get; set; }
     }
 
     /// <summary>

@@ -962,9 +962,9 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     // Holders missing the nested format objects are skipped rather
                                     // than given new ones.
-                                    if (((holder != null) && (holder.Format != null)) && (holder.Format.a != null))
+                                    if (((holder != null) && (holder.Format != null)) && (holder.Format.Details != null))
                                     {
-                                        holder.Format.a.an = item;
+                                        holder.Format.Details.Image = item;
                                     }
                                 }
                             }
@@ -1049,19 +1049,19 @@ namespace GrapeCity.Documents.Excel
                     if (current is ShapeChart)
                     {
                         ShapeChart chart = current as ShapeChart;
-                        if (((chart != null) && (chart.Effects != null)) && (chart.Effects.a != null))
+                        if (((chart != null) && (chart.Effects != null)) && (chart.Effects.Details != null))
                         {
-                            if (chart.Effects.a.ap == relationId)
+                            if (chart.Effects.Details.Text == relationId)
                             {
-                                if (chart.Effects.a.an == null)
+                                if (chart.Effects.Details.Image == null)
                                 {
-                                    chart.Effects.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
+                                    chart.Effects.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                                 }
-                                list1.Add(chart.Effects.a.an);
+                                list1.Add(chart.Effects.Details.Image);
                             }
-                            if (chart.Effects.a.ao != null)
+                            if (chart.Effects.Details.Font != null)
                             {
-                                foreach (OoModelBase model in chart.Effects.a.ao.b)
+                                foreach (OoModelBase model in chart.Effects.Details.Font.Items)
                                 {
                                     OoStyledModel styled = model as OoStyledModel;
                                     if (styled != null && styled.Description == relationId)

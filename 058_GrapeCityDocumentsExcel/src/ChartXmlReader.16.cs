@@ -22,22 +22,22 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Name comparison uses string ==, so it is ordinal and case-sensitive. A null
                     // groupName matches only elements whose name is also null.
-                    if (shape.Chart.Effects != null && shape.Chart.Effects.a != null && shape.Chart.Effects.a.ap == groupName)
+                    if (shape.Chart.Effects != null && shape.Chart.Effects.Details != null && shape.Chart.Effects.Details.Text == groupName)
                     {
                         // The entry is created before it is added, so the returned list never
                         // holds null and later edits reach the shape model.
-                        if (shape.Chart.Effects.a.an == null)
+                        if (shape.Chart.Effects.Details.Image == null)
                         {
-                            shape.Chart.Effects.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
+                            shape.Chart.Effects.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
-                        imageList.Add(shape.Chart.Effects.a.an);
+                        imageList.Add(shape.Chart.Effects.Details.Image);
                     }
-                    if (shape.Chart.Effects != null && shape.Chart.Effects.a != null && shape.Chart.Effects.a.ao != null)
+                    if (shape.Chart.Effects != null && shape.Chart.Effects.Details != null && shape.Chart.Effects.Details.Font != null)
                     {
                         OoStyledModel styledChild = null;
                         // Only the first child with a matching Description is taken; break skips
                         // any later duplicates in the same container.
-                        foreach (OoModelBase childElement in shape.Chart.Effects.a.ao.b)
+                        foreach (OoModelBase childElement in shape.Chart.Effects.Details.Font.Items)
                         {
                             styledChild = childElement as OoStyledModel;
                             if (styledChild != null && styledChild.Description == groupName)
@@ -53,29 +53,29 @@ namespace GrapeCity.Documents.Excel
                     }
                     // LayoutInfo itself is not null-checked on the chart branch, unlike Effects; a
                     // chart shape must carry LayoutInfo here.
-                    if (shape.Chart.LayoutInfo.Format != null && shape.Chart.LayoutInfo.Format.a != null && shape.Chart.LayoutInfo.Format.a.ap == groupName)
+                    if (shape.Chart.LayoutInfo.Format != null && shape.Chart.LayoutInfo.Format.Details != null && shape.Chart.LayoutInfo.Format.Details.Text == groupName)
                     {
-                        if (shape.Chart.LayoutInfo.Format.a.an == null)
+                        if (shape.Chart.LayoutInfo.Format.Details.Image == null)
                         {
-                            shape.Chart.LayoutInfo.Format.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
+                            shape.Chart.LayoutInfo.Format.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
-                        imageList.Add(shape.Chart.LayoutInfo.Format.a.an);
+                        imageList.Add(shape.Chart.LayoutInfo.Format.Details.Image);
                     }
                 }
-                else if (shape.Definition != null && shape.Definition.LayoutInfo != null && shape.Definition.LayoutInfo.Format != null && shape.Definition.LayoutInfo.Format.a != null)
+                else if (shape.Definition != null && shape.Definition.LayoutInfo != null && shape.Definition.LayoutInfo.Format != null && shape.Definition.LayoutInfo.Format.Details != null)
                 {
-                    if (shape.Definition.LayoutInfo.Format.a.ap == groupName)
+                    if (shape.Definition.LayoutInfo.Format.Details.Text == groupName)
                     {
-                        if (shape.Definition.LayoutInfo.Format.a.an == null)
+                        if (shape.Definition.LayoutInfo.Format.Details.Image == null)
                         {
-                            shape.Definition.LayoutInfo.Format.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
+                            shape.Definition.LayoutInfo.Format.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
-                        imageList.Add(shape.Definition.LayoutInfo.Format.a.an);
+                        imageList.Add(shape.Definition.LayoutInfo.Format.Details.Image);
                     }
-                    if (shape.Definition.LayoutInfo.Format.a.ao != null)
+                    if (shape.Definition.LayoutInfo.Format.Details.Font != null)
                     {
                         OoStyledModel styledChild = null;
-                        foreach (OoModelBase childElement in shape.Definition.LayoutInfo.Format.a.ao.b)
+                        foreach (OoModelBase childElement in shape.Definition.LayoutInfo.Format.Details.Font.Items)
                         {
                             styledChild = childElement as OoStyledModel;
                             if (styledChild != null && styledChild.Description == groupName)
@@ -422,7 +422,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static bool HasShapeName(ChartOptions3 options, string groupName)
         {
-            if (options != null && options.Format != null && options.Format.a != null && options.Format.a.ap == groupName)
+            if (options != null && options.Format != null && options.Format.Details != null && options.Format.Details.Text == groupName)
             {
                 return true;
             }
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static bool HasSpecName(DrawingObjectOptions options, string groupName)
         {
-            if (options != null && options.Format != null && options.Format.a != null && options.Format.a.ap == groupName)
+            if (options != null && options.Format != null && options.Format.Details != null && options.Format.Details.Text == groupName)
             {
                 return true;
             }

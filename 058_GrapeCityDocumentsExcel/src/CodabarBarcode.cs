@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.h;
+				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.FontStyle;
 			}
 		}
 
@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.i;
+				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.FontWeight;
 			}
 		}
 
@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.l;
+				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.FontSize;
 			}
 		}
 
@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.g;
+				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.FontFamily;
 			}
 		}
 
@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.j;
+				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.TextDecoration;
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.k;
+				return ((BarcodeCaptionOptions)(object)base.barcodeInfo).Sizing.TextAlign;
 			}
 		}
 

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel
 			get
 			{
 				// Checksum is dereferenced directly, so a null font object throws here.
-				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.h;
+				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.FontStyle;
 			}
 		}
 
@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.i;
+				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.FontWeight;
 			}
 		}
 
@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.l;
+				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.FontSize;
 			}
 		}
 
@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.g;
+				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.FontFamily;
 			}
 		}
 
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.j;
+				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.TextDecoration;
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.k;
+				return ((BarcodeImageOptions)(object)base.barcodeInfo).Checksum.TextAlign;
 			}
 		}
 

@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.h;
+				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.FontStyle;
 			}
 		}
 
@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.i;
+				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.FontWeight;
 			}
 		}
 
@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.l;
+				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.FontSize;
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.g;
+				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.FontFamily;
 			}
 		}
 
@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.j;
+				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.TextDecoration;
 			}
 		}
 
@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.k;
+				return ((BarcodeLayoutOptions)(object)base.barcodeInfo).Font.TextAlign;
 			}
 		}
 

@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.h;
+				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.FontStyle;
 			}
 		}
 
@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.i;
+				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.FontWeight;
 			}
 		}
 
@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.l;
+				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.FontSize;
 			}
 		}
 
@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.g;
+				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.FontFamily;
 			}
 		}
 
@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.j;
+				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.TextDecoration;
 			}
 		}
 
@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.k;
+				return ((BarcodeBorderOptions)(object)base.barcodeInfo).Sizing.TextAlign;
 			}
 		}
 

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.h;
+				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.FontStyle;
 			}
 		}
 
@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.i;
+				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.FontWeight;
 			}
 		}
 
@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.l;
+				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.FontSize;
 			}
 		}
 
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.g;
+				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.FontFamily;
 			}
 		}
 
@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.j;
+				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.TextDecoration;
 			}
 		}
 
@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.k;
+				return ((BarcodeQuietZoneOptions)(object)base.barcodeInfo).Sizing.TextAlign;
 			}
 		}
 

@@ -370,17 +370,17 @@ namespace GrapeCity.Documents.Excel
 
         private static void CollectBlipFromShape(ChartOptions3 obj, List<DrawingRelation> deps)
         {
-            if (obj != null && obj.Format != null && obj.Format.BlipFill != null && obj.Format.BlipFill.Image != null)
+            if (obj != null && obj.Format != null && obj.Format.Details != null && obj.Format.Details.Image != null)
             {
-                deps.Add(new DrawingRelation(ChartPartKind.Blip, obj.Format.BlipFill));
+                deps.Add(new DrawingRelation(ChartPartKind.Blip, obj.Format.Details));
             }
         }
 
         private static void CollectBlipFromPicture(DrawingObjectOptions obj, List<DrawingRelation> deps)
         {
-            if (obj != null && obj.Format != null && obj.Format.BlipFill != null && obj.Format.BlipFill.Image != null)
+            if (obj != null && obj.Format != null && obj.Format.Details != null && obj.Format.Details.Image != null)
             {
-                deps.Add(new DrawingRelation(ChartPartKind.Blip, obj.Format.BlipFill));
+                deps.Add(new DrawingRelation(ChartPartKind.Blip, obj.Format.Details));
             }
         }
 
@@ -521,9 +521,9 @@ namespace GrapeCity.Documents.Excel
                 if (kid is ShapeDefinition)
                 {
                     var pict = kid as ShapeDefinition;
-                    if (pict != null && pict.LayoutInfo.Format != null && pict.LayoutInfo.Format.BlipFill != null && pict.LayoutInfo.Format.BlipFill.Image != null && pict.LayoutInfo.Format.BlipFill.Image.Data != null)
+                    if (pict != null && pict.LayoutInfo.Format != null && pict.LayoutInfo.Format.Details != null && pict.LayoutInfo.Format.Details.Image != null && pict.LayoutInfo.Format.Details.Image.Data != null)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Blip, pict.LayoutInfo.Format.BlipFill));
+                        deps.Add(new DrawingRelation(ChartPartKind.Blip, pict.LayoutInfo.Format.Details));
                     }
                     if (pict != null && pict.TextBoxInfo != null && pict.TextBoxInfo.NonVisual != null && pict.TextBoxInfo.NonVisual.Hyperlink != null && pict.TextBoxInfo.NonVisual.Hyperlink.Name != string.Empty)
                     {
@@ -533,13 +533,13 @@ namespace GrapeCity.Documents.Excel
                 else if (kid is ShapeChart)
                 {
                     var shape = kid as ShapeChart;
-                    if (shape != null && shape.Effects != null && shape.Effects.BlipFill != null && shape.Effects.BlipFill.Image != null && shape.Effects.BlipFill.Image.Data != null)
+                    if (shape != null && shape.Effects != null && shape.Effects.Details != null && shape.Effects.Details.Image != null && shape.Effects.Details.Image.Data != null)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Blip, shape.Effects.BlipFill));
-                        if (shape.Effects.BlipFill.Font != null && shape.Effects.BlipFill.Font.Extensions != null)
+                        deps.Add(new DrawingRelation(ChartPartKind.Blip, shape.Effects.Details));
+                        if (shape.Effects.Details.Font != null && shape.Effects.Details.Font.Extensions != null)
                         {
                             OoStyledModel svgFill = null;
-                            foreach (OoModelBase extension in shape.Effects.BlipFill.Font.Extensions)
+                            foreach (OoModelBase extension in shape.Effects.Details.Font.Extensions)
                             {
                                 svgFill = extension as OoStyledModel;
                                 if (svgFill != null && svgFill.Style != null && svgFill.Style.Data != null)
@@ -556,9 +556,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, shape.Effect.NonVisual.Hyperlink));
                     }
-                    if (shape != null && shape.LayoutInfo != null && shape.LayoutInfo.Format != null && shape.LayoutInfo.Format.BlipFill != null && shape.LayoutInfo.Format.BlipFill.Image != null && shape.LayoutInfo.Format.BlipFill.Image.Data != null)
+                    if (shape != null && shape.LayoutInfo != null && shape.LayoutInfo.Format != null && shape.LayoutInfo.Format.Details != null && shape.LayoutInfo.Format.Details.Image != null && shape.LayoutInfo.Format.Details.Image.Data != null)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Blip, shape.LayoutInfo.Format.BlipFill));
+                        deps.Add(new DrawingRelation(ChartPartKind.Blip, shape.LayoutInfo.Format.Details));
                     }
                 }
                 else if (kid is GroupedShape)
@@ -631,29 +631,29 @@ namespace GrapeCity.Documents.Excel
                 {
                     deps.Add(new DrawingRelation(ChartPartKind.ChartEx, kid.Grouping.Choice.Frame.Content.GraphicData.ChartReference));
                 }
-                else if (kid.Chart != null && kid.Chart.Effects != null && kid.Chart.Effects.BlipFill != null && kid.Chart.Effects.BlipFill.Image != null)
+                else if (kid.Chart != null && kid.Chart.Effects != null && kid.Chart.Effects.Details != null && kid.Chart.Effects.Details.Image != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Blip, kid.Chart.Effects.BlipFill));
-                    if (kid.Chart.Effects.BlipFill.Font != null)
+                    deps.Add(new DrawingRelation(ChartPartKind.Blip, kid.Chart.Effects.Details));
+                    if (kid.Chart.Effects.Details.Font != null)
                     {
-                        foreach (OoModelBase asub in kid.Chart.Effects.BlipFill.Font.Extensions)
+                        foreach (OoModelBase asub in kid.Chart.Effects.Details.Font.Extensions)
                         {
                             OoStyledModel fill = asub as OoStyledModel;
                             if (fill != null && fill.Style != null)
                                 deps.Add(new DrawingRelation(ChartPartKind.Blip, fill));
                         }
                     }
-                    if (kid.Chart.LayoutInfo != null && kid.Chart.LayoutInfo.Format != null && kid.Chart.LayoutInfo.Format.BlipFill != null && kid.Chart.LayoutInfo.Format.BlipFill.Image != null)
+                    if (kid.Chart.LayoutInfo != null && kid.Chart.LayoutInfo.Format != null && kid.Chart.LayoutInfo.Format.Details != null && kid.Chart.LayoutInfo.Format.Details.Image != null)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Blip, kid.Chart.LayoutInfo.Format.BlipFill));
+                        deps.Add(new DrawingRelation(ChartPartKind.Blip, kid.Chart.LayoutInfo.Format.Details));
                     }
                 }
-                else if (kid.Definition != null && kid.Definition.LayoutInfo != null && kid.Definition.LayoutInfo.Format != null && kid.Definition.LayoutInfo.Format.BlipFill != null && kid.Definition.LayoutInfo.Format.BlipFill.Image != null)
+                else if (kid.Definition != null && kid.Definition.LayoutInfo != null && kid.Definition.LayoutInfo.Format != null && kid.Definition.LayoutInfo.Format.Details != null && kid.Definition.LayoutInfo.Format.Details.Image != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Blip, kid.Definition.LayoutInfo.Format.BlipFill));
-                    if (kid.Definition.LayoutInfo.Format.BlipFill.Font != null)
+                    deps.Add(new DrawingRelation(ChartPartKind.Blip, kid.Definition.LayoutInfo.Format.Details));
+                    if (kid.Definition.LayoutInfo.Format.Details.Font != null)
                     {
-                        foreach (OoModelBase asub in kid.Definition.LayoutInfo.Format.BlipFill.Font.Extensions)
+                        foreach (OoModelBase asub in kid.Definition.LayoutInfo.Format.Details.Font.Extensions)
                         {
                             OoStyledModel fill = asub as OoStyledModel;
                             if (fill != null && fill.Style != null)

@@ -659,9 +659,9 @@ namespace GrapeCity.Documents.Excel
 			// needed later when spPr is written. The scan stops at the first OoStyledModel. When
 			// the effects, their holder or the extension list is null, the flag stays false.
 			bool hasStyledExtension = false;
-			if (model.Effects != null && model.Effects.a != null && model.Effects.a.ao != null)
+			if (model.Effects != null && model.Effects.Details != null && model.Effects.Details.Font != null)
 			{
-				foreach (OoModelBase extension in model.Effects.a.ao.b)
+				foreach (OoModelBase extension in model.Effects.Details.Font.Items)
 				{
 					if (extension is OoStyledModel)
 					{

@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				// Font getters dereference Sizing without a null check, so options built without
 				// it throw here.
-				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.h;
+				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.FontStyle;
 			}
 		}
 
@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.i;
+				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.FontWeight;
 			}
 		}
 
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.l;
+				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.FontSize;
 			}
 		}
 
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.g;
+				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.FontFamily;
 			}
 		}
 
@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.j;
+				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.TextDecoration;
 			}
 		}
 
@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.k;
+				return ((BarcodeLabelOptions)(object)base.barcodeInfo).Sizing.TextAlign;
 			}
 		}
 

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				// Caption is dereferenced directly; a missing font object throws
 				// NullReferenceException.
-				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.h;
+				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.FontStyle;
 			}
 		}
 
@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.i;
+				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.FontWeight;
 			}
 		}
 
@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.l;
+				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.FontSize;
 			}
 		}
 
@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.g;
+				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.FontFamily;
 			}
 		}
 
@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.j;
+				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.TextDecoration;
 			}
 		}
 
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.k;
+				return ((BarcodeFooterOptions)(object)base.barcodeInfo).Caption.TextAlign;
 			}
 		}
 

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel
 			get
 			{
 				// No null check on Caption; the options must carry a font object.
-				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.h;
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.FontStyle;
 			}
 		}
 
@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.i;
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.FontWeight;
 			}
 		}
 
@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.l;
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.FontSize;
 			}
 		}
 
@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.g;
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.FontFamily;
 			}
 		}
 
@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.j;
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.TextDecoration;
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.k;
+				return ((BarcodeFontOptions)(object)base.barcodeInfo).Caption.TextAlign;
 			}
 		}
 

@@ -741,64 +741,64 @@ namespace GrapeCity.Documents.Excel
         {
             // Client data is written for any shape that has it, except a non-comment shape whose
             // object type is "Note". Note client data only ever appears under comment shapes.
-            if (!shape.HasClientInfo || (shape.ShapeKind != VmlDrawingKind.CommentsVmlDrawing && "Note".Equals(shape.ClientInfo.au)))
+            if (!shape.HasClientInfo || (shape.ShapeKind != VmlDrawingKind.CommentsVmlDrawing && "Note".Equals(shape.ClientInfo.Text)))
             {
                 return;
             }
             xmlWriter.WriteStartElement("x", "ClientData", null);
-            xmlWriter.WriteAttributeString("ObjectType", shape.ClientInfo.au);
+            xmlWriter.WriteAttributeString("ObjectType", shape.ClientInfo.Text);
             // Several of these flags are written as an element only when false. An empty
             // MoveWithCells or SizeWithCells element, or PrintObject/AutoLine with "False",
             // records that the default is off.
-            if (!shape.ClientInfo.be)
+            if (!shape.ClientInfo.Resizable)
             {
                 xmlWriter.WriteStartElement("x", "MoveWithCells", null);
                 xmlWriter.WriteEndElement();
             }
-            if (!shape.ClientInfo.bf)
+            if (!shape.ClientInfo.Movable)
             {
                 xmlWriter.WriteStartElement("x", "SizeWithCells", null);
                 xmlWriter.WriteEndElement();
             }
-            if (!shape.ClientInfo.bg)
+            if (!shape.ClientInfo.HasFrame)
             {
                 xmlWriter.WriteStartElement("x", "PrintObject", null);
                 // bool.ToString gives "False" here, because this branch only runs when the flag is
                 // false.
-                xmlWriter.WriteString(shape.ClientInfo.bg.ToString());
+                xmlWriter.WriteString(shape.ClientInfo.HasFrame.ToString());
                 xmlWriter.WriteEndElement();
             }
-            if (!shape.ClientInfo.bi)
+            if (!shape.ClientInfo.IsReadOnly)
             {
                 xmlWriter.WriteStartElement("x", "AutoLine", null);
-                xmlWriter.WriteString(shape.ClientInfo.bi.ToString());
+                xmlWriter.WriteString(shape.ClientInfo.IsReadOnly.ToString());
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.av != null)
+            if (shape.ClientInfo.Border != null)
             {
                 xmlWriter.WriteStartElement("x", "Anchor", null);
-                xmlWriter.WriteString(shape.ClientInfo.av.b());
+                xmlWriter.WriteString(shape.ClientInfo.Border.b());
                 xmlWriter.WriteEndElement();
             }
-            if (!string.IsNullOrEmpty(shape.ClientInfo.at))
+            if (!string.IsNullOrEmpty(shape.ClientInfo.Title))
             {
                 xmlWriter.WriteStartElement("x", "FmlaPict", null);
-                xmlWriter.WriteString(shape.ClientInfo.at);
+                xmlWriter.WriteString(shape.ClientInfo.Title);
                 xmlWriter.WriteEndElement();
             }
             // Locked and LockText are written only when unlocked, always as "False".
-            if (!shape.ClientInfo.bc)
+            if (!shape.ClientInfo.Visible)
             {
                 xmlWriter.WriteStartElement("x", "Locked", null);
                 xmlWriter.WriteString("False");
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.aw.HasValue)
+            if (shape.ClientInfo.AutoSize.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "AutoFill", null);
                 // AutoFill is tri-state: null omits the element, and true or false writes "True"
                 // or "False".
-                if (shape.ClientInfo.aw == true)
+                if (shape.ClientInfo.AutoSize == true)
                 {
                     xmlWriter.WriteString("True");
                 }
@@ -808,66 +808,66 @@ namespace GrapeCity.Documents.Excel
                 }
                 xmlWriter.WriteEndElement();
             }
-            if (!shape.ClientInfo.bd)
+            if (!shape.ClientInfo.IsEnabled)
             {
                 xmlWriter.WriteStartElement("x", "LockText", null);
                 xmlWriter.WriteString("False");
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.ax != 0)
+            if (shape.ClientInfo.HorizontalAlign != 0)
             {
                 xmlWriter.WriteStartElement("x", "TextHAlign", null);
-                xmlWriter.WriteString(shape.ClientInfo.ax.ToString());
+                xmlWriter.WriteString(shape.ClientInfo.HorizontalAlign.ToString());
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.ay != 0)
+            if (shape.ClientInfo.VerticalAlign != 0)
             {
                 xmlWriter.WriteStartElement("x", "TextVAlign", null);
-                xmlWriter.WriteString(shape.ClientInfo.ay.ToString());
+                xmlWriter.WriteString(shape.ClientInfo.VerticalAlign.ToString());
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bh != null)
+            if (shape.ClientInfo.Tag != null)
             {
                 xmlWriter.WriteStartElement("x", "FmlaMacro", null);
-                xmlWriter.WriteString(shape.ClientInfo.bh);
+                xmlWriter.WriteString(shape.ClientInfo.Tag);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bj.HasValue)
+            if (shape.ClientInfo.Width.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "DropLines", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bj.Value);
+                xmlWriter.WriteValue(shape.ClientInfo.Width.Value);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bk != null)
+            if (shape.ClientInfo.FontName != null)
             {
                 xmlWriter.WriteStartElement("x", "DropStyle", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bk);
+                xmlWriter.WriteValue(shape.ClientInfo.FontName);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bl != null)
+            if (shape.ClientInfo.FontColor != null)
             {
                 xmlWriter.WriteStartElement("x", "LCT", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bl);
+                xmlWriter.WriteValue(shape.ClientInfo.FontColor);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bw != null)
+            if (shape.ClientInfo.Format != null)
             {
                 xmlWriter.WriteStartElement("x", "FmlaLink", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bw);
+                xmlWriter.WriteValue(shape.ClientInfo.Format);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bx != null)
+            if (shape.ClientInfo.Suffix != null)
             {
                 xmlWriter.WriteStartElement("x", "FmlaRange", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bx);
+                xmlWriter.WriteValue(shape.ClientInfo.Suffix);
                 xmlWriter.WriteEndElement();
             }
             // A selection mode of zero omits SelType. Any value other than the three listed writes
             // an empty SelType element.
-            if (shape.ClientInfo.bm != 0)
+            if (shape.ClientInfo.Font != 0)
             {
                 xmlWriter.WriteStartElement("x", "SelType", null);
-                switch (shape.ClientInfo.bm)
+                switch (shape.ClientInfo.Font)
                 {
                     case ListSelectionMode.Single:
                         xmlWriter.WriteValue("Single");
@@ -883,149 +883,149 @@ namespace GrapeCity.Documents.Excel
             }
             // NoThreeD2 is written when its flag is false, while NoThreeD is written when its flag
             // is true.
-            if (!shape.ClientInfo.bn)
+            if (!shape.ClientInfo.ShowBorder)
             {
                 xmlWriter.WriteStartElement("x", "NoThreeD2", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bo)
+            if (shape.ClientInfo.Wrap)
             {
                 xmlWriter.WriteStartElement("x", "NoThreeD", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bz)
+            if (shape.ClientInfo.Italic)
             {
                 xmlWriter.WriteStartElement("x", "FirstButton", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.ca)
+            if (shape.ClientInfo.Underline)
             {
                 xmlWriter.WriteStartElement("x", "Horiz", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bp.HasValue)
+            if (shape.ClientInfo.Row.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "Sel", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bp.Value);
+                xmlWriter.WriteValue(shape.ClientInfo.Row.Value);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bq.HasValue)
+            if (shape.ClientInfo.Column.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "Dx", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bq.Value);
+                xmlWriter.WriteValue(shape.ClientInfo.Column.Value);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.br.HasValue)
+            if (shape.ClientInfo.RowSpan.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "Page", null);
-                xmlWriter.WriteValue(shape.ClientInfo.br.Value);
+                xmlWriter.WriteValue(shape.ClientInfo.RowSpan.Value);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bs.HasValue)
+            if (shape.ClientInfo.ColumnSpan.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "Inc", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bs.Value);
+                xmlWriter.WriteValue(shape.ClientInfo.ColumnSpan.Value);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bt.HasValue)
+            if (shape.ClientInfo.MarginLeft.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "Val", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bt.Value);
+                xmlWriter.WriteValue(shape.ClientInfo.MarginLeft.Value);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bu.HasValue)
+            if (shape.ClientInfo.MarginTop.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "Min", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bu.Value);
+                xmlWriter.WriteValue(shape.ClientInfo.MarginTop.Value);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bv.HasValue)
+            if (shape.ClientInfo.MarginRight.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "Max", null);
-                xmlWriter.WriteValue(shape.ClientInfo.bv.Value);
+                xmlWriter.WriteValue(shape.ClientInfo.MarginRight.Value);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.by != 0)
+            if (shape.ClientInfo.Opacity != 0)
             {
                 xmlWriter.WriteStartElement("x", "Checked", null);
-                xmlWriter.WriteValue(shape.ClientInfo.by);
+                xmlWriter.WriteValue(shape.ClientInfo.Opacity);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.cb != null)
+            if (shape.ClientInfo.Hint != null)
             {
                 xmlWriter.WriteStartElement("x", "CF", null);
-                xmlWriter.WriteValue(shape.ClientInfo.cb);
+                xmlWriter.WriteValue(shape.ClientInfo.Hint);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.cc)
+            if (shape.ClientInfo.Rotated)
             {
                 xmlWriter.WriteStartElement("x", "AutoPict", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.cd)
+            if (shape.ClientInfo.Selected)
             {
                 xmlWriter.WriteStartElement("x", "DDE", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.ce)
+            if (shape.ClientInfo.Focused)
             {
                 xmlWriter.WriteStartElement("x", "Camera", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.az.HasValue)
+            if (shape.ClientInfo.Left.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "Row", null);
                 // Row and Column use invariant formatting, so the cell position does not change
                 // with the current culture.
-                xmlWriter.WriteString(shape.ClientInfo.az.Value.ToString(InvariantFormats.e));
+                xmlWriter.WriteString(shape.ClientInfo.Left.Value.ToString(InvariantFormats.e));
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.ba.HasValue)
+            if (shape.ClientInfo.Top.HasValue)
             {
                 xmlWriter.WriteStartElement("x", "Column", null);
-                xmlWriter.WriteString(shape.ClientInfo.ba.Value.ToString(InvariantFormats.e));
+                xmlWriter.WriteString(shape.ClientInfo.Top.Value.ToString(InvariantFormats.e));
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.bb)
+            if (shape.ClientInfo.Bold)
             {
                 xmlWriter.WriteStartElement("x", "Visible", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.cf)
+            if (shape.ClientInfo.Active)
             {
                 xmlWriter.WriteStartElement("x", "Disabled", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.ch)
+            if (shape.ClientInfo.ShowHeader)
             {
                 xmlWriter.WriteStartElement("x", "Cancel", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.ci)
+            if (shape.ClientInfo.ShowFooter)
             {
                 xmlWriter.WriteStartElement("x", "Default", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.cj)
+            if (shape.ClientInfo.Snap)
             {
                 xmlWriter.WriteStartElement("x", "Dismiss", null);
                 xmlWriter.WriteEndElement();
             }
-            if (shape.ClientInfo.ck)
+            if (shape.ClientInfo.Grouped)
             {
                 xmlWriter.WriteStartElement("x", "Help", null);
                 xmlWriter.WriteEndElement();
             }
             // Selected indices are joined with commas, for example {0, 3} gives "0,3"; an empty
             // list omits MultiSel.
-            if (shape.ClientInfo.cl.Count > 0)
+            if (shape.ClientInfo.Indexes.Count > 0)
             {
                 xmlWriter.WriteStartElement("x", "MultiSel", null);
-                xmlWriter.WriteValue(string.Join(",", shape.ClientInfo.cl));
+                xmlWriter.WriteValue(string.Join(",", shape.ClientInfo.Indexes));
                 xmlWriter.WriteEndElement();
             }
             // One ListItem element is written per entry, in list order. An empty list writes none.
-            foreach (string item in shape.ClientInfo.cg)
+            foreach (string item in shape.ClientInfo.Lines)
             {
                 xmlWriter.WriteStartElement("x", "ListItem", null);
                 xmlWriter.WriteValue(item);

@@ -2612,9 +2612,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 return;
             }
 
-            if (value.NumberValue.HasValue)
+            if (value.LongValue.HasValue)
             {
-                writer.WriteValue(value.NumberValue);
+                writer.WriteValue(value.LongValue);
                 return;
             }
 

@@ -507,10 +507,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
             switch (a.TokenType)
             {
                 case JsonToken.String:
-                result.d = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
+                result.TextValue = GrapeCity.Documents.Excel.AutoIo.ValueConverter<string, string, GrapeCity.Documents.Excel.AutoIo.XmlEntityEscaper>.Instance.ConvertTo(System.Convert.ToString(a.Value));
                 break;
                 case JsonToken.Integer:
-                result.c = new long?(System.Convert.ToInt64(a.Value));
+                result.LongValue = new long?(System.Convert.ToInt64(a.Value));
                 break;
                 case JsonToken.StartObject:
                 // Consumes the whole object, including nested content, into a JToken. The reader

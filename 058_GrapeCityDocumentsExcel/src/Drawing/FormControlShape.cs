@@ -76,13 +76,13 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     public override bool IsLocked2
     {
-      get { return binding.VmlShape.at.HasFrame; }
+      get { return binding.VmlShape.ClientInfo.HasFrame; }
       set
       {
         // The client anchor flag and the frame flag are kept in step. True is stored as 1 and
         // false as 0.
         binding.ClientAnchor.i.m = value ? 1 : 0;
-        binding.VmlShape.at.HasFrame = value;
+        binding.VmlShape.ClientInfo.HasFrame = value;
       }
     }
 
@@ -164,7 +164,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       if (IsPlaceholder)
       {
         if (sp != null)
-          sp.IsVisible = !(binding.VmlShape?.ao?.Visible ?? false);
+          sp.IsVisible = !(binding.VmlShape?.Style?.Visible ?? false);
 
         WriteControlData();
       }
@@ -264,7 +264,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         WriteTwoCellAnchor(anchor);
       }
-      ShapeStyle style = binding.VmlShape.ao;
+      ShapeStyle style = binding.VmlShape.Style;
       // The style mirrors the computed pixel bounds, so this must run after any change to position
       // or size.
       var left = new CssLength { Value = LeftInPixel, Unit = "px" };
@@ -280,7 +280,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     void ApplyPlacement()
     {
       var anchor = binding.ClientAnchor.i.u;
-      var nvsp = binding.VmlShape.at;
+      var nvsp = binding.VmlShape.ClientInfo;
       var a = binding.ModelShape as OOModels.TwoCellAnchor;
       // Placement is mirrored in three places: the drawing anchor type, the frame's movable and
       // resizable flags, and the client anchor's move and size values. All three must be written

@@ -728,7 +728,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     var cfn = new CellRange4(ch.Row, ch.Column, 1, 1).ToString();
                     // Only VML shapes whose client info is "Note" and that have a matching comment
                     // at that cell become comment shapes.
-                    if (NewComDic.ContainsKey(cfn) && ch.ClientInfo?.au == "Note")
+                    if (NewComDic.ContainsKey(cfn) && ch.ClientInfo?.Text == "Note")
                     {
                         var note = NewComDic[cfn];
                         var com = new CommentShape(sheet, note);

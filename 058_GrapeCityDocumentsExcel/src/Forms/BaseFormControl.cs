@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel.Forms
 				// Disabled is stored as 1, enabled clears the value to null; the VML flag is kept
 				// in step.
 				Context.ClientAnchor.i.StartColumnOffset = ((!value) ? new int?(1) : null);
-				Context.VmlShape.at.cf = !value;
+				Context.VmlShape.ClientInfo.Active = !value;
 			}
 		}
 
@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			set
 			{
 				Context.ClientAnchor.i.EndRowOffset = new int?(value ? 1 : 0);
-				Context.VmlShape.at.bc = value;
+				Context.VmlShape.ClientInfo.Visible = value;
 			}
 		}
 
@@ -214,11 +214,11 @@ namespace GrapeCity.Documents.Excel.Forms
 		{
 			get
 			{
-				return Context.VmlShape.ao.l;
+				return Context.VmlShape.Style.l;
 			}
 			set
 			{
-				Context.VmlShape.ao.l = value;
+				Context.VmlShape.Style.l = value;
 			}
 		}
 

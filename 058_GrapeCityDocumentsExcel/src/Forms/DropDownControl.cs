@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel.Forms
 					throw new ArgumentOutOfRangeException("value");
 				}
 				Context.ControlState.ScrollValue = value;
-				Context.VmlShape.at.bj = value;
+				Context.VmlShape.ClientInfo.Width = value;
 			}
 		}
 

@@ -195,8 +195,8 @@ namespace GrapeCity.Documents.Excel.Forms
 			}
 			binding.ClientAnchor.f = bounds.ZIndex;
 			binding.ClientAnchor.h = options.Caption;
-			binding.VmlShape.aa = shapeId;
-			binding.VmlShape.ab = null;
+			binding.VmlShape.Id = shapeId;
+			binding.VmlShape.Name = null;
 		}
 
 		public IButton AddButton(double left, double top, double width, double height)
@@ -238,13 +238,13 @@ namespace GrapeCity.Documents.Excel.Forms
 			this.controlsByName[name] = control;
 			control.Context.ModelShape.Definition.k.c.Caption = name;
 			// Keeps the first id in ab before aa is overwritten; later renames leave it unchanged.
-			if (control.Context.VmlShape.ab == null)
+			if (control.Context.VmlShape.Name == null)
 			{
-				control.Context.VmlShape.ab = control.Context.VmlShape.aa;
+				control.Context.VmlShape.Name = control.Context.VmlShape.Id;
 			}
 			// Spaces are stored escaped as "_x0020_", so "Check Box 1" becomes
 			// "Check_x0020_Box_x0020_1".
-			control.Context.VmlShape.aa = name.Replace(" ", "_x0020_");
+			control.Context.VmlShape.Id = name.Replace(" ", "_x0020_");
 			control.Context.ClientAnchor.h = name;
 			control.Shape.Name = name;
 		}

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel.Forms
 				// Must run before the mode is stored, since it compares against the old mode.
 				this.ResetSelection(value);
 				Context.ControlState.ShapeFrame = mode;
-				Context.VmlShape.at.bm = mode;
+				Context.VmlShape.ClientInfo.Font = mode;
 			}
 		}
 
@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			{
 				// Entering single mode drops the multi-select index lists, stored and VML alike.
 				List<int> indices = Context.ControlState.SelectedIndices;
-				List<int> vmlIndices = Context.VmlShape.at.cl;
+				List<int> vmlIndices = Context.VmlShape.ClientInfo.Indexes;
 				indices.Clear();
 				vmlIndices.Clear();
 			}
@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			{
 				// Leaving single mode resets the single-selection value.
 				Context.ControlState.Flags = 0;
-				Context.VmlShape.at.bp = 0;
+				Context.VmlShape.ClientInfo.Row = 0;
 			}
 		}
 
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel.Forms
 					return new ListBoxItem[1] { SelectedItem };
 				}
 				List<int> indices = Context.ControlState.SelectedIndices;
-				List<int> vmlIndices = Context.VmlShape.at.cl;
+				List<int> vmlIndices = Context.VmlShape.ClientInfo.Indexes;
 				// In multi modes the returned collection writes through to both index lists.
 				return new SelectedItemsCollection(indices, vmlIndices, Items);
 			}
@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Excel.Forms
 					return;
 				}
 				List<int> indices = Context.ControlState.SelectedIndices;
-				List<int> vmlIndices = Context.VmlShape.at.cl;
+				List<int> vmlIndices = Context.VmlShape.ClientInfo.Indexes;
 				indices.Clear();
 				vmlIndices.Clear();
 				// Zero clears the selection; otherwise indices are 1-based up to Items.Count.

@@ -74,12 +74,12 @@ namespace GrapeCity.Documents.Excel.Forms
 				if (value)
 				{
 					Context.ControlState.Anchor = CheckState.Checked;
-					Context.VmlShape.at.by = 1;
+					Context.VmlShape.ClientInfo.Opacity = 1;
 				}
 				else
 				{
 					Context.ControlState.Anchor = CheckState.Unchecked;
-					Context.VmlShape.at.by = 0;
+					Context.VmlShape.ClientInfo.Opacity = 0;
 				}
 			}
 		}
@@ -103,12 +103,12 @@ namespace GrapeCity.Documents.Excel.Forms
 		{
 			get
 			{
-				return Context.VmlShape.at.bz;
+				return Context.VmlShape.ClientInfo.Italic;
 			}
 			set
 			{
 				Context.ControlState.RowOffset = (value ? new int?(1) : null);
-				Context.VmlShape.at.bz = value;
+				Context.VmlShape.ClientInfo.Italic = value;
 			}
 		}
 

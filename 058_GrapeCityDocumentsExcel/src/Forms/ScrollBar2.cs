@@ -11,12 +11,12 @@ namespace GrapeCity.Documents.Excel.Forms
         {
             get
             {
-                return Context.h.Bottom.GetValueOrDefault();
+                return Context.ControlState.Bottom.GetValueOrDefault();
             }
             set
             {
                 ValidateScrollValue(value);
-                Context.h.Bottom = value;
+                Context.ControlState.Bottom = value;
             }
         }
 
@@ -26,13 +26,13 @@ namespace GrapeCity.Documents.Excel.Forms
             {
                 // 0 or unset means vertical. Horizontal is stored as 1, and vertical is stored as
                 // null.
-                return Context.h.TabIndex.GetValueOrDefault() == 0 ? FormControlOrientation.Vertical : FormControlOrientation.Horizontal;
+                return Context.ControlState.TabIndex.GetValueOrDefault() == 0 ? FormControlOrientation.Vertical : FormControlOrientation.Horizontal;
             }
             set
             {
                 bool isHorizontal = value == FormControlOrientation.Horizontal;
-                Context.h.TabIndex = isHorizontal ? (int?)1 : null;
-                Context.f.at.ca = isHorizontal;
+                Context.ControlState.TabIndex = isHorizontal ? (int?)1 : null;
+                Context.VmlShape.at.ca = isHorizontal;
             }
         }
 

@@ -19,12 +19,12 @@ namespace GrapeCity.Documents.Excel.Forms
         {
             get
             {
-                return Context.h.Left.GetValueOrDefault();
+                return Context.ControlState.Left.GetValueOrDefault();
             }
             set
             {
                 ValidateScrollValue(value);
-                Context.h.Left = value;
+                Context.ControlState.Left = value;
             }
         }
 
@@ -58,12 +58,12 @@ namespace GrapeCity.Documents.Excel.Forms
         {
             get
             {
-                return Context.h.Top.GetValueOrDefault(0);
+                return Context.ControlState.Top.GetValueOrDefault(0);
             }
             set
             {
                 ValidateScrollValue(value);
-                Context.h.Top = value;
+                Context.ControlState.Top = value;
             }
         }
 
@@ -93,14 +93,14 @@ namespace GrapeCity.Documents.Excel.Forms
         {
             get
             {
-                return Context.h.Right ?? 1;
+                return Context.ControlState.Right ?? 1;
             }
             set
             {
                 ValidateScrollValue(value);
                 // The default of 1 is stored as null, so only values other than the default are
                 // persisted.
-                Context.h.Right = (value != 1) ? (int?)value : null;
+                Context.ControlState.Right = (value != 1) ? (int?)value : null;
             }
         }
 
@@ -163,7 +163,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 {
                     // take initial value
                     int
-                        loaded_value = Context.h.ZIndex.GetValueOrDefault(0),
+                        loaded_value = Context.ControlState.ZIndex.GetValueOrDefault(0),
                         corrected_value = ClampValue(loaded_value);
                     return corrected_value;
                 }
@@ -172,7 +172,7 @@ namespace GrapeCity.Documents.Excel.Forms
                     int
                         converted_value = (int)r_value,
                         corrected_value = ClampValue(converted_value);
-                    Context.h.ZIndex = corrected_value;
+                    Context.ControlState.ZIndex = corrected_value;
                     return corrected_value;
                 }
             }
@@ -180,10 +180,10 @@ namespace GrapeCity.Documents.Excel.Forms
             {
                 ValidateScrollValue(value);
                 var vel = ClampValue(value);
-                Context.h.ZIndex = vel;
+                Context.ControlState.ZIndex = vel;
                 // Writes the same clamped value to both stored copies and then to the linked cell,
                 // so that all three agree.
-                Context.f.at.bt = vel;
+                Context.VmlShape.at.bt = vel;
                 var r_range = FormCellLinkHelper.GetLinkedSingleCell(Context, Collection);
                 if (r_range != null)
                 {

@@ -27,28 +27,28 @@ namespace GrapeCity.Documents.Excel.Forms
         {
             get
             {
-                return FormCellLinkHelper.ResolveRangeReference(Context.h.AltText, Collection);
+                return FormCellLinkHelper.ResolveRangeReference(Context.ControlState.AltText, Collection);
             }
             set
             {
                 if (value == null)
                 {
-                    Context.h.AltText = null;
-                    Context.f.at.bx = null;
+                    Context.ControlState.AltText = null;
+                    Context.VmlShape.at.bx = null;
                 }
                 else
                 {
                     string txtFmla_A1 = ((CellRange)value).GetAddressWithSheet(true, true, ReferenceStyle.A1, null, Collection.Worksheet);
-                    Context.h.AltText = txtFmla_A1;
-                    Context.f.at.bx = txtFmla_A1;
+                    Context.ControlState.AltText = txtFmla_A1;
+                    Context.VmlShape.at.bx = txtFmla_A1;
                 }
                 // Changing the source discards the cached items and clears the selection, because
                 // old indices may not match the new items.
                 itemCollection = null;
                 sourceItems = null;
                 SelectedIndex = -1;
-                Context.h.SelectedIndices.Clear();
-                Context.f.at.cl.Clear();
+                Context.ControlState.SelectedIndices.Clear();
+                Context.VmlShape.at.cl.Clear();
             }
         }
 
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel.Forms
         {
             get
             {
-                return Context.h.Flags.GetValueOrDefault();
+                return Context.ControlState.Flags.GetValueOrDefault();
             }
             set
             {
@@ -91,8 +91,8 @@ namespace GrapeCity.Documents.Excel.Forms
 
         private void SetStoredIndex(int index)
         {
-            Context.h.Flags = index;
-            Context.f.at.bp = index;
+            Context.ControlState.Flags = index;
+            Context.VmlShape.at.bp = index;
         }
 
         public int SelectedIndex
@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 }
                 if (itemCollection == null)
                 {
-                    itemCollection = new SelectorItemCollection<TItem>(Context.h, Context.f.at);
+                    itemCollection = new SelectorItemCollection<TItem>(Context.ControlState, Context.VmlShape.at);
                 }
                 return itemCollection;
             }
@@ -256,7 +256,7 @@ namespace GrapeCity.Documents.Excel.Forms
             {
                 // Only in Text mode does the linked cell drive the selection. The cell value is
                 // clamped to [0, Items.Count] and truncated, so 2.7 selects the second item.
-                if ((int)Context.h.ShapeFrame == (int)ControlValuesType.Text)
+                if ((int)Context.ControlState.ShapeFrame == (int)ControlValuesType.Text)
                 {
                     double cellValue = FormCellLinkHelper.GetLinkedNumber(Context, Collection);
                     if (!double.IsNaN(cellValue) && !double.IsInfinity(cellValue))
@@ -277,7 +277,7 @@ namespace GrapeCity.Documents.Excel.Forms
             set
             {
                 StoredIndex = value;
-                if ((int)Context.h.ShapeFrame == (int)ControlValuesType.Text)
+                if ((int)Context.ControlState.ShapeFrame == (int)ControlValuesType.Text)
                 {
                     var linked_cell_range = FormCellLinkHelper.GetLinkedSingleCell(Context, Collection);
                     if (linked_cell_range != null)

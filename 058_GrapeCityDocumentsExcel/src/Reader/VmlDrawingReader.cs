@@ -448,56 +448,56 @@ namespace GrapeCity.Documents.Excel.Reader
           case "Anchor":
             if (HasItems(entry.Shapes))
             {
-              clientData.Border = Drawing.AnchorRecord.Parse(entry.Shapes.FirstOrDefault()?.d);
+              clientData.Border = Drawing.AnchorRecord.Parse(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             break;
           case "Locked":
             if (HasItems(entry.Shapes))
             {
-              clientData.Visible = VmlDrawingLoader.ParseTrueFalse(entry.Shapes.FirstOrDefault()?.d);
+              clientData.Visible = VmlDrawingLoader.ParseTrueFalse(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             break;
           case "LockText":
             if (HasItems(entry.Shapes))
             {
-              clientData.IsEnabled = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.d);
+              clientData.IsEnabled = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             break;
           case "AutoFill":
             if (HasItems(entry.Shapes))
             {
-              clientData.AutoSize = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.d);
+              clientData.AutoSize = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             break;
           case "TextHAlign":
             if (HasItems(entry.Shapes))
             {
-              clientData.HorizontalAlign = ValueConversions.ParseEnum<HorizontalAlignment>(entry.Shapes.FirstOrDefault()?.d, HorizontalAlignment.General);
+              clientData.HorizontalAlign = ValueConversions.ParseEnum<HorizontalAlignment>(entry.Shapes.FirstOrDefault()?.TextValue, HorizontalAlignment.General);
             }
             break;
           case "TextVAlign":
             if (HasItems(entry.Shapes))
             {
-              clientData.VerticalAlign = ValueConversions.ParseEnum<VerticalAlignment>(entry.Shapes.FirstOrDefault()?.d, VerticalAlignment.Top);
+              clientData.VerticalAlign = ValueConversions.ParseEnum<VerticalAlignment>(entry.Shapes.FirstOrDefault()?.TextValue, VerticalAlignment.Top);
             }
             break;
           case "Row":
             if (HasItems(entry.Shapes))
             {
-              clientData.Left = entry.Shapes[0].e();
+              clientData.Left = entry.Shapes[0].ToNullableInt();
             }
             break;
           case "Column":
             if (HasItems(entry.Shapes))
             {
-              clientData.Top = entry.Shapes[0].e();
+              clientData.Top = entry.Shapes[0].ToNullableInt();
             }
             break;
           case "Visible":
             // An empty "Visible" entry counts as true.
             if (HasItems(entry.Shapes))
             {
-              clientData.Bold = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.d);
+              clientData.Bold = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             else
             {
@@ -507,44 +507,44 @@ namespace GrapeCity.Documents.Excel.Reader
           case "PrintObject":
             if (HasItems(entry.Shapes))
             {
-              clientData.HasFrame = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.d);
+              clientData.HasFrame = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             break;
           case "FmlaMacro":
             if (HasItems(entry.Shapes))
             {
-              clientData.Tag = entry.Shapes.FirstOrDefault()?.d;
+              clientData.Tag = entry.Shapes.FirstOrDefault()?.TextValue;
             }
             break;
           case "AutoLine":
             if (HasItems(entry.Shapes))
             {
-              clientData.IsReadOnly = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.d);
+              clientData.IsReadOnly = ValueConversions.IsEnabled(entry.Shapes.FirstOrDefault()?.TextValue);
             }
             break;
           case "FmlaLink":
             if (HasItems(entry.Shapes))
             {
-              clientData.Format = entry.Shapes.FirstOrDefault()?.d;
+              clientData.Format = entry.Shapes.FirstOrDefault()?.TextValue;
             }
             break;
           case "FmlaPict":
             if (HasItems(entry.Shapes))
             {
-              clientData.Title = entry.Shapes.FirstOrDefault()?.d;
+              clientData.Title = entry.Shapes.FirstOrDefault()?.TextValue;
             }
             break;
           case "FmlaRange":
             if (HasItems(entry.Shapes))
             {
-              clientData.Suffix = entry.Shapes.FirstOrDefault()?.d;
+              clientData.Suffix = entry.Shapes.FirstOrDefault()?.TextValue;
             }
             break;
 
           case "Checked":
             if (HasItems(entry.Shapes))
             {
-              var isChecked = entry.Shapes[0].e();
+              var isChecked = entry.Shapes[0].ToNullableInt();
               // A missing value leaves Opacity unchanged, unlike the other numeric fields, which
               // take the nullable result as is.
               if (isChecked.HasValue)
@@ -556,43 +556,43 @@ namespace GrapeCity.Documents.Excel.Reader
           case "Val":
             if (HasItems(entry.Shapes))
             {
-              clientData.MarginLeft = entry.Shapes[0].e();
+              clientData.MarginLeft = entry.Shapes[0].ToNullableInt();
             }
             break;
           case "Min":
             if (HasItems(entry.Shapes))
             {
-              clientData.MarginTop = entry.Shapes[0].e();
+              clientData.MarginTop = entry.Shapes[0].ToNullableInt();
             }
             break;
           case "Max":
             if (HasItems(entry.Shapes))
             {
-              clientData.MarginRight = entry.Shapes[0].e();
+              clientData.MarginRight = entry.Shapes[0].ToNullableInt();
             }
             break;
           case "Inc":
             if (HasItems(entry.Shapes))
             {
-              clientData.ColumnSpan = entry.Shapes[0].e();
+              clientData.ColumnSpan = entry.Shapes[0].ToNullableInt();
             }
             break;
           case "Page":
             if (HasItems(entry.Shapes))
             {
-              clientData.RowSpan = entry.Shapes[0].e();
+              clientData.RowSpan = entry.Shapes[0].ToNullableInt();
             }
             break;
           case "Dx":
             if (HasItems(entry.Shapes))
             {
-              clientData.Column = entry.Shapes[0].e();
+              clientData.Column = entry.Shapes[0].ToNullableInt();
             }
             break;
           case "Sel":
             if (HasItems(entry.Shapes))
             {
-              clientData.Row = entry.Shapes[0].e();
+              clientData.Row = entry.Shapes[0].ToNullableInt();
             }
             break;
           case "NoThreeD2":
@@ -610,31 +610,31 @@ namespace GrapeCity.Documents.Excel.Reader
           case "SelType":
             if (HasItems(entry.Shapes))
             {
-              clientData.Font = ValueConversions.ParseEnum<Forms.ListSelectionMode>(entry.Shapes.FirstOrDefault()?.d, Forms.ListSelectionMode.Single);
+              clientData.Font = ValueConversions.ParseEnum<Forms.ListSelectionMode>(entry.Shapes.FirstOrDefault()?.TextValue, Forms.ListSelectionMode.Single);
             }
             break;
           case "LCT":
             if (HasItems(entry.Shapes))
             {
-              clientData.FontColor = entry.Shapes.FirstOrDefault()?.d;
+              clientData.FontColor = entry.Shapes.FirstOrDefault()?.TextValue;
             }
             break;
           case "DropStyle":
             if (HasItems(entry.Shapes))
             {
-              clientData.FontName = entry.Shapes.FirstOrDefault()?.d;
+              clientData.FontName = entry.Shapes.FirstOrDefault()?.TextValue;
             }
             break;
           case "DropLines":
             if (HasItems(entry.Shapes))
             {
-              clientData.Width = entry.Shapes[0].e();
+              clientData.Width = entry.Shapes[0].ToNullableInt();
             }
             break;
           case "CF":
             if (HasItems(entry.Shapes))
             {
-              clientData.Hint = entry.Shapes.FirstOrDefault()?.d;
+              clientData.Hint = entry.Shapes.FirstOrDefault()?.TextValue;
             }
             break;
           case "AutoPict":
@@ -664,7 +664,7 @@ namespace GrapeCity.Documents.Excel.Reader
           case "MultiSel":
             if (HasItems(entry.Shapes))
             {
-              string selection = entry.Shapes[0]?.d;
+              string selection = entry.Shapes[0]?.TextValue;
               clientData.Indexes.AddRange(ValueConverter<string, List<int>, IntListConverter>.Instance.ConvertTo(selection));
             }
             break;
@@ -675,7 +675,7 @@ namespace GrapeCity.Documents.Excel.Reader
             {
               if (item != null)
               {
-                clientData.Lines.Add(item.d);
+                clientData.Lines.Add(item.TextValue);
               }
             }
             break;

@@ -848,14 +848,14 @@ namespace GrapeCity.Documents.SolvoVio
         }
 
         /// <summary>
-        /// Numeric entries carry their value in c, while text and boolean entries use d.
+        /// Numeric entries carry their value in LongValue, while text and boolean entries use TextValue.
         /// </summary>
         private ShapeEntry CreateNumber(string name, long? number)
         {
             var entry = new ShapeEntry();
             entry.Label = name;
             var item = new JsonShapeItem();
-            item.c = number;
+            item.LongValue = number;
             entry.Shapes = new JsonShapeItem[]
             {
                 item
@@ -880,7 +880,7 @@ namespace GrapeCity.Documents.SolvoVio
             var entry = new ShapeEntry();
             entry.Label = name;
             var item = new JsonShapeItem();
-            item.d = text;
+            item.TextValue = text;
             entry.Shapes = new JsonShapeItem[]
             {
                 item
@@ -893,7 +893,7 @@ namespace GrapeCity.Documents.SolvoVio
             var entry = new ShapeEntry();
             entry.Label = name;
             var item = new JsonShapeItem();
-            item.d = text;
+            item.TextValue = text;
             entry.Shapes = new JsonShapeItem[]
             {
                 item
