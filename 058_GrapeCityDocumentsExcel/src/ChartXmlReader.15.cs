@@ -886,7 +886,7 @@ namespace GrapeCity.Documents.Excel
                 ChartPartModel chart = ReadChartSpace(reader);
                 // Color and style parts are applied only for chart kinds HasExtendedChartKind
                 // accepts; other relationships are always processed.
-                ApplyChartRelationships(entry, archive, chart, ChartTypeHelper.HasExtendedChartKind(chart.Background.v));
+                ApplyChartRelationships(entry, archive, chart, ChartTypeHelper.HasExtendedChartKind(chart.Background.Container));
                 return chart;
             }
         }
@@ -986,11 +986,11 @@ namespace GrapeCity.Documents.Excel
                     // if the geometry does not match.
                     if (MatchesRelationId(relationId, current.Geometry))
                     {
-                        list1.Add(current.Geometry.Content.b);
+                        list1.Add(current.Geometry.Content.Series);
                     }
-                    else if ((current.Grouping != null) && MatchesRelationId(relationId, current.Grouping.a.f))
+                    else if ((current.Grouping != null) && MatchesRelationId(relationId, current.Grouping.Reference.Geometry))
                     {
-                        list1.Add(current.Grouping.a.f.Content.b);
+                        list1.Add(current.Grouping.Reference.Geometry.Content.b);
                     }
                     // Direct child geometries of a group are also checked, but only one level
                     // deep.
@@ -1002,7 +1002,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (MatchesRelationId(relationId, geometry))
                                 {
-                                    list1.Add(geometry.Content.b);
+                                    list1.Add(geometry.Content.Series);
                                 }
                             }
                         }
@@ -1016,7 +1016,7 @@ namespace GrapeCity.Documents.Excel
         {
             // Every link in the chain must be non-null; a missing link counts as no match rather
             // than throwing.
-            return (((geometry != null) && (geometry.Content != null)) && (((geometry.Content.b != null) && (geometry.Content.b.d != null)) && (geometry.Content.b.d.f == relationId)));
+            return (((geometry != null) && (geometry.Content != null)) && (((geometry.Content.Series != null) && (geometry.Content.Series.d != null)) && (geometry.Content.Series.d.f == relationId)));
         }
 
         /// <summary>

@@ -150,9 +150,9 @@ namespace GrapeCity.Documents.Excel
                 // Grouping, Definition, Connector, Chart and Group form one chain. Only the first
                 // source that matches is taken, so a matching Grouping hides a matching Definition
                 // on the same shape.
-                if (shape.Grouping != null && shape.Grouping.a != null && shape.Grouping.a.f != null && shape.Grouping.a.f.a != null && shape.Grouping.a.f.a.c != null && shape.Grouping.a.f.a.c.j != null && shape.Grouping.a.f.a.c.j.n == groupName)
+                if (shape.Grouping != null && shape.Grouping.Reference != null && shape.Grouping.Reference.Geometry != null && shape.Grouping.Reference.Geometry.a != null && shape.Grouping.Reference.Geometry.a.c != null && shape.Grouping.Reference.Geometry.a.c.j != null && shape.Grouping.Reference.Geometry.a.c.j.n == groupName)
                 {
-                    textBodyList.Add(shape.Grouping.a.f.a.c.j);
+                    textBodyList.Add(shape.Grouping.Reference.Geometry.a.c.j);
                 }
                 else if (shape.Definition != null && shape.Definition.TextBoxInfo != null && shape.Definition.TextBoxInfo.c != null && shape.Definition.TextBoxInfo.c.j != null && shape.Definition.TextBoxInfo.c.j.n == groupName)
                 {
@@ -265,23 +265,23 @@ namespace GrapeCity.Documents.Excel
             // This covers series held directly under the background, then the top-level holder
             // v.ag, each series detail, and each plot area of every chart group. The optional
             // parts s, t and u come last. Results follow this order.
-            if (chartPart.Background.o != null)
+            if (chartPart.Background.Layout != null)
             {
-                chartShapeCopyPasteList.AddRange(CollectNamedInShapeTree(chartPart.Background.o, groupName));
+                chartShapeCopyPasteList.AddRange(CollectNamedInShapeTree(chartPart.Background.Layout, groupName));
             }
-            if (HasShapeName(chartPart.Background.v.ag, groupName))
+            if (HasShapeName(chartPart.Background.Container.Theme, groupName))
             {
-                chartShapeCopyPasteList.Add(chartPart.Background.v.ag);
+                chartShapeCopyPasteList.Add(chartPart.Background.Container.Theme);
             }
             // Unlike i, the collection aa is iterated without a null check and must be present.
             // Null entries are tolerated by CollectNamedInGroupShape.
-            foreach (SeriesFormatDetail detail in chartPart.Background.v.aa)
+            foreach (SeriesFormatDetail detail in chartPart.Background.Container.Links)
             {
                 chartShapeCopyPasteList.AddRange(CollectNamedInGroupShape(detail, groupName));
             }
-            if (chartPart.Background.v.i != null)
+            if (chartPart.Background.Container.Items != null)
             {
-                foreach (ChartGroupBase chartGroup in chartPart.Background.v.i)
+                foreach (ChartGroupBase chartGroup in chartPart.Background.Container.Items)
                 {
                     // Every child of a chart group is cast to PlotAreaModel by the foreach. A
                     // child of another type throws InvalidCastException.
@@ -291,21 +291,21 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            if (chartPart.Background.v.af != null && HasShapeName(chartPart.Background.v.af.l, groupName))
+            if (chartPart.Background.Container.Style != null && HasShapeName(chartPart.Background.Container.Style.Transform, groupName))
             {
-                chartShapeCopyPasteList.Add(chartPart.Background.v.af.l);
+                chartShapeCopyPasteList.Add(chartPart.Background.Container.Style.Transform);
             }
-            if (chartPart.Background.s != null && HasShapeName(chartPart.Background.s.f, groupName))
+            if (chartPart.Background.Fill != null && HasShapeName(chartPart.Background.Fill.Transform, groupName))
             {
-                chartShapeCopyPasteList.Add(chartPart.Background.s.f);
+                chartShapeCopyPasteList.Add(chartPart.Background.Fill.Transform);
             }
-            if (chartPart.Background.t != null && HasShapeName(chartPart.Background.t.f, groupName))
+            if (chartPart.Background.Line != null && HasShapeName(chartPart.Background.Line.Transform, groupName))
             {
-                chartShapeCopyPasteList.Add(chartPart.Background.t.f);
+                chartShapeCopyPasteList.Add(chartPart.Background.Line.Transform);
             }
-            if (chartPart.Background.u != null && HasShapeName(chartPart.Background.u.f, groupName))
+            if (chartPart.Background.Shadow != null && HasShapeName(chartPart.Background.Shadow.Transform, groupName))
             {
-                chartShapeCopyPasteList.Add(chartPart.Background.u.f);
+                chartShapeCopyPasteList.Add(chartPart.Background.Shadow.Transform);
             }
             return chartShapeCopyPasteList;
         }

@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						Style = new Io.TextStyle
 						{
-							Content = item.Parent.a.g,
+							Content = item.Parent.Reference.g,
 							Line = lineFormat,
 							Fill = fillFormat,
 							Effect = effectFormat

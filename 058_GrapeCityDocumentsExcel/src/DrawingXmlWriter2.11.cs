@@ -568,9 +568,9 @@ namespace GrapeCity.Documents.Excel
                 else if (kid is ShapeGeometry)
                 {
                     var chartFrame = kid as ShapeGeometry;
-                    if (chartFrame != null && chartFrame.Content != null && chartFrame.Content.GraphicData != null && chartFrame.Content.GraphicData.ChartReference != null)
+                    if (chartFrame != null && chartFrame.Content != null && chartFrame.Content.Series != null && chartFrame.Content.Series.ChartReference != null)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Chart, chartFrame.Content.GraphicData.ChartReference));
+                        deps.Add(new DrawingRelation(ChartPartKind.Chart, chartFrame.Content.Series.ChartReference));
                     }
                     // Hyperlinks on graphic frames are added even when their Name is empty.
                     if (chartFrame != null && chartFrame.Transform != null && chartFrame.Transform.NonVisual != null && chartFrame.Transform.NonVisual.Hyperlink != null)
@@ -623,13 +623,13 @@ namespace GrapeCity.Documents.Excel
             var deps = new List<DrawingRelation>();
             foreach (AnchoredShape kid in picts)
             {
-                if (kid.Geometry != null && kid.Geometry.Content != null && kid.Geometry.Content.GraphicData != null && kid.Geometry.Content.GraphicData.ChartReference != null)
+                if (kid.Geometry != null && kid.Geometry.Content != null && kid.Geometry.Content.Series != null && kid.Geometry.Content.Series.ChartReference != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Chart, kid.Geometry.Content.GraphicData.ChartReference));
+                    deps.Add(new DrawingRelation(ChartPartKind.Chart, kid.Geometry.Content.Series.ChartReference));
                 }
-                else if (kid.Grouping != null && kid.Grouping.Choice != null && kid.Grouping.Choice.Frame != null && kid.Grouping.Choice.Frame.Content != null && kid.Grouping.Choice.Frame.Content.GraphicData != null && kid.Grouping.Choice.Frame.Content.GraphicData.ChartReference != null)
+                else if (kid.Grouping != null && kid.Grouping.Reference != null && kid.Grouping.Reference.Geometry != null && kid.Grouping.Reference.Geometry.Content != null && kid.Grouping.Reference.Geometry.Content.GraphicData != null && kid.Grouping.Reference.Geometry.Content.GraphicData.ChartReference != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.ChartEx, kid.Grouping.Choice.Frame.Content.GraphicData.ChartReference));
+                    deps.Add(new DrawingRelation(ChartPartKind.ChartEx, kid.Grouping.Reference.Geometry.Content.GraphicData.ChartReference));
                 }
                 else if (kid.Chart != null && kid.Chart.Effects != null && kid.Chart.Effects.Details != null && kid.Chart.Effects.Details.Image != null)
                 {
@@ -673,9 +673,9 @@ namespace GrapeCity.Documents.Excel
                 {
                     deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Geometry.Transform.NonVisual.Hyperlink));
                 }
-                else if (kid.Grouping != null && kid.Grouping.Choice != null && kid.Grouping.Choice.Frame != null && kid.Grouping.Choice.Frame.Transform != null && kid.Grouping.Choice.Frame.Transform.NonVisual != null && kid.Grouping.Choice.Frame.Transform.NonVisual.Hyperlink != null)
+                else if (kid.Grouping != null && kid.Grouping.Reference != null && kid.Grouping.Reference.Geometry != null && kid.Grouping.Reference.Geometry.Transform != null && kid.Grouping.Reference.Geometry.Transform.NonVisual != null && kid.Grouping.Reference.Geometry.Transform.NonVisual.Hyperlink != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Grouping.Choice.Frame.Transform.NonVisual.Hyperlink));
+                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Grouping.Reference.Geometry.Transform.NonVisual.Hyperlink));
                 }
                 else if (kid.Chart != null && kid.Chart.Effect != null && kid.Chart.Effect.NonVisual != null && kid.Chart.Effect.NonVisual.Hyperlink != null)
                 {
@@ -706,18 +706,18 @@ namespace GrapeCity.Documents.Excel
             CollectBlipFromShape(chart.Fill, deps);
             // Background and PlotArea are dereferenced without null checks, so both must be set on
             // every chart passed in.
-            if (chart.Background.Title != null)
+            if (chart.Background.Layout != null)
             {
-                CollectSeriesItems(chart.Background.Title, deps);
+                CollectSeriesItems(chart.Background.Layout, deps);
             }
-            CollectBlipFromShape(chart.Background.PlotArea.ShapeProperties, deps);
-            foreach (SeriesFormatDetail lbl in chart.Background.PlotArea.Axes)
+            CollectBlipFromShape(chart.Background.Container.Theme, deps);
+            foreach (SeriesFormatDetail lbl in chart.Background.Container.Links)
             {
                 CollectLabelItems(lbl, deps);
             }
-            if (chart.Background.PlotArea.ChartGroups != null)
+            if (chart.Background.Container.Items != null)
             {
-                foreach (ChartGroupBase group in chart.Background.PlotArea.ChartGroups)
+                foreach (ChartGroupBase group in chart.Background.Container.Items)
                 {
                     if (group != null && group.Children != null)
                     {
@@ -728,21 +728,21 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            if (chart.Background.Floor != null)
+            if (chart.Background.Fill != null)
             {
-                CollectBlipFromShape(chart.Background.Floor.ShapeProperties, deps);
+                CollectBlipFromShape(chart.Background.Fill.Transform, deps);
             }
-            if (chart.Background.SideWall != null)
+            if (chart.Background.Line != null)
             {
-                CollectBlipFromShape(chart.Background.SideWall.ShapeProperties, deps);
+                CollectBlipFromShape(chart.Background.Line.Transform, deps);
             }
-            if (chart.Background.BackWall != null)
+            if (chart.Background.Shadow != null)
             {
-                CollectBlipFromShape(chart.Background.BackWall.ShapeProperties, deps);
+                CollectBlipFromShape(chart.Background.Shadow.Transform, deps);
             }
-            if (chart.Background.PlotArea.DataTable != null)
+            if (chart.Background.Container.Style != null)
             {
-                CollectBlipFromShape(chart.Background.PlotArea.DataTable.ShapeProperties, deps);
+                CollectBlipFromShape(chart.Background.Container.Style.Transform, deps);
             }
             // Style parts are listed last, after all content items.
             if (includeStyle)

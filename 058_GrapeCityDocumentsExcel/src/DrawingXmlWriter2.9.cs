@@ -1070,7 +1070,7 @@ namespace GrapeCity.Documents.Excel
 			// The incoming flag is always replaced. It becomes true only when the choice holds a
 			// graphic frame whose content has a non-null nested chart reference.
 			isExtendedChart = ((model != null && model.Reference != null && model.Reference.Geometry != null && model.Reference.Geometry.Content != null
-				&& model.Reference.Geometry.Content.b != null && model.Reference.Geometry.Content.b.d != null));
+				&& model.Reference.Geometry.Content.Series != null && model.Reference.Geometry.Content.Series.d != null));
 			// Slicer groups are written as raw markup and return early, so the generic Choice and
 			// Fallback below are never written for them.
 			if (model is ShapeGroupInfo)
@@ -1105,8 +1105,8 @@ namespace GrapeCity.Documents.Excel
 			{
 				// This cast assumes the nested content of an extended chart is a ChartPartModel.
 				// Any other type throws InvalidCastException.
-				ChartPartModel chartPart = (ChartPartModel)model.Geometry.Content.b.d.e;
-				ExtendedChartType? chartKind = ChartTypeHelper.GetExtendedChartKind(chartPart.Background.v);
+				ChartPartModel chartPart = (ChartPartModel)model.Geometry.Content.Series.d.e;
+				ExtendedChartType? chartKind = ChartTypeHelper.GetExtendedChartKind(chartPart.Background.Container);
 				if (chartKind == ExtendedChartType.funnel)
 				{
 					writer.WriteAttributeString("xmlns", "cx2", null, ChartEx2015v10Uri);

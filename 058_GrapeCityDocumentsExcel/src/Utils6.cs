@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Excel
             bool useAltText = false;
             if (chartSpace != null && chartSpace.Background != null)
             {
-                useAltText = ChartTypeHelper.HasExtendedChartKind(chartSpace.Background.PlotArea);
+                useAltText = ChartTypeHelper.HasExtendedChartKind(chartSpace.Background.Container);
             }
             // Extended chart kinds are wrapped in a group entry under the "cx1" identifier. Other
             // charts set the geometry through the AnchoredShape cast, which targets the base

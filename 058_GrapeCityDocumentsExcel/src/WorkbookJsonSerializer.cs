@@ -2633,7 +2633,7 @@ namespace GrapeCity.Documents.Excel
             ChartPartModel chart = null;
             if (hasSeriesData)
             {
-                chart = anchor.Grouping.a.f.c.b.d.e as ChartPartModel;
+                chart = anchor.Grouping.Reference.Geometry.c.b.d.e as ChartPartModel;
             }
             else
             {

@@ -323,14 +323,14 @@ namespace GrapeCity.Documents.Excel.Drawing
             // Bracket shapes have no fill, so they use dark text; filled shapes use light text.
             if (HasBracketGeometry())
             {
-                Style.k.Color.ObjectThemeColor = ThemeColor.Dark1;
+                Style.FontFormat.Color.ObjectThemeColor = ThemeColor.Dark1;
             }
             else
             {
-                Style.k.Color.ObjectThemeColor = ThemeColor.Light1;
+                Style.FontFormat.Color.ObjectThemeColor = ThemeColor.Light1;
             }
-            Style.k.ThemeFont = ThemeFont.Minor;
-            Style.k.Size = 11;
+            Style.FontFormat.ThemeFont = ThemeFont.Minor;
+            Style.FontFormat.Size = 11;
         }
 
         private void InitText()

@@ -421,13 +421,13 @@ namespace GrapeCity.Documents.Excel.Drawing
             // Each link is checked in order because any of them may be absent in a file.
             // Dereferencing past a null link would throw.
             if (shape.Grouping != null &&
-                shape.Grouping.a != null &&
-                shape.Grouping.a.f != null &&
-                shape.Grouping.a.f.c != null &&
-                shape.Grouping.a.f.c.b != null &&
-                shape.Grouping.a.f.c.b.f != null)
+                shape.Grouping.Reference != null &&
+                shape.Grouping.Reference.Geometry != null &&
+                shape.Grouping.Reference.Geometry.c != null &&
+                shape.Grouping.Reference.Geometry.c.b != null &&
+                shape.Grouping.Reference.Geometry.c.b.f != null)
             {
-                string rId = shape.Grouping.a.f.c.b.f.b;
+                string rId = shape.Grouping.Reference.Geometry.c.b.f.b;
                 // An empty id is treated the same as a missing one, so no lookup is attempted with
                 // it.
                 if (string.IsNullOrEmpty(rId))

@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         private static bool HasGlowData(AnchoredShape shape)
         {
-            return shape?.Grouping?.a?.f?.c?.b?.f != null;
+            return shape?.Grouping?.Reference?.Geometry?.c?.b?.f != null;
         }
 
         /// <summary>

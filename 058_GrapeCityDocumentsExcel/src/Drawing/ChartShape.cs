@@ -188,7 +188,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       // null-conditional reads on the next line give no protection at this point.
       ApplyNonVisualProperties(container.Transform.Transform);
 
-      ChartType chartType = ChartTypeHelper.GetChartType((container?.Content?.Series?.Binding?.Value as ChartPartModel)?.Background?.PlotArea);
+      ChartType chartType = ChartTypeHelper.GetChartType((container?.Content?.Series?.Binding?.Value as ChartPartModel)?.Background?.Container);
       
       // The chart type is passed on only for lower-level or extended charts. Otherwise ChartObject
       // is built without a type.

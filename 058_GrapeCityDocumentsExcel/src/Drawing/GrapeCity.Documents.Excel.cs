@@ -108,11 +108,11 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (m != null &&
                 m.Grouping != null &&
-                m.Grouping.a != null &&
-                m.Grouping.a.f != null &&
-                m.Grouping.a.f.c != null &&
-                m.Grouping.a.f.c.b != null &&
-                m.Grouping.a.f.c.b.d != null)
+                m.Grouping.Reference != null &&
+                m.Grouping.Reference.Geometry != null &&
+                m.Grouping.Reference.Geometry.c != null &&
+                m.Grouping.Reference.Geometry.c.b != null &&
+                m.Grouping.Reference.Geometry.c.b.d != null)
             {
                 return true;
             }

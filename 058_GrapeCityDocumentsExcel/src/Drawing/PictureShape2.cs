@@ -373,12 +373,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		private FillFormat CreateFillFormat()
 		{
-			return new FillFormat(this, StyleReference.i, null, this);
+			return new FillFormat(this, StyleReference.FillFormat, null, this);
 		}
 
 		private LineFormatImpl CreateLineFormat()
 		{
-			return new LineFormatImpl(this, StyleReference.j, null)
+			return new LineFormatImpl(this, StyleReference.LineFormat, null)
 			{
 				Weight = 0.75
 			};

@@ -782,41 +782,41 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else
             {
-                if (!shape.StyleReference.n)
+                if (!shape.StyleReference.IsLoaded)
                     return;
                 var fill = shape.StyleReference;
-                if (fill.l == 0 || fill.l == 1000)
+                if (fill.FillType == 0 || fill.FillType == 1000)
                 {
-                    var x = (SolidColorFormat)fill.i.Color;
+                    var x = (SolidColorFormat)fill.FillFormat.Color;
                     x.aww();
-                    fill.i.Color.ColorType = SolidColorType.None;
+                    fill.FillFormat.Color.ColorType = SolidColorType.None;
                     x.awx();
                 }
                 else if (styles != null)
                 {
-                    if (fill.l < 1000 && fill.l != 1)
+                    if (fill.FillType < 1000 && fill.FillType != 1)
                     {
-                        fill.i.g((styles.FillStyles[fill.l - 1] as ChartElement2), context, true);
+                        fill.FillFormat.g((styles.FillStyles[fill.FillType - 1] as ChartElement2), context, true);
                     }
-                    if (fill.l > 1001)
+                    if (fill.FillType > 1001)
                     {
-                        var tm = fill.l - 1000;
-                        fill.i.g((styles.EffectStyles[tm - 1] as ChartElement2), context, true);
+                        var tm = fill.FillType - 1000;
+                        fill.FillFormat.g((styles.EffectStyles[tm - 1] as ChartElement2), context, true);
                     }
                 }
 
-                var cc = fill.m;
+                var cc = fill.LineType;
                 if (cc == 0)
                 {
-                    var x = (SolidColorFormat)fill.j.Color;
+                    var x = (SolidColorFormat)fill.LineFormat.Color;
                     x.aww();
-                    fill.j.Color.ColorType = SolidColorType.None;
+                    fill.LineFormat.Color.ColorType = SolidColorType.None;
                     x.awx();
                     return;
                 }
                 else if (styles != null)
                 {
-                    fill.j.e((styles.LineStyles[cc - 1] as ChartSeriesOptions3).Clone(), context, true);
+                    fill.LineFormat.e((styles.LineStyles[cc - 1] as ChartSeriesOptions3).Clone(), context, true);
                 }
             }
         }

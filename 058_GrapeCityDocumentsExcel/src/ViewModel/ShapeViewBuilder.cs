@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						System.Numerics.Vector2 size = new System.Numerics.Vector2((float)FormulaUtil.EmuToPoints((long)transform.Item3.X), (float)FormulaUtil.EmuToPoints((long)transform.Item3.Y));
 						group.Curves.Add(new Tuple<double, System.Numerics.Vector2, System.Numerics.Vector2>(transform.Item1, position, size));
 					}
-					((FontFormat)textRange.Font).Parent = shape.StyleReference.k;
+					((FontFormat)textRange.Font).Parent = shape.StyleReference.FontFormat;
 					FontStyle2 bodyStyle = ((IConverter<FontStyle2>)(FontFormat)textRange.Font).Create(null, true);
 					bodyStyle.ApplyDefaults();
 					bodyStyle.Color = ApplyTransparency(bodyStyle.Color, ((FontFormat)textRange.Font).FillFormat.Transparency);
@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						// font colour, then opaque black.
 						if (runStyle.Color.Kind == ColorKind.Auto)
 						{
-							runStyle.Color = ((IConverter<FontStyle2>)shape.StyleReference.k).Create(null, true).Color;
+							runStyle.Color = ((IConverter<FontStyle2>)shape.StyleReference.FontFormat).Create(null, true).Color;
 						}
 						if (runStyle.Color.Kind == ColorKind.Auto)
 						{
