@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									}
 									else
 									{
-										target.Frame = ReadValueElement(reader, handler);
+										target.Frame = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 									}
 								}
 								else
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									}
 									else
 									{
-										target.Frame = ReadValueElement(reader, handler);
+										target.Frame = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 									}
 								}
 								else
@@ -488,7 +488,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									}
 									else
 									{
-										target.Marker = ReadValueElement(reader, handler);
+										target.Marker = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 									}
 								}
 								else
@@ -1147,7 +1147,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 									}
 									else
 									{
-										target.Outline = ReadValueElement(reader, handler);
+										target.Outline = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 									}
 								}
 								else

@@ -578,7 +578,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								continue;
 							}
 							// idx and explosion use the unsigned-integer element reader. The
-							// boolean-style flags use ReadValueElement.
+							// boolean-style flags use DrawingJsonReader2.ReadBooleanElement.
 							point.FloorData = ChartJsonReader.ReadUnsignedIntValue(jsonReader, handler);
 							continue;
 						}
@@ -593,7 +593,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								point.FloorFrame = null;
 								continue;
 							}
-							point.FloorFrame = ChartJsonReader.ReadValueElement(jsonReader, handler);
+							point.FloorFrame = DrawingJsonReader2.ReadBooleanElement(jsonReader, handler);
 							continue;
 						}
 						else if (text == "marker")
@@ -622,7 +622,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								point.WallFrame = null;
 								continue;
 							}
-							point.WallFrame = ChartJsonReader.ReadValueElement(jsonReader, handler);
+							point.WallFrame = DrawingJsonReader2.ReadBooleanElement(jsonReader, handler);
 							continue;
 						}
 						else if (text == "explosion")
@@ -852,7 +852,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								trendline.BorderFormat = null;
 								continue;
 							}
-							trendline.BorderFormat = ChartJsonReader.ReadValueElement(jsonReader, handler);
+							trendline.BorderFormat = DrawingJsonReader2.ReadBooleanElement(jsonReader, handler);
 							continue;
 						}
 						else if (text == "dispEq")
@@ -866,7 +866,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								trendline.OutlineFormat = null;
 								continue;
 							}
-							trendline.OutlineFormat = ChartJsonReader.ReadValueElement(jsonReader, handler);
+							trendline.OutlineFormat = DrawingJsonReader2.ReadBooleanElement(jsonReader, handler);
 							continue;
 						}
 						else if (text == "trendlineLbl")
@@ -1006,7 +1006,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								errorBars.ValueFormat = null;
 								continue;
 							}
-							errorBars.ValueFormat = ChartJsonReader.ReadValueElement(jsonReader, handler);
+							errorBars.ValueFormat = DrawingJsonReader2.ReadBooleanElement(jsonReader, handler);
 							continue;
 						}
 						else if (text == "plus")

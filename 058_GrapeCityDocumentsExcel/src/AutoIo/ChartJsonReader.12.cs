@@ -243,7 +243,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.LinkFormat = ReadValueElement(reader, handler);
+								target.LinkFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "ser":
@@ -390,7 +390,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.LinkFormat = ReadValueElement(reader, handler);
+								target.LinkFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "ser":
@@ -1128,7 +1128,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.FillFormat = ReadValueElement(reader, handler);
+								target.FillFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "showVal":
@@ -1142,7 +1142,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.OutlineFormat = ReadValueElement(reader, handler);
+								target.OutlineFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "showCatName":
@@ -1156,7 +1156,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.ShadowFormat = ReadValueElement(reader, handler);
+								target.ShadowFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "showSerName":
@@ -1170,7 +1170,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.GlowFormat = ReadValueElement(reader, handler);
+								target.GlowFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "showPercent":
@@ -1184,7 +1184,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.SoftEdgeFormat = ReadValueElement(reader, handler);
+								target.SoftEdgeFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "showBubbleSize":
@@ -1198,7 +1198,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.ReflectionFormat = ReadValueElement(reader, handler);
+								target.ReflectionFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "separator":

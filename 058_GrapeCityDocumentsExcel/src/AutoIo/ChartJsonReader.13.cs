@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     result.Shape = null;
                                 else
-                                    result.Shape = ReadValueElement(reader, serializationContext);
+                                    result.Shape = DrawingJsonReader2.ReadBooleanElement(reader, serializationContext);
                                 break;
                             // Leader lines are a nested object read by ReadChartLines2. If that
                             // object is not an object, it is skipped and Anchor becomes null.
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 else
                                     result.Name = ReadDataLabelPosition(reader, serializationContext);
                                 break;
-                            // All the show* flags go through ReadValueElement, each into a
+                            // All the show* flags go through DrawingJsonReader2.ReadBooleanElement, each into a
                             // different member. A new flag needs its own member, or it will
                             // overwrite one of these.
                             case "showLegendKey":
@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     result.Border = null;
                                 else
-                                    result.Border = ReadValueElement(reader, serializationContext);
+                                    result.Border = DrawingJsonReader2.ReadBooleanElement(reader, serializationContext);
                                 break;
                             case "showVal":
                                 if (!reader.Read())
@@ -125,7 +125,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     result.Fill = null;
                                 else
-                                    result.Fill = ReadValueElement(reader, serializationContext);
+                                    result.Fill = DrawingJsonReader2.ReadBooleanElement(reader, serializationContext);
                                 break;
                             case "showCatName":
                                 if (!reader.Read())
@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     result.Outline = null;
                                 else
-                                    result.Outline = ReadValueElement(reader, serializationContext);
+                                    result.Outline = DrawingJsonReader2.ReadBooleanElement(reader, serializationContext);
                                 break;
                             case "showSerName":
                                 if (!reader.Read())
@@ -145,7 +145,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     result.Shadow = null;
                                 else
-                                    result.Shadow = ReadValueElement(reader, serializationContext);
+                                    result.Shadow = DrawingJsonReader2.ReadBooleanElement(reader, serializationContext);
                                 break;
                             case "showPercent":
                                 if (!reader.Read())
@@ -155,7 +155,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     result.Glow = null;
                                 else
-                                    result.Glow = ReadValueElement(reader, serializationContext);
+                                    result.Glow = DrawingJsonReader2.ReadBooleanElement(reader, serializationContext);
                                 break;
                             case "showBubbleSize":
                                 if (!reader.Read())
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     result.Bevel = null;
                                 else
-                                    result.Bevel = ReadValueElement(reader, serializationContext);
+                                    result.Bevel = DrawingJsonReader2.ReadBooleanElement(reader, serializationContext);
                                 break;
                             // The separator is read with the same string helper that is used for
                             // formulas and format codes.

@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                         }
                         else
                         {
-                            target.Brush = ReadValueElement(reader, handler);
+                            target.Brush = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                         }
                         break;
                     // In every reader here, extLst goes through ReadExtensionEntryList into
@@ -345,7 +345,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                         }
                         else
                         {
-                            target.Brush = ReadValueElement(reader, handler);
+                            target.Brush = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                         }
                         break;
                     case "ser":
@@ -493,7 +493,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                         }
                         else
                         {
-                            target.RenderBrush = ReadValueElement(reader, handler);
+                            target.RenderBrush = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                         }
                         break;
                     // smooth fills RenderSecondaryBrush and varyColors below fills PlotBrush. The
@@ -509,7 +509,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                         }
                         else
                         {
-                            target.RenderSecondaryBrush = ReadValueElement(reader, handler);
+                            target.RenderSecondaryBrush = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                         }
                         break;
                     // axId is read as one whole collection by ReadUnsignedInts. A repeated axId
@@ -567,7 +567,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                         }
                         else
                         {
-                            target.PlotBrush = ReadValueElement(reader, handler);
+                            target.PlotBrush = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                         }
                         break;
                     case "ser":
@@ -1007,7 +1007,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                         }
                         else
                         {
-                            target.Brush = ReadValueElement(reader, handler);
+                            target.Brush = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                         }
                         break;
                     case "ser":

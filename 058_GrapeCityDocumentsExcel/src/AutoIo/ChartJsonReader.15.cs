@@ -352,7 +352,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Brush = ChartJsonReader.ReadValueElement(reader, handler);
+                                    target.Brush = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 }
 
                                 break;
@@ -715,9 +715,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    // "smooth" goes to Brush through ReadValueElement, the same
+                                    // "smooth" goes to Brush through DrawingJsonReader2.ReadBooleanElement, the same
                                     // reader and member the chart group uses for "varyColors".
-                                    target.Brush = ChartJsonReader.ReadValueElement(reader, handler);
+                                    target.Brush = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 }
 
                                 break;
@@ -933,7 +933,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Brush = ChartJsonReader.ReadValueElement(reader, handler);
+                                    target.Brush = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 }
 
                                 break;
@@ -1113,7 +1113,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Brush = ChartJsonReader.ReadValueElement(reader, handler);
+                                    target.Brush = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 }
 
                                 break;

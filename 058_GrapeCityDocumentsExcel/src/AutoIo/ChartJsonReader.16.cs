@@ -277,7 +277,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     // varyColors goes through the generic value-element reader.
                                     // The bar series reader uses the same one for
                                     // invertIfNegative.
-                                    target.Anchor = ReadValueElement(reader, handler);
+                                    target.Anchor = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 }
 
                                 break;
@@ -416,7 +416,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Anchor = ReadValueElement(reader, handler);
+                                    target.Anchor = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 }
 
                                 break;
@@ -679,7 +679,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Anchor = ReadValueElement(reader, handler);
+                                    target.Anchor = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 }
 
                                 break;
@@ -935,7 +935,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Anchor = ReadValueElement(reader, handler);
+                                    target.Anchor = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 }
 
                                 break;
@@ -1249,7 +1249,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Anchor = ReadValueElement(reader, handler);
+                                    target.Anchor = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 }
 
                                 break;

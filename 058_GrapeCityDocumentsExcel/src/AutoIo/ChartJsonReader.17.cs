@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // appears twice, the last occurrence wins, including a later null. The JSON key
                 // and the target property name differ on purpose here, and the same holds for
                 // every case below, so keep the mapping exactly as written when editing.
-                target.Anchor = reader.TokenType != JsonToken.Null ? ChartJsonReader.ReadValueElement(reader, handler) : null;
+                target.Anchor = reader.TokenType != JsonToken.Null ? DrawingJsonReader2.ReadBooleanElement(reader, handler) : null;
                 continue;
               case "dPt":
                 if (!reader.Read())
@@ -177,7 +177,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               case "varyColors":
                 if (!reader.Read())
                   throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                target.Anchor = reader.TokenType != JsonToken.Null ? ChartJsonReader.ReadValueElement(reader, handler) : null;
+                target.Anchor = reader.TokenType != JsonToken.Null ? DrawingJsonReader2.ReadBooleanElement(reader, handler) : null;
                 continue;
               case "ser":
                 if (!reader.Read())
@@ -288,7 +288,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               case "varyColors":
                 if (!reader.Read())
                   throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                target.Anchor = reader.TokenType != JsonToken.Null ? ChartJsonReader.ReadValueElement(reader, handler) : null;
+                target.Anchor = reader.TokenType != JsonToken.Null ? DrawingJsonReader2.ReadBooleanElement(reader, handler) : null;
                 continue;
               case "ser":
                 if (!reader.Read())
@@ -692,7 +692,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               case "varyColors":
                 if (!reader.Read())
                   throw handler.CreateException("Error reading from JsonReader. File was truncated.");
-                target.Anchor = reader.TokenType != JsonToken.Null ? ChartJsonReader.ReadValueElement(reader, handler) : null;
+                target.Anchor = reader.TokenType != JsonToken.Null ? DrawingJsonReader2.ReadBooleanElement(reader, handler) : null;
                 continue;
               case "ser":
                 if (!reader.Read())

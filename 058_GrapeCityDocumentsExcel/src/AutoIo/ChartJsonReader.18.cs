@@ -205,7 +205,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Anchor = ReadValueElement
+							target.Anchor = DrawingJsonReader2.ReadBooleanElement
 								(reader, handler);
 						}
 						continue;
@@ -857,7 +857,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.ShapeProperties = ReadValueElement(reader, handler);
+							target.ShapeProperties = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 						}
 						continue;
 					case "ser":
@@ -983,7 +983,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.ShapeProperties = ReadValueElement(reader, handler);
+							target.ShapeProperties = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 						}
 						continue;
 					case "ser":
@@ -1257,7 +1257,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.ShapeProperties = ReadValueElement(reader, handler);
+							target.ShapeProperties = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 						}
 						continue;
 					case "ser":

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     target.ShapeProperties = null;
                                 else
-                                    target.ShapeProperties = ReadValueElement(reader, handler);
+                                    target.ShapeProperties = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "dPt":
                                 if (!reader.Read())
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     target.Outline = null;
                                 else
-                                    target.Outline = ReadValueElement(reader, handler);
+                                    target.Outline = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "extLst":
                                 if (!reader.Read())
@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     target.ShapeProperties = null;
                                 else
-                                    target.ShapeProperties = ReadValueElement(reader, handler);
+                                    target.ShapeProperties = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "dPt":
                                 if (!reader.Read())
@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     target.Outline = null;
                                 else
-                                    target.Outline = ReadValueElement(reader, handler);
+                                    target.Outline = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "extLst":
                                 if (!reader.Read())
@@ -297,7 +297,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     target.ShapeProperties = null;
                                 else
-                                    target.ShapeProperties = ReadValueElement(reader, handler);
+                                    target.ShapeProperties = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "ser":
                                 if (!reader.Read())
@@ -321,7 +321,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     target.Outline = null;
                                 else
-                                    target.Outline = ReadValueElement(reader, handler);
+                                    target.Outline = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "bubbleScale":
                                 if (!reader.Read())
@@ -337,7 +337,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     target.LineShape = null;
                                 else
-                                    target.LineShape = ReadValueElement(reader, handler);
+                                    target.LineShape = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "sizeRepresents":
                                 if (!reader.Read())
@@ -527,7 +527,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == JsonToken.Null)
                                     target.ShapeProperties = null;
                                 else
-                                    target.ShapeProperties = ReadValueElement(reader, handler);
+                                    target.ShapeProperties = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "axPos":
                                 if (!reader.Read())

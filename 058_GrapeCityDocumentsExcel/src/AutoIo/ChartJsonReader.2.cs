@@ -444,7 +444,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             if (reader.TokenType == JsonToken.Null)
                                 target.Shape = null;
                             else
-                                target.Shape = ChartJsonReader.ReadValueElement(reader, handler);
+                                target.Shape = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                             #endregion
                         }
                         else

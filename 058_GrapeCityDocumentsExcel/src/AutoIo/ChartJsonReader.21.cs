@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 target.Shape = null;
                                 break;
                             }
-                            target.Shape = ReadValueElement(reader, handler);
+                            target.Shape = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                             break;
                         }
                         handler.SkipUnknownProperty("SjsCtLegendEntryPart2", a, reader);
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     target.ShapeFormat = null;
                                     break;
                                 }
-                                target.ShapeFormat = ReadValueElement(reader, handler);
+                                target.ShapeFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "txPr":
                                 if (!reader.Read())
@@ -323,7 +323,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     target.Outline = null;
                                     break;
                                 }
-                                target.Outline = ReadValueElement(reader, handler);
+                                target.Outline = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "spPr":
                                 if (!reader.Read())
@@ -516,7 +516,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     target.Format = null;
                                     break;
                                 }
-                                target.Format = ReadValueElement(reader, handler);
+                                target.Format = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             default:
                                 handler.SkipUnknownProperty("SjsCtExternalData", str, reader);

@@ -920,7 +920,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     v.Height = ReadTextFont(r, sr);
                                 }
                                 break;
-                            // rtl goes through ReadValueElement and not the text path used by the
+                            // rtl goes through DrawingJsonReader2.ReadBooleanElement and not the text path used by the
                             // other flags.
                             case "rtl":
                                 if (!r.Read())
@@ -933,7 +933,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 { 
-                                    v.Margin = ReadValueElement(r, sr);
+                                    v.Margin = DrawingJsonReader2.ReadBooleanElement(r, sr);
                                 }
                                 break;
                             default:

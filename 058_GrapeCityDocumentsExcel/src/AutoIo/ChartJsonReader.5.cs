@@ -606,9 +606,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							// rtl is read through ReadValueElement rather than as plain text,
+							// rtl is read through DrawingJsonReader2.ReadBooleanElement rather than as plain text,
 							// unlike the b, i, u and strike flags.
-							target.Reference = ReadValueElement(reader, handler);
+							target.Reference = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 						}
 
 						break;

@@ -518,7 +518,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 }
                 else
                 {
-                  target.Outline = ReadValueElement(reader, handler);
+                  target.Outline = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                 }
 
                 break;

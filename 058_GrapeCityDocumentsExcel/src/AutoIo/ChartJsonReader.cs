@@ -882,9 +882,9 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     break;
                                 }
 
-                                // "date1904" and "roundedCorners" share ReadValueElement but go to
+                                // "date1904" and "roundedCorners" share DrawingJsonReader2.ReadBooleanElement but go to
                                 // different fields: TitleFormat and LegendFormat.
-                                target.TitleFormat = ReadValueElement(reader, handler);
+                                target.TitleFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "lang":
                                 if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
@@ -904,7 +904,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     break;
                                 }
 
-                                target.LegendFormat = ReadValueElement(reader, handler);
+                                target.LegendFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                 break;
                             case "style":
                                 if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");

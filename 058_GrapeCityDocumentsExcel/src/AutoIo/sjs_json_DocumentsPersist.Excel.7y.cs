@@ -1068,7 +1068,7 @@ internal partial class DrawingJsonReader2
     /// text, so JSON true becomes "True", the string "1" stays "1", and a number 0 becomes "0". No
     /// normalisation is done here.
     /// </summary>
-    private static GrapeCity.Documents.Excel.AutoIo.Drawing.RefText ReadBooleanElement(JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.RefText ReadBooleanElement(JsonReader reader, UnknownValueHandler handler)
     {
         if ((reader.TokenType == JsonToken.None))
         {

@@ -2128,35 +2128,35 @@ namespace GrapeCity.Documents.Excel.Template
                             for (int i = 0; i < count; i++)
                             {
                                 var series = chart.SeriesItems[i];
-                                if (series.gw_ != null)
+                                if (series.NameReference != null)
                                 {
-                                    var reference = series.gw_.Value;
+                                    var reference = series.NameReference.Value;
                                     this.AddChartReference(sheet, nodes, node, reference);
                                 }
-                                if (series.ew != null && series.ew.Count > 0)
+                                if (series.XValueReferences != null && series.XValueReferences.Count > 0)
                                 {
-                                    int referenceCount = series.ew.Count;
+                                    int referenceCount = series.XValueReferences.Count;
                                     for (int j = 0; j < referenceCount; j++)
                                     {
-                                        var reference = series.ew[j];
+                                        var reference = series.XValueReferences[j];
                                         this.AddChartReference(sheet, nodes, node, reference);
                                     }
                                 }
-                                if (series.ex != null && series.ex.Count > 0)
+                                if (series.ValueReferences != null && series.ValueReferences.Count > 0)
                                 {
-                                    int referenceCount = series.ex.Count;
+                                    int referenceCount = series.ValueReferences.Count;
                                     for (int j = 0; j < referenceCount; j++)
                                     {
-                                        var reference = series.ex[j];
+                                        var reference = series.ValueReferences[j];
                                         this.AddChartReference(sheet, nodes, node, reference);
                                     }
                                 }
-                                if (series.gx_ != null && series.gx_.Count > 0)
+                                if (series.BubbleSizeReferences != null && series.BubbleSizeReferences.Count > 0)
                                 {
-                                    int referenceCount = series.gx_.Count;
+                                    int referenceCount = series.BubbleSizeReferences.Count;
                                     for (int j = 0; j < referenceCount; j++)
                                     {
-                                        var reference = series.gx_[j];
+                                        var reference = series.BubbleSizeReferences[j];
                                         this.AddChartReference(sheet, nodes, node, reference);
                                     }
                                 }

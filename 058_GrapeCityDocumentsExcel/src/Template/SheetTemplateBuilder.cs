@@ -1153,7 +1153,7 @@ namespace GrapeCity.Documents.Excel.Template
             for (int i = 0; i < count; i++) {
                 var series = k.SeriesItems[i];
                 var dictionary = new Dictionary<TemplateNode2, GrapeCity.Documents.Excel.Drawing.ChartSeries>();
-                var gw_ = series.gw_;
+                var gw_ = series.NameReference;
                 if (gw_.HasValue) {
                     var value = gw_.Value;
                     if (!b.Changes.SecondaryIndex.b.TryGetValue(value.ToString(), out var value2))
@@ -1171,7 +1171,7 @@ namespace GrapeCity.Documents.Excel.Template
                                 value.Row = row;
                                 value.Column = column;
                                 value.ExpandTo(item.Width, item.Height);
-                                series.gw_ = value;
+                                series.NameReference = value;
                                 var chartRef = value.ToA1Reference(null, null);
                                 series.SetNameFormula(chartRef, true);
                                 dictionary.Add(item, series);
@@ -1199,19 +1199,19 @@ namespace GrapeCity.Documents.Excel.Template
                     }
                 }
 
-                if (series.ew != null && series.ew.Count > 0) {
-                    int count2 = series.ew.Count;
+                if (series.XValueReferences != null && series.XValueReferences.Count > 0) {
+                    int count2 = series.XValueReferences.Count;
                     for (int j = 0; j < count2; j++) {
-                        var reference = series.ew[j];
+                        var reference = series.XValueReferences[j];
                         if (b.Changes.SecondaryIndex.b.TryGetValue(reference.ToString(), out var value4)) {
                             // When the dictionary is empty, no name expansion took place, and the
                             // original series is retargeted to all related cells.
                             if (dictionary.Count == 0) {
                                 var refs = ReportPaginator.GetRelatedCells(b, value4);
                                 var list2 = BuildReferences(refs, a);
-                                series.ew.Clear();
-                                series.ew.AddRange(list2);
-                                var text = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.ew, true);
+                                series.XValueReferences.Clear();
+                                series.XValueReferences.AddRange(list2);
+                                var text = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.XValueReferences, true);
                                 series.SetXValuesFormula(text, true);
                             }
                             else {
@@ -1230,17 +1230,17 @@ namespace GrapeCity.Documents.Excel.Template
                     }
                 }
 
-                if (series.ex != null && series.ex.Count > 0) {
-                    int count3 = series.ex.Count;
+                if (series.ValueReferences != null && series.ValueReferences.Count > 0) {
+                    int count3 = series.ValueReferences.Count;
                     for (int l = 0; l < count3; l++) {
-                        var reference2 = series.ex[l];
+                        var reference2 = series.ValueReferences[l];
                         if (b.Changes.SecondaryIndex.b.TryGetValue(reference2.ToString(), out var value6)) {
                             if (dictionary.Count == 0) {
                                 var refs3 = ReportPaginator.GetRelatedCells(b, value6);
                                 var list4 = BuildReferences(refs3, a);
-                                series.ex.Clear();
-                                series.ex.AddRange(list4);
-                                var text3 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.ex, true);
+                                series.ValueReferences.Clear();
+                                series.ValueReferences.AddRange(list4);
+                                var text3 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.ValueReferences, true);
                                 series.SetValuesFormula(text3, true);
                             }
                             else {
@@ -1259,18 +1259,18 @@ namespace GrapeCity.Documents.Excel.Template
                     }
                 }
 
-                if (series.gx_ == null || series.gx_.Count <= 0)
+                if (series.BubbleSizeReferences == null || series.BubbleSizeReferences.Count <= 0)
                     continue;
-                int count4 = series.gx_.Count;
+                int count4 = series.BubbleSizeReferences.Count;
                 for (int m = 0; m < count4; m++) {
-                    var reference3 = series.gx_[m];
+                    var reference3 = series.BubbleSizeReferences[m];
                     if (b.Changes.SecondaryIndex.b.TryGetValue(reference3.ToString(), out var value8)) {
                         if (dictionary.Count == 0) {
                             var refs5 = ReportPaginator.GetRelatedCells(b, value8);
                             var list6 = BuildReferences(refs5, a);
-                            series.gx_.Clear();
-                            series.gx_.AddRange(list6);
-                            var text5 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.gx_, true);
+                            series.BubbleSizeReferences.Clear();
+                            series.BubbleSizeReferences.AddRange(list6);
+                            var text5 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.BubbleSizeReferences, true);
                             series.SetBubbleSizesFormula(text5, true);
                         }
                         else {

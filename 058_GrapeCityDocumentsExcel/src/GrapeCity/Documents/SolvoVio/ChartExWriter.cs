@@ -49,8 +49,8 @@ namespace GrapeCity.Documents.SolvoVio {
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartExDocument() {
         Sheet = ConvertChartDataSource(model.DataLabels),
         Workbook = ConvertPackage(model.Background),
-        Drawing = DrawingRelsPart.ConvertShapeProperties(model.Fill, null, false),
-        Chart = DrawingRelsPart.ConvertTextBody(model.Effects, null),
+        Drawing = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(model.Fill, null, false),
+        Chart = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(model.Effects, null),
         Strings = ConvertStringSet(model.AxisSet),
         Styles = ConvertStyleSet(model.Theme),
         Metadata = ConvertExtensionList(model.Transform)
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.SolvoVio {
       }
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.DataFormatPair() {
         Data = ConvertShapeBinding(extension.Layout),
-        Format = DrawingRelsPart.ConvertTextBody(extension.Font, null)
+        Format = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(extension.Font, null)
       };
     }
 
@@ -296,8 +296,8 @@ namespace GrapeCity.Documents.SolvoVio {
         Caption = series.Alignment.ToString(),
         Tag = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ToBoolString(series.Geometry == null || ! series.Geometry.d ? (bool?)null : series.Geometry?.c, null),
         DataPair = ConvertDataFormatPair(series.Position),
-        Layout = DrawingRelsPart.ConvertShapeProperties(series.Transform, null, false),
-        Format = DrawingRelsPart.ConvertTextBody(series.Outline, null),
+        Layout = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(series.Transform, null, false),
+        Format = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(series.Outline, null),
         Options = ConvertExtensionList(series.Format)
       };
     }
@@ -352,8 +352,8 @@ namespace GrapeCity.Documents.SolvoVio {
       }
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.DataLabelSet() {
         Data = ConvertDataFormatPair(series.Position),
-        Position = DrawingRelsPart.ConvertShapeProperties(series.Transform, null, false),
-        Format = DrawingRelsPart.ConvertTextBody(series.Outline, null),
+        Position = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(series.Transform, null, false),
+        Format = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(series.Outline, null),
         Options = ConvertExtensionList(series.Format)
       };
     }
@@ -368,8 +368,8 @@ namespace GrapeCity.Documents.SolvoVio {
       }
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.DataPointSet() {
         Data = ConvertDataFormatPair(entryList.f),
-        Position = DrawingRelsPart.ConvertShapeProperties(entryList.g, null, false),
-        Format = DrawingRelsPart.ConvertTextBody(entryList.h, null),
+        Position = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(entryList.g, null, false),
+        Format = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(entryList.h, null),
         Options = ConvertExtensionList(new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList() {
           Entries = entryList.Entries
         })
@@ -401,7 +401,7 @@ namespace GrapeCity.Documents.SolvoVio {
         return (null);
       }
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.PositionSet() {
-        Position = DrawingRelsPart.ConvertShapeProperties(entryList.Settings, null, false),
+        Position = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(entryList.Settings, null, false),
         Options = ConvertExtensionList(new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList() {
           Entries = entryList.Entries
         })
@@ -457,8 +457,8 @@ namespace GrapeCity.Documents.SolvoVio {
         BottomTitle = ConvertTitleSet(shape.EndArrow),
         OptionsHolder = ConvertOptionsHolder(shape.TextBody),
         Extent = ConvertSeriesReference(shape.Fill),
-        Position = DrawingRelsPart.ConvertShapeProperties(shape.Style, null, false),
-        Format = DrawingRelsPart.ConvertTextBody(shape.Shadow, null),
+        Position = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(shape.Style, null, false),
+        Format = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(shape.Shadow, null),
         Options = ConvertExtensionList(new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList() {
           Entries = shape.Items
         }),
@@ -608,7 +608,7 @@ namespace GrapeCity.Documents.SolvoVio {
       }
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartTextContainer() {
         Text = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableLong(shape.Paragraph?.b),
-        Drawing = DrawingRelsPart.ConvertShapeProperties(shape.Transform, null, false),
+        Drawing = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(shape.Transform, null, false),
         Extensions = ConvertExtensionList(shape.Format)
       };
     }
@@ -639,8 +639,8 @@ namespace GrapeCity.Documents.SolvoVio {
         Text = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(shape.Paragraph.Index),
         Name = shape.Marker?.ToString(),
         Label = ConvertSeriesReference(shape.TextBody),
-        Drawing = DrawingRelsPart.ConvertShapeProperties(shape.Transform, null, false),
-        Line = DrawingRelsPart.ConvertTextBody(shape.Outline, null),
+        Drawing = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(shape.Transform, null, false),
+        Line = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(shape.Outline, null),
         Info = ConvertNameInfo(shape.AltText),
         Effect = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2() {
           Text = shape.Name
@@ -676,8 +676,8 @@ namespace GrapeCity.Documents.SolvoVio {
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.SeriesBody() {
         Name = group.Marker?.ToString(),
         Label = ConvertSeriesReference(group.TextBody),
-        Drawing = DrawingRelsPart.ConvertShapeProperties(group.Transform, null, false),
-        Line = DrawingRelsPart.ConvertTextBody(group.Outline, null),
+        Drawing = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(group.Transform, null, false),
+        Line = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(group.Outline, null),
         Info = ConvertNameInfo(group.AltText),
         Effect = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2() {
           Text = group.Name
@@ -720,7 +720,7 @@ namespace GrapeCity.Documents.SolvoVio {
         Description = shapeData.Drawings,
         Subtitle = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableLong(shapeData.Labels),
         Colors = ConvertDataFormatPair(shapeData.PrimaryAxis),
-        Drawing = DrawingRelsPart.ConvertShapeProperties(shapeData.SecondaryAxis, null, false),
+        Drawing = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(shapeData.SecondaryAxis, null, false),
         Elements = shapeData.Layout == null ? null : System.Linq.Enumerable.ToList<GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartTextContainer>(System.Linq.Enumerable.Select<GrapeCity.Documents.Excel.Drawing.OOModels.ComplexShape, GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartTextContainer>(shapeData.Layout, new System.Func<GrapeCity.Documents.Excel.Drawing.OOModels.ComplexShape, GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartTextContainer>(this.ConvertChartTextContainer))),
         Series = ConvertSeriesBody(((GrapeCity.Documents.Excel.Drawing.OOModels.PlotAreaModel)shapeData).Frame),
         Style = ConvertCellReference(shapeData.Frame),
@@ -744,8 +744,8 @@ namespace GrapeCity.Documents.SolvoVio {
         Name = options.Size?.Value.ToString(),
         Title = options.Mode.ToString(),
         Description = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ToBoolString(options.Owner == null || ! options.Owner.d ? (bool?)null : options.Owner?.c, null),
-        Drawing = DrawingRelsPart.ConvertShapeProperties(options.Frame, null, false),
-        Line = DrawingRelsPart.ConvertTextBody(options.Style, null),
+        Drawing = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(options.Frame, null, false),
+        Line = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(options.Style, null),
         Extensions = ConvertExtensionList(options.Fill)
       };
     }
@@ -758,7 +758,7 @@ namespace GrapeCity.Documents.SolvoVio {
         return (null);
       }
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.DrawingHolder() {
-        Drawing = DrawingRelsPart.ConvertShapeProperties(outlineGroup.Outline, null, false),
+        Drawing = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(outlineGroup.Outline, null, false),
         Extensions = ConvertExtensionList(new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList() {
           Entries = outlineGroup.Extensions
         })
@@ -820,7 +820,7 @@ namespace GrapeCity.Documents.SolvoVio {
       if (container.Theme != null) {
         GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartExPropertyBag bag = new GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartExPropertyBag();
         list.Add(bag);
-        bag.Layout = DrawingRelsPart.ConvertShapeProperties(container.Theme, null, false);
+        bag.Layout = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(container.Theme, null, false);
       }
       if (container.Format != null) {
         GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartExPropertyBag bag = new GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartExPropertyBag();
