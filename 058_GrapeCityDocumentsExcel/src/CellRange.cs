@@ -1457,7 +1457,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     return new CellPadding(0);
                 }
-                return new CellPadding(PaddingValues.b(_cellStyle.CellPadding));
+                return new CellPadding(PaddingValues.Parse(_cellStyle.CellPadding));
             }
             set
             {

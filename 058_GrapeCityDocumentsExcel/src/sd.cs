@@ -20,22 +20,22 @@ namespace GrapeCity.Documents.Excel
 
         public int Left
         {
-            get { return padding.e; }
+            get { return padding.Left; }
         }
 
         public int Right
         {
-            get { return padding.f; }
+            get { return padding.Right; }
         }
 
         public int Top
         {
-            get { return padding.g; }
+            get { return padding.Top; }
         }
 
         public int Bottom
         {
-            get { return this.padding.h; }
+            get { return this.padding.Bottom; }
         }
 
         /// <summary>

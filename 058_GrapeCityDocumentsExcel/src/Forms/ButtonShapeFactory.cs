@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel.Forms
     /// </summary>
     internal class ButtonShapeFactory : ControlBuilderBase
     {
-        public ButtonShapeFactory(ControlContext context) : base(context)
+        public ButtonShapeFactory(InvariantFormats context) : base(context)
         {
         }
 
@@ -250,9 +250,9 @@ namespace GrapeCity.Documents.Excel.Forms
             // back to the English display name.
             switch (this.Context.ce)
             {
-                case ControlContext.LanguageCodeId.JaJp:
+                case InvariantFormats.LanguageCodeId.ja_JP:
                     return "ボタン";
-                case ControlContext.LanguageCodeId.ZhCn:
+                case InvariantFormats.LanguageCodeId.zh_CN:
                     return "按钮";
                 default:
                     return this.DisplayName();
@@ -265,9 +265,9 @@ namespace GrapeCity.Documents.Excel.Forms
             // default.
             switch (this.Context.ce)
             {
-                case ControlContext.LanguageCodeId.JaJp:
+                case InvariantFormats.LanguageCodeId.ja_JP:
                     return "游ゴシック";
-                case ControlContext.LanguageCodeId.ZhCn:
+                case InvariantFormats.LanguageCodeId.zh_CN:
                     return "等线"; 
                 default:
                     return "Calibri";

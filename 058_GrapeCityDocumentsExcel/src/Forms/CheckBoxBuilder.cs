@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel.Forms
   /// </summary>
   internal class CheckBoxBuilder : ControlBuilderBase
   {
-    public CheckBoxBuilder(ControlContext context)
+    public CheckBoxBuilder(InvariantFormats context)
       : base(context)
     {
     }
@@ -260,9 +260,9 @@ namespace GrapeCity.Documents.Excel.Forms
     {
       switch (this.Context.ce)
       {
-        case ControlContext.LanguageCodeId.JaJp:
+        case InvariantFormats.LanguageCodeId.ja_JP:
           return "チェック";
-        case ControlContext.LanguageCodeId.ZhCn:
+        case InvariantFormats.LanguageCodeId.zh_CN:
           return "复选框";
         default:
           return this.DisplayName();
@@ -277,9 +277,9 @@ namespace GrapeCity.Documents.Excel.Forms
     {
       switch (this.Context.ce)
       {
-        case ControlContext.LanguageCodeId.JaJp:
+        case InvariantFormats.LanguageCodeId.ja_JP:
           return "Meiryo UI";
-        case ControlContext.LanguageCodeId.ZhCn:
+        case InvariantFormats.LanguageCodeId.zh_CN:
           return "Microsoft YaHei UI";
         default:
           return "Segoe UI";

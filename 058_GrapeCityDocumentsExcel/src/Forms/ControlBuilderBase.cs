@@ -8,13 +8,13 @@ namespace GrapeCity.Documents.Excel.Forms
   /// parts for a single ShapeBounds and gets its language from the context.
   /// </summary>
   internal abstract class ControlBuilderBase {
-    private readonly ControlContext context;
+    private readonly InvariantFormats context;
 
-    protected ControlBuilderBase(ControlContext context) {
+    protected ControlBuilderBase(InvariantFormats context) {
       this.context = context;
     }
 
-    protected ControlContext Context {
+    protected InvariantFormats Context {
       get
       {
         return this.context;

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel.Forms
   /// </summary>
   internal class DropDownBuilder : ControlBuilderBase
   {
-    public DropDownBuilder(ControlContext context)
+    public DropDownBuilder(InvariantFormats context)
       : base(context)
     {
     }
@@ -176,9 +176,9 @@ namespace GrapeCity.Documents.Excel.Forms
     {
       switch (this.Context.ce)
       {
-        case ControlContext.LanguageCodeId.JaJp:
+        case InvariantFormats.LanguageCodeId.ja_JP:
           return "Meiryo UI";
-        case ControlContext.LanguageCodeId.ZhCn:
+        case InvariantFormats.LanguageCodeId.zh_CN:
           return "Microsoft YaHei UI";
         default:
           return "Segoe UI";
@@ -194,9 +194,9 @@ namespace GrapeCity.Documents.Excel.Forms
     {
       switch (this.Context.ce)
       {
-        case ControlContext.LanguageCodeId.JaJp:
+        case InvariantFormats.LanguageCodeId.ja_JP:
           return "ドロップ";
-        case ControlContext.LanguageCodeId.ZhCn:
+        case InvariantFormats.LanguageCodeId.zh_CN:
           return "下拉框";
         default:
           return this.DisplayName();

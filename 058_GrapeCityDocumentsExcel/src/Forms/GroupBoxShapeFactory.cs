@@ -9,11 +9,11 @@ namespace GrapeCity.Documents.Excel.Forms
     /// <summary>
     /// Builds the four descriptions of a group-box form control: the drawing shape, the control
     /// properties, the client data and the legacy vector markup. All captions and fonts are chosen
-    /// from Context.Language.
+    /// from Context.LanguageCode.
     /// </summary>
     internal class GroupBoxShapeFactory : ControlBuilderBase
     {
-        public GroupBoxShapeFactory(ControlContext context)
+        public GroupBoxShapeFactory(InvariantFormats context)
             : base(context)
         {
         }
@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Excel.Forms
             var runProperties = run.Options;
             // The run language follows the workbook culture. The alternate language is fixed to
             // en-US.
-            runProperties.Title = Context.Culture;
+            runProperties.Title = Context.Name;
             runProperties.Description = "en-US";
             runProperties.ZOrder = 900;
             runProperties.Locked = false;
@@ -229,11 +229,11 @@ namespace GrapeCity.Documents.Excel.Forms
         /// </summary>
         protected override string FontName()
         {
-            switch (Context.Language)
+            switch (Context.LanguageCode)
             {
-                case ControlContext.LanguageCodeId.JaJp:
+                case InvariantFormats.LanguageCodeId.ja_JP:
                     return "Meiryo UI";
-                case ControlContext.LanguageCodeId.ZhCn:
+                case InvariantFormats.LanguageCodeId.zh_CN:
                     return "Microsoft YaHei UI";
                 default:
                     return "Segoe UI";
@@ -250,11 +250,11 @@ namespace GrapeCity.Documents.Excel.Forms
         /// </summary>
         protected override string LocalizedName()
         {
-            switch (Context.Language)
+            switch (Context.LanguageCode)
             {
-                case ControlContext.LanguageCodeId.JaJp:
+                case InvariantFormats.LanguageCodeId.ja_JP:
                     return "グループ";
-                case ControlContext.LanguageCodeId.ZhCn:
+                case InvariantFormats.LanguageCodeId.zh_CN:
                     return "分组框";
                 default:
                     return DisplayName();

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel.Forms
     /// </summary>
     internal class LabelShapeFactory : ControlBuilderBase
     {
-        public LabelShapeFactory(ControlContext context)
+        public LabelShapeFactory(InvariantFormats context)
             : base(context)
         {
         }
@@ -115,7 +115,7 @@ namespace GrapeCity.Documents.Excel.Forms
             var runProperties = run.Options;
             // The run language follows the workbook culture, with the alternate language fixed to
             // en-US.
-            runProperties.Title = Context.Culture;
+            runProperties.Title = Context.Name;
             runProperties.Description = "en-US";
             runProperties.ZOrder = 900;
             runProperties.Locked = false;
@@ -229,11 +229,11 @@ namespace GrapeCity.Documents.Excel.Forms
         /// </summary>
         protected override string FontName()
         {
-            switch (Context.Language)
+            switch (Context.LanguageCode)
             {
-                case ControlContext.LanguageCodeId.JaJp:
+                case InvariantFormats.LanguageCodeId.ja_JP:
                     return "Meiryo UI";
-                case ControlContext.LanguageCodeId.ZhCn:
+                case InvariantFormats.LanguageCodeId.zh_CN:
                     return "Microsoft YaHei UI";
                 default:
                     return "Segoe UI";
@@ -250,11 +250,11 @@ namespace GrapeCity.Documents.Excel.Forms
         /// </summary>
         protected override string LocalizedName()
         {
-            switch (Context.Language)
+            switch (Context.LanguageCode)
             {
-                case ControlContext.LanguageCodeId.JaJp:
+                case InvariantFormats.LanguageCodeId.ja_JP:
                     return "ラベル";
-                case ControlContext.LanguageCodeId.ZhCn:
+                case InvariantFormats.LanguageCodeId.zh_CN:
                     return "标签";
                 default:
                     return DisplayName();

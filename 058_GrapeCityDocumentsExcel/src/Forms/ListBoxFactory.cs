@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel.Forms
   /// </summary>
   internal class ListBoxFactory : ControlBuilderBase
   {
-    public ListBoxFactory(ControlContext context)
+    public ListBoxFactory(InvariantFormats context)
       : base(context)
     {
     }
@@ -180,9 +180,9 @@ namespace GrapeCity.Documents.Excel.Forms
     {
       switch (this.Context.ce)
       {
-        case ControlContext.LanguageCodeId.JaJp:
+        case InvariantFormats.LanguageCodeId.ja_JP:
           return "Meiryo UI";
-        case ControlContext.LanguageCodeId.ZhCn:
+        case InvariantFormats.LanguageCodeId.zh_CN:
           return "Microsoft YaHei UI";
         default:
           return "Segoe UI";
@@ -202,9 +202,9 @@ namespace GrapeCity.Documents.Excel.Forms
     {
       switch (this.Context.ce)
       {
-        case ControlContext.LanguageCodeId.JaJp:
+        case InvariantFormats.LanguageCodeId.ja_JP:
           return "リスト";
-        case ControlContext.LanguageCodeId.ZhCn:
+        case InvariantFormats.LanguageCodeId.zh_CN:
           return "列表框";
         default:
           return this.DisplayName();

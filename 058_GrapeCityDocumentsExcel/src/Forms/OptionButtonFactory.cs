@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel.Forms
   /// </summary>
   internal class OptionButtonFactory : ControlBuilderBase
   {
-    public OptionButtonFactory(ControlContext context)
+    public OptionButtonFactory(InvariantFormats context)
       : base(context)
     {
     }
@@ -247,9 +247,9 @@ namespace GrapeCity.Documents.Excel.Forms
     {
       switch (this.Context.ce)
       {
-        case ControlContext.LanguageCodeId.JaJp:
+        case InvariantFormats.LanguageCodeId.ja_JP:
           return "Meiryo UI";
-        case ControlContext.LanguageCodeId.ZhCn:
+        case InvariantFormats.LanguageCodeId.zh_CN:
           return "Microsoft YaHei UI";
         default:
           return "Segoe UI";
@@ -265,9 +265,9 @@ namespace GrapeCity.Documents.Excel.Forms
     {
       switch (this.Context.ce)
       {
-        case ControlContext.LanguageCodeId.JaJp:
+        case InvariantFormats.LanguageCodeId.ja_JP:
           return "オプション";
-        case ControlContext.LanguageCodeId.ZhCn:
+        case InvariantFormats.LanguageCodeId.zh_CN:
           return "选项按钮";
         default:
           return this.DisplayName();

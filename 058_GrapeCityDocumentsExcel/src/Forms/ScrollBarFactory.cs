@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel.Forms
   /// </summary>
   internal class ScrollBarFactory : ControlBuilderBase
   {
-    public ScrollBarFactory(ControlContext context)
+    public ScrollBarFactory(InvariantFormats context)
       : base(context)
     {
     }
@@ -159,9 +159,9 @@ namespace GrapeCity.Documents.Excel.Forms
     {
       switch (this.Context.ce)
       {
-        case ControlContext.LanguageCodeId.JaJp:
+        case InvariantFormats.LanguageCodeId.ja_JP:
           return "Meiryo UI";
-        case ControlContext.LanguageCodeId.ZhCn:
+        case InvariantFormats.LanguageCodeId.zh_CN:
           return "Microsoft YaHei UI";
         default:
           return "Segoe UI";
@@ -181,9 +181,9 @@ namespace GrapeCity.Documents.Excel.Forms
     {
       switch (this.Context.ce)
       {
-        case ControlContext.LanguageCodeId.JaJp:
+        case InvariantFormats.LanguageCodeId.ja_JP:
           return "スクロール";
-        case ControlContext.LanguageCodeId.ZhCn:
+        case InvariantFormats.LanguageCodeId.zh_CN:
           return "滚动条";
         default:
           return this.DisplayName();

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.Forms
     /// </summary>
     internal class SpinnerFormControl : ControlBuilderBase
     {
-        public SpinnerFormControl(ControlContext cur) : base(cur)
+        public SpinnerFormControl(InvariantFormats cur) : base(cur)
         {
         }
 
@@ -171,9 +171,9 @@ namespace GrapeCity.Documents.Excel.Forms
         {
             switch (Context.LanguageCode)
             {
-                case ControlContext.LanguageCodeId.JaJp:
+                case InvariantFormats.LanguageCodeId.ja_JP:
                     return "Meiryo UI";
-                case ControlContext.LanguageCodeId.ZhCn:
+                case InvariantFormats.LanguageCodeId.zh_CN:
                     return "Microsoft YaHei UI";
                 default:
                     return "Segoe UI";
@@ -193,9 +193,9 @@ namespace GrapeCity.Documents.Excel.Forms
         {
             switch (Context.LanguageCode)
             {
-                case ControlContext.LanguageCodeId.JaJp:
+                case InvariantFormats.LanguageCodeId.ja_JP:
                     return "スピン";
-                case ControlContext.LanguageCodeId.ZhCn:
+                case InvariantFormats.LanguageCodeId.zh_CN:
                     return "微调框";
                 default:
                     return DisplayName();

@@ -900,7 +900,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var padding = this.GetPaddingInsets();
             // Padding insets are left (e), top (g), right (f) and bottom (h). The result can have
             // negative size when the padding is larger than the cell.
-            var re = new DoubleRect(this.Bounds2.X + padding.e, this.Bounds2.Y + padding.g, this.Bounds2.Width - padding.e - padding.f, this.Bounds2.Height - padding.g - padding.h);
+            var re = new DoubleRect(this.Bounds2.X + padding.Left, this.Bounds2.Y + padding.Top, this.Bounds2.Width - padding.Left - padding.Right, this.Bounds2.Height - padding.Top - padding.Bottom);
             return re;
         }
         internal PaddingValues GetPaddingInsets()
@@ -908,7 +908,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             PaddingValues res = new PaddingValues(0);
             if (this.Padding != null && this.Padding.CellPadding != null)
             {
-                res = PaddingValues.a(this.Padding.CellPadding);
+                res = PaddingValues.Parse(this.Padding.CellPadding);
             }
             return res;
         }

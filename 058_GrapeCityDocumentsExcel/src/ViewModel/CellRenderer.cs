@@ -2689,12 +2689,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
       PaddingValues margin = new PaddingValues(0);
       if (effect != null && effect.Description != null)
       {
-        margin = PaddingValues.b(effect.Description);
+        margin = PaddingValues.Parse(effect.Description);
       }
       PaddingValues cellMargin = new PaddingValues(0);
       if (Padding != null && Padding.z != null)
       {
-        cellMargin = PaddingValues.b(Padding.z);
+        cellMargin = PaddingValues.Parse(Padding.z);
       }
       DoubleRect area;
       // A top watermark takes the band between the cell top and the top cell margin; a bottom one
@@ -2702,11 +2702,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
       // watermark's own margins.
       if (verticalAlignment == VerticalAlignment.Top)
       {
-        area = new DoubleRect(base.Bounds + margin.e, base.LocalBounds + margin.g, ((ViewModelItem)this).Width - base.Y - margin.e - margin.f, cellMargin.g - margin.g - margin.h);
+        area = new DoubleRect(base.Bounds + margin.Left, base.LocalBounds + margin.Top, ((ViewModelItem)this).Width - base.Y - margin.Left - margin.Right, cellMargin.Top - margin.Top - margin.Bottom);
       }
       else
       {
-        area = new DoubleRect(base.Bounds + margin.e, base.LocalBounds + ((ViewModelItem)this).Height + margin.g - cellMargin.h, ((ViewModelItem)this).Width - base.Y - margin.e - margin.f, cellMargin.h - margin.g - margin.h);
+        area = new DoubleRect(base.Bounds + margin.Left, base.LocalBounds + ((ViewModelItem)this).Height + margin.Top - cellMargin.Bottom, ((ViewModelItem)this).Width - base.Y - margin.Left - margin.Right, cellMargin.Bottom - margin.Top - margin.Bottom);
       }
       // A band with no positive width or height, for example when the margins exceed the cell
       // margin, draws no watermark.
@@ -3116,7 +3116,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     public DoubleRect GetContentBounds(DoubleRect pf)
     {
       PaddingValues margins = GetPaddingInsets();
-      pf.InflateEdges(-margins.e, -margins.g, -margins.f, -margins.h);
+      pf.InflateEdges(-margins.Left, -margins.Top, -margins.Right, -margins.Bottom);
       return pf;
     }
   }

@@ -120,10 +120,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             if (string.IsNullOrEmpty(HitTestEnabled.Prefix)) 
             {
-                return PaddingValues.a("5 5 5 5");
+                return PaddingValues.Parse("5 5 5 5");
             }
 
-            return PaddingValues.a(HitTestEnabled.Prefix);
+            return PaddingValues.Parse(HitTestEnabled.Prefix);
         }
 
         private IReadOnlyList<ConditionalSpec> GetResultOptions() 
@@ -391,8 +391,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (HitTestEnabled.Identifier == "13")
                 {
                     PaddingValues imagePadding = GetImgPadding();
-                    this._cellSize.Width = imagePadding.e;
-                    this._cellSize.Height = basic.Height + imagePadding.h + imagePadding.g;
+                    this._cellSize.Width = imagePadding.Left;
+                    this._cellSize.Height = basic.Height + imagePadding.Bottom + imagePadding.Top;
                 }
 
                 return this._cellSize;
@@ -429,7 +429,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 DoubleSize tSize = DrawString(result?.Rule?.b, true);
                 if (HitTestEnabled.Identifier == "13")
                 {
-                    tSize.Width += GetImgPadding().f;
+                    tSize.Width += GetImgPadding().Right;
                 }
                  
                 resultOptinosWidths.Add(tSize.Width);
@@ -719,9 +719,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                 DoubleRect textRect = default(DoubleRect);
                 textRect.X = rect.X;
-                textRect.Y = rect.Y + patding.g;
-                textRect.Height = rect.Height - patding.h - patding.g;
-                textRect.Width = rect.Width - patding.f - GetCellWidth();
+                textRect.Y = rect.Y + patding.Top;
+                textRect.Height = rect.Height - patding.Bottom - patding.Top;
+                textRect.Width = rect.Width - patding.Right - GetCellWidth();
                 tmpCellTypeText.TextBounds = textRect;
                 tmpCellTypeText.Format = CellRenderBase.CreateCellInfo(CellFormat.Font);
                 tmpCellTypeText.FontSize = CellFormat.Font.Size;
