@@ -128,25 +128,25 @@ namespace GrapeCity.Documents.Excel
         {
             SheetViewOptions cv = new SheetViewOptions(sheet);
             cv.Title = NameFormatter.WrapInBraces(guid);
-            cv.ViewMode = sheet.SheetView.ak;
-            cv.Zoom = sheet.SheetView.al;
-            cv.ShowFormulaBar = sheet.SheetView.g;
-            cv.ShowTabs = sheet.SheetView.f;
-            cv.ShowStatusBar = sheet.SheetView.ai;
-            cv.ShowTitles = sheet.SheetView.m;
-            cv.ShowObjects = sheet.SheetView.n;
-            cv.Selected = sheet.SheetView.j;
+            cv.ViewMode = sheet.SheetView.Mode;
+            cv.Zoom = sheet.SheetView.ZoomPercent;
+            cv.ShowFormulaBar = sheet.SheetView.ShowGridlines;
+            cv.ShowTabs = sheet.SheetView.ShowFormulas;
+            cv.ShowStatusBar = sheet.SheetView.ShowHeadings;
+            cv.ShowTitles = sheet.SheetView.ShowRuler;
+            cv.ShowObjects = sheet.SheetView.ShowOutline;
+            cv.Selected = sheet.SheetView.ShowZeros;
             cv.ViewVisibility = sheet.Visible;
             cv.Selection = sheet.Selection.a();
             cv.ShowScrollBars = sheet.AutoFilterMode;
 
             // The pane is copied, and then its top-left reference fields are taken from the copied
             // nested value.
-            if (sheet.SheetView.ad != null)
+            if (sheet.SheetView.PaneState != null)
             {
-                cv.Pane = sheet.SheetView.ad.a();
-                cv.Pane.mjw = cv.Pane.c.a;
-                cv.Pane.b = cv.Pane.c.b;
+                cv.Pane = sheet.SheetView.PaneState.Copy();
+                cv.Pane.RowOffset = cv.Pane.Anchor.First;
+                cv.Pane.ColumnOffset = cv.Pane.Anchor.Second;
             }
 
             if (rowColSettings)

@@ -67,30 +67,30 @@ namespace GrapeCity.Documents.Excel
                 {
                     continue;
                 }
-                if (index < view.PaneState.mjw)
+                if (index < view.PaneState.RowOffset)
                 {
                     // Worked example: a frozen count of 5 with index 2 and count 10 gives Min(5,
                     // 12) - 2 = 3 removed, which leaves 2. Only the part of the deleted block that
                     // lies before the frozen edge is subtracted.
-                    Int32 removed = Math.Min(view.PaneState.mjw, index + count) - index;
-                    view.PaneState.mjw = view.PaneState.mjw - removed;
+                    Int32 removed = Math.Min(view.PaneState.RowOffset, index + count) - index;
+                    view.PaneState.RowOffset = view.PaneState.RowOffset - removed;
                     // A deletion can cover every frozen position. In that case the count is
                     // clamped to 1 and never drops to zero or below.
-                    if (view.PaneState.mjw <= 0)
+                    if (view.PaneState.RowOffset <= 0)
                     {
-                        view.PaneState.mjw = 1;
+                        view.PaneState.RowOffset = 1;
                     }
                 }
                 // The same overlap arithmetic runs on the second part of the pair. Max(..., 1)
                 // keeps it at least 1, so a deletion that covers the whole leading area leaves 1
                 // rather than 0.
-                if (index < view.PaneState.c.Second)
+                if (index < view.PaneState.Anchor.Second)
                 {
-                    Int32 shift = Math.Min(view.PaneState.c.Second, index + count) - index;
+                    Int32 shift = Math.Min(view.PaneState.Anchor.Second, index + count) - index;
                     IntPair pair = new IntPair();
-                    pair.First = view.PaneState.c.First;
-                    pair.Second = Math.Max(view.PaneState.c.Second - shift, 1);
-                    view.PaneState.c = pair;
+                    pair.First = view.PaneState.Anchor.First;
+                    pair.Second = Math.Max(view.PaneState.Anchor.Second - shift, 1);
+                    view.PaneState.Anchor = pair;
                 }
             }
             // The chained sheet gets the same index, count and force values. With force false it

@@ -3057,7 +3057,7 @@ namespace GrapeCity.Documents.Excel
             style = HtmlNode.SolidValue;
             borderWidth = 0.5;
 
-            if (sheet.SheetView.o == true)
+            if (sheet.SheetView.ShowObjects == true)
             {
               color = Color2.d(255, 212, 212, 212);
             }

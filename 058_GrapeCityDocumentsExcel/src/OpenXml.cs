@@ -440,18 +440,18 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteStartElement();
                 writer.WriteAttribute(XmlNames.NumberPrefix, "pane");
-                if (this.view.PaneState.XSplit > 0)
+                if (this.view.PaneState.RowOffset > 0)
                 {
-                    writer.WriteProperty("xSplit", this.view.PaneState.XSplit);
+                    writer.WriteProperty("xSplit", this.view.PaneState.RowOffset);
                 }
-                if (this.view.PaneState.YSplit > 0)
+                if (this.view.PaneState.ColumnOffset > 0)
                 {
-                    writer.WriteProperty("ySplit", this.view.PaneState.YSplit);
+                    writer.WriteProperty("ySplit", this.view.PaneState.ColumnOffset);
                 }
                 writer.WriteAttribute("topLeftCell", new CellRange4(this.view.PaneState.Anchor.First, this.view.PaneState.Anchor.Second, 1, 1).ToString());
-                if (this.view.PaneState.ActivePane != PaneRegion.TopLeft)
+                if (this.view.PaneState.Corner != PaneRegion.TopLeft)
                 {
-                    writer.WriteAttribute("activePane", StringHelper.ToCamelCase(this.view.PaneState.ActivePane.ToString()));
+                    writer.WriteAttribute("activePane", StringHelper.ToCamelCase(this.view.PaneState.Corner.ToString()));
                 }
                 if (this.view.PaneState.State != PaneSplitState.Split)
                 {
@@ -752,7 +752,7 @@ namespace GrapeCity.Documents.Excel
                                     }
                                     if (bindingPath != null)
                                     {
-                                        if (this.sheet.FormatVersion == 3)
+                                        if (this.sheet.SheetType == 3)
                                         {
                                             writer.WriteStartPart("bindingPath");
                                             writer.WriteRawValue2(bindingPath);
@@ -948,17 +948,17 @@ namespace GrapeCity.Documents.Excel
             }
             // An explicit override only raises the count and never lowers it. Without one, a count
             // of 0 or 1 is replaced by the minimum.
-            if (sheet.RowCountOverride.HasValue)
+            if (sheet.MaxRowCount.HasValue)
             {
-                rowCount = System.Math.Max(rowCount, sheet.RowCountOverride.Value);
+                rowCount = System.Math.Max(rowCount, sheet.MaxRowCount.Value);
             }
             else if (rowCount == 0 || rowCount == 1)
             {
                 rowCount = MinRowCount;
             }
-            if (sheet.ColumnCountOverride.HasValue)
+            if (sheet.MaxColumnCount.HasValue)
             {
-                columnCount = System.Math.Max(columnCount, sheet.ColumnCountOverride.Value);
+                columnCount = System.Math.Max(columnCount, sheet.MaxColumnCount.Value);
             }
             else if (columnCount == 0 || columnCount == 1)
             {

@@ -15,9 +15,9 @@ namespace GrapeCity.Documents.Excel
         {
             // When a pane state other than the default is set, only the pane that is already
             // active can be activated; any other throws.
-            if (this._book.SheetView.PaneState.State != default && this._book.SheetView.PaneState.ActivePane != this._id)
+            if (this._book.SheetView.PaneState.State != default && this._book.SheetView.PaneState.Corner != this._id)
                 throw new InvalidOperationException();
-            this._book.SheetView.PaneState.ActivePane = this._id;
+            this._book.SheetView.PaneState.Corner = this._id;
             return true;
         }
 
@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel
                         case PaneRegion.BottomLeft:
                             // Bottom panes read from the pane state's scroll position, with First
                             // as the row and Second as the column.
-                            return sheetView.PaneState.ScrollPosition.Second;
+                            return sheetView.PaneState.Anchor.Second;
                         case PaneRegion.TopRight:
                         case PaneRegion.TopLeft:
                             // Top panes keep their position in the view's Margins pair, First as
@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Excel
                     case PaneRegion.BottomLeft:
                         // Unlike the getter, no null check is made on PaneState here, so a missing
                         // state throws.
-                        sheetView.PaneState.ScrollPosition.Second = value;
+                        sheetView.PaneState.Anchor.Second = value;
                         return;
                     case PaneRegion.TopRight:
                     case PaneRegion.TopLeft:
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         case PaneRegion.BottomRight:
                         case PaneRegion.BottomLeft:
-                            return sheetView.PaneState.ScrollPosition.First;
+                            return sheetView.PaneState.Anchor.First;
                         case PaneRegion.TopRight:
                         case PaneRegion.TopLeft:
                             return sheetView.Margins.First;
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     case PaneRegion.BottomRight:
                     case PaneRegion.BottomLeft:
-                        sheetView.PaneState.ScrollPosition.First = value;
+                        sheetView.PaneState.Anchor.First = value;
                         return;
                     case PaneRegion.TopRight:
                     case PaneRegion.TopLeft:
@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // With two selections and XSplit at 0, the split is horizontal, giving a top pane
                 // and a bottom pane.
-                if (book.SheetView.PaneState.XSplit == 0)
+                if (book.SheetView.PaneState.RowOffset == 0)
                 {
                     switch (index)
                     {
@@ -162,7 +162,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // With only a vertical split, the two panes are left and right; for any other
                     // layout, or a single pane, _id keeps its default.
-                    if (book.SheetView.PaneState.YSplit == 0)
+                    if (book.SheetView.PaneState.ColumnOffset == 0)
                     {
                         switch (index)
                         {

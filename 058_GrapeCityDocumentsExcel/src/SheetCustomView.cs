@@ -109,14 +109,14 @@ namespace GrapeCity.Documents.Excel
 
         private void ApplyTo(IWorksheet2 sheet, SheetViewOptions view)
         {
-            sheet.SheetView.ViewMode = view.ViewMode;
-            sheet.SheetView.Zoom = view.Zoom;
-            sheet.SheetView.ShowFormulaBar = view.ShowFormulaBar;
-            sheet.SheetView.ShowTabs = view.ShowTabs;
-            sheet.SheetView.ShowStatusBar = view.ShowStatusBar;
-            sheet.SheetView.ShowTitles = view.ShowTitles;
-            sheet.SheetView.ShowObjects = view.ShowObjects;
-            sheet.SheetView.Selected = view.Selected;
+            sheet.SheetView.Mode = view.ViewMode;
+            sheet.SheetView.ZoomPercent = view.Zoom;
+            sheet.SheetView.ShowGridlines = view.ShowFormulaBar;
+            sheet.SheetView.ShowFormulas = view.ShowTabs;
+            sheet.SheetView.ShowHeadings = view.ShowStatusBar;
+            sheet.SheetView.ShowRuler = view.ShowTitles;
+            sheet.SheetView.ShowOutline = view.ShowObjects;
+            sheet.SheetView.ShowZeros = view.Selected;
             sheet.Visible = view.ViewVisibility;
             sheet.AutoFilterMode = view.ShowScrollBars;
 

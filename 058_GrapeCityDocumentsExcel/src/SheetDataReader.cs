@@ -67,11 +67,11 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (propName == "rowCount")
                     {
-                        this.sheet.vv = reader.ReadInt();
+                        this.sheet.MaxRowCount = reader.ReadInt();
                     }
                     else if (propName == "colCount")
                     {
-                        this.sheet.vw = reader.ReadInt();
+                        this.sheet.MaxColumnCount = reader.ReadInt();
                     }
                 }
             } while (reader.Read());

@@ -334,35 +334,35 @@ namespace GrapeCity.Documents.Excel
                     // Frozen-pane and outline display settings are treated as style data and are
                     // dropped when styles are not being loaded; the value is then left unread.
                     if (!base.Workbook.OpenOptions.IncludeStyles) break;
-                    this.sheet.SheetView.u = this.sheet.Palette.ajg(StyleWriter.ParseColorInfo(reader.ReadString()));
+                    this.sheet.SheetView.PrintOrder = this.sheet.Palette.ajg(StyleWriter.ParseColorInfo(reader.ReadString()));
                     break;
                 case "rowHeaderData":
-                    this.sheet.ct_ = JsonModelHelper.ReadJsonText(reader);
+                    this.sheet.RowHeaderData = JsonModelHelper.ReadJsonText(reader);
                     break;
                 case "colHeaderData":
-                    this.sheet.cu_ = JsonModelHelper.ReadJsonText(reader);
+                    this.sheet.ColumnHeaderData = JsonModelHelper.ReadJsonText(reader);
                     break;
                 case "rowHeaderColCount":
-                    this.sheet.cr_ = reader.ReadInt();
+                    this.sheet.RowHeaderColumnCount = reader.ReadInt();
                     break;
                 case "colHeaderRowCount":
-                    this.sheet.cs_ = reader.ReadInt();
+                    this.sheet.ColumnHeaderRowCount = reader.ReadInt();
                     break;
                 case "frozenTrailingRowCount":
                     if (!base.Workbook.OpenOptions.IncludeStyles) break;
-                    this.sheet.SheetView.q = reader.ReadInt();
+                    this.sheet.SheetView.FrozenTrailingRowCount = reader.ReadInt();
                     break;
                 case "frozenTrailingColCount":
                     if (!base.Workbook.OpenOptions.IncludeStyles) break;
-                    this.sheet.SheetView.r = reader.ReadInt();
+                    this.sheet.SheetView.FrozenTrailingColumnCount = reader.ReadInt();
                     break;
                 case "frozenTrailingColumnStickToEdge":
                     if (!base.Workbook.OpenOptions.IncludeStyles) break;
-                    this.sheet.SheetView.t = reader.ReadBool();
+                    this.sheet.SheetView.FrozenTrailingColumnStickToEdge = reader.ReadBool();
                     break;
                 case "frozenTrailingRowStickToEdge":
                     if (!base.Workbook.OpenOptions.IncludeStyles) break;
-                    this.sheet.SheetView.s = reader.ReadBool();
+                    this.sheet.SheetView.FrozenTrailingRowStickToEdge = reader.ReadBool();
                     break;
                 case "sheetOptions":
                     {
@@ -377,34 +377,34 @@ namespace GrapeCity.Documents.Excel
                                 switch (p.Name)
                                 {
                                     case "rowHeaderAutoText":
-                                        this.sheet.cz_ = Convert.ToInt32(p.Value);
+                                        this.sheet.RowHeaderAutoText = Convert.ToInt32(p.Value);
                                         break;
                                     case "colHeaderAutoText":
-                                        this.sheet.db_ = Convert.ToInt32(p.Value);
+                                        this.sheet.ColumnHeaderAutoText = Convert.ToInt32(p.Value);
                                         break;
                                     case "rowHeaderAutoTextIndex":
-                                        this.sheet.da_ = Convert.ToInt32(p.Value);
+                                        this.sheet.RowHeaderAutoTextIndex = Convert.ToInt32(p.Value);
                                         break;
                                     case "colHeaderAutoTextIndex":
-                                        this.sheet.dc_ = Convert.ToInt32(p.Value);
+                                        this.sheet.ColumnHeaderAutoTextIndex = Convert.ToInt32(p.Value);
                                         break;
                                     case "rowHeaderVisible":
-                                        this.sheet.SheetView.v = JsonModelHelper.ToBool(p.Value);
+                                        this.sheet.SheetView.ShowRowLabels = JsonModelHelper.ToBool(p.Value);
                                         break;
                                     case "colHeaderVisible":
-                                        this.sheet.SheetView.w = JsonModelHelper.ToBool(p.Value);
+                                        this.sheet.SheetView.ShowColumnLabels = JsonModelHelper.ToBool(p.Value);
                                         break;
                                 }
                             }
-                            this.sheet.de_.Add("sheetOptions", options);
+                            this.sheet.ExtraOptions.Add("sheetOptions", options);
                         }
                     }
                     break;
                 case "addition":
-                    this.sheet.de_.Add("addition", JsonModelHelper.ReadJsonText(reader));
+                    this.sheet.ExtraOptions.Add("addition", JsonModelHelper.ReadJsonText(reader));
                     break;
                 case "gantt":
-                    this.sheet.de_.Add("gantt", JsonModelHelper.ReadJsonText(reader));
+                    this.sheet.ExtraOptions.Add("gantt", JsonModelHelper.ReadJsonText(reader));
                     break;
                 case "reportLossless":
                     {
@@ -417,14 +417,14 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     case "reportName":
                                         {
-                                            this.sheet.dj_ = rp.StringValue;
+                                            this.sheet.ReportName = rp.StringValue;
                                             break;
                                         }
                                     case "renderMode":
                                         {
                                             // Parsing ignores case; a name that is not in
                                             // RenderMode throws ArgumentException.
-                                            this.sheet.dk_ = (RenderMode)Enum.Parse(typeof(RenderMode), rp.StringValue, true);
+                                            this.sheet.RenderMode = (RenderMode)Enum.Parse(typeof(RenderMode), rp.StringValue, true);
                                             break;
                                         }
                                     case "parameter":
@@ -433,7 +433,7 @@ namespace GrapeCity.Documents.Excel
                                             // rather than stored as text.
                                             if (rp.Value is TableJsonNode paramInfo)
                                             {
-                                                this.sheet.dm_ = paramInfo.ToString();
+                                                this.sheet.ReportParameter = paramInfo.ToString();
                                             }
                                             break;
                                         }
@@ -441,13 +441,13 @@ namespace GrapeCity.Documents.Excel
                                         {
                                             if (rp.Value is TableJsonNode paramUIXml)
                                             {
-                                                this.sheet.dn_ = paramUIXml.ToString();
+                                                this.sheet.ReportParameterUI = paramUIXml.ToString();
                                             }
                                             break;
                                         }
                                     case "printAllPages":
                                         {
-                                            this.sheet.do_ = JsonModelHelper.ToBool(rp.Value);
+                                            this.sheet.ReportPrintAllPages = JsonModelHelper.ToBool(rp.Value);
                                             break;
                                         }
                                 }
@@ -456,10 +456,10 @@ namespace GrapeCity.Documents.Excel
                       break;
                     }
                 case "templateLossless":
-                    this.sheet.de_.Add("templateLossless", JsonModelHelper.ReadJsonText(reader));
+                    this.sheet.ExtraOptions.Add("templateLossless", JsonModelHelper.ReadJsonText(reader));
                     break;
                 case "sheetType":
-                    this.sheet.di_ = reader.ReadInt();
+                    this.sheet.SheetType = reader.ReadInt();
                     break;
                 case "tag":
                     this.sheet.Tag = JsonModelHelper.ReadJsonValue(reader);
@@ -485,16 +485,16 @@ namespace GrapeCity.Documents.Excel
                     StateRulesSerializer.ReadStateRules(this.sheet, reader, !base.Workbook.OpenOptions.IncludeStyles);
                     break;
                 case "rowHeaderSpan":
-                    this.sheet.cv_ = JsonModelHelper.ReadJsonText(reader);
+                    this.sheet.RowHeaderSpan = JsonModelHelper.ReadJsonText(reader);
                     break;
                 case "colHeaderSpan":
-                    this.sheet.cw_ = JsonModelHelper.ReadJsonText(reader);
+                    this.sheet.ColumnHeaderSpan = JsonModelHelper.ReadJsonText(reader);
                     break;
                 case "rowHeaderColInfos":
-                    this.sheet.cx_ = JsonModelHelper.ReadJsonText(reader);
+                    this.sheet.RowHeaderColumnInfos = JsonModelHelper.ReadJsonText(reader);
                     break;
                 case "colHeaderRowInfos":
-                    this.sheet.cy_ = JsonModelHelper.ReadJsonText(reader);
+                    this.sheet.ColumnHeaderRowInfos = JsonModelHelper.ReadJsonText(reader);
                     break;
                 case "attachments":
                     // Moves onto the value token before reading the attachment object; a missing

@@ -639,9 +639,9 @@ namespace GrapeCity.Documents.Excel
 			}
 			// An explicit minimum only raises the count. Without one, a count of 0 or 1 is treated
 			// as an empty sheet and replaced by the viewer default of 200 rows.
-			if (a.MinRowCount.HasValue)
+			if (a.MaxRowCount.HasValue)
 			{
-				num = Math.Max(num, a.MinRowCount.Value);
+				num = Math.Max(num, a.MaxRowCount.Value);
 			}
 			else if (num == 0 || num == 1)
 			{
@@ -649,9 +649,9 @@ namespace GrapeCity.Documents.Excel
 			}
 			// Same rule for columns: an explicit minimum raises the count, otherwise 0 or 1
 			// becomes the default of 20 columns.
-			if (a.MinColumnCount.HasValue)
+			if (a.MaxColumnCount.HasValue)
 			{
-				num2 = Math.Max(num2, a.MinColumnCount.Value);
+				num2 = Math.Max(num2, a.MaxColumnCount.Value);
 			}
 			else if (num2 == 0 || num2 == 1)
 			{
@@ -699,14 +699,14 @@ namespace GrapeCity.Documents.Excel
 		{
 			// Frozen counts are only sent for frozen pane states. The trailing stick-to-edge flags
 			// are always written.
-			if (a.SheetView.Pane != null && (a.SheetView.Pane.State == PaneState.Frozen || a.SheetView.Pane.State == PaneState.FrozenSplit))
+			if (a.SheetView.PaneState != null && (a.SheetView.PaneState.State == PaneState.Frozen || a.SheetView.PaneState.State == PaneState.FrozenSplit))
 			{
-				b.WriteProperty("frozenRowCount", a.SheetView.FrozenRowCount);
-				b.WriteProperty("frozenColCount", a.SheetView.FrozenColumnCount);
+				b.WriteProperty("frozenRowCount", a.SheetView.FrozenColumnEnd);
+				b.WriteProperty("frozenColCount", a.SheetView.FrozenRowEnd);
 			}
-			if (a.SheetView.FrozenLineColor != Color2.Empty)
+			if (a.SheetView.PrintOrder != Color2.Empty)
 			{
-				b.WriteProperty("frozenlineColor", StyleWriter.ToCssRgb(a.SheetView.FrozenLineColor, 0.0));
+				b.WriteProperty("frozenlineColor", StyleWriter.ToCssRgb(a.SheetView.PrintOrder, 0.0));
 			}
 			if (a.SheetView.FrozenTrailingRowCount != 0)
 			{

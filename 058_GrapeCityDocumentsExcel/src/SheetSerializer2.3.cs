@@ -445,29 +445,29 @@ internal partial class SheetSerializer2
   {
     // The gridline object is written only when something differs from the default: an explicit
     // horizontal or vertical setting, gridlines turned off, or a custom color.
-    if (ws.SheetView.ShowHorizontalGridline.HasValue ||
-      ws.SheetView.ShowVerticalGridline.HasValue ||
-      !ws.SheetView.ShowGridline ||
+    if (ws.SheetView.ShowHorizontalGridlines.HasValue ||
+      ws.SheetView.ShowVerticalGridlines.HasValue ||
+      !ws.SheetView.ShowGridlines ||
       !ws.SheetView.ShowAutomaticGridline)
     {
       w.WritePropertyName("gridline");
       w.StartObject();
       // Explicit per-direction settings take priority over the general ShowGridline switch. The
       // switch turns both directions off only when neither direction has its own setting.
-      if (ws.SheetView.ShowHorizontalGridline.HasValue ||
-        ws.SheetView.ShowVerticalGridline.HasValue)
+      if (ws.SheetView.ShowHorizontalGridlines.HasValue ||
+        ws.SheetView.ShowVerticalGridlines.HasValue)
       {
-        if (ws.SheetView.ShowHorizontalGridline.HasValue)
+        if (ws.SheetView.ShowHorizontalGridlines.HasValue)
         {
-          w.WriteProperty("showHorizontalGridline", ws.SheetView.ShowHorizontalGridline.Value);
+          w.WriteProperty("showHorizontalGridline", ws.SheetView.ShowHorizontalGridlines.Value);
         }
-        if (ws.SheetView.ShowVerticalGridline.HasValue)
+        if (ws.SheetView.ShowVerticalGridlines.HasValue)
         {
-          w.WriteProperty("showVerticalGridline", ws.SheetView.ShowVerticalGridline.Value);
+          w.WriteProperty("showVerticalGridline", ws.SheetView.ShowVerticalGridlines.Value);
         }
 
       }
-      else if (!ws.SheetView.ShowGridline)
+      else if (!ws.SheetView.ShowGridlines)
       {
         w.WriteProperty("showHorizontalGridline", false);
         w.WriteProperty("showVerticalGridline", false);
@@ -835,7 +835,7 @@ internal partial class SheetSerializer2
         RunList<int> extents = ws.CellValues.GetDataExtents();
         // Columns and rows are widened to the data extents only when the sheet has no fixed count
         // in that direction.
-        if (!ws.FixedColumnCount.HasValue && extents != null && extents.Count > 0)
+        if (!ws.MaxColumnCount.HasValue && extents != null && extents.Count > 0)
         {
           TypedTextSpan<int> last = extents[extents.Count - 1];
           if (colCount < last.End)
@@ -843,7 +843,7 @@ internal partial class SheetSerializer2
             colCount = last.End;
           }
         }
-        if (!ws.FixedRowCount.HasValue && extents != null)
+        if (!ws.MaxRowCount.HasValue && extents != null)
         {
           foreach (TypedTextSpan<int> span in extents)
           {
@@ -991,7 +991,7 @@ internal partial class SheetSerializer2
                   {
                     // With binding format 3 the path is written as raw JSON instead of as a quoted
                     // string.
-                    if (ws.BindingFormat == 3)
+                    if (ws.SheetType == 3)
                     {
                       w.WritePropertyName("bindingPath");
                       w.WriteRawValue(bindingPath);

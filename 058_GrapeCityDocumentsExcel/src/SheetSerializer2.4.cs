@@ -547,8 +547,8 @@ namespace GrapeCity.Documents.Excel
 			cellHandlers.AddRange(chartNameRefs);
 			cellHandlers.AddRange(deferredRangesC);
 
-			sheet.vv = rowCount;
-			sheet.vw = columnCount;
+			sheet.MaxRowCount = rowCount;
+			sheet.MaxColumnCount = columnCount;
 
 			// Range styles are merged into the handler for their format spec only when a matching
 			// format was read; styles without one are dropped.
@@ -656,7 +656,7 @@ namespace GrapeCity.Documents.Excel
 							break;
 						case "isSelected":
 							jreader.Read();
-							sheet.SheetView.l = Convert.ToBoolean(jreader.Value);
+							sheet.SheetView.IsSelected = Convert.ToBoolean(jreader.Value);
 							break;
 						case "names":
 							jreader.Read();
@@ -690,7 +690,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 continue;
                             }
-							sheet.SheetView.q = Convert.ToInt32(jreader.Value);
+							sheet.SheetView.FrozenTrailingRowCount = Convert.ToInt32(jreader.Value);
 							break;
 						case "frozenTrailingColCount":
 							jreader.Read();
@@ -698,7 +698,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 continue;
                             }
-							sheet.SheetView.r = Convert.ToInt32(jreader.Value);
+							sheet.SheetView.FrozenTrailingColumnCount = Convert.ToInt32(jreader.Value);
 							break;
 						case "frozenTrailingColumnStickToEdge":
 							jreader.Read();
@@ -706,7 +706,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 continue;
                             }
-							sheet.SheetView.t = Convert.ToBoolean(jreader.Value);
+							sheet.SheetView.FrozenTrailingColumnStickToEdge = Convert.ToBoolean(jreader.Value);
 							break;
 						case "frozenTrailingRowStickToEdge":
 							jreader.Read();
@@ -714,14 +714,14 @@ namespace GrapeCity.Documents.Excel
                             {
                                 continue;
                             }
-							sheet.SheetView.s = Convert.ToBoolean(jreader.Value);
+							sheet.SheetView.FrozenTrailingRowStickToEdge = Convert.ToBoolean(jreader.Value);
 							break;
 						case "frozenlineColor":
                             if (this.HasFilterState())
                             {
                                 continue;
                             }
-							sheet.SheetView.u = sheet.Palette.ajg(StyleWriter.ParseColorInfo(jreader.ReadAsString()));
+							sheet.SheetView.PrintOrder = sheet.Palette.ajg(StyleWriter.ParseColorInfo(jreader.ReadAsString()));
 							break;
 						case "rowCount":
 							jreader.Read();
@@ -766,7 +766,7 @@ namespace GrapeCity.Documents.Excel
 							jreader.Read();
 							// The zoom factor is a ratio in JSON and is stored as a percent, so
 							// 1.25 becomes 125.
-							sheet.SheetView.al = Convert.ToInt32(Convert.ToDouble(jreader.Value) * 100);
+							sheet.SheetView.ZoomPercent = Convert.ToInt32(Convert.ToDouble(jreader.Value) * 100);
 							break;
 						case "theme":
 							jreader.Read();
@@ -779,15 +779,15 @@ namespace GrapeCity.Documents.Excel
 						case "states":
 							jreader.Read();
 							var te = ReadJsonAsString(jreader, false);
-							sheet.dg_ = te;
+							sheet.States = te;
 							break;
 						case "rowHeaderVisible":
 							jreader.Read();
-							sheet.SheetView.v = Convert.ToBoolean(jreader.Value);
+							sheet.SheetView.ShowRowLabels = Convert.ToBoolean(jreader.Value);
 							break;
 						case "colHeaderVisible":
 							jreader.Read();
-							sheet.SheetView.w = Convert.ToBoolean(jreader.Value);
+							sheet.SheetView.ShowColumnLabels = Convert.ToBoolean(jreader.Value);
 							break;
 						case "isProtected":
 							jreader.Read();
@@ -807,7 +807,7 @@ namespace GrapeCity.Documents.Excel
 							// The last appended character is removed, leaving the text from "{"
 							// through the captured tokens.
 							aa.Remove(aa.Length - 1, 1);
-							sheet.de_.Add("addition", aa.ToString());
+							sheet.ExtraOptions.Add("addition", aa.ToString());
 							break;
 						case "gantt":
 							jreader.Read();
@@ -815,7 +815,7 @@ namespace GrapeCity.Documents.Excel
 							ab.Append("{");
 							AppendJsonTokens(jreader, ab);
 							ab.Remove(ab.Length - 1, 1);
-							sheet.de_.Add("gantt", ab.ToString());
+							sheet.ExtraOptions.Add("gantt", ab.ToString());
 							break;
 						case "templateSetting":
 							jreader.Read();
@@ -823,17 +823,17 @@ namespace GrapeCity.Documents.Excel
 							ac.Append("{");
 							AppendJsonTokens(jreader, ac);
 							ac.Remove(ac.Length - 1, 1);
-							sheet.de_.Add("templateLossless", ac.ToString());
+							sheet.ExtraOptions.Add("templateLossless", ac.ToString());
 							break;
 						case "sheetType":
 							jreader.Read();
-							sheet.di_ = Convert.ToInt32(jreader.Value);
+							sheet.SheetType = Convert.ToInt32(jreader.Value);
 							break;
 						case "reportName":
-							sheet.dj_ = jreader.ReadAsString();
+							sheet.ReportName = jreader.ReadAsString();
 							break;
 						case "renderMode":
-							sheet.dk_ = (RenderMode)Enum.Parse(typeof(RenderMode), jreader.ReadAsString(), true);
+							sheet.RenderMode = (RenderMode)Enum.Parse(typeof(RenderMode), jreader.ReadAsString(), true);
 							break;
 						case "dirtyStyle":
 							jreader.Read();
@@ -841,7 +841,7 @@ namespace GrapeCity.Documents.Excel
 							ae.Append("{");
 							AppendJsonTokens(jreader, ae);
 							ae.Remove(ae.Length - 1, 1);
-							sheet.dl_ = ae.ToString();
+							sheet.DirtyStyle = ae.ToString();
 							break;
 						case "template":
 							this.ReadSheetProperties(sheet, jreader, styleHandlers, cellHandlers, sheetStyleMap, namedStyleHandlers, oleHandlers, commentHandlers, chartHandlers, shapeHandlers, rowStyles, ref index, pbiErrors,
@@ -853,7 +853,7 @@ namespace GrapeCity.Documents.Excel
 							af.Append("{");
 							AppendJsonTokens(jreader, af);
 							af.Remove(af.Length - 1, 1);
-							sheet.dm_ = af.ToString();
+							sheet.ReportParameter = af.ToString();
 							break;
 						case "parameterUI":
 							jreader.Read();
@@ -861,12 +861,12 @@ namespace GrapeCity.Documents.Excel
 							ag.Append("{");
 							AppendJsonTokens(jreader, ag);
 							ag.Remove(ag.Length - 1, 1);
-							sheet.dn_ = ag.ToString();
+							sheet.ReportParameterUI = ag.ToString();
 							break;
 						case "printAllPages":
 							bool? h1 = jreader.ReadAsBoolean();
 							if (h1 == null) continue;
-							sheet.do_ = h1.Value;
+							sheet.ReportPrintAllPages = h1.Value;
 							break;
 						case "tables":
 							jreader.Read();
@@ -895,26 +895,26 @@ namespace GrapeCity.Documents.Excel
 							}
 							break;
 						case "rowHeaderData":
-							sheet.ct_ = ReadJsonText(jreader);
+							sheet.RowHeaderData = ReadJsonText(jreader);
 							break;
 						case "colHeaderData":
-							sheet.cu_ = ReadJsonText(jreader);
+							sheet.ColumnHeaderData = ReadJsonText(jreader);
 							break;
 						case "rowHeaderAutoText":
 							jreader.Read();
-							sheet.cz_ = Convert.ToInt32(jreader.Value);
+							sheet.RowHeaderAutoText = Convert.ToInt32(jreader.Value);
 							break;
 						case "colHeaderAutoText":
 							jreader.Read();
-							sheet.db_ = Convert.ToInt32(jreader.Value);
+							sheet.ColumnHeaderAutoText = Convert.ToInt32(jreader.Value);
 							break;
 						case "rowHeaderAutoTextIndex":
 							jreader.Read();
-							sheet.da_ = Convert.ToInt32(jreader.Value);
+							sheet.RowHeaderAutoTextIndex = Convert.ToInt32(jreader.Value);
 							break;
 						case "colHeaderAutoTextIndex":
 							jreader.Read();
-							sheet.dc_ = Convert.ToInt32(jreader.Value);
+							sheet.ColumnHeaderAutoTextIndex = Convert.ToInt32(jreader.Value);
 							break;
 						case "data":
 							jreader.Read();
@@ -1013,19 +1013,19 @@ namespace GrapeCity.Documents.Excel
 							break;
 						case "rowHeaderColCount":
 							jreader.Read();
-							sheet.cr_ = Convert.ToInt32(jreader.Value);
+							sheet.RowHeaderColumnCount = Convert.ToInt32(jreader.Value);
 							break;
 						case "colHeaderRowCount":
 							jreader.Read();
-							sheet.cs_ = Convert.ToInt32(jreader.Value);
+							sheet.ColumnHeaderRowCount = Convert.ToInt32(jreader.Value);
 							break;
 						case "showFormulas":
 							jreader.Read();
-							sheet.SheetView.f = Convert.ToBoolean(jreader.Value);
+							sheet.SheetView.ShowFormulas = Convert.ToBoolean(jreader.Value);
 							break;
 						case "showZeros":
 							jreader.Read();
-							sheet.SheetView.j = Convert.ToBoolean(jreader.Value);
+							sheet.SheetView.ShowZeros = Convert.ToBoolean(jreader.Value);
 							break;
 						case "cellStates":
 							jreader.Read();
@@ -1039,19 +1039,19 @@ namespace GrapeCity.Documents.Excel
 							this.ReadShapeCollectionOption(jreader, sheet);
 							break;
 						case "rowHeaderSpan":
-							sheet.cv_ = ReadJsonText(jreader);
+							sheet.RowHeaderSpan = ReadJsonText(jreader);
 							break;
 						case "colHeaderSpan":
-							sheet.cw_ = ReadJsonText(jreader);
+							sheet.ColumnHeaderSpan = ReadJsonText(jreader);
 							break;
 						case "rowHeaderColInfos":
-							sheet.cx_ = ReadJsonText(jreader);
+							sheet.RowHeaderColumnInfos = ReadJsonText(jreader);
 							break;
 						case "colHeaderRowInfos":
-							sheet.cy_ = ReadJsonText(jreader);
+							sheet.ColumnHeaderRowInfos = ReadJsonText(jreader);
 							break;
 						case "defaultData":
-							sheet.dh_ = ReadJsonText(jreader);
+							sheet.DefaultData = ReadJsonText(jreader);
 							break;
 						case "attachments":
 							// A missing value token after the property name means the input ended
@@ -1062,7 +1062,7 @@ namespace GrapeCity.Documents.Excel
 							att.a(sheet.ChartObjects, pendingChanges, null);
 							break;
 						case "rightToLeft":
-							sheet.SheetView.k = jreader.ReadAsBoolean().GetValueOrDefault();
+							sheet.SheetView.IsRightToLeft = jreader.ReadAsBoolean().GetValueOrDefault();
 							break;
 						default:
 							logger.LogDebug($"Read unknow node: {jreader.Value?.ToString()}");
@@ -1259,7 +1259,7 @@ namespace GrapeCity.Documents.Excel
 					switch (reader.Value as string)
 					{
 						case "snapMode":
-							sheet.df_ = reader.ReadAsInt32();
+							sheet.ShapeSnapMode = reader.ReadAsInt32();
 							break;
 						default:
 							break;

@@ -468,11 +468,11 @@ namespace GrapeCity.Documents.Excel
             if (frozenRows == null && frozenColumns == null)
                 return;
 
-            if (sheet.SheetView.ad == null)
+            if (sheet.SheetView.PaneState == null)
             {
-                sheet.SheetView.ad = new FrozenPane();
+                sheet.SheetView.PaneState = new FrozenPane();
             }
-            sheet.SheetView.ad.State = PaneState.Frozen;
+            sheet.SheetView.PaneState.State = PaneState.Frozen;
 
             // With rows only, the anchor is (rows, 0) and the corner is bottom-left. For example,
             // 3 frozen rows gives anchor (3, 0). Note that the row count is stored in ColumnOffset
@@ -480,24 +480,24 @@ namespace GrapeCity.Documents.Excel
             // branch.
             if (frozenRows.HasValue && frozenColumns == null)
             {
-                sheet.SheetView.ad.ColumnOffset = frozenRows.Value;
-                sheet.SheetView.ad.Corner = PaneRegion.BottomLeft;
-                sheet.SheetView.ad.Anchor = new IntPair() { First = frozenRows.Value, Second = 0 };
+                sheet.SheetView.PaneState.ColumnOffset = frozenRows.Value;
+                sheet.SheetView.PaneState.Corner = PaneRegion.BottomLeft;
+                sheet.SheetView.PaneState.Anchor = new IntPair() { First = frozenRows.Value, Second = 0 };
             }
             else if (frozenRows == null && frozenColumns.HasValue)
             {
-                sheet.SheetView.ad.RowOffset = frozenColumns.Value;
-                sheet.SheetView.ad.Corner = PaneRegion.TopRight;
-                sheet.SheetView.ad.Anchor = new IntPair() { First = 0, Second = frozenColumns.Value };
+                sheet.SheetView.PaneState.RowOffset = frozenColumns.Value;
+                sheet.SheetView.PaneState.Corner = PaneRegion.TopRight;
+                sheet.SheetView.PaneState.Anchor = new IntPair() { First = 0, Second = frozenColumns.Value };
             }
             else if (frozenRows.HasValue && frozenColumns.HasValue)
             {
                 // With both counts given, the anchor is (rows, columns). For example, 2 rows and 1
                 // column gives (2, 1) with a bottom-right corner.
-                sheet.SheetView.ad.ColumnOffset = frozenRows.Value;
-                sheet.SheetView.ad.RowOffset = frozenColumns.Value;
-                sheet.SheetView.ad.Corner = PaneRegion.BottomRight;
-                sheet.SheetView.ad.Anchor = new IntPair() { First = frozenRows.Value, Second = frozenColumns.Value };
+                sheet.SheetView.PaneState.ColumnOffset = frozenRows.Value;
+                sheet.SheetView.PaneState.RowOffset = frozenColumns.Value;
+                sheet.SheetView.PaneState.Corner = PaneRegion.BottomRight;
+                sheet.SheetView.PaneState.Anchor = new IntPair() { First = frozenRows.Value, Second = frozenColumns.Value };
             }
         }
 

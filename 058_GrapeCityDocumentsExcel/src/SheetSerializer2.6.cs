@@ -508,34 +508,34 @@ namespace GrapeCity.Documents.Excel
                 // count overrides the default, and a stored count of zero skips the auto-text step
                 // entirely.
                 hdrCount = 1;
-                if (sheet.da_ != null)
-                    indexZero = (int)sheet.da_;
+                if (sheet.RowHeaderAutoTextIndex != null)
+                    indexZero = (int)sheet.RowHeaderAutoTextIndex;
                 if (indexZero < 0)
                 {
-                    if (sheet.cr_ != null)
-                        indexZero = (int)sheet.cr_ - 1;
+                    if (sheet.RowHeaderColumnCount != null)
+                        indexZero = (int)sheet.RowHeaderColumnCount - 1;
                     else
                         indexZero = 0;
                 }
 
-                if (sheet.cz_ != null)
-                    hdrCount = (int)sheet.cz_;
+                if (sheet.RowHeaderAutoText != null)
+                    hdrCount = (int)sheet.RowHeaderAutoText;
 
             }
             else
             {
                 hdrCount = 2;
-                if (sheet.dc_ != null)
-                    indexZero = (int)sheet.dc_;
+                if (sheet.ColumnHeaderAutoTextIndex != null)
+                    indexZero = (int)sheet.ColumnHeaderAutoTextIndex;
                 if (indexZero < 0)
                 {
-                    if (sheet.cs_ != null)
-                        indexZero = (int)sheet.cs_ - 1;
+                    if (sheet.ColumnHeaderRowCount != null)
+                        indexZero = (int)sheet.ColumnHeaderRowCount - 1;
                     else
                         indexZero = 0;
                 }
-                if (sheet.db_ != null)
-                    hdrCount = (int)sheet.db_;
+                if (sheet.ColumnHeaderAutoText != null)
+                    hdrCount = (int)sheet.ColumnHeaderAutoText;
             }
             if (hdrCount != 0)
             {
@@ -549,7 +549,7 @@ namespace GrapeCity.Documents.Excel
                     else
                         val = "AutoTextIndex(true, true)";
 
-                    for (int i = 0; i < sheet.vv; i++)
+                    for (int i = 0; i < sheet.MaxRowCount; i++)
                     {
                         // Cells that already hold content keep it, so auto text fills only the
                         // gaps left by the JSON.
@@ -567,7 +567,7 @@ namespace GrapeCity.Documents.Excel
                     // Column headers are checked by their value and row headers by their cell
                     // info, so the two branches can treat cells that differ only in their metadata
                     // differently.
-                    for (int i = 0; i < sheet.vw; i++)
+                    for (int i = 0; i < sheet.MaxColumnCount; i++)
                     {
                         if (info.GetValue(indexZero, i, false, true) == null)
                             info.SetFormula(indexZero, i, val, false, true, null);

@@ -658,26 +658,26 @@ namespace GrapeCity.Documents.Excel
                         // The color is mapped to the nearest theme palette index, passing 64. A
                         // result of 64 is then recorded as the default gridline color.
                         int colorIndex = sheet.Workbook2.Theme.Palette.GetNearestIndex(Color2.FromArgb(StyleWriter.ParseColorInfo((string)reader.Value).Value), 64);
-                        sheet.SheetView.GridlineColor = colorIndex;
-                        sheet.SheetView.DefaultGridlineColor = colorIndex == 64;
+                        sheet.SheetView.DefaultRowHeight = colorIndex;
+                        sheet.SheetView.ShowObjects = colorIndex == 64;
                         break;
                     }
                     case "showVerticalGridline":
                         reader.Read();
                         showVertical = Convert.ToBoolean(reader.Value);
-                        sheet.SheetView.ShowVerticalGridline = showVertical;
+                        sheet.SheetView.ShowVerticalGridlines = showVertical;
                         break;
                     case "showHorizontalGridline":
                         reader.Read();
                         showHorizontal = Convert.ToBoolean(reader.Value);
-                        sheet.SheetView.ShowHorizontalGridline = showHorizontal;
+                        sheet.SheetView.ShowHorizontalGridlines = showHorizontal;
                         break;
                 }
             }
 
             // Gridlines count as displayed only when both directions are shown. A flag missing
             // from the JSON counts as true.
-            sheet.SheetView.DisplayGridlines = showVertical & showHorizontal;
+            sheet.SheetView.ShowGridlines = showVertical & showHorizontal;
         }
 
         /// <summary>

@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Excel
                 jw.StartObject();
             }
             jw.WriteProperty(NameKey, s.Name);
-            jw.WriteProperty(IsSelectedKey, s.SheetView.IsSheetSelected);
+            jw.WriteProperty(IsSelectedKey, s.SheetView.IsSelected);
 
             int pRowCount = maxRowCount;
             int pColumnCount = maxColCount;
@@ -215,13 +215,13 @@ namespace GrapeCity.Documents.Excel
 
             WriteDefaultSizes(s, jw);
 
-            if (!s.SheetView.DisplayRowHeader)
+            if (!s.SheetView.ShowRowLabels)
             {
-                jw.WriteProperty("rowHeaderVisible", s.SheetView.DisplayRowHeader);
+                jw.WriteProperty("rowHeaderVisible", s.SheetView.ShowRowLabels);
             }
-            if (!s.SheetView.DisplayColumnHeader)
+            if (!s.SheetView.ShowColumnLabels)
             {
-                jw.WriteProperty("colHeaderVisible", s.SheetView.DisplayColumnHeader);
+                jw.WriteProperty("colHeaderVisible", s.SheetView.ShowColumnLabels);
             }
             if (s.RowHeaderColumnCount.HasValue)
             {
@@ -243,10 +243,10 @@ namespace GrapeCity.Documents.Excel
                 WriteSheet(s.PreviousSheet, jw, dtAlterationNodes);
                 jw.EndProperty();
             }
-            else if (!string.IsNullOrEmpty(s.RowHeaderDataJsonString))
+            else if (!string.IsNullOrEmpty(s.RowHeaderData))
             {
                 jw.WritePropertyName("rowHeaderData");
-                jw.WriteRawValue(s.RowHeaderDataJsonString);
+                jw.WriteRawValue(s.RowHeaderData);
                 jw.EndProperty();
             }
 
@@ -261,18 +261,18 @@ namespace GrapeCity.Documents.Excel
                 var aReg = s.Bindings.ColumnHeader.Cells.ToRanges();
                 // Column header data is written when either raw JSON exists or bound header cells
                 // exist; bound cells take priority and their text is merged into the stored JSON.
-                if (!string.IsNullOrEmpty(s.ColumnHeaderDataJsonString) || !aReg.IsEmpty)
+                if (!string.IsNullOrEmpty(s.ColumnHeaderData) || !aReg.IsEmpty)
                 {
                     jw.WritePropertyName("colHeaderData");
                     if (aReg.IsEmpty)
                     {
-                        jw.WriteRawValue(s.ColumnHeaderDataJsonString);
+                        jw.WriteRawValue(s.ColumnHeaderData);
                     }
                     else
                     {
                         // The stored JSON is parsed so bound header text can be patched into row
                         // "0" of its data table instead of replacing the whole object.
-                        JObject jObj = s.ColumnHeaderDataJsonString != null ? (JObject)JsonConvert.DeserializeObject(s.ColumnHeaderDataJsonString) : null;
+                        JObject jObj = s.ColumnHeaderData != null ? (JObject)JsonConvert.DeserializeObject(s.ColumnHeaderData) : null;
                         JToken dtJToken = jObj != null && jObj["dataTable"] != null ? jObj["dataTable"] : null;
                         if (dtJToken != null)
                         {
@@ -323,31 +323,31 @@ namespace GrapeCity.Documents.Excel
             }
 
 
-            if (!string.IsNullOrEmpty(s.rowHeaderSpanString))
+            if (!string.IsNullOrEmpty(s.RowHeaderSpan))
             {
                 jw.WritePropertyName("rowHeaderSpan");
-                jw.WriteRawValue(s.rowHeaderSpanString);
+                jw.WriteRawValue(s.RowHeaderSpan);
                 jw.EndProperty();
             }
 
-            if (!string.IsNullOrEmpty(s.columnHeaderSpanString))
+            if (!string.IsNullOrEmpty(s.ColumnHeaderSpan))
             {
                 jw.WritePropertyName("colHeaderSpan");
-                jw.WriteRawValue(s.columnHeaderSpanString);
+                jw.WriteRawValue(s.ColumnHeaderSpan);
                 jw.EndProperty();
             }
 
-            if (!string.IsNullOrEmpty(s.rowHeaderColInfosString))
+            if (!string.IsNullOrEmpty(s.RowHeaderColumnInfos))
             {
                 jw.WritePropertyName("rowHeaderColInfos");
-                jw.WriteRawValue(s.rowHeaderColInfosString);
+                jw.WriteRawValue(s.RowHeaderColumnInfos);
                 jw.EndProperty();
             }
 
-            if (!string.IsNullOrEmpty(s.colHeaderRowInfosString))
+            if (!string.IsNullOrEmpty(s.ColumnHeaderRowInfos))
             {
                 jw.WritePropertyName("colHeaderRowInfos");
-                jw.WriteRawValue(s.colHeaderRowInfosString);
+                jw.WriteRawValue(s.ColumnHeaderRowInfos);
                 jw.EndProperty();
             }
 
@@ -355,9 +355,9 @@ namespace GrapeCity.Documents.Excel
             {
                 jw.WriteProperty("rowHeaderAutoText", s.RowHeaderAutoText.Value);
             }
-            if (s.ColumnHeaderAutoTextNew.HasValue)
+            if (s.ColumnHeaderAutoText.HasValue)
             {
-                jw.WriteProperty("colHeaderAutoText", s.ColumnHeaderAutoTextNew.Value);
+                jw.WriteProperty("colHeaderAutoText", s.ColumnHeaderAutoText.Value);
             }
             if (s.RowHeaderAutoTextIndex.HasValue)
             {
@@ -368,7 +368,7 @@ namespace GrapeCity.Documents.Excel
                 jw.WriteProperty("colHeaderAutoTextIndex", s.ColumnHeaderAutoTextIndex.Value);
             }
 
-            if (s.SheetView.DisplayFormulas)
+            if (s.SheetView.ShowFormulas)
             {
                 jw.WriteProperty(ShowFormulasKey, true);
             }
@@ -453,10 +453,10 @@ namespace GrapeCity.Documents.Excel
 
                     // Conditional states are only written alongside existing conditional format
                     // rules.
-                    if (s.ConditionalStates != null)
+                    if (s.States != null)
                     {
                         jw.WritePropertyName(StatesKey);
-                        jw.WriteRawValue(s.ConditionalStates);
+                        jw.WriteRawValue(s.States);
                         jw.EndProperty();
                     }
                 }
@@ -530,11 +530,11 @@ namespace GrapeCity.Documents.Excel
             }
 
             //////////////////////zoom////////////////////////////
-            if (s.SheetView.Zoom != 100)
+            if (s.SheetView.ZoomPercent != 100)
             {
                 // Zoom is stored as a percentage and written as a factor, e.g. 150 becomes 1.5;
                 // the default of 100 is omitted.
-                jw.WriteProperty("zoomFactor", s.SheetView.Zoom * 0.01);
+                jw.WriteProperty("zoomFactor", s.SheetView.ZoomPercent * 0.01);
             }
 
             WriteProtection(s, jw);
@@ -628,7 +628,7 @@ namespace GrapeCity.Documents.Excel
 
             PageSetupSerializer.WritePrintInfo(s, jw);
 
-            if (!s.SheetView.DisplayZeros)
+            if (!s.SheetView.ShowZeros)
             {
                 jw.WriteProperty(ShowZerosKey, false);
             }
@@ -639,16 +639,16 @@ namespace GrapeCity.Documents.Excel
             }
 
             // shapeCollectionOption/snapPoint
-            if (s.ShapeCollectionOptionSnapPoint.HasValue)
+            if (s.ShapeSnapMode.HasValue)
             {
                 jw.WritePropertyName("shapeCollectionOption");
                 jw.StartObject();
-                jw.WriteProperty("snapMode", (object)s.ShapeCollectionOptionSnapPoint);
+                jw.WriteProperty("snapMode", (object)s.ShapeSnapMode);
                 jw.EndObject();
             }
 
             //additional properties
-            foreach (var item in s.AdditionalProperties)
+            foreach (var item in s.ExtraOptions)
             {
                 // Only string-valued additional properties are written, as raw JSON;
                 // "templateLossless" is renamed to "templateSetting".
@@ -682,7 +682,7 @@ namespace GrapeCity.Documents.Excel
                 WriteAttachments(jw, ss);
             }
 
-            if (s.SheetView.DisplayRightToLeft)
+            if (s.SheetView.IsRightToLeft)
             {
                 jw.WriteProperty("rightToLeft", true);
             }
@@ -708,10 +708,10 @@ namespace GrapeCity.Documents.Excel
                 }
                 jw.EndProperty();
 
-                if (!string.IsNullOrEmpty(s.ReportParamaterJson))
+                if (!string.IsNullOrEmpty(s.ReportParameter))
                 {
                     jw.WritePropertyName(ParameterKey);
-                    jw.WriteRawValue(s.ReportParamaterJson);
+                    jw.WriteRawValue(s.ReportParameter);
                     jw.EndProperty();
                 }
 
@@ -722,9 +722,9 @@ namespace GrapeCity.Documents.Excel
                     jw.EndProperty();
                 }
 
-                if (s.AllowPrintAllPages)
+                if (s.ReportPrintAllPages)
                 {
-                    jw.WriteProperty(PrintAllPagesKey, s.AllowPrintAllPages);
+                    jw.WriteProperty(PrintAllPagesKey, s.ReportPrintAllPages);
                 }
             }
 

@@ -395,7 +395,7 @@ namespace GrapeCity.Documents.Excel
                 sheet.qi(item.Label, false);
                 sheet.Scale = item.Index;
                 sheet.Visible = Visibility.Visible;
-                sheet.SheetView.l = item.IsHidden;
+                sheet.SheetView.IsSelected = item.IsHidden;
 
                 Visibility visibility;
                 // The relation's Path is parsed as a Visibility name, case-insensitively; an

@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel
         {
           foreach (ThemeExtension item in usages.Extensions)
           {
-            item.Relation.a(value);
+            item.Relation.ResolveTheme(value);
           }
         }
       }

@@ -33,5 +33,16 @@ namespace GrapeCity.Documents.Excel
     /// built-in style lists.
     /// </summary>
     public static string CreateDefaultIdentifier() => string.Empty;
+
+    /// <summary>
+    /// Returns a copy of this theme whose colour scheme is its own, so the copy's colours can be
+    /// rearranged without touching this theme.
+    /// </summary>
+    public ThemeDefinition MakeThemeColorPattern()
+    {
+      var copy = (ThemeDefinition)MemberwiseClone();
+      copy.ColorScheme = ColorScheme?.Clone();
+      return copy;
+    }
   }
 }

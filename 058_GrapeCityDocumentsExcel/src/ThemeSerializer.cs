@@ -150,11 +150,11 @@ namespace GrapeCity.Documents.Excel
             }
             if (string.IsNullOrEmpty(theme.FontScheme.MajorFont.Latin.Typeface))
             {
-                theme.FontScheme.MajorFont.Latin = defaultTheme.FontScheme.MajorFonts.Latin;
+                theme.FontScheme.MajorFont.Latin = defaultTheme.FontScheme.MajorFont.Latin;
             }
             if (string.IsNullOrEmpty(theme.FontScheme.MinorFont.Latin.Typeface))
             {
-                theme.FontScheme.MinorFont.Latin = defaultTheme.FontScheme.MinorFonts.Latin;
+                theme.FontScheme.MinorFont.Latin = defaultTheme.FontScheme.MinorFont.Latin;
             }
             if ((theme.Extensions != null) &&
                 (theme.Extensions.Extensions != null) &&

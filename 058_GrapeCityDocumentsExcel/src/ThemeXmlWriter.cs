@@ -82,10 +82,10 @@ namespace GrapeCity.Documents.Excel
               {
                   // themeFamily is declared under the thm15 prefix in the namespace held by mfz.
                   // The mfz value must be non-empty for the prefix to bind.
-                  writer.WriteStartElement(ThemeFamilyPrefix, "themeFamily", ext.Relation.mfz);
-                  writer.WriteAttributeString("name", ext.Relation.mfy);
-                  writer.WriteAttributeString("id", ext.Relation.mga);
-                  writer.WriteAttributeString("vid", ext.Relation.d);
+                  writer.WriteStartElement(ThemeFamilyPrefix, "themeFamily", ext.Relation.ThemeNamespace);
+                  writer.WriteAttributeString("name", ext.Relation.RelationId);
+                  writer.WriteAttributeString("id", ext.Relation.ThemeName);
+                  writer.WriteAttributeString("vid", ext.Relation.Version);
                   writer.WriteEndElement();
               }
               writer.WriteEndElement();
@@ -101,11 +101,11 @@ namespace GrapeCity.Documents.Excel
         if (formatScheme != null)
         {
             writer.WriteAttributeString("name", formatScheme.Name);
-            // Styles is raw XML written verbatim, so it must already be a well-formed fragment in
+            // Identifier is raw XML written verbatim, so it must already be a well-formed fragment in
             // the drawing namespace.
-            if (!string.IsNullOrEmpty(formatScheme.Styles))
+            if (!string.IsNullOrEmpty(formatScheme.Identifier))
             {
-                writer.WriteRaw(formatScheme.Styles);
+                writer.WriteRaw(formatScheme.Identifier);
             }
         }
 
@@ -141,21 +141,21 @@ namespace GrapeCity.Documents.Excel
     private static void WriteFontSet(XmlWriter writer, FontSet fontSet)
     {
         writer.WriteStartElement(DrawingPrefix, "latin", null);
-        writer.WriteAttributeString("typeface", fontSet.Latin.c);
+        writer.WriteAttributeString("typeface", fontSet.Latin.Typeface);
         // panose is optional and is left out when empty. The ea and cs typefaces are always
         // written.
-        if (!string.IsNullOrEmpty(fontSet.Latin.d))
+        if (!string.IsNullOrEmpty(fontSet.Latin.Panose))
         {
-            writer.WriteAttributeString("panose", fontSet.Latin.d);
+            writer.WriteAttributeString("panose", fontSet.Latin.Panose);
         }
         writer.WriteEndElement();
 
         writer.WriteStartElement(DrawingPrefix, "ea", null);
-        writer.WriteAttributeString("typeface", fontSet.EastAsian.c);
+        writer.WriteAttributeString("typeface", fontSet.EastAsian.Typeface);
         writer.WriteEndElement();
 
         writer.WriteStartElement(DrawingPrefix, "cs", null);
-        writer.WriteAttributeString("typeface", fontSet.ComplexScript.c);
+        writer.WriteAttributeString("typeface", fontSet.ComplexScript.Typeface);
         writer.WriteEndElement();
 
         // A null Supplements list writes no per-script font entries. Each entry is written in list

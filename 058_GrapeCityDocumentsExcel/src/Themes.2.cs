@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
 
         if (color.fj)
         {
-          colorScheme[(ThemeColor)i].RGB = (System.Drawing.Color)new Color2(color.l());
+          colorScheme[(ThemeColor)i].RGB = (System.Drawing.Color)Color2.b(color.ToArgb());
         }
         else
         {
@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Excel
 
               if (color.fj)
               {
-                  colorScheme[(ThemeColor)i].RGB = (System.Drawing.Color)new Color2(color.l());
+                  colorScheme[(ThemeColor)i].RGB = (System.Drawing.Color)Color2.b(color.ToArgb());
               }
               else
               {

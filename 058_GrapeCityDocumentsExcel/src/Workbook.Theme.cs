@@ -534,7 +534,7 @@ namespace GrapeCity.Documents.Excel
                     else if (xml.Name == "a:srgbClr")
                     {
                         // The srgbClr val is hex text, converted before the color is built.
-                        result = Color2.FromRgb(ColorParser.ParseHex(xml.GetAttribute("val")));
+                        result = Color2.FromRgb(ExcelColor.ParseHex(xml.GetAttribute("val")));
                     }
                 }
             }

@@ -878,7 +878,7 @@ namespace GrapeCity.Documents.Excel
         Worksheet3 sheet = this.CreateSheet(-1, false, false);
         sheet.ActiveRange = this.EnumerateSheets(false).Count<Worksheet3>();
         if (this.Protection.LockWindows)
-          sheet.SheetView.e = true;
+          sheet.SheetView.WindowProtected = true;
         // The notice sheet is renamed only when no sheet already has that name, so an existing
         // user sheet is not duplicated.
         if (this.Sheets[ResourceStrings.WatermarkWorksheetName2] == null)
@@ -938,7 +938,7 @@ namespace GrapeCity.Documents.Excel
         {
           a1
         }, buf, true);
-        sheet.SheetView.g = false;
+        sheet.SheetView.ShowGridlines = false;
       }
       finally
       {

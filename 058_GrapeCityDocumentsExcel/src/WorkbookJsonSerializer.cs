@@ -2472,10 +2472,10 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (Worksheet3 sheet in book.Sheets)
             {
-                if (!string.IsNullOrEmpty(sheet.dh_))
+                if (!string.IsNullOrEmpty(sheet.DefaultData))
                 {
-                    SheetSerializer2.ApplyJsonText(sheet.dh_, sheet);
-                    sheet.dh_ = null;
+                    SheetSerializer2.ApplyJsonText(sheet.DefaultData, sheet);
+                    sheet.DefaultData = null;
                 }
             }
         }
@@ -2485,8 +2485,8 @@ namespace GrapeCity.Documents.Excel
             List<PendingChange> pendingChanges = new List<PendingChange>();
             foreach (Worksheet3 worksheet in book.Sheets)
             {
-                ApplyDataTable(worksheet.ct_, worksheet.cv_, worksheet, worksheet.cr_, true, pendingChanges);
-                ApplyDataTable(worksheet.cu_, worksheet.cw_, worksheet, worksheet.cs_, false, pendingChanges);
+                ApplyDataTable(worksheet.RowHeaderData, worksheet.RowHeaderSpan, worksheet, worksheet.RowHeaderColumnCount, true, pendingChanges);
+                ApplyDataTable(worksheet.ColumnHeaderData, worksheet.ColumnHeaderSpan, worksheet, worksheet.ColumnHeaderRowCount, false, pendingChanges);
             }
         }
 
@@ -2543,11 +2543,11 @@ namespace GrapeCity.Documents.Excel
                     }
                     if (isHorizon)
                     {
-                        targetSheet.vw = subtotalBkgColor;
+                        targetSheet.MaxColumnCount = subtotalBkgColor;
                     }
                     else
                     {
-                        targetSheet.vv = subtotalBkgColor;
+                        targetSheet.MaxRowCount = subtotalBkgColor;
                     }
                 }
             }

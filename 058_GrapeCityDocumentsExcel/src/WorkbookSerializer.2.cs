@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Excel
         else
           s.WriteAttribute("r:id", "rId" + NextRelId++);
         // A selected tab adds a nested element carrying tabSelected="1".
-        if (sheet.SheetView.TabSelected)
+        if (sheet.SheetView.IsSelected)
         {
           s.WriteStartPart(XmlNames.LosslessMode);
           s.WriteStartElement();

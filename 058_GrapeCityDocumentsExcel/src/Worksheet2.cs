@@ -1170,22 +1170,22 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal int SelectionRow
     {
-        get => core.SheetView.aj.First;
+        get => core.SheetView.Margins.First;
         // Changes one coordinate of the selection anchor (aj) and keeps the other.
-        set => core.SheetView.aj = new IntPair()
+        set => core.SheetView.Margins = new IntPair()
         {
             First = value,
-            Second = core.SheetView.aj.Second
+            Second = core.SheetView.Margins.Second
         }
         ;
     }
 
     internal int SelectionColumn
     {
-        get => core.SheetView.aj.Second;
-        set => core.SheetView.aj = new IntPair()
+        get => core.SheetView.Margins.Second;
+        set => core.SheetView.Margins = new IntPair()
         {
-            First = core.SheetView.aj.First,
+            First = core.SheetView.Margins.First,
             Second = value
         }
         ;
@@ -2114,9 +2114,9 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             // Maps the active pane region to a pane index: top-left 0, top-right 1, bottom-left 2,
             // bottom-right 3. With no pane data, 0 is used.
             int a = 0;
-            if (core.SheetView.ad != null)
+            if (core.SheetView.PaneState != null)
             {
-                switch (core.SheetView.ad.d)
+                switch (core.SheetView.PaneState.d)
                 {
                     case PaneRegion.BottomRight:
                         {

@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (pane.State == PaneState.Frozen ||
                         pane.State == PaneState.FrozenSplit)
-                        return SheetView.an;
+                        return SheetView.FrozenColumnEnd;
                 }
                 return 0;
             }
@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (pane.State == PaneState.Frozen ||
                         pane.State == PaneState.FrozenSplit)
-                        return SheetView.am;
+                        return SheetView.FrozenRowEnd;
                 }
                 return 0;
             }

@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Excel
 
 		private bool IsDefaultView(SheetSelection a)
 		{
-			return a.Corner == SheetView.PaneState.d;
+			return a.Corner == SheetView.PaneState.Corner;
 		}
 
 		private bool IsNamedRange(CellRange4 a)

@@ -176,85 +176,85 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        public int? FirstRowIndex
+        public int? MaxRowCount
         {
             get { return this.firstRowIndex; }
             set { this.firstRowIndex = value; }
         }
 
-        public int? LastRowIndex
+        public int? MaxColumnCount
         {
             get { return this.lastRowIndex; }
             set { this.lastRowIndex = value; }
         }
 
-        internal int? CachedRow2
+        internal int? RowHeaderColumnCount
         {
             get { return this.cachedRow2; }
             set { this.cachedRow2 = value; }
         }
 
-        internal int? MaxColumnIndex
+        internal int? ColumnHeaderRowCount
         {
             get { return this.maxColumnIndex; }
             set { this.maxColumnIndex = value; }
         }
 
-        internal string CodeName
+        internal string RowHeaderData
         {
             get { return this.codeName; }
             set { this.codeName = value; }
         }
 
-        internal string SheetId
+        internal string ColumnHeaderData
         {
             get { return this.sheetId; }
             set { this.sheetId = value; }
         }
 
-        internal string ExternalName
+        internal string RowHeaderSpan
         {
             get { return externalName; }
             set { externalName = value; }
         }
 
-        internal string RelationId
+        internal string ColumnHeaderSpan
         {
             get { return relationId; }
             set { relationId = value; }
         }
 
-        internal string PartPath
+        internal string RowHeaderColumnInfos
         {
             get { return partPath; }
             set { partPath = value; }
         }
 
-        internal string TabColor
+        internal string ColumnHeaderRowInfos
         {
             get { return tabColor; }
             set { tabColor = value; }
         }
 
-        internal int? DefaultRowLevel
+        internal int? RowHeaderAutoText
         {
             get { return this.defaultRowLevel; }
             set { this.defaultRowLevel = value; }
         }
 
-        internal int? DefaultColumnLevel
+        internal int? RowHeaderAutoTextIndex
         {
             get { return defaultColumnLevel; }
             set { defaultColumnLevel = value; }
         }
 
-        internal int? RowLevelLimit
+        internal int? ColumnHeaderAutoText
         {
             get { return rowLevelLimit; }
             set { rowLevelLimit = value; }
         }
 
-        internal int? ColumnLevelLimit
+        internal int? ColumnHeaderAutoTextIndex
         {
             get { return columnLevelLimit; }
             set { columnLevelLimit = value; }
@@ -266,67 +266,67 @@ namespace GrapeCity.Documents.Excel
             set { summaryFlag = value; }
         }
 
-        internal Dictionary<string, object> CustomData
+        internal Dictionary<string, object> ExtraOptions
         {
             get { return this.customData; }
             set { this.customData = value; }
         }
 
-        internal int? OptionalIndex
+        internal int? ShapeSnapMode
         {
             get { return this.optionalIndex; }
             set { this.optionalIndex = value; }
         }
 
-        internal string DisplayName
+        internal string States
         {
             get { return this.displayName; }
             set { this.displayName = value; }
         }
 
-        internal string CodeName2
+        internal string DefaultData
         {
             get { return this.codeName2; }
             set { this.codeName2 = value; }
         }
 
-        internal int ZoomScale
+        internal int SheetType
         {
             get { return zoomScale; }
             set { zoomScale = value; }
         }
 
-        internal string ThemeName
+        internal string ReportName
         {
             get { return themeName; }
             set { themeName = value; }
         }
 
-        internal RenderMode ViewState
+        internal RenderMode RenderMode
         {
             get { return this.viewState; }
             set { this.viewState = value; }
         }
 
-        internal string Comment
+        internal string DirtyStyle
         {
             get { return this.comment; }
             set { this.comment = value; }
         }
 
-        internal string ProtectionKey
+        internal string ReportParameter
         {
             get { return protectionKey; }
             set { protectionKey = value; }
         }
 
-        internal string PasswordHash
+        internal string ReportParameterUI
         {
             get { return passwordHash; }
             set { passwordHash = value; }
         }
 
-        internal bool RowsHidden
+        internal bool ReportPrintAllPages
         {
             get { return rowsHidden; }
             set { rowsHidden = value; }

@@ -366,19 +366,19 @@ namespace GrapeCity.Documents.Excel
 
             // Frozen row and column counts are written only when the pane state is Frozen or
             // FrozenSplit. A plain split pane writes neither.
-            if (worksheet.SheetView.Pane != null)
+            if (worksheet.SheetView.PaneState != null)
             {
-                if (worksheet.SheetView.Pane.State == PaneState.Frozen ||
-                    worksheet.SheetView.Pane.State == PaneState.FrozenSplit)
+                if (worksheet.SheetView.PaneState.State == PaneState.Frozen ||
+                    worksheet.SheetView.PaneState.State == PaneState.FrozenSplit)
                 {
-                    w.WriteProperty("frozenRowCount", worksheet.SheetView.FrozenRowCount);
-                    w.WriteProperty("frozenColCount", worksheet.SheetView.FrozenColumnCount);
+                    w.WriteProperty("frozenRowCount", worksheet.SheetView.FrozenColumnEnd);
+                    w.WriteProperty("frozenColCount", worksheet.SheetView.FrozenRowEnd);
                 }
             }
             // A transparent frozen line color is treated as the default and omitted.
-            if (worksheet.SheetView.FrozenLineColor != Color2.Transparent)
+            if (worksheet.SheetView.PrintOrder != Color2.Transparent)
             {
-                w.WriteAttribute("frozenlineColor", StyleWriter.ToCssRgb(worksheet.SheetView.FrozenLineColor, 0));
+                w.WriteAttribute("frozenlineColor", StyleWriter.ToCssRgb(worksheet.SheetView.PrintOrder, 0));
             }
 
             // Selection policy and unit are written only when they differ from MultiRange and
@@ -406,7 +406,7 @@ namespace GrapeCity.Documents.Excel
             if (worksheet.SheetView.ShowHorizontalGridlines.HasValue ||
                 worksheet.SheetView.ShowVerticalGridlines.HasValue ||
                 !worksheet.SheetView.ShowGridlines ||
-                !worksheet.SheetView.UseDefaultGridlineColor
+                !worksheet.SheetView.ShowObjects
                 )
             {
                 w.WriteStartPart("gridline");
@@ -427,7 +427,7 @@ namespace GrapeCity.Documents.Excel
                     w.WriteProperty("showVerticalGridline", false);
                 }
 
-                if (!worksheet.SheetView.UseDefaultGridlineColor)
+                if (!worksheet.SheetView.ShowObjects)
                 {
                     var color = worksheet.GridlineColor;
                     w.WriteAttribute("color", StyleWriter.ToHexColor(color, 0));
@@ -454,10 +454,10 @@ namespace GrapeCity.Documents.Excel
                 string data = writer.ToString();
                 w.WriteRawValue2(data);
             }
-            else if (!string.IsNullOrEmpty(worksheet.RowHeaderDataText))
+            else if (!string.IsNullOrEmpty(worksheet.RowHeaderData))
             {
                 w.WriteStartPart("rowHeaderData");
-                w.WriteRawValue2(worksheet.RowHeaderDataText);
+                w.WriteRawValue2(worksheet.RowHeaderData);
             }
 
             // colHeaderData
@@ -475,19 +475,19 @@ namespace GrapeCity.Documents.Excel
                 // text is merged into the stored JSON. When there are none, the stored text is
                 // written unchanged.
                 IntervalList cols = worksheet.Bindings.Header.Runs.ToRanges();
-                if (!string.IsNullOrEmpty(worksheet.ColumnHeaderDataText)
+                if (!string.IsNullOrEmpty(worksheet.ColumnHeaderData)
                     || !cols.IsEmpty)
                 {
                     string strSet = null;
                     if (cols.IsEmpty)
                     {
-                        strSet = worksheet.ColumnHeaderDataText;
+                        strSet = worksheet.ColumnHeaderData;
                     }
                     else
                     {
                         // The stored text must parse to a JSON object, because it is cast to
                         // JObject. Null text starts from no object.
-                        var headerData = worksheet.ColumnHeaderDataText != null ? (JObject)JsonConvert.DeserializeObject(worksheet.ColumnHeaderDataText) : null;
+                        var headerData = worksheet.ColumnHeaderData != null ? (JObject)JsonConvert.DeserializeObject(worksheet.ColumnHeaderData) : null;
 
                         var dataTable = headerData != null && headerData["dataTable"] != null ? headerData["dataTable"] : null;
                         // When the stored JSON already has a dataTable, the "value" of each
@@ -559,10 +559,10 @@ namespace GrapeCity.Documents.Excel
                     w.WriteEndChildren();
                 }
             }
-            else if (!string.IsNullOrEmpty(worksheet.RowHeaderSpanText))
+            else if (!string.IsNullOrEmpty(worksheet.RowHeaderSpan))
             {
                 w.WriteStartPart("rowHeaderSpan");
-                w.WriteRawValue2(worksheet.RowHeaderSpanText);
+                w.WriteRawValue2(worksheet.RowHeaderSpan);
             }
 
             // colHeaderSpan
@@ -586,10 +586,10 @@ namespace GrapeCity.Documents.Excel
                     w.WriteEndChildren();
                 }
             }
-            else if (!string.IsNullOrEmpty(worksheet.ColumnHeaderSpanText))
+            else if (!string.IsNullOrEmpty(worksheet.ColumnHeaderSpan))
             {
                 w.WriteStartPart("colHeaderSpan");
-                w.WriteRawValue2(worksheet.ColumnHeaderSpanText);
+                w.WriteRawValue2(worksheet.ColumnHeaderSpan);
             }
 
             if (!string.IsNullOrEmpty(worksheet.RowHeaderColumnInfos))
@@ -792,8 +792,8 @@ namespace GrapeCity.Documents.Excel
                 {
                     sheetOptions.Properties.SetValue("colHeaderAutoTextIndex", worksheet.ColumnHeaderAutoTextIndex.Value);
                 }
-                sheetOptions.Properties.SetValue("rowHeaderVisible", worksheet.SheetView.RowHeaderVisible);
-                sheetOptions.Properties.SetValue("colHeaderVisible", worksheet.SheetView.ColumnHeaderVisible);
+                sheetOptions.Properties.SetValue("rowHeaderVisible", worksheet.SheetView.ShowRowLabels);
+                sheetOptions.Properties.SetValue("colHeaderVisible", worksheet.SheetView.ShowColumnLabels);
             }
 
             // Every extra option is written under its own key. Strings are written as raw JSON,
@@ -826,7 +826,7 @@ namespace GrapeCity.Documents.Excel
                     w.WriteStartPart("reportLossless");
                     w.WriteStartElement();
                     w.WriteAttribute("reportName", worksheet.ReportName);
-                    w.WriteAttribute("renderMode", worksheet.ReportRenderMode.ToString());
+                    w.WriteAttribute("renderMode", worksheet.RenderMode.ToString());
                     if (!string.IsNullOrEmpty(worksheet.ReportParameter))
                     {
                         w.WriteStartPart("parameter");

@@ -10,11 +10,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return this.sheet.SheetView.k;
+				return this.sheet.SheetView.IsRightToLeft;
 			}
 			set
 			{
-				this.sheet.SheetView.k = value;
+				this.sheet.SheetView.IsRightToLeft = value;
 			}
 		}
 
@@ -22,11 +22,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return this.sheet.SheetView.f;
+				return this.sheet.SheetView.ShowFormulas;
 			}
 			set
 			{
-				this.sheet.SheetView.f = value;
+				this.sheet.SheetView.ShowFormulas = value;
 			}
 		}
 
@@ -34,15 +34,15 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return this.sheet.SheetView.g;
+				return this.sheet.SheetView.ShowGridlines;
 			}
 			set
 			{
-				this.sheet.SheetView.g = value;
+				this.sheet.SheetView.ShowGridlines = value;
 				// Setting both per-direction flags keeps the combined flag and the horizontal and
 				// vertical getters in agreement.
-				this.sheet.SheetView.ag = new bool?(value);
-				this.sheet.SheetView.ah = new bool?(value);
+				this.sheet.SheetView.ShowHorizontalGridlines = new bool?(value);
+				this.sheet.SheetView.ShowVerticalGridlines = new bool?(value);
 			}
 		}
 
@@ -50,11 +50,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return this.sheet.SheetView.ai;
+				return this.sheet.SheetView.ShowHeadings;
 			}
 			set
 			{
-				this.sheet.SheetView.ai = value;
+				this.sheet.SheetView.ShowHeadings = value;
 			}
 		}
 
@@ -62,11 +62,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return this.sheet.SheetView.n;
+				return this.sheet.SheetView.ShowOutline;
 			}
 			set
 			{
-				this.sheet.SheetView.n = value;
+				this.sheet.SheetView.ShowOutline = value;
 			}
 		}
 
@@ -74,11 +74,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return this.sheet.SheetView.m;
+				return this.sheet.SheetView.ShowRuler;
 			}
 			set
 			{
-				this.sheet.SheetView.m = value;
+				this.sheet.SheetView.ShowRuler = value;
 			}
 		}
 
@@ -86,11 +86,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return this.sheet.SheetView.p;
+				return this.sheet.SheetView.ShowWhitespace;
 			}
 			set
 			{
-				this.sheet.SheetView.p = value;
+				this.sheet.SheetView.ShowWhitespace = value;
 			}
 		}
 
@@ -98,11 +98,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return this.sheet.SheetView.j;
+				return this.sheet.SheetView.ShowZeros;
 			}
 			set
 			{
-				this.sheet.SheetView.j = value;
+				this.sheet.SheetView.ShowZeros = value;
 			}
 		}
 
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return this.sheet.SheetView.al;
+				return this.sheet.SheetView.ZoomPercent;
 			}
 			set
 			{
@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					throw new ArgumentException(ResourceStrings.ExceptionInvalidArgument2);
 				}
-				this.sheet.SheetView.al = value;
+				this.sheet.SheetView.ZoomPercent = value;
 			}
 		}
 
@@ -128,11 +128,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return (ViewType)this.sheet.SheetView.ak;
+				return (ViewType)this.sheet.SheetView.Mode;
 			}
 			set
 			{
-				this.sheet.SheetView.ak = (ViewMode)value;
+				this.sheet.SheetView.Mode = (ViewMode)value;
 			}
 		}
 
@@ -162,22 +162,22 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				if (this.sheet.SheetView.ad != null && this.sheet.SheetView.ad.e == PaneState.Frozen)
+				if (this.sheet.SheetView.PaneState != null && this.sheet.SheetView.PaneState.State == PaneState.Frozen)
 				{
-					return this.sheet.SheetView.ad.c.Second;
+					return this.sheet.SheetView.PaneState.Anchor.Second;
 				}
-				return this.sheet.SheetView.aj.Second;
+				return this.sheet.SheetView.Margins.Second;
 			}
 			set
 			{
-				int num = this.sheet.SheetView.aj.First;
+				int num = this.sheet.SheetView.Margins.First;
 				int num2 = value;
-				if (this.sheet.SheetView.ad != null && this.sheet.SheetView.ad.e == PaneState.Frozen)
+				if (this.sheet.SheetView.PaneState != null && this.sheet.SheetView.PaneState.State == PaneState.Frozen)
 				{
-					num = this.sheet.SheetView.ad.c.First;
+					num = this.sheet.SheetView.PaneState.Anchor.First;
 					num2 = Math.Max(this.sheet.FreezeColumn, num2);
 				}
-				this.sheet.SheetView.aj = new IntPair
+				this.sheet.SheetView.Margins = new IntPair
 				{
 					First = num,
 					Second = num2
@@ -193,22 +193,22 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				if (this.sheet.SheetView.ad != null && this.sheet.SheetView.ad.e == PaneState.Frozen)
+				if (this.sheet.SheetView.PaneState != null && this.sheet.SheetView.PaneState.State == PaneState.Frozen)
 				{
-					return this.sheet.SheetView.ad.c.First;
+					return this.sheet.SheetView.PaneState.Anchor.First;
 				}
-				return this.sheet.SheetView.aj.First;
+				return this.sheet.SheetView.Margins.First;
 			}
 			set
 			{
 				int num = value;
-				int num2 = this.sheet.SheetView.aj.Second;
-				if (this.sheet.SheetView.ad != null && this.sheet.SheetView.ad.e == PaneState.Frozen)
+				int num2 = this.sheet.SheetView.Margins.Second;
+				if (this.sheet.SheetView.PaneState != null && this.sheet.SheetView.PaneState.State == PaneState.Frozen)
 				{
 					num = Math.Max(this.sheet.FreezeRow, num);
-					num2 = this.sheet.SheetView.ad.c.Second;
+					num2 = this.sheet.SheetView.PaneState.Anchor.Second;
 				}
-				this.sheet.SheetView.aj = new IntPair
+				this.sheet.SheetView.Margins = new IntPair
 				{
 					First = num,
 					Second = num2
@@ -224,24 +224,24 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				bool? ah = this.sheet.SheetView.ah;
+				bool? ah = this.sheet.SheetView.ShowVerticalGridlines;
 				return ah == null || ah.GetValueOrDefault();
 			}
 			set
 			{
 				if (!value)
 				{
-					this.sheet.SheetView.g = false;
+					this.sheet.SheetView.ShowGridlines = false;
 				}
 				if (value)
 				{
-					bool? ag = this.sheet.SheetView.ag;
+					bool? ag = this.sheet.SheetView.ShowHorizontalGridlines;
 					if (ag == null || ag.GetValueOrDefault())
 					{
-						this.sheet.SheetView.g = true;
+						this.sheet.SheetView.ShowGridlines = true;
 					}
 				}
-				this.sheet.SheetView.ah = new bool?(value);
+				this.sheet.SheetView.ShowVerticalGridlines = new bool?(value);
 			}
 		}
 
@@ -249,24 +249,24 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				bool? ag = this.sheet.SheetView.ag;
+				bool? ag = this.sheet.SheetView.ShowHorizontalGridlines;
 				return ag == null || ag.GetValueOrDefault();
 			}
 			set
 			{
 				if (!value)
 				{
-					this.sheet.SheetView.g = false;
+					this.sheet.SheetView.ShowGridlines = false;
 				}
 				if (value)
 				{
-					bool? ah = this.sheet.SheetView.ah;
+					bool? ah = this.sheet.SheetView.ShowVerticalGridlines;
 					if (ah == null || ah.GetValueOrDefault())
 					{
-						this.sheet.SheetView.g = true;
+						this.sheet.SheetView.ShowGridlines = true;
 					}
 				}
-				this.sheet.SheetView.ag = new bool?(value);
+				this.sheet.SheetView.ShowHorizontalGridlines = new bool?(value);
 			}
 		}
 

@@ -283,11 +283,35 @@ namespace GrapeCity.Documents.Excel
 
     private bool? hasRowFreeze;
 
-    public bool? HasRowFreeze { get { return hasRowFreeze; } set { hasRowFreeze = value; } }
+    /// <summary>
+    /// Gets or sets whether horizontal gridlines are shown; null when the file does not say.
+    /// </summary>
+    public bool? ShowHorizontalGridlines { get { return hasRowFreeze; } set { hasRowFreeze = value; } }
 
     private bool? hasColumnFreeze;
 
-    public bool? HasColumnFreeze { get { return hasColumnFreeze; } set { hasColumnFreeze = value; } }
+    /// <summary>
+    /// Gets or sets whether vertical gridlines are shown; null when the file does not say.
+    /// </summary>
+    public bool? ShowVerticalGridlines { get { return hasColumnFreeze; } set { hasColumnFreeze = value; } }
+
+    /// <summary>
+    /// Set while the workbook's windows are locked by its protection.
+    /// </summary>
+    public bool WindowProtected;
+
+    public bool ShowZeros = true;
+
+    public bool ShowRuler = true;
+
+    public bool ShowWhitespace = true;
+
+    /// <summary>
+    /// Rows and columns frozen at the bottom and right edges (SpreadJS frozenTrailing*).
+    /// </summary>
+    public int FrozenTrailingRowCount, FrozenTrailingColumnCount;
+
+    public bool FrozenTrailingRowStickToEdge, FrozenTrailingColumnStickToEdge;
 
     public bool IsRightToLeft;
 

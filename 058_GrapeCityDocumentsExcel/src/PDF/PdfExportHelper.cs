@@ -345,7 +345,7 @@ namespace GrapeCity.Documents.Excel.PDF
             PageSettings setup = printManager.GetPageSettings(printArea.Worksheet, PageType.OddPage);
             Boolean printDrawingObjects = true;
             Color oldGridLineColor = sheet.SheetView.GridlineColor;
-            Boolean oldViewGridLines = sheet.Core.SheetView.o;
+            Boolean oldViewGridLines = sheet.Core.SheetView.ShowObjects;
             // An explicit range gets no headings unless ImageSaveOptions turns them on below.
             Boolean printRowHeadings = range == null && sheet.PageSetup.PrintHeadings;
             Boolean printColumnHeadings = range == null && sheet.PageSetup.PrintHeadings;
@@ -559,7 +559,7 @@ namespace GrapeCity.Documents.Excel.PDF
             /* restore settings */
             sheet.SheetView.GridlineColor = oldGridLineColor;
             // Restores both view values saved before the options were applied.
-            sheet.Core.SheetView.o = oldViewGridLines;
+            sheet.Core.SheetView.ShowObjects = oldViewGridLines;
         }
 
         /// <summary>
