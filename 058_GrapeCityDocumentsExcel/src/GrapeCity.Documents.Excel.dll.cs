@@ -458,7 +458,7 @@ namespace GrapeCity.Documents.Excel
                 // When no filter range exists yet, the range is grown downward to cover any merged
                 // area that ends below it. This keeps merged cells from being split by the filter
                 // range.
-                foreach (CellRange4 merge in sheet.lq(range))
+                foreach (CellRange4 merge in sheet.GetAllMerges(range))
                 {
                     if (merge.EndRow > range.EndRow)
                     {

@@ -841,7 +841,7 @@ namespace GrapeCity.Documents.Excel
                 string formula = calculatedItem.escapedText;
                 try
                 {
-                    calculatedItem.Value = this.Worksheet.ql(formula, 0, 0, false);
+                    calculatedItem.Value = this.Worksheet.EvaluateFormula(formula, 0, 0, false);
                 }
                 catch (InvalidFormulaException e)
                 {

@@ -1496,7 +1496,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return;
             }
-            int formatId = ((IWorksheetRange)PivotTable.Sheet.iv).Formats.ami(format);
+            int formatId = ((IWorksheetRange)PivotTable.Sheet.CellValues).Formats.ami(format);
             NumberFormatId = formatId;
             if (IsDataField)
             {

@@ -880,7 +880,7 @@ namespace GrapeCity.Documents.Excel
         {
             IntervalList ranges = new IntervalList();
             ranges.AddRegion(source);
-            RangeMap3<CellFormat3> formats = this.Sheet.rr(ranges, false, true, true, false) as RangeMap3<CellFormat3>;
+            RangeMap3<CellFormat3> formats = this.Sheet.GetCellData(ranges, false, true, true, false) as RangeMap3<CellFormat3>;
             formats.Ranges.OffsetRows(row - source.Row, column - source.Column);
             foreach (KeyValuePair<CellFormat3, IntervalList> pair in formats.ToDictionary())
             {

@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Excel
                                     // Merged areas need care. A merge is added whole, and only
                                     // from its top-left cell, so inner cells of the merge don't
                                     // add it again.
-                                    var merges = sheet.lq(single);
+                                    var merges = sheet.GetAllMerges(single);
                                     if (merges == null)
                                     {
                                         changed = true;
@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Excel
                                         continue;
                                     }
                                     CellRange4 single = new CellRange4(row, column, 1, 1);
-                                    var merges = sheet.lq(single);
+                                    var merges = sheet.GetAllMerges(single);
                                     if (merges == null)
                                     {
                                         changed = true;

@@ -337,7 +337,7 @@ namespace GrapeCity.Documents.Excel
             }
             string text = (node.Tag == null) ? null : node.Tag.ToString();
             ElementStyle element = node.Anchor.Clone();
-            element.Name = sheet.tq(element.Name);
+            element.Name = sheet.GetUniqueTableName(element.Name);
             if (element.AltContent == null)
             {
                 if (element is ElementBinding)
@@ -357,7 +357,7 @@ namespace GrapeCity.Documents.Excel
                 linked.Source = text;
                 if (linked.Binding != null && linked.Binding.y == null)
                 {
-                    linked.Binding.y = sourceSheet.tq(null);
+                    linked.Binding.y = sourceSheet.GetUniqueTableName(null);
                 }
             }
             ((CellStoreSet<ElementStyle>)sheet.CellLinks).Cells.Add(node.StartRow, node.StartColumn, element);
@@ -580,11 +580,11 @@ namespace GrapeCity.Documents.Excel
             sheet.SetRowHidden(node.StartColumn, 1, node.Format.e);
             if (node.Format.h)
             {
-                sheet.sk(node.StartRow);
+                sheet.ResetRowHeight(node.StartRow);
             }
             if (node.Format.i)
             {
-                sheet.sl(node.StartColumn);
+                sheet.ResetColumnSize(node.StartColumn);
             }
             // A negative size means no explicit size was given, so the default call is made
             // instead.
@@ -592,31 +592,31 @@ namespace GrapeCity.Documents.Excel
             {
                 if (node.Format.b)
                 {
-                    sheet.sa(node.StartRow, node.Format.f);
+                    sheet.SetRowHeightRaw(node.StartRow, node.Format.f);
                 }
                 else
                 {
-                    sheet.rz(node.StartRow, node.Format.f);
+                    sheet.SetRowHeight(node.StartRow, node.Format.f);
                 }
             }
             else
             {
-                sheet.sb(node.StartRow, 1);
+                sheet.CopyRowHeight(node.StartRow, 1);
             }
             if (node.Format.g >= 0d)
             {
                 if (node.Format.c)
                 {
-                    sheet.se(node.StartColumn, node.Format.g);
+                    sheet.SetColumnSizeRaw(node.StartColumn, node.Format.g);
                 }
                 else
                 {
-                    sheet.sd(node.StartColumn, node.Format.g);
+                    sheet.SetColumnSize(node.StartColumn, node.Format.g);
                 }
             }
             else
             {
-                sheet.sf(node.StartColumn, 1);
+                sheet.CopyColumnSize(node.StartColumn, 1);
             }
         }
 

@@ -563,9 +563,9 @@ namespace GrapeCity.Documents.Excel
 						cellSet = new CellSet();
 						styleHandlers.Add(spec, cellSet);
 					}
-					cellSet.a.b(pair.Value.a);
-					cellSet.b.b(pair.Value.b);
-					cellSet.c.b(pair.Value.c);
+					cellSet.Cells.UnionWith(pair.Value.Cells);
+					cellSet.Rows.UnionWith(pair.Value.Rows);
+					cellSet.Columns.UnionWith(pair.Value.Columns);
 				}
 			}
 

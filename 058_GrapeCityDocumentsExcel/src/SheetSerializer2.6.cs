@@ -1080,7 +1080,7 @@ namespace GrapeCity.Documents.Excel
                                                 styleCells = new CellSet();
                                                 valueMap.Add(styleName, styleCells);
                                             }
-                                            styleCells.a.a(rowIndex, columnIndex);
+                                            styleCells.Cells.Add(rowIndex, columnIndex);
                                         }
                                     }
                                 }

@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel
             //* if two workbooks are the same workbook
             bool t = this.worksheet.Workbook == target.Workbook;
 
-            DrawingContext jm = (DrawingContext)target.js;
+            DrawingContext jm = (DrawingContext)target.DrawingHost;
 
             SlicerSheetContext f = new SlicerSheetContext(target);
             for (int r = 0; r < this.SlicerList.Count; r++)

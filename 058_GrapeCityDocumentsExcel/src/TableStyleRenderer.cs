@@ -220,8 +220,8 @@ namespace GrapeCity.Documents.Excel
             }
             int columnFieldCount = ColumnFieldIds.Count;
             int rowFieldCount = RowFieldIds.Count;
-            RangeSet firstColSizes = Owner.jw;
-            RangeSet firstRowSizes = Owner.jv;
+            RangeSet firstColSizes = Owner.HiddenColumns;
+            RangeSet firstRowSizes = Owner.HiddenRows;
             int firstColumnStripeSize = 1;
             int secondColumnStripeSize = 1;
             int firstRowStripeSize = 1;
@@ -720,8 +720,8 @@ namespace GrapeCity.Documents.Excel
             }
             int columnFieldCount = ColumnFieldIds.Count;
             int rowFieldCount = RowFieldIds.Count;
-            RangeSet firstColSizes = Owner.jw;
-            RangeSet firstRowSizes = Owner.jv;
+            RangeSet firstColSizes = Owner.HiddenColumns;
+            RangeSet firstRowSizes = Owner.HiddenRows;
             int firstColumnStripeSize = 1;
             int secondColumnStripeSize = 1;
             int firstRowStripeSize = 1;

@@ -1005,7 +1005,7 @@ namespace GrapeCity.Documents.Excel
 			intervals.AddRegion(new CellRange4(itemIndex, this.fixedIndex, 1, 1));
 			// A conditional-format fill on the cell wins over its own format fill, so rows sort by
 			// the colour shown on screen.
-			RangeMap3<ConditionalFormatRule> ruleMap = this.worksheet.rq(intervals) as RangeMap3<ConditionalFormatRule>;
+			RangeMap3<ConditionalFormatRule> ruleMap = this.worksheet.GetCellStyles(intervals) as RangeMap3<ConditionalFormatRule>;
 			if (ruleMap.Ranges.k >= 1 && ruleMap.Ranges[0].e.h >= 1)
 			{
 				return ruleMap.Values[ruleMap.Ranges[0].e[0].ief].Style.Fill;

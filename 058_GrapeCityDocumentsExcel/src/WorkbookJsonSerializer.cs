@@ -2378,9 +2378,9 @@ namespace GrapeCity.Documents.Excel
                     ColumnSpec namedStyleInfo = vpair.Key;
                     foreach (var innerPair in vpair.Value)
                     {
-                        book.Sheets[innerPair.Key].CellStyles.Cells.Add(innerPair.Value.a.d(), namedStyleInfo);
-                        book.Sheets[innerPair.Key].CellStyles.Rows.Add(innerPair.Value.b.d(), namedStyleInfo);
-                        book.Sheets[innerPair.Key].CellStyles.Columns.Add(innerPair.Value.c.d(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Cells.Add(innerPair.Value.Cells.ToIntervalList(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Rows.Add(innerPair.Value.Rows.ToIntervalList(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Columns.Add(innerPair.Value.Columns.ToIntervalList(), namedStyleInfo);
                     }
                 }
             }

@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Excel
             get { return this.CalculationOptions; }
         }
 
-        object Worksheet4.jj
+        object Worksheet4.ConditionalFormats
         {
             get { return this.Cells2; }
         }
@@ -267,17 +267,17 @@ namespace GrapeCity.Documents.Excel
             get { return this.DataTables; }
         }
 
-        object Worksheet4.jp
+        object Worksheet4.Sparklines
         {
             get { return this.Errors; }
         }
 
-        object Worksheet4.jr
+        object Worksheet4.SlicerContext
         {
             get { return this.SlicerContext; }
         }
 
-        object Worksheet4.js
+        object Worksheet4.DrawingHost
         {
             get { return this; }
         }
@@ -297,12 +297,12 @@ namespace GrapeCity.Documents.Excel
             get { return this.CellData; }
         }
 
-        object Worksheet4.jn
+        object Worksheet4.ColumnLayout
         {
             get { return this.ColumnAxis2; }
         }
 
-        object Worksheet4.jo
+        object Worksheet4.RowLayout
         {
             get { return this.ColumnAxis; }
         }
@@ -376,12 +376,12 @@ namespace GrapeCity.Documents.Excel
             return this.PageSetup.GetPageCount();
         }
 
-        RangeSet Worksheet4.jv
+        RangeSet Worksheet4.HiddenRows
         {
             get { return this.ColumnAxis.HiddenRuns; }
         }
 
-        RangeSet Worksheet4.jw
+        RangeSet Worksheet4.HiddenColumns
         {
             get { return this.ColumnAxis2.HiddenRuns; }
         }

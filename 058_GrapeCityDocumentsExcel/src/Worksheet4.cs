@@ -45,6 +45,14 @@ namespace GrapeCity.Documents.Excel
         object Sparklines { get;}
         object CellLinks { get;}
         object Groups { get; }
+        /// <summary>The sheet's slicers (a SlicerSheetContext).</summary>
+        object SlicerContext { get; }
+        /// <summary>The row axis (an AxisLayout).</summary>
+        object RowLayout { get; }
+        /// <summary>The column axis (an AxisLayout).</summary>
+        object ColumnLayout { get; }
+        /// <summary>The sheet as the drawing context of its shapes.</summary>
+        object DrawingHost { get; }
         /// <summary>
         /// Calculates a formula as if it sat at the given row and column.
         /// </summary>

@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // String values pass through the shared cached converter before being written, so
                 // every string property in this writer is emitted in the converted form and never
                 // raw.
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Start != null)
             {
@@ -152,7 +152,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Label != null)
             {
                 writer.WritePropertyName("quartileMethod");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Label));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
             }
             writer.WriteEndObject();
         }
@@ -363,17 +363,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Name != null)
             {
                 writer.WritePropertyName("seriesName");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Title != null)
             {
                 writer.WritePropertyName("categoryName");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Title));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
             }
             if (value.Description != null)
             {
                 writer.WritePropertyName("value");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Description));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
             }
             writer.WriteEndObject();
         }
@@ -397,7 +397,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Name != null)
             {
                 writer.WritePropertyName("pos");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Label != null)
             {
@@ -463,7 +463,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Name != null)
             {
                 writer.WritePropertyName("pos");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Label != null)
             {
@@ -541,14 +541,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Name != null)
             {
                 writer.WritePropertyName("layoutId");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Title != null)
             {
                 writer.WritePropertyName("hidden");
                 // "hidden" is written as a converted string, like the other flags in this writer,
                 // not as a JSON boolean.
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Title));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
             }
             if (value.Text != null)
             {
@@ -558,7 +558,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Description != null)
             {
                 writer.WritePropertyName("uniqueId");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Description));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
             }
             if (value.Subtitle != null)
             {
@@ -623,17 +623,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Name != null)
             {
                 writer.WritePropertyName("pos");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Title != null)
             {
                 writer.WritePropertyName("align");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Title));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
             }
             if (value.Description != null)
             {
                 writer.WritePropertyName("overlay");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Description));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
             }
             if (value.Drawing != null)
             {
@@ -738,7 +738,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Name != null)
             {
                 writer.WritePropertyName("n_");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Tables != null)
             {
@@ -795,17 +795,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Name != null)
             {
                 writer.WritePropertyName("alignWithMargins");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Title != null)
             {
                 writer.WritePropertyName("differentOddEven");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Title));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
             }
             if (value.Description != null)
             {
                 writer.WritePropertyName("differentFirst");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Description));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
             }
             if (value.Shadow != null)
             {
@@ -854,7 +854,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Text != null)
             {
                 writer.WritePropertyName("v_");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Text));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
             }
             writer.WriteEndObject();
         }
@@ -927,22 +927,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.TitleText != null)
             {
                 writer.WritePropertyName("orientation");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.TitleText));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TitleText));
             }
             if (value.SubtitleText != null)
             {
                 writer.WritePropertyName("blackAndWhite");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.SubtitleText));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.SubtitleText));
             }
             if (value.FormulaText != null)
             {
                 writer.WritePropertyName("draft");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.FormulaText));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.FormulaText));
             }
             if (value.FormatCode != null)
             {
                 writer.WritePropertyName("useFirstPageNumber");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.FormatCode));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.FormatCode));
             }
             if (value.LegendPart != null)
             {
@@ -1004,62 +1004,62 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Heading != null)
             {
                 writer.WritePropertyName("bg1");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Heading));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Heading));
             }
             if (value.Subheading != null)
             {
                 writer.WritePropertyName("tx1");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Subheading));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Subheading));
             }
             if (value.Footnote != null)
             {
                 writer.WritePropertyName("bg2");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Footnote));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Footnote));
             }
             if (value.Prefix != null)
             {
                 writer.WritePropertyName("tx2");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Prefix));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Prefix));
             }
             if (value.Suffix != null)
             {
                 writer.WritePropertyName("accent1");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Suffix));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Suffix));
             }
             if (value.Unit != null)
             {
                 writer.WritePropertyName("accent2");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Unit));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Unit));
             }
             if (value.Source != null)
             {
                 writer.WritePropertyName("accent3");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Source));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Source));
             }
             if (value.Category != null)
             {
                 writer.WritePropertyName("accent4");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Category));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Category));
             }
             if (value.Series != null)
             {
                 writer.WritePropertyName("accent5");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Series));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Series));
             }
             if (value.Value != null)
             {
                 writer.WritePropertyName("accent6");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Value));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
             }
             if (value.Note != null)
             {
                 writer.WritePropertyName("hlink");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Note));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Note));
             }
             if (value.Tag != null)
             {
                 writer.WritePropertyName("folHlink");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Tag));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Tag));
             }
             writer.WriteEndObject();
         }
@@ -1078,12 +1078,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Name != null)
             {
                 writer.WritePropertyName("lang");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Label != null)
             {
                 writer.WritePropertyName("altLang");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Label));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
             }
             if (value.Geometry != null)
             {
@@ -1093,22 +1093,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Description != null)
             {
                 writer.WritePropertyName("b");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Description));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Description));
             }
             if (value.Title != null)
             {
                 writer.WritePropertyName("i");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Title));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
             }
             if (value.Subtitle != null)
             {
                 writer.WritePropertyName("u");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Subtitle));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Subtitle));
             }
             if (value.Caption != null)
             {
                 writer.WritePropertyName("strike");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Caption));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
             }
             if (value.Border != null)
             {
@@ -1164,7 +1164,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Name != null)
             {
                 writer.WritePropertyName("bwMode");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Layout != null)
             {
@@ -1274,7 +1274,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Name != null)
             {
                 writer.WritePropertyName("prst");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
             }
             if (value.Brush != null)
             {
@@ -1337,12 +1337,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Text != null)
             {
                 writer.WritePropertyName("rig");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Text));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
             }
             if (value.Font != null)
             {
                 writer.WritePropertyName("dir");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Font));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Font));
             }
             if (value.Effects != null)
             {
@@ -1494,17 +1494,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
             if (value.Label != null)
             {
                 writer.WritePropertyName("cap");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Label));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
             }
             if (value.Format != null)
             {
                 writer.WritePropertyName("cmpd");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Format));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Format));
             }
             if (value.Unit != null)
             {
                 writer.WritePropertyName("algn");
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Unit));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Unit));
             }
             if (value.Start != null)
             {

@@ -25,7 +25,7 @@ internal class CommentJsonSerializer
     writer.WritePropertyName("n_");
     // Each text value goes through the shared cached converter before writing, so the JSON holds
     // the escaped form, not the raw string.
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Author));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Author));
     }
     if(value.Comments != null){
     writer.WritePropertyName("c_");
@@ -41,7 +41,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Author != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Author));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Author));
     }
     if(value.Comments != null){
     writer.WritePropertyName("c_");
@@ -57,7 +57,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Text != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Text));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
     }
     if(value.Lines != null){
     writer.WritePropertyName("c_");
@@ -73,7 +73,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Name != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
     }
     if(value.Items != null){
     writer.WritePropertyName("c_");
@@ -94,11 +94,11 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Id != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Id));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Id));
     }
     if(value.Author != null){
     writer.WritePropertyName("ref");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Author));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Author));
     }
     // Created and Modified are written as IntegerValue, which may come out as a number, a string
     // or null, depending on which part is set.
@@ -108,7 +108,7 @@ internal class CommentJsonSerializer
     }
     if(value.Text != null){
     writer.WritePropertyName("guid");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Text));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
     }
     if(value.Modified != null){
     writer.WritePropertyName("shapeId");
@@ -134,7 +134,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Author != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Author));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Author));
     }
     if(value.Parts != null){
     writer.WritePropertyName("c_");
@@ -150,7 +150,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Label != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Label));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
     }
     if(value.Values != null){
     writer.WritePropertyName("c_");
@@ -166,7 +166,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Title != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Title));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
     }
     if(value.Blocks != null){
     writer.WritePropertyName("c_");
@@ -182,7 +182,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Title != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Title));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
     }
     if(value.Notes != null){
     writer.WritePropertyName("c_");
@@ -198,11 +198,11 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Name != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
     }
     if(value.Value != null){
     writer.WritePropertyName("val");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Value));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
     }
     writer.WriteEndObject();
     }
@@ -214,7 +214,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Label != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Label));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
     }
     if(value.Color != null){
     writer.WritePropertyName("val");
@@ -230,11 +230,11 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Initials != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Initials));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Initials));
     }
     if(value.Marker != null){
     writer.WritePropertyName("val");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Marker));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Marker));
     }
     writer.WriteEndObject();
     }
@@ -251,11 +251,11 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Caption != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Caption));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
     }
     if(value.Label != null){
     writer.WritePropertyName("auto");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Label));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
     }
     if(value.Color != null){
     writer.WritePropertyName("indexed");
@@ -264,7 +264,7 @@ internal class CommentJsonSerializer
     // Size is written as converted text under "rgb", not as a number.
     if(value.Size != null){
     writer.WritePropertyName("rgb");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Size));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Size));
     }
     if(value.Border != null){
     writer.WritePropertyName("theme");
@@ -285,7 +285,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Label != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Label));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
     }
     if(value.Flags != null){
     writer.WritePropertyName("val");
@@ -301,11 +301,11 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Start != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Start));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Start));
     }
     if(value.End != null){
     writer.WritePropertyName("val");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.End));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.End));
     }
     writer.WriteEndObject();
     }
@@ -317,11 +317,11 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Kind != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Kind));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Kind));
     }
     if(value.Value != null){
     writer.WritePropertyName("val");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Value));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Value));
     }
     writer.WriteEndObject();
     }
@@ -338,7 +338,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Label != null){
     writer.WritePropertyName("auto");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Label));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Label));
     }
     if(value.Color != null){
     writer.WritePropertyName("indexed");
@@ -346,7 +346,7 @@ internal class CommentJsonSerializer
     }
     if(value.Size != null){
     writer.WritePropertyName("rgb");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Size));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Size));
     }
     if(value.Border != null){
     writer.WritePropertyName("theme");
@@ -358,7 +358,7 @@ internal class CommentJsonSerializer
     }
     if(value.Text != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Text));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
     }
     // Timing is a scalar under "val", so "val" holds a string or a number, never an object.
     if(value.Timing != null){
@@ -383,7 +383,7 @@ internal class CommentJsonSerializer
     }
     if(value.Marker != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Marker));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Marker));
     }
     writer.WriteEndObject();
     }
@@ -399,7 +399,7 @@ internal class CommentJsonSerializer
     }
     if(value.Kind != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Kind));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Kind));
     }
     writer.WriteEndObject();
     }
@@ -415,7 +415,7 @@ internal class CommentJsonSerializer
     }
     if(value.Text != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Text));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
     }
     writer.WriteEndObject();
     }
@@ -462,7 +462,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.Title != null){
     writer.WritePropertyName("auto");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Title));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Title));
     }
     if(value.TitleColor != null){
     writer.WritePropertyName("indexed");
@@ -470,7 +470,7 @@ internal class CommentJsonSerializer
     }
     if(value.Caption != null){
     writer.WritePropertyName("rgb");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Caption));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Caption));
     }
     if(value.CaptionColor != null){
     writer.WritePropertyName("theme");
@@ -482,7 +482,7 @@ internal class CommentJsonSerializer
     }
     if(value.Note != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Note));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Note));
     }
     if(value.Visual != null){
     writer.WritePropertyName("val");
@@ -506,7 +506,7 @@ internal class CommentJsonSerializer
     }
     if(value.ThreadId != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.ThreadId));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.ThreadId));
     }
     writer.WriteEndObject();
     }
@@ -522,7 +522,7 @@ internal class CommentJsonSerializer
     writer.WriteStartObject();
     if(value.FontName != null){
     writer.WritePropertyName("ref");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.FontName));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.FontName));
     }
     if(value.FontColor != null){
     writer.WritePropertyName("authorId");
@@ -530,7 +530,7 @@ internal class CommentJsonSerializer
     }
     if(value.Alignment != null){
     writer.WritePropertyName("guid");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Alignment));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Alignment));
     }
     if(value.BackColor != null){
     writer.WritePropertyName("shapeId");
@@ -547,7 +547,7 @@ internal class CommentJsonSerializer
     }
     if(value.AnchorId != null){
     writer.WritePropertyName("n_");
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.AnchorId));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.AnchorId));
     }
     writer.WriteEndObject();
     }
@@ -588,7 +588,7 @@ internal class CommentJsonSerializer
     }
     writer.WriteStartArray();
     foreach(string item in value){
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(item));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(item));
     }
     writer.WriteEndArray();
     }
@@ -705,7 +705,7 @@ internal class CommentJsonSerializer
     return;
     }
     if(value.TextValue != null){
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.TextValue));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TextValue));
     return;
     }
     writer.WriteNull();
@@ -724,7 +724,7 @@ internal class CommentJsonSerializer
     return;
     }
     if(value.TextValue != null){
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.TextValue));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TextValue));
     return;
     }
     writer.WriteNull();
@@ -739,7 +739,7 @@ internal class CommentJsonSerializer
     return;
     }
     if(value.Origin != null){
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Origin));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Origin));
     return;
     }
     if(value.Scale.HasValue){
@@ -766,7 +766,7 @@ internal class CommentJsonSerializer
     return;
     }
     if(value.Text != null){
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Text));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
     return;
     }
     writer.WriteNull();
@@ -781,7 +781,7 @@ internal class CommentJsonSerializer
     return;
     }
     if(value.Name != null){
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Name));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Name));
     return;
     }
     if(value.Thread != null){
@@ -800,7 +800,7 @@ internal class CommentJsonSerializer
     return;
     }
     if(value.Text != null){
-    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Text));
+    writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
     return;
     }
     if(value.Author != null){

@@ -314,7 +314,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // Text goes through the XmlEntityEscaper converter before it is written, so the
                 // JSON holds the escaped form. A reader must reverse that escaping to get back the
                 // text that was set.
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.TextValue));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TextValue));
                 return;
             }
             // Both members being null gives the same JSON null as a null object, so a reader
@@ -340,7 +340,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             if (value.TextValue != null)
             {
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.TextValue));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TextValue));
                 return;
             }
             writer.WriteNull();
@@ -389,7 +389,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             if (value.Position != null)
             {
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Position));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Position));
                 return;
             }
             writer.WriteNull();
@@ -413,7 +413,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             if (value.TextValue != null)
             {
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.TextValue));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TextValue));
                 return;
             }
             writer.WriteNull();
@@ -510,7 +510,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             if (value.Text != null)
             {
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Text));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
                 return;
             }
             if (value.Reference != null)
@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             if (value.Text != null)
             {
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.Text));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.Text));
                 return;
             }
             if (value.Reference != null)
@@ -568,7 +568,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             if (value.TextValue != null)
             {
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.TextValue));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TextValue));
                 return;
             }
             writer.WriteNull();
@@ -592,7 +592,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             if (value.TextValue != null)
             {
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.TextValue));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TextValue));
                 return;
             }
             writer.WriteNull();
@@ -616,7 +616,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             }
             if (value.TextValue != null)
             {
-                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.CacheFactory.Convert2(value.TextValue));
+                writer.WriteValue(ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertBack(value.TextValue));
                 return;
             }
             writer.WriteNull();

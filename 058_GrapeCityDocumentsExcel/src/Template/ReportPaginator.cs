@@ -777,8 +777,8 @@ namespace GrapeCity.Documents.Excel.Template
             // The paper size is given at 100% zoom. Dividing by zoom/100 converts it to template
             // units. For example, a page height of 600 at zoom 50 holds 1200 units of rows, and at
             // zoom 200 it holds 300. A zoom of 0 or less leaves the size unchanged.
-            DoubleSize pageSize = builder.Scope.qj();
-            int zoom = builder.Scope.qk();
+            DoubleSize pageSize = builder.Scope.GetDefaultCellSize();
+            int zoom = builder.Scope.GetItemCount();
             if (zoom > 0 && zoom != 100)
             {
                 pageSize.Width *= 100d / zoom;
@@ -1593,8 +1593,8 @@ namespace GrapeCity.Documents.Excel.Template
         {
             var list = new List<IChangeItem>();
 
-            DoubleSize pageSize = builder.Scope.qj();
-            int zoom = builder.Scope.qk();
+            DoubleSize pageSize = builder.Scope.GetDefaultCellSize();
+            int zoom = builder.Scope.GetItemCount();
             // The same zoom scaling as in Paginate is applied, so both pagination paths measure
             // against identical page sizes.
             if (zoom > 0 && zoom != 100)
@@ -2254,7 +2254,7 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         private void MarkSparklineCells(Worksheet4 sheet, Dictionary<string, ReportNode> nodes)
         {
-            var sparklines = sheet.jp as SparklineCollection;
+            var sparklines = sheet.Sparklines as SparklineCollection;
             if (sparklines.Groups == null || sparklines.Groups.Count == 0)
             {
                 return;
@@ -2593,7 +2593,7 @@ namespace GrapeCity.Documents.Excel.Template
 
             // Every sparkline location cell gets a node even when it is empty, so the sparkline
             // keeps its place in the layout.
-            foreach (var group in (sheet.jp as SparklineCollection).Groups)
+            foreach (var group in (sheet.Sparklines as SparklineCollection).Groups)
             {
                 foreach (var item in group.Items)
                 {
@@ -2735,17 +2735,17 @@ namespace GrapeCity.Documents.Excel.Template
                 node.Style.IsEnabled = true;
                 node.Style.IsAuto = sheet.IsRowHidden(node.StartRow, true);
                 node.Style.IsBlank = sheet.IsRowHidden(node.StartColumn, false);
-                node.Style.HasMinimum = sheet.sg(node.StartRow);
-                node.Style.HasMaximum = sheet.sh(node.StartColumn);
-                node.Style.IsHidden = sheet.si(node.StartRow);
-                node.Style.IsReadOnly = sheet.sj(node.StartColumn);
+                node.Style.HasMinimum = sheet.HasRowHeight(node.StartRow);
+                node.Style.HasMaximum = sheet.HasColumnSize(node.StartColumn);
+                node.Style.IsHidden = sheet.IsRowVisible(node.StartRow);
+                node.Style.IsReadOnly = sheet.IsColumnVisible(node.StartColumn);
                 bool isDefault;
-                double rowHeight = sheet.ry(node.StartRow, out isDefault);
+                double rowHeight = sheet.GetRowHeight(node.StartRow, out isDefault);
                 if (isDefault)
                 {
                     rowHeight = -1.0;
                 }
-                double columnWidth = sheet.sc(node.StartColumn, out isDefault);
+                double columnWidth = sheet.GetColumnSize(node.StartColumn, out isDefault);
                 if (isDefault)
                 {
                     columnWidth = -1.0;

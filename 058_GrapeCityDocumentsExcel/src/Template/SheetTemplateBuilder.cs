@@ -331,8 +331,8 @@ namespace GrapeCity.Documents.Excel.Template
         {
             if (sparklineRegions.Count == 0)
                 return;
-            foreach (SparklineGroup2 group in (templateSheet.jp as SparklineCollection).Groups) {
-                var copy = group.Copy((SparklineCollection)a.jp);
+            foreach (SparklineGroup2 group in (templateSheet.Sparklines as SparklineCollection).Groups) {
+                var copy = group.Copy((SparklineCollection)a.Sparklines);
                 copy.Items.Clear();
                 foreach (SparklineItem item in group.Items) {
                     var location = new IntervalList();
@@ -409,7 +409,7 @@ namespace GrapeCity.Documents.Excel.Template
                         }
                     }
                 }
-                (a.jp as SparklineCollection).Groups.Add(copy);
+                (a.Sparklines as SparklineCollection).Groups.Add(copy);
             }
         }
 
@@ -786,7 +786,7 @@ namespace GrapeCity.Documents.Excel.Template
                 a.Changes.Format.Fill.l = g;
                 var text4 = ((a.Value != null) ? a.Value.ToString() : null);
                 ElementStyle item3 = a.Changes.Format.Clone();
-                item3.Name = b.tq(item3.Name);
+                item3.Name = b.GetUniqueTableName(item3.Name);
                 if (item3.AltContent == null) {
                     // When no content is set, a binding element takes the value parsed as a bool,
                     // where unparsable text gives false. List options are left empty, and any
@@ -803,7 +803,7 @@ namespace GrapeCity.Documents.Excel.Template
                 if (item3 is LinkedElement linked) {
                     linked.Source = text4;
                     if (linked.Binding != null && linked.Binding.y == null)
-                        linked.Binding.y = b.tq(null);
+                        linked.Binding.y = b.GetUniqueTableName(null);
                 }
 
                 ((CellStoreSet<ElementStyle>)b.CellLinks).Cells.Add(a.Left, a.Top, item3);
@@ -1047,36 +1047,36 @@ namespace GrapeCity.Documents.Excel.Template
                 if (a.IsRowHidden(column, false) != b.Changes.Style.e)
                     a.SetRowHidden(column, 1, b.Changes.Style.e);
                 if (b.Changes.Style.h)
-                    a.sk(row);
+                    a.ResetRowHeight(row);
                 if (b.Changes.Style.i)
-                    a.sl(column);
+                    a.ResetColumnSize(column);
                 // Rows already fixed by an earlier node are not resized again.
                 if (!fixedRows.Contains(row)) {
                     double height = b.Changes.Style.f;
                     if (height >= 0.0) {
                         if (b.Changes.Style.b) {
-                            a.sa(row, height);
+                            a.SetRowHeightRaw(row, height);
                             fixedRows.InsertMerge(row, 1);
                         }
                         else
-                            a.rz(row, height);
+                            a.SetRowHeight(row, height);
                     }
                     else
-                        a.sb(row, 1);
+                        a.CopyRowHeight(row, 1);
                 }
 
                 if (!fixedColumns.Contains(column)) {
                     double width = b.Changes.Style.g;
                     if (width >= 0.0) {
                         if (b.Changes.Style.c) {
-                            a.se(column, width);
+                            a.SetColumnSizeRaw(column, width);
                             fixedColumns.InsertMerge(column, 1);
                         }
                         else
-                            a.sd(column, width);
+                            a.SetColumnSize(column, width);
                     }
                     else
-                        a.sf(column, 1);
+                        a.CopyColumnSize(column, 1);
                 }
             }
         }
@@ -1092,42 +1092,42 @@ namespace GrapeCity.Documents.Excel.Template
                     a.SetColumnHidden(c, 1, b.IsRowHidden(e, true));
                 if (a.IsRowHidden(d, false) != b.IsRowHidden(f, false))
                     a.SetRowHidden(d, 1, b.IsRowHidden(f, false));
-                if (b.si(e))
-                    a.sk(c);
-                if (b.sj(f))
-                    a.sl(d);
+                if (b.IsRowVisible(e))
+                    a.ResetRowHeight(c);
+                if (b.IsColumnVisible(f))
+                    a.ResetColumnSize(d);
                 if (!fixedRows.Contains(c)) {
-                    var num = b.ry(e, out var isNoRule);
+                    var num = b.GetRowHeight(e, out var isNoRule);
                     // A "no rule" size is treated like a negative one and resets the result line
                     // to its default.
                     if (isNoRule)
                         num = -1.0;
                     if (num >= 0.0) {
-                        if (b.sg(e)) {
-                            a.sa(c, num);
+                        if (b.HasRowHeight(e)) {
+                            a.SetRowHeightRaw(c, num);
                             fixedRows.InsertMerge(c, 1);
                         }
                         else
-                            a.rz(c, num);
+                            a.SetRowHeight(c, num);
                     }
                     else
-                        a.sb(c, 1);
+                        a.CopyRowHeight(c, 1);
                 }
 
                 if (!fixedColumns.Contains(d)) {
-                    var num2 = b.sc(f, out var isNoRule2);
+                    var num2 = b.GetColumnSize(f, out var isNoRule2);
                     if (isNoRule2)
                         num2 = -1.0;
                     if (num2 >= 0.0) {
-                        if (b.sh(f)) {
-                            a.se(d, num2);
+                        if (b.HasColumnSize(f)) {
+                            a.SetColumnSizeRaw(d, num2);
                             fixedColumns.InsertMerge(d, 1);
                         }
                         else
-                            a.sd(d, num2);
+                            a.SetColumnSize(d, num2);
                     }
                     else
-                        a.sf(d, 1);
+                        a.CopyColumnSize(d, 1);
                 }
             }
         }

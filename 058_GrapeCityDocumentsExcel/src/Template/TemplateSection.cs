@@ -145,7 +145,7 @@ namespace GrapeCity.Documents.Excel.Template
           }
 
           var dim = _sheet.Scope.SumRowHeights(c, 1, true);
-          workbook.sa(i - seg.Start + dr, dim);
+          workbook.SetRowHeightRaw(i - seg.Start + dr, dim);
           if (_sheet.Scope.IsRowHidden(c, true))
           {
             workbook.SetColumnHidden(i - seg.Start + dr, 1, true);
@@ -167,8 +167,8 @@ namespace GrapeCity.Documents.Excel.Template
           }
 
           bool hid;
-          var dim = _sheet.Scope.sc(r, out hid);
-          workbook.sd(i - seg.Start + dr, dim);
+          var dim = _sheet.Scope.GetColumnSize(r, out hid);
+          workbook.SetColumnSize(i - seg.Start + dr, dim);
           if (_sheet.Scope.IsRowHidden(r, false))
           {
             workbook.SetRowHidden(i - seg.Start + dr, 1, true);
@@ -354,7 +354,7 @@ namespace GrapeCity.Documents.Excel.Template
         }
 
         double dim = _sheet.Scope.SumRowHeights(c, 1, true);
-        workbook.sa(i, dim);
+        workbook.SetRowHeightRaw(i, dim);
       }
 
       for (int i = 0; i < _top.ColumnOffsets.Count; i++)
@@ -366,8 +366,8 @@ namespace GrapeCity.Documents.Excel.Template
         }
 
         bool hid;
-        var dim = _sheet.Scope.sc(r, out hid);
-        workbook.sd(i, dim);
+        var dim = _sheet.Scope.GetColumnSize(r, out hid);
+        workbook.SetColumnSize(i, dim);
       }
 
       var tables = new List<LayoutNode>();

@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
           return this.TotalsLabel;
         int row = this.Table.Range.EndRow - 1;
         int column = this.Table.Range.FirstColumn + this.Index;
-        object obj = this.Table.Sheet.gj(row, column, false, true);
+        object obj = this.Table.Sheet.GetValue(row, column, false, true);
         return obj != null ? obj.ToString() : (string) null;
       }
       set
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
           // The label is kept on the column as well, so it survives if the totals row is later
           // turned off.
           this.TotalsLabel = value;
-          this.Table.Sheet.rk(row, column, value, true, false);
+          this.Table.Sheet.SetText(row, column, value, true, false);
         }
       }
     }
@@ -244,7 +244,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
       // The header cell is written only when the table shows a header row; the name is stored
       // either way.
       if (this.Table.HasHeaderRow)
-        this.Table.Sheet.rk(row, column, value, false, false);
+        this.Table.Sheet.SetText(row, column, value, false, false);
       this.Name = value;
       // The old name is captured first so formulas that refer to it can be renamed to the new one.
       this.Table.Sheet.Workbook.CalculationEngine.ReplaceReference(this.Table.Name, oldName, value);
@@ -268,12 +268,12 @@ namespace GrapeCity.Documents.Excel.Core.Table
         List<object> objectList = new List<object>();
         for (int row = range.FirstRow; row < range.EndRow; ++row)
         {
-          object obj = (object) this.Table.Sheet.rd(row, range.Column);
+          object obj = (object) this.Table.Sheet.GetText(row, range.Column);
           objectList.Add(obj);
         }
         return (IEnumerable<object>) objectList;
       }
-      return this.Table.Sheet.rf(new List<CellRange4>()
+      return this.Table.Sheet.GetRanges(new List<CellRange4>()
       {
         range
       }, false);
@@ -290,7 +290,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
         ColumnCount = 1
       };
       Dictionary<string, object> dictionary = new Dictionary<string, object>();
-      List<object> list = ((IEnumerable<object>) this.Table.Sheet.rf(new List<CellRange4>()
+      List<object> list = ((IEnumerable<object>) this.Table.Sheet.GetRanges(new List<CellRange4>()
       {
         range
       }, false)).ToList<object>();
@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
       // is kept.
       for (int index = 0; index < list.Count<object>(); ++index)
       {
-        string key = this.Table.Sheet.rd(index + range.FirstRow, range.Column);
+        string key = this.Table.Sheet.GetText(index + range.FirstRow, range.Column);
         if (!dictionary.ContainsKey(key))
           dictionary.Add(key, list[index]);
       }
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
       };
       // The range is one column wide, so the values come out top to bottom. Enumeration is
       // deferred and reads the sheet on first use.
-      object[,] values = this.Table.Sheet.rg(range.Row, range.Column, range.RowCount, range.ColumnCount, false);
+      object[,] values = this.Table.Sheet.GetValuesByAxis(range.Row, range.Column, range.RowCount, range.ColumnCount, false);
       int lastRow = values.GetUpperBound(0);
       int lastColumn = values.GetUpperBound(1);
       for (int row = values.GetLowerBound(0); row <= lastRow; ++row)

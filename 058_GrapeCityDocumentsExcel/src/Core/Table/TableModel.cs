@@ -609,7 +609,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 			ranges.AddRegion( source );
 			// Formats are read from the source, moved by the row and column difference, and
 			// applied to the target sheet.
-			RangeMap3<CellFormat3> formats = Sheet.rr( ranges, true, false, true, false ) as RangeMap3<CellFormat3>;
+			RangeMap3<CellFormat3> formats = Sheet.GetCellData( ranges, true, false, true, false ) as RangeMap3<CellFormat3>;
 			formats.Ranges.OffsetRows( row - source.Row, column - source.Column );
 			foreach( KeyValuePair< CellFormat3, IntervalList> pair in formats.ToDictionary() ) {
 				( (IWorksheetRange)target.CellValues ).SetCellStyle( pair.Value, pair.Key, true, false );
@@ -2101,8 +2101,8 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 			if (scope.IsEmpty) {
 				return result;
 			}
-			CellRange4 visibleTable = Sheet.sp(this.Range);
-			CellRange4 visibleData = Sheet.sp(this.DataBodyRange);
+			CellRange4 visibleTable = Sheet.GetVisibleCell(this.Range);
+			CellRange4 visibleData = Sheet.GetVisibleCell(this.DataBodyRange);
 			TableStyleDefinition style = StyleSheet.FindStyle(SortState.Name);
 			CellFormat3 format = style.GetFormat(TableStyleElementType.WholeTable);
 			if (format != null && format.Border != null) {
@@ -2219,8 +2219,8 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				CellRange4 visibleRows = this.Range;
 				// Only the visible row span of the table gets the whole-table lines, so hidden
 				// edge rows do not hold the outer border.
-				visibleRows.Row = ((AxisLayout)Sheet.jo).GetVisibleStart(visibleRows.FirstRow);
-				visibleRows.RowCount = ((AxisLayout)Sheet.jo).GetVisibleEnd(visibleRows.EndRow - 1) + 1 - visibleRows.Row;
+				visibleRows.Row = ((AxisLayout)Sheet.RowLayout).GetVisibleStart(visibleRows.FirstRow);
+				visibleRows.RowCount = ((AxisLayout)Sheet.RowLayout).GetVisibleEnd(visibleRows.EndRow - 1) + 1 - visibleRows.Row;
 				AddHorizontalLines(visibleRows, format.Border, result);
 			}
 			CellRange4 body = scope;
@@ -2350,10 +2350,10 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				visible.InsertMerge(this.DataBodyRange.FirstColumn, scope.EndColumn - this.DataBodyRange.FirstColumn);
 				// The set holds the data lines from the first data line up to the end of the
 				// scope, minus the sheet's hidden lines.
-				visible.SymmetricExceptWith( Sheet.jw );
+				visible.SymmetricExceptWith( Sheet.HiddenColumns );
 			} else {
 				visible.InsertMerge(this.DataBodyRange.FirstRow, scope.EndRow - this.DataBodyRange.FirstRow);
-				visible.SymmetricExceptWith( Sheet.jv );
+				visible.SymmetricExceptWith( Sheet.HiddenRows );
 			}
 			int firstSize = style.GetSize( byColumn ? TableStyleElementType.FirstColumnStripe : TableStyleElementType.FirstRowStripe );
 			int secondSize = style.GetSize( byColumn ? TableStyleElementType.SecondColumnStripe : TableStyleElementType.SecondRowStripe );
@@ -2451,10 +2451,10 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 			RangeSet visible = new RangeSet();
 			if (byColumn) {
 				visible.InsertMerge(this.DataBodyRange.FirstColumn, scope.EndColumn - this.DataBodyRange.FirstColumn);
-				visible.SymmetricExceptWith(Sheet.jw);
+				visible.SymmetricExceptWith(Sheet.HiddenColumns);
 			} else {
 				visible.InsertMerge(this.DataBodyRange.FirstRow, scope.EndRow - this.DataBodyRange.FirstRow);
-				visible.SymmetricExceptWith(Sheet.jv);
+				visible.SymmetricExceptWith(Sheet.HiddenRows);
 			}
 			int firstSize = aTableStyle.GetSize( byColumn ? TableStyleElementType.FirstColumnStripe : TableStyleElementType.FirstRowStripe );
 			int secondSize = aTableStyle.GetSize( byColumn ? TableStyleElementType.SecondColumnStripe : TableStyleElementType.SecondRowStripe );
@@ -2523,7 +2523,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 
 
 		private void AddStripeBorders(CellRange4 scope, TableStyleDefinition style, bool byColumn, bool vertical, RangeMap3<BorderLine2> target) {
-			CellRange4 visible = Sheet.sp( this.DataBodyRange, scope );
+			CellRange4 visible = Sheet.GetVisibleCell( this.DataBodyRange, scope );
 			int firstSize = style.GetSize( byColumn ? TableStyleElementType.FirstColumnStripe : TableStyleElementType.FirstRowStripe );
 			int secondSize = style.GetSize( byColumn ? TableStyleElementType.SecondColumnStripe : TableStyleElementType.SecondRowStripe );
 			int period = firstSize + secondSize;

@@ -72,14 +72,14 @@ namespace GrapeCity.Documents.SolvoVio
 
         public override void WriteTo(Stream stream)
         {
-            var part = new AutoIo.VmlDrawing.VmlDrawingPart();
+            var part = new GrapeCity.Documents.Excel.AutoIo.VmlDrawing.VmlDrawingPart();
             part.Name = "xml";
             var header = new VmlHeader();
             header.Title = "Relationships";
             header.Rectangles = this.BuildRelationships();
             part.Header = header;
             part.Shapes = this.BuildShapes();
-            var writer = new AutoIo.VmlDrawingPart();
+            var writer = new GrapeCity.Documents.Excel.AutoIo.VmlDrawingPart();
             writer.Root = part;
             // The header is built before the shapes, so every relationship id is handed out before
             // any shape is written.
@@ -145,9 +145,9 @@ namespace GrapeCity.Documents.SolvoVio
             return list3;
         }
 
-        private IReadOnlyList<AutoIo.VmlDrawing.ShapeOptions> BuildShapes()
+        private IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions> BuildShapes()
         {
-            var list = new List<AutoIo.VmlDrawing.ShapeOptions>();
+            var list = new List<GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions>();
             // Groups are walked in order, and each group's shapes in order, so output order
             // matches the source order.
             foreach (VmlDrawing3 drawingPart in this.drawing.ShapeGroups)
@@ -635,13 +635,13 @@ namespace GrapeCity.Documents.SolvoVio
             return vmlGeometryElement;
         }
 
-        private AutoIo.VmlDrawing.ShapeOptions BuildShape(VmlShape shape)
+        private GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions BuildShape(VmlShape shape)
         {
             if (shape == null)
             {
                 return null;
             }
-            var vmlGeometryElement = new AutoIo.VmlDrawing.ShapeOptions
+            var vmlGeometryElement = new GrapeCity.Documents.Excel.AutoIo.VmlDrawing.ShapeOptions
             {
                 Description = "shape",
                 Alias = shape.Id

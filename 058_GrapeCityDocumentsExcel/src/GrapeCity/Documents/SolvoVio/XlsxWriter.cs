@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.SolvoVio
         public override void WriteTo(Stream stream)
         {
             // The built comment sheet is handed to the serializer, which writes it to the stream.
-            new AutoIo.CommentsPart() { Comments = CreateFile() }.Read(stream);
+            new GrapeCity.Documents.Excel.AutoIo.CommentsPart() { Comments = CreateFile() }.Read(stream);
         }
 
         private CommentSheet CreateFile()
@@ -366,7 +366,7 @@ namespace GrapeCity.Documents.SolvoVio
 
         public override void WriteTo(Stream stream)
         {
-            new AutoIo.SlicerCachePart() { Definition = new SlicerCacheRoot() { Cache = Caches(fSlicerCache) } }.Read(stream);
+            new GrapeCity.Documents.Excel.AutoIo.SlicerCachePart() { Definition = new SlicerCacheRoot() { Cache = Caches(fSlicerCache) } }.Read(stream);
         }
 
         private SlicerCacheDefinition Caches(SlicerCache3 slicerCaches)
