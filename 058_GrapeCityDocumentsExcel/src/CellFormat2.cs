@@ -406,7 +406,7 @@ namespace GrapeCity.Documents.Excel
 
 		public void SaveFormatTo(BorderEdges edges)
 		{
-			this.workbook.RenderContext.ajh(edges, this.styleIndex);
+			this.workbook.RenderContext.SetRangeFormatIndex(edges, this.styleIndex);
 		}
 
 		public Color2 GetColor(ExcelColor color)
@@ -416,7 +416,7 @@ namespace GrapeCity.Documents.Excel
 			if (color.Kind == ColorKind.RGB)
 				return Color2.b(color.Value);
 
-			return this.workbook.RenderContext.ajg(color);
+			return this.workbook.RenderContext.GetCellFormat(color);
 		}
 	}
 

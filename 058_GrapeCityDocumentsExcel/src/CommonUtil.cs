@@ -562,12 +562,12 @@ namespace GrapeCity.Documents.Excel
         public static string GetColorValue(WorkbookDocument workbook, ExcelColor info, bool isTheme = false, bool isThemeColor = true, bool isARGB = true)
         {
             string ret = null;
-            ISheetCore sheetCore = workbook.RenderContext.SheetCore;
+            ISheetCore sheetCore = workbook.RenderContext.Layout;
             if (info.Kind == ColorKind.Theme)
             {
                 if (isTheme)
                 {
-                    var themeColor = workbook.RenderContext.Theme.ColorScheme.Colors[(ThemeColor)info.Value];
+                    var themeColor = workbook.RenderContext.Styles.ThemeSettings.ColorScheme.Colors[(ThemeColor)info.Value];
                     if (isARGB)
                     {
                         ret = StyleWriter.ToCssRgb(themeColor, info.Tint);

@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Excel
                 if (sheet.PageSetup.Setup != null)
                 {
                     cv.ShowRuler = true;
-                    if (sheet.SheetData.m.b)
+                    if (sheet.SheetData.PageSetupProperties.FitToPage)
                     {
                         cv.ShowFormulas = true;
                     }

@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Excel
             if ((m.Flags & FontParts.Color) == FontParts.Color)
                 writer.WriteAttribute("foreColor", ColorWriter.GetColorValue(c, m.Color, false, true, true));
             // The last argument passes true only when a vertical alignment is set.
-            XmlWriterHelpers.WriteFont(c.RenderContext.SheetCore, m, writer, false, false, null, false, m.VertAlign != 0);
+            XmlWriterHelpers.WriteFont(c.RenderContext.Layout, m, writer, false, false, null, false, m.VertAlign != 0);
             if (m.Scheme != ThemeFont.None)
                 writer.WriteAttribute("themeFont", m.Scheme == ThemeFont.Major ? "Headings" : "Body");
             // vertAlign is always written, including 0.
@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Excel
             // Number formats must be registered before LoadSheets and before building, because
             // CacheFieldWriter and other writers look up the ColorMap filled here.
             ProjectWorkbookStyles f = new ProjectWorkbookStyles(this.document);
-            this.RegisterNumberFormats(context.Extras, document.RenderContext.SheetCore as StyleSheet, f.Converters);
+            this.RegisterNumberFormats(context.Extras, document.RenderContext.Layout as StyleSheet, f.Converters);
 
             f.LoadSheets(context);
             context.RootContext = f;
@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Excel
             var sf = new GrapeCity.Documents.Excel.AutoIo.StyleSerializationMap();
             sf.StyleSheet = f.Converters.Build();
             sf.StyleSheet.Theme = BuildTableStyles();
-            sf.StyleSheet.Settings = this.BuildStyleSheet(f.Book.RenderContext.SheetCore as StyleSheet, f.Converters);
+            sf.StyleSheet.Settings = this.BuildStyleSheet(f.Book.RenderContext.Layout as StyleSheet, f.Converters);
 
             // The style map is fully populated before the stream is handed over.
             sf.Read(stream);

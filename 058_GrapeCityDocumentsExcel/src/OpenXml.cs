@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static void WriteColor(WorkbookDocument workbook, string name, ExcelColor color, XmlWriterBase writer, bool useThemeColors = false, bool usePrimaryAuto = true, bool reserved = false)
         {
-            ISheetCore styles = workbook.RenderContext.StyleSheet;
+            ISheetCore styles = workbook.RenderContext.Layout;
             if (color.Kind == ColorKind.Theme)
             {
                 if (useThemeColors)

@@ -297,8 +297,8 @@ namespace GrapeCity.Documents.Excel
         {
             // The stored flag has the opposite sense of this property, so both directions invert
             // it.
-            get => !ws.SheetData.m.b;
-            set => ws.SheetData.m.b = !value;
+            get => !ws.SheetData.PageSetupProperties.FitToPage;
+            set => ws.SheetData.PageSetupProperties.FitToPage = !value;
         }
 
         public bool OddAndEvenPagesHeaderFooter

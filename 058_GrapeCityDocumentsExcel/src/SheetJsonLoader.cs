@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Excel
                     // Frozen-pane and outline display settings are treated as style data and are
                     // dropped when styles are not being loaded; the value is then left unread.
                     if (!base.Workbook.OpenOptions.IncludeStyles) break;
-                    this.sheet.SheetView.PrintOrder = this.sheet.Palette.ajg(StyleWriter.ParseColorInfo(reader.ReadString()));
+                    this.sheet.SheetView.PrintOrder = this.sheet.Palette.GetCellFormat(StyleWriter.ParseColorInfo(reader.ReadString()));
                     break;
                 case "rowHeaderData":
                     this.sheet.RowHeaderData = JsonModelHelper.ReadJsonText(reader);

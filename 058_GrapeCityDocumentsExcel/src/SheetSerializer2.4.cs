@@ -721,7 +721,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 continue;
                             }
-							sheet.SheetView.PrintOrder = sheet.Palette.ajg(StyleWriter.ParseColorInfo(jreader.ReadAsString()));
+							sheet.SheetView.PrintOrder = sheet.Palette.GetCellFormat(StyleWriter.ParseColorInfo(jreader.ReadAsString()));
 							break;
 						case "rowCount":
 							jreader.Read();

@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel
             jsonReader.Read();
             if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
             {
-                var styles = workbook.RenderContext.StyleManager.TableStyles;
+                var styles = workbook.RenderContext.Layout.TableStyles;
 
                 var style = WorkbookJsonSerializer.ReadSlicerStyle(styles, jsonReader);
                 if (!style.IsVisible)

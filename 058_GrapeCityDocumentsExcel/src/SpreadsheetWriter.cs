@@ -3765,7 +3765,7 @@ namespace GrapeCity.Documents.Excel
             {
                 filterMode = sheet.SheetData.HasFilter;
             }
-            if (filterMode || sheet.SheetData.SyncHorizontal || sheet.SheetData.SyncVertical || sheet.SheetData.SyncRef != null || sheet.SheetData.TransitionEvaluation || sheet.SheetData.TransitionEntry || !sheet.SheetData.Published || sheet.SheetData.CodeName != null || !sheet.SheetData.EnableConditionalCalculation || sheet.SheetData.Layout.Kind != 0 || sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols || !sheet.SheetData.PageSetupProperties.AutoPageBreaks || sheet.SheetData.PageSetupProperties.FitToPage)
+            if (filterMode || sheet.SheetData.SyncHorizontal || sheet.SheetData.SyncVertical || sheet.SheetData.SyncRef != null || sheet.SheetData.TransitionEvaluation || sheet.SheetData.TransitionEntry || !sheet.SheetData.Published || sheet.SheetData.CodeName != null || !sheet.SheetData.EnableConditionalCalculation || sheet.SheetData.Layout.Kind != 0 || sheet.SheetData.Headings.IsEnabled || !sheet.SheetData.Headings.RowHeadings || !sheet.SheetData.Headings.ColumnHeadings || !sheet.SheetData.Headings.IsPrinted || !sheet.SheetData.PageSetupProperties.AutoPageBreaks || sheet.SheetData.PageSetupProperties.FitToPage)
             {
                 writer.WriteBytes(sheetPrStart);
                 if (sheet.SheetData.SyncHorizontal)
@@ -3813,22 +3813,22 @@ namespace GrapeCity.Documents.Excel
                 {
                     WriteColor(writer, "<tabColor", sheet.SheetData.Layout);
                 }
-                if (sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols)
+                if (sheet.SheetData.Headings.IsEnabled || !sheet.SheetData.Headings.RowHeadings || !sheet.SheetData.Headings.ColumnHeadings || !sheet.SheetData.Headings.IsPrinted)
                 {
                     writer.WriteBytes(outlinePr);
-                    if (sheet.SheetData.Headings.ApplyStyles)
+                    if (sheet.SheetData.Headings.IsEnabled)
                     {
                         writer.WriteBytes(applyStyles);
                     }
-                    if (!sheet.SheetData.Headings.SummaryBelow)
+                    if (!sheet.SheetData.Headings.RowHeadings)
                     {
                         writer.WriteBytes(summaryBelow);
                     }
-                    if (!sheet.SheetData.Headings.SummaryRight)
+                    if (!sheet.SheetData.Headings.ColumnHeadings)
                     {
                         writer.WriteBytes(summaryRight);
                     }
-                    if (!sheet.SheetData.Headings.ShowOutlineSymbols)
+                    if (!sheet.SheetData.Headings.IsPrinted)
                     {
                         writer.WriteBytes(showOutlineSymbols);
                     }

@@ -26,13 +26,13 @@ namespace GrapeCity.Documents.Excel
             workbook = owner;
             // The record may be null when no style has this name, and members that use it would
             // then throw.
-            record = workbook.WorkbookModel.RenderContext.GetStyleRecord(name);
+            record = workbook.WorkbookModel.RenderContext.GetStyleByName(name);
         }
 
         public WorkbookStyleTarget(Workbook owner, int index)
         {
             workbook = owner;
-            record = workbook.WorkbookModel.RenderContext.GetStyleRecord(index);
+            record = workbook.WorkbookModel.RenderContext.GetStyleByIndex(index);
         }
 
         public void ApplyFormat(CellFormat3 format, bool autofit = true)
@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Excel
             {
                 _ = worksheet.CellValues;
             }
-            workbook.WorkbookModel.RenderContext.UpdateStyleRecord(record.Name, record);
+            workbook.WorkbookModel.RenderContext.SetNamedStyle(record.Name, record);
         }
 
         public CellFormat3 GetFormat()
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel
 
         public void SaveFormatTo(BorderEdges edges)
         {
-            workbook.WorkbookModel.RenderContext.SaveBorders(edges, record.Format);
+            workbook.WorkbookModel.RenderContext.SetRangeFormat(edges, record.Format);
         }
 
         public Color2 GetColor(ExcelColor color)
@@ -125,12 +125,12 @@ namespace GrapeCity.Documents.Excel
 
         public void SaveFormatTo(BorderEdges edges)
         {
-            document.RenderContext.SaveBorders(edges, format);
+            document.RenderContext.SetRangeFormat(edges, format);
         }
 
         public Color2 GetColor(ExcelColor color)
         {
-            return document.RenderContext.GetColor(color);
+            return document.RenderContext.GetCellFormat(color);
         }
     }
 

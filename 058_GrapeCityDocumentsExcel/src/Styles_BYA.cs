@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel
         /// <summary>
         /// コレクションの <see cref="T:GrapeCity.Documents.Excel.IStyle" /> オブジェクト数を返します。
         /// </summary>
-        public int Count => workbook.WorkbookModel.RenderContext.GetStyleCount();
+        public int Count => workbook.WorkbookModel.RenderContext.GetUsedRowCount();
 
         /// <summary>
         /// 指定した名前のついた <see cref="T:GrapeCity.Documents.Excel.IStyle" /> オブジェクトを返します。
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Excel
         /// <returns>指定したスタイルの有無</returns>
         public bool Contains(string name)
         {
-            return workbook.WorkbookModel.RenderContext.GetStyleRecord(name) != null;
+            return workbook.WorkbookModel.RenderContext.GetStyleByName(name) != null;
         }
 
         /// <summary>

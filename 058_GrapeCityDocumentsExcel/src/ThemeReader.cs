@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Excel
 		public override void WriteTo(JsonReaderBase reader)
 		{
 			reader.ResolveStrings = this.PreserveRaw;
-			(new ThemePartReader(this.Workbook.Host.RenderContext.Theme, this.Workbook.Host.Culture.Info, this.Index)).WriteTo(reader);
+			(new ThemePartReader(this.Workbook.Host.RenderContext.Styles.ThemeSettings, this.Workbook.Host.Culture.Info, this.Index)).WriteTo(reader);
 			return;
 		}
 	}

@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel
 
         internal static void WriteTheme(IWorkbook2 excel, JsonStreamWriter2 writer)
         {
-            var theme = excel.RenderContext.Themes.CurrentTheme;
+            var theme = excel.RenderContext.Styles.CurrentTheme;
 
             writer.StartObject();
             string name4Json = theme.Name;
@@ -454,7 +454,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return;
             }
-            context.Workbook2.RenderContext.Themes.CurrentTheme = theme;
+            context.Workbook2.RenderContext.Styles.CurrentTheme = theme;
         }
 
         /// <summary>

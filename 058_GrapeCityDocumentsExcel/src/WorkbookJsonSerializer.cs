@@ -3072,7 +3072,7 @@ namespace GrapeCity.Documents.Excel
                     IntervalList loc = nameInfo.GetStyleTargets(scope);
                     if ((nameInfo.ApplyTo & StyleScope.NameStyle) == StyleScope.NameStyle && !nameInfo.DisplayName.StartsWith(HiddenNamePrefix, StringComparison.Ordinal))
                     {
-                        FormatRecord customNameCell = sheet.Workbook2.RenderContext.aiv(nameInfo.DisplayName);
+                        FormatRecord customNameCell = sheet.Workbook2.RenderContext.GetStyleByName(nameInfo.DisplayName);
                         sheet.CellValues.akj(loc, customNameCell == null ? "Normal" : nameInfo.DisplayName);
                     }
                     else

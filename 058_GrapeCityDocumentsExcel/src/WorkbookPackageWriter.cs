@@ -633,7 +633,7 @@ namespace GrapeCity.Documents.Excel
 
         private static void PrepareRenderContext(WorkbookDocument author)
         {
-            author.RenderContext.aiz(true, true);
+            author.RenderContext.SetGridlines(true, true);
         }
 
         private static void TouchSheetCellValues(WorkbookDocument author)

@@ -1133,7 +1133,7 @@ namespace GrapeCity.Documents.Excel
 
             if (calculator == null)
             {
-                calculator = Workbook2.RenderContext.air(this);
+                calculator = Workbook2.RenderContext.GetCellStyle(this);
             }
 
             calculator.SetAllVisible(true);

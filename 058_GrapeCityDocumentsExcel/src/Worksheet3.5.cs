@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel
             // The calculator is created on first use. Every setter that goes through it repeats
             // this check.
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             var st = new CellFormat3();
             st.QuotePrefix = quotePrefix;
             // Only the QuotePrefix flag is set, so the cell keeps its font, fill, borders and
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Excel
         public void SetQuotePrefixRanges(IEnumerable<CellRange4> ranges, bool quotePrefix)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             var st = new CellFormat3();
             st.QuotePrefix = quotePrefix;
             st.AppliedFlags = StyleParts.QuotePrefix;
@@ -87,14 +87,14 @@ namespace GrapeCity.Documents.Excel
         public void SetFormula(int rowIndex, int colIndex, string value)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             this.calculator.SetRangeLabel(rowIndex, colIndex, value);
         }
 
         public void SetCellValue(int row, int column, CellBorders style)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             this.calculator.SetCellValueAt(row, column, style);
         }
 
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel
             // cell-data state.
             this.CellData.ResetBook();
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             this.calculator.SetCellFormatWithFlags(row, column, style, sharedStyle, false);
             // A cell holding rich text keeps a font per run. Setting the cell font alone would
             // leave those runs unchanged, so each run receives the same font.
@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Excel
         public void SetValueWithContext(int row, int column, CellBorders style, bool sharedStyle = true)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             this.calculator.SetCellValueWithFlags(row, column, style, sharedStyle, this.Workbook2.tk);
         }
 

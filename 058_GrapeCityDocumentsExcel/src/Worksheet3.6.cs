@@ -368,7 +368,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         int Worksheet4.GetItemCount()
         {
-            if (this.SheetData.Flags.b)
+            if (this.SheetData.PageSetupProperties.FitToPage)
             {
                 return -1;
             }

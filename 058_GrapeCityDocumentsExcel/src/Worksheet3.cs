@@ -699,11 +699,11 @@ namespace GrapeCity.Documents.Excel
             // The colour is resolved from the index kept in the view. Setting a colour clears
             // ShowObjects and stores the nearest palette index, with 64 passed as the fallback
             // value.
-            get { return this.Workbook2.RenderContext.StyleSheet.GetColor(this.SheetView.DefaultRowHeight, 0d); }
+            get { return this.Workbook2.RenderContext.Layout.GetColor(this.SheetView.DefaultRowHeight, 0d); }
             set
             {
                 this.SheetView.ShowObjects = false;
-                this.SheetView.DefaultRowHeight = this.Workbook2.RenderContext.StyleSheet.GetColorIndex(value, 64);
+                this.SheetView.DefaultRowHeight = this.Workbook2.RenderContext.Layout.GetColorIndex(value, 64);
             }
         }
 
@@ -843,7 +843,7 @@ namespace GrapeCity.Documents.Excel
                 CalculationOptions.ResetDirtyState();
             }
             // The sheet's hidden flag is reset even when no filter was active.
-            this.SheetData.Hidden = false;
+            this.SheetData.HasFilter = false;
         }
 
         public void ClearTableFilter(TableModel table)
@@ -1231,7 +1231,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (calculator == null)
             {
-                calculator = this.Workbook2.RenderContext.CreateWorksheetRange(this);
+                calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             }
             ResetRange();
             return calculator;
@@ -1477,7 +1477,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (tableManager == null)
                 {
-                    tableManager = new TableManager(this, this.Workbook2.RenderContext.StyleSheet.Styles)
+                    tableManager = new TableManager(this, this.Workbook2.RenderContext.Layout.Styles)
                         { Parent = this };
                 }
                 CellData.ResetBook();
@@ -1489,7 +1489,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.Workbook2.RenderContext.StyleSheet.Styles;
+                return this.Workbook2.RenderContext.Layout.Styles;
             }
         }
 
@@ -1510,7 +1510,7 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 if (this.calcEngine == null)
-                    this.calcEngine = new PivotTableManager(this, this.Workbook2.RenderContext.StyleSheet.Styles) { Parent = this };
+                    this.calcEngine = new PivotTableManager(this, this.Workbook2.RenderContext.Layout.Styles) { Parent = this };
                 return this.calcEngine;
             }
         }

@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Excel
 
             w.WriteStartPart("theme");
             // The theme is the workbook font scheme, so every sheet writes the same theme data.
-            new ThemePartWriter(workbook.RenderContext.Theme.FontScheme).WriteXml(w);
+            new ThemePartWriter(workbook.RenderContext.Styles.ThemeSettings.FontScheme).WriteXml(w);
             {
                 if (worksheet.ShapeSnapMode.HasValue)
                 {

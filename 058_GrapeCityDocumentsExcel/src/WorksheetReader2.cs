@@ -695,36 +695,36 @@ namespace GrapeCity.Documents.Excel
 				switch (reader.AttributeName())
 				{
 					case "syncHorizontal":
-						sheet.SheetData.b = reader.AttributeAsBool();
+						sheet.SheetData.SyncHorizontal = reader.AttributeAsBool();
 						break;
 					case "syncVertical":
-						sheet.SheetData.c = reader.AttributeAsBool();
+						sheet.SheetData.SyncVertical = reader.AttributeAsBool();
 						break;
 					case "syncRef":
-						sheet.SheetData.d = reader.AttributeValue();
+						sheet.SheetData.SyncRef = reader.AttributeValue();
 						break;
 					case "transitionEvaluation":
-						sheet.SheetData.e = reader.AttributeAsBool();
+						sheet.SheetData.TransitionEvaluation = reader.AttributeAsBool();
 						break;
 					case "transitionEntry":
-						sheet.SheetData.f = reader.AttributeAsBool();
+						sheet.SheetData.TransitionEntry = reader.AttributeAsBool();
 						break;
 					case "published":
-						sheet.SheetData.g = reader.AttributeAsBool();
+						sheet.SheetData.Published = reader.AttributeAsBool();
 						break;
 					case "codeName":
-						sheet.SheetData.h = reader.AttributeValue();
+						sheet.SheetData.CodeName = reader.AttributeValue();
 						break;
 					case "filterMode":
 						// The filter flag is kept only on a full import (IsNone), matching
 						// autoFilter itself, which is only read in that mode.
 						if (options.IsNone)
 						{
-							sheet.SheetData.i = reader.AttributeAsBool();
+							sheet.SheetData.HasFilter = reader.AttributeAsBool();
 						}
 						break;
 					case "enableFormatConditionsCalculation":
-						sheet.SheetData.Layout = reader.AttributeAsBool();
+						sheet.SheetData.EnableConditionalCalculation = reader.AttributeAsBool();
 						break;
 				}
 			}
@@ -752,16 +752,16 @@ namespace GrapeCity.Documents.Excel
 						switch (reader.AttributeName())
 						{
 							case "summaryBelow":
-								sheet.SheetData.Flags.d = reader.AttributeAsBool();
+								sheet.SheetData.Headings.RowHeadings = reader.AttributeAsBool();
 								break;
 							case "summaryRight":
-								sheet.SheetData.Flags.e = reader.AttributeAsBool();
+								sheet.SheetData.Headings.ColumnHeadings = reader.AttributeAsBool();
 								break;
 							case "applyStyles":
-								sheet.SheetData.Flags.b = reader.AttributeAsBool();
+								sheet.SheetData.Headings.IsEnabled = reader.AttributeAsBool();
 								break;
 							case "showOutlineSymbols":
-								sheet.SheetData.Flags.c = reader.AttributeAsBool();
+								sheet.SheetData.Headings.IsPrinted = reader.AttributeAsBool();
 								break;
 						}
 					}

@@ -103,29 +103,33 @@ namespace GrapeCity.Documents.Excel
   /// </summary>
   internal class SheetOptions
   {
-    public bool ShowHeaders;
+    public bool SyncHorizontal;
 
-    public bool ShowGridlines;
+    public bool SyncVertical;
 
-    public string Title;
+    public string SyncRef;
 
-    public bool ShowFormulas;
+    public bool TransitionEvaluation;
 
-    public bool Protected;
+    public bool TransitionEntry;
 
-    public bool Recalculate = true;
+    public bool Published = true;
 
-    public string Caption;
+    public string CodeName;
 
-    public bool Hidden;
+    /// <summary>sheetPr filterMode.</summary>
+    public bool HasFilter;
 
-    public bool AutoFit = true;
+    public bool EnableConditionalCalculation = true;
 
+    /// <summary>The tab colour.</summary>
     public ExcelColor Layout;
 
+    /// <summary>The outline settings (outlinePr).</summary>
     public HeadingVisibility Headings;
 
-    public DisplayFlags Flags = new();
+    /// <summary>The page setup settings (pageSetUpPr).</summary>
+    public DisplayFlags PageSetupProperties = new();
 
     public SheetOptions(Worksheet3 a)
     {
@@ -142,14 +146,14 @@ namespace GrapeCity.Documents.Excel
     /// <returns>The copy of this instance.</returns>
     public SheetOptions CloneFor(Worksheet3 a)
     {
-      // The clone is shallow. Headings and Flags are replaced so the copy does not change the
+      // The clone is shallow. Headings and PageSetupProperties are replaced so the copy does not change the
       // original's. Other reference fields, such as Layout, stay shared.
       SheetOptions n = (SheetOptions)MemberwiseClone();
       n.sheet = a;
       if (Headings != null)
         n.Headings = Headings.CloneFor(a);
-      if (Flags != null)
-        n.Flags = Flags.Copy();
+      if (PageSetupProperties != null)
+        n.PageSetupProperties = PageSetupProperties.Copy();
       return n;
     }
 
@@ -222,7 +226,8 @@ namespace GrapeCity.Documents.Excel
   /// </summary>
   internal class DisplayFlags
   {
-    public bool IsEnabled;
+    /// <summary>pageSetUpPr fitToPage.</summary>
+    public bool FitToPage;
 
     /// <summary>
     /// Creates the copy of this instance.
@@ -234,7 +239,8 @@ namespace GrapeCity.Documents.Excel
       return (DisplayFlags)MemberwiseClone();
     }
 
-    public bool IsVisible = true;
+    /// <summary>pageSetUpPr autoPageBreaks.</summary>
+    public bool AutoPageBreaks = true;
   }
 
   /// <summary>
