@@ -378,16 +378,16 @@ namespace GrapeCity.Documents.Excel
                 {
                     throw new ArgumentException("Invalid location for pagebreak.");
                 }
-                sheet.th(node.StartColumn + node.ScaleY, node.StartRow + node.ScaleX);
+                sheet.AddColumnBreak(node.StartColumn + node.ScaleY, node.StartRow + node.ScaleX);
             }
             else if (node.StartColumn == 0)
             {
-                sheet.tg(node.StartRow + node.ScaleX, node.StartColumn + node.ScaleY);
+                sheet.AddRowBreak(node.StartRow + node.ScaleX, node.StartColumn + node.ScaleY);
             }
             else
             {
-                sheet.th(node.StartColumn + node.ScaleY, node.StartRow + node.ScaleX);
-                sheet.tg(node.StartRow + node.ScaleX, node.StartColumn + node.ScaleY);
+                sheet.AddColumnBreak(node.StartColumn + node.ScaleY, node.StartRow + node.ScaleX);
+                sheet.AddRowBreak(node.StartRow + node.ScaleX, node.StartColumn + node.ScaleY);
             }
         }
 
@@ -601,7 +601,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                sheet.CopyRowHeight(node.StartRow, 1);
+                sheet.UpdateRows(node.StartRow, 1);
             }
             if (node.Format.g >= 0d)
             {
@@ -616,7 +616,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                sheet.CopyColumnSize(node.StartColumn, 1);
+                sheet.UpdateColumns(node.StartColumn, 1);
             }
         }
 

@@ -732,7 +732,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            LinkedTable.Sheet.sv(cell, LinkedTable.Columns.f(tableState.ColumnIndex).Index, values, oper);
+            LinkedTable.Sheet.ApplyAutoFilterField(cell, LinkedTable.Columns.f(tableState.ColumnIndex).Index, values, oper);
         }
 
         private void ApplyPivotSelection()

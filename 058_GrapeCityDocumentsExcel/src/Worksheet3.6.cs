@@ -386,17 +386,17 @@ namespace GrapeCity.Documents.Excel
             get { return this.ColumnAxis2.HiddenRuns; }
         }
 
-        public double GetRowSize(int row, out bool hidden)
+        public double GetRowHeight(int row, out bool hidden)
         {
             return this.ColumnAxis.RawSizeRuns.c(row, out hidden);
         }
 
-        public void SetRowSize(int row, double size)
+        public void SetRowHeight(int row, double size)
         {
             this.ColumnAxis.RawSizeRuns.w(row, 1, size);
         }
 
-        public void SetRowExtent(int row, double size)
+        public void SetRowHeightRaw(int row, double size)
         {
             this.ColumnAxis.ApplySizeRuns(row, 1, size);
         }
@@ -416,7 +416,7 @@ namespace GrapeCity.Documents.Excel
             this.ColumnAxis2.RawSizeRuns.w(column, 1, size);
         }
 
-        public void SetColumnExtent(int column, double size)
+        public void SetColumnSizeRaw(int column, double size)
         {
             this.ColumnAxis2.ApplySizeRuns(column, 1, size);
         }
@@ -426,32 +426,32 @@ namespace GrapeCity.Documents.Excel
             this.ColumnAxis2.RemoveSizeRuns(column, count);
         }
 
-        public bool ContainsRowMark(int row)
+        public bool HasRowHeight(int row)
         {
             return this.ColumnAxis.WrapRuns.Contains(row);
         }
 
-        public bool ContainsColumnMark(int column)
+        public bool HasColumnSize(int column)
         {
             return this.ColumnAxis2.WrapRuns.Contains(column);
         }
 
-        public bool ContainsRowFlag(int row)
+        public bool IsRowVisible(int row)
         {
             return this.ColumnAxis.FillRuns.Contains(row);
         }
 
-        public bool ContainsColumnFlag(int column)
+        public bool IsColumnVisible(int column)
         {
             return this.ColumnAxis2.FillRuns.Contains(column);
         }
 
-        public void AddRowFlag(int row)
+        public void ResetRowHeight(int row)
         {
             this.ColumnAxis.FillRuns.InsertMerge(row, 1);
         }
 
-        public void AddColumnFlag(int column)
+        public void ResetColumnSize(int column)
         {
             this.ColumnAxis2.FillRuns.InsertMerge(column, 1);
         }

@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Excel
 
     IWorksheet2 IWorksheet2.CopyTo(IWorkbook2 targetWorkbook, int position) => this.CopyWithDefaults((WorkbookDocument) targetWorkbook, position);
 
-    IWorksheet2 IWorksheet2.gb(IWorkbook2 targetWorkbook, int position, bool copyTableThemeInfo) => this.CopyWithOptions((WorkbookDocument) targetWorkbook, position, copyTableThemeInfo, true);
+    IWorksheet2 IWorksheet2.CopyTo(IWorkbook2 targetWorkbook, int position, bool copyTableThemeInfo) => this.CopyWithOptions((WorkbookDocument) targetWorkbook, position, copyTableThemeInfo, true);
 
     public Worksheet4 CloneTo(Workbook2 targetWorkbook, int position) => this.CloneCore((WorkbookDocument) targetWorkbook, position);
 

@@ -53,6 +53,14 @@ namespace GrapeCity.Documents.Excel
         object ColumnLayout { get; }
         /// <summary>The sheet as the drawing context of its shapes.</summary>
         object DrawingHost { get; }
+        /// <summary>Turns off the filter a table applied to the sheet.</summary>
+        void ClearTableFilter(object autoFilterOwner);
+        /// <summary>Filters one column of a range by the given values.</summary>
+        void ApplyAutoFilterField(CellRange4 filterArea, int i, object c, bool autoFiltered);
+        /// <summary>Adds a horizontal page break above the row.</summary>
+        object AddRowBreak(int row, int col);
+        /// <summary>Adds a vertical page break left of the column.</summary>
+        object AddColumnBreak(int row, int col);
         /// <summary>
         /// Calculates a formula as if it sat at the given row and column.
         /// </summary>
@@ -160,11 +168,11 @@ namespace GrapeCity.Documents.Excel
         /// Raw setters, kept apart from SetRowHeight and SetColumnSize.
         /// </summary>
         void SetRowHeightRaw(int index, double value);
-        void CopyRowHeight(int source, int target);
+        void UpdateRows(int row, int count);
         double GetColumnSize(int index, out bool isCustom);
         void SetColumnSize(int index, double value);
         void SetColumnSizeRaw(int index, double value);
-        void CopyColumnSize(int source, int target);
+        void UpdateColumns(int column, int count);
         bool HasRowHeight(int index);
         bool HasColumnSize(int index);
         bool IsRowVisible(int index);
@@ -186,8 +194,8 @@ namespace GrapeCity.Documents.Excel
         /// Grows the range so that it fully covers every merge it touches. The overload keeps the
         /// result within bounds.
         /// </summary>
-        CellRange4 ExpandToMerges(CellRange4 range);
-        CellRange4 ExpandToMerges(CellRange4 range, CellRange4 bounds);
+        CellRange4 ToVisibleRange(CellRange4 range);
+        CellRange4 ToVisibleRange(CellRange4 range, CellRange4 bounds);
         void ApplyAutoFitRows(IList<CellRange4> ranges, bool flag = false);
         /// <summary>
         /// Returns measured sizes together with a per-index flag map for the ranges.

@@ -45,34 +45,34 @@ namespace GrapeCity.Documents.Excel
     public ImageExportOptions ShapeInfo;
 
     int
-      ISummaryStatistics.ej { get { return Row; } }
+      ISummaryStatistics.FirstRow { get { return Row; } }
 
     int
-      ISummaryStatistics.ek { get { return Column; } }
+      ISummaryStatistics.FirstColumn { get { return Column; } }
 
     object
-      ISummaryStatistics.el { get { return Value; } }
+      ISummaryStatistics.ColumnStart { get { return Value; } }
 
     object
-      ISummaryStatistics.em { get { return Format; } }
+      ISummaryStatistics.ColumnEnd { get { return Format; } }
 
     object
-      ISummaryStatistics.en { get { return Validation; } }
+      ISummaryStatistics.HeaderStart { get { return Validation; } }
 
     /// <summary>
     /// A set nullable value is returned boxed; an unset one gives null.
     /// </summary>
     object
-      ISummaryStatistics.eo { get { if (AlignmentInfo != null) return AlignmentInfo; return null; } }
+      ISummaryStatistics.HeaderEnd { get { if (AlignmentInfo != null) return AlignmentInfo; return null; } }
 
     object
-      ISummaryStatistics.ep { get { return LinkInfo; } }
+      ISummaryStatistics.DataStart { get { return LinkInfo; } }
 
     string
-      ISummaryStatistics.eq { get { return Comment; } }
+      ISummaryStatistics.DisplayName { get { return Comment; } }
 
     bool
-      ISummaryStatistics.er { get { return IsHidden; } }
+      ISummaryStatistics.HasHeaderRow { get { return IsHidden; } }
   }
 
   /// <summary>

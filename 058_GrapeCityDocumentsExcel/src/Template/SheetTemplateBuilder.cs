@@ -424,9 +424,9 @@ namespace GrapeCity.Documents.Excel.Template
             foreach (var i in nodeRegions) {
                 var k = i.Value.Bounds;
                 if (k.Row != 0)
-                    a.tg(k.EndRow, k.EndColumn);
+                    a.AddRowBreak(k.EndRow, k.EndColumn);
                 if (k.Column != 0)
-                    a.th(k.EndColumn, k.EndRow);
+                    a.AddColumnBreak(k.EndColumn, k.EndRow);
             }
         }
 
@@ -1062,7 +1062,7 @@ namespace GrapeCity.Documents.Excel.Template
                             a.SetRowHeight(row, height);
                     }
                     else
-                        a.CopyRowHeight(row, 1);
+                        a.UpdateRows(row, 1);
                 }
 
                 if (!fixedColumns.Contains(column)) {
@@ -1076,7 +1076,7 @@ namespace GrapeCity.Documents.Excel.Template
                             a.SetColumnSize(column, width);
                     }
                     else
-                        a.CopyColumnSize(column, 1);
+                        a.UpdateColumns(column, 1);
                 }
             }
         }
@@ -1111,7 +1111,7 @@ namespace GrapeCity.Documents.Excel.Template
                             a.SetRowHeight(c, num);
                     }
                     else
-                        a.CopyRowHeight(c, 1);
+                        a.UpdateRows(c, 1);
                 }
 
                 if (!fixedColumns.Contains(d)) {
@@ -1127,7 +1127,7 @@ namespace GrapeCity.Documents.Excel.Template
                             a.SetColumnSize(d, num2);
                     }
                     else
-                        a.CopyColumnSize(d, 1);
+                        a.UpdateColumns(d, 1);
                 }
             }
         }

@@ -227,7 +227,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				if (value)
 					HasHeaderRow = true;
 				else if (Sheet != null)
-					Sheet.sx(this);
+					Sheet.ClearTableFilter(this);
 				AutoFilter.AutoFilterMode = value;
 			}
 		}
@@ -2101,8 +2101,8 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 			if (scope.IsEmpty) {
 				return result;
 			}
-			CellRange4 visibleTable = Sheet.GetVisibleCell(this.Range);
-			CellRange4 visibleData = Sheet.GetVisibleCell(this.DataBodyRange);
+			CellRange4 visibleTable = Sheet.ToVisibleRange(this.Range);
+			CellRange4 visibleData = Sheet.ToVisibleRange(this.DataBodyRange);
 			TableStyleDefinition style = StyleSheet.FindStyle(SortState.Name);
 			CellFormat3 format = style.GetFormat(TableStyleElementType.WholeTable);
 			if (format != null && format.Border != null) {
@@ -2523,7 +2523,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 
 
 		private void AddStripeBorders(CellRange4 scope, TableStyleDefinition style, bool byColumn, bool vertical, RangeMap3<BorderLine2> target) {
-			CellRange4 visible = Sheet.GetVisibleCell( this.DataBodyRange, scope );
+			CellRange4 visible = Sheet.ToVisibleRange( this.DataBodyRange, scope );
 			int firstSize = style.GetSize( byColumn ? TableStyleElementType.FirstColumnStripe : TableStyleElementType.FirstRowStripe );
 			int secondSize = style.GetSize( byColumn ? TableStyleElementType.SecondColumnStripe : TableStyleElementType.SecondRowStripe );
 			int period = firstSize + secondSize;
