@@ -279,10 +279,10 @@ namespace GrapeCity.Documents.Excel
 
                 // Page breaks are cloned, so later edits to the sheet's breaks do not change the
                 // saved view.
-                if (sheet.PageSetup.wz != null && sheet.PageSetup.wz.Count > 0)
+                if (sheet.PageSetup.RowBreaks != null && sheet.PageSetup.RowBreaks.Count > 0)
                 {
                     List<PageBreak> l = new List<PageBreak>();
-                    foreach (PageBreak bc in sheet.PageSetup.wz)
+                    foreach (PageBreak bc in sheet.PageSetup.RowBreaks)
                     {
                         l.Add(bc.Clone());
                     }
@@ -290,10 +290,10 @@ namespace GrapeCity.Documents.Excel
                     cv.SecondaryItems = l;
                 }
 
-                if (sheet.PageSetup.xa != null && sheet.PageSetup.xa.Count > 0)
+                if (sheet.PageSetup.ColumnBreaks != null && sheet.PageSetup.ColumnBreaks.Count > 0)
                 {
                     List<PageBreak> l = new List<PageBreak>();
-                    foreach (PageBreak bc in sheet.PageSetup.xa)
+                    foreach (PageBreak bc in sheet.PageSetup.ColumnBreaks)
                     {
                         l.Add(bc.Clone());
                     }

@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
             this.Pictures.DeleteRows(index, count);
             this.Groups.DeleteRows(index, count);
             this.DataTables.lw(index, count);
-            this.PageSetup.aru(index, count);
+            this.PageSetup.RemoveColumnBreaks(index, count);
             this.Workbook2.it.acs(index, count, this);
             // A pending edit is shifted along with the cells. It is dropped once its state flag
             // reports it is no longer valid, which keeps a stale edit from being committed against
@@ -229,7 +229,7 @@ namespace GrapeCity.Documents.Excel
             this.CellData2.CopyBlock(row, column, rowCount, columnCount, shiftRight);
             this.Errors.ch(row, column, rowCount, columnCount, shiftRight);
             this.DataTables.mb(row, column, rowCount, columnCount, shiftRight);
-            this.PageSetup.arv(row, column, rowCount, columnCount, shiftRight);
+            this.PageSetup.SetPrintRange(row, column, rowCount, columnCount, shiftRight);
             this.Workbook2.it.act(row, column, rowCount, columnCount, shiftRight, this);
             if (!Object.ReferenceEquals(this.PendingEdit, null))
             {
@@ -315,7 +315,7 @@ namespace GrapeCity.Documents.Excel
             this.Groups.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
             this.CellData2.MoveBlock(row, column, rowCount, columnCount, shiftLeft);
             this.DataTables.mc(row, column, rowCount, columnCount, shiftLeft);
-            this.PageSetup.arw(row, column, rowCount, columnCount, shiftLeft);
+            this.PageSetup.SetPrintTitles(row, column, rowCount, columnCount, shiftLeft);
             this.Workbook2.it.acu(row, column, rowCount, columnCount, shiftLeft, this);
             if (!Object.ReferenceEquals(this.PendingEdit, null))
             {

@@ -254,6 +254,9 @@ namespace GrapeCity.Documents.Excel
 
         System.Collections.Generic.HashSet<int> GetTemplateTagRows();
         GrapeCity.Documents.Excel.FlagState LayoutFlags { get; set; }
+
+        /// <summary>Set while a JSON (SpreadJS) document is read into the workbook.</summary>
+        bool IsLoadingJson { get; set; }
         /// <summary>
         /// Blocks until the calculation in progress has finished.
         /// </summary>

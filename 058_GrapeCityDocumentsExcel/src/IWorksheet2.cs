@@ -126,6 +126,8 @@ namespace GrapeCity.Documents.Excel
         int Index { get; set; }
 
         bool IsDirty { get; }
+        /// <summary>An additional sheet (kept in HiddenSheets, numbered after the visible sheets).</summary>
+        bool IsAddition { get; }
 
         int Scale { get; }
 

@@ -107,11 +107,11 @@ namespace GrapeCity.Documents.Excel
             if (this.isRowBreaks)
             {
                 // The list is handed over by reference, not copied.
-                this.worksheet.PageSetup.wz = this.breaks;
+                this.worksheet.PageSetup.RowBreaks = this.breaks;
             }
             else
             {
-                this.worksheet.PageSetup.xa = this.breaks;
+                this.worksheet.PageSetup.ColumnBreaks = this.breaks;
             }
         }
     }

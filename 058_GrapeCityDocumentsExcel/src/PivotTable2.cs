@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     return CachedIndex;
                 }
-                return ((TableRangeTracker)this.Host.Worksheet.Workbook.it).TrackedRanges.IndexOf(this.CacheDefinition);
+                return ((TableRangeTracker)this.Host.Worksheet.Workbook.ObjectHelper).TrackedRanges.IndexOf(this.CacheDefinition);
             }
         }
 

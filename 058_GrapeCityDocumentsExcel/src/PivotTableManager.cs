@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Excel
         {
             item.AttachExtensions();
             Tables.Remove(item);
-            ((IPivotLayout)_worksheet.Workbook.it).RemoveTrackedRange(item.CacheDefinition);
+            ((IPivotLayout)_worksheet.Workbook.ObjectHelper).RemoveTrackedRange(item.CacheDefinition);
             item.NotifyListeners();
         }
 
@@ -658,9 +658,9 @@ namespace GrapeCity.Documents.Excel
                             {
                                 // New cache id is the tracker count before adding, so it equals
                                 // the index the cache gets once added.
-                                newcacheId = ((IPivotLayout)sourceSheetTables.Worksheet.Workbook.it).TrackedRanges.Count;
+                                newcacheId = ((IPivotLayout)sourceSheetTables.Worksheet.Workbook.ObjectHelper).TrackedRanges.Count;
                                 map_pc.Add(pt.CachedIndex, newcacheId);
-                                var cache = pt.CacheDefinition.Clone((TableRangeTracker)sourceSheetTables.Worksheet.Workbook.it);
+                                var cache = pt.CacheDefinition.Clone((TableRangeTracker)sourceSheetTables.Worksheet.Workbook.ObjectHelper);
                                 cache.Tag = null;
                                 // A cache sourced from this sheet is pointed at the target sheet;
                                 // a cache sourced elsewhere loses its worksheet link.
@@ -677,7 +677,7 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     cache.Worksheet = null;
                                 }  
-                                ((IPivotLayout)sourceSheetTables.Worksheet.Workbook.it).TrackedRanges.Add(cache);
+                                ((IPivotLayout)sourceSheetTables.Worksheet.Workbook.ObjectHelper).TrackedRanges.Add(cache);
                                 
                                 map_n.Add(newcacheId, cache);
                             }
@@ -875,9 +875,9 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (!map_pc.TryGetValue(pt.CachedIndex, out var newcacheId))
                     {
-                        newcacheId = ((IPivotLayout)sheet.Workbook.it).TrackedRanges.Count;
+                        newcacheId = ((IPivotLayout)sheet.Workbook.ObjectHelper).TrackedRanges.Count;
                         map_pc.Add(pt.CachedIndex, newcacheId);
-                        var cache = pt.CacheDefinition.Clone((TableRangeTracker)sheet.Workbook.it);
+                        var cache = pt.CacheDefinition.Clone((TableRangeTracker)sheet.Workbook.ObjectHelper);
                         cache.Tag = null;
 
                         if (pt.CacheDefinition.Worksheet == this.Worksheet)
@@ -892,7 +892,7 @@ namespace GrapeCity.Documents.Excel
                         else
                             cache.Worksheet = null;
 
-                        ((IPivotLayout)sheet.Workbook.it).TrackedRanges.Add(cache);
+                        ((IPivotLayout)sheet.Workbook.ObjectHelper).TrackedRanges.Add(cache);
 
                         map_n.Add(newcacheId, cache);
                     }

@@ -147,12 +147,12 @@ namespace GrapeCity.Documents.Excel
 
         public IList<PageBreak> GetRepeatRowSpans()
         {
-            return this.Sheet.Core.PageSetup.wz;
+            return this.Sheet.Core.PageSetup.RowBreaks;
         }
 
         public IList<PageBreak> GetRepeatColumnSpans()
         {
-            return this.Sheet.Core.PageSetup.xa;
+            return this.Sheet.Core.PageSetup.ColumnBreaks;
         }
 
         /// <summary>

@@ -234,11 +234,11 @@ namespace GrapeCity.Documents.Excel
                         horizontalBreaks.Add(pageBreak.Clone());
                     }
 
-                    sheet.PageSetup.HorizontalPageBreaks = horizontalBreaks;
+                    sheet.PageSetup.RowBreaks = horizontalBreaks;
                 }
                 else
                 {
-                    sheet.PageSetup.HorizontalPageBreaks.Clear();
+                    sheet.PageSetup.RowBreaks.Clear();
                 }
 
                 if (view.Items != null && view.Items.Count > 0)
@@ -249,41 +249,41 @@ namespace GrapeCity.Documents.Excel
                         verticalBreaks.Add(pageBreak.Clone());
                     }
 
-                    sheet.PageSetup.VerticalPageBreaks = verticalBreaks;
+                    sheet.PageSetup.ColumnBreaks = verticalBreaks;
                 }
                 else
                 {
-                    sheet.PageSetup.VerticalPageBreaks.Clear();
+                    sheet.PageSetup.ColumnBreaks.Clear();
                 }
 
                 // Page options are always cloned without a null check, so a view saved with print
                 // settings must carry them; margins, header/footer and print options are reset to
                 // null when absent.
-                sheet.PageSetup.PageOptions = view.Customization.Clone();
+                sheet.PageSetup.HeaderFooter2 = view.Customization.Clone();
                 if (view.PrintLayout != null)
                 {
-                    sheet.PageSetup.PageMargins = view.PrintLayout.Clone();
+                    sheet.PageSetup.Margins = view.PrintLayout.Clone();
                 }
                 else
                 {
-                    sheet.PageSetup.PageMargins = null;
+                    sheet.PageSetup.Margins = null;
                 }
                 if (view.Links != null)
                 {
-                    sheet.PageSetup.HeaderFooter = view.Links.Clone();
+                    sheet.PageSetup.Setup = view.Links.Clone();
                 }
                 else
                 {
-                    sheet.PageSetup.HeaderFooter = null;
+                    sheet.PageSetup.Setup = null;
                 }
 
                 if (view.Theme != null)
                 {
-                    sheet.PageSetup.PrintOptions = view.Theme.Clone();
+                    sheet.PageSetup.HeaderFooter = view.Theme.Clone();
                 }
                 else
                 {
-                    sheet.PageSetup.PrintOptions = null;
+                    sheet.PageSetup.HeaderFooter = null;
                 }
             }
         }

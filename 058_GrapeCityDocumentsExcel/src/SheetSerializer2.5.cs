@@ -553,7 +553,7 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         // A row break covers the full width of the sheet, columns
                                         // 0 to 16383, so it applies across every column.
-                                        sheet.PageSetup.wz.Add(new PageBreak() { Index = index, IsManual = true, FirstColumn = 0, LastColumn = 16383 });
+                                        sheet.PageSetup.RowBreaks.Add(new PageBreak() { Index = index, IsManual = true, FirstColumn = 0, LastColumn = 16383 });
                                     }
                                     break;
                                 case "isFilter":
@@ -655,7 +655,7 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         // A column break covers every row, 0 to 1,048,575, so it
                                         // applies down the full height of the sheet.
-                                        sheet.PageSetup.xa.Add(new PageBreak() { Index = index, IsManual = true, FirstColumn = 0, LastColumn = 1024 * 1024 - 1 });
+                                        sheet.PageSetup.ColumnBreaks.Add(new PageBreak() { Index = index, IsManual = true, FirstColumn = 0, LastColumn = 1024 * 1024 - 1 });
                                     }
                                     break;
                             }

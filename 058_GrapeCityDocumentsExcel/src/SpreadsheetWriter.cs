@@ -387,7 +387,7 @@ namespace GrapeCity.Documents.Excel
                     WriteConditionalFormatting(writer, worksheet);
                     WriteDataValidations(writer, worksheet.Shapes2);
                     WriteHyperlinks(writer, worksheet, ref relationId);
-                    WritePrintOptions(writer, worksheet.PageSetup.PrintOptions);
+                    WritePrintOptions(writer, worksheet.PageSetup.HeaderFooter);
                     WritePageMargins(writer, worksheet.PageSetup.Margins);
                     WritePageSetup(writer, worksheet.PageSetup.Setup, ref relationId);
                     WriteHeaderFooter(writer, worksheet.PageSetup.HeaderFooter);

@@ -550,7 +550,7 @@ namespace GrapeCity.Documents.Excel
                     IntPair origin = default(IntPair);
                     origin.First = cell.ItemIndex;
                     origin.Second = cell.SeriesIndex;
-                    ISheetViewState calc = sheet.Workbook.CalculationOptions;
+                    ISheetViewState calc = sheet.Workbook.CalculationEngine;
                     cell.Binding = new FormulaContext2();
                     // The formula is parsed relative to the cell's own position, so reference
                     // nodes hold offsets. Adding cell.Row and cell.Column gives absolute

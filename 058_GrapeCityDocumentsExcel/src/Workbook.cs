@@ -947,7 +947,7 @@ namespace GrapeCity.Documents.Excel
         // Detached sheets are reported as no active sheet. The Worksheet2 constructor stores
         // itself as the core's Loader, which is why its result is not kept here.
         IWorksheet2 activeSheet = this.impl.ActiveSheet;
-        if (activeSheet == null || activeSheet.IsDetached)
+        if (activeSheet == null || activeSheet.IsAddition)
           return (IWorksheet) null;
         if (activeSheet.Loader == null)
           new Worksheet2(activeSheet);
@@ -2049,7 +2049,7 @@ namespace GrapeCity.Documents.Excel
       // cannot be changed while it is being enumerated. They end up in HiddenSheets.
       foreach (Worksheet3 sheet in document.Sheets)
       {
-        if (sheet.IsDetached)
+        if (sheet.IsAddition)
           detachedSheets.Add(sheet);
       }
       foreach (Worksheet3 sheet in detachedSheets)

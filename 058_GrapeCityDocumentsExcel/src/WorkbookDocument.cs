@@ -133,6 +133,9 @@ namespace GrapeCity.Documents.Excel
 
     private WorkbookTaskBase CreateTask(Workbook2 workbook) => (WorkbookTaskBase) new WorkbookTask(workbook);
 
+    /// <summary>Set while a JSON (SpreadJS) document is read into the workbook.</summary>
+    public bool IsLoadingJson { get; set; }
+
     public FlagState LayoutFlags
     {
       get => this.layoutFlags;

@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel
             // Every sheet adds to one shared set, so pruning sees indices from all sheets, hidden
             // ones included.
             var cells = new HashSet<int>();
-            foreach (Worksheet4 sheet in this.workbook.qf(true))
+            foreach (Worksheet4 sheet in this.workbook.GetSheets(true))
             {
                 ((RangeFormatStore)sheet.CellValues).RemoveIndices(cells);
             }

@@ -761,7 +761,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // A sheet counts as an addition when it carries the "addition" custom-data key or
                 // when its zoom scale is 3.
-                return CustomData.ContainsKey("addition") || ZoomScale == 3;
+                return ExtraOptions.ContainsKey("addition") || SheetType == 3;
             }
         }
 

@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
             Children.Add(new DataValidationsPart(worksheet) { Link = Link });
             Children.Add(new DataValidationStep(worksheet));
             Children.Add(new HyperlinkStep(worksheet.PageSetup.HyperlinkData));
-            Children.Add(new PrintStep(worksheet.PageSetup.PrintOptions, worksheet.PageSetup.HeaderFooter));
+            Children.Add(new PrintStep(worksheet.PageSetup.HeaderFooter, worksheet.PageSetup.HeaderFooter));
             Children.Add(new HeaderFooterStep(worksheet.PageSetup.HeaderFooter));
             if (worksheet.PageSetup.Background != null)
             {

@@ -259,10 +259,10 @@ namespace GrapeCity.Documents.Excel
 										sheet.PageSetup.HeaderFooter = ReadHeaderFooter(reader);
 										break;
 									case "rowBreaks":
-										sheet.PageSetup.wz = ReadPageBreaks(reader);
+										sheet.PageSetup.RowBreaks = ReadPageBreaks(reader);
 										break;
 									case "colBreaks":
-										sheet.PageSetup.xa = ReadPageBreaks(reader);
+										sheet.PageSetup.ColumnBreaks = ReadPageBreaks(reader);
 										break;
 									case "customProperties":
 										ReadCustomProperties(relations, sheet, reader, archive);

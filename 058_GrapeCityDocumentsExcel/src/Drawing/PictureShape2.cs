@@ -618,12 +618,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 			// Marks the picture so that a later ToVmlShape call throws instead of writing a
 			// removed shape.
 			syncState = SignaturesCollectionSynchronizationState.PendingRemove;
-			Sheet.WorkbookModel.qc();
+			Sheet.WorkbookModel.BeginUpdate();
 		}
 
 		internal override void OnDuplicated()
 		{
-			Sheet.WorkbookModel.qd();
+			Sheet.WorkbookModel.EndUpdate();
 		}
 
 		internal override ShapeBase CloneToSheet(CellRange4 source, int targetRow, int targetColumn, DrawingContext targetSheet, int index, bool moveInPlace = false)

@@ -220,22 +220,22 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (license.StatusCode == 0)
                 {
-                    message = ask.a(ResourceStrings.PdfWatermarkNoLicense2);
+                    message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkNoLicense2);
                 }
                 else if (license.StatusCode < 0)
                 {
                     if (license.IsEvaluationOver)
                     {
-                        message = ask.a(ResourceStrings.PdfWatermarkEvaluationLicenseExpired2);
+                        message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkEvaluationLicenseExpired2);
                     }
                     else
                     {
-                        message = ask.a(ResourceStrings.PdfWatermarkEvaluationLicense2);
+                        message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkEvaluationLicense2);
                     }
                 }
                 else
                 {
-                    message = ask.a(ResourceStrings.PdfWatermarkProductLicenseExpired2);
+                    message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkProductLicenseExpired2);
                 }
             }
 
@@ -254,22 +254,22 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (license.StatusCode == 0)
                 {
-                    message = ask.a(ResourceStrings.ImageWatermarkNoLicense2);
+                    message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkNoLicense2);
                 }
                 else if (license.StatusCode < 0)
                 {
                     if (license.IsEvaluationOver)
                     {
-                        message = ask.a(ResourceStrings.ImageWatermarkEvaluationLicenseExpired2);
+                        message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkEvaluationLicenseExpired2);
                     }
                     else
                     {
-                        message = ask.a(ResourceStrings.ImageWatermarkEvaluationLicense2);
+                        message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkEvaluationLicense2);
                     }
                 }
                 else
                 {
-                    message = ask.a(ResourceStrings.ImageWatermarkProductLicenseExpired2);
+                    message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkProductLicenseExpired2);
                 }
             }
 

@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Excel.Template
                 }
                 while (workbook.Worksheets.Count <= i)
                 {
-                    workbook.py(-1);
+                    workbook.GetSheetObject(-1);
                 }
                 Worksheet4 sheet = workbook.Worksheets[i];
 

@@ -1152,7 +1152,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 
 		public int GetWorkbookIndex()
 		{
-			return this.Worksheet.Workbook.pz();
+			return this.Worksheet.Workbook.MaxTableId();
 		}
 
 		public IntervalList GetSelection()
