@@ -396,12 +396,12 @@ namespace GrapeCity.Documents.Excel
 		{
 			// Changes are merged into the stored style, so only the parts marked in the flags of
 			// the given format are meant to be applied.
-			this.workbook.RenderContext.Layout.amt(this.styleIndex).Merge(format, true);
+			this.workbook.RenderContext.Layout.GetCellStyle(this.styleIndex).Merge(format, true);
 		}
 
 		public CellFormat3 GetFormat()
 		{
-			return this.workbook.RenderContext.Layout.amt(this.styleIndex);
+			return this.workbook.RenderContext.Layout.GetCellStyle(this.styleIndex);
 		}
 
 		public void SaveFormatTo(BorderEdges edges)

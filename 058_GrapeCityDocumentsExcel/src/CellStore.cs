@@ -389,20 +389,20 @@ namespace GrapeCity.Documents.Excel
                         }
                     }
                 }
-                for (int j = item.Values.h - 1; j >= 0; j--)
+                for (int j = item.Values.Count - 1; j >= 0; j--)
                 {
                     TaggedSpan<int> item1 = item.Values[j];
                     if (item1.Start < 0)
                     {
                         item1.Start = 0;
                     }
-                    if (j != item.Values.h - 1)
+                    if (j != item.Values.Count - 1)
                     {
                         if (item1.End != 2147483647)
                         {
                             if (item1.Start >= 1048576)
                             {
-                                item.Values.p(j, 1);
+                                item.Values.RemoveSlots(j, 1);
                                 continue;
                             }
                             else if (item1.End > 1048576)
@@ -426,7 +426,7 @@ namespace GrapeCity.Documents.Excel
                         }
                         else if (item1.Start >= 1048576)
                         {
-                            item.Values.p(j, 1);
+                            item.Values.RemoveSlots(j, 1);
                         }
                         else
                         {

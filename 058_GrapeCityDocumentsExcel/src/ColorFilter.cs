@@ -143,7 +143,7 @@ internal class ColorFilter : IPivotFilter2
                     if (this.FormatIndex < 0 || this.FormatIndex >= store.Formats.sl)
                         return false;
 
-                    var dxf = store.Formats.amt(this.FormatIndex);
+                    var dxf = store.Formats.GetCellStyle(this.FormatIndex);
                     if (dxf.Fill is PatternFillStyle)
                     {
                         var patternFill = (PatternFillStyle) dxf.Fill;

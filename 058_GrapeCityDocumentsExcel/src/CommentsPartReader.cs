@@ -21,9 +21,9 @@ namespace GrapeCity.Documents.Excel
 				FontStyle2 defaultFont = null;
 				// Runs with no font get the first stylesheet font, or null when the font array is
 				// empty.
-				if (sheet.Workbook2.RenderContext.Layout.ro.Length != 0)
+				if (sheet.Workbook2.RenderContext.Layout.CellStyles.Length != 0)
 				{
-					defaultFont = sheet.Workbook2.RenderContext.Layout.ro[0];
+					defaultFont = sheet.Workbook2.RenderContext.Layout.CellStyles[0];
 				}
 				foreach (object obj in commentManager.Comments)
 				{

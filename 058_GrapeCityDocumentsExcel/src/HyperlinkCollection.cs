@@ -299,12 +299,12 @@ namespace GrapeCity.Documents.Excel
 		public void ClearRange(CellRange4 addedRange)
 		{
 			IWorksheetModel model = (IWorksheetModel)this.worksheet.Workbook.RenderContext;
-			model.Layout.amw();
+			model.Layout.EnsureHyperlinkStyle();
 			IWorksheetRange cells = (IWorksheetRange)this.worksheet.CellValues;
 			cells.SetRangeText(new List<CellRange4>
 			{
 				addedRange
-			}, model.Layout.amx());
+			}, model.Layout.GetHyperlinkStyleName());
 		}
 		
 		/// <summary>

@@ -590,7 +590,7 @@ namespace GrapeCity.Documents.Excel
             // The snapshot is cloned before compacting, so the later per-row height lookups still
             // read the unmodified snapshot.
             RangeMap<double> rowHeights = this.sheet.ColumnAxis.SizeRunsSnapshot.Clone();
-            rowHeights.Compact();
+            rowHeights.Normalize();
             rows.UnionWith(rowHeights.ToSpanList());
             rows.UnionWith(this.sheet.ColumnAxis.StyleRuns);
             rows.UnionWith(this.sheet.ColumnAxis.StyleRuns);

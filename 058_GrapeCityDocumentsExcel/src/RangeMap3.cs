@@ -98,9 +98,9 @@ internal class RangeMap3<T> where T : class, ICopyable<T>, IEquatable<T>
             var remappedRange = from._ranges.Clone();
             foreach (var run in remappedRange)
             {
-                for (var index = 0; index < run.Values.h; index++)
+                for (var index = 0; index < run.Values.Count; index++)
                 {
-                    run.Values.g[index].ief = ra[run.Values.g[index].ief];
+                    run.Values.Segments[index].ief = ra[run.Values.Segments[index].ief];
                 }
             }
 
@@ -143,9 +143,9 @@ internal class RangeMap3<T> where T : class, ICopyable<T>, IEquatable<T>
             remappedRange = from._ranges.Clone();
             foreach (var run in remappedRange)
             {
-                for (var index = 0; index < run.Values.h; index++)
+                for (var index = 0; index < run.Values.Count; index++)
                 {
-                    run.Values.g[index].ief = ra[run.Values.g[index].ief];
+                    run.Values.Segments[index].ief = ra[run.Values.Segments[index].ief];
                 }
             }
         }
@@ -249,9 +249,9 @@ internal class RangeMap3<T> where T : class, ICopyable<T>, IEquatable<T>
             var remappedRange = other._ranges.Clone();
             foreach (var run in remappedRange)
             {
-                for (var index = 0; index < run.Values.h; index++)
+                for (var index = 0; index < run.Values.Count; index++)
                 {
-                    run.Values.g[index].ief = ra[run.Values.g[index].ief];
+                    run.Values.Segments[index].ief = ra[run.Values.Segments[index].ief];
                 }
             }
 

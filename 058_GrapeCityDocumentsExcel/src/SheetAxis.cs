@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Excel
                     }
 
                     effectiveSizes.ExceptRanges(hiddenRuns);
-                    effectiveSizes.Compact();
+                    effectiveSizes.Normalize();
                 }
                 return effectiveSizes;
             }
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Excel
 
         public void DeleteAt(int start, int count)
         {
-            groupLevels.DeleteRange(start, count);
+            groupLevels.ClearRange(start, count);
             Invalidate();
 
             hiddenRuns.Remove(start, count);
@@ -259,13 +259,13 @@ namespace GrapeCity.Documents.Excel
             bool keepTail = sizes.Count > 0 && sizes[sizes.Count - 1].End == 16384 && !(start + count == 16384);
             TaggedSpan<double> tail = keepTail ? sizes[sizes.Count - 1] : default(TaggedSpan<double>);
 
-            sizes.DeleteRange(start, count);
+            sizes.ClearRange(start, count);
             // The saved tail is assigned back at its original indexes, after DeleteRange has
             // shifted everything else.
             if (keepTail)
                 sizes.AssignAt(tail.Start, tail.Length, tail.Tag);
 
-            textRuns.DeleteRange(start, count);
+            textRuns.ClearRange(start, count);
             wrapRuns.Remove(start, count);
             styleRuns.Remove(start, count);
             fontRuns.Remove(start, count);

@@ -437,7 +437,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (outlineLevel > 0)
             {
-                this.sheet.ColumnAxis.GroupLevels.j(rowIndex, outlineLevel, true);
+                this.sheet.ColumnAxis.GroupLevels.SetPoint(rowIndex, outlineLevel, true);
             }
             if (filtered)
             {

@@ -506,7 +506,7 @@ namespace GrapeCity.Documents.Excel
             var axis = sheet.ColumnAxis;
             // The axis is cleared and its default size reset before reading, so only the entries
             // in this array survive; any earlier row sizes or hidden flags are dropped.
-            axis.RawSizeRuns.u();
+            axis.RawSizeRuns.Normalize();
             sheet.ColumnSize = -1;
             int index = -1;
             int depth = reader.Depth;
@@ -569,7 +569,7 @@ namespace GrapeCity.Documents.Excel
                                     string starSize = reader.ReadAsString();
                                     // The star size is kept as the raw text from the JSON and is
                                     // not parsed into a number.
-                                    axis.TextRuns.w(index, 1, starSize);
+                                    axis.TextRuns.AssignAt(index, 1, starSize);
 
                                     break;
                             }
@@ -584,8 +584,8 @@ namespace GrapeCity.Documents.Excel
             var axis = sheet.ColumnAxis2;
             // The column sizes are cleared and the default marker set to -1 before reading, so
             // columns missing from the array lose any earlier width.
-            axis.SizeRuns.u();
-            axis.SizeRuns.j = -1;
+            axis.SizeRuns.Normalize();
+            axis.SizeRuns.DefaultValue = -1;
             int index = -1;
             int depth = reader.Depth;
             while (reader.Read())

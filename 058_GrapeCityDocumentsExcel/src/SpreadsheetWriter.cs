@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel
                     RangeMap<int> rowStyles = worksheet.CellValues.GetRowStyles();
                     RangeSet rowSet = rowStyles == null ? new RangeSet() : rowStyles.ToSpanList();
                     RangeMap<double> rowSizes = worksheet.ColumnAxis.SizeRunsSnapshot.Clone();
-                    rowSizes.TrimDefaults();
+                    rowSizes.Normalize();
                     rowSet.UnionWith(rowSizes.ToSpanList());
                     if (worksheet.ColumnAxis.IsUpdating)
                     {

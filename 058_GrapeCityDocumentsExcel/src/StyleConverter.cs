@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel
             var borders = format?.Border;
             // Font differences are computed against the first registered font. If there is none,
             // this is null.
-            var defaultFont = document.RenderContext.Layout.ro?.FirstOrDefault();
+            var defaultFont = document.RenderContext.Layout.CellStyles?.FirstOrDefault();
 
             var style = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat
             {

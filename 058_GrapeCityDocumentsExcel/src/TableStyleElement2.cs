@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return styles.NumberFormatTable.amu(this.DxfIndex);
             }
-            return styles.NumberFormatTable.amt(this.DxfIndex);
+            return styles.NumberFormatTable.GetCellStyle(this.DxfIndex);
         }
 
         /// <summary>

@@ -1110,7 +1110,7 @@ namespace GrapeCity.Documents.Excel
 
         public string FormatValueByIndex(int index, object value, double width)
         {
-            string format = Workbook2.RenderContext.Layout.rr[index].g;
+            string format = Workbook2.RenderContext.Layout.NumberFormats[index].g;
             return FormatValue(format, value, width);
         }
 
@@ -1130,7 +1130,7 @@ namespace GrapeCity.Documents.Excel
 
         public string FormatWithIndex(int index, object value)
         {
-            string format = Workbook2.RenderContext.Layout.rr[index].g;
+            string format = Workbook2.RenderContext.Layout.NumberFormats[index].g;
             return FormatWithCulture(format, value);
         }
 

@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (var prange in runs)
             {
-                for (int index = 0; index < prange.Values.h; index++)
+                for (int index = 0; index < prange.Values.Count; index++)
                 {
                     var pitem = prange.Values[index];
 
@@ -187,7 +187,7 @@ namespace GrapeCity.Documents.Excel
                         // The end of a run is handled only when the start pass has not already
                         // claimed this run. The run must also have free space after it, either
                         // because it is the last run or because a gap follows.
-                        if (!bStartAdded && (index == prange.Values.h - 1 || pitem.End != prange.Values[index + 1].Start))
+                        if (!bStartAdded && (index == prange.Values.Count - 1 || pitem.End != prange.Values[index + 1].Start))
                         {
                             CollectLeftAlignedTexts(checkMerged, mergedRanges, formats, calcedSpans, deltaSpans, prange, index, pitem);
                         }
@@ -257,7 +257,7 @@ namespace GrapeCity.Documents.Excel
                     else
                         _cksp.Value = _stxt;
 
-                    if (index == _ov.Values.h - 1)
+                    if (index == _ov.Values.Count - 1)
                     {
                         _cksp.BorderBottom = 16383;
                     }
@@ -363,7 +363,7 @@ namespace GrapeCity.Documents.Excel
 
                                 if (_srow == _ms1.End - 1)
                                 {
-                                    if (index == _ov.Values.h - 1)
+                                    if (index == _ov.Values.Count - 1)
                                     {
                                         _rckm.BorderBottom = 16383;
                                     }
@@ -476,11 +476,11 @@ namespace GrapeCity.Documents.Excel
                     // For a single-column run that also has free space after it, both directions
                     // are covered here. Setting bStartAdded keeps the caller from adding the same
                     // cell again from the end pass.
-                    if (_ni.Length == 1 && (index == _ov.Values.h - 1 || _ni.End != _ov.Values[index + 1].Start))
+                    if (_ni.Length == 1 && (index == _ov.Values.Count - 1 || _ni.End != _ov.Values[index + 1].Start))
                     {
                         bStartAdded = true;
 
-                        if (index == _ov.Values.h - 1)
+                        if (index == _ov.Values.Count - 1)
                         {
                             _cksp.BorderBottom = 16383;
                         }
@@ -583,7 +583,7 @@ namespace GrapeCity.Documents.Excel
 
                                 if (_srow == _ni.End - 1)
                                 {
-                                    if (index == _ov.Values.h - 1)
+                                    if (index == _ov.Values.Count - 1)
                                     {
                                         _rckm.BorderBottom = 16383;
                                     }
@@ -764,7 +764,7 @@ namespace GrapeCity.Documents.Excel
                 var _axs = _nclp.Ranges[var3];
                 var _bxs = 0;
 
-                for (int var54 = 0; var54 < _axs.Values.h; var54++)
+                for (int var54 = 0; var54 < _axs.Values.Count; var54++)
                 {
                     var _dxs = _axs.Values[var54];
                     _lgg.SetRegion(new CellRange4(_bxs, _czs, _dxs.Length, _axs.Length), _nclp.Values[_dxs.Tag]);

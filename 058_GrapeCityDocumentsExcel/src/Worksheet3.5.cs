@@ -932,7 +932,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (isi <= 0)
                 return sheetTypeName;
-            return styles.Formats.rr[isi].g;
+            return styles.Formats.NumberFormats[isi].g;
         }
 
         RunList<string> IFormulaContext.GetStrings(CellRange4 a)

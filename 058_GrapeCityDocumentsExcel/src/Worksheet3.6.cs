@@ -388,12 +388,12 @@ namespace GrapeCity.Documents.Excel
 
         public double GetRowHeight(int row, out bool hidden)
         {
-            return this.ColumnAxis.RawSizeRuns.c(row, out hidden);
+            return this.ColumnAxis.RawSizeRuns.ValueAt(row, out hidden);
         }
 
         public void SetRowHeight(int row, double size)
         {
-            this.ColumnAxis.RawSizeRuns.w(row, 1, size);
+            this.ColumnAxis.RawSizeRuns.AssignAt(row, 1, size);
         }
 
         public void SetRowHeightRaw(int row, double size)
@@ -408,12 +408,12 @@ namespace GrapeCity.Documents.Excel
 
         public double GetColumnSize(int column, out bool hidden)
         {
-            return this.ColumnAxis2.RawSizeRuns.c(column, out hidden);
+            return this.ColumnAxis2.RawSizeRuns.ValueAt(column, out hidden);
         }
 
         public void SetColumnSize(int column, double size)
         {
-            this.ColumnAxis2.RawSizeRuns.w(column, 1, size);
+            this.ColumnAxis2.RawSizeRuns.AssignAt(column, 1, size);
         }
 
         public void SetColumnSizeRaw(int column, double size)
@@ -511,7 +511,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else if (excelColor.Kind == ColorKind.Index)
                 {
-                    result = this.Workbook2.RenderContext.Layout.amk(excelColor.Value, excelColor.Tint).j();
+                    result = this.Workbook2.RenderContext.Layout.GetIndexedColor(excelColor.Value, excelColor.Tint).j();
                 }
                 else if (excelColor.Kind == ColorKind.Auto)
                 {

@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Excel
         // as a named style under a unique name. That style is then applied to every region not
         // already covered by explicit spans, so unformatted cells keep their look in the new
         // workbook.
-        FormatRecord obj = this.CellValues.Formats.m(0, false);
+        FormatRecord obj = this.CellValues.Formats.FindNamedStyleAt(0, false);
         if (obj != null && obj.Format != null)
         {
           obj.Format.ApplyDefaults();
@@ -374,7 +374,7 @@ namespace GrapeCity.Documents.Excel
       {
         topSheet.calculator = this.CellValues.GetRangeInfo(targetWorkbook);
         topSheet.calculator.Workbook = topSheet;
-        FormatRecord obj = this.CellValues.Formats.m(0, false);
+        FormatRecord obj = this.CellValues.Formats.FindNamedStyleAt(0, false);
         if (obj != null && obj.Format != null)
         {
           obj.Format.ApplyDefaults();

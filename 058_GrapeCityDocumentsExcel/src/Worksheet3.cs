@@ -699,11 +699,11 @@ namespace GrapeCity.Documents.Excel
             // The colour is resolved from the index kept in the view. Setting a colour clears
             // ShowObjects and stores the nearest palette index, with 64 passed as the fallback
             // value.
-            get { return this.Workbook2.RenderContext.Layout.GetColor(this.SheetView.DefaultRowHeight, 0d); }
+            get { return this.Workbook2.RenderContext.Layout.GetIndexedColor(this.SheetView.DefaultRowHeight, 0d); }
             set
             {
                 this.SheetView.ShowObjects = false;
-                this.SheetView.DefaultRowHeight = this.Workbook2.RenderContext.Layout.GetColorIndex(value, 64);
+                this.SheetView.DefaultRowHeight = this.Workbook2.RenderContext.Layout.FindNearestPaletteIndex(value, 64);
             }
         }
 

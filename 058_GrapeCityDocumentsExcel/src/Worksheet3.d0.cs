@@ -102,8 +102,8 @@ namespace GrapeCity.Documents.Excel
                                     var condFmtBuf = defaultCellData.Clone();
                                     // add default font to the cond format to avoid baking in default formatting
                                     if (overwriteCellBuf.StyleId != 0) {
-                                        var overwriteFont = Workbook2.RenderContext.Layout.rs[overwriteCellBuf.StyleId];
-                                        condFmtBuf.Font = Workbook2.RenderContext.Layout.ro[overwriteFont.FontId].Clone();
+                                        var overwriteFont = Workbook2.RenderContext.Layout.StyleFormats[overwriteCellBuf.StyleId];
+                                        condFmtBuf.Font = Workbook2.RenderContext.Layout.CellStyles[overwriteFont.FontId].Clone();
                                         condFmtBuf.Font.SetAllFeatures();
                                         condFmtBuf.FontId = overwriteFont.FontId;
                                         condFmtBuf.AppliedFlags |= StyleParts.Font;
@@ -148,8 +148,8 @@ namespace GrapeCity.Documents.Excel
                                     var condFmtBuf = defaultCellData.Clone();
                                     // add default font to the cond format to avoid baking in default formatting
                                     if (overwriteCellBuf.StyleId != 0) {
-                                        var overwriteFont = Workbook2.RenderContext.Layout.rs[overwriteCellBuf.StyleId];
-                                        condFmtBuf.Font = Workbook2.RenderContext.Layout.ro[overwriteFont.FontId].Clone();
+                                        var overwriteFont = Workbook2.RenderContext.Layout.StyleFormats[overwriteCellBuf.StyleId];
+                                        condFmtBuf.Font = Workbook2.RenderContext.Layout.CellStyles[overwriteFont.FontId].Clone();
                                         condFmtBuf.Font.SetAllFeatures();
                                         condFmtBuf.FontId = overwriteFont.FontId;
                                         condFmtBuf.AppliedFlags |= StyleParts.Font;
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel
                                                 // under the conditions below.
                                                 var cellIx = fmt.GetFormatColor(cellValue);
                                                 if (cellIx != null) {
-                                                    var formatCode = Workbook2.RenderContext.Layout.amk((int)cellIx.Value, 0d);
+                                                    var formatCode = Workbook2.RenderContext.Layout.GetIndexedColor((int)cellIx.Value, 0d);
 
                                                     reMapIxsOfHyperlinkCells.SetRegion(new CellRange4(range1.Start + r, ranges.Start + c, 1, 1), formatCode);
                                                 }
@@ -326,7 +326,7 @@ namespace GrapeCity.Documents.Excel
                                                     // The cell's own font colour is used only when the
                                                     // mes flag is off and the cell has no font flags
                                                     // set.
-                                                    if (!Workbook2.RenderContext.Layout.rt[CellValues.GetColumnIndex(range1.Start + r, ranges.Start + c)].mes) {
+                                                    if (!Workbook2.RenderContext.Layout.CellXfs[CellValues.GetColumnIndex(range1.Start + r, ranges.Start + c)].mes) {
                                                         if (defCellData.Font == null || defCellData.Font.Flags == 0) {
                                                             var format = Workbook2.GetColor(buf.Font.Color);
                                                             reMapIxsOfHyperlinkCells.SetRegion(new CellRange4(range1.Start + r, ranges.Start + c, 1, 1), format);
@@ -547,8 +547,8 @@ namespace GrapeCity.Documents.Excel
 
                         // add default font to the cond format to avoid baking in default formatting
                         if (format.StyleId != 0) {
-                            var overwriteFont = Workbook2.RenderContext.Layout.rs[format.StyleId];
-                            buf.Font = Workbook2.RenderContext.Layout.ro[overwriteFont.FontId].Clone();
+                            var overwriteFont = Workbook2.RenderContext.Layout.StyleFormats[format.StyleId];
+                            buf.Font = Workbook2.RenderContext.Layout.CellStyles[overwriteFont.FontId].Clone();
                             buf.Font.SetAllFeatures();
                             buf.FontId = overwriteFont.FontId;
                             buf.AppliedFlags |= StyleParts.Font;
@@ -1072,7 +1072,7 @@ namespace GrapeCity.Documents.Excel
                 var calcExc = sorted[i];
                 for (var j = 0; j < calcExc.Values.Count; j++) {
                     var xfIndex = calcExc.Values[j].Tag;
-                    var exclusionIdx = Workbook2.RenderContext.Layout.rt[xfIndex].men;
+                    var exclusionIdx = Workbook2.RenderContext.Layout.CellXfs[xfIndex].men;
                     if (exclusionIdx != 0) {
                         // Outer runs are columns and inner values are rows, so Column and Row are
                         // set from them as shown.

@@ -1018,9 +1018,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         w.WriteProperty("size", size);
                     }
-                    if (!string.IsNullOrEmpty(worksheet.ColumnAxis2.TextRuns.GetValue(i)))
+                    if (!string.IsNullOrEmpty(worksheet.ColumnAxis2.TextRuns.ValueAt(i)))
                     {
-                        w.WriteAttribute("starSize", worksheet.ColumnAxis2.TextRuns.GetValue(i));
+                        w.WriteAttribute("starSize", worksheet.ColumnAxis2.TextRuns.ValueAt(i));
                     }
                     w.WriteEndElement();
                 }
@@ -1038,7 +1038,7 @@ namespace GrapeCity.Documents.Excel
             int count = 0;
             if (worksheet.ColumnAxis.TextRuns.Count > 0)
             {
-                TaggedSpan<string> last = worksheet.ColumnAxis.TextRuns.Items[worksheet.ColumnAxis.TextRuns.Count - 1];
+                TaggedSpan<string> last = worksheet.ColumnAxis.TextRuns.Segments[worksheet.ColumnAxis.TextRuns.Count - 1];
                 count = last.Start + last.Length;
             }
 
@@ -1048,7 +1048,7 @@ namespace GrapeCity.Documents.Excel
                 w.WriteStartChildren();
                 for (int i = 0; i < count; i++)
                 {
-                    string starSize = worksheet.ColumnAxis.TextRuns.GetValue(i);
+                    string starSize = worksheet.ColumnAxis.TextRuns.ValueAt(i);
                     if (string.IsNullOrEmpty(starSize))
                     {
                         w.WriteNull2();

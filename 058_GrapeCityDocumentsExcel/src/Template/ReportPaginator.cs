@@ -2025,8 +2025,8 @@ namespace GrapeCity.Documents.Excel.Template
 
             // Row and column index tables are kept only when they are not empty. A null value
             // means there is nothing to restore.
-            page.RowIndex = ((Worksheet3)sheet).GetRowIndexes().h != 0 ? ((Worksheet3)sheet).GetRowIndexes() : null;
-            page.ColumnIndex = ((Worksheet3)sheet).GetColumnIndexes().h != 0 ? ((Worksheet3)sheet).GetColumnIndexes() : null;
+            page.RowIndex = ((Worksheet3)sheet).GetRowIndexes().Count != 0 ? ((Worksheet3)sheet).GetRowIndexes() : null;
+            page.ColumnIndex = ((Worksheet3)sheet).GetColumnIndexes().Count != 0 ? ((Worksheet3)sheet).GetColumnIndexes() : null;
 
             return page;
         }

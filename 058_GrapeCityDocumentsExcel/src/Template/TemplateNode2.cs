@@ -1074,7 +1074,7 @@ namespace GrapeCity.Documents.Excel.Template
 
           if (r3.Changes is PageNode r22)
           {
-            r22.ColumnIndex?.n(r14, r11.Count, r22.ColumnIndex.b(r14 - 1));
+            r22.ColumnIndex?.SetRange(r14, r11.Count, r22.ColumnIndex.ValueAt(r14 - 1));
           }
 
           r3.RowShifts?.Add(new IndexSpan { Start = r14, Length = r11.Count });
@@ -1139,7 +1139,7 @@ namespace GrapeCity.Documents.Excel.Template
 
           if (r3.Changes is PageNode r35)
           {
-            r35.RowIndex?.n(r27, r24.Count, r35.RowIndex.b(r27 - 1));
+            r35.RowIndex?.SetRange(r27, r24.Count, r35.RowIndex.ValueAt(r27 - 1));
           }
 
           r3.ColumnShifts?.Add(new IndexSpan { Start = r27, Length = r24.Count });

@@ -692,7 +692,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
 		private IRuleOption CreateRuleOption(PaletteColor paletteColor, ceg condition)
 		{
-			Color2 color = ((Worksheet3)(object)chartContext).Workbook2.RenderContext.Layout.amk((int)paletteColor, 0.0);
+			Color2 color = ((Worksheet3)(object)chartContext).Workbook2.RenderContext.Layout.GetIndexedColor((int)paletteColor, 0.0);
 			IRuleOption obj = new _RuleOption(null, null);
 			obj.type = "Label";
 			obj.condition = GetConditionExpression(condition);

@@ -753,7 +753,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 			int row = Range.Row;
 			for (int index = 0; index < Columns.Count; index++) {
 				// A saved index that finds no format leaves that header cell as it is.
-				CellFormat3 format = model.Layout.amt(Columns[index].RowOffset);
+				CellFormat3 format = model.Layout.GetCellStyle(Columns[index].RowOffset);
 				if (format != null) {
 					int column = Range.Column + index;
 					format.ApplyDefaults();
@@ -767,7 +767,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 			IWorksheetModel model = Sheet.Workbook.RenderContext as IWorksheetModel;
 			int row = Range.EndRow - 1;
 			for (int index = 0; index < Columns.Count; index++) {
-				CellFormat3 format = model.Layout.amt(Columns[index].ColumnOffset);
+				CellFormat3 format = model.Layout.GetCellStyle(Columns[index].ColumnOffset);
 				if (format != null) {
 					int column = Range.Column + index;
 					format.ApplyDefaults();
@@ -869,7 +869,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 						// rows.
 						if (column.SortIndex >= 0) {
 							IWorksheetRange cellStore = Sheet.CellValues as IWorksheetRange;
-							CellFormat3 format = ((IWorksheetModel)Sheet.Workbook.RenderContext).Layout.amt(column.SortIndex);
+							CellFormat3 format = ((IWorksheetModel)Sheet.Workbook.RenderContext).Layout.GetCellStyle(column.SortIndex);
 							if (format != null) {
 								format.ApplyDefaults();
 								cellStore.SetRangeStyle(new List<CellRange4>(){cells}, format, false);
@@ -2064,7 +2064,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 			RangeMap3<CellFormat3> part = null;
 			if (styleIndex >= 0) {
 				part = new RangeMap3<CellFormat3>();
-				format = StyleSheet.NumberFormatTable.amt(styleIndex);
+				format = StyleSheet.NumberFormatTable.GetCellStyle(styleIndex);
 			} else if (styleName != null) {
 				part = new RangeMap3<CellFormat3>();
 				format = StyleSheet.NumberFormatTable.amq(styleName, false)?.mar;
