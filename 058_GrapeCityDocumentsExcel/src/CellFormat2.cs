@@ -396,17 +396,17 @@ namespace GrapeCity.Documents.Excel
 		{
 			// Changes are merged into the stored style, so only the parts marked in the flags of
 			// the given format are meant to be applied.
-			this.workbook.RenderContext.Layout.amt(this.styleIndex).Merge(format, true);
+			this.workbook.RenderContext.Layout.GetCellStyle(this.styleIndex).Merge(format, true);
 		}
 
 		public CellFormat3 GetFormat()
 		{
-			return this.workbook.RenderContext.Layout.amt(this.styleIndex);
+			return this.workbook.RenderContext.Layout.GetCellStyle(this.styleIndex);
 		}
 
 		public void SaveFormatTo(BorderEdges edges)
 		{
-			this.workbook.RenderContext.ajh(edges, this.styleIndex);
+			this.workbook.RenderContext.SetRangeFormatIndex(edges, this.styleIndex);
 		}
 
 		public Color2 GetColor(ExcelColor color)
@@ -416,7 +416,7 @@ namespace GrapeCity.Documents.Excel
 			if (color.Kind == ColorKind.RGB)
 				return Color2.b(color.Value);
 
-			return this.workbook.RenderContext.ajg(color);
+			return this.workbook.RenderContext.GetCellFormat(color);
 		}
 	}
 
