@@ -8,7 +8,7 @@ namespace GrapeCity.Spreadsheet.UI {
   /// The shared full update sets both pivot flags; merging ORs the other notice's flags into this
   /// instance and returns it.
   /// </summary>
-  private bool _pivotTable;  private bool _pivotField;  static PivotTableStateEventArgs(){PivotTableStateEventArgs args=new PivotTableStateEventArgs();args.PivotField=true;args.PivotTable=true;_fullUpdate=args;}public PivotTableStateEventArgs():base(false){}private protected override StateEventArgs MergeWith(StateEventArgs other){
+  private bool _pivotTable;  private bool _pivotField;  static PivotTableStateEventArgs(){PivotTableStateEventArgs args=new PivotTableStateEventArgs();args.PivotField=true;args.PivotTable=true;_fullUpdate=args;}public PivotTableStateEventArgs():base(false){}private protected override StateEventArgs Merge(StateEventArgs other){
 			PivotTableStateEventArgs  args = other as PivotTableStateEventArgs;
 			if (args != null) {
 				PivotField|=args.PivotField;PivotTable|=args.PivotTable;

@@ -8,7 +8,7 @@ namespace GrapeCity.Spreadsheet.UI {
   /// The shared full update has only the clipboard flag, set to true; merging ORs it into this
   /// instance.
   /// </summary>
-  private bool _clipboard;  static SystemStateEventArgs(){SystemStateEventArgs args=new SystemStateEventArgs();args.Clipboard=true;_fullUpdate=args;}public SystemStateEventArgs():base(false){}private protected override StateEventArgs MergeWith(StateEventArgs other){
+  private bool _clipboard;  static SystemStateEventArgs(){SystemStateEventArgs args=new SystemStateEventArgs();args.Clipboard=true;_fullUpdate=args;}public SystemStateEventArgs():base(false){}private protected override StateEventArgs Merge(StateEventArgs other){
 			SystemStateEventArgs  args = other as SystemStateEventArgs;
 			if (args != null) {
 				Clipboard|=args.Clipboard;

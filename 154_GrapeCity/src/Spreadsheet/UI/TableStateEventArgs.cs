@@ -15,7 +15,7 @@ namespace GrapeCity.Spreadsheet.UI {
   /// <summary>
   /// Builds the shared "everything changed" notice once, with all eight flags set to true.
   /// </summary>
-  static TableStateEventArgs(){TableStateEventArgs args=new TableStateEventArgs();args.HeaderRow=true;args.TotalRow=true;args.BandedRows=true;args.FirstColumn=true;args.LastColumn=true;args.BandedColumns=true;args.FilterButton=true;args.Name=true;_fullUpdate=args;}public TableStateEventArgs():base(false){}private protected override StateEventArgs MergeWith(StateEventArgs other){
+  static TableStateEventArgs(){TableStateEventArgs args=new TableStateEventArgs();args.HeaderRow=true;args.TotalRow=true;args.BandedRows=true;args.FirstColumn=true;args.LastColumn=true;args.BandedColumns=true;args.FilterButton=true;args.Name=true;_fullUpdate=args;}public TableStateEventArgs():base(false){}private protected override StateEventArgs Merge(StateEventArgs other){
 			TableStateEventArgs  args = other as TableStateEventArgs;
 			if (args != null) {
 				// Merging ORs each flag into this instance and returns it, so the receiver gathers
