@@ -561,7 +561,7 @@ internal static class AggregateArgumentExtensions
                                                     // Only the spilled value kept on the array reference
                                                     // is read, and it decides how this cell counts. A
                                                     // reference stored there is reported like an error.
-                                                    GrapeCity.CalcEngine.CellValue spilledValue = formulas[formulaIndex].ArrayReference._g;
+                                                    GrapeCity.CalcEngine.CellValue spilledValue = formulas[formulaIndex].ArrayReference.FirstValue;
                                                     switch (spilledValue._valueType)
                                                     {
                                                         case GrapeCity.CalcEngine.ValueType.Error:
@@ -1166,7 +1166,7 @@ internal static class AggregateArgumentExtensions
                                             break;
                                         case GrapeCity.Spreadsheet.FormulaData.ValueType.SpilledArray:
                                             {
-                                                GrapeCity.CalcEngine.CellValue spilledValue = formulas[formulaIndex].ArrayReference._g;
+                                                GrapeCity.CalcEngine.CellValue spilledValue = formulas[formulaIndex].ArrayReference.FirstValue;
                                                 switch (spilledValue._valueType)
                                                 {
                                                     case GrapeCity.CalcEngine.ValueType.Text:

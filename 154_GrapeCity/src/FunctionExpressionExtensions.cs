@@ -617,7 +617,7 @@ internal static class FunctionExpressionExtensions
                                         // Only the stored value of the spilled array
                                         // (ArrayReference._g) is examined, not each element. Value
                                         // types not listed below are skipped.
-                                        ref CellValue spilled = ref formulas[i].ArrayReference._g;
+                                        ref CellValue spilled = ref formulas[i].ArrayReference.FirstValue;
                                         switch (spilled._valueType)
                                         {
                                             case ValueType.Boolean:

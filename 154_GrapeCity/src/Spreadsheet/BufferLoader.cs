@@ -296,7 +296,7 @@ namespace GrapeCity.Spreadsheet
                         // The formula is calculated on demand so an out-of-date result is never
                         // buffered; a circular reference is only flagged, and the stored result is
                         // still read below.
-                        if (formulaData[lastIndex].EnsureCalculated((SpreadEvaluationContext)context, columnData, jumper.RowIndex) == FormulaData.CalcStatus.CircularReference)
+                        if (formulaData[lastIndex].EnsureCalculated((SpreadEvaluationContext)context, columnData, jumper.RowIndex) == FormulaData.CalculateResult.CircularReference)
                         {
                             context._circularDetected = true;
                         }
@@ -343,7 +343,7 @@ namespace GrapeCity.Spreadsheet
                                     // Read by reference so the spilled value is not copied; only a
                                     // number, date, time span or error is used, and any other kind
                                     // counts as non-numeric.
-                                    ref var item = ref formulaData[lastIndex].ArrayReference._spilledValue;
+                                    ref var item = ref formulaData[lastIndex].ArrayReference.FirstValue;
                                     switch (item._valueType)
                                     {
                                         case GrapeCity.CalcEngine.ValueType.Error:

@@ -833,7 +833,7 @@ namespace GrapeCity.Spreadsheet
 			bool flag2 = (int)formulaData._valueType >= 11;
 			if (flag2)
 			{
-				this._formulaDataHeap.Values[arrayIndex2].SetValue(calculationEngine._evaluationContext, ref formulaData.ArrayReference._g);
+				this._formulaDataHeap.Values[arrayIndex2].SetValue(calculationEngine._evaluationContext, ref formulaData.ArrayReference.FirstValue);
 			}
 			else
 			{
@@ -888,7 +888,7 @@ namespace GrapeCity.Spreadsheet
 				bool flag2 = (int)array[num3]._valueType >= 11;
 				if (flag2)
 				{
-					values[i].SetValue(calculationEngine._evaluationContext, ref array[num3].ArrayReference._g);
+					values[i].SetValue(calculationEngine._evaluationContext, ref array[num3].ArrayReference.FirstValue);
 				}
 				// Unlike the single-row overload, this keeps mask 16896 of each copied flag set
 				// and adds UndefinedValue only under automatic calculation, so the old bit 16 is

@@ -1014,5 +1014,14 @@ namespace GrapeCity.Spreadsheet
 		{
 			return ref _dataBlock.Values[GetDataEntryRawIndex(row)].GetFormulaDataRef(this, row);
 		}
+
+		/// <summary>
+		/// The formula data of the row, or (available false) a dummy when the row holds no formula.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.AggressiveInlining)]
+		internal ref FormulaData TryGetFormulaDataRef(int row, out bool available)
+		{
+			return ref _dataBlock.Values[GetDataEntryRawIndex(row)].TryGetFormulaDataRef(this, row, out available);
+		}
 	}
 }

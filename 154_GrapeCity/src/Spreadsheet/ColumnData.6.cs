@@ -291,7 +291,7 @@ namespace GrapeCity.Spreadsheet
                         // A spilled anchor reports its top-left array value, boxed, as its own
                         // cell value.
                         case FormulaData.ValueType.SpilledArray:
-                            return formulaData.ArrayReference._g.Box();
+                            return formulaData.ArrayReference.FirstValue.Box();
 
                         case FormulaData.ValueType.Object:
                             return formulaData.Obj;
@@ -661,7 +661,7 @@ namespace GrapeCity.Spreadsheet
                                 var evaluationContext = calculationEngine._evaluationContext;
                                 switch (formulaDatas[arrayIndex].Calculate(calculationEngine, evaluationContext, columnData, row, true, true, true))
                                 {
-                                    case FormulaData.CalculationResult.Succeeded:
+                                    case FormulaData.CalculationResult.Error:
                                         // The cell's own calculation may have queued dependent
                                         // work on the evaluation stack, which is drained here
                                         // before the value is read.

@@ -136,10 +136,10 @@ namespace GrapeCity.Spreadsheet
                   // A spill can happen even when Calculate reports Error. The refresh path is then
                   // required so that the storage is re-read.
                   if (evaluationContext.SpilledDynamicArray)
-                    goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                    goto case FormulaData.CalculationResult.SpilledDynamicArray;
                   break;
                 }
-                case FormulaData.CalculationResult.CalculatedOthers_Refresh:
+                case FormulaData.CalculationResult.SpilledDynamicArray:
                 {
                   // Spilling writes into the sheet and may replace this column's storage. The
                   // column is fetched again by index and the array index recomputed, because the
@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet
                 default:
                 {
                   if (evaluationContext.SpilledDynamicArray)
-                    goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                    goto case FormulaData.CalculationResult.SpilledDynamicArray;
 
                   if (cellChanged)
                     workbook.TrackCalculatedCell ((Worksheet) worksheet, row, columnData.ColumnIndex);
@@ -373,7 +373,7 @@ namespace GrapeCity.Spreadsheet
                 context.CalculateFullStack (ref isSequenceFunctionCalculated);
                 goto L0;
               }
-              case FormulaData.CalculationResult.CalculatedOthers_Refresh:
+              case FormulaData.CalculationResult.SpilledDynamicArray:
               {
                 // Without change tracking there is nothing to record, so the storage is not
                 // re-read on this path.
@@ -389,7 +389,7 @@ namespace GrapeCity.Spreadsheet
               default:
               {
                 if (context.SpilledDynamicArray)
-                  goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                  goto case FormulaData.CalculationResult.SpilledDynamicArray;
                 if (cellChanged)
                   workbook.TrackCalculatedCell ((Worksheet) worksheet, startRow, columnData.ColumnIndex);
                 goto L0;
@@ -422,11 +422,11 @@ namespace GrapeCity.Spreadsheet
                   bool isSequenceFunctionCalculated = false;
                   context.CalculateFullStack (ref isSequenceFunctionCalculated);
                   if (context.SpilledDynamicArray)
-                    goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                    goto case FormulaData.CalculationResult.SpilledDynamicArray;
 
                   break;
                 }
-                case FormulaData.CalculationResult.CalculatedOthers_Refresh:
+                case FormulaData.CalculationResult.SpilledDynamicArray:
                 {
                   columnData = worksheet._dataStorage [columnIndex];
                   formulaData = columnData._formulaDataHeap.Values;
@@ -446,7 +446,7 @@ namespace GrapeCity.Spreadsheet
                 default:
                 {
                   if (context.SpilledDynamicArray)
-                    goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                    goto case FormulaData.CalculationResult.SpilledDynamicArray;
 
                   if (cellChanged)
                     workbook.TrackCalculatedCell ((Worksheet) worksheet, startRow, columnData.ColumnIndex);
@@ -516,10 +516,10 @@ namespace GrapeCity.Spreadsheet
                 }
 
                 if (evaluationContext.SpilledDynamicArray)
-                  goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                  goto case FormulaData.CalculationResult.SpilledDynamicArray;
                 break;
               }
-              case FormulaData.CalculationResult.CalculatedOthers_Refresh:
+              case FormulaData.CalculationResult.SpilledDynamicArray:
               {
                 columnData = worksheet._dataStorage [columnIndex];
                 arrayIndex = columnData.GetArrayIndex (row);
@@ -529,7 +529,7 @@ namespace GrapeCity.Spreadsheet
               default:
               {
                 if (evaluationContext.SpilledDynamicArray)
-                  goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                  goto case FormulaData.CalculationResult.SpilledDynamicArray;
                 break;
               }
             }
@@ -562,10 +562,10 @@ namespace GrapeCity.Spreadsheet
                 }
 
                 if (evaluationContext.SpilledDynamicArray)
-                  goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                  goto case FormulaData.CalculationResult.SpilledDynamicArray;
                 break;
               }
-              case FormulaData.CalculationResult.CalculatedOthers_Refresh:
+              case FormulaData.CalculationResult.SpilledDynamicArray:
               {
                 columnData = worksheet._dataStorage [columnIndex];
                 arrayIndex = columnData.GetArrayIndex (row);
@@ -575,7 +575,7 @@ namespace GrapeCity.Spreadsheet
               default:
               {
                 if (evaluationContext.SpilledDynamicArray)
-                  goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                  goto case FormulaData.CalculationResult.SpilledDynamicArray;
                 break;
               }
             }
@@ -617,10 +617,10 @@ namespace GrapeCity.Spreadsheet
                 }
 
                 if (evaluationContext.SpilledDynamicArray)
-                  goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                  goto case FormulaData.CalculationResult.SpilledDynamicArray;
                 break;
               }
-              case FormulaData.CalculationResult.CalculatedOthers_Refresh:
+              case FormulaData.CalculationResult.SpilledDynamicArray:
               {
                 columnData = worksheet._dataStorage [columnIndex];
                 arrayIndex = columnData.GetArrayIndex (row);
@@ -630,7 +630,7 @@ namespace GrapeCity.Spreadsheet
               default:
               {
                 if (evaluationContext.SpilledDynamicArray)
-                  goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                  goto case FormulaData.CalculationResult.SpilledDynamicArray;
                 break;
               }
             }
@@ -695,10 +695,10 @@ namespace GrapeCity.Spreadsheet
                 }
 
                 if (evaluationContext.SpilledDynamicArray)
-                  goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                  goto case FormulaData.CalculationResult.SpilledDynamicArray;
                 break;
               }
-              case FormulaData.CalculationResult.CalculatedOthers_Refresh:
+              case FormulaData.CalculationResult.SpilledDynamicArray:
               {
                 columnData = worksheet._dataStorage [columnIndex];
                 arrayIndex = columnData.GetArrayIndex (row);
@@ -708,7 +708,7 @@ namespace GrapeCity.Spreadsheet
               default:
               {
                 if (evaluationContext.SpilledDynamicArray)
-                  goto case FormulaData.CalculationResult.CalculatedOthers_Refresh;
+                  goto case FormulaData.CalculationResult.SpilledDynamicArray;
                 break;
               }
             }

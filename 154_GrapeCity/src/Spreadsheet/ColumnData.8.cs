@@ -99,7 +99,7 @@ namespace GrapeCity.Spreadsheet
 
 								switch (formulaDataHeap[arrayIndex].Calculate(calculationEngine, context, columnData, row, true, true, true))
 								{
-									case FormulaExpression.EvaluateResult.FullStackCalculatable:
+									case FormulaData.CalculationResult.Error:
 										if (context.IsFullStackCalculatable)
 										{
 											bool full_stack_error = false;
@@ -118,9 +118,9 @@ namespace GrapeCity.Spreadsheet
 											// A full-stack pass that spilled takes the same path
 											// as a direct spill, so the spill range is re-read and
 											// tracked once.
-											goto case FormulaExpression.EvaluateResult.SpilledDynamicArray;
+											goto case FormulaData.CalculationResult.SpilledDynamicArray;
 										}
-									case FormulaExpression.EvaluateResult.SpilledDynamicArray:
+									case FormulaData.CalculationResult.SpilledDynamicArray:
 										// Spilling can rewrite the column's storage, so the
 										// column, slot index and heap array are fetched again
 										// before the result is read; the cached references may
@@ -141,15 +141,15 @@ namespace GrapeCity.Spreadsheet
 											workbookSet.TrackCalculatedCell(worksheet, row, columnIndex, row + rowCount - 1, columnIndex + columnCount - 1);
 										}
 										break;
-									case FormulaExpression.EvaluateResult.IncompleteFullStack:
+									case FormulaData.CalculationResult.CircularReference:
 										if (context.SpilledDynamicArray)
-											goto case FormulaExpression.EvaluateResult.SpilledDynamicArray;
+											goto case FormulaData.CalculationResult.SpilledDynamicArray;
 										if (listenCalculatedCells)
 											workbookSet.TrackCalculatedCell(worksheet, row, columnData.ColumnIndex);
 										break;
 									default:
 										if (context.SpilledDynamicArray)
-											goto case FormulaExpression.EvaluateResult.SpilledDynamicArray;
+											goto case FormulaData.CalculationResult.SpilledDynamicArray;
 										if (listenCalculatedCells)
 											workbookSet.TrackCalculatedCell(worksheet, row, columnData.ColumnIndex);
 										break;
@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet
 					case FormulaData.ValueType.SpilledArray:
 						// A spilled array's anchor value is read through its reference; a nested
 						// spilled-array value would be self-referential and becomes #REF!.
-						cellValue = formulaDataHeap[arrayIndex].ArrayReference._g;
+						cellValue = formulaDataHeap[arrayIndex].ArrayReference.FirstValue;
 						if (cellValue._valueType == GrapeCity.CalcEngine.ValueType.SpilledArray)
 							cellValue = new CellValue(CalcError.Reference);
 						break;
@@ -372,7 +372,7 @@ namespace GrapeCity.Spreadsheet
 
 										switch (formulaDataHeap[arrayIndex].Calculate(calculationEngine, context, columnData, row))
 										{
-											case FormulaExpression.EvaluateResult.FullStackCalculatable:
+											case FormulaData.CalculationResult.Error:
 												if (context.IsFullStackCalculatable)
 												{
 													bool full_stack_error = false;
@@ -384,7 +384,7 @@ namespace GrapeCity.Spreadsheet
 												// tracking stays started because the Stop below is
 												// skipped.
 												return;
-											case FormulaExpression.EvaluateResult.SpilledDynamicArray:
+											case FormulaData.CalculationResult.SpilledDynamicArray:
 												columnData = worksheet._dataStorage[columnIndex];
 												arrayIndex = columnData.GetArrayIndex(row);
 												formulaDataHeap = columnData._formulaDataHeap.Values;
@@ -398,9 +398,9 @@ namespace GrapeCity.Spreadsheet
 													workbookSet.TrackCalculatedCell(worksheet, row, columnIndex, row + rowCount - 1, columnIndex + columnCount - 1);
 												}
 												break;
-											case FormulaExpression.EvaluateResult.IncompleteFullStack:
+											case FormulaData.CalculationResult.CircularReference:
 												if (context.SpilledDynamicArray)
-													goto case FormulaExpression.EvaluateResult.SpilledDynamicArray;
+													goto case FormulaData.CalculationResult.SpilledDynamicArray;
 												if (listenCalculatedCells)
 													workbookSet.TrackCalculatedCell(worksheet, row, columnData.ColumnIndex);
 												break;
@@ -412,7 +412,7 @@ namespace GrapeCity.Spreadsheet
 												goto default;
 											default:
 												if (context.SpilledDynamicArray)
-													goto case FormulaExpression.EvaluateResult.SpilledDynamicArray;
+													goto case FormulaData.CalculationResult.SpilledDynamicArray;
 												if (listenCalculatedCells)
 													workbookSet.TrackCalculatedCell(worksheet, row, columnData.ColumnIndex);
 												break;
@@ -459,14 +459,14 @@ namespace GrapeCity.Spreadsheet
 								case FormulaData.ValueType.SpilledArray:
 									// Without directValue, chart-style visualization results show
 									// their main value instead of the object.
-									if (!directValue && formulaDataHeap[arrayIndex].ArrayReference._g._valueType == GrapeCity.CalcEngine.ValueType.Object
-										&& formulaDataHeap[arrayIndex].ArrayReference._g._object is VisualizationData visualizationData)
+									if (!directValue && formulaDataHeap[arrayIndex].ArrayReference.FirstValue._valueType == GrapeCity.CalcEngine.ValueType.Object
+										&& formulaDataHeap[arrayIndex].ArrayReference.FirstValue._object is VisualizationData visualizationData)
 									{
 										result.SetValue(visualizationData.MainValue);
 									}
 									else
 									{
-										result.SetValue(ref formulaDataHeap[arrayIndex].ArrayReference._g, directValue);
+										result.SetValue(ref formulaDataHeap[arrayIndex].ArrayReference.FirstValue, directValue);
 									}
 									break;
 								case FormulaData.ValueType.Object:
@@ -600,7 +600,7 @@ namespace GrapeCity.Spreadsheet
 										int columnIndex = columnData.ColumnIndex;
 										switch (formulaDataHeap[arrayIndex].Calculate(calculationEngine, context, columnData, row))
 										{
-											case FormulaExpression.EvaluateResult.FullStackCalculatable:
+											case FormulaData.CalculationResult.Error:
 												if (context.IsFullStackCalculatable)
 												{
 													bool full_stack_error = false;
@@ -609,7 +609,7 @@ namespace GrapeCity.Spreadsheet
 												// Whether or not the full stack could run, the
 												// current stored value is read afterwards.
 												goto default;
-											case FormulaExpression.EvaluateResult.SpilledDynamicArray:
+											case FormulaData.CalculationResult.SpilledDynamicArray:
 												columnData = worksheet._dataStorage[columnIndex];
 												arrayIndex = columnData.GetArrayIndex(row);
 												formulaDataHeap = columnData._formulaDataHeap.Values;
@@ -625,7 +625,7 @@ namespace GrapeCity.Spreadsheet
 												break;
 											default:
 												if (context.SpilledDynamicArray)
-													goto case FormulaExpression.EvaluateResult.SpilledDynamicArray;
+													goto case FormulaData.CalculationResult.SpilledDynamicArray;
 												if (listenCalculatedCells)
 													workbookSet.TrackCalculatedCell(worksheet, row, columnData.ColumnIndex);
 												break;
@@ -670,7 +670,7 @@ namespace GrapeCity.Spreadsheet
 									result.SetValue(CalcError.Spill);
 									break;
 								case FormulaData.ValueType.SpilledArray:
-									result.SetValue(ref formulaDataHeap[arrayIndex].ArrayReference._g, directValue);
+									result.SetValue(ref formulaDataHeap[arrayIndex].ArrayReference.FirstValue, directValue);
 									break;
 								case FormulaData.ValueType.Object:
 									// directValue passes the raw object through; otherwise

@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet
                                                 j = jEnd;
                                                 break;
                                             case FormulaData.ValueType.SpilledArray:
-                                                var value = formulaDatas[j].ArrayReference._g;
+                                                var value = formulaDatas[j].ArrayReference.FirstValue;
                                                 switch (value._valueType)
                                                 {
                                                     case GrapeCity.CalcEngine.ValueType.Error:

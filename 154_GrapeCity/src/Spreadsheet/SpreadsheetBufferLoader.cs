@@ -237,7 +237,7 @@ namespace GrapeCity.Spreadsheet
 							context.Error = CalcError.Spill;
 							break;
 						case FormulaData.ValueType.SpilledArray:
-							ref CellValue cellValue = ref formulaDataHeap[index].ArrayReference._g;
+							ref CellValue cellValue = ref formulaDataHeap[index].ArrayReference.FirstValue;
 							switch (cellValue._valueType)
 							{
 								case ValueType.String:

@@ -888,7 +888,7 @@ namespace GrapeCity.Spreadsheet
 												if (cellValueChangedEventAvailable)
 													workbookSet.StartTrackingValueChangedCells();
 											}
-											int code = formulaData.Calculate(calculationEngine, evaluationContext, column_, row, autoCompileAST: true, resolveRefAfterCompile: true, forRefByArithmetic: true);
+											int code = formulaData.Calculate(calculationEngine, evaluationContext, column_, row, true, true, true);
 											// A result code of 2 asks for the full evaluation
 											// stack to be computed when that is possible.
 											if (code == 2)

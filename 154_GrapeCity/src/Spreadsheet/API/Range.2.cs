@@ -641,7 +641,7 @@ namespace GrapeCity.Spreadsheet.API
                                 // A spilled array is collected once from its anchor row; startRow
                                 // then jumps by the spill height stored at the anchor, skipping
                                 // the spilled rows that hold no formula of their own.
-                                startRow = exprRange._startRow + colData.GetFormulaDataRef(exprRange._startRow).ArrayReference.p_b;
+                                startRow = exprRange._startRow + colData.GetFormulaDataRef(exprRange._startRow).ArrayReference.RowDelta;
                             }
                             else
                             {
@@ -659,7 +659,7 @@ namespace GrapeCity.Spreadsheet.API
                                     // measured from the owning range's start row, so the loop
                                     // resumes after the array's extent.
                                     fd = ref exprRange.Container.ColumnData.GetFormulaDataRef(exprRange._startRow);
-                                    endRow = exprRange._startRow + fd.ArrayReference.p_b;
+                                    endRow = exprRange._startRow + fd.ArrayReference.RowDelta;
                                 }
 
                                 offset += endRow - startRow;

@@ -402,7 +402,7 @@ namespace GrapeCity.Spreadsheet.API
                                             case FormulaData.ValueType.SpilledArray:
                                                 // For a spilled array, the type of the value stored
                                                 // in the array reference decides the category.
-                                                GrapeCity.CalcEngine.CellValue cellValue = formulaData[index].ArrayReference._g;
+                                                GrapeCity.CalcEngine.CellValue cellValue = formulaData[index].ArrayReference.FirstValue;
                                                 switch (cellValue._valueType)
                                                 {
                                                     default:

@@ -227,7 +227,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         {
                             switch (heap[resultIndex].EnsureCalculated(newContext, columnData, index))
                             {
-                                case FormulaData.NeedCalculating.ReentrantCalc:
+                                case FormulaData.CalculateResult.CircularReference:
                                     // A reentrant calculation counts as a circular reference only
                                     // while detection is on; if an error is already pending it is
                                     // returned instead.
@@ -246,7 +246,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                         context._circularDetected = true;
                                     }
                                     break;
-                                case FormulaData.NeedCalculating.StopCalc:
+                                case FormulaData.CalculateResult.CancelRequested:
                                     if (jumper._isUsedDataBinding)
                                     {
                                         jumper.ColumnData.ReleaseInternedStrings();

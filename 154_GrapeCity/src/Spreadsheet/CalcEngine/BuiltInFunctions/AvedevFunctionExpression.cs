@@ -355,13 +355,13 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 // Unlike AND, a reentrant cell never aborts here; detection only
                                 // records that a circular reference exists, and the cached value
                                 // is still used.
-                                case FormulaData.NeedCalculating.ReentrantCalc:
+                                case FormulaData.CalculateResult.CircularReference:
                                     if (context._detectingCircularReferences)
                                     {
                                         context._circularDetected = true;
                                     }
                                     break;
-                                case FormulaData.NeedCalculating.StopCalc:
+                                case FormulaData.CalculateResult.CancelRequested:
                                     return 0;
                             }
                             switch (heap[resultIndex]._valueType)

@@ -386,7 +386,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                             {
                                                 switch (formulaDataArray[i].EnsureCalculated(spreadEvaluationContext, columnBlocks, rowIndex))
                                                 {
-                                                    case FormulaData.EnsureResult.Circular:
+                                                    case FormulaData.CalculateResult.CircularReference:
                                                         // A circular hit only turns into an error or a
                                                         // circular flag while rebuilding with detection on;
                                                         // otherwise the cell's current value is used.
@@ -420,7 +420,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
                                                     // Break means evaluation must be abandoned; the
                                                     // partial sum is discarded.
-                                                    case FormulaData.EnsureResult.Break:
+                                                    case FormulaData.CalculateResult.CancelRequested:
                                                         if (columnDataJumper._isUsedDataBinding)
                                                             columnDataJumper.ColumnData.ReleaseInternedStrings(); 
                                                         return 0;

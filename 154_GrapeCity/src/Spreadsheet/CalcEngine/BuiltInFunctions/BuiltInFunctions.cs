@@ -494,7 +494,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions {
 									break;
 								case FormulaData.ValueType.SpilledArray: {
 									// For a spilled array, only the anchor value is read here.
-									CellValue cellValue = formulaDataHeap[arrayIndex].ArrayReference._g;
+									CellValue cellValue = formulaDataHeap[arrayIndex].ArrayReference.FirstValue;
 									switch (cellValue._valueType) {
 									case ValueType.Boolean:
 									case ValueType.String:

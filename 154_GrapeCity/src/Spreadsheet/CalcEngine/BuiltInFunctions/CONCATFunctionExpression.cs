@@ -231,7 +231,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                     case FormulaData.ValueType.SpilledArray:
                                         // Only the anchor value of a spilled array is
                                         // concatenated, never the whole spill.
-                                        CellValue cellValue = formulaHeap[formulaArrayIndex].ArrayReference._g;
+                                        CellValue cellValue = formulaHeap[formulaArrayIndex].ArrayReference.FirstValue;
                                         switch (cellValue._valueType)
                                         {
                                             case ValueType.Error:

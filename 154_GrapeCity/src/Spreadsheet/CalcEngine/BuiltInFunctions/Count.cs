@@ -310,7 +310,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                 {
                     // With spilled arrays enabled, the band is calculated up front so that spill
                     // results are in place before the cells are read.
-                    if (worksheet._dataStorage.EnsureCalculated((SpreadEvaluationContext)context, row, column, currentEvalRow, column2, true, true, true, !_continueIfCircular) == FormulaData.Result.Erred)
+                    if (worksheet._dataStorage.EnsureCalculated((SpreadEvaluationContext)context, row, column, currentEvalRow, column2, true, true, true, !_continueIfCircular) == FormulaData.CalculateResult.CancelRequested)
                         return 0;
                     if (!_continueIfCircular && context._detectingCircularReferences && context._circularDetected)
                         return 0;
@@ -375,7 +375,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                 {
                                                     // Calculating means this cell is being evaluated
                                                     // further up the stack, so it is part of a cycle.
-                                                    case FormulaData.Result.Calculating:
+                                                    case FormulaData.CalculateResult.CircularReference:
                                                         if (rebuild && context._detectingCircularReferences)
                                                         {
                                                             // Interned strings from data binding are released
@@ -412,7 +412,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                                 return 0;
                                                         }
                                                         break;
-                                                    case FormulaData.Result.Erred:
+                                                    case FormulaData.CalculateResult.CancelRequested:
                                                         if (jumper._isUsedDataBinding)
                                                             jumper.ColumnData.ReleaseInternedStrings();
                                                         return 0;
@@ -625,7 +625,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                 var res = formulas[i].EnsureCalculated(c, columnData, _invalidRow);
                                                 switch (res)
                                                 {
-                                                    case FormulaData.Result.Calculating:
+                                                    case FormulaData.CalculateResult.CircularReference:
                                                         // A cycle during COUNTBLANK always stops the
                                                         // evaluation and leaves the result unset.
                                                         if (context._detectingCircularReferences)
@@ -636,7 +636,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                                             goto ExitEvaluateCoreInternal;
                                                         }
                                                         break;
-                                                    case FormulaData.Result.Erred:
+                                                    case FormulaData.CalculateResult.CancelRequested:
                                                         if (jumper._isUsedDataBinding)
                                                             jumper.ColumnData.ReleaseInternedStrings();
                                                         goto ExitEvaluateCoreInternal;

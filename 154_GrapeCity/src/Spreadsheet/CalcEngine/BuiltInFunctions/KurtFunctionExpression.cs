@@ -383,7 +383,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         var detection = f.EnsureCalculated(ctx, data, rowIndex++);
                         switch (detection)
                         {
-                            case FormulaData.CircularDection.Detected:
+                            case FormulaData.CalculateResult.CircularReference:
                                 if (context._detectingCircularReferences)
                                 {
                                     // During circular-reference detection an error already pending
@@ -395,7 +395,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                 }
                                 break;
 
-                            case FormulaData.CircularDection.Cancelled:
+                            case FormulaData.CalculateResult.CancelRequested:
                                 return true;
                         }
 

@@ -542,7 +542,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
 
             switch (formula.EnsureCalculated(spreadContext, columnData, index++))
             {
-              case FormulaData.EnsureCalculationResult.Failed:
+              case FormulaData.CalculateResult.CircularReference:
                 // A failed calculation during circular-reference detection stops evaluation only
                 // when an error is already pending; otherwise it marks the circle and goes on
                 // reading.
@@ -553,9 +553,9 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                   context._circularDetected = true;
                 }
                 break;
-              case FormulaData.EnsureCalculationResult.Error:
+              case FormulaData.CalculateResult.CancelRequested:
                 return true;
-              case FormulaData.EnsureCalculationResult.OK:
+              case FormulaData.CalculateResult.OK:
                 // Calculating a formula can reallocate the heap, so the array is fetched again
                 // before the element is read.
                 values = columnData._formulaDataHeap.Values;

@@ -484,7 +484,7 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
                         {
                             switch (datas[num5].EnsureCalculated(formulaContext, columnData, num6))
                             {
-                                case FormulaData.CalcResult.CalcErrorOccurred:
+                                case FormulaData.CalculateResult.CircularReference:
                                     {
                                         if (context._detectingCircularReferences)
                                         {
@@ -499,18 +499,16 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
                                         break;
                                     }
 
-                                case FormulaData.CalcResult.ContextErrorCleared:
+                                case FormulaData.CalculateResult.CancelRequested:
                                     if (columnDataJumper._isUsedDataBinding)
                                     {
                                         columnDataJumper.ColumnData.ReleaseInternedStrings();
                                     }
 
                                     return true;
-                                case FormulaData.CalcResult.OK:
-                                    break;
                                 // Calculating a formula can reallocate the heap, so the array must
                                 // be fetched again before it is indexed.
-                                case FormulaData.CalcResult.HeapChanged:
+                                case FormulaData.CalculateResult.OK:
                                     datas = columnData._formulaDataHeap.Values;
                                     break;
                             }
@@ -522,7 +520,7 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
                                 case FormulaData.ValueType.SpilledArray:
                                     // Only the top-left value of a spilled array is read for this
                                     // cell.
-                                    ref CellValue value = ref datas[num5].ArrayReference._g;
+                                    ref CellValue value = ref datas[num5].ArrayReference.FirstValue;
 
                                     switch (value._valueType)
                                     {
@@ -806,20 +804,18 @@ sealed class MmultFunctionExpression : TwoArgumentsFunctionExpression
                     ref FormulaData fd = ref datas[arrayIndex];
                     switch (fd.EnsureCalculated(formulaContext, columnData, num2++))
                     {
-                        case FormulaData.CalcResult.CalcErrorOccurred:
+                        case FormulaData.CalculateResult.CircularReference:
                             if (context._detectingCircularReferences)
                             {
                                 context._circularDetected = true;
                             }
 
                             break;
-                        case FormulaData.CalcResult.ContextErrorCleared:
+                        case FormulaData.CalculateResult.CancelRequested:
                             // The context error was cleared during calculation, so failure is
                             // reported without setting a new error.
                             return true;
-                        case FormulaData.CalcResult.OK:
-                            break;
-                        case FormulaData.CalcResult.HeapChanged:
+                        case FormulaData.CalculateResult.OK:
                             datas = columnData._formulaDataHeap.Values;
                             break;
                     }

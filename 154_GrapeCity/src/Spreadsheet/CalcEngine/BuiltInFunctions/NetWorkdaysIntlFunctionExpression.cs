@@ -326,7 +326,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         {
                             switch (numArray[pos].EnsureCalculated(sdContext, columnData, index++))
                             {
-                                case FormulaData.CalcState.NotCalculated:
+                                case FormulaData.CalculateResult.CircularReference:
                                     // An uncalculated result while circular references are being
                                     // detected only marks the detection. The cell's current value
                                     // is still used.
@@ -338,7 +338,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                     break;
                                 // A circular reference error stops the scan without setting
                                 // context.Error here.
-                                case FormulaData.CalcState.CircularReferenceError:
+                                case FormulaData.CalculateResult.CancelRequested:
                                     return true;
                             }
 

@@ -216,7 +216,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                         {
                             switch (formulaArray[i].EnsureCalculated(spreadContext, curColumnData, rowIndex))
                             {
-                                case FormulaData.EnsureCalculatedResult.CircularDetected:
+                                case FormulaData.CalculateResult.CircularReference:
                                     // A circular reference is only an error while circular
                                     // detection is on; otherwise it is recorded and the cell's
                                     // current value is still used.
@@ -234,7 +234,7 @@ namespace GrapeCity.Spreadsheet.CalcEngine.BuiltInFunctions
                                         context._circularDetected = true;
                                     }
                                     break;
-                                case FormulaData.EnsureCalculatedResult.Error:
+                                case FormulaData.CalculateResult.CancelRequested:
                                     {
                                         if (dataJumper._isUsedDataBinding)
                                             dataJumper.ColumnData.ReleaseInternedStrings();
