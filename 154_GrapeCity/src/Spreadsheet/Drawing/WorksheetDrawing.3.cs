@@ -343,7 +343,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					UIManager uiManager = workbookSet._uiManager;
 					if (uiManager.CanFireShapeChanged(null))
 					{
-						uiManager.OnShapeChanged(ownerWorksheet, new ShapeEventArgs(null, ShapeChangeType.Edit));
+						uiManager.OnShapeChanged(ownerWorksheet, new ShapeEventArgs((IShape)null, ShapeChangeType.Edit));
 					}
 				}
 			}
