@@ -245,9 +245,9 @@ namespace GrapeCity.QuaveRen
 			}
 
 			// some of the components need access to the theme.
-			if (services.GetService(typeof(Rdl.Themes.ITheme)) == null)
+			if (services.GetService(typeof(ITheme)) == null)
 			{
-				services.AddService(typeof(Rdl.Themes.ITheme), ThemeService);
+				services.AddService(typeof(ITheme), ThemeService);
 			}
 
 			// some of the components need access to the report: (EmbedImage for instance) 
@@ -351,14 +351,14 @@ namespace GrapeCity.QuaveRen
 			{
 				_report = filter.DeserializeRoot(reportDefinitionFile);
 			}
-			catch (PersistanceException exception)
+			catch (PersistenceException exception)
 			{
 				// Unrecognized-format and missing-namespace errors become ReportException with a
 				// readable message; every other persistence error is rethrown unchanged.
-				if (exception.ErrorCode == PersistanceException.ErrorCodes.Unrecognized)
+				if (exception.ErrorCode == PersistenceException.ErrorCodes.UnrecognizedFileFormat)
 					throw new ReportException(Resources.UnrecognizedFileFormat, exception);
-				else if (exception.ErrorCode == PersistanceException.ErrorCodes.MissingNamespaceURI)
-					throw new ReportException(Resources.MissingNamespaceURI, exception);
+				else if (exception.ErrorCode == PersistenceException.ErrorCodes.MissingNamespaceURI)
+					throw new ReportException(ReportsCore.AssemblyResources.CommonResources.MissingNamespaceURI, exception);
 				throw;
 			}
 
@@ -402,12 +402,12 @@ namespace GrapeCity.QuaveRen
 						_report.Name = _reportName;
 				});
 			}
-			catch (PersistanceException exception)
+			catch (PersistenceException exception)
 			{
-				if (exception.ErrorCode == PersistanceException.ErrorCodes.Unrecognized)
+				if (exception.ErrorCode == PersistenceException.ErrorCodes.UnrecognizedFileFormat)
 					throw new ReportException(Resources.UnrecognizedFileFormat, exception);
-				else if (exception.ErrorCode == PersistanceException.ErrorCodes.MissingNamespaceURI)
-					throw new ReportException(Resources.MissingNamespaceURI, exception);
+				else if (exception.ErrorCode == PersistenceException.ErrorCodes.MissingNamespaceURI)
+					throw new ReportException(ReportsCore.AssemblyResources.CommonResources.MissingNamespaceURI, exception);
 				throw;
 			}
 
@@ -574,7 +574,7 @@ namespace GrapeCity.QuaveRen
 			return false;
 		}
 
-		private static bool ContainsDelayedContent(ReportComponent reportComponent)
+		private static bool ContainsDelayedContent(IReportComponent reportComponent)
 		{
 			// A table of contents always counts as delayed content; a text box counts only if one
 			// of its expressions is a delayed content expression.
@@ -582,7 +582,7 @@ namespace GrapeCity.QuaveRen
 				return true;
 			var textBox = reportComponent as TextBox;
 			if (textBox != null)
-				return textBox.GetExpressions().Any(e => ((GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionInfo)e.Expression).IsDelayedContentExpression());
+				return textBox.GetExpressions().Any(e => ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)e.Expression).IsDelayedContentExpression());
 			return false;
 		}
 

@@ -19,6 +19,9 @@ using GrapeCity.QuaveRen.JpCalendar;
 using GrapeCity.QuaveRen.Loader;
 using CommonProperties = GrapeCity.QuaveRen.ReportsCore.AssemblyResources.CommonResources;
 using ParameterCollection = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterCollection;
+using ParameterValue = GrapeCity.QuaveRen.Expressions.ExpressionObjectModel.ParameterValue;
+using PaperOrientation = GrapeCity.QuaveRen.PageReportModel.PaperOrientation;
+using static GrapeCity.Enterprise.Data.Expressions.Evaluation.ExpressionExtensions;
 
 namespace GrapeCity.QuaveRen.Document
 {
@@ -251,7 +254,7 @@ namespace GrapeCity.QuaveRen.Document
                 // would make ToDictionary throw.
                 var parameters = Parameters.Where(x => x.Values != null).ToDictionary(
                     x => x.Name,
-                    x => x.Values.Cast<ParameterValue>().Select(v => new KeyValuePair<string, object>(v.Label, v.Value)).ToList());
+                    x => x.Values.Cast<ParameterValue>().Select(v => new ReportParameterInfo<object>(v.Label, v.Value)).ToList());
                 // Only the data part is reused here; template and evaluation message are applied
                 // below for both branches.
                 snapshot = new ReportSnapshot(Data.Data, null, null, null, null, parameters);
@@ -268,7 +271,7 @@ namespace GrapeCity.QuaveRen.Document
 
             try
             {
-                snapshot.Save(snapshotStream, options);
+                snapshot.Save(snapshotStream, (options & PersistOptions.Interactive) != 0);
             }
             catch (Exception ex)
             {
@@ -315,7 +318,7 @@ namespace GrapeCity.QuaveRen.Document
             {
                 throw new ArgumentNullException(nameof(snapshotStream));
             }
-            var snapshot = ReportSnapshot.Load(snapshotStream, PersistOptions.None);
+            var snapshot = ReportSnapshot.Load(snapshotStream);
             var pageReport = new PageReport();
             if (resourceLocator != null)
             {
@@ -344,7 +347,7 @@ namespace GrapeCity.QuaveRen.Document
                         foreach (var parameterValue in dsParameterValues)
                             reportParameter.Values.Add(new ParameterValue
                             {
-                                Label = parameterValue.Key,
+                                Label = parameterValue.Label,
                                 Value = parameterValue.Value.ToObject()
                             });
                     }

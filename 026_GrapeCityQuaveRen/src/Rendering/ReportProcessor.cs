@@ -21,6 +21,7 @@ using DB = GrapeCity.Enterprise.Data.DataEngine.DataDefinitions;
 using IEvaluationContext = GrapeCity.QuaveRen.Expressions.IEvaluationContext;
 using Variant = GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant;
 using ReportInformationService = GrapeCity.QuaveRen.Expressions.ReportInformationService;
+using ServiceContainer2 = GrapeCity.QuaveRen.Core.Rendering.Interactivity.ServiceContainer2;
 
 namespace GrapeCity.QuaveRen.Rendering
 {
@@ -150,7 +151,7 @@ namespace GrapeCity.QuaveRen.Rendering
 
 			// Captures parameter labels and values as they stand now; they are stored in the new
 			// snapshot and compared by ParametersChanged on the next run.
-			var evalDict = Parameters?.ToDictionary(x => x.Name, x => x.Values.OfType<ParameterValue>().Select(y => new KeyValuePair<string, object>(y.Label, y.Value)).ToList());
+			var evalDict = Parameters?.ToDictionary(x => x.Name, x => x.Values.OfType<ParameterValue>().Select(y => new ReportParameterInfo<object>(y.Label, y.Value)).ToList());
 
 			ReportDataSnapshot dataSnapshot;
 			DataTree<object>.Snapshot snapshotTree;
@@ -233,7 +234,7 @@ namespace GrapeCity.QuaveRen.Rendering
 
 			var eRepSection = new GroupMember(dataDefinition.Name, dataDefinition.Content, snapshotTree.Data, EvaluationContext, null, null, null);
 
-			renderingContext.acel = eRepSection;
+			renderingContext.defaultDataScope = eRepSection;
 
 			renderingContext.CreateReportItems(_report.Body.ReportItems, eRepSection);
 
@@ -255,17 +256,15 @@ namespace GrapeCity.QuaveRen.Rendering
 			renderingContext.Report = report;
 
 			// Subreport processors share the parent's snapshot map, so only the top-level report
-			// refills it. The lists are changed in place, not replaced.
+			// stores the subreports that this run registered.
 			if (!isSubReport)
 			{
 				var replacementData = renderingContext.ReportStore.GetSubreports(_resourceLocator);
-				// update map since there may be new subreports
-				Data.Subreports.Item1.Clear();
-				Data.Subreports.Item1.AddRange(replacementData.Subreports);
-
-				Data.Subreports.Item2.Clear();
-				foreach (var item in replacementData.Map)
-					Data.Subreports.Item2[item.Key] = item.Value;
+				// The snapshot keeps the list and the map as SubreportsInfo, the map indexed by parent.
+				var map = Enumerable.Range(0, replacementData.Map.Count == 0 ? 0 : replacementData.Map.Keys.Max() + 1)
+					.Select(i => replacementData.Map.TryGetValue(i, out var m) ? m : new Dictionary<string, int>()).ToArray();
+				Data = new ReportSnapshot(Data.Data, null, new SubreportsInfo(replacementData.Subreports.ToArray(), map),
+					Data.EvaluationMessage, Data.Signature, evalParams);
 			}
 			return report;
 		}
@@ -287,7 +286,7 @@ namespace GrapeCity.QuaveRen.Rendering
 		/// Returns true when any stored parameter differs in value count, label or value from the
 		/// current collection. Parameters in pars2 that are absent from pars1 are not compared.
 		/// </summary>
-		private bool ParametersChanged(Dictionary<string, List<KeyValuePair<string, Variant>>> pars1, ParameterCollection pars2)
+		private bool ParametersChanged(Dictionary<string, List<ReportParameterInfo<Variant>>> pars1, ParameterCollection pars2)
 		{
 			if (pars1.Count > 0 && pars2 == null)
 				return true;
@@ -306,7 +305,7 @@ namespace GrapeCity.QuaveRen.Rendering
 				// every value pair is compared.
 				var qf = lb.Zip(rp1, (lValue1, lValue2) =>
 						 {
-							 return !(lValue1.Key == lValue2.Label && lValue1.Value == Variant.FromObject(lValue2.Value));
+							 return !(lValue1.Label == lValue2.Label && lValue1.Value == Variant.FromObject(lValue2.Value));
 						 });
 				if (qf.Any(x => x))
 				{
@@ -319,7 +318,7 @@ namespace GrapeCity.QuaveRen.Rendering
 
 		private void ValidateSnapshot(ReportContext2 renderingContext, ReportDataSnapshot data)
 		{
-			var service = new SubreportService(_report, renderingContext.ReportStore, Data?.Subreports);
+			var service = new SubreportService(_report, renderingContext.ReportStore, ToTuple(Data?.Subreports));
 			var buildRes = (DB.Region)ReportBuilder.Build(new ReportBuilder.Context(_report, _resourceLocator, renderingContext.ReportStore,
 				service), _report, true);
 			// Throws when the data definition built from the current report cannot accept the
@@ -330,7 +329,18 @@ namespace GrapeCity.QuaveRen.Rendering
 
 		internal ReportContext2 CreateRenderingContext(GrapeCity.QuaveRen.PageReportModel.Report report)
 		{
-			return new((new ReportStore(report, _resourceLocator)), ReportEval.MakeEvaluator(EvaluationContext), ReportItemFactory, CreateSubreport, Data?.Subreports, _interactiveStateStore);
+			return new((new ReportStore(report, _resourceLocator)), ReportEval.MakeEvaluator(EvaluationContext), ReportItemFactory, CreateSubreport, ToTuple(Data?.Subreports), _interactiveStateStore);
+		}
+
+		/// <summary>
+		/// The rendering context and the subreport service take the snapshot's subreport list and
+		/// its map as a tuple keyed by parent index.
+		/// </summary>
+		private static Tuple<List<string>, Dictionary<int, Dictionary<string, int>>> ToTuple(SubreportsInfo info)
+		{
+			return Tuple.Create(info?.Definitions?.ToList() ?? new List<string>(),
+				info?.Map?.Select((m, i) => new { m, i }).Where(x => x.m != null).ToDictionary(x => x.i, x => x.m)
+					?? new Dictionary<int, Dictionary<string, int>>());
 		}
 
 		public void SetEvaluationMessage(Func<bool, string> evalMessageGetter)

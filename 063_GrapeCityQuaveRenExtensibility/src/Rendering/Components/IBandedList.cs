@@ -28,12 +28,12 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 		/// <summary>
 		/// Gets the groups.
 		/// </summary>
-		IBandedListGroupCollection Groups { get; }
+		IItemCollection<BandedList.IBandedListGroup> Groups { get; }
 
 		/// <summary>
 		/// Gets the detail bands.
 		/// </summary>
-		IDetailBandCollection Details { get; }
+		IItemCollection<IBand> Details { get; }
 
 		/// <summary>
 		/// Gets a value indicating whether white space is consumed.

@@ -135,7 +135,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			double prevBoundValue;
 			switch (_dashboardItem.Direction)
 			{
-				case Dashboard.Rendering.Bullet.Direction.LeftToRight:
+				case Dashboard.Rendering.Bullet.Direction.Forward:
 					prevBoundValue = _dashboardItem.Min;
 					break;
 				default:
@@ -153,7 +153,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				DrawRange(prevBoundValue, boundValue, new FillStyle(style.LightenColor((i % (_dashboardItem.Ranges.Count + 1)) * .25f)));
 				prevBoundValue = boundValue;
 			}
-			DrawRange(prevBoundValue, _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.LeftToRight ? _dashboardItem.Max : _dashboardItem.Min,
+			DrawRange(prevBoundValue, _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.Forward ? _dashboardItem.Max : _dashboardItem.Min,
 				new FillStyle(_dashboardItem.Ranges.Count > 0 ? style.LightenColor(.25f) : _dashboardItem.BackgroundColor));
 		}
 
@@ -212,10 +212,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				// When the chart defines Min the bar starts there, otherwise at the scale's Min.
 				var orientValue = _chart.Min ?? _dashboardItem.Min;
-				var v1 = _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.LeftToRight ? orientValue : _dashboardItem.Value;
-				var v2 = _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.LeftToRight ? _dashboardItem.Value : orientValue;
+				var v1 = _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.Forward ? orientValue : _dashboardItem.Value;
+				var v2 = _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.Forward ? _dashboardItem.Value : orientValue;
 				if (v1 < v2)
-					if (_dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.LeftToRight)
+					if (_dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.Forward)
 					{
 
 						var tempVal = v1;
@@ -279,7 +279,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			switch (_dashboardItem.Direction)
 			{
-				case Dashboard.Rendering.Bullet.Direction.LeftToRight:
+				case Dashboard.Rendering.Bullet.Direction.Forward:
 					return _dashboardItem.IsHorizontal ?
 					   (float)((localValue - _dashboardItem.Min) * _unitMeasure) + _boundRect.X :
 					   (float)((localValue - _dashboardItem.Min) * _unitMeasure) + _boundRect.Y;
@@ -455,10 +455,10 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var val = tick;
 
 			if (val <= _dashboardItem.Min)
-				return _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.LeftToRight ? StringAlignmentEx.Near : StringAlignmentEx.Far;
+				return _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.Forward ? StringAlignmentEx.Near : StringAlignmentEx.Far;
 
 			if (tick >= _dashboardItem.Max)
-				return _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.LeftToRight ? StringAlignmentEx.Far : StringAlignmentEx.Near;
+				return _dashboardItem.Direction == Dashboard.Rendering.Bullet.Direction.Forward ? StringAlignmentEx.Far : StringAlignmentEx.Near;
 
 			return StringAlignmentEx.Center;
 		}

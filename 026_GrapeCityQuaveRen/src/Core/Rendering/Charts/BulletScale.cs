@@ -4,6 +4,8 @@ using GrapeCity.QuaveRen.Dashboard.Rendering.Bullet;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Bullet;
 using GrapeCity.QuaveRen.Rendering.Components.Dashboard;
+using Direction = GrapeCity.QuaveRen.Dashboard.Rendering.Bullet.Direction;
+using TickMark = GrapeCity.QuaveRen.Rendering.Components.Bullet.TickMark;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -6,7 +6,6 @@ using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Layout;
 using IReportItem = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IReportItem;
 using ILayoutArea = GrapeCity.QuaveRen.Extensibility.Layout.ILayoutArea;
-using BasicReportItemRenderContext = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IRenderingContext;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     /// <summary>

@@ -2,9 +2,6 @@ using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using GCExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
-using SectionReportStringReportItem = GrapeCity.QuaveRen.SectionReportModel.StringReportItem;
-using ITranslator = GrapeCity.Enterprise.Data.DataEngine.Expressions.Translation.ITranslationAdapter<GrapeCity.Enterprise.Data.DataEngine.Expressions.ExpressionTranslationContext>;
-using ActReportFormulaTranslator = GrapeCity.QuaveRen.Rendering.Formulas.Extensions.IActReportFormulaTranslator;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     /// <summary>

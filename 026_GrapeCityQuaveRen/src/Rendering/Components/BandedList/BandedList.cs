@@ -59,15 +59,15 @@ namespace GrapeCity.QuaveRen.Rendering.Components.BandedList
 				{
 					// Without a toggle item the visibility expression decides alone.
 					if (string.IsNullOrEmpty(visibility.ToggleItem))
-						return Program.Hidden(DataScope);
+						return Program.Hidden.Invoke(DataScope);
 					else
 					{
 						// When the toggle item's state has been changed, the result of the hidden
 						// expression is inverted.
 						if (!IsToggleStateChanged(DataScope, ReportItemDefinition, visibility.ToggleItem))
-							return Program.Hidden(DataScope);
+							return Program.Hidden.Invoke(DataScope);
 						else
-							return !Program.Hidden(DataScope);
+							return !Program.Hidden.Invoke(DataScope);
 					}
 				}
 				// Bands with no visibility definition are always shown.

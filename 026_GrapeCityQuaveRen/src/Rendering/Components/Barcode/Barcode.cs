@@ -11,8 +11,11 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Rendering.Text;
-using ImageFormat = GrapeCity.QuaveRen.Drawing.ImageFormat;
-using IReportItemProgram = GrapeCity.QuaveRen.Rendering.Core.IReportItemProgram;
+using BarCodeStyle = GrapeCity.QuaveRen.SectionReportModel.BarCodeStyle;
+using Rotation = GrapeCity.QuaveRen.SectionReportModel.Rotation;
+using ErrorCorrectionLevel = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.ErrorCorrectionLevel;
+using Mask = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.Mask;
+using CustomData = GrapeCity.QuaveRen.Extensibility.Rendering.CustomData;
 using ReportItem = GrapeCity.QuaveRen.PageReportModel.ReportItem;
 using ILocalizedTextService = GrapeCity.QuaveRen.Extensibility.Rendering.ILocalizedTextService;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
@@ -22,7 +25,7 @@ using static GrapeCity.QuaveRen.Rendering.Components.Barcode.BarcodeUtils;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
 {
-    internal sealed class Barcode : GrapeCity.QuaveRen.Core.Rendering.Charts.ReportItemRendererBase, IBarcodeReportItem
+    internal sealed class Barcode : GrapeCity.QuaveRen.Core.Rendering.Charts.ReportItemRendererBase, IBarcodeReportItem, ICustomReportItem
     {
         private CustomPropertyDefinitionCollection _customProperties;
         private ITextLayoutService _textLayoutService;

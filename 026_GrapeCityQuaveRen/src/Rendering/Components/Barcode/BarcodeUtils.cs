@@ -9,6 +9,11 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using DataElementStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementStyle;
+using Action = System.Action;
+using BarCodeStyle = GrapeCity.QuaveRen.SectionReportModel.BarCodeStyle;
+using Rotation = GrapeCity.QuaveRen.SectionReportModel.Rotation;
+using ErrorCorrectionLevel = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.ErrorCorrectionLevel;
+using Mask = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Barcode.Mask;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
 {
@@ -51,11 +56,11 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
         {
             switch (symbology)
             {
-                case BarCodeStyle.UPCA:
-                case BarCodeStyle.UPCE:
-                case BarCodeStyle.EAN8:
-                case BarCodeStyle.EAN13:
-                case BarCodeStyle.JAN13:
+                case BarCodeStyle.UPC_A:
+                case BarCodeStyle.UPC_E0:
+                case BarCodeStyle.UPC_E1:
+                case BarCodeStyle.EAN_8:
+                case BarCodeStyle.EAN_13:
                     return true;
             }
             return false;
@@ -473,12 +478,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
                 // The height of one "M" line in the item's font, rounded up. It serves as the line
                 // gap for the caption in the composite layout.
                 float lineGap =
-                    (float)Math.Ceiling(metricsProvider.MeasureString(barcode.FontInfo, "M", new StringFormatEx() { WrapMode = WrapMode.NoWrap }, 0f, 0f).Height);
+                    (float)Math.Ceiling(metricsProvider.MeasureString(barcode.FontInfo, "M", new StringFormatEx() { WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode.NoWrap }, 0f, 0f).Height);
                 RectangleF[] bounds;
                 double moduleSize;
                 // Fills bounds with the area for each engine, in the order of the engines array,
                 // and returns a single module size for both.
-                BarEngine.CalculateCompositeBarcodeSize(barcodeBounds, barcode.CaptionLocation, lineGap, (Direction)barcode.Rotation, engines, texts, false, out bounds, out moduleSize);
+                BarEngine.CalculateCompositeBarcodeSize(barcodeBounds, barcode.CaptionLocation, lineGap, (GrapeCity.QuaveRen.BarCodes.Direction)barcode.Rotation, engines, texts, false, out bounds, out moduleSize);
 
                 // Both parts must use the same module size so that the composite rows line up with
                 // the linear bars below them.
@@ -547,7 +552,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
 
                 // The device is created from the bounds before rotation; the drawing rectangle is
                 // rotated only after that.
-                using (var dc = createDevice(supplementBounds))
+                var supplementDevice = createDevice(supplementBounds);
+                using (supplementDevice as IDisposable)
                 {
                     supplementBounds = Rotate(supplementBounds, barcode);
                     // If the main caption sits below but the supplement caption does not, the
@@ -555,17 +561,17 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
                     // bottoms level with the main bars, which end above that caption.
                     if (barcode.CaptionLocation == BarCodeCaptionPosition.Below && barcode.SupplementCaptionLocation != BarCodeCaptionPosition.Below && !string.IsNullOrEmpty(barcodeData))
                     {
-                        var captionLengh = dc.MeasureString(barcodeData);
+                        var captionLengh = supplementDevice.MeasureString(barcodeData);
                         supplementBounds.Height -= captionLengh.Height;
                     }
                     // The width check applies only to the regular barcode styles. It measures the
                     // formatted supplement value.
                     isAreaTooSmall = isAreaTooSmall ||
-                            (BarEngine.IsRegularBarcode((BarEngine.BarStyle)barcode.Symbology) && IsAreaTooSmall(dc, barEngine, barcode.FormattedSupplementValue, supplementBounds));
+                            (BarEngine.IsRegularBarcode((BarEngine.BarStyle)barcode.Symbology) && IsAreaTooSmall(supplementDevice, barEngine, barcode.FormattedSupplementValue, supplementBounds));
                     // Once the area is too small, neither the supplement nor the main symbol is
                     // drawn.
                     if (!isAreaTooSmall)
-                        barEngine.DrawEx(dc, supplementBounds, supplementBarcodeData);
+                        barEngine.DrawEx(supplementDevice, supplementBounds, supplementBarcodeData);
                 }
 
                 // draw barcode
@@ -576,15 +582,16 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
                 bounds = mainBounds;
             }
 
-            using (var dc = createDevice(bounds))
+            var mainDevice = createDevice(bounds);
+            using (mainDevice as IDisposable)
             {
                 bounds = Rotate(bounds, barcode);
                 // The flag persists, so a supplement that does not fit also stops the main symbol
                 // from being drawn.
                 isAreaTooSmall = isAreaTooSmall ||
-                    (BarEngine.IsRegularBarcode((BarEngine.BarStyle)barcode.Symbology) && IsAreaTooSmall(dc, barEngine, barcodeData, bounds));
+                    (BarEngine.IsRegularBarcode((BarEngine.BarStyle)barcode.Symbology) && IsAreaTooSmall(mainDevice, barEngine, barcodeData, bounds));
                 if (!isAreaTooSmall)
-                    barEngine.DrawEx(dc, bounds, barcodeData);
+                    barEngine.DrawEx(mainDevice, bounds, barcodeData);
             }
 
             // renderError is called at most once per call, after both devices have been disposed.
@@ -627,8 +634,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
                 // For example, at 0 degrees with bounds of 2880 x 1440 twips, 144-twip left and
                 // right zones, and barHeight 720: Width becomes 2592, Y moves down by 360, and
                 // Height becomes 720.
-                bounds.X += (barcode.Rotation == Rotation.Rotate0Degrees ? left : right);
-                bounds.Y += (barcode.Rotation == Rotation.Rotate0Degrees ? top : bottom);
+                bounds.X += (barcode.Rotation == Rotation.None ? left : right);
+                bounds.Y += (barcode.Rotation == Rotation.None ? top : bottom);
                 bounds.Width -= (left + right);
                 bounds.Height -= (top + bottom);
                 if (barHeight > 0 && bounds.Height - barHeight > 0)
@@ -734,7 +741,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Barcode
                 }
                 // At 0 degrees the supplement sits to the right and is moved down so that the
                 // bottoms line up. At 180 degrees it sits to the left of the main symbol.
-                if(barcode.Rotation == Rotation.Rotate0Degrees)
+                if(barcode.Rotation == Rotation.None)
                 {
                     supplementBounds.X = mainBounds.Right + spacing;
                     supplementBounds.Y += mainBounds.Height - supplementBounds.Height;

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Dashboard;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using CustomData = GrapeCity.QuaveRen.Extensibility.Rendering.CustomData;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Sparkline
 {
