@@ -65,6 +65,21 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
         public bool CanShrink => ReportItemDefinition.Sizing == ImageSizing.AutoSize;
 
+        // The extension API's enums hold the model's values.
+        Extensibility.Rendering.Components.ImageSource Extensibility.Rendering.Components.IImage.Source =>
+            (Extensibility.Rendering.Components.ImageSource)Source;
+
+        Extensibility.Definition.Components.ImageSizing Extensibility.Rendering.Components.IImage.Sizing =>
+            (Extensibility.Definition.Components.ImageSizing)Sizing;
+
+        public System.Drawing.Image GetDrawImageCopy() => ImageExtensions.DecodeImageCopy(this.GetImageData()?.Stream);
+
+        private System.Drawing.SizeF? _resolution;
+
+        public float HorizontalResolution => (_resolution ?? (_resolution = this.GetResolution())).Value.Width;
+
+        public float VerticalResolution => (_resolution ?? (_resolution = this.GetResolution())).Value.Height;
+
         /// <summary>
         /// Handle a click on the item hyperlink or bookmark.
         /// </summary>

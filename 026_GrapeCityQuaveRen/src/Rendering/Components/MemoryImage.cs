@@ -87,5 +87,22 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			get { return Sizing == ImageSizing.AutoSize; }
 		}
+
+		// The extension API's enums hold the model's values.
+		Extensibility.Rendering.Components.ImageSource Extensibility.Rendering.Components.IImage.Source =>
+			(Extensibility.Rendering.Components.ImageSource)Source;
+
+		Extensibility.Definition.Components.ImageSizing Extensibility.Rendering.Components.IImage.Sizing =>
+			(Extensibility.Definition.Components.ImageSizing)Sizing;
+
+		/// <summary>
+		/// Decodes an evaluated byte array; other values (paths) give null.
+		/// </summary>
+		public System.Drawing.Image GetDrawImageCopy() =>
+			_value is byte[] bytes ? ImageExtensions.DecodeImageCopy(new System.IO.MemoryStream(bytes)) : null;
+
+		public float HorizontalResolution => this.GetResolution().Width;
+
+		public float VerticalResolution => this.GetResolution().Height;
 	}
 }

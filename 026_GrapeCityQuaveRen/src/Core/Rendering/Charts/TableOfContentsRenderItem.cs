@@ -158,6 +158,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public bool ConsumeWhiteSpace => false;
 
+        int ITocList.MaxLevel => Style.MaxLevel;
+
         public IItemCollection<ITocLevel> Levels
         {
             get
@@ -174,6 +176,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             public string Name { get => name; set => name = value; }
             public IStyle Style { get => style; set => style = value; }
             public string DataElementName { get => dataElementName; set => dataElementName = value; }
+
+            // The obsolete level members read the level's style, as their notes say.
+            string ITocLevel.LeadingChar => style.LeadingChar;
+            string ITocLevel.LabelExpression => style.LabelExpression;
+            bool ITocLevel.DisplayPageNumber => style.DisplayPageNumber;
+            Extensibility.Definition.Components.Length ITocLevel.TextIndent => (string)style.TextIndent;
         }
 
         #endregion

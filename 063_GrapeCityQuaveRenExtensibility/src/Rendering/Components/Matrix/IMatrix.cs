@@ -13,12 +13,12 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix
         /// <summary>
         /// Gets the row members.
         /// </summary>
-        IMatrixMemberCollection RowMemberCollection { get; }
+        IItemCollection<IMatrixMember> RowMemberCollection { get; }
 
         /// <summary>
         /// Gets the column members.
         /// </summary>
-        IMatrixMemberCollection ColumnMemberCollection { get; }
+        IItemCollection<IMatrixMember> ColumnMemberCollection { get; }
 
         /// <summary>
         /// Gets the cells.
@@ -43,12 +43,12 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix
         /// <summary>
         /// Gets the cell widths.
         /// </summary>
-        IList<Length> CellWidths { get; }
+        IList<GrapeCity.QuaveRen.PageReportModel.Length> CellWidths { get; }
 
         /// <summary>
         /// Gets the cell heights.
         /// </summary>
-        IList<Length> CellHeights { get; }
+        IList<GrapeCity.QuaveRen.PageReportModel.Length> CellHeights { get; }
 
         /// <summary>
         /// Gets the row groupings.
@@ -88,6 +88,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix
         /// <summary>
         /// Gets the layout direction.
         /// </summary>
-        LayoutDirection LayoutDirection { get; }
+        GrapeCity.QuaveRen.PageReportModel.LayoutDirection LayoutDirection { get; }
     }
 }

@@ -25,7 +25,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix
         /// <summary>
         /// Gets the child members.
         /// </summary>
-        IMatrixMemberCollection Children { get; }
+        IItemCollection<IMatrixMember> Children { get; }
 
         /// <summary>
         /// Gets a value indicating whether the member is static.
@@ -70,7 +70,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix
         /// <summary>
         /// Gets all child members.
         /// </summary>
-        IMatrixMemberCollection AllChildren { get; }
+        IItemCollection<IMatrixMember> AllChildren { get; }
 
         /// <summary>
         /// Gets the data member identifier.

@@ -52,22 +52,22 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix
         /// <summary>
         /// Gets the bottom margin.
         /// </summary>
-        Length BottomMargin { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length BottomMargin { get; }
 
         /// <summary>
         /// Gets the left margin.
         /// </summary>
-        Length LeftMargin { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length LeftMargin { get; }
 
         /// <summary>
         /// Gets the right margin.
         /// </summary>
-        Length RightMargin { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length RightMargin { get; }
 
         /// <summary>
         /// Gets the top margin.
         /// </summary>
-        Length TopMargin { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length TopMargin { get; }
 
         /// <summary>
         /// Gets a value indicating whether the column headers are fixed.
