@@ -76,6 +76,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components
     int ThemeCount { get; }
 
     IStyleSheetService StyleSheetService { get; }
+
+    /// <summary>The services of the report that holds this one as a subreport; null for the main report.</summary>
+    IProgramServices Parent { get; }
   }
 
   public interface IRenderReportItemFactory

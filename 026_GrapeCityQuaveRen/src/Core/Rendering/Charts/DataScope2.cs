@@ -40,9 +40,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				var ei = source.DataContent.Fields[i];
 				// The row number field itself is skipped because it has just been set directly.
-				if (!Equals(ei, s_rowNumberExpression) && ei.ContainsRowNumber())
+				if (!Equals(ei, s_rowNumberExpression) && ExpressionInfoExtensions.ContainsRowNumber(ei))
 				{
-					var ei2 = ei.ReplaceRowNumber(rowNumberValue);
+					var ei2 = ExpressionInfoExtensions.ReplaceRowNumber(ei, rowNumberValue);
 					values[i] = source.Evaluate(ei2);
 				}
 			}

@@ -198,7 +198,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					// report item yields no runtime item instead of throwing.
 					var ri = cell.CellContents
 						.IfNotNull(c => c.ReportItem)
-						.IfNotNull(item => renderingContext.CreateReportItem(item, dataScope));
+						.IfNotNull<ReportItem, IReportItem>(item => renderingContext.CreateReportItem(item, dataScope));
 
 					return (ITablixCornerCell)new CornerCellModel(cell, ri);
 				}).ToItemCollection();
@@ -211,7 +211,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			public CornerCellModel(TablixCornerCell cell, IReportItem reportItem)
 			{
-				CellContents = cell.CellContents.IfNotNull(cc => new CellContent(cc, reportItem));
+				CellContents = cell.CellContents.IfNotNull<CellContents, ICellContents>(cc => new CellContent(cc, reportItem));
 			}
 
 			public ICellContents CellContents { get; private set; }

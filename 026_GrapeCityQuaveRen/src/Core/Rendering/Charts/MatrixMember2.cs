@@ -200,14 +200,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			get { return PageBreakForRepeatedItemsOnAllPages() || Children.Any(m => m.PageBreakAtStart); }
 		}
 
-		bool PageBreakForRepeatedItemsOnAllPages() => Grouping != null && Grouping.PageBreakAtStart;
+		bool PageBreakForRepeatedItemsOnAllPages() => Grouping != null && Grouping.PageBreak.BreakLocation is BreakLocation.Start or BreakLocation.StartAndEnd;
 
 		public override bool PageBreakAtEnd
 		{
 			get { return PageBreakAtEndForEveryRepeatedRow() || Children.Any(m => m.PageBreakAtEnd); }
 		}
 
-		bool PageBreakAtEndForEveryRepeatedRow() => Grouping != null && Grouping.PageBreakAtEnd;
+		bool PageBreakAtEndForEveryRepeatedRow() => Grouping != null && Grouping.PageBreak.BreakLocation is BreakLocation.End or BreakLocation.StartAndEnd;
 
 		GrapeCity.QuaveRen.PageReportModel.Grouping Grouping => Definition.Grouping;
 

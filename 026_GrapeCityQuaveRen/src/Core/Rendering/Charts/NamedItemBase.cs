@@ -26,6 +26,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public virtual string DataElementName => Name;
 
+        public abstract Extensibility.Rendering.Components.DataElementOutput DataElementOutput { get; }
+
         public virtual bool PageBreakAtEnd => false;
 
         public virtual bool PageBreakAtStart => false;

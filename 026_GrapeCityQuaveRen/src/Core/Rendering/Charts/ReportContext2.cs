@@ -110,6 +110,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			ReportContext2.ParentLink parentLink = new ReportContext2.ParentLink();
 			parentLink.parent = parent;
+			this.Parent = parent;
 			parentLink.Context = this;
 			this.ReportDefinition = ((reportDef == null) ? throw new ArgumentNullException("reportDef") : reportDef);
 			this.isSubreport = true;
@@ -717,6 +718,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				return this.scopeId ^ this.reportDef.GetHashCode();
 			}
 		}
+
+		/// <summary>The context of the report that holds this subreport; null for the main report.</summary>
+		public IProgramServices Parent { get; }
 
 		private sealed class ParentLink
 		{

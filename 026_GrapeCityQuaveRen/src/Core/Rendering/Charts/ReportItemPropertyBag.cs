@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
@@ -59,7 +60,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 _properties.Add("DataElementName", _reportItem.Name);
             else
                 _properties.Add("DataElementName", _reportItem.DataElementName);
-            DataElementOutput output = RenderTools.ConvertRdlDataElementOutput(_reportItem.DataElementOutput, _reportItem);
+            var output = RenderTools.ConvertRdlDataElementOutput(_reportItem.DataElementOutput, _reportItem);
             _properties.Add("DataElementOutput", output);
             _properties.Add("Left", _reportItem.Left);
             _properties.Add("Name", _reportItem.Name);
@@ -95,14 +96,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 {
                     if (ScopeExtensions.IsToggleStateChanged(_dataScope, _renderingContext, _reportItem, visibility.ToggleItem))
                     {
-                        return !program.Hidden(_dataScope);
+                        return !program.Hidden.Invoke(_dataScope);
                     }
                     else
                     {
-                        return program.Hidden(_dataScope);
+                        return program.Hidden.Invoke(_dataScope);
                     }
                 }
-                return program.Hidden(_dataScope);
+                return program.Hidden.Invoke(_dataScope);
             };
             // Stored as a Func rather than a DynamicValueProvider, so GetValue returns the
             // delegate itself, not its result.

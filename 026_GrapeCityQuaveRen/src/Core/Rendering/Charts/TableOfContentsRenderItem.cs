@@ -78,7 +78,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             // Levels pair each style program with its definition by position, so both sequences
             // come from the same levelDefs and stay the same length.
             var levels = new System.Lazy<IItemCollection<ITocLevel>>(() =>
-                LevelStylePrograms.ZipEx(levelDefs, (program, def) => new TocLevelItem
+                LevelStylePrograms.ZipEx(levelDefs, (program, def) => (ITocLevel)new TocLevelItem
                 {
                     Name = def.Name,
                     Style = context.CreateStyle(program, this),

@@ -409,6 +409,17 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
     /// missing id, ends the walk. With no parent map, visibility is simply the inverse of the
     /// initial hidden state.
     /// </summary>
+    /// <summary>
+    /// The member id -> parent member id map of the recursive hierarchy that holds dataScope: the levels of the members of
+    /// its collection scope. Null when the scope does not stand in a collection.
+    /// </summary>
+    private static IDictionary<int, int> GetToggledItemIds(GrapeCity.QuaveRen.Rendering.Components.Interfaces.IReportRenderingContext context, IDataScopeInternal dataScope, string toggleItem)
+    {
+      return dataScope.Parents.FirstOrDefault() is TablixMemberScope collection && collection.IsCollection
+        ? collection.BuildLevelMap()
+        : null;
+    }
+
     private bool GetIsToggled(IDataScopeInternal dataScope, string toggleItem, bool initialHiddenState)
     {
       var parentIds = GetToggledItemIds(Context, dataScope, toggleItem);

@@ -6,6 +6,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
   using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
   using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix;
   using GrapeCity.QuaveRen.PageReportModel;
+  using Tablix = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Tablix.Tablix;
 
   /// <summary>
   /// A body row whose cells are created per column on first access.

@@ -66,7 +66,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Matrix
 			                                                .Select(g => new { g, hasStatic = g.StaticRows != null && g.StaticRows.Count > 0 })
 			                                                .Select(b => new { b, hasTotal = b.g.DynamicRows.Subtotal != null})
 			                                                .Select(b => new { b, toggleItemName = b.b.g.DynamicRows.Visibility.ToggleItem })
-			                                                .Select(b => new MatrixGroupingDefinition(b.b.b.g.Width, b.b.b.hasStatic, b.b.hasTotal, b.toggleItemName))
+			                                                .Select(b => new MatrixGroupingDefinition((string)b.b.b.g.Width, b.b.b.hasStatic, b.b.hasTotal, b.toggleItemName))
 			                                                .ToList().AsReadOnly());
 		
 		IList<MatrixGroupingDefinition> _columnGroupings;
@@ -79,7 +79,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Matrix
 			                                                    .Select(g => new { g, hasStatic = g.StaticColumns != null && g.StaticColumns.Count > 0 })
 			                                                    .Select(b => new { b, hasTotal = b.g.DynamicColumns.Subtotal != null})
 			                                                    .Select(b => new { b, toggleItemName = b.b.g.DynamicColumns.Visibility.ToggleItem })
-			                                                    .Select(b => new MatrixGroupingDefinition(b.b.b.g.Height, b.b.b.hasStatic, b.b.hasTotal, b.toggleItemName))
+			                                                    .Select(b => new MatrixGroupingDefinition((string)b.b.b.g.Height, b.b.b.hasStatic, b.b.hasTotal, b.toggleItemName))
 			                                                    .ToList().AsReadOnly());
 
 		public int Rows => MatrixDefinition.MatrixRows.Count;

@@ -87,7 +87,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Tablix
 
             Body = new TablixBody2(this);
             var cornerDef = Definition.TablixCorner;
-            Corner = cornerDef.IfNotNull(tc => new TablixCornerModel(RenderingContext, cornerDef, data.Corner));
+            Corner = cornerDef.IfNotNull<TablixCorner, ITablixCorner>(tc => new TablixCornerModel(RenderingContext, cornerDef, data.Corner));
         }
 
         internal static int[] CollectLevelSizes(IEnumerable<TablixMember> tablixMembers)
@@ -123,7 +123,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Tablix
         }
 
 
-        private static Dictionary<TablixMember, bool> CollectChildrenFilterInfo(TablixHierarchy hierarchyDef)
+        private static Dictionary<TablixMember, bool> CollectChildrenFilterInfo(PageReportModel.TablixHierarchy hierarchyDef)
         {
             var res = new Dictionary<TablixMember, bool>();
             foreach (var memberDef in hierarchyDef.TablixMembers)
@@ -252,9 +252,9 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Tablix
                     // value is used as is. A changed toggle flips it.
                     if (string.IsNullOrEmpty(visibility.ToggleItem) || !DataScope.IsToggleStateChanged(RenderingContext, Definition, visibility.ToggleItem))
                     {
-                        return Program.Hidden(DataScope);
+                        return Program.Hidden.Invoke(DataScope);
                     }
-                    return !Program.Hidden(DataScope);
+                    return !Program.Hidden.Invoke(DataScope);
                 }
                 // With no Visibility the tablix is always shown.
                 return false;
