@@ -64,7 +64,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	public enum AccentSensitivity { Auto, True, False }
 
 	/// <summary>When table cells with equal values are merged.</summary>
-	public enum MergePolicy { Never, Always }
+	public enum MergePolicy { Never, Always, Restricted }
 
 	/// <summary>What a map smooths (AntiAliasing).</summary>
 	public enum AntiAliasing { All, None, Text, Graphics }

@@ -14,6 +14,8 @@ namespace GrapeCity.QuaveRen.Layout
 		VLast = 32,
 		HFirst = 64,
 		HLast = 128,
-		All = VFirst | VLast | HFirst | HLast
+		All = VFirst | VLast | HFirst | HLast,
+		/// <summary>A box that wraps its whole content: first and last both ways (FixedPageLayouts' page bodies).</summary>
+		Wrap = All
 	}
 }

@@ -22,6 +22,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// The TOC level the entry belongs to (its style tells whether page numbers show).
         /// </summary>
         ITocLevel TocLevel { get; }
+
+        /// <summary>
+        /// The item's index in its TOC list (the layout re-forks an entry by it; as 076's version).
+        /// </summary>
+        int Index { get; }
         #endregion
         #endregion
     }

@@ -186,7 +186,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
         /// </summary>
         /// <param name="expression">The expression to check.</param>
         /// <returns>True if contains one or more references to RowNumber </returns>
-        public static bool ContainsRowNumber(ExpressionInfo expression)
+        public static bool ContainsRowNumber(this ExpressionInfo expression)
         {
             if (expression.IsNullOrEmpty() || expression.IsConstant)
             {
@@ -694,7 +694,7 @@ namespace GrapeCity.QuaveRen.Rdl.Tools
         /// <param name="expression"></param>
         /// <param name="rowNumber"></param>
         /// <returns></returns>
-        public static ExpressionInfo ReplaceRowNumber(ExpressionInfo expression, int rowNumber)
+        public static ExpressionInfo ReplaceRowNumber(this ExpressionInfo expression, int rowNumber)
         {
             if (expression is FunctionExpressionInfo funcExpr)
             {

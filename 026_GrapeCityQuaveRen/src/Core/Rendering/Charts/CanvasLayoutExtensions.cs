@@ -781,7 +781,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
               true);
         }
 
-        public static PageRemainder<PageRemainder<LayoutItem>> TextBox(RenderContext3 context, ITextItem item, int width, int height)
+        public static PageRemainder<PageRemainder<LayoutItem>> TextBox(this RenderContext3 context, ITextItem item, int width, int height)
         {
             return TextLayout2.Txt(context, item, width, height);
         }

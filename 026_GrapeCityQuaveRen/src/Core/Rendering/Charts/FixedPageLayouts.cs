@@ -945,7 +945,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             }
         }
 
-        private sealed class PageSequence
+        private sealed partial class PageSequence
         {
             public LayoutPage page;
             public LazyList<LayoutPage> pages;

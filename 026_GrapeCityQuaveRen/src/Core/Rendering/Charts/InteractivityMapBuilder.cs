@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -54,7 +55,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             // The current state is stored so a click can tell whether to expand or collapse.
             string value = toggle.IsExpanded ? "Expanded" : "Collapsed";
             return new InteractiveArea(".toggle", value, RegionEx.CreateRegion(
-                new RectangleF(toggleLeft, toggleTop, toggleImageWidth, toggleImageHeight)));
+                new RectangleF(toggleLeft, toggleTop, toggleImageWidth, toggleImageHeight)), null);
         }
 
         private static InteractiveArea CreateSortingArea(ITextMetricsProvider metricsProvider, ILayoutArea area)
@@ -67,7 +68,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             // that image.
             PointF loc = FrameRenderer.GetSortingTextLocation(metricsProvider, area);
             return new InteractiveArea(".sorting", sortContoller.SortTargetState.ToString(), RegionEx.CreateRegion(
-                new RectangleF(loc.X, loc.Y, width, height)));
+                new RectangleF(loc.X, loc.Y, width, height)), null);
         }
     }
 }

@@ -751,7 +751,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// Caches only complete results. Later calls return the cached result, or fail when the
 		/// space is smaller than its size. Results that are not complete are recomputed every time.
 		/// </summary>
-		public static PageRemainder<T> Memoize<T>(PageRemainder<T> layout)
+		public static PageRemainder<T> Memoize<T>(this PageRemainder<T> layout)
 		{
 			if (layout == null)
 				throw new ArgumentNullException(nameof(layout));

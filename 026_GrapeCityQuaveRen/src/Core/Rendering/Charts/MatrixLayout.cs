@@ -13,6 +13,7 @@ using MatrixLayoutRow = GrapeCity.QuaveRen.Core.Rendering.Charts.GridElement<Gra
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using FunctionalExtensions = GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions;
 	/// <summary>
 	/// Lays out a crosstab as a repeating, kept-together column header stacked over the detail
 	/// rows, then splits the result into column regions no wider than the section.

@@ -240,7 +240,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					InteractivityMapBuilder.FillInteractivityMap(context.TextMetricsProvider, leaf, context.DeviceCaps.SupportsInteractiveSorting);
 
 				if (ReportItemExtensions3.RequireChildrenEnumeration(leaf.ReportItem))
-					leaf.AddChildren(CreateChildAreas(context, leaf, location, content));
+					leaf.SetChildren(CreateChildAreas(context, leaf, location, content));
 				return new[] { leaf };
 			}
 			return CreateChildAreas(context, parent, location, content);
@@ -317,7 +317,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			// Text is forked for rendering only when it has text characteristics or its program
 			// needs rendering services. Otherwise the shared fragment is reused.
-			if (!(owner is ITextBox textBox && textBox.Characteristics != TextCharacteristics.None) && !expression.Program.RequiresRenderingServices)
+			if (!(owner is ITextBox textBox && textBox.Characteristics != Characteristics.None) && !expression.Program.RequiresRenderingServices)
 				return fragment;
 
 			return fragment.Fork((ITextItem)ReportItemExtensions4.Fork(expression, CreateRenderingContext(context, parentArea)));
@@ -401,7 +401,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			foreach (var child in stack.Content)
 			{
 				result.AddRange(CreateAreas(context, current, null, parent, child));
-				current = stack.Direction == Arrangement2.Vertical
+				current = stack.Direction == Direction.Vertical
 					? current.Offset(0, child.Height)
 					: current.Offset(child.Width, 0);
 			}

@@ -99,7 +99,7 @@ internal static class SectionLayouts
 
         var reportWidth = r.Width.ToLayoutUnits();
         var bodyHeight = r.Body.Height.ToLayoutUnits();
-        var requiredSize = RenderContext3.GetContainerSize(r.Body);
+        var requiredSize = RenderContext3.GetFixedBodySize(r.Body);
 
         // In fixed page layout a subreport smaller than its body's required size is an error
         // rather than being clipped or grown.

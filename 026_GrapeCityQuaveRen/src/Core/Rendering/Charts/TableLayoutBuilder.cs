@@ -19,6 +19,7 @@ using TextBox = GrapeCity.QuaveRen.Rendering.Components.TextBox;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     using SectionLayout = PageRemainder<GridElement<PageRemainder<LayoutItem>>>;
+    using FunctionalExtensions = GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions;
     using RowsLayout = GridElement<PageRemainder<LayoutItem>>;
     using CellItemLayout = PageRemainder<PageRemainder<LayoutItem>>;
 

@@ -38,5 +38,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// Gets the width of the spanned columns.
         /// </summary>
         float SpanWidth { get; }
+
+        /// <summary>
+        /// Gets the number of rows the cell spans (the table layout places spanning cells by it).
+        /// </summary>
+        int RowSpan { get; }
     }
 }

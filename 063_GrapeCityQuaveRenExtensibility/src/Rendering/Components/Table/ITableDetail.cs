@@ -21,5 +21,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// Gets a value indicating whether a page break is inserted at the end.
         /// </summary>
         bool PageBreakAtEnd { get; }
+
+        /// <summary>
+        /// Gets a value indicating whether the detail rows are kept together on one page (the table layout reads it).
+        /// </summary>
+        bool KeepTogether { get; }
     }
 }

@@ -21,5 +21,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Table
         /// Gets a value indicating whether the row has dynamic visibility.
         /// </summary>
         bool HasDynamicVisibility { get; }
+
+        /// <summary>
+        /// Gets a value indicating whether the row can shrink to its content (the table layout reads it).
+        /// </summary>
+        bool CanShrink { get; }
     }
 }

@@ -1,0 +1,21 @@
+namespace GrapeCity.QuaveRen.Core.Rendering.Charts
+{
+	/// <summary>
+	/// The header, body and footer rows of a table group laid out with RepeatToFill, kept on the group's
+	/// column (GridElement.Item) so that the filler rows can go between the body and the footer
+	/// (written from TableLayoutBuilder, its only caller). A part the group lacks stays null.
+	/// </summary>
+	internal sealed class RepeatMarker
+	{
+		public readonly GridElement<PageRemainder<LayoutItem>> Header;
+		public readonly GridElement<PageRemainder<LayoutItem>> Body;
+		public readonly GridElement<PageRemainder<LayoutItem>> Footer;
+
+		public RepeatMarker(LayoutResult2<GridElement<PageRemainder<LayoutItem>>> header, LayoutResult2<GridElement<PageRemainder<LayoutItem>>> body, LayoutResult2<GridElement<PageRemainder<LayoutItem>>> footer)
+		{
+			Header = header?.Body;
+			Body = body?.Body;
+			Footer = footer?.Body;
+		}
+	}
+}
