@@ -22,6 +22,22 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 			AvailableSize = availableSize;
 		}
 
+		/// <summary>
+		/// The form the 026 layout calls (custom report item layout): with the text metrics provider the
+		/// layout managers measure with.
+		/// </summary>
+		public LayoutContext(GrapeCity.QuaveRen.Drawing.ITextMetricsProvider metricsProvider, IContentRange contentRange, LayoutDirection direction, System.Drawing.SizeF availableSize)
+			: this(contentRange, direction, new SizeFEx(availableSize.Width, availableSize.Height))
+		{
+			MetricsProvider = metricsProvider;
+		}
+
+		public GrapeCity.QuaveRen.Drawing.ITextMetricsProvider MetricsProvider
+		{
+			get;
+			private set;
+		}
+
 		public IContentRange ContentRange
 		{
 			get;
@@ -55,7 +71,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 					Math.Min(result.ActualSize.Width, AvailableSize.Width),
 					Math.Min(result.ActualSize.Height, AvailableSize.Height)
 					)
-					);
+					) { MetricsProvider = MetricsProvider };
 		}
 
 		/// <summary>
@@ -89,7 +105,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Layout
 		/// <returns>A new LayoutContext</returns>
 		public LayoutContext SetAvailableSize(SizeFEx availableSize)
 		{
-			return new LayoutContext(ContentRange, LayoutDirection, availableSize);
+			return new LayoutContext(ContentRange, LayoutDirection, availableSize) { MetricsProvider = MetricsProvider };
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     internal static class ArrangementHelpers
     {
-        public static Arrangement CreateArrangement(bool first, bool last)
+        public static Arrangement CreateArrangement(this bool first, bool last)
         {
             // Bit 1 marks the first placement and bit 2 the last, so both flags together give 3
             // and neither gives 0.

@@ -829,7 +829,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public static IEnumerable<MemberGroup> BreakIntoAdjacentGroups(IEnumerable<GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix.ITablixMember> children)
         {
             Dictionary<MemberKind, List<GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix.ITablixMember>> members = null;
-            Action reset = () => members = new[] { MemberKind.Quit, MemberKind.Member, MemberKind.Header, MemberKind.Footer, MemberKind.Collection }
+            System.Action reset = () => members = new[] { MemberKind.Quit, MemberKind.Member, MemberKind.Header, MemberKind.Footer, MemberKind.Collection }
                 .ToDictionary(kind => kind, kind => new List<GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix.ITablixMember>());
             reset();
             var k = MemberKind.Member;

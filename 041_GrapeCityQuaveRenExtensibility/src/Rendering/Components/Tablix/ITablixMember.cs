@@ -89,5 +89,29 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix
 		{
 			get;
 		}
+
+		// The members below are read by the tablix layout (026 TablixLayoutBuilder) and held by the
+		// render item's member (TablixMember): its grouping's page break, new section and footer place,
+		// and the extra-total and zero-span members of the definition.
+		PageBreakLocation PageBreak
+		{
+			get;
+		}
+		bool PrintFooterAtBottom
+		{
+			get;
+		}
+		bool NewSection
+		{
+			get;
+		}
+		bool IsExtraTotal
+		{
+			get;
+		}
+		bool IsZeroSpan
+		{
+			get;
+		}
 	}
 }

@@ -108,5 +108,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Tablix
         /// Gets a value indicating whether the row headers repeat.
         /// </summary>
         bool RepeatRowHeaders { get; }
+
+        /// <summary>
+        /// Gets a value indicating whether the rows repeat to fill a fixed page (the tablix layout reads it).
+        /// </summary>
+        bool RepeatToFill { get; }
     }
 }
