@@ -1,3 +1,4 @@
+using GrapeCity.Framework.Views.Controls;
 internal class StandardThemeFactory : BaseThemeFactory
 
 {
