@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Framework.Views.Controls;
 using GrapeCity.Framework.Drawing;
-using GrapeCity.Framework.Drawing.Renders;
+using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Views.Layout;
 using Rectangle = System.Drawing.Rectangle;
 using Point = System.Drawing.Point;
@@ -11,9 +11,13 @@ using Size = System.Drawing.Size;
 using ContentAlignment = System.Drawing.ContentAlignment;
 using ButtonState = GrapeCity.Framework.Views.Controls.ButtonState;
 using ControlStyles = GrapeCity.Framework.Views.Controls.ControlStyles;
-using HorizontalAlignment = GrapeCity.Framework.Drawing.HorizontalAlignment;
-using VerticalAlignment = GrapeCity.Framework.Drawing.VerticalAlignment;
+using HorizontalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.HorizontalAlignment;
+using VerticalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.VerticalAlignment;
 using HotkeyPrefix = System.Drawing.Text.HotkeyPrefix;
+using ButtonBase = GrapeCity.Framework.Views.Controls.ButtonBase;
+using AttachAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.AttachAlignment;
+using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
+using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
 
 internal class CheckBox : ButtonBase
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views.Controls;
-using GrapeCity.Framework.Views.Display;
 
 /// <summary>
 /// 题注栏

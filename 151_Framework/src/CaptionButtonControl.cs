@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Framework.Templates.ThemeLite;
 using GrapeCity.Framework.Views.Controls;
+using ButtonBase = GrapeCity.Framework.Views.Controls.ButtonBase;
 
 internal class CaptionButtonControl : ButtonBase
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views;
 using GrapeCity.Framework.Views.Controls;
-using GrapeCity.Framework.Views.Display;
 
 /// <summary>
 /// 有题注的容器，容器四周由题注条组成．

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using GrapeCity.Framework.Views;
+using ControlBase = GrapeCity.Framework.Views.Controls.ControlBase;
 
 /// <summary>
 /// ComboContainer 表示一个可以折叠收合的元素，类似于Windows中的ComboBox。

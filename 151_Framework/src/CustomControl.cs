@@ -5,6 +5,8 @@ using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views;
 using GrapeCity.Framework.Views.Layout;
 using ControlStyles = GrapeCity.Framework.Views.Controls.ControlStyles;
+using ControlBase = GrapeCity.Framework.Views.Controls.ControlBase;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
 
 /// <summary>
 /// 该控件提供了受约束的内部布局。

@@ -3,7 +3,6 @@ using GrapeCity.Framework.Views;
 using GrapeCity.Framework.Views.Controls;
 
 using Size = System.Drawing.Size;
-using GrapeCity.Framework.Views.Layouts;
 using GrapeCity.Framework.Drawing;
 
 internal class ElementView : ControlBase

@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Framework.Drawing.Renders;
 using GrapeCity.Framework.Drawing;
+using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
+using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
 
 /// <summary>
 /// 带图像的标签控件

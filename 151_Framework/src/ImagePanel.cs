@@ -1,7 +1,9 @@
 using System;
+using RangeValidator = GrapeCity.Framework.Spread.InputMan.CellType.EnumHelper;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using ControlBase = GrapeCity.Framework.Views.Controls.ControlBase;
 
 /// <summary>Displays an image which can be a bitmap, metafile, icon, JPEG, GIF, or PNG.</summary>
 [DefaultProperty("Image")]

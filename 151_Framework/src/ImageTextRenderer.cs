@@ -1,6 +1,8 @@
 using System.Drawing;
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Drawing.Renders;
+using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
+using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
 
 /// <summary>
 /// Draws or measures an image and a text label placed beside or around it. Position and margin

@@ -5,6 +5,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
+using ControlBase = GrapeCity.Framework.Views.Controls.ControlBase;
+using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
+using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
 
 /// <summary>
 /// Represents a Windows list box control.

@@ -1,7 +1,6 @@
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views;
 using GrapeCity.Framework.Views.Controls;
-using GrapeCity.Framework.Views.Layouts;
 using System;
 using System.Windows.Forms;
 

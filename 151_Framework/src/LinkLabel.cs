@@ -5,6 +5,8 @@ using System.Globalization;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using ControlStyles = GrapeCity.Framework.Views.Controls.ControlStyles;
+using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
+using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
 
 internal class LinkLabel : TextLabel
 {

@@ -1,3 +1,4 @@
+using ControlBase = GrapeCity.Framework.Views.Controls.ControlBase;
 internal class LinkLabelStub : ControlBase
 {
     public LinkLabelStub()

@@ -1,6 +1,10 @@
 using System;
 using System.Drawing;
 using GrapeCity.Framework.Views.Controls;
+using ProgressBarFillDirection = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ProgressBarFillDirection;
+using ProgressBarStyle = System.Windows.Forms.ProgressBarStyle;
+using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
+using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
 
 /// <summary>Represents a progress bar control, which indicates the progress of an operation.</summary>
 internal class ProgressBarControl : ControlBase

@@ -8,6 +8,10 @@ using GrapeCity.Framework.Drawing;
 using ControlStyles = GrapeCity.Framework.Views.Controls.ControlStyles;
 using ButtonState = GrapeCity.Framework.Views.Controls.ButtonState;
 using Timer = System.Windows.Forms.Timer;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
+using IPressAndHoldFilter = GrapeCity.Framework.Views.Windows.IPressAndHoldBehavior;
+using ScrollBarType = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBarType;
+using CancelableValueEventArgs = GrapeCity.Framework.CancelableValueEventArgs;
 
 internal class ScrollBar2 : ControlBase, IPressAndHoldFilter
 {

@@ -6,13 +6,14 @@ using System.Windows.Forms;
 using GrapeCity.Framework;
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Drawing.Gdi;
-using GrapeCity.Framework.Drawing.Renders;
+using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Input;
 using GrapeCity.Framework.Views;
 using GrapeCity.Framework.Views.Controls.Documents;
-using HorizontalAlignment = GrapeCity.Framework.Drawing.HorizontalAlignment;
-using VerticalAlignment = GrapeCity.Framework.Drawing.VerticalAlignment;
+using HorizontalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.HorizontalAlignment;
+using VerticalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.VerticalAlignment;
 using ImeMode = System.Windows.Forms.ImeMode;
+using ControlBase = GrapeCity.Framework.Views.Controls.ControlBase;
 
 /// <summary>
 /// Represents a single-line text editing control.

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using ButtonState = GrapeCity.Framework.Views.Controls.ButtonState;
 using ControlStyles = GrapeCity.Framework.Views.Controls.ControlStyles;
 using Padding = System.Windows.Forms.Padding;
+using SpinOrientation = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.SpinOrientation;
 
 internal class SpinButton : ControlBase
 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views;
 using GrapeCity.Framework.Views.Controls;
+using ButtonBase = GrapeCity.Framework.Views.Controls.ButtonBase;
 
 /// <summary>
 /// 按钮

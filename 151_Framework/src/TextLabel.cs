@@ -2,7 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Text;
-using GrapeCity.Framework.Drawing.Renders;
+using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
+using ControlBase = GrapeCity.Framework.Views.Controls.ControlBase;
+using TextArtStyle = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Art.TextArt;
+using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
+using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
 
 internal class TextLabel : ControlBase
 {

@@ -1,17 +1,21 @@
 using System;
 using System.Windows.Forms;
 using GrapeCity.Framework.Drawing;
-using GrapeCity.Framework.Drawing.Renders;
+using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Views.Controls;
 using GrapeCity.Framework.Views.Layout;
 using Appearance = System.Windows.Forms.Appearance;
 using ButtonState = GrapeCity.Framework.Views.Controls.ButtonState;
 using ContentAlignment = System.Drawing.ContentAlignment;
-using HorizontalAlignment = GrapeCity.Framework.Drawing.HorizontalAlignment;
+using HorizontalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.HorizontalAlignment;
 using HotkeyPrefix = System.Drawing.Text.HotkeyPrefix;
 using Image = System.Drawing.Image;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
+using ButtonBase = GrapeCity.Framework.Views.Controls.ButtonBase;
+using AttachAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.AttachAlignment;
+using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
+using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
 
 internal class ThemedCheckBox : ButtonBase
 {

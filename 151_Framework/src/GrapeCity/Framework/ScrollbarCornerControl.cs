@@ -1,7 +1,6 @@
 using System.Drawing;
-using GrapeCity.Framework.Helpers;
 using GrapeCity.Framework.Views.Controls;
-using GrapeCity.Framework.Views.Controls.Docking;
+using IPressAndHoldFilter = GrapeCity.Framework.Views.Windows.IPressAndHoldBehavior;
 
 namespace GrapeCity.Framework;
 

@@ -1,4 +1,3 @@
-using GrapeCity.Framework.Forms;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

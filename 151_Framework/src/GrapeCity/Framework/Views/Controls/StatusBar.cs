@@ -3,8 +3,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using GrapeCity.Framework.Drawing;
-using GrapeCity.Framework.Views.Display;
 using GrapeCity.Framework.Views.Controls;
+using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
+using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
 
 namespace GrapeCity.Framework.Views.Controls
 {

@@ -1,6 +1,6 @@
 namespace GrapeCity.Framework.Views.Windows {
     using System;
-    using GrapeCity.Framework.Views.Controls;
+    using ControlBase = GrapeCity.Framework.Views.Controls.ControlBase;
     using System.ComponentModel;
     using System.Windows.Forms;
     using System.Drawing;

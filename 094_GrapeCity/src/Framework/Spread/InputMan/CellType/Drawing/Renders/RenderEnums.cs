@@ -14,6 +14,13 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
         Pressed = 2,
         Disabled = 4,
         Hover = 8,
+        // The names 151's element controls give the same states.
+        Normal2 = Normal,
+        Pressed2 = Pressed,
+        Inactive = Disabled,
+        Over = Hot,
+        Highlight = Hot,
+        Highlighted = Hot,
     }
 
     /// <summary>How text is drawn: flat, or sunk or raised by a light and a shadow copy.</summary>
@@ -91,6 +98,8 @@ namespace GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders
     {
         Vertical,
         Horizontal,
+        // 151's spin button names Vertical so.
+        Vertical2 = Vertical,
     }
 
     /// <summary>The direction in which a progress bar fills.</summary>
