@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Framework.Views.Controls;
 using ButtonBase = GrapeCity.Framework.Views.Controls.ButtonBase;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
 
 internal class CaptionButtonControl : ButtonBase
 {

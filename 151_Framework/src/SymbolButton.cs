@@ -4,6 +4,7 @@ using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views;
 using GrapeCity.Framework.Views.Controls;
 using ButtonBase = GrapeCity.Framework.Views.Controls.ButtonBase;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
 
 /// <summary>
 /// 按钮
