@@ -276,17 +276,17 @@ internal class AppButtonDropDown : XRibbonDropDownBase
 			case "AppButton":
 				if (!(this.IsEnabled))
 				{
-					target.BackBrushProvider = s.BrushSet.Get(StyleBrush.AppButtonDisabled);
+					target.BackBrushProvider = s.BrushSet.GetBrushProvider(StyleBrush.AppButtonDisabled);
 				}
 				else
 				{
 					if (this.IsDroppedDown)
 					{
-						target.BackBrushProvider = s.BrushSet.Get(StyleBrush.AppButtonPressed);
+						target.BackBrushProvider = s.BrushSet.GetBrushProvider(StyleBrush.AppButtonPressed);
 					}
 					else if (this.IsHot)
 					{
-						target.BackBrushProvider = s.BrushSet.Get(StyleBrush.AppButtonHot);
+						target.BackBrushProvider = s.BrushSet.GetBrushProvider(StyleBrush.AppButtonHot);
 						// Only the bottom border is drawn, with the theme's tab-line height scaled
 						// to DPI.
 						target.Border = ((ISupportDpi)this.RibbonItem).LogicalToDeviceUnits(0, 0, 0, s.ConstSet[StyleConst.TabLineHeight]);
@@ -294,7 +294,7 @@ internal class AppButtonDropDown : XRibbonDropDownBase
 					}
 					else
 					{
-						target.BackBrushProvider = s.BrushSet.Get(StyleBrush.AppButton);
+						target.BackBrushProvider = s.BrushSet.GetBrushProvider(StyleBrush.AppButton);
 					}
 				}
 				return true;

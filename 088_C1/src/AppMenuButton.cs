@@ -235,21 +235,21 @@ internal class AppMenuButton : XRibbonDropDownBase
 			case "AppButton":
 				if (!IsEnabled)
 				{
-					style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppButtonDisabled);
+					style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppButtonDisabled);
 				}
 				else if (IsDroppedDown)
 				{
-					style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppButtonPressed);
+					style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppButtonPressed);
 				}
 				else if (IsHot)
 				{
-					style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppButtonHot);
+					style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppButtonHot);
 					style.Border = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(0, 0, 0, theme.ConstSet[StyleConst.TabLineHeight]);
 					style.BorderBrush = colors.GetBrush(StyleColor.TabCaptionHotBorder);
 				}
 				else
 				{
-					style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppButton);
+					style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppButton);
 				}
 				return true;
 			case "AppButtonText":

@@ -157,7 +157,7 @@ class AppMenuDropDownPane : XRibbonDropDownPane
                 break;
 
             case "AppPaneButton":
-                ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.AppButtonPressed);
+                ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppButtonPressed);
                 break;
 
             case "AppButtonHotText":

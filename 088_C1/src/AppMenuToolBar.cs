@@ -101,22 +101,22 @@ internal class AppMenuToolBar : C1.Win.Ribbon.XRibbonDropDownBase, C1.Win.Access
                 {
                     if (IsDroppedDown)
                     {
-                        style.BackBrushProvider = theme.BrushSet.b(C1.Win.Ribbon.StyleBrush.FormPressedButton);
+                        style.BackBrushProvider = theme.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.FormPressedButton);
                     }
                     else if (IsHot)
                     {
-                        style.BackBrushProvider = theme.BrushSet.b(IsDesignerEnabled ? C1.Win.Ribbon.StyleBrush.WindowHotButton : C1.Win.Ribbon.StyleBrush.FormHotButton);
+                        style.BackBrushProvider = theme.BrushSet.GetBrushProvider(IsDesignerEnabled ? C1.Win.Ribbon.StyleBrush.WindowHotButton : C1.Win.Ribbon.StyleBrush.FormHotButton);
                     }
                 }
                 else
                 {
                     if (IsDroppedDown)
                     {
-                        style.BackBrushProvider = theme.BrushSet.b(C1.Win.Ribbon.StyleBrush.Pressed);
+                        style.BackBrushProvider = theme.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Pressed);
                     }
                     else if (IsHot)
                     {
-                        style.BackBrushProvider = theme.BrushSet.b(C1.Win.Ribbon.StyleBrush.Hot);
+                        style.BackBrushProvider = theme.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Hot);
                     }
                 }
 

@@ -420,11 +420,11 @@ internal class BackstageTabElement : XRibbonElement, IMnemonicElement, IPopupLoc
 				if (IsHot)
 				{
 					// Hot takes precedence over selected for the menu item background.
-					style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppMenuHotItem);
+					style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppMenuHotItem);
 				}
 				else if (LicenseRegion)
 				{
-					style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppMenuPressedItem);
+					style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppMenuPressedItem);
 				}
 				return true;
 			case "MenuToggleImageCell":

@@ -451,14 +451,14 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
             }
           }
           if (this.IsDroppedDown)
-            a.BackBrushProvider = theme.BrushSet.b(C1.Win.Ribbon.StyleBrush.Pressed);
+            a.BackBrushProvider = theme.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Pressed);
           else if (this.CheckButton.IsHot && this.IsLayoutSuspended)
-            a.BackBrushProvider = theme.BrushSet.b(C1.Win.Ribbon.StyleBrush.Hot);
+            a.BackBrushProvider = theme.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Hot);
           else if (this.CheckButton.IsHot)
           {
             a.Border = ((C1.Win.Ribbon.ISupportDpi) this.RibbonItem).LogicalToDeviceUnits(1, 0, 0, 0);
             a.BorderBrush = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxHotBorder);
-            a.BackBrushProvider = theme.BrushSet.b(C1.Win.Ribbon.StyleBrush.Hot);
+            a.BackBrushProvider = theme.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Hot);
           }
         }
         return true;

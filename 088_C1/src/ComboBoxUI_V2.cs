@@ -197,17 +197,17 @@ class ScrollableDropDownPane : XRibbonDropDownPane
                     if (elem.IsPressed)
                     {
                         borderColor = StyleColor.ScrollBarButtonPressedBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarButtonPressed);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButtonPressed);
                     }
                     else if (elem.IsHot)
                     {
                         borderColor = StyleColor.ScrollBarButtonHotBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarButtonHot);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButtonHot);
                     }
                     else
                     {
                         borderColor = StyleColor.ScrollBarButtonBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarButton);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButton);
                     }
                     ds.BorderBrush = theme.ColorSet.GetBrush(borderColor);
                 }
@@ -221,17 +221,17 @@ class ScrollableDropDownPane : XRibbonDropDownPane
                     if (elem.IsPressed)
                     {
                         borderColor = StyleColor.ScrollBarThumbPressedBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarThumbPressed);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumbPressed);
                     }
                     else if (elem.IsHot)
                     {
                         borderColor = StyleColor.ScrollBarThumbHotBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarThumbHot);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumbHot);
                     }
                     else
                     {
                         borderColor = StyleColor.ScrollBarThumbBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarThumb);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumb);
                     }
                     ds.BorderBrush = theme.ColorSet.GetBrush(borderColor);
                 }
@@ -241,7 +241,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
                 // The track is painted only while the thumb is enabled, that is, when the content
                 // can scroll.
                 if (_scrollContainer.ScrollBarVertical.Thumb.IsEnabled)
-                    ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarTrack);
+                    ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarTrack);
                 break;
 
             case "ComboGripHandle":

@@ -103,20 +103,20 @@ internal class DropDownContainer : C1.Win.Ribbon.XRibbonDropDownBase
                 {
                     if (IsDroppedDown)
                     {
-                        style.BackBrushProvider = theme.BrushSet.b(C1.Win.Ribbon.StyleBrush.Pressed);
+                        style.BackBrushProvider = theme.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Pressed);
                     }
                     else if (IsHot)
                     {
-                        style.BackBrushProvider = theme.BrushSet.b(C1.Win.Ribbon.StyleBrush.Hot);
+                        style.BackBrushProvider = theme.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Hot);
                     }
                 }
                 else if (IsDroppedDown)
                 {
-                    style.BackBrushProvider = theme.BrushSet.b(C1.Win.Ribbon.StyleBrush.FormPressedButton);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.FormPressedButton);
                 }
                 else if (IsHot)
                 {
-                    style.BackBrushProvider = theme.BrushSet.b(IsDesignerEnabled ? C1.Win.Ribbon.StyleBrush.WindowHotButton : C1.Win.Ribbon.StyleBrush.FormHotButton);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(IsDesignerEnabled ? C1.Win.Ribbon.StyleBrush.WindowHotButton : C1.Win.Ribbon.StyleBrush.FormHotButton);
                 }
 
                 return true;

@@ -860,11 +860,11 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			}
 			else if (upButton.IsPressed)
 			{
-				style.BackBrushProvider = themeStyle.BrushSet.b(C1.Win.Ribbon.StyleBrush.Pressed);
+				style.BackBrushProvider = themeStyle.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Pressed);
 			}
 			else if (upButton.IsHot)
 			{
-				style.BackBrushProvider = themeStyle.BrushSet.b(C1.Win.Ribbon.StyleBrush.Hot);
+				style.BackBrushProvider = themeStyle.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Hot);
 			}
 			else
 			{
@@ -884,11 +884,11 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			}
 			else if (downButton.IsPressed)
 			{
-				style.BackBrushProvider = themeStyle.BrushSet.b(C1.Win.Ribbon.StyleBrush.Pressed);
+				style.BackBrushProvider = themeStyle.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Pressed);
 			}
 			else if (downButton.IsHot)
 			{
-				style.BackBrushProvider = themeStyle.BrushSet.b(C1.Win.Ribbon.StyleBrush.Hot);
+				style.BackBrushProvider = themeStyle.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Hot);
 			}
 			else
 			{

@@ -74,11 +74,11 @@ internal class GalleryFilterDropDown : global::C1.Win.Ribbon.XRibbonDropDownBase
             case "SmallButton":
                 if (base.IsDroppedDown)
                 {
-                    style.BackBrushProvider = theme.BrushSet.b(global::C1.Win.Ribbon.StyleBrush.Pressed);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(global::C1.Win.Ribbon.StyleBrush.Pressed);
                 }
                 else if (CheckButton.IsHot)
                 {
-                    style.BackBrushProvider = theme.BrushSet.b(global::C1.Win.Ribbon.StyleBrush.Hot);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(global::C1.Win.Ribbon.StyleBrush.Hot);
                 }
                 return true;
             case "CenteredText":
@@ -267,7 +267,7 @@ internal class GalleryFilterDropDown : global::C1.Win.Ribbon.XRibbonDropDownBase
                 case "SmallButton":
                     if (base.IsHot)
                     {
-                        style.BackBrushProvider = theme.BrushSet.b(global::C1.Win.Ribbon.StyleBrush.Hot);
+                        style.BackBrushProvider = theme.BrushSet.GetBrushProvider(global::C1.Win.Ribbon.StyleBrush.Hot);
                     }
                     return true;
                 case "CheckBoxImage":
@@ -276,7 +276,7 @@ internal class GalleryFilterDropDown : global::C1.Win.Ribbon.XRibbonDropDownBase
                     if (Clicked)
                     {
                         style.BorderBrush = colors.GetBrush(global::C1.Win.Ribbon.StyleColor.CheckBoxBorder);
-                        style.BackBrushProvider = theme.BrushSet.b(global::C1.Win.Ribbon.StyleBrush.CheckBox);
+                        style.BackBrushProvider = theme.BrushSet.GetBrushProvider(global::C1.Win.Ribbon.StyleBrush.CheckBox);
                         style.BackImage = theme.GlyphSet.GetColored(global::C1.Win.Ribbon.StyleGlyph.CheckMark, colors[global::C1.Win.Ribbon.StyleColor.CheckMark], validOnly: false);
                     }
                     return true;

@@ -525,7 +525,7 @@ public class ApplicationMenuHandle : DropDownBase, IAvailability
     RibbonThemeStyle ribbonStyle = this.RibbonControl?.RibbonStyle;
     // This is false when there is no ribbon control or style, and true only when the app button
     // brush colour is not light.
-    return ribbonStyle != null && !DisplayHelpers.IsLightColor(ribbonStyle.BrushSet.b(StyleBrush.AppButton).GetBrushColor());
+    return ribbonStyle != null && !DisplayHelpers.IsLightColor(ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.AppButton).GetBrushColor());
   }
   internal AppMenuButton AppMenuElement
   {

@@ -103,18 +103,18 @@ internal class RibbonProgressBar : XRibbonElement {
             case "ProgressBarProgress":
                 if (this.IsLabelHidden) {
                     if (!this.IsEnabled) {
-                        style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.StatusDisabledProgress);
+                        style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.StatusDisabledProgress);
                     }
                     else {
-                        style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.StatusProgress);
+                        style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.StatusProgress);
                     }
                 }
                 else {
                     if (!this.IsEnabled) {
-                        style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.RibbonDisabledProgress);
+                        style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.RibbonDisabledProgress);
                     }
                     else {
-                        style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.RibbonProgress);
+                        style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.RibbonProgress);
                     }
                 }
                 return true;
@@ -254,16 +254,16 @@ internal class RibbonRadioButton2 : XRibbonToggleButton {
                 // so the mark shows nothing new.
                 if (this.CheckButton.Checked) {
                     if (!this.CheckButton.IsEnabled) {
-                        style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.RadioMarkDisabled);
+                        style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.RadioMarkDisabled);
                     }
                     else if (this.CheckButton.IsPressed) {
-                        style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.RadioMarkPressed);
+                        style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.RadioMarkPressed);
                     }
                     else if (this.CheckButton.IsHot) {
-                        style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.RadioMarkHot);
+                        style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.RadioMarkHot);
                     }
                     else {
-                        style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.RadioMark);
+                        style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.RadioMark);
                     }
                 }
                 return true;
@@ -282,19 +282,19 @@ internal class RibbonRadioButton2 : XRibbonToggleButton {
                 style.Border = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(1);
                 if (!this.IsEnabled) {
                     style.BorderBrush = colorSet.GetBrush(StyleColor.CheckBoxDisabledBorder);
-                    style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.CheckBoxDisabled);
+                    style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.CheckBoxDisabled);
                 }
                 else if (this.IsPressed) {
                     style.BorderBrush = colorSet.GetBrush(StyleColor.CheckBoxHotBorder);
-                    style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.CheckBoxPressed);
+                    style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.CheckBoxPressed);
                 }
                 else if (this.IsHot) {
                     style.BorderBrush = colorSet.GetBrush(StyleColor.CheckBoxHotBorder);
-                    style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.CheckBoxHot);
+                    style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.CheckBoxHot);
                 }
                 else {
                     style.BorderBrush = colorSet.GetBrush(StyleColor.CheckBoxBorder);
-                    style.BackBrushProvider = styleSet.BrushSet.b(StyleBrush.CheckBox);
+                    style.BackBrushProvider = styleSet.BrushSet.GetBrushProvider(StyleBrush.CheckBox);
                 }
                 return true;
             case "SmallButton":

@@ -140,7 +140,7 @@ internal class GroupContainer : ScrollableStackPanel
                 if (element.IsHot)
                 {
                     ds.BorderBrush = colorSet.GetBrush(StyleColor.ButtonBoxHotBorder);
-                    ds.BackBrushProvider = el.BrushSet.b(StyleBrush.Hot);
+                    ds.BackBrushProvider = el.BrushSet.GetBrushProvider(StyleBrush.Hot);
 					return true;
                 }
                 break;

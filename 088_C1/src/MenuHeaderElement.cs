@@ -40,7 +40,7 @@ internal class MenuHeaderElement : global::C1.Win.Ribbon.XRibbonElement
         switch (style.Name)
         {
             case "HeaderPanel":
-                style.BackBrushProvider = theme.BrushSet.b(global::C1.Win.Ribbon.StyleBrush.MenuHeader);
+                style.BackBrushProvider = theme.BrushSet.GetBrushProvider(global::C1.Win.Ribbon.StyleBrush.MenuHeader);
                 // The top border is drawn only when the header is not first and its background
                 // matches the drop-down, since otherwise nothing would separate it from the items
                 // above.

@@ -233,7 +233,7 @@ internal class VerticalScrollDropDownPane : XRibbonDropDownPane
 				if (e.IsHot)
 				{
 					target.BorderBrush = set.GetBrush(StyleColor.ButtonBoxHotBorder);
-					target.BackBrushProvider = s.BrushSet.Get(StyleBrush.Hot);
+					target.BackBrushProvider = s.BrushSet.GetBrushProvider(StyleBrush.Hot);
 				}
 				else
 				{
@@ -407,7 +407,7 @@ internal class HorizontalScrollDropDownPane : XRibbonDropDownPane
 				if (e.IsHot)
 				{
 					target.BorderBrush = set.GetBrush(StyleColor.ButtonBoxHotBorder);
-					target.BackBrushProvider = s.BrushSet.Get(StyleBrush.Hot);
+					target.BackBrushProvider = s.BrushSet.GetBrushProvider(StyleBrush.Hot);
 				}
 				else
 				{

@@ -243,33 +243,33 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
         switch (style.Name)
         {
             case "TopArea":
-                style.BackBrushProvider = theme.BrushSet.b(StyleBrush.FormBackstageTitle);
+                style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.FormBackstageTitle);
                 return true;
 
             case "LeftTopPane":
-                style.BackBrushProvider = theme.BrushSet.b(StyleBrush.BackstageTopPanelBackground);
+                style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.BackstageTopPanelBackground);
                 return true;
 
             case "LeftPane":
-                style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppMenuBackground);
+                style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppMenuBackground);
                 return true;
 
             case "RightPane":
-                style.BackBrushProvider = theme.BrushSet.b(StyleBrush.TabBackground2);
+                style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.TabBackground2);
                 return true;
 
             case "AppPaneButton":
                 if (element.IsHot)
                 {
-                    style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppMenuHotItem);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppMenuHotItem);
                 }
                 else if (((ISelectableItem)element).IsSelected)
                 {
-                    style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppMenuPressedItem);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppMenuPressedItem);
                 }
                 else
                 {
-                    style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppMenuBackground);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppMenuBackground);
                 }
                 return true;
 

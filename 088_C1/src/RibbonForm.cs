@@ -3069,7 +3069,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 				if (ShowsCaptionBar)
 				{
-					C1.Framework.IBrushProvider provider = RibbonStyle.BrushSet.GetProvider(active ? StyleBrush.FormTitle : StyleBrush.FormTitleInactive);
+					C1.Framework.IBrushProvider provider = RibbonStyle.BrushSet.GetBrushProvider(active ? StyleBrush.FormTitle : StyleBrush.FormTitleInactive);
 					Rectangle rect = new Rectangle(0, 0, width, top);
 					Brush brush = provider.GetBrush(rect);
 					g.FillRectangle(brush, rect);
@@ -3139,7 +3139,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 				if (!minimized)
 				{
-					C1.Framework.IBrushProvider provider = RibbonStyle.BrushSet.GetProvider(active ? StyleBrush.FormTitle : StyleBrush.FormTitleInactive);
+					C1.Framework.IBrushProvider provider = RibbonStyle.BrushSet.GetBrushProvider(active ? StyleBrush.FormTitle : StyleBrush.FormTitleInactive);
 					pen.Color = provider.GetBrushColor();
 					// An MDI child border is GetMdiChildBorderWidth pixels wide. The outer pixel
 					// uses the border color, and the inner rings use the title brush color.

@@ -37,7 +37,7 @@ internal class TabScrollArea : C1.Framework.ScrollableStackPanel
                 if (element.IsHot)
                 {
                     style.BorderBrush = colors.GetBrush(C1.Win.Ribbon.StyleColor.ButtonBoxHotBorder);
-                    style.BackBrushProvider = theme.BrushSet.b(C1.Win.Ribbon.StyleBrush.Hot);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(C1.Win.Ribbon.StyleBrush.Hot);
                 }
                 else
                 {

@@ -267,7 +267,7 @@
                     }
                 }
 
-                style.BackBrushProvider = styleset.ColorSet.b(sc);
+                style.BackBrushProvider = styleset.ColorSet.GetBrushProvider(sc);
                 return true;
             }
 
@@ -301,7 +301,7 @@
                     }
                 }
 
-                style.BackBrushProvider = styleset.ColorSet.b(sc);
+                style.BackBrushProvider = styleset.ColorSet.GetBrushProvider(sc);
                 return true;
             }
 

@@ -16,8 +16,8 @@ using C1.Win.Accessibility;
 
 internal class NumericEditorProvider : EditorProviderBase, IRangeValueProvider, IRawElementProviderFragmentRoot
 {
-    NumericEdit _owner;
-    internal NumericEditorProvider(NumericEdit owner) : base(owner)
+    C1.Win.Input.NumericEdit _owner;
+    internal NumericEditorProvider(C1.Win.Input.NumericEdit owner) : base(owner)
     {
         _owner = owner;
     }

@@ -260,7 +260,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
                     {
                         color = StyleColor.ScrollBarButtonPressedBorder;
                         style.BackBrushProvider =
-                            xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarButtonPressed);
+                            xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButtonPressed);
                     }
                     else
                     {
@@ -268,13 +268,13 @@ class GalleryDropDownPane : XRibbonDropDownPane
                         {
                             color = StyleColor.ScrollBarButtonHotBorder;
                             style.BackBrushProvider =
-                                xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarButtonHot);
+                                xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButtonHot);
                         }
                         else
                         {
                             color = StyleColor.ScrollBarButtonBorder;
                             style.BackBrushProvider =
-                                xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarButton);
+                                xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButton);
                         }
                     }
 
@@ -295,7 +295,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
                     {
                         color = StyleColor.ScrollBarThumbPressedBorder;
                         style.BackBrushProvider =
-                            xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarThumbPressed);
+                            xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumbPressed);
                     }
                     else
                     {
@@ -303,13 +303,13 @@ class GalleryDropDownPane : XRibbonDropDownPane
                         {
                             color = StyleColor.ScrollBarThumbHotBorder;
                             style.BackBrushProvider =
-                                xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarThumbHot);
+                                xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumbHot);
                         }
                         else
                         {
                             color = StyleColor.ScrollBarThumbBorder;
                             style.BackBrushProvider =
-                                xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarThumb);
+                                xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumb);
                         }
                     }
 
@@ -324,7 +324,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
                     // content can scroll.
                     if (_scrollPanel.ScrollBarVertical.Thumb.IsEnabled == true)
                         style.BackBrushProvider =
-                            xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarTrack);
+                            xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarTrack);
 
                     break;
                 }
@@ -877,7 +877,7 @@ class StackDropDownPane : XRibbonDropDownPane
                             xClasses.ColorSet.GetBrush(StyleColor.ButtonBoxHotBorder);
 
                         style.BackBrushProvider =
-                            xClasses.BrushSet.BKProvider(StyleBrush.Hot);
+                            xClasses.BrushSet.GetBrushProvider(StyleBrush.Hot);
                     }
                     else
                     {

@@ -139,12 +139,12 @@ namespace C1.Win.Ribbon
                     if (this.ButtonStyle == FormButtonStyle.CloseChild)
                     {
                         color = ribbonStyle.ColorSet[this.Form.ShowsKeyTips ? StyleColor.FormHoverCloseGlyph : StyleColor.FormHoverCloseGlyphAlt];
-                        bp = ribbonStyle.BrushSet.b(this.Form.ShowsKeyTips ? StyleBrush.FormHoverCloseButton : StyleBrush.FormHoverCloseButtonAlt);
+                        bp = ribbonStyle.BrushSet.GetBrushProvider(this.Form.ShowsKeyTips ? StyleBrush.FormHoverCloseButton : StyleBrush.FormHoverCloseButtonAlt);
                     }
                     else
                     {
                         color = ribbonStyle.ColorSet[this.Form.ShowsKeyTips ? StyleColor.FormHoverGlyph : StyleColor.FormHoverGlyphAlt];
-                        bp = ribbonStyle.BrushSet.b(this.Form.ShowsKeyTips ? StyleBrush.FormHoverButton : StyleBrush.FormHoverButtonAlt);
+                        bp = ribbonStyle.BrushSet.GetBrushProvider(this.Form.ShowsKeyTips ? StyleBrush.FormHoverButton : StyleBrush.FormHoverButtonAlt);
                     }
                     break;
                 case TextSelectionMode.Line:
@@ -154,12 +154,12 @@ namespace C1.Win.Ribbon
                     if (this.ButtonStyle == FormButtonStyle.CloseChild)
                     {
                         color = ribbonStyle.ColorSet[StyleColor.FormPressedCloseButton];
-                        bp = ribbonStyle.BrushSet.b(StyleBrush.FormPressedCloseButton);
+                        bp = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.FormPressedCloseButton);
                     }
                     else
                     {
                         color = ribbonStyle.ColorSet[StyleColor.FormPressedGlyph];
-                        bp = ribbonStyle.BrushSet.b(StyleBrush.FormPressedButton);
+                        bp = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
                     }
                     break;
             }

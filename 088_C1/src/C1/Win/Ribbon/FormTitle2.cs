@@ -206,7 +206,7 @@ namespace C1.Win.Ribbon
             Color fore = form.RibbonStyle.ColorSet[active ? StyleColor.FormCaptionText : StyleColor.FormInactiveText];
             // An empty background color means the caption brush has no single color; the text is
             // then drawn without a background fill.
-            Color bkColor = form.RibbonStyle.BrushSet.b(form.ShowsKeyTips ? StyleBrush.FormCaption : StyleBrush.FormCaptionAlternate).GetBrushColor();
+            Color bkColor = form.RibbonStyle.BrushSet.GetBrushProvider(form.ShowsKeyTips ? StyleBrush.FormCaption : StyleBrush.FormCaptionAlternate).GetBrushColor();
             TextFormatFlags textFormat = TextFormatFlags.Left | TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix | TextFormatFlags.EndEllipsis;
             if (form.IsRtlLayout)
                 textFormat |= TextFormatFlags.RightToLeft | TextFormatFlags.Right;

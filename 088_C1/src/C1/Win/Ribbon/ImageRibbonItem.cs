@@ -271,27 +271,27 @@ namespace C1.Win.Ribbon
             IBrushProvider baseBrush = null;
             if (IsBackstageMenuItem)
             {
-                baseBrush = ribbonStyle.BrushSet.b(StyleBrush.GroupPopupBackground);
+                baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.GroupPopupBackground);
             }
             else if (IsBackstageItem || IsBackstageCloseElement || (IsBackstageView6 && !IsDropDownMenu))
             {
-                baseBrush = ribbonStyle.BrushSet.b(StyleBrush.TabBackground2);
+                baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.TabBackground2);
             }
             else if (IsBackstageTabItem)
             {
-                baseBrush = ribbonStyle.BrushSet.b(StyleBrush.StatusBar);
+                baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.StatusBar);
             }
             else if (IsQATConfigItem)
             {
-                baseBrush = ribbonStyle.BrushSet.b(StyleBrush.ConfigToolBarBackground);
+                baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.ConfigToolBarBackground);
             }
             else if (IsHostedInQAT)
             {
-                baseBrush = ribbonStyle.BrushSet.b(StyleBrush.ConfigToolBarBackground);
+                baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.ConfigToolBarBackground);
             }
             else if (IsRibbonMenuItem || IsMenuItem || IsMenuButtonItem || IsMenuSplitButtonItem || IsColorItem)
             {
-                baseBrush = ribbonStyle.ColorSet.b(StyleColor.DropDownBackground);
+                baseBrush = ribbonStyle.ColorSet.GetBrushProvider(StyleColor.DropDownBackground);
             }
 
             // Items that match no case, or whose brush lookup yields null, fall back to the

@@ -64,11 +64,11 @@ namespace C1.Win.Ribbon
                         // brush is left unchanged.
                         if (this.IsPressed)
                         {
-                            a.BackBrushProvider = ldStyleSet.BrushSet.b(StyleBrush.Pressed);
+                            a.BackBrushProvider = ldStyleSet.BrushSet.GetBrushProvider(StyleBrush.Pressed);
                         }
                         else if (this.IsHot)
                         {
-                            a.BackBrushProvider = ldStyleSet.BrushSet.b(StyleBrush.Hot);
+                            a.BackBrushProvider = ldStyleSet.BrushSet.GetBrushProvider(StyleBrush.Hot);
                         }
                         return true;
 

@@ -103,13 +103,13 @@ namespace C1.Win.Ribbon
                 if (b == closeButton)
                 {
                     hgf = hgr[StyleColor.FormPressedCloseButton];
-                    a.BackBrushProvider = ld.BrushSet.b(
+                    a.BackBrushProvider = ld.BrushSet.GetBrushProvider(
                         StyleBrush.FormPressedCloseButton);
                 }
                 else
                 {
                     hgf = hgr[StyleColor.FormPressedGlyph];
-                    a.BackBrushProvider = ld.BrushSet.b(
+                    a.BackBrushProvider = ld.BrushSet.GetBrushProvider(
                         StyleBrush.FormPressedButton);
                 }
             }
@@ -120,12 +120,12 @@ namespace C1.Win.Ribbon
                     // Hot colours differ depending on whether the designer is enabled. The close
                     // button has its own hot colours.
                     hgf = hgr[IsDesignerEnabled ? StyleColor.FormHotCloseButtonGlyph : StyleColor.FormWindowHotCloseButton];
-                    a.BackBrushProvider = ld.BrushSet.b(IsDesignerEnabled ? StyleBrush.FormHotCloseButton : StyleBrush.FormWindowHotCloseButton);
+                    a.BackBrushProvider = ld.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormHotCloseButton : StyleBrush.FormWindowHotCloseButton);
                 }
                 else
                 {
                     hgf = hgr[IsDesignerEnabled ? StyleColor.FormHotGlyph : StyleColor.FormWindowHot];
-                    a.BackBrushProvider = ld.BrushSet.b(IsDesignerEnabled ? StyleBrush.FormHotButton : StyleBrush.FormWindowHot);
+                    a.BackBrushProvider = ld.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormHotButton : StyleBrush.FormWindowHot);
                 }
             }
             else

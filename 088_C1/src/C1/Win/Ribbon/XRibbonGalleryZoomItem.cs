@@ -93,7 +93,7 @@ namespace C1.Win.Ribbon
             switch (ds.Name)
             {
                 case "ItemOuter":
-                    ds.BackBrushProvider = theme.BrushSet.b(StyleBrush.GalleryItem);
+                    ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.GalleryItem);
                     return true;
                 case "CenteredText":
                     ds.ForeColor = colors[StyleColor.GalleryItemText];

@@ -184,15 +184,15 @@ namespace C1.Win.Ribbon
                     {
                         if (IsDroppedDown)
                         {
-                            ds.BackBrushProvider = theme.BrushSet.b(StyleBrush.GroupButtonPressed);
+                            ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.GroupButtonPressed);
                         }
                         else if (IsHot)
                         {
-                            ds.BackBrushProvider = theme.BrushSet.b(StyleBrush.GroupButtonHot);
+                            ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.GroupButtonHot);
                         }
                         else
                         {
-                            ds.BackBrushProvider = theme.BrushSet.b(StyleBrush.GroupButton);
+                            ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.GroupButton);
                         }
                     }
                     return true;

@@ -644,9 +644,9 @@ namespace C1.Win.Ribbon
                     if (this.IsInGroupState)
                     {
                         if (IsDroppedDown)
-                            ds.BackBrushProvider = c.BrushSet.b(StyleBrush.DropDownPressedItem);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.DropDownPressedItem);
                         else if (IsHot)
-                            ds.BackBrushProvider = c.BrushSet.b(StyleBrush.DropDownHotItem);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.DropDownHotItem);
                     }
                     else if (IsBelowRibbonQat)
                     {
@@ -654,10 +654,10 @@ namespace C1.Win.Ribbon
                         {
                             ds.Border = ScaleToDeviceDPI(c.ConstSet[StyleConst.ElementBorder]);
                             ds.BorderBrush = cs.GetBrush(StyleColor.ToolBarToggledBorder);
-                            ds.BackBrushProvider = c.BrushSet.b(StyleBrush.FormPressedButton);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
                         }
                         else if (IsHot)
-                            ds.BackBrushProvider = c.BrushSet.b(IsDesignerEnabled ? StyleBrush.DropDownHotItem : StyleBrush.FormHotButton);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.DropDownHotItem : StyleBrush.FormHotButton);
                     }
                     else
                     {
@@ -665,10 +665,10 @@ namespace C1.Win.Ribbon
                         {
                             ds.Border = ScaleToDeviceDPI(c.ConstSet[StyleConst.ElementBorder]);
                             ds.BorderBrush = cs.GetBrush(StyleColor.ToggledBorder);
-                            ds.BackBrushProvider = c.BrushSet.b(StyleBrush.Pressed);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.Pressed);
                         }
                         else if (IsHot)
-                            ds.BackBrushProvider = c.BrushSet.b(StyleBrush.Hot);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.Hot);
                     }
                    return true;
                 } 
@@ -677,10 +677,10 @@ namespace C1.Win.Ribbon
                     {
                         ds.Border = ScaleToDeviceDPI(c.ConstSet[StyleConst.ElementBorder]);
                         ds.BorderBrush = cs.GetBrush(StyleColor.ToolBarToggledBorder);
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.ToolBarPressed);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
                     }
                     else if (IsHot)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.ToolBarHot);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
                    return true;
 
                 case "ConfigToolBarButton":
@@ -689,23 +689,23 @@ namespace C1.Win.Ribbon
                     ds.Border = ScaleToDeviceDPI(c.ConstSet[StyleConst.ElementBorder]);
                     ds.BorderBrush = cs.GetBrush(StyleColor.ConfigToolBarElementBorder);
 
-                    ds.BackBrushProvider = c.BrushSet.b(StyleBrush.TabBackground2);
+                    ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.TabBackground2);
 
                     if (IsDroppedDown)
                     {
                         ds.Border = ScaleToDeviceDPI(c.ConstSet[StyleConst.ElementBorder]);
                         ds.BorderBrush = cs.GetBrush(StyleColor.ToolBarToggledBorder);
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.ToolBarPressed);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
                     }
                     else if (IsHot)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.ToolBarHot);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
                    return true;
 
                 case "MenuItem":
                     if (IsDroppedDown)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.DropDownPressedItem);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.DropDownPressedItem);
                     else if (IsHot)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.DropDownHotItem);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.DropDownHotItem);
                    
                    return true;
                 case "SubmenuArrowElement":
@@ -736,9 +736,9 @@ namespace C1.Win.Ribbon
                    
                 case "StatusButton":
                     if (IsDroppedDown)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.StatusBarPressedItem);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.StatusBarPressedItem);
                     else if (IsHot)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.StatusBarHotItem);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.StatusBarHotItem);
                    
                    return true;
 

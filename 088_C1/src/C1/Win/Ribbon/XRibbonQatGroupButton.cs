@@ -141,22 +141,22 @@ namespace C1.Win.Ribbon
                     {
                         if (IsDroppedDown)
                         {
-                            ds.BackBrushProvider = theme.BrushSet.b(StyleBrush.FormPressedButton);
+                            ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
                         }
                         else if (IsHot)
                         {
-                            ds.BackBrushProvider = theme.BrushSet.b(IsDesignerEnabled ? StyleBrush.WindowHotButton : StyleBrush.FormHotButton);
+                            ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.WindowHotButton : StyleBrush.FormHotButton);
                         }
                     }
                     else
                     {
                         if (IsDroppedDown)
                         {
-                            ds.BackBrushProvider = theme.BrushSet.b(StyleBrush.Pressed);
+                            ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.Pressed);
                         }
                         else if (IsHot)
                         {
-                            ds.BackBrushProvider = theme.BrushSet.b(StyleBrush.Hot);
+                            ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.Hot);
                         }
                     }
 

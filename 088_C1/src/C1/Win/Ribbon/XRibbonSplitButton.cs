@@ -688,11 +688,11 @@ if (IsDroppedDown || IsToggled)
 {
 ds.Border = (Thickness)ScaleToDeviceDPI(grpStyleSet.ConstSet[StyleConst.ElementBorder]);
 ds.BorderBrush = cSet.GetBrush(StyleColor.ToolBarToggledBorder);
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.FormPressedButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 }
 else if (IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(IsDesignerEnabled ? StyleBrush.FormCheckedPressedBrush : StyleBrush.FormHotButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormCheckedPressedBrush : StyleBrush.FormHotButton);
 }
 }
 else
@@ -701,15 +701,15 @@ if (IsDroppedDown)
 {
 ds.Border = (Thickness)ScaleToDeviceDPI(grpStyleSet.ConstSet[StyleConst.ElementBorder]);
 ds.BorderBrush = cSet.GetBrush(StyleColor.ToolBarToggledBorder);
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.Pressed);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.Pressed);
 }
 else if (IsToggled)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(ButtonElement.IsHot ? StyleBrush.ToggledHot : StyleBrush.Toggled);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(ButtonElement.IsHot ? StyleBrush.ToggledHot : StyleBrush.Toggled);
 }
 else if (IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.Hot);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.Hot);
 }
 }
 return true;
@@ -720,36 +720,36 @@ if (IsDroppedDown || IsToggled)
 {
 ds.Border = (Thickness)ScaleToDeviceDPI(grpStyleSet.ConstSet[StyleConst.ElementBorder]);
 ds.BorderBrush = cSet.GetBrush(StyleColor.ToolBarToggledBorder);
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.FormPressedButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 }
 else if (IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(IsDesignerEnabled ? StyleBrush.FormCheckedPressedBrush : StyleBrush.FormHotButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormCheckedPressedBrush : StyleBrush.FormHotButton);
 }
 }
 else
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.TabBackground2);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.TabBackground2);
 if (IsDroppedDown)
 {
 ds.Border = (Thickness)ScaleToDeviceDPI(grpStyleSet.ConstSet[StyleConst.ElementBorder]);
 ds.BorderBrush = cSet.GetBrush(StyleColor.ToolBarToggledBorder);
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.ToolBarPressed);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 }
 else if (IsToggled)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(ButtonElement.IsHot ? StyleBrush.ToolBarToggledHot : StyleBrush.ToolBarToggled);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(ButtonElement.IsHot ? StyleBrush.ToolBarToggledHot : StyleBrush.ToolBarToggled);
 }
 else if (IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.ToolBarHot);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 }
 }
 return true;
 case "StatusSplit":
 if (IsDroppedDown)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.StatusBarPressedItem);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.StatusBarPressedItem);
 }
 return true;
 case "VerticalSplitButton":
@@ -775,11 +775,11 @@ if (grpStyleSet.ConstSet[StyleConst.ElementBorder] == 0)
 {
 ds.Border = Thickness.Empty;
 }
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.Pressed);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.Pressed);
 }
 else if (ButtonElement.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.Hot);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.Hot);
 }
 else if (IsToggled)
 {
@@ -787,7 +787,7 @@ if (grpStyleSet.ConstSet[StyleConst.ElementBorder] > 0)
 {
 ds.BorderBrush = cSet.GetBrush(StyleColor.ToolBarToggledBorder);
 }
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.Toggled);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.Toggled);
 }
 else if (IsHot)
 {
@@ -808,15 +808,15 @@ if (IsBelowRibbonQat && !IsInGroupState)
 {
 if (ButtonElement.IsPressed)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.FormPressedButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 }
 else if (ButtonElement.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(IsDesignerEnabled?StyleBrush.FormCheckedPressedBrush:StyleBrush.FormHotButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(IsDesignerEnabled?StyleBrush.FormCheckedPressedBrush:StyleBrush.FormHotButton);
 }
 else if (IsToggled)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.FormPressedButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 }
 else if (IsHot)
 {
@@ -843,11 +843,11 @@ if (grpStyleSet.ConstSet[StyleConst.ElementBorder]==0)
 {
 ds.Border = Thickness.Empty;
 }
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.Pressed);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.Pressed);
 }
 else if (ButtonElement.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.Hot);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.Hot);
 }
 else if (IsToggled)
 {
@@ -855,7 +855,7 @@ if (grpStyleSet.ConstSet[StyleConst.ElementBorder] > 0)
 {
 ds.BorderBrush = cSet.GetBrush(StyleColor.ToolBarToggledBorder);
 }
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.Toggled);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.Toggled);
 }
 else if (IsHot)
 {
@@ -876,19 +876,19 @@ if (IsBelowRibbonQat && !IsInGroupState)
 {
 if (ButtonElement.IsPressed)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.FormPressedButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 }
 else if (ButtonElement.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(IsDesignerEnabled ? StyleBrush.FormCheckedPressedBrush : StyleBrush.FormHotButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormCheckedPressedBrush : StyleBrush.FormHotButton);
 }
 else if (IsToggled)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.FormPressedButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 }
 else if (IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(IsDesignerEnabled ? StyleBrush.FormCheckedButton : StyleBrush.FormButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormCheckedButton : StyleBrush.FormButton);
 }
 }
 return true;
@@ -910,11 +910,11 @@ if (grpStyleSet.ConstSet[StyleConst.ElementBorder] == 0)
 {
 ds.Border = Thickness.Empty;
 }
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.ToolBarPressed);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 }
 else if (ButtonElement.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.ToolBarHot);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 }
 else if (IsToggled)
 {
@@ -922,7 +922,7 @@ if (grpStyleSet.ConstSet[StyleConst.ElementBorder] > 0)
 {
 ds.BorderBrush = cSet.GetBrush(StyleColor.ToolBarToggledBorder);
 }
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.ToolBarToggled);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.ToolBarToggled);
 }
 else if (IsHot)
 {
@@ -947,15 +947,15 @@ if (grpStyleSet.ConstSet[StyleConst.ElementBorder] == 0)
 {
 ds.Border = Thickness.Empty;
 }
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.ToolBarPressed);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 }
 else if (ButtonElement.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.ToolBarHot);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 }
 else if (IsToggled)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.ToolBarToggled);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.ToolBarToggled);
 }
 else if (IsHot)
 {
@@ -965,11 +965,11 @@ return true;
 case "StatusSplitButton":
 if (!IsDroppedDown && IsEnabled && (ButtonElement.IsPressed || IsToggled))
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.StatusBarPressedItem);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.StatusBarPressedItem);
 }
 else if (!IsDroppedDown && IsEnabled && ButtonElement.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.StatusBarHotItem);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.StatusBarHotItem);
 }
 return true;
 case "VerticalSplitDropDown":
@@ -989,7 +989,7 @@ ds.BorderBrush = cSet.GetBrush(IsToggled?StyleColor.ToggledButtonBorder:StyleCol
 // back
 if (CheckButton.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.Hot);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.Hot);
 }
 else if (IsToggled || IsHot)
 {
@@ -1006,11 +1006,11 @@ if (IsBelowRibbonQat && !IsInGroupState)
 {
 if (CheckButton.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(IsDesignerEnabled?StyleBrush.FormCheckedPressedBrush:StyleBrush.FormHotButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(IsDesignerEnabled?StyleBrush.FormCheckedPressedBrush:StyleBrush.FormHotButton);
 }
 else if (IsHot || IsToggled)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(IsDesignerEnabled ? StyleBrush.FormCheckedButton : StyleBrush.FormButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormCheckedButton : StyleBrush.FormButton);
 }
 }
 return true;
@@ -1028,7 +1028,7 @@ ds.BorderBrush = cSet.GetBrush(IsToggled?StyleColor.ToggledButtonBorder:StyleCol
 // back
 if (CheckButton.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.ToolBarHot);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 }
 else if (IsToggled || IsHot)
 {
@@ -1045,7 +1045,7 @@ ds.BorderBrush = cSet.GetBrush(StyleColor.ConfigToolBarElementBorder);
 // back
 if (CheckButton.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.ToolBarHot);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 }
 else if (IsHot || IsToggled)
 {
@@ -1067,7 +1067,7 @@ ds.BorderBrush = cSet.GetBrush(IsToggled?StyleColor.ToggledButtonBorder:StyleCol
 // back
 if (CheckButton.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.Hot);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.Hot);
 }
 else if (IsToggled || IsHot)
 {
@@ -1084,32 +1084,32 @@ if (IsBelowRibbonQat && !IsInGroupState)
 {
 if (CheckButton.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(IsDesignerEnabled?StyleBrush.FormCheckedPressedBrush:StyleBrush.FormHotButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(IsDesignerEnabled?StyleBrush.FormCheckedPressedBrush:StyleBrush.FormHotButton);
 }
 else if (IsToggled)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(IsDesignerEnabled ? StyleBrush.FormCheckedButton : StyleBrush.FormButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormCheckedButton : StyleBrush.FormButton);
 }
 else if (IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(IsDesignerEnabled ? StyleBrush.FormCheckedButton : StyleBrush.FormButton);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormCheckedButton : StyleBrush.FormButton);
 }
 }
 return true;
 case "StatusSplitDropDown":
 if (!IsDroppedDown && IsEnabled && CheckButton.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.StatusBarHotItem);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.StatusBarHotItem);
 }
 return true;
 case "MenuSplit":
 if (IsDroppedDown)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.DropDownPressedItem);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.DropDownPressedItem);
 }
 else if (IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.DropDownHotItem);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.DropDownHotItem);
 }
 return true;
 case "MenuToggleImageCell":
@@ -1124,7 +1124,7 @@ else
 {
 ds.Border = (Thickness)((ISupportDpi)RibbonItem).LogicalToDeviceUnits(1);
 ds.BorderBrush = cSet.GetBrush(StyleColor.MenuCheckBoxBorder);
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.MenuCheckBox);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.MenuCheckBox);
 }
 }
 return true;
@@ -1134,7 +1134,7 @@ if (!IsDroppedDown && IsEnabled)
 ds.Border = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(0, 1, 1, 1);
 if (CheckButton.IsHot)
 {
-ds.BackBrushProvider = grpStyleSet.BrushSet.From(StyleBrush.DropDownHotItem);
+ds.BackBrushProvider = grpStyleSet.BrushSet.GetBrushProvider(StyleBrush.DropDownHotItem);
 }
 else
 {

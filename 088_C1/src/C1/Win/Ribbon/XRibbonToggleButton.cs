@@ -192,13 +192,13 @@ namespace C1.Win.Ribbon
 						{
 							ds.Border = (Thickness)ScaleToDeviceDPI(ReflectedRibbonControl.ConstSet[StyleConst.ElementBorder]);
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.ToggledBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.FormPressedButton);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 							// Pressing a checked button changes the border colour and back brush
 							// but keeps the element border thickness.
 							if (IsPressed)
 							{
 								ds.BorderBrush = colorSet.GetBrush(StyleColor.PressedToggledBorder);
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.FormPressedButton);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 							}
 							else if (IsHot)
 							{
@@ -206,15 +206,15 @@ namespace C1.Win.Ribbon
 								// pixel, scaled for the item's DPI.
 								ds.Border = (Thickness)((ISupportDpi)RibbonItem).LogicalToDeviceUnits(1);
 								ds.BorderBrush = colorSet.GetBrush(StyleColor.FormInactiveGlyph);
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(IsDesignerEnabled ? StyleBrush.FormAccessible : StyleBrush.ActiveHill);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormAccessible : StyleBrush.ActiveHill);
 							}
 						}
 						else
 						{
 							if (IsPressed)
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.FormPressedButton);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 							else if (IsHot)
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(IsDesignerEnabled ? StyleBrush.FormAccessible : StyleBrush.ActiveHill);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormAccessible : StyleBrush.ActiveHill);
 						}
 					}
 					else
@@ -223,11 +223,11 @@ namespace C1.Win.Ribbon
 						{
 							ds.Border = (Thickness)ScaleToDeviceDPI(ReflectedRibbonControl.ConstSet[StyleConst.ElementBorder]);
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.ToggledBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.Toggled);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.Toggled);
 							if (IsPressed)
 							{
 								ds.BorderBrush = colorSet.GetBrush(StyleColor.PressedToggledBorder);
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.Pressed);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.Pressed);
 							}
 							else if (IsHot)
 							{
@@ -235,15 +235,15 @@ namespace C1.Win.Ribbon
 								// scaled to device DPI.
 								ds.Border = (Thickness)this.ScaleToDeviceDPI(1);
 								ds.BorderBrush = colorSet.GetBrush(StyleColor.HotToggledBorder);
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.Hot);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.Hot);
 							}
 						}
 						else
 						{
 							if (IsPressed)
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.Pressed);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.Pressed);
 							else if (IsHot)
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.Hot);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.Hot);
 						}
 					}
 					return true;
@@ -252,25 +252,25 @@ namespace C1.Win.Ribbon
 					{
 						ds.Border = ds.Border = (Thickness)ScaleToDeviceDPI(ReflectedRibbonControl.ConstSet[StyleConst.ElementBorder]);
 						ds.BorderBrush = colorSet.GetBrush(StyleColor.ToolBarToggledBorder);
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarToggled);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarToggled);
 						if (IsPressed)
 						{
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.ToolBarPressedToggledBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarPressed);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 						}
 						else if (IsHot)
 						{
 							ds.Border = (Thickness)this.ScaleToDeviceDPI(1);
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.ToolBarHotToggledBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarHot);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 						}
 					}
 					else
 					{
 						if (IsPressed)
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarPressed);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 						else if (IsHot)
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarHot);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 					}
 					return true;
 				case "ConfigToolBarButton":
@@ -280,28 +280,28 @@ namespace C1.Win.Ribbon
 					ds.BorderBrush = colorSet.GetBrush(StyleColor.ConfigToolBarElementBorder);
 					if (this.Clicked)
 					{
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarToggled);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarToggled);
 						if (IsPressed)
 						{
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarPressed);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 						}
 						else if (IsHot)
 						{
 							ds.Border = (Thickness)this.ScaleToDeviceDPI(1);
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.ConfigToolBarHotToggledBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarHot);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 						}
 					}
 					else
 					{
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.TabBackground2);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.TabBackground2);
 						if (IsPressed)
 						{
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarPressed);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 						}
 						else if (IsHot)
 						{
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarHot);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 						}
 						
 					}
@@ -312,10 +312,10 @@ namespace C1.Win.Ribbon
 					if (GetFlags(C1.Framework.Element.ElementFlags.Isolated))
 					{
 						if (IsPressed)
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.DropDownPressedItem);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.DropDownPressedItem);
 						else if (IsHot)
 						{
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.DropDownHotItem);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.DropDownHotItem);
 							if (this.Clicked)
 							{
 								ds.Border = (Thickness)RibbonItem.LogicalToDeviceUnits(1);
@@ -326,7 +326,7 @@ namespace C1.Win.Ribbon
 					return true;
 				case "MenuItem":
 					if (IsHot)
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.DropDownHotItem);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.DropDownHotItem);
 					return true;
 				case "MenuToggleImageCell":
 					// The check box is drawn while the button is checked and also while it is held
@@ -354,7 +354,7 @@ namespace C1.Win.Ribbon
 						{
 							ds.Border = (Thickness)RibbonItem.LogicalToDeviceUnits(1);
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.MenuCheckBoxBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.MenuCheckBox);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.MenuCheckBox);
 						}
 						
 					}
@@ -362,9 +362,9 @@ namespace C1.Win.Ribbon
 				case "StatusButton":
 					// In the status bar, a checked button is painted the same as a pressed one.
 					if (IsPressed || this.Clicked)
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.StatusBarPressedItem);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.StatusBarPressedItem);
 					else if (IsHot)
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.StatusBarHotItem);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.StatusBarHotItem);
 					return true;
 				case "BoldText":
 					if (!IsEnabled)
