@@ -7,8 +7,8 @@ internal class ColorPickerSharedItem : SplitButtonItem2
 	private bool _showSplitter;
 	private Color _color = Color.Empty;
 	private OfficeColorPalette _officeColorPalette = OfficeColorPalette.Office;
-	private Color _barColor = RibbonImageSizes.DefaultBarColor;
-	private Color _colorMarkColor = RibbonImageSizes.DefaultMarkColor;
+	private Color _barColor = RibbonConst.DefaultForeColor;
+	private Color _colorMarkColor = RibbonConst.ErrorColor;
 
 	internal new event EventHandler MouseEntered;
 

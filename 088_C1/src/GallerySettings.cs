@@ -512,8 +512,8 @@ internal class GallerySettings: SharedDropDown
 
     string text = string.Empty;
     string keyTip = string.Empty;
-    System.Drawing.Size itemSize = RibbonImageSizes.cb;
-    System.Drawing.Size itemSpacing = RibbonImageSizes.cc;
+    System.Drawing.Size itemSize = RibbonConst.DefaultItemSize;
+    System.Drawing.Size itemSpacing = RibbonConst.EmptyImageSize;
     /// <summary>
     /// These defaults match what InitializeElement applies to the first elements attached.
     /// </summary>

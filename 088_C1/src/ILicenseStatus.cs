@@ -992,7 +992,7 @@ internal class ILicenseStatus : ColumnPanel
     /// </summary>
     private int ComputeQatOverflow(int width)
     {
-        int pullWidth = appMenuBar.Visible ? 0 : -((ISupportDpi)ribbonControl).LogicalToDeviceUnits(RibbonImageSizes.DropDownButton.Width);
+        int pullWidth = appMenuBar.Visible ? 0 : -((ISupportDpi)ribbonControl).LogicalToDeviceUnits(RibbonConst.SplitButtonArrowSize.Width);
         if (width > 0)
         {
             int count = 0;

@@ -112,19 +112,19 @@ internal class RibbonColorPicker2 : SplitButton2
         Text = "";
         C1CompositeIcon c1CompositeIcon = new C1CompositeIcon
         {
-            Size = RibbonImageSizes.Ribbon_SmallImageSize
+            Size = RibbonConst.Ribbon_SmallImageSize
         };
         C1BitmapIcon c1BitmapIcon = new C1BitmapIcon
         {
             ImageList = "Preset_SmallImages",
             ImageKey = "FontColor",
-            Size = RibbonImageSizes.Ribbon_SmallImageSize
+            Size = RibbonConst.Ribbon_SmallImageSize
         };
         C1PathIcon c1PathIcon = new C1PathIcon
         {
             AllowSmoothing = false,
             Data = "M-2.7755575615628892e-17,18.89795939167988 h24 v5.142857098579968 h-24 z",
-            Size = RibbonImageSizes.Ribbon_SmallImageSize,
+            Size = RibbonConst.Ribbon_SmallImageSize,
             ViewBox = new Rectangle(0, 0, 24, 24)
         };
         c1CompositeIcon.Icons.Add(c1BitmapIcon);
@@ -274,11 +274,11 @@ internal class RibbonColorPicker2 : SplitButton2
     {
         get
         {
-            return SharedColorItem.b;
+            return SharedColorItem.MouseLeft;
         }
         set
         {
-            SharedColorItem.b = value;
+            SharedColorItem.MouseLeft = value;
         }
     }
 
@@ -288,7 +288,7 @@ internal class RibbonColorPicker2 : SplitButton2
     {
         get
         {
-            return SharedColorItem.e;
+            return SharedColorItem.UpperCaseText;
         }
         set
         {
@@ -296,21 +296,21 @@ internal class RibbonColorPicker2 : SplitButton2
             // so AutomaticColor is never empty.
             if (value.IsEmpty)
             {
-                value = RibbonImageSizes.cf;
+                value = RibbonConst.DefaultForeColor;
             }
 
-            SharedColorItem.e = value;
+            SharedColorItem.UpperCaseText = value;
         }
     }
 
     protected bool ShouldSerializeAutomaticColor()
     {
-        return AutomaticColor != RibbonImageSizes.cf;
+        return AutomaticColor != RibbonConst.DefaultForeColor;
     }
 
     protected void ResetAutomaticColor()
     {
-        AutomaticColor = RibbonImageSizes.cf;
+        AutomaticColor = RibbonConst.DefaultForeColor;
     }
 
     [C1Category("Appearance")]
@@ -320,11 +320,11 @@ internal class RibbonColorPicker2 : SplitButton2
     {
         get
         {
-            return SharedColorItem.c;
+            return SharedColorItem.ColorPalette;
         }
         set
         {
-            SharedColorItem.c = value;
+            SharedColorItem.ColorPalette = value;
         }
     }
 
@@ -334,7 +334,7 @@ internal class RibbonColorPicker2 : SplitButton2
     {
         get
         {
-            return SharedColorItem.f;
+            return SharedColorItem.ToolTipText;
         }
         set
         {
@@ -342,14 +342,14 @@ internal class RibbonColorPicker2 : SplitButton2
             // matters because OnClick copies DefaultColor into Color.
             if (value.IsEmpty)
             {
-                value = RibbonImageSizes.ce;
+                value = RibbonConst.ErrorColor;
             }
 
             // The ribbon redraws only on a real change and only when the item is attached to a
             // ribbon control.
-            if (SharedColorItem.f != value)
+            if (SharedColorItem.ToolTipText != value)
             {
-                SharedColorItem.f = value;
+                SharedColorItem.ToolTipText = value;
                 IRibbonControl ribbonControl = ((IRibbonItem)this).RibbonControl;
                 if (ribbonControl != null)
                 {
@@ -361,12 +361,12 @@ internal class RibbonColorPicker2 : SplitButton2
 
     protected virtual bool ShouldSerializeDefaultColor()
     {
-        return DefaultColor != RibbonImageSizes.ce;
+        return DefaultColor != RibbonConst.ErrorColor;
     }
 
     protected virtual void ResetDefaultColor()
     {
-        DefaultColor = RibbonImageSizes.ce;
+        DefaultColor = RibbonConst.ErrorColor;
     }
 
     [C1Category("Behavior")]
@@ -375,7 +375,7 @@ internal class RibbonColorPicker2 : SplitButton2
     {
         get
         {
-            return SharedColorItem.d;
+            return SharedColorItem.IsActive;
         }
         set
         {
@@ -383,7 +383,7 @@ internal class RibbonColorPicker2 : SplitButton2
             // "automatic" and is not replaced.
             if (Color != value)
             {
-                SharedColorItem.d = value;
+                SharedColorItem.IsActive = value;
                 RaiseDropDown();
             }
         }
@@ -480,7 +480,7 @@ internal class RibbonColorPicker2 : SplitButton2
     /// </summary>
     protected override void OnClick(EventArgs e)
     {
-        Color = SharedColorItem.f;
+        Color = SharedColorItem.ToolTipText;
         base.OnClick(e);
     }
 
@@ -490,7 +490,7 @@ internal class RibbonColorPicker2 : SplitButton2
     {
         add
         {
-            SharedColorItem.a += value;
+            SharedColorItem.MouseEntered += value;
         }
         // Null check so handlers can be removed after the shared item is gone; add has no such
         // guard.
@@ -498,14 +498,14 @@ internal class RibbonColorPicker2 : SplitButton2
         {
             if (SharedColorItem != null)
             {
-                SharedColorItem.a -= value;
+                SharedColorItem.MouseEntered -= value;
             }
         }
     }
 
     protected virtual void OnSelectedColorChanged(EventArgs e)
     {
-        SharedColorItem.a()?.Invoke(this, e);
+        SharedColorItem.GetColorChangedHandler()?.Invoke(this, e);
     }
 
     /// <summary>
@@ -572,7 +572,7 @@ internal class RibbonColorPicker2 : SplitButton2
     /// </summary>
     private void SelectColor(Color color)
     {
-        DefaultColor = ((!color.IsEmpty) ? color : SharedColorItem.e);
+        DefaultColor = ((!color.IsEmpty) ? color : SharedColorItem.UpperCaseText);
         Color = color;
     }
 
@@ -595,7 +595,7 @@ internal class RibbonColorPicker2 : SplitButton2
         Color color = Color;
         if (color.IsEmpty)
         {
-            color = SharedColorItem.e;
+            color = SharedColorItem.UpperCaseText;
         }
 
         colorDialog.Color = color;
@@ -625,7 +625,7 @@ internal class RibbonColorPicker2 : SplitButton2
     /// </summary>
     internal void UpdateAutomaticIcon()
     {
-        C1BitmapIcon c1BitmapIcon = AutomaticButton.IconSet[RibbonImageSizes.Ribbon_SmallImageSize] as C1BitmapIcon;
+        C1BitmapIcon c1BitmapIcon = AutomaticButton.IconSet[RibbonConst.Ribbon_SmallImageSize] as C1BitmapIcon;
         if (c1BitmapIcon == null || c1BitmapIcon.Source == null)
         {
             return;
@@ -633,7 +633,7 @@ internal class RibbonColorPicker2 : SplitButton2
 
         using Graphics graphics = Graphics.FromImage(c1BitmapIcon.Source);
         graphics.DrawImage(ImageUtil.AutomaticColorImage, 0, 0);
-        Color color = SharedColorItem.e;
+        Color color = SharedColorItem.UpperCaseText;
         if (color != Color.Transparent)
         {
             using SolidBrush brush = new SolidBrush(color);

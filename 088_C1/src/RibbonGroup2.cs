@@ -1105,8 +1105,8 @@ public class RibbonGroup2 : Component, IRibbonItem, ISupportDpi, C1.Win.Accessib
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	public Image Image
 	{
-		get { return getImage(RibbonImageSizes.Ribbon_SmallImageSize); }
-		set { setImage(value, RibbonImageSizes.Ribbon_SmallImageSize); }
+		get { return getImage(RibbonConst.Ribbon_SmallImageSize); }
+		set { setImage(value, RibbonConst.Ribbon_SmallImageSize); }
 	}
 	#endregion Image
 

@@ -686,11 +686,11 @@ public class RibbonTabItem : Component, IRibbonItem, ISupportDpi, ISupportUiaCon
     {
         get
         {
-            return GetImage(RibbonImageSizes.Ribbon_SmallImageSize);
+            return GetImage(RibbonConst.Ribbon_SmallImageSize);
         }
         set
         {
-            SetImage(value, RibbonImageSizes.Ribbon_SmallImageSize);
+            SetImage(value, RibbonConst.Ribbon_SmallImageSize);
         }
     }
 

@@ -12,7 +12,7 @@ internal class SplitButtonIconAdjuster : C1.Win.Ribbon.XRibbonSplitButton
   /// The tint goes on the second layer of the small composite icon; if there is no composite, or
   /// fewer than two layers, the icon stays as it is.
   /// </summary>
-  protected override void UpdateImages(RibbonThemeStyle theme, StyleImagePalette palette = StyleImagePalette.RibbonItem) { base.UpdateImages(theme, palette); IconSet icons = ((XRibbonElement)this).GetIconSet(); RibbonColorPicker2 item = RibbonItem as RibbonColorPicker2; if ((RibbonItem2)item != null && icons != null && icons.Contains(RibbonImageSizes.Ribbon_SmallImageSize)) { C1CompositeIcon composite = icons[RibbonImageSizes.Ribbon_SmallImageSize] as C1CompositeIcon; if (composite != null && composite.Icons.Count > 1) { C1VectorIcon colorBar = composite.Icons[1] as C1VectorIcon; if (colorBar != null) { colorBar.Color = item.DefaultColor; if (IsUnscaledColorBar(colorBar)) { colorBar.ViewBox = new System.Drawing.Rectangle(0, 0, 24, 24); }
+  protected override void UpdateImages(RibbonThemeStyle theme, StyleImagePalette palette = StyleImagePalette.RibbonItem) { base.UpdateImages(theme, palette); IconSet icons = ((XRibbonElement)this).GetIconSet(); RibbonColorPicker2 item = RibbonItem as RibbonColorPicker2; if ((RibbonItem2)item != null && icons != null && icons.Contains(RibbonConst.Ribbon_SmallImageSize)) { C1CompositeIcon composite = icons[RibbonConst.Ribbon_SmallImageSize] as C1CompositeIcon; if (composite != null && composite.Icons.Count > 1) { C1VectorIcon colorBar = composite.Icons[1] as C1VectorIcon; if (colorBar != null) { colorBar.Color = item.DefaultColor; if (IsUnscaledColorBar(colorBar)) { colorBar.ViewBox = new System.Drawing.Rectangle(0, 0, 24, 24); }
         }
       }
     } }

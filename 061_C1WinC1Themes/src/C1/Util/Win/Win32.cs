@@ -8,7 +8,7 @@ namespace C1.Util.Win
 	/// (the drop-down forms' parenting, focus and activation, ScrollableControl's frame refresh, the paragraphs' character
 	/// spacing, DpiHelper's screen DPI), written from their callers.
 	/// </summary>
-	internal static class Win32
+	internal static partial class Win32
 	{
 		[StructLayout(LayoutKind.Sequential)]
 		internal struct RECT
@@ -26,6 +26,11 @@ namespace C1.Util.Win
 				this.bottom = bottom;
 			}
 
+			public RECT(System.Drawing.Rectangle r)
+				: this(r.Left, r.Top, r.Right, r.Bottom)
+			{
+			}
+
 			public static explicit operator RECT(System.Drawing.Rectangle r)
 			{
 				return new RECT(r.Left, r.Top, r.Right, r.Bottom);
@@ -34,6 +39,15 @@ namespace C1.Util.Win
 			public System.Drawing.Rectangle ToRectangle()
 			{
 				return System.Drawing.Rectangle.FromLTRB(left, top, right, bottom);
+			}
+
+			/// <summary>Moves each side inwards by the given amount (the window frame taken off a window rectangle).</summary>
+			public void Deflate(int leftSide, int topSide, int rightSide, int bottomSide)
+			{
+				left += leftSide;
+				top += topSide;
+				right -= rightSide;
+				bottom -= bottomSide;
 			}
 		}
 

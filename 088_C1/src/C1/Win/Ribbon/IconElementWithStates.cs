@@ -110,7 +110,7 @@ namespace C1.Win.Ribbon
 		{
 			if (_iconSetWithStateMap.ContainsKey(state))
 			{
-				Size requestSize = ((ISupportDpi)_ribbonItem).LogicalToDeviceUnits(RibbonImageSizes.Ribbon_LargeImageSize);
+				Size requestSize = ((ISupportDpi)_ribbonItem).LogicalToDeviceUnits(RibbonConst.Ribbon_LargeImageSize);
 				var icon = GetIcon(state, requestSize);
 				if (icon != null)
 				{
@@ -125,7 +125,7 @@ namespace C1.Win.Ribbon
 						{
 							if (requestSize.Height > height)
 							{
-								if (height == RibbonImageSizes.Ribbon_LargeImageSize.Width)
+								if (height == RibbonConst.Ribbon_LargeImageSize.Width)
 								{
 									height = requestSize.Height;
 								}
@@ -142,7 +142,7 @@ namespace C1.Win.Ribbon
 		{
 			if (_iconSetWithStateMap.ContainsKey(state))
 			{
-				Size requestSize = ((ISupportDpi)_ribbonItem).LogicalToDeviceUnits(RibbonImageSizes.Ribbon_LargeImageSize);
+				Size requestSize = ((ISupportDpi)_ribbonItem).LogicalToDeviceUnits(RibbonConst.Ribbon_LargeImageSize);
 				// Any icon shorter than the large request, or one that scales freely, counts as
 				// small.
 				return _iconSetWithStateMap[state].FirstOrDefault(x => x.Size.Height < requestSize.Height || x.IsFreeScale) != null;

@@ -27,7 +27,7 @@ namespace C1.Win.Ribbon
                 bi = new C1BitmapIcon
                 {
                     Source = largeImage,
-                    Size = RibbonImageSizes.Ribbon_LargeImageSize
+                    Size = RibbonConst.Ribbon_LargeImageSize
                 };
                 IconSet.Add(bi);
             }
@@ -36,7 +36,7 @@ namespace C1.Win.Ribbon
                 bi = new C1BitmapIcon
                 {
                     Source = smallImage,
-                    Size = RibbonImageSizes.Ribbon_SmallImageSize
+                    Size = RibbonConst.Ribbon_SmallImageSize
                 };
                 IconSet.Add(bi);
             }
@@ -216,12 +216,12 @@ namespace C1.Win.Ribbon
         public virtual System.Drawing.Image LargeImage
         {
             // This reads and writes the icon stored at the large ribbon size in the icon set.
-            get { return InternalGetImage(RibbonImageSizes.Ribbon_LargeImageSize); }
+            get { return InternalGetImage(RibbonConst.Ribbon_LargeImageSize); }
             set
             {
                 if (this.SupportsImageProperty() && this.CanApplyStyleSheet())
                 {
-                    InternalSetImage(value, RibbonImageSizes.Ribbon_LargeImageSize);
+                    InternalSetImage(value, RibbonConst.Ribbon_LargeImageSize);
                 }
             }
         }
@@ -234,13 +234,13 @@ namespace C1.Win.Ribbon
         public virtual System.Drawing.Image SmallImage
         {
             // This reads and writes the icon stored at the small ribbon size in the icon set.
-            get { return InternalGetImage(RibbonImageSizes.Ribbon_SmallImageSize); }
+            get { return InternalGetImage(RibbonConst.Ribbon_SmallImageSize); }
             set
             {
                 // Unlike LargeImage, this setter checks only image support.
                 if (this.SupportsImageProperty())
                 {
-                    InternalSetImage(value, RibbonImageSizes.Ribbon_SmallImageSize);
+                    InternalSetImage(value, RibbonConst.Ribbon_SmallImageSize);
                 }
             }
         }
@@ -374,7 +374,7 @@ namespace C1.Win.Ribbon
                 {
                     icon.Key = "DefaultLargeImage";
                     icon.ImageList = "DefaultLargeImage";
-                    icon.Size = RibbonImageSizes.Ribbon_LargeImageSize;
+                    icon.Size = RibbonConst.Ribbon_LargeImageSize;
                     // Any icon already held at this size is removed first, so the set keeps at
                     // most one icon per size.
                     if (IconSet.Contains(icon.Size))
@@ -389,7 +389,7 @@ namespace C1.Win.Ribbon
             }
             icon.Key = "DefaultImage";
             icon.ImageList = "DefaultImage";
-            icon.Size = RibbonImageSizes.Ribbon_SmallImageSize;
+            icon.Size = RibbonConst.Ribbon_SmallImageSize;
             if (IconSet.Contains(icon.Size))
             {
                 IconSet.Remove(icon.Size);

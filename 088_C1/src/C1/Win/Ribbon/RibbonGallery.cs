@@ -262,11 +262,11 @@ using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 			Expanded = XmlUtil.Read(node, "expanded", true);
 			VisibleItems = XmlUtil.Read(node, "visibleItems", 3);
 			MinVisibleItems = XmlUtil.Read(node, "minVisibleItems", 0);
-			int w = XmlUtil.Read(node, "itemWidth", RibbonConst.GalleryItemSize.Width);
-			int h = XmlUtil.Read(node, "itemHeight", RibbonConst.GalleryItemSize.Height);
+			int w = XmlUtil.Read(node, "itemWidth", RibbonConst.DefaultItemSize.Width);
+			int h = XmlUtil.Read(node, "itemHeight", RibbonConst.DefaultItemSize.Height);
 			ItemSize = new Size(w, h);
-			w = XmlUtil.Read(node, "spacingWidth", RibbonConst.GalleryItemSpacing.Width);
-			h = XmlUtil.Read(node, "spacingHeight", RibbonConst.GalleryItemSpacing.Height);
+			w = XmlUtil.Read(node, "spacingWidth", RibbonConst.EmptyImageSize.Width);
+			h = XmlUtil.Read(node, "spacingHeight", RibbonConst.EmptyImageSize.Height);
 			ItemSpacing = new Size(w, h);
 			GripHandleVisible = XmlUtil.Read(node, "gripHandleVisible", true);
 			MaxDropDownHeight = XmlUtil.Read(node, "maxDropDownHeight", 420);
@@ -335,10 +335,10 @@ using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 			if (DropDownAlign != DropDownAlignment.Default)
 				writer.WriteAttributeString("dropDownAlign", DropDownAlign.ToString());
 			XmlUtil.Write(writer, "expanded", Expanded, true);
-			XmlUtil.Write(writer, "itemWidth", ItemSize.Width, RibbonConst.GalleryItemSize.Width);
-			XmlUtil.Write(writer, "itemHeight", ItemSize.Height, RibbonConst.GalleryItemSize.Height);
-			XmlUtil.Write(writer, "spacingWidth", ItemSpacing.Width, RibbonConst.GalleryItemSpacing.Width);
-			XmlUtil.Write(writer, "spacingHeight", ItemSpacing.Height, RibbonConst.GalleryItemSpacing.Height);
+			XmlUtil.Write(writer, "itemWidth", ItemSize.Width, RibbonConst.DefaultItemSize.Width);
+			XmlUtil.Write(writer, "itemHeight", ItemSize.Height, RibbonConst.DefaultItemSize.Height);
+			XmlUtil.Write(writer, "spacingWidth", ItemSpacing.Width, RibbonConst.EmptyImageSize.Width);
+			XmlUtil.Write(writer, "spacingHeight", ItemSpacing.Height, RibbonConst.EmptyImageSize.Height);
 			XmlUtil.Write(writer, "visibleItems", VisibleItems, 3);
 			XmlUtil.Write(writer, "minVisibleItems", MinVisibleItems, 0);
 			XmlUtil.Write(writer, "gripHandleVisible", GripHandleVisible, true);
@@ -551,9 +551,9 @@ using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 		{
 			get
 			{
-				// ItemSize is serialized only when it differs from RibbonConst.GalleryItemSize,
+				// ItemSize is serialized only when it differs from RibbonConst.DefaultItemSize,
 				// the same default Load and Save use.
-				if (ItemSize != RibbonConst.GalleryItemSize)
+				if (ItemSize != RibbonConst.DefaultItemSize)
 					return true;
 				return false;
 			}
@@ -564,7 +564,7 @@ using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 		/// </summary>
 		protected void ResetItemSize()
 		{
-			ItemSize = RibbonConst.GalleryItemSize;
+			ItemSize = RibbonConst.DefaultItemSize;
 		}
 
 		/// <summary>
@@ -584,8 +584,8 @@ using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 		protected bool ShouldSerializeItemSpacing()
 		{
 			// Same comparison Save uses for spacingWidth and spacingHeight against
-			// RibbonConst.GalleryItemSpacing.
-			return ItemSpacing != RibbonConst.GalleryItemSpacing;
+			// RibbonConst.EmptyImageSize.
+			return ItemSpacing != RibbonConst.EmptyImageSize;
 		}
 
 		/// <summary>
@@ -593,7 +593,7 @@ using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 		/// </summary>
 		protected void ResetItemSpacing()
 		{
-			ItemSpacing = RibbonConst.GalleryItemSpacing;
+			ItemSpacing = RibbonConst.EmptyImageSize;
 		}
 
 		/// <summary>

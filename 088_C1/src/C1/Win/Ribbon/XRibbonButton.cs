@@ -557,7 +557,7 @@ namespace C1.Win.Ribbon
 			{
 				largeToCG = false;
 				Size s = _iconElement.GetMaxSize(IconVisualState.Normal);
-				Size sz = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(RibbonImageSizes.Ribbon_LargeImageSize);
+				Size sz = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(RibbonConst.Ribbon_LargeImageSize);
 				nativeSupportsLarge = s.Width >= sz.Width && s.Height >= sz.Height;
 			}
 			// IsDropTarget marks a tooltip that this method generated from Text. That tooltip is

@@ -43,8 +43,8 @@ namespace C1.Win.Ribbon
 		private bool _filtersByGroup;
 		private object _focusedObject;
 		private RowPanel _fullIconPanel;
-		private Size _itemSize = RibbonImageSizes.GalleryItemSize;
-		private Size _itemSpacing = RibbonImageSizes.GalleryItemSpacing;
+		private Size _itemSize = RibbonConst.DefaultItemSize;
+		private Size _itemSpacing = RibbonConst.EmptyImageSize;
 		private int _bounceColumns = 3;
 		private int _innerColumns = 3;
 		private string _fullDescCache = string.Empty;
@@ -797,7 +797,7 @@ namespace C1.Win.Ribbon
 			{
 				mediumToCg = false;
 				Size image = _icon.GetMaxSize( IconVisualState.Normal );
-				Size needed = dpi.LogicalToDeviceUnits( RibbonImageSizes.Ribbon_LargeImageSize );
+				Size needed = dpi.LogicalToDeviceUnits( RibbonConst.Ribbon_LargeImageSize );
 				// The large-image-only mode is honoured only when the image is at least the large
 				// size in both dimensions.
 				bigOnly =

@@ -410,7 +410,7 @@ namespace C1.Win.Ribbon
                 // See if the image is at least LargeImageSize.
 				Size maxImageSize = _iconElement.GetMaxSize(IconVisualState.Normal);
 
-                Size imageSize = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(RibbonImageSizes.Ribbon_LargeImageSize);
+                Size imageSize = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(RibbonConst.Ribbon_LargeImageSize);
                 // A LargeImageOnly item starts large only when its normal image is at least the
                 // large image size in device units on both axes.
                 large = (maxImageSize.Width >= imageSize.Width && maxImageSize.Height >= imageSize.Height);

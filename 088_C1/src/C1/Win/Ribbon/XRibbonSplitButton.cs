@@ -451,7 +451,7 @@ if (SupportedSizing == SupportedGroupSizing.LargeImageOnly)
 {
 fitsCG = false;
 var size = _iconElement.GetMaxSize(IconVisualState.Normal);
-var sz = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(RibbonImageSizes.Ribbon_LargeImageSize);
+var sz = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(RibbonConst.Ribbon_LargeImageSize);
 fitsLarge = (size.Width >= sz.Width && size.Height >= sz.Height);
 }
 // Drops a tooltip that an earlier compact layout generated from the caption, before deciding the

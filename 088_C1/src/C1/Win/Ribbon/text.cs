@@ -262,7 +262,7 @@ namespace C1.Win.Ribbon {
 		
 		/// <summary>
 		/// Builds a plain decimal string and parses it with the invariant culture. If the decimal
-		/// parse fails, it tries a double within the bounds from RibbonImageSizes. If that also
+		/// parse fails, it tries a double within the bounds from RibbonConst. If that also
 		/// fails, it returns the largest decimal magnitude with the stored sign.
 		/// </summary>
 		internal decimal ToDecimal() {
@@ -315,7 +315,7 @@ namespace C1.Win.Ribbon {
 				return decimalValue;
 			}
 			double doubleValue;
-			if (double.TryParse(text, global::System.Globalization.NumberStyles.Number, global::System.Globalization.NumberFormatInfo.InvariantInfo, out doubleValue) && doubleValue > RibbonImageSizes.cg && doubleValue < RibbonImageSizes.ch) {
+			if (double.TryParse(text, global::System.Globalization.NumberStyles.Number, global::System.Globalization.NumberFormatInfo.InvariantInfo, out doubleValue) && doubleValue > RibbonConst.MinDecimalValue && doubleValue < RibbonConst.MaxDecimalValue) {
 				return global::System.Convert.ToDecimal(doubleValue);
 			}
 			if (!this.isNegative) {
