@@ -33,7 +33,7 @@ internal class TextBoxElement2 : InputTextBoxElement
     }
     protected override TextBox CreateTextBoxControl()
     {
-        return new InputValueEditor();
+        return new C1.Win.Input.Base.Editors.InputTextEditor();
     }
 
     public override void OnTextChanged(EventArgs e)

@@ -5,9 +5,9 @@ using System.Windows.Automation.Provider;
 
 internal class ComboBoxProvider : DropDownEditorProvider
 {
-	private ComboBoxEditor owner;
+	private C1.Win.Input.C1ComboBox owner;
 
-	internal ComboBoxProvider(ComboBoxEditor owner)
+	internal ComboBoxProvider(C1.Win.Input.C1ComboBox owner)
 		: base(owner)
 	{
 		this.owner = owner;

@@ -313,7 +313,7 @@ internal class ComboDropDownForm : DropDownForm2, IComboBoxPopup, IDropDownForm
       if (_ddfe.Children2.Count == 0)
         _ddfe.Children2.AddRange(_itemCache.EnumerateViews().Select(x => x.GetContentElement()).ToArray());
 
-      var element = _itemCache.FindElement(item) as HtmlElement;
+      var element = _itemCache.FindElement(item) as C1.Framework.Html.HtmlElement;
       if (element == null)
         return null;
       return ElementExtensions.FindFirstImage(element);

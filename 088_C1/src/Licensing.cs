@@ -68,7 +68,7 @@ class ProductLicenseProvider2<TProduct> : System.ComponentModel.LicenseProvider 
                 }
                 else if (instance != null)
                 {
-                    string BaseName = (LicenseManager.UsageMode == LicenseUsageMode.Runtime ? "Run" : "Design") + "NotExistBody";
+                    string BaseName = (System.ComponentModel.LicenseManager.UsageMode == LicenseUsageMode.Runtime ? "Run" : "Design") + "NotExistBody";
                     BaseName = LicenseResource2.Resources.GetString(BaseName, LicenseResource2.Culture);
                     ExceptionMessage = string.Format(BaseName, instance.GetType().ToString());
                 }

@@ -679,7 +679,7 @@ internal class ProductLicenseProvider<T> : LicenseProvider
                 {
                     if (instance != null)
                     {
-                        string format = (LicenseManager.UsageMode == LicenseUsageMode.Runtime)
+                        string format = (System.ComponentModel.LicenseManager.UsageMode == LicenseUsageMode.Runtime)
                             ? "RunNotExistBody"
                             : "DesignNotExistBody";
                         format = LicenseResource4.aw.GetString(

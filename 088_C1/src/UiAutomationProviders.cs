@@ -489,7 +489,7 @@ internal class DropDownButtonProvider : ButtonControlProvider, IExpandCollapsePr
         {
             if(_comboEditControl == null)
             {
-                var editor = _owner.TypedContentElement.ck_;
+                var editor = _owner.TypedContentElement.DropDownButton;
                 _comboEditControl = new ButtonProvider(editor, _owner, editor.Left, editor.Top);
             }
             result.Add(_comboEditControl);
@@ -675,7 +675,7 @@ internal class ScrollableListItemProvider : ElementProviderBase, IScrollItemProv
     public override IRawElementProviderFragment Navigate(NavigateDirection direction)
     {
         IRawElementProviderSimple[] children = ((IRawElementProviderFragment)_listView.RawElementProvider).GetEmbeddedFragmentRoots();
-        ElementList _list = _comboEditor.TypedDropDownForm?.DropDownElement.z;
+        ElementList _list = _comboEditor.TypedDropDownForm?.DropDownElement.Elements;
         switch (direction)
         {
             case NavigateDirection.Parent:

@@ -2569,12 +2569,14 @@ namespace C1.Framework
 		}
 
 		/// <summary>
-		/// Gets whether the element should resize its width or height based on its content.
+		/// Gets or sets whether the element should resize its width or height based on its content.
 		/// </summary>
 		public bool AutoSize
 		{
 			// True when either flag is set.
 			get { return (this._flags & (ElementFlags.AutoWidth | ElementFlags.AutoHeight)) != 0; }
+			// Setting it sets both flags.
+			set { AutoWidth = value; AutoHeight = value; }
 		}
 
 		/// <summary>

@@ -26,6 +26,7 @@ using GrapeCity.Win.Spread.InputMan.CellType;
 namespace GrapeCity.Win.Views
 {
     using SpringStripRuler = GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout.SpringStripRuler;
+    using IElementContainer = GrapeCity.Framework.Spread.InputMan.CellType.Views.IElementContainer;
     internal class InputContainer : GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control
     {
         SideButtonCollection _sideButtons;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Win.Views
 {
+    using SelectionMode = System.Windows.Forms.SelectionMode;
     /// <summary>
     /// ListBoxViewの項目を列挙する機能を提供します。
     /// </summary>

@@ -57,7 +57,7 @@ namespace C1.Win.Design
         {
             if (_designMode == null)
             {
-                if (LicenseManager.UsageMode == LicenseUsageMode.Designtime)
+                if (System.ComponentModel.LicenseManager.UsageMode == LicenseUsageMode.Designtime)
                 {
                     _designMode = true;
                     return true;

@@ -31,7 +31,7 @@ namespace C1.Win.Input
   [System.ComponentModel.ToolboxItem(true)]
   [ToolboxBitmap(typeof(C1ComboBox), "C1ComboBox.png")]
   [Designer("C1.Win.Input.Design.C1ComboBoxDesigner")]
-  internal class C1ComboBox : C1DropDownEditorBase, IComboBox, IDropDownEditorBase, IDropDownControlBase, IComboBoxItemsOwner, IAutoSuggestBox, IInputEditor, IEmbeddedEditor, ITranslatable, IComboBoxEditor
+  internal class C1ComboBox : C1DropDownEditorBase, IComboBox, IDropDownEditorBase, IDropDownControlBase, IComboBoxItemsOwner, IAutoSuggestBox, IInputEditor, IEmbeddedEditor, ITranslatable, IComboBoxEditor, IComboBoxSource
   {
     #region Fields
 
@@ -59,16 +59,16 @@ namespace C1.Win.Input
     /// Creates a new instance of the <see cref="C1ComboBox"/> control.
     /// </summary>
     public C1ComboBox() : 
-      base(new C1ComboBoxProperties())
+      base(new ComboBoxThemeProvider())
     {
-      Licensing.ProviderInfo2.Validate(typeof (C1ComboBox), this);
+      C1.Util.Licensing.ProviderInfo2.RequestLicense(typeof (C1ComboBox), this);
 
       Items = new ComboBoxItemCollection(this);
       Items.CollectionChanged += Items_CollectionChanged;
 
       _view = new ComboEditorView(null);
       InitilizeView(_view);
-      _internalTemplate = (IValueSetter)TextBox;
+      _internalTemplate = (IValueSetter)HostedTextBox;
       ApplyStyle();
       _findHelper = new AutoSuggestController(this);
 
@@ -635,13 +635,13 @@ namespace C1.Win.Input
 
     #region IAutoSuggestBox Implementations
 
-    bool IAutoSuggestBox.IsEditable => TextBoxWrapper.IsImeCharComposition;
+    bool IAutoSuggestBox.IsEditable => EditorCore.IsImeCharComposition;
 
     int IAutoSuggestBox.CharacterCount => AutoCompleteSource == AutoCompleteSource.CustomSource ?
         AutoCompleteCustomSource.Count :
         Items.Count;
 
-    bool IAutoSuggestBox.HideSelection { get => TextBox.HideSelection; set => TextBox.HideSelection = value; }
+    bool IAutoSuggestBox.HideSelection { get => HostedTextBox.HideSelection; set => HostedTextBox.HideSelection = value; }
     int IAutoSuggestBox.GetCaretIndex() => _dropDownForm.GetSelectedIndex();
     void IAutoSuggestBox.UpdateSuggestions(AutoSuggestMode mode, string searchText)
     {
@@ -661,7 +661,7 @@ namespace C1.Win.Input
       }
       else
       {
-        result = Items[index].SearchString;
+        result = Items[index].PlainText;
       }
       return result;
     }
@@ -684,7 +684,7 @@ namespace C1.Win.Input
         {
           return true;
         }
-        if (!CommonUtil.IsNull(Value) && (Items.FirstOrDefault(x => Value.Equals(x.Value)) != null))
+        if (!ValueHelper.IsNullOrDBNull(Value) && (Items.FirstOrDefault(x => Value.Equals(x.Value)) != null))
         {
           return true;
         }
@@ -702,7 +702,7 @@ namespace C1.Win.Input
       {
         return SelectedItem.DisplayText;
       }
-      if (!CommonUtil.IsNull(Value))
+      if (!ValueHelper.IsNullOrDBNull(Value))
       {
         return Items.FirstOrDefault(x => Value.Equals(x.Value))?.DisplayText;
       }
@@ -859,11 +859,11 @@ namespace C1.Win.Input
     /// <param name="clickedElement">The clicked element.</param>
     protected override void OnPostChanges(Element clickedElement)
     {
-      var itemElement = clickedElement as ComboBoxItemElement;
+      var itemElement = clickedElement as IPopupContent;
       if (itemElement != null)
       {
-        SetSelectedItem(itemElement.GetContent());
-        TextBoxWrapper.UpdateSelection();
+        SetSelectedItem(itemElement.GetComboBoxItem());
+        EditorCore.UpdateSelection();
       }
     }
 
@@ -986,7 +986,7 @@ namespace C1.Win.Input
       // Skips wheel events already handled elsewhere. Wheel up selects the previous item and wheel
       // down the next one, and only when the box is editable and the list is closed.
       if (handledEvent != null && handledEvent.Handled) return;
-      if (!TextBox.ReadOnly && !DroppedDown)
+      if (!HostedTextBox.ReadOnly && !DroppedDown)
       {
         if (e.Delta > 0)
         {
@@ -1105,7 +1105,7 @@ namespace C1.Win.Input
     {
       // The form elements are reset before the base style is applied, and the new theme and DPI
       // are given to the form last.
-      _dropDownForm?.ResetElements();
+      _dropDownForm?.ClearItems();
       base.ApplyStyle();
 
       if (AutoSize)
@@ -1360,7 +1360,7 @@ namespace C1.Win.Input
           {
             DisplayText = ReflectionHelper.GetSubValue(item, displayValue)?.ToString(),
             Value = ReflectionHelper.GetSubValue(item, ItemsValueMember),
-            DataBoundItem = item
+            Tag = item
           });
         }
 
@@ -1415,7 +1415,19 @@ namespace C1.Win.Input
     /// Creates an <see cref="UiaControl" /> that represents this <see cref="C1ComboBox" />.
     /// </summary>
     /// <returns>The new <see cref="UiaControl" />.</returns>
-    protected override UiaControl CreateUiaControl() => new ComboBoxUiaControl(this);
+    /// <summary>The open drop-down form (its automation provider joins the combo box's while it is dropped down).</summary>
+    internal DropDownForm2 DropDownControl => _dropDownForm as DropDownForm2;
+
+    protected override UiaControl CreateUiaControl() => new ComboBoxProvider(this);
+
+    /// <summary>Items are laid out right to left when the control is.</summary>
+    bool IComboBoxSource.IsDropDownEnabled => RightToLeft == RightToLeft.Yes;
+
+    /// <summary>The markup pattern of HtmlPattern items.</summary>
+    string IComboBoxSource.GetDisplayText() => HtmlPattern;
+
+    /// <summary>Every item, in Items order: the drop-down builds one view per item.</summary>
+    List<ComboBoxItem> IComboBoxSource.GetAllItems() => Items.ToList();
 
     #endregion //UiaControl
   }

@@ -119,9 +119,9 @@ namespace C1.Win.Input
 			{
 				// With no owner the text is treated as a plain list entry, so markup is kept as
 				// typed.
-				var itemMode = _owner != null ? _owner.ItemMode : ComboBoxItemMode.List;
-				if (itemMode == ComboBoxItemMode.RichText ||
-					itemMode == ComboBoxItemMode.HtmlView)
+				var itemMode = _owner != null ? _owner.ItemMode : ComboBoxItemMode.Default;
+				if (itemMode == ComboBoxItemMode.Html ||
+					itemMode == ComboBoxItemMode.HtmlPattern)
 				{
 					// Strips anything between angle brackets, non-greedy, so "<b>Red</b> car"
 					// becomes "Red car"; entities such as &amp; are left as they are.
@@ -135,6 +135,11 @@ namespace C1.Win.Input
 		/// Determines whether the <see cref="DisplayText"/> property should be persisted.
 		/// </summary>
 		/// <returns>true if the <see cref="DisplayText"/> property should be persisted; otherwise, false. </returns>
+		/// <summary>
+		/// Whether the drop-down shows this item as markup (the owner's Html and HtmlPattern modes).
+		/// </summary>
+		internal bool ShowedHtml => _owner != null && (_owner.ItemMode == ComboBoxItemMode.Html || _owner.ItemMode == ComboBoxItemMode.HtmlPattern);
+
 		protected bool ShouldSerializeDisplayText()
 		{
 			// Only an explicitly set text is persisted, so the fallback to the value is never

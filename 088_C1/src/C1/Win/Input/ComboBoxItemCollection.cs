@@ -24,6 +24,9 @@ namespace C1.Win.Input
 		private readonly IComboBox _owner;
 
 		private bool _isFixed;
+
+		/// <summary>Off while the items are loaded from a data source, so they keep the source order.</summary>
+		internal bool SortEnabled { get; set; } = true;
 		
 		internal bool IsLocked
 		{

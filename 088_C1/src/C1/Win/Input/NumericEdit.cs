@@ -5,6 +5,7 @@ namespace C1.Win.Input
     using System.Windows.Forms;
     using C1.Win.Input.Base;
     using C1.Win.Input.Styles;
+    using C1.Win.Input.UIAutomation;
 
     /// <summary>
     /// Text box that holds a number of <see cref="C1TextBoxBase.DataType"/> (decimal unless set).
@@ -12,7 +13,7 @@ namespace C1.Win.Input
     /// NumericEditLogic in the format that FormatType/CustomFormat give; on leaving, the edited
     /// number becomes the Value, which the base logic formats, parses and validates.
     /// </summary>
-    internal class NumericEdit : C1TextBoxBase, ITextEditorBase
+    internal class NumericEdit : C1TextBoxBase, ITextEditorBase, IUiaElementHost
     {
         private readonly NumericInputHandler _input;
 
@@ -47,6 +48,13 @@ namespace C1.Win.Input
                 }
             }
         }
+
+        /// <summary>
+        /// The numeric text box view: its first child is the layout grid of editor and buttons.
+        /// </summary>
+        internal new TextBoxBaseView View => (TextBoxBaseView)base.View;
+
+        protected override UiaControl CreateUiaControl() => new NumericEditorProvider(this);
 
         protected override void OnEnter(EventArgs e)
         {

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.Win.Views.MVC
 {
+    using IElementContainer = GrapeCity.Framework.Spread.InputMan.CellType.Views.IElementContainer;
     /// <summary>
     /// Hosts one model, view and controller as an element inside a grid container, routing
     /// container input to the controller and turning model change notifications into partial or

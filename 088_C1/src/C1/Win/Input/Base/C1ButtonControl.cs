@@ -239,7 +239,7 @@ namespace C1.Win.Input.Base
         protected override UiaControl CreateUiaControl()
         {
             // UI Automation exposes this control as a button.
-            return new ButtonUiaProvider(this);
+            return new ButtonControlProvider(this);
         }
     }
 }

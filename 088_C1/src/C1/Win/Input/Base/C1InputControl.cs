@@ -190,6 +190,15 @@ namespace C1.Win.Input.Base
             base.Margin = padding;
         }
 
+        internal void SetInternalPadding(Padding padding)
+        {
+            // The real padding (the inset of the hosted control), set past the hidden Padding.
+            base.Padding = padding;
+        }
+
+        private const int WM_GETOBJECT = 0x003D;
+        private const int UiaRootObjectId = -25;
+
         /// <summary>
         /// Overridden to return the UI Automation provider for the control.
         /// </summary>
@@ -198,7 +207,7 @@ namespace C1.Win.Input.Base
         {
             // Only a WM_GETOBJECT asking for the UI Automation root is answered here; every other
             // message, and every request at design time, falls through to the base procedure.
-            if (IsUiaEnabled && m.Msg == Native.WM_GETOBJECT && m.LParam == Native.UiaRootObjectId && !this.DesignMode)
+            if (IsUiaEnabled && m.Msg == WM_GETOBJECT && m.LParam == (IntPtr)UiaRootObjectId && !this.DesignMode)
             {
                 m.Result = System.Windows.Automation.Provider.AutomationInteropProvider.ReturnRawElementProvider(
                                             this.Handle, m.WParam, m.LParam, UiaElement);

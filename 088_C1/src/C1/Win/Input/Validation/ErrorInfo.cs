@@ -267,7 +267,7 @@ namespace C1.Win.Input.Validation
                         // keeping a value that does not match the new type. The user is told
                         // through a message box, so this method has a UI side effect.
                         _errValue = DBNull.Value;
-                        MessageBox.Show(Strings.ExceptionMessages.ValueOnErrorSetToDbNull, Strings.ExceptionMessages.ValueOnErrorCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(C1.Win.Input.Localization.Strings.ExceptionMessages.ValueOnErrorSetToDbNull, C1.Win.Input.Localization.Strings.ExceptionMessages.ValueOnErrorCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     }
                 }
                 // DataType is assigned after the conversion; setting it earlier would not change

@@ -140,8 +140,8 @@ namespace C1.Win.Input.Validation
                 {
                     DateTime date;
                     bool ok = FormatType == FormatType.CustomFormat && !string.IsNullOrEmpty(CustomFormat)
-                        ? DateTime.TryParseExact(text, CustomFormat, culture, DateTimeStyles.AllowWhiteSpaces, out date)
-                        : DateTime.TryParse(text, culture, DateTimeStyles.AllowWhiteSpaces, out date);
+                        ? DateTime.TryParseExact(text, CustomFormat, culture, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out date)
+                        : DateTime.TryParse(text, culture, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out date);
                     value = date;
                     return ok;
                 }

@@ -232,12 +232,12 @@ namespace C1.Win.Input.Base.Editors
                         // _text is cleared so the next Value read re-parses instead of trusting
                         // text formatted for the old type.
                         _text = null;
-                        _innerValue = ValueConverter2.ConvertValue(_innerValue, value, this.CultureInfo);
+                        _innerValue = ObjectExtensions.ConvertValue(_innerValue, value, this.CultureInfo);
                         _errorValue = _innerValue;
                     }
 
                     if (this.EditMode && !ValueHelper.IsNullOrDBNull(ValueBeforeEdit))
-                        ValueBeforeEdit = ValueConverter2.ConvertValue(ValueBeforeEdit, value, this.CultureInfo);
+                        ValueBeforeEdit = ObjectExtensions.ConvertValue(ValueBeforeEdit, value, this.CultureInfo);
 
                     _lastValue = null;
                 }
@@ -867,8 +867,8 @@ namespace C1.Win.Input.Base.Editors
                 MessageBox.Show(errorInfo.ErrorMessage, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
-            // ResetText returns false without touching Value; the caller treats that as a failure.
-            if (errorInfo.ErrorAction == ErrorAction.ResetText)
+            // ResetValue returns false without touching Value; the caller treats that as a failure.
+            if (errorInfo.ErrorAction == ErrorAction.ResetValue)
                 return false;
 
             if (errorInfo.ErrorAction == ErrorAction.ThrowException)
@@ -1197,7 +1197,7 @@ namespace C1.Win.Input.Base.Editors
                     // Up ends the edit only from the first line; EM_LINEFROMCHAR returns the
                     // zero-based line holding the caret.
                     return (Win32.SendMessage(this.Handle,
-                        EmLineFromChar, (IntPtr)this.SelectionStart, IntPtr.Zero) == 0);
+                        EmLineFromChar, (IntPtr)this.SelectionStart, IntPtr.Zero).ToInt32() == 0);
                 case Keys.Down:
                     if (!Multiline)
                     {
@@ -1208,7 +1208,7 @@ namespace C1.Win.Input.Base.Editors
                     // Down ends the edit only from the last line; for example, with 3 lines the
                     // caret must be on line 2.
                     return (Win32.SendMessage(this.Handle, EmLineFromChar,
-                        (IntPtr)this.SelectionStart, IntPtr.Zero) >= this.GetLineCount() - 1);
+                        (IntPtr)this.SelectionStart, IntPtr.Zero).ToInt32() >= this.GetLineCount() - 1);
                 default:
                     return false;
             }
@@ -1450,7 +1450,7 @@ namespace C1.Win.Input.Base.Editors
 
             // For a string editor with a non-standard format, the value is stored as its formatted
             // text rather than as a converted value.
-            if (DataType == typeof(String) && this.FormatType != FormatType.Standard)
+            if (DataType == typeof(String) && this.FormatType != FormatType.DefaultFormat)
             {
                 if (this.EditMode)
                     return this.Host.EditFormat.Format(value);
@@ -1458,7 +1458,7 @@ namespace C1.Win.Input.Base.Editors
                 return this.Host.DisplayFormat.Format(value);
             }
 
-            return ValueConverter2.ConvertValue(value, DataType, this.CultureInfo);
+            return ObjectExtensions.ConvertValue(value, DataType, this.CultureInfo);
         }
 
         private void DoGotFocus()
@@ -1927,7 +1927,7 @@ namespace C1.Win.Input.Base.Editors
             int freeInputSize = MaxLength - SelectionLength;
 
             if (MaxLengthUnit == LengthUnit.Byte && (freeInputSize
-                - TextLengthHelper.GetStringWidth(Text) == 1) && TextLengthHelper.IsFullWidthChar(e.KeyChar))
+                - TextWidthHelper.GetStringWidth(Text) == 1) && TextWidthHelper.IsFullWidthChar(e.KeyChar))
             {
                 e.Handled = true;
                 return;
@@ -2550,7 +2550,7 @@ namespace C1.Win.Input.Base.Editors
         /// <returns>The number of lines.</returns>
         private int GetLineCount()
         {
-            return Win32.SendMessage(Handle, EmGetLineCount, IntPtr.Zero, IntPtr.Zero);
+            return Win32.SendMessage(Handle, EmGetLineCount, IntPtr.Zero, IntPtr.Zero).ToInt32();
         }
 
         /// <summary>
@@ -2737,16 +2737,16 @@ namespace C1.Win.Input.Base.Editors
                 // The room left is the limit minus the current length plus the selection, since
                 // the selection will be replaced. For example, with a limit of 10, text of 8 and 3
                 // selected, 5 characters fit.
-                int l = TextLengthHelper.GetWidthInRange(str, 0, MaxLength - textLength + selectedTextLength);
+                int l = TextWidthHelper.GetWidthInRange(str, 0, MaxLength - textLength + selectedTextLength);
 
                 if (MaxLengthUnit == LengthUnit.Byte)
                 {
-                    textLength = TextLengthHelper.GetStringWidth(Text);
-                    selectedTextLength = TextLengthHelper.GetStringWidth(SelectedText);
+                    textLength = TextWidthHelper.GetStringWidth(Text);
+                    selectedTextLength = TextWidthHelper.GetStringWidth(SelectedText);
                     l = MaxLength - textLength + selectedTextLength;
                 }
 
-                str = TextLengthHelper.TruncateToWidth(str, l);
+                str = TextWidthHelper.TruncateToWidth(str, l);
             }
 
             return str;

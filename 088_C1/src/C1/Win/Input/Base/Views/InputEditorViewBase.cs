@@ -437,7 +437,7 @@ namespace C1.Win.Input.Base.Views
             // Property names are expected as "<Button>_<Property>", for example "UpDown_Width" or
             // "Modal_Enabled"; a name without an underscore and a known prefix is ignored for
             // unknown prefixes but would fail on splitName[1] for a known one.
-            var splitName = e.PropertyName.Split("_");
+            var splitName = e.PropertyName.Split('_');
             var button = splitName[0];
             switch (button)
             {
@@ -1005,7 +1005,7 @@ namespace C1.Win.Input.Base.Views
             // The content row is listed before the button row so accessibility order starts with
             // the editor; hidden children are left out.
             var rowEditor = _layout.Rows[1];
-            foreach (var child in rowEditor.Children)
+            foreach (C1.Framework.Element child in rowEditor.Children)
             {
                 var element = child as IAccessibleElement;
                 if (element != null && child.Visible)
@@ -1014,7 +1014,7 @@ namespace C1.Win.Input.Base.Views
                 }
             }
             var rowButton = _layout.Rows[0];
-            foreach (var child in rowButton.Children)
+            foreach (C1.Framework.Element child in rowButton.Children)
             {
                 var element = child as IAccessibleElement;
                 if (element != null && child.Visible)
