@@ -178,12 +178,12 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			return EditTextBox.Text;
 		}
 		// Rebuilds the entry from empty by replaying each char as a keystroke; "-12.5" sets the
-		// sign, digits, point and fraction. gq_ is held meanwhile, so no per-char BindElement
+		// sign, digits, point and fraction. IsUpdatingText is held meanwhile, so no per-char BindElement
 		// runs.
 		set
 		{
-			bool wasUpdating = base.gq_;
-			base.gq_ = true;
+			bool wasUpdating = base.IsUpdatingText;
+			base.IsUpdatingText = true;
 			if (activeFormatter.IsDefault)
 			{
 				UpdateNumberFormat();
@@ -194,7 +194,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			{
 				ProcessChar(value[i]);
 			}
-			base.gq_ = wasUpdating;
+			base.IsUpdatingText = wasUpdating;
 		}
 	}
 
@@ -675,21 +675,21 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 	{
 		bool showLabel = (sizing & C1.Win.Ribbon.GroupSizing.SmallToCG) == 0 || base.hc_ != C1.Win.Ribbon.ItemSize.Small;
 		labelElement.Visible = showLabel && Label.Length > 0;
-		// When the label is shown again, the tooltip is cleared only if gn_ is set, which happens
+		// When the label is shown again, the tooltip is cleared only if HasGeneratedToolTip is set, which happens
 		// when the label text is copied into the tooltip. A tooltip already present when the label
 		// hides is kept.
 		if (showLabel)
 		{
-			if (base.gn_)
+			if (base.HasGeneratedToolTip)
 			{
 				ToolTip = string.Empty;
-				gn_ = false;
+				HasGeneratedToolTip = false;
 			}
 		}
-		else if (base.gn_ || ToolTip.Length == 0)
+		else if (base.HasGeneratedToolTip || ToolTip.Length == 0)
 		{
 			ToolTip = DisplayHelpers.RemoveAccelerators(Label);
-			gn_ = true;
+			HasGeneratedToolTip = true;
 		}
 		C1.Framework.Style style = outerPanel.Style;
 		// A left margin applies only while the label shows. It is written only when the left value
@@ -705,10 +705,10 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 
 	internal override void ResetDragState()
 	{
-		bool wasUpdating = base.gq_;
-		base.gq_ = true;
+		bool wasUpdating = base.IsUpdatingText;
+		base.IsUpdatingText = true;
 		UpdateNumberFormat();
-		base.gq_ = wasUpdating;
+		base.IsUpdatingText = wasUpdating;
 	}
 
 	protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)
@@ -809,13 +809,13 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				style.BorderBrush = colorSet.GetBrush(C1.Win.Ribbon.StyleColor.BoxDisabledBorder);
 				style.BackBrushProvider = colorSet.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxDisabledBackground);
 			}
-			else if (base.gf_ && (!base.gk_ || base.IsHot))
+			else if (base.IsTextBoxFocused && (!base.HasImageCell || base.IsHot))
 			{
 				style.Border = (C1.Framework.Thickness)((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder] ? 2 : 1);
 				style.BorderBrush = colorSet.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
 				style.BackBrushProvider = colorSet.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
 			}
-			else if (outerPanel.IsHot && !base.gf_)
+			else if (outerPanel.IsHot && !base.IsTextBoxFocused)
 			{
 				style.BorderBrush = colorSet.GetBrush(C1.Win.Ribbon.StyleColor.BoxHotBorder);
 				style.BackBrushProvider = colorSet.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
@@ -843,7 +843,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		case "SpinPanel":
 			if (spinPanel.IsEnabled && spinPanel.IsHot)
 			{
-				if (base.gf_ && !base.gk_ && themeStyle.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+				if (base.IsTextBoxFocused && !base.HasImageCell && themeStyle.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
 				{
 					style.Border = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(0, 1, 1, 1);
 					style.BorderTop = colorSet.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -870,7 +870,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			{
 				style.BackBrushProvider = colorSet.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
 			}
-			if (base.gf_ && !base.gk_ && themeStyle.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+			if (base.IsTextBoxFocused && !base.HasImageCell && themeStyle.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
 			{
 				style.Border = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(0, 1, 1, 0);
 				style.BorderTop = colorSet.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -894,7 +894,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			{
 				style.BackBrushProvider = colorSet.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
 			}
-			if (base.gf_ && !base.gk_ && themeStyle.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+			if (base.IsTextBoxFocused && !base.HasImageCell && themeStyle.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
 			{
 				style.Border = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(0, 0, 1, 1);
 				style.BorderRight = colorSet.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -934,11 +934,11 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		downArrow.Style = styleSet[C1.Win.Ribbon.XComboEditStyles.SpinDownArrow];
 		downArrow.Size = downArrow.Style.Inflate(themeStyle.GlyphSet.GetSize(C1.Win.Ribbon.StyleGlyph.SmallArrowDown));
 		int height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(20);
-		bool applySizing = base.ap;
+		bool applySizing = base.IsInPanel;
 		AutoWidth = true;
-		if (base.ah && !base.ac)
+		if (base.ShowsCompactMenu && !base.IsSuppressed)
 		{
-			if (base.gk_)
+			if (base.HasImageCell)
 			{
 				DetachImageCell();
 			}
@@ -947,7 +947,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		}
 		if (aw)
 		{
-			if (base.gk_)
+			if (base.HasImageCell)
 			{
 				DetachImageCell();
 			}
@@ -955,12 +955,12 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.QatItemHeight]);
 			labelElement.Style = styleSet[C1.Win.Ribbon.XQatStyles.QatText];
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.gs_ ? C1.Win.Ribbon.XQatStyles.QatItemRightSeparator : C1.Win.Ribbon.XQatStyles.QatItemLeftSeparator];
+			HotStateChanged.Style = styleSet[base.IsRightToLeft ? C1.Win.Ribbon.XQatStyles.QatItemRightSeparator : C1.Win.Ribbon.XQatStyles.QatItemLeftSeparator];
 			ResetLayout();
 		}
-		else if (base.ai)
+		else if (base.IsInStatusBar)
 		{
-			if (!base.gk_)
+			if (!base.HasImageCell)
 			{
 				AttachImageCell();
 			}
@@ -972,29 +972,29 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			ImageCell.Visible = true;
 			ImageCell.Style = styleSet[C1.Win.Ribbon.XMenuStyles.MenuImageCell];
 			ImageCell.Size = ImageCell.Style.Inflate(imageSize, imageSize);
-			HotStateChanged.Style = styleSet[base.gs_ ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
+			HotStateChanged.Style = styleSet[base.IsRightToLeft ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
 			ResetLayout();
 		}
-		else if ((applySizing || hk_) && !hj_ && base.ah)
+		else if ((applySizing || hk_) && !hj_ && base.ShowsCompactMenu)
 		{
-			if (base.gk_)
+			if (base.HasImageCell)
 			{
 				DetachImageCell();
 			}
 			UpdateImages(themeStyle, C1.Win.Ribbon.StyleImagePalette.RibbonItem);
 			labelElement.Style = styleSet[C1.Win.Ribbon.XCommonStyles.NormalText];
 			height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.MediumItemHeight]);
-			if (base.ah)
+			if (base.ShowsCompactMenu)
 			{
 				height -= 2 * ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.SimplifiedEditPadding]);
 			}
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.gs_ ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
+			HotStateChanged.Style = styleSet[base.IsRightToLeft ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
 			ApplyLargeIconSize();
 		}
 		else if (applySizing || hk_)
 		{
-			if (base.gk_)
+			if (base.HasImageCell)
 			{
 				DetachImageCell();
 			}
@@ -1002,12 +1002,12 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			labelElement.Style = styleSet[C1.Win.Ribbon.XCommonStyles.NormalText];
 			height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.SmallItemHeight]);
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.gs_ ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
+			HotStateChanged.Style = styleSet[base.IsRightToLeft ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
 			ResetLayout();
 		}
-		else if (base.ao)
+		else if (base.IsFirstInStatusBar)
 		{
-			if (base.gk_)
+			if (base.HasImageCell)
 			{
 				DetachImageCell();
 			}
@@ -1023,12 +1023,12 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				labelElement.Style = styleSet[C1.Win.Ribbon.XCommonStyles.OuterText];
 			}
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.gs_ ? C1.Win.Ribbon.XCommonStyles.StatusItemRightSeparator : C1.Win.Ribbon.XCommonStyles.StatusItemLeftSeparator];
+			HotStateChanged.Style = styleSet[base.IsRightToLeft ? C1.Win.Ribbon.XCommonStyles.StatusItemRightSeparator : C1.Win.Ribbon.XCommonStyles.StatusItemLeftSeparator];
 			ResetLayout();
 		}
 		else if (base.IsHostedInQAT)
 		{
-			if (base.gk_)
+			if (base.HasImageCell)
 			{
 				DetachImageCell();
 			}
@@ -1036,14 +1036,14 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.QatItemHeight]);
 			HotStateChanged.Visible = false;
 			labelElement.Visible = false;
-			if (base.gn_ || ToolTip.Length == 0)
+			if (base.HasGeneratedToolTip || ToolTip.Length == 0)
 			{
 				ToolTip = DisplayHelpers.RemoveAccelerators(Label);
-				gn_ = true;
+				HasGeneratedToolTip = true;
 			}
 		}
 		Height = height;
-		if (base.ai)
+		if (base.IsInStatusBar)
 		{
 			Style = styleSet[C1.Win.Ribbon.XComboEditStyles.MorePaneComboBox];
 			Height = Height + (Style.Padding.Height + Style.Margins.Height);
@@ -1076,7 +1076,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		downButton.Style = styleSet[C1.Win.Ribbon.XComboEditStyles.SpinDownButton];
 		if (applySizing)
 		{
-			ApplySizing(base.hb_, styleSet);
+			ApplySizing(base.GroupSizingMode, styleSet);
 		}
 	}
 
@@ -1092,7 +1092,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		Children.Add(labelElement);
 		Children.Add(outerPanel);
 		ImageCell.Children.Add(HotStateChanged);
-		base.gk_ = true;
+		base.HasImageCell = true;
 	}
 
 	private void DetachImageCell()
@@ -1103,7 +1103,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		Children.Add(HotStateChanged);
 		Children.Add(labelElement);
 		Children.Add(outerPanel);
-		base.gk_ = false;
+		base.HasImageCell = false;
 	}
 
 	public override System.Drawing.Rectangle GetLabelRect(C1.Framework.XView view)
@@ -1128,7 +1128,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			{
 				EditTextBox.Focus();
 			}
-			base.gm_ = false;
+			base.SelectAllOnMouseUp = false;
 			EditTextBox.SelectAll();
 		}
 	}
@@ -1170,7 +1170,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		}
 		ValueEdited = edited;
 		UpdateDisplayText();
-		if (base.gf_)
+		if (base.IsTextBoxFocused)
 		{
 			EditTextBox.SelectAll();
 		}
@@ -1553,15 +1553,15 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				text = (textMask = string.Empty);
 			}
 		}
-		// gh_ is set around the write so OnTextBoxTextChanged ignores it. BindElement runs here
-		// only while gq_ is clear.
+		// IsSettingText is set around the write so OnTextBoxTextChanged ignores it. BindElement runs here
+		// only while IsUpdatingText is clear.
 		if (Text != text)
 		{
-			bool wasChanging = base.gh_;
-			base.gh_ = true;
+			bool wasChanging = base.IsSettingText;
+			base.IsSettingText = true;
 			EditTextBox.Text = text;
-			base.gh_ = wasChanging;
-			if (!base.gq_)
+			base.IsSettingText = wasChanging;
+			if (!base.IsUpdatingText)
 			{
 				NumericItem.BindElement(this);
 			}
@@ -1741,7 +1741,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		{
 			ValueEdited = true;
 		}
-		if (base.gq_)
+		if (base.IsUpdatingText)
 		{
 			if (refresh)
 			{
@@ -1752,12 +1752,12 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		}
 		if (refresh)
 		{
-			base.gq_ = true;
+			base.IsUpdatingText = true;
 			UpdateDisplayText();
-			base.gq_ = false;
+			base.IsUpdatingText = false;
 			RestoreCaret();
 		}
-		if (selectAll && base.gf_)
+		if (selectAll && base.IsTextBoxFocused)
 		{
 			EditTextBox.SelectAll();
 		}
@@ -1819,14 +1819,14 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			bool wasEmpty = IsEmpty;
 			decimal oldValue = Value;
 			decimalKeyPressed = false;
-			bool wasUpdating = base.gq_;
-			base.gq_ = true;
+			bool wasUpdating = base.IsUpdatingText;
+			base.IsUpdatingText = true;
 			DeleteSelectionIfAny();
 			for (int i = 0; i < text.Length; i++)
 			{
 				ProcessChar(text[i]);
 			}
-			base.gq_ = wasUpdating;
+			base.IsUpdatingText = wasUpdating;
 			bool edited = wasEmpty != IsEmpty || (!wasEmpty && oldValue != Value);
 			UpdateAfterEdit(oldText, false, false, edited);
 		}
@@ -2022,8 +2022,8 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 	private void ToggleSign(bool toggle, bool negative, bool deleteSelection)
 	{
 		string oldText = Text;
-		bool wasUpdating = base.gq_;
-		base.gq_ = true;
+		bool wasUpdating = base.IsUpdatingText;
+		base.IsUpdatingText = true;
 		if (deleteSelection)
 		{
 			DeleteSelectionIfAny();
@@ -2070,7 +2070,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				edited = true;
 			}
 		}
-		base.gq_ = wasUpdating;
+		base.IsUpdatingText = wasUpdating;
 		UpdateAfterEdit(oldText, true, false, edited);
 	}
 
@@ -2104,8 +2104,8 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		{
 			string oldText = Text;
 			bool edited = false;
-			bool wasUpdating = base.gq_;
-			base.gq_ = true;
+			bool wasUpdating = base.IsUpdatingText;
+			base.IsUpdatingText = true;
 			DeleteSelectionIfAny();
 			cursorSection = CursorSection.Fraction;
 			cursorOffset = 0;
@@ -2115,7 +2115,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				number.Load(displayState, false);
 				edited = true;
 			}
-			base.gq_ = wasUpdating;
+			base.IsUpdatingText = wasUpdating;
 			UpdateAfterEdit(oldText, true, false, edited);
 			return true;
 		}
@@ -2132,8 +2132,8 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		{
 			string oldText = Text;
 			bool edited = false;
-			bool wasUpdating = base.gq_;
-			base.gq_ = true;
+			bool wasUpdating = base.IsUpdatingText;
+			base.IsUpdatingText = true;
 			DeleteSelectionIfAny();
 			cursorSection = CursorSection.Exponent;
 			cursorOffset = 0;
@@ -2143,7 +2143,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				number.Load(displayState, false);
 				edited = true;
 			}
-			base.gq_ = wasUpdating;
+			base.IsUpdatingText = wasUpdating;
 			UpdateAfterEdit(oldText, true, false, edited);
 			return true;
 		}
@@ -2314,8 +2314,8 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 	/// </summary>
 	private void InsertDigit(char digit)
 	{
-		bool wasUpdating = base.gq_;
-		base.gq_ = true;
+		bool wasUpdating = base.IsUpdatingText;
+		base.IsUpdatingText = true;
 		DeleteSelectionIfAny();
 		DetectCursorSection();
 		bool flag = true;
@@ -2345,7 +2345,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				}
 			}
 		}
-		base.gq_ = wasUpdating;
+		base.IsUpdatingText = wasUpdating;
 		if (flag)
 		{
 			number.Load(displayState, false);
@@ -2434,7 +2434,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 	{
 		// Reacts only to writes not made by UpdateDisplayText. Emptied text clears the value; any
 		// other text is replaced by the rendering of the current state.
-		if (!base.gh_)
+		if (!base.IsSettingText)
 		{
 			if (Text.Length == 0)
 			{
@@ -2566,13 +2566,13 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 
 	private void OnTextBoxGotFocus(object sender, System.EventArgs e)
 	{
-		// gg_ is set for the rest of this handler, so a nested GotFocus returns at once.
-		if (base.gg_ || EditTextBox.Parent == null)
+		// IsEnteringFocus is set for the rest of this handler, so a nested GotFocus returns at once.
+		if (base.IsEnteringFocus || EditTextBox.Parent == null)
 		{
 			return;
 		}
-		base.gg_ = true;
-		base.gf_ = true;
+		base.IsEnteringFocus = true;
+		base.IsTextBoxFocused = true;
 		// The snapshot is taken only without a pending edit, so refocusing keeps the original for
 		// Escape.
 		if (!ValueEdited)
@@ -2584,7 +2584,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		NumericItem.RaiseMouseEnter();
 		if (gr_)
 		{
-			base.gm_ = false;
+			base.SelectAllOnMouseUp = false;
 		}
 		else if (!DisplayHelpers.IsLeftMouseOver(EditTextBox))
 		{
@@ -2592,9 +2592,9 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		}
 		else
 		{
-			base.gm_ = true;
+			base.SelectAllOnMouseUp = true;
 		}
-		base.gg_ = false;
+		base.IsEnteringFocus = false;
 	}
 
 	private void OnTextBoxLostFocus(object sender, System.EventArgs e)
@@ -2606,9 +2606,9 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			CommitEdit();
 		}
 		EditTextBox.Select(0, 0);
-		if (base.gf_)
+		if (base.IsTextBoxFocused)
 		{
-			base.gf_ = false;
+			base.IsTextBoxFocused = false;
 			SetPressed(true);
 			NumericItem.RaiseMouseLeave();
 		}
@@ -2616,7 +2616,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 
 	private void OnTextBoxMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 	{
-		if (e.Button == System.Windows.Forms.MouseButtons.Left && base.gm_)
+		if (e.Button == System.Windows.Forms.MouseButtons.Left && base.SelectAllOnMouseUp)
 		{
 			EditTextBox.SelectAll();
 		}
@@ -2624,9 +2624,9 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 
 	private void OnTextBoxMouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 	{
-		if (e.Button == System.Windows.Forms.MouseButtons.Left && base.gm_)
+		if (e.Button == System.Windows.Forms.MouseButtons.Left && base.SelectAllOnMouseUp)
 		{
-			base.gm_ = false;
+			base.SelectAllOnMouseUp = false;
 			EditTextBox.SelectAll();
 		}
 	}

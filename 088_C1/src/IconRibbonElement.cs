@@ -43,6 +43,17 @@ internal abstract class IconRibbonElement : XRibbonElement
 
     protected IconElementWithStates iconElement { get; private set; }
 
+    // Editing state of the text box items built on this element (FormatContext, RibbonTextBoxElement); each item sets
+    // and reads its own.
+    internal bool IsTextBoxFocused;     // the item's text box has the focus
+    internal bool IsEnteringFocus;      // the focus handler is running (no reentry)
+    internal bool IsSettingText;        // the item writes the text itself: no shared-state update
+    internal bool HasImageCell;         // the icon sits in the image cell panel (menu layout)
+    internal bool SelectAllOnMouseUp;   // the next mouse up selects the whole text
+    internal bool HasGeneratedToolTip;  // the tooltip was generated from the label
+    internal bool HasPendingEdit;       // the text changed since the last commit
+    internal bool IsUpdatingText;       // the text is being rebuilt: no per-character binding
+
     internal override Image GetImage2()
     {
         return iconElement.CreateImage();

@@ -22,7 +22,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		this.textBoxPanel = new TextBoxHostPanel(this);
 		// Default child order is button, label, text box panel. DetachImageCell restores exactly
 		// this order.
-		base.Children.Add(base.b);
+		base.Children.Add(base.iconElement);
 		base.Children.Add(this.labelElement);
 		base.Children.Add(this.textBoxPanel);
 		this.textBoxPanel.Children.Add(this.editBox);
@@ -31,8 +31,8 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		Control control = this.editBox.TextBox;
 		control.TextChanged += this.OnTextBoxTextChanged;
 		control.GotFocus += this.OnTextBoxGotFocus;
-		// Leave and LostFocus share one handler. A second call commits nothing, because gp_ is
-		// already cleared, and raises no second LostFocus, because gf_ is already cleared.
+		// Leave and LostFocus share one handler. A second call commits nothing, because HasPendingEdit is
+		// already cleared, and raises no second LostFocus, because IsTextBoxFocused is already cleared.
 		control.Leave += this.OnTextBoxLostFocus;
 		control.LostFocus += this.OnTextBoxLostFocus;
 		control.KeyDown += this.OnTextBoxKeyDown;
@@ -266,11 +266,11 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 
 	internal void ParseLicense(string text)
 	{
-		// While gh_ is true, OnTextBoxTextChanged skips the shared-state update, the pending-edit
+		// While IsSettingText is true, OnTextBoxTextChanged skips the shared-state update, the pending-edit
 		// flag and TextChanged for this assignment.
-		this.gh_ = true;
+		this.IsSettingText = true;
 		this.EditBox.Text = text;
-		this.gh_ = false;
+		this.IsSettingText = false;
 	}
 
 	internal override void SetPressed(bool invalidate)
@@ -293,18 +293,18 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		this.labelElement.Visible = (flag && Label.Length > 0);
 		if (flag)
 		{
-			// gn_ marks a tooltip generated here. Only such a tooltip is cleared again or
+			// HasGeneratedToolTip marks a tooltip generated here. Only such a tooltip is cleared again or
 			// replaced, so a non-empty tooltip set elsewhere survives.
-			if (this.gn_)
+			if (this.HasGeneratedToolTip)
 			{
 				ToolTip = string.Empty;
-				this.gn_ = false;
+				this.HasGeneratedToolTip = false;
 			}
 		}
-		else if (this.gn_ || ToolTip.Length == 0)
+		else if (this.HasGeneratedToolTip || ToolTip.Length == 0)
 		{
 			ToolTip = DisplayHelpers.RemoveAccelerators(Label);
-			this.gn_ = true;
+			this.HasGeneratedToolTip = true;
 		}
 		Style style = this.textBoxPanel.Style;
 		// The left margin applies only while the label is shown. Margins are written, and the
@@ -357,14 +357,14 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			case "ComboPanel":
 			case "TextBoxPanel":
 				ds.Border = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(1);
-				// Precedence is disabled, then focused (gf_), then hot, then normal. A focused
+				// Precedence is disabled, then focused (IsTextBoxFocused), then hot, then normal. A focused
 				// border is 2 units wide when the theme sets BoxBoldBorder.
 				if (!base.IsEnabled)
 				{
 					ds.BorderBrush = stylecolorset.GetBrush(StyleColor.BoxDisabledBorder);
 					ds.BackBrushProvider = stylecolorset.GetBrushProvider(StyleColor.BoxDisabledBackground);
 				}
-				else if (this.gf_)
+				else if (this.IsTextBoxFocused)
 				{
 					ds.Border = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.FlagSet[StyleFlag.BoxBoldBorder] ? 2 : 1);
 					ds.BorderBrush = stylecolorset.GetBrush(StyleColor.BoxFocusedBorder);
@@ -471,11 +471,11 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			style.HorizontalAlignment = Alignment.Far;
 		}
 		this.editBox.Style = style;
-		bool ap = this.ap;
+		bool ap = this.IsInPanel;
 		base.AutoWidth = true;
-		if (this.ah && !base.ac)
+		if (this.ShowsCompactMenu && !base.IsSuppressed)
 		{
-			if (this.gk_)
+			if (this.HasImageCell)
 			{
 				this.DetachImageCell();
 			}
@@ -484,9 +484,9 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		}
 		// Branches are tried in order and the first match returns. If none matches, only the text
 		// style and AutoWidth are applied.
-		if (this.aw)
+		if (this.IsInMenuOwner)
 		{
-			if (this.gk_)
+			if (this.HasImageCell)
 			{
 				this.DetachImageCell();
 			}
@@ -495,17 +495,17 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.labelElement.Style = styleSet[XQatStyles.QatText];
 			this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 			this.Style = styleSet[XComboEditStyles.ComboEdit];
-			base.b.Style = styleSet[this.gs_ ? XQatStyles.QatButtonFlip : XQatStyles.QatButton];
+			base.iconElement.Style = styleSet[this.IsRightToLeft ? XQatStyles.QatButtonFlip : XQatStyles.QatButton];
 			this.textBoxPanel.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.QatItemHeight]);
 			this.textBoxPanel.Style = styleSet[XComboEditStyles.TextBoxPanel];
 			this.ResetLayout();
 			return;
 		}
-		if (this.ai)
+		if (this.IsInStatusBar)
 		{
-			// Only this branch uses the image cell. Every other branch detaches it, keeping gk_ in
+			// Only this branch uses the image cell. Every other branch detaches it, keeping HasImageCell in
 			// step with the child list.
-			if (!this.gk_)
+			if (!this.HasImageCell)
 			{
 				this.AttachImageCell();
 			}
@@ -522,19 +522,19 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.ImageCellPanel.Style = styleSet[XMenuStyles.MenuImageCell];
 			// The cell fits a 16-unit image plus the cell style's inflation.
 			this.ImageCellPanel.Size = this.ImageCellPanel.Style.Inflate(w, w);
-			base.b.Style = styleSet[this.gs_ ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
+			base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
 			style = styleSet[XComboEditStyles.TextBoxPanel];
 			this.textBoxPanel.Style = style;
 			this.ResetLayout();
 			return;
 		}
-		if (ap || this.hk_)
+		if (ap || this.IsInDropDownOwner)
 		{
 			// This block covers only the case where hj_ is false and ah is set. Every other ap or
 			// hk_ case falls through to the next block.
-			if (!this.hj_ && this.ah)
+			if (!this.IsInPanelWrapper && this.ShowsCompactMenu)
 			{
-				if (this.gk_)
+				if (this.HasImageCell)
 				{
 					this.DetachImageCell();
 				}
@@ -542,7 +542,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				this.labelElement.Style = styleSet[XCommonStyles.NormalText];
 				base.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.MediumItemHeight]);
 				this.textBoxPanel.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.MediumItemHeight]);
-				if (this.ah)
+				if (this.ShowsCompactMenu)
 				{
 					// Padding is taken off top and bottom, e.g. a medium height of 32 with padding
 					// 3 gives 32 − 6 = 26.
@@ -550,7 +550,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				}
 				this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 				this.Style = styleSet[XComboEditStyles.ComboEdit];
-				base.b.Style = styleSet[this.gs_ ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
+				base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
 				style = styleSet[XComboEditStyles.TextBoxPanel];
 				if (ap)
 				{
@@ -561,20 +561,20 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				this.textBoxPanel.Style = style;
 				if (ap)
 				{
-					this.ApplySizing(this.hb_, styleSet);
+					this.ApplySizing(this.GroupSizingMode, styleSet);
 				}
 				// This path ends with ApplyLargeIconSize instead of ResetLayout.
 				this.ApplyLargeIconSize();
 				return;
 			}
 		}
-		if (ap || this.hk_)
+		if (ap || this.IsInDropDownOwner)
 		{
-			if (this.gk_)
+			if (this.HasImageCell)
 			{
 				this.DetachImageCell();
 			}
-			if (this.hj_)
+			if (this.IsInPanelWrapper)
 			{
 				UpdateImages(el, StyleImagePalette.FormItem);
 				this.labelElement.Style = styleSet[XCommonStyles.ConfigText];
@@ -588,7 +588,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.textBoxPanel.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.SmallItemHeight]);
 			this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 			this.Style = styleSet[XComboEditStyles.ComboEdit];
-			base.b.Style = styleSet[this.gs_ ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
+			base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
 			style = styleSet[XComboEditStyles.TextBoxPanel];
 			if (ap)
 			{
@@ -597,14 +597,14 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.textBoxPanel.Style = style;
 			if (ap)
 			{
-				this.ApplySizing(this.hb_, styleSet);
+				this.ApplySizing(this.GroupSizingMode, styleSet);
 			}
 			this.ResetLayout();
 			return;
 		}
-		if (this.ao)
+		if (this.IsFirstInStatusBar)
 		{
-			if (this.gk_)
+			if (this.HasImageCell)
 			{
 				this.DetachImageCell();
 			}
@@ -621,7 +621,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			}
 			this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 			this.Style = styleSet[XComboEditStyles.ComboEdit];
-			base.b.Style = styleSet[this.gs_ ? XCommonStyles.OuterButtonFlip : XCommonStyles.OuterButton];
+			base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.OuterButtonFlip : XCommonStyles.OuterButton];
 			this.textBoxPanel.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.StatusBarHeight]);
 			this.textBoxPanel.Style = styleSet[XComboEditStyles.TextBoxPanel];
 			this.ResetLayout();
@@ -658,8 +658,8 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		if (base.IsEnabled)
 		{
 			this.EditBox.Focus();
-			// gm_ is cleared so a following mouse up does not reselect.
-			this.gm_ = false;
+			// SelectAllOnMouseUp is cleared so a following mouse up does not reselect.
+			this.SelectAllOnMouseUp = false;
 			this.EditBox.SelectAll();
 		}
 	}
@@ -694,8 +694,8 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		base.Children.Add(this.ImageCellPanel);
 		base.Children.Add(this.labelElement);
 		base.Children.Add(this.textBoxPanel);
-		this.ImageCellPanel.Children.Add(base.b);
-		this.gk_ = true;
+		this.ImageCellPanel.Children.Add(base.iconElement);
+		this.HasImageCell = true;
 	}
 
 	private void DetachImageCell()
@@ -703,10 +703,10 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		this.ImageCellPanel?.Children.Clear();
 		this.ImageCellPanel = null;
 		base.Children.Clear();
-		base.Children.Add(base.b);
+		base.Children.Add(base.iconElement);
 		base.Children.Add(this.labelElement);
 		base.Children.Add(this.textBoxPanel);
-		this.gk_ = false;
+		this.HasImageCell = false;
 	}
 
 	private RibbonTextBoxItem TextBoxItem
@@ -723,14 +723,14 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 	/// </summary>
 	private void CancelEdit()
 	{
-		if (this.gp_)
+		if (this.HasPendingEdit)
 		{
 			if (this.EditBox.Text != this.savedText)
 			{
 				((RibbonTextBoxItem)base.RibbonItem).SharedState.Text = this.savedText;
 				this.TextBoxItem.RaiseTextChanged();
 			}
-			this.gp_ = false;
+			this.HasPendingEdit = false;
 			this.TextBoxItem.RaiseChangeCanceled();
 		}
 		this.q(this.EditBox);
@@ -738,9 +738,9 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 
 	private void CommitEdit()
 	{
-		if (this.gp_)
+		if (this.HasPendingEdit)
 		{
-			this.gp_ = false;
+			this.HasPendingEdit = false;
 			// This becomes the baseline for the next cancel.
 			this.savedText = this.EditBox.Text;
 			this.TextBoxItem.RaiseChangeCommitted();
@@ -749,11 +749,11 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 
 	private void OnTextBoxTextChanged(object sender, EventArgs e)
 	{
-		if (!this.gh_)
+		if (!this.IsSettingText)
 		{
 			((RibbonTextBoxItem)base.RibbonItem).SharedState.a(this.EditBox.Text, this);
 			// A pending edit stays marked until CommitEdit or CancelEdit.
-			this.gp_ = true;
+			this.HasPendingEdit = true;
 			this.TextBoxItem.RaiseTextChanged();
 		}
 	}
@@ -820,29 +820,29 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 
 	private void OnTextBoxGotFocus(object sender, EventArgs e)
 	{
-		// gg_ blocks reentry while this handler runs. Focus is also ignored while the TextBox has
+		// IsEnteringFocus blocks reentry while this handler runs. Focus is also ignored while the TextBox has
 		// no parent.
-		if (this.gg_ || this.EditBox.Parent == null)
+		if (this.IsEnteringFocus || this.EditBox.Parent == null)
 		{
 			return;
 		}
-		this.gg_ = true;
-		this.gf_ = true;
+		this.IsEnteringFocus = true;
+		this.IsTextBoxFocused = true;
 		// The text at focus time is what Escape restores.
 		this.savedText = this.EditBox.Text;
 		this.SetPressed(true);
 		this.TextBoxItem.RaiseGotFocus();
 		// With the left button over the box, select-all is deferred to the mouse handlers through
-		// gm_, since the click itself would place a caret.
+		// SelectAllOnMouseUp, since the click itself would place a caret.
 		if (!DisplayHelpers.IsLeftMouseOver(this.EditBox))
 		{
 			this.EditBox.SelectAll();
 		}
 		else
 		{
-			this.gm_ = true;
+			this.SelectAllOnMouseUp = true;
 		}
-		this.gg_ = false;
+		this.IsEnteringFocus = false;
 	}
 
 	private void OnTextBoxLostFocus(object sender, EventArgs e)
@@ -850,9 +850,9 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		this.CommitEdit();
 		// Leaving always collapses the selection to the start.
 		this.EditBox.Select(0, 0);
-		if (this.gf_)
+		if (this.IsTextBoxFocused)
 		{
-			this.gf_ = false;
+			this.IsTextBoxFocused = false;
 			this.SetPressed(true);
 			this.TextBoxItem.RaiseLostFocus();
 		}
@@ -860,7 +860,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 
 	private void OnTextBoxMouseDown(object sender, MouseEventArgs e)
 	{
-		if (e.Button == MouseButtons.Left && this.gm_)
+		if (e.Button == MouseButtons.Left && this.SelectAllOnMouseUp)
 		{
 			this.EditBox.SelectAll();
 		}
@@ -868,10 +868,10 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 
 	private void OnTextBoxMouseUp(object sender, MouseEventArgs e)
 	{
-		if (e.Button == MouseButtons.Left && this.gm_)
+		if (e.Button == MouseButtons.Left && this.SelectAllOnMouseUp)
 		{
 			// Cleared on mouse up, so only the first click after focusing selects all.
-			this.gm_ = false;
+			this.SelectAllOnMouseUp = false;
 			this.EditBox.SelectAll();
 		}
 	}
