@@ -596,7 +596,7 @@ internal class ILicenseStatus : ColumnPanel
 
     internal DockPanel TabStripDock { get { return tabStripDock; } }
 
-    internal ElementList TabItems { get { return tabStrip.TabsPanel.Children; } }
+    internal ElementList TabItems { get { return tabStrip.TabPanel.Children; } }
 
     internal ColumnPanel KeyboardShortcut { get { return tabPagesPanel; } }
 
@@ -699,7 +699,7 @@ internal class ILicenseStatus : ColumnPanel
     {
         get
         {
-            ElementList tabList = tabStrip.TabsPanel.Children;
+            ElementList tabList = tabStrip.TabPanel.Children;
             XRibbonTab tab;
             for (int i = 0; i < tabList.Count; ++i)
             {
@@ -732,7 +732,7 @@ internal class ILicenseStatus : ColumnPanel
     {
         get
         {
-            ElementList tabList = tabStrip.TabsPanel.Children;
+            ElementList tabList = tabStrip.TabPanel.Children;
             for (int i = 0; i < tabList.Count; ++i)
             {
                 if (((XRibbonTab)tabList[i]).Checked) return i;
@@ -755,7 +755,7 @@ internal class ILicenseStatus : ColumnPanel
             XRibbonTab tab = null;
             if (value >= 0)
             {
-                ElementList tabList = tabStrip.TabsPanel.Children;
+                ElementList tabList = tabStrip.TabPanel.Children;
                 if (value < tabList.Count)
                 {
                     tab = (XRibbonTab)tabList[value];
@@ -895,7 +895,7 @@ internal class ILicenseStatus : ColumnPanel
             }
 
             int scrollableWidth = tabHeader.LeftPanel.Width;
-            int barWidth = tabScroller.ScrollablePanel.Width - tabStrip.TabsPanel.Width;
+            int barWidth = tabScroller.ScrollablePanel.Width - tabStrip.TabPanel.Width;
             bool first = true;
 
             // Only the first visible group absorbs the header offset. Each group header is then
@@ -1099,7 +1099,7 @@ internal class ILicenseStatus : ColumnPanel
     /// </summary>
     internal XRibbonTab GetTabAt(int index)
     {
-        ElementList tabList = tabStrip.TabsPanel.Children;
+        ElementList tabList = tabStrip.TabPanel.Children;
         if (tabList.Count > index) return (XRibbonTab)tabList[index];
         int count = tabList.Count;
         for (int i = 1; i < tabStrip.Children.Count; ++i)
@@ -1273,7 +1273,7 @@ internal class ILicenseStatus : ColumnPanel
     private void PopulateFullTabPages()
     {
         ElementList pages = tabPagesPanel.Children;
-        ElementList tabList = tabStrip.TabsPanel.Children;
+        ElementList tabList = tabStrip.TabPanel.Children;
         foreach (XRibbonTab tab in tabList)
         {
             tab.ContentHost.IsFullView = true;
@@ -1304,7 +1304,7 @@ internal class ILicenseStatus : ColumnPanel
             {
                 Element page = pages[i];
                 bool found = false;
-                foreach (XRibbonTab tab in tabStrip.TabsPanel.Children)
+                foreach (XRibbonTab tab in tabStrip.TabPanel.Children)
                 {
                     if (tab.ContentHost == page)
                     {
@@ -1355,7 +1355,7 @@ internal class ILicenseStatus : ColumnPanel
     internal void PopulateSimplifiedTabPages()
     {
         ElementList pages = simplifiedPagesPanel.Children;
-        ElementList tabList = tabStrip.TabsPanel.Children;
+        ElementList tabList = tabStrip.TabPanel.Children;
         foreach (XRibbonTab tab in tabList)
         {
             tab.ContentHost.IsFullView = false;
@@ -1383,7 +1383,7 @@ internal class ILicenseStatus : ColumnPanel
             {
                 Element page = pages[i];
                 bool found = false;
-                foreach (XRibbonTab tab in tabStrip.TabsPanel.Children)
+                foreach (XRibbonTab tab in tabStrip.TabPanel.Children)
                 {
                     if (tab.ContentHost.SimplifiedContent == page)
                     {

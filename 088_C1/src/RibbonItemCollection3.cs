@@ -91,10 +91,10 @@ public class RibbonItemCollection3 : CollectionBase
 		if(!this.m_pause)
 		{
 			RibbonItemList collection = this.GetCollectionForList();
-			bool savePause = collection.SuspendEvents;
+			bool savePause = collection.SyncSuspended;
 			// Suspends the target list's events so the mirrored insert does not echo back; the
 			// previous flag is restored afterwards so nested suspensions survive.
-			collection.SuspendEvents = true;
+			collection.SyncSuspended = true;
 
 			// A group is not stored directly in the mirrored list; it is wrapped in a
 			// GroupQatItem, so the two lists hold different objects at the same index.
@@ -104,7 +104,7 @@ public class RibbonItemCollection3 : CollectionBase
 			}
 
 			((IList)collection).Insert(index, value);
-			collection.SuspendEvents = savePause;
+			collection.SyncSuspended = savePause;
 		}
 	}
 
@@ -113,11 +113,11 @@ public class RibbonItemCollection3 : CollectionBase
 		if(!this.m_pause)
 		{
 			RibbonItemList collection = this.GetCollectionForList();
-			bool savePause = collection.SuspendEvents;
-			collection.SuspendEvents = true;
+			bool savePause = collection.SyncSuspended;
+			collection.SyncSuspended = true;
 
 			((IList)collection).RemoveAt(index);
-			collection.SuspendEvents = savePause;
+			collection.SyncSuspended = savePause;
 		}
 	}
 
@@ -126,8 +126,8 @@ public class RibbonItemCollection3 : CollectionBase
 		if (!this.m_pause)
 		{
 			RibbonItemList collection = this.GetCollectionForList();
-			bool savePause = collection.SuspendEvents;
-			collection.SuspendEvents = true;
+			bool savePause = collection.SyncSuspended;
+			collection.SyncSuspended = true;
 
 			if (newValue is RibbonGroup2)
 			{
@@ -135,7 +135,7 @@ public class RibbonItemCollection3 : CollectionBase
 			}
 
 			((IList)collection)[index] = newValue;
-			collection.SuspendEvents = savePause;
+			collection.SyncSuspended = savePause;
 		}
 	}
 
@@ -144,16 +144,16 @@ public class RibbonItemCollection3 : CollectionBase
 		if (!this.m_pause)
 		{
 			RibbonItemList collection = this.GetCollectionForList();
-			bool savePause = collection.SuspendEvents;
-			bool savePause1 = collection.SuspendClearEvents;
-			collection.SuspendEvents = true;
+			bool savePause = collection.SyncSuspended;
+			bool savePause1 = collection.SkipQatSync;
+			collection.SyncSuspended = true;
 			// Clear events are suspended as well as ordinary ones, and both flags are restored
 			// separately.
-			collection.SuspendClearEvents = true;
+			collection.SkipQatSync = true;
 			((IList)collection).Clear();
 
-			collection.SuspendEvents = savePause;
-			collection.SuspendClearEvents = savePause1;
+			collection.SyncSuspended = savePause;
+			collection.SkipQatSync = savePause1;
 		}
 	}
 

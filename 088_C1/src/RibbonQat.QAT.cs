@@ -240,7 +240,7 @@ public class RibbonQat2 : RibbonElementBase
 
 		// ignoreAdded stops the per-item add handling during the bulk copy, and one Reset notice
 		// is sent at the end.
-		this.Items.ignoreAdded = true;
+		this.Items.SkipQatSync = true;
 		foreach (Component component in this._links)
 		{
 			RibbonItem2 item = component as RibbonItem2;
@@ -258,9 +258,9 @@ public class RibbonQat2 : RibbonElementBase
 				group.State.OrderIndex = 0;
 			}
 		}
-		this.Items.ignoreAdded = false;
+		this.Items.SkipQatSync = false;
 
-		this.MenuItems.ignoreAdded = true;
+		this.MenuItems.SkipQatSync = true;
 		foreach (Component component in this._hotLinks)
 		{
 			RibbonItem2 item = component as RibbonItem2;
@@ -276,7 +276,7 @@ public class RibbonQat2 : RibbonElementBase
 				group.State.OrderIndex = 0;
 			}
 		}
-		this.MenuItems.ignoreAdded = false;
+		this.MenuItems.SkipQatSync = false;
 		this.RaiseItemsChanged(new QatItemsChangedEventArgs(QatItemAction.Reset, null));
 	}
 
