@@ -73,7 +73,7 @@ internal class RibbonNumericBox2 : SharedItem
     element.TextAreaWidth = this.textAreaWidth;
     element.Placeholder = this.placeholder;
     element.TextAlignment = this.textAlignment;
-    element.TextBox.ContextMenuStrip = this.contextMenuStrip;
+    element.EditTextBox.ContextMenuStrip = this.contextMenuStrip;
     element.ReadOnly = this.readOnly;
     // Hover is locked while the value mode is applied and released right after, so setting
     // AutoValue or ManualValue happens with IsHoverLocked true.
@@ -228,7 +228,7 @@ internal class RibbonNumericBox2 : SharedItem
         return;
       this.contextMenuStrip = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).TextBox.ContextMenuStrip = value;
+        ((FormatContext) syncElement).EditTextBox.ContextMenuStrip = value;
     }
   }
 
@@ -259,7 +259,7 @@ internal class RibbonNumericBox2 : SharedItem
         // each copy keeps its own state.
         bool isPaintPending = syncElement.IsPaintPending;
         syncElement.IsPaintPending = true;
-        syncElement.TextBox.Text = text;
+        syncElement.EditTextBox.Text = text;
         syncElement.IsPaintPending = isPaintPending;
       }
     }

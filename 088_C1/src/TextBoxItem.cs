@@ -211,7 +211,7 @@ internal class TextBoxItem : SharedItem
             {
                 m_maxTextLength = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).TextBox.MaxLength = value;
+                    ((RibbonTextBoxElement)e).EditBox.MaxLength = value;
             }
         }
     }
@@ -229,7 +229,7 @@ internal class TextBoxItem : SharedItem
             {
                 m_passwordChar = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).TextBox.PasswordChar = value;
+                    ((RibbonTextBoxElement)e).EditBox.PasswordChar = value;
             }
         }
     }
@@ -247,7 +247,7 @@ internal class TextBoxItem : SharedItem
             {
                 m_useSystemPasswordChar = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).TextBox.UseSystemPasswordChar = value;
+                    ((RibbonTextBoxElement)e).EditBox.UseSystemPasswordChar = value;
             }
         }
     }
@@ -265,7 +265,7 @@ internal class TextBoxItem : SharedItem
             {
                 m_contextMenuStrip = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).TextBox.ContextMenuStrip = value;
+                    ((RibbonTextBoxElement)e).EditBox.ContextMenuStrip = value;
             }
         }
     }
@@ -307,10 +307,10 @@ internal class TextBoxItem : SharedItem
         t.GapBeforeTextArea = m_gapBeforeTextArea;
         t.TextAreaWidth = m_textAreaWidth;
         t.TextAreaImage = m_textAreaImage;
-        t.TextBox.MaxLength = m_maxTextLength;
-        t.TextBox.PasswordChar = m_passwordChar;
-        t.TextBox.UseSystemPasswordChar = m_useSystemPasswordChar;
-        t.TextBox.ContextMenuStrip = m_contextMenuStrip;
+        t.EditBox.MaxLength = m_maxTextLength;
+        t.EditBox.PasswordChar = m_passwordChar;
+        t.EditBox.UseSystemPasswordChar = m_useSystemPasswordChar;
+        t.EditBox.ContextMenuStrip = m_contextMenuStrip;
         t.WordWrap = m_wordWrap;
         base.InitializeElement(item);
     }

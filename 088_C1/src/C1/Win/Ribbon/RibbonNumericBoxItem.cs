@@ -831,7 +831,7 @@ namespace C1.Win.Ribbon
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public TextBox TextBox
         {
-            get { return this.RibbonElement.TextBox; }
+            get { return this.RibbonElement.EditTextBox; }
         }
 
         /// <summary>

@@ -70,7 +70,7 @@ namespace C1.Win.Ribbon
 		}
 		protected override bool UpdateStyle(C1.Framework.DynamicStyle ds, C1.Framework.Element te)
 		{
-			UpdatingItemStyleEventArgs updatingItemStyleEventArgs = new UpdatingItemStyleEventArgs(RibbonItem as GalleryReference)
+			UpdatingItemStyleEventArgs updatingItemStyleEventArgs = new UpdatingItemStyleEventArgs(RibbonItem as RibbonItem2)
 			{
 				IsEnabled = IsEnabled,
 			};
@@ -249,7 +249,7 @@ namespace C1.Win.Ribbon
 					];
 				_textElement.Style = styleSet[XQatStyles.QatText];
 
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement)
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement)
 				{
 					IsHostedInToolBar = true,
 				});
@@ -266,7 +266,7 @@ namespace C1.Win.Ribbon
 				UpdateImages(palette, StyleImagePalette.RibbonItem);
 
 				_textElement.Style = styleSet[XCommonStyles.NormalText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement)
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement)
 				{
 					IsHostedInGroup = true,
 				});
@@ -299,7 +299,7 @@ namespace C1.Win.Ribbon
 					UpdateImages(palette, StyleImagePalette.RibbonItem);
 
 					_textElement.Style = styleSet[XCommonStyles.NormalText];
-					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement)
+					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement)
 					{
 						IsHostedInGroup = this.IsInPanel,
 						IsHostedInToolBar = IsInDropDownOwner,
@@ -336,7 +336,7 @@ namespace C1.Win.Ribbon
 						? XCommonStyles.ConfigText
 						: XCommonStyles.NormalText
 						];
-					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement)
+					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement)
 					{
 						IsHostedInGroup = this.IsInPanel,
 						IsHostedInToolBar = IsInDropDownOwner,

@@ -540,12 +540,12 @@ namespace C1.Win.Ribbon
             // handlers never see a hidden or unstyled element.
             if (_textElement.Visible && _textElement.Style != null)
             {
-                RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInGroup = true });
+                RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInGroup = true });
             }
 
             if (_text2Element.Visible && _text2Element.Style != null)
             {
-                RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _text2Element) { IsHostedInGroup = true });
+                RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _text2Element) { IsHostedInGroup = true });
             }
 
             return true;
@@ -555,7 +555,7 @@ namespace C1.Win.Ribbon
         {
             // Handlers of RaiseUpdatingItemStyle may replace ea.ForeColor, so every text case
             // reads ea.ForeColor back after the event instead of keeping its own pick.
-            UpdatingItemStyleEventArgs ea = new UpdatingItemStyleEventArgs(RibbonItem as GalleryReference) { IsEnabled = IsEnabled, IsHot = IsHot, IsDroppedDown = IsDroppedDown };
+            UpdatingItemStyleEventArgs ea = new UpdatingItemStyleEventArgs(RibbonItem as RibbonItem2) { IsEnabled = IsEnabled, IsHot = IsHot, IsDroppedDown = IsDroppedDown };
             RibbonThemeStyle c = ((XStyleSet)ds.Owner).RibbonStyle;
             StyleColorSet cs = c.ColorSet;
 
@@ -1082,7 +1082,7 @@ namespace C1.Win.Ribbon
 
 				_textCell.Style = ss[XMenuStyles.MenuLabelCell];
 				_textElement.Style = ss[XMenuStyles.LabelText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInGroup = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInGroup = true });
 				_textElement.Height = _textElement.Style.InflateHeight(ss.textHeight);
 				_text2Element.Visible = false;
 
@@ -1148,7 +1148,7 @@ namespace C1.Win.Ribbon
 						_iconElement.Style = ss[this.IsBorderDrawn ? XQatStyles.QatMenuImage : XQatStyles.QatImage];
 					}
 
-					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInToolBar = true });
+					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInToolBar = true });
 
 					_bottomCell.Style = ss[XElementStyles.Text2ArrowCell];
 					_textElement.Height = _textElement.Style.InflateHeight(ss.textHeight);
@@ -1183,7 +1183,7 @@ namespace C1.Win.Ribbon
 						_arrowElement.Style = ss[XCommonStyles.DropDownArrow];
 					}
 
-					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInToolBar = true });
+					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInToolBar = true });
 
 					this.Height = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(c.ConstSet[StyleConst.SmallItemHeight]);
 					_iconElement.Style = ss[this.IsBorderDrawn ? XCommonStyles.MenuImage : XCommonStyles.Image];
@@ -1306,7 +1306,7 @@ namespace C1.Win.Ribbon
 
 					_textCell.Style = ss[XMenuStyles.MenuLabelCell];
 					_textElement.Style = ss[XMenuStyles.LabelText];
-					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInMenu = true });
+					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInMenu = true });
 					_textElement.Height = _textElement.Style.InflateHeight(ss.textHeight);
 
 					_arrowCell.Style = ss[XMenuStyles.SubmenuArrowCell];
@@ -1375,7 +1375,7 @@ namespace C1.Win.Ribbon
 						_textElement.Style = ss[XCommonStyles.OuterText];
 					}
 
-					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement));
+					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement));
 					_textElement.Height = _textElement.Style.InflateHeight(ss.textHeight);
 					_arrowElement.Style = ss[XCommonStyles.OuterDropDownArrow];
 					_arrowElement.Width = _arrowElement.Style.InflateWidth(c.GlyphSet.GetSize(StyleGlyph.SmallArrowDown).Width);

@@ -114,7 +114,7 @@ namespace C1.Win.Ribbon
 		/// </summary>
 		protected override bool UpdateStyle(C1.Framework.DynamicStyle ds, C1.Framework.Element te)
 		{
-			UpdatingItemStyleEventArgs ue = new UpdatingItemStyleEventArgs((RibbonItem == null) ? null : (RibbonItem as GalleryReference))
+			UpdatingItemStyleEventArgs ue = new UpdatingItemStyleEventArgs((RibbonItem == null) ? null : (RibbonItem as RibbonItem2))
 			{
 				IsEnabled = this.IsEnabled,
 				IsHot = this.IsHot,
@@ -533,7 +533,7 @@ namespace C1.Win.Ribbon
 
 				this._textCell.Style = a[XMenuStyles.MenuLabelCell];
 				this._textElement.Style = a[XMenuStyles.LabelText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, this._textElement) {IsHostedInGroup = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, this._textElement) {IsHostedInGroup = true });
 				this._textElement.Height = this._textElement.Style.InflateHeight(a.textHeight);
 
 				this._shortcutCell.Style = a[XMenuStyles.MenuShortcutCell];
@@ -573,7 +573,7 @@ namespace C1.Win.Ribbon
 					this._textElement.Style = a[XQatStyles.QatText];
 					this._iconElement.Style = a[IsBorderDrawn ? XQatStyles.QatIcon : XQatStyles.QatImage];
 				}
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference,_textElement) { IsHostedInToolBar = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2,_textElement) { IsHostedInToolBar = true });
 				this._textElement.Height = this._textElement.Style.InflateHeight(a.textHeight);
 				this.ResetLayout();
 			}
@@ -584,7 +584,7 @@ namespace C1.Win.Ribbon
 				
 				this.UpdateImages(xs, StyleImagePalette.RibbonItem);
 				this._textElement.Style = a[XCommonStyles.NormalText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInToolBar = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInToolBar = true });
 				this.Button.Style = a[XElementStyles.MediumButton];
 				this.Height = a.contentAreaHeight;
 
@@ -609,7 +609,7 @@ namespace C1.Win.Ribbon
 					this._textElement.Style = a[XCommonStyles.NormalText];
 					this.Button.Style = a[XElementStyles.SmallButton];
 				}
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInToolBar = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInToolBar = true });
 				this.Height = RibbonItem.LogicalToDeviceUnits(xs.ConstSet[StyleConst.SmallItemHeight]);
 
 				this._iconElement.Style = a[IsBorderDrawn ? XCommonStyles.RibbonIcon : XCommonStyles.RibbonImage];
@@ -712,7 +712,7 @@ namespace C1.Win.Ribbon
 
 				this._textCell.Style = a[XMenuStyles.MenuLabelCell];
 				this._textElement.Style = a[XMenuStyles.LabelText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference,this._textElement) { IsHostedInMenu = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2,this._textElement) { IsHostedInMenu = true });
 				this._textElement.Height = this._textElement.Style.InflateHeight(a.textHeight);
 
 				this._shortcutCell.Style = a[XMenuStyles.MenuShortcutCell];
@@ -771,7 +771,7 @@ namespace C1.Win.Ribbon
 					this._textElement.Style = a[XCommonStyles.OuterTextWithHotKey];
 				else
 					this._textElement.Style = a[XCommonStyles.OuterText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference,this._textElement));
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2,this._textElement));
 				this._textElement.Height = this._textElement.Style.InflateHeight(a.textHeight);
 				this.ResetLayout();
 			}
@@ -825,9 +825,9 @@ namespace C1.Win.Ribbon
 		internal override void UpdateImages(RibbonThemeStyle a, StyleImagePalette b = StyleImagePalette.RibbonItem)
 		{
 			SharedToggleButton xbr = null;
-			if (this.RibbonItem is GalleryReference)
+			if (this.RibbonItem is RibbonItem2)
 			{
-				xbr = (RibbonItem as GalleryReference).SharedItem as SharedToggleButton;
+				xbr = (RibbonItem as RibbonItem2).SharedItem as SharedToggleButton;
 			}
 			if (xbr != null)
 			{
