@@ -227,10 +227,10 @@ internal sealed class CaptionElement : XRibbonElement
 			return; // do not use text area
 		}
 
-		RibbonForm form = (RibbonForm)ribbon.BgRendererX;
+		RibbonForm form = (RibbonForm)ribbon.WindowHost;
 		System.Windows.Forms.HorizontalAlignment align = ribbon.CaptionAlignment;
 		// handle RTL mode
-		bool rightToLeft = ribbon._IsRightToLeft;
+		bool rightToLeft = ribbon.IsRtl;
 		// In right-to-left mode Left and Right swap, so the alignment keeps its meaning relative
 		// to reading direction.
 		if (rightToLeft)

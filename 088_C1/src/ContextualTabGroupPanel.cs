@@ -54,7 +54,7 @@ internal class ContextualTabGroupPanel : C1.Framework.RowPanel
             }
 
             // The group's combined bounds are passed together with the brush.
-            style.BackBrushProvider = theme.BrushSet.c(brush, contextualGroup.GetCombinedBounds(theme));
+            style.BackBrushProvider = theme.BrushSet.GetRectBrushProvider(brush, contextualGroup.GetCombinedBounds(theme));
             return true;
         }
 

@@ -791,7 +791,7 @@ internal class ILicenseStatus : ColumnPanel
 
     internal bool IsRtlLayout
     {
-        get { return hostControl.IsRightToLeftLayout; }
+        get { return hostControl.IsRtl; }
     }
 
     /// <summary>
@@ -847,7 +847,7 @@ internal class ILicenseStatus : ColumnPanel
         if (!addWidth0)
         {
             tW0 = 2;
-            if (hostControl.HostForm != null)
+            if (hostControl.WindowHost != null)
                 tW0 = ((ISupportDpi)ribbonControl).LogicalToDeviceUnits(60);
             tW0 -= offsetWidth;
         }
@@ -1707,7 +1707,7 @@ internal class ILicenseStatus : ColumnPanel
         RibbonThemeStyle ribbonStyle = ((XStyleSet)ds.Owner).RibbonStyle;
         if (ds.Name == "RibbonHeaderArea")
         {
-            RibbonForm form = hostControl.HostForm as RibbonForm;
+            RibbonForm form = hostControl.WindowHost as RibbonForm;
             if (form != null && form.ShowsKeyTips)
             {
                 ds.BackBrushProvider = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.FormBackground2);

@@ -115,7 +115,7 @@ internal class QatContextMenu : C1.Win.Ribbon.XRibbonMenu
         {
             popupLocation = location;
             popupControl = null;
-            useCustomMenu = ribbon.dj_;
+            useCustomMenu = ribbon.IsRtl;
             ShowCustomMenu(ribbon);
         }
         else
@@ -190,7 +190,7 @@ internal class QatContextMenu : C1.Win.Ribbon.XRibbonMenu
             }
             popupLocation = location;
             popupControl = null;
-            useCustomMenu = ribbon.dj_;
+            useCustomMenu = ribbon.IsRtl;
             RibbonDropDownForm.KeyTipModeActive = true;
             // The built-in menu raises no collapse event when it closes; only custom menus do.
             raiseCollapseOnClose = false;

@@ -337,7 +337,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
         leftPanel.AppIcon.Image = image;
         // Without a hosting ribbon form there is no window caption to mirror, so the caption text
         // and window buttons are hidden.
-        RibbonForm f2 = (root != null) ? ((RibbonForm)root.dc_) : null;
+        RibbonForm f2 = (root != null) ? ((RibbonForm)root.WindowHost) : null;
         if (f2 != null)
         {
             captionRow.Visible = true;
@@ -996,7 +996,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
         {
             get
             {
-                return (RibbonForm)this.Ribbon.dc_;
+                return (RibbonForm)this.Ribbon.WindowHost;
             }
         }
 
@@ -1015,7 +1015,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
             }
             RibbonForm form = this.Form;
             HorizontalAlignment horizontalAlignment = ribbon.CaptionAlignment;
-            bool rightToLeft = ribbon.dj_;
+            bool rightToLeft = ribbon.IsRtl;
             if (rightToLeft)
             {
                 if (horizontalAlignment == HorizontalAlignment.Left)

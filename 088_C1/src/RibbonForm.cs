@@ -3335,7 +3335,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 		Win32.TITLEBARINFOEX info = (Win32.TITLEBARINFOEX)m.GetLParam(typeof(Win32.TITLEBARINFOEX));
 		if (HasRibbon)
 		{
-			ILicenseStatus root = Ribbon.Root;
+			ILicenseStatus root = Ribbon.RootElement;
 			info.rcTitleBar = (Win32.RECT)Ribbon.GetBounds((C1.Framework.Element)root.TabHeaderPanel);
 			info.rcTitleBar.right = ClientRectangle.Right;
 

@@ -198,7 +198,7 @@ internal class RibbonTextBoxItem : ImageRibbonItem
     {
         get
         {
-            return this.TextBoxElement.TextBoxControl;
+            return this.TextBoxElement.EditBox;
         }
     }
 

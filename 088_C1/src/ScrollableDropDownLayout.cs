@@ -22,7 +22,7 @@ class ScrollableDropDownLayout : RibbonDropDownForm
 
 	protected override void PositionPopup(ref int x, ref int y, ref int w, ref int h, Rectangle r1)
 	{
-		bool rightToLeft = ((RibbonControl2)RibbonDropDown.RibbonItem.RibbonControl).IsRightToLeft;
+		bool rightToLeft = ((RibbonControl2)RibbonDropDown.RibbonItem.RibbonControl).IsRtl;
 
 		// Scroll state, scroll buttons and widths are reset so Layout measures the full unclipped
 		// width.

@@ -614,7 +614,7 @@ internal static class StyleApplier
             ThemeBrush brush = GradientBrushCache.ReadSettings(cb, key);
             if (brush != null)
             {
-                elementSet.BrushSet.d(brushID, brush);
+                elementSet.BrushSet.SetCustomBrush(brushID, brush);
             }
         }
     }

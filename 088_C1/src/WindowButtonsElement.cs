@@ -474,7 +474,7 @@ internal sealed class WindowButtonsElement : XRibbonElement
 		}
 		else if (_help || _maximize || _minimize || _close)
 		{
-			IProductLicensing bgr = ctrl.BgRendererX;
+			IProductLicensing bgr = ctrl.WindowHost;
 			if (bgr != null)
 			{
 				bgr.DrawContent(graphics, ctrl.Left, ctrl.Top);
@@ -752,7 +752,7 @@ internal sealed class WindowButtonsElement : XRibbonElement
 
 	private void _helpButton_Click(object sender, EventArgs e)
 	{
-		IProductLicensing bg = ((RibbonControl2)this.RibbonItem.RibbonControl).BgRendererX;
+		IProductLicensing bg = ((RibbonControl2)this.RibbonItem.RibbonControl).WindowHost;
 		if (bg != null)
 		{
 			// Mouse capture and the hot and pressed states are cleared before the form action, so
@@ -766,7 +766,7 @@ internal sealed class WindowButtonsElement : XRibbonElement
 
 	private void _minimizeButton_Click(object sender, EventArgs e)
 	{
-		IProductLicensing bg = ((RibbonControl2)this.RibbonItem.RibbonControl).BgRendererX;
+		IProductLicensing bg = ((RibbonControl2)this.RibbonItem.RibbonControl).WindowHost;
 		if (bg != null)
 		{
 			Win32.ReleaseCapture();
@@ -778,7 +778,7 @@ internal sealed class WindowButtonsElement : XRibbonElement
 
 	private void _maximizeButton_Click(object sender, EventArgs e)
 	{
-		IProductLicensing bg = ((RibbonControl2)this.RibbonItem.RibbonControl).BgRendererX;
+		IProductLicensing bg = ((RibbonControl2)this.RibbonItem.RibbonControl).WindowHost;
 		if (bg != null)
 		{
 			Win32.ReleaseCapture();
@@ -790,7 +790,7 @@ internal sealed class WindowButtonsElement : XRibbonElement
 
 	private void _closeButton_Click(object sender, EventArgs e)
 	{
-		IProductLicensing bg = ((RibbonControl2)this.RibbonItem.RibbonControl).BgRendererX;
+		IProductLicensing bg = ((RibbonControl2)this.RibbonItem.RibbonControl).WindowHost;
 		if (bg != null)
 		{
 			Win32.ReleaseCapture();

@@ -186,7 +186,7 @@ namespace C1.Win.Ribbon
         private void OnMinimizeClick(object a, EventArgs b)
         {
             // Each click handler does nothing when the control has no licensing object.
-            IProductLicensing hgj = ((RibbonControl2)(object)RibbonItem.RibbonControl).dc_;
+            IProductLicensing hgj = ((RibbonControl2)(object)RibbonItem.RibbonControl).WindowHost;
             if (hgj != null)
             {
                 hgj.Hide();
@@ -195,7 +195,7 @@ namespace C1.Win.Ribbon
 
         private void OnRestoreClick(object a, EventArgs b)
         {
-            IProductLicensing hgj = ((RibbonControl2)(object)RibbonItem.RibbonControl).dc_;
+            IProductLicensing hgj = ((RibbonControl2)(object)RibbonItem.RibbonControl).WindowHost;
             if (hgj != null)
             {
                 hgj.Focus2();
@@ -204,7 +204,7 @@ namespace C1.Win.Ribbon
 
         private void OnCloseClick(object a, EventArgs b)
         {
-            IProductLicensing hgj = ((RibbonControl2)(object)RibbonItem.RibbonControl).dc_;
+            IProductLicensing hgj = ((RibbonControl2)(object)RibbonItem.RibbonControl).WindowHost;
             if (hgj != null)
             {
                 hgj.Activate();

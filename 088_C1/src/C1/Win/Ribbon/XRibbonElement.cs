@@ -440,7 +440,7 @@ namespace C1.Win.Ribbon
                 return component.Site.DesignMode;
             return false;
         }
-        internal ILicenseStatus StyleSettings => (RibbonItem.RibbonControl as RibbonControl2)?.ClassicStyleExInfo;
+        internal ILicenseStatus StyleSettings => (RibbonItem.RibbonControl as RibbonControl2)?.RootElement;
         internal XRibbonTab ParentTab => ParentGroup?.OwnerTab;
         internal XRibbonGroup ParentGroup
         {
@@ -766,7 +766,7 @@ namespace C1.Win.Ribbon
                 var ribbonControl = RibbonItem.RibbonControl as RibbonControl2;
                 if (ribbonControl != null)
                 {
-                    if (ribbonControl.HostForm is RibbonForm form)
+                    if (ribbonControl.WindowHost is RibbonForm form)
                         return form.ShowsKeyTips;
                 }
                 return true;
@@ -808,20 +808,20 @@ namespace C1.Win.Ribbon
                     {
                         if (this is AppMenuButton)
                         {
-                            ribbonControl.ClassicStyleExInfo.FloatingPanel.ShowQatContextMenu(
+                            ribbonControl.RootElement.FloatingPanel.ShowQatContextMenu(
                                 RibbonItem, false, true, HostControl.PointToScreen(e.Location), HostControl);
                             return;
                         }
                         if (this is XRibbonGroupButton)
                         {
                             XRibbonGroup parentGroup = ((XRibbonGroupButton)this).Group;
-                            ribbonControl.ClassicStyleExInfo.FloatingPanel.ShowQatContextMenu(
+                            ribbonControl.RootElement.FloatingPanel.ShowQatContextMenu(
                                 parentGroup.RibbonItem, false, false, HostControl.PointToScreen(e.Location), HostControl);
                             return;
                         }
                         if (CanBeAddedToQat || RibbonItem is GroupQatItem)
                         {
-                            ribbonControl.ClassicStyleExInfo.FloatingPanel.ShowQatContextMenu(
+                            ribbonControl.RootElement.FloatingPanel.ShowQatContextMenu(
                                 RibbonItem, IsHostedInQAT, false, HostControl.PointToScreen(e.Location), null);
                             return;
                         }
