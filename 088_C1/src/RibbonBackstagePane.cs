@@ -243,33 +243,33 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
         switch (style.Name)
         {
             case "TopArea":
-                style.BackBrushProvider = theme.BrushSet.b(StyleBrush.FormBackstageTitle);
+                style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.FormBackstageTitle);
                 return true;
 
             case "LeftTopPane":
-                style.BackBrushProvider = theme.BrushSet.b(StyleBrush.BackstageTopPanelBackground);
+                style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.BackstageTopPanelBackground);
                 return true;
 
             case "LeftPane":
-                style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppMenuBackground);
+                style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppMenuBackground);
                 return true;
 
             case "RightPane":
-                style.BackBrushProvider = theme.BrushSet.b(StyleBrush.TabBackground2);
+                style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.TabBackground2);
                 return true;
 
             case "AppPaneButton":
                 if (element.IsHot)
                 {
-                    style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppMenuHotItem);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppMenuHotItem);
                 }
                 else if (((ISelectableItem)element).IsSelected)
                 {
-                    style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppMenuPressedItem);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppMenuPressedItem);
                 }
                 else
                 {
-                    style.BackBrushProvider = theme.BrushSet.b(StyleBrush.AppMenuBackground);
+                    style.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.AppMenuBackground);
                 }
                 return true;
 
@@ -337,7 +337,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
         leftPanel.AppIcon.Image = image;
         // Without a hosting ribbon form there is no window caption to mirror, so the caption text
         // and window buttons are hidden.
-        RibbonForm f2 = (root != null) ? ((RibbonForm)root.dc_) : null;
+        RibbonForm f2 = (root != null) ? ((RibbonForm)root.WindowHost) : null;
         if (f2 != null)
         {
             captionRow.Visible = true;
@@ -996,7 +996,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
         {
             get
             {
-                return (RibbonForm)this.Ribbon.dc_;
+                return (RibbonForm)this.Ribbon.WindowHost;
             }
         }
 
@@ -1015,7 +1015,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
             }
             RibbonForm form = this.Form;
             HorizontalAlignment horizontalAlignment = ribbon.CaptionAlignment;
-            bool rightToLeft = ribbon.dj_;
+            bool rightToLeft = ribbon.IsRtl;
             if (rightToLeft)
             {
                 if (horizontalAlignment == HorizontalAlignment.Left)

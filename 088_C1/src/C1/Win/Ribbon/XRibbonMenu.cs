@@ -410,7 +410,7 @@ namespace C1.Win.Ribbon
                 // See if the image is at least LargeImageSize.
 				Size maxImageSize = _iconElement.GetMaxSize(IconVisualState.Normal);
 
-                Size imageSize = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(RibbonImageSizes.Ribbon_LargeImageSize);
+                Size imageSize = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(RibbonConst.Ribbon_LargeImageSize);
                 // A LargeImageOnly item starts large only when its normal image is at least the
                 // large image size in device units on both axes.
                 large = (maxImageSize.Width >= imageSize.Width && maxImageSize.Height >= imageSize.Height);
@@ -540,12 +540,12 @@ namespace C1.Win.Ribbon
             // handlers never see a hidden or unstyled element.
             if (_textElement.Visible && _textElement.Style != null)
             {
-                RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInGroup = true });
+                RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInGroup = true });
             }
 
             if (_text2Element.Visible && _text2Element.Style != null)
             {
-                RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _text2Element) { IsHostedInGroup = true });
+                RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _text2Element) { IsHostedInGroup = true });
             }
 
             return true;
@@ -555,7 +555,7 @@ namespace C1.Win.Ribbon
         {
             // Handlers of RaiseUpdatingItemStyle may replace ea.ForeColor, so every text case
             // reads ea.ForeColor back after the event instead of keeping its own pick.
-            UpdatingItemStyleEventArgs ea = new UpdatingItemStyleEventArgs(RibbonItem as GalleryReference) { IsEnabled = IsEnabled, IsHot = IsHot, IsDroppedDown = IsDroppedDown };
+            UpdatingItemStyleEventArgs ea = new UpdatingItemStyleEventArgs(RibbonItem as RibbonItem2) { IsEnabled = IsEnabled, IsHot = IsHot, IsDroppedDown = IsDroppedDown };
             RibbonThemeStyle c = ((XStyleSet)ds.Owner).RibbonStyle;
             StyleColorSet cs = c.ColorSet;
 
@@ -644,9 +644,9 @@ namespace C1.Win.Ribbon
                     if (this.IsInGroupState)
                     {
                         if (IsDroppedDown)
-                            ds.BackBrushProvider = c.BrushSet.b(StyleBrush.DropDownPressedItem);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.DropDownPressedItem);
                         else if (IsHot)
-                            ds.BackBrushProvider = c.BrushSet.b(StyleBrush.DropDownHotItem);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.DropDownHotItem);
                     }
                     else if (IsBelowRibbonQat)
                     {
@@ -654,10 +654,10 @@ namespace C1.Win.Ribbon
                         {
                             ds.Border = ScaleToDeviceDPI(c.ConstSet[StyleConst.ElementBorder]);
                             ds.BorderBrush = cs.GetBrush(StyleColor.ToolBarToggledBorder);
-                            ds.BackBrushProvider = c.BrushSet.b(StyleBrush.FormPressedButton);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
                         }
                         else if (IsHot)
-                            ds.BackBrushProvider = c.BrushSet.b(IsDesignerEnabled ? StyleBrush.DropDownHotItem : StyleBrush.FormHotButton);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.DropDownHotItem : StyleBrush.FormHotButton);
                     }
                     else
                     {
@@ -665,10 +665,10 @@ namespace C1.Win.Ribbon
                         {
                             ds.Border = ScaleToDeviceDPI(c.ConstSet[StyleConst.ElementBorder]);
                             ds.BorderBrush = cs.GetBrush(StyleColor.ToggledBorder);
-                            ds.BackBrushProvider = c.BrushSet.b(StyleBrush.Pressed);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.Pressed);
                         }
                         else if (IsHot)
-                            ds.BackBrushProvider = c.BrushSet.b(StyleBrush.Hot);
+                            ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.Hot);
                     }
                    return true;
                 } 
@@ -677,10 +677,10 @@ namespace C1.Win.Ribbon
                     {
                         ds.Border = ScaleToDeviceDPI(c.ConstSet[StyleConst.ElementBorder]);
                         ds.BorderBrush = cs.GetBrush(StyleColor.ToolBarToggledBorder);
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.ToolBarPressed);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
                     }
                     else if (IsHot)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.ToolBarHot);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
                    return true;
 
                 case "ConfigToolBarButton":
@@ -689,23 +689,23 @@ namespace C1.Win.Ribbon
                     ds.Border = ScaleToDeviceDPI(c.ConstSet[StyleConst.ElementBorder]);
                     ds.BorderBrush = cs.GetBrush(StyleColor.ConfigToolBarElementBorder);
 
-                    ds.BackBrushProvider = c.BrushSet.b(StyleBrush.TabBackground2);
+                    ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.TabBackground2);
 
                     if (IsDroppedDown)
                     {
                         ds.Border = ScaleToDeviceDPI(c.ConstSet[StyleConst.ElementBorder]);
                         ds.BorderBrush = cs.GetBrush(StyleColor.ToolBarToggledBorder);
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.ToolBarPressed);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
                     }
                     else if (IsHot)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.ToolBarHot);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
                    return true;
 
                 case "MenuItem":
                     if (IsDroppedDown)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.DropDownPressedItem);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.DropDownPressedItem);
                     else if (IsHot)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.DropDownHotItem);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.DropDownHotItem);
                    
                    return true;
                 case "SubmenuArrowElement":
@@ -736,9 +736,9 @@ namespace C1.Win.Ribbon
                    
                 case "StatusButton":
                     if (IsDroppedDown)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.StatusBarPressedItem);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.StatusBarPressedItem);
                     else if (IsHot)
-                        ds.BackBrushProvider = c.BrushSet.b(StyleBrush.StatusBarHotItem);
+                        ds.BackBrushProvider = c.BrushSet.GetBrushProvider(StyleBrush.StatusBarHotItem);
                    
                    return true;
 
@@ -1082,7 +1082,7 @@ namespace C1.Win.Ribbon
 
 				_textCell.Style = ss[XMenuStyles.MenuLabelCell];
 				_textElement.Style = ss[XMenuStyles.LabelText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInGroup = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInGroup = true });
 				_textElement.Height = _textElement.Style.InflateHeight(ss.textHeight);
 				_text2Element.Visible = false;
 
@@ -1148,7 +1148,7 @@ namespace C1.Win.Ribbon
 						_iconElement.Style = ss[this.IsBorderDrawn ? XQatStyles.QatMenuImage : XQatStyles.QatImage];
 					}
 
-					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInToolBar = true });
+					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInToolBar = true });
 
 					_bottomCell.Style = ss[XElementStyles.Text2ArrowCell];
 					_textElement.Height = _textElement.Style.InflateHeight(ss.textHeight);
@@ -1183,7 +1183,7 @@ namespace C1.Win.Ribbon
 						_arrowElement.Style = ss[XCommonStyles.DropDownArrow];
 					}
 
-					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInToolBar = true });
+					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInToolBar = true });
 
 					this.Height = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(c.ConstSet[StyleConst.SmallItemHeight]);
 					_iconElement.Style = ss[this.IsBorderDrawn ? XCommonStyles.MenuImage : XCommonStyles.Image];
@@ -1306,7 +1306,7 @@ namespace C1.Win.Ribbon
 
 					_textCell.Style = ss[XMenuStyles.MenuLabelCell];
 					_textElement.Style = ss[XMenuStyles.LabelText];
-					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInMenu = true });
+					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInMenu = true });
 					_textElement.Height = _textElement.Style.InflateHeight(ss.textHeight);
 
 					_arrowCell.Style = ss[XMenuStyles.SubmenuArrowCell];
@@ -1375,7 +1375,7 @@ namespace C1.Win.Ribbon
 						_textElement.Style = ss[XCommonStyles.OuterText];
 					}
 
-					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement));
+					RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement));
 					_textElement.Height = _textElement.Style.InflateHeight(ss.textHeight);
 					_arrowElement.Style = ss[XCommonStyles.OuterDropDownArrow];
 					_arrowElement.Width = _arrowElement.Style.InflateWidth(c.GlyphSet.GetSize(StyleGlyph.SmallArrowDown).Width);
