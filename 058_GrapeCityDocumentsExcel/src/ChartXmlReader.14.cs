@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return false;
             }
-            if (t.Geometry != null && t.Geometry.c != null && t.Geometry.c.b != null && t.Geometry.c.b.d == null && t.Geometry.c.b.f == null)
+            if (t.Geometry != null && t.Geometry.Content != null && t.Geometry.Content.Series != null && t.Geometry.Content.Series.Binding == null && t.Geometry.Content.Series.Reference == null)
             {
                 return false;
             }

@@ -990,7 +990,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if ((current.Grouping != null) && MatchesRelationId(relationId, current.Grouping.Reference.Geometry))
                     {
-                        list1.Add(current.Grouping.Reference.Geometry.Content.b);
+                        list1.Add(current.Grouping.Reference.Geometry.Content.Series);
                     }
                     // Direct child geometries of a group are also checked, but only one level
                     // deep.
@@ -1016,7 +1016,7 @@ namespace GrapeCity.Documents.Excel
         {
             // Every link in the chain must be non-null; a missing link counts as no match rather
             // than throwing.
-            return (((geometry != null) && (geometry.Content != null)) && (((geometry.Content.Series != null) && (geometry.Content.Series.d != null)) && (geometry.Content.Series.d.f == relationId)));
+            return (((geometry != null) && (geometry.Content != null)) && (((geometry.Content.Series != null) && (geometry.Content.Series.Binding != null)) && (geometry.Content.Series.Binding.Label == relationId)));
         }
 
         /// <summary>

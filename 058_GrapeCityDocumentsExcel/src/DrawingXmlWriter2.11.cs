@@ -568,9 +568,9 @@ namespace GrapeCity.Documents.Excel
                 else if (kid is ShapeGeometry)
                 {
                     var chartFrame = kid as ShapeGeometry;
-                    if (chartFrame != null && chartFrame.Content != null && chartFrame.Content.Series != null && chartFrame.Content.Series.ChartReference != null)
+                    if (chartFrame != null && chartFrame.Content != null && chartFrame.Content.Series != null && chartFrame.Content.Series.Binding != null)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Chart, chartFrame.Content.Series.ChartReference));
+                        deps.Add(new DrawingRelation(ChartPartKind.Chart, chartFrame.Content.Series.Binding));
                     }
                     // Hyperlinks on graphic frames are added even when their Name is empty.
                     if (chartFrame != null && chartFrame.Transform != null && chartFrame.Transform.NonVisual != null && chartFrame.Transform.NonVisual.Hyperlink != null)
@@ -623,13 +623,13 @@ namespace GrapeCity.Documents.Excel
             var deps = new List<DrawingRelation>();
             foreach (AnchoredShape kid in picts)
             {
-                if (kid.Geometry != null && kid.Geometry.Content != null && kid.Geometry.Content.Series != null && kid.Geometry.Content.Series.ChartReference != null)
+                if (kid.Geometry != null && kid.Geometry.Content != null && kid.Geometry.Content.Series != null && kid.Geometry.Content.Series.Binding != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Chart, kid.Geometry.Content.Series.ChartReference));
+                    deps.Add(new DrawingRelation(ChartPartKind.Chart, kid.Geometry.Content.Series.Binding));
                 }
-                else if (kid.Grouping != null && kid.Grouping.Reference != null && kid.Grouping.Reference.Geometry != null && kid.Grouping.Reference.Geometry.Content != null && kid.Grouping.Reference.Geometry.Content.GraphicData != null && kid.Grouping.Reference.Geometry.Content.GraphicData.ChartReference != null)
+                else if (kid.Grouping != null && kid.Grouping.Reference != null && kid.Grouping.Reference.Geometry != null && kid.Grouping.Reference.Geometry.Content != null && kid.Grouping.Reference.Geometry.Content.Series != null && kid.Grouping.Reference.Geometry.Content.Series.Binding != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.ChartEx, kid.Grouping.Reference.Geometry.Content.GraphicData.ChartReference));
+                    deps.Add(new DrawingRelation(ChartPartKind.ChartEx, kid.Grouping.Reference.Geometry.Content.Series.Binding));
                 }
                 else if (kid.Chart != null && kid.Chart.Effects != null && kid.Chart.Effects.Details != null && kid.Chart.Effects.Details.Image != null)
                 {

@@ -1070,7 +1070,7 @@ namespace GrapeCity.Documents.Excel
 			// The incoming flag is always replaced. It becomes true only when the choice holds a
 			// graphic frame whose content has a non-null nested chart reference.
 			isExtendedChart = ((model != null && model.Reference != null && model.Reference.Geometry != null && model.Reference.Geometry.Content != null
-				&& model.Reference.Geometry.Content.Series != null && model.Reference.Geometry.Content.Series.d != null));
+				&& model.Reference.Geometry.Content.Series != null && model.Reference.Geometry.Content.Series.Binding != null));
 			// Slicer groups are written as raw markup and return early, so the generic Choice and
 			// Fallback below are never written for them.
 			if (model is ShapeGroupInfo)
@@ -1105,7 +1105,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				// This cast assumes the nested content of an extended chart is a ChartPartModel.
 				// Any other type throws InvalidCastException.
-				ChartPartModel chartPart = (ChartPartModel)model.Geometry.Content.Series.d.e;
+				ChartPartModel chartPart = (ChartPartModel)model.Geometry.Content.Series.Binding.Value;
 				ExtendedChartType? chartKind = ChartTypeHelper.GetExtendedChartKind(chartPart.Background.Container);
 				if (chartKind == ExtendedChartType.funnel)
 				{

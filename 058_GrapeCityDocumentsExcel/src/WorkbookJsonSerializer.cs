@@ -2633,11 +2633,11 @@ namespace GrapeCity.Documents.Excel
             ChartPartModel chart = null;
             if (hasSeriesData)
             {
-                chart = anchor.Grouping.Reference.Geometry.c.b.d.e as ChartPartModel;
+                chart = anchor.Grouping.Reference.Geometry.Content.Series.Binding.Value as ChartPartModel;
             }
             else
             {
-                chart = ((AnchoredShape)anchor).Geometry.c.b.d.e as ChartPartModel;
+                chart = ((AnchoredShape)anchor).Geometry.Content.Series.Binding.Value as ChartPartModel;
             }
             bool customRowHeight = !(sheet.ColumnSize == FormulaUtil.PixelsToPoints(sheet.ColumnAxis.ScreenDefaultSize));
             // An explicit row and offset win. Otherwise top (points) is walked row by row until it

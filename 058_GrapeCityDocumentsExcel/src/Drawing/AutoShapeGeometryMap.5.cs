@@ -423,11 +423,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (shape.Grouping != null &&
                 shape.Grouping.Reference != null &&
                 shape.Grouping.Reference.Geometry != null &&
-                shape.Grouping.Reference.Geometry.c != null &&
-                shape.Grouping.Reference.Geometry.c.b != null &&
-                shape.Grouping.Reference.Geometry.c.b.f != null)
+                shape.Grouping.Reference.Geometry.Content != null &&
+                shape.Grouping.Reference.Geometry.Content.Series != null &&
+                shape.Grouping.Reference.Geometry.Content.Series.Reference != null)
             {
-                string rId = shape.Grouping.Reference.Geometry.c.b.f.b;
+                string rId = shape.Grouping.Reference.Geometry.Content.Series.Reference.Formula;
                 // An empty id is treated the same as a missing one, so no lookup is attempted with
                 // it.
                 if (string.IsNullOrEmpty(rId))

@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             var result = false;
 
-            if(shape != null && shape.Geometry != null && shape.Geometry.c != null && shape.Geometry.c.b != null && shape.Geometry.c.b.d != null)
+            if(shape != null && shape.Geometry != null && shape.Geometry.Content != null && shape.Geometry.Content.Series != null && shape.Geometry.Content.Series.Binding != null)
                 result = true;
 
             if (ChartTypeHelper.HasSeriesData(shape))
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         private static bool HasGlowData(AnchoredShape shape)
         {
-            return shape?.Grouping?.Reference?.Geometry?.c?.b?.f != null;
+            return shape?.Grouping?.Reference?.Geometry?.Content?.Series?.Reference != null;
         }
 
         /// <summary>

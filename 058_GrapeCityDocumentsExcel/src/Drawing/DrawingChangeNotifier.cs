@@ -39,9 +39,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 List<ChartPartModel> list = new List<ChartPartModel>();
                 foreach (AnchoredShape shape in this.shapeItems)
                 {
-                    if (shape.Geometry != null && shape.Geometry.c != null && shape.Geometry.c.b != null && shape.Geometry.c.b.d != null && shape.Geometry.c.b.d.e is ChartPartModel)
+                    if (shape.Geometry != null && shape.Geometry.Content != null && shape.Geometry.Content.Series != null && shape.Geometry.Content.Series.Binding != null && shape.Geometry.Content.Series.Binding.Value is ChartPartModel)
                     {
-                        list.Add(shape.Geometry.c.b.d.e as ChartPartModel);
+                        list.Add(shape.Geometry.Content.Series.Binding.Value as ChartPartModel);
                     }
                 }
                 return list.ToArray();

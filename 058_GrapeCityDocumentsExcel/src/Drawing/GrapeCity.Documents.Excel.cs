@@ -110,9 +110,9 @@ namespace GrapeCity.Documents.Excel.Drawing
                 m.Grouping != null &&
                 m.Grouping.Reference != null &&
                 m.Grouping.Reference.Geometry != null &&
-                m.Grouping.Reference.Geometry.c != null &&
-                m.Grouping.Reference.Geometry.c.b != null &&
-                m.Grouping.Reference.Geometry.c.b.d != null)
+                m.Grouping.Reference.Geometry.Content != null &&
+                m.Grouping.Reference.Geometry.Content.Series != null &&
+                m.Grouping.Reference.Geometry.Content.Series.Binding != null)
             {
                 return true;
             }

@@ -448,7 +448,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
 		private static bool IsChartGeometry(ShapeGeometry geometry)
 		{
-			return geometry.Content != null && geometry.Content.Series != null && geometry.Content.Series.d != null;
+			return geometry.Content != null && geometry.Content.Series != null && geometry.Content.Series.Binding != null;
 		}
 
 		internal override ShapeBase CreateClone(DrawingContext sheet, int rowOffset = 0, int columnOffset = 0)

@@ -224,19 +224,19 @@ namespace GrapeCity.Documents.Excel.ViewModel
             GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGeometry gcModel = FindChartShape(chatInnerSheet);
             // Only Content.b.d is null-checked. Content and Content.b are taken as present
             // whenever the geometry is found.
-            if (gcModel != null && gcModel.Content.Series.d != null)
+            if (gcModel != null && gcModel.Content.Series.Binding != null)
             {
                 // Each model is assigned only when its whole chain is non-null. Otherwise the
                 // field keeps its earlier value, which is null on a new builder.
-                if (((ChartPartModel)gcModel.Content.Series.d.e).Background.v != null && ((ChartPartModel)gcModel.Content.Series.d.e).Background.v.h != null
-                    && ((ChartPartModel)gcModel.Content.Series.d.e).Background.v.h.c != null)
+                if (((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.v != null && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.v.h != null
+                    && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.v.h.c != null)
                 {
-                    categoryAxisModel = ((ChartPartModel)gcModel.Content.Series.d.e).Background.v.h.c;
+                    categoryAxisModel = ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.v.h.c;
                 }
-                if (((ChartPartModel)gcModel.Content.Series.d.e).Background.w != null && ((ChartPartModel)gcModel.Content.Series.d.e).Background.w.l != null
-                    && ((ChartPartModel)gcModel.Content.Series.d.e).Background.w.l.c != null)
+                if (((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.w != null && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.w.l != null
+                    && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.w.l.c != null)
                 {
-                    legendLayout = ((ChartPartModel)gcModel.Content.Series.d.e).Background.w.l.c;
+                    legendLayout = ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.w.l.c;
                 }
             }
         }
