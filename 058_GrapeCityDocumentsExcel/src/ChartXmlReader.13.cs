@@ -745,7 +745,7 @@ namespace GrapeCity.Documents.Excel {
 		/// the group is not added as a child.
 		/// </summary>
 		private static bool HasDrawableContent(ShapeGroup2 group) {
-			return group.Reference != null && group.Reference.f != null && group.Reference.f.c != null && group.Reference.f.c.b != null && group.Reference.f.c.b.f != null;
+			return group.Reference != null && group.Reference.Geometry != null && group.Reference.Geometry.Content != null && group.Reference.Geometry.Content.Series != null && group.Reference.Geometry.Content.Series.Reference != null;
 		}
 		/// <summary>
 		/// Each of col, colOff, row and rowOff is optional. A missing one keeps the AnchorMarker

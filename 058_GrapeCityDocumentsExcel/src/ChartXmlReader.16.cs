@@ -143,16 +143,16 @@ namespace GrapeCity.Documents.Excel
             {
                 // The Geometry test stands apart from the else-if chain below, so a shape may
                 // contribute through Geometry and also through one of the chained sources.
-                if (shape.Geometry != null && shape.Geometry.Transform != null && shape.Geometry.Transform.c != null && shape.Geometry.Transform.c.j != null && shape.Geometry.Transform.c.j.n == groupName)
+                if (shape.Geometry != null && shape.Geometry.Transform != null && shape.Geometry.Transform.Transform != null && shape.Geometry.Transform.Transform.Crop != null && shape.Geometry.Transform.Transform.Crop.n == groupName)
                 {
-                    textBodyList.Add(shape.Geometry.Transform.c.j);
+                    textBodyList.Add(shape.Geometry.Transform.Transform.Crop);
                 }
                 // Grouping, Definition, Connector, Chart and Group form one chain. Only the first
                 // source that matches is taken, so a matching Grouping hides a matching Definition
                 // on the same shape.
-                if (shape.Grouping != null && shape.Grouping.Reference != null && shape.Grouping.Reference.Geometry != null && shape.Grouping.Reference.Geometry.a != null && shape.Grouping.Reference.Geometry.a.c != null && shape.Grouping.Reference.Geometry.a.c.j != null && shape.Grouping.Reference.Geometry.a.c.j.n == groupName)
+                if (shape.Grouping != null && shape.Grouping.Reference != null && shape.Grouping.Reference.Geometry != null && shape.Grouping.Reference.Geometry.Transform != null && shape.Grouping.Reference.Geometry.Transform.c != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop.n == groupName)
                 {
-                    textBodyList.Add(shape.Grouping.Reference.Geometry.a.c.j);
+                    textBodyList.Add(shape.Grouping.Reference.Geometry.Transform.Transform.Crop);
                 }
                 else if (shape.Definition != null && shape.Definition.TextBoxInfo != null && shape.Definition.TextBoxInfo.c != null && shape.Definition.TextBoxInfo.c.j != null && shape.Definition.TextBoxInfo.c.j.n == groupName)
                 {
@@ -207,9 +207,9 @@ namespace GrapeCity.Documents.Excel
                 else if (child is ShapeGeometry)
                 {
                     ShapeGeometry geometry = (ShapeGeometry)child;
-                    if (geometry.Transform != null && geometry.Transform.c != null && geometry.Transform.c.j != null && geometry.Transform.c.j.n == groupName)
+                    if (geometry.Transform != null && geometry.Transform.Transform != null && geometry.Transform.Transform.Crop != null && geometry.Transform.Transform.Crop.n == groupName)
                     {
-                        textBodyList.Add(geometry.Transform.c.j);
+                        textBodyList.Add(geometry.Transform.Transform.Crop);
                     }
                 }
                 else if (child is ShapeConnector)

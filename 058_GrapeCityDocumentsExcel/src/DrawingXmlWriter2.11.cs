@@ -573,9 +573,9 @@ namespace GrapeCity.Documents.Excel
                         deps.Add(new DrawingRelation(ChartPartKind.Chart, chartFrame.Content.Series.Binding));
                     }
                     // Hyperlinks on graphic frames are added even when their Name is empty.
-                    if (chartFrame != null && chartFrame.Transform != null && chartFrame.Transform.NonVisual != null && chartFrame.Transform.NonVisual.Hyperlink != null)
+                    if (chartFrame != null && chartFrame.Transform != null && chartFrame.Transform.Transform != null && chartFrame.Transform.Transform.Crop != null)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, chartFrame.Transform.NonVisual.Hyperlink));
+                        deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, chartFrame.Transform.Transform.Crop));
                     }
                 }
                 else if (kid is ShapeConnector)
@@ -669,13 +669,13 @@ namespace GrapeCity.Documents.Excel
                 {
                     deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Definition.TextBoxInfo.NonVisual.Hyperlink));
                 }
-                else if (kid.Geometry != null && kid.Geometry.Transform != null && kid.Geometry.Transform.NonVisual != null && kid.Geometry.Transform.NonVisual.Hyperlink != null)
+                else if (kid.Geometry != null && kid.Geometry.Transform != null && kid.Geometry.Transform.Transform != null && kid.Geometry.Transform.Transform.Crop != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Geometry.Transform.NonVisual.Hyperlink));
+                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Geometry.Transform.Transform.Crop));
                 }
-                else if (kid.Grouping != null && kid.Grouping.Reference != null && kid.Grouping.Reference.Geometry != null && kid.Grouping.Reference.Geometry.Transform != null && kid.Grouping.Reference.Geometry.Transform.NonVisual != null && kid.Grouping.Reference.Geometry.Transform.NonVisual.Hyperlink != null)
+                else if (kid.Grouping != null && kid.Grouping.Reference != null && kid.Grouping.Reference.Geometry != null && kid.Grouping.Reference.Geometry.Transform != null && kid.Grouping.Reference.Geometry.Transform.Transform != null && kid.Grouping.Reference.Geometry.Transform.Transform.Crop != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Grouping.Reference.Geometry.Transform.NonVisual.Hyperlink));
+                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Grouping.Reference.Geometry.Transform.Transform.Crop));
                 }
                 else if (kid.Chart != null && kid.Chart.Effect != null && kid.Chart.Effect.NonVisual != null && kid.Chart.Effect.NonVisual.Hyperlink != null)
                 {

@@ -469,7 +469,7 @@ namespace GrapeCity.Documents.Excel
                 result.Grouping.Reference.Geometry.Content = (result.Grouping.Reference.Geometry.Content ?? new ChartSeriesSet());
                 result.Grouping.Reference.Geometry.Content.Series = (result.Grouping.Reference.Geometry.Content.Series ?? new ChartSeriesBinding());
                 result.Grouping.Reference.Geometry.Content.Series.Reference = (result.Grouping.Reference.Geometry.Content.Series.Reference ?? new ChartFormulaRef());
-                result.Grouping.Reference.Geometry.Content.Series.Reference.Formula = result?.Geometry?.Transform?.c?.n ?? name;
+                result.Grouping.Reference.Geometry.Content.Series.Reference.Formula = result?.Geometry?.Transform?.Transform?.Caption ?? name;
                 result.Geometry = null;
             }
 

@@ -30,9 +30,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (taparser is ShapeGroup2)
             {
                 ShapeGroup2 textlink = (ShapeGroup2)taparser;
-                if (textlink.Reference != null && textlink.Reference.f != null && textlink.Reference.f.b != null)
+                if (textlink.Reference != null && textlink.Reference.Geometry != null && textlink.Reference.Geometry.DataSource != null)
                 {
-                    LineEndSettings layout = textlink.Reference.f.b;
+                    LineEndSettings layout = textlink.Reference.Geometry.DataSource;
                     // Scale maps the group's child extent onto its real size, e.g. a 200 pt wide
                     // group (2540000 EMU) with child width 1270000 gives ScaleX 2.0.
                     ScaleX = (double)FormulaUtil.PointsToEmu(ParentGroup.Width) / (double)ParentGroup.b.b.n.k.c;
@@ -53,10 +53,10 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             // Position and size are written back only when the frame sits in a group and the
             // loaded model has the full reference chain.
-            if (Parent != null && _textLink != null && _textLink.Reference != null && _textLink.Reference.f != null && _textLink.Reference.f.b != null)
+            if (Parent != null && _textLink != null && _textLink.Reference != null && _textLink.Reference.Geometry != null && _textLink.Reference.Geometry.DataSource != null)
             {
-                _textLink.Reference.f.b.HeadStyle = CreatePositionModel(Left, Top);
-                _textLink.Reference.f.b.TailStyle = CreateSizeModel(Width, Height);
+                _textLink.Reference.Geometry.DataSource.HeadStyle = CreatePositionModel(Left, Top);
+                _textLink.Reference.Geometry.DataSource.TailStyle = CreateSizeModel(Width, Height);
             }
             if (_textLink != null)
             {

@@ -155,9 +155,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 					// With the full reference path present, the child is built from the workbook
 					// lookup, and it is skipped if the reference is empty or resolves to null;
 					// only a model without that path becomes a GraphicFrameShape.
-					if (group != null && group.Reference != null && group.Reference.f != null && group.Reference.f.c != null && group.Reference.f.c.b != null && group.Reference.f.c.b.f != null)
+					if (group != null && group.Reference != null && group.Reference.Geometry != null && group.Reference.Geometry.Content != null && group.Reference.Geometry.Content.Series != null && group.Reference.Geometry.Content.Series.Reference != null)
 					{
-						string reference = group.Reference.f.c.b.f.b;
+						string reference = group.Reference.Geometry.Content.Series.Reference.Formula;
 						if (!string.IsNullOrEmpty(reference))
 						{
 							AutoShapeKind source = this.OwnerWorksheet.Workbook.aoy(reference);

@@ -204,8 +204,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         // The name must match exactly and case-sensitively. The first geometry
                         // that matches is returned.
-                        if (cgfModel.Transform != null && cgfModel.Transform.c != null &&
-                            !string.IsNullOrEmpty(cgfModel.Transform.c.n) && cgfModel.Transform.c.n.Equals(chatInnerSheet.Name))
+                        if (cgfModel.Transform != null && cgfModel.Transform.Transform != null &&
+                            !string.IsNullOrEmpty(cgfModel.Transform.Transform.Caption) && cgfModel.Transform.Transform.Caption.Equals(chatInnerSheet.Name))
                         {
                             return cgfModel;
                         }
