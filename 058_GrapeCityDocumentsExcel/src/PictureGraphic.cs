@@ -144,12 +144,12 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 CheckNullDrawingObejctForPictureODFormat();
-                return _graphic.Anchor.LockAspectRatio;
+                return _graphic.Anchor.AllowResize;
             }
             set
             {
                 CheckNullDrawingObejctForPictureODFormat();
-                _graphic.Anchor.LockAspectRatio = value;
+                _graphic.Anchor.AllowResize = value;
                 // The ratio is taken from the current size when the lock is turned on; turning it
                 // off leaves the old ratio in place.
                 if(value)

@@ -1037,37 +1037,37 @@ namespace GrapeCity.Documents.Excel
         private static void SaveTextBox(XmlWriter xmlWriter, VmlShape shape)
         {
             // There is no textbox when text settings are missing or their q flag is set.
-            if (shape.TextStyle == null || shape.TextStyle.q)
+            if (shape.TextStyle == null || shape.TextStyle.IsEmpty)
             {
                 return;
             }
             xmlWriter.WriteStartElement("v", "textbox", null);
-            if (shape.TextStyle.i != null)
+            if (shape.TextStyle.Address != null)
             {
-                xmlWriter.WriteAttributeString("style", shape.TextStyle.i);
+                xmlWriter.WriteAttributeString("style", shape.TextStyle.Address);
             }
-            if (shape.TextStyle.o != null)
+            if (shape.TextStyle.Notes != null)
             {
-                xmlWriter.WriteAttributeString("singleclick", shape.TextStyle.o);
+                xmlWriter.WriteAttributeString("singleclick", shape.TextStyle.Notes);
             }
             // inset is written only when all four margins are present; a partial set is dropped,
             // not filled with defaults.
-            if (shape.TextStyle.k != null && shape.TextStyle.l != null && shape.TextStyle.m != null && shape.TextStyle.n != null)
+            if (shape.TextStyle.ScreenTip != null && shape.TextStyle.TargetFrame != null && shape.TextStyle.Text != null && shape.TextStyle.Label != null)
             {
-                string value = shape.TextStyle.k + "," + shape.TextStyle.l + "," + shape.TextStyle.m + "," + shape.TextStyle.n;
+                string value = shape.TextStyle.ScreenTip + "," + shape.TextStyle.TargetFrame + "," + shape.TextStyle.Text + "," + shape.TextStyle.Label;
                 xmlWriter.WriteAttributeString("inset", value);
             }
             xmlWriter.WriteStartElement("div");
-            xmlWriter.WriteAttributeString("style", shape.TextStyle.j);
+            xmlWriter.WriteAttributeString("style", shape.TextStyle.SubAddress);
             // The font element is written only when a face is set. Its inner content is written
             // raw, so it must already be valid markup.
-            if (shape.TextStyle.p != null && shape.TextStyle.p.e != null)
+            if (shape.TextStyle.Target != null && shape.TextStyle.Target.Kind != null)
             {
                 xmlWriter.WriteStartElement("font");
-                xmlWriter.WriteAttributeString("face", shape.TextStyle.p.e);
-                xmlWriter.WriteAttributeString("size", shape.TextStyle.p.f.ToString());
-                xmlWriter.WriteAttributeString("color", shape.TextStyle.p.g);
-                xmlWriter.WriteRaw(shape.TextStyle.p.h);
+                xmlWriter.WriteAttributeString("face", shape.TextStyle.Target.Kind);
+                xmlWriter.WriteAttributeString("size", shape.TextStyle.Target.Index.ToString());
+                xmlWriter.WriteAttributeString("color", shape.TextStyle.Target.Prefix);
+                xmlWriter.WriteRaw(shape.TextStyle.Target.Suffix);
                 xmlWriter.WriteEndElement();
             }
             xmlWriter.WriteEndElement();

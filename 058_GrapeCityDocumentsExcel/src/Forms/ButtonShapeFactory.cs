@@ -213,8 +213,8 @@ namespace GrapeCity.Documents.Excel.Forms
             shape.PositioningMode = "auto";
             shape.Protection.ag = "buttonFace [67]";
             shape.Protection.au = true;
-            shape.Anchor.rev = "edit";
-            shape.Anchor.c = true;
+            shape.Anchor.editMode = "edit";
+            shape.Anchor.AllowMove = true;
             LinkInfo e = shape.TextSettings;
             e.Address = "mso-direction-alt:auto";
             e.Notes = "f";

@@ -143,9 +143,9 @@ namespace GrapeCity.Documents.Excel.Forms
       shape.IsEnabled = false;
       shape.StrokeColor = "windowText [64]";
       shape.PositioningMode = "auto";
-      shape.Anchor.rev = "edit";
-      shape.Anchor.c = true;
-      shape.Anchor.l = true;
+      shape.Anchor.editMode = "edit";
+      shape.Anchor.AllowMove = true;
+      shape.Anchor.ShowFormulas = true;
       NoteFormat note = shape.ClientInfo;
       // VmlName returns "Drop".
       note.Text = this.VmlName();

@@ -197,8 +197,8 @@ namespace GrapeCity.Documents.Excel.Forms
             // The "[64]" and "[65]" suffixes index system colours that follow the window palette.
             model.StrokeColor = "windowText [64]";
             model.PositioningMode = "auto";
-            model.Anchor.rev = "edit";
-            model.Anchor.Rotation = true;
+            model.Anchor.editMode = "edit";
+            model.Anchor.AllowMove = true;
 
             var textStyle = model.TextStyle;
             textStyle.Address = "mso-direction-alt:auto";

@@ -198,8 +198,8 @@ namespace GrapeCity.Documents.Excel.Forms
             model.IsEnabled = false;
             model.StrokeColor = "windowText [64]";
             model.PositioningMode = "auto";
-            model.Anchor.rev = "edit";
-            model.Anchor.Rotation = true;
+            model.Anchor.editMode = "edit";
+            model.Anchor.AllowMove = true;
 
             var textStyle = model.TextStyle;
             // mso-fit-shape-to-text asks the shape to resize to fit its text. Only the label

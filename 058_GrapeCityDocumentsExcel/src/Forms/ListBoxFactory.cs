@@ -146,9 +146,9 @@ namespace GrapeCity.Documents.Excel.Forms
       shape.IsEnabled = false;
       shape.StrokeColor = "windowText [64]";
       shape.PositioningMode = "auto";
-      shape.Anchor.rev = "edit";
-      shape.Anchor.c = true;
-      shape.Anchor.l = true;
+      shape.Anchor.editMode = "edit";
+      shape.Anchor.AllowMove = true;
+      shape.Anchor.ShowFormulas = true;
       // The list box writes no text settings, unlike the option button, which fills them in.
       shape.TextSettings = null;
       Drawing.NoteFormat clientData = shape.ClientInfo;

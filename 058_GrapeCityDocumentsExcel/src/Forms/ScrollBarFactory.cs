@@ -135,9 +135,9 @@ namespace GrapeCity.Documents.Excel.Forms
       style.ZIndex = 1;
       shape.StrokeColor = "windowText [64]";
       shape.PositioningMode = "auto";
-      shape.Anchor.rev = "edit";
-      shape.Anchor.c = true;
-      shape.Anchor.l = true;
+      shape.Anchor.editMode = "edit";
+      shape.Anchor.AllowMove = true;
+      shape.Anchor.ShowFormulas = true;
       Drawing.NoteFormat clientData = shape.ClientInfo;
       clientData.Text = this.VmlName();
       clientData.Movable = true;

@@ -146,9 +146,9 @@ namespace GrapeCity.Documents.Excel.Forms
             style.ZIndex = 1;
             shape.StrokeColor = "windowText [64]";
             shape.PositioningMode = "auto";
-            shape.Anchor.Extension = "edit";
-            shape.Anchor.LockRotation = true;
-            shape.Anchor.LockText = true;
+            shape.Anchor.editMode = "edit";
+            shape.Anchor.AllowMove = true;
+            shape.Anchor.ShowFormulas = true;
             NoteFormat clientInfo = shape.ClientInfo;
             // Uses the short legacy name "Spin", not the display or localized name.
             clientInfo.Text = VmlName();
