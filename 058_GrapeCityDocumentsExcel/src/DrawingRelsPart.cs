@@ -162,7 +162,7 @@ namespace GrapeCity.Documents.Excel
 					// model with a style image. Anything else gets no id.
 					if (relation.d is ChartFormatting formatting)
 					{
-						if (formatting.Image != null && formatting.Image.c != null)
+						if (formatting.Image != null && formatting.Image.Bytes != null)
 						{
 							// Images are deduplicated by their media key. Two shapes using the
 							// same picture share one rId and one relationship entry.
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Excel
 							formatting.Text = imageId;
 						}
 					}
-					else if (relation.d is OoStyledModel styled && styled.Style != null && styled.Style.c != null)
+					else if (relation.d is OoStyledModel styled && styled.Style != null && styled.Style.Bytes != null)
 					{
 						string styleKey = context.MediaStore2.a(styled.Style);
 						if (!images.TryGetValue(styleKey, out var styleId))

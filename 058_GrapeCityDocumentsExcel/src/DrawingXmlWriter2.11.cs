@@ -201,7 +201,7 @@ namespace GrapeCity.Documents.Excel
                             // Pictures with no image bytes are skipped entirely. They get no media
                             // file and no relationship entry, even though AssignRelationshipIds
                             // already gave them an id.
-                            if (blip.Image != null && blip.Image.Data != null)
+                            if (blip.Image != null && blip.Image.Bytes != null)
                             {
                                 var target = ImageStore.SaveImage(pdfOutputter, blip.Image);
                                 images.Add(new Tuple<string, object>(target, blip));
@@ -210,7 +210,7 @@ namespace GrapeCity.Documents.Excel
                         else if(item.Item is OoStyledModel)
                         {
                             var vector = item.Item as OoStyledModel;
-                            if (vector.Style != null && vector.Style.Data != null)
+                            if (vector.Style != null && vector.Style.Bytes != null)
                             {
                                 var target = ImageStore.SaveImage(pdfOutputter, vector.Style);
                                 images.Add(new Tuple<string, object>(target, vector));
@@ -521,7 +521,7 @@ namespace GrapeCity.Documents.Excel
                 if (kid is ShapeDefinition)
                 {
                     var pict = kid as ShapeDefinition;
-                    if (pict != null && pict.LayoutInfo.Format != null && pict.LayoutInfo.Format.Details != null && pict.LayoutInfo.Format.Details.Image != null && pict.LayoutInfo.Format.Details.Image.Data != null)
+                    if (pict != null && pict.LayoutInfo.Format != null && pict.LayoutInfo.Format.Details != null && pict.LayoutInfo.Format.Details.Image != null && pict.LayoutInfo.Format.Details.Image.Bytes != null)
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Blip, pict.LayoutInfo.Format.Details));
                     }
@@ -533,7 +533,7 @@ namespace GrapeCity.Documents.Excel
                 else if (kid is ShapeChart)
                 {
                     var shape = kid as ShapeChart;
-                    if (shape != null && shape.Effects != null && shape.Effects.Details != null && shape.Effects.Details.Image != null && shape.Effects.Details.Image.Data != null)
+                    if (shape != null && shape.Effects != null && shape.Effects.Details != null && shape.Effects.Details.Image != null && shape.Effects.Details.Image.Bytes != null)
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Blip, shape.Effects.Details));
                         if (shape.Effects.Details.Font != null && shape.Effects.Details.Font.Extensions != null)
@@ -542,7 +542,7 @@ namespace GrapeCity.Documents.Excel
                             foreach (OoModelBase extension in shape.Effects.Details.Font.Extensions)
                             {
                                 svgFill = extension as OoStyledModel;
-                                if (svgFill != null && svgFill.Style != null && svgFill.Style.Data != null)
+                                if (svgFill != null && svgFill.Style != null && svgFill.Style.Bytes != null)
                                 {
                                     deps.Add(new DrawingRelation(ChartPartKind.Blip, svgFill));
                                     // Only the first extension that holds vector data is linked
@@ -556,7 +556,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, shape.Effect.NonVisual.Hyperlink));
                     }
-                    if (shape != null && shape.LayoutInfo != null && shape.LayoutInfo.Format != null && shape.LayoutInfo.Format.Details != null && shape.LayoutInfo.Format.Details.Image != null && shape.LayoutInfo.Format.Details.Image.Data != null)
+                    if (shape != null && shape.LayoutInfo != null && shape.LayoutInfo.Format != null && shape.LayoutInfo.Format.Details != null && shape.LayoutInfo.Format.Details.Image != null && shape.LayoutInfo.Format.Details.Image.Bytes != null)
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Blip, shape.LayoutInfo.Format.Details));
                     }

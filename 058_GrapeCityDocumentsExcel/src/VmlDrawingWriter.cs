@@ -34,9 +34,9 @@ namespace GrapeCity.Documents.Excel
                 }
                 // The sheet's header/footer picture drawing is written as its own separate VML
                 // part, and only when it has graphics. It does not go through renumbering.
-                if (pageLayout.Picture != null && pageLayout.Picture.b.HasGraphics)
+                if (pageLayout.Picture != null && pageLayout.Picture.Format.HasGraphics)
                 {
-                    list.Add(pageLayout.Picture.b);
+                    list.Add(pageLayout.Picture.Format);
                 }
             }
             int num = 1;
@@ -455,7 +455,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     // Style is formatted with the invariant formats, so decimal separators do not
                     // depend on the current culture.
-                    string text = item.Style.a(InvariantFormats.e);
+                    string text = item.Style.ToStyleString(InvariantFormats.e);
                     if (text != null)
                     {
                         xmlWriter.WriteAttributeString("style", text);
@@ -697,24 +697,24 @@ namespace GrapeCity.Documents.Excel
         {
             // The v:stroke element is left out when dash style and line style are both zero and
             // opacity is not positive.
-            if (shape.Hyperlink.a != 0 || shape.Hyperlink.b != 0 || shape.Hyperlink.c > 0)
+            if (shape.Hyperlink.DashStyle != 0 || shape.Hyperlink.CompoundStyle != 0 || shape.Hyperlink.Weight > 0)
             {
                 xmlWriter.WriteStartElement("v", "stroke", null);
-                if (shape.Hyperlink.c > 0)
+                if (shape.Hyperlink.Weight > 0)
                 {
                     // The "f" suffix marks a fixed-point fraction in units of 1/65536, so 32768 is
                     // written as "32768f".
-                    xmlWriter.WriteAttributeString("opacity", shape.Hyperlink.c + "f");
+                    xmlWriter.WriteAttributeString("opacity", shape.Hyperlink.Weight + "f");
                 }
-                if (shape.Hyperlink.a != 0)
+                if (shape.Hyperlink.DashStyle != 0)
                 {
                     // squareDot and roundDot share the same dashstyle value; roundDot also writes
                     // an endcap.
-                    if (shape.Hyperlink.a == LineDashStyle2.squareDot)
+                    if (shape.Hyperlink.DashStyle == LineDashStyle2.squareDot)
                     {
                         xmlWriter.WriteAttributeString("dashstyle", DefaultStyleValues.DashPattern);
                     }
-                    else if (shape.Hyperlink.a == LineDashStyle2.roundDot)
+                    else if (shape.Hyperlink.DashStyle == LineDashStyle2.roundDot)
                     {
                         xmlWriter.WriteAttributeString("dashstyle", DefaultStyleValues.DashPattern);
                         xmlWriter.WriteAttributeString("endcap", DefaultStyleValues.LineJoinStyle);
@@ -722,12 +722,12 @@ namespace GrapeCity.Documents.Excel
                     else
                     {
                         // Other dash styles are written using the enum member name.
-                        xmlWriter.WriteAttributeString("dashstyle", shape.Hyperlink.a.ToString());
+                        xmlWriter.WriteAttributeString("dashstyle", shape.Hyperlink.DashStyle.ToString());
                     }
                 }
-                if (shape.Hyperlink.b != 0)
+                if (shape.Hyperlink.CompoundStyle != 0)
                 {
-                    xmlWriter.WriteAttributeString("linestyle", shape.Hyperlink.b.ToString());
+                    xmlWriter.WriteAttributeString("linestyle", shape.Hyperlink.CompoundStyle.ToString());
                 }
                 xmlWriter.WriteEndElement();
             }
@@ -777,7 +777,7 @@ namespace GrapeCity.Documents.Excel
             if (shape.ClientInfo.Border != null)
             {
                 xmlWriter.WriteStartElement("x", "Anchor", null);
-                xmlWriter.WriteString(shape.ClientInfo.Border.b());
+                xmlWriter.WriteString(shape.ClientInfo.Border.Serialize());
                 xmlWriter.WriteEndElement();
             }
             if (!string.IsNullOrEmpty(shape.ClientInfo.Title))
@@ -1077,15 +1077,15 @@ namespace GrapeCity.Documents.Excel
         private static void SaveShadow(XmlWriter xmlWriter, VmlShape shape)
         {
             // An empty shadow color means no shadow, and the whole v:shadow element is skipped.
-            if (!(shape.TextSettings.e == ""))
+            if (!(shape.TextSettings.Color == ""))
             {
                 xmlWriter.WriteStartElement("v", "shadow", null);
-                if (shape.TextSettings.h)
+                if (shape.TextSettings.IsItalic)
                 {
                     xmlWriter.WriteAttributeString("on", "t");
                 }
-                xmlWriter.WriteAttributeString("color", shape.TextSettings.e);
-                xmlWriter.WriteAttributeString("obscured", shape.TextSettings.f);
+                xmlWriter.WriteAttributeString("color", shape.TextSettings.Color);
+                xmlWriter.WriteAttributeString("obscured", shape.TextSettings.Mode);
                 xmlWriter.WriteEndElement();
             }
         }
@@ -1296,13 +1296,13 @@ namespace GrapeCity.Documents.Excel
                     ShapeOptions fill = imageRelationship.Item as ShapeOptions;
                     // An id was assigned even to a fill whose image has no data, but only fills
                     // with data get a Relationship entry and a media file.
-                    if (fill != null && fill.Geometry != null && fill.Geometry.c != null)
+                    if (fill != null && fill.Geometry != null && fill.Geometry.Bytes != null)
                     {
                         string item = ImageStore.SaveImage(xfdoc, fill.Geometry);
                         list.Add(new Tuple<string, ShapeOptions>(item, fill));
                     }
                     ShapeImageData imageData = imageRelationship.Item as ShapeImageData;
-                    if (imageData != null && imageData.picture != null && imageData.picture.c != null)
+                    if (imageData != null && imageData.picture != null && imageData.picture.Bytes != null)
                     {
                         string item2 = ImageStore.SaveImage(xfdoc, imageData.picture);
                         list2.Add(new Tuple<string, ShapeImageData>(item2, imageData));

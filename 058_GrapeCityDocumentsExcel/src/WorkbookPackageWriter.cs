@@ -494,9 +494,9 @@ namespace GrapeCity.Documents.Excel
                 }
                 // A page-setup picture with graphics gets its own VML part after the sheet's own
                 // VML, and the parts are numbered in the order they were added.
-                if (x2.Picture != null && x2.Picture.b.HasGraphics)
+                if (x2.Picture != null && x2.Picture.Format.HasGraphics)
                 {
-                    vmlList.Add(x2.Picture.b);
+                    vmlList.Add(x2.Picture.Format);
                 }
             }
             var newList = new List<PackageEntry>();

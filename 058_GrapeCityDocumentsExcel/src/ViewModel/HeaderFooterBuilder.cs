@@ -599,7 +599,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         image.IsFilled = true;
                     }
-                    image.ImageData = imageData.picture.Data;
+                    image.ImageData = imageData.picture.Bytes;
                     container.Elements.Add(image);
                     left += image.Geometry.Width;
                 }

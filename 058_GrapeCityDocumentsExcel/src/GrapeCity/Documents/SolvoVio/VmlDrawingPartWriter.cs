@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.SolvoVio
                         list.Add(new Tuple<string, string>(partNumber, key));
                     }
                     var drawingImage = drawingPart.d as ShapeImageData;
-                    if (drawingImage != null && drawingImage.picture != null && drawingImage.picture.c != null)
+                    if (drawingImage != null && drawingImage.picture != null && drawingImage.picture.Bytes != null)
                     {
                         var partNumber = this.context.MediaStore2.a(drawingImage.picture);
                         var key = "rId" + this.RelationIdCounter++;
@@ -273,36 +273,36 @@ namespace GrapeCity.Documents.SolvoVio
             };
             // With no dash style, no end style and no positive width there is nothing to write.
             // Null is returned, and the parent child list then holds a null entry.
-            if (shape.Hyperlink.a == default && shape.Hyperlink.b == default && shape.Hyperlink.c <= 0)
+            if (shape.Hyperlink.DashStyle == default && shape.Hyperlink.CompoundStyle == default && shape.Hyperlink.Weight <= 0)
             {
                 return null;
             }
-            if (shape.Hyperlink.c > 0)
+            if (shape.Hyperlink.Weight > 0)
             {
                 // A positive width is written with an "f" suffix, so 2 becomes "2f". Zero or
                 // negative widths are left out.
-                vmlGeometryElement.Caption = shape.Hyperlink.c.ToString() + "f";
+                vmlGeometryElement.Caption = shape.Hyperlink.Weight.ToString() + "f";
             }
-            if (shape.Hyperlink.a != default)
+            if (shape.Hyperlink.DashStyle != default)
             {
                 // Square-dot and round-dot both collapse to the same default dash pattern. Every
                 // other style is written by its enum name.
-                if (shape.Hyperlink.a == LineDashStyle2.squareDot)
+                if (shape.Hyperlink.DashStyle == LineDashStyle2.squareDot)
                 {
                     vmlGeometryElement.Margin = DefaultStyleValues.DashPattern;
                 }
-                else if (shape.Hyperlink.a == LineDashStyle2.roundDot)
+                else if (shape.Hyperlink.DashStyle == LineDashStyle2.roundDot)
                 {
                     vmlGeometryElement.Margin = DefaultStyleValues.DashPattern;
                 }
                 else
                 {
-                    vmlGeometryElement.Margin = shape.Hyperlink.a.ToString();
+                    vmlGeometryElement.Margin = shape.Hyperlink.DashStyle.ToString();
                 }
             }
-            if (shape.Hyperlink.b != default)
+            if (shape.Hyperlink.CompoundStyle != default)
             {
-                vmlGeometryElement.Alignment = shape.Hyperlink.b.ToString();
+                vmlGeometryElement.Alignment = shape.Hyperlink.CompoundStyle.ToString();
             }
             return vmlGeometryElement;
         }
@@ -436,7 +436,7 @@ namespace GrapeCity.Documents.SolvoVio
             }
             if (clientInfo.Border != null)
             {
-                list.Add(this.CreateText("Anchor", clientInfo.Border.b()));
+                list.Add(this.CreateText("Anchor", clientInfo.Border.Serialize()));
             }
             if (!string.IsNullOrEmpty(clientInfo.Title))
             {
@@ -659,7 +659,7 @@ namespace GrapeCity.Documents.SolvoVio
             vmlGeometryElement.Title = GetShapeType(shape.ShapeKind);
             // The style is formatted with the invariant format. A null result leaves Subtitle
             // unset.
-            var text = shape.Style.a(InvariantFormats.e);
+            var text = shape.Style.ToStyleString(InvariantFormats.e);
             if (text != null)
             {
                 vmlGeometryElement.Subtitle = text;
