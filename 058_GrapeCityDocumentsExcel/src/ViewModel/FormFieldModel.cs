@@ -54,6 +54,34 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public double BorderWidth;
         public System.Drawing.Color ForeColor;
         public System.Drawing.Color Color;
+
+        // The value a field shows and the one it resets to (text, a check state, list choices).
+        public object Value;
+        public object DefaultValue;
+        public FontStyle2 Font;
+        public TextAlignment2 Alignment;
+        public BorderLineStyle2 BorderStyle;
+        public double BorderWeight;
+        public System.Drawing.Color FillColor;
+
+        // The shape the control was drawn from, as the field models copy it along (Clone).
+        public int Id;
+        public DoublePoint Location;
+        public int ZIndex;
+        public double Rotation;
+        public bool FlipHorizontal;
+        public bool FlipVertical;
+        public string PositioningMode;
+        public string ParentCell;
+        public int Z;
+        public DoublePoint AnchorEnd;
+        public string ShapeType;
+        public string OriginalName;
+        public string Alt;
+        public string TransformMode;
+        public object Tag;
+        public string Text;
+        public string Style;
         public double FontSize;
         public FontStyleKey FontKey;
         public bool EmbedFullFont;

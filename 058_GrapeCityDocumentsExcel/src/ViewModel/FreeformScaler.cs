@@ -1002,7 +1002,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             field.ContentBounds = bounds;
             field.ClipBounds = new DoubleRect?(((ViewModelItem)this).LocalBounds);
             field.FontSize = style.Fill.FontSize;
-            field.FontColor = style.Fill.FontColor;
+            field.ForeColor = style.Fill.FontColor;
             FontStyleKey value = new FontStyleKey
             {
                 Bold = style.Fill.Bold,
