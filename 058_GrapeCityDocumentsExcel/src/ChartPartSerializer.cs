@@ -1,4 +1,20 @@
 using System;
+using AxisHolder = GrapeCity.Documents.Excel.AutoIo.Chart.AxisHolder; // two imported namespaces hold this name: the one this file means
+using ChartModel = GrapeCity.Documents.Excel.AutoIo.Chart.ChartModel; // two imported namespaces hold this name: the one this file means
+using PlotArea = GrapeCity.Documents.Excel.AutoIo.Drawing.PlotArea; // two imported namespaces hold this name: the one this file means
+using LegendOptions = GrapeCity.Documents.Excel.AutoIo.Chart.LegendOptions; // two imported namespaces hold this name: the one this file means
+using CaptionText = GrapeCity.Documents.Excel.AutoIo.Chart.CaptionText; // two imported namespaces hold this name: the one this file means
+using DataLabelText = GrapeCity.Documents.Excel.AutoIo.Chart.DataLabelText; // two imported namespaces hold this name: the one this file means
+using DataLabelFormat = GrapeCity.Documents.Excel.AutoIo.Chart.DataLabelFormat; // two imported namespaces hold this name: the one this file means
+using DataPointList = GrapeCity.Documents.Excel.AutoIo.Chart.DataPointList; // two imported namespaces hold this name: the one this file means
+using ShapeLink = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeLink; // two imported namespaces hold this name: the one this file means
+using MarkerFormat = GrapeCity.Documents.Excel.AutoIo.Drawing.MarkerFormat; // two imported namespaces hold this name: the one this file means
+using AxisGroup2 = GrapeCity.Documents.Excel.AutoIo.Chart.AxisGroup2; // two imported namespaces hold this name: the one this file means
+using ChartSeriesOptions2 = GrapeCity.Documents.Excel.AutoIo.Chart.ChartSeriesOptions2; // two imported namespaces hold this name: the one this file means
+using ColorSet = GrapeCity.Documents.Excel.AutoIo.Drawing.ColorSet; // two imported namespaces hold this name: the one this file means
+using ShapeText = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeText; // two imported namespaces hold this name: the one this file means
+using TitleHolder = GrapeCity.Documents.Excel.AutoIo.Chart.TitleHolder; // two imported namespaces hold this name: the one this file means
+using ChartSeries = GrapeCity.Documents.Excel.AutoIo.Drawing.ChartSeries; // two imported namespaces hold this name: the one this file means
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -128,7 +144,7 @@ namespace GrapeCity.Documents.Excel
       return obj;
     }
 
-    private SeriesFormatSet BuildSeriesFormats(ColorSet source)
+    private SeriesFormatSet BuildSeriesFormats(OO.ColorSet source)
     {
       if (source == null) return null;
 
@@ -192,7 +208,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       IoChart.Series obj = new IoChart.Series();
-      obj.SeriesShape = new TextRun2(source.Title);
+      obj.SeriesShape = new global::TextRun2(source.Title);
       obj.SeriesData = BuildSeriesData(source.Data);
       obj.SeriesExtensions = BuildExtensionList(source.Extensions);
       return obj;
@@ -204,7 +220,7 @@ namespace GrapeCity.Documents.Excel
 
       GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint obj = new GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint();
       obj.Value = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Value);
-      obj.PointShape = new TextRun2(source.Name);
+      obj.PointShape = new global::TextRun2(source.Name);
       return obj;
     }
 
@@ -303,7 +319,7 @@ namespace GrapeCity.Documents.Excel
       return obj;
     }
 
-    private TrendLineGroup BuildTrendLineGroup(LegendOptions source)
+    private TrendLineGroup BuildTrendLineGroup(OO.LegendOptions source)
     {
       if (source == null) return null;
 
@@ -313,7 +329,7 @@ namespace GrapeCity.Documents.Excel
       return obj;
     }
 
-    private TrendLineSettings BuildTrendLineSettings(PlotArea source)
+    private TrendLineSettings BuildTrendLineSettings(OO.PlotArea source)
     {
       if (source == null) return null;
 
@@ -732,7 +748,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       ChartModel3 obj = new ChartModel3();
-      obj.ShapeFormat = new TextRun2() { Text = source.Name };
+      obj.ShapeFormat = new global::TextRun2() { Text = source.Name };
       obj.FontFormat = DrawingRelsPart.ConvertShapeProperties(source.Transform, null, false);
       obj.AxisGroup = this.BuildSheetName(source.Optional);
       obj.LegendGroup = this.BuildFormulaHolder(source.ByteTwo);
@@ -813,7 +829,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
       AxisHolder obj = new AxisHolder();
       obj.TickLabels = BuildSeries(source.Font);
-      obj.ShapeFormat = new TextRun2(source.Caption);
+      obj.ShapeFormat = new global::TextRun2(source.Caption);
       return obj;
     }
 
@@ -871,7 +887,7 @@ namespace GrapeCity.Documents.Excel
       obj.GlowFormat = ValueConversions.ToVisibilityName(source.Glow);
       obj.SoftEdgeFormat = ValueConversions.ToVisibilityName(source.SoftEdge);
       obj.ReflectionFormat = ValueConversions.ToVisibilityName(source.Effect);
-      obj.ShapeFormat = new TextRun2(source.Name);
+      obj.ShapeFormat = new global::TextRun2(source.Name);
       return obj;
     }
 
@@ -928,7 +944,7 @@ namespace GrapeCity.Documents.Excel
       obj.Shadow = ValueConversions.ToVisibilityName(source.Glow);
       obj.Glow = ValueConversions.ToVisibilityName(source.SoftEdge);
       obj.Bevel = ValueConversions.ToVisibilityName(source.Effect);
-      obj.TextStyle = new TextRun2(source.Name);
+      obj.TextStyle = new global::TextRun2(source.Name);
       return obj;
     }
 
@@ -984,7 +1000,7 @@ namespace GrapeCity.Documents.Excel
       return obj;
     }
 
-    private ChartReference BuildChartReference(EntryList source)
+    private ChartReference BuildChartReference(OO.EntryList source)
     {
       if (source == null) return null;
 
@@ -1075,7 +1091,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       SeriesLayout obj = new SeriesLayout();
-      obj.TextStyle = new TextRun2(source.Identifier);
+      obj.TextStyle = new global::TextRun2(source.Identifier);
       obj.Definition = this.BuildSeriesDefinition(source.ExtensionPart);
       obj.Extensions = BuildExtensionList(source.ExtensionItems);
       return obj;
@@ -1086,8 +1102,8 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
       SeriesItem obj = new SeriesItem();
       obj.Formula = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Code);
-      obj.TextStyle = new TextRun2(source.Note);
-      obj.LabelStyle = new TextRun2(source.Title);
+      obj.TextStyle = new global::TextRun2(source.Note);
+      obj.LabelStyle = new global::TextRun2(source.Title);
       return obj;
     }
 
@@ -1095,14 +1111,14 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       SeriesDefinition obj = new SeriesDefinition();
-      obj.TextStyle = new TextRun2(source.Key);
+      obj.TextStyle = new global::TextRun2(source.Key);
       obj.ValueSource = BuildIndexValues(source.Index);
       obj.Items = ValueConversions.SelectList<SeriesItem, NamedRef>(source.NamedRefs, this.BuildSeriesItem);
       obj.Extensions = BuildExtensionList(source.ExtensionList);
       return obj;
     }
 
-    private AxisContainer BuildAxisContainer(ChartSeries source)
+    private AxisContainer BuildAxisContainer(OO.ChartSeries source)
     {
       if (source == null) return null;
 
@@ -1115,12 +1131,12 @@ namespace GrapeCity.Documents.Excel
       return obj;
     }
 
-    private AxisLayout BuildAxisLayout(ChartText source)
+    private IoChart.AxisLayout BuildAxisLayout(ChartText source)
     {
       if (source == null) return null;
 
-      AxisLayout obj = new AxisLayout();
-      obj.TextStyle = new TextRun2(source.Text);
+      IoChart.AxisLayout obj = new IoChart.AxisLayout();
+      obj.TextStyle = new global::TextRun2(source.Text);
       obj.Definition = this.BuildAxisSeriesLayout(source.Fill);
       obj.Extensions = BuildExtensionList(source.Outline);
       return obj;
@@ -1193,7 +1209,7 @@ namespace GrapeCity.Documents.Excel
       return obj;
     }
 
-    private ChartDataView BuildChartDataView(ShapeText source)
+    private ChartDataView BuildChartDataView(OO.ShapeText source)
     {
       if (source == null) return null;
       ChartDataView obj = new ChartDataView();
@@ -1227,7 +1243,7 @@ namespace GrapeCity.Documents.Excel
       obj.FrameShape = BuildExtensionList(((ChartGroupBase)source).Insets);
       obj.SeriesRef = this.BuildChartNameHolder(source.Mode);
       obj.PlotBrush = ValueConversions.ToVisibilityName(source.Offset);
-      obj.Plots = ValueConversions.SelectList<ChartDataView, ShapeText>(source.Items2, this.BuildChartDataView);
+      obj.Plots = ValueConversions.SelectList<ChartDataView, OO.ShapeText>(source.Items2, this.BuildChartDataView);
       obj.Legend = this.BuildChartOptions(source.Insets2);
       obj.PlotAxisSettings = this.BuildChartReference(source.Options);
       return obj;
@@ -1262,7 +1278,7 @@ namespace GrapeCity.Documents.Excel
       obj.FrameShape = BuildExtensionList(source.Insets);
       obj.SeriesRef = this.BuildChartNameHolder(source.Mode);
       obj.Brush = ValueConversions.ToVisibilityName(source.Offset);
-      obj.Plots = ValueConversions.SelectList<ChartDataView, ShapeText>(source.Items2, this.BuildChartDataView);
+      obj.Plots = ValueConversions.SelectList<ChartDataView, OO.ShapeText>(source.Items2, this.BuildChartDataView);
       obj.Legend = this.BuildChartOptions(source.Insets2);
       obj.AxisSettings = this.BuildChartReference(source.Options);
       return obj;
@@ -1273,7 +1289,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       ChartAreaData obj = new ChartAreaData();
-      obj.Plots = ValueConversions.SelectList<ChartDataView, ShapeText>(source.Items, this.BuildChartDataView);
+      obj.Plots = ValueConversions.SelectList<ChartDataView, OO.ShapeText>(source.Items, this.BuildChartDataView);
       obj.Legend = this.BuildChartOptions(source.Insets);
       obj.AxisSettings = this.BuildChartReference(source.Options);
       obj.SecondaryAxisSettings = this.BuildChartReference(source.Layout);
@@ -1480,7 +1496,7 @@ namespace GrapeCity.Documents.Excel
       SeriesGroupAccessor obj = new SeriesGroupAccessor();
       obj.Font = this.BuildTitleHolder(source.Caption);
       obj.Fill = this.BuildFillModel(source.Items);
-      obj.Points = ValueConversions.SelectList<ChartReference, EntryList>(source.Insets, this.BuildChartReference);
+      obj.Points = ValueConversions.SelectList<ChartReference, OO.EntryList>(source.Insets, this.BuildChartReference);
       obj.Ranges = ValueConversions.SelectList<SeriesValues, IntValue>(((ChartGroupBase)source).Items, BuildCountValues);
       obj.Frame = BuildExtensionList(((ChartGroupBase)source).Insets);
       obj.Name = this.BuildItemName(source.Sizing);
@@ -1553,7 +1569,7 @@ namespace GrapeCity.Documents.Excel
       obj.Spec = BuildMarkerHolder(source.Alignment);
       obj.Values = this.BuildValueList(source.Items7);
       obj.Labels = this.BuildBorderHolder(source.Insets7);
-      obj.Points = ValueConversions.SelectList<ChartReference, EntryList>(source.Legend, this.BuildChartReference);
+      obj.Points = ValueConversions.SelectList<ChartReference, OO.EntryList>(source.Legend, this.BuildChartReference);
       obj.Frame = BuildExtensionList(((ChartGroupBase)source).Insets);
       obj.Anchor = ValueConversions.ToVisibilityName(((ChartSeriesElement)source).Items);
       // Items and Insets7 are read through the ChartSeriesElement cast, while the uncast Items and
@@ -1816,7 +1832,7 @@ namespace GrapeCity.Documents.Excel
       return obj;
     }
 
-    private ChartMarkerDetails BuildMarkerDetails(MarkerFormat source)
+    private ChartMarkerDetails BuildMarkerDetails(OO.MarkerFormat source)
     {
       if (source == null) return null;
       ChartMarkerDetails obj = new ChartMarkerDetails();
@@ -1859,7 +1875,7 @@ namespace GrapeCity.Documents.Excel
       return obj;
     }
 
-    private ChartFormatLink BuildFormatLink(ShapeLink source)
+    private ChartFormatLink BuildFormatLink(OO.ShapeLink source)
     {
       if (source == null) return null;
       ChartFormatLink obj = new ChartFormatLink();
@@ -1875,7 +1891,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
       ChartSeriesModel obj = new ChartSeriesModel();
       obj.Title = this.BuildTitleModel2(source.Size);
-      obj.Series = ValueConversions.SelectList<ChartFormatLink, ShapeLink>(source.Links, this.BuildFormatLink);
+      obj.Series = ValueConversions.SelectList<ChartFormatLink, OO.ShapeLink>(source.Links, this.BuildFormatLink);
       obj.Layout = BuildTrendLineGroup(source.Font);
       obj.Outline = ValueConversions.ToVisibilityName(source.Owner);
       obj.Border = DrawingRelsPart.ConvertShapeProperties(source.Frame, null, false);
@@ -1928,12 +1944,12 @@ namespace GrapeCity.Documents.Excel
       obj.Name = ValueConversions.ToFlagString(source.ShowGridlines, "1");
       obj.NumberFormat = ValueConversions.ToFlagString(source.ShowHeaders, "0");
       obj.Label = ValueConversions.ToFlagString(source.ShowFormulas, "0");
-      obj.LineFormat = new TextRun2(source.Header);
-      obj.MajorLine = new TextRun2(source.Footer);
-      obj.MinorLine = new TextRun2(source.Prefix);
-      obj.GridLine = new TextRun2(source.Suffix);
-      obj.TickLine = new TextRun2(source.Label);
-      obj.AxisLine = new TextRun2(source.Caption);
+      obj.LineFormat = new global::TextRun2(source.Header);
+      obj.MajorLine = new global::TextRun2(source.Footer);
+      obj.MinorLine = new global::TextRun2(source.Prefix);
+      obj.GridLine = new global::TextRun2(source.Suffix);
+      obj.TickLine = new global::TextRun2(source.Label);
+      obj.AxisLine = new global::TextRun2(source.Caption);
       return obj;
     }
 

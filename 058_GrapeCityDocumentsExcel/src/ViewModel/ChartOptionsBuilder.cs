@@ -1,4 +1,5 @@
 using GrapeCity.DataVisualization.Options;
+using PlotArea = GrapeCity.Documents.Excel.Drawing.PlotArea; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
