@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       IoChart.Series obj = new IoChart.Series();
-      obj.SeriesShape = new global::TextRun2(source.Title);
+      obj.SeriesShape = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Title);
       obj.SeriesData = BuildSeriesData(source.Data);
       obj.SeriesExtensions = BuildExtensionList(source.Extensions);
       return obj;
@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Excel
 
       GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint obj = new GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint();
       obj.Value = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Value);
-      obj.PointShape = new global::TextRun2(source.Name);
+      obj.PointShape = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Name);
       return obj;
     }
 
@@ -748,7 +748,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       ChartModel3 obj = new ChartModel3();
-      obj.ShapeFormat = new global::TextRun2() { Text = source.Name };
+      obj.ShapeFormat = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2() { Text = source.Name };
       obj.FontFormat = DrawingRelsPart.ConvertShapeProperties(source.Transform, null, false);
       obj.AxisGroup = this.BuildSheetName(source.Optional);
       obj.LegendGroup = this.BuildFormulaHolder(source.ByteTwo);
@@ -829,7 +829,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
       AxisHolder obj = new AxisHolder();
       obj.TickLabels = BuildSeries(source.Font);
-      obj.ShapeFormat = new global::TextRun2(source.Caption);
+      obj.ShapeFormat = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Caption);
       return obj;
     }
 
@@ -887,7 +887,7 @@ namespace GrapeCity.Documents.Excel
       obj.GlowFormat = ValueConversions.ToVisibilityName(source.Glow);
       obj.SoftEdgeFormat = ValueConversions.ToVisibilityName(source.SoftEdge);
       obj.ReflectionFormat = ValueConversions.ToVisibilityName(source.Effect);
-      obj.ShapeFormat = new global::TextRun2(source.Name);
+      obj.ShapeFormat = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Name);
       return obj;
     }
 
@@ -944,7 +944,7 @@ namespace GrapeCity.Documents.Excel
       obj.Shadow = ValueConversions.ToVisibilityName(source.Glow);
       obj.Glow = ValueConversions.ToVisibilityName(source.SoftEdge);
       obj.Bevel = ValueConversions.ToVisibilityName(source.Effect);
-      obj.TextStyle = new global::TextRun2(source.Name);
+      obj.TextStyle = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Name);
       return obj;
     }
 
@@ -1091,7 +1091,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       SeriesLayout obj = new SeriesLayout();
-      obj.TextStyle = new global::TextRun2(source.Identifier);
+      obj.TextStyle = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Identifier);
       obj.Definition = this.BuildSeriesDefinition(source.ExtensionPart);
       obj.Extensions = BuildExtensionList(source.ExtensionItems);
       return obj;
@@ -1102,8 +1102,8 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
       SeriesItem obj = new SeriesItem();
       obj.Formula = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromLong(source.Code);
-      obj.TextStyle = new global::TextRun2(source.Note);
-      obj.LabelStyle = new global::TextRun2(source.Title);
+      obj.TextStyle = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Note);
+      obj.LabelStyle = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Title);
       return obj;
     }
 
@@ -1111,7 +1111,7 @@ namespace GrapeCity.Documents.Excel
     {
       if (source == null) return null;
       SeriesDefinition obj = new SeriesDefinition();
-      obj.TextStyle = new global::TextRun2(source.Key);
+      obj.TextStyle = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Key);
       obj.ValueSource = BuildIndexValues(source.Index);
       obj.Items = ValueConversions.SelectList<SeriesItem, NamedRef>(source.NamedRefs, this.BuildSeriesItem);
       obj.Extensions = BuildExtensionList(source.ExtensionList);
@@ -1136,7 +1136,7 @@ namespace GrapeCity.Documents.Excel
       if (source == null) return null;
 
       IoChart.AxisLayout obj = new IoChart.AxisLayout();
-      obj.TextStyle = new global::TextRun2(source.Text);
+      obj.TextStyle = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Text);
       obj.Definition = this.BuildAxisSeriesLayout(source.Fill);
       obj.Extensions = BuildExtensionList(source.Outline);
       return obj;
@@ -1944,12 +1944,12 @@ namespace GrapeCity.Documents.Excel
       obj.Name = ValueConversions.ToFlagString(source.ShowGridlines, "1");
       obj.NumberFormat = ValueConversions.ToFlagString(source.ShowHeaders, "0");
       obj.Label = ValueConversions.ToFlagString(source.ShowFormulas, "0");
-      obj.LineFormat = new global::TextRun2(source.Header);
-      obj.MajorLine = new global::TextRun2(source.Footer);
-      obj.MinorLine = new global::TextRun2(source.Prefix);
-      obj.GridLine = new global::TextRun2(source.Suffix);
-      obj.TickLine = new global::TextRun2(source.Label);
-      obj.AxisLine = new global::TextRun2(source.Caption);
+      obj.LineFormat = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Header);
+      obj.MajorLine = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Footer);
+      obj.MinorLine = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Prefix);
+      obj.GridLine = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Suffix);
+      obj.TickLine = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Label);
+      obj.AxisLine = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(source.Caption);
       return obj;
     }
 

@@ -583,7 +583,7 @@ namespace GrapeCity.Documents.Excel
 				Color = ConvertRunProperties(run.Options, formatEntry),
 				Stops = new GrapeCity.Documents.Excel.AutoIo.Drawing.GradientStop2
 				{
-					Run = new TextRun2(run.Name)
+					Run = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(run.Name)
 				}
 			};
 		}
@@ -612,7 +612,7 @@ namespace GrapeCity.Documents.Excel
 				Path = field.Description,
 				Stop = ((field.Name != null) ? new GrapeCity.Documents.Excel.AutoIo.Drawing.GradientStop2
 				{
-					Run = new TextRun2(field.Name)
+					Run = new GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2(field.Name)
 				} : null),
 				Paint = ConvertParagraphProps(field.ChartOptions, formatEntry),
 				Color = ConvertRunProperties(field.Options, formatEntry)

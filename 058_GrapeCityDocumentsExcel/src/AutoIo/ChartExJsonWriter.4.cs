@@ -1,5 +1,6 @@
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
     using Newtonsoft.Json;
     using DrawingHolder = GrapeCity.Documents.Excel.AutoIo.ChartEx.DrawingHolder; // two imported namespaces hold this name: the one this file means
     using SeriesInfo2 = GrapeCity.Documents.Excel.AutoIo.ChartEx.SeriesInfo2; // two imported namespaces hold this name: the one this file means

@@ -1,4 +1,5 @@
 namespace GrapeCity.Documents.Excel.AutoIo;
+using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
 
 using System.Linq;
 using OptionsHolder = GrapeCity.Documents.Excel.AutoIo.ChartEx.OptionsHolder; // two imported namespaces hold this name: the one this file means

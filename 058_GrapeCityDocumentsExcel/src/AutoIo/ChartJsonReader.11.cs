@@ -3,6 +3,7 @@ using GrapeCity.Documents.Excel.AutoIo.Chart;
 using Newtonsoft.Json;
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
 	internal partial class ChartJsonReader
 	{
 		/// <summary>

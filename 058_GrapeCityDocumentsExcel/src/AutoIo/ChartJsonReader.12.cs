@@ -2,6 +2,7 @@ using System;
 using Newtonsoft.Json;
 
 namespace GrapeCity.Documents.Excel.AutoIo;
+using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
 
 internal partial class ChartJsonReader
 {

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
     partial class ChartJsonReader
     {
         #region ctStrRef SjsCtStrRef

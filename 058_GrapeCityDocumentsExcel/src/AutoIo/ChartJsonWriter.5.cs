@@ -1,5 +1,6 @@
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
     using Newtonsoft.Json;
 
     internal partial class ChartJsonWriter

@@ -1,4 +1,5 @@
 namespace GrapeCity.Documents.Excel.AutoIo {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
     using GrapeCity.Documents.Excel.AutoIo.Chart;
     using DataLabel = GrapeCity.Documents.Excel.AutoIo.Chart.DataLabel; // two imported namespaces hold this name: the one this file means
     using DataPoint = GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint; // two imported namespaces hold this name: the one this file means

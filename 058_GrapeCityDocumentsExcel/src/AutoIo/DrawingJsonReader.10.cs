@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
     #pragma warning disable 108
     internal partial class DrawingJsonReader
     {

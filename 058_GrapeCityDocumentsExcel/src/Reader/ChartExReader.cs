@@ -8,6 +8,7 @@ using System.IO.Compression;
 #if !UWP
 namespace GrapeCity.Documents.Excel.Reader
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
     internal class ChartExReader : ChartReaderBase
     {
         GrapeCity.Documents.Excel.Drawing.OOModels.ChartPartModel chartModel;
@@ -247,7 +248,7 @@ namespace GrapeCity.Documents.Excel.Reader
             return new  GrapeCity.Documents.Excel.Drawing.OOModels.ExternalReference
             {
                 Id = this.ConvertIdValuePair(a.Name),
-                Name = a.Shape?.b
+                Name = a.Shape?.Text
             };
         }
 
@@ -536,7 +537,7 @@ namespace GrapeCity.Documents.Excel.Reader
                 Content = DrawingPartLoader.ConvertChartShape(a.Drawing, sharedObjects),
                 Layout = DrawingPartLoader.ConvertTableGrid(a.Line, sharedObjects),
                 Formatting = this.ConvertTextFlags(a.Info),
-                Name = a.Effect?.b,
+                Name = a.Effect?.Text,
                 Items = this.ConvertExtensionList(a.Extensions)?.Entries,
             };
         }
@@ -564,7 +565,7 @@ namespace GrapeCity.Documents.Excel.Reader
                 Content = DrawingPartLoader.ConvertChartShape(a.Drawing, sharedObjects),
                 Layout = DrawingPartLoader.ConvertTableGrid(a.Line, sharedObjects),
                 Formatting = this.ConvertTextFlags(a.Info),
-                Name = a.Effect?.b,
+                Name = a.Effect?.Text,
                 Frames = a.Items?.Select(this.ConvertTextFrame).ToList(),
                 Ids = a.Categories?.Select(this.ConvertShapeId).ToList(),
                 Box = this.ConvertExtensionList(a.Extensions)
@@ -586,7 +587,7 @@ namespace GrapeCity.Documents.Excel.Reader
                 Transform = DrawingPartLoader.ConvertChartShape(a.Drawing, sharedObjects),
                 Outline = DrawingPartLoader.ConvertTableGrid(a.Line, sharedObjects),
                 AltText = this.ConvertTextFlags(a.Info),
-                Name = a.Effect?.b,
+                Name = a.Effect?.Text,
                 Children = a.Items?.Select(this.ConvertGroupShape).ToList(),
                 Comments = a.Categories?.Select(this.ConvertShapeId).ToList(),
                 Reflection = new Drawing.OOModels.ExtensionList2
@@ -612,7 +613,7 @@ namespace GrapeCity.Documents.Excel.Reader
                 Transform = DrawingPartLoader.ConvertChartShape(a.Drawing, sharedObjects),
                 Outline = DrawingPartLoader.ConvertTableGrid(a.Line, sharedObjects),
                 AltText = this.ConvertTextFlags(a.Info),
-                Name = a.Effect?.b,
+                Name = a.Effect?.Text,
                 GlowPart = new Drawing.OOModels.SeriesCollection
                 {
                     Series = a.Extensions == null || a.Extensions.Items == null ? null : a.Extensions.Items.Select(x => new GrapeCity.Documents.Excel.Drawing.OOModels.Series { Name = x.Text }).ToList()
@@ -752,12 +753,12 @@ namespace GrapeCity.Documents.Excel.Reader
                 ShowGridlines = GrapeCity.Documents.Excel.AutoIo.ValueConversions.IsEnabled(a.Name, "1"),
                 ShowHeaders = GrapeCity.Documents.Excel.AutoIo.ValueConversions.IsEnabled(a.Title, "0"),
                 ShowFormulas = GrapeCity.Documents.Excel.AutoIo.ValueConversions.IsEnabled(a.Description, "0"),
-                Header = a.Shadow?.b,
-                Footer = a.Glow?.b,
-                Prefix = a.SoftEdge?.b,
-                Suffix = a.Reflection?.b,
-                Label = a.Bevel?.b,
-                Caption = a.Outline?.b,
+                Header = a.Shadow?.Text,
+                Footer = a.Glow?.Text,
+                Prefix = a.SoftEdge?.Text,
+                Suffix = a.Reflection?.Text,
+                Label = a.Bevel?.Text,
+                Caption = a.Outline?.Text,
             };
         }
 

@@ -22,6 +22,7 @@ using ModelTextValue = GrapeCity.Documents.Excel.Drawing.OOModels.TextValue;
 
 namespace GrapeCity.Documents.Excel.Reader
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
   internal class ChartModelReader : ChartReaderBase
   {
     private ChartDataBinding binding;
@@ -168,7 +169,7 @@ namespace GrapeCity.Documents.Excel.Reader
       // A missing shape text becomes an empty string rather than null. The leading "=" is dropped
       // with an ordinal check, so "=Sheet1!$B$1" is stored as "Sheet1!$B$1", and text without "="
       // is kept unchanged.
-      var formula = node.SeriesShape?.b ?? String.Empty;
+      var formula = node.SeriesShape?.Text ?? String.Empty;
       if (formula.StartsWith("=", StringComparison.Ordinal))
       {
         formula = formula.Substring(1);
@@ -186,7 +187,7 @@ namespace GrapeCity.Documents.Excel.Reader
       return new NamedValue()
       {
         Value = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.Value),
-        Name = node.PointShape?.b,
+        Name = node.PointShape?.Text,
       };
     }
 
@@ -641,9 +642,9 @@ namespace GrapeCity.Documents.Excel.Reader
       return new ComplexShape()
       {
         Paragraph = ReadUIntValue(node.FloorData),
-        Geometry = (BoolFlag)ValueConversions.IsEnabled(node.FloorFrame?.b, null),
+        Geometry = (BoolFlag)ValueConversions.IsEnabled(node.FloorFrame?.Text, null),
         Line = ReadLineOptions(node.FloorShape),
-        Fill = (BoolFlag)ValueConversions.IsEnabled(node.WallFrame?.b, null),
+        Fill = (BoolFlag)ValueConversions.IsEnabled(node.WallFrame?.Text, null),
         Caption = ReadUIntValue(node.WallData),
         Transform = DrawingPartLoader.ConvertChartShape(node.WallRegion, shapeCache),
         Format = ReadExtensionList(node.WallText),
@@ -654,7 +655,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new SeriesFrame()
       {
-        Name = node.ShapeFormat?.b,
+        Name = node.ShapeFormat?.Text,
         Transform = DrawingPartLoader.ConvertChartShape(node.FontFormat, shapeCache),
         Optional = ReadOptionalValue(node.AxisGroup),
         ByteTwo = ReadByteTwo(node.LegendGroup),
@@ -736,7 +737,7 @@ namespace GrapeCity.Documents.Excel.Reader
       return new AxisTitle()
       {
         Font = ReadSeries(node.TickLabels),
-        Caption = node.ShapeFormat?.b,
+        Caption = node.ShapeFormat?.Text,
       };
     }
 
@@ -771,7 +772,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       // The border flag is set only when the text parses as a bool. Otherwise Geometry stays null,
       // so that "absent" and "false" remain distinguishable.
-      bool? hasBorder = ValueConversions.ParseBool(node.BorderFormat?.b);
+      bool? hasBorder = ValueConversions.ParseBool(node.BorderFormat?.Text);
       return new GroupShape()
       {
         Paragraph = ReadUIntValue(node.PrimarySeries),
@@ -782,14 +783,14 @@ namespace GrapeCity.Documents.Excel.Reader
         Transform = DrawingPartLoader.ConvertChartShape(node.FontFormat, shapeCache),
         Outline = DrawingPartLoader.ConvertTableGrid(node.DataTable, shapeCache),
         Marker = ReadMarkerRef(node.ErrorStyle),
-        Fill = (BoolFlag)ValueConversions.IsEnabled(node.FillFormat?.b, null),
-        Line = (BoolFlag)ValueConversions.IsEnabled(node.OutlineFormat?.b, null),
-        Shadow = (BoolFlag)ValueConversions.IsEnabled(node.ShadowFormat?.b, null),
-        Glow = (BoolFlag)ValueConversions.IsEnabled(node.GlowFormat?.b, null),
-        SoftEdge = (BoolFlag)ValueConversions.IsEnabled(node.SoftEdgeFormat?.b, null),
-        Effect = (BoolFlag)ValueConversions.IsEnabled(node.ReflectionFormat?.b, null),
+        Fill = (BoolFlag)ValueConversions.IsEnabled(node.FillFormat?.Text, null),
+        Line = (BoolFlag)ValueConversions.IsEnabled(node.OutlineFormat?.Text, null),
+        Shadow = (BoolFlag)ValueConversions.IsEnabled(node.ShadowFormat?.Text, null),
+        Glow = (BoolFlag)ValueConversions.IsEnabled(node.GlowFormat?.Text, null),
+        SoftEdge = (BoolFlag)ValueConversions.IsEnabled(node.SoftEdgeFormat?.Text, null),
+        Effect = (BoolFlag)ValueConversions.IsEnabled(node.ReflectionFormat?.Text, null),
         Geometry = hasBorder.HasValue ? (BoolFlag)hasBorder.GetValueOrDefault() : null,
-        Name = node.ShapeFormat?.b,
+        Name = node.ShapeFormat?.Text,
       };
     }
 
@@ -825,25 +826,25 @@ namespace GrapeCity.Documents.Excel.Reader
     private ChartGroup ReadChartGroup(XmlChartOptions node) {
       if (node == null) { return null; };
       // This uses the same rule: Geometry is null unless the shape text parses as a bool.
-      bool? hasShape = ValueConversions.ParseBool(node.PrimaryShape?.b);
+      bool? hasShape = ValueConversions.ParseBool(node.PrimaryShape?.Text);
       return new ChartGroup()
       {
         Children = ValueConversions.SelectList<GroupShape, ChartSeriesWrapper>(node.Series, ReadGroupShape),
         Reflection = ReadExtensionList2(node.Extensions),
         SoftEdgeLayer = ReadEntryList(node.Plot),
-        Shape = (BoolFlag)ValueConversions.IsEnabled(node.SecondaryShape?.b, null),
+        Shape = (BoolFlag)ValueConversions.IsEnabled(node.SecondaryShape?.Text, null),
         Geometry = hasShape.HasValue ? (BoolFlag)hasShape.GetValueOrDefault() : null,
         TextBody = ReadFlaggedText(node.Layout),
         Transform = DrawingPartLoader.ConvertChartShape(node.Position, shapeCache),
         Outline = DrawingPartLoader.ConvertTableGrid(node.AxisRef, shapeCache),
         Marker = ReadMarkerRef(node.Caption),
-        Fill = (BoolFlag)ValueConversions.IsEnabled(node.Border?.b, null),
-        Line = (BoolFlag)ValueConversions.IsEnabled(node.Fill?.b, null),
-        Shadow = (BoolFlag)ValueConversions.IsEnabled(node.Outline?.b, null),
-        Glow = (BoolFlag)ValueConversions.IsEnabled(node.Shadow?.b, null),
-        SoftEdge = (BoolFlag)ValueConversions.IsEnabled(node.Glow?.b, null),
-        Effect = (BoolFlag)ValueConversions.IsEnabled(node.Bevel?.b, null),
-        Name = node.TextStyle?.b,
+        Fill = (BoolFlag)ValueConversions.IsEnabled(node.Border?.Text, null),
+        Line = (BoolFlag)ValueConversions.IsEnabled(node.Fill?.Text, null),
+        Shadow = (BoolFlag)ValueConversions.IsEnabled(node.Outline?.Text, null),
+        Glow = (BoolFlag)ValueConversions.IsEnabled(node.Shadow?.Text, null),
+        SoftEdge = (BoolFlag)ValueConversions.IsEnabled(node.Glow?.Text, null),
+        Effect = (BoolFlag)ValueConversions.IsEnabled(node.Bevel?.Text, null),
+        Name = node.TextStyle?.Text,
       };
     }
 
@@ -975,7 +976,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       // This follows the same rule as the series formula: a missing value gives an empty string,
       // and only one leading "=" is removed.
-      var formula = node.TextStyle?.b ?? String.Empty;
+      var formula = node.TextStyle?.Text ?? String.Empty;
       if (formula.StartsWith("=", StringComparison.Ordinal))
       {
         formula = formula.Substring(1);
@@ -993,8 +994,8 @@ namespace GrapeCity.Documents.Excel.Reader
       return new NamedRef()
       {
         Code = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.Formula),
-        Note = node.TextStyle?.b,
-        Title = node.LabelStyle?.b,
+        Note = node.TextStyle?.Text,
+        Title = node.LabelStyle?.Text,
       };
     }
 
@@ -1002,7 +1003,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart()
       {
-        Key = node.TextStyle?.b,
+        Key = node.TextStyle?.Text,
         Index = ReadUIntValue(node.ValueSource),
         NamedRefs = ValueConversions.SelectList<NamedRef, SeriesItem>(node.Items, ReadNamedRef),
         ExtensionList = ReadExtensionList(node.Extensions),
@@ -1025,7 +1026,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       // This follows the same rule: an absent text gives an empty string, and a single leading "="
       // is stripped before the text is stored.
-      var formula = node.TextStyle?.b ?? String.Empty;
+      var formula = node.TextStyle?.Text ?? String.Empty;
       if (formula.StartsWith("=", StringComparison.Ordinal))
       {
         formula = formula.Substring(1);
@@ -1119,12 +1120,12 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       var chart = new ChartAxisElement()
       {
-        Title = (BoolFlag)ValueConversions.IsEnabled(node.RenderBrush?.b, null),
-        Labels = (BoolFlag)ValueConversions.IsEnabled(node.RenderSecondaryBrush?.b, null),
+        Title = (BoolFlag)ValueConversions.IsEnabled(node.RenderBrush?.Text, null),
+        Labels = (BoolFlag)ValueConversions.IsEnabled(node.RenderSecondaryBrush?.Text, null),
         Items = ReadEntryList(node.RenderAxisSettings),
         Insets = ReadSeriesFormat(node.LabelSettings),
         Mode = ReadGrouping(node.SeriesRef),
-        Offset = (BoolFlag)ValueConversions.IsEnabled(node.PlotBrush?.b, null),
+        Offset = (BoolFlag)ValueConversions.IsEnabled(node.PlotBrush?.Text, null),
         Items2 = ValueConversions.SelectList<ShapeText, ChartDataView>(node.Plots, ReadShapeText),
         Insets2 = ReadChartGroup(node.Legend),
         Options = ReadEntryList(node.PlotAxisSettings),
@@ -1384,7 +1385,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ChartGroupBase)chart).Insets = ReadExtensionList(node.Frame);
       chart.Sizing = ReadBarDirection(node.Name);
       chart.Direction = ReadBarGrouping(node.Format);
-      chart.Text = (BoolFlag)ValueConversions.IsEnabled(node.Anchor?.b, null);
+      chart.Text = (BoolFlag)ValueConversions.IsEnabled(node.Anchor?.Text, null);
       chart.Items5 = ValueConversions.SelectList<ShapeBody, ChartAreaAccessor>(node.Areas, ReadShapeBody);
       chart.Insets5 = ReadChartGroup(node.Layout);
       return chart;
@@ -1550,7 +1551,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       var group = new GroupNode()
       {
-        PrimaryAxis = (BoolFlag)ValueConversions.IsEnabled(node.ShapeProperties?.b, null),
+        PrimaryAxis = (BoolFlag)ValueConversions.IsEnabled(node.ShapeProperties?.Text, null),
         ChartGroups = ValueConversions.SelectList<ComplexShape, ChartBackdropModel>(node.SeriesItems, ReadBackdrop),
         Frame = ReadChartGroup(node.DataLabels),
         Drawings = ValueConversions.SelectList<SeriesFrame, ChartModel3>(node.PointData, ReadSeriesFrame),
@@ -1561,7 +1562,7 @@ namespace GrapeCity.Documents.Excel.Reader
       // shape.
       group.SecondaryAxis = ReadExtensionContainer(node.CategoryRange);
       group.PlotFormat = ReadExtensionContainer(node.ValueRange);
-      group.Fill = (BoolFlag)ValueConversions.IsEnabled(node.Outline?.b, null);
+      group.Fill = (BoolFlag)ValueConversions.IsEnabled(node.Outline?.Text, null);
       group.Transform = ReadExtensionList(node.Legend);
       ((ModelPlotAreaModel)group).PrimaryAxis = ReadUIntValue(node.PrimarySeries);
       ((ModelPlotAreaModel)group).SecondaryAxis = ReadUIntValue(node.SecondarySeries);
@@ -1579,12 +1580,12 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       var chart = new AxisElement()
       {
-        Items = (BoolFlag)ValueConversions.IsEnabled(node.ShapeProperties?.b, null),
+        Items = (BoolFlag)ValueConversions.IsEnabled(node.ShapeProperties?.Text, null),
         Items8 = ValueConversions.SelectList<GroupNode, ChartDetailedSettings>(node.DetailedItems, ReadGroupNode),
         Insets8 = ReadChartGroup(node.DataLabels),
-        Frame = (BoolFlag)ValueConversions.IsEnabled(node.Outline?.b, null),
+        Frame = (BoolFlag)ValueConversions.IsEnabled(node.Outline?.Text, null),
         Gradient = ReadUIntHundred(node.Axis),
-        Offset = (BoolFlag)ValueConversions.IsEnabled(node.LineShape?.b, null),
+        Offset = (BoolFlag)ValueConversions.IsEnabled(node.LineShape?.Text, null),
         Bounds = ReadFillArea(node.Caption),
       };
       ((ChartGroupBase)chart).Items = ValueConversions.SelectList<IntValue, SeriesValues>(node.Values, ReadIntValue);
@@ -1755,7 +1756,7 @@ namespace GrapeCity.Documents.Excel.Reader
       {
         Model = ReadUIntValue(node.DataFormat),
         Fill = ReadExtensionList(node.Style),
-        Owner = (BoolFlag)ValueConversions.IsEnabled(node.ShapeFormat?.b, null),
+        Owner = (BoolFlag)ValueConversions.IsEnabled(node.ShapeFormat?.Text, null),
         Style = DrawingPartLoader.ConvertTableGrid(node.FillFormat, shapeCache),
       };
     }
@@ -1816,12 +1817,12 @@ namespace GrapeCity.Documents.Excel.Reader
         ShowGridlines = ValueConversions.IsEnabled(node.Name, "1"),
         ShowHeaders = ValueConversions.IsEnabled(node.NumberFormat, "0"),
         ShowFormulas = ValueConversions.IsEnabled(node.Label, "0"),
-        Header = node.LineFormat?.b,
-        Footer = node.MajorLine?.b,
-        Prefix = node.MinorLine?.b,
-        Suffix = node.GridLine?.b,
-        Label = node.TickLine?.b,
-        Caption = node.AxisLine?.b,
+        Header = node.LineFormat?.Text,
+        Footer = node.MajorLine?.Text,
+        Prefix = node.MinorLine?.Text,
+        Suffix = node.GridLine?.Text,
+        Label = node.TickLine?.Text,
+        Caption = node.AxisLine?.Text,
       };
     }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.Documents.Excel.AutoIo.Chart
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
     /// <summary>
     /// A plain property bag filled while a chart is read or written. Every member starts null, and
     /// a set stores the value as given with no checks.

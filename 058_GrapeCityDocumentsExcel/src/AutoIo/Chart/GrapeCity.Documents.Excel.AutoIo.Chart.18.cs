@@ -1,6 +1,7 @@
 using GrapeCity.Documents.Excel.AutoIo;
 using GrapeCity.Documents.Excel.AutoIo.Drawing;
 namespace GrapeCity.Documents.Excel.AutoIo.Chart;
+using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
 
 /// <summary>
 /// Flattens four inner holders into one surface. Each getter returns null while its holder is

@@ -2,6 +2,7 @@ using GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 namespace GrapeCity.Documents.Excel.AutoIo.Chart
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
     /// <summary>
     /// One chart series with its shape, data and extensions. All three are optional and start as
     /// null.

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel.AutoIo.ChartEx
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
     /// <summary>
     /// Holds one text value for a series-data collection entry. Text is declared non-nullable under
     /// nullable checking but has no initializer, so it reads as null until assigned.

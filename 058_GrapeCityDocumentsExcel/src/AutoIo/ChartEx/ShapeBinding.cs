@@ -2,6 +2,7 @@ using GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 namespace GrapeCity.Documents.Excel.AutoIo.ChartEx
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
   /// <summary>
   /// Name writes through to a DrawingLabel created on first write. Shape uses its own field rather
   /// than label.Shape.

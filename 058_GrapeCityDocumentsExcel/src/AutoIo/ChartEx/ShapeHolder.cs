@@ -2,6 +2,7 @@ using GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 namespace GrapeCity.Documents.Excel.AutoIo.ChartEx
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
   /// <summary>
   /// Holds a single TextRun2, which is null until set.
   /// </summary>

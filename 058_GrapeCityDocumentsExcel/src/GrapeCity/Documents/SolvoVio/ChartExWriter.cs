@@ -1,4 +1,5 @@
 namespace GrapeCity.Documents.SolvoVio {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
   /// <summary>
   /// Serializes one extended chart part. Every Convert method maps one model node to one document
   /// node, and each returns null for null input, so a missing branch in the model becomes a missing
