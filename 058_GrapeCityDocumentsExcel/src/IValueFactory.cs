@@ -17,6 +17,8 @@ namespace GrapeCity.Documents.Excel
 		/// By default value is null, there is no wrapping, and width is 0.
 		/// </summary>
 		DoubleSize CreateTypedValue(string text, FontStyle2 font, object value = null, bool wrap = false, double width = 0d);
+		/// <summary>Which measure the sizes are in: the screen's or the PDF output's.</summary>
+		ExportFormat Metrics { get; }
 	}
 
 	#endregion

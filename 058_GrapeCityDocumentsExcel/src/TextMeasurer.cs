@@ -62,7 +62,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.Measurer.l;
+                return this.Measurer.Metrics;
             }
         }
 

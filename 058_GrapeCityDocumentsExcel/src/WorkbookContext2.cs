@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.Settings.l;
+                return this.Settings.Metrics;
             }
         }
 

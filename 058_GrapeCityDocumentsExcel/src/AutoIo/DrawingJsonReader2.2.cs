@@ -732,12 +732,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                         // A container value is skipped and the field keeps its
                                         // earlier text. This matters when the same key appears
                                         // twice.
-                                        Data.target = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
+                                        Data.First = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
                                     }
                                 }
                                 else
                                 {
-                                    Data.target = null;
+                                    Data.First = null;
                                 }
                                 break;
                             case "noAdjustHandles":
@@ -753,12 +753,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else
                                     {
-                                        Data.arrow = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
+                                        Data.Second = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
                                     }
                                 }
                                 else
                                 {
-                                    Data.arrow = null;
+                                    Data.Second = null;
                                 }
                                 break;
                             case "noChangeArrowheads":
@@ -774,12 +774,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else
                                     {
-                                        Data.NoChangeArrowheads = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
+                                        Data.Third = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
                                     }
                                 }
                                 else
                                 {
-                                    Data.NoChangeArrowheads = null;
+                                    Data.Third = null;
                                 }
                                 break;
                             case "noChangeShapeType":
@@ -795,12 +795,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else
                                     {
-                                        Data.NoChangeShapeType = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
+                                        Data.Fourth = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
                                     }
                                 }
                                 else
                                 {
-                                    Data.NoChangeShapeType = null;
+                                    Data.Fourth = null;
                                 }
                                 break;
                             case "noEditPoints":
@@ -816,12 +816,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else
                                     {
-                                        Data.NoEditPoints = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
+                                        Data.Fifth = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
                                     }
                                 }
                                 else
                                 {
-                                    Data.NoEditPoints = null;
+                                    Data.Fifth = null;
                                 }
                                 break;
                             case "noGrp":
@@ -837,12 +837,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else
                                     {
-                                        Data.NoGroup = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
+                                        Data.Sixth = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
                                     }
                                 }
                                 else
                                 {
-                                    Data.NoGroup = null;
+                                    Data.Sixth = null;
                                 }
                                 break;
                             case "noMove":
@@ -858,12 +858,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else
                                     {
-                                        Data.NoMove = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
+                                        Data.Seventh = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
                                     }
                                 }
                                 else
                                 {
-                                    Data.NoMove = null;
+                                    Data.Seventh = null;
                                 }
                                 break;
                             case "noResize":
@@ -879,12 +879,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else
                                     {
-                                        Data.NoResize = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
+                                        Data.Eighth = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
                                     }
                                 }
                                 else
                                 {
-                                    Data.NoResize = null;
+                                    Data.Eighth = null;
                                 }
                                 break;
                             case "noRot":
@@ -900,12 +900,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else
                                     {
-                                        Data.NoRotation = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
+                                        Data.Ninth = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
                                     }
                                 }
                                 else
                                 {
-                                    Data.NoRotation = null;
+                                    Data.Ninth = null;
                                 }
                                 break;
                             case "noSelect":
@@ -921,12 +921,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                     }
                                     else
                                     {
-                                        Data.NoSelect = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
+                                        Data.Tenth = ValueConverter<string, string, XmlEntityEscaper>.Instance.ConvertTo(Convert.ToString(Reader.Value));
                                     }
                                 }
                                 else
                                 {
-                                    Data.NoSelect = null;
+                                    Data.Tenth = null;
                                 }
                                 break;
                             case "extLst":

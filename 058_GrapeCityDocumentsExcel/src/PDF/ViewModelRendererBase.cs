@@ -283,6 +283,9 @@ namespace GrapeCity.Documents.Excel.PDF
                 Graphics.DrawRectangle(bounds, cmd.BorderColor, (float)cmd.BorderWidth);
         }
 
+        /// <summary>The renderer measures text as the PDF output lays it out.</summary>
+        public ExportFormat Metrics => ExportFormat.Pdf;
+
         /// <summary>
         /// The measure of a font's widest digit (the spreadsheet's column width unit) and of its
         /// line height, in points.

@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // The width is measured once and cached. -1 marks it as not yet computed.
                 if (digitWidth < 0)
                 {
-                    digitWidth = this.Workbook.Book.MeasureValue(Size.l);
+                    digitWidth = this.Workbook.Book.MeasureValue(Size.Metrics);
                 }
                 return digitWidth;
             }

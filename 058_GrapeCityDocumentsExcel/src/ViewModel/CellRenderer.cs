@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     /// Computed once and cached; a zero width stands for "not yet computed", so a genuine
     /// quarter-width of zero is recomputed on every read.
     /// </summary>
-    private DoublePoint DefaultOffset { get { if (cachedSize.ids == 0.0) { double single = Workbook.Book.MeasureValue(base.Size.l) / 4.0; if (base.Size.l == 0) { single = Math.Ceiling(single); } cachedSize.ids = single; cachedSize.Y = single; } return cachedSize; } }
+    private DoublePoint DefaultOffset { get { if (cachedSize.ids == 0.0) { double single = Workbook.Book.MeasureValue(base.Size.Metrics) / 4.0; if (base.Size.Metrics == 0) { single = Math.Ceiling(single); } cachedSize.ids = single; cachedSize.Y = single; } return cachedSize; } }
 
     public bool Visible2 { get { return visible2; } set { visible2 = value; } }
     public bool Bounds { get { return boundsFlag; } set { boundsFlag = value; } }
@@ -1645,7 +1645,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         return null;
       }
-      DoubleSize temp2 = base.Size.bk(str2, Field.Font, null, false, 0.0);
+      DoubleSize temp2 = base.Size.CreateTypedValue(str2, Field.Font, null, false, 0.0);
       bool temp3 = false;
       if (Field.Font.Name.StartsWith("@", StringComparison.Ordinal))
       {
@@ -2354,7 +2354,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
           return new TextElement() { Text = str2, Format = CellRenderBase.CreateCellInfo(Field.Font), FontSize = Field.Font.Size, Foreground = ApplyBlackAndWhite(Workbook.Book.GetFontInfo(Field.Font.Color)), HorizontalAlign = horizontalAlignment, VerticalAlign = verticalAlignment, TextBounds = bqaRect, ClipBounds = qarect, IsWrapped = true, Rotation = Field.Alignment.TextRotation, ShrinkToFit = true, OriginalText = base.Children };
         }
-        DoubleSize textSize = base.Size.bk(str2, Field.Font, null, false, 0.0);
+        DoubleSize textSize = base.Size.CreateTypedValue(str2, Field.Font, null, false, 0.0);
         TextElement shrunk = new TextElement();
         shrunk.Text = str2;
         shrunk.Format = CellRenderBase.CreateCellInfo(Field.Font);
@@ -2378,7 +2378,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         shrunk.OriginalText = base.Children;
         return shrunk;
       }
-      if (base.Size.bk(str2, Field.Font, null, false, 0.0).Width < bqaRect.Width)
+      if (base.Size.CreateTypedValue(str2, Field.Font, null, false, 0.0).Width < bqaRect.Width)
       {
         TextElement fitting = new TextElement();
         fitting.Text = str2;
@@ -2500,7 +2500,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         return null;
       }
-      DoubleSize temp = base.Size.bk(str2, Field2.Font, null, false, 0.0);
+      DoubleSize temp = base.Size.CreateTypedValue(str2, Field2.Font, null, false, 0.0);
       bool temp2 = false;
       if (Field2.Font.Name.StartsWith("@", StringComparison.Ordinal))
       {
@@ -2728,7 +2728,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         return null;
       }
       // The measured size is not used; the text takes the whole layout rectangle as its anchor.
-      base.Size.bk(text, font, null, false, 0.0);
+      base.Size.CreateTypedValue(text, font, null, false, 0.0);
       double left = layoutRect.Left;
       double right = layoutRect.Right;
       double top = layoutRect.Top;
@@ -2778,7 +2778,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       {
         return null;
       }
-      DoubleSize tEXTMETRIC2 = base.Size.bk(text, Field2.Font, ((CellRenderBase)saveCellDrawEx).Visible2, false, 0.0);
+      DoubleSize tEXTMETRIC2 = base.Size.CreateTypedValue(text, Field2.Font, ((CellRenderBase)saveCellDrawEx).Visible2, false, 0.0);
       bool temp2 = false;
       if (Field2.Font.Name.StartsWith("@", StringComparison.Ordinal))
       {

@@ -402,7 +402,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         private DoubleSize DrawString(string str, bool isMargin = true) 
         {
-            var wordSize = base.Size.bk(str, CellFormat.Font, null, false, 0);
+            var wordSize = base.Size.CreateTypedValue(str, CellFormat.Font, null, false, 0);
 
             double width = CellSizeInfo.Width + wordSize.Width;
             if (isMargin)
@@ -435,7 +435,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 resultOptinosWidths.Add(tSize.Width);
             }
 
-            DoubleSize wordSizeString = base.Size.bk("  ", CellFormat.Font, null, false, 0);
+            DoubleSize wordSizeString = base.Size.CreateTypedValue("  ", CellFormat.Font, null, false, 0);
 
             if (GetDirection() == CellTypeDirection.Horizontal)
             {

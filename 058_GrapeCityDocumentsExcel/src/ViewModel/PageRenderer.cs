@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// </summary>
         void BuildChildren(bool includeShapes = true, Dictionary<BorderLineStyle, CustomBorderStyle> customBorders = null)
         {
-            SheetData data = CurrentSheet.GetCellRange(this.range, this.pageSettings.PrintGridlines, this.pageSettings.BlackAndWhite, this.pageSettings.Draft, ValueFactory.l == ExportFormat.Pdf);
+            SheetData data = CurrentSheet.GetCellRange(this.range, this.pageSettings.PrintGridlines, this.pageSettings.BlackAndWhite, this.pageSettings.Draft, ValueFactory.Metrics == ExportFormat.Pdf);
             List<CellStyleData> rowItems = new List<CellStyleData>();
             RunList<int> rowRuns = this.horizontalLayout.Metadata.Clone();
             // Removes the entries that fall inside this block. What remains are items that start
@@ -636,7 +636,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             FontStyle2 font = renderer.X.Font;
             if (font != null)
             {
-                double width = this.page.Sheet.Core.tm(this.ValueFactory.l, renderer.ColumnIndex, renderer.RowSpan, false);
+                double width = this.page.Sheet.Core.tm(this.ValueFactory.Metrics, renderer.ColumnIndex, renderer.RowSpan, false);
                 double charWidth = this.ValueFactory.CreateNumberValue(font.Name, font.Size, font.Bold, font.Italic).Width;
                 // Subtracting 0.5 before truncating means a width of 10.4 characters gives 9, so
                 // the number never reaches the exact edge.
