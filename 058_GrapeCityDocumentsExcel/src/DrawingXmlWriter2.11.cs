@@ -201,7 +201,7 @@ namespace GrapeCity.Documents.Excel
                             // Pictures with no image bytes are skipped entirely. They get no media
                             // file and no relationship entry, even though AssignRelationshipIds
                             // already gave them an id.
-                            if (blip.Image != null && blip.Image.Data != null)
+                            if (blip.Image != null && blip.Image.Bytes != null)
                             {
                                 var target = ImageStore.SaveImage(pdfOutputter, blip.Image);
                                 images.Add(new Tuple<string, object>(target, blip));
@@ -210,7 +210,7 @@ namespace GrapeCity.Documents.Excel
                         else if(item.Item is OoStyledModel)
                         {
                             var vector = item.Item as OoStyledModel;
-                            if (vector.Style != null && vector.Style.Data != null)
+                            if (vector.Style != null && vector.Style.Bytes != null)
                             {
                                 var target = ImageStore.SaveImage(pdfOutputter, vector.Style);
                                 images.Add(new Tuple<string, object>(target, vector));
@@ -521,7 +521,7 @@ namespace GrapeCity.Documents.Excel
                 if (kid is ShapeDefinition)
                 {
                     var pict = kid as ShapeDefinition;
-                    if (pict != null && pict.LayoutInfo.Format != null && pict.LayoutInfo.Format.Details != null && pict.LayoutInfo.Format.Details.Image != null && pict.LayoutInfo.Format.Details.Image.Data != null)
+                    if (pict != null && pict.LayoutInfo.Format != null && pict.LayoutInfo.Format.Details != null && pict.LayoutInfo.Format.Details.Image != null && pict.LayoutInfo.Format.Details.Image.Bytes != null)
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Blip, pict.LayoutInfo.Format.Details));
                     }
@@ -533,7 +533,7 @@ namespace GrapeCity.Documents.Excel
                 else if (kid is ShapeChart)
                 {
                     var shape = kid as ShapeChart;
-                    if (shape != null && shape.Effects != null && shape.Effects.Details != null && shape.Effects.Details.Image != null && shape.Effects.Details.Image.Data != null)
+                    if (shape != null && shape.Effects != null && shape.Effects.Details != null && shape.Effects.Details.Image != null && shape.Effects.Details.Image.Bytes != null)
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Blip, shape.Effects.Details));
                         if (shape.Effects.Details.Font != null && shape.Effects.Details.Font.Extensions != null)
@@ -542,7 +542,7 @@ namespace GrapeCity.Documents.Excel
                             foreach (OoModelBase extension in shape.Effects.Details.Font.Extensions)
                             {
                                 svgFill = extension as OoStyledModel;
-                                if (svgFill != null && svgFill.Style != null && svgFill.Style.Data != null)
+                                if (svgFill != null && svgFill.Style != null && svgFill.Style.Bytes != null)
                                 {
                                     deps.Add(new DrawingRelation(ChartPartKind.Blip, svgFill));
                                     // Only the first extension that holds vector data is linked
@@ -556,7 +556,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, shape.Effect.NonVisual.Hyperlink));
                     }
-                    if (shape != null && shape.LayoutInfo != null && shape.LayoutInfo.Format != null && shape.LayoutInfo.Format.Details != null && shape.LayoutInfo.Format.Details.Image != null && shape.LayoutInfo.Format.Details.Image.Data != null)
+                    if (shape != null && shape.LayoutInfo != null && shape.LayoutInfo.Format != null && shape.LayoutInfo.Format.Details != null && shape.LayoutInfo.Format.Details.Image != null && shape.LayoutInfo.Format.Details.Image.Bytes != null)
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Blip, shape.LayoutInfo.Format.Details));
                     }
@@ -568,14 +568,14 @@ namespace GrapeCity.Documents.Excel
                 else if (kid is ShapeGeometry)
                 {
                     var chartFrame = kid as ShapeGeometry;
-                    if (chartFrame != null && chartFrame.Content != null && chartFrame.Content.Series != null && chartFrame.Content.Series.ChartReference != null)
+                    if (chartFrame != null && chartFrame.Content != null && chartFrame.Content.Series != null && chartFrame.Content.Series.Binding != null)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Chart, chartFrame.Content.Series.ChartReference));
+                        deps.Add(new DrawingRelation(ChartPartKind.Chart, chartFrame.Content.Series.Binding));
                     }
                     // Hyperlinks on graphic frames are added even when their Name is empty.
-                    if (chartFrame != null && chartFrame.Transform != null && chartFrame.Transform.NonVisual != null && chartFrame.Transform.NonVisual.Hyperlink != null)
+                    if (chartFrame != null && chartFrame.Transform != null && chartFrame.Transform.Transform != null && chartFrame.Transform.Transform.Crop != null)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, chartFrame.Transform.NonVisual.Hyperlink));
+                        deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, chartFrame.Transform.Transform.Crop));
                     }
                 }
                 else if (kid is ShapeConnector)
@@ -623,13 +623,13 @@ namespace GrapeCity.Documents.Excel
             var deps = new List<DrawingRelation>();
             foreach (AnchoredShape kid in picts)
             {
-                if (kid.Geometry != null && kid.Geometry.Content != null && kid.Geometry.Content.Series != null && kid.Geometry.Content.Series.ChartReference != null)
+                if (kid.Geometry != null && kid.Geometry.Content != null && kid.Geometry.Content.Series != null && kid.Geometry.Content.Series.Binding != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Chart, kid.Geometry.Content.Series.ChartReference));
+                    deps.Add(new DrawingRelation(ChartPartKind.Chart, kid.Geometry.Content.Series.Binding));
                 }
-                else if (kid.Grouping != null && kid.Grouping.Reference != null && kid.Grouping.Reference.Geometry != null && kid.Grouping.Reference.Geometry.Content != null && kid.Grouping.Reference.Geometry.Content.GraphicData != null && kid.Grouping.Reference.Geometry.Content.GraphicData.ChartReference != null)
+                else if (kid.Grouping != null && kid.Grouping.Reference != null && kid.Grouping.Reference.Geometry != null && kid.Grouping.Reference.Geometry.Content != null && kid.Grouping.Reference.Geometry.Content.Series != null && kid.Grouping.Reference.Geometry.Content.Series.Binding != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.ChartEx, kid.Grouping.Reference.Geometry.Content.GraphicData.ChartReference));
+                    deps.Add(new DrawingRelation(ChartPartKind.ChartEx, kid.Grouping.Reference.Geometry.Content.Series.Binding));
                 }
                 else if (kid.Chart != null && kid.Chart.Effects != null && kid.Chart.Effects.Details != null && kid.Chart.Effects.Details.Image != null)
                 {
@@ -669,13 +669,13 @@ namespace GrapeCity.Documents.Excel
                 {
                     deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Definition.TextBoxInfo.NonVisual.Hyperlink));
                 }
-                else if (kid.Geometry != null && kid.Geometry.Transform != null && kid.Geometry.Transform.NonVisual != null && kid.Geometry.Transform.NonVisual.Hyperlink != null)
+                else if (kid.Geometry != null && kid.Geometry.Transform != null && kid.Geometry.Transform.Transform != null && kid.Geometry.Transform.Transform.Crop != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Geometry.Transform.NonVisual.Hyperlink));
+                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Geometry.Transform.Transform.Crop));
                 }
-                else if (kid.Grouping != null && kid.Grouping.Reference != null && kid.Grouping.Reference.Geometry != null && kid.Grouping.Reference.Geometry.Transform != null && kid.Grouping.Reference.Geometry.Transform.NonVisual != null && kid.Grouping.Reference.Geometry.Transform.NonVisual.Hyperlink != null)
+                else if (kid.Grouping != null && kid.Grouping.Reference != null && kid.Grouping.Reference.Geometry != null && kid.Grouping.Reference.Geometry.Transform != null && kid.Grouping.Reference.Geometry.Transform.Transform != null && kid.Grouping.Reference.Geometry.Transform.Transform.Crop != null)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Grouping.Reference.Geometry.Transform.NonVisual.Hyperlink));
+                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Grouping.Reference.Geometry.Transform.Transform.Crop));
                 }
                 else if (kid.Chart != null && kid.Chart.Effect != null && kid.Chart.Effect.NonVisual != null && kid.Chart.Effect.NonVisual.Hyperlink != null)
                 {
