@@ -2409,11 +2409,11 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (range.IsEntireRow)
                     {
-                        showDetail = !OwnerSheet.Core.aqy(range.Row);
+                        showDetail = !OwnerSheet.Core.IsRowCollapsed(range.Row);
                     }
                     else if (range.IsEntireColumn)
                     {
-                        showDetail = !OwnerSheet.Core.aqz(range.Column);
+                        showDetail = !OwnerSheet.Core.IsColumnCollapsed(range.Column);
                     }
                 }
                 return showDetail;

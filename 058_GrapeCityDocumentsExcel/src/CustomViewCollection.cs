@@ -72,10 +72,10 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (IWorksheet2 worksheet in workbook.Worksheets)
                     {
-                        SheetViewOptions cv = FindSheetCustomView(customView.Id, worksheet.vt.b);
+                        SheetViewOptions cv = FindSheetCustomView(customView.Id, worksheet.ViewOptions.Options);
                         if (cv != null)
                         {
-                            worksheet.vt.b.Remove(cv);
+                            worksheet.ViewOptions.Options.Remove(cv);
                         }
                     }
 
@@ -324,7 +324,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            sheet.vt.b.Add(cv);
+            sheet.ViewOptions.Options.Add(cv);
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Excel
             this.Groups.DeleteRows(index, count);
             this.DataTables.lw(index, count);
             this.PageSetup.RemoveColumnBreaks(index, count);
-            this.Workbook2.it.acs(index, count, this);
+            this.Workbook2.ObjectHelper.acs(index, count, this);
             // A pending edit is shifted along with the cells. It is dropped once its state flag
             // reports it is no longer valid, which keeps a stale edit from being committed against
             // moved cells.
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Excel
             this.Errors.ch(row, column, rowCount, columnCount, shiftRight);
             this.DataTables.mb(row, column, rowCount, columnCount, shiftRight);
             this.PageSetup.SetPrintRange(row, column, rowCount, columnCount, shiftRight);
-            this.Workbook2.it.act(row, column, rowCount, columnCount, shiftRight, this);
+            this.Workbook2.ObjectHelper.act(row, column, rowCount, columnCount, shiftRight, this);
             if (!Object.ReferenceEquals(this.PendingEdit, null))
             {
                 this.PendingEdit.f(new CellRange4(row, column, rowCount, columnCount), shiftRight);
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel
             this.CellData2.MoveBlock(row, column, rowCount, columnCount, shiftLeft);
             this.DataTables.mc(row, column, rowCount, columnCount, shiftLeft);
             this.PageSetup.SetPrintTitles(row, column, rowCount, columnCount, shiftLeft);
-            this.Workbook2.it.acu(row, column, rowCount, columnCount, shiftLeft, this);
+            this.Workbook2.ObjectHelper.acu(row, column, rowCount, columnCount, shiftLeft, this);
             if (!Object.ReferenceEquals(this.PendingEdit, null))
             {
                 this.PendingEdit.g(new CellRange4(row, column, rowCount, columnCount), shiftLeft);
@@ -755,7 +755,7 @@ namespace GrapeCity.Documents.Excel
                 this.Tags2.CopyTiled(source, destination, target.Tags2);
                 this.Bindings.CopyTiled(source, destination, target.Bindings);
                 this.DataTables.Copy(source, destination, target.DataTables);
-                this.Workbook2.it.acv(source, destination, (Worksheet4)this);
+                this.Workbook2.ObjectHelper.acv(source, destination, (Worksheet4)this);
                 this.Tables.cj(source, destination, target.Tables);
                 this.NamedRanges.Copy(source, destination, target.NamedRanges);
                 this.Errors.Copy(source, destination, target.Errors);
@@ -878,7 +878,7 @@ namespace GrapeCity.Documents.Excel
                 this.Bindings.CopyTiled(source, row, column, target.Bindings);
                 this.Tables.cj(source, row, column, target.Tables);
                 this.DataTables.Copy(source, row, column, target.DataTables);
-                this.Workbook2.it.acv(source, row, column, (Worksheet4)this);
+                this.Workbook2.ObjectHelper.acv(source, row, column, (Worksheet4)this);
                 this.NamedRanges.Copy(source, row, column, target.NamedRanges);
                 this.Errors.Copy(source, row, column, target.Errors);
                 this.CellData.al(source, row, column, target.CellData);
@@ -981,7 +981,7 @@ namespace GrapeCity.Documents.Excel
                 this.Tags2.CopyRectTo(source, row, column, target.Tags2);
                 this.Bindings.CopyRectTo(source, row, column, target.Bindings);
                 this.DataTables.fp(source, row, column, target.DataTables);
-                this.Workbook2.it.acw(source, row, column, this);
+                this.Workbook2.ObjectHelper.acw(source, row, column, this);
                 this.NamedRanges.fp(source, row, column, this, target);
                 this.Errors.fp(source, row, column, target.Errors);
                 this.CellData.an(source, row, column, target.CellData);

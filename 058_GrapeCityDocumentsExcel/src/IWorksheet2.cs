@@ -199,9 +199,10 @@ namespace GrapeCity.Documents.Excel
 
         void Sort(GrapeCity.Documents.Excel.CellRange4 nq, int val);
 
-        void ApplyFilter(GrapeCity.Documents.Excel.CellRange4 range, int ndx, GrapeCity.Documents.Excel.IPivotFilter2 a, bool toTop, bool add);
+        void ApplyAutoFilterField(GrapeCity.Documents.Excel.CellRange4 range, int ndx, GrapeCity.Documents.Excel.IPivotFilter2 a, bool toTop, bool add);
 
-        void ClearFilters();
+        void ClearAutoFilter();
+        void ClearAutoFilterField(GrapeCity.Documents.Excel.CellRange4 filterArea, int colIndex);
 
         void Sort();
 

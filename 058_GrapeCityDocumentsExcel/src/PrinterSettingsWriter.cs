@@ -11,12 +11,12 @@ internal static class PrinterSettingsWriter
   /// </summary>
   internal static void WritePrinterSettings(IPackageArchive archive, WorkbookDocument workbook)
   {
-    for (int index = 0; index < workbook.PrinterSettings.Count; ++index)
+    for (int index = 0; index < workbook.BinaryParts3.Count; ++index)
     {
       using (Stream stream = archive.GetEntry("xl/printerSettings/printerSettings" + (index + 1).ToString() + ".bin").OpenStream())
       {
         BinaryWriter binaryWriter = new BinaryWriter(stream);
-        binaryWriter.Write(workbook.PrinterSettings[index]);
+        binaryWriter.Write(workbook.BinaryParts3[index]);
         binaryWriter.Flush();
       }
     }

@@ -47,10 +47,10 @@ namespace GrapeCity.Documents.Excel
 
             foreach (IWorksheet2 sheet in workbook.Worksheets)
             {
-                SheetViewOptions view = this.FindSheetView(viewInfo.Id, sheet.CustomSheetViews.Views);
+                SheetViewOptions view = this.FindSheetView(viewInfo.Id, sheet.ViewOptions.Options);
                 if (view != null)
                 {
-                    sheet.CustomSheetViews.Views.Remove(view);
+                    sheet.ViewOptions.Options.Remove(view);
                 }
             }
 
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel
 
             foreach (IWorksheet2 sheet in workbook.Worksheets)
             {
-                SheetViewOptions view = this.FindSheetView(viewInfo.Id, sheet.CustomSheetViews.Views);
+                SheetViewOptions view = this.FindSheetView(viewInfo.Id, sheet.ViewOptions.Options);
                 if (view != null)
                 {
                     this.ApplyTo(sheet, view);
@@ -145,12 +145,12 @@ namespace GrapeCity.Documents.Excel
                     {
                         // Each stored filter column is applied in turn over the same range; the
                         // inverted flag is passed negated.
-                        sheet.ApplyAutoFilter(view.Settings.Range, column.ColumnId, column.Criteria, !column.IsInverted, view.Settings.VisibleDropDown);
+                        sheet.ApplyAutoFilterField(view.Settings.Range, column.ColumnId, column.Criteria, !column.IsInverted, view.Settings.VisibleDropDown);
                     }
                 }
                 else
                 {
-                    sheet.RemoveAutoFilter();
+                    sheet.ClearAutoFilter();
                 }
                 // custom row/col settings
                 if (view.ShowColumnHeaders)

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel
 
             // Sheets come in workbook order. The worksheet and chart sheet counters must follow
             // that order so that sheetN.xml.rels pairs with sheetN.xml.
-            foreach (var sheet in document.GetSheets(false))
+            foreach (var sheet in document.EnumerateSheets(false))
             {
                 if (sheet.IsVisible==false)
                 {
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Excel
             if (relations == null) return;
 
 
-            IDictionary<string, EmbeddingInfo> _oleLinks = sheet.Workbook2.EmbeddedObjects;
+            IDictionary<string, EmbeddingInfo> _oleLinks = sheet.Workbook2.NamedStyles;
             relationId = relations.RenumberRelations(relationId);
             var embeddeds = relations.Pairs;
             if (embeddeds != null)

@@ -245,7 +245,7 @@ internal static class SlicerWriter
   public static void WriteSlicers(IPackageArchive archive, WorkbookDocument workbook)
   {
     int num = 1;
-    foreach (Worksheet3 worksheet in workbook.GetWorksheets(false))
+    foreach (Worksheet3 worksheet in workbook.EnumerateSheets(false))
     {
       if (worksheet.SlicerCollection.Items.Count > 0)
       {

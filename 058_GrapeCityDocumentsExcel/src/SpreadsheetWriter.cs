@@ -675,10 +675,10 @@ namespace GrapeCity.Documents.Excel
 
         private static void WriteCustomSheetViews(XmlByteWriter writer, Worksheet3 sheet, ref int relationId)
         {
-            if (sheet.CustomViews != null && sheet.CustomViews.Views.Count > 0)
+            if (sheet.ViewOptions != null && sheet.ViewOptions.Options.Count > 0)
             {
                 writer.WriteString("<customSheetViews>");
-                foreach (SheetViewOptions view in sheet.CustomViews.Views)
+                foreach (SheetViewOptions view in sheet.ViewOptions.Options)
                 {
                     writer.WriteString("<customSheetView");
                     if (!string.IsNullOrEmpty(view.Title))

@@ -23,9 +23,9 @@ namespace GrapeCity.Documents.Excel
         {
           using (Stream stream = entry.OpenStream())
           {
-            xlsx.Images.Add(XmlHelper.ReadAllBytes(stream));
+            xlsx.BinaryParts3.Add(XmlHelper.ReadAllBytes(stream));
           }
-          ((PageSetup)key).maxPages = xlsx.Images.Count - 1;
+          ((PageSetup)key).maxPages = xlsx.BinaryParts3.Count - 1;
         }
       }
     }

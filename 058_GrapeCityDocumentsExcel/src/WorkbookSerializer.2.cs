@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Excel
     {
       s.WriteStartPart(XmlNames.ColorPrefix);
       s.WriteStartChildren();
-      foreach (Worksheet3 sheet in _wb.GetTabOrderedSheets(false))
+      foreach (Worksheet3 sheet in _wb.EnumerateSheets(false))
       {
         s.WriteStartElement();
         s.WriteAttribute(XmlNames.NumberPrefix, "sheet");

@@ -1858,7 +1858,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     public void ShowAllData()
     {
-        core.sw();
+        core.ClearAutoFilter();
     }
 
     internal void ApplyAutoFilter(CellRange4 a, int b, IPivotFilter2 c, bool d, bool e)
@@ -1874,13 +1874,13 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             throw new InvalidOperationException(ResourceStrings.ExceptionFilterIntersectWithTable2);
         }
         BeginChange();
-        core.sv(GetRangeFromCellRange(a), b, c, d, e);
+        core.ApplyAutoFilterField(GetRangeFromCellRange(a), b, c, d, e);
         EndChange();
     }
 
     internal void ApplyFilter(CellRange4 a, int b)
     {
-        core.sw(a, b);
+        core.ClearAutoFilterField(a, b);
     }
 
     internal IPivotFilter2 CreateFilterCriteria(object a, AutoFilterOperator b, object c)

@@ -5317,7 +5317,7 @@ namespace GrapeCity.Documents.Excel
 		private static void ReadCustomSheetViews(Worksheet3 sheet, Dictionary<string, string> relations, XmlChunkReader reader, Dictionary<object, string> pageSetupRelations)
 		{
 			// Custom views are cleared first, so the sheet holds only those in this element.
-			sheet.vt.b.Clear();
+			sheet.ViewOptions.Options.Clear();
 			int depth = reader.depth;
 			while (reader.Read())
 			{
@@ -5454,7 +5454,7 @@ namespace GrapeCity.Documents.Excel
 						}
 					}
 				}
-				sheet.vt.b.Add(view);
+				sheet.ViewOptions.Options.Add(view);
 			}
 		}
 
@@ -5867,7 +5867,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				return;
 			}
-			Dictionary<string, EmbeddingInfo> embeddings = sheet.Workbook2.av;
+			Dictionary<string, EmbeddingInfo> embeddings = sheet.Workbook2.NamedStyles;
 			if (!embeddings.TryGetValue(name, out EmbeddingInfo embedding))
 			{
 				embedding = new EmbeddingInfo

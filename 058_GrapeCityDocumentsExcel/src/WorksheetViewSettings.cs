@@ -140,11 +140,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			get
 			{
-				return (Color)this.sheet.vu;
+				return (Color)this.sheet.GridlineColor;
 			}
 			set
 			{
-				this.sheet.vu = (Color2)value;
+				this.sheet.GridlineColor = (Color2)value;
 			}
 		}
 
