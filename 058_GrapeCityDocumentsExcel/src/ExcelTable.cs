@@ -297,7 +297,7 @@ namespace GrapeCity.Documents.Excel
 
                 // With no totals row, -delta rows below the new end row are cleared, within the
                 // shared columns.
-                Context.Core.Cells2.ci(newR.EndRow, newContentRange.Column, -delta, newContentRange.ColumnCount, false);
+                Context.Core.Cells2.NotifyRangeDeleted(newR.EndRow, newContentRange.Column, -delta, newContentRange.ColumnCount, false);
             }
         }
 

@@ -40,9 +40,9 @@ namespace GrapeCity.Documents.Excel
             this.Tags2.RemoveRowSpans(index, count);
             this.Bindings.RemoveRowSpans(index, count);
             this.Shapes2.cg(index, count);
-            this.Cells2.cg(index, count);
+            this.Cells2.NotifyColumnsDeleted(index, count);
             this.ColumnAxis2.DeleteAt(index, count);
-            this.Tables.cg(index, count);
+            this.Tables.DeleteColumns(index, count);
             this.CellData2.DeleteRows(index, count);
             this.Pictures.DeleteRows(index, count);
             this.Groups.DeleteRows(index, count);
@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Excel
 
         public CellRange4 ResolveRange(Int32 row, Int32 column, Int32 rowCount, Int32 columnCount, Boolean byColumn)
         {
-            return this.Tables.rv(row, column, rowCount, columnCount, byColumn);
+            return this.Tables.AddRange(row, column, rowCount, columnCount, byColumn);
         }
 
         public void InsertCellsShifted(Int32 row, Int32 column, Int32 rowCount, Int32 columnCount, Boolean shiftRight)
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            this.Cells2.ch(row, column, rowCount, columnCount, shiftRight);
+            this.Cells2.NotifyRangeInserted(row, column, rowCount, columnCount, shiftRight);
             this.Shapes2.ch(row, column, rowCount, columnCount, shiftRight);
             spansChanged = (this.CellData.mb(row, column, rowCount, columnCount, shiftRight));
             this.CellLayout.j(row, column, rowCount, columnCount, shiftRight);
@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel
             this.ChartObjects.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.CellLinks.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.Tags2.InsertCells(row, column, rowCount, columnCount, shiftRight);
-            this.Tables.ch(row, column, rowCount, columnCount, shiftRight);
+            this.Tables.CopyBlock(row, column, rowCount, columnCount, shiftRight);
             this.Pictures.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.Groups.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.CellData2.CopyBlock(row, column, rowCount, columnCount, shiftRight);
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.Excel
             column = range.Column;
             rowCount = range.RowCount;
             columnCount = range.ColumnCount;
-            this.Cells2.ci(row, column, rowCount, columnCount, shiftLeft);
+            this.Cells2.NotifyRangeDeleted(row, column, rowCount, columnCount, shiftLeft);
             this.Shapes2.ci(row, column, rowCount, columnCount, shiftLeft);
             spansChanged = (this.CellData.mc(row, column, rowCount, columnCount, shiftLeft));
             this.CellLayout.k(row, column, rowCount, columnCount, shiftLeft);
@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Excel
             this.ChartObjects.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
             this.CellLinks.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
             this.Tags2.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
-            this.Tables.ci(row, column, rowCount, columnCount, shiftLeft);
+            this.Tables.MoveBlock(row, column, rowCount, columnCount, shiftLeft);
             this.Pictures.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
             this.Groups.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
             this.CellData2.MoveBlock(row, column, rowCount, columnCount, shiftLeft);
@@ -722,7 +722,7 @@ namespace GrapeCity.Documents.Excel
             Boolean pasteFormats = ((pasteType & PasteType.Formats) == PasteType.Formats);
             if (pasteFormats)
             {
-                this.Cells2.cj(names, source, destination, target.Cells2);
+                this.Cells2.NotifyRangeMoved(names, source, destination, target.Cells2);
                 this.Shapes2.cj(names, source, destination, target.Shapes2);
                 this.Pictures.CopyRange(source, destination, target.Pictures);
                 this.Groups.CopyRange(source, destination, target.Groups);
@@ -756,7 +756,7 @@ namespace GrapeCity.Documents.Excel
                 this.Bindings.CopyTiled(source, destination, target.Bindings);
                 this.DataTables.Copy(source, destination, target.DataTables);
                 this.Workbook2.ObjectHelper.acv(source, destination, (Worksheet4)this);
-                this.Tables.cj(source, destination, target.Tables);
+                this.Tables.Copy(source, destination, target.Tables);
                 this.NamedRanges.Copy(source, destination, target.NamedRanges);
                 this.Errors.Copy(source, destination, target.Errors);
                 this.CellData.ak(source, destination, target.CellData);
@@ -847,7 +847,7 @@ namespace GrapeCity.Documents.Excel
             Boolean pasteFormats = ((pasteType & PasteType.Formats) == PasteType.Formats);
             if (pasteFormats)
             {
-                this.Cells2.cj(names, source, row, column, target.Cells2);
+                this.Cells2.NotifyRangeCopied(names, source, row, column, target.Cells2);
                 this.Shapes2.cj(names, source, row, column, target.Shapes2);
                 this.Pictures.CopyRange(source, row, column, target.Pictures);
                 this.Groups.CopyRange(source, row, column, target.Groups);
@@ -876,7 +876,7 @@ namespace GrapeCity.Documents.Excel
                 this.CellLinks.CopyTiled(source, row, column, target.CellLinks);
                 this.Tags2.CopyTiled(source, row, column, target.Tags2);
                 this.Bindings.CopyTiled(source, row, column, target.Bindings);
-                this.Tables.cj(source, row, column, target.Tables);
+                this.Tables.Copy(source, row, column, target.Tables);
                 this.DataTables.Copy(source, row, column, target.DataTables);
                 this.Workbook2.ObjectHelper.acv(source, row, column, (Worksheet4)this);
                 this.NamedRanges.Copy(source, row, column, target.NamedRanges);
@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.Excel
             Boolean pasteFormats = ((pasteType & PasteType.Formats) == PasteType.Formats);
             if (pasteFormats)
             {
-                this.Cells2.ck(names, source, row, column, target.Cells2);
+                this.Cells2.NotifyRangeMovedTo(names, source, row, column, target.Cells2);
                 this.Shapes2.ck(names, source, row, column, target.Shapes2);
                 this.Pictures.MoveRange(source, row, column, target.Pictures);
                 this.Groups.MoveRange(source, row, column, target.Groups);
@@ -972,7 +972,7 @@ namespace GrapeCity.Documents.Excel
                     this.CellValues.fp(source, row, column, target.CellValues);
                     this.Filters.alp(source, row, column, target.Filters);
                 }
-                this.Tables.ck(source, row, column, target.Tables);
+                this.Tables.Move(source, row, column, target.Tables);
                 this.Pivots.CopyRectTo(source, row, column, target.Pivots);
                 this.Sparklines.CopyRectTo(source, row, column, target.Sparklines);
                 this.CellStyles.CopyRectTo(source, row, column, target.CellStyles);
