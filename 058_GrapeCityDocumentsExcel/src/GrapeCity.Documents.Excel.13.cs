@@ -23,10 +23,10 @@ namespace GrapeCity.Documents.Excel
 
             // Every dependent store is told about the removal in the same call. If a store is
             // skipped, its content stays at the old indices and falls out of step with the cells.
-            this.CellData.lw(index, count);
+            this.CellData.DeleteColumns(index, count);
             this.CellLayout.i(index, count);
             this.DirtyFlags.RemoveRowSpans(index, count);
-            this.CellValues.lw(index, count);
+            this.CellValues.HideRowAt(index, count);
             this.Filters.alm(index, count);
             this.Pivots.RemoveRowSpans(index, count);
             this.Sparklines.RemoveRowSpans(index, count);
@@ -210,10 +210,10 @@ namespace GrapeCity.Documents.Excel
 
             this.Cells2.NotifyRangeInserted(row, column, rowCount, columnCount, shiftRight);
             this.Shapes2.ch(row, column, rowCount, columnCount, shiftRight);
-            spansChanged = (this.CellData.mb(row, column, rowCount, columnCount, shiftRight));
+            spansChanged = (this.CellData.InsertCells(row, column, rowCount, columnCount, shiftRight));
             this.CellLayout.j(row, column, rowCount, columnCount, shiftRight);
             this.DirtyFlags.InsertCells(row, column, rowCount, columnCount, shiftRight);
-            this.CellValues.mb(row, column, rowCount, columnCount, shiftRight);
+            this.CellValues.ApplyRangeVisibility(row, column, rowCount, columnCount, shiftRight);
             this.Filters.aln(row, column, rowCount, columnCount, shiftRight);
             this.Pivots.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.Sparklines.InsertCells(row, column, rowCount, columnCount, shiftRight);
@@ -228,7 +228,7 @@ namespace GrapeCity.Documents.Excel
             this.Groups.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.CellData2.CopyBlock(row, column, rowCount, columnCount, shiftRight);
             this.Errors.ch(row, column, rowCount, columnCount, shiftRight);
-            this.DataTables.mb(row, column, rowCount, columnCount, shiftRight);
+            this.DataTables.ShiftTablesInRange(row, column, rowCount, columnCount, shiftRight);
             this.PageSetup.SetPrintRange(row, column, rowCount, columnCount, shiftRight);
             this.Workbook2.ObjectHelper.act(row, column, rowCount, columnCount, shiftRight, this);
             if (!Object.ReferenceEquals(this.PendingEdit, null))
@@ -239,7 +239,7 @@ namespace GrapeCity.Documents.Excel
                     this.PendingEdit = null;
                 }
             }
-            this.NamedRanges.mb(row, column, rowCount, columnCount, shiftRight);
+            this.NamedRanges.ApplyRangeFilter(row, column, rowCount, columnCount, shiftRight);
             this.DrawingObjects.ApplyToCell(new CellRange4(row, column, rowCount, columnCount), shiftRight, true);
             // The extra regions are added after the shift. Adding them before would make the shift
             // move them along with the cells they are meant to cover. The rule's Range is mutated,
@@ -297,10 +297,10 @@ namespace GrapeCity.Documents.Excel
             columnCount = range.ColumnCount;
             this.Cells2.NotifyRangeDeleted(row, column, rowCount, columnCount, shiftLeft);
             this.Shapes2.ci(row, column, rowCount, columnCount, shiftLeft);
-            spansChanged = (this.CellData.mc(row, column, rowCount, columnCount, shiftLeft));
+            spansChanged = (this.CellData.DeleteCells(row, column, rowCount, columnCount, shiftLeft));
             this.CellLayout.k(row, column, rowCount, columnCount, shiftLeft);
             this.DirtyFlags.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
-            this.CellValues.mc(row, column, rowCount, columnCount, shiftLeft);
+            this.CellValues.GetVisibleRanges(row, column, rowCount, columnCount, shiftLeft);
             this.Filters.alo(row, column, rowCount, columnCount, shiftLeft);
             this.Pivots.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
             this.Sparklines.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
@@ -314,7 +314,7 @@ namespace GrapeCity.Documents.Excel
             this.Pictures.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
             this.Groups.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
             this.CellData2.MoveBlock(row, column, rowCount, columnCount, shiftLeft);
-            this.DataTables.mc(row, column, rowCount, columnCount, shiftLeft);
+            this.DataTables.CollapseTablesInRange(row, column, rowCount, columnCount, shiftLeft);
             this.PageSetup.SetPrintTitles(row, column, rowCount, columnCount, shiftLeft);
             this.Workbook2.ObjectHelper.acu(row, column, rowCount, columnCount, shiftLeft, this);
             if (!Object.ReferenceEquals(this.PendingEdit, null))
@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.Excel
                     this.PendingEdit = null;
                 }
             }
-            IEnumerable<IndexSpan> enumerable = (this.NamedRanges.mc(row, column, rowCount, columnCount, shiftLeft));
+            IEnumerable<IndexSpan> enumerable = (this.NamedRanges.GetFilteredCells(row, column, rowCount, columnCount, shiftLeft));
             if (!Object.ReferenceEquals(enumerable, null))
             {
                 this.ColumnAxis.SetHidden(enumerable, false);
@@ -533,15 +533,15 @@ namespace GrapeCity.Documents.Excel
                 {
                     throw new InvalidOperationException(WorkbookMessages.InsertCellsInTableExceptionFor(this.Workbook2.Culture.cc));
                 }
-                if (!this.DataTables.lz(range, direction == InsertShiftDirection.Right))
+                if (!this.DataTables.CanInsertCells(range, direction == InsertShiftDirection.Right))
                 {
                     throw new InvalidOperationException(WorkbookMessages.InsertCellsInPivotTableExceptionFor(this.Workbook2.Culture.cc));
                 }
-                if (!this.NamedRanges.lz(range, direction == InsertShiftDirection.Right))
+                if (!this.NamedRanges.SetRangeHidden(range, direction == InsertShiftDirection.Right))
                 {
                     throw new InvalidOperationException(WorkbookMessages.InsertCellsInFilterRangeExceptionFor(this.Workbook2.Culture.cc));
                 }
-                if (!this.CellData.ad(range, direction == InsertShiftDirection.Right))
+                if (!this.CellData.CanResizeRange(range, direction == InsertShiftDirection.Right))
                 {
                     throw new InvalidOperationException(WorkbookMessages.InsertCellsInMergeCellOrFormulaRangeExceptionFor(this.Workbook2.Culture.cc));
                 }
@@ -597,15 +597,15 @@ namespace GrapeCity.Documents.Excel
                 {
                     throw new InvalidOperationException(WorkbookMessages.DeleteCellsInTableExceptionFor(this.Workbook2.Culture.cc));
                 }
-                if (!this.DataTables.ma(range, direction == DeleteShiftDirection.Left))
+                if (!this.DataTables.CanDeleteCells(range, direction == DeleteShiftDirection.Left))
                 {
                     throw new InvalidOperationException(WorkbookMessages.DeleteCellsInPivotTableExceptionFor(this.Workbook2.Culture.cc));
                 }
-                if (!this.NamedRanges.ma(range, direction == DeleteShiftDirection.Left))
+                if (!this.NamedRanges.SetRangeShown(range, direction == DeleteShiftDirection.Left))
                 {
                     throw new InvalidOperationException(WorkbookMessages.DeleteCellsInFilterRangeExceptionFor(this.Workbook2.Culture.cc));
                 }
-                if (!this.CellData.ae(range, direction == DeleteShiftDirection.Left))
+                if (!this.CellData.CanResizeRangeChecked(range, direction == DeleteShiftDirection.Left))
                 {
                     throw new InvalidOperationException(WorkbookMessages.DeleteCellsInMergeCellOrFormulaRangeExceptionFor(this.Workbook2.Culture.cc));
                 }
@@ -638,12 +638,12 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private Boolean CanCopyRange(CellRange4 source, CellRange4 destination, Worksheet3 target)
         {
-            return this.CellData.af(source, destination, target.CellData) && this.DataTables.md(source, destination, target.DataTables);
+            return this.CellData.CopyRange(source, destination, target.CellData) && this.DataTables.CanCopyRange(source, destination, target.DataTables);
         }
 
         private Boolean CanCopyAt(CellRange4 source, Int32 row, Int32 column, Worksheet3 target)
         {
-            return this.CellData.ag(source, row, column, target.CellData) && this.DataTables.md(source, row, column, target.DataTables);
+            return this.CellData.CopyRangeTo(source, row, column, target.CellData) && this.DataTables.CanCopyRange(source, row, column, target.DataTables);
         }
 
         /// <summary>
@@ -651,7 +651,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private Boolean CanPasteAt(CellRange4 source, Int32 row, Int32 column, Worksheet3 target)
         {
-            return this.CellData.ah(source, row, column, target.CellData) && this.DataTables.me(source, row, column, target.DataTables);
+            return this.CellData.CanMoveAcross(source, row, column, target.CellData) && this.DataTables.CanMoveRange(source, row, column, target.DataTables);
         }
 
         /// <summary>
@@ -759,7 +759,7 @@ namespace GrapeCity.Documents.Excel
                 this.Tables.Copy(source, destination, target.Tables);
                 this.NamedRanges.Copy(source, destination, target.NamedRanges);
                 this.Errors.Copy(source, destination, target.Errors);
-                this.CellData.ak(source, destination, target.CellData);
+                this.CellData.CopyCells(source, destination, target.CellData);
             }
             else if ((pasteType & PasteType.NumberFormats) == PasteType.NumberFormats)
             {
@@ -881,7 +881,7 @@ namespace GrapeCity.Documents.Excel
                 this.Workbook2.ObjectHelper.acv(source, row, column, (Worksheet4)this);
                 this.NamedRanges.Copy(source, row, column, target.NamedRanges);
                 this.Errors.Copy(source, row, column, target.Errors);
-                this.CellData.al(source, row, column, target.CellData);
+                this.CellData.CopyCellsTo(source, row, column, target.CellData);
             }
             else if ((pasteType & PasteType.NumberFormats) == PasteType.NumberFormats)
             {
@@ -961,7 +961,7 @@ namespace GrapeCity.Documents.Excel
             }
             // This runs even when neither values nor formulas are requested. The cell store
             // receives both flags and decides what to transfer.
-            Boolean formulasChanged = (this.CellData.am(source, row, column, target.CellData, pasteValues, pasteFormulas));
+            Boolean formulasChanged = (this.CellData.PasteCells(source, row, column, target.CellData, pasteValues, pasteFormulas));
             if (pasteFormats)
             {
                 // Cell values and filters are skipped when the source lies strictly inside a table
@@ -980,11 +980,11 @@ namespace GrapeCity.Documents.Excel
                 this.CellLinks.CopyRectTo(source, row, column, target.CellLinks);
                 this.Tags2.CopyRectTo(source, row, column, target.Tags2);
                 this.Bindings.CopyRectTo(source, row, column, target.Bindings);
-                this.DataTables.fp(source, row, column, target.DataTables);
+                this.DataTables.MoveRange(source, row, column, target.DataTables);
                 this.Workbook2.ObjectHelper.acw(source, row, column, this);
-                this.NamedRanges.fp(source, row, column, this, target);
+                this.NamedRanges.CopyFilterSettings(source, row, column, this, target);
                 this.Errors.fp(source, row, column, target.Errors);
-                this.CellData.an(source, row, column, target.CellData);
+                this.CellData.CopyFormats(source, row, column, target.CellData);
                 this.SheetComments.h(source, row, column, target.SheetComments);
             }
             if (!Object.ReferenceEquals(this.shapes, null) && pasteFormats)
