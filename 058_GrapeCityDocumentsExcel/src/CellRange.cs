@@ -1009,7 +1009,7 @@ namespace GrapeCity.Documents.Excel
                     OwnerSheet.Book.Calculate();
                     return;
                 }
-                OwnerSheet.Core.CalculationOptions.hq(_cellRanges, true);
+                OwnerSheet.Core.CalculationOptions.RecalcCells(_cellRanges, true);
             }
         }
 

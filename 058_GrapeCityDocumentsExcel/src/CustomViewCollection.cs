@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Excel
             cv.ShowObjects = sheet.SheetView.ShowOutline;
             cv.Selected = sheet.SheetView.ShowZeros;
             cv.ViewVisibility = sheet.Visible;
-            cv.Selection = sheet.Selection.a();
+            cv.Selection = sheet.Selection.Copy();
             cv.ShowScrollBars = sheet.AutoFilterMode;
 
             // The pane is copied, and then its top-left reference fields are taken from the copied
@@ -158,7 +158,7 @@ namespace GrapeCity.Documents.Excel
                     cv.Settings = sheet.NamedRanges.AutoFilter.e();
                     ViewState2 j = new ViewState2();
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.FilterData);
-                    j.Text = sheet.CalculationOptions.kk(sheet.NamedRanges.AutoFilter.d.ToString());
+                    j.Text = sheet.CalculationOptions.GetRangeText(sheet.NamedRanges.AutoFilter.d.ToString());
                     j.Visible = true;
                     sheet.CalculationOptions.Workbook.Add(j);
                 }
@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Excel
                     cv.ShowComments = true;
                     ViewState2 j = new ViewState2();
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.PrintArea);
-                    j.Text = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintArea);
+                    j.Text = sheet.CalculationOptions.GetRangeText(sheet.CalculationOptions.PrintArea);
                     j.Visible = true;
                     sheet.CalculationOptions.Workbook.Add(j);
                 }
@@ -260,8 +260,8 @@ namespace GrapeCity.Documents.Excel
                 // non-empty. With only the second part, the text is that part alone.
                 if (!string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleRows) || !string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleColumns))
                 {
-                    string s1 = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintTitleRows);
-                    string s2 = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintTitleColumns);
+                    string s1 = sheet.CalculationOptions.GetRangeText(sheet.CalculationOptions.PrintTitleRows);
+                    string s2 = sheet.CalculationOptions.GetRangeText(sheet.CalculationOptions.PrintTitleColumns);
                     string s3 = "";
 
                     if (!string.IsNullOrEmpty(s1))

@@ -558,22 +558,22 @@ namespace GrapeCity.Documents.Excel
                 styledCells.KeepOnly(new CellRange4(0, 0, size.Item1, size.Item2));
                 cells.UnionWith(styledCells);
             }
-            IntervalList pivotCells = this.sheet.Pivots.CellEntries.Map.ToRanges();
+            IntervalList pivotCells = this.sheet.Pivots.Cells.Map.ToRanges();
             if (pivotCells != null && pivotCells.Count > 0)
             {
                 cells.UnionWith(pivotCells);
             }
-            IntervalList sparklineCells = this.sheet.Sparklines.CellEntries.Map.ToRanges();
+            IntervalList sparklineCells = this.sheet.Sparklines.Cells.Map.ToRanges();
             if (sparklineCells != null && sparklineCells.Count > 0)
             {
                 cells.UnionWith(sparklineCells);
             }
-            IntervalList pivotRows = this.sheet.Pivots.RowEntries.Map.ToRanges();
+            IntervalList pivotRows = this.sheet.Pivots.Rows.Map.ToRanges();
             if (pivotRows != null && pivotRows.Count > 0)
             {
                 cells.UnionWith(pivotRows);
             }
-            IntervalList taggedCells = this.sheet.Tags2.CellEntries.Map.ToRanges();
+            IntervalList taggedCells = this.sheet.Tags2.Cells.Map.ToRanges();
             if (taggedCells != null && taggedCells.Count > 0)
             {
                 cells.UnionWith(taggedCells);
@@ -697,7 +697,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         writer.WriteProperty(SheetElementNames.HeightAttribute, height);
                     }
-                    object rowData = this.sheet.Pivots.RowEntries.GetValue(row, 0);
+                    object rowData = this.sheet.Pivots.Rows.GetValue(row, 0);
                     if (rowData != null)
                     {
                         writer.WriteStartPart(XmlNames.LosslessMode);
@@ -739,9 +739,9 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     writer.WriteAttribute(SheetElementNames.DataElement, data);
                                 }
-                                object pivotData = this.sheet.Pivots.CellEntries.GetValue(row, column);
-                                string bindingPath = this.sheet.Tags2.CellEntries.GetValue(row, column);
-                                object sparklineData = this.sheet.Sparklines.CellEntries.GetValue(row, column);
+                                object pivotData = this.sheet.Pivots.Cells.GetValue(row, column);
+                                string bindingPath = this.sheet.Tags2.Cells.GetValue(row, column);
+                                object sparklineData = this.sheet.Sparklines.Cells.GetValue(row, column);
                                 if (pivotData != null || bindingPath != null || sparklineData != null)
                                 {
                                     writer.WriteStartPart(XmlNames.LosslessMode);
@@ -904,7 +904,7 @@ namespace GrapeCity.Documents.Excel
             System.Tuple<int, int> conditionalExtent = ConditionalFormatSerializer.GetMaxRowsAndColumns(sheet);
             System.Tuple<int, int> validationExtent = DataValidationSerializer.GetMaxCellBounds(sheet);
             System.Tuple<int, int> commentExtent = CommentWriter.GetCommentOffsets(sheet);
-            System.Tuple<int, int> styleExtent = sheet.CellStyles.GetMaxRowAndColumn();
+            System.Tuple<int, int> styleExtent = sheet.CellStyles.GetExtent();
             IndexResolver resolver = new IndexResolver(sheet.CellValues, sheet.ColumnAxis.RawSizeRuns, false);
             rowCount = System.Math.Max(rowCount, resolver.LastColumn);
             rowCount = System.Math.Max(rowCount, shapeExtent.Item1);
@@ -927,10 +927,10 @@ namespace GrapeCity.Documents.Excel
                 rowCount = System.Math.Max(table.Range.Row + table.Range.RowCount, rowCount);
                 columnCount = System.Math.Max(table.Range.Column + table.Range.ColumnCount, columnCount);
             }
-            System.Tuple<int, int> pivotExtent = sheet.Pivots.GetMaxRowAndColumn();
+            System.Tuple<int, int> pivotExtent = sheet.Pivots.GetExtent();
             rowCount = System.Math.Max(rowCount, pivotExtent.Item1);
             columnCount = System.Math.Max(columnCount, pivotExtent.Item2);
-            System.Tuple<int, int> sparklineCellExtent = sheet.Sparklines.GetMaxRowAndColumn();
+            System.Tuple<int, int> sparklineCellExtent = sheet.Sparklines.GetExtent();
             rowCount = System.Math.Max(rowCount, sparklineCellExtent.Item1);
             columnCount = System.Math.Max(columnCount, sparklineCellExtent.Item2);
             // LastIndex is zero-based, so 1 is added to turn it into a count.

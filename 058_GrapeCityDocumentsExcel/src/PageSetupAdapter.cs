@@ -447,32 +447,32 @@ namespace GrapeCity.Documents.Excel
 
         public string PrintArea
         {
-            get => ws.CalculationOptions.dy;
-            set => ws.CalculationOptions.dy = value;
+            get => ws.CalculationOptions.PrintArea;
+            set => ws.CalculationOptions.PrintArea = value;
         }
 
         public string PrintTitleColumns
         {
-            get => ws.CalculationOptions.dz;
-            set => ws.CalculationOptions.dz = value;
+            get => ws.CalculationOptions.PrintTitleColumns;
+            set => ws.CalculationOptions.PrintTitleColumns = value;
         }
 
         public string PrintTitleRows
         {
-            get => ws.CalculationOptions.ea;
-            set => ws.CalculationOptions.ea = value;
+            get => ws.CalculationOptions.PrintTitleRows;
+            set => ws.CalculationOptions.PrintTitleRows = value;
         }
 
         public string PrintTailColumns
         {
-            get => ws.CalculationOptions.eb;
-            set => ws.CalculationOptions.eb = value;
+            get => ws.CalculationOptions.PrintTailColumns;
+            set => ws.CalculationOptions.PrintTailColumns = value;
         }
 
         public string PrintTailRows
         {
-            get => ws.CalculationOptions.ec;
-            set => ws.CalculationOptions.ec = value;
+            get => ws.CalculationOptions.PrintTailRows;
+            set => ws.CalculationOptions.PrintTailRows = value;
         }
 
         public int PrintCopies

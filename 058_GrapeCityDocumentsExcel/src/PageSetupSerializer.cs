@@ -686,12 +686,12 @@ namespace GrapeCity.Documents.Excel
             {
                 // Repeated rows span every column, using int.MaxValue as the column count.
                 // Repeated columns below span every row the same way.
-                sheet.CalculationOptions.je(new CellRange4(repeatRowStart, 0, rowRepeatRange, int.MaxValue).ToString(), true);
+                sheet.CalculationOptions.SetPrintTitleRows(new CellRange4(repeatRowStart, 0, rowRepeatRange, int.MaxValue).ToString(), true);
             }
 
             if (repeatColumnStart != -1 && columnRepeatRange > 0)
             {
-                sheet.CalculationOptions.jf(new CellRange4(0, repeatColumnStart, int.MaxValue, columnRepeatRange).ToString(), true);
+                sheet.CalculationOptions.SetPrintTitleColumns(new CellRange4(0, repeatColumnStart, int.MaxValue, columnRepeatRange).ToString(), true);
             }
 
             // Only the value 2 turns a flag on. The -1 left by a missing key turns it off.

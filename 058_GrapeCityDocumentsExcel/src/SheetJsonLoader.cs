@@ -473,10 +473,10 @@ namespace GrapeCity.Documents.Excel
                     this.sheet.ShowColumnOutline = reader.ReadBool();
                     break;
                 case "selectionPolicy":
-                    this.sheet.Selection.e = (ReferenceKind)reader.ReadInt();
+                    this.sheet.Selection.Mode = (ReferenceKind)reader.ReadInt();
                     break;
                 case "selectionUnit":
-                    this.sheet.Selection.f = (RangeUnit)reader.ReadInt();
+                    this.sheet.Selection.ActivePane = (RangeUnit)reader.ReadInt();
                     break;
                 case "autoGenerateColumns":
                     this.sheet.AutoGenerateColumns = reader.ReadBool();

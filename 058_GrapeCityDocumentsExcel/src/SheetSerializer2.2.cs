@@ -594,7 +594,7 @@ namespace GrapeCity.Documents.Excel
 				Tuple<int, int> tuple3 = ConditionalFormatSerializer.GetMaxRowsAndColumns(a);
 				Tuple<int, int> tuple4 = DataValidationSerializer.GetMaxCellBounds(a);
 				Tuple<int, int> tuple5 = CommentWriter.GetCommentOffsets(a);
-				Tuple<int, int> tuple6 = a.CellStyles.GetMaxRowAndColumn();
+				Tuple<int, int> tuple6 = a.CellStyles.GetExtent();
 				IndexResolver indexResolver = new IndexResolver(a.CellValues, a.ColumnAxis.StyleIndexes, AllowsLayoutChange());
 				num = Math.Max(num, indexResolver.LastColumn);
 				num = Math.Max(num, tuple.Item1);
@@ -618,10 +618,10 @@ namespace GrapeCity.Documents.Excel
 					num2 = Math.Max(item.Range.Column + item.Range.ColumnCount, num2);
 				}
 			}
-			Tuple<int, int> tuple7 = a.Pivots.GetMaxRowAndColumn();
+			Tuple<int, int> tuple7 = a.Pivots.GetExtent();
 			num = Math.Max(num, tuple7.Item1);
 			num2 = Math.Max(num2, tuple7.Item2);
-			Tuple<int, int> tuple8 = a.Sparklines.GetMaxRowAndColumn();
+			Tuple<int, int> tuple8 = a.Sparklines.GetExtent();
 			num = Math.Max(num, tuple8.Item1);
 			num2 = Math.Max(num2, tuple8.Item2);
 			// LastIndex is zero-based, so adding 1 turns it into a count.

@@ -96,10 +96,10 @@ internal partial class SheetSerializer2
       w.WriteProperty("activeCol", ws.Selection.ActiveCell.Column);
       w.WritePropertyName("selections");
       w.StartObject();
-      w.WriteProperty("activeSelectedRangeIndex", ws.Selection.ActiveRangeIndex);
-      w.WriteProperty("length", ws.Selection.ActiveRanges.Count);
+      w.WriteProperty("activeSelectedRangeIndex", ws.Selection.Index);
+      w.WriteProperty("length", ws.Selection.Cells.Count);
       int size = 0;
-      foreach (CellRange4 r in ws.Selection.ActiveRanges)
+      foreach (CellRange4 r in ws.Selection.Cells)
       {
         // Each selected range is written under its position as the key ("0", "1", ...), and
         // "length" above tells the reader how many keys to expect. The invariant culture keeps the
@@ -117,9 +117,9 @@ internal partial class SheetSerializer2
 
       // MultiRange and Cell are left out on purpose, so only values other than these two are
       // written.
-      if (ws.Selection.SelectionPolicy != ReferenceKind.MultiRange)
+      if (ws.Selection.Mode != ReferenceKind.MultiRange)
       {
-        w.WriteProperty("selectionPolicy", (int)ws.Selection.SelectionPolicy);
+        w.WriteProperty("selectionPolicy", (int)ws.Selection.Mode);
       }
       if (ws.Selection.SelectionUnit != SelectionUnit.Cell)
       {
@@ -185,7 +185,7 @@ internal partial class SheetSerializer2
     // and visibility be read once per run.
     HashSet<int> keyHash = new HashSet<int>();
     keyHash.Add(0);
-    keyHash.Add(ws.Bindings.ColumnLayer.GetExtent().Item2);
+    keyHash.Add(ws.Bindings.Columns.GetExtent().Item2);
     foreach (TaggedSpan<double> item in ws.ColumnAxis2.SizeRuns)
     {
       keyHash.Add(item.Start);
@@ -247,7 +247,7 @@ internal partial class SheetSerializer2
 
       for (int j = index; j < next; j++)
       {
-        TextStyleSettings cell = ws.Bindings.ColumnLayer.GetValue(0, j);
+        TextStyleSettings cell = ws.Bindings.Columns.GetValue(0, j);
 
         w.StartObject();
         if (cell != null)
@@ -496,7 +496,7 @@ internal partial class SheetSerializer2
     w.WritePropertyName("style");
 
     FormatRecord style = new FormatRecord { Format = font };
-    StyleWriter.WriteStyleRecord(ws.Workbook2, style, w, ws.CellType, ws.CellFills.SheetDefault);
+    StyleWriter.WriteStyleRecord(ws.Workbook2, style, w, ws.CellType, ws.CellFills.DefaultValue);
 
     w.EndProperty();
 
@@ -505,9 +505,9 @@ internal partial class SheetSerializer2
       WriteTag(w, ws.Tag);
     }
 
-    if (ws.Sparklines.SheetDefault != null)
+    if (ws.Sparklines.DefaultValue != null)
     {
-      WriteAltText(w, ws.Sparklines.SheetDefault);
+      WriteAltText(w, ws.Sparklines.DefaultValue);
     }
 
     w.EndObject();
@@ -738,15 +738,15 @@ internal partial class SheetSerializer2
     RunList<int> result;
     if (area == RangeScope.Row)
     {
-      result = ws.CellStyles.RowLayer.Values.Clone();
+      result = ws.CellStyles.Rows.Values.Clone();
     }
     else if (area == RangeScope.Column)
     {
-      result = ws.CellStyles.ColumnLayer.Values.Clone();
+      result = ws.CellStyles.Columns.Values.Clone();
     }
     else
     {
-      result = ws.CellStyles.CellLayer.Values.Clone();
+      result = ws.CellStyles.Cells.Values.Clone();
     }
     foreach (TypedTextSpan<int> span in result)
     {
@@ -763,15 +763,15 @@ internal partial class SheetSerializer2
     RunList<int> result;
     if (area == RangeScope.Row)
     {
-      result = ws.CellFills.RowLayer.Values.Clone();
+      result = ws.CellFills.Rows.Values.Clone();
     }
     else if (area == RangeScope.Column)
     {
-      result = ws.CellFills.ColumnLayer.Values.Clone();
+      result = ws.CellFills.Columns.Values.Clone();
     }
     else
     {
-      result = ws.CellFills.CellLayer.Values.Clone();
+      result = ws.CellFills.Cells.Values.Clone();
     }
     foreach (TypedTextSpan<int> span in result)
     {
@@ -855,12 +855,12 @@ internal partial class SheetSerializer2
           }
         }
 
-        IntervalList cellTypeArea = ws.CellStyles.CellLayer.Values.ToRanges();
+        IntervalList cellTypeArea = ws.CellStyles.Cells.Values.ToRanges();
         if (cellTypeArea != null && cellTypeArea.Count > 0)
         {
           area.UnionWith(cellTypeArea);
         }
-        IntervalList optionArea = ws.CellFills.CellLayer.Values.ToRanges();
+        IntervalList optionArea = ws.CellFills.Cells.Values.ToRanges();
         if (optionArea != null && optionArea.Count > 0)
         {
           area.UnionWith(optionArea);
@@ -873,17 +873,17 @@ internal partial class SheetSerializer2
       }
     }
 
-    IntervalList tagArea = ws.Pivots.CellLayer.Values.ToRanges();
+    IntervalList tagArea = ws.Pivots.Cells.Values.ToRanges();
     if (tagArea != null && tagArea.Count > 0)
     {
       area.UnionWith(tagArea);
     }
-    IntervalList altTextArea = ws.Sparklines.CellLayer.Values.ToRanges();
+    IntervalList altTextArea = ws.Sparklines.Cells.Values.ToRanges();
     if (altTextArea != null && altTextArea.Count > 0)
     {
       area.UnionWith(altTextArea);
     }
-    IntervalList bindingArea = ws.Tags2.CellLayer.Values.ToRanges();
+    IntervalList bindingArea = ws.Tags2.Cells.Values.ToRanges();
     if (bindingArea != null && bindingArea.Count > 0)
     {
       area.UnionWith(bindingArea);
@@ -965,11 +965,11 @@ internal partial class SheetSerializer2
                   }
                 }
 
-                bool hasCellType = ws.CellStyles.CellLayer.GetValue(i, j) != null && !IsRefreshOnLoad();
-                object tag = ws.Pivots.CellLayer.GetValue(i, j);
+                bool hasCellType = ws.CellStyles.Cells.GetValue(i, j) != null && !IsRefreshOnLoad();
+                object tag = ws.Pivots.Cells.GetValue(i, j);
                 bool hasTag = tag != null;
-                object altText = ws.Sparklines.CellLayer.GetValue(i, j);
-                string bindingPath = ws.Tags2.CellLayer.GetValue(i, j);
+                object altText = ws.Sparklines.Cells.GetValue(i, j);
+                string bindingPath = ws.Tags2.Cells.GetValue(i, j);
                 bool hasBindingPath = !string.IsNullOrEmpty(bindingPath);
                 bool uses = hasCellType || hasTag || hasBindingPath || altText != null;
                 bool isDirty = ws.DirtyFlags.Contains(i, j, false);
@@ -1181,14 +1181,14 @@ internal partial class SheetSerializer2
             n = ws.GetCellStyle(i, j);
             CellFormat3 record = m.GetValue(i, j);
             bool hasRecord = record != null;
-            ColumnSpec styleCore = ws.CellStyles.CellLayer.GetValue(i, j);
+            ColumnSpec styleCore = ws.CellStyles.Cells.GetValue(i, j);
             bool hasStyle = styleCore != null;
-            StyleOverride styleSet = ws.CellFills.CellLayer.GetValue(i, j);
+            StyleOverride styleSet = ws.CellFills.Cells.GetValue(i, j);
             bool hasStyleSet = styleSet != null;
-            object data = ws.Pivots.CellLayer.GetValue(i, j);
+            object data = ws.Pivots.Cells.GetValue(i, j);
             bool hasData = data != null;
-            object tag = ws.Sparklines.CellLayer.GetValue(i, j);
-            string fileGuid = ws.Tags2.CellLayer.GetValue(i, j);
+            object tag = ws.Sparklines.Cells.GetValue(i, j);
+            string fileGuid = ws.Tags2.Cells.GetValue(i, j);
             bool hasFileGuid = !string.IsNullOrEmpty(fileGuid);
             bool hasProperty = hasStyle || hasData || hasFileGuid || hasStyleSet || (tag != null);
 

@@ -375,11 +375,11 @@ namespace GrapeCity.Documents.Excel
 
                         case @"selectionPolicy":
                             jsonReader.Read();
-                            sheet.Selection.e = (ReferenceKind)Convert.ToInt32(jsonReader.Value);
+                            sheet.Selection.Mode = (ReferenceKind)Convert.ToInt32(jsonReader.Value);
                             break;
                         case @"selectionUnit":
                             jsonReader.Read();
-                            sheet.Selection.f = (RangeUnit)Convert.ToInt32(jsonReader.Value);
+                            sheet.Selection.ActivePane = (RangeUnit)Convert.ToInt32(jsonReader.Value);
                             break;
                         case @"activeSelectedRangeIndex":
                             jsonReader.Read();

@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel
             int pRowCount = maxRowCount;
             int pColumnCount = maxColCount;
 
-            var l = s.Selection.SelectList;
+            var l = s.Selection.Cells;
             if (l != null)
             {
                 foreach (var range in l)
@@ -202,9 +202,9 @@ namespace GrapeCity.Documents.Excel
             {
                 WriteTag(jw, s.Tag);
             }
-            if (s.Sparklines.Data != null)
+            if (s.Sparklines.DefaultValue != null)
             {
-                WriteAltText(jw, s.Sparklines.Data);
+                WriteAltText(jw, s.Sparklines.DefaultValue);
             }
 
             var c = s.SheetData.Layout;
@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                var aReg = s.Bindings.ColumnHeader.Cells.ToRanges();
+                var aReg = s.Bindings.Columns.Cells.ToRanges();
                 // Column header data is written when either raw JSON exists or bound header cells
                 // exist; bound cells take priority and their text is merged into the stored JSON.
                 if (!string.IsNullOrEmpty(s.ColumnHeaderData) || !aReg.IsEmpty)
@@ -283,7 +283,7 @@ namespace GrapeCity.Documents.Excel
                                 // the column index is compared against the length as given.
                                 for (int c1 = rr.Start; c1 < rr.Length; c1++)
                                 {
-                                    var f = s.Bindings.ColumnHeader.GetCell(0, c1);
+                                    var f = s.Bindings.Columns.GetCell(0, c1);
                                     var str = f.Text;
                                     // Empty header text is skipped, leaving any existing value for
                                     // that column untouched.

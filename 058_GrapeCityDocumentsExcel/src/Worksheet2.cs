@@ -1022,7 +1022,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             if (names == null)
             {
-                names = new NameCollection(core.CalculationOptions.du, core.Workbook.CalculationEngine);
+                names = new NameCollection(core.CalculationOptions.Workbook, core.Workbook.CalculationEngine);
             }
             return names;
         }

@@ -383,9 +383,9 @@ namespace GrapeCity.Documents.Excel
 
             // Selection policy and unit are written only when they differ from MultiRange and
             // Cell.
-            if (worksheet.Selection.SelectionPolicy != ReferenceKind.MultiRange)
+            if (worksheet.Selection.Mode != ReferenceKind.MultiRange)
             {
-                w.WriteProperty("selectionPolicy", (int)worksheet.Selection.SelectionPolicy);
+                w.WriteProperty("selectionPolicy", (int)worksheet.Selection.Mode);
             }
 
             if (worksheet.Selection.SelectionUnit != MouseSelectionUnit.Cell)
@@ -1076,7 +1076,7 @@ namespace GrapeCity.Documents.Excel
             CellFormat3 defaultstyle = workbook.RenderContext.Styles.GetFormat(0);
             defaultstyle.SetAllFeatures();
             AutoIo.WorksheetStyles.CellFormat style = StyleConverter.CreateWorksheetStyle(
-                worksheet.CellFills.DefaultStyle, worksheet.CellType, defaultstyle, workbook, null);
+                worksheet.CellFills.DefaultValue, worksheet.CellType, defaultstyle, workbook, null);
             StyleConverter.NormalizeStyle(style);
             AutoIo.JsonHelper.WriteJson<AutoIo.WorksheetStyles.CellFormat>(w, style, new Action<JsonWriter, AutoIo.WorksheetStyles.CellFormat>(AutoIo.StyleJsonWriter.WriteCellStyle));
         }

@@ -435,7 +435,7 @@ namespace GrapeCity.Documents.Excel.Reader
         // The case-insensitive compare stops a table from clashing with its own registered name.
         if (!tableNameChecked.Equals(table.Name, StringComparison.OrdinalIgnoreCase) && parentSheet != null && parentSheet.Workbook2.CalculationEngine != null)
         {
-          var names = parentSheet.Workbook2.CalculationEngine.Names;
+          var names = parentSheet.Workbook2.CalculationEngine.Workbook;
           while (names.Contains(tableNameChecked))
           {
             // Suffixes count up from _1 until the name is not yet in the workbook's names. For

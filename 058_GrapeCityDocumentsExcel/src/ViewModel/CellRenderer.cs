@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       bool selected = false;
       // A cell counts as selected when any selection range contains it; this decides whether
       // buttons shown only on selection are laid out.
-      foreach (CellRange4 range in saveCellDrawEx.Workbook.Core.Selection.d)
+      foreach (CellRange4 range in saveCellDrawEx.Workbook.Core.Selection.Cells)
       {
         if (RowIndex >= range.Row && RowIndex < range.Row + range.RowCount && ColumnIndex >= range.Column && ColumnIndex < range.Column + range.ColumnCount)
         {

@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     region.AddRegion(new CellRange4(rowOffset + range.FirstRow, columnOffset + range.FirstColumn, 1, 1));
                     Worksheet3 core = (Worksheet3)((Worksheet2)sheet).Core;
                     core.CellValues.SetStyle(region, StyleConverter.ToStyleModel(appearance.Font));
-                    core.CellFills.Regions.Add(region, StyleConverter.ToStyleRecord(appearance.Font));
+                    core.CellFills.Cells.Add(region, StyleConverter.ToStyleRecord(appearance.Font));
                     if (appearance.Border != null)
                     {
                         CellRange4 mergeRange = new CellRange4(System.Convert.ToInt32(appearance.Border.Row), System.Convert.ToInt32(appearance.Border.Column), System.Convert.ToInt32(appearance.Border.RowCount), System.Convert.ToInt32(appearance.Border.ColumnCount));
