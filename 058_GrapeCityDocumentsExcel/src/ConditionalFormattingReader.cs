@@ -545,7 +545,7 @@ namespace GrapeCity.Documents.Excel
             this.ranges = null;
             // The rule is registered only when the workbook includes styles. Otherwise it is built
             // and then discarded.
-            if ((this.currentRule.AppliesTo != null) && this.Workbook.bg.IncludeStyles)
+            if ((this.currentRule.AppliesTo != null) && this.Workbook.OpenOptions.IncludeStyles)
             {
                 this.formatConditions.Rules.Add(this.currentRule);
             }

@@ -338,7 +338,7 @@ namespace GrapeCity.Documents.Excel
         /// Worksheets are found by name, so two sheets with the same name in one workbook would
         /// share one context.
         /// </summary>
-        internal PrintSheetPage GetWorksheetContext(IWorksheet a) => this.GetWorkbookContext(a.Workbook).i[a.Name];
+        internal PrintSheetPage GetWorksheetContext(IWorksheet a) => this.GetWorkbookContext(a.Workbook).Pages[a.Name];
 
         /// <summary>
         /// Split the continuous printing areas of a  <see cref="Excel.IWorksheet"/> to split pages that will properly fit in the given page settings.

@@ -564,14 +564,14 @@ namespace GrapeCity.Documents.Excel
 
         public RangeMap<double> GetRowHeights()
         {
-            return Sheet.GetColumnWidths(Context.f);
+            return Sheet.GetColumnWidths(Context.Format);
         }
 
       
 
         public RangeMap<double> GetColumnWidths()
         {
-            return Sheet.GetNumericValues(Context.f);
+            return Sheet.GetNumericValues(Context.Format);
         }
     }
 }

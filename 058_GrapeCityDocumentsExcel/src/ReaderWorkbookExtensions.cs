@@ -264,7 +264,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     // The whole rule is parsed even when styles are excluded. This keeps the
                     // reader positioned past the object; only the Add step depends on the flag.
-                    if (Workbook.bg.IncludeStyles)
+                    if (Workbook.OpenOptions.IncludeStyles)
                         this.rules.Add(rule);
                 }
             }
@@ -504,15 +504,15 @@ namespace GrapeCity.Documents.Excel
                                 if (cso is TableJsonNode)
                                 {
                                     TableJsonNode cs2 = (TableJsonNode)cso;
-                                    if (cs2.Name == "conditionalFormattings" && Workbook.bg.IncludeStyles)
+                                    if (cs2.Name == "conditionalFormattings" && Workbook.OpenOptions.IncludeStyles)
                                     {
                                         this.ReadConditionalFormattings(cs2);
                                     }
-                                    else if (cs2.Name == "sparklineGroups" && Workbook.bg.IncludeStyles)
+                                    else if (cs2.Name == "sparklineGroups" && Workbook.OpenOptions.IncludeStyles)
                                     {
                                         this.ReadSparklineGroups(cs2);
                                     }
-                                    else if (cs2.Name == "dataValidations" && Workbook.bg.IncludeStyles)
+                                    else if (cs2.Name == "dataValidations" && Workbook.OpenOptions.IncludeStyles)
                                     {
                                         this.ReadDataValidations(cs2);
                                     }
@@ -1442,10 +1442,10 @@ namespace GrapeCity.Documents.Excel
             List<ViewState2> lst;
             // A bucket is created the first time a scope index is seen. Names keep document order
             // within each bucket, and duplicate captions are not checked for.
-            if(!this.Workbook.ba.TryGetValue(tabIndex, out lst))
+            if(!this.Workbook.ShapeGroups.TryGetValue(tabIndex, out lst))
             {
                 lst = new List<ViewState2>();
-                this.Workbook.ba.Add(tabIndex, lst);
+                this.Workbook.ShapeGroups.Add(tabIndex, lst);
             }
             lst.Add(definedName);
         }

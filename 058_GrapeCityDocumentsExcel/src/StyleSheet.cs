@@ -999,7 +999,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (StyleRecord t in NamedStyles)
                 {
-                    if (t.c == ct)
+                    if (t.BuiltinId == ct)
                     {
                         num = t.XfId;
                         break;
@@ -1217,9 +1217,9 @@ namespace GrapeCity.Documents.Excel
             return new StyleRecord
             {
                 Name = style.Name,
-                c = style.NumberFormatId,
-                d = style.IsHidden,
-                e = style.IsLocked
+                BuiltinId = style.NumberFormatId,
+                Hidden = style.IsHidden,
+                CustomBuiltin = style.IsLocked
             };
         }
 
@@ -1319,8 +1319,8 @@ namespace GrapeCity.Documents.Excel
             {
                 Name = style.Name,
                 XfId = styleFormatCount - 1,
-                c = style.NumberFormatId,
-                e = true
+                BuiltinId = style.NumberFormatId,
+                CustomBuiltin = true
             };
         }
 
@@ -1346,7 +1346,7 @@ namespace GrapeCity.Documents.Excel
                 if (NamedStyleIndices.TryGetValue(name, out num2))
                 {
                     num = NamedStyles[num2].XfId;
-                    if (NamedStyles[num2].c < 0)
+                    if (NamedStyles[num2].BuiltinId < 0)
                     {
                         for (int i = num2; i < namedStyleCount - 1; i++)
                         {
@@ -1356,7 +1356,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     else
                     {
-                        NamedStyles[num2].e = true;
+                        NamedStyles[num2].CustomBuiltin = true;
                         flag = true;
                     }
                 }
@@ -2805,13 +2805,13 @@ namespace GrapeCity.Documents.Excel
                     var record = NamedStyles[i];
                     if (record.XfId == oldStyleFormatId)
                     {
-                        record.c = -1;
-                        record.d = false;
+                        record.BuiltinId = -1;
+                        record.Hidden = false;
                         record.XfId = key.NumFormatId;
                         record.Name = book.MakeUniqueStyleName(record.Name);
                         if (string.Equals(record.Name, styleName, StringComparison.InvariantCultureIgnoreCase))
                         {
-                            record.c = HyperlinkStyleId;
+                            record.BuiltinId = HyperlinkStyleId;
                         }
                         book.AddNamedStyleRecord(record);
 
@@ -2925,9 +2925,9 @@ namespace GrapeCity.Documents.Excel
             {
                 for (int i = 0; i < NamedStyles.Length; i++)
                 {
-                    if (NamedStyles[i].c >= 0)
+                    if (NamedStyles[i].BuiltinId >= 0)
                     {
-                        var style = builtinStylesById[NamedStyles[i].c];
+                        var style = builtinStylesById[NamedStyles[i].BuiltinId];
                         NamedStyles[i].Name = style.Name;
                         int xfid = NamedStyles[i].XfId;
                         StyleFormats[xfid] = ToStyleFormat(style);

@@ -465,22 +465,22 @@ namespace GrapeCity.Documents.Excel
                         writer.WriteAttributeString("xfId", style.XfId.ToString(InvariantFormats.e));
                     }
                     // A negative c marks a style with no builtinId, so the attribute is skipped.
-                    if (style.c >= 0)
+                    if (style.BuiltinId >= 0)
                     {
-                        writer.WriteAttributeString("builtinId", style.c.ToString(InvariantFormats.e));
+                        writer.WriteAttributeString("builtinId", style.BuiltinId.ToString(InvariantFormats.e));
                     }
-                    if (style.d)
+                    if (style.CustomBuiltin)
                     {
                         writer.WriteAttributeString("customBuiltin", "1");
                     }
-                    if (style.e)
+                    if (style.Hidden)
                     {
                         writer.WriteAttributeString("hidden", "1");
                     }
                     // iLevel is written only when it is positive.
-                    if (style.f > 0)
+                    if (style.Level > 0)
                     {
-                        writer.WriteAttributeString("iLevel", style.f.ToString(InvariantFormats.e));
+                        writer.WriteAttributeString("iLevel", style.Level.ToString(InvariantFormats.e));
                     }
                     writer.WriteEndElement();
                 }

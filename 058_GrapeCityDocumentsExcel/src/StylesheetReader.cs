@@ -481,7 +481,7 @@ namespace GrapeCity.Documents.Excel
                                                     {
                                                         if (localName == "iLevel")
                                                         {
-                                                            item.OutlineLevel = reader.ReadContentAsInt();
+                                                            item.Level = reader.ReadContentAsInt();
                                                         }
                                                     }
                                                     else

@@ -381,7 +381,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         workbook.Comments2.SaveChangesForSheet = JsonModelHelper.ToBool(pair.Value);
                     }
-                    else if (pair.Name == "backgroundImage" && this.Workbook.bg.IncludeStyles)
+                    else if (pair.Name == "backgroundImage" && this.Workbook.OpenOptions.IncludeStyles)
                     {
                         string val = pair.StringValue; // base64 string
                         if (!string.IsNullOrEmpty(val))
@@ -515,7 +515,7 @@ namespace GrapeCity.Documents.Excel
                         this.ReadSheets(item);
                     else if (item.Name == CalcPrNode)
                         this.ReadCalcProperties(item);
-                    else if (item.Name == "definedNames" && this.Workbook.bg.IncludeFormulas)
+                    else if (item.Name == "definedNames" && this.Workbook.OpenOptions.IncludeFormulas)
                         this.ReadDefinedNames(item);
                     else if (item.Name == "pivotCaches")
                         this.ReadPivotCaches(item);
@@ -759,10 +759,10 @@ namespace GrapeCity.Documents.Excel
             name.Text = definedName.Children[0] as string;
             // Names are grouped by sheet id, and each group's list is created the first time that
             // id appears.
-            if (!this.Workbook.ba.TryGetValue(localSheetId, out var list))
+            if (!this.Workbook.ShapeGroups.TryGetValue(localSheetId, out var list))
             {
                 list = new List<ViewState2>();
-                this.Workbook.ba.Add(localSheetId, list);
+                this.Workbook.ShapeGroups.Add(localSheetId, list);
             }
             list.Add(name);
         }
@@ -794,7 +794,7 @@ namespace GrapeCity.Documents.Excel
             }
             // Dictionary Add throws when two caches share an id, including two caches that both
             // lack cacheId and so default to -1.
-            this.Workbook.bb.Add(cacheId, ridStr);
+            this.Workbook.StringsById.Add(cacheId, ridStr);
         }
 
         private void ReadRelationships(TableJsonNode relsNode)
@@ -846,7 +846,7 @@ namespace GrapeCity.Documents.Excel
             }
             // A reference without r:id still adds a null entry, so positions stay aligned with the
             // source order.
-            this.Workbook.bh.Add(wrId);
+            this.Workbook.Names.Add(wrId);
         }
     }
 }

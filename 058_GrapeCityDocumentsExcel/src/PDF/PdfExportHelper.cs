@@ -1582,7 +1582,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 Int32 sheetTopIndexInBook = sheetIndexInWorkbook.Value;
                 // The index selects from the full sheet collection, not from the visible sheets
                 // only.
-                pages = PdfExportHelper.PaginateWorksheet(sheetCollection.i /* totalSheets */[sheetTopIndexInBook]);
+                pages = PdfExportHelper.PaginateWorksheet(sheetCollection.Pages /* totalSheets */[sheetTopIndexInBook]);
             }
             else
             {
@@ -1647,7 +1647,7 @@ namespace GrapeCity.Documents.Excel.PDF
             if (sheetIndexInWorkbook.HasValue)
             {
                 Int32 sheetTopIndexInBook = sheetIndexInWorkbook.Value;
-                pages = PdfExportHelper.PaginateWorksheet(sheetCollection.i /* totalSheets */[sheetTopIndexInBook]);
+                pages = PdfExportHelper.PaginateWorksheet(sheetCollection.Pages /* totalSheets */[sheetTopIndexInBook]);
             }
             else
             {
@@ -1715,7 +1715,7 @@ namespace GrapeCity.Documents.Excel.PDF
         {
             var pages = new System.Collections.Generic.List<PageInfo>();
 
-            foreach (var sheet in context.i /* totalSheets */.a())
+            foreach (var sheet in context.Pages /* totalSheets */.a())
             {
                 // Hidden and very hidden sheets are left out of workbook output.
                 if (sheet.Sheet.Visible == Visibility.Visible)

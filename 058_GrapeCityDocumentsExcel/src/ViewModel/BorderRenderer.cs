@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				// A style not listed here falls back to a gridline pattern whose direction depends
 				// on whether the export is PDF.
 				default:
-					if (this.Page.Context.f == ExportFormat.Pdf)
+					if (this.Page.Context.Format == ExportFormat.Pdf)
 					{
 						pattern = BorderPresets.GridLineHorizontal;
 					}
@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			double num = 0.0;
 			double num2 = 0.0;
 			List<BorderLine> list = new List<BorderLine>();
-			bool isPdf = this.Page.Context.f == ExportFormat.Pdf;
+			bool isPdf = this.Page.Context.Format == ExportFormat.Pdf;
 			BorderExtentCalculator calculator = new BorderExtentCalculator(isPdf, this.customBorderStyles);
 			LinePattern pattern = BorderStyleProvider.GetBorderStyle(this.customBorderStyles, segment.Center, isPdf);
 			// A pattern whose widths are all zero or less draws nothing, so no lines are made for

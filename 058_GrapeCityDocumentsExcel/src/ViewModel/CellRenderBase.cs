@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             get
             {
-                return this.IsGroup.Context.e;
+                return this.IsGroup.Context.Settings;
             }
         }
 

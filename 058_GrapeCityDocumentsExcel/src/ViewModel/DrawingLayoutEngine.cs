@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (defaultSize == 0d)
                 {
                     FontStyle2 font = Host.Book.GetDefinedStyle(0).Font;
-                    IValueFactory graphics = page.Context.Graphics;
+                    IValueFactory graphics = page.Context.Settings;
                     Microsoft.Extensions.Logging.LoggerExtensions.LogDebug(logger, "Get graphics: " + TypeNameFormatter.GetTypeName(graphics), Array.Empty<object>());
                     double size = graphics.CreateTypedValue("A", font, null, true, 0d).Height;
                     Microsoft.Extensions.Logging.LoggerExtensions.LogDebug(logger, "Get measured defaultSize: " + size.ToString(), Array.Empty<object>());
@@ -265,7 +265,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                 }
                 // The text width grows by half the dpi ratio plus the indent level scaled by dpi.
-                double width = this.page.Context.Graphics.CreateTypedValue(label.Text, label.NumberFormat, label.Value, false, 0d).Width;
+                double width = this.page.Context.Settings.CreateTypedValue(label.Text, label.NumberFormat, label.Value, false, 0d).Width;
                 double indent = label.Layer * dpiRatio;
                 width = width + halfDpi + indent;
                 if (label.HorizontalAlignment == HorizontalAlignment.Left)
@@ -406,8 +406,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         label.BorderBottom = this.RowRuns.ToCompactIndex(endColumn);
                     }
-                    double lineHeight = page.Context.Graphics.CreateNumberValue(label.NumberFormat.Name, label.NumberFormat.Size, label.NumberFormat.Bold, label.NumberFormat.Italic).Height;
-                    double width = page.Context.Graphics.CreateTypedValue(label.Text, label.NumberFormat, label.Value, false, 0d).Width;
+                    double lineHeight = page.Context.Settings.CreateNumberValue(label.NumberFormat.Name, label.NumberFormat.Size, label.NumberFormat.Bold, label.NumberFormat.Italic).Height;
+                    double width = page.Context.Settings.CreateTypedValue(label.Text, label.NumberFormat, label.Value, false, 0d).Width;
                     double rotation = label.Fill.Alignment.Rotation;
                     // For rotation between 0 and 90, or between 90 and 180, the width is the
                     // horizontal extent of the rotated text box, which is width times cos plus

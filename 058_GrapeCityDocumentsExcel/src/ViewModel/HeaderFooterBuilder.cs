@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         private IValueFactory ValueFactory
         {
-            get { return context.ValueFactory; }
+            get { return context.Settings; }
         }
 
         public HeaderFooterBuilder(PrintSheetPage page, PageInfo info, PageSettings pageSettings, HeaderFooterKind headerFooterKind, int index, int count)
@@ -154,7 +154,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             Content = container;
             // The context scale is applied to the whole container only after every section is
             // built, so the run sizes above are still in unscaled units.
-            Content?.ApplyScale(1d, context.Scale);
+            Content?.ApplyScale(1d, context.ScaleFactor);
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             get
             {
-                return this.sheetPage.Context.e;
+                return this.sheetPage.Context.Settings;
             }
         }
 
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             base.OnUpdateLayout();
             string text = GetColumnName(this.columnIndex);
             CellFormat3 format = this.sheetPage.Context.Workbook.GetDefinedStyle(0);
-            DoubleSize size = this.sheetPage.Context.e.CreateTypedValue(text, format.Font, null, false, 0);
+            DoubleSize size = this.sheetPage.Context.Settings.CreateTypedValue(text, format.Font, null, false, 0);
             TextElement caption = new TextElement();
             caption.Text = text;
             // Unlike row headers, column letters are centred both horizontally and vertically.

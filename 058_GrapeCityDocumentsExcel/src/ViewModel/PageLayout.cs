@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (pageSettings.CenterVertically)
             {
                 // Centering vertically uses the context scale as well as the zoom.
-                content.Y += (Height - topMargin - bottomMargin - content.Height * sheetPage.Context.Scale * pageInfo.PageContent.ZoomFactor) / 2.0;
+                content.Y += (Height - topMargin - bottomMargin - content.Height * sheetPage.Context.ScaleFactor * pageInfo.PageContent.ZoomFactor) / 2.0;
             }
             if (pageSettings.AlignMarginsHeaderFooter)
             {

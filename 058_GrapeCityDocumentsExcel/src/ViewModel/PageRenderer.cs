@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         PageSettings pageSettings;
         bool printFlag;
 
-        IValueFactory ValueFactory { get => this.page.Context.e; }
+        IValueFactory ValueFactory { get => this.page.Context.Settings; }
 
         bool shapeOption;
         bool boundsFlag;

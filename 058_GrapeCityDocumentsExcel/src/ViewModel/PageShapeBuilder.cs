@@ -61,7 +61,7 @@ internal class PageShapeBuilder : ViewModelItem
 			// Restores the original list order after the backward walk, so shapes are added to the
 			// group in their source stacking order.
 			pageShapes.Reverse();
-			IValueFactory valueFactory = page.Context.e;
+			IValueFactory valueFactory = page.Context.Settings;
 			HashSet<string> slicerNames = new HashSet<string>();
 			// Only slicers whose names appear in this sheet's slicer caches are drawn; a slicer
 			// from another sheet with the same name is not matched.

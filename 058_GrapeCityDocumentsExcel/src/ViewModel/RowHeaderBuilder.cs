@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             get
             {
-                return this.sheetPage.Context.e;
+                return this.sheetPage.Context.Settings;
             }
         }
 
@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // Row indexes are zero-based, so index 0 shows "1".
             string text = (this.rowIndex + 1).ToString();
             CellFormat3 format = this.sheetPage.Context.Workbook.GetDefinedStyle(0);
-            DoubleSize size = this.sheetPage.Context.e.CreateTypedValue(text, format.Font, null, false, 0);
+            DoubleSize size = this.sheetPage.Context.Settings.CreateTypedValue(text, format.Font, null, false, 0);
             TextElement caption = new TextElement();
             caption.Text = text;
             // Text is centred horizontally and placed against the bottom of the cell.
