@@ -155,10 +155,10 @@ namespace GrapeCity.Documents.Excel
                 if (sheet.AutoFilterMode)
                 {
                     cv.ShowHeadings = sheet.NamedRanges.FilterMode;
-                    cv.Settings = sheet.NamedRanges.AutoFilter.e();
+                    cv.Settings = sheet.NamedRanges.AutoFilter.Clone();
                     ViewState2 j = new ViewState2();
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.FilterData);
-                    j.Text = sheet.CalculationOptions.GetRangeText(sheet.NamedRanges.AutoFilter.d.ToString());
+                    j.Text = sheet.CalculationOptions.GetRangeText(sheet.NamedRanges.AutoFilter.Range.ToString());
                     j.Visible = true;
                     sheet.CalculationOptions.Workbook.Add(j);
                 }
@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     cv.ShowColumnHeaders = true;
                     RangeSet rhs = sheet.ColumnAxis.HiddenRuns;
-                    CellRange4 ar = sheet.NamedRanges.AutoFilter.d;
+                    CellRange4 ar = sheet.NamedRanges.AutoFilter.Range;
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
                     // Only hidden row runs that lie at least partly outside the AutoFilter range

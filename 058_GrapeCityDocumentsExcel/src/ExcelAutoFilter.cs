@@ -45,9 +45,9 @@ namespace GrapeCity.Documents.Excel
         {
             // Only columns that have a filter are applied, and each one's index is passed as the
             // column offset.
-            for (var i = 0; i < _table.AutoFilter.AutoFilter.b.Count; i++)
+            for (var i = 0; i < _table.AutoFilter.AutoFilter.Cells.Count; i++)
             {
-                IPivotFilter2 f = _table.AutoFilter.AutoFilter.b[i].lmx;
+                IPivotFilter2 f = _table.AutoFilter.AutoFilter.Cells[i].lmx;
                 if (f != null)
                     worksheet.ApplyAutoFilter(_table.Range, i, f, true, false);
             }

@@ -729,7 +729,7 @@ namespace GrapeCity.Documents.Excel
     				part.WriteXml(writer);
     			}
     		}
-    		if (this.workbook.CalculationEngine.dh || this.workbook.Comments2.AllowDynamicArray)
+    		if (this.workbook.CalculationEngine.HasVolatileCells || this.workbook.Comments2.AllowDynamicArray)
     		{
     			writer.WriteProperty("allowDynamicArray", true);
     		}

@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (view.Settings != null)
                 {
-                    foreach (FilterColumn column in view.Settings.Columns)
+                    foreach (FilterColumn column in view.Settings.Cells)
                     {
                         // Each stored filter column is applied in turn over the same range; the
                         // inverted flag is passed negated.

@@ -504,15 +504,15 @@ namespace GrapeCity.Documents.Excel
 			bool overFilterRange = true;
 			if (sheet.NamedRanges.AutoFilter != null && sheet.NamedRanges.FilterMode)
 			{
-				overFilterRange = r < (sheet.NamedRanges.AutoFilter.d.FirstRow + 1)
-					|| (!(r < sheet.NamedRanges.AutoFilter.d.EndRow));
+				overFilterRange = r < (sheet.NamedRanges.AutoFilter.Range.FirstRow + 1)
+					|| (!(r < sheet.NamedRanges.AutoFilter.Range.EndRow));
 			}
 			if (overFilterRange)
 			{
 				foreach (TableModel table in sheet.Tables.Tables)
 				{
-					overFilterRange = r < (table.AutoFilter.AutoFilter.d.FirstRow + 1)
-					|| (!(r < table.AutoFilter.AutoFilter.d.EndRow));
+					overFilterRange = r < (table.AutoFilter.AutoFilter.Range.FirstRow + 1)
+					|| (!(r < table.AutoFilter.AutoFilter.Range.EndRow));
 				}
 			}
 			return overFilterRange;

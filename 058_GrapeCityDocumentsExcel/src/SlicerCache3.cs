@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Excel
         {
             var hs = new HashSet<object>();
             FilterColumn col2 = null;
-            foreach (FilterColumn col3 in tt.AutoFilter.AutoFilter.b)
+            foreach (FilterColumn col3 in tt.AutoFilter.AutoFilter.Cells)
             {
                 if (col.Index == col3.ColumnId)
                 {
@@ -723,7 +723,7 @@ namespace GrapeCity.Documents.Excel
 
             var colIndex = LinkedTable.Columns.f(tableState.ColumnIndex).Index;
 
-            foreach (FilterColumn aic in LinkedTable.AutoFilter.AutoFilter.b)
+            foreach (FilterColumn aic in LinkedTable.AutoFilter.AutoFilter.Cells)
             {
                 if (aic.ColumnId == colIndex)
                 {

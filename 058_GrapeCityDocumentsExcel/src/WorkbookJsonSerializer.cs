@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel
             writer.WriteProperty(SheetCountTag, book.Sheets.Count);
             if (book.NumberFitMode != NumbersFitMode.Mask)
                 writer.WriteProperty(NumbersFitModeTag, (int)book.NumberFitMode);
-            if (book.CalculationEngine.dh || book.Comments2.AllowDynamicArray)
+            if (book.CalculationEngine.HasVolatileCells || book.Comments2.AllowDynamicArray)
                 writer.WriteProperty(AllowDynamicArrayTag, true);
             if (book.Comments2.AllowInvalidFormula)
                 writer.WriteProperty("allowInvalidFormula", true);
@@ -1598,11 +1598,11 @@ namespace GrapeCity.Documents.Excel
             {
                 IEnumerable<IndexSpan> rangeHiddenRows;
                 IEnumerable<IndexSpan> rangeHiddenCols;
-                workSheet.NamedRanges.AutoFilter.a(workSheet, out rangeHiddenRows, out rangeHiddenCols);
+                workSheet.NamedRanges.AutoFilter.ApplyFilter(workSheet, out rangeHiddenRows, out rangeHiddenCols);
                 workSheet.ColumnAxis.SetHidden(rangeHiddenCols, true);
                 foreach (TableModel table in workSheet.Tables.Tables)
                 {
-                    table.AutoFilter.AutoFilter.a(workSheet, out rangeHiddenRows, out rangeHiddenCols);
+                    table.AutoFilter.AutoFilter.ApplyFilter(workSheet, out rangeHiddenRows, out rangeHiddenCols);
                     workSheet.ColumnAxis.SetHidden(rangeHiddenCols, true);
                 }
             }

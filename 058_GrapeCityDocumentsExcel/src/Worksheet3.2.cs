@@ -288,10 +288,10 @@ namespace GrapeCity.Documents.Excel
         private bool IsJustifiedAlignment(CellFormat3 format)
         {
             return format.Alignment != null && (format.Alignment.WrapText
-                || format.Alignment.Horizontal == HorizontalAlignment.Distributed
-                || format.Alignment.Horizontal == HorizontalAlignment.Justify
-                || format.Alignment.Vertical == VerticalAlignment.Distributed
-                || format.Alignment.Vertical == VerticalAlignment.Justify);
+                || format.Alignment.HorizontalAlign == HorizontalAlignment.Distributed
+                || format.Alignment.HorizontalAlign == HorizontalAlignment.Justify
+                || format.Alignment.VerticalAlign == VerticalAlignment.Distributed
+                || format.Alignment.VerticalAlign == VerticalAlignment.Justify);
         }
 
         public Tuple<RangeMap<double>, RangeMap<bool>> MeasureAutoFitBounds(IList<CellRange4> ranges, bool includeMerged)
@@ -329,7 +329,7 @@ namespace GrapeCity.Documents.Excel
                                 CellFormat3 format = formats.GetValue(row, column);
                                 // Only unrotated text is measured; rotated cells never affect the
                                 // row height. Alignment is read here without a null check.
-                                if (format.Alignment.Rotation == 0)
+                                if (format.Alignment.TextRotation == 0)
                                 {
                                     FontStyle2 font = format.Font;
                                     ValueTypeFlags valueType = GetCellInfo(row, column);
@@ -375,13 +375,13 @@ namespace GrapeCity.Documents.Excel
                                                 // columns.
                                                 endColumn += merge.ColumnCount;
                                             }
-                                            else if (nextFormat.Alignment != null && nextFormat.Alignment.Horizontal == HorizontalAlignment.CenterContinuous)
+                                            else if (nextFormat.Alignment != null && nextFormat.Alignment.HorizontalAlign == HorizontalAlignment.CenterContinuous)
                                             {
                                                 // Center-across-selection extends the width to the
                                                 // right until a column is not centered in that way,
                                                 // has no format, or holds a value. The column that
                                                 // stops the loop is still included in the width.
-                                                while (nextFormat.Alignment != null && nextFormat.Alignment.Horizontal == HorizontalAlignment.CenterContinuous)
+                                                while (nextFormat.Alignment != null && nextFormat.Alignment.HorizontalAlign == HorizontalAlignment.CenterContinuous)
                                                 {
                                                     endColumn++;
                                                     nextFormat = formats.GetValue(row, endColumn);

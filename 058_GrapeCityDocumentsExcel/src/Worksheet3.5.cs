@@ -634,7 +634,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         // r is the auto-filter's header row: one row across all filter columns.
                         // Clearing any range that fully contains it turns the auto filter off.
-                        var r = new CellRange4(this.NamedRanges.AutoFilter.d.FirstRow, this.NamedRanges.AutoFilter.d.FirstColumn, 1, this.NamedRanges.AutoFilter.d.ColumnCount);
+                        var r = new CellRange4(this.NamedRanges.AutoFilter.Range.FirstRow, this.NamedRanges.AutoFilter.Range.FirstColumn, 1, this.NamedRanges.AutoFilter.Range.ColumnCount);
                         foreach (var item in calcRanges)
                         {
                             if (item.Contains(r))

@@ -956,7 +956,7 @@ namespace GrapeCity.Documents.Excel
             IEnumerable<IndexSpan> hideInfo;
             // Re-runs the stored sheet-level criteria. Rows are shown first and then hidden, so
             // the hidden state wins on overlap.
-            NamedRanges.AutoFilter.Apply(this, out showInfo, out hideInfo);
+            NamedRanges.AutoFilter.ApplyFilter(this, out showInfo, out hideInfo);
             ColumnAxis.SetHidden(showInfo, false);
             ColumnAxis.SetHidden(hideInfo, true);
         }
@@ -975,7 +975,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         IEnumerable<IndexSpan> showInfo = null;
                         IEnumerable<IndexSpan> hideInfo = null;
-                        t.AutoFilter.AutoFilter.Apply(this, out showInfo, out hideInfo);
+                        t.AutoFilter.AutoFilter.ApplyFilter(this, out showInfo, out hideInfo);
                         ColumnAxis.SetHidden(showInfo, false);
                         ColumnAxis.SetHidden(hideInfo, true);
                     }

@@ -257,7 +257,7 @@ namespace GrapeCity.Documents.Excel
                 int num = 0;
                 if (array[i, 0].Alignment != null)
                 {
-                    num = array[i, 0].Alignment.lyb;
+                    num = array[i, 0].Alignment.IndentLevel;
                 }
 
                 if (list.Count == 0)

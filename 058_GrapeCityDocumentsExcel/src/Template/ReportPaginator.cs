@@ -314,14 +314,14 @@ namespace GrapeCity.Documents.Excel.Template
             }
             // Attaching is bracketed by this engine flag, so it applies only while builders bind
             // to their sheets and is cleared right after.
-            workbook.CalculationEngine.dv = true;
+            workbook.CalculationEngine.IsAutoCalc = true;
             for (int i = 0; i < builders.Count; i++)
             {
                 var page = builders[i];
                 Worksheet4 sheet = workbook.Worksheets[i];
                 page.Attach(sheet);
             }
-            workbook.CalculationEngine.dv = false;
+            workbook.CalculationEngine.IsAutoCalc = false;
             if (templateOptions.DebugMode)
             {
                 int insertedCount = 0;

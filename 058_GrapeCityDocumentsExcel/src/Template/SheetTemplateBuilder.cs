@@ -822,7 +822,7 @@ namespace GrapeCity.Documents.Excel.Template
             if (b.Changes.Shapes != null) {
                 // The workbook flag is set for the whole copy loop and cleared afterwards. An
                 // exception thrown inside the loop leaves it set.
-                a.Workbook.CalculationEngine.dv = true;
+                a.Workbook.CalculationEngine.IsAutoCalc = true;
                 var sheet = a as Worksheet3;
                 var list = new List<GrapeCity.Documents.Excel.Drawing.ChartShape>();
                 foreach (GrapeCity.Documents.Excel.Drawing.ShapeBase shape in b.Changes.Shapes) {
@@ -867,7 +867,7 @@ namespace GrapeCity.Documents.Excel.Template
                     chartShapes.Add(b, list);
                 // ShapeCount is incremented even when the shape list is empty.
                 b.Changes.ShapeCount++;
-                a.Workbook.CalculationEngine.dv = false;
+                a.Workbook.CalculationEngine.IsAutoCalc = false;
             }
         }
 

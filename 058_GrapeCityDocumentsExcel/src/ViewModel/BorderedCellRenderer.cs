@@ -99,8 +99,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
       vertical = VerticalAlignment.Bottom;
       if (format.Alignment != null)
       {
-        horizontal = format.Alignment.Horizontal;
-        vertical = format.Alignment.Vertical;
+        horizontal = format.Alignment.HorizontalAlign;
+        vertical = format.Alignment.VerticalAlign;
       }
       // General alignment is drawn as Left here.
       if (horizontal == HorizontalAlignment.General)

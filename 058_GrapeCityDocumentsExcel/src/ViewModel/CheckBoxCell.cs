@@ -74,8 +74,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
             VerticalAlignment vertical = VerticalAlignment.Bottom;
             if (format.Alignment != null)
             {
-                horizontal = format.Alignment.lxz;
-                vertical = format.Alignment.lya;
+                horizontal = format.Alignment.HorizontalAlign;
+                vertical = format.Alignment.VerticalAlign;
             }
             // General alignment is treated as Left for check boxes.
             if (horizontal == HorizontalAlignment.General)

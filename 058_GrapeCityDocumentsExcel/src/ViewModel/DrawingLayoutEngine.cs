@@ -408,7 +408,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     }
                     double lineHeight = page.Context.Settings.CreateNumberValue(label.NumberFormat.Name, label.NumberFormat.Size, label.NumberFormat.Bold, label.NumberFormat.Italic).Height;
                     double width = page.Context.Settings.CreateTypedValue(label.Text, label.NumberFormat, label.Value, false, 0d).Width;
-                    double rotation = label.Fill.Alignment.Rotation;
+                    double rotation = label.Fill.Alignment.TextRotation;
                     // For rotation between 0 and 90, or between 90 and 180, the width is the
                     // horizontal extent of the rotated text box, which is width times cos plus
                     // line height times sin.

@@ -85,8 +85,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
         VerticalAlignment vertical = VerticalAlignment.Bottom;
         if (format.Alignment != null)
         {
-          horizontal = format.Alignment.Horizontal;
-          vertical = format.Alignment.Vertical;
+          horizontal = format.Alignment.HorizontalAlign;
+          vertical = format.Alignment.VerticalAlign;
         }
         if (horizontal == HorizontalAlignment.General)
         {

@@ -353,7 +353,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 // The alignment flag is kept only if it was already set and the context culture is
                 // CJK. Otherwise it is cleared.
-                renderer.X.Alignment.i = renderer.X.Alignment.i && LocaleHelper.IsCjkCulture(this.page.Context.Workbook.Culture);
+                renderer.X.Alignment.JustifyLastLine = renderer.X.Alignment.JustifyLastLine && LocaleHelper.IsCjkCulture(this.page.Context.Workbook.Culture);
             }
             return renderer;
         }
@@ -627,7 +627,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             int count = 0;
             if (renderer.X.Alignment != null)
             {
-                if (renderer.X.Alignment.f || renderer.X.Alignment.lyb > 0)
+                if (renderer.X.Alignment.ShrinkToFit || renderer.X.Alignment.IndentLevel > 0)
                 {
                     count = 100;
                     return count;

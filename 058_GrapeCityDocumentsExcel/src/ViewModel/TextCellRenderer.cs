@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       if (format.Alignment != null)
       {
         indent = format.Alignment.IndentLevel;
-        rotation = format.Alignment.Rotation;
+        rotation = format.Alignment.TextRotation;
       }
       HorizontalAlignment horizontal = base.ResolveHorizontalAlignment(a, format.FormatCode, text);
       VerticalAlignment vertical = base.ResolveVerticalAlignment(a);
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         if (format.Alignment != null)
         {
           wrapped.ShrinkToFit = format.Alignment.ShrinkToFit;
-          wrapped.Rotation = format.Alignment.Rotation;
+          wrapped.Rotation = format.Alignment.TextRotation;
         }
         b.Elements.Add(wrapped);
         return;
@@ -147,7 +147,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         shrunk.Text = text;
         shrunk.Format = CellRenderBase.CreateCellInfo(format.Font);
         double scale = 1.0;
-        if (format.Alignment.Rotation == 255.0)
+        if (format.Alignment.TextRotation == 255.0)
         {
           if (textBounds.Height == 0.0)
           {
@@ -160,7 +160,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             scale = textBounds.Height / (measured.Height * 1.5 * text.Length);
           }
         }
-        else if (format.Alignment.Rotation == 90.0 || format.Alignment.Rotation == 180.0)
+        else if (format.Alignment.TextRotation == 90.0 || format.Alignment.TextRotation == 180.0)
         {
           if (textBounds.Width == 0.0)
           {
@@ -203,7 +203,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         shrunk.VerticalAlign = vertical;
         shrunk.TextBounds = textBounds;
         shrunk.ClipBounds = new System.Nullable<DoubleRect>(cellBounds);
-        shrunk.Rotation = format.Alignment.Rotation;
+        shrunk.Rotation = format.Alignment.TextRotation;
         b.Elements.Add(shrunk);
         return;
       }

@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 					autoFilter = new SheetAutoFilter2 {
 						Parent = this
 					};
-					autoFilter.AutoFilter.d = RangeWithoutTotals;
+					autoFilter.AutoFilter.Range = RangeWithoutTotals;
 					autoFilter.AutoFilterMode = true;
 				}
 				return autoFilter;
@@ -240,7 +240,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				bool visible = true;
 				// False when no filter is shown, or when any filter column is inverted.
 				if (ShowAutoFilter) {
-					foreach (FilterColumn filterColumn in AutoFilter.AutoFilter.b) {
+					foreach (FilterColumn filterColumn in AutoFilter.AutoFilter.Cells) {
 						if (filterColumn.IsInverted) {
 							visible = false;
 							break;
@@ -254,7 +254,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 			
 			set {
 				if (HasHeaderRow) {
-					foreach (FilterColumn filterColumn in AutoFilter.AutoFilter.b) {
+					foreach (FilterColumn filterColumn in AutoFilter.AutoFilter.Cells) {
 						filterColumn.IsInverted = !value;
 					}
 				}
@@ -666,7 +666,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 		/// RebuildColumnNames notifies them.
 		/// </summary>
 		private void OnRangeChanged() {
-			AutoFilter.AutoFilter.d = RangeWithoutTotals;
+			AutoFilter.AutoFilter.Range = RangeWithoutTotals;
 			if (Sheet != null && Sheet.Workbook.CalculationEngine != null) {
 				Sheet.Workbook.CalculationEngine.Workbook[name].Text = BuildReference().ToAbsoluteAddress(0, 0, null);
 				RebuildColumnNames(false);
