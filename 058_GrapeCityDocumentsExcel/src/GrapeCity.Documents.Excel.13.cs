@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
             this.NamedRanges.cg(index, count, this);
-            foreach (SheetView2 view in this.ColumnStore.b)
+            foreach (SheetView2 view in this.ColumnStore.Views)
             {
                 if (Object.ReferenceEquals(view.PaneState, null))
                 {

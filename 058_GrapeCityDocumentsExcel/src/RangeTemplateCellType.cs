@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel
 			TemplateStyle.Fill.Columns = templateRange.ColumnCount;
 			// Total height of the rows, rounded to whole points, used below as a divisor; a zero
 			// total makes the ratios infinite or NaN.
-			TemplateStyle.Fill.MaxValue = (int)Math.Round(FormulaUtil.PixelsToPoints(sheet.GetDistance(templateRange.Row, templateRange.RowCount)));
+			TemplateStyle.Fill.MaxValue = (int)Math.Round(FormulaUtil.PixelsToPoints(sheet.SumRowHeights(templateRange.Row, templateRange.RowCount)));
 			// Total width of the columns, measured in the same way.
 			TemplateStyle.Fill.MinValue = (int)Math.Round(FormulaUtil.PixelsToPoints(sheet.GetRowsHeight(ExportFormat.Screen, templateRange.Column, templateRange.ColumnCount, true)));
 			StringBuilder stringBuilder = new StringBuilder();
@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				// Each row's height is stored as a fraction of the total; e.g. rows of 10 and 30
 				// give offsets 0, 0.25 and sizes 0.25, 0.75.
-				double rowHeight = FormulaUtil.PixelsToPoints(sheet.GetDistance(i, 1)) / TemplateStyle.Fill.MaxValue.Value;
+				double rowHeight = FormulaUtil.PixelsToPoints(sheet.SumRowHeights(i, 1)) / TemplateStyle.Fill.MaxValue.Value;
 				rowPaddings.Add(new GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding
 				{
 					Horizontal = offset,
@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Excel
 							// merge; other cells in it are flagged but carry no bounds.
 							if (!handledMerges.Contains(intervals.Bounds))
 							{
-								model.i = sheet.GetDistance(intervals.Bounds.Row, intervals.Bounds.RowCount) / sheet.GetDistance(templateRange.Row, templateRange.RowCount);
+								model.i = sheet.SumRowHeights(intervals.Bounds.Row, intervals.Bounds.RowCount) / sheet.SumRowHeights(templateRange.Row, templateRange.RowCount);
 								model.h = sheet.GetRowsHeight(ExportFormat.Screen, intervals.Bounds.Column, intervals.Bounds.ColumnCount, true) / sheet.GetRowsHeight(ExportFormat.Screen, templateRange.Column, templateRange.ColumnCount, true);
 								model.j = intervals.Bounds;
 								handledMerges.Add(intervals.Bounds);

@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Excel
                                     // skipped. If a new relationship type is added below without a
                                     // matching test here, sheets holding only that content get no
                                     // rels file.
-                                    if (sheet.SlicerSettings.Slicers.Count == 0 && hasVmlDrawing == false && sheet.SheetViews.Items.Count <= 0)
+                                    if (sheet.SlicerSettings.Slicers.Count == 0 && hasVmlDrawing == false && sheet.ViewOptions.Options.Count <= 0)
                                     {
                                         // 表示するものが無いのでrelsの生成は飛ばす
                                         // ctrlPropが表示される場合があるが、今回は考慮しない
@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Excel
 
 
                                 //2014/12/1 ページ設定
-                                foreach(var view in sheet.SheetViews.Items)
+                                foreach(var view in sheet.ViewOptions.Options)
                                 {
                                     if (view.Links != null
                                         && view.Links.PrinterSettingsIndex >= 0

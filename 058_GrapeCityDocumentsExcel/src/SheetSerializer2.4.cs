@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Excel
 			Dictionary<string, CellSet> rangeStyleDic = new Dictionary<string, CellSet>();
 			Dictionary<string, ColumnSpec> rangeFormatDic = new Dictionary<string, ColumnSpec>();
 			Dictionary<string, string> tableNameDic = new Dictionary<string, string>();
-			sheet.qi(jreader.Value as string, false);
+			sheet.SetSheetName(jreader.Value as string, false);
 			this.ReadSheetProperties(sheet, jreader, styleHandlers, cellHandlers, sheetStyleMap, namedStyleHandlers, oleHandlers, commentHandlers, chartHandlers, shapeHandlers, rowStyles, ref index, pbiErrors,
 									ref autoIndex1, ref autoIndex2, ref rowCount, ref columnCount, ref frozenamingRowCount, ref frozenamingColCount, spans, ref defaultWidth, ref defaultHeight, ref hasSelection, rangeStyleDic, rangeFormatDic, tableNameDic, keepRowHeader);
 
@@ -644,7 +644,7 @@ namespace GrapeCity.Documents.Excel
 							//the setting of option has not appply
 							break;
 						case "name":
-							sheet.qi(jreader.ReadAsString(), false);
+							sheet.SetSheetName(jreader.ReadAsString(), false);
 							break;
 						case "index":
 							jreader.Read();

@@ -392,7 +392,7 @@ namespace GrapeCity.Documents.Excel
             {
                 sheet = new Worksheet3();
                 workbook.Sheets.Add(sheet);
-                sheet.qi(item.Label, false);
+                sheet.SetSheetName(item.Label, false);
                 sheet.Scale = item.Index;
                 sheet.Visible = Visibility.Visible;
                 sheet.SheetView.IsSelected = item.IsHidden;

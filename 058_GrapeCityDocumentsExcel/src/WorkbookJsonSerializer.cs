@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel
             WriteVisualConfig(book, writer);
             // When the active sheet is one of the tab-only sheets, -1 is written here and its
             // index goes to activeSheetTabIndex.
-            writer.WriteProperty("activeSheetIndex", book.ActiveSheet2.wm ? -1 : book.ActiveSheet2.Index);
+            writer.WriteProperty("activeSheetIndex", book.ActiveSheet2.IsAddition ? -1 : book.ActiveSheet2.Index);
 
             if (book.Comments2.HighlightInvalidData)
                 writer.WriteProperty("highlightInvalidData", book.Comments2.HighlightInvalidData);
@@ -313,7 +313,7 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteProperty(SheetTabCountTag, book.HiddenSheets.Count);
 
-                if (book.ActiveSheet2.wm)
+                if (book.ActiveSheet2.IsAddition)
                     writer.WriteProperty(ActiveSheetTabIndexTag, book.ActiveSheet2.Index2);
 
                 writer.WritePropertyName(SheetTabsTag);
@@ -1558,7 +1558,7 @@ namespace GrapeCity.Documents.Excel
                     var tempSheets = new List<Worksheet3>();
                     foreach (Worksheet3 ws in book.Sheets)
                     {
-                        if (ws.wm)
+                        if (ws.IsAddition)
                         {
                             tempSheets.Add(ws);
                         }

@@ -601,7 +601,7 @@ namespace GrapeCity.Documents.Excel
                     lastFont.ClearFormulas();
                     sheet.Calculator = lastFont;
                 }
-                sheet.qi(sr.SheetName, true);
+                sheet.SetSheetName(sr.SheetName, true);
                 sheet.Scale = sr.SheetNumber;
                 sheet.Visible = sr.State;
                 if (!string.IsNullOrEmpty(sr.Target))

@@ -1592,7 +1592,7 @@ namespace GrapeCity.Documents.Excel
 		private static void ReadSheetViews(Worksheet3 sheet, XmlChunkReader reader, ImportOptions options)
 		{
 			// Views are cleared first, so the sheet holds exactly the views in this element.
-			sheet.ColumnStore.b.Clear();
+			sheet.ColumnStore.Views.Clear();
 			int depth = reader.depth;
 			while (reader.Read())
 			{
@@ -1821,7 +1821,7 @@ namespace GrapeCity.Documents.Excel
 					};
 					view.Selections.Add(topLeftSelection);
 				}
-				sheet.ColumnStore.b.Add(view);
+				sheet.ColumnStore.Views.Add(view);
 			}
 		}
 
