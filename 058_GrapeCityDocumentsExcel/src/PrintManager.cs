@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Excel
                 // Contexts are cached for each workbook and never removed, so later changes to the
                 // workbook may not show up in reused contexts. The last argument is 1 or 0.96
                 // depending on the workbook model flag.
-                cache = new WorkbookContext2(wb as Workbook, null, (wb as Workbook).WorkbookModel.ja != null && (wb as Workbook).WorkbookModel.ja.b ? 1 : 0.96);
+                cache = new WorkbookContext2(wb as Workbook, null, (wb as Workbook).WorkbookModel.LayoutFlags != null && (wb as Workbook).WorkbookModel.LayoutFlags.Enabled ? 1 : 0.96);
                 this.workbookContexts.Add(wb, cache);
             }
             return cache;

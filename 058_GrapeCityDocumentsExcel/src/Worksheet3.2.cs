@@ -455,7 +455,7 @@ namespace GrapeCity.Documents.Excel
         private double MeasureTextHeight(string text, FontStyle2 font, double width, bool wrap, List<RichTextRun> runs = null)
         {
             // Heights are divided by 0.96 unless the render options are unscaled.
-            double scale = Workbook2.RenderOptions != null && Workbook2.RenderOptions.IsUnscaled ? 1f : 0.96f;
+            double scale = Workbook2.LayoutFlags != null && Workbook2.LayoutFlags.Enabled ? 1f : 0.96f;
             // Carriage returns are removed so CRLF breaks count as one line.
             text = text.Replace("\r", "");
             DoubleSize size = ((IValueFactory)Workbook2.CurrentRenderObject).CreateTypedValue(text, font, runs, false, wrap ? width : 0);

@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // Negative indent levels are treated as zero so that they never widen the bounds.
             indent = Math.Max(0, indent);
             //计算偏移
-            if (this.Workbook.Book.WorkbookModel.ja != null && this.Workbook.Book.WorkbookModel.ja.b)
+            if (this.Workbook.Book.WorkbookModel.LayoutFlags != null && this.Workbook.Book.WorkbookModel.LayoutFlags.Enabled)
             {
                 // When this workbook option is set, the character width used for margins is fixed
                 // at 4.5 instead of the measured font width.
@@ -793,7 +793,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             // Under the Overflow fit mode the formatted text is kept and drawn into fitRect. Any
             // other mode replaces it with as many '#' marks as fit.
-            if (this.Workbook.Book.WorkbookModel.vm != NumbersFitMode.Overflow)
+            if (this.Workbook.Book.WorkbookModel.NumberFitMode != NumbersFitMode.Overflow)
             {
                 text = new string('#', maxChars);
             }

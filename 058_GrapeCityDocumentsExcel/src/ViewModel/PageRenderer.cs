@@ -523,7 +523,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                                     // A formatted number that is too wide overflows only in
                                     // Overflow mode. In any other mode it is replaced by '#'
                                     // characters, one per character of width.
-                                    if (this.CurrentSheet.Book.WorkbookModel.vm == NumbersFitMode.Overflow)
+                                    if (this.CurrentSheet.Book.WorkbookModel.NumberFitMode == NumbersFitMode.Overflow)
                                     {
                                         renderer.rawText = formatted;
                                     }
