@@ -288,7 +288,7 @@ namespace GrapeCity.Documents.Excel
 
             System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.Styles.SeriesDefinition> cp = new
                System.Collections.Generic.List<GrapeCity.Documents.Excel.AutoIo.Styles.SeriesDefinition>();
-            TableStyleOptions a = (document.StyleCollection as CustomStyleManager).DefaultStyleTable;
+            TableStyleOptions a = (document.RenderContext.Layout.NameStyleTable as CustomStyleManager).DefaultStyleTable;
             jj.Subtitle = a.TableStyle;
             jj.Title = a.PivotStyle;
             foreach (TableStyleDefinition i in a.Context.GetAll())

@@ -716,7 +716,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             this.ReadNumberFormats(ctx.Host.RenderContext.Layout, io_reader.StyleSheet, ctx);
-            this.ReadTableStyles(io_reader.StyleSheet, (IStyleCollection2)ctx.Host.iw);
+            this.ReadTableStyles(io_reader.StyleSheet, (IStyleCollection2)ctx.Host.RenderContext.Layout.NameStyleTable);
 
             // `map` translates a dxf position in the file into the index returned by AddRowStyle.
             Dictionary<int, int> map = new Dictionary<int, int>();
@@ -727,7 +727,7 @@ namespace GrapeCity.Documents.Excel
                 map.Add(i, dxfIndex);
             }
 
-            this.ReadTableStyleGroups(io_reader.StyleSheet, (IStyleCollection2)ctx.Host.iw, map);
+            this.ReadTableStyleGroups(io_reader.StyleSheet, (IStyleCollection2)ctx.Host.RenderContext.Layout.NameStyleTable, map);
         }
 
         /// <summary>

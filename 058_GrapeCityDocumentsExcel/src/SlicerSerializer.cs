@@ -452,7 +452,7 @@ namespace GrapeCity.Documents.Excel
             jsonReader.Read();
             if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.StartObject)
             {
-                var styles = workbook.RenderContext.Layout.TableStyles;
+                var styles = workbook.RenderContext.Layout.NameStyleTable;
 
                 var style = WorkbookJsonSerializer.ReadSlicerStyle(styles, jsonReader);
                 if (!style.IsVisible)

@@ -1023,11 +1023,11 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        return this.impl.RenderContext.Styles.TableStyles.DefaultStyleName ?? "None";
+        return this.impl.RenderContext.Layout.NameStyleTable.FontName ?? "None";
       }
       set
       {
-        this.impl.RenderContext.Styles.TableStyles.DefaultStyleName = value;
+        this.impl.RenderContext.Layout.NameStyleTable.FontName = value;
       }
     }
 
@@ -1270,7 +1270,7 @@ namespace GrapeCity.Documents.Excel
       get
       {
         if (this.tableStyles == null)
-          this.tableStyles = (ITableStyleCollection) new TableStyleCollection(this, this.impl.RenderContext.Styles.TableStyles);
+          this.tableStyles = (ITableStyleCollection) new TableStyleCollection(this, this.impl.RenderContext.Layout.NameStyleTable);
         return this.tableStyles;
       }
     }

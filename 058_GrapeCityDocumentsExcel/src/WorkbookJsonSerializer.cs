@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Excel
                 writer.EndProperty();
             }
 
-            var styleCollection = ((IStyleCollection2)book.iw).DefaultStyleTable.Context;
+            var styleCollection = ((IStyleCollection2)book.RenderContext.Layout.NameStyleTable).DefaultStyleTable.Context;
 
             Dictionary<string, List<TableStyleDefinition>> containerDictionary = styleCollection.d();
             var slicerStyles = containerDictionary["Slicer"];
@@ -2003,7 +2003,7 @@ namespace GrapeCity.Documents.Excel
                             book.Comments2.NamedPatterns = ReadNamedPatterns(reader);
                             break;
                         case "tableStyles":
-                            ReadTableStyles((IStyleCollection2)book.iw, reader);
+                            ReadTableStyles((IStyleCollection2)book.RenderContext.Layout.NameStyleTable, reader);
                             break;
                         case "defaultTableStyle":
                             {
@@ -2012,7 +2012,7 @@ namespace GrapeCity.Documents.Excel
                                 // are restored only when the result names a built-in style.
                                 // Otherwise the text is used unchanged as a custom style name.
                                 var newTableName = "TableStyle" + StringHelper.Capitalize(tableStyle);
-                                if ((book.iw as IStyleCollection2).IsBuiltInStyle(newTableName))
+                                if ((book.RenderContext.Layout.NameStyleTable as IStyleCollection2).IsBuiltInStyle(newTableName))
                                 {
                                     tableStyle = newTableName;
                                 }
@@ -2020,13 +2020,13 @@ namespace GrapeCity.Documents.Excel
                                 break;
                             }
                         case "slicerStyles":
-                            ReadSlicerStyles(book.iw as IStyleCollection2, reader);
+                            ReadSlicerStyles(book.RenderContext.Layout.NameStyleTable as IStyleCollection2, reader);
                             break;
                         case "defaultSlicerStyle":
                             {
                                 var tableStyle = reader.ReadAsString();
                                 var newTableName = "SlicerStyle" + StringHelper.Capitalize(tableStyle);
-                                if ((book.iw as IStyleCollection2).IsBuiltInStyle(newTableName))
+                                if ((book.RenderContext.Layout.NameStyleTable as IStyleCollection2).IsBuiltInStyle(newTableName))
                                 {
                                     tableStyle = newTableName;
                                 }
@@ -2034,13 +2034,13 @@ namespace GrapeCity.Documents.Excel
                                 break;
                             }
                         case "pivotTableStyles":
-                            ReadPivotTableStyles(book.iw as IStyleCollection2, reader);
+                            ReadPivotTableStyles(book.RenderContext.Layout.NameStyleTable as IStyleCollection2, reader);
                             break;
                         case "defaultPivotTableStyle":
                             {
                                 var tableStyle = reader.ReadAsString();
                                 var newTableName = "PivotStyle" + StringHelper.Capitalize(tableStyle);
-                                if ((book.iw as IStyleCollection2).IsBuiltInStyle(newTableName))
+                                if ((book.RenderContext.Layout.NameStyleTable as IStyleCollection2).IsBuiltInStyle(newTableName))
                                 {
                                     tableStyle = newTableName;
                                 }

@@ -1477,7 +1477,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (tableManager == null)
                 {
-                    tableManager = new TableManager(this, this.Workbook2.RenderContext.Layout.Styles)
+                    tableManager = new TableManager(this, this.Workbook2.RenderContext.Layout.NameStyleTable)
                         { Parent = this };
                 }
                 CellData.ResetBook();
@@ -1489,7 +1489,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.Workbook2.RenderContext.Layout.Styles;
+                return this.Workbook2.RenderContext.Layout.NameStyleTable;
             }
         }
 
@@ -1510,7 +1510,7 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 if (this.calcEngine == null)
-                    this.calcEngine = new PivotTableManager(this, this.Workbook2.RenderContext.Layout.Styles) { Parent = this };
+                    this.calcEngine = new PivotTableManager(this, this.Workbook2.RenderContext.Layout.NameStyleTable) { Parent = this };
                 return this.calcEngine;
             }
         }
