@@ -431,7 +431,7 @@ namespace GrapeCity.Documents.Excel
       Worksheet3 worksheet = document.Sheets[worksheetName];
       if (worksheet == null)
         throw new ArgumentException(ResourceStrings.ExceptionWorksheetNotExists2);
-      if (worksheet.IsHidden)
+      if (worksheet.Visible != Visibility.Visible)
         return null;
       CellRange4 usedRange = worksheet.GetUsedRange(UsedRangeType.Data, new CellRange4?(), UsedRangeOptions.Default);
       object value = workbook.Worksheets[worksheetName].Range[0, 0, usedRange.EndRow, usedRange.EndColumn].Value;
@@ -1149,7 +1149,7 @@ namespace GrapeCity.Documents.Excel
       bool sheetsEmpty = this.WorkbookModel.ActiveSheet == null;
       IWorksheet2 sheet = this.WorkbookModel.GetSheet(index, true, hidden);
       if (hidden)
-        sheet.IsHidden = true;
+        sheet.Visible = Visibility.Hidden;
       Worksheet2 worksheet = new Worksheet2(sheet);
       if (sheetsEmpty)
         this.ActivateSheetView(this.ActiveSheet as Worksheet2);
@@ -2182,7 +2182,7 @@ namespace GrapeCity.Documents.Excel
       // used as records.
       if (dataSource is DataSourceAdapter adapter)
       {
-        dataSource = adapter.GetData();
+        dataSource = adapter.DataSource;
       }
       else
       {

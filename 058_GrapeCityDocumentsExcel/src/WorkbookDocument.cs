@@ -136,6 +136,12 @@ namespace GrapeCity.Documents.Excel
     /// <summary>Set while a JSON (SpreadJS) document is read into the workbook.</summary>
     public bool IsLoadingJson { get; set; }
 
+    /// <summary>
+    /// The SJS package state a workbook opened from SJS hands on to the model that replaces it
+    /// (Workbook.OpenSjs copies it across); nothing else reads it.
+    /// </summary>
+    internal object SjsCache { get; set; }
+
     public FlagState LayoutFlags
     {
       get => this.layoutFlags;
