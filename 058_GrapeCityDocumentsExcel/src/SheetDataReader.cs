@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel
                                         // A value that is not numeric is stored under an index and
                                         // gets no Number kind, so valueKind stays at what it was
                                         // before (Empty unless set earlier).
-                                        cellValue = this.sheet.CellData.CopyRangeTo.g("v", 1);
+                                        cellValue = this.sheet.CellData.ag.g("v", 1);
                                         break;
                                     }
                                 case "v":
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Excel
                                             {
                                                 value = this.sheet.StoreImageData(image);
                                             }
-                                            cellValue = this.sheet.CellData.CopyRangeTo.g(value, 1);
+                                            cellValue = this.sheet.CellData.ag.g(value, 1);
                                             valueKind = ValueKind2.UserDefined;
                                             break;
                                         }
@@ -339,13 +339,13 @@ namespace GrapeCity.Documents.Excel
                                     this.sheet.Calculator.SetTextCell(rowIndex, colIndex, Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.Logical:
-                                    this.sheet.Calculator.ee(rowIndex, colIndex, Convert.ToBoolean(cellValue), this.sheet.Calculator.RowCount);
+                                    this.sheet.Calculator.SetBoolCell(rowIndex, colIndex, Convert.ToBoolean(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.Error:
-                                    this.sheet.Calculator.ef(rowIndex, colIndex, (CalcError)Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
+                                    this.sheet.Calculator.SetErrorCell(rowIndex, colIndex, (CalcError)Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.UserDefined:
-                                    this.sheet.CellData.dw(rowIndex, colIndex, Convert.ToInt32(cellValue));
+                                    this.sheet.CellData.SetColumnStyle(rowIndex, colIndex, Convert.ToInt32(cellValue));
                                     break;
                             }
                         }

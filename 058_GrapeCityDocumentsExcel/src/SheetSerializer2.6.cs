@@ -1236,7 +1236,7 @@ namespace GrapeCity.Documents.Excel
             int idx;
             if (isPropValueFirst)
             {
-                idx = sheet.CellData.cc(rowIndex, columnIndex, s);
+                idx = sheet.CellData.SetTextValue(rowIndex, columnIndex, s);
             }
             else
             {
@@ -1261,7 +1261,7 @@ namespace GrapeCity.Documents.Excel
             int idx;
             if (isPropValueFirst)
             {
-                idx = sheet.CellData.cc(rowIndex, columnIndex, s);
+                idx = sheet.CellData.SetTextValue(rowIndex, columnIndex, s);
             }
             else
             {
@@ -1278,7 +1278,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (isPropValueFirst)
             {
-                sheet.CellData.bz(rowIndex, columnIndex, d);
+                sheet.CellData.SetNumber(rowIndex, columnIndex, d);
             }
             else
             {
@@ -1290,7 +1290,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (isPropValueFirst)
             {
-                sheet.CellData.bz(rowIndex, columnIndex, d);
+                sheet.CellData.SetNumber(rowIndex, columnIndex, d);
             }
             else
             {
@@ -1302,11 +1302,11 @@ namespace GrapeCity.Documents.Excel
         {
             if (isPropValueFirst)
             {
-                sheet.CellData.cf(rowIndex, columnIndex, c);
+                sheet.CellData.SetError(rowIndex, columnIndex, c);
             }
             else
             {
-                sheet.CellData.ef(rowIndex, columnIndex, c, sheet.CellData.RowCount);
+                sheet.CellData.SetErrorCell(rowIndex, columnIndex, c, sheet.CellData.RowCount);
             }
         }
 
@@ -1314,11 +1314,11 @@ namespace GrapeCity.Documents.Excel
         {
             if (isPropValueFirst)
             {
-                sheet.CellData.ca(rowIndex, columnIndex, curValue);
+                sheet.CellData.SetBoolean(rowIndex, columnIndex, curValue);
             }
             else
             {
-                sheet.CellData.ee(rowIndex, columnIndex, curValue, sheet.CellData.RowCount);
+                sheet.CellData.SetBoolCell(rowIndex, columnIndex, curValue, sheet.CellData.RowCount);
             }
         }
 
@@ -1328,16 +1328,16 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static int SetObjectCell(Worksheet3 sheet, object curValue, int rowIndex, int columnIndex, bool isPropValueFirst, bool noSet)
         {
-            int idx = sheet.CellData.CopyRangeTo.g(curValue, 1);
+            int idx = sheet.CellData.ag.g(curValue, 1);
             if (!noSet)
             {
                 if (isPropValueFirst)
                 {
-                    sheet.CellData.cn(rowIndex, columnIndex, 1, 1, idx);
+                    sheet.CellData.SetObjects(rowIndex, columnIndex, 1, 1, idx);
                 }
                 else
                 {
-                    sheet.CellData.dw(rowIndex, columnIndex, idx);
+                    sheet.CellData.SetColumnStyle(rowIndex, columnIndex, idx);
                 }
             }
             return idx;
@@ -1353,7 +1353,7 @@ namespace GrapeCity.Documents.Excel
 
                 // In the isPropValueFirst path, only the formula and range are passed. The cached
                 // value, its kind and the dynamic flag are not used.
-                sheet.CellData.ci(arrayInfoRange, formula, isInnerTable, false, out fullAddress);
+                sheet.CellData.SetArrayFormulaRange(arrayInfoRange, formula, isInnerTable, false, out fullAddress);
 
 
             }
@@ -1370,7 +1370,7 @@ namespace GrapeCity.Documents.Excel
             if (isPropValueFirst)
             {
 
-                sheet.CellData.cg(rowIndex, columnIndex, formula, isInnerTable, false);
+                sheet.CellData.SetFormula(rowIndex, columnIndex, formula, isInnerTable, false);
             }
             else
             {

@@ -2680,7 +2680,7 @@ namespace GrapeCity.Documents.Excel
 								case CellValueType.Boolean:
 									{
 										bool boolValue = reader.IsZeroText();
-										sheet.Calculator.ee(row, column, boolValue, sheet.Calculator.RowCount);
+										sheet.Calculator.SetBoolCell(row, column, boolValue, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.Date:
@@ -2694,7 +2694,7 @@ namespace GrapeCity.Documents.Excel
 									{
 										CalcErrorHelpers.TryParseErrorText(reader.ReadText(false), out CalcError cellError);
 										cellError = ResolveRichError(cellError, valueMetadata, workbook.Parent);
-										sheet.Calculator.ef(row, column, cellError, sheet.Calculator.RowCount);
+										sheet.Calculator.SetErrorCell(row, column, cellError, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.FormulaString:
