@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Excel
 			Worksheet3 sheet = (Worksheet3)target.OwnerSheet.Core;
 			// The rows are switched to automatic height unless they already report a height state;
 			// a null state counts as automatic.
-			var autoHeight = !sheet.ColumnAxis.WrapRuns.c(target.Row, target.RowCount) ?? true;
+			var autoHeight = !sheet.ColumnAxis.WrapRuns.CheckRange(target.Row, target.RowCount) ?? true;
 			sheet.ColumnAxis.SetFontFlag(target.Row, target.RowCount, autoHeight);
 		}
 

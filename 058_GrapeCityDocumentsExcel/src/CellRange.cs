@@ -1231,7 +1231,7 @@ namespace GrapeCity.Documents.Excel
                 if (value && Orientation == 0)
                 {
                     var sheet = (Worksheet3)OwnerSheet.Core;
-                    bool? autoFit = sheet.ColumnAxis.WrapRuns.c(Row, RowCount);
+                    bool? autoFit = sheet.ColumnAxis.WrapRuns.CheckRange(Row, RowCount);
                     sheet.ColumnAxis.SetFontFlag(Row, RowCount, !autoFit.HasValue || !autoFit.Value);
                 }
             }

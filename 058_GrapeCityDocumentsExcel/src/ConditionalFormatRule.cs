@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel
         // A fill with a background colour but no explicit pattern would draw nothing, so it is
         // promoted to a solid fill.
         if (xlsPatt != null && (xlsPatt.Flags & FillParts.PatterType) != FillParts.PatterType &&
-                   xlsPatt.PatternType == FillPattern.None && xlsPatt.Background.Kind != ColorKind.Unknown)
+                   xlsPatt.PatternType == FillPattern.None && xlsPatt.Background.Kind != ColorKind.None)
         {
           xlsPatt.PatternType = FillPattern.Solid;
           xlsPatt.Flags |= FillParts.PatterType;

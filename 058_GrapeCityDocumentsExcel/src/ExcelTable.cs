@@ -432,7 +432,7 @@ namespace GrapeCity.Documents.Excel
                         if (column.Index < _table.Range.ColumnCount)
                             (worksheet.Core as Worksheet3).SetText(_table.Range.FirstRow, _table.Range.FirstColumn + column.Index, column.Name, false, false);
                 foreach (var row in listRowsToRecalculateHeight)
-                    (worksheet.Core as Worksheet3).ColumnAxis.HiddenRuns.p(row, 1);
+                    (worksheet.Core as Worksheet3).ColumnAxis.HiddenRuns.InsertMerge(row, 1);
             }
 
             // Formula names are remapped through the ids collected while parsing, and then the

@@ -269,14 +269,14 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteStartChildren();
                 foreach (var c in new List<Tuple<string, ExcelColor>>
                 {
-                    new Tuple<string, ExcelColor>("colorSeries",sg.LineColor.Kind != ColorKind.Invalid?sg.LineColor:defColor),
-                    new Tuple<string, ExcelColor>("colorNegative",sg.MarkerColor.Kind != ColorKind.Invalid?sg.MarkerColor:defNegativeColor),
-                    new Tuple<string, ExcelColor>("colorAxis",sg.FirstPointColor.Kind != ColorKind.Invalid?sg.FirstPointColor:defAxis),
-                    new Tuple<string, ExcelColor>("colorMarkers",sg.LastPointColor.Kind != ColorKind.Invalid?sg.LastPointColor:defNegativeColor),
-                    new Tuple<string, ExcelColor>("colorFirst",sg.HighPointColor.Kind != ColorKind.Invalid?sg.HighPointColor:defNegativeColor),
-                    new Tuple<string, ExcelColor>("colorLast",sg.LowPointColor.Kind != ColorKind.Invalid?sg.LowPointColor:defNegativeColor),
-                    new Tuple<string, ExcelColor>("colorHigh",sg.NegativePointColor.Kind != ColorKind.Invalid?sg.NegativePointColor:defNegativeColor),
-                    new Tuple<string, ExcelColor>("colorLow",sg.MarkersColor.Kind != ColorKind.Invalid?sg.MarkersColor:defNegativeColor),
+                    new Tuple<string, ExcelColor>("colorSeries",sg.LineColor.Kind != ColorKind.None?sg.LineColor:defColor),
+                    new Tuple<string, ExcelColor>("colorNegative",sg.MarkerColor.Kind != ColorKind.None?sg.MarkerColor:defNegativeColor),
+                    new Tuple<string, ExcelColor>("colorAxis",sg.FirstPointColor.Kind != ColorKind.None?sg.FirstPointColor:defAxis),
+                    new Tuple<string, ExcelColor>("colorMarkers",sg.LastPointColor.Kind != ColorKind.None?sg.LastPointColor:defNegativeColor),
+                    new Tuple<string, ExcelColor>("colorFirst",sg.HighPointColor.Kind != ColorKind.None?sg.HighPointColor:defNegativeColor),
+                    new Tuple<string, ExcelColor>("colorLast",sg.LowPointColor.Kind != ColorKind.None?sg.LowPointColor:defNegativeColor),
+                    new Tuple<string, ExcelColor>("colorHigh",sg.NegativePointColor.Kind != ColorKind.None?sg.NegativePointColor:defNegativeColor),
+                    new Tuple<string, ExcelColor>("colorLow",sg.MarkersColor.Kind != ColorKind.None?sg.MarkersColor:defNegativeColor),
                 })
                 {
                     writer.WriteStartElement();

@@ -3374,7 +3374,7 @@ namespace GrapeCity.Documents.Excel
                 // With no row matches, each selected column spans the whole data body height.
                 if (rows == null || rows.Count == 0)
                 {
-                    span.Formats.AddSpan(new IndexSpan
+                    span.Formats.AddSegment(new IndexSpan
                     {
                         Start = firstRow,
                         Length = RowAxisItems.Count,
@@ -3385,7 +3385,7 @@ namespace GrapeCity.Documents.Excel
                     foreach (var rowIndex in rows)
                     {
                         var row = firstRow + rowIndex;
-                        span.Formats.AddSpan(new IndexSpan
+                        span.Formats.AddSegment(new IndexSpan
                         {
                             Start = row,
                             Length = 1,

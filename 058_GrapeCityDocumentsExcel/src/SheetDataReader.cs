@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (customFormat)
             {
-                this.sheet.ColumnAxis.StyleRuns.f(rowIndex, 1, true);
+                this.sheet.ColumnAxis.StyleRuns.Add(rowIndex, 1, true);
             }
             bool includeStyles2 = base.Workbook.OpenOptions.IncludeStyles;
             if (includeStyles2)
@@ -433,7 +433,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (hidden || height == 0.0)
             {
-                this.sheet.ColumnAxis.HiddenRuns.f(rowIndex, 1, true);
+                this.sheet.ColumnAxis.HiddenRuns.Add(rowIndex, 1, true);
             }
             if (outlineLevel > 0)
             {

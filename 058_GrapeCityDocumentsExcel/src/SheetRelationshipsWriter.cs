@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel
                         && drawingObjects.HasShapes == false
                         )
                     {
-                        if (pageSetup.Setup == null || pageSetup.Setup.PrinterSettingsIndex < 0)
+                        if (pageSetup.Setup == null || pageSetup.Setup.maxPages < 0)
                         {
                             if (pageSetup.Picture == null
                             && sheet.imageData.Count == 0
@@ -138,14 +138,14 @@ namespace GrapeCity.Documents.Excel
                                 foreach(var view in sheet.ViewOptions.Options)
                                 {
                                     if (view.Links != null
-                                        && view.Links.PrinterSettingsIndex >= 0
+                                        && view.Links.maxPages >= 0
                                         )
                                     {
                                         // PrinterSettingsIndex is zero-based and file names are
                                         // one-based. For example, index 0 links to
                                         // printerSettings1.bin. A negative index means no settings
                                         // and writes nothing.
-                                        PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/printerSettings", "../printerSettings/printerSettings" + (view.Links.PrinterSettingsIndex + 1) + ".bin", null);
+                                        PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/printerSettings", "../printerSettings/printerSettings" + (view.Links.maxPages + 1) + ".bin", null);
                                     }
                                 }
 
@@ -185,9 +185,9 @@ namespace GrapeCity.Documents.Excel
 
 
                                 //2014/11/29 ページ設定
-                                if (pageSetup.Setup != null && pageSetup.Setup.PrinterSettingsIndex >= 0)
+                                if (pageSetup.Setup != null && pageSetup.Setup.maxPages >= 0)
                                 {
-                                    PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/printerSettings", "../printerSettings/printerSettings" + (pageSetup.Setup.PrinterSettingsIndex + 1) + ".bin", null);
+                                    PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/printerSettings", "../printerSettings/printerSettings" + (pageSetup.Setup.maxPages + 1) + ".bin", null);
                                 }
 
 

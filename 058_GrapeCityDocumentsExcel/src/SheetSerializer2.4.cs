@@ -331,11 +331,11 @@ namespace GrapeCity.Documents.Excel
 				StyleWriter.WriteFontProperties(sheet.Workbook2.RenderContext.Layout, run.Font, writer, false, false, null, false, true);
 				if (run.Font.Scheme != ThemeFont.None)
 					writer.WriteProperty("themeFont", run.Font.Scheme == ThemeFont.Major ? "Headings" : "Body");
-				writer.WriteProperty("vertAlign", (int)run.Font.l);
+				writer.WriteProperty("vertAlign", (int)run.Font.VertAlign);
 				if (run.Font.Flags.HasFlag(FontParts.Outline))
-					writer.WriteProperty("isOutlineStyle", run.Font.n);
+					writer.WriteProperty("isOutlineStyle", run.Font.Outline);
 				if (run.Font.Flags.HasFlag(FontParts.Shadow))
-					writer.WriteProperty("isShadowStyle", run.Font.m);
+					writer.WriteProperty("isShadowStyle", run.Font.Shadow);
 
 				writer.EndObject();
 			}

@@ -543,8 +543,8 @@ namespace GrapeCity.Documents.Excel
                                     reader.Read();
                                     if (!Convert.ToBoolean(reader.Value))
                                     {
-                                        axis.HiddenRuns.p(index, 1);
-                                        axis.HiddenMarkRuns.p(index, 1);
+                                        axis.HiddenRuns.InsertMerge(index, 1);
+                                        axis.HiddenMarkRuns.InsertMerge(index, 1);
                                     }
                                     break;
                                 case "pageBreak":
@@ -562,7 +562,7 @@ namespace GrapeCity.Documents.Excel
                                     // way the "resizable" case guards it.
                                     if (isFilter.Value)
                                     {
-                                        axis.HiddenMarkRuns.y(index, 1);
+                                        axis.HiddenMarkRuns.Excise(index, 1);
                                     }
                                     break;
                                 case "starSize":
@@ -621,7 +621,7 @@ namespace GrapeCity.Documents.Excel
                                     reader.Read();
                                     if (!Convert.ToBoolean(reader.Value))
                                     {
-                                        axis.HiddenRuns.p(index, 1);
+                                        axis.HiddenRuns.InsertMerge(index, 1);
                                     }
                                     break;
                                 case "resizable":

@@ -2016,12 +2016,12 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public void NormalizeBorderSide(ref BorderEdge side)
         {
-            if (side.Color.Kind == ColorKind.Default && side.Color.Tint != 0d)
+            if (side.Color.Kind == ColorKind.None && side.Color.Tint != 0d)
             {
                 side.Color.Kind = ColorKind.Index;
                 side.Color.Value = 64;
             }
-            if (side.Color.Kind != ColorKind.Default && (side.PartFlags & BorderParts.Style) != BorderParts.Style && side.LineStyle == BorderLineStyle.NotChanged)
+            if (side.Color.Kind != ColorKind.None && (side.PartFlags & BorderParts.Style) != BorderParts.Style && side.LineStyle == BorderLineStyle.NotChanged)
             {
                 side.LineStyle = BorderLineStyle.Thin;
                 side.PartFlags |= BorderParts.Style;
@@ -2031,7 +2031,7 @@ namespace GrapeCity.Documents.Excel
 
         private void EnsureBorderColor(ref BorderEdge side)
         {
-            if ((side.PartFlags & BorderParts.Style) == BorderParts.Style && side.LineStyle != BorderLineStyle.NotChanged && side.Color.Kind == ColorKind.Default)
+            if ((side.PartFlags & BorderParts.Style) == BorderParts.Style && side.LineStyle != BorderLineStyle.NotChanged && side.Color.Kind == ColorKind.None)
             {
                 side.Color.Kind = ColorKind.Auto;
                 side.Color.Flags |= ColorParts.ColorType;
@@ -2118,20 +2118,20 @@ namespace GrapeCity.Documents.Excel
                 bool flag3 = pattern.PatternType == FillPattern.Solid;
                 if (flag3)
                 {
-                    bool flag4 = pattern.Foreground.Kind == ColorKind.Default;
+                    bool flag4 = pattern.Foreground.Kind == ColorKind.None;
                     if (flag4)
                     {
                         pattern.Foreground.Kind = ColorKind.Index;
                         pattern.Foreground.Value = 64;
                     }
-                    bool flag5 = pattern.Background.Kind == ColorKind.Default;
+                    bool flag5 = pattern.Background.Kind == ColorKind.None;
                     if (flag5)
                     {
                         pattern.Background.Kind = ColorKind.Index;
                         pattern.Background.Value = 65;
                     }
                 }
-                bool flag6 = pattern.Background.Kind != ColorKind.Default && pattern.Background.Kind != ColorKind.Auto && pattern.PatternType == FillPattern.None;
+                bool flag6 = pattern.Background.Kind != ColorKind.None && pattern.Background.Kind != ColorKind.Auto && pattern.PatternType == FillPattern.None;
                 if (flag6)
                 {
                     pattern.PatternType = FillPattern.Solid;
@@ -2648,7 +2648,7 @@ namespace GrapeCity.Documents.Excel
             if ((xff.AppliedFlags & StyleParts.Fill) == StyleParts.Fill && xff.Fill != null && xff.Fill is PatternFillStyle)
             {
                 PatternFillStyle pattern = (PatternFillStyle)xff.Fill;
-                if (pattern.PatternType != FillPattern.None && pattern.Foreground.Kind == ColorKind.Default)
+                if (pattern.PatternType != FillPattern.None && pattern.Foreground.Kind == ColorKind.None)
                 {
                     pattern.Foreground.Kind = ColorKind.Auto;
                     pattern.Foreground.SetAllFeatures();

@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel
             if ((format.AppliedFlags & StyleParts.Fill) == StyleParts.Fill)
             {
                 PatternFillStyle fill = format.Fill as PatternFillStyle;
-                if (fill != null && (fill.Flags & FillParts.PatterType) != FillParts.PatterType && fill.PatternType == FillPattern.None && fill.Background.Kind != ColorKind.Unset)
+                if (fill != null && (fill.Flags & FillParts.PatterType) != FillParts.PatterType && fill.PatternType == FillPattern.None && fill.Background.Kind != ColorKind.None)
                 {
                     fill.PatternType = FillPattern.Solid;
                     fill.Flags |= FillParts.PatterType;

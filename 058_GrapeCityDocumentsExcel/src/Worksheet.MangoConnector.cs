@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
         public void SetRowHidden2(int index, int count, double value)
         {
             var axis = ColumnAxis;
-            axis.FontRuns.y(index, count);
+            axis.FontRuns.Excise(index, count);
             axis.ApplySize(index, count, value);
             if (value <= 0)
                 axis.SetHiddenMark(index, count, true);

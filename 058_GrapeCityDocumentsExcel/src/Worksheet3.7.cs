@@ -20,12 +20,12 @@ namespace GrapeCity.Documents.Excel
       this.cellStore = source.cellStore.CloneForSheet(this);
       if (this.cellStore.Setup != null)
       {
-        int imageIndex = this.cellStore.Setup.t;
+        int imageIndex = this.cellStore.Setup.maxPages;
         if (imageIndex >= 0)
         {
           byte[] imageBytes = source.Workbook2.BinaryParts3[imageIndex];
           this.Workbook2.BinaryParts3.Add(imageBytes);
-          this.cellStore.Setup.t = this.Workbook2.BinaryParts3.Count - 1;
+          this.cellStore.Setup.maxPages = this.Workbook2.BinaryParts3.Count - 1;
         }
       }
     }
@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Excel
         target.cellStore = this.PageSetup.CloneForSheet(target);
         if (this.cellStore.Setup != null)
         {
-          int imageIndex = this.cellStore.Setup.t;
+          int imageIndex = this.cellStore.Setup.maxPages;
           // A negative index means no header or footer picture. Otherwise the picture bytes are
           // appended to the target workbook's picture list, and the setup is pointed at the new
           // last slot.
@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Excel
           {
             byte[] imageBytes = this.Workbook2.BinaryParts3[imageIndex];
             targetWorkbook.BinaryParts3.Add(imageBytes);
-            target.PageSetup.Setup.t = targetWorkbook.BinaryParts3.Count - 1;
+            target.PageSetup.Setup.maxPages = targetWorkbook.BinaryParts3.Count - 1;
           }
         }
       }
@@ -426,12 +426,12 @@ namespace GrapeCity.Documents.Excel
         topSheet.cellStore = this.PageSetup.CloneForSheet(topSheet);
         if (this.cellStore.Setup != null)
         {
-          int imageIndex = this.cellStore.Setup.t;
+          int imageIndex = this.cellStore.Setup.maxPages;
           if (imageIndex >= 0)
           {
             byte[] imageBytes = this.Workbook2.BinaryParts3[imageIndex];
             targetWorkbook.BinaryParts3.Add(imageBytes);
-            topSheet.PageSetup.Setup.t = targetWorkbook.BinaryParts3.Count - 1;
+            topSheet.PageSetup.Setup.maxPages = targetWorkbook.BinaryParts3.Count - 1;
           }
         }
       }

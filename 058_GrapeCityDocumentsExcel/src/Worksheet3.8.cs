@@ -744,13 +744,13 @@ namespace GrapeCity.Documents.Excel
 					num3 = levels.ValueAt(num);
 				}
 				double size = this.ColumnAxis2.GetSize(num, out bool hidden, true);
-				bool a2 = this.ColumnAxis2.HiddenRuns.b(num);
+				bool a2 = this.ColumnAxis2.HiddenRuns.Contains(num);
 				// A zero-width column counts as collapsed even if its collapsed flag is clear.
 				if (!a2 && size == 0.0)
 				{
 					a2 = true;
 				}
-				bool a3 = this.ColumnAxis2.FontRuns.b(num);
+				bool a3 = this.ColumnAxis2.FontRuns.Contains(num);
 				int num4 = this.ColumnAxis2.GroupLevels.ValueAt(num);
 				bool flag = this.ColumnAxis2.SummaryIndexSet.Contains(num);
 				if (hidden && a2)

@@ -1113,12 +1113,12 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public bool GetDispRow(int row)
         {
-            return ColumnAxis.WrapRuns.ValueAt(row);
+            return ColumnAxis.WrapRuns.Contains(row);
         }
 
         public bool GetDispCol(int col)
         {
-            return ColumnAxis2.WrapRuns.ValueAt(col);
+            return ColumnAxis2.WrapRuns.Contains(col);
         }
 
         /// <summary>
