@@ -23,19 +23,19 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteStartElement();
                 writer.WriteAttribute("n_", "dataValidations");
-                if (worksheet.Shapes2.kn != false)
+                if (worksheet.Shapes2.IsDirty != false)
                 {
                     writer.WriteAttribute("disablePrompts", "1");
                 }
 
-                if (worksheet.Shapes2.ko > 0)
+                if (worksheet.Shapes2.Order > 0)
                 {
-                    writer.WriteProperty("xWindow", worksheet.Shapes2.ko);
+                    writer.WriteProperty("xWindow", worksheet.Shapes2.Order);
                 }
 
-                if (worksheet.Shapes2.kp > 0)
+                if (worksheet.Shapes2.Version > 0)
                 {
-                    writer.WriteProperty("yWindow", worksheet.Shapes2.kp);
+                    writer.WriteProperty("yWindow", worksheet.Shapes2.Version);
                 }
 
                 writer.WriteStartPart("c_");

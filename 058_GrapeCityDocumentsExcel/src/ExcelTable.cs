@@ -337,11 +337,11 @@ namespace GrapeCity.Documents.Excel
                     CellRange4 oldTotalsRow = CoreTable.TotalsRange;
                     oldTotalsRow.Column = newContentRange.Column;
                     oldTotalsRow.ColumnCount = newContentRange.ColumnCount;
-                    Context.Core.Shapes2.vf(new List<CellRange4> { oldTotalsRow });
+                    Context.Core.Shapes2.RemoveRanges(new List<CellRange4> { oldTotalsRow });
                     return;
                 }
 
-                Context.Core.Shapes2.ci(newR.EndRow, newContentRange.Column, -delta, newContentRange.ColumnCount, false);
+                Context.Core.Shapes2.DeleteCells(newR.EndRow, newContentRange.Column, -delta, newContentRange.ColumnCount, false);
             }
         }
 

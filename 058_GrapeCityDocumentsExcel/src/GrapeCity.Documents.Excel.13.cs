@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Excel
             this.CellLinks.RemoveRowSpans(index, count);
             this.Tags2.RemoveRowSpans(index, count);
             this.Bindings.RemoveRowSpans(index, count);
-            this.Shapes2.cg(index, count);
+            this.Shapes2.DeleteColumns(index, count);
             this.Cells2.NotifyColumnsDeleted(index, count);
             this.ColumnAxis2.DeleteAt(index, count);
             this.Tables.DeleteColumns(index, count);
@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             this.Cells2.NotifyRangeInserted(row, column, rowCount, columnCount, shiftRight);
-            this.Shapes2.ch(row, column, rowCount, columnCount, shiftRight);
+            this.Shapes2.InsertCells(row, column, rowCount, columnCount, shiftRight);
             spansChanged = (this.CellData.InsertCells(row, column, rowCount, columnCount, shiftRight));
             this.CellLayout.j(row, column, rowCount, columnCount, shiftRight);
             this.DirtyFlags.InsertCells(row, column, rowCount, columnCount, shiftRight);
@@ -227,7 +227,7 @@ namespace GrapeCity.Documents.Excel
             this.Pictures.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.Groups.InsertCells(row, column, rowCount, columnCount, shiftRight);
             this.CellData2.CopyBlock(row, column, rowCount, columnCount, shiftRight);
-            this.Errors.ch(row, column, rowCount, columnCount, shiftRight);
+            this.Errors.ApplySparklineRange(row, column, rowCount, columnCount, shiftRight);
             this.DataTables.ShiftTablesInRange(row, column, rowCount, columnCount, shiftRight);
             this.PageSetup.SetPrintRange(row, column, rowCount, columnCount, shiftRight);
             this.Workbook2.ObjectHelper.act(row, column, rowCount, columnCount, shiftRight, this);
@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Excel
             rowCount = range.RowCount;
             columnCount = range.ColumnCount;
             this.Cells2.NotifyRangeDeleted(row, column, rowCount, columnCount, shiftLeft);
-            this.Shapes2.ci(row, column, rowCount, columnCount, shiftLeft);
+            this.Shapes2.DeleteCells(row, column, rowCount, columnCount, shiftLeft);
             spansChanged = (this.CellData.DeleteCells(row, column, rowCount, columnCount, shiftLeft));
             this.CellLayout.k(row, column, rowCount, columnCount, shiftLeft);
             this.DirtyFlags.RemoveCells(row, column, rowCount, columnCount, shiftLeft);
@@ -723,7 +723,7 @@ namespace GrapeCity.Documents.Excel
             if (pasteFormats)
             {
                 this.Cells2.NotifyRangeMoved(names, source, destination, target.Cells2);
-                this.Shapes2.cj(names, source, destination, target.Shapes2);
+                this.Shapes2.RefreshCopiedRange(names, source, destination, target.Shapes2);
                 this.Pictures.CopyRange(source, destination, target.Pictures);
                 this.Groups.CopyRange(source, destination, target.Groups);
                 this.CellData2.Copy(source, destination, target.CellData2);
@@ -848,7 +848,7 @@ namespace GrapeCity.Documents.Excel
             if (pasteFormats)
             {
                 this.Cells2.NotifyRangeCopied(names, source, row, column, target.Cells2);
-                this.Shapes2.cj(names, source, row, column, target.Shapes2);
+                this.Shapes2.RefreshCopiedRange(names, source, row, column, target.Shapes2);
                 this.Pictures.CopyRange(source, row, column, target.Pictures);
                 this.Groups.CopyRange(source, row, column, target.Groups);
                 this.CellData2.Copy(source, row, column, target.CellData2);
@@ -946,7 +946,7 @@ namespace GrapeCity.Documents.Excel
             if (pasteFormats)
             {
                 this.Cells2.NotifyRangeMovedTo(names, source, row, column, target.Cells2);
-                this.Shapes2.ck(names, source, row, column, target.Shapes2);
+                this.Shapes2.RefreshDependents(names, source, row, column, target.Shapes2);
                 this.Pictures.MoveRange(source, row, column, target.Pictures);
                 this.Groups.MoveRange(source, row, column, target.Groups);
                 this.CellData2.Move(source, row, column, target.CellData2);

@@ -1900,27 +1900,27 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal void AddValidation(ValidationType a, ErrorStyle b, ValidationOperator2 c, object d, object e, IEnumerable<CellRange4> f)
     {
-        core.Shapes2.vb(a, b, c, d, e, f);
+        core.Shapes2.AddRule(a, b, c, d, e, f);
     }
 
     internal void ModifyValidation(ValidationType a, ErrorStyle b, ValidationOperator2 c, object d, object e, IEnumerable<CellRange4> f)
     {
-        core.Shapes2.vc(a, b, c, d, e, f);
+        core.Shapes2.SetRule(a, b, c, d, e, f);
     }
 
     internal void RemoveValidation(IEnumerable<CellRange4> a)
     {
-        core.Shapes2.vf(a);
+        core.Shapes2.RemoveRanges(a);
     }
 
     internal DataValidation3 GetValidation(IEnumerable<CellRange4> a)
     {
-        return core.Shapes2.vd(a);
+        return core.Shapes2.FindExactRule(a);
     }
 
     internal DataValidation3 GetValidationInfo(IEnumerable<CellRange4> a)
     {
-        return core.Shapes2.ve(a);
+        return core.Shapes2.FindRuleContaining(a);
     }
 
     internal IList<DataValidation3> GetValidations()

@@ -650,7 +650,7 @@ namespace GrapeCity.Documents.Excel
                 if (clearOptions == WorksheetUpdateParts.All)
                 {
                     if (this.dataService != null)
-                        this.dataService.vf(ranges);
+                        this.dataService.RemoveRanges(ranges);
                     if (this.filters != null)
                         this.filters.afq(ranges);
                     this.Pivots.ClearRects(calcRanges);
