@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Excel
                     dataBars.Add(item);
                 }
             }
-            if (dataBars.Count == 0 && worksheet.Errors.@or.Count == 0
+            if (dataBars.Count == 0 && worksheet.Errors.Groups.Count == 0
                 && worksheet.SlicerContext.oi.Count == 0)
             {
                 return;
@@ -65,9 +65,9 @@ namespace GrapeCity.Documents.Excel
             {
                 this.WriteConditionalFormattingExt(writer, dataBars);
             }
-            if (worksheet.Errors.@or.Count != 0 && this.Link.SaveOptions2.IncludeStyles)
+            if (worksheet.Errors.Groups.Count != 0 && this.Link.SaveOptions2.IncludeStyles)
             {
-                this.WriteSparklineGroups(writer, worksheet.Errors.@or);
+                this.WriteSparklineGroups(writer, worksheet.Errors.Groups);
             }
             if (worksheet.SlicerContext.oi.Count != 0)
             {

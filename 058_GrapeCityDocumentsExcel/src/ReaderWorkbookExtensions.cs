@@ -531,7 +531,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private void ReadSparklineGroups(TableJsonNode elem)
         {
-            this.sheet.Errors.@or = new List<SparklineGroup2>();
+            this.sheet.Errors.Groups = new List<SparklineGroup2>();
             JsonArray cs = elem.Children;
             if(cs!=null)
             {
@@ -798,13 +798,13 @@ namespace GrapeCity.Documents.Excel
                             }
                         }
 
-                        this.sheet.Errors.@or.Add(sparkGroup);
+                        this.sheet.Errors.Groups.Add(sparkGroup);
                     }
                 }
 
                 // Groups are reversed once all of them have been added, so the stored order is the
                 // opposite of document order.
-                this.sheet.Errors.@or.Reverse();
+                this.sheet.Errors.Groups.Reverse();
             }
         }
 
