@@ -734,9 +734,9 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteRawValue2(((StringBuilder)value).ToString());
                 return;
             }
-            else if (WorkbookDocument.SpecialHandler != null)
+            else if (WorkbookDocument.JsonSerializer != null)
             {
-                writer.WriteRawValue2(WorkbookDocument.SpecialHandler.Serialize(value));
+                writer.WriteRawValue2(WorkbookDocument.JsonSerializer.Serialize(value));
                 return;
             }
 

@@ -1313,9 +1313,9 @@ internal partial class SheetSerializer2
     {
       w.WriteValue(tag);
     }
-    else if (WorkbookDocument.TagSerializer != null)
+    else if (WorkbookDocument.SharedJsonSerializer != null)
     {
-      w.WriteValue((object)WorkbookDocument.TagSerializer.Serialize(tag));
+      w.WriteValue((object)WorkbookDocument.SharedJsonSerializer.Serialize(tag));
     }
     else
     {

@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel
 				return ContainerSerializers.b;
 			}
 
-			IJsonSerializer f = WorkbookDocument.cn_;
+			IJsonSerializer f = WorkbookDocument.JsonSerializer;
 			if (f != null)
 			{
 				return f;

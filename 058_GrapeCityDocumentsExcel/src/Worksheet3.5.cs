@@ -755,7 +755,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (null == this.sheetModel)
                 {
-                    this.sheetModel = this.Workbook2.w.c(this.Cells);
+                    this.sheetModel = this.Workbook2.SheetModel.c(this.Cells);
                     this.sheetModel.CanResizeRange = this;
                 }
                 this.sheetModel.ResetBook();
@@ -861,7 +861,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         CellRange4 IFormulaContext.GetRange(string name)
         {
-            foreach (Worksheet3 item in this.Workbook2.ah)
+            foreach (Worksheet3 item in this.Workbook2.Sheets)
             {
                 foreach (TableModel table in item.Tables.Tables)
                 {
@@ -992,7 +992,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         void IFormulaContext.SetValue(string name, int column, string value)
         {
-            foreach (Worksheet3 item in this.Workbook2.ah)
+            foreach (Worksheet3 item in this.Workbook2.Sheets)
             {
                 foreach (TableModel table in item.Tables.Tables)
                 {
