@@ -1007,14 +1007,14 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (rowDelta != 0 || columnDelta != 0)
                         {
-                            sourceSheet.sw();
+                            sourceSheet.ClearAutoFilter();
                             filterRange.Offset(columnDelta, rowDelta);
                             AutoFilter.Range = filterRange;
                         }
                     }
                     else
                     {
-                        sourceSheet.sw();
+                        sourceSheet.ClearAutoFilter();
                         AutoFilterMode = false;
                     }
                 }
@@ -1030,7 +1030,7 @@ namespace GrapeCity.Documents.Excel
                 destination.Column = destColumn;
                 if (!targetRange.IsEmpty && destination.Contains(targetRange))
                 {
-                    targetSheet.sw();
+                    targetSheet.ClearAutoFilter();
                     targetFilter.AutoFilterMode = false;
                 }
             }

@@ -55,6 +55,8 @@ namespace GrapeCity.Documents.Excel
         object DrawingHost { get; }
         /// <summary>Turns off the filter a table applied to the sheet.</summary>
         void ClearTableFilter(object autoFilterOwner);
+        /// <summary>Ends the sheet's auto filter mode (shows the filtered rows again).</summary>
+        void ClearAutoFilter();
         /// <summary>Filters one column of a range by the given values.</summary>
         void ApplyAutoFilterField(CellRange4 filterArea, int i, object c, bool autoFiltered);
         /// <summary>Adds a horizontal page break above the row.</summary>
