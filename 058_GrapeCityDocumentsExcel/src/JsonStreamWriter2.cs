@@ -34,61 +34,61 @@ namespace GrapeCity.Documents.Excel
             WriteByteArray(a);
             writeState = JsonWriteToken.EndWriteProperty;
         }
-        public virtual void WriteProperty(string a, string b)
+        public virtual void WriteProperty(string a, string value)
         {
             WritePropertyName(a);
-            WriteValue(b);
+            WriteValue(value);
         }
 
-        public virtual void WriteProperty(string a, int b)
+        public virtual void WriteProperty(string a, int value)
         {
             WritePropertyName(a);
-            WriteValue(b);
+            WriteValue(value);
         }
 
-        public virtual void WriteProperty(string a, double b)
+        public virtual void WriteProperty(string a, double value)
         {
             WritePropertyName(a);
-            WriteValue(b);
+            WriteValue(value);
         }
 
-        public virtual void WriteProperty(string a, bool b)
+        public virtual void WriteProperty(string a, bool value)
         {
             WritePropertyName(a);
-            WriteValue(b);
+            WriteValue(value);
         }
 
-        public virtual void WriteProperty(string a, object b)
+        public virtual void WriteProperty(string a, object value)
         {
             WritePropertyName(a);
             // Integer types up to 32 bits are written as int, and floating types as double.
             // UInt32, Int64 and UInt64 are written as int when they fit in int and as double
             // otherwise. A double can lose precision above 2^53. Anything else is written as a
             // string, or as null when it is not a string.
-            switch (Convert.GetTypeCode(b))
+            switch (Convert.GetTypeCode(value))
             {
                 case TypeCode.SByte:
                 case TypeCode.Byte:
                 case TypeCode.Int16:
                 case TypeCode.UInt16:
                 case TypeCode.Int32:
-                    WriteValue(Convert.ToInt32(b));
+                    WriteValue(Convert.ToInt32(value));
                     break;
                 case TypeCode.Single:
                 case TypeCode.Double:
                 case TypeCode.Decimal:
-                    WriteValue(Convert.ToDouble(b));
+                    WriteValue(Convert.ToDouble(value));
                     break;
-                case TypeCode.Object when b is byte[]:
-                    WriteValue((byte[]) b);
+                case TypeCode.Object when value is byte[]:
+                    WriteValue((byte[]) value);
                     break;
                 case TypeCode.Boolean:
-                    WriteValue(Convert.ToBoolean(b));
+                    WriteValue(Convert.ToBoolean(value));
                     break;
                 case TypeCode.UInt32:
                 case TypeCode.Int64:
                 case TypeCode.UInt64:
-                    double aya = Convert.ToDouble(b);
+                    double aya = Convert.ToDouble(value);
                     if (aya <= int.MaxValue)
                     {
                         WriteValue((int)aya);
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Excel
                     }
                     break;
                 default:
-                    WriteValue(b as string);
+                    WriteValue(value as string);
                     break;
             }
         }
