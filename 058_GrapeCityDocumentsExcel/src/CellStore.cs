@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     internal class CellStore<T0> : IIndexPredicate
     {
-        protected IdentifiedCollection<T0> Values;
+        protected internal IdentifiedCollection<T0> Values;
 
         protected RunList<int> SpanStore;
 
