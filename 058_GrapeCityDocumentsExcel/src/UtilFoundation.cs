@@ -1494,7 +1494,7 @@ namespace GrapeCity.Documents.Excel
       // A slicer with no style attribute takes the workbook's default slicer style.
       if (item.StyleName == null)
       {
-        item.StyleName = worksheet.Workbook2.RenderContext.Layout.NameStyleTable.Defaults.SlicerStyleName;
+        item.StyleName = worksheet.Workbook2.RenderContext.Layout.NameStyleTable.NameFormula;
       }
 
       return item;

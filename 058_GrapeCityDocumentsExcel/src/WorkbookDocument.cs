@@ -1823,10 +1823,10 @@ namespace GrapeCity.Documents.Excel
     public void RenameStyleReferences(string a)
     {
       CustomStyleManager rw = (CustomStyleManager) this.NamedStyleTable;
-      TableStyleDefinition bsc = rw.DefaultStyleTable.j[a];
+      TableStyleDefinition bsc = rw.DefaultStyleTable.Context[a];
       // Removing a style that is a workbook default resets that default to the built-in table,
       // pivot or slicer style.
-      if (bsc != null && rw.DefaultStyleTable.j.b(bsc))
+      if (bsc != null && rw.DefaultStyleTable.Context.b(bsc))
       {
         if (a.Equals(rw.FontName, StringComparison.OrdinalIgnoreCase))
           rw.FontName = "TableStyleMedium2";
@@ -1842,8 +1842,8 @@ namespace GrapeCity.Documents.Excel
         Worksheet3 sheet = this.Sheets[index];
         foreach (TableModel table in sheet.Tables.Tables)
         {
-          if (a.Equals(table.SortState.j, StringComparison.OrdinalIgnoreCase))
-            table.SortState.j = rw.FontName;
+          if (a.Equals(table.SortState.Context, StringComparison.OrdinalIgnoreCase))
+            table.SortState.Context = rw.FontName;
         }
         foreach (PivotTable2 pivot in sheet.DataTables.Tables)
         {
