@@ -150,14 +150,14 @@ namespace GrapeCity.Documents.Excel
             {
                 // A table without a style name reports null. A name that the workbook cannot
                 // resolve throws instead of returning null.
-                if (CoreTable.SortState.Context == null) return null;
+                if (CoreTable.SortState.TableStyle == null) return null;
                 var st = ((TableManager)this.tables).Workbook;
-                var ts = st.FindStyle(CoreTable.SortState.Context);
+                var ts = st.FindStyle(CoreTable.SortState.TableStyle);
                 if (ts == null) throw new ArgumentException(ResourceStrings.ExceptionTableInvalidStyleName2);
                 return new TableStyle(this.worksheet.Book, st, ts);
             }
             // Only the name is stored; it is looked up again on every read.
-            set { CoreTable.SortState.Context = value.Name; }
+            set { CoreTable.SortState.TableStyle = value.Name; }
         }
 
         public IRange HeaderRange
@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel
             if (_table.Range.RowCount > 0 && _table.Range.ColumnCount > 0)
             {
                 if (tableStyle != null && !string.IsNullOrEmpty(tableStyle.Name))
-                    _table.SortState.Context = tableStyle.Name;
+                    _table.SortState.TableStyle = tableStyle.Name;
 
                 if (_table.headerRowCount != 0)
                     foreach (var column in _table.Columns)

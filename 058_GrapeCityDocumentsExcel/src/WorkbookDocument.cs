@@ -1842,8 +1842,8 @@ namespace GrapeCity.Documents.Excel
         Worksheet3 sheet = this.Sheets[index];
         foreach (TableModel table in sheet.Tables.Tables)
         {
-          if (a.Equals(table.SortState.Context, StringComparison.OrdinalIgnoreCase))
-            table.SortState.Context = rw.FontName;
+          if (a.Equals(table.SortState.TableStyle, StringComparison.OrdinalIgnoreCase))
+            table.SortState.TableStyle = rw.FontName;
         }
         foreach (PivotTable2 pivot in sheet.DataTables.Tables)
         {
