@@ -507,11 +507,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			JObject jObject = new JObject();
 			List<JProperty> list = new List<JProperty>();
-			foreach (TextSpan span in a.Bindings.Header.Segments.GetSpans())
+			foreach (TextSpan span in a.Bindings.Columns.Segments.GetSpans())
 			{
 				for (int i = span.Start; i < span.Length; i++)
 				{
-					string text = a.Bindings.Header.GetCell(0, i).Text;
+					string text = a.Bindings.Columns.GetCell(0, i).Text;
 					list.Add(new JProperty(i.ToString(), new JObject(new JProperty("value", text))));
 				}
 			}

@@ -474,7 +474,7 @@ namespace GrapeCity.Documents.Excel
                 // Column header text comes from the bound header runs. When there are runs, their
                 // text is merged into the stored JSON. When there are none, the stored text is
                 // written unchanged.
-                IntervalList cols = worksheet.Bindings.Header.Runs.ToRanges();
+                IntervalList cols = worksheet.Bindings.Columns.Runs.ToRanges();
                 if (!string.IsNullOrEmpty(worksheet.ColumnHeaderData)
                     || !cols.IsEmpty)
                 {
@@ -501,7 +501,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 for (int i = colRange.Start; i < colRange.Length; i++)
                                 {
-                                    string text = worksheet.Bindings.Header.GetItem(0, i).Format;
+                                    string text = worksheet.Bindings.Columns.GetItem(0, i).Format;
 
                                     if (!string.IsNullOrEmpty(text))
                                     {
@@ -714,8 +714,8 @@ namespace GrapeCity.Documents.Excel
             }
 
             w.WriteStartPart("theme");
-            // The theme is the workbook font scheme, so every sheet writes the same theme data.
-            new ThemePartWriter(workbook.RenderContext.Styles.ThemeSettings.FontScheme).WriteXml(w);
+            // The theme is the workbook's theme, so every sheet writes the same theme data.
+            new ThemePartWriter(workbook.RenderContext.Styles.ThemeSettings).WriteXml(w);
             {
                 if (worksheet.ShapeSnapMode.HasValue)
                 {
@@ -902,11 +902,11 @@ namespace GrapeCity.Documents.Excel
 
             List<JProperty> rows = new List<JProperty>();
 
-            foreach (TextSpan hrcr in worksheet.Bindings.Header.Runs.ToRanges())
+            foreach (TextSpan hrcr in worksheet.Bindings.Columns.Runs.ToRanges())
             {
                 for (int rowIndex = hrcr.Start; rowIndex < hrcr.Length; rowIndex++)
                 {
-                    string text = worksheet.Bindings.Header.GetItem(0, rowIndex).Format;
+                    string text = worksheet.Bindings.Columns.GetItem(0, rowIndex).Format;
                     rows.Add(new JProperty(rowIndex.ToString(), new JObject(new JProperty("value", text))));
                 }
 
@@ -929,8 +929,8 @@ namespace GrapeCity.Documents.Excel
             // Zero and the ends of both header ranges are always boundaries. Duplicate values
             // collapse in the set.
             boundaries.Add(0);
-            boundaries.Add(worksheet.Bindings.Header.GetBounds().Item2);
-            boundaries.Add(worksheet.Pivots.Header.GetBounds().Item2);
+            boundaries.Add(worksheet.Bindings.Columns.GetBounds().Item2);
+            boundaries.Add(worksheet.Pivots.Columns.GetBounds().Item2);
             foreach (TaggedSpan<string> span in worksheet.ColumnAxis2.TextRuns)
             {
                 boundaries.Add(span.Start);
@@ -971,13 +971,13 @@ namespace GrapeCity.Documents.Excel
                 for (int i = start; i < end; i++)
                 {
                     w.WriteStartElement();
-                    object binding = worksheet.Pivots.Header.GetItem(0, i);
+                    object binding = worksheet.Pivots.Columns.GetItem(0, i);
                     if (binding != null)
                     {
                         XmlWriterHelpers.WriteValue(w, binding, true);
                     }
 
-                    TextStyleSettings header = worksheet.Bindings.Header.GetItem(0, i);
+                    TextStyleSettings header = worksheet.Bindings.Columns.GetItem(0, i);
                     if (header != null)
                     {
                         if (!header.Visible)
