@@ -567,7 +567,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (isTheme)
                 {
-                    var themeColor = workbook.RenderContext.Styles.ThemeSettings.ColorScheme.Colors[(ThemeColor)info.Value];
+                    var themeColor = workbook.RenderContext.Styles.ThemeSettings.ColorScheme[(ThemeColor)info.Value];
                     if (isARGB)
                     {
                         ret = StyleWriter.ToCssRgb(themeColor, info.Tint);

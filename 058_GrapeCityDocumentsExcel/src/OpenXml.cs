@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (useThemeColors)
                 {
-                    Color2 themeColor = workbook.RenderContext.ThemeSource.Theme.Colors[(ThemeColor)color.Value];
+                    Color2 themeColor = workbook.RenderContext.Styles.ThemeSettings.ColorScheme[(ThemeColor)color.Value];
                     writer.WriteAttribute(name, StyleWriter.ToCssRgb(themeColor, color.Tint));
                 }
                 else
