@@ -670,7 +670,7 @@ namespace GrapeCity.Documents.Excel
     			// so on.
     			if (!sheet.IsVisible)
     			{
-    				RelationshipWriter.a(writer, "rId" + relId, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet", "worksheets/sheet" + sheetNumber.ToString(InvariantFormats.e) + XmlNames.XmlExtension, null);
+    				RelationshipWriter.WriteRelationship(writer, "rId" + relId, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet", "worksheets/sheet" + sheetNumber.ToString(InvariantFormats.e) + XmlNames.XmlExtension, null);
     				sheetNumber++;
     				relId++;
     			}
@@ -680,7 +680,7 @@ namespace GrapeCity.Documents.Excel
     			// Each external link part is named after its own relationship id. For example,
     			// rId4 points to externalLinks/rId4.xml.
     			string text = "rId" + relId++;
-    			RelationshipWriter.a(writer, text, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/externalLink", string.Concat(new string[]
+    			RelationshipWriter.WriteRelationship(writer, text, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/externalLink", string.Concat(new string[]
     			{
     				"externalLinks/",
     				text,
@@ -691,19 +691,19 @@ namespace GrapeCity.Documents.Excel
     		// list, independent of the relationship id.
     		for (int k = 0; k < this.workbook.ObjectHelper.TrackedRanges.Count; k++)
     		{
-    			RelationshipWriter.a(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/pivotCacheDefinition", "pivotCache/pivotCacheDefinition" + (k + 1).ToString() + ".xml", null);
+    			RelationshipWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/pivotCacheDefinition", "pivotCache/pivotCacheDefinition" + (k + 1).ToString() + ".xml", null);
     		}
     		for (int l = 0; l < this.workbook.DrawingObjects.Shapes.Count; l++)
     		{
-    			RelationshipWriter.a(writer, "rId" + relId++, "http://schemas.microsoft.com/office/2007/relationships/slicerCache", "slicerCaches/slicerCache" + (l + 1).ToString() + ".xml", null);
+    			RelationshipWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.microsoft.com/office/2007/relationships/slicerCache", "slicerCaches/slicerCache" + (l + 1).ToString() + ".xml", null);
     		}
-    		RelationshipWriter.a(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/theme", "theme/theme1.xml", null);
-    		RelationshipWriter.a(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles", "styles.xml", null);
+    		RelationshipWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/theme", "theme/theme1.xml", null);
+    		RelationshipWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/styles", "styles.xml", null);
     		// The shared strings relationship is added only when p is positive, so it is always
     		// the last id handed out.
     		if (this.workbook.FormulaTable.Count > 0)
     		{
-    			RelationshipWriter.a(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/sharedStrings", "sharedStrings.xml", null);
+    			RelationshipWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/sharedStrings", "sharedStrings.xml", null);
     		}
     	}
     	/// <summary>

@@ -91,10 +91,10 @@ namespace GrapeCity.Documents.Excel
             // Ids start at 1, so the records part is always rId1 and external links follow as
             // rId2, rId3, and so on, in the order of cache.Names.
             int g = 1;
-            RelationshipWriter.Write(o, "rId" + g++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/pivotCacheRecords", "pivotCacheRecords" + index + ".xml", null);
+            RelationshipWriter.WriteRelationship(o, "rId" + g++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/pivotCacheRecords", "pivotCacheRecords" + index + ".xml", null);
             foreach (string rr in cache.Names)
             {
-                RelationshipWriter.Write(o, "rId" + g++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/externalLinkPath", rr, "External");
+                RelationshipWriter.WriteRelationship(o, "rId" + g++, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/externalLinkPath", rr, "External");
             }
         }
     }

@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Excel
 			// gives IndexOf -1 and number 0.
 			var cacheNumber = 1 + ((TableRangeTracker)workbook.ObjectHelper).TrackedRanges.IndexOf(pivotTable.CacheDefinition);
 
-			RelationshipWriter.a(writer, "rId1", PivotTableConstants.PivotCacheDefinitionRelType, String.Concat("../pivotCache/pivotCacheDefinition" + cacheNumber, XmlNames.XmlExtension), null);
+			RelationshipWriter.WriteRelationship(writer, "rId1", PivotTableConstants.PivotCacheDefinitionRelType, String.Concat("../pivotCache/pivotCacheDefinition" + cacheNumber, XmlNames.XmlExtension), null);
 		}
 
 		private void AddExtensions()

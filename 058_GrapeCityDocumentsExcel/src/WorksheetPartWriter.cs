@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Excel
                 // The rels counters are shared across sheets, so each increment yields a
                 // workbook-wide part number. The numbers must advance in the same order the target
                 // parts are produced.
-                RelationshipWriter.Write(w, "rId" + relId++,
+                RelationshipWriter.WriteRelationship(w, "rId" + relId++,
                     @"http://schemas.openxmlformats.org/officeDocument/2006/relationships/pivotTable",
                     "../pivotTables/pivotTable" + rels.Divisor++ + ".xml", null);
             }
@@ -188,11 +188,11 @@ namespace GrapeCity.Documents.Excel
                     // "Hi" becomes "mailto:a@b?subject=Hi".
                     if (hyperlink.Address.IndexOf("mailto:", StringComparison.Ordinal) == 0 && hyperlink.SubAddress != "")
                     {
-                        RelationshipWriter.Write(w, "rId" + relId++, @"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink", hyperlink.Address + "?subject=" + hyperlink.SubAddress, "External");
+                        RelationshipWriter.WriteRelationship(w, "rId" + relId++, @"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink", hyperlink.Address + "?subject=" + hyperlink.SubAddress, "External");
                     }
                     else
                     {
-                        RelationshipWriter.Write(w, "rId" + relId++, @"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink", hyperlink.Address, "External");
+                        RelationshipWriter.WriteRelationship(w, "rId" + relId++, @"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink", hyperlink.Address, "External");
                     }
                 }
             }
