@@ -356,7 +356,7 @@ namespace GrapeCity.Documents.Excel
 		public void SaveFormatTo(BorderEdges edges)
 		{
 			// This passes cachedFormat, which stays null until GetFormat has been called.
-			range.OwnerSheet.Book.WorkbookModel.RenderContext.ajh(edges, cachedFormat);
+			range.OwnerSheet.Book.WorkbookModel.RenderContext.SetRangeFormat(edges, cachedFormat);
 		}
 
 		public Color2 GetColor(ExcelColor color)

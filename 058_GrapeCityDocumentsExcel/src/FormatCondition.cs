@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Excel
 
                 // The value is normalised before storing, and stored with the invariant format so
                 // the text does not depend on the workbook culture.
-                origValue = ValueFormatter.a(origValue);
+                origValue = ValueFormatter.ConvertValue(origValue);
                 switch (thecase)
                 {
                     case FormatConditionType.CellValue:
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel
                             throw new NotSupportedException(ResourceStrings.ExceptionNotSupportedValue2);
                         }
 
-                        origValue = ValueFormatter.a(origValue);
+                        origValue = ValueFormatter.ConvertValue(origValue);
                         var val1 = (CellValueRule)this.Rule;
                         // If the rule has only one formula, the second one is appended, anchored
                         // at the first row and column of the applied range, so it lands at index

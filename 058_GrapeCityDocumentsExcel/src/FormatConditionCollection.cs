@@ -215,14 +215,14 @@ namespace GrapeCity.Documents.Excel
             value.Operator = FormatConditionCollection.ToInternalOperator(op);
             // Formulas are stored with the workbook culture here, while the condition setters use
             // the invariant format.
-            value.Formulas.Add(new ValidationCell(ValueFormatter.a(formula1), this.sheetConditions.Worksheet.Workbook.Culture, ValidationType.Custom));
+            value.Formulas.Add(new ValidationCell(ValueFormatter.ConvertValue(formula1), this.sheetConditions.Worksheet.Workbook.Culture, ValidationType.Custom));
             if (op == FormatConditionOperator.Between || op == FormatConditionOperator.NotBetween)
             {
                 // A range operator with no second formula still creates the rule, with only one
                 // formula.
                 if (formula2 != null)
                 {
-                    value.Formulas.Add(new ValidationCell(ValueFormatter.a(formula2), this.sheetConditions.Worksheet.Workbook.Culture, ValidationType.Custom));
+                    value.Formulas.Add(new ValidationCell(ValueFormatter.ConvertValue(formula2), this.sheetConditions.Worksheet.Workbook.Culture, ValidationType.Custom));
                 }
             }
 
@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel
             // Blank and error rules carry no formula; only expression rules pass one.
             if (formula1 != null)
             {
-                item.PriorityIndex = new ValidationCell(ValueFormatter.a(formula1), this.sheetConditions.Worksheet.Workbook.Culture, ValidationType.Custom);
+                item.PriorityIndex = new ValidationCell(ValueFormatter.ConvertValue(formula1), this.sheetConditions.Worksheet.Workbook.Culture, ValidationType.Custom);
             }
             this.sheetConditions.Rules.Insert(0, item);
             return new FormatCondition(item, this.cellRange, this);

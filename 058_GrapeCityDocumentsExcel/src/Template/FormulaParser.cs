@@ -970,7 +970,7 @@ namespace GrapeCity.Documents.Excel.Template
                     }
 
                     var reference = ParseCellReference(token);
-                    var order = SortOrder2.Asc;
+                    var order = SortOrder2.Ascending;
                     object[] customOrder = null;
                     token = CurrentToken();
                     if (token.Kind == TemplateLexemeKind.LeftBrace)
@@ -1026,7 +1026,7 @@ namespace GrapeCity.Documents.Excel.Template
                 reference.Row = options.RowOffset;
                 reference.Column = options.ColumnOffset;
                 var bindings = new List<(CellReference, SortOrder2, object[])>();
-                bindings.Add((reference, SortOrder2.Asc, customOrder));
+                bindings.Add((reference, SortOrder2.Ascending, customOrder));
                 return new ItemListValue() { Bindings = bindings };
             }
             else if (token.Kind == TemplateLexemeKind.Name)
@@ -1051,7 +1051,7 @@ namespace GrapeCity.Documents.Excel.Template
 
             if (word == "ASC" || word == "ASCENDING")
             {
-                return SortOrder2.Asc;
+                return SortOrder2.Ascending;
             }
             else if (word == "DESC" || word == "DESCENDING")
             {

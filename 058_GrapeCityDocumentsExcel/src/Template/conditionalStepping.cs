@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Excel.Template
             SortOrder2? sortOrder = options.SortOrder;
             if (sortOrder.HasValue && sortOrder.Value != SortOrder2.None)
             {
-                return sortOrder.Value == SortOrder2.Asc;
+                return sortOrder.Value == SortOrder2.Ascending;
             }
             if (!sortOrder.HasValue && options.UseDefaultOrder && options.Mode != ResultMode.List)
             {
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Excel.Template
             }
             else if (sortOrder.Value != SortOrder2.None)
             {
-                items = TableInfo.SortItems(items, sortOrder.Value == SortOrder2.Asc);
+                items = TableInfo.SortItems(items, sortOrder.Value == SortOrder2.Ascending);
             }
             if (options.Mode == ResultMode.List)
             {
