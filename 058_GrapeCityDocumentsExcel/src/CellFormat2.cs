@@ -356,7 +356,7 @@ namespace GrapeCity.Documents.Excel
 		public void SaveFormatTo(BorderEdges edges)
 		{
 			// This passes cachedFormat, which stays null until GetFormat has been called.
-			range.OwnerSheet.Book.WorkbookModel.iv.ajh(edges, cachedFormat);
+			range.OwnerSheet.Book.WorkbookModel.RenderContext.SetRangeFormat(edges, cachedFormat);
 		}
 
 		public Color2 GetColor(ExcelColor color)
@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Excel
 			Worksheet3 sheet = (Worksheet3)target.OwnerSheet.Core;
 			// The rows are switched to automatic height unless they already report a height state;
 			// a null state counts as automatic.
-			var autoHeight = !sheet.ColumnAxis.WrapRuns.c(target.Row, target.RowCount) ?? true;
+			var autoHeight = !sheet.ColumnAxis.WrapRuns.CheckRange(target.Row, target.RowCount) ?? true;
 			sheet.ColumnAxis.SetFontFlag(target.Row, target.RowCount, autoHeight);
 		}
 

@@ -1009,7 +1009,7 @@ namespace GrapeCity.Documents.Excel
                     OwnerSheet.Book.Calculate();
                     return;
                 }
-                OwnerSheet.Core.CalculationOptions.hq(_cellRanges, true);
+                OwnerSheet.Core.CalculationOptions.RecalcCells(_cellRanges, true);
             }
         }
 
@@ -1231,7 +1231,7 @@ namespace GrapeCity.Documents.Excel
                 if (value && Orientation == 0)
                 {
                     var sheet = (Worksheet3)OwnerSheet.Core;
-                    bool? autoFit = sheet.ColumnAxis.WrapRuns.c(Row, RowCount);
+                    bool? autoFit = sheet.ColumnAxis.WrapRuns.CheckRange(Row, RowCount);
                     sheet.ColumnAxis.SetFontFlag(Row, RowCount, !autoFit.HasValue || !autoFit.Value);
                 }
             }
@@ -2409,11 +2409,11 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (range.IsEntireRow)
                     {
-                        showDetail = !OwnerSheet.Core.aqy(range.Row);
+                        showDetail = !OwnerSheet.Core.IsRowCollapsed(range.Row);
                     }
                     else if (range.IsEntireColumn)
                     {
-                        showDetail = !OwnerSheet.Core.aqz(range.Column);
+                        showDetail = !OwnerSheet.Core.IsColumnCollapsed(range.Column);
                     }
                 }
                 return showDetail;

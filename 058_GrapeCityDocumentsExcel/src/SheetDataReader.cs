@@ -339,13 +339,13 @@ namespace GrapeCity.Documents.Excel
                                     this.sheet.Calculator.SetTextCell(rowIndex, colIndex, Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.Logical:
-                                    this.sheet.Calculator.ee(rowIndex, colIndex, Convert.ToBoolean(cellValue), this.sheet.Calculator.RowCount);
+                                    this.sheet.Calculator.SetBoolCell(rowIndex, colIndex, Convert.ToBoolean(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.Error:
-                                    this.sheet.Calculator.ef(rowIndex, colIndex, (CalcError)Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
+                                    this.sheet.Calculator.SetErrorCell(rowIndex, colIndex, (CalcError)Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.UserDefined:
-                                    this.sheet.CellData.dw(rowIndex, colIndex, Convert.ToInt32(cellValue));
+                                    this.sheet.CellData.SetColumnStyle(rowIndex, colIndex, Convert.ToInt32(cellValue));
                                     break;
                             }
                         }
@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (customFormat)
             {
-                this.sheet.ColumnAxis.StyleRuns.f(rowIndex, 1, true);
+                this.sheet.ColumnAxis.StyleRuns.Add(rowIndex, 1, true);
             }
             bool includeStyles2 = base.Workbook.OpenOptions.IncludeStyles;
             if (includeStyles2)
@@ -433,7 +433,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (hidden || height == 0.0)
             {
-                this.sheet.ColumnAxis.HiddenRuns.f(rowIndex, 1, true);
+                this.sheet.ColumnAxis.HiddenRuns.Add(rowIndex, 1, true);
             }
             if (outlineLevel > 0)
             {

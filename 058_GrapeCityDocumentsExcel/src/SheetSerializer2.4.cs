@@ -262,7 +262,7 @@ namespace GrapeCity.Documents.Excel
 				return ContainerSerializers.b;
 			}
 
-			IJsonSerializer f = WorkbookDocument.cn_;
+			IJsonSerializer f = WorkbookDocument.JsonSerializer;
 			if (f != null)
 			{
 				return f;
@@ -331,11 +331,11 @@ namespace GrapeCity.Documents.Excel
 				StyleWriter.WriteFontProperties(sheet.Workbook2.RenderContext.Layout, run.Font, writer, false, false, null, false, true);
 				if (run.Font.Scheme != ThemeFont.None)
 					writer.WriteProperty("themeFont", run.Font.Scheme == ThemeFont.Major ? "Headings" : "Body");
-				writer.WriteProperty("vertAlign", (int)run.Font.l);
+				writer.WriteProperty("vertAlign", (int)run.Font.VertAlign);
 				if (run.Font.Flags.HasFlag(FontParts.Outline))
-					writer.WriteProperty("isOutlineStyle", run.Font.n);
+					writer.WriteProperty("isOutlineStyle", run.Font.Outline);
 				if (run.Font.Flags.HasFlag(FontParts.Shadow))
-					writer.WriteProperty("isShadowStyle", run.Font.m);
+					writer.WriteProperty("isShadowStyle", run.Font.Shadow);
 
 				writer.EndObject();
 			}
@@ -504,15 +504,15 @@ namespace GrapeCity.Documents.Excel
 			bool overFilterRange = true;
 			if (sheet.NamedRanges.AutoFilter != null && sheet.NamedRanges.FilterMode)
 			{
-				overFilterRange = r < (sheet.NamedRanges.AutoFilter.d.FirstRow + 1)
-					|| (!(r < sheet.NamedRanges.AutoFilter.d.EndRow));
+				overFilterRange = r < (sheet.NamedRanges.AutoFilter.Range.FirstRow + 1)
+					|| (!(r < sheet.NamedRanges.AutoFilter.Range.EndRow));
 			}
 			if (overFilterRange)
 			{
 				foreach (TableModel table in sheet.Tables.Tables)
 				{
-					overFilterRange = r < (table.AutoFilter.AutoFilter.d.FirstRow + 1)
-					|| (!(r < table.AutoFilter.AutoFilter.d.EndRow));
+					overFilterRange = r < (table.AutoFilter.AutoFilter.Range.FirstRow + 1)
+					|| (!(r < table.AutoFilter.AutoFilter.Range.EndRow));
 				}
 			}
 			return overFilterRange;
@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Excel
 			Dictionary<string, CellSet> rangeStyleDic = new Dictionary<string, CellSet>();
 			Dictionary<string, ColumnSpec> rangeFormatDic = new Dictionary<string, ColumnSpec>();
 			Dictionary<string, string> tableNameDic = new Dictionary<string, string>();
-			sheet.qi(jreader.Value as string, false);
+			sheet.SetSheetName(jreader.Value as string, false);
 			this.ReadSheetProperties(sheet, jreader, styleHandlers, cellHandlers, sheetStyleMap, namedStyleHandlers, oleHandlers, commentHandlers, chartHandlers, shapeHandlers, rowStyles, ref index, pbiErrors,
 									ref autoIndex1, ref autoIndex2, ref rowCount, ref columnCount, ref frozenamingRowCount, ref frozenamingColCount, spans, ref defaultWidth, ref defaultHeight, ref hasSelection, rangeStyleDic, rangeFormatDic, tableNameDic, keepRowHeader);
 
@@ -644,7 +644,7 @@ namespace GrapeCity.Documents.Excel
 							//the setting of option has not appply
 							break;
 						case "name":
-							sheet.qi(jreader.ReadAsString(), false);
+							sheet.SetSheetName(jreader.ReadAsString(), false);
 							break;
 						case "index":
 							jreader.Read();

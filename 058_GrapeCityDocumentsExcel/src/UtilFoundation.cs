@@ -23,9 +23,9 @@ namespace GrapeCity.Documents.Excel
         {
           using (Stream stream = entry.OpenStream())
           {
-            xlsx.Images.Add(XmlHelper.ReadAllBytes(stream));
+            xlsx.BinaryParts3.Add(XmlHelper.ReadAllBytes(stream));
           }
-          ((PageSetup)key).maxPages = xlsx.Images.Count - 1;
+          ((PageSetup)key).maxPages = xlsx.BinaryParts3.Count - 1;
         }
       }
     }
@@ -1494,7 +1494,7 @@ namespace GrapeCity.Documents.Excel
       // A slicer with no style attribute takes the workbook's default slicer style.
       if (item.StyleName == null)
       {
-        item.StyleName = worksheet.Workbook2.RenderContext.Layout.TableStyles.Defaults.SlicerStyleName;
+        item.StyleName = worksheet.Workbook2.RenderContext.Layout.NameStyleTable.NameFormula;
       }
 
       return item;

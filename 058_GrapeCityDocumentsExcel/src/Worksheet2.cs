@@ -1022,7 +1022,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
         {
             if (names == null)
             {
-                names = new NameCollection(core.CalculationOptions.du, core.Workbook.CalculationEngine);
+                names = new NameCollection(core.CalculationOptions.Workbook, core.Workbook.CalculationEngine);
             }
             return names;
         }
@@ -1858,7 +1858,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     public void ShowAllData()
     {
-        core.sw();
+        core.ClearAutoFilter();
     }
 
     internal void ApplyAutoFilter(CellRange4 a, int b, IPivotFilter2 c, bool d, bool e)
@@ -1874,18 +1874,18 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             throw new InvalidOperationException(ResourceStrings.ExceptionFilterIntersectWithTable2);
         }
         BeginChange();
-        core.sv(GetRangeFromCellRange(a), b, c, d, e);
+        core.ApplyAutoFilterField(GetRangeFromCellRange(a), b, c, d, e);
         EndChange();
     }
 
     internal void ApplyFilter(CellRange4 a, int b)
     {
-        core.sw(a, b);
+        core.ClearAutoFilterField(a, b);
     }
 
     internal IPivotFilter2 CreateFilterCriteria(object a, AutoFilterOperator b, object c)
     {
-        return core.NamedRanges.AutoFilter.d(a, b, c);
+        return core.NamedRanges.AutoFilter.Range(a, b, c);
     }
 
     internal CellRange4 GetRangeFromInts(int a, int b, int c, int d)
@@ -1900,27 +1900,27 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
 
     internal void AddValidation(ValidationType a, ErrorStyle b, ValidationOperator2 c, object d, object e, IEnumerable<CellRange4> f)
     {
-        core.Shapes2.vb(a, b, c, d, e, f);
+        core.Shapes2.AddRule(a, b, c, d, e, f);
     }
 
     internal void ModifyValidation(ValidationType a, ErrorStyle b, ValidationOperator2 c, object d, object e, IEnumerable<CellRange4> f)
     {
-        core.Shapes2.vc(a, b, c, d, e, f);
+        core.Shapes2.SetRule(a, b, c, d, e, f);
     }
 
     internal void RemoveValidation(IEnumerable<CellRange4> a)
     {
-        core.Shapes2.vf(a);
+        core.Shapes2.RemoveRanges(a);
     }
 
     internal DataValidation3 GetValidation(IEnumerable<CellRange4> a)
     {
-        return core.Shapes2.vd(a);
+        return core.Shapes2.FindExactRule(a);
     }
 
     internal DataValidation3 GetValidationInfo(IEnumerable<CellRange4> a)
     {
-        return core.Shapes2.ve(a);
+        return core.Shapes2.FindRuleContaining(a);
     }
 
     internal IList<DataValidation3> GetValidations()

@@ -634,7 +634,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         // r is the auto-filter's header row: one row across all filter columns.
                         // Clearing any range that fully contains it turns the auto filter off.
-                        var r = new CellRange4(this.NamedRanges.AutoFilter.d.FirstRow, this.NamedRanges.AutoFilter.d.FirstColumn, 1, this.NamedRanges.AutoFilter.d.ColumnCount);
+                        var r = new CellRange4(this.NamedRanges.AutoFilter.Range.FirstRow, this.NamedRanges.AutoFilter.Range.FirstColumn, 1, this.NamedRanges.AutoFilter.Range.ColumnCount);
                         foreach (var item in calcRanges)
                         {
                             if (item.Contains(r))
@@ -650,7 +650,7 @@ namespace GrapeCity.Documents.Excel
                 if (clearOptions == WorksheetUpdateParts.All)
                 {
                     if (this.dataService != null)
-                        this.dataService.vf(ranges);
+                        this.dataService.RemoveRanges(ranges);
                     if (this.filters != null)
                         this.filters.afq(ranges);
                     this.Pivots.ClearRects(calcRanges);
@@ -755,7 +755,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (null == this.sheetModel)
                 {
-                    this.sheetModel = this.Workbook2.w.c(this.Cells);
+                    this.sheetModel = this.Workbook2.SheetModel.c(this.Cells);
                     this.sheetModel.CanResizeRange = this;
                 }
                 this.sheetModel.ResetBook();
@@ -861,7 +861,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         CellRange4 IFormulaContext.GetRange(string name)
         {
-            foreach (Worksheet3 item in this.Workbook2.ah)
+            foreach (Worksheet3 item in this.Workbook2.Sheets)
             {
                 foreach (TableModel table in item.Tables.Tables)
                 {
@@ -992,7 +992,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         void IFormulaContext.SetValue(string name, int column, string value)
         {
-            foreach (Worksheet3 item in this.Workbook2.ah)
+            foreach (Worksheet3 item in this.Workbook2.Sheets)
             {
                 foreach (TableModel table in item.Tables.Tables)
                 {

@@ -956,7 +956,7 @@ namespace GrapeCity.Documents.Excel
             IEnumerable<IndexSpan> hideInfo;
             // Re-runs the stored sheet-level criteria. Rows are shown first and then hidden, so
             // the hidden state wins on overlap.
-            NamedRanges.AutoFilter.Apply(this, out showInfo, out hideInfo);
+            NamedRanges.AutoFilter.ApplyFilter(this, out showInfo, out hideInfo);
             ColumnAxis.SetHidden(showInfo, false);
             ColumnAxis.SetHidden(hideInfo, true);
         }
@@ -975,7 +975,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         IEnumerable<IndexSpan> showInfo = null;
                         IEnumerable<IndexSpan> hideInfo = null;
-                        t.AutoFilter.AutoFilter.Apply(this, out showInfo, out hideInfo);
+                        t.AutoFilter.AutoFilter.ApplyFilter(this, out showInfo, out hideInfo);
                         ColumnAxis.SetHidden(showInfo, false);
                         ColumnAxis.SetHidden(hideInfo, true);
                     }
@@ -1113,12 +1113,12 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public bool GetDispRow(int row)
         {
-            return ColumnAxis.WrapRuns.ValueAt(row);
+            return ColumnAxis.WrapRuns.Contains(row);
         }
 
         public bool GetDispCol(int col)
         {
-            return ColumnAxis2.WrapRuns.ValueAt(col);
+            return ColumnAxis2.WrapRuns.Contains(col);
         }
 
         /// <summary>
@@ -1477,7 +1477,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (tableManager == null)
                 {
-                    tableManager = new TableManager(this, this.Workbook2.RenderContext.Layout.Styles)
+                    tableManager = new TableManager(this, this.Workbook2.RenderContext.Layout.NameStyleTable)
                         { Parent = this };
                 }
                 CellData.ResetBook();
@@ -1489,7 +1489,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.Workbook2.RenderContext.Layout.Styles;
+                return this.Workbook2.RenderContext.Layout.NameStyleTable;
             }
         }
 
@@ -1510,7 +1510,7 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 if (this.calcEngine == null)
-                    this.calcEngine = new PivotTableManager(this, this.Workbook2.RenderContext.Layout.Styles) { Parent = this };
+                    this.calcEngine = new PivotTableManager(this, this.Workbook2.RenderContext.Layout.NameStyleTable) { Parent = this };
                 return this.calcEngine;
             }
         }

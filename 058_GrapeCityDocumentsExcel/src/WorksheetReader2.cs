@@ -1592,7 +1592,7 @@ namespace GrapeCity.Documents.Excel
 		private static void ReadSheetViews(Worksheet3 sheet, XmlChunkReader reader, ImportOptions options)
 		{
 			// Views are cleared first, so the sheet holds exactly the views in this element.
-			sheet.ColumnStore.b.Clear();
+			sheet.ColumnStore.Views.Clear();
 			int depth = reader.depth;
 			while (reader.Read())
 			{
@@ -1821,7 +1821,7 @@ namespace GrapeCity.Documents.Excel
 					};
 					view.Selections.Add(topLeftSelection);
 				}
-				sheet.ColumnStore.b.Add(view);
+				sheet.ColumnStore.Views.Add(view);
 			}
 		}
 
@@ -2680,7 +2680,7 @@ namespace GrapeCity.Documents.Excel
 								case CellValueType.Boolean:
 									{
 										bool boolValue = reader.IsZeroText();
-										sheet.Calculator.ee(row, column, boolValue, sheet.Calculator.RowCount);
+										sheet.Calculator.SetBoolCell(row, column, boolValue, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.Date:
@@ -2694,7 +2694,7 @@ namespace GrapeCity.Documents.Excel
 									{
 										CalcErrorHelpers.TryParseErrorText(reader.ReadText(false), out CalcError cellError);
 										cellError = ResolveRichError(cellError, valueMetadata, workbook.Parent);
-										sheet.Calculator.ef(row, column, cellError, sheet.Calculator.RowCount);
+										sheet.Calculator.SetErrorCell(row, column, cellError, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.FormulaString:
@@ -5317,7 +5317,7 @@ namespace GrapeCity.Documents.Excel
 		private static void ReadCustomSheetViews(Worksheet3 sheet, Dictionary<string, string> relations, XmlChunkReader reader, Dictionary<object, string> pageSetupRelations)
 		{
 			// Custom views are cleared first, so the sheet holds only those in this element.
-			sheet.vt.b.Clear();
+			sheet.ViewOptions.Options.Clear();
 			int depth = reader.depth;
 			while (reader.Read())
 			{
@@ -5454,7 +5454,7 @@ namespace GrapeCity.Documents.Excel
 						}
 					}
 				}
-				sheet.vt.b.Add(view);
+				sheet.ViewOptions.Options.Add(view);
 			}
 		}
 
@@ -5867,7 +5867,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				return;
 			}
-			Dictionary<string, EmbeddingInfo> embeddings = sheet.Workbook2.av;
+			Dictionary<string, EmbeddingInfo> embeddings = sheet.Workbook2.NamedStyles;
 			if (!embeddings.TryGetValue(name, out EmbeddingInfo embedding))
 			{
 				embedding = new EmbeddingInfo
