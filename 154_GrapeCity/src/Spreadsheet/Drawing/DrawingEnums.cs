@@ -35,6 +35,10 @@ namespace GrapeCity.Spreadsheet.Drawing
         CachedLayout = 1,
         CachedPaintingRect = 2,
         CalculatingLayout = 4,
+        // The object is in the drawing's floating (not cell-indexed) tree.
+        IsInFloatingTree = 8,
+        // The painting layout holds the object.
+        Layouted = 16,
     }
 
     public enum EditingType

@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.FormControls
             // When true, the thumb length reflects LargeChange and the highest reachable value
             // drops to TopMax.
             _showLargeChange = showLargeChange;
-            _anchor = Placement.Move;
+            _placement = Placement.Move;
         }
 
         internal override FormControl FormControlType => FormControl.ScrollBar;
