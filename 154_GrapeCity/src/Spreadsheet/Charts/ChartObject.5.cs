@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.Charts
 						destSheet.Drawing.GetBoundsForChartSheet(1.0, out width, out height);
 						rect.Width = width;
 						rect.Height = height;
-						graphicFrame._placement = Placement.Free;
+						graphicFrame._anchor = Placement.Free;
 						anchor = Placement.Free;
 					}
 					break;
@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet.Charts
 						var location = new Point(left, top);
 						rect = new Rectangle(location, new Size(DefaultWidth, DefaultHeight));
 
-						graphicFrame._placement = Placement.Free;
+						graphicFrame._anchor = Placement.Free;
 						anchor = Placement.Free;
 					}
 					break;
@@ -572,7 +572,7 @@ namespace GrapeCity.Spreadsheet.Charts
 			Worksheet worksheet = WorksheetDrawing.Worksheet;
 			shape._placement = Placement.MoveAndSize;
 			// A -1 anchor is cast in as a Placement with no named value.
-			shape._placement = (Placement)(-1);
+			shape._anchor = (Placement)(-1);
 			// The rectangle here is built from its corners, (x, y) and (x + width, y + height).
 			var bounds = new Rectangle(x, y, x + width, y + height);
 			// If the anchors cannot be placed, the shape is not inserted and null is returned.
@@ -611,7 +611,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		private bool PlaceShape(Shape shape, double x, double y, double width, double height)
 		{
 			shape._placement = Placement.MoveAndSize;
-			shape._placement = (Placement)(-1);
+			shape._anchor = (Placement)(-1);
 			var bounds = new Rectangle(x, y, x + width, y + height);
 			if (!UpdateDrawingObjectAnchorPoints(shape, ref bounds, false, true))
 				return false;

@@ -53,7 +53,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 		public Placement Anchor
 		{
-			get { return _placement; }
+			get { return _anchor; }
 		}
 
 		#endregion
@@ -206,7 +206,7 @@ namespace GrapeCity.Spreadsheet.Charts
 
 			if (worksheet.Type == _WorksheetType.Chart)
 			{
-				_placement = Placement.FreeFloating;
+				_anchor = Placement.FreeFloating;
 				_placement = Placement.FreeFloating;
 			}
 		}
@@ -343,7 +343,7 @@ namespace GrapeCity.Spreadsheet.Charts
 		/// </summary>
 		void InsertShape(Shape shape, int index = -1)
 		{
-			shape._placement = (Placement)(-1);
+			shape._anchor = (Placement)(-1);
 			shape._parent = this;
 
 			// generate name if it is empty

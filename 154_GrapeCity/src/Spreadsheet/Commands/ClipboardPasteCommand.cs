@@ -2540,7 +2540,7 @@ namespace GrapeCity.Spreadsheet.Commands
 													}
 													break;
 												case ChartObject:
-													exportedRefObj._placement = GrapeCity.Spreadsheet.Drawing.Placement.MoveAndSize;
+													exportedRefObj._anchor = GrapeCity.Spreadsheet.Drawing.Placement.MoveAndSize;
 													exportedRefObj._placement = shape._placement;
 													exportedRefObj._startAnchorPoint = shape._startAnchorPoint;
 													exportedRefObj._endAnchorPoint = shape._endAnchorPoint;

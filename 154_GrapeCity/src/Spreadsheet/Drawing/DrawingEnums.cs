@@ -41,6 +41,18 @@ namespace GrapeCity.Spreadsheet.Drawing
         Layouted = 16,
     }
 
+    /// <summary>
+    /// The xdr:clientData flags of a drawing object: it is locked when the sheet is protected
+    /// (fLocksWithSheet) and printed with the sheet (fPrintsWithSheet). Both are on by default.
+    /// </summary>
+    [System.Flags]
+    internal enum ClientData
+    {
+        None = 0,
+        Locked = 1,
+        Print = 2,
+    }
+
     public enum EditingType
     {
         Auto = 0,

@@ -19,7 +19,13 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal AnchorPoint _startAnchorPoint;
         /// <summary>The cell point of the bottom-right corner.</summary>
         internal AnchorPoint _endAnchorPoint;
+        /// <summary>How the object moves and sizes with cells (editAs).</summary>
         internal Placement _placement;
+        /// <summary>
+        /// The anchor kind the object is stored with: MoveAndSize for twoCellAnchor, Move for
+        /// oneCellAnchor, FreeFloating for absoluteAnchor, -1 for a chart's absSizeAnchor.
+        /// </summary>
+        internal Placement _anchor;
         internal NonVisualDrawingProperties _cNvPr;
         /// <summary>The group (or frame) that holds this object; null for a top-level object.</summary>
         internal DrawingObject _parent;
@@ -39,6 +45,11 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal double _paintX2;
         internal double _paintY2;
         internal WorksheetDrawing _worksheetDrawing;
+        internal ClientData _clientData = ClientData.Locked | ClientData.Print;
+        // Painted visibility; the saved visibility is the cNvPr hidden flag (a hidden note shown
+        // while navigating comments turns only this on).
+        private bool _notVisibleCore;
+        private bool _isLegacy;
 
         /// <summary>
         /// Gets the worksheet drawing that holds the object, or null while it is in none.
@@ -86,6 +97,58 @@ namespace GrapeCity.Spreadsheet.Drawing
         internal void SetZOrderDirect(int zOrder)
         {
             _arrayIndex = zOrder;
+        }
+
+        internal bool VisibleCore
+        {
+            get { return !_notVisibleCore; }
+            set { _notVisibleCore = !value; }
+        }
+
+        /// <summary>
+        /// Gets whether the object is saved as hidden (cNvPr hidden).
+        /// </summary>
+        internal bool HiddenNonVisualDrawing
+        {
+            get { return _cNvPr._hidden; }
+        }
+
+        public virtual bool Visible
+        {
+            get { return VisibleCore && !_cNvPr._hidden; }
+            set
+            {
+                _cNvPr._hidden = !value;
+                VisibleCore = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets whether the object came from (and is saved to) the legacy VML drawing: comments and
+        /// legacy controls, which stay out of the drawing's cell index.
+        /// </summary>
+        public virtual bool IsLegacy
+        {
+            get { return _isLegacy; }
+            internal set { _isLegacy = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets whether the object is locked while the sheet is protected.
+        /// </summary>
+        public virtual bool Locked
+        {
+            get { return (_clientData & ClientData.Locked) != 0; }
+            set { _clientData = value ? _clientData | ClientData.Locked : _clientData & ~ClientData.Locked; }
+        }
+
+        /// <summary>
+        /// Gets or sets whether the object is printed with the sheet.
+        /// </summary>
+        public bool PrintObject
+        {
+            get { return (_clientData & ClientData.Print) != 0; }
+            set { _clientData = value ? _clientData | ClientData.Print : _clientData & ~ClientData.Print; }
         }
 
         internal bool IsCachedLayout

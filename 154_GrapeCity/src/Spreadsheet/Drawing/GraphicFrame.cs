@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		{
 			_startAnchorPoint = graphicObject._startAnchorPoint;
 			_endAnchorPoint = graphicObject._endAnchorPoint;
-			_placement = graphicObject._placement;
+			_anchor = graphicObject._anchor;
 			_placement = graphicObject._placement;
 			_cNvPr._name = graphicObject._cNvPr._name;
 
@@ -702,7 +702,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             _graphicObject._endAnchorPoint = _endAnchorPoint;
             _graphicObject._startAnchorPoint = _startAnchorPoint;
-            _graphicObject._placement = _placement;
+            _graphicObject._anchor = _anchor;
             _graphicObject._placement = _placement;
         }
 
@@ -792,7 +792,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             target._endAnchorPoint = _endAnchorPoint;
             target._startAnchorPoint = _startAnchorPoint;
-            target._placement = _placement;
+            target._anchor = _anchor;
             target._placement = _placement;
 
             // The anchor points, anchor, placement, _cNvPr and client data are assigned directly.

@@ -473,7 +473,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					{
 						if (chart != null)
 						{
-							child._placement = Placement.Unspecified;
+							child._anchor = Placement.Unspecified;
 							bool displayFormulas = worksheetDrawing.Worksheet.View.DisplayFormulas;
 							Rectangle groupRect;
 							if (worksheetDrawing.Worksheet.Type == _WorksheetType.Chart)
@@ -555,7 +555,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 					worksheetDrawing.RemoveFromLookup(child);
 					if (IsLegacy)
 					{
-						child._placement = Placement.MoveAndSize;
+						child._anchor = Placement.MoveAndSize;
 						Rectangle groupRect = chart.CalculateRect(null, this, chartBounds, 1d);
 						Rectangle childRect = ((DrawingObject)this).CalculateRect(null, child, groupRect, 1d);
 						childRect.Round();
@@ -857,7 +857,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			GroupShape copy = new GroupShape();
 			copy.IsDirtyTransform = this._isDirtyTransform;
 			copy.ShapeProperties = this.ShapeProperties.Clone(false);
-			copy._placement = _placement;
+			copy._anchor = _anchor;
 			copy._placement = _placement;
 			copy._cNvPr = _cNvPr;
 			copy._parent = _parent;
@@ -881,7 +881,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 			GroupShape clone = new GroupShape();
 			clone.IsDirtyTransform = this._isDirtyTransform;
 			clone.ShapeProperties = this.ShapeProperties.Clone(false);
-			clone._placement = _placement;
+			clone._anchor = _anchor;
 			clone._placement = _placement;
 			clone._cNvPr = _cNvPr;
 			clone._parent = _parent;
@@ -967,7 +967,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 		{
 			shape._startAnchorPoint = replacedShape._startAnchorPoint;
 			shape._endAnchorPoint = replacedShape._endAnchorPoint;
-			shape._placement = replacedShape._placement;
+			shape._anchor = replacedShape._anchor;
 			shape._txBody = replacedShape._txBody;
 			bool? canEditText = shape.CanEditText;
 			shape.ShapeProperties = replacedShape.ShapeProperties;

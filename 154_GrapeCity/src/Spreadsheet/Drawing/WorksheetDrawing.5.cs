@@ -940,7 +940,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 				InvalidateLayout(drawingObject, true, false, true);
 				drawingObject._startAnchorPoint = startAnchorPoint;
 				drawingObject._endAnchorPoint = endAnchorPoint;
-				Placement anchor = drawingObject._placement;
+				Placement anchor = drawingObject._anchor;
 				// The spatial index keys MoveAndSize objects by their full anchor range and Move
 				// objects by their start cell only, so the old entry must be removed with the same
 				// key it was inserted with.

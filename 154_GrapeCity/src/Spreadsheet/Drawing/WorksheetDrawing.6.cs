@@ -939,7 +939,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                         dw._endAnchorPoint.ColumnOffset = rect.Width;
                         dw._endAnchorPoint.RowOffset = rect.Height;
                     }
-                    else if (dw._placement == Placement.MoveAndSize
+                    else if (dw._anchor == Placement.MoveAndSize
                         && dw._placement != Placement.Move && dw._placement != Placement.FreeFloating)
                     {
                         GetDistance(ref AnchorPoint.Origin, ref dw._startAnchorPoint, out colOffset, out rowOffset, 1, 1);
@@ -950,8 +950,8 @@ namespace GrapeCity.Spreadsheet.Drawing
                         dw._endAnchorPoint.ColumnOffset = colOffset2;
                         dw._endAnchorPoint.RowOffset = rowOffset2;
                     }
-                    else if (dw._placement == Placement.Move
-                        || (dw._placement == Placement.MoveAndSize && dw._placement == Placement.Move))
+                    else if (dw._anchor == Placement.Move
+                        || (dw._anchor == Placement.MoveAndSize && dw._placement == Placement.Move))
                     {
                         GetDistance(ref AnchorPoint.Origin, ref dw._startAnchorPoint, out colOffset, out rowOffset, 1, 1);
                         dw._startAnchorPoint.ColumnOffset = colOffset;
@@ -985,7 +985,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                         // origin. The end anchor is then reached by moving the stored width and
                         // height on from that start, so the object keeps its size on the target
                         // sheet's rows and columns.
-                        if (dw._placement == Placement.MoveAndSize
+                        if (dw._anchor == Placement.MoveAndSize
                             && dw._placement != Placement.Move && dw._placement != Placement.FreeFloating)
                         {
                             anchorPoint = new AnchorPoint(0, 0.0, 0, 0.0);
@@ -1002,8 +1002,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 
                             dw._endAnchorPoint = anchorPoint;
                         }
-                        else if ((dw._placement == Placement.MoveAndSize && dw._placement == Placement.Move)
-                            || (dw._placement == Placement.Move && dw._placement != Placement.FreeFloating))
+                        else if ((dw._anchor == Placement.MoveAndSize && dw._placement == Placement.Move)
+                            || (dw._anchor == Placement.Move && dw._placement != Placement.FreeFloating))
                         {
                             anchorPoint = new AnchorPoint(0, 0.0, 0, 0.0);
                             targetWorksheetDrawing.MoveBy(ref anchorPoint,

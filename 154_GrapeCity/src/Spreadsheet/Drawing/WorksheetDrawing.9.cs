@@ -486,7 +486,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             var startAnchorPoint = drawingObject._startAnchorPoint;
             var endAnchorPoint = drawingObject._endAnchorPoint;
             bool value;
-            switch (drawingObject._placement)
+            switch (drawingObject._anchor)
             {
                 // MoveAndSize anchoring with MoveAndSize placement moves both anchor corners. The
                 // non-short-circuit | makes sure the end point also moves even when the start

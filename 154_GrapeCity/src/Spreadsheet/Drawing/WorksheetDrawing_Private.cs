@@ -277,7 +277,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             shape._startAnchorPoint = replacedShape._startAnchorPoint;
             shape._endAnchorPoint = replacedShape._endAnchorPoint;
-            shape._placement = replacedShape._placement;
+            shape._anchor = replacedShape._anchor;
             shape._txBody = replacedShape._txBody;
 
             // The flag is read before the properties are swapped, because assigning the replaced
@@ -537,9 +537,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             drawingObject._endAnchorPoint = newEnd;
             // The stored anchor is kept no looser than the new placement; if it ranks above the
             // new placement it is reset to MoveAndSize.
-            if (drawingObject._placement > placement)
+            if (drawingObject._anchor > placement)
             {
-                drawingObject._placement = Placement.MoveAndSize;
+                drawingObject._anchor = Placement.MoveAndSize;
             }
             drawingObject._placement = placement;
         }

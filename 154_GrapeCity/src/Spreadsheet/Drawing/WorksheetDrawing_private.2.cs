@@ -651,7 +651,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                 switch (drawingObject._placement)
                 {
                     case Placement.Move:
-                        if (drawingObject._placement != Placement.MoveAndSize)
+                        if (drawingObject._anchor != Placement.MoveAndSize)
                             continue;
                         GetDistance(ref tlPoint, ref brPoint, out double w, out double h);
                         // A two-cell anchor on a Move object becomes a size offset, measured from
@@ -659,7 +659,7 @@ namespace GrapeCity.Spreadsheet.Drawing
                         drawingObject._endAnchorPoint = new AnchorPoint(0, h, 0, w);
                         continue;
                     case Placement.FreeFloating:
-                        switch (drawingObject._placement)
+                        switch (drawingObject._anchor)
                         {
                             case Placement.MoveAndSize:
                                 GetDistance(ref AnchorPoint.Origin, ref tlPoint, out double x, out double y);

@@ -24,7 +24,7 @@ namespace GrapeCity.Spreadsheet.FormControls
         internal ControlShape(Control control)
             : base(AutoShapeType.Rectangle)
         {
-            _placement = control._placement;
+            _anchor = control._anchor;
             _placement = control._placement;
             _startAnchorPoint = control._startAnchorPoint;
             _endAnchorPoint = control._endAnchorPoint;

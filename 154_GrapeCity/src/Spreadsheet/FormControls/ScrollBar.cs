@@ -54,7 +54,7 @@ namespace GrapeCity.Spreadsheet.FormControls
             // When true, the thumb length reflects LargeChange and the highest reachable value
             // drops to TopMax.
             _showLargeChange = showLargeChange;
-            _placement = Placement.Move;
+            _anchor = Placement.Move;
         }
 
         internal override FormControl FormControlType => FormControl.ScrollBar;

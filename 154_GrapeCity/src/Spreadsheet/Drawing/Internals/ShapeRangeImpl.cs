@@ -1283,7 +1283,7 @@ namespace GrapeCity.Spreadsheet.Drawing.Internals
                     cShape.Add(groupShape, nTop + 1);
                 }
                 // The cast of -1 to Placement is a value that no named placement member uses.
-                groupShape._placement = (Placement)(-1);
+                groupShape._anchor = (Placement)(-1);
                 Rectangle empty = Rectangle.Empty;
                 // The group rectangle is the union of the corrected child rectangles, seeded from
                 // the first one. It is then shifted by the negated chart offset before the chart

@@ -291,7 +291,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml.Readers
       if(shape is not null)
       {
         shape._clientData = clientData;
-        shape._placement = anchor;
+        shape._anchor = anchor;
         shape._placement = placement;
 
         // Move keeps the start cell and stores the size in the end point; for example ext x=200,
