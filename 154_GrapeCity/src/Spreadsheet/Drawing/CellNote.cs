@@ -624,7 +624,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
 			if (rect.Contains(x, y))
 			{
-				return new HitTestInfo(HitTestType.MidPart, this);
+				return new HitTestInfo((int)HitTestInfo.Hit.Default, this);
 			}
 			return HitTestInfo.Transparent;
 		}

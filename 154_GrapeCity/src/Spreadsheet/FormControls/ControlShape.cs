@@ -383,7 +383,7 @@ namespace GrapeCity.Spreadsheet.FormControls
                 HitTestInfo result = Control.HitTest(context, x, y, rect, zoomFactor);
                 // A default hit from the control is reported against this shape, so the shape is
                 // the one selected; specific hits keep their own target.
-                return result.HitTest == HitTestValue.Default ? new HitTestInfo(result.HitTest, this) : result;
+                return result.HitTest == (int)HitTestInfo.Hit.Default ? new HitTestInfo(result.HitTest, this) : result;
             }
             else
             {
@@ -400,7 +400,7 @@ namespace GrapeCity.Spreadsheet.FormControls
                             width /= 2;
                         rect.Inflate(width, width);
                         if (rect.Contains(x, y))
-                            return new HitTestInfo(HitTestValue.Body, Control);
+                            return new HitTestInfo((int)HitTestInfo.Hit.Default, Control);
                     }
                 }
             }

@@ -194,7 +194,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 
                 if (textRect.Contains(x, y))
                 {
-                    return new HitTestInfo(HitTestCategory.Shape, this);
+                    return new HitTestInfo((int)HitTestInfo.Hit.Default, this);
                 }
             }
 
@@ -204,7 +204,7 @@ namespace GrapeCity.Spreadsheet.FormControls
             rect.Inflate(EXTRA_OUTLINE_WIDTH, EXTRA_OUTLINE_WIDTH);
             if (rect.Contains(x, y) && !innerRect.Contains(x, y))
             {
-                return new HitTestInfo(HitTestCategory.Shape, this);
+                return new HitTestInfo((int)HitTestInfo.Hit.Default, this);
             }
             // Points inside the frame's interior fall through as transparent so the cells or
             // controls beneath still receive them.
