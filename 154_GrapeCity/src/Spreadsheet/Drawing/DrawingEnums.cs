@@ -35,6 +35,22 @@ namespace GrapeCity.Spreadsheet.Drawing
         CachedLayout = 1,
         CachedPaintingRect = 2,
         CalculatingLayout = 4,
+        // The object is in the drawing's floating (not cell-indexed) tree.
+        IsInFloatingTree = 8,
+        // The painting layout holds the object.
+        Layouted = 16,
+    }
+
+    /// <summary>
+    /// The xdr:clientData flags of a drawing object: it is locked when the sheet is protected
+    /// (fLocksWithSheet) and printed with the sheet (fPrintsWithSheet). Both are on by default.
+    /// </summary>
+    [System.Flags]
+    internal enum ClientData
+    {
+        None = 0,
+        Locked = 1,
+        Print = 2,
     }
 
     public enum EditingType
