@@ -7,6 +7,8 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using MapUnit = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapUnit;
+using MapDockableSubItem = GrapeCity.QuaveRen.Rendering.Components.Map.MapDockableSubItem;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Map;
 using Map = GrapeCity.QuaveRen.Rendering.Components.Map.Map;
 using InteractiveArea = GrapeCity.QuaveRen.Rendering.Components.Map.InteractiveArea;
 using PageInteractiveArea = GrapeCity.QuaveRen.Rendering.Components.InteractiveArea;
+using GraphicsRenderContext = GrapeCity.QuaveRen.Drawing.GraphicsRenderContext;
 
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

@@ -7,6 +7,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.PageReportModel;
 using MapMarkerStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapMarkerStyle;
+using IMapImageLocator = GrapeCity.QuaveRen.Rendering.Components.Interfaces.IMapImageLocator;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

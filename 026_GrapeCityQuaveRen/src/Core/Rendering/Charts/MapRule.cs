@@ -16,7 +16,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	internal abstract class MapRule<T>
 	{
 		private readonly Lazy<IItemCollection<object>> _elements;
-		private readonly Lazy<GrapeCity.QuaveRen.Rendering.Components.Map.MapRuleDistributionType> _distributionType;
+		private readonly Lazy<GrapeCity.QuaveRen.PageReportModel.MapRuleDistributionType> _distributionType;
 		private readonly Lazy<int> _bucketCount;
 		private readonly Lazy<double> _startValue;
 		private readonly Lazy<double> _endValue;
@@ -38,7 +38,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				throw new ArgumentNullException(nameof(evaluator));
 
 			_elements = new Lazy<IItemCollection<object>>(() => elements.ToItemCollection());
-			_distributionType = new Lazy<GrapeCity.QuaveRen.Rendering.Components.Map.MapRuleDistributionType>(() => evaluator.Evaluate(rule.DistributionType, GrapeCity.QuaveRen.Rendering.Components.Map.MapRuleDistributionType.Optimal));
+			_distributionType = new Lazy<GrapeCity.QuaveRen.PageReportModel.MapRuleDistributionType>(() => evaluator.Evaluate(rule.DistributionType, GrapeCity.QuaveRen.PageReportModel.MapRuleDistributionType.Optimal));
 			_bucketCount = new Lazy<int>(() => evaluator.Evaluate(rule.BucketCount, 5));
 			_startValue = new Lazy<double>(() => evaluator.Evaluate(rule.StartValue, double.NaN));
 			_endValue = new Lazy<double>(() => evaluator.Evaluate(rule.EndValue, double.NaN));
@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		protected IItemCollection<object> Elements => _elements.Value;
 
 		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo DataValue => Rule.DataValue;
-		public GrapeCity.QuaveRen.Rendering.Components.Map.MapRuleDistributionType DistributionType => _distributionType.Value;
+		public GrapeCity.QuaveRen.PageReportModel.MapRuleDistributionType DistributionType => _distributionType.Value;
 		public int BucketCount => _bucketCount.Value;
 		public double StartValue => _startValue.Value;
 		public double EndValue => _endValue.Value;
@@ -151,7 +151,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				private static IEnumerable<ValueRange<T>> GetRanges(MapRule<T> rule, IEnumerable<object> data)
 				{
 					var distributionType = rule.DistributionType;
-					if (distributionType == GrapeCity.QuaveRen.Rendering.Components.Map.MapRuleDistributionType.Custom)
+					if (distributionType == GrapeCity.QuaveRen.PageReportModel.MapRuleDistributionType.Custom)
 					{
 						var buckets = rule.Buckets;
 						if (buckets is null || buckets.Count <= 0)

@@ -8,6 +8,9 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
+using AntiAliasing = GrapeCity.QuaveRen.Extensibility.Rendering.Components.AntiAliasing;
+using TextAntiAliasingQuality = GrapeCity.QuaveRen.Extensibility.Rendering.Components.TextAntiAliasingQuality;
+using IMapImageLocator = GrapeCity.QuaveRen.Rendering.Components.Interfaces.IMapImageLocator;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

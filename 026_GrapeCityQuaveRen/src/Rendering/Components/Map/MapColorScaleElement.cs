@@ -4,7 +4,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
     using System.Diagnostics.CodeAnalysis;
     using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
     using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
-    using ImageSource = GrapeCity.QuaveRen.PageReportModel.ImageSource;
+    using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
     using Length = GrapeCity.QuaveRen.PageReportModel.Length;
     // The code-annotation attributes (System.Diagnostics.CodeAnalysis holds an inaccessible NotNullAttribute here).
     using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
+using IMapImageLocator = GrapeCity.QuaveRen.Rendering.Components.Interfaces.IMapImageLocator;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map

@@ -10,7 +10,6 @@ using GrapeCity.Enterprise.Data.Expressions;
 using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 using Engine = GrapeCity.QuaveRen.Expressions.IExpressionEvaluatorService;
 using IAction = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IAction;
-using IItemCollection = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IItemCollection;
 using IMapColorScaleElement = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.IMapColorScaleElement;
 using IMapLayer = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.IMapLayer;
 using IMapLegend = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.IMapLegend;
@@ -46,15 +45,15 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 		private readonly ISpatialDataProvider _dataProvider;
 		private readonly IStyleFactory _styleFactory;
 		private readonly IActionFactory _actionFactory;
-		private readonly Lazy<double> _shadowIntensity;
+		private readonly System.Lazy<double> _shadowIntensity;
 		private readonly IMapImageLocator _imageLocator;
-		private readonly Lazy<IItemCollection<IMapSpatialElement>> _elements;
+		private readonly System.Lazy<IItemCollection<IMapSpatialElement>> _elements;
 
 		protected abstract IMapSpatialElement CreateElement(SpatialData data, int index);
 		public abstract IEnumerable<IMapColorScaleElement> ColorScaleElements { get; }
 		public abstract IEnumerable<IMapLegendItem> ProcessLegend(IMapLegend legend);
 
-		internal MapVectorLayer(PageReportModel.MapVectorLayer definition, Engine layerScope, ISpatialDataProvider dataProvider, IStyleFactory styleFactory, IMapImageLocator imageLocator, IActionFactory actionFactory, Lazy<double> shadowIntensity)
+		internal MapVectorLayer(PageReportModel.MapVectorLayer definition, Engine layerScope, ISpatialDataProvider dataProvider, IStyleFactory styleFactory, IMapImageLocator imageLocator, IActionFactory actionFactory, System.Lazy<double> shadowIntensity)
 			: base(definition, layerScope)
 		{
 			// The data provider and style factory are required; the action factory, image locator
@@ -68,12 +67,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 			// Elements are built on first access to Elements, not in the constructor, so
 			// CreateElement overrides run after derived constructors have finished. The index
 			// passed is the position in the provider's data, null entries included.
-			_elements = new Lazy<IItemCollection<IMapSpatialElement>>(() => _dataProvider.Data.Select((el, i) => CreateElement(el, i)).ToItemCollection());
+			_elements = new System.Lazy<IItemCollection<IMapSpatialElement>>(() => _dataProvider.Data.Select((el, i) => CreateElement(el, i)).ToItemCollection());
 			DataElementName = definition.DataElementName;
 			DataElementOutput = RenderTools.ConvertRdlDataElementOutput(definition.DataElementOutput);
 		}
 
-		protected Lazy<double> ShadowIntensity => _shadowIntensity;
+		protected System.Lazy<double> ShadowIntensity => _shadowIntensity;
 		protected IStyleFactory StyleFactory => _styleFactory;
 
 		public IEnumerable<IMapSpatialElement> Elements => _elements.Value;
@@ -175,7 +174,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 			// The style is computed on first use. The base style is created before the null check,
 			// so the factory is always called even when the template has no style; in that case
 			// the marker gets no style at all and the color rule is not applied.
-			var style = new Lazy<IStyle>(() =>
+			var style = new System.Lazy<IStyle>(() =>
 			{
 				var baseStyle = StyleFactory.Create(template.Style, evaluator);
 				if (template.Style == null)
@@ -186,26 +185,26 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 				// is kept.
 				return new StyleOverride(baseStyle, LookupRuleValue(colorRule, evaluator, baseStyle.BackgroundColor));
 			});
-			var hidden = new Lazy<bool>(() => evaluator.Evaluate<bool>(template.Hidden));
-			var label = new Lazy<string>(() => evaluator.Evaluate<string>(template.Label));
-			var toolTip = new Lazy<string>(() => evaluator.Evaluate<string>(template.ToolTip));
-			var offsetX = new Lazy<double>(() => evaluator.Evaluate<double>(template.OffsetX, 0d));
-			var offsetY = new Lazy<double>(() => evaluator.Evaluate<double>(template.OffsetY, 0d));
+			var hidden = new System.Lazy<bool>(() => evaluator.Evaluate<bool>(template.Hidden));
+			var label = new System.Lazy<string>(() => evaluator.Evaluate<string>(template.Label));
+			var toolTip = new System.Lazy<string>(() => evaluator.Evaluate<string>(template.ToolTip));
+			var offsetX = new System.Lazy<double>(() => evaluator.Evaluate<double>(template.OffsetX, 0d));
+			var offsetY = new System.Lazy<double>(() => evaluator.Evaluate<double>(template.OffsetY, 0d));
 			// A size rule takes precedence over the template size. The template size, defaulting
 			// to 5.25pt, is evaluated anyway because it is the fallback argument.
-			var size = new Lazy<PageReportModel.Length>(() => LookupRuleValue(sizeRule, evaluator, (PageReportModel.Length)evaluator.EvaluateLength(template.Size, "5.25pt")));
-			var labelPlacement = new Lazy<MapMarkerLabelPlacement>(() => evaluator.Evaluate<MapMarkerLabelPlacement>(template.LabelPlacement, MapMarkerLabelPlacement.Bottom));
-			var mapMarkerStyle = new Lazy<MapMarkerStyle>(() => MapMarkerStyle.None);
-			var mapMarkerImage = new Lazy<IMapMarkerImage>(() => null);
+			var size = new System.Lazy<PageReportModel.Length>(() => LookupRuleValue(sizeRule, evaluator, (PageReportModel.Length)evaluator.EvaluateLength(template.Size, "5.25pt")));
+			var labelPlacement = new System.Lazy<MapMarkerLabelPlacement>(() => evaluator.Evaluate<MapMarkerLabelPlacement>(template.LabelPlacement, MapMarkerLabelPlacement.Bottom));
+			var mapMarkerStyle = new System.Lazy<MapMarkerStyle>(() => MapMarkerStyle.None);
+			var mapMarkerImage = new System.Lazy<IMapMarkerImage>(() => null);
 
 			// Without a MapMarker element the marker keeps style None and no image. With one, the
 			// style defaults to Circle.
 			if (template.MapMarker != null)
 			{
-				mapMarkerStyle = new Lazy<MapMarkerStyle>(() => evaluator.Evaluate<MapMarkerStyle>(template.MapMarker.MapMarkerStyle, MapMarkerStyle.Circle));
+				mapMarkerStyle = new System.Lazy<MapMarkerStyle>(() => evaluator.Evaluate<MapMarkerStyle>(template.MapMarker.MapMarkerStyle, MapMarkerStyle.Circle));
 				var markerImageRdl = template.MapMarker.MapMarkerImage;
 				if (markerImageRdl != null)
-					mapMarkerImage = new Lazy<IMapMarkerImage>(() => new LazyMarkerImage(
+					mapMarkerImage = new System.Lazy<IMapMarkerImage>(() => new LazyMarkerImage(
 						_imageLocator,
 						evaluator.Evaluate<ImageSource>(markerImageRdl.Source, ImageSource.External),
 						evaluator.Evaluate<string>(markerImageRdl.MIMEType),
@@ -223,8 +222,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 				var markerValue = LookupRuleValue<ILegendValue>(markerRule, evaluator, null);
 				if (markerValue != null)
 				{
-					mapMarkerStyle = new Lazy<MapMarkerStyle>(() => markerValue.MarkerStyle);
-					mapMarkerImage = new Lazy<IMapMarkerImage>(() => markerValue.MarkerImage);
+					mapMarkerStyle = new System.Lazy<MapMarkerStyle>(() => markerValue.MarkerStyle);
+					mapMarkerImage = new System.Lazy<IMapMarkerImage>(() => markerValue.MarkerImage);
 				}
 			}
 

@@ -17,9 +17,9 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
         // LabelsPlacement
         MapLabelPlacement LabelPlacement { get; }
         // TickMarkLength
-        GrapeCity.QuaveRen.Extensibility.Definition.Components.Length TickMarkLength { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length TickMarkLength { get; }
         // BarBorder
-        GrapeCity.QuaveRen.Extensibility.Drawing.ColorEx ColorBarBorderColor { get; }
+        System.Drawing.Color ColorBarBorderColor { get; }
         // GapBetweenRanges
         string RangeGapColor { get; }
         // LabelInterval

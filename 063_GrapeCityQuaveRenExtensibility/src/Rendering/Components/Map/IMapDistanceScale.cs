@@ -8,8 +8,8 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
         /// <summary>
         /// Colours and scale factor of the distance scale.
         /// </summary>
-        GrapeCity.QuaveRen.Extensibility.Drawing.ColorEx ScaleColor { get; }
-        GrapeCity.QuaveRen.Extensibility.Drawing.ColorEx ScaleBorderColor { get; }
+        System.Drawing.Color ScaleColor { get; }
+        System.Drawing.Color ScaleBorderColor { get; }
         /// <summary>
         /// Factor applied to the distance scale.
         /// </summary>

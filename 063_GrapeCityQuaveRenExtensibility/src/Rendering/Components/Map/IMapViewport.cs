@@ -41,7 +41,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
         /// <summary>
         /// Gets the size of both margins of the content inside the viewport.
         /// </summary>
-        Length ContentMargin { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length ContentMargin { get; }
 
         /// <summary>
         /// Gets X-coordinate of viewport contents center.

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map.Data.ESRI;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.GeoData;
