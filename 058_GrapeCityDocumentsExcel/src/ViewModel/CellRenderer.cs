@@ -1169,45 +1169,45 @@ namespace GrapeCity.Documents.Excel.ViewModel
       PathPointCommand item = new PathPointCommand();
       item.X = FormulaUtil.PointsToEmu(PicWidth);
       item.Y = FormulaUtil.PointsToEmu(PicHeight);
-      item.Kind = PathCommandKind.MoveTo;
+      item.Kind = PathCommand2.MoveTo;
       first.Add(item);
       PathArcCommand second = new PathArcCommand();
       second.RadiusX = FormulaUtil.PointsToEmu(AdjustedImageWidth);
       second.RadiusY = FormulaUtil.PointsToEmu(AdjustedImageHeight);
       second.StartAngle = FormulaUtil.DegreesToOoxml(180.0);
       second.SwingAngle = 5400000;
-      second.Kind = PathCommandKind.ArcTo;
+      second.Kind = PathCommand2.ArcTo;
       first.Add(second);
       PathArcCommand item3 = new PathArcCommand();
       item3.RadiusX = FormulaUtil.PointsToEmu(AdjustedImageWidth);
       item3.RadiusY = FormulaUtil.PointsToEmu(AdjustedImageHeight);
       item3.StartAngle = FormulaUtil.DegreesToOoxml(270.0);
       item3.SwingAngle = 5400000;
-      item3.Kind = PathCommandKind.ArcTo;
+      item3.Kind = PathCommand2.ArcTo;
       first.Add(item3);
       PathArcCommand item4 = new PathArcCommand();
       item4.RadiusX = FormulaUtil.PointsToEmu(AdjustedImageWidth);
       item4.RadiusY = FormulaUtil.PointsToEmu(AdjustedImageHeight);
       item4.StartAngle = FormulaUtil.DegreesToOoxml(0.0);
       item4.SwingAngle = 5400000;
-      item4.Kind = PathCommandKind.ArcTo;
+      item4.Kind = PathCommand2.ArcTo;
       first.Add(item4);
       PathArcCommand item5 = new PathArcCommand();
       item5.RadiusX = FormulaUtil.PointsToEmu(AdjustedImageWidth);
       item5.RadiusY = FormulaUtil.PointsToEmu(AdjustedImageHeight);
       item5.StartAngle = FormulaUtil.DegreesToOoxml(90.0);
       item5.SwingAngle = 5400000;
-      item5.Kind = PathCommandKind.ArcTo;
+      item5.Kind = PathCommand2.ArcTo;
       first.Add(item5);
       PathPointCommand item6 = new PathPointCommand();
       item6.X = FormulaUtil.PointsToEmu(pointf[0].X);
       item6.Y = FormulaUtil.PointsToEmu(pointf[0].Y);
-      item6.Kind = PathCommandKind.MoveTo;
+      item6.Kind = PathCommand2.MoveTo;
       first.Add(item6);
       PathPointCommand item7 = new PathPointCommand();
       item7.X = FormulaUtil.PointsToEmu(pointf[1].X);
       item7.Y = FormulaUtil.PointsToEmu(pointf[1].Y);
-      item7.Kind = PathCommandKind.LnTo;
+      item7.Kind = PathCommand2.LnTo;
       first.Add(item7);
       list.Add(task);
       return list;
@@ -1225,46 +1225,46 @@ namespace GrapeCity.Documents.Excel.ViewModel
       PathPointCommand item = new PathPointCommand();
       item.X = FormulaUtil.PointsToEmu(PicWidth);
       item.Y = FormulaUtil.PointsToEmu(PicHeight);
-      item.Kind = PathCommandKind.MoveTo;
+      item.Kind = PathCommand2.MoveTo;
       second.Add(item);
       PathArcCommand item2 = new PathArcCommand();
       item2.RadiusX = FormulaUtil.PointsToEmu(imageWidth);
       item2.RadiusY = FormulaUtil.PointsToEmu(imageHeight);
       item2.StartAngle = FormulaUtil.DegreesToOoxml((double)(90 * startAngle % 360));
       item2.SwingAngle = 5400000;
-      item2.Kind = PathCommandKind.ArcTo;
+      item2.Kind = PathCommand2.ArcTo;
       second.Add(item2);
       PathArcCommand item3 = new PathArcCommand();
       item3.RadiusX = FormulaUtil.PointsToEmu(imageWidth);
       item3.RadiusY = FormulaUtil.PointsToEmu(imageHeight);
       item3.StartAngle = FormulaUtil.DegreesToOoxml((double)(90 * (startAngle + 1) % 360));
       item3.SwingAngle = 5400000;
-      item3.Kind = PathCommandKind.ArcTo;
+      item3.Kind = PathCommand2.ArcTo;
       second.Add(item3);
       PathPointCommand item4 = new PathPointCommand();
       item4.X = FormulaUtil.PointsToEmu(pointf[0].X);
       item4.Y = FormulaUtil.PointsToEmu(pointf[0].Y);
-      item4.Kind = PathCommandKind.MoveTo;
+      item4.Kind = PathCommand2.MoveTo;
       second.Add(item4);
       PathPointCommand item5 = new PathPointCommand();
       item5.X = FormulaUtil.PointsToEmu(pointf[1].X);
       item5.Y = FormulaUtil.PointsToEmu(pointf[1].Y);
-      item5.Kind = PathCommandKind.LnTo;
+      item5.Kind = PathCommand2.LnTo;
       second.Add(item5);
       PathPointCommand item6 = new PathPointCommand();
       item6.X = FormulaUtil.PointsToEmu(pointf[2].X);
       item6.Y = FormulaUtil.PointsToEmu(pointf[2].Y);
-      item6.Kind = PathCommandKind.MoveTo;
+      item6.Kind = PathCommand2.MoveTo;
       second.Add(item6);
       PathPointCommand item7 = new PathPointCommand();
       item7.X = FormulaUtil.PointsToEmu(pointf[1].X);
       item7.Y = FormulaUtil.PointsToEmu(pointf[1].Y);
-      item7.Kind = PathCommandKind.LnTo;
+      item7.Kind = PathCommand2.LnTo;
       second.Add(item7);
       PathPointCommand item8 = new PathPointCommand();
       item8.X = FormulaUtil.PointsToEmu(pointf[3].X);
       item8.Y = FormulaUtil.PointsToEmu(pointf[3].Y);
-      item8.Kind = PathCommandKind.LnTo;
+      item8.Kind = PathCommand2.LnTo;
       second.Add(item8);
       list.Add(first);
       return list;
@@ -1281,22 +1281,22 @@ namespace GrapeCity.Documents.Excel.ViewModel
       PathPointCommand item = new PathPointCommand();
       item.X = FormulaUtil.PointsToEmu(pointf[0].X);
       item.Y = FormulaUtil.PointsToEmu(pointf[0].Y);
-      item.Kind = PathCommandKind.MoveTo;
+      item.Kind = PathCommand2.MoveTo;
       second.Add(item);
       PathPointCommand item2 = new PathPointCommand();
       item2.X = FormulaUtil.PointsToEmu(pointf[1].X);
       item2.Y = FormulaUtil.PointsToEmu(pointf[1].Y);
-      item2.Kind = PathCommandKind.LnTo;
+      item2.Kind = PathCommand2.LnTo;
       second.Add(item2);
       PathPointCommand item3 = new PathPointCommand();
       item3.X = FormulaUtil.PointsToEmu(pointf[2].X);
       item3.Y = FormulaUtil.PointsToEmu(pointf[2].Y);
-      item3.Kind = PathCommandKind.MoveTo;
+      item3.Kind = PathCommand2.MoveTo;
       second.Add(item3);
       PathPointCommand item4 = new PathPointCommand();
       item4.X = FormulaUtil.PointsToEmu(pointf[3].X);
       item4.Y = FormulaUtil.PointsToEmu(pointf[3].Y);
-      item4.Kind = PathCommandKind.LnTo;
+      item4.Kind = PathCommand2.LnTo;
       second.Add(item4);
       list.Add(first);
       return list;
@@ -1313,14 +1313,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
       PathPointCommand item = new PathPointCommand();
       item.X = FormulaUtil.PointsToEmu(pointf[0].X);
       item.Y = FormulaUtil.PointsToEmu(pointf[0].Y);
-      item.Kind = PathCommandKind.MoveTo;
+      item.Kind = PathCommand2.MoveTo;
       second.Add(item);
       for (int j = 1; j < pointf.Length; j++)
       {
         PathPointCommand item2 = new PathPointCommand();
         item2.X = FormulaUtil.PointsToEmu(pointf[j].X);
         item2.Y = FormulaUtil.PointsToEmu(pointf[j].Y);
-        item2.Kind = PathCommandKind.LnTo;
+        item2.Kind = PathCommand2.LnTo;
         second.Add(item2);
       }
       list.Add(first);
@@ -1390,18 +1390,18 @@ namespace GrapeCity.Documents.Excel.ViewModel
       PathPointCommand item = new PathPointCommand();
       item.X = FormulaUtil.PointsToEmu(X_);
       item.Y = FormulaUtil.PointsToEmu(hLSpiltnumber);
-      item.Kind = PathCommandKind.MoveTo;
+      item.Kind = PathCommand2.MoveTo;
       euaoList.Add(item);
       for (int j = 1; j < 3; j++)
       {
         PathPointCommand fstringa = new PathPointCommand();
         fstringa.X = FormulaUtil.PointsToEmu(pointfs[j].X);
         fstringa.Y = FormulaUtil.PointsToEmu(pointfs[j].Y);
-        fstringa.Kind = PathCommandKind.LnTo;
+        fstringa.Kind = PathCommand2.LnTo;
         euaoList.Add(fstringa);
       }
       PathCloseCommand item1 = new PathCloseCommand();
-      item1.Kind = PathCommandKind.Close;
+      item1.Kind = PathCommand2.Close;
       euaoList.Add(item1);
       list.Add(task);
       return list;
@@ -1432,18 +1432,18 @@ namespace GrapeCity.Documents.Excel.ViewModel
       PathPointCommand item = new PathPointCommand();
       item.X = FormulaUtil.PointsToEmu(rectfs[0].X);
       item.Y = FormulaUtil.PointsToEmu(rectfs[0].Y);
-      item.Kind = PathCommandKind.MoveTo;
+      item.Kind = PathCommand2.MoveTo;
       euaoList.Add(item);
       for (int j = 1; j < 12; j++)
       {
         PathPointCommand item2 = new PathPointCommand();
         item2.X = FormulaUtil.PointsToEmu(rectfs[j].X);
         item2.Y = FormulaUtil.PointsToEmu(rectfs[j].Y);
-        item2.Kind = PathCommandKind.LnTo;
+        item2.Kind = PathCommand2.LnTo;
         euaoList.Add(item2);
       }
       PathCloseCommand item1 = new PathCloseCommand();
-      item1.Kind = PathCommandKind.Close;
+      item1.Kind = PathCommand2.Close;
       euaoList.Add(item1);
       list.Add(task);
       return list;
@@ -1461,38 +1461,38 @@ namespace GrapeCity.Documents.Excel.ViewModel
       PathPointCommand item = new PathPointCommand();
       item.X = FormulaUtil.PointsToEmu(X_);
       item.Y = FormulaUtil.PointsToEmu(hLSpiltnumber);
-      item.Kind = PathCommandKind.MoveTo;
+      item.Kind = PathCommand2.MoveTo;
       euaoList.Add(item);
       PathArcCommand item2 = new PathArcCommand();
       item2.RadiusX = FormulaUtil.PointsToEmu(picWidth / 2.0);
       item2.RadiusY = FormulaUtil.PointsToEmu(picHeight / 2.0);
       item2.StartAngle = FormulaUtil.DegreesToOoxml(180.0);
       item2.SwingAngle = 5400000;
-      item2.Kind = PathCommandKind.ArcTo;
+      item2.Kind = PathCommand2.ArcTo;
       euaoList.Add(item2);
       PathArcCommand item3 = new PathArcCommand();
       item3.RadiusX = FormulaUtil.PointsToEmu(picWidth / 2.0);
       item3.RadiusY = FormulaUtil.PointsToEmu(picHeight / 2.0);
       item3.StartAngle = FormulaUtil.DegreesToOoxml(270.0);
       item3.SwingAngle = 5400000;
-      item3.Kind = PathCommandKind.ArcTo;
+      item3.Kind = PathCommand2.ArcTo;
       euaoList.Add(item3);
       PathArcCommand item4 = new PathArcCommand();
       item4.RadiusX = FormulaUtil.PointsToEmu(picWidth / 2.0);
       item4.RadiusY = FormulaUtil.PointsToEmu(picHeight / 2.0);
       item4.StartAngle = FormulaUtil.DegreesToOoxml(0.0);
       item4.SwingAngle = 5400000;
-      item4.Kind = PathCommandKind.ArcTo;
+      item4.Kind = PathCommand2.ArcTo;
       euaoList.Add(item4);
       PathArcCommand item5 = new PathArcCommand();
       item5.RadiusX = FormulaUtil.PointsToEmu(picWidth / 2.0);
       item5.RadiusY = FormulaUtil.PointsToEmu(picHeight / 2.0);
       item5.StartAngle = FormulaUtil.DegreesToOoxml(90.0);
       item5.SwingAngle = 5400000;
-      item5.Kind = PathCommandKind.ArcTo;
+      item5.Kind = PathCommand2.ArcTo;
       euaoList.Add(item5);
       PathCloseCommand item6 = new PathCloseCommand();
-      item6.Kind = PathCommandKind.Close;
+      item6.Kind = PathCommand2.Close;
       euaoList.Add(item6);
       PointF[] rectfs = new PointF[12];
       rectfs[0] = new PointF((float)(X_ + picWidth / 24.0 * 12.0 - picWidth / 24.0 * 10.0), (float)(hLSpiltnumber - picHeight / 24.0 * 4.0));
@@ -1510,18 +1510,18 @@ namespace GrapeCity.Documents.Excel.ViewModel
       item = new PathPointCommand();
       item.X = FormulaUtil.PointsToEmu(rectfs[0].X);
       item.Y = FormulaUtil.PointsToEmu(rectfs[0].Y);
-      item.Kind = PathCommandKind.MoveTo;
+      item.Kind = PathCommand2.MoveTo;
       euaoList.Add(item);
       for (int j = 1; j < 12; j++)
       {
         PathPointCommand point = new PathPointCommand();
         point.X = FormulaUtil.PointsToEmu(rectfs[j].X);
         point.Y = FormulaUtil.PointsToEmu(rectfs[j].Y);
-        point.Kind = PathCommandKind.LnTo;
+        point.Kind = PathCommand2.LnTo;
         euaoList.Add(point);
       }
       item6 = new PathCloseCommand();
-      item6.Kind = PathCommandKind.Close;
+      item6.Kind = PathCommand2.Close;
       euaoList.Add(item6);
       list.Add(task);
       return list;
@@ -2154,9 +2154,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
       result.Line.JoinStyle = LineJoinStyle.Miter;
       List<ShapePath> list = new List<ShapePath>();
       ShapePath first = new ShapePath();
-      first.Commands.Add(new PathPointCommand() { X = FormulaUtil.PointsToEmu(idesBag.Left + (offsetX + 0.0) * FormulaUtil.PixelsToPoints(idesBag.Width) / 13.2), Y = FormulaUtil.PointsToEmu(idesBag.Top + (offsetY + 3.0) * FormulaUtil.PixelsToPoints(idesBag.Height) / 13.2), Kind = PathCommandKind.MoveTo });
-      first.Commands.Add(new PathPointCommand() { X = FormulaUtil.PointsToEmu(idesBag.Left + (offsetX + 2.0) * FormulaUtil.PixelsToPoints(idesBag.Width) / 13.2), Y = FormulaUtil.PointsToEmu(idesBag.Top + (offsetY + 5.0) * FormulaUtil.PixelsToPoints(idesBag.Height) / 13.2), Kind = PathCommandKind.LnTo });
-      first.Commands.Add(new PathPointCommand() { X = FormulaUtil.PointsToEmu(idesBag.Left + (offsetX + 5.0) * FormulaUtil.PixelsToPoints(idesBag.Width) / 13.2), Y = FormulaUtil.PointsToEmu(idesBag.Top + (offsetY + 0.5) * FormulaUtil.PixelsToPoints(idesBag.Height) / 13.2), Kind = PathCommandKind.LnTo });
+      first.Commands.Add(new PathPointCommand() { X = FormulaUtil.PointsToEmu(idesBag.Left + (offsetX + 0.0) * FormulaUtil.PixelsToPoints(idesBag.Width) / 13.2), Y = FormulaUtil.PointsToEmu(idesBag.Top + (offsetY + 3.0) * FormulaUtil.PixelsToPoints(idesBag.Height) / 13.2), Kind = PathCommand2.MoveTo });
+      first.Commands.Add(new PathPointCommand() { X = FormulaUtil.PointsToEmu(idesBag.Left + (offsetX + 2.0) * FormulaUtil.PixelsToPoints(idesBag.Width) / 13.2), Y = FormulaUtil.PointsToEmu(idesBag.Top + (offsetY + 5.0) * FormulaUtil.PixelsToPoints(idesBag.Height) / 13.2), Kind = PathCommand2.LnTo });
+      first.Commands.Add(new PathPointCommand() { X = FormulaUtil.PointsToEmu(idesBag.Left + (offsetX + 5.0) * FormulaUtil.PixelsToPoints(idesBag.Width) / 13.2), Y = FormulaUtil.PointsToEmu(idesBag.Top + (offsetY + 0.5) * FormulaUtil.PixelsToPoints(idesBag.Height) / 13.2), Kind = PathCommand2.LnTo });
       list.Add(first);
       result.Paths = list;
       return result;
@@ -2188,20 +2188,20 @@ namespace GrapeCity.Documents.Excel.ViewModel
         PathPointCommand item = new PathPointCommand();
         item.X = FormulaUtil.PointsToEmu(rect.X);
         item.Y = FormulaUtil.PointsToEmu(rect.Y);
-        item.Kind = PathCommandKind.MoveTo;
+        item.Kind = PathCommand2.MoveTo;
         second.Add(item);
         PathPointCommand item2 = new PathPointCommand();
         item2.X = FormulaUtil.PointsToEmu(rect.X);
         item2.Y = FormulaUtil.PointsToEmu(rect.Y + rect.Height);
-        item2.Kind = PathCommandKind.LnTo;
+        item2.Kind = PathCommand2.LnTo;
         second.Add(item2);
         PathPointCommand item3 = new PathPointCommand();
         item3.X = FormulaUtil.PointsToEmu(rect.X + rect.Width);
         item3.Y = FormulaUtil.PointsToEmu(rect.Y + rect.Height / 2.0);
-        item3.Kind = PathCommandKind.LnTo;
+        item3.Kind = PathCommand2.LnTo;
         second.Add(item3);
         PathCloseCommand item4 = new PathCloseCommand();
-        item4.Kind = PathCommandKind.Close;
+        item4.Kind = PathCommand2.Close;
         second.Add(item4);
       }
       else
@@ -2209,20 +2209,20 @@ namespace GrapeCity.Documents.Excel.ViewModel
         PathPointCommand item = new PathPointCommand();
         item.X = FormulaUtil.PointsToEmu(rect.X);
         item.Y = FormulaUtil.PointsToEmu(rect.Y + rect.Height);
-        item.Kind = PathCommandKind.MoveTo;
+        item.Kind = PathCommand2.MoveTo;
         second.Add(item);
         PathPointCommand item2 = new PathPointCommand();
         item2.X = FormulaUtil.PointsToEmu(rect.X + rect.Width);
         item2.Y = FormulaUtil.PointsToEmu(rect.Y);
-        item2.Kind = PathCommandKind.LnTo;
+        item2.Kind = PathCommand2.LnTo;
         second.Add(item2);
         PathPointCommand item3 = new PathPointCommand();
         item3.X = FormulaUtil.PointsToEmu(rect.X + rect.Width);
         item3.Y = FormulaUtil.PointsToEmu(rect.Y + rect.Height);
-        item3.Kind = PathCommandKind.LnTo;
+        item3.Kind = PathCommand2.LnTo;
         second.Add(item3);
         PathCloseCommand item4 = new PathCloseCommand();
-        item4.Kind = PathCommandKind.Close;
+        item4.Kind = PathCommand2.Close;
         second.Add(item4);
       }
       list.Add(first);
@@ -2689,12 +2689,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
       PaddingValues margin = new PaddingValues(0);
       if (effect != null && effect.Description != null)
       {
-        margin = PaddingValues.b(effect.Description);
+        margin = PaddingValues.Parse(effect.Description);
       }
       PaddingValues cellMargin = new PaddingValues(0);
       if (Padding != null && Padding.z != null)
       {
-        cellMargin = PaddingValues.b(Padding.z);
+        cellMargin = PaddingValues.Parse(Padding.z);
       }
       DoubleRect area;
       // A top watermark takes the band between the cell top and the top cell margin; a bottom one
@@ -2702,11 +2702,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
       // watermark's own margins.
       if (verticalAlignment == VerticalAlignment.Top)
       {
-        area = new DoubleRect(base.Bounds + margin.e, base.LocalBounds + margin.g, ((ViewModelItem)this).Width - base.Y - margin.e - margin.f, cellMargin.g - margin.g - margin.h);
+        area = new DoubleRect(base.Bounds + margin.Left, base.LocalBounds + margin.Top, ((ViewModelItem)this).Width - base.Y - margin.Left - margin.Right, cellMargin.Top - margin.Top - margin.Bottom);
       }
       else
       {
-        area = new DoubleRect(base.Bounds + margin.e, base.LocalBounds + ((ViewModelItem)this).Height + margin.g - cellMargin.h, ((ViewModelItem)this).Width - base.Y - margin.e - margin.f, cellMargin.h - margin.g - margin.h);
+        area = new DoubleRect(base.Bounds + margin.Left, base.LocalBounds + ((ViewModelItem)this).Height + margin.Top - cellMargin.Bottom, ((ViewModelItem)this).Width - base.Y - margin.Left - margin.Right, cellMargin.Bottom - margin.Top - margin.Bottom);
       }
       // A band with no positive width or height, for example when the margins exceed the cell
       // margin, draws no watermark.
@@ -3116,7 +3116,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     public DoubleRect GetContentBounds(DoubleRect pf)
     {
       PaddingValues margins = GetPaddingInsets();
-      pf.InflateEdges(-margins.e, -margins.g, -margins.f, -margins.h);
+      pf.InflateEdges(-margins.Left, -margins.Top, -margins.Right, -margins.Bottom);
       return pf;
     }
   }

@@ -114,7 +114,7 @@ namespace C1.Win.Ribbon
 		/// </summary>
 		protected override bool UpdateStyle(C1.Framework.DynamicStyle ds, C1.Framework.Element te)
 		{
-			UpdatingItemStyleEventArgs ue = new UpdatingItemStyleEventArgs((RibbonItem == null) ? null : (RibbonItem as GalleryReference))
+			UpdatingItemStyleEventArgs ue = new UpdatingItemStyleEventArgs((RibbonItem == null) ? null : (RibbonItem as RibbonItem2))
 			{
 				IsEnabled = this.IsEnabled,
 				IsHot = this.IsHot,
@@ -192,13 +192,13 @@ namespace C1.Win.Ribbon
 						{
 							ds.Border = (Thickness)ScaleToDeviceDPI(ReflectedRibbonControl.ConstSet[StyleConst.ElementBorder]);
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.ToggledBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.FormPressedButton);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 							// Pressing a checked button changes the border colour and back brush
 							// but keeps the element border thickness.
 							if (IsPressed)
 							{
 								ds.BorderBrush = colorSet.GetBrush(StyleColor.PressedToggledBorder);
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.FormPressedButton);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 							}
 							else if (IsHot)
 							{
@@ -206,15 +206,15 @@ namespace C1.Win.Ribbon
 								// pixel, scaled for the item's DPI.
 								ds.Border = (Thickness)((ISupportDpi)RibbonItem).LogicalToDeviceUnits(1);
 								ds.BorderBrush = colorSet.GetBrush(StyleColor.FormInactiveGlyph);
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(IsDesignerEnabled ? StyleBrush.FormAccessible : StyleBrush.ActiveHill);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormAccessible : StyleBrush.ActiveHill);
 							}
 						}
 						else
 						{
 							if (IsPressed)
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.FormPressedButton);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.FormPressedButton);
 							else if (IsHot)
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(IsDesignerEnabled ? StyleBrush.FormAccessible : StyleBrush.ActiveHill);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(IsDesignerEnabled ? StyleBrush.FormAccessible : StyleBrush.ActiveHill);
 						}
 					}
 					else
@@ -223,11 +223,11 @@ namespace C1.Win.Ribbon
 						{
 							ds.Border = (Thickness)ScaleToDeviceDPI(ReflectedRibbonControl.ConstSet[StyleConst.ElementBorder]);
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.ToggledBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.Toggled);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.Toggled);
 							if (IsPressed)
 							{
 								ds.BorderBrush = colorSet.GetBrush(StyleColor.PressedToggledBorder);
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.Pressed);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.Pressed);
 							}
 							else if (IsHot)
 							{
@@ -235,15 +235,15 @@ namespace C1.Win.Ribbon
 								// scaled to device DPI.
 								ds.Border = (Thickness)this.ScaleToDeviceDPI(1);
 								ds.BorderBrush = colorSet.GetBrush(StyleColor.HotToggledBorder);
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.Hot);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.Hot);
 							}
 						}
 						else
 						{
 							if (IsPressed)
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.Pressed);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.Pressed);
 							else if (IsHot)
-								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.Hot);
+								ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.Hot);
 						}
 					}
 					return true;
@@ -252,25 +252,25 @@ namespace C1.Win.Ribbon
 					{
 						ds.Border = ds.Border = (Thickness)ScaleToDeviceDPI(ReflectedRibbonControl.ConstSet[StyleConst.ElementBorder]);
 						ds.BorderBrush = colorSet.GetBrush(StyleColor.ToolBarToggledBorder);
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarToggled);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarToggled);
 						if (IsPressed)
 						{
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.ToolBarPressedToggledBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarPressed);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 						}
 						else if (IsHot)
 						{
 							ds.Border = (Thickness)this.ScaleToDeviceDPI(1);
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.ToolBarHotToggledBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarHot);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 						}
 					}
 					else
 					{
 						if (IsPressed)
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarPressed);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 						else if (IsHot)
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarHot);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 					}
 					return true;
 				case "ConfigToolBarButton":
@@ -280,28 +280,28 @@ namespace C1.Win.Ribbon
 					ds.BorderBrush = colorSet.GetBrush(StyleColor.ConfigToolBarElementBorder);
 					if (this.Clicked)
 					{
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarToggled);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarToggled);
 						if (IsPressed)
 						{
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarPressed);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 						}
 						else if (IsHot)
 						{
 							ds.Border = (Thickness)this.ScaleToDeviceDPI(1);
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.ConfigToolBarHotToggledBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarHot);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 						}
 					}
 					else
 					{
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.TabBackground2);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.TabBackground2);
 						if (IsPressed)
 						{
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarPressed);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarPressed);
 						}
 						else if (IsHot)
 						{
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.ToolBarHot);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.ToolBarHot);
 						}
 						
 					}
@@ -312,10 +312,10 @@ namespace C1.Win.Ribbon
 					if (GetFlags(C1.Framework.Element.ElementFlags.Isolated))
 					{
 						if (IsPressed)
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.DropDownPressedItem);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.DropDownPressedItem);
 						else if (IsHot)
 						{
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.DropDownHotItem);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.DropDownHotItem);
 							if (this.Clicked)
 							{
 								ds.Border = (Thickness)RibbonItem.LogicalToDeviceUnits(1);
@@ -326,7 +326,7 @@ namespace C1.Win.Ribbon
 					return true;
 				case "MenuItem":
 					if (IsHot)
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.DropDownHotItem);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.DropDownHotItem);
 					return true;
 				case "MenuToggleImageCell":
 					// The check box is drawn while the button is checked and also while it is held
@@ -354,7 +354,7 @@ namespace C1.Win.Ribbon
 						{
 							ds.Border = (Thickness)RibbonItem.LogicalToDeviceUnits(1);
 							ds.BorderBrush = colorSet.GetBrush(StyleColor.MenuCheckBoxBorder);
-							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.MenuCheckBox);
+							ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.MenuCheckBox);
 						}
 						
 					}
@@ -362,9 +362,9 @@ namespace C1.Win.Ribbon
 				case "StatusButton":
 					// In the status bar, a checked button is painted the same as a pressed one.
 					if (IsPressed || this.Clicked)
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.StatusBarPressedItem);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.StatusBarPressedItem);
 					else if (IsHot)
-						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.b(StyleBrush.StatusBarHotItem);
+						ds.BackBrushProvider = ReflectedRibbonControl.BrushSet.GetBrushProvider(StyleBrush.StatusBarHotItem);
 					return true;
 				case "BoldText":
 					if (!IsEnabled)
@@ -533,7 +533,7 @@ namespace C1.Win.Ribbon
 
 				this._textCell.Style = a[XMenuStyles.MenuLabelCell];
 				this._textElement.Style = a[XMenuStyles.LabelText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, this._textElement) {IsHostedInGroup = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, this._textElement) {IsHostedInGroup = true });
 				this._textElement.Height = this._textElement.Style.InflateHeight(a.textHeight);
 
 				this._shortcutCell.Style = a[XMenuStyles.MenuShortcutCell];
@@ -573,7 +573,7 @@ namespace C1.Win.Ribbon
 					this._textElement.Style = a[XQatStyles.QatText];
 					this._iconElement.Style = a[IsBorderDrawn ? XQatStyles.QatIcon : XQatStyles.QatImage];
 				}
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference,_textElement) { IsHostedInToolBar = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2,_textElement) { IsHostedInToolBar = true });
 				this._textElement.Height = this._textElement.Style.InflateHeight(a.textHeight);
 				this.ResetLayout();
 			}
@@ -584,7 +584,7 @@ namespace C1.Win.Ribbon
 				
 				this.UpdateImages(xs, StyleImagePalette.RibbonItem);
 				this._textElement.Style = a[XCommonStyles.NormalText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInToolBar = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInToolBar = true });
 				this.Button.Style = a[XElementStyles.MediumButton];
 				this.Height = a.contentAreaHeight;
 
@@ -609,7 +609,7 @@ namespace C1.Win.Ribbon
 					this._textElement.Style = a[XCommonStyles.NormalText];
 					this.Button.Style = a[XElementStyles.SmallButton];
 				}
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference, _textElement) { IsHostedInToolBar = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2, _textElement) { IsHostedInToolBar = true });
 				this.Height = RibbonItem.LogicalToDeviceUnits(xs.ConstSet[StyleConst.SmallItemHeight]);
 
 				this._iconElement.Style = a[IsBorderDrawn ? XCommonStyles.RibbonIcon : XCommonStyles.RibbonImage];
@@ -712,7 +712,7 @@ namespace C1.Win.Ribbon
 
 				this._textCell.Style = a[XMenuStyles.MenuLabelCell];
 				this._textElement.Style = a[XMenuStyles.LabelText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference,this._textElement) { IsHostedInMenu = true });
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2,this._textElement) { IsHostedInMenu = true });
 				this._textElement.Height = this._textElement.Style.InflateHeight(a.textHeight);
 
 				this._shortcutCell.Style = a[XMenuStyles.MenuShortcutCell];
@@ -771,7 +771,7 @@ namespace C1.Win.Ribbon
 					this._textElement.Style = a[XCommonStyles.OuterTextWithHotKey];
 				else
 					this._textElement.Style = a[XCommonStyles.OuterText];
-				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as GalleryReference,this._textElement));
+				RibbonItem.RibbonControl.RaiseUpdatingItemFont(new UpdatingItemFontEventArgs(RibbonItem as RibbonItem2,this._textElement));
 				this._textElement.Height = this._textElement.Style.InflateHeight(a.textHeight);
 				this.ResetLayout();
 			}
@@ -825,9 +825,9 @@ namespace C1.Win.Ribbon
 		internal override void UpdateImages(RibbonThemeStyle a, StyleImagePalette b = StyleImagePalette.RibbonItem)
 		{
 			SharedToggleButton xbr = null;
-			if (this.RibbonItem is GalleryReference)
+			if (this.RibbonItem is RibbonItem2)
 			{
-				xbr = (RibbonItem as GalleryReference).SharedItem as SharedToggleButton;
+				xbr = (RibbonItem as RibbonItem2).SharedItem as SharedToggleButton;
 			}
 			if (xbr != null)
 			{

@@ -1,5 +1,6 @@
 namespace GrapeCity.Framework.Views.Windows {
     using System;
+    using ControlBase = GrapeCity.Framework.Views.Controls.ControlBase;
     using System.ComponentModel;
     using System.Windows.Forms;
     using System.Drawing;
