@@ -84,7 +84,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var rowHeaderColumns = _headerColSizes.Length;
 			// With no section size the width is that of an empty size.
 			var sectionWidth = (_renderingContext.SectionSize ?? GrapeCity.QuaveRen.Layout.Size<int>.Empty).Width;
-			var rtl = matrix.LayoutDirection == GrapeCity.QuaveRen.PageReportModel.LayoutDirection.Rtl;
+			var rtl = matrix.LayoutDirection == GrapeCity.QuaveRen.PageReportModel.LayoutDirection.RTL;
 			var options = CanvasLayoutExtensions.GridCellsOptions.New<LayoutItem>(
 				_renderingContext, emptyItem, rtl, sectionWidth, true, rowHeaderColumns, columnsBeforeRowHeaders);
 

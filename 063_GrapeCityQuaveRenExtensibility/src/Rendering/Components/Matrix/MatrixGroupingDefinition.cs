@@ -10,14 +10,14 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Matrix
 		/// Immutable grouping settings; ToggleItem may be null.
 		/// </summary>
 		public readonly string ToggleItem;
-		public readonly Length Length;
+		public readonly GrapeCity.QuaveRen.PageReportModel.Length Length;
 		public readonly bool IsStatic;
 		public readonly bool HasTotal;
 		#endregion Fields
 
 		#region Constructors (1)
 
-		public MatrixGroupingDefinition(Length length, bool isStatic, bool hasTotal, string toggleItem)
+		public MatrixGroupingDefinition(GrapeCity.QuaveRen.PageReportModel.Length length, bool isStatic, bool hasTotal, string toggleItem)
 		{
 			this.Length = length;
 			this.IsStatic = isStatic;
