@@ -1,7 +1,7 @@
 /// <summary>
 /// Balloon pop-up whose region is the shape plus a stem pointing back at the owner.
 /// </summary>
-internal class BalloonPopup : FramedElementBase
+internal class BalloonPopup : PopupController
 
 {
 

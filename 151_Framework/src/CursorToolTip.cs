@@ -2,7 +2,7 @@
 /// Tooltip placed at the cursor, or at a given point, and pushed back inside the working area of
 /// the screen under the mouse.
 /// </summary>
-internal class CursorToolTip : FramedElementBase
+internal class CursorToolTip : PopupController
 
 {
 

@@ -1,4 +1,5 @@
 using System.Drawing;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
 
 /// <summary>
 /// Status bar border whose content margins come from the theme's edge sizes for the same bounds.

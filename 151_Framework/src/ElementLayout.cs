@@ -2,6 +2,8 @@ using System.Drawing;
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views;
 using GrapeCity.Framework.Views.Layout;
+using DynamicProperty = GrapeCity.Framework.Spread.InputMan.CellType.Dynamic.DynamicProperty;
+using DynamicTypeInfo = GrapeCity.Framework.Spread.InputMan.CellType.Dynamic.DynamicType;
 
 /// <summary>
 /// Base for layouts. It holds the spacing properties shared by every layout kind.

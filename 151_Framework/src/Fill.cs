@@ -3,6 +3,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using TransformMatrix = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.TransformMatrix;
 
 /// <summary>
 /// Subclasses that own reference-type fields override DeepwiseClone, so every copy path goes

@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views;
-using GrapeCity.Framework.Views.Elements;
 using GrapeCity.Framework.Views.Layout;
 using FlowDirection = System.Windows.Forms.FlowDirection;
+using DynamicProperty = GrapeCity.Framework.Spread.InputMan.CellType.Dynamic.DynamicProperty;
+using DynamicTypeInfo = GrapeCity.Framework.Spread.InputMan.CellType.Dynamic.DynamicType;
+using HorizontalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.HorizontalAlignment;
+using VerticalAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.VerticalAlignment;
 
 /// <summary>
 /// Flow layout: places children in rows or columns and measures the size they need, using the wrap,

@@ -49,7 +49,7 @@ internal class FlowLayoutPanel : LayoutPanel
 		}
 	}
 
-	public GrapeCity.Framework.Drawing.HorizontalAlignment HorizontalAlignment
+	public GrapeCity.Framework.Spread.InputMan.CellType.Drawing.HorizontalAlignment HorizontalAlignment
 	{
 		get
 		{
@@ -62,7 +62,7 @@ internal class FlowLayoutPanel : LayoutPanel
 		}
 	}
 
-	public GrapeCity.Framework.Drawing.VerticalAlignment VerticalAlignment
+	public GrapeCity.Framework.Spread.InputMan.CellType.Drawing.VerticalAlignment VerticalAlignment
 	{
 		get
 		{

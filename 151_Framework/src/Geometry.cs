@@ -3,6 +3,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using TransformMatrix = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.TransformMatrix;
 
 /// <summary>
 /// Base for shapes that report their bounds after the transform is applied.

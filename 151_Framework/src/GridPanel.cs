@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GrapeCity.Framework.Views.Layouts;
 using GrapeCity.Framework.Views;
 using System.Windows.Forms;
 using GrapeCity.Framework.Views.Controls;

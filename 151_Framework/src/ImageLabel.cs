@@ -1,10 +1,11 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.Framework.Drawing.Renders;
+using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using GrapeCity.Framework.Drawing;
 using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
 using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
+using AttachAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.AttachAlignment;
 
 /// <summary>
 /// 带图像的标签控件
@@ -328,7 +329,7 @@ internal class ImageLabel : TextLabel
         else
         {
             ImageUtilities.Draw(e.Context.GdiplusGraphics, img, rect, ImageAlignment,
-                GrapeCity.Framework.Drawing.Renders.ImageSizeMode.Normal);
+                GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ImageSizeMode.Normal);
             TextPainter.Draw(e.Context.GdiplusGraphics , Text, Font, rect, TextAlignment, format, GetRenderedForeColor());
         }
     }

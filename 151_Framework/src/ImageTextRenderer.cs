@@ -1,8 +1,9 @@
 using System.Drawing;
 using GrapeCity.Framework.Drawing;
-using GrapeCity.Framework.Drawing.Renders;
+using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders;
 using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
 using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
+using AttachAlignment = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.AttachAlignment;
 
 /// <summary>
 /// Draws or measures an image and a text label placed beside or around it. Position and margin

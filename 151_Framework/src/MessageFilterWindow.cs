@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using IMessageProcessor = GrapeCity.Framework.Spread.InputMan.CellType.Input.IMessageProcessor;
+using IMessageProcessorHost = GrapeCity.Framework.Spread.InputMan.CellType.Input.IMessageWindow;
 
 /// <summary>
 /// 待機中メッセージIFを実装したメッセージフィルターオブジェクトを提供します。

@@ -2,9 +2,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using GrapeCity.Framework.Internal;
 using GrapeCity.Framework.Views;
-using GrapeCity.Framework.UI;
 #if SS
 using GrapeCity.Win.SpreadSheet.UI;
 using GrapeCity.Win.SpreadSheet.Internal;
@@ -18,14 +16,14 @@ using GrapeCity.Win.MultiRow.Internal;
 internal sealed class OverflowTipPopup : ElementTipBase
 {
     internal enum TipPhase { Hidden, Pending, Visible }
-    private FramedElementBase tip;
+    private PopupController tip;
     private TipPhase phase;
     private System.Windows.Forms.Timer timer;
     public TipPhase TipState { get { return this.phase; } }
     public OverflowTipPopup(IElement owner) : this(owner, null) { }
     private int delayInterval = AppFonts.TipDelayInterval;
     private int displayInterval = AppFonts.TipDisplayInterval;
-    public OverflowTipPopup(IElement owner, FramedElementBase view) : base(owner)
+    public OverflowTipPopup(IElement owner, PopupController view) : base(owner)
     { this.tip = (view == null ? new CursorToolTip(owner) : view); }
     public void Show(string text) { ToolTipLabel label = new ToolTipLabel(); label.Text = text; Show(label); }
     public void Show(Image image, string text)
@@ -90,6 +88,6 @@ internal sealed class OverflowTipPopup : ElementTipBase
     public void Hide() { if (this.phase == TipPhase.Hidden) return; this.phase = TipPhase.Hidden; tip.Hide(); StopTimer(); }
     public int DelayInterval { get { return delayInterval; } set { delayInterval = value; } }
     public int DisplayInterval { get { return displayInterval; } set { displayInterval = value; } }
-    public FramedElementBase Tip { get { return tip; } }
+    public PopupController Tip { get { return tip; } }
 }
 #endif

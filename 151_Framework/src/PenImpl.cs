@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using GrapeCity.Framework.Drawing.Gdi;
+using DashCap = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DashCap;
+using LineJoin = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.LineJoin;
 
 /// <summary>
 /// Owns one GDI geometric pen built with ExtCreatePen; every setter that changes a value rebuilds

@@ -1,6 +1,7 @@
 #nullable enable
 
 using System;
+using TransformMatrix = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.TransformMatrix;
 
 /// <summary>
 /// Rectangle with corner radii along each axis, always closed.

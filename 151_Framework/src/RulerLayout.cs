@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.Framework.Views;
+using DynamicProperty = GrapeCity.Framework.Spread.InputMan.CellType.Dynamic.DynamicProperty;
+using DynamicTypeInfo = GrapeCity.Framework.Spread.InputMan.CellType.Dynamic.DynamicType;
 
 internal sealed class RulerLayout : ElementLayout
 {

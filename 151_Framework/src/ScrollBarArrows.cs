@@ -1,4 +1,7 @@
 using System.Drawing;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
+using SpinOrientation = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.SpinOrientation;
+using ArrowDirection = System.Windows.Forms.ArrowDirection;
 
 /// <summary>
 /// Pair of spin buttons; Initialize assigns each button an edge and an arrow direction from

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views;
-using GrapeCity.Framework.Views.Elements;
 using GrapeCity.Framework.Views.Layout;
+using DynamicProperty = GrapeCity.Framework.Spread.InputMan.CellType.Dynamic.DynamicProperty;
+using DynamicTypeInfo = GrapeCity.Framework.Spread.InputMan.CellType.Dynamic.DynamicType;
 
 /// <summary>
 /// Strip layout: children sit side by side, each the full height of the client area. Widths come

@@ -1,7 +1,7 @@
 /// <summary>
 /// Tooltip whose frame lets mouse input pass through to the windows beneath it.
 /// </summary>
-internal class ToolTipPopup : FramedElementBase
+internal class ToolTipPopup : PopupController
 
 {
 
@@ -147,10 +147,9 @@ internal class ToolTipPopup : FramedElementBase
 		{
 			// Removes this frame from the owner's child list if the base constructor added it
 			// there.
-			if (System.Linq.Enumerable.Contains<GrapeCity.Framework.Views.IElement>(owner.Children, this))
+			if (owner.Children.Contains(this))
 			{
-				System.Collections.Generic.ICollection<GrapeCity.Framework.Views.IElement> Values = owner.Children;
-				Values.Remove(this);
+				owner.Children.Remove(this);
 			}
 		}
 		protected override void WndProc(ref System.Windows.Forms.Message m)

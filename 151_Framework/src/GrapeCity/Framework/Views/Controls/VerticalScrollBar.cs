@@ -1,3 +1,4 @@
+using ScrollBarType = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBarType;
 namespace GrapeCity.Framework.Views.Controls
 {
     /// <summary>
