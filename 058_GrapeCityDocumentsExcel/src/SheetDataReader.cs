@@ -67,11 +67,11 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (propName == "rowCount")
                     {
-                        this.sheet.vv = reader.ReadInt();
+                        this.sheet.MaxRowCount = reader.ReadInt();
                     }
                     else if (propName == "colCount")
                     {
-                        this.sheet.vw = reader.ReadInt();
+                        this.sheet.MaxColumnCount = reader.ReadInt();
                     }
                 }
             } while (reader.Read());
@@ -437,7 +437,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (outlineLevel > 0)
             {
-                this.sheet.ColumnAxis.GroupLevels.j(rowIndex, outlineLevel, true);
+                this.sheet.ColumnAxis.GroupLevels.SetPoint(rowIndex, outlineLevel, true);
             }
             if (filtered)
             {

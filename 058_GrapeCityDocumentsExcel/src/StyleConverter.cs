@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel
             var borders = format?.Border;
             // Font differences are computed against the first registered font. If there is none,
             // this is null.
-            var defaultFont = document.RenderContext.Layout.ro?.FirstOrDefault();
+            var defaultFont = document.RenderContext.Layout.CellStyles?.FirstOrDefault();
 
             var style = new GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat
             {
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Excel
                 TopBorder = applyBorder && borders?.EdgeFlags.HasFlag(BorderEdges.Right) == true ? ToBorderValue(format.Border.RightBorder, document) : null,
                 RightBorder = applyBorder && borders?.EdgeFlags.HasFlag(BorderEdges.Top) == true ? ToBorderValue(format.Border.TopBorder, document) : null,
                 Runs = CopyStyleEntries(styleOverride?.CellButtons),
-                Label = styleOverride != null && styleOverride.CellPadding != null ? PaddingValues.b(styleOverride.CellPadding).ToString() : null,
+                Label = styleOverride != null && styleOverride.CellPadding != null ? PaddingValues.Parse(styleOverride.CellPadding).ToString() : null,
                 Color = FinalizeStyles(columnSpec),
                 Gradient = styleOverride?.Decorations?.FirstOrDefault(),
                 DiagonalUpBorder = applyBorder && borders?.EdgeFlags.HasFlag(BorderEdges.DiagonalDown) == true && borders.DiagonalDown ? ToBorderValue(format.Border.DiagonalBorder, document) : null,
@@ -805,7 +805,7 @@ namespace GrapeCity.Documents.Excel
                 BackgroundImage = style.Comment != null ? new ImageSource2 { Source = style.Comment } : null,
                 ImageLayout = BackgroundImageLayoutConverter.ToBackgroundImageLayout(style.Indent ?? default),
                 CellButtons = ToStyleEntries(style.Runs),
-                CellPadding = style.Label != null ? PaddingValues.b(style.Label).ToString() : null,
+                CellPadding = style.Label != null ? PaddingValues.Parse(style.Label).ToString() : null,
                 Decorations = new List<StyleRule> { style.Gradient },
                 DropDowns = ToNamedStyleEntries(style.Conditions),
                 LabelData = style.TextEffect,

@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel
 
         internal static void WriteTheme(IWorkbook2 excel, JsonStreamWriter2 writer)
         {
-            var theme = excel.RenderContext.Themes.CurrentTheme;
+            var theme = excel.RenderContext.Styles.CurrentTheme;
 
             writer.StartObject();
             string name4Json = theme.Name;
@@ -150,11 +150,11 @@ namespace GrapeCity.Documents.Excel
             }
             if (string.IsNullOrEmpty(theme.FontScheme.MajorFont.Latin.Typeface))
             {
-                theme.FontScheme.MajorFont.Latin = defaultTheme.FontScheme.MajorFonts.Latin;
+                theme.FontScheme.MajorFont.Latin = defaultTheme.FontScheme.MajorFont.Latin;
             }
             if (string.IsNullOrEmpty(theme.FontScheme.MinorFont.Latin.Typeface))
             {
-                theme.FontScheme.MinorFont.Latin = defaultTheme.FontScheme.MinorFonts.Latin;
+                theme.FontScheme.MinorFont.Latin = defaultTheme.FontScheme.MinorFont.Latin;
             }
             if ((theme.Extensions != null) &&
                 (theme.Extensions.Extensions != null) &&
@@ -454,7 +454,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return;
             }
-            context.Workbook2.RenderContext.Themes.CurrentTheme = theme;
+            context.Workbook2.RenderContext.Styles.CurrentTheme = theme;
         }
 
         /// <summary>
