@@ -93,6 +93,7 @@ internal static class KnownColorInvoker
 	{
 		// The key is boxed into the argument array, and the result is unboxed to Color. Any
 		// exception inside the target method comes back wrapped by Invoke.
-		return (System.Drawing.Color)_fromKnownColorMethod.Invoke(colorTable, new object[] { color });
+		System.Type keyType = _fromKnownColorMethod.GetParameters()[0].ParameterType;
+		return (System.Drawing.Color)_fromKnownColorMethod.Invoke(colorTable, new object[] { System.Enum.Parse(keyType, color.ToString()) });
 	}
 }

@@ -724,7 +724,7 @@ class ThemedRenderer : ControlTheme
             // Restores the box grown back to its full size after the inflate of -1 above, so the
             // mark is placed against the whole box and not the inner fill.
             bounds.Inflate(1, 1);
-            AlignedRectangle check_r = bounds;
+            AlignedRectangle check_r = (AlignedRectangle)bounds;
             // The mark is offset by about 23% and 22% of the side; for a side of 13, (int)(13 *
             // 0.229f) and (int)(13 * 0.219f) both give 2.
             check_r.Offset((int)(check_r.Size * 0.229f), (int)(check_r.Size * 0.219f));
