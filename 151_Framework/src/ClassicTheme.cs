@@ -433,34 +433,34 @@ internal class ClassicTheme : ControlTheme
             case SymbolType.Triangle:
                 ArrowSymbolPainter.DrawSingleArrow(g, bounds, style.Direction, color);
                 break;
-            case SymbolType.c:
+            case SymbolType.ChevronEx:
                 ArrowSymbolPainter.DrawArrowUnderline(g, bounds, style.Direction, color);
                 break;
-            case SymbolType.d:
+            case SymbolType.AngleArrow:
                 ArrowSymbolPainter.DrawArrowDoubleUnderline(g, bounds, style.Direction, color);
                 break;
-            case SymbolType.e:
+            case SymbolType.DoubleAngleArrow:
                 ArrowSymbolPainter.DrawArrowThickUnderline(g, bounds, style.Direction, color);
                 break;
-            case SymbolType.f:
+            case SymbolType.SingleAngle:
                 ArrowSymbolPainter.DrawArrowOverline(g, bounds, style.Direction, color);
                 break;
-            case SymbolType.g:
+            case SymbolType.SingleAngleHalf:
                 ArrowSymbolPainter.DrawArrowDoubleOverline(g, bounds, style.Direction, color);
                 break;
-            case SymbolType.h:
+            case SymbolType.DoubleAngle:
                 ArrowSymbolPainter.DrawArrowThickOverline(g, bounds, style.Direction, color);
                 break;
-            case SymbolType.i:
+            case SymbolType.Chevron:
                 ArrowSymbolPainter.DrawDoubleArrow(g, bounds, style.Direction, color);
                 break;
-            case SymbolType.j:
+            case SymbolType.Circle:
                 ArrowSymbolPainter.DrawDot(g, bounds, color);
                 break;
             // Only these two symbols honor the disabled flag. The ArrowSymbolPainter cases ignore
             // the state completely.
-            case SymbolType.k:
-            case SymbolType.l:
+            case SymbolType.DoubleTriangle:
+            case SymbolType.DiamondRhombus:
                 SymbolPainter.Draw(g, bounds, style.Symbol, style.Direction, color, ((style.State & ThemeState.d) == ThemeState.d));
                 break;
         }
@@ -527,13 +527,13 @@ internal class ClassicTheme : ControlTheme
     {
         switch (themeDirection)
         {
-            case ArrowDirection.a:
+            case ArrowDirection.Left:
                 return SymbolDirection.Left;
-            case ArrowDirection.b:
+            case ArrowDirection.Up:
                 return SymbolDirection.Up;
-            case ArrowDirection.c:
+            case ArrowDirection.Right:
                 return SymbolDirection.Right;
-            case ArrowDirection.d:
+            case ArrowDirection.Down:
                 return SymbolDirection.Down;
         }
 

@@ -362,7 +362,7 @@ namespace GrapeCity.Framework.Drawing.Themes
 
 		internal class ScrollBarGripper : OrientedPart
 		{
-			public ScrollBarGripper(ThemeState state, ProgressBarOrientation orientation) : base(state, orientation) { }
+			public ScrollBarGripper(ProgressBarOrientation orientation, ThemeState state) : base(state, orientation) { }
 		}
 
 		internal class ScrollBarLowerTrack : OrientedPart

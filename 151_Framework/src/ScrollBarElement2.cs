@@ -1,6 +1,7 @@
 using GrapeCity.Framework.Drawing.Themes;
 using System.Drawing;
 using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
+using ArrowDirection = System.Windows.Forms.ArrowDirection;
 
 /// <summary>
 /// Composite scroll bar whose parts each draw one themed piece; a part with no theme of its own

@@ -11,5 +11,11 @@ namespace GrapeCity.Framework.Resources
         public SR()
         {
         }
+
+        /// <summary>The text of a resource of this framework; the part ships no resources, so the lookup of C1.Framework.SR gives the name itself.</summary>
+        public static string GetString(string name)
+        {
+            return C1.Framework.SR<SR>.GetString(name);
+        }
     }
 }

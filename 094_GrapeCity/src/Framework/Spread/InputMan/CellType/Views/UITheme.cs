@@ -1,11 +1,12 @@
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using System.ComponentModel;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 using GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls;
 using System.Drawing;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views;
+
+using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 
 [TypeConverter(typeof(UIThemeTypeConverter))]
 internal abstract class UITheme

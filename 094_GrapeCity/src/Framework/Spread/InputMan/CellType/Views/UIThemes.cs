@@ -2,10 +2,10 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms.VisualStyles;
-using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
 
 namespace GrapeCity.Framework.Spread.InputMan.CellType.Views
 {
+    using GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Themes;
     /// <summary>The theme of the platform: visual styles where they are on, else the classic look.</summary>
     internal class DefaultUITheme : UITheme
     {
