@@ -5,6 +5,7 @@ using ProgressBarFillDirection = GrapeCity.Framework.Spread.InputMan.CellType.Dr
 using ProgressBarStyle = System.Windows.Forms.ProgressBarStyle;
 using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
 using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
 
 /// <summary>Represents a progress bar control, which indicates the progress of an operation.</summary>
 internal class ProgressBarControl : ControlBase

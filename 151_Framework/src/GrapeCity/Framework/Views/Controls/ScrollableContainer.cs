@@ -180,7 +180,7 @@ namespace GrapeCity.Framework.Views.Controls
 
 		private bool _showMouseNavigator = true;
 
-		private GrapeCity.Framework.Forms.SizeGripMode _sizeGripperMode = GrapeCity.Framework.Forms.SizeGripMode.BottomRightConer;
+		private GrapeCity.Framework.Spread.InputMan.CellType.Forms.SizeGripMode _sizeGripperMode = GrapeCity.Framework.Spread.InputMan.CellType.Forms.SizeGripMode.BottomRightConer;
 
 		private const int VK_MENU = 18;
 
@@ -304,7 +304,7 @@ namespace GrapeCity.Framework.Views.Controls
 			}
 		}
 
-		public GrapeCity.Framework.Forms.SizeGripMode SizeGripMode
+		public GrapeCity.Framework.Spread.InputMan.CellType.Forms.SizeGripMode SizeGripMode
 		{
 			get
 			{
@@ -812,7 +812,7 @@ namespace GrapeCity.Framework.Views.Controls
 					int locationNum = scrollableContainerRect.Left;
 					// A bottom-left grip takes one bar width from the left end of the horizontal
 					// bar.
-					if (ShowSizeGrip && SizeGripMode == GrapeCity.Framework.Forms.SizeGripMode.BottomLeftConer)
+					if (ShowSizeGrip && SizeGripMode == GrapeCity.Framework.Spread.InputMan.CellType.Forms.SizeGripMode.BottomLeftConer)
 					{
 						widthNum -= sizeVer;
 						locationNum += sizeVer;
@@ -830,7 +830,7 @@ namespace GrapeCity.Framework.Views.Controls
 							wakeProof.Width = scrollableContainerRect.Width;
 						}
 					}
-					else if (ShowSizeGrip && SizeGripMode == GrapeCity.Framework.Forms.SizeGripMode.BottomRightConer && !isShownVertical)
+					else if (ShowSizeGrip && SizeGripMode == GrapeCity.Framework.Spread.InputMan.CellType.Forms.SizeGripMode.BottomRightConer && !isShownVertical)
 					{
 						widthNum -= sizeVer;
 						if (widthNum <= 0)
@@ -846,7 +846,7 @@ namespace GrapeCity.Framework.Views.Controls
 					int heightNum = wakeProof.Height;
 					int locationNum = scrollableContainerRect.Top;
 					// A top-right grip takes one bar height from the top of the vertical bar.
-					if (ShowSizeGrip && SizeGripMode == GrapeCity.Framework.Forms.SizeGripMode.TopRightConer)
+					if (ShowSizeGrip && SizeGripMode == GrapeCity.Framework.Spread.InputMan.CellType.Forms.SizeGripMode.TopRightConer)
 					{
 						heightNum -= sizeHor;
 						locationNum += sizeHor;
@@ -861,7 +861,7 @@ namespace GrapeCity.Framework.Views.Controls
 							wakeProof.Height = scrollableContainerRect.Height;
 						}
 					}
-					else if (ShowSizeGrip && SizeGripMode == GrapeCity.Framework.Forms.SizeGripMode.BottomRightConer && !isShownHorizon)
+					else if (ShowSizeGrip && SizeGripMode == GrapeCity.Framework.Spread.InputMan.CellType.Forms.SizeGripMode.BottomRightConer && !isShownHorizon)
 					{
 						heightNum -= sizeHor;
 						if (heightNum <= 0)
@@ -872,7 +872,7 @@ namespace GrapeCity.Framework.Views.Controls
 					_verticalScrollBar.Location = new Point(scrollableContainerRect.Right - sizeVer, locationNum);
 					_verticalScrollBar.Size = new Size(sizeVer, heightNum);
 				}
-				if (ShowSizeGrip && SizeGripMode == GrapeCity.Framework.Forms.SizeGripMode.TopLeftCorner)
+				if (ShowSizeGrip && SizeGripMode == GrapeCity.Framework.Spread.InputMan.CellType.Forms.SizeGripMode.TopLeftCorner)
 				{
 					if (scrollableContainerRect.Width < sizeVer)
 					{
