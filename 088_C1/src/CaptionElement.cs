@@ -152,7 +152,7 @@ internal sealed class CaptionElement : XRibbonElement
 			// The caption row keeps its height when the window is active or the QAT is shown above
 			// the ribbon; otherwise it does so only if some contextual group is visible. When
 			// hidden, the height is -1.
-			if (ribbon.IsWindowActive || (ribbon.Qat.Visible && !ribbon.Qat.BelowRibbon != false))
+			if (ribbon.IsHostFrameActive || (ribbon.Qat.Visible && !ribbon.Qat.BelowRibbon != false))
 			{
 				isCaptionVisible = true;
 			}
@@ -222,7 +222,7 @@ internal sealed class CaptionElement : XRibbonElement
 		}
 
 		// Nothing is drawn for an empty title or an inactive window.
-		if ((formTitle.Length == 0) || (!ribbon.IsWindowActive))
+		if ((formTitle.Length == 0) || (!ribbon.IsHostFrameActive))
 		{
 			return; // do not use text area
 		}

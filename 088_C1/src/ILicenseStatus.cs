@@ -413,10 +413,10 @@ internal class ILicenseStatus : ColumnPanel
             {
                 styleSet = new XStyleSet(hostControl);
             }
-            if (hostControl.StyleSetDirty)
+            if (hostControl.StyleDirty)
             {
                 styleSet.ApplyStyles();
-                hostControl.StyleSetDirty = false;
+                hostControl.StyleDirty = false;
             }
             return styleSet;
         }

@@ -43,7 +43,7 @@ public class RibbonTabCollection2 : CollectionBase
 		{
 			if (this.m_isContainerOwner)
 			{
-				return this.Ribbon.m_tabAreaElement.TabList.Children;
+				return this.Ribbon.FrameElement.TabPanel.Children;
 			}
 			else if(this.m_owner is ContextualTabGroup)
 			{

@@ -22,12 +22,12 @@ public class RibbonTabGroupCollection2 : CollectionBase
 
 	internal ElementList GroupElements
 	{
-		get { return this.Ribbon.m_tabGroupListElement.Children; }
+		get { return this.Ribbon.TabGroupArea.Children; }
 	}
 
 	internal ElementList TabElements
 	{
-		get { return this.Ribbon.m_tabAreaElement.Children; }
+		get { return this.Ribbon.FrameElement.Children; }
 	}
 
 	[
