@@ -21,4 +21,12 @@ internal static class ColorExtensions
         // True for both the empty colour and any fully transparent colour.
         return color.IsEmpty || color.IsTransparent();
     }
+
+    /// <summary>
+    /// The empty colour for a fully transparent one (a control's BackColor can't be transparent); any other colour as it is.
+    /// </summary>
+    public static Color EmptyIfTransparent(this Color color)
+    {
+        return color.IsTransparent() ? Color.Empty : color;
+    }
 }

@@ -191,6 +191,9 @@ namespace C1.Util.Win
 		internal static extern IntPtr CallWindowProc(IntPtr wndProc, IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
 		[DllImport("user32.dll")]
+		internal static extern IntPtr SendMessage(IntPtr hWnd, int msg, int wParam, int lParam);
+
+		[DllImport("user32.dll")]
 		internal static extern bool PostMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
 		[DllImport("user32.dll")]
@@ -287,7 +290,7 @@ namespace C1.Util.Win
 		internal static extern bool DeleteObject(IntPtr obj);
 
 		[DllImport("gdi32.dll")]
-		internal static extern bool BitBlt(IntPtr hdcDest, int xDest, int yDest, int width, int height, IntPtr hdcSrc, int xSrc, int ySrc, int rop);
+		internal static extern bool BitBlt(IntPtr hdcDest, int xDest, int yDest, int width, int height, IntPtr hdcSrc, int xSrc, int ySrc, uint rop);
 
 		[DllImport("gdi32.dll")]
 		internal static extern IntPtr CreateRectRgnIndirect(ref RECT rect);
