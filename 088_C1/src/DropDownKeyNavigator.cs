@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using C1.Framework;
 using C1.Win.Ribbon;
+using DropDownAlignment = C1.Win.Ribbon.DropDownAlignment; // the drop-downs' Alignment type
 
 /// <summary>
 /// Drop-down form that adds arrow, Home, End, Enter, Escape and mnemonic navigation over the

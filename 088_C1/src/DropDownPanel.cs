@@ -10,6 +10,7 @@ using KeyPressEventArgs = System.Windows.Forms.KeyPressEventArgs;
 using Rectangle = System.Drawing.Rectangle;
 using System.Drawing;
 using System.Windows.Forms;
+using DropDownAlignment = C1.Win.Ribbon.DropDownAlignment; // the drop-downs' Alignment type
 
 internal class DropDownPanel : RibbonDropDownForm
 {

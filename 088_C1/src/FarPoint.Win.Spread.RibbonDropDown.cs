@@ -7,6 +7,7 @@ using C1.Framework;
 using C1.Win.Accessibility;
 using C1.Win.Accessibility.Items;
 using C1.Win.Ribbon;
+using DropDownAlignment = C1.Win.Ribbon.DropDownAlignment; // the drop-downs' Alignment type
 
 /// <summary>
 /// Drop-down form for a ribbon combo box; sizes the list's scroll area to the visible page and

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using C1.Framework;
 using C1.Win.Ribbon;
+using DropDownAlignment = C1.Win.Ribbon.DropDownAlignment; // the drop-downs' Alignment type
 
 /// <summary>
 /// Drop-down form hosting a calendar pop-up; it takes focus and blocks Enter and Escape from

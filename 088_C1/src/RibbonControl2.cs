@@ -816,7 +816,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	{
 		if (listType == ItemListType.ExtraItems)
 		{
-			return Strings.MiscStrings.MenuItemsCE;
+			return C1.Win.Ribbon.Localization.Strings.MiscStrings.MenuItemsCE;
 		}
 		return null;
 	}
@@ -1331,7 +1331,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				{
 					if (!DesignMode)
 					{
-						throw new ApplicationException(Strings.MiscStrings.ApplicationMenuAlreadyAssigned);
+						throw new ApplicationException(C1.Win.Ribbon.Localization.Strings.MiscStrings.ApplicationMenuAlreadyAssigned);
 					}
 
 					DestroyRoot();
@@ -1391,7 +1391,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				{
 					if (!DesignMode)
 					{
-						throw new ApplicationException(Strings.MiscStrings.QatAlreadyAssigned);
+						throw new ApplicationException(C1.Win.Ribbon.Localization.Strings.MiscStrings.QatAlreadyAssigned);
 					}
 					DestroyRoot();
 					_qat.Dispose();
@@ -1449,7 +1449,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				{
 					if (!DesignMode)
 					{
-						throw new ApplicationException(Strings.MiscStrings.ConfigToolBarAlreadyAssigned);
+						throw new ApplicationException(C1.Win.Ribbon.Localization.Strings.MiscStrings.ConfigToolBarAlreadyAssigned);
 					}
 
 					DestroyRoot();
@@ -1509,7 +1509,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				{
 					if (!DesignMode)
 					{
-						throw new ApplicationException(Strings.MiscStrings.TopToolBarAlreadyAssigned);
+						throw new ApplicationException(C1.Win.Ribbon.Localization.Strings.MiscStrings.TopToolBarAlreadyAssigned);
 					}
 
 					DestroyRoot();
@@ -1569,7 +1569,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				{
 					if (!DesignMode)
 					{
-						throw new ApplicationException(Strings.MiscStrings.BottomToolBarAlreadyAssigned);
+						throw new ApplicationException(C1.Win.Ribbon.Localization.Strings.MiscStrings.BottomToolBarAlreadyAssigned);
 					}
 
 					DestroyRoot();

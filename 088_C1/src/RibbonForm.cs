@@ -4178,7 +4178,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 				// The ribbon's own caption area counts as caption, so the window can be dragged by
 				// it.
-				if (_ribbonHost.CaptionBounds.Contains(x, y) || _ribbonHost.IsCaptionAt(x, y))
+				if (_ribbonHost.TitleBarScreenRectangle.Contains(x, y) || _ribbonHost.IsTransparentHit(x, y))
 				{
 					hit = HTCAPTION;
 				}
@@ -4527,7 +4527,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 			if (_ribbonHost != null)
 			{
-				_ribbonHost.SetMdiChildCaption(text);
+				_ribbonHost.SetChildCaption(text);
 			}
 
 			CaptionText.ParentTitle = text;

@@ -540,10 +540,10 @@ namespace C1.Win.Ribbon
 			switch (itemListType)
 			{
 				case ItemListType.Items:
-					return Strings.MiscStrings.SbLeftPaneItemsCE;
+					return C1.Win.Ribbon.Localization.Strings.MiscStrings.SbLeftPaneItemsCE;
 
 				case ItemListType.RightPaneItems:
-					return Strings.MiscStrings.SbRightPaneItemsCE;
+					return C1.Win.Ribbon.Localization.Strings.MiscStrings.SbRightPaneItemsCE;
 			}
 
 			return null;
