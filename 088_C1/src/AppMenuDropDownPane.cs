@@ -147,11 +147,11 @@ class AppMenuDropDownPane : XRibbonDropDownPane
                 // logical pixel) so the pane meets the ribbon without a doubled line.
                 if (topArea.HideTabHeaderRow && topArea.TabHeaderRow != null)
                 {
-                    ds.Border = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(0, 0, 1, 1);
+                    ds.Border = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(0, 0, 1, 1);
                 }
                 else
                 {
-                    ds.Border = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(0, 1, 1, 1);
+                    ds.Border = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(0, 1, 1, 1);
                 }
                 ds.BorderBrush = theme.ColorSet.GetBrush(StyleColor.DropDownBorder);
                 break;
@@ -219,7 +219,7 @@ class AppMenuDropDownPane : XRibbonDropDownPane
         {
             // In compact mode the top area shrinks to a 5-logical-pixel strip and all its children
             // are hidden.
-            _topArea.Height = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(5);
+            _topArea.Height = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(5);
             foreach (Element e in _topArea.Children)
                 e.Visible = false;
         }
@@ -244,7 +244,7 @@ class AppMenuDropDownPane : XRibbonDropDownPane
             _buttonImage.SetIconSet(IconVisualState.Normal, iconSet);
             // The icon is sized to 16 logical pixels, for example 24 device pixels at 150%
             // scaling.
-            int iconSize = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(16);
+            int iconSize = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(16);
             _buttonImage.UpdateSize(new Size(iconSize, iconSize));
         }
         _buttonImage.Visible = _appMenuContainer.HasIcon;
@@ -273,13 +273,13 @@ class AppMenuDropDownPane : XRibbonDropDownPane
 
 
         // Initialize the vertical borders.
-        _rightPane.Width = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(1);
+        _rightPane.Width = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
         _rightPane.Style = styleSet[XAppMenuStyles.AppMenuVerticalBorder];
 
-        _rightPaneSeparator.Width = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(1);
+        _rightPaneSeparator.Width = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
         _rightPaneSeparator.Style = styleSet[XAppMenuStyles.AppMenuVerticalBorder];
 
-        _leftPaneSeparator.Width = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(1);
+        _leftPaneSeparator.Width = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
         _leftPaneSeparator.Style = styleSet[XAppMenuStyles.AppMenuVerticalBorder];
     }
 }

@@ -192,7 +192,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
             case "ScrollBarButtonDown":
                 if (elem.IsEnabled)
                 {
-                    ds.Border = (Thickness)((ISupportDpi)DpiProvider).LogicalToDeviceUnits(1);
+                    ds.Border = (Thickness)((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
                     StyleColor borderColor;
                     if (elem.IsPressed)
                     {
@@ -216,7 +216,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
             case "ScrollBarThumb":
                 if (elem.IsEnabled)
                 {
-                    ds.Border = (Thickness)((ISupportDpi)DpiProvider).LogicalToDeviceUnits(1);
+                    ds.Border = (Thickness)((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
                     StyleColor borderColor;
                     if (elem.IsPressed)
                     {
@@ -298,7 +298,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
             ExtraItemsColumn.Visible = true;
             _panelSeparator.Style = styleSet[XDropDownStyles.PanelSeparator];
             // The separator is 3 logical pixels high.
-            _panelSeparator.Height = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(3);
+            _panelSeparator.Height = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(3);
             _panelSeparator.Visible = true;
             foreach (Element e in ExtraItems)
             {
@@ -317,7 +317,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
         {
             // The grip style depends on whether the grip sits above or below the list.
             _resize.Style = _isTopPanel ? styleSet[XDropDownStyles.ComboGripTopPanel] : styleSet[XDropDownStyles.ComboGripPanel];
-            _resize.Height = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(theme.ConstSet[StyleConst.GripPanelHeight]);
+            _resize.Height = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(theme.ConstSet[StyleConst.GripPanelHeight]);
             _sizingGrip.Style = styleSet[XDropDownStyles.ComboGripHandle];
             _sizingGrip.Size = theme.GlyphSet.GetSize(StyleGlyph.PopupResizeGripper);
             _resize.Visible = true;

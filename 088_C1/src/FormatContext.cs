@@ -955,7 +955,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.QatItemHeight]);
 			labelElement.Style = styleSet[C1.Win.Ribbon.XQatStyles.QatText];
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.IsRightToLeft ? C1.Win.Ribbon.XQatStyles.QatItemRightSeparator : C1.Win.Ribbon.XQatStyles.QatItemLeftSeparator];
+			HotStateChanged.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XQatStyles.QatItemRightSeparator : C1.Win.Ribbon.XQatStyles.QatItemLeftSeparator];
 			ResetLayout();
 		}
 		else if (base.IsInStatusBar)
@@ -972,7 +972,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			ImageCell.Visible = true;
 			ImageCell.Style = styleSet[C1.Win.Ribbon.XMenuStyles.MenuImageCell];
 			ImageCell.Size = ImageCell.Style.Inflate(imageSize, imageSize);
-			HotStateChanged.Style = styleSet[base.IsRightToLeft ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
+			HotStateChanged.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
 			ResetLayout();
 		}
 		else if ((applySizing || hk_) && !hj_ && base.ShowsCompactMenu)
@@ -989,7 +989,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				height -= 2 * ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.SimplifiedEditPadding]);
 			}
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.IsRightToLeft ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
+			HotStateChanged.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
 			ApplyLargeIconSize();
 		}
 		else if (applySizing || hk_)
@@ -1002,7 +1002,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			labelElement.Style = styleSet[C1.Win.Ribbon.XCommonStyles.NormalText];
 			height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.SmallItemHeight]);
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.IsRightToLeft ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
+			HotStateChanged.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
 			ResetLayout();
 		}
 		else if (base.IsFirstInStatusBar)
@@ -1023,7 +1023,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				labelElement.Style = styleSet[C1.Win.Ribbon.XCommonStyles.OuterText];
 			}
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.IsRightToLeft ? C1.Win.Ribbon.XCommonStyles.StatusItemRightSeparator : C1.Win.Ribbon.XCommonStyles.StatusItemLeftSeparator];
+			HotStateChanged.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.StatusItemRightSeparator : C1.Win.Ribbon.XCommonStyles.StatusItemLeftSeparator];
 			ResetLayout();
 		}
 		else if (base.IsHostedInQAT)

@@ -495,7 +495,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.labelElement.Style = styleSet[XQatStyles.QatText];
 			this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 			this.Style = styleSet[XComboEditStyles.ComboEdit];
-			base.iconElement.Style = styleSet[this.IsRightToLeft ? XQatStyles.QatButtonFlip : XQatStyles.QatButton];
+			base.iconElement.Style = styleSet[this.IsBorderDrawn ? XQatStyles.QatButtonFlip : XQatStyles.QatButton];
 			this.textBoxPanel.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.QatItemHeight]);
 			this.textBoxPanel.Style = styleSet[XComboEditStyles.TextBoxPanel];
 			this.ResetLayout();
@@ -522,7 +522,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.ImageCellPanel.Style = styleSet[XMenuStyles.MenuImageCell];
 			// The cell fits a 16-unit image plus the cell style's inflation.
 			this.ImageCellPanel.Size = this.ImageCellPanel.Style.Inflate(w, w);
-			base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
+			base.iconElement.Style = styleSet[this.IsBorderDrawn ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
 			style = styleSet[XComboEditStyles.TextBoxPanel];
 			this.textBoxPanel.Style = style;
 			this.ResetLayout();
@@ -550,7 +550,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				}
 				this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 				this.Style = styleSet[XComboEditStyles.ComboEdit];
-				base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
+				base.iconElement.Style = styleSet[this.IsBorderDrawn ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
 				style = styleSet[XComboEditStyles.TextBoxPanel];
 				if (ap)
 				{
@@ -588,7 +588,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.textBoxPanel.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.SmallItemHeight]);
 			this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 			this.Style = styleSet[XComboEditStyles.ComboEdit];
-			base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
+			base.iconElement.Style = styleSet[this.IsBorderDrawn ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
 			style = styleSet[XComboEditStyles.TextBoxPanel];
 			if (ap)
 			{
@@ -621,7 +621,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			}
 			this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 			this.Style = styleSet[XComboEditStyles.ComboEdit];
-			base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.OuterButtonFlip : XCommonStyles.OuterButton];
+			base.iconElement.Style = styleSet[this.IsBorderDrawn ? XCommonStyles.OuterButtonFlip : XCommonStyles.OuterButton];
 			this.textBoxPanel.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.StatusBarHeight]);
 			this.textBoxPanel.Style = styleSet[XComboEditStyles.TextBoxPanel];
 			this.ResetLayout();

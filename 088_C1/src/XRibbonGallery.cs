@@ -253,7 +253,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
 
                     // The one-logical-pixel border is scaled to the current DPI.
                     style.Border =
-                        ((ISupportDpi)ContextControl).LogicalToDeviceUnits(1);
+                        ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
 
                     StyleColor color;
                     if (element.IsPressed)
@@ -288,7 +288,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
                     if (element.IsEnabled == false) break;
 
                     style.Border =
-                      ((ISupportDpi)ContextControl).LogicalToDeviceUnits(1);
+                      ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
 
                     StyleColor color;
                     if (element.IsPressed)
@@ -388,7 +388,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
 
             TopSeparator.Style = xSet[XDropDownStyles.PanelSeparator];
             TopSeparator.Height =
-                ((ISupportDpi)ContextControl).LogicalToDeviceUnits(3);
+                ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(3);
             TopSeparator.Visible = true;
         }
         else
@@ -409,7 +409,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
 
             BottomSeparator.Style = xSet[XDropDownStyles.PanelSeparator];
             BottomSeparator.Height =
-                ((ISupportDpi)ContextControl).LogicalToDeviceUnits(3);
+                ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(3);
             BottomSeparator.Visible = true;
 
             foreach (Element element in ExtraItems)
@@ -869,7 +869,7 @@ class StackDropDownPane : XRibbonDropDownPane
             case "StackScrollButton":
                 {
                     style.Border =
-                        ((ISupportDpi)ContextControl).LogicalToDeviceUnits(1);
+                        ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
 
                     if (element.IsHot)
                     {
@@ -944,7 +944,7 @@ class StackDropDownPane : XRibbonDropDownPane
         _scrollableStackPanel.ButtonPrevious.Style = style;
         _scrollableStackPanel.ButtonNext.Style = style;
         _scrollableStackPanel.ButtonSize =
-            ((ISupportDpi)ContextControl).LogicalToDeviceUnits(glyphs.ConstSet[StyleConst.StackScrollButtonHeight]);
+            ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(glyphs.ConstSet[StyleConst.StackScrollButtonHeight]);
 
         _upArrow.Style = xSet[XMenuStyles.StackScrollArrowVPrev];
         _upArrow.Size = _upArrow.Style.Inflate(glyphs.GlyphSet.GetSize(StyleGlyph.SmallArrowUp));
@@ -963,7 +963,7 @@ class StackDropDownPane : XRibbonDropDownPane
                  xSet[XDropDownStyles.ComboGripTopPanel] :
                  xSet[XDropDownStyles.ComboGripPanel];
             _panelResize.Height =
-                ((ISupportDpi)ContextControl).LogicalToDeviceUnits(glyphs.ConstSet[StyleConst.GripPanelHeight]);
+                ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(glyphs.ConstSet[StyleConst.GripPanelHeight]);
 
             _panelResizer.Style = xSet[XDropDownStyles.ComboGripHandle];
             _panelResizer.Size = glyphs.GlyphSet.GetSize(StyleGlyph.PopupResizeGripper);

@@ -55,6 +55,82 @@ namespace C1.Win.Ribbon
             get { return true; }
         }
 
+        #region Icon
+
+        private IconElementWithStates _iconElement;
+
+        /// <summary>
+        /// The item's icon (date box, combo box): created on first use; each item places it in its layout.
+        /// </summary>
+        internal IconElementWithStates IconElement
+        {
+            get
+            {
+                if (_iconElement == null)
+                    _iconElement = new IconElementWithStates(RibbonItem);
+                return _iconElement;
+            }
+        }
+
+        /// <summary>
+        /// Shown when the item has its own image, or sits in tab items or an item list; inside an extra owner only its own
+        /// image shows it.
+        /// </summary>
+        private void UpdateIconVisibility()
+        {
+            bool customized = !IconElement.IsDefaultImage;
+            IconElement.Visible = (customized || IsInTabItems || IsInItemList) && (customized || !IsInExtraOwner);
+        }
+
+        internal virtual void ApplySmallIconSize()
+        {
+            int size = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(16);
+            IconElement.UpdateSize(new Size(size, size));
+            UpdateIconVisibility();
+        }
+
+        internal virtual void ApplyMediumIconSize()
+        {
+            int size = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(20);
+            IconElement.UpdateSize(new Size(size, size));
+            UpdateIconVisibility();
+        }
+
+        /// <summary>
+        /// QAT icons are always monochrome; elsewhere the palette's recolour applies unless it is fully transparent.
+        /// </summary>
+        internal virtual void UpdateImages(RibbonThemeStyle style, StyleImagePalette paletteType = StyleImagePalette.RibbonItem)
+        {
+            if (IsHostedInQAT)
+            {
+                IconElement.ShowAsMonochrome = ShowAsMonochrome.Always;
+            }
+            else
+            {
+                Color col = Color.Transparent;
+                IconElement.Style.ForeColor = col;
+                if (style != null)
+                {
+                    col = style.GetImageRecolor(paletteType);
+                }
+                if (col.A != 0)
+                {
+                    IconElement.Style.ForeColor = col;
+                }
+                IconElement.ShowAsMonochrome = ShowAsMonochrome.Auto;
+            }
+
+            IconSet iconSet = GetIconSet();
+            if (iconSet != null)
+            {
+                IconElement.SetIconSet(IconVisualState.Normal, iconSet);
+                UpdateIconVisibility();
+            }
+            IconElement.AllowImageScaling = IsHitTestEnabled;
+        }
+
+        #endregion
+
         #region Mnemonics
         bool IMnemonicElement.HandleMnemonic()
         {
