@@ -476,7 +476,7 @@ internal class RibbonSeparator2 : XRibbonElement {
             RibbonGroup2 group = this.RibbonItem.Owner as RibbonGroup2;
             // The height follows the owning group's item height when the owner is a RibbonGroup2.
             // Otherwise it falls back to the scaled large item height.
-            itemSize.Height = group is not null ? group.XRibbonGroup.ip_ : ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(styleSet.ConstSet[StyleConst.LargeItemHeight]);
+            itemSize.Height = group is not null ? group.XRibbonGroup.BodyHeight : ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(styleSet.ConstSet[StyleConst.LargeItemHeight]);
             // Change to hidden style to invisible.
             if (!this.suppressWidth && !this.ShowsCompactMenu) {
                 s = styles[XGroupStyles.GroupItemSeparator];

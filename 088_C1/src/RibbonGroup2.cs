@@ -257,7 +257,7 @@ public class RibbonGroup2 : Component, IRibbonItem, ISupportDpi, C1.Win.Accessib
 	ElementList IRibbonItem.GetElements(ItemListType itemListType)
 	{
 		// The element list is the same whatever list type is asked for.
-		return _xRibbonGroup._itemList.Children;
+		return _xRibbonGroup.ItemsPanel.Children;
 	}
 
 	Type[] IRibbonItem.GetEditorNewItemTypes(ItemListType itemListType)

@@ -246,7 +246,7 @@ public abstract class RibbonItemCollectionBase : CollectionBase, IList, ICollect
             }
             else if (this.Owner is RibbonGroup2)
             {
-                foreach (XRibbonGroup element in ((RibbonGroup2)this.Owner).State.SyncElements)
+                foreach (XRibbonGroup element in ((RibbonGroup2)this.Owner).State.Groups)
                     ((RibbonGroup2)element.RibbonItem).Items.ClearAndDisposeItemsDirect();
             }
             else
@@ -587,7 +587,7 @@ public abstract class RibbonItemCollectionBase : CollectionBase, IList, ICollect
         RibbonGroup2 ownerGroup = this.Owner as RibbonGroup2;
         if (ownerGroup != null)
         {
-            foreach (XRibbonGroup element in ownerGroup.State.SyncElements)
+            foreach (XRibbonGroup element in ownerGroup.State.Groups)
             {
                 RibbonGroup2 syncGroup = (RibbonGroup2)element.RibbonItem;
                 if (!ReferenceEquals(syncGroup, ownerGroup))
@@ -625,7 +625,7 @@ public abstract class RibbonItemCollectionBase : CollectionBase, IList, ICollect
         RibbonGroup2 ownerGroup = this.Owner as RibbonGroup2;
         if (ownerGroup != null)
         {
-            foreach (XRibbonGroup element in ownerGroup.State.SyncElements)
+            foreach (XRibbonGroup element in ownerGroup.State.Groups)
             {
                 RibbonGroup2 syncGroup = (RibbonGroup2)element.RibbonItem;
                 if (!ReferenceEquals(syncGroup, ownerGroup))
@@ -665,7 +665,7 @@ public abstract class RibbonItemCollectionBase : CollectionBase, IList, ICollect
         RibbonGroup2 ownerGroup = this.Owner as RibbonGroup2;
         if (ownerGroup != null)
         {
-            foreach (XRibbonGroup element in ownerGroup.State.SyncElements)
+            foreach (XRibbonGroup element in ownerGroup.State.Groups)
             {
                 RibbonGroup2 syncGroup = (RibbonGroup2)element.RibbonItem;
                 if (!ReferenceEquals(syncGroup, ownerGroup))
@@ -696,7 +696,7 @@ public abstract class RibbonItemCollectionBase : CollectionBase, IList, ICollect
         RibbonGroup2 ownerGroup = this.Owner as RibbonGroup2;
         if (ownerGroup != null)
         {
-            foreach (XRibbonGroup element in ownerGroup.State.SyncElements)
+            foreach (XRibbonGroup element in ownerGroup.State.Groups)
             {
                 RibbonGroup2 syncGroup = (RibbonGroup2)element.RibbonItem;
                 if (!ReferenceEquals(syncGroup, ownerGroup))

@@ -255,7 +255,7 @@ public class RibbonQat2 : RibbonElementBase
 				// else would fail on the null group.
 				RibbonGroup2 group = component as RibbonGroup2;
 				((RibbonItemList)this.itemList).Add(group);
-				group.State.OrderIndex = 0;
+				group.State.Index = 0;
 			}
 		}
 		this.Items.SkipQatSync = false;
@@ -273,7 +273,7 @@ public class RibbonQat2 : RibbonElementBase
 			{
 				RibbonGroup2 group = component as RibbonGroup2;
 				this.extraItems.Add(group);
-				group.State.OrderIndex = 0;
+				group.State.Index = 0;
 			}
 		}
 		this.MenuItems.SkipQatSync = false;
@@ -619,8 +619,8 @@ public class RibbonQat2 : RibbonElementBase
 		}
 		public int Compare(object a, object b)
 		{
-			int left = a is RibbonGroup2 ? ((RibbonGroup2)a).State.OrderIndex : ((RibbonItem2)a).SharedItem.Index;
-			int right = b is RibbonGroup2 ? ((RibbonGroup2)b).State.OrderIndex : ((RibbonItem2)b).SharedItem.Index;
+			int left = a is RibbonGroup2 ? ((RibbonGroup2)a).State.Index : ((RibbonItem2)a).SharedItem.Index;
+			int right = b is RibbonGroup2 ? ((RibbonGroup2)b).State.Index : ((RibbonItem2)b).SharedItem.Index;
 			// Only the low 16 bits are compared. Each side is at most 0xFFFF, so the difference
 			// cannot overflow.
 			return (left & 0xFFFF) - (right & 0xFFFF);
@@ -634,8 +634,8 @@ public class RibbonQat2 : RibbonElementBase
 		}
 		public int Compare(object a, object b)
 		{
-			int left = a is RibbonGroup2 ? ((RibbonGroup2)a).State.OrderIndex : ((RibbonItem2)a).SharedItem.Index;
-			int right = b is RibbonGroup2 ? ((RibbonGroup2)b).State.OrderIndex : ((RibbonItem2)b).SharedItem.Index;
+			int left = a is RibbonGroup2 ? ((RibbonGroup2)a).State.Index : ((RibbonItem2)a).SharedItem.Index;
+			int right = b is RibbonGroup2 ? ((RibbonGroup2)b).State.Index : ((RibbonItem2)b).SharedItem.Index;
 			// An arithmetic shift, so an index with the top bit set gives a negative high word and
 			// sorts first.
 			return (left >> 16) - (right >> 16);

@@ -365,12 +365,12 @@ namespace C1.Win.Ribbon
 			{
 				e.Font = originalFont;
 				OnUpdatingItemFont(e);
-				e.XRibbonElement.Style.FontPadding = e.FontPadding;
+				e.HostElement.Style.FontPadding = e.FontPadding;
 				if (e.NewFont != null)
 				{
-					Style style = e.XRibbonElement.Style.Clone();
+					Style style = e.HostElement.Style.Clone();
 					style.Font = e.NewFont;
-					e.XRibbonElement.Style = style;
+					e.HostElement.Style = style;
 				}
 			}
 		}

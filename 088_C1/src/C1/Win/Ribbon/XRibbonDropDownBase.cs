@@ -650,10 +650,10 @@ namespace C1.Win.Ribbon
                 else
                 {
                     XRibbonGroup grp = item as XRibbonGroup;
-                    if (grp != null && grp.GroupItems.Children != null)
+                    if (grp != null && grp.ItemsPanel.Children != null)
                     {
-                        HookupPaneElements(grp.GroupItems.Children);
-                        grp.GroupNotifier.Clicked += HandleChildAppearanceChange;
+                        HookupPaneElements(grp.ItemsPanel.Children);
+                        grp.LauncherButton.Clicked += HandleChildAppearanceChange;
                     }
                 }
             }
@@ -686,10 +686,10 @@ namespace C1.Win.Ribbon
                     else
                     {
                         XRibbonGroup grp = item as XRibbonGroup;
-                        if (grp != null && grp.GroupItems.Children != null)
+                        if (grp != null && grp.ItemsPanel.Children != null)
                         {
-                            UnhookPaneElements(grp.GroupItems.Children);
-                            grp.GroupNotifier.Clicked -= HandleChildAppearanceChange;
+                            UnhookPaneElements(grp.ItemsPanel.Children);
+                            grp.LauncherButton.Clicked -= HandleChildAppearanceChange;
                         }
                     }
                 }

@@ -100,7 +100,7 @@ namespace C1.Win.Ribbon
 				if (CheckButton.Checked != value)
 				{
 					CheckButton.Checked = value;
-					this._iconElement.State = value==true?IconVisualState.Checked:IconVisualState.Normal;
+					this._iconElement.State = value==true?IconVisualState.Pressed:IconVisualState.Normal;
 				}
 			}
 		}
@@ -846,21 +846,21 @@ namespace C1.Win.Ribbon
 		{
 			// The icon state is set before the base layout runs, so the layout measures and shows
 			// the checked or normal icon that matches the current state.
-			this._iconElement.State = (Clicked == true)? IconVisualState.Checked:IconVisualState.Normal;
+			this._iconElement.State = (Clicked == true)? IconVisualState.Pressed:IconVisualState.Normal;
 			base.ResetLayout();
 		}
 		internal override void ApplyMediumIconSize()
 		{
 			// The icon state is set before the base sizing runs, for the same reason as in
 			// ResetLayout.
-			this._iconElement.State = (Clicked == true)? IconVisualState.Checked:IconVisualState.Normal;
+			this._iconElement.State = (Clicked == true)? IconVisualState.Pressed:IconVisualState.Normal;
 			base.ApplyMediumIconSize();
 		}
 		internal override void ApplyLargeIconSize()
 		{
 			// The icon state is set before the base sizing runs, for the same reason as in
 			// ResetLayout.
-			this._iconElement.State = (Clicked == true)? IconVisualState.Checked:IconVisualState.Normal;
+			this._iconElement.State = (Clicked == true)? IconVisualState.Pressed:IconVisualState.Normal;
 			base.ApplyLargeIconSize();
 		}
 		#endregion
