@@ -180,7 +180,7 @@ internal class ElementAccessibleObject2 : AccessibleObject
             if (parent is ElementAccessibleObject2)
                 children = ((ElementAccessibleObject2)parent).Item.AccessibleChildren;
             else if (parent is RibbonPopupAccessibleObject)
-                children = ((RibbonPopupAccessibleObject)parent).DropDownPane.h();
+                children = ((RibbonPopupAccessibleObject)parent).DropDownPane.GetChildren();
 
             if (children != null)
             {

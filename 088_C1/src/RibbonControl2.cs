@@ -953,8 +953,8 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 			Qat.ClearCollections();
 			// Suppresses close handling on the QAT item lists while their content is replaced. The
 			// finally block always turns it back on.
-			Qat.ItemLinks.ClosingIgnored = true;
-			Qat.HotItemLinks.ClosingIgnored = true;
+			Qat.ItemLinks.SuspendEvents = true;
+			Qat.HotItemLinks.SuspendEvents = true;
 			var node = root.SelectSingleNode("qat");
 			if (node != null)
 			{
@@ -1134,8 +1134,8 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 			{
 				transaction.Cancel();
 			}
-			Qat.ItemLinks.ClosingIgnored = false;
-			Qat.HotItemLinks.ClosingIgnored = false;
+			Qat.ItemLinks.SuspendEvents = false;
+			Qat.HotItemLinks.SuspendEvents = false;
 			DeserializeInProgress = false;
 			EndUpdate();
 		}

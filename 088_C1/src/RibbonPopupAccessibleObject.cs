@@ -60,7 +60,7 @@ internal class RibbonPopupAccessibleObject : Control.ControlAccessibleObject
     {
         // There is no null check here, unlike element objects, so this pane's child list must
         // never be null.
-        System.Collections.IList children = this.DropDownPane.h();
+        System.Collections.IList children = this.DropDownPane.GetChildren();
         if (index >= 0 && index < children.Count)
             return ((IAccessibleElement2)children[index]).AccessibilityObject;
         return null;
@@ -68,12 +68,12 @@ internal class RibbonPopupAccessibleObject : Control.ControlAccessibleObject
 
     public override int GetChildCount()
     {
-        return this.DropDownPane.h().Count;
+        return this.DropDownPane.GetChildren().Count;
     }
 
     public override AccessibleObject HitTest(int x, int y)
     {
-        System.Collections.IList children = this.DropDownPane.h();
+        System.Collections.IList children = this.DropDownPane.GetChildren();
         // Items are tested before the popup itself so a point over an item resolves to that item,
         // or to its deepest child.
         for (int i = 0; i < children.Count; i++)
