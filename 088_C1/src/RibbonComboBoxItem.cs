@@ -560,7 +560,7 @@ internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
     /// </summary>
     internal int GetVisiblePageHeight()
     {
-        XView view = PopupForm.View;
+        XView view = DropDownForm.View;
         if (firstVisibleElement != null && lastVisibleElement != null)
         {
             int top = view.GetBounds(firstVisibleElement).Top;
@@ -580,7 +580,7 @@ internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
     /// </summary>
     internal int GetListHeight()
     {
-        XView view = PopupForm.View;
+        XView view = DropDownForm.View;
         if (firstVisibleElement != null && lastVisibleElement != null)
         {
             int top = view.GetBounds(firstVisibleElement).Top;
@@ -1361,7 +1361,7 @@ internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
                 IsCompactLayout = false;
                 return;
             }
-            OpenDropDown();
+            IsDroppedDown = true;
         }
     }
 
@@ -1531,7 +1531,7 @@ internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
     {
         if (IsKeyboardFocusable || IsUpdatingFocus || TextBox.Parent == null)
             return;
-        if (PopupForm != null && PopupForm.IsMarked)
+        if (DropDownForm != null && DropDownForm.IsMarked)
             return;
         IsKeyboardFocusable = true;
         IsLayoutSuspended = true;
@@ -1561,7 +1561,7 @@ internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
     {
         if (IsKeyboardFocusable)
             return;
-        if (IsUpdatingFocus || PopupForm != null && PopupForm.IsMarked)
+        if (IsUpdatingFocus || DropDownForm != null && DropDownForm.IsMarked)
         {
             if (IsLayoutSuspended)
             {
@@ -1624,7 +1624,7 @@ internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
     /// </summary>
     private void OnTextBoxMouseWheel(object sender, MouseEventArgs e)
     {
-        RibbonDropDownLayout layout = (RibbonDropDownLayout)PopupForm;
+        RibbonDropDownLayout layout = (RibbonDropDownLayout)DropDownForm;
         if (layout != null && layout.Visible && ButtonList.Count > 0)
         {
             int delta = e.Delta < 0 ? -20 : 20;
