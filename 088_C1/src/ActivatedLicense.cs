@@ -82,7 +82,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         _textPanel = new LicenseDialog(this);
         _textPanel.Children.Add((Element)_innerPanel);
 
-        Children.Add(base.BoxElement);
+        Children.Add(base.iconElement);
         Children.Add((Element)_labelElement);
         Children.Add((Element)_textPanel);
 
@@ -604,7 +604,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                     child.BorderBrush = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxDisabledBorder);
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxDisabledBackground);
                 }
-                else if (this.IsEditing && (!IsInnerMostRow || this.IsHot))
+                else if (this.IsEditing && (!HasImageCell || this.IsHot))
                 {
                     child.Border = (Thickness)this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder] ? 2 : 1);
                     child.BorderBrush = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -642,7 +642,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             case "SpinPanel":
                 if (_spinPanel.IsEnabled && _spinPanel.IsHot)
                 {
-                    if (this.IsEditing && !IsInnerMostRow && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+                    if (this.IsEditing && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
                     {
                         child.Border = RibbonItem.LogicalToDeviceUnits(0, 1, 1, 1);
                         child.BorderTop = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -662,7 +662,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 else
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
 
-                if (this.IsEditing && !IsInnerMostRow && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+                if (this.IsEditing && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
                 {
                     child.Border = RibbonItem.LogicalToDeviceUnits(0,1,1,0);
                     child.BorderRight = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -680,7 +680,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 else
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
 
-                if (this.IsEditing && !IsInnerMostRow && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+                if (this.IsEditing && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
                 {
                     child.Border = RibbonItem.LogicalToDeviceUnits(0, 0, 1, 1);
                     child.BorderRight = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -702,7 +702,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     {
         RibbonThemeStyle gdsStyleSet = styleSet.RibbonStyle;
         _textPanel.Height = -1;
-        Style style1 = styleSet[(Enum)XComboEditStyles.BoxText];
+        Style style1 = styleSet[XComboEditStyles.BoxText];
         if (_alignment == System.Windows.Forms.HorizontalAlignment.Center)
         {
             style1 = style1.Clone();
@@ -714,100 +714,100 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             style1.HorizontalAlignment = C1.Framework.Alignment.Far;
         }
         _textElement.Style = style1;
-        _upButtonArrow.Style = styleSet[(Enum)XComboEditStyles.SpinUpArrow];
+        _upButtonArrow.Style = styleSet[XComboEditStyles.SpinUpArrow];
         _upButtonArrow.Size = _upButtonArrow.Style.Inflate(gdsStyleSet.GlyphSet.GetSize(C1.Win.Ribbon.StyleGlyph.SmallArrowUp));
-        _downButtonArrow.Style = styleSet[(Enum)XComboEditStyles.SpinDownArrow];
+        _downButtonArrow.Style = styleSet[XComboEditStyles.SpinDownArrow];
         _downButtonArrow.Size = _downButtonArrow.Style.Inflate(gdsStyleSet.GlyphSet.GetSize(C1.Win.Ribbon.StyleGlyph.SmallArrowDown));
         int height = RibbonItem.LogicalToDeviceUnits(20);
-        bool Inmorepane = IsInMorePane;
+        bool Inmorepane = IsInPanel;
 
         AutoWidth = true;
 
         // A hidden simplified item takes no width and gets no further layout.
-        if (IsSimplified && !ShowInSimplified)
+        if (ShowsCompactMenu && !IsSuppressed)
         {
-            if (IsInnerMostRow)
+            if (HasImageCell)
                 RemoveRow();
             Width = 0;
             return;
         }
 
-        if (IsInQat)
+        if (IsInMenuOwner)
         {
-            if (IsInnerMostRow)
+            if (HasImageCell)
                 RemoveRow();
             UpdateImages(gdsStyleSet, StyleImagePalette.FormItem);
             height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.QatItemHeight]);
-            _labelElement.Style = styleSet[(Enum)XQatStyles.QatText];
+            _labelElement.Style = styleSet[XQatStyles.QatText];
             _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
-            BoxElement.Style = styleSet[(Enum)(IsMiddleRow ? XQatStyles.BoxTextCaption : XQatStyles.BoxText)];
-            ResetLayout();
-        }
-        else if (IsInMenu)
-        {
-            if (!IsInnerMostRow)
-                InitNewRow();
-            UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
-            _labelElement.Style = styleSet[(Enum)XCommonStyles.NormalText];
-            int width = RibbonItem.LogicalToDeviceUnits(16);
-            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SmallItemHeight]);
-            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
-            _buttonImageCell.Visible = true;
-            _buttonImageCell.Style = styleSet[(Enum)XMenuStyles.MenuImageCell];
-            _buttonImageCell.Size = _buttonImageCell.Style.Inflate(width, width);
-            BoxElement.Style = styleSet[(Enum)(IsMiddleRow ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
-            ResetLayout();
-        }
-        else if ((Inmorepane || IsInPopup) && !IsInMoreMenuRow && IsSimplified)
-        {
-            if (IsInnerMostRow)
-                RemoveRow();
-            UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
-            _labelElement.Style = styleSet[(Enum)XCommonStyles.NormalText];
-            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.MediumItemHeight]);
-            if (IsSimplified)
-                height -= 2 * this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SimplifiedEditPadding]);
-            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
-            BoxElement.Style = styleSet[(Enum)(IsMiddleRow ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
-            ApplyLargeIconSize();
-        }
-        else if (Inmorepane || IsInPopup)
-        {
-            if (IsInnerMostRow)
-                RemoveRow();
-            if (IsInMoreMenuRow)
-            {
-                UpdateImages(gdsStyleSet, StyleImagePalette.FormItem);
-                _labelElement.Style = styleSet[(Enum)XCommonStyles.ConfigText];
-            }
-            else
-            {
-                UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
-                _labelElement.Style = styleSet[(Enum)XCommonStyles.NormalText];
-            }
-            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SmallItemHeight]);
-            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
-            BoxElement.Style = styleSet[(Enum)(IsMiddleRow ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
+            iconElement.Style = styleSet[(IsBorderDrawn ? XQatStyles.BoxTextCaption : XQatStyles.BoxText)];
             ResetLayout();
         }
         else if (IsInStatusBar)
         {
-            if (IsInnerMostRow)
+            if (!HasImageCell)
+                InitNewRow();
+            UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
+            _labelElement.Style = styleSet[XCommonStyles.NormalText];
+            int width = RibbonItem.LogicalToDeviceUnits(16);
+            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SmallItemHeight]);
+            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
+            _buttonImageCell.Visible = true;
+            _buttonImageCell.Style = styleSet[XMenuStyles.MenuImageCell];
+            _buttonImageCell.Size = _buttonImageCell.Style.Inflate(width, width);
+            iconElement.Style = styleSet[(IsBorderDrawn ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
+            ResetLayout();
+        }
+        else if ((Inmorepane || IsInDropDownOwner) && !IsInPanelWrapper && ShowsCompactMenu)
+        {
+            if (HasImageCell)
+                RemoveRow();
+            UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
+            _labelElement.Style = styleSet[XCommonStyles.NormalText];
+            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.MediumItemHeight]);
+            if (ShowsCompactMenu)
+                height -= 2 * this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SimplifiedEditPadding]);
+            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
+            iconElement.Style = styleSet[(IsBorderDrawn ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
+            ApplyLargeIconSize();
+        }
+        else if (Inmorepane || IsInDropDownOwner)
+        {
+            if (HasImageCell)
+                RemoveRow();
+            if (IsInPanelWrapper)
+            {
+                UpdateImages(gdsStyleSet, StyleImagePalette.FormItem);
+                _labelElement.Style = styleSet[XCommonStyles.ConfigText];
+            }
+            else
+            {
+                UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
+                _labelElement.Style = styleSet[XCommonStyles.NormalText];
+            }
+            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SmallItemHeight]);
+            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
+            iconElement.Style = styleSet[(IsBorderDrawn ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
+            ResetLayout();
+        }
+        else if (IsInStatusBar)
+        {
+            if (HasImageCell)
                 RemoveRow();
             UpdateImages(gdsStyleSet, StyleImagePalette.StatusBar);
             height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.StatusBarHeight]);
             StatusBarControl statusBar = RibbonItem.RibbonControl as StatusBarControl;
             if (statusBar != null && statusBar.KeyTipsVisible)
-                _labelElement.Style = styleSet[(Enum)XCommonStyles.OuterTextWithHotKey];
+                _labelElement.Style = styleSet[XCommonStyles.OuterTextWithHotKey];
             else
-                _labelElement.Style = styleSet[(Enum)XCommonStyles.OuterText];
+                _labelElement.Style = styleSet[XCommonStyles.OuterText];
             _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
-            BoxElement.Style = styleSet[(Enum)(IsMiddleRow ? XCommonStyles.OuterBoxTextCaption : XCommonStyles.OuterBoxText)];
+            iconElement.Style = styleSet[(IsBorderDrawn ? XCommonStyles.OuterBoxTextCaption : XCommonStyles.OuterBoxText)];
             ResetLayout();
         }
         else if (this.IsHostedInQAT)
         {
-            if (this.IsInnerMostRow)
+            if (this.HasImageCell)
                 RemoveRow();
 
             UpdateImages(gdsStyleSet, StyleImagePalette.FormItem);
@@ -815,7 +815,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             //Obtaining DPI scaling to QAT constants
             height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.QatItemHeight]);
 
-            BoxElement.Visible = false;
+            iconElement.Visible = false;
             _labelElement.Visible = false;
 
             if (this.InnerControlInitialized || this.ToolTip.Length == 0)
@@ -827,17 +827,17 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
         this.Height = height;
 
-        if (IsInMenu)
+        if (IsInStatusBar)
         {
-            Style = styleSet[(Enum)XComboEditStyles.MorePaneComboBox];
+            Style = styleSet[XComboEditStyles.MorePaneComboBox];
             Height = Height + (Style.Padding.Height + Style.Margins.Height);
         }
         else
         {
-            Style = styleSet[(Enum)XComboEditStyles.ComboEdit];
+            Style = styleSet[XComboEditStyles.ComboEdit];
         }
 
-        Style style3 = styleSet[(Enum)XComboEditStyles.UpDownOuterPanel];
+        Style style3 = styleSet[XComboEditStyles.UpDownOuterPanel];
 
         if (Inmorepane)
         {
@@ -846,20 +846,20 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         _textPanel.Style = style3;
 
         height = _textPanel.Style.DeflateHeight(height);
-        _innerPanel.Style = styleSet[(Enum)XComboEditStyles.UpDownTextPanel];
+        _innerPanel.Style = styleSet[XComboEditStyles.UpDownTextPanel];
         height = _innerPanel.Style.DeflateHeight(height);
         _spinPanel.Height = height;
-        _spinPanel.Style = styleSet[(Enum)XComboEditStyles.SpinPanel];
+        _spinPanel.Style = styleSet[XComboEditStyles.SpinPanel];
         // The last device pixel is removed, and the rest is split between the buttons, with the up
         // button getting the extra pixel when the total is odd. For example, 15 gives up 8 and
         // down 7.
         height = _spinPanel.Style.DeflateHeight(height) - RibbonItem.LogicalToDeviceUnits(1);
         _upButton.Width = -1;
         _upButton.Height = height - (height >> 1);
-        _upButton.Style = styleSet[(Enum)XComboEditStyles.SpinUpButton];
+        _upButton.Style = styleSet[XComboEditStyles.SpinUpButton];
         _downButton.Width = -1;
         _downButton.Height = height >> 1;
-        _downButton.Style = styleSet[(Enum)XComboEditStyles.SpinDownButton];
+        _downButton.Style = styleSet[XComboEditStyles.SpinDownButton];
 
         if (Inmorepane)
             ApplySizing(this.CurrentSizing, styleSet);
@@ -971,8 +971,8 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         Children.Add((Element)ButtonImageCell);
         Children.Add((Element)_labelElement);
         Children.Add((Element)_textPanel);
-        ButtonImageCell.Children.Add((Element)BoxElement);
-        IsInnerMostRow = true;
+        ButtonImageCell.Children.Add((Element)iconElement);
+        HasImageCell = true;
     }
 
     private void RemoveRow()
@@ -980,10 +980,10 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         ButtonImageCell?.Children.Clear();
         ButtonImageCell = null;
         Children.Clear();
-        Children.Add((Element)BoxElement);
+        Children.Add((Element)iconElement);
         Children.Add((Element)_labelElement);
         Children.Add((Element)_textPanel);
-        IsInnerMostRow = false;
+        HasImageCell = false;
     }
 
     private RibbonTimePicker TimePicker
