@@ -344,7 +344,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     {
         get
         {
-            if (!IsEditing)
+            if (!IsTextBoxFocused)
                 return _valueIsNull;
             return _state.isEmpty;
         }
@@ -456,7 +456,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
     /// <summary>
     /// When the label is hidden because of group sizing, its text (without accelerators) becomes
-    /// the tooltip. InnerControlInitialized records that this code set the tooltip, so it is
+    /// the tooltip. HasGeneratedToolTip records that this code set the tooltip, so it is
     /// cleared again once the label shows. The left margin applies only while the label shows.
     /// </summary>
     internal override bool ApplySizing(GroupSizing sizing, XStyleSet styleSet)
@@ -466,18 +466,18 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
         if (showLabel)
         {
-            if (this.InnerControlInitialized)
+            if (this.HasGeneratedToolTip)
             {
                 this.ToolTip = string.Empty;
-                this.InnerControlInitialized = false;
+                this.HasGeneratedToolTip = false;
             }
         }
         else
         {
-            if (this.InnerControlInitialized || this.ToolTip.Length == 0)
+            if (this.HasGeneratedToolTip || this.ToolTip.Length == 0)
             {
                 this.ToolTip = DisplayHelpers.RemoveAccelerators(this.Label);
-                this.InnerControlInitialized = true;
+                this.HasGeneratedToolTip = true;
             }
         }
 
@@ -604,13 +604,13 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                     child.BorderBrush = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxDisabledBorder);
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxDisabledBackground);
                 }
-                else if (this.IsEditing && (!HasImageCell || this.IsHot))
+                else if (this.IsTextBoxFocused && (!HasImageCell || this.IsHot))
                 {
                     child.Border = (Thickness)this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder] ? 2 : 1);
                     child.BorderBrush = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
                 }
-                else if (_textPanel.IsHot && !IsEditing)
+                else if (_textPanel.IsHot && !IsTextBoxFocused)
                 {
                     child.BorderBrush = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxHotBorder);
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
@@ -642,7 +642,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             case "SpinPanel":
                 if (_spinPanel.IsEnabled && _spinPanel.IsHot)
                 {
-                    if (this.IsEditing && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+                    if (this.IsTextBoxFocused && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
                     {
                         child.Border = RibbonItem.LogicalToDeviceUnits(0, 1, 1, 1);
                         child.BorderTop = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -662,7 +662,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 else
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
 
-                if (this.IsEditing && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+                if (this.IsTextBoxFocused && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
                 {
                     child.Border = RibbonItem.LogicalToDeviceUnits(0,1,1,0);
                     child.BorderRight = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -680,7 +680,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 else
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
 
-                if (this.IsEditing && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+                if (this.IsTextBoxFocused && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
                 {
                     child.Border = RibbonItem.LogicalToDeviceUnits(0, 0, 1, 1);
                     child.BorderRight = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -818,10 +818,10 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             iconElement.Visible = false;
             _labelElement.Visible = false;
 
-            if (this.InnerControlInitialized || this.ToolTip.Length == 0)
+            if (this.HasGeneratedToolTip || this.ToolTip.Length == 0)
             {
                 this.ToolTip = DisplayHelpers.RemoveAccelerators(this.Label);
-                this.InnerControlInitialized = true;
+                this.HasGeneratedToolTip = true;
             }
         }
 
@@ -884,7 +884,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         {
             if (!TextBox.Focused)
                 TextBox.Focus();
-            FocusedByMouse = false;
+            SelectAllOnMouseUp = false;
             TextBox.SelectAll();
         }
     }
@@ -919,7 +919,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             }
         }
 
-        if (this.IsEditing)
+        if (this.IsTextBoxFocused)
         {
             if (_state.isEdited)
             {
@@ -932,15 +932,15 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     }
 
     /// <summary>
-    /// IsRebuilding stops UpdateMaskedText from calling BindElement during a format refresh. The
+    /// IsUpdatingText stops UpdateMaskedText from calling BindElement during a format refresh. The
     /// caller's value is restored afterwards.
     /// </summary>
     internal override void ResetDragState()
     {
-        bool origState = this.IsRebuilding;
-        this.IsRebuilding = true;
+        bool origState = this.IsUpdatingText;
+        this.IsUpdatingText = true;
         this.RebuildMask();
-        this.IsRebuilding = origState;
+        this.IsUpdatingText = origState;
     }
 
     /// <summary>
@@ -1085,7 +1085,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     }
 
     /// <summary>
-    /// An empty state shows blank text and drops the segment selection. InnerApi is raised while
+    /// An empty state shows blank text and drops the segment selection. IsSettingText is raised while
     /// the text is assigned, so HandleTextChanged ignores this write, and its previous value is
     /// restored afterwards. The active part's range is selected only after AppendTo has set start
     /// and length.
@@ -1110,11 +1110,11 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         }
         if (Text != res)
         {
-            bool internalMode = this.InnerApi;
-            this.InnerApi = true;
+            bool internalMode = this.IsSettingText;
+            this.IsSettingText = true;
             TextBox.Text = res;
-            this.InnerApi = internalMode;
-            if (!this.IsRebuilding)
+            this.IsSettingText = internalMode;
+            if (!this.IsUpdatingText)
             {
                 TimePicker.BindElement(this);
             }
@@ -1423,13 +1423,13 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     /// </summary>
     private void HandleTextChanged(object sender, EventArgs e)
     {
-        if (!InnerApi)
+        if (!IsSettingText)
         {
             DateTime parsed;
             string text = TextBox.Text;
             if (text.Length == 0)
             {
-                if (!IsEditing)
+                if (!IsTextBoxFocused)
                 {
                     TimePicker.ValueIsNull = true;
                     return;
@@ -1437,7 +1437,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 DeselectMask(false);
                 _state.isEmpty = true;
                 _state.isEdited = true;
-                if (!IsRebuilding)
+                if (!IsUpdatingText)
                 {
                     TimePicker.BindElement(this);
                     return;
@@ -1447,7 +1447,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             {
                 if (DateTime.TryParse(text, DateFormatInfo, DateTimeStyles.NoCurrentDateDefault, out parsed))
                 {
-                    if (!IsEditing)
+                    if (!IsTextBoxFocused)
                     {
                         TimePicker.Value = parsed.TimeOfDay;
                         return;
@@ -1455,7 +1455,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                     DeselectMask(false);
                     _state.SetValue(parsed, false);
                     _state.isEdited = true;
-                    if (!IsRebuilding)
+                    if (!IsUpdatingText)
                         TimePicker.BindElement(this);
                     TextBox.SelectAll();
                     return;
@@ -1647,21 +1647,21 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     }
 
     /// <summary>
-    /// InnerApiLock prevents re-entry while focus is being set up. When focus comes from the
-    /// keyboard, all text is selected. When it comes from a left click, FocusedByMouse lets MouseUp
+    /// IsEnteringFocus prevents re-entry while focus is being set up. When focus comes from the
+    /// keyboard, all text is selected. When it comes from a left click, SelectAllOnMouseUp lets MouseUp
     /// do the selecting instead.
     /// </summary>
     private void HandleGotFocus(object sender, EventArgs e)
     {
-        if (this.InnerApiLock || TextBox.Parent == null)
+        if (this.IsEnteringFocus || TextBox.Parent == null)
             return;
-        this.InnerApiLock = true;
-        IsEditing = true;
+        this.IsEnteringFocus = true;
+        IsTextBoxFocused = true;
         this.SetPressed(true);
         TimePicker.RaiseMouseEnter();
         if (KeepSelectionOnFocus)
         {
-            FocusedByMouse = false;
+            SelectAllOnMouseUp = false;
         }
         else if (!DisplayHelpers.IsLeftMouseOver(TextBox))
         {
@@ -1669,9 +1669,9 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         }
         else
         {
-            FocusedByMouse = true;
+            SelectAllOnMouseUp = true;
         }
-        this.InnerApiLock = false;
+        this.IsEnteringFocus = false;
     }
 
     /// <summary>
@@ -1684,9 +1684,9 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         if (_state.isEdited)
             EndEntry();
         TextBox.Select(0, 0);
-        if (IsEditing)
+        if (IsTextBoxFocused)
         {
-            IsEditing = false;
+            IsTextBoxFocused = false;
             this.SetPressed(true);
             TimePicker.RaiseMouseLeave();
         }
@@ -1698,7 +1698,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         if (e.Button == System.Windows.Forms.MouseButtons.Left)
         {
             _mouseBtn1 = true;
-            if (!this.FocusedByMouse)
+            if (!this.SelectAllOnMouseUp)
             {
                 // A double click selects the whole text with no active part. _internalSelActive
                 // tells MouseUp to keep that selection.
@@ -1726,7 +1726,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         if (_mouseBtn1 && e.Button == System.Windows.Forms.MouseButtons.Left)
         {
             _mouseBtn1 = false;
-            if (this.FocusedByMouse || _internalSelActive)
+            if (this.SelectAllOnMouseUp || _internalSelActive)
             {
                 TextBox.SelectAll();
                 _internalSelActive = false;
@@ -1734,7 +1734,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             else if (!_state.isEmpty)
                 UpdateMaskedText();
         }
-        this.FocusedByMouse = false;
+        this.SelectAllOnMouseUp = false;
     }
 
     /// <summary>
