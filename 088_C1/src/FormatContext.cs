@@ -561,7 +561,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		editBox.EditWidth = 60;
 		outerPanel = new LicenseDialog(this);
 		outerPanel.Children.Add(textPanel);
-		Children.Add(HotStateChanged);
+		Children.Add(iconElement);
 		Children.Add(labelElement);
 		Children.Add(outerPanel);
 		labelElement.Visible = false;
@@ -955,7 +955,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.QatItemHeight]);
 			labelElement.Style = styleSet[C1.Win.Ribbon.XQatStyles.QatText];
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XQatStyles.QatItemRightSeparator : C1.Win.Ribbon.XQatStyles.QatItemLeftSeparator];
+			iconElement.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XQatStyles.QatItemRightSeparator : C1.Win.Ribbon.XQatStyles.QatItemLeftSeparator];
 			ResetLayout();
 		}
 		else if (base.IsInStatusBar)
@@ -972,10 +972,10 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			ImageCell.Visible = true;
 			ImageCell.Style = styleSet[C1.Win.Ribbon.XMenuStyles.MenuImageCell];
 			ImageCell.Size = ImageCell.Style.Inflate(imageSize, imageSize);
-			HotStateChanged.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
+			iconElement.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
 			ResetLayout();
 		}
-		else if ((applySizing || hk_) && !hj_ && base.ShowsCompactMenu)
+		else if ((applySizing || IsInDropDownOwner) && !IsInPanelWrapper && base.ShowsCompactMenu)
 		{
 			if (base.HasImageCell)
 			{
@@ -989,10 +989,10 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				height -= 2 * ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.SimplifiedEditPadding]);
 			}
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
+			iconElement.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
 			ApplyLargeIconSize();
 		}
-		else if (applySizing || hk_)
+		else if (applySizing || IsInDropDownOwner)
 		{
 			if (base.HasImageCell)
 			{
@@ -1002,7 +1002,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			labelElement.Style = styleSet[C1.Win.Ribbon.XCommonStyles.NormalText];
 			height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.SmallItemHeight]);
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
+			iconElement.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.SmallButtonRightSeparator : C1.Win.Ribbon.XCommonStyles.SmallButtonLeftSeparator];
 			ResetLayout();
 		}
 		else if (base.IsFirstInStatusBar)
@@ -1023,7 +1023,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				labelElement.Style = styleSet[C1.Win.Ribbon.XCommonStyles.OuterText];
 			}
 			labelElement.Height = labelElement.Style.InflateHeight(styleSet.textHeight);
-			HotStateChanged.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.StatusItemRightSeparator : C1.Win.Ribbon.XCommonStyles.StatusItemLeftSeparator];
+			iconElement.Style = styleSet[base.IsBorderDrawn ? C1.Win.Ribbon.XCommonStyles.StatusItemRightSeparator : C1.Win.Ribbon.XCommonStyles.StatusItemLeftSeparator];
 			ResetLayout();
 		}
 		else if (base.IsHostedInQAT)
@@ -1034,7 +1034,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			}
 			UpdateImages(themeStyle, C1.Win.Ribbon.StyleImagePalette.FormItem);
 			height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.QatItemHeight]);
-			HotStateChanged.Visible = false;
+			iconElement.Visible = false;
 			labelElement.Visible = false;
 			if (base.HasGeneratedToolTip || ToolTip.Length == 0)
 			{
@@ -1081,7 +1081,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 	}
 
 	/// <summary>
-	/// Rebuilds the children in a fixed order, with HotStateChanged moved inside the image cell.
+	/// Rebuilds the children in a fixed order, with iconElement moved inside the image cell.
 	/// DetachImageCell restores the flat order.
 	/// </summary>
 	private void AttachImageCell()
@@ -1091,7 +1091,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		Children.Add(ImageCell);
 		Children.Add(labelElement);
 		Children.Add(outerPanel);
-		ImageCell.Children.Add(HotStateChanged);
+		ImageCell.Children.Add(iconElement);
 		base.HasImageCell = true;
 	}
 
@@ -1100,7 +1100,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		ImageCell?.Children.Clear();
 		ImageCell = null;
 		Children.Clear();
-		Children.Add(HotStateChanged);
+		Children.Add(iconElement);
 		Children.Add(labelElement);
 		Children.Add(outerPanel);
 		base.HasImageCell = false;

@@ -530,8 +530,8 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		}
 		if (ap || this.IsInDropDownOwner)
 		{
-			// This block covers only the case where hj_ is false and ah is set. Every other ap or
-			// hk_ case falls through to the next block.
+			// This block covers only the case where IsInPanelWrapper is false and ShowsCompactMenu is set. Every other IsInPanel or
+			// IsInDropDownOwner case falls through to the next block.
 			if (!this.IsInPanelWrapper && this.ShowsCompactMenu)
 			{
 				if (this.HasImageCell)
