@@ -100,9 +100,9 @@ internal class CalendarGrid : GridPanel, IAccessibleElement2
         // When the view date is explicit or is not today, assigning it passes the change to the
         // owner and nothing more is done here. Otherwise the value would not change, so the days
         // are reloaded and the layout updated directly.
-        if (owner.HasExplicitViewDate || owner.ViewDate != tn)
+        if (owner.HasExplicitViewDate || owner.EditingDate != tn)
         {
-            owner.ViewDate = tn;
+            owner.EditingDate = tn;
             return;
         }
         RefreshDays(true);
@@ -118,7 +118,7 @@ internal class CalendarGrid : GridPanel, IAccessibleElement2
     {
         if (processed)
         {
-            displayDate = owner.ViewDate;
+            displayDate = owner.EditingDate;
             // Years outside 2..9998 are replaced by today. The grid can reach up to 6 days before
             // the 1st and about 41 days after it, and this margin keeps those dates inside
             // DateTime's range.
@@ -128,7 +128,7 @@ internal class CalendarGrid : GridPanel, IAccessibleElement2
         headerText.UpdateHeaderText();
 
         DateTime first = displayDate;
-        DateTimeFormatInfo dfi = owner.DateTimeFormat;
+        DateTimeFormatInfo dfi = owner.DateFormatInfo;
         first = new DateTime(first.Year, first.Month, 1);
 
         DayOfWeek firstDay = dfi.FirstDayOfWeek;
@@ -229,7 +229,7 @@ internal class CalendarGrid : GridPanel, IAccessibleElement2
                 invalidate = true;
         }
 
-        DateTime current = owner.ViewDate;
+        DateTime current = owner.EditingDate;
         DateTime today = DateTime.Now.Date;
         for (int row = 2; row < 8; row++)
         {
@@ -304,10 +304,10 @@ internal class CalendarGrid : GridPanel, IAccessibleElement2
         switch (key)
         {
             case System.Windows.Forms.Keys.Enter:
-                owner.Commit();
+                owner.CommitEdit();
                 break;
             case System.Windows.Forms.Keys.Escape:
-                owner.Cancel();
+                owner.CancelEdit();
                 break;
             case System.Windows.Forms.Keys.Left:
                 // In right-to-left layouts the Left and Right arrows swap direction, so they still
@@ -398,40 +398,40 @@ internal class CalendarGrid : GridPanel, IAccessibleElement2
     {
         // Jumps to the last day of the view date's month using the format's calendar. For example,
         // on the 10th of a 31-day month this adds 21 days and lands on the 31st.
-        DateTime vd = owner.ViewDate;
-        if (owner.DateTimeFormat != null && owner.DateTimeFormat.Calendar != null)
+        DateTime vd = owner.EditingDate;
+        if (owner.DateFormatInfo != null && owner.DateFormatInfo.Calendar != null)
         {
-            int days = owner.DateTimeFormat.Calendar.GetDaysInMonth(vd.Year, vd.Month);
-            owner.ViewDate = vd.AddDays(days - vd.Day);
+            int days = owner.DateFormatInfo.Calendar.GetDaysInMonth(vd.Year, vd.Month);
+            owner.EditingDate = vd.AddDays(days - vd.Day);
         }
     }
 
     private void SelectStartOfMonth()
     {
-        DateTime vd = owner.ViewDate;
+        DateTime vd = owner.EditingDate;
         // For example, on the 10th this adds -9 days and lands on the 1st.
-        owner.ViewDate = vd.AddDays(1 - vd.Day);
+        owner.EditingDate = vd.AddDays(1 - vd.Day);
     }
 
     private void ShiftYear(int direction)
     {
-        DateTime vd = owner.ViewDate;
+        DateTime vd = owner.EditingDate;
         if (CanShiftBy(vd, direction))
-            owner.ViewDate = vd.AddYears(direction);
+            owner.EditingDate = vd.AddYears(direction);
     }
 
     private void ShiftMonth(int direction)
     {
-        DateTime vd = owner.ViewDate;
+        DateTime vd = owner.EditingDate;
         if (CanShiftBy(vd, direction))
-            owner.ViewDate = vd.AddMonths(direction);
+            owner.EditingDate = vd.AddMonths(direction);
     }
 
     private void ShiftDay(int daysCount)
     {
-        DateTime vd = owner.ViewDate;
+        DateTime vd = owner.EditingDate;
         if (CanShiftBy(vd, daysCount))
-            owner.ViewDate = vd.AddDays(daysCount);
+            owner.EditingDate = vd.AddDays(daysCount);
     }
 
     /// <summary>
@@ -833,7 +833,7 @@ internal class CalendarGrid : GridPanel, IAccessibleElement2
         /// </summary>
         internal void UpdateHeaderText()
         {
-            this.Text = calendar.DisplayDate.ToString("Y", calendar.CustomerName.DateTimeFormat);
+            this.Text = calendar.DisplayDate.ToString("Y", calendar.CustomerName.DateFormatInfo);
         }
     }
 
@@ -883,8 +883,8 @@ internal class CalendarGrid : GridPanel, IAccessibleElement2
             if (value.Year > 2 && value.Year < 9998 || value.Month == calendar.displayDate.Month)
             {
                 CalendarHost host = calendar.CustomerName;
-                host.ViewDate = value;
-                host.Commit();
+                host.EditingDate = value;
+                host.CommitEdit();
             }
         }
 

@@ -1020,7 +1020,7 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
     this.DropDownForm.ApplyStyle();
   }
 
-  private void CommitEdit()
+  internal void CommitEdit()
   {
     bool isNull = this.state.IsNull;
     DateTime dateTime = this.state.GetDate();
@@ -1041,7 +1041,7 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
     this.DateItem.RaiseChangeCommitted();
   }
 
-  private void CancelEdit()
+  internal void CancelEdit()
   {
     this.LoadState();
     this.DateItem.IsAvailable();
