@@ -402,6 +402,18 @@ namespace C1.Win.Ribbon
         FormContextGlyph,
         FormGlyph,
         SmallArrowHot,
+        SpinArrow,
+        SpinArrowHot,
+        SpinArrowPressed,
+        SpinArrowDisabled,
+        FormItemTextDisabled,
+        HighlightedFormItemText,
+        QatGlyph,
+        QatTranslucentGlyph,
+        NormalGlyph,
+        HotGlyph,
+        PressedGlyph,
+        DisabledGlyph,
     }
 
     /// <summary>Slots of the ribbon theme's numeric constants (sizes, margins, flags stored as numbers).</summary>
@@ -473,6 +485,8 @@ namespace C1.Win.Ribbon
         AppButtonCompactHeight,
         AppButtonHeight,
         BarItemHeight,
+        RibbonTrackBarHeight,
+        StatusTrackBarHeight,
     }
 
     /// <summary>Slots of the ribbon theme's glyphs.</summary>
