@@ -308,11 +308,11 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		if (IsHostFrameActive)
 		{
 			RootElement.IsLayoutAllowed = isMdiChild;
-			RootElement.TabHeaderPanel.UpdateCaption();
+			RootElement.TabHeaderPanel.RequestRedraw();
 			return;
 		}
 		RootElement.IsLayoutAllowed = true;
-		RootElement.TabHeaderPanel.UpdateCaption();
+		RootElement.TabHeaderPanel.RequestRedraw();
 	}
 
 	void IRibbonWindowHost.Detach()
@@ -408,7 +408,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 
 	void IRibbonWindowHost.SetChildCaption(string caption)
 	{
-		RootElement.TabHeaderPanel.SetChildCaption(caption);
+		RootElement.TabHeaderPanel.SetContextualCaption(caption);
 	}
 
 	void IRibbonWindowHost.SetLayoutAllowed(bool allowed)
@@ -467,26 +467,26 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		if (IsHostFrameActive)
 		{
 			RootElement.IsLayoutAllowed = isMdiChild;
-			RootElement.TabHeaderPanel.UpdateCaption();
+			RootElement.TabHeaderPanel.RequestRedraw();
 		}
 		else
 		{
 			RootElement.IsLayoutAllowed = true;
-			RootElement.TabHeaderPanel.UpdateCaption();
+			RootElement.TabHeaderPanel.RequestRedraw();
 		}
 		UpdateState(true);
 	}
 
 	void IRibbonWindowHost.SetHostForm(Form form)
 	{
-		RootElement.TabHeaderPanel.SetChildCaption(form.Text);
+		RootElement.TabHeaderPanel.SetContextualCaption(form.Text);
 		RootElement.AuxiliaryToolBar.AttachForm(form);
 		UpdateState(true, true);
 	}
 
 	void IRibbonWindowHost.ResetState()
 	{
-		RootElement.TabHeaderPanel.SetChildCaption(string.Empty);
+		RootElement.TabHeaderPanel.SetContextualCaption(string.Empty);
 		RootElement.AuxiliaryToolBar.DetachForm();
 		UpdateState(true, true);
 	}

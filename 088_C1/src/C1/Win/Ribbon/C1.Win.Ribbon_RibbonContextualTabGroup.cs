@@ -510,7 +510,7 @@ namespace C1.Win.Ribbon
 		{
 			get
 			{
-				switch (m_tabGroup.color)
+				switch (m_tabGroup.TabColor)
 				{
 					case RibbonTabColor.Blue:
 						return ContextualTabColor.Blue;
@@ -562,7 +562,7 @@ namespace C1.Win.Ribbon
 						rtc = RibbonTabColor.Yellow;
 						break;
 				}
-				m_tabGroup.color = rtc;
+				m_tabGroup.TabColor = rtc;
 			}
 		}
 
@@ -577,11 +577,11 @@ namespace C1.Win.Ribbon
 		{
 			get
 			{
-				return m_tabGroup.font;
+				return m_tabGroup.TabGroupFont;
 			}
 			set
 			{
-				m_tabGroup.font = value;
+				m_tabGroup.TabGroupFont = value;
 			}
 		}
 
@@ -594,11 +594,11 @@ namespace C1.Win.Ribbon
 		{
 			get
 			{
-				return m_tabGroup.foreColor;
+				return m_tabGroup.TextColor;
 			}
 			set
 			{
-				m_tabGroup.foreColor = value;
+				m_tabGroup.TextColor = value;
 			}
 		}
 
@@ -684,7 +684,7 @@ namespace C1.Win.Ribbon
 		{
 			get
 			{
-				return m_tabGroup.visible;
+				return m_tabGroup.ShowWhenContextual;
 			}
 			set
 			{
@@ -692,7 +692,7 @@ namespace C1.Win.Ribbon
 				// repeat assignments.
 				if ( Visible != value )
 				{
-					m_tabGroup.visible = value;
+					m_tabGroup.ShowWhenContextual = value;
 					UpdateState();
 				}
 			}
@@ -702,11 +702,11 @@ namespace C1.Win.Ribbon
 		{
 			bool newVisible = Visible;
 			// Compares with both the element and its header, so a stale header is also fixed.
-			if (m_tabGroup.Visible != newVisible || m_tabGroup.TabHeader.Visible != newVisible)
+			if (m_tabGroup.Visible != newVisible || m_tabGroup.TopLine.Visible != newVisible)
 			{
 				m_tabs.UpdateParentState();
 				m_tabGroup.Visible = newVisible;
-				m_tabGroup.TabHeader.Visible = newVisible;
+				m_tabGroup.TopLine.Visible = newVisible;
 				// Without an attached, initialized ribbon only the element state changes; the cast
 				// below needs a ribbon.
 				if ( this.m_initializing )
@@ -724,7 +724,7 @@ namespace C1.Win.Ribbon
 					}
 					else
 					{
-						ElementList contextTabs = m_tabGroup.TabHeader.Children;
+						ElementList contextTabs = m_tabGroup.TopLine.Children;
 						int numTabs = contextTabs.Count;
 						for (int i = 0; i < numTabs; i++)
 						{
