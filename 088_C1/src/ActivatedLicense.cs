@@ -1549,7 +1549,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 // reads state.
                 case Keys.Return:
                     DeselectMask(true);
-                    CommitText();
+                    TryCommit();
                     if (_state.isEdited)
                     {
                         EndEntry();
@@ -1568,7 +1568,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                         TimePicker.IsAvailable();
                     }
                     base.AcceptChanges(TextBox);
-                    CommitText();
+                    TryCommit();
                     e.Handled = true;
                     break;
             }

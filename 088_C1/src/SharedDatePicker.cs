@@ -166,13 +166,13 @@ internal class SharedDatePicker : SharedDropDown
         element.pl_ = this.textAreaWidth;
         element.pm_ = this.displayText;
 
-        element.pk_ = this.textAlignment;
-        element.pg_.ContextMenuStrip = this.contextMenuStrip;
+        element.TextAlignment = this.textAlignment;
+        element.TextBox.ContextMenuStrip = this.contextMenuStrip;
         element.ph_ = this.optionFlag;
         element.IsHoverLocked = true;
         element.a(this.dateValue, this.useToday);
         element.IsHoverLocked = false;
-        element.pq_ = this.customFormat;
+        element.FormatCode = this.customFormat;
         element.pr_ = this.showUpDown;
         base.InitializeElement(element);
     }
@@ -339,7 +339,7 @@ internal class SharedDatePicker : SharedDropDown
                 this.textAlignment = value;
                 foreach (XRibbonElement element in base.SyncElements)
                 {
-                    ((CalendarHost)element).pk_ = value;
+                    ((CalendarHost)element).TextAlignment = value;
                 }
             }
         }
@@ -361,7 +361,7 @@ internal class SharedDatePicker : SharedDropDown
                 this.contextMenuStrip = value;
                 foreach (XRibbonElement element in base.SyncElements)
                 {
-                    ((CalendarHost)element).pg_.ContextMenuStrip = value;
+                    ((CalendarHost)element).TextBox.ContextMenuStrip = value;
                 }
             }
         }
@@ -394,7 +394,7 @@ internal class SharedDatePicker : SharedDropDown
     /// </summary>
     internal void CopyTextToSyncElements(CalendarHost source)
     {
-        var text = source.pg_.Text;
+        var text = source.TextBox.Text;
         foreach (CalendarHost element in base.SyncElements)
         {
             // The source already shows the text, so it is not written back to.
@@ -406,7 +406,7 @@ internal class SharedDatePicker : SharedDropDown
             // The cast in the loop header assumes every sync element is a CalendarHost.
             var isPaintPending = element.IsPaintPending;
             element.IsPaintPending = true;
-            element.pg_.Text = text;
+            element.TextBox.Text = text;
             element.IsPaintPending = isPaintPending;
         }
     }
@@ -498,7 +498,7 @@ internal class SharedDatePicker : SharedDropDown
             this.customFormat = value;
             foreach (XRibbonElement element in base.SyncElements)
             {
-                ((CalendarHost)element).pq_ = value;
+                ((CalendarHost)element).FormatCode = value;
             }
         }
     }

@@ -82,10 +82,10 @@ internal class SharedTimePicker : SharedItem
 		picker.ItemIndex = this.index;
 		picker.UpperText = upperText;
 		picker.GapBeforeTextArea = this.gapBeforeTextArea;
-		picker.TextAreaWidth = this.textAreaWidth;
-		picker.FormatText = this.formatText;
-		picker.TextAlignment = this.textAlignment;
-		picker.EditControl.ContextMenuStrip = this.contextMenu;
+		picker.EditorWidth = this.textAreaWidth;
+		picker.TimeFormatValue = this.formatText;
+		picker.TextAlignmentValue = this.textAlignment;
+		picker.TextBox.ContextMenuStrip = this.contextMenu;
 		picker.ShowDropDown = this.showDropDown;
 		picker.IsHoverLocked = true;
 		picker.SetTime(this.time, this.useCurrentTime);
@@ -233,7 +233,7 @@ internal class SharedTimePicker : SharedItem
 				foreach (XRibbonElement syncElement in base.SyncElements)
 				{
 					ActivatedLicense picker = (ActivatedLicense)syncElement;
-					picker.TextAreaWidth = value;
+					picker.EditorWidth = value;
 				}
 			}
 		}
@@ -257,7 +257,7 @@ internal class SharedTimePicker : SharedItem
 				foreach (XRibbonElement syncElement in base.SyncElements)
 				{
 					ActivatedLicense picker = (ActivatedLicense)syncElement;
-					picker.FormatText = value;
+					picker.TimeFormatValue = value;
 				}
 			}
 		}
@@ -277,7 +277,7 @@ internal class SharedTimePicker : SharedItem
 				foreach (XRibbonElement syncElement in base.SyncElements)
 				{
 					ActivatedLicense picker = (ActivatedLicense)syncElement;
-					picker.TextAlignment = value;
+					picker.TextAlignmentValue = value;
 				}
 			}
 		}
@@ -297,7 +297,7 @@ internal class SharedTimePicker : SharedItem
 				foreach (XRibbonElement syncElement in base.SyncElements)
 				{
 					ActivatedLicense picker = (ActivatedLicense)syncElement;
-					picker.EditControl.ContextMenuStrip = value;
+					picker.TextBox.ContextMenuStrip = value;
 				}
 			}
 		}
@@ -329,7 +329,7 @@ internal class SharedTimePicker : SharedItem
 	/// </summary>
 	internal void CopyTextToOthers(ActivatedLicense source)
 	{
-		string text = source.EditControl.Text;
+		string text = source.TextBox.Text;
 		foreach (ActivatedLicense syncElement in base.SyncElements)
 		{
 			if (syncElement != source)
@@ -338,7 +338,7 @@ internal class SharedTimePicker : SharedItem
 				// an update already pending on that copy is not lost.
 				bool wasPending = syncElement.IsPaintPending;
 				syncElement.IsPaintPending = true;
-				syncElement.EditControl.Text = text;
+				syncElement.TextBox.Text = text;
 				syncElement.IsPaintPending = wasPending;
 			}
 		}
@@ -374,7 +374,7 @@ internal class SharedTimePicker : SharedItem
 		bool result = false;
 		foreach (ActivatedLicense syncElement in base.SyncElements)
 		{
-			result |= syncElement.CommitText();
+			result |= syncElement.TryCommit();
 		}
 		return result;
 	}
