@@ -70,11 +70,11 @@ internal class RibbonNumericBox2 : SharedItem
     element.ImageIndex = this.imageIndex;
     element.KeyTip = this.keyTip;
     element.GapBeforeTextArea = this.gapBeforeTextArea;
-    element.TextAreaWidth = this.textAreaWidth;
-    element.Placeholder = this.placeholder;
+    element.TextWidth = this.textAreaWidth;
+    element.TextContent = this.placeholder;
     element.TextAlignment = this.textAlignment;
     element.EditTextBox.ContextMenuStrip = this.contextMenuStrip;
-    element.ReadOnly = this.readOnly;
+    element.IsTextLocked = this.readOnly;
     // Hover is locked while the value mode is applied and released right after, so setting
     // AutoValue or ManualValue happens with IsHoverLocked true.
     element.IsHoverLocked = true;
@@ -83,20 +83,20 @@ internal class RibbonNumericBox2 : SharedItem
     if (this.autoValue)
       element.AutoValue = true;
     else
-      element.ManualValue = this.manualValue;
+      element.Value = this.manualValue;
     element.IsHoverLocked = false;
     // Range, step and format are applied after the value, so a new copy receives its value before
     // its current limits.
-    element.MinimumValue = this.minimumValue;
-    element.MaximumValue = this.maximumValue;
+    element.Minimum = this.minimumValue;
+    element.Maximum = this.maximumValue;
     element.Increment = this.increment;
-    element.ValueFormat = this.valueFormat;
+    element.NumberFormatString = this.valueFormat;
     element.MaxLength = this.maxLength;
     element.Suffix = this.suffix;
-    element.SmallChange = this.smallChange;
+    element.Increment = this.smallChange;
     element.LargeChange = this.largeChange;
-    element.RepeatDelay = this.repeatDelay;
-    element.RepeatInterval = this.repeatInterval;
+    element.SpinDelay = this.repeatDelay;
+    element.SpinInterval = this.repeatInterval;
     // Base initialization runs last, after every local setting is on the element.
     base.InitializeElement(c);
   }
@@ -187,7 +187,7 @@ internal class RibbonNumericBox2 : SharedItem
         DisplayHelpers.ThrowIfGreaterThanMaximum("RibbonNumericBox.TextAreaWidth", value, 2000);
       this.textAreaWidth = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).TextAreaWidth = value;
+        ((FormatContext) syncElement).TextWidth = value;
     }
   }
 
@@ -202,7 +202,7 @@ internal class RibbonNumericBox2 : SharedItem
         return;
       this.placeholder = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).Placeholder = value;
+        ((FormatContext) syncElement).TextContent = value;
     }
   }
 
@@ -241,7 +241,7 @@ internal class RibbonNumericBox2 : SharedItem
         return;
       this.readOnly = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).ReadOnly = value;
+        ((FormatContext) syncElement).IsTextLocked = value;
     }
   }
 
@@ -275,7 +275,7 @@ internal class RibbonNumericBox2 : SharedItem
       this.autoValue = false;
       this.manualValue = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).ManualValue = value;
+        ((FormatContext) syncElement).Value = value;
     }
   }
 
@@ -319,7 +319,7 @@ internal class RibbonNumericBox2 : SharedItem
         // mode.
         this.autoValue = false;
         foreach (XRibbonElement syncElement in this.SyncElements)
-          ((FormatContext) syncElement).ManualValue = this.manualValue;
+          ((FormatContext) syncElement).Value = this.manualValue;
       }
     }
   }
@@ -333,7 +333,7 @@ internal class RibbonNumericBox2 : SharedItem
       // maximum.
       this.minimumValue = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).MinimumValue = value;
+        ((FormatContext) syncElement).Minimum = value;
     }
   }
 
@@ -344,7 +344,7 @@ internal class RibbonNumericBox2 : SharedItem
     {
       this.maximumValue = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).MaximumValue = value;
+        ((FormatContext) syncElement).Maximum = value;
     }
   }
 
@@ -368,7 +368,7 @@ internal class RibbonNumericBox2 : SharedItem
     {
       this.valueFormat = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).ValueFormat = value;
+        ((FormatContext) syncElement).NumberFormatString = value;
     }
   }
 
@@ -401,7 +401,7 @@ internal class RibbonNumericBox2 : SharedItem
     {
       this.smallChange = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).SmallChange = value;
+        ((FormatContext) syncElement).Increment = value;
     }
   }
 
@@ -423,7 +423,7 @@ internal class RibbonNumericBox2 : SharedItem
     {
       this.repeatDelay = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).RepeatDelay = value;
+        ((FormatContext) syncElement).SpinDelay = value;
     }
   }
 
@@ -434,7 +434,7 @@ internal class RibbonNumericBox2 : SharedItem
     {
       this.repeatInterval = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).RepeatInterval = value;
+        ((FormatContext) syncElement).SpinInterval = value;
     }
   }
 

@@ -1226,7 +1226,7 @@ namespace C1.Win.Ribbon
             // When the element is not effectively enabled, the call does nothing and does not
             // throw.
             if (RibbonHelpers.IsEffectivelyEnabled(base.XRibbonElement))
-                this.RibbonElement.UpButton();
+                this.RibbonElement.SpinUp();
         }
 
         /// <summary>
@@ -1235,7 +1235,7 @@ namespace C1.Win.Ribbon
         public void DownButton()
         {
             if (RibbonHelpers.IsEffectivelyEnabled(base.XRibbonElement))
-                this.RibbonElement.DownButton();
+                this.RibbonElement.SpinDown();
         }
 
         private RibbonNumericBox2 NumericBox
@@ -1298,9 +1298,9 @@ namespace C1.Win.Ribbon
             {
                 return new List<UiaItem>()
                 {
-                    new UiaText(base.AccessibilityItem, RibbonElement.LabelView, "Label", null),
-                    new UiaButton(base.AccessibilityItem, RibbonElement.UpButtonView, RibbonElement.UpButtonView, "Increase value", null),
-                    new UiaButton(base.AccessibilityItem, RibbonElement.DownButtonView, RibbonElement.DownButtonView, "Decrease value", null)
+                    new UiaText(base.AccessibilityItem, RibbonElement.LabelElement, "Label", null),
+                    new UiaButton(base.AccessibilityItem, RibbonElement.UpButton, RibbonElement.UpButton, "Increase value", null),
+                    new UiaButton(base.AccessibilityItem, RibbonElement.DownButton, RibbonElement.DownButton, "Decrease value", null)
                 };
             }
         }
