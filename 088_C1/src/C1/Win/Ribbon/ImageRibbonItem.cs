@@ -44,10 +44,10 @@ namespace C1.Win.Ribbon
 
         internal void ReadXmlAttributes(XmlNode nd)
         {
-            FlipImageRtl = XmlUtil.Read<bool>(nd, "flipImageRtl", false);
-            AllowImageScaling = XmlUtil.Read<bool>(nd, "allowImageScaling", true);
+            FlipImageRtl = XmlUtil.Read(nd, "flipImageRtl", false);
+            AllowImageScaling = XmlUtil.Read(nd, "allowImageScaling", true);
             // no default value needed here since the default is Automatic.
-            string str = XmlUtil.Read<string>(nd, "textImageRelation", string.Empty);
+            string str = XmlUtil.Read(nd, "textImageRelation", string.Empty);
             // A missing or empty attribute maps to Automatic. A non-empty value must match an enum
             // member name exactly, or Enum.Parse throws.
             if (str.Length > 0)
@@ -65,8 +65,8 @@ namespace C1.Win.Ribbon
             // setup small-related properties
             var smallIcon = new C1BitmapIcon
             {
-                ImageIndex = XmlUtil.Read<int>(nd, "smallImageIndex", -1),
-                ImageKey = XmlUtil.Read<string>(nd, "largeImageKey", string.Empty),
+                ImageIndex = XmlUtil.Read(nd, "smallImageIndex", -1),
+                ImageKey = XmlUtil.Read(nd, "largeImageKey", string.Empty),
                 Source = XmlUtil.ReadImage(nd, "image"),
                 Size = new Size(16, 16)
             };
@@ -87,8 +87,8 @@ namespace C1.Win.Ribbon
             // setup large-related properties
             var largeIcon = new C1BitmapIcon
             {
-                ImageIndex = XmlUtil.Read<int>(nd, "largeImageIndex", -1),
-                ImageKey = XmlUtil.Read<string>(nd, "largeImageKey", string.Empty),
+                ImageIndex = XmlUtil.Read(nd, "largeImageIndex", -1),
+                ImageKey = XmlUtil.Read(nd, "largeImageKey", string.Empty),
                 Source = XmlUtil.ReadImage(nd, "largeImage"),
                 Size = new Size(32, 32)
             };
@@ -137,13 +137,13 @@ namespace C1.Win.Ribbon
         public virtual bool FlipImageRtl
         {
             // The value lives on the shared item, so every item sharing it sees the change.
-            get { return SharedItem._bFlipImageRtl; }
+            get { return SharedItem.ShowCaption; }
             set
             {
                 // Setting the same value again skips the redraw.
                 if (this.FlipImageRtl != value)
                 {
-                    SharedItem._bFlipImageRtl = value;
+                    SharedItem.ShowCaption = value;
                     if (RibbonControl != null)
                     {
                         // A redraw happens only once the item is attached to a ribbon control.
@@ -161,12 +161,12 @@ namespace C1.Win.Ribbon
         [DefaultValue(true)]
         public virtual bool AllowImageScaling
         {
-            get { return SharedItem._bAllowImageScaling; }
+            get { return SharedItem.ShowImage; }
             set
             {
                 if (this.AllowImageScaling != value)
                 {
-                    SharedItem._bAllowImageScaling = value;
+                    SharedItem.ShowImage = value;
                     if (RibbonControl != null)
                     {
                         RibbonControl.Update(true, false);
@@ -183,14 +183,14 @@ namespace C1.Win.Ribbon
         [DefaultValue(TextImageRelation.Automatic)]
         public virtual TextImageRelation TextImageRelation
         {
-            get { return SharedItem._nTextImageRelation; }
+            get { return SharedItem.ImageRelation; }
             set
             {
                 // Assignments are silently ignored when the item does not support images or cannot
                 // take style sheet values.
                 if (this.SupportsImageProperty() && this.CanApplyStyleSheet())
                 {
-                    SharedItem._nTextImageRelation = value;
+                    SharedItem.ImageRelation = value;
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace C1.Win.Ribbon
         [System.ComponentModel.Editor("C1.Win.Ribbon.Design.IconSetEditor", typeof(System.Drawing.Design.UITypeEditor))]
         public C1.Framework.IconSet IconSet
         {
-            get { return SharedItem._iconSet; }
+            get { return SharedItem.Icons; }
         }
 
         /// <summary>
