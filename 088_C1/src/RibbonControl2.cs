@@ -2281,7 +2281,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				RibbonItemList qatItems = _qat.Items;
 				// Change notifications are suppressed while the list is rebuilt, so listeners do
 				// not react to the temporary empty state.
-				qatItems.SuppressOnCollectionAction = true;
+				qatItems.SyncSuspended = true;
 				qatItems.Clear();
 
 				if (!string.IsNullOrEmpty(value))
@@ -2303,7 +2303,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 					}
 				}
 
-				qatItems.SuppressOnCollectionAction = false;
+				qatItems.SyncSuspended = false;
 			}
 		}
 	}

@@ -130,17 +130,17 @@ public class RibbonThemeStyle : IDisposable
 		}
 	}
 	/// <summary>
-	/// The field starts at Blue so that CurrentColor has a meaningful value before the first Update
-	/// call. CurrentLightness starts at the enum's default value.
+	/// Shared by every style (the last Update's choice, which new ribbons and forms start from). The field
+	/// starts at Blue so that CurrentColor has a meaningful value before the first Update call. CurrentLightness starts at the enum's default value.
 	/// </summary>
-	private ThemeColor currentColor = ThemeColor.Blue;
-	internal ThemeColor CurrentColor
+	private static ThemeColor currentColor = ThemeColor.Blue;
+	internal static ThemeColor CurrentColor
 	{
 		get { return currentColor; }
 		private set { currentColor = value; }
 	}
-	private ThemeLightness currentLightness;
-	internal ThemeLightness CurrentLightness
+	private static ThemeLightness currentLightness;
+	internal static ThemeLightness CurrentLightness
 	{
 		get { return currentLightness; }
 		private set { currentLightness = value; }
