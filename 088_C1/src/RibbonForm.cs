@@ -1643,7 +1643,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 				IProductRegistration ribbonHost = _ribbonHost as IProductRegistration;
 				if (ribbonHost != null)
 				{
-					ribbonHost.KeyTips.Cancel();
+					ribbonHost.KeyTips.CancelPendingActivation();
 				}
 			}
 		}
@@ -1677,7 +1677,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 				if (keydata == Keys.F10 && ribbonhost != null
 					&& ribbonhost.CaptureF10Key)
 				{
-					ribbonhost.KeyTips.OnF10Up();
+					ribbonhost.KeyTips.HandleAltKeyUp();
 					return true;
 				}
 				if ((keydata & Keys.Alt) != 0 && ribbonhost != null)
@@ -1748,7 +1748,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 				{
 					if (sb == null || !sb.HasEnabledShortcut())
 					{
-						registration.KeyTips.OnF10Command();
+						registration.KeyTips.HandleAltKeyDown();
 						return true;
 					}
 				}
@@ -1809,7 +1809,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 		IProductRegistration ribbon = _ribbonHost as IProductRegistration;
 		if (ribbon != null)
 		{
-			ribbon.KeyTips.Cancel();
+			ribbon.KeyTips.CancelPendingActivation();
 		}
 
 		// Deactivation is ignored during a region change or while activation is held.
@@ -2348,7 +2348,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 						IProductRegistration registration = ribbon;
 						if (registration != null)
 						{
-							registration.KeyTips.OnMouseActivity();
+							registration.KeyTips.HideScopes();
 						}
 						ribbon.SelectAdjacentTab(e.Delta < 0, false);
 						if (hme != null)
@@ -3314,7 +3314,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 			IProductRegistration registration = ribbon;
 			if (registration != null)
 			{
-				registration.KeyTips.OnMouseActivity();
+				registration.KeyTips.HideScopes();
 			}
 		}
 	}
@@ -3708,7 +3708,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 			{
 				if (m.WParam.ToInt32() == 0)
 				{
-					registration.KeyTips.Cancel();
+					registration.KeyTips.CancelPendingActivation();
 				}
 			}
 		}
