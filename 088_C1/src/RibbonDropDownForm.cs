@@ -675,13 +675,13 @@ internal abstract class RibbonDropDownForm : Form, IMessageFilter, C1.Win.Access
             if (ownerForm != null)
             {
                 IProductRegistration rc = ownerForm.Ribbon;
-                if (rc != null && rc.SupportsKeyTips && !rc.KeyTips.IsActive)
+                if (rc != null && rc.SupportsKeyTips && !rc.KeyTips.HasActiveScopes)
                 {
                     if (keyData == (Keys.Menu | Keys.Alt))
                     {
                         if (rc.CaptureAltKeyInTerminalSession || !SystemInformation.TerminalServerSession)
                         {
-                            return rc.KeyTips.ToggleKeyTips();
+                            return rc.KeyTips.HandleAltKeyDown();
                         }
                     }
                     if (keyData == Keys.F10 && rc.CaptureF10Key)
@@ -1555,7 +1555,7 @@ internal abstract class RibbonDropDownForm : Form, IMessageFilter, C1.Win.Access
             {
                 var ribbon = _dropDown.RibbonItem.RibbonControl as IProductRegistration;
                 if(ribbon != null)
-                    ribbon.KeyTips.HideKeyTips();
+                    ribbon.KeyTips.HideScopes();
             }
 
             // A paint on this thread doubles as a focus check: if focus has left the first
