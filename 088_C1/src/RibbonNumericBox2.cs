@@ -69,7 +69,7 @@ internal class RibbonNumericBox2 : SharedItem
     element.Label = this.label;
     element.ImageIndex = this.imageIndex;
     element.KeyTip = this.keyTip;
-    element.GapBeforeTextArea = this.gapBeforeTextArea;
+    element.LabelMargin = this.gapBeforeTextArea;
     element.TextWidth = this.textAreaWidth;
     element.TextContent = this.placeholder;
     element.TextAlignment = this.textAlignment;
@@ -169,7 +169,7 @@ internal class RibbonNumericBox2 : SharedItem
         DisplayHelpers.ThrowIfGreaterThanMaximum("RibbonNumericBox.GapBeforeTextArea", value, 80);
       this.gapBeforeTextArea = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).GapBeforeTextArea = value;
+        ((FormatContext) syncElement).LabelMargin = value;
     }
   }
 

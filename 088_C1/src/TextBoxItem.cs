@@ -120,7 +120,7 @@ internal class TextBoxItem : SharedItem
             {
                 m_textBoxWidth = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).TextBoxWidth = value;
+                    ((RibbonTextBoxElement)e).FixedWidth = value;
             }
         }
     }
@@ -146,7 +146,7 @@ internal class TextBoxItem : SharedItem
                     DisplayHelpers.ThrowIfGreaterThanMaximum("RibbonTextBox.GapBeforeTextArea", value, maxWidth);
                 m_gapBeforeTextArea = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).GapBeforeTextArea = value;
+                    ((RibbonTextBoxElement)e).LeftMargin = value;
             }
         }
     }
@@ -171,7 +171,7 @@ internal class TextBoxItem : SharedItem
                     DisplayHelpers.ThrowIfGreaterThanMaximum("RibbonTextBox.TextAreaWidth", value, maxWidth);
                 m_textAreaWidth = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).TextAreaWidth = value;
+                    ((RibbonTextBoxElement)e).TextBoxOffset = value;
             }
         }
     }
@@ -303,9 +303,9 @@ internal class TextBoxItem : SharedItem
         t.KeyTip = m_keyTip;
         t.SetTextValue(m_text);
         t.TextAlignment = m_textAlignment;
-        t.TextBoxWidth = m_textBoxWidth;
-        t.GapBeforeTextArea = m_gapBeforeTextArea;
-        t.TextAreaWidth = m_textAreaWidth;
+        t.FixedWidth = m_textBoxWidth;
+        t.LeftMargin = m_gapBeforeTextArea;
+        t.TextBoxOffset = m_textAreaWidth;
         t.TextAreaImage = m_textAreaImage;
         t.EditBox.MaxLength = m_maxTextLength;
         t.EditBox.PasswordChar = m_passwordChar;
