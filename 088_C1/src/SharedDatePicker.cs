@@ -161,8 +161,8 @@ internal class SharedDatePicker : SharedDropDown
         CalendarHost element = (CalendarHost)target;
 
         element.Label = this.label;
-        element.pi_ = this.elementIndex;
-        element.pj_ = this.gapBeforeTextArea;
+        element.LabelWidth = this.elementIndex;
+        element.LabelIndent = this.gapBeforeTextArea;
         element.pl_ = this.textAreaWidth;
         element.pm_ = this.displayText;
 
@@ -228,7 +228,7 @@ internal class SharedDatePicker : SharedDropDown
                 this.elementIndex = value;
                 foreach (XRibbonElement element in base.SyncElements)
                 {
-                    ((CalendarHost)element).pi_ = value;
+                    ((CalendarHost)element).LabelWidth = value;
                 }
             }
         }
@@ -260,7 +260,7 @@ internal class SharedDatePicker : SharedDropDown
                 this.gapBeforeTextArea = value;
                 foreach (XRibbonElement element in base.SyncElements)
                 {
-                    ((CalendarHost)element).pj_ = value;
+                    ((CalendarHost)element).LabelIndent = value;
                 }
             }
         }

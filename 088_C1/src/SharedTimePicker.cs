@@ -79,9 +79,9 @@ internal class SharedTimePicker : SharedItem
 	{
 		ActivatedLicense picker = (ActivatedLicense)element;
 		picker.Label = this.label;
-		picker.ItemIndex = this.index;
+		picker.LabelWidthValue = this.index;
 		picker.UpperText = upperText;
-		picker.GapBeforeTextArea = this.gapBeforeTextArea;
+		picker.LabelPaddingValue = this.gapBeforeTextArea;
 		picker.EditorWidth = this.textAreaWidth;
 		picker.TimeFormatValue = this.formatText;
 		picker.TextAlignmentValue = this.textAlignment;
@@ -144,7 +144,7 @@ internal class SharedTimePicker : SharedItem
 				foreach (XRibbonElement syncElement in base.SyncElements)
 				{
 					ActivatedLicense picker = (ActivatedLicense)syncElement;
-					picker.ItemIndex = value;
+					picker.LabelWidthValue = value;
 				}
 			}
 		}
@@ -204,7 +204,7 @@ internal class SharedTimePicker : SharedItem
 				foreach (XRibbonElement syncElement in base.SyncElements)
 				{
 					ActivatedLicense picker = (ActivatedLicense)syncElement;
-					picker.GapBeforeTextArea = value;
+					picker.LabelPaddingValue = value;
 				}
 			}
 		}
