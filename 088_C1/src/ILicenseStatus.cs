@@ -297,7 +297,7 @@ internal class ILicenseStatus : ColumnPanel
         tabStripDock.AddChild(appMenuRow, DockStyle.Left);
         appMenuRow.Visible = false;
 
-        tabStrip = ribbon.TabStrip;
+        tabStrip = ribbon.FrameElement;
         tabScroller = new TabScrollArea(tabStrip, ribbon);
         tabStripDock.AddChild(tabScroller, DockStyle.Fill);
 
@@ -566,7 +566,7 @@ internal class ILicenseStatus : ColumnPanel
 
     internal void ResetTabScroll()
     {
-        tabScroller.ResetScroll();
+        tabScroller.RequestScroll();
     }
 
     internal RowPanel QatRightSpacer
@@ -808,7 +808,7 @@ internal class ILicenseStatus : ColumnPanel
 
         hostControl.ResizeContextualGroups();
         base.Layout(g);
-        tabScroller.ScrollToTab(SelectedTab);
+        tabScroller.ScrollIntoViewIfPending(SelectedTab);
 
         int tW0 = 0;
         bool addWidth0 = false;
@@ -1814,7 +1814,7 @@ internal class ILicenseStatus : ColumnPanel
         if (auxiliaryBar.Visible)
             auxiliaryBar.ApplyStyleRecursive(styles);
         tabStrip.ApplyStyle(styles);
-        tabScroller.ApplyStyle(styles);
+        tabScroller.ApplyStyles(styles);
         if (quickAccessToolbar.Visible)
             quickAccessToolbar.ApplyStyleRecursive(styles);
         // Only one of the drop-down and the app menu bar is styled, matching which one is
