@@ -71,17 +71,17 @@ public class ApplicationMenuHandle : DropDownBase, IAvailability
     // These property names are looked up by string. If a property is renamed, Find returns null
     // and the designer notification loses its descriptor.
     PropertyDescriptor cb = TypeDescriptor.GetProperties((object) this).Find("LeftPaneItems", false);
-    cd.Changing((object) this, cb);
+    cd.Changing(this, cb);
     this.itemList.ClearAndDisposeItemsDirect();
-    cd.Changed((object) this, cb);
+    cd.Changed(this, cb);
     PropertyDescriptor ch = TypeDescriptor.GetProperties((object) this).Find("RightPaneItems", false);
-    cd.Changing((object) this, ch);
+    cd.Changing(this, ch);
     this.RightPaneList.ClearAndDisposeItemsDirect();
-    cd.Changed((object) this, ch);
+    cd.Changed(this, ch);
     PropertyDescriptor cf = TypeDescriptor.GetProperties((object) this).Find("BottomPaneItems", false);
-    cd.Changing((object) this, cf);
+    cd.Changing(this, cf);
     this.BottomPaneList.ClearAndDisposeItemsDirect();
-    cd.Changed((object) this, cf);
+    cd.Changed(this, cf);
   }
   internal override RibbonItemTypeCode GetTypeCode()
   {
