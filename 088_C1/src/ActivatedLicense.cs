@@ -250,7 +250,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             {
                 _labelElement.Text = value;
                 _labelElement.Visible = value.Length > 0;
-                RefreshLayout();
+                RefreshStyle();
             }
         }
     }
@@ -273,7 +273,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             {
                 _definedLabelWidth = value;
                 _labelElement.Width = RibbonItem.LogicalToDeviceUnits(value);
-                OnPropertyChanged();
+                RefreshIfVisible();
             }
         }
     }
@@ -286,7 +286,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             if (_margin != value)
             {
                 _margin = value;
-                OnPropertyChanged();
+                RefreshIfVisible();
             }
         }
     }
@@ -299,7 +299,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             if (_alignment != value)
             {
                 _alignment = value;
-                RefreshLayout();
+                RefreshStyle();
             }
         }
     }
@@ -312,7 +312,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             if (_textElement.EditWidth != value)
             {
                 _textElement.EditWidth = value;
-                OnPropertyChanged();
+                RefreshIfVisible();
             }
         }
     }

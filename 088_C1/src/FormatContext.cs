@@ -209,7 +209,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			if (textAlignment != value)
 			{
 				textAlignment = value;
-				base.v();
+				base.RefreshStyle();
 			}
 		}
 	}
@@ -226,7 +226,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			{
 				labelElement.Text = value;
 				labelElement.Visible = value.Length > 0;
-				base.v();
+				base.RefreshStyle();
 			}
 		}
 	}
@@ -249,7 +249,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			{
 				fixedLabelWidth = value;
 				labelElement.Width = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(value);
-				w();
+				RefreshIfVisible();
 			}
 		}
 	}
@@ -265,7 +265,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			if (labelMargin != value)
 			{
 				labelMargin = value;
-				w();
+				RefreshIfVisible();
 			}
 		}
 	}
@@ -281,7 +281,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			if (editBox.EditWidth != value)
 			{
 				editBox.EditWidth = value;
-				w();
+				RefreshIfVisible();
 			}
 		}
 	}

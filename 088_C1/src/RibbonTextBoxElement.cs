@@ -173,7 +173,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				this.labelElement.Text = value;
 				// value must not be null, because Length is read. Empty text hides the label.
 				this.labelElement.Visible = (value.Length > 0);
-				this.v();
+				this.RefreshStyle();
 			}
 		}
 	}
@@ -189,7 +189,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			if (this.textAlignment != value)
 			{
 				this.textAlignment = value;
-				this.v();
+				this.RefreshStyle();
 			}
 		}
 	}
@@ -215,7 +215,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				// fixedWidth stays in logical units and RescaleConstantsForDpi converts it again
 				// on a DPI change.
 				this.labelElement.Width = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(value);
-				this.w();
+				this.RefreshIfVisible();
 			}
 		}
 	}
@@ -231,7 +231,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			if (this.leftMargin != value)
 			{
 				this.leftMargin = value;
-				this.w();
+				this.RefreshIfVisible();
 			}
 		}
 	}
@@ -247,7 +247,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			if (this.editBox.EditWidth != value)
 			{
 				this.editBox.EditWidth = value;
-				this.w();
+				this.RefreshIfVisible();
 			}
 		}
 	}
