@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     return CachedIndex;
                 }
-                return ((TableRangeTracker)this.Host.Worksheet.Workbook.it).TrackedRanges.IndexOf(this.CacheDefinition);
+                return ((TableRangeTracker)this.Host.Worksheet.Workbook.ObjectHelper).TrackedRanges.IndexOf(this.CacheDefinition);
             }
         }
 
@@ -880,7 +880,7 @@ namespace GrapeCity.Documents.Excel
         {
             IntervalList ranges = new IntervalList();
             ranges.AddRegion(source);
-            RangeMap3<CellFormat3> formats = this.Sheet.rr(ranges, false, true, true, false) as RangeMap3<CellFormat3>;
+            RangeMap3<CellFormat3> formats = this.Sheet.GetCellData(ranges, false, true, true, false) as RangeMap3<CellFormat3>;
             formats.Ranges.OffsetRows(row - source.Row, column - source.Column);
             foreach (KeyValuePair<CellFormat3, IntervalList> pair in formats.ToDictionary())
             {

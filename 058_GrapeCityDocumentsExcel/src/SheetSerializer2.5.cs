@@ -468,11 +468,11 @@ namespace GrapeCity.Documents.Excel
             if (frozenRows == null && frozenColumns == null)
                 return;
 
-            if (sheet.SheetView.ad == null)
+            if (sheet.SheetView.PaneState == null)
             {
-                sheet.SheetView.ad = new FrozenPane();
+                sheet.SheetView.PaneState = new FrozenPane();
             }
-            sheet.SheetView.ad.State = PaneState.Frozen;
+            sheet.SheetView.PaneState.State = PaneState.Frozen;
 
             // With rows only, the anchor is (rows, 0) and the corner is bottom-left. For example,
             // 3 frozen rows gives anchor (3, 0). Note that the row count is stored in ColumnOffset
@@ -480,24 +480,24 @@ namespace GrapeCity.Documents.Excel
             // branch.
             if (frozenRows.HasValue && frozenColumns == null)
             {
-                sheet.SheetView.ad.ColumnOffset = frozenRows.Value;
-                sheet.SheetView.ad.Corner = PaneRegion.BottomLeft;
-                sheet.SheetView.ad.Anchor = new IntPair() { First = frozenRows.Value, Second = 0 };
+                sheet.SheetView.PaneState.ColumnOffset = frozenRows.Value;
+                sheet.SheetView.PaneState.Corner = PaneRegion.BottomLeft;
+                sheet.SheetView.PaneState.Anchor = new IntPair() { First = frozenRows.Value, Second = 0 };
             }
             else if (frozenRows == null && frozenColumns.HasValue)
             {
-                sheet.SheetView.ad.RowOffset = frozenColumns.Value;
-                sheet.SheetView.ad.Corner = PaneRegion.TopRight;
-                sheet.SheetView.ad.Anchor = new IntPair() { First = 0, Second = frozenColumns.Value };
+                sheet.SheetView.PaneState.RowOffset = frozenColumns.Value;
+                sheet.SheetView.PaneState.Corner = PaneRegion.TopRight;
+                sheet.SheetView.PaneState.Anchor = new IntPair() { First = 0, Second = frozenColumns.Value };
             }
             else if (frozenRows.HasValue && frozenColumns.HasValue)
             {
                 // With both counts given, the anchor is (rows, columns). For example, 2 rows and 1
                 // column gives (2, 1) with a bottom-right corner.
-                sheet.SheetView.ad.ColumnOffset = frozenRows.Value;
-                sheet.SheetView.ad.RowOffset = frozenColumns.Value;
-                sheet.SheetView.ad.Corner = PaneRegion.BottomRight;
-                sheet.SheetView.ad.Anchor = new IntPair() { First = frozenRows.Value, Second = frozenColumns.Value };
+                sheet.SheetView.PaneState.ColumnOffset = frozenRows.Value;
+                sheet.SheetView.PaneState.RowOffset = frozenColumns.Value;
+                sheet.SheetView.PaneState.Corner = PaneRegion.BottomRight;
+                sheet.SheetView.PaneState.Anchor = new IntPair() { First = frozenRows.Value, Second = frozenColumns.Value };
             }
         }
 
@@ -506,7 +506,7 @@ namespace GrapeCity.Documents.Excel
             var axis = sheet.ColumnAxis;
             // The axis is cleared and its default size reset before reading, so only the entries
             // in this array survive; any earlier row sizes or hidden flags are dropped.
-            axis.RawSizeRuns.u();
+            axis.RawSizeRuns.Normalize();
             sheet.ColumnSize = -1;
             int index = -1;
             int depth = reader.Depth;
@@ -553,7 +553,7 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         // A row break covers the full width of the sheet, columns
                                         // 0 to 16383, so it applies across every column.
-                                        sheet.PageSetup.wz.Add(new PageBreak() { Index = index, IsManual = true, FirstColumn = 0, LastColumn = 16383 });
+                                        sheet.PageSetup.RowBreaks.Add(new PageBreak() { Index = index, IsManual = true, FirstColumn = 0, LastColumn = 16383 });
                                     }
                                     break;
                                 case "isFilter":
@@ -569,7 +569,7 @@ namespace GrapeCity.Documents.Excel
                                     string starSize = reader.ReadAsString();
                                     // The star size is kept as the raw text from the JSON and is
                                     // not parsed into a number.
-                                    axis.TextRuns.w(index, 1, starSize);
+                                    axis.TextRuns.AssignAt(index, 1, starSize);
 
                                     break;
                             }
@@ -584,8 +584,8 @@ namespace GrapeCity.Documents.Excel
             var axis = sheet.ColumnAxis2;
             // The column sizes are cleared and the default marker set to -1 before reading, so
             // columns missing from the array lose any earlier width.
-            axis.SizeRuns.u();
-            axis.SizeRuns.j = -1;
+            axis.SizeRuns.Normalize();
+            axis.SizeRuns.DefaultValue = -1;
             int index = -1;
             int depth = reader.Depth;
             while (reader.Read())
@@ -655,7 +655,7 @@ namespace GrapeCity.Documents.Excel
                                     {
                                         // A column break covers every row, 0 to 1,048,575, so it
                                         // applies down the full height of the sheet.
-                                        sheet.PageSetup.xa.Add(new PageBreak() { Index = index, IsManual = true, FirstColumn = 0, LastColumn = 1024 * 1024 - 1 });
+                                        sheet.PageSetup.ColumnBreaks.Add(new PageBreak() { Index = index, IsManual = true, FirstColumn = 0, LastColumn = 1024 * 1024 - 1 });
                                     }
                                     break;
                             }

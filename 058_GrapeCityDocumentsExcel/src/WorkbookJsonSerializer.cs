@@ -2378,9 +2378,9 @@ namespace GrapeCity.Documents.Excel
                     ColumnSpec namedStyleInfo = vpair.Key;
                     foreach (var innerPair in vpair.Value)
                     {
-                        book.Sheets[innerPair.Key].CellStyles.Cells.Add(innerPair.Value.a.d(), namedStyleInfo);
-                        book.Sheets[innerPair.Key].CellStyles.Rows.Add(innerPair.Value.b.d(), namedStyleInfo);
-                        book.Sheets[innerPair.Key].CellStyles.Columns.Add(innerPair.Value.c.d(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Cells.Add(innerPair.Value.Cells.ToIntervalList(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Rows.Add(innerPair.Value.Rows.ToIntervalList(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Columns.Add(innerPair.Value.Columns.ToIntervalList(), namedStyleInfo);
                     }
                 }
             }
@@ -2472,10 +2472,10 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (Worksheet3 sheet in book.Sheets)
             {
-                if (!string.IsNullOrEmpty(sheet.dh_))
+                if (!string.IsNullOrEmpty(sheet.DefaultData))
                 {
-                    SheetSerializer2.ApplyJsonText(sheet.dh_, sheet);
-                    sheet.dh_ = null;
+                    SheetSerializer2.ApplyJsonText(sheet.DefaultData, sheet);
+                    sheet.DefaultData = null;
                 }
             }
         }
@@ -2485,8 +2485,8 @@ namespace GrapeCity.Documents.Excel
             List<PendingChange> pendingChanges = new List<PendingChange>();
             foreach (Worksheet3 worksheet in book.Sheets)
             {
-                ApplyDataTable(worksheet.ct_, worksheet.cv_, worksheet, worksheet.cr_, true, pendingChanges);
-                ApplyDataTable(worksheet.cu_, worksheet.cw_, worksheet, worksheet.cs_, false, pendingChanges);
+                ApplyDataTable(worksheet.RowHeaderData, worksheet.RowHeaderSpan, worksheet, worksheet.RowHeaderColumnCount, true, pendingChanges);
+                ApplyDataTable(worksheet.ColumnHeaderData, worksheet.ColumnHeaderSpan, worksheet, worksheet.ColumnHeaderRowCount, false, pendingChanges);
             }
         }
 
@@ -2543,11 +2543,11 @@ namespace GrapeCity.Documents.Excel
                     }
                     if (isHorizon)
                     {
-                        targetSheet.vw = subtotalBkgColor;
+                        targetSheet.MaxColumnCount = subtotalBkgColor;
                     }
                     else
                     {
-                        targetSheet.vv = subtotalBkgColor;
+                        targetSheet.MaxRowCount = subtotalBkgColor;
                     }
                 }
             }
@@ -2633,7 +2633,7 @@ namespace GrapeCity.Documents.Excel
             ChartPartModel chart = null;
             if (hasSeriesData)
             {
-                chart = anchor.Grouping.a.f.c.b.d.e as ChartPartModel;
+                chart = anchor.Grouping.Reference.Geometry.c.b.d.e as ChartPartModel;
             }
             else
             {
@@ -3072,7 +3072,7 @@ namespace GrapeCity.Documents.Excel
                     IntervalList loc = nameInfo.GetStyleTargets(scope);
                     if ((nameInfo.ApplyTo & StyleScope.NameStyle) == StyleScope.NameStyle && !nameInfo.DisplayName.StartsWith(HiddenNamePrefix, StringComparison.Ordinal))
                     {
-                        FormatRecord customNameCell = sheet.Workbook2.RenderContext.aiv(nameInfo.DisplayName);
+                        FormatRecord customNameCell = sheet.Workbook2.RenderContext.GetStyleByName(nameInfo.DisplayName);
                         sheet.CellValues.akj(loc, customNameCell == null ? "Normal" : nameInfo.DisplayName);
                     }
                     else

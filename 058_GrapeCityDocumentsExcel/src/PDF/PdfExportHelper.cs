@@ -220,22 +220,22 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (license.StatusCode == 0)
                 {
-                    message = ask.a(ResourceStrings.PdfWatermarkNoLicense2);
+                    message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkNoLicense2);
                 }
                 else if (license.StatusCode < 0)
                 {
                     if (license.IsEvaluationOver)
                     {
-                        message = ask.a(ResourceStrings.PdfWatermarkEvaluationLicenseExpired2);
+                        message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkEvaluationLicenseExpired2);
                     }
                     else
                     {
-                        message = ask.a(ResourceStrings.PdfWatermarkEvaluationLicense2);
+                        message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkEvaluationLicense2);
                     }
                 }
                 else
                 {
-                    message = ask.a(ResourceStrings.PdfWatermarkProductLicenseExpired2);
+                    message = ResourceFormatter.Format(ResourceStrings.PdfWatermarkProductLicenseExpired2);
                 }
             }
 
@@ -254,22 +254,22 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (license.StatusCode == 0)
                 {
-                    message = ask.a(ResourceStrings.ImageWatermarkNoLicense2);
+                    message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkNoLicense2);
                 }
                 else if (license.StatusCode < 0)
                 {
                     if (license.IsEvaluationOver)
                     {
-                        message = ask.a(ResourceStrings.ImageWatermarkEvaluationLicenseExpired2);
+                        message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkEvaluationLicenseExpired2);
                     }
                     else
                     {
-                        message = ask.a(ResourceStrings.ImageWatermarkEvaluationLicense2);
+                        message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkEvaluationLicense2);
                     }
                 }
                 else
                 {
-                    message = ask.a(ResourceStrings.ImageWatermarkProductLicenseExpired2);
+                    message = ResourceFormatter.Format(ResourceStrings.ImageWatermarkProductLicenseExpired2);
                 }
             }
 
@@ -345,7 +345,7 @@ namespace GrapeCity.Documents.Excel.PDF
             PageSettings setup = printManager.GetPageSettings(printArea.Worksheet, PageType.OddPage);
             Boolean printDrawingObjects = true;
             Color oldGridLineColor = sheet.SheetView.GridlineColor;
-            Boolean oldViewGridLines = sheet.Core.SheetView.o;
+            Boolean oldViewGridLines = sheet.Core.SheetView.ShowObjects;
             // An explicit range gets no headings unless ImageSaveOptions turns them on below.
             Boolean printRowHeadings = range == null && sheet.PageSetup.PrintHeadings;
             Boolean printColumnHeadings = range == null && sheet.PageSetup.PrintHeadings;
@@ -559,7 +559,7 @@ namespace GrapeCity.Documents.Excel.PDF
             /* restore settings */
             sheet.SheetView.GridlineColor = oldGridLineColor;
             // Restores both view values saved before the options were applied.
-            sheet.Core.SheetView.o = oldViewGridLines;
+            sheet.Core.SheetView.ShowObjects = oldViewGridLines;
         }
 
         /// <summary>
@@ -590,7 +590,7 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 Color2 gridColor = Color2.b(printSheet.Sheet.SheetView.GridlineColor.ToArgb());
                 GrapeCity.Documents.Excel.ViewModel.StrokeShape background = new GrapeCity.Documents.Excel.ViewModel.StrokeShape(new DoubleRect(0, 0, documentRenderer.Width, documentRenderer.Height), gridColor, 1.0);
-                pages = new GrapeCity.Documents.Excel.ViewModel.DrawingContainer { f = { pages, background } };
+                pages = new GrapeCity.Documents.Excel.ViewModel.DrawingContainer { Elements = { pages, background } };
             }
 
             // The licence is checked only when showWatermark is true. Otherwise no watermark text
@@ -1180,7 +1180,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
                 // A border is drawn only for an explicit line color. Automatic lines are left to
                 // the chart view itself.
-                if (chartLine.Color != null && chartLine.Color.ColorType != GrapeCity.Documents.Excel.Drawing.ColorType.Automatic)
+                if (chartLine.Color != null && chartLine.Color.ColorType != GrapeCity.Documents.Excel.Drawing.SolidColorType.Automatic)
                 {
                     GrapeCity.Documents.Excel.ViewModel.StrokeShape chartBorder = new GrapeCity.Documents.Excel.ViewModel.StrokeShape(baseRectangle, (Color2)chartLine.Color.RGB, chartLine.Weight);
                     chartBorder.CapStyle = chartLine.CapStyle;
@@ -1357,7 +1357,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 case GrapeCity.Documents.Excel.Drawing.FillType.Solid:
                     // A solid border is skipped when its color is automatic or when the picture is
                     // SVG.
-                    if (picture.Line.Color.ColorType != GrapeCity.Documents.Excel.Drawing.ColorType.Automatic && pictureFormat.PictureType != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
+                    if (picture.Line.Color.ColorType != GrapeCity.Documents.Excel.Drawing.SolidColorType.Automatic && pictureFormat.PictureType != GrapeCity.Documents.Excel.Drawing.ImageType.SVG)
                     {
                         // Rounded pictures get a freeform border built from cloned clip paths.
                         // Square ones get a plain stroked rectangle.
@@ -1375,7 +1375,7 @@ namespace GrapeCity.Documents.Excel.PDF
                             }
 
                             lineInfo.Paths = linePaths;
-                            lineInfo.asl(borderWeight / 2, borderWeight / 2);
+                            lineInfo.Translate(borderWeight / 2, borderWeight / 2);
                             lineInfo.IsLocked = true;
 
                             foreach (System.Tuple<Double, Int32, System.Numerics.Vector2> item in rotationInfos)
@@ -1398,7 +1398,7 @@ namespace GrapeCity.Documents.Excel.PDF
                                 border.Points.Add(new Tuple<double, int, Vector2>(item.Item1, item.Item2, item.Item3));
                             }
 
-                            border.asl(borderWeight / 2, borderWeight / 2);
+                            border.Translate(borderWeight / 2, borderWeight / 2);
                             renderer.DrawElement(border);
                         }
                     }
@@ -1421,7 +1421,7 @@ namespace GrapeCity.Documents.Excel.PDF
                         }
 
                         borderInfo.Paths = linePaths;
-                        borderInfo.asl(borderWeight / 2, borderWeight / 2);
+                        borderInfo.Translate(borderWeight / 2, borderWeight / 2);
                         borderInfo.IsLocked = true;
 
                         foreach (System.Tuple<Double, Int32, System.Numerics.Vector2> item in rotationInfos)
@@ -1446,7 +1446,7 @@ namespace GrapeCity.Documents.Excel.PDF
                             border.Points.Add(new Tuple<double, int, Vector2>(item.Item1, item.Item2, item.Item3));
                         }
 
-                        border.asl(borderWeight / 2, borderWeight / 2);
+                        border.Translate(borderWeight / 2, borderWeight / 2);
 
                         renderer.DrawElement(border);
                     }
@@ -1853,7 +1853,7 @@ namespace GrapeCity.Documents.Excel.PDF
                     var printTransparentCell = saveOptions != null && saveOptions.PrintTransparentCell;
                     PrintSheetPage sheet = printManager.GetWorksheetContext(pageInfo.PageContent.Range.Worksheet);
                     var dataConfig
-                        = new PageLayout(sheet, pageInfo, i, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, saveOptions?.BorderOptions, saveOptions?.FormFields == true);
+                        = new GrapeCity.Documents.Excel.ViewModel.PageLayout(sheet, pageInfo, i, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, saveOptions?.BorderOptions, saveOptions?.FormFields == true);
                     // All pages share the image store and font collection, so images and fonts
                     // used on several pages are shared across the document.
                     dataConfig.Render(new PdfFormWriter(page, fonts, saveOptions, docColors, book.FormatCulture.cg));
@@ -2041,7 +2041,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // Add content for the page
             PrintSheetPage sheet = printManager.GetWorksheetContext(pageInfo.PageContent.Range.Worksheet);
-            var dataConfig = new PageLayout(sheet, pageInfo, pageIndex, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, null, false);
+            var dataConfig = new GrapeCity.Documents.Excel.ViewModel.PageLayout(sheet, pageInfo, pageIndex, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, null, false);
             dataConfig.Render(new PdfFormWriter(page, fonts, pdfOptions, docColors, sheet.Context.Workbook.FormatCulture.cg));
 
             // Draw watermark
@@ -2122,8 +2122,8 @@ namespace GrapeCity.Documents.Excel.PDF
             doc.DocumentInfo.Subject = book.BuiltInDocumentProperties.Subject;
             doc.DocumentInfo.Keywords = book.BuiltInDocumentProperties.Keywords;
             doc.DocumentInfo.Creator = book.BuiltInDocumentProperties.NameOfApplication;
-            doc.DocumentInfo.CreationDate = book.BuiltInDocumentProperties.CreatedDate;
-            doc.DocumentInfo.ModifyDate = book.BuiltInDocumentProperties.LastSavedTime;
+            doc.DocumentInfo.CreationDate = (GrapeCity.Documents.Pdf.Spec.PdfDateTime)book.BuiltInDocumentProperties.CreatedDate;
+            doc.DocumentInfo.ModifyDate = (GrapeCity.Documents.Pdf.Spec.PdfDateTime)book.BuiltInDocumentProperties.LastSavedTime;
             // Producer is read before Metadata is set to null, because it is no longer available
             // after that.
             if (doc.Metadata != null && !String.IsNullOrEmpty(doc.Metadata.Producer))
@@ -2172,9 +2172,9 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // CreationDate and ModifyDate are copied even when unset, and replace the workbook
             // dates applied earlier.
-            doc.DocumentInfo.CreationDate = docProps.CreationDate;
+            doc.DocumentInfo.CreationDate = (GrapeCity.Documents.Pdf.Spec.PdfDateTime)docProps.CreationDate;
 
-            doc.DocumentInfo.ModifyDate = docProps.ModifyDate;
+            doc.DocumentInfo.ModifyDate = (GrapeCity.Documents.Pdf.Spec.PdfDateTime)docProps.ModifyDate;
 
             if (docProps.Producer != null)
             {
@@ -2385,7 +2385,7 @@ namespace GrapeCity.Documents.Excel.PDF
 
             // No border options are passed and form fields are off, so pages drawn here carry no
             // form fields.
-            var dataConfig = new PageLayout(sheet, pageInfo, pageInfo.PageNumber, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, null, false);
+            var dataConfig = new GrapeCity.Documents.Excel.ViewModel.PageLayout(sheet, pageInfo, pageInfo.PageNumber, pageInfo.PageCount, printBackgroundPicture, printTransparentCell, null, false);
             GrapeCity.Documents.Excel.ViewModel.DrawingElement element = dataConfig.CreateElement();
 
             /* NOTE: ドキュメントプロパティ設定 PDF保存時に適応させる */
