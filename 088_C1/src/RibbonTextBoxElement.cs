@@ -173,7 +173,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				this.labelElement.Text = value;
 				// value must not be null, because Length is read. Empty text hides the label.
 				this.labelElement.Visible = (value.Length > 0);
-				this.v();
+				this.RefreshStyle();
 			}
 		}
 	}
@@ -189,7 +189,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			if (this.textAlignment != value)
 			{
 				this.textAlignment = value;
-				this.v();
+				this.RefreshStyle();
 			}
 		}
 	}
@@ -215,7 +215,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				// fixedWidth stays in logical units and RescaleConstantsForDpi converts it again
 				// on a DPI change.
 				this.labelElement.Width = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(value);
-				this.w();
+				this.RefreshIfVisible();
 			}
 		}
 	}
@@ -231,7 +231,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			if (this.leftMargin != value)
 			{
 				this.leftMargin = value;
-				this.w();
+				this.RefreshIfVisible();
 			}
 		}
 	}
@@ -247,7 +247,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			if (this.editBox.EditWidth != value)
 			{
 				this.editBox.EditWidth = value;
-				this.w();
+				this.RefreshIfVisible();
 			}
 		}
 	}
@@ -495,7 +495,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.labelElement.Style = styleSet[XQatStyles.QatText];
 			this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 			this.Style = styleSet[XComboEditStyles.ComboEdit];
-			base.iconElement.Style = styleSet[this.IsRightToLeft ? XQatStyles.QatButtonFlip : XQatStyles.QatButton];
+			base.iconElement.Style = styleSet[this.IsBorderDrawn ? XQatStyles.QatButtonFlip : XQatStyles.QatButton];
 			this.textBoxPanel.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.QatItemHeight]);
 			this.textBoxPanel.Style = styleSet[XComboEditStyles.TextBoxPanel];
 			this.ResetLayout();
@@ -522,7 +522,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.ImageCellPanel.Style = styleSet[XMenuStyles.MenuImageCell];
 			// The cell fits a 16-unit image plus the cell style's inflation.
 			this.ImageCellPanel.Size = this.ImageCellPanel.Style.Inflate(w, w);
-			base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
+			base.iconElement.Style = styleSet[this.IsBorderDrawn ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
 			style = styleSet[XComboEditStyles.TextBoxPanel];
 			this.textBoxPanel.Style = style;
 			this.ResetLayout();
@@ -530,8 +530,8 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		}
 		if (ap || this.IsInDropDownOwner)
 		{
-			// This block covers only the case where hj_ is false and ah is set. Every other ap or
-			// hk_ case falls through to the next block.
+			// This block covers only the case where IsInPanelWrapper is false and ShowsCompactMenu is set. Every other IsInPanel or
+			// IsInDropDownOwner case falls through to the next block.
 			if (!this.IsInPanelWrapper && this.ShowsCompactMenu)
 			{
 				if (this.HasImageCell)
@@ -550,7 +550,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				}
 				this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 				this.Style = styleSet[XComboEditStyles.ComboEdit];
-				base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
+				base.iconElement.Style = styleSet[this.IsBorderDrawn ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
 				style = styleSet[XComboEditStyles.TextBoxPanel];
 				if (ap)
 				{
@@ -588,7 +588,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.textBoxPanel.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.SmallItemHeight]);
 			this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 			this.Style = styleSet[XComboEditStyles.ComboEdit];
-			base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
+			base.iconElement.Style = styleSet[this.IsBorderDrawn ? XCommonStyles.ButtonFlip : XCommonStyles.Button];
 			style = styleSet[XComboEditStyles.TextBoxPanel];
 			if (ap)
 			{
@@ -621,7 +621,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			}
 			this.labelElement.Height = this.labelElement.Style.InflateHeight(styleSet.textHeight);
 			this.Style = styleSet[XComboEditStyles.ComboEdit];
-			base.iconElement.Style = styleSet[this.IsRightToLeft ? XCommonStyles.OuterButtonFlip : XCommonStyles.OuterButton];
+			base.iconElement.Style = styleSet[this.IsBorderDrawn ? XCommonStyles.OuterButtonFlip : XCommonStyles.OuterButton];
 			this.textBoxPanel.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.StatusBarHeight]);
 			this.textBoxPanel.Style = styleSet[XComboEditStyles.TextBoxPanel];
 			this.ResetLayout();
