@@ -43,7 +43,7 @@ namespace GrapeCity.QuaveRen
 			// Subreports already held by the document are reused when present; null lets the
 			// service start without them.
 			var subreports = pageReport.Document.Data?.Subreports;
-			var container = new SubreportService(reportDef, reportStore, subreports);
+			var container = new SubreportService(reportDef, reportStore, subreports?.ToTuple());
 			var context = new ReportBuilder.Context(reportDef, resourceLocator, reportStore, container);
 			var reportQuery = ReportBuilder.Build(context, reportDef, handleEmptyGroups);
 			// The built query's name is kept as InternalName so the main report can be told apart
@@ -57,9 +57,9 @@ namespace GrapeCity.QuaveRen
 					ReportParameters = reportDef.ReportParameters.OfType<ReportParameter>().ToArray()
 				},
 				resourceLocator,
-				(def, dataParams) => def.Name == reportQuery.Name ? evaluationContext : makeContext(pageReport, dataParams, def.Name), token,
-				locator: reportName => LocatorFn(reportStore.GetReport(reportName), pageReport.Document.LocateDataSourceFn),
-				credentialFn: reportName => CredentialsFn(reportStore.GetReport(reportName), pageReport.Document.ResolveCredentialsFn));
+				(def, dataParams) => def.Name == reportQuery.Name ? evaluationContext : makeContext(pageReport, dataParams, def.Name), token, null,
+				locateDataSource: reportName => LocatorFn(reportStore.GetReport(reportName), pageReport.Document.LocateDataSourceFn),
+				resolveCredentials: reportName => CredentialsFn(reportStore.GetReport(reportName), pageReport.Document.ResolveCredentialsFn));
 		}
 
 		private static Func<DataSource, GrapeCity.BI.Data.DataProviders.LoginPasswordCredentials> CredentialsFn(Report report, ResolveCredentials resolveCredentials)

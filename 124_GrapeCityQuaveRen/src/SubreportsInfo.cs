@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GrapeCity.QuaveRen
 {
@@ -26,6 +28,17 @@ namespace GrapeCity.QuaveRen
         {
             this.Definitions = definitions;
             this.Map = map;
+        }
+    
+        /// <summary>
+        /// The definitions and the map as the page renderer's subreport service takes them: the
+        /// map keyed by parent index.
+        /// </summary>
+        internal Tuple<List<string>, Dictionary<int, Dictionary<string, int>>> ToTuple()
+        {
+            return Tuple.Create(Definitions?.ToList() ?? new List<string>(),
+                Map?.Select((m, i) => new { m, i }).Where(x => x.m != null).ToDictionary(x => x.i, x => x.m)
+                    ?? new Dictionary<int, Dictionary<string, int>>());
         }
     }
 }

@@ -318,7 +318,7 @@ namespace GrapeCity.QuaveRen.Rendering
 
 		private void ValidateSnapshot(ReportContext2 renderingContext, ReportDataSnapshot data)
 		{
-			var service = new SubreportService(_report, renderingContext.ReportStore, ToTuple(Data?.Subreports));
+			var service = new SubreportService(_report, renderingContext.ReportStore, Data?.Subreports?.ToTuple());
 			var buildRes = (DB.Region)ReportBuilder.Build(new ReportBuilder.Context(_report, _resourceLocator, renderingContext.ReportStore,
 				service), _report, true);
 			// Throws when the data definition built from the current report cannot accept the
@@ -329,18 +329,7 @@ namespace GrapeCity.QuaveRen.Rendering
 
 		internal ReportContext2 CreateRenderingContext(GrapeCity.QuaveRen.PageReportModel.Report report)
 		{
-			return new((new ReportStore(report, _resourceLocator)), ReportEval.MakeEvaluator(EvaluationContext), ReportItemFactory, CreateSubreport, ToTuple(Data?.Subreports), _interactiveStateStore);
-		}
-
-		/// <summary>
-		/// The rendering context and the subreport service take the snapshot's subreport list and
-		/// its map as a tuple keyed by parent index.
-		/// </summary>
-		private static Tuple<List<string>, Dictionary<int, Dictionary<string, int>>> ToTuple(SubreportsInfo info)
-		{
-			return Tuple.Create(info?.Definitions?.ToList() ?? new List<string>(),
-				info?.Map?.Select((m, i) => new { m, i }).Where(x => x.m != null).ToDictionary(x => x.i, x => x.m)
-					?? new Dictionary<int, Dictionary<string, int>>());
+			return new((new ReportStore(report, _resourceLocator)), ReportEval.MakeEvaluator(EvaluationContext), ReportItemFactory, CreateSubreport, Data?.Subreports?.ToTuple(), _interactiveStateStore);
 		}
 
 		public void SetEvaluationMessage(Func<bool, string> evalMessageGetter)

@@ -152,7 +152,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var urlFormat = serviceClient.GetTileUrlFormat(culture);
 			var tileUrl = string.Format(urlFormat, tileKey.ToQuadKey());
 			TileDownloader.DownloadDataAsync(tileUrl, Timeout,
-				(stream, contentType) => success(new ImageMapTile(tileKey, new ImageInfo(stream, contentType))), ProcessResponseError, null);
+				(stream, contentType) => success(new EmbeddedMapTile(tileKey, new ImageInfo(stream, contentType))), ProcessResponseError, null);
 
 			// Protocol errors are reported with the invalid-key message, and anything else is
 			// passed on unchanged.

@@ -1,7 +1,8 @@
-using GrapeCity.QuaveRen.Rendering.Properties;
-
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	// GrapeCity.QuaveRen.Resources (the section engine's table) would hide the renderer's messages.
+	using Resources = GrapeCity.QuaveRen.Rendering.Properties.Resources;
+
 	/// <summary>
 	/// Raised for every HTTP protocol error from Bing requests, always with the invalid-key
 	/// message.

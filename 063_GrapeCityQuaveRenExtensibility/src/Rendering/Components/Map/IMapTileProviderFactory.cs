@@ -23,5 +23,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
 		/// </summary>
 		/// <param name="key">Tile unique identifier.</param>
 		IMapTile GetTile(MapTileKey key);
+
+		/// <summary>
+		/// Gets the copyright text shown with the tiles.
+		/// </summary>
+		string Copyright { get; }
 	}
 }

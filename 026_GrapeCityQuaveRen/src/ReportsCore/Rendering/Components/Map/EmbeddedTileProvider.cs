@@ -54,7 +54,7 @@ namespace GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Map
 				return null;
 			}
 
-			return new DefaultMapTile(key, tile.Image);
+			return new EmbeddedMapTile(key, new Extensibility.Rendering.ImageInfo(tile.Image, null));
 		}
 		/// <summary>
 		/// Gets the copyright of the map.

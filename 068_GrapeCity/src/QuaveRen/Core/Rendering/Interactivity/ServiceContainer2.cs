@@ -1,6 +1,6 @@
 using System;
-using System.ComponentModel.Design;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using GrapeCity.QuaveRen.Servicing;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 {
@@ -8,11 +8,20 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Interactivity
 	/// The services of one rendered report: what the processor registers, then the report itself
 	/// once it is created; anything else is asked of the parent provider.
 	/// </summary>
-	internal sealed class ServiceContainer2 : System.ComponentModel.Design.ServiceContainer
+	internal sealed class ServiceContainer2 : IServiceContainer
 	{
-		public ServiceContainer2(IServiceProvider parentProvider) : base(parentProvider)
+		private readonly ServiceContainer _services;
+
+		public ServiceContainer2(IServiceProvider parentProvider)
 		{
+			_services = new ServiceContainer(parentProvider);
 		}
+
+		public void AddService(Type serviceType, object serviceInstance) => _services.AddService(serviceType, serviceInstance);
+
+		public void RemoveService(Type serviceType) => _services.RemoveService(serviceType);
+
+		public object GetService(Type serviceType) => _services.GetService(serviceType);
 
 		public void SetReport(IReport report)
 		{
