@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 				{
 					foreach (IListContent content in Contents)
 					{
-						if (!content.Hidden)
+						if (!((IReportItem)content).Hidden)
 							return false;
 					}
 					return true;

@@ -27,7 +27,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 		{
 			// Hidden is evaluated per content only when the setting is an expression; a constant
 			// or missing setting always leaves the content visible.
-			get { return ReportItemDefinition.Visibility?.Hidden.IsConstant == false ? Program.Hidden(DataScope) : false; }
+			get { return ReportItemDefinition.Visibility?.Hidden.IsConstant == false ? Program.Hidden.Invoke(DataScope) : false; }
 		}
 
 		private PageReportModel.List Definition
@@ -98,12 +98,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		public bool PageBreakAtStart
 		{
-			get { return IsGrouping ? Definition.Grouping.PageBreakAtStart : false; }
+			get { return IsGrouping ? Definition.Grouping.PageBreak.BreakLocation is PageReportModel.BreakLocation.Start or PageReportModel.BreakLocation.StartAndEnd : false; }
 		}
 
 		public bool PageBreakAtEnd
 		{
-			get { return IsGrouping ? Definition.Grouping.PageBreakAtEnd : false; }
+			get { return IsGrouping ? Definition.Grouping.PageBreak.BreakLocation is PageReportModel.BreakLocation.End or PageReportModel.BreakLocation.StartAndEnd : false; }
 		}
 
 		#endregion // IListContent Members

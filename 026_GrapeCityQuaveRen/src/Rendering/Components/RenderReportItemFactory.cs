@@ -26,9 +26,13 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Tablix;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using Image = GrapeCity.QuaveRen.Rendering.Components.Image;
 using DataRegion = GrapeCity.QuaveRen.PageReportModel.DataRegion;
+using Container = GrapeCity.QuaveRen.PageReportModel.Container;
 
 namespace GrapeCity.QuaveRen.Rendering.Components
 {
+	// GrapeCity.QuaveRen.Resources (the section engine's table) would hide the renderer's messages.
+	using Resources = GrapeCity.QuaveRen.Rendering.Properties.Resources;
+
 	/// <summary>
 	/// IReportItem factory for the native renderer.
 	/// </summary>

@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
         /// TextIndent.
         /// </summary>
         [System.Obsolete("Use IStyle.TextIndent")]
-        GrapeCity.QuaveRen.Extensibility.Definition.Components.Length TextIndent { get; }
+        GrapeCity.QuaveRen.PageReportModel.Length TextIndent { get; }
         #endregion
         #endregion
     }

@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     /// <summary>
@@ -95,14 +97,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 {
                     if (ScopeExtensions.IsToggleStateChanged(_dataScope, _renderingContext, _reportItem, visibility.ToggleItem))
                     {
-                        return !program.Hidden(_dataScope);
+                        return !program.Hidden.Invoke(_dataScope);
                     }
                     else
                     {
-                        return program.Hidden(_dataScope);
+                        return program.Hidden.Invoke(_dataScope);
                     }
                 }
-                return program.Hidden(_dataScope);
+                return program.Hidden.Invoke(_dataScope);
             };
             // Stored as a Func rather than a DynamicValueProvider, so GetValue returns the
             // delegate itself, not its result.

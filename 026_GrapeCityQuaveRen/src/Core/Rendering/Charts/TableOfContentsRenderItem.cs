@@ -84,7 +84,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     Style = context.CreateStyle(program, this),
                     DataElementName = def.DataElementName
                 })
-                .ToItemCollection());
+                .ToItemCollection<ITocLevel>());
 
             var report = context.Report;
             var programBase = Program as ProgramBase;
@@ -158,6 +158,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public bool ConsumeWhiteSpace => false;
 
+#pragma warning disable 0618
+        // The contract's obsolete level count is read from the item's style, where it lives.
+        int ITocList.MaxLevel => Style.MaxLevel;
+#pragma warning restore 0618
+
         public IItemCollection<ITocLevel> Levels
         {
             get
@@ -174,6 +179,14 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             public string Name { get => name; set => name = value; }
             public IStyle Style { get => style; set => style = value; }
             public string DataElementName { get => dataElementName; set => dataElementName = value; }
+
+            // The contract's obsolete level settings are read from the level's style, where they live.
+#pragma warning disable 0618
+            string ITocLevel.LeadingChar => style?.LeadingChar;
+            string ITocLevel.LabelExpression => style?.LabelExpression;
+            bool ITocLevel.DisplayPageNumber => style?.DisplayPageNumber ?? false;
+            Length ITocLevel.TextIndent => style?.TextIndent ?? default(Length);
+#pragma warning restore 0618
         }
 
         #endregion
