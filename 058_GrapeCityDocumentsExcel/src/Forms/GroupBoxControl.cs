@@ -18,9 +18,9 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		protected override GroupBoxControl MoveTo(double left, double top)
 		{
-			Collection.Layout.f(this);
+			Collection.Layout.RemoveGroupBox(this);
 			GroupBoxControl result = base.MoveTo(left, top);
-			Collection.Layout.e(this, true);
+			Collection.Layout.AddGroupBox(this, true);
 			return result;
 		}
 

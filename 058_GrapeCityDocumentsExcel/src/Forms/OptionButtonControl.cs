@@ -21,11 +21,11 @@ namespace GrapeCity.Documents.Excel.Forms
 			get
 			{
 				// The linked cell belongs to the button's group, not the button.
-				return base.Collection.Layout.l(this).LinkedCell;
+				return base.Collection.Layout.GetOrCreateGroup(this).LinkedCell;
 			}
 			set
 			{
-				OptionButtonGroup group = base.Collection.Layout.l(this);
+				OptionButtonGroup group = base.Collection.Layout.GetOrCreateGroup(this);
 				group.LinkedCell = value;
 				// The new cell gets the group's current selection at once.
 				group.WriteSelectedIndexToCell();
@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Excel.Forms
 		/// <summary>
 		/// 1-based position within the group.
 		/// </summary>
-		public int ButtonIndex => base.Collection.Layout.l(this).IndexOfButton(this) + 1;
+		public int ButtonIndex => base.Collection.Layout.GetOrCreateGroup(this).IndexOfButton(this) + 1;
 
 		/// <summary>
 		/// 获取或设置选项按钮的值。
@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			get
 			{
 				// Re-reads the linked cell first so the value follows edits to it.
-				base.Collection.Layout.l(this).RefreshFromCell();
+				base.Collection.Layout.GetOrCreateGroup(this).RefreshFromCell();
 				return CheckedValue;
 			}
 			set
@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		private void ApplyValue(bool isChecked)
 		{
-			OptionButtonGroup group = base.Collection.Layout.l(this);
+			OptionButtonGroup group = base.Collection.Layout.GetOrCreateGroup(this);
 			group.SetChecked(this, isChecked);
 			IRange linked = group.LinkedCell;
 			if (linked != null)
@@ -138,12 +138,12 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		protected override OptionButtonControl MoveTo(double left, double top)
 		{
-			base.Collection.Layout.k(this);
+			base.Collection.Layout.RemoveButton(this);
 			OptionButtonControl result = base.MoveTo(left, top);
 			// The button is re-queued at the end of the collection before regrouping at its new
 			// position.
 			base.Collection.MoveToEnd(this);
-			base.Collection.Layout.g(this, true, true);
+			base.Collection.Layout.PlaceButton(this, true, true);
 			return result;
 		}
 

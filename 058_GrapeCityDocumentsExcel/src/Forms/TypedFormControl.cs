@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.Forms
 		{
 			// The copy goes into the same collection and is then registered with its layout.
 			TControl copy = this.CreateInstance(Collection, left, top);
-			Collection.Layout.b(copy);
+			Collection.Layout.OnControlAdded(copy);
 			return copy;
 		}
 
@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			TControl created = this.CreateInstance(target, left, top);
 			// Shifts the new shape's cell anchors by the given row and column counts.
 			created.Shape.OffsetBy(rowShift, columnShift);
-			created.Collection.Layout.b(created);
+			created.Collection.Layout.OnControlAdded(created);
 			return created;
 		}
 
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Excel.Forms
 		{
 			// Duplicates land 12 points right and down, e.g. (100, 50) becomes (112, 62).
 			TControl copy = this.CreateInstance(Collection, Left + 12.0, Top + 12.0);
-			Collection.Layout.b(copy);
+			Collection.Layout.OnControlAdded(copy);
 			return copy;
 		}
 

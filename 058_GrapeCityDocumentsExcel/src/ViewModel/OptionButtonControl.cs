@@ -139,7 +139,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // The cast goes through object. It throws InvalidCastException if the control is not a
             // BaseFormControl.
             var collection=((GrapeCity.Documents.Excel.Forms.BaseFormControl)(object)this.control).Collection;
-            var group=collection.Layout.l(this.control);
+            var group=collection.Layout.GetOrCreateGroup(this.control);
             // Both fields get the group's selected index, which is the state of the whole group
             // rather than of this button alone.
             this.model.AlternateContent=group.SelectedIndex;
