@@ -165,15 +165,15 @@ namespace GrapeCity.Documents.Excel.Drawing
                 else
                 {
                     ChartSeries series = null;
-                    if(this.axis.Owner.Chart.SeriesCollection.b > 0)
+                    if(this.axis.Owner.Chart.SeriesCollection.Count > 0)
                     {
                         if(this.axis.Group == AxisGroup.Primary)
                         {
-                            series = this.axis.Owner.Chart.SeriesCollection.f(false, AxisGroup.Primary)[0];
+                            series = this.axis.Owner.Chart.SeriesCollection.GetVisibleSeries(false, AxisGroup.Primary)[0];
                         }
                         else
                         {
-                            series = this.axis.Owner.Chart.SeriesCollection.f(false, AxisGroup.Secondary)[0];
+                            series = this.axis.Owner.Chart.SeriesCollection.GetVisibleSeries(false, AxisGroup.Secondary)[0];
                         }
                     }
                     // With no series the method returns null, not "General".

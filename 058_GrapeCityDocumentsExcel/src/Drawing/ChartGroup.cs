@@ -645,7 +645,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         /// </summary>
         internal IEnumerable<ChartSeries> GetSeries()
         {
-            foreach (var aSeries in _chart.SeriesCollection)
+            foreach (var aSeries in _chart.SeriesCollection.GetAllSeries())
             {
                 if (aSeries.AxisGroup == _axisGroup && ChartTypeHelper.GetChartGroup(aSeries.EffectiveChartType) == _chartGroupType)
                     yield return aSeries;
@@ -656,7 +656,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             // Searches the whole chart and uses ChartType, not EffectiveChartType, so the first
             // histogram series is taken whatever its axis group is.
-            using (var enumerator = _chart.SeriesCollection.GetEnumerator())
+            using (var enumerator = _chart.SeriesCollection.GetSeriesEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
@@ -680,7 +680,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             get
             {
-                using (var enumerator = _chart.SeriesCollection.GetEnumerator())
+                using (var enumerator = _chart.SeriesCollection.GetSeriesEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {

@@ -331,7 +331,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
     private void RenameSheetReferences(ChartShape newChart, DrawingContext sheet)
     {
-      foreach (ChartSeries series in newChart.m_chartContainer.SeriesCollection.Items)
+      foreach (ChartSeries series in newChart.m_chartContainer.SeriesCollection.SeriesItems)
       {
         if (series.NameReference.HasValue)
         {

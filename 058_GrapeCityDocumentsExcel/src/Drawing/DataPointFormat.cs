@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             var varyColors = series.SplitSettings.UseAutomaticFill;
 
-            return (series.ChartGroup.b == 1 && varyColors) || (ChartTypeHelper.IsPieFamily(series.ChartType) && varyColors);
+            return (series.ChartGroup.Count == 1 && varyColors) || (ChartTypeHelper.IsPieFamily(series.ChartType) && varyColors);
         }
 
         /// <summary>

@@ -398,7 +398,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private bool IsByColumns()
         {
-            return this.series.Chart.SeriesCollection.he_ == RowCol.Columns;
+            return this.series.Chart.SeriesCollection.PlotBy == RowCol.Columns;
         }
     }
 

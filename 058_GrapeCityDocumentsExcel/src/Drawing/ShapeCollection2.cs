@@ -216,7 +216,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     if (shape is ChartShape)
                     {
                         var chart = (ChartShape)shape;
-                        chart.Extension.SeriesCollection.aw(e.Items, e.Target);
+                        chart.Extension.SeriesCollection.UpdateFirstSeriesData(e.Items, e.Target);
                     }
                 }
             }
@@ -229,7 +229,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (shape is ChartShape)
                 {
                     var chart = (ChartShape)shape;
-                    chart.Extension.SeriesCollection.av(e.Items);
+                    chart.Extension.SeriesCollection.RefreshSeries(e.Items);
                 }
                 else if (shape is CommentShape)
                 {
@@ -315,7 +315,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 if (shape is ChartShape)
                 {
                     var chart = (ChartShape)shape;
-                    chart.Extension.SeriesCollection.av(new List<CellRange4>() { e.Item });
+                    chart.Extension.SeriesCollection.RefreshSeries(new List<CellRange4>() { e.Item });
                 }
 
                 // 设置放置属性

@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             if (a.ChartKind == ChartType.Combo)
             {
-                List<ChartSeries> hd_ = a.SeriesCollection.hd_;
+                List<ChartSeries> hd_ = a.SeriesCollection.SeriesItems;
                 for (int i = 0; i < hd_.Count; i++)
                 {
                     if (ChartTypeHelper.IsLineType(hd_[i].ChartType))

@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// </summary>
         private List<ChartSeries> GetChartSeries(ChartShape shape)
         {
-            List<ChartSeries> e1 = chartModel.SeriesCollection.hd_;
+            List<ChartSeries> e1 = chartModel.SeriesCollection.SeriesItems;
             // Remove multiple series from pies and funnels, as we show only first series. Issue #742814
             if (ChartTypeHelper.IsPieType(chartModel.ChartKind) || ChartTypeHelper.IsFunnel(chartModel.ChartKind))
             {

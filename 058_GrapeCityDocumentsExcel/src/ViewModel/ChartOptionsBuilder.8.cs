@@ -300,7 +300,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // With the first dimension of this value equal to 1, a non-circular chart whose points
             // carry their own formats is colored by category instead of by series, and the series
             // legend items are marked hidden.
-            if (series.Chart.SeriesCollection.b == 1 && !ChartTypeHelper.IsCircularType(chartType) && !series.AreAllPointsDefault())
+            if (series.Chart.SeriesCollection.Count == 1 && !ChartTypeHelper.IsCircularType(chartType) && !series.AreAllPointsDefault())
             {
                 defaultGroupColumn = categoryField;
                 hideSeriesItems = true;

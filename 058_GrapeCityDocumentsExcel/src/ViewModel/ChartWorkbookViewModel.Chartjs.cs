@@ -565,7 +565,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var dataOption = new _DataOption() { values = data2d, name = dataName };
             // The date format is chosen only from the first series' flag, and it applies to the
             // whole data option.
-            if (chart.SeriesCollection.b > 0 && chart.SeriesCollection[0].HasNumericCategories)
+            if (chart.SeriesCollection.Count > 0 && chart.SeriesCollection[0].HasNumericCategories)
             {
                 dataOption.dateFormats = new List<string>() { "date" };
             }
