@@ -727,7 +727,7 @@ namespace GrapeCity.Documents.Excel {
 						// first is the shape referenced through Reference.j, and the second is the
 						// group itself when it has drawable content. Both keep their document
 						// position relative to the other children.
-						if(group.Reference != null && group.Reference.j != null) result.Children.Add((ShapeBase3)group.Reference.j);
+						if(group.Reference != null && group.Reference.Chart != null) result.Children.Add((ShapeBase3)group.Reference.Chart);
 						if(HasDrawableContent(group)) result.Children.Add(group);
 						// The reader is taken to be already on the node after the AlternateContent
 						// subtree. Calling Read() here would drop the next sibling shape.

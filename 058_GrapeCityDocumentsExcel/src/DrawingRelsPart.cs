@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Excel
 					{
 						Style = new Io.TextStyle
 						{
-							Content = item.Parent.Reference.g,
+							Content = item.Parent.Reference.Identifier,
 							Line = lineFormat,
 							Fill = fillFormat,
 							Effect = effectFormat
