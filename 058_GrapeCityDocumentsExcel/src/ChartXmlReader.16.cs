@@ -154,9 +154,9 @@ namespace GrapeCity.Documents.Excel
                 {
                     textBodyList.Add(shape.Grouping.Reference.Geometry.Transform.Transform.Crop);
                 }
-                else if (shape.Definition != null && shape.Definition.TextBoxInfo != null && shape.Definition.TextBoxInfo.c != null && shape.Definition.TextBoxInfo.c.j != null && shape.Definition.TextBoxInfo.c.j.n == groupName)
+                else if (shape.Definition != null && shape.Definition.TextBoxInfo != null && shape.Definition.TextBoxInfo.TextBox != null && shape.Definition.TextBoxInfo.TextBox.Crop != null && shape.Definition.TextBoxInfo.TextBox.Crop.n == groupName)
                 {
-                    textBodyList.Add(shape.Definition.TextBoxInfo.c.j);
+                    textBodyList.Add(shape.Definition.TextBoxInfo.TextBox.Crop);
                 }
                 else if (shape.Connector != null && shape.Connector.Line != null && shape.Connector.Line.c != null && shape.Connector.Line.c.j != null && shape.Connector.Line.c.j.n == groupName)
                 {
@@ -199,9 +199,9 @@ namespace GrapeCity.Documents.Excel
                 if (child is ShapeDefinition)
                 {
                     ShapeDefinition definition = child as ShapeDefinition;
-                    if (definition != null && definition.TextBoxInfo != null && definition.TextBoxInfo.c != null && definition.TextBoxInfo.c.j != null && definition.TextBoxInfo.c.j.n == groupName)
+                    if (definition != null && definition.TextBoxInfo != null && definition.TextBoxInfo.TextBox != null && definition.TextBoxInfo.TextBox.Crop != null && definition.TextBoxInfo.TextBox.Crop.n == groupName)
                     {
-                        textBodyList.Add(definition.TextBoxInfo.c.j);
+                        textBodyList.Add(definition.TextBoxInfo.TextBox.Crop);
                     }
                 }
                 else if (child is ShapeGeometry)

@@ -525,9 +525,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         deps.Add(new DrawingRelation(ChartPartKind.Blip, pict.LayoutInfo.Format.Details));
                     }
-                    if (pict != null && pict.TextBoxInfo != null && pict.TextBoxInfo.NonVisual != null && pict.TextBoxInfo.NonVisual.Hyperlink != null && pict.TextBoxInfo.NonVisual.Hyperlink.Name != string.Empty)
+                    if (pict != null && pict.TextBoxInfo != null && pict.TextBoxInfo.TextBox != null && pict.TextBoxInfo.TextBox.Crop != null && pict.TextBoxInfo.TextBox.Crop.Name != string.Empty)
                     {
-                        deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, pict.TextBoxInfo.NonVisual.Hyperlink));
+                        deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, pict.TextBoxInfo.TextBox.Crop));
                     }
                 }
                 else if (kid is ShapeChart)
@@ -665,9 +665,9 @@ namespace GrapeCity.Documents.Excel
                 {
                     deps.AddRange(CollectGroupItems(kid.Group));
                 }
-                if (kid.Definition != null && kid.Definition.TextBoxInfo != null && kid.Definition.TextBoxInfo.NonVisual != null && kid.Definition.TextBoxInfo.NonVisual.Hyperlink != null && kid.Definition.TextBoxInfo.NonVisual.Hyperlink.Name != string.Empty)
+                if (kid.Definition != null && kid.Definition.TextBoxInfo != null && kid.Definition.TextBoxInfo.TextBox != null && kid.Definition.TextBoxInfo.TextBox.Crop != null && kid.Definition.TextBoxInfo.TextBox.Crop.Name != string.Empty)
                 {
-                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Definition.TextBoxInfo.NonVisual.Hyperlink));
+                    deps.Add(new DrawingRelation(ChartPartKind.Hyperlink, kid.Definition.TextBoxInfo.TextBox.Crop));
                 }
                 else if (kid.Geometry != null && kid.Geometry.Transform != null && kid.Geometry.Transform.Transform != null && kid.Geometry.Transform.Transform.Crop != null)
                 {

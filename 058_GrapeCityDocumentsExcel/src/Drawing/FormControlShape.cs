@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       // The id and name are read from the binding, so _control, its ModelShape and the nested text
       // box info must be non-null here.
       ShapeId = _control.ClientAnchor.f;
-      Name = _control.ModelShape.Definition.TextBoxInfo.c.Caption;
+      Name = _control.ModelShape.Definition.TextBoxInfo.TextBox.Caption;
     }
 
     public override bool IsLocked2
@@ -160,7 +160,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       ApplyPlacement();
       SyncPixelBounds();
       binding.SyncAnchors();
-      var sp = binding.ModelShape?.Definition?.TextBoxInfo?.c;
+      var sp = binding.ModelShape?.Definition?.TextBoxInfo?.TextBox;
       if (IsPlaceholder)
       {
         if (sp != null)
@@ -477,7 +477,7 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         // A shape without a text box id compares as -1, so it matches only a relation whose
         // ShapeId is -1.
-        if (sm.ShapeId == (ctrl.Definition?.TextBoxInfo?.c?.Dpi ?? -1))
+        if (sm.ShapeId == (ctrl.Definition?.TextBoxInfo?.TextBox?.Dpi ?? -1))
           return true;
       }
       return false;
@@ -493,7 +493,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         // the shape's id.
         if (fc.IsSelected)
         {
-          if (fc.ItemValue == (ctrl.Definition?.TextBoxInfo?.c?.Dpi ?? -1))
+          if (fc.ItemValue == (ctrl.Definition?.TextBoxInfo?.TextBox?.Dpi ?? -1))
             return true;
         }
       }
