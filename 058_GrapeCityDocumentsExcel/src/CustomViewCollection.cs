@@ -176,12 +176,12 @@ namespace GrapeCity.Documents.Excel
                     // For example, start 4 with count 3 gives rows 4 to 6.
                     for (int i = 0; i < rhs.Count; i++)
                     {
-                        if (rhs[i].ieb < ar.Row || rhs[i].iec > ar.EndRow)
+                        if (rhs[i].Start < ar.Row || rhs[i].End > ar.EndRow)
                         {
                             CellReference re;
                             re = default;
-                            re.Row = rhs[i].ieb;
-                            re.LastRow = rhs[i].ieb + rhs[i].c - 1;
+                            re.Row = rhs[i].Start;
+                            re.LastRow = rhs[i].Start + rhs[i].c - 1;
                             re.Column = 0;
                             re.LastColumn = 16383;
                             re.SheetName = sheet.Name;
@@ -219,8 +219,8 @@ namespace GrapeCity.Documents.Excel
                     {
                         CellReference rf;
                         rf = default;
-                        rf.Column = chs[i].ieb;
-                        rf.LastColumn = chs[i].ieb + chs[i].c - 1;
+                        rf.Column = chs[i].Start;
+                        rf.LastColumn = chs[i].Start + chs[i].c - 1;
                         rf.Row = 0;
                         rf.LastRow = 1048575;
                         rf.SheetName = sheet.Name;

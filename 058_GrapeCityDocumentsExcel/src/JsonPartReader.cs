@@ -44,19 +44,19 @@ namespace GrapeCity.Documents.Excel
             // The property name and, for the number-prefix key, its value are cached on the reader
             // so each child tested by Children.Find reuses them instead of reading the tokens
             // again.
-            if (reader.Pending.c == null)
+            if (reader.Pending.Name == null)
             {
-                reader.Pending.c = reader.ReadRaw() as string;
+                reader.Pending.Name = reader.ReadRaw() as string;
             }
-            if (reader.Pending.c == XmlNames.NumberPrefix)
+            if (reader.Pending.Name == XmlNames.NumberPrefix)
             {
-                if (reader.Pending.d == null)
+                if (reader.Pending.Value == null)
                 {
                     reader.Read();
-                    reader.Pending.d = reader.ReadObject();
+                    reader.Pending.Value = reader.ReadObject();
                 }
 
-                return object.Equals(reader.Pending.d, this.PartName);
+                return object.Equals(reader.Pending.Value, this.PartName);
             }
             return false;
         }
@@ -138,7 +138,7 @@ namespace GrapeCity.Documents.Excel
                         {
                             // Pending values are handled before the child reads, since the child
                             // may test names itself.
-                            reader.Pending.a();
+                            reader.Pending.Reset();
 
                             reader.IsBuffering = true;
                             target.WriteTo(reader);

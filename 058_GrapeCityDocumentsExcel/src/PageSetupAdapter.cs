@@ -402,7 +402,7 @@ namespace GrapeCity.Documents.Excel
         {
             // Only User paper uses the stored width. Named sizes, and a sheet with no options,
             // take the width from the size table, with Letter as the default.
-            get => ws.PageSetup.Setup == null ? ws.PageSetup.GetPaperSizeOf(PaperSize.Letter, false).idu : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.width : ws.PageSetup.GetPaperSizeOf(ws.PageSetup.Setup.paper, false).idu);
+            get => ws.PageSetup.Setup == null ? ws.PageSetup.GetPaperSizeOf(PaperSize.Letter, false).Width : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.width : ws.PageSetup.GetPaperSizeOf(ws.PageSetup.Setup.paper, false).Width);
         }
 
         public double PaperHeight

@@ -232,12 +232,12 @@ namespace GrapeCity.Documents.Excel
 
                 // The fit counts are written only when the flag is set and the count is nonzero,
                 // matching the reader's rule of ignoring values of 0 or below.
-                if (sheet.SheetData.m.b && pageSetup.Setup.copies != 0)
+                if (sheet.SheetData.PageSetupProperties.FitToPage && pageSetup.Setup.copies != 0)
                 {
                     writer.WriteProperty(FitPagesTallKey, pageSetup.Setup.copies);
                 }
 
-                if (sheet.SheetData.m.b && pageSetup.Setup.pagesTall != 0)
+                if (sheet.SheetData.PageSetupProperties.FitToPage && pageSetup.Setup.pagesTall != 0)
                 {
                     writer.WriteProperty(FitPagesWideKey, pageSetup.Setup.pagesTall);
                 }
@@ -278,7 +278,7 @@ namespace GrapeCity.Documents.Excel
             // The flag is cleared first and set again only by a positive fitPagesTall or
             // fitPagesWide. The writer emits those two keys only while it is set, so the fit
             // values survive a round trip only together with the flag.
-            sheet.SheetData.m.b = false;
+            sheet.SheetData.PageSetupProperties.FitToPage = false;
             sheet.PageSetup.Margins = printFlags;
             sheet.PageSetup.Setup = setup;
             sheet.PageSetup.HeaderFooter = headerFooter;
@@ -644,7 +644,7 @@ namespace GrapeCity.Documents.Excel
                             }
 
                             setup.copies = ftall;
-                            sheet.SheetData.m.b = true;
+                            sheet.SheetData.PageSetupProperties.FitToPage = true;
                             break;
                         case FitPagesWideKey:
                             reader.Read();
@@ -655,7 +655,7 @@ namespace GrapeCity.Documents.Excel
                             }
 
                             setup.pagesTall = ftwide;
-                            sheet.SheetData.m.b = true;
+                            sheet.SheetData.PageSetupProperties.FitToPage = true;
                             break;
                         case PaperSizeKey:
                             reader.Read();
@@ -841,7 +841,7 @@ namespace GrapeCity.Documents.Excel
                     pageSetup.Setup.paper = PaperSize.A4;
                 }
 
-                writer.WriteProperty(PaperWidthKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).idu);
+                writer.WriteProperty(PaperWidthKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).Width);
                 writer.WriteProperty(PaperHeightKey, pageSetup.GetPaperSizeOf(pageSetup.Setup.paper, true).idv);
                 writer.WriteProperty(PaperKindKey, (int)pageSetup.Setup.paper);
             }

@@ -29,15 +29,15 @@ namespace GrapeCity.Documents.Excel
         {
             // The property name is cached in Pending so later matchers can test it without reading
             // it again.
-            bool flag = reader.Pending.c == null;
+            bool flag = reader.Pending.Name == null;
             if (flag)
             {
-                reader.Pending.c = (reader.ReadRaw() as string);
+                reader.Pending.Name = (reader.ReadRaw() as string);
             }
 
             // Any property name that is a non-negative integer is treated as a row index, so this
             // reader also claims rows that appear outside a "sheetData" wrapper.
-            bool flag2 = int.TryParse(reader.Pending.c, out int num) && num >= 0;
+            bool flag2 = int.TryParse(reader.Pending.Name, out int num) && num >= 0;
             return flag2 || base.MatchesPartName(reader);
         }
 

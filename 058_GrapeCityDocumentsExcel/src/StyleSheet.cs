@@ -375,7 +375,7 @@ namespace GrapeCity.Documents.Excel
                 // device, then the built-in estimate.
                 if (TextMeasurer != null)
                 {
-                    defaultFont.screenWidth = (int)TextMeasurer.CreateNumberValue(font.Name, font.Size, font.Bold, font.Italic).idu;
+                    defaultFont.screenWidth = (int)TextMeasurer.CreateNumberValue(font.Name, font.Size, font.Bold, font.Italic).Width;
                 }
                 else if (graphics != null)
                 {
@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (GdiMeasurer != null)
                 {
-                    defaultFont.pdfWidth = GdiMeasurer.CreateNumberValue(font.Name, font.Size, font.Bold, font.Italic).idu;
+                    defaultFont.pdfWidth = GdiMeasurer.CreateNumberValue(font.Name, font.Size, font.Bold, font.Italic).Width;
                 }
                 else
                 {
