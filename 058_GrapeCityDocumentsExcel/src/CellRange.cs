@@ -736,7 +736,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (value == IgnoredErrorType.None)
                 {
-                    OwnerSheet.Core.Borders.Cells.aol(CellRanges);
+                    OwnerSheet.Core.Borders.Cells.RemoveRects(CellRanges);
                     return;
                 }
                 OwnerSheet.Core.Borders.Cells.Add((IEnumerable<CellRange4>)CellRanges, (int)value);

@@ -558,22 +558,22 @@ namespace GrapeCity.Documents.Excel
                 styledCells.KeepOnly(new CellRange4(0, 0, size.Item1, size.Item2));
                 cells.UnionWith(styledCells);
             }
-            IntervalList pivotCells = this.sheet.Pivots.Cells.Map.ToRanges();
+            IntervalList pivotCells = this.sheet.Pivots.Cells.Spans.ToRanges();
             if (pivotCells != null && pivotCells.Count > 0)
             {
                 cells.UnionWith(pivotCells);
             }
-            IntervalList sparklineCells = this.sheet.Sparklines.Cells.Map.ToRanges();
+            IntervalList sparklineCells = this.sheet.Sparklines.Cells.Spans.ToRanges();
             if (sparklineCells != null && sparklineCells.Count > 0)
             {
                 cells.UnionWith(sparklineCells);
             }
-            IntervalList pivotRows = this.sheet.Pivots.Rows.Map.ToRanges();
+            IntervalList pivotRows = this.sheet.Pivots.Rows.Spans.ToRanges();
             if (pivotRows != null && pivotRows.Count > 0)
             {
                 cells.UnionWith(pivotRows);
             }
-            IntervalList taggedCells = this.sheet.Tags2.Cells.Map.ToRanges();
+            IntervalList taggedCells = this.sheet.Tags2.Cells.Spans.ToRanges();
             if (taggedCells != null && taggedCells.Count > 0)
             {
                 cells.UnionWith(taggedCells);
@@ -697,7 +697,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         writer.WriteProperty(SheetElementNames.HeightAttribute, height);
                     }
-                    object rowData = this.sheet.Pivots.Rows.GetValue(row, 0);
+                    object rowData = this.sheet.Pivots.Rows.GetValueAt(row, 0);
                     if (rowData != null)
                     {
                         writer.WriteStartPart(XmlNames.LosslessMode);
@@ -739,9 +739,9 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     writer.WriteAttribute(SheetElementNames.DataElement, data);
                                 }
-                                object pivotData = this.sheet.Pivots.Cells.GetValue(row, column);
-                                string bindingPath = this.sheet.Tags2.Cells.GetValue(row, column);
-                                object sparklineData = this.sheet.Sparklines.Cells.GetValue(row, column);
+                                object pivotData = this.sheet.Pivots.Cells.GetValueAt(row, column);
+                                string bindingPath = this.sheet.Tags2.Cells.GetValueAt(row, column);
+                                object sparklineData = this.sheet.Sparklines.Cells.GetValueAt(row, column);
                                 if (pivotData != null || bindingPath != null || sparklineData != null)
                                 {
                                     writer.WriteStartPart(XmlNames.LosslessMode);

@@ -511,7 +511,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				for (int i = span.Start; i < span.Length; i++)
 				{
-					string text = a.Bindings.Columns.GetCell(0, i).Text;
+					string text = a.Bindings.Columns.GetValueAt(0, i).Text;
 					list.Add(new JProperty(i.ToString(), new JObject(new JProperty("value", text))));
 				}
 			}

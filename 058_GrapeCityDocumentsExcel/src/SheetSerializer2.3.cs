@@ -247,7 +247,7 @@ internal partial class SheetSerializer2
 
       for (int j = index; j < next; j++)
       {
-        TextStyleSettings cell = ws.Bindings.Columns.GetValue(0, j);
+        TextStyleSettings cell = ws.Bindings.Columns.GetValueAt(0, j);
 
         w.StartObject();
         if (cell != null)
@@ -965,11 +965,11 @@ internal partial class SheetSerializer2
                   }
                 }
 
-                bool hasCellType = ws.CellStyles.Cells.GetValue(i, j) != null && !IsRefreshOnLoad();
-                object tag = ws.Pivots.Cells.GetValue(i, j);
+                bool hasCellType = ws.CellStyles.Cells.GetValueAt(i, j) != null && !IsRefreshOnLoad();
+                object tag = ws.Pivots.Cells.GetValueAt(i, j);
                 bool hasTag = tag != null;
-                object altText = ws.Sparklines.Cells.GetValue(i, j);
-                string bindingPath = ws.Tags2.Cells.GetValue(i, j);
+                object altText = ws.Sparklines.Cells.GetValueAt(i, j);
+                string bindingPath = ws.Tags2.Cells.GetValueAt(i, j);
                 bool hasBindingPath = !string.IsNullOrEmpty(bindingPath);
                 bool uses = hasCellType || hasTag || hasBindingPath || altText != null;
                 bool isDirty = ws.DirtyFlags.Contains(i, j, false);
@@ -1181,14 +1181,14 @@ internal partial class SheetSerializer2
             n = ws.GetCellStyle(i, j);
             CellFormat3 record = m.GetValue(i, j);
             bool hasRecord = record != null;
-            ColumnSpec styleCore = ws.CellStyles.Cells.GetValue(i, j);
+            ColumnSpec styleCore = ws.CellStyles.Cells.GetValueAt(i, j);
             bool hasStyle = styleCore != null;
-            StyleOverride styleSet = ws.CellFills.Cells.GetValue(i, j);
+            StyleOverride styleSet = ws.CellFills.Cells.GetValueAt(i, j);
             bool hasStyleSet = styleSet != null;
-            object data = ws.Pivots.Cells.GetValue(i, j);
+            object data = ws.Pivots.Cells.GetValueAt(i, j);
             bool hasData = data != null;
-            object tag = ws.Sparklines.Cells.GetValue(i, j);
-            string fileGuid = ws.Tags2.Cells.GetValue(i, j);
+            object tag = ws.Sparklines.Cells.GetValueAt(i, j);
+            string fileGuid = ws.Tags2.Cells.GetValueAt(i, j);
             bool hasFileGuid = !string.IsNullOrEmpty(fileGuid);
             bool hasProperty = hasStyle || hasData || hasFileGuid || hasStyleSet || (tag != null);
 

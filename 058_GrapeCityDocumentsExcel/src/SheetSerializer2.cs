@@ -283,7 +283,7 @@ namespace GrapeCity.Documents.Excel
                                 // the column index is compared against the length as given.
                                 for (int c1 = rr.Start; c1 < rr.Length; c1++)
                                 {
-                                    var f = s.Bindings.Columns.GetCell(0, c1);
+                                    var f = s.Bindings.Columns.GetValueAt(0, c1);
                                     var str = f.Text;
                                     // Empty header text is skipped, leaving any existing value for
                                     // that column untouched.

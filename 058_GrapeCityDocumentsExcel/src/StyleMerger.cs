@@ -221,10 +221,10 @@ namespace GrapeCity.Documents.Excel
         }
         ColumnSpec spec = null;
         if (group.Key.Items[1] >= 0)
-          spec = Owner.SheetData.CellStyles.Columns.a(group.Key.Items[1]);
+          spec = Owner.SheetData.CellStyles.Columns.ValueAt(group.Key.Items[1]);
         StyleOverride styleOverride = (StyleOverride) null;
         if (group.Key.Items[2] >= 0)
-          styleOverride = Owner.SheetData.CellFills.Columns.a(group.Key.Items[2]);
+          styleOverride = Owner.SheetData.CellFills.Columns.ValueAt(group.Key.Items[2]);
         CellFormat converted = this.Owner.Workbook.ConvertFormat(context, format, spec, styleOverride, false);
         if (converted != null)
         {
@@ -298,10 +298,10 @@ namespace GrapeCity.Documents.Excel
         }
         ColumnSpec spec = null;
         if (group.Key.Items[1] >= 0)
-          spec = Owner.SheetData.CellStyles.Rows.a(group.Key.Items[1]);
+          spec = Owner.SheetData.CellStyles.Rows.ValueAt(group.Key.Items[1]);
         StyleOverride styleOverride = (StyleOverride) null;
         if (group.Key.Items[2] >= 0)
-          styleOverride = Owner.SheetData.CellFills.Rows.a(group.Key.Items[2]);
+          styleOverride = Owner.SheetData.CellFills.Rows.ValueAt(group.Key.Items[2]);
         CellFormat converted = this.Owner.Workbook.ConvertFormat(context, format, spec, styleOverride, false);
         if (converted != null)
         {
@@ -396,10 +396,10 @@ namespace GrapeCity.Documents.Excel
         }
         ColumnSpec spec = null;
         if (group.Key.Items[1] >= 0)
-          spec = Owner.SheetData.CellStyles.Cells.a(group.Key.Items[1]);
+          spec = Owner.SheetData.CellStyles.Cells.ValueAt(group.Key.Items[1]);
         StyleOverride styleOverride = (StyleOverride) null;
         if (group.Key.Items[2] >= 0)
-          styleOverride = Owner.SheetData.CellFills.Cells.a(group.Key.Items[2]);
+          styleOverride = Owner.SheetData.CellFills.Cells.ValueAt(group.Key.Items[2]);
         CellFormat converted = this.Owner.Workbook.ConvertFormat(context, format, spec, styleOverride, true);
         if (converted != null)
         {

@@ -650,19 +650,19 @@ namespace GrapeCity.Documents.Excel
                     {
                         int specIndex = index - 20000000;
                         if (scope == RangeScope.Cell)
-                            cellType = sheet.CellStyles.Cells.a(specIndex);
+                            cellType = sheet.CellStyles.Cells.ValueAt(specIndex);
                         else if (scope == RangeScope.Row)
-                            cellType = sheet.CellStyles.Rows.a(specIndex);
-                        else if (scope == RangeScope.Column) cellType = sheet.CellStyles.Columns.a(specIndex);
+                            cellType = sheet.CellStyles.Rows.ValueAt(specIndex);
+                        else if (scope == RangeScope.Column) cellType = sheet.CellStyles.Columns.ValueAt(specIndex);
                     }
                     else
                     {
                         int overrideIndex = index - 30000000;
                         if (scope == RangeScope.Cell)
-                            overrides = sheet.CellFills.Cells.a(overrideIndex);
+                            overrides = sheet.CellFills.Cells.ValueAt(overrideIndex);
                         else if (scope == RangeScope.Row)
-                            overrides = sheet.CellFills.Rows.a(overrideIndex);
-                        else if (scope == RangeScope.Column) overrides = sheet.CellFills.Columns.a(overrideIndex);
+                            overrides = sheet.CellFills.Rows.ValueAt(overrideIndex);
+                        else if (scope == RangeScope.Column) overrides = sheet.CellFills.Columns.ValueAt(overrideIndex);
                     }
                 }
 

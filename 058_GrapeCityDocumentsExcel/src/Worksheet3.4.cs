@@ -648,7 +648,7 @@ namespace GrapeCity.Documents.Excel
 
                 // The requested ranges are flagged before refresh. Unlike SetArrayFormula, this
                 // path does not widen them to dependents.
-                DirtyFlags.Cells.aol(ranges);
+                DirtyFlags.Cells.RemoveRects(ranges);
                 foreach (var range in ranges)
                 {
                     RefreshCell(range.Row, range.Column, range.RowCount, range.ColumnCount);
@@ -757,7 +757,7 @@ namespace GrapeCity.Documents.Excel
             }
             else
             {
-                DirtyFlags.Cells.aol(ranges);
+                DirtyFlags.Cells.RemoveRects(ranges);
             }
         }
 
@@ -770,7 +770,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (value != null)
             {
-                DirtyFlags.Cells.aol(new List<CellRange4> { range });
+                DirtyFlags.Cells.RemoveRects(new List<CellRange4> { range });
                 return;
             }
 
@@ -822,7 +822,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (value == null)
                 {
-                    DirtyFlags.Cells.aol(ranges);
+                    DirtyFlags.Cells.RemoveRects(ranges);
                 }
                 else
                 {

@@ -474,7 +474,7 @@ namespace GrapeCity.Documents.Excel
                 // Column header text comes from the bound header runs. When there are runs, their
                 // text is merged into the stored JSON. When there are none, the stored text is
                 // written unchanged.
-                IntervalList cols = worksheet.Bindings.Columns.Runs.ToRanges();
+                IntervalList cols = worksheet.Bindings.Columns.Spans.ToRanges();
                 if (!string.IsNullOrEmpty(worksheet.ColumnHeaderData)
                     || !cols.IsEmpty)
                 {
@@ -501,7 +501,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 for (int i = colRange.Start; i < colRange.Length; i++)
                                 {
-                                    string text = worksheet.Bindings.Columns.GetItem(0, i).Format;
+                                    string text = worksheet.Bindings.Columns.GetValueAt(0, i).Format;
 
                                     if (!string.IsNullOrEmpty(text))
                                     {
@@ -902,11 +902,11 @@ namespace GrapeCity.Documents.Excel
 
             List<JProperty> rows = new List<JProperty>();
 
-            foreach (TextSpan hrcr in worksheet.Bindings.Columns.Runs.ToRanges())
+            foreach (TextSpan hrcr in worksheet.Bindings.Columns.Spans.ToRanges())
             {
                 for (int rowIndex = hrcr.Start; rowIndex < hrcr.Length; rowIndex++)
                 {
-                    string text = worksheet.Bindings.Columns.GetItem(0, rowIndex).Format;
+                    string text = worksheet.Bindings.Columns.GetValueAt(0, rowIndex).Format;
                     rows.Add(new JProperty(rowIndex.ToString(), new JObject(new JProperty("value", text))));
                 }
 
@@ -971,13 +971,13 @@ namespace GrapeCity.Documents.Excel
                 for (int i = start; i < end; i++)
                 {
                     w.WriteStartElement();
-                    object binding = worksheet.Pivots.Columns.GetItem(0, i);
+                    object binding = worksheet.Pivots.Columns.GetValueAt(0, i);
                     if (binding != null)
                     {
                         XmlWriterHelpers.WriteValue(w, binding, true);
                     }
 
-                    TextStyleSettings header = worksheet.Bindings.Columns.GetItem(0, i);
+                    TextStyleSettings header = worksheet.Bindings.Columns.GetValueAt(0, i);
                     if (header != null)
                     {
                         if (!header.Visible)
