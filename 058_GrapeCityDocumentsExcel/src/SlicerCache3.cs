@@ -710,7 +710,7 @@ namespace GrapeCity.Documents.Excel
             // value list.
             if (items.Count == 0)
             {
-                LinkedTable.Sheet.ClearAutoFilter(LinkedTable.Range, LinkedTable.Columns.f(tableState.ColumnIndex).Index);
+                LinkedTable.Sheet.ClearAutoFilterField(LinkedTable.Range, LinkedTable.Columns.f(tableState.ColumnIndex).Index);
                 return;
             }
 

@@ -57,6 +57,8 @@ namespace GrapeCity.Documents.Excel
         void ClearTableFilter(object autoFilterOwner);
         /// <summary>Ends the sheet's auto filter mode (shows the filtered rows again).</summary>
         void ClearAutoFilter();
+        /// <summary>Clears the filter of one column of a filtered range.</summary>
+        void ClearAutoFilterField(CellRange4 filterArea, int colIndex);
         /// <summary>Filters one column of a range by the given values.</summary>
         void ApplyAutoFilterField(CellRange4 filterArea, int i, object c, bool autoFiltered);
         /// <summary>Adds a horizontal page break above the row.</summary>

@@ -225,9 +225,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			if (first.PatternType == FillPattern.Solid)
 			{
 				// For solid fills only the background colour matters; the foreground is ignored.
-				return first.Background.lyn == second.Background.lyn;
+				return first.Background.Value == second.Background.Value;
 			}
-			return first.Background.lyn == second.Background.lyn && first.Foreground.lyn == second.Foreground.lyn;
+			return first.Background.Value == second.Background.Value && first.Foreground.Value == second.Foreground.Value;
 		}
 		private bool IsTranslucent(PatternFillStyle fill)
 		{
