@@ -15,6 +15,10 @@ namespace GrapeCity.Documents.Excel
 
         bool IsChartSheet { get; set; }
         object Loader { get; set; }
+
+        /// <summary>The row and column counts stored with the sheet (SpreadJS rowCount/colCount); null when unset.</summary>
+        int? MaxRowCount { get; set; }
+        int? MaxColumnCount { get; set; }
         ICalcEngine CalculationOptions { get; }
         ProtectionOptions Protection { get; }
 

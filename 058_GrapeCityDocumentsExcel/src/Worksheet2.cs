@@ -368,15 +368,15 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         get
         {
-            if (Core.vv.HasValue)
+            if (Core.MaxRowCount.HasValue)
             {
-                return Core.vv.Value;
+                return Core.MaxRowCount.Value;
             }
             return GetDimension(a: true);
         }
         set
         {
-            Core.vv = value;
+            Core.MaxRowCount = value;
         }
     }
 
@@ -384,15 +384,15 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
     {
         get
         {
-            if (Core.vw.HasValue)
+            if (Core.MaxColumnCount.HasValue)
             {
-                return Core.vw.Value;
+                return Core.MaxColumnCount.Value;
             }
             return GetDimension(a: false);
         }
         set
         {
-            Core.vw = value;
+            Core.MaxColumnCount = value;
         }
     }
 

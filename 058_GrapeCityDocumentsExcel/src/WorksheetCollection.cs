@@ -153,11 +153,11 @@ namespace GrapeCity.Documents.Excel
 		/// </summary>
 		private static IWorksheet GetWorksheet(IWorksheet2 sheet)
 		{
-			if (sheet.bl == null)
+			if (sheet.Loader == null)
 			{
-				sheet.bl = new Worksheet2(sheet);
+				sheet.Loader = new Worksheet2(sheet);
 			}
-			return sheet.bl as IWorksheet;
+			return sheet.Loader as IWorksheet;
 		}
 
 		private static bool NamesEqual(string first, string second)

@@ -16,12 +16,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // A rows range counts as present only if its start is 0 or more, its end is not before
             // its start, and the sheet does not report all of it hidden. A null result from the
             // hidden check counts as visible.
-            bool? titleRowsHidden = page.Sheet.Core.aqf(info.TitleRowStart, info.TitleRowEnd - info.TitleRowStart + 1);
+            bool? titleRowsHidden = page.Sheet.Core.GetRowHiddenState(info.TitleRowStart, info.TitleRowEnd - info.TitleRowStart + 1);
             bool hasTitleRows =
               (info.TitleRowStart >= 0)
               && (info.TitleRowEnd >= info.TitleRowStart)
               && (!titleRowsHidden.HasValue || !titleRowsHidden.Value);
-            bool? tailRowsHidden = page.Sheet.Core.aqf(info.TailRowStart, info.TailRowEnd - info.TailRowStart + 1);
+            bool? tailRowsHidden = page.Sheet.Core.GetRowHiddenState(info.TailRowStart, info.TailRowEnd - info.TailRowStart + 1);
             bool hasTailRows =
               (info.TailRowStart >= 0)
               && (info.TailRowEnd >= info.TailRowStart)
@@ -30,12 +30,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // start of 0 or more and a count greater than 0.
             bool hasRepeatRows = (info.ExtraRowIndex >= 0) && (info.ExtraRowCount > 0);
 
-            bool? titleColumnsHidden = page.Sheet.Core.aqg(info.TitleColumnStart, info.TitleColumnEnd - info.TitleColumnStart + 1);
+            bool? titleColumnsHidden = page.Sheet.Core.GetColumnHiddenState(info.TitleColumnStart, info.TitleColumnEnd - info.TitleColumnStart + 1);
             bool hasTitleColumns =
               (info.TitleColumnStart >= 0)
               && (info.TitleColumnEnd >= info.TitleColumnStart)
               && (!titleColumnsHidden.HasValue || !titleColumnsHidden.Value);
-            bool? tailColumnsHidden = page.Sheet.Core.aqg(info.TailColumnStart, info.TailColumnEnd - info.TailColumnStart + 1);
+            bool? tailColumnsHidden = page.Sheet.Core.GetColumnHiddenState(info.TailColumnStart, info.TailColumnEnd - info.TailColumnStart + 1);
             bool hasTailColumns =
               (info.TailColumnStart >= 0)
               && (info.TailColumnEnd >= info.TailColumnStart)
