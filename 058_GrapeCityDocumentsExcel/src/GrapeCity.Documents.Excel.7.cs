@@ -1030,10 +1030,10 @@ namespace GrapeCity.Documents.Excel
     			writer.WriteStartPart("sparklineExs");
     			this.WriteSparklineTypes(this.workbook, writer);
     		}
-    		if (!string.IsNullOrEmpty(this.workbook.gm))
+    		if (!string.IsNullOrEmpty(this.workbook.DataManager))
     		{
     			writer.WriteStartPart("dataManager");
-    			writer.WriteRawValue2(this.workbook.gm);
+    			writer.WriteRawValue2(this.workbook.DataManager);
     		}
     		if (this.workbook.Comments2.IncrementalCalculation)
     		{

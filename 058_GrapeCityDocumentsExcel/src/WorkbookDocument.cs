@@ -142,6 +142,9 @@ namespace GrapeCity.Documents.Excel
     /// </summary>
     internal object SjsCache { get; set; }
 
+    /// <summary>The SpreadJS dataManager section, kept as the JSON text it was read as and written back.</summary>
+    internal string DataManager { get; set; }
+
     public FlagState LayoutFlags
     {
       get => this.layoutFlags;

@@ -321,10 +321,10 @@ namespace GrapeCity.Documents.Excel
                 writer.EndProperty();
             }
 
-            if (book.gm != null)
+            if (book.DataManager != null)
             {
                 writer.WritePropertyName(DataManagerTag);
-                writer.WriteRawValue(book.gm);
+                writer.WriteRawValue(book.DataManager);
                 writer.EndProperty();
             }
             if (book.ExternalLinks.Count > 0)
@@ -1865,7 +1865,7 @@ namespace GrapeCity.Documents.Excel
                             // appended to the opening brace. This relies on AppendJsonTokens
                             // adding one trailing character.
                             dataManagerBuilder.Remove(dataManagerBuilder.Length - 1, 1);
-                            book.gm = dataManagerBuilder.ToString();
+                            book.DataManager = dataManagerBuilder.ToString();
                             break;
                         case SheetTabCountTag:
                             book.gn = reader.ReadAsInt32().Value;

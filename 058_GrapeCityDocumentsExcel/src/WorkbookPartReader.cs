@@ -475,7 +475,7 @@ namespace GrapeCity.Documents.Excel
                     else if (pair.Name == "dataManager")
                     {
                         if (pair.Value is TableJsonNode)
-                            workbook.gm = ((TableJsonNode)pair.Value).ToString();
+                            workbook.DataManager = ((TableJsonNode)pair.Value).ToString();
                     }
                     else if (pair.Name == "builtInFileIcons")
                     {
