@@ -558,7 +558,7 @@ namespace GrapeCity.Documents.Excel
                 copy = rule.Clone();
                 // The formula text replaces the stored form only when formatting yields a
                 // non-empty string. Otherwise the clone keeps its own formula.
-                if (rule.Formula1Internal != null && rule.Formula1Internal.h)
+                if (rule.Formula1Internal != null && rule.Formula1Internal.IsFormula)
                 {
                     string formula1 = rule.FormatFormula(FormulaSlot.Formula1, FormulaFormat.General, null, null);
                     if (!string.IsNullOrEmpty(formula1))
@@ -567,7 +567,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
 
-                if (rule.Formula2Internal != null && rule.Formula2Internal.h)
+                if (rule.Formula2Internal != null && rule.Formula2Internal.IsFormula)
                 {
                     string formula2 = rule.FormatFormula(FormulaSlot.Formula2, FormulaFormat.General, null, null);
                     if (!string.IsNullOrEmpty(formula2))

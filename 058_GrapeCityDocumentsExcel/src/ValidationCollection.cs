@@ -482,7 +482,7 @@ using System.Linq;
 
 					if (valid.Formula1Internal != null)
 					{
-						ITableSpec formulaData = valid.Formula1Internal.h(this.Sheet.CalculationOptions) as ITableSpec;
+						ITableSpec formulaData = valid.Formula1Internal.GetFormula(this.Sheet.CalculationOptions) as ITableSpec;
 						//----跨Workbook时，对于自定义区域名称的压入
 						if (formulaData != null)
 						{
@@ -503,7 +503,7 @@ using System.Linq;
 
 					if (valid.Formula2Internal != null)
 					{
-						ITableSpec formulaData = valid.Formula2Internal.h(this.Sheet.CalculationOptions) as ITableSpec;
+						ITableSpec formulaData = valid.Formula2Internal.GetFormula(this.Sheet.CalculationOptions) as ITableSpec;
 						//----跨Workbook时，对于自定义区域名称的压入
 						if (formulaData != null)
 						{
@@ -658,12 +658,12 @@ using System.Linq;
 			{
 				if (valid != null && valid.Range2.ToSet().Intersects(range))
 				{
-					if (valid.Formula1Internal != null && valid.Formula1Internal.h)
+					if (valid.Formula1Internal != null && valid.Formula1Internal.IsFormula)
 					{
 						object obj = null;
 						try
 						{
-							obj = valid.Formula1Internal.h(this.Sheet.CalculationOptions);
+							obj = valid.Formula1Internal.GetFormula(this.Sheet.CalculationOptions);
 						}
 						catch (InvalidFormulaException ex)
 						{
@@ -682,12 +682,12 @@ using System.Linq;
 							}
 						}
 					}
-					if (valid.Formula2Internal != null && valid.Formula2Internal.h)
+					if (valid.Formula2Internal != null && valid.Formula2Internal.IsFormula)
 					{
 						object obj = null;
 						try
 						{
-							obj = valid.Formula2Internal.h(this.Sheet.CalculationOptions);
+							obj = valid.Formula2Internal.GetFormula(this.Sheet.CalculationOptions);
 						}
 						catch (InvalidFormulaException ex)
 						{

@@ -287,7 +287,7 @@ namespace GrapeCity.Documents.Excel.Template
                     {
                         if (rule.Formulas != null && rule.Formulas.Count == 1)
                         {
-                            FormulaBody formula = rule.Formulas[0].k(sheet) as FormulaBody;
+                            FormulaBody formula = rule.Formulas[0].GetFormulaValue(sheet) as FormulaBody;
                             if (formula != null)
                             {
                                 if (formula.RefNodes != null && formula.RefNodes.Count() == 1)
