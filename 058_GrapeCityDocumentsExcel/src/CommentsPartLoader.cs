@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             // When no author id is present, AuthorIndex keeps its default value.
-            var authorId = xl.FontColor.e();
+            var authorId = xl.FontColor.ToNullableInt();
             if (authorId != null)
             {
                 result.AuthorIndex = authorId.Value;
