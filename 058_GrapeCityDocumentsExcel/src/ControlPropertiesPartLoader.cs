@@ -52,22 +52,22 @@ namespace GrapeCity.Documents.Excel
             {
                 ControlType  = ValueConversions.ParseEnum<LegacyControlKind>(xl.Name, LegacyControlKind.Button),
                 Anchor       = ValueConversions.ParseEnum<CheckState>(xl.Title, CheckState.Unchecked),
-                ScrollValue  = xl.Font?.e(),
+                ScrollValue  = xl.Font?.ToNullableInt(),
                 Macro        = xl.Text,
-                ColumnOffset = xl.Border?.e(),
+                ColumnOffset = xl.Border?.ToNullableInt(),
                 RowOffset    = ValueConversions.ParseInt(xl.Tag, "0"),
                 Caption      = xl.Label,
                 AltText      = xl.Formula,
                 TabIndex     = ValueConversions.ParseInt(xl.Format, "0"),
-                Right        = xl.Fill?.e(),
+                Right        = xl.Fill?.ToNullableInt(),
                 Row          = ValueConversions.ParseInt(xl.Value, "0"),
-                Left         = xl.Line?.e(),
-                Top          = xl.Shadow?.e(),
+                Left         = xl.Line?.ToNullableInt(),
+                Top          = xl.Shadow?.ToNullableInt(),
                 Column       = ValueConversions.ParseInt(xl.Linked, "0"),
-                Bottom       = xl.Alignment?.e(),
-                Flags        = xl.Margin?.e(),
+                Bottom       = xl.Alignment?.ToNullableInt(),
+                Flags        = xl.Margin?.ToNullableInt(),
                 ShapeFrame   = ValueConversions.ParseEnum<ListSelectionMode>(xl.Placeholder, ListSelectionMode.Single),
-                ZIndex       = xl.Effects?.e()
+                ZIndex       = xl.Effects?.ToNullableInt()
             };
 
             if (xl.SelectedIndices != null)
