@@ -22,22 +22,22 @@ namespace GrapeCity.Documents.Excel
                 {
                     // Name comparison uses string ==, so it is ordinal and case-sensitive. A null
                     // groupName matches only elements whose name is also null.
-                    if (shape.Chart.Effects != null && shape.Chart.Effects.a != null && shape.Chart.Effects.a.ap == groupName)
+                    if (shape.Chart.Effects != null && shape.Chart.Effects.Details != null && shape.Chart.Effects.Details.Text == groupName)
                     {
                         // The entry is created before it is added, so the returned list never
                         // holds null and later edits reach the shape model.
-                        if (shape.Chart.Effects.a.an == null)
+                        if (shape.Chart.Effects.Details.Image == null)
                         {
-                            shape.Chart.Effects.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
+                            shape.Chart.Effects.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
-                        imageList.Add(shape.Chart.Effects.a.an);
+                        imageList.Add(shape.Chart.Effects.Details.Image);
                     }
-                    if (shape.Chart.Effects != null && shape.Chart.Effects.a != null && shape.Chart.Effects.a.ao != null)
+                    if (shape.Chart.Effects != null && shape.Chart.Effects.Details != null && shape.Chart.Effects.Details.Font != null)
                     {
                         OoStyledModel styledChild = null;
                         // Only the first child with a matching Description is taken; break skips
                         // any later duplicates in the same container.
-                        foreach (OoModelBase childElement in shape.Chart.Effects.a.ao.b)
+                        foreach (OoModelBase childElement in shape.Chart.Effects.Details.Font.Items)
                         {
                             styledChild = childElement as OoStyledModel;
                             if (styledChild != null && styledChild.Description == groupName)
@@ -53,29 +53,29 @@ namespace GrapeCity.Documents.Excel
                     }
                     // LayoutInfo itself is not null-checked on the chart branch, unlike Effects; a
                     // chart shape must carry LayoutInfo here.
-                    if (shape.Chart.LayoutInfo.Format != null && shape.Chart.LayoutInfo.Format.a != null && shape.Chart.LayoutInfo.Format.a.ap == groupName)
+                    if (shape.Chart.LayoutInfo.Format != null && shape.Chart.LayoutInfo.Format.Details != null && shape.Chart.LayoutInfo.Format.Details.Text == groupName)
                     {
-                        if (shape.Chart.LayoutInfo.Format.a.an == null)
+                        if (shape.Chart.LayoutInfo.Format.Details.Image == null)
                         {
-                            shape.Chart.LayoutInfo.Format.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
+                            shape.Chart.LayoutInfo.Format.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
-                        imageList.Add(shape.Chart.LayoutInfo.Format.a.an);
+                        imageList.Add(shape.Chart.LayoutInfo.Format.Details.Image);
                     }
                 }
-                else if (shape.Definition != null && shape.Definition.LayoutInfo != null && shape.Definition.LayoutInfo.Format != null && shape.Definition.LayoutInfo.Format.a != null)
+                else if (shape.Definition != null && shape.Definition.LayoutInfo != null && shape.Definition.LayoutInfo.Format != null && shape.Definition.LayoutInfo.Format.Details != null)
                 {
-                    if (shape.Definition.LayoutInfo.Format.a.ap == groupName)
+                    if (shape.Definition.LayoutInfo.Format.Details.Text == groupName)
                     {
-                        if (shape.Definition.LayoutInfo.Format.a.an == null)
+                        if (shape.Definition.LayoutInfo.Format.Details.Image == null)
                         {
-                            shape.Definition.LayoutInfo.Format.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
+                            shape.Definition.LayoutInfo.Format.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                         }
-                        imageList.Add(shape.Definition.LayoutInfo.Format.a.an);
+                        imageList.Add(shape.Definition.LayoutInfo.Format.Details.Image);
                     }
-                    if (shape.Definition.LayoutInfo.Format.a.ao != null)
+                    if (shape.Definition.LayoutInfo.Format.Details.Font != null)
                     {
                         OoStyledModel styledChild = null;
-                        foreach (OoModelBase childElement in shape.Definition.LayoutInfo.Format.a.ao.b)
+                        foreach (OoModelBase childElement in shape.Definition.LayoutInfo.Format.Details.Font.Items)
                         {
                             styledChild = childElement as OoStyledModel;
                             if (styledChild != null && styledChild.Description == groupName)
@@ -143,16 +143,16 @@ namespace GrapeCity.Documents.Excel
             {
                 // The Geometry test stands apart from the else-if chain below, so a shape may
                 // contribute through Geometry and also through one of the chained sources.
-                if (shape.Geometry != null && shape.Geometry.Transform != null && shape.Geometry.Transform.c != null && shape.Geometry.Transform.c.j != null && shape.Geometry.Transform.c.j.n == groupName)
+                if (shape.Geometry != null && shape.Geometry.Transform != null && shape.Geometry.Transform.Transform != null && shape.Geometry.Transform.Transform.Crop != null && shape.Geometry.Transform.Transform.Crop.n == groupName)
                 {
-                    textBodyList.Add(shape.Geometry.Transform.c.j);
+                    textBodyList.Add(shape.Geometry.Transform.Transform.Crop);
                 }
                 // Grouping, Definition, Connector, Chart and Group form one chain. Only the first
                 // source that matches is taken, so a matching Grouping hides a matching Definition
                 // on the same shape.
-                if (shape.Grouping != null && shape.Grouping.a != null && shape.Grouping.a.f != null && shape.Grouping.a.f.a != null && shape.Grouping.a.f.a.c != null && shape.Grouping.a.f.a.c.j != null && shape.Grouping.a.f.a.c.j.n == groupName)
+                if (shape.Grouping != null && shape.Grouping.Reference != null && shape.Grouping.Reference.Geometry != null && shape.Grouping.Reference.Geometry.Transform != null && shape.Grouping.Reference.Geometry.Transform.c != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop.n == groupName)
                 {
-                    textBodyList.Add(shape.Grouping.a.f.a.c.j);
+                    textBodyList.Add(shape.Grouping.Reference.Geometry.Transform.Transform.Crop);
                 }
                 else if (shape.Definition != null && shape.Definition.TextBoxInfo != null && shape.Definition.TextBoxInfo.c != null && shape.Definition.TextBoxInfo.c.j != null && shape.Definition.TextBoxInfo.c.j.n == groupName)
                 {
@@ -207,9 +207,9 @@ namespace GrapeCity.Documents.Excel
                 else if (child is ShapeGeometry)
                 {
                     ShapeGeometry geometry = (ShapeGeometry)child;
-                    if (geometry.Transform != null && geometry.Transform.c != null && geometry.Transform.c.j != null && geometry.Transform.c.j.n == groupName)
+                    if (geometry.Transform != null && geometry.Transform.Transform != null && geometry.Transform.Transform.Crop != null && geometry.Transform.Transform.Crop.n == groupName)
                     {
-                        textBodyList.Add(geometry.Transform.c.j);
+                        textBodyList.Add(geometry.Transform.Transform.Crop);
                     }
                 }
                 else if (child is ShapeConnector)
@@ -265,23 +265,23 @@ namespace GrapeCity.Documents.Excel
             // This covers series held directly under the background, then the top-level holder
             // v.ag, each series detail, and each plot area of every chart group. The optional
             // parts s, t and u come last. Results follow this order.
-            if (chartPart.Background.o != null)
+            if (chartPart.Background.Layout != null)
             {
-                chartShapeCopyPasteList.AddRange(CollectNamedInShapeTree(chartPart.Background.o, groupName));
+                chartShapeCopyPasteList.AddRange(CollectNamedInShapeTree(chartPart.Background.Layout, groupName));
             }
-            if (HasShapeName(chartPart.Background.v.ag, groupName))
+            if (HasShapeName(chartPart.Background.Container.Theme, groupName))
             {
-                chartShapeCopyPasteList.Add(chartPart.Background.v.ag);
+                chartShapeCopyPasteList.Add(chartPart.Background.Container.Theme);
             }
             // Unlike i, the collection aa is iterated without a null check and must be present.
             // Null entries are tolerated by CollectNamedInGroupShape.
-            foreach (SeriesFormatDetail detail in chartPart.Background.v.aa)
+            foreach (SeriesFormatDetail detail in chartPart.Background.Container.Links)
             {
                 chartShapeCopyPasteList.AddRange(CollectNamedInGroupShape(detail, groupName));
             }
-            if (chartPart.Background.v.i != null)
+            if (chartPart.Background.Container.Items != null)
             {
-                foreach (ChartGroupBase chartGroup in chartPart.Background.v.i)
+                foreach (ChartGroupBase chartGroup in chartPart.Background.Container.Items)
                 {
                     // Every child of a chart group is cast to PlotAreaModel by the foreach. A
                     // child of another type throws InvalidCastException.
@@ -291,21 +291,21 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            if (chartPart.Background.v.af != null && HasShapeName(chartPart.Background.v.af.l, groupName))
+            if (chartPart.Background.Container.Style != null && HasShapeName(chartPart.Background.Container.Style.Transform, groupName))
             {
-                chartShapeCopyPasteList.Add(chartPart.Background.v.af.l);
+                chartShapeCopyPasteList.Add(chartPart.Background.Container.Style.Transform);
             }
-            if (chartPart.Background.s != null && HasShapeName(chartPart.Background.s.f, groupName))
+            if (chartPart.Background.Fill != null && HasShapeName(chartPart.Background.Fill.Transform, groupName))
             {
-                chartShapeCopyPasteList.Add(chartPart.Background.s.f);
+                chartShapeCopyPasteList.Add(chartPart.Background.Fill.Transform);
             }
-            if (chartPart.Background.t != null && HasShapeName(chartPart.Background.t.f, groupName))
+            if (chartPart.Background.Line != null && HasShapeName(chartPart.Background.Line.Transform, groupName))
             {
-                chartShapeCopyPasteList.Add(chartPart.Background.t.f);
+                chartShapeCopyPasteList.Add(chartPart.Background.Line.Transform);
             }
-            if (chartPart.Background.u != null && HasShapeName(chartPart.Background.u.f, groupName))
+            if (chartPart.Background.Shadow != null && HasShapeName(chartPart.Background.Shadow.Transform, groupName))
             {
-                chartShapeCopyPasteList.Add(chartPart.Background.u.f);
+                chartShapeCopyPasteList.Add(chartPart.Background.Shadow.Transform);
             }
             return chartShapeCopyPasteList;
         }
@@ -422,7 +422,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static bool HasShapeName(ChartOptions3 options, string groupName)
         {
-            if (options != null && options.Format != null && options.Format.a != null && options.Format.a.ap == groupName)
+            if (options != null && options.Format != null && options.Format.Details != null && options.Format.Details.Text == groupName)
             {
                 return true;
             }
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static bool HasSpecName(DrawingObjectOptions options, string groupName)
         {
-            if (options != null && options.Format != null && options.Format.a != null && options.Format.a.ap == groupName)
+            if (options != null && options.Format != null && options.Format.Details != null && options.Format.Details.Text == groupName)
             {
                 return true;
             }

@@ -192,22 +192,22 @@ class ScrollableDropDownPane : XRibbonDropDownPane
             case "ScrollBarButtonDown":
                 if (elem.IsEnabled)
                 {
-                    ds.Border = (Thickness)((ISupportDpi)DpiProvider).LogicalToDeviceUnits(1);
+                    ds.Border = (Thickness)((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
                     StyleColor borderColor;
                     if (elem.IsPressed)
                     {
                         borderColor = StyleColor.ScrollBarButtonPressedBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarButtonPressed);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButtonPressed);
                     }
                     else if (elem.IsHot)
                     {
                         borderColor = StyleColor.ScrollBarButtonHotBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarButtonHot);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButtonHot);
                     }
                     else
                     {
                         borderColor = StyleColor.ScrollBarButtonBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarButton);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButton);
                     }
                     ds.BorderBrush = theme.ColorSet.GetBrush(borderColor);
                 }
@@ -216,22 +216,22 @@ class ScrollableDropDownPane : XRibbonDropDownPane
             case "ScrollBarThumb":
                 if (elem.IsEnabled)
                 {
-                    ds.Border = (Thickness)((ISupportDpi)DpiProvider).LogicalToDeviceUnits(1);
+                    ds.Border = (Thickness)((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
                     StyleColor borderColor;
                     if (elem.IsPressed)
                     {
                         borderColor = StyleColor.ScrollBarThumbPressedBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarThumbPressed);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumbPressed);
                     }
                     else if (elem.IsHot)
                     {
                         borderColor = StyleColor.ScrollBarThumbHotBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarThumbHot);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumbHot);
                     }
                     else
                     {
                         borderColor = StyleColor.ScrollBarThumbBorder;
-                        ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarThumb);
+                        ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumb);
                     }
                     ds.BorderBrush = theme.ColorSet.GetBrush(borderColor);
                 }
@@ -241,7 +241,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
                 // The track is painted only while the thumb is enabled, that is, when the content
                 // can scroll.
                 if (_scrollContainer.ScrollBarVertical.Thumb.IsEnabled)
-                    ds.BackBrushProvider = theme.BrushSet.GetProvider(StyleBrush.ScrollBarTrack);
+                    ds.BackBrushProvider = theme.BrushSet.GetBrushProvider(StyleBrush.ScrollBarTrack);
                 break;
 
             case "ComboGripHandle":
@@ -298,7 +298,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
             ExtraItemsColumn.Visible = true;
             _panelSeparator.Style = styleSet[XDropDownStyles.PanelSeparator];
             // The separator is 3 logical pixels high.
-            _panelSeparator.Height = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(3);
+            _panelSeparator.Height = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(3);
             _panelSeparator.Visible = true;
             foreach (Element e in ExtraItems)
             {
@@ -317,7 +317,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
         {
             // The grip style depends on whether the grip sits above or below the list.
             _resize.Style = _isTopPanel ? styleSet[XDropDownStyles.ComboGripTopPanel] : styleSet[XDropDownStyles.ComboGripPanel];
-            _resize.Height = ((ISupportDpi)DpiProvider).LogicalToDeviceUnits(theme.ConstSet[StyleConst.GripPanelHeight]);
+            _resize.Height = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(theme.ConstSet[StyleConst.GripPanelHeight]);
             _sizingGrip.Style = styleSet[XDropDownStyles.ComboGripHandle];
             _sizingGrip.Size = theme.GlyphSet.GetSize(StyleGlyph.PopupResizeGripper);
             _resize.Visible = true;

@@ -1,0 +1,164 @@
+using System.ComponentModel;
+
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>
+    /// The base of every object of a worksheet drawing (shapes, graphic frames, pictures, controls):
+    /// its cell anchor, placement, non-visual properties (id, name, hyperlink), its parent in a group
+    /// and its place in the drawing's z-order.
+    /// </summary>
+    /// <remarks>
+    /// Only the state and the members that follow from it are written here; the virtual members that
+    /// Shape's subclasses override (painting, hit testing, import/export, delete, duplicate) are not
+    /// yet (see _WIP_NOTES.md).
+    /// </remarks>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public abstract partial class DrawingObject
+    {
+        /// <summary>The cell point of the top-left corner.</summary>
+        internal AnchorPoint _startAnchorPoint;
+        /// <summary>The cell point of the bottom-right corner.</summary>
+        internal AnchorPoint _endAnchorPoint;
+        /// <summary>How the object moves and sizes with cells (editAs).</summary>
+        internal Placement _placement;
+        /// <summary>
+        /// The anchor kind the object is stored with: MoveAndSize for twoCellAnchor, Move for
+        /// oneCellAnchor, FreeFloating for absoluteAnchor, -1 for a chart's absSizeAnchor.
+        /// </summary>
+        internal Placement _anchor;
+        internal NonVisualDrawingProperties _cNvPr;
+        /// <summary>The group (or frame) that holds this object; null for a top-level object.</summary>
+        internal DrawingObject _parent;
+        /// <summary>The parent before the object was ungrouped or moved out, for undo.</summary>
+        internal DrawingObject _oldParent;
+        internal DrawingObjectState _state;
+        /// <summary>The object's index in its worksheet drawing: its z-order.</summary>
+        internal int _arrayIndex;
+        // The layout found by the last layout pass (valid while CachedLayout is set), in pixels.
+        internal double _cachedX;
+        internal double _cachedY;
+        internal double _cachedWidth;
+        internal double _cachedHeight;
+        // The painted bounds of the last paint (valid while CachedPaintingRect is set).
+        internal double _paintX;
+        internal double _paintY;
+        internal double _paintX2;
+        internal double _paintY2;
+        internal WorksheetDrawing _worksheetDrawing;
+        internal ClientData _clientData = ClientData.Locked | ClientData.Print;
+        // Painted visibility; the saved visibility is the cNvPr hidden flag (a hidden note shown
+        // while navigating comments turns only this on).
+        private bool _notVisibleCore;
+        private bool _isLegacy;
+
+        /// <summary>
+        /// Gets the worksheet drawing that holds the object, or null while it is in none.
+        /// </summary>
+        internal WorksheetDrawing WorksheetDrawing
+        {
+            get { return _worksheetDrawing; }
+        }
+
+        /// <param name="autoDetectGroupBox">Used by groups, which register their option buttons again.</param>
+        internal virtual void SetWorksheetDrawing(WorksheetDrawing value, bool autoDetectGroupBox = true)
+        {
+            _worksheetDrawing = value;
+        }
+
+        internal DrawingObject Parent
+        {
+            get { return _parent; }
+        }
+
+        /// <summary>
+        /// Gets the top-level object of the group tree this object is in (the object itself when it is
+        /// not grouped).
+        /// </summary>
+        internal DrawingObject Root
+        {
+            get
+            {
+                DrawingObject drawingObject = this;
+                while (drawingObject._parent != null)
+                    drawingObject = drawingObject._parent;
+                return drawingObject;
+            }
+        }
+
+        internal int ZOrder
+        {
+            get { return _arrayIndex; }
+        }
+
+        /// <summary>
+        /// Records the object's index in its drawing; the drawing keeps the indexes in step when it
+        /// inserts or removes objects.
+        /// </summary>
+        internal void SetZOrderDirect(int zOrder)
+        {
+            _arrayIndex = zOrder;
+        }
+
+        internal bool VisibleCore
+        {
+            get { return !_notVisibleCore; }
+            set { _notVisibleCore = !value; }
+        }
+
+        /// <summary>
+        /// Gets whether the object is saved as hidden (cNvPr hidden).
+        /// </summary>
+        internal bool HiddenNonVisualDrawing
+        {
+            get { return _cNvPr._hidden; }
+        }
+
+        public virtual bool Visible
+        {
+            get { return VisibleCore && !_cNvPr._hidden; }
+            set
+            {
+                _cNvPr._hidden = !value;
+                VisibleCore = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets whether the object came from (and is saved to) the legacy VML drawing: comments and
+        /// legacy controls, which stay out of the drawing's cell index.
+        /// </summary>
+        public virtual bool IsLegacy
+        {
+            get { return _isLegacy; }
+            internal set { _isLegacy = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets whether the object is locked while the sheet is protected.
+        /// </summary>
+        public virtual bool Locked
+        {
+            get { return (_clientData & ClientData.Locked) != 0; }
+            set { _clientData = value ? _clientData | ClientData.Locked : _clientData & ~ClientData.Locked; }
+        }
+
+        /// <summary>
+        /// Gets or sets whether the object is printed with the sheet.
+        /// </summary>
+        public bool PrintObject
+        {
+            get { return (_clientData & ClientData.Print) != 0; }
+            set { _clientData = value ? _clientData | ClientData.Print : _clientData & ~ClientData.Print; }
+        }
+
+        internal bool IsCachedLayout
+        {
+            get { return (_state & DrawingObjectState.CachedLayout) != 0; }
+        }
+
+        internal bool IsCachedPaintingRect
+        {
+            get { return (_state & DrawingObjectState.CachedPaintingRect) != 0; }
+        }
+    }
+}
