@@ -558,7 +558,7 @@ namespace GrapeCity.Documents.Excel
                 copy = rule.Clone();
                 // The formula text replaces the stored form only when formatting yields a
                 // non-empty string. Otherwise the clone keeps its own formula.
-                if (rule.Formula1Internal != null && rule.Formula1Internal.h)
+                if (rule.Formula1Internal != null && rule.Formula1Internal.IsFormula)
                 {
                     string formula1 = rule.FormatFormula(FormulaSlot.Formula1, FormulaFormat.General, null, null);
                     if (!string.IsNullOrEmpty(formula1))
@@ -567,7 +567,7 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
 
-                if (rule.Formula2Internal != null && rule.Formula2Internal.h)
+                if (rule.Formula2Internal != null && rule.Formula2Internal.IsFormula)
                 {
                     string formula2 = rule.FormatFormula(FormulaSlot.Formula2, FormulaFormat.General, null, null);
                     if (!string.IsNullOrEmpty(formula2))
@@ -650,19 +650,19 @@ namespace GrapeCity.Documents.Excel
                     {
                         int specIndex = index - 20000000;
                         if (scope == RangeScope.Cell)
-                            cellType = sheet.CellStyles.Cells.a(specIndex);
+                            cellType = sheet.CellStyles.Cells.ValueAt(specIndex);
                         else if (scope == RangeScope.Row)
-                            cellType = sheet.CellStyles.Rows.a(specIndex);
-                        else if (scope == RangeScope.Column) cellType = sheet.CellStyles.Columns.a(specIndex);
+                            cellType = sheet.CellStyles.Rows.ValueAt(specIndex);
+                        else if (scope == RangeScope.Column) cellType = sheet.CellStyles.Columns.ValueAt(specIndex);
                     }
                     else
                     {
                         int overrideIndex = index - 30000000;
                         if (scope == RangeScope.Cell)
-                            overrides = sheet.CellFills.Cells.a(overrideIndex);
+                            overrides = sheet.CellFills.Cells.ValueAt(overrideIndex);
                         else if (scope == RangeScope.Row)
-                            overrides = sheet.CellFills.Rows.a(overrideIndex);
-                        else if (scope == RangeScope.Column) overrides = sheet.CellFills.Columns.a(overrideIndex);
+                            overrides = sheet.CellFills.Rows.ValueAt(overrideIndex);
+                        else if (scope == RangeScope.Column) overrides = sheet.CellFills.Columns.ValueAt(overrideIndex);
                     }
                 }
 
