@@ -1,7 +1,8 @@
 using System;
 using System.Xml;
+using GrapeCity.Drawing;
 
-internal sealed class ParagraphProperties : IResettable
+internal sealed class ParagraphProperties : IMediaContainer
 {
     private int marginLeft;
     private int marginRight;
@@ -537,7 +538,7 @@ internal sealed class ParagraphProperties : IResettable
         }
     }
 
-    void IResettable.m_i()
+    void IMediaContainer.ResetExportCache()
     {
         this.bullet.Picture.hyperlink._a = 0;
     }

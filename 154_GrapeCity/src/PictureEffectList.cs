@@ -12,7 +12,7 @@ using GrapeCity.Spreadsheet.IO.OpenXml;
 /// Holds an ordered list of effects over one image source; it is itself a PictureEffect so it can
 /// stand wherever a single effect is expected.
 /// </summary>
-internal sealed class PictureEffectList : PictureEffect, IResettable
+internal sealed class PictureEffectList : PictureEffect, IMediaContainer
 {
     internal BackgroundImageSource Source;
     GrapeCity.CalcEngine.DynamicArray<PictureEffect> effects;
@@ -200,7 +200,7 @@ internal sealed class PictureEffectList : PictureEffect, IResettable
     /// <summary>
     /// Resets only the source's state field; the effects are kept.
     /// </summary>
-    void IResettable.Reset()
+    void IMediaContainer.ResetExportCache()
     {
         Source._a = 0;
     }

@@ -95,7 +95,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 
 		internal Dictionary<ChartTextStyle, Tuple<string, string, Dictionary<string, string>>> _embeddedImageBrushes;
 
-		internal Dictionary<int, Tuple<string, IResettable>> MediaCache;
+		internal Dictionary<int, Tuple<string, GrapeCity.Drawing.IMediaContainer>> MediaCache;
 
 		internal bool _clipboard;
 
@@ -314,16 +314,16 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 		}
 
 		/// <summary>
-		/// Releases each cached media through DeflateAndDispose. Afterwards RequestSharedMediaID
+		/// Releases each cached media through ResetExportCache. Afterwards RequestSharedMediaID
 		/// returns 0.
 		/// </summary>
 		internal void Clean()
 		{
 			if (MediaCache != null)
 			{
-				foreach (Tuple<string, IResettable> value in MediaCache.Values)
+				foreach (Tuple<string, GrapeCity.Drawing.IMediaContainer> value in MediaCache.Values)
 				{
-					value.Item2.DeflateAndDispose();
+					value.Item2.ResetExportCache();
 				}
 				MediaCache = null;
 			}
@@ -571,7 +571,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 			_passwordRequest = passwordRequest;
 			// Drawing ids start at 1 and count up unless StartCompatibleMode is called.
 			_lastOfficeDrawingID = 1;
-			MediaCache = new Dictionary<int, Tuple<string, IResettable>>();
+			MediaCache = new Dictionary<int, Tuple<string, GrapeCity.Drawing.IMediaContainer>>();
 			// This calls the virtual converter factories, so overrides run before a derived
 			// constructor body and must not rely on its fields.
 			CacheDataConverters();
