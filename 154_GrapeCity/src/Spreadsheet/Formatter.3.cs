@@ -248,11 +248,11 @@ namespace GrapeCity.Spreadsheet
         /// </summary>
         private bool ParseLanguageInfo(
           uint languageInfo,
-          out Formatter.CalendarType calendarType,
+          out CalendarType calendarType,
           out Formatter.NumberFormatType numberFormatType,
           ref CultureInfo cultureInfo)
         {
-            calendarType = (Formatter.CalendarType) (byte) (languageInfo >> 16 & (uint) byte.MaxValue);
+            calendarType = (CalendarType) (byte) (languageInfo >> 16 & (uint) byte.MaxValue);
             numberFormatType = (Formatter.NumberFormatType) (byte) (languageInfo >> 24 & (uint) byte.MaxValue);
             uint cultureIdentifier = languageInfo & (uint) ushort.MaxValue;
             int cultureId = (int) cultureIdentifier;
@@ -263,7 +263,7 @@ namespace GrapeCity.Spreadsheet
             {
                 switch (calendarType)
                 {
-                    case Formatter.CalendarType.Japan:
+                    case CalendarType.Japan:
                         if (cultureInfo == null)
                             cultureInfo = CultureInfo.GetCultureInfo(1041);
                         // The calendar is replaced only when the culture's default calendar is not
@@ -275,7 +275,7 @@ namespace GrapeCity.Spreadsheet
                         }
 
                         break;
-                    case Formatter.CalendarType.Taiwan:
+                    case CalendarType.Taiwan:
                         if (cultureInfo == null)
                             cultureInfo = CultureInfo.GetCultureInfo(1028);
                         if (!(cultureInfo.Calendar is TaiwanCalendar))
@@ -285,7 +285,7 @@ namespace GrapeCity.Spreadsheet
                         }
 
                         break;
-                    case Formatter.CalendarType.Korea:
+                    case CalendarType.Korea:
                         if (cultureInfo == null)
                             cultureInfo = CultureInfo.GetCultureInfo(1042);
                         if (!(cultureInfo.Calendar is KoreanCalendar))
@@ -295,7 +295,7 @@ namespace GrapeCity.Spreadsheet
                         }
 
                         break;
-                    case Formatter.CalendarType.Hijri:
+                    case CalendarType.Hijri:
                         if (cultureInfo == null)
                             cultureInfo = CultureInfo.GetCultureInfo(1);
                         if (!(cultureInfo.Calendar is HijriCalendar))
@@ -305,7 +305,7 @@ namespace GrapeCity.Spreadsheet
                         }
 
                         break;
-                    case Formatter.CalendarType.Thai:
+                    case CalendarType.Thai:
                         if (cultureInfo == null)
                             cultureInfo = CultureInfo.GetCultureInfo(1054);
                         if (!(cultureInfo.Calendar is ThaiBuddhistCalendar))
@@ -315,7 +315,7 @@ namespace GrapeCity.Spreadsheet
                         }
 
                         break;
-                    case Formatter.CalendarType.Hebrew:
+                    case CalendarType.Hebrew:
                         if (cultureInfo == null)
                             cultureInfo = CultureInfo.GetCultureInfo(1037);
                         if (!(cultureInfo.Calendar is HebrewCalendar))
@@ -344,7 +344,7 @@ namespace GrapeCity.Spreadsheet
                     cultureInfo = CultureInfo.GetCultureInfo(cultureId);
                     // The calendar swap applies only to this identifier when no explicit calendar
                     // byte was given.
-                    if (cultureId == 1041 && calendarType == Formatter.CalendarType.Default)
+                    if (cultureId == 1041 && calendarType == CalendarType.Default)
                         this.ReplaceDefaultCalendar<JapaneseCalendar>(ref cultureInfo);
                 }
                 catch
