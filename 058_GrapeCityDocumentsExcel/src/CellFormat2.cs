@@ -356,7 +356,7 @@ namespace GrapeCity.Documents.Excel
 		public void SaveFormatTo(BorderEdges edges)
 		{
 			// This passes cachedFormat, which stays null until GetFormat has been called.
-			range.OwnerSheet.Book.WorkbookModel.iv.ajh(edges, cachedFormat);
+			range.OwnerSheet.Book.WorkbookModel.RenderContext.SetRangeFormat(edges, cachedFormat);
 		}
 
 		public Color2 GetColor(ExcelColor color)
@@ -396,17 +396,17 @@ namespace GrapeCity.Documents.Excel
 		{
 			// Changes are merged into the stored style, so only the parts marked in the flags of
 			// the given format are meant to be applied.
-			this.workbook.RenderContext.Layout.amt(this.styleIndex).Merge(format, true);
+			this.workbook.RenderContext.Layout.GetCellStyle(this.styleIndex).Merge(format, true);
 		}
 
 		public CellFormat3 GetFormat()
 		{
-			return this.workbook.RenderContext.Layout.amt(this.styleIndex);
+			return this.workbook.RenderContext.Layout.GetCellStyle(this.styleIndex);
 		}
 
 		public void SaveFormatTo(BorderEdges edges)
 		{
-			this.workbook.RenderContext.ajh(edges, this.styleIndex);
+			this.workbook.RenderContext.SetRangeFormatIndex(edges, this.styleIndex);
 		}
 
 		public Color2 GetColor(ExcelColor color)
@@ -416,7 +416,7 @@ namespace GrapeCity.Documents.Excel
 			if (color.Kind == ColorKind.RGB)
 				return Color2.b(color.Value);
 
-			return this.workbook.RenderContext.ajg(color);
+			return this.workbook.RenderContext.GetCellFormat(color);
 		}
 	}
 
@@ -715,7 +715,7 @@ namespace GrapeCity.Documents.Excel
 			Worksheet3 sheet = (Worksheet3)target.OwnerSheet.Core;
 			// The rows are switched to automatic height unless they already report a height state;
 			// a null state counts as automatic.
-			var autoHeight = !sheet.ColumnAxis.WrapRuns.c(target.Row, target.RowCount) ?? true;
+			var autoHeight = !sheet.ColumnAxis.WrapRuns.CheckRange(target.Row, target.RowCount) ?? true;
 			sheet.ColumnAxis.SetFontFlag(target.Row, target.RowCount, autoHeight);
 		}
 

@@ -886,7 +886,7 @@ namespace GrapeCity.Documents.Excel
                 ChartPartModel chart = ReadChartSpace(reader);
                 // Color and style parts are applied only for chart kinds HasExtendedChartKind
                 // accepts; other relationships are always processed.
-                ApplyChartRelationships(entry, archive, chart, ChartTypeHelper.HasExtendedChartKind(chart.Background.v));
+                ApplyChartRelationships(entry, archive, chart, ChartTypeHelper.HasExtendedChartKind(chart.Background.Container));
                 return chart;
             }
         }
@@ -962,9 +962,9 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     // Holders missing the nested format objects are skipped rather
                                     // than given new ones.
-                                    if (((holder != null) && (holder.Format != null)) && (holder.Format.a != null))
+                                    if (((holder != null) && (holder.Format != null)) && (holder.Format.Details != null))
                                     {
-                                        holder.Format.a.an = item;
+                                        holder.Format.Details.Image = item;
                                     }
                                 }
                             }
@@ -986,11 +986,11 @@ namespace GrapeCity.Documents.Excel
                     // if the geometry does not match.
                     if (MatchesRelationId(relationId, current.Geometry))
                     {
-                        list1.Add(current.Geometry.Content.b);
+                        list1.Add(current.Geometry.Content.Series);
                     }
-                    else if ((current.Grouping != null) && MatchesRelationId(relationId, current.Grouping.a.f))
+                    else if ((current.Grouping != null) && MatchesRelationId(relationId, current.Grouping.Reference.Geometry))
                     {
-                        list1.Add(current.Grouping.a.f.Content.b);
+                        list1.Add(current.Grouping.Reference.Geometry.Content.Series);
                     }
                     // Direct child geometries of a group are also checked, but only one level
                     // deep.
@@ -1002,7 +1002,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 if (MatchesRelationId(relationId, geometry))
                                 {
-                                    list1.Add(geometry.Content.b);
+                                    list1.Add(geometry.Content.Series);
                                 }
                             }
                         }
@@ -1016,7 +1016,7 @@ namespace GrapeCity.Documents.Excel
         {
             // Every link in the chain must be non-null; a missing link counts as no match rather
             // than throwing.
-            return (((geometry != null) && (geometry.Content != null)) && (((geometry.Content.b != null) && (geometry.Content.b.d != null)) && (geometry.Content.b.d.f == relationId)));
+            return (((geometry != null) && (geometry.Content != null)) && (((geometry.Content.Series != null) && (geometry.Content.Series.Binding != null)) && (geometry.Content.Series.Binding.Label == relationId)));
         }
 
         /// <summary>
@@ -1049,19 +1049,19 @@ namespace GrapeCity.Documents.Excel
                     if (current is ShapeChart)
                     {
                         ShapeChart chart = current as ShapeChart;
-                        if (((chart != null) && (chart.Effects != null)) && (chart.Effects.a != null))
+                        if (((chart != null) && (chart.Effects != null)) && (chart.Effects.Details != null))
                         {
-                            if (chart.Effects.a.ap == relationId)
+                            if (chart.Effects.Details.Text == relationId)
                             {
-                                if (chart.Effects.a.an == null)
+                                if (chart.Effects.Details.Image == null)
                                 {
-                                    chart.Effects.a.an = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
+                                    chart.Effects.Details.Image = new GrapeCity.Documents.Excel.Drawing.OOModels.ImageData();
                                 }
-                                list1.Add(chart.Effects.a.an);
+                                list1.Add(chart.Effects.Details.Image);
                             }
-                            if (chart.Effects.a.ao != null)
+                            if (chart.Effects.Details.Font != null)
                             {
-                                foreach (OoModelBase model in chart.Effects.a.ao.b)
+                                foreach (OoModelBase model in chart.Effects.Details.Font.Items)
                                 {
                                     OoStyledModel styled = model as OoStyledModel;
                                     if (styled != null && styled.Description == relationId)

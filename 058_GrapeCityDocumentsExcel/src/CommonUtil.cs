@@ -562,12 +562,12 @@ namespace GrapeCity.Documents.Excel
         public static string GetColorValue(WorkbookDocument workbook, ExcelColor info, bool isTheme = false, bool isThemeColor = true, bool isARGB = true)
         {
             string ret = null;
-            ISheetCore sheetCore = workbook.RenderContext.SheetCore;
+            ISheetCore sheetCore = workbook.RenderContext.Layout;
             if (info.Kind == ColorKind.Theme)
             {
                 if (isTheme)
                 {
-                    var themeColor = workbook.RenderContext.Theme.ColorScheme.Colors[(ThemeColor)info.Value];
+                    var themeColor = workbook.RenderContext.Styles.ThemeSettings.ColorScheme[(ThemeColor)info.Value];
                     if (isARGB)
                     {
                         ret = StyleWriter.ToCssRgb(themeColor, info.Tint);
@@ -734,9 +734,9 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteRawValue2(((StringBuilder)value).ToString());
                 return;
             }
-            else if (WorkbookDocument.SpecialHandler != null)
+            else if (WorkbookDocument.JsonSerializer != null)
             {
-                writer.WriteRawValue2(WorkbookDocument.SpecialHandler.Serialize(value));
+                writer.WriteRawValue2(WorkbookDocument.JsonSerializer.Serialize(value));
                 return;
             }
 

@@ -72,10 +72,10 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (IWorksheet2 worksheet in workbook.Worksheets)
                     {
-                        SheetViewOptions cv = FindSheetCustomView(customView.Id, worksheet.vt.b);
+                        SheetViewOptions cv = FindSheetCustomView(customView.Id, worksheet.ViewOptions.Options);
                         if (cv != null)
                         {
-                            worksheet.vt.b.Remove(cv);
+                            worksheet.ViewOptions.Options.Remove(cv);
                         }
                     }
 
@@ -128,25 +128,25 @@ namespace GrapeCity.Documents.Excel
         {
             SheetViewOptions cv = new SheetViewOptions(sheet);
             cv.Title = NameFormatter.WrapInBraces(guid);
-            cv.ViewMode = sheet.SheetView.ak;
-            cv.Zoom = sheet.SheetView.al;
-            cv.ShowFormulaBar = sheet.SheetView.g;
-            cv.ShowTabs = sheet.SheetView.f;
-            cv.ShowStatusBar = sheet.SheetView.ai;
-            cv.ShowTitles = sheet.SheetView.m;
-            cv.ShowObjects = sheet.SheetView.n;
-            cv.Selected = sheet.SheetView.j;
+            cv.ViewMode = sheet.SheetView.Mode;
+            cv.Zoom = sheet.SheetView.ZoomPercent;
+            cv.ShowFormulaBar = sheet.SheetView.ShowGridlines;
+            cv.ShowTabs = sheet.SheetView.ShowFormulas;
+            cv.ShowStatusBar = sheet.SheetView.ShowHeadings;
+            cv.ShowTitles = sheet.SheetView.ShowRuler;
+            cv.ShowObjects = sheet.SheetView.ShowOutline;
+            cv.Selected = sheet.SheetView.ShowZeros;
             cv.ViewVisibility = sheet.Visible;
-            cv.Selection = sheet.Selection.a();
+            cv.Selection = sheet.Selection.Copy();
             cv.ShowScrollBars = sheet.AutoFilterMode;
 
             // The pane is copied, and then its top-left reference fields are taken from the copied
             // nested value.
-            if (sheet.SheetView.ad != null)
+            if (sheet.SheetView.PaneState != null)
             {
-                cv.Pane = sheet.SheetView.ad.a();
-                cv.Pane.mjw = cv.Pane.c.a;
-                cv.Pane.b = cv.Pane.c.b;
+                cv.Pane = sheet.SheetView.PaneState.Copy();
+                cv.Pane.RowOffset = cv.Pane.Anchor.First;
+                cv.Pane.ColumnOffset = cv.Pane.Anchor.Second;
             }
 
             if (rowColSettings)
@@ -155,10 +155,10 @@ namespace GrapeCity.Documents.Excel
                 if (sheet.AutoFilterMode)
                 {
                     cv.ShowHeadings = sheet.NamedRanges.FilterMode;
-                    cv.Settings = sheet.NamedRanges.AutoFilter.e();
+                    cv.Settings = sheet.NamedRanges.AutoFilter.Clone();
                     ViewState2 j = new ViewState2();
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.FilterData);
-                    j.Text = sheet.CalculationOptions.kk(sheet.NamedRanges.AutoFilter.d.ToString());
+                    j.Text = sheet.CalculationOptions.GetRangeText(sheet.NamedRanges.AutoFilter.Range.ToString());
                     j.Visible = true;
                     sheet.CalculationOptions.Workbook.Add(j);
                 }
@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     cv.ShowColumnHeaders = true;
                     RangeSet rhs = sheet.ColumnAxis.HiddenRuns;
-                    CellRange4 ar = sheet.NamedRanges.AutoFilter.d;
+                    CellRange4 ar = sheet.NamedRanges.AutoFilter.Range;
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
                     // Only hidden row runs that lie at least partly outside the AutoFilter range
@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Excel
                     cv.ShowComments = true;
                     ViewState2 j = new ViewState2();
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.PrintArea);
-                    j.Text = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintArea);
+                    j.Text = sheet.CalculationOptions.GetRangeText(sheet.CalculationOptions.PrintArea);
                     j.Visible = true;
                     sheet.CalculationOptions.Workbook.Add(j);
                 }
@@ -260,8 +260,8 @@ namespace GrapeCity.Documents.Excel
                 // non-empty. With only the second part, the text is that part alone.
                 if (!string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleRows) || !string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleColumns))
                 {
-                    string s1 = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintTitleRows);
-                    string s2 = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintTitleColumns);
+                    string s1 = sheet.CalculationOptions.GetRangeText(sheet.CalculationOptions.PrintTitleRows);
+                    string s2 = sheet.CalculationOptions.GetRangeText(sheet.CalculationOptions.PrintTitleColumns);
                     string s3 = "";
 
                     if (!string.IsNullOrEmpty(s1))
@@ -279,10 +279,10 @@ namespace GrapeCity.Documents.Excel
 
                 // Page breaks are cloned, so later edits to the sheet's breaks do not change the
                 // saved view.
-                if (sheet.PageSetup.wz != null && sheet.PageSetup.wz.Count > 0)
+                if (sheet.PageSetup.RowBreaks != null && sheet.PageSetup.RowBreaks.Count > 0)
                 {
                     List<PageBreak> l = new List<PageBreak>();
-                    foreach (PageBreak bc in sheet.PageSetup.wz)
+                    foreach (PageBreak bc in sheet.PageSetup.RowBreaks)
                     {
                         l.Add(bc.Clone());
                     }
@@ -290,10 +290,10 @@ namespace GrapeCity.Documents.Excel
                     cv.SecondaryItems = l;
                 }
 
-                if (sheet.PageSetup.xa != null && sheet.PageSetup.xa.Count > 0)
+                if (sheet.PageSetup.ColumnBreaks != null && sheet.PageSetup.ColumnBreaks.Count > 0)
                 {
                     List<PageBreak> l = new List<PageBreak>();
-                    foreach (PageBreak bc in sheet.PageSetup.xa)
+                    foreach (PageBreak bc in sheet.PageSetup.ColumnBreaks)
                     {
                         l.Add(bc.Clone());
                     }
@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Excel
                 if (sheet.PageSetup.Setup != null)
                 {
                     cv.ShowRuler = true;
-                    if (sheet.SheetData.m.b)
+                    if (sheet.SheetData.PageSetupProperties.FitToPage)
                     {
                         cv.ShowFormulas = true;
                     }
@@ -324,7 +324,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            sheet.vt.b.Add(cv);
+            sheet.ViewOptions.Options.Add(cv);
         }
 
         /// <summary>

@@ -458,7 +458,7 @@ namespace GrapeCity.Documents.Excel
                 // When no filter range exists yet, the range is grown downward to cover any merged
                 // area that ends below it. This keeps merged cells from being split by the filter
                 // range.
-                foreach (CellRange4 merge in sheet.lq(range))
+                foreach (CellRange4 merge in sheet.GetAllMerges(range))
                 {
                     if (merge.EndRow > range.EndRow)
                     {
@@ -1007,14 +1007,14 @@ namespace GrapeCity.Documents.Excel
                     {
                         if (rowDelta != 0 || columnDelta != 0)
                         {
-                            sourceSheet.sw();
+                            sourceSheet.ClearAutoFilter();
                             filterRange.Offset(columnDelta, rowDelta);
                             AutoFilter.Range = filterRange;
                         }
                     }
                     else
                     {
-                        sourceSheet.sw();
+                        sourceSheet.ClearAutoFilter();
                         AutoFilterMode = false;
                     }
                 }
@@ -1030,7 +1030,7 @@ namespace GrapeCity.Documents.Excel
                 destination.Column = destColumn;
                 if (!targetRange.IsEmpty && destination.Contains(targetRange))
                 {
-                    targetSheet.sw();
+                    targetSheet.ClearAutoFilter();
                     targetFilter.AutoFilterMode = false;
                 }
             }

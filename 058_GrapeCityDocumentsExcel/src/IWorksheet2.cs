@@ -126,6 +126,8 @@ namespace GrapeCity.Documents.Excel
         int Index { get; set; }
 
         bool IsDirty { get; }
+        /// <summary>An additional sheet (kept in HiddenSheets, numbered after the visible sheets).</summary>
+        bool IsAddition { get; }
 
         int Scale { get; }
 
@@ -197,9 +199,10 @@ namespace GrapeCity.Documents.Excel
 
         void Sort(GrapeCity.Documents.Excel.CellRange4 nq, int val);
 
-        void ApplyFilter(GrapeCity.Documents.Excel.CellRange4 range, int ndx, GrapeCity.Documents.Excel.IPivotFilter2 a, bool toTop, bool add);
+        void ApplyAutoFilterField(GrapeCity.Documents.Excel.CellRange4 range, int ndx, GrapeCity.Documents.Excel.IPivotFilter2 a, bool toTop, bool add);
 
-        void ClearFilters();
+        void ClearAutoFilter();
+        void ClearAutoFilterField(GrapeCity.Documents.Excel.CellRange4 filterArea, int colIndex);
 
         void Sort();
 

@@ -9,12 +9,12 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static void WriteColor(WorkbookDocument workbook, string name, ExcelColor color, XmlWriterBase writer, bool useThemeColors = false, bool usePrimaryAuto = true, bool reserved = false)
         {
-            ISheetCore styles = workbook.RenderContext.StyleSheet;
+            ISheetCore styles = workbook.RenderContext.Layout;
             if (color.Kind == ColorKind.Theme)
             {
                 if (useThemeColors)
                 {
-                    Color2 themeColor = workbook.RenderContext.ThemeSource.Theme.Colors[(ThemeColor)color.Value];
+                    Color2 themeColor = workbook.RenderContext.Styles.ThemeSettings.ColorScheme[(ThemeColor)color.Value];
                     writer.WriteAttribute(name, StyleWriter.ToCssRgb(themeColor, color.Tint));
                 }
                 else
@@ -440,18 +440,18 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteStartElement();
                 writer.WriteAttribute(XmlNames.NumberPrefix, "pane");
-                if (this.view.PaneState.XSplit > 0)
+                if (this.view.PaneState.RowOffset > 0)
                 {
-                    writer.WriteProperty("xSplit", this.view.PaneState.XSplit);
+                    writer.WriteProperty("xSplit", this.view.PaneState.RowOffset);
                 }
-                if (this.view.PaneState.YSplit > 0)
+                if (this.view.PaneState.ColumnOffset > 0)
                 {
-                    writer.WriteProperty("ySplit", this.view.PaneState.YSplit);
+                    writer.WriteProperty("ySplit", this.view.PaneState.ColumnOffset);
                 }
                 writer.WriteAttribute("topLeftCell", new CellRange4(this.view.PaneState.Anchor.First, this.view.PaneState.Anchor.Second, 1, 1).ToString());
-                if (this.view.PaneState.ActivePane != PaneRegion.TopLeft)
+                if (this.view.PaneState.Corner != PaneRegion.TopLeft)
                 {
-                    writer.WriteAttribute("activePane", StringHelper.ToCamelCase(this.view.PaneState.ActivePane.ToString()));
+                    writer.WriteAttribute("activePane", StringHelper.ToCamelCase(this.view.PaneState.Corner.ToString()));
                 }
                 if (this.view.PaneState.State != PaneSplitState.Split)
                 {
@@ -558,22 +558,22 @@ namespace GrapeCity.Documents.Excel
                 styledCells.KeepOnly(new CellRange4(0, 0, size.Item1, size.Item2));
                 cells.UnionWith(styledCells);
             }
-            IntervalList pivotCells = this.sheet.Pivots.CellEntries.Map.ToRanges();
+            IntervalList pivotCells = this.sheet.Pivots.Cells.Map.ToRanges();
             if (pivotCells != null && pivotCells.Count > 0)
             {
                 cells.UnionWith(pivotCells);
             }
-            IntervalList sparklineCells = this.sheet.Sparklines.CellEntries.Map.ToRanges();
+            IntervalList sparklineCells = this.sheet.Sparklines.Cells.Map.ToRanges();
             if (sparklineCells != null && sparklineCells.Count > 0)
             {
                 cells.UnionWith(sparklineCells);
             }
-            IntervalList pivotRows = this.sheet.Pivots.RowEntries.Map.ToRanges();
+            IntervalList pivotRows = this.sheet.Pivots.Rows.Map.ToRanges();
             if (pivotRows != null && pivotRows.Count > 0)
             {
                 cells.UnionWith(pivotRows);
             }
-            IntervalList taggedCells = this.sheet.Tags2.CellEntries.Map.ToRanges();
+            IntervalList taggedCells = this.sheet.Tags2.Cells.Map.ToRanges();
             if (taggedCells != null && taggedCells.Count > 0)
             {
                 cells.UnionWith(taggedCells);
@@ -590,7 +590,7 @@ namespace GrapeCity.Documents.Excel
             // The snapshot is cloned before compacting, so the later per-row height lookups still
             // read the unmodified snapshot.
             RangeMap<double> rowHeights = this.sheet.ColumnAxis.SizeRunsSnapshot.Clone();
-            rowHeights.Compact();
+            rowHeights.Normalize();
             rows.UnionWith(rowHeights.ToSpanList());
             rows.UnionWith(this.sheet.ColumnAxis.StyleRuns);
             rows.UnionWith(this.sheet.ColumnAxis.StyleRuns);
@@ -697,7 +697,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         writer.WriteProperty(SheetElementNames.HeightAttribute, height);
                     }
-                    object rowData = this.sheet.Pivots.RowEntries.GetValue(row, 0);
+                    object rowData = this.sheet.Pivots.Rows.GetValue(row, 0);
                     if (rowData != null)
                     {
                         writer.WriteStartPart(XmlNames.LosslessMode);
@@ -739,9 +739,9 @@ namespace GrapeCity.Documents.Excel
                                 {
                                     writer.WriteAttribute(SheetElementNames.DataElement, data);
                                 }
-                                object pivotData = this.sheet.Pivots.CellEntries.GetValue(row, column);
-                                string bindingPath = this.sheet.Tags2.CellEntries.GetValue(row, column);
-                                object sparklineData = this.sheet.Sparklines.CellEntries.GetValue(row, column);
+                                object pivotData = this.sheet.Pivots.Cells.GetValue(row, column);
+                                string bindingPath = this.sheet.Tags2.Cells.GetValue(row, column);
+                                object sparklineData = this.sheet.Sparklines.Cells.GetValue(row, column);
                                 if (pivotData != null || bindingPath != null || sparklineData != null)
                                 {
                                     writer.WriteStartPart(XmlNames.LosslessMode);
@@ -752,7 +752,7 @@ namespace GrapeCity.Documents.Excel
                                     }
                                     if (bindingPath != null)
                                     {
-                                        if (this.sheet.FormatVersion == 3)
+                                        if (this.sheet.SheetType == 3)
                                         {
                                             writer.WriteStartPart("bindingPath");
                                             writer.WriteRawValue2(bindingPath);
@@ -904,7 +904,7 @@ namespace GrapeCity.Documents.Excel
             System.Tuple<int, int> conditionalExtent = ConditionalFormatSerializer.GetMaxRowsAndColumns(sheet);
             System.Tuple<int, int> validationExtent = DataValidationSerializer.GetMaxCellBounds(sheet);
             System.Tuple<int, int> commentExtent = CommentWriter.GetCommentOffsets(sheet);
-            System.Tuple<int, int> styleExtent = sheet.CellStyles.GetMaxRowAndColumn();
+            System.Tuple<int, int> styleExtent = sheet.CellStyles.GetExtent();
             IndexResolver resolver = new IndexResolver(sheet.CellValues, sheet.ColumnAxis.RawSizeRuns, false);
             rowCount = System.Math.Max(rowCount, resolver.LastColumn);
             rowCount = System.Math.Max(rowCount, shapeExtent.Item1);
@@ -927,10 +927,10 @@ namespace GrapeCity.Documents.Excel
                 rowCount = System.Math.Max(table.Range.Row + table.Range.RowCount, rowCount);
                 columnCount = System.Math.Max(table.Range.Column + table.Range.ColumnCount, columnCount);
             }
-            System.Tuple<int, int> pivotExtent = sheet.Pivots.GetMaxRowAndColumn();
+            System.Tuple<int, int> pivotExtent = sheet.Pivots.GetExtent();
             rowCount = System.Math.Max(rowCount, pivotExtent.Item1);
             columnCount = System.Math.Max(columnCount, pivotExtent.Item2);
-            System.Tuple<int, int> sparklineCellExtent = sheet.Sparklines.GetMaxRowAndColumn();
+            System.Tuple<int, int> sparklineCellExtent = sheet.Sparklines.GetExtent();
             rowCount = System.Math.Max(rowCount, sparklineCellExtent.Item1);
             columnCount = System.Math.Max(columnCount, sparklineCellExtent.Item2);
             // LastIndex is zero-based, so 1 is added to turn it into a count.
@@ -948,17 +948,17 @@ namespace GrapeCity.Documents.Excel
             }
             // An explicit override only raises the count and never lowers it. Without one, a count
             // of 0 or 1 is replaced by the minimum.
-            if (sheet.RowCountOverride.HasValue)
+            if (sheet.MaxRowCount.HasValue)
             {
-                rowCount = System.Math.Max(rowCount, sheet.RowCountOverride.Value);
+                rowCount = System.Math.Max(rowCount, sheet.MaxRowCount.Value);
             }
             else if (rowCount == 0 || rowCount == 1)
             {
                 rowCount = MinRowCount;
             }
-            if (sheet.ColumnCountOverride.HasValue)
+            if (sheet.MaxColumnCount.HasValue)
             {
-                columnCount = System.Math.Max(columnCount, sheet.ColumnCountOverride.Value);
+                columnCount = System.Math.Max(columnCount, sheet.MaxColumnCount.Value);
             }
             else if (columnCount == 0 || columnCount == 1)
             {

@@ -297,8 +297,8 @@ namespace GrapeCity.Documents.Excel
         {
             // The stored flag has the opposite sense of this property, so both directions invert
             // it.
-            get => !ws.SheetData.m.b;
-            set => ws.SheetData.m.b = !value;
+            get => !ws.SheetData.PageSetupProperties.FitToPage;
+            set => ws.SheetData.PageSetupProperties.FitToPage = !value;
         }
 
         public bool OddAndEvenPagesHeaderFooter
@@ -402,12 +402,12 @@ namespace GrapeCity.Documents.Excel
         {
             // Only User paper uses the stored width. Named sizes, and a sheet with no options,
             // take the width from the size table, with Letter as the default.
-            get => ws.PageSetup.Setup == null ? ws.PageSetup.arq(PaperSize.Letter, false).idu : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.width : ws.PageSetup.arq(ws.PageSetup.Setup.paper, false).idu);
+            get => ws.PageSetup.Setup == null ? ws.PageSetup.GetPaperSizeOf(PaperSize.Letter, false).idu : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.width : ws.PageSetup.GetPaperSizeOf(ws.PageSetup.Setup.paper, false).idu);
         }
 
         public double PaperHeight
         {
-            get => ws.PageSetup.Setup == null ? ws.PageSetup.arq(PaperSize.Letter, false).idv : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.height : ws.PageSetup.arq(ws.PageSetup.Setup.paper, false).idv);
+            get => ws.PageSetup.Setup == null ? ws.PageSetup.GetPaperSizeOf(PaperSize.Letter, false).idv : (ws.PageSetup.Setup.paper == PaperSize.User ? ws.PageSetup.Setup.height : ws.PageSetup.GetPaperSizeOf(ws.PageSetup.Setup.paper, false).idv);
         }
 
         public bool PrintGridlines
@@ -447,32 +447,32 @@ namespace GrapeCity.Documents.Excel
 
         public string PrintArea
         {
-            get => ws.CalculationOptions.dy;
-            set => ws.CalculationOptions.dy = value;
+            get => ws.CalculationOptions.PrintArea;
+            set => ws.CalculationOptions.PrintArea = value;
         }
 
         public string PrintTitleColumns
         {
-            get => ws.CalculationOptions.dz;
-            set => ws.CalculationOptions.dz = value;
+            get => ws.CalculationOptions.PrintTitleColumns;
+            set => ws.CalculationOptions.PrintTitleColumns = value;
         }
 
         public string PrintTitleRows
         {
-            get => ws.CalculationOptions.ea;
-            set => ws.CalculationOptions.ea = value;
+            get => ws.CalculationOptions.PrintTitleRows;
+            set => ws.CalculationOptions.PrintTitleRows = value;
         }
 
         public string PrintTailColumns
         {
-            get => ws.CalculationOptions.eb;
-            set => ws.CalculationOptions.eb = value;
+            get => ws.CalculationOptions.PrintTailColumns;
+            set => ws.CalculationOptions.PrintTailColumns = value;
         }
 
         public string PrintTailRows
         {
-            get => ws.CalculationOptions.ec;
-            set => ws.CalculationOptions.ec = value;
+            get => ws.CalculationOptions.PrintTailRows;
+            set => ws.CalculationOptions.PrintTailRows = value;
         }
 
         public int PrintCopies

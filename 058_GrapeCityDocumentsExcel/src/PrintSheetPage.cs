@@ -147,12 +147,12 @@ namespace GrapeCity.Documents.Excel
 
         public IList<PageBreak> GetRepeatRowSpans()
         {
-            return this.Sheet.Core.PageSetup.wz;
+            return this.Sheet.Core.PageSetup.RowBreaks;
         }
 
         public IList<PageBreak> GetRepeatColumnSpans()
         {
-            return this.Sheet.Core.PageSetup.xa;
+            return this.Sheet.Core.PageSetup.ColumnBreaks;
         }
 
         /// <summary>
@@ -564,14 +564,14 @@ namespace GrapeCity.Documents.Excel
 
         public RangeMap<double> GetRowHeights()
         {
-            return Sheet.GetColumnWidths(Context.f);
+            return Sheet.GetColumnWidths(Context.Format);
         }
 
       
 
         public RangeMap<double> GetColumnWidths()
         {
-            return Sheet.GetNumericValues(Context.f);
+            return Sheet.GetNumericValues(Context.Format);
         }
     }
 }

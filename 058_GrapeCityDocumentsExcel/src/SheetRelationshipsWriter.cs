@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel
 
             // Sheets come in workbook order. The worksheet and chart sheet counters must follow
             // that order so that sheetN.xml.rels pairs with sheetN.xml.
-            foreach (var sheet in document.GetSheets(false))
+            foreach (var sheet in document.EnumerateSheets(false))
             {
                 if (sheet.IsVisible==false)
                 {
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Excel
                         && drawingObjects.HasShapes == false
                         )
                     {
-                        if (pageSetup.Setup == null || pageSetup.Setup.PrinterSettingsIndex < 0)
+                        if (pageSetup.Setup == null || pageSetup.Setup.maxPages < 0)
                         {
                             if (pageSetup.Picture == null
                             && sheet.imageData.Count == 0
@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Excel
                                     // skipped. If a new relationship type is added below without a
                                     // matching test here, sheets holding only that content get no
                                     // rels file.
-                                    if (sheet.SlicerSettings.Slicers.Count == 0 && hasVmlDrawing == false && sheet.SheetViews.Items.Count <= 0)
+                                    if (sheet.SlicerSettings.Slicers.Count == 0 && hasVmlDrawing == false && sheet.ViewOptions.Options.Count <= 0)
                                     {
                                         // 表示するものが無いのでrelsの生成は飛ばす
                                         // ctrlPropが表示される場合があるが、今回は考慮しない
@@ -135,17 +135,17 @@ namespace GrapeCity.Documents.Excel
 
 
                                 //2014/12/1 ページ設定
-                                foreach(var view in sheet.SheetViews.Items)
+                                foreach(var view in sheet.ViewOptions.Options)
                                 {
                                     if (view.Links != null
-                                        && view.Links.PrinterSettingsIndex >= 0
+                                        && view.Links.maxPages >= 0
                                         )
                                     {
                                         // PrinterSettingsIndex is zero-based and file names are
                                         // one-based. For example, index 0 links to
                                         // printerSettings1.bin. A negative index means no settings
                                         // and writes nothing.
-                                        PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/printerSettings", "../printerSettings/printerSettings" + (view.Links.PrinterSettingsIndex + 1) + ".bin", null);
+                                        PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/printerSettings", "../printerSettings/printerSettings" + (view.Links.maxPages + 1) + ".bin", null);
                                     }
                                 }
 
@@ -185,9 +185,9 @@ namespace GrapeCity.Documents.Excel
 
 
                                 //2014/11/29 ページ設定
-                                if (pageSetup.Setup != null && pageSetup.Setup.PrinterSettingsIndex >= 0)
+                                if (pageSetup.Setup != null && pageSetup.Setup.maxPages >= 0)
                                 {
-                                    PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/printerSettings", "../printerSettings/printerSettings" + (pageSetup.Setup.PrinterSettingsIndex + 1) + ".bin", null);
+                                    PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/printerSettings", "../printerSettings/printerSettings" + (pageSetup.Setup.maxPages + 1) + ".bin", null);
                                 }
 
 
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Excel
             if (relations == null) return;
 
 
-            IDictionary<string, EmbeddingInfo> _oleLinks = sheet.Workbook2.EmbeddedObjects;
+            IDictionary<string, EmbeddingInfo> _oleLinks = sheet.Workbook2.NamedStyles;
             relationId = relations.RenumberRelations(relationId);
             var embeddeds = relations.Pairs;
             if (embeddeds != null)

@@ -507,11 +507,11 @@ namespace GrapeCity.Documents.Excel
 		{
 			JObject jObject = new JObject();
 			List<JProperty> list = new List<JProperty>();
-			foreach (TextSpan span in a.Bindings.Header.Segments.GetSpans())
+			foreach (TextSpan span in a.Bindings.Columns.Segments.GetSpans())
 			{
 				for (int i = span.Start; i < span.Length; i++)
 				{
-					string text = a.Bindings.Header.GetCell(0, i).Text;
+					string text = a.Bindings.Columns.GetCell(0, i).Text;
 					list.Add(new JProperty(i.ToString(), new JObject(new JProperty("value", text))));
 				}
 			}
@@ -594,7 +594,7 @@ namespace GrapeCity.Documents.Excel
 				Tuple<int, int> tuple3 = ConditionalFormatSerializer.GetMaxRowsAndColumns(a);
 				Tuple<int, int> tuple4 = DataValidationSerializer.GetMaxCellBounds(a);
 				Tuple<int, int> tuple5 = CommentWriter.GetCommentOffsets(a);
-				Tuple<int, int> tuple6 = a.CellStyles.GetMaxRowAndColumn();
+				Tuple<int, int> tuple6 = a.CellStyles.GetExtent();
 				IndexResolver indexResolver = new IndexResolver(a.CellValues, a.ColumnAxis.StyleIndexes, AllowsLayoutChange());
 				num = Math.Max(num, indexResolver.LastColumn);
 				num = Math.Max(num, tuple.Item1);
@@ -618,10 +618,10 @@ namespace GrapeCity.Documents.Excel
 					num2 = Math.Max(item.Range.Column + item.Range.ColumnCount, num2);
 				}
 			}
-			Tuple<int, int> tuple7 = a.Pivots.GetMaxRowAndColumn();
+			Tuple<int, int> tuple7 = a.Pivots.GetExtent();
 			num = Math.Max(num, tuple7.Item1);
 			num2 = Math.Max(num2, tuple7.Item2);
-			Tuple<int, int> tuple8 = a.Sparklines.GetMaxRowAndColumn();
+			Tuple<int, int> tuple8 = a.Sparklines.GetExtent();
 			num = Math.Max(num, tuple8.Item1);
 			num2 = Math.Max(num2, tuple8.Item2);
 			// LastIndex is zero-based, so adding 1 turns it into a count.
@@ -639,9 +639,9 @@ namespace GrapeCity.Documents.Excel
 			}
 			// An explicit minimum only raises the count. Without one, a count of 0 or 1 is treated
 			// as an empty sheet and replaced by the viewer default of 200 rows.
-			if (a.MinRowCount.HasValue)
+			if (a.MaxRowCount.HasValue)
 			{
-				num = Math.Max(num, a.MinRowCount.Value);
+				num = Math.Max(num, a.MaxRowCount.Value);
 			}
 			else if (num == 0 || num == 1)
 			{
@@ -649,9 +649,9 @@ namespace GrapeCity.Documents.Excel
 			}
 			// Same rule for columns: an explicit minimum raises the count, otherwise 0 or 1
 			// becomes the default of 20 columns.
-			if (a.MinColumnCount.HasValue)
+			if (a.MaxColumnCount.HasValue)
 			{
-				num2 = Math.Max(num2, a.MinColumnCount.Value);
+				num2 = Math.Max(num2, a.MaxColumnCount.Value);
 			}
 			else if (num2 == 0 || num2 == 1)
 			{
@@ -699,14 +699,14 @@ namespace GrapeCity.Documents.Excel
 		{
 			// Frozen counts are only sent for frozen pane states. The trailing stick-to-edge flags
 			// are always written.
-			if (a.SheetView.Pane != null && (a.SheetView.Pane.State == PaneState.Frozen || a.SheetView.Pane.State == PaneState.FrozenSplit))
+			if (a.SheetView.PaneState != null && (a.SheetView.PaneState.State == PaneState.Frozen || a.SheetView.PaneState.State == PaneState.FrozenSplit))
 			{
-				b.WriteProperty("frozenRowCount", a.SheetView.FrozenRowCount);
-				b.WriteProperty("frozenColCount", a.SheetView.FrozenColumnCount);
+				b.WriteProperty("frozenRowCount", a.SheetView.FrozenColumnEnd);
+				b.WriteProperty("frozenColCount", a.SheetView.FrozenRowEnd);
 			}
-			if (a.SheetView.FrozenLineColor != Color2.Empty)
+			if (a.SheetView.PrintOrder != Color2.Empty)
 			{
-				b.WriteProperty("frozenlineColor", StyleWriter.ToCssRgb(a.SheetView.FrozenLineColor, 0.0));
+				b.WriteProperty("frozenlineColor", StyleWriter.ToCssRgb(a.SheetView.PrintOrder, 0.0));
 			}
 			if (a.SheetView.FrozenTrailingRowCount != 0)
 			{

@@ -392,10 +392,10 @@ namespace GrapeCity.Documents.Excel
             {
                 sheet = new Worksheet3();
                 workbook.Sheets.Add(sheet);
-                sheet.qi(item.Label, false);
+                sheet.SetSheetName(item.Label, false);
                 sheet.Scale = item.Index;
                 sheet.Visible = Visibility.Visible;
-                sheet.SheetView.l = item.IsHidden;
+                sheet.SheetView.IsSelected = item.IsHidden;
 
                 Visibility visibility;
                 // The relation's Path is parsed as a Visibility name, case-insensitively; an

@@ -539,7 +539,7 @@ namespace GrapeCity.Documents.Excel
         {
             var hs = new HashSet<object>();
             FilterColumn col2 = null;
-            foreach (FilterColumn col3 in tt.AutoFilter.AutoFilter.b)
+            foreach (FilterColumn col3 in tt.AutoFilter.AutoFilter.Cells)
             {
                 if (col.Index == col3.ColumnId)
                 {
@@ -710,7 +710,7 @@ namespace GrapeCity.Documents.Excel
             // value list.
             if (items.Count == 0)
             {
-                LinkedTable.Sheet.sw(LinkedTable.Range, LinkedTable.Columns.f(tableState.ColumnIndex).Index);
+                LinkedTable.Sheet.ClearAutoFilter(LinkedTable.Range, LinkedTable.Columns.f(tableState.ColumnIndex).Index);
                 return;
             }
 
@@ -723,7 +723,7 @@ namespace GrapeCity.Documents.Excel
 
             var colIndex = LinkedTable.Columns.f(tableState.ColumnIndex).Index;
 
-            foreach (FilterColumn aic in LinkedTable.AutoFilter.AutoFilter.b)
+            foreach (FilterColumn aic in LinkedTable.AutoFilter.AutoFilter.Cells)
             {
                 if (aic.ColumnId == colIndex)
                 {
@@ -732,7 +732,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            LinkedTable.Sheet.sv(cell, LinkedTable.Columns.f(tableState.ColumnIndex).Index, values, oper);
+            LinkedTable.Sheet.ApplyAutoFilterField(cell, LinkedTable.Columns.f(tableState.ColumnIndex).Index, values, oper);
         }
 
         private void ApplyPivotSelection()

@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel
                     RangeMap<int> rowStyles = worksheet.CellValues.GetRowStyles();
                     RangeSet rowSet = rowStyles == null ? new RangeSet() : rowStyles.ToSpanList();
                     RangeMap<double> rowSizes = worksheet.ColumnAxis.SizeRunsSnapshot.Clone();
-                    rowSizes.TrimDefaults();
+                    rowSizes.Normalize();
                     rowSet.UnionWith(rowSizes.ToSpanList());
                     if (worksheet.ColumnAxis.IsUpdating)
                     {
@@ -387,7 +387,7 @@ namespace GrapeCity.Documents.Excel
                     WriteConditionalFormatting(writer, worksheet);
                     WriteDataValidations(writer, worksheet.Shapes2);
                     WriteHyperlinks(writer, worksheet, ref relationId);
-                    WritePrintOptions(writer, worksheet.PageSetup.PrintOptions);
+                    WritePrintOptions(writer, worksheet.PageSetup.HeaderFooter);
                     WritePageMargins(writer, worksheet.PageSetup.Margins);
                     WritePageSetup(writer, worksheet.PageSetup.Setup, ref relationId);
                     WriteHeaderFooter(writer, worksheet.PageSetup.HeaderFooter);
@@ -675,10 +675,10 @@ namespace GrapeCity.Documents.Excel
 
         private static void WriteCustomSheetViews(XmlByteWriter writer, Worksheet3 sheet, ref int relationId)
         {
-            if (sheet.CustomViews != null && sheet.CustomViews.Views.Count > 0)
+            if (sheet.ViewOptions != null && sheet.ViewOptions.Options.Count > 0)
             {
                 writer.WriteString("<customSheetViews>");
-                foreach (SheetViewOptions view in sheet.CustomViews.Views)
+                foreach (SheetViewOptions view in sheet.ViewOptions.Options)
                 {
                     writer.WriteString("<customSheetView");
                     if (!string.IsNullOrEmpty(view.Title))
@@ -3765,7 +3765,7 @@ namespace GrapeCity.Documents.Excel
             {
                 filterMode = sheet.SheetData.HasFilter;
             }
-            if (filterMode || sheet.SheetData.SyncHorizontal || sheet.SheetData.SyncVertical || sheet.SheetData.SyncRef != null || sheet.SheetData.TransitionEvaluation || sheet.SheetData.TransitionEntry || !sheet.SheetData.Published || sheet.SheetData.CodeName != null || !sheet.SheetData.EnableConditionalCalculation || sheet.SheetData.Layout.Kind != 0 || sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols || !sheet.SheetData.PageSetupProperties.AutoPageBreaks || sheet.SheetData.PageSetupProperties.FitToPage)
+            if (filterMode || sheet.SheetData.SyncHorizontal || sheet.SheetData.SyncVertical || sheet.SheetData.SyncRef != null || sheet.SheetData.TransitionEvaluation || sheet.SheetData.TransitionEntry || !sheet.SheetData.Published || sheet.SheetData.CodeName != null || !sheet.SheetData.EnableConditionalCalculation || sheet.SheetData.Layout.Kind != 0 || sheet.SheetData.Headings.IsEnabled || !sheet.SheetData.Headings.RowHeadings || !sheet.SheetData.Headings.ColumnHeadings || !sheet.SheetData.Headings.IsPrinted || !sheet.SheetData.PageSetupProperties.AutoPageBreaks || sheet.SheetData.PageSetupProperties.FitToPage)
             {
                 writer.WriteBytes(sheetPrStart);
                 if (sheet.SheetData.SyncHorizontal)
@@ -3813,22 +3813,22 @@ namespace GrapeCity.Documents.Excel
                 {
                     WriteColor(writer, "<tabColor", sheet.SheetData.Layout);
                 }
-                if (sheet.SheetData.Headings.ApplyStyles || !sheet.SheetData.Headings.SummaryBelow || !sheet.SheetData.Headings.SummaryRight || !sheet.SheetData.Headings.ShowOutlineSymbols)
+                if (sheet.SheetData.Headings.IsEnabled || !sheet.SheetData.Headings.RowHeadings || !sheet.SheetData.Headings.ColumnHeadings || !sheet.SheetData.Headings.IsPrinted)
                 {
                     writer.WriteBytes(outlinePr);
-                    if (sheet.SheetData.Headings.ApplyStyles)
+                    if (sheet.SheetData.Headings.IsEnabled)
                     {
                         writer.WriteBytes(applyStyles);
                     }
-                    if (!sheet.SheetData.Headings.SummaryBelow)
+                    if (!sheet.SheetData.Headings.RowHeadings)
                     {
                         writer.WriteBytes(summaryBelow);
                     }
-                    if (!sheet.SheetData.Headings.SummaryRight)
+                    if (!sheet.SheetData.Headings.ColumnHeadings)
                     {
                         writer.WriteBytes(summaryRight);
                     }
-                    if (!sheet.SheetData.Headings.ShowOutlineSymbols)
+                    if (!sheet.SheetData.Headings.IsPrinted)
                     {
                         writer.WriteBytes(showOutlineSymbols);
                     }

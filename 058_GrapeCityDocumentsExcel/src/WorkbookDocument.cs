@@ -133,6 +133,15 @@ namespace GrapeCity.Documents.Excel
 
     private WorkbookTaskBase CreateTask(Workbook2 workbook) => (WorkbookTaskBase) new WorkbookTask(workbook);
 
+    /// <summary>Set while a JSON (SpreadJS) document is read into the workbook.</summary>
+    public bool IsLoadingJson { get; set; }
+
+    /// <summary>
+    /// The SJS package state a workbook opened from SJS hands on to the model that replaces it
+    /// (Workbook.OpenSjs copies it across); nothing else reads it.
+    /// </summary>
+    internal object SjsCache { get; set; }
+
     public FlagState LayoutFlags
     {
       get => this.layoutFlags;
@@ -878,7 +887,7 @@ namespace GrapeCity.Documents.Excel
         Worksheet3 sheet = this.CreateSheet(-1, false, false);
         sheet.ActiveRange = this.EnumerateSheets(false).Count<Worksheet3>();
         if (this.Protection.LockWindows)
-          sheet.SheetView.e = true;
+          sheet.SheetView.WindowProtected = true;
         // The notice sheet is renamed only when no sheet already has that name, so an existing
         // user sheet is not duplicated.
         if (this.Sheets[ResourceStrings.WatermarkWorksheetName2] == null)
@@ -938,7 +947,7 @@ namespace GrapeCity.Documents.Excel
         {
           a1
         }, buf, true);
-        sheet.SheetView.g = false;
+        sheet.SheetView.ShowGridlines = false;
       }
       finally
       {
@@ -1814,10 +1823,10 @@ namespace GrapeCity.Documents.Excel
     public void RenameStyleReferences(string a)
     {
       CustomStyleManager rw = (CustomStyleManager) this.NamedStyleTable;
-      TableStyleDefinition bsc = rw.DefaultStyleTable.j[a];
+      TableStyleDefinition bsc = rw.DefaultStyleTable.Context[a];
       // Removing a style that is a workbook default resets that default to the built-in table,
       // pivot or slicer style.
-      if (bsc != null && rw.DefaultStyleTable.j.b(bsc))
+      if (bsc != null && rw.DefaultStyleTable.Context.b(bsc))
       {
         if (a.Equals(rw.FontName, StringComparison.OrdinalIgnoreCase))
           rw.FontName = "TableStyleMedium2";
@@ -1833,8 +1842,8 @@ namespace GrapeCity.Documents.Excel
         Worksheet3 sheet = this.Sheets[index];
         foreach (TableModel table in sheet.Tables.Tables)
         {
-          if (a.Equals(table.SortState.j, StringComparison.OrdinalIgnoreCase))
-            table.SortState.j = rw.FontName;
+          if (a.Equals(table.SortState.TableStyle, StringComparison.OrdinalIgnoreCase))
+            table.SortState.TableStyle = rw.FontName;
         }
         foreach (PivotTable2 pivot in sheet.DataTables.Tables)
         {

@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel
             writer.WriteProperty(SheetCountTag, book.Sheets.Count);
             if (book.NumberFitMode != NumbersFitMode.Mask)
                 writer.WriteProperty(NumbersFitModeTag, (int)book.NumberFitMode);
-            if (book.CalculationEngine.dh || book.Comments2.AllowDynamicArray)
+            if (book.CalculationEngine.HasVolatileCells || book.Comments2.AllowDynamicArray)
                 writer.WriteProperty(AllowDynamicArrayTag, true);
             if (book.Comments2.AllowInvalidFormula)
                 writer.WriteProperty("allowInvalidFormula", true);
@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel
             WriteVisualConfig(book, writer);
             // When the active sheet is one of the tab-only sheets, -1 is written here and its
             // index goes to activeSheetTabIndex.
-            writer.WriteProperty("activeSheetIndex", book.ActiveSheet2.wm ? -1 : book.ActiveSheet2.Index);
+            writer.WriteProperty("activeSheetIndex", book.ActiveSheet2.IsAddition ? -1 : book.ActiveSheet2.Index);
 
             if (book.Comments2.HighlightInvalidData)
                 writer.WriteProperty("highlightInvalidData", book.Comments2.HighlightInvalidData);
@@ -313,7 +313,7 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteProperty(SheetTabCountTag, book.HiddenSheets.Count);
 
-                if (book.ActiveSheet2.wm)
+                if (book.ActiveSheet2.IsAddition)
                     writer.WriteProperty(ActiveSheetTabIndexTag, book.ActiveSheet2.Index2);
 
                 writer.WritePropertyName(SheetTabsTag);
@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Excel
                 writer.EndProperty();
             }
 
-            var styleCollection = ((IStyleCollection2)book.iw).DefaultStyleTable.Context;
+            var styleCollection = ((IStyleCollection2)book.RenderContext.Layout.NameStyleTable).DefaultStyleTable.Context;
 
             Dictionary<string, List<TableStyleDefinition>> containerDictionary = styleCollection.d();
             var slicerStyles = containerDictionary["Slicer"];
@@ -1558,7 +1558,7 @@ namespace GrapeCity.Documents.Excel
                     var tempSheets = new List<Worksheet3>();
                     foreach (Worksheet3 ws in book.Sheets)
                     {
-                        if (ws.wm)
+                        if (ws.IsAddition)
                         {
                             tempSheets.Add(ws);
                         }
@@ -1598,11 +1598,11 @@ namespace GrapeCity.Documents.Excel
             {
                 IEnumerable<IndexSpan> rangeHiddenRows;
                 IEnumerable<IndexSpan> rangeHiddenCols;
-                workSheet.NamedRanges.AutoFilter.a(workSheet, out rangeHiddenRows, out rangeHiddenCols);
+                workSheet.NamedRanges.AutoFilter.ApplyFilter(workSheet, out rangeHiddenRows, out rangeHiddenCols);
                 workSheet.ColumnAxis.SetHidden(rangeHiddenCols, true);
                 foreach (TableModel table in workSheet.Tables.Tables)
                 {
-                    table.AutoFilter.AutoFilter.a(workSheet, out rangeHiddenRows, out rangeHiddenCols);
+                    table.AutoFilter.AutoFilter.ApplyFilter(workSheet, out rangeHiddenRows, out rangeHiddenCols);
                     workSheet.ColumnAxis.SetHidden(rangeHiddenCols, true);
                 }
             }
@@ -2003,7 +2003,7 @@ namespace GrapeCity.Documents.Excel
                             book.Comments2.NamedPatterns = ReadNamedPatterns(reader);
                             break;
                         case "tableStyles":
-                            ReadTableStyles((IStyleCollection2)book.iw, reader);
+                            ReadTableStyles((IStyleCollection2)book.RenderContext.Layout.NameStyleTable, reader);
                             break;
                         case "defaultTableStyle":
                             {
@@ -2012,7 +2012,7 @@ namespace GrapeCity.Documents.Excel
                                 // are restored only when the result names a built-in style.
                                 // Otherwise the text is used unchanged as a custom style name.
                                 var newTableName = "TableStyle" + StringHelper.Capitalize(tableStyle);
-                                if ((book.iw as IStyleCollection2).IsBuiltInStyle(newTableName))
+                                if ((book.RenderContext.Layout.NameStyleTable as IStyleCollection2).IsBuiltInStyle(newTableName))
                                 {
                                     tableStyle = newTableName;
                                 }
@@ -2020,13 +2020,13 @@ namespace GrapeCity.Documents.Excel
                                 break;
                             }
                         case "slicerStyles":
-                            ReadSlicerStyles(book.iw as IStyleCollection2, reader);
+                            ReadSlicerStyles(book.RenderContext.Layout.NameStyleTable as IStyleCollection2, reader);
                             break;
                         case "defaultSlicerStyle":
                             {
                                 var tableStyle = reader.ReadAsString();
                                 var newTableName = "SlicerStyle" + StringHelper.Capitalize(tableStyle);
-                                if ((book.iw as IStyleCollection2).IsBuiltInStyle(newTableName))
+                                if ((book.RenderContext.Layout.NameStyleTable as IStyleCollection2).IsBuiltInStyle(newTableName))
                                 {
                                     tableStyle = newTableName;
                                 }
@@ -2034,13 +2034,13 @@ namespace GrapeCity.Documents.Excel
                                 break;
                             }
                         case "pivotTableStyles":
-                            ReadPivotTableStyles(book.iw as IStyleCollection2, reader);
+                            ReadPivotTableStyles(book.RenderContext.Layout.NameStyleTable as IStyleCollection2, reader);
                             break;
                         case "defaultPivotTableStyle":
                             {
                                 var tableStyle = reader.ReadAsString();
                                 var newTableName = "PivotStyle" + StringHelper.Capitalize(tableStyle);
-                                if ((book.iw as IStyleCollection2).IsBuiltInStyle(newTableName))
+                                if ((book.RenderContext.Layout.NameStyleTable as IStyleCollection2).IsBuiltInStyle(newTableName))
                                 {
                                     tableStyle = newTableName;
                                 }
@@ -2378,9 +2378,9 @@ namespace GrapeCity.Documents.Excel
                     ColumnSpec namedStyleInfo = vpair.Key;
                     foreach (var innerPair in vpair.Value)
                     {
-                        book.Sheets[innerPair.Key].CellStyles.Cells.Add(innerPair.Value.a.d(), namedStyleInfo);
-                        book.Sheets[innerPair.Key].CellStyles.Rows.Add(innerPair.Value.b.d(), namedStyleInfo);
-                        book.Sheets[innerPair.Key].CellStyles.Columns.Add(innerPair.Value.c.d(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Cells.Add(innerPair.Value.Cells.ToIntervalList(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Rows.Add(innerPair.Value.Rows.ToIntervalList(), namedStyleInfo);
+                        book.Sheets[innerPair.Key].CellStyles.Columns.Add(innerPair.Value.Columns.ToIntervalList(), namedStyleInfo);
                     }
                 }
             }
@@ -2472,10 +2472,10 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (Worksheet3 sheet in book.Sheets)
             {
-                if (!string.IsNullOrEmpty(sheet.dh_))
+                if (!string.IsNullOrEmpty(sheet.DefaultData))
                 {
-                    SheetSerializer2.ApplyJsonText(sheet.dh_, sheet);
-                    sheet.dh_ = null;
+                    SheetSerializer2.ApplyJsonText(sheet.DefaultData, sheet);
+                    sheet.DefaultData = null;
                 }
             }
         }
@@ -2485,8 +2485,8 @@ namespace GrapeCity.Documents.Excel
             List<PendingChange> pendingChanges = new List<PendingChange>();
             foreach (Worksheet3 worksheet in book.Sheets)
             {
-                ApplyDataTable(worksheet.ct_, worksheet.cv_, worksheet, worksheet.cr_, true, pendingChanges);
-                ApplyDataTable(worksheet.cu_, worksheet.cw_, worksheet, worksheet.cs_, false, pendingChanges);
+                ApplyDataTable(worksheet.RowHeaderData, worksheet.RowHeaderSpan, worksheet, worksheet.RowHeaderColumnCount, true, pendingChanges);
+                ApplyDataTable(worksheet.ColumnHeaderData, worksheet.ColumnHeaderSpan, worksheet, worksheet.ColumnHeaderRowCount, false, pendingChanges);
             }
         }
 
@@ -2543,11 +2543,11 @@ namespace GrapeCity.Documents.Excel
                     }
                     if (isHorizon)
                     {
-                        targetSheet.vw = subtotalBkgColor;
+                        targetSheet.MaxColumnCount = subtotalBkgColor;
                     }
                     else
                     {
-                        targetSheet.vv = subtotalBkgColor;
+                        targetSheet.MaxRowCount = subtotalBkgColor;
                     }
                 }
             }
@@ -2633,11 +2633,11 @@ namespace GrapeCity.Documents.Excel
             ChartPartModel chart = null;
             if (hasSeriesData)
             {
-                chart = anchor.Grouping.a.f.c.b.d.e as ChartPartModel;
+                chart = anchor.Grouping.Reference.Geometry.Content.Series.Binding.Value as ChartPartModel;
             }
             else
             {
-                chart = ((AnchoredShape)anchor).Geometry.c.b.d.e as ChartPartModel;
+                chart = ((AnchoredShape)anchor).Geometry.Content.Series.Binding.Value as ChartPartModel;
             }
             bool customRowHeight = !(sheet.ColumnSize == FormulaUtil.PixelsToPoints(sheet.ColumnAxis.ScreenDefaultSize));
             // An explicit row and offset win. Otherwise top (points) is walked row by row until it
@@ -3072,7 +3072,7 @@ namespace GrapeCity.Documents.Excel
                     IntervalList loc = nameInfo.GetStyleTargets(scope);
                     if ((nameInfo.ApplyTo & StyleScope.NameStyle) == StyleScope.NameStyle && !nameInfo.DisplayName.StartsWith(HiddenNamePrefix, StringComparison.Ordinal))
                     {
-                        FormatRecord customNameCell = sheet.Workbook2.RenderContext.aiv(nameInfo.DisplayName);
+                        FormatRecord customNameCell = sheet.Workbook2.RenderContext.GetStyleByName(nameInfo.DisplayName);
                         sheet.CellValues.akj(loc, customNameCell == null ? "Normal" : nameInfo.DisplayName);
                     }
                     else

@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel
             // The calculator is created on first use. Every setter that goes through it repeats
             // this check.
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             var st = new CellFormat3();
             st.QuotePrefix = quotePrefix;
             // Only the QuotePrefix flag is set, so the cell keeps its font, fill, borders and
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Excel
         public void SetQuotePrefixRanges(IEnumerable<CellRange4> ranges, bool quotePrefix)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             var st = new CellFormat3();
             st.QuotePrefix = quotePrefix;
             st.AppliedFlags = StyleParts.QuotePrefix;
@@ -87,14 +87,14 @@ namespace GrapeCity.Documents.Excel
         public void SetFormula(int rowIndex, int colIndex, string value)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             this.calculator.SetRangeLabel(rowIndex, colIndex, value);
         }
 
         public void SetCellValue(int row, int column, CellBorders style)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             this.calculator.SetCellValueAt(row, column, style);
         }
 
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel
             // cell-data state.
             this.CellData.ResetBook();
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             this.calculator.SetCellFormatWithFlags(row, column, style, sharedStyle, false);
             // A cell holding rich text keeps a font per run. Setting the cell font alone would
             // leave those runs unchanged, so each run receives the same font.
@@ -153,7 +153,7 @@ namespace GrapeCity.Documents.Excel
         public void SetValueWithContext(int row, int column, CellBorders style, bool sharedStyle = true)
         {
             if (this.calculator == null)
-                this.calculator = this.Workbook2.RenderContext.air(this);
+                this.calculator = this.Workbook2.RenderContext.GetCellStyle(this);
             this.calculator.SetCellValueWithFlags(row, column, style, sharedStyle, this.Workbook2.tk);
         }
 
@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (pane.State == PaneState.Frozen ||
                         pane.State == PaneState.FrozenSplit)
-                        return SheetView.an;
+                        return SheetView.FrozenColumnEnd;
                 }
                 return 0;
             }
@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     if (pane.State == PaneState.Frozen ||
                         pane.State == PaneState.FrozenSplit)
-                        return SheetView.am;
+                        return SheetView.FrozenRowEnd;
                 }
                 return 0;
             }
@@ -634,7 +634,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         // r is the auto-filter's header row: one row across all filter columns.
                         // Clearing any range that fully contains it turns the auto filter off.
-                        var r = new CellRange4(this.NamedRanges.AutoFilter.d.FirstRow, this.NamedRanges.AutoFilter.d.FirstColumn, 1, this.NamedRanges.AutoFilter.d.ColumnCount);
+                        var r = new CellRange4(this.NamedRanges.AutoFilter.Range.FirstRow, this.NamedRanges.AutoFilter.Range.FirstColumn, 1, this.NamedRanges.AutoFilter.Range.ColumnCount);
                         foreach (var item in calcRanges)
                         {
                             if (item.Contains(r))
@@ -650,7 +650,7 @@ namespace GrapeCity.Documents.Excel
                 if (clearOptions == WorksheetUpdateParts.All)
                 {
                     if (this.dataService != null)
-                        this.dataService.vf(ranges);
+                        this.dataService.RemoveRanges(ranges);
                     if (this.filters != null)
                         this.filters.afq(ranges);
                     this.Pivots.ClearRects(calcRanges);
@@ -755,7 +755,7 @@ namespace GrapeCity.Documents.Excel
             {
                 if (null == this.sheetModel)
                 {
-                    this.sheetModel = this.Workbook2.w.c(this.Cells);
+                    this.sheetModel = this.Workbook2.SheetModel.c(this.Cells);
                     this.sheetModel.CanResizeRange = this;
                 }
                 this.sheetModel.ResetBook();
@@ -861,7 +861,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         CellRange4 IFormulaContext.GetRange(string name)
         {
-            foreach (Worksheet3 item in this.Workbook2.ah)
+            foreach (Worksheet3 item in this.Workbook2.Sheets)
             {
                 foreach (TableModel table in item.Tables.Tables)
                 {
@@ -932,7 +932,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (isi <= 0)
                 return sheetTypeName;
-            return styles.Formats.rr[isi].g;
+            return styles.Formats.NumberFormats[isi].g;
         }
 
         RunList<string> IFormulaContext.GetStrings(CellRange4 a)
@@ -992,7 +992,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         void IFormulaContext.SetValue(string name, int column, string value)
         {
-            foreach (Worksheet3 item in this.Workbook2.ah)
+            foreach (Worksheet3 item in this.Workbook2.Sheets)
             {
                 foreach (TableModel table in item.Tables.Tables)
                 {

@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Excel
             get { return this.CalculationOptions; }
         }
 
-        object Worksheet4.jj
+        object Worksheet4.ConditionalFormats
         {
             get { return this.Cells2; }
         }
@@ -267,17 +267,17 @@ namespace GrapeCity.Documents.Excel
             get { return this.DataTables; }
         }
 
-        object Worksheet4.jp
+        object Worksheet4.Sparklines
         {
             get { return this.Errors; }
         }
 
-        object Worksheet4.jr
+        object Worksheet4.SlicerContext
         {
             get { return this.SlicerContext; }
         }
 
-        object Worksheet4.js
+        object Worksheet4.DrawingHost
         {
             get { return this; }
         }
@@ -297,12 +297,12 @@ namespace GrapeCity.Documents.Excel
             get { return this.CellData; }
         }
 
-        object Worksheet4.jn
+        object Worksheet4.ColumnLayout
         {
             get { return this.ColumnAxis2; }
         }
 
-        object Worksheet4.jo
+        object Worksheet4.RowLayout
         {
             get { return this.ColumnAxis; }
         }
@@ -368,7 +368,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         int Worksheet4.GetItemCount()
         {
-            if (this.SheetData.Flags.b)
+            if (this.SheetData.PageSetupProperties.FitToPage)
             {
                 return -1;
             }
@@ -376,27 +376,27 @@ namespace GrapeCity.Documents.Excel
             return this.PageSetup.GetPageCount();
         }
 
-        RangeSet Worksheet4.jv
+        RangeSet Worksheet4.HiddenRows
         {
             get { return this.ColumnAxis.HiddenRuns; }
         }
 
-        RangeSet Worksheet4.jw
+        RangeSet Worksheet4.HiddenColumns
         {
             get { return this.ColumnAxis2.HiddenRuns; }
         }
 
-        public double GetRowSize(int row, out bool hidden)
+        public double GetRowHeight(int row, out bool hidden)
         {
-            return this.ColumnAxis.RawSizeRuns.c(row, out hidden);
+            return this.ColumnAxis.RawSizeRuns.ValueAt(row, out hidden);
         }
 
-        public void SetRowSize(int row, double size)
+        public void SetRowHeight(int row, double size)
         {
-            this.ColumnAxis.RawSizeRuns.w(row, 1, size);
+            this.ColumnAxis.RawSizeRuns.AssignAt(row, 1, size);
         }
 
-        public void SetRowExtent(int row, double size)
+        public void SetRowHeightRaw(int row, double size)
         {
             this.ColumnAxis.ApplySizeRuns(row, 1, size);
         }
@@ -408,15 +408,15 @@ namespace GrapeCity.Documents.Excel
 
         public double GetColumnSize(int column, out bool hidden)
         {
-            return this.ColumnAxis2.RawSizeRuns.c(column, out hidden);
+            return this.ColumnAxis2.RawSizeRuns.ValueAt(column, out hidden);
         }
 
         public void SetColumnSize(int column, double size)
         {
-            this.ColumnAxis2.RawSizeRuns.w(column, 1, size);
+            this.ColumnAxis2.RawSizeRuns.AssignAt(column, 1, size);
         }
 
-        public void SetColumnExtent(int column, double size)
+        public void SetColumnSizeRaw(int column, double size)
         {
             this.ColumnAxis2.ApplySizeRuns(column, 1, size);
         }
@@ -426,32 +426,32 @@ namespace GrapeCity.Documents.Excel
             this.ColumnAxis2.RemoveSizeRuns(column, count);
         }
 
-        public bool ContainsRowMark(int row)
+        public bool HasRowHeight(int row)
         {
             return this.ColumnAxis.WrapRuns.Contains(row);
         }
 
-        public bool ContainsColumnMark(int column)
+        public bool HasColumnSize(int column)
         {
             return this.ColumnAxis2.WrapRuns.Contains(column);
         }
 
-        public bool ContainsRowFlag(int row)
+        public bool IsRowVisible(int row)
         {
             return this.ColumnAxis.FillRuns.Contains(row);
         }
 
-        public bool ContainsColumnFlag(int column)
+        public bool IsColumnVisible(int column)
         {
             return this.ColumnAxis2.FillRuns.Contains(column);
         }
 
-        public void AddRowFlag(int row)
+        public void ResetRowHeight(int row)
         {
             this.ColumnAxis.FillRuns.InsertMerge(row, 1);
         }
 
-        public void AddColumnFlag(int column)
+        public void ResetColumnSize(int column)
         {
             this.ColumnAxis2.FillRuns.InsertMerge(column, 1);
         }
@@ -511,7 +511,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 else if (excelColor.Kind == ColorKind.Index)
                 {
-                    result = this.Workbook2.RenderContext.Layout.amk(excelColor.Value, excelColor.Tint).j();
+                    result = this.Workbook2.RenderContext.Layout.GetIndexedColor(excelColor.Value, excelColor.Tint).j();
                 }
                 else if (excelColor.Kind == ColorKind.Auto)
                 {

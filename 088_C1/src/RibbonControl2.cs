@@ -308,11 +308,11 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		if (IsHostFrameActive)
 		{
 			RootElement.IsLayoutAllowed = isMdiChild;
-			RootElement.TabHeaderPanel.UpdateCaption();
+			RootElement.TabHeaderPanel.RequestRedraw();
 			return;
 		}
 		RootElement.IsLayoutAllowed = true;
-		RootElement.TabHeaderPanel.UpdateCaption();
+		RootElement.TabHeaderPanel.RequestRedraw();
 	}
 
 	void IRibbonWindowHost.Detach()
@@ -408,7 +408,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 
 	void IRibbonWindowHost.SetChildCaption(string caption)
 	{
-		RootElement.TabHeaderPanel.SetChildCaption(caption);
+		RootElement.TabHeaderPanel.SetContextualCaption(caption);
 	}
 
 	void IRibbonWindowHost.SetLayoutAllowed(bool allowed)
@@ -467,26 +467,26 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		if (IsHostFrameActive)
 		{
 			RootElement.IsLayoutAllowed = isMdiChild;
-			RootElement.TabHeaderPanel.UpdateCaption();
+			RootElement.TabHeaderPanel.RequestRedraw();
 		}
 		else
 		{
 			RootElement.IsLayoutAllowed = true;
-			RootElement.TabHeaderPanel.UpdateCaption();
+			RootElement.TabHeaderPanel.RequestRedraw();
 		}
 		UpdateState(true);
 	}
 
 	void IRibbonWindowHost.SetHostForm(Form form)
 	{
-		RootElement.TabHeaderPanel.SetChildCaption(form.Text);
+		RootElement.TabHeaderPanel.SetContextualCaption(form.Text);
 		RootElement.AuxiliaryToolBar.AttachForm(form);
 		UpdateState(true, true);
 	}
 
 	void IRibbonWindowHost.ResetState()
 	{
-		RootElement.TabHeaderPanel.SetChildCaption(string.Empty);
+		RootElement.TabHeaderPanel.SetContextualCaption(string.Empty);
 		RootElement.AuxiliaryToolBar.DetachForm();
 		UpdateState(true, true);
 	}
@@ -816,7 +816,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	{
 		if (listType == ItemListType.ExtraItems)
 		{
-			return Strings.MiscStrings.MenuItemsCE;
+			return C1.Win.Ribbon.Localization.Strings.MiscStrings.MenuItemsCE;
 		}
 		return null;
 	}
@@ -953,8 +953,8 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 			Qat.ClearCollections();
 			// Suppresses close handling on the QAT item lists while their content is replaced. The
 			// finally block always turns it back on.
-			Qat.ItemLinks.ClosingIgnored = true;
-			Qat.HotItemLinks.ClosingIgnored = true;
+			Qat.ItemLinks.SuspendEvents = true;
+			Qat.HotItemLinks.SuspendEvents = true;
 			var node = root.SelectSingleNode("qat");
 			if (node != null)
 			{
@@ -1134,8 +1134,8 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 			{
 				transaction.Cancel();
 			}
-			Qat.ItemLinks.ClosingIgnored = false;
-			Qat.HotItemLinks.ClosingIgnored = false;
+			Qat.ItemLinks.SuspendEvents = false;
+			Qat.HotItemLinks.SuspendEvents = false;
 			DeserializeInProgress = false;
 			EndUpdate();
 		}
@@ -1331,7 +1331,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				{
 					if (!DesignMode)
 					{
-						throw new ApplicationException(Strings.MiscStrings.ApplicationMenuAlreadyAssigned);
+						throw new ApplicationException(C1.Win.Ribbon.Localization.Strings.MiscStrings.ApplicationMenuAlreadyAssigned);
 					}
 
 					DestroyRoot();
@@ -1391,7 +1391,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				{
 					if (!DesignMode)
 					{
-						throw new ApplicationException(Strings.MiscStrings.QatAlreadyAssigned);
+						throw new ApplicationException(C1.Win.Ribbon.Localization.Strings.MiscStrings.QatAlreadyAssigned);
 					}
 					DestroyRoot();
 					_qat.Dispose();
@@ -1449,7 +1449,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				{
 					if (!DesignMode)
 					{
-						throw new ApplicationException(Strings.MiscStrings.ConfigToolBarAlreadyAssigned);
+						throw new ApplicationException(C1.Win.Ribbon.Localization.Strings.MiscStrings.ConfigToolBarAlreadyAssigned);
 					}
 
 					DestroyRoot();
@@ -1509,7 +1509,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				{
 					if (!DesignMode)
 					{
-						throw new ApplicationException(Strings.MiscStrings.TopToolBarAlreadyAssigned);
+						throw new ApplicationException(C1.Win.Ribbon.Localization.Strings.MiscStrings.TopToolBarAlreadyAssigned);
 					}
 
 					DestroyRoot();
@@ -1569,7 +1569,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				{
 					if (!DesignMode)
 					{
-						throw new ApplicationException(Strings.MiscStrings.BottomToolBarAlreadyAssigned);
+						throw new ApplicationException(C1.Win.Ribbon.Localization.Strings.MiscStrings.BottomToolBarAlreadyAssigned);
 					}
 
 					DestroyRoot();
@@ -2281,7 +2281,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 				RibbonItemList qatItems = _qat.Items;
 				// Change notifications are suppressed while the list is rebuilt, so listeners do
 				// not react to the temporary empty state.
-				qatItems.SuppressOnCollectionAction = true;
+				qatItems.SyncSuspended = true;
 				qatItems.Clear();
 
 				if (!string.IsNullOrEmpty(value))
@@ -2303,7 +2303,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 					}
 				}
 
-				qatItems.SuppressOnCollectionAction = false;
+				qatItems.SyncSuspended = false;
 			}
 		}
 	}

@@ -1643,7 +1643,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 				IProductRegistration ribbonHost = _ribbonHost as IProductRegistration;
 				if (ribbonHost != null)
 				{
-					ribbonHost.KeyTips.Cancel();
+					ribbonHost.KeyTips.CancelPendingActivation();
 				}
 			}
 		}
@@ -1677,7 +1677,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 				if (keydata == Keys.F10 && ribbonhost != null
 					&& ribbonhost.CaptureF10Key)
 				{
-					ribbonhost.KeyTips.OnF10Up();
+					ribbonhost.KeyTips.HandleAltKeyUp();
 					return true;
 				}
 				if ((keydata & Keys.Alt) != 0 && ribbonhost != null)
@@ -1748,7 +1748,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 				{
 					if (sb == null || !sb.HasEnabledShortcut())
 					{
-						registration.KeyTips.OnF10Command();
+						registration.KeyTips.HandleAltKeyDown();
 						return true;
 					}
 				}
@@ -1809,7 +1809,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 		IProductRegistration ribbon = _ribbonHost as IProductRegistration;
 		if (ribbon != null)
 		{
-			ribbon.KeyTips.Cancel();
+			ribbon.KeyTips.CancelPendingActivation();
 		}
 
 		// Deactivation is ignored during a region change or while activation is held.
@@ -2348,7 +2348,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 						IProductRegistration registration = ribbon;
 						if (registration != null)
 						{
-							registration.KeyTips.OnMouseActivity();
+							registration.KeyTips.HideScopes();
 						}
 						ribbon.SelectAdjacentTab(e.Delta < 0, false);
 						if (hme != null)
@@ -3069,7 +3069,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 				if (ShowsCaptionBar)
 				{
-					C1.Framework.IBrushProvider provider = RibbonStyle.BrushSet.GetProvider(active ? StyleBrush.FormTitle : StyleBrush.FormTitleInactive);
+					C1.Framework.IBrushProvider provider = RibbonStyle.BrushSet.GetBrushProvider(active ? StyleBrush.FormTitle : StyleBrush.FormTitleInactive);
 					Rectangle rect = new Rectangle(0, 0, width, top);
 					Brush brush = provider.GetBrush(rect);
 					g.FillRectangle(brush, rect);
@@ -3139,7 +3139,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 				if (!minimized)
 				{
-					C1.Framework.IBrushProvider provider = RibbonStyle.BrushSet.GetProvider(active ? StyleBrush.FormTitle : StyleBrush.FormTitleInactive);
+					C1.Framework.IBrushProvider provider = RibbonStyle.BrushSet.GetBrushProvider(active ? StyleBrush.FormTitle : StyleBrush.FormTitleInactive);
 					pen.Color = provider.GetBrushColor();
 					// An MDI child border is GetMdiChildBorderWidth pixels wide. The outer pixel
 					// uses the border color, and the inner rings use the title brush color.
@@ -3314,7 +3314,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 			IProductRegistration registration = ribbon;
 			if (registration != null)
 			{
-				registration.KeyTips.OnMouseActivity();
+				registration.KeyTips.HideScopes();
 			}
 		}
 	}
@@ -3335,7 +3335,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 		Win32.TITLEBARINFOEX info = (Win32.TITLEBARINFOEX)m.GetLParam(typeof(Win32.TITLEBARINFOEX));
 		if (HasRibbon)
 		{
-			ILicenseStatus root = Ribbon.Root;
+			ILicenseStatus root = Ribbon.RootElement;
 			info.rcTitleBar = (Win32.RECT)Ribbon.GetBounds((C1.Framework.Element)root.TabHeaderPanel);
 			info.rcTitleBar.right = ClientRectangle.Right;
 
@@ -3708,7 +3708,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 			{
 				if (m.WParam.ToInt32() == 0)
 				{
-					registration.KeyTips.Cancel();
+					registration.KeyTips.CancelPendingActivation();
 				}
 			}
 		}
@@ -4178,7 +4178,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 				// The ribbon's own caption area counts as caption, so the window can be dragged by
 				// it.
-				if (_ribbonHost.CaptionBounds.Contains(x, y) || _ribbonHost.IsCaptionAt(x, y))
+				if (_ribbonHost.TitleBarScreenRectangle.Contains(x, y) || _ribbonHost.IsTransparentHit(x, y))
 				{
 					hit = HTCAPTION;
 				}
@@ -4527,7 +4527,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 			if (_ribbonHost != null)
 			{
-				_ribbonHost.SetMdiChildCaption(text);
+				_ribbonHost.SetChildCaption(text);
 			}
 
 			CaptionText.ParentTitle = text;

@@ -2,6 +2,7 @@ using System;
 using Newtonsoft.Json;
 
 namespace GrapeCity.Documents.Excel.AutoIo;
+using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
 
 internal partial class ChartJsonReader
 {
@@ -243,7 +244,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.LinkFormat = ReadValueElement(reader, handler);
+								target.LinkFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "ser":
@@ -390,7 +391,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.LinkFormat = ReadValueElement(reader, handler);
+								target.LinkFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "ser":
@@ -1128,7 +1129,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.FillFormat = ReadValueElement(reader, handler);
+								target.FillFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "showVal":
@@ -1142,7 +1143,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.OutlineFormat = ReadValueElement(reader, handler);
+								target.OutlineFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "showCatName":
@@ -1156,7 +1157,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.ShadowFormat = ReadValueElement(reader, handler);
+								target.ShadowFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "showSerName":
@@ -1170,7 +1171,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.GlowFormat = ReadValueElement(reader, handler);
+								target.GlowFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "showPercent":
@@ -1184,7 +1185,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.SoftEdgeFormat = ReadValueElement(reader, handler);
+								target.SoftEdgeFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "showBubbleSize":
@@ -1198,7 +1199,7 @@ internal partial class ChartJsonReader
 							}
 							else
 							{
-								target.ReflectionFormat = ReadValueElement(reader, handler);
+								target.ReflectionFormat = DrawingJsonReader2.ReadBooleanElement(reader, handler);
 							}
 							break;
 						case "separator":

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 
 namespace GrapeCity.Documents.Excel.AutoIo
 {
+    using TextRun2 = GrapeCity.Documents.Excel.AutoIo.Drawing.TextRun2; // the text holder (Excel.TextRun2 is the rich-text range)
     partial class ChartJsonReader
     {
         #region ctStrRef SjsCtStrRef
@@ -444,7 +445,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             if (reader.TokenType == JsonToken.Null)
                                 target.Shape = null;
                             else
-                                target.Shape = ChartJsonReader.ReadValueElement(reader, handler);
+                                target.Shape = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                             #endregion
                         }
                         else

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Excel.Forms
     /// </summary>
     internal class SpinnerFormControl : ControlBuilderBase
     {
-        public SpinnerFormControl(ControlContext cur) : base(cur)
+        public SpinnerFormControl(InvariantFormats cur) : base(cur)
         {
         }
 
@@ -146,9 +146,9 @@ namespace GrapeCity.Documents.Excel.Forms
             style.ZIndex = 1;
             shape.StrokeColor = "windowText [64]";
             shape.PositioningMode = "auto";
-            shape.Anchor.Extension = "edit";
-            shape.Anchor.LockRotation = true;
-            shape.Anchor.LockText = true;
+            shape.Anchor.editMode = "edit";
+            shape.Anchor.AllowMove = true;
+            shape.Anchor.ShowFormulas = true;
             NoteFormat clientInfo = shape.ClientInfo;
             // Uses the short legacy name "Spin", not the display or localized name.
             clientInfo.Text = VmlName();
@@ -171,9 +171,9 @@ namespace GrapeCity.Documents.Excel.Forms
         {
             switch (Context.LanguageCode)
             {
-                case ControlContext.LanguageCodeId.JaJp:
+                case InvariantFormats.LanguageCodeId.ja_JP:
                     return "Meiryo UI";
-                case ControlContext.LanguageCodeId.ZhCn:
+                case InvariantFormats.LanguageCodeId.zh_CN:
                     return "Microsoft YaHei UI";
                 default:
                     return "Segoe UI";
@@ -193,9 +193,9 @@ namespace GrapeCity.Documents.Excel.Forms
         {
             switch (Context.LanguageCode)
             {
-                case ControlContext.LanguageCodeId.JaJp:
+                case InvariantFormats.LanguageCodeId.ja_JP:
                     return "スピン";
-                case ControlContext.LanguageCodeId.ZhCn:
+                case InvariantFormats.LanguageCodeId.zh_CN:
                     return "微调框";
                 default:
                     return DisplayName();

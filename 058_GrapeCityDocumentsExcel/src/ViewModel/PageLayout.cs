@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             if (pageSettings.CenterVertically)
             {
                 // Centering vertically uses the context scale as well as the zoom.
-                content.Y += (Height - topMargin - bottomMargin - content.Height * sheetPage.Context.Scale * pageInfo.PageContent.ZoomFactor) / 2.0;
+                content.Y += (Height - topMargin - bottomMargin - content.Height * sheetPage.Context.ScaleFactor * pageInfo.PageContent.ZoomFactor) / 2.0;
             }
             if (pageSettings.AlignMarginsHeaderFooter)
             {
@@ -107,15 +107,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
             pageInfo.PageContent.ZoomFactor = scale;
         }
 
-        public void Render(Canvas2 canvas)
+        public void Render(GrapeCity.Documents.Excel.PDF.ViewModelRendererBase canvas)
         {
 
-            canvas.Clear(Color2.White);
+            canvas.BeginRender(Color2.White);
             var element = CreateElement();
             if (element != null)
             {
                 element.Prepare();
-                canvas.Draw(element);
+                canvas.DrawElement(element);
             }
         }
     }

@@ -27,7 +27,7 @@ namespace C1.Win.Ribbon
                 bi = new C1BitmapIcon
                 {
                     Source = largeImage,
-                    Size = RibbonImageSizes.Ribbon_LargeImageSize
+                    Size = RibbonConst.Ribbon_LargeImageSize
                 };
                 IconSet.Add(bi);
             }
@@ -36,7 +36,7 @@ namespace C1.Win.Ribbon
                 bi = new C1BitmapIcon
                 {
                     Source = smallImage,
-                    Size = RibbonImageSizes.Ribbon_SmallImageSize
+                    Size = RibbonConst.Ribbon_SmallImageSize
                 };
                 IconSet.Add(bi);
             }
@@ -44,10 +44,10 @@ namespace C1.Win.Ribbon
 
         internal void ReadXmlAttributes(XmlNode nd)
         {
-            FlipImageRtl = XmlUtil.Read<bool>(nd, "flipImageRtl", false);
-            AllowImageScaling = XmlUtil.Read<bool>(nd, "allowImageScaling", true);
+            FlipImageRtl = XmlUtil.Read(nd, "flipImageRtl", false);
+            AllowImageScaling = XmlUtil.Read(nd, "allowImageScaling", true);
             // no default value needed here since the default is Automatic.
-            string str = XmlUtil.Read<string>(nd, "textImageRelation", string.Empty);
+            string str = XmlUtil.Read(nd, "textImageRelation", string.Empty);
             // A missing or empty attribute maps to Automatic. A non-empty value must match an enum
             // member name exactly, or Enum.Parse throws.
             if (str.Length > 0)
@@ -65,8 +65,8 @@ namespace C1.Win.Ribbon
             // setup small-related properties
             var smallIcon = new C1BitmapIcon
             {
-                ImageIndex = XmlUtil.Read<int>(nd, "smallImageIndex", -1),
-                ImageKey = XmlUtil.Read<string>(nd, "largeImageKey", string.Empty),
+                ImageIndex = XmlUtil.Read(nd, "smallImageIndex", -1),
+                ImageKey = XmlUtil.Read(nd, "largeImageKey", string.Empty),
                 Source = XmlUtil.ReadImage(nd, "image"),
                 Size = new Size(16, 16)
             };
@@ -87,8 +87,8 @@ namespace C1.Win.Ribbon
             // setup large-related properties
             var largeIcon = new C1BitmapIcon
             {
-                ImageIndex = XmlUtil.Read<int>(nd, "largeImageIndex", -1),
-                ImageKey = XmlUtil.Read<string>(nd, "largeImageKey", string.Empty),
+                ImageIndex = XmlUtil.Read(nd, "largeImageIndex", -1),
+                ImageKey = XmlUtil.Read(nd, "largeImageKey", string.Empty),
                 Source = XmlUtil.ReadImage(nd, "largeImage"),
                 Size = new Size(32, 32)
             };
@@ -137,13 +137,13 @@ namespace C1.Win.Ribbon
         public virtual bool FlipImageRtl
         {
             // The value lives on the shared item, so every item sharing it sees the change.
-            get { return SharedItem._bFlipImageRtl; }
+            get { return SharedItem.ShowCaption; }
             set
             {
                 // Setting the same value again skips the redraw.
                 if (this.FlipImageRtl != value)
                 {
-                    SharedItem._bFlipImageRtl = value;
+                    SharedItem.ShowCaption = value;
                     if (RibbonControl != null)
                     {
                         // A redraw happens only once the item is attached to a ribbon control.
@@ -161,12 +161,12 @@ namespace C1.Win.Ribbon
         [DefaultValue(true)]
         public virtual bool AllowImageScaling
         {
-            get { return SharedItem._bAllowImageScaling; }
+            get { return SharedItem.ShowImage; }
             set
             {
                 if (this.AllowImageScaling != value)
                 {
-                    SharedItem._bAllowImageScaling = value;
+                    SharedItem.ShowImage = value;
                     if (RibbonControl != null)
                     {
                         RibbonControl.Update(true, false);
@@ -183,14 +183,14 @@ namespace C1.Win.Ribbon
         [DefaultValue(TextImageRelation.Automatic)]
         public virtual TextImageRelation TextImageRelation
         {
-            get { return SharedItem._nTextImageRelation; }
+            get { return SharedItem.ImageRelation; }
             set
             {
                 // Assignments are silently ignored when the item does not support images or cannot
                 // take style sheet values.
                 if (this.SupportsImageProperty() && this.CanApplyStyleSheet())
                 {
-                    SharedItem._nTextImageRelation = value;
+                    SharedItem.ImageRelation = value;
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace C1.Win.Ribbon
         [System.ComponentModel.Editor("C1.Win.Ribbon.Design.IconSetEditor", typeof(System.Drawing.Design.UITypeEditor))]
         public C1.Framework.IconSet IconSet
         {
-            get { return SharedItem._iconSet; }
+            get { return SharedItem.Icons; }
         }
 
         /// <summary>
@@ -216,12 +216,12 @@ namespace C1.Win.Ribbon
         public virtual System.Drawing.Image LargeImage
         {
             // This reads and writes the icon stored at the large ribbon size in the icon set.
-            get { return InternalGetImage(RibbonImageSizes.Ribbon_LargeImageSize); }
+            get { return InternalGetImage(RibbonConst.Ribbon_LargeImageSize); }
             set
             {
                 if (this.SupportsImageProperty() && this.CanApplyStyleSheet())
                 {
-                    InternalSetImage(value, RibbonImageSizes.Ribbon_LargeImageSize);
+                    InternalSetImage(value, RibbonConst.Ribbon_LargeImageSize);
                 }
             }
         }
@@ -234,13 +234,13 @@ namespace C1.Win.Ribbon
         public virtual System.Drawing.Image SmallImage
         {
             // This reads and writes the icon stored at the small ribbon size in the icon set.
-            get { return InternalGetImage(RibbonImageSizes.Ribbon_SmallImageSize); }
+            get { return InternalGetImage(RibbonConst.Ribbon_SmallImageSize); }
             set
             {
                 // Unlike LargeImage, this setter checks only image support.
                 if (this.SupportsImageProperty())
                 {
-                    InternalSetImage(value, RibbonImageSizes.Ribbon_SmallImageSize);
+                    InternalSetImage(value, RibbonConst.Ribbon_SmallImageSize);
                 }
             }
         }
@@ -271,27 +271,27 @@ namespace C1.Win.Ribbon
             IBrushProvider baseBrush = null;
             if (IsBackstageMenuItem)
             {
-                baseBrush = ribbonStyle.BrushSet.b(StyleBrush.GroupPopupBackground);
+                baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.GroupPopupBackground);
             }
             else if (IsBackstageItem || IsBackstageCloseElement || (IsBackstageView6 && !IsDropDownMenu))
             {
-                baseBrush = ribbonStyle.BrushSet.b(StyleBrush.TabBackground2);
+                baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.TabBackground2);
             }
             else if (IsBackstageTabItem)
             {
-                baseBrush = ribbonStyle.BrushSet.b(StyleBrush.StatusBar);
+                baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.StatusBar);
             }
             else if (IsQATConfigItem)
             {
-                baseBrush = ribbonStyle.BrushSet.b(StyleBrush.ConfigToolBarBackground);
+                baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.ConfigToolBarBackground);
             }
             else if (IsHostedInQAT)
             {
-                baseBrush = ribbonStyle.BrushSet.b(StyleBrush.ConfigToolBarBackground);
+                baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.ConfigToolBarBackground);
             }
             else if (IsRibbonMenuItem || IsMenuItem || IsMenuButtonItem || IsMenuSplitButtonItem || IsColorItem)
             {
-                baseBrush = ribbonStyle.ColorSet.b(StyleColor.DropDownBackground);
+                baseBrush = ribbonStyle.ColorSet.GetBrushProvider(StyleColor.DropDownBackground);
             }
 
             // Items that match no case, or whose brush lookup yields null, fall back to the
@@ -374,7 +374,7 @@ namespace C1.Win.Ribbon
                 {
                     icon.Key = "DefaultLargeImage";
                     icon.ImageList = "DefaultLargeImage";
-                    icon.Size = RibbonImageSizes.Ribbon_LargeImageSize;
+                    icon.Size = RibbonConst.Ribbon_LargeImageSize;
                     // Any icon already held at this size is removed first, so the set keeps at
                     // most one icon per size.
                     if (IconSet.Contains(icon.Size))
@@ -389,7 +389,7 @@ namespace C1.Win.Ribbon
             }
             icon.Key = "DefaultImage";
             icon.ImageList = "DefaultImage";
-            icon.Size = RibbonImageSizes.Ribbon_SmallImageSize;
+            icon.Size = RibbonConst.Ribbon_SmallImageSize;
             if (IconSet.Contains(icon.Size))
             {
                 IconSet.Remove(icon.Size);
