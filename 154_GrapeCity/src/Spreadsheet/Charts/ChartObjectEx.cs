@@ -546,12 +546,12 @@ internal sealed class ChartObjectEx : ChartObject
                     switch (localName)
                     {
                         case "numDim":
-                            var numDim = new NumericDimension(FormulaDirection.Unspecified);
+                            var numDim = new NumericDimension(FormulaDirection.Unknown);
                             numDim.Import(reader);
                             chartData.Add(numDim);
                             break;
                         case "strDim":
-                            var strDim = new StringDimension(FormulaDirection.Unspecified);
+                            var strDim = new StringDimension(FormulaDirection.Unknown);
                             strDim.Import(reader);
                             chartData.Add(strDim);
                             break;

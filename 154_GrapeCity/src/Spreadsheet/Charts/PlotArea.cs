@@ -5686,7 +5686,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					if (!dataRange.IsEmpty)
 					{
 						// A one-row data range means the series run along rows.
-						var value = dataRange.Range.RowCount == 1 ? FormulaDirection.RowOrColumn : FormulaDirection.ColumnOrRow;
+						var value = dataRange.Range.RowCount == 1 ? FormulaDirection.Row : FormulaDirection.Column;
 						for (int i = 0; i < count; ++i)
 						{
 							GetChart(i).UpdateCategoryDataDirection(value);

@@ -24,7 +24,7 @@ namespace GrapeCity.Spreadsheet.Charts
 					// vertically.
 					int rowCount = this._strRef.Reference._range.RowCount;
 					CombinedStringDataSource strRef = this._strRef;
-					return strRef.GetFilterLevel((rowCount == 1) ? FormulaDirection.Horizontal : FormulaDirection.Vertical);
+					return strRef.GetFilterLevel((rowCount == 1) ? FormulaDirection.Row : FormulaDirection.Column);
 				}
 				return -1;
 			}
@@ -34,7 +34,7 @@ namespace GrapeCity.Spreadsheet.Charts
 				{
 					int rowCount = this._strRef.Reference._range.RowCount;
 					CombinedStringDataSource strRef = this._strRef;
-					strRef.SetFilterLevel(value, (rowCount == 1) ? FormulaDirection.Horizontal : FormulaDirection.Vertical);
+					strRef.SetFilterLevel(value, (rowCount == 1) ? FormulaDirection.Row : FormulaDirection.Column);
 				}
 			}
 		}

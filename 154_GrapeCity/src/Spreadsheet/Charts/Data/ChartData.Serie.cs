@@ -114,7 +114,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 			Workbook workbook = worksheet._workbook;
 			Names names = workbook._names;
 
-			StringDimension dieData = new StringDimension(type, FormulaDirection.UNINITIALIZED);
+			StringDimension dieData = new StringDimension(type, FormulaDirection.Unknown);
 			if (names.AddExternalVariable(worksheet, 0, 0, null, dieData,
 				formula, isA1))
 			{
@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Charts.Data
 			Workbook workbook = worksheet._workbook;
 			Names names = workbook._names;
 
-			NumericDimension dieData = new NumericDimension(type, FormulaDirection.UNINITIALIZED);
+			NumericDimension dieData = new NumericDimension(type, FormulaDirection.Unknown);
 			if (names.AddExternalVariable(worksheet, 0, 0, null, dieData,
 				formula, isA1))
 			{
