@@ -1,4 +1,4 @@
-namespace GrapeCity.Spreadsheet
+namespace GrapeCity.Spreadsheet.FormControls
 {
     /// <summary>
     /// The direction a scroll bar scrolls in.
