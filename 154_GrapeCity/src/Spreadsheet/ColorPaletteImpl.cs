@@ -1,3 +1,4 @@
+using System;
 using GrapeCity.Spreadsheet.Data.Styles;
 using GrapeCity.Spreadsheet.UI;
 

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.IO.OpenXml;

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Conditional;

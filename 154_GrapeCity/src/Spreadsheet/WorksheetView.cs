@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;

@@ -1,3 +1,4 @@
+using System;
 namespace GrapeCity.Spreadsheet.API.Base1Index
 {
     /// <summary>
