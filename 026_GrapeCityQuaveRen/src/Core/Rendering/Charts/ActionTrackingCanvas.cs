@@ -9,7 +9,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
-using DashStyleEx = GrapeCity.QuaveRen.Drawing.DashStyleEx;
+using ISortingController = GrapeCity.QuaveRen.ReportsCore.Rendering.Interactivity.ISortingController;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -4,6 +4,7 @@ using System.Numerics;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.ToC;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
+using GrapeCity.QuaveRen.Rendering.Tools;
 using ITextBox = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ITextBox;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts

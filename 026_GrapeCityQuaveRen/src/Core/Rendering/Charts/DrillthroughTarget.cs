@@ -56,5 +56,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			ReportName = reportName;
 			Parameters = parameters;
 		}
+
+		/// <summary>
+		/// As 124's Drillthrough: the target holds only the report name and parameters (068's interface,
+		/// which this class was written against, has no such member), so it builds no page document; null
+		/// tells the viewer to load the named report itself.
+		/// </summary>
+		public System.IDisposable CreatePageDocument() => null;
 	}
 }
