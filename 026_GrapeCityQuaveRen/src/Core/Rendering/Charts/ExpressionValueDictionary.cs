@@ -4,6 +4,7 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using System.Collections.Generic;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Core.Rdl.Serialization;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
