@@ -31,6 +31,17 @@ namespace GrapeCity.QuaveRen
         }
     
         /// <summary>
+        /// The definitions and the map from the page renderer's report store: the map keyed by parent
+        /// index becomes an array indexed by parent (an empty map for a parent with no subreports).
+        /// </summary>
+        internal static SubreportsInfo FromTuple(List<string> definitions, Dictionary<int, Dictionary<string, int>> map)
+        {
+            var maps = Enumerable.Range(0, map.Count == 0 ? 0 : map.Keys.Max() + 1)
+                .Select(i => map.TryGetValue(i, out var m) ? m : new Dictionary<string, int>()).ToArray();
+            return new SubreportsInfo(definitions.ToArray(), maps);
+        }
+
+        /// <summary>
         /// The definitions and the map as the page renderer's subreport service takes them: the
         /// map keyed by parent index.
         /// </summary>

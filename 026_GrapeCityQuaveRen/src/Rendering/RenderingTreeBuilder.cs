@@ -11,6 +11,7 @@ using GrapeCity.QuaveRen.Extensions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
+using ServiceContainer2 = GrapeCity.QuaveRen.Core.Rendering.Interactivity.ServiceContainer2;
 
 namespace GrapeCity.QuaveRen.Rendering
 {
@@ -71,7 +72,7 @@ namespace GrapeCity.QuaveRen.Rendering
 			// This result tree becomes the root of the context's result trees and is also passed
 			// to the renderer, so both work from the same tree.
 			var snapshotResultTree = new GroupMember(snapshotRD.Name, snapshotRD.Content, data.ResultTree.Data, snapshotEvaluationContext, null, null, null);
-			renderingContext.ResultTrees = snapshotResultTree;
+			renderingContext.defaultDataScope = snapshotResultTree;
 
 			// The child container falls back to the configured services for anything not
 			// registered here.
@@ -88,15 +89,10 @@ namespace GrapeCity.QuaveRen.Rendering
 
 			if (doCreateServices)
 			{
-				// The subreport lists and context maps are emptied and refilled from the report
-				// store. Entries left over from an earlier build are replaced. For keys that
-				// repeat in the map, the last value wins.
+				// The subreport list and map are taken again from the report store, replacing
+				// entries left over from an earlier build.
 				var smap = renderingContext.ReportStore.GetSubreports(resourceLocator);
-				snapshot.Subreports.Item1.Clear();
-				snapshot.Subreports.Item1.AddRange(smap.Subreports);
-				snapshot.Subreports.Item2.Clear();
-				foreach (var c in smap.Map)
-					snapshot.Subreports.Item2[c.Key] = c.Value;
+				snapshot = new ReportSnapshot(data, null, SubreportsInfo.FromTuple(smap.Subreports, smap.Map));
 			}
 
 			return report;

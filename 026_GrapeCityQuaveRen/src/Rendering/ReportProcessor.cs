@@ -260,10 +260,7 @@ namespace GrapeCity.QuaveRen.Rendering
 			if (!isSubReport)
 			{
 				var replacementData = renderingContext.ReportStore.GetSubreports(_resourceLocator);
-				// The snapshot keeps the list and the map as SubreportsInfo, the map indexed by parent.
-				var map = Enumerable.Range(0, replacementData.Map.Count == 0 ? 0 : replacementData.Map.Keys.Max() + 1)
-					.Select(i => replacementData.Map.TryGetValue(i, out var m) ? m : new Dictionary<string, int>()).ToArray();
-				Data = new ReportSnapshot(Data.Data, null, new SubreportsInfo(replacementData.Subreports.ToArray(), map),
+				Data = new ReportSnapshot(Data.Data, null, SubreportsInfo.FromTuple(replacementData.Subreports, replacementData.Map),
 					Data.EvaluationMessage, Data.Signature, evalParams);
 			}
 			return report;
