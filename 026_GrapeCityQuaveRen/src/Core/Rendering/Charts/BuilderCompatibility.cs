@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.Tools;
 using MapUnit = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapUnit;
 using MapDockableSubItem = GrapeCity.QuaveRen.Rendering.Components.Map.MapDockableSubItem;
+using MapVectorLayer = GrapeCity.QuaveRen.Rendering.Components.Map.MapVectorLayer;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using IMapImageLocator = GrapeCity.QuaveRen.Rendering.Components.Interfaces.IMapImageLocator;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {/// <summary>

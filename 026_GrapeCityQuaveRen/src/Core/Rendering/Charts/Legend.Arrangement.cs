@@ -428,7 +428,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		private static void ConfigureStringFormat (StringFormatEx sf)
 		{
 			sf.Alignment = StringAlignmentEx.Near;
-			sf.LineAlignment = StringAlignmentEx.Center;
+			sf.LineAlignment = StringLineAlignmentEx.Center;
 			sf.Trimming = StringTrimmingEx.EllipsisCharacter;
 		}
 

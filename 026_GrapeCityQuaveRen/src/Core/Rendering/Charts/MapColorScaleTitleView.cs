@@ -6,6 +6,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
     using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
     using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
     using GrapeCity.QuaveRen.Rendering.Components.Map;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
+    using CanBeNullAttribute = JetBrains.Annotations.CanBeNullAttribute;
 
     /// <summary>
     /// Title of a color scale. The caption and style are each evaluated once, on first access.

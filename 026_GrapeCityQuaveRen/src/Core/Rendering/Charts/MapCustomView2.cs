@@ -4,6 +4,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
     using System.Diagnostics.CodeAnalysis;
     using GrapeCity.QuaveRen.Expressions;
     using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
+    using CanBeNullAttribute = JetBrains.Annotations.CanBeNullAttribute;
 
     /// <summary>
     /// Custom map view whose center is read from the report and always expressed in percent of the

@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Map;
+using MapGridLines = GrapeCity.QuaveRen.PageReportModel.MapGridLines;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

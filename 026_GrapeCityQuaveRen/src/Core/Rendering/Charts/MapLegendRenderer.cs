@@ -9,6 +9,8 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
+using Map = GrapeCity.QuaveRen.Rendering.Components.Map.Map;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -714,7 +716,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     StringFormatEx format = new StringFormatEx
                     {
                         Alignment = LegendTitle.GetAlignment(this.legend.TitleStyle.TextAlign),
-                        LineAlignment = StringAlignmentEx.Center,
+                        LineAlignment = StringLineAlignmentEx.Center,
                         WrapMode = Converters.WrapModeFromString(this.legend.TitleStyle.WrapMode)
                     };
                     FontInfo fontInfo = StyleMeasureExtensions.CreateFontInfo(this.legend.TitleStyle);

@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using GrapeCity.QuaveRen.PageReportModel;
 using MapMarkerStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapMarkerStyle;
 using IMapImageLocator = GrapeCity.QuaveRen.Rendering.Components.Interfaces.IMapImageLocator;
+using ImageSource = GrapeCity.QuaveRen.PageReportModel.ImageSource;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -11,6 +11,11 @@ using GrapeCity.QuaveRen.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Properties;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using MapCoordinateSystem = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapCoordinateSystem;
+using MapProjection = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapProjection;
+using Map = GrapeCity.QuaveRen.Rendering.Components.Map.Map;
+using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
+using MapVisibilityMode = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapVisibilityMode;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -838,7 +843,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			StringFormatEx stringFormat = new StringFormatEx();
 			stringFormat.Alignment = StringAlignmentEx.Center;
-			stringFormat.LineAlignment = StringAlignmentEx.Center;
+			stringFormat.LineAlignment = StringLineAlignmentEx.Center;
 			stringFormat.Trimming = StringTrimmingEx.None;
 
 			// The text is measured inside the canvas less 100 margin and 100 padding on each side,
@@ -892,7 +897,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				StringFormatEx stringFormat = new StringFormatEx();
 				stringFormat.Alignment = StringAlignmentEx.Center;
-				stringFormat.LineAlignment = StringAlignmentEx.Far;
+				stringFormat.LineAlignment = StringLineAlignmentEx.Far;
 				stringFormat.Trimming = StringTrimmingEx.None;
 				stringFormat.WrapMode = WrapMode.WordWrap;
 
@@ -1048,7 +1053,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				StringFormatEx stringFormat = new StringFormatEx();
 				stringFormat.Alignment = StringAlignmentEx.Center;
-				stringFormat.LineAlignment = StringAlignmentEx.Center;
+				stringFormat.LineAlignment = StringLineAlignmentEx.Center;
 
 				IStyleExtended extendedStyle = style as IStyleExtended;
 				FontInfo font = extendedStyle != null

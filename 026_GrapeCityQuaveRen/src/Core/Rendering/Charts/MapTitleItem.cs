@@ -5,6 +5,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
   using Expressions;
   using Extensibility.Rendering.Components.Map;
   using PageReportModel;
+  using MapDockableSubItem = GrapeCity.QuaveRen.Rendering.Components.Map.MapDockableSubItem;
   
   /// <summary>
   /// A dockable map title whose text, angle and shadow offset are evaluated on first access.

@@ -14,6 +14,18 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		private readonly Lazy<double> _centerY;
 
 		/// <inheritdoc />
+		/// <summary>
+		/// The view centres on the bounds of the spatial elements it shows (in coordinates, see CenterUnits); they are
+		/// collected on the first read of a centre. With no elements the centre is 0, 0.
+		/// </summary>
+		protected MapViewBase(T0 definition, Extensibility.Rendering.Components.Map.IMap map, ExpressionService evaluator)
+			: base(definition, evaluator)
+		{
+			var bounds = new Lazy<RectangleF?>(() => CalculateBounds(GetSpatialElements(definition, map, evaluator)));
+			_centerX = new Lazy<double>(() => bounds.Value.HasValue ? bounds.Value.Value.X + bounds.Value.Value.Width / 2.0 : 0.0);
+			_centerY = new Lazy<double>(() => bounds.Value.HasValue ? bounds.Value.Value.Y + bounds.Value.Value.Height / 2.0 : 0.0);
+		}
+
 		protected abstract IEnumerable<Extensibility.Rendering.Components.Map.IMapSpatialElement> GetSpatialElements(T0 definition, Extensibility.Rendering.Components.Map.IMap map, ExpressionService evaluator);
 
 		/// <inheritdoc />

@@ -1,6 +1,7 @@
 using System;
 using Afi = GrapeCity.QuaveRen.PageReportModel;
 using Ifx = GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -1,5 +1,6 @@
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using ImageSource = GrapeCity.QuaveRen.Extensibility.Rendering.Components.ImageSource;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -8,6 +8,8 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using IMapImageLocator = GrapeCity.QuaveRen.Rendering.Components.Interfaces.IMapImageLocator;
+using MapColorRule = GrapeCity.QuaveRen.PageReportModel.MapColorRule;
+using MapSizeRule = GrapeCity.QuaveRen.PageReportModel.MapSizeRule;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map

@@ -5,6 +5,9 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
 using IMapImageLocator = GrapeCity.QuaveRen.Rendering.Components.Interfaces.IMapImageLocator;
+using MapColorRule = GrapeCity.QuaveRen.PageReportModel.MapColorRule;
+using MapSizeRule = GrapeCity.QuaveRen.PageReportModel.MapSizeRule;
+using ImageSource = GrapeCity.QuaveRen.PageReportModel.ImageSource;
 using GrapeCity.QuaveRen.Rendering.Components.Map.Data;
 using System;
 using System.Collections.Generic;
@@ -135,7 +138,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
             };
             // Label and data values are computed only for elements that produce data output, which
             // avoids rule evaluation for the others.
-            if (pe.DataElementOutput != DataElementOutput.NoOutput)
+            if (pe.DataElementOutput != GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput.NoOutput)
             {
                 pe.DataElementLabel = evaluator.Evaluate<string>(template.DataElementLabel);
                 pe.Values = GetElementDataValues(data);

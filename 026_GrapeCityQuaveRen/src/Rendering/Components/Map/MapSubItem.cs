@@ -9,6 +9,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
   using IStyle = Extensibility.Rendering.Components.IStyle;
   using MapLocation = Extensibility.Rendering.Components.Map.MapLocation;
   using MapSize = Extensibility.Rendering.Components.Map.MapSize;
+  using MapUnit = Extensibility.Rendering.Components.Map.MapUnit;
 
   /// <summary>
   /// Base for map parts: every value read from the report definition is evaluated once, on first

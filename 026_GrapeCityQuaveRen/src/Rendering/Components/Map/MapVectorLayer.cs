@@ -69,7 +69,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 			// passed is the position in the provider's data, null entries included.
 			_elements = new System.Lazy<IItemCollection<IMapSpatialElement>>(() => _dataProvider.Data.Select((el, i) => CreateElement(el, i)).ToItemCollection());
 			DataElementName = definition.DataElementName;
-			DataElementOutput = RenderTools.ConvertRdlDataElementOutput(definition.DataElementOutput);
+			DataElementOutput = RenderTools.ConvertRdlDataElementOutput(definition.DataElementOutput, null);
 		}
 
 		protected System.Lazy<double> ShadowIntensity => _shadowIntensity;
@@ -93,17 +93,17 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 			return null;
 		}
 
-		internal ColorRule CreateRule(MapColorRule rule, Engine layerScope)
+		internal ColorRule CreateRule(PageReportModel.MapColorRule rule, Engine layerScope)
 		{
 			// The match result covers only palette, range and custom color rules.
-			return rule.Match<MapColorRule, ColorRule>()
-				.When<MapColorPaletteRule>(x => new PaletteColorRule(x, CalculateRuleValues(x), layerScope))
-				.When<MapColorRangeRule>(x => new RangeColorRule(x, CalculateRuleValues(x), layerScope))
-				.When<MapCustomColorRule>(x => new CustomColorRule(x, CalculateRuleValues(x), layerScope))
+			return rule.Match<PageReportModel.MapColorRule, ColorRule>()
+				.When<PageReportModel.MapColorPaletteRule>(x => new PaletteColorRule(x, CalculateRuleValues(x), layerScope))
+				.When<PageReportModel.MapColorRangeRule>(x => new RangeColorRule(x, CalculateRuleValues(x), layerScope))
+				.When<PageReportModel.MapCustomColorRule>(x => new CustomColorRule(x, CalculateRuleValues(x), layerScope))
 				.Result;
 		}
 
-		internal MapSizeSequence CreateRule(MapSizeRule rule, Engine layerScope)
+		internal MapSizeSequence CreateRule(PageReportModel.MapSizeRule rule, Engine layerScope)
 		{
 			if (rule == null)
 				return null;
@@ -159,7 +159,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map
 		{
 			// Nothing is emitted when the rule's output is NoOutput or it has no DataValue, so
 			// callers may get an empty sequence.
-			if (rule == null || scope == null || RenderTools.ConvertRdlDataElementOutput(rule.DataElementOutput) == DataElementOutput.NoOutput)
+			if (rule == null || scope == null || RenderTools.ConvertRdlDataElementOutput(rule.DataElementOutput, null) == DataElementOutput.NoOutput)
 				yield break;
 
 			var valueTemplate = rule.DataValue;

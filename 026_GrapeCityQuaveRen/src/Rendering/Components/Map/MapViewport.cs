@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Afi = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using Ifx = GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map
 {

@@ -10,7 +10,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
         /// <summary>
         /// Image drawn for the marker.
         /// </summary>
-        Image Image { get; }
+        ImageInfo Image { get; }
         /// <summary>
         /// Resie mode of map marker image.
         /// </summary>

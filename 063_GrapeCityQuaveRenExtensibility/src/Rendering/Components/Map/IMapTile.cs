@@ -15,6 +15,6 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map
 		/// <summary>
 		/// Gets tile image.
 		/// </summary>
-		Stream Image { get; }
+		ImageInfo Image { get; }
 	}
 }

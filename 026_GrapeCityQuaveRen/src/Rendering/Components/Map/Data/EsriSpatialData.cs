@@ -13,6 +13,14 @@ using GrapeCity.QuaveRen.Rendering.Components.Map.Data.ESRI;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data
 {
+	using MapVectorLayer = GrapeCity.QuaveRen.PageReportModel.MapVectorLayer;
+	using MapPolygonLayer = GrapeCity.QuaveRen.PageReportModel.MapPolygonLayer;
+	using MapLineLayer = GrapeCity.QuaveRen.PageReportModel.MapLineLayer;
+	using MapPointLayer = GrapeCity.QuaveRen.PageReportModel.MapPointLayer;
+	using MapSpatialElement = GrapeCity.QuaveRen.PageReportModel.MapSpatialElement;
+	using MapPoint = GrapeCity.QuaveRen.PageReportModel.MapPoint;
+	using MapLine = GrapeCity.QuaveRen.PageReportModel.MapLine;
+	using MapPolygon = GrapeCity.QuaveRen.PageReportModel.MapPolygon;
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public class EsriSpatialData : ISpatialDataProvider
 	{
