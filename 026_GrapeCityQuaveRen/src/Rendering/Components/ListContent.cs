@@ -98,12 +98,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 
 		public bool PageBreakAtStart
 		{
-			get { return IsGrouping ? Definition.Grouping.PageBreak.BreakLocation is PageReportModel.BreakLocation.Start or PageReportModel.BreakLocation.StartAndEnd : false; }
+			get { return IsGrouping ? Definition.Grouping.PageBreak.BreakLocation is BreakLocation.Start or BreakLocation.StartAndEnd : false; }
 		}
 
 		public bool PageBreakAtEnd
 		{
-			get { return IsGrouping ? Definition.Grouping.PageBreak.BreakLocation is PageReportModel.BreakLocation.End or PageReportModel.BreakLocation.StartAndEnd : false; }
+			get { return IsGrouping ? Definition.Grouping.PageBreak.BreakLocation is BreakLocation.End or BreakLocation.StartAndEnd : false; }
 		}
 
 		#endregion // IListContent Members

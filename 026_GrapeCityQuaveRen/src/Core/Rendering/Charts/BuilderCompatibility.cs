@@ -7,6 +7,9 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering.Components.Map;
 using GrapeCity.QuaveRen.Rendering.Tools;
+using MapUnit = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map.MapUnit;
+using MapDockableSubItem = GrapeCity.QuaveRen.Rendering.Components.Map.MapDockableSubItem;
+using MapVectorLayer = GrapeCity.QuaveRen.Rendering.Components.Map.MapVectorLayer;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

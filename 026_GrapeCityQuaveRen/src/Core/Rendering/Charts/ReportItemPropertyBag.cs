@@ -7,11 +7,10 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
+using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
-using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
-using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     /// <summary>
@@ -61,7 +60,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 _properties.Add("DataElementName", _reportItem.Name);
             else
                 _properties.Add("DataElementName", _reportItem.DataElementName);
-            DataElementOutput output = RenderTools.ConvertRdlDataElementOutput(_reportItem.DataElementOutput, _reportItem);
+            var output = RenderTools.ConvertRdlDataElementOutput(_reportItem.DataElementOutput, _reportItem);
             _properties.Add("DataElementOutput", output);
             _properties.Add("Left", _reportItem.Left);
             _properties.Add("Name", _reportItem.Name);

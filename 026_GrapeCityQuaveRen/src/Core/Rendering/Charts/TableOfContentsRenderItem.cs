@@ -78,13 +78,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             // Levels pair each style program with its definition by position, so both sequences
             // come from the same levelDefs and stay the same length.
             var levels = new System.Lazy<IItemCollection<ITocLevel>>(() =>
-                LevelStylePrograms.ZipEx(levelDefs, (program, def) => new TocLevelItem
+                LevelStylePrograms.ZipEx(levelDefs, (program, def) => (ITocLevel)new TocLevelItem
                 {
                     Name = def.Name,
                     Style = context.CreateStyle(program, this),
                     DataElementName = def.DataElementName
                 })
-                .ToItemCollection<ITocLevel>());
+                .ToItemCollection());
 
             var report = context.Report;
             var programBase = Program as ProgramBase;
@@ -158,10 +158,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public bool ConsumeWhiteSpace => false;
 
-#pragma warning disable 0618
-        // The contract's obsolete level count is read from the item's style, where it lives.
         int ITocList.MaxLevel => Style.MaxLevel;
-#pragma warning restore 0618
 
         public IItemCollection<ITocLevel> Levels
         {
@@ -180,13 +177,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             public IStyle Style { get => style; set => style = value; }
             public string DataElementName { get => dataElementName; set => dataElementName = value; }
 
-            // The contract's obsolete level settings are read from the level's style, where they live.
-#pragma warning disable 0618
-            string ITocLevel.LeadingChar => style?.LeadingChar;
-            string ITocLevel.LabelExpression => style?.LabelExpression;
-            bool ITocLevel.DisplayPageNumber => style?.DisplayPageNumber ?? false;
-            Length ITocLevel.TextIndent => style?.TextIndent ?? default(Length);
-#pragma warning restore 0618
+            // The obsolete level members read the level's style, as their notes say.
+            string ITocLevel.LeadingChar => style.LeadingChar;
+            string ITocLevel.LabelExpression => style.LabelExpression;
+            bool ITocLevel.DisplayPageNumber => style.DisplayPageNumber;
+            Extensibility.Definition.Components.Length ITocLevel.TextIndent => (string)style.TextIndent;
         }
 
         #endregion
