@@ -150,14 +150,14 @@ namespace GrapeCity.Documents.Excel
             {
                 // A table without a style name reports null. A name that the workbook cannot
                 // resolve throws instead of returning null.
-                if (CoreTable.SortState.j == null) return null;
+                if (CoreTable.SortState.TableStyle == null) return null;
                 var st = ((TableManager)this.tables).Workbook;
-                var ts = st.FindStyle(CoreTable.SortState.j);
+                var ts = st.FindStyle(CoreTable.SortState.TableStyle);
                 if (ts == null) throw new ArgumentException(ResourceStrings.ExceptionTableInvalidStyleName2);
                 return new TableStyle(this.worksheet.Book, st, ts);
             }
             // Only the name is stored; it is looked up again on every read.
-            set { CoreTable.SortState.j = value.Name; }
+            set { CoreTable.SortState.TableStyle = value.Name; }
         }
 
         public IRange HeaderRange
@@ -297,7 +297,7 @@ namespace GrapeCity.Documents.Excel
 
                 // With no totals row, -delta rows below the new end row are cleared, within the
                 // shared columns.
-                Context.Core.Cells2.ci(newR.EndRow, newContentRange.Column, -delta, newContentRange.ColumnCount, false);
+                Context.Core.Cells2.NotifyRangeDeleted(newR.EndRow, newContentRange.Column, -delta, newContentRange.ColumnCount, false);
             }
         }
 
@@ -337,11 +337,11 @@ namespace GrapeCity.Documents.Excel
                     CellRange4 oldTotalsRow = CoreTable.TotalsRange;
                     oldTotalsRow.Column = newContentRange.Column;
                     oldTotalsRow.ColumnCount = newContentRange.ColumnCount;
-                    Context.Core.Shapes2.vf(new List<CellRange4> { oldTotalsRow });
+                    Context.Core.Shapes2.RemoveRanges(new List<CellRange4> { oldTotalsRow });
                     return;
                 }
 
-                Context.Core.Shapes2.ci(newR.EndRow, newContentRange.Column, -delta, newContentRange.ColumnCount, false);
+                Context.Core.Shapes2.DeleteCells(newR.EndRow, newContentRange.Column, -delta, newContentRange.ColumnCount, false);
             }
         }
 
@@ -425,14 +425,14 @@ namespace GrapeCity.Documents.Excel
             if (_table.Range.RowCount > 0 && _table.Range.ColumnCount > 0)
             {
                 if (tableStyle != null && !string.IsNullOrEmpty(tableStyle.Name))
-                    _table.SortState.j = tableStyle.Name;
+                    _table.SortState.TableStyle = tableStyle.Name;
 
                 if (_table.headerRowCount != 0)
                     foreach (var column in _table.Columns)
                         if (column.Index < _table.Range.ColumnCount)
                             (worksheet.Core as Worksheet3).SetText(_table.Range.FirstRow, _table.Range.FirstColumn + column.Index, column.Name, false, false);
                 foreach (var row in listRowsToRecalculateHeight)
-                    (worksheet.Core as Worksheet3).ColumnAxis.HiddenRuns.p(row, 1);
+                    (worksheet.Core as Worksheet3).ColumnAxis.HiddenRuns.InsertMerge(row, 1);
             }
 
             // Formula names are remapped through the ids collected while parsing, and then the
@@ -463,10 +463,10 @@ namespace GrapeCity.Documents.Excel
 
             // The table name is removed from the workbook and from every sheet's name list before
             // the model is dropped.
-            this.worksheet.Book.WorkbookModel.dd.fk(Name);
-            foreach (IWorksheet3 ws in this.worksheet.Book.WorkbookModel.dd.ds.cr)
+            this.worksheet.Book.WorkbookModel.CalculationEngine.fk(Name);
+            foreach (IWorksheet3 ws in this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook3.cr)
                 ws.Calculator.Workbook.le(Name);
-            this.worksheet.Book.WorkbookModel.dd.du.le(Name);
+            this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook.le(Name);
 
             tables.Tables.Remove(CoreTable);
             this._table = null;

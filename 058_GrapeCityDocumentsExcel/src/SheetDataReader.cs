@@ -67,11 +67,11 @@ namespace GrapeCity.Documents.Excel
                     }
                     else if (propName == "rowCount")
                     {
-                        this.sheet.vv = reader.ReadInt();
+                        this.sheet.MaxRowCount = reader.ReadInt();
                     }
                     else if (propName == "colCount")
                     {
-                        this.sheet.vw = reader.ReadInt();
+                        this.sheet.MaxColumnCount = reader.ReadInt();
                     }
                 }
             } while (reader.Read());
@@ -339,13 +339,13 @@ namespace GrapeCity.Documents.Excel
                                     this.sheet.Calculator.SetTextCell(rowIndex, colIndex, Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.Logical:
-                                    this.sheet.Calculator.ee(rowIndex, colIndex, Convert.ToBoolean(cellValue), this.sheet.Calculator.RowCount);
+                                    this.sheet.Calculator.SetBoolCell(rowIndex, colIndex, Convert.ToBoolean(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.Error:
-                                    this.sheet.Calculator.ef(rowIndex, colIndex, (CalcError)Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
+                                    this.sheet.Calculator.SetErrorCell(rowIndex, colIndex, (CalcError)Convert.ToInt32(cellValue), this.sheet.Calculator.RowCount);
                                     break;
                                 case ValueKind2.UserDefined:
-                                    this.sheet.CellData.dw(rowIndex, colIndex, Convert.ToInt32(cellValue));
+                                    this.sheet.CellData.SetColumnStyle(rowIndex, colIndex, Convert.ToInt32(cellValue));
                                     break;
                             }
                         }
@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (customFormat)
             {
-                this.sheet.ColumnAxis.StyleRuns.f(rowIndex, 1, true);
+                this.sheet.ColumnAxis.StyleRuns.Add(rowIndex, 1, true);
             }
             bool includeStyles2 = base.Workbook.OpenOptions.IncludeStyles;
             if (includeStyles2)
@@ -433,11 +433,11 @@ namespace GrapeCity.Documents.Excel
             }
             if (hidden || height == 0.0)
             {
-                this.sheet.ColumnAxis.HiddenRuns.f(rowIndex, 1, true);
+                this.sheet.ColumnAxis.HiddenRuns.Add(rowIndex, 1, true);
             }
             if (outlineLevel > 0)
             {
-                this.sheet.ColumnAxis.GroupLevels.j(rowIndex, outlineLevel, true);
+                this.sheet.ColumnAxis.GroupLevels.SetPoint(rowIndex, outlineLevel, true);
             }
             if (filtered)
             {

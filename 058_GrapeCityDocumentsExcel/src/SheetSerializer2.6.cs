@@ -375,11 +375,11 @@ namespace GrapeCity.Documents.Excel
 
                         case @"selectionPolicy":
                             jsonReader.Read();
-                            sheet.Selection.e = (ReferenceKind)Convert.ToInt32(jsonReader.Value);
+                            sheet.Selection.Mode = (ReferenceKind)Convert.ToInt32(jsonReader.Value);
                             break;
                         case @"selectionUnit":
                             jsonReader.Read();
-                            sheet.Selection.f = (RangeUnit)Convert.ToInt32(jsonReader.Value);
+                            sheet.Selection.ActivePane = (RangeUnit)Convert.ToInt32(jsonReader.Value);
                             break;
                         case @"activeSelectedRangeIndex":
                             jsonReader.Read();
@@ -508,34 +508,34 @@ namespace GrapeCity.Documents.Excel
                 // count overrides the default, and a stored count of zero skips the auto-text step
                 // entirely.
                 hdrCount = 1;
-                if (sheet.da_ != null)
-                    indexZero = (int)sheet.da_;
+                if (sheet.RowHeaderAutoTextIndex != null)
+                    indexZero = (int)sheet.RowHeaderAutoTextIndex;
                 if (indexZero < 0)
                 {
-                    if (sheet.cr_ != null)
-                        indexZero = (int)sheet.cr_ - 1;
+                    if (sheet.RowHeaderColumnCount != null)
+                        indexZero = (int)sheet.RowHeaderColumnCount - 1;
                     else
                         indexZero = 0;
                 }
 
-                if (sheet.cz_ != null)
-                    hdrCount = (int)sheet.cz_;
+                if (sheet.RowHeaderAutoText != null)
+                    hdrCount = (int)sheet.RowHeaderAutoText;
 
             }
             else
             {
                 hdrCount = 2;
-                if (sheet.dc_ != null)
-                    indexZero = (int)sheet.dc_;
+                if (sheet.ColumnHeaderAutoTextIndex != null)
+                    indexZero = (int)sheet.ColumnHeaderAutoTextIndex;
                 if (indexZero < 0)
                 {
-                    if (sheet.cs_ != null)
-                        indexZero = (int)sheet.cs_ - 1;
+                    if (sheet.ColumnHeaderRowCount != null)
+                        indexZero = (int)sheet.ColumnHeaderRowCount - 1;
                     else
                         indexZero = 0;
                 }
-                if (sheet.db_ != null)
-                    hdrCount = (int)sheet.db_;
+                if (sheet.ColumnHeaderAutoText != null)
+                    hdrCount = (int)sheet.ColumnHeaderAutoText;
             }
             if (hdrCount != 0)
             {
@@ -549,7 +549,7 @@ namespace GrapeCity.Documents.Excel
                     else
                         val = "AutoTextIndex(true, true)";
 
-                    for (int i = 0; i < sheet.vv; i++)
+                    for (int i = 0; i < sheet.MaxRowCount; i++)
                     {
                         // Cells that already hold content keep it, so auto text fills only the
                         // gaps left by the JSON.
@@ -567,7 +567,7 @@ namespace GrapeCity.Documents.Excel
                     // Column headers are checked by their value and row headers by their cell
                     // info, so the two branches can treat cells that differ only in their metadata
                     // differently.
-                    for (int i = 0; i < sheet.vw; i++)
+                    for (int i = 0; i < sheet.MaxColumnCount; i++)
                     {
                         if (info.GetValue(indexZero, i, false, true) == null)
                             info.SetFormula(indexZero, i, val, false, true, null);
@@ -1080,7 +1080,7 @@ namespace GrapeCity.Documents.Excel
                                                 styleCells = new CellSet();
                                                 valueMap.Add(styleName, styleCells);
                                             }
-                                            styleCells.a.a(rowIndex, columnIndex);
+                                            styleCells.Cells.Add(rowIndex, columnIndex);
                                         }
                                     }
                                 }
@@ -1236,7 +1236,7 @@ namespace GrapeCity.Documents.Excel
             int idx;
             if (isPropValueFirst)
             {
-                idx = sheet.CellData.cc(rowIndex, columnIndex, s);
+                idx = sheet.CellData.SetTextValue(rowIndex, columnIndex, s);
             }
             else
             {
@@ -1261,7 +1261,7 @@ namespace GrapeCity.Documents.Excel
             int idx;
             if (isPropValueFirst)
             {
-                idx = sheet.CellData.cc(rowIndex, columnIndex, s);
+                idx = sheet.CellData.SetTextValue(rowIndex, columnIndex, s);
             }
             else
             {
@@ -1278,7 +1278,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (isPropValueFirst)
             {
-                sheet.CellData.bz(rowIndex, columnIndex, d);
+                sheet.CellData.SetNumber(rowIndex, columnIndex, d);
             }
             else
             {
@@ -1290,7 +1290,7 @@ namespace GrapeCity.Documents.Excel
         {
             if (isPropValueFirst)
             {
-                sheet.CellData.bz(rowIndex, columnIndex, d);
+                sheet.CellData.SetNumber(rowIndex, columnIndex, d);
             }
             else
             {
@@ -1302,11 +1302,11 @@ namespace GrapeCity.Documents.Excel
         {
             if (isPropValueFirst)
             {
-                sheet.CellData.cf(rowIndex, columnIndex, c);
+                sheet.CellData.SetError(rowIndex, columnIndex, c);
             }
             else
             {
-                sheet.CellData.ef(rowIndex, columnIndex, c, sheet.CellData.RowCount);
+                sheet.CellData.SetErrorCell(rowIndex, columnIndex, c, sheet.CellData.RowCount);
             }
         }
 
@@ -1314,11 +1314,11 @@ namespace GrapeCity.Documents.Excel
         {
             if (isPropValueFirst)
             {
-                sheet.CellData.ca(rowIndex, columnIndex, curValue);
+                sheet.CellData.SetBoolean(rowIndex, columnIndex, curValue);
             }
             else
             {
-                sheet.CellData.ee(rowIndex, columnIndex, curValue, sheet.CellData.RowCount);
+                sheet.CellData.SetBoolCell(rowIndex, columnIndex, curValue, sheet.CellData.RowCount);
             }
         }
 
@@ -1333,11 +1333,11 @@ namespace GrapeCity.Documents.Excel
             {
                 if (isPropValueFirst)
                 {
-                    sheet.CellData.cn(rowIndex, columnIndex, 1, 1, idx);
+                    sheet.CellData.SetObjects(rowIndex, columnIndex, 1, 1, idx);
                 }
                 else
                 {
-                    sheet.CellData.dw(rowIndex, columnIndex, idx);
+                    sheet.CellData.SetColumnStyle(rowIndex, columnIndex, idx);
                 }
             }
             return idx;
@@ -1353,7 +1353,7 @@ namespace GrapeCity.Documents.Excel
 
                 // In the isPropValueFirst path, only the formula and range are passed. The cached
                 // value, its kind and the dynamic flag are not used.
-                sheet.CellData.ci(arrayInfoRange, formula, isInnerTable, false, out fullAddress);
+                sheet.CellData.SetArrayFormulaRange(arrayInfoRange, formula, isInnerTable, false, out fullAddress);
 
 
             }
@@ -1370,7 +1370,7 @@ namespace GrapeCity.Documents.Excel
             if (isPropValueFirst)
             {
 
-                sheet.CellData.cg(rowIndex, columnIndex, formula, isInnerTable, false);
+                sheet.CellData.SetFormula(rowIndex, columnIndex, formula, isInnerTable, false);
             }
             else
             {

@@ -431,7 +431,7 @@ namespace GrapeCity.Documents.Excel
       Worksheet3 worksheet = document.Sheets[worksheetName];
       if (worksheet == null)
         throw new ArgumentException(ResourceStrings.ExceptionWorksheetNotExists2);
-      if (worksheet.IsHidden)
+      if (worksheet.Visible != Visibility.Visible)
         return null;
       CellRange4 usedRange = worksheet.GetUsedRange(UsedRangeType.Data, new CellRange4?(), UsedRangeOptions.Default);
       object value = workbook.Worksheets[worksheetName].Range[0, 0, usedRange.EndRow, usedRange.EndColumn].Value;
@@ -947,7 +947,7 @@ namespace GrapeCity.Documents.Excel
         // Detached sheets are reported as no active sheet. The Worksheet2 constructor stores
         // itself as the core's Loader, which is why its result is not kept here.
         IWorksheet2 activeSheet = this.impl.ActiveSheet;
-        if (activeSheet == null || activeSheet.IsDetached)
+        if (activeSheet == null || activeSheet.IsAddition)
           return (IWorksheet) null;
         if (activeSheet.Loader == null)
           new Worksheet2(activeSheet);
@@ -1023,11 +1023,11 @@ namespace GrapeCity.Documents.Excel
     {
       get
       {
-        return this.impl.RenderContext.Styles.TableStyles.DefaultStyleName ?? "None";
+        return this.impl.RenderContext.Layout.NameStyleTable.FontName ?? "None";
       }
       set
       {
-        this.impl.RenderContext.Styles.TableStyles.DefaultStyleName = value;
+        this.impl.RenderContext.Layout.NameStyleTable.FontName = value;
       }
     }
 
@@ -1149,7 +1149,7 @@ namespace GrapeCity.Documents.Excel
       bool sheetsEmpty = this.WorkbookModel.ActiveSheet == null;
       IWorksheet2 sheet = this.WorkbookModel.GetSheet(index, true, hidden);
       if (hidden)
-        sheet.IsHidden = true;
+        sheet.Visible = Visibility.Hidden;
       Worksheet2 worksheet = new Worksheet2(sheet);
       if (sheetsEmpty)
         this.ActivateSheetView(this.ActiveSheet as Worksheet2);
@@ -1270,7 +1270,7 @@ namespace GrapeCity.Documents.Excel
       get
       {
         if (this.tableStyles == null)
-          this.tableStyles = (ITableStyleCollection) new TableStyleCollection(this, this.impl.RenderContext.Styles.TableStyles);
+          this.tableStyles = (ITableStyleCollection) new TableStyleCollection(this, this.impl.RenderContext.Layout.NameStyleTable);
         return this.tableStyles;
       }
     }
@@ -2049,7 +2049,7 @@ namespace GrapeCity.Documents.Excel
       // cannot be changed while it is being enumerated. They end up in HiddenSheets.
       foreach (Worksheet3 sheet in document.Sheets)
       {
-        if (sheet.IsDetached)
+        if (sheet.IsAddition)
           detachedSheets.Add(sheet);
       }
       foreach (Worksheet3 sheet in detachedSheets)
@@ -2182,7 +2182,7 @@ namespace GrapeCity.Documents.Excel
       // used as records.
       if (dataSource is DataSourceAdapter adapter)
       {
-        dataSource = adapter.GetData();
+        dataSource = adapter.DataSource;
       }
       else
       {

@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Excel
     {
       s.WriteStartPart(XmlNames.ColorPrefix);
       s.WriteStartChildren();
-      foreach (Worksheet3 sheet in _wb.GetTabOrderedSheets(false))
+      foreach (Worksheet3 sheet in _wb.EnumerateSheets(false))
       {
         s.WriteStartElement();
         s.WriteAttribute(XmlNames.NumberPrefix, "sheet");
@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Excel
         else
           s.WriteAttribute("r:id", "rId" + NextRelId++);
         // A selected tab adds a nested element carrying tabSelected="1".
-        if (sheet.SheetView.TabSelected)
+        if (sheet.SheetView.IsSelected)
         {
           s.WriteStartPart(XmlNames.LosslessMode);
           s.WriteStartElement();

@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel
             Children.Add(new DataValidationsPart(worksheet) { Link = Link });
             Children.Add(new DataValidationStep(worksheet));
             Children.Add(new HyperlinkStep(worksheet.PageSetup.HyperlinkData));
-            Children.Add(new PrintStep(worksheet.PageSetup.PrintOptions, worksheet.PageSetup.HeaderFooter));
+            Children.Add(new PrintStep(worksheet.PageSetup.HeaderFooter, worksheet.PageSetup.HeaderFooter));
             Children.Add(new HeaderFooterStep(worksheet.PageSetup.HeaderFooter));
             if (worksheet.PageSetup.Background != null)
             {
@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Excel
                 // The rels counters are shared across sheets, so each increment yields a
                 // workbook-wide part number. The numbers must advance in the same order the target
                 // parts are produced.
-                RelationshipWriter.Write(w, "rId" + relId++,
+                RelationshipWriter.WriteRelationship(w, "rId" + relId++,
                     @"http://schemas.openxmlformats.org/officeDocument/2006/relationships/pivotTable",
                     "../pivotTables/pivotTable" + rels.Divisor++ + ".xml", null);
             }
@@ -188,11 +188,11 @@ namespace GrapeCity.Documents.Excel
                     // "Hi" becomes "mailto:a@b?subject=Hi".
                     if (hyperlink.Address.IndexOf("mailto:", StringComparison.Ordinal) == 0 && hyperlink.SubAddress != "")
                     {
-                        RelationshipWriter.Write(w, "rId" + relId++, @"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink", hyperlink.Address + "?subject=" + hyperlink.SubAddress, "External");
+                        RelationshipWriter.WriteRelationship(w, "rId" + relId++, @"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink", hyperlink.Address + "?subject=" + hyperlink.SubAddress, "External");
                     }
                     else
                     {
-                        RelationshipWriter.Write(w, "rId" + relId++, @"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink", hyperlink.Address, "External");
+                        RelationshipWriter.WriteRelationship(w, "rId" + relId++, @"http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink", hyperlink.Address, "External");
                     }
                 }
             }
@@ -366,26 +366,26 @@ namespace GrapeCity.Documents.Excel
 
             // Frozen row and column counts are written only when the pane state is Frozen or
             // FrozenSplit. A plain split pane writes neither.
-            if (worksheet.SheetView.Pane != null)
+            if (worksheet.SheetView.PaneState != null)
             {
-                if (worksheet.SheetView.Pane.State == PaneState.Frozen ||
-                    worksheet.SheetView.Pane.State == PaneState.FrozenSplit)
+                if (worksheet.SheetView.PaneState.State == PaneState.Frozen ||
+                    worksheet.SheetView.PaneState.State == PaneState.FrozenSplit)
                 {
-                    w.WriteProperty("frozenRowCount", worksheet.SheetView.FrozenRowCount);
-                    w.WriteProperty("frozenColCount", worksheet.SheetView.FrozenColumnCount);
+                    w.WriteProperty("frozenRowCount", worksheet.SheetView.FrozenColumnEnd);
+                    w.WriteProperty("frozenColCount", worksheet.SheetView.FrozenRowEnd);
                 }
             }
             // A transparent frozen line color is treated as the default and omitted.
-            if (worksheet.SheetView.FrozenLineColor != Color2.Transparent)
+            if (worksheet.SheetView.PrintOrder != Color2.Transparent)
             {
-                w.WriteAttribute("frozenlineColor", StyleWriter.ToCssRgb(worksheet.SheetView.FrozenLineColor, 0));
+                w.WriteAttribute("frozenlineColor", StyleWriter.ToCssRgb(worksheet.SheetView.PrintOrder, 0));
             }
 
             // Selection policy and unit are written only when they differ from MultiRange and
             // Cell.
-            if (worksheet.Selection.SelectionPolicy != ReferenceKind.MultiRange)
+            if (worksheet.Selection.Mode != ReferenceKind.MultiRange)
             {
-                w.WriteProperty("selectionPolicy", (int)worksheet.Selection.SelectionPolicy);
+                w.WriteProperty("selectionPolicy", (int)worksheet.Selection.Mode);
             }
 
             if (worksheet.Selection.SelectionUnit != MouseSelectionUnit.Cell)
@@ -406,7 +406,7 @@ namespace GrapeCity.Documents.Excel
             if (worksheet.SheetView.ShowHorizontalGridlines.HasValue ||
                 worksheet.SheetView.ShowVerticalGridlines.HasValue ||
                 !worksheet.SheetView.ShowGridlines ||
-                !worksheet.SheetView.UseDefaultGridlineColor
+                !worksheet.SheetView.ShowObjects
                 )
             {
                 w.WriteStartPart("gridline");
@@ -427,7 +427,7 @@ namespace GrapeCity.Documents.Excel
                     w.WriteProperty("showVerticalGridline", false);
                 }
 
-                if (!worksheet.SheetView.UseDefaultGridlineColor)
+                if (!worksheet.SheetView.ShowObjects)
                 {
                     var color = worksheet.GridlineColor;
                     w.WriteAttribute("color", StyleWriter.ToHexColor(color, 0));
@@ -454,10 +454,10 @@ namespace GrapeCity.Documents.Excel
                 string data = writer.ToString();
                 w.WriteRawValue2(data);
             }
-            else if (!string.IsNullOrEmpty(worksheet.RowHeaderDataText))
+            else if (!string.IsNullOrEmpty(worksheet.RowHeaderData))
             {
                 w.WriteStartPart("rowHeaderData");
-                w.WriteRawValue2(worksheet.RowHeaderDataText);
+                w.WriteRawValue2(worksheet.RowHeaderData);
             }
 
             // colHeaderData
@@ -474,20 +474,20 @@ namespace GrapeCity.Documents.Excel
                 // Column header text comes from the bound header runs. When there are runs, their
                 // text is merged into the stored JSON. When there are none, the stored text is
                 // written unchanged.
-                IntervalList cols = worksheet.Bindings.Header.Runs.ToRanges();
-                if (!string.IsNullOrEmpty(worksheet.ColumnHeaderDataText)
+                IntervalList cols = worksheet.Bindings.Columns.Runs.ToRanges();
+                if (!string.IsNullOrEmpty(worksheet.ColumnHeaderData)
                     || !cols.IsEmpty)
                 {
                     string strSet = null;
                     if (cols.IsEmpty)
                     {
-                        strSet = worksheet.ColumnHeaderDataText;
+                        strSet = worksheet.ColumnHeaderData;
                     }
                     else
                     {
                         // The stored text must parse to a JSON object, because it is cast to
                         // JObject. Null text starts from no object.
-                        var headerData = worksheet.ColumnHeaderDataText != null ? (JObject)JsonConvert.DeserializeObject(worksheet.ColumnHeaderDataText) : null;
+                        var headerData = worksheet.ColumnHeaderData != null ? (JObject)JsonConvert.DeserializeObject(worksheet.ColumnHeaderData) : null;
 
                         var dataTable = headerData != null && headerData["dataTable"] != null ? headerData["dataTable"] : null;
                         // When the stored JSON already has a dataTable, the "value" of each
@@ -501,7 +501,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 for (int i = colRange.Start; i < colRange.Length; i++)
                                 {
-                                    string text = worksheet.Bindings.Header.GetItem(0, i).Format;
+                                    string text = worksheet.Bindings.Columns.GetItem(0, i).Format;
 
                                     if (!string.IsNullOrEmpty(text))
                                     {
@@ -559,10 +559,10 @@ namespace GrapeCity.Documents.Excel
                     w.WriteEndChildren();
                 }
             }
-            else if (!string.IsNullOrEmpty(worksheet.RowHeaderSpanText))
+            else if (!string.IsNullOrEmpty(worksheet.RowHeaderSpan))
             {
                 w.WriteStartPart("rowHeaderSpan");
-                w.WriteRawValue2(worksheet.RowHeaderSpanText);
+                w.WriteRawValue2(worksheet.RowHeaderSpan);
             }
 
             // colHeaderSpan
@@ -586,10 +586,10 @@ namespace GrapeCity.Documents.Excel
                     w.WriteEndChildren();
                 }
             }
-            else if (!string.IsNullOrEmpty(worksheet.ColumnHeaderSpanText))
+            else if (!string.IsNullOrEmpty(worksheet.ColumnHeaderSpan))
             {
                 w.WriteStartPart("colHeaderSpan");
-                w.WriteRawValue2(worksheet.ColumnHeaderSpanText);
+                w.WriteRawValue2(worksheet.ColumnHeaderSpan);
             }
 
             if (!string.IsNullOrEmpty(worksheet.RowHeaderColumnInfos))
@@ -714,8 +714,8 @@ namespace GrapeCity.Documents.Excel
             }
 
             w.WriteStartPart("theme");
-            // The theme is the workbook font scheme, so every sheet writes the same theme data.
-            new ThemePartWriter(workbook.RenderContext.Theme.FontScheme).WriteXml(w);
+            // The theme is the workbook's theme, so every sheet writes the same theme data.
+            new ThemePartWriter(workbook.RenderContext.Styles.ThemeSettings).WriteXml(w);
             {
                 if (worksheet.ShapeSnapMode.HasValue)
                 {
@@ -792,8 +792,8 @@ namespace GrapeCity.Documents.Excel
                 {
                     sheetOptions.Properties.SetValue("colHeaderAutoTextIndex", worksheet.ColumnHeaderAutoTextIndex.Value);
                 }
-                sheetOptions.Properties.SetValue("rowHeaderVisible", worksheet.SheetView.RowHeaderVisible);
-                sheetOptions.Properties.SetValue("colHeaderVisible", worksheet.SheetView.ColumnHeaderVisible);
+                sheetOptions.Properties.SetValue("rowHeaderVisible", worksheet.SheetView.ShowRowLabels);
+                sheetOptions.Properties.SetValue("colHeaderVisible", worksheet.SheetView.ShowColumnLabels);
             }
 
             // Every extra option is written under its own key. Strings are written as raw JSON,
@@ -826,7 +826,7 @@ namespace GrapeCity.Documents.Excel
                     w.WriteStartPart("reportLossless");
                     w.WriteStartElement();
                     w.WriteAttribute("reportName", worksheet.ReportName);
-                    w.WriteAttribute("renderMode", worksheet.ReportRenderMode.ToString());
+                    w.WriteAttribute("renderMode", worksheet.RenderMode.ToString());
                     if (!string.IsNullOrEmpty(worksheet.ReportParameter))
                     {
                         w.WriteStartPart("parameter");
@@ -902,11 +902,11 @@ namespace GrapeCity.Documents.Excel
 
             List<JProperty> rows = new List<JProperty>();
 
-            foreach (TextSpan hrcr in worksheet.Bindings.Header.Runs.ToRanges())
+            foreach (TextSpan hrcr in worksheet.Bindings.Columns.Runs.ToRanges())
             {
                 for (int rowIndex = hrcr.Start; rowIndex < hrcr.Length; rowIndex++)
                 {
-                    string text = worksheet.Bindings.Header.GetItem(0, rowIndex).Format;
+                    string text = worksheet.Bindings.Columns.GetItem(0, rowIndex).Format;
                     rows.Add(new JProperty(rowIndex.ToString(), new JObject(new JProperty("value", text))));
                 }
 
@@ -929,8 +929,8 @@ namespace GrapeCity.Documents.Excel
             // Zero and the ends of both header ranges are always boundaries. Duplicate values
             // collapse in the set.
             boundaries.Add(0);
-            boundaries.Add(worksheet.Bindings.Header.GetBounds().Item2);
-            boundaries.Add(worksheet.Pivots.Header.GetBounds().Item2);
+            boundaries.Add(worksheet.Bindings.Columns.GetBounds().Item2);
+            boundaries.Add(worksheet.Pivots.Columns.GetBounds().Item2);
             foreach (TaggedSpan<string> span in worksheet.ColumnAxis2.TextRuns)
             {
                 boundaries.Add(span.Start);
@@ -971,13 +971,13 @@ namespace GrapeCity.Documents.Excel
                 for (int i = start; i < end; i++)
                 {
                     w.WriteStartElement();
-                    object binding = worksheet.Pivots.Header.GetItem(0, i);
+                    object binding = worksheet.Pivots.Columns.GetItem(0, i);
                     if (binding != null)
                     {
                         XmlWriterHelpers.WriteValue(w, binding, true);
                     }
 
-                    TextStyleSettings header = worksheet.Bindings.Header.GetItem(0, i);
+                    TextStyleSettings header = worksheet.Bindings.Columns.GetItem(0, i);
                     if (header != null)
                     {
                         if (!header.Visible)
@@ -1018,9 +1018,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         w.WriteProperty("size", size);
                     }
-                    if (!string.IsNullOrEmpty(worksheet.ColumnAxis2.TextRuns.GetValue(i)))
+                    if (!string.IsNullOrEmpty(worksheet.ColumnAxis2.TextRuns.ValueAt(i)))
                     {
-                        w.WriteAttribute("starSize", worksheet.ColumnAxis2.TextRuns.GetValue(i));
+                        w.WriteAttribute("starSize", worksheet.ColumnAxis2.TextRuns.ValueAt(i));
                     }
                     w.WriteEndElement();
                 }
@@ -1038,7 +1038,7 @@ namespace GrapeCity.Documents.Excel
             int count = 0;
             if (worksheet.ColumnAxis.TextRuns.Count > 0)
             {
-                TaggedSpan<string> last = worksheet.ColumnAxis.TextRuns.Items[worksheet.ColumnAxis.TextRuns.Count - 1];
+                TaggedSpan<string> last = worksheet.ColumnAxis.TextRuns.Segments[worksheet.ColumnAxis.TextRuns.Count - 1];
                 count = last.Start + last.Length;
             }
 
@@ -1048,7 +1048,7 @@ namespace GrapeCity.Documents.Excel
                 w.WriteStartChildren();
                 for (int i = 0; i < count; i++)
                 {
-                    string starSize = worksheet.ColumnAxis.TextRuns.GetValue(i);
+                    string starSize = worksheet.ColumnAxis.TextRuns.ValueAt(i);
                     if (string.IsNullOrEmpty(starSize))
                     {
                         w.WriteNull2();
@@ -1076,7 +1076,7 @@ namespace GrapeCity.Documents.Excel
             CellFormat3 defaultstyle = workbook.RenderContext.Styles.GetFormat(0);
             defaultstyle.SetAllFeatures();
             AutoIo.WorksheetStyles.CellFormat style = StyleConverter.CreateWorksheetStyle(
-                worksheet.CellFills.DefaultStyle, worksheet.CellType, defaultstyle, workbook, null);
+                worksheet.CellFills.DefaultValue, worksheet.CellType, defaultstyle, workbook, null);
             StyleConverter.NormalizeStyle(style);
             AutoIo.JsonHelper.WriteJson<AutoIo.WorksheetStyles.CellFormat>(w, style, new Action<JsonWriter, AutoIo.WorksheetStyles.CellFormat>(AutoIo.StyleJsonWriter.WriteCellStyle));
         }

@@ -259,10 +259,10 @@ namespace GrapeCity.Documents.Excel
 										sheet.PageSetup.HeaderFooter = ReadHeaderFooter(reader);
 										break;
 									case "rowBreaks":
-										sheet.PageSetup.wz = ReadPageBreaks(reader);
+										sheet.PageSetup.RowBreaks = ReadPageBreaks(reader);
 										break;
 									case "colBreaks":
-										sheet.PageSetup.xa = ReadPageBreaks(reader);
+										sheet.PageSetup.ColumnBreaks = ReadPageBreaks(reader);
 										break;
 									case "customProperties":
 										ReadCustomProperties(relations, sheet, reader, archive);
@@ -695,36 +695,36 @@ namespace GrapeCity.Documents.Excel
 				switch (reader.AttributeName())
 				{
 					case "syncHorizontal":
-						sheet.SheetData.b = reader.AttributeAsBool();
+						sheet.SheetData.SyncHorizontal = reader.AttributeAsBool();
 						break;
 					case "syncVertical":
-						sheet.SheetData.c = reader.AttributeAsBool();
+						sheet.SheetData.SyncVertical = reader.AttributeAsBool();
 						break;
 					case "syncRef":
-						sheet.SheetData.d = reader.AttributeValue();
+						sheet.SheetData.SyncRef = reader.AttributeValue();
 						break;
 					case "transitionEvaluation":
-						sheet.SheetData.e = reader.AttributeAsBool();
+						sheet.SheetData.TransitionEvaluation = reader.AttributeAsBool();
 						break;
 					case "transitionEntry":
-						sheet.SheetData.f = reader.AttributeAsBool();
+						sheet.SheetData.TransitionEntry = reader.AttributeAsBool();
 						break;
 					case "published":
-						sheet.SheetData.g = reader.AttributeAsBool();
+						sheet.SheetData.Published = reader.AttributeAsBool();
 						break;
 					case "codeName":
-						sheet.SheetData.h = reader.AttributeValue();
+						sheet.SheetData.CodeName = reader.AttributeValue();
 						break;
 					case "filterMode":
 						// The filter flag is kept only on a full import (IsNone), matching
 						// autoFilter itself, which is only read in that mode.
 						if (options.IsNone)
 						{
-							sheet.SheetData.i = reader.AttributeAsBool();
+							sheet.SheetData.HasFilter = reader.AttributeAsBool();
 						}
 						break;
 					case "enableFormatConditionsCalculation":
-						sheet.SheetData.Layout = reader.AttributeAsBool();
+						sheet.SheetData.EnableConditionalCalculation = reader.AttributeAsBool();
 						break;
 				}
 			}
@@ -752,16 +752,16 @@ namespace GrapeCity.Documents.Excel
 						switch (reader.AttributeName())
 						{
 							case "summaryBelow":
-								sheet.SheetData.Flags.d = reader.AttributeAsBool();
+								sheet.SheetData.Headings.RowHeadings = reader.AttributeAsBool();
 								break;
 							case "summaryRight":
-								sheet.SheetData.Flags.e = reader.AttributeAsBool();
+								sheet.SheetData.Headings.ColumnHeadings = reader.AttributeAsBool();
 								break;
 							case "applyStyles":
-								sheet.SheetData.Flags.b = reader.AttributeAsBool();
+								sheet.SheetData.Headings.IsEnabled = reader.AttributeAsBool();
 								break;
 							case "showOutlineSymbols":
-								sheet.SheetData.Flags.c = reader.AttributeAsBool();
+								sheet.SheetData.Headings.IsPrinted = reader.AttributeAsBool();
 								break;
 						}
 					}
@@ -1592,7 +1592,7 @@ namespace GrapeCity.Documents.Excel
 		private static void ReadSheetViews(Worksheet3 sheet, XmlChunkReader reader, ImportOptions options)
 		{
 			// Views are cleared first, so the sheet holds exactly the views in this element.
-			sheet.ColumnStore.b.Clear();
+			sheet.ColumnStore.Views.Clear();
 			int depth = reader.depth;
 			while (reader.Read())
 			{
@@ -1821,7 +1821,7 @@ namespace GrapeCity.Documents.Excel
 					};
 					view.Selections.Add(topLeftSelection);
 				}
-				sheet.ColumnStore.b.Add(view);
+				sheet.ColumnStore.Views.Add(view);
 			}
 		}
 
@@ -2680,7 +2680,7 @@ namespace GrapeCity.Documents.Excel
 								case CellValueType.Boolean:
 									{
 										bool boolValue = reader.IsZeroText();
-										sheet.Calculator.ee(row, column, boolValue, sheet.Calculator.RowCount);
+										sheet.Calculator.SetBoolCell(row, column, boolValue, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.Date:
@@ -2694,7 +2694,7 @@ namespace GrapeCity.Documents.Excel
 									{
 										CalcErrorHelpers.TryParseErrorText(reader.ReadText(false), out CalcError cellError);
 										cellError = ResolveRichError(cellError, valueMetadata, workbook.Parent);
-										sheet.Calculator.ef(row, column, cellError, sheet.Calculator.RowCount);
+										sheet.Calculator.SetErrorCell(row, column, cellError, sheet.Calculator.RowCount);
 										break;
 									}
 								case CellValueType.FormulaString:
@@ -5317,7 +5317,7 @@ namespace GrapeCity.Documents.Excel
 		private static void ReadCustomSheetViews(Worksheet3 sheet, Dictionary<string, string> relations, XmlChunkReader reader, Dictionary<object, string> pageSetupRelations)
 		{
 			// Custom views are cleared first, so the sheet holds only those in this element.
-			sheet.vt.b.Clear();
+			sheet.ViewOptions.Options.Clear();
 			int depth = reader.depth;
 			while (reader.Read())
 			{
@@ -5454,7 +5454,7 @@ namespace GrapeCity.Documents.Excel
 						}
 					}
 				}
-				sheet.vt.b.Add(view);
+				sheet.ViewOptions.Options.Add(view);
 			}
 		}
 
@@ -5867,7 +5867,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				return;
 			}
-			Dictionary<string, EmbeddingInfo> embeddings = sheet.Workbook2.av;
+			Dictionary<string, EmbeddingInfo> embeddings = sheet.Workbook2.NamedStyles;
 			if (!embeddings.TryGetValue(name, out EmbeddingInfo embedding))
 			{
 				embedding = new EmbeddingInfo

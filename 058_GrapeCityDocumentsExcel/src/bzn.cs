@@ -45,34 +45,34 @@ namespace GrapeCity.Documents.Excel
     public ImageExportOptions ShapeInfo;
 
     int
-      ISummaryStatistics.ej { get { return Row; } }
+      ISummaryStatistics.FirstRow { get { return Row; } }
 
     int
-      ISummaryStatistics.ek { get { return Column; } }
+      ISummaryStatistics.FirstColumn { get { return Column; } }
 
     object
-      ISummaryStatistics.el { get { return Value; } }
+      ISummaryStatistics.ColumnStart { get { return Value; } }
 
     object
-      ISummaryStatistics.em { get { return Format; } }
+      ISummaryStatistics.ColumnEnd { get { return Format; } }
 
     object
-      ISummaryStatistics.en { get { return Validation; } }
+      ISummaryStatistics.HeaderStart { get { return Validation; } }
 
     /// <summary>
     /// A set nullable value is returned boxed; an unset one gives null.
     /// </summary>
     object
-      ISummaryStatistics.eo { get { if (AlignmentInfo != null) return AlignmentInfo; return null; } }
+      ISummaryStatistics.HeaderEnd { get { if (AlignmentInfo != null) return AlignmentInfo; return null; } }
 
     object
-      ISummaryStatistics.ep { get { return LinkInfo; } }
+      ISummaryStatistics.DataStart { get { return LinkInfo; } }
 
     string
-      ISummaryStatistics.eq { get { return Comment; } }
+      ISummaryStatistics.DisplayName { get { return Comment; } }
 
     bool
-      ISummaryStatistics.er { get { return IsHidden; } }
+      ISummaryStatistics.HasHeaderRow { get { return IsHidden; } }
   }
 
   /// <summary>
@@ -103,29 +103,33 @@ namespace GrapeCity.Documents.Excel
   /// </summary>
   internal class SheetOptions
   {
-    public bool ShowHeaders;
+    public bool SyncHorizontal;
 
-    public bool ShowGridlines;
+    public bool SyncVertical;
 
-    public string Title;
+    public string SyncRef;
 
-    public bool ShowFormulas;
+    public bool TransitionEvaluation;
 
-    public bool Protected;
+    public bool TransitionEntry;
 
-    public bool Recalculate = true;
+    public bool Published = true;
 
-    public string Caption;
+    public string CodeName;
 
-    public bool Hidden;
+    /// <summary>sheetPr filterMode.</summary>
+    public bool HasFilter;
 
-    public bool AutoFit = true;
+    public bool EnableConditionalCalculation = true;
 
+    /// <summary>The tab colour.</summary>
     public ExcelColor Layout;
 
+    /// <summary>The outline settings (outlinePr).</summary>
     public HeadingVisibility Headings;
 
-    public DisplayFlags Flags = new();
+    /// <summary>The page setup settings (pageSetUpPr).</summary>
+    public DisplayFlags PageSetupProperties = new();
 
     public SheetOptions(Worksheet3 a)
     {
@@ -142,14 +146,14 @@ namespace GrapeCity.Documents.Excel
     /// <returns>The copy of this instance.</returns>
     public SheetOptions CloneFor(Worksheet3 a)
     {
-      // The clone is shallow. Headings and Flags are replaced so the copy does not change the
+      // The clone is shallow. Headings and PageSetupProperties are replaced so the copy does not change the
       // original's. Other reference fields, such as Layout, stay shared.
       SheetOptions n = (SheetOptions)MemberwiseClone();
       n.sheet = a;
       if (Headings != null)
         n.Headings = Headings.CloneFor(a);
-      if (Flags != null)
-        n.Flags = Flags.Copy();
+      if (PageSetupProperties != null)
+        n.PageSetupProperties = PageSetupProperties.Copy();
       return n;
     }
 
@@ -222,7 +226,8 @@ namespace GrapeCity.Documents.Excel
   /// </summary>
   internal class DisplayFlags
   {
-    public bool IsEnabled;
+    /// <summary>pageSetUpPr fitToPage.</summary>
+    public bool FitToPage;
 
     /// <summary>
     /// Creates the copy of this instance.
@@ -234,7 +239,8 @@ namespace GrapeCity.Documents.Excel
       return (DisplayFlags)MemberwiseClone();
     }
 
-    public bool IsVisible = true;
+    /// <summary>pageSetUpPr autoPageBreaks.</summary>
+    public bool AutoPageBreaks = true;
   }
 
   /// <summary>
@@ -283,11 +289,35 @@ namespace GrapeCity.Documents.Excel
 
     private bool? hasRowFreeze;
 
-    public bool? HasRowFreeze { get { return hasRowFreeze; } set { hasRowFreeze = value; } }
+    /// <summary>
+    /// Gets or sets whether horizontal gridlines are shown; null when the file does not say.
+    /// </summary>
+    public bool? ShowHorizontalGridlines { get { return hasRowFreeze; } set { hasRowFreeze = value; } }
 
     private bool? hasColumnFreeze;
 
-    public bool? HasColumnFreeze { get { return hasColumnFreeze; } set { hasColumnFreeze = value; } }
+    /// <summary>
+    /// Gets or sets whether vertical gridlines are shown; null when the file does not say.
+    /// </summary>
+    public bool? ShowVerticalGridlines { get { return hasColumnFreeze; } set { hasColumnFreeze = value; } }
+
+    /// <summary>
+    /// Set while the workbook's windows are locked by its protection.
+    /// </summary>
+    public bool WindowProtected;
+
+    public bool ShowZeros = true;
+
+    public bool ShowRuler = true;
+
+    public bool ShowWhitespace = true;
+
+    /// <summary>
+    /// Rows and columns frozen at the bottom and right edges (SpreadJS frozenTrailing*).
+    /// </summary>
+    public int FrozenTrailingRowCount, FrozenTrailingColumnCount;
+
+    public bool FrozenTrailingRowStickToEdge, FrozenTrailingColumnStickToEdge;
 
     public bool IsRightToLeft;
 

@@ -82,7 +82,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         _textPanel = new LicenseDialog(this);
         _textPanel.Children.Add((Element)_innerPanel);
 
-        Children.Add(base.BoxElement);
+        Children.Add(base.iconElement);
         Children.Add((Element)_labelElement);
         Children.Add((Element)_textPanel);
 
@@ -250,7 +250,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             {
                 _labelElement.Text = value;
                 _labelElement.Visible = value.Length > 0;
-                RefreshLayout();
+                RefreshStyle();
             }
         }
     }
@@ -273,7 +273,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             {
                 _definedLabelWidth = value;
                 _labelElement.Width = RibbonItem.LogicalToDeviceUnits(value);
-                OnPropertyChanged();
+                RefreshIfVisible();
             }
         }
     }
@@ -286,7 +286,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             if (_margin != value)
             {
                 _margin = value;
-                OnPropertyChanged();
+                RefreshIfVisible();
             }
         }
     }
@@ -299,7 +299,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             if (_alignment != value)
             {
                 _alignment = value;
-                RefreshLayout();
+                RefreshStyle();
             }
         }
     }
@@ -312,7 +312,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             if (_textElement.EditWidth != value)
             {
                 _textElement.EditWidth = value;
-                OnPropertyChanged();
+                RefreshIfVisible();
             }
         }
     }
@@ -344,7 +344,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     {
         get
         {
-            if (!IsEditing)
+            if (!IsTextBoxFocused)
                 return _valueIsNull;
             return _state.isEmpty;
         }
@@ -456,7 +456,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
     /// <summary>
     /// When the label is hidden because of group sizing, its text (without accelerators) becomes
-    /// the tooltip. InnerControlInitialized records that this code set the tooltip, so it is
+    /// the tooltip. HasGeneratedToolTip records that this code set the tooltip, so it is
     /// cleared again once the label shows. The left margin applies only while the label shows.
     /// </summary>
     internal override bool ApplySizing(GroupSizing sizing, XStyleSet styleSet)
@@ -466,18 +466,18 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
         if (showLabel)
         {
-            if (this.InnerControlInitialized)
+            if (this.HasGeneratedToolTip)
             {
                 this.ToolTip = string.Empty;
-                this.InnerControlInitialized = false;
+                this.HasGeneratedToolTip = false;
             }
         }
         else
         {
-            if (this.InnerControlInitialized || this.ToolTip.Length == 0)
+            if (this.HasGeneratedToolTip || this.ToolTip.Length == 0)
             {
                 this.ToolTip = DisplayHelpers.RemoveAccelerators(this.Label);
-                this.InnerControlInitialized = true;
+                this.HasGeneratedToolTip = true;
             }
         }
 
@@ -604,13 +604,13 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                     child.BorderBrush = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxDisabledBorder);
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxDisabledBackground);
                 }
-                else if (this.IsEditing && (!IsInnerMostRow || this.IsHot))
+                else if (this.IsTextBoxFocused && (!HasImageCell || this.IsHot))
                 {
                     child.Border = (Thickness)this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder] ? 2 : 1);
                     child.BorderBrush = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
                 }
-                else if (_textPanel.IsHot && !IsEditing)
+                else if (_textPanel.IsHot && !IsTextBoxFocused)
                 {
                     child.BorderBrush = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxHotBorder);
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
@@ -642,7 +642,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             case "SpinPanel":
                 if (_spinPanel.IsEnabled && _spinPanel.IsHot)
                 {
-                    if (this.IsEditing && !IsInnerMostRow && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+                    if (this.IsTextBoxFocused && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
                     {
                         child.Border = RibbonItem.LogicalToDeviceUnits(0, 1, 1, 1);
                         child.BorderTop = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -662,7 +662,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 else
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
 
-                if (this.IsEditing && !IsInnerMostRow && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+                if (this.IsTextBoxFocused && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
                 {
                     child.Border = RibbonItem.LogicalToDeviceUnits(0,1,1,0);
                     child.BorderRight = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -680,7 +680,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 else
                     child.BackBrushProvider = colors.GetBrushProvider(C1.Win.Ribbon.StyleColor.BoxBackground);
 
-                if (this.IsEditing && !IsInnerMostRow && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
+                if (this.IsTextBoxFocused && !HasImageCell && gdsStyleSet.FlagSet[C1.Win.Ribbon.StyleFlag.BoxBoldBorder])
                 {
                     child.Border = RibbonItem.LogicalToDeviceUnits(0, 0, 1, 1);
                     child.BorderRight = colors.GetBrush(C1.Win.Ribbon.StyleColor.BoxFocusedBorder);
@@ -702,7 +702,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     {
         RibbonThemeStyle gdsStyleSet = styleSet.RibbonStyle;
         _textPanel.Height = -1;
-        Style style1 = styleSet[(Enum)XComboEditStyles.BoxText];
+        Style style1 = styleSet[XComboEditStyles.BoxText];
         if (_alignment == System.Windows.Forms.HorizontalAlignment.Center)
         {
             style1 = style1.Clone();
@@ -714,100 +714,100 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             style1.HorizontalAlignment = C1.Framework.Alignment.Far;
         }
         _textElement.Style = style1;
-        _upButtonArrow.Style = styleSet[(Enum)XComboEditStyles.SpinUpArrow];
+        _upButtonArrow.Style = styleSet[XComboEditStyles.SpinUpArrow];
         _upButtonArrow.Size = _upButtonArrow.Style.Inflate(gdsStyleSet.GlyphSet.GetSize(C1.Win.Ribbon.StyleGlyph.SmallArrowUp));
-        _downButtonArrow.Style = styleSet[(Enum)XComboEditStyles.SpinDownArrow];
+        _downButtonArrow.Style = styleSet[XComboEditStyles.SpinDownArrow];
         _downButtonArrow.Size = _downButtonArrow.Style.Inflate(gdsStyleSet.GlyphSet.GetSize(C1.Win.Ribbon.StyleGlyph.SmallArrowDown));
         int height = RibbonItem.LogicalToDeviceUnits(20);
-        bool Inmorepane = IsInMorePane;
+        bool Inmorepane = IsInPanel;
 
         AutoWidth = true;
 
         // A hidden simplified item takes no width and gets no further layout.
-        if (IsSimplified && !ShowInSimplified)
+        if (ShowsCompactMenu && !IsSuppressed)
         {
-            if (IsInnerMostRow)
+            if (HasImageCell)
                 RemoveRow();
             Width = 0;
             return;
         }
 
-        if (IsInQat)
+        if (IsInMenuOwner)
         {
-            if (IsInnerMostRow)
+            if (HasImageCell)
                 RemoveRow();
             UpdateImages(gdsStyleSet, StyleImagePalette.FormItem);
             height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.QatItemHeight]);
-            _labelElement.Style = styleSet[(Enum)XQatStyles.QatText];
+            _labelElement.Style = styleSet[XQatStyles.QatText];
             _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
-            BoxElement.Style = styleSet[(Enum)(IsMiddleRow ? XQatStyles.BoxTextCaption : XQatStyles.BoxText)];
-            ResetLayout();
-        }
-        else if (IsInMenu)
-        {
-            if (!IsInnerMostRow)
-                InitNewRow();
-            UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
-            _labelElement.Style = styleSet[(Enum)XCommonStyles.NormalText];
-            int width = RibbonItem.LogicalToDeviceUnits(16);
-            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SmallItemHeight]);
-            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
-            _buttonImageCell.Visible = true;
-            _buttonImageCell.Style = styleSet[(Enum)XMenuStyles.MenuImageCell];
-            _buttonImageCell.Size = _buttonImageCell.Style.Inflate(width, width);
-            BoxElement.Style = styleSet[(Enum)(IsMiddleRow ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
-            ResetLayout();
-        }
-        else if ((Inmorepane || IsInPopup) && !IsInMoreMenuRow && IsSimplified)
-        {
-            if (IsInnerMostRow)
-                RemoveRow();
-            UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
-            _labelElement.Style = styleSet[(Enum)XCommonStyles.NormalText];
-            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.MediumItemHeight]);
-            if (IsSimplified)
-                height -= 2 * this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SimplifiedEditPadding]);
-            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
-            BoxElement.Style = styleSet[(Enum)(IsMiddleRow ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
-            ApplyLargeIconSize();
-        }
-        else if (Inmorepane || IsInPopup)
-        {
-            if (IsInnerMostRow)
-                RemoveRow();
-            if (IsInMoreMenuRow)
-            {
-                UpdateImages(gdsStyleSet, StyleImagePalette.FormItem);
-                _labelElement.Style = styleSet[(Enum)XCommonStyles.ConfigText];
-            }
-            else
-            {
-                UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
-                _labelElement.Style = styleSet[(Enum)XCommonStyles.NormalText];
-            }
-            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SmallItemHeight]);
-            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
-            BoxElement.Style = styleSet[(Enum)(IsMiddleRow ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
+            iconElement.Style = styleSet[(IsBorderDrawn ? XQatStyles.BoxTextCaption : XQatStyles.BoxText)];
             ResetLayout();
         }
         else if (IsInStatusBar)
         {
-            if (IsInnerMostRow)
+            if (!HasImageCell)
+                InitNewRow();
+            UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
+            _labelElement.Style = styleSet[XCommonStyles.NormalText];
+            int width = RibbonItem.LogicalToDeviceUnits(16);
+            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SmallItemHeight]);
+            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
+            _buttonImageCell.Visible = true;
+            _buttonImageCell.Style = styleSet[XMenuStyles.MenuImageCell];
+            _buttonImageCell.Size = _buttonImageCell.Style.Inflate(width, width);
+            iconElement.Style = styleSet[(IsBorderDrawn ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
+            ResetLayout();
+        }
+        else if ((Inmorepane || IsInDropDownOwner) && !IsInPanelWrapper && ShowsCompactMenu)
+        {
+            if (HasImageCell)
+                RemoveRow();
+            UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
+            _labelElement.Style = styleSet[XCommonStyles.NormalText];
+            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.MediumItemHeight]);
+            if (ShowsCompactMenu)
+                height -= 2 * this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SimplifiedEditPadding]);
+            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
+            iconElement.Style = styleSet[(IsBorderDrawn ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
+            ApplyLargeIconSize();
+        }
+        else if (Inmorepane || IsInDropDownOwner)
+        {
+            if (HasImageCell)
+                RemoveRow();
+            if (IsInPanelWrapper)
+            {
+                UpdateImages(gdsStyleSet, StyleImagePalette.FormItem);
+                _labelElement.Style = styleSet[XCommonStyles.ConfigText];
+            }
+            else
+            {
+                UpdateImages(gdsStyleSet, StyleImagePalette.RibbonItem);
+                _labelElement.Style = styleSet[XCommonStyles.NormalText];
+            }
+            height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.SmallItemHeight]);
+            _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
+            iconElement.Style = styleSet[(IsBorderDrawn ? XCommonStyles.BoxTextButtonCaption : XCommonStyles.BoxText)];
+            ResetLayout();
+        }
+        else if (IsInStatusBar)
+        {
+            if (HasImageCell)
                 RemoveRow();
             UpdateImages(gdsStyleSet, StyleImagePalette.StatusBar);
             height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.StatusBarHeight]);
             StatusBarControl statusBar = RibbonItem.RibbonControl as StatusBarControl;
             if (statusBar != null && statusBar.KeyTipsVisible)
-                _labelElement.Style = styleSet[(Enum)XCommonStyles.OuterTextWithHotKey];
+                _labelElement.Style = styleSet[XCommonStyles.OuterTextWithHotKey];
             else
-                _labelElement.Style = styleSet[(Enum)XCommonStyles.OuterText];
+                _labelElement.Style = styleSet[XCommonStyles.OuterText];
             _labelElement.Height = _labelElement.Style.InflateHeight(styleSet.textHeight);
-            BoxElement.Style = styleSet[(Enum)(IsMiddleRow ? XCommonStyles.OuterBoxTextCaption : XCommonStyles.OuterBoxText)];
+            iconElement.Style = styleSet[(IsBorderDrawn ? XCommonStyles.OuterBoxTextCaption : XCommonStyles.OuterBoxText)];
             ResetLayout();
         }
         else if (this.IsHostedInQAT)
         {
-            if (this.IsInnerMostRow)
+            if (this.HasImageCell)
                 RemoveRow();
 
             UpdateImages(gdsStyleSet, StyleImagePalette.FormItem);
@@ -815,29 +815,29 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             //Obtaining DPI scaling to QAT constants
             height = this.RibbonItem.LogicalToDeviceUnits(gdsStyleSet.ConstSet[StyleConst.QatItemHeight]);
 
-            BoxElement.Visible = false;
+            iconElement.Visible = false;
             _labelElement.Visible = false;
 
-            if (this.InnerControlInitialized || this.ToolTip.Length == 0)
+            if (this.HasGeneratedToolTip || this.ToolTip.Length == 0)
             {
                 this.ToolTip = DisplayHelpers.RemoveAccelerators(this.Label);
-                this.InnerControlInitialized = true;
+                this.HasGeneratedToolTip = true;
             }
         }
 
         this.Height = height;
 
-        if (IsInMenu)
+        if (IsInStatusBar)
         {
-            Style = styleSet[(Enum)XComboEditStyles.MorePaneComboBox];
+            Style = styleSet[XComboEditStyles.MorePaneComboBox];
             Height = Height + (Style.Padding.Height + Style.Margins.Height);
         }
         else
         {
-            Style = styleSet[(Enum)XComboEditStyles.ComboEdit];
+            Style = styleSet[XComboEditStyles.ComboEdit];
         }
 
-        Style style3 = styleSet[(Enum)XComboEditStyles.UpDownOuterPanel];
+        Style style3 = styleSet[XComboEditStyles.UpDownOuterPanel];
 
         if (Inmorepane)
         {
@@ -846,20 +846,20 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         _textPanel.Style = style3;
 
         height = _textPanel.Style.DeflateHeight(height);
-        _innerPanel.Style = styleSet[(Enum)XComboEditStyles.UpDownTextPanel];
+        _innerPanel.Style = styleSet[XComboEditStyles.UpDownTextPanel];
         height = _innerPanel.Style.DeflateHeight(height);
         _spinPanel.Height = height;
-        _spinPanel.Style = styleSet[(Enum)XComboEditStyles.SpinPanel];
+        _spinPanel.Style = styleSet[XComboEditStyles.SpinPanel];
         // The last device pixel is removed, and the rest is split between the buttons, with the up
         // button getting the extra pixel when the total is odd. For example, 15 gives up 8 and
         // down 7.
         height = _spinPanel.Style.DeflateHeight(height) - RibbonItem.LogicalToDeviceUnits(1);
         _upButton.Width = -1;
         _upButton.Height = height - (height >> 1);
-        _upButton.Style = styleSet[(Enum)XComboEditStyles.SpinUpButton];
+        _upButton.Style = styleSet[XComboEditStyles.SpinUpButton];
         _downButton.Width = -1;
         _downButton.Height = height >> 1;
-        _downButton.Style = styleSet[(Enum)XComboEditStyles.SpinDownButton];
+        _downButton.Style = styleSet[XComboEditStyles.SpinDownButton];
 
         if (Inmorepane)
             ApplySizing(this.CurrentSizing, styleSet);
@@ -884,7 +884,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         {
             if (!TextBox.Focused)
                 TextBox.Focus();
-            FocusedByMouse = false;
+            SelectAllOnMouseUp = false;
             TextBox.SelectAll();
         }
     }
@@ -919,7 +919,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             }
         }
 
-        if (this.IsEditing)
+        if (this.IsTextBoxFocused)
         {
             if (_state.isEdited)
             {
@@ -932,15 +932,15 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     }
 
     /// <summary>
-    /// IsRebuilding stops UpdateMaskedText from calling BindElement during a format refresh. The
+    /// IsUpdatingText stops UpdateMaskedText from calling BindElement during a format refresh. The
     /// caller's value is restored afterwards.
     /// </summary>
     internal override void ResetDragState()
     {
-        bool origState = this.IsRebuilding;
-        this.IsRebuilding = true;
+        bool origState = this.IsUpdatingText;
+        this.IsUpdatingText = true;
         this.RebuildMask();
-        this.IsRebuilding = origState;
+        this.IsUpdatingText = origState;
     }
 
     /// <summary>
@@ -971,8 +971,8 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         Children.Add((Element)ButtonImageCell);
         Children.Add((Element)_labelElement);
         Children.Add((Element)_textPanel);
-        ButtonImageCell.Children.Add((Element)BoxElement);
-        IsInnerMostRow = true;
+        ButtonImageCell.Children.Add((Element)iconElement);
+        HasImageCell = true;
     }
 
     private void RemoveRow()
@@ -980,10 +980,10 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         ButtonImageCell?.Children.Clear();
         ButtonImageCell = null;
         Children.Clear();
-        Children.Add((Element)BoxElement);
+        Children.Add((Element)iconElement);
         Children.Add((Element)_labelElement);
         Children.Add((Element)_textPanel);
-        IsInnerMostRow = false;
+        HasImageCell = false;
     }
 
     private RibbonTimePicker TimePicker
@@ -1085,7 +1085,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     }
 
     /// <summary>
-    /// An empty state shows blank text and drops the segment selection. InnerApi is raised while
+    /// An empty state shows blank text and drops the segment selection. IsSettingText is raised while
     /// the text is assigned, so HandleTextChanged ignores this write, and its previous value is
     /// restored afterwards. The active part's range is selected only after AppendTo has set start
     /// and length.
@@ -1110,11 +1110,11 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         }
         if (Text != res)
         {
-            bool internalMode = this.InnerApi;
-            this.InnerApi = true;
+            bool internalMode = this.IsSettingText;
+            this.IsSettingText = true;
             TextBox.Text = res;
-            this.InnerApi = internalMode;
-            if (!this.IsRebuilding)
+            this.IsSettingText = internalMode;
+            if (!this.IsUpdatingText)
             {
                 TimePicker.BindElement(this);
             }
@@ -1423,13 +1423,13 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     /// </summary>
     private void HandleTextChanged(object sender, EventArgs e)
     {
-        if (!InnerApi)
+        if (!IsSettingText)
         {
             DateTime parsed;
             string text = TextBox.Text;
             if (text.Length == 0)
             {
-                if (!IsEditing)
+                if (!IsTextBoxFocused)
                 {
                     TimePicker.ValueIsNull = true;
                     return;
@@ -1437,7 +1437,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 DeselectMask(false);
                 _state.isEmpty = true;
                 _state.isEdited = true;
-                if (!IsRebuilding)
+                if (!IsUpdatingText)
                 {
                     TimePicker.BindElement(this);
                     return;
@@ -1447,7 +1447,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             {
                 if (DateTime.TryParse(text, DateFormatInfo, DateTimeStyles.NoCurrentDateDefault, out parsed))
                 {
-                    if (!IsEditing)
+                    if (!IsTextBoxFocused)
                     {
                         TimePicker.Value = parsed.TimeOfDay;
                         return;
@@ -1455,7 +1455,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                     DeselectMask(false);
                     _state.SetValue(parsed, false);
                     _state.isEdited = true;
-                    if (!IsRebuilding)
+                    if (!IsUpdatingText)
                         TimePicker.BindElement(this);
                     TextBox.SelectAll();
                     return;
@@ -1549,7 +1549,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 // reads state.
                 case Keys.Return:
                     DeselectMask(true);
-                    CommitText();
+                    TryCommit();
                     if (_state.isEdited)
                     {
                         EndEntry();
@@ -1568,7 +1568,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                         TimePicker.IsAvailable();
                     }
                     base.AcceptChanges(TextBox);
-                    CommitText();
+                    TryCommit();
                     e.Handled = true;
                     break;
             }
@@ -1647,21 +1647,21 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     }
 
     /// <summary>
-    /// InnerApiLock prevents re-entry while focus is being set up. When focus comes from the
-    /// keyboard, all text is selected. When it comes from a left click, FocusedByMouse lets MouseUp
+    /// IsEnteringFocus prevents re-entry while focus is being set up. When focus comes from the
+    /// keyboard, all text is selected. When it comes from a left click, SelectAllOnMouseUp lets MouseUp
     /// do the selecting instead.
     /// </summary>
     private void HandleGotFocus(object sender, EventArgs e)
     {
-        if (this.InnerApiLock || TextBox.Parent == null)
+        if (this.IsEnteringFocus || TextBox.Parent == null)
             return;
-        this.InnerApiLock = true;
-        IsEditing = true;
+        this.IsEnteringFocus = true;
+        IsTextBoxFocused = true;
         this.SetPressed(true);
         TimePicker.RaiseMouseEnter();
         if (KeepSelectionOnFocus)
         {
-            FocusedByMouse = false;
+            SelectAllOnMouseUp = false;
         }
         else if (!DisplayHelpers.IsLeftMouseOver(TextBox))
         {
@@ -1669,9 +1669,9 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         }
         else
         {
-            FocusedByMouse = true;
+            SelectAllOnMouseUp = true;
         }
-        this.InnerApiLock = false;
+        this.IsEnteringFocus = false;
     }
 
     /// <summary>
@@ -1684,9 +1684,9 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         if (_state.isEdited)
             EndEntry();
         TextBox.Select(0, 0);
-        if (IsEditing)
+        if (IsTextBoxFocused)
         {
-            IsEditing = false;
+            IsTextBoxFocused = false;
             this.SetPressed(true);
             TimePicker.RaiseMouseLeave();
         }
@@ -1698,7 +1698,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         if (e.Button == System.Windows.Forms.MouseButtons.Left)
         {
             _mouseBtn1 = true;
-            if (!this.FocusedByMouse)
+            if (!this.SelectAllOnMouseUp)
             {
                 // A double click selects the whole text with no active part. _internalSelActive
                 // tells MouseUp to keep that selection.
@@ -1726,7 +1726,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         if (_mouseBtn1 && e.Button == System.Windows.Forms.MouseButtons.Left)
         {
             _mouseBtn1 = false;
-            if (this.FocusedByMouse || _internalSelActive)
+            if (this.SelectAllOnMouseUp || _internalSelActive)
             {
                 TextBox.SelectAll();
                 _internalSelActive = false;
@@ -1734,7 +1734,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
             else if (!_state.isEmpty)
                 UpdateMaskedText();
         }
-        this.FocusedByMouse = false;
+        this.SelectAllOnMouseUp = false;
     }
 
     /// <summary>

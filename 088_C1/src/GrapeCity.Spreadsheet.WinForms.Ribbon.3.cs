@@ -71,17 +71,17 @@ public class ApplicationMenuHandle : DropDownBase, IAvailability
     // These property names are looked up by string. If a property is renamed, Find returns null
     // and the designer notification loses its descriptor.
     PropertyDescriptor cb = TypeDescriptor.GetProperties((object) this).Find("LeftPaneItems", false);
-    cd.Changing((object) this, cb);
+    cd.Changing(this, cb);
     this.itemList.ClearAndDisposeItemsDirect();
-    cd.Changed((object) this, cb);
+    cd.Changed(this, cb);
     PropertyDescriptor ch = TypeDescriptor.GetProperties((object) this).Find("RightPaneItems", false);
-    cd.Changing((object) this, ch);
+    cd.Changing(this, ch);
     this.RightPaneList.ClearAndDisposeItemsDirect();
-    cd.Changed((object) this, ch);
+    cd.Changed(this, ch);
     PropertyDescriptor cf = TypeDescriptor.GetProperties((object) this).Find("BottomPaneItems", false);
-    cd.Changing((object) this, cf);
+    cd.Changing(this, cf);
     this.BottomPaneList.ClearAndDisposeItemsDirect();
-    cd.Changed((object) this, cf);
+    cd.Changed(this, cf);
   }
   internal override RibbonItemTypeCode GetTypeCode()
   {
@@ -525,7 +525,7 @@ public class ApplicationMenuHandle : DropDownBase, IAvailability
     RibbonThemeStyle ribbonStyle = this.RibbonControl?.RibbonStyle;
     // This is false when there is no ribbon control or style, and true only when the app button
     // brush colour is not light.
-    return ribbonStyle != null && !DisplayHelpers.IsLightColor(ribbonStyle.BrushSet.b(StyleBrush.AppButton).GetBrushColor());
+    return ribbonStyle != null && !DisplayHelpers.IsLightColor(ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.AppButton).GetBrushColor());
   }
   internal AppMenuButton AppMenuElement
   {

@@ -297,7 +297,7 @@ internal class ILicenseStatus : ColumnPanel
         tabStripDock.AddChild(appMenuRow, DockStyle.Left);
         appMenuRow.Visible = false;
 
-        tabStrip = ribbon.TabStrip;
+        tabStrip = ribbon.FrameElement;
         tabScroller = new TabScrollArea(tabStrip, ribbon);
         tabStripDock.AddChild(tabScroller, DockStyle.Fill);
 
@@ -413,10 +413,10 @@ internal class ILicenseStatus : ColumnPanel
             {
                 styleSet = new XStyleSet(hostControl);
             }
-            if (hostControl.StyleSetDirty)
+            if (hostControl.StyleDirty)
             {
                 styleSet.ApplyStyles();
-                hostControl.StyleSetDirty = false;
+                hostControl.StyleDirty = false;
             }
             return styleSet;
         }
@@ -566,7 +566,7 @@ internal class ILicenseStatus : ColumnPanel
 
     internal void ResetTabScroll()
     {
-        tabScroller.ResetScroll();
+        tabScroller.RequestScroll();
     }
 
     internal RowPanel QatRightSpacer
@@ -596,7 +596,7 @@ internal class ILicenseStatus : ColumnPanel
 
     internal DockPanel TabStripDock { get { return tabStripDock; } }
 
-    internal ElementList TabItems { get { return tabStrip.TabsPanel.Children; } }
+    internal ElementList TabItems { get { return tabStrip.TabPanel.Children; } }
 
     internal ColumnPanel KeyboardShortcut { get { return tabPagesPanel; } }
 
@@ -699,7 +699,7 @@ internal class ILicenseStatus : ColumnPanel
     {
         get
         {
-            ElementList tabList = tabStrip.TabsPanel.Children;
+            ElementList tabList = tabStrip.TabPanel.Children;
             XRibbonTab tab;
             for (int i = 0; i < tabList.Count; ++i)
             {
@@ -732,7 +732,7 @@ internal class ILicenseStatus : ColumnPanel
     {
         get
         {
-            ElementList tabList = tabStrip.TabsPanel.Children;
+            ElementList tabList = tabStrip.TabPanel.Children;
             for (int i = 0; i < tabList.Count; ++i)
             {
                 if (((XRibbonTab)tabList[i]).Checked) return i;
@@ -755,7 +755,7 @@ internal class ILicenseStatus : ColumnPanel
             XRibbonTab tab = null;
             if (value >= 0)
             {
-                ElementList tabList = tabStrip.TabsPanel.Children;
+                ElementList tabList = tabStrip.TabPanel.Children;
                 if (value < tabList.Count)
                 {
                     tab = (XRibbonTab)tabList[value];
@@ -791,7 +791,7 @@ internal class ILicenseStatus : ColumnPanel
 
     internal bool IsRtlLayout
     {
-        get { return hostControl.IsRightToLeftLayout; }
+        get { return hostControl.IsRtl; }
     }
 
     /// <summary>
@@ -808,7 +808,7 @@ internal class ILicenseStatus : ColumnPanel
 
         hostControl.ResizeContextualGroups();
         base.Layout(g);
-        tabScroller.ScrollToTab(SelectedTab);
+        tabScroller.ScrollIntoViewIfPending(SelectedTab);
 
         int tW0 = 0;
         bool addWidth0 = false;
@@ -847,7 +847,7 @@ internal class ILicenseStatus : ColumnPanel
         if (!addWidth0)
         {
             tW0 = 2;
-            if (hostControl.HostForm != null)
+            if (hostControl.WindowHost != null)
                 tW0 = ((ISupportDpi)ribbonControl).LogicalToDeviceUnits(60);
             tW0 -= offsetWidth;
         }
@@ -895,7 +895,7 @@ internal class ILicenseStatus : ColumnPanel
             }
 
             int scrollableWidth = tabHeader.LeftPanel.Width;
-            int barWidth = tabScroller.ScrollablePanel.Width - tabStrip.TabsPanel.Width;
+            int barWidth = tabScroller.ScrollablePanel.Width - tabStrip.TabPanel.Width;
             bool first = true;
 
             // Only the first visible group absorbs the header offset. Each group header is then
@@ -992,7 +992,7 @@ internal class ILicenseStatus : ColumnPanel
     /// </summary>
     private int ComputeQatOverflow(int width)
     {
-        int pullWidth = appMenuBar.Visible ? 0 : -((ISupportDpi)ribbonControl).LogicalToDeviceUnits(RibbonImageSizes.DropDownButton.Width);
+        int pullWidth = appMenuBar.Visible ? 0 : -((ISupportDpi)ribbonControl).LogicalToDeviceUnits(RibbonConst.SplitButtonArrowSize.Width);
         if (width > 0)
         {
             int count = 0;
@@ -1099,7 +1099,7 @@ internal class ILicenseStatus : ColumnPanel
     /// </summary>
     internal XRibbonTab GetTabAt(int index)
     {
-        ElementList tabList = tabStrip.TabsPanel.Children;
+        ElementList tabList = tabStrip.TabPanel.Children;
         if (tabList.Count > index) return (XRibbonTab)tabList[index];
         int count = tabList.Count;
         for (int i = 1; i < tabStrip.Children.Count; ++i)
@@ -1273,7 +1273,7 @@ internal class ILicenseStatus : ColumnPanel
     private void PopulateFullTabPages()
     {
         ElementList pages = tabPagesPanel.Children;
-        ElementList tabList = tabStrip.TabsPanel.Children;
+        ElementList tabList = tabStrip.TabPanel.Children;
         foreach (XRibbonTab tab in tabList)
         {
             tab.ContentHost.IsFullView = true;
@@ -1304,7 +1304,7 @@ internal class ILicenseStatus : ColumnPanel
             {
                 Element page = pages[i];
                 bool found = false;
-                foreach (XRibbonTab tab in tabStrip.TabsPanel.Children)
+                foreach (XRibbonTab tab in tabStrip.TabPanel.Children)
                 {
                     if (tab.ContentHost == page)
                     {
@@ -1355,7 +1355,7 @@ internal class ILicenseStatus : ColumnPanel
     internal void PopulateSimplifiedTabPages()
     {
         ElementList pages = simplifiedPagesPanel.Children;
-        ElementList tabList = tabStrip.TabsPanel.Children;
+        ElementList tabList = tabStrip.TabPanel.Children;
         foreach (XRibbonTab tab in tabList)
         {
             tab.ContentHost.IsFullView = false;
@@ -1383,7 +1383,7 @@ internal class ILicenseStatus : ColumnPanel
             {
                 Element page = pages[i];
                 bool found = false;
-                foreach (XRibbonTab tab in tabStrip.TabsPanel.Children)
+                foreach (XRibbonTab tab in tabStrip.TabPanel.Children)
                 {
                     if (tab.ContentHost.SimplifiedContent == page)
                     {
@@ -1707,7 +1707,7 @@ internal class ILicenseStatus : ColumnPanel
         RibbonThemeStyle ribbonStyle = ((XStyleSet)ds.Owner).RibbonStyle;
         if (ds.Name == "RibbonHeaderArea")
         {
-            RibbonForm form = hostControl.HostForm as RibbonForm;
+            RibbonForm form = hostControl.WindowHost as RibbonForm;
             if (form != null && form.ShowsKeyTips)
             {
                 ds.BackBrushProvider = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.FormBackground2);
@@ -1814,7 +1814,7 @@ internal class ILicenseStatus : ColumnPanel
         if (auxiliaryBar.Visible)
             auxiliaryBar.ApplyStyleRecursive(styles);
         tabStrip.ApplyStyle(styles);
-        tabScroller.ApplyStyle(styles);
+        tabScroller.ApplyStyles(styles);
         if (quickAccessToolbar.Visible)
             quickAccessToolbar.ApplyStyleRecursive(styles);
         // Only one of the drop-down and the app menu bar is styled, matching which one is

@@ -253,14 +253,14 @@ class GalleryDropDownPane : XRibbonDropDownPane
 
                     // The one-logical-pixel border is scaled to the current DPI.
                     style.Border =
-                        ((ISupportDpi)ContextControl).LogicalToDeviceUnits(1);
+                        ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
 
                     StyleColor color;
                     if (element.IsPressed)
                     {
                         color = StyleColor.ScrollBarButtonPressedBorder;
                         style.BackBrushProvider =
-                            xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarButtonPressed);
+                            xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButtonPressed);
                     }
                     else
                     {
@@ -268,13 +268,13 @@ class GalleryDropDownPane : XRibbonDropDownPane
                         {
                             color = StyleColor.ScrollBarButtonHotBorder;
                             style.BackBrushProvider =
-                                xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarButtonHot);
+                                xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButtonHot);
                         }
                         else
                         {
                             color = StyleColor.ScrollBarButtonBorder;
                             style.BackBrushProvider =
-                                xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarButton);
+                                xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarButton);
                         }
                     }
 
@@ -288,14 +288,14 @@ class GalleryDropDownPane : XRibbonDropDownPane
                     if (element.IsEnabled == false) break;
 
                     style.Border =
-                      ((ISupportDpi)ContextControl).LogicalToDeviceUnits(1);
+                      ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
 
                     StyleColor color;
                     if (element.IsPressed)
                     {
                         color = StyleColor.ScrollBarThumbPressedBorder;
                         style.BackBrushProvider =
-                            xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarThumbPressed);
+                            xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumbPressed);
                     }
                     else
                     {
@@ -303,13 +303,13 @@ class GalleryDropDownPane : XRibbonDropDownPane
                         {
                             color = StyleColor.ScrollBarThumbHotBorder;
                             style.BackBrushProvider =
-                                xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarThumbHot);
+                                xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumbHot);
                         }
                         else
                         {
                             color = StyleColor.ScrollBarThumbBorder;
                             style.BackBrushProvider =
-                                xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarThumb);
+                                xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarThumb);
                         }
                     }
 
@@ -324,7 +324,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
                     // content can scroll.
                     if (_scrollPanel.ScrollBarVertical.Thumb.IsEnabled == true)
                         style.BackBrushProvider =
-                            xClasses.BrushSet.BKProvider(StyleBrush.ScrollBarTrack);
+                            xClasses.BrushSet.GetBrushProvider(StyleBrush.ScrollBarTrack);
 
                     break;
                 }
@@ -388,7 +388,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
 
             TopSeparator.Style = xSet[XDropDownStyles.PanelSeparator];
             TopSeparator.Height =
-                ((ISupportDpi)ContextControl).LogicalToDeviceUnits(3);
+                ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(3);
             TopSeparator.Visible = true;
         }
         else
@@ -409,7 +409,7 @@ class GalleryDropDownPane : XRibbonDropDownPane
 
             BottomSeparator.Style = xSet[XDropDownStyles.PanelSeparator];
             BottomSeparator.Height =
-                ((ISupportDpi)ContextControl).LogicalToDeviceUnits(3);
+                ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(3);
             BottomSeparator.Visible = true;
 
             foreach (Element element in ExtraItems)
@@ -869,7 +869,7 @@ class StackDropDownPane : XRibbonDropDownPane
             case "StackScrollButton":
                 {
                     style.Border =
-                        ((ISupportDpi)ContextControl).LogicalToDeviceUnits(1);
+                        ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(1);
 
                     if (element.IsHot)
                     {
@@ -877,7 +877,7 @@ class StackDropDownPane : XRibbonDropDownPane
                             xClasses.ColorSet.GetBrush(StyleColor.ButtonBoxHotBorder);
 
                         style.BackBrushProvider =
-                            xClasses.BrushSet.BKProvider(StyleBrush.Hot);
+                            xClasses.BrushSet.GetBrushProvider(StyleBrush.Hot);
                     }
                     else
                     {
@@ -944,7 +944,7 @@ class StackDropDownPane : XRibbonDropDownPane
         _scrollableStackPanel.ButtonPrevious.Style = style;
         _scrollableStackPanel.ButtonNext.Style = style;
         _scrollableStackPanel.ButtonSize =
-            ((ISupportDpi)ContextControl).LogicalToDeviceUnits(glyphs.ConstSet[StyleConst.StackScrollButtonHeight]);
+            ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(glyphs.ConstSet[StyleConst.StackScrollButtonHeight]);
 
         _upArrow.Style = xSet[XMenuStyles.StackScrollArrowVPrev];
         _upArrow.Size = _upArrow.Style.Inflate(glyphs.GlyphSet.GetSize(StyleGlyph.SmallArrowUp));
@@ -963,7 +963,7 @@ class StackDropDownPane : XRibbonDropDownPane
                  xSet[XDropDownStyles.ComboGripTopPanel] :
                  xSet[XDropDownStyles.ComboGripPanel];
             _panelResize.Height =
-                ((ISupportDpi)ContextControl).LogicalToDeviceUnits(glyphs.ConstSet[StyleConst.GripPanelHeight]);
+                ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(glyphs.ConstSet[StyleConst.GripPanelHeight]);
 
             _panelResizer.Style = xSet[XDropDownStyles.ComboGripHandle];
             _panelResizer.Size = glyphs.GlyphSet.GetSize(StyleGlyph.PopupResizeGripper);

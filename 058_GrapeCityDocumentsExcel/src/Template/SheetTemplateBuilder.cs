@@ -331,8 +331,8 @@ namespace GrapeCity.Documents.Excel.Template
         {
             if (sparklineRegions.Count == 0)
                 return;
-            foreach (SparklineGroup2 group in (templateSheet.jp as SparklineCollection).Groups) {
-                var copy = group.Copy((SparklineCollection)a.jp);
+            foreach (SparklineGroup2 group in (templateSheet.Sparklines as SparklineCollection).Groups) {
+                var copy = group.Copy((SparklineCollection)a.Sparklines);
                 copy.Items.Clear();
                 foreach (SparklineItem item in group.Items) {
                     var location = new IntervalList();
@@ -409,7 +409,7 @@ namespace GrapeCity.Documents.Excel.Template
                         }
                     }
                 }
-                (a.jp as SparklineCollection).Groups.Add(copy);
+                (a.Sparklines as SparklineCollection).Groups.Add(copy);
             }
         }
 
@@ -424,9 +424,9 @@ namespace GrapeCity.Documents.Excel.Template
             foreach (var i in nodeRegions) {
                 var k = i.Value.Bounds;
                 if (k.Row != 0)
-                    a.tg(k.EndRow, k.EndColumn);
+                    a.AddRowBreak(k.EndRow, k.EndColumn);
                 if (k.Column != 0)
-                    a.th(k.EndColumn, k.EndRow);
+                    a.AddColumnBreak(k.EndColumn, k.EndRow);
             }
         }
 
@@ -786,7 +786,7 @@ namespace GrapeCity.Documents.Excel.Template
                 a.Changes.Format.Fill.l = g;
                 var text4 = ((a.Value != null) ? a.Value.ToString() : null);
                 ElementStyle item3 = a.Changes.Format.Clone();
-                item3.Name = b.tq(item3.Name);
+                item3.Name = b.GetUniqueTableName(item3.Name);
                 if (item3.AltContent == null) {
                     // When no content is set, a binding element takes the value parsed as a bool,
                     // where unparsable text gives false. List options are left empty, and any
@@ -803,7 +803,7 @@ namespace GrapeCity.Documents.Excel.Template
                 if (item3 is LinkedElement linked) {
                     linked.Source = text4;
                     if (linked.Binding != null && linked.Binding.y == null)
-                        linked.Binding.y = b.tq(null);
+                        linked.Binding.y = b.GetUniqueTableName(null);
                 }
 
                 ((CellStoreSet<ElementStyle>)b.CellLinks).Cells.Add(a.Left, a.Top, item3);
@@ -822,7 +822,7 @@ namespace GrapeCity.Documents.Excel.Template
             if (b.Changes.Shapes != null) {
                 // The workbook flag is set for the whole copy loop and cleared afterwards. An
                 // exception thrown inside the loop leaves it set.
-                a.Workbook.CalculationEngine.dv = true;
+                a.Workbook.CalculationEngine.IsAutoCalc = true;
                 var sheet = a as Worksheet3;
                 var list = new List<GrapeCity.Documents.Excel.Drawing.ChartShape>();
                 foreach (GrapeCity.Documents.Excel.Drawing.ShapeBase shape in b.Changes.Shapes) {
@@ -867,7 +867,7 @@ namespace GrapeCity.Documents.Excel.Template
                     chartShapes.Add(b, list);
                 // ShapeCount is incremented even when the shape list is empty.
                 b.Changes.ShapeCount++;
-                a.Workbook.CalculationEngine.dv = false;
+                a.Workbook.CalculationEngine.IsAutoCalc = false;
             }
         }
 
@@ -1047,36 +1047,36 @@ namespace GrapeCity.Documents.Excel.Template
                 if (a.IsRowHidden(column, false) != b.Changes.Style.e)
                     a.SetRowHidden(column, 1, b.Changes.Style.e);
                 if (b.Changes.Style.h)
-                    a.sk(row);
+                    a.ResetRowHeight(row);
                 if (b.Changes.Style.i)
-                    a.sl(column);
+                    a.ResetColumnSize(column);
                 // Rows already fixed by an earlier node are not resized again.
                 if (!fixedRows.Contains(row)) {
                     double height = b.Changes.Style.f;
                     if (height >= 0.0) {
                         if (b.Changes.Style.b) {
-                            a.sa(row, height);
+                            a.SetRowHeightRaw(row, height);
                             fixedRows.InsertMerge(row, 1);
                         }
                         else
-                            a.rz(row, height);
+                            a.SetRowHeight(row, height);
                     }
                     else
-                        a.sb(row, 1);
+                        a.UpdateRows(row, 1);
                 }
 
                 if (!fixedColumns.Contains(column)) {
                     double width = b.Changes.Style.g;
                     if (width >= 0.0) {
                         if (b.Changes.Style.c) {
-                            a.se(column, width);
+                            a.SetColumnSizeRaw(column, width);
                             fixedColumns.InsertMerge(column, 1);
                         }
                         else
-                            a.sd(column, width);
+                            a.SetColumnSize(column, width);
                     }
                     else
-                        a.sf(column, 1);
+                        a.UpdateColumns(column, 1);
                 }
             }
         }
@@ -1092,42 +1092,42 @@ namespace GrapeCity.Documents.Excel.Template
                     a.SetColumnHidden(c, 1, b.IsRowHidden(e, true));
                 if (a.IsRowHidden(d, false) != b.IsRowHidden(f, false))
                     a.SetRowHidden(d, 1, b.IsRowHidden(f, false));
-                if (b.si(e))
-                    a.sk(c);
-                if (b.sj(f))
-                    a.sl(d);
+                if (b.IsRowVisible(e))
+                    a.ResetRowHeight(c);
+                if (b.IsColumnVisible(f))
+                    a.ResetColumnSize(d);
                 if (!fixedRows.Contains(c)) {
-                    var num = b.ry(e, out var isNoRule);
+                    var num = b.GetRowHeight(e, out var isNoRule);
                     // A "no rule" size is treated like a negative one and resets the result line
                     // to its default.
                     if (isNoRule)
                         num = -1.0;
                     if (num >= 0.0) {
-                        if (b.sg(e)) {
-                            a.sa(c, num);
+                        if (b.HasRowHeight(e)) {
+                            a.SetRowHeightRaw(c, num);
                             fixedRows.InsertMerge(c, 1);
                         }
                         else
-                            a.rz(c, num);
+                            a.SetRowHeight(c, num);
                     }
                     else
-                        a.sb(c, 1);
+                        a.UpdateRows(c, 1);
                 }
 
                 if (!fixedColumns.Contains(d)) {
-                    var num2 = b.sc(f, out var isNoRule2);
+                    var num2 = b.GetColumnSize(f, out var isNoRule2);
                     if (isNoRule2)
                         num2 = -1.0;
                     if (num2 >= 0.0) {
-                        if (b.sh(f)) {
-                            a.se(d, num2);
+                        if (b.HasColumnSize(f)) {
+                            a.SetColumnSizeRaw(d, num2);
                             fixedColumns.InsertMerge(d, 1);
                         }
                         else
-                            a.sd(d, num2);
+                            a.SetColumnSize(d, num2);
                     }
                     else
-                        a.sf(d, 1);
+                        a.UpdateColumns(d, 1);
                 }
             }
         }
@@ -1153,7 +1153,7 @@ namespace GrapeCity.Documents.Excel.Template
             for (int i = 0; i < count; i++) {
                 var series = k.SeriesItems[i];
                 var dictionary = new Dictionary<TemplateNode2, GrapeCity.Documents.Excel.Drawing.ChartSeries>();
-                var gw_ = series.gw_;
+                var gw_ = series.NameReference;
                 if (gw_.HasValue) {
                     var value = gw_.Value;
                     if (!b.Changes.SecondaryIndex.b.TryGetValue(value.ToString(), out var value2))
@@ -1171,7 +1171,7 @@ namespace GrapeCity.Documents.Excel.Template
                                 value.Row = row;
                                 value.Column = column;
                                 value.ExpandTo(item.Width, item.Height);
-                                series.gw_ = value;
+                                series.NameReference = value;
                                 var chartRef = value.ToA1Reference(null, null);
                                 series.SetNameFormula(chartRef, true);
                                 dictionary.Add(item, series);
@@ -1199,19 +1199,19 @@ namespace GrapeCity.Documents.Excel.Template
                     }
                 }
 
-                if (series.ew != null && series.ew.Count > 0) {
-                    int count2 = series.ew.Count;
+                if (series.XValueReferences != null && series.XValueReferences.Count > 0) {
+                    int count2 = series.XValueReferences.Count;
                     for (int j = 0; j < count2; j++) {
-                        var reference = series.ew[j];
+                        var reference = series.XValueReferences[j];
                         if (b.Changes.SecondaryIndex.b.TryGetValue(reference.ToString(), out var value4)) {
                             // When the dictionary is empty, no name expansion took place, and the
                             // original series is retargeted to all related cells.
                             if (dictionary.Count == 0) {
                                 var refs = ReportPaginator.GetRelatedCells(b, value4);
                                 var list2 = BuildReferences(refs, a);
-                                series.ew.Clear();
-                                series.ew.AddRange(list2);
-                                var text = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.ew, true);
+                                series.XValueReferences.Clear();
+                                series.XValueReferences.AddRange(list2);
+                                var text = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.XValueReferences, true);
                                 series.SetXValuesFormula(text, true);
                             }
                             else {
@@ -1230,17 +1230,17 @@ namespace GrapeCity.Documents.Excel.Template
                     }
                 }
 
-                if (series.ex != null && series.ex.Count > 0) {
-                    int count3 = series.ex.Count;
+                if (series.ValueReferences != null && series.ValueReferences.Count > 0) {
+                    int count3 = series.ValueReferences.Count;
                     for (int l = 0; l < count3; l++) {
-                        var reference2 = series.ex[l];
+                        var reference2 = series.ValueReferences[l];
                         if (b.Changes.SecondaryIndex.b.TryGetValue(reference2.ToString(), out var value6)) {
                             if (dictionary.Count == 0) {
                                 var refs3 = ReportPaginator.GetRelatedCells(b, value6);
                                 var list4 = BuildReferences(refs3, a);
-                                series.ex.Clear();
-                                series.ex.AddRange(list4);
-                                var text3 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.ex, true);
+                                series.ValueReferences.Clear();
+                                series.ValueReferences.AddRange(list4);
+                                var text3 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.ValueReferences, true);
                                 series.SetValuesFormula(text3, true);
                             }
                             else {
@@ -1259,18 +1259,18 @@ namespace GrapeCity.Documents.Excel.Template
                     }
                 }
 
-                if (series.gx_ == null || series.gx_.Count <= 0)
+                if (series.BubbleSizeReferences == null || series.BubbleSizeReferences.Count <= 0)
                     continue;
-                int count4 = series.gx_.Count;
+                int count4 = series.BubbleSizeReferences.Count;
                 for (int m = 0; m < count4; m++) {
-                    var reference3 = series.gx_[m];
+                    var reference3 = series.BubbleSizeReferences[m];
                     if (b.Changes.SecondaryIndex.b.TryGetValue(reference3.ToString(), out var value8)) {
                         if (dictionary.Count == 0) {
                             var refs5 = ReportPaginator.GetRelatedCells(b, value8);
                             var list6 = BuildReferences(refs5, a);
-                            series.gx_.Clear();
-                            series.gx_.AddRange(list6);
-                            var text5 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.gx_, true);
+                            series.BubbleSizeReferences.Clear();
+                            series.BubbleSizeReferences.AddRange(list6);
+                            var text5 = GrapeCity.Documents.Excel.Drawing.ChartTypeHelper.FormatRanges(series.BubbleSizeReferences, true);
                             series.SetBubbleSizesFormula(text5, true);
                         }
                         else {

@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             get
             {
-                return this.IsGroup.Context.e;
+                return this.IsGroup.Context.Settings;
             }
         }
 
@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 // The width is measured once and cached. -1 marks it as not yet computed.
                 if (digitWidth < 0)
                 {
-                    digitWidth = this.Workbook.Book.MeasureValue(Size.l);
+                    digitWidth = this.Workbook.Book.MeasureValue(Size.Metrics);
                 }
                 return digitWidth;
             }
@@ -411,7 +411,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // Negative indent levels are treated as zero so that they never widen the bounds.
             indent = Math.Max(0, indent);
             //计算偏移
-            if (this.Workbook.Book.WorkbookModel.ja != null && this.Workbook.Book.WorkbookModel.ja.b)
+            if (this.Workbook.Book.WorkbookModel.LayoutFlags != null && this.Workbook.Book.WorkbookModel.LayoutFlags.Enabled)
             {
                 // When this workbook option is set, the character width used for margins is fixed
                 // at 4.5 instead of the measured font width.
@@ -793,7 +793,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             // Under the Overflow fit mode the formatted text is kept and drawn into fitRect. Any
             // other mode replaces it with as many '#' marks as fit.
-            if (this.Workbook.Book.WorkbookModel.vm != NumbersFitMode.Overflow)
+            if (this.Workbook.Book.WorkbookModel.NumberFitMode != NumbersFitMode.Overflow)
             {
                 text = new string('#', maxChars);
             }
@@ -900,7 +900,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             var padding = this.GetPaddingInsets();
             // Padding insets are left (e), top (g), right (f) and bottom (h). The result can have
             // negative size when the padding is larger than the cell.
-            var re = new DoubleRect(this.Bounds2.X + padding.e, this.Bounds2.Y + padding.g, this.Bounds2.Width - padding.e - padding.f, this.Bounds2.Height - padding.g - padding.h);
+            var re = new DoubleRect(this.Bounds2.X + padding.Left, this.Bounds2.Y + padding.Top, this.Bounds2.Width - padding.Left - padding.Right, this.Bounds2.Height - padding.Top - padding.Bottom);
             return re;
         }
         internal PaddingValues GetPaddingInsets()
@@ -908,7 +908,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             PaddingValues res = new PaddingValues(0);
             if (this.Padding != null && this.Padding.CellPadding != null)
             {
-                res = PaddingValues.a(this.Padding.CellPadding);
+                res = PaddingValues.Parse(this.Padding.CellPadding);
             }
             return res;
         }

@@ -120,10 +120,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
         {
             if (string.IsNullOrEmpty(HitTestEnabled.Prefix)) 
             {
-                return PaddingValues.a("5 5 5 5");
+                return PaddingValues.Parse("5 5 5 5");
             }
 
-            return PaddingValues.a(HitTestEnabled.Prefix);
+            return PaddingValues.Parse(HitTestEnabled.Prefix);
         }
 
         private IReadOnlyList<ConditionalSpec> GetResultOptions() 
@@ -391,8 +391,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (HitTestEnabled.Identifier == "13")
                 {
                     PaddingValues imagePadding = GetImgPadding();
-                    this._cellSize.Width = imagePadding.e;
-                    this._cellSize.Height = basic.Height + imagePadding.h + imagePadding.g;
+                    this._cellSize.Width = imagePadding.Left;
+                    this._cellSize.Height = basic.Height + imagePadding.Bottom + imagePadding.Top;
                 }
 
                 return this._cellSize;
@@ -402,7 +402,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
         private DoubleSize DrawString(string str, bool isMargin = true) 
         {
-            var wordSize = base.Size.bk(str, CellFormat.Font, null, false, 0);
+            var wordSize = base.Size.CreateTypedValue(str, CellFormat.Font, null, false, 0);
 
             double width = CellSizeInfo.Width + wordSize.Width;
             if (isMargin)
@@ -429,13 +429,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 DoubleSize tSize = DrawString(result?.Rule?.b, true);
                 if (HitTestEnabled.Identifier == "13")
                 {
-                    tSize.Width += GetImgPadding().f;
+                    tSize.Width += GetImgPadding().Right;
                 }
                  
                 resultOptinosWidths.Add(tSize.Width);
             }
 
-            DoubleSize wordSizeString = base.Size.bk("  ", CellFormat.Font, null, false, 0);
+            DoubleSize wordSizeString = base.Size.CreateTypedValue("  ", CellFormat.Font, null, false, 0);
 
             if (GetDirection() == CellTypeDirection.Horizontal)
             {
@@ -719,9 +719,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                 DoubleRect textRect = default(DoubleRect);
                 textRect.X = rect.X;
-                textRect.Y = rect.Y + patding.g;
-                textRect.Height = rect.Height - patding.h - patding.g;
-                textRect.Width = rect.Width - patding.f - GetCellWidth();
+                textRect.Y = rect.Y + patding.Top;
+                textRect.Height = rect.Height - patding.Bottom - patding.Top;
+                textRect.Width = rect.Width - patding.Right - GetCellWidth();
                 tmpCellTypeText.TextBounds = textRect;
                 tmpCellTypeText.Format = CellRenderBase.CreateCellInfo(CellFormat.Font);
                 tmpCellTypeText.FontSize = CellFormat.Font.Size;

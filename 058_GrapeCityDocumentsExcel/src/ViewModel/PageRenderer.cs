@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         PageSettings pageSettings;
         bool printFlag;
 
-        IValueFactory ValueFactory { get => this.page.Context.e; }
+        IValueFactory ValueFactory { get => this.page.Context.Settings; }
 
         bool shapeOption;
         bool boundsFlag;
@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// </summary>
         void BuildChildren(bool includeShapes = true, Dictionary<BorderLineStyle, CustomBorderStyle> customBorders = null)
         {
-            SheetData data = CurrentSheet.GetCellRange(this.range, this.pageSettings.PrintGridlines, this.pageSettings.BlackAndWhite, this.pageSettings.Draft, ValueFactory.l == ExportFormat.Pdf);
+            SheetData data = CurrentSheet.GetCellRange(this.range, this.pageSettings.PrintGridlines, this.pageSettings.BlackAndWhite, this.pageSettings.Draft, ValueFactory.Metrics == ExportFormat.Pdf);
             List<CellStyleData> rowItems = new List<CellStyleData>();
             RunList<int> rowRuns = this.horizontalLayout.Metadata.Clone();
             // Removes the entries that fall inside this block. What remains are items that start
@@ -353,7 +353,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 // The alignment flag is kept only if it was already set and the context culture is
                 // CJK. Otherwise it is cleared.
-                renderer.X.Alignment.i = renderer.X.Alignment.i && LocaleHelper.IsCjkCulture(this.page.Context.Workbook.Culture);
+                renderer.X.Alignment.JustifyLastLine = renderer.X.Alignment.JustifyLastLine && LocaleHelper.IsCjkCulture(this.page.Context.Workbook.Culture);
             }
             return renderer;
         }
@@ -523,7 +523,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                                     // A formatted number that is too wide overflows only in
                                     // Overflow mode. In any other mode it is replaced by '#'
                                     // characters, one per character of width.
-                                    if (this.CurrentSheet.Book.WorkbookModel.vm == NumbersFitMode.Overflow)
+                                    if (this.CurrentSheet.Book.WorkbookModel.NumberFitMode == NumbersFitMode.Overflow)
                                     {
                                         renderer.rawText = formatted;
                                     }
@@ -627,7 +627,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             int count = 0;
             if (renderer.X.Alignment != null)
             {
-                if (renderer.X.Alignment.f || renderer.X.Alignment.lyb > 0)
+                if (renderer.X.Alignment.ShrinkToFit || renderer.X.Alignment.IndentLevel > 0)
                 {
                     count = 100;
                     return count;
@@ -636,7 +636,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             FontStyle2 font = renderer.X.Font;
             if (font != null)
             {
-                double width = this.page.Sheet.Core.tm(this.ValueFactory.l, renderer.ColumnIndex, renderer.RowSpan, false);
+                double width = this.page.Sheet.Core.tm(this.ValueFactory.Metrics, renderer.ColumnIndex, renderer.RowSpan, false);
                 double charWidth = this.ValueFactory.CreateNumberValue(font.Name, font.Size, font.Bold, font.Italic).Width;
                 // Subtracting 0.5 before truncating means a width of 10.4 characters gives 9, so
                 // the number never reaches the exact edge.

@@ -13,6 +13,7 @@ using MatrixLayoutRow = GrapeCity.QuaveRen.Core.Rendering.Charts.GridElement<Gra
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using FunctionalExtensions = GrapeCity.Enterprise.Data.DataEngine.Extensions.FunctionalExtensions;
 	/// <summary>
 	/// Lays out a crosstab as a repeating, kept-together column header stacked over the detail
 	/// rows, then splits the result into column regions no wider than the section.
@@ -83,7 +84,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var rowHeaderColumns = _headerColSizes.Length;
 			// With no section size the width is that of an empty size.
 			var sectionWidth = (_renderingContext.SectionSize ?? GrapeCity.QuaveRen.Layout.Size<int>.Empty).Width;
-			var rtl = matrix.LayoutDirection == GrapeCity.QuaveRen.PageReportModel.LayoutDirection.Rtl;
+			var rtl = matrix.LayoutDirection == GrapeCity.QuaveRen.PageReportModel.LayoutDirection.RTL;
 			var options = CanvasLayoutExtensions.GridCellsOptions.New<LayoutItem>(
 				_renderingContext, emptyItem, rtl, sectionWidth, true, rowHeaderColumns, columnsBeforeRowHeaders);
 

@@ -11,6 +11,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components.Interfaces;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
+using DataElementOutput = GrapeCity.QuaveRen.Extensibility.Rendering.Components.DataElementOutput;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     /// <summary>
