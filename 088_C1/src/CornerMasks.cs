@@ -1,3 +1,5 @@
+using C1.Framework;
+
 /// <summary>
 /// Builds corner cut-out regions once, from embedded mask images, and tracks which window drawing
 /// mode is active.

@@ -841,12 +841,15 @@ where TStyle : C1.Win.Input.Styles.DropDownStyle
   }
 }
 
+namespace C1.Framework
+{
 internal enum SelectionMode : int
 {
   None = 0,
   Single = 1,
   Multiple = 2,
   Extended = 3,
+}
 }
 
 internal enum ValidationTrigger : int
@@ -2025,6 +2028,8 @@ internal enum GroupMode : int
   Six = 5,
 }
 
+namespace C1.Framework
+{
 internal interface IElementContainer : System.IDisposable
 {
   int Width
@@ -2072,6 +2077,7 @@ internal interface IElementContainer : System.IDisposable
   void SetIndex(
   int index
   );
+}
 }
 
 [

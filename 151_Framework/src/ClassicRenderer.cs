@@ -68,7 +68,7 @@ internal class ClassicRenderer : ControlTheme
         if (!IsSupported)
             return proposedSize;
 
-        if (element is CheckBoxElement)
+        if (element is GrapeCity.Framework.Drawing.Themes.CheckBoxElement)
         {
             // Classic check boxes are 13 pixels and radio buttons 12 pixels at 96 DPI, scaled to
             // the current DPI.
@@ -98,8 +98,8 @@ internal class ClassicRenderer : ControlTheme
             DrawHeader(graphics, element as HeaderElement, bounds);
         else if (element is HeaderElement.HeaderSortArrowElement)
             DrawHeaderSortArrow(graphics, element as HeaderElement.HeaderSortArrowElement, bounds);
-        else if (element is CheckBoxElement)
-            DrawCheckBox(graphics, element as CheckBoxElement, bounds);
+        else if (element is GrapeCity.Framework.Drawing.Themes.CheckBoxElement)
+            DrawCheckBox(graphics, element as GrapeCity.Framework.Drawing.Themes.CheckBoxElement, bounds);
         else if (element is RadioButtonElement)
             DrawRadioButton(graphics, element as RadioButtonElement, bounds);
         else if (element is ScrollBarElement.ScrollBarArrowButton)
@@ -318,7 +318,7 @@ internal class ClassicRenderer : ControlTheme
         return ret;
     }
 
-    protected virtual void DrawCheckBox(Graphics graphics, CheckBoxElement element, Rectangle bounds)
+    protected virtual void DrawCheckBox(Graphics graphics, GrapeCity.Framework.Drawing.Themes.CheckBoxElement element, Rectangle bounds)
     {
         if (element.CheckState == CheckState.Indeterminate)
         {

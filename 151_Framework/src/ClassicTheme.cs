@@ -55,9 +55,9 @@ internal class ClassicTheme : ControlTheme
             return;
         }
 
-        if (style is CheckBoxElement)
+        if (style is GrapeCity.Framework.Drawing.Themes.CheckBoxElement)
         {
-            DrawCheckBox(g, style as CheckBoxElement, bounds);
+            DrawCheckBox(g, style as GrapeCity.Framework.Drawing.Themes.CheckBoxElement, bounds);
             return;
         }
 
@@ -325,7 +325,7 @@ internal class ClassicTheme : ControlTheme
     /// which wins over exactly b. Any other state, including combined flags, keeps the checked
     /// color.
     /// </summary>
-    protected virtual void DrawCheckBox(Graphics g, CheckBoxElement style, Rectangle bounds)
+    protected virtual void DrawCheckBox(Graphics g, GrapeCity.Framework.Drawing.Themes.CheckBoxElement style, Rectangle bounds)
     {
         Color backColor = style.State == ThemeState.b ? this.ColorTable.ButtonSelectedBackColor : this.ColorTable.ButtonCheckedBackColor;
         backColor = (style.State == ThemeState.c) ? this.ColorTable.ButtonPressedBackColor : backColor;
@@ -619,7 +619,7 @@ internal class ClassicTheme : ControlTheme
             return proposedSize;
         }
 
-        if (style is CheckBoxElement)
+        if (style is GrapeCity.Framework.Drawing.Themes.CheckBoxElement)
         {
             return DpiScaler.Scale(new Size(13, 13));
         }

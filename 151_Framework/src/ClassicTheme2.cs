@@ -88,7 +88,7 @@ internal class ClassicTheme2 : ControlTheme {
         // for every element that is not a check box or a radio button.
         if(!this.IsSupported)
             return defaultSize;
-        if(element is CheckBoxElement)
+        if(element is GrapeCity.Framework.Drawing.Themes.CheckBoxElement)
             return new VisualStyleRenderer(VisualStyleElement.Button.CheckBox.UncheckedNormal).GetPartSize(GraphicsPathNative.MeasurementGraphics, ThemeSizeType.Draw);
         if(element is RadioButtonElement)
             return new VisualStyleRenderer(VisualStyleElement.Button.RadioButton.UncheckedNormal).GetPartSize(GraphicsPathNative.MeasurementGraphics, ThemeSizeType.Draw);
@@ -120,8 +120,8 @@ internal class ClassicTheme2 : ControlTheme {
             this.DrawHeaderSortArrow(graphics, element as HeaderElement.HeaderSortArrowElement, bounds);
             return;
         }
-        if(element is CheckBoxElement) {
-            this.DrawCheckBox(graphics, element as CheckBoxElement, bounds);
+        if(element is GrapeCity.Framework.Drawing.Themes.CheckBoxElement) {
+            this.DrawCheckBox(graphics, element as GrapeCity.Framework.Drawing.Themes.CheckBoxElement, bounds);
             return;
         }
         if(element is CheckButtonElement) {
@@ -550,7 +550,7 @@ internal class ClassicTheme2 : ControlTheme {
     /// <param name="graphics" type="Graphics">描画を行うGDI+描画面。ja</param>
     /// <param name="checkBox" type="CheckBoxElement">描画を行う <see cref="CheckBoxElement" />。ja</param>
     /// <param name="bounds" type="Rectangle">描画を行う領域。ja</param>
-    protected virtual void DrawCheckBox(Graphics graphics, CheckBoxElement checkBox, Rectangle bounds) {
+    protected virtual void DrawCheckBox(Graphics graphics, GrapeCity.Framework.Drawing.Themes.CheckBoxElement checkBox, Rectangle bounds) {
         var state = ControlTheme.NormalizeThemeState(checkBox.State);
         VisualStyleElement element = VisualStyleElement.Button.CheckBox.UncheckedNormal;
         switch (checkBox.CheckState) {

@@ -25,7 +25,7 @@ internal class FlatRenderer : ClassicRenderer
 	/// <param name="g">The canvas object on which to draw.</param>
 	/// <param name="context">The state for the check box.</param>
 	/// <param name="bounds">The bounds in which the check box is drawn.</param>
-	protected override void DrawCheckBox(Graphics g, CheckBoxElement context, Rectangle bounds)
+	protected override void DrawCheckBox(Graphics g, GrapeCity.Framework.Drawing.Themes.CheckBoxElement context, Rectangle bounds)
 	{
 		DrawCheckBox(g, (AlignedRectangle)AlignmentHelper.Align(bounds, (Rectangle)(AlignedRectangle)bounds, ContentAlignment.MiddleCenter), context.State, context.CheckState, ColorScheme);
 	}

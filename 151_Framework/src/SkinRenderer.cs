@@ -52,7 +52,7 @@ class SkinRenderer : ControlTheme
         }
         // Check boxes ask for a fixed 13x13 and radio buttons 12x12; every other element keeps the
         // size it was given.
-        if (state is CheckBoxElement)
+        if (state is GrapeCity.Framework.Drawing.Themes.CheckBoxElement)
         {
             return new Size(13, 13);
         }
@@ -98,9 +98,9 @@ class SkinRenderer : ControlTheme
             SkinPaint.DrawSymbol(g, state as SymbolElement, bounds);
             return;
         }
-        if (state is CheckBoxElement)
+        if (state is GrapeCity.Framework.Drawing.Themes.CheckBoxElement)
         {
-            SkinPaint.DrawCheckBox(g, state as CheckBoxElement, bounds);
+            SkinPaint.DrawCheckBox(g, state as GrapeCity.Framework.Drawing.Themes.CheckBoxElement, bounds);
             return;
         }
         if (state is ScrollBarElement.ScrollBarArrowButton)

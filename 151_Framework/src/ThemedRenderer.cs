@@ -94,7 +94,7 @@ class ThemedRenderer : ControlTheme
 
         // Check boxes are 13x13 and radio buttons 12x12 logical pixels, scaled for the current
         // DPI.
-        if (element is CheckBoxElement)
+        if (element is GrapeCity.Framework.Drawing.Themes.CheckBoxElement)
             return DpiScaler.Scale(new System.Drawing.Size(13, 13));
 
         if (element is RadioButtonElement)
@@ -130,9 +130,9 @@ class ThemedRenderer : ControlTheme
             return;
         }
 
-        if (element is CheckBoxElement)
+        if (element is GrapeCity.Framework.Drawing.Themes.CheckBoxElement)
         {
-            DrawCheckBox(g, element as CheckBoxElement, bounds);
+            DrawCheckBox(g, element as GrapeCity.Framework.Drawing.Themes.CheckBoxElement, bounds);
             return;
         }
 
@@ -670,7 +670,7 @@ class ThemedRenderer : ControlTheme
         g.FillPolygon(brush, points);
     }
 
-    protected virtual void DrawCheckBox(Graphics g, CheckBoxElement check, Rectangle bounds)
+    protected virtual void DrawCheckBox(Graphics g, GrapeCity.Framework.Drawing.Themes.CheckBoxElement check, Rectangle bounds)
     {
         ThemeState state = ControlTheme.NormalizeThemeState(check.State);
 
