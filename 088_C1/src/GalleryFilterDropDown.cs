@@ -119,7 +119,7 @@ internal class GalleryFilterDropDown : global::C1.Win.Ribbon.XRibbonDropDownBase
                 {
                     arrowColor = global::C1.Win.Ribbon.StyleColor.SmallArrowDisabled;
                 }
-                style.BackImage = theme.GlyphSet.GetColored(global::C1.Win.Ribbon.StyleGlyph.SmallArrowDown, colors[arrowColor], validOnly: false);
+                style.BackImage = theme.GlyphSet.GetColored(global::C1.Win.Ribbon.StyleGlyph.SmallArrowDown, colors[arrowColor], flipRtl: false);
                 return true;
         }
         return false;
@@ -277,7 +277,7 @@ internal class GalleryFilterDropDown : global::C1.Win.Ribbon.XRibbonDropDownBase
                     {
                         style.BorderBrush = colors.GetBrush(global::C1.Win.Ribbon.StyleColor.CheckBoxBorder);
                         style.BackBrushProvider = theme.BrushSet.GetBrushProvider(global::C1.Win.Ribbon.StyleBrush.CheckBox);
-                        style.BackImage = theme.GlyphSet.GetColored(global::C1.Win.Ribbon.StyleGlyph.CheckMark, colors[global::C1.Win.Ribbon.StyleColor.CheckMark], validOnly: false);
+                        style.BackImage = theme.GlyphSet.GetColored(global::C1.Win.Ribbon.StyleGlyph.CheckMark, colors[global::C1.Win.Ribbon.StyleColor.CheckMark], flipRtl: false);
                     }
                     return true;
             }

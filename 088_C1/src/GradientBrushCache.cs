@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using C1.Win.Themes.Shared;
+using GradientMode = C1.Framework.GradientMode;
 
 internal class GradientBrushCache : IDisposable
 {

@@ -1391,8 +1391,8 @@ namespace C1.Win.Ribbon
 				Button.Style = styleset[XStatusBarStyles.StatusButton];
 				_iconElement.Style = styleset[IsBorderDrawn ? XCommonStyles.BorderedStatusGlyph : XCommonStyles.StatusGlyph];
 				_textCell.Style = styleset[XCommonStyles.SpreadContents];
-				RibbonHost ctl = RibbonItem.RibbonControl as RibbonHost;
-				if (ctl != null && ctl.IsHotKeyVisible)
+				StatusBarControl ctl = RibbonItem.RibbonControl as StatusBarControl;
+				if (ctl != null && ctl.KeyTipsVisible)
 				{
 					_textElement.Style = styleset[XCommonStyles.OuterTextWithHotKey];
 				}

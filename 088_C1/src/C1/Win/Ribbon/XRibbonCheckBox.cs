@@ -62,7 +62,7 @@ namespace C1.Win.Ribbon
 				if (ToolTip.Length == 0)
 				{
 					// Accelerator markers are removed so the tooltip shows the plain caption.
-					this.ToolTip = TextHelper.RemoveAccelerators(Text);
+					this.ToolTip = DisplayHelpers.RemoveAccelerators(Text);
 					IsDropTarget = true;
 				}
 			}

@@ -232,7 +232,7 @@ namespace C1.Win.Ribbon
                     {
                         arrowColor = StyleColor.SmallArrow;
                     }
-                    ds.BackImage = theme.GlyphSet.GetColored(StyleGlyph.SmallArrowDown, colors[arrowColor], validOnly: false);
+                    ds.BackImage = theme.GlyphSet.GetColored(StyleGlyph.SmallArrowDown, colors[arrowColor], flipRtl: false);
                     return true;
             }
             return false;

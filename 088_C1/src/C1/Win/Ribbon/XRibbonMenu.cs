@@ -155,7 +155,7 @@ namespace C1.Win.Ribbon
                 string name = Text;
                 // Accelerator markers are removed from the accessible name; with empty text the
                 // base name is used.
-                name = name.Length > 0 ? TextHelper.RemoveAccelerators(name) : base.AccName;
+                name = name.Length > 0 ? DisplayHelpers.RemoveAccelerators(name) : base.AccName;
                 return name;
             }
         }
@@ -519,7 +519,7 @@ namespace C1.Win.Ribbon
                     // unless one is already set; IsDropTarget records that it was generated.
                     if (this.ToolTip.Length == 0)
                     {
-                        this.ToolTip = TextHelper.RemoveAccelerators(this.Text);
+                        this.ToolTip = DisplayHelpers.RemoveAccelerators(this.Text);
                         this.IsDropTarget = true;
                     }
                 }
@@ -1345,7 +1345,7 @@ namespace C1.Win.Ribbon
 					// unmarked) is kept.
 					if (this.IsDropTarget || this.ToolTip.Length == 0)
 					{
-						this.ToolTip = TextHelper.RemoveAccelerators(this.Text);
+						this.ToolTip = DisplayHelpers.RemoveAccelerators(this.Text);
 						this.IsDropTarget = true;
 					}
 				}
@@ -1366,7 +1366,7 @@ namespace C1.Win.Ribbon
 					_bottomCell.Style = ss[XCommonStyles.SpreadContents];
 
 					// The hot-key style is used only when the host asks for key tips to be shown.
-					if (RibbonItem.RibbonControl is RibbonHost p && p.IsShowHotKeysRequired)
+					if (RibbonItem.RibbonControl is StatusBarControl p && p.KeyTipsVisible)
 					{
 						_textElement.Style = ss[XCommonStyles.OuterTextWithHotKey];
 					}
@@ -1398,7 +1398,7 @@ namespace C1.Win.Ribbon
             if (this.IsPressedState)
             {
                 this.IsPressedState = false;
-                TextHelper.SplitTextElements(g, this._text, _textElement, _text2Element);
+                DisplayHelpers.SplitTextElements(g, this._text, _textElement, _text2Element);
             }
 
             // We need to redraw the wordwrapped description
@@ -1430,7 +1430,7 @@ namespace C1.Win.Ribbon
             if (this.IsPressedState)
             {
                 this.IsPressedState = false;
-                TextHelper.SplitTextElements(g, this._text, _textElement, _text2Element);
+                DisplayHelpers.SplitTextElements(g, this._text, _textElement, _text2Element);
             }
 
             base.Render(g, r);

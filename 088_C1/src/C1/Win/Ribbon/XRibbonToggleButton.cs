@@ -749,7 +749,7 @@ namespace C1.Win.Ribbon
 				// the current text, so a renamed item does not keep a stale tooltip.
 				if (IsDropTarget || this.ToolTip.Length == 0)
 				{
-					ToolTip = TextHelper.u(Text);
+					ToolTip = DisplayHelpers.RemoveAccelerators(Text);
 					this.IsDropTarget = true;
 				}
 			}
@@ -764,10 +764,10 @@ namespace C1.Win.Ribbon
 				this._iconElement.Style = a[IsBorderDrawn ? XCommonStyles.StatusBarIcon : XCommonStyles.StatusBarImage];
 
 				this._textCell.Style = a[XCommonStyles.SpreadContents];
-				RibbonHost ribbonCtrl = RibbonItem.RibbonControl as RibbonHost;
+				StatusBarControl ribbonCtrl = RibbonItem.RibbonControl as StatusBarControl;
 				// When the host has this flag set, the status-bar label uses the style that shows
 				// hot keys.
-				if (ribbonCtrl != null && ribbonCtrl.dn_)
+				if (ribbonCtrl != null && ribbonCtrl.KeyTipsVisible)
 					this._textElement.Style = a[XCommonStyles.OuterTextWithHotKey];
 				else
 					this._textElement.Style = a[XCommonStyles.OuterText];
