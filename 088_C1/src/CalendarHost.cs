@@ -603,8 +603,8 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
           this.RemoveImageCell();
         this.UpdateImages(theme, C1.Win.Ribbon.StyleImagePalette.StatusBar);
         this.Height = ((C1.Win.Ribbon.ISupportDpi) this.RibbonItem).LogicalToDeviceUnits(theme.ConstSet[C1.Win.Ribbon.StyleConst.StatusBarHeight]);
-        StatusBarControl ribbonControl = this.RibbonItem.RibbonControl as StatusBarControl;
-        if (ribbonControl != null && ribbonControl.dn_)
+        C1.Win.Ribbon.StatusBarControl ribbonControl = this.RibbonItem.RibbonControl as C1.Win.Ribbon.StatusBarControl;
+        if (ribbonControl != null && ribbonControl.KeyTipsVisible)
           this.labelElement.Style = a[C1.Win.Ribbon.XCommonStyles.OuterTextWithHotKey];
         else
           this.labelElement.Style = a[C1.Win.Ribbon.XCommonStyles.OuterText];

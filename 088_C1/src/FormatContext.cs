@@ -1014,7 +1014,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			UpdateImages(themeStyle, C1.Win.Ribbon.StyleImagePalette.StatusBar);
 			height = ((C1.Win.Ribbon.ISupportDpi)RibbonItem).LogicalToDeviceUnits(themeStyle.ConstSet[C1.Win.Ribbon.StyleConst.StatusBarHeight]);
 			StatusBarControl statusBar = RibbonItem.RibbonControl as StatusBarControl;
-			if (statusBar != null && statusBar.dn_)
+			if (statusBar != null && statusBar.KeyTipsVisible)
 			{
 				labelElement.Style = styleSet[C1.Win.Ribbon.XCommonStyles.OuterTextWithHotKey];
 			}

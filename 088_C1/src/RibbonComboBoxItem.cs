@@ -1274,7 +1274,7 @@ internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
             UpdateImages(theme, StyleImagePalette.StatusBar);
             Height = DpiSupport.LogicalToDeviceUnits(theme.ConstSet[StyleConst.StatusBarHeight]);
             StatusBarControl statusBar = RibbonItem.RibbonControl as StatusBarControl;
-            if (statusBar != null && statusBar.ShowsHotKeys)
+            if (statusBar != null && statusBar.KeyTipsVisible)
                 labelElement.Style = styleSet[XCommonStyles.OuterTextWithHotKey];
             else
                 labelElement.Style = styleSet[XCommonStyles.OuterText];

@@ -611,7 +611,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			UpdateImages(el, StyleImagePalette.StatusBar);
 			base.Height = ((ISupportDpi)base.RibbonItem).LogicalToDeviceUnits(el.ConstSet[StyleConst.StatusBarHeight]);
 			StatusBarControl statusBar = base.RibbonItem.RibbonControl as StatusBarControl;
-			if (statusBar != null && statusBar.dn_)
+			if (statusBar != null && statusBar.KeyTipsVisible)
 			{
 				this.labelElement.Style = styleSet[XCommonStyles.OuterTextWithHotKey];
 			}

@@ -66,7 +66,7 @@ internal class TextBoxItem : SharedItem
             {
                 m_text = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).SetTextValue(value);
+                    ((RibbonTextBoxElement)e).ParseLicense(value);
             }
         }
     }
@@ -81,7 +81,7 @@ internal class TextBoxItem : SharedItem
         foreach (RibbonTextBoxElement e in SyncElements)
         {
             if (e != except)
-                e.SetTextValue(text);
+                e.ParseLicense(text);
         }
     }
 
@@ -301,7 +301,7 @@ internal class TextBoxItem : SharedItem
         RibbonTextBoxElement t = (RibbonTextBoxElement)item;
         t.Label = m_label;
         t.KeyTip = m_keyTip;
-        t.SetTextValue(m_text);
+        t.ParseLicense(m_text);
         t.TextAlignment = m_textAlignment;
         t.FixedWidth = m_textBoxWidth;
         t.LeftMargin = m_gapBeforeTextArea;

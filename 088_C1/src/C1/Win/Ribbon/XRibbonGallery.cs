@@ -1892,7 +1892,7 @@ namespace C1.Win.Ribbon
 				_smallArrowPanel.Style = style[XCommonStyles.SpreadContents];
 
 				StatusBarControl statusBar = RibbonItem.RibbonControl as StatusBarControl;
-				if ( statusBar != null && statusBar.Hotkeys )
+				if ( statusBar != null && statusBar.KeyTipsVisible )
 				{
 					_textButton.Style = style[XCommonStyles.OuterTextWithHotKey];
 				}

@@ -1789,7 +1789,7 @@ _iconElement.Style = styleSet[IsBorderDrawn ? XCommonStyles.LargeStatusBarImage 
 _textCell.Style = styleSet[XCommonStyles.SpreadContents];
 _bottomCell.Style = styleSet[XCommonStyles.SpreadContents];
 var rc = RibbonItem.RibbonControl as StatusBarControl;
-if (rc != null && rc.ShowId)
+if (rc != null && rc.KeyTipsVisible)
 {
 _textElement.Style = styleSet[XCommonStyles.OuterTextWithHotKey];
 }
