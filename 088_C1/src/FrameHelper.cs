@@ -89,7 +89,7 @@ internal class FrameHelper : C1.Framework.RowPanel
 
             if (ribbon.AllowContextMenu)
             {
-                ribbon.RootElement.FloatingPanel.b(ribbon, false, true, ribbon.PointToScreen(e.Location), ribbon);
+                ribbon.RootElement.FloatingPanel.ShowQatContextMenu(ribbon, false, true, ribbon.PointToScreen(e.Location), ribbon);
             }
         }
     }

@@ -2973,7 +2973,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	/// <param name="control">The <see cref="Control"/> to show context menu for.</param>
 	public void ShowContextMenu(Control control)
 	{
-		_ribbonElement.FloatingPanel.Show(control, null, Point.Empty, false);
+		_ribbonElement.FloatingPanel.ShowContextMenuAt(control, null, Point.Empty, false);
 	}
 
 	/// <summary>
@@ -2983,7 +2983,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	/// <param name="item">The item the context menu relates to.</param>
 	public void ShowContextMenu(Point pt, RibbonItem2 item = null)
 	{
-		_ribbonElement.FloatingPanel.Show(null, item, pt, IsRtl);
+		_ribbonElement.FloatingPanel.ShowContextMenuAt(null, item, pt, IsRtl);
 	}
 
 	/// <summary>
@@ -2994,7 +2994,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	/// <param name="item">The item the context menu relates to.</param>
 	public void ShowContextMenu(Point pt, LeftRightAlignment alignment, RibbonItem2 item = null)
 	{
-		_ribbonElement.FloatingPanel.Show(null, item, pt, alignment == LeftRightAlignment.Right);
+		_ribbonElement.FloatingPanel.ShowContextMenuAt(null, item, pt, alignment == LeftRightAlignment.Right);
 	}
 
 	/// <summary>

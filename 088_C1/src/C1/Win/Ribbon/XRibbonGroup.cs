@@ -692,7 +692,7 @@ namespace C1.Win.Ribbon {
           // variant of the menu.
           if (_dropDown != null && _dropDown.OwnerDropDown is XRibbonQatGroupButton)
             inForm = true;
-          ribbon.RootElement.FloatingPanel.ShowContextMenu(RibbonItem, inForm, false, HostControl.PointToScreen(e.Location), null);
+          ribbon.RootElement.FloatingPanel.ShowQatContextMenu(RibbonItem, inForm, false, HostControl.PointToScreen(e.Location), null);
         }
       }
     }
