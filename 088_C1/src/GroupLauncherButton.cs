@@ -121,6 +121,6 @@ internal class GroupLauncherButton : XRibbonButton
 		RibbonGroup2 group = RibbonItem as RibbonGroup2;
 		// Clicks do nothing unless the item is a RibbonGroup2.
 		if (group != null)
-			group.PerformLauncherClick();
+			group.DoDialogLauncherClick();
 	}
 }

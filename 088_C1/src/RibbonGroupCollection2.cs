@@ -327,7 +327,7 @@ public class RibbonGroupCollection2 : CollectionBase, IList, ICollection, IEnume
             if (this.InnerList.Contains(value))
                 return;
             if (((IRibbonItem)value).Owner != null)
-                value = ((RibbonGroup2)value).FindForReplace();
+                value = ((RibbonGroup2)value).CloneMe();
             object oldValue = this.InnerList[index];
             this.OnSet(index, oldValue, value);
             this.InnerList[index] = value;
@@ -348,7 +348,7 @@ public class RibbonGroupCollection2 : CollectionBase, IList, ICollection, IEnume
         if (index >= 0)
             return index;
         if (((IRibbonItem)value).Owner != null)
-            value = ((RibbonGroup2)value).FindForReplace();
+            value = ((RibbonGroup2)value).CloneMe();
         this.OnInsert(this.InnerList.Count, value);
         index = this.InnerList.Add(value);
         this.OnInsertComplete(index, value);
@@ -366,7 +366,7 @@ public class RibbonGroupCollection2 : CollectionBase, IList, ICollection, IEnume
         if (this.InnerList.Contains(value))
             return;
         if (((IRibbonItem)value).Owner != null)
-            value = ((RibbonGroup2)value).FindForReplace();
+            value = ((RibbonGroup2)value).CloneMe();
         this.OnInsert(index, value);
         this.InnerList.Insert(index, value);
         this.OnInsertComplete(index, value);

@@ -835,11 +835,11 @@ namespace C1.Win.Ribbon {
     #region eventProcessing
     internal void GetForegroundWindow() {
       RibbonGroup2 item = RibbonItem as RibbonGroup2;
-      if (item != null) item.OnGotHot();
+      if (item != null) item.DoMouseEnter();
     }
     internal void NotifyHotLeft() {
       RibbonGroup2 item = RibbonItem as RibbonGroup2;
-      if (item != null) item.OnLostHot();
+      if (item != null) item.DoMouseLeave();
     }
     #endregion
   }
