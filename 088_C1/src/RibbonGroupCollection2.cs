@@ -186,7 +186,7 @@ public class RibbonGroupCollection2 : CollectionBase, IList, ICollection, IEnume
         {
             var items = (ArrayList)this.InnerList.Clone();
             for (int i = 0; i < items.Count; i++)
-                ((RibbonGroup2)items[i]).DisposeItemList();
+                ((RibbonGroup2)items[i]).Destroy();
 
             this.Clear();
 

@@ -188,7 +188,7 @@ namespace C1.Win.Ribbon
             {
                 // Assignments are silently ignored when the item does not support images or cannot
                 // take style sheet values.
-                if (this.SupportsImageProperty() && this.CanApplyStyleSheet())
+                if (this.XRibbonElement.SupportsImageProperty() && this.CanApplyStyleSheet())
                 {
                     SharedItem.ImageRelation = value;
                 }
@@ -219,7 +219,7 @@ namespace C1.Win.Ribbon
             get { return InternalGetImage(RibbonConst.Ribbon_LargeImageSize); }
             set
             {
-                if (this.SupportsImageProperty() && this.CanApplyStyleSheet())
+                if (this.XRibbonElement.SupportsImageProperty() && this.CanApplyStyleSheet())
                 {
                     InternalSetImage(value, RibbonConst.Ribbon_LargeImageSize);
                 }
@@ -238,7 +238,7 @@ namespace C1.Win.Ribbon
             set
             {
                 // Unlike LargeImage, this setter checks only image support.
-                if (this.SupportsImageProperty())
+                if (this.XRibbonElement.SupportsImageProperty())
                 {
                     InternalSetImage(value, RibbonConst.Ribbon_SmallImageSize);
                 }

@@ -529,7 +529,7 @@ using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public bool IsExpanded
 		{
-			get { return XRibbonGallery.IsExpanded; }
+			get { return XRibbonGallery.IsDroppedDown; }
 		}
 
 
