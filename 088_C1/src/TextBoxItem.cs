@@ -294,7 +294,7 @@ internal class TextBoxItem : SharedItem
 
     /// <summary>
     /// Applies every stored setting before the base call so a newly shown copy matches the others;
-    /// text goes through SetTextValue, as the Text setter does.
+    /// text goes through ParseLicense, as the Text setter does.
     /// </summary>
     internal override void InitializeElement(XRibbonElement item)
     {
