@@ -227,7 +227,7 @@ namespace C1.Win.Ribbon
 
 		XStyleSet IRibbonControl.XStyleSet
 		{
-			get { return XStatusBar.xStyleSet; }
+			get { return XStatusBar.StyleSet; }
 		}
 
 		ImageList IRibbonControl.SmallImageList
@@ -924,7 +924,7 @@ namespace C1.Win.Ribbon
 
 		protected bool ShouldSerializeToolTipSettings()
 		{
-			return RibbonProfessionalRenderer.ShouldSerializeToolTipSettings(this.ToolTipSettings);
+			return DisplayHelpers.HasNonDefaultProperties(this.ToolTipSettings);
 		}
 
 		/// <summary>
@@ -1350,9 +1350,9 @@ namespace C1.Win.Ribbon
 		{
 			if (!IsDisposed)
 			{
-				if (RibbonPopupManager.ActiveInstance != null)
-					RibbonPopupManager.ActiveInstance.CloseDropDown();
-				RibbonProfessionalRenderer.CloseToolTip(this, sender as C1.Win.SuperTooltip.C1SuperTooltipBase);
+				if (RibbonDropDownForm.Current != null)
+					RibbonDropDownForm.Current.CloseOnUiThread();
+				DisplayHelpers.ActivateOwnerForTooltip(this, sender as C1.Win.SuperTooltip.C1SuperTooltipBase);
 
 				OnToolTipLinkClicked(new ToolTipLinkClickedEventArgs(e.Button, e.HRef, e.Target));
 			}
@@ -1622,7 +1622,7 @@ namespace C1.Win.Ribbon
 		// Check whether the mouse is really over this XView.
 		protected override bool IsMouseInsideXView()
 		{
-			return RibbonProfessionalRenderer.IsMouseInRegion(Handle);
+			return DisplayHelpers.IsWindowOrChildUnderMouse(Handle);
 		}
 
 		protected override void OnFontChanged(EventArgs e)
@@ -1827,8 +1827,8 @@ namespace C1.Win.Ribbon
 			// simulated, so no hover state or popup is left over for when the window is restored.
 			if (parentForm != null && parentForm.WindowState == FormWindowState.Minimized)
 			{
-				if (RibbonPopupManager.ActiveInstance != null)
-					RibbonPopupManager.ActiveInstance.CloseDropDown();
+				if (RibbonDropDownForm.Current != null)
+					RibbonDropDownForm.Current.CloseOnUiThread();
 				OnMouseLeave(EventArgs.Empty);
 			}
 			Update(false, true);
@@ -1979,15 +1979,15 @@ namespace C1.Win.Ribbon
 			ToolTipSettings settings = this.ToolTipSettings;
 			RibbonThemeStyle style = this.RibbonStyle;
 
-			settings._toolTipGradient = (ToolTipGradient)style.ConstSet[StyleConst.TooltipGradient];
-			settings._toolTipFont = style.FontSet[StyleFont.Tooltip].GetFont(this.Font);
-			settings._toolTipBackgroundColor = RibbonProfessionalRenderer.RGBAToArgb(style.ColorSet[StyleColor.TooltipBackground]);
-			settings._toolTipTextColor = style.ColorSet[StyleColor.TooltipText];
-			settings._toolTipBorderColor = style.ColorSet[StyleColor.TooltipBorder];
-			settings._bitBorder = style.FlagSet[StyleFlag.TooltipBorder];
-			settings._bitShadow = style.FlagSet[StyleFlag.TooltipShadow];
-			settings._bitRoundedCorners = style.FlagSet[StyleFlag.TooltipRoundedCorners];
-			settings._bitUseFading = style.FlagSet[StyleFlag.TooltipUseFading];
+			settings.BackgroundGradientSetting = (ToolTipGradient)style.ConstSet[StyleConst.TooltipGradient];
+			settings.FontSetting = style.FontSet[StyleFont.Tooltip].GetFont(this.Font);
+			settings.BackColorSetting = DisplayHelpers.MakeOpaque(style.ColorSet[StyleColor.TooltipBackground]);
+			settings.ForeColorSetting = style.ColorSet[StyleColor.TooltipText];
+			settings.BorderColorSetting = style.ColorSet[StyleColor.TooltipBorder];
+			settings.BorderSetting = style.FlagSet[StyleFlag.TooltipBorder];
+			settings.ShadowSetting = style.FlagSet[StyleFlag.TooltipShadow];
+			settings.RoundedCornersSetting = style.FlagSet[StyleFlag.TooltipRoundedCorners];
+			settings.UseFadingSetting = style.FlagSet[StyleFlag.TooltipUseFading];
 		}
 
 		private void XStatus_HeightChanged()
@@ -2004,9 +2004,9 @@ namespace C1.Win.Ribbon
 		{
 			if (_rightPaneWidth >= 0)
 			{
-				// An explicit width is capped by leftPaneMaxWidth; for example, 300 with a cap of
+				// An explicit width is capped by the available width (ContentWidth); for example, 300 with a cap of
 				// 200 gives 200.
-				XStatusBar.RightPaneArea.Width = Math.Min(_rightPaneWidth, XStatusBar.leftPaneMaxWidth);
+				XStatusBar.RightPaneArea.Width = Math.Min(_rightPaneWidth, XStatusBar.ContentWidth);
 			}
 
 			else 
