@@ -481,23 +481,23 @@ namespace C1.Win.Ribbon
 			if (itemListType == ItemListType.Items || itemListType == ItemListType.RightPaneItems)
 			{
 				types = new Type[] {
-					typeof(RibbonButton),
-					typeof(RibbonColorPicker),
-					typeof(RibbonComboBox),
-                    typeof(RibbonDatePicker),
-					typeof(RibbonFontComboBox),
-					typeof(RibbonGallery),
-					typeof(RibbonLabel),
-					typeof(RibbonMenu),
-					typeof(RibbonNumericBox),					
-					typeof(RibbonProgressBar),
-					typeof(RibbonSeparator),
-					typeof(RibbonSplitButton),
-					typeof(RibbonTextBox),
+					typeof(ButtonControl),
+					typeof(RibbonColorPicker2),
+					typeof(ComboBoxCore),
+                    typeof(DatePickerItem),
+					typeof(FontComboBox2),
+					typeof(RibbonGallery2),
+					typeof(ColorGroupLabel),
+					typeof(RibbonMenuItem),
+					typeof(RibbonNumericBoxItem),					
+					typeof(ProgressBarItem),
+					typeof(Separator2),
+					typeof(SplitButton2),
+					typeof(RibbonTextBoxItem),
 					typeof(RibbonTimePicker),
-					typeof(RibbonToggleButton),					
-					typeof(RibbonTrackBar),
-					typeof(RibbonControlHost)
+					typeof(RibbonToggleButton2),					
+					typeof(TrackBarItem),
+					typeof(RibbonControlHost2)
 				};
 			}
 
@@ -2165,13 +2165,13 @@ namespace C1.Win.Ribbon
 						{
 							CloseDropDown();
 
-							((XRibbonButton)xElement).PerformClick();
+							((XRibbonButton)xElement).OnClickInternal();
 						}
 						else if (xElement is XRibbonSplitButton)
 						{
 							CloseDropDown();
 
-							((XRibbonSplitButton)xElement).PerformClick();
+							((XRibbonSplitButton)xElement).OnClickInternal();
 						}
 						// Once an enabled element is bound to the key, the key counts as handled
 						// even when that element is neither a button nor a split button, so it is
