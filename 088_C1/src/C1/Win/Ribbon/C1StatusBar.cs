@@ -387,7 +387,7 @@ namespace C1.Win.Ribbon
 
 		protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)
 		{
-			RibbonStyle.RescaleConstantsForDpi(deviceDpiOld, deviceDpiNew, this);
+			RibbonStyle.RescaleGlyphs(deviceDpiOld, deviceDpiNew, this);
 			base.RescaleConstantsForDpi(deviceDpiOld, deviceDpiNew);
 		}
 		#endregion
@@ -877,8 +877,8 @@ namespace C1.Win.Ribbon
 				{
 					_style = new RibbonThemeStyle();
 					_style.BeginUpdate();
-					_style.CopyTemplateFrom(RibbonThemeStyle._templateMathDpi, RibbonThemeStyle._templateMeasureObject);
-					_style.RescaleConstantsForDpi(GetDeviceDpi(), GetDeviceDpi(), this);
+					_style.ApplyDefaults(RibbonThemeStyle.CurrentColor, RibbonThemeStyle.CurrentLightness);
+					_style.RescaleGlyphs(GetDeviceDpi(), GetDeviceDpi(), this);
 					_style.EndUpdate();
 					_style.StyleChanged += OnRibbonStyleChanged;
 				}
@@ -2303,9 +2303,9 @@ namespace C1.Win.Ribbon
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ThemeChanged(object newTheme)
 		{
-			ThemeDefinitionAdapter themeDef = null;
+			ThemeAccessor themeDef = null;
 			if (newTheme != null)
-				themeDef = new ThemeDefinitionAdapter(newTheme);
+				themeDef = new ThemeAccessor(newTheme);
 
 			RibbonThemeStyle newStyle = _style;
 			bool needSetRibbonStyle = false;
@@ -2322,15 +2322,15 @@ namespace C1.Win.Ribbon
 			// A null theme restores the default template values into the existing style.
 			if (themeDef == null)
 			{
-				newStyle.Refresh(RibbonThemeStyle._templateMathDpi, RibbonThemeStyle._templateMeasureObject, false);
+				newStyle.Refresh(RibbonThemeStyle.CurrentColor, RibbonThemeStyle.CurrentLightness, false);
 			}
 			else
 			{
 				newStyle.BeginUpdate();
-				ThemingRibbonStyle.ApplyTheme(newStyle, themeDef);
+				StyleApplier.ApplyStyles(newStyle, themeDef);
 				// Theme metrics are defined at system DPI, so they are scaled from the system DPI
 				// to this control's device DPI.
-				newStyle.RescaleConstantsForDpi(C1.Win.Util.DpiHelper.SystemDpi, GetDeviceDpi(), this);
+				newStyle.RescaleGlyphs(C1.Win.Util.DpiHelper.SystemDpi, GetDeviceDpi(), this);
 				newStyle.EndUpdate();
 			}
 			
