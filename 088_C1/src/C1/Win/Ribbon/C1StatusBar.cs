@@ -2190,10 +2190,10 @@ namespace C1.Win.Ribbon
 				RibbonControl2 ribbon = ((RibbonForm)_ownerForm).Ribbon;
 				if (ribbon != null && ribbon.Visible)
 				{
-					RibbonControlBase ribbonBase = ribbon;
+					RibbonControl2 ribbonBase = ribbon;
 					if (ribbonBase != null)
 					{
-						ribbonBase.DropDownHandler.CloseAll();
+						ribbonBase.CloseAllPopups();
 					}
 				}
 			}
