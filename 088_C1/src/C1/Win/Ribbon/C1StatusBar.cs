@@ -227,7 +227,7 @@ namespace C1.Win.Ribbon
 
 		XStyleSet IRibbonControl.XStyleSet
 		{
-			get { return XStatusBar.xStyleSet; }
+			get { return XStatusBar.StyleSet; }
 		}
 
 		ImageList IRibbonControl.SmallImageList
@@ -387,7 +387,7 @@ namespace C1.Win.Ribbon
 
 		protected override void RescaleConstantsForDpi(int deviceDpiOld, int deviceDpiNew)
 		{
-			RibbonStyle.RescaleConstantsForDpi(deviceDpiOld, deviceDpiNew, this);
+			RibbonStyle.RescaleGlyphs(deviceDpiOld, deviceDpiNew, this);
 			base.RescaleConstantsForDpi(deviceDpiOld, deviceDpiNew);
 		}
 		#endregion
@@ -481,23 +481,23 @@ namespace C1.Win.Ribbon
 			if (itemListType == ItemListType.Items || itemListType == ItemListType.RightPaneItems)
 			{
 				types = new Type[] {
-					typeof(RibbonButton),
-					typeof(RibbonColorPicker),
-					typeof(RibbonComboBox),
-                    typeof(RibbonDatePicker),
-					typeof(RibbonFontComboBox),
-					typeof(RibbonGallery),
-					typeof(RibbonLabel),
-					typeof(RibbonMenu),
-					typeof(RibbonNumericBox),					
-					typeof(RibbonProgressBar),
-					typeof(RibbonSeparator),
-					typeof(RibbonSplitButton),
-					typeof(RibbonTextBox),
+					typeof(ButtonControl),
+					typeof(RibbonColorPicker2),
+					typeof(ComboBoxCore),
+                    typeof(DatePickerItem),
+					typeof(FontComboBox2),
+					typeof(RibbonGallery2),
+					typeof(ColorGroupLabel),
+					typeof(RibbonMenuItem),
+					typeof(RibbonNumericBoxItem),					
+					typeof(ProgressBarItem),
+					typeof(Separator2),
+					typeof(SplitButton2),
+					typeof(RibbonTextBoxItem),
 					typeof(RibbonTimePicker),
-					typeof(RibbonToggleButton),					
-					typeof(RibbonTrackBar),
-					typeof(RibbonControlHost)
+					typeof(RibbonToggleButton2),					
+					typeof(TrackBarItem),
+					typeof(RibbonControlHost2)
 				};
 			}
 
@@ -877,8 +877,8 @@ namespace C1.Win.Ribbon
 				{
 					_style = new RibbonThemeStyle();
 					_style.BeginUpdate();
-					_style.CopyTemplateFrom(RibbonThemeStyle._templateMathDpi, RibbonThemeStyle._templateMeasureObject);
-					_style.RescaleConstantsForDpi(GetDeviceDpi(), GetDeviceDpi(), this);
+					_style.ApplyDefaults(RibbonThemeStyle.CurrentColor, RibbonThemeStyle.CurrentLightness);
+					_style.RescaleGlyphs(GetDeviceDpi(), GetDeviceDpi(), this);
 					_style.EndUpdate();
 					_style.StyleChanged += OnRibbonStyleChanged;
 				}
@@ -924,7 +924,7 @@ namespace C1.Win.Ribbon
 
 		protected bool ShouldSerializeToolTipSettings()
 		{
-			return RibbonProfessionalRenderer.ShouldSerializeToolTipSettings(this.ToolTipSettings);
+			return DisplayHelpers.HasNonDefaultProperties(this.ToolTipSettings);
 		}
 
 		/// <summary>
@@ -1350,9 +1350,9 @@ namespace C1.Win.Ribbon
 		{
 			if (!IsDisposed)
 			{
-				if (RibbonPopupManager.ActiveInstance != null)
-					RibbonPopupManager.ActiveInstance.CloseDropDown();
-				RibbonProfessionalRenderer.CloseToolTip(this, sender as C1.Win.SuperTooltip.C1SuperTooltipBase);
+				if (RibbonDropDownForm.Current != null)
+					RibbonDropDownForm.Current.CloseOnUiThread();
+				DisplayHelpers.ActivateOwnerForTooltip(this, sender as C1.Win.SuperTooltip.C1SuperTooltipBase);
 
 				OnToolTipLinkClicked(new ToolTipLinkClickedEventArgs(e.Button, e.HRef, e.Target));
 			}
@@ -1622,7 +1622,7 @@ namespace C1.Win.Ribbon
 		// Check whether the mouse is really over this XView.
 		protected override bool IsMouseInsideXView()
 		{
-			return RibbonProfessionalRenderer.IsMouseInRegion(Handle);
+			return DisplayHelpers.IsWindowOrChildUnderMouse(Handle);
 		}
 
 		protected override void OnFontChanged(EventArgs e)
@@ -1827,8 +1827,8 @@ namespace C1.Win.Ribbon
 			// simulated, so no hover state or popup is left over for when the window is restored.
 			if (parentForm != null && parentForm.WindowState == FormWindowState.Minimized)
 			{
-				if (RibbonPopupManager.ActiveInstance != null)
-					RibbonPopupManager.ActiveInstance.CloseDropDown();
+				if (RibbonDropDownForm.Current != null)
+					RibbonDropDownForm.Current.CloseOnUiThread();
 				OnMouseLeave(EventArgs.Empty);
 			}
 			Update(false, true);
@@ -1979,15 +1979,15 @@ namespace C1.Win.Ribbon
 			ToolTipSettings settings = this.ToolTipSettings;
 			RibbonThemeStyle style = this.RibbonStyle;
 
-			settings._toolTipGradient = (ToolTipGradient)style.ConstSet[StyleConst.TooltipGradient];
-			settings._toolTipFont = style.FontSet[StyleFont.Tooltip].GetFont(this.Font);
-			settings._toolTipBackgroundColor = RibbonProfessionalRenderer.RGBAToArgb(style.ColorSet[StyleColor.TooltipBackground]);
-			settings._toolTipTextColor = style.ColorSet[StyleColor.TooltipText];
-			settings._toolTipBorderColor = style.ColorSet[StyleColor.TooltipBorder];
-			settings._bitBorder = style.FlagSet[StyleFlag.TooltipBorder];
-			settings._bitShadow = style.FlagSet[StyleFlag.TooltipShadow];
-			settings._bitRoundedCorners = style.FlagSet[StyleFlag.TooltipRoundedCorners];
-			settings._bitUseFading = style.FlagSet[StyleFlag.TooltipUseFading];
+			settings.BackgroundGradientSetting = (ToolTipGradient)style.ConstSet[StyleConst.TooltipGradient];
+			settings.FontSetting = style.FontSet[StyleFont.Tooltip].GetFont(this.Font);
+			settings.BackColorSetting = DisplayHelpers.MakeOpaque(style.ColorSet[StyleColor.TooltipBackground]);
+			settings.ForeColorSetting = style.ColorSet[StyleColor.TooltipText];
+			settings.BorderColorSetting = style.ColorSet[StyleColor.TooltipBorder];
+			settings.BorderSetting = style.FlagSet[StyleFlag.TooltipBorder];
+			settings.ShadowSetting = style.FlagSet[StyleFlag.TooltipShadow];
+			settings.RoundedCornersSetting = style.FlagSet[StyleFlag.TooltipRoundedCorners];
+			settings.UseFadingSetting = style.FlagSet[StyleFlag.TooltipUseFading];
 		}
 
 		private void XStatus_HeightChanged()
@@ -2004,9 +2004,9 @@ namespace C1.Win.Ribbon
 		{
 			if (_rightPaneWidth >= 0)
 			{
-				// An explicit width is capped by leftPaneMaxWidth; for example, 300 with a cap of
+				// An explicit width is capped by the available width (ContentWidth); for example, 300 with a cap of
 				// 200 gives 200.
-				XStatusBar.RightPaneArea.Width = Math.Min(_rightPaneWidth, XStatusBar.leftPaneMaxWidth);
+				XStatusBar.RightPaneArea.Width = Math.Min(_rightPaneWidth, XStatusBar.ContentWidth);
 			}
 
 			else 
@@ -2165,13 +2165,13 @@ namespace C1.Win.Ribbon
 						{
 							CloseDropDown();
 
-							((XRibbonButton)xElement).PerformClick();
+							((XRibbonButton)xElement).OnClickInternal();
 						}
 						else if (xElement is XRibbonSplitButton)
 						{
 							CloseDropDown();
 
-							((XRibbonSplitButton)xElement).PerformClick();
+							((XRibbonSplitButton)xElement).OnClickInternal();
 						}
 						// Once an enabled element is bound to the key, the key counts as handled
 						// even when that element is neither a button nor a split button, so it is
@@ -2190,10 +2190,10 @@ namespace C1.Win.Ribbon
 				RibbonControl2 ribbon = ((RibbonForm)_ownerForm).Ribbon;
 				if (ribbon != null && ribbon.Visible)
 				{
-					RibbonControlBase ribbonBase = ribbon;
+					RibbonControl2 ribbonBase = ribbon;
 					if (ribbonBase != null)
 					{
-						ribbonBase.DropDownHandler.CloseAll();
+						ribbonBase.CloseAllPopups();
 					}
 				}
 			}
@@ -2303,9 +2303,9 @@ namespace C1.Win.Ribbon
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void ThemeChanged(object newTheme)
 		{
-			ThemeDefinitionAdapter themeDef = null;
+			ThemeAccessor themeDef = null;
 			if (newTheme != null)
-				themeDef = new ThemeDefinitionAdapter(newTheme);
+				themeDef = new ThemeAccessor(newTheme);
 
 			RibbonThemeStyle newStyle = _style;
 			bool needSetRibbonStyle = false;
@@ -2322,15 +2322,15 @@ namespace C1.Win.Ribbon
 			// A null theme restores the default template values into the existing style.
 			if (themeDef == null)
 			{
-				newStyle.Refresh(RibbonThemeStyle._templateMathDpi, RibbonThemeStyle._templateMeasureObject, false);
+				newStyle.Refresh(RibbonThemeStyle.CurrentColor, RibbonThemeStyle.CurrentLightness, false);
 			}
 			else
 			{
 				newStyle.BeginUpdate();
-				ThemingRibbonStyle.ApplyTheme(newStyle, themeDef);
+				StyleApplier.ApplyStyles(newStyle, themeDef);
 				// Theme metrics are defined at system DPI, so they are scaled from the system DPI
 				// to this control's device DPI.
-				newStyle.RescaleConstantsForDpi(C1.Win.Util.DpiHelper.SystemDpi, GetDeviceDpi(), this);
+				newStyle.RescaleGlyphs(C1.Win.Util.DpiHelper.SystemDpi, GetDeviceDpi(), this);
 				newStyle.EndUpdate();
 			}
 			
