@@ -276,6 +276,28 @@ internal class MouseNavigatorWindow : NativeWindow, System.IDisposable
         }
     }
 
+    /// <summary>
+    /// Shows the navigator centred on position (screen coordinates) over the parent window, takes
+    /// the mouse capture through a posted WM_USER and starts reporting MouseNavigate every tick
+    /// while the mouse is away from the centre. Close ends it.
+    /// </summary>
+    public void Open(IntPtr parent, Point position, MouseNavigatorMode mode)
+    {
+        if (Handle != IntPtr.Zero)
+        {
+            Close();
+        }
+        _hParent = parent;
+        _location = position;
+        _mode = mode;
+        CreateHandle();
+        // SW_SHOWNA: shown without taking the activation from the parent.
+        NativeMethods.ShowWindow(Handle, 8);
+        NativeMethods.PostMessage(Handle, WM_USER, 0, 0);
+        SetCursor(_mode, Direction.None);
+        _timer.Start();
+    }
+
     public void Close()
     {
         if (Handle == IntPtr.Zero)

@@ -253,6 +253,9 @@ internal static class NativeMethods
     public static extern bool Polyline(IntPtr hdc, NativeTypes.NativePoint[] points, int count);
     [DllImport("user32.dll")]
     public static extern bool PostMessage(IntPtr hWnd, int msg, int wParam, int lParam);
+
+    [DllImport("user32.dll")]
+    public static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
     [DllImport("gdi32.dll")]
     public static extern int Rectangle(IntPtr hdc, int left, int top, int right, int bottom);
     [DllImport("user32.dll")]

@@ -3,9 +3,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views.Windows;
+using HostWindow = GrapeCity.Framework.Views.Windows.ElementContainerControl;
 
 namespace GrapeCity.Framework.Views.Controls
 {
+	using ScrollBarMode = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.ScrollBarMode;
 	[Serializable]
 	internal class ScrollableContainer : ControlBase
 	{
