@@ -8,6 +8,7 @@ using ButtonState = GrapeCity.Framework.Views.Controls.ButtonState;
 using ControlStyles = GrapeCity.Framework.Views.Controls.ControlStyles;
 using Padding = System.Windows.Forms.Padding;
 using SpinOrientation = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.SpinOrientation;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
 
 internal class SpinButton : ControlBase
 {
@@ -31,7 +32,7 @@ internal class SpinButton : ControlBase
             if (_upButton == null)
             {
                 _upButton = CreateUpButton();
-                _upButton.ButtonPressed += new EventHandler(Button_ButtonPressed);
+                _upButton.Click += new EventHandler(Button_ButtonPressed);
             }
             return _upButton;
         }
@@ -43,7 +44,7 @@ internal class SpinButton : ControlBase
             if (_downButton == null)
             {
                 _downButton = CreateDownButton();
-                _downButton.ButtonPressed += new EventHandler(Button_ButtonPressed);
+                _downButton.Click += new EventHandler(Button_ButtonPressed);
             }
             return _downButton;
         }
@@ -70,23 +71,23 @@ internal class SpinButton : ControlBase
         // places DownButton.
         ResumeLayout(true);
 
-        UpButton.MouseEntered += new EventHandler(Button_MouseEntered);
-        UpButton.MouseLeft += new EventHandler(Button_MouseLeft);
-        DownButton.MouseEntered += new EventHandler(Button_MouseEntered);
-        DownButton.MouseLeft += new EventHandler(Button_MouseLeft);
+        UpButton.MouseIn += new EventHandler(Button_MouseEntered);
+        UpButton.MouseOut += new EventHandler(Button_MouseLeft);
+        DownButton.MouseIn += new EventHandler(Button_MouseEntered);
+        DownButton.MouseOut += new EventHandler(Button_MouseLeft);
     }
 
     protected override void Dispose(bool disposing)
     {
         if (_upButton != null)
         {
-            _upButton.ButtonPressed -= new EventHandler(Button_ButtonPressed);
+            _upButton.Click -= new EventHandler(Button_ButtonPressed);
             _upButton.Dispose();
         }
         
         if (_downButton!=null)
         {
-            _downButton.ButtonPressed -= new EventHandler(Button_ButtonPressed);  
+            _downButton.Click -= new EventHandler(Button_ButtonPressed);  
             _downButton.Dispose();
         }
         

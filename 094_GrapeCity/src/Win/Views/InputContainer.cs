@@ -25,6 +25,8 @@ using GrapeCity.Win.Spread.InputMan.CellType;
 
 namespace GrapeCity.Win.Views
 {
+    // 151 declares a global SpinButton (its element spin button); here SpinButton is the side button of the cell types.
+    using SpinButton = GrapeCity.Win.Spread.InputMan.CellType.SpinButton;
     using SpringStripRuler = GrapeCity.Framework.Spread.InputMan.CellType.Views.Layout.SpringStripRuler;
     using IElementContainer = GrapeCity.Framework.Spread.InputMan.CellType.Views.IElementContainer;
     internal class InputContainer : GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.Control
