@@ -1,6 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
+using HookType = GrapeCity.Framework.Views.HookType;
+using HookPriority = GrapeCity.Framework.Views.HookPriority;
+using km = GrapeCity.Framework.Views.km;
+using MessageFilterHandler2 = GrapeCity.Framework.Views.MessageFilterHandler2;
 
 internal abstract partial class HookBase : IDisposable
 {

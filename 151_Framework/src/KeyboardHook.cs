@@ -2,6 +2,10 @@ using System;
 using System.Windows.Forms;
 using System.Collections;
 using System.Collections.Generic;
+using HookType = GrapeCity.Framework.Views.HookType;
+using HookPriority = GrapeCity.Framework.Views.HookPriority;
+using km = GrapeCity.Framework.Views.km;
+using MessageFilterHandler2 = GrapeCity.Framework.Views.MessageFilterHandler2;
 
 	class KeyboardHook : HookBase
 	{

@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using ControlStyles = GrapeCity.Framework.Views.Controls.ControlStyles;
 using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
 using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
+using LinkClickedHandler = GrapeCity.Framework.Views.Controls.LinkClickedHandler;
 
 internal class LinkLabel : TextLabel
 {

@@ -334,6 +334,9 @@ internal static class NativeMethods
     public static extern bool TextOut(IntPtr hdc, int x, int y, string text, int count);
     [DllImport("user32.dll")]
     public static extern bool UnhookWindowsHookEx(IntPtr hook);
+
+    [DllImport("user32.dll", SetLastError = true)]
+    public static extern IntPtr SetWindowsHookEx(GrapeCity.Framework.Views.HookType hookType, GrapeCity.Framework.Views.km hookProc, IntPtr module, int threadId);
     [DllImport("uxtheme.dll")]
     public static extern bool UpdatePanningFeedback(IntPtr hwnd, int overpanX, int overpanY, bool inInertia);
 }

@@ -19,4 +19,7 @@ namespace GrapeCity.Framework.Views.Controls
 
     /// <summary>Handles a value about to change; setting Cancel keeps the old value.</summary>
     internal delegate void ValueChangingHandler(object sender, GrapeCity.Framework.CancelableValueEventArgs e);
+
+    /// <summary>Handles a click on the link of a link label.</summary>
+    internal delegate void LinkClickedHandler(object sender, LinkLabelEventArgs e);
 }
