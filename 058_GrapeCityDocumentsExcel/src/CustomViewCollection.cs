@@ -72,10 +72,10 @@ namespace GrapeCity.Documents.Excel
                 {
                     foreach (IWorksheet2 worksheet in workbook.Worksheets)
                     {
-                        SheetViewOptions cv = FindSheetCustomView(customView.Id, worksheet.vt.b);
+                        SheetViewOptions cv = FindSheetCustomView(customView.Id, worksheet.ViewOptions.Options);
                         if (cv != null)
                         {
-                            worksheet.vt.b.Remove(cv);
+                            worksheet.ViewOptions.Options.Remove(cv);
                         }
                     }
 
@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Excel
             cv.ShowObjects = sheet.SheetView.ShowOutline;
             cv.Selected = sheet.SheetView.ShowZeros;
             cv.ViewVisibility = sheet.Visible;
-            cv.Selection = sheet.Selection.a();
+            cv.Selection = sheet.Selection.Copy();
             cv.ShowScrollBars = sheet.AutoFilterMode;
 
             // The pane is copied, and then its top-left reference fields are taken from the copied
@@ -155,10 +155,10 @@ namespace GrapeCity.Documents.Excel
                 if (sheet.AutoFilterMode)
                 {
                     cv.ShowHeadings = sheet.NamedRanges.FilterMode;
-                    cv.Settings = sheet.NamedRanges.AutoFilter.e();
+                    cv.Settings = sheet.NamedRanges.AutoFilter.Clone();
                     ViewState2 j = new ViewState2();
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.FilterData);
-                    j.Text = sheet.CalculationOptions.kk(sheet.NamedRanges.AutoFilter.d.ToString());
+                    j.Text = sheet.CalculationOptions.GetRangeText(sheet.NamedRanges.AutoFilter.Range.ToString());
                     j.Visible = true;
                     sheet.CalculationOptions.Workbook.Add(j);
                 }
@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     cv.ShowColumnHeaders = true;
                     RangeSet rhs = sheet.ColumnAxis.HiddenRuns;
-                    CellRange4 ar = sheet.NamedRanges.AutoFilter.d;
+                    CellRange4 ar = sheet.NamedRanges.AutoFilter.Range;
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
                     // Only hidden row runs that lie at least partly outside the AutoFilter range
@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Excel
                     cv.ShowComments = true;
                     ViewState2 j = new ViewState2();
                     j.Caption = NameFormatter.GetQualifiedName(guid, BuiltInName.PrintArea);
-                    j.Text = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintArea);
+                    j.Text = sheet.CalculationOptions.GetRangeText(sheet.CalculationOptions.PrintArea);
                     j.Visible = true;
                     sheet.CalculationOptions.Workbook.Add(j);
                 }
@@ -260,8 +260,8 @@ namespace GrapeCity.Documents.Excel
                 // non-empty. With only the second part, the text is that part alone.
                 if (!string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleRows) || !string.IsNullOrEmpty(sheet.CalculationOptions.PrintTitleColumns))
                 {
-                    string s1 = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintTitleRows);
-                    string s2 = sheet.CalculationOptions.kk(sheet.CalculationOptions.PrintTitleColumns);
+                    string s1 = sheet.CalculationOptions.GetRangeText(sheet.CalculationOptions.PrintTitleRows);
+                    string s2 = sheet.CalculationOptions.GetRangeText(sheet.CalculationOptions.PrintTitleColumns);
                     string s3 = "";
 
                     if (!string.IsNullOrEmpty(s1))
@@ -324,7 +324,7 @@ namespace GrapeCity.Documents.Excel
                 }
             }
 
-            sheet.vt.b.Add(cv);
+            sheet.ViewOptions.Options.Add(cv);
         }
 
         /// <summary>

@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Excel
                 // Contexts are cached for each workbook and never removed, so later changes to the
                 // workbook may not show up in reused contexts. The last argument is 1 or 0.96
                 // depending on the workbook model flag.
-                cache = new WorkbookContext2(wb as Workbook, null, (wb as Workbook).WorkbookModel.ja != null && (wb as Workbook).WorkbookModel.ja.b ? 1 : 0.96);
+                cache = new WorkbookContext2(wb as Workbook, null, (wb as Workbook).WorkbookModel.LayoutFlags != null && (wb as Workbook).WorkbookModel.LayoutFlags.Enabled ? 1 : 0.96);
                 this.workbookContexts.Add(wb, cache);
             }
             return cache;
@@ -338,7 +338,7 @@ namespace GrapeCity.Documents.Excel
         /// Worksheets are found by name, so two sheets with the same name in one workbook would
         /// share one context.
         /// </summary>
-        internal PrintSheetPage GetWorksheetContext(IWorksheet a) => this.GetWorkbookContext(a.Workbook).i[a.Name];
+        internal PrintSheetPage GetWorksheetContext(IWorksheet a) => this.GetWorkbookContext(a.Workbook).Pages[a.Name];
 
         /// <summary>
         /// Split the continuous printing areas of a  <see cref="Excel.IWorksheet"/> to split pages that will properly fit in the given page settings.

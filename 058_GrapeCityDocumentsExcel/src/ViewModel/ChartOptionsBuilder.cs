@@ -1,4 +1,5 @@
 using GrapeCity.DataVisualization.Options;
+using PlotArea = GrapeCity.Documents.Excel.Drawing.PlotArea; // two imported namespaces hold this name: the one this file means
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;
@@ -204,8 +205,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     {
                         // The name must match exactly and case-sensitively. The first geometry
                         // that matches is returned.
-                        if (cgfModel.Transform != null && cgfModel.Transform.c != null &&
-                            !string.IsNullOrEmpty(cgfModel.Transform.c.n) && cgfModel.Transform.c.n.Equals(chatInnerSheet.Name))
+                        if (cgfModel.Transform != null && cgfModel.Transform.Transform != null &&
+                            !string.IsNullOrEmpty(cgfModel.Transform.Transform.Caption) && cgfModel.Transform.Transform.Caption.Equals(chatInnerSheet.Name))
                         {
                             return cgfModel;
                         }
@@ -224,19 +225,19 @@ namespace GrapeCity.Documents.Excel.ViewModel
             GrapeCity.Documents.Excel.Drawing.OOModels.ShapeGeometry gcModel = FindChartShape(chatInnerSheet);
             // Only Content.b.d is null-checked. Content and Content.b are taken as present
             // whenever the geometry is found.
-            if (gcModel != null && gcModel.Content.Series.d != null)
+            if (gcModel != null && gcModel.Content.Series.Binding != null)
             {
                 // Each model is assigned only when its whole chain is non-null. Otherwise the
                 // field keeps its earlier value, which is null on a new builder.
-                if (((ChartPartModel)gcModel.Content.Series.d.e).Background.v != null && ((ChartPartModel)gcModel.Content.Series.d.e).Background.v.h != null
-                    && ((ChartPartModel)gcModel.Content.Series.d.e).Background.v.h.c != null)
+                if (((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.v != null && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.v.h != null
+                    && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.v.h.c != null)
                 {
-                    categoryAxisModel = ((ChartPartModel)gcModel.Content.Series.d.e).Background.v.h.c;
+                    categoryAxisModel = ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.v.h.c;
                 }
-                if (((ChartPartModel)gcModel.Content.Series.d.e).Background.w != null && ((ChartPartModel)gcModel.Content.Series.d.e).Background.w.l != null
-                    && ((ChartPartModel)gcModel.Content.Series.d.e).Background.w.l.c != null)
+                if (((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.w != null && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.w.l != null
+                    && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.w.l.c != null)
                 {
-                    legendLayout = ((ChartPartModel)gcModel.Content.Series.d.e).Background.w.l.c;
+                    legendLayout = ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.w.l.c;
                 }
             }
         }
