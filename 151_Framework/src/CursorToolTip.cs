@@ -1,3 +1,4 @@
+using CursorHelper = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.CursorHelper;
 /// <summary>
 /// Tooltip placed at the cursor, or at a given point, and pushed back inside the working area of
 /// the screen under the mouse.

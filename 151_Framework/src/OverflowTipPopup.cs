@@ -7,8 +7,6 @@ using GrapeCity.Framework.Views;
 using GrapeCity.Win.SpreadSheet.UI;
 using GrapeCity.Win.SpreadSheet.Internal;
 #else
-using GrapeCity.Win.MultiRow;
-using GrapeCity.Win.MultiRow.Internal;
 #endif
 #endregion
 #if SS

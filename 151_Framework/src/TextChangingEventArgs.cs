@@ -53,3 +53,13 @@ internal class TextChangingEventArgs : CancelEventArgs
         }
     }
 }
+
+namespace GrapeCity.Framework.Views.Controls.Documents
+{
+    /// <summary>
+    /// Handler of SingleLineEditor's TextChanging event (151's global TextChangingEventArgs). In the
+    /// namespace of TextChanging, which SingleLineEditor imports: a global delegate would hide 094's
+    /// TextChangingEventHandler in 094's files.
+    /// </summary>
+    internal delegate void TextChangingEventHandler(object sender, global::TextChangingEventArgs e);
+}
