@@ -1,3 +1,9 @@
+using TextPainter = global::GdiTextPainter;
+using TextUtility = GrapeCity.Framework.Spread.InputMan.CellType.StringHelper;
+using CharWidthUtility = GrapeCity.Framework.Spread.InputMan.CellType.CharHelper;
+// The global EditMode is 088's (None/Insert/Overtype...); this editor's is 094 Views.Controls' (Insert/Overwrite...).
+using ViewsEditMode = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.EditMode;
+using ImeContainerAdapter = global::DefaultImeDevice;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -33,7 +39,7 @@ internal class SingleLineEditor : ControlBase {
     private int selectionEnd;
     private Font cachedFont;
     private FontBuilder fontBuilder;
-    private EditMode editMode;
+    private ViewsEditMode editMode;
     private char passwordChar;
     private CaretSynchronizer caret;
     private Rectangle textRectangle;
@@ -356,7 +362,7 @@ internal class SingleLineEditor : ControlBase {
     /// <summary>
     /// Gets or sets the edit mode.
     /// </summary>
-    public EditMode EditMode {
+    public ViewsEditMode EditMode {
         get {
             return this.editMode;
         }
@@ -781,7 +787,7 @@ internal class SingleLineEditor : ControlBase {
         int height = this.TextRectangle.Height;
         using (GdiFont font = this.FontBuilder.Create()) {
             offsetX = TextPainter.Measure(text.Substring(0, position), font, TextPainter.GetDefaultTabSizeInPixel(font), 0).Width;
-            if (this.EditMode == EditMode.Overwrite) {
+            if (this.EditMode == ViewsEditMode.Overwrite) {
                 if (this.SelectionStart == this.SelectionEnd) {
                     if (this.SelectionEnd < text.Length) {
                         charWidth = TextPainter.Measure(text.Substring(position, 1), font, TextPainter.GetDefaultTabSizeInPixel(font), offsetX).Width;
@@ -1166,10 +1172,10 @@ internal class SingleLineEditor : ControlBase {
             break;
         case Keys.Insert:
             if (this.AllowSwitchEditMode) {
-                if (this.EditMode == EditMode.Insert) {
-                    this.EditMode = EditMode.Overwrite;
+                if (this.EditMode == ViewsEditMode.Insert) {
+                    this.EditMode = ViewsEditMode.Overwrite;
                 } else {
-                    this.EditMode = EditMode.Insert;
+                    this.EditMode = ViewsEditMode.Insert;
                 }
             }
             break;
@@ -1477,7 +1483,7 @@ internal class SingleLineEditor : ControlBase {
         }
         // Overwrite mode with no selection replaces the next character; at the end of the text it
         // inserts instead.
-        if (this.EditMode == EditMode.Overwrite) {
+        if (this.EditMode == ViewsEditMode.Overwrite) {
             if (begin == end) {
                 if (end < oldText.Length) {
                     end++;
@@ -1854,19 +1860,19 @@ internal class SingleLineEditor : ControlBase {
             // The menu is rebuilt every time it is opened so that the item states match the
             // current selection, clipboard and IME state.
             base.SystemContextMenuStrip.Items.Clear();
-            ToolStripMenuItem undoItem = new ToolStripMenuItem(SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Undo"), null, this.__OnUndoClick);
+            ToolStripMenuItem undoItem = new ToolStripMenuItem(C1.Framework.SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Undo"), null, this.__OnUndoClick);
             base.SystemContextMenuStrip.Items.Add(undoItem);
             base.SystemContextMenuStrip.Items.Add(new ToolStripSeparator());
-            ToolStripMenuItem cutItem = new ToolStripMenuItem(SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Cut"), null, this.__OnCutClick);
+            ToolStripMenuItem cutItem = new ToolStripMenuItem(C1.Framework.SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Cut"), null, this.__OnCutClick);
             base.SystemContextMenuStrip.Items.Add(cutItem);
-            ToolStripMenuItem copyItem = new ToolStripMenuItem(SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Copy"), null, this.__OnCopyClick);
+            ToolStripMenuItem copyItem = new ToolStripMenuItem(C1.Framework.SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Copy"), null, this.__OnCopyClick);
             base.SystemContextMenuStrip.Items.Add(copyItem);
-            ToolStripMenuItem pasteItem = new ToolStripMenuItem(SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Paste"), null, this.__OnPasteClick);
+            ToolStripMenuItem pasteItem = new ToolStripMenuItem(C1.Framework.SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Paste"), null, this.__OnPasteClick);
             base.SystemContextMenuStrip.Items.Add(pasteItem);
-            ToolStripMenuItem deleteItem = new ToolStripMenuItem(SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Delete"), null, this.__OnDeleteClick);
+            ToolStripMenuItem deleteItem = new ToolStripMenuItem(C1.Framework.SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Delete"), null, this.__OnDeleteClick);
             base.SystemContextMenuStrip.Items.Add(deleteItem);
             base.SystemContextMenuStrip.Items.Add(new ToolStripSeparator());
-            ToolStripMenuItem selectAllItem = new ToolStripMenuItem(SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.SelectAll"), null, this.__OnSelectAllClick);
+            ToolStripMenuItem selectAllItem = new ToolStripMenuItem(C1.Framework.SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.SelectAll"), null, this.__OnSelectAllClick);
             base.SystemContextMenuStrip.Items.Add(selectAllItem);
 
             if (this.Container != null) {
@@ -1878,14 +1884,14 @@ internal class SingleLineEditor : ControlBase {
                         if ((currentInputLanguageName == "zh-CN") || (currentInputLanguageName == "ja-JP")) {
                             base.SystemContextMenuStrip.Items.Add(new ToolStripSeparator());
                             if (this.Container.Ime.Opened) {
-                                ToolStripMenuItem imeCloseItem = new ToolStripMenuItem(SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.CloseIME"), null, this.__OnImeCloseClick);
+                                ToolStripMenuItem imeCloseItem = new ToolStripMenuItem(C1.Framework.SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.CloseIME"), null, this.__OnImeCloseClick);
                                 base.SystemContextMenuStrip.Items.Add(imeCloseItem);
                             } else {
-                                ToolStripMenuItem imeOpenItem = new ToolStripMenuItem(SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.OpenIME"), null, this.__OnImeOpenClick);
+                                ToolStripMenuItem imeOpenItem = new ToolStripMenuItem(C1.Framework.SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.OpenIME"), null, this.__OnImeOpenClick);
                                 base.SystemContextMenuStrip.Items.Add(imeOpenItem);
                             }
 
-                            ToolStripMenuItem reConvertItem = new ToolStripMenuItem(SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Reconversion"), null, this.__OnReConvertClick);
+                            ToolStripMenuItem reConvertItem = new ToolStripMenuItem(C1.Framework.SR<GrapeCity.Framework.Resources.SR>.GetString("ContextMenu.Reconversion"), null, this.__OnReConvertClick);
                             base.SystemContextMenuStrip.Items.Add(reConvertItem);
                         }
                     }

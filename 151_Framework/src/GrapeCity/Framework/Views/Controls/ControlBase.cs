@@ -437,6 +437,15 @@ namespace GrapeCity.Framework.Views.Controls
             set { _tabStop = value; }
         }
 
+        /// <summary>Whether the control can take the selection: the same test as CanFocus.</summary>
+        public bool CanSelect => CanFocus;
+
+        /// <summary>Stores the text without raising TextChanged; the caller reports the change.</summary>
+        protected void SetPureText(string text)
+        {
+            _text = text ?? string.Empty;
+        }
+
         public bool CanFocus
         {
             get { return Visible && Enabled && GetStyle(ControlStyles.Selectable); }
