@@ -253,6 +253,9 @@ internal static class NativeMethods
     public static extern bool Polyline(IntPtr hdc, NativeTypes.NativePoint[] points, int count);
     [DllImport("user32.dll")]
     public static extern bool PostMessage(IntPtr hWnd, int msg, int wParam, int lParam);
+
+    [DllImport("user32.dll")]
+    public static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
     [DllImport("gdi32.dll")]
     public static extern int Rectangle(IntPtr hdc, int left, int top, int right, int bottom);
     [DllImport("user32.dll")]
@@ -331,6 +334,9 @@ internal static class NativeMethods
     public static extern bool TextOut(IntPtr hdc, int x, int y, string text, int count);
     [DllImport("user32.dll")]
     public static extern bool UnhookWindowsHookEx(IntPtr hook);
+
+    [DllImport("user32.dll", SetLastError = true)]
+    public static extern IntPtr SetWindowsHookEx(GrapeCity.Framework.Views.HookType hookType, GrapeCity.Framework.Views.km hookProc, IntPtr module, int threadId);
     [DllImport("uxtheme.dll")]
     public static extern bool UpdatePanningFeedback(IntPtr hwnd, int overpanX, int overpanY, bool inInertia);
 }
