@@ -41,7 +41,7 @@ namespace GrapeCity.QuaveRen.Rendering.Tools
     /// <param name="color">Color to apply transparency to.</param>
     /// <param name="transparency">Transparency value used to calculate resulting color.</param>
     /// <returns></returns>
-    public static Color ApplyTransparency(Color color, double transparency)
+    public static Color ApplyTransparency(this Color color, double transparency)
     {
       // Zero, negative or NaN transparency returns the color unchanged. Otherwise alpha is scaled,
       // so 25 percent on alpha 255 gives 255 * 0.75 = 191.25, truncated to 191. Values above 100

@@ -15,6 +15,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	using GrapeCity.QuaveRen.PageReportModel;
 	using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 	using GrapeCity.QuaveRen.Rendering.Tools;
+	using Map = GrapeCity.QuaveRen.Rendering.Components.Map.Map;
 
 	/// <summary>
 	/// Renders a map colour scale: a title, then a bar of equal-width ranges with tick marks and
@@ -293,7 +294,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				var textFormat = new StringFormatEx();
 				textFormat.Alignment = ToStringAlignment(titleStyle.TextAlign);
 
-				textFormat.LineAlignment = StringAlignmentEx.Center;
+				textFormat.LineAlignment = StringLineAlignmentEx.Center;
 				textFormat.WrapMode = Converters.WrapModeFromString(titleStyle.WrapMode);
 
 				var font = StyleMeasureExtensions.CreateFontInfo(titleStyle);

@@ -14,6 +14,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	using GrapeCity.QuaveRen.Rendering.Components.Map;
 	using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 	using GrapeCity.QuaveRen.PageReportModel;
+	using Map = GrapeCity.QuaveRen.Rendering.Components.Map.Map;
+	using WrapMode = GrapeCity.QuaveRen.Drawing.WrapMode;
 
 	internal sealed class MapLineElement : MapElementBase
 	{

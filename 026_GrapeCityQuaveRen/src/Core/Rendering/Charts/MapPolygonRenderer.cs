@@ -79,7 +79,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         private void RenderElement(IMapRenderDevice device, CoordinateTransform transform)
         {
             var canvas = device.Canvas;
-            using (var interactiveScope = device.TrackInteractiveArea(element, element.ResolveElementAction().IsActionEmpty()))
+            using (var interactiveScope = device.TrackInteractiveArea(element, GrapeCity.QuaveRen.Rendering.Components.Map.Map.ResolveElementAction(element).IsActionEmpty()))
             using (var pen = canvas.CreateBorderPen(element.Style, element.Transparency))
             using (var brush = FrameRenderer.CreateBrush(canvas, element.Style, GetExteriorBounds(transform), element.Transparency))
             {
@@ -227,7 +227,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 var format = new StringFormatEx
                 {
                     Alignment = GetAlignment(element.LabelPlacement),
-                    LineAlignment = GetLineAlignment(element.LabelPlacement)
+                    LineAlignment = (StringLineAlignmentEx)GetLineAlignment(element.LabelPlacement)
                 };
                 var metrics = device.TextMetricsProvider.MeasureString(font, text, style, format);
                 var textWidth = metrics.Width;

@@ -248,7 +248,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			// Drawing order matters here: shadow, then backdrop, then text, then border. This puts
 			// the border on top of the text.
-			using (var interactiveScope = device.TrackInteractiveArea(_title, _title.ResolveElementAction().IsActionEmpty(), bounds))
+			using (var interactiveScope = device.TrackInteractiveArea(_title, GrapeCity.QuaveRen.Rendering.Components.Map.Map.ResolveElementAction(_title).IsActionEmpty(), bounds))
 			{
 				canvas.RenderShadow(_style, bounds, _title.ShadowIntensity);
 				canvas.RenderBackdrop(_style, bounds);
@@ -267,7 +267,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				var stringFormat = new StringFormatEx
 				{
 					Alignment = ConvertToStringAlignment(_title.Style.TextAlign),
-					LineAlignment = ConvertToStringLineAlignment(_title.Style.VerticalAlign),
+					LineAlignment = (StringLineAlignmentEx)ConvertToStringLineAlignment(_title.Style.VerticalAlign),
 					WrapMode = WrapModeFromString(_style.WrapMode)
 				};
 
