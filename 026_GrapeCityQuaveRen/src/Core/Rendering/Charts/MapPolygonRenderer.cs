@@ -162,7 +162,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 return;
             }
 
-            var center = transform.Transform(new[] { polygon.Center }).First();
+            var center = transform.Transform(new System.Drawing.PointF[] { polygon.Center }).First();
             // The centre can come out as NaN, for example from a degenerate ring or a projection
             // that is undefined there; drawing is skipped instead of placing the marker at an
             // invalid point.
@@ -210,7 +210,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 return;
             }
 
-            var center = transform.Transform(new[] { polygon.Center }).First();
+            var center = transform.Transform(new System.Drawing.PointF[] { polygon.Center }).First();
             if (float.IsNaN(center.X) || float.IsNaN(center.Y))
             {
                 Trace.TraceWarning("Label anchor for map polygon cannot be calculated.");

@@ -243,7 +243,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				var stringRect = new RectangleF(markerBounds.X, markerBounds.Y, markerBounds.Width, markerBounds.Height);
 				StringFormatEx format = new StringFormatEx {
 					Alignment = GetHorizontalAlignment(marker.LabelPlacement),
-					LineAlignment = GetVerticalAlignment(marker.LabelPlacement)
+					LineAlignment = (StringLineAlignmentEx)GetVerticalAlignment(marker.LabelPlacement)
 				};
 
 				SizeF textSize = StyleMeasureExtensions.MeasureString(marker.Style, metricsProvider, label);

@@ -651,7 +651,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown
         // are. Otherwise they are reversed.
         if (!(BitConverter.IsLittleEndian ^ encoding == WkbByteOrder.LittleEndian))
           return output;
-        return output.Reverse().ToArray();
+        return Enumerable.Reverse(output).ToArray();
       }
 
       static private IEnumerable<byte> Convert(uint value, WkbByteOrder encoding)
@@ -659,7 +659,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown
         var output = BitConverter.GetBytes(value);
         if (!(BitConverter.IsLittleEndian ^ encoding == WkbByteOrder.LittleEndian))
           return output;
-        return output.Reverse().ToArray();
+        return Enumerable.Reverse(output).ToArray();
       }
       #endregion
     }
