@@ -223,6 +223,18 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Map.Data.WellKnown
     #endregion
 
     #region Well Known Binary/WKB
+    /// <summary>
+    /// The type code the reader decodes back: the geometry's code (the two enums share the values), plus 1000 for Z,
+    /// 2000 for M and 3000 for both.
+    /// </summary>
+    static private WkType GetWkType(GeoShape shape)
+    {
+      var code = (uint)shape.Type;
+      if (shape.Is3D) code += 1000u;
+      if (shape.IsMeasured) code += 2000u;
+      return (WkType)code;
+    }
+
     static class WkbDecoder
     {
       /// <summary>
