@@ -79,7 +79,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         private void RenderElement(IMapRenderDevice device, CoordinateTransform transform)
         {
             var canvas = device.Canvas;
-            using (var interactiveScope = device.TrackInteractiveArea(element, element.ResolveElementAction().IsActionEmpty()))
+            using (var interactiveScope = device.TrackInteractiveArea(element, GrapeCity.QuaveRen.Rendering.Components.Map.Map.ResolveElementAction(element).IsActionEmpty()))
             using (var pen = canvas.CreateBorderPen(element.Style, element.Transparency))
             using (var brush = FrameRenderer.CreateBrush(canvas, element.Style, GetExteriorBounds(transform), element.Transparency))
             {
@@ -162,7 +162,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 return;
             }
 
-            var center = transform.Transform(new[] { polygon.Center }).First();
+            var center = transform.Transform(new System.Drawing.PointF[] { polygon.Center }).First();
             // The centre can come out as NaN, for example from a degenerate ring or a projection
             // that is undefined there; drawing is skipped instead of placing the marker at an
             // invalid point.
@@ -210,7 +210,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 return;
             }
 
-            var center = transform.Transform(new[] { polygon.Center }).First();
+            var center = transform.Transform(new System.Drawing.PointF[] { polygon.Center }).First();
             if (float.IsNaN(center.X) || float.IsNaN(center.Y))
             {
                 Trace.TraceWarning("Label anchor for map polygon cannot be calculated.");
@@ -227,7 +227,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 var format = new StringFormatEx
                 {
                     Alignment = GetAlignment(element.LabelPlacement),
-                    LineAlignment = GetLineAlignment(element.LabelPlacement)
+                    LineAlignment = (StringLineAlignmentEx)GetLineAlignment(element.LabelPlacement)
                 };
                 var metrics = device.TextMetricsProvider.MeasureString(font, text, style, format);
                 var textWidth = metrics.Width;
