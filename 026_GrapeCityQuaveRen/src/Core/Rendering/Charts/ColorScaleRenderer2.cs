@@ -179,9 +179,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		public bool TopLabelsVisible => colorScale.LabelPlacement == MapLabelPlacement.Auto || colorScale.LabelPlacement == MapLabelPlacement.Top;
+		public bool TopLabelsVisible => colorScale.LabelPlacement == MapLabelPlacement.Alternate || colorScale.LabelPlacement == MapLabelPlacement.Top;
 
-		public bool BottomLabelsVisible => colorScale.LabelPlacement == MapLabelPlacement.Auto || colorScale.LabelPlacement == MapLabelPlacement.Bottom;
+		public bool BottomLabelsVisible => colorScale.LabelPlacement == MapLabelPlacement.Alternate || colorScale.LabelPlacement == MapLabelPlacement.Bottom;
 
 		public bool MiddleTicks => colorScale.LabelBehavior == MapLabelBehavior.ShowMiddleValue;
 
@@ -383,7 +383,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					canvas.DrawString(label, labelFont, brush, new RectangleF(ticks.X - labelWidth / 2, labelTopY, labelWidth, MaxLabelHeight), textFormat);
 
 					// Auto alternates sides, so labels on the same side are two steps apart.
-					if (mapColorScale.LabelPlacement == MapLabelPlacement.Auto)
+					if (mapColorScale.LabelPlacement == MapLabelPlacement.Alternate)
 						swtchTicksY = !swtchTicksY;
 
 					labelAnchor.X = ticks.X = ticks.X + step;
@@ -395,7 +395,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			// In Auto mode neighbours on the same side are two steps apart, so each label may use
 			// twice the step.
-			return labelPlacement == MapLabelPlacement.Auto ? labelsStep * 2 : labelsStep;
+			return labelPlacement == MapLabelPlacement.Alternate ? labelsStep * 2 : labelsStep;
 		}
 
 		private static PointF[] ToPointFArray(RectangleF rectangleF)

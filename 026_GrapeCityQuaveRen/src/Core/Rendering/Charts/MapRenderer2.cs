@@ -819,13 +819,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		private void DrawShapesLimitedMessage(IMapRenderDevice canvas)
 		{
 			CenterAligned(canvas.Canvas, canvas.TextMetricsProvider,
-				Resources.MapMaxElementsLimitReached, StringAlignmentEx.Near);
+				global::GrapeCity.QuaveRen.Rendering.Properties.Resources.MapMaxElementsLimitReached, StringAlignmentEx.Near);
 		}
 
 		private void DrawMaxMarkerPointsMessage(IMapRenderDevice canvas)
 		{
 			CenterAligned(canvas.Canvas, canvas.TextMetricsProvider,
-				Resources.MapMaxPointsLimitReached, StringAlignmentEx.Near);
+				global::GrapeCity.QuaveRen.Rendering.Properties.Resources.MapMaxPointsLimitReached, StringAlignmentEx.Near);
 		}
 
 		private void CenterAligned(IDrawingCanvas canvas, ITextMetricsProvider tm, string message, StringAlignmentEx alignment)
