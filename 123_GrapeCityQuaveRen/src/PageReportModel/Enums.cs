@@ -86,7 +86,7 @@ namespace GrapeCity.QuaveRen.PageReportModel
 	public enum ChartPalette { Default, EarthTones, Excel, GrayScale, Light, Pastel, SemiTransparent, Office, Custom }
 
 	/// <summary>How a series of the classic chart is drawn (PlotType).</summary>
-	public enum ChartSeriesPlotType { Default, Auto, Line, Dot, Primary }
+	public enum ChartSeriesPlotType { Default, Auto, Line, Dot, Primary, Point }
 
 	/// <summary>How axis labels are turned.</summary>
 	public enum AxisLabelOrientation { Auto, Horizontal, Angled, Rotate45, Rotated90, Rotated270, Stacked }

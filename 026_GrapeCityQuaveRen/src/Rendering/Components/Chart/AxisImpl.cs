@@ -9,6 +9,11 @@ using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {
+    using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
+    using ExpressionResultType = GrapeCity.Enterprise.Data.Expressions.ExpressionResultType;
+    using TickMark = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.TickMark;
+    using AxisLocation = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.AxisLocation;
+    using AxisLabelOrientation = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.AxisLabelOrientation;
     /// <summary>
     /// Represents an Axis element in a rendered document.
     /// </summary>
@@ -173,6 +178,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         /// </summary>
         /// <value><c>true</c> if margins should be displayed; otherwise <c>false</c>.</value>
         public bool Margin => _axis.Margin;
+
+        /// <summary>
+        /// Gets a value indicating whether the labels are angled (the older flag that
+        /// LabelsTextOrientation replaced: Angled reads as true).
+        /// </summary>
+        public bool AngledLabels => LabelsTextOrientation == AxisLabelOrientation.Angled;
 
         /// <summary>
         /// Gets the end cap.

@@ -379,4 +379,53 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// </summary>
         Cross,
     }
+
+    /// <summary>
+    /// Location of a chart axis (values as the report model's Axis.AxisLocation).
+    /// </summary>
+    public enum AxisLocation
+    {
+        /// <summary>Left.</summary>
+        Left,
+        /// <summary>Right.</summary>
+        Right
+    }
+
+    /// <summary>
+    /// Text orientation of axis labels (values as the report model's AxisLabelOrientation).
+    /// </summary>
+    public enum AxisLabelOrientation
+    {
+        /// <summary>Auto.</summary>
+        Auto,
+        /// <summary>Horizontal.</summary>
+        Horizontal,
+        /// <summary>Angled.</summary>
+        Angled,
+        /// <summary>Rotated by 45 degrees.</summary>
+        Rotate45,
+        /// <summary>Rotated by 90 degrees.</summary>
+        Rotated90,
+        /// <summary>Rotated by 270 degrees.</summary>
+        Rotated270,
+        /// <summary>Stacked.</summary>
+        Stacked
+    }
+
+    /// <summary>
+    /// Text orientation of an axis title (values as the report model's AxisTextOrientation).
+    /// </summary>
+    public enum AxisTextOrientation
+    {
+        /// <summary>Auto.</summary>
+        Auto,
+        /// <summary>Horizontal.</summary>
+        Horizontal,
+        /// <summary>Rotated by 90 degrees.</summary>
+        Rotated90,
+        /// <summary>Rotated by 270 degrees.</summary>
+        Rotated270,
+        /// <summary>Stacked.</summary>
+        Stacked
+    }
 }

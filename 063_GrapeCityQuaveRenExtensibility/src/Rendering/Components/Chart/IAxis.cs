@@ -6,13 +6,33 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
     public interface IAxis
     {
         /// <summary>
+        /// Name of axis.
+        /// </summary>
+        string Name { get; }
+        /// <summary>
+        /// Location of axis.
+        /// </summary>
+        AxisLocation Location { get; }
+        /// <summary>
+        /// Offset of axis.
+        /// </summary>
+        global::GrapeCity.QuaveRen.PageReportModel.Length Offset { get; }
+        /// <summary>
+        /// Reference line of axis.
+        /// </summary>
+        IReferenceLine ReferenceLine { get; }
+        /// <summary>
+        /// Text orientation of the labels.
+        /// </summary>
+        AxisLabelOrientation LabelsTextOrientation { get; }
+        /// <summary>
         /// Style of axis.
         /// </summary>
         IStyle Style { get; }
         /// <summary>
         /// Title.
         /// </summary>
-        ITitle Title { get; }
+        IAxisTitle Title { get; }
         /// <summary>
         /// Style of major grid.
         /// </summary>

@@ -59,7 +59,18 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// </summary>
         IReferenceLine ReferenceLine { get; }
 
+        /// <summary>
+        /// Value axes of chart.
+        /// </summary>
+        IAxis[] ChartValueAxes { get; }
 
+        /// <summary>
+        /// Series of chart.
+        /// </summary>
+        IChartSeries[] ChartSeries { get; }
+
+
+#if CHART_IMAGE_API // members of the earlier chart contract (099, and the 083/144 callers): the 026 chart items (Chart, DesignTimeChart) and the 026 viewer, which draws charts through the item renderer, have none of them
         /// <summary>
         /// Horizontal dpi.
         /// </summary>
@@ -68,9 +79,11 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// Vertical dpi.
         /// </summary>
         float VerticalResolution { get; }
+#endif
         #endregion properties
 
         #region methods
+#if CHART_IMAGE_API // members of the earlier chart contract (099, and the 083/144 callers): the 026 chart items (Chart, DesignTimeChart) and the 026 viewer, which draws charts through the item renderer, have none of them
 
         /// <summary>
         /// GetImage.
@@ -102,6 +115,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// <param name="xDpi">xDpi.</param>
         /// <param name="yDpi">yDpi.</param>
         void SetDpi(int xDpi, int yDpi);
+#endif
         #endregion methods
 
         #region legacy properties
@@ -136,6 +150,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// Series count from defintion.
         /// </summary>
         int DefinitionSeriesCount { get; }
+#if CHART_IMAGE_API // members of the earlier chart contract (099, and the 083/144 callers): the 026 chart items (Chart, DesignTimeChart) and the 026 viewer, which draws charts through the item renderer, have none of them
         /// <summary>
         /// Value statistics render data.
         /// </summary>
@@ -145,6 +160,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// </summary>
         /// <param name="seriesIndex">Index of the series.</param>
         ChartSeriesPlotType GetSeriesPlotType(int seriesIndex);
+#endif
         /// <summary>
         /// Gets the number of categories from definition.
         /// </summary>
@@ -152,7 +168,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// <summary>
         /// Gets category members.
         /// </summary>
-        IChartMemberCollection CategoryMemberCollection { get; }
+        IItemCollection<IChartMember> CategoryMemberCollection { get; }
         /// <summary>
         /// Number of data points in single series(category count).
         /// </summary>
@@ -168,7 +184,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// <summary>
         /// Gets series members.
         /// </summary>
-        IChartMemberCollection SeriesMemberCollection { get; }
+        IItemCollection<IChartMember> SeriesMemberCollection { get; }
 
         #endregion
         #endregion internal

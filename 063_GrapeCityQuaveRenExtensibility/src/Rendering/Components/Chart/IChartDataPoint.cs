@@ -34,7 +34,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// <summary>
         /// Image map areas for hit-testing the point in chart images.
         /// </summary>
-        ImageMapAreaCollection MapAreas { get; }
+        System.Collections.ObjectModel.Collection<GrapeCity.QuaveRen.Extensibility.Rendering.Interactivity.ImageMapArea> MapAreas { get; }
 
         #endregion properties
 

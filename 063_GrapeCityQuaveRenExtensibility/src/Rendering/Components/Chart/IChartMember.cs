@@ -12,7 +12,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// <summary>
         /// Children
         /// </summary>
-        IChartMemberCollection Children { get; }
+        IItemCollection<IChartMember> Children { get; }
         /// <summary>
         /// IsInnerMostMember
         /// </summary>

@@ -25,4 +25,15 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// </summary>
         bool Vertical { get; }
     }
+
+    /// <summary>
+    /// Represents the title of a chart axis.
+    /// </summary>
+    public interface IAxisTitle : ITitle
+    {
+        /// <summary>
+        /// Text orientation of the title.
+        /// </summary>
+        AxisTextOrientation TextOrientation { get; }
+    }
 }

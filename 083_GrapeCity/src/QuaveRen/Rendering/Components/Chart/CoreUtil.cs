@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 
 		internal static string FormatString(object value, Chart chart)
 		{
-			ReportRenderingContext renderingContext = chart.RenderingContext;
+			var renderingContext = chart.RenderingContext;
 #pragma warning disable CS0618 // Type or member is obsolete
 			var layout = (ITextLayoutService)renderingContext.GetService(typeof(ITextLayoutService));
 #pragma warning restore CS0618 // Type or member is obsolete

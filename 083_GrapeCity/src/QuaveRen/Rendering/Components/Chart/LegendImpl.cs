@@ -6,6 +6,8 @@ using GrapeCity.QuaveRen.PageReportModel;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 {
+    using LegendLayout = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.LegendLayout;
+    using LegendPosition = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.LegendPosition;
     /// <summary>
     /// Represents a chart legend impl
     /// </summary>
@@ -66,12 +68,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
         /// <summary>
         /// Gets how legend items are laid out in the legend
         /// </summary>
-        public LegendLayout Layout { get { return _legend.Layout; } }
+        public LegendLayout Layout { get { return (LegendLayout)_legend.Layout; } }
 
         /// <summary>
         /// Gets the position of the legend
         /// </summary>
-        public LegendPosition Position { get { return _legend.Position; } }
+        public LegendPosition Position { get { return (LegendPosition)_legend.Position; } }
 
     }
 }
