@@ -69,7 +69,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				this.OY = oy;
 			}
 		}
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
 			using (new ProjectedDeviceBase.StateScope(device))
 			{

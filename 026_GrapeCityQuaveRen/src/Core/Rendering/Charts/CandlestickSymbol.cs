@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			this.close = (float)close;
 		}
 
-		protected override void DrawCandle(ProjectedDeviceBase d)
+		protected override void RenderTo(ProjectedDeviceBase d)
 		{
 			if (style == null)
 			{

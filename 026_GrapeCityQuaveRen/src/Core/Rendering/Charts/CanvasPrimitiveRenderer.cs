@@ -209,13 +209,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
 
         protected override void OnFitBoundsChanged(RectangleF clipRectangle)
         {
-            // Each fit-bounds change pushes one canvas state, which OnFitBoundsRestored pops.
+            // Each fit-bounds change pushes one canvas state, which PopAllClipBounds pops.
             // Calls must pair up.
             this.canvas.PushState();
             this.canvas.IntersectClip(clipRectangle);
         }
 
-        protected override void OnFitBoundsRestored()
+        protected override void PopAllClipBounds()
         {
             this.canvas.PopState();
         }

@@ -377,7 +377,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				center = new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
 			}
 
-			protected override void RenderShape(ProjectedDeviceBase device)
+			protected override void RenderTo(ProjectedDeviceBase device)
 			{
 				Box3D box = new Box3D(lineStyle, fillStyle, bounds)
 				{

@@ -12,6 +12,8 @@ using ChartPartArea = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using AxisTextOrientation = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.AxisTextOrientation;
+	using AxisLabelOrientation = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.AxisLabelOrientation;
     internal abstract class ChartAxis2 : ChartArea2, CoordinateReverser
     {
         #region fields

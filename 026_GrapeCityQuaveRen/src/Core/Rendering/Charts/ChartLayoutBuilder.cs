@@ -19,6 +19,8 @@ using ReportChart = GrapeCity.QuaveRen.PageReportModel.Chart;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using Legend = GrapeCity.QuaveRen.Core.Rendering.Charts.LegendBlock;
+	using TitleText = GrapeCity.QuaveRen.Core.Rendering.Charts.TitleBlock;
     /// <summary>Abstract class of the source for building chart.</summary>
     internal abstract class ChartLayoutBuilder
     {

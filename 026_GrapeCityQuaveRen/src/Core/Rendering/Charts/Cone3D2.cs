@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			this.fillStyle = fillStyle;
 			this.bounds = bounds;
 		}
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
 			using (new ProjectedDeviceBase.StateScope(device))
 			{

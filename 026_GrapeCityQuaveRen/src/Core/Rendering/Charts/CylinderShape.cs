@@ -130,7 +130,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			this.sweepAngle = sweepAngle;
 		}
 
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
 			// Passes itself to the device in an array, leaving the cylinder's geometry to the
 			// device.

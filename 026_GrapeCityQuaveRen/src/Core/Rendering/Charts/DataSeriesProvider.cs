@@ -131,6 +131,31 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public int Count => _owner.DataPointCategoryCount;
 
+        /// <summary>
+        /// The point's value as a number: dates as OLE Automation dates (as the category data
+        /// reads its labels), an empty or not convertible value as 0.
+        /// </summary>
+        public double this[int index]
+        {
+            get
+            {
+                var value = _owner.DataPointCollection[_seriesIndex, index].DataValues[_valueIndex];
+                if (value == null) return 0;
+                if (value is DateTime time) return time.ToOADate();
+                try
+                {
+                    return Convert.ToDouble(value);
+                }
+                catch (InvalidCastException)
+                {
+                }
+                catch (FormatException)
+                {
+                }
+                return 0;
+            }
+        }
+
         public bool IsEmpty(int index)
         {
             return _owner.DataPointCollection[_seriesIndex, index].DataValues[_valueIndex] == null;

@@ -5,6 +5,8 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using HatchStyle = System.Drawing.Drawing2D.HatchStyle;
+	using TextMeasure = GrapeCity.QuaveRen.Core.Rendering.Charts.TextMeasurement2;
 	/// <summary>
 	/// Chart background fill description. The stored colours are lazily replaced by alpha-adjusted
 	/// values whenever any setting changes, and EffectiveStyle reports the style that is actually

@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using TextMeasure = GrapeCity.QuaveRen.Core.Rendering.Charts.TextMeasurement2;
 	internal sealed class Scene3dRenderer : ProjectedDeviceBase
 	{
 		private delegate void PolygonDrawer2(StrokeStyle lineStyle, Backdrop2 fillStyle, PointF[] polygon);
@@ -1991,7 +1992,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		protected override void SetAntiAliasMode(AntiAliasMode mode)
+		protected override void ApplyAntiAlias(AntiAliasMode mode)
 		{
 			_canvas.PushAAMode(mode);
 		}
@@ -2267,7 +2268,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			return originalPoints;
 		}
 
-		protected override bool IsNormalFacingObserver(Vector3d planeNormal)
+		protected override bool IsVectorFacingObserver(Vector3d planeNormal)
 		{
 			Vector3d v1;
 			if (planeNormal.X != 0 || planeNormal.Y != 0)

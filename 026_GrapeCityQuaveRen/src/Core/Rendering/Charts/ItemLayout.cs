@@ -8,6 +8,7 @@ using ChartAlignment = GrapeCity.QuaveRen.Rendering.Components.Chart.Items.Align
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using LayoutDevice = GrapeCity.QuaveRen.Core.Rendering.Charts.ChartPlane;
     /// <summary>
     /// Stacks the docked blocks of a host along one axis and places floating blocks over the
     /// resulting area; a block's entry in the alignment table is keyed by its index in the

@@ -8,6 +8,7 @@ using System.Drawing.Drawing2D;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using LayoutDevice = GrapeCity.QuaveRen.Core.Rendering.Charts.ChartPlane;
     #region Legend
     /// <summary>
     /// Legend that gathers entries from the visible series shown in it and from custom items, and

@@ -69,7 +69,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		//----
 
-		protected override void DrawShape(ProjectedDeviceBase d)
+		protected override void RenderTo(ProjectedDeviceBase d)
 		{
 			if (Size==0F)
 				return;

@@ -141,7 +141,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				this.figureNum = figureNum;
 			}
 
-			protected override void Render(ProjectedDeviceBase device)
+			protected override void RenderTo(ProjectedDeviceBase device)
 			{
 				float xFrom = bounds.X;
 				float yFrom = bounds.Y;
@@ -456,7 +456,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				this.topFactor = topFactor;
 			}
 
-			protected override void Render(ProjectedDeviceBase device)
+			protected override void RenderTo(ProjectedDeviceBase device)
 			{
 				float x = bounds.X;
 				float y = bounds.Y;
@@ -556,7 +556,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				}
 			}
 
-			protected override void Render(ProjectedDeviceBase device)
+			protected override void RenderTo(ProjectedDeviceBase device)
 			{
 				// Any base style other than SquareBase is drawn as a cone; square base gives a
 				// four-sided pyramid that can be rotated.

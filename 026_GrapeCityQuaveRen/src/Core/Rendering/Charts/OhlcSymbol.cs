@@ -35,7 +35,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			this.close = (float)close;
 		}
 
-		protected override void DrawOhlc(ProjectedDeviceBase d)
+		protected override void RenderTo(ProjectedDeviceBase d)
 		{
 			// Without a hi-lo line style nothing is drawn, not even the ticks.
 			if (style == null || style.HiloLine == null)

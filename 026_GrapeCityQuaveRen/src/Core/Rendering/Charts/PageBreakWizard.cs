@@ -604,7 +604,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			return base.FormatTickLabel(tickNumber, tickValue);
 		}
 
-		internal override double __n7251274eafa01bbf49e54d46(int tickIndex, double tickStep)
+		internal override double GetTickStep(int tickIndex, double tickStep)
 		{
 			double num;
 			if (tickIndex >= 0 && tickIndex < PositiveTickSteps.Length)

@@ -12,6 +12,7 @@ using GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using LayoutDevice = GrapeCity.QuaveRen.Core.Rendering.Charts.ChartPlane;
     /// <summary>
     /// Represents the three-dimensional world
     /// in which the data is displayed.

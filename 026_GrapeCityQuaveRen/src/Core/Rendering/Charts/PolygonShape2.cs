@@ -101,7 +101,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		/// A fill is drawn only for a closed outline, so an open polyline with a FillStyle gets
 		/// just its stroke. The fill goes first so the outline is painted over it.
 		/// </summary>
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
             if (fillStyle != null)
 			{

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.Drawing;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using TextMeasure = GrapeCity.QuaveRen.Core.Rendering.Charts.TextMeasurement2;
   internal abstract class ProjectedDeviceBase : DeviceBase
   {
     protected abstract void ApplyAntiAlias(GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.AntiAliasMode mode);

@@ -100,7 +100,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			this.bounds = bounds;
 		}
 
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
 			using (new ProjectedDeviceBase.StateScope(device))
 			{

@@ -90,7 +90,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			this.Bounds = bounds;
 		}
 
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
 			// Coinciding opposite corners mean a degenerate rectangle, which draws nothing.
 			if (Points[1] == Points[3]

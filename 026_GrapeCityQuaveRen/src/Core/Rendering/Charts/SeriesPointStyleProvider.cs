@@ -13,6 +13,8 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using ChartType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartType;
+	using ChartSubtype = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartSubtype;
 	internal abstract class SeriesPointStyleProvider : ChartRendererBase
 	{
 		#region Fields

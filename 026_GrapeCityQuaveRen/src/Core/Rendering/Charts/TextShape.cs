@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             set { boundFillStyle = value; }
         }
 
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
 			// The bound styles may be left unset; the device gets them as they stand.
 			device.DrawStyledText(this.Style, this.AnchorPoint, this.TextValue, this.BoundLineStyle, this.BoundFillStyle);

@@ -416,15 +416,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
       return base.GetNextTickValue(prevTickValue, tickIndex, tickStep);
     }
 
-    internal override double RoundToTick(double tickValue, double tickStep)
+    internal override double RoundNextTick(double tickValue, double tickStep)
     {
       if (IsLogarithmic)
       {
         var exp = GetExponent(tickValue);
-        return base.RoundToTick(tickValue, Math.Pow(10, exp));
+        return base.RoundNextTick(tickValue, Math.Pow(10, exp));
       }
 
-      return base.RoundToTick(tickValue, tickStep);
+      return base.RoundNextTick(tickValue, tickStep);
     }
     
     internal override double GetNextRoundedTick(double tickValue, double tickStep)
@@ -433,7 +433,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
       {
         var exp = GetExponent(tickValue);
         // On a log axis the rounding step is one fifth of the value's decade.
-        return base.RoundToTick(tickValue, Math.Pow(10, exp)/5);
+        return base.RoundNextTick(tickValue, Math.Pow(10, exp)/5);
       }
       return base.GetNextRoundedTick(tickValue, tickStep);
     }

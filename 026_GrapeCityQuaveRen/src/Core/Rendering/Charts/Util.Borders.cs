@@ -1,0 +1,15 @@
+// The border renderer contract, moved unchanged out of Util.Charts.cs: it names BoxDecoration (the
+// formatted-text box engine, not built yet) and comes in with it.
+namespace GrapeCity.QuaveRen.Core.Rendering.Charts
+{
+    /// <summary>
+    /// boxside 毎に border style を描画
+    /// </summary>
+    internal interface BorderRendererBase
+    {
+        /// <summary>
+        /// Draws one side of a box, from start to end, on the canvas.
+        /// </summary>
+        void DrawBorder(BoxDecoration boxInfo, System.Drawing.PointF start, System.Drawing.PointF end, GrapeCity.QuaveRen.Drawing.IDrawingCanvas canvas, GrapeCity.QuaveRen.FormattedText.Layout.Boxes.BoxSide boxSide);
+    }
+}
