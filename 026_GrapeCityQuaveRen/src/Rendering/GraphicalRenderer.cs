@@ -499,7 +499,7 @@ namespace GrapeCity.QuaveRen.Rendering
                 }
             }
 
-            var coreChart = new ChartProviders(chart, new ChartDataView(chart), context.Canvas);
+            var coreChart = new ChartProviders(chart, new GrapeCity.QuaveRen.Rendering.Components.Chart.CoreChartData(chart), context.Canvas);
             ChartRenderingHelper.RenderChart(coreChart.CoreChart, context.MetricsProvider, context.Canvas, area, layoutRect);
 
             context.Canvas.PopState();

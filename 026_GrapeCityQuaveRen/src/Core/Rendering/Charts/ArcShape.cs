@@ -111,7 +111,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             set { sweepAngle = value; }
         }
 
-        protected override void Render(ProjectedDeviceBase device)
+        protected override void RenderTo(ProjectedDeviceBase device)
         {
             // Draws a ring sector between the inner and outer ellipses; inner radii of 0 give a
             // solid sector.

@@ -14,13 +14,13 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			float baseLine;
 			// ahrt is treated as the visible point count and ahrs as the first point's offset on
 			// the category axis.
-			float[] centers = new float[ahrt];
-			double[] totals = new double[ahrt];
-			for (int p = 0; p < ahrt; p++)
+			float[] centers = new float[this.pointCount];
+			double[] totals = new double[this.pointCount];
+			for (int p = 0; p < this.pointCount; p++)
 			{
 				totals[p] = 0;
 				float start, end;
-				categoryAxis.GetPointBounds(p + ahrs, out start, out end);
+				categoryAxis.GetPointBounds(p + this.startPoint, out start, out end);
 				centers[p] = (start + end) / 2;
 			}
 			baseLine = zeroY;
@@ -36,19 +36,19 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						// The first area closes down to the zero baseline with two corner points;
 						// later areas close along the previous series' top edge, needing ahrt
 						// points back.
-						PointF[] points = new PointF[previousView == null ? ahrt + 2 : ahrt * 2];
+						PointF[] points = new PointF[previousView == null ? this.pointCount + 2 : this.pointCount * 2];
 						int pointIndex = 0;
 
 						if (previousView == null)
 						{
 							// close back path for first areas above 0 line
-							points[pointIndex++] = new PointF(centers[ahrt - 1], baseLine);
+							points[pointIndex++] = new PointF(centers[this.pointCount - 1], baseLine);
 							points[pointIndex++] = new PointF(centers[0], baseLine);
 						}
 						else
 						{
 							// Use previous path as reversed back path for next area.
-							int x = ahrt;
+							int x = this.pointCount;
 							// Walked in reverse so the back path joins the start of the new top
 							// edge into one non-crossing polygon.
 							while (--x >= 0)
@@ -59,12 +59,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 						// totals must be updated only after the back path is read, since the back
 						// path is the previous cumulative top.
-						for (int p = 0; p < ahrt; p++)
+						for (int p = 0; p < this.pointCount; p++)
 						{
 							totals[p] += data[seriesIndex, p];
 						}
 
-						for (int p = 0; p < ahrt; p++)
+						for (int p = 0; p < this.pointCount; p++)
 						{
 							PointF point = new PointF(centers[p], valueAxis.ToWorldFromValue(totals[p]));
 							points[pointIndex++] = point;
@@ -101,7 +101,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 							// Fits the fill to the area's own extent so gradients and images span
 							// the shape rather than the whole plot.
-							RectangleF bounds = new RectangleF(centers[0], minY, centers[ahrt - 1] - centers[0], maxY - minY);
+							RectangleF bounds = new RectangleF(centers[0], minY, centers[this.pointCount - 1] - centers[0], maxY - minY);
 
 							shapeStyle.Backdrop.GraphicsBackdrop.IsLocked = true;
 

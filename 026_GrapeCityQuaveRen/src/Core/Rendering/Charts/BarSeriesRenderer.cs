@@ -29,8 +29,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			CategoryAxis2 axisX = Layer.AxisX as CategoryAxis2;
 			ValueAxisScale axisY = Layer.AxisY as ValueAxisScale;
 
-			int pointCount = ahrt;
-			int pointIndex = ahrs;
+			int pointCount = this.pointCount;
+			int pointIndex = this.startPoint;
 			RectangleF rectBar = new RectangleF( 0, 0, axisX.CellWidth * PointWidth, 0 );
 
 			IEnumerable series = GetFilteredSeriesColl();
@@ -38,9 +38,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			// The "stack100" flag is set for both the plain stacked and the percent-stacked
 			// subtypes. It turns on the connector lines between bars.
-			var stack100 = Layer.PlotArea.aprb.apqx.Subtype == ChartSubtype.Stacked || Layer.PlotArea.aprb.apqx.Subtype == ChartSubtype.PercentStacked;
-			var style = Layer.PlotArea.aprb.apqx.PlotArea.SeriesLineStyle;
-			var infos = new System.Collections.Generic.List<ShapeItem>( ahrt * Layer.SeriesViews.Count );
+			var stack100 = Layer.PlotArea.Chart.Chart.Subtype == ChartSubtype.Stacked || Layer.PlotArea.Chart.Chart.Subtype == ChartSubtype.PercentStacked;
+			var style = Layer.PlotArea.Chart.Chart.PlotArea.SeriesLineStyle;
+			var infos = new System.Collections.Generic.List<ShapeItem>( this.pointCount * Layer.SeriesViews.Count );
 			for ( int i = 0; i < pointCount; i++ )
 			{
 				double plus = 0, minus = 0;

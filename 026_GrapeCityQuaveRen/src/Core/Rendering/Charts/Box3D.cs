@@ -110,7 +110,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 				// Under perspective, faces turned away can still show through transparent fills,
 				// so they are drawn first; under parallel projection they are skipped.
-				if (device.Projection != fnk.ParallelProjection)
+				if (device.Projection != ProjectionType.Orthogonal)
 				{
 					for (int i = 0; i < planes.Length; i++)
 					{

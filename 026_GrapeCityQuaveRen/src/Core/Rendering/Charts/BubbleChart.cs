@@ -121,7 +121,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			LegendMarker marker = new LegendMarker();
 			marker.Visible = true;
 			// Markers are drawn as 3D shapes unless the projection is orthogonal.
-			marker.Is3D = Layer.PlotArea.Projection != Projection.Orthogonal;
+			marker.Is3D = Layer.PlotArea.Projection != ProjectionType.Orthogonal;
 
 			// Points come sorted largest first, so smaller bubbles are drawn over larger ones and
 			// stay visible.

@@ -33,7 +33,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             // The box fill follows the same direction as the line.
             fillStyle = direction == S.Downtrend ? style.BoxDownswingBackdrop : style.BoxUpswingBackdrop;
             // Depth is the smaller of the layer depth and the style width.
-            return new CandlestickBox(lineStyle ?? (direction == S.Downtrend ? new StrokeStyle(Color.Blue) : new StrokeStyle(Color.Coral)), fillStyle ?? (direction == S.Downtrend ? new Backdrop2(Color.Blue) : new Backdrop2(Color.Coral)), Math.Min(Layer.depth * Layer.depthFactor, style.Width), points);
+            return new CandlestickBox(lineStyle ?? (direction == S.Downtrend ? new StrokeStyle(Color.Blue) : new StrokeStyle(Color.Coral)), fillStyle ?? (direction == S.Downtrend ? new Backdrop2(Color.Blue) : new Backdrop2(Color.Coral)), Math.Min(Layer.depth * Layer.depthScale, style.Width), points);
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 center = new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
             }
 
-            protected override void DrawShape(ProjectedDeviceBase device)
+            protected override void RenderTo(ProjectedDeviceBase device)
             {
                 device.Draw(shape);
             }

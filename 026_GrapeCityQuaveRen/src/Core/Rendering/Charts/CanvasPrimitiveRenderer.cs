@@ -441,7 +441,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
             // carry over.
             sf.FormatFlags = default(StringFormatFlagsEx);
             sf.Alignment = textStyle.Alignment;
-            sf.LineAlignment = textStyle.LineAlignment;
+            sf.LineAlignment = (StringLineAlignmentEx)textStyle.LineAlignment;
             sf.Trimming = StringTrimmingEx.Character;
         }
 
@@ -463,7 +463,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts {
             if (fillStyle == null) return null;
             switch (fillStyle.FillType)
             {
-                case FillStyleType.LinearGradientBrush:
+                case FillStyleType.LinearBrush:
                     {
                         var p1 = (FloatPoint)fillStyle.Point1;
                         var p2 = (FloatPoint)fillStyle.Point2;

@@ -56,11 +56,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				}
 				// Series shorter than the visible window fill only what they have; the tail is
 				// zero-padded below so every row has pointCount cells.
-				int available = Math.Min(seriesView.Series.Count - startPointIndex, pointCount);
+				int available = Math.Min(seriesView.Series.Count - this.startPoint, pointCount);
 				int pointNo;
 				for (pointNo = 0; pointNo < available; pointNo++)
 				{
-					int dataIndex = startPointIndex + pointNo;
+					int dataIndex = this.startPoint + pointNo;
 					double value = seriesView.Series[dataIndex];
 					// An empty point still has a stored value, so it is read first and then
 					// overwritten with 0 so it adds nothing to the stack.
@@ -84,7 +84,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				{
 					// Totals come from CalcPointMinMax over the filtered series, not from the
 					// grid, so hidden series still count toward the overall range.
-					CalcPointMinMax(chartLayer, i + startPointIndex, out var pointMin, out var pointMax);
+					CalcPointMinMax(chartLayer, i + this.startPoint, out var pointMin, out var pointMax);
 					minTotal = Math.Min(minTotal, pointMin);
 					maxTotal = Math.Max(maxTotal, pointMax);
 				}
@@ -243,7 +243,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					high = low;
 					low = value;
 				}
-				int pointNo = startPointIndex + i;
+				int pointNo = this.startPoint + i;
 				Layer.AxisX.GetPointBounds(pointNo, out var left, out var right);
 				// Centres a column that is pointWidth of the slot. For example, slot 0..10 with
 				// 0.9 gives x = 0.5 and width = 9.
@@ -270,7 +270,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 			// After drawing, the plane is moved half a column depth along its normal, using the
 			// first slot's width, so that later drawing sits in front of these columns.
-			Layer.AxisX.GetPointBounds(startPointIndex, out var firstLeft, out var firstRight);
+			Layer.AxisX.GetPointBounds(this.startPoint, out var firstLeft, out var firstRight);
 			float depth = (firstRight - firstLeft) * pointWidth;
 			Vector3d origin = device.PlaneOrigin + device.PlaneNormal * depth / 2f;
 			device.SetPlane(origin, device.PlaneAxisX, device.PlaneAxisY);

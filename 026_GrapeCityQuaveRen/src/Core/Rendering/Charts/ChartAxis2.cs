@@ -12,6 +12,7 @@ using ChartPartArea = GrapeCity.QuaveRen.ReportsCore.Rendering.Components.Chart.
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using ChartType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartType;
 	using AxisTextOrientation = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.AxisTextOrientation;
 	using AxisLabelOrientation = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.AxisLabelOrientation;
     internal abstract class ChartAxis2 : ChartArea2, CoordinateReverser
@@ -851,15 +852,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             ChartParts titlePart;
             if (AxisDirection == AxisDirection.Y)
             {
-                plotLinePart = isBar ? ChartParts.XAxisLine : ChartParts.YAxisLine;
-                labelsPart = isBar ? ChartParts.XAxisLabels : ChartParts.YAxisLabels;
-                titlePart = isBar ? ChartParts.XAxisTitle : ChartParts.YAxisTitle;
+                plotLinePart = isBar ? ChartParts.AxisXLine : ChartParts.AxisYLine;
+                labelsPart = isBar ? ChartParts.AxisXLabel : ChartParts.AxisYLabel;
+                titlePart = isBar ? ChartParts.AxisXTitle : ChartParts.AxisYTitle;
             }
             else if (AxisDirection == AxisDirection.X)
             {
-                plotLinePart = isBar ? ChartParts.YAxisLine : ChartParts.XAxisLine;
-                labelsPart = isBar ? ChartParts.YAxisLabels : ChartParts.XAxisLabels;
-                titlePart = isBar ? ChartParts.YAxisTitle : ChartParts.XAxisTitle;
+                plotLinePart = isBar ? ChartParts.AxisYLine : ChartParts.AxisXLine;
+                labelsPart = isBar ? ChartParts.AxisYLabel : ChartParts.AxisXLabel;
+                titlePart = isBar ? ChartParts.AxisYTitle : ChartParts.AxisXTitle;
             }
             else
                 return;

@@ -65,7 +65,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         {
             // Anti-aliasing is switched on for the label and its leader lines; smoothing is set
             // again from the same flag once drawing ends, even when nothing was drawn.
-            device.SetAntiAlias(AntiAlias);
+            device.SetAntiAlias(AAMode);
 
             // не пытаемся рисовать лейбел, если текст не задан, т.е. не надо рисовать пустой лейбел и далее закрашивать его фон
             if (!string.IsNullOrEmpty(label) && this.font != null)
@@ -274,7 +274,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 }
             }
 
-            device.SetAntiAliasSmoothing(AntiAlias);
+            device.SetAntiAliasSmoothing(AAMode);
         }
 
         /// <summary>

@@ -575,7 +575,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             if (IsPieChart)
                 rotation = -rotation;
 
-            if (threeD.ProjectionMode == ProjectionMode.Perspective || IsThisOneFigureChart)
+            if (threeD.ProjectionMode == ThreeDPropertiesProjectionMode.Perspective || IsThisOneFigureChart)
             {
                 plotArea.Projection = ProjectionType.Perspective;
                 plotArea.OrthoDX = plotArea.OrthoDY = 0f;
@@ -603,7 +603,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             plotArea.InfiniteLightSource = true;
             // With shading off, directional light is zero, so only ambient light is used; the
             // light source value has no visible effect then.
-            if (threeD.Shading == ShadingType.None)
+            if (threeD.Shading == ThreeDPropertiesShading.None)
             {
                 plotArea.DirectionalLightRatio = 0f;
                 plotArea.LightSource = Vector3d.OrtX;
@@ -758,7 +758,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
             // set autoscale
             axis.AutoScale = AutoScaleType.None |
-                (String.IsNullOrEmpty(axisDefinition.Style.Format) ? AutoScaleType.Labels : AutoScaleType.None) |
+                (String.IsNullOrEmpty(axisDefinition.Style.Format) ? AutoScaleType.SmartLabelFormat : AutoScaleType.None) |
                 (forceAutoScale || minIsZero ? AutoScaleType.Min : AutoScaleType.None) |
                 (forceAutoScale || maxIsZero ? AutoScaleType.Max : AutoScaleType.None);
 
@@ -1287,7 +1287,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             switch (style.GetHorizontalAlignment())
             {
                 case StringAlignmentEx.Near:
-                    switch (style.GetVerticalAlignment())
+                    switch ((StringAlignmentEx)style.GetVerticalAlignment())
                     {
                         case StringAlignmentEx.Near:
                             return Alignment.TopLeft;
@@ -1297,7 +1297,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                             return Alignment.Left;
                     }
                 case StringAlignmentEx.Center:
-                    switch (style.GetVerticalAlignment())
+                    switch ((StringAlignmentEx)style.GetVerticalAlignment())
                     {
                         case StringAlignmentEx.Near:
                             return Alignment.Top;
@@ -1307,7 +1307,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                             return Alignment.Center;
                     }
                 case StringAlignmentEx.Far:
-                    switch (style.GetVerticalAlignment())
+                    switch ((StringAlignmentEx)style.GetVerticalAlignment())
                     {
                         case StringAlignmentEx.Near:
                             return Alignment.TopRight;

@@ -52,9 +52,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			float height = h - labelSize.Height;
 			var center = new System.Drawing.PointF(width / 2, labelSize.Height / 2);
 			var style = sv.Style as FunnelSeriesStyle;
-			// With top-right labels the label column goes on the left, so the center shifts right
-			// by one label width.
-			if (style != null && style.OutsideLabelsPlacement == global::GrapeCity.QuaveRen.Rendering.Components.Chart.LabelPlacement.TopRight)
+			// With left labels the label column goes on the left, so the center shifts right by one
+			// label width.
+			if (style != null && style.OutsideLabelsPlacement == global::GrapeCity.QuaveRen.Rendering.Components.Chart.Items.LabelsPlacement.Left)
 				center.X += labelSize.Width;
 
 			DrawSeries(device, Layer, center, width, height, sv);
@@ -270,11 +270,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			float x1, x2;
 			Layer.AxisX.GetPointBounds(pointIndex, out x1, out x2);
-			rcBar = new System.Drawing.RectangleF(x1 + ahqs * seriesNo + ahqv, y, ahqs, y2 - y);
+			rcBar = new System.Drawing.RectangleF(x1 + barUnitWidth * seriesNo + cellOffset, y, barUnitWidth, y2 - y);
 			markerPoint = new global::System.Drawing.PointF(rcBar.X + rcBar.Width / 2.0f, rcBar.Y + rcBar.Height / 2.0f);
 			// A bar narrower or shorter than 80 world units keeps its bounds but returns false.
 			// DrawBarShape then omits its border.
-			return (Math.Abs(rcBar.Height) >= 80.0f && ahqs >= 80.0f);
+			return (Math.Abs(rcBar.Height) >= 80.0f && barUnitWidth >= 80.0f);
 		}
 
 		/// <summary>
@@ -347,8 +347,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 			// With nothing to draw, or zero bar width, the marker is still placed with an empty
 			// point, and no shape is returned.
-			if (backdrop == null && border == null || ahqs < float.Epsilon) {
-				PlaceMarker(seriesNo, pointIndex - ahqp, PointF.Empty);
+			if (backdrop == null && border == null || barUnitWidth < float.Epsilon) {
+				PlaceMarker(seriesNo, pointIndex - firstPointIndex, PointF.Empty);
 				shape = null;
 				markerPointOut = PointF.Empty;
 				return;

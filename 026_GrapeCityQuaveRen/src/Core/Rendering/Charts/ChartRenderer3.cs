@@ -263,8 +263,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				ChartShape shape = CreateBrick(bounds, descriptor.Direction, style);
 				if (shape != null)
 				{
-					shape.aprv = seriesView.ControlMouseHandler;
-					shape.apru = descriptor.DataIndex;
+					shape.MouseHandler = seriesView.ControlMouseHandler;
+					shape.ItemIndex = descriptor.DataIndex;
 					if (sortByDepth)
 					{
 						shapes.Add(shape);
@@ -285,7 +285,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				// after sorting by distance from the observer so nearer boxes cover farther ones.
 				if (!sortByDepth && shape != null)
 				{
-					shape.__n3114c4ff5dc468eb97abec67(device);
+					shape.Draw(device);
 				}
 			}
 
@@ -294,7 +294,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				shapes.Sort(new ShapeSeriesBase.ObserverXComparer(device));
 				foreach (ChartShape shape in shapes)
 				{
-					shape.__n3114c4ff5dc468eb97abec67(device);
+					shape.Draw(device);
 				}
 			}
 		}

@@ -78,7 +78,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                                 List<Tuple<float, double?>> pointSet = new List<Tuple<float, double?>>(pointCount);
                                 for (int i = 0; i < pointCount; i++)
                                 {
-                                    int j = firstPointIndex + i;
+                                    int j = this.startPoint + i;
                                     Layer.AxisX.GetPointBounds(j, out float x1, out float x2);
                                     // With a single view, null points are kept as gaps. With
                                     // several views they are skipped, so a line runs straight
@@ -166,15 +166,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             savedPlaneOrigin = device.PlaneOrigin;
 
             float sum = 0;
-            foreach (var item in chartLayer.SeriesViews)
+            foreach (SeriesView2 item in chartLayer.SeriesViews)
                 sum += GetBarWidth(item);
 
             // If the bar widths add up to more than the layer depth, they are scaled to fit with
             // no spacing. Otherwise the leftover depth is split evenly into gaps.
-            float dif = chartLayer.depthFactor * chartLayer.depth - sum;
+            float dif = chartLayer.depthScale * chartLayer.depth - sum;
             if (dif < 0)
             {
-                barWidth = chartLayer.depthFactor * chartLayer.depth / sum;
+                barWidth = chartLayer.depthScale * chartLayer.depth / sum;
                 barSpacing = 0;
             }
             else
@@ -186,7 +186,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
             currentPlaneOrigin = savedPlaneOrigin;
             // Starts at the front of the depth range; each ShiftPlane call moves the plane back.
-            currentPlaneOrigin.Z -= chartLayer.depthFactor * chartLayer.depth / 2;
+            currentPlaneOrigin.Z -= chartLayer.depthScale * chartLayer.depth / 2;
 
             device.SetPlane(currentPlaneOrigin, GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Vector3d.OrtX, GrapeCity.QuaveRen.Rendering.Components.Chart.Graphics.Vector3d.OrtY);
         }

@@ -20,7 +20,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			this.tension = tension;
 		}
 
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
 			device.StrokeThickCurve(LineStyle, FillStyle, Width, Tension, PointData);
 		}

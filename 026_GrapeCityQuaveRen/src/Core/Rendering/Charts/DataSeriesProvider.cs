@@ -29,7 +29,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// </summary>
         private static void CheckCategoryAxis(IChart chart)
         {
-            var categoryAxis = chart.GetService(typeof(Chart)) as Chart;
+            var categoryAxis = chart.GetService(typeof(PageReportModel.Chart)) as PageReportModel.Chart;
             if (categoryAxis == null) return;
             var name = chart.Name;
             if (categoryAxis.CategoryGroupings.Count > 1)
@@ -589,12 +589,12 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             for (var i = 1; i < ds.Count; i++)
             {
                 var p = ds[i];
-                if (_style.ReversalType == KagiReversalType.Percentage)
+                if (_style.ReversalType == CandlestickStyle2.ReversalAmountType.Percentage)
                 {
                     // In percentage mode the reversal band is recomputed from the last kept price
                     // at every step. For example, p2 = 50 with ReversalAmount 10 gives a band of
                     // 5.
-                    reversalQuantity = p2 * _style.ReversalAmount / 100;
+                    reversalQuantity = (float)(p2 * _style.ReversalAmount / 100);
                 }
                 if (goingUpDef)
                 {
@@ -663,9 +663,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             // In percentage mode the band here is a percentage of ds[0]. For example, ds[0] = 200
             // with ReversalAmount 5 gives 10.
             var reversalQuantity = _style.ReversalAmount;
-            if (_style.ReversalType == KagiReversalType.Percentage)
+            if (_style.ReversalType == CandlestickStyle2.ReversalAmountType.Percentage)
             {
-                reversalQuantity = p * _style.ReversalAmount / 100;
+                reversalQuantity = (float)(p * _style.ReversalAmount / 100);
             }
             for (var i = 0; i < ds.Count; i++)
             {

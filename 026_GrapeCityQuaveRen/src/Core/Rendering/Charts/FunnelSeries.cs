@@ -74,7 +74,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				}
 			}
 
-			protected override void Draw(global::GrapeCity.QuaveRen.Core.Rendering.Charts.ProjectedDeviceBase device)
+			protected override void RenderTo(global::GrapeCity.QuaveRen.Core.Rendering.Charts.ProjectedDeviceBase device)
 			{
 				var pixTopWidth = topFactor * bounds.Width;
 				var pixBottomWidth = bottomFactor * bounds.Width;
@@ -272,7 +272,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				this.neckHeight = neckHeight;
 			}
 
-			protected override void Draw(global::GrapeCity.QuaveRen.Core.Rendering.Charts.ProjectedDeviceBase device)
+			protected override void RenderTo(global::GrapeCity.QuaveRen.Core.Rendering.Charts.ProjectedDeviceBase device)
 			{
 				using (new ProjectedDeviceBase.StateScope(device)) {
 					var observerToNeckHatVector = device.PlaneAxisX;

@@ -140,7 +140,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			ArrangeSegments(shapes, device);
 			foreach (ChartShape current in shapes)
 			{
-				current.__n3114c4ff5dc468eb97abec67(device);
+				current.Draw(device);
 			}
 
 			if (markerShapes.Count > 0)
@@ -273,7 +273,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			ArrangeSegments(shapes, device);
 			foreach (ChartShape current in shapes)
 			{
-				current.__n3114c4ff5dc468eb97abec67(device);
+				current.Draw(device);
 			}
 
 			if (markerShapes.Count > 0)
@@ -492,7 +492,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				this.funnel = funnel;
 			}
 
-			protected override void DrawSegment(ProjectedDeviceBase device)
+			protected override void RenderTo(ProjectedDeviceBase device)
 			{
 				float x = bounds.X;
 				float y = bounds.Y;

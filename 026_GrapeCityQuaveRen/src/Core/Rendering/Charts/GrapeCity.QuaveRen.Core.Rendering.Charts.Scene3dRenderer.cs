@@ -1344,8 +1344,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						var startSideLine = new[] { frontLine[0], backLine[backLine.Length - 1] };
 						var endSideLine = new[] { frontLine[frontLine.Length - 1], backLine[0] };
 
-						device._canvas.DrawLines(new StrokeStyle(colors[0]), startSideLine, false, false);
-						device._canvas.DrawLines(new StrokeStyle(colors[colors.Length - 1]), endSideLine, false, false);
+						device._canvas.DrawPolyLine(new StrokeStyle(colors[0]), startSideLine, false, false);
+						device._canvas.DrawPolyLine(new StrokeStyle(colors[colors.Length - 1]), endSideLine, false, false);
 					}
 					catch
 					{
@@ -1577,7 +1577,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						CylinderShape sector = info.Sector;
 						// A sector with a mouse handler is flushed before and recorded after
 						// drawing, so its clip region covers only its own shapes.
-						if (sector.Handler != null)
+						if (sector.MouseHandler != null)
 						{
 							_device.Flush();
 						}
@@ -1606,9 +1606,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 																			  (float)polygon.StartAngle,
 																			  (float)polygon.SweepAngle);
 
-						if (sector.Handler != null)
+						if (sector.MouseHandler != null)
 						{
-							_device.RenderItem(sector.Handler, sector.HandlerIndex);
+							_device.RenderItem(sector.MouseHandler, sector.ItemIndex);
 						}
 					}
 				}
@@ -1660,7 +1660,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					one = (one + 1) % 2;
 				}
 
-				if (info.Sector.Handler != null)
+				if (info.Sector.MouseHandler != null)
 				{
 					_device.Flush();
 				}
@@ -1711,9 +1711,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					}
 				}
 
-				if (info.Sector.Handler != null)
+				if (info.Sector.MouseHandler != null)
 				{
-					_device.RenderItem(info.Sector.Handler, info.Sector.HandlerIndex);
+					_device.RenderItem(info.Sector.MouseHandler, info.Sector.ItemIndex);
 				}
 			}
 
@@ -1871,7 +1871,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				switch (fillStyle.Style)
 				{
 					case BackdropStyle.Gradient:
-						if (fillStyle.Gradient == GradientType.Radial && element == SectorElement.TopLid)
+						if (fillStyle.Gradient == GradientType.Center && element == SectorElement.TopLid)
 						{
 							return new Backdrop2(fillStyle.Color2, fillStyle.Alpha);
 						}
@@ -2451,7 +2451,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					if (fillStyle != null)
 					{
 						Matrix3x2? matrix = null;
-						if (fillStyle.Gradient != GradientType.Default || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
+						if (fillStyle.Gradient != GradientType.None || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
 						{
 							matrix = GetFillTransform(fillStyle);
 						}
@@ -2720,7 +2720,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			if (fillStyle != null)
 			{
 				Matrix3x2? matrix = null;
-				if (fillStyle.Gradient != GradientType.Default || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
+				if (fillStyle.Gradient != GradientType.None || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
 				{
 					matrix = GetFillTransform(fillStyle);
 				}
@@ -2741,7 +2741,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				return;
 			}
 
-			_canvas.DrawLines(lineStyle, polyline, isClosed, isCentered);
+			_canvas.DrawPolyLine(lineStyle, polyline, isClosed, isCentered);
 		}
 
 		private void FillPolygonCore(StrokeStyle lineStyle, Backdrop2 fillStyle, PointF[] polygon)
@@ -2749,7 +2749,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			if (fillStyle != null)
 			{
 				Matrix3x2? matrix = null;
-				if (fillStyle.Gradient != GradientType.Default || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
+				if (fillStyle.Gradient != GradientType.None || fillStyle.EffectiveStyle == BackdropStyle.Gradient || fillStyle.EffectiveStyle == BackdropStyle.Picture)
 				{
 					matrix = GetFillTransform(fillStyle);
 				}
@@ -2760,7 +2760,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 			if (lineStyle != null)
 			{
-				_canvas.DrawLines(lineStyle, polygon, true, false);
+				_canvas.DrawPolyLine(lineStyle, polygon, true, false);
 			}
 		}
 

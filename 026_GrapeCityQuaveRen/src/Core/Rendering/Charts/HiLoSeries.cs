@@ -50,7 +50,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             double close = axisY.ToWorldFromValue(seriesData[3][i]);
 
             ohlcDrawer.SetValues(x, open, high, low, close);
-            ohlcDrawer.DrawSymbol(device);
+            ohlcDrawer.Draw(device);
 
             // The marker anchors at the open value.
             markerPoint = new System.Drawing.PointF(x, (float)open);

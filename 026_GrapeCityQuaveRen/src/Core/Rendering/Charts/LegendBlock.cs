@@ -82,9 +82,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             else
                 _legendItems = new ArrayList(SeriesViews.Count);
             foreach (SeriesView2 view in SeriesViews)
-                if (view.Visible && view.Component != null && view.Component.Visible && view.DisplayInLegend)
+                if (view.Visible && view.ParentLayer != null && view.ParentLayer.Visible && view.DisplayInLegend)
                 {
-                    var items = view.Component.Renderer.CreateLegendItems(view);
+                    var items = view.ParentLayer.Renderer.CreateLegendItems(view);
                     if (items == null)
                         continue;
                     foreach (var item in items)

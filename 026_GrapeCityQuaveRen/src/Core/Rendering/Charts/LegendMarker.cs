@@ -169,7 +169,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 			if (Visible)
 			{
-				device.SetAntiAlias(AntiAliasMode);
+				device.SetAntiAlias(AAMode);
 				var drawObject = getMarkerObj(point);
 				if (drawObject != null) device.Draw(drawObject);
 				if (_label != null)
@@ -180,7 +180,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					_label.Draw(device, point, labelText, Type != MarkerType.None? Size : 0, context);
 					device.PreserveColor2 = oldPreserveColor;
 				}
-				device.SetAntiAliasSmoothing(AntiAliasMode);
+				device.SetAntiAliasSmoothing(AAMode);
 			}
 		}
 

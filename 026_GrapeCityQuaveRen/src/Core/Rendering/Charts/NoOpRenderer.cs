@@ -16,11 +16,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		{
 		}
 
-		protected override void Initialize()
+		protected override void PopAllClipBounds()
 		{
 		}
 
-		internal override void DrawPolyline(StrokeStyle pen, PointF[] polyline, bool isClosed, bool isCentered)
+		internal override void DrawPolyLine(StrokeStyle pen, PointF[] polyline, bool isClosed, bool isCentered)
 		{
 		}
 

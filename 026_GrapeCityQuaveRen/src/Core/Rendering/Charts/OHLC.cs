@@ -64,7 +64,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			bool dirUp = true;
 			for (int j = 0; j < high.Count; j++)
 			{
-				Layer.AxisX.GetPointBounds(firstPointIndex + j, out var xFrom, out var xTo);
+				Layer.AxisX.GetPointBounds(this.startPoint + j, out var xFrom, out var xTo);
 				double lowValue = low[j];
 				double highValue = high[j];
 				// Only the first column may arrive with low above high; it is swapped and starts
@@ -105,7 +105,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			SortShapes(figures, device);
 			foreach (ChartShape item in figures)
 			{
-				item.Paint(device);
+				item.Draw(device);
 			}
 		}
 
@@ -328,7 +328,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				SortShapes(shapes, device);
 				foreach (ChartShape item in shapes)
 				{
-					item.Paint(device);
+					item.Draw(device);
 				}
 				if (labelShapes.Count > 0)
 				{

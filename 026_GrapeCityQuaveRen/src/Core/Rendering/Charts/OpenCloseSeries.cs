@@ -22,7 +22,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             double close = Layer.AxisY.ToWorldFromValue(seriesData[2][i]);
 
             ohlcDrawer.SetValues(x, high, low, 0, close);
-            ohlcDrawer.DrawSymbol(device);
+            ohlcDrawer.Draw(device);
 
             // The marker anchors at the high end of the bar.
             markerPoint = new System.Drawing.PointF(x, (float)high);

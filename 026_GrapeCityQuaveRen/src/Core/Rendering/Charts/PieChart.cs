@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using TextMeasure = GrapeCity.QuaveRen.Core.Rendering.Charts.TextMeasurement2;
     /// <summary>
     /// Series renderer for pie Charts.
     /// </summary>

@@ -83,8 +83,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				};
 				if (sv.ControlMouseHandler != null)
 				{
-					engine.aprv = sv.ControlMouseHandler;
-					engine.apru = i;
+					engine.MouseHandler = sv.ControlMouseHandler;
+					engine.ItemIndex = i;
 				}
 
 				// Keyed by point index, so each drawn point has one shape and skipped points have

@@ -201,7 +201,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				{
 					//1. faces processing
 
-					if ((j != 0) || device.Projection != Projection.Orthogonal)
+					if ((j != 0) || device.Projection != ProjectionType.Orthogonal)
 					{
 						bool front = (j != 0);
 						for (int i = 0; i < facesList.Length; ++i)

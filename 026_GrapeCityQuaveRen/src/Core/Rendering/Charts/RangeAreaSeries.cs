@@ -14,7 +14,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             var lineStyle = style as ErrorBarStyle;
             // Ribbon depth is capped by the layer depth and defaults to 1 when the style is not an
             // ErrorBarStyle.
-            var width = lineStyle == null ? 1 : Math.Min(lineStyle.Width, Layer.depth * Layer.depthFactor);
+            var width = lineStyle == null ? 1 : Math.Min(lineStyle.Width, Layer.depth * Layer.depthScale);
 
             Ribbon3D style1 = null;
             if (lineStyle != null)

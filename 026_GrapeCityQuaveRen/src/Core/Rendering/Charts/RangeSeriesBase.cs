@@ -26,7 +26,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     // them.
                     int count = 0;
                     int maxSeriesCount = 0;
-                    foreach (var seriesView in Layer.SeriesViews)
+                    foreach (SeriesView2 seriesView in Layer.SeriesViews)
                     {
                         if (seriesView.Visible)
                         {
@@ -39,7 +39,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     int startIndex = 0;
                     // Only visible views get consecutive series numbers, which keeps marker
                     // indices dense.
-                    foreach (var seriesView in Layer.SeriesViews)
+                    foreach (SeriesView2 seriesView in Layer.SeriesViews)
                     {
                         if (seriesView.Visible)
                             DrawSeriesView(device, seriesView, startIndex++);

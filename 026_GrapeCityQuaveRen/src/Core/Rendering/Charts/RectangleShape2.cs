@@ -114,7 +114,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					LineStyle != null ? LineStyle.IsCentered : false);
 				return;
 			}
-			base.Render(device);
+			base.RenderTo(device);
 		}
 	}
 

@@ -71,7 +71,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					bounds.Y + bounds.Height / 2f);
 			}
 
-			protected override void Render(ProjectedDeviceBase device)
+			protected override void RenderTo(ProjectedDeviceBase device)
 			{
 				device.Draw(box);
 			}

@@ -154,7 +154,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 		#region Methods
 
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
 			PointF[] points = PointData;
 			// At least two points are required: points[1] is read, and fewer points would leave no

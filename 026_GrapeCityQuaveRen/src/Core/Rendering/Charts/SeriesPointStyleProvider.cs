@@ -13,6 +13,10 @@ using GrapeCity.QuaveRen.Rendering.Tools;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using MarkerType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.MarkerType;
+	using Position = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Position;
+	using ThreeDPropertiesDrawingStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ThreeDPropertiesDrawingStyle;
+	using HatchStyle = System.Drawing.Drawing2D.HatchStyle;
 	using ChartType = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartType;
 	using ChartSubtype = GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart.ChartSubtype;
 	internal abstract class SeriesPointStyleProvider : ChartRendererBase
@@ -288,7 +292,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			if (_chartBuilder.IsPlainScatterChart || _chartBuilder.IsDotPlotChart)
 			{
 				IStyle pointStyle = dataPoint.Style;
-				if (marker.Type == LegendMarker.MarkerType.Default)
+				if (marker.Type == LegendMarker.MarkerType.None)
 				{
 					if (!_chartBuilder.IsDotPlotChart)
 					{
@@ -451,7 +455,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				case ChartType.Stock:
 					switch (this.PlotSubtype)
 					{
-						case ChartSubtype.HighLowOpenClose:
+						case ChartSubtype.OpenHighLowClose:
 						case ChartSubtype.HighLowClose:
 							seriesStyle = GetStockOHLCStyle(pointStyle, paletteEntry);
 							break;
@@ -488,7 +492,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 					{
 						Backdrop = this.GetBackdrop(pointStyle, paletteEntry),
 						BorderLine = GetLineStyle(pointStyle),
-						BarType = props.DrawingStyle == ThreeDPropertiesDrawingStyle.Cylinder ? BarStyle.Cylinder : BarStyle.Cube
+						BarType = props.DrawingStyle == ThreeDPropertiesDrawingStyle.Cylinder ? BarStyle.Cylinder : BarStyle.Bar
 					};
 					seriesStyle = barStyle;
 					break;
@@ -545,7 +549,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 						{
 							Backdrop = GetBackdrop(pointStyle, paletteEntry),
 							BorderLine = GetLineStyle(pointStyle),
-							BarType = props.DrawingStyle == ThreeDPropertiesDrawingStyle.Cylinder ? BarStyle.Cylinder : BarStyle.Cube
+							BarType = props.DrawingStyle == ThreeDPropertiesDrawingStyle.Cylinder ? BarStyle.Cylinder : BarStyle.Bar
 						};
 						seriesStyle = ringStyle;
 					}
@@ -652,7 +656,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 				funnelPyramidStyle.MinPointHeight = 5; //%
 				funnelPyramidStyle.PointGapPct = 5; //%
-				funnelPyramidStyle.BaseStyle = PlotType == ChartType.Pyramid ? BaseStyle.RoundedBase : BaseStyle.FlatBase;
+				funnelPyramidStyle.BaseStyle = PlotType == ChartType.Pyramid ? BaseStyle.CircularBase : BaseStyle.SquareBase;
 				funnelPyramidStyle.CalloutLine = new StrokeStyle(Color.Black, ChartConstants.CLINE_WEIGHT.ToTwips());
 				funnelPyramidStyle.NeckWidth = 5.0f;
 				funnelPyramidStyle.NeckHeight = 5.0f;
@@ -980,9 +984,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			return pointAndFigureStyle;
 		}
 
-		static Color GetColor(Color value)
+		static Color GetColor(GrapeCity.QuaveRen.Extensibility.Drawing.ColorEx value)
 		{
-			return value;
+			return Color.FromArgb(value.A, value.R, value.G, value.B);
 		}
 
 		bool IsRequireHatch
@@ -1163,7 +1167,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 						AddItem(ThreeDeeCases.Any, ChartType.Stock, (int)ChartSubtype.Candlestick, typeof(StockChart));
 						AddItem(ThreeDeeCases.Any, ChartType.Stock, (int)ChartSubtype.HighLowClose, typeof(HiLoSeries));
-						AddItem(ThreeDeeCases.Any, ChartType.Stock, (int)ChartSubtype.HighLowOpenClose, typeof(OpenCloseSeries));
+						AddItem(ThreeDeeCases.Any, ChartType.Stock, (int)ChartSubtype.OpenHighLowClose, typeof(OpenCloseSeries));
 
 						AddItem(ThreeDeeCases.TwoD, ChartType.ThreeLineBreak, -1, typeof(ColumnChartRenderer));
 						AddItem(ThreeDeeCases.ThreeD, ChartType.ThreeLineBreak, -1, typeof(Column3DChartRenderer));

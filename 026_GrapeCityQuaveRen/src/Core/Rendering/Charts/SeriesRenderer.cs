@@ -72,8 +72,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			PrepareSeries(device, seriesView);
 			SeriesDataAdapter series = seriesView.Series;
 			// Walks the visible point range starting at that first index, not from zero.
-			int from = ahrs;
-			int itemCount = ahrt;
+			int from = this.startPoint;
+			int itemCount = this.pointCount;
 			for (int i = 0; i < itemCount; i++)
 			{
 				if (!series.IsEmpty(from))

@@ -11,7 +11,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	internal class ShadowedBorder : BoundRectAdjuster
 	{
 		private int shadowSize;
-		private StrokeStyle frameLine = new StrokeStyle( System.Drawing.Color.Black, 0 );
+		private StrokeStyle frameLine = new StrokeStyle( System.Drawing.Color.Black, 0f );
 		private System.Drawing.Color	shadowColor = System.Drawing.Color.Black;
 
 		/// <summary>

@@ -63,7 +63,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 		}
 
-		protected override void Render(ProjectedDeviceBase device)
+		protected override void RenderTo(ProjectedDeviceBase device)
 		{
 			// A spline needs at least two points; with fewer, nothing is drawn.
 			if (points != null

@@ -29,8 +29,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			CategoryAxis2 axisX = Layer.AxisX as CategoryAxis2;
 			ValueAxisScale axisY = Layer.AxisY as ValueAxisScale;
 
-			int pointCount = ahrt;
-			int pointIndex = ahrs;
+			int pointCount = this.pointCount;
+			int pointIndex = this.startPoint;
 			float[] virtCoordsX = new float[ pointCount ];
 			for( int j = 0; j < pointCount; j++ )
 			{
@@ -40,7 +40,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			}
 			// Depth of the area is the smaller of the first series' style width and the layer
 			// depth, so the slab never extends beyond the layer.
-			float step = Math.Min( ( Layer.SeriesViews[ 0 ].Style as ErrorBarStyle ).Width, ( Layer.agui * Layer.depth ) );
+			float step = Math.Min( ( Layer.SeriesViews[ 0 ].Style as ErrorBarStyle ).Width, ( Layer.depthScale * Layer.depth ) );
 
 			ArrayList sides = new ArrayList();
 
@@ -174,7 +174,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
 					// The gradient rectangle covers the whole band of this series. Its width is
 					// measured from the first point to the last.
-					RectangleF rectangle = new RectangleF( xPoints[ 0 ], minY, xPoints[ ahrt - 1 ] - xPoints[ 0 ], maxY - minY );
+					RectangleF rectangle = new RectangleF( xPoints[ 0 ], minY, xPoints[ this.pointCount - 1 ] - xPoints[ 0 ], maxY - minY );
 					style.Backdrop.GraphicsBackdrop.FitToRectangle( rectangle );
 					device.FillPolygonStyled( style.Backdrop.GraphicsBackdrop, realPoints );
 

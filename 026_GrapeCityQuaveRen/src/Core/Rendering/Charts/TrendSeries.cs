@@ -28,7 +28,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
             {
                 // Draws on a plane halfway through the layer depth.
-                float midDepth = savedPlane.Z + Layer.depth * Layer.depthFactor / 2;
+                float midDepth = savedPlane.Z + Layer.depth * Layer.depthScale / 2;
                 savedPlane.Z = midDepth;
                 device.SetPlane(savedPlane, device.PlaneAxisX, device.PlaneAxisY);
                 SeriesValues earchSeries = seriesView.Series;
@@ -36,7 +36,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 List<PointF> lineStroke = new List<PointF>();
                 // Reads items 0 and 1 up front, so the series needs at least two values.
                 double beginningPrice = earchSeries[0];
-                PointF pt = new PointF(Layer.AxisX.ToWorldFromValue(firstPointIndex), Layer.AxisY.ToWorldFromValue(beginningPrice));
+                PointF pt = new PointF(Layer.AxisX.ToWorldFromValue(this.startPoint), Layer.AxisY.ToWorldFromValue(beginningPrice));
                 lineStroke.Add(pt);
                 PlaceMarker(seriesNo, 0, pt);
                 float previousPrice = (float)beginningPrice;
@@ -48,7 +48,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 for (int i = 1; i < earchSeries.Count; i++)
                 {
                     nextPrice = (float)earchSeries[i];
-                    float x = Layer.AxisX.ToWorldFromValue(firstPointIndex + i);
+                    float x = Layer.AxisX.ToWorldFromValue(this.startPoint + i);
                     // A horizontal step at the previous price leads into each new x position.
                     lineStroke.Add(new PointF(x, Layer.AxisY.ToWorldFromValue(previousPrice)));
                     Direction newLineType;

@@ -164,9 +164,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         // Values at or below Min map to the axis start, so an unclipped zero or negative value
         // gives position 0 and not NaN.
         if(val > Min)
-          pos = (float)((Math.Log(val)-Math.Log(Min))/(Math.Log(Max)-Math.Log(Min))*worldLength);
+          pos = (float)((Math.Log(val)-Math.Log(Min))/(Math.Log(Max)-Math.Log(Min))*WorldWidth);
 
-        return Reversed ? worldEnd-pos : worldStart+pos;
+        return Reversed ? worldX2-pos : worldX1+pos;
       }
       return base.ToWorldFromValue(val, isClipped);
     }
@@ -372,7 +372,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
     protected override void UpdateWorldScale()
     {
       if (IsLogarithmic)
-        worldLength = worldEnd - worldStart;
+        worldScale = worldX2 - worldX1;
       else
         base.UpdateWorldScale();
     }
@@ -458,7 +458,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         // LabelFormat is ignored.
         return value.ToString();
       }
-      textService = textService.GetTextLayoutService((IReportItem)ChartModel.ReportItem);
+      textService = textService.GetTextLayoutService((IReportItem)ChartModel.Chart);
       return ((IFormattingService)textService).Format(value, format);
     }
     #endregion

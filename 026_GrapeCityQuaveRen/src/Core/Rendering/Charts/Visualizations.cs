@@ -8,6 +8,7 @@ using System.Drawing;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
+	using TextMeasure = GrapeCity.QuaveRen.Core.Rendering.Charts.TextMeasurement2;
 	using LayoutDevice = GrapeCity.QuaveRen.Core.Rendering.Charts.ChartPlane;
 	/// <summary>
 	/// Holds funnel drawing settings. Labels are outside by default, on the right. The neck size

@@ -132,7 +132,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
             // A flat projection whose normal has no Z shows the wall edge-on. In that case only
             // the backdrop is drawn, and the method returns before ranges and gridlines.
-            bool normHasZ = normal.Z != 0 || device.Projection != ProjectionType.Flat;
+            bool normHasZ = normal.Z != 0 || device.Projection != ProjectionType.Identical;
 
             // Draw backdrop
             if (this.wallBackdrop != null)
@@ -152,7 +152,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 ChartShape lineGeometry = null;
                 // A box with depth is built only for a positive width outside flat projection.
                 // Otherwise the wall is a plain rectangle, and only when it is not seen edge-on.
-                if (this.width > 0 && device.Projection != ProjectionType.Flat)
+                if (this.width > 0 && device.Projection != ProjectionType.Identical)
                 {
                     var extGeom = new Box3D(border, backdrop, bounds)
                     { Depth = this.width };
@@ -366,7 +366,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 // Major ticks step with their position index, while minor ticks step by value
                 // alone. tickPosition must be incremented after each call so the index matches the
                 // tick.
-                tickValue = majorTick ? _axis.GetNextTickValue(tickValue, tickPosition, _tick.Step) : _axis.ToNextStep(tickValue, _tick.Step);
+                tickValue = majorTick ? _axis.GetNextTickValue(tickValue, tickPosition, _tick.Step) : _axis.GetNextRoundedTick(tickValue, _tick.Step);
                 tickPosition++;
             }
         }

@@ -122,7 +122,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				IndexedSeriesChart.GetVisiblePointRange( ref startPoint, ref pointCount, Layer.AxisX );
 			}
 
-			var dataItemSeries = sv.aprg.Renderer.SeriesIndex(GrapeCity.QuaveRen.Rendering.Components.Chart.Draw.SeriesIndexes.DataPointIndex);
+			var dataItemSeries = sv.ParentLayer.Renderer.SeriesIndex(GrapeCity.QuaveRen.Rendering.Components.Chart.Draw.SeriesIndexes.DataPointIndex);
 			// Index 0 is excluded, so only a later series in the set can supply the data-point
 			// mapping.
 			SeriesValues dataItems = ((dataItemSeries > 0) && (sv.SeriesSet.Count > dataItemSeries))
@@ -253,7 +253,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             int seriesIndex = 0;
 			foreach (SeriesView2 sv in Layer.Renderer.GetFilteredSeriesColl())
 			{
-                var dataItemSeries = sv.aprg.Renderer.SeriesIndex(GrapeCity.QuaveRen.Rendering.Components.Chart.Draw.SeriesIndexes.DataPointIndex);
+                var dataItemSeries = sv.ParentLayer.Renderer.SeriesIndex(GrapeCity.QuaveRen.Rendering.Components.Chart.Draw.SeriesIndexes.DataPointIndex);
                 var dataItems = ((dataItemSeries > 0) && (sv.SeriesSet.Count > dataItemSeries))
 						? sv.SeriesSet[dataItemSeries]
 						: null;

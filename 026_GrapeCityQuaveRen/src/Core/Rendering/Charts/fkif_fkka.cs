@@ -169,7 +169,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				if (float.IsNaN( cellWidth ))
 				{
-					cellWidth = (float)agrw;
+					cellWidth = (float)worldScale;
 				}
 				return cellWidth;
 			}

@@ -250,7 +250,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		internal static Hashtable CollectLegendItems(SeriesView2 seriesView)
 		{
 			var pointTable = new Hashtable ();
-			for (ChartLayer2 ps = seriesView.PointStyle; ; )
+			for (ChartLayer2 ps = seriesView.ParentLayer; ; )
 			{
 				if (ps == null)
 					break;

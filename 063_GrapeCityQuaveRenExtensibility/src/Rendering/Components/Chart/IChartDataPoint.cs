@@ -28,6 +28,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// </summary>
         string DataElementName { get; }
         /// <summary>
+        /// Tooltip text of the point.
+        /// </summary>
+        string ToolTip { get; }
+        /// <summary>
         /// Interaction linked to the data point.
         /// </summary>
         IAction Action { get; }

@@ -9,5 +9,9 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Chart
         /// Style of plot area.
         /// </summary>
         IStyle Style { get; }
+        /// <summary>
+        /// Style of the lines that join the series of stacked bars.
+        /// </summary>
+        IStyle SeriesLineStyle { get; }
     }
 }

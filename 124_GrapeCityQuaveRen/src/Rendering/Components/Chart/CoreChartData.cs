@@ -6,7 +6,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart
 	/// Read-only view of the chart that the drawing engine queries for counts, series and the
 	/// no-data message.
 	/// </summary>
-	internal class CoreChartData : IChartData
+	internal class CoreChartData : IChartData, GrapeCity.QuaveRen.Core.Rendering.Charts.ChartDataBase
 	{
 		readonly IChart _chart;
 

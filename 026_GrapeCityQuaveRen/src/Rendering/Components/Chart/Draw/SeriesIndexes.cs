@@ -9,6 +9,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Draw
     Value,
     XValue,
     YValue,
-    DataPointIndex
+    DataPointIndex,
+    // Asked by the 026 chart engine's renderers (SeriesIndexA, Plot3D's axis scaling).
+    First,
+    All,
+    SeriesLabels,
+    ValueIndex1,
+    ValueIndex2
   }
 }

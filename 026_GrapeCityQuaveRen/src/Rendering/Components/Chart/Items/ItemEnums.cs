@@ -36,7 +36,9 @@ namespace GrapeCity.QuaveRen.Rendering.Components.Chart.Items
     MinorTick = 8,
     SmartLabelFormat = 16,
     SmartLabels = 28,
-    Full = 31
+    Full = 31,
+    // Read by the 026 chart engine's value axis (ApplyAutoScale: a major step of 1).
+    Optimal = 32
   }
 
   internal enum AxisDirection
