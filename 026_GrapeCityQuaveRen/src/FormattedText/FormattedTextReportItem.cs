@@ -14,6 +14,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Rendering;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Components.FormattedText;
+using CustomData = GrapeCity.QuaveRen.Extensibility.Rendering.CustomData;
 
 namespace GrapeCity.QuaveRen.FormattedText
 {

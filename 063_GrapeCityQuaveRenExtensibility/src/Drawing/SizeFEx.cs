@@ -36,6 +36,9 @@ namespace GrapeCity.QuaveRen.Extensibility.Drawing
 			}
 		}
 
+		/// <summary>The layout code hands its System.Drawing sizes on as they are.</summary>
+		public static implicit operator SizeFEx(System.Drawing.SizeF size) => new SizeFEx(size.Width, size.Height);
+
 		public bool IsEmpty
 		{
 			get

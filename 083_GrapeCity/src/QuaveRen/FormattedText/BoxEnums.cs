@@ -11,6 +11,13 @@ namespace GrapeCity.QuaveRen.FormattedText
         Some = 1,      // only some of the box has been committed
         All = 2,       // all content is committed, but box is still open
         Complete = 3,  // all content is committed, and the box is closed
+        // States the 026 box layout marks outside that progress (negative, so no progress
+        // comparison counts them): nothing of the box on this page, a box passed over, content
+        // beyond the available room, and a status not yet determined.
+        Empty = -1,
+        Skipped = -2,
+        Overflow = -3,
+        Unknown = -4,
         
     }
 }

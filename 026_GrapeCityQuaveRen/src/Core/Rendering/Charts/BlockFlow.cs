@@ -276,7 +276,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         // A block box stops the reversal right away, so any boxes already moved keep their new
         // positions.
-        if (tempBox.BoxKind == GrapeCity.QuaveRen.FormattedText.Layout.Boxes.BoxType.Block)
+        if (tempBox.BoxKind == GrapeCity.QuaveRen.FormattedText.Layout.BoxType.Block)
           return;
 
         // AllowsSplit is flipped on each moved box, so a box reversed twice ends with its original
@@ -782,7 +782,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
     private float GetRightEdge(float top, float bottom, LayoutBox box)
     {
-      bool isBlock = box.BoxKind == GrapeCity.QuaveRen.FormattedText.Layout.Boxes.BoxType.Block;
+      bool isBlock = box.BoxKind == GrapeCity.QuaveRen.FormattedText.Layout.BoxType.Block;
       PointF parentOffset;
 
       // The right edge starts at the content width, MaxSize less the right offset, and floats can
@@ -850,7 +850,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
     /// </summary>
     private float GetLeftEdge(float top, float bottom, LayoutBox box)
     {
-      bool isBlock = box.BoxKind == GrapeCity.QuaveRen.FormattedText.Layout.Boxes.BoxType.Block;
+      bool isBlock = box.BoxKind == GrapeCity.QuaveRen.FormattedText.Layout.BoxType.Block;
 
       float width = this.leftTopOffset.Width;
       BlockBox parent = this.parentContainer as BlockBox;
@@ -881,8 +881,8 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             }
           }
         }
-        top += parent.Location.Y;
-        bottom += parent.Location.Y;
+        top += ((LayoutBox)parent).Location.Y;
+        bottom += ((LayoutBox)parent).Location.Y;
         box = box.Container as LayoutBox;
         if (box == null || (box.FloatSide != FloatLocation.None))
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using GrapeCity.QuaveRen.Common;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility.Layout;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
@@ -10,6 +9,7 @@ using System.Diagnostics;
 using System.Xml;
 using GrapeCity.QuaveRen.Extensibility.Rendering;
 using GrapeCity.QuaveRen.PageReportModel;
+using LayoutDirection = GrapeCity.QuaveRen.Extensibility.Layout.LayoutDirection;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -75,7 +75,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     // A value of -1 marks that no further horizontal slice exists.
                     if (currentBaseRange.HorizontalStart == -1f || currentBaseRange.HorizontalWidth == -1f)
                     {
-                        return new LayoutResult(null, LayoutStatus.NothingFits, SizeF.Empty);
+                        return new LayoutResult(null, LayoutStatus.NoContent, SizeF.Empty);
                     }
 
                     float gapBetweenColumns = currentBaseRange.HorizontalWidth;
@@ -98,7 +98,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                     // When nothing is left after advancing, the item reports NothingFits for this
                     // page.
                     if (statusClone.Status == BoxLayoutStatus.Complete)
-                        return new LayoutResult(null, LayoutStatus.NothingFits, SizeF.Empty);
+                        return new LayoutResult(null, LayoutStatus.NoContent, SizeF.Empty);
                     baseContentRange = new FormattedTextRange(currentBaseRange.Range.ContinueRange(context), _reportItem, statusClone, PointF.Empty);
                 }
             }
@@ -128,7 +128,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 // Fixed-page reports always report NothingFits with the declared size, so the item
                 // never grows or splits beyond its box.
                 if (!size.IsEmpty)
-                    return new LayoutResult(result.LayoutArea, result.ContentRange, LayoutStatus.NothingFits, size);
+                    return new LayoutResult(result.LayoutArea, result.ContentRange, LayoutStatus.NoContent, size);
             }
             return result;
         }

@@ -1,6 +1,7 @@
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
 using System.Collections.Generic;
 using System.Xml;
+using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -184,7 +185,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			CssPropertyEntry value;
 
 			// An entry whose value type is Inherit is reported as not cached.
-			return vdy.TryGetValue(propertyName, out value) && value.CssValue.CssValueType != CssValue.CssValueTypes.Inherit;
+			return vdy.TryGetValue(propertyName, out value) && value.CssValue.CssValueType != CssValueType.Inherit;
 		}
 	}
 }

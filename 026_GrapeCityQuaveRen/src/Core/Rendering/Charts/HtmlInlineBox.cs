@@ -4,6 +4,7 @@ using System.Xml;
 using System.Drawing;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.FormattedText;
+using GrapeCity.QuaveRen.FormattedText.Layout;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
 
@@ -39,6 +40,25 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                 }
                 return _children;
             }
+        }
+
+        /// <summary>The children side by side: their widths add up, the tallest gives the height.</summary>
+        protected override SizeF MeasureContent(SizeF maxSize)
+        {
+            float width = 0, height = 0;
+            foreach (var child in Children)
+            {
+                var size = child.Measure(maxSize);
+                width += size.Width;
+                height = Math.Max(height, size.Height);
+            }
+            return new SizeF(width, height);
+        }
+
+        public override void Draw(GraphicsRenderContext context, RenderContent content)
+        {
+            foreach (var child in Children)
+                child.Draw(context, content);
         }
     }
     internal class SpanBox : InlineContainerBox

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using GrapeCity.QuaveRen.Drawing;
+using GrapeCity.QuaveRen.FormattedText.Layout;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
 using GrapeCity.QuaveRen.Rendering.Image;

@@ -9,6 +9,7 @@ using GrapeCity.QuaveRen.FormattedText.Layout;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
 using GrapeCity.QuaveRen.Rendering.Bidi;
+using DirectionalOverrideStatus = GrapeCity.QuaveRen.Rendering.Bidi.DirectionalOverrideStatus;
 using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Components.FormattedText;
 

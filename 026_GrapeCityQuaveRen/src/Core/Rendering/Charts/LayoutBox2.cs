@@ -10,6 +10,7 @@ using GrapeCity.QuaveRen.FormattedText.Layout;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;
 using GrapeCity.QuaveRen.Rendering.Bidi;
+using DirectionalOverrideStatus = GrapeCity.QuaveRen.Rendering.Bidi.DirectionalOverrideStatus;
 using GrapeCity.QuaveRen.Rendering.GraphicalRenderers;
 using GrapeCity.QuaveRen.Rendering.Tools;
 
@@ -814,7 +815,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public void CommitLineBox(LineBox lineBox, bool isFullLine)
         {
             lineBox.Remeasure();
-            while (lineBox.Boxes.Count > 2 && lineBox.Boxes[lineBox.Boxes.Count - 1].IsCollapsible(false))
+            while (lineBox.Boxes.Count > 2 && lineBox.Boxes[lineBox.Boxes.Count - 1].SplitIntoLines(false))
             {
                 lineBox.Boxes.RemoveAt(lineBox.Boxes.Count - 1);
             }

@@ -1,4 +1,5 @@
 #define TRACE
+using GrapeCity.QuaveRen.FormattedText.Layout;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -60,7 +61,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			bool hasLine = elements.Count == 0;
 
 			// Measuring ?
-			if (hasLine && box.MeasureBox(hasLine))
+			if (hasLine && box.SplitIntoLines(hasLine))
 				return null;
 
 			PseudoSelectors oldselectors = box.PseudoState;
@@ -101,7 +102,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				{
 					nextPart.PseudoState = oldselectors;
 					box.Measure(Container.MaxSize);
-					if (!box.MeasureBox(hasLine))
+					if (!box.SplitIntoLines(hasLine))
 					{
 						// When the part that stays changes height, the line height and baseline
 						// are reset from it, centring the font in the line.

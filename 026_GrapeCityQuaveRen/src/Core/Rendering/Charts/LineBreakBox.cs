@@ -8,7 +8,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 	/// </summary>
 	internal class LineBreakBox: LayoutBox
 	{
-		public LineBreakBox(ContentRange2 content, ContainerBox container, RenderContext2 context): base(content, container, FormattedText.Layout.Boxes.BoxType.Inline, context) {}
+		public LineBreakBox(ContentRange2 content, ContainerBox container, RenderContext2 context): base(content, container, FormattedText.Layout.BoxType.Inline, context) {}
 
 		protected override SizeF MeasureContent(SizeF maxSize)
 		{

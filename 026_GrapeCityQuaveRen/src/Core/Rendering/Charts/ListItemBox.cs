@@ -1,3 +1,4 @@
+using GrapeCity.QuaveRen.FormattedText.Layout;
 using System;
 using System.Drawing;
 using System.Xml;
@@ -25,7 +26,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// The marker is not created here; UpdateMarker must run before measuring or drawing, or
         /// the item has no marker.
         /// </summary>
-        public ListItemBox(StyledElement element, BoxContainer container, RenderContext2 context) : base((XmlNode) element, container,
+        public ListItemBox(StyledElement element, ContainerBox container, RenderContext2 context) : base((XmlNode) element, container,
             BoxType.Block, context)
         {
             string val1 = this.ComputedStyle().GetPropertyValue("direction");
@@ -36,15 +37,15 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             {
                 // Left-to-right: the spacing goes on edge slot 3 to push content away from the
                 // marker; right-to-left uses slot 1, so the marker sits on the other side.
-                base.Edges.vyt[3] += ListItemBox.MarkerSpacing;
+                base.Edges.Paddings[3] += ListItemBox.MarkerSpacing;
                 // Edges have just changed, so the layout manager must be given the new offsets or
                 // it keeps laying out with the old ones.
-                base.LayoutManager.vob(LayoutBox2.GetTopLeftOffset(base.Edges), LayoutBox2.GetBottomRightOffset(base.Edges));
+                base.LayoutManager.SetOffsets(LayoutBox2.GetTopLeftOffset(base.Edges), LayoutBox2.GetBottomRightOffset(base.Edges));
             }
             else
             {
-                base.Edges.vyt[1] += ListItemBox.MarkerSpacing;
-                base.LayoutManager.vob(LayoutBox2.GetTopLeftOffset(base.Edges), LayoutBox2.GetBottomRightOffset(base.Edges));
+                base.Edges.Paddings[1] += ListItemBox.MarkerSpacing;
+                base.LayoutManager.SetOffsets(LayoutBox2.GetTopLeftOffset(base.Edges), LayoutBox2.GetBottomRightOffset(base.Edges));
             }
         }
 
@@ -132,9 +133,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         public override void Draw(GraphicsRenderContext context, RenderContent content)
         {
             // Unknown and overflowing layouts draw nothing, not even the content.
-            if (content.CurrentBoxStatus.apgj == BoxLayoutStatus.Unknown)
+            if (content.CurrentBoxStatus.Status == BoxLayoutStatus.Unknown)
                 return;
-            if (content.CurrentBoxStatus.apgj == BoxLayoutStatus.Overflow)
+            if (content.CurrentBoxStatus.Status == BoxLayoutStatus.Overflow)
                 return;
             base.Draw(context, content);
             PointF location = this.Location;
@@ -150,7 +151,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             context.Canvas.PopState();
         }
 
-        internal static int GetItemIndex(BoxContainer container, ListItemBox listItemBox)
+        internal static int GetItemIndex(ContainerBox container, ListItemBox listItemBox)
         {
             // Position is 1-based and counts only ListItemBox siblings; an item not found gets
             // count plus one.
@@ -167,7 +168,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             return num;
         }
 
-        internal static int CountListItems(BoxContainer container)
+        internal static int CountListItems(ContainerBox container)
         {
             // A LayoutBox2 container supplies its own count and skips the child scan.
             LayoutBox2 box = container as LayoutBox2;
@@ -182,7 +183,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
             return num;
         }
 
-        internal static float GetMaxMarkerWidth(BoxContainer container)
+        internal static float GetMaxMarkerWidth(ContainerBox container)
         {
             LayoutBox2 box = container as LayoutBox2;
             if (box != null)

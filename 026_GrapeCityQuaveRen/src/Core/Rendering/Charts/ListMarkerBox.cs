@@ -1,3 +1,4 @@
+using GrapeCity.QuaveRen.FormattedText.Layout;
 using System;
 using System.Drawing;
 using System.Xml;
@@ -23,7 +24,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         private SizeF markerSize = SizeF.Empty;
 
         public ListMarkerBox(
-            BoxContainer container,
+            ContainerBox container,
             ListStyleType listStyleType,
             int index,
             int count,

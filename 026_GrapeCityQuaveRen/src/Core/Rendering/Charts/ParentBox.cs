@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.QuaveRen.Extensibility.Layout;
+using GrapeCity.QuaveRen.FormattedText.Layout;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
 using GrapeCity.QuaveRen.Rendering.RenderingTree.Components.FormattedText;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.FormattedText;
+using GrapeCity.QuaveRen.FormattedText.Layout;
 using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom;
 using GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css;

@@ -27,7 +27,17 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		float cssWidth = -1;
 		int rowIndex = -1;
 		private FT2.Tables.VerticalAlignment verticalAlign;
-		public TableCellBox(CssStyle style, ContainerBox container, RenderContext2 context) : base(style, container, FT2.BoxType.Block, context)
+		/// <summary>A cell for a table-cell element, set up as the anonymous cell below.</summary>
+		public TableCellBox(StyledElement element, ContainerBox container, RenderContext2 context) : base(element, container, FL.BoxType.Block, context)
+		{
+			if (false == TableRow?.Spacing.CollapseBorders && !(this is TableBox2))
+			{
+				ApplyPaddingAndBorders(false);
+			}
+			verticalAlign = FT2.Tables.VerticalAlignment.Baseline;
+		}
+
+		public TableCellBox(CssStyle style, ContainerBox container, RenderContext2 context) : base(style, container, FL.BoxType.Block, context)
 		{
 			// Padding and cell borders are applied only when the enclosing table keeps borders
 			// separate; with no enclosing table the null-conditional yields null, which is not
@@ -72,7 +82,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{
 				content.Height += Edges.BorderWidths[2];
 			}
-			LayoutManager.vob(padding, content);
+			LayoutManager.SetOffsets(padding, content);
 		}
 
 		protected override SizeF MeasureContent(SizeF maxSize)
@@ -91,7 +101,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			// out inline.
 			bool inlineMode = true;
 			//check for first child is inline or block.
-			if (Children.Count > 0 && Children[0].BoxKind == FT.Layout.Boxes.BlockType.BlockLevel)
+			if (Children.Count > 0 && Children[0].BoxKind == FL.BoxType.Block)
 			{
 				inlineMode = false;
 			}
@@ -207,7 +217,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			{ 
 				// isFirst changes only when the cell has an element, so the indent is added at
 				// most once and only to the first child that passes this test.
-				if (!child.__n54f6c2c8befae0d0c8ac7725(isFirst))
+				if (!child.SplitIntoLines(isFirst))
 				{
 					if (isFirst && Content != null && Content.Element != null)
 					{
@@ -428,7 +438,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 				if (SortedChildren[i] is BoxContainer childComp && childComp.SortedChildren.Count > 0 && orgContentStatus.HasChildren && orgContentStatus.Children.Count > nestedChildrenIndex)
 				{
 					content.CurrentBoxStatus = content.CurrentBoxStatus.Children[nestedChildrenIndex];
-					childComp.Draw(context, content);
+					SortedChildren[i].Draw(context, content);
 					nestedChildrenIndex++;
 					content.CurrentBoxStatus = orgContentStatus;
 				} 
@@ -680,7 +690,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			var size = SizeF.Empty;
 			size.Width += Edges.Paddings[1];
 			size.Height += Edges.Paddings[2];
-			LayoutManager.vob(width, size);
+			LayoutManager.SetOffsets(width, size);
 		}
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using GrapeCity.QuaveRen.FormattedText.Layout;
 using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.QuaveRen.Drawing;
@@ -44,6 +45,9 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 		public override void Draw(GraphicsRenderContext context, RenderContent content)
 		{
 		}
+
+		/// <summary>A row or column keeps the size its table gives it (ApplyRowHeight).</summary>
+		protected override SizeF MeasureContent(SizeF maxSize) => Size;
 
 		internal BoxDecoration Borders => borders;
 

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Drawing;
 using GrapeCity.QuaveRen.FormattedText.Layout;
 using System.Xml;
+using GrapeCity.QuaveRen.Drawing;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -25,6 +26,29 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         private string preparedText;
 
         #endregion Fields
+
+        /// <summary>
+        /// A run of text styled by its element: white-space mode from the computed style; the
+        /// margins, borders and paddings only of an inline element (a block's edges belong to its
+        /// block box).
+        /// </summary>
+        public TextBox2(TextContentRange range, ContainerBox container, RenderContext2 context) : base(range, container, BoxType.Inline, context)
+        {
+            textRange = range;
+            var style = ComputedStyle();
+            var display = style.GetPropertyValue("display");
+            decoration = string.IsNullOrEmpty(display) || display == "inline"
+                ? new BoxDecoration(style, this)
+                : new BoxDecoration { Margins = new float[4], Paddings = new float[4], BorderWidths = new float[4], BorderColors = new Color[4], BorderStyles = new BorderStyle[4] };
+            switch (style.GetPropertyValue("white-space"))
+            {
+                case "pre": whiteSpace = WhiteSpace.Pre; break;
+                case "nowrap": whiteSpace = WhiteSpace.NoWrap; break;
+                case "pre-wrap": whiteSpace = WhiteSpace.PreWrap; break;
+                case "pre-line": whiteSpace = WhiteSpace.PreLine; break;
+                default: whiteSpace = WhiteSpace.Normal; break;
+            }
+        }
 
         #region Properties (3) 
 
@@ -528,7 +552,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         {
             var style = ComputedStyle();
 
-            Trace.TraceInformation("Drawing TextBox: " + this.ToString() + " in area " + new System.Drawing.RectangleF(this.Location, this.Size));
+            System.Diagnostics.Trace.TraceInformation("Drawing TextBox: " + this.ToString() + " in area " + new System.Drawing.RectangleF(this.Location, this.Size));
             if (style != null)
             {
                 var bgColor = style.GetPropertyCssValue("background-color");
@@ -597,7 +621,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
                         FrameRenderer.FillBackground(BorderRenderer2.GetImage(RenderContext.ImageService, BackgroundImageUrl), context.Canvas, area, backSetting);
                     }
                 }
-                Trace.TraceInformation("Drawing Text '" + Text + "' at " + display);
+                System.Diagnostics.Trace.TraceInformation("Drawing Text '" + Text + "' at " + display);
 
                 var strText = Text;
                 if (context.MetricsProvider != null && !String.IsNullOrEmpty(strText))
@@ -634,7 +658,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
         /// Returns true when Text is empty or when its prepared form for this position is empty,
         /// and false otherwise.
         /// </summary>
-        internal override bool __n54f6c2c8befae0d0c8ac7725(bool firstBox)
+        internal override bool SplitIntoLines(bool firstBox)
         {
             if (String.IsNullOrEmpty(Text)) return true;
             if (!String.IsNullOrEmpty(GetPreparedText(firstBox))) return false;

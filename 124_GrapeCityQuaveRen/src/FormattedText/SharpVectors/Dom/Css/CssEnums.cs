@@ -31,7 +31,8 @@ namespace GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css
 	/// </summary>
 	public enum CssStyleSheetType
 	{
-		UserAgent
+		UserAgent,
+		Author
 	}
 
 	/// <summary>
@@ -39,6 +40,8 @@ namespace GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css
 	/// </summary>
 	public enum PropertyPriority
 	{
+		Normal,
+		Important
 	}
 
 	/// <summary>
@@ -51,17 +54,18 @@ namespace GrapeCity.QuaveRen.FormattedText.SharpVectors.Dom.Css
 	/// <summary>
 	/// The pseudo-element or pseudo-class a style is computed for.
 	/// </summary>
+	[System.Flags]
 	public enum PseudoSelectors
 	{
-		None,
-		FirstLetter,
-		FirstLine,
-		Before,
-		After,
-		Link,
-		Visited,
-		Hover,
-		Focus,
-		Active
+		None = 0,
+		FirstLetter = 1,
+		FirstLine = 2,
+		Before = 4,
+		After = 8,
+		Link = 16,
+		Visited = 32,
+		Hover = 64,
+		Focus = 128,
+		Active = 256
 	}
 }
