@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Linq;
-using GrapeCity.QuaveRen.Common;
 using GrapeCity.QuaveRen.Drawing;
 using GrapeCity.QuaveRen.Extensibility;
 using GrapeCity.QuaveRen.Extensibility.Layout;

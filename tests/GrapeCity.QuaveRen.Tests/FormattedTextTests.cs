@@ -1,0 +1,39 @@
+using System.Drawing;
+using System.Linq;
+using GrapeCity.QuaveRen.Drawing.Gdi;
+using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	/// <summary>
+	/// The formatted-text (HTML) layout: markup read into styled boxes and measured with the GDI+
+	/// text metrics, in twips.
+	/// </summary>
+	public class FormattedTextTests
+	{
+		private const float Width = 4 * 1440;
+
+		private static SizeF Measure(string html)
+		{
+			using (var metrics = new TextMetricsProvider())
+			{
+				var block = ContainingBlockFactory.Create(html, null, metrics, null, () => new SizeF(Width, 100000));
+				return block.Measure(new SizeF(Width, 100000));
+			}
+		}
+
+		[Fact]
+		public void HtmlParagraphsGrowWithTheText()
+		{
+			var one = Measure("<html><body><p><b>Quarterly</b> sales</p></body></html>");
+			var three = Measure("<html><body>" + string.Concat(Enumerable.Repeat("<p><b>Quarterly</b> sales</p>", 3)) + "</body></html>");
+			var wrapped = Measure("<html><body><p>" + string.Join(" ", Enumerable.Repeat("Quarterly sales", 40)) + "</p></body></html>");
+
+			Assert.True(one.Height > 0);
+			Assert.True(one.Width <= Width);
+			Assert.True(three.Height > 2 * one.Height);
+			Assert.True(wrapped.Height > one.Height);
+		}
+	}
+}
