@@ -1,15 +1,15 @@
-using System.Drawing;
-using GrapeCity.QuaveRen.Drawing;
-using GrapeCity.QuaveRen.FormattedText.Layout.Boxes;
-
+// The border renderer contract of the formatted-text boxes, moved unchanged out of Util.Charts.cs (whose chart
+// contracts wait for the chart engine).
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
-	/// <summary>
-	/// Draws one side of a box border in one CSS border style; BoxBorderPainter keeps one per
-	/// style and hands each side's outer edge to it.
-	/// </summary>
-	internal interface BorderRendererBase
-	{
-		void DrawBorder(BoxDecoration boxInfo, PointF start, PointF end, IDrawingCanvas canvas, BoxSide boxSide);
-	}
+    /// <summary>
+    /// boxside 毎に border style を描画
+    /// </summary>
+    internal interface BorderRendererBase
+    {
+        /// <summary>
+        /// Draws one side of a box, from start to end, on the canvas.
+        /// </summary>
+        void DrawBorder(BoxDecoration boxInfo, System.Drawing.PointF start, System.Drawing.PointF end, GrapeCity.QuaveRen.Drawing.IDrawingCanvas canvas, GrapeCity.QuaveRen.FormattedText.Layout.Boxes.BoxSide boxSide);
+    }
 }

@@ -1,19 +1,9 @@
 // Chart device, chart style and border renderer contracts, moved unchanged out of Util.cs: they name
-// SeriesPointStyle, Size3D, Backdrop2, StrokeStyle, ChartPartArea and BoxDecoration (026 chart engine files, not built yet)
-// and come in with them.
+// SeriesPointStyle, Size3D, Backdrop2, StrokeStyle and ChartPartArea (026 chart engine files, not built yet)
+// and come in with them. BorderRendererBase moved on to BorderRendererBase.cs (built with the formatted-text boxes).
 using GrapeCity.QuaveRen.ReportsCore.Rendering.Components;
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
-    /// <summary>
-    /// boxside 毎に border style を描画
-    /// </summary>
-    internal interface BorderRendererBase
-    {
-        /// <summary>
-        /// Draws one side of a box, from start to end, on the canvas.
-        /// </summary>
-        void DrawBorder(BoxDecoration boxInfo, System.Drawing.PointF start, System.Drawing.PointF end, GrapeCity.QuaveRen.Drawing.IDrawingCanvas canvas, GrapeCity.QuaveRen.FormattedText.Layout.Boxes.BoxSide boxSide);
-    }
     /// <summary>
     /// Supplies per-point styles.
     /// </summary>
