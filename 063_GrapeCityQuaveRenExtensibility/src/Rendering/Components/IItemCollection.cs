@@ -6,7 +6,7 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components
 	/// <summary>
 	/// Defines collection of render-time report items or layout areas.
 	/// </summary>
-	public interface IItemCollection<T>: IReadOnlyList<T>
+	public interface IItemCollection<out T>: IReadOnlyList<T>
 	{
 		/// <summary>
 		/// Gets the count of items in the collection.

@@ -9,6 +9,8 @@ using GrapeCity.QuaveRen.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using IStyle = GrapeCity.QuaveRen.Extensibility.Rendering.Components.IStyle;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
+using Axis = GrapeCity.QuaveRen.PageReportModel.DV.Axis;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

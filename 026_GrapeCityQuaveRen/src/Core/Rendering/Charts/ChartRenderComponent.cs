@@ -10,6 +10,7 @@ using System.Diagnostics;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using DV = GrapeCity.QuaveRen.Rendering.Components.DV;
 using ModelDV = GrapeCity.QuaveRen.PageReportModel.DV;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
@@ -43,7 +44,7 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 
         public IGlobalLegendOption Legend => _legend ?? (_legend = new DV.GlobalLegendOption(Definition.Legend, ExpressionEvaluator, RenderingContext));
 
-        public ModelDV.ChartPalette Palette => Definition.Palette;
+        public ChartPalette Palette => Definition.Palette;
 
         /// <summary>
         /// Evaluated once and cached. A null or empty result for an entry becomes "Silver", so the

@@ -3,6 +3,8 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Expressions;
 using GrapeCity.QuaveRen.Rendering.Components;
 using System;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
+using Position = GrapeCity.QuaveRen.PageReportModel.Position;
 
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {

@@ -27,6 +27,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using FontStyle = DataVisualization.FontStyle;
 using Group = DataVisualization.Group;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {
@@ -100,7 +101,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
 
         #region Render chart
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public static ChartModel Render(IChart chart, ITextMetricsProvider metricsProvider, IDrawingCanvas canvas,
+        internal static ChartModel Render(IChart chart, ITextMetricsProvider metricsProvider, IDrawingCanvas canvas,
             ILayoutArea area, RectangleF bounds, ITextLayoutService textLayoutService)
         {
             // A single formatting plugin id is shared by every render. It is unregistered first so
@@ -729,7 +730,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
         {
             switch (chart.Palette)
             {
-                case ChartPalette.CustomPalette:
+                case ChartPalette.Custom:
                     // A custom palette with no entries, or with only empty entries, falls back to
                     // the Office palette.
                     if (chart.CustomPalette == null || !chart.CustomPalette.Any(s => !string.IsNullOrEmpty(s)))

@@ -6,6 +6,7 @@ using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.Core.Rendering.Charts;
 using Model = GrapeCity.QuaveRen.PageReportModel.DV;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {
@@ -99,7 +100,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
 
         public double? NeckHeight => _barOption.NeckHeight;
 
-        public double Overlap => _barOption.Overlap;
+        public double Overlap => _barOption.Overlap.GetValueOrDefault();
 
         public double? TopWidth => _barOption.TopWidth;
 

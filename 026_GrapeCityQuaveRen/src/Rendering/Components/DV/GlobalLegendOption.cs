@@ -3,6 +3,8 @@ using GrapeCity.QuaveRen.PageReportModel.DV;
 using GrapeCity.QuaveRen.PageReportModel;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
 using GrapeCity.QuaveRen.Expressions;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
+using Position = GrapeCity.QuaveRen.PageReportModel.Position;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {

@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.QuaveRen.PageReportModel.DV;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
 {
