@@ -60,6 +60,11 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 			return list.Where(x => !x.Value.IsEmptyString).ToArray();
 		}
 
+		/// <summary>
+		/// Gets the expressions of <see cref="GetFieldItems"/>: every data expression the plot uses.
+		/// </summary>
+		public ExpressionInfo[] GetExpressions() => GetFieldItems().Select(x => x.Value).ToArray();
+
 		private static string GetInternalName(ExpressionInfo exp)
 		{
 			// Escapes comma, greater-than and colon with a backslash, so "Sales, Total" becomes

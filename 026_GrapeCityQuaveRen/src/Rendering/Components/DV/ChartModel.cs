@@ -49,13 +49,13 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
             switch (shape)
             {
                 case RectangleShape rectangle:
-                    return new RectangleF(rectangle.Left, rectangle.Top, rectangle.Width, rectangle.Height);
+                    return new RectangleF((float)rectangle.Left, (float)rectangle.Top, (float)rectangle.Width, (float)rectangle.Height);
                 case EllipseShape ellipce:
                     return new RectangleF(
-                        ellipce.CenterX - ellipce.RadiusX,
-                        ellipce.CenterY - ellipce.RadiusY,
-                        ellipce.RadiusX * 2,
-                        ellipce.RadiusY * 2);
+                        (float)(ellipce.CenterX - ellipce.RadiusX),
+                        (float)(ellipce.CenterY - ellipce.RadiusY),
+                        (float)ellipce.RadiusX * 2,
+                        (float)ellipce.RadiusY * 2);
                 case PolygonShape polygon:
                     {
                         // Polygon and line bounds span the minimum to maximum coordinates of their
