@@ -27,6 +27,23 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using FontStyle = DataVisualization.FontStyle;
 using Group = DataVisualization.Group;
+using HAlign = DataVisualization.HAlign;
+using VAlign = DataVisualization.VAlign;
+using TickMark = DataVisualization.TickMark;
+using AxisPosition = DataVisualization.AxisPosition;
+using ValueScaleType = DataVisualization.ValueScaleType;
+using AxisType = DataVisualization.AxisType;
+using Orientation = DataVisualization.Orientation;
+using Position = DataVisualization.Position;
+using LegendType = DataVisualization.LegendType;
+using ShowNulls = DataVisualization.ShowNulls;
+using ClippingMode = DataVisualization.ClippingMode;
+using LineAspect = DataVisualization.LineAspect;
+using LinePosition = DataVisualization.LinePosition;
+using OverlappingLabels = DataVisualization.OverlappingLabels;
+using TextPosition = DataVisualization.TextPosition;
+using AxisOverlappingLabels = DataVisualization.AxisOverlappingLabels;
+using FontWeight = GrapeCity.QuaveRen.Drawing.FontWeight;
 using GrapeCity.QuaveRen.Extensibility.Rendering.Components.DV;
 
 namespace GrapeCity.QuaveRen.Rendering.Components.DV
@@ -80,7 +97,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                     {
                         obj = mt._Value;
                     }
-                    if (obj is DataVisualization.core.DateTime dateTime)
+                    if (obj is global::DataVisualization.core.DateTime dateTime)
                     {
                         obj = dateTime.Original();
                     }
@@ -94,7 +111,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                     // Numbers default to "n0", for example 1234.5 gives "1,235" in an
                     // invariant-like culture. Everything else uses "g". The percentage flag does
                     // not change the result.
-                    return dataType == DataType.NUMBER ? "n0" : "g";
+                    return dataType == DataType.Number ? "n0" : "g";
                 }
             }
         }
@@ -107,8 +124,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
             // A single formatting plugin id is shared by every render. It is unregistered first so
             // that the current text layout service replaces the one left by the previous chart.
             const string id = "Default";
-            Utils.unregisterStringFormatting(id);
-            Utils.registerStringFormatting(id, new StringFormattingPlugin(textLayoutService));
+            global::DataVisualization.plugins.Utils.unregisterStringFormatting(id);
+            global::DataVisualization.plugins.Utils.registerStringFormatting(id, new StringFormattingPlugin(textLayoutService));
 
             var renderEngine = new CanvasRenderEngine(canvas, metricsProvider, bounds);
             var dvOption = CreateDvOption(chart, bounds);
@@ -210,7 +227,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                             minorTicks = ParseEnum<TickMark>(axis.MinorTicks.ToString()),
                             minorUnit = ConvertToDouble(axis.MinorUnit),
                             origin = ConvertToDouble(axis.Origin),
-                            overlappingLabels = axis.OverlappingLabels,
+                            overlappingLabels = ParseEnum<AxisOverlappingLabels>(axis.OverlappingLabels.ToString()),
                             plots = new List<string>(axis.Plots),
                             position = ParseEnum<AxisPosition>(axis.Position.ToString()),
                             scale = new _ValueScaleOption()
@@ -265,8 +282,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                             new _ValueAggregateEncodingOption()
                             {
                                 field = GetFieldEncoding(value.Field),
-                                aggregate = GetAggregateValue(value.Aggregate),
-                                excludeNulls = (plot.Type == ChartType.Area || plot.Type == ChartType.Line) && ParseEnum<ShowNulls>(plot.Config.ShowNulls.ToString()) == ShowNulls.NONE
+                                aggregate = GetAggregateValue(value.Aggregate)
                             })),
                         category = GetCategoryEncoding(plot.Encodings.Category),
                         color = new _ColorEncodingOption()
@@ -411,23 +427,23 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
             switch (field?.Type)
             {
                 case EncodingField.FieldType.Simple:
-                    return new MultiType(string.Join(",",((SimpleField)field).Value.Select(GetDisplayExpression)));
+                    return new MultiType(string.Join(",",((SimpleField)field).Items.Select(i => GetDisplayExpression(i.Value))));
                 case EncodingField.FieldType.Complex:
                     if (!(field is ComplexField complexField))
                     {
                         break;
                     }
-                    if (complexField.Subfields.TryGetValue("lower", out var l) &&
-                        complexField.Subfields.TryGetValue("upper", out var u))
+                    if (complexField.Items.TryGetValue("lower", out var l) &&
+                        complexField.Items.TryGetValue("upper", out var u))
                     {
                         return new MultiType(new FieldRange()
                         {
-                            lower = GetDisplayExpression(l),
-                            upper = GetDisplayExpression(u)
+                            lower = GetDisplayExpression(l.Value),
+                            upper = GetDisplayExpression(u.Value)
                         });
                     }
                     System.Collections.Generic.IDictionary<string, object> result = new ExpandoObject();
-                    foreach (var e in complexField.Subfields.ToDictionary(e => e.Key, e => GetDisplayExpression(e.Value)))
+                    foreach (var e in complexField.Items.ToDictionary(e => e.Key, e => GetDisplayExpression(e.Value.Value)))
                     {
                         result.Add(e.Key, e.Value);
                     }
@@ -455,19 +471,19 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
             }
         }
 
-        private static _CategoryEncodingOption GetCategoryEncoding(CategoryEncoding encoding)
+        private static _CategoryEncodingOption GetCategoryEncoding(ValueAggregateEncoding.CategoryEncoding encoding)
         {
             if (encoding == null) return new _CategoryEncodingOption();
             var o = new _CategoryEncodingOption
             {
-                field = string.Join(">", encoding.Field.Value.Select(GetDisplayExpression))
+                field = string.Join(">", encoding.Field.Items.Select(i => GetDisplayExpression(i.Value)))
             };
             // Without a sorting field, the sort is a bare order, or is left unset when the order
             // is NONE. With a sorting field, an object carries the field, and its order stays null
             // for NONE.
             if (encoding.SortingField.IsNullOrEmpty())
             {
-                if (encoding.Sort != SortType.NONE)
+                if (encoding.Sort != SortType.None)
                 {
                     o.sort = new MultiType(ParseEnum<OrderType>(encoding.Sort.ToString()));
                 }
@@ -479,7 +495,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                     field = GetDisplayExpression(encoding.SortingField),
                     order = null
                 };
-                if (encoding.Sort != SortType.NONE)
+                if (encoding.Sort != SortType.None)
                 {
                     sort.order = ParseEnum<OrderType>(encoding.Sort.ToString());
                 }
@@ -489,7 +505,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
             return o;
         }
 
-        private static MultiType GetSorting(DetailEncoding encoding)
+        private static MultiType GetSorting(ValueAggregateEncoding.DetailEncoding encoding)
         {
             if (!encoding.SortingField.IsNullOrEmpty())
             {
@@ -498,20 +514,16 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                     field = GetDisplayExpression(encoding.SortingField),
                     order = null
                 };
-                if (encoding.Sort != SortType.NONE)
+                if (encoding.Sort != SortType.None)
                 {
                     sort.order = ParseEnum<OrderType>(encoding.Sort.ToString());
-                }
-                if (encoding.SortingAggregate != AggregateType.None)
-                {
-                    sort.aggregate = ParseEnum<Aggregate>(encoding.SortingAggregate.ToString());
                 }
                 return new MultiType(sort);
             }
 
             // When there is no sorting field and no order, an empty sort object is returned
             // instead of null.
-            if (encoding.Sort == SortType.NONE)
+            if (encoding.Sort == SortType.None)
             {
                 return new MultiType(new _SortEncodingOption());
             }
@@ -520,12 +532,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
         }
 
         /// <summary>
-        /// A missing value or a name that does not parse falls back to RECORD. The match ignores
-        /// case.
+        /// A missing value or a name that does not parse gives no group (one point per record). The
+        /// match ignores case.
         /// </summary>
-        private static Group? GetGroupValue(DetailEncoding.GroupType? group)
+        private static Group? GetGroupValue(ValueAggregateEncoding.DetailEncoding.GroupType? group)
         {
-            var value = Group.RECORD;
+            Group? value = null;
             if (!group.HasValue) return value;
             if (!Enum.TryParse<Group>(group.ToString(), true, out Group x)) return value;
             return x;
