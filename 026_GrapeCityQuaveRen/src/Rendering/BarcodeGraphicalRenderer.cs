@@ -8,6 +8,7 @@ using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.Rendering.Components.Barcode;
 using GrapeCity.QuaveRen.Rendering.Properties;
 using Diag = System.Diagnostics;
+using Rotation = GrapeCity.QuaveRen.SectionReportModel.Rotation;
 
 namespace GrapeCity.QuaveRen.Rendering
 {
@@ -281,7 +282,7 @@ namespace GrapeCity.QuaveRen.Rendering
             format.IsJustified = string.Equals(barcode.StyleEvaluator.TextAlign, "justify", System.StringComparison.OrdinalIgnoreCase);
             // Text is set vertical only for 180 and 270 degree rotation; other rotations keep
             // horizontal text.
-            if (rotation == Rotation.Rotate180 || rotation == Rotation.Rotate270)
+            if (rotation == Rotation.Rotate180Degrees || rotation == Rotation.Rotate270Degrees)
             {
                 format.FormatFlags |= StringFormatFlagsEx.DirectionVertical;
             }

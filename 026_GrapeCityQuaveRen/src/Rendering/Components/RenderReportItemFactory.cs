@@ -468,7 +468,7 @@ namespace GrapeCity.QuaveRen.Rendering.Components
 			// Only vector layers whose spatial data is a dataset with a non-empty name take part;
 			// other layers get no scope here.
 			var allDataSets = mapDef.MapLayers
-				.OfType<MapVectorLayer>()
+				.OfType<PageReportModel.MapVectorLayer>()
 				.Select(t => new { t.Name, DataSet = t.MapSpatialData as MapSpatialDataSet })
 				.Where(t => t.DataSet != null && !string.IsNullOrEmpty((string)t.DataSet.DataSetName))
 				.ToArray();

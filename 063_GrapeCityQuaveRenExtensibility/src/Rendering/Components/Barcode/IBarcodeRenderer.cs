@@ -10,6 +10,10 @@ namespace GrapeCity.QuaveRen.Extensibility.Rendering.Components.Barcode
     {
         void FillRectangle(RectangleF bounds);
         void DrawString(string text, RectangleF bounds);
+        // Later API members: every engine device (GDI, page, canvas, scaled) implements them and BarcodeBase draws
+        // the 2D symbologies' frames and bull's-eyes through them.
+        void FillPolygon(PointF[] bounds);
+        void DrawEllipse(PointF center, float rx, float ry, float width);
     }
 
     /// <summary>
