@@ -276,9 +276,9 @@ namespace GrapeCity.QuaveRen.Rendering
 
             format.FormatFlags &= ~StringFormatFlagsEx.NoWrap;
             format.Trimming = StringTrimmingEx.Character;
-            format.LineAlignment = StringAlignmentEx.Center;
+            format.LineAlignment = StringLineAlignmentEx.Center;
             format.WrapMode = WrapMode.WordWrap;
-            format.Alignment = StyleExtensions.GetHorizontalAlignment(barcode.StyleEvaluator);
+            format.Alignment = Tools.StyleExtensions.GetHorizontalAlignment(barcode.StyleEvaluator);
             format.IsJustified = string.Equals(barcode.StyleEvaluator.TextAlign, "justify", System.StringComparison.OrdinalIgnoreCase);
             // Text is set vertical only for 180 and 270 degree rotation; other rotations keep
             // horizontal text.

@@ -55,7 +55,7 @@ namespace GrapeCity.QuaveRen.Rendering.GraphicalRenderers.InputField
             stringFormatEx.LineSpacing = iStyle.LineSpacing.ToTwips();
             stringFormatEx.CharacterSpacing = iStyle.CharacterSpacing.ToTwips();
             stringFormatEx.WrapMode = Converters.WrapModeFromString(iStyle.WrapMode);
-            stringFormatEx.LineAlignment = StringAlignmentEx.Center;
+            stringFormatEx.LineAlignment = StringLineAlignmentEx.Center;
             stringFormatEx.Alignment = sa;
             FontInfo font = iStyle.GetDrawingFont();
             canvas.DrawString(inputTextField.ContentValue, font, brush, layoutRectangle, stringFormatEx);
