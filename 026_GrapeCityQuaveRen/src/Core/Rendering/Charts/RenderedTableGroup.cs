@@ -229,9 +229,11 @@ namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 			get { return (Definition.Grouping != null) && (Definition.Grouping.PageBreak.BreakLocation is BreakLocation.Start or BreakLocation.StartAndEnd); }
 		}
 
+		// The model reads a table grouping's PageBreakAtEnd as Between (a break after each instance but the last one, whose
+		// break the table's end takes): the layout breaks after the group for it too.
 		public bool PageBreakAtEnd
 		{
-			get { return (Definition.Grouping != null) && (Definition.Grouping.PageBreak.BreakLocation is BreakLocation.End or BreakLocation.StartAndEnd); }
+			get { return (Definition.Grouping != null) && (Definition.Grouping.PageBreak.BreakLocation is BreakLocation.End or BreakLocation.StartAndEnd or BreakLocation.Between); }
 		}
 
 		public string Label

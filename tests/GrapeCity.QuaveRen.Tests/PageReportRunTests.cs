@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using GrapeCity.QuaveRen.Drawing.Gdi;
+using GrapeCity.QuaveRen.Extensibility.Layout;
+using GrapeCity.QuaveRen.Extensibility.Rendering;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components;
+using GrapeCity.QuaveRen.Extensibility.Rendering.IO;
+using GrapeCity.QuaveRen.Layout;
+using GrapeCity.QuaveRen.Rendering.Export;
+using GrapeCity.QuaveRen.Rendering.IO;
+using GrapeCity.QuaveRen.Rendering.Tools;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	// The page report run: PageReport loads the layout, PageDocument.Render runs ReportProcessor (data, render items) and
+	// hands the report to a rendering extension, which lays it out into pages with the engine's layout engine.
+	public class PageReportRunTests
+	{
+		private const string Rdlx = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Report xmlns=""http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition"">
+  <DataSources><DataSource Name=""Orders""><ConnectionProperties><DataProvider>CSV</DataProvider>
+    <ConnectString>Path=orders.csv;Locale=en-US;TextQualifier="";ColumnsSeparator=,;RowsSeparator=&#xD;&#xA;;HasHeaders=True</ConnectString>
+  </ConnectionProperties></DataSource></DataSources>
+  <DataSets><DataSet Name=""OrderLines""><Query><DataSourceName>Orders</DataSourceName><CommandText>Customer,Amount(Double)</CommandText></Query>
+    <Fields><Field Name=""Customer""><DataField>Customer</DataField></Field><Field Name=""Amount""><DataField>Amount</DataField></Field></Fields>
+  </DataSet></DataSets>
+  <Body><ReportItems>
+    <Table Name=""OrdersTable""><DataSetName>OrderLines</DataSetName><Width>4in</Width>
+      <TableColumns><TableColumn><Width>2in</Width></TableColumn><TableColumn><Width>2in</Width></TableColumn></TableColumns>
+      <TableGroups><TableGroup>
+        <Grouping Name=""ByCustomer""><GroupExpressions><GroupExpression>=Fields!Customer.Value</GroupExpression></GroupExpressions><PageBreakAtEnd>true</PageBreakAtEnd></Grouping>
+        <Header><TableRows><TableRow><Height>0.25in</Height><TableCells>
+          <TableCell><ReportItems><Textbox Name=""CustomerBox""><Value>=Fields!Customer.Value</Value></Textbox></ReportItems></TableCell>
+          <TableCell><ReportItems><Textbox Name=""SumBox""><Value>=Sum(Fields!Amount.Value)</Value></Textbox></ReportItems></TableCell>
+        </TableCells></TableRow></TableRows></Header>
+      </TableGroup></TableGroups>
+      <Details><TableRows><TableRow><Height>0.25in</Height><TableCells>
+        <TableCell><ReportItems><Textbox Name=""LineBox""><Value>=""Line""</Value></Textbox></ReportItems></TableCell>
+        <TableCell><ReportItems><Textbox Name=""AmountBox""><Value>=Fields!Amount.Value * 2</Value></Textbox></ReportItems></TableCell>
+      </TableCells></TableRow></TableRows></Details>
+    </Table>
+  </ReportItems><Height>2in</Height></Body>
+  <Width>6.5in</Width>
+</Report>";
+
+		private sealed class MemoryLocator : ResourceLocator
+		{
+			public override Resource GetResource(ResourceInfo resourceInfo) =>
+				new Resource(resourceInfo.Name == "orders.csv" ? new MemoryStream(Encoding.UTF8.GetBytes("Customer,Amount\r\nAlice,10\r\nBob,25\r\nBob,5\r\n")) : null, null);
+		}
+
+		// The host's configuration (no sections: the engine's defaults, CSV among the data providers). The default provider
+		// can't be used under Mono: its FileIOPermission(access, AccessControlActions, path) throws NotImplementedException.
+		private sealed class HostConfiguration : Configuration.IConfigurationProvider
+		{
+			public string Content => string.Empty;
+		}
+
+		// A rendering extension as a host writes one: lays the report out into pages and reads each text item's text.
+		private sealed class PageTextExtension : IRenderingExtension
+		{
+			public readonly List<List<string>> Pages = new List<List<string>>();
+			public string EvaluationMessage;
+
+			public void Render(IReport report, StreamProvider streams) => Render(report, streams, null);
+
+			public void Render(IReport report, StreamProvider streams, System.Collections.Specialized.NameValueCollection settings)
+			{
+				using (var metrics = new TextMetricsProvider())
+				using (var layout = LayoutEngineFactory.GetLayoutEngine().Layout(report, metrics, PageReportModel.TargetDeviceKind.Paper, InteractivityType.None))
+				{
+					EvaluationMessage = layout.EvaluationMessage;
+					foreach (var page in layout.Pages)
+					{
+						var texts = new List<string>();
+						Collect(page.BodyArea, texts);
+						Pages.Add(texts);
+					}
+				}
+			}
+
+			private static void Collect(ILayoutArea area, List<string> texts)
+			{
+				if (area.ContentRange?.Owner is ITextBox box)
+				{
+					var writer = new StringWriter();
+					RenderersFactory.Instance.GetRenderer<ITextRenderer>(box).Render(writer, box);
+					texts.Add(writer.ToString());
+				}
+				foreach (var child in area.Children.OrderBy(c => c.Top))
+					Collect(child, texts);
+			}
+		}
+
+		[Fact]
+		public void PageReportTableRunsToPagesWithItsTextAndGroupPageBreaks()
+		{
+			using (var report = new PageReport(new StringReader(Rdlx)))
+			{
+				report.ConfigurationProvider = new HostConfiguration();
+				report.ResourceLocator = new MemoryLocator();
+				var pages = new PageTextExtension();
+				// Unlicensed, Render is refused; the run starts behind that check, with the step Render takes next.
+				Assert.Throws<LicenseException>(() => report.Document.Render(pages, new MemoryStreamProvider()));
+				var run = (IReport)typeof(Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.NonPublic | BindingFlags.Instance,
+					null, new[] { typeof(bool), typeof(bool) }, null).Invoke(report.Document, new object[] { false, false });
+				pages.Render(run, new MemoryStreamProvider());
+
+				Assert.False(string.IsNullOrEmpty(pages.EvaluationMessage)); // unlicensed: the pages carry the evaluation notice
+				Assert.Equal(2, pages.Pages.Count);
+				Assert.Equal(new[] { "Alice", "10", "Line", "20" }, pages.Pages[0]);
+				Assert.Equal(new[] { "Bob", "30", "Line", "50", "Line", "10" }, pages.Pages[1]);
+			}
+		}
+	}
+}
