@@ -499,10 +499,10 @@ case"dLbls":
 result.Frame=ReadDataLabels(reader);
 break;
 case"trendline":
-result.barOptions.Add(ReadTrendline(reader));
+result.Drawings.Add(ReadTrendline(reader));
 break;
 case"errBars":
-result.barFormat.Add(ReadErrorBars(reader));
+result.Labels.Add(ReadErrorBars(reader));
 break;
 // cat and val go through the BarPlotAreaModel view. That view's PrimaryAxis is separate from the
 // one set from idx.
@@ -583,7 +583,7 @@ case"smooth":
 result.SecondaryAxis=ReadBoolValue(reader);
 break;
 case"extLst":
-result.lineOptions=ReadExtensionContainer(reader);
+result.Transform=ReadExtensionContainer(reader);
 break;
 }
 }
@@ -677,10 +677,10 @@ case"order":
 ((PlotAreaModel)result).SecondaryAxis=ReadUnsignedIntValue(reader);
 break;
 case"tx":
-result.geometry=ReadSeriesText(reader);
+result.PlotFormat=ReadSeriesText(reader);
 break;
 case"spPr":
-result.outline=ReadShapeProperties2(reader);
+result.Fill=ReadShapeProperties2(reader);
 break;
 case"invertIfNegative":
 result.PrimaryAxis=ReadBoolValue(reader);
@@ -697,16 +697,16 @@ case"dLbls":
 result.Frame=ReadDataLabels(reader);
 break;
 case"trendline":
-result.barOptions.Add(ReadTrendline(reader));
+result.Drawings.Add(ReadTrendline(reader));
 break;
 case"errBars":
-result.barFormat.Add(ReadErrorBars(reader));
+result.Labels.Add(ReadErrorBars(reader));
 break;
 case"cat":
 ((BarPlotAreaModel)result).PrimaryAxis=ReadCategoryDataSource(reader);
 break;
 case"val":
-result.transform=ReadNumberDataSource(reader);
+((BarPlotAreaModel)result).SecondaryAxis=ReadNumberDataSource(reader);
 break;
 case"shape":
 result.ChartGroups=ReadFanValue(reader);
@@ -749,7 +749,7 @@ case"order":
 ((PlotAreaModel)result).SecondaryAxis=ReadUnsignedIntValue(reader);
 break;
 case"tx":
-result.style=ReadSeriesText(reader);
+result.PlotFormat=ReadSeriesText(reader);
 break;
 case"spPr":
 result.Fill=ReadShapeProperties2(reader);
@@ -764,10 +764,10 @@ case"dLbls":
 result.Frame=ReadDataLabels(reader);
 break;
 case"trendline":
-result.barOptions.Add(ReadTrendline(reader));
+result.Drawings.Add(ReadTrendline(reader));
 break;
 case"errBars":
-result.barFormat.Add(ReadErrorBars(reader));
+result.Labels.Add(ReadErrorBars(reader));
 break;
 case"cat":
 ((BarPlotAreaModel)result).PrimaryAxis=ReadCategoryDataSource(reader);
@@ -880,10 +880,10 @@ case"invertIfNegative":
 result.PrimaryAxis=ReadBoolValue(reader);
 break;
 case"dPt":
-result.layout.Add(ReadDataPoint(reader));
+((PlotAreaModel)result).ChartGroups.Add(ReadDataPoint(reader));
 break;
 case"dLbls":
-result.extension=ReadDataLabels(reader);
+((PlotAreaModel)result).Frame=ReadDataLabels(reader);
 break;
 case"trendline":
 result.Drawings.Add(ReadTrendline(reader));
@@ -895,7 +895,7 @@ case"xVal":
 ((LinePlotAreaModel)result).PrimaryAxis=ReadCategoryDataSource(reader);
 break;
 case"yVal":
-result.position=ReadNumberDataSource(reader);
+((LinePlotAreaModel)result).SecondaryAxis=ReadNumberDataSource(reader);
 break;
 case"bubbleSize":
 result.PlotFormat=ReadNumberDataSource(reader);
@@ -904,7 +904,7 @@ case"bubble3D":
 result.Fill=ReadBoolValue(reader);
 break;
 case"extLst":
-result.lineOptions=ReadExtensionContainer(reader);
+result.Transform=ReadExtensionContainer(reader);
 break;
 }
 }

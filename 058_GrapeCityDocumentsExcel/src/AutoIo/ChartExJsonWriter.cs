@@ -46,7 +46,7 @@ internal partial class ChartExJsonWriter
         /// "clrMapOvr", Styles to "printSettings" and Metadata to "extLst". The member names do not
         /// match the keys, so use this mapping when changing either side.
         /// </summary>
-        private static void WriteChartSpace(JsonWriter jsonWriter, ChartExDocument document)
+        private static void WriteChartSpace(JsonWriter jsonWriter, ChartEx.ChartExDocument document)
 {
             if (document == null)
             {

@@ -10,12 +10,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 	/// formats, labels, points, trendlines and error bars. Written from its callers
 	/// (ChartSeriesCollection, ChartGroup, ChartObject, the Series wrapper in ChartTitleBase.cs).
 	/// </summary>
-	internal class ChartSeries : ChartObjectHolder
+	internal partial class ChartSeries : ChartFormatHolder<SeriesProperty>
 	{
 		private readonly ChartSeriesCollection collection;
 		private ChartType chartType;
 		private BarShape? barShape;
-		private ShapeFormat chartFormat;
 		private ShapeFormat markerFormat;
 		private SeriesDataLabels dataLabels;
 		private DataPointCollection dataPoints;
@@ -27,7 +26,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		/// A series of the collection; chartType and axisGroup null take the chart's own (a new
 		/// series added through the collection), index -1 means no index read from the file.
 		/// </summary>
-		public ChartSeries(ChartSeriesCollection collection, ChartType? chartType, AxisGroup? axisGroup, int index)
+		public ChartSeries(ChartSeriesCollection collection, ChartType? chartType, AxisGroup? axisGroup, int index) : base(null)
 		{
 			this.collection = collection;
 			this.chartType = chartType ?? (collection.Extension != null ? collection.Extension.ChartKind : ChartType.ColumnClustered);
@@ -114,8 +113,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 				PlotOrder--;
 		}
 
-		public void Delete()
+		public override void Delete()
 		{
+			base.Delete();
 			collection.RemoveSeries(this);
 		}
 		#endregion
@@ -197,14 +197,14 @@ namespace GrapeCity.Documents.Excel.Drawing
 		#endregion
 
 		#region Formats and parts
-		public ShapeFormat ChartFormat => chartFormat ?? (chartFormat = new ShapeFormat(Chart));
+		public ShapeFormat ChartFormat => Format;
 
 		public ShapeFormat MarkerFormat => markerFormat ?? (markerFormat = new ShapeFormat(Chart));
 
 		/// <summary>Drops the series' formats; they are made again, empty, on next use.</summary>
 		public void ResetFormat()
 		{
-			chartFormat = null;
+			format = null;
 			markerFormat = null;
 		}
 

@@ -219,7 +219,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     // The point index comes from the model's Id, and that Id is not range-checked
                     // here, unlike in GetOrCreatePoint.
-                    int index = (int)srcPoint.Paragraph.Id;
+                    int index = (int)srcPoint.Paragraph.Index;
                     DataPointFormat dataPoint;
                     if (!dataPointsDict.TryGetValue(index, out dataPoint))
                     {
@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             foreach (var srcPoint in pts)
             {
-                var dp = GetOrCreatePoint((int)srcPoint.Paragraph.Id);
+                var dp = GetOrCreatePoint((int)srcPoint.Paragraph.Index);
                 if (dp != null)
                 {
                     dp.Apply(srcPoint, context);

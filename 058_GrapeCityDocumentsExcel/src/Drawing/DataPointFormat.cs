@@ -1,7 +1,5 @@
 using GrapeCity.Documents.Excel.Core;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
-using GrapeCity.Documents.Excel.Shapes;
-using GrapeCity.Documents.Excel.Shapes.OOModels;
 using GrapeCity.Documents.Text;
 using System;
 using System.Collections.Generic;
@@ -60,7 +58,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             get
             {
-                var count = series.DataLabels.c;
+                var count = series.DataLabels.Format;
 
                 if (index < count)
                 {
@@ -74,7 +72,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             set
             {
-                var count = series.DataLabels.c;
+                var count = series.DataLabels.Format;
 
                 if (index < count)
                 {
@@ -123,7 +121,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             secondaryPlot = value;
         }
 
-        private ChartObject OwnerChart { get => series.ChartGroup.a; }
+        private ChartObject OwnerChart { get => series.ChartGroup.Extension; }
 
         public int Index { get => index; }
 
@@ -144,7 +142,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         protected override ShapeFormat CreateFormat()
         {
-            return new ShapeFormat(series.ChartGroup.a, series.SeriesFormat, GetFillColor, GetLineColor, null);
+            return new ShapeFormat(series.ChartGroup.Extension, series.SeriesFormat, GetFillColor, GetLineColor, null);
         }
 
         protected override ShapeFormat CreateDefaultFormat()
@@ -209,7 +207,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     }
                 }
 
-                return series.DataPoints.ga_[level];
+                return series.DataPoints.Formats[level];
             }
             else
             {
@@ -292,7 +290,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     for (int column = range.Column; column < range.Column + range.ColumnCount; column++)
                     {
-                        if (!sheet.Range[range.Row, column].xf.xl)
+                        if (!sheet.IsRowHidden(column, false))
                         {
                             if (visibleCount == visibleIndex)
                                 return sourceIndex;
@@ -306,7 +304,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     for (int row = range.Row; row < range.Row + range.RowCount; row++)
                     {
-                        if (!sheet.Range[row, range.Column].xe.xl)
+                        if (!sheet.IsRowHidden(row, true))
                         {
                             if (visibleCount == visibleIndex)
                                 return sourceIndex;

@@ -307,7 +307,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     if (child.Paragraph != null)
                     {
-                        DataLabel label = GetLabel((int)child.Paragraph.Id);
+                        DataLabel label = GetLabel((int)child.Paragraph.Index);
                         if (label != null)
                         {
                             label.Apply(child, context);

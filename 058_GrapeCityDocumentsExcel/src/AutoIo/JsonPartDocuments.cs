@@ -1,0 +1,80 @@
+using System.IO;
+using Newtonsoft.Json;
+
+namespace GrapeCity.Documents.Excel.AutoIo
+{
+    /// <summary>
+    /// The JSON parts of a drawing's charts and shapes, as the package reader and writer hand
+    /// them a stream: ave reads the part into its root, avf writes the root out. Written from
+    /// their callers (ChartPartSerializer, ChartModelReader, DrawingPartLoader, DrawingRelsPart,
+    /// ChartExWriter, ChartExReader) over the root readers and writers of ChartJsonReader,
+    /// ChartJsonWriter, DrawingJsonReader2, DrawingJsonWriter, DrawingJsonReader and
+    /// ChartExJsonWriter.
+    /// </summary>
+    internal static class JsonPartStream
+    {
+        public static JsonTextReader OpenReader(Stream stream)
+        {
+            return new JsonTextReader(new StreamReader(stream)) { DateParseHandling = DateParseHandling.None };
+        }
+
+        public static JsonTextWriter OpenWriter(Stream stream)
+        {
+            return new JsonTextWriter(new StreamWriter(stream));
+        }
+    }
+
+    /// <summary>A chart part (c:chartSpace as JSON).</summary>
+    internal class cuk
+    {
+        public Chart.ChartSpace a { get; set; }
+
+        public void ave(Stream stream)
+        {
+            using (JsonTextReader reader = JsonPartStream.OpenReader(stream))
+                a = ChartJsonReader.ReadChartDocument(reader, new UnknownValueHandler());
+        }
+
+        public void avf(Stream stream)
+        {
+            using (JsonTextWriter writer = JsonPartStream.OpenWriter(stream))
+                ChartJsonWriter.WriteChartRoot(writer, a);
+        }
+    }
+
+    /// <summary>A worksheet drawing part (xdr:wsDr as JSON).</summary>
+    internal class cuq
+    {
+        public Drawing.DrawingObjectInfo a { get; set; }
+
+        public void ave(Stream stream)
+        {
+            using (JsonTextReader reader = JsonPartStream.OpenReader(stream))
+                a = DrawingJsonReader2.ReadWorksheetDrawing(reader, new UnknownValueHandler());
+        }
+
+        public void avf(Stream stream)
+        {
+            using (JsonTextWriter writer = JsonPartStream.OpenWriter(stream))
+                DrawingJsonWriter.WriteDrawingRoot(writer, a);
+        }
+    }
+
+    /// <summary>An extended (cx:chartSpace) chart part.</summary>
+    internal class ChartExDocument
+    {
+        public ChartEx.ChartExDataHolder b { get; set; }
+
+        public void ave(Stream stream)
+        {
+            using (JsonTextReader reader = JsonPartStream.OpenReader(stream))
+                b = DrawingJsonReader.ReadChartExDocument(reader, new UnknownValueHandler());
+        }
+
+        public void avf(Stream stream)
+        {
+            using (JsonTextWriter writer = JsonPartStream.OpenWriter(stream))
+                ChartExJsonWriter.WriteChartExDocument(writer, b);
+        }
+    }
+}
