@@ -1006,7 +1006,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         #region ctTextBody SjsCtTextBody
 
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.DocumentStyles ReadTextBody2(JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.DocumentStyles ReadTextBody2(JsonReader reader, UnknownValueHandler handler)
         {
             #region Check if input is object or null
             if (reader.TokenType == JsonToken.None)

@@ -162,7 +162,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 if (Reader.TokenType != JsonToken.Null)
                                 {
-                                    Data.ThreeD = ReadTextBody(Reader, Context);
+                                    Data.ThreeD = ChartJsonReader.ReadTextBody2(Reader, Context);
                                 }
                                 else
                                 {
