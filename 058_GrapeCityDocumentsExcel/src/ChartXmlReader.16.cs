@@ -407,9 +407,9 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (ShapeLayers layers in container.Items)
                 {
-                    if (layers.PrimaryLayer != null && layers.PrimaryLayer.ar != null && HasSpecName(layers.PrimaryLayer.ar, groupName))
+                    if (layers.PrimaryLayer != null && layers.PrimaryLayer.Target != null && HasSpecName(layers.PrimaryLayer.Target, groupName))
                     {
-                        chartShapeCopyPasteList.Add(layers.PrimaryLayer.ar);
+                        chartShapeCopyPasteList.Add(layers.PrimaryLayer.Target);
                     }
                 }
             }

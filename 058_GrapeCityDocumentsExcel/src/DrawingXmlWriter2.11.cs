@@ -806,9 +806,9 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (ShapeLayers p in rich.Items)
                 {
-                    if (p.PrimaryLayer != null && p.PrimaryLayer.Properties != null)
+                    if (p.PrimaryLayer != null && p.PrimaryLayer.Target != null)
                     {
-                        CollectBlipFromPicture(p.PrimaryLayer.Properties, deps);
+                        CollectBlipFromPicture(p.PrimaryLayer.Target, deps);
                     }
                 }
             }

@@ -180,7 +180,7 @@ namespace GrapeCity.Documents.Excel.Drawing
               result.Outline != null && result.Outline.Items != null)
           {
             foreach (ShapeLayers layers in result.Outline.Items)
-              layers.SecondaryLayer = layers.PrimaryLayer.ar;
+              layers.SecondaryLayer = layers.PrimaryLayer.Target;
           }
         }
         else

@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     {
                         foreach (ShapeLayers layer in m.Style.Items)
                         {
-                            layer.SecondaryLayer = layer.PrimaryLayer.Properties;
+                            layer.SecondaryLayer = layer.PrimaryLayer.Target;
                         }
                     }
                 }

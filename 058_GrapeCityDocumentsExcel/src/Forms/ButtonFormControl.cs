@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 textBody.Shape.RightInset = lIns;
                 // Assumes the text body has at least one paragraph; an empty list throws here
                 // after the legacy shape was already updated.
-                textBody.Items[0].PrimaryLayer.Alignment = alignType;
+                textBody.Items[0].PrimaryLayer.Kind = alignType;
             }
         }
 
@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 a.AddMissingError("HorizontalTextAlignment");
                 return;
             }
-            ParagraphAlignment2? type = aPs[0]?.PrimaryLayer?.Alignment;
+            ParagraphAlignment2? type = aPs[0]?.PrimaryLayer?.Kind;
             if (!type.HasValue)
             {
                 a.AddMissingError("HorizontalTextAlignment");

@@ -311,9 +311,9 @@ namespace GrapeCity.Documents.Excel.Forms
 			}
 		}
 
-		public AnchoredShape DeserializeControl(AnchoredShape shape, ControlProperties2 properties, List<JsonError> errors)
+		public AnchoredShape DeserializeControl(AnchoredShape shape, ChartOptions2 properties, List<JsonError> errors)
 		{
-			string typeName = properties.e.t;
+			string typeName = properties.Layout.Text01;
 			LegacyControlKind controlKind;
 			if (!Enum.TryParse<LegacyControlKind>(typeName, out controlKind))
 			{
@@ -364,7 +364,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			return result;
 		}
 
-		private void ImportControl(IControl control, AnchoredShape shape, ControlProperties2 properties, List<JsonError> errors)
+		private void ImportControl(IControl control, AnchoredShape shape, ChartOptions2 properties, List<JsonError> errors)
 		{
 			((BaseFormControl)control).ImportProperties(new ControlImportContext(shape, properties, errors));
 		}

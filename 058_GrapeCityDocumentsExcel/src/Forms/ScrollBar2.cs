@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportDefaults(ControlImportContext context)
         {
-            string text = context.Properties.e?.ad;
+            string text = context.Properties.Layout?.Text11;
             if (string.IsNullOrEmpty(text))
             {
                 return;
@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportLocked(ControlImportContext context)
         {
-            string text = context.Properties.e?.al;
+            string text = context.Properties.Layout?.Text19;
             if (string.IsNullOrEmpty(text))
             {
                 return;

@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Excel.Forms
         /// </summary>
         public void ImportDefaults(ControlImportContext context)
         {
-            string text = context.Properties.e?.z;
+            string text = context.Properties.Layout?.Text07;
             if (string.IsNullOrEmpty(text))
             {
                 return;
@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportLocked(ControlImportContext context)
         {
-            string text = context.Properties.e?.y;
+            string text = context.Properties.Layout?.Text06;
             if (string.IsNullOrEmpty(text))
             {
                 return;
@@ -106,7 +106,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportPlacement(ControlImportContext context)
         {
-            string text = context.Properties.e?.aa;
+            string text = context.Properties.Layout?.Text08;
             if (string.IsNullOrEmpty(text))
             {
                 return;
@@ -234,7 +234,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportName(ControlImportContext context)
         {
-            string text = context.Properties.e?.ak;
+            string text = context.Properties.Layout?.Text18;
             if (string.IsNullOrEmpty(text))
             {
                 Display3DShading = true;
@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void LoadLinkedCell(ControlImportContext context)
         {
-            string text = context.Properties.e?.w;
+            string text = context.Properties.Layout?.Text04;
             if (string.IsNullOrEmpty(text))
             {
                 return;
@@ -268,7 +268,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void LoadValue(ControlImportContext context)
         {
-            string text = context.Properties.e?.ag;
+            string text = context.Properties.Layout?.Text14;
             if (string.IsNullOrEmpty(text))
             {
                 return;

@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportDefaults(ControlImportContext context)
         {
-            string text = context.Properties.e?.x;
+            string text = context.Properties.Layout?.Text05;
             if (string.IsNullOrEmpty(text))
             {
                 return;
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportVisible(ControlImportContext context)
         {
-            string text = context.Properties.e?.ak;
+            string text = context.Properties.Layout?.Text18;
             if (string.IsNullOrEmpty(text))
             {
                 Display3DShading = true;
@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public void ImportName(ControlImportContext context)
         {
-            string text = context.Properties.e?.w;
+            string text = context.Properties.Layout?.Text04;
             if (string.IsNullOrEmpty(text))
             {
                 return;
@@ -306,7 +306,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
         public virtual void LoadSelectedIndex(ControlImportContext context)
         {
-            string text = context.Properties.e?.ab;
+            string text = context.Properties.Layout?.Text09;
             if (string.IsNullOrEmpty(text))
             {
                 return;

@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel.PDF
                 return;
             string text = cmd.Text;
             double rotation = cmd.Rotation;
-            if (rotation == 255d)
+            if (rotation == 255d || cmd.IsVertical)
             {
                 text = string.Join("\n", text.ToCharArray());
                 rotation = 0d;

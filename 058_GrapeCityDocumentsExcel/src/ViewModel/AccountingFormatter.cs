@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
     internal class AccountingFormatter
     {
         private FormatSymbolInfo symbolInfo;
-        private LayoutElement layout;
+        private DrawingElement layout;
         private readonly FormatSection leftSection;
         private readonly FormatSection rightSection;
 
@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         /// Returns null when the content does not fit, so callers must null-check before drawing. A
         /// returned layout is shifted to the top-left of ContextBounds.
         /// </summary>
-        public LayoutElement BuildLayout()
+        public DrawingElement BuildLayout()
         {
             double width = this.ContextBounds.Width;
             switch (this.Format.Kind)
@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             if (this.layout != null)
             {
-                this.layout.Offset(this.ContextBounds.Left, this.ContextBounds.Top);
+                this.layout.Translate(this.ContextBounds.Left, this.ContextBounds.Top);
             }
 
             return this.layout;
@@ -177,13 +177,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
             DoubleSize rightSize = this.rightSection.Bounds;
             this.rightSection.Arrange(rightSize);
 
-            LayoutElement left = this.leftSection.Layout;
+            DrawingElement left = this.leftSection.Layout;
             group.Elements.Add(left);
 
-            LayoutElement right = this.rightSection.Layout;
+            DrawingElement right = this.rightSection.Layout;
             // The right section is pushed against the right edge. For example, width 100 and right
             // width 30 place it at x = 70.
-            right.Offset(size.Width - rightSize.Width, 0d);
+            right.Translate(size.Width - rightSize.Width, 0d);
             group.Elements.Add(right);
 
             this.layout = group;
@@ -208,7 +208,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
             public IReadOnlyList<FormatPart2> Items { get; set; }
             public string Text { get; set; }
-            public LayoutElement Layout { get; private set; }
+            public DrawingElement Layout { get; private set; }
             public DoubleSize Bounds { get; private set; }
 
             public FormatSection(AccountingFormatter owner)
@@ -277,7 +277,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 this.Layout = group;
             }
 
-            private void ArrangeItems(IList<LayoutElement> elements, DoubleSize size)
+            private void ArrangeItems(IList<DrawingElement> elements, DoubleSize size)
             {
                 IReadOnlyList<FormatPart2> items = this.Items;
                 if (items == null || items.Count == 0)
@@ -296,26 +296,26 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     // the following items keep their positions.
                     if (item.Color != PaletteColor.Transparent)
                     {
-                        CaptionElement caption = this.CreateCaption(item.Text, width, size.Height);
-                        caption.Offset(offset, 0);
+                        TextElement caption = this.CreateCaption(item.Text, width, size.Height);
+                        caption.Translate(offset, 0);
                         elements.Add(caption);
                     }
                     offset += width;
                 }
             }
 
-            private CaptionElement CreateCaption(string text, double width, double height)
+            private TextElement CreateCaption(string text, double width, double height)
             {
                 DoubleRect bounds = new DoubleRect(0, 0, width, height);
-                return new CaptionElement
+                return new TextElement
                 {
-                    Bounds = bounds,
-                    ClipRect = new DoubleRect?(bounds),
+                    TextBounds = bounds,
+                    ClipBounds = new DoubleRect?(bounds),
                     Text = text,
-                    Font = this.owner.CellBorder,
-                    Padding = this.owner.Padding,
+                    Format = this.owner.CellBorder,
+                    FontSize = this.owner.Padding,
                     Foreground = this.owner.FontColor,
-                    VerticalAlignment = this.owner.VerticalAnchor,
+                    VerticalAlign = this.owner.VerticalAnchor,
                     IsWrapped = false,
                     Rotation = 0,
                     IsVertical = false,
@@ -323,7 +323,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 };
             }
 
-            private void ArrangeFillText(IList<LayoutElement> elements, DoubleSize size)
+            private void ArrangeFillText(IList<DrawingElement> elements, DoubleSize size)
             {
                 string text = this.Text;
                 if (string.IsNullOrEmpty(text))
@@ -331,9 +331,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     return;
                 }
 
-                CaptionElement caption = this.CreateCaption(text, this.textWidth, size.Height);
+                TextElement caption = this.CreateCaption(text, this.textWidth, size.Height);
                 // The fill text starts after all item widths, transparent items included.
-                caption.Offset(this.itemsWidth, 0);
+                caption.Translate(this.itemsWidth, 0);
                 elements.Add(caption);
             }
         }

@@ -62,7 +62,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					// Reached only for style None, which no custom style can replace.
 					throw new InvalidOperationException();
 			}
-			customBorderStyle.a(pattern);
+			customBorderStyle.ApplyTo(pattern);
 			// For Thick, the dash lengths are divided by 3 after customisation. For example, a
 			// dash of 9 becomes 3.
 			if (borderLineStyle == BorderLineStyle.Thick)

@@ -263,11 +263,11 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			CellAlignment2 alignment = new CellAlignment2();
 			// In vertical text, paragraph alignment runs along the vertical axis, so
 			// left/centre/right map to top/centre/bottom.
-			if (container.Shape.an.HasValue && container.Shape.an.Value != TextDirection2.Horizontal2)
+			if (container.Shape.HorizontalAlignment.HasValue && container.Shape.HorizontalAlignment.Value != TextDirection2.Horizontal2)
 			{
-				if (container.Items[index].PrimaryLayer.ax.HasValue)
+				if (container.Items[index].PrimaryLayer.Kind.HasValue)
 				{
-					switch (container.Items[index].PrimaryLayer.ax.Value)
+					switch (container.Items[index].PrimaryLayer.Kind.Value)
 					{
 					case ParagraphAlignment2.Center2:
 						alignment.VerticalAlign = VerticalAlignment.Center;
@@ -294,9 +294,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			}
 			else
 			{
-				if (container.Items[index].PrimaryLayer.ax.HasValue)
+				if (container.Items[index].PrimaryLayer.Kind.HasValue)
 				{
-					switch (container.Items[index].PrimaryLayer.ax.Value)
+					switch (container.Items[index].PrimaryLayer.Kind.Value)
 					{
 					case ParagraphAlignment2.Center2:
 						alignment.HorizontalAlign = HorizontalAlignment.Center;
@@ -322,35 +322,35 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				alignment.AppliedFlags = CellAlignmentParts.HAlignment;
 			}
 			run.Paint = alignment;
-			if (container.Items[index].PrimaryLayer.ad != null)
+			if (container.Items[index].PrimaryLayer.Secondary != null)
 			{
-				if (container.Items[index].PrimaryLayer.ad.c != null && container.Items[index].PrimaryLayer.ad.c.b.b != 100000)
+				if (container.Items[index].PrimaryLayer.Secondary.Geometry != null && container.Items[index].PrimaryLayer.Secondary.Geometry.Payload.Value != 100000)
 				{
 					// Percentage values are in thousandths of a percent, where 100000 means 100%.
 					// Integer division truncates, so 150000 gives 1 * 6 = 6, not 9.
-					run.Width += container.Items[index].PrimaryLayer.ad.c.b.b / 100000 * 6;
+					run.Width += container.Items[index].PrimaryLayer.Secondary.Geometry.Payload.Value / 100000 * 6;
 				}
-				else if (container.Items[index].PrimaryLayer.ad.d != null && index != 0)
+				else if (container.Items[index].PrimaryLayer.Secondary.Index != null && index != 0)
 				{
 					// Point values are stored in hundredths of a point, for example 1200 gives 12.
 					// Spacing before the first paragraph is ignored.
-					run.Width += container.Items[index].PrimaryLayer.ad.d.b / 100;
+					run.Width += container.Items[index].PrimaryLayer.Secondary.Index.Index / 100;
 				}
 			}
-			if (container.Items[index].PrimaryLayer.ac != null && container.Items[index].PrimaryLayer.ac.c != null && container.Items[index].PrimaryLayer.ac.c.b.b != 100000)
+			if (container.Items[index].PrimaryLayer.Primary != null && container.Items[index].PrimaryLayer.Primary.Geometry != null && container.Items[index].PrimaryLayer.Primary.Geometry.Payload.Value != 100000)
 			{
-				run.Scale = container.Items[index].PrimaryLayer.ac.c.b.b / 100000;
-				run.Width += container.Items[index].PrimaryLayer.ac.c.b.b / 100000 * 6;
+				run.Scale = container.Items[index].PrimaryLayer.Primary.Geometry.Payload.Value / 100000;
+				run.Width += container.Items[index].PrimaryLayer.Primary.Geometry.Payload.Value / 100000 * 6;
 			}
-			if (container.Items[index].PrimaryLayer.ae != null)
+			if (container.Items[index].PrimaryLayer.Tertiary != null)
 			{
-				if (container.Items[index].PrimaryLayer.ae.c != null && container.Items[index].PrimaryLayer.ae.c.b.b != 100000)
+				if (container.Items[index].PrimaryLayer.Tertiary.Geometry != null && container.Items[index].PrimaryLayer.Tertiary.Geometry.Payload.Value != 100000)
 				{
-					run.Height = container.Items[index].PrimaryLayer.ae.c.b.b / 100000 * 6;
+					run.Height = container.Items[index].PrimaryLayer.Tertiary.Geometry.Payload.Value / 100000 * 6;
 				}
-				else if (container.Items[index].PrimaryLayer.ae.d != null)
+				else if (container.Items[index].PrimaryLayer.Tertiary.Index != null)
 				{
-					run.Height = container.Items[index].PrimaryLayer.ae.d.b / 100;
+					run.Height = container.Items[index].PrimaryLayer.Tertiary.Index.Index / 100;
 				}
 			}
 		}
@@ -366,9 +366,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				return;
 			}
 			CellAlignment2 alignment = new CellAlignment2();
-			if (container.Shape.an.HasValue && container.Shape.an.Value != TextDirection2.Horizontal2)
+			if (container.Shape.HorizontalAlignment.HasValue && container.Shape.HorizontalAlignment.Value != TextDirection2.Horizontal2)
 			{
-				switch (container.Shape.an.Value)
+				switch (container.Shape.HorizontalAlignment.Value)
 				{
 				case TextDirection2.eaVert:
 					alignment.TextRotation = 180.0;
@@ -391,9 +391,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					alignment.TextReadingOrder = ReadingOrder.RightToLeft;
 					break;
 				}
-				if (container.Shape.ax.HasValue)
+				if (container.Shape.Anchor.HasValue)
 				{
-					switch (container.Shape.ax.Value)
+					switch (container.Shape.Anchor.Value)
 					{
 					case VerticalAnchor2.Bottom2:
 						if (alignment.TextReadingOrder == ReadingOrder.LeftToRight)
@@ -438,9 +438,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			}
 			else
 			{
-				if (container.Shape.ax.HasValue)
+				if (container.Shape.Anchor.HasValue)
 				{
-					switch (container.Shape.ax.Value)
+					switch (container.Shape.Anchor.Value)
 					{
 					case VerticalAnchor2.Bottom2:
 						alignment.VerticalAlign = VerticalAlignment.Bottom;
@@ -471,7 +471,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				{
 					foreach (ShapeLayers item in container.Items)
 					{
-						if (item.PrimaryLayer.ax.HasValue)
+						if (item.PrimaryLayer.Kind.HasValue)
 						{
 							flag = false;
 							break;
@@ -480,7 +480,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 				}
 				if (flag)
 				{
-					if (container.Shape.ay.HasValue && container.Shape.ay.Value)
+					if (container.Shape.Italic.HasValue && container.Shape.Italic.Value)
 					{
 						alignment.HorizontalAlign = HorizontalAlignment.Center;
 					}
@@ -491,7 +491,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 					alignment.AppliedFlags |= CellAlignmentParts.HAlignment;
 				}
 			}
-			if (container.Shape.ao == TextWrapMode.none)
+			if (container.Shape.Capitalization == TextWrapMode.none)
 			{
 				alignment.WrapText = false;
 			}
@@ -516,21 +516,21 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			double bottomInset = FormulaUtil.InchesToPoints(0.05);
 			if (container.Shape != null)
 			{
-				if (container.Shape.ap.HasValue)
+				if (container.Shape.LeftInset.HasValue)
 				{
-					leftInset = FormulaUtil.EmuToPoints(container.Shape.ap.Value);
+					leftInset = FormulaUtil.EmuToPoints(container.Shape.LeftInset.Value);
 				}
-				if (container.Shape.ar.HasValue)
+				if (container.Shape.RightInset.HasValue)
 				{
-					rightInset = FormulaUtil.EmuToPoints(container.Shape.ar.Value);
+					rightInset = FormulaUtil.EmuToPoints(container.Shape.RightInset.Value);
 				}
-				if (container.Shape.aq.HasValue)
+				if (container.Shape.TopInset.HasValue)
 				{
-					topInset = FormulaUtil.EmuToPoints(container.Shape.aq.Value);
+					topInset = FormulaUtil.EmuToPoints(container.Shape.TopInset.Value);
 				}
-				if (container.Shape.@as.HasValue)
+				if (container.Shape.BottomInset.HasValue)
 				{
-					bottomInset = FormulaUtil.EmuToPoints(container.Shape.@as.Value);
+					bottomInset = FormulaUtil.EmuToPoints(container.Shape.BottomInset.Value);
 				}
 			}
 			double left = bounds.Left;
@@ -579,7 +579,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			group.Transform = value;
 			// Text is clipped to the unpadded rectangle only when both horizontal and vertical
 			// overflow are set to clip.
-			if (container.Shape.al == TextOverflowMode.clip && container.Shape.am == TextClipMode.clip)
+			if (container.Shape.HorizontalOverflow == TextOverflowMode.clip && container.Shape.VerticalOverflow == TextClipMode.clip)
 			{
 				DoubleRect clip = new DoubleRect(left + bounds.X, top + bounds.Y, right - left, bottom - top);
 				group.Anchor = clip;

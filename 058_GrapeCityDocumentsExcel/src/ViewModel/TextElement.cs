@@ -24,6 +24,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
         public bool IsWrapped;
         public bool ShrinkToFit;
         public bool JustifyLastLine;
+        /// <summary>Characters stacked one under another (as rotation 255).</summary>
+        public bool IsVertical;
 
         public TextElement() : base(false)
         {

@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
         private string altText;
         private bool printable;
         private bool autoFit;
-        private ChartOptions2 alignment;
+        private GrapeCity.Documents.Excel.ChartOptions2 alignment;
         private int kind;
 
         // Methods
@@ -154,7 +154,7 @@ namespace GrapeCity.Documents.Excel.Drawing.OOModels
             }
         }
 
-        public ChartOptions2 Alignment
+        public GrapeCity.Documents.Excel.ChartOptions2 Alignment
         {
             get
             {
