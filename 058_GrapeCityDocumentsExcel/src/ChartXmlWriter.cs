@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel
             }
             // data.Owner is dereferenced without a check, so callers must supply a DataLabel whose
             // Owner is set.
-            writer.WriteAttributeString("autoUpdate", data.Owner.c ? "1" : "0");
+            writer.WriteAttributeString("autoUpdate", data.Owner.Value ? "1" : "0");
             writer.WriteEndElement();
         }
 
@@ -448,7 +448,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // overlay is written only when Geometry is set. Its value follows Geometry's flag,
                 // so the attribute can be explicitly "0".
-                writer.WriteAttributeString("overlay", title.Geometry.c ? "1" : "0");
+                writer.WriteAttributeString("overlay", title.Geometry.Value ? "1" : "0");
             }
             if (title.Position != null)
             {
@@ -1682,7 +1682,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     // A child whose Geometry flag is set is written as dataLabelHidden, carrying
                     // only its index. Its formatting is not written.
-                    if (labels.Children[i].Geometry != null && labels.Children[i].Geometry.c)
+                    if (labels.Children[i].Geometry != null && labels.Children[i].Geometry.Value)
                     {
                         WriteDataLabelIndex(writer, prefix, "dataLabelHidden", ns, labels.Children[i].Paragraph);
                     }
@@ -1809,7 +1809,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (legend.Owner != null)
             {
-                writer.WriteAttributeString("overlay", legend.Owner.c ? "1" : "0");
+                writer.WriteAttributeString("overlay", legend.Owner.Value ? "1" : "0");
             }
             if (legend.Frame != null)
             {

@@ -1016,7 +1016,7 @@ namespace GrapeCity.Documents.Excel
 		public static void WriteDataPoint2(JsonStreamWriter2 w, DrawingModels.ComplexShape eh)
 		{
 			w.StartObject();
-			w.WriteProperty("idx", (double)eh.Paragraph.Value);
+			w.WriteProperty("idx", (double)eh.Paragraph.Index);
 			if (eh.Transform != null)
 			{
 				w.WritePropertyName("spPr");

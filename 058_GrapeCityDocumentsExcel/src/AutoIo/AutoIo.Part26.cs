@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									target.Left = ReadEgColorChoice(reader, handler);
+									target.Left = DrawingJsonReader.ReadColorChoice(reader, handler);
 								}
 								continue;
 							case "bgClr":
@@ -161,7 +161,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									target.Right = ReadEgColorChoice(reader, handler);
+									target.Right = DrawingJsonReader.ReadColorChoice(reader, handler);
 								}
 								continue;
 						}
@@ -287,7 +287,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									target.Marker = ReadNoFillProperties(reader, handler);
+									target.Marker = DrawingJsonReader.ReadNoFillProperties(reader, handler);
 								}
 								continue;
 							case "solidFill":
@@ -300,7 +300,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									target.Parts = ReadEgColorChoice(reader, handler);
+									target.Parts = DrawingJsonReader.ReadColorChoice(reader, handler);
 								}
 								continue;
 							case "gradFill":
@@ -313,7 +313,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									target.Series = ReadGradientFillProperties(reader, handler);
+									target.Series = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
 								}
 								continue;
 							case "pattFill":
@@ -680,7 +680,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									target.PathStyle = ReadNoFillProperties(reader, handler);
+									target.PathStyle = DrawingJsonReader.ReadNoFillProperties(reader, handler);
 								}
 								continue;
 							case "solidFill":
@@ -693,7 +693,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									target.FontStyle = ReadEgColorChoice(reader, handler);
+									target.FontStyle = DrawingJsonReader.ReadColorChoice(reader, handler);
 								}
 								continue;
 							case "gradFill":
@@ -706,7 +706,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									target.MarkerStyle = ReadGradientFillProperties(reader, handler);
+									target.MarkerStyle = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
 								}
 								continue;
 							case "pattFill":

@@ -591,7 +591,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									csShape3D.Primary = ReadColorChoice(jsonReader, readContext);
+									csShape3D.Primary = DrawingJsonReader.ReadColorChoice(jsonReader, readContext);
 								}
 								break;
 							case "contourClr":
@@ -605,7 +605,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									csShape3D.Labels = ReadColorChoice(jsonReader, readContext);
+									csShape3D.Labels = DrawingJsonReader.ReadColorChoice(jsonReader, readContext);
 								}
 								break;
 							// The extension list is parsed by its own reader. A null here clears

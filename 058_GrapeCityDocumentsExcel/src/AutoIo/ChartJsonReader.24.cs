@@ -463,7 +463,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Series = ReadColorChoice(reader, handler);
+							target.Series = DrawingJsonReader.ReadColorChoice(reader, handler);
 						}
 					}
 					else
@@ -1075,7 +1075,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.DataPoint = ReadColorChoice(reader, handler);
+							target.DataPoint = DrawingJsonReader.ReadColorChoice(reader, handler);
 						}
 					}
 					else

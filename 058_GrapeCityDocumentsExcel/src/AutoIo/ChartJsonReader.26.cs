@@ -107,7 +107,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						// "alphaInv" and "clrRepl" both go through ReadColorChoice, but they fill
 						// different members of target.
-						target.Series = ReadColorChoice(reader, handler);
+						target.Series = DrawingJsonReader.ReadColorChoice(reader, handler);
 						break;
 					case "alphaMod":
 						if (!reader.Read())
@@ -215,7 +215,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							target.DataPoint = null;
 							break;
 						}
-						target.DataPoint = ReadColorChoice(reader, handler);
+						target.DataPoint = DrawingJsonReader.ReadColorChoice(reader, handler);
 						break;
 					case "duotone":
 						if (!reader.Read())
@@ -995,7 +995,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Start = ReadColorChoice(reader, handler);
+							target.Start = DrawingJsonReader.ReadColorChoice(reader, handler);
 						}
 						break;
 					case "clrTo":
@@ -1009,7 +1009,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.End = ReadColorChoice(reader, handler);
+							target.End = DrawingJsonReader.ReadColorChoice(reader, handler);
 						}
 						break;
 					default:

@@ -269,7 +269,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                               // buClr and buClrTx are read separately and both are
                                               // kept. Which one takes effect is left to the code
                                               // that consumes target.
-                                              target.Format = ReadColorChoice(reader, handler);
+                                              target.Format = DrawingJsonReader.ReadColorChoice(reader, handler);
                                 }
                                     break;
                             case "buSzTx":

@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Shapes = ReadNoFillProperties(reader, handler);
+							target.Shapes = DrawingJsonReader.ReadNoFillProperties(reader, handler);
 						}
 
 						break;
@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Group = ReadColorChoice(reader, handler);
+							target.Group = DrawingJsonReader.ReadColorChoice(reader, handler);
 						}
 
 						break;
@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Transform = ReadGradientFillProperties(reader, handler);
+							target.Transform = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
 						}
 
 						break;
@@ -640,7 +640,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Paragraph = ReadNoFillProperties(reader, handler);
+							target.Paragraph = DrawingJsonReader.ReadNoFillProperties(reader, handler);
 						}
 
 						break;
@@ -656,7 +656,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.TextFormat = ReadColorChoice(reader, handler);
+							target.TextFormat = DrawingJsonReader.ReadColorChoice(reader, handler);
 						}
 
 						break;
@@ -672,7 +672,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Bullet = ReadGradientFillProperties(reader, handler);
+							target.Bullet = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
 						}
 
 						break;

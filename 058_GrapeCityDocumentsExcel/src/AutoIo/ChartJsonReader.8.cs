@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Outline = ReadPositiveFixedPercentage(a, c);
+                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "shade":
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineAlt = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "inv":
@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineCopy = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "alphaOff":
@@ -430,7 +430,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Outline = ReadPositiveFixedPercentage(a, c);
+                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "shade":
@@ -444,7 +444,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineAlt = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "inv":
@@ -486,7 +486,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineCopy = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "alphaOff":
@@ -794,7 +794,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Outline = ReadPositiveFixedPercentage(a, c);
+                    b.Outline = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "shade":
@@ -808,7 +808,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineAlt = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineAlt = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "inv":
@@ -850,7 +850,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.OutlineCopy = ReadPositiveFixedPercentage(a, c);
+                    b.OutlineCopy = DrawingJsonReader.ReadPositiveFixedPercentage(a, c);
                   }
                   break;
                 case "alphaOff":

@@ -145,7 +145,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// Reads gradient fill properties. A non-object value is skipped and null is returned.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesHolder2 ReadGradientFillProperties(JsonReader reader, UnknownValueHandler handler) {
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesHolder2 ReadGradientFillProperties(JsonReader reader, UnknownValueHandler handler) {
             GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesHolder2 result = default(GrapeCity.Documents.Excel.AutoIo.Drawing.SeriesHolder2);
             if (reader.TokenType == JsonToken.PropertyName) {
                 reader.Read();

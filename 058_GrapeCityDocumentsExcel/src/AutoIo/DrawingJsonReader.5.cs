@@ -689,7 +689,7 @@ internal partial class DrawingJsonReader
         }
         while (reader.Read());
     }
-    private static GrapeCity.Documents.Excel.AutoIo.Drawing.ColorValue ReadPositiveFixedPercentage(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ColorValue ReadPositiveFixedPercentage(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
         if (reader.TokenType == JsonToken.None) reader.Read();
         if (reader.TokenType != JsonToken.StartObject)

@@ -446,7 +446,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               {
                 // The color-choice reader is shared, so it must follow the same rule: it returns
                 // with the reader on the last token of the value it consumed.
-                target.DataPoint = ReadEgColorChoice(reader, handler);
+                target.DataPoint = DrawingJsonReader.ReadColorChoice(reader, handler);
               }
             }
             else

@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                               if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                   target.Series = null;
                                else
-                                  target.Series = ReadEgColorChoice(reader, handler);
+                                  target.Series = DrawingJsonReader.ReadColorChoice(reader, handler);
                               break;
                             case "alphaMod":
                               if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
@@ -336,7 +336,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                               if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                   target.DataPoint = null;
                                else
-                                  target.DataPoint = ReadEgColorChoice(reader, handler);
+                                  target.DataPoint = DrawingJsonReader.ReadColorChoice(reader, handler);
                               break;
                             // "duotone" takes a collection of color choices rather than a single
                             // one.
@@ -888,14 +888,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
                               if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                   target.Start = null;
                                else
-                                  target.Start = ReadEgColorChoice(reader, handler);
+                                  target.Start = DrawingJsonReader.ReadColorChoice(reader, handler);
                               break;
                             case "clrTo":
                               if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                               if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                   target.End = null;
                                else
-                                  target.End = ReadEgColorChoice(reader, handler);
+                                  target.End = DrawingJsonReader.ReadColorChoice(reader, handler);
                               break;
                             default:
                                 handler.SkipUnknownProperty("SjsCtColorChangeEffect", propertyName, reader);

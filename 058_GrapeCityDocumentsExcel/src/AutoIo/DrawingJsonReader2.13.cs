@@ -879,7 +879,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
   										break;
 									}
 
-  									target.Data = ReadNoFillProperties(reader, handler);
+  									target.Data = DrawingJsonReader.ReadNoFillProperties(reader, handler);
 
   								break;
                             case "solidFill":
@@ -894,7 +894,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
   										break;
 									}
 
-  									target.Categories = ReadEgColorChoice(reader, handler);
+  									target.Categories = DrawingJsonReader.ReadColorChoice(reader, handler);
 
   								break;
                             case "pattFill":
@@ -924,7 +924,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
   										break;
 									}
 
-  									target.Interval = ReadGradientFillProperties(reader, handler);
+  									target.Interval = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
 
   								break;
                             case "blipFill":

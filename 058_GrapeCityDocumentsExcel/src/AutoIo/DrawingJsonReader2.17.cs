@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				{
 				case JsonToken.StartObject:
 					{
-						item = ReadEgColorChoice(jr, serializer);
+						item = DrawingJsonReader.ReadColorChoice(jr, serializer);
 						break;
 					}
 

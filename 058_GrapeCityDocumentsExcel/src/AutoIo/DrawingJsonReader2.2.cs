@@ -1015,7 +1015,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 {
                                     // Each fill kind goes to its own reader, which is entered on
                                     // the value token and must return on that value's EndObject.
-                                    Data.Shapes = ReadNoFillProperties(Reader, Context);
+                                    Data.Shapes = DrawingJsonReader.ReadNoFillProperties(Reader, Context);
                                 }
                                 else
                                 {
@@ -1031,7 +1031,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 {
                                     // solidFill is read as a color choice. A value of the wrong
                                     // shape comes back as null from that reader and clears Group.
-                                    Data.Group = ReadEgColorChoice(Reader, Context);
+                                    Data.Group = DrawingJsonReader.ReadColorChoice(Reader, Context);
                                 }
                                 else
                                 {
@@ -1045,7 +1045,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 if (Reader.TokenType != JsonToken.Null)
                                 {
-                                    Data.Transform = ReadGradientFillProperties(Reader, Context);
+                                    Data.Transform = DrawingJsonReader.ReadGradientFillProperties(Reader, Context);
                                 }
                                 else
                                 {

@@ -388,7 +388,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Paragraph = ReadNoFillProperties(r, handler);
+                                                    o.Paragraph = DrawingJsonReader.ReadNoFillProperties(r, handler);
                                                     break;
                                                 }
                                         }
@@ -408,7 +408,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.TextFormat = ReadEgColorChoice(r, handler);
+                                                    o.TextFormat = DrawingJsonReader.ReadColorChoice(r, handler);
                                                     break;
                                                 }
                                         }
@@ -426,7 +426,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                                 }
                                             default:
                                                 {
-                                                    o.Bullet = ReadGradientFillProperties(r, handler);
+                                                    o.Bullet = DrawingJsonReader.ReadGradientFillProperties(r, handler);
                                                     break;
                                                 }
                                         }

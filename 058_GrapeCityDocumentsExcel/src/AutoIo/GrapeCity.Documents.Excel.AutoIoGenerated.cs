@@ -275,7 +275,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       } while (reader.Read());
     }
 
-    static GrapeCity.Documents.Excel.AutoIo.Drawing.EmptyMarker ReadNoFillProperties(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.EmptyMarker ReadNoFillProperties(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
       if (reader.TokenType == @Newtonsoft.Json.JsonToken.None)
         reader.Read();
@@ -388,7 +388,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       } while (reader.Read());
     }
 
-    static GrapeCity.Documents.Excel.AutoIo.Drawing.PartFormats ReadColorChoice(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.PartFormats ReadColorChoice(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
       if (reader.TokenType == @Newtonsoft.Json.JsonToken.None)
         reader.Read();

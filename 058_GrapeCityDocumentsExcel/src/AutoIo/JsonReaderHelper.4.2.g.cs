@@ -540,7 +540,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             sjsResult.Data = null;
                                             break;
                                         }
-                                        sjsResult.Data = ReadNoFillProperties(reader, context);
+                                        sjsResult.Data = DrawingJsonReader.ReadNoFillProperties(reader, context);
                                         break;
                                     }
 
@@ -555,7 +555,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             sjsResult.Categories = null;
                                             break;
                                         }
-                                        sjsResult.Categories = ReadColorChoice(reader, context);
+                                        sjsResult.Categories = DrawingJsonReader.ReadColorChoice(reader, context);
                                         break;
                                     }
 
@@ -585,7 +585,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             sjsResult.Interval = null;
                                             break;
                                         }
-                                        sjsResult.Interval = ReadGradientFillProperties(reader, context);
+                                        sjsResult.Interval = DrawingJsonReader.ReadGradientFillProperties(reader, context);
                                         break;
                                     }
 

@@ -864,7 +864,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 { output.Format = null; }
                                 else
-                                { output.Format = ReadEgColorChoice(reader, context); }
+                                { output.Format = DrawingJsonReader.ReadColorChoice(reader, context); }
                                 break;
                             case "buSzTx":
                                 if (!reader.Read()) { throw context.CreateException("Error reading from JsonReader. File was truncated."); }

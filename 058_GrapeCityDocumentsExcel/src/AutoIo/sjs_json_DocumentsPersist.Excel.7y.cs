@@ -823,7 +823,7 @@ internal partial class DrawingJsonReader2
                                 }
                                 else
                                 {
-                                    target.Primary = ReadEgColorChoice(reader, handler);
+                                    target.Primary = DrawingJsonReader.ReadColorChoice(reader, handler);
                                 }
                                 break;
                             case "contourClr":
@@ -837,7 +837,7 @@ internal partial class DrawingJsonReader2
                                 }
                                 else
                                 {
-                                    target.Labels = ReadEgColorChoice(reader, handler);
+                                    target.Labels = DrawingJsonReader.ReadColorChoice(reader, handler);
                                 }
                                 break;
                             // The extension list is read as a structured object, not skipped. A

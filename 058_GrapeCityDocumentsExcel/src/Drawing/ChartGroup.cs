@@ -883,7 +883,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             if (element.Caption != null)
                 GapWidth = element.Caption.Value;
-            if (element.Text != null && element.Text.HasValue)
+            if (element.Text != null && element.Text.IsSet)
                 _varyColorsByPoint = element.Text.Value;
         }
 
@@ -935,7 +935,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         void ConvertFromFormatLine(ChartElement element, WorkbookContext3 context)
         {
-            if (element.Offset != null && element.Offset.HasValue)
+            if (element.Offset != null && element.Offset.IsSet)
                 _varyColorsByPoint = element.Offset.Value;
             if (element.Options != null)
             {
@@ -987,7 +987,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (scatters.Count > 0)
             {
                 DataPointElement scatter = scatters[0];
-                if (scatter.Text != null && scatter.Text.HasValue)
+                if (scatter.Text != null && scatter.Text.IsSet)
                     _varyColorsByPoint = scatter.Text.Value;
             }
         }
@@ -1015,7 +1015,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (bubbles.Count > 0)
             {
                 AxisElement bubble = bubbles[0];
-                if (bubble.Items != null && bubble.Items.HasValue)
+                if (bubble.Items != null && bubble.Items.IsSet)
                     _varyColorsByPoint = bubble.Items.Value;
                 if (bubble.Gradient != null)
                     _bubbleScale = (int)bubble.Gradient.Value;

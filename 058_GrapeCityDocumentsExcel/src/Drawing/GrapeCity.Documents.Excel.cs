@@ -3775,13 +3775,13 @@ namespace GrapeCity.Documents.Excel.Drawing
             // group-level flag is checked.
             foreach (var serie in bubbleChart.Items8)
             {
-                if (serie.Fill != null && serie.Fill.c)
+                if (serie.Fill != null && serie.Fill.Value)
                 {
                     return ChartType.Bubble3DEffect;
                 }
             }
 
-            if (bubbleChart.Frame == null || !bubbleChart.Frame.c)
+            if (bubbleChart.Frame == null || !bubbleChart.Frame.Value)
             {
                 return ChartType.Bubble;
             }
@@ -3803,7 +3803,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             // flag chooses wireframe. A null flag element means not wireframe.
             if (surfaceChart is OOModels.TickLabelFooter)
             {
-                if (surfaceChart.Items == null || !surfaceChart.Items.c)
+                if (surfaceChart.Items == null || !surfaceChart.Items.Value)
                 {
                     return ChartType.Surface;
                 }
@@ -3814,7 +3814,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             }
             else
             {
-                if (surfaceChart.Items == null || !surfaceChart.Items.c)
+                if (surfaceChart.Items == null || !surfaceChart.Items.Value)
                 {
                     return ChartType.SurfaceTopView;
                 }

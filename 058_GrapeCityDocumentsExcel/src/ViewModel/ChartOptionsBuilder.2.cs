@@ -140,8 +140,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         };
                         plotAreaOption.plugins.Add(legendPlugin);
                         ((ILegendsOption)legend).position = LegendPosition.RelativeCorner;
-                        ((ILegendsOption)legend).top = legendLayout.BarStyle.Value;
-                        ((ILegendsOption)legend).left = legendLayout.LineStyle.Value;
+                        ((ILegendsOption)legend).top = legendLayout.BarStyle.Number;
+                        ((ILegendsOption)legend).left = legendLayout.LineStyle.Number;
                         options.Add(legendPlugin);
                     }
                     else
@@ -152,10 +152,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
                         // so size 12 gives 4 on every side.
                         var fontSizeTwips = chartModel.Legend.Font.Size == 0 ? 10 : chartModel.Legend.Font.Size;
                         legend.padding = new _PaddingOption();
-                        legend.padding.bottom = new _ValueOption { type = ValueOptionType.FixedSize, value = fontSizeTwips / 3.0 };
-                        legend.padding.top = new _ValueOption { type = ValueOptionType.FixedSize, value = fontSizeTwips / 3.0 };
-                        legend.padding.right = new _ValueOption { type = ValueOptionType.FixedSize, value = fontSizeTwips / 3.0 };
-                        legend.padding.left = new _ValueOption { type = ValueOptionType.FixedSize, value = fontSizeTwips / 3.0 };
+                        legend.padding.bottom = new _ValueOption { type = ValueOptionType.Pixel, value = fontSizeTwips / 3.0 };
+                        legend.padding.top = new _ValueOption { type = ValueOptionType.Pixel, value = fontSizeTwips / 3.0 };
+                        legend.padding.right = new _ValueOption { type = ValueOptionType.Pixel, value = fontSizeTwips / 3.0 };
+                        legend.padding.left = new _ValueOption { type = ValueOptionType.Pixel, value = fontSizeTwips / 3.0 };
                         options.Add(legend.padding);
                     }
                 }
@@ -232,18 +232,18 @@ namespace GrapeCity.Documents.Excel.ViewModel
 
                     if (legendLayout is not null)
                     {
-                        legendOption.width = new _ValueOption { value = legendLayout.Ribbon.Value, type = ValueOptionType.RelativeSize };
-                        legendOption.height = new _ValueOption { value = legendLayout.Shadow.Value, type = ValueOptionType.RelativeSize };
+                        legendOption.width = new _ValueOption { value = legendLayout.Ribbon.Number, type = ValueOptionType.Percentage };
+                        legendOption.height = new _ValueOption { value = legendLayout.Shadow.Number, type = ValueOptionType.Percentage };
                     }
                     else
                     {
                         legendOption.itemPadding = new _PaddingOption();
                         // Item padding is a third of the legend font size, the same ratio used for
                         // the outer legend padding.
-                        legendOption.itemPadding.bottom = new _ValueOption { type = ValueOptionType.FixedSize, value = Convert.ToDouble(legend.textStyle.fontSize) / 3 };
-                        legendOption.itemPadding.top = new _ValueOption { type = ValueOptionType.FixedSize, value = Convert.ToDouble(legend.textStyle.fontSize) / 3 };
-                        legendOption.itemPadding.right = new _ValueOption { type = ValueOptionType.FixedSize, value = Convert.ToDouble(legend.textStyle.fontSize) / 3 };
-                        legendOption.itemPadding.left = new _ValueOption { type = ValueOptionType.FixedSize, value = Convert.ToDouble(legend.textStyle.fontSize) / 3 };
+                        legendOption.itemPadding.bottom = new _ValueOption { type = ValueOptionType.Pixel, value = Convert.ToDouble(legend.textStyle.fontSize) / 3 };
+                        legendOption.itemPadding.top = new _ValueOption { type = ValueOptionType.Pixel, value = Convert.ToDouble(legend.textStyle.fontSize) / 3 };
+                        legendOption.itemPadding.right = new _ValueOption { type = ValueOptionType.Pixel, value = Convert.ToDouble(legend.textStyle.fontSize) / 3 };
+                        legendOption.itemPadding.left = new _ValueOption { type = ValueOptionType.Pixel, value = Convert.ToDouble(legend.textStyle.fontSize) / 3 };
                         options.Add(legendOption.itemPadding);
                     }
 
@@ -323,10 +323,10 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 if (categoryAxisModel is not null)
                 {
                     plotAreaOption.plotsMargin = new _MarginOption();
-                    var left = categoryAxisModel.LineStyle is not null ? categoryAxisModel.LineStyle.Value : 0;
-                    var top = categoryAxisModel.BarStyle is not null ? categoryAxisModel.BarStyle.Value : 0;
-                    var right = categoryAxisModel.Ribbon is not null ? categoryAxisModel.Ribbon.Value : 0;
-                    var bottom = categoryAxisModel.Shadow is not null ? categoryAxisModel.Shadow.Value : 0;
+                    var left = categoryAxisModel.LineStyle is not null ? categoryAxisModel.LineStyle.Number : 0;
+                    var top = categoryAxisModel.BarStyle is not null ? categoryAxisModel.BarStyle.Number : 0;
+                    var right = categoryAxisModel.Ribbon is not null ? categoryAxisModel.Ribbon.Number : 0;
+                    var bottom = categoryAxisModel.Shadow is not null ? categoryAxisModel.Shadow.Number : 0;
                     plotAreaOption.plotsMargin.left = left;
                     plotAreaOption.plotsMargin.top = top;
                     // A zero right or bottom value means no margin. Otherwise the margin is the

@@ -1,5 +1,5 @@
 using GrapeCity.DataVisualization.Options;
-using PlotArea = GrapeCity.Documents.Excel.Drawing.PlotArea; // two imported namespaces hold this name: the one this file means
+using PlotArea = GrapeCity.Documents.Excel.Drawing.OOModels.PlotArea; // two imported namespaces hold this name: the fields hold the manual layout (c:manualLayout)
 using GrapeCity.Documents.Excel.Drawing;
 using GrapeCity.Documents.Excel.Drawing.OOModels;
 using System;

@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.SolvoVio {
       }
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.FormatCode() {
         Code = label.Text,
-        Display = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ToBoolString(label.Owner == null || ! label.Owner.d ? (bool?)null : label.Owner?.c, null)
+        Display = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ToBoolString(label.Owner == null || ! label.Owner.IsSet ? (bool?)null : label.Owner?.Value, null)
       };
     }
 
@@ -295,7 +295,7 @@ namespace GrapeCity.Documents.SolvoVio {
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.SeriesEntry() {
         Name = series.ArrowType.ToString(),
         Caption = series.Alignment.ToString(),
-        Tag = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ToBoolString(series.Geometry == null || ! series.Geometry.d ? (bool?)null : series.Geometry?.c, null),
+        Tag = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ToBoolString(series.Geometry == null || ! series.Geometry.IsSet ? (bool?)null : series.Geometry?.Value, null),
         DataPair = ConvertDataFormatPair(series.Position),
         Layout = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(series.Transform, null, false),
         Format = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(series.Outline, null),
@@ -608,7 +608,7 @@ namespace GrapeCity.Documents.SolvoVio {
         return (null);
       }
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartTextContainer() {
-        Text = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableLong(shape.Paragraph?.b),
+        Text = GrapeCity.Documents.Excel.AutoIo.IntegerValue.FromNullableLong(shape.Paragraph?.Index),
         Drawing = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(shape.Transform, null, false),
         Extensions = ConvertExtensionList(shape.Format)
       };
@@ -744,7 +744,7 @@ namespace GrapeCity.Documents.SolvoVio {
       return new GrapeCity.Documents.Excel.AutoIo.ChartEx.ChartSeriesInfo() {
         Name = options.Size?.Value.ToString(),
         Title = options.Mode.ToString(),
-        Description = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ToBoolString(options.Owner == null || ! options.Owner.d ? (bool?)null : options.Owner?.c, null),
+        Description = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ToBoolString(options.Owner == null || ! options.Owner.IsSet ? (bool?)null : options.Owner?.Value, null),
         Drawing = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertShapeProperties(options.Frame, null, false),
         Line = GrapeCity.Documents.Excel.DrawingRelsPart.ConvertTextBody(options.Style, null),
         Extensions = ConvertExtensionList(options.Fill)
