@@ -520,7 +520,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// ends, extensions, the fill choices, the dash choices and the join choices in one flat
 		/// object.
 		/// </summary>
-		static ShapeProperties3 ReadLineProperties(JsonReader reader, UnknownValueHandler handler)
+		internal static ShapeProperties3 ReadLineProperties(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 				reader.Read();

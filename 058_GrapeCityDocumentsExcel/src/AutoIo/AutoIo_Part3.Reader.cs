@@ -555,7 +555,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     target.ElementExtension = null;
                                 else
-                                    target.ElementExtension = ReadPresetGeometry2d(reader, handler);
+                                    target.ElementExtension = DrawingJsonReader.ReadPresetGeometry2d(reader, handler);
                                 continue;
                             default:
                                 handler.SkipUnknownProperty("SjsEgGeometry", propertyName, reader);
@@ -612,14 +612,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     target.PrimaryAxis = null;
                                 else
-                                    target.PrimaryAxis = ReadGeomGuideList(reader, handler);
+                                    target.PrimaryAxis = DrawingJsonReader.ReadGeomGuideList(reader, handler);
                                 continue;
                             case "gdLst":
                                 if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");
                                 if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                     target.SecondaryAxis = null;
                                 else
-                                    target.SecondaryAxis = ReadGeomGuideList(reader, handler);
+                                    target.SecondaryAxis = DrawingJsonReader.ReadGeomGuideList(reader, handler);
                                 continue;
                             case "ahLst":
                                 if (!reader.Read()) throw handler.CreateException("Error reading from JsonReader. File was truncated.");

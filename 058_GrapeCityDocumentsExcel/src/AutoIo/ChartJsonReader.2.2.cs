@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads an array of string-value objects into DataPoint entries. The null and empty rules
         /// are the same as for the relationship list.
         /// </summary>
-        static IReadOnlyList<GrapeCity.Documents.Excel.DataPoint> ReadStrValList(
+        static IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint> ReadStrValList(
           JsonReader reader,
           UnknownValueHandler schemaInfo)
         {
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 return null;
             }
 
-            var result = new List<GrapeCity.Documents.Excel.DataPoint>();
+            var result = new List<GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint>();
             var startDepth = reader.Depth;
 
             if (!reader.Read())
@@ -135,12 +135,12 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// </summary>
         static void FillStrValList(
           JsonReader reader,
-          List<GrapeCity.Documents.Excel.DataPoint> list,
+          List<GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint> list,
           UnknownValueHandler schemaInfo)
         {
             do
             {
-                GrapeCity.Documents.Excel.DataPoint obj;
+                GrapeCity.Documents.Excel.AutoIo.Chart.DataPoint obj;
 
                 switch (reader.TokenType)
                 {

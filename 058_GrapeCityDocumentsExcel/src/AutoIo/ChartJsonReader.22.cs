@@ -1023,7 +1023,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 { 
-                                    v.Layout = ReadTransform2d(r, sr);
+                                    v.Layout = DrawingJsonReader.ReadTransform2d(r, sr);
                                 }
                                 break;
                             // ln uses the same line reader as a text run's ln, stored here in
@@ -1150,7 +1150,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                             }
                             else
                             { 
-                                v.Settings = ReadCustomGeometry2d(r, sr);
+                                v.Settings = DrawingJsonReader.ReadCustomGeometry(r, sr);
                             }
                         }
                         else {

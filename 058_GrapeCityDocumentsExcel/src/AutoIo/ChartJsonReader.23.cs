@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							}
 							else
 							{
-								csCustomShapeBinary.Values = ReadPathShadeProperties(jsonReader, readContext);
+								csCustomShapeBinary.Values = DrawingJsonReader.ReadPathShadeProperties(jsonReader, readContext);
 							}
 						}
 						else
@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									csGradientProperties.Content = ReadLinearShadeProperties(jsonReader, readContext);
+									csGradientProperties.Content = DrawingJsonReader.ReadLinearShadeProperties(jsonReader, readContext);
 								}
 								break;
 							case "path":
@@ -216,7 +216,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									csGradientProperties.Image = ReadPathShadeProperties(jsonReader, readContext);
+									csGradientProperties.Image = DrawingJsonReader.ReadPathShadeProperties(jsonReader, readContext);
 								}
 								break;
 						}
@@ -340,7 +340,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									csStretchInfoProperties.Effects = ReadRelativeRect(jsonReader, readContext);
+									csStretchInfoProperties.Effects = DrawingJsonReader.ReadRelativeRect(jsonReader, readContext);
 								}
 								break;
 						}
@@ -871,7 +871,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									csEffectList.Legend = ReadPresetShadowEffect(jsonReader, readContext);
+									csEffectList.Legend = DrawingJsonReader.ReadPresetShadowEffect(jsonReader, readContext);
 								}
 								break;
 							case "reflection":
@@ -1113,7 +1113,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									csInnerShadowEffect.Position = ReadScRgbColor(jsonReader, readContext);
+									csInnerShadowEffect.Position = DrawingJsonReader.ReadScRgbColor(jsonReader, readContext);
 								}
 								break;
 							case "srgbClr":
@@ -1169,7 +1169,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									csInnerShadowEffect.Anchor = ReadSchemeColor(jsonReader, readContext);
+									csInnerShadowEffect.Anchor = DrawingJsonReader.ReadSchemeColor(jsonReader, readContext);
 								}
 								break;
 							case "prstClr":
@@ -1183,7 +1183,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									csInnerShadowEffect.Margin = ReadPresetColor(jsonReader, readContext);
+									csInnerShadowEffect.Margin = DrawingJsonReader.ReadPresetColor(jsonReader, readContext);
 								}
 								break;
 						}

@@ -803,7 +803,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Gridlines = ReadBiLevelEffect2(reader, handler);
+							target.Gridlines = DrawingJsonReader.ReadBiLevelEffect(reader, handler);
 						}
 					}
 					else

@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               if (reader.TokenType == JsonToken.Null)
                 wrapper.ChartArea = null;
               else
-                wrapper.ChartArea = ReadGrayscaleEffect(reader, handler);
+                wrapper.ChartArea = DrawingJsonReader.ReadGrayscaleEffect(reader, handler);
             }
             else
               handler.SkipUnknownProperty("SjsJsonAnonymousType513", index, reader);
@@ -363,7 +363,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               if (reader.TokenType == JsonToken.Null)
                 wrapper.View = null;
               else
-                wrapper.View = ReadLuminanceEffect(reader, handler);
+                wrapper.View = DrawingJsonReader.ReadLuminanceEffect(reader, handler);
             }
             else
               handler.SkipUnknownProperty("SjsJsonAnonymousType519", index, reader);
@@ -465,7 +465,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               if (reader.TokenType == JsonToken.Null)
                 wrapper.Workbook = null;
               else
-                wrapper.Workbook = ReadPresetShadowEffect(reader, handler);
+                wrapper.Workbook = DrawingJsonReader.ReadPresetShadowEffect(reader, handler);
             }
             else
               handler.SkipUnknownProperty("SjsJsonAnonymousType523", index, reader);

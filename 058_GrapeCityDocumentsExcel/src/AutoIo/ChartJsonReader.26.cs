@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							target.Gridlines = null;
 							break;
 						}
-						target.Gridlines = ReadBiLevelEffect2(reader, handler);
+						target.Gridlines = DrawingJsonReader.ReadBiLevelEffect(reader, handler);
 						break;
 					case "blend":
 						if (!reader.Read())
@@ -276,7 +276,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							target.ChartArea = null;
 							break;
 						}
-						target.ChartArea = ReadGrayscaleEffect(reader, handler);
+						target.ChartArea = DrawingJsonReader.ReadGrayscaleEffect(reader, handler);
 						break;
 					case "hsl":
 						if (!reader.Read())
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							target.View = null;
 							break;
 						}
-						target.View = ReadLuminanceEffect(reader, handler);
+						target.View = DrawingJsonReader.ReadLuminanceEffect(reader, handler);
 						break;
 					case "outerShdw":
 						if (!reader.Read())
@@ -336,7 +336,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							target.Workbook = null;
 							break;
 						}
-						target.Workbook = ReadPresetShadowEffect(reader, handler);
+						target.Workbook = DrawingJsonReader.ReadPresetShadowEffect(reader, handler);
 						break;
 					case "reflection":
 						if (!reader.Read())
@@ -1098,7 +1098,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Position = ReadScRgbColor(reader, handler);
+							target.Position = DrawingJsonReader.ReadScRgbColor(reader, handler);
 						}
 						break;
 					case "srgbClr":
@@ -1154,7 +1154,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Spacing = ReadSchemeColor(reader, handler);
+							target.Spacing = DrawingJsonReader.ReadSchemeColor(reader, handler);
 						}
 						break;
 					case "prstClr":
@@ -1168,7 +1168,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Visibility = ReadPresetColor(reader, handler);
+							target.Visibility = DrawingJsonReader.ReadPresetColor(reader, handler);
 						}
 						break;
 					default:

@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.TextBox = ReadPatternFillProperties(reader, handler);
+							target.TextBox = DrawingJsonReader.ReadPatternFillProperties(reader, handler);
 						}
 
 						break;
@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Comment = ReadPatternFillProperties(reader, handler);
+							target.Comment = DrawingJsonReader.ReadPatternFillProperties(reader, handler);
 						}
 
 						break;
@@ -890,7 +890,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						{
 							// srcRect here and fillRect in stretch settings are both read with
 							// ReadRelativeRect.
-							target.Options = ReadRelativeRect(reader, handler);
+							target.Options = DrawingJsonReader.ReadRelativeRect(reader, handler);
 						}
 
 						break;
@@ -987,7 +987,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Options = ReadRelativeRect(reader, handler);
+							target.Options = DrawingJsonReader.ReadRelativeRect(reader, handler);
 						}
 					}
 					else
@@ -1006,7 +1006,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Reads tile settings: offsets, scales, flip and alignment. Returns null when the value is
 		/// not an object.
 		/// </summary>
-		private static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeProperties2 ReadTileInfoProperties(JsonReader reader, UnknownValueHandler handler)
+		internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeProperties2 ReadTileInfoProperties(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{

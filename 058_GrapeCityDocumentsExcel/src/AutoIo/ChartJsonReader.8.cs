@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Shadow = ReadInverseTransform(a, c);
+                    b.Shadow = DrawingJsonReader.ReadInverseTransform(a, c);
                   }
                   break;
                 case "gray":
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Glow = ReadGrayscaleTransform(a, c);
+                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(a, c);
                   }
                   break;
                 case "alpha":
@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.SoftEdge = ReadFixedPercentage(a, c);
+                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(a, c);
                   }
                   break;
                 case "alphaMod":
@@ -458,7 +458,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Shadow = ReadInverseTransform(a, c);
+                    b.Shadow = DrawingJsonReader.ReadInverseTransform(a, c);
                   }
                   break;
                 case "gray":
@@ -472,7 +472,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Glow = ReadGrayscaleTransform(a, c);
+                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(a, c);
                   }
                   break;
                 case "alpha":
@@ -500,7 +500,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.SoftEdge = ReadFixedPercentage(a, c);
+                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(a, c);
                   }
                   break;
                 case "alphaMod":
@@ -822,7 +822,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Shadow = ReadInverseTransform(a, c);
+                    b.Shadow = DrawingJsonReader.ReadInverseTransform(a, c);
                   }
                   break;
                 case "gray":
@@ -836,7 +836,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.Glow = ReadGrayscaleTransform(a, c);
+                    b.Glow = DrawingJsonReader.ReadGrayscaleTransform(a, c);
                   }
                   break;
                 case "alpha":
@@ -864,7 +864,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                   }
                   else
                   {
-                    b.SoftEdge = ReadFixedPercentage(a, c);
+                    b.SoftEdge = DrawingJsonReader.ReadFixedPercentage(a, c);
                   }
                   break;
                 case "alphaMod":

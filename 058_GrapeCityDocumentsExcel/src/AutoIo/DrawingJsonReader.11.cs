@@ -166,7 +166,7 @@ namespace GrapeCity.Documents.Excel.AutoIo {
                                         // Nested readers return with the reader on the last token
                                         // of their value, so the loop's Read lands on the next key
                                         // of this object.
-                                        target.Font = ReadLineProperties(reader, handler);
+                                        target.Font = DrawingJsonReader2.ReadLineProperties(reader, handler);
                                     }
                                     break;
                                 }
@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel.AutoIo {
                                     } else {
                                         // The boolean reader receives the raw token, which may be
                                         // a string or number as well as true or false.
-                                        target.Margin = ReadBooleanValue(reader, handler);
+                                        target.Margin = DrawingJsonReader2.ReadBooleanElement(reader, handler);
                                     }
                                     break;
                                 }
@@ -374,7 +374,7 @@ namespace GrapeCity.Documents.Excel.AutoIo {
                                     } else {
                                         // Uses the same line reader as the "ln" key of a text run,
                                         // so both places accept the same JSON shape.
-                                        target.Fill = ReadLineProperties(reader, handler);
+                                        target.Fill = DrawingJsonReader2.ReadLineProperties(reader, handler);
                                     }
                                     break;
                                 }

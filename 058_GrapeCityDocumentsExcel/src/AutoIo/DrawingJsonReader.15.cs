@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// Reads a preset shadow: the preset-direction members plus the color forms. Returns null when
     /// the value is not an object.
     /// </summary>
-    private static TextBodyWrapper2 ReadPresetShadowEffect(JsonReader reader, UnknownValueHandler handler)
+    internal static TextBodyWrapper2 ReadPresetShadowEffect(JsonReader reader, UnknownValueHandler handler)
     {
       if (reader.TokenType == JsonToken.None)
         reader.Read();
@@ -935,7 +935,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     /// Reads a custom geometry object with its guide, handle, connection-site, rect and path lists.
     /// Returns null for a non-object value.
     /// </summary>
-    private static ChartElementData ReadCustomGeometry(JsonReader reader, UnknownValueHandler handler)
+    internal static ChartElementData ReadCustomGeometry(JsonReader reader, UnknownValueHandler handler)
     {
       if (reader.TokenType == JsonToken.None)
         reader.Read();

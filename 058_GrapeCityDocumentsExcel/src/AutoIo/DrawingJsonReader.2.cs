@@ -655,7 +655,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                         b.Layout = null;
                                         break;
                                     default:
-                                        b.Layout = ReadLineProperties(a, c);
+                                        b.Layout = DrawingJsonReader2.ReadLineProperties(a, c);
                                         break;
                                 }
                                 break;
@@ -725,7 +725,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                         b.Reference = null;
                                         break;
                                     default:
-                                        b.Reference = ReadBooleanValue(a, c);
+                                        b.Reference = DrawingJsonReader2.ReadBooleanElement(a, c);
                                         break;
                                 }
                                 break;
@@ -1231,7 +1231,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                         b.Theme = null;
                                         break;
                                     default:
-                                        b.Theme = ReadLineProperties(a, c);
+                                        b.Theme = DrawingJsonReader2.ReadLineProperties(a, c);
                                         break;
                                 }
                                 break;

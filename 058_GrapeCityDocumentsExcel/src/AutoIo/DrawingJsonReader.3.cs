@@ -311,7 +311,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads linear-shade settings into a ContentBlock. "ang" is an integer and "scaled" is
         /// kept as escaped text, not parsed as a boolean.
         /// </summary>
-        private static ContentBlock ReadLinearShadeProperties(JsonReader reader, UnknownValueHandler handler)
+        internal static ContentBlock ReadLinearShadeProperties(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -400,7 +400,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads path-shade settings into an ImageData. "path" becomes escaped text in Source, and
         /// "fillToRect" becomes a relative rectangle in Options.
         /// </summary>
-        private static ImageData ReadPathShadeProperties(JsonReader reader, UnknownValueHandler handler)
+        internal static ImageData ReadPathShadeProperties(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -491,7 +491,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a gradient stop list. The JSON form wraps the stops in an object whose "gs" key
         /// holds them, rather than using a bare array.
         /// </summary>
-        private static ValueCollection2 ReadGradientStopList(JsonReader reader, UnknownValueHandler handler)
+        internal static ValueCollection2 ReadGradientStopList(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -561,7 +561,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// The grayscale effect carries no recognised properties. A present object always yields a
         /// non-null, empty marker, so the effect is recorded by its presence alone.
         /// </summary>
-        private static DecorationMarker ReadGrayscaleEffect(JsonReader reader, UnknownValueHandler handler)
+        internal static DecorationMarker ReadGrayscaleEffect(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -613,7 +613,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a luminance effect. "bright" is stored in Bold and "contrast" in Italic, both as
         /// percentages.
         /// </summary>
-        private static EmphasisInfo ReadLuminanceEffect(JsonReader reader, UnknownValueHandler handler)
+        internal static EmphasisInfo ReadLuminanceEffect(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -762,7 +762,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a relative rectangle of four optional percentage edges. Keys that are absent leave
         /// their members at the defaults of a new FormatOptions.
         /// </summary>
-        private static FormatOptions ReadRelativeRect(JsonReader reader, UnknownValueHandler handler)
+        internal static FormatOptions ReadRelativeRect(JsonReader reader, UnknownValueHandler handler)
         {
             if (reader.TokenType == JsonToken.None)
             {
@@ -1038,7 +1038,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 }
                                 else
                                 {
-                                    target.Shape = ReadTileInfoProperties(reader, handler);
+                                    target.Shape = ChartJsonReader.ReadTileInfoProperties(reader, handler);
                                 }
                                 break;
                             case "stretch":

@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// the reader may start on the property name, a non-object value yields null, and the depth
         /// must match on exit.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.FontSize ReadBiLevelEffect(JsonReader reader, UnknownValueHandler handler) {
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.FontSize ReadBiLevelEffect(JsonReader reader, UnknownValueHandler handler) {
             GrapeCity.Documents.Excel.AutoIo.Drawing.FontSize result = default(GrapeCity.Documents.Excel.AutoIo.Drawing.FontSize);
             if (reader.TokenType == JsonToken.PropertyName) {
                 reader.Read();
@@ -848,7 +848,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads a preset shape. "prst" is the preset name, kept as text in Caption. "avLst" is its
         /// list of adjustment guides, kept in Items.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.LegendEntry ReadPresetGeometry2d(JsonReader reader, UnknownValueHandler handler) {
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.LegendEntry ReadPresetGeometry2d(JsonReader reader, UnknownValueHandler handler) {
             GrapeCity.Documents.Excel.AutoIo.Drawing.LegendEntry result = default(GrapeCity.Documents.Excel.AutoIo.Drawing.LegendEntry);
             if (reader.TokenType == JsonToken.PropertyName) {
                 reader.Read();

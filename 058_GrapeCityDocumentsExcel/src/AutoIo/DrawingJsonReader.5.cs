@@ -253,7 +253,7 @@ internal partial class DrawingJsonReader
         }
         while (reader.Read());
     }
-    private static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat4 ReadSchemeColor(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormat4 ReadSchemeColor(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
         if (reader.TokenType == JsonToken.None) reader.Read();
         if (reader.TokenType != JsonToken.StartObject)
@@ -494,7 +494,7 @@ internal partial class DrawingJsonReader
         }
         while (reader.Read());
     }
-    private static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormatWithText ReadPresetColor(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeFormatWithText ReadPresetColor(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
         if (reader.TokenType == JsonToken.None) reader.Read();
         if (reader.TokenType != JsonToken.StartObject)
@@ -768,7 +768,7 @@ internal partial class DrawingJsonReader
         }
         while (reader.Read());
     }
-    private static GrapeCity.Documents.Excel.AutoIo.Drawing.FillFormat3 ReadInverseTransform(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.FillFormat3 ReadInverseTransform(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
         if (reader.TokenType == JsonToken.None) reader.Read();
         if (reader.TokenType != JsonToken.StartObject)
@@ -803,7 +803,7 @@ internal partial class DrawingJsonReader
         }
         while (reader.Read());
     }
-    private static GrapeCity.Documents.Excel.AutoIo.Drawing.EffectFormat2 ReadGrayscaleTransform(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.EffectFormat2 ReadGrayscaleTransform(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
         if (reader.TokenType == JsonToken.None) reader.Read();
         if (reader.TokenType != JsonToken.StartObject)
@@ -838,7 +838,7 @@ internal partial class DrawingJsonReader
         }
         while (reader.Read());
     }
-    private static GrapeCity.Documents.Excel.AutoIo.Drawing.FillColorValue ReadFixedPercentage(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.FillColorValue ReadFixedPercentage(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
         if (reader.TokenType == JsonToken.None) reader.Read();
         if (reader.TokenType != JsonToken.StartObject)

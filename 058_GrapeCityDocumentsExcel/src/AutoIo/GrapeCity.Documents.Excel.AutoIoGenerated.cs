@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
   internal partial class DrawingJsonReader
   {
     #region LoadFromJson
-    static GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList ReadGeomGuideList(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList ReadGeomGuideList(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
       if (reader.TokenType == @Newtonsoft.Json.JsonToken.None)
         reader.Read();
@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       } while (reader.Read());
     }
 
-    static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeAnchor2 ReadTransform2d(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeAnchor2 ReadTransform2d(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
       if (reader.TokenType == @Newtonsoft.Json.JsonToken.None)
         reader.Read();
@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       } while (reader.Read());
     }
 
-    static GrapeCity.Documents.Excel.AutoIo.Drawing.GradientStops ReadPoint2d(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.GradientStops ReadPoint2d(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
       if (reader.TokenType == @Newtonsoft.Json.JsonToken.None)
         reader.Read();
@@ -213,7 +213,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       } while (reader.Read());
     }
 
-    static GrapeCity.Documents.Excel.AutoIo.Drawing.ColorRange ReadPositiveSize2d(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ColorRange ReadPositiveSize2d(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
       if (reader.TokenType == @Newtonsoft.Json.JsonToken.None)
         reader.Read();
@@ -316,7 +316,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       } while (reader.Read());
     }
 
-    static GrapeCity.Documents.Excel.AutoIo.Drawing.SidePair ReadPatternFillProperties(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.SidePair ReadPatternFillProperties(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
       if (reader.TokenType == @Newtonsoft.Json.JsonToken.None)
         reader.Read();
@@ -726,7 +726,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       } while (reader.Read());
     }
 
-    static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeStyle ReadScRgbColor(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+    internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeStyle ReadScRgbColor(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
     {
       if (reader.TokenType == @Newtonsoft.Json.JsonToken.None)
         reader.Read();

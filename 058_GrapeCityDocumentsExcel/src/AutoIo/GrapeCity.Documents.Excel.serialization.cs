@@ -987,7 +987,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
            }
            else
            {
-            target.Shape = ReadTileInfoProperties(reader, handler);
+            target.Shape = ChartJsonReader.ReadTileInfoProperties(reader, handler);
            }
            break;
           case "stretch":

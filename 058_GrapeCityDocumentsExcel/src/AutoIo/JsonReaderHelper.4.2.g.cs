@@ -570,7 +570,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                             sjsResult.Markers = null;
                                             break;
                                         }
-                                        sjsResult.Markers = ReadPatternFillProperties(reader, context);
+                                        sjsResult.Markers = DrawingJsonReader.ReadPatternFillProperties(reader, context);
                                         break;
                                     }
 

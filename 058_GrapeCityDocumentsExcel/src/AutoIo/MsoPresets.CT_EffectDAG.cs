@@ -1408,7 +1408,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									target.Marker = ReadGradientStopList(reader, handler);
+									target.Marker = DrawingJsonReader.ReadGradientStopList(reader, handler);
 								}
 							}
 								break;
@@ -1427,7 +1427,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 								}
 								else
 								{
-									target.Offset = ReadRelativeRect(reader, handler);
+									target.Offset = DrawingJsonReader.ReadRelativeRect(reader, handler);
 								}
 							}
 								break;
@@ -1516,7 +1516,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 							}
 							else
 							{
-								target.Data = ReadLinearShadeProperties(reader, handler);
+								target.Data = DrawingJsonReader.ReadLinearShadeProperties(reader, handler);
 							}
 						}
 						else

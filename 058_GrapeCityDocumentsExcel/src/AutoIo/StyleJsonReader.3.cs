@@ -438,7 +438,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
               // the scalar fields.
               if( reader.TokenType == JsonToken.Null )
                 target.Items = null;
-              else target.Items = ReadGradientStopList( reader , context );
+              else target.Items = DrawingJsonReader.ReadGradientStopList( reader , context );
               break;
              case "t" :
               if ( ! reader.Read() )

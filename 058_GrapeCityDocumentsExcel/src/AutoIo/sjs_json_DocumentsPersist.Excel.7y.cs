@@ -377,7 +377,7 @@ internal partial class DrawingJsonReader2
                                 }
                                 else
                                 {
-                                    target.Marker = ReadGradientStopList(reader, handler);
+                                    target.Marker = DrawingJsonReader.ReadGradientStopList(reader, handler);
                                 }
                                 break;
                             // "tileRect" shares ReadRelativeRect with "srcRect" in blip fills.
@@ -463,7 +463,7 @@ internal partial class DrawingJsonReader2
                             }
                             else
                             {
-                                target.Data = ReadLinearShadeProperties(reader, handler);
+                                target.Data = DrawingJsonReader.ReadLinearShadeProperties(reader, handler);
                             }
                         }
                         else

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Documents.Excel.AutoIo.Chart
 {
+    using GradientFill = GrapeCity.Documents.Excel.AutoIo.Drawing.GradientFill; // Excel.GradientFill is another class of this name
+    using PatternFill = GrapeCity.Documents.Excel.AutoIo.Drawing.PatternFill; // Excel.PatternFill is another class of this name
+    using ShapeInfo = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo; // Excel.ShapeInfo is another class of this name
     /// <summary>
     /// Each property lives inside its own holder, which the first set creates. The getter returns
     /// null while the holder is absent. Setting null still creates the holder, so "set to null" and

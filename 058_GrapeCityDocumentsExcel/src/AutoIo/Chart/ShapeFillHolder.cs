@@ -2,6 +2,7 @@ using GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 namespace GrapeCity.Documents.Excel.AutoIo.Chart
 {
+    using GradientFill = GrapeCity.Documents.Excel.AutoIo.Drawing.GradientFill; // Excel.GradientFill is another class of this name
     /// <summary>
     /// Wraps the fill. Only a GradientFill fits here, so other fill kinds need a different holder.
     /// </summary>

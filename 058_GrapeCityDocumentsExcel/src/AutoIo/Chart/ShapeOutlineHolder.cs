@@ -2,6 +2,7 @@ using GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 namespace GrapeCity.Documents.Excel.AutoIo.Chart
 {
+    using ShapeInfo = GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeInfo; // Excel.ShapeInfo is another class of this name
     /// <summary>
     /// Wraps a ShapeInfo outline so that "no outline" can be told apart from an empty one.
     /// </summary>
