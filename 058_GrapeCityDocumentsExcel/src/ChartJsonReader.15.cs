@@ -90,7 +90,7 @@ case"prstClr":result.Reflection=ReadColorChoice(reader);break;case"blurRad":read
 reader.Read();result.Height=Convert.ToInt64(reader.Value);break;case"dir":reader.Read();result.Depth=Convert.ToInt32(reader.Value);break;}}}
 // The shadow-geometry keys below land in fields such as Opacity, Scale and Rank. Keep the key
 // names as they are when changing the mapping.
-return result;}public static PaddingOptions ReadBrightnessContrast(Newtonsoft.Json.JsonTextReader reader){var result=new PaddingOptions();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.
+return result;}public static GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions ReadBrightnessContrast(Newtonsoft.Json.JsonTextReader reader){var result=new GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.
 EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName){switch(reader.Value as string){case"bright":result.Top=
 ReadIntegerValue(reader,true);break;case"contrast":result.Bottom=ReadIntegerValue(reader,true);break;}}}return result;}public static ChartPlotOptions ReadReflectionEffect(Newtonsoft.Json.JsonTextReader reader){var result=new
  ChartPlotOptions();int depth=reader.Depth;while(reader.Read()){if(reader.TokenType==Newtonsoft.Json.JsonToken.EndObject&&depth>=reader.Depth){break;}if(reader.TokenType==Newtonsoft.Json.JsonToken.PropertyName)

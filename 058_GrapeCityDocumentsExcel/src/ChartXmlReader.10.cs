@@ -997,9 +997,9 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// bright goes to Top and contrast to Bottom. Both are parsed by ReadAttributeValue.
 		/// </summary>
-		public static PaddingOptions ReadBrightnessContrastEffect(XmlReader xmlReader)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions ReadBrightnessContrastEffect(XmlReader xmlReader)
 		{
-			PaddingOptions array = new PaddingOptions();
+			GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions array = new GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions();
 			if (xmlReader.IsEmptyElement && !xmlReader.HasAttributes)
 			{
 				return array;

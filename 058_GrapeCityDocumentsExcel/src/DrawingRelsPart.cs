@@ -1935,7 +1935,7 @@ namespace GrapeCity.Documents.Excel
 			return new DecorationMarker();
 		}
 
-		public static EmphasisInfo ConvertEmphasis(PaddingOptions padding)
+		public static EmphasisInfo ConvertEmphasis(GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions padding)
 		{
 			if (padding == null)
 			{
@@ -3078,7 +3078,7 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		internal static EmphasisInfo ConvertEmphasisInfo(PaddingOptions padding)
+		internal static EmphasisInfo ConvertEmphasisInfo(GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions padding)
 		{
 			if (padding == null)
 			{

@@ -1330,7 +1330,7 @@ namespace GrapeCity.Documents.Excel
 			writer.EndObject();
 		}
 
-		public static void WriteBrightnessContrastEffect(JsonStreamWriter2 writer, PaddingOptions effect)
+		public static void WriteBrightnessContrastEffect(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions effect)
 		{
 			writer.StartObject();
 			if (effect != null)

@@ -541,7 +541,7 @@ namespace GrapeCity.Documents.Excel
 			w.WriteEndElement();
 		}
 
-		public static void WriteLuminance(XmlWriter w, string prefix, string localName, string ns, PaddingOptions model)
+		public static void WriteLuminance(XmlWriter w, string prefix, string localName, string ns, GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions model)
 		{
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
 			if (model.Top.b != 0)

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Excel.Drawing
     {
       this.autoText = true;
       this.owner = parent;
-      this.textFrame = new ShapeTextFrame(this.owner.Owner, (object) this.owner.ChartFormat.Font as FontFormat, (IFontFormat) null);
+      this.textFrame = new ShapeTextFrame(this.owner.Owner, (object) this.owner.ChartFormat.Font as FontFormat, null);
       this.textFrame.TextBody.TextFormat.Font.Size = this.DefaultFontSize;
       this.textFrame.TextBody.TextFormat.Direction = TextDirection.Horizontal;
     }
@@ -82,13 +82,13 @@ namespace GrapeCity.Documents.Excel.Drawing
     /// </summary>
     internal void ResetText()
     {
-      ShapeTextFrame frame = new ShapeTextFrame(this.owner.Owner, (object) this.owner.ChartFormat.Font as FontFormat, (IFontFormat) null);
+      ShapeTextFrame frame = new ShapeTextFrame(this.owner.Owner, (object) this.owner.ChartFormat.Font as FontFormat, null);
       if (this.textFrame != null)
         ((FontFormat) this.textFrame.TextBody.TextFormat.Font).b((object) null);
       this.textFrame = frame;
     }
 
-    protected override ShapeFormat CreateFormat() => new ShapeFormat(this.owner, (string) null, (string) null, (string) null, null);
+    protected override ShapeFormat CreateFormat() => new ShapeFormat(this.owner, null, null, null, null);
 
     /// <summary>
     /// model must not be null. Position wins over Outline: when Position has a cell link group or a

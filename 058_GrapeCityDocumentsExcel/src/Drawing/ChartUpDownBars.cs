@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         protected override ShapeFormat CreateFormat()
         {
-            return new ShapeFormat(this.group.ParentChart, (string)null, (string)null, (string)null, null);
+            return new ShapeFormat(this.group.ParentChart, null, null, null, null);
         }
     }
 }

@@ -516,12 +516,12 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         private FillFormat CreateFillFormat()
         {
-            return new FillFormat(this, StyleReference.FillFormat, (double?) null, this);
+            return new FillFormat(this, StyleReference.FillFormat, null, this);
         }
 
         private LineFormatImpl CreateLineFormat()
         {
-            LineFormatImpl cj = new LineFormatImpl(this, StyleReference.LineFormat, (double?) null);
+            LineFormatImpl cj = new LineFormatImpl(this, StyleReference.LineFormat, null);
             // A 0.75 pt default border is given to raster pictures only. SVG pictures and shapes
             // without a picture format keep the default weight.
             if (this.PictureFormat != null && this.PictureFormat.Type != ImageType.SVG)
