@@ -17,6 +17,28 @@ namespace GrapeCity.Documents.Excel
 
         public DocumentProperties DocumentProperties { get; set; }
 
+        /// <summary>Occurs before each page is written; a handler can skip the page.</summary>
+        public event System.EventHandler<PagePrintingEventArgs> PagePrinting;
+
+        /// <summary>Occurs after each page is written; a handler can stop after it.</summary>
+        public event System.EventHandler<PagePrintedEventArgs> PagePrinted;
+
+        internal void OnPagePrinting(PagePrintingEventArgs e)
+        {
+            PagePrinting?.Invoke(this, e);
+        }
+
+        internal void OnPagePrinted(PagePrintedEventArgs e)
+        {
+            PagePrinted?.Invoke(this, e);
+        }
+
+        /// <summary>Border line styles drawn with their own dashes and weight instead of the built-in ones.</summary>
+        public System.Collections.Generic.Dictionary<BorderLineStyle, CustomBorderStyle> BorderOptions { get; set; }
+
+        /// <summary>Form controls are written as PDF form fields.</summary>
+        public bool FormFields { get; set; }
+
         public PdfSecurityOptions SecurityOptions { get; set; }
 
         public ViewerPreferences ViewerPreferences { get; set; }

@@ -1789,7 +1789,7 @@ namespace GrapeCity.Documents.Excel.PDF
                         var printingArgs = new PagePrintingEventArgs();
                         printingArgs.PageCount = pageCount;
                         printingArgs.PageNumber = pageNumber;
-                        saveOptions.a /* OnPagePrinting */(printingArgs);
+                        saveOptions.OnPagePrinting(printingArgs);
                         // A page skipped by the handler creates no PDF page, and no PagePrinted
                         // event is raised for it.
                         if (printingArgs.SkipThisPage)
@@ -1803,7 +1803,7 @@ namespace GrapeCity.Documents.Excel.PDF
                         // page is skipped, doc stays null and the check after the loop throws.
                         doc = new GrapeCity.Documents.Pdf.EldeRaDocument(LicenseKey);
                         // This is a default. ApplyDocumentProperties below can replace it.
-                        doc.FontEmbedMode = FontEmbedMode.EmbedNotEmbeddableFonts;
+                        doc.FontEmbedMode = FontEmbedMode.EmbedSubset;
                         // Workbook properties are applied first, so explicit DocumentProperties in
                         // the save options override them.
                         PdfExportHelper.ApplyWorkbookProperties(doc, book);
@@ -1889,7 +1889,7 @@ namespace GrapeCity.Documents.Excel.PDF
                         printedArgs.PageCount = pageCount;
                         printedArgs.PageNumber = pageNumber;
                         printedArgs.HasMorePages = pageNumber < pageCount;
-                        saveOptions.b /* OnPagePrinted */(printedArgs);
+                        saveOptions.OnPagePrinted(printedArgs);
                         // A handler can clear HasMorePages to stop after this page. The pages
                         // already written are still saved.
                         if (!printedArgs.HasMorePages)
@@ -2143,7 +2143,7 @@ namespace GrapeCity.Documents.Excel.PDF
             // PDF document properties
             doc.PdfVersion = (docProps.PdfVersion == 0) ? null : docProps.PdfVersion.ToString(CultureInfo.InvariantCulture);
             // When standard Windows fonts are not embedded, no fonts are embedded at all.
-            doc.FontEmbedMode = docProps.EmbedStandardWindowsFonts ? FontEmbedMode.EmbedNotEmbeddableFonts : FontEmbedMode.DoNotEmbed;
+            doc.FontEmbedMode = docProps.EmbedStandardWindowsFonts ? FontEmbedMode.EmbedSubset : FontEmbedMode.NotEmbed;
 
             if (docProps.Title != null)
             {
@@ -2234,13 +2234,13 @@ namespace GrapeCity.Documents.Excel.PDF
             {
                 if (fullQualityPrintPermission)
                 {
-                    return PrintingPermissions.FullPrintingAllowed;
+                    return PrintingPermissions.Enabled;
                 }
 
-                return PrintingPermissions.Degraded;
+                return PrintingPermissions.LowResolution;
             }
 
-            return PrintingPermissions.PrintingNotAllowed;
+            return PrintingPermissions.Disabled;
         }
 
         /// <summary>
@@ -2249,25 +2249,25 @@ namespace GrapeCity.Documents.Excel.PDF
         /// </summary>
         private static EditingPermissions ToEditingPermissions(PdfSecurityOptions options)
         {
-            EditingPermissions ret = EditingPermissions.NotAllowed;
+            EditingPermissions ret = EditingPermissions.Disabled;
             if (options.ModifyAnnotationsPermission)
             {
-                ret |= EditingPermissions.AnnotationsAllowed;
+                ret |= EditingPermissions.CreateModifyAnnotationsFillFieldValues;
             }
 
             if (options.AssembleDocumentPermission)
             {
-                ret |= EditingPermissions.AssembleAllowed;
+                ret |= EditingPermissions.AssembleDocument;
             }
 
             if (options.FillFormsPermission)
             {
-                ret |= EditingPermissions.FillingFieldsAllowed;
+                ret |= EditingPermissions.FillFieldValues;
             }
 
             if (options.ModifyDocumentPermission)
             {
-                ret |= EditingPermissions.ModificationOtherThanAnnotatingFillingFormFieldsAndAssemblyAllowed;
+                ret |= EditingPermissions.CreateModifyFormFields;
             }
 
             return ret;

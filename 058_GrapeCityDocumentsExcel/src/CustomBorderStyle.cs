@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 
-namespace GrapeCity.Documents.Excel.ViewModel
+namespace GrapeCity.Documents.Excel
 {
 	/// <summary>
-	/// A border line style drawn in place of the built-in one of the same BorderLineStyle (the
-	/// export's custom border styles): its own dash and gap lengths and line weight. Written from
+	/// A border line style drawn in place of the built-in one of the same BorderLineStyle
+	/// (PdfSaveOptions.BorderOptions): its own dash and gap lengths and line weight. Written from
 	/// BorderStyleProvider.GetBorderStyle, which starts from the built-in pattern and applies this.
 	/// </summary>
-	internal class CustomBorderStyle
+	public class CustomBorderStyle
 	{
 		/// <summary>Dash and gap lengths in turn, in line widths; none keeps the built-in dashes.</summary>
 		public IList<double> Dashes { get; set; }
@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 		/// <summary>The line weight in strokes; 0 keeps the built-in weight.</summary>
 		public int Weight { get; set; }
 
-		public void ApplyTo(LinePattern pattern)
+		internal void ApplyTo(LinePattern pattern)
 		{
 			if (Dashes != null && Dashes.Count > 0)
 				pattern.SecondarySegments = new DoubleList(Dashes);
