@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Reads one office-art extension entry. A non-object value is skipped and null is
         /// returned.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.OptionItem ReadOfficeArtExtension(JsonReader reader, UnknownValueHandler handler) {
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.OptionItem ReadOfficeArtExtension(JsonReader reader, UnknownValueHandler handler) {
             GrapeCity.Documents.Excel.AutoIo.Drawing.OptionItem result = default(GrapeCity.Documents.Excel.AutoIo.Drawing.OptionItem);
             if (reader.TokenType == JsonToken.PropertyName) {
                 reader.Read();

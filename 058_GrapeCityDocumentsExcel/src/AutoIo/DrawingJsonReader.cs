@@ -752,7 +752,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Marker object with no fields. It returns a new ArrowHead for any object, including {},
         /// and null after handing a non-object value to the handler.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.ArrowHead ReadBulletColorFollowText(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ArrowHead ReadBulletColorFollowText(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
         {
             if ((reader.TokenType == JsonToken.None))
             {
@@ -806,7 +806,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// Marker object for a bullet size that follows the text. It follows the same token rules
         /// as the other marker readers and returns a ShadowEffect.
         /// </summary>
-        private static GrapeCity.Documents.Excel.AutoIo.Drawing.ShadowEffect ReadBulletSizeFollowText(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
+        internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ShadowEffect ReadBulletSizeFollowText(Newtonsoft.Json.JsonReader reader, UnknownValueHandler handler)
         {
             if ((reader.TokenType == JsonToken.None))
             {

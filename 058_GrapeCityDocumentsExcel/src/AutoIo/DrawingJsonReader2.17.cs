@@ -225,7 +225,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			while (jr.Read());
 		}
 
-		private static IReadOnlyList<OptionItem> ReadOfficeArtExtensions(JsonReader jr, UnknownValueHandler serializer)
+		internal static IReadOnlyList<OptionItem> ReadOfficeArtExtensions(JsonReader jr, UnknownValueHandler serializer)
 		{
 			if (jr.TokenType == JsonToken.None && !jr.Read())
 			{

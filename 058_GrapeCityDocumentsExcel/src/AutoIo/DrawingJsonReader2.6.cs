@@ -813,7 +813,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         /// <summary>
         /// This reads the two-tone effect. Its colours are under the single key "c_".
         /// </summary>
-        private static TabStopList ReadDuotone(JsonReader a, UnknownValueHandler b)
+        internal static TabStopList ReadDuotone(JsonReader a, UnknownValueHandler b)
         {
             if (a.TokenType == JsonToken.None)
             {

@@ -923,7 +923,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             switch (reader.TokenType)
             {
                 case NewUp.JsonToken.StartObject:
-                    result.TabStops = ReadDuotone(reader, err);
+                    result.TabStops = DrawingJsonReader2.ReadDuotone(reader, err);
                     break;
 
                 case NewUp.JsonToken.StartArray:
@@ -966,11 +966,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
             switch (reader.TokenType)
             {
                 case NewUp.JsonToken.StartObject:
-                    result.Current = ReadOfficeArtExtension(reader, err);
+                    result.Current = DrawingJsonReader.ReadOfficeArtExtension(reader, err);
                     break;
 
                 case NewUp.JsonToken.StartArray:
-                    result.Items = ReadOfficeArtExtensionArray(reader, err);
+                    result.Items = DrawingJsonReader2.ReadOfficeArtExtensions(reader, err);
                     break;
 
                 case NewUp.JsonToken.Null:

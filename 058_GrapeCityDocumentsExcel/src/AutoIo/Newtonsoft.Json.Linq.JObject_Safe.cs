@@ -857,7 +857,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 { output.Transform = null; }
                                 else
-                                { output.Transform = ReadBulletColorFollowText(reader, context); }
+                                { output.Transform = DrawingJsonReader.ReadBulletColorFollowText(reader, context); }
                                 break;
                             case "buClr":
                                 if (!reader.Read()) { throw context.CreateException("Error reading from JsonReader. File was truncated."); }
@@ -871,7 +871,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                                 if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
                                 { output.StyleColor = null; }
                                 else
-                                { output.StyleColor = ReadBulletSizeFollowText(reader, context); }
+                                { output.StyleColor = DrawingJsonReader.ReadBulletSizeFollowText(reader, context); }
                                 break;
                             case "buSzPct":
                                 if (!reader.Read()) { throw context.CreateException("Error reading from JsonReader. File was truncated."); }
