@@ -82,7 +82,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<GrapeCity.Documents.Excel.ColorScheme>(m =>
             {
                 m.Required(e => e.Tint).a("id");
-                m.Required(e => e.Name).a("meth").d(HexPattern);
+                m.Required(e => e.Name).Name("meth").Pattern(HexPattern);
                 m.Required(e => e.Id).a("n_").d(HexPattern);
                 m.Many<ColorChoice>(e => e.Colors).a("c_");
             });
@@ -90,69 +90,69 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<ColorChoice>(m =>
             {
                 m.Named("EG_ColorChoice");
-                m.Optional(e => e.Rgb).a("");
-                m.Optional(e => e.Indexed).a("");
-                m.Optional(e => e.Theme).a("");
-                m.Optional(e => e.Auto).a("sysClr");
-                m.Optional(e => e.Gradient).a("schemeClr");
-                m.Optional(e => e.Pattern).a("");
+                m.Optional(e => e.Rgb).Name("");
+                m.Optional(e => e.Indexed).Name("");
+                m.Optional(e => e.Theme).Name("");
+                m.Optional(e => e.Auto).Name("sysClr");
+                m.Optional(e => e.Gradient).Name("schemeClr");
+                m.Optional(e => e.Pattern).Name("");
             });
 
             builder.AddEntity<ColorTriplet>(m =>
             {
-                m.Optional(e => e.Primary).a("r").f(MapPercentage);
-                m.Optional(e => e.Secondary).a("g").f(MapPercentage);
-                m.Optional(e => e.Accent).a("b").f(MapPercentage);
+                m.Optional(e => e.Primary).Name("r").Configure(MapPercentage);
+                m.Optional(e => e.Secondary).Name("g").Configure(MapPercentage);
+                m.Optional(e => e.Accent).Name("b").Configure(MapPercentage);
             });
 
             builder.AddEntity<StyleBundle>(m =>
             {
                 m.Named("EG_ColorTransform");
-                m.Optional(e => e.LeftBorder).a("tint");
-                m.Optional(e => e.RightBorder).a("shade");
-                m.Optional(e => e.TopBorder).a("inv");
-                m.Optional(e => e.BottomBorder).a("gray");
-                m.Optional(e => e.DiagonalBorder).a("alpha");
-                m.Optional(e => e.PatternFill).a("alphaOff");
-                m.Optional(e => e.GradientFill).a("alphaMod");
-                m.Optional(e => e.EffectFill).a("hue");
-                m.Optional(e => e.ShadeFill).a("hueOff");
-                m.Optional(e => e.AlignFill).a("hueMod");
-                m.Optional(e => e.Bold).a("sat");
-                m.Optional(e => e.Italic).a("satOff");
-                m.Optional(e => e.Underline).a("satMod");
-                m.Optional(e => e.Strike).a("lum");
-                m.Optional(e => e.Wrap).a("lumOff");
-                m.Optional(e => e.Shrink).a("lumMod");
+                m.Optional(e => e.LeftBorder).Name("tint");
+                m.Optional(e => e.RightBorder).Name("shade");
+                m.Optional(e => e.TopBorder).Name("inv");
+                m.Optional(e => e.BottomBorder).Name("gray");
+                m.Optional(e => e.DiagonalBorder).Name("alpha");
+                m.Optional(e => e.PatternFill).Name("alphaOff");
+                m.Optional(e => e.GradientFill).Name("alphaMod");
+                m.Optional(e => e.EffectFill).Name("hue");
+                m.Optional(e => e.ShadeFill).Name("hueOff");
+                m.Optional(e => e.AlignFill).Name("hueMod");
+                m.Optional(e => e.Bold).Name("sat");
+                m.Optional(e => e.Italic).Name("satOff");
+                m.Optional(e => e.Underline).Name("satMod");
+                m.Optional(e => e.Strike).Name("lum");
+                m.Optional(e => e.Wrap).Name("lumOff");
+                m.Optional(e => e.Shrink).Name("lumMod");
             });
 
             builder.AddEntity<StyleLinks>(m =>
             {
                 m.Named("CT_ScRgbColor");
-                m.Optional(e => e.ForegroundColor).a("r").f(MapPercentage);
-                m.Optional(e => e.BackgroundColor).a("g").f(MapPercentage);
-                m.Optional(e => e.PatternColor).a("b").f(MapPercentage);
-                m.Optional(e => e.LeftBorder).a("tint");
-                m.Optional(e => e.RightBorder).a("shade");
-                m.Optional(e => e.TopBorder).a("inv");
-                m.Optional(e => e.BottomBorder).a("gray");
-                m.Optional(e => e.DiagonalBorder).a("alpha");
-                m.Optional(e => e.PatternFill).a("alphaOff");
-                m.Optional(e => e.GradientFill).a("alphaMod");
-                m.Optional(e => e.EffectFill).a("hue");
-                m.Optional(e => e.ShadeFill).a("hueOff");
-                m.Optional(e => e.AlignFill).a("hueMod");
-                m.Optional(e => e.Bold).a("sat");
-                m.Optional(e => e.Italic).a("satOff");
-                m.Optional(e => e.Underline).a("satMod");
-                m.Optional(e => e.Strike).a("lum");
-                m.Optional(e => e.Wrap).a("lumOff");
-                m.Optional(e => e.Shrink).a("lumMod");
+                m.Optional(e => e.ForegroundColor).Name("r").Configure(MapPercentage);
+                m.Optional(e => e.BackgroundColor).Name("g").Configure(MapPercentage);
+                m.Optional(e => e.PatternColor).Name("b").Configure(MapPercentage);
+                m.Optional(e => e.LeftBorder).Name("tint");
+                m.Optional(e => e.RightBorder).Name("shade");
+                m.Optional(e => e.TopBorder).Name("inv");
+                m.Optional(e => e.BottomBorder).Name("gray");
+                m.Optional(e => e.DiagonalBorder).Name("alpha");
+                m.Optional(e => e.PatternFill).Name("alphaOff");
+                m.Optional(e => e.GradientFill).Name("alphaMod");
+                m.Optional(e => e.EffectFill).Name("hue");
+                m.Optional(e => e.ShadeFill).Name("hueOff");
+                m.Optional(e => e.AlignFill).Name("hueMod");
+                m.Optional(e => e.Bold).Name("sat");
+                m.Optional(e => e.Italic).Name("satOff");
+                m.Optional(e => e.Underline).Name("satMod");
+                m.Optional(e => e.Strike).Name("lum");
+                m.Optional(e => e.Wrap).Name("lumOff");
+                m.Optional(e => e.Shrink).Name("lumMod");
             });
 
             builder.AddEntity<TextWrapper>(m =>
             {
-                m.Required(e => e.Value).a("val");
+                m.Required(e => e.Value).Name("val");
             });
 
             builder.AddEntity<StyleSheet>(m =>
@@ -179,36 +179,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             builder.AddEntity<ColorPair>(m =>
             {
-                m.Optional(e => e.Theme).a("hue").f(MapInteger);
-                m.Optional(e => e.Start).a("sat").f(MapPercentage);
-                m.Optional(e => e.End).a("lum").f(MapPercentage);
+                m.Optional(e => e.Theme).Name("hue").Configure(MapInteger);
+                m.Optional(e => e.Start).Name("sat").Configure(MapPercentage);
+                m.Optional(e => e.End).Name("lum").Configure(MapPercentage);
             });
 
             builder.AddEntity<StyleSet>(m =>
             {
                 m.Named("CT_HslColor");
-                m.Optional(e => e.LeftBorder).a("tint");
-                m.Optional(e => e.RightBorder).a("shade");
-                m.Optional(e => e.TopBorder).a("inv");
-                m.Optional(e => e.BottomBorder).a("gray");
-                m.Optional(e => e.DiagonalBorder).a("alpha");
-                m.Optional(e => e.PatternFill).a("alphaOff");
-                m.Optional(e => e.GradientFill).a("alphaMod");
-                m.Optional(e => e.ShadeFill).a("hueOff");
-                m.Optional(e => e.AlignFill).a("hueMod");
-                m.Optional(e => e.Bold).a("satOff");
-                m.Optional(e => e.Italic).a("satMod");
-                m.Optional(e => e.Underline).a("lumOff");
-                m.Optional(e => e.Strike).a("lumMod");
-                m.Optional(e => e.Geometry).a("hue").f(MapOptionalInt);
-                m.Optional(e => e.OutlineA).a("lum").f(MapOptionalDouble);
-                m.Optional(e => e.OutlineB).a("sat").f(MapOptionalDouble);
+                m.Optional(e => e.LeftBorder).Name("tint");
+                m.Optional(e => e.RightBorder).Name("shade");
+                m.Optional(e => e.TopBorder).Name("inv");
+                m.Optional(e => e.BottomBorder).Name("gray");
+                m.Optional(e => e.DiagonalBorder).Name("alpha");
+                m.Optional(e => e.PatternFill).Name("alphaOff");
+                m.Optional(e => e.GradientFill).Name("alphaMod");
+                m.Optional(e => e.ShadeFill).Name("hueOff");
+                m.Optional(e => e.AlignFill).Name("hueMod");
+                m.Optional(e => e.Bold).Name("satOff");
+                m.Optional(e => e.Italic).Name("satMod");
+                m.Optional(e => e.Underline).Name("lumOff");
+                m.Optional(e => e.Strike).Name("lumMod");
+                m.Optional(e => e.Geometry).Name("hue").Configure(MapOptionalInt);
+                m.Optional(e => e.OutlineA).Name("lum").Configure(MapOptionalDouble);
+                m.Optional(e => e.OutlineB).Name("sat").Configure(MapOptionalDouble);
             });
 
             builder.AddEntity<NamePair>(m =>
             {
-                m.Required(e => e.First).a("val").e(SystemColorNames);
-                m.Required(e => e.Second).a("lastClr");
+                m.Required(e => e.First).Name("val").EnumType(SystemColorNames);
+                m.Required(e => e.Second).Name("lastClr");
             });
 
             builder.AddEntity<StyleRecord>(m =>
@@ -236,62 +236,62 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             builder.AddEntity<ValueHolder>(m =>
             {
-                m.Required(e => e.Value).a("val").e(SchemeColorNames);
+                m.Required(e => e.Value).Name("val").EnumType(SchemeColorNames);
             });
 
             builder.AddEntity<ColorFormatSet>(m =>
             {
                 m.Named("CT_SchemeColor");
-                m.Required(e => e.Name).a("val").e(SchemeColorNames);
-                m.Optional(e => e.PrimaryFormat).a("tint");
-                m.Optional(e => e.SecondaryFormat).a("shade");
-                m.Optional(e => e.Outline).a("inv");
-                m.Optional(e => e.Effects).a("gray");
-                m.Optional(e => e.Highlight).a("alpha");
-                m.Optional(e => e.Gradient).a("alphaOff");
-                m.Optional(e => e.Pattern).a("alphaMod");
-                m.Optional(e => e.Texture).a("hue");
-                m.Optional(e => e.Shadow).a("hueOff");
-                m.Optional(e => e.Glow).a("hueMod");
-                m.Optional(e => e.StartColor).a("sat");
-                m.Optional(e => e.MiddleColor).a("satOff");
-                m.Optional(e => e.EndColor).a("satMod");
-                m.Optional(e => e.MarkerColor).a("lum");
-                m.Optional(e => e.LabelColor).a("lumOff");
-                m.Optional(e => e.BorderColor).a("lumMod");
+                m.Required(e => e.Name).Name("val").EnumType(SchemeColorNames);
+                m.Optional(e => e.PrimaryFormat).Name("tint");
+                m.Optional(e => e.SecondaryFormat).Name("shade");
+                m.Optional(e => e.Outline).Name("inv");
+                m.Optional(e => e.Effects).Name("gray");
+                m.Optional(e => e.Highlight).Name("alpha");
+                m.Optional(e => e.Gradient).Name("alphaOff");
+                m.Optional(e => e.Pattern).Name("alphaMod");
+                m.Optional(e => e.Texture).Name("hue");
+                m.Optional(e => e.Shadow).Name("hueOff");
+                m.Optional(e => e.Glow).Name("hueMod");
+                m.Optional(e => e.StartColor).Name("sat");
+                m.Optional(e => e.MiddleColor).Name("satOff");
+                m.Optional(e => e.EndColor).Name("satMod");
+                m.Optional(e => e.MarkerColor).Name("lum");
+                m.Optional(e => e.LabelColor).Name("lumOff");
+                m.Optional(e => e.BorderColor).Name("lumMod");
             });
 
             builder.AddEntity<ColorLabel>(m =>
             {
-                m.Required(e => e.Text).a("val").e(PresetColorNames);
+                m.Required(e => e.Text).Name("val").EnumType(PresetColorNames);
             });
 
             builder.AddEntity<LabelColorFormatSet>(m =>
             {
                 m.Named("CT_PresetColor");
-                m.Required(e => e.Name).a("val").e(PresetColorNames);
-                m.Optional(e => e.PrimaryFormat).a("tint");
-                m.Optional(e => e.SecondaryFormat).a("shade");
-                m.Optional(e => e.Outline).a("inv");
-                m.Optional(e => e.Effects).a("gray");
-                m.Optional(e => e.Highlight).a("alpha");
-                m.Optional(e => e.Gradient).a("alphaOff");
-                m.Optional(e => e.Pattern).a("alphaMod");
-                m.Optional(e => e.Texture).a("hue");
-                m.Optional(e => e.Shadow).a("hueOff");
-                m.Optional(e => e.Glow).a("hueMod");
-                m.Optional(e => e.StartColor).a("sat");
-                m.Optional(e => e.MiddleColor).a("satOff");
-                m.Optional(e => e.EndColor).a("satMod");
-                m.Optional(e => e.MarkerColor).a("lum");
-                m.Optional(e => e.LabelColor).a("lumOff");
-                m.Optional(e => e.BorderColor).a("lumMod");
+                m.Required(e => e.Name).Name("val").EnumType(PresetColorNames);
+                m.Optional(e => e.PrimaryFormat).Name("tint");
+                m.Optional(e => e.SecondaryFormat).Name("shade");
+                m.Optional(e => e.Outline).Name("inv");
+                m.Optional(e => e.Effects).Name("gray");
+                m.Optional(e => e.Highlight).Name("alpha");
+                m.Optional(e => e.Gradient).Name("alphaOff");
+                m.Optional(e => e.Pattern).Name("alphaMod");
+                m.Optional(e => e.Texture).Name("hue");
+                m.Optional(e => e.Shadow).Name("hueOff");
+                m.Optional(e => e.Glow).Name("hueMod");
+                m.Optional(e => e.StartColor).Name("sat");
+                m.Optional(e => e.MiddleColor).Name("satOff");
+                m.Optional(e => e.EndColor).Name("satMod");
+                m.Optional(e => e.MarkerColor).Name("lum");
+                m.Optional(e => e.LabelColor).Name("lumOff");
+                m.Optional(e => e.BorderColor).Name("lumMod");
             });
 
             builder.AddEntity<SolidColor>(m =>
             {
                 m.Named("CT_PositiveFixedPercentage");
-                m.Optional(e => e.Color).a("val").f(MapPercentage);
+                m.Optional(e => e.Color).Name("val").Configure(MapPercentage);
             });
 
             builder.AddEntity<NoneStyle>(m =>
@@ -312,31 +312,31 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<GradientColor>(m =>
             {
                 m.Named("CT_FixedPercentage");
-                m.Optional(e => e.Color).a("val").f(MapPercentage);
+                m.Optional(e => e.Color).Name("val").Configure(MapPercentage);
             });
 
             builder.AddEntity<PatternColor2>(m =>
             {
                 m.Named("CT_PositivePercentage");
-                m.Optional(e => e.Color).a("val").f(MapPercentage);
+                m.Optional(e => e.Color).Name("val").Configure(MapPercentage);
             });
 
             builder.AddEntity<TextureFill>(m =>
             {
                 m.Named("CT_PositiveFixedAngle");
-                m.Optional(e => e.Reference).a("val").f(MapInteger);
+                m.Optional(e => e.Reference).Name("val").Configure(MapInteger);
             });
 
             builder.AddEntity<ShadowFill>(m =>
             {
                 m.Named("CT_Angle");
-                m.Optional(e => e.Reference).a("val").f(MapInteger);
+                m.Optional(e => e.Reference).Name("val").Configure(MapInteger);
             });
 
             builder.AddEntity<LineColor>(m =>
             {
                 m.Named("CT_Percentage");
-                m.Optional(e => e.Color).a("val").f(MapPercentage);
+                m.Optional(e => e.Color).Name("val").Configure(MapPercentage);
             });
 
             builder.AddEntity<ReflectionStyle>(m =>
@@ -353,13 +353,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
         private static void MapPercentage(TokenMapBuilder<PercentValue> tokens)
         {
             tokens.AddToken(JTokenType.Float).Required(e => e.DoubleValue);
-            tokens.AddToken(JTokenType.String).Required(e => e.TextValue).d(HexPattern);
+            tokens.AddToken(JTokenType.String).Required(e => e.TextValue).Pattern(HexPattern);
         }
 
         private static void MapInteger(TokenMapBuilder<IntegerValue> tokens)
         {
             tokens.AddToken(JTokenType.Integer).Required(e => e.LongValue);
-            tokens.AddToken(JTokenType.String).Required(e => e.TextValue).d(HexPattern);
+            tokens.AddToken(JTokenType.String).Required(e => e.TextValue).Pattern(HexPattern);
         }
 
         private static void MapOptionalInt(TokenMapBuilder<OptionalIntSetting> tokens)

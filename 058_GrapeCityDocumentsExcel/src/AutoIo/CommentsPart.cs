@@ -54,81 +54,81 @@ namespace GrapeCity.Documents.Excel.AutoIo
             a.AddEntity<CommentSheet>(m =>
             {
                 m.Named("CT_Comments");
-                m.Required<string>(e => e.Author).a("n_");
-                m.Many<CommentEntry>(e => e.Comments).a("c_");
+                m.Required<string>(e => e.Author).Name("n_");
+                m.Many<CommentEntry>(e => e.Comments).Name("c_");
             });
             a.AddEntity<CommentAuthorGroup>(m =>
             {
                 m.Named("CT_Authors");
-                m.Required<string>(e => e.Author).a("n_");
-                m.Many<CommentBody>(e => e.Comments).a("c_");
+                m.Required<string>(e => e.Author).Name("n_");
+                m.Many<CommentBody>(e => e.Comments).Name("c_");
             });
             a.AddEntity<CommentBody>(m =>
             {
                 m.Named("CT_Author");
-                m.Required<string>(e => e.Text).a("n_");
-                m.RequiredMany<string>(e => e.Lines).a("c_");
+                m.Required<string>(e => e.Text).Name("n_");
+                m.RequiredMany<string>(e => e.Lines).Name("c_");
             });
             a.AddEntity<CommentGroup>(m =>
             {
                 m.Named("CT_CommentList");
-                m.Required<string>(e => e.Name).a("n_");
-                m.Many<CommentItem>(e => e.Items).a("c_");
+                m.Required<string>(e => e.Name).Name("n_");
+                m.Many<CommentItem>(e => e.Items).Name("c_");
             });
             a.AddEntity<CommentItem>(m =>
             {
                 m.Named("CT_Comment");
-                m.Required<string>(e => e.Id).a("n_");
-                m.Required<string>(e => e.Author).a("ref");
-                m.Optional<IntegerValue>(e => e.Created).a("authorId").f(t =>
+                m.Required<string>(e => e.Id).Name("n_");
+                m.Required<string>(e => e.Author).Name("ref");
+                m.Optional<IntegerValue>(e => e.Created).Name("authorId").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
-                m.Required<string>(e => e.Text).a("guid").d("\\{[0-9A-F]{8}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{12}\\}");
-                m.Optional<IntegerValue>(e => e.Modified).a("shapeId").f(t =>
+                m.Required<string>(e => e.Text).Name("guid").Pattern("\\{[0-9A-F]{8}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{12}\\}");
+                m.Optional<IntegerValue>(e => e.Modified).Name("shapeId").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
-                m.Many<CommentReply>(e => e.Replies).a("c_");
+                m.Many<CommentReply>(e => e.Replies).Name("c_");
                 m.Optional<CommentOptions>(e => e.Options).a("lossless");
             });
             a.AddEntity<CommentReply>(m =>
             {
                 m.Named("");
-                m.Required<string>(e => e.Author).a("n_");
-                m.Many<ReplyPart>(e => e.Parts).a("c_");
+                m.Required<string>(e => e.Author).Name("n_");
+                m.Many<ReplyPart>(e => e.Parts).Name("c_");
             });
             a.AddEntity<CommentTags>(m =>
             {
                 m.Named("");
-                m.Required<string>(e => e.Label).a("n_");
-                m.RequiredMany<string>(e => e.Values).a("c_");
+                m.Required<string>(e => e.Label).Name("n_");
+                m.RequiredMany<string>(e => e.Values).Name("c_");
             });
             a.AddEntity<CommentSection>(m =>
             {
                 m.Named("CT_RElt");
-                m.Required<string>(e => e.Title).a("n_");
-                m.Many<CommentBlock>(e => e.Blocks).a("c_");
+                m.Required<string>(e => e.Title).Name("n_");
+                m.Many<CommentBlock>(e => e.Blocks).Name("c_");
             });
             a.AddEntity<CommentNoteList>(m =>
             {
                 m.Named("CT_RPrElt");
-                m.Required<string>(e => e.Title).a("n_");
-                m.Many<CommentNoteInfo>(e => e.Notes).a("c_");
+                m.Required<string>(e => e.Title).Name("n_");
+                m.Many<CommentNoteInfo>(e => e.Notes).Name("c_");
             });
             a.AddEntity<NoteAuthor>(m =>
             {
                 m.Named("CT_FontName");
-                m.Required<string>(e => e.Name).a("n_");
-                m.Required<string>(e => e.Value).a("val");
+                m.Required<string>(e => e.Name).Name("n_");
+                m.Required<string>(e => e.Value).Name("val");
             });
             a.AddEntity<NoteColorInfo>(m =>
             {
                 m.Named("CT_IntProperty");
-                m.Required<string>(e => e.Label).a("n_");
-                m.Optional<IntegerValue>(e => e.Color).a("val").f(t =>
+                m.Required<string>(e => e.Label).Name("n_");
+                m.Optional<IntegerValue>(e => e.Color).Name("val").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
@@ -137,36 +137,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
             a.AddEntity<NoteInitials>(m =>
             {
                 m.Named("CT_BooleanProperty");
-                m.Required<string>(e => e.Initials).a("n_");
-                m.Required<string>(e => e.Marker).a("val").e(new object[] { "1", "0" }).c("1");
+                m.Required<string>(e => e.Initials).Name("n_");
+                m.Required<string>(e => e.Marker).Name("val").EnumType(new object[] { "1", "0" }).Default("1");
             });
             a.AddEntity<NoteStyle>(m =>
             {
                 m.Named("CT_Color");
-                m.Required<string>(e => e.Caption).a("n_");
-                m.Required<string>(e => e.Label).a("auto").e(new object[] { "1", "0" });
-                m.Optional<IntegerValue>(e => e.Color).a("indexed").f(t =>
+                m.Required<string>(e => e.Caption).Name("n_");
+                m.Required<string>(e => e.Label).Name("auto").EnumType(new object[] { "1", "0" });
+                m.Optional<IntegerValue>(e => e.Color).Name("indexed").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
-                m.Required<string>(e => e.Size).a("rgb").d("^[0-9a-fA-F]*$");
-                m.Optional<IntegerValue>(e => e.Border).a("theme").f(t =>
+                m.Required<string>(e => e.Size).Name("rgb").Pattern("^[0-9a-fA-F]*$");
+                m.Optional<IntegerValue>(e => e.Border).Name("theme").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
-                m.Optional<DoubleOrTextValue>(e => e.Fill).a("tint").f(t =>
+                m.Optional<DoubleOrTextValue>(e => e.Fill).Name("tint").Configure(t =>
                 {
                     t.AddToken(JTokenType.Float).Required<double?>(v => v.DoubleValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
-                }).c("0.0");
+                }).Default("0.0");
             });
             a.AddEntity<NoteFlags>(m =>
             {
                 m.Named("CT_FontSize");
-                m.Required<string>(e => e.Label).a("n_");
-                m.Optional<DoubleOrTextValue>(e => e.Flags).a("val").f(t =>
+                m.Required<string>(e => e.Label).Name("n_");
+                m.Optional<DoubleOrTextValue>(e => e.Flags).Name("val").Configure(t =>
                 {
                     t.AddToken(JTokenType.Float).Required<double?>(v => v.DoubleValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
@@ -175,36 +175,36 @@ namespace GrapeCity.Documents.Excel.AutoIo
             a.AddEntity<NoteRange>(m =>
             {
                 m.Named("CT_UnderlineProperty");
-                m.Required<string>(e => e.Start).a("n_");
-                m.Required<string>(e => e.End).a("val").e(new object[] { "single", "double", "singleAccounting", "doubleAccounting", "none" }).c("single");
+                m.Required<string>(e => e.Start).Name("n_");
+                m.Required<string>(e => e.End).Name("val").EnumType(new object[] { "single", "double", "singleAccounting", "doubleAccounting", "none" }).Default("single");
             });
             a.AddEntity<NoteExtent>(m =>
             {
                 m.Named("CT_VerticalAlignFontProperty");
-                m.Required<string>(e => e.Kind).a("n_");
-                m.Required<string>(e => e.Value).a("val").e(new object[] { "baseline", "superscript", "subscript" });
+                m.Required<string>(e => e.Kind).Name("n_");
+                m.Required<string>(e => e.Value).Name("val").EnumType(new object[] { "baseline", "superscript", "subscript" });
             });
             a.AddEntity<CommentNoteInfo>(m =>
             {
-                m.Required<string>(e => e.Label).a("auto").e(new object[] { "1", "0" });
-                m.Optional<IntegerValue>(e => e.Color).a("indexed").f(t =>
+                m.Required<string>(e => e.Label).Name("auto").EnumType(new object[] { "1", "0" });
+                m.Optional<IntegerValue>(e => e.Color).Name("indexed").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
-                m.Required<string>(e => e.Size).a("rgb").d("^[0-9a-fA-F]*$");
-                m.Optional<IntegerValue>(e => e.Border).a("theme").f(t =>
+                m.Required<string>(e => e.Size).Name("rgb").Pattern("^[0-9a-fA-F]*$");
+                m.Optional<IntegerValue>(e => e.Border).Name("theme").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
-                m.Optional<DoubleOrTextValue>(e => e.Fill).a("tint").f(t =>
+                m.Optional<DoubleOrTextValue>(e => e.Fill).Name("tint").Configure(t =>
                 {
                     t.AddToken(JTokenType.Float).Required<double?>(v => v.DoubleValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
-                }).c("0.0");
-                m.Required<string>(e => e.Text).a("n_");
-                m.Optional<CommentTiming>(e => e.Timing).a("val").f(t =>
+                }).Default("0.0");
+                m.Required<string>(e => e.Text).Name("n_");
+                m.Optional<CommentTiming>(e => e.Timing).Name("val").Configure(t =>
                 {
                     t.AddToken(JTokenType.String).Required<string>(v => v.Origin);
                     t.AddToken(JTokenType.Float).Required<double?>(v => v.Scale);
@@ -213,26 +213,26 @@ namespace GrapeCity.Documents.Excel.AutoIo
             });
             a.AddEntity<CommentBlock>(m =>
             {
-                m.Many<CommentEntry2>(e => e.Segments).a("c_").f(t =>
+                m.Many<CommentEntry2>(e => e.Segments).Name("c_").Configure(t =>
                 {
                     t.AddToken(JTokenType.Object).Optional<CommentBody2>(v => v.Body);
                     t.AddToken(JTokenType.String).Required<string>(v => v.Text);
                 });
-                m.Required<string>(e => e.Marker).a("n_");
+                m.Required<string>(e => e.Marker).Name("n_");
             });
             a.AddEntity<ReplyPart>(m =>
             {
-                m.Many<CommentSet>(e => e.Runs).a("c_").f(t =>
+                m.Many<CommentSet>(e => e.Runs).Name("c_").Configure(t =>
                 {
                     t.AddToken(JTokenType.String).Required<string>(v => v.Name);
                     t.AddToken(JTokenType.Object).Optional<CommentThread>(v => v.Thread);
                 });
-                m.Required<string>(e => e.Kind).a("n_");
+                m.Required<string>(e => e.Kind).Name("n_");
             });
             a.AddEntity<CommentEntry>(m =>
             {
-                m.Many<CommentAnchor>(e => e.Runs).a("c_");
-                m.Required<string>(e => e.Text).a("n_");
+                m.Many<CommentAnchor>(e => e.Runs).Name("c_");
+                m.Required<string>(e => e.Text).Name("n_");
             });
             a.AddEntity<CommentOptions>(m =>
             {
@@ -246,25 +246,25 @@ namespace GrapeCity.Documents.Excel.AutoIo
             });
             a.AddEntity<CommentBody2>(m =>
             {
-                m.Required<string>(e => e.Title).a("auto").e(new object[] { "1", "0" });
-                m.Optional<IntegerValue>(e => e.TitleColor).a("indexed").f(t =>
+                m.Required<string>(e => e.Title).Name("auto").EnumType(new object[] { "1", "0" });
+                m.Optional<IntegerValue>(e => e.TitleColor).Name("indexed").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
-                m.Required<string>(e => e.Caption).a("rgb").d("^[0-9a-fA-F]*$");
-                m.Optional<IntegerValue>(e => e.CaptionColor).a("theme").f(t =>
+                m.Required<string>(e => e.Caption).Name("rgb").Pattern("^[0-9a-fA-F]*$");
+                m.Optional<IntegerValue>(e => e.CaptionColor).Name("theme").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
-                m.Optional<DoubleOrTextValue>(e => e.Emphasis).a("tint").f(t =>
+                m.Optional<DoubleOrTextValue>(e => e.Emphasis).Name("tint").Configure(t =>
                 {
                     t.AddToken(JTokenType.Float).Required<double?>(v => v.DoubleValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
-                }).c("0.0");
-                m.Required<string>(e => e.Note).a("n_");
-                m.Optional<CommentTiming>(e => e.Visual).a("val").f(t =>
+                }).Default("0.0");
+                m.Required<string>(e => e.Note).Name("n_");
+                m.Optional<CommentTiming>(e => e.Visual).Name("val").Configure(t =>
                 {
                     t.AddToken(JTokenType.String).Required<string>(v => v.Origin);
                     t.AddToken(JTokenType.Float).Required<double?>(v => v.Scale);
@@ -273,34 +273,34 @@ namespace GrapeCity.Documents.Excel.AutoIo
             });
             a.AddEntity<CommentThread>(m =>
             {
-                m.Many<CommentEntry2>(e => e.Entries).a("c_").f(t =>
+                m.Many<CommentEntry2>(e => e.Entries).Name("c_").Configure(t =>
                 {
                     t.AddToken(JTokenType.Object).Optional<CommentBody2>(v => v.Body);
                     t.AddToken(JTokenType.String).Required<string>(v => v.Text);
                 });
-                m.Required<string>(e => e.ThreadId).a("n_");
+                m.Required<string>(e => e.ThreadId).Name("n_");
             });
             a.AddEntity<CommentAnchor>(m =>
             {
-                m.Required<string>(e => e.FontName).a("ref");
-                m.Optional<IntegerValue>(e => e.FontColor).a("authorId").f(t =>
+                m.Required<string>(e => e.FontName).Name("ref");
+                m.Optional<IntegerValue>(e => e.FontColor).Name("authorId").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
-                m.Required<string>(e => e.Alignment).a("guid").d("\\{[0-9A-F]{8}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{12}\\}");
-                m.Optional<IntegerValue>(e => e.BackColor).a("shapeId").f(t =>
+                m.Required<string>(e => e.Alignment).Name("guid").Pattern("\\{[0-9A-F]{8}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{4}-[0-9A-F]{12}\\}");
+                m.Optional<IntegerValue>(e => e.BackColor).Name("shapeId").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required<long?>(v => v.LongValue);
                     t.AddToken(JTokenType.String).Required<string>(v => v.TextValue);
                 });
                 m.Optional<CommentOptions>(e => e.Size).a("lossless");
-                m.Many<CommentNote>(e => e.Notes).a("c_").f(t =>
+                m.Many<CommentNote>(e => e.Notes).Name("c_").Configure(t =>
                 {
                     t.AddToken(JTokenType.String).Required<string>(v => v.Text);
                     t.AddToken(JTokenType.Object).Optional<CommentReply>(v => v.Author);
                 });
-                m.Required<string>(e => e.AnchorId).a("n_");
+                m.Required<string>(e => e.AnchorId).Name("n_");
             });
         }
     }

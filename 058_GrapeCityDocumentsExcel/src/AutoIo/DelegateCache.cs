@@ -55,8 +55,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void MapSheetProperties(MemberListBuilder<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData> a)
             {
-                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, int?>>)(e => e.Rows)).a("rowCount");
-                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, int?>>)(e => e.Columns)).a("colCount");
+                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, int?>>)(e => e.Rows)).Name("rowCount");
+                a.Required<int?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, int?>>)(e => e.Columns)).Name("colCount");
                 a.Many<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>>>)(e => e.k)).a("rowSize");
                 a.Many<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.ShapeData, System.Collections.Generic.IReadOnlyList<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding>>>)(e => e.l)).a("colSize");
                 // The cell style list needs a custom token handler, because each ItemCollection is
@@ -85,8 +85,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void MapRowColumnSizeProperties(MemberListBuilder<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding> a)
             {
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding, double?>>)(e => e.Horizontal)).a("start");
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding, double?>>)(e => e.Vertical)).a("size");
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding, double?>>)(e => e.Horizontal)).Name("start");
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellPadding, double?>>)(e => e.Vertical)).Name("size");
             }
             /// <summary>
             /// Maps one cell span entry. Here too the member names (Font, Size, Spacing, Bold,
@@ -95,11 +95,11 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void MapCellSpanProperties(MemberListBuilder<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance> a)
             {
-                a.Optional<GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance, GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat>>)(e => e.Font)).a("style");
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance, double?>>)(e => e.Size)).a("spanWidth");
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance, double?>>)(e => e.Spacing)).a("spanHeight");
-                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance, bool?>>)(e => e.Bold)).a("isSpan");
-                a.Optional<GrapeCity.Documents.Excel.AutoIo.Styles.Insets>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance, GrapeCity.Documents.Excel.AutoIo.Styles.Insets>>)(e => e.Border)).a("span");
+                a.Optional<GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance, GrapeCity.Documents.Excel.AutoIo.WorksheetStyles.CellFormat>>)(e => e.Font)).Name("style");
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance, double?>>)(e => e.Size)).Name("spanWidth");
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance, double?>>)(e => e.Spacing)).Name("spanHeight");
+                a.Required<bool?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance, bool?>>)(e => e.Bold)).Name("isSpan");
+                a.Optional<GrapeCity.Documents.Excel.AutoIo.Styles.Insets>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.CellAppearance, GrapeCity.Documents.Excel.AutoIo.Styles.Insets>>)(e => e.Border)).Name("span");
             }
             /// <summary>
             /// Maps span offsets. These rowCount and colCount fields are doubles on Insets,
@@ -108,10 +108,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void MapSpanOffsetProperties(MemberListBuilder<GrapeCity.Documents.Excel.AutoIo.Styles.Insets> a)
             {
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.Insets, double?>>)(e => e.Leading)).a("rowOffset");
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.Insets, double?>>)(e => e.Trailing)).a("colOffset");
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.Insets, double?>>)(e => e.Upper)).a("rowCount");
-                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.Insets, double?>>)(e => e.Lower)).a("colCount");
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.Insets, double?>>)(e => e.Leading)).Name("rowOffset");
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.Insets, double?>>)(e => e.Trailing)).Name("colOffset");
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.Insets, double?>>)(e => e.Upper)).Name("rowCount");
+                a.Required<double?>((System.Linq.Expressions.Expression<System.Func<GrapeCity.Documents.Excel.AutoIo.Styles.Insets, double?>>)(e => e.Lower)).Name("colCount");
             }
         }
     }

@@ -132,94 +132,94 @@ namespace GrapeCity.Documents.Excel.AutoIo
         }
         private static void MapDocumentProperties(MemberListBuilder<DocumentProperties.DocumentPropertiesConverter> builder)
         {
-            builder.Many<DocumentProperties.DocumentPropertyItem>(e => e.CustomProperties).a("docPropsCustom");
-            builder.Optional<DocumentProperties.CoreProperties>(e => e.CoreProperties).a("docPropsCore");
-            builder.Optional<DocumentProperties.DocumentPropertyBag>(e => e.ExtendedProperties).a("docPropsApp");
+            builder.Many<DocumentProperties.DocumentPropertyItem>(e => e.CustomProperties).Name("docPropsCustom");
+            builder.Optional<DocumentProperties.CoreProperties>(e => e.CoreProperties).Name("docPropsCore");
+            builder.Optional<DocumentProperties.DocumentPropertyBag>(e => e.ExtendedProperties).Name("docPropsApp");
         }
         private static void MapCoreProperties(MemberListBuilder<DocumentProperties.CoreProperties> builder)
         {
             RuleExtensions.RegisterTypes<DocumentProperties.CoreProperties>(builder);
             builder.Named("CT_CoreDocumentProperties");
-            builder.Required<string>(e => e.Title).a("title");
-            builder.Required<string>(e => e.Subject).a("subject");
-            builder.Required<string>(e => e.Author).a("creator");
-            builder.Required<string>(e => e.Keywords).a("keywords");
-            builder.Required<string>(e => e.Comments).a("description");
-            builder.Required<string>(e => e.LastSavedBy).a("lastModifiedBy");
-            builder.Required<string>(e => e.RevisionNumber).a("revision");
-            builder.Required<string>(e => e.CreatedDate).a("created");
-            builder.Required<string>(e => e.LastSavedTime).a("modified");
-            builder.Required<string>(e => e.Category).a("category");
-            builder.Required<string>(e => e.ContentStatus).a("contentStatus");
-            builder.Required<string>(e => e.LastPrinted).a("lastPrinted");
-            builder.Required<string>(e => e.Language).a("language");
-            builder.Required<string>(e => e.DocumentVersion).a("version");
+            builder.Required<string>(e => e.Title).Name("title");
+            builder.Required<string>(e => e.Subject).Name("subject");
+            builder.Required<string>(e => e.Author).Name("creator");
+            builder.Required<string>(e => e.Keywords).Name("keywords");
+            builder.Required<string>(e => e.Comments).Name("description");
+            builder.Required<string>(e => e.LastSavedBy).Name("lastModifiedBy");
+            builder.Required<string>(e => e.RevisionNumber).Name("revision");
+            builder.Required<string>(e => e.CreatedDate).Name("created");
+            builder.Required<string>(e => e.LastSavedTime).Name("modified");
+            builder.Required<string>(e => e.Category).Name("category");
+            builder.Required<string>(e => e.ContentStatus).Name("contentStatus");
+            builder.Required<string>(e => e.LastPrinted).Name("lastPrinted");
+            builder.Required<string>(e => e.Language).Name("language");
+            builder.Required<string>(e => e.DocumentVersion).Name("version");
         }
         private static void MapAppProperties(MemberListBuilder<DocumentProperties.DocumentPropertyBag> builder)
         {
             RuleExtensions.RegisterTypes<DocumentProperties.DocumentPropertyBag>(builder);
             builder.Named("CT_AppDocumentProperties");
-            builder.Required<string>(e => e.Title).a("AppVersion");
-            builder.Required<string>(e => e.Subject).a("Application");
-            builder.Required<string>(e => e.Author).a("Bytes");
-            builder.Required<string>(e => e.Keywords).a("Characters");
-            builder.Required<string>(e => e.Comments).a("CharactersWithSpaces");
-            builder.Required<string>(e => e.Category).a("Company");
-            builder.Required<string>(e => e.Manager).a("DigSig");
-            builder.Required<string>(e => e.Company).a("DocSecurity");
-            builder.Required<string>(e => e.Created).a("HiddenSlides");
-            builder.Required<string>(e => e.Modified).a("HyperlinkBase");
-            builder.Required<string>(e => e.LastModifiedBy).a("HyperlinksChanged");
-            builder.Required<string>(e => e.Revision).a("Lines");
-            builder.Required<string>(e => e.Application).a("LinksUpToDate");
-            builder.Required<string>(e => e.Version).a("MMClips");
-            builder.Required<string>(e => e.Template).a("Manager");
-            builder.Required<string>(e => e.Status).a("Notes");
-            builder.Required<string>(e => e.ContentType).a("Pages");
-            builder.Required<string>(e => e.Language).a("Paragraphs");
-            builder.Required<string>(e => e.Identifier).a("ScaleCrop");
-            builder.Required<string>(e => e.Description).a("SharedDoc");
-            builder.Required<string>(e => e.Source).a("Slides");
-            builder.Required<string>(e => e.Generator).a("Template");
-            builder.Required<string>(e => e.Rights).a("TotalTime");
-            builder.Required<string>(e => e.Locale).a("Words");
-            builder.Optional<DocumentProperties.NumericValueSet>(e => e.Numeric).a("HeadingPairs");
-            builder.Optional<DocumentProperties.NamedValueSet>(e => e.Named).a("TitlesOfParts");
+            builder.Required<string>(e => e.Title).Name("AppVersion");
+            builder.Required<string>(e => e.Subject).Name("Application");
+            builder.Required<string>(e => e.Author).Name("Bytes");
+            builder.Required<string>(e => e.Keywords).Name("Characters");
+            builder.Required<string>(e => e.Comments).Name("CharactersWithSpaces");
+            builder.Required<string>(e => e.Category).Name("Company");
+            builder.Required<string>(e => e.Manager).Name("DigSig");
+            builder.Required<string>(e => e.Company).Name("DocSecurity");
+            builder.Required<string>(e => e.Created).Name("HiddenSlides");
+            builder.Required<string>(e => e.Modified).Name("HyperlinkBase");
+            builder.Required<string>(e => e.LastModifiedBy).Name("HyperlinksChanged");
+            builder.Required<string>(e => e.Revision).Name("Lines");
+            builder.Required<string>(e => e.Application).Name("LinksUpToDate");
+            builder.Required<string>(e => e.Version).Name("MMClips");
+            builder.Required<string>(e => e.Template).Name("Manager");
+            builder.Required<string>(e => e.Status).Name("Notes");
+            builder.Required<string>(e => e.ContentType).Name("Pages");
+            builder.Required<string>(e => e.Language).Name("Paragraphs");
+            builder.Required<string>(e => e.Identifier).Name("ScaleCrop");
+            builder.Required<string>(e => e.Description).Name("SharedDoc");
+            builder.Required<string>(e => e.Source).Name("Slides");
+            builder.Required<string>(e => e.Generator).Name("Template");
+            builder.Required<string>(e => e.Rights).Name("TotalTime");
+            builder.Required<string>(e => e.Locale).Name("Words");
+            builder.Optional<DocumentProperties.NumericValueSet>(e => e.Numeric).Name("HeadingPairs");
+            builder.Optional<DocumentProperties.NamedValueSet>(e => e.Named).Name("TitlesOfParts");
         }
         private static void MapHeadingPairsItem(MemberListBuilder<DocumentProperties.NumericValueSet> builder)
         {
-            builder.Required<double?>(e => e.Value).a("size");
-            builder.Required<string>(e => e.Format).a("baseType");
-            builder.Many<DocumentProperties.LabelEntry>(e => e.Items).a("workbookInfoArray");
+            builder.Required<double?>(e => e.Value).Name("size");
+            builder.Required<string>(e => e.Format).Name("baseType");
+            builder.Many<DocumentProperties.LabelEntry>(e => e.Items).Name("workbookInfoArray");
         }
         private static void MapHeadingPairsValue(MemberListBuilder<DocumentProperties.LabelEntry> builder)
         {
-            builder.Required<string>(e => e.Text).a("elementType");
-            builder.Required<string>(e => e.Key).a("value");
+            builder.Required<string>(e => e.Text).Name("elementType");
+            builder.Required<string>(e => e.Key).Name("value");
         }
         private static void MapTitlesOfPartsItem(MemberListBuilder<DocumentProperties.NamedValueSet> builder)
         {
-            builder.Required<double?>(e => e.Amount).a("size");
-            builder.Required<string>(e => e.Format).a("baseType");
-            builder.RequiredMany<string>(e => e.Names).a("sheetsNameArray");
+            builder.Required<double?>(e => e.Amount).Name("size");
+            builder.Required<string>(e => e.Format).Name("baseType");
+            builder.RequiredMany<string>(e => e.Names).Name("sheetsNameArray");
         }
         private static void MapCustomPropertyItem(MemberListBuilder<DocumentProperties.DocumentPropertyItem> builder)
         {
             builder.Named("CT_CustomDocumentProperties");
-            builder.Required<string>(e => e.Name).a("fmtid");
-            builder.Required<string>(e => e.Value).a("pid");
-            builder.Required<string>(e => e.Label).a("name");
-            builder.Required<string>(e => e.Description).a("linkTarget");
-            builder.Optional<DocumentProperties.PropertyValue>(e => e.ValueInfo).a("propertyItemChildElement");
+            builder.Required<string>(e => e.Name).Name("fmtid");
+            builder.Required<string>(e => e.Value).Name("pid");
+            builder.Required<string>(e => e.Label).Name("name");
+            builder.Required<string>(e => e.Description).Name("linkTarget");
+            builder.Optional<DocumentProperties.PropertyValue>(e => e.ValueInfo).Name("propertyItemChildElement");
         }
         private static void MapCustomPropertyValue(MemberListBuilder<DocumentProperties.PropertyValue> builder)
         {
-            builder.Required<string>(e => e.StringValue).a("");
-            builder.Required<string>(e => e.RawText).a("");
-            builder.Required<string>(e => e.IntValue).a("");
-            builder.Required<string>(e => e.DoubleValue).a("");
-            builder.Required<string>(e => e.BoolValue).a("vt:bool");
-            builder.Required<string>(e => e.DateValue).a("vt:filetime");
+            builder.Required<string>(e => e.StringValue).Name("");
+            builder.Required<string>(e => e.RawText).Name("");
+            builder.Required<string>(e => e.IntValue).Name("");
+            builder.Required<string>(e => e.DoubleValue).Name("");
+            builder.Required<string>(e => e.BoolValue).Name("vt:bool");
+            builder.Required<string>(e => e.DateValue).Name("vt:filetime");
         }
     }
 }

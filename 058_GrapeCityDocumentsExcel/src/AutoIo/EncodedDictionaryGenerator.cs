@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             code.AppendLine(@"        /// <summary>
         /// Reads dictionary encoded " + typeName + @" from JsonReader.
         /// </summary>
-        private static " + typeName + " " + funcName + "(" + GeneratorContext.JsonReaderTypeName + @" reader, JsonReadState readState)
+        private static " + typeName + " " + funcName + "(" + GenerationContext.JsonReaderTypeName + @" reader, JsonReadState readState)
         {
             var encoded = (string)reader.Value;
             if (encoded == null)
@@ -142,7 +142,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             code.AppendLine(@"        /// <summary>
         /// Reads dictionary encoded " + typeName + @" from JsonReader.
         /// </summary>
-        private static void " + funcName + "(" + GeneratorContext.WriterTypeName + " writer, " + typeName + @" value)
+        private static void " + funcName + "(" + GenerationContext.WriterTypeName + " writer, " + typeName + @" value)
         {
             if (value == null)
             {

@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             var encoded = (string)reader.Value;
             using (var strReader = new StringReader(encoded))
             {
-                using (var reader2 = new " + GeneratorContext.JsonTextReaderTypeName + @"(strReader))
+                using (var reader2 = new " + GenerationContext.JsonTextReaderTypeName + @"(strReader))
                 {
                     return Read" + typeName + @"(reader2, readState);
                 } // End Using
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             code.AppendLine(@"        /// <summary>
         /// Writes " + typeName + @" as string encoded JObject.
         /// </summary>
-        private static void " + funcName + "(" + GeneratorContext.WriterTypeName + " writer, " + typeName + @" value)
+        private static void " + funcName + "(" + GenerationContext.WriterTypeName + " writer, " + typeName + @" value)
         {
             if (value == null)
             {
@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             using (var cache = new StringWriter())
             {
-                using (var writer2 = new " + GeneratorContext.JsonTextWriterTypeName + @"(cache))
+                using (var writer2 = new " + GenerationContext.JsonTextWriterTypeName + @"(cache))
                 {
                     Write" + typeName + @"(writer2, value);
                 } // End Using

@@ -35,5 +35,16 @@ namespace GrapeCity.Documents.Excel.AutoIo
         } // End Property ' Model
 
         public ScriptLanguage Language { get; set; }
+
+        /// <summary>
+        /// The JSON reader and writer types that generated C# code names.
+        /// </summary>
+        public const string JsonReaderTypeName = "global::Newtonsoft.Json.JsonReader";
+
+        public const string WriterTypeName = "global::Newtonsoft.Json.JsonWriter";
+
+        public const string JsonTextReaderTypeName = "global::Newtonsoft.Json.JsonTextReader";
+
+        public const string JsonTextWriterTypeName = "global::Newtonsoft.Json.JsonTextWriter";
     } // End Class
 } // End Namespace

@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		{
             // The root holds at most one property set, stored under the "formControlPr" attribute.
             // It may be absent.
-            builder.AddEntity<ControlPropertyBag>(root => root.Optional<ControlPropertySet>(e => e.Properties).a("formControlPr"));
+            builder.AddEntity<ControlPropertyBag>(root => root.Optional<ControlPropertySet>(e => e.Properties).Name("formControlPr"));
             builder.AddEntity<ControlPropertySet>(delegate(MemberListBuilder<ControlPropertySet> map)
             {
                 map.Named("CT_FormControlPr");
@@ -119,8 +119,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // allowed values is given (e), only those strings are accepted. The string after c
                 // is the default value.
                 map.Required<string>(e => e.Name)
-                    .a("objectType")
-                    .e(new object[]
+                    .Name("objectType")
+                    .EnumType(new object[]
                     {
                         "Button", 
                         "CheckBox", 
@@ -133,8 +133,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
                         "Spin"
                     });
                 map.Required<string>(e => e.Title)
-                    .a("checked")
-                    .e(new object[]
+                    .Name("checked")
+                    .EnumType(new object[]
                     {
                         "Unchecked", 
                         "Checked", 
@@ -144,115 +144,115 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // JSON string, stored in TextValue, so a numeric value written as text is
                 // preserved rather than rejected. The default here is 8.
                 map.Optional<IntegerValue>(e => e.Font)
-                    .a("dropLines")
-                    .f(delegate(TokenMapBuilder<IntegerValue> tokens)
+                    .Name("dropLines")
+                    .Configure(delegate(TokenMapBuilder<IntegerValue> tokens)
                     {
                         tokens.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
                         tokens.AddToken(JTokenType.String).Required<string>(e => e.TextValue);
                     })
-                    .c("8");
+                    .Default("8");
                 map.Required<string>(e => e.Text)
-                    .a("dropStyle")
-                    .e(new object[]
+                    .Name("dropStyle")
+                    .EnumType(new object[]
                     {
                         "Combo", 
                         "comboedit", 
                         "simple"
                     });
                 map.Optional<IntegerValue>(e => e.Border)
-                    .a("dx")
-                    .f(delegate(TokenMapBuilder<IntegerValue> tokens)
+                    .Name("dx")
+                    .Configure(delegate(TokenMapBuilder<IntegerValue> tokens)
                     {
                         tokens.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
                         tokens.AddToken(JTokenType.String).Required<string>(e => e.TextValue);
                     })
-                    .c("80");
+                    .Default("80");
                 // Boolean-like flags are written as the strings "1" and "0" rather than JSON
                 // booleans. Their default is "0".
                 map.Required<string>(e => e.Tag)
-                    .a("firstButton")
-                    .e(new object[]
+                    .Name("firstButton")
+                    .EnumType(new object[]
                     {
                         "1", 
                         "0"
                     })
-                    .c("0");
+                    .Default("0");
                 map.Required<string>(e => e.Label)
-                    .a("fmlaLink");
+                    .Name("fmlaLink");
                 map.Required<string>(e => e.Formula)
-                    .a("fmlaRange");
+                    .Name("fmlaRange");
                 map.Required<string>(e => e.Format)
-                    .a("horiz")
-                    .e(new object[]
+                    .Name("horiz")
+                    .EnumType(new object[]
                     {
                         "1", 
                         "0"
                     })
-                    .c("0");
+                    .Default("0");
                 map.Optional<IntegerValue>(e => e.Fill)
-                    .a("inc")
-                    .f(delegate(TokenMapBuilder<IntegerValue> tokens)
+                    .Name("inc")
+                    .Configure(delegate(TokenMapBuilder<IntegerValue> tokens)
                     {
                         tokens.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
                         tokens.AddToken(JTokenType.String).Required<string>(e => e.TextValue);
                     })
-                    .c("1");
+                    .Default("1");
                 map.Required<string>(e => e.Value)
-                    .a("lockText")
-                    .e(new object[]
+                    .Name("lockText")
+                    .EnumType(new object[]
                     {
                         "1", 
                         "0"
                     })
-                    .c("0");
+                    .Default("0");
                 // "max", "page", "sel" and "val" have no default, so when they are absent they
                 // stay unset rather than taking a value.
                 map.Optional<IntegerValue>(e => e.Line)
-                    .a("max")
-                    .f(delegate(TokenMapBuilder<IntegerValue> tokens)
+                    .Name("max")
+                    .Configure(delegate(TokenMapBuilder<IntegerValue> tokens)
                     {
                         tokens.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
                         tokens.AddToken(JTokenType.String).Required<string>(e => e.TextValue);
                     });
                 map.Optional<IntegerValue>(e => e.Shadow)
-                    .a("min")
-                    .f(delegate(TokenMapBuilder<IntegerValue> tokens)
+                    .Name("min")
+                    .Configure(delegate(TokenMapBuilder<IntegerValue> tokens)
                     {
                         tokens.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
                         tokens.AddToken(JTokenType.String).Required<string>(e => e.TextValue);
                     })
-                    .c("0");
+                    .Default("0");
                 // The multi-selection list is stored as a single string and converted to and from
                 // a list of ints by IntListConverter.
                 map.Required<List<int>>(e => e.SelectedIndices)
-                    .a("multiSel")
-                    .g<string, IntListConverter>();
+                    .Name("multiSel")
+                    .WithConverter<string, IntListConverter>();
                 map.Required<string>(e => e.Linked)
-                    .a("noThreeD")
-                    .e(new object[]
+                    .Name("noThreeD")
+                    .EnumType(new object[]
                     {
                         "1", 
                         "0"
                     })
-                    .c("0");
+                    .Default("0");
                 map.Required<string>(e => e.Source)
-                    .a("noThreeD2")
-                    .e(new object[]
+                    .Name("noThreeD2")
+                    .EnumType(new object[]
                     {
                         "1", 
                         "0"
                     })
-                    .c("0");
+                    .Default("0");
                 map.Optional<IntegerValue>(e => e.Alignment)
-                    .a("page")
-                    .f(delegate(TokenMapBuilder<IntegerValue> tokens)
+                    .Name("page")
+                    .Configure(delegate(TokenMapBuilder<IntegerValue> tokens)
                     {
                         tokens.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
                         tokens.AddToken(JTokenType.String).Required<string>(e => e.TextValue);
                     });
                 map.Optional<IntegerValue>(e => e.Margin)
-                    .a("sel")
-                    .f(delegate(TokenMapBuilder<IntegerValue> tokens)
+                    .Name("sel")
+                    .Configure(delegate(TokenMapBuilder<IntegerValue> tokens)
                     {
                         tokens.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
                         tokens.AddToken(JTokenType.String).Required<string>(e => e.TextValue);
@@ -260,17 +260,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // The selection type defaults to "single". It accepts only "single", "multi" and
                 // "extended".
                 map.Required<string>(e => e.Placeholder)
-                    .a("seltype")
-                    .e(new object[]
+                    .Name("seltype")
+                    .EnumType(new object[]
                     {
                         "single", 
                         "multi", 
                         "extended"
                     })
-                    .c("single");
+                    .Default("single");
                 map.Optional<IntegerValue>(e => e.Effects)
-                    .a("val")
-                    .f(delegate(TokenMapBuilder<IntegerValue> tokens)
+                    .Name("val")
+                    .Configure(delegate(TokenMapBuilder<IntegerValue> tokens)
                     {
                         tokens.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
                         tokens.AddToken(JTokenType.String).Required<string>(e => e.TextValue);

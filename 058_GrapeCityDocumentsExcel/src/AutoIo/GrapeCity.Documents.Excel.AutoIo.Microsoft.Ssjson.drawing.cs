@@ -16,21 +16,21 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         protected override void ApplyConfiguration(ModelBuilder builder)
         {
-            builder.AddEntity((MemberListBuilder<JsonRoot> e) => e.Optional((JsonRoot t) => t.Body).a("extLst"));
+            builder.AddEntity((MemberListBuilder<JsonRoot> e) => e.Optional((JsonRoot t) => t.Body).Name("extLst"));
 
             builder.AddEntity((MemberListBuilder<JsonNameValue> e) =>
             {
-                e.Required((JsonNameValue d) => d.Name).a("");
-                e.Required((JsonNameValue d) => d.Value).a("id");
+                e.Required((JsonNameValue d) => d.Name).Name("");
+                e.Required((JsonNameValue d) => d.Value).Name("id");
             });
 
             builder.AddEntity((MemberListBuilder<JsonElement2> e) =>
             {
-                e.Required((JsonElement2 d) => d.Label).a("uri");
-                e.Optional((JsonElement2 d) => d.Pair).a("creationId");
+                e.Required((JsonElement2 d) => d.Label).Name("uri");
+                e.Optional((JsonElement2 d) => d.Pair).Name("creationId");
             });
 
-            builder.AddEntity((MemberListBuilder<JsonContent> e) => e.Optional((JsonContent t) => t.Content).a("ext").f((TokenMapBuilder<JsonContainer> c) =>
+            builder.AddEntity((MemberListBuilder<JsonContent> e) => e.Optional((JsonContent t) => t.Content).Name("ext").Configure((TokenMapBuilder<JsonContainer> c) =>
             {
                 c.AddToken(JTokenType.Array).Many((JsonContainer v) => v.Elements);
                 c.AddToken(JTokenType.Object).Optional((JsonContainer v) => v.Header);

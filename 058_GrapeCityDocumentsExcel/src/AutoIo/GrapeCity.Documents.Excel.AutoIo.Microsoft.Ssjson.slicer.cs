@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         protected override void ApplyConfiguration(ModelBuilder builder)
         {
-            builder.AddEntity((MemberListBuilder<SlicerData> e) => e.Optional((SlicerData d) => d.Data).a("slicers"));
+            builder.AddEntity((MemberListBuilder<SlicerData> e) => e.Optional((SlicerData d) => d.Data).Name("slicers"));
 
             builder.AddEntity((MemberListBuilder<SlicerItemList> e) =>
             {
@@ -55,29 +55,29 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity((MemberListBuilder<SlicerDefinition> e) =>
             {
                 e.Named("CT_Slicer");
-                e.Required((SlicerDefinition d) => d.Name).a("name");
-                e.Required((SlicerDefinition d) => d.Caption).a("cache");
-                e.Required((SlicerDefinition d) => d.Key).a("caption");
-                e.Optional((SlicerDefinition d) => d.SortOrder).a("columnCount").f((TokenMapBuilder<IntegerValue> t) =>
+                e.Required((SlicerDefinition d) => d.Name).Name("name");
+                e.Required((SlicerDefinition d) => d.Caption).Name("cache");
+                e.Required((SlicerDefinition d) => d.Key).Name("caption");
+                e.Optional((SlicerDefinition d) => d.SortOrder).Name("columnCount").Configure((TokenMapBuilder<IntegerValue> t) =>
                 {
                     t.AddToken(JTokenType.Integer).Required((IntegerValue v) => v.LongValue);
                     t.AddToken(JTokenType.String).Required((IntegerValue v) => v.TextValue);
-                }).c("1");
-                e.Required((SlicerDefinition d) => d.Formula).a("showCaption").e("1", "0").c("1");
-                e.Required((SlicerDefinition d) => d.Source).a("style");
-                e.Required((SlicerDefinition d) => d.Comment).a("lockedPosition").e("1", "0").c("0");
-                e.Optional((SlicerDefinition d) => d.Extension).a("rowHeight").f((TokenMapBuilder<IntegerValue> t) =>
+                }).Default("1");
+                e.Required((SlicerDefinition d) => d.Formula).Name("showCaption").EnumType("1", "0").Default("1");
+                e.Required((SlicerDefinition d) => d.Source).Name("style");
+                e.Required((SlicerDefinition d) => d.Comment).Name("lockedPosition").EnumType("1", "0").Default("0");
+                e.Optional((SlicerDefinition d) => d.Extension).Name("rowHeight").Configure((TokenMapBuilder<IntegerValue> t) =>
                 {
                     t.AddToken(JTokenType.Integer).Required((IntegerValue v) => v.LongValue);
                     t.AddToken(JTokenType.String).Required((IntegerValue v) => v.TextValue);
                 });
-                e.Optional((SlicerDefinition d) => d.Filter).a("lossless");
+                e.Optional((SlicerDefinition d) => d.Filter).Name("lossless");
             });
 
             builder.AddEntity((MemberListBuilder<SlicerFilterFlag> e) =>
             {
                 e.Named("CT_Lossless_Slicer");
-                e.Required((SlicerFilterFlag d) => d.Enabled).a("multiSelect");
+                e.Required((SlicerFilterFlag d) => d.Enabled).Name("multiSelect");
                 TypeExclusionExtensions.ExcludeTypeOf(e);
             });
         }

@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 builder.Required<bool?>(e => e.ScaleVisible).NamedAs("scaleVisible");
                 builder.Required<bool?>(e => e.TooltipVisible).NamedAs("tooltipVisible");
                 builder.Required<double?>(e => e.Width).NamedAs("width");
-                builder.Optional<CellTypeDirection?>(e => e.Direction).NamedAs("direction").AccessorBy<int?, NullableEnumConverter<CellTypeDirection>>();
+                builder.Optional<CellTypeDirection?>(e => e.Direction).Name("direction").WithConverter<int?, NullableEnumConverter<CellTypeDirection>>();
                 // Each mark may arrive as a string or a number, and MapMarks picks the member by
                 // token type.
                 builder.RequiredMany<DoubleOrTextValue>(e => e.Marks).NamedAs("marks").Configure(ExtensionsCallback ?? (ExtensionsCallback = Instance.MapMarks));

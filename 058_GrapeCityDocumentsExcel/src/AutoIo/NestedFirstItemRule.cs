@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
       TypeRegistry registry = builder.Registry;
       if (registry.Entities.Count <= 0)
         return;
-      registry.EntitySet.Add(registry.Entities[0].Properties[0].l);
+      registry.EntitySet.Add(registry.Entities[0].Properties[0].Target);
     }
   }
 }

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
     public static void RegisterTypes<T>(this MemberListBuilder<T> builder)
     {
       // Single throws unless exactly one TypeRegistrationRule is configured.
-      builder.Context.f.b.OfType<TypeRegistrationRule>().Single<TypeRegistrationRule>().Register<T>();
+      builder.Context.Metadata.Definitions.OfType<TypeRegistrationRule>().Single<TypeRegistrationRule>().Register<T>();
     }
   }
 }

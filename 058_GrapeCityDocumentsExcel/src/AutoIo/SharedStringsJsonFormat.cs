@@ -75,10 +75,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // Each element under "#root" is either a JSON string, stored as the entry's Key,
                 // or a JSON object, mapped as a rich-text item. Any other token type has no
                 // mapping here.
-                map.Many(e => e.Entries).HasName("#root").MapTokens(item =>
+                map.Many(e => e.Entries).Name("#root").Configure(item =>
                 {
-                    item.AddToken(JTokenType.String).MapValue(e => e.Key);
-                    item.AddToken(JTokenType.Object).MapObject(e => e.Item);
+                    item.AddToken(JTokenType.String).Required(e => e.Key);
+                    item.AddToken(JTokenType.Object).Optional(e => e.Item);
                 });
             });
 
@@ -86,43 +86,43 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 RuleExtensions.RegisterTypes(map);
                 map.Named("CT_RichTextData");
-                map.Required(e => e.Text).HasName("text");
-                map.Required(e => e.Phonetic).HasName("value");
-                map.Many(e => e.Runs).HasName("richText");
+                map.Required(e => e.Text).Name("text");
+                map.Required(e => e.Phonetic).Name("value");
+                map.Many(e => e.Runs).Name("richText");
             });
 
             builder.AddEntity<RichTextRun>(map =>
             {
                 map.Named("CT_RichTextItem");
-                map.Required(e => e.Text).HasName("text");
+                map.Required(e => e.Text).Name("text");
                 // "style" is the only optional member of a run; every other run field is required.
                 map.Optional(e => e.Properties).HasName("style");
                 map.Required(e => e.Size).HasName("level");
                 map.Required(e => e.Index).HasName("type");
                 // Runs can nest under "richText", so a run's children use this same mapping.
-                map.Many(e => e.Children).HasName("richText");
+                map.Many(e => e.Children).Name("richText");
             });
 
             builder.AddEntity<RunFormat>(map =>
             {
                 map.Named("CT_RichTextItemStyle");
-                map.Required(e => e.FontName).HasName("font");
-                map.Required(e => e.FontSize).HasName("vertAlign");
-                map.Required(e => e.FontColor).HasName("foreColor");
-                map.Required(e => e.Charset).HasName("textDecoration");
-                map.Required(e => e.FontScheme).HasName("themeFont");
-                map.Required(e => e.FontFamily).HasName("fontFamily");
+                map.Required(e => e.FontName).Name("font");
+                map.Required(e => e.FontSize).Name("vertAlign");
+                map.Required(e => e.FontColor).Name("foreColor");
+                map.Required(e => e.Charset).Name("textDecoration");
+                map.Required(e => e.FontScheme).Name("themeFont");
+                map.Required(e => e.FontFamily).Name("fontFamily");
                 // The outline flag may arrive as an integer or as a boolean, and each form fills
                 // its own value.
-                map.Required(e => e.Outline).HasName("isOutlineStyle").MapTokens(outline =>
+                map.Required(e => e.Outline).Name("isOutlineStyle").Configure(outline =>
                 {
-                    outline.AddToken(JTokenType.Integer).MapValue(e => e.IntegerValue);
-                    outline.AddToken(JTokenType.Boolean).MapValue(e => e.BooleanValue);
+                    outline.AddToken(JTokenType.Integer).Required(e => e.IntegerValue);
+                    outline.AddToken(JTokenType.Boolean).Required(e => e.BooleanValue);
                 });
-                map.Required(e => e.Shadow).HasName("isShadowStyle").MapTokens(shadow =>
+                map.Required(e => e.Shadow).Name("isShadowStyle").Configure(shadow =>
                 {
-                    shadow.AddToken(JTokenType.Integer).MapValue(e => e.IntegerValue);
-                    shadow.AddToken(JTokenType.Boolean).MapValue(e => e.BooleanValue);
+                    shadow.AddToken(JTokenType.Integer).Required(e => e.IntegerValue);
+                    shadow.AddToken(JTokenType.Boolean).Required(e => e.BooleanValue);
                 });
             });
         }

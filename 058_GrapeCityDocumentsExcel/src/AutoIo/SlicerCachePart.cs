@@ -50,21 +50,21 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		{
 			// The root has a single optional child, slicerCacheDefinition.
 			builder.AddEntity<SlicerCache.SlicerCacheRoot>(_ =>
-				 _.Optional<SlicerCache.SlicerCacheDefinition>(__ => __.Cache).a("slicerCacheDefinition"));
+				 _.Optional<SlicerCache.SlicerCacheDefinition>(__ => __.Cache).Name("slicerCacheDefinition"));
 
 			builder.AddEntity<SlicerCache.SlicerCacheDefinition>(_ =>
 			{
 				_.Named("CT_SlicerCacheDefinition");
-				_.Required<string>(__ => __.Name).a("name");
-				_.Required<string>(__ => __.Caption).a("sourceName");
-				_.Optional<SlicerCache.SlicerCacheLevels>(__ => __.Levels).a("pivotTables");
-				_.Optional<SlicerCache.SlicerCacheDataHost>(__ => __.Data).a("data");
-				_.Optional<SlicerCache.SlicerCacheSelection>(__ => __.Selection).a("extLst");
+				_.Required<string>(__ => __.Name).Name("name");
+				_.Required<string>(__ => __.Caption).Name("sourceName");
+				_.Optional<SlicerCache.SlicerCacheLevels>(__ => __.Levels).Name("pivotTables");
+				_.Optional<SlicerCache.SlicerCacheDataHost>(__ => __.Data).Name("data");
+				_.Optional<SlicerCache.SlicerCacheSelection>(__ => __.Selection).Name("extLst");
 			});
 			builder.AddEntity<SlicerCache.SlicerCacheLevels>(_ =>
 			{
 				_.Named("CT_SlicerCachePivotTables");
-				_.Many<SlicerCache.SlicerCacheLevel>(__ => __.Levels).a("pivotTable");
+				_.Many<SlicerCache.SlicerCacheLevel>(__ => __.Levels).Name("pivotTable");
 			});
 			builder.AddEntity<SlicerCache.SlicerCacheLevel>(_ =>
 			{
@@ -72,40 +72,40 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				// Accepts either a JSON integer, kept in LongValue, or a string, kept in
 				// TextValue, so quoted numbers also load. The other integer attributes below use
 				// the same two-token map.
-				_.Optional<IntegerValue>(__ => __.Source).a("tabId").f(map =>
+				_.Optional<IntegerValue>(__ => __.Source).Name("tabId").Configure(map =>
 				{
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.Integer).Required<long?>(value => value.LongValue);
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.String).Required<string>(value => value.TextValue);
 				});
-				_.Required<string>(__ => __.Text).a("name");
+				_.Required<string>(__ => __.Text).Name("name");
 			});
 
 			builder.AddEntity<SlicerCache.SlicerCacheDataHost>(_ =>
 			{
 				_.Named("CT_SlicerCacheData");
-				_.Optional<SlicerCache.SlicerCacheDetails>(__ => __.Data).a("tabular");
+				_.Optional<SlicerCache.SlicerCacheDetails>(__ => __.Data).Name("tabular");
 			});
 			builder.AddEntity<SlicerCache.SlicerCacheDetails>(_ =>
 			{
 				_.Named("CT_TabularSlicerCache");
-				_.Optional<IntegerValue>(__ => __.Reference).a("pivotCacheId").f(map =>
+				_.Optional<IntegerValue>(__ => __.Reference).Name("pivotCacheId").Configure(map =>
 				{
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.Integer).Required<long?>(value => value.LongValue);
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.String).Required<string>(value => value.TextValue);
 				});
 				// Only "ascending" or "descending" are allowed. "ascending" is the default when
 				// the attribute is absent.
-				_.Required<string>(__ => __.Caption).a("sortOrder").e("ascending", "descending").c("ascending");
+				_.Required<string>(__ => __.Caption).Name("sortOrder").EnumType("ascending", "descending").Default("ascending");
 				// These flags are the strings "1" or "0", not booleans, and each defaults to "1".
-				_.Required<string>(__ => __.SourceName).a("customListSort").e("1", "0").c("1");
-				_.Required<string>(__ => __.Key).a("showMissing").e("1", "0").c("1");
+				_.Required<string>(__ => __.SourceName).Name("customListSort").EnumType("1", "0").Default("1");
+				_.Required<string>(__ => __.Key).Name("showMissing").EnumType("1", "0").Default("1");
 				// Three cross-filter modes are allowed, defaulting to "showItemsWithDataAtTop".
-				_.Required<string>(__ => __.FilterText).a("crossFilter").e("none", "showItemsWithDataAtTop", "showItemsWithNoData").c("showItemsWithDataAtTop");
-				_.Optional<SlicerCache.SlicerCacheCriteria>(__ => __.Criteria).a("items");
+				_.Required<string>(__ => __.FilterText).Name("crossFilter").EnumType("none", "showItemsWithDataAtTop", "showItemsWithNoData").Default("showItemsWithDataAtTop");
+				_.Optional<SlicerCache.SlicerCacheCriteria>(__ => __.Criteria).Name("items");
 				// This extLst holds generic extensions identified only by uri. The
 				// definition-level extLst maps to a different type with typed slicer-cache
 				// extensions.
-				_.Optional<SlicerCache.SlicerCacheSortOrder>(__ => __.Sort).a("extLst");
+				_.Optional<SlicerCache.SlicerCacheSortOrder>(__ => __.Sort).Name("extLst");
 			});
 
 			builder.AddEntity<SlicerCache.SlicerCacheCriteria>(_ =>
@@ -113,66 +113,66 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				_.Named("CT_TabularSlicerCacheItems");
 				// The count is mapped separately from the entries, so nothing here keeps it equal
 				// to the number of "i" items.
-				_.Optional<IntegerValue>(__ => __.Owner).a("count").f(map =>
+				_.Optional<IntegerValue>(__ => __.Owner).Name("count").Configure(map =>
 				{
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.Integer).Required<long?>(value => value.LongValue);
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.String).Required<string>(value => value.TextValue);
 				});
-				_.Many<SlicerCache.SlicerCacheEntry>(__ => __.Entries).a("i");
+				_.Many<SlicerCache.SlicerCacheEntry>(__ => __.Entries).Name("i");
 			});
 			builder.AddEntity<SlicerCache.SlicerCacheEntry>(_ =>
 			{
 				_.Named("CT_TabularSlicerCacheItem");
-				_.Optional<IntegerValue>(__ => __.Source).a("x").f(map =>
+				_.Optional<IntegerValue>(__ => __.Source).Name("x").Configure(map =>
 				{
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.Integer).Required<long?>(value => value.LongValue);
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.String).Required<string>(value => value.TextValue);
 				});
 				// Both item flags default to "0".
-				_.Required<string>(__ => __.Name).a("s").e("1", "0").c("0");
-				_.Required<string>(__ => __.Value).a("nd").e("1", "0").c("0");
+				_.Required<string>(__ => __.Name).Name("s").EnumType("1", "0").Default("0");
+				_.Required<string>(__ => __.Value).Name("nd").EnumType("1", "0").Default("0");
 			});
 			builder.AddEntity<SlicerCache.SlicerCacheSortOrder>(_ =>
 			{
 				_.Named("CT_ExtensionList");
-				_.Many<SlicerCache.SlicerCacheSortKey>(__ => __.Keys).a("ext");
+				_.Many<SlicerCache.SlicerCacheSortKey>(__ => __.Keys).Name("ext");
 			});
 			builder.AddEntity<SlicerCache.SlicerCacheSortKey>(_ =>
 			{
 				_.Named("CT_Extension");
-				_.Required<string>(__ => __.Name).a("uri");
+				_.Required<string>(__ => __.Name).Name("uri");
 			});
 
 			builder.AddEntity<SlicerCache.SlicerCacheSelection>(_ =>
 			{
 				_.Named("CT_SlicerCacheExtensionList");
-				_.Many<SlicerCache.SlicerCacheSelectionEntry>(__ => __.Selections).a("ext");
+				_.Many<SlicerCache.SlicerCacheSelectionEntry>(__ => __.Selections).Name("ext");
 			});
 			builder.AddEntity<SlicerCache.SlicerCacheSelectionEntry>(_ =>
 			{
 				_.Named("CT_SlicerCacheExt");
 				// Either child may be absent. An entry can carry a table source, the hide-items
 				// marker, both or neither.
-				_.Optional<SlicerCache.SlicerCacheRange>(__ => __.Range).a("tableSlicerCache");
-				_.Optional<SlicerCache.SlicerCacheMarker>(__ => __.Marker).a("slicerCacheHideItemsWithNoData");
+				_.Optional<SlicerCache.SlicerCacheRange>(__ => __.Range).Name("tableSlicerCache");
+				_.Optional<SlicerCache.SlicerCacheMarker>(__ => __.Marker).Name("slicerCacheHideItemsWithNoData");
 			});
 			builder.AddEntity<SlicerCache.SlicerCacheRange>(_ =>
 			{
 				_.Named("CT_SlicerCacheTableSlicerCache");
-				_.Optional<IntegerValue>(__ => __.Start).a("tableId").f(map =>
+				_.Optional<IntegerValue>(__ => __.Start).Name("tableId").Configure(map =>
 				{
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.Integer).Required<long?>(value => value.LongValue);
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.String).Required<string>(value => value.TextValue);
 				});
-				_.Optional<IntegerValue>(__ => __.End).a("column").f(map =>
+				_.Optional<IntegerValue>(__ => __.End).Name("column").Configure(map =>
 				{
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.Integer).Required<long?>(value => value.LongValue);
 					map.AddToken(Newtonsoft.Json.Linq.JTokenType.String).Required<string>(value => value.TextValue);
 				});
-				_.Required<string>(__ => __.StartText).a("sortOrder").e("ascending", "descending").c("ascending");
+				_.Required<string>(__ => __.StartText).Name("sortOrder").EnumType("ascending", "descending").Default("ascending");
 				// Uses the same allowed values and defaults as the tabular cache's sortOrder and
 				// crossFilter.
-				_.Required<string>(__ => __.EndText).a("crossFilter").e("none", "showItemsWithDataAtTop", "showItemsWithNoData").c("showItemsWithDataAtTop");
+				_.Required<string>(__ => __.EndText).Name("crossFilter").EnumType("none", "showItemsWithDataAtTop", "showItemsWithNoData").Default("showItemsWithDataAtTop");
 			});
 			// Has no attributes, so only its presence carries meaning.
 			builder.AddEntity<SlicerCache.SlicerCacheMarker>(_ => _.Named("CT_SlicerCacheHideItemsWithNoData")); // EMPTY

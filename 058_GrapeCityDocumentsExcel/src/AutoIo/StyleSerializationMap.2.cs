@@ -117,21 +117,21 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			internal void BuildExpressions(MemberListBuilder<StyleSheetData> builder)
 			{
 				var rootEntry = builder;
-				rootEntry.Many(e => e.Fonts).a("").h(EncodedDictionaryGenerator.Instance);
+				rootEntry.Many(e => e.Fonts).Name("").WithSerializer(EncodedDictionaryGenerator.Instance);
 				var fontsEntry = builder;
-				fontsEntry.Many(e => e.Fills).a("fonts").h(EncodedDictionaryGenerator.Instance);
+				fontsEntry.Many(e => e.Fills).Name("fonts").WithSerializer(EncodedDictionaryGenerator.Instance);
 				var fillsEntry = builder;
-				fillsEntry.Many(e => e.Alignments).a("fills").f(FillsCallback ?? (FillsCallback = Instance.MapFillStyle));
+				fillsEntry.Many(e => e.Alignments).Name("fills").Configure(FillsCallback ?? (FillsCallback = Instance.MapFillStyle));
 				var borderItemsEntry = builder;
 				borderItemsEntry.Many(e => e.BorderItems).a("borderItems").h(EncodedJObjectGenerator.Instance);
 				var bordersEntry = builder;
-				bordersEntry.Many(e => e.Borders).a("borders").h(EncodedDictionaryGenerator.Instance);
+				bordersEntry.Many(e => e.Borders).Name("borders").WithSerializer(EncodedDictionaryGenerator.Instance);
 				var cellXfsEntry = builder;
-				cellXfsEntry.Many(e => e.CellXfs).a("cellXfs").h(EncodedDictionaryGenerator.Instance);
+				cellXfsEntry.Many(e => e.CellXfs).Name("cellXfs").WithSerializer(EncodedDictionaryGenerator.Instance);
 				var originCellXfsEntry = builder;
 				originCellXfsEntry.Many(e => e.OriginCellXfs).a("originCellXfs").h(EncodedDictionaryGenerator.Instance);
 				var cellStyleXfsEntry = builder;
-				cellStyleXfsEntry.Many(e => e.CellStyleXfs).a("cellStyleXfs").h(EncodedDictionaryGenerator.Instance);
+				cellStyleXfsEntry.Many(e => e.CellStyleXfs).Name("cellStyleXfs").WithSerializer(EncodedDictionaryGenerator.Instance);
 				var namedStylesMapEntry = builder;
 				namedStylesMapEntry.Optional(e => e.NamedStylesMap).a("namedStylesMap").h(DictionaryConverter<string, int>.Instance);
 				var dxfsEntry = builder;

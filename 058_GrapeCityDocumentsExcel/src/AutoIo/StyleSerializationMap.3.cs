@@ -16,51 +16,51 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void MapCellStyleMembers(MemberListBuilder<StyleOptions3> s)
             {
-                s.Required(e => e.Indent).As("c");
-                s.Required(e => e.Rotation).As("f");
-                s.Required(e => e.Extent).As("a");
-                s.Required(e => e.Columns).As("pf");
+                s.Required(e => e.Indent).Name("c");
+                s.Required(e => e.Rotation).Name("f");
+                s.Required(e => e.Extent).Name("a");
+                s.Required(e => e.Columns).Name("pf");
                 // Optional members with an enum converter are written as numbers, per the
                 // overview.
-                s.Optional(e => e.Pattern).As("h").WithConverter<int?, NullableEnumConverter<HorizontalAlignment2>>();
-                s.Optional(e => e.HorizontalAlignment).As("v").WithConverter<int?, NullableEnumConverter<VerticalAlignment2>>();
-                s.Required(e => e.Padding).As("b");
+                s.Optional(e => e.Pattern).Name("h").WithConverter<int?, NullableEnumConverter<HorizontalAlignment2>>();
+                s.Optional(e => e.HorizontalAlignment).Name("v").WithConverter<int?, NullableEnumConverter<VerticalAlignment2>>();
+                s.Required(e => e.Padding).Name("b");
                 // Flags are stored as a nullable int through NullableBoolConverter rather than as
                 // JSON true or false, to keep the output compact.
-                s.Required(e => e.Bold).As("l").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Italic).As("w").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Strikethrough).As("se").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Underlined).As("st").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.WrapText).As("s").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.ShrinkToFit).As("ts").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Locked).As("q").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Hidden).As("va").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Merged).As("y").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Visible).As("z").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Outline).As("r").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Protect).As("e").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Gradient).As("u").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Hyperlink).As("g").WithConverter<int?, NullableBoolConverter>();
-                s.Required(e => e.Level).As("i");
-                s.Required(e => e.Order).As("im");
-                s.Required(e => e.Weight).As("o");
-                s.Required(e => e.Count).As("bl");
-                s.Required(e => e.Scale).As("x");
-                s.Required(e => e.Start).As("bi");
-                s.Required(e => e.Gap).As("n");
-                s.Required(e => e.Step).As("k");
-                s.Required(e => e.Offset).As("p");
-                s.Required(e => e.Top).As("tb");
-                s.Required(e => e.Bottom).As("lo");
-                s.Required(e => e.Left).As("ct");
-                s.Required(e => e.Right).As("cb");
-                s.Required(e => e.Width).As("dd");
-                s.Required(e => e.Height).As("j");
-                s.Required(e => e.Depth).As("t");
-                s.Required(e => e.Margin).As("dc");
-                s.Required(e => e.Spacing).As("ma");
-                s.Required(e => e.End).As("d");
-                s.Required(e => e.Enabled).As("hi").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Bold).Name("l").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Italic).Name("w").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Strikethrough).Name("se").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Underlined).Name("st").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.WrapText).Name("s").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.ShrinkToFit).Name("ts").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Locked).Name("q").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Hidden).Name("va").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Merged).Name("y").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Visible).Name("z").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Outline).Name("r").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Protect).Name("e").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Gradient).Name("u").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Hyperlink).Name("g").WithConverter<int?, NullableBoolConverter>();
+                s.Required(e => e.Level).Name("i");
+                s.Required(e => e.Order).Name("im");
+                s.Required(e => e.Weight).Name("o");
+                s.Required(e => e.Count).Name("bl");
+                s.Required(e => e.Scale).Name("x");
+                s.Required(e => e.Start).Name("bi");
+                s.Required(e => e.Gap).Name("n");
+                s.Required(e => e.Step).Name("k");
+                s.Required(e => e.Offset).Name("p");
+                s.Required(e => e.Top).Name("tb");
+                s.Required(e => e.Bottom).Name("lo");
+                s.Required(e => e.Left).Name("ct");
+                s.Required(e => e.Right).Name("cb");
+                s.Required(e => e.Width).Name("dd");
+                s.Required(e => e.Height).Name("j");
+                s.Required(e => e.Depth).Name("t");
+                s.Required(e => e.Margin).Name("dc");
+                s.Required(e => e.Spacing).Name("ma");
+                s.Required(e => e.End).Name("d");
+                s.Required(e => e.Enabled).Name("hi").WithConverter<int?, NullableBoolConverter>();
             }
 
             /// <summary>
@@ -69,14 +69,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void MapBorderSpacingMembers(MemberListBuilder<GridMetrics> s)
             {
-                s.Required(e => e.Left).As("l");
-                s.Required(e => e.Top).As("r");
-                s.Required(e => e.Right).As("t");
-                s.Required(e => e.Bottom).As("b");
-                s.Required(e => e.MinWidth).As("v");
-                s.Required(e => e.MinHeight).As("h");
-                s.Required(e => e.MaxWidth).As("u");
-                s.Required(e => e.MaxHeight).As("d");
+                s.Required(e => e.Left).Name("l");
+                s.Required(e => e.Top).Name("r");
+                s.Required(e => e.Right).Name("t");
+                s.Required(e => e.Bottom).Name("b");
+                s.Required(e => e.MinWidth).Name("v");
+                s.Required(e => e.MinHeight).Name("h");
+                s.Required(e => e.MaxWidth).Name("u");
+                s.Required(e => e.MaxHeight).Name("d");
             }
 
             /// <summary>
@@ -84,27 +84,27 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void MapShadingMembers(MemberListBuilder<ValueKey> s)
             {
-                s.Optional(e => e.Category).As("s").WithConverter<int?, NullableEnumConverter<BorderLineStyle2>>();
-                s.Required(e => e.Index).As("c");
+                s.Optional(e => e.Category).Name("s").WithConverter<int?, NullableEnumConverter<BorderLineStyle2>>();
+                s.Required(e => e.Index).Name("c");
             }
 
             internal void MapMarginMembers(MemberListBuilder<GridSettings> s)
             {
-                s.Required(e => e.Rows).As("a");
-                s.Required(e => e.Columns).As("f");
+                s.Required(e => e.Rows).Name("a");
+                s.Required(e => e.Columns).Name("f");
             }
 
             internal void MapFontMembers(MemberListBuilder<ParagraphSettings> s)
             {
-                s.Required(e => e.Mode).As("f");
-                s.Optional(e => e.Justify).As("v").WithConverter<int?, NullableEnumConverter<VerticalAlignment2>>();
-                s.Optional(e => e.Format).As("d").WithConverter<int?, NullableEnumConverter<TextDecoration>>();
-                s.Required(e => e.Start).As("c");
-                s.Required(e => e.Stop).As("t");
-                s.Required(e => e.Increment).As("i");
-                s.Required(e => e.Repeat).As("b");
-                s.Required(e => e.Limit).As("s");
-                s.Required(e => e.Anchor).As("n");
+                s.Required(e => e.Mode).Name("f");
+                s.Optional(e => e.Justify).Name("v").WithConverter<int?, NullableEnumConverter<VerticalAlignment2>>();
+                s.Optional(e => e.Format).Name("d").WithConverter<int?, NullableEnumConverter<TextDecoration>>();
+                s.Required(e => e.Start).Name("c");
+                s.Required(e => e.Stop).Name("t");
+                s.Required(e => e.Increment).Name("i");
+                s.Required(e => e.Repeat).Name("b");
+                s.Required(e => e.Limit).Name("s");
+                s.Required(e => e.Anchor).Name("n");
             }
 
             /// <summary>
@@ -113,17 +113,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void MapChartMembers(MemberListBuilder<ChartSettings> s)
             {
-                s.Many(e => e.Items).As("s");
+                s.Many(e => e.Items).Name("s");
                 // The delegate is created once and kept in ConverterAction, so later calls reuse
                 // the same token map instead of allocating a new Action each time.
-                s.Optional(e => e.Header).As("t").WithTokens(ConverterAction ?? (ConverterAction = new Action<TokenMapBuilder<FontSettings>>(Instance.MapJsonTokens)));
-                s.Required(e => e.Minimum).As("l");
-                s.Required(e => e.Maximum).As("r");
-                s.Required(e => e.MajorUnit).As("a");
-                s.Required(e => e.MinorUnit).As("c");
-                s.Required(e => e.CrossValue).As("d");
-                s.Required(e => e.Precision).As("p");
-                s.Required(e => e.Iteration).As("b");
+                s.Optional(e => e.Header).Name("t").Configure(ConverterAction ?? (ConverterAction = new Action<TokenMapBuilder<FontSettings>>(Instance.MapJsonTokens)));
+                s.Required(e => e.Minimum).Name("l");
+                s.Required(e => e.Maximum).Name("r");
+                s.Required(e => e.MajorUnit).Name("a");
+                s.Required(e => e.MinorUnit).Name("c");
+                s.Required(e => e.CrossValue).Name("d");
+                s.Required(e => e.Precision).Name("p");
+                s.Required(e => e.Iteration).Name("b");
             }
 
             /// <summary>
@@ -143,8 +143,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void MapDataLabelMembers(MemberListBuilder<DataPoint> s)
             {
-                s.Required(e => e.Value).As("p");
-                s.Required(e => e.Index).As("c");
+                s.Required(e => e.Value).Name("p");
+                s.Required(e => e.Index).Name("c");
             }
         }
     }

@@ -10,56 +10,56 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			internal void DefineStyleExtensions(MemberListBuilder<StyleSheet> schemaBuilder)
 			{
 				schemaBuilder.Named("CT_Style_ExtLst");
-				schemaBuilder.Optional<StyleLists>(e => e.Theme).a("dxfsRecords");
-				schemaBuilder.Many<TextValue>(e => e.Fonts).a("slicerSharedColors").g<string, FontNameConverter>();
-				schemaBuilder.RequiredMany<string>(e => e.Names).a("slicerCommonSharedStrings");
-				schemaBuilder.Many<StyleGroup>(e => e.Groups).a("slicerStyleNodes");
-				schemaBuilder.Optional<StyleLists>(e => e.Background).a("x15dxfsRecords");
-				schemaBuilder.Many<TextValue>(e => e.Palette).a("timelineSharedColors").g<string, FontNameConverter>();
-				schemaBuilder.RequiredMany<string>(e => e.Tags).a("timelineCommonSharedStrings");
-				schemaBuilder.Many<StyleAttributeGroup>(e => e.Categories).a("timelineStyleNodes");
+				schemaBuilder.Optional<StyleLists>(e => e.Theme).Name("dxfsRecords");
+				schemaBuilder.Many<TextValue>(e => e.Fonts).Name("slicerSharedColors").WithConverter<string, FontNameConverter>();
+				schemaBuilder.RequiredMany<string>(e => e.Names).Name("slicerCommonSharedStrings");
+				schemaBuilder.Many<StyleGroup>(e => e.Groups).Name("slicerStyleNodes");
+				schemaBuilder.Optional<StyleLists>(e => e.Background).Name("x15dxfsRecords");
+				schemaBuilder.Many<TextValue>(e => e.Palette).Name("timelineSharedColors").WithConverter<string, FontNameConverter>();
+				schemaBuilder.RequiredMany<string>(e => e.Tags).Name("timelineCommonSharedStrings");
+				schemaBuilder.Many<StyleAttributeGroup>(e => e.Categories).Name("timelineStyleNodes");
 			}
 
 			internal void DefineSlicerStyleNode(MemberListBuilder<StyleGroup> schemaBuilder)
 			{
 				schemaBuilder.Named("CT_SlicerStyleNode");
-				schemaBuilder.Required<string>(e => e.Name).a("name");
-				schemaBuilder.Many<StyleEntry>(e => e.Entries).a("styleElements");
+				schemaBuilder.Required<string>(e => e.Name).Name("name");
+				schemaBuilder.Many<StyleEntry>(e => e.Entries).Name("styleElements");
 			}
 
 			internal void DefineSlicerStyleElement(MemberListBuilder<StyleEntry> schemaBuilder)
 			{
 				schemaBuilder.Named("CT_SlicerStyleElement");
-				schemaBuilder.Required<string>(e => e.Key).a("n_").e("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
-				schemaBuilder.Required<string>(e => e.Value).a("type");
+				schemaBuilder.Required<string>(e => e.Key).Name("n_").EnumType("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
+				schemaBuilder.Required<string>(e => e.Value).Name("type");
 				schemaBuilder.Optional<IntegerValue>(e => e.Extension).a("").f(IndexedColorsCallback ?? (IndexedColorsCallback = Instance.DefineSlicerElementStyle));
 			}
 
 			internal void DefineSlicerElementStyle(TokenMapBuilder<IntegerValue> tokenMap)
 			{
 				tokenMap.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
-				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.TextValue).e("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
+				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.TextValue).EnumType("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
 			}
 
 			internal void DefineTimelineStyleNode(MemberListBuilder<StyleAttributeGroup> schemaBuilder)
 			{
 				schemaBuilder.Named("CT_TimelineStyleNode");
-				schemaBuilder.Required<string>(e => e.Name).a("name");
-				schemaBuilder.Many<StyleAttribute>(e => e.Attributes).a("styleElements");
+				schemaBuilder.Required<string>(e => e.Name).Name("name");
+				schemaBuilder.Many<StyleAttribute>(e => e.Attributes).Name("styleElements");
 			}
 
 			internal void DefineTimelineStyleElement(MemberListBuilder<StyleAttribute> schemaBuilder)
 			{
 				schemaBuilder.Named("CT_TimelineStyleElement");
-				schemaBuilder.Required<string>(e => e.Key).a("n_");
-				schemaBuilder.Required<string>(e => e.Value).a("type").e("selectionLabel", "timeLevel", "periodLabel1", "periodLabel2", "selectedTimeBlock", "unselectedTimeBlock", "selectedTimeBlockSpace");
+				schemaBuilder.Required<string>(e => e.Key).Name("n_");
+				schemaBuilder.Required<string>(e => e.Value).Name("type").EnumType("selectionLabel", "timeLevel", "periodLabel1", "periodLabel2", "selectedTimeBlock", "unselectedTimeBlock", "selectedTimeBlockSpace");
 				schemaBuilder.Optional<IntegerValue>(e => e.Extension).a("").f(MruColorsCallback ?? (MruColorsCallback = Instance.DefineTimelineElementStyle));
 			}
 
 			internal void DefineTimelineElementStyle(TokenMapBuilder<IntegerValue> tokenMap)
 			{
 				tokenMap.AddToken(JTokenType.Integer).Required<long?>(e => e.LongValue);
-				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.TextValue).e("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
+				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.TextValue).EnumType("unselectedItemWithData", "selectedItemWithData", "unselectedItemWithNoData", "selectedItemWithNoData", "hoveredUnselectedItemWithData", "hoveredSelectedItemWithData", "hoveredUnselectedItemWithNoData", "hoveredSelectedItemWithNoData");
 			}
 
 			internal void DefineEmptyStyleSchema(MemberListBuilder<EmptyOptions> schemaBuilder)
@@ -68,8 +68,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			internal void DefineItemTextValue(MemberListBuilder<ValueEntry> schemaBuilder)
 			{
-				schemaBuilder.Required<string>(e => e.Text).a("text");
-				schemaBuilder.Optional<DoubleOrTextValue>(e => e.Value).a("value").f(ItemValueAction ?? (ItemValueAction = Instance.DefineItemValue));
+				schemaBuilder.Required<string>(e => e.Text).Name("text");
+				schemaBuilder.Optional<DoubleOrTextValue>(e => e.Value).Name("value").Configure(ItemValueAction ?? (ItemValueAction = Instance.DefineItemValue));
 			}
 
 			internal void DefineItemValue(TokenMapBuilder<DoubleOrTextValue> tokenMap)
@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			internal void DefineExternalTypeReference(MemberListBuilder<NameHolder> schemaBuilder)
 			{
-				schemaBuilder.Required<string>(e => e.Name).a("typeName");
+				schemaBuilder.Required<string>(e => e.Name).Name("typeName");
 			}
 
 			internal void DefineButtonControl(MemberListBuilder<ChartOptions> schemaBuilder)
@@ -96,17 +96,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			internal void DefineListBoxControl(MemberListBuilder<CellFormat> schemaBuilder)
 			{
-				schemaBuilder.Required<string>(e => e.Key).a("typeName");
-				schemaBuilder.Required<int?>(e => e.Rank).a("direction").c(0);
-				schemaBuilder.Required<bool?>(e => e.Flag).a("isFlowLayout").c(true);
-				schemaBuilder.Many<StyleKey2>(e => e.Items).a("items").f(ItemEntryAction ?? (ItemEntryAction = Instance.DefineItemEntry));
-				schemaBuilder.Optional<MarginSize>(e => e.Fill).a("itemSpacing");
+				schemaBuilder.Required<string>(e => e.Key).Name("typeName");
+				schemaBuilder.Required<int?>(e => e.Rank).Name("direction").Default(0);
+				schemaBuilder.Required<bool?>(e => e.Flag).Name("isFlowLayout").Default(true);
+				schemaBuilder.Many<StyleKey2>(e => e.Items).Name("items").Configure(ItemEntryAction ?? (ItemEntryAction = Instance.DefineItemEntry));
+				schemaBuilder.Optional<MarginSize>(e => e.Fill).Name("itemSpacing");
 				schemaBuilder.Required<double?>(e => e.MaxColumnCount).a("maxColumnCount");
 				schemaBuilder.Required<double?>(e => e.MaxRowCount).a("maxRowCount");
 				schemaBuilder.Required<string>(e => e.Padding).a("padding");
 				schemaBuilder.Required<string>(e => e.SelectedBackColor).a("selectedBackColor");
-				schemaBuilder.Required<string>(e => e.Format).a("selectedForeColor");
-				schemaBuilder.Required<int?>(e => e.Level).a("selectionMode").c(1);
+				schemaBuilder.Required<string>(e => e.Format).Name("selectedForeColor");
+				schemaBuilder.Required<int?>(e => e.Level).Name("selectionMode").Default(1);
 			}
 
 			internal void DefineItemEntry(TokenMapBuilder<StyleKey2> tokenMap)
@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
 			internal void DefineCaptionContent(TokenMapBuilder<JsonTableData> tokenMap)
 			{
-				tokenMap.AddToken(JTokenType.Array).Optional<JArray>(e => e.Rows).b();
+				tokenMap.AddToken(JTokenType.Array).Optional<JArray>(e => e.Rows).Raw();
 				tokenMap.AddToken(JTokenType.String).Required<string>(e => e.Caption);
 			}
 

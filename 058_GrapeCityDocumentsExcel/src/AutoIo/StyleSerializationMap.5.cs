@@ -11,13 +11,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // The string keys are what appear in saved JSON, and property names here often
                 // differ from them. A property can be renamed freely, but changing a key string
                 // stops existing files from mapping.
-                a.Required<string>(e => e.Title/* typeName */).a("typeName");
-                a.Optional<DoubleOrTextValue>(e => e.Fill/* boxSize */).a("boxSize").f(ConfigureBoxSize);
-                a.Required<int?>(e => e.Count/* direction */).a("direction").c(0);
-                a.Required<bool?>(e => e.Enabled/* isFlowLayout */).a("isFlowLayout").c(true);
-                a.Many<StyleItem2>(e => e.Items/* items */).a("items").f(ConfigureItems);
-                a.Optional<MarginSize>(e => e.Margin/* itemSpacing */).a("itemSpacing");
-                a.Required<double?>(e => e.Width/* maxColumnCount */).a("maxColumnCount");
+                a.Required<string>(e => e.Title/* typeName */).Name("typeName");
+                a.Optional<DoubleOrTextValue>(e => e.Fill/* boxSize */).Name("boxSize").Configure(ConfigureBoxSize);
+                a.Required<int?>(e => e.Count/* direction */).Name("direction").Default(0);
+                a.Required<bool?>(e => e.Enabled/* isFlowLayout */).Name("isFlowLayout").Default(true);
+                a.Many<StyleItem2>(e => e.Items/* items */).Name("items").Configure(ConfigureItems);
+                a.Optional<MarginSize>(e => e.Margin/* itemSpacing */).Name("itemSpacing");
+                a.Required<double?>(e => e.Width/* maxColumnCount */).Name("maxColumnCount");
                 a.Required<double?>(e => e.MaxRowCount/* maxRowCount */).a("maxRowCount");
                 // The flow-layout map binds the same textAlign key with no value after it, while
                 // this list map gives 3.
@@ -43,18 +43,18 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             internal void ConfigureTypeName(MemberListBuilder<LabelInfo> a)
             {
-                a.Required<string>(e => e.Label/* typeName */).a("typeName");
+                a.Required<string>(e => e.Label/* typeName */).Name("typeName");
             }
 
             internal void ConfigureDropDownStyle(MemberListBuilder<AxisOptions> a)
             {
                 a.Required<string>(e => e.TypeName/* typeName */).a("typeName");
-                a.Required<int?>(e => e.Size/* editorValueType */).a("editorValueType").c(0);
-                a.Many<ConditionalSpec>(e => e.Rules/* items */).a("items").f(ConfigureDropDownItems);
-                a.Required<int?>(e => e.Weight/* itemHeight */).a("itemHeight").c(22);
-                a.Required<bool?>(e => e.Bold/* editable */).a("editable").c(false);
-                a.Required<int?>(e => e.Spacing/* maxDropDownItems */).a("maxDropDownItems").c(20);
-                a.Required<bool?>(e => e.Italic/* allowFloat */).a("allowFloat").c(true);
+                a.Required<int?>(e => e.Size/* editorValueType */).Name("editorValueType").Default(0);
+                a.Many<ConditionalSpec>(e => e.Rules/* items */).Name("items").Configure(ConfigureDropDownItems);
+                a.Required<int?>(e => e.Weight/* itemHeight */).Name("itemHeight").Default(22);
+                a.Required<bool?>(e => e.Bold/* editable */).Name("editable").Default(false);
+                a.Required<int?>(e => e.Spacing/* maxDropDownItems */).Name("maxDropDownItems").Default(20);
+                a.Required<bool?>(e => e.Italic/* allowFloat */).Name("allowFloat").Default(true);
             }
 
             internal void ConfigureDropDownItems(TokenMapBuilder<ConditionalSpec> a)
@@ -71,34 +71,34 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             internal void ConfigureNamedStyle(MemberListBuilder<NameHolder2> a)
             {
-                a.Required<string>(e => e.Description/* typeName */).a("typeName");
+                a.Required<string>(e => e.Description/* typeName */).Name("typeName");
             }
 
             internal void ConfigureHyperlinkStyle(MemberListBuilder<DocumentProperties2> a)
             {
-                a.Required<string>(e => e.Family/* typeName */).a("typeName");
+                a.Required<string>(e => e.Family/* typeName */).Name("typeName");
                 // The two link colours are given as hex colour strings; text, linkToolTip and link
                 // are given the empty string.
-                a.Required<string>(e => e.Face/* linkColor */).a("linkColor").c("#0066cc");
-                a.Required<string>(e => e.Script/* visitedLinkColor */).a("visitedLinkColor").c("#3399ff");
-                a.Required<string>(e => e.Locale/* text */).a("text").c("");
-                a.Required<string>(e => e.Language/* linkToolTip */).a("linkToolTip").c("");
-                a.Required<int?>(e => e.Points/* target */).a("target").c(0);
-                a.Required<string>(e => e.Anchor/* link */).a("link").c("");
-                a.Required<bool?>(e => e.Wrap/* activeOnClick */).a("activeOnClick").c(true);
+                a.Required<string>(e => e.Face/* linkColor */).Name("linkColor").Default("#0066cc");
+                a.Required<string>(e => e.Script/* visitedLinkColor */).Name("visitedLinkColor").Default("#3399ff");
+                a.Required<string>(e => e.Locale/* text */).Name("text").Default("");
+                a.Required<string>(e => e.Language/* linkToolTip */).Name("linkToolTip").Default("");
+                a.Required<int?>(e => e.Points/* target */).Name("target").Default(0);
+                a.Required<string>(e => e.Anchor/* link */).Name("link").Default("");
+                a.Required<bool?>(e => e.Wrap/* activeOnClick */).Name("activeOnClick").Default(true);
             }
 
             internal void ConfigureFlowLayoutStyle(MemberListBuilder<StyleOverrides> a)
             {
-                a.Required<string>(e => e.Text/* typeName */).a("typeName");
+                a.Required<string>(e => e.Text/* typeName */).Name("typeName");
                 // This map uses the same keys and token handling as the list style map, through
                 // its own delegates ConfigureFlowBoxSize and ConfigureFlowItems.
-                a.Optional<DoubleOrTextValue>(e => e.Font/* boxSize */).a("boxSize").f(ConfigureFlowBoxSize);
-                a.Required<int?>(e => e.Size/* direction */).a("direction").c(0);
-                a.Required<bool?>(e => e.Bold/* isFlowLayout */).a("isFlowLayout").c(true);
-                a.Many<StyleItem2>(e => e.Runs/* items */).a("items").f(ConfigureFlowItems);
-                a.Optional<MarginSize>(e => e.Padding/* itemSpacing */).a("itemSpacing");
-                a.Required<double?>(e => e.Scale/* maxColumnCount */).a("maxColumnCount");
+                a.Optional<DoubleOrTextValue>(e => e.Font/* boxSize */).Name("boxSize").Configure(ConfigureFlowBoxSize);
+                a.Required<int?>(e => e.Size/* direction */).Name("direction").Default(0);
+                a.Required<bool?>(e => e.Bold/* isFlowLayout */).Name("isFlowLayout").Default(true);
+                a.Many<StyleItem2>(e => e.Runs/* items */).Name("items").Configure(ConfigureFlowItems);
+                a.Optional<MarginSize>(e => e.Padding/* itemSpacing */).Name("itemSpacing");
+                a.Required<double?>(e => e.Scale/* maxColumnCount */).Name("maxColumnCount");
                 a.Required<double?>(e => e.MaxRowCount/* maxRowCount */).a("maxRowCount");
                 a.Required<int?>(e => e.TextAlign/* textAlign */).a("textAlign");
             }
@@ -118,17 +118,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             internal void ConfigureElementStyle(MemberListBuilder<LegendEntry> a)
             {
-                a.Required<string>(e => e.Code/* typeName */).a("typeName");
-                a.Optional<ShapeData>(e => e.Mode/* layout */).a("layout");
-                a.Optional<ListGroup>(e => e.Primary/* resolver */).a("resolver");
+                a.Required<string>(e => e.Code/* typeName */).Name("typeName");
+                a.Optional<ShapeData>(e => e.Mode/* layout */).Name("layout");
+                a.Optional<ListGroup>(e => e.Primary/* resolver */).Name("resolver");
                 // The keys resolver and resolvor are distinct, and each binds its own member,
                 // Primary or Secondary.
-                a.Optional<ListGroup>(e => e.Secondary/* resolvor */).a("resolvor");
+                a.Optional<ListGroup>(e => e.Secondary/* resolvor */).Name("resolvor");
             }
 
             internal void ConfigureBaseNamedStyle(MemberListBuilder<CaptionHolder> a)
             {
-                a.Required<string>(e => e.Text/* typeName */).a("typeName");
+                a.Required<string>(e => e.Text/* typeName */).Name("typeName");
             }
         }
     }

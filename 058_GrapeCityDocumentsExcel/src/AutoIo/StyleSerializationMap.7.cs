@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // being read.
                 a.Optional<ListGroup>(e => e.LegacyResolver).a("resolvor");
                 a.Required<int?>(e => e.EditorType).a("editorType").c(1);
-                a.Required<string>(e => e.Format).a("format");
+                a.Required<string>(e => e.Format).Name("format");
                 // This uses the same lazy caching as the caption mapping, but with a different
                 // cache field and member mapper.
                 a.Optional<DoubleOrTextValue>(e => e.BoxSize).a("boxSize").f(ThemeColorsExtraCallback ?? (ThemeColorsExtraCallback = Instance.MapStyleMetricsMembers));
@@ -64,10 +64,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // The property names here do not match the JSON keys (Y, Tooltip, Index,
                 // Identifier). The string literal alone decides the key, so renaming a property
                 // leaves the JSON format unchanged.
-                a.Required<double?>(e => e.Y).a("maxRowCount");
-                a.Required<string>(e => e.Tooltip).a("text");
-                a.Required<int?>(e => e.Index).a("textAlign");
-                a.Required<string>(e => e.Identifier).a("typeName");
+                a.Required<double?>(e => e.Y).Name("maxRowCount");
+                a.Required<string>(e => e.Tooltip).Name("text");
+                a.Required<int?>(e => e.Index).Name("textAlign");
+                a.Required<string>(e => e.Identifier).Name("typeName");
                 a.Required<bool?>(e => e.AllowFloat).a("allowFloat").c(true);
                 a.Required<bool?>(e => e.ForStartDate).a("forStartDate");
                 a.Optional<IndexedRef>(e => e.LeftTextStyle).a("leftTextStyle");

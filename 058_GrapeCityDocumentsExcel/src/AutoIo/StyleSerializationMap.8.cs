@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             internal void MapDetMembers(TokenMapBuilder<JsonTableData> a)
             {
                 // Rows is kept as a raw JArray, so its element structure is not checked here.
-                a.AddToken(JTokenType.Array).Optional<JArray>((Expression<Func<JsonTableData, JArray>>)(e => e.Rows)).b();
+                a.AddToken(JTokenType.Array).Optional<JArray>((Expression<Func<JsonTableData, JArray>>)(e => e.Rows)).Raw();
                 a.AddToken(JTokenType.String).Required<string>((Expression<Func<JsonTableData, string>>)(e => e.Caption));
             }
 
@@ -38,8 +38,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             internal void MapImageSizeMembers(MemberListBuilder<PointPair> a)
             {
-                a.Required<double?>((Expression<Func<PointPair, double?>>)(e => e.Horizontal)).a("width");
-                a.Required<double?>((Expression<Func<PointPair, double?>>)(e => e.Vertical)).a("height");
+                a.Required<double?>((Expression<Func<PointPair, double?>>)(e => e.Horizontal)).Name("width");
+                a.Required<double?>((Expression<Func<PointPair, double?>>)(e => e.Vertical)).Name("height");
             }
 
             internal void MapButtonStyleMembers(MemberListBuilder<CellStyleData> a)
@@ -47,22 +47,22 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 RuleExtensions.RegisterTypes<CellStyleData>(a);
                 // Each member is paired with a string that differs from its property name. Relate
                 // saved data by the string, not by the property name.
-                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.FontName)).a("buttonBackColor");
-                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.FontColor)).a("caption");
-                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.FontFamily)).a("command");
-                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.FontSize)).a("captionAlign");
-                a.Required<bool?>((Expression<Func<CellStyleData, bool?>>)(e => e.IsBold)).a("enabled");
-                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.Pattern)).a("hoverBackColor");
+                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.FontName)).Name("buttonBackColor");
+                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.FontColor)).Name("caption");
+                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.FontFamily)).Name("command");
+                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.FontSize)).Name("captionAlign");
+                a.Required<bool?>((Expression<Func<CellStyleData, bool?>>)(e => e.IsBold)).Name("enabled");
+                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.Pattern)).Name("hoverBackColor");
                 // Fill is a PointPair, which MapImageSizeMembers maps with the strings width and
                 // height.
-                a.Optional<PointPair>((Expression<Func<CellStyleData, PointPair>>)(e => e.Fill)).a("imageSize");
-                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.IndentLevel)).a("imageType");
-                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.NumberFormat)).a("imageSrc");
-                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.Rotation)).a("position");
-                a.Required<bool?>((Expression<Func<CellStyleData, bool?>>)(e => e.WrapText)).a("useButtonStyle");
-                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.BorderWeight)).a("visibility");
-                a.Required<double?>((Expression<Func<CellStyleData, double?>>)(e => e.Opacity)).a("width");
-                a.Required<bool?>((Expression<Func<CellStyleData, bool?>>)(e => e.IsItalic)).a("hasOverLay");
+                a.Optional<PointPair>((Expression<Func<CellStyleData, PointPair>>)(e => e.Fill)).Name("imageSize");
+                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.IndentLevel)).Name("imageType");
+                a.Required<string>((Expression<Func<CellStyleData, string>>)(e => e.NumberFormat)).Name("imageSrc");
+                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.Rotation)).Name("position");
+                a.Required<bool?>((Expression<Func<CellStyleData, bool?>>)(e => e.WrapText)).Name("useButtonStyle");
+                a.Required<int?>((Expression<Func<CellStyleData, int?>>)(e => e.BorderWeight)).Name("visibility");
+                a.Required<double?>((Expression<Func<CellStyleData, double?>>)(e => e.Opacity)).Name("width");
+                a.Required<bool?>((Expression<Func<CellStyleData, bool?>>)(e => e.IsItalic)).Name("hasOverLay");
             }
 
             internal void MapInputValidationMembers(MemberListBuilder<ExtendedStyle> a)
@@ -73,14 +73,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // The same four strings are used again, in the same order, in
                 // MapPatternRuleMembers. Changing them here without changing them there makes the
                 // two types diverge in their saved form.
-                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Caption)).a("pattern");
+                a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Caption)).Name("pattern");
                 a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.Placeholder)).a("placeholder");
                 a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.ExcludeLiteral)).a("excludeLiteral");
                 a.Required<bool?>((Expression<Func<ExtendedStyle, bool?>>)(e => e.ExcludePlaceholder)).a("excludePlaceholder");
                 // cornerFold and icons are registered with the same strings and types (StyleKey,
                 // RangeEntry) in MapDecorationStyleMembers, so both types share that shape.
-                a.Optional<StyleKey>((Expression<Func<ExtendedStyle, StyleKey>>)(e => e.FontSetting)).a("cornerFold");
-                a.Many<RangeEntry>((Expression<Func<ExtendedStyle, IReadOnlyList<RangeEntry>>>)(e => e.Items)).a("icons");
+                a.Optional<StyleKey>((Expression<Func<ExtendedStyle, StyleKey>>)(e => e.FontSetting)).Name("cornerFold");
+                a.Many<RangeEntry>((Expression<Func<ExtendedStyle, IReadOnlyList<RangeEntry>>>)(e => e.Items)).Name("icons");
                 a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.FormatCached)).a("formatCached");
                 a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.CultureName)).a("cultureName");
                 a.Required<string>((Expression<Func<ExtendedStyle, string>>)(e => e.TypeName)).a("typeName").c("");
@@ -89,10 +89,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
             internal void MapPatternRuleMembers(MemberListBuilder<StyleFlags> a)
             {
                 RuleExtensions.RegisterTypes<StyleFlags>(a);
-                a.Required<string>((Expression<Func<StyleFlags, string>>)(e => e.FillColor)).a("pattern");
-                a.Required<string>((Expression<Func<StyleFlags, string>>)(e => e.PatternColor)).a("placeholder");
-                a.Required<bool?>((Expression<Func<StyleFlags, bool?>>)(e => e.IsEnabled)).a("excludeLiteral");
-                a.Required<bool?>((Expression<Func<StyleFlags, bool?>>)(e => e.IsHidden)).a("excludePlaceholder");
+                a.Required<string>((Expression<Func<StyleFlags, string>>)(e => e.FillColor)).Name("pattern");
+                a.Required<string>((Expression<Func<StyleFlags, string>>)(e => e.PatternColor)).Name("placeholder");
+                a.Required<bool?>((Expression<Func<StyleFlags, bool?>>)(e => e.IsEnabled)).Name("excludeLiteral");
+                a.Required<bool?>((Expression<Func<StyleFlags, bool?>>)(e => e.IsHidden)).Name("excludePlaceholder");
             }
 
             internal void MapDecorationStyleMembers(MemberListBuilder<StyleRule> a)
@@ -110,19 +110,19 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // This name is a fixed identifier that may be stored with saved sheets. Renaming
                 // it may stop data already written from matching this type.
                 a.Named("CT_Lossless_IIcon");
-                a.Required<string>((Expression<Func<RangeEntry, string>>)(e => e.Label)).a("src");
-                a.Required<double?>((Expression<Func<RangeEntry, double?>>)(e => e.Minimum)).a("width");
-                a.Required<double?>((Expression<Func<RangeEntry, double?>>)(e => e.Maximum)).a("height");
+                a.Required<string>((Expression<Func<RangeEntry, string>>)(e => e.Label)).Name("src");
+                a.Required<double?>((Expression<Func<RangeEntry, double?>>)(e => e.Minimum)).Name("width");
+                a.Required<double?>((Expression<Func<RangeEntry, double?>>)(e => e.Maximum)).Name("height");
                 // Order is an int?, so a missing value stays null and is not read as zero. The 0
                 // passed here is boxed to object, which matches the parameter type of c.
-                a.Required<int?>((Expression<Func<RangeEntry, int?>>)(e => e.Order)).a("position").c((object)0);
+                a.Required<int?>((Expression<Func<RangeEntry, int?>>)(e => e.Order)).Name("position").Default((object)0);
             }
 
             internal void MapLineStyleMembers(MemberListBuilder<StyleKey> a)
             {
-                a.Required<double?>((Expression<Func<StyleKey, double?>>)(e => e.Size)).a("size");
-                a.Required<string>((Expression<Func<StyleKey, string>>)(e => e.Name)).a("color");
-                a.Required<int?>((Expression<Func<StyleKey, int?>>)(e => e.Weight)).a("position");
+                a.Required<double?>((Expression<Func<StyleKey, double?>>)(e => e.Size)).Name("size");
+                a.Required<string>((Expression<Func<StyleKey, string>>)(e => e.Name)).Name("color");
+                a.Required<int?>((Expression<Func<StyleKey, int?>>)(e => e.Weight)).Name("position");
             }
 
             internal void MapFormControlMembers(MemberListBuilder<StyleEntry2> a)
@@ -130,10 +130,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 RuleExtensions.RegisterTypes<StyleEntry2>(a);
                 // Indent is an int? paired with "type". Keep the numeric values stable, since they
                 // are written as plain integers.
-                a.Required<int?>((Expression<Func<StyleEntry2, int?>>)(e => e.Indent)).a("type");
-                a.Required<string>((Expression<Func<StyleEntry2, string>>)(e => e.Text)).a("submitCommand");
+                a.Required<int?>((Expression<Func<StyleEntry2, int?>>)(e => e.Indent)).Name("type");
+                a.Required<string>((Expression<Func<StyleEntry2, string>>)(e => e.Text)).Name("submitCommand");
                 // Alignment is optional, so a form control without this object still maps.
-                a.Optional<CellStyleData2>((Expression<Func<StyleEntry2, CellStyleData2>>)(e => e.Alignment)).a("option");
+                a.Optional<CellStyleData2>((Expression<Func<StyleEntry2, CellStyleData2>>)(e => e.Alignment)).Name("option");
             }
         }
     }

@@ -12,14 +12,14 @@ namespace GrapeCity.Documents.Excel.AutoIo
     {
       internal void MapSheetSettings(MemberListBuilder<Styles.ListGroup> del)
       {
-        del.Many((e) => e.Items).a("spillRanges");
+        del.Many((e) => e.Items).Name("spillRanges");
         // Items and Elements map to two separate JSON names, "spillRanges" and "spillRangs", so
         // each is written and read under its own spelling. Renaming either changes which stored
         // key it matches.
-        del.Many((e) => e.Elements).a("spillRangs");
-        del.Required((e) => e.Required).a("allowDynamicArray");
-        del.Optional((e) => e.Primary).a("range");
-        del.Required((e) => e.Text).a("templatejson");
+        del.Many((e) => e.Elements).Name("spillRangs");
+        del.Required((e) => e.Required).Name("allowDynamicArray");
+        del.Optional((e) => e.Primary).Name("range");
+        del.Required((e) => e.Text).Name("templatejson");
       }
 
       internal void MapCellRangeSettings(MemberListBuilder<Styles.Thickness> del)
@@ -27,115 +27,115 @@ namespace GrapeCity.Documents.Excel.AutoIo
         // The Thickness sides carry the grid position and size: Left is the start row, Top the
         // start column, Right the row count and Bottom the column count. Keep this pairing when
         // reading these values elsewhere.
-        del.Required((e) => e.Left).a("row");
-        del.Required((e) => e.Top).a("col");
-        del.Required((e) => e.Right).a("rowCount");
-        del.Required((e) => e.Bottom).a("colCount");
+        del.Required((e) => e.Left).Name("row");
+        del.Required((e) => e.Top).Name("col");
+        del.Required((e) => e.Right).Name("rowCount");
+        del.Required((e) => e.Bottom).Name("colCount");
       }
 
       internal void MapDataManagerSettings(MemberListBuilder<Styles.StyleRuleSet> del)
       {
-        del.Required((e) => e.Title).a("datamanagerTable");
-        del.Many((e) => e.Rules).a("columns");
-        del.Required((e) => e.Note).a("viewName");
+        del.Required((e) => e.Title).Name("datamanagerTable");
+        del.Many((e) => e.Rules).Name("columns");
+        del.Required((e) => e.Note).Name("viewName");
       }
 
       internal void MapColumnDefinitionSettings(MemberListBuilder<Styles.StyleRule2> del)
       {
-        del.Required((e) => e.Key).a("value");
-        del.Required((e) => e.Value).a("name");
-        del.Required((e) => e.Weight).a("width");
+        del.Required((e) => e.Key).Name("value");
+        del.Required((e) => e.Value).Name("name");
+        del.Required((e) => e.Weight).Name("width");
       }
 
       internal void MapDefaultTypeSettings(MemberListBuilder<Styles.LabelItem> del)
       {
-        del.Required((e) => e.Label).a("typeName");
+        del.Required((e) => e.Label).Name("typeName");
       }
 
       internal void MapDateTypeSettings(MemberListBuilder<Styles.KeyFlag> del)
       {
-        del.Required((e) => e.Key).a("typeName");
-        del.Required((e) => e.Enabled).a("forStartDate");
+        del.Required((e) => e.Key).Name("typeName");
+        del.Required((e) => e.Enabled).Name("forStartDate");
       }
 
       internal void MapTypeNameSettingsB(MemberListBuilder<Styles.CodeItem> del)
       {
-        del.Required((e) => e.Code).a("typeName");
+        del.Required((e) => e.Code).Name("typeName");
       }
 
       internal void MapTypeNameSettingsC(MemberListBuilder<Styles.TitleItem> del)
       {
-        del.Required((e) => e.Title).a("typeName");
+        del.Required((e) => e.Title).Name("typeName");
       }
 
       internal void MapTypeNameSettingsD(MemberListBuilder<Styles.DescriptionItem> del)
       {
-        del.Required((e) => e.Description).a("typeName");
+        del.Required((e) => e.Description).Name("typeName");
       }
 
       internal void MapTypeNameSettingsE(MemberListBuilder<Styles.IdentifierItem> del)
       {
-        del.Required((e) => e.Identifier).a("typeName");
+        del.Required((e) => e.Identifier).Name("typeName");
       }
 
       internal void MapGanttChartSettings(MemberListBuilder<Styles.StyleDefinition3> del)
       {
-        del.Required((e) => e.Name).a("typeName");
+        del.Required((e) => e.Name).Name("typeName");
         // Side properties are mapped to different sides in JSON, not the same side: Top goes to
         // left text, Bottom to top, Left to right and Right to bottom. Existing content depends on
         // this crossing.
-        del.Optional((e) => e.Top).a("leftTextStyle");
-        del.Optional((e) => e.Bottom).a("topTextStyle");
-        del.Optional((e) => e.Left).a("rightTextStyle");
-        del.Optional((e) => e.Right).a("bottomTextStyle");
-        del.Optional((e) => e.Diagonal).a("insideTextStyle");
+        del.Optional((e) => e.Top).Name("leftTextStyle");
+        del.Optional((e) => e.Bottom).Name("topTextStyle");
+        del.Optional((e) => e.Left).Name("rightTextStyle");
+        del.Optional((e) => e.Right).Name("bottomTextStyle");
+        del.Optional((e) => e.Diagonal).Name("insideTextStyle");
         // The font-style flags hold the Gantt permissions in this order. Bold maps to default tips
         // and Shadow to dragging new tasks.
-        del.Required((e) => e.Bold).a("showDefaultTips");
-        del.Required((e) => e.Italic).a("allowMoveOrResizeTask");
-        del.Required((e) => e.Underline).a("allowLinkTask");
-        del.Required((e) => e.Strike).a("allowChangeProgress");
-        del.Required((e) => e.Shadow).a("allowDragNewTask");
+        del.Required((e) => e.Bold).Name("showDefaultTips");
+        del.Required((e) => e.Italic).Name("allowMoveOrResizeTask");
+        del.Required((e) => e.Underline).Name("allowLinkTask");
+        del.Required((e) => e.Strike).Name("allowChangeProgress");
+        del.Required((e) => e.Shadow).Name("allowDragNewTask");
       }
 
       internal void MapTierHeaderSettings(MemberListBuilder<Styles.ChartStyle> del)
       {
-        del.Required((e) => e.Label).a("typeName");
+        del.Required((e) => e.Label).Name("typeName");
         // The value passed to c is the default the format defines for the property, here a margin
         // of 2.
-        del.Required((e) => e.Width).a("marginTop").c(2);
-        del.Required((e) => e.Height).a("marginBottom").c(2);
+        del.Required((e) => e.Width).Name("marginTop").Default(2);
+        del.Required((e) => e.Height).Name("marginBottom").Default(2);
         // Kind holds the back color, defaulting to "#f0f0f0".
-        del.Required((e) => e.Kind).a("backColor").c("#f0f0f0");
-        del.Optional((e) => e.Start).a("topTierTextStyle");
-        del.Optional((e) => e.Middle).a("middleTierTextStyle");
-        del.Optional((e) => e.End).a("bottomTierTextStyle");
-        del.Required((e) => e.Visible).a("allowDragScroll").c(true);
+        del.Required((e) => e.Kind).Name("backColor").Default("#f0f0f0");
+        del.Optional((e) => e.Start).Name("topTierTextStyle");
+        del.Optional((e) => e.Middle).Name("middleTierTextStyle");
+        del.Optional((e) => e.End).Name("bottomTierTextStyle");
+        del.Required((e) => e.Visible).Name("allowDragScroll").Default(true);
       }
 
       internal void MapUploadSettings(MemberListBuilder<Styles.ShapeFormat> del)
       {
-        del.Required((e) => e.Name).a("typeName");
-        del.Required((e) => e.Left).a("marginTop").c(2);
-        del.Required((e) => e.Top).a("marginRight").c(2);
-        del.Required((e) => e.Right).a("marginBottom").c(2);
-        del.Required((e) => e.Bottom).a("marginLeft").c(2);
+        del.Required((e) => e.Name).Name("typeName");
+        del.Required((e) => e.Left).Name("marginTop").Default(2);
+        del.Required((e) => e.Top).Name("marginRight").Default(2);
+        del.Required((e) => e.Right).Name("marginBottom").Default(2);
+        del.Required((e) => e.Bottom).Name("marginLeft").Default(2);
         // Opacity holds the upload size limit, defaulting to 2048.
-        del.Required((e) => e.Opacity).a("maxSize").c(2048);
+        del.Required((e) => e.Opacity).Name("maxSize").Default(2048);
         // The accept filter defaults to an empty string, not to null.
-        del.Required((e) => e.Color).a("accept").c("");
-        del.Required((e) => e.Underline).a("isPreviewEnabled").c(true);
-        del.Required((e) => e.Strike).a("isDownloadEnabled").c(true);
-        del.Required((e) => e.Hidden).a("isClearEnabled").c(true);
-        del.Required((e) => e.Tag).a("valuePath");
+        del.Required((e) => e.Color).Name("accept").Default("");
+        del.Required((e) => e.Underline).Name("isPreviewEnabled").Default(true);
+        del.Required((e) => e.Strike).Name("isDownloadEnabled").Default(true);
+        del.Required((e) => e.Hidden).Name("isClearEnabled").Default(true);
+        del.Required((e) => e.Tag).Name("valuePath");
       }
 
       internal void MapTextStyleSettings(MemberListBuilder<Styles.IndexedRef> del)
       {
-        del.Required((e) => e.Source).a("font");
-        del.Required((e) => e.Target).a("color");
+        del.Required((e) => e.Source).Name("font");
+        del.Required((e) => e.Target).Name("color");
         // The text decoration index defaults to 0.
-        del.Required((e) => e.Index).a("textDecoration").c(0);
+        del.Required((e) => e.Index).Name("textDecoration").Default(0);
       }
     }
   }

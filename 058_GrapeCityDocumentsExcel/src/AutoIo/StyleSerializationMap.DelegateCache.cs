@@ -31,20 +31,20 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 // The ?? assignment creates the token-map delegate on first use and reuses the
                 // same instance for every later configuration.
-                a.Many<DoubleOrTextValue>(PropertyOf<NestedStyleItem, IReadOnlyList<DoubleOrTextValue>>(typeof(NestedStyleItem), nameof(NestedStyleItem.Name))).a("transitions").f(ColorsExtraCallback ?? (ColorsExtraCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureTransitionValue)));
-                a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(StyleItem), nameof(StyleItem.Level))).a("value");
-                a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(StyleItem), nameof(StyleItem.Key))).a("icon");
-                a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(ValueFormat), nameof(ValueFormat.Name))).a("text");
-                a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(StyleItem), nameof(StyleItem.Value))).a("id");
-                a.Optional<StyleOptions>(PropertyOf<NestedStyleItem, StyleOptions>(typeof(ValueFormat), nameof(ValueFormat.Border))).a("layout");
-                a.Required<bool?>(PropertyOf<NestedStyleItem, bool?>(typeof(ValueFormat), nameof(ValueFormat.Flag))).a("multiSelect");
+                a.Many<DoubleOrTextValue>(PropertyOf<NestedStyleItem, IReadOnlyList<DoubleOrTextValue>>(typeof(NestedStyleItem), nameof(NestedStyleItem.Name))).Name("transitions").Configure(ColorsExtraCallback ?? (ColorsExtraCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureTransitionValue)));
+                a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(StyleItem), nameof(StyleItem.Level))).Name("value");
+                a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(StyleItem), nameof(StyleItem.Key))).Name("icon");
+                a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(ValueFormat), nameof(ValueFormat.Name))).Name("text");
+                a.Required<string>(PropertyOf<NestedStyleItem, string>(typeof(StyleItem), nameof(StyleItem.Value))).Name("id");
+                a.Optional<StyleOptions>(PropertyOf<NestedStyleItem, StyleOptions>(typeof(ValueFormat), nameof(ValueFormat.Border))).Name("layout");
+                a.Required<bool?>(PropertyOf<NestedStyleItem, bool?>(typeof(ValueFormat), nameof(ValueFormat.Flag))).Name("multiSelect");
                 // The enum is stored as a nullable int through NullableEnumConverter, so JSON
                 // holds the numeric enum value, and renaming members keeps files readable.
                 // Reordering or renumbering members does not.
-                a.Optional<JsonValueKind?>(PropertyOf<NestedStyleItem, JsonValueKind?>(typeof(ValueFormat), nameof(ValueFormat.Level))).a("valueType").g<int?, NullableEnumConverter<JsonValueKind>>();
+                a.Optional<JsonValueKind?>(PropertyOf<NestedStyleItem, JsonValueKind?>(typeof(ValueFormat), nameof(ValueFormat.Level))).Name("valueType").WithConverter<int?, NullableEnumConverter<JsonValueKind>>();
                 // Children go under "items" as StyleItem entries, so the tree can nest to any
                 // depth through ConfigureListItem.
-                a.Many<StyleItem>(PropertyOf<NestedStyleItem, IReadOnlyList<StyleItem>>(typeof(ValueFormat), nameof(ValueFormat.Children))).a("items");
+                a.Many<StyleItem>(PropertyOf<NestedStyleItem, IReadOnlyList<StyleItem>>(typeof(ValueFormat), nameof(ValueFormat.Children))).Name("items");
             }
 
             /// <summary>
@@ -54,61 +54,61 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void ConfigureTransitionValue(TokenMapBuilder<DoubleOrTextValue> a)
             {
-                a.AddToken(JTokenType.Float).b<double?>((Expression<Func<DoubleOrTextValue, double?>>) (e => e.DoubleValue));
-                a.AddToken(JTokenType.String).b<string>((Expression<Func<DoubleOrTextValue, string>>) (e => e.TextValue));
+                a.AddToken(JTokenType.Float).Required<double?>((Expression<Func<DoubleOrTextValue, double?>>) (e => e.DoubleValue));
+                a.AddToken(JTokenType.String).Required<string>((Expression<Func<DoubleOrTextValue, string>>) (e => e.TextValue));
             }
 
             internal void ConfigureListItem(MemberListBuilder<StyleItem> a)
             {
-                a.Required<string>(PropertyOf<StyleItem, string>(typeof(StyleItem), nameof(StyleItem.Level))).a("value");
-                a.Required<string>(PropertyOf<StyleItem, string>(typeof(StyleItem), nameof(StyleItem.Key))).a("icon");
-                a.Required<string>(PropertyOf<StyleItem, string>(typeof(ValueFormat), nameof(ValueFormat.Name))).a("text");
-                a.Required<string>(PropertyOf<StyleItem, string>(typeof(StyleItem), nameof(StyleItem.Value))).a("id");
-                a.Optional<StyleOptions>(PropertyOf<StyleItem, StyleOptions>(typeof(ValueFormat), nameof(ValueFormat.Border))).a("layout");
-                a.Required<bool?>(PropertyOf<StyleItem, bool?>(typeof(ValueFormat), nameof(ValueFormat.Flag))).a("multiSelect");
-                a.Optional<JsonValueKind?>(PropertyOf<StyleItem, JsonValueKind?>(typeof(ValueFormat), nameof(ValueFormat.Level))).a("valueType").g<int?, NullableEnumConverter<JsonValueKind>>();
-                a.Many<StyleItem>(PropertyOf<StyleItem, IReadOnlyList<StyleItem>>(typeof(ValueFormat), nameof(ValueFormat.Children))).a("items");
+                a.Required<string>(PropertyOf<StyleItem, string>(typeof(StyleItem), nameof(StyleItem.Level))).Name("value");
+                a.Required<string>(PropertyOf<StyleItem, string>(typeof(StyleItem), nameof(StyleItem.Key))).Name("icon");
+                a.Required<string>(PropertyOf<StyleItem, string>(typeof(ValueFormat), nameof(ValueFormat.Name))).Name("text");
+                a.Required<string>(PropertyOf<StyleItem, string>(typeof(StyleItem), nameof(StyleItem.Value))).Name("id");
+                a.Optional<StyleOptions>(PropertyOf<StyleItem, StyleOptions>(typeof(ValueFormat), nameof(ValueFormat.Border))).Name("layout");
+                a.Required<bool?>(PropertyOf<StyleItem, bool?>(typeof(ValueFormat), nameof(ValueFormat.Flag))).Name("multiSelect");
+                a.Optional<JsonValueKind?>(PropertyOf<StyleItem, JsonValueKind?>(typeof(ValueFormat), nameof(ValueFormat.Level))).Name("valueType").WithConverter<int?, NullableEnumConverter<JsonValueKind>>();
+                a.Many<StyleItem>(PropertyOf<StyleItem, IReadOnlyList<StyleItem>>(typeof(ValueFormat), nameof(ValueFormat.Children))).Name("items");
             }
 
             internal void ConfigureColumnProperties(MemberListBuilder<StyleDefinition> a)
             {
-                a.Required<string>((Expression<Func<StyleDefinition, string>>) (e => e.Title)).a("name");
-                a.Required<string>((Expression<Func<StyleDefinition, string>>) (e => e.Subtitle)).a("displayName");
-                a.Required<string>((Expression<Func<StyleDefinition, string>>) (e => e.Footer)).a("formatter");
+                a.Required<string>((Expression<Func<StyleDefinition, string>>) (e => e.Title)).Name("name");
+                a.Required<string>((Expression<Func<StyleDefinition, string>>) (e => e.Subtitle)).Name("displayName");
+                a.Required<string>((Expression<Func<StyleDefinition, string>>) (e => e.Footer)).Name("formatter");
                 // Lazily cached like the other token-map callbacks. Size accepts the same
                 // number-or-text forms as ConfigureSizeValue registers.
-                a.Optional<DoubleOrTextValue>((Expression<Func<StyleDefinition, DoubleOrTextValue>>) (e => e.Format)).a("size").f(ExtensionListCallback ?? (ExtensionListCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureSizeValue)));
-                a.Required<bool?>((Expression<Func<StyleDefinition, bool?>>) (e => e.Visible)).a("visible");
+                a.Optional<DoubleOrTextValue>((Expression<Func<StyleDefinition, DoubleOrTextValue>>) (e => e.Format)).Name("size").Configure(ExtensionListCallback ?? (ExtensionListCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureSizeValue)));
+                a.Required<bool?>((Expression<Func<StyleDefinition, bool?>>) (e => e.Visible)).Name("visible");
             }
 
             internal void ConfigureSizeValue(TokenMapBuilder<DoubleOrTextValue> a)
             {
-                a.AddToken(JTokenType.Float).b<double?>((Expression<Func<DoubleOrTextValue, double?>>) (e => e.DoubleValue));
-                a.AddToken(JTokenType.String).b<string>((Expression<Func<DoubleOrTextValue, string>>) (e => e.TextValue));
+                a.AddToken(JTokenType.Float).Required<double?>((Expression<Func<DoubleOrTextValue, double?>>) (e => e.DoubleValue));
+                a.AddToken(JTokenType.String).Required<string>((Expression<Func<DoubleOrTextValue, string>>) (e => e.TextValue));
             }
 
             internal void ConfigureColorSchemeProperties(MemberListBuilder<StyleSection> a)
             {
-                a.Required<string>(PropertyOf<StyleSection, string>(typeof(StyleSection), nameof(StyleSection.Name))).a("name");
+                a.Required<string>(PropertyOf<StyleSection, string>(typeof(StyleSection), nameof(StyleSection.Name))).Name("name");
                 // Each entry of "colors" is itself a JSON array whose strings fill
                 // StringCollectionData.Items, so the value is a list of string lists.
-                a.Many<StringCollectionData>(PropertyOf<StyleSection, IReadOnlyList<StringCollectionData>>(typeof(StyleSection), nameof(StyleSection.Items))).a("colors").f(ColorsAction ?? (ColorsAction = new Action<TokenMapBuilder<StringCollectionData>>(Instance.ConfigureColorList)));
-                a.Required<bool?>(PropertyOf<StyleSection, bool?>(typeof(StyleSection), nameof(StyleSection.Visible))).a("needScaleColor");
+                a.Many<StringCollectionData>(PropertyOf<StyleSection, IReadOnlyList<StringCollectionData>>(typeof(StyleSection), nameof(StyleSection.Items))).Name("colors").Configure(ColorsAction ?? (ColorsAction = new Action<TokenMapBuilder<StringCollectionData>>(Instance.ConfigureColorList)));
+                a.Required<bool?>(PropertyOf<StyleSection, bool?>(typeof(StyleSection), nameof(StyleSection.Visible))).Name("needScaleColor");
             }
 
             internal void ConfigureColorList(TokenMapBuilder<StringCollectionData> a)
             {
                 // Only Array tokens are mapped, so each entry must be an array.
-                a.AddToken(JTokenType.Array).h<string>((Expression<Func<StringCollectionData, IReadOnlyList<string>>>) (e => e.Items));
+                a.AddToken(JTokenType.Array).Many<string>((Expression<Func<StringCollectionData, IReadOnlyList<string>>>) (e => e.Items));
             }
 
             internal void ConfigureLayoutProperties(MemberListBuilder<StyleOptions> a)
             {
                 // Both layout enums are written as nullable ints, and Optional lets either key be
                 // absent.
-                a.Optional<TextOrientation?>((Expression<Func<StyleOptions, TextOrientation?>>) (e => e.Horizontal)).a("direction").g<int?, NullableEnumConverter<TextOrientation>>();
-                a.Optional<ContainerDisplayMode?>((Expression<Func<StyleOptions, ContainerDisplayMode?>>) (e => e.Vertical)).a("displayAs").g<int?, NullableEnumConverter<ContainerDisplayMode>>();
-                a.Required<bool?>((Expression<Func<StyleOptions, bool?>>) (e => e.Wrapped)).a("collapsible");
+                a.Optional<TextOrientation?>((Expression<Func<StyleOptions, TextOrientation?>>) (e => e.Horizontal)).Name("direction").WithConverter<int?, NullableEnumConverter<TextOrientation>>();
+                a.Optional<ContainerDisplayMode?>((Expression<Func<StyleOptions, ContainerDisplayMode?>>) (e => e.Vertical)).Name("displayAs").WithConverter<int?, NullableEnumConverter<ContainerDisplayMode>>();
+                a.Required<bool?>((Expression<Func<StyleOptions, bool?>>) (e => e.Wrapped)).Name("collapsible");
             }
 
             /// <summary>
@@ -117,29 +117,29 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void ConfigureTimeProperties(MemberListBuilder<Triplet> a)
             {
-                a.Required<int?>((Expression<Func<Triplet, int?>>) (e => e.First)).a("hour");
-                a.Required<int?>((Expression<Func<Triplet, int?>>) (e => e.Second)).a("minute");
-                a.Required<int?>((Expression<Func<Triplet, int?>>) (e => e.Third)).a("second");
+                a.Required<int?>((Expression<Func<Triplet, int?>>) (e => e.First)).Name("hour");
+                a.Required<int?>((Expression<Func<Triplet, int?>>) (e => e.Second)).Name("minute");
+                a.Required<int?>((Expression<Func<Triplet, int?>>) (e => e.Third)).Name("second");
             }
 
             internal void ConfigureOptionProperties(MemberListBuilder<CellDetail> a)
             {
-                a.Required<string>((Expression<Func<CellDetail, string>>) (e => e.Text)).a("text");
-                a.Optional<DoubleOrTextValue>((Expression<Func<CellDetail, DoubleOrTextValue>>) (e => e.Value)).a("value").f(ExtensionItemsCallback ?? (ExtensionItemsCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureItemValue)));
+                a.Required<string>((Expression<Func<CellDetail, string>>) (e => e.Text)).Name("text");
+                a.Optional<DoubleOrTextValue>((Expression<Func<CellDetail, DoubleOrTextValue>>) (e => e.Value)).Name("value").Configure(ExtensionItemsCallback ?? (ExtensionItemsCallback = new Action<TokenMapBuilder<DoubleOrTextValue>>(Instance.ConfigureItemValue)));
             }
 
             internal void ConfigureItemValue(TokenMapBuilder<DoubleOrTextValue> a)
             {
-                a.AddToken(JTokenType.Float).b<double?>((Expression<Func<DoubleOrTextValue, double?>>) (e => e.DoubleValue));
-                a.AddToken(JTokenType.String).b<string>((Expression<Func<DoubleOrTextValue, string>>) (e => e.TextValue));
+                a.AddToken(JTokenType.Float).Required<double?>((Expression<Func<DoubleOrTextValue, double?>>) (e => e.DoubleValue));
+                a.AddToken(JTokenType.String).Required<string>((Expression<Func<DoubleOrTextValue, string>>) (e => e.TextValue));
             }
 
             internal void ConfigureOffsetProperties(MemberListBuilder<MarginSize> a)
             {
                 // Width maps to "horizontal" and Height maps to "vertical". Both are nullable
                 // doubles, so the keys are always present but may hold null.
-                a.Required<double?>((Expression<Func<MarginSize, double?>>) (e => e.Width)).a("horizontal");
-                a.Required<double?>((Expression<Func<MarginSize, double?>>) (e => e.Height)).a("vertical");
+                a.Required<double?>((Expression<Func<MarginSize, double?>>) (e => e.Width)).Name("horizontal");
+                a.Required<double?>((Expression<Func<MarginSize, double?>>) (e => e.Height)).Name("vertical");
             }
         }
     }

@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.VmlLabelEntries>(tx =>
                 {
                     tx.Required(t => t.Label).Name("n_");
-                    tx.Many(t => t.Entries).Name("c_").Variant(v =>
+                    tx.Many(t => t.Entries).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -251,7 +251,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.VmlSourceTargets>(tx =>
                 {
                     tx.Required(t => t.Source).Name("n_");
-                    tx.Many(t => t.Targets).Name("c_").Variant(v =>
+                    tx.Many(t => t.Targets).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.VmlIdentifierElements>(tx =>
                 {
                     tx.Required(t => t.Identifier).Name("n_");
-                    tx.Many(t => t.Elements).Name("c_").Variant(v =>
+                    tx.Many(t => t.Elements).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -325,7 +325,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.VmlLocationPoints>(tx =>
                 {
                     tx.Required(t => t.Location).Name("n_");
-                    tx.Many(t => t.Points).Name("c_").Variant(v =>
+                    tx.Many(t => t.Points).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -335,7 +335,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.VmlDirectionSteps>(tx =>
                 {
                     tx.Required(t => t.Direction).Name("n_");
-                    tx.Many(t => t.Steps).Name("c_").Variant(v =>
+                    tx.Many(t => t.Steps).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -363,7 +363,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.VmlRangeCells>(tx =>
                 {
                     tx.Required(t => t.Range).Name("n_");
-                    tx.Many(t => t.Cells).Name("c_").Variant(v =>
+                    tx.Many(t => t.Cells).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.VmlSequenceFrames>(tx =>
                 {
                     tx.Required(t => t.Sequence).Name("n_");
-                    tx.Many(t => t.Frames).Name("c_").Variant(v =>
+                    tx.Many(t => t.Frames).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -383,7 +383,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.VmlOptionChoices>(tx =>
                 {
                     tx.Required(t => t.Option).Name("n_");
-                    tx.Many(t => t.Choices).Name("c_").Variant(v =>
+                    tx.Many(t => t.Choices).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -393,7 +393,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.VmlKindGroups>(tx =>
                 {
                     tx.Required(t => t.Kind).Name("n_");
-                    tx.Many(t => t.Groups).Name("c_").Variant(v =>
+                    tx.Many(t => t.Groups).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -403,7 +403,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.ShapeGroup>(tx =>
                 {
                     tx.Required(t => t.Name).Name("n_");
-                    tx.Many(t => t.Shapes).Name("c_").Variant(v =>
+                    tx.Many(t => t.Shapes).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -419,7 +419,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 msl.AddEntity<VmlDrawing.ShapeCollection>(tx =>
                 {
                     tx.Required(t => t.Name).Name("n_");
-                    tx.Many(t => t.Shapes).Name("c_").Variant(v =>
+                    tx.Many(t => t.Shapes).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
@@ -434,7 +434,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
                 msl.AddEntity<VmlDrawing.VmlDrawingPart2>(tx =>
                 {
-                    tx.Many(t => t.ShapeItems).Name("c_").Variant(v =>
+                    tx.Many(t => t.ShapeItems).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);
@@ -519,7 +519,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 {
                     tx.Required(t => t.Hue).Name("eqn");
                     tx.Required(t => t.Saturation).Name("style");
-                    tx.Many(t => t.Shapes).Name("c_").Variant(v =>
+                    tx.Many(t => t.Shapes).Name("c_").Configure(v =>
                     {
                         v.AddToken(JTokenType.String).Required(e => e.TextValue);
                         v.AddToken(JTokenType.Integer).Required(e => e.LongValue);

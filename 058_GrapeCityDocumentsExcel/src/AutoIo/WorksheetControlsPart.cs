@@ -28,75 +28,75 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 m.Named("CT_Worksheet_AlternateContent");
                 // "n_" and "c_" recur on every entity below: the first carries the element's own
                 // name, the second its child list, so they must stay identical across types.
-                m.Required(e => e.Name).a("n_");
-                m.Many(e => e.Options).a("c_");
+                m.Required(e => e.Name).Name("n_");
+                m.Many(e => e.Options).Name("c_");
             });
 
             a.AddEntity<ControlGroup>(m =>
             {
                 m.Named("CT_Worksheet_AlternateContent_Choice");
-                m.Required(e => e.Name).a("n_");
-                m.Many(e => e.Controls).a("c_");
+                m.Required(e => e.Name).Name("n_");
+                m.Many(e => e.Controls).Name("c_");
             });
 
             a.AddEntity<ControlSet>(m =>
             {
                 m.Named("CT_Controls");
-                m.Required(e => e.Label).a("n_");
-                m.Many(e => e.Entries).a("c_");
+                m.Required(e => e.Label).Name("n_");
+                m.Many(e => e.Entries).Name("c_");
             });
 
 
             a.AddEntity<Placement2>(m =>
             {
                 m.Named("CT_Control");
-                m.Required(e => e.Id).a("n_");
+                m.Required(e => e.Id).Name("n_");
                 // The shape id may arrive as a JSON integer or as a string; each token type fills
                 // its own property, and when the attribute is absent neither is set.
-                m.Optional(e => e.Anchor).a("shapeId").f(t =>
+                m.Optional(e => e.Anchor).Name("shapeId").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                     t.AddToken(JTokenType.String).Required(e => e.TextValue);
                 });
-                m.Required(e => e.Caption).a("name");
+                m.Required(e => e.Caption).Name("name");
                 // "r:id" keeps its namespace prefix so the relationship id round-trips under the
                 // same attribute name.
-                m.Required(e => e.Tag).a("r:id");
-                m.Many(e => e.Children).a("c_");
+                m.Required(e => e.Tag).Name("r:id");
+                m.Many(e => e.Children).Name("c_");
             });
 
 
             a.AddEntity<Appearance>(m =>
             {
                 m.Named("CT_ControlPr");
-                m.Required(e => e.Key).a("n_");
+                m.Required(e => e.Key).Name("n_");
                 // Each flag is written as "1" or "0", not as a JSON boolean, matching how the
                 // sheet stores these attributes.
-                m.Required(e => e.Value).a("defaultSize").e("1","0");
-                m.Required(e => e.Format).a("autoPict").e("1","0");
-                m.Required(e => e.Style).a("print").e("1","0");
-                m.Required(e => e.Font).a("locked").e("1","0");
-                m.Required(e => e.Color).a("disabled").e("1","0");
-                m.Many(e => e.Parts).a("c_");
+                m.Required(e => e.Value).Name("defaultSize").EnumType("1","0");
+                m.Required(e => e.Format).Name("autoPict").EnumType("1","0");
+                m.Required(e => e.Style).Name("print").EnumType("1","0");
+                m.Required(e => e.Font).Name("locked").EnumType("1","0");
+                m.Required(e => e.Color).Name("disabled").EnumType("1","0");
+                m.Many(e => e.Parts).Name("c_");
             });
 
 
             a.AddEntity<GridRegion>(m =>
             {
                 m.Named("CT_ObjectAnchor");
-                m.Required(e => e.Row).a("n_");
+                m.Required(e => e.Row).Name("n_");
                 // moveWithCells and sizeWithCells decide whether the control follows row and
                 // column changes; both use the same "1"/"0" encoding as the property flags.
-                m.Required(e => e.Column).a("moveWithCells").e("1","0");
-                m.Required(e => e.Size).a("sizeWithCells").e("1", "0");
-                m.Many(e => e.Cells).a("c_");
+                m.Required(e => e.Column).Name("moveWithCells").EnumType("1","0");
+                m.Required(e => e.Size).Name("sizeWithCells").EnumType("1", "0");
+                m.Many(e => e.Cells).Name("c_");
             });
 
             a.AddEntity<GridCell>(m =>
             {
                 m.Named("CT_Marker");
-                m.Required(e => e.Text).a("n_");
-                m.Many(e => e.Values).a("c_");
+                m.Required(e => e.Text).Name("n_");
+                m.Many(e => e.Values).Name("c_");
             });
 
             a.AddEntity<CellValue2>(m =>
@@ -114,58 +114,58 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
             a.AddEntity<Panel>(m =>
             {
-                m.Required(e => e.Description).a("n_");
-                m.Optional(e => e.Anchor).a("shapeId").f(t =>
+                m.Required(e => e.Description).Name("n_");
+                m.Optional(e => e.Anchor).Name("shapeId").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                     t.AddToken(JTokenType.String).Required(e => e.TextValue);
                 });
-                m.Required(e => e.Caption).a("name");
-                m.Many(e => e.Shapes).a("c_");
+                m.Required(e => e.Caption).Name("name");
+                m.Many(e => e.Shapes).Name("c_");
             });
 
             a.AddEntity<Shape2>(m =>
             {
-                m.Required(e => e.Caption).a("n_");
-                m.Required(e => e.Value).a("defaultSize").e("1", "0");
-                m.Required(e => e.Format).a("autoPict").e("1", "0");
-                m.Required(e => e.Style).a("print").e("1", "0");
-                m.Required(e => e.Font).a("locked").e("1", "0");
-                m.Required(e => e.Color).a("disabled").e("1", "0");
-                m.Many(e => e.Items).a("c_");
+                m.Required(e => e.Caption).Name("n_");
+                m.Required(e => e.Value).Name("defaultSize").EnumType("1", "0");
+                m.Required(e => e.Format).Name("autoPict").EnumType("1", "0");
+                m.Required(e => e.Style).Name("print").EnumType("1", "0");
+                m.Required(e => e.Font).Name("locked").EnumType("1", "0");
+                m.Required(e => e.Color).Name("disabled").EnumType("1", "0");
+                m.Many(e => e.Items).Name("c_");
             });
 
 
             a.AddEntity<Cell2>(m =>
             {
-                m.Required(e => e.Label).a("n_");
-                m.Required(e => e.Column).a("moveWithCells").e("1", "0");
-                m.Required(e => e.Size).a("sizeWithCells").e("1", "0");
-                m.Many(e => e.Entries).a("c_");
+                m.Required(e => e.Label).Name("n_");
+                m.Required(e => e.Column).Name("moveWithCells").EnumType("1", "0");
+                m.Required(e => e.Size).Name("sizeWithCells").EnumType("1", "0");
+                m.Many(e => e.Entries).Name("c_");
             });
 
             a.AddEntity<Frame2>(m =>
             {
-                m.Required(e => e.Tag).a("n_");
-                m.Optional(e => e.Anchor).a("shapeId").f(t =>
+                m.Required(e => e.Tag).Name("n_");
+                m.Optional(e => e.Anchor).Name("shapeId").Configure(t =>
                 {
                     t.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                     t.AddToken(JTokenType.String).Required(e => e.TextValue);
                 });
-                m.Required(e => e.Caption).a("name");
-                m.Required(e => e.Text).a("r:id");
-                m.Many(e => e.Choices).a("c_");
+                m.Required(e => e.Caption).Name("name");
+                m.Required(e => e.Text).Name("r:id");
+                m.Many(e => e.Choices).Name("c_");
             });
 
             a.AddEntity<Choice>(m =>
             {
-                m.Required(e => e.Name).a("n_");
-                m.Required(e => e.Value).a("defaultSize").e("1", "0");
-                m.Required(e => e.Format).a("autoPict").e("1", "0");
-                m.Required(e => e.Style).a("print").e("1", "0");
-                m.Required(e => e.Font).a("locked").e("1", "0");
-                m.Required(e => e.Color).a("disabled").e("1", "0");
-                m.Many(e => e.Anchors).a("c_").f(t =>
+                m.Required(e => e.Name).Name("n_");
+                m.Required(e => e.Value).Name("defaultSize").EnumType("1", "0");
+                m.Required(e => e.Format).Name("autoPict").EnumType("1", "0");
+                m.Required(e => e.Style).Name("print").EnumType("1", "0");
+                m.Required(e => e.Font).Name("locked").EnumType("1", "0");
+                m.Required(e => e.Color).Name("disabled").EnumType("1", "0");
+                m.Many(e => e.Anchors).Name("c_").Configure(t =>
                 {
                     // An object token is read into Cell, alongside the integer and string forms,
                     // so a child here may be a nested cell as well as a plain value.

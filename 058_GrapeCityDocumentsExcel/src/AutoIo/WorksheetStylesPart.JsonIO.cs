@@ -71,13 +71,13 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // The JSON key names given to a(...) in these mappings are the stored format.
                 // Renaming one stops existing files from reading back the same way and changes
                 // what gets written.
-                r.Optional(e => e.Styles).a("lossless");
+                r.Optional(e => e.Styles).Name("lossless");
             });
             builder.AddEntity<StyleSet>(r =>
             {
                 // The defaultStyle value can take two shapes: a JSON object maps to Appearance and
                 // a JSON boolean maps to IsEnabled. Each token type picks exactly one member.
-                r.Optional(e => e.Format).a("defaultStyle").f(b =>
+                r.Optional(e => e.Format).Name("defaultStyle").Configure(b =>
                 {
                     b.AddToken(JTokenType.Object).Optional(e => e.Appearance);
                     b.AddToken(JTokenType.Boolean).Required(e => e.IsEnabled);
@@ -101,17 +101,17 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 r.Named("CT_Lossless_Style");
                 // A string token maps to Key and an object token maps to Definition. This lets the
                 // same key hold either a reference name or an inline value.
-                r.Optional(e => e.Font).a("backColor").f(b =>
+                r.Optional(e => e.Font).Name("backColor").Configure(b =>
                 {
                     b.AddToken(JTokenType.String).Required(e => e.Key);
                     b.AddToken(JTokenType.Object).Optional(e => e.Definition);
                 });
-                r.Required(e => e.NumberFormat).a("foreColor");
+                r.Required(e => e.NumberFormat).Name("foreColor");
                 // The alignment enums are carried as nullable ints, so a missing value stays null
                 // instead of becoming the enum's zero member.
                 r.Optional(e => e.HorizontalAlignment).a("hAlign").g<int?, NullableEnumConverter<HorizontalAlignment2>>();
                 r.Optional(e => e.VerticalAlignment).a("vAlign").g<int?, NullableEnumConverter<VerticalAlignment2>>();
-                r.Optional(e => e.Fill).a("font").g<string, FontConverter>();
+                r.Optional(e => e.Fill).Name("font").WithConverter<string, FontConverter>();
                 r.Required(e => e.Hyperlink).a("themeFont");
                 r.Optional(e => e.Borders).a("formatter").f(b =>
                 {
@@ -161,8 +161,8 @@ namespace GrapeCity.Documents.Excel.AutoIo
             {
                 r.Named("CT_Lossless_GeneralFormatter");
                 // When the formatter name is absent it falls back to "General".
-                r.Required(e => e.Name).a("formatCached").c("General");
-                r.Required(e => e.Value).a("customerCultureName");
+                r.Required(e => e.Name).Name("formatCached").Default("General");
+                r.Required(e => e.Value).Name("customerCultureName");
             });
             builder.AddEntity<ExtendedStyleData>(r =>
             {
@@ -170,10 +170,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 // unchanged on save.
                 r.WithJObject(e => e.Extra);
                 r.Named("CT_Lossless_CustomFormatter");
-                r.Required(e => e.Name).a("formatCached");
-                r.Required(e => e.Type).a("cultureName");
+                r.Required(e => e.Name).Name("formatCached");
+                r.Required(e => e.Type).Name("cultureName");
                 // The version is stored as an empty string by default rather than null.
-                r.Required(e => e.Version).a("typeName").c("");
+                r.Required(e => e.Version).Name("typeName").Default("");
             });
             builder.AddEntity<StyleRecord>(r =>
             {
@@ -181,75 +181,75 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 r.Required(e => e.Value).a("customerCultureName");
                 r.Required(e => e.Type).a("cultureName");
                 r.Required(e => e.Version).a("typeName").c("");
-                r.Required(e => e.Name).a("formatCached");
+                r.Required(e => e.Name).Name("formatCached");
             });
             builder.AddEntity<IndexedValue>(r =>
             {
                 r.Named("CT_Lossless_LineBorder");
                 // A line border with no color defaults to "black", and one with no style defaults
                 // to 0.
-                r.Required(e => e.Text).a("color").c("black");
-                r.Required(e => e.Index).a("style").c(0);
+                r.Required(e => e.Text).Name("color").Default("black");
+                r.Required(e => e.Index).Name("style").Default(0);
             });
             builder.AddEntity<NamedEffect>(r =>
             {
                 RuleExtensions.RegisterTypes(r);
                 r.Named("CT_Lossless_LabelOptions");
-                r.Required(e => e.Level).a("alignment").c(0);
+                r.Required(e => e.Level).Name("alignment").Default(0);
                 // Visibility defaults to 2. An integer token fills LongValue and a string token
                 // fills TextValue.
-                r.Optional(e => e.Decoration).a("visibility").c(2).f(b =>
+                r.Optional(e => e.Decoration).Name("visibility").Default(2).Configure(b =>
                 {
                     b.AddToken(JTokenType.Integer).Required(e => e.LongValue);
                     b.AddToken(JTokenType.String).Required(e => e.TextValue);
                 });
-                r.Optional(e => e.Fill).a("font").g<string, FontConverter>();
-                r.Required(e => e.Name).a("foreColor");
-                r.Required(e => e.Description).a("margin");
+                r.Optional(e => e.Fill).Name("font").WithConverter<string, FontConverter>();
+                r.Required(e => e.Name).Name("foreColor");
+                r.Required(e => e.Description).Name("margin");
             });
             builder.AddEntity<DrawingStyle>(r =>
             {
-                r.Required(e => e.Title).a("patternColor");
-                r.Required(e => e.Source).a("backgroundColor");
-                r.Required(e => e.Scale).a("degree");
-                r.Required(e => e.OffsetX).a("left");
-                r.Required(e => e.OffsetY).a("right");
-                r.Required(e => e.Opacity).a("top");
-                r.Required(e => e.Rotation).a("bottom");
+                r.Required(e => e.Title).Name("patternColor");
+                r.Required(e => e.Source).Name("backgroundColor");
+                r.Required(e => e.Scale).Name("degree");
+                r.Required(e => e.OffsetX).Name("left");
+                r.Required(e => e.OffsetY).Name("right");
+                r.Required(e => e.Opacity).Name("top");
+                r.Required(e => e.Rotation).Name("bottom");
                 // The stops arrays in this and the following gradient entities share the key name
                 // "stops" and are told apart only by their owning entity.
-                r.Many(e => e.Items).a("stops");
+                r.Many(e => e.Items).Name("stops");
                 // The type can be an integer, which is read as a BrushPattern through a nullable
                 // converter, or a string, which is read as Text.
-                r.Optional(e => e.Alignment).a("type").f(b =>
+                r.Optional(e => e.Alignment).Name("type").Configure(b =>
                 {
-                    b.AddToken(JTokenType.Integer).Optional(e => e.Mode).g<int?, NullableEnumConverter<BrushPattern>>();
+                    b.AddToken(JTokenType.Integer).Optional(e => e.Mode).WithConverter<int?, NullableEnumConverter<BrushPattern>>();
                     b.AddToken(JTokenType.String).Required(e => e.Text);
                 });
             });
             builder.AddEntity<ShapeGeometry>(r =>
             {
-                r.Required(e => e.Size).a("type");
-                r.Required(e => e.Caption).a("patternColor");
-                r.Required(e => e.Note).a("backgroundColor");
+                r.Required(e => e.Size).Name("type");
+                r.Required(e => e.Caption).Name("patternColor");
+                r.Required(e => e.Note).Name("backgroundColor");
             });
             builder.AddEntity<GroupedItems>(r =>
             {
-                r.Required(e => e.Weight).a("degree");
-                r.Many(e => e.Entries).a("stops");
+                r.Required(e => e.Weight).Name("degree");
+                r.Many(e => e.Entries).Name("stops");
             });
             builder.AddEntity<LayoutSettings>(r =>
             {
-                r.Required(e => e.Text).a("type");
-                r.Required(e => e.Left).a("left");
-                r.Required(e => e.Top).a("right");
-                r.Required(e => e.Width).a("top");
-                r.Required(e => e.Height).a("bottom");
-                r.Many(e => e.Segments).a("stops");
+                r.Required(e => e.Text).Name("type");
+                r.Required(e => e.Left).Name("left");
+                r.Required(e => e.Top).Name("right");
+                r.Required(e => e.Width).Name("top");
+                r.Required(e => e.Height).Name("bottom");
+                r.Many(e => e.Segments).Name("stops");
             });
             builder.AddEntity<DataPoint>(r =>
             {
-                r.Required(e => e.Label).a("color");
+                r.Required(e => e.Label).Name("color");
                 r.Required(e => e.Value).a("position");
             });
         }

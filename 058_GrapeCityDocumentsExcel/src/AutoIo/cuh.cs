@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 
         public override void Apply(ModelBuilder n1kb)
         {
-            foreach (var nxc1 in n1kb.Registry.d)
+            foreach (var nxc1 in n1kb.Registry.Entities)
             {
                 // The set holds the types to skip despite its name; a type added through
                 // ExcludeType keeps its string members unmapped.
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             //遍历转换器的元素类型
             if (nxc.IsConverted)
             {
-                foreach (var item in nxc.Converter.c)
+                foreach (var item in nxc.Converter.Entries)
                 {
                     foreach (var prop in c(item.ElementConverter))
                         yield return prop;
@@ -91,7 +91,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
         {
             // Single throws unless exactly one StringPropertyRewriter is registered in the
             // context.
-            var plu = resb.Context.f.b.OfType<StringPropertyRewriter>().Single();
+            var plu = resb.Context.Metadata.Definitions.OfType<StringPropertyRewriter>().Single();
             plu.ExcludeType<T>();
         }
     }

@@ -68,94 +68,94 @@ namespace GrapeCity.Documents.Excel.AutoIo.FormControls
         {
             builder.AddEntity<ChartOptions2>(s =>
             {
-                s.Optional(e => e.Layout).HasName("props");
-                s.Optional(e => e.Scales).HasName("anchorInfo");
-                s.Optional(e => e.Series).HasName("style");
+                s.Optional(e => e.Layout).Name("props");
+                s.Optional(e => e.Scales).Name("anchorInfo");
+                s.Optional(e => e.Series).Name("style");
                 // IsVisible is stored under the "disabled" key, so the JSON key and the member
                 // name do not read the same way.
-                s.Required(e => e.IsVisible).HasName("disabled");
+                s.Required(e => e.IsVisible).Name("disabled");
             });
 
             // Every control setting is kept as text, one member per key, so numbers such as min,
             // max and inc are not parsed here.
             builder.AddEntity<StringHolder>(s =>
             {
-                s.Required(e => e.Text01).HasName("objectType");
-                s.Required(e => e.Text02).HasName("seltype");
-                s.Required(e => e.Text03).HasName("dx");
-                s.Required(e => e.Text04).HasName("fmlaLink");
-                s.Required(e => e.Text05).HasName("fmlaRange");
-                s.Required(e => e.Text06).HasName("min");
-                s.Required(e => e.Text07).HasName("max");
-                s.Required(e => e.Text08).HasName("inc");
-                s.Required(e => e.Text09).HasName("sel");
-                s.Required(e => e.Text10).HasName("multiSel");
-                s.Required(e => e.Text11).HasName("page");
-                s.Required(e => e.Text12).HasName("dropLines");
-                s.Required(e => e.Text13).HasName("dropStyle");
-                s.Required(e => e.Text14).HasName("val");
-                s.Required(e => e.Text15).HasName("firstButton");
-                s.Required(e => e.Text16).HasName("checked");
-                s.Required(e => e.Text17).HasName("lockText");
-                s.Required(e => e.Text18).HasName("noThreeD");
-                s.Required(e => e.Text19).HasName("horiz");
+                s.Required(e => e.Text01).Name("objectType");
+                s.Required(e => e.Text02).Name("seltype");
+                s.Required(e => e.Text03).Name("dx");
+                s.Required(e => e.Text04).Name("fmlaLink");
+                s.Required(e => e.Text05).Name("fmlaRange");
+                s.Required(e => e.Text06).Name("min");
+                s.Required(e => e.Text07).Name("max");
+                s.Required(e => e.Text08).Name("inc");
+                s.Required(e => e.Text09).Name("sel");
+                s.Required(e => e.Text10).Name("multiSel");
+                s.Required(e => e.Text11).Name("page");
+                s.Required(e => e.Text12).Name("dropLines");
+                s.Required(e => e.Text13).Name("dropStyle");
+                s.Required(e => e.Text14).Name("val");
+                s.Required(e => e.Text15).Name("firstButton");
+                s.Required(e => e.Text16).Name("checked");
+                s.Required(e => e.Text17).Name("lockText");
+                s.Required(e => e.Text18).Name("noThreeD");
+                s.Required(e => e.Text19).Name("horiz");
             });
 
             // The two anchor corners. Either may be missing from the JSON.
             builder.AddEntity<AxisScalePair>(s =>
             {
-                s.Optional(e => e.Primary).HasName("startPoint");
-                s.Optional(e => e.Secondary).HasName("endPoint");
+                s.Optional(e => e.Primary).Name("startPoint");
+                s.Optional(e => e.Secondary).Name("endPoint");
             });
 
             // Cell position of one anchor corner: a column and a row, each with an offset.
             builder.AddEntity<AxisScale>(s =>
             {
-                s.Required(e => e.Minimum).HasName("col");
-                s.Required(e => e.Maximum).HasName("colOffset");
-                s.Required(e => e.MajorUnit).HasName("row");
-                s.Required(e => e.MinorUnit).HasName("rowOffset");
+                s.Required(e => e.Minimum).Name("col");
+                s.Required(e => e.Maximum).Name("colOffset");
+                s.Required(e => e.MajorUnit).Name("row");
+                s.Required(e => e.MinorUnit).Name("rowOffset");
             });
 
             // Fill and line styles are both optional.
             builder.AddEntity<SeriesOptions>(s =>
             {
-                s.Optional(e => e.Series).HasName("fill");
-                s.Optional(e => e.Axis).HasName("line");
+                s.Optional(e => e.Series).Name("fill");
+                s.Optional(e => e.Axis).Name("line");
             });
 
             builder.AddEntity<SeriesSpec>(s =>
             {
-                s.Required(e => e.Name).HasName("color");
-                s.Required(e => e.Size).HasName("transparency");
-                s.Required(e => e.Format).HasName("src");
-                s.Required(e => e.Enabled).HasName("tilePictureAsTexture");
-                s.Required(e => e.Order).HasName("type");
-                s.Required(e => e.Count).HasName("direction");
-                s.Required(e => e.Ratio).HasName("angle");
+                s.Required(e => e.Name).Name("color");
+                s.Required(e => e.Size).Name("transparency");
+                s.Required(e => e.Format).Name("src");
+                s.Required(e => e.Enabled).Name("tilePictureAsTexture");
+                s.Required(e => e.Order).Name("type");
+                s.Required(e => e.Count).Name("direction");
+                s.Required(e => e.Ratio).Name("angle");
                 // Gradient stops are a list. Each item maps through the DataPoint entity below.
-                s.Many(e => e.Points).HasName("stops");
+                s.Many(e => e.Points).Name("stops");
             });
 
             // One gradient stop: its color, transparency and position.
             builder.AddEntity<DataPoint>(s =>
             {
-                s.Required(e => e.Label).HasName("color");
-                s.Required(e => e.Low).HasName("transparency");
-                s.Required(e => e.High).HasName("position");
+                s.Required(e => e.Label).Name("color");
+                s.Required(e => e.Low).Name("transparency");
+                s.Required(e => e.High).Name("position");
             });
 
             // Line style settings. The member names do not match the JSON keys, so use the keys as
             // the reference.
             builder.AddEntity<AxisOptions>(s =>
             {
-                s.Required(e => e.Gap).HasName("width");
-                s.Required(e => e.Title).HasName("color");
-                s.Required(e => e.Minimum).HasName("transparency");
-                s.Required(e => e.Maximum).HasName("capType");
-                s.Required(e => e.Format).HasName("dashStyle");
-                s.Required(e => e.Prefix).HasName("lineStyle");
-                s.Required(e => e.Suffix).HasName("joinStyle");
+                s.Required(e => e.Gap).Name("width");
+                s.Required(e => e.Title).Name("color");
+                s.Required(e => e.Minimum).Name("transparency");
+                s.Required(e => e.Maximum).Name("capType");
+                s.Required(e => e.Format).Name("dashStyle");
+                s.Required(e => e.Prefix).Name("lineStyle");
+                s.Required(e => e.Suffix).Name("joinStyle");
             });
         }
 

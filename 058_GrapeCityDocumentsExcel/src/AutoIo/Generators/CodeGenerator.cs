@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Excel.AutoIo.Generators
     using System;
     abstract class CodeGenerator
     {
-        public abstract string Generate(GeneratorContext context);
+        public abstract string Generate(GenerationContext context);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetHeader([System.Runtime.CompilerServices.CallerFilePath] string? sourceGeneratorFilePath = null)
