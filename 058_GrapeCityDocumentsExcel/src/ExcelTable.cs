@@ -116,26 +116,26 @@ namespace GrapeCity.Documents.Excel
         {
             // The four stripe and first/last column flags are stored on the sort state object of
             // the model.
-            get { return CoreTable.SortState.q; }
-            set { CoreTable.SortState.q = value; }
+            get { return CoreTable.SortState.ShowColumnStripes; }
+            set { CoreTable.SortState.ShowColumnStripes = value; }
         }
 
         public bool ShowTableStyleFirstColumn
         {
-            get { return CoreTable.SortState.k; }
-            set { CoreTable.SortState.k = value; }
+            get { return CoreTable.SortState.ShowFirstColumn; }
+            set { CoreTable.SortState.ShowFirstColumn = value; }
         }
 
         public bool ShowTableStyleLastColumn
         {
-            get { return CoreTable.SortState.m; }
-            set { CoreTable.SortState.m = value; }
+            get { return CoreTable.SortState.ShowLastColumn; }
+            set { CoreTable.SortState.ShowLastColumn = value; }
         }
 
         public bool ShowTableStyleRowStripes
         {
-            get { return CoreTable.SortState.o; }
-            set { CoreTable.SortState.o = value; }
+            get { return CoreTable.SortState.ShowRowStripes; }
+            set { CoreTable.SortState.ShowRowStripes = value; }
         }
 
         public bool ShowTotals
@@ -150,14 +150,14 @@ namespace GrapeCity.Documents.Excel
             {
                 // A table without a style name reports null. A name that the workbook cannot
                 // resolve throws instead of returning null.
-                if (CoreTable.SortState.TableStyle == null) return null;
+                if (CoreTable.SortState.Name == null) return null;
                 var st = ((TableManager)this.tables).Workbook;
-                var ts = st.FindStyle(CoreTable.SortState.TableStyle);
+                var ts = st.FindStyle(CoreTable.SortState.Name);
                 if (ts == null) throw new ArgumentException(ResourceStrings.ExceptionTableInvalidStyleName2);
                 return new TableStyle(this.worksheet.Book, st, ts);
             }
             // Only the name is stored; it is looked up again on every read.
-            set { CoreTable.SortState.TableStyle = value.Name; }
+            set { CoreTable.SortState.Name = value.Name; }
         }
 
         public IRange HeaderRange
@@ -425,7 +425,7 @@ namespace GrapeCity.Documents.Excel
             if (_table.Range.RowCount > 0 && _table.Range.ColumnCount > 0)
             {
                 if (tableStyle != null && !string.IsNullOrEmpty(tableStyle.Name))
-                    _table.SortState.TableStyle = tableStyle.Name;
+                    _table.SortState.Name = tableStyle.Name;
 
                 if (_table.headerRowCount != 0)
                     foreach (var column in _table.Columns)

@@ -509,8 +509,8 @@ namespace GrapeCity.Documents.Excel
                     // two parts share the same key.
                     if (base.Workbook.LabelGroups.TryGetValue(this.sheetKey, out List<AttachmentPart> list))
                     {
-                        var dictionary = list.ToDictionary((AttachmentPart part) => part.c, (AttachmentPart part) => part.d);
-                        store.a(this.sheet.ChartObjects, base.Workbook.Pending, dictionary);
+                        var dictionary = list.ToDictionary((AttachmentPart part) => part.Name, (AttachmentPart part) => part.Data);
+                        store.Apply(this.sheet.ChartObjects, base.Workbook.Pending, dictionary);
                     }
 
                     break;
@@ -581,7 +581,7 @@ namespace GrapeCity.Documents.Excel
                 bool flag2 = reader.GetTokenType() != Newtonsoft.Json.JsonToken.Null;
                 if (flag2)
                 {
-                    store.d[name] = SheetJsonLoader.ReadAttachment(reader, handler);
+                    store.Attachments[name] = SheetJsonLoader.ReadAttachment(reader, handler);
                 }
             } while (reader.Read());
         }
@@ -642,19 +642,19 @@ namespace GrapeCity.Documents.Excel
                     case "type":
                         if (SheetJsonLoader.TryReadScalarString(reader, out text))
                         {
-                            attachment.f = text;
+                            attachment.Type = text;
                         }
                         break;
                     case "name":
                         if (SheetJsonLoader.TryReadScalarString(reader, out text))
                         {
-                            attachment.e = text;
+                            attachment.Name = text;
                         }
                         break;
                     case "dataUrl":
                         if (SheetJsonLoader.TryReadScalarString(reader, out text))
                         {
-                            attachment.d = text;
+                            attachment.DataUrl = text;
                         }
                         break;
                     default:

@@ -1059,7 +1059,7 @@ namespace GrapeCity.Documents.Excel
 							if (!jreader.Read())
 								throw new FormatException("Error reading from JsonReader. File was truncated.");
 							AttachmentStore att = ReadJObject(jreader);
-							att.a(sheet.ChartObjects, pendingChanges, null);
+							att.Apply(sheet.ChartObjects, pendingChanges, null);
 							break;
 						case "rightToLeft":
 							sheet.SheetView.IsRightToLeft = jreader.ReadAsBoolean().GetValueOrDefault();
@@ -1116,7 +1116,7 @@ namespace GrapeCity.Documents.Excel
 						}
 						if (reader.TokenType != Newtonsoft.Json.JsonToken.Null)
 						{
-							obj.d[name] = ReadResourceInfo(reader);
+							obj.Attachments[name] = ReadResourceInfo(reader);
 						}
 						break;
 					case Newtonsoft.Json.JsonToken.EndObject:
@@ -1175,7 +1175,7 @@ namespace GrapeCity.Documents.Excel
 									if(reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
 										throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
 
-									child.f = Convert.ToString(reader.Value);
+									child.Type = Convert.ToString(reader.Value);
 								}
 								break;
 							case "name":
@@ -1188,7 +1188,7 @@ namespace GrapeCity.Documents.Excel
 									if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
 										throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
 
-									child.e = Convert.ToString(reader.Value);
+									child.Name = Convert.ToString(reader.Value);
 								}
 								break;
 							case "dataUrl":
@@ -1201,7 +1201,7 @@ namespace GrapeCity.Documents.Excel
 									if (reader.TokenType == Newtonsoft.Json.JsonToken.StartObject || reader.TokenType == Newtonsoft.Json.JsonToken.StartArray)
 										throw new FormatException(string.Format("Unexpected token type '{0}'.", reader.TokenType));
 
-									child.d = Convert.ToString(reader.Value);
+									child.DataUrl = Convert.ToString(reader.Value);
 								}
 								break;
 							default:

@@ -130,9 +130,9 @@ namespace GrapeCity.Documents.Excel
             }
 
             AttachmentStore ss = new AttachmentStore();
-            if (s.ChartObjects.Attachments.Entries.Count > 0)
+            if (s.ChartObjects.Cells.Spans.Count > 0)
             {
-                ss.Load(s.ChartObjects, null);
+                ss.Write(s.ChartObjects, null);
             }
             logger.LogDebug($"MaxRowColumnCount of sheet[{s.Name}]: row[{maxRowCount}], column[{maxColCount}]");
 
@@ -398,7 +398,7 @@ namespace GrapeCity.Documents.Excel
                 Columns = CollectRangeTags(s, depMap, RangeScope.Column, maxRowCount, maxColCount)
             };
 
-            WriteSheetData(s, maxRowCount, maxColCount, jw, ssMap, depMap, ss.StyleIndexMap);
+            WriteSheetData(s, maxRowCount, maxColCount, jw, ssMap, depMap, ss.IdMap);
 
             jw.EndProperty();
 
@@ -676,7 +676,7 @@ namespace GrapeCity.Documents.Excel
                 WriteCellData(s, maxRowCount, maxColCount, jw);
             }
 
-            if (s.ChartObjects.Attachments.Entries.Count > 0)
+            if (s.ChartObjects.Cells.Spans.Count > 0)
             {
                 jw.WritePropertyName("attachments");
                 WriteAttachments(jw, ss);

@@ -456,7 +456,7 @@ namespace GrapeCity.Documents.Excel
 
                 var style = WorkbookJsonSerializer.ReadSlicerStyle(styles, jsonReader);
                 if (!style.IsVisible)
-                    styles.DefaultStyleTable.Items.Add(style);
+                    styles.DefaultStyleTable.Context.Add(style);
                 slicer.StyleName = style.Name;
                 return;
             }

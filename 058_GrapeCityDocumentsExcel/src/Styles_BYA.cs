@@ -334,7 +334,7 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 // The index is checked against the default style table's count.
-                if (index < 0 || index >= styles.DefaultStyleTable.TableStyles.Count)
+                if (index < 0 || index >= styles.DefaultStyleTable.Context.Count)
                 {
                     throw new IndexOutOfRangeException();
                 }
@@ -347,7 +347,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        public int Count => styles.DefaultStyleTable.TableStyles.Count;
+        public int Count => styles.DefaultStyleTable.Context.Count;
 
         /// <summary>
         /// 指定した名前の新規テーブルスタイルを追加します。
@@ -381,7 +381,7 @@ namespace GrapeCity.Documents.Excel
 
         private bool ContainsStyle(string name)
         {
-            return styles.DefaultStyleTable.TableStyles.Contains(name);
+            return styles.DefaultStyleTable.Context.Contains(name);
         }
     }
 

@@ -412,7 +412,7 @@ namespace GrapeCity.Documents.Excel
       int depth = jsonReader.Depth;
       TableStyleDefinition style = null;
       TableModel table = new TableModel();
-      table.SortState = new TableStyleOptions();
+      table.SortState = new Core.Table.TableStyleOptions();
       int row = -1, col = -1, rowCount = -1, colCount = -1;
       // These defaults apply when a key is missing: a header shown, no footer, rows banded.
       bool showHeader = true;
@@ -647,7 +647,7 @@ namespace GrapeCity.Documents.Excel
       int depth = jsonReader.Depth;
       style = null;
       TableModel table = new TableModel();
-      table.SortState = new TableStyleOptions();
+      table.SortState = new Core.Table.TableStyleOptions();
       RowFilterVisibleColumns = new List<int>();
       int row = -1, col = -1, rowCount = -1, colCount = -1;
       bool showHeader = true;
@@ -1157,7 +1157,7 @@ namespace GrapeCity.Documents.Excel
               return style;
             }
           }
-          stylePool.DefaultStyleTable.TableStyles.Add(style);
+          stylePool.DefaultStyleTable.Context.Add(style);
         }
         return style;
       }

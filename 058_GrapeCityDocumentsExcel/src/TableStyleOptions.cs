@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Excel
         public const String DefaultTableStyle = "TableStyleMedium2";
         public const String DefaultSlicerStyle = "SlicerStyleLight1";
         public const String DefaultPivotStyle = "PivotStyleLight16";
-        TableStyleCollection context;
+        TableStyleDefinitionCollection context;
         int styleId;
         bool isSelected;
         string tableStyle;
@@ -28,13 +28,13 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public TableStyleOptions(CustomStyleManager manager)
         {
-            this.context = new TableStyleCollection(manager);
+            this.context = new TableStyleDefinitionCollection(manager);
             this.tableStyle = DefaultTableStyle;
             slicerStyle = DefaultSlicerStyle;
             pivotStyle = DefaultPivotStyle;
         }
 
-        public TableStyleCollection Context
+        public TableStyleDefinitionCollection Context
         {
             get { return context; }
             set { context = value; }

@@ -1829,7 +1829,7 @@ namespace GrapeCity.Documents.Excel
       TableStyleDefinition bsc = rw.DefaultStyleTable.Context[a];
       // Removing a style that is a workbook default resets that default to the built-in table,
       // pivot or slicer style.
-      if (bsc != null && rw.DefaultStyleTable.Context.b(bsc))
+      if (bsc != null && rw.DefaultStyleTable.Context.Remove(bsc))
       {
         if (a.Equals(rw.FontName, StringComparison.OrdinalIgnoreCase))
           rw.FontName = "TableStyleMedium2";
@@ -1845,8 +1845,8 @@ namespace GrapeCity.Documents.Excel
         Worksheet3 sheet = this.Sheets[index];
         foreach (TableModel table in sheet.Tables.Tables)
         {
-          if (a.Equals(table.SortState.TableStyle, StringComparison.OrdinalIgnoreCase))
-            table.SortState.TableStyle = rw.FontName;
+          if (a.Equals(table.SortState.Name, StringComparison.OrdinalIgnoreCase))
+            table.SortState.Name = rw.FontName;
         }
         foreach (PivotTable2 pivot in sheet.DataTables.Tables)
         {

@@ -336,7 +336,7 @@ namespace GrapeCity.Documents.Excel
 
             var styleCollection = ((IStyleCollection2)book.RenderContext.Layout.NameStyleTable).DefaultStyleTable.Context;
 
-            Dictionary<string, List<TableStyleDefinition>> containerDictionary = styleCollection.d();
+            Dictionary<string, List<TableStyleDefinition>> containerDictionary = styleCollection.GetByCategory();
             var slicerStyles = containerDictionary["Slicer"];
             var tableStyles = containerDictionary["Table"];
             var pivotTableStyles = containerDictionary["Pivot"];

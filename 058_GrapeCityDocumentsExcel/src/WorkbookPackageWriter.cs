@@ -281,11 +281,11 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (var dir in key.Attachments)
             {
-                foreach (var file in dir.d)
+                foreach (var file in dir.Parts)
                 {
                     // Slash path that SplitNestedParts later turns into nested objects; the empty
                     // content type gives a zip entry name with no extension.
-                    var part = new PackageEntry($"attachments/{dir.c}/{file.c}", new MediaPart(file.d), string.Empty);
+                    var part = new PackageEntry($"attachments/{dir.SheetName}/{file.Name}", new MediaPart(file.Data), string.Empty);
                     parts.Add(part);
                 }
             }

@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Excel
             Children.Add(new SheetFormatPrElement(worksheet));
             Children.Add(new ColumnsPart(worksheet, Link));
 
-            if (this.worksheet.ChartObjects.Store.Entries.Count > 0)
+            if (this.worksheet.ChartObjects.Cells.Spans.Count > 0)
             {
                 var list = new List<AttachmentPart>();
                 this.atw.Write(this.worksheet.ChartObjects, list);
@@ -450,7 +450,7 @@ namespace GrapeCity.Documents.Excel
                 SheetSerializer2 convertor = new SheetSerializer2();
                 // The header sheet is serialized with an empty attachment map, so its attachments
                 // are not carried into this JSON.
-                convertor.WriteSheet(worksheet.PreviousSheet, writer, AttachmentStore.EmptyMap);
+                convertor.WriteSheet(worksheet.PreviousSheet, writer, AttachmentStore.Empty);
                 string data = writer.ToString();
                 w.WriteRawValue2(data);
             }
@@ -466,7 +466,7 @@ namespace GrapeCity.Documents.Excel
                 w.WriteStartPart("colHeaderData");
                 StringJsonWriter writer = new StringJsonWriter();
                 SheetSerializer2 convertor = new SheetSerializer2();
-                convertor.WriteSheet(worksheet.NextSheet, writer, AttachmentStore.EmptyMap);
+                convertor.WriteSheet(worksheet.NextSheet, writer, AttachmentStore.Empty);
                 w.WriteRawValue2(writer.ToString());
             }
             else
@@ -605,7 +605,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             // Attachments are written only when the sheet has chart object entries.
-            if (worksheet.ChartObjects.Store.Entries.Count > 0)
+            if (worksheet.ChartObjects.Cells.Spans.Count > 0)
             {
                 w.WriteStartPart("attachments");
                 WriteAttachments(w, this.atw);
@@ -852,7 +852,7 @@ namespace GrapeCity.Documents.Excel
         private static void WriteAttachments(XmlWriterBase w, AttachmentStore attachments)
         {
             w.WriteStartElement();
-            foreach (KeyValuePair<string, Attachment> entry in attachments.Items)
+            foreach (KeyValuePair<string, Attachment> entry in attachments.Attachments)
             {
                 if (entry.Value != null)
                 {

@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Excel.Template
                         // false. Otherwise the result table keeps its own name.
                         if (!a.Workbook.CalculationEngine.Workbook.kq(source.Name))
                             table.Name = source.Name;
-                        table.SortState = source.SortState.a();
+                        table.SortState = source.SortState.Clone();
                         table.needsRefresh = source.needsRefresh;
                         table.Locked = source.Locked;
                         table.allowResize = source.allowResize;

@@ -873,7 +873,7 @@ namespace GrapeCity.Documents.Excel.Core.Table
 					// Across workbooks, formats and the sort style are copied into the target's
 					// style sheet.
 					this.CopyTableFormats(keyValuePair.Key, keyValuePair.Key, target.Worksheet);
-					keyValuePair.Key.SortState.TableStyle = this.Workbook.CopyStyleTo(keyValuePair.Key.SortState.TableStyle, keyValuePair.Key.StyleSheet);
+					keyValuePair.Key.SortState.Name = this.Workbook.CopyStyleTo(keyValuePair.Key.SortState.Name, keyValuePair.Key.StyleSheet);
 				}
 			}
 		}
@@ -1227,13 +1227,13 @@ namespace GrapeCity.Documents.Excel.Core.Table
 						string text = null;
 						// Each sort style is copied to the target only once; later tables reuse
 						// the copied name from the dictionary.
-						bool flag8 = table.SortState.TableStyle != null && !dictionary.TryGetValue(table.SortState.TableStyle, out text);
+						bool flag8 = table.SortState.Name != null && !dictionary.TryGetValue(table.SortState.Name, out text);
 						if (flag8)
 						{
-							text = this.Workbook.CopyStyleTo(table.SortState.TableStyle, target.Workbook);
-							dictionary.Add(table.SortState.TableStyle, text);
+							text = this.Workbook.CopyStyleTo(table.SortState.Name, target.Workbook);
+							dictionary.Add(table.SortState.Name, text);
 						}
-						copy.SortState.TableStyle = text;
+						copy.SortState.Name = text;
 					}
 				}
 			}
