@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Excel
         if (entry.ContentType == "application/vnd.ms-excel.attachedToolbars")
         {
           string partName = entry.PartName;
-          workbook.InsertSheetInternal = new AttachedToolbarsPart(entry.PartName, ReadPartBytes(package.OpenEntry(NormalizePartName(partName))));
+          workbook.AttachedToolbars = new AttachedToolbarsPart(entry.PartName, ReadPartBytes(package.OpenEntry(NormalizePartName(partName))));
           return;
         }
       }

@@ -132,7 +132,6 @@ namespace GrapeCity.Documents.Excel
         WorkbookContext3 Context { get; }
 
         void RefreshNamedStyles();
-        void ResetNamedStyles();
         void AddNamedStyleRecord(StyleRecord record);
         void UpdateNamedStyleRecord(StyleRecord record);
         void SetNamedStyles(IEnumerable<FormatRecord> styles);

@@ -379,10 +379,10 @@ namespace GrapeCity.Documents.Excel
                     if (workbook.CustomDocumentProperties.Count > 0)
                         WriteOverride(writer, "/docProps/custom.xml", "application/vnd.openxmlformats-officedocument.custom-properties+xml");
 
-                    AttachedToolbarsPart toolbars = workbook.InsertSheetInternal;
+                    AttachedToolbarsPart toolbars = workbook.AttachedToolbars;
                     if (toolbars != null)
                     {
-                        WriteOverride(writer, toolbars.c, "application/vnd.ms-excel.attachedToolbars");
+                        WriteOverride(writer, toolbars.PartName, "application/vnd.ms-excel.attachedToolbars");
                     }
 
                     writer.WriteEndDocument();

@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Excel
         }
       }
 
-      AttachedToolbarsPart toolbars = workbook.InsertSheetInternal;
+      AttachedToolbarsPart toolbars = workbook.AttachedToolbars;
       // The stored name keeps its leading slash, so it is normalized here before use as an entry
       // name.
       if (toolbars != null)

@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel
             {
                 for (int i = freeFontIndex + 1; i < fontCount; i++)
                 {
-                    if (CellStyles[i].Emboss)
+                    if (CellStyles[i].IsSet)
                     {
                         freeFontIndex = i;
                         return;
@@ -366,7 +366,7 @@ namespace GrapeCity.Documents.Excel
             double r;
             // The screen width is truncated to a whole number. For example, a measured 7.7 is
             // stored and returned as 7.
-            if (format == ExportFormat.GdiPlus)
+            if (format == ExportFormat.Screen)
             {
                 if (defaultFont.screenWidth > 0)
                     return defaultFont.screenWidth;
@@ -485,7 +485,7 @@ namespace GrapeCity.Documents.Excel
             // referenced. This mark-then-unmark order must stay as it is.
             for (int l = 1; l < fontCount; l++)
             {
-                CellStyles[l].Emboss = true;
+                CellStyles[l].IsSet = true;
             }
             for (int m = 2; m < fillCount; m++)
             {
@@ -509,7 +509,7 @@ namespace GrapeCity.Documents.Excel
             for (int num3 = 0; num3 < StyleFormatCount; num3++)
             {
                 CellXfKey styleFormat = StyleFormats[num3];
-                CellStyles[styleFormat.FontId].Emboss = false;
+                CellStyles[styleFormat.FontId].IsSet = false;
                 RowStyles2[styleFormat.FillId].IsSet = false;
                 ColumnStyles2[styleFormat.BorderId].Visible = false;
                 if (keepFmt)
@@ -524,7 +524,7 @@ namespace GrapeCity.Documents.Excel
                 CellStyleKey usedKey = CellXfs[num4];
                 if (!usedKey.IsHidden)
                 {
-                    CellStyles[usedKey.FontId].Emboss = false;
+                    CellStyles[usedKey.FontId].IsSet = false;
                     RowStyles2[usedKey.FillId].IsSet = false;
                     ColumnStyles2[usedKey.BorderId].Visible = false;
                     if (keepFmt)
@@ -549,20 +549,20 @@ namespace GrapeCity.Documents.Excel
             for (int num5 = fontCount - 1; num5 > 0; num5--)
             {
                 FontStyle2 font = CellStyles[num5];
-                if (!font.Emboss)
+                if (!font.IsSet)
                 {
                     num = num5;
                     break;
                 }
-                font.Emboss = false;
+                font.IsSet = false;
                 FontIndexMap.Remove(font);
-                font.Emboss = true;
+                font.IsSet = true;
             }
             fontCount = num + 1;
             freeFontIndex = -1;
             for (int num6 = 0; num6 < fontCount; num6++)
             {
-                if (CellStyles[num6].Emboss)
+                if (CellStyles[num6].IsSet)
                 {
                     freeFontIndex = num6;
                     break;
@@ -1937,7 +1937,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 if (!border.DiagonalUp && !border.DiagonalDown)
                 {
-                    border.EdgeFlags &= ~BorderEdges.Diagonals;
+                    border.EdgeFlags &= ~BorderEdges.Diagonal;
                     border.DiagonalBorder.Reset();
                 }
                 if ((edge & BorderEdges.Outline) == BorderEdges.Outline)
@@ -2021,7 +2021,7 @@ namespace GrapeCity.Documents.Excel
                 side.Color.Kind = ColorKind.Index;
                 side.Color.Value = 64;
             }
-            if (side.Color.Kind != ColorKind.None && (side.PartFlags & BorderParts.Style) != BorderParts.Style && side.LineStyle == BorderLineStyle.NotChanged)
+            if (side.Color.Kind != ColorKind.None && (side.PartFlags & BorderParts.Style) != BorderParts.Style && side.LineStyle == BorderLineStyle.None)
             {
                 side.LineStyle = BorderLineStyle.Thin;
                 side.PartFlags |= BorderParts.Style;
@@ -2031,7 +2031,7 @@ namespace GrapeCity.Documents.Excel
 
         private void EnsureBorderColor(ref BorderEdge side)
         {
-            if ((side.PartFlags & BorderParts.Style) == BorderParts.Style && side.LineStyle != BorderLineStyle.NotChanged && side.Color.Kind == ColorKind.None)
+            if ((side.PartFlags & BorderParts.Style) == BorderParts.Style && side.LineStyle != BorderLineStyle.None && side.Color.Kind == ColorKind.None)
             {
                 side.Color.Kind = ColorKind.Auto;
                 side.Color.Flags |= ColorParts.ColorType;
@@ -2167,7 +2167,7 @@ namespace GrapeCity.Documents.Excel
             {
                 font = new FontStyle2();
             }
-            font.Emboss = false;
+            font.IsSet = false;
             if (DoubleExtensions.IsLessThan(font.Size, 1d))
             {
                 font.Size = 1.0;
@@ -2178,7 +2178,7 @@ namespace GrapeCity.Documents.Excel
                 for (int i = 0; i < fontCount; i++)
                 {
                     var existing = CellStyles[i];
-                    if (!existing.Emboss && existing.IsEqualTo(font, false))
+                    if (!existing.IsSet && existing.IsEqualTo(font, false))
                     {
                         return i;
                     }

@@ -1215,7 +1215,7 @@ namespace GrapeCity.Documents.Excel
       WorkbookDocument impl = (WorkbookDocument) this.WorkbookModel;
       // External links are loaded before they are enumerated. As an iterator, this runs only when
       // enumeration starts.
-      impl.LoadExternalLinks();
+      impl.CleanupExternalLinks();
       for (int i = 0; i < impl.ExternalLinks.Count; ++i)
         yield return impl.GetLinkName(i, false, (string) null);
     }
@@ -1671,7 +1671,7 @@ namespace GrapeCity.Documents.Excel
         // the options ask for it. This keeps the cached formula results written to the file
         // current.
         foreach (IWorksheet2 worksheet in (IEnumerable<IWorksheet2>) this.WorkbookModel.Worksheets)
-          flag1 |= !(worksheet as Worksheet3).DirtyFlags.Calculation.Options.IsClean;
+          flag1 |= !(worksheet as Worksheet3).DirtyFlags.Cells.Spans.IsEmpty;
         if (c.IsBold || flag1)
           this.Calculate();
         SignatureCollection signatures = ((WorkbookDocument) this.impl).Signatures;
@@ -1696,7 +1696,7 @@ namespace GrapeCity.Documents.Excel
         }
         else
         {
-          ((WorkbookDocument) this.WorkbookModel).LoadExternalLinks();
+          ((WorkbookDocument) this.WorkbookModel).CleanupExternalLinks();
           Stream outStream = a;
           this.impl.ReloadSheets();
           this.PrepareControlsForSave();

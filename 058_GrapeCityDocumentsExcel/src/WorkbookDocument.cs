@@ -983,7 +983,7 @@ namespace GrapeCity.Documents.Excel
         (FormulaFunction) new BarcodeCode39Function(),
         (FormulaFunction) new BarcodeCode49Function(),
         (FormulaFunction) new BarcodeCode93Function(),
-        (FormulaFunction) new glu(),
+        (FormulaFunction) new BarcodeCode128Function(),
         (FormulaFunction) new Gs1128BarcodeBuilder()
       });
       GrapeCity.Documents.Excel.Functions.FunctionTable.Register(new FormulaFunction[4]

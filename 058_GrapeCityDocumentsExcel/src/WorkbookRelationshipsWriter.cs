@@ -116,11 +116,11 @@ namespace GrapeCity.Documents.Excel
             "richData/rdRichValueTypes.xml", null);
         }
 
-        var toolbars = workbook.InsertSheetInternal;
+        var toolbars = workbook.AttachedToolbars;
         if (toolbars != null)
         {
           PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++,
-            "http://schemas.microsoft.com/office/2006/relationships/attachedToolbars", toolbars.c, null);
+            "http://schemas.microsoft.com/office/2006/relationships/attachedToolbars", toolbars.PartName, null);
         }
 
         // WriteEndDocument closes the open Relationships element before the writer and stream are
