@@ -1,4 +1,4 @@
-namespace GrapeCity.Documents.Excel
+namespace GrapeCity.Documents.Excel.AutoIo.Styles
 {
   /// <summary>
   /// The pattern of a cell fill, as the styles part names them.

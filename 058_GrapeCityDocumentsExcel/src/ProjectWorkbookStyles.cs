@@ -656,78 +656,78 @@ namespace GrapeCity.Documents.Excel
             return bol;
         }
 
-        private static BorderLineStyle ToBorderLineStyle(BorderLineStyle2 lineStyle)
+        private static BorderLineStyle ToBorderLineStyle(AutoIo.Styles.BorderLineStyle2 lineStyle)
         {
             // Values that are not listed fall back to None, as in the reverse mapping below.
             switch (lineStyle)
             {
-                case BorderLineStyle2.Empty:
+                case AutoIo.Styles.BorderLineStyle2.Empty:
                     return BorderLineStyle.None;
-                case BorderLineStyle2.Thin:
+                case AutoIo.Styles.BorderLineStyle2.Thin:
                     return BorderLineStyle.Thin;
-                case BorderLineStyle2.Medium:
+                case AutoIo.Styles.BorderLineStyle2.Medium:
                     return BorderLineStyle.Medium;
-                case BorderLineStyle2.Dashed:
+                case AutoIo.Styles.BorderLineStyle2.Dashed:
                     return BorderLineStyle.Dashed;
-                case BorderLineStyle2.Dotted:
+                case AutoIo.Styles.BorderLineStyle2.Dotted:
                     return BorderLineStyle.Dotted;
-                case BorderLineStyle2.Thick:
+                case AutoIo.Styles.BorderLineStyle2.Thick:
                     return BorderLineStyle.Thick;
-                case BorderLineStyle2.Double:
+                case AutoIo.Styles.BorderLineStyle2.Double:
                     return BorderLineStyle.Double;
-                case BorderLineStyle2.Hair:
+                case AutoIo.Styles.BorderLineStyle2.Hair:
                     return BorderLineStyle.Hair;
-                case BorderLineStyle2.MediumDashed:
+                case AutoIo.Styles.BorderLineStyle2.MediumDashed:
                     return BorderLineStyle.MediumDashed;
-                case BorderLineStyle2.DashDot:
+                case AutoIo.Styles.BorderLineStyle2.DashDot:
                     return BorderLineStyle.DashDot;
-                case BorderLineStyle2.MediumDashDot:
+                case AutoIo.Styles.BorderLineStyle2.MediumDashDot:
                     return BorderLineStyle.MediumDashDot;
-                case BorderLineStyle2.DashDotDot:
+                case AutoIo.Styles.BorderLineStyle2.DashDotDot:
                     return BorderLineStyle.DashDotDot;
-                case BorderLineStyle2.MediumDashDotDot:
+                case AutoIo.Styles.BorderLineStyle2.MediumDashDotDot:
                     return BorderLineStyle.MediumDashDotDot;
-                case BorderLineStyle2.SlantedDashDot:
+                case AutoIo.Styles.BorderLineStyle2.SlantedDashDot:
                     return BorderLineStyle.SlantDashDot;
                 default:
                     return BorderLineStyle.None;
             }
         }
 
-        private static BorderLineStyle2 FromBorderLineStyle(BorderLineStyle lineStyle)
+        private static AutoIo.Styles.BorderLineStyle2 FromBorderLineStyle(BorderLineStyle lineStyle)
         {
             switch (lineStyle)
             {
                 case BorderLineStyle.None:
-                    return BorderLineStyle2.Empty;
+                    return AutoIo.Styles.BorderLineStyle2.Empty;
                 case BorderLineStyle.Hair:
-                    return BorderLineStyle2.Hair;
+                    return AutoIo.Styles.BorderLineStyle2.Hair;
                 case BorderLineStyle.DashDotDot:
-                    return BorderLineStyle2.DashDotDot;
+                    return AutoIo.Styles.BorderLineStyle2.DashDotDot;
                 case BorderLineStyle.DashDot:
-                    return BorderLineStyle2.DashDot;
+                    return AutoIo.Styles.BorderLineStyle2.DashDot;
                 case BorderLineStyle.Dotted:
-                    return BorderLineStyle2.Dotted;
+                    return AutoIo.Styles.BorderLineStyle2.Dotted;
                 case BorderLineStyle.Dashed:
-                    return BorderLineStyle2.Dashed;
+                    return AutoIo.Styles.BorderLineStyle2.Dashed;
                 case BorderLineStyle.Thin:
-                    return BorderLineStyle2.Thin;
+                    return AutoIo.Styles.BorderLineStyle2.Thin;
                 case BorderLineStyle.MediumDashDotDot:
-                    return BorderLineStyle2.MediumDashDotDot;
+                    return AutoIo.Styles.BorderLineStyle2.MediumDashDotDot;
                 case BorderLineStyle.SlantDashDot:
-                    return BorderLineStyle2.SlantedDashDot;
+                    return AutoIo.Styles.BorderLineStyle2.SlantedDashDot;
                 case BorderLineStyle.MediumDashDot:
-                    return BorderLineStyle2.MediumDashDot;
+                    return AutoIo.Styles.BorderLineStyle2.MediumDashDot;
                 case BorderLineStyle.MediumDashed:
-                    return BorderLineStyle2.MediumDashed;
+                    return AutoIo.Styles.BorderLineStyle2.MediumDashed;
                 case BorderLineStyle.Medium:
-                    return BorderLineStyle2.Medium;
+                    return AutoIo.Styles.BorderLineStyle2.Medium;
                 case BorderLineStyle.Thick:
-                    return BorderLineStyle2.Thick;
+                    return AutoIo.Styles.BorderLineStyle2.Thick;
                 case BorderLineStyle.Double:
-                    return BorderLineStyle2.Double;
+                    return AutoIo.Styles.BorderLineStyle2.Double;
                 default:
-                    return BorderLineStyle2.Empty;
+                    return AutoIo.Styles.BorderLineStyle2.Empty;
             }
         }
 

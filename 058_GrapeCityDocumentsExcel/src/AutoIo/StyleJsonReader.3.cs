@@ -174,10 +174,10 @@ namespace GrapeCity.Documents.Excel.AutoIo
               // the enum converter, so any range handling for undefined values belongs to that
               // converter.
               if( reader.TokenType == JsonToken.Null )
-                target.Category = (BorderLineStyle2?)null;
+                target.Category = (Styles.BorderLineStyle2?)null;
               else if( reader.TokenType == JsonToken.StartObject || reader.TokenType == JsonToken.StartArray )
                 context.SkipUnknownValue( "SjsBorderItem" , propertyName , reader );
-              else target.Category = ValueConverter<int?, BorderLineStyle2?, NullableEnumConverter<BorderLineStyle2> >.Instance.ConvertTo( System.Convert.ToInt32( reader.Value ));
+              else target.Category = ValueConverter<int?, Styles.BorderLineStyle2?, NullableEnumConverter<Styles.BorderLineStyle2> >.Instance.ConvertTo( System.Convert.ToInt32( reader.Value ));
               break;
              case "c" :
               if ( ! reader.Read() )

@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 			public static Action<TokenMapBuilder<DoubleOrTextValue>> ItemValueAction;
 			public static Action<MemberListBuilder<ValueEntry>> ProtectionCallback;
 			public static Action<MemberListBuilder<NameHolder>> AlignmentCallback;
-			public static Action<MemberListBuilder<ChartOptions>> ColorDefinitionsCallback;
+			public static Action<MemberListBuilder<Styles.ChartOptions>> ColorDefinitionsCallback;
 			public static Action<TokenMapBuilder<StyleKey2>> ItemEntryAction;
 			public static Action<MemberListBuilder<CellFormat>> RunPropertiesCallback;
 			public static Action<TokenMapBuilder<JsonTableData>> CaptionAction;

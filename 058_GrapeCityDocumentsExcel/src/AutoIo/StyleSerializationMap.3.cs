@@ -84,7 +84,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             /// </summary>
             internal void MapShadingMembers(MemberListBuilder<ValueKey> s)
             {
-                s.Optional(e => e.Category).Name("s").WithConverter<int?, NullableEnumConverter<BorderLineStyle2>>();
+                s.Optional(e => e.Category).Name("s").WithConverter<int?, NullableEnumConverter<Styles.BorderLineStyle2>>();
                 s.Required(e => e.Index).Name("c");
             }
 

@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 				schemaBuilder.Required<string>(e => e.Name).Name("typeName");
 			}
 
-			internal void DefineButtonControl(MemberListBuilder<ChartOptions> schemaBuilder)
+			internal void DefineButtonControl(MemberListBuilder<Styles.ChartOptions> schemaBuilder)
 			{
 				schemaBuilder.Required<string>(e => e.Title).a("typeName");
 				schemaBuilder.Required<double?>(e => e.Left).a("marginTop").c(2);

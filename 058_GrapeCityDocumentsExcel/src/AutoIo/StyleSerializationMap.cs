@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<EmptyOptions>(DelegateCache.PivotStyleCallback ?? (DelegateCache.PivotStyleCallback = DelegateCache.Instance.DefineEmptyStyleSchema));
             builder.AddEntity<ValueEntry>(DelegateCache.ProtectionCallback ?? (DelegateCache.ProtectionCallback = DelegateCache.Instance.DefineItemTextValue));
             builder.AddEntity<NameHolder>(DelegateCache.AlignmentCallback ?? (DelegateCache.AlignmentCallback = DelegateCache.Instance.DefineExternalTypeReference));
-            builder.AddEntity<ChartOptions>(DelegateCache.ColorDefinitionsCallback ?? (DelegateCache.ColorDefinitionsCallback = DelegateCache.Instance.DefineButtonControl));
+            builder.AddEntity<Styles.ChartOptions>(DelegateCache.ColorDefinitionsCallback ?? (DelegateCache.ColorDefinitionsCallback = DelegateCache.Instance.DefineButtonControl));
             builder.AddEntity<CellFormat>(DelegateCache.RunPropertiesCallback ?? (DelegateCache.RunPropertiesCallback = DelegateCache.Instance.DefineListBoxControl));
             builder.AddEntity<ConditionalRule>(DelegateCache.ThemeCallback ?? (DelegateCache.ThemeCallback = DelegateCache.Instance.DefineCheckBoxControl));
             builder.AddEntity<StyleSettings>(DelegateCache.CellStyleFormatsCallback ?? (DelegateCache.CellStyleFormatsCallback = DelegateCache.Instance.ConfigureListStyle));
