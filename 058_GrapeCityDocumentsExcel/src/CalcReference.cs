@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Excel
         // reached.
         if (area.Reference.SheetIndex > 0)
           throw new InvalidOperationException(ResourceStrings.ExceptionFormulaCanNotGetRange2);
-        Worksheet2 sheet = (Worksheet2) ((Worksheet3) (object) area.Sheet3.CanResizeRange).Loader;
+        Worksheet2 sheet = (Worksheet2) ((Worksheet3) (object) area.Sheet3.Owner).Loader;
         yield return (IRange) sheet.Range[area.FirstRow, area.FirstColumn, area.RowCount, area.ColumnCount];
       }
     }

@@ -101,7 +101,7 @@ namespace GrapeCity.Documents.Excel
   {
     private readonly EvalContext context;
 
-    public IWorksheet Worksheet => ((object) ((Worksheet5) (object) this.context.Sheet).CanResizeRange as Worksheet3).Loader as IWorksheet;
+    public IWorksheet Worksheet => ((object) ((Worksheet5) (object) this.context.Sheet).Owner as Worksheet3).Loader as IWorksheet;
 
     public int Row => this.context.RowOffset + this.context.ExtraRowOffset;
 

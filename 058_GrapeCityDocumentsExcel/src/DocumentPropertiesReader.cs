@@ -418,12 +418,12 @@ namespace GrapeCity.Documents.Excel
 												Worksheet3 sheet = workbook.ExternalLinks[cell.SheetIndex - 1].FindSheet(cell.SheetName);
 												if (sheet != null)
 												{
-													property.k = sheet.CellData.gj(cell.Row, cell.Column, true);
+													property.k = sheet.CellData.GetCellValue(cell.Row, cell.Column, true);
 												}
 											}
 											else
 											{
-												property.k = workbook.Sheets[cell.SheetName].CellData.gj(cell.Row, cell.Column, true);
+												property.k = workbook.Sheets[cell.SheetName].CellData.GetCellValue(cell.Row, cell.Column, true);
 											}
 											if (property.k is string)
 											{

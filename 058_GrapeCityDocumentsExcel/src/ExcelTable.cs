@@ -21,14 +21,14 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public TableModel CoreTable { get
             {
-                ((Worksheet3)worksheet.Core).CellData.ct();
+                ((Worksheet3)worksheet.Core).CellData.CommitPending();
                 return this._table; } }
 
         public ITableColumns Columns
         {
             get
             {
-                ((Worksheet3)worksheet.Core).CellData.ct();
+                ((Worksheet3)worksheet.Core).CellData.CommitPending();
                 // Reads _table directly, but still calls ct() first, as CoreTable does.
                 return new ExcelTableColumns(this.worksheet, this._table);
             }

@@ -193,7 +193,7 @@ namespace GrapeCity.Documents.Excel
                     // so the check shares that lock with other users of it.
                     lock (RequestHandlerHolder.SyncRoot)
                     {
-                        if (workbook.SheetModel.cu.f > 0)
+                        if (workbook.SheetModel.LazyObjectTable.Count > 0)
                         {
                             WriteOverride(writer, "/xl/richData/rdRichValueWebImage.xml", "application/vnd.ms-excel.rdrichvaluewebimage+xml");
                         }

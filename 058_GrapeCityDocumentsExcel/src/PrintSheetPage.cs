@@ -553,7 +553,7 @@ namespace GrapeCity.Documents.Excel
             if (rangeInWsRows.HasValue)
                 sparklineclipRange = rangeInWsRows.Value;
 
-            foreach (var uh in ((Worksheet3) ws.Core).CellData.k(sparklineclipRange))
+            foreach (var uh in ((Worksheet3) ws.Core).CellData.GetRangesIntersecting(sparklineclipRange))
             {
                 if (uh.RowCount < 1048576 && uh.ColumnCount < 16384)
                     sr.AddRegion(uh);

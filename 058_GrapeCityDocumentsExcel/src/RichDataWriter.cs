@@ -136,7 +136,7 @@ internal class RichDataWriter
   {
     lock (RequestHandlerHolder.SyncRoot)
     {
-      if (workbook.SheetModel.WebImages.Count == 0)
+      if (workbook.SheetModel.LazyObjectTable.Count == 0)
         return null;
     }
     XmlWriterSettings settings = new XmlWriterSettings()
@@ -155,10 +155,10 @@ internal class RichDataWriter
         // Each image uses two consecutive ids, one for the address and one for the blip. For
         // example, the first image gets rid1 and rid2, and the second gets rid3 and rid4.
         int num = 1;
-        for (int index = 0; index < workbook.SheetModel.WebImages.Count; ++index)
+        for (int index = 0; index < workbook.SheetModel.LazyObjectTable.Count; ++index)
         {
           // Items that are not blobs are skipped without using up an id.
-          if (workbook.SheetModel.WebImages.GetItem(index) is NamedBlob image)
+          if (workbook.SheetModel.LazyObjectTable.GetObject(index) is NamedBlob image)
           {
             xmlWriter.WriteStartElement("webImageSrd");
             xmlWriter.WriteStartElement("address");

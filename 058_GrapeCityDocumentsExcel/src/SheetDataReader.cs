@@ -221,7 +221,7 @@ namespace GrapeCity.Documents.Excel
                                         // A value that is not numeric is stored under an index and
                                         // gets no Number kind, so valueKind stays at what it was
                                         // before (Empty unless set earlier).
-                                        cellValue = this.sheet.CellData.ag.g("v", 1);
+                                        cellValue = this.sheet.CellData.UserObjects.Add("v", 1);
                                         break;
                                     }
                                 case "v":
@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Excel
                                             {
                                                 value = this.sheet.StoreImageData(image);
                                             }
-                                            cellValue = this.sheet.CellData.ag.g(value, 1);
+                                            cellValue = this.sheet.CellData.UserObjects.Add(value, 1);
                                             valueKind = ValueKind2.UserDefined;
                                             break;
                                         }

@@ -1328,7 +1328,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private static int SetObjectCell(Worksheet3 sheet, object curValue, int rowIndex, int columnIndex, bool isPropValueFirst, bool noSet)
         {
-            int idx = sheet.CellData.ag.g(curValue, 1);
+            int idx = sheet.CellData.UserObjects.Add(curValue, 1);
             if (!noSet)
             {
                 if (isPropValueFirst)

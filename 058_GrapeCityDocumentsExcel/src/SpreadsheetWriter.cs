@@ -161,7 +161,7 @@ namespace GrapeCity.Documents.Excel
                         bounds = new CellRange4(bounds.Column, bounds.Row, bounds.ColumnCount, bounds.RowCount);
                     }
                     var limits = new CellRange4(0, 0, 1048576, 16384);
-                    limits.IntersectWith(worksheet.CellData.UsedBounds);
+                    limits.IntersectWith(worksheet.CellData.UsedRange);
                     bounds.ExpandToInclude(limits);
                     WriteDimension(writer, bounds);
                     WriteSheetViews(writer, worksheet);

@@ -390,7 +390,7 @@ namespace GrapeCity.Documents.Excel
       {
         // The cell data is renamed before the workbook name. A formula error from the rename is
         // raised again with a defined-names message that contains the original text.
-        serializer.CellData.ReplaceName(kvp.Key, kvp.Value);
+        serializer.CellData.RenameReferences(kvp.Key, kvp.Value);
         try
         {
           serializer.CalculationOptions.Workbook.RenameName(kvp.Key, kvp.Value);

@@ -12,6 +12,8 @@ namespace GrapeCity.Documents.Excel
         private readonly List<int> counts = new List<int>();
         private readonly Dictionary<object, int> indexByObject = new Dictionary<object, int>();
 
+        public int Count => this.objects.Count;
+
         public object GetObject(int id)
         {
             return id >= 0 && id < this.objects.Count ? this.objects[id] : null;

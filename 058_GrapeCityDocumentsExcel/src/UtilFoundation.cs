@@ -655,7 +655,7 @@ namespace GrapeCity.Documents.Excel
       // Every webImageSrd element is registered, including those that matched no relationship and
       // so carry no name and no data, which keeps their positions as indexes.
       foreach (var v in values)
-        xlsx.SheetModel.WebImages.Register(v, 1);
+        xlsx.SheetModel.LazyObjectTable.Add(v, 1);
 
     }
 

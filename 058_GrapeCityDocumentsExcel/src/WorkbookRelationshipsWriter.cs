@@ -97,7 +97,7 @@ namespace GrapeCity.Documents.Excel
         // The check on SheetModel.cu runs under the lock on RequestHandlerHolder.SyncRoot.
         lock (RequestHandlerHolder.SyncRoot)
         {
-          if (workbook.SheetModel.cu.f > 0)
+          if (workbook.SheetModel.LazyObjectTable.Count > 0)
           {
             PackageRelationshipsWriter.WriteRelationship(writer, "rId" + relId++, "http://schemas.microsoft.com/office/2020/07/relationships/rdRichValueWebImage",
               "richData/rdRichValueWebImage.xml", null);

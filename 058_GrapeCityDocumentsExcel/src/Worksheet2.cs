@@ -999,7 +999,7 @@ internal class Worksheet2 : IWorksheet, IPivotValueAccessor, GrapeCity.Documents
             {
                 tables = new ExcelTables(this, Core.Tables);
             }
-            ((Worksheet3)Core).CellData.ct();
+            ((Worksheet3)Core).CellData.CommitPending();
             return tables;
         }
     }

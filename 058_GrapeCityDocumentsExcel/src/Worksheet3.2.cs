@@ -814,7 +814,7 @@ namespace GrapeCity.Documents.Excel
 
         public bool CanDeleteRange(CellRange4 range, bool shiftUp)
         {
-            return CellData.CanRemoveRange(range, shiftUp) && Tables.TryRemoveTable(range, shiftUp) && DataTables.CanInsertCells(range, shiftUp) && NamedRanges.SetRangeShown(range, shiftUp);
+            return CellData.CanResizeRangeChecked(range, shiftUp) && Tables.TryRemoveTable(range, shiftUp) && DataTables.CanInsertCells(range, shiftUp) && NamedRanges.SetRangeShown(range, shiftUp);
         }
 
         public void InsertRows(int row, int count, bool skipCheck = false)

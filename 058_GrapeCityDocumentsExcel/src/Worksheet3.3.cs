@@ -878,9 +878,9 @@ namespace GrapeCity.Documents.Excel
 
                                         var _eum1 = CellData.GetTextId(item.Row, item.Column);
 
-                                        if (_eum1 >= 0 && CellData.Book.w.f(_eum1))
+                                        if (_eum1 >= 0 && CellData.Book.SharedFormulas.HasRuns(_eum1))
                                         {
-                                            _fym.Value = CellData.Book.w.d(_eum1);
+                                            _fym.Value = CellData.Book.SharedFormulas.GetRuns(_eum1);
                                         }
 
                                         var _dum2 = CellFills.ResolveValue(item.Row, item.Column, false);

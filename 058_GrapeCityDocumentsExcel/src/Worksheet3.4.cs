@@ -62,9 +62,9 @@ namespace GrapeCity.Documents.Excel
                                 // A text id marks a cell whose text the book holds separately. The
                                 // book value is used only when the book accepts that id; otherwise
                                 // the batched value is kept.
-                                if (textId >= 0 && CellData.Book.w.f(textId))
+                                if (textId >= 0 && CellData.Book.SharedFormulas.HasRuns(textId))
                                 {
-                                    cell.Value = CellData.Book.w.d(textId);
+                                    cell.Value = CellData.Book.SharedFormulas.GetRuns(textId);
                                 }
                                 else
                                 {
@@ -989,8 +989,8 @@ namespace GrapeCity.Documents.Excel
             // The sheet model is created lazily, the first time a cell change is reported.
             if (sheetModel == null)
             {
-                sheetModel = Workbook2.SheetModel.c(this.Cells);
-                sheetModel.CanResizeRange = this;
+                sheetModel = Workbook2.SheetModel.CreateWorksheet(this.Cells);
+                sheetModel.Owner = this;
             }
             sheetModel.SetValue(row, column, value, 0);
             RefreshSingleCell(row, column, value);

@@ -755,8 +755,8 @@ namespace GrapeCity.Documents.Excel
             {
                 if (null == this.sheetModel)
                 {
-                    this.sheetModel = this.Workbook2.SheetModel.c(this.Cells);
-                    this.sheetModel.CanResizeRange = this;
+                    this.sheetModel = this.Workbook2.SheetModel.CreateWorksheet(this.Cells);
+                    this.sheetModel.Owner = this;
                 }
                 this.sheetModel.ResetBook();
                 return this.sheetModel;
@@ -766,7 +766,7 @@ namespace GrapeCity.Documents.Excel
                 this.sheetModel = value;
                 // A null value is allowed, and the next get will then build a new model.
                 if (this.sheetModel != null)
-                    this.sheetModel.CanResizeRange = this;
+                    this.sheetModel.Owner = this;
             }
         }
 

@@ -225,8 +225,8 @@ namespace GrapeCity.Documents.Excel
             // The sheet model is created and bound to this sheet on first access, then reused.
             if (sheetModel == null)
             {
-                sheetModel = this.Workbook2.SheetModel.c(this.Cells);
-                sheetModel.CanResizeRange = this;
+                sheetModel = this.Workbook2.SheetModel.CreateWorksheet(this.Cells);
+                sheetModel.Owner = this;
             }
 
             return sheetModel.Name;

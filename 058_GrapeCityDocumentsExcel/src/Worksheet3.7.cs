@@ -75,8 +75,8 @@ namespace GrapeCity.Documents.Excel
       Worksheet3 target = (Worksheet3) this.MemberwiseClone();
       if (this.sheetModel != null)
       {
-        target.sheetModel = this.CellData.u(targetWorkbook);
-        target.sheetModel.CanResizeRange = target;
+        target.sheetModel = this.CellData.CopyToWorkbook(targetWorkbook);
+        target.sheetModel.Owner = target;
       }
       if (this.layout != null)
       {
@@ -317,8 +317,8 @@ namespace GrapeCity.Documents.Excel
       Worksheet3 topSheet = (Worksheet3) this.MemberwiseClone();
       if (this.sheetModel != null)
       {
-        topSheet.sheetModel = this.CellData.u(targetWorkbook);
-        topSheet.sheetModel.CanResizeRange = topSheet;
+        topSheet.sheetModel = this.CellData.CopyToWorkbook(targetWorkbook);
+        topSheet.sheetModel.Owner = topSheet;
       }
       targetWorkbook.InsertSheetAt(position, (TreeNode) topSheet);
       if (!flag)

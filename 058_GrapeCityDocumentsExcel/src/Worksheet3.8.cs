@@ -551,8 +551,8 @@ namespace GrapeCity.Documents.Excel
 			if (this.sheetModel == null)
 			{
 				// The sheet model is created on first use and cached for later calls.
-				this.sheetModel = this.Workbook2.SheetModel.c(this.Cells);
-				this.sheetModel.CanResizeRange = this;
+				this.sheetModel = this.Workbook2.SheetModel.CreateWorksheet(this.Cells);
+				this.sheetModel.Owner = this;
 			}
 			return this.sheetModel.Calculator.GetUnionRanges(text);
 		}
@@ -871,7 +871,7 @@ namespace GrapeCity.Documents.Excel
 			byte[] d = Convert.FromBase64String(image.ImageBase64Data.Substring(num + 1));
 			// The blob name keeps the image URL, and LoadImageData later reads the file format
 			// from that name's extension.
-			int value = this.Workbook2.SheetModel.cu.g(new NamedBlob
+			int value = this.Workbook2.SheetModel.LazyObjectTable.Add(new NamedBlob
 			{
 				Data = d,
 				Name = image.Url
@@ -895,7 +895,7 @@ namespace GrapeCity.Documents.Excel
 			// Reads of the shared blob store happen under this shared lock.
 			lock (RequestHandlerHolder.SyncRoot)
 			{
-				blob = (NamedBlob)this.Workbook2.SheetModel.cu.b(key.First);
+				blob = (NamedBlob)this.Workbook2.SheetModel.LazyObjectTable.GetObject(key.First);
 			}
 			// The extension without its leading dot must parse as an ImageFileFormat, or null is
 			// returned. A name with no extension gives an empty string, and Substring(1) on it

@@ -148,6 +148,11 @@ namespace GrapeCity.Documents.Excel
       }
     }
     public WorkbookContext4 Book { get { return book; } }
+
+    /// <summary>
+    /// The sheet whose cells this model holds (set by the sheet that creates or copies it).
+    /// </summary>
+    public object Owner { get; set; }
     public SharedStringSink SharedStrings { get { return book.StringTable; } }
     public UserTable UserObjects { get { return book.ObjectTable; } }
     public ISheetViewState FormulaStore { get { return book.CalcEngine; } }

@@ -146,7 +146,7 @@ namespace GrapeCity.Documents.Excel
 
         private int GetTextIndex()
         {
-            return ((Worksheet3)(object)worksheet.Core).CellData.bh(row, column);
+            return ((Worksheet3)(object)worksheet.Core).CellData.GetTextId(row, column);
         }
 
         private List<RichTextRun> CloneRuns()
@@ -183,7 +183,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private string GetPlainText()
         {
-            int index = ((Worksheet3)(object)worksheet.Core).CellData.bh(row, column);
+            int index = ((Worksheet3)(object)worksheet.Core).CellData.GetTextId(row, column);
             if (index == -1)
             {
                 return null;
