@@ -133,14 +133,14 @@ internal class ColorFilter : IPivotFilter2
                         fill = this.filterValue as PatternFillStyle;
                     format.Fill = fill;
                     format.AppliedFlags |= StyleParts.Fill;
-                    store.Formats.amc(format);
+                    store.Formats.AddColumnStyle(format);
                     // The new format is assumed to be the last one in the store after amc, so its
                     // index is the count minus 1.
-                    this.FormatIndex = store.Formats.sl - 1;
+                    this.FormatIndex = store.Formats.ColumnStyleCount - 1;
                 }
                 else
                 {
-                    if (this.FormatIndex < 0 || this.FormatIndex >= store.Formats.sl)
+                    if (this.FormatIndex < 0 || this.FormatIndex >= store.Formats.ColumnStyleCount)
                         return false;
 
                     var dxf = store.Formats.GetCellStyle(this.FormatIndex);

@@ -463,7 +463,7 @@ namespace GrapeCity.Documents.Excel
 
             // The table name is removed from the workbook and from every sheet's name list before
             // the model is dropped.
-            this.worksheet.Book.WorkbookModel.CalculationEngine.fk(Name);
+            this.worksheet.Book.WorkbookModel.CalculationEngine.RemoveFormulaName(Name);
             foreach (IWorksheet3 ws in this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook3.cr)
                 ws.Calculator.Workbook.le(Name);
             this.worksheet.Book.WorkbookModel.CalculationEngine.Workbook.le(Name);

@@ -133,6 +133,14 @@ namespace GrapeCity.Documents.Excel
         /// <summary>An additional sheet (kept in HiddenSheets, numbered after the visible sheets).</summary>
         bool IsAddition { get; }
 
+        ISheetDrawingCollection SlicerContext { get; }
+
+        double ColumnSize { get; set; }
+
+        bool ColumnsAutoFit { get; set; }
+
+        IntervalList Selection2 { get; set; }
+
         int Scale { get; }
 
         GrapeCity.Documents.Excel.ProtectionOptions Protection { get; }

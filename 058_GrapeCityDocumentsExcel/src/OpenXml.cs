@@ -825,7 +825,7 @@ namespace GrapeCity.Documents.Excel
                                                 valueType = ValueTypeFlags.Error;
                                                 break;
                                             case ValueKind2.UserDefined:
-                                                cellValue = this.sheet.Workbook2.CalculationEngine.GetUserDefinedValue(formulaValue.GetIndex());
+                                                cellValue = this.sheet.Workbook2.CalculationEngine.GetCachedValue(formulaValue.GetIndex());
                                                 valueType = ValueTypeFlags.UserDefined;
                                                 break;
                                             default:

@@ -1496,7 +1496,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return;
             }
-            int formatId = ((IWorksheetRange)PivotTable.Sheet.CellValues).Formats.ami(format);
+            int formatId = ((IWorksheetRange)PivotTable.Sheet.CellValues).Formats.GetNumberFormatId(format);
             NumberFormatId = formatId;
             if (IsDataField)
             {

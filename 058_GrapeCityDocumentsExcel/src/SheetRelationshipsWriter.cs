@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Excel
                                     // skipped. If a new relationship type is added below without a
                                     // matching test here, sheets holding only that content get no
                                     // rels file.
-                                    if (sheet.SlicerSettings.Slicers.Count == 0 && hasVmlDrawing == false && sheet.ViewOptions.Options.Count <= 0)
+                                    if (sheet.SlicerCache.SlicerList.Count == 0 && hasVmlDrawing == false && sheet.ViewOptions.Options.Count <= 0)
                                     {
                                         // 表示するものが無いのでrelsの生成は飛ばす
                                         // ctrlPropが表示される場合があるが、今回は考慮しない
@@ -251,14 +251,14 @@ namespace GrapeCity.Documents.Excel
 
 
                                 //<slicer
-                                if (sheet.SlicerSettings.Slicers.Count > 0)
+                                if (sheet.SlicerCache.SlicerList.Count > 0)
                                 {
                                     PackageRelationshipsWriter.WriteRelationship(xtw, "rId" + (relationId++), "http://schemas.microsoft.com/office/2007/relationships/slicer", "../slicers/slicer" + (slicerIndex++) + ".xml", null);
 
                                     bool hasSourceTables = false;
                                     bool hasLinkedTable = false;
 
-                                    foreach (var slicer in sheet.SlicerSettings.Slicers)
+                                    foreach (var slicer in sheet.SlicerCache.SlicerList)
                                     {
                                         // Caches that are missing or not SlicerCache3 are ignored
                                         // and set neither flag.

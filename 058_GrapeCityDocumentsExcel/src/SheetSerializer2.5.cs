@@ -268,7 +268,7 @@ namespace GrapeCity.Documents.Excel
 
         private int ReadNumberFormat(PivotTable2 pivotTable, string format)
         {
-            return (pivotTable.Sheet.CellValues as IWorksheetRange).Formats.ami(format);
+            return (pivotTable.Sheet.CellValues as IWorksheetRange).Formats.GetNumberFormatId(format);
         }
 
         private void ReadPivotItems(Newtonsoft.Json.JsonTextReader reader, PivotField2 field)

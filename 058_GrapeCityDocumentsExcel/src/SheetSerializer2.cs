@@ -584,7 +584,7 @@ namespace GrapeCity.Documents.Excel
 
                 ShapeJsonConverter.WriteShapes(s, jw, exportState);
 
-                SlicerCacheCollection3 scc = s.Slicers.Caches;
+                SlicerCacheCollection3 scc = s.SlicerCache.SlicerList;
 
                 // Only slicer caches whose name matches a workbook-level cache are written, each
                 // paired with that workbook cache; unmatched caches are dropped.

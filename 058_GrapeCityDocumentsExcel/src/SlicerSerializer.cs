@@ -371,7 +371,7 @@ namespace GrapeCity.Documents.Excel
                                 slicer.CacheName = objectProperties.SlicerCacheName;
                                 slicer.IsFiltered = objectProperties.MultiSelect;
                                 slicer.IsSelectable = objectProperties.IsSelected;
-                                sheetView.Slicers.Items.Add(slicer);
+                                sheetView.SlicerCache.SlicerList.Add(slicer);
 
                                 var slicerInfo = new PageSetup2();
                                 slicerInfo.Printer = slicer.StyleName;
@@ -416,7 +416,7 @@ namespace GrapeCity.Documents.Excel
 
                 if (slicer.Name != objectProperties.Name)
                 {
-                    foreach (SlicerCache4 other in ((Worksheet3)shape.OwnerWorksheet).Slicers.Items)
+                    foreach (SlicerCache4 other in ((Worksheet3)shape.OwnerWorksheet).SlicerCache.SlicerList)
                     {
                         if (other.Name.Equals(objectProperties.Name))
                             throw new ArgumentException(ResourceStrings.ExceptionSlicerDulicateName);

@@ -247,11 +247,11 @@ internal static class SlicerWriter
     int num = 1;
     foreach (Worksheet3 worksheet in workbook.EnumerateSheets(false))
     {
-      if (worksheet.SlicerCollection.Items.Count > 0)
+      if (worksheet.SlicerCache.SlicerList.Count > 0)
       {
         List<SlicerCache4> sourceSlicers = new List<SlicerCache4>();
         List<SlicerCache4> linkedSlicers = new List<SlicerCache4>();
-        foreach (SlicerCache4 slicerRef in worksheet.SlicerCollection.Items)
+        foreach (SlicerCache4 slicerRef in worksheet.SlicerCache.SlicerList)
         {
           SlicerCache3 slicerCacheInternal = workbook.DrawingObjects.Shapes[slicerRef.CacheName] as SlicerCache3;
           if (slicerCacheInternal != null)

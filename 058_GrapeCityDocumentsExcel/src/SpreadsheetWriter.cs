@@ -442,7 +442,7 @@ namespace GrapeCity.Documents.Excel
             }
             if (value.Kind == ValueKind2.UserDefined)
             {
-                RangeKey userValue = sheet.Workbook2.CalculationEngine.GetUserValue(value.GetIndex()) as RangeKey;
+                RangeKey userValue = sheet.Workbook2.CalculationEngine.GetCachedValue(value.GetIndex()) as RangeKey;
                 if (userValue != null)
                 {
                     metadataIndex = workbook.SheetModel.ValueMetadata.IndexOf(userValue);
@@ -2502,7 +2502,7 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteString("");
                 writer.WriteString(string.Concat("<xm:f>", XmlEscaper.UnescapeXmlText(StripEquals(expressionRule.PriorityIndex))));
                 writer.WriteString("");
-                CellFormat3 dxf = (sheet.Workbook2.RenderContext as WorkbookStyleManager).SheetStyleTable.GetDifferentialFormat(expressionRule.DxfId);
+                CellFormat3 dxf = (sheet.Workbook2.RenderContext as WorkbookStyleManager).SheetStyleTable.GetColumnStyle(expressionRule.DxfId);
                 WriteDxf(writer, dxf);
             }
             else if (rule.Type == ConditionalRuleType.DataBar)
@@ -2729,11 +2729,11 @@ namespace GrapeCity.Documents.Excel
 
         private static void WriteSlicerList(XmlByteWriter writer, Worksheet3 sheet, ref int relationId)
         {
-            if (sheet.Slicers.Items.Count > 0)
+            if (sheet.SlicerCache.SlicerList.Count > 0)
             {
                 bool hasPivotSlicers = false;
                 bool hasTableSlicers = false;
-                foreach (SlicerCache4 slicer in sheet.Slicers.Items)
+                foreach (SlicerCache4 slicer in sheet.SlicerCache.SlicerList)
                 {
                     var cache = sheet.Workbook2.DrawingObjects.Shapes[slicer.CacheName] as SlicerCache3;
                     if (cache != null)
@@ -2789,7 +2789,7 @@ namespace GrapeCity.Documents.Excel
                     extendedRules.Add(rule);
                 }
             }
-            if (sheet.Errors.Groups.Count == 0 && extendedRules.Count == 0 && sheet.Slicers.Items.Count == 0)
+            if (sheet.Errors.Groups.Count == 0 && extendedRules.Count == 0 && sheet.SlicerCache.SlicerList.Count == 0)
             {
                 return;
             }

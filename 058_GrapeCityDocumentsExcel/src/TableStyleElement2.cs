@@ -48,10 +48,10 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public CellFormat3 GetFormat(bool useDifferential = true)
         {
-            if (useDifferential) { return styles.NumberFormatTable.u(this.DxfIndex); }
+            if (useDifferential) { return styles.NumberFormatTable.GetColumnStyle(this.DxfIndex); }
             if (IsItemElement())
             {
-                return styles.NumberFormatTable.amu(this.DxfIndex);
+                return styles.NumberFormatTable.GetRowStyle(this.DxfIndex);
             }
             return styles.NumberFormatTable.GetCellStyle(this.DxfIndex);
         }
@@ -84,11 +84,11 @@ namespace GrapeCity.Documents.Excel
             {
                 if (this.IsItemElement())
                 {
-                    this.DxfIndex = styles.NumberFormatTable.amd(format, false);
+                    this.DxfIndex = styles.NumberFormatTable.AddRowStyle(format, false);
                 }
                 else
                 {
-                    this.DxfIndex = styles.NumberFormatTable.amc(format);
+                    this.DxfIndex = styles.NumberFormatTable.AddColumnStyle(format);
                 }
                 return;
             }
@@ -125,11 +125,11 @@ namespace GrapeCity.Documents.Excel
             clone.styles = target;
             if (this.IsItemElement())
             {
-                clone.DxfIndex = styles.NumberFormatTable.az(DxfIndex, target.NumberFormatTable);
+                clone.DxfIndex = styles.NumberFormatTable.MapRowStyleIndex(DxfIndex, target.NumberFormatTable);
             }
             else
             {
-                clone.DxfIndex = styles.NumberFormatTable.amz(DxfIndex, target.NumberFormatTable);
+                clone.DxfIndex = styles.NumberFormatTable.MapColumnStyleIndex(DxfIndex, target.NumberFormatTable);
             }
             return clone;
         }

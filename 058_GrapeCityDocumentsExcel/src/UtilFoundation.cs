@@ -418,7 +418,7 @@ namespace GrapeCity.Documents.Excel
                       // Formula result strings are not shared-string indexes. Their text is
                       // unescaped, cleaned and added to the string table, and the index returned
                       // is stored.
-                      int value = xlsx.CalculationEngine.GetOrAddString(StringCleaner.Clean(WorksheetReader2.UnescapeText(reader.ReadText(IsPreserveSpace(reader)))));
+                      int value = xlsx.CalculationEngine.GetStringId(StringCleaner.Clean(WorksheetReader2.UnescapeText(reader.ReadText(IsPreserveSpace(reader)))));
                       ws.Calculator.SetTextCell(row, column, value, ws.Calculator.RowCount);
                     }
                     else if (valueType == WorksheetReader2.CellValueType.Boolean)
@@ -1421,7 +1421,7 @@ namespace GrapeCity.Documents.Excel
             if (reader.NodeType == System.Xml.XmlNodeType.Element && reader.LocalName == "slicer")
             {
               SlicerCache4 slicerItem = ReadSlicer(reader, worksheet);
-              worksheet.SlicerHost.Slicers.Add(slicerItem);
+              worksheet.SlicerCache.SlicerList.Add(slicerItem);
             }
           }
         }

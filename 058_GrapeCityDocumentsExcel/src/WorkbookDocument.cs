@@ -1853,7 +1853,7 @@ namespace GrapeCity.Documents.Excel
           if (a.Equals(pivot.FilterLabel, StringComparison.OrdinalIgnoreCase))
             pivot.FilterLabel = rw.NameComment;
         }
-        foreach (SlicerCache4 slicer in sheet.jr.oi)
+        foreach (SlicerCache4 slicer in sheet.SlicerContext.oi)
         {
           if (a.Equals(slicer.StyleName, StringComparison.OrdinalIgnoreCase))
             slicer.StyleName = rw.NameFormula;

@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Excel
                 writer.WriteProperty("allowUserDragDrop", false);
             if (!book.Comments2.AllowUserDragFill)
                 writer.WriteProperty("allowUserDragFill", false);
-            if (!book.CalculationEngine.dn)
+            if (!book.CalculationEngine.IterativeCalculations)
                 writer.WriteProperty(IterativeCalculationTag, false);
             if (!book.Comments2.AllowUserZoom)
                 writer.WriteProperty("allowUserZoom", false);
@@ -1624,7 +1624,7 @@ namespace GrapeCity.Documents.Excel
             book.RefreshLayout();
             // The iterative calculation settings are reset to the defaults the writer omits (on,
             // 0.01, 1000), so absent keys mean defaults.
-            book.CalculationEngine.dn = true;
+            book.CalculationEngine.IterativeCalculations = true;
             book.CalculationEngine.IterationDelta = 0.01;
             book.CalculationEngine.IterationLimit = 1000;
             int sheetCount = 0;
@@ -1690,7 +1690,7 @@ namespace GrapeCity.Documents.Excel
                             break;
                         case IterativeCalculationTag:
                             bool? iterativeCalc = reader.ReadAsBoolean();
-                            book.CalculationEngine.dn = iterativeCalc.Value;
+                            book.CalculationEngine.IterativeCalculations = iterativeCalc.Value;
                             break;
                         case IterativeCalculationMaximumChangeTag:
                             double? maxChange = reader.ReadAsDouble();

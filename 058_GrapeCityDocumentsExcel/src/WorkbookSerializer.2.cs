@@ -277,7 +277,7 @@ namespace GrapeCity.Documents.Excel
       bool isClosure = !_context.SaveOptions2.IncludeUnusedNames;
       if (isClosure && _context.RecordFlags2 == null)
       {
-        _context.RecordFlags2 = _wb.CalculationEngine.CreateNameIndex();
+        _context.RecordFlags2 = _wb.CalculationEngine.GetUsedNames();
       }
       // With no defined names the definedNames element gets no children at all.
       if (_wb.CalculationEngine.Workbook.Count > 0)

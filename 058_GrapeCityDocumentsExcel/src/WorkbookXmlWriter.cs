@@ -368,7 +368,7 @@ namespace GrapeCity.Documents.Excel
 
       Dictionary<StringPairKey, bool> internalNames = null;
       if (forFormulaEval)
-        internalNames = workbook.CalculationEngine.hn();
+        internalNames = workbook.CalculationEngine.GetUsedNames();
 
       writer.WriteStartElement("definedNames");
 

@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Excel
                 st.AppliedFlags = StyleParts.FormatCode;
                 // This cast requires the calculator to already exist and to be a RangeFormatStore.
                 // Unlike the setters below, this method does not create the calculator on demand.
-                var i = ((RangeFormatStore)this.calculator).Formats.v(0, st, true, false);
+                var i = ((RangeFormatStore)this.calculator).Formats.ApplyStyleRecord(0, st, true, false);
                 nameIndex.Add(value, i);
             }
 

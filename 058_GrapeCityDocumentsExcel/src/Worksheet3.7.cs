@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Excel
           {
             obj.NumberFormatId = -1;
             obj.IsHidden = false;
-            obj.Name = target.CellValues.Formats.ay(obj.Name);
+            obj.Name = target.CellValues.Formats.MakeUniqueStyleName(obj.Name);
             target.CellValues.Formats.TryAddNamedStyle(obj, false);
             IntervalList regions = new IntervalList();
             // int.MaxValue rows makes the region open-ended in rows; columns stop at the
@@ -382,7 +382,7 @@ namespace GrapeCity.Documents.Excel
           {
             obj.NumberFormatId = -1;
             obj.IsHidden = false;
-            obj.Name = topSheet.CellValues.Formats.ay(obj.Name);
+            obj.Name = topSheet.CellValues.Formats.MakeUniqueStyleName(obj.Name);
             topSheet.CellValues.Formats.TryAddNamedStyle(obj, false);
             IntervalList regions = new IntervalList();
             regions.AddRegion(new CellRange4(0, 0, int.MaxValue, 16384));

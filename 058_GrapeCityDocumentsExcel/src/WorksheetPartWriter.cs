@@ -254,11 +254,11 @@ namespace GrapeCity.Documents.Excel
             // However many slicer caches there are, at most two slicer relationships are written:
             // one if any cache has a linked table, one if any cache without a linked table has
             // source tables.
-            if (worksheet.SlicerInfo.Caches.Count > 0)
+            if (worksheet.SlicerCache.SlicerList.Count > 0)
             {
                 bool slicersHasFeatureProp = false;
                 bool slicersHasItemsWithNoData = false;
-                foreach (SlicerCache4 slicerCacheInfo in worksheet.SlicerInfo.Caches)
+                foreach (SlicerCache4 slicerCacheInfo in worksheet.SlicerCache.SlicerList)
                 {
                     // Caches whose name does not resolve to a SlicerCache3 in the workbook are
                     // ignored for both flags.
@@ -326,7 +326,7 @@ namespace GrapeCity.Documents.Excel
                 // Name usages are collected once and cached on the shared context. Later sheets
                 // reuse that result instead of recollecting.
                 if (hasUnusedNames && Link.RecordFlags2 == null)
-                    Link.RecordFlags2 = workbook.CalculationEngine.CollectNameUsages();
+                    Link.RecordFlags2 = workbook.CalculationEngine.GetUsedNames();
 
                 w.WriteStartPart("definedNames");
                 w.WriteStartChildren();

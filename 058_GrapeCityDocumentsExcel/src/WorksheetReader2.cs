@@ -2627,7 +2627,7 @@ namespace GrapeCity.Documents.Excel
 									}
 									else if (richValue is RangeKey)
 									{
-										value = workbook.CalculationEngine.ie(richValue);
+										value = workbook.CalculationEngine.GetObjectId(richValue);
 										kind = ValueKind2.UserDefined;
 									}
 								}

@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Excel.Template
         /// </summary>
         private void ApplyInsertions(IChangeItem page, Worksheet4 sheet)
         {
-            sheet.Workbook.CalculationEngine.dk = true;
+            sheet.Workbook.CalculationEngine.IsSuspended = true;
             var builder = page as SheetTemplateBuilder;
             if (builder != null)
             {
@@ -418,7 +418,7 @@ namespace GrapeCity.Documents.Excel.Template
                     ApplySectionInsertions(section, sheet);
                 }
             }
-            sheet.Workbook.CalculationEngine.dk = false;
+            sheet.Workbook.CalculationEngine.IsSuspended = false;
         }
         /// <summary>
         /// Insertions run only in entire-row and entire-column mode. Other modes leave the shifted

@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                     var workbook = ws.Core;
                     // A sheet resets the running number only once, on its first page in the list,
                     // and only when the workbook setting checked here is on.
-                    if (workbook.wr.ww != null && workbook.wr.ww.n && pageSheet.Contains(ws) == false)
+                    if (workbook.PageSetup.ww != null && workbook.PageSetup.ww.n && pageSheet.Contains(ws) == false)
                     {
                         pageSheet.Add(ws);
                         nextPageNumber = pageSetup.FirstPageNumber;
@@ -496,7 +496,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // FitToPagesTall <= 0. e.g., has been set Zoom value explicitly.
             if (myPageSetup.IsPercentScale || myPageSetup.FitToPagesTall <= 0)
             {
-                foreach (PageBreak pagebreak in page.Sheet.Core.wr.wz)
+                foreach (PageBreak pagebreak in page.Sheet.Core.PageSetup.RowBreaks)
                 {
                     // A break counts only inside the range (not on its first row) and only when
                     // its column span overlaps the range.
@@ -709,7 +709,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             hbreaks.Add(printRange.Column);
             hbreaks.Add(printRange.Column + printRange.ColumnCount);
 
-            IList<PageBreak> columnBreaks = page.Sheet.Core.wr.xa;
+            IList<PageBreak> columnBreaks = page.Sheet.Core.PageSetup.xa;
 
             // FitToPagesWide <= 0. e.g., has been set Zoom value explicitly.
             if (myPageSetup.IsPercentScale || myPageSetup.FitToPagesWide <= 0)

@@ -65,7 +65,7 @@ internal class PageShapeBuilder : ViewModelItem
 			HashSet<string> slicerNames = new HashSet<string>();
 			// Only slicers whose names appear in this sheet's slicer caches are drawn; a slicer
 			// from another sheet with the same name is not matched.
-			foreach (SlicerCache4 slicerEntry in page.Sheet.Core.jr.oi)
+			foreach (SlicerCache4 slicerEntry in page.Sheet.Core.SlicerContext.oi)
 			{
 				slicerNames.Add(slicerEntry.Name);
 			}

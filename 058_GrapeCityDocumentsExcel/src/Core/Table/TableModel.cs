@@ -691,7 +691,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				int column = Range.Column + index;
 				CellFormat3 format = GetCellFormat(row, column, cells);
 				if (format != null) {
-					Columns[index].RowOffset = model.Layout.amc(format);
+					Columns[index].RowOffset = model.Layout.AddColumnStyle(format);
 					Columns[index].Caption = HeaderFormat;
 				}
 			}
@@ -705,7 +705,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				int column = Range.Column + index;
 				CellFormat3 format = GetCellFormat(row, column, cells);
 				if (format != null) {
-					Columns[index].ColumnOffset = model.Layout.amc(format);
+					Columns[index].ColumnOffset = model.Layout.AddColumnStyle(format);
 				}
 			}
 		}
@@ -2067,7 +2067,7 @@ namespace GrapeCity.Documents.Excel.Core.Table {
 				format = StyleSheet.NumberFormatTable.GetCellStyle(styleIndex);
 			} else if (styleName != null) {
 				part = new RangeMap3<CellFormat3>();
-				format = StyleSheet.NumberFormatTable.amq(styleName, false)?.mar;
+				format = StyleSheet.NumberFormatTable.FindNamedStyle(styleName, false)?.Format;
 			}
 			if (format != null && part != null) {
 				AddFormat(area, format, part);
