@@ -544,7 +544,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                if (cellKind != CellKind.Normal)
+                if (cellKind != CellKind.Cell)
                 {
                     return Parent.Workbook2;
                 }
@@ -1367,7 +1367,7 @@ namespace GrapeCity.Documents.Excel
             foreach (Worksheet3 worksheet in this.Workbook2.Sheets)
             {
                 CellStore<ElementStyle> store = worksheet.CellLinks.Cells;
-                foreach (int key in store.Spans.GetIndices())
+                foreach (int key in store.Spans.DistinctValues())
                 {
                     ElementStyle filter = store.ValueAt(key);
                     if (filter != null)
