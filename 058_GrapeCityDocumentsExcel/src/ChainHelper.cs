@@ -158,7 +158,7 @@ namespace GrapeCity.Documents.Excel
             }
             else if (node.group != null)
             {
-                int groupIndex = node.group.h;
+                int groupIndex = node.group.FieldIndex;
                 int noPosition = -1;
                 chain = new ChainNode(groupIndex, noPosition);
             }

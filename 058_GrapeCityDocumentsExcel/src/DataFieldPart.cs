@@ -15,39 +15,39 @@ namespace GrapeCity.Documents.Excel
 
 		public override void WriteAttributes(XmlWriterBase writer)
         {
-			if (dataField.l != null)
+			if (dataField.Name != null)
             {
-				writer.WriteAttribute("name", dataField.l);
+				writer.WriteAttribute("name", dataField.Name);
             }
-			if (dataField.h >= 0)
+			if (dataField.FieldIndex >= 0)
             {
-				writer.WriteAttribute("fld", dataField.h.ToString(InvariantFormats.e));
+				writer.WriteAttribute("fld", dataField.FieldIndex.ToString(InvariantFormats.e));
             }
-			if (dataField.p != ConsolidationFunction.Sum)
+			if (dataField.Function != ConsolidationFunction.Sum)
             {
-				writer.WriteAttribute("subtotal", StringHelper.ToCamelCase(dataField.p.ToString()));
+				writer.WriteAttribute("subtotal", StringHelper.ToCamelCase(dataField.Function.ToString()));
             }
 			// Base field and item are written only when s is set, whatever their own values.
-			if (dataField.n >= 0 && dataField.s != null)
+			if (dataField.BaseField >= 0 && dataField.Owner != null)
             {
-				writer.WriteAttribute("baseField", dataField.n.ToString(InvariantFormats.e));
+				writer.WriteAttribute("baseField", dataField.BaseField.ToString(InvariantFormats.e));
             }
-			if (dataField.o >= 0 && dataField.s != null)
+			if (dataField.BaseItem >= 0 && dataField.Owner != null)
             {
-				writer.WriteAttribute("baseItem", dataField.o.ToString(InvariantFormats.e));
+				writer.WriteAttribute("baseItem", dataField.BaseItem.ToString(InvariantFormats.e));
             }
 			int id;
 			// Only positive format ids found in the context map are written, as the mapped id.
-			if (dataField.i > 0 && this.Link.Extras.ColorMap.TryGetValue(dataField.i, out id))
+			if (dataField.NumberFormatId > 0 && this.Link.Extras.ColorMap.TryGetValue(dataField.NumberFormatId, out id))
 			{
 				writer.WriteProperty("numFmtId", id);
 			}
-			if (dataField.m != PivotFieldCalculation.NoAdditionalCalculation)
+			if (dataField.ShowDataAs != PivotFieldCalculation.NoAdditionalCalculation)
             {
 				// The first group of calculations goes into showDataAs; the second group is
 				// written only through an extension, since the attribute carries no value for
 				// them.
-				switch (dataField.m)
+				switch (dataField.ShowDataAs)
 				{
 					case PivotFieldCalculation.NoAdditionalCalculation:
 						break;
@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Excel
 					case PivotFieldCalculation.PercentOfRow:
 					case PivotFieldCalculation.PercentOfTotal:
 					case PivotFieldCalculation.RunningTotal:
-						writer.WriteAttribute("showDataAs", DataFieldModel.e(dataField.m));
+						writer.WriteAttribute("showDataAs", DataFieldModel.ToShowDataAsText(dataField.ShowDataAs));
 						break;
 					case PivotFieldCalculation.PercentOfParent:
 					case PivotFieldCalculation.PercentOfParentColumn:
@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Excel
 					case PivotFieldCalculation.RankAscending:
 					case PivotFieldCalculation.RankDecending:
 						var extensions = new ExtensionList(new XmlPart[] {
-							new ExtensionPart(PivotTableConstants.LocationIds, new ObjectEventHandler(DataFieldPart.WriteDataFieldMarker), dataField.m)
+							new ExtensionPart(PivotTableConstants.LocationIds, new ObjectEventHandler(DataFieldPart.WriteDataFieldMarker), dataField.ShowDataAs)
 						});
 						Children.Add(extensions);
 						break;
@@ -80,7 +80,7 @@ namespace GrapeCity.Documents.Excel
 
 		public static void WriteDataFieldMarker(XmlWriterBase writer, object state) {
 			writer.WriteAttribute(XmlNames.NumberPrefix, "dataField");
-			writer.WriteAttribute("pivotShowAs", DataFieldModel.e((PivotFieldCalculation)state));
+			writer.WriteAttribute("pivotShowAs", DataFieldModel.ToShowDataAsText((PivotFieldCalculation)state));
 		}
 
 		private readonly DataFieldModel dataField;

@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Excel
 			get
 			{
 				if (Model.DataField == null) return null;
-				return Model.DataField.k;
+				return Model.DataField.Name;
 			}
 		}
 
@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Excel
 				// Only a field bound to a data field has a base field. All show-values-as members
 				// on this adapter throw otherwise.
 				if (currentDataField == null) throw new NotSupportedException(ResourceStrings.ExceptionPivotDataOnly2);
-				return Model.PivotTable.cx[currentDataField.n].CustomName;
+				return Model.PivotTable.cx[currentDataField.BaseField].CustomName;
 			}
 			set
 			{
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Excel
 						// caption has entries to match.
 						if (fldx.ItemCollection.Count == 0)
 							fldx.RebuildItems();
-						currentDataField.n = i;
+						currentDataField.BaseField = i;
 						break;
 					}
 				}
@@ -124,12 +124,12 @@ namespace GrapeCity.Documents.Excel
 				if (currentDataField == null) throw new NotSupportedException(ResourceStrings.ExceptionPivotDataOnly2);
 				// PreviousItemIndex and NextItemIndex are sentinel values stored in place of an
 				// item index. They are mapped back to their display names here and in the setter.
-				if (currentDataField.o == PreviousItemIndex)
+				if (currentDataField.BaseItem == PreviousItemIndex)
 					return PreviousItemName;
-				else if (currentDataField.o == NextItemIndex)
+				else if (currentDataField.BaseItem == NextItemIndex)
 					return NextItemName;
 
-				return Model.PivotTable.cx[currentDataField.n].ItemCollection[currentDataField.o].Caption;
+				return Model.PivotTable.cx[currentDataField.BaseField].ItemCollection[currentDataField.BaseItem].Caption;
 			}
 			set
 			{
@@ -138,22 +138,22 @@ namespace GrapeCity.Documents.Excel
 
 				if (value == PreviousItemName)
 				{
-					currentDataField.o = PreviousItemIndex;
+					currentDataField.BaseItem = PreviousItemIndex;
 					return;
 				}
 				else if (value == NextItemName)
 				{
-					currentDataField.o = NextItemIndex;
+					currentDataField.BaseItem = NextItemIndex;
 					return;
 				}
 
-				var fld = Model.PivotTable.cx[currentDataField.n];
+				var fld = Model.PivotTable.cx[currentDataField.BaseField];
 				int i = 0;
 				for (; i < fld.ItemCollection.Count; i++)
 				{
 					if (fld.ItemCollection[i].Caption == value)
 					{
-						currentDataField.o = i;
+						currentDataField.BaseItem = i;
 						break;
 					}
 				}
@@ -168,12 +168,12 @@ namespace GrapeCity.Documents.Excel
 			get
 			{
 				if (currentDataField == null) throw new NotSupportedException(ResourceStrings.ExceptionPivotDataOnly2);
-				return currentDataField.m;
+				return currentDataField.ShowDataAs;
 			}
 			set
 			{
 				if (currentDataField == null) throw new NotSupportedException(ResourceStrings.ExceptionPivotDataOnly2);
-				currentDataField.m = value;
+				currentDataField.ShowDataAs = value;
 				// Changing the calculation also replaces the data field's number format, so any
 				// format set earlier through NumberFormat is overwritten.
 				UpdateNumberFormat(value);
@@ -196,10 +196,10 @@ namespace GrapeCity.Documents.Excel
 					// Every percentage calculation gets the "0.00%" format. All other calculations
 					// reset the index to 0.
 					int numFormatIdx = ((IWorksheetRange) Model.PivotTable.dr.iv).Formats.ami("0.00%");
-					currentDataField.i = numFormatIdx;
+					currentDataField.NumberFormatId = numFormatIdx;
 					break;
 				default:
-					currentDataField.i = 0;
+					currentDataField.NumberFormatId = 0;
 					break;
 			}
 			Model.PivotTable.ay();
@@ -251,14 +251,14 @@ namespace GrapeCity.Documents.Excel
 			get
 			{
 				if (currentDataField == null) throw new NotSupportedException();
-				return currentDataField.p;
+				return currentDataField.Function;
 			}
 			set
 			{
 				// With no data field bound, the summary function is stored on the field itself.
 				// The getter, however, throws in that case.
 				if (currentDataField != null)
-					currentDataField.p = value;
+					currentDataField.Function = value;
 				else
 					Model.SummaryFunction = value;
 			}
@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Excel
 				// The field has no model when it is the values placeholder, and "Values" is
 				// returned as its name.
 				if (isDataField)
-					return currentDataField.k;
+					return currentDataField.Name;
 				else if (model == null)
 					return "Values";
 				else
@@ -305,7 +305,7 @@ namespace GrapeCity.Documents.Excel
 			set
 			{
 				if (isDataField)
-					currentDataField.k = value;
+					currentDataField.Name = value;
 				else
 					Model.CustomName = value;
 			}
@@ -482,8 +482,8 @@ namespace GrapeCity.Documents.Excel
 			Model.IsDataField = true;
 			isDataField = true;
 
-			var newDataField = new DataFieldModel(Model.PivotTable) { h = Model.FieldIndex };
-			newDataField.k = Model.PivotTable.ab(newDataField.k);
+			var newDataField = new DataFieldModel(Model.PivotTable) { FieldIndex = Model.FieldIndex };
+			newDataField.Name = Model.PivotTable.ab(newDataField.Name);
 			Model.PivotTable.dc.Add(newDataField);
 
 			// Once a second data field exists, -2 is added to da, but only if neither cz nor da
@@ -745,10 +745,10 @@ namespace GrapeCity.Documents.Excel
 			get
 			{
 				// A negative format index means no format is set, and "General" is reported.
-				if (!isDataField && Model.NumberFormatId < 0 || isDataField && currentDataField.i < 0) return "General";
+				if (!isDataField && Model.NumberFormatId < 0 || isDataField && currentDataField.NumberFormatId < 0) return "General";
 
 				int fmt;
-				if (isDataField) fmt = currentDataField.i; else fmt = Model.NumberFormatId;
+				if (isDataField) fmt = currentDataField.NumberFormatId; else fmt = Model.NumberFormatId;
 
 				return ((IWorksheetModel)Model.PivotTable.dr.Workbook.iv).Layout.rr[fmt].g;
 			}
@@ -759,7 +759,7 @@ namespace GrapeCity.Documents.Excel
 
 				int fmt = ((IWorksheetRange) Model.PivotTable.dr.iv).Formats.ami(value);
 				if (currentDataField != null)
-					currentDataField.i = fmt;
+					currentDataField.NumberFormatId = fmt;
 				else
 					Model.NumberFormatId = fmt;
 				Model.PivotTable.c();

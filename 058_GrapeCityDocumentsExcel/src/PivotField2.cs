@@ -662,7 +662,7 @@ namespace GrapeCity.Documents.Excel
                     DataFieldModel found = null;
                     foreach (DataFieldModel dataField in pivotTable.DataFields)
                     {
-                        if (dataField.h == fieldIndex)
+                        if (dataField.FieldIndex == fieldIndex)
                         {
                             found = dataField;
                         }
@@ -671,7 +671,7 @@ namespace GrapeCity.Documents.Excel
                     {
                         throw new System.InvalidOperationException("DataField was not found");
                     }
-                    return found.p;
+                    return found.Function;
                 }
                 throw new System.NotSupportedException(ResourceStrings.ExceptionPivotDataOnly2);
             }
@@ -682,14 +682,14 @@ namespace GrapeCity.Documents.Excel
                     DataFieldModel found = null;
                     foreach (DataFieldModel dataField in pivotTable.DataFields)
                     {
-                        if (dataField.h == fieldIndex)
+                        if (dataField.FieldIndex == fieldIndex)
                         {
                             found = dataField;
                         }
                     }
                     if (found != null)
                     {
-                        found.p = value;
+                        found.Function = value;
                         return;
                     }
                 }
@@ -806,7 +806,7 @@ namespace GrapeCity.Documents.Excel
                                 for (int i = 0; i < PivotTable.DataFields.Count; i++)
                                 {
                                     DataFieldModel dataField = PivotTable.DataFields[i];
-                                    if (FieldIndex == dataField.h)
+                                    if (FieldIndex == dataField.FieldIndex)
                                     {
                                         position = i;
                                         break;
@@ -929,7 +929,7 @@ namespace GrapeCity.Documents.Excel
                                     for (int i = 0; i < PivotTable.DataFields.Count; i++)
                                     {
                                         DataFieldModel dataField = PivotTable.DataFields[i];
-                                        if (FieldIndex == dataField.h)
+                                        if (FieldIndex == dataField.FieldIndex)
                                         {
                                             current = i;
                                             break;
@@ -1500,7 +1500,7 @@ namespace GrapeCity.Documents.Excel
             NumberFormatId = formatId;
             if (IsDataField)
             {
-                PivotTable.DataFields[ItemPosition == -1 ? 0 : ItemPosition].i = formatId;
+                PivotTable.DataFields[ItemPosition == -1 ? 0 : ItemPosition].NumberFormatId = formatId;
             }
             PivotTable.GetDescendants();
         }

@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Excel
         {
             foreach (PivotField2 field in this.pivotTable.PivotFields)
             {
-                if (field.FieldIndex == dataField.h)
+                if (field.FieldIndex == dataField.FieldIndex)
                 {
                     return field;
                 }

@@ -1158,12 +1158,12 @@ namespace GrapeCity.Documents.Excel
 
         private object ApplyCalculation(int row, int column, DataFieldModel dataField, object value)
         {
-            if (dataField != null && dataField.Calculation != PivotFieldCalculation.NoAdditionalCalculation)
+            if (dataField != null && dataField.ShowDataAs != PivotFieldCalculation.NoAdditionalCalculation)
             {
                 var inputs = GetCalculationInputs(row, column, dataField, value);
                 // The calculation function gets the input array built for its kind. Slot meanings
                 // differ by calculation, as described at each builder.
-                return TableStyleElements.GetCalculation(dataField.Calculation).Invoke(inputs);
+                return TableStyleElements.GetCalculation(dataField.ShowDataAs).Invoke(inputs);
             }
 
             return value;
@@ -1173,7 +1173,7 @@ namespace GrapeCity.Documents.Excel
         {
             bool isPercent;
             bool ascending;
-            switch (dataField.Calculation)
+            switch (dataField.ShowDataAs)
             {
                 case PivotFieldCalculation.DifferenceFrom:
                 case PivotFieldCalculation.PercentDifferenceFrom:
@@ -1200,7 +1200,7 @@ namespace GrapeCity.Documents.Excel
 
                 case PivotFieldCalculation.PercentRunningTotal:
                 case PivotFieldCalculation.RunningTotal:
-                    isPercent = dataField.Calculation == PivotFieldCalculation.PercentRunningTotal;
+                    isPercent = dataField.ShowDataAs == PivotFieldCalculation.PercentRunningTotal;
                     return CalculateRunningTotal(row, column, dataField, value, isPercent);
 
                 case PivotFieldCalculation.Index:
@@ -1208,7 +1208,7 @@ namespace GrapeCity.Documents.Excel
 
                 case PivotFieldCalculation.RankAscending:
                 case PivotFieldCalculation.RankDecending:
-                    ascending = dataField.Calculation == PivotFieldCalculation.RankAscending;
+                    ascending = dataField.ShowDataAs == PivotFieldCalculation.RankAscending;
                     return CalculateRank(row, column, dataField, value, ascending);
             }
 
@@ -1235,7 +1235,7 @@ namespace GrapeCity.Documents.Excel
         private object[] CalculateRank(int row, int column, DataFieldModel dataField, object value, bool ascending)
         {
             PivotFieldSettings current, other;
-            var baseField = dataField.BaseFieldIndex;
+            var baseField = dataField.BaseField;
             var result = new object[1];
             var axis = PivotFields[baseField].Axis;
             List<PivotFieldSettings> items;
@@ -1280,7 +1280,7 @@ namespace GrapeCity.Documents.Excel
         private object[] CalculateRunningTotal(int row, int column, DataFieldModel dataField, object value, bool isPercent)
         {
             PivotFieldSettings current, other;
-            var baseField = dataField.BaseFieldIndex;
+            var baseField = dataField.BaseField;
             var result = new object[2];
             var axis = PivotFields[baseField].Axis;
             List<PivotFieldSettings> items;
@@ -1537,7 +1537,7 @@ namespace GrapeCity.Documents.Excel
 
             var indexes = Intersect(parent.Indices, RowAxisItems[row].PivotItemIndexes);
             result[1] = AggregateForField(dataField, indexes);
-            var range = ChainHelper.CalculateRange(dataField.Calculation, row, column, 1, parent.Children.Count, PivotAxisType.Column);
+            var range = ChainHelper.CalculateRange(dataField.ShowDataAs, row, column, 1, parent.Children.Count, PivotAxisType.Column);
             valueCache.FillRange(range, result[1]);
             return result;
         }
@@ -1563,7 +1563,7 @@ namespace GrapeCity.Documents.Excel
 
             var indexes = Intersect(parent.Indices, ColumnAxisItems[column].PivotItemIndexes);
             result[1] = AggregateForField(dataField, indexes);
-            var range = ChainHelper.CalculateRange(dataField.Calculation, row, column, parent.Children.Count, 1, PivotAxisType.Column);
+            var range = ChainHelper.CalculateRange(dataField.ShowDataAs, row, column, parent.Children.Count, 1, PivotAxisType.Column);
             valueCache.FillRange(range, result[1]);
             return result;
         }
@@ -1575,8 +1575,8 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         private object[] GetBaseItemValues(int row, int column, DataFieldModel dataField, object value)
         {
-            var baseItem = dataField.BaseItemIndex;
-            var baseField = dataField.BaseFieldIndex;
+            var baseItem = dataField.BaseItem;
+            var baseField = dataField.BaseField;
             var result = new object[4];
             var cell = new IntPair(row, column);
             List<PivotFieldSettings> items;
@@ -1657,7 +1657,7 @@ namespace GrapeCity.Documents.Excel
             IList<int> indexes;
             PivotFieldSettings other = null;
             PivotNode parent = null;
-            var baseField = dataField.BaseFieldIndex;
+            var baseField = dataField.BaseField;
             var result = new object[] { value, null };
             if (PivotFields[baseField].Axis == PivotFieldAxis.AxisRow)
             {
@@ -1771,7 +1771,7 @@ namespace GrapeCity.Documents.Excel
                 baseSettings = FindBaseItemByIndex(items, baseField, baseItem, index);
             }
 
-            var range = ChainHelper.CalculateRange(dataField.Calculation, cell.First, cell.Second, RowAxisItems.Count, ColumnAxisItems.Count, axisType);
+            var range = ChainHelper.CalculateRange(dataField.ShowDataAs, cell.First, cell.Second, RowAxisItems.Count, ColumnAxisItems.Count, axisType);
             valueCache.FillRange(range, baseSettings);
             return baseSettings;
         }
@@ -1893,7 +1893,7 @@ namespace GrapeCity.Documents.Excel
         private PivotNode FindParentNode(int row, int column, DataFieldModel dataField)
         {
             PivotNode node = null;
-            if (dataField.Calculation == PivotFieldCalculation.PercentOfParentRow)
+            if (dataField.ShowDataAs == PivotFieldCalculation.PercentOfParentRow)
             {
                 node = RowAxisItems[row].PivotField;
             }

@@ -3269,7 +3269,7 @@ internal static class PivotPartReader
                             break;
 
                         case "subtotal":
-                            dataField.Subtotal = (ConsolidationFunction)Enum.Parse(typeof(ConsolidationFunction), xr.ReadContentAsString(), true);
+                            dataField.Function = (ConsolidationFunction)Enum.Parse(typeof(ConsolidationFunction), xr.ReadContentAsString(), true);
                             break;
                     }
                 }

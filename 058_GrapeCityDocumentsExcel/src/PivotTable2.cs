@@ -1636,9 +1636,9 @@ namespace GrapeCity.Documents.Excel
             }
             foreach (DataFieldModel dataField in this.DataFields)
             {
-                if (dataField.h >= 0)
+                if (dataField.FieldIndex >= 0)
                 {
-                    dataField.h = oldFields[dataField.h].FieldIndex;
+                    dataField.FieldIndex = oldFields[dataField.FieldIndex].FieldIndex;
                 }
             }
         }
@@ -1726,7 +1726,7 @@ namespace GrapeCity.Documents.Excel
                             {
                                 for (int j = this.DataFields.Count - 1; j >= 0; j--)
                                 {
-                                    if (this.DataFields[j].h == field.FieldIndex)
+                                    if (this.DataFields[j].FieldIndex == field.FieldIndex)
                                     {
                                         this.DataFields.RemoveAt(j);
                                         break;
@@ -1897,8 +1897,8 @@ namespace GrapeCity.Documents.Excel
                         case PivotFieldAxis.AxisValues:
                             if (addData)
                             {
-                                DataFieldModel dataField = new DataFieldModel(this) { h = fieldIndex };
-                                dataField.k = MakeUniqueName(dataField.k);
+                                DataFieldModel dataField = new DataFieldModel(this) { FieldIndex = fieldIndex };
+                                dataField.Name = MakeUniqueName(dataField.Name);
                                 this.DataFields.Add(dataField);
                                 // Once a second data field exists, the values pseudo-field (-2)
                                 // goes onto the RowAxisFields list, unless either axis already
@@ -1917,7 +1917,7 @@ namespace GrapeCity.Documents.Excel
             field.IsDataField = false;
             foreach (DataFieldModel dataField in this.DataFields)
             {
-                if (dataField.h == fieldIndex)
+                if (dataField.FieldIndex == fieldIndex)
                 {
                     field.IsDataField = true;
                     break;
@@ -1941,7 +1941,7 @@ namespace GrapeCity.Documents.Excel
                 duplicate = false;
                 foreach (DataFieldModel dataField in this.DataFields)
                 {
-                    if (dataField.k.Equals(name))
+                    if (dataField.Name.Equals(name))
                     {
                         name = baseName + suffix.ToString();
                         duplicate = true;
@@ -2083,7 +2083,7 @@ namespace GrapeCity.Documents.Excel
             target.DataFields = new List<DataFieldModel>();
             foreach (DataFieldModel dataField in source.DataFields)
             {
-                target.DataFields.Add(dataField.f(target));
+                target.DataFields.Add(dataField.Clone(target));
             }
             target.UseCustomSort = source.UseCustomSort;
             target.RepeatRowLabels = source.RepeatRowLabels;
@@ -2360,7 +2360,7 @@ namespace GrapeCity.Documents.Excel
             DataFieldModel dataField = null;
             foreach (DataFieldModel candidate in this.DataFields)
             {
-                if (candidate.k == dataFieldName)
+                if (candidate.Name == dataFieldName)
                 {
                     dataField = candidate;
                     break;
@@ -2370,7 +2370,7 @@ namespace GrapeCity.Documents.Excel
             {
                 foreach (DataFieldModel candidate in this.DataFields)
                 {
-                    if (this.PivotFields[candidate.n].CustomName == dataFieldName)
+                    if (this.PivotFields[candidate.BaseField].CustomName == dataFieldName)
                     {
                         dataField = candidate;
                         break;
@@ -2480,7 +2480,7 @@ namespace GrapeCity.Documents.Excel
             {
                 return;
             }
-            foreach (DataFieldModel dataField in this.DataFields.FindAll(d => d.h == fieldIndex))
+            foreach (DataFieldModel dataField in this.DataFields.FindAll(d => d.FieldIndex == fieldIndex))
             {
                 field.Axis = PivotFieldAxis.Hidden;
                 PivotFieldAxis axis = dataField == null ? field.Axis : PivotFieldAxis.AxisValues;
@@ -2502,11 +2502,11 @@ namespace GrapeCity.Documents.Excel
             List<PivotItem3> result;
             foreach (DataFieldModel dataField in this.DataFields)
             {
-                if (usedFields.Contains(dataField.h))
+                if (usedFields.Contains(dataField.FieldIndex))
                 {
                     throw new NotSupportedException(ResourceStrings.ExceptionNotSupportCalculatedItem2);
                 }
-                usedFields.Add(dataField.h);
+                usedFields.Add(dataField.FieldIndex);
             }
             itemsByField = this.CacheDefinition.ItemsByField;
             if (!itemsByField.ContainsKey(field.FieldIndex))

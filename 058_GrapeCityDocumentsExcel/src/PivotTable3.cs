@@ -404,7 +404,7 @@ namespace GrapeCity.Documents.Excel
     {
       foreach (PivotField2 field in this.Data.PivotFields)
       {
-        if (field.FieldIndex == dataField.h)
+        if (field.FieldIndex == dataField.FieldIndex)
           return field;
       }
       return (PivotField2) null;
@@ -519,7 +519,7 @@ namespace GrapeCity.Documents.Excel
     {
       public IPivotField Field;
 
-      internal bool MatchesCacheField(DataFieldModel dataField) => ((PivotFieldAdapter) this.Field).Model.FieldIndex == dataField.h;
+      internal bool MatchesCacheField(DataFieldModel dataField) => ((PivotFieldAdapter) this.Field).Model.FieldIndex == dataField.FieldIndex;
     }
   }
 }

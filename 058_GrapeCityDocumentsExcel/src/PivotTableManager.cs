@@ -952,7 +952,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // Names match cache fields or data fields, ignoring case.
                 var field = cPivotTable.CacheDefinition.Fields.Find(a => string.Equals(ast.Key, a.Name, StringComparison.OrdinalIgnoreCase));
-                var axisField = cPivotTable.DataFields.Find(a => string.Equals(ast.Key, a.k, StringComparison.OrdinalIgnoreCase));
+                var axisField = cPivotTable.DataFields.Find(a => string.Equals(ast.Key, a.Name, StringComparison.OrdinalIgnoreCase));
                 if (field == null && axisField == null)
                 {
                     codeP = CalcError.Ref;
@@ -1067,10 +1067,10 @@ namespace GrapeCity.Documents.Excel
                 {
                     // A data field resolves only when its index is on an axis, and it maps to -1
                     // for all items.
-                    bool isContaincRow = cPivotTable.ColAxisFields.Contains(axisField.h);
-                    bool isContaincCol = cPivotTable.RowAxisFields.Contains(axisField.h);
+                    bool isContaincRow = cPivotTable.ColAxisFields.Contains(axisField.FieldIndex);
+                    bool isContaincCol = cPivotTable.RowAxisFields.Contains(axisField.FieldIndex);
                     if (isContaincRow || isContaincCol)
-                        dictTemp.Add(axisField.h, -1);
+                        dictTemp.Add(axisField.FieldIndex, -1);
                     else
                     {
                         codeP = CalcError.Ref;

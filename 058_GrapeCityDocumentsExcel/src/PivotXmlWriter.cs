@@ -2490,9 +2490,9 @@ namespace GrapeCity.Documents.Excel
                     {
                         writer.WriteAttributeString("fld", dataField.FieldIndex.ToString(InvariantFormats.Culture));
                     }
-                    if (dataField.Subtotal != DataConsolidateFunction.Sum)
+                    if (dataField.Function != ConsolidationFunction.Sum)
                     {
-                        writer.WriteAttributeString("subtotal", StringHelper.ToCamelCase(dataField.Subtotal.ToString()));
+                        writer.WriteAttributeString("subtotal", StringHelper.ToCamelCase(dataField.Function.ToString()));
                     }
                     if (dataField.BaseField >= 0)
                     {

@@ -154,15 +154,15 @@ namespace GrapeCity.Documents.Excel
 				{
 					b.WriteProperty("baseItem", item.BaseItem);
 				}
-				if (item.NumberFormatIndex != -1)
+				if (item.NumberFormatId != -1)
 				{
-					b.WriteProperty("numberFormat", GetNumberFormatCode(c, item.NumberFormatIndex));
+					b.WriteProperty("numberFormat", GetNumberFormatCode(c, item.NumberFormatId));
 				}
 				// The subtotal is always written, as the camel-cased enum name.
-				b.WriteProperty("subtotal", StringHelper.ToCamelCase(item.Subtotal.ToString()));
-				if (item.Calculation != PivotFieldCalculation.NoAdditionalCalculation)
+				b.WriteProperty("subtotal", StringHelper.ToCamelCase(item.Function.ToString()));
+				if (item.ShowDataAs != PivotFieldCalculation.NoAdditionalCalculation)
 				{
-					b.WriteProperty("showDataAs", GetShowDataAsText(item.Calculation));
+					b.WriteProperty("showDataAs", GetShowDataAsText(item.ShowDataAs));
 				}
 				b.EndObject();
 			}
@@ -290,9 +290,9 @@ namespace GrapeCity.Documents.Excel
 			else
 			{
 				DataFieldModel dataField = c.DataFields.Find((DataFieldModel d) => d.FieldIndex == a.FieldIndex);
-				if (dataField != null && dataField.NumberFormatIndex >= 0)
+				if (dataField != null && dataField.NumberFormatId >= 0)
 				{
-					b.WriteProperty("numberFormat", GetNumberFormatCode(c, dataField.NumberFormatIndex));
+					b.WriteProperty("numberFormat", GetNumberFormatCode(c, dataField.NumberFormatId));
 				}
 			}
 			if (!a.ColumnTotalsEnabled)
