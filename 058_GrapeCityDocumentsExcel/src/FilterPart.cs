@@ -8,8 +8,8 @@ namespace GrapeCity.Documents.Excel
 		public FilterPart(PivotFilterData source, WriteContext context) : base("filter", context)
 		{
 			filter = source;
-			Children.Add(new AutoFilterStep(source.z, false));
-			if (source.y)
+			Children.Add(new AutoFilterStep(source.AutoFilter, false));
+			if (source.UseWholeDay)
             {
 				Children.Add(new ExtensionListWriter());
             }
@@ -18,45 +18,45 @@ namespace GrapeCity.Documents.Excel
 		public override void WriteAttributes(XmlWriterBase writer)
 		{
 			// Negative field numbers mean unset and are omitted.
-			if (filter.n >= 0)
+			if (filter.FieldIndex >= 0)
             {
-				writer.WriteAttribute("fld", filter.n.ToString(InvariantFormats.e));
+				writer.WriteAttribute("fld", filter.FieldIndex.ToString(InvariantFormats.e));
             }
-			if (filter.o >= 0)
+			if (filter.MemberPropertyFieldIndex >= 0)
             {
-				writer.WriteAttribute("mpFld", filter.o.ToString(InvariantFormats.e));
+				writer.WriteAttribute("mpFld", filter.MemberPropertyFieldIndex.ToString(InvariantFormats.e));
             }
 			writer.WriteAttribute("type", FilterMapper.GetDisplayName(filter));
 			// Evaluation order is written only when positive, so 0 is treated as default.
-			if (filter.q > 0)
+			if (filter.EvaluationOrder > 0)
             {
-				writer.WriteAttribute("evalOrder", filter.q.ToString(InvariantFormats.e));
+				writer.WriteAttribute("evalOrder", filter.EvaluationOrder.ToString(InvariantFormats.e));
             }
-			if (filter.r >= 0)
+			if (filter.Id >= 0)
             {
-				writer.WriteAttribute("id", filter.r.ToString(InvariantFormats.e));
+				writer.WriteAttribute("id", filter.Id.ToString(InvariantFormats.e));
             }
-			if (filter.s >= 0)
+			if (filter.MeasureHierarchyIndex >= 0)
             {
-				writer.WriteAttribute("iMeasureHier", filter.s.ToString(InvariantFormats.e));
+				writer.WriteAttribute("iMeasureHier", filter.MeasureHierarchyIndex.ToString(InvariantFormats.e));
             }
 			// Written unconditionally, even when negative.
-			writer.WriteAttribute("iMeasureFld", filter.t.ToString(InvariantFormats.e));
-			if (filter.u != null)
+			writer.WriteAttribute("iMeasureFld", filter.MeasureFieldIndex.ToString(InvariantFormats.e));
+			if (filter.Name != null)
             {
-				writer.WriteAttribute("name", filter.u);
+				writer.WriteAttribute("name", filter.Name);
             }
-			if (filter.v != null)
+			if (filter.Description != null)
             {
-				writer.WriteAttribute("description", filter.v);
+				writer.WriteAttribute("description", filter.Description);
             }
-			if (filter.w != null)
+			if (filter.StringValue1 != null)
             {
-				writer.WriteAttribute("stringValue1", filter.w);
+				writer.WriteAttribute("stringValue1", filter.StringValue1);
             }
-			if (filter.x != null)
+			if (filter.StringValue2 != null)
             {
-				writer.WriteAttribute("stringValue2", filter.x);
+				writer.WriteAttribute("stringValue2", filter.StringValue2);
             }
 		}
 

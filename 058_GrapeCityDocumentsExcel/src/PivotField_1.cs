@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Excel
             }
             // LastId tracks the highest Depth seen, so filters loaded with their own Depth also
             // push the counter and later created filters get larger ids.
-            this.LastId = Math.Max(filter.Depth, this.LastId);
+            this.LastId = Math.Max(filter.Id, this.LastId);
         }
 
         private static void PrepareCriteria(PivotFilterData filter, bool isValueCondition)
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Excel
                     Top10FilterCriteria top10 = (object)column.Criteria as Top10FilterCriteria;
                     // Only Sum top/bottom filters are marked for direct selection; Count and
                     // Percent keep the default.
-                    if (top10 != null && filter.ValueFilterType == PivotFilterKind.Sum)
+                    if (top10 != null && filter.Kind == PivotFilterKind.Sum)
                     {
                         top10.IsDirectSelection = true;
                     }
@@ -108,26 +108,26 @@ namespace GrapeCity.Documents.Excel
             }
             PivotFilterData filter = new PivotFilterData
             {
-                ValueFilterType = (PivotFilterKind)filterType,
-                FilterValue1 = firstValue,
-                FilterValue2 = secondValue,
+                Kind = (PivotFilterKind)filterType,
+                StringValue1 = firstValue,
+                StringValue2 = secondValue,
                 FieldIndex = fieldIndexInDataSource,
                 OldFieldIndex = fieldIndexInTable,
                 Name = name,
                 Description = description
             };
             double num = -1.0;
-            if (filter.ValueFilterType == PivotFilterKind.Count || filter.ValueFilterType == PivotFilterKind.Sum || filter.ValueFilterType == PivotFilterKind.Percent)
+            if (filter.Kind == PivotFilterKind.Count || filter.Kind == PivotFilterKind.Sum || filter.Kind == PivotFilterKind.Percent)
             {
                 num = Convert.ToDouble(filterValue1);
             }
             // Depth is assigned before Add, because Add raises LastId to at least this Depth; the
             // pre-increment keeps ids strictly increasing for filters created here.
-            filter.Depth = ++this.LastId;
+            filter.Id = ++this.LastId;
             this.BuildAutoFilter(filter, isTop, num);
             this.Add(filter, true);
             // Set after Add, so replacing the slot is decided without looking at Inactive.
-            filter.Inactive = useWhole;
+            filter.UseWholeDay = useWhole;
             return filter;
         }
 
@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Excel
         private void BuildAutoFilter(PivotFilterData filter, bool isTop, double itemCount)
         {
             IPivotFilter2 criteria = null;
-            switch (filter.ValueFilterType)
+            switch (filter.Kind)
             {
                 case PivotFilterKind.CaptionBeginsWith:
                 case PivotFilterKind.CaptionContains:
@@ -242,7 +242,7 @@ namespace GrapeCity.Documents.Excel
                 case PivotFilterKind.ValueEqual:
                     criteria = new CriteriaFilter(AutoFilterOperator.Or)
                     {
-                        Criteria = { new FilterCriterion { Operator = FilterComparison.Equal, Text = filter.FilterValue1 } }
+                        Criteria = { new FilterCriterion { Operator = FilterComparison.Equal, Text = filter.StringValue1 } }
                     };
                     break;
                 case PivotFilterKind.LastMonth:
@@ -297,13 +297,13 @@ namespace GrapeCity.Documents.Excel
         {
             // A caption-equal value with '*' or '?' becomes an Equal wildcard comparison; without
             // one it matches the exact value through a value list.
-            if (System.Text.RegularExpressions.Regex.Match(filter.FilterValue1, "[*?]", System.Text.RegularExpressions.RegexOptions.CultureInvariant).Success)
+            if (System.Text.RegularExpressions.Regex.Match(filter.StringValue1, "[*?]", System.Text.RegularExpressions.RegexOptions.CultureInvariant).Success)
             {
                 return CreateComparisonFilter(filter);
             }
             return new ValueFilterCriteria
             {
-                Values = { filter.FilterValue1 }
+                Values = { filter.StringValue1 }
             };
         }
 
@@ -312,7 +312,7 @@ namespace GrapeCity.Documents.Excel
             // The other flags are set below: a percent flag only for Percent, then the top/bottom
             // direction and the item count from the caller.
             Top10FilterCriteria top10 = new Top10FilterCriteria(-1, false, true);
-            if (filter.ValueFilterType == PivotFilterKind.Percent)
+            if (filter.Kind == PivotFilterKind.Percent)
             {
                 top10.isPercent = true;
             }
@@ -324,7 +324,7 @@ namespace GrapeCity.Documents.Excel
         private static IPivotFilter2 CreateDynamicFilter(PivotFilterData filter)
         {
             DynamicFilterCriteria dynamicFilter = new DynamicFilterCriteria(DynamicFilterType.None);
-            switch (filter.ValueFilterType)
+            switch (filter.Kind)
             {
                 case PivotFilterKind.LastMonth:
                     dynamicFilter.DynamicType = DynamicFilterType.LastMonth;
@@ -432,39 +432,39 @@ namespace GrapeCity.Documents.Excel
             // NotEqual is the default, so the Not variants of BeginsWith, EndsWith and Contains,
             // plus CaptionNotEqual, DateNotEqual and ValueNotEqual, all fall through to it.
             FilterComparison filterCriterion = FilterComparison.NotEqual;
-            if (filter.ValueFilterType == PivotFilterKind.CaptionBeginsWith || filter.ValueFilterType == PivotFilterKind.CaptionNotBeginsWith)
+            if (filter.Kind == PivotFilterKind.CaptionBeginsWith || filter.Kind == PivotFilterKind.CaptionNotBeginsWith)
             {
-                filterValue = filter.FilterValue1 + "*";
+                filterValue = filter.StringValue1 + "*";
             }
-            else if (filter.ValueFilterType == PivotFilterKind.CaptionEndsWith || filter.ValueFilterType == PivotFilterKind.CaptionNotEndsWith)
+            else if (filter.Kind == PivotFilterKind.CaptionEndsWith || filter.Kind == PivotFilterKind.CaptionNotEndsWith)
             {
-                filterValue = "*" + filter.FilterValue1;
+                filterValue = "*" + filter.StringValue1;
             }
-            else if (filter.ValueFilterType == PivotFilterKind.CaptionContains || filter.ValueFilterType == PivotFilterKind.CaptionNotContains)
+            else if (filter.Kind == PivotFilterKind.CaptionContains || filter.Kind == PivotFilterKind.CaptionNotContains)
             {
-                filterValue = "*" + filter.FilterValue1 + "*";
+                filterValue = "*" + filter.StringValue1 + "*";
             }
             else
             {
-                filterValue = filter.FilterValue1;
+                filterValue = filter.StringValue1;
             }
-            if (filter.ValueFilterType == PivotFilterKind.CaptionBeginsWith || filter.ValueFilterType == PivotFilterKind.CaptionEndsWith || filter.ValueFilterType == PivotFilterKind.CaptionContains || filter.ValueFilterType == PivotFilterKind.CaptionEqual)
+            if (filter.Kind == PivotFilterKind.CaptionBeginsWith || filter.Kind == PivotFilterKind.CaptionEndsWith || filter.Kind == PivotFilterKind.CaptionContains || filter.Kind == PivotFilterKind.CaptionEqual)
             {
                 filterCriterion = FilterComparison.Equal;
             }
-            if (filter.ValueFilterType == PivotFilterKind.CaptionGreaterThan || filter.ValueFilterType == PivotFilterKind.DateNewerThan || filter.ValueFilterType == PivotFilterKind.ValueGreaterThan)
+            if (filter.Kind == PivotFilterKind.CaptionGreaterThan || filter.Kind == PivotFilterKind.DateNewerThan || filter.Kind == PivotFilterKind.ValueGreaterThan)
             {
                 filterCriterion = FilterComparison.GreaterThan;
             }
-            else if (filter.ValueFilterType == PivotFilterKind.CaptionGreaterThanOrEqual || filter.ValueFilterType == PivotFilterKind.DateNewerThanOrEqual || filter.ValueFilterType == PivotFilterKind.ValueGreaterThanOrEqual)
+            else if (filter.Kind == PivotFilterKind.CaptionGreaterThanOrEqual || filter.Kind == PivotFilterKind.DateNewerThanOrEqual || filter.Kind == PivotFilterKind.ValueGreaterThanOrEqual)
             {
                 filterCriterion = FilterComparison.GreaterThanOrEqual;
             }
-            else if (filter.ValueFilterType == PivotFilterKind.CaptionLessThan || filter.ValueFilterType == PivotFilterKind.DateOlderThan || filter.ValueFilterType == PivotFilterKind.ValueLessThan)
+            else if (filter.Kind == PivotFilterKind.CaptionLessThan || filter.Kind == PivotFilterKind.DateOlderThan || filter.Kind == PivotFilterKind.ValueLessThan)
             {
                 filterCriterion = FilterComparison.LessThan;
             }
-            else if (filter.ValueFilterType == PivotFilterKind.CaptionLessThanOrEqual || filter.ValueFilterType == PivotFilterKind.DateOlderThanOrEqual || filter.ValueFilterType == PivotFilterKind.ValueLessThanOrEqual)
+            else if (filter.Kind == PivotFilterKind.CaptionLessThanOrEqual || filter.Kind == PivotFilterKind.DateOlderThanOrEqual || filter.Kind == PivotFilterKind.ValueLessThanOrEqual)
             {
                 filterCriterion = FilterComparison.LessThanOrEqual;
             }
@@ -480,17 +480,17 @@ namespace GrapeCity.Documents.Excel
             // Between keeps values with v >= first and v <= second (AND). NotBetween keeps v <
             // first or v > second (OR). With 1 and 5, Between keeps 3 and NotBetween keeps 0 and
             // 7.
-            if (filter.ValueFilterType == PivotFilterKind.CaptionBetween || filter.ValueFilterType == PivotFilterKind.DateBetween || filter.ValueFilterType == PivotFilterKind.ValueBetween)
+            if (filter.Kind == PivotFilterKind.CaptionBetween || filter.Kind == PivotFilterKind.DateBetween || filter.Kind == PivotFilterKind.ValueBetween)
             {
                 criteriaFilter.IsAnd = true;
-                criteriaFilter.Criteria.Add(new FilterCriterion { Operator = FilterComparison.GreaterThanOrEqual, Text = filter.FilterValue1 });
-                criteriaFilter.Criteria.Add(new FilterCriterion { Operator = FilterComparison.LessThanOrEqual, Text = filter.FilterValue2 });
+                criteriaFilter.Criteria.Add(new FilterCriterion { Operator = FilterComparison.GreaterThanOrEqual, Text = filter.StringValue1 });
+                criteriaFilter.Criteria.Add(new FilterCriterion { Operator = FilterComparison.LessThanOrEqual, Text = filter.StringValue2 });
             }
             else
             {
                 criteriaFilter.IsAnd = false;
-                criteriaFilter.Criteria.Add(new FilterCriterion { Operator = FilterComparison.LessThan, Text = filter.FilterValue1 });
-                criteriaFilter.Criteria.Add(new FilterCriterion { Operator = FilterComparison.GreaterThan, Text = filter.FilterValue2 });
+                criteriaFilter.Criteria.Add(new FilterCriterion { Operator = FilterComparison.LessThan, Text = filter.StringValue1 });
+                criteriaFilter.Criteria.Add(new FilterCriterion { Operator = FilterComparison.GreaterThan, Text = filter.StringValue2 });
             }
             return criteriaFilter;
         }
@@ -728,7 +728,7 @@ namespace GrapeCity.Documents.Excel
 
         public void SetSecondFilter(PivotFilterData filter, bool fromAPI = false, bool clearOther = false)
         {
-            if ((this.SecondFilter == null || filter.Priority > this.SecondFilter.Priority) || fromAPI)
+            if ((this.SecondFilter == null || filter.EvaluationOrder > this.SecondFilter.EvaluationOrder) || fromAPI)
             {
                 this.filterList.Remove(this.SecondFilter);
                 this.SecondFilter = filter;
@@ -742,7 +742,7 @@ namespace GrapeCity.Documents.Excel
 
         public void SetFirstFilter(PivotFilterData filter, bool fromAPI = false, bool clearOther = false)
         {
-            if ((this.FirstFilter == null || filter.Priority > this.FirstFilter.Priority) || fromAPI)
+            if ((this.FirstFilter == null || filter.EvaluationOrder > this.FirstFilter.EvaluationOrder) || fromAPI)
             {
                 this.filterList.Remove(this.FirstFilter);
                 this.FirstFilter = filter;

@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Excel
             get
             {
                 // A negative index means the filter applies to no data field, so null is returned.
-                if (this.filter.t < 0)
+                if (this.filter.MeasureFieldIndex < 0)
                 {
                     return null;
                 }
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     fields.Add(new PivotFieldInfo(this.FindPivotField(dataField), dataField));
                 }
-                return new PivotFieldCollection(fields, true)[this.filter.t];
+                return new PivotFieldCollection(fields, true)[this.filter.MeasureFieldIndex];
             }
         }
 
@@ -132,7 +132,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.filter.v;
+                return this.filter.Description;
             }
         }
 
@@ -140,7 +140,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return (PivotFilterType)this.filter.p;
+                return (PivotFilterType)this.filter.Kind;
             }
         }
 
@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.filter.u;
+                return this.filter.Name;
             }
         }
 
@@ -170,7 +170,7 @@ namespace GrapeCity.Documents.Excel
                 }
                 // The index n counts positions in PivotFields order, plus the appended entry when
                 // there is one.
-                return new PivotFieldCollection(fields, false)[this.filter.n];
+                return new PivotFieldCollection(fields, false)[this.filter.FieldIndex];
             }
         }
 
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.filter.w;
+                return this.filter.StringValue1;
             }
         }
 
@@ -186,7 +186,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.filter.x;
+                return this.filter.StringValue2;
             }
         }
 
@@ -194,11 +194,11 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.filter.y;
+                return this.filter.UseWholeDay;
             }
             set
             {
-                this.filter.y = value;
+                this.filter.UseWholeDay = value;
             }
         }
 

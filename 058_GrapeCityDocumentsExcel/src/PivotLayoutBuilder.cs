@@ -2695,7 +2695,7 @@ namespace GrapeCity.Documents.Excel
             foreach (var node in nodes)
             {
                 object value;
-                var dataIndex = filter.DataFieldIndex;
+                var dataIndex = filter.MeasureFieldIndex;
                 var function = DataFields[dataIndex].Function;
                 if (DataFields[dataIndex].IsCalculated)
                 {

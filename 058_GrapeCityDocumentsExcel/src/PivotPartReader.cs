@@ -3751,11 +3751,11 @@ internal static class PivotPartReader
                     break;
 
                 case "type":
-                    item.Type = (PivotFilterKind)Enum.Parse(typeof(PivotFilterKind), xr.ReadContentAsString(), true);
+                    item.Kind = (PivotFilterKind)Enum.Parse(typeof(PivotFilterKind), xr.ReadContentAsString(), true);
                     break;
 
                 case "evalOrder":
-                    item.EvalOrder = xr.ReadContentAsInt();
+                    item.EvaluationOrder = xr.ReadContentAsInt();
                     break;
 
                 case "id":
@@ -3763,11 +3763,11 @@ internal static class PivotPartReader
                     break;
 
                 case "iMeasureHier":
-                    item.MeasureHierarchy = xr.ReadContentAsInt();
+                    item.MeasureHierarchyIndex = xr.ReadContentAsInt();
                     break;
 
                 case "iMeasureFld":
-                    item.MeasureField = xr.ReadContentAsInt();
+                    item.MeasureFieldIndex = xr.ReadContentAsInt();
                     break;
 
                 case "name":
@@ -3821,7 +3821,7 @@ internal static class PivotPartReader
         }
 
         //忽略不支持的filter
-        if (item.Type == PivotFilterKind.Unknown)
+        if (item.Kind == PivotFilterKind.Unknown)
             return;
 
         pivotTable.Tracker.Add(item, false);

@@ -1210,57 +1210,57 @@ namespace GrapeCity.Documents.Excel
         {
             jw.StartObject();
 
-            if (filter.fld >= 0)
+            if (filter.FieldIndex >= 0)
             {
-                jw.WriteProperty("fld", filter.fld);
+                jw.WriteProperty("fld", filter.FieldIndex);
             }
 
-            if (filter.mpFld >= 0)
+            if (filter.MemberPropertyFieldIndex >= 0)
             {
-                jw.WriteProperty("mpFld", filter.mpFld);
+                jw.WriteProperty("mpFld", filter.MemberPropertyFieldIndex);
             }
 
-            jw.WriteProperty("evalOrder", filter.evalOrder);
+            jw.WriteProperty("evalOrder", filter.EvaluationOrder);
 
-            if (filter.id >= 0)
+            if (filter.Id >= 0)
             {
-                jw.WriteProperty("id", filter.id);
+                jw.WriteProperty("id", filter.Id);
             }
 
-            if (filter.iMeasureHier >= 0)
+            if (filter.MeasureHierarchyIndex >= 0)
             {
-                jw.WriteProperty("iMeasureHier", filter.iMeasureHier);
+                jw.WriteProperty("iMeasureHier", filter.MeasureHierarchyIndex);
             }
 
-            jw.WriteProperty("iMeasureFld", filter.iMeasureFld);
+            jw.WriteProperty("iMeasureFld", filter.MeasureFieldIndex);
 
-            if (filter.name != null)
+            if (filter.Name != null)
             {
-                jw.WriteProperty("name", filter.name);
+                jw.WriteProperty("name", filter.Name);
             }
 
-            if (filter.description != null)
+            if (filter.Description != null)
             {
-                jw.WriteProperty("description", filter.description);
+                jw.WriteProperty("description", filter.Description);
             }
 
-            if (filter.stringValue1 != null)
+            if (filter.StringValue1 != null)
             {
-                jw.WriteProperty("stringValue1", filter.stringValue1);
+                jw.WriteProperty("stringValue1", filter.StringValue1);
             }
 
-            if (filter.stringValue2 != null)
+            if (filter.StringValue2 != null)
             {
-                jw.WriteProperty("stringValue2", filter.stringValue2);
+                jw.WriteProperty("stringValue2", filter.StringValue2);
             }
 
             // The filter kind is mapped to a pair of condition type and operator, reused for both
             // the filter and its conditions.
-            Tuple<int, int> conTypeAndOperator = FilterMapper.GetSlot(filter.type);
+            Tuple<int, int> conTypeAndOperator = FilterMapper.GetSlot(filter.Kind);
             jw.WriteProperty("conType", conTypeAndOperator.Item1);
             jw.WriteProperty("operator", conTypeAndOperator.Item2);
 
-            if (filter.autoFilter != null)
+            if (filter.AutoFilter != null)
             {
                 WriteAutoFilter(filter, jw, conTypeAndOperator);
             }
@@ -1297,11 +1297,11 @@ namespace GrapeCity.Documents.Excel
             // Count, sum and percent filters are written as top/bottom rules: type is 1 for top
             // and -1 for bottom, with the item count as the expected value. They are only written
             // when the filter list holds exactly one entry.
-            if (filter.type == PivotFilterKind.Count || filter.type == PivotFilterKind.Sum || filter.type == PivotFilterKind.Percent)
+            if (filter.Kind == PivotFilterKind.Count || filter.Kind == PivotFilterKind.Sum || filter.Kind == PivotFilterKind.Percent)
             {
-                if (filter.autoFilter.FilterList != null && filter.autoFilter.FilterList.Count == 1)
+                if (filter.AutoFilter.FilterList != null && filter.AutoFilter.FilterList.Count == 1)
                 {
-                    Top10FilterCriteria customFilter = filter.autoFilter.FilterList[0].Filter as Top10FilterCriteria;
+                    Top10FilterCriteria customFilter = filter.AutoFilter.FilterList[0].Filter as Top10FilterCriteria;
                     int j = customFilter.isTop ? 1 : -1;
                     jw.WriteProperty("type", j);
                     jw.WriteProperty("expected", customFilter.itemCount);
@@ -1311,23 +1311,23 @@ namespace GrapeCity.Documents.Excel
             {
                 // Other filter kinds write each present string value as its own item, with no item
                 // written for a null value.
-                if (filter.stringValue1 != null)
+                if (filter.StringValue1 != null)
                 {
                     jw.WritePropertyName("item1");
                     jw.StartObject();
-                    if (filter.stringValue1 != null)
+                    if (filter.StringValue1 != null)
                     {
-                        jw.WriteProperty("expected", filter.stringValue1);
+                        jw.WriteProperty("expected", filter.StringValue1);
                     }
                     jw.EndObject();
                 }
-                if (filter.stringValue2 != null)
+                if (filter.StringValue2 != null)
                 {
                     jw.WritePropertyName("item2");
                     jw.StartObject();
-                    if (filter.stringValue2 != null)
+                    if (filter.StringValue2 != null)
                     {
-                        jw.WriteProperty("expected", filter.stringValue2);
+                        jw.WriteProperty("expected", filter.StringValue2);
                     }
                     jw.EndObject();
                 }

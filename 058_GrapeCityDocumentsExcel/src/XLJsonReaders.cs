@@ -798,16 +798,16 @@ namespace GrapeCity.Documents.Excel
                 filter.Kind = (PivotFilterKind)System.Enum.Parse(typeof(PivotFilterKind), reader.ReadString(), true);
                 break;
             case "evalOrder":
-                filter.EvalOrder = reader.ReadInt();
+                filter.EvaluationOrder = reader.ReadInt();
                 break;
             case "id":
                 filter.Id = reader.ReadInt();
                 break;
             case "iMeasureHier":
-                filter.MeasureHierarchy = reader.ReadInt();
+                filter.MeasureHierarchyIndex = reader.ReadInt();
                 break;
             case "iMeasureFld":
-                filter.MeasureField = reader.ReadInt();
+                filter.MeasureFieldIndex = reader.ReadInt();
                 break;
             case "name":
                 filter.Name = reader.ReadString();
