@@ -113,3 +113,14 @@ internal class CaptionButtonPainter : BoundsHelper
         }
     }
 }
+
+/// <summary>
+/// A border drawn with the theme (the status bar's edge and pane borders): draws itself and converts
+/// between the bounds of the whole part and of the content inside its edges.
+/// </summary>
+internal abstract class ThemedBorderElement : BoundsHelper
+{
+    public abstract Rectangle BoundsComponentToContent(Rectangle bounds);
+
+    public abstract Rectangle BoundsContentToComponent(Rectangle bounds);
+}

@@ -6,6 +6,9 @@ using GrapeCity.Framework.Drawing;
 using GrapeCity.Framework.Views.Controls;
 using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
 using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
+using StatusBarPanelContentStyle = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.StatusBarPanelContentStyle;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
+using ChildrenCollection = GrapeCity.Framework.Views.IElementCollection;
 
 namespace GrapeCity.Framework.Views.Controls
 {

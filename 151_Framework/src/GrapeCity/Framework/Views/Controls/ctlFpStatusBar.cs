@@ -5,6 +5,10 @@ using System.Drawing;
 using System.Drawing.Design;
 using TextRenderOptions = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextFormat;
 using TextPainter = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.TextRender;
+using StatusBarPanelAutoSize = System.Windows.Forms.StatusBarPanelAutoSize;
+using StatusBarPanelBorderStyle = System.Windows.Forms.StatusBarPanelBorderStyle;
+using StatusBarPanelContentStyle = GrapeCity.Framework.Spread.InputMan.CellType.Views.Controls.StatusBarPanelContentStyle;
+using ComponentState = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Renders.ComponentState;
 
 namespace GrapeCity.Framework.Views.Controls
 {
