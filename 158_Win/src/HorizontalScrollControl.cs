@@ -1,4 +1,4 @@
-using GrapeCity.Framework.Forms;
+// (GrapeCity.Framework.Forms: no such namespace in the parts; HorizontalScrollBar is GrapeCity.Framework.Views.Controls)
 using GrapeCity.Framework.Views.Controls;
 
 using System.Drawing;
