@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
+using EmptyValueAllowedEnumConverter = GrapeCity.Win.Spread.InputMan.CellType.EmptyValueAllowedEnumConverter;
+using HolidayBase = GrapeCity.Win.Spread.InputMan.CellType.HolidayBase;
 
 namespace GrapeCity.Win.Calendar
 {
@@ -414,7 +416,7 @@ namespace GrapeCity.Win.Calendar
 	/// </summary>
 	interface IGetCalendarService
 	{
-		GrapeCity.Win.Calendar.GcCalendar GetCalendar();
+		GrapeCity.Win.Spread.InputMan.CellType.GcCalendar GetCalendar(); // the calendar control is 094's (157 holds none)
 	}
 
 	/// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Globalization;
 using System.Drawing;
+using ColorData = GrapeCity.Win.Views.CalendarHelper.ColorData;
 
 namespace GrapeCity.Win.Drawing
 {

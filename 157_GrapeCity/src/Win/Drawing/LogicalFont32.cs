@@ -3,10 +3,10 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using p = GrapeCity.Win.Drawing.NativeMethods;
 
 namespace GrapeCity.Win.Drawing
 {
+    using p = GrapeCity.Win.Drawing.WindowMessageHelper; // (moved inside: a global class p of 036 is visible here; the LOGFONT is Font32's)
     /// <summary>
 	/// Represents the logical font object (32bit).
 	/// </summary>

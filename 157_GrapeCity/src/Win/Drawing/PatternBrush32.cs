@@ -153,7 +153,7 @@ namespace GrapeCity.Win.Drawing
                 // The Bitmap32 from GetPattern is only needed while the brush is being created,
                 // because the brush constructor copies the bitmap into the brush.
                 if (_horizontal == null)
-                    _horizontal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Horizontal));
+                    _horizontal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Horizontal));
 
                 return _horizontal;
             }
@@ -167,7 +167,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_vertical == null)
-                    _vertical = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Vertical));
+                    _vertical = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Vertical));
 
                 return _vertical;
             }
@@ -183,7 +183,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_forwardDiagonal == null)
-                    _forwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.ForwardDiagonal));
+                    _forwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.ForwardDiagonal));
 
                 return _forwardDiagonal;
             }
@@ -197,7 +197,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_backwardDiagonal == null)
-                    _backwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.BackwardDiagonal));
+                    _backwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.BackwardDiagonal));
 
                 return _backwardDiagonal;
             }
@@ -211,7 +211,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_largeGrid == null)
-                    _largeGrid = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.LargeGrid));
+                    _largeGrid = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.LargeGrid));
 
                 return _largeGrid;
             }
@@ -225,7 +225,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_diagonalCross == null)
-                    _diagonalCross = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DiagonalCross));
+                    _diagonalCross = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DiagonalCross));
 
                 return _diagonalCross;
             }
@@ -239,7 +239,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent5 == null)
-                    _percent5 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent05));
+                    _percent5 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent05));
 
                 return _percent5;
             }
@@ -253,7 +253,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent10 == null)
-                    _percent10 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent10));
+                    _percent10 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent10));
 
                 return _percent10;
             }
@@ -267,7 +267,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent20 == null)
-                    _percent20 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent20));
+                    _percent20 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent20));
 
                 return _percent20;
             }
@@ -281,7 +281,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent25 == null)
-                    _percent25 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent25));
+                    _percent25 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent25));
 
                 return _percent25;
             }
@@ -295,7 +295,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent30 == null)
-                    _percent30 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent30));
+                    _percent30 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent30));
 
                 return _percent30;
             }
@@ -309,7 +309,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent40 == null)
-                    _percent40 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent40));
+                    _percent40 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent40));
 
                 return _percent40;
             }
@@ -323,7 +323,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent50 == null)
-                    _percent50 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent50));
+                    _percent50 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent50));
 
                 return _percent50;
             }
@@ -337,7 +337,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent60 == null)
-                    _percent60 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent60));
+                    _percent60 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent60));
 
                 return _percent60;
             }
@@ -351,7 +351,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent70 == null)
-                    _percent70 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent70));
+                    _percent70 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent70));
 
                 return _percent70;
             }
@@ -365,7 +365,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent75 == null)
-                    _percent75 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent75));
+                    _percent75 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent75));
 
                 return _percent75;
             }
@@ -379,7 +379,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent80 == null)
-                    _percent80 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent80));
+                    _percent80 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent80));
 
                 return _percent80;
             }
@@ -393,7 +393,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_percent90 == null)
-                    _percent90 = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Percent90));
+                    _percent90 = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Percent90));
 
                 return _percent90;
             }
@@ -407,7 +407,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_lightDownwardDiagonal == null)
-                    _lightDownwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.LightDownwardDiagonal));
+                    _lightDownwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.LightDownwardDiagonal));
 
                 return _lightDownwardDiagonal;
             }
@@ -421,7 +421,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_lightUpwardDiagonal == null)
-                    _lightUpwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.LightUpwardDiagonal));
+                    _lightUpwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.LightUpwardDiagonal));
 
                 return _lightUpwardDiagonal;
             }
@@ -435,7 +435,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_darkDownwardDiagonal == null)
-                    _darkDownwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DarkDownwardDiagonal));
+                    _darkDownwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DarkDownwardDiagonal));
 
                 return _darkDownwardDiagonal;
             }
@@ -449,7 +449,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_darkUpwardDiagonal == null)
-                    _darkUpwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DarkUpwardDiagonal));
+                    _darkUpwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DarkUpwardDiagonal));
 
                 return _darkUpwardDiagonal;
             }
@@ -463,7 +463,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_wideDownwardDiagonal == null)
-                    _wideDownwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.WideDownwardDiagonal));
+                    _wideDownwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.WideDownwardDiagonal));
 
                 return _wideDownwardDiagonal;
             }
@@ -477,7 +477,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_wideUpwardDiagonal == null)
-                    _wideUpwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.WideUpwardDiagonal));
+                    _wideUpwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.WideUpwardDiagonal));
 
                 return _wideUpwardDiagonal;
             }
@@ -491,7 +491,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_lightVertical == null)
-                    _lightVertical = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.LightVertical));
+                    _lightVertical = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.LightVertical));
 
                 return _lightVertical;
             }
@@ -505,7 +505,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_lightHorizontal == null)
-                    _lightHorizontal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.LightHorizontal));
+                    _lightHorizontal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.LightHorizontal));
 
                 return _lightHorizontal;
             }
@@ -519,7 +519,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_narrowVertical == null)
-                    _narrowVertical = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.NarrowVertical));
+                    _narrowVertical = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.NarrowVertical));
 
                 return _narrowVertical;
             }
@@ -533,7 +533,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_narrowHorizontal == null)
-                    _narrowHorizontal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.NarrowHorizontal));
+                    _narrowHorizontal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.NarrowHorizontal));
 
                 return _narrowHorizontal;
             }
@@ -547,7 +547,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_darkVertical == null)
-                    _darkVertical = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DarkVertical));
+                    _darkVertical = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DarkVertical));
 
                 return _darkVertical;
             }
@@ -561,7 +561,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_darkHorizontal == null)
-                    _darkHorizontal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DarkHorizontal));
+                    _darkHorizontal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DarkHorizontal));
 
                 return _darkHorizontal;
             }
@@ -575,7 +575,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_dashedDownwardDiagonal == null)
-                    _dashedDownwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DashedDownwardDiagonal));
+                    _dashedDownwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DashedDownwardDiagonal));
 
                 return _dashedDownwardDiagonal;
             }
@@ -589,7 +589,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_dashedUpwardDiagonal == null)
-                    _dashedUpwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DashedUpwardDiagonal));
+                    _dashedUpwardDiagonal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DashedUpwardDiagonal));
 
                 return _dashedUpwardDiagonal;
             }
@@ -603,7 +603,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_dashedHorizontal == null)
-                    _dashedHorizontal = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DashedHorizontal));
+                    _dashedHorizontal = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DashedHorizontal));
 
                 return _dashedHorizontal;
             }
@@ -617,7 +617,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_dashedVertical == null)
-                    _dashedVertical = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DashedVertical));
+                    _dashedVertical = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DashedVertical));
 
                 return _dashedVertical;
             }
@@ -631,7 +631,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_smallConfetti == null)
-                    _smallConfetti = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.SmallConfetti));
+                    _smallConfetti = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.SmallConfetti));
 
                 return _smallConfetti;
             }
@@ -645,7 +645,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_largeConfetti == null)
-                    _largeConfetti = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.LargeConfetti));
+                    _largeConfetti = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.LargeConfetti));
 
                 return _largeConfetti;
             }
@@ -659,7 +659,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_zigZag == null)
-                    _zigZag = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.ZigZag));
+                    _zigZag = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.ZigZag));
 
                 return _zigZag;
             }
@@ -673,7 +673,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_wave == null)
-                    _wave = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Wave));
+                    _wave = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Wave));
 
                 return _wave;
             }
@@ -687,7 +687,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_diagonalBrick == null)
-                    _diagonalBrick = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DiagonalBrick));
+                    _diagonalBrick = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DiagonalBrick));
 
                 return _diagonalBrick;
             }
@@ -701,7 +701,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_horizontalBrick == null)
-                    _horizontalBrick = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.HorizontalBrick));
+                    _horizontalBrick = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.HorizontalBrick));
 
                 return _horizontalBrick;
             }
@@ -715,7 +715,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_weave == null)
-                    _weave = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Weave));
+                    _weave = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Weave));
 
                 return _weave;
             }
@@ -729,7 +729,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_plaid == null)
-                    _plaid = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Plaid));
+                    _plaid = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Plaid));
 
                 return _plaid;
             }
@@ -743,7 +743,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_divot == null)
-                    _divot = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Divot));
+                    _divot = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Divot));
 
                 return _divot;
             }
@@ -757,7 +757,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_dottedGrid == null)
-                    _dottedGrid = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DottedGrid));
+                    _dottedGrid = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DottedGrid));
 
                 return _dottedGrid;
             }
@@ -771,7 +771,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_dottedDiamond == null)
-                    _dottedDiamond = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.DottedDiamond));
+                    _dottedDiamond = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.DottedDiamond));
 
                 return _dottedDiamond;
             }
@@ -785,7 +785,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_shingle == null)
-                    _shingle = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Shingle));
+                    _shingle = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Shingle));
 
                 return _shingle;
             }
@@ -799,7 +799,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_trellis == null)
-                    _trellis = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Trellis));
+                    _trellis = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Trellis));
 
                 return _trellis;
             }
@@ -813,7 +813,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_sphere == null)
-                    _sphere = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.Sphere));
+                    _sphere = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.Sphere));
 
                 return _sphere;
             }
@@ -827,7 +827,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_smallGrid == null)
-                    _smallGrid = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.SmallGrid));
+                    _smallGrid = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.SmallGrid));
 
                 return _smallGrid;
             }
@@ -841,7 +841,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_smallCheckerBoard == null)
-                    _smallCheckerBoard = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.SmallCheckerBoard));
+                    _smallCheckerBoard = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.SmallCheckerBoard));
 
                 return _smallCheckerBoard;
             }
@@ -855,7 +855,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_largeCheckerBoard == null)
-                    _largeCheckerBoard = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.LargeCheckerBoard));
+                    _largeCheckerBoard = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.LargeCheckerBoard));
 
                 return _largeCheckerBoard;
             }
@@ -869,7 +869,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_outlinedDiamond == null)
-                    _outlinedDiamond = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.OutlinedDiamond));
+                    _outlinedDiamond = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.OutlinedDiamond));
 
                 return _outlinedDiamond;
             }
@@ -883,7 +883,7 @@ namespace GrapeCity.Win.Drawing
             get
             {
                 if (_solidDiamond == null)
-                    _solidDiamond = new PatternBrush32(GetPattern(GrapeCity.Win.Calendar.PatternStyle.SolidDiamond));
+                    _solidDiamond = new PatternBrush32(GetPattern(GrapeCity.Win.Views.PatternStyle.SolidDiamond));
 
                 return _solidDiamond;
             }
@@ -956,7 +956,7 @@ namespace GrapeCity.Win.Drawing
         /// </summary>
         /// <param name="patternStyle"></param>
         /// <returns></returns>
-        public static Bitmap32 GetPattern(GrapeCity.Win.Calendar.PatternStyle patternStyle)
+        public static Bitmap32 GetPattern(GrapeCity.Win.Views.PatternStyle patternStyle)
         {
             // The cast depends on PatternStyle values running from zero in the same order as the
             // patterns rows. A value outside the table's range throws IndexOutOfRangeException
@@ -969,119 +969,119 @@ namespace GrapeCity.Win.Drawing
         /// </summary>
         /// <param name="patternStyle"></param>
         /// <returns></returns>
-        public static PatternBrush32 StyleToBrush(GrapeCity.Win.Calendar.PatternStyle patternStyle)
+        public static PatternBrush32 StyleToBrush(GrapeCity.Win.Views.PatternStyle patternStyle)
         {
             // The cases are listed alphabetically, not in table order, and each one returns the
             // cached shared brush from its property. A caller must therefore not dispose the
             // result, or every later user of that style gets a released brush.
             switch (patternStyle)
             {
-                case GrapeCity.Win.Calendar.PatternStyle.BackwardDiagonal:
+                case GrapeCity.Win.Views.PatternStyle.BackwardDiagonal:
                     return BackwardDiagonal;
-                case GrapeCity.Win.Calendar.PatternStyle.DarkDownwardDiagonal:
+                case GrapeCity.Win.Views.PatternStyle.DarkDownwardDiagonal:
                     return DarkDownwardDiagonal;
-                case GrapeCity.Win.Calendar.PatternStyle.DarkHorizontal:
+                case GrapeCity.Win.Views.PatternStyle.DarkHorizontal:
                     return DarkHorizontal;
-                case GrapeCity.Win.Calendar.PatternStyle.DarkUpwardDiagonal:
+                case GrapeCity.Win.Views.PatternStyle.DarkUpwardDiagonal:
                     return DarkUpwardDiagonal;
-                case GrapeCity.Win.Calendar.PatternStyle.DarkVertical:
+                case GrapeCity.Win.Views.PatternStyle.DarkVertical:
                     return DarkVertical;
-                case GrapeCity.Win.Calendar.PatternStyle.DashedDownwardDiagonal:
+                case GrapeCity.Win.Views.PatternStyle.DashedDownwardDiagonal:
                     return DashedDownwardDiagonal;
-                case GrapeCity.Win.Calendar.PatternStyle.DashedHorizontal:
+                case GrapeCity.Win.Views.PatternStyle.DashedHorizontal:
                     return DashedHorizontal;
-                case GrapeCity.Win.Calendar.PatternStyle.DashedUpwardDiagonal:
+                case GrapeCity.Win.Views.PatternStyle.DashedUpwardDiagonal:
                     return DashedUpwardDiagonal;
-                case GrapeCity.Win.Calendar.PatternStyle.DashedVertical:
+                case GrapeCity.Win.Views.PatternStyle.DashedVertical:
                     return DashedVertical;
-                case GrapeCity.Win.Calendar.PatternStyle.DiagonalBrick:
+                case GrapeCity.Win.Views.PatternStyle.DiagonalBrick:
                     return DiagonalBrick;
-                case GrapeCity.Win.Calendar.PatternStyle.DiagonalCross:
+                case GrapeCity.Win.Views.PatternStyle.DiagonalCross:
                     return DiagonalCross;
-                case GrapeCity.Win.Calendar.PatternStyle.Divot:
+                case GrapeCity.Win.Views.PatternStyle.Divot:
                     return Divot;
-                case GrapeCity.Win.Calendar.PatternStyle.DottedDiamond:
+                case GrapeCity.Win.Views.PatternStyle.DottedDiamond:
                     return DottedDiamond;
-                case GrapeCity.Win.Calendar.PatternStyle.DottedGrid:
+                case GrapeCity.Win.Views.PatternStyle.DottedGrid:
                     return DottedGrid;
-                case GrapeCity.Win.Calendar.PatternStyle.ForwardDiagonal:
+                case GrapeCity.Win.Views.PatternStyle.ForwardDiagonal:
                     // This case goes through the property spelled ForwordDiagonal.
                     return ForwordDiagonal;
-                case GrapeCity.Win.Calendar.PatternStyle.Horizontal:
+                case GrapeCity.Win.Views.PatternStyle.Horizontal:
                     return Horizontal;
-                case GrapeCity.Win.Calendar.PatternStyle.HorizontalBrick:
+                case GrapeCity.Win.Views.PatternStyle.HorizontalBrick:
                     return HorizontalBrick;
-                case GrapeCity.Win.Calendar.PatternStyle.LargeCheckerBoard:
+                case GrapeCity.Win.Views.PatternStyle.LargeCheckerBoard:
                     return LargeCheckerBoard;
-                case GrapeCity.Win.Calendar.PatternStyle.LargeConfetti:
+                case GrapeCity.Win.Views.PatternStyle.LargeConfetti:
                     return LargeConfetti;
-                case GrapeCity.Win.Calendar.PatternStyle.LargeGrid:
+                case GrapeCity.Win.Views.PatternStyle.LargeGrid:
                     return LargeGrid;
-                case GrapeCity.Win.Calendar.PatternStyle.LightDownwardDiagonal:
+                case GrapeCity.Win.Views.PatternStyle.LightDownwardDiagonal:
                     return LightDownwardDiagonal;
-                case GrapeCity.Win.Calendar.PatternStyle.LightHorizontal:
+                case GrapeCity.Win.Views.PatternStyle.LightHorizontal:
                     return LightHorizontal;
-                case GrapeCity.Win.Calendar.PatternStyle.LightUpwardDiagonal:
+                case GrapeCity.Win.Views.PatternStyle.LightUpwardDiagonal:
                     return LightUpwardDiagonal;
-                case GrapeCity.Win.Calendar.PatternStyle.LightVertical:
+                case GrapeCity.Win.Views.PatternStyle.LightVertical:
                     return LightVertical;
-                case GrapeCity.Win.Calendar.PatternStyle.NarrowHorizontal:
+                case GrapeCity.Win.Views.PatternStyle.NarrowHorizontal:
                     return NarrowHorizontal;
-                case GrapeCity.Win.Calendar.PatternStyle.NarrowVertical:
+                case GrapeCity.Win.Views.PatternStyle.NarrowVertical:
                     return NarrowVertical;
-                case GrapeCity.Win.Calendar.PatternStyle.OutlinedDiamond:
+                case GrapeCity.Win.Views.PatternStyle.OutlinedDiamond:
                     return OutlinedDiamond;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent05:
+                case GrapeCity.Win.Views.PatternStyle.Percent05:
                     return Percent5;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent10:
+                case GrapeCity.Win.Views.PatternStyle.Percent10:
                     return Percent10;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent20:
+                case GrapeCity.Win.Views.PatternStyle.Percent20:
                     return Percent20;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent25:
+                case GrapeCity.Win.Views.PatternStyle.Percent25:
                     return Percent25;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent30:
+                case GrapeCity.Win.Views.PatternStyle.Percent30:
                     return Percent30;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent40:
+                case GrapeCity.Win.Views.PatternStyle.Percent40:
                     return Percent40;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent50:
+                case GrapeCity.Win.Views.PatternStyle.Percent50:
                     return Percent50;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent60:
+                case GrapeCity.Win.Views.PatternStyle.Percent60:
                     return Percent60;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent70:
+                case GrapeCity.Win.Views.PatternStyle.Percent70:
                     return Percent70;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent75:
+                case GrapeCity.Win.Views.PatternStyle.Percent75:
                     return Percent75;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent80:
+                case GrapeCity.Win.Views.PatternStyle.Percent80:
                     return Percent80;
-                case GrapeCity.Win.Calendar.PatternStyle.Percent90:
+                case GrapeCity.Win.Views.PatternStyle.Percent90:
                     return Percent90;
-                case GrapeCity.Win.Calendar.PatternStyle.Plaid:
+                case GrapeCity.Win.Views.PatternStyle.Plaid:
                     return Plaid;
-                case GrapeCity.Win.Calendar.PatternStyle.Shingle:
+                case GrapeCity.Win.Views.PatternStyle.Shingle:
                     return Shingle;
-                case GrapeCity.Win.Calendar.PatternStyle.SmallCheckerBoard:
+                case GrapeCity.Win.Views.PatternStyle.SmallCheckerBoard:
                     return SmallCheckerBoard;
-                case GrapeCity.Win.Calendar.PatternStyle.SmallConfetti:
+                case GrapeCity.Win.Views.PatternStyle.SmallConfetti:
                     return SmallConfetti;
-                case GrapeCity.Win.Calendar.PatternStyle.SmallGrid:
+                case GrapeCity.Win.Views.PatternStyle.SmallGrid:
                     return SmallGrid;
-                case GrapeCity.Win.Calendar.PatternStyle.SolidDiamond:
+                case GrapeCity.Win.Views.PatternStyle.SolidDiamond:
                     return SolidDiamond;
-                case GrapeCity.Win.Calendar.PatternStyle.Sphere:
+                case GrapeCity.Win.Views.PatternStyle.Sphere:
                     return Sphere;
-                case GrapeCity.Win.Calendar.PatternStyle.Trellis:
+                case GrapeCity.Win.Views.PatternStyle.Trellis:
                     return Trellis;
-                case GrapeCity.Win.Calendar.PatternStyle.Vertical:
+                case GrapeCity.Win.Views.PatternStyle.Vertical:
                     return Vertical;
-                case GrapeCity.Win.Calendar.PatternStyle.Wave:
+                case GrapeCity.Win.Views.PatternStyle.Wave:
                     return Wave;
-                case GrapeCity.Win.Calendar.PatternStyle.Weave:
+                case GrapeCity.Win.Views.PatternStyle.Weave:
                     return Weave;
-                case GrapeCity.Win.Calendar.PatternStyle.WideDownwardDiagonal:
+                case GrapeCity.Win.Views.PatternStyle.WideDownwardDiagonal:
                     return WideDownwardDiagonal;
-                case GrapeCity.Win.Calendar.PatternStyle.WideUpwardDiagonal:
+                case GrapeCity.Win.Views.PatternStyle.WideUpwardDiagonal:
                     return WideUpwardDiagonal;
-                case GrapeCity.Win.Calendar.PatternStyle.ZigZag:
+                case GrapeCity.Win.Views.PatternStyle.ZigZag:
                     return ZigZag;
             }
             // Any PatternStyle value without a case, including values added to the enum later,

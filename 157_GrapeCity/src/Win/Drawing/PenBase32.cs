@@ -3,10 +3,10 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
-using p = GrapeCity.Win.Drawing.NativeMethods;
 
 namespace GrapeCity.Win.Drawing
 {
+    using p = GrapeCity.Win.Drawing.WindowMessageHelper; // (moved inside: a global class p of 036 is visible here; the LOGFONT is Font32's)
     /// <summary>
     /// Represents the base class of pen (32bit).
     /// </summary>
@@ -210,7 +210,7 @@ namespace GrapeCity.Win.Drawing
             // rejects it.
             if (pen.DashStyle == DashStyle.Custom) throw new ArgumentOutOfRangeException();
             // The width is truncated toward zero, so a 1.9 width becomes 1.
-            return new SystemPen32(pen.DashStyle, pen.Color, (int)pen.Width);
+            return new SystemPen32((SystemLineStyle)pen.DashStyle, pen.Color, (int)pen.Width);
         }
 
         private IntPtr CreatePen(SystemLineStyle style, Color color, int width)

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Win.Drawing;
 using GrapeCity.Win.Windows;
+using ColorData = GrapeCity.Win.Views.CalendarHelper.ColorData;
 
 namespace GrapeCity.Win.Drawing {
 	internal sealed partial class ScrollBarHelper {

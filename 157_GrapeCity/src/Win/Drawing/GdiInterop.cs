@@ -1,0 +1,401 @@
+// The GDI layer under 157's Graphics32 and its 32-bit GDI objects (Font32, SolidBrush32, PenBase32, PatternBrush32,
+// Region32), written from their callers: the handle-owning base GdiBase and the gdi32/user32/uxtheme entry points and
+// structures the files name. Windows-only calls stay as Windows calls (Mono's libgdiplus does not serve gdi32).
+using System;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace GrapeCity.Win.Drawing
+{
+    /// <summary>
+    /// Base of the GDI objects: owns one native handle, deletes the one it replaces and the last one on Dispose.
+    /// </summary>
+    internal abstract class GdiBase : ICloneable, IDisposable
+    {
+        private IntPtr _handle;
+
+        public IntPtr Handle
+        {
+            get { return _handle; }
+        }
+
+        protected virtual void SetNative(IntPtr handle)
+        {
+            if (_handle != IntPtr.Zero && _handle != handle)
+            {
+                Gdi32.DeleteObject(_handle);
+            }
+            _handle = handle;
+        }
+
+        public abstract object Clone();
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            SetNative(IntPtr.Zero);
+        }
+
+        ~GdiBase()
+        {
+            Dispose(false);
+        }
+    }
+
+    /// <summary>The type converter Font32 names (no property page converts Font32 values in the parts: the base conversions).</summary>
+    internal class Font32Converter : System.ComponentModel.TypeConverter
+    {
+    }
+
+    /// <summary>The gdi32 entry points the GDI objects call (and GetDC/ReleaseDC of user32 for the screen DC).</summary>
+    internal static class Gdi32
+    {
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr GetStockObject(int fnObject);
+
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr CreateSolidBrush(int crColor);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr hObject);
+
+        [DllImport("gdi32.dll", CharSet = CharSet.Auto)]
+        public static extern IntPtr CreateFontIndirect(ref WindowMessageHelper.LOGFONT lplf);
+
+        [DllImport("gdi32.dll", CharSet = CharSet.Auto)]
+        public static extern int GetObject(IntPtr hgdiobj, int cbBuffer, ref WindowMessageHelper.LOGFONT lpvObject);
+
+        [DllImport("gdi32.dll")]
+        public static extern int GetDeviceCaps(IntPtr hdc, int nIndex);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool Ellipse(IntPtr hdc, int nLeftRect, int nTopRect, int nRightRect, int nBottomRect);
+
+        [DllImport("user32.dll")]
+        public static extern IntPtr GetDC(IntPtr hWnd);
+
+        [DllImport("user32.dll")]
+        public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+    }
+
+    /// <summary>The user32 drawing calls of the button painters.</summary>
+    internal static class User32
+    {
+        [DllImport("user32.dll")]
+        private static extern bool DrawFocusRect(IntPtr hDC, ref Win32.RECT lprc);
+
+        [DllImport("user32.dll")]
+        private static extern bool DrawFrameControl(IntPtr hdc, ref Win32.RECT lprc, int uType, int uState);
+
+        public static bool DrawFocusRect(IntPtr hdc, Rectangle rectangle)
+        {
+            Win32.RECT r = new Win32.RECT(rectangle);
+            return DrawFocusRect(hdc, ref r);
+        }
+
+        public static bool DrawFrameControl(IntPtr hdc, Rectangle rectangle, int type, int state)
+        {
+            Win32.RECT r = new Win32.RECT(rectangle);
+            return DrawFrameControl(hdc, ref r, type, state);
+        }
+    }
+
+    /// <summary>The LOGFONT that Font32 keeps, and the word halves of a message parameter.</summary>
+    internal static class WindowMessageHelper
+    {
+        [Serializable]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+        public struct LOGFONT
+        {
+            public int lfHeight;
+            public int lfWidth;
+            public int lfEscapement;
+            public int lfOrientation;
+            public int lfWeight;
+            public byte lfItalic;
+            public byte lfUnderline;
+            public byte lfStrikeOut;
+            public byte lfCharSet;
+            public byte lfOutPrecision;
+            public byte lfClipPrecision;
+            public byte lfQuality;
+            public byte lfPitchAndFamily;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
+            public string lfFaceName;
+        }
+
+        /// <summary>The gdi32 calls of LogicalFont32 and the pens.</summary>
+        internal static class NativeMethods
+        {
+            [DllImport("gdi32.dll", CharSet = CharSet.Auto)]
+            public static extern int GetObject(IntPtr hgdiobj, int cbBuffer, ref LOGFONT lpvObject);
+
+            [DllImport("gdi32.dll")]
+            public static extern int GetObject(IntPtr hgdiobj, int cbBuffer, IntPtr lpvObject);
+
+            [DllImport("gdi32.dll")]
+            public static extern bool DeleteObject(IntPtr hObject);
+
+            [DllImport("gdi32.dll")]
+            public static extern IntPtr ExtCreatePen(int dwPenStyle, int dwWidth, ref LOGBRUSH lplb, int dwStyleCount, int[] lpStyle);
+        }
+
+        /// <summary>The fixed part of EXTLOGPEN (the dash entries follow it in GetObject's buffer).</summary>
+        [StructLayout(LayoutKind.Sequential)]
+        internal class LOGPEN
+        {
+            public int elpPenStyle;
+            public int elpWidth;
+            public int elpBrushStyle;
+            public int elpColor;
+            public IntPtr elpHatch;
+            public int elpNumEntries;
+        }
+
+        /// <summary>LOGBRUSH (a solid brush: style 0) for ExtCreatePen.</summary>
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct LOGBRUSH
+        {
+            public int Style;
+            public int Color;
+            public IntPtr Hatch;
+        }
+
+        public static int LoWord(IntPtr value)
+        {
+            return unchecked((short)(long)value);
+        }
+
+        public static int HiWord(IntPtr value)
+        {
+            return unchecked((short)((long)value >> 16));
+        }
+    }
+
+    /// <summary>Font output precision (LOGFONT lfOutPrecision); values beyond those named pass through as numbers.</summary>
+    internal enum Font32OutPrecision : byte
+    {
+        Default = 0,
+    }
+
+    /// <summary>Font output quality (LOGFONT lfQuality); values beyond those named pass through as numbers.</summary>
+    internal enum Font32Quality : byte
+    {
+        Default = 0,
+    }
+
+    /// <summary>The gdi32 bitmap and pattern brush calls of PatternBrush32 and its bitmaps.</summary>
+    internal static class Encoding32
+    {
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr CreateBitmap(int nWidth, int nHeight, int cPlanes, int cBitsPerPel, ushort[] lpvBits);
+
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr CreateBitmap(int nWidth, int nHeight, int cPlanes, int cBitsPerPel, byte[] lpvBits);
+
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr CreateCompatibleBitmap(IntPtr hdc, int nWidth, int nHeight);
+
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr CreatePatternBrush(IntPtr hbmp);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr hObject);
+    }
+
+    /// <summary>The gdi32 calls of the pens, fonts, regions and the double buffer.</summary>
+    internal static class NativeMethods
+    {
+        internal enum DeviceCap
+        {
+            TECHNOLOGY = 2,
+        }
+
+        internal enum BitBltRop
+        {
+            SRCCOPY = 0x00CC0020,
+        }
+
+        [DllImport("gdi32.dll")]
+        public static extern int GetDeviceCaps(IntPtr hdc, DeviceCap nIndex);
+
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr CreateCompatibleBitmap(IntPtr hdc, int nWidth, int nHeight);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool BitBlt(IntPtr hdcDest, int nXDest, int nYDest, int nWidth, int nHeight, IntPtr hdcSrc, int nXSrc, int nYSrc, BitBltRop dwRop);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr hObject);
+
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr CreateRectRgn(int nLeftRect, int nTopRect, int nRightRect, int nBottomRect);
+
+        [DllImport("gdi32.dll")]
+        public static extern int CombineRgn(IntPtr hrgnDest, IntPtr hrgnSrc1, IntPtr hrgnSrc2, Win32.RGN_COMBINE fnCombineMode);
+
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr CreatePolygonRgn(Win32.POINT[] lppt, int cPoints, Win32.AlternateMode fnPolyFillMode);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool PtInRegion(IntPtr hrgn, int X, int Y);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool RectInRegion(IntPtr hrgn, ref Win32.RECT lprc);
+
+        [DllImport("gdi32.dll")]
+        public static extern int GetRgnBox(IntPtr hrgn, ref Win32.RECT lprc);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool GetWindowOrgEx(IntPtr hdc, ref Win32.POINT lpPoint);
+
+        [DllImport("gdi32.dll")]
+        public static extern int OffsetRgn(IntPtr hrgn, int nXOffset, int nYOffset);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool EqualRgn(IntPtr hSrcRgn1, IntPtr hSrcRgn2);
+
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr ExtCreateRegion(IntPtr lpXform, int nCount, IntPtr lpRgnData);
+
+        [DllImport("gdi32.dll")]
+        public static extern int GetRegionData(IntPtr hRgn, int dwCount, byte[] lpRgnData);
+
+        [DllImport("gdi32.dll")]
+        public static extern IntPtr CreateEllipticRgnIndirect(ref Win32.RECT lprc);
+    }
+}
+
+namespace GrapeCity.Win.Drawing
+{
+    /// <summary>The gdi32 calls and structures of ImageHelper's bitmap scaling and masked drawing.</summary>
+    internal static class API
+    {
+        internal enum StretchMode
+        {
+            COLORONCOLOR = 3,
+        }
+
+        internal enum TernaryRasterOperations : uint
+        {
+            SRCCOPY = 0x00CC0020,
+            SRCINVERT = 0x00660046,
+            SRCAND = 0x008800C6,
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct BITMAP
+        {
+            public int bmType;
+            public int bmWidth;
+            public int bmHeight;
+            public int bmWidthBytes;
+            public ushort bmPlanes;
+            public ushort bmBitsPixel;
+            public IntPtr bmBits;
+        }
+
+        [DllImport("gdi32.dll")]
+        public static extern int GetObject(IntPtr hgdiobj, int cbBuffer, ref BITMAP lpvObject);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr hObject);
+
+        [DllImport("gdi32.dll")]
+        public static extern int SetBkColor(IntPtr hdc, int crColor);
+
+        [DllImport("gdi32.dll")]
+        public static extern int SetStretchBltMode(IntPtr hdc, int iStretchMode);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool BitBlt(IntPtr hdcDest, int nXDest, int nYDest, int nWidth, int nHeight, IntPtr hdcSrc, int nXSrc, int nYSrc, uint dwRop);
+
+        [DllImport("gdi32.dll")]
+        public static extern bool StretchBlt(IntPtr hdcDest, int nXOriginDest, int nYOriginDest, int nWidthDest, int nHeightDest, IntPtr hdcSrc, int nXOriginSrc, int nYOriginSrc, int nWidthSrc, int nHeightSrc, uint dwRop);
+    }
+}
+
+namespace GrapeCity.Win.Drawing.Win32
+{
+    /// <summary>CombineRgn modes.</summary>
+    internal enum RGN_COMBINE
+    {
+        RGN_AND = 1,
+        RGN_OR = 2,
+        RGN_XOR = 3,
+        RGN_DIFF = 4,
+        RGN_COPY = 5,
+    }
+
+    /// <summary>Polygon fill modes of CreatePolygonRgn.</summary>
+    internal enum AlternateMode
+    {
+        ALTERNATE = 1,
+        WINDING = 2,
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct RECT
+    {
+        public int Left;
+        public int Top;
+        public int Right;
+        public int Bottom;
+
+        public RECT(int left, int top, int right, int bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public RECT(Rectangle rectangle)
+            : this(rectangle.Left, rectangle.Top, rectangle.Right, rectangle.Bottom)
+        {
+        }
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct POINT
+    {
+        public int X;
+        public int Y;
+
+        public POINT(int x, int y)
+        {
+            X = x;
+            Y = y;
+        }
+    }
+
+    /// <summary>The header of GetRegionData's buffer; Count RECTs follow it.</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal struct RGNDATAHEADER
+    {
+        public int Size;
+        public int Type;
+        public int Count;
+        public int RgnSize;
+        public RECT Bound;
+    }
+}
+
+namespace GrapeCity.Win.Windows
+{
+    /// <summary>The uxtheme calls of XPThemes and the explorer bar painter.</summary>
+    internal static class Win32
+    {
+        [DllImport("uxtheme.dll", CharSet = CharSet.Unicode)]
+        public static extern IntPtr OpenThemeData(IntPtr hwnd, string pszClassList);
+
+        [DllImport("uxtheme.dll", CharSet = CharSet.Unicode)]
+        public static extern int GetCurrentThemeName(StringBuilder pszThemeFileName, int dwMaxNameChars, StringBuilder pszColorBuff, int cchMaxColorChars, string pszSizeBuff, int cchMaxSizeChars);
+    }
+}
