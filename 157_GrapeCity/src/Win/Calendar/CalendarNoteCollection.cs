@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text;
 using GrapeCity.Win.Views.CalendarView;
+using HolidayStyle = GrapeCity.Win.Spread.InputMan.CellType.HolidayStyle;
 
 namespace GrapeCity.Win.Calendar
 {

@@ -1,4 +1,5 @@
 using System;
+using HolidayStyle = GrapeCity.Win.Spread.InputMan.CellType.HolidayStyle;
 
 namespace GrapeCity.Win.Calendar
 {

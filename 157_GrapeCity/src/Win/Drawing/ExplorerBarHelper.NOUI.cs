@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using GrapeCity.Win.Drawing;
 using GrapeCity.Win.Native;
 using GrapeCity.Win.Windows;
+using XPThemes = GrapeCity.Win.Views.XPThemes;
 
 namespace GrapeCity.Win.Drawing {
 	internal sealed class ExplorerBarHelper {
@@ -26,7 +27,7 @@ namespace GrapeCity.Win.Drawing {
 			StringBuilder themeColorBuf = new StringBuilder( 255 );
 			// The name buffer is cut at its first null character below; if none is found the
 			// length stays 0 and the name is empty, which falls to the plain fill.
-			Win32.GetCurrentThemeName( themeNameBuf, 4096, themeColorBuf, 255, string.Empty, 0 );
+			GrapeCity.Win.Native.Win32.GetCurrentThemeName( themeNameBuf, 4096, themeColorBuf, 255, string.Empty, 0 );
 			int theNameLegth = 0;
 			for( int index = 0; index < themeNameBuf.Length; index++ ) { 
 				if( themeNameBuf[index] == 0 ) {

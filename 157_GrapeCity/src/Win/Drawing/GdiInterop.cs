@@ -387,14 +387,11 @@ namespace GrapeCity.Win.Drawing.Win32
     }
 }
 
-namespace GrapeCity.Win.Windows
+namespace GrapeCity.Win.Native
 {
-    /// <summary>The uxtheme calls of XPThemes and the explorer bar painter.</summary>
+    /// <summary>The uxtheme call of the explorer bar painter (the name of the current visual style).</summary>
     internal static class Win32
     {
-        [DllImport("uxtheme.dll", CharSet = CharSet.Unicode)]
-        public static extern IntPtr OpenThemeData(IntPtr hwnd, string pszClassList);
-
         [DllImport("uxtheme.dll", CharSet = CharSet.Unicode)]
         public static extern int GetCurrentThemeName(StringBuilder pszThemeFileName, int dwMaxNameChars, StringBuilder pszColorBuff, int cchMaxColorChars, string pszSizeBuff, int cchMaxSizeChars);
     }

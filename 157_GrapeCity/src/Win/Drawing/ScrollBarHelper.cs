@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using GrapeCity.Win.Drawing;
 using GrapeCity.Win.Windows;
 using ColorData = GrapeCity.Win.Views.CalendarHelper.ColorData;
+using XPThemes = GrapeCity.Win.Views.XPThemes;
 
 namespace GrapeCity.Win.Drawing {
 	internal sealed partial class ScrollBarHelper {

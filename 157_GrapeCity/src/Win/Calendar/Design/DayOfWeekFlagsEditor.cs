@@ -6,6 +6,7 @@ using System.Windows.Forms.Design;
 using GrapeCity.Win.Calendar;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using DayOfWeekFlags = GrapeCity.Win.Spread.InputMan.CellType.DayOfWeekFlags;
 
 namespace GrapeCity.Win.Calendar.Design
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using MonthFlags = GrapeCity.Win.Spread.InputMan.CellType.MonthFlags;
 
 namespace GrapeCity.Win.Calendar.Design
 {
