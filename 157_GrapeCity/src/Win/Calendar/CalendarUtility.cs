@@ -1,5 +1,5 @@
 using System;
-using GrapeCity.Win.Calendar.Configurations;
+using static GrapeCity.Win.Calendar.Configurations;
 using System.Globalization;
 
 namespace GrapeCity.Win.Calendar

@@ -2,6 +2,7 @@ namespace GrapeCity.Win.Calendar
 {
 
 	using GrapeCity.Win.Calendar.Win;
+	using BaseCollection = GrapeCity.Win.Calendar.Win.BaseCollection;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
