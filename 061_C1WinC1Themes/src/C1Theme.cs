@@ -48,6 +48,8 @@ namespace C1.Win.C1Themes
     /// </summary>
     internal static readonly C1ThemeVersion CurrentVersion = new C1ThemeVersion(VersionInfo.ParsedVersion111, new Version(c_AssemblyVersion));
     internal static readonly C1ThemeVersion DefaultVersion = Version10;
+    // The version a control without a ControlThemeVersion declaration reports (no format, no assembly version).
+    internal static readonly C1ThemeVersion EmptyVersion = new C1ThemeVersion();
 
 
     /// <summary>

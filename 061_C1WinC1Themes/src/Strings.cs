@@ -232,6 +232,24 @@ namespace C1.Win.C1Themes
         public static class C1ThemeController
         {
             /// <summary>
+            /// SetThemeControlIsNull = "The control to theme is null."
+            /// </summary>
+            public static string SetThemeControlIsNull {
+                get {
+                    return C1.Win.Localization.StringsManager.GetString(System.Reflection.MethodBase.GetCurrentMethod(), "The control to theme is null.");
+                }
+            }
+
+            /// <summary>
+            /// SetThemeControlIsNotThemeable = "A theme cannot be applied to the {0} control."
+            /// </summary>
+            public static string SetThemeControlIsNotThemeable {
+                get {
+                    return C1.Win.Localization.StringsManager.GetString(System.Reflection.MethodBase.GetCurrentMethod(), "A theme cannot be applied to the {0} control.");
+                }
+            }
+
+            /// <summary>
             /// NewerC1ThemesVersionRequired = "Theme can not be applied to {0} control it requires newer version of {1}.dll. Please download {2} version of {1}.dll."
             /// </summary>
             public static string NewerC1ThemesVersionRequired {

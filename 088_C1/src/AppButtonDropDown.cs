@@ -373,7 +373,7 @@ internal class AppButtonDropDown : XRibbonDropDownBase
 	{
 		if (this.RibbonItem.RibbonControl != null)
 		{
-			XStyleSet styleSet = ((RibbonControl2)this.RibbonItem.RibbonControl).RibbonCore.StyleSet;
+			XStyleSet styleSet = ((RibbonControl2)this.RibbonItem.RibbonControl).RootElement.StyleSet;
 
 			Style style = styleSet[XAppMenuStyles.AppButtonText];
 			// 非フォーカス時、フォーカス時の文字列の横幅の大きい方を採用して要素の横幅とする
@@ -431,7 +431,7 @@ internal class AppButtonDropDown : XRibbonDropDownBase
 	{
 		base.OnStateChanged(oldFlag);
 		// 表示・非表示が変更された場合
-		if (this.RibbonItem != null && ((this.GetFlags(Element.ElementFlags.Visible) ^ (oldFlag & Element.ElementFlags.Visible)) == Element.ElementFlags.Visible))
+		if (this.RibbonItem != null && (this.GetFlags(Element.ElementFlags.Visible) != ((oldFlag & Element.ElementFlags.Visible) != 0)))
 		{
 			IRibbonControl ctrl = this.RibbonItem.RibbonControl;
 			if (null != ctrl)

@@ -145,7 +145,7 @@ class AppMenuDropDownPane : XRibbonDropDownPane
                 RibbonControl2 topArea = (RibbonControl2)((XStyleSet)ds.Owner).RibbonControl;
                 // With the tab header row hidden, the top border is dropped (0 instead of 1
                 // logical pixel) so the pane meets the ribbon without a doubled line.
-                if (topArea.HideTabHeaderRow && topArea.TabHeaderRow != null)
+                if (topArea.HideTabHeaderRow && topArea.RootElement.TabHeaderPanel != null)
                 {
                     ds.Border = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(0, 0, 1, 1);
                 }

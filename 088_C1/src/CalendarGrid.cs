@@ -12,7 +12,7 @@ using System.Globalization;
 /// <summary>
 /// The grid panel that constitutes the body of the calendar.
 /// </summary>
-internal class CalendarGrid : GridPanel, IAccessibleElement2
+internal class CalendarGrid : C1.Framework.GridPanel, IAccessibleElement2
 {
     /// <summary>
     /// Lays out the calendar as 9 rows by 7 columns: row 0 is the header, row 1 the weekday names,

@@ -30,7 +30,7 @@ internal sealed class CaptionElement : XRibbonElement
 		_dockPanel = new DockPanel();
 		_textArea = new RowPanel();
 		// The group panel belongs to the ribbon and is shared with it here, not created.
-		_szArea = ((RibbonControl2)item).SzArea;
+		_szArea = ((RibbonControl2)item).TabGroupArea;
 		_leftTextArea = new RowPanel();
 
 		Children.Add(_dockPanel);

@@ -1,6 +1,8 @@
 using C1.Framework;
 using System.Windows.Forms;
 
+namespace C1.Win.Input
+{
 /// <summary>
 /// Represents the CheckBox element.
 /// </summary>
@@ -106,4 +108,5 @@ internal class CheckBoxElement : CheckBoxBase, ICheckableButton, IStyledButton, 
 
   void IStyledComponent.ResetStyle() => Invalidate();
   #endregion
+}
 }

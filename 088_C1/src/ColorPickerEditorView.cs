@@ -11,7 +11,7 @@ internal class ColorPickerEditorView : DropDownEditorViewBase, IDropDownEditorVi
 	{
 	}
 
-	private GridPanel Panel
+	private C1.Framework.GridPanel Panel
 	{
 		get
 		{
@@ -20,7 +20,7 @@ internal class ColorPickerEditorView : DropDownEditorViewBase, IDropDownEditorVi
 				return null;
 			}
 			// Null when the first child is not a GridPanel.
-			return base.Children[0] as GridPanel;
+			return base.Children[0] as C1.Framework.GridPanel;
 		}
 	}
 
@@ -57,7 +57,7 @@ internal class ColorPickerEditorView : DropDownEditorViewBase, IDropDownEditorVi
 				colorPickerIcon.Style.BorderColor = styles.Default.ForeColor;
 				colorPickerIcon.Style.Margins = new Thickness(padding.Top, padding.Top, padding.Bottom, padding.Bottom);
 				this.ScaleToDeviceDPI(colorPickerIcon.Style);
-				GridPanel panel = this.Panel;
+				C1.Framework.GridPanel panel = this.Panel;
 				if (panel != null && panel.HasChildren)
 				{
 					this.Panel.Columns[1].Visible = true;

@@ -1082,7 +1082,7 @@ internal class DatePickerItem : DropDownBase, ISupportUiaContainer, IUiaComboBox
 		get
 		{
 			var list = new List<UiaItem>();
-			UiaButton dropDownButton = new UiaButton(AccessibilityItem, HostElement.CheckButton, HostElement.CheckButton);
+			UiaButton dropDownButton = new UiaButton((C1.Win.Accessibility.UiaItemContainer)AccessibilityItem, HostElement.CheckButton, HostElement.CheckButton);
 			list.Add(dropDownButton);
 			return list;
 		}

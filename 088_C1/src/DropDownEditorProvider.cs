@@ -63,7 +63,7 @@ internal class DropDownEditorProvider : UiaControl, IRawElementProviderFragmentR
       array.Add(textEditor.RawElementProvider);
     // Assumes the first child of the editor view is the GridPanel holding the button cells; the
     // cell index doubles as the column index.
-    GridPanel element = (GridPanel) (object) this._control.EditorView.GetElement().Children[0];
+    C1.Framework.GridPanel element = (C1.Framework.GridPanel) (object) this._control.EditorView.GetElement().Children[0];
     foreach (GridRow row in element.Rows)
     {
       if (row.Children != null)

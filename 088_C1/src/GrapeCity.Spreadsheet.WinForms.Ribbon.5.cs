@@ -1752,6 +1752,12 @@ internal interface IRibbonWindowHost
   void SetLayoutAllowed(bool allowed);
 
   bool IsTransparentHit(int x, int y);
+
+  // The host form's activation (RibbonForm's WM_NCACTIVATE and deactivation) and, on an MDI parent's ribbon, the time an
+  // MDI child is being activated.
+  void SetActive(bool active);
+
+  bool IsChildActivating { get; set; }
 }
 
 internal interface ICheckableButton : IStyledButton, IStyledComponent, ITextPresentation, IStylable, System.IDisposable

@@ -65,7 +65,7 @@ internal class ILicenseStatus : ColumnPanel
 
             LayoutChildren(g);
 
-            Thickness padding = host.RibbonLayout.StyleSet[XRibbonStyles.TabPagesArea].Margins;
+            Thickness padding = host.RootElement.StyleSet[XRibbonStyles.TabPagesArea].Margins;
             int tooltip = 0;
             var collapseButton = Children.Last as TabArrowPanel2;
             if (collapseButton != null)

@@ -572,7 +572,7 @@ internal class TabPopupPane : XRibbonDropDownPane
 		// This cast assumes the ribbon is a RibbonControl2; any other ribbon type leaves `ribbon`
 		// null and makes the next line throw.
 		RibbonControl2 ribbon = context.RibbonItem.RibbonControl as RibbonControl2;
-		this._arrowPanel = new TabArrowPanel2(ribbon.RibbonCore);
+		this._arrowPanel = new TabArrowPanel2(ribbon.RootElement);
 		paneBase.AddChild(this._arrowPanel, DockStyle.Right);
 	}
 

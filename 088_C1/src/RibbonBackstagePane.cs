@@ -1009,7 +1009,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
             }
             RibbonControl2 ribbon = this.Ribbon;
             string text = this.Form.CaptionText.h;
-            if (text.Length == 0 || !ribbon.df_)
+            if (text.Length == 0 || !ribbon.IsHostFrameActive)
             {
                 return;
             }

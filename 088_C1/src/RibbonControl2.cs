@@ -302,9 +302,9 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		RootElement.TabHeaderPanel.SetCaption(headerTitle);
 		RootElement.WindowState = formState;
 		RootElement.FormBorder = formBorderStyle;
-		RootElement.QuickAccess.SetParentFormState(formState);
-		RootElement.BackstageDropDown?.View?.SetParentFormState(formState);
-		RootElement.QuickAccess.SetButtonsEnabled(qatEnabled, backstageButtonEnabled, topToolBarEnabled, configToolBarEnabled, superficialButtonsAreaEnabledButNoButtons, optimizedGroupCaptionSizing, showQatCommandsFirst);
+		RootElement.QuickAccess.SetWindowState(formState);
+		RootElement.BackstageDropDown?.ItemPane?.CaptionButtons.SetWindowState(formState);
+		RootElement.QuickAccess.SetButtonStates(qatEnabled, backstageButtonEnabled, topToolBarEnabled, configToolBarEnabled, superficialButtonsAreaEnabledButNoButtons, optimizedGroupCaptionSizing, showQatCommandsFirst);
 		if (IsHostFrameActive)
 		{
 			RootElement.IsLayoutAllowed = isMdiChild;
@@ -350,7 +350,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	{
 		get
 		{
-			ButtonElement element = RootElement.QuickAccess.UpButtonElement;
+			ButtonElement element = RootElement.QuickAccess.MinimizeButton;
 			return element.Visible && element.Enabled ? RectangleToScreen(GetBounds((Element)element)) : Rectangle.Empty;
 		}
 	}
@@ -359,7 +359,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	{
 		get
 		{
-			ButtonElement element = RootElement.QuickAccess.CommandButtonElement;
+			ButtonElement element = RootElement.QuickAccess.MaximizeButton;
 			return element.Visible && element.Enabled ? RectangleToScreen(GetBounds((Element)element)) : Rectangle.Empty;
 		}
 	}
@@ -368,7 +368,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	{
 		get
 		{
-			ButtonElement element = RootElement.QuickAccess.AdditionalButtonElement;
+			ButtonElement element = RootElement.QuickAccess.CloseButton;
 			return element.Visible && element.Enabled ? RectangleToScreen(GetBounds((Element)element)) : Rectangle.Empty;
 		}
 	}
@@ -379,7 +379,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		{
 			if (RootElement.IsBackstageDroppedDown)
 			{
-				return RectangleToScreen(GetBounds((Element)RootElement.BackstageDropDown.View.CaptionElement));
+				return RectangleToScreen(GetBounds((Element)RootElement.BackstageDropDown.ItemPane.CaptionRow));
 			}
 			return RectangleToScreen(GetBounds((Element)RootElement.TabHeaderPanel));
 		}
@@ -393,8 +393,22 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 
 	void IRibbonWindowHost.SetButtonsEnabled(bool qatEnabled, bool backstageButtonEnabled, bool topToolBarEnabled, bool configToolBarEnabled, bool superficialButtonsAreaEnabledButNoButtons, bool optimizedGroupCaptionSizing, bool showQatCommandsFirst)
 	{
-		RootElement.QuickAccess.SetButtonsEnabled(qatEnabled, backstageButtonEnabled, topToolBarEnabled, configToolBarEnabled, superficialButtonsAreaEnabledButNoButtons, optimizedGroupCaptionSizing, showQatCommandsFirst);
+		RootElement.QuickAccess.SetButtonStates(qatEnabled, backstageButtonEnabled, topToolBarEnabled, configToolBarEnabled, superficialButtonsAreaEnabledButNoButtons, optimizedGroupCaptionSizing, showQatCommandsFirst);
 	}
+
+	/// <summary>
+	/// An inactive host form shows its title and bottom bars disabled, in the inactive title colours.
+	/// </summary>
+	void IRibbonWindowHost.SetActive(bool active)
+	{
+		if (RootElement.AccessibilityRole != active)
+		{
+			RootElement.AccessibilityRole = active;
+			Invalidate();
+		}
+	}
+
+	bool IRibbonWindowHost.IsChildActivating { get; set; }
 
 	void IRibbonWindowHost.SetIcon(Image logo)
 	{
@@ -460,8 +474,8 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	void IRibbonWindowHost.ApplyWindowState(FormWindowState formState, FormBorderStyle formBorderStyle, bool isMdiChild)
 	{
 		RootElement.WindowState = formState;
-		RootElement.QuickAccess.SetParentFormState(formState);
-		RootElement.BackstageDropDown?.View?.SetParentFormState(formState);
+		RootElement.QuickAccess.SetWindowState(formState);
+		RootElement.BackstageDropDown?.ItemPane?.CaptionButtons.SetWindowState(formState);
 		RootElement.FormBorder = formBorderStyle;
 		RootElement.UpdateFormIconVisibility(WindowHost.IsEnabledState && formBorderStyle != FormBorderStyle.FixedDialog);
 		if (IsHostFrameActive)
@@ -3548,15 +3562,15 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 					return;
 				break;
 			case WM_NCLBUTTONUP:
-				if (rs.QuickAccess.NcLButtonUp(ref m))
+				if (rs.QuickAccess.OnNcLeftButtonUp(ref m))
 					return;
 				break;
 			case WM_NCLBUTTONDOWN:
-				if (rs.QuickAccess.NcLButtonDown(ref m))
+				if (rs.QuickAccess.OnNcLeftButtonDown(ref m))
 					return;
 				break;
 			case WM_NCMOUSEMOVE:
-				if (rs.QuickAccess.NcMouseMove(ref m))
+				if (rs.QuickAccess.OnNcMouseMove(ref m))
 					return;
 				break;
 			// When a host frame is active, the caption area (or the backstage caption while the
@@ -3576,7 +3590,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 					Element captionArea = rs.TabHeaderPanel;
 					if (backstageDroppedDown)
 					{
-						captionArea = rs.BackstageDropDown.View.CaptionElement;
+						captionArea = rs.BackstageDropDown.ItemPane.CaptionRow;
 					}
 
 					var captionAreaScreenRect = RectangleToScreen(GetBounds(captionArea));
@@ -3605,7 +3619,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 							return;
 						}
 					}
-					if (rs.QuickAccess.NcHitTest(ref m))
+					if (rs.QuickAccess.OnNcMouseLeave(ref m))
 					{
 						return;
 					}

@@ -359,15 +359,15 @@ internal class RibbonDropDownPanel : RibbonDropDownForm
 			switch (m.Msg)
 			{
 				case WmNcLButtonUp:
-					if (Host.CaptionButtons.HandleNonClientButtonUp(ref m))
+					if (Host.CaptionButtons.OnNcLeftButtonUp(ref m))
 						return;
 					break;
 				case WmNcLButtonDown:
-					if (Host.CaptionButtons.HandleNonClientButtonDown(ref m))
+					if (Host.CaptionButtons.OnNcLeftButtonDown(ref m))
 						return;
 					break;
 				case WmNcMouseMove:
-					if (Host.CaptionButtons.HandleNonClientMouseMove(ref m))
+					if (Host.CaptionButtons.OnNcMouseMove(ref m))
 						return;
 					break;
 				case WmNcHitTest:
@@ -383,7 +383,7 @@ internal class RibbonDropDownPanel : RibbonDropDownForm
 						m.Result = new IntPtr(HtTransparent);
 						return;
 					}
-					if (Host.CaptionButtons.HandleNonClientHitTest(ref m))
+					if (Host.CaptionButtons.OnNcMouseLeave(ref m))
 						return;
 					break;
 			}

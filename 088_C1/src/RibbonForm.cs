@@ -2625,7 +2625,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 		if (test && _ribbonHost != null)
 		{
-			_ribbonHost.UpdateCaptionButtons(HelpButton.IsVisible, MinimizeButton.IsVisible, MinimizeButton.IsEnabled,
+			_ribbonHost.SetButtonsEnabled(HelpButton.IsVisible, MinimizeButton.IsVisible, MinimizeButton.IsEnabled,
 				MaximizeButton.IsVisible, MaximizeButton.IsEnabled, CloseButton.IsVisible, CloseButton.IsEnabled);
 		}
 

@@ -451,7 +451,7 @@ public class RibbonGroup2 : Component, IRibbonItem, ISupportDpi, C1.Win.Accessib
 		RibbonControl2 ribbonControl = Ribbon;
 		// Quick access bar positions are restored only when a ribbon is already attached and its
 		// _AntiFreeze flag is set; otherwise qatIndex and hotIndex in the XML are ignored.
-		if (ribbonControl != null && ribbonControl._AntiFreeze)
+		if (ribbonControl != null && ribbonControl.QatHolder != null)
 		{
 			// A missing attribute reads as -1, which means the group is not linked to that bar or
 			// menu.

@@ -464,7 +464,7 @@ public abstract class RibbonItem2 : Component, IRibbonItem, ISupportDpi
 		if (XRibbonElement.CanBeAddedToQat)
 		{
 			RibbonControl2 ribbon = (object)RibbonControl as RibbonControl2;
-			if ((object)ribbon != null && ribbon.HasQat)
+			if ((object)ribbon != null && ribbon.QatHolder != null)
 			{
 				// load info for group links and hot item links
 				int idx1 = XmlUtil.Read(nd, "qatIndex", -1);

@@ -76,8 +76,8 @@ public class RibbonQat2 : RibbonElementBase
 	{
         this._links.ClearItems();
         this._hotLinks.ClearItems();
-        ((RibbonItemList)this.itemList).ClearItems();
-        this.extraItems.ClearItems();
+        ((RibbonItemList)this.itemList).GetInnerList().Clear();
+        this.extraItems.GetInnerList().Clear();
         // Custom menu buttons are disposed here, but the other lists are only cleared because they
         // hold links to items owned elsewhere.
         this._additionalItems.ClearAndDisposeItemsDirect();
@@ -397,7 +397,7 @@ public class RibbonQat2 : RibbonElementBase
 			// Before the ribbon root exists the value is only kept in the field, and ReapplyState
 			// pushes it to the ribbon later.
 			if (rib != null && rib.IsRootCreated())
-				rib.SharedRibbon.RibbonToolBarButton.ToolTip = value;
+				rib.RootElement.AccessibleChildren.ToolTip = value;
 		}
 	}
 	protected bool ShouldSerializeToolTip()
@@ -444,7 +444,7 @@ public class RibbonQat2 : RibbonElementBase
 			this._menuVisible = value;
 			RibbonControl2 rib = Ribbon;
 			if (rib != null && rib.IsRootCreated())
-				rib.SharedRibbon.QatMenuVisible = value;
+				rib.RootElement.IsAppMenuBarVisible = value;
 		}
 	}
 
@@ -463,7 +463,7 @@ public class RibbonQat2 : RibbonElementBase
 			this._visible = value;
 			RibbonControl2 rib = Ribbon;
 			if (rib != null && rib.IsRootCreated())
-				rib.SharedRibbon.IsVisible = value;
+				this.SharedItem.IsVisible = value;
 		}
 	}
 
@@ -482,7 +482,7 @@ public class RibbonQat2 : RibbonElementBase
 			this._enabled = value;
 			RibbonControl2 rib = Ribbon;
 			if (rib != null && rib.IsRootCreated())
-				rib.SharedRibbon.IsEnabled = value;
+				this.SharedItem.IsEnabled = value;
 		}
 	}
 	#endregion
@@ -606,7 +606,7 @@ public class RibbonQat2 : RibbonElementBase
 			List<UiaItem> childs = UiaRibbonProvider.GetItems(this.AccessibilityItem, this.Items, null);
             // The Customize QAT drop-down button is added after the items as a separate
             // accessibility element.
-            childs.Add(new C1.Win.Accessibility.Items.UiaToggleButton(this.AccessibilityItem, this.Ribbon.SharedRibbon.RibbonToolBarButton, this.Ribbon.SharedRibbon.RibbonToolBarButton, "Customize Qat", (Control)null));
+            childs.Add(new C1.Win.Accessibility.Items.UiaToggleButton((C1.Win.Accessibility.UiaItemContainer)this.AccessibilityItem, this.Ribbon.RootElement.AccessibleChildren, this.Ribbon.RootElement.AccessibleChildren, "Customize Qat", (Control)null));
             return childs;
 		}
 	}

@@ -223,7 +223,7 @@ public class RibbonTabCollection2 : CollectionBase
 		if (!this.m_owner.Initializing)
 		{
 			RibbonControl2 ctl = this.Ribbon;
-			ctl.ThemeDataSetValue.ResetConstantObjects();
+			((IProductRegistration)ctl).KeyTips.ResetKeyTips();
 			ctl.UpdateState(true, true);
 
 			this.OnTabInsertNotInitializing(tab);
@@ -254,7 +254,7 @@ public class RibbonTabCollection2 : CollectionBase
 
 		if (!this.m_owner.Initializing)
 		{
-			this.Ribbon.ThemeDataSetValue.ResetConstantObjects();
+			((IProductRegistration)this.Ribbon).KeyTips.ResetKeyTips();
 			// The first flag is true only when the last tab has gone.
 			this.Ribbon.UpdateState((this.Count == 0), true);
 		}
@@ -280,7 +280,7 @@ public class RibbonTabCollection2 : CollectionBase
 		if (!this.m_owner.Initializing)
 		{
 			RibbonControl2 ctl = this.Ribbon;
-			ctl.ThemeDataSetValue.ResetConstantObjects();
+			((IProductRegistration)ctl).KeyTips.ResetKeyTips();
 			ctl.UpdateState(true, true);
 
 			this.OnTabInsertNotInitializing(tab2);
@@ -304,7 +304,7 @@ public class RibbonTabCollection2 : CollectionBase
 
 		if (!this.m_owner.Initializing)
 		{
-			this.Ribbon.ThemeDataSetValue.ResetConstantObjects();
+			((IProductRegistration)this.Ribbon).KeyTips.ResetKeyTips();
 			this.Ribbon.UpdateState(true, true);
 		}
 	}

@@ -169,7 +169,7 @@ public class RibbonTabGroupCollection2 : CollectionBase
 
 		if (!this.Ribbon.Initializing)
 		{
-			this.Ribbon.ThemeDataSetValue.ResetConstantObjects();
+			((IProductRegistration)this.Ribbon).KeyTips.ResetKeyTips();
 			this.Ribbon.UpdateState(true, true);
 			this.OnTabGroupInsertNotInitializing(tabGroup);
 		}
@@ -198,7 +198,7 @@ public class RibbonTabGroupCollection2 : CollectionBase
 
 		if (!this.Ribbon.Initializing)
 		{
-			this.Ribbon.ThemeDataSetValue.ResetConstantObjects();
+			((IProductRegistration)this.Ribbon).KeyTips.ResetKeyTips();
 			this.Ribbon.UpdateState(false, true);
 		}
 	}
@@ -233,7 +233,7 @@ public class RibbonTabGroupCollection2 : CollectionBase
 
 		if (!this.Ribbon.Initializing)
 		{
-			this.Ribbon.ThemeDataSetValue.ResetConstantObjects();
+			((IProductRegistration)this.Ribbon).KeyTips.ResetKeyTips();
 			this.Ribbon.UpdateState(true, true);
 			this.OnTabGroupInsertNotInitializing(tabGroup2);
 		}
@@ -267,7 +267,7 @@ public class RibbonTabGroupCollection2 : CollectionBase
 
 		if (!this.Ribbon.Initializing)
 		{
-			this.Ribbon.ThemeDataSetValue.ResetConstantObjects();
+			((IProductRegistration)this.Ribbon).KeyTips.ResetKeyTips();
 			this.Ribbon.UpdateState(false, true);
 		}
 	}

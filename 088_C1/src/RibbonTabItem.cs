@@ -865,7 +865,7 @@ public class RibbonTabItem : Component, IRibbonItem, ISupportDpi, ISupportUiaCon
 
     IRawElementProviderSimple ISelectionItemProvider.SelectionContainer
     {
-        get { return this.Ribbon.dk_; }
+        get { return this.Ribbon.UiaProvider; }
     }
 
     bool ISelectionItemProvider.IsSelected

@@ -599,8 +599,8 @@ internal class SplitButton2 : DropDownBase, IRibbonItemLayout, ISupportUiaContai
             // Screen readers see two children: the push-button part and the drop-down arrow.
             return new List<UiaItem>
             {
-                new UiaButton(((RibbonItem2)this).AccessibilityItem, this.XRibbonSplitButton.ButtonElement, this.XRibbonSplitButton.ButtonElement, null, null),
-                new UiaButton(((RibbonItem2)this).AccessibilityItem, ((XRibbonDropDownBase)this.XRibbonSplitButton).CheckButton, ((XRibbonDropDownBase)this.XRibbonSplitButton).CheckButton, null, null)
+                new UiaButton((C1.Win.Accessibility.UiaItemContainer)((RibbonItem2)this).AccessibilityItem, this.XRibbonSplitButton.ButtonElement, this.XRibbonSplitButton.ButtonElement, null, null),
+                new UiaButton((C1.Win.Accessibility.UiaItemContainer)((RibbonItem2)this).AccessibilityItem, ((XRibbonDropDownBase)this.XRibbonSplitButton).CheckButton, ((XRibbonDropDownBase)this.XRibbonSplitButton).CheckButton, null, null)
             };
         }
     }

@@ -370,7 +370,7 @@ internal class SplitButtonItem3 : LabeledButtonElement, ISplitButtonPart, IDispo
   private readonly StackPanel iconPanel;
   private readonly StackPanel iconHost;
   private readonly StackPanel arrowPanel;
-  private readonly GridPanel grid;
+  private readonly C1.Framework.GridPanel grid;
   private readonly IconElement arrowIconElement;
   private readonly StackPanel separatorLine;
   private C1Icon icon;
@@ -383,7 +383,7 @@ internal class SplitButtonItem3 : LabeledButtonElement, ISplitButtonPart, IDispo
   public SplitButtonItem3(ISplitButtonDropDown dropDown)
   {
     this.dropDown = dropDown;
-    this.grid = new GridPanel();
+    this.grid = new C1.Framework.GridPanel();
     this.Children.Add(this.grid);
     this.grid.Rows.Add();
     this.iconPanel = new StackPanel();

@@ -38,7 +38,7 @@ internal class NumericEditorProvider : EditorProviderBase, IRangeValueProvider, 
         // GridPanel. Any other layout yields null, not an empty array.
         if (_owner.View == null || _owner.View.Children.Count != 1)
             return null;
-        GridPanel gp = (GridPanel)_owner.View.Children[0];
+        C1.Framework.GridPanel gp = (C1.Framework.GridPanel)_owner.View.Children[0];
         List<IRawElementProviderSimple> children = new List<IRawElementProviderSimple>();
         // Children are collected row by row and column by column, so the array order follows the
         // on-screen layout.

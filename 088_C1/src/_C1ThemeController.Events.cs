@@ -6,6 +6,11 @@ using System.Windows.Forms;
 
 partial class C1ThemeController2
 {
+    // This controller's own handler types: the sender is this controller (the C1.Win.C1Themes ones take
+    // C1ThemeController, the other version).
+    public delegate void ThemeEventHandler(C1ThemeController2 sender, ThemeEventArgs e);
+    public delegate void ObjectThemeEventHandler(C1ThemeController2 sender, ObjectThemeEventArgs e);
+
     /// <summary>
     /// Occurs before the application theme is assigned a new value.
     /// </summary>

@@ -21,6 +21,18 @@ namespace C1.Win.C1Themes.Utils
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public static class Utils
 	{
+		// The assembly's public key token as lower-case hex ("" when unsigned); from the C1.Win.Themes copy of this class.
+		internal static String PublicKeyTokenToString(AssemblyName assemblyName)
+		{
+			byte[] d = assemblyName.GetPublicKeyToken();
+			string s = "";
+			if (d == null)
+				return s;
+			for (int i = 0; i < d.GetLength(0); i++)
+				s += string.Format("{0:x2}", d[i]);
+			return s;
+		}
+
 		static private TypeConverter g_colorConverter;
 		static Utils()
 		{

@@ -1224,7 +1224,7 @@ using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
                 List<UiaItem> ret = new List<UiaItem>();
                 // The only inner element exposed to UI Automation is the drop-down button. List
                 // items are not reported through this property.
-                UiaButton button = new UiaButton(AccessibilityItem, ComboElement.CheckButton,
+                UiaButton button = new UiaButton((C1.Win.Accessibility.UiaItemContainer)AccessibilityItem, ComboElement.CheckButton,
                     ComboElement.CheckButton, null, null);
                 ret.Add(button);
 

@@ -1298,9 +1298,9 @@ namespace C1.Win.Ribbon
             {
                 return new List<UiaItem>()
                 {
-                    new UiaText(base.AccessibilityItem, RibbonElement.LabelElement, "Label", null),
-                    new UiaButton(base.AccessibilityItem, RibbonElement.UpButton, RibbonElement.UpButton, "Increase value", null),
-                    new UiaButton(base.AccessibilityItem, RibbonElement.DownButton, RibbonElement.DownButton, "Decrease value", null)
+                    new UiaText((C1.Win.Accessibility.UiaItemContainer)base.AccessibilityItem, RibbonElement.LabelElement, "Label", null),
+                    new UiaButton((C1.Win.Accessibility.UiaItemContainer)base.AccessibilityItem, RibbonElement.UpButton, RibbonElement.UpButton, "Increase value", null),
+                    new UiaButton((C1.Win.Accessibility.UiaItemContainer)base.AccessibilityItem, RibbonElement.DownButton, RibbonElement.DownButton, "Decrease value", null)
                 };
             }
         }

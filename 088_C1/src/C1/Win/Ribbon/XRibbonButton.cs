@@ -1302,7 +1302,7 @@ namespace C1.Win.Ribbon
 				// top.
 				_dockPanel.SetDock(_textCell, string.IsNullOrEmpty(this.IsFocusable2) ? DockStyle.Fill : DockStyle.Top);
 				Button.Style = styleset[XMenuStyles.MenuItem];
-				RibbonGroup2 group = RibbonItem.Owner as RibbonGroup2;
+				RibbonMenuItem group = RibbonItem.Owner as RibbonMenuItem;
 				// Groups narrower than 100 logical units lay large items out at half width, so
 				// only full-width items are stretched to the column width.
 				bool isHalfItem = group != null && group.LargeItemDropDownWidth < ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(100);

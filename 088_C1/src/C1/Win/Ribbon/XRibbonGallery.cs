@@ -1775,7 +1775,7 @@ namespace C1.Win.Ribbon
 
 				CheckButton.Style = style[XMenuStyles.MenuItem];
 
-				RibbonGroup2 group = RibbonItem.Owner as RibbonGroup2;
+				RibbonMenuItem group = RibbonItem.Owner as RibbonMenuItem;
 				// When a group's drop-down is narrower than 100 logical units, the button keeps
 				// its own width rather than stretching to the parent.
 				bool smallWidth = group != null && group.LargeItemDropDownWidth < dpi.LogicalToDeviceUnits( 100 );

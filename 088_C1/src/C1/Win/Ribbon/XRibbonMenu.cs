@@ -1252,7 +1252,7 @@ namespace C1.Win.Ribbon
 
 					this.CheckButton.Style = ss[XMenuStyles.MenuItem];
 
-					RibbonGroup2 owner = RibbonItem.Owner as RibbonGroup2;
+					RibbonMenuItem owner = RibbonItem.Owner as RibbonMenuItem;
 					// A drop-down narrower than 100 logical units keeps its own button width
 					// instead of stretching to the parent column.
 					bool narrowDropDown = owner != null && owner.LargeItemDropDownWidth < ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(100);

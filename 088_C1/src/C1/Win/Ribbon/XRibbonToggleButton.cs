@@ -665,7 +665,7 @@ namespace C1.Win.Ribbon
 				// to the top and leaves room for the description below.
 				this._dockPanel.SetDock(this._textCell, string.IsNullOrEmpty(IsFocusable2) ? DockStyle.Fill : DockStyle.Top);										  
 				this.Button.Style = a[XMenuStyles.MenuItem];
-				RibbonGroup2 group = RibbonItem.Owner as RibbonGroup2;
+				RibbonMenuItem group = RibbonItem.Owner as RibbonMenuItem;
 				// A drop-down counts as narrow when the group's large-item drop-down width is
 				// under 100 logical pixels, for example under 150 at 150%. A narrow drop-down
 				// keeps the button's own width instead of stretching to the column.
