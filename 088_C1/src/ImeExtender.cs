@@ -494,7 +494,7 @@ internal sealed class ImeExtender : System.ComponentModel.Component, IExtenderPr
             throw new ArgumentNullException("readingString");
         }
         ImeService imeService = new ImeService();
-        return imeService.GetDictionaryEntries("MSIME.Japan", ILicenseInfo.ImeRequest.Conversion, ILicenseInfo.ImeConversionFlags.Automatic, readingString);
+        return imeService.GetDictionaryEntries("MSIME.Japan", ILicenseInfo.ConversionRequest.Convert, ILicenseInfo.ConversionMode.Automatic, readingString);
     }
 
     public static string[] GetReadingFromResult(string resultString)
@@ -504,7 +504,7 @@ internal sealed class ImeExtender : System.ComponentModel.Component, IExtenderPr
             throw new ArgumentNullException("resultString");
         }
         ImeService imeService = new ImeService();
-        return imeService.GetDictionaryEntries("MSIME.Japan", ILicenseInfo.ImeRequest.ReverseConversion, ILicenseInfo.ImeConversionFlags.Automatic, resultString);
+        return imeService.GetDictionaryEntries("MSIME.Japan", ILicenseInfo.ConversionRequest.Reverse, ILicenseInfo.ConversionMode.Automatic, resultString);
     }
 
     /// <summary>
@@ -1666,7 +1666,7 @@ internal sealed class ImeExtender : System.ComponentModel.Component, IExtenderPr
             if (text[offset] == '\u30fc')
             {
                 length = 1;
-                return TextFilter.Include;
+                return Include;
             }
             return base.MatchesAt(text, offset, out length);
         }

@@ -184,8 +184,8 @@ namespace C1.Win.Ribbon
 			{
 				// The grip rectangle is reported to the owner form only in right-to-left layout
 				// with the scroll button visible; otherwise it is empty.
-				if (bitRtl && XStatusBar.bitScrollButtonsVisible)
-					return RectangleToScreen(GetBounds(XStatusBar.btnScroll));
+				if (bitRtl && XStatusBar.IsSizingGripVisible)
+					return RectangleToScreen(GetBounds(XStatusBar.Grip));
 				return Rectangle.Empty;
 			}
 		}
@@ -598,7 +598,7 @@ namespace C1.Win.Ribbon
 			// single step; if anything throws, the finally block cancels it.
 			if (designer != null)
 			{
-				transaction = designer.DesignerHost.CreateTransaction(DesignStrings.MiscStrings.LoadSbTemplate);
+				transaction = designer.DesignerHost.CreateTransaction(C1.Win.Ribbon.Localization.DesignStrings.MiscStrings.LoadSbTemplate);
 			}
 			BeginUpdate();
 			try
@@ -1568,7 +1568,7 @@ namespace C1.Win.Ribbon
 			Component result = null;
 			if (element != null)
 			{
-				IRibbonItem item = ((IRibbonElement)element).RibbonItem2;
+				IRibbonItem item = ((IRibbonElement)element).RibbonItem;
 				if (item is RibbonItem2)
 					result = (Component)item;
 			}
@@ -1673,12 +1673,12 @@ namespace C1.Win.Ribbon
 				if (_needUpdateState)
 				{
 					_needUpdateState = false;
-					XStatusBar.UpdateState();
+					XStatusBar.ReapplyStyles();
 				}
 
 				if (_needResumeLayout)
 				{
-					XStatusBar.ResumeLayout();
+					XStatusBar.Layout();
 
 					_needResumeLayout = false;
 
@@ -1711,9 +1711,9 @@ namespace C1.Win.Ribbon
 				int x = Win32.GET_X_LPARAM(m.LParam);
 				int y = Win32.GET_Y_LPARAM(m.LParam);
 
-				if (XStatusBar.bitScrollButtonsVisible)
+				if (XStatusBar.IsSizingGripVisible)
 				{
-					Rectangle rect = GetBounds(XStatusBar.btnScroll);
+					Rectangle rect = GetBounds(XStatusBar.Grip);
 					// The scroll button area in the corner acts as the window's sizing grip, so
 					// the hit test returns a bottom corner code and Windows resizes the form from
 					// there; the left corner is used in right-to-left layout.
@@ -2288,9 +2288,9 @@ namespace C1.Win.Ribbon
 			{
 				List<C1.Win.Accessibility.UiaItem> lstItems = new List<C1.Win.Accessibility.UiaItem>();
 
-				RibbonAccessibility.MakeItemsAccessible(RootUiaElement, LeftPaneItems, lstItems);
-
-				return RibbonAccessibility.MakeItemsAccessible(RootUiaElement, RightPaneItems, lstItems);
+				lstItems.AddRange(UiaRibbonProvider.GetItems(RootUiaElement, LeftPaneItems, null));
+				lstItems.AddRange(UiaRibbonProvider.GetItems(RootUiaElement, RightPaneItems, null));
+				return lstItems;
 			}
 		}
 		#endregion

@@ -328,7 +328,9 @@ namespace C1.Win.Input.GrapeCity.Editors
     {
         KatakanaHalf,
         Katakana,
-        Hiragana
+        Hiragana,
+        // No kana conversion (ImeTextSourceHelper keeps both prolonged sound marks and half-width spaces).
+        NoControl
     }
     /// <summary>
     /// Each member is its own bit and is meant to be combined with |. Zero means no action even
