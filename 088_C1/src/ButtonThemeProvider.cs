@@ -14,7 +14,7 @@ internal class ButtonThemeProvider : BaseThemeProvider
 {
   protected override BaseStyle CreateEmptyTheme()
   {
-    ButtonStyles buttonStyles = new ButtonStyles((IThemeProvider) this)
+    ButtonStyles buttonStyles = new ButtonStyles(this)
     {
       Padding = new Thickness(3),
       Margins = new Thickness(0),
@@ -42,7 +42,7 @@ internal class ButtonThemeProvider : BaseThemeProvider
     // the system colors set above.
     if (C1.Util.Win.Win32.IsWin11())
     {
-      buttonStyles.Corners = Corners.All;
+      buttonStyles.Corners = new Corners(2); // as the split button's Windows 11 corners
       stateElementStyle1.BackColor = UiMetrics.FaceLightColor;
       stateElementStyle1.BorderColor = UiMetrics.BorderSoftColor;
       stateElementStyle2.BackColor = UiMetrics.InactiveCaptionLightColor;

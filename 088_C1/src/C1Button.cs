@@ -80,7 +80,7 @@ class C1Button : C1ButtonControl
 			{
 				_style = new ButtonElement2();
 			}
-			return _style;
+			return (StyledInputPanel)_style;
 		}
 	}
 

@@ -207,7 +207,7 @@ class C1CheckBox : C1.Win.Input.Base.C1ButtonBase, ICheckBoxControl
 	{
 		// When theme styles are used, a left-button release raises Click and MouseClick here,
 		// because the standard click styles are turned off in the constructor.
-		if (e.Button == MouseButtons.Left && Visual.UseThemeStyles)
+		if (e.Button == MouseButtons.Left && ((IStyledComponent)Visual).UseThemeStyles)
 		{
 			this.OnClick(e);
 			this.OnMouseClick(e);
@@ -260,7 +260,7 @@ class C1CheckBox : C1.Win.Input.Base.C1ButtonBase, ICheckBoxControl
 				if (!_suppressValueChanged)
 				{
 					_active = true;
-					Value = TranslateValues.FromState(CheckState, DataType);
+					Value = TranslateValues.FromCheckState(CheckState, DataType);
 					_active = false;
 				}
 			}
@@ -580,7 +580,7 @@ class C1CheckBox : C1.Win.Input.Base.C1ButtonBase, ICheckBoxControl
 			if (_style.NormalIcon != value)
 			{
 				_style.NormalIcon = value;
-				OnThemeChanged();
+				UpdateAutoSize(); // a new icon can change the automatic size (as RadioButtonControl)
 			}
 		}
 	}
@@ -601,7 +601,7 @@ class C1CheckBox : C1.Win.Input.Base.C1ButtonBase, ICheckBoxControl
 			if (_style.HoverIcon != value)
 			{
 				_style.HoverIcon = value;
-				OnThemeChanged();
+				UpdateAutoSize(); // a new icon can change the automatic size (as RadioButtonControl)
 			}
 		}
 	}
@@ -622,7 +622,7 @@ class C1CheckBox : C1.Win.Input.Base.C1ButtonBase, ICheckBoxControl
 			if (_style.PressedIcon != value)
 			{
 				_style.PressedIcon = value;
-				OnThemeChanged();
+				UpdateAutoSize(); // a new icon can change the automatic size (as RadioButtonControl)
 			}
 		}
 	}
@@ -725,7 +725,7 @@ class C1CheckBox : C1.Win.Input.Base.C1ButtonBase, ICheckBoxControl
 		{
 			// The flag is cleared in finally, so a throwing translation cannot leave later user
 			// changes unable to reach Value.
-			CheckState = TranslateValues.ToState(_cachedValue, ThreeState);
+			CheckState = TranslateValues.ToCheckState(_cachedValue, ThreeState);
 		}
 		finally
 		{
@@ -817,7 +817,7 @@ class C1CheckBox : C1.Win.Input.Base.C1ButtonBase, ICheckBoxControl
 			{
 				_style = new CheckBoxElement();
 			}
-			return _style;
+			return (StyledInputPanel)_style;
 		}
 	}
 

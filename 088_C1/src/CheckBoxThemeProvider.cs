@@ -14,7 +14,7 @@ internal class CheckBoxThemeProvider : BaseThemeProvider
 {
   protected override BaseStyle CreateEmptyTheme()
   {
-    CheckBoxStyles checkBoxStyles = new CheckBoxStyles((IThemeProvider) this)
+    CheckBoxStyles checkBoxStyles = new CheckBoxStyles(this)
     {
       Padding = new Thickness(1),
       Margins = new Thickness(0),

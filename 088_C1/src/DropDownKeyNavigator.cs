@@ -89,7 +89,7 @@ class DropDownKeyNavigator : RibbonDropDownForm
 						_pane.ScrollViewport.ScrollIntoView(items[i]);
 
 					_pane.ScrollViewport.ScrollIntoView(_selectedElement);
-					_pane.ScrollNavigator.ResetMouseEvent(_selectedElement);
+					_pane.ScrollNavigator.SetAnchor(_selectedElement);
 					IsSuspended = false;
 				}
 			}
@@ -426,7 +426,7 @@ class DropDownKeyNavigator : RibbonDropDownForm
 			{
 				_selectedElement = p;
 				_pane.ScrollViewport.ScrollIntoView(p);
-				_pane.ScrollNavigator.ResetMouseEvent(p);
+				_pane.ScrollNavigator.SetAnchor(p);
 			}
 		}
 	}

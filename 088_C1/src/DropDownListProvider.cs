@@ -53,7 +53,7 @@ internal class DropDownListProvider : UiaControl, IRawElementProviderFragmentRoo
 		foreach (var item in _items)
 			item.Unsubscribe();
 		_items.Clear();
-		var children = (_root.DropDownElement.Content as SplitContentPanel).Children;
+		var children = (_root.DropDownElement.ContentPanel as SplitContentPanel).Children;
 		for (int i = 0; i < children?.Count; i++)
 		{
 			var item = new ScrollableListItemProvider(children[i] as LabeledButtonElement, (SplitButtonControl)_root.DropDownOwner, i);
@@ -78,7 +78,7 @@ internal class DropDownListProvider : UiaControl, IRawElementProviderFragmentRoo
 		_tree.Scroll += Tree_Scroll;
 		_tree.ControlAdded += Tree_ControlAddRemove;
 		_tree.ControlRemoved += Tree_ControlAddRemove;
-		(_root.DropDownElement.Content as SplitContentPanel).ChildrenModified += OnItemsChanged;
+		(_root.DropDownElement.ContentPanel as SplitContentPanel).ChildrenModified += OnItemsChanged;
 		base.Initialize();
 	}
 
@@ -94,7 +94,7 @@ internal class DropDownListProvider : UiaControl, IRawElementProviderFragmentRoo
 		_tree.Scroll -= Tree_Scroll;
 		_tree.ControlAdded -= Tree_ControlAddRemove;
 		_tree.ControlRemoved -= Tree_ControlAddRemove;
-		(_root.DropDownElement.Content as SplitContentPanel).ChildrenModified -= OnItemsChanged;
+		(_root.DropDownElement.ContentPanel as SplitContentPanel).ChildrenModified -= OnItemsChanged;
 		foreach (var item in _items)
 			item.Unsubscribe();
 		_items.Clear();

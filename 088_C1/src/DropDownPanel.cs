@@ -103,7 +103,7 @@ internal class DropDownPanel : RibbonDropDownForm
 					this.Layout.StackScrollPanel.ScrollIntoView(this.activeElement);
 					// Called only after both ScrollIntoView calls, so the scroll stack is updated
 					// against the panel's final scroll position.
-					this.Layout.ScrollStack.a(this.activeElement);
+					this.Layout.ScrollStack.SetAnchor(this.activeElement);
                     this.IsSuspended = false;
                 }
             }
@@ -614,7 +614,7 @@ internal class DropDownPanel : RibbonDropDownForm
 			{
 				this.activeElement = element;
 				this.Layout.StackScrollPanel.ScrollIntoView(element);
-				this.Layout.ScrollStack.a(element);
+				this.Layout.ScrollStack.SetAnchor(element);
 			}
 		}
     }

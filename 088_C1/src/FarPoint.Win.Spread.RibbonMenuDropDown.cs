@@ -16,7 +16,7 @@ internal class RibbonPopupLayout : DropDownPanel
  protected override bool TryLayoutOverride(ref int x, ref int y, ref int width, ref int height, Rectangle bounds)
  {
   QatContextMenu contextMenu = (QatContextMenu)(object)RibbonDropDown;
-  ScrollablePanel panel = Layout.e;
+  ScrollablePanel panel = Layout.StackScrollPanel;
   panel.Width = -1;
   panel.Height = -1;
   using (Graphics graphics = View.CreateGraphics())
@@ -25,10 +25,10 @@ internal class RibbonPopupLayout : DropDownPanel
   }
   width = panel.Width;
   height = panel.Height;
-  Layout.d.Size = new Size(width, height);
+  Layout.ScrollStack.Size = new Size(width, height);
   // Both values take the measured height so the panel cannot scroll within the menu.
-  Layout.b = height;
-  Layout.c = height;
+  Layout.StackMinHeight = height;
+  Layout.ScrollStack.Height = height;
   width += 4;
   height += 4;
   x = contextMenu.PopupLocation.X;

@@ -233,7 +233,7 @@ internal class GradientBrushCache : IDisposable
 				Angle = angle
 			};
 			((ThemeLinearBrushBase)multiColorBrush).GammaCorrection = useGamma;
-			multiColorBrush.GammaCorrection = colorBlend;
+			multiColorBrush.InterpolationColors = colorBlend;
 			return multiColorBrush;
 		}
 		Color backColor;
@@ -258,8 +258,8 @@ internal class GradientBrushCache : IDisposable
 		ThemeTwoColorLinearBrush2 twoColorBrush = new ThemeTwoColorLinearBrush2();
 		((ThemeLinearBrushBase)twoColorBrush).Angle = gradientAngle;
 		twoColorBrush.Blend = blend2;
-		twoColorBrush.GammaCorrection = backColor;
-		twoColorBrush.Angle = backColor2;
+		twoColorBrush.StartColor = backColor;
+		twoColorBrush.EndColor = backColor2;
 		((ThemeLinearBrushBase)twoColorBrush).GammaCorrection = gammaCorrection;
 		return twoColorBrush;
 	}

@@ -2400,6 +2400,9 @@ internal interface IDropDownPart : IStyledComponent, ITextPresentation, IStylabl
   }
 
   C1.Framework.Element GetElement();
+
+  /// <summary>The arrow part was clicked (SplitButtonElement2 raises it; the split button toggles its drop-down).</summary>
+  event System.EventHandler DropDownClick;
 }
 
 internal interface ITextEditorView : IStylable, System.IDisposable, C1.Win.Input.Base.Views.ITextBoxBaseView, C1.Win.Input.Base.Views.IInputEditorViewBase, C1.Framework.Accessibility.IAccessibleElementsHolder

@@ -273,7 +273,7 @@ internal class VerticalScrollDropDownPane : XRibbonDropDownPane
 		this._scrollable.ButtonPrevious.Style = partsStyle;
 		this._scrollable.ButtonNext.Style = partsStyle;
 		// The button size comes from the theme constant and is scaled to the current DPI.
-		this._scrollable.ButtonSize = ((ISupportDpi)DpiSource).LogicalToDeviceUnits(s.ConstSet[StyleConst.StackScrollButtonHeight]);
+		this._scrollable.ButtonSize = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(s.ConstSet[StyleConst.StackScrollButtonHeight]);
 
 		this._previousScrollButtonSubElement.Style = r[XMenuStyles.StackScrollArrowVPrev];
 		// Each arrow panel is sized to its glyph plus the padding and border of its style.
@@ -289,7 +289,7 @@ internal class VerticalScrollDropDownPane : XRibbonDropDownPane
 		IProductRegistration ribbon = OwnerDropDown.RibbonItem.RibbonControl as IProductRegistration;
 		if (ribbon != null)
 		{
-			ribbon.KeyTips.UpdateKeyTips(true, false);
+			ribbon.KeyTips.ExitKeyTipMode(true, false);
 		}
 	}
 }
@@ -339,7 +339,7 @@ internal class HorizontalScrollDropDownPane : XRibbonDropDownPane
 		IProductRegistration ribbon = OwnerDropDown.RibbonItem.RibbonControl as IProductRegistration;
 		if (ribbon != null)
 		{
-			ribbon.KeyTips.UpdateKeyTips(true, false);
+			ribbon.KeyTips.ExitKeyTipMode(true, false);
 		}
 	}
 
@@ -432,7 +432,7 @@ internal class HorizontalScrollDropDownPane : XRibbonDropDownPane
 
 		// The content, the stack and its viewport all get the same DPI-scaled item height, so the
 		// row does not grow vertically.
-		int h = ((ISupportDpi)DpiSource).LogicalToDeviceUnits(s.ConstSet[StyleConst.QatItemHeight]);
+		int h = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(s.ConstSet[StyleConst.QatItemHeight]);
 		this._contentElement.Height = h;
 		this._scrollable.Height = h;
 		this._scrollable.ScrollablePanel.Height = h;
@@ -459,7 +459,7 @@ internal class HorizontalScrollDropDownPane : XRibbonDropDownPane
 
 		this._scrollable.ButtonPrevious.Style = partsStyle;
 		this._scrollable.ButtonNext.Style = partsStyle;
-		this._scrollable.ButtonSize = ((ISupportDpi)DpiSource).LogicalToDeviceUnits(s.ConstSet[StyleConst.StackScrollButtonHeight]);
+		this._scrollable.ButtonSize = ((ISupportDpi)OwnerDropDown.RibbonItem).LogicalToDeviceUnits(s.ConstSet[StyleConst.StackScrollButtonHeight]);
 
 		this._previousScrollButtonSubElement.Style = r[XMenuStyles.StackScrollArrowHPrev];
 		this._previousScrollButtonSubElement.Size = this._previousScrollButtonSubElement.Style.Inflate(s.GlyphSet.GetSize(StyleGlyph.SmallArrowLeft));

@@ -73,7 +73,7 @@ internal class RadioButtonControl : C1ButtonBase, ICheckBoxBase
             {
                 _element = new DefaultButtonState();
             }
-            return _element;
+            return (StyledInputPanel)_element;
         }
     }
 
@@ -239,7 +239,7 @@ internal class RadioButtonControl : C1ButtonBase, ICheckBoxBase
     {
         // Only left-button releases under theme styles count as clicks, which replaces the
         // standard click turned off in the constructor.
-        if (e.Button == MouseButtons.Left && this.Visual.UseThemeStyles)
+        if (e.Button == MouseButtons.Left && ((IStyledComponent)this.Visual).UseThemeStyles)
         {
             this.OnClick(e);
             this.OnMouseClick(e);

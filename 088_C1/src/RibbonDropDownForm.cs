@@ -686,7 +686,7 @@ internal abstract class RibbonDropDownForm : Form, IMessageFilter, C1.Win.Access
                     }
                     if (keyData == Keys.F10 && rc.CaptureF10Key)
                     {
-                        rc.KeyTips.ShowKeyTips();
+                        rc.KeyTips.HandleAltKeyDown(); // F10 as the host form handles it
                         return true;
                     }
                 }

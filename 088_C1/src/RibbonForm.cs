@@ -1682,7 +1682,7 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 				}
 				if ((keydata & Keys.Alt) != 0 && ribbonhost != null)
 				{
-					ribbonhost.KeyTips.OnAltCombination();
+					ribbonhost.KeyTips.CancelPendingActivation();
 				}
 			}
 		}
@@ -1757,14 +1757,14 @@ internal class RibbonForm : Form, IProductLicensing, C1.Win.Ribbon.ISupportDpi, 
 
 		if (registration != null && ribbonHost1.ProcessShortcut(ref msg, keyData))
 		{
-			registration.KeyTips.OnFocusChanged();
+			registration.KeyTips.HideScopes();
 			return true;
 		}
 
 		if (sb != null && sb.ProcessShortcut(ref msg, keyData))
 		{
 			if (registration != null)
-				registration.KeyTips.OnFocusChanged();
+				registration.KeyTips.HideScopes();
 			return true;
 		}
 

@@ -36,7 +36,7 @@ internal class SplitButtonControl : C1ButtonControl, ISplitButtonControl, IAutoS
         _owner = this;
         // _model is assigned only by the Element getter, so Element must already have been read
         // before this line; otherwise this subscription throws.
-        _model.CheckedChanged += _OnModelCheckedChanged;
+        _model.DropDownClick += _OnModelCheckedChanged;
         Items.CollectionChanged += OnItemsCollectionChanged;
 	}
 
@@ -66,7 +66,7 @@ internal class SplitButtonControl : C1ButtonControl, ISplitButtonControl, IAutoS
         {
             _dropDownController?.Dispose();
             Items.CollectionChanged -= OnItemsCollectionChanged;
-            _model.CheckedChanged -= _OnModelCheckedChanged;
+            _model.DropDownClick -= _OnModelCheckedChanged;
             DisposeDropDownForm();
         }
 
@@ -109,7 +109,7 @@ internal class SplitButtonControl : C1ButtonControl, ISplitButtonControl, IAutoS
             {
                 _model = new SplitButtonElement2();
             }
-            return _model;
+            return (StyledInputPanel)_model;
         }
     }
 

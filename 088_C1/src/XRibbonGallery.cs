@@ -979,7 +979,7 @@ class StackDropDownPane : XRibbonDropDownPane
         IProductRegistration control = OwnerDropDown.RibbonItem.RibbonControl as IProductRegistration;
         if (control != null)
         {
-            control.KeyTips.ResetMouseLocation(true, false);
+            control.KeyTips.ExitKeyTipMode(true, false);
         }
     }
 }

@@ -727,10 +727,10 @@ internal class ApplicationMenuLayout : DropDownPanel
 			anchorBounds.Y -= 1;
 			anchorBounds.Width -= 2;
 			anchorBounds.Height -= 2;
-			ScrollablePanel cont = Layout.Body;
+			ScrollablePanel cont = Layout.StackScrollPanel;
 			// The scroll position is reset so a reopened submenu starts at the top.
 			cont.ScrollPosition = Point.Empty;
-			Layout.BodyShadow.Width = anchorBounds.Width;
+			Layout.ScrollStack.Width = anchorBounds.Width;
 			cont.Width = anchorBounds.Width;
 
 			x = anchorBounds.X;
@@ -739,12 +739,12 @@ internal class ApplicationMenuLayout : DropDownPanel
 
 			if (owner.AllowExtendedSubmenuHeight == false)
 			{
-				Layout.Frame.Size = anchorBounds.Size;
+				Layout.Size = anchorBounds.Size;
 				cy = anchorBounds.Height + 4; // +4 because this is padded in panelborder
 			}
 			else
 			{
-				Layout.Frame.Width = anchorBounds.Width;
+				Layout.Width = anchorBounds.Width;
 				cont.Height = -1;
 				// Layout runs, then styles are applied, then layout runs again, so the measured
 				// preferred height reflects the applied styles.
@@ -760,19 +760,19 @@ internal class ApplicationMenuLayout : DropDownPanel
 				// allowance.
 				if (prefHeight < anchorBounds.Height)
 				{
-					Layout.Frame.Height = anchorBounds.Height;
+					Layout.Height = anchorBounds.Height;
 					cy = anchorBounds.Height + 4; // +4 because this is padded in panelborder
 				}
 				else
 				{
-					Layout.Frame.Height = prefHeight;
+					Layout.Height = prefHeight;
 					cy = prefHeight + 4;
 					// Making sure that the appmenu's extended submenus doesn't ge placed outside the visible screen
 					var workingArea = Screen.FromRectangle(ownerBounds).WorkingArea;
 					if (y + cy > workingArea.Bottom)
 					{
 						cy = workingArea.Bottom - y;
-						Layout.Frame.Height = cy - 4;
+						Layout.Height = cy - 4;
 					}
 				}
 			}

@@ -157,7 +157,7 @@ namespace C1.Win.Ribbon
 				// data.
 				if (!this.DesignMode)
 				{
-					this.SharedTabData.HeaderText = value;
+					this.SharedTabData.ImageRelation = value;
 				}
 			}
 		}
@@ -171,14 +171,14 @@ namespace C1.Win.Ribbon
 		]
 		public bool Selected
 		{
-			get { return this.SharedTabData.OkButton; }
+			get { return this.SharedTabData.ShowImage; }
 			set
 			{
 				// Events are raised only when the state actually changes. Setting true raises
 				// Select, and setting false raises Deselect.
-				if (this.SharedTabData.OkButton != value)
+				if (this.SharedTabData.ShowImage != value)
 				{
-					this.SharedTabData.OkButton = value;
+					this.SharedTabData.ShowImage = value;
 
 					if (value)
 					{
@@ -227,11 +227,11 @@ namespace C1.Win.Ribbon
         {
             get
             {
-                return this.SharedTabData.FooterPanel;
+                return this.SharedTabData.ShowCaption;
             }
             set
             {
-                this.SharedTabData.FooterPanel = value;
+                this.SharedTabData.ShowCaption = value;
             }
         }
 
@@ -247,7 +247,7 @@ namespace C1.Win.Ribbon
 		/// <param name="e">A <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnSelect(EventArgs e)
 		{
-			EventHandler handler = this.SharedTabData.GetSelectHandler();
+			EventHandler handler = this.SharedTabData.InitializeComponent();
 			if (handler != null)
 			{
 				handler(this, e);
@@ -260,7 +260,7 @@ namespace C1.Win.Ribbon
 		/// <param name="e">A <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnDeselect(EventArgs e)
 		{
-			EventHandler handler = this.SharedTabData.GetDeselectHandler();
+			EventHandler handler = this.SharedTabData.GetMouseLeaveHandler();
 			if (handler != null)
 			{
 				handler(this, e);
@@ -284,14 +284,14 @@ namespace C1.Win.Ribbon
 		{
 			add
 			{
-				this.SharedTabData.Select += value;
+				this.SharedTabData.MouseEntered += value;
 			}
 			remove
 			{
 				// Removal tolerates missing shared data, but adding a handler does not.
 				if (this.SharedTabData != null)
 				{
-					this.SharedTabData.Select -= value;
+					this.SharedTabData.MouseEntered -= value;
 				}
 			}
 		}
@@ -318,13 +318,13 @@ namespace C1.Win.Ribbon
 		{
 			add
 			{
-				this.SharedTabData.Deselect += value;
+				this.SharedTabData.MouseLeft += value;
 			}
 			remove
 			{
 				if (this.SharedTabData != null)
 				{
-					this.SharedTabData.Deselect -= value;
+					this.SharedTabData.MouseLeft -= value;
 				}
 			}
 		}
