@@ -543,7 +543,7 @@ public class ButtonControl : ImageRibbonItem, IUiaButton, IInvokeProvider, ISele
 	/// Raises the <see cref="MeasureItem"/> event.
 	/// </summary>
 	/// <param name="e"><see cref="MeasureItemEventArgs"/></param>
-	protected virtual void OnMeasureItem(MeasureItemEventArgs e)
+	protected internal virtual void OnMeasureItem(MeasureItemEventArgs e)
 	{
 		this.TypedSharedItem.GetMeasureItemHandler()?.Invoke(this, e);
 	}
@@ -580,7 +580,7 @@ public class ButtonControl : ImageRibbonItem, IUiaButton, IInvokeProvider, ISele
 	/// Raises the <see cref="DrawItem"/> event.
 	/// </summary>
 	/// <param name="e"><see cref="DrawItemEventArgs"/></param>
-	protected virtual void OnDrawItem(DrawItemEventArgs e)
+	protected internal virtual void OnDrawItem(DrawItemEventArgs e)
 	{
 		this.TypedSharedItem.GetDrawItemHandler()?.Invoke(this, e);
 	}

@@ -313,7 +313,7 @@ internal partial class GalleryItemModel : ImageRibbonItem
 	/// Raises the <see cref="ShowContextMenu" /> event.
 	/// </summary>
 	/// <param name="e">A <see cref="MouseEventArgs"/> that contains the event data.</param>
-	protected virtual void OnShowContextMenu(MouseEventArgs e)
+	protected internal virtual void OnShowContextMenu(MouseEventArgs e)
 	{
 		var eh = this.SharedGalleryItem.GetMouseLeaveHandler();
 

@@ -390,13 +390,13 @@ public class ApplicationMenuHandle : DropDownBase, IAvailability
   {
     get
     {
-      return this.AppMenuElement.fv_;
+      return this.AppMenuElement.ElementText;
     }
     set
     {
       // A null value is stored as an empty string. Otherwise the value is uppercased with the
       // current culture, e.g. "f" becomes "F"; under Turkish culture "i" becomes "İ".
-      this.AppMenuElement.fv_ = value != null ? value.ToUpper(CultureInfo.CurrentCulture) : string.Empty;
+      this.AppMenuElement.ElementText = value != null ? value.ToUpper(CultureInfo.CurrentCulture) : string.Empty;
     }
   }
   [C1Category("DropDown", "Drop-Down")]
@@ -421,11 +421,11 @@ public class ApplicationMenuHandle : DropDownBase, IAvailability
   {
     get
     {
-      return this.AppMenuElement.Pane.c;
+      return this.AppMenuElement.Pane.PaneWidth;
     }
     set
     {
-      this.AppMenuElement.Pane.c = value;
+      this.AppMenuElement.Pane.PaneWidth = value;
     }
   }
   /// <summary>
@@ -582,7 +582,7 @@ public class BottomToolBarControl : RibbonElementBase
       this.horizontalAlignment = value;
       // The value is stored even when no ribbon is attached; it is only passed on when the chain
       // is non-null.
-      this.Ribbon?.RootElement?.f(this.XRibbonElement, value);
+      this.Ribbon?.RootElement?.SetDockFromAlignment(this.XRibbonElement, value);
     }
   }
   internal override RibbonItemTypeCode GetItemTypeCode()

@@ -220,7 +220,7 @@ internal class RibbonRadioButton2 : XRibbonToggleButton {
         }
         // Text stays visible unless the sizing contains SmallToCG, the item has a custom image,
         // and SupportedSizing is None. Only then is it shown as an image alone.
-        if (((sizing & GroupSizing.SmallToCG) == 0) || (!this.HasCustomImage || (this.SupportedSizing != GroupSizing.None))) {
+        if (((sizing & GroupSizing.SmallToCG) == 0) || (!this.HasCustomImage || (this.SupportedSizing != SupportedGroupSizing.Default))) {
             this._textElement.Visible = true;
         }
         else {

@@ -33,7 +33,7 @@ internal class GroupPopupBehavior : RibbonDropDownForm
         }
         else if (parent is XRibbonQatGroupButton)
         {
-            group = ((XRibbonQatGroupButton)parent).QatGroup;
+            group = ((XRibbonQatGroupButton)parent).Group;
         }
 
         // group stays null, and this line throws, when the parent is neither a group button nor a

@@ -95,7 +95,7 @@ internal class ILicenseStatus : ColumnPanel
                         // Only groups that have cached sizes take part; width sums each group's
                         // smallest cached size and height sums each group's largest. With two
                         // groups cached at {80, 120} and {50, 90}, width is 130 and height is 210.
-                        var children = children0.Tab.Groups.Where(group => group.SizeCacheInUse.Count > 0);
+                        var children = children0.RibbonTab.ActiveGroups.Where(group => group.SizeCacheInUse.Count > 0);
                         width = children.Sum(group => group.SizeCacheInUse.Min(info => info.Value));
                         height = children.Sum(group => group.SizeCacheInUse.Max(info => info.Value));
                         index = i;
@@ -454,7 +454,7 @@ internal class ILicenseStatus : ColumnPanel
     {
         if (backstageView != null)
         {
-            backstageDropDown = backstageView.DropDown;
+            backstageDropDown = (AppButtonDropDown)backstageView.DropDown;
             appMenuPanel.Children.Add(backstageDropDown);
             appMenuButton.Visible = false;
         }
@@ -906,7 +906,7 @@ internal class ILicenseStatus : ColumnPanel
                 var panel = (ContextualTabGroupPanel)tabStrip.Children[i];
                 if (panel.Visible)
                 {
-                    XRibbonContextualTabGroup group = panel.TabGroup;
+                    XRibbonContextualTabGroup group = panel.ContextualGroup;
                     var w1 = panel.Width;
                     int w0 = group.Width;
                     if (first)

@@ -181,7 +181,7 @@ internal class QatContextMenu : C1.Win.Ribbon.XRibbonMenu
                 }
                 // The toggle's checked state copies the hidden state every time, because the same
                 // toggle is reused.
-                minimizeButton.Clicked = RibbonState.IsHidden;
+                minimizeButton.Clicked = StyleSettings.IsHidden;
                 _pane.ContentItems.Add(minimizeButton);
             }
             else if (!showSeparator)
@@ -312,7 +312,7 @@ internal class QatContextMenu : C1.Win.Ribbon.XRibbonMenu
             ribbon.Qat.Items.Add((RibbonGroup2)targetItem);
         }
         // Runs after every add or remove, including when the target matched neither type.
-        ribbon.RootElement.j();
+        ribbon.RootElement.EnsureTabSelection();
     }
 
     private void OnQatPositionClick(object sender, System.EventArgs e)
@@ -337,7 +337,7 @@ internal class QatContextMenu : C1.Win.Ribbon.XRibbonMenu
             {
                 RibbonDropDownForm.Current.CloseOnUiThread();
             }
-            ribbon.RootElement.m();
+            ribbon.RootElement.ToggleMinimized();
         }
     }
 }

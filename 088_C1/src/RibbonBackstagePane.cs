@@ -313,7 +313,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
         g.Style = styleSet[XBackStageViewStyles.AppPaneButton];
         g.Width = -1;
         g.Height = -1;
-        RibbonControl2 root = dropDown.StyleSettings.av;
+        RibbonControl2 root = dropDown.StyleSettings.Host;
         // The previous arrow bitmap is disposed before it is replaced, and each theme change
         // clones a fresh copy so the shared source image is never flipped or scaled in place.
         leftPanel.AppIcon.Image?.Dispose();
@@ -342,7 +342,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
         {
             captionRow.Visible = true;
             captionButtons.Visible = true;
-            captionButtons.SetButtonStates(f2.HelpButton, f2.MinimizeButton.f, f2.MinimizeButton.g, f2.MaximizeButton.f, f2.MaximizeButton.g, f2.CloseButton.f, f2.CloseButton.g);
+            captionButtons.SetButtonStates(f2.HelpButton.IsVisible, f2.MinimizeButton.IsVisible, f2.MinimizeButton.IsEnabled, f2.MaximizeButton.IsVisible, f2.MaximizeButton.IsEnabled, f2.CloseButton.IsVisible, f2.CloseButton.IsEnabled);
             captionButtons.ApplyStyleRecursive(styleSet);
         }
         else
@@ -360,7 +360,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
     {
         // The pane width is kept in logical units and converted for the current DPI each time; at
         // 144 DPI the default 150 becomes 225 device pixels.
-        leftTopPane.Width = leftPanel.Width = ((ISupportDpi)fn_).LogicalToDeviceUnits(PaneWidth);
+        leftTopPane.Width = leftPanel.Width = ((ISupportDpi)dropDown.RibbonItem).LogicalToDeviceUnits(PaneWidth);
     }
 
     private void DeselectOthers(BackstageTabElement item)
@@ -988,7 +988,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
         {
             get
             {
-                return this.owner.StyleSettings.av;
+                return this.owner.StyleSettings.Host;
             }
         }
 
@@ -1008,7 +1008,7 @@ class RibbonBackstagePane : C1.Win.Ribbon.XRibbonDropDownPane
                 return;
             }
             RibbonControl2 ribbon = this.Ribbon;
-            string text = this.Form.CaptionText.h;
+            string text = this.Form.CaptionText.Title;
             if (text.Length == 0 || !ribbon.IsHostFrameActive)
             {
                 return;

@@ -1148,12 +1148,12 @@ internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
         if (labelAlignment == System.Windows.Forms.HorizontalAlignment.Center)
         {
             style = style.Clone();
-            style.HorizontalAlignment = Alignment.Center;
+            style.HorizontalAlignment = C1.Framework.Alignment.Center;
         }
         else if (labelAlignment == System.Windows.Forms.HorizontalAlignment.Right)
         {
             style = style.Clone();
-            style.HorizontalAlignment = Alignment.Far;
+            style.HorizontalAlignment = C1.Framework.Alignment.Far;
         }
         editBox.Style = style;
         displayLabel.Style = style;
@@ -1529,7 +1529,7 @@ internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
     /// </summary>
     private void OnTextBoxGotFocus(object sender, EventArgs e)
     {
-        if (IsKeyboardFocusable || IsUpdatingFocus || TextBox.Parent == null)
+        if (IsKeyboardFocusable || IsFocusSyncing || TextBox.Parent == null)
             return;
         if (DropDownForm != null && DropDownForm.IsMarked)
             return;
@@ -1561,7 +1561,7 @@ internal class RibbonComboBoxItem : XRibbonDropDownBase, IFocusableItem
     {
         if (IsKeyboardFocusable)
             return;
-        if (IsUpdatingFocus || DropDownForm != null && DropDownForm.IsMarked)
+        if (IsFocusSyncing || DropDownForm != null && DropDownForm.IsMarked)
         {
             if (IsLayoutSuspended)
             {

@@ -494,14 +494,14 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	void IRibbonWindowHost.SetHostForm(Form form)
 	{
 		RootElement.TabHeaderPanel.SetContextualCaption(form.Text);
-		RootElement.AuxiliaryToolBar.AttachForm(form);
+		RootElement.AuxiliaryToolBar.SetFormButtons(form);
 		UpdateState(true, true);
 	}
 
 	void IRibbonWindowHost.ResetState()
 	{
 		RootElement.TabHeaderPanel.SetContextualCaption(string.Empty);
-		RootElement.AuxiliaryToolBar.DetachForm();
+		RootElement.AuxiliaryToolBar.ClearButtons();
 		UpdateState(true, true);
 	}
 
@@ -3022,7 +3022,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		{
 			if (control.Tag is EditBox editBox)
 			{
-				return editBox.HostElement.RibbonItem;
+				return (RibbonItem2)editBox.HostElement.RibbonItem;
 			}
 		}
 		return null;
@@ -3250,7 +3250,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 		}
 		else if (element is XRibbonQatGroupButton qatGroupButton)
 		{
-			element = qatGroupButton.MdiGroup;
+			element = qatGroupButton.Group;
 		}
 		else if (element is AppMenuToolBar)
 		{
@@ -3585,7 +3585,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 					bool backstageDroppedDown = RootElement.IsBackstageDroppedDown;
 
 					// The input button area of the header panel is never treated as caption.
-					bool inInputButton = !backstageDroppedDown && RectangleToScreen(GetBounds((Element)rs.TabHeaderPanel.InputButtonArea)).Contains(xScreen, yScreen);
+					bool inInputButton = !backstageDroppedDown && RectangleToScreen(GetBounds((Element)rs.TabHeaderPanel.TabGroups)).Contains(xScreen, yScreen);
 
 					Element captionArea = rs.TabHeaderPanel;
 					if (backstageDroppedDown)
@@ -4484,7 +4484,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 
 	internal void ResizeContextualGroups()
 	{
-		RootElement.TabHeaderPanel.SpacerElement.Width = 0;
+		RootElement.TabHeaderPanel.LeftPanel.Width = 0;
 		if (HideTabHeaderRow)
 		{
 			TabGroupArea.Width = 0;
@@ -5077,7 +5077,7 @@ public class RibbonControl2 : XView, IRibbonWindowHost, IRibbonControl, ISupport
 	/// </summary>
 	internal static void ResetGroupSizes(RibbonTabCollection2 tabs)
 	{
-		tabs.Cast<RibbonTabItem>().ToList().ForEach(tab => tab.Groups.ClearSizeCaches());
+		tabs.Cast<RibbonTabItem>().ToList().ForEach(tab => tab.Groups.Cast<RibbonGroup2>().ToList().ForEach(group => group.XRibbonGroup.ClearSizeCache()));
 	}
 
 	/// <summary>

@@ -1599,7 +1599,7 @@ internal abstract class RibbonDropDownForm : Form, IMessageFilter, C1.Win.Access
 
                 if (!flag)
                 {
-                    var rootWindow = C1.Util.Win.Win32.GetAncestor(m.HWnd, 2u); // GA_ROOT
+                    var rootWindow = C1.Util.Win.Win32.GetAncestor(m.HWnd, 2); // GA_ROOT
                     var exstyle = C1.Util.Win.Win32.GetWindowLong(rootWindow, -20); // GWL_EXSTYLE
                     // WS_EX_TOPMOST and WS_EX_TOOLWINDOW mark another popup window
                     if ((exstyle & 0x8) != 0x8 || (exstyle & 0x80) != 0x80)

@@ -410,7 +410,7 @@ internal class SplitDropDownForm : DropDownForm2, ISplitDropDownForm, C1.Framewo
 
     private void SelectLast()
     {
-        CurrentItem = OpenItems[^1];
+        CurrentItem = OpenItems[OpenItems.Count - 1];
         _container.ScrollOffset = DateTime.UtcNow.Ticks;
     }
 

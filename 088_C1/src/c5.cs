@@ -718,7 +718,7 @@ internal class ApplicationMenuLayout : DropDownPanel
 		{
 			ApplicationMenuHandle owner = ((RibbonControl2)((IRibbonElement)RibbonDropDown).RibbonItem.RibbonControl).ApplicationMenu;
 
-			Element anchor = owner.MenuButton.Pane.RecentPane;
+			Element anchor = owner.AppMenuElement.Pane.RecentPane;
 			Rectangle anchorBounds = parentPop.View.GetBounds(anchor);
 			anchorBounds = parentPop.View.RectangleToScreen(anchorBounds);
 			// The submenu is drawn over the recent pane, one pixel inset, with 4 added back to the

@@ -9,6 +9,8 @@ namespace C1.Win.Input
     /// <summary>Default value</summary>
     Default,
     /// <summary>Left border line will be used around control when value selected</summary>
-    LeftBorderLine
+    LeftBorderLine,
+    /// <summary>No selection mark is drawn (the list items skip their selection rendering)</summary>
+    None
   }
 }

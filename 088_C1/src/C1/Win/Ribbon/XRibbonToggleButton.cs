@@ -836,7 +836,7 @@ namespace C1.Win.Ribbon
 				{
 					// The shared toggle's icon set is installed as the Pressed-state icon before
 					// the base method loads the other images.
-					this._iconElement.SetIcon(IconVisualState.Pressed, iconSet);
+					this._iconElement.SetIconSet(IconVisualState.Pressed, iconSet);
 				}
 			}
 			base.UpdateImages(a, b);
