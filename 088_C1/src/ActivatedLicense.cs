@@ -133,12 +133,12 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
 
     string IPopupLocator.GetCaption()
     {
-        return GetHotString();
+        return GetDisplayText();
     }
 
     Point IPopupLocator.GetLocation(Size notificationWindowSize, Rectangle screenSpace)
     {
-        return GetNotificationPoint(notificationWindowSize, screenSpace);
+        return ComputeAnchorPoint(notificationWindowSize, screenSpace);
     }
 
     IPopupContainer IPopupLocator.GetOwnerHost()
@@ -408,7 +408,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     {
         SpinButtonClickEventArgs spinEvent = new SpinButtonClickEventArgs(1);
         TimePicker.RaiseSpinButtonClick(spinEvent);
-        if (!spinEvent.Handled && base.CanEdit(TextBox))
+        if (!spinEvent.Handled && base.TryFocusTextBox(TextBox))
         {
             IncrementUpDown();
         }
@@ -418,7 +418,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     {
         SpinButtonClickEventArgs spinEvent = new SpinButtonClickEventArgs(-1);
         TimePicker.RaiseSpinButtonClick(spinEvent);
-        if (!spinEvent.Handled && base.CanEdit(TextBox))
+        if (!spinEvent.Handled && base.TryFocusTextBox(TextBox))
         {
             DecrementUpDown();
         }
@@ -461,7 +461,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
     /// </summary>
     internal override bool ApplySizing(GroupSizing sizing, XStyleSet styleSet)
     {
-        bool showLabel = (sizing & GroupSizing.SmallToCG) == 0 || this.GalleryColumns != 0;
+        bool showLabel = (sizing & GroupSizing.SmallToCG) == 0 || this.SupportedSizing != 0;
         _labelElement.Visible = showLabel && this.Label.Length > 0;
 
         if (showLabel)
@@ -525,13 +525,13 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 return true;
             case "QatButtonImage":
             case "QatButtonImageFlip":
-                if (this.IsAllInSingleRow)
+                if (this.IsBelowRibbonQat)
                 {
                     child.ForeColor = colors[C1.Win.Ribbon.StyleColor.FormActiveTitleText];
                 }
                 else
                 {
-                    child.ForeColor = colors[this.IsTranslucentHost ? C1.Win.Ribbon.StyleColor.QatTranslucentGlyph : C1.Win.Ribbon.StyleColor.QatGlyph];
+                    child.ForeColor = colors[this.IsInGroupState ? C1.Win.Ribbon.StyleColor.QatTranslucentGlyph : C1.Win.Ribbon.StyleColor.QatGlyph];
                 }
                 return true;
             case "OuterButtonImage":
@@ -576,7 +576,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                 child.ForeColor = e.ForeColor;
                 return true;
             case "QatText":
-                if (IsAllInSingleRow)
+                if (IsBelowRibbonQat)
                 {
                     e.ForeColor = colors[IsEnabled ? C1.Win.Ribbon.StyleColor.Text : C1.Win.Ribbon.StyleColor.FormItemDisabledText];
                 }
@@ -862,7 +862,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         _downButton.Style = styleSet[XComboEditStyles.SpinDownButton];
 
         if (Inmorepane)
-            ApplySizing(this.CurrentSizing, styleSet);
+            ApplySizing(this.GroupSizingMode, styleSet);
     }
 
     public override Rectangle GetLabelRect(XView view)
@@ -894,7 +894,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         base.OnStateChanged(oldState);
         if (IsHot != ((oldState & C1.Framework.Element.ElementFlags.Hot) == C1.Framework.Element.ElementFlags.Hot))
         {
-            ShowKeyTipsChanged();
+            UpdateHotState();
         }
     }
 
@@ -1555,7 +1555,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                         EndEntry();
                     }
 
-                    base.AcceptChanges(TextBox);
+                    base.FocusParentControl(TextBox);
                     e.Handled = true;
                     break;
                 // Drops the pending part without committing and rebuilds the text from the stored
@@ -1567,7 +1567,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
                         RebuildText();
                         TimePicker.IsAvailable();
                     }
-                    base.AcceptChanges(TextBox);
+                    base.FocusParentControl(TextBox);
                     TryCommit();
                     e.Handled = true;
                     break;
@@ -1659,7 +1659,7 @@ internal class ActivatedLicense : IconRibbonElement, C1.Framework.IMnemonicEleme
         IsTextBoxFocused = true;
         this.SetPressed(true);
         TimePicker.RaiseMouseEnter();
-        if (KeepSelectionOnFocus)
+        if (IsFocusSyncing)
         {
             SelectAllOnMouseUp = false;
         }

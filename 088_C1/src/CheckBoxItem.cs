@@ -61,7 +61,7 @@ internal class CheckBoxItem : ButtonControl, IToggleProvider
 	public override void Load(XmlNode node, ISupportDeserialization rc)
 	{
 		((RibbonItem2)this).ReadXmlAttributes(node);
-		LoadMainProps(node);
+		((ButtonControl)this).ReadXmlAttributes(node);
 
 		// A missing "checked" attribute loads as false, matching the DefaultValue and the Save
 		// default.
@@ -79,7 +79,7 @@ internal class CheckBoxItem : ButtonControl, IToggleProvider
 		writer.WriteStartElement("checkBox");
 
 		((RibbonItem2)this).WriteXmlAttributes(writer);
-		SaveMainProps(writer);
+		((ButtonControl)this).WriteXmlAttributes(writer);
 
 		// The default false is passed so the writer can tell the default value from a set one;
 		// Load reads it back with the same default.

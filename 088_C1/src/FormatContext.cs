@@ -591,12 +591,12 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 
 	string IPopupLocator.GetCaption()
 	{
-		return cw();
+		return GetDisplayText();
 	}
 
 	System.Drawing.Point IPopupLocator.GetLocation(System.Drawing.Size size, System.Drawing.Rectangle bounds)
 	{
-		return ae(size, bounds);
+		return ComputeAnchorPoint(size, bounds);
 	}
 
 	IPopupContainer IPopupLocator.GetOwnerHost()
@@ -616,7 +616,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		// Listeners see the spin first; setting Handled skips the default step.
 		C1.Win.Ribbon.SpinButtonClickEventArgs args = new C1.Win.Ribbon.SpinButtonClickEventArgs(1);
 		NumericItem.NotifySpinButtonClick(args);
-		if (!args.Handled && s(EditTextBox))
+		if (!args.Handled && TryFocusTextBox(EditTextBox))
 		{
 			IncrementValue();
 		}
@@ -626,7 +626,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 	{
 		C1.Win.Ribbon.SpinButtonClickEventArgs args = new C1.Win.Ribbon.SpinButtonClickEventArgs(-1);
 		NumericItem.NotifySpinButtonClick(args);
-		if (!args.Handled && s(EditTextBox))
+		if (!args.Handled && TryFocusTextBox(EditTextBox))
 		{
 			DecrementValue();
 		}
@@ -638,7 +638,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		// aq() runs only when the Hot bit in flags differs from IsHot.
 		if (base.IsHot ^ ((flags & C1.Framework.Element.ElementFlags.Hot) == C1.Framework.Element.ElementFlags.Hot))
 		{
-			aq();
+			UpdateHotState();
 		}
 	}
 
@@ -673,7 +673,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 
 	internal override bool ApplySizing(C1.Win.Ribbon.GroupSizing sizing, C1.Win.Ribbon.XStyleSet styleSet)
 	{
-		bool showLabel = (sizing & C1.Win.Ribbon.GroupSizing.SmallToCG) == 0 || base.hc_ != C1.Win.Ribbon.ItemSize.Small;
+		bool showLabel = (sizing & C1.Win.Ribbon.GroupSizing.SmallToCG) == 0 || base.SupportedSizing != 0;
 		labelElement.Visible = showLabel && Label.Length > 0;
 		// When the label is shown again, the tooltip is cleared only if HasGeneratedToolTip is set, which happens
 		// when the label text is copied into the tooltip. A tooltip already present when the label
@@ -736,13 +736,13 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			return true;
 		case "QatButtonImage":
 		case "QatButtonImageFlip":
-			if (ax)
+			if (IsBelowRibbonQat)
 			{
 				style.ForeColor = colorSet[C1.Win.Ribbon.StyleColor.FormActiveTitleText];
 			}
 			else
 			{
-				style.ForeColor = colorSet[(C1.Win.Ribbon.StyleColor)(hg_ ? 158 : 23)];
+				style.ForeColor = colorSet[(C1.Win.Ribbon.StyleColor)(IsInGroupState ? 158 : 23)];
 			}
 			return true;
 		case "OuterButtonImage":
@@ -787,7 +787,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			style.ForeColor = updatingItemStyleEventArgs.ForeColor;
 			return true;
 		case "QatText":
-			if (ax)
+			if (IsBelowRibbonQat)
 			{
 				updatingItemStyleEventArgs.ForeColor = colorSet[(C1.Win.Ribbon.StyleColor)(IsEnabled ? 4 : 11)];
 			}
@@ -945,7 +945,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 			Width = 0;
 			return;
 		}
-		if (aw)
+		if (IsInMenuOwner)
 		{
 			if (base.HasImageCell)
 			{
@@ -2460,13 +2460,13 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		// Clamping runs before CommitEdit so the committed and reported value lies within Minimum
 		// and Maximum.
 		case System.Windows.Forms.Keys.Return:
-			au();
+			RaiseClicked();
 			if (ValueEdited)
 			{
 				ClampCurrentValue();
 				CommitEdit();
 			}
-			q(EditTextBox);
+			FocusParentControl(EditTextBox);
 			e.Handled = true;
 			break;
 		case System.Windows.Forms.Keys.Escape:
@@ -2475,8 +2475,8 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 				CancelEdit();
 				NumericItem.IsAvailable();
 			}
-			q(EditTextBox);
-			au();
+			FocusParentControl(EditTextBox);
+			RaiseClicked();
 			e.Handled = true;
 			break;
 		case System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.A:
@@ -2582,7 +2582,7 @@ internal class FormatContext : IconRibbonElement, C1.Framework.IMnemonicElement,
 		}
 		SetPressed(true);
 		NumericItem.RaiseMouseEnter();
-		if (gr_)
+		if (IsFocusSyncing)
 		{
 			base.SelectAllOnMouseUp = false;
 		}

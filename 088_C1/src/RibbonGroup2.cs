@@ -699,7 +699,7 @@ public class RibbonGroup2 : Component, IRibbonItem, ISupportDpi, C1.Win.Accessib
 				return;
 			}
 			_parent.Removing = true;
-			foreach (XRibbonGroup xg in _parent._extendedProperties)
+			foreach (XRibbonGroup xg in _parent.Groups)
 			{
 				xg.RibbonItemHost.Site = value;
 			}
@@ -1027,7 +1027,7 @@ public class RibbonGroup2 : Component, IRibbonItem, ISupportDpi, C1.Win.Accessib
 			if (_parent != null)
 			{
 				// A tab owning any host that shares this sync object wins over the direct owner.
-				foreach (XRibbonGroup xg in _parent._extendedProperties)
+				foreach (XRibbonGroup xg in _parent.Groups)
 				{
 					IRibbonItem o = ((IRibbonItem)xg.RibbonItemHost).Owner;
 					if (o is RibbonTabItem)

@@ -365,7 +365,7 @@ public abstract class RibbonItemCollectionBase : CollectionBase, IList, ICollect
         BottomToolBarControl owner = this.Owner as BottomToolBarControl;
         if (owner != null)
         {
-            owner.XRibbonElement.StyleSettings?.ScheduleReload();
+            owner.XRibbonElement.StyleSettings?.UpdateBottomToolBarVisibility();
         }
     }
 

@@ -56,7 +56,7 @@ internal class RibbonPaneElement : XRibbonDropDownBase
 		}
 
 		// The button shows only when the pane has content and the designer is hosted.
-		Visible = defaultPane.ContentItems.Count > 0 && StyleSettings.IsDesignerHosted;
+		Visible = defaultPane.ContentItems.Count > 0 && StyleSettings.IsDesignTime;
 		UpdateToolTip();
 	}
 	#endregion
@@ -171,6 +171,6 @@ internal class RibbonPaneElement : XRibbonDropDownBase
 	void UpdateToolTip()
 	{
 		// The tooltip is null when StyleSettings or Commands is null.
-		ToolTip = this.StyleSettings?.Commands?.MoreButton.ToolTip;
+		ToolTip = this.StyleSettings?.Host?.MoreButton.ToolTip;
 	}
 }

@@ -51,12 +51,12 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 
 	string IPopupLocator.GetCaption()
 	{
-		return this.cw();
+		return this.GetDisplayText();
 	}
 
 	Point IPopupLocator.GetLocation(Size size, Rectangle bounds)
 	{
-		return this.ae(size, bounds);
+		return this.ComputeAnchorPoint(size, bounds);
 	}
 
 	IPopupContainer IPopupLocator.GetOwnerHost()
@@ -289,7 +289,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 	{
 		// flag is false only when SmallToCG sizing applies and hc_ is zero. Then the label is
 		// hidden, and its text, with accelerators removed, becomes the tooltip.
-		bool flag = (groupSizing & GroupSizing.SmallToCG) == (GroupSizing)0 || (int)this.hc_ != 0;
+		bool flag = (groupSizing & GroupSizing.SmallToCG) == (GroupSizing)0 || (int)this.SupportedSizing != 0;
 		this.labelElement.Visible = (flag && Label.Length > 0);
 		if (flag)
 		{
@@ -341,13 +341,13 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				return true;
 			case "QatButtonImage":
 			case "QatButtonImageFlip":
-				if (this.ax)
+				if (this.IsBelowRibbonQat)
 				{
 					ds.ForeColor = stylecolorset[StyleColor.FormActiveTitleText];
 				}
 				else
 				{
-					ds.ForeColor = stylecolorset[this.hg_ ? StyleColor.FormNoActiveTitleText : StyleColor.FormText];
+					ds.ForeColor = stylecolorset[this.IsInGroupState ? StyleColor.FormNoActiveTitleText : StyleColor.FormText];
 				}
 				return true;
 			case "OuterButtonImage":
@@ -434,7 +434,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				ds.ForeColor = updatingItemStyleEventArgs.ForeColor;
 				return true;
 			case "QatText":
-				if (this.ax)
+				if (this.IsBelowRibbonQat)
 				{
 					updatingItemStyleEventArgs.ForeColor = stylecolorset[IsEnabled ? StyleColor.FormActiveTitleText : StyleColor.FormNoActiveTitleText];
 				}
@@ -649,7 +649,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 		// Fires only when the Hot flag actually changed, in either direction.
 		if (this.IsHot ^ (oldState & Element.ElementFlags.Hot) == Element.ElementFlags.Hot)
 		{
-			this.aq();
+			this.UpdateHotState();
 		}
 	}
 
@@ -733,7 +733,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 			this.HasPendingEdit = false;
 			this.TextBoxItem.RaiseChangeCanceled();
 		}
-		this.q(this.EditBox);
+		this.FocusParentControl(this.EditBox);
 	}
 
 	private void CommitEdit()
@@ -782,16 +782,16 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 				{
 					e.Handled = true;
 					// Enter runs au() before committing. Escape cancels before running au().
-					this.au();
+					this.RaiseClicked();
 					this.CommitEdit();
-					this.q(this.EditBox);
+					this.FocusParentControl(this.EditBox);
 					return;
 				}
 				if (e.KeyData == Keys.Escape)
 				{
 					e.Handled = true;
 					this.CancelEdit();
-					this.au();
+					this.RaiseClicked();
 					return;
 				}
 			}

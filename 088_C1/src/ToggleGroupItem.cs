@@ -127,7 +127,7 @@ internal class ToggleGroupItem : RibbonElementBase
     {
         get
         {
-            return this.ItemsT;
+            return this.itemList;
         }
     }
 

@@ -126,7 +126,7 @@ namespace C1.Win.Ribbon {
     }
 
     internal IconSet IconSet {
-      get { return this.RibbonItemHost.State.IconSet; }
+      get { return this.RibbonItemHost.State.Icons; }
     }
 
     /// <summary>
