@@ -68,7 +68,7 @@ internal class RibbonNumericBox2 : SharedItem
     FormatContext element = (FormatContext) c;
     element.Label = this.label;
     element.ImageIndex = this.imageIndex;
-    element.KeyTip = this.keyTip;
+    element.Caption = this.keyTip;
     element.LabelMargin = this.gapBeforeTextArea;
     element.TextWidth = this.textAreaWidth;
     element.TextContent = this.placeholder;
@@ -81,7 +81,7 @@ internal class RibbonNumericBox2 : SharedItem
     // Only one of the two is applied: in auto mode the stored manual value is not pushed to the
     // new copy.
     if (this.autoValue)
-      element.AutoValue = true;
+      element.IsEmpty = true;
     else
       element.Value = this.manualValue;
     element.IsHoverLocked = false;
@@ -91,7 +91,7 @@ internal class RibbonNumericBox2 : SharedItem
     element.Maximum = this.maximumValue;
     element.Increment = this.increment;
     element.NumberFormatString = this.valueFormat;
-    element.MaxLength = this.maxLength;
+    element.EditTextBox.MaxLength = this.maxLength;
     element.Suffix = this.suffix;
     element.Increment = this.smallChange;
     element.LargeChange = this.largeChange;
@@ -149,7 +149,7 @@ internal class RibbonNumericBox2 : SharedItem
         return;
       this.keyTip = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).KeyTip = value;
+        ((FormatContext) syncElement).Caption = value;
     }
   }
 
@@ -311,7 +311,7 @@ internal class RibbonNumericBox2 : SharedItem
       {
         this.autoValue = true;
         foreach (XRibbonElement syncElement in this.SyncElements)
-          ((FormatContext) syncElement).AutoValue = true;
+          ((FormatContext) syncElement).IsEmpty = true;
       }
       else
       {
@@ -379,7 +379,7 @@ internal class RibbonNumericBox2 : SharedItem
     {
       this.maxLength = value;
       foreach (XRibbonElement syncElement in this.SyncElements)
-        ((FormatContext) syncElement).MaxLength = value;
+        ((FormatContext) syncElement).EditTextBox.MaxLength = value;
     }
   }
 

@@ -71,7 +71,7 @@ internal class SharedTimePicker : SharedItem
 		// Hover is locked around SetTime and released straight after, here and in
 		// InitializeElement; keep the pair together.
 		element.IsHoverLocked = true;
-		element.SetTime(this.time, this.useCurrentTime);
+		element.SetValue(this.time, this.useCurrentTime);
 		element.IsHoverLocked = false;
 	}
 
@@ -80,7 +80,7 @@ internal class SharedTimePicker : SharedItem
 		ActivatedLicense picker = (ActivatedLicense)element;
 		picker.Label = this.label;
 		picker.LabelWidthValue = this.index;
-		picker.UpperText = upperText;
+		picker.LabelValue = upperText;
 		picker.LabelPaddingValue = this.gapBeforeTextArea;
 		picker.EditorWidth = this.textAreaWidth;
 		picker.TimeFormatValue = this.formatText;
@@ -88,9 +88,9 @@ internal class SharedTimePicker : SharedItem
 		picker.TextBox.ContextMenuStrip = this.contextMenu;
 		picker.ShowDropDown = this.showDropDown;
 		picker.IsHoverLocked = true;
-		picker.SetTime(this.time, this.useCurrentTime);
+		picker.SetValue(this.time, this.useCurrentTime);
 		picker.IsHoverLocked = false;
-		picker.TooltipText = this.tooltip;
+		picker.ToolTip = this.tooltip;
 		picker.ListWidth = this.listWidth;
 		picker.ListHeight = this.listHeight;
 		base.InitializeElement(picker);
@@ -174,7 +174,7 @@ internal class SharedTimePicker : SharedItem
 				foreach (XRibbonElement syncElement in base.SyncElements)
 				{
 					ActivatedLicense picker = (ActivatedLicense)syncElement;
-					picker.UpperText = value;
+					picker.LabelValue = value;
 				}
 			}
 		}
@@ -360,7 +360,7 @@ internal class SharedTimePicker : SharedItem
 			foreach (XRibbonElement syncElement in base.SyncElements)
 			{
 				ActivatedLicense picker = (ActivatedLicense)syncElement;
-				picker.Time = value;
+				picker.DateValue = value;
 			}
 		}
 	}
@@ -393,7 +393,7 @@ internal class SharedTimePicker : SharedItem
 				foreach (XRibbonElement syncElement in base.SyncElements)
 				{
 					ActivatedLicense picker = (ActivatedLicense)syncElement;
-					picker.UseCurrentTime = true;
+					picker.HasNoValue = true;
 				}
 			}
 			else
@@ -410,7 +410,7 @@ internal class SharedTimePicker : SharedItem
 				foreach (XRibbonElement syncElement2 in base.SyncElements)
 				{
 					ActivatedLicense other = (ActivatedLicense)syncElement2;
-					other.Time = this.time;
+					other.DateValue = this.time;
 				}
 			}
 		}
@@ -430,7 +430,7 @@ internal class SharedTimePicker : SharedItem
 			foreach (XRibbonElement syncElement in base.SyncElements)
 			{
 				ActivatedLicense picker = (ActivatedLicense)syncElement;
-				picker.TooltipText = value;
+				picker.ToolTip = value;
 			}
 		}
 	}

@@ -268,28 +268,31 @@ namespace C1.Win.Ribbon
 
             // Each kind of item takes the brush of the surface it is drawn on. Checks run in
             // order, so an item matching several flags uses the first brush that applies.
+            // The surfaces are read from the element's placement: group popup, tab page (group or
+            // toolbar in a group), status bar, configuration toolbar, QAT, then menus and the
+            // application menu and backstage panes.
             IBrushProvider baseBrush = null;
-            if (IsBackstageMenuItem)
+            if (XRibbonElement.IsInGroupState)
             {
                 baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.GroupPopupBackground);
             }
-            else if (IsBackstageItem || IsBackstageCloseElement || (IsBackstageView6 && !IsDropDownMenu))
+            else if (XRibbonElement.IsInPanel || XRibbonElement.IsInTopLevelOwner)
             {
                 baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.TabBackground2);
             }
-            else if (IsBackstageTabItem)
+            else if (XRibbonElement.IsFirstInStatusBar)
             {
                 baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.StatusBar);
             }
-            else if (IsQATConfigItem)
+            else if (XRibbonElement.IsInPanelWrapper)
             {
                 baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.ConfigToolBarBackground);
             }
-            else if (IsHostedInQAT)
+            else if (XRibbonElement.IsHostedInQAT)
             {
                 baseBrush = ribbonStyle.BrushSet.GetBrushProvider(StyleBrush.ConfigToolBarBackground);
             }
-            else if (IsRibbonMenuItem || IsMenuItem || IsMenuButtonItem || IsMenuSplitButtonItem || IsColorItem)
+            else if (XRibbonElement.IsInExtraOwner || XRibbonElement.IsInMenuOwner || XRibbonElement.IsInContainerList || XRibbonElement.IsInGroupOwner || XRibbonElement.IsInItemList || XRibbonElement.IsInExtraItems)
             {
                 baseBrush = ribbonStyle.ColorSet.GetBrushProvider(StyleColor.DropDownBackground);
             }
