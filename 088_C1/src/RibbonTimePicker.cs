@@ -383,7 +383,7 @@ internal class RibbonTimePicker : ImageRibbonItem
 	{
 		get
 		{
-			return _ui.TimeFormat;
+			return _ui.DateFormatInfo;
 		}
 	}
 
@@ -527,7 +527,7 @@ internal class RibbonTimePicker : ImageRibbonItem
 	[EditorBrowsable(EditorBrowsableState.Advanced)]
 	public TextBox TextBox
 	{
-		get { return _ui._innerTextBox; }
+		get { return _ui.TextBox; }
 	}
 
 	/// <summary>
@@ -1037,7 +1037,7 @@ internal class RibbonTimePicker : ImageRibbonItem
 		// The call is ignored while the element is not effectively enabled, so calling it from
 		// code cannot change the time of a disabled picker.
 		if (RibbonHelpers.IsEffectivelyEnabled(XRibbonElement))
-			_ui.UpButton();
+			_ui.SpinUp();
 	}
 
 	/// <summary>
@@ -1047,7 +1047,7 @@ internal class RibbonTimePicker : ImageRibbonItem
 	{
 		// Ignored while the element is not effectively enabled, as for UpButton.
 		if (RibbonHelpers.IsEffectivelyEnabled(XRibbonElement))
-			_ui.DownButton();
+			_ui.SpinDown();
 	}
 
 	#endregion others

@@ -48,7 +48,7 @@ internal class TextBoxItem : SharedItem
             {
                 m_keyTip = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).KeyTip = value;
+                    ((RibbonTextBoxElement)e).TextValue = value;
             }
         }
     }
@@ -192,7 +192,7 @@ internal class TextBoxItem : SharedItem
             {
                 m_textAreaImage = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).TextAreaImage = value;
+                    ((RibbonTextBoxElement)e).PlaceholderText = value;
             }
         }
     }
@@ -283,7 +283,7 @@ internal class TextBoxItem : SharedItem
             {
                 m_wordWrap = value;
                 foreach (XRibbonElement e in SyncElements)
-                    ((RibbonTextBoxElement)e).WordWrap = value;
+                    ((RibbonTextBoxElement)e).EditBox.ReadOnly = value;
             }
         }
     }
@@ -300,18 +300,18 @@ internal class TextBoxItem : SharedItem
     {
         RibbonTextBoxElement t = (RibbonTextBoxElement)item;
         t.Label = m_label;
-        t.KeyTip = m_keyTip;
+        t.TextValue = m_keyTip;
         t.ParseLicense(m_text);
         t.TextAlignment = m_textAlignment;
         t.FixedWidth = m_textBoxWidth;
         t.LeftMargin = m_gapBeforeTextArea;
         t.TextBoxOffset = m_textAreaWidth;
-        t.TextAreaImage = m_textAreaImage;
+        t.PlaceholderText = m_textAreaImage;
         t.EditBox.MaxLength = m_maxTextLength;
         t.EditBox.PasswordChar = m_passwordChar;
         t.EditBox.UseSystemPasswordChar = m_useSystemPasswordChar;
         t.EditBox.ContextMenuStrip = m_contextMenuStrip;
-        t.WordWrap = m_wordWrap;
+        t.EditBox.ReadOnly = m_wordWrap;
         base.InitializeElement(item);
     }
     
