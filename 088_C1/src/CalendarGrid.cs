@@ -106,7 +106,7 @@ internal class CalendarGrid : C1.Framework.GridPanel, IAccessibleElement2
             return;
         }
         RefreshDays(true);
-        ((XRibbonDropDownBase)owner).DropDownForm.UpdateLayout();
+        ((XRibbonDropDownBase)owner).DropDownForm.PositionToItem();
     }
 
     /// <summary>
@@ -389,7 +389,7 @@ internal class CalendarGrid : C1.Framework.GridPanel, IAccessibleElement2
         {
             displayDate = year ? displayDate.AddYears(direction) : displayDate.AddMonths(direction);
             RefreshDays(false);
-            ((XRibbonDropDownBase)owner).DropDownForm.UpdateLayout();
+            ((XRibbonDropDownBase)owner).DropDownForm.PositionToItem();
         }
     }
 

@@ -294,7 +294,7 @@ internal class RibbonDropDownLayout : RibbonDropDownForm
   {
    get
    {
-    return (ComboBoxCore)(object)((XRibbonDropDownPane)(object)Element).fn_;
+    return (ComboBoxCore)(object)((XRibbonDropDownPane)(object)Element).OwnerDropDown.RibbonItem;
    }
   }
 

@@ -194,11 +194,11 @@ internal class GalleryFilterDropDown : global::C1.Win.Ribbon.XRibbonDropDownBase
         string groupName = (sender as global::C1.Win.Ribbon.XRibbonToggleButton).UserData?.ToString();
         if (!string.IsNullOrEmpty(groupName))
         {
-            gallery.XRibbonGallery.if_ = groupName;
+            gallery.XRibbonGallery.SelectedGroupName = groupName;
         }
         else
         {
-            gallery.XRibbonGallery.if_ = string.Empty;
+            gallery.XRibbonGallery.SelectedGroupName = string.Empty;
         }
         NotifyOpened();
         RepositionPopup();
@@ -215,7 +215,7 @@ internal class GalleryFilterDropDown : global::C1.Win.Ribbon.XRibbonDropDownBase
 
     internal void NotifyOpened()
     {
-        string filter = ((RibbonGallery2)RibbonItem).XRibbonGallery.if_;
+        string filter = ((RibbonGallery2)RibbonItem).XRibbonGallery.SelectedGroupName;
         if (!string.IsNullOrEmpty(filter))
         {
             Text = filter;

@@ -107,7 +107,7 @@ internal class GalleryItemCollection : RibbonItemCollectionBase
     {
         IRibbonControl ribbonControl = this.Owner.RibbonControl;
         RibbonGallery2 impl = (RibbonGallery2)this.Owner;
-        GallerySettings itemPane = impl.SharedState;
+        GallerySettings itemPane = impl._shared;
         if (ribbonControl != null && itemPane != null)
         {
             XRibbonGalleryItem selectedItem = impl.XRibbonGallery.UserData;

@@ -159,7 +159,7 @@ using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 
 		internal override ElementList GetElements(ItemListType a)
 		{
-			return XRibbonGallery.GetElements(a);
+			return XRibbonGallery.GetItemList(a);
 		}
 
 		internal override Type[] GetEditorNewItemTypes(ItemListType a)
@@ -640,8 +640,8 @@ using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 		[DefaultValue(false)]
 		public bool OwnerDraw
 		{
-			get { return XRibbonGallery.OwnerDraw; }
-			set { XRibbonGallery.OwnerDraw = value; }
+			get { return XRibbonGallery.IsHighlighted; }
+			set { XRibbonGallery.IsHighlighted = value; }
 		}
 
 		/// <summary>
@@ -727,7 +727,7 @@ using DrawItemEventArgs = C1.Win.Ribbon.DrawItemEventArgs;
 			{
 				// Returns null when nothing is selected or the selected element's item is not a
 				// RibbonGalleryItem.
-				XRibbonGalleryItem item = XRibbonGallery.SelectedItem;
+				XRibbonGalleryItem item = XRibbonGallery.UserData;
 				if (item != null)
 					return item.RibbonItem as GalleryItemModel;
 				return null;

@@ -262,7 +262,7 @@ public class SharedItem
           RibbonDropDownForm activeElement = syncElement.ActiveElement;
           if (activeElement != null)
           {
-            activeElement.RibbonDropDown.DropDownPane.a();
+            activeElement.RibbonDropDown.DropDownPane.NotifyPaneChange();
           }
           else
           {

@@ -60,6 +60,17 @@ namespace C1.Win.Ribbon
 		}
 
 		/// <summary>
+		/// The pane's content or order changed (a part added or moved, an item shown or hidden): while the owner's
+		/// drop-down is shown, it is laid out and placed again.
+		/// </summary>
+		internal void NotifyPaneChange()
+		{
+			RibbonDropDownForm form = OwnerDropDown.DropDownForm;
+			if (form != null && form.Visible)
+				form.PositionToItem();
+		}
+
+		/// <summary>
 		/// Applies the last style set again, after the pane's content was rebuilt.
 		/// </summary>
 		internal void RefreshStyle()

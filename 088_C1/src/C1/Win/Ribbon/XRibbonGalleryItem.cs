@@ -172,7 +172,7 @@ namespace C1.Win.Ribbon
 
         private void OnItemClick()
         {
-            GalleryItem?.OnItemClick();
+            GalleryItem?.DoClick();
         }
         #endregion
 
@@ -564,10 +564,10 @@ namespace C1.Win.Ribbon
 
             public void ApplyTextImageRelation(GalleryItemTextImageRelation textImageRelation)
             {
-                // Overlay stacks the icon and text vertically with the text last. All other
+                // ImageAboveText stacks the icon and text vertically with the text last. All other
                 // relations lay them out horizontally, and the text is moved to the end only for
                 // ImageBeforeText.
-                if (textImageRelation == GalleryItemTextImageRelation.Overlay)
+                if (textImageRelation == GalleryItemTextImageRelation.ImageAboveText)
                 {
                     Orientation = Orientation.Vertical;
                     if (Children[0] == _textElement)

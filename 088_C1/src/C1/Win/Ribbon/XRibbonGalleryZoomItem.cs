@@ -151,7 +151,7 @@ namespace C1.Win.Ribbon
 
         private void ShowItemContextMenu(System.Windows.Forms.MouseEventArgs e)
         {
-            (RibbonItem as GalleryItemModel)?.b(e);
+            (RibbonItem as GalleryItemModel)?.DoShowContextMenu(e);
         }
 
         private class ZoomItemButton : C1.Framework.ButtonElement
