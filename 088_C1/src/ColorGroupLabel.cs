@@ -12,6 +12,7 @@ using C1.Win.Ribbon;
 internal class ColorGroupLabel : ImageRibbonItem
 {
     public ColorGroupLabel()
+        : base(null, null)
     {
     }
 
@@ -142,7 +143,7 @@ internal class CollapsibleElement : IconRibbonElement
 
     internal override void ApplyStyleRecursive(XStyleSet styleSet)
     {
-        a.Style = styleSet[(System.Enum)XCommonStyles.NormalText];
+        a.Style = styleSet[XCommonStyles.NormalText];
         a.Height = a.Style.InflateHeight(styleSet.textHeight);
         base.ApplyStyleRecursive(styleSet);
         UpdateTextWidth();

@@ -121,7 +121,7 @@ class ScrollableDropDownPane : XRibbonDropDownPane
                     Children.Add(_extraItemsPanel);
                     Children.Add(_resize);
                 }
-                PerformLayout();
+                NotifyPaneChange();
             }
         }
     }

@@ -28,7 +28,7 @@ internal class TextBoxControl : C1TextBoxBase, C1.Win.Input.IInputEditor, C1.Win
         // Create editor adapters.
         this._styles = new InputTextBox();
         // Register the editor adapter before ApplyStyle so the styles reach it.
-        AddAdapter(_styles);
+        SetView((ITextBoxBaseView)_styles);
 
         ApplyStyle();
     }
@@ -82,6 +82,6 @@ internal class TextBoxControl : C1TextBoxBase, C1.Win.Input.IInputEditor, C1.Win
 
     protected override C1.Win.Input.UIAutomation.UiaControl CreateUiaControl()
     {
-        return new TextBoxUiaProvider(this);
+        return new EditorProviderBase(this);
     }
 }

@@ -122,7 +122,7 @@ internal class ControlHostRibbonElement : XRibbonElement
         // panel that held it.
         if (ContentControl is Control control)
         {
-            ControlHost.ag(control);
+            ControlHost.UnsubscribeControlEvents(control);
             ContentControl = null;
             control.Parent = null;
             control.Dispose();

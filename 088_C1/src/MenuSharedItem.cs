@@ -16,7 +16,7 @@ internal class MenuSharedItem : SharedDropDown
   private bool isDropDownAllowed = true;
 
   internal MenuSharedItem(XRibbonMenu menu)
-    : base((XRibbonElement) menu)
+    : base(menu)
   {
   }
 

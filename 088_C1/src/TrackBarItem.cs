@@ -28,7 +28,7 @@ internal class TrackBarItem : RibbonItem2
 
   internal override void InitializeEvents()
   {
-    this.SharedItem = (SharedRibbonItem) new SpinnerSharedItem(this.Element);
+    this.SharedItem = new SpinnerSharedItem(this.Element);
   }
 
   internal override RibbonItemTypeCode GetTypeCode() => RibbonItemTypeCode.TrackBar;

@@ -832,7 +832,7 @@ namespace C1.Win.Ribbon
 					return true;
 
 				case "ComboItem":
-					if (((RibbonComboBoxItem)RibbonItem.Owner.ThisElement).DropDownPane.ListBox.ForceScrollBars)
+					if (((RibbonComboBoxItem)RibbonItem.Owner.ThisElement).DropDownPane.ScrollBar.ForceScrollBars)
 					{
 						ds.Border = ((ISupportDpi)RibbonItem).LogicalToDeviceUnits(0, 0, 1, 0);
 					}

@@ -103,7 +103,7 @@ namespace C1.Win.Ribbon
                 {
                     // For a split button, only the arrow part opens on hover. If the pointer is
                     // over the button part, nothing opens.
-                    if (!splitButton.IsDroppedDown && CloseForeignDropDowns(element) && !splitButton.ButtonElement.IsHovered)
+                    if (!splitButton.IsDroppedDown && CloseForeignDropDowns(element) && !splitButton.ButtonElement.IsHot)
                         splitButton.ToggleDropDown();
                 }
                 else if (element is XRibbonMenu || element is XRibbonGallery)
@@ -688,7 +688,7 @@ namespace C1.Win.Ribbon
         internal bool IsInTabItems =>
             RibbonItem.Owner is ComboBoxCore comboBox && comboBox.GetItems(ItemListType.Items).GetInnerList().Contains(RibbonItem);
         internal bool IsInQatMenu =>
-            RibbonItem.Owner is RibbonQat2 qat && qat.CustomMenuButtons.ContainsItem(RibbonItem);
+            RibbonItem.Owner is RibbonQat2 qat && qat.CustomMenuButtons.GetInnerList().Contains(RibbonItem);
 
         internal bool IsInPanelWrapper
         {

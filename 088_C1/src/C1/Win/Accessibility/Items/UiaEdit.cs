@@ -121,8 +121,8 @@ namespace C1.Win.Accessibility.Items
             {
                 // The range covers the whole text with an exclusive end. For "abc" it is 0..3.
                 if (_textBox == null)
-                    return new UiaTextRange(_uiaEdit.Value, 0, _uiaEdit.Value.Length, _uiaEdit, BoundingRectangle);
-                return new UiaTextRange(_textBox.Text, 0, _textBox.Text.Length, _textBox, BoundingRectangle);
+                    return new TextRangeProvider(_uiaEdit.Value, 0, _uiaEdit.Value.Length, _uiaEdit, BoundingRectangle);
+                return new TextRangeProvider(_textBox.Text, 0, _textBox.Text.Length, _textBox, BoundingRectangle);
             }
         }
 
@@ -135,8 +135,8 @@ namespace C1.Win.Accessibility.Items
             return new ITextRangeProvider[1]
             {
                 _textBox != null ?
-                new UiaTextRange(_textBox.Text, _textBox.SelectionStart, _textBox.SelectionStart + _textBox.SelectionLength, _textBox, BoundingRectangle) :
-                new UiaTextRange(_uiaEdit.Value, _uiaEdit.SelectionStart, _uiaEdit.SelectionStart + _uiaEdit.SelectionLength, _uiaEdit, BoundingRectangle)
+                new TextRangeProvider(_textBox.Text, _textBox.SelectionStart, _textBox.SelectionStart + _textBox.SelectionLength, _textBox, BoundingRectangle) :
+                new TextRangeProvider(_uiaEdit.Value, _uiaEdit.SelectionStart, _uiaEdit.SelectionStart + _uiaEdit.SelectionLength, _uiaEdit, BoundingRectangle)
             };
         }
 
@@ -148,8 +148,8 @@ namespace C1.Win.Accessibility.Items
             if (displayWidth == 0)
                 return new ITextRangeProvider[]{
                  _textBox != null ?
-                 new UiaTextRange(_textBox.Text, 0, 0, _textBox, BoundingRectangle):
-                 new UiaTextRange(_uiaEdit.Value, 0, 0, _uiaEdit, BoundingRectangle)
+                 new TextRangeProvider(_textBox.Text, 0, 0, _textBox, BoundingRectangle):
+                 new TextRangeProvider(_uiaEdit.Value, 0, 0, _uiaEdit, BoundingRectangle)
                 };
             // The visible span is found by hit-testing two points at y=5: the left edge, and a
             // point one "." width short of the right edge. One is added to make the end exclusive.
@@ -157,8 +157,8 @@ namespace C1.Win.Accessibility.Items
             // the end is 21. Math.Max keeps the probe from going below 0.
             return new ITextRangeProvider[]{
              _textBox != null ?
-             new UiaTextRange(_textBox.Text, _textBox.GetCharIndexFromPosition(new System.Drawing.Point(0, 5)), _textBox.GetCharIndexFromPosition(new System.Drawing.Point(Math.Max(0, displayWidth - (int)TextMeasureWidth(".")), 5)) + 1, _textBox, BoundingRectangle):
-             new UiaTextRange(_uiaEdit.Value, _uiaEdit.GetCharIndexFromPosition(new System.Drawing.Point(0, 5)), _uiaEdit.GetCharIndexFromPosition(new System.Drawing.Point(Math.Max(0, displayWidth - (int)TextMeasureWidth(".")), 5)) + 1, _uiaEdit, BoundingRectangle)
+             new TextRangeProvider(_textBox.Text, _textBox.GetCharIndexFromPosition(new System.Drawing.Point(0, 5)), _textBox.GetCharIndexFromPosition(new System.Drawing.Point(Math.Max(0, displayWidth - (int)TextMeasureWidth(".")), 5)) + 1, _textBox, BoundingRectangle):
+             new TextRangeProvider(_uiaEdit.Value, _uiaEdit.GetCharIndexFromPosition(new System.Drawing.Point(0, 5)), _uiaEdit.GetCharIndexFromPosition(new System.Drawing.Point(Math.Max(0, displayWidth - (int)TextMeasureWidth(".")), 5)) + 1, _uiaEdit, BoundingRectangle)
             };
         }
 
@@ -195,10 +195,10 @@ namespace C1.Win.Accessibility.Items
             // The range is one character wide at the hit index. A hit at 7 gives 7..8.
             if (_textBox == null)
             {
-                return new UiaTextRange(_uiaEdit.Value, charIndex, charIndex + 1, _uiaEdit, BoundingRectangle);
+                return new TextRangeProvider(_uiaEdit.Value, charIndex, charIndex + 1, _uiaEdit, BoundingRectangle);
             }
 
-            return new UiaTextRange(_textBox.Text, charIndex, charIndex + 1, _textBox, BoundingRectangle);
+            return new TextRangeProvider(_textBox.Text, charIndex, charIndex + 1, _textBox, BoundingRectangle);
         }
 
         #endregion
