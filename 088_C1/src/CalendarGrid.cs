@@ -100,7 +100,7 @@ internal class CalendarGrid : C1.Framework.GridPanel, IAccessibleElement2
         // When the view date is explicit or is not today, assigning it passes the change to the
         // owner and nothing more is done here. Otherwise the value would not change, so the days
         // are reloaded and the layout updated directly.
-        if (owner.HasExplicitViewDate || owner.EditingDate != tn)
+        if (owner.IsNullValue || owner.EditingDate != tn)
         {
             owner.EditingDate = tn;
             return;
@@ -1001,9 +1001,9 @@ internal class CalendarGrid : C1.Framework.GridPanel, IAccessibleElement2
             demoRow.Size = new Size(24, 15);
 
             demoText.Style = style[XCalendarStyles.TodayDemoText];
-            string format = calendar.CustomerName.ToDayFormat;
+            string format = calendar.CustomerName.FormatCode;
             DateTime time = DateTime.Now.Date;
-            // An empty ToDayFormat falls back to the short date pattern. The result is placed into
+            // An empty FormatCode falls back to the short date pattern. The result is placed into
             // the localized Today string.
             format = format.Length == 0 ? time.ToShortDateString() : time.ToString(format);
             demoText.Text = string.Format(Strings.Calendar.Today, format);

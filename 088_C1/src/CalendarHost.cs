@@ -176,6 +176,12 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
     }
   }
 
+  /// <summary>
+  /// Whether the calendar drop-down marks today and shows the today row (the date picker's ShowToday, pushed by its
+  /// shared item).
+  /// </summary>
+  internal bool HasToday { get; set; } = true;
+
   internal string Watermark
   {
     get => this.editBox.Hint;
@@ -681,7 +687,7 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
   {
     // Typing is committed into the state before opening so the calendar shows it.
     this.LeavePart(true);
-    this.CalendarPane.ContentPane.b(true);
+    this.CalendarPane.ContentPane.RefreshDays(true);
     base.BeginOpen();
   }
 
@@ -1016,7 +1022,7 @@ internal class CalendarHost : C1.Win.Ribbon.XRibbonDropDownBase, IFocusableItem
   {
     if (!this.IsDroppedDown)
       return;
-    this.CalendarPane.ContentPane.b(true);
+    this.CalendarPane.ContentPane.RefreshDays(true);
     this.DropDownForm.ApplyStyle();
   }
 

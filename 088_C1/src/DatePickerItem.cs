@@ -458,7 +458,7 @@ internal class DatePickerItem : DropDownBase, ISupportUiaContainer, IUiaComboBox
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	public DateTimeFormatInfo DateFormat
 	{
-		get { return HostElement.DateFormat; }
+		get { return HostElement.DateFormatInfo; }
 	}
 
 	/// <summary>
@@ -598,7 +598,7 @@ internal class DatePickerItem : DropDownBase, ISupportUiaContainer, IUiaComboBox
 	[EditorBrowsable(EditorBrowsableState.Advanced)]
 	public TextBox TextBox
 	{ 
-		get{ return HostElement.DateTextBox; } 
+		get{ return HostElement.TextBox; } 
 	}
 	#endregion
 

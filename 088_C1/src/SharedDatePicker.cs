@@ -145,7 +145,7 @@ internal class SharedDatePicker : SharedDropDown
         // IsHoverLocked is set around the call to a and cleared after it; the same bracket is used
         // in InitializeElement.
         element.IsHoverLocked = true;
-        element.a(this.dateValue, this.useToday);
+        element.SetValue(this.dateValue, this.useToday);
         element.IsHoverLocked = false;
     }
     #endregion
@@ -163,17 +163,17 @@ internal class SharedDatePicker : SharedDropDown
         element.Label = this.label;
         element.LabelWidth = this.elementIndex;
         element.LabelIndent = this.gapBeforeTextArea;
-        element.pl_ = this.textAreaWidth;
-        element.pm_ = this.displayText;
+        element.MaxLength = this.textAreaWidth;
+        element.Watermark = this.displayText;
 
         element.TextAlignment = this.textAlignment;
         element.TextBox.ContextMenuStrip = this.contextMenuStrip;
-        element.ph_ = this.optionFlag;
+        element.IsReadOnly = this.optionFlag;
         element.IsHoverLocked = true;
-        element.a(this.dateValue, this.useToday);
+        element.SetValue(this.dateValue, this.useToday);
         element.IsHoverLocked = false;
         element.FormatCode = this.customFormat;
-        element.pr_ = this.showUpDown;
+        element.HasToday = this.showUpDown;
         base.InitializeElement(element);
     }
 
@@ -293,7 +293,7 @@ internal class SharedDatePicker : SharedDropDown
                 this.textAreaWidth = value;
                 foreach (XRibbonElement element in base.SyncElements)
                 {
-                    ((CalendarHost)element).pl_ = value;
+                    ((CalendarHost)element).MaxLength = value;
                 }
             }
         }
@@ -319,7 +319,7 @@ internal class SharedDatePicker : SharedDropDown
                 this.displayText = value;
                 foreach (XRibbonElement element in base.SyncElements)
                 {
-                    ((CalendarHost)element).pm_ = value;
+                    ((CalendarHost)element).Watermark = value;
                 }
             }
         }
@@ -381,7 +381,7 @@ internal class SharedDatePicker : SharedDropDown
                 this.optionFlag = value;
                 foreach (XRibbonElement element in base.SyncElements)
                 {
-                    ((CalendarHost)element).ph_ = value;
+                    ((CalendarHost)element).IsReadOnly = value;
                 }
             }
         }
@@ -428,7 +428,7 @@ internal class SharedDatePicker : SharedDropDown
             this.dateValue = value;
             foreach (XRibbonElement element in base.SyncElements)
             {
-                ((CalendarHost)element).pn_ = value;
+                ((CalendarHost)element).Value = value;
             }
         }
     }
@@ -443,7 +443,7 @@ internal class SharedDatePicker : SharedDropDown
 
         foreach (CalendarHost element2 in base.SyncElements)
         {
-            flag |= element2.d();
+            flag |= element2.NotifyClosed();
         }
 
         return flag;
@@ -464,7 +464,7 @@ internal class SharedDatePicker : SharedDropDown
                 this.useToday = true;
                 foreach (XRibbonElement element in base.SyncElements)
                 {
-                    ((CalendarHost)element).pp_ = true;
+                    ((CalendarHost)element).IsNullValue = true;
                 }
             }
             else
@@ -479,7 +479,7 @@ internal class SharedDatePicker : SharedDropDown
 
                 foreach (XRibbonElement element2 in base.SyncElements)
                 {
-                    ((CalendarHost)element2).pn_ = this.dateValue;
+                    ((CalendarHost)element2).Value = this.dateValue;
                 }
             }
         }
@@ -515,7 +515,7 @@ internal class SharedDatePicker : SharedDropDown
             this.showUpDown = value;
             foreach (XRibbonElement element in base.SyncElements)
             {
-                ((CalendarHost)element).pr_ = value;
+                ((CalendarHost)element).HasToday = value;
             }
         }
     }
