@@ -28,7 +28,7 @@ internal class TextBoxControl : C1TextBoxBase, C1.Win.Input.IInputEditor, C1.Win
         // Create editor adapters.
         this._styles = new InputTextBox();
         // Register the editor adapter before ApplyStyle so the styles reach it.
-        SetView((ITextBoxBaseView)_styles);
+        SetView((C1.Win.Input.Base.Views.ITextBoxBaseView)_styles);
 
         ApplyStyle();
     }

@@ -65,7 +65,7 @@ internal class RibbonComboBox2 : SharedDropDown
     o_Child_0_Base.TextBox.ContextMenuStrip = this.mProp_ContextMenu;
     o_Child_0_Base.IsTextLocked = this.mProp_ReadOnly;
     o_Child_0_Base.PageStep = this.mProp_AutoCompleteExpirationTime;
-    o_Child_0_Base.fw_ = this.mProp_QuickAccessToolStripMenuItem_Checked;
+    o_Child_0_Base.IsHeld = this.mProp_QuickAccessToolStripMenuItem_Checked;
 
     base.InitializeElement(o_AdvRibbonElement);
   }
@@ -327,7 +327,7 @@ internal class RibbonComboBox2 : SharedDropDown
       {
         mProp_QuickAccessToolStripMenuItem_Checked = value;
         foreach (XRibbonElement o_SyncElement in SyncElements)
-          ((RibbonComboBoxItem)o_SyncElement).fw_ = value;
+          ((RibbonComboBoxItem)o_SyncElement).IsHeld = value;
       }
     }
   }

@@ -22,7 +22,7 @@ internal class RibbonPopupAccessibleObject : Control.ControlAccessibleObject
     {
         get
         {
-            return this.form.RibbonDropDown.fz_;
+            return this.form.RibbonDropDown.DropDownPane;
         }
     }
 

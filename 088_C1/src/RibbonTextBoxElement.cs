@@ -751,7 +751,7 @@ internal class RibbonTextBoxElement : IconRibbonElement, IMnemonicElement, IPopu
 	{
 		if (!this.IsSettingText)
 		{
-			((RibbonTextBoxItem)base.RibbonItem).SharedState.a(this.EditBox.Text, this);
+			((RibbonTextBoxItem)base.RibbonItem).SharedState.SetTextExcept(this.EditBox.Text, this);
 			// A pending edit stays marked until CommitEdit or CancelEdit.
 			this.HasPendingEdit = true;
 			this.TextBoxItem.RaiseTextChanged();

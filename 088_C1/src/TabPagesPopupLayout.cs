@@ -28,11 +28,11 @@ class TabPagesPopupLayout : RibbonDropDownForm
 			h = LogicalToDeviceUnits(ric.RibbonStyle.ConstSet[StyleConst.ContentAreaHeight]);
 
 		// The tab-pages slot's vertical margins are added to the style height.
-		h += ric.RootElement.Slots[XRibbonStyles.TabPagesArea].Margins.Height;
+		h += ric.RootElement.StyleSet[XRibbonStyles.TabPagesArea].Margins.Height;
 
 		Rectangle recDisplay = System.Windows.Forms.Screen.FromControl(ric).WorkingArea;
 
-		Rectangle tabBounds = ric.GetBounds(ric.RootElement.TabFrame);
+		Rectangle tabBounds = ric.GetBounds(ric.RootElement.TabStripDock);
 		tabBounds = ric.RectangleToScreen(tabBounds);
 
 		// With a parent, the horizontal span comes from the whole control, not only from the tab
@@ -68,7 +68,7 @@ class TabPagesPopupLayout : RibbonDropDownForm
 		{
 			// When there is no room below, the popup goes above the ribbon bar rather than
 			// directly above the tabs.
-			y = tabBounds.Bottom - ric.RootElement.RibbonBar.Height - h;
+			y = tabBounds.Bottom - ric.RootElement.RibbonDock.Height - h;
 		}
 	}
 
