@@ -107,7 +107,7 @@ internal class ILicenseStatus : ColumnPanel
             // If no visible group container exists, or the host still needs a resize before the
             // content height is adjusted, the panel is marked clean and no child bounds are
             // changed.
-            if (index == -1 || (host.NeedResize && !host.ContentAreaHeightAdjusted))
+            if (index == -1 || (host.IsMeasuring && !host.IsRemeasuring))
             {
                 SetDirty(false);
                 return;
@@ -800,7 +800,7 @@ internal class ILicenseStatus : ColumnPanel
     /// </summary>
     public override void Layout(Graphics g)
     {
-        if (hostControl.NeedResize)
+        if (hostControl.IsMeasuring)
         {
             base.Layout(g);
             return;
@@ -1786,8 +1786,8 @@ internal class ILicenseStatus : ColumnPanel
         int pagesMargin = styles[XRibbonStyles.TabPagesArea].Margins.Height;
         // Page heights are zero when the host hides the content area. Otherwise they are the theme
         // height in device units plus the page margins.
-        tabPagesPanel.Height = hostControl.IsContentAreaVisible ? hostControl.LogicalToDeviceUnits(ribbonStyle.ConstSet[StyleConst.ContentAreaHeight]) + pagesMargin : 0;
-        simplifiedPagesPanel.Height = hostControl.IsContentAreaVisible ? hostControl.LogicalToDeviceUnits(ribbonStyle.ConstSet[StyleConst.SimplifiedContentAreaHeight]) + pagesMargin : 0;
+        tabPagesPanel.Height = hostControl.HasVisibleTab ? hostControl.LogicalToDeviceUnits(ribbonStyle.ConstSet[StyleConst.ContentAreaHeight]) + pagesMargin : 0;
+        simplifiedPagesPanel.Height = hostControl.HasVisibleTab ? hostControl.LogicalToDeviceUnits(ribbonStyle.ConstSet[StyleConst.SimplifiedContentAreaHeight]) + pagesMargin : 0;
         appMenuPanel.BackImage = null;
         appMenuRow.Style = styles[XAppMenuStyles.AppMenuArea];
         appMenuRowAlt.Style = appMenuRow.Style;
