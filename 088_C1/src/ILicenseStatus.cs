@@ -65,7 +65,7 @@ internal class ILicenseStatus : ColumnPanel
 
             LayoutChildren(g);
 
-            Thickness padding = host.RibbonLayout.StyleSet[XRibbonStyles.TabPagesArea].Margins;
+            Thickness padding = host.RootElement.StyleSet[XRibbonStyles.TabPagesArea].Margins;
             int tooltip = 0;
             var collapseButton = Children.Last as TabArrowPanel2;
             if (collapseButton != null)
@@ -95,7 +95,7 @@ internal class ILicenseStatus : ColumnPanel
                         // Only groups that have cached sizes take part; width sums each group's
                         // smallest cached size and height sums each group's largest. With two
                         // groups cached at {80, 120} and {50, 90}, width is 130 and height is 210.
-                        var children = children0.Tab.Groups.Where(group => group.SizeCacheInUse.Count > 0);
+                        var children = children0.RibbonTab.ActiveGroups.Where(group => group.SizeCacheInUse.Count > 0);
                         width = children.Sum(group => group.SizeCacheInUse.Min(info => info.Value));
                         height = children.Sum(group => group.SizeCacheInUse.Max(info => info.Value));
                         index = i;
@@ -107,7 +107,7 @@ internal class ILicenseStatus : ColumnPanel
             // If no visible group container exists, or the host still needs a resize before the
             // content height is adjusted, the panel is marked clean and no child bounds are
             // changed.
-            if (index == -1 || (host.NeedResize && !host.ContentAreaHeightAdjusted))
+            if (index == -1 || (host.IsMeasuring && !host.IsRemeasuring))
             {
                 SetDirty(false);
                 return;
@@ -454,7 +454,7 @@ internal class ILicenseStatus : ColumnPanel
     {
         if (backstageView != null)
         {
-            backstageDropDown = backstageView.DropDown;
+            backstageDropDown = (AppButtonDropDown)backstageView.DropDown;
             appMenuPanel.Children.Add(backstageDropDown);
             appMenuButton.Visible = false;
         }
@@ -800,7 +800,7 @@ internal class ILicenseStatus : ColumnPanel
     /// </summary>
     public override void Layout(Graphics g)
     {
-        if (hostControl.NeedResize)
+        if (hostControl.IsMeasuring)
         {
             base.Layout(g);
             return;
@@ -906,7 +906,7 @@ internal class ILicenseStatus : ColumnPanel
                 var panel = (ContextualTabGroupPanel)tabStrip.Children[i];
                 if (panel.Visible)
                 {
-                    XRibbonContextualTabGroup group = panel.TabGroup;
+                    XRibbonContextualTabGroup group = panel.ContextualGroup;
                     var w1 = panel.Width;
                     int w0 = group.Width;
                     if (first)
@@ -1786,8 +1786,8 @@ internal class ILicenseStatus : ColumnPanel
         int pagesMargin = styles[XRibbonStyles.TabPagesArea].Margins.Height;
         // Page heights are zero when the host hides the content area. Otherwise they are the theme
         // height in device units plus the page margins.
-        tabPagesPanel.Height = hostControl.IsContentAreaVisible ? hostControl.LogicalToDeviceUnits(ribbonStyle.ConstSet[StyleConst.ContentAreaHeight]) + pagesMargin : 0;
-        simplifiedPagesPanel.Height = hostControl.IsContentAreaVisible ? hostControl.LogicalToDeviceUnits(ribbonStyle.ConstSet[StyleConst.SimplifiedContentAreaHeight]) + pagesMargin : 0;
+        tabPagesPanel.Height = hostControl.HasVisibleTab ? hostControl.LogicalToDeviceUnits(ribbonStyle.ConstSet[StyleConst.ContentAreaHeight]) + pagesMargin : 0;
+        simplifiedPagesPanel.Height = hostControl.HasVisibleTab ? hostControl.LogicalToDeviceUnits(ribbonStyle.ConstSet[StyleConst.SimplifiedContentAreaHeight]) + pagesMargin : 0;
         appMenuPanel.BackImage = null;
         appMenuRow.Style = styles[XAppMenuStyles.AppMenuArea];
         appMenuRowAlt.Style = appMenuRow.Style;
