@@ -75,8 +75,8 @@ namespace GrapeCity.Documents.Excel
       Worksheet3 target = (Worksheet3) this.MemberwiseClone();
       if (this.sheetModel != null)
       {
-        target.sheetModel = this.CellData.u(targetWorkbook);
-        target.sheetModel.CanResizeRange = target;
+        target.sheetModel = this.CellData.CopyToWorkbook(targetWorkbook);
+        target.sheetModel.Owner = target;
       }
       if (this.layout != null)
       {
@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Excel
           {
             obj.NumberFormatId = -1;
             obj.IsHidden = false;
-            obj.Name = target.CellValues.Formats.ay(obj.Name);
+            obj.Name = target.CellValues.Formats.MakeUniqueStyleName(obj.Name);
             target.CellValues.Formats.TryAddNamedStyle(obj, false);
             IntervalList regions = new IntervalList();
             // int.MaxValue rows makes the region open-ended in rows; columns stop at the
@@ -317,8 +317,8 @@ namespace GrapeCity.Documents.Excel
       Worksheet3 topSheet = (Worksheet3) this.MemberwiseClone();
       if (this.sheetModel != null)
       {
-        topSheet.sheetModel = this.CellData.u(targetWorkbook);
-        topSheet.sheetModel.CanResizeRange = topSheet;
+        topSheet.sheetModel = this.CellData.CopyToWorkbook(targetWorkbook);
+        topSheet.sheetModel.Owner = topSheet;
       }
       targetWorkbook.InsertSheetAt(position, (TreeNode) topSheet);
       if (!flag)
@@ -382,7 +382,7 @@ namespace GrapeCity.Documents.Excel
           {
             obj.NumberFormatId = -1;
             obj.IsHidden = false;
-            obj.Name = topSheet.CellValues.Formats.ay(obj.Name);
+            obj.Name = topSheet.CellValues.Formats.MakeUniqueStyleName(obj.Name);
             topSheet.CellValues.Formats.TryAddNamedStyle(obj, false);
             IntervalList regions = new IntervalList();
             regions.AddRegion(new CellRange4(0, 0, int.MaxValue, 16384));

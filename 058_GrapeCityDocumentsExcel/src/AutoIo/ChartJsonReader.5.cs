@@ -220,7 +220,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Shapes = ReadNoFillProperties(reader, handler);
+							target.Shapes = DrawingJsonReader.ReadNoFillProperties(reader, handler);
 						}
 
 						break;
@@ -236,7 +236,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Group = ReadColorChoice(reader, handler);
+							target.Group = DrawingJsonReader.ReadColorChoice(reader, handler);
 						}
 
 						break;
@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Transform = ReadGradientFillProperties(reader, handler);
+							target.Transform = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
 						}
 
 						break;
@@ -284,7 +284,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.TextBox = ReadPatternFillProperties(reader, handler);
+							target.TextBox = DrawingJsonReader.ReadPatternFillProperties(reader, handler);
 						}
 
 						break;
@@ -640,7 +640,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Paragraph = ReadNoFillProperties(reader, handler);
+							target.Paragraph = DrawingJsonReader.ReadNoFillProperties(reader, handler);
 						}
 
 						break;
@@ -656,7 +656,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.TextFormat = ReadColorChoice(reader, handler);
+							target.TextFormat = DrawingJsonReader.ReadColorChoice(reader, handler);
 						}
 
 						break;
@@ -672,7 +672,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Bullet = ReadGradientFillProperties(reader, handler);
+							target.Bullet = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
 						}
 
 						break;
@@ -704,7 +704,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Comment = ReadPatternFillProperties(reader, handler);
+							target.Comment = DrawingJsonReader.ReadPatternFillProperties(reader, handler);
 						}
 
 						break;
@@ -890,7 +890,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						{
 							// srcRect here and fillRect in stretch settings are both read with
 							// ReadRelativeRect.
-							target.Options = ReadRelativeRect(reader, handler);
+							target.Options = DrawingJsonReader.ReadRelativeRect(reader, handler);
 						}
 
 						break;
@@ -987,7 +987,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 						}
 						else
 						{
-							target.Options = ReadRelativeRect(reader, handler);
+							target.Options = DrawingJsonReader.ReadRelativeRect(reader, handler);
 						}
 					}
 					else
@@ -1006,7 +1006,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
 		/// Reads tile settings: offsets, scales, flip and alignment. Returns null when the value is
 		/// not an object.
 		/// </summary>
-		private static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeProperties2 ReadTileInfoProperties(JsonReader reader, UnknownValueHandler handler)
+		internal static GrapeCity.Documents.Excel.AutoIo.Drawing.ShapeProperties2 ReadTileInfoProperties(JsonReader reader, UnknownValueHandler handler)
 		{
 			if (reader.TokenType == JsonToken.None)
 			{

@@ -1,5 +1,5 @@
-// The border renderer contract, moved unchanged out of Util.Charts.cs: it names BoxDecoration (the
-// formatted-text box engine, not built yet) and comes in with it.
+// The border renderer contract of the formatted-text boxes, moved unchanged out of Util.Charts.cs (whose chart
+// contracts wait for the chart engine).
 namespace GrapeCity.QuaveRen.Core.Rendering.Charts
 {
     /// <summary>
