@@ -1752,6 +1752,12 @@ internal interface IRibbonWindowHost
   void SetLayoutAllowed(bool allowed);
 
   bool IsTransparentHit(int x, int y);
+
+  // The host form's activation (RibbonForm's WM_NCACTIVATE and deactivation) and, on an MDI parent's ribbon, the time an
+  // MDI child is being activated.
+  void SetActive(bool active);
+
+  bool IsChildActivating { get; set; }
 }
 
 internal interface ICheckableButton : IStyledButton, IStyledComponent, ITextPresentation, IStylable, System.IDisposable
@@ -2394,6 +2400,9 @@ internal interface IDropDownPart : IStyledComponent, ITextPresentation, IStylabl
   }
 
   C1.Framework.Element GetElement();
+
+  /// <summary>The arrow part was clicked (SplitButtonElement2 raises it; the split button toggles its drop-down).</summary>
+  event System.EventHandler DropDownClick;
 }
 
 internal interface ITextEditorView : IStylable, System.IDisposable, C1.Win.Input.Base.Views.ITextBoxBaseView, C1.Win.Input.Base.Views.IInputEditorViewBase, C1.Framework.Accessibility.IAccessibleElementsHolder

@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<BorderSettings>(DelegateCache.FormatStringsCallback ?? (DelegateCache.FormatStringsCallback = DelegateCache.Instance.MapStyleFlags));
             // This adds an entry taken from the registry itself, so it depends on the
             // registrations made above it. Keep it after the first two AddEntity calls.
-            builder.Registry.e.Add(builder.Registry.d[1].ae[1].l.z.d);
+            builder.Registry.EntitySet.Add(builder.Registry.Entities[1].Properties[1].Target.Converter.d);
             builder.AddEntity<SeriesItem>(DelegateCache.FontsCallback ?? (DelegateCache.FontsCallback = DelegateCache.Instance.MapFontInfo));
             builder.AddEntity<SeriesDefinition>(DelegateCache.NumberFormatsCallback ?? (DelegateCache.NumberFormatsCallback = DelegateCache.Instance.MapPivotTableStyle));
             builder.AddEntity<ChartDefinition>(DelegateCache.TableStylesCallback ?? (DelegateCache.TableStylesCallback = DelegateCache.Instance.MapTableStyleSet));
@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
             builder.AddEntity<EmptyOptions>(DelegateCache.PivotStyleCallback ?? (DelegateCache.PivotStyleCallback = DelegateCache.Instance.DefineEmptyStyleSchema));
             builder.AddEntity<ValueEntry>(DelegateCache.ProtectionCallback ?? (DelegateCache.ProtectionCallback = DelegateCache.Instance.DefineItemTextValue));
             builder.AddEntity<NameHolder>(DelegateCache.AlignmentCallback ?? (DelegateCache.AlignmentCallback = DelegateCache.Instance.DefineExternalTypeReference));
-            builder.AddEntity<ChartOptions>(DelegateCache.ColorDefinitionsCallback ?? (DelegateCache.ColorDefinitionsCallback = DelegateCache.Instance.DefineButtonControl));
+            builder.AddEntity<Styles.ChartOptions>(DelegateCache.ColorDefinitionsCallback ?? (DelegateCache.ColorDefinitionsCallback = DelegateCache.Instance.DefineButtonControl));
             builder.AddEntity<CellFormat>(DelegateCache.RunPropertiesCallback ?? (DelegateCache.RunPropertiesCallback = DelegateCache.Instance.DefineListBoxControl));
             builder.AddEntity<ConditionalRule>(DelegateCache.ThemeCallback ?? (DelegateCache.ThemeCallback = DelegateCache.Instance.DefineCheckBoxControl));
             builder.AddEntity<StyleSettings>(DelegateCache.CellStyleFormatsCallback ?? (DelegateCache.CellStyleFormatsCallback = DelegateCache.Instance.ConfigureListStyle));
