@@ -229,7 +229,7 @@ namespace DataVisualization
 	}
 	public enum ShowNulls
 	{
-		Gaps, Zeros, Connected
+		Gaps, Zeros, Connected, None
 	}
 	/// <summary>
 	/// Flags: decorations combine by OR, and Normal is the empty set.
@@ -269,7 +269,11 @@ namespace DataVisualization
 	public enum Group
 	{
 		Cluster,
-		Stack
+		Stack,
+		/// <summary>
+		/// Neither clustered nor stacked: each detail series keeps its own points, one per record.
+		/// </summary>
+		Record
 	}
 	public enum HAlign
 	{

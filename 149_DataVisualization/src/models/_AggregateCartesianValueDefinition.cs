@@ -28,6 +28,11 @@ namespace DataVisualization.models
             }
         }
 
+        public override bool _isNull(object item)
+        {
+            return ReflectionExtends.GetProperty(item, this._fieldDefinition._field()._name) == null;
+        }
+
         public override string _label()
         {
             return this._fieldDefinition._label();

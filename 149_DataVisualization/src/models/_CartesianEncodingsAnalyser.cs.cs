@@ -32,7 +32,12 @@ namespace DataVisualization.models
 
         protected override IValueDefinition _createValueDefinition(IValueAggregateEncodingOption option)
         {
-            return CreateValueDefinition(option);
+            var definition = CreateValueDefinition(option);
+            if (definition is _CartesianValueDefinition cartesianDefinition)
+            {
+                cartesianDefinition._excludeNulls = option.excludeNulls;
+            }
+            return definition;
         }
 
         protected IValueDefinition CreateValueDefinition(IValueAggregateEncodingOption option)

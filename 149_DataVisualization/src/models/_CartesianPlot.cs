@@ -601,14 +601,16 @@ namespace DataVisualization.models
             var detailDefinitions = _detailDefinitions();
             foreach (var valueDefinition in ___valueDefinitions)
             {
+                var valueItems = valueDefinition._items(items);
                 if (detailDefinitions != null && detailDefinitions.Count > 0)
                 {
                     var detailDefinition = detailDefinitions[0];
-                    var collectionView = new CollectionView(detailDefinition._sort(items));
+                    var collectionView = new CollectionView(detailDefinition._sort(valueItems));
                     var groupDescription = new _FieldDefinitionGroupDescription(detailDefinition._fieldDefinition);
                     collectionView.groupDescriptions.Add(groupDescription);
                     bool isClusterGroupSet = true;
-                    foreach (var group in collectionView.groups)
+                    var groups = detailDefinition._sortDefinition() is _FieldSortDefinition fieldSort ? fieldSort._sortGroups(collectionView.groups) : collectionView.groups;
+                    foreach (var group in groups)
                     {
                         var series = _createSeries(group.items, valueDefinition, new _DetailDimension(detailDefinition, new MultiType(group.name)), isClusterGroupSet ? Group.Cluster : detailDefinition._group());
                         if (series != null)
@@ -625,7 +627,7 @@ namespace DataVisualization.models
                 }
                 else
                 {
-                    var series = _createSeries(items, valueDefinition, null, Group.Cluster);
+                    var series = _createSeries(valueItems, valueDefinition, null, Group.Cluster);
                     if (series != null)
                     {
                         seriesList.Add(series);

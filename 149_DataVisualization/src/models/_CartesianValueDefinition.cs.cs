@@ -15,7 +15,29 @@ namespace DataVisualization.models
             ___dimensionDefinition = dimensionDefinition;
         }
 
+        /// <summary>
+        /// Set from the value encoding's excludeNulls: records whose value is null give no point.
+        /// </summary>
+        public bool _excludeNulls;
+
         public virtual string name => null;
+
+        /// <summary>
+        /// Whether the record holds no value for this definition; only field-based values can.
+        /// </summary>
+        public virtual bool _isNull(object item)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// The records this value makes points from: all of them, or, when nulls are excluded,
+        /// those whose value is not null.
+        /// </summary>
+        public List<object> _items(List<object> items)
+        {
+            return _excludeNulls ? items.FindAll(item => !_isNull(item)) : items;
+        }
 
         public virtual string _label()
         {

@@ -15,6 +15,11 @@ namespace DataVisualization.models
 
         public override string name => _fieldDefinition._name();
 
+        public override bool _isNull(object item)
+        {
+            return ReflectionExtends.GetProperty(item, this._fieldDefinition._field()._name) == null;
+        }
+
         public override string _label()
         {
             return _fieldDefinition._label();

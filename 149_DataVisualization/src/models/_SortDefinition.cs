@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using DataVisualization.core.collections;
 using DataVisualization.options;
 namespace DataVisualization.models
 {
@@ -9,10 +11,12 @@ namespace DataVisualization.models
     class _FieldSortDefinition : _SortDefinition
     {
         private _FieldInfo ___field;
+        private Aggregate? ___aggregate;
 
-        public _FieldSortDefinition(_FieldInfo field, OrderType? order) : base(order)
+        public _FieldSortDefinition(_FieldInfo field, OrderType? order, Aggregate? aggregate = null) : base(order)
         {
             this.___field = field;
+            this.___aggregate = aggregate;
         }
 
         public static _FieldSortDefinition _parse(ISortEncodingOption option, Dictionary<String, _FieldInfo> fields)
@@ -28,12 +32,26 @@ namespace DataVisualization.models
             {
                 return null;
             }
-            return new _FieldSortDefinition(field, option.order);
+            return new _FieldSortDefinition(field, option.order, option.aggregate);
         }
 
         public _FieldInfo _field()
         {
             return this.___field;
+        }
+
+        /// <summary>
+        /// With an aggregate, the groups are ordered by that aggregate of the sort field over each
+        /// group's records (stable, so equal values keep their order); otherwise they stay as given.
+        /// </summary>
+        public IEnumerable<CollectionViewGroup> _sortGroups(IEnumerable<CollectionViewGroup> groups)
+        {
+            if (!this.___aggregate.HasValue)
+            {
+                return groups;
+            }
+            Func<CollectionViewGroup, double> value = g => new CollectionView(g.items).getAggregate(this.___aggregate.Value, this.___field._name);
+            return this._order() == OrderType.Descending ? groups.OrderByDescending(value) : groups.OrderBy(value);
         }
 
         public override bool _equals(_SortDefinition obj)
@@ -42,7 +60,7 @@ namespace DataVisualization.models
             _FieldSortDefinition sortDefinition = obj as _FieldSortDefinition;
             if (sortDefinition != null)
             {
-                return this._order() == sortDefinition._order() && this._field()._equals(sortDefinition._field());
+                return this._order() == sortDefinition._order() && this.___aggregate == sortDefinition.___aggregate && this._field()._equals(sortDefinition._field());
             }
             return false;
         }

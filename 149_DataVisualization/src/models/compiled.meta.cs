@@ -482,6 +482,7 @@ namespace DataVisualization.options {
     /// color, shape and size encodings is not nullable.
     /// </summary>
     OrderType? order { get; set; } 
+    Aggregate? aggregate { get; set; } 
   }
   internal interface IStyleOption {
     _LineStyleOption borderStyle { get; set; } 
@@ -512,6 +513,7 @@ namespace DataVisualization.options {
     MultiType field { get; set; } 
     MultiType label { get; set; } 
     Aggregate? aggregate { get; set; } 
+    bool excludeNulls { get; set; } 
   }
   internal interface IValueScaleOption {
     ValueScaleType? type { get; set; } 

@@ -359,10 +359,28 @@ namespace DataVisualization.options
 	public class _SortEncodingOption : _EncodingOption, ISortEncodingOption, IEncodingOption
 	{
 		private Nullable<OrderType> ___order;
+		private Nullable<Aggregate> ___aggregate;
 		public _SortEncodingOption()
 			: base()
 		{
 			this.order = null;
+		}
+		/// <summary>
+		/// When set, the groups are sorted by this aggregate of the sort field over their records.
+		/// </summary>
+		public Nullable<Aggregate> aggregate
+		{
+			get
+			{
+				return ___aggregate;
+			}
+			set
+			{
+				if (this.___aggregate != value)
+				{
+					this.___aggregate = value;
+				}
+			}
 		}
 		public Nullable<OrderType> order
 		{
@@ -406,11 +424,13 @@ namespace DataVisualization.options
 		private MultiType ___field;
 		private MultiType _label;
 		private Nullable<Aggregate> ___aggregate;
+		private bool ___excludeNulls;
 		public _ValueAggregateEncodingOption()
 			: base()
 		{
 			this.field = new MultiType(string.Empty);
 			this.label = new MultiType(null);
+			this.excludeNulls = false;
 			// Assigning null here passes the equality check because the field is already null, so
 			// the constructor does not reach value.Value.
 			this.aggregate = null;
@@ -450,6 +470,23 @@ namespace DataVisualization.options
                     
 				}
 				
+			}
+		}
+		/// <summary>
+		/// Records whose value field is null give no point for this value.
+		/// </summary>
+		public bool excludeNulls
+		{
+			get
+			{
+				return ___excludeNulls;
+			}
+			set
+			{
+				if (this.___excludeNulls != value)
+				{
+					this.___excludeNulls = value;
+				}
 			}
 		}
 		[JsonConverter(typeof(MultiTypeAdaptiveConverter))]

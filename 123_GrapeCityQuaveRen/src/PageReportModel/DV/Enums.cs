@@ -53,7 +53,7 @@ namespace GrapeCity.QuaveRen.PageReportModel.DV
 
 	public enum TextEncodingTarget { Label }
 
-	public enum ShowNulls { Gaps }
+	public enum ShowNulls { Gaps, None }
 
 	public enum TargetProperty { BackgroundColor }
 

@@ -282,7 +282,8 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                             new _ValueAggregateEncodingOption()
                             {
                                 field = GetFieldEncoding(value.Field),
-                                aggregate = GetAggregateValue(value.Aggregate)
+                                aggregate = GetAggregateValue(value.Aggregate),
+                                excludeNulls = (plot.Type == ChartType.Area || plot.Type == ChartType.Line) && ParseEnum<ShowNulls>(plot.Config.ShowNulls.ToString()) == ShowNulls.None
                             })),
                         category = GetCategoryEncoding(plot.Encodings.Category),
                         color = new _ColorEncodingOption()
@@ -518,6 +519,10 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
                 {
                     sort.order = ParseEnum<OrderType>(encoding.Sort.ToString());
                 }
+                if (encoding.SortingAggregate != AggregateType.None)
+                {
+                    sort.aggregate = ParseEnum<Aggregate>(encoding.SortingAggregate.ToString());
+                }
                 return new MultiType(sort);
             }
 
@@ -532,12 +537,12 @@ namespace GrapeCity.QuaveRen.Rendering.Components.DV
         }
 
         /// <summary>
-        /// A missing value or a name that does not parse gives no group (one point per record). The
-        /// match ignores case.
+        /// A missing value or a name that does not parse falls back to Record. The match ignores
+        /// case.
         /// </summary>
         private static Group? GetGroupValue(ValueAggregateEncoding.DetailEncoding.GroupType? group)
         {
-            Group? value = null;
+            var value = Group.Record;
             if (!group.HasValue) return value;
             if (!Enum.TryParse<Group>(group.ToString(), true, out Group x)) return value;
             return x;
