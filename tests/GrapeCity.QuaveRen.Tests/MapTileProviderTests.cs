@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GrapeCity.QuaveRen.Extensibility.Rendering.Components.Map;
+using GrapeCity.QuaveRen.Rendering.GraphicalRenderers.Map.TileProviders;
+using Xunit;
+
+namespace GrapeCity.QuaveRen.Tests
+{
+	// A map tile layer's tiles: the registered provider builds the tile URL from its UrlTemplate setting and downloads the
+	// tile over HTTP (a listener on this machine serves it); without a template the tile request fails.
+	public class MapTileProviderTests
+	{
+		private static IMapTile GetTile(IMapTileProvider provider, MapTileKey key, out Exception error)
+		{
+			IMapTile tile = null;
+			Exception failure = null;
+			using (var done = new ManualResetEventSlim())
+			{
+				provider.GetTile(key, t => { tile = t; done.Set(); }, e => { failure = e; done.Set(); });
+				Assert.True(done.Wait(TimeSpan.FromSeconds(20)));
+			}
+			error = failure;
+			return tile;
+		}
+
+		[Fact]
+		public void RegisteredProviderDownloadsTheTileFromItsUrlTemplate()
+		{
+			var listenerPort = new TcpListener(IPAddress.Loopback, 0);
+			listenerPort.Start();
+			int port = ((IPEndPoint)listenerPort.LocalEndpoint).Port;
+			listenerPort.Stop();
+
+			using (var listener = new HttpListener())
+			{
+				listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+				listener.Start();
+				string path = null;
+				listener.BeginGetContext(ar =>
+				{
+					var context = listener.EndGetContext(ar);
+					path = context.Request.Url.AbsolutePath;
+					context.Response.ContentType = "image/png";
+					context.Response.OutputStream.Write(new byte[] { 1, 2, 3 }, 0, 3);
+					context.Response.Close();
+				}, null);
+
+				var provider = new TileProvidersManager().CreateTileProvider("OpenStreetMap", false, MapTileStyle.Road, "en");
+				Exception error;
+				Assert.Null(GetTile(provider, new MapTileKey(1, 2, 3), out error));
+				Assert.IsType<InvalidOperationException>(error);
+
+				provider.Settings["UrlTemplate"] = "{protocol}://127.0.0.1:" + port + "/{z}/{x}/{y}.png";
+				var tile = GetTile(provider, new MapTileKey(1, 2, 3), out error);
+
+				Assert.Null(error);
+				Assert.Equal("/3/1/2.png", path);
+				Assert.Equal("image/png", tile.Image.MimeType);
+				Assert.Equal(new byte[] { 1, 2, 3 }, ((MemoryStream)tile.Image.Stream).ToArray());
+			}
+		}
+	}
+}
