@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Excel.Reader
       };
       // Data points are appended to the value list the new set already holds. When no points are
       // present, that list is left as created.
-      node.DataPoints?.a(values.Values, ReadDataPoint);
+      node.DataPoints?.ConvertInto(values.Values, ReadDataPoint);
       return values;
     }
 
@@ -528,37 +528,37 @@ namespace GrapeCity.Documents.Excel.Reader
       // reads the same node again and adds it a second time.
       foreach (System.String chartTag in node.ChartTags) {
         if (chartTag == "AreaChart" && node.AreaChart != null) {
-          node.AreaChart.a(container.Items, ReadAreaChart);
+          node.AreaChart.ConvertInto(container.Items, ReadAreaChart);
         } else if (chartTag == "Area3DChart" && node.Area3DChart != null) {
           container.Items.Add(ReadArea3DChart(node.Area3DChart));
         } else if (chartTag == "BarChart" && node.BarChart != null) {
-          node.BarChart.a(container.Items, ReadBarChart);
+          node.BarChart.ConvertInto(container.Items, ReadBarChart);
         } else if (chartTag == "Bar3DChart" && node.Bar3DChart != null) {
           container.Items.Add(ReadBar3DChart(node.Bar3DChart));
         } else if (chartTag == "LineChart" && node.LineChart != null) {
-          node.LineChart.a(container.Items, ReadLineChart);
+          node.LineChart.ConvertInto(container.Items, ReadLineChart);
         } else if (chartTag == "Line3DChart" && node.Line3DChart != null) {
           container.Items.Add(ReadLine3DChart(node.Line3DChart));
         } else if (chartTag == "StockChart" && node.StockChart != null) {
-          node.StockChart.a(container.Items, ReadStockChart);
+          node.StockChart.ConvertInto(container.Items, ReadStockChart);
         } else if (chartTag == "RadarChart" && node.RadarChart != null) {
           container.Items.Add(ReadRadarChart(node.RadarChart));
         } else if (chartTag == "ScatterChart" && node.ScatterChart != null) {
-          node.ScatterChart.a(container.Items, ReadScatterChart);
+          node.ScatterChart.ConvertInto(container.Items, ReadScatterChart);
         } else if (chartTag == "PieChart" && node.PieChart != null) {
-          node.PieChart.a(container.Items, ReadPieChart);
+          node.PieChart.ConvertInto(container.Items, ReadPieChart);
         } else if (chartTag == "Pie3DChart" && node.Pie3DChart != null) {
           container.Items.Add(ReadPie3DChart(node.Pie3DChart));
         } else if (chartTag == "DoughnutChart" && node.DoughnutChart != null) {
-          node.DoughnutChart.a(container.Items, ReadDoughnutChart);
+          node.DoughnutChart.ConvertInto(container.Items, ReadDoughnutChart);
         } else if (chartTag == "OfPieChart" && node.OfPieChart != null) {
-          node.OfPieChart.a(container.Items, ReadOfPieChart);
+          node.OfPieChart.ConvertInto(container.Items, ReadOfPieChart);
         } else if (chartTag == "SurfaceChart" && node.SurfaceChart != null) {
           container.Items.Add(ReadSurfaceChart(node.SurfaceChart));
         } else if (chartTag == "Surface3DChart" && node.Surface3DChart != null) {
           container.Items.Add(ReadSurface3DChart(node.Surface3DChart));
         } else if (chartTag == "BubbleChart" && node.BubbleChart != null) {
-          node.BubbleChart.a(container.Items, ReadBubbleChart);
+          node.BubbleChart.ConvertInto(container.Items, ReadBubbleChart);
         }
       }
 
@@ -706,7 +706,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ModelPlotAreaModel)line).SecondaryAxis = ReadUIntValue(node.SecondaryAxis);
       line.PlotFormat = ReadAxisTitle(node.AxisStyle);
       line.Fill = DrawingPartLoader.ConvertChartShape(node.TextFormat, shapeCache);
-      node.Options?.a(line.Labels, ReadSeriesRoot);
+      node.Options?.ConvertInto(line.Labels, ReadSeriesRoot);
       return line;
     }
 
@@ -1112,7 +1112,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ModelPlotAreaModel)text).SecondaryAxis = ReadUIntValue(node.SecondaryMarker);
       text.PlotFormat = ReadAxisTitle(node.NumberStyle);
       text.Fill = DrawingPartLoader.ConvertChartShape(node.Font, shapeCache);
-      node.PlotRegion?.a(text.Labels, ReadSeriesRoot);
+      node.PlotRegion?.ConvertInto(text.Labels, ReadSeriesRoot);
       return text;
     }
 
@@ -1246,7 +1246,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ModelPlotAreaModel)text).SecondaryAxis = ReadUIntValue(node.SecondaryMarker);
       text.PlotFormat = ReadAxisTitle(node.NumberStyle);
       text.Fill = DrawingPartLoader.ConvertChartShape(node.Font, shapeCache);
-      node.PlotRegion?.a(text.Labels, ReadSeriesRoot);
+      node.PlotRegion?.ConvertInto(text.Labels, ReadSeriesRoot);
       return text;
     }
 
@@ -1365,7 +1365,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ModelPlotAreaModel)body).SecondaryAxis = ReadUIntValue(node.Label);
       body.PlotFormat = ReadAxisTitle(node.Comment);
       body.Fill = DrawingPartLoader.ConvertChartShape(node.Annotation, shapeCache);
-      node.Point?.a(body.Labels, ReadSeriesRoot);
+      node.Point?.ConvertInto(body.Labels, ReadSeriesRoot);
       return body;
     }
 
@@ -1568,7 +1568,7 @@ namespace GrapeCity.Documents.Excel.Reader
       ((ModelPlotAreaModel)group).SecondaryAxis = ReadUIntValue(node.SecondarySeries);
       ((ModelPlotAreaModel)group).PlotFormat = ReadAxisTitle(node.Marker);
       ((ModelPlotAreaModel)group).Fill = DrawingPartLoader.ConvertChartShape(node.TextStyle, shapeCache);
-      node.Trendline?.a(group.Labels, ReadSeriesRoot);
+      node.Trendline?.ConvertInto(group.Labels, ReadSeriesRoot);
       return group;
     }
 
