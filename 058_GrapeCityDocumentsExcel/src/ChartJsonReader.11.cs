@@ -539,7 +539,7 @@ internal partial class ChartJsonReader
     /// </summary>
     public static LegendPosition2 ReadTickLabelPositionEnum(Newtonsoft.Json.JsonTextReader reader)
     {
-        LegendPosition2 result = LegendPosition2.Bottom;
+        LegendPosition2 result = LegendPosition2.b;
         int depth = reader.Depth;
         while (reader.Read() && (reader.TokenType != Newtonsoft.Json.JsonToken.EndObject || depth < reader.Depth))
         {

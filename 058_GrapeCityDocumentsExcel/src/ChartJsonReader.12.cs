@@ -670,17 +670,17 @@ namespace GrapeCity.Documents.Excel
             switch (a)
             {
                 case 1:
-                    return LegendLayoutPosition.Top;
+                    return LegendLayoutPosition.t;
                 case 2:
-                    return LegendLayoutPosition.Right;
+                    return LegendLayoutPosition.r;
                 case 3:
-                    return LegendLayoutPosition.Left;
+                    return LegendLayoutPosition.l;
                 case 4:
-                    return LegendLayoutPosition.Bottom;
+                    return LegendLayoutPosition.b;
                 case 5:
-                    return LegendLayoutPosition.TopRight;
+                    return LegendLayoutPosition.tr;
             }
-            return LegendLayoutPosition.Left;
+            return LegendLayoutPosition.l;
         }
 
         /// <summary>

@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode ReadColorSchemeValue(Newtonsoft.Json.JsonTextReader a)
         {
-            GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode c = GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode.Color2;
+            GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode c = GrapeCity.Documents.Excel.Drawing.OOModels.ColorMode.clr;
             var endLevel = a.Depth;
             while (a.Read())
             {

@@ -440,7 +440,7 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteAttributeString("pos", title.ArrowType.ToString());
             }
-            if (title.Alignment != OOModels.ScaleAnchor.Center)
+            if (title.Alignment != OOModels.ScaleAnchor.ctr)
             {
                 writer.WriteAttributeString("align", title.Alignment.ToString());
             }
@@ -1803,7 +1803,7 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteAttributeString("pos", legend.Size.b.ToString());
             }
-            if (legend.Mode != OOModels.ScaleAnchor.Center)
+            if (legend.Mode != OOModels.ScaleAnchor.ctr)
             {
                 writer.WriteAttributeString("align", legend.Mode.ToString());
             }

@@ -2075,7 +2075,7 @@ namespace GrapeCity.Documents.Excel
 
   internal static ColorMode ParseBlendMode(string value)
   {
-   return value == null ? ColorMode.Color2 : AutoIo.ValueConversions.ParseEnum(value, ColorMode.Color2);
+   return value == null ? ColorMode.clr : AutoIo.ValueConversions.ParseEnum(value, ColorMode.clr);
   }
 
   internal static ChartModel ConvertRangeAnchor(ChartElementData node)

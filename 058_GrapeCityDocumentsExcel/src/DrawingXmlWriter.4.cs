@@ -355,7 +355,7 @@ namespace GrapeCity.Documents.Excel
 				case ValueSourceType.pos:
 					writer.WriteValue(0);
 					return;
-				case ValueSourceType.Automatic2:
+				case ValueSourceType.auto:
 					return;
 				case ValueSourceType.val:
 					writer.WriteValue(1);

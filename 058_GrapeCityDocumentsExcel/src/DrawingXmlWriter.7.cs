@@ -1337,19 +1337,19 @@ namespace GrapeCity.Documents.Excel
 			// change the output.
 			switch (eh)
 			{
-				case DrawingModels.LegendLayoutPosition.Bottom:
+				case DrawingModels.LegendLayoutPosition.b:
 					w.WriteValue(4);
 					break;
-				case DrawingModels.LegendLayoutPosition.TopRight:
+				case DrawingModels.LegendLayoutPosition.tr:
 					w.WriteValue(5);
 					break;
-				case DrawingModels.LegendLayoutPosition.Left:
+				case DrawingModels.LegendLayoutPosition.l:
 					w.WriteValue(3);
 					break;
-				case DrawingModels.LegendLayoutPosition.Right:
+				case DrawingModels.LegendLayoutPosition.r:
 					w.WriteValue(2);
 					break;
-				case DrawingModels.LegendLayoutPosition.Top:
+				case DrawingModels.LegendLayoutPosition.t:
 					w.WriteValue(1);
 					break;
 				// An unlisted position writes nothing, which leaves legendPos named but without a

@@ -365,7 +365,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static SizeTarget ReadPlotAreaType(Newtonsoft.Json.JsonTextReader reader)
         {
-            var result = SizeTarget.Area2;
+            var result = SizeTarget.area;
             int depth = reader.Depth;
             // If called with the reader on a scalar rather than an object, this loop can run past
             // the value until an EndObject at or above the starting depth.
@@ -426,7 +426,7 @@ namespace GrapeCity.Documents.Excel
                 case 3:
                     return ValueSourceType.cust;
                 default:
-                    return ValueSourceType.Automatic2;
+                    return ValueSourceType.auto;
             }
         }
 
@@ -1245,7 +1245,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static ErrorBarDirection2 ReadErrBarType(Newtonsoft.Json.JsonTextReader reader)
         {
-            var result = ErrorBarDirection2.Both2;
+            var result = ErrorBarDirection2.both;
             int depth = reader.Depth;
             while (reader.Read())
             {

@@ -863,7 +863,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     target.LineStyle = null;
                     continue;
                   }
-                  target.LineStyle = ChartJsonReader.ReadNoFillProperties(reader, handler);
+                  target.LineStyle = DrawingJsonReader.ReadNoFillProperties(reader, handler);
                   continue;
                 }
                 throw handler.CreateException("Error reading from JsonReader. File was truncated.");
@@ -875,7 +875,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     target.LineDash = null;
                     continue;
                   }
-                  target.LineDash = ChartJsonReader.ReadColorChoice(reader, handler);
+                  target.LineDash = DrawingJsonReader.ReadColorChoice(reader, handler);
                   continue;
                 }
                 throw handler.CreateException("Error reading from JsonReader. File was truncated.");
@@ -887,7 +887,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     target.TextSpacing = null;
                     continue;
                   }
-                  target.TextSpacing = ChartJsonReader.ReadGradientFillProperties(reader, handler);
+                  target.TextSpacing = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
                   continue;
                 }
                 throw handler.CreateException("Error reading from JsonReader. File was truncated.");
@@ -911,7 +911,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                     target.TextBorder = null;
                     continue;
                   }
-                  target.TextBorder = ChartJsonReader.ReadPatternFillProperties(reader, handler);
+                  target.TextBorder = DrawingJsonReader.ReadPatternFillProperties(reader, handler);
                   continue;
                 }
                 throw handler.CreateException("Error reading from JsonReader. File was truncated.");

@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (reader.TokenType == JsonToken.Null)
                   target.Marker = null;
                 else
-                  target.Marker = ChartJsonReader.ReadNoFillProperties(reader, handler);
+                  target.Marker = DrawingJsonReader.ReadNoFillProperties(reader, handler);
                 break;
               case "solidFill":
                 if (!reader.Read())
@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (reader.TokenType == JsonToken.Null)
                   target.Parts = null;
                 else
-                  target.Parts = ChartJsonReader.ReadColorChoice(reader, handler);
+                  target.Parts = DrawingJsonReader.ReadColorChoice(reader, handler);
                 break;
               case "gradFill":
                 if (!reader.Read())
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (reader.TokenType == JsonToken.Null)
                   target.Series = null;
                 else
-                  target.Series = ChartJsonReader.ReadGradientFillProperties(reader, handler);
+                  target.Series = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
                 break;
               case "pattFill":
                 if (!reader.Read())
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (reader.TokenType == JsonToken.Null)
                   target.Sides = null;
                 else
-                  target.Sides = ChartJsonReader.ReadPatternFillProperties(reader, handler);
+                  target.Sides = DrawingJsonReader.ReadPatternFillProperties(reader, handler);
                 break;
               default:
                 // An unknown key is passed on together with its whole value. Afterwards the reader
@@ -414,7 +414,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (reader.TokenType == JsonToken.Null)
                   target.PathStyle = null;
                 else
-                  target.PathStyle = ChartJsonReader.ReadNoFillProperties(reader, handler);
+                  target.PathStyle = DrawingJsonReader.ReadNoFillProperties(reader, handler);
                 break;
               // The extension list is read as a whole by ReadOfficeArtExtensionList, and a null
               // clears it.
@@ -432,7 +432,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (reader.TokenType == JsonToken.Null)
                   target.FontStyle = null;
                 else
-                  target.FontStyle = ChartJsonReader.ReadColorChoice(reader, handler);
+                  target.FontStyle = DrawingJsonReader.ReadColorChoice(reader, handler);
                 break;
               case "gradFill":
                 if (!reader.Read())
@@ -440,7 +440,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (reader.TokenType == JsonToken.Null)
                   target.MarkerStyle = null;
                 else
-                  target.MarkerStyle = ChartJsonReader.ReadGradientFillProperties(reader, handler);
+                  target.MarkerStyle = DrawingJsonReader.ReadGradientFillProperties(reader, handler);
                 break;
               case "pattFill":
                 if (!reader.Read())
@@ -448,7 +448,7 @@ namespace GrapeCity.Documents.Excel.AutoIo
                 if (reader.TokenType == JsonToken.Null)
                   target.TextBody = null;
                 else
-                  target.TextBody = ChartJsonReader.ReadPatternFillProperties(reader, handler);
+                  target.TextBody = DrawingJsonReader.ReadPatternFillProperties(reader, handler);
                 break;
               case "prstDash":
                 if (!reader.Read())

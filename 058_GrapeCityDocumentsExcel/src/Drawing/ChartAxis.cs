@@ -2330,23 +2330,23 @@ namespace GrapeCity.Documents.Excel.Drawing
       {
         if (ChartTypeHelper.IsBarType(this.Chart.ChartKind))
         {
-          return LegendPosition2.Left;
+          return LegendPosition2.l;
         }
 
-        return LegendPosition2.Bottom;
+        return LegendPosition2.b;
       }
 
       if (this.Type == AxisType.Value)
       {
         if (this.Group == AxisGroup.Primary)
         {
-          return LegendPosition2.Left;
+          return LegendPosition2.l;
         }
 
-        return LegendPosition2.Right;
+        return LegendPosition2.r;
       }
 
-      return LegendPosition2.Bottom;
+      return LegendPosition2.b;
     }
 
     private BoundsFormat BuildScaleModel(bool a = true)

@@ -1074,11 +1074,11 @@ namespace GrapeCity.Documents.Excel.Drawing
                 {
                     if (ChartTypeHelper.IsBarType(this.chart.ChartKind))
                     {
-                        valueData.AxisPosition = OOModels.LegendPosition2.Bottom;
+                        valueData.AxisPosition = OOModels.LegendPosition2.b;
                     }
                     else
                     {
-                        valueData.AxisPosition = OOModels.LegendPosition2.Right;
+                        valueData.AxisPosition = OOModels.LegendPosition2.r;
                     }
                 }
                 valueData.Series = new OOModels.AlignmentHolder

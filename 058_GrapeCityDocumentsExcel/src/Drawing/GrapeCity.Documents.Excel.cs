@@ -1512,23 +1512,23 @@ namespace GrapeCity.Documents.Excel.Drawing
         public static OOModels.LegendLayoutPosition ToModelLegendPosition(LegendPosition type)
         {
             // Custom keeps the Bottom default. Corner maps to TopRight and back.
-            var newType = OOModels.LegendLayoutPosition.Bottom;
+            var newType = OOModels.LegendLayoutPosition.b;
             switch (type)
             {
                 case LegendPosition.Top:
-                    newType = OOModels.LegendLayoutPosition.Top;
+                    newType = OOModels.LegendLayoutPosition.t;
                     break;
                 case LegendPosition.Right:
-                    newType = OOModels.LegendLayoutPosition.Right;
+                    newType = OOModels.LegendLayoutPosition.r;
                     break;
                 case LegendPosition.Left:
-                    newType = OOModels.LegendLayoutPosition.Left;
+                    newType = OOModels.LegendLayoutPosition.l;
                     break;
                 case LegendPosition.Bottom:
-                    newType = OOModels.LegendLayoutPosition.Bottom;
+                    newType = OOModels.LegendLayoutPosition.b;
                     break;
                 case LegendPosition.Corner:
-                    newType = OOModels.LegendLayoutPosition.TopRight;
+                    newType = OOModels.LegendLayoutPosition.tr;
                     break;
                 case LegendPosition.Custom:
                     break;
@@ -1547,19 +1547,19 @@ namespace GrapeCity.Documents.Excel.Drawing
             var newType = LegendPosition.Bottom;
             switch (type)
             {
-                case OOModels.LegendLayoutPosition.Bottom:
+                case OOModels.LegendLayoutPosition.b:
                     newType = LegendPosition.Bottom;
                     break;
-                case OOModels.LegendLayoutPosition.TopRight:
+                case OOModels.LegendLayoutPosition.tr:
                     newType = LegendPosition.Corner;
                     break;
-                case OOModels.LegendLayoutPosition.Left:
+                case OOModels.LegendLayoutPosition.l:
                     newType = LegendPosition.Left;
                     break;
-                case OOModels.LegendLayoutPosition.Right:
+                case OOModels.LegendLayoutPosition.r:
                     newType = LegendPosition.Right;
                     break;
-                case OOModels.LegendLayoutPosition.Top:
+                case OOModels.LegendLayoutPosition.t:
                     newType = LegendPosition.Top;
                     break;
             }
@@ -2040,7 +2040,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         public static OOModels.Bar3DShape ToModelBarShape(BarShape shape)
         {
             // Box uses the Box2 default. Unlisted shapes also fall back to it.
-            var barShapeTemp = OOModels.Bar3DShape.Box2;
+            var barShapeTemp = OOModels.Bar3DShape.box;
             switch (shape)
             {
                 case BarShape.PyramidToPoint:
@@ -2081,7 +2081,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 case OOModels.Bar3DShape.coneToMax:
                     barShapeTemp = BarShape.ConeToMax;
                     break;
-                case OOModels.Bar3DShape.Box2:
+                case OOModels.Bar3DShape.box:
                     barShapeTemp = BarShape.Box;
                     break;
                 case OOModels.Bar3DShape.cylinder:
@@ -2488,7 +2488,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             var newType = ErrorBarInclude.Both;
             switch (type)
             {
-                case OOModels.ErrorBarDirection2.Both2:
+                case OOModels.ErrorBarDirection2.both:
                     newType = ErrorBarInclude.Both;
                     break;
                 case OOModels.ErrorBarDirection2.minus:
@@ -2504,11 +2504,11 @@ namespace GrapeCity.Documents.Excel.Drawing
 
         public static OOModels.ErrorBarDirection2 ToModelErrorBarInclude(ErrorBarInclude type)
         {
-            var newType = OOModels.ErrorBarDirection2.Both2;
+            var newType = OOModels.ErrorBarDirection2.both;
             switch (type)
             {
                 case ErrorBarInclude.Both:
-                    newType = OOModels.ErrorBarDirection2.Both2;
+                    newType = OOModels.ErrorBarDirection2.both;
                     break;
                 case ErrorBarInclude.Minus:
                     newType = OOModels.ErrorBarDirection2.minus;
@@ -2669,12 +2669,12 @@ namespace GrapeCity.Documents.Excel.Drawing
             if (size == SizeRepresents.SizeIsWidth)
                 return OOModels.SizeTarget.Width;
             else
-                return OOModels.SizeTarget.Area2;
+                return OOModels.SizeTarget.area;
         }
 
         public static SizeRepresents FromModelSizeRepresents(OOModels.SizeTarget size)
         {
-            if (size == OOModels.SizeTarget.Area2)
+            if (size == OOModels.SizeTarget.area)
                 return SizeRepresents.SizeIsArea;
             else
                 return SizeRepresents.SizeIsWidth;
@@ -3866,7 +3866,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 // Automatic2 has no API value and reads as SplitByPosition, which is written back
                 // as pos.
-                case OOModels.ValueSourceType.Automatic2:
+                case OOModels.ValueSourceType.auto:
                     newType = ChartSplitType.SplitByPosition;
                     break;
                 case OOModels.ValueSourceType.cust:

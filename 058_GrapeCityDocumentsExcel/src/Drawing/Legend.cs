@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         private readonly LegendEntryCollection legendEntries;
         private const double DefaultFontSize = 9;
         private LegendPosition position = LegendPosition.Right;
-        private ScaleAnchor mode = ScaleAnchor.Center;
+        private ScaleAnchor mode = ScaleAnchor.ctr;
         private bool overlay;
         private GrapeCity.Documents.Excel.Drawing.OOModels.ShapeOptions model;
 

@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Excel.Forms
       items.Items.Add(geometryModel);
       definition.LayoutInfo = new ChartOptions3();
       ChartOptions3 chartOptions = definition.LayoutInfo;
-      chartOptions.ColorMode = ColorMode.Auto2;
+      chartOptions.ColorMode = ColorMode.auto;
       chartOptions.Title = new LineEndSettings();
       LineEndSettings lineEnds = chartOptions.Title;
       lineEnds.HeadStyle = new OoLongRangeB();

@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
             definition.LayoutInfo = new ChartOptions3();
             var layout = definition.LayoutInfo;
-            layout.ColorMode = ColorMode.Auto2;
+            layout.ColorMode = ColorMode.auto;
             layout.Title = new LineEndSettings();
             var lineEnds = layout.Title;
             lineEnds.HeadStyle = new OoLongRangeB();

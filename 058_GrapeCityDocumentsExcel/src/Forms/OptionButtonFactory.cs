@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Excel.Forms
       items.Items.Add((OOModels.OoModelBase) geometryModel);
       definition.LayoutInfo = new OOModels.ChartOptions3();
       OOModels.ChartOptions3 layout = definition.LayoutInfo;
-      layout.ColorMode = OOModels.ColorMode.Auto2;
+      layout.ColorMode = OOModels.ColorMode.auto;
       layout.Title = new OOModels.LineEndSettings();
       OOModels.LineEndSettings lineEnd = layout.Title;
       lineEnd.HeadStyle = new OOModels.OoLongRangeB();

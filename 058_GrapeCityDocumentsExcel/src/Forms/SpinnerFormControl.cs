@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Excel.Forms
             extensions.Items.Add(creationExtension);
             definition.LayoutInfo = new ChartOptions3();
             ChartOptions3 properties = definition.LayoutInfo;
-            properties.ColorMode = ColorMode.Auto2;
+            properties.ColorMode = ColorMode.auto;
             properties.Title = new LineEndSettings();
             LineEndSettings lineEnds = properties.Title;
             lineEnds.HeadStyle = new OoLongRangeB();

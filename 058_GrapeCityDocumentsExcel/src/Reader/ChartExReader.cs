@@ -272,7 +272,7 @@ namespace GrapeCity.Documents.Excel.Reader
             return new  GrapeCity.Documents.Excel.Drawing.OOModels.DataSeries
             {
                 ArrowType = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.DataLabelAnchor.Top),
-                Alignment = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Caption, Drawing.OOModels.ScaleAnchor.Center),
+                Alignment = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Caption, Drawing.OOModels.ScaleAnchor.ctr),
                 Geometry = (GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag)GrapeCity.Documents.Excel.AutoIo.ValueConversions.IsEnabled(a.Tag, null),
                 Position = this.ConvertGroupedExtension(a.DataPair),
                 Transform = DrawingPartLoader.ConvertChartShape(a.Layout, sharedObjects),
@@ -656,9 +656,9 @@ namespace GrapeCity.Documents.Excel.Reader
             {
                 Size = new GrapeCity.Documents.Excel.Drawing.OOModels.FormatRef
                 {
-                    Value = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.LegendLayoutPosition.Right)
+                    Value = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.LegendLayoutPosition.r)
                 },
-                Mode = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Title, GrapeCity.Documents.Excel.Drawing.OOModels.ScaleAnchor.Center),
+                Mode = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Title, GrapeCity.Documents.Excel.Drawing.OOModels.ScaleAnchor.ctr),
                 Owner = (GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag)GrapeCity.Documents.Excel.AutoIo.ValueConversions.IsEnabled(a.Description, null),
                 Frame = DrawingPartLoader.ConvertChartShape(a.Drawing, sharedObjects),
                 Style = DrawingPartLoader.ConvertTableGrid(a.Line, sharedObjects),

@@ -951,7 +951,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new ResizeModeOption()
       {
-        Mode = ValueConversions.ParseEnum<ErrorBarDirection2>(node.Label, ErrorBarDirection2.Both2),
+        Mode = ValueConversions.ParseEnum<ErrorBarDirection2>(node.Label, ErrorBarDirection2.both),
       };
     }
 
@@ -1411,7 +1411,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new BoxShapeOption()
       {
-        Shape = ValueConversions.ParseEnum<Bar3DShape>(node.Value, Bar3DShape.Box2),
+        Shape = ValueConversions.ParseEnum<Bar3DShape>(node.Value, Bar3DShape.box),
       };
     }
 
@@ -1473,7 +1473,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new AutoModeOption()
       {
-        Mode = ValueConversions.ParseEnum<ValueSourceType>(node.Value, ValueSourceType.Automatic2),
+        Mode = ValueConversions.ParseEnum<ValueSourceType>(node.Value, ValueSourceType.auto),
       };
     }
 
@@ -1608,7 +1608,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new FillAreaOption()
       {
-        Area = ValueConversions.ParseEnum<SizeTarget>(node.Text, SizeTarget.Area2),
+        Area = ValueConversions.ParseEnum<SizeTarget>(node.Text, SizeTarget.area),
       };
     }
 
@@ -1779,7 +1779,7 @@ namespace GrapeCity.Documents.Excel.Reader
       if (node == null) { return null; };
       return new FormatRef()
       {
-        Value = ValueConversions.ParseEnum<LegendLayoutPosition>(node.Text, LegendLayoutPosition.Right),
+        Value = ValueConversions.ParseEnum<LegendLayoutPosition>(node.Text, LegendLayoutPosition.r),
       };
     }
 

@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             plotEncodings.values = this.CreateValueEncodings(options, valueField, categoryField);
             // Funnel, radar and stacked bar charts get an explicit category encoding that drops
             // nulls; these are also the kinds whose value encoding lists the value field alone.
-            if (ChartTypeHelper.IsFunnel(chartType) || options.ChartKind == "Radar" || (options.ChartKind == "Bar" && options.Grouping == Group.Stacked))
+            if (ChartTypeHelper.IsFunnel(chartType) || options.ChartKind == "Radar" || (options.ChartKind == "Bar" && options.Grouping == Group.Stack))
             {
                 plotEncodings.category = new _CategoryEncodingOption();
                 plotEncodings.category.field = categoryField;
@@ -536,7 +536,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
             // Sunburst rings are always stacked whatever grouping the options hold.
             if (options.ChartKind == "Sunburst")
             {
-                detailOption.group = Group.Stacked;
+                detailOption.group = Group.Stack;
             }
             // Funnels leave out null details so empty steps are not drawn.
             if (options.IsFunnel)
@@ -582,7 +582,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
                 fieldsOption = new _FieldsValueEncodingOption();
                 fieldsOption.field = "value";
             }
-            else if (options.ChartKind == "Radar" || (options.ChartKind == "Bar" && options.Grouping == Group.Stacked))
+            else if (options.ChartKind == "Radar" || (options.ChartKind == "Bar" && options.Grouping == Group.Stack))
             {
                 fieldsOption = new _FieldsValueEncodingOption();
                 fieldsOption.field = valueField;

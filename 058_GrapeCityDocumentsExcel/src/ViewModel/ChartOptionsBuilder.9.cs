@@ -330,14 +330,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
         case ChartType.ColumnStacked3D:
         case ChartType.ColumnStacked1003D:
           options.ChartKind = "Bar";
-          options.Grouping = Group.Stacked;
+          options.Grouping = Group.Stack;
           break;
         case ChartType.BarStacked:
         case ChartType.BarStacked100:
         case ChartType.BarStacked3D:
         case ChartType.BarStacked1003D:
           options.ChartKind = "Bar";
-          options.Grouping = Group.Stacked;
+          options.Grouping = Group.Stack;
           options.IsHorizontal = true;
           break;
         case ChartType.BarClustered:
@@ -358,12 +358,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
         case ChartType.LineStacked:
         case ChartType.LineStacked100:
           options.ChartKind = "Line";
-          options.Grouping = Group.Stacked;
+          options.Grouping = Group.Stack;
           break;
         case ChartType.LineMarkersStacked:
         case ChartType.LineMarkersStacked100:
           options.ChartKind = "Line";
-          options.Grouping = Group.Stacked;
+          options.Grouping = Group.Stack;
           options.HasMarkers = true;
           break;
         case ChartType.Area3D:
@@ -375,7 +375,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
         case ChartType.AreaStacked3D:
         case ChartType.AreaStacked1003D:
           options.ChartKind = "Area";
-          options.Grouping = Group.Stacked;
+          options.Grouping = Group.Stack;
           break;
         case ChartType.XYScatter:
           options.ChartKind = "Scatter";
@@ -401,14 +401,14 @@ namespace GrapeCity.Documents.Excel.ViewModel
         case ChartType.PieExploded3D:
         case ChartType.BarOfPie:
           options.ChartKind = "Bar";
-          options.Grouping = Group.Stacked;
+          options.Grouping = Group.Stack;
           options.IsPieBased = true;
           break;
         case ChartType.Doughnut:
         case ChartType.DoughnutExploded:
           options.ChartKind = "Bar";
           options.IsPieBased = true;
-          options.Grouping = Group.Stacked;
+          options.Grouping = Group.Stack;
           options.IsDoughnut = true;
           break;
         case ChartType.Sunburst:
@@ -639,19 +639,19 @@ namespace GrapeCity.Documents.Excel.ViewModel
     private static readonly Dictionary<LegendPosition2, AxisPosition> AxisPositionByEdge = new Dictionary<LegendPosition2, AxisPosition>
     {
       {
-        LegendPosition2.Bottom,
+        LegendPosition2.b,
         AxisPosition.Start
       },
       {
-        LegendPosition2.Top,
+        LegendPosition2.t,
         AxisPosition.End
       },
       {
-        LegendPosition2.Left,
+        LegendPosition2.l,
         AxisPosition.Start
       },
       {
-        LegendPosition2.Right,
+        LegendPosition2.r,
         AxisPosition.End
       }
     };
@@ -661,20 +661,20 @@ namespace GrapeCity.Documents.Excel.ViewModel
     private static readonly Dictionary<LegendPosition2, LegendPosition2> OppositeEdges = new Dictionary<LegendPosition2, LegendPosition2>
     {
       {
-        LegendPosition2.Bottom,
-        LegendPosition2.Top
+        LegendPosition2.b,
+        LegendPosition2.t
       },
       {
-        LegendPosition2.Top,
-        LegendPosition2.Bottom
+        LegendPosition2.t,
+        LegendPosition2.b
       },
       {
-        LegendPosition2.Left,
-        LegendPosition2.Right
+        LegendPosition2.l,
+        LegendPosition2.r
       },
       {
-        LegendPosition2.Right,
-        LegendPosition2.Left
+        LegendPosition2.r,
+        LegendPosition2.l
       }
     };
     private static readonly Dictionary<TickMark, GrapeCity.DataVisualization.Options.TickMark> TickMarkMap = new Dictionary<TickMark, GrapeCity.DataVisualization.Options.TickMark>
