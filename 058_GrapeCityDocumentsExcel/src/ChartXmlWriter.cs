@@ -436,7 +436,7 @@ namespace GrapeCity.Documents.Excel
         public static void WriteChartTitle(XmlWriter writer, string prefix, string localName, string ns, OOModels.DataSeries title)
         {
             StartElement(writer, prefix, localName, ns);
-            if (title.ArrowType != OOModels.DataLabelAnchor.Top)
+            if (title.ArrowType != OOModels.DataLabelAnchor.t)
             {
                 writer.WriteAttributeString("pos", title.ArrowType.ToString());
             }

@@ -534,7 +534,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static GrapeCity.Documents.Excel.Drawing.OOModels.TextAlignment2 ReadTextAlignment(Newtonsoft.Json.JsonTextReader reader)
         {
-            var result = GrapeCity.Documents.Excel.Drawing.OOModels.TextAlignment2.Center;
+            var result = GrapeCity.Documents.Excel.Drawing.OOModels.TextAlignment2.ctr;
             int depth = reader.Depth;
             while (reader.Read())
             {

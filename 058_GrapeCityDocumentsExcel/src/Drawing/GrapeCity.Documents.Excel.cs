@@ -2667,7 +2667,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             // Only SizeIsWidth maps to Width; every other value becomes Area2.
             if (size == SizeRepresents.SizeIsWidth)
-                return OOModels.SizeTarget.Width;
+                return OOModels.SizeTarget.w;
             else
                 return OOModels.SizeTarget.area;
         }

@@ -556,7 +556,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			// These shape kinds always get a rebuilt camera; other kinds reuse the loaded camera
 			// or write none.
-			if (_shape.Kind == ShapeKind.Autoshape || _shape.Kind == ShapeKind.GroupShape || _shape.Kind == ShapeKind.Picture)
+			if (_shape.Kind == ShapeKind.Shape || _shape.Kind == ShapeKind.GroupShape || _shape.Kind == ShapeKind.Picture)
 			{
 				return new OOModels.ChartDisplayOptions()
 				{

@@ -203,14 +203,14 @@ internal class PdfFormWriter : ViewModelRendererBase
   {
     switch (textAlignment)
     {
-      case TextAlignment2.Left:
-        return VariableTextJustification.Left;
-      case TextAlignment2.Center:
-        return VariableTextJustification.Center;
-      case TextAlignment2.Right:
-        return VariableTextJustification.Right;
+      case TextAlignment2.l:
+        return VariableTextJustification.LeftJustified;
+      case TextAlignment2.ctr:
+        return VariableTextJustification.Centered;
+      case TextAlignment2.r:
+        return VariableTextJustification.RightJustified;
       default:
-        return VariableTextJustification.Left;
+        return VariableTextJustification.LeftJustified;
     }
   }
 

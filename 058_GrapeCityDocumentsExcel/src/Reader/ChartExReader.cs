@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Excel.Reader
 
             return new  GrapeCity.Documents.Excel.Drawing.OOModels.DataSeries
             {
-                ArrowType = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.DataLabelAnchor.Top),
+                ArrowType = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Name, Drawing.OOModels.DataLabelAnchor.t),
                 Alignment = GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseEnum(a.Caption, Drawing.OOModels.ScaleAnchor.ctr),
                 Geometry = (GrapeCity.Documents.Excel.Drawing.OOModels.BoolFlag)GrapeCity.Documents.Excel.AutoIo.ValueConversions.IsEnabled(a.Tag, null),
                 Position = this.ConvertGroupedExtension(a.DataPair),

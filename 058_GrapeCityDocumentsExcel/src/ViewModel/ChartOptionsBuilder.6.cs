@@ -603,12 +603,12 @@ namespace GrapeCity.Documents.Excel.ViewModel
             }
             bar.type = "ErrorBar";
             bar.display = GetOverlayDisplay(errorBar.Context.ChartType);
-            bar.orientation = errorBar.Direction == Drawing.ErrorBarDirection.Y ? ErrorBarOrientation.Y : ErrorBarOrientation.X;
+            bar.orientation = errorBar.Direction == Drawing.ErrorBarDirection.Y ? ErrorBarOrientation.Vertical : ErrorBarOrientation.Horizontal;
             // Bar charts are drawn with swapped axes, so their error bars always run along X
             // whatever direction is set.
             if (ChartTypeHelper.IsBarType(errorBar.Context.ChartType))
             {
-                bar.orientation = ErrorBarOrientation.X;
+                bar.orientation = ErrorBarOrientation.Horizontal;
             }
             bar.direction = ToErrorBarDirection(errorBar.Include);
             bar.errorType = ToErrorBarErrorType(errorBar.ErrorType);
