@@ -400,7 +400,7 @@ namespace GrapeCity.Documents.Excel
     StyleOptions = ConvertChartContainer(node.Lock),
     SeriesOptions = ConvertChartArea(node.Alignment),
     ShapeObject = ConvertChartLayout(node.CellFormat),
-    GrapeCity.Documents.Excel.AutoIo.Drawing.LayoutOptions = ConvertLegend(node.CellBorder),
+    LayoutOptions = ConvertLegend(node.CellBorder),
    };
   }
 
@@ -1129,7 +1129,7 @@ namespace GrapeCity.Documents.Excel
     LineOptions = ConvertSolidFill(node.ShapeName),
     FillOptions = ConvertGradientStops(node.SeriesList),
     MarkerOptions = ConvertGradientFill(node.Fill),
-    GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions = ConvertPatternFill(node.Line),
+    DataOptions = ConvertPatternFill(node.Line),
     BorderOptions = ConvertBlipFill(node.Effect),
    };
   }

@@ -847,7 +847,7 @@ namespace GrapeCity.Documents.Excel
 			return new PictureFill
 			{
 				Layer1 = ConvertParagraphProps(styleSet.Layer1, formatEntry),
-				GrapeCity.Documents.Excel.AutoIo.Drawing.ImageData = ConvertExtensionList(styleSet.StyleRef, formatEntry),
+				ImageData = ConvertExtensionList(styleSet.StyleRef, formatEntry),
 				Layer2 = ConvertParagraphProps(styleSet.Layer2, formatEntry),
 				Layer3 = ConvertParagraphProps(styleSet.Layer3, formatEntry),
 				Layer4 = ConvertParagraphProps(styleSet.Layer4, formatEntry),
@@ -2710,7 +2710,7 @@ namespace GrapeCity.Documents.Excel
 				TextBody = ConvertTextBodyFormat(shape.SmartArt, formatEntry),
 				ErrorBars = ConvertErrorBarFormat(shape.Hyperlink),
 				Trendline = ConvertTrendlineFormat(shape.MarkerStyle),
-				GrapeCity.Documents.Excel.AutoIo.Drawing.DataPoint = ConvertAreaFormat(shape.BorderStyle),
+				DataPoint = ConvertAreaFormat(shape.BorderStyle),
 				DataPoints = ValueConversions.ToList<PartFormats>(ConvertShapeFormatParts(shape.FontStyle)),
 				SeriesData = ConvertShapeSettings(shape.ShapeStyle, formatEntry),
 				Ticks = ConvertValueAxisFormat(shape.ShapeEffects, formatEntry),

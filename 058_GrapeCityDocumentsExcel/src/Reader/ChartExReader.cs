@@ -16,12 +16,12 @@ namespace GrapeCity.Documents.Excel.Reader
         GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesBinding seriesBinding;
         Dictionary<string, List<object>> sharedObjects;
 
-        public ChartExReader(GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesBinding chart, ReadContext loadContext)
+        public ChartExReader(GrapeCity.Documents.Excel.Drawing.OOModels.ChartSeriesBinding chart, WorkbookContext loadContext)
         {
             sharedObjects = new Dictionary<string, List<object>>();
             seriesBinding = chart;
             dataBinding = chart.Binding;
-            base.a = loadContext;
+            base.Context = loadContext;
         }
 
         public override void ReadChart(Stream a)

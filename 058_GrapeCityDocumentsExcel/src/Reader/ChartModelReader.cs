@@ -29,16 +29,16 @@ namespace GrapeCity.Documents.Excel.Reader
     private ChartSeriesBinding seriesBinding;
     private Dictionary<string, List<object>> shapeCache;
 
-    public ChartModelReader(ChartSeriesBinding seriesBinding, ReadContext context)
+    public ChartModelReader(ChartSeriesBinding seriesBinding, WorkbookContext context)
     {
       // One shape cache is shared by every conversion this reader makes for a chart. Shapes
       // converted earlier can therefore be reused by later ConvertChartShape and ConvertTableGrid
       // calls.
       shapeCache = new Dictionary<string, List<object>>();
-      this.seriesBinding = seriesBinding; binding = seriesBinding.Binding; base.a = context;
+      this.seriesBinding = seriesBinding; binding = seriesBinding.Binding; base.Context = context;
     }
 
-    public override void ReadChartStream(System.IO.Stream stream)
+    public override void ReadChart(System.IO.Stream stream)
     {
       cuk reader = new cuk();
       reader.ave(stream);
@@ -55,13 +55,13 @@ namespace GrapeCity.Documents.Excel.Reader
       return this.ReadChart(node.Body);
     }
 
-    private ChartPartModel ReadChart(ChartModel node) {
+    private ChartPartModel ReadChart(GrapeCity.Documents.Excel.AutoIo.Chart.ChartModel node) {
       if (node == null) { return null; };
       return new ChartPartModel()
       {
-        TitleModel = (BoolFlag)ValueConversions.IsEnabled(node.TitleFormat?.b, null),
+        TitleModel = (BoolFlag)ValueConversions.IsEnabled(node.TitleFormat?.Text, null),
         Legend = this.ReadCaption(node.Caption),
-        Caption = (BoolFlag)ValueConversions.IsEnabled(node.LegendFormat?.b, null),
+        Caption = (BoolFlag)ValueConversions.IsEnabled(node.LegendFormat?.Text, null),
         ChartArea = this.ReadLegendInfo(node.Legend),
         AxisSet = ReadAxisLabels(node.AxisLabels),
         GridlineSet = ReadSeriesFormats(node.PlotAreaFormats),
@@ -141,13 +141,13 @@ namespace GrapeCity.Documents.Excel.Reader
       };
     }
 
-    private DataSeries ReadAxisGroup(AxisGroup2 node) {
+    private DataSeries ReadAxisGroup(GrapeCity.Documents.Excel.AutoIo.Chart.AxisGroup2 node) {
       if (node == null) { return null; };
       return new DataSeries()
       {
         Position = ReadSeriesLink(node.SeriesLink) ,
         Legend = ReadTrendLineGroup(node.TrendLineGroup),
-        Geometry = (node.AxisFormat != null ? (BoolFlag)ValueConversions.IsEnabled(node.AxisFormat.b, null) : new BoolFlag()),
+        Geometry = (node.AxisFormat != null ? (BoolFlag)ValueConversions.IsEnabled(node.AxisFormat.Text, null) : new BoolFlag()),
         Transform = DrawingPartLoader.ConvertChartShape(node.GridFormat, shapeCache),
         Outline = DrawingPartLoader.ConvertTableGrid(node.TickFormat, shapeCache),
         Format = ReadExtensionList(node.ExtensionItems),
@@ -227,7 +227,7 @@ namespace GrapeCity.Documents.Excel.Reader
       // Only one payload is ever produced. A shape value of exactly "1" takes precedence over a
       // label formula, so when both are present the formula is ignored. When neither is present,
       // the payload stays null.
-      if (node.LabelShape != null && node.LabelShape.b != null && (node.LabelShape.b.b == "1"))
+      if (node.LabelShape != null && node.LabelShape.Shape != null && (node.LabelShape.Shape.Text == "1"))
       {
         payload = new FlagHolder()
         {
@@ -236,19 +236,19 @@ namespace GrapeCity.Documents.Excel.Reader
             Value = true,
           },
         };
-      } else if (node.LabelFormat?.b?.b != null) {
+      } else if (node.LabelFormat?.Content?.Value != null) {
         payload = new FormulaHolder()
         {
-          Formula = node.LabelFormat.b.b,
+          Formula = node.LabelFormat.Content.Value,
         };
       }
       BoolFlag flag = null;
       // Any caption value other than "0" counts as true, including text such as "true" or "2".
       // When the caption is absent, the flag stays null instead of being false.
-      if (node.LabelCaption?.b != null) {
+      if (node.LabelCaption?.Text != null) {
         flag = new BoolFlag()
         {
-          Value = node.LabelCaption.b != "0",
+          Value = node.LabelCaption.Text != "0",
         };
       }
       return new ExtensionEntry()
@@ -268,9 +268,9 @@ namespace GrapeCity.Documents.Excel.Reader
       };
     }
 
-    private LegendOptions ReadTrendLineGroup(TrendLineGroup node) {
+    private GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions ReadTrendLineGroup(TrendLineGroup node) {
       if (node == null) { return null; };
-      return new LegendOptions()
+      return new GrapeCity.Documents.Excel.Drawing.OOModels.LegendOptions()
       {
         Body = ReadTrendLineSettings(node.TrendLine),
         Format = ReadExtensionList(node.Extensions),
@@ -984,7 +984,7 @@ namespace GrapeCity.Documents.Excel.Reader
       return new ExtensionContent()
       {
         Identifier = formula,
-        GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionPart = ReadExtensionPart(node.Definition),
+        ExtensionPart = ReadExtensionPart(node.Definition),
         ExtensionItems = ReadExtensionList(node.Extensions),
       };
     }
@@ -1536,12 +1536,12 @@ namespace GrapeCity.Documents.Excel.Reader
       };
     }
 
-    private TickLabelFooter ReadSurface3DChart(ChartSeriesOptions2 node) {
+    private TickLabelFooter ReadSurface3DChart(GrapeCity.Documents.Excel.AutoIo.Chart.ChartSeriesOptions2 node) {
       if (node == null) { return null; };
       var chart = new TickLabelFooter();
       ((ChartGroupBase)chart).Items = ValueConversions.SelectList<IntValue, SeriesValues>(node.Values, ReadIntValue);
       ((ChartGroupBase)chart).Insets = ReadExtensionList(node.Legend);
-      chart.Items = (BoolFlag)ValueConversions.IsEnabled(node.ShapeProperties.b, null);
+      chart.Items = (BoolFlag)ValueConversions.IsEnabled(node.ShapeProperties.Text, null);
       chart.Insets = ValueConversions.SelectList<MarkerNode, ChartDetailSettings>(node.Items, ReadMarkerNode);
       chart.Layout = ReadLinkStyleList(node.Labels);
       return chart;
@@ -1845,7 +1845,7 @@ namespace GrapeCity.Documents.Excel.Reader
       {
         Scale = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.Frame),
         Zoom = (uint)GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(node.Background),
-        ViewMode = ValueConversions.ParseEnum(node.Font, PageOrientation2.@default),
+        ViewMode = ValueConversions.ParseEnum(node.Font, GrapeCity.Documents.Excel.Drawing.OOModels.PageOrientation2.@default),
         ShowGrid = ValueConversions.IsEnabled(node.FontName, "0"),
         ShowRuler = ValueConversions.IsEnabled(node.FontSize, "0"),
         ShowHeadings = ValueConversions.IsEnabled(node.Color, "0"),
