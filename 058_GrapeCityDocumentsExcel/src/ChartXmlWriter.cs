@@ -1611,7 +1611,7 @@ namespace GrapeCity.Documents.Excel
             if (label.Marker != null)
             {
                 // pos holds the text of the marker's b field.
-                writer.WriteAttributeString("pos", label.Marker.b.ToString());
+                writer.WriteAttributeString("pos", label.Marker.Marker.ToString());
             }
             if (label.TextBody != null)
             {
@@ -1654,7 +1654,7 @@ namespace GrapeCity.Documents.Excel
             StartElement(writer, prefix, localName, ns);
             if (labels.Marker != null)
             {
-                writer.WriteAttributeString("pos", labels.Marker.b.ToString());
+                writer.WriteAttributeString("pos", labels.Marker.Marker.ToString());
             }
             if (labels.TextBody != null)
             {
@@ -1801,7 +1801,7 @@ namespace GrapeCity.Documents.Excel
             StartElement(writer, prefix, localName, ns);
             if (legend.Size != null)
             {
-                writer.WriteAttributeString("pos", legend.Size.b.ToString());
+                writer.WriteAttributeString("pos", legend.Size.Value.ToString());
             }
             if (legend.Mode != OOModels.ScaleAnchor.ctr)
             {

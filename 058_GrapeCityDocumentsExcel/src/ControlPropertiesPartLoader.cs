@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Excel
             if (base.Workbook.FormControls == null) base.Workbook.FormControls = new Dictionary<string, ControlState>();
             // A second part with the same file name replaces the earlier entry. When the part
             // holds no set, null is stored under that key.
-            base.Workbook.FormControls[Workbook] = Convert(part.ControlProperties?.b);
+            base.Workbook.FormControls[Workbook] = Convert(part.ControlProperties?.Properties);
         }
 
         private static ControlState Convert(ControlPropertySet xl)

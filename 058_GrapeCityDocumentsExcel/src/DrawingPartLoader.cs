@@ -625,11 +625,11 @@ namespace GrapeCity.Documents.Excel
 
    ChartDataBinding binding = null;
    if (node.Value != null)
-    binding = new ChartDataBinding { Label = node.Value?.b };
+    binding = new ChartDataBinding { Label = node.Value?.Value };
 
    ChartFormulaRef formula = null;
    if (node.Effect != null)
-    formula = new ChartFormulaRef { Formula = node.Effect.b };
+    formula = new ChartFormulaRef { Formula = node.Effect.Text };
 
    ChartSeriesBinding r = new ChartSeriesBinding
    {
@@ -992,7 +992,7 @@ namespace GrapeCity.Documents.Excel
     Text = node.FamilyName,
     Kind = AutoIo.ValueConversions.ParseEnum(node.StyleName, GrapeCity.Documents.Excel.Drawing.OOModels.PrintQuality2.none),
     ErrorBar = ConvertTextBullet(node.Size),
-    Border = node.Spacing != null ? ConvertFirstTextStyle(node.Spacing.Paragraphs != null ? node.Spacing.Paragraphs : node.Spacing.TabStops != null ? node.Spacing.TabStops.b : null) : null,
+    Border = node.Spacing != null ? ConvertFirstTextStyle(node.Spacing.Paragraphs != null ? node.Spacing.Paragraphs : node.Spacing.TabStops != null ? node.Spacing.TabStops.Stops : null) : null,
     Options = ConvertTextBulletFont(node.Decoration),
     Padding = ConvertTextBulletColor(node.Emphasis),
     Font = ConvertHyperlinkCollection(node.Theme),
@@ -2002,7 +2002,7 @@ namespace GrapeCity.Documents.Excel
    if (node.Value != null)
    {
     var nameInfo = new ShapeNameInfo();
-    nameInfo.Name = node.Value.b;
+    nameInfo.Name = node.Value.Text;
     return new OoTransformModel
     {
      ClassId = node.Name,
@@ -2015,7 +2015,7 @@ namespace GrapeCity.Documents.Excel
     return new OoTextModel
     {
      ClassId = node.Name,
-     Text = node.Detail.b
+     Text = node.Detail.Text
     };
    }
    return new OoModelBase
@@ -2091,7 +2091,7 @@ namespace GrapeCity.Documents.Excel
     LegendDetails = ConvertAxisNode(node.DataLabels),
     TitleText = ConvertAxisTitle(node.LabelStyle),
     Entries = node.SeriesList == null ? null :
-     AutoIo.ValueConversions.SelectList<GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry, ChartSeriesEntry>(node.SeriesList.b, ConvertAxisLabel)
+     AutoIo.ValueConversions.SelectList<GrapeCity.Documents.Excel.Drawing.OOModels.SeriesEntry, ChartSeriesEntry>(node.SeriesList.Series, ConvertAxisLabel)
    };
   }
 

@@ -629,7 +629,7 @@ namespace GrapeCity.Documents.Excel
 			{
 				Code = options.Description,
 				Caption = (options.LockedSet ? ValueConversions.ToFlagString(options.Locked, null) : null),
-				Format = ValueConversions.ToNumeric(options.Data?.b),
+				Format = ValueConversions.ToNumeric(options.Data?.Value),
 				Hyperlink = ConvertShapeRun(options.Format, formatEntry),
 				Footer = ConvertFontScheme(options.TertiaryImage),
 				Subtitle = ConvertFontScheme(options.SecondaryImage),
@@ -1943,8 +1943,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new EmphasisInfo
 			{
-				Bold = ToPercentValue(padding.Top.b),
-				Italic = ToPercentValue(padding.Bottom.b)
+				Bold = ToPercentValue(padding.Top.Value),
+				Italic = ToPercentValue(padding.Bottom.Value)
 			};
 		}
 
@@ -3086,8 +3086,8 @@ namespace GrapeCity.Documents.Excel
 			}
 			return new EmphasisInfo
 			{
-				Bold = ToPercentValue(padding.Top.b),
-				Italic = ToPercentValue(padding.Bottom.b)
+				Bold = ToPercentValue(padding.Top.Value),
+				Italic = ToPercentValue(padding.Bottom.Value)
 			};
 		}
 

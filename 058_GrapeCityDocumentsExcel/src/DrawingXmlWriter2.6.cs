@@ -1241,7 +1241,7 @@ namespace GrapeCity.Documents.Excel
 				// The slicer element takes binding.Name as its namespace, so its namespace matches
 				// the uri written above when isChartEx is false.
 				writer.WriteStartElement("sle", "slicer", binding.Name);
-				writer.WriteAttributeString("name", binding.Reference.b);
+				writer.WriteAttributeString("name", binding.Reference.Formula);
 				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();

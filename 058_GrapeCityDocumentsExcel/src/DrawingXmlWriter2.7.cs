@@ -544,13 +544,13 @@ namespace GrapeCity.Documents.Excel
 		public static void WriteLuminance(XmlWriter w, string prefix, string localName, string ns, GrapeCity.Documents.Excel.Drawing.OOModels.PaddingOptions model)
 		{
 			WriteStartElementWithNamespace(w, prefix, localName, ns);
-			if (model.Top.b != 0)
+			if (model.Top.Value != 0)
 			{
-				w.WriteAttributeString("bright", model.Top.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("bright", model.Top.Value.ToString(InvariantFormats.e));
 			}
-			if (model.Bottom.b != 0)
+			if (model.Bottom.Value != 0)
 			{
-				w.WriteAttributeString("contrast", model.Bottom.b.ToString(InvariantFormats.e));
+				w.WriteAttributeString("contrast", model.Bottom.Value.ToString(InvariantFormats.e));
 			}
 			w.WriteEndElement();
 		}

@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Excel
                         }
                     }
 
-                    if (workbook.Cache.d.c.Count > 0)
+                    if (workbook.Cache.Entries.c.Count > 0)
                     {
                         WriteOverride(writer, "/xl/persons/person.xml", "application/vnd.ms-excel.person+xml");
                     }

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Excel
         /// </summary>
         public static void WritePersons(IPackageArchive a, WorkbookDocument b)
         {
-            if (b.Cache.Entries.c.Count <= 0)
+            if (b.Cache.Entries.Entries.Count <= 0)
                 return;
             PersonListWriter.WritePersonPart(a, b.Cache);
         }
@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Excel
 
         private static void WritePersonElements(XmlWriter a, EntryOwner b)
         {
-            foreach (NamedEntry entry in b.Entries.c)
+            foreach (NamedEntry entry in b.Entries.Entries)
             {
                 a.WriteStartElement("person");
                 a.WriteAttributeString("displayName", entry.DisplayName);

@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 if(current.Locks == ExtendedChartType.paretoLine)
                 {
-                    return new uint?(current.Connections[0].b);
+                    return new uint?(current.Connections[0].Index);
                 }
             }
             return default(uint?);
@@ -265,7 +265,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                     {
                         // A value of 0 turns ApplyInitialState on, and any other value turns it
                         // off.
-                        if((int)crossModel.Series.b == 0)
+                        if((int)crossModel.Series.Alignment == 0)
                         {
                             axis.ApplyInitialState = true;
                         }

@@ -3502,7 +3502,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             if (areaChart.Mode != null)
             {
-                switch (areaChart.Mode.b)
+                switch (areaChart.Mode.Mode)
                 {
                     case OOModels.GroupingType.percentStacked:
                         if (!is3DType)
@@ -3573,7 +3573,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             if (lineChart.Mode != null)
             {
-                switch (lineChart.Mode.b)
+                switch (lineChart.Mode.Mode)
                 {
                     case OOModels.GroupingType.percentStacked:
                         if (!hasLineMarker)
@@ -3657,7 +3657,7 @@ namespace GrapeCity.Documents.Excel.Drawing
             var isNoneMarker = alterRadarChart != null && alterRadarChart.e != null && alterRadarChart.e.e != null && alterRadarChart.e.e.Animation == OOModels.MarkerSymbol.none;
             if (radarChart.Items != null)
             {
-                switch (radarChart.Items.b)
+                switch (radarChart.Items.Kind)
                 {
                     case OOModels.RadarStyle.standard:
                     // Standard and marker styles are treated the same, so marker visibility comes

@@ -428,9 +428,9 @@ namespace GrapeCity.Documents.Excel.Drawing
 			{
 				refs.Geometry = data.Color;
 			}
-			else if (data.Extent != null && data.Extent.b.Count != 0)
+			else if (data.Extent != null && data.Extent.Items.Count != 0)
 			{
-				foreach (OoModelBase item in data.Extent.b)
+				foreach (OoModelBase item in data.Extent.Items)
 				{
 					if (item is OoFillModel)
 					{

@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			ImageOptions options = binding.ModelShape.Definition.k.c;
 			options.Dpi = bounds.ZIndex;
 			options.Caption = builder.DisplayName() + " " + bounds.Name;
-			OoTextModel textModel = options.Color.b.OfType<OoTextModel>().FirstOrDefault<OoTextModel>();
+			OoTextModel textModel = options.Color.Items.OfType<OoTextModel>().FirstOrDefault<OoTextModel>();
 			// The id string is formed as "_x0000_s" followed by the z-index, e.g. 1025 gives
 			// "_x0000_s1025".
 			string shapeId = "_x0000_s" + bounds.ZIndex.ToString();

@@ -455,8 +455,8 @@ namespace GrapeCity.Documents.Excel.Reader
                 Alignment = a.Name == null ? Drawing.OOModels.SideAlignment.Left : GrapeCity.Documents.Excel.AutoIo.ValueConversions.ParseNullableEnum<GrapeCity.Documents.Excel.Drawing.OOModels.SideAlignment>(a.Name).Value,
                 Name = GrapeCity.Documents.Excel.AutoIo.ChartEx.NumberOrTextValue.ToDisplayString(a.Start),
                 Description = GrapeCity.Documents.Excel.AutoIo.ChartEx.NumberOrTextValue.ToDisplayString(a.End),
-                Scale =  a.Context == null ? 0.0 : GrapeCity.Documents.Excel.AutoIo.DoubleOrTextValue.ToDouble(a.Context.b),
-                Offset =  a.Source == null ? 0L : GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(a.Source.b),
+                Scale =  a.Context == null ? 0.0 : GrapeCity.Documents.Excel.AutoIo.DoubleOrTextValue.ToDouble(a.Context.Context),
+                Offset =  a.Source == null ? 0L : GrapeCity.Documents.Excel.AutoIo.IntegerValue.GetLongOrDefault(a.Source.Source),
             };
         }
 
