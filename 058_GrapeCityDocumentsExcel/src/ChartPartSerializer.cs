@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Excel
       obj.AxisGroups = this.BuildStyleSet(source.Theme);
       // A StringValue is always created here, so SeriesGroups is never null even when Text is
       // null. In that case Name is null.
-      obj.SeriesGroups = this.BuildNoteModel(new StringValue { Name = source.Text?.d });
+      obj.SeriesGroups = this.BuildNoteModel(new StringValue { Name = source.Text?.Text });
       // An extension list that is null or has no entries becomes null here, so no empty extension
       // block is written.
       obj.ExtensionList = BuildExtensionList(source.Transform);

@@ -791,7 +791,7 @@ namespace GrapeCity.Documents.Excel
                                 ChartPartModel chart = ReadChartPart(targetEntry, archive);
                                 foreach (ChartSeriesBinding binding in bindings)
                                 {
-                                    binding.Binding.e = chart;
+                                    binding.Binding.Value = chart;
                                 }
                             }
                             break;
@@ -823,7 +823,7 @@ namespace GrapeCity.Documents.Excel
                             ChartPartModel chart = ReadChartPart(targetEntry, archive);
                             foreach (ChartSeriesBinding binding in bindings)
                             {
-                                binding.Binding.e = chart;
+                                binding.Binding.Value = chart;
                             }
                         }
                     }

@@ -143,18 +143,18 @@ namespace GrapeCity.Documents.Excel
             {
                 // The Geometry test stands apart from the else-if chain below, so a shape may
                 // contribute through Geometry and also through one of the chained sources.
-                if (shape.Geometry != null && shape.Geometry.Transform != null && shape.Geometry.Transform.Transform != null && shape.Geometry.Transform.Transform.Crop != null && shape.Geometry.Transform.Transform.Crop.n == groupName)
+                if (shape.Geometry != null && shape.Geometry.Transform != null && shape.Geometry.Transform.Transform != null && shape.Geometry.Transform.Transform.Crop != null && shape.Geometry.Transform.Transform.Crop.Name == groupName)
                 {
                     textBodyList.Add(shape.Geometry.Transform.Transform.Crop);
                 }
                 // Grouping, Definition, Connector, Chart and Group form one chain. Only the first
                 // source that matches is taken, so a matching Grouping hides a matching Definition
                 // on the same shape.
-                if (shape.Grouping != null && shape.Grouping.Reference != null && shape.Grouping.Reference.Geometry != null && shape.Grouping.Reference.Geometry.Transform != null && shape.Grouping.Reference.Geometry.Transform.c != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop.n == groupName)
+                if (shape.Grouping != null && shape.Grouping.Reference != null && shape.Grouping.Reference.Geometry != null && shape.Grouping.Reference.Geometry.Transform != null && shape.Grouping.Reference.Geometry.Transform.c != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop != null && shape.Grouping.Reference.Geometry.Transform.Transform.Crop.Name == groupName)
                 {
                     textBodyList.Add(shape.Grouping.Reference.Geometry.Transform.Transform.Crop);
                 }
-                else if (shape.Definition != null && shape.Definition.TextBoxInfo != null && shape.Definition.TextBoxInfo.TextBox != null && shape.Definition.TextBoxInfo.TextBox.Crop != null && shape.Definition.TextBoxInfo.TextBox.Crop.n == groupName)
+                else if (shape.Definition != null && shape.Definition.TextBoxInfo != null && shape.Definition.TextBoxInfo.TextBox != null && shape.Definition.TextBoxInfo.TextBox.Crop != null && shape.Definition.TextBoxInfo.TextBox.Crop.Name == groupName)
                 {
                     textBodyList.Add(shape.Definition.TextBoxInfo.TextBox.Crop);
                 }
@@ -162,15 +162,15 @@ namespace GrapeCity.Documents.Excel
                 {
                     textBodyList.Add(shape.Connector.Line.c.j);
                 }
-                else if (shape.Chart != null && shape.Chart.Effect != null && shape.Chart.Effect.c != null && shape.Chart.Effect.c.j != null && shape.Chart.Effect.c.j.n == groupName)
+                else if (shape.Chart != null && shape.Chart.Effect != null && shape.Chart.Effect.EffectBase != null && shape.Chart.Effect.EffectBase.j != null && shape.Chart.Effect.EffectBase.j.n == groupName)
                 {
-                    textBodyList.Add(shape.Chart.Effect.c.j);
+                    textBodyList.Add(shape.Chart.Effect.EffectBase.j);
                 }
                 else if (shape.Group != null)
                 {
-                    if (shape.Group.Margin != null && shape.Group.Margin.c != null && shape.Group.Margin.c.j != null && shape.Group.Margin.c.j.n == groupName)
+                    if (shape.Group.Margin != null && shape.Group.Margin.Margin != null && shape.Group.Margin.Margin.j != null && shape.Group.Margin.Margin.j.n == groupName)
                     {
-                        textBodyList.Add(shape.Group.Margin.c.j);
+                        textBodyList.Add(shape.Group.Margin.Margin.j);
                     }
                     List<TextBodyProperties> groupTextBodyList = CollectNamedShapesInGroup(shape.Group, groupName);
                     // The Count guard only avoids an empty AddRange; the result is the same
@@ -199,7 +199,7 @@ namespace GrapeCity.Documents.Excel
                 if (child is ShapeDefinition)
                 {
                     ShapeDefinition definition = child as ShapeDefinition;
-                    if (definition != null && definition.TextBoxInfo != null && definition.TextBoxInfo.TextBox != null && definition.TextBoxInfo.TextBox.Crop != null && definition.TextBoxInfo.TextBox.Crop.n == groupName)
+                    if (definition != null && definition.TextBoxInfo != null && definition.TextBoxInfo.TextBox != null && definition.TextBoxInfo.TextBox.Crop != null && definition.TextBoxInfo.TextBox.Crop.Name == groupName)
                     {
                         textBodyList.Add(definition.TextBoxInfo.TextBox.Crop);
                     }
@@ -207,7 +207,7 @@ namespace GrapeCity.Documents.Excel
                 else if (child is ShapeGeometry)
                 {
                     ShapeGeometry geometry = (ShapeGeometry)child;
-                    if (geometry.Transform != null && geometry.Transform.Transform != null && geometry.Transform.Transform.Crop != null && geometry.Transform.Transform.Crop.n == groupName)
+                    if (geometry.Transform != null && geometry.Transform.Transform != null && geometry.Transform.Transform.Crop != null && geometry.Transform.Transform.Crop.Name == groupName)
                     {
                         textBodyList.Add(geometry.Transform.Transform.Crop);
                     }
@@ -223,9 +223,9 @@ namespace GrapeCity.Documents.Excel
                 else if (child is ShapeChart)
                 {
                     ShapeChart chart = child as ShapeChart;
-                    if (chart != null && chart.Effect != null && chart.Effect.c != null && chart.Effect.c.j != null && chart.Effect.c.j.n == groupName)
+                    if (chart != null && chart.Effect != null && chart.Effect.EffectBase != null && chart.Effect.EffectBase.j != null && chart.Effect.EffectBase.j.n == groupName)
                     {
-                        textBodyList.Add(chart.Effect.c.j);
+                        textBodyList.Add(chart.Effect.EffectBase.j);
                     }
                 }
                 else
@@ -234,9 +234,9 @@ namespace GrapeCity.Documents.Excel
                     GroupedShape childGroup = child as GroupedShape;
                     if (childGroup != null)
                     {
-                        if (childGroup.Margin != null && childGroup.Margin.c != null && childGroup.Margin.c.j != null && childGroup.Margin.c.j.n == groupName)
+                        if (childGroup.Margin != null && childGroup.Margin.Margin != null && childGroup.Margin.Margin.j != null && childGroup.Margin.Margin.j.n == groupName)
                         {
-                            textBodyList.Add(childGroup.Margin.c.j);
+                            textBodyList.Add(childGroup.Margin.Margin.j);
                         }
                         List<TextBodyProperties> groupTextBodyList = CollectNamedShapesInGroup(childGroup, groupName);
                         if (groupTextBodyList.Count > 0)
@@ -348,9 +348,9 @@ namespace GrapeCity.Documents.Excel
                 {
                     copyPasteChartShapeList.Add(complexShape.Transform);
                 }
-                if (complexShape.Line != null && HasShapeName(complexShape.Line.g, groupName))
+                if (complexShape.Line != null && HasShapeName(complexShape.Line.Transform, groupName))
                 {
-                    copyPasteChartShapeList.Add(complexShape.Line.g);
+                    copyPasteChartShapeList.Add(complexShape.Line.Transform);
                 }
             }
             if (plotArea.Frame != null)
@@ -367,9 +367,9 @@ namespace GrapeCity.Documents.Excel
                     }
                 }
             }
-            if (plotArea.Layout != null && HasShapeName(plotArea.Layout.g, groupName))
+            if (plotArea.Layout != null && HasShapeName(plotArea.Layout.Transform, groupName))
             {
-                copyPasteChartShapeList.Add(plotArea.Layout.g);
+                copyPasteChartShapeList.Add(plotArea.Layout.Transform);
             }
             return copyPasteChartShapeList;
         }

@@ -57,9 +57,9 @@ namespace GrapeCity.Documents.Excel
    // The relations dictionary was filled during conversion, keyed by relationship id. This pass
    // resolves each id against the part's relationship list, so it only works after every child has
    // been converted.
-   if (drawing.Info != null && drawing.Info.f != null)
+   if (drawing.Info != null && drawing.Info.Entries != null)
    {
-    foreach (MetadataItem item in drawing.Info.f)
+    foreach (MetadataItem item in drawing.Info.Entries)
     {
      List<object> targets;
      // An id that no converted object asked for is skipped. Several objects can share one id, and
@@ -2028,7 +2028,7 @@ namespace GrapeCity.Documents.Excel
   {
    if (node == null) return null;
    // A single option and a list of options are both normalised to a list.
-   var items = node.List != null ? node.List.c != null ? node.List.c.Select(r => ConvertHyperlinkAction(r)).ToList() : new List<OoModelBase>() { ConvertHyperlinkAction(node.List.d) } : null;
+   var items = node.List != null ? node.List.Items != null ? node.List.Items.Select(r => ConvertHyperlinkAction(r)).ToList() : new List<OoModelBase>() { ConvertHyperlinkAction(node.List.Current) } : null;
 
    if (items == null)
     return null;

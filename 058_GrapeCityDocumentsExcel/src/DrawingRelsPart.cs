@@ -130,11 +130,11 @@ namespace GrapeCity.Documents.Excel
 			List<TextBodyProperties> hyperlinks = new List<TextBodyProperties>();
 			foreach (DrawingRelation relation in relations)
 			{
-				switch (relation.c)
+				switch (relation.Kind)
 				{
 				case ChartPartKind.Chart:
 				{
-					ChartDataBinding chart = (ChartDataBinding)relation.d;
+					ChartDataBinding chart = (ChartDataBinding)relation.Item;
 					// The label on the chart binding is the rId the anchor markup refers to. It
 					// must be set before the anchors are built.
 					chart.Label = "rId" + NextRelId++;
@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Excel
 				}
 				case ChartPartKind.ChartEx:
 				{
-					ChartDataBinding chart = (ChartDataBinding)relation.d;
+					ChartDataBinding chart = (ChartDataBinding)relation.Item;
 					chart.Label = "rId" + NextRelId++;
 					// chartEx parts have their own number sequence, kept in Tertiary, separate
 					// from the ordinary chart files.
@@ -160,7 +160,7 @@ namespace GrapeCity.Documents.Excel
 				{
 					// A blip relation carries either chart formatting with an image, or a styled
 					// model with a style image. Anything else gets no id.
-					if (relation.d is ChartFormatting formatting)
+					if (relation.Item is ChartFormatting formatting)
 					{
 						if (formatting.Image != null && formatting.Image.Bytes != null)
 						{
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Excel
 							formatting.Text = imageId;
 						}
 					}
-					else if (relation.d is OoStyledModel styled && styled.Style != null && styled.Style.Bytes != null)
+					else if (relation.Item is OoStyledModel styled && styled.Style != null && styled.Style.Bytes != null)
 					{
 						string styleKey = context.MediaStore2.a(styled.Style);
 						if (!images.TryGetValue(styleKey, out var styleId))
@@ -194,18 +194,18 @@ namespace GrapeCity.Documents.Excel
 				}
 				case ChartPartKind.ChartUserShape:
 				{
-					_ = (RichText)relation.d;
+					_ = (RichText)relation.Item;
 					throw new NotImplementedException("Chart user shp rels");
 				}
 				case ChartPartKind.Hyperlink:
 				{
 					// A hyperlink relation must carry TextBodyProperties. Any other payload makes
 					// this line throw a NullReferenceException.
-					TextBodyProperties hyperlink = relation.d as TextBodyProperties;
+					TextBodyProperties hyperlink = relation.Item as TextBodyProperties;
 					// Each hyperlink gets its own rId, even when two hyperlinks have the same
 					// target. Only images are deduplicated.
 					hyperlink.Name = "rId" + NextRelId++;
-					hyperlinks.Add(relation.d as TextBodyProperties);
+					hyperlinks.Add(relation.Item as TextBodyProperties);
 					break;
 				}
 				case ChartPartKind.ChartColorStyle:
@@ -2491,7 +2491,7 @@ namespace GrapeCity.Documents.Excel
 			if (model is OoTransformModel && (model as OoTransformModel).Transform != null)
 			{
 				value = new OptionValue();
-				value.Text = (model as OoTransformModel).Transform.c;
+				value.Text = (model as OoTransformModel).Transform.Name;
 			}
 			OptionDetail detail = null;
 			if (model is OoTextModel textModel)

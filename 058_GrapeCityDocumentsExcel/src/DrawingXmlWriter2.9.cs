@@ -942,15 +942,15 @@ namespace GrapeCity.Documents.Excel
 			// The graphicFrameLocks element is written only when at least one of the two lock
 			// flags is set, so an empty lock element never appears. Each flag adds its own
 			// attribute.
-			if (model != null && group.Reference != null && group.Reference.Geometry != null && group.Reference.Geometry.Transform != null && group.Reference.Geometry.Transform.TransformData != null && group.Reference.Geometry.Transform.TransformData.c != null
-				&& (group.Reference.Geometry.Transform.TransformData.c.m || group.Reference.Geometry.Transform.TransformData.c.n))
+			if (model != null && group.Reference != null && group.Reference.Geometry != null && group.Reference.Geometry.Transform != null && group.Reference.Geometry.Transform.TransformData != null && group.Reference.Geometry.Transform.TransformData.Flags != null
+				&& (group.Reference.Geometry.Transform.TransformData.Flags.m || group.Reference.Geometry.Transform.TransformData.Flags.n))
 			{
 				builder.Append("<a:graphicFrameLocks");
-				if (group.Reference.Geometry.Transform.TransformData.c.m)
+				if (group.Reference.Geometry.Transform.TransformData.Flags.m)
 				{
 					builder.Append(" noMove=\"1\"");
 				}
-				if (group.Reference.Geometry.Transform.TransformData.c.n)
+				if (group.Reference.Geometry.Transform.TransformData.Flags.n)
 				{
 					builder.Append(" noResize=\"1\"");
 				}

@@ -158,37 +158,37 @@ namespace GrapeCity.Documents.Excel { internal class FormFieldParser {
             JToken jToken16 = jObject.GetValue("mouseUp", StringComparison.OrdinalIgnoreCase);
             if (jToken16 != null)
             {
-                iPdfFormField.Actions.o = this.ParseAction(jToken16);
+                iPdfFormField.Actions.Hover = this.ParseAction(jToken16);
             }
             JToken jToken17 = jObject.GetValue("activate", StringComparison.OrdinalIgnoreCase);
             if (jToken17 != null)
             {
-                iPdfFormField.Actions.v = this.ParseAction(jToken17);
+                iPdfFormField.Actions.Cancel = this.ParseAction(jToken17);
             }
             JToken jToken18 = jObject.GetValue("mouseDown", StringComparison.OrdinalIgnoreCase);
             if (jToken18 != null)
             {
-                iPdfFormField.Actions.n = this.ParseAction(jToken18);
+                iPdfFormField.Actions.Click = this.ParseAction(jToken18);
             }
             JToken jToken19 = jObject.GetValue("mouseEnter", StringComparison.OrdinalIgnoreCase);
             if (jToken19 != null)
             {
-                iPdfFormField.Actions.l = this.ParseAction(jToken19);
+                iPdfFormField.Actions.Open = this.ParseAction(jToken19);
             }
             JToken jToken20 = jObject.GetValue("mouseExit", StringComparison.OrdinalIgnoreCase);
             if (jToken20 != null)
             {
-                iPdfFormField.Actions.m = this.ParseAction(jToken20);
+                iPdfFormField.Actions.Close = this.ParseAction(jToken20);
             }
             JToken jToken21 = jObject.GetValue("onFocus", StringComparison.OrdinalIgnoreCase);
             if (jToken21 != null)
             {
-                iPdfFormField.Actions.p = this.ParseAction(jToken21);
+                iPdfFormField.Actions.Focus = this.ParseAction(jToken21);
             }
             JToken jToken22 = jObject.GetValue("onBlur", StringComparison.OrdinalIgnoreCase);
             if (jToken22 != null)
             {
-                iPdfFormField.Actions.q = this.ParseAction(jToken22);
+                iPdfFormField.Actions.Blur = this.ParseAction(jToken22);
             }
             JToken jToken23 = jObject.GetValue("format", StringComparison.OrdinalIgnoreCase);
             if (jToken23 != null)

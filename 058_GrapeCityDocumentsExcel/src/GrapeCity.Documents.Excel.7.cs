@@ -586,7 +586,7 @@ namespace GrapeCity.Documents.Excel
     {
     	public ThemeFontWriter(string name, FontSet fonts) : base(name)
     	{
-    		this.Children.Add(new TypefaceWriter("latin", fonts.Latin.c));
+    		this.Children.Add(new TypefaceWriter("latin", fonts.Latin.Typeface));
     	}
     }
 }

@@ -1183,7 +1183,7 @@ namespace GrapeCity.Documents.Excel
             {
                 // An unset quiet zone reads as 0, because GetValueOrDefault returns the default
                 // for int.
-                return this.barcodeInfo.Sizing.e.GetValueOrDefault();
+                return this.barcodeInfo.Sizing.MarginLeft.GetValueOrDefault();
             }
         }
 
@@ -1191,7 +1191,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.barcodeInfo.Sizing.f.GetValueOrDefault();
+                return this.barcodeInfo.Sizing.MarginTop.GetValueOrDefault();
             }
         }
 
@@ -1199,7 +1199,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.barcodeInfo.Sizing.g.GetValueOrDefault();
+                return this.barcodeInfo.Sizing.MarginRight.GetValueOrDefault();
             }
         }
 
@@ -1207,7 +1207,7 @@ namespace GrapeCity.Documents.Excel
         {
             get
             {
-                return this.barcodeInfo.Sizing.h.GetValueOrDefault();
+                return this.barcodeInfo.Sizing.MarginBottom.GetValueOrDefault();
             }
         }
     }

@@ -1878,16 +1878,16 @@ namespace GrapeCity.Documents.Excel
                 // A two-cell anchor gives the size as the far corner minus the near corner, both
                 // scaled. A one-cell anchor takes its size from the EMU extent, converted without
                 // the scale.
-                x = twoCellAnchor.Geometry.c * scaleX;
-                y = twoCellAnchor.Geometry.d * scaleY;
-                width = twoCellAnchor.Connector.c * scaleX - x;
-                height = twoCellAnchor.Connector.d * scaleY - y;
+                x = twoCellAnchor.Geometry.Width * scaleX;
+                y = twoCellAnchor.Geometry.Height * scaleY;
+                width = twoCellAnchor.Connector.Width * scaleX - x;
+                height = twoCellAnchor.Connector.Height * scaleY - y;
             }
             else
             {
                 var oneCellAnchor = (SizedSegment)(object)anchor;
-                x = oneCellAnchor.Group.c * scaleX;
-                y = oneCellAnchor.Group.d * scaleY;
+                x = oneCellAnchor.Group.Width * scaleX;
+                y = oneCellAnchor.Group.Height * scaleY;
                 width = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.Low));
                 height = FormulaUtil.PixelsToPoints(FormulaUtil.EmuToPoints(oneCellAnchor.Connector.High));
             }

@@ -455,18 +455,18 @@ namespace GrapeCity.Documents.Excel
                                     // matched only with the "o" prefix. The other three flags are
                                     // matched only with no prefix.
                                     case "o:connecttype":
-                                        vml.TextBox.e = xr.ReadContentAsString();
+                                        vml.TextBox.WrapMode = xr.ReadContentAsString();
                                         break;
                                     case "shadowok":
                                         // shadowok, strokeok and fillok all write the same field,
                                         // so the last one present in attribute order wins.
-                                        vml.TextBox.f = (xr.ReadContentAsString() == "t");
+                                        vml.TextBox.AutoSize = (xr.ReadContentAsString() == "t");
                                         break;
                                     case "strokeok":
-                                        vml.TextBox.f = (xr.ReadContentAsString() == "t");
+                                        vml.TextBox.AutoSize = (xr.ReadContentAsString() == "t");
                                         break;
                                     case "fillok":
-                                        vml.TextBox.f = (xr.ReadContentAsString() == "t");
+                                        vml.TextBox.AutoSize = (xr.ReadContentAsString() == "t");
                                         break;
                                 }
                             }

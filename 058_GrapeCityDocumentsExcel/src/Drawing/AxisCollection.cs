@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Excel.Drawing
         {
             List<SeriesFormatDetail> list = this.GetCategoryModels(container.Links);
             List<SeriesFormatDetail> list2 = this.GetValueModels(container.Links);
-            uint? paretoId = this.FindParetoLineId(container.Palette.e);
+            uint? paretoId = this.FindParetoLineId(container.Palette.Shapes);
             ShapeModel primaryModel = null;
             ShapeModel secondaryModel = null;
             // The value model whose ZOrder matches the Pareto line id goes to the secondary axis.

@@ -2141,12 +2141,12 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 
 	private bool IsExtendedChart(ChartPartModel chartModel)
 	{
-		if (chartModel != null && chartModel.Background != null && chartModel.Background.Container != null && chartModel.Background.Container.Palette != null && chartModel.Background.Container.Palette.e != null)
+		if (chartModel != null && chartModel.Background != null && chartModel.Background.Container != null && chartModel.Background.Container.Palette != null && chartModel.Background.Container.Palette.Shapes != null)
 		{
 			ExtendedChartType extendedType = ExtendedChartType.treemap;
-			if (chartModel.Background.Container.Palette.e.Count > 0 && chartModel.Background.Container.Palette.e[0] != null)
+			if (chartModel.Background.Container.Palette.Shapes.Count > 0 && chartModel.Background.Container.Palette.Shapes[0] != null)
 			{
-				extendedType = chartModel.Background.Container.Palette.e[0].Locks;
+				extendedType = chartModel.Background.Container.Palette.Shapes[0].Locks;
 			}
 			// A missing first palette entry counts as a treemap, so it is treated as extended.
 			if (extendedType != ExtendedChartType.sunburst && extendedType != ExtendedChartType.treemap && extendedType != ExtendedChartType.funnel && extendedType != ExtendedChartType.waterfall && extendedType != ExtendedChartType.boxWhisker && extendedType != ExtendedChartType.clusteredColumn && extendedType != ExtendedChartType.paretoLine)
@@ -2363,21 +2363,21 @@ internal class ChartObject : ChartObjectHolder, IConverter<ChartPartModel>, ISha
 		}
 		// The sheet-range text in each series' alternate text is turned into a new defined name.
 		// The data set refers to that name, with a row direction when the range spans one row.
-		List<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData> shapeDataList = container.Palette.e;
+		List<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData> shapeDataList = container.Palette.Shapes;
 		List<CategoryDataSet> list = new List<CategoryDataSet>();
 		INameCollection names = owner.OwnerWorksheet.WorkbookModel.CalculationEngine.Workbook;
 		for (int i = 0; i < shapeDataList.Count; i++)
 		{
 			GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData shapeData = shapeDataList[i];
 			string text = null;
-			if (shapeData.PrimaryAxis != null && shapeData.PrimaryAxis.f != null && shapeData.PrimaryAxis.f.c != null)
+			if (shapeData.PrimaryAxis != null && shapeData.PrimaryAxis.Layout != null && shapeData.PrimaryAxis.Layout.c != null)
 			{
-				text = shapeData.PrimaryAxis.f.c.d;
+				text = shapeData.PrimaryAxis.Layout.c.d;
 			}
 			if (text != null && names.TryGetName(text, out var definedName))
 			{
 				// A formula that already names a defined name is replaced by that name's caption.
-				shapeData.PrimaryAxis.f.c.d = definedName.Caption;
+				shapeData.PrimaryAxis.Layout.c.d = definedName.Caption;
 			}
 			AltTextInfo altText = new AltTextInfo();
 			if (shapeData.AltText != null)

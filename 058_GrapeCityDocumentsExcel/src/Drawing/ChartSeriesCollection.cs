@@ -1932,7 +1932,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 		{
 			AxisGroup axisGroup = AxisGroup.Primary;
 			var result = new List<ChartSeries>();
-			List<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData> shapes = container.Palette.e;
+			List<GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData> shapes = container.Palette.Shapes;
 			GrapeCity.Documents.Excel.Drawing.OOModels.ShapeData first = null;
 			for (int pp = 0; pp < shapes.Count; pp++)
 			{

@@ -371,11 +371,11 @@ namespace GrapeCity.Documents.Excel.Drawing
             {
                 if (geometry.Items != null)
                 {
-                    adjElements.AddRange(geometry.Items.c);
+                    adjElements.AddRange(geometry.Items.Items);
                 }
                 if (geometry.SecondaryItems != null)
                 {
-                    adjElements.AddRange(geometry.SecondaryItems.c);
+                    adjElements.AddRange(geometry.SecondaryItems.Items);
                 }
             }
 

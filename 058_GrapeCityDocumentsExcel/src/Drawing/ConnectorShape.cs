@@ -139,8 +139,8 @@ namespace GrapeCity.Documents.Excel.Drawing
 			ApplyShapeProperties(connector.LayoutInfo, context);
 			// Style and segment count both come from the preset geometry, so loaded files keep
 			// their segment count.
-			connectorFormat.Style = AutoShapeGeometryMap.GetConnectorType(connector.LayoutInfo.PlotOptions.d);
-			segmentCount = AutoShapeGeometryMap.GetConnectorSegmentCount(connector.LayoutInfo.PlotOptions.d);
+			connectorFormat.Style = AutoShapeGeometryMap.GetConnectorType(connector.LayoutInfo.PlotOptions.Range);
+			segmentCount = AutoShapeGeometryMap.GetConnectorSegmentCount(connector.LayoutInfo.PlotOptions.Range);
 		}
 
 		internal override ShapeBase3 CreateModelExtras(WorkbookContext3 context, bool isValuesOnly = true)

@@ -170,9 +170,9 @@ namespace GrapeCity.Documents.Excel.Drawing
             // Reads the extended chart kind from the first entry of the list. The result is null
             // when any link in the chain to that list is null.
             List<OOModels.ShapeData> series = null;
-            if (chartSpace != null && chartSpace.Palette != null && chartSpace.Palette.e != null)
+            if (chartSpace != null && chartSpace.Palette != null && chartSpace.Palette.Shapes != null)
             {
-                series = chartSpace.Palette.e;
+                series = chartSpace.Palette.Shapes;
             }
 
             if (series != null)
@@ -3401,7 +3401,7 @@ namespace GrapeCity.Documents.Excel.Drawing
 
             if (barChart.Direction != null)
             {
-                switch (barChart.Direction.c)
+                switch (barChart.Direction.Direction)
                 {
                     case OOModels.BarGrouping.percentStacked:
                         if (is3DType)
@@ -3624,7 +3624,7 @@ namespace GrapeCity.Documents.Excel.Drawing
                 var ofPieChart = (OOModels.SeriesDetailElement)pieChart;
                 // A missing of-pie element means PieOfPie. Only an explicit bar value gives
                 // BarOfPie.
-                if (ofPieChart.Items == null || ofPieChart.Items.c != OOModels.OfPieChartType.bar)
+                if (ofPieChart.Items == null || ofPieChart.Items.Value != OOModels.OfPieChartType.bar)
                 {
                     return ChartType.PieOfPie;
                 }

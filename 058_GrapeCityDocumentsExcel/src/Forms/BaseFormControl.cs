@@ -127,7 +127,7 @@ namespace GrapeCity.Documents.Excel.Forms
 		public void ImportLocked(ControlImportContext context)
 		{
 			// Only an explicit value changes Locked; an absent one keeps the current state.
-			bool? arg = context.Model.Visibility?.c;
+			bool? arg = context.Model.Visibility?.Visible;
 			if (arg.HasValue)
 			{
 				Locked = arg == true;
@@ -190,7 +190,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		public void ImportPrintObject(ControlImportContext context)
 		{
-			bool? arg = context.Model.Visibility?.d;
+			bool? arg = context.Model.Visibility?.Printable;
 			if (arg.HasValue)
 			{
 				PrintObject = arg == true;

@@ -225,9 +225,9 @@ namespace GrapeCity.Documents.Excel.Forms
       shape.IsEnabled = false;
       shape.StrokeColor = "windowText [64]";
       shape.PositioningMode = "auto";
-      shape.TextBox.f = true;
-      shape.TextBox.g = true;
-      shape.TextBox.h = true;
+      shape.TextBox.AutoSize = true;
+      shape.TextBox.WordWrap = true;
+      shape.TextBox.Locked = true;
       LinkInfo link = shape.TextStyle;
       link.Address = "mso-direction-alt:auto";
       link.Notes = "f";

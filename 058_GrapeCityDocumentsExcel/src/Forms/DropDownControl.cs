@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		public void ImportDefaults(ControlImportContext context)
 		{
-			string lines = context.Properties.Layout?.ae;
+			string lines = context.Properties.Layout?.Text12;
 			// An empty value keeps the current line count.
 			if (string.IsNullOrEmpty(lines))
 			{

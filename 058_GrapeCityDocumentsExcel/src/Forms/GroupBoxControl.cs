@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		public void ImportDefaults(ControlImportContext context)
 		{
-			string shading = context.Properties.Layout?.ak;
+			string shading = context.Properties.Layout?.Text18;
 			if (string.IsNullOrEmpty(shading))
 			{
 				// An absent value turns shading on instead of leaving it alone.

@@ -142,7 +142,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		public void ImportLocked(ControlImportContext context)
 		{
-			string mode = context.Properties.Layout?.u;
+			string mode = context.Properties.Layout?.Text02;
 			if (string.IsNullOrEmpty(mode))
 			{
 				return;
@@ -175,7 +175,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		private static bool IsMultiSelect(ControlImportContext context)
 		{
-			string mode = context.Properties.Layout?.u;
+			string mode = context.Properties.Layout?.Text02;
 			if (!(mode == "multi"))
 			{
 				return mode == "extended";
@@ -195,7 +195,7 @@ namespace GrapeCity.Documents.Excel.Forms
 			{
 				return;
 			}
-			string selection = context.Properties.Layout?.ac;
+			string selection = context.Properties.Layout?.Text10;
 			if (string.IsNullOrEmpty(selection))
 			{
 				return;

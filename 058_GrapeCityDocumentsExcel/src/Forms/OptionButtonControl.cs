@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		public void ImportLocked(ControlImportContext context)
 		{
-			string shading = context.Properties.Layout?.ak;
+			string shading = context.Properties.Layout?.Text18;
 			if (string.IsNullOrEmpty(shading))
 			{
 				Display3DShading = true;
@@ -183,7 +183,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		public void ImportPlacement(ControlImportContext context)
 		{
-			string linkedCell = context.Properties.Layout?.w;
+			string linkedCell = context.Properties.Layout?.Text04;
 			if (string.IsNullOrEmpty(linkedCell))
 			{
 				return;
@@ -202,7 +202,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		public void ImportPrintObject(ControlImportContext context)
 		{
-			string state = context.Properties.Layout?.ai;
+			string state = context.Properties.Layout?.Text16;
 			if (string.IsNullOrEmpty(state))
 			{
 				return;
@@ -223,7 +223,7 @@ namespace GrapeCity.Documents.Excel.Forms
 
 		public void ImportVisible(ControlImportContext context)
 		{
-			string firstButton = context.Properties.Layout?.ah;
+			string firstButton = context.Properties.Layout?.Text15;
 			if (string.IsNullOrEmpty(firstButton))
 			{
 				// An absent value clears the flag instead of keeping it.

@@ -217,9 +217,9 @@ namespace GrapeCity.Documents.Excel.Forms
       shape.IsEnabled = false;
       shape.StrokeColor = "windowText [64]";
       shape.PositioningMode = "auto";
-      shape.TextBox.f = true;
-      shape.TextBox.g = true;
-      shape.TextBox.h = true;
+      shape.TextBox.AutoSize = true;
+      shape.TextBox.WordWrap = true;
+      shape.TextBox.Locked = true;
       Drawing.LinkInfo textSettings = shape.TextSettings;
       textSettings.Address = "mso-direction-alt:auto";
       textSettings.Notes = "f";

@@ -34,13 +34,13 @@ namespace GrapeCity.Documents.Excel.Forms
                 if (value == null)
                 {
                     Context.ControlState.AltText = null;
-                    Context.VmlShape.at.bx = null;
+                    Context.VmlShape.ClientInfo.bx = null;
                 }
                 else
                 {
                     string txtFmla_A1 = ((CellRange)value).GetAddressWithSheet(true, true, ReferenceStyle.A1, null, Collection.Worksheet);
                     Context.ControlState.AltText = txtFmla_A1;
-                    Context.VmlShape.at.bx = txtFmla_A1;
+                    Context.VmlShape.ClientInfo.bx = txtFmla_A1;
                 }
                 // Changing the source discards the cached items and clears the selection, because
                 // old indices may not match the new items.
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 sourceItems = null;
                 SelectedIndex = -1;
                 Context.ControlState.SelectedIndices.Clear();
-                Context.VmlShape.at.cl.Clear();
+                Context.VmlShape.ClientInfo.cl.Clear();
             }
         }
 
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Excel.Forms
         private void SetStoredIndex(int index)
         {
             Context.ControlState.Flags = index;
-            Context.VmlShape.at.bp = index;
+            Context.VmlShape.ClientInfo.bp = index;
         }
 
         public int SelectedIndex
@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Excel.Forms
                 }
                 if (itemCollection == null)
                 {
-                    itemCollection = new SelectorItemCollection<TItem>(Context.ControlState, Context.VmlShape.at);
+                    itemCollection = new SelectorItemCollection<TItem>(Context.ControlState, Context.VmlShape.ClientInfo);
                 }
                 return itemCollection;
             }

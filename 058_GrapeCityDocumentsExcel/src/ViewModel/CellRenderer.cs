@@ -194,13 +194,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
           {
             iconWidth = 0.0;
           }
-          else if (style.Fill == null || !style.Fill.c.HasValue)
+          else if (style.Fill == null || !style.Fill.Horizontal.HasValue)
           {
             iconWidth = FormulaUtil.PointsToPixels(16.0, -1);
           }
           else
           {
-            iconWidth = FormulaUtil.PointsToPixels(style.Fill.c.Value, -1);
+            iconWidth = FormulaUtil.PointsToPixels(style.Fill.Horizontal.Value, -1);
           }
 
           double iconHeight;
@@ -208,13 +208,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
           {
             iconHeight = 0.0;
           }
-          else if (style.Fill == null || !style.Fill.d.HasValue)
+          else if (style.Fill == null || !style.Fill.Vertical.HasValue)
           {
             iconHeight = FormulaUtil.PointsToPixels(16.0, -1);
           }
           else
           {
-            iconHeight = FormulaUtil.PointsToPixels(style.Fill.d.Value, -1);
+            iconHeight = FormulaUtil.PointsToPixels(style.Fill.Vertical.Value, -1);
           }
 
           double buttonWidth;

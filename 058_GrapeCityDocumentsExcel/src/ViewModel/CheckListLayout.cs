@@ -40,13 +40,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
         private double GetCellWidth() 
         {
             int spaceCellWidth;
-            if (HitTestEnabled.Background == null || !HitTestEnabled.Background.c.HasValue) 
+            if (HitTestEnabled.Background == null || !HitTestEnabled.Background.Width.HasValue) 
             {
                 spaceCellWidth = 20;
             }
             else 
             {
-                spaceCellWidth = Convert.ToInt32(HitTestEnabled.Background.c.Value);
+                spaceCellWidth = Convert.ToInt32(HitTestEnabled.Background.Width.Value);
             }
 
             return spaceCellWidth * 0.71;
@@ -54,13 +54,13 @@ namespace GrapeCity.Documents.Excel.ViewModel
         private double GetCellHeight()
         {
             int cellHeight;
-            if (HitTestEnabled.Background == null || !HitTestEnabled.Background.d.HasValue)
+            if (HitTestEnabled.Background == null || !HitTestEnabled.Background.Height.HasValue)
             {
                 cellHeight = 5;
             }
             else
             {
-                cellHeight = Convert.ToInt32(HitTestEnabled.Background.d.Value);
+                cellHeight = Convert.ToInt32(HitTestEnabled.Background.Height.Value);
             }
 
             return cellHeight;

@@ -779,7 +779,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			List<NameValuePair> list = new List<NameValuePair>();
 			if (geometry != null && geometry.Items != null)
 			{
-				list.AddRange(geometry.Items.c);
+				list.AddRange(geometry.Items.Items);
 			}
 			if (shape.Adjustments.Count != 0)
 			{
@@ -799,7 +799,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
 			}
 			if (geometry != null && geometry.SecondaryItems != null)
 			{
-				list.AddRange(geometry.SecondaryItems.c);
+				list.AddRange(geometry.SecondaryItems.Items);
 			}
 			foreach (NameValuePair guide in list)
 			{

@@ -101,9 +101,9 @@ namespace GrapeCity.Documents.SolvoVio
             var list2 = new List<Tuple<string, string>>();
             foreach (var drawingPart in this.relations)
             {
-                if (drawingPart.c == ChartPartKind.Blip)
+                if (drawingPart.Kind == ChartPartKind.Blip)
                 {
-                    var drawingPicture = drawingPart.d as Drawing.ShapeOptions;
+                    var drawingPicture = drawingPart.Item as Drawing.ShapeOptions;
                     // A relation whose geometry or picture has no payload in c gets no id and no
                     // relationship row, so the counter skips nothing for it.
                     if (drawingPicture != null && drawingPicture.Geometry != null && drawingPicture.Geometry.c != null)
@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.SolvoVio
                         var key = "rId" + this.RelationIdCounter++;
                         list.Add(new Tuple<string, string>(partNumber, key));
                     }
-                    var drawingImage = drawingPart.d as ShapeImageData;
+                    var drawingImage = drawingPart.Item as ShapeImageData;
                     if (drawingImage != null && drawingImage.picture != null && drawingImage.picture.Bytes != null)
                     {
                         var partNumber = this.context.MediaStore2.a(drawingImage.picture);
