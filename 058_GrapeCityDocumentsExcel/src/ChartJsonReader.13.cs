@@ -371,7 +371,7 @@ namespace GrapeCity.Documents.Excel {
                             model.Font = ReadUIntValue(reader);
                             break;
                         case "extLst" :
-                            var extLst = new List<ExtensionList>();
+                            var extLst = new List<GrapeCity.Documents.Excel.Drawing.OOModels.ExtensionList>();
                             // Moves from the property name onto the array's StartArray. Its depth
                             // is the bound for the matching EndArray.
                             reader.Read();

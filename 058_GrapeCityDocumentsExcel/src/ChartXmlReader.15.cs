@@ -891,7 +891,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static GrapeCity.Documents.Excel.ChartOptions ReadChartStylePart(IPackageEntry entry, IPackageArchive archive)
+        private static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions ReadChartStylePart(IPackageEntry entry, IPackageArchive archive)
         {
             using (XmlReader reader = XmlReader.Create(entry.OpenStream()))
             {

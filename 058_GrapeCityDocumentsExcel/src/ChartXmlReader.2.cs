@@ -1320,7 +1320,7 @@ namespace GrapeCity.Documents.Excel
 		/// A missing val leaves Text at its default; the reader returns to the element before
 		/// leaving.
 		/// </summary>
-		public static TextValue ReadTextValue(XmlReader a)
+		public static GrapeCity.Documents.Excel.Drawing.OOModels.TextValue ReadTextValue(XmlReader a)
 		{
 			TextValue @do = new TextValue();
 			if (!a.IsEmptyElement || a.HasAttributes)

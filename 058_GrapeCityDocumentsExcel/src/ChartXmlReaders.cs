@@ -1776,7 +1776,7 @@ namespace GrapeCity.Documents.Excel
             return reference;
         }
 
-        public static GradientFill ReadGeoDataPointToEntityQueryResult(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.GradientFill ReadGeoDataPointToEntityQueryResult(XmlReader reader)
         {
             GradientFill result = new GradientFill();
             if (reader.IsEmptyElement && !reader.HasAttributes)
@@ -2120,7 +2120,7 @@ namespace GrapeCity.Documents.Excel
         /// Keeps the last query, entity and parent that were read. Repeated elements replace
         /// earlier ones.
         /// </summary>
-        public static RichTextRun ReadGeoParentEntityData(XmlReader reader)
+        public static GrapeCity.Documents.Excel.Drawing.OOModels.RichTextRun ReadGeoParentEntityData(XmlReader reader)
         {
             RichTextRun result = new RichTextRun();
             if (reader.IsEmptyElement && !reader.HasAttributes)

@@ -838,7 +838,7 @@ namespace GrapeCity.Documents.Excel
    };
   }
 
-  public static NameValueList ConvertPointList(EntryList node)
+  public static NameValueList ConvertPointList(GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList node)
   {
    if (node == null)
     return null;
@@ -2158,7 +2158,7 @@ namespace GrapeCity.Documents.Excel
    return r;
   }
 
-  internal static NameValueList ConvertPointCollection(EntryList node)
+  internal static NameValueList ConvertPointCollection(GrapeCity.Documents.Excel.AutoIo.Drawing.EntryList node)
   {
    if (node == null)
     return null;

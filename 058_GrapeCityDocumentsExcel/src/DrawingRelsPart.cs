@@ -2028,7 +2028,7 @@ namespace GrapeCity.Documents.Excel
 		/// <summary>
 		/// Ranges map one to one and in order. A null pair gives a null entry.
 		/// </summary>
-		public static SeriesList ConvertSeriesList(RangeList ranges)
+		public static SeriesList ConvertSeriesList(GrapeCity.Documents.Excel.Drawing.OOModels.RangeList ranges)
 		{
 			if (ranges == null)
 			{
@@ -2045,7 +2045,7 @@ namespace GrapeCity.Documents.Excel
 			};
 		}
 
-		public static FillData2 ConvertFillData(DataOptions options)
+		public static FillData2 ConvertFillData(GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions options)
 		{
 			if (options == null)
 			{

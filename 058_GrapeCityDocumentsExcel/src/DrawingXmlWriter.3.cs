@@ -908,7 +908,7 @@ namespace GrapeCity.Documents.Excel
             }
             writer.EndObject();
         }
-        public static void WriteCellValue(JsonStreamWriter2 writer, TextValue model)
+        public static void WriteCellValue(JsonStreamWriter2 writer, GrapeCity.Documents.Excel.Drawing.OOModels.TextValue model)
         {
             writer.WriteValue(model.Text);
         }

@@ -446,7 +446,7 @@ namespace GrapeCity.Documents.Excel
             return ret;
         }
 
-        private static string WriteChartStylePart(IPackageArchive pdfOutputter, ChartOptions style)
+        private static string WriteChartStylePart(IPackageArchive pdfOutputter, GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions style)
         {
             string ret = "style" + ScratchListC.Count.ToString() + ".xml";
             var target = "xl/charts/" + ret;

@@ -823,7 +823,7 @@ namespace GrapeCity.Documents.Excel
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
       writer.WriteEndElement();
     }
-    public static void WriteRoundJoin(XmlWriter writer, string prefix, string localName, string namespaceUri, DataOptions round)
+    public static void WriteRoundJoin(XmlWriter writer, string prefix, string localName, string namespaceUri, GrapeCity.Documents.Excel.Drawing.OOModels.DataOptions round)
     {
       DrawingXmlWriter2.WriteStartElementWithNamespace(writer, prefix, localName, namespaceUri);
       writer.WriteEndElement();

@@ -2,6 +2,7 @@ using GrapeCity.Documents.Excel.AutoIo.Drawing;
 
 namespace GrapeCity.Documents.Excel.AutoIo.ChartEx
 {
+    using PatternFill = GrapeCity.Documents.Excel.AutoIo.Drawing.PatternFill; // Excel.PatternFill is another class of this name
   /// <summary>
   /// Holds a single drawing PatternFill, which is null until set.
   /// </summary>
