@@ -71,6 +71,9 @@ namespace GrapeCity.Documents.Excel.PDF
                 case BackgroundFill fill:
                     DrawBackground(fill);
                     return;
+                case GradientFillElement gradient:
+                    DrawGradient(gradient);
+                    return;
                 case TextElement text:
                     DrawTextElement(text);
                     return;
@@ -138,6 +141,37 @@ namespace GrapeCity.Documents.Excel.PDF
             if (clip != null)
                 Graphics.PopClip(clip);
             Graphics.Transform = transform;
+        }
+
+        /// <summary>
+        /// A cell's gradient: linear along its angle (degrees, clockwise) through the rectangle's
+        /// centre, or a path gradient from the focus point (fractions of the rectangle) outwards.
+        /// </summary>
+        private void DrawGradient(GradientFillElement gradient)
+        {
+            if (gradient.Stops == null || gradient.Stops.Count == 0)
+                return;
+            var stops = new List<GradientStop>();
+            foreach (LayoutOffset stop in gradient.Stops)
+                stops.Add(new GradientStop(ToColor(stop.Context), (float)stop.Length));
+            Brush brush;
+            if (gradient.FillType == GradientFillType.Path)
+            {
+                brush = new RadialGradientBrush(stops[0].Color, stops[stops.Count - 1].Color)
+                {
+                    GradientStops = stops,
+                    CenterOfStartCircle = new PointF((float)gradient.Focus.X, (float)gradient.Focus.Y),
+                    CenterOfEndCircle = new PointF((float)gradient.Focus.X, (float)gradient.Focus.Y),
+                    CoverRectangle = true,
+                };
+            }
+            else
+            {
+                double radians = FormulaUtil.DegreesToRadians(gradient.Angle);
+                float dx = (float)(Math.Cos(radians) / 2), dy = (float)(Math.Sin(radians) / 2);
+                brush = new LinearGradientBrush(stops[0].Color, new PointF(0.5f - dx, 0.5f - dy), stops[stops.Count - 1].Color, new PointF(0.5f + dx, 0.5f + dy)) { GradientStops = stops };
+            }
+            Graphics.FillRectangle(ToRectangleF(gradient.Bounds), brush);
         }
 
         /// <summary>

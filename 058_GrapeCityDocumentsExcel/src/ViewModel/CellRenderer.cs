@@ -450,7 +450,7 @@ namespace GrapeCity.Documents.Excel.ViewModel
       LayoutOffset item2 = new LayoutOffset(Color2.d(0xFF, 0xD4, 0xDD, 0xEC), 1.0);
       list.Add(item);
       list.Add(item2);
-      return new GradientFillElement(rect, list, GradientFillType.Linear) { r = 90.0 };
+      return new GradientFillElement(rect, list, GradientFillType.Linear) { Angle = 90.0 };
     }
 
     /// <summary>
@@ -1834,8 +1834,8 @@ namespace GrapeCity.Documents.Excel.ViewModel
           }
           GradientFillElement element = new GradientFillElement(PicWidth, list, gradient.FillType);
           // Normalises negative angles, so -90 becomes 270.
-          element.r = (gradient.Degree % 360 + 360) % 360;
-          element.s = new DoublePoint(gradient.Left, gradient.Top);
+          element.Angle = (gradient.Degree % 360 + 360) % 360;
+          element.Focus = new DoublePoint(gradient.Left, gradient.Top);
           Recti.Elements.Add(element);
         }
       }

@@ -314,9 +314,9 @@ namespace GrapeCity.Documents.Excel.ViewModel
 						}
 						GradientFillElement element = new GradientFillElement(bounds, list, gradient.FillType);
 						// The angle is normalised into 0 to 360. For example, -90 becomes 270.
-						element.r = (gradient.Degree % 360.0 + 360.0) % 360.0;
-						element.s = new DoublePoint(gradient.Left, gradient.Top);
-						element.o = this.mergeTranslucent;
+						element.Angle = (gradient.Degree % 360.0 + 360.0) % 360.0;
+						element.Focus = new DoublePoint(gradient.Left, gradient.Top);
+						element.MergeTranslucent = this.mergeTranslucent;
 						container.Elements.Add(element);
 						return;
 					}
