@@ -712,7 +712,7 @@ namespace GrapeCity.Documents.Excel
       // Runs after the whole chart space is read, since it needs both the chart and the chartData
       // part. If no chart element was present, Background may be unset when this line runs.
       if (ChartTypeHelper.HasExtendedChartKind(chartPartModel.Background.Container))
-        ChartXmlReaders.ApplySeriesColors(chartPartModel.Background.Container.ai.e, chartPartModel.DataLabels.DataSets);
+        ChartXmlReaders.ApplySeriesColors(chartPartModel.Background.Container.Palette.Shapes, chartPartModel.DataLabels.DataSets);
       ba.MoveToElement();
       return chartPartModel;
     }

@@ -229,15 +229,15 @@ namespace GrapeCity.Documents.Excel.ViewModel
             {
                 // Each model is assigned only when its whole chain is non-null. Otherwise the
                 // field keeps its earlier value, which is null on a new builder.
-                if (((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Container != null && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Container.h != null
-                    && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Container.h.c != null)
+                if (((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Container != null && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Container.Root != null
+                    && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Container.Root.Body != null)
                 {
-                    categoryAxisModel = ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Container.h.c;
+                    categoryAxisModel = ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Container.Root.Body;
                 }
-                if (((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Options != null && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Options.l != null
-                    && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Options.l.c != null)
+                if (((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Options != null && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Options.Font != null
+                    && ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Options.Font.Body != null)
                 {
-                    legendLayout = ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Options.l.c;
+                    legendLayout = ((ChartPartModel)gcModel.Content.Series.Binding.Value).Background.Options.Font.Body;
                 }
             }
         }
