@@ -791,7 +791,7 @@ namespace GrapeCity.Documents.Excel
                                 ChartPartModel chart = ReadChartPart(targetEntry, archive);
                                 foreach (ChartSeriesBinding binding in bindings)
                                 {
-                                    binding.Binding.e = chart;
+                                    binding.Binding.Value = chart;
                                 }
                             }
                             break;
@@ -823,7 +823,7 @@ namespace GrapeCity.Documents.Excel
                             ChartPartModel chart = ReadChartPart(targetEntry, archive);
                             foreach (ChartSeriesBinding binding in bindings)
                             {
-                                binding.Binding.e = chart;
+                                binding.Binding.Value = chart;
                             }
                         }
                     }
@@ -891,7 +891,7 @@ namespace GrapeCity.Documents.Excel
             }
         }
 
-        private static GrapeCity.Documents.Excel.ChartOptions ReadChartStylePart(IPackageEntry entry, IPackageArchive archive)
+        private static GrapeCity.Documents.Excel.Drawing.OOModels.ChartOptions ReadChartStylePart(IPackageEntry entry, IPackageArchive archive)
         {
             using (XmlReader reader = XmlReader.Create(entry.OpenStream()))
             {

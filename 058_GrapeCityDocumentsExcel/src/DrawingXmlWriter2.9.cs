@@ -924,7 +924,7 @@ namespace GrapeCity.Documents.Excel
 			}
 			// A new shape id is taken from the context counters, so each slicer written uses up
 			// one id.
-			int shapeId = context.Counters.a(context.Owner.c);
+			int shapeId = context.Counters.a(context.Owner.Slots);
 			builder.Append(string.Format("<xdr:graphicFrame macro=\"\"><xdr:nvGraphicFramePr><xdr:cNvPr id=\"{0}\" name=\"", shapeId));
 			// Only newlines are escaped in the name before it is placed inside the quoted
 			// attribute.
@@ -942,15 +942,15 @@ namespace GrapeCity.Documents.Excel
 			// The graphicFrameLocks element is written only when at least one of the two lock
 			// flags is set, so an empty lock element never appears. Each flag adds its own
 			// attribute.
-			if (model != null && group.Reference != null && group.Reference.Geometry != null && group.Reference.Geometry.Transform != null && group.Reference.Geometry.Transform.TransformData != null && group.Reference.Geometry.Transform.TransformData.c != null
-				&& (group.Reference.Geometry.Transform.TransformData.c.m || group.Reference.Geometry.Transform.TransformData.c.n))
+			if (model != null && group.Reference != null && group.Reference.Geometry != null && group.Reference.Geometry.Transform != null && group.Reference.Geometry.Transform.TransformData != null && group.Reference.Geometry.Transform.TransformData.Flags != null
+				&& (group.Reference.Geometry.Transform.TransformData.Flags.m || group.Reference.Geometry.Transform.TransformData.Flags.n))
 			{
 				builder.Append("<a:graphicFrameLocks");
-				if (group.Reference.Geometry.Transform.TransformData.c.m)
+				if (group.Reference.Geometry.Transform.TransformData.Flags.m)
 				{
 					builder.Append(" noMove=\"1\"");
 				}
-				if (group.Reference.Geometry.Transform.TransformData.c.n)
+				if (group.Reference.Geometry.Transform.TransformData.Flags.n)
 				{
 					builder.Append(" noResize=\"1\"");
 				}
