@@ -373,7 +373,7 @@ namespace GrapeCity.Documents.Excel
             set
             {
                 // Stores the source's raw data and type, not the ImageSource instance.
-                this.worksheet.Core.OutlineColumn.o = new Tuple<object, ImageType>(value.c, value.Type);
+                this.worksheet.Core.OutlineColumn.o = new Tuple<object, ImageType>(value.Data, value.Type);
             }
         }
 
@@ -387,7 +387,7 @@ namespace GrapeCity.Documents.Excel
 
             set
             {
-                this.worksheet.Core.OutlineColumn.p = new Tuple<object, ImageType>(value.c, value.Type);
+                this.worksheet.Core.OutlineColumn.p = new Tuple<object, ImageType>(value.Data, value.Type);
             }
         }
 
@@ -500,7 +500,7 @@ namespace GrapeCity.Documents.Excel
                     throw new IndexOutOfRangeException();
                 }
                 items[index] = value;
-                worksheet.Core.OutlineColumn.l[index] = new Tuple<object, ImageType>(value.c, value.Type);
+                worksheet.Core.OutlineColumn.l[index] = new Tuple<object, ImageType>(value.Data, value.Type);
             }
         }
 
@@ -523,7 +523,7 @@ namespace GrapeCity.Documents.Excel
         public void Add(ImageSource item)
         {
             this.items.Add(item);
-            this.worksheet.Core.OutlineColumn.l.Add(new Tuple<object, ImageType>(item.c, item.Type));
+            this.worksheet.Core.OutlineColumn.l.Add(new Tuple<object, ImageType>(item.Data, item.Type));
         }
 
         public void Clear()
@@ -555,7 +555,7 @@ namespace GrapeCity.Documents.Excel
         public void Insert(int index, ImageSource item)
         {
             this.items.Insert(index, item);
-            this.worksheet.Core.OutlineColumn.l.Insert(index, new Tuple<object, ImageType>(item.c, item.Type));
+            this.worksheet.Core.OutlineColumn.l.Insert(index, new Tuple<object, ImageType>(item.Data, item.Type));
         }
 
         public bool Remove(ImageSource item)
