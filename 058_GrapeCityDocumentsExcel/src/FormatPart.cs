@@ -8,22 +8,22 @@ namespace GrapeCity.Documents.Excel
 		public FormatPart(PivotFormatModel source, WriteContext context) : base("format", context)
 		{
 			format = source;
-			if (source.a != null)
+			if (source.PivotArea != null)
             {
-				Children.Add(new PivotAreaWriter(source.a, context));
+				Children.Add(new PivotAreaWriter(source.PivotArea, context));
             }
 		}
 
 		public override void WriteAttributes(XmlWriterBase writer)
         {
 			// Formatting is the default action and is omitted.
-			if (format.b != PivotFormatType.Formatting)
+			if (format.Action != PivotFormatType.Formatting)
             {
-				writer.WriteAttribute("action", StringHelper.ToCamelCase(format.b.ToString()));
+				writer.WriteAttribute("action", StringHelper.ToCamelCase(format.Action.ToString()));
 			}
 			int id;
 			// The dxfId is written only when c is non-negative and found in the context map.
-			if (format.c >= 0 && this.Link.Extras.FillMap.TryGetValue(format.c, out id))
+			if (format.DxfId >= 0 && this.Link.Extras.FillMap.TryGetValue(format.DxfId, out id))
             {
 				writer.WriteProperty("dxfId", id);
             }

@@ -924,7 +924,7 @@ namespace GrapeCity.Documents.Excel
             int[,] current;
             foreach (PivotFormatModel format in this.ChangedCells)
             {
-                styles.RemoveColumnStyle(format.c);
+                styles.RemoveColumnStyle(format.DxfId);
             }
             this.ChangedCells.Clear();
             current = layoutBuilder.GetCellIndexMatrix();
@@ -947,8 +947,8 @@ namespace GrapeCity.Documents.Excel
                             if (area != null)
                             {
                                 PivotFormatModel format = new PivotFormatModel();
-                                format.c = styleIndex;
-                                format.a = area;
+                                format.DxfId = styleIndex;
+                                format.PivotArea = area;
                                 this.ChangedCells.Add(format);
                             }
                         }
@@ -1024,7 +1024,7 @@ namespace GrapeCity.Documents.Excel
                 if (this.DataBodyRange.Contains(ranges.Bounds))
                 {
                     ConditionalFormat group = new ConditionalFormat();
-                    group.d = rule;
+                    group.Rule = rule;
                     List<Dictionary<int, List<int>>> rowGroups = new List<Dictionary<int, List<int>>>();
                     List<Dictionary<int, List<int>>> colGroups = new List<Dictionary<int, List<int>>>();
                     foreach (TextSpan span in ranges)
@@ -1035,7 +1035,7 @@ namespace GrapeCity.Documents.Excel
                             CollectAxisGroups(colGroups, inner.Start, inner.Length, false);
                         }
                     }
-                    group.e = BuildFilterAreas(rowGroups, colGroups);
+                    group.PivotAreas = BuildFilterAreas(rowGroups, colGroups);
                     this.SubtotalGroups.Add(group);
                 }
             }

@@ -2755,11 +2755,11 @@ namespace GrapeCity.Documents.Excel
                 {
                     writer.WriteStartElement("conditionalFormat");
                     // Selection scope and Indicator type are the defaults and are omitted.
-                    if (conditionalFormat.Scope != PivotTableScopeType.Selection)
+                    if (conditionalFormat.Scope != PivotSelectionScope.Selection)
                     {
                         writer.WriteAttributeString("scope", StringHelper.ToCamelCase(conditionalFormat.Scope.ToString()));
                     }
-                    if (conditionalFormat.Type != PivotConditionalFormatType.Indicator)
+                    if (conditionalFormat.Type != PivotFilterScope.None)
                     {
                         writer.WriteAttributeString("type", StringHelper.ToCamelCase(conditionalFormat.Type.ToString()));
                     }

@@ -79,7 +79,7 @@ internal static class SharedStringsWriter
   {
     if (text == null)
       return;
-    string str = StringCleaner.RemoveInvalidChars(text);
+    string str = StringCleaner.Clean(text);
     string truncated = SharedStringsWriter.Truncate(str);
     if (StringHelper.HasEdgeWhitespace(truncated))
     {

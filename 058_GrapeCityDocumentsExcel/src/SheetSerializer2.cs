@@ -1391,9 +1391,9 @@ namespace GrapeCity.Documents.Excel
             {
                 jw.StartObject();
                 // A negative format index means no cell format, so the style object is left out.
-                if (format.FormatIndex >= 0)
+                if (format.DxfId >= 0)
                 {
-                    CellFormat3 xf = s.Workbook2.Styles.CellXfs.GetItem(format.FormatIndex);
+                    CellFormat3 xf = s.Workbook2.Styles.CellXfs.GetItem(format.DxfId);
                     jw.WritePropertyName("style");
                     jw.StartObject();
                     StyleWriter.WriteFormatProperties(s.Workbook2, xf, jw, false, true, null);
@@ -1401,7 +1401,7 @@ namespace GrapeCity.Documents.Excel
                     jw.EndProperty();
                 }
                 jw.WritePropertyName("pivotArea");
-                WritePivotArea(format.PivotTableArea, jw, true);
+                WritePivotArea(format.PivotArea, jw, true);
                 jw.EndProperty();
                 jw.EndObject();
             }

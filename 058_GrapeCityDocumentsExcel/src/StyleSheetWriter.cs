@@ -972,7 +972,7 @@ namespace GrapeCity.Documents.Excel
             {
                 writer.WriteStartElement("name");
                 // The cleaned name is written back to the font object as well as into the part.
-                font.Name = StringCleaner.a(font.Name);
+                font.Name = StringCleaner.Clean(font.Name);
                 writer.WriteAttributeString("val", font.Name);
                 writer.WriteEndElement();
             }

@@ -1594,7 +1594,7 @@ namespace GrapeCity.Documents.Excel
                 // FormatId unset.
                 if (context.ColumnIndexes.TryGetValue(reader.ReadInt(), out index))
                 {
-                    format.FormatId = index;
+                    format.DxfId = index;
                 }
                 break;
             }
@@ -1612,7 +1612,7 @@ namespace GrapeCity.Documents.Excel
                 if (Newtonsoft.Json.JsonToken.StartObject == reader.GetTokenType())
                 {
                     // Each object in the array replaces Area, so only the last one is kept.
-                    format.Area = JsonModelHelper.ReadPivotField(reader);
+                    format.PivotArea = JsonModelHelper.ReadPivotField(reader);
                 }
             }
         }
