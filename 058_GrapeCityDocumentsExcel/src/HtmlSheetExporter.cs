@@ -909,7 +909,7 @@ namespace GrapeCity.Documents.Excel
             notice.Styles["color"] = "#FF0000";
             notice.Styles["font-size"] = "10pt";
             notice.Styles["font-family"] = "Arial";
-            notice.Text = wj.a(ResourceFormatter.Format(ResourceStrings.WatermarkNoLicense2));
+            notice.Text = System.Net.WebUtility.HtmlEncode(ResourceFormatter.Format(ResourceStrings.WatermarkNoLicense2));
             body.Children.Add(notice);
           }
         }
@@ -969,21 +969,21 @@ namespace GrapeCity.Documents.Excel
             {
               foreach (var run in this._sheet.Comments3.Comments.Comments[commentIndex].TextRuns)
               {
-                commentText.Append(wj.a(run.Text).Replace("\r\n", "<br />"));
+                commentText.Append(System.Net.WebUtility.HtmlEncode(run.Text).Replace("\r\n", "<br />"));
               }
 
               commentIndex++;
             }
             else
             {
-              commentText.Append(wj.a("Comment:\r\n"));
+              commentText.Append(System.Net.WebUtility.HtmlEncode("Comment:\r\n"));
 
-              commentText.Append(wj.a($"{threads[threadIndex].Text}\r\n"));
+              commentText.Append(System.Net.WebUtility.HtmlEncode($"{threads[threadIndex].Text}\r\n"));
 
               foreach (var reply in threads[threadIndex].Format.c)
               {
-                commentText.Append(wj.a("Reply:\r\n"));
-                commentText.Append(wj.a($"{reply.Text}\r\n"));
+                commentText.Append(System.Net.WebUtility.HtmlEncode("Reply:\r\n"));
+                commentText.Append(System.Net.WebUtility.HtmlEncode($"{reply.Text}\r\n"));
               }
 
               threadIndex++;
@@ -1245,7 +1245,7 @@ namespace GrapeCity.Documents.Excel
         if (!string.IsNullOrEmpty(options.HyperLinkPrefix))
         {
           var title = new HtmlElement("title");
-          title.Text = wj.a(options.HyperLinkPrefix);
+          title.Text = System.Net.WebUtility.HtmlEncode(options.HyperLinkPrefix);
           head.Children.Add(title);
         }
 
@@ -1356,7 +1356,7 @@ namespace GrapeCity.Documents.Excel
           var font = new HtmlFont();
           font.Attributes["face"] = "Arial";
           font.Attributes["color"] = BlackColor;
-          font.Text = "&nbsp;" + wj.a(sheet.Name) + "&nbsp;";
+          font.Text = "&nbsp;" + System.Net.WebUtility.HtmlEncode(sheet.Name) + "&nbsp;";
           link.Children.Add(font);
 
           row.Cells.Add(cell);
@@ -1746,7 +1746,7 @@ namespace GrapeCity.Documents.Excel
       }
       else
       {
-        content.Text = wj.a(text);
+        content.Text = System.Net.WebUtility.HtmlEncode(text);
       }
 
       if (styleSheet != null && element.Styles.Count > 0)
@@ -1777,7 +1777,7 @@ namespace GrapeCity.Documents.Excel
       if (tagObject != null)
       {
         string tagText = tagObject.ToString();
-        element.Attributes["Tag"] = wj.a(tagText);
+        element.Attributes["Tag"] = System.Net.WebUtility.HtmlEncode(tagText);
       }
     }
     private void WriteCellContent(HtmlElement element, int rowIndex, int columnIndex, int rowOffset, int columnOffset, CssStylesheet styleSheet, HtmlElement container, string text, CellFormat3 format, ViewModel.CellRenderer cell)
@@ -1906,7 +1906,7 @@ namespace GrapeCity.Documents.Excel
 
       if (!string.IsNullOrEmpty(text))
       {
-        text = wj.a(text);
+        text = System.Net.WebUtility.HtmlEncode(text);
         text = text.Replace("\r\n", "<br/>");
         text = text.Replace("\n", "<br/>");
         text = EncodeEdgeSpaces(text);
@@ -2068,7 +2068,7 @@ namespace GrapeCity.Documents.Excel
           if (textElement != null && !string.IsNullOrEmpty(textElement.Text))
           {
             var span = new HtmlFont();
-            span.Text = wj.a(textElement.Text);
+            span.Text = System.Net.WebUtility.HtmlEncode(textElement.Text);
 
             (node as HtmlElement).Children.Add(span);
           }
@@ -2174,13 +2174,13 @@ namespace GrapeCity.Documents.Excel
       if (format.Font.VertAlign == ScriptPosition.Subscript)
       {
         var sub = new HtmlElement("sub");
-        sub.Text = wj.a(text);
+        sub.Text = System.Net.WebUtility.HtmlEncode(text);
         (content as HtmlElement).Children.Add(sub);
       }
       else
       {
         var sup = new HtmlElement("sup");
-        sup.Text = wj.a(text);
+        sup.Text = System.Net.WebUtility.HtmlEncode(text);
         (content as HtmlElement).Children.Add(sup);
       }
     }
@@ -2227,7 +2227,7 @@ namespace GrapeCity.Documents.Excel
 
         if (!string.IsNullOrEmpty(run.Text))
         {
-          var runText = wj.a(run.Text);
+          var runText = System.Net.WebUtility.HtmlEncode(run.Text);
 
           runText = runText.Replace("\r\n", "<br/>");
           runText = runText.Replace("\n", "<br/>");

@@ -981,19 +981,19 @@ namespace GrapeCity.Documents.Excel
             {
                 FilterColumn column = autoFilter.Cells.FirstOrDefault(it =>
                 {
-                    // Each group attaches to the first filter cell whose IsInverted value equals
-                    // the group's at value. Groups with no match are skipped without error.
-                    return it.IsInverted == group.at;
+                    // Each group attaches to the first filter cell of the group's column. Groups
+                    // with no match are skipped without error.
+                    return it.ColumnId == group.Index;
                 });
                 if (column != null)
                 {
-                    if (ValidateConditionTypes(group.b))
+                    if (ValidateConditionTypes(group.Conditions))
                     {
-                        ApplyValidationFlags(column, group.b);
+                        ApplyValidationFlags(column, group.Conditions);
                     }
                     else
                     {
-                        foreach (var condition in group.b)
+                        foreach (var condition in group.Conditions)
                         {
                             // A condition without "conType", or with a type number not listed
                             // below, is ignored.

@@ -268,7 +268,7 @@ namespace GrapeCity.Documents.Excel
                             if ((jsonReader.Value as string) == @"index")
                             {
                                 jsonReader.Read();
-                                condition.c = Convert.ToInt32(jsonReader.Value, InvariantFormats.e);
+                                condition.Index = Convert.ToInt32(jsonReader.Value, InvariantFormats.e);
                             }
                             else if ((jsonReader.Value as string) == @"conditions")
                             {
@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Excel
                 {
                     Dictionary<string, Object> item = new Dictionary<string, Object>();
                     StyleWriter.ReadObjectProperties(item, jsonReader);
-                    condition.b.Add(item);
+                    condition.Conditions.Add(item);
                 }
             }
         }

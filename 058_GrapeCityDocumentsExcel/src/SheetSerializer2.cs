@@ -12,6 +12,8 @@ namespace GrapeCity.Documents.Excel
     {
         #region member vars
 
+        private static readonly ILogger logger = LogHelper.GetLogger<SheetSerializer2>();
+
         private const string NameKey = "name";
         private const string IsSelectedKey = "isSelected";
         private const string IndexKey = "index";
