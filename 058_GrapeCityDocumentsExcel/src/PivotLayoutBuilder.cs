@@ -1163,7 +1163,7 @@ namespace GrapeCity.Documents.Excel
                 var inputs = GetCalculationInputs(row, column, dataField, value);
                 // The calculation function gets the input array built for its kind. Slot meanings
                 // differ by calculation, as described at each builder.
-                return TableStyleElements.GetCalculation(dataField.ShowDataAs).Invoke(inputs);
+                return PivotAggregates.GetCalculation(dataField.ShowDataAs).Invoke(inputs);
             }
 
             return value;
@@ -3123,39 +3123,39 @@ namespace GrapeCity.Documents.Excel
             switch (function)
             {
                 case ConsolidationFunction.Sum:
-                    result = TableStyleElements.Sum(GetNumericValues(indexes, fieldIndex));
+                    result = PivotAggregates.Sum(GetNumericValues(indexes, fieldIndex));
                     break;
 
                 case ConsolidationFunction.Varp:
-                    result = TableStyleElements.VarP(GetNumericValues(indexes, fieldIndex));
+                    result = PivotAggregates.VarP(GetNumericValues(indexes, fieldIndex));
                     break;
 
                 case ConsolidationFunction.Var:
-                    result = TableStyleElements.Var(GetNumericValues(indexes, fieldIndex));
+                    result = PivotAggregates.Var(GetNumericValues(indexes, fieldIndex));
                     break;
 
                 case ConsolidationFunction.StdDevp:
-                    result = TableStyleElements.StdDevP(GetNumericValues(indexes, fieldIndex));
+                    result = PivotAggregates.StdDevP(GetNumericValues(indexes, fieldIndex));
                     break;
 
                 case ConsolidationFunction.StdDev:
-                    result = TableStyleElements.StdDev(GetNumericValues(indexes, fieldIndex));
+                    result = PivotAggregates.StdDev(GetNumericValues(indexes, fieldIndex));
                     break;
 
                 case ConsolidationFunction.Product:
-                    result = TableStyleElements.Product(GetNumericValues(indexes, fieldIndex));
+                    result = PivotAggregates.Product(GetNumericValues(indexes, fieldIndex));
                     break;
 
                 case ConsolidationFunction.Min:
-                    result = TableStyleElements.Min(GetComparableValues(indexes, fieldIndex));
+                    result = PivotAggregates.Min(GetComparableValues(indexes, fieldIndex));
                     break;
 
                 case ConsolidationFunction.Max:
-                    result = TableStyleElements.Max(GetComparableValues(indexes, fieldIndex));
+                    result = PivotAggregates.Max(GetComparableValues(indexes, fieldIndex));
                     break;
 
                 case ConsolidationFunction.Average:
-                    result = TableStyleElements.Average(GetNumericValues(indexes, fieldIndex));
+                    result = PivotAggregates.Average(GetNumericValues(indexes, fieldIndex));
                     break;
 
                 case ConsolidationFunction.CountNums:
@@ -4039,7 +4039,7 @@ namespace GrapeCity.Documents.Excel
                 case ConsolidationFunction.Sum:
                 case ConsolidationFunction.CountNums:
                 case ConsolidationFunction.Count:
-                    var sum = TableStyleElements.Sum(values);
+                    var sum = PivotAggregates.Sum(values);
                     if (sum != null)
                     {
                         return sum.Value;
@@ -4048,7 +4048,7 @@ namespace GrapeCity.Documents.Excel
                     break;
 
                 case ConsolidationFunction.Product:
-                    var product = TableStyleElements.Product(values);
+                    var product = PivotAggregates.Product(values);
                     if (product != null)
                     {
                         return product.Value;
@@ -4057,7 +4057,7 @@ namespace GrapeCity.Documents.Excel
                     break;
 
                 case ConsolidationFunction.Min:
-                    var min = TableStyleElements.Min(values);
+                    var min = PivotAggregates.Min(values);
                     if (min != null)
                     {
                         return min.Value;
@@ -4066,7 +4066,7 @@ namespace GrapeCity.Documents.Excel
                     break;
 
                 case ConsolidationFunction.Max:
-                    var max = TableStyleElements.Max(values);
+                    var max = PivotAggregates.Max(values);
                     if (max != null)
                     {
                         return max.Value;
