@@ -11,19 +11,19 @@ namespace GrapeCity.Documents.Excel
     /// oleObjects element. Pairs are written before single shapes, so the order read in is not
     /// kept.
     /// </summary>
-    public static void WriteOleObjects(XmlTextBuilder writer, RelationCollection objects, IReadOnlyDictionary<int, int> shapeIdMap)
+    public static void WriteOleObjects(XmlByteWriter writer, RelationCollection objects, IReadOnlyDictionary<int, int> shapeIdMap)
     {
       if (objects == null)
         return;
 
-      writer.WriteRaw("<oleObjects>");
+      writer.WriteString("<oleObjects>");
       List<RelationPair<ShapeRelation>> pairs = objects.Pairs;
       WritePairs(writer, pairs, shapeIdMap);
       WriteShapes(writer, objects.Shapes, shapeIdMap);
-      writer.WriteRaw("</oleObjects>");
+      writer.WriteString("</oleObjects>");
     }
 
-    private static void WriteShapes(XmlTextBuilder writer, List<ShapeRelation> shapes, IReadOnlyDictionary<int, int> shapeIdMap)
+    private static void WriteShapes(XmlByteWriter writer, List<ShapeRelation> shapes, IReadOnlyDictionary<int, int> shapeIdMap)
     {
       foreach (ShapeRelation oleObject in shapes)
       {
@@ -31,189 +31,189 @@ namespace GrapeCity.Documents.Excel
       }
     }
 
-    private static void WritePairs(XmlTextBuilder writer, List<RelationPair<ShapeRelation>> pairs, IReadOnlyDictionary<int, int> shapeIdMap)
+    private static void WritePairs(XmlByteWriter writer, List<RelationPair<ShapeRelation>> pairs, IReadOnlyDictionary<int, int> shapeIdMap)
     {
       foreach (RelationPair<ShapeRelation> pair in pairs)
       {
         // The mc namespace is declared on each AlternateContent, so every element stands on its
         // own without a declaration further up.
-        writer.WriteRaw("<mc:AlternateContent xmlns:mc=\"");
-        writer.WriteRaw("http://schemas.openxmlformats.org/markup-compatibility/2006");
-        writer.WriteRaw("\">");
+        writer.WriteString("<mc:AlternateContent xmlns:mc=\"");
+        writer.WriteString("http://schemas.openxmlformats.org/markup-compatibility/2006");
+        writer.WriteString("\">");
         if (pair.First != null)
         {
-          writer.WriteRaw("<mc:Choice");
+          writer.WriteString("<mc:Choice");
           // The Requires value is escaped, because raw writing does no escaping of its own.
           if (pair.Id != null)
-            writer.WriteRaw(" Requires=\"" + SecurityElement.Escape(pair.Id) + "\"");
-          writer.WriteRaw(">");
+            writer.WriteString(" Requires=\"" + SecurityElement.Escape(pair.Id) + "\"");
+          writer.WriteString(">");
           WriteOleObject(writer, pair.First, shapeIdMap);
-          writer.WriteRaw("</mc:Choice>");
+          writer.WriteString("</mc:Choice>");
         }
         if (pair.Second != null)
         {
-          writer.WriteRaw("<mc:Fallback>");
+          writer.WriteString("<mc:Fallback>");
           WriteOleObject(writer, pair.Second, shapeIdMap);
-          writer.WriteRaw("</mc:Fallback>");
+          writer.WriteString("</mc:Fallback>");
         }
-        writer.WriteRaw("</mc:AlternateContent>");
+        writer.WriteString("</mc:AlternateContent>");
       }
     }
 
     /// <summary>
     /// Attributes are written in a fixed order that can differ from the order read in.
     /// </summary>
-    private static void WriteOleObject(XmlTextBuilder writer, ShapeRelation oleObject, IReadOnlyDictionary<int, int> shapeIdMap)
+    private static void WriteOleObject(XmlByteWriter writer, ShapeRelation oleObject, IReadOnlyDictionary<int, int> shapeIdMap)
     {
-      writer.WriteRaw("<oleObject");
+      writer.WriteString("<oleObject");
       if (oleObject.Caption != null)
       {
-        writer.WriteRaw(" progId=\"");
-        writer.WriteRaw(SecurityElement.Escape(oleObject.Caption));
-        writer.WriteRaw("\"");
+        writer.WriteString(" progId=\"");
+        writer.WriteString(SecurityElement.Escape(oleObject.Caption));
+        writer.WriteString("\"");
       }
       if (oleObject.Macro != null)
       {
-        writer.WriteRaw(" dvAspect=\"");
-        writer.WriteRaw(SecurityElement.Escape(oleObject.Macro));
-        writer.WriteRaw("\"");
+        writer.WriteString(" dvAspect=\"");
+        writer.WriteString(SecurityElement.Escape(oleObject.Macro));
+        writer.WriteString("\"");
       }
       if (oleObject.Title != null)
       {
-        writer.WriteRaw(" link=\"");
-        writer.WriteRaw(SecurityElement.Escape(oleObject.Title));
-        writer.WriteRaw("\"");
+        writer.WriteString(" link=\"");
+        writer.WriteString(SecurityElement.Escape(oleObject.Title));
+        writer.WriteString("\"");
       }
       if (oleObject.Description != null)
       {
-        writer.WriteRaw(" oleUpdate=\"");
-        writer.WriteRaw(SecurityElement.Escape(oleObject.Description));
-        writer.WriteRaw("\"");
+        writer.WriteString(" oleUpdate=\"");
+        writer.WriteString(SecurityElement.Escape(oleObject.Description));
+        writer.WriteString("\"");
       }
       if (oleObject.ShapeId.HasValue)
       {
-        writer.WriteRaw(" shapeId=\"");
+        writer.WriteString(" shapeId=\"");
         int shapeId = oleObject.ShapeId.Value;
         int mappedId;
         // Shape ids are remapped when the map has an entry. For example, a map of {5: 12} writes
         // shapeId="12", and an id with no entry is written unchanged.
         if (shapeIdMap.TryGetValue(shapeId, out mappedId))
           shapeId = mappedId;
-        writer.WriteInt(shapeId);
-        writer.WriteRaw("\"");
+        writer.WriteValue(shapeId);
+        writer.WriteString("\"");
       }
       if (oleObject.RelationId != null)
       {
-        writer.WriteRaw(" r:id=\"");
-        writer.WriteRaw(SecurityElement.Escape(oleObject.RelationId));
-        writer.WriteRaw("\"");
+        writer.WriteString(" r:id=\"");
+        writer.WriteString(SecurityElement.Escape(oleObject.RelationId));
+        writer.WriteString("\"");
       }
       // Writes a self-closing element when there are no properties.
       if (oleObject.Identity != null)
       {
-        writer.WriteRaw(">");
+        writer.WriteString(">");
         WriteObjectProperties(writer, oleObject.Identity);
-        writer.WriteRaw("</oleObject>");
+        writer.WriteString("</oleObject>");
         return;
       }
-      writer.WriteRaw("/>");
+      writer.WriteString("/>");
     }
 
-    private static void WriteObjectProperties(XmlTextBuilder writer, ShapeIdentity properties)
+    private static void WriteObjectProperties(XmlByteWriter writer, ShapeIdentity properties)
     {
       if (properties == null)
         return;
 
-      writer.WriteRaw("<objectPr");
+      writer.WriteString("<objectPr");
       if (properties.Order.HasValue)
       {
-        writer.WriteRaw(" defaultSize=\"");
-        writer.WriteInt(properties.Order.Value);
-        writer.WriteRaw("\"");
+        writer.WriteString(" defaultSize=\"");
+        writer.WriteValue(properties.Order.Value);
+        writer.WriteString("\"");
       }
       if (properties.Level.HasValue)
       {
-        writer.WriteRaw(" autoPict=\"");
-        writer.WriteInt(properties.Level.Value);
-        writer.WriteRaw("\"");
+        writer.WriteString(" autoPict=\"");
+        writer.WriteValue(properties.Level.Value);
+        writer.WriteString("\"");
       }
       if (properties.Id.HasValue)
       {
-        writer.WriteRaw(" dde=\"");
-        writer.WriteInt(properties.Id.Value);
-        writer.WriteRaw("\"");
+        writer.WriteString(" dde=\"");
+        writer.WriteValue(properties.Id.Value);
+        writer.WriteString("\"");
       }
       if (properties.Name != null)
       {
-        writer.WriteRaw(" r:id=\"");
-        writer.WriteRaw(SecurityElement.Escape(properties.Name));
-        writer.WriteRaw("\"");
+        writer.WriteString(" r:id=\"");
+        writer.WriteString(SecurityElement.Escape(properties.Name));
+        writer.WriteString("\"");
       }
-      writer.WriteRaw(">");
+      writer.WriteString(">");
       // WriteAnchor writes nothing for a null anchor, which leaves objectPr empty.
       WriteAnchor(writer, properties.Anchor);
-      writer.WriteRaw("</objectPr>");
+      writer.WriteString("</objectPr>");
     }
 
-    public static void WriteAnchor(XmlTextBuilder writer, TwoCellAnchor anchor)
+    public static void WriteAnchor(XmlByteWriter writer, TwoCellAnchor anchor)
     {
       if (anchor == null)
         return;
 
-      writer.WriteRaw("<anchor");
+      writer.WriteString("<anchor");
       if (anchor.MoveWithCells.HasValue)
       {
-        writer.WriteRaw(" moveWithCells=\"");
-        writer.WriteInt(anchor.MoveWithCells.Value);
-        writer.WriteRaw("\"");
+        writer.WriteString(" moveWithCells=\"");
+        writer.WriteValue(anchor.MoveWithCells.Value);
+        writer.WriteString("\"");
       }
       if (anchor.SizeWithCells.HasValue)
       {
-        writer.WriteRaw(" sizeWithCells=\"");
-        writer.WriteInt(anchor.SizeWithCells.Value);
-        writer.WriteRaw("\"");
+        writer.WriteString(" sizeWithCells=\"");
+        writer.WriteValue(anchor.SizeWithCells.Value);
+        writer.WriteString("\"");
       }
-      writer.WriteRaw(">");
+      writer.WriteString(">");
       WriteMarker(writer, anchor.From, "from");
       WriteMarker(writer, anchor.To, "to");
-      writer.WriteRaw("</anchor>");
+      writer.WriteString("</anchor>");
     }
 
     /// <summary>
     /// The marker must not be null. Each of the four values is written only when it is set.
     /// </summary>
-    private static void WriteMarker(XmlTextBuilder writer, CellMarker marker, string elementName)
+    private static void WriteMarker(XmlByteWriter writer, CellMarker marker, string elementName)
     {
-      writer.WriteRaw("<");
-      writer.WriteRaw(elementName);
-      writer.WriteRaw(">");
+      writer.WriteString("<");
+      writer.WriteString(elementName);
+      writer.WriteString(">");
       if (marker.Column.HasValue)
       {
-        writer.WriteRaw("<xdr:col>");
-        writer.WriteInt(marker.Column.Value);
-        writer.WriteRaw("</xdr:col>");
+        writer.WriteString("<xdr:col>");
+        writer.WriteValue(marker.Column.Value);
+        writer.WriteString("</xdr:col>");
       }
       if (marker.ColumnOffset.HasValue)
       {
-        writer.WriteRaw("<xdr:colOff>");
-        writer.WriteLong(marker.ColumnOffset.Value);
-        writer.WriteRaw("</xdr:colOff>");
+        writer.WriteString("<xdr:colOff>");
+        writer.WriteValue(marker.ColumnOffset.Value);
+        writer.WriteString("</xdr:colOff>");
       }
       if (marker.Row.HasValue)
       {
-        writer.WriteRaw("<xdr:row>");
-        writer.WriteInt(marker.Row.Value);
-        writer.WriteRaw("</xdr:row>");
+        writer.WriteString("<xdr:row>");
+        writer.WriteValue(marker.Row.Value);
+        writer.WriteString("</xdr:row>");
       }
       if (marker.RowOffset.HasValue)
       {
-        writer.WriteRaw("<xdr:rowOff>");
-        writer.WriteLong(marker.RowOffset.Value);
-        writer.WriteRaw("</xdr:rowOff>");
+        writer.WriteString("<xdr:rowOff>");
+        writer.WriteValue(marker.RowOffset.Value);
+        writer.WriteString("</xdr:rowOff>");
       }
-      writer.WriteRaw("</");
-      writer.WriteRaw(elementName);
-      writer.WriteRaw(">");
+      writer.WriteString("</");
+      writer.WriteString(elementName);
+      writer.WriteString(">");
     }
   }
 }
