@@ -152,12 +152,12 @@ namespace GrapeCity.Documents.Excel
                 stream.WriteProperty(textDecoration, 2);
             }
 
-            if (font.Color.ColorType != ColorType.None)
+            if (font.Color.ColorType != SolidColorType.None)
             {
                 stream.WriteProperty(foreColor, StyleWriter.ToCssRgb((Color2)font.Color.RGB, font.Color.TintAndShade));
             }
 
-            if (shape.Fill.Color.ColorType != ColorType.None)
+            if (shape.Fill.Color.ColorType != SolidColorType.None)
             {
                 stream.WriteProperty(backColor, StyleWriter.ToCssRgb((Color2)shape.Fill.Color.RGB, shape.Fill.Color.TintAndShade));
             }
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Excel
             }
 
             SerializeLineStyle(shape, stream);
-            if (shape.Line.Color.ColorType != ColorType.None)
+            if (shape.Line.Color.ColorType != SolidColorType.None)
             {
                 stream.WriteProperty(borderColor, StyleWriter.ToCssRgb((Color2)shape.Line.Color.RGB, shape.Line.Color.TintAndShade));
             }

@@ -307,8 +307,8 @@ namespace GrapeCity.Documents.Excel
                                 else if (xr.LocalName == "cellColor")
                                 {
                                     // cellColor is parsed without regard to case. A value that is
-                                    // not a CellColorType name throws ArgumentException.
-                                    fs.Scope = (CellColorType)Enum.Parse(typeof(CellColorType), xr.ReadContentAsString(), true);
+                                    // not a CalendarType name throws ArgumentException.
+                                    fs.Scope = (CalendarType)Enum.Parse(typeof(CalendarType), xr.ReadContentAsString(), true);
                                 }
                             }
                             xr.MoveToElement();

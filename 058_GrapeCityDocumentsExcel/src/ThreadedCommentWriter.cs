@@ -100,12 +100,12 @@ namespace GrapeCity.Documents.Excel
                 stream.WriteProperty(height, FormulaUtil.PixelsToPoints(shape.Height) + _iconWidth);
             }
 
-            if (shape.Fill.Color.ColorType != ColorType.None)
+            if (shape.Fill.Color.ColorType != SolidColorType.None)
             {
                 stream.WriteProperty(backColor, StyleWriter.ToCssRgb((Color2)shape.Fill.Color.RGB, shape.Fill.Color.TintAndShade));
             }
 
-            if (shape.Line.Color.ColorType != ColorType.None)
+            if (shape.Line.Color.ColorType != SolidColorType.None)
             {
                 stream.WriteProperty(borderColor, StyleWriter.ToCssRgb((Color2)shape.Line.Color.RGB, shape.Line.Color.TintAndShade));
             }

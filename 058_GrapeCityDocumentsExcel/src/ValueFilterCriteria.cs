@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Excel
 	{
 		private HashSet<object> values;
 
-		private CellColorType scope;
+		private CalendarType scope;
 
 		private List<DateGroupItem> dateItems;
 
@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Excel
 
 		public bool MatchBlanks;
 
-		public CellColorType Scope
+		public CalendarType Scope
 		{
 			get
 			{

@@ -2984,7 +2984,7 @@ namespace GrapeCity.Documents.Excel
 							}
 							else if (attribute == "calendarType")
 							{
-								values.Scope = (CellColorType)Enum.Parse(typeof(CellColorType), reader.AttributeValue(), true);
+								values.Scope = (CalendarType)Enum.Parse(typeof(CalendarType), reader.AttributeValue(), true);
 							}
 						}
 						if (reader.IsEmptyElement)

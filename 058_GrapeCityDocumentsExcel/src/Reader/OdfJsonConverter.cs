@@ -924,7 +924,7 @@ namespace GrapeCity.Documents.Excel.Reader
             }
           case "cellColor":
             {
-              appliedFilter.Scope = (CellColorType)Enum.Parse(typeof(CellColorType), kv.Value.ToString(), true);
+              appliedFilter.Scope = (CalendarType)Enum.Parse(typeof(CalendarType), kv.Value.ToString(), true);
               break;
             }
         }
