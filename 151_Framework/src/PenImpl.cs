@@ -3,6 +3,8 @@ using System.Drawing;
 using GrapeCity.Framework.Drawing.Gdi;
 using DashCap = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.DashCap;
 using LineJoin = GrapeCity.Framework.Spread.InputMan.CellType.Drawing.Gdi.LineJoin;
+using BrushCreationException = GrapeCity.Framework.Spread.InputMan.CellType.SystemErrorException;
+using RangeValidator = GrapeCity.Framework.Spread.InputMan.CellType.EnumHelper;
 
 /// <summary>
 /// Owns one GDI geometric pen built with ExtCreatePen; every setter that changes a value rebuilds
