@@ -396,3 +396,131 @@ namespace GrapeCity.Win.Native
         public static extern int GetCurrentThemeName(StringBuilder pszThemeFileName, int dwMaxNameChars, StringBuilder pszColorBuff, int cchMaxColorChars, string pszSizeBuff, int cchMaxSizeChars);
     }
 }
+
+namespace GrapeCity.Win.Calendar.Private
+{
+    /// <summary>The kernel32/gdi32 declarations of TextRender's GDI text painting.</summary>
+    internal static class NativeMethods
+    {
+        internal static class Kernel32
+        {
+            [StructLayout(LayoutKind.Sequential)]
+            internal struct SIZE
+            {
+                public int cx;
+                public int cy;
+            }
+        }
+
+        internal static class GDI32
+        {
+            public const int OBJ_FONT = 6;
+
+            [DllImport("gdi32.dll")]
+            public static extern int GetTextColor(IntPtr hdc);
+
+            [DllImport("gdi32.dll")]
+            public static extern int SetTextColor(IntPtr hdc, int crColor);
+
+            [DllImport("gdi32.dll")]
+            public static extern IntPtr SelectObject(IntPtr hdc, IntPtr hgdiobj);
+
+            [DllImport("gdi32.dll")]
+            public static extern IntPtr GetCurrentObject(IntPtr hdc, int uObjectType);
+
+            [DllImport("gdi32.dll", CharSet = CharSet.Unicode)]
+            public static extern bool GetTextExtentPoint32(IntPtr hdc, string lpString, int c, ref Kernel32.SIZE lpSize);
+
+            [DllImport("gdi32.dll", CharSet = CharSet.Unicode)]
+            public static extern bool TextOut(IntPtr hdc, int nXStart, int nYStart, string lpString, int cbString);
+
+            [DllImport("user32.dll")]
+            public static extern bool DrawIcon(IntPtr hDC, int X, int Y, IntPtr hIcon);
+        }
+    }
+}
+
+namespace GrapeCity.Win.Drawing.Drawing2D
+{
+    /// <summary>Whether a transformation goes before (Prepend) or after (Append) the matrix's own.</summary>
+    internal enum MatrixOrder
+    {
+        Prepend,
+        Append,
+    }
+
+    /// <summary>
+    /// A GDI world transform (XFORM: x' = x*M11 + y*M21 + Dx, y' = x*M12 + y*M22 + Dy) that Graphics32.WorldTransform reads
+    /// and sets, with the translation and rotation (in radians) TextRender's rotated text applies to it.
+    /// </summary>
+    internal sealed class TransformMatrix
+    {
+        public TransformMatrix()
+            : this(1f, 0f, 0f, 1f, 0f, 0f)
+        {
+        }
+
+        public TransformMatrix(float m11, float m12, float m21, float m22, float dx, float dy)
+        {
+            M11 = m11;
+            M12 = m12;
+            M21 = m21;
+            M22 = m22;
+            Dx = dx;
+            Dy = dy;
+        }
+
+        public float M11 { get; set; }
+        public float M12 { get; set; }
+        public float M21 { get; set; }
+        public float M22 { get; set; }
+        public float Dx { get; set; }
+        public float Dy { get; set; }
+
+        public void Translate(float offsetX, float offsetY)
+        {
+            Translate(offsetX, offsetY, MatrixOrder.Prepend);
+        }
+
+        public void Translate(float offsetX, float offsetY, MatrixOrder order)
+        {
+            if (order == MatrixOrder.Prepend)
+            {
+                float dx = offsetX * M11 + offsetY * M21 + Dx;
+                float dy = offsetX * M12 + offsetY * M22 + Dy;
+                Dx = dx;
+                Dy = dy;
+            }
+            else
+            {
+                Dx += offsetX;
+                Dy += offsetY;
+            }
+        }
+
+        public void Rotate(double radian, MatrixOrder order)
+        {
+            float cos = (float)System.Math.Cos(radian);
+            float sin = (float)System.Math.Sin(radian);
+            if (order == MatrixOrder.Prepend)
+            {
+                float m11 = cos * M11 + sin * M21;
+                float m12 = cos * M12 + sin * M22;
+                float m21 = -sin * M11 + cos * M21;
+                float m22 = -sin * M12 + cos * M22;
+                M11 = m11; M12 = m12; M21 = m21; M22 = m22;
+            }
+            else
+            {
+                float m11 = M11 * cos - M12 * sin;
+                float m12 = M11 * sin + M12 * cos;
+                float m21 = M21 * cos - M22 * sin;
+                float m22 = M21 * sin + M22 * cos;
+                float dx = Dx * cos - Dy * sin;
+                float dy = Dx * sin + Dy * cos;
+                M11 = m11; M12 = m12; M21 = m21; M22 = m22; Dx = dx; Dy = dy;
+            }
+        }
+    }
+}
+

@@ -85,6 +85,36 @@ namespace GrapeCity.Win.Drawing
             set { Native.SetGraphicsMode(_hdc, (int)value); }
         }
 
+        /// <summary>The device context's world transform (GDI applies it in the advanced graphics mode).</summary>
+        public Drawing2D.TransformMatrix WorldTransform
+        {
+            get
+            {
+                XFORM x = new XFORM();
+                if (!Native.GetWorldTransform(_hdc, ref x))
+                {
+                    return new Drawing2D.TransformMatrix();
+                }
+                return new Drawing2D.TransformMatrix(x.eM11, x.eM12, x.eM21, x.eM22, x.eDx, x.eDy);
+            }
+            set
+            {
+                XFORM x = new XFORM { eM11 = value.M11, eM12 = value.M12, eM21 = value.M21, eM22 = value.M22, eDx = value.Dx, eDy = value.Dy };
+                Native.SetWorldTransform(_hdc, ref x);
+            }
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct XFORM
+        {
+            public float eM11;
+            public float eM12;
+            public float eM21;
+            public float eM22;
+            public float eDx;
+            public float eDy;
+        }
+
         /// <summary>A copy of the clip region (IntPtr.Zero when nothing clips); setting selects a copy of the given region.</summary>
         public IntPtr ClipHandle
         {
@@ -268,6 +298,67 @@ namespace GrapeCity.Win.Drawing
             Native.AlphaBlend(_hdc, x, y, width, height, source.Hdc, sourceX, sourceY, width, height, blend);
         }
 
+        /// <summary>The size of one line of text in the font on this device context.</summary>
+        public Size MeasureStringSingleLine(string s, Font32 font)
+        {
+            GrapeCity.Win.Calendar.Private.NativeMethods.Kernel32.SIZE size = new GrapeCity.Win.Calendar.Private.NativeMethods.Kernel32.SIZE();
+            IntPtr old = Native.SelectObject(_hdc, font.Handle);
+            GrapeCity.Win.Calendar.Private.NativeMethods.GDI32.GetTextExtentPoint32(_hdc, s ?? string.Empty, s == null ? 0 : s.Length, ref size);
+            Native.SelectObject(_hdc, old);
+            return new Size(size.cx, size.cy);
+        }
+
+        /// <summary>
+        /// Writes one line of text with its top left at the point, in the font and colour, with a 3D effect as 094's calendar
+        /// writes it (effect = GrapeCity.Win.Spread.InputMan.CellType.TextEffect: Flat, Inset, Raised, InsetLite, RaisedLite;
+        /// white light and gray shade copies one pixel off); the text colour is put back afterwards.
+        /// </summary>
+        public void DrawStringSingleLineAtPoint(string s, Font32 font, Point point, int effect, Color color)
+        {
+            if (string.IsNullOrEmpty(s))
+            {
+                return;
+            }
+            IntPtr oldFont = Native.SelectObject(_hdc, font.Handle);
+            int oldColor = Native.SetTextColor(_hdc, 0);
+            int light = ColorTranslator.ToWin32(Color.White);
+            int shade = ColorTranslator.ToWin32(Color.Gray);
+            int text = ColorTranslator.ToWin32(color);
+            int x = point.X, y = point.Y;
+            switch ((GrapeCity.Win.Spread.InputMan.CellType.TextEffect)effect)
+            {
+                case GrapeCity.Win.Spread.InputMan.CellType.TextEffect.Flat:
+                    TextOut(text, x, y, s);
+                    break;
+                case GrapeCity.Win.Spread.InputMan.CellType.TextEffect.Inset:
+                    TextOut(light, x + 1, y + 1, s);
+                    TextOut(shade, x - 1, y - 1, s);
+                    TextOut(text, x, y, s);
+                    break;
+                case GrapeCity.Win.Spread.InputMan.CellType.TextEffect.Raised:
+                    TextOut(shade, x + 1, y + 1, s);
+                    TextOut(light, x - 1, y - 1, s);
+                    TextOut(text, x, y, s);
+                    break;
+                case GrapeCity.Win.Spread.InputMan.CellType.TextEffect.InsetLite:
+                    TextOut(light, x + 1, y + 1, s);
+                    TextOut(text, x, y, s);
+                    break;
+                case GrapeCity.Win.Spread.InputMan.CellType.TextEffect.RaisedLite:
+                    TextOut(light, x - 1, y - 1, s);
+                    TextOut(text, x, y, s);
+                    break;
+            }
+            Native.SetTextColor(_hdc, oldColor);
+            Native.SelectObject(_hdc, oldFont);
+        }
+
+        private void TextOut(int colorref, int x, int y, string s)
+        {
+            Native.SetTextColor(_hdc, colorref);
+            GrapeCity.Win.Calendar.Private.NativeMethods.GDI32.TextOut(_hdc, x, y, s, s.Length);
+        }
+
         public void Dispose()
         {
             ClearCreatedGraphics();
@@ -311,6 +402,9 @@ namespace GrapeCity.Win.Drawing
             [DllImport("gdi32.dll")] public static extern IntPtr CreateCompatibleDC(IntPtr hdc);
             [DllImport("gdi32.dll")] public static extern bool DeleteDC(IntPtr hdc);
             [DllImport("gdi32.dll")] public static extern int GetGraphicsMode(IntPtr hdc);
+            [DllImport("gdi32.dll")] public static extern int SetTextColor(IntPtr hdc, int color);
+            [DllImport("gdi32.dll")] public static extern bool GetWorldTransform(IntPtr hdc, ref XFORM xform);
+            [DllImport("gdi32.dll")] public static extern bool SetWorldTransform(IntPtr hdc, ref XFORM xform);
             [DllImport("gdi32.dll")] public static extern int SetGraphicsMode(IntPtr hdc, int mode);
             [DllImport("gdi32.dll")] public static extern int GetClipRgn(IntPtr hdc, IntPtr hrgn);
             [DllImport("gdi32.dll")] public static extern int SelectClipRgn(IntPtr hdc, IntPtr hrgn);

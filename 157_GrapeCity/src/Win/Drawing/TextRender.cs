@@ -6,11 +6,11 @@ using GrapeCity.Win.Common;
 using GrapeCity.Win.Calendar;
 using GrapeCity.Win.Drawing.Drawing2D;
 
-using p = GrapeCity.Win.Calendar.Private.NativeMethods.Kernel32;
-using q = GrapeCity.Win.Calendar.Private.NativeMethods.GDI32;
 
 namespace GrapeCity.Win.Drawing
 {
+    using p = GrapeCity.Win.Calendar.Private.NativeMethods.Kernel32; // (p and q moved inside: global classes p and q of 036 are visible here)
+    using q = GrapeCity.Win.Calendar.Private.NativeMethods.GDI32;
     internal partial class TextRender
     {
         #region Basic
