@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Excel
                 st.AppliedFlags = StyleParts.FormatCode;
                 // This cast requires the calculator to already exist and to be a RangeFormatStore.
                 // Unlike the setters below, this method does not create the calculator on demand.
-                var i = ((RangeFormatStore)this.calculator).Formats.v(0, st, true, false);
+                var i = ((RangeFormatStore)this.calculator).Formats.ApplyStyleRecord(0, st, true, false);
                 nameIndex.Add(value, i);
             }
 
@@ -755,8 +755,8 @@ namespace GrapeCity.Documents.Excel
             {
                 if (null == this.sheetModel)
                 {
-                    this.sheetModel = this.Workbook2.SheetModel.c(this.Cells);
-                    this.sheetModel.CanResizeRange = this;
+                    this.sheetModel = this.Workbook2.SheetModel.CreateWorksheet(this.Cells);
+                    this.sheetModel.Owner = this;
                 }
                 this.sheetModel.ResetBook();
                 return this.sheetModel;
@@ -766,7 +766,7 @@ namespace GrapeCity.Documents.Excel
                 this.sheetModel = value;
                 // A null value is allowed, and the next get will then build a new model.
                 if (this.sheetModel != null)
-                    this.sheetModel.CanResizeRange = this;
+                    this.sheetModel.Owner = this;
             }
         }
 

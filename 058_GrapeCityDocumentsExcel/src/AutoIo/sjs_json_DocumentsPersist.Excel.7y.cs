@@ -377,7 +377,7 @@ internal partial class DrawingJsonReader2
                                 }
                                 else
                                 {
-                                    target.Marker = ReadGradientStopList(reader, handler);
+                                    target.Marker = DrawingJsonReader.ReadGradientStopList(reader, handler);
                                 }
                                 break;
                             // "tileRect" shares ReadRelativeRect with "srcRect" in blip fills.
@@ -463,7 +463,7 @@ internal partial class DrawingJsonReader2
                             }
                             else
                             {
-                                target.Data = ReadLinearShadeProperties(reader, handler);
+                                target.Data = DrawingJsonReader.ReadLinearShadeProperties(reader, handler);
                             }
                         }
                         else
@@ -823,7 +823,7 @@ internal partial class DrawingJsonReader2
                                 }
                                 else
                                 {
-                                    target.Primary = ReadEgColorChoice(reader, handler);
+                                    target.Primary = DrawingJsonReader.ReadColorChoice(reader, handler);
                                 }
                                 break;
                             case "contourClr":
@@ -837,7 +837,7 @@ internal partial class DrawingJsonReader2
                                 }
                                 else
                                 {
-                                    target.Labels = ReadEgColorChoice(reader, handler);
+                                    target.Labels = DrawingJsonReader.ReadColorChoice(reader, handler);
                                 }
                                 break;
                             // The extension list is read as a structured object, not skipped. A
