@@ -187,8 +187,8 @@ internal class RangeSliderThumb : InputPanel, IRangeThumb, IStylable, IDisposabl
       return;
     // Flip the offset direction when this thumb's flag differs from the slider's; in horizontal
     // mode right-to-left layout flips it again, so each XOR cancels one mirroring.
-    bool flag = rangeSlider.ak ^ this.IsActive;
-    if (rangeSlider.aj == Orientation.Horizontal)
+    bool flag = rangeSlider.IsDirectionReversed ^ this.IsActive;
+    if (rangeSlider.Orientation == Orientation.Horizontal)
     {
       flag ^= this.RightToLeft;
       this.ThumbIndex = e.X - contentBounds.X;
@@ -203,14 +203,14 @@ internal class RangeSliderThumb : InputPanel, IRangeThumb, IStylable, IDisposabl
       // flipped, one and a half heights otherwise.
       this.ThumbIndex -= flag ? (int) (0.5 * (double) this.Height) : (int) (1.5 * (double) this.Height);
     }
-    this.Slider.dl(this);
+    this.Slider.FocusThumb(this);
     this.SetDirty(true);
   }
 
   public override void OnMouseDown(MouseEventArgs e)
   {
     base.OnMouseDown(e);
-    this.Slider.ac = this;
+    this.Slider.LowerThumb = this;
   }
 
   public override void OnMouseUp(MouseEventArgs e)
@@ -299,7 +299,7 @@ internal class RangeSliderThumb : InputPanel, IRangeThumb, IStylable, IDisposabl
         // The invariant-culture value is passed as text, so the default tooltip never depends on
         // the user's locale. A handler may replace or cancel it.
         TooltipShowingEventArgs args = new TooltipShowingEventArgs(this.thumbName, this.Value.ToString((IFormatProvider) CultureInfo.InvariantCulture), (object) this.Value);
-        rangeSlider.dk(args);
+        rangeSlider.OnTooltipShowing(args);
         // A cancelled tooltip gives an empty string, and so does a thumb with no RangeSlider
         // parent.
         return args.Cancel ? string.Empty : args.ToolTip;
@@ -330,9 +330,9 @@ internal class RangeSliderThumb : InputPanel, IRangeThumb, IStylable, IDisposabl
       // Upper and lower thumbs write to different slider members; the value goes to the slider,
       // not to Value directly.
       if (this.IsActive)
-        parentOfType.ag = result;
+        parentOfType.UpperValue = result;
       else
-        parentOfType.af = result;
+        parentOfType.LowerValue = result;
     }
   }
 

@@ -156,8 +156,8 @@ namespace C1.Win.Ribbon
 			}
 
 			_initializing = false;
-			LeftPaneItems.InitializeItems();
-			RightPaneItems.InitializeItems();
+			LeftPaneItems.RefreshItemElements();
+			RightPaneItems.RefreshItemElements();
 			EndUpdate();
 			_stylesDirty = true;
 			_initCompleted = true;
@@ -1049,10 +1049,10 @@ namespace C1.Win.Ribbon
 					base.Visible = value;
 					return;
 				}
-				bool autoAdjustLayout = form.AutoAdjustLayout;
-				form.AutoAdjustLayout = false;
+				bool autoAdjustLayout = form.IsAutoSizing;
+				form.IsAutoSizing = false;
 				base.Visible = value;
-				form.AutoAdjustLayout = autoAdjustLayout;
+				form.IsAutoSizing = autoAdjustLayout;
 			}
 		}
 
